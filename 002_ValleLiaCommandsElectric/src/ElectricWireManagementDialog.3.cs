@@ -1,0 +1,548 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using ValleLia.Forms.Controls;
+using ValleLia.Drawing;
+using ValleLia.Primitives;
+using ValleLia.Tools;
+
+namespace ValleLia.Commands.Electric
+{
+	/// <summary>
+	/// 電線管理ダイアログクラス
+	/// </summary>
+	public partial class ElectricWireManagementDialog : Form
+	{
+		/// <summary>
+		/// Rebuilds the flat main-line list from scratch. Each main line becomes a run of
+		/// consecutive rows whose SequenceNumber counts 1, 2, 3…, and UpdateMainLineDisplayRows
+		/// depends on a 1 marking the start of every run.
+		/// </summary>
+		private void UpdateMainLineRows()
+		{
+			mainLineRows.Clear();
+			ElectricBoardTypeSettingTypeInfo typeInfo = null;
+			// Only boards whose type resolves to a switchboard type contribute rows. Classes with
+			// an unknown type ID are skipped.
+			foreach (ElectricBoardClassificationItem itemClass in boardManagementInfo.BoardClassificationItems)
+			{
+				typeInfo = null;
+				if (!boardTypeSetting.TryGetTypeInfo(itemClass.BoardTypeID, out typeInfo))
+				{
+					continue;
+				}
+
+				if (!typeInfo.IsSwitchBoardType)
+				{
+					continue;
+				}
+
+				foreach (ElectricBoardManagementInfoBoardItem itemBoard in itemClass.BoardItems)
+				{
+					foreach (uint mainLineID in itemBoard.GetChildMainLineIDs())
+					{
+						ElectricBoardManagementInfoMainLineItem mainLineItemBoardManagement
+							= boardManagementInfo.get_MainLineItem(mainLineID);
+						// A main line is listed only when both management infos know it. Otherwise
+						// it is dropped without a placeholder row.
+						if (mainLineItemBoardManagement == null)
+						{
+							continue;
+						}
+
+						ElectricMainLineManagementInfoMainLineItem mainLineItemMainLineManagement
+							= mainLineManagementInfo.FindMainLine(itemBoard.ID, mainLineID);
+						if (mainLineItemMainLineManagement == null)
+						{
+							continue;
+						}
+
+						int index = itemBoard.BoardManagementSecondaryTable.IndexOfMainLineRow(mainLineID);
+
+						// Branch i maps to secondary-table row index + i. With index 4 and three
+						// branches, rows 4, 5 and 6 are read, stopping early at the end of the
+						// table.
+						for (int i = 0; i < mainLineItemMainLineManagement.Branches.Count; )
+						{
+							int idxBranch = i + index;
+							if (idxBranch >= itemBoard.BoardManagementSecondaryTable.Rows.Count)
+							{
+								break;
+							}
+
+							ElectricBoardManagementSecondaryTableRow rowBranch = itemBoard.BoardManagementSecondaryTable.Rows[idxBranch];
+							uint mainLineIDBranch;
+							// A row with a different main-line ID ends this run. A row with no
+							// main-line ID is still taken as a branch of the current one.
+							if (rowBranch.TryGetMainLineID(out mainLineIDBranch) && mainLineIDBranch != mainLineID)
+							{
+								break;
+							}
+
+							uint childBoardID;
+							ElectricBoardManagementInfoBoardItem childBoardItemBoardManagement = null;
+							// A branch row may have no child board, and then the child reference
+							// stays null. The filters below handle that case.
+							if (rowBranch.TryGetBoardID(out childBoardID))
+							{
+								childBoardItemBoardManagement = boardManagementInfo.get_BoardItem(childBoardID);
+							}
+
+							MainLineRow mainLineRow = new MainLineRow();
+							mainLineRow.BoardManagementInfoBoardItem = itemBoard;
+							mainLineRow.BoardManagementInfoMainLineItem = mainLineItemBoardManagement;
+							mainLineRow.BoardManagementInfoChildBoardItem = childBoardItemBoardManagement;
+							mainLineRow.BoardManagementSecondaryTableRow = rowBranch;
+							mainLineRow.BoardManagementSecondaryTableRowIndex = idxBranch;
+							mainLineRow.MainLineManagementInfoMainLineItem = mainLineItemMainLineManagement;
+							mainLineRow.MainLineManagementInfoBranchItem = mainLineItemMainLineManagement.Branches[i];
+							// SequenceNumber is 1-based, so the first branch of every main line is
+							// 1. Advancing i through it keeps the counter and the branch index in
+							// step.
+							int sequenceNumber = i + 1;
+							mainLineRow.SequenceNumber = sequenceNumber;
+							mainLineRow.DraftLayer = null;
+							UpdateMainLineValues(mainLineRow);
+							mainLineRows.Add(mainLineRow);
+							i = sequenceNumber;
+						}
+					}
+				}
+			}
+
+			// The combo boxes are refilled after the rows exist, so their choices come from the
+			// current data before the display rows are filtered.
+			UpdateElBoardComboBox();
+			UpdateFloorComboBox();
+			UpdateRemarkComboBox();
+			UpdateMainLineDisplayRows();
+		}
+
+		/// <summary>
+		/// Filters whole main lines, not single rows. If any branch of a main line passes the
+		/// board, floor and remark filters, all of its branches are shown together.
+		/// </summary>
+		private void UpdateMainLineDisplayRows()
+		{
+			mainLineDisplayRows.Clear();
+			// Index 0 of each filter combo box means no filter. Only a selection at index 1 or
+			// higher narrows the list.
+			string nameElBoard = (comboBoxElBoard.SelectedIndex >= 1 ? comboBoxElBoard.Value : null);
+			string nameFloor = (comboBoxFloor.SelectedIndex >= 1 ? comboBoxFloor.Value : null);
+			string nameRemark = (comboBoxRemark.SelectedIndex >= 1 ? comboBoxRemark.Value : null);
+
+			for (int i = 0; i < mainLineRows.Count; )
+			{
+				// 枝の数を算出する
+				int branchCount = 1;
+				int j = i + 1;
+				if (j < mainLineRows.Count)
+				{
+					while (mainLineRows[j].SequenceNumber != 1)
+					{
+						++branchCount;
+						++j;
+						if (j >= mainLineRows.Count)
+						{
+							break;
+						}
+					}
+				}
+
+				for (j = 0; j < branchCount; ++j)
+				{
+					MainLineRow mainLineRow = mainLineRows[j + i];
+					// The board filter matches either the parent board or the branch's child
+					// board, so a board appears both as a feeder and as a fed board.
+					if (nameElBoard != null
+						&& (mainLineRow.BoardManagementInfoBoardItem.Name != nameElBoard
+							&& (mainLineRow.BoardManagementInfoChildBoardItem == null
+								|| mainLineRow.BoardManagementInfoChildBoardItem.Name != nameElBoard)))
+					{
+						continue;
+					}
+					if (nameFloor != null)
+					{
+						ElectricBoardManagementInfoBoardItem childBoardItem = mainLineRow.BoardManagementInfoChildBoardItem;
+						// With a floor filter set, branches with no child board or an invalid
+						// entity key can never match, because the floor is taken from the child
+						// board's entity.
+						if (childBoardItem == null || childBoardItem.EntityKey.IsInvalid)
+						{
+							continue;
+						}
+						if (GetEntityFloor(mainLineRow.BoardManagementInfoChildBoardItem.EntityKey) != nameFloor)
+						{
+							continue;
+						}
+					}
+					if (nameRemark != null && mainLineRow.MainLineManagementInfoBranchItem.Remark != nameRemark)
+					{
+						continue;
+					}
+
+					for (int jj = 0; jj < branchCount; ++jj)
+					{
+						mainLineDisplayRows.Add(mainLineRows[jj + i]);
+					}
+					// One matching branch is enough, so the group is added once and the search
+					// stops to avoid duplicates.
+					break;
+				}
+
+				// Moves to the first row of the next group. branchCount is at least 1, so the loop
+				// always advances.
+				i += branchCount;
+			}
+
+			UpdateElBoardComboBox();
+			UpdateFloorComboBox();
+			UpdateRemarkComboBox();
+			UpdateMainLineDataGridView();
+		}
+
+		/// <summary>
+		/// isComboBoxUpdating is raised around the SelectedIndex change so handlers can tell this
+		/// update apart from a user change. Index 0 is used when RightAngleRouting is false and 1
+		/// when it is true.
+		/// </summary>
+		private void UpdateMainLineLengthType()
+		{
+			isComboBoxUpdating = true;
+			int selectedIndex = (!mainLineManagementInfo.RightAngleRouting ? 0 : 1);
+			valueBoxLengthType.SelectedIndex = selectedIndex;
+			// Lengths are recomputed only for displayed rows, by display index.
+			for (int i = 0; i < mainLineDisplayRows.Count; ++i)
+			{
+				UpdateMainLineLength(i);
+			}
+			isComboBoxUpdating = false;
+		}
+
+		private void UpdateWireRows()
+		{
+			wireRows.Clear();
+			// Pads the grid with blank entries: at least 50 rows in total, and always 30 spare
+			// rows beyond the stored entries. With 40 stored entries there are 70 rows.
+			int count =  Math.Max(wireManagementInfos.Count + 30, 50);
+			for (int i = 0; i < count; ++i)
+			{
+				WireRow wireRow = new WireRow();
+				ElectricWireManagementInfo wireInfo;
+				if (i < wireManagementInfos.Count)
+				{
+					wireInfo = wireManagementInfos[i];
+				}
+				else
+				{
+					wireInfo = new ElectricWireManagementInfo();
+				}
+				wireRow.WireManagementInfo = wireInfo;
+				wireRow.DraftLayer = null;
+				wireRows.Add(wireRow);
+			}
+
+			UpdateWireDisplayRows();
+		}
+
+		private void UpdateWireDisplayRows()
+		{
+			wireDisplayRows.Clear();
+			string nameElBoard = (comboBoxElBoard.SelectedIndex >= 1 ? comboBoxElBoard.Value : null);
+			string nameFloor = (comboBoxFloor.SelectedIndex >= 1 ? comboBoxFloor.Value : null);
+			string nameRemark = (comboBoxRemark.SelectedIndex >= 1 ? comboBoxRemark.Value : null);
+
+			for (int i = 0; i < wireRows.Count; ++i)
+			{
+				WireRow row = wireRows[i];
+				// Blank rows with no draft layer bypass the filters and stay visible, so spare
+				// input rows are shown under any filter.
+				if ((row.WireManagementInfo.IsEmpty() && row.DraftLayer == null)
+					|| ((nameElBoard == null || row.WireManagementInfo.ParentBoardName == nameElBoard)
+						&& (nameFloor == null || row.WireManagementInfo.BaseFloorName == nameFloor)
+						&& (nameRemark == null || row.WireManagementInfo.Remark == nameRemark)))
+				{
+					wireDisplayRows.Add(row);
+				}
+			}
+
+			UpdateWireDataGridView();
+		}
+
+		/// <summary>
+		/// Writes back only rows that carry data or a draft layer, so the blank padding rows never
+		/// reach the stored list. The order of wireRows is kept.
+		/// </summary>
+		private void ApplyWireRows()
+		{
+			wireManagementInfos.Clear();
+			for (int i = 0; i < wireRows.Count; ++i)
+			{
+				WireRow row = wireRows[i];
+				// Uses the same emptiness test as the display filter, so a row shown as blank is
+				// also dropped here.
+				if (!row.WireManagementInfo.IsEmpty() || row.DraftLayer != null)
+				{
+					wireManagementInfos.Add(row.WireManagementInfo);
+				}
+			}
+
+			GC.KeepAlive(this);
+		}
+
+		private void InitializeMainLineDataGridView()
+		{
+			// Columns are added in order, and the Frozen columns come first so they stay fixed
+			// while scrolling. Their order must match the cell-filling code, which uses these
+			// column names.
+			mainLineDataGridView.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "ParentBoard";
+				dataGridViewColumn.HeaderText = "Switchboard";
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.DarkGreen;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				dataGridViewColumn.ReadOnly = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				// Read-only columns are excluded from drag auto-fill so it cannot write into
+				// computed or reference cells.
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "MainLine";
+				dataGridViewColumn.HeaderText = "Main line number";
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.DarkGreen;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				dataGridViewColumn.ReadOnly = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Diagram";
+				dataGridViewColumn.HeaderText = "System";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				dataGridViewColumn.ReadOnly = true;
+				dataGridViewColumn.ShowDropDownButton = true;
+				// The System column draws its own content and opens a color choice from its
+				// drop-down button.
+				dataGridViewColumn.CellContentPainting += new EventHandler<DataGridViewCellContentPaintingEventArgs>(SystemDiagramCellContentPainting);
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownDiagramColor);
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "Number";
+				dataGridViewColumn.HeaderText = "No";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				dataGridViewColumn.ReadOnly = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			{
+				// Branch is editable and frozen, but it is not excluded from drag auto-fill.
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Branch";
+				dataGridViewColumn.HeaderText = "Main line branch number";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "Board";
+				dataGridViewColumn.HeaderText = "Board name";
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.Blue;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				dataGridViewColumn.ReadOnly = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "Floor";
+				dataGridViewColumn.HeaderText = "Floor";
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.Blue;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Layer";
+				dataGridViewColumn.HeaderText = "Class";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				dataGridViewColumn.ShowDropDownButton = true;
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownLayer);
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Material";
+				dataGridViewColumn.HeaderText = "Main line type";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Weight";
+				dataGridViewColumn.HeaderText = "Main line weigth";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Pipe";
+				dataGridViewColumn.HeaderText = "Pipe";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Constr";
+				dataGridViewColumn.HeaderText = "how to install";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				dataGridViewColumn.ShowDropDownButton = true;
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownConstructDivision);
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				// Start and End offer three inputs each: a drop-down of entities, a dropper image
+				// button that picks an entity, and a "+" text button that picks a point.
+				DataGridViewCustomTextColumn dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Start";
+				dataGridViewColumn.HeaderText = "Start";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ShowDropDownButton = false;
+				dataGridViewColumn.ShowImageButton = true;
+				dataGridViewColumn.ShowTextButton = true;
+				dataGridViewColumn.ButtonImageKey = "Dropper";
+				dataGridViewColumn.ButtonText = "+";
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownStartEntity);
+				dataGridViewColumn.ImageButtonClicked += new DataGridViewCellEventHandler(SpuitStartEntity);
+				dataGridViewColumn.TextButtonClicked += new DataGridViewCellEventHandler(SelectStartPoint);
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				DataGridViewCustomTextColumn dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "End";
+				dataGridViewColumn.HeaderText = "End";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ShowDropDownButton = false;
+				dataGridViewColumn.ShowImageButton = true;
+				dataGridViewColumn.ShowTextButton = true;
+				dataGridViewColumn.ButtonImageKey = "Dropper";
+				dataGridViewColumn.ButtonText = "+";
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownEndEntity);
+				dataGridViewColumn.ImageButtonClicked += new DataGridViewCellEventHandler(SpuitEndEntity);
+				dataGridViewColumn.TextButtonClicked += new DataGridViewCellEventHandler(SelectEndPoint);
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Route";
+				dataGridViewColumn.HeaderText = "Route";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				dataGridViewColumn.ShowTextButton = true;
+				dataGridViewColumn.ButtonText = "...";
+				dataGridViewColumn.TextButtonClicked += new DataGridViewCellEventHandler(SelectRoute);
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "ExtraLength";
+				dataGridViewColumn.HeaderText = "Extra len.";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "Length";
+				dataGridViewColumn.HeaderText = "Length";
+				dataGridViewColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "LoadCapacityVA";
+				dataGridViewColumn.HeaderText = "Load capacity[kVA]";
+				dataGridViewColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.Blue;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "LoadCapacity";
+				dataGridViewColumn.HeaderText = "Load capacity[kW]";
+				dataGridViewColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.Blue;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Remark";
+				dataGridViewColumn.HeaderText = "Remarks";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				// The Remark drop-down handler is attached while the button is hidden, so it only
+				// fires if ShowDropDownButton is later enabled.
+				dataGridViewColumn.ShowDropDownButton = false;
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownRemark);
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+			}
+
+			{
+				// An empty, read-only trailing column.
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "Dummy";
+				dataGridViewColumn.HeaderText = "";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				this.mainLineDataGridView.Columns.Add(dataGridViewColumn);
+				this.mainLineDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+
+			// Widths are applied after every column exists.
+			InitializeMainLineDataGridViewColumnWidths();
+		}
+	}
+}

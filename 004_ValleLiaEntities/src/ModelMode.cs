@@ -1,0 +1,12 @@
+namespace ValleLia.Entities
+{
+    /// <summary>
+    /// Selects whether an entity belongs to the common model, its top plane, or a private model.
+    /// </summary>
+    public enum ModelMode
+    {
+        Common,
+        CommonTopPlane,
+        Private,
+    }
+}

@@ -1,0 +1,3 @@
+namespace ValleLia.Commands.Facility
+{
+}

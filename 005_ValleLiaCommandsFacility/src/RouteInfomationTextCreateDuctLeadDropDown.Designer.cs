@@ -1,0 +1,4 @@
+namespace ValleLia.Commands.Facility {
+    partial class RouteInfomationTextCreateDuctLeadDropDown {
+    }
+}

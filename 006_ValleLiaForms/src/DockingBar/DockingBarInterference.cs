@@ -1,0 +1,42 @@
+using System.Windows.Forms;
+
+using ValleLia.Tools;
+using ValleLia.Forms.Docking;
+
+namespace ValleLia.Forms.DockingBar
+{
+  /// <summary>
+  /// 干渉バー
+  /// </summary>
+
+  public class DockingBarInterference : DockingControl, IHelpTopic
+  {
+    #region Lifecycle
+
+    /// <summary>
+    /// コンストラクタ
+    /// </summary>
+
+    public DockingBarInterference()
+    {
+    }
+
+    #endregion
+
+    #region ヘルプ
+
+    /// <summary>
+    /// ヘルプトピックを取得します
+    /// </summary>
+    /// <returns>ヘルプトピック</returns>
+
+    public virtual string GetHelpTopic()
+    {
+      // Fixed help topic key for this bar. Any lookup that expects this exact string stops
+      // matching if it changes.
+      return "Cmd.Drawing.InterferenceCreate";
+    }
+
+    #endregion
+  }
+}

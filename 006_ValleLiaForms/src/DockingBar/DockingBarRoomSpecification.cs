@@ -1,0 +1,40 @@
+using ValleLia.Tools;
+using ValleLia.Forms.Docking;
+
+namespace ValleLia.Forms.DockingBar
+{
+  /// <summary>
+  /// 室仕様バー
+  /// </summary>
+
+  public class DockingBarRoomSpecification : DockingControl, IHelpTopic
+  {
+    #region Lifecycle
+
+    /// <summary>
+    /// コンストラクタ
+    /// </summary>
+
+    public DockingBarRoomSpecification()
+    {
+    }
+
+    #endregion
+
+    #region ヘルプ
+
+    /// <summary>
+    /// ヘルプトピックを取得します
+    /// </summary>
+    /// <returns>ヘルプトピック</returns>
+
+    public virtual string GetHelpTopic()
+    {
+      // Fixed help topic key for this bar. Any lookup that expects this exact string stops
+      // matching if it changes.
+      return "Main.RoomSpecificationBar";
+    }
+
+    #endregion
+  }
+}

@@ -1,0 +1,82 @@
+using ValleLia.Entities.FacilityItems;
+using ValleLia.Math;
+using System;
+
+namespace ValleLia.Entities.Facility
+{
+public partial class FabricateDuctUnitOfEdgeWovenWire : FabricateDuctUnit
+{
+    public FabricateDuctUnitOfEdgeWovenWire(DuctJoint ductJoint) : base(ductJoint, isDuctCenter: true)
+    {
+        SetParameter(ductJoint);
+        NormarizationHeightWidth();
+    }
+    /// <summary>
+    /// Round and rectangular ends never compare equal. Unused dimensions are zero, so they match
+    /// trivially.
+    /// </summary>
+    public override bool IsEquals(FabricateDuctUnit unit)
+    {
+        if (IsEqualsData(unit) == false) { return false; }
+        if ((unit is FabricateDuctUnitOfEdgeWovenWire unitOfEdgeFlange) == false) { return false; }
+        if (isCircleDuct == unitOfEdgeFlange.isCircleDuct &&
+            Calc.IsNearValue(height, unitOfEdgeFlange.height) &&
+            Calc.IsNearValue(width, unitOfEdgeFlange.width) &&
+            Calc.IsNearValue(radius, unitOfEdgeFlange.radius))
+        {
+            return true;
+        }
+        GC.KeepAlive(this);
+        return false;
+    }
+    public override void Copy(FabricateDuctUnit ditem)
+    {
+        base.Copy(ditem);
+        if ((ditem is FabricateDuctUnitOfEdgeWovenWire edgeWovenWireUnit) == false) { return; }
+        isCircleDuct = edgeWovenWireUnit.isCircleDuct;
+        width = edgeWovenWireUnit.width; height = edgeWovenWireUnit.height; radius = edgeWovenWireUnit.radius;
+    }
+    public override FabricateDuctUnit Clone()
+    {
+        FabricateDuctUnitOfEdgeWovenWire temp = new FabricateDuctUnitOfEdgeWovenWire();
+        temp.Copy(this); return temp;
+    }
+
+    /// <summary>
+    /// A missing item 1 falls into the round branch, and GetCircle is then called on null.
+    /// </summary>
+    private void SetParameter(DuctJoint ductJoint)
+    {
+        if (ductJoint.get_ChainedItem(1) != null && ductJoint.get_ChainedItem(1).Size.IsRectDuctType())
+        {
+            isCircleDuct = false;
+            Rectangle rect1 = ductJoint.get_ChainedItem(1).GetRectangle();
+            width = rect1.Width; height = rect1.Height; radius = 0.0;
+        }
+        else
+        {
+            isCircleDuct = true;
+            Circle circle1 = ductJoint.get_ChainedItem(1).GetCircle();
+            width = 0.0; height = 0.0; radius = circle1.Radius;
+        }
+    }
+
+    private void Normarization()
+    {
+        NormarizationHeightWidth();
+    }
+    /// <summary>
+    /// Stores a rectangle landscape so that both orientations of the same end compare equal. Round
+    /// sections are left as they are.
+    /// </summary>
+    private void NormarizationHeightWidth()
+    {
+        if (!isCircleDuct && width < height) { Calc.Swap(ref width, ref height); }
+        GC.KeepAlive(this);
+    }
+
+    bool isCircleDuct;
+    double width, height;
+    double radius;
+}
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Runtime.Serialization.Formatters.Binary;
+using ValleLia.Databases;
+using ValleLia.Math;
+using ValleLia.Entities;
+using ValleLia.Tools;
+using ValleLia.Properties;
+using ValleLia.Forms;
+using ValleLia.Drawing;
+using ValleLia.Drawing.Exchange;
+using ValleLia.Math.Geometries;
+using ValleLia.Primitives;
+using ValleLia.Forms.Controls;
+using ValleLia.Shading;
+
+namespace ValleLia.Entities.Facility
+{
+	[Serializable]
+	public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, IScale, IReverse, IDeleteRange, IModifyPieceMove,
+		IModifyPieceRotate, IModifyPieceDelete, IContainerMove, IRouteInfomation, IBaseFloorName,
+		ValleLia.Entities.IPrivateViewport, ValleLia.Entities.IElBoard, ValleLia.Entities.ISymbolSubscript, ISharedViewport
+
+	{
+	}
+}

@@ -1,0 +1,1 @@
+namespace ValleLia.Entities.Facility { public partial class FlexiblePipe : FacilityEntity, IModifyPoint, IRoute { private partial class Area { public override string ToString () { return "S:" + this.S + " E:" + this.E + "(" + (this.Hidden ? "Hidden" : "Show") + ")"; } } } }

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using ValleLia.Math;
+
+namespace ValleLia.Entities.Facility
+{
+	/// <summary>
+	/// 経路情報文字
+	/// </summary>
+	public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList, IModifyOnAxis, IModifyPoint, IModifyAngle, IDeleteRange, ICopyToClipboard, IBaseFloorName, ILinkExternalEntity, IAddPoint, IDeletePoint
+	{
+
+		#region メンバー定義
+		/// <summary>
+		/// 配列操作クラス
+		/// </summary>
+		public partial class HighSorterList : List<HighSorter>
+		{
+
+			#region メソッド定義
+
+			/// <summary>
+			/// Each rectangle joins the first group, in list order, whose XY extent it overlaps;
+			/// one that overlaps no group starts a new group. A rectangle that bridges two existing
+			/// groups still joins only the first, and the groups are never merged.
+			/// </summary>
+			public void Add(Rectangle rect, int index)
+			{
+				var firstItem = default(HighSorter);
+				foreach (var item in this)
+				{
+					if (!item.IntersectsWithXY(rect))
+					{
+						continue;
+					}
+					firstItem = item;
+					break;
+				}
+
+				// 最初にNothingの場合新しいのを追加
+				if (firstItem == null)
+				{
+					// The new group is built from zVector, so all groups sort along the same
+					// height direction.
+					firstItem = new HighSorter(zVector);
+					firstItem.Add(rect, index);
+					Add(firstItem);
+					return;
+				}
+
+				firstItem.Add(rect, index);
+			}
+
+			/// <summary>
+			/// Indexes come out group by group in insertion order, each group already sorted by its
+			/// own height; there is no ordering across groups. An empty list gives an empty array.
+			/// </summary>
+			public int[] GetSortedIndexes()
+			{
+				var list = new List<int>();
+				foreach (var highSorter in this)
+				{
+					list.AddRange(highSorter.GetSortedIndexes());
+				}
+				var array = list.ToArray();
+				// Keeps this list reachable until the array is complete.
+				GC.KeepAlive(this);
+				return array;
+			}
+
+			#endregion メソッド定義
+
+		}
+
+		/// <summary>
+		/// 折れ線の接続方向手動設定方法
+		/// </summary>
+		public enum BaseAngleModeType
+		{
+			/// <summary>平行</summary>
+			Parallel = 0,
+			/// <summary>水平</summary>
+			Horizon = 1,
+			/// <summary>垂直</summary>
+			Vertical = 2
+		}
+
+		/// <summary>
+		/// ダクト文字引出線の位置種別
+		/// </summary>
+		public enum DuctLeadType
+		{
+			/// <summary>両端</summary>
+			Both = 0,
+			/// <summary>片側</summary>
+			Side = 1,
+			/// <summary>中央</summary>
+			Center = 2,
+		}
+
+		/// <summary>
+		/// 拡張装飾の種類
+		/// </summary>
+		public enum ExtendedDecorationType
+		{
+			/// <summary>拡張装飾無し</summary>
+			None = 0,
+			/// <summary>円１</summary>
+			Circle1 = 1,
+			/// <summary>円２</summary>
+			Circle2 = 2,
+			/// <summary>円３</summary>
+			Circle3 = 3,
+			/// <summary>円４</summary>
+			Circle4 = 4,
+			/// <summary>円５</summary>
+			Circle5 = 5,
+			/// <summary>楕円１</summary>
+			Ellipse1 = 6,
+			/// <summary>楕円２</summary>
+			Ellipse2 = 7,
+			/// <summary>矩形１</summary>
+			Rectangle1 = 8,
+			/// <summary>矩形２</summary>
+			Rectangle2 = 9,
+			/// <summary>ひし形１</summary>
+			Diamond1 = 10,
+			/// <summary>ひし形２</summary>
+			Diamond2 = 11,
+			/// <summary>三角１</summary>
+			Triangle1 = 12,
+			/// <summary>三角２</summary>
+			Triangle2 = 13,
+		}
+
+		/// <summary>
+		/// 拡張装飾の種類（台閃区画文字用）
+		/// </summary>
+		public enum ExtendedDecorationTypeForBlinkPartition
+		{
+			/// <summary>拡張装飾無し</summary>
+			None = 0,
+			/// <summary>円１</summary>
+			Circle1 = 1,
+			/// <summary>円２</summary>
+			Circle2 = 2,
+			/// <summary>カッコ１</summary>
+			Parenthesis1 = 3,
+			/// <summary>カッコ２</summary>
+			Parenthesis2 = 4,
+			/// <summary>カッコ３</summary>
+			Parenthesis3 = 5,
+			/// <summary>カッコ４</summary>
+			Parenthesis4 = 6,
+			/// <summary>カッコ５</summary>
+			Parenthesis5 = 7,
+			/// <summary>カッコ６</summary>
+			Parenthesis6 = 8,
+		}
+
+
+		#endregion メンバー定義
+
+	}
+}

@@ -1,0 +1,30 @@
+using CDI0501;
+using CDI0601;
+using CDI0801;
+using CDI2901;
+using ValleLia.Databases;
+using ValleLia.Entities;
+using ValleLia.Helper;
+using ValleLia.Math;
+using ValleLia.Primitives;
+using ValleLia.Shading;
+
+namespace ValleLia.Commands.Fabricate
+{
+    #region class declaration
+
+    /// <summary>
+    /// Numbering contract for an elbow, which links one parent connection to a single branch
+    /// connection.
+    /// </summary>
+    public interface INumberingElbow
+    {
+        NumberingConnectInfo ParentConnectInfo { get; }
+        NumberingConnectInfo BranchConnectInfo { get; }
+
+        void SetParentConnectInfo(NumberingConnectInfo numberingConnectInfo);
+        void SetBranchConnectInfo(NumberingConnectInfo numberingConnectInfo);
+    }
+
+    #endregion
+}

@@ -1,0 +1,39 @@
+using ValleLia.Web.CatendaHub;
+using System;
+using System.Runtime;
+
+namespace ValleLia.Drawing
+{
+	/// <summary>
+	/// Matches topics whose type string equals the Name of the chosen type, with ordinal,
+	/// case-sensitive comparison.
+	/// </summary>
+	public class CatendaHubTopicTypeFilter : CatendaHubTopicFilter
+	{
+		private CatendaHubIssueType type;
+
+		public override string GroupKey
+		{
+			get
+			{
+				return "Type";
+			}
+		}
+
+		public CatendaHubIssueType Type
+		{
+			get
+			{
+				return this.type;
+			}
+		}
+
+		public override bool IsMatch(CatendaHubTopic topic)
+		{
+			CatendaHubIssueType catendaHubIssueType = this.type;
+			bool flag = topic.Type == catendaHubIssueType.Name;
+			GC.KeepAlive(this);
+			return flag;
+		}
+	}
+}

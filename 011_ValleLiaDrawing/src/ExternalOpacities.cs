@@ -1,0 +1,287 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using ValleLia.Tools;
+
+namespace ValleLia.Drawing
+{
+	/// <summary>
+	/// List of per-reference opacity sets, each keyed by an external reference ID.
+	/// </summary>
+	[Serializable]
+	public class ExternalOpacities : IEnumerable
+	{
+		[Serializable]
+		public class Opacity
+		{
+			private Opacities opacities;
+
+			public uint ID;
+
+			public Opacity()
+			{
+				this.opacities = new Opacities();
+			}
+
+			public Opacities Opacities => this.opacities;
+		}
+
+		private List<ExternalOpacities.Opacity> items;
+
+		public ExternalOpacities()
+		{
+			this.items = new List<ExternalOpacities.Opacity>();
+		}
+
+		/// <summary>
+		/// True when no set holds any value, so a list of entries that are all empty still counts
+		/// as empty.
+		/// </summary>
+		public bool IsEmpty
+		{
+			get
+			{
+				bool result = true;
+				foreach (ExternalOpacities.Opacity opacity in this.items)
+				{
+					if (!opacity.Opacities.IsEmpty)
+					{
+						result = false;
+						break;
+					}
+				}
+				return result;
+			}
+		}
+
+		public int NotEmptyCount
+		{
+			get
+			{
+				int num = 0;
+				foreach (ExternalOpacities.Opacity opacity in this.items)
+				{
+					if (!opacity.Opacities.IsEmpty)
+					{
+						num++;
+					}
+				}
+				return num;
+			}
+		}
+
+		public int Count => this.items.Count;
+
+		public ExternalOpacities.Opacity this[int index] => this.items[index];
+
+		public ExternalOpacities Clone()
+		{
+			ExternalOpacities externalOpacities = new ExternalOpacities();
+			this.CopyTo(externalOpacities);
+			return externalOpacities;
+		}
+
+		public void CopyTo(ExternalOpacities opacities)
+		{
+			opacities.items.Clear();
+			foreach (ExternalOpacities.Opacity opacity in this.items)
+			{
+				uint id = opacity.ID;
+				// Add copies the Opacities, so the target ends up with independent sets.
+				opacities.Add(id, opacity.Opacities);
+			}
+		}
+
+		public void Add(uint id, Opacities opacities)
+		{
+			using (List<ExternalOpacities.Opacity>.Enumerator enumerator = this.items.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					ExternalOpacities.Opacity opacity = enumerator.Current;
+					if (opacity.ID == id)
+					{
+						// An existing ID has its set overwritten by a copy rather than a second
+						// entry being added, so IDs stay unique through Add.
+						opacities.CopyTo(opacity.Opacities);
+						return;
+					}
+				}
+			}
+			ExternalOpacities.Opacity opacity2 = new ExternalOpacities.Opacity();
+			opacity2.ID = id;
+			opacities.CopyTo(opacity2.Opacities);
+			this.items.Add(opacity2);
+		}
+
+		public void Remove(uint id)
+		{
+			for (int i = 0; i < this.items.Count; i++)
+			{
+				if (this.items[i].ID == id)
+				{
+					this.items.RemoveAt(i);
+					// Steps back after a removal so the element that shifted into slot i is
+					// checked as well.
+					i--;
+				}
+			}
+		}
+
+		public void RemoveAt(int index)
+		{
+			// Out-of-range indexes are ignored instead of throwing.
+			if (index >= 0 && index < this.items.Count)
+			{
+				this.items.RemoveAt(index);
+			}
+		}
+
+		/// <summary>
+		/// Drops every entry whose ID is not in the given reference settings.
+		/// </summary>
+		public void RemoveNoSettings(ExternalReferenceSetting settings)
+		{
+			for (int i = 0; i < this.items.Count; i++)
+			{
+				if (!settings.ContainsID(this.items[i].ID))
+				{
+					this.items.RemoveAt(i);
+					i--;
+				}
+			}
+		}
+
+		public void Clear()
+		{
+			this.items.Clear();
+		}
+
+		public bool Contains(uint id)
+		{
+			using (List<ExternalOpacities.Opacity>.Enumerator enumerator = this.items.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					if (enumerator.Current.ID == id)
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Returns null when absent; GetOpacities instead adds an empty entry, so use FindOpacities
+		/// for lookups that must not change the list.
+		/// </summary>
+		public Opacities FindOpacities(uint id)
+		{
+			foreach (ExternalOpacities.Opacity opacity in this.items)
+			{
+				if (opacity.ID == id)
+				{
+					return opacity.Opacities;
+				}
+			}
+			return null;
+		}
+
+		public Opacities GetOpacities(uint id)
+		{
+			using (List<ExternalOpacities.Opacity>.Enumerator enumerator = this.items.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					ExternalOpacities.Opacity opacity = enumerator.Current;
+					if (opacity.ID == id)
+					{
+						return opacity.Opacities;
+					}
+				}
+			}
+			ExternalOpacities.Opacity opacity2 = new ExternalOpacities.Opacity();
+			opacity2.ID = id;
+			this.items.Add(opacity2);
+			return opacity2.Opacities;
+		}
+
+		/// <summary>
+		/// Empty sets are ignored: null equals a list whose sets are all empty, and only non-empty
+		/// sets are compared by ID. For example, {1: empty} equals {2: empty}.
+		/// </summary>
+		public static bool Equals(ExternalOpacities externalOpacities1, ExternalOpacities externalOpacities2)
+		{
+			if (externalOpacities1 == null)
+			{
+				return externalOpacities2 == null || externalOpacities2.IsEmpty;
+			}
+			if (externalOpacities2 == null)
+			{
+				return externalOpacities1.IsEmpty;
+			}
+			// Matching non-empty counts plus every non-empty set of the first being found and
+			// equal in the second makes the comparison symmetric, assuming IDs are unique.
+			if (externalOpacities1.NotEmptyCount != externalOpacities2.NotEmptyCount)
+			{
+				return false;
+			}
+			foreach (object obj in externalOpacities1)
+			{
+				ExternalOpacities.Opacity opacity = (ExternalOpacities.Opacity)obj;
+				if (!opacity.Opacities.IsEmpty)
+				{
+					Opacities opacities = externalOpacities2.FindOpacities(opacity.ID);
+					if (opacities == null || !Opacities.Equals(opacity.Opacities, opacities))
+					{
+						return false;
+					}
+				}
+			}
+			return true;
+		}
+
+		public bool Equals(ExternalOpacities externalOpacities)
+		{
+			return ExternalOpacities.Equals(this, externalOpacities);
+		}
+
+		public virtual IEnumerator GetEnumerator()
+		{
+			return this.items.GetEnumerator();
+		}
+
+		public void Read(DictionaryReader reader, string key)
+		{
+			this.items.Clear();
+			int num = 0;
+			string arg;
+			reader.ReadInt32(key + "Count", ref num);
+			for (int i = 0; i < num; i++)
+			{
+				arg = key + i.ToString() + ".";
+				ExternalOpacities.Opacity opacity = new ExternalOpacities.Opacity();
+				reader.ReadID(arg + "ID", ref opacity.ID);
+				// The nested set uses the entry prefix, so its keys become e.g. "X0.Count" and
+				// "X0.0.ID".
+				opacity.Opacities.Read(reader, arg);
+				this.items.Add(opacity);
+			}
+		}
+
+		public void Write(DictionaryWriter writer, string key)
+		{
+			// Empty sets are written too, so Count includes them.
+			writer.WriteInt32(key + "Count", this.items.Count);
+			for (int i = 0; i < this.items.Count; i++)
+			{
+				string arg = key + i.ToString() + ".";
+				ExternalOpacities.Opacity opacity = this.items[i];
+				uint iD = opacity.ID;
+				writer.WriteID(arg + "ID", iD);
+				opacity.Opacities.Write(writer, arg);
+			}
+		}
+	}
+}

@@ -1,0 +1,412 @@
+namespace ValleLia.Drawing;
+
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+
+public enum CatendaHubTopicDueDateFilterType
+{
+
+    Overdue = 0,
+
+    OneDay = 1,
+
+    OneWeek = 2,
+
+    TwoWeek = 3,
+
+    OneMonth = 4,
+
+    AllDueDate = 5,
+
+    NoDueDate = 6
+
+}
+public enum CreateDrawEntityMode
+{
+
+    Display = 0,
+
+    Print = 1,
+
+    Rubber = 2,
+
+    Export = 3
+
+}
+public enum DrawingMode
+{
+
+    Paper = 0,
+
+    Model = 1
+
+}
+public enum DrawingSurfaceType
+{
+
+    Layout = 0,
+
+    Viewport = 1,
+
+    Shading = 2,
+
+    Interference = 3,
+
+    Export3D = 4
+
+}
+public enum ExternalDoubleSingleState
+{
+
+    Unset = 0,
+
+    Single = 1,
+
+    Double = 2
+
+}
+public interface IAddDrawItem
+{
+
+    void AddLine(ValleLia.Math.Line line, EnvelopeData envelopeData);
+
+    void AddLine(ValleLia.Math.Point s, ValleLia.Math.Point e, EnvelopeData envelopeData);
+
+    void AddLine(ValleLia.Math.Line line);
+
+    void AddLine(ValleLia.Math.PointF s, ValleLia.Math.PointF e);
+
+    void AddLine(ValleLia.Math.Point s, ValleLia.Math.Point e);
+
+    void AddCircle(ValleLia.Math.Circle circle, EnvelopeData envelopeData);
+
+    void AddCircle(ValleLia.Math.Circle circle);
+
+    void AddEllipse(ValleLia.Math.Ellipse ellipse, EnvelopeData envelopeData);
+
+    void AddEllipse(ValleLia.Math.Ellipse ellipse);
+
+    void AddArc(ValleLia.Math.Arc arc, EnvelopeData envelopeData);
+
+    void AddArc(ValleLia.Math.Circle circle, double startAngle, double sweepAngle);
+
+    void AddArc(ValleLia.Math.Arc arc);
+
+    void AddEllipseArc(ValleLia.Math.EllipseArc ellipseArc, EnvelopeData envelopeData);
+
+    void AddEllipseArc(ValleLia.Math.EllipseArc ellipseArc);
+
+    void AddRectangle(ValleLia.Math.Rectangle rectangle, EnvelopeData envelopeData);
+
+    void AddRectangle(ValleLia.Math.Rectangle rectangle);
+
+    void AddPolygon(ValleLia.Math.Polygon polygon, EnvelopeData envelopeData);
+
+    void AddPolygon(ValleLia.Math.Polygon polygon);
+
+    void AddPolyline(List<ValleLia.Math.PointFArray> pointsArray, EnvelopeData envelopeData);
+
+    void AddPolyline(ValleLia.Math.PointFArray points, [MarshalAs(UnmanagedType.U1)] bool closed, EnvelopeData envelopeData);
+
+    void AddPolyline(ValleLia.Math.JointLine[] jointLines);
+
+    void AddPolyline(ValleLia.Math.JointLine jointLine);
+
+    void AddPolyline(List<ValleLia.Math.PointFArray> pointsArray);
+
+    void AddPolyline(ValleLia.Math.PointFArray[] pointsArray);
+
+    void AddPolyline(ValleLia.Math.PointFArray points, [MarshalAs(UnmanagedType.U1)] bool closed);
+
+    void AddPolyline(ValleLia.Math.PointArray points, [MarshalAs(UnmanagedType.U1)] bool closed);
+
+    void AddPolyline(ValleLia.Math.Point p0, ValleLia.Math.Point p1, ValleLia.Math.Point p2, ValleLia.Math.Point p3);
+
+    void AddSpline(ValleLia.Math.PointArray points, [MarshalAs(UnmanagedType.U1)] bool closed);
+
+    void AddBezier(ValleLia.Math.PointArray points, [MarshalAs(UnmanagedType.U1)] bool closed);
+
+    void AddHatch(ValleLia.Math.Mesh mesh, ValleLia.Tools.HatchStyle hatchStyle);
+
+    void AddHatch(ValleLia.Math.PointArray pointArray, ValleLia.Tools.HatchStyle hatchStyle);
+
+    void AddHatch(ValleLia.Math.Point p0, ValleLia.Math.Point p1, ValleLia.Math.Point p2, ValleLia.Math.Point p3, ValleLia.Tools.HatchStyle hatchStyle);
+
+    void AddHatch(ValleLia.Math.Polygon polygon, ValleLia.Tools.HatchStyle hatchStyle);
+
+    void AddHatch(ValleLia.Math.Rectangle rectangle, ValleLia.Tools.HatchStyle hatchStyle);
+
+    void AddHatch(ValleLia.Math.Ellipse ellipse, ValleLia.Tools.HatchStyle hatchStyle);
+
+    void AddHatch(ValleLia.Math.Circle circle, ValleLia.Tools.HatchStyle hatchStyle);
+
+}
+public interface IDrawingSurface
+{
+
+    DrawingSurfaceType Type { get; }
+
+    bool IsCreateHiddenEntity { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool IsNeedFlow { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    DrawLayers DrawLayers { get; }
+
+    ExternalDrawLayers ExternalDrawLayers { get; }
+
+    ValleLia.Math.Matrix TransformMatrix { get; }
+
+    ValleLia.Math.Matrix TransformReverseMatrix { get; }
+
+    double TransformScale { get; }
+
+    ValleLia.Math.Point TransformOffset { get; }
+
+    uint LayoutID { get; }
+
+    uint ViewportID { get; }
+
+    uint BaseViewportID { get; }
+
+    Viewport BaseViewport { get; }
+
+    RectangleF DrawRange { get; }
+
+    CreateDrawEntityMode CreateDrawEntityMode { get; set; }
+
+    SearchPointInfo SearchPointInfo { get; set; }
+
+    bool ClipCreateDrawEntity { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool LayerThumbnail { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    bool ContainsClipRange(PointF point);
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    bool IntersectsClipRange(RectangleF range);
+
+}
+public interface IEntity
+{
+
+    string EntityType { get; }
+
+    bool IsExternal { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    uint ExternalID { get; }
+
+    bool Selected { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool ForceFixColor { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool IsStatusDelete { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool IsStatusEdit { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool IsStatusCreate { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool IsStatusNormal { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool IsStatusSearch { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool IsStatusSearchPoint { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool IsStatusEnable { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    string ToolTipText { get; }
+
+    short FixColor { get; }
+
+    bool NotSearch { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool NotSearchForShadingOfViewportBar { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool NotFit { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool NotFitForViewportBar { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool NotUseLayerBySearchPoint { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    int SearchPointRank { get; }
+
+    bool IsDrawSelectColor { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool IsDrawEditingColor { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool UpdateDrawEntityInUpdateDrawLayer { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool UseIntersectsInIsSearchPoint { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    bool EditingModule { [return: MarshalAs(UnmanagedType.U1)] get; }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    bool IsHideEntityInCommand(DrawingResource.HideEntityInCommandFlags flags);
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    bool CanSelectAll(IDrawingSurface drawingSurface);
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    bool IsDraw(IDrawingSurface drawingSurface);
+
+    RectangleF GetDrawRange(IDrawingSurface drawingSurface);
+
+    DrawEntity CreateDrawEntity(IDrawingSurface drawingSurface, [MarshalAs(UnmanagedType.U1)] bool axis);
+
+    DrawEntity CreateDrawEntity(IDrawingSurface drawingSurface);
+
+    SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface);
+
+    SearchPoints CreateSearchPointsBeforeEditing(IDrawingSurface drawingSurface);
+
+    SearchPoints CreateExternalSearchPoints(Layout layout);
+
+    SearchPoints CreateExternalSearchPoints(Viewport viewport, ValleLia.Math.Point basePoint, PointF offset);
+
+    uint GetSingleIdOfSearchPoints();
+
+    uint GetSingleIdOfSearchPointsBeforeEditing();
+
+    string PrimitivePointToParameterName(ValleLia.Math.Point point);
+
+    ValleLia.Math.Point ParameterNameToPrimitivePoint(string paraName);
+
+    ValleLia.Tools.HyperLinks GetHyperLinks();
+
+    List<DrawEntityRangeInfo> GetDrawRangeInfos();
+
+    ValleLia.Tools.CustomProperties GetCustomProperties();
+
+    MoveEntityInfo GetMoveEntityInfo();
+
+    ShadingColorAndOpacityInfo GetShadingColorAndOpacityInfo();
+
+}
+public interface IPrimitive
+{
+
+    void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface);
+
+}
+public interface IRubberItem
+{
+
+    void DrawRubber(DrawingResource drawingResource);
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    bool IsBlink();
+
+}
+public enum InterferenceFilterCategory
+{
+
+    Otherwise = 0,
+
+    Facility = 1,
+
+    StructureFrame = 2,
+
+    Ceiling = 3,
+
+    Equipment = 4
+
+}
+public enum PaintFlags
+{
+
+    None = 0,
+
+    Alpha = 1,
+
+    Solid = 2
+
+}
+public delegate void PartsSearchPanelKeyDropDownKeySelectChangeedEventHandler(string key);
+public class SearchConnectPoint : SearchPoint
+{
+
+    public string Purpose;
+
+    public bool ConnectEnd;
+
+}
+public enum SearchPointType
+{
+
+    None = 0,
+
+    Fix = 1,
+
+    Cross = 2,
+
+    Draw = 3,
+
+    OnLine = 4,
+
+    OnGrid = 5
+
+}
+public enum SetCursorMouseEvent
+{
+
+    Move = 0,
+
+    Down = 1,
+
+    Up = 2
+
+}
+public delegate void SimulationMainSystemDropDownCommandClickedEventHandler(object sender, uint commandId);
+public delegate void SimulationMainSystemDropDownItemSelectedEventHandler(object sender, uint selectId);
+public enum TrackerAlignment
+{
+
+    Center = 0,
+
+    LeftTop = 1,
+
+    LeftBottom = 2,
+
+    RightTop = 3,
+
+    RightBottom = 4,
+
+    Left = 5,
+
+    Top = 6,
+
+    Right = 7,
+
+    Bottom = 8
+}
+public delegate void TrackerArrowEventHandler(TrackerArrow tracker, TrackerArrowEventArgs e);
+public delegate void TrackerDirection2EventHandler(TrackerDirection2 tracker, TrackerDirection2EventArgs e);
+public delegate void TrackerDirectionEventHandler(TrackerDirection tracker, TrackerDirectionEventArgs e);
+public delegate void TrackerEventHandler(Tracker tracker, TrackerEventArgs e);
+public enum TrackerMode
+{
+
+    Both = 0,
+
+    Front = 1,
+
+    Back = 2
+
+}
+public enum TrackerType
+{
+
+    Rectangle = 0,
+
+    Circle = 1
+
+}
+public enum ViewportNamePrintType
+{
+
+    ViewportNameAndScale = 0,
+
+    ViewportName = 1
+
+}

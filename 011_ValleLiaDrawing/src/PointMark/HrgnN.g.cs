@@ -1,0 +1,18 @@
+namespace ValleLia.Drawing.PointMark;
+
+public enum Type
+{
+
+    Valvavan = 0,
+
+    Rectangle = 1,
+
+    Circle = 2,
+
+    Plus = 3,
+
+    Cross = 4,
+
+    Mark = 5
+
+}

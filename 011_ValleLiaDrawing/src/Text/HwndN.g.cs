@@ -1,0 +1,56 @@
+namespace ValleLia.Drawing.Text;
+
+public enum Alignment
+{
+
+    LeftBottom = 0,
+
+    Bottom = 1,
+
+    RightBottom = 2,
+
+    Left = 3,
+
+    Center = 4,
+
+    Right = 5,
+
+    LeftTop = 6,
+
+    Top = 7,
+
+    RightTop = 8
+
+}
+public enum DecorationType
+{
+
+    None = 0,
+
+    Underline = 1,
+
+    Box = 2,
+
+    Cloud = 3,
+
+    Circle = 4,
+
+    Capsule = 5,
+
+    Triangle = 6,
+
+    Diamond = 7,
+
+    SizedCircle = 8
+
+}
+public struct LineWidth
+{
+
+    public float Width;
+
+    public int StartIndex;
+
+    public int Count;
+
+}

@@ -1,0 +1,270 @@
+namespace ValleLia.Commands.Parts
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Runtime.CompilerServices;
+    using System.Runtime.ExceptionServices;
+    using System.Runtime.InteropServices;
+    using System.Windows.Forms;
+    using ValleLia;
+    using ValleLia.Application;
+    using ValleLia.Databases;
+    using ValleLia.Drawing;
+    using ValleLia.Entities.Architecture;
+    using ValleLia.Entities.Drawing;
+    using ValleLia.Entities.Facility;
+    using ValleLia.Entities.General;
+    using ValleLia.Forms.Controls;
+    using ValleLia.Math;
+    using ValleLia.Primitives;
+    using ValleLia.Shading;
+    using ValleLia.Tools;
+
+    public class SpotPartsSpeakerRangePanel : UserControl, ICommandChildPanel
+    {
+        private CheckBox checkBoxShowRange;
+        private ComboBoxWithHeadline comboBoxRadius;
+        private Container components;
+        private EventHandler panelChangedHandler;
+
+        public event EventHandler PanelChanged
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add
+            {
+                this.panelChangedHandler = (EventHandler) Delegate.Combine(this.panelChangedHandler, value);
+                GC.KeepAlive(this);
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove
+            {
+                this.panelChangedHandler = (EventHandler) Delegate.Remove(this.panelChangedHandler, value);
+                GC.KeepAlive(this);
+            }
+        }
+
+        [SpecialName]
+        protected void raise_PanelChanged(object value0, EventArgs value1)
+        {
+            EventHandler handler = this.panelChangedHandler;
+            if (handler != null)
+            {
+                handler(value0, value1);
+            }
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        {
+            if (!A_0)
+            {
+                base.Dispose(false);
+            }
+            else
+            {
+                try
+                {
+                    this.DisposeComponents();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        public SpotPartsSpeakerRangePanel()
+        {
+            bool flag = false;
+            try
+            {
+                this.InitializeComponent();
+                DpiHelper.SetupDefaultFont(this);
+                base.Text = "スピーカー範囲";
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        private void DisposeComponents()
+        {
+            Container components = this.components;
+            if (components != null)
+            {
+                ((IDisposable) components).Dispose();
+            }
+            GC.KeepAlive(this);
+        }
+
+        private void InitializeComponent()
+        {
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(SpotPartsSpeakerRangePanel));
+            this.checkBoxShowRange = new CheckBox();
+            this.comboBoxRadius = new ComboBoxWithHeadline();
+            base.SuspendLayout();
+            resources.ApplyResources(this.checkBoxShowRange, "checkBoxShowRange");
+            this.checkBoxShowRange.Checked = true;
+            this.checkBoxShowRange.CheckState = CheckState.Checked;
+            this.checkBoxShowRange.Name = "checkBoxShowRange";
+            this.checkBoxShowRange.UseVisualStyleBackColor = true;
+            this.checkBoxShowRange.CheckedChanged += new EventHandler(this.CheckBoxShowRange_CheckedChanged);
+            resources.ApplyResources(this.comboBoxRadius, "comboBoxRadius");
+            this.comboBoxRadius.Name = "comboBoxRadius";
+            this.comboBoxRadius.ValueType = ValleLia.Forms.Controls.ValueType.Length;
+            this.comboBoxRadius.TextChanged += new EventHandler(this.ComboBoxRadius_TextChanged);
+            resources.ApplyResources(this, "$this");
+            base.AutoScaleMode = AutoScaleMode.Dpi;
+            base.Controls.Add(this.comboBoxRadius);
+            base.Controls.Add(this.checkBoxShowRange);
+            base.Name = "SpotPartsSpeakerRangePanel";
+            base.ResumeLayout(false);
+            base.PerformLayout();
+        }
+
+        public bool ShowSpeakerRange
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                bool check = this.checkBoxShowRange.Checked;
+                GC.KeepAlive(this);
+                return check;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                this.checkBoxShowRange.Checked = value;
+                GC.KeepAlive(this);
+            }
+        }
+
+        public double Radius
+        {
+            get
+            {
+                double num = 0.0;
+                if (double.TryParse(this.comboBoxRadius.Text, out num))
+                {
+                    GC.KeepAlive(this);
+                    return (num * 1000.0);
+                }
+                return 0.0;
+            }
+            set
+            {
+                this.comboBoxRadius.ValueDouble = value / 1000.0;
+                GC.KeepAlive(this);
+            }
+        }
+
+        public virtual void AcquireParameters()
+        {
+            int num2;
+            string prefix = "CmdPanel.Parts.SpotPartsSpeakerRangePanel.";
+            this.ShowSpeakerRange = Parameters.GetBoolean(prefix + "Show", true);
+            int num = Parameters.GetInt32(prefix + "Radius.Count", 0);
+            if (num > 0)
+            {
+                num2 = 0;
+                do
+                {
+                    double num4;
+                    string str2 = string.Empty;
+                    string str = Parameters.GetString(prefix + "Radius." + num2, str2);
+                    if (!string.IsNullOrEmpty(str) && (double.TryParse(str, out num4) && (num4 >= 0.0)))
+                    {
+                        this.comboBoxRadius.Items.Add(num4);
+                    }
+                    num2++;
+                }
+                while (num2 < num);
+                if (num > 0)
+                {
+                    this.comboBoxRadius.ValueDouble = (double) this.comboBoxRadius.Items[0];
+                }
+            }
+            GC.KeepAlive(this);
+        }
+
+        public virtual void UpdateParameters()
+        {
+            string prefix = "CmdPanel.Parts.SpotPartsSpeakerRangePanel.";
+            Parameters.set_Boolean(prefix + "Show", this.ShowSpeakerRange);
+            int count = this.comboBoxRadius.Items.Count;
+            int num2 = 0;
+            int num = 0;
+            if (num < count)
+            {
+                do
+                {
+                    double num4 = (double) this.comboBoxRadius.Items[num];
+                    if (num4 >= 0.0)
+                    {
+                        Parameters.set_String(prefix + "Radius." + num2, num4.ToString());
+                        num2++;
+                    }
+                    num++;
+                }
+                while (num < count);
+            }
+            Parameters.set_Int32(prefix + "Radius.Count", num2);
+            GC.KeepAlive(this);
+        }
+
+        public void AddRadiusHistory()
+        {
+            if (this.ShowSpeakerRange)
+            {
+                double valueDouble = this.comboBoxRadius.ValueDouble;
+                object[] array = new object[this.comboBoxRadius.Items.Count];
+                this.comboBoxRadius.Items.CopyTo(array, 0);
+                List<double> list = new List<double>();
+                int num3 = 0;
+                if (num3 < array.Length)
+                {
+                    do
+                    {
+                        object item = array[num3];
+                        list.Add((double) item);
+                        num3++;
+                    }
+                    while (num3 < array.Length);
+                }
+                list.Remove(valueDouble);
+                list.Insert(0, valueDouble);
+                this.comboBoxRadius.Items.Clear();
+                int num2 = System.Math.Min(10, list.Count);
+                int num = 0;
+                if (num < num2)
+                {
+                    do
+                    {
+                        this.comboBoxRadius.Items.Add(list[num]);
+                        num++;
+                    }
+                    while (num < num2);
+                }
+                this.comboBoxRadius.ValueDouble = valueDouble;
+                GC.KeepAlive(this);
+            }
+        }
+
+        private void CheckBoxShowRange_CheckedChanged(object sender, EventArgs e)
+        {
+            this.comboBoxRadius.Enabled = this.ShowSpeakerRange;
+            this.raise_PanelChanged(this, null);
+        }
+
+        private void ComboBoxRadius_TextChanged(object sender, EventArgs e)
+        {
+            this.raise_PanelChanged(this, null);
+        }
+    }
+}

@@ -1,0 +1,894 @@
+using ValleLia.Math;
+using ValleLia.Shading;
+using ValleLia.Tools;
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace ValleLia.Primitives
+{
+    /// <summary>
+    /// Ductファブリケーション作成用クラス
+    /// </summary>
+    public partial class DuctPartsCreator
+    {
+        /// <summary>
+        /// 曲りのメッシュを作成します。
+        /// </summary>
+        /// <param name="mesh">メッシュ</param>
+        /// <param name="divideSetting">分割設定</param>
+        /// <param name="shapeOfStart">開始矩形</param>
+        /// <param name="shapeOfEnd">終了矩形</param>
+        /// <param name="radiusOfInside">曲りの内側のR</param>
+        /// <param name="radiusOfOutside">曲りの外側のR</param>
+        public static void AddMeshElbow(Mesh mesh, DivideSetting divideSetting,
+                                        Rectangle shapeOfStart, Rectangle shapeOfEnd,
+                                        double radiusOfInside, double radiusOfOutside)
+        {
+            PointArray pointArray = null;
+            AddMeshElbow(mesh, divideSetting, shapeOfStart, shapeOfEnd, radiusOfInside, radiusOfOutside, ref pointArray);
+        }
+
+
+        /// <summary>
+        /// 曲りのメッシュを作成します。
+        /// </summary>
+        /// <param name="mesh">メッシュ</param>
+        /// <param name="divideSetting">分割設定</param>
+        /// <param name="shapeOfStart">開始矩形</param>
+        /// <param name="shapeOfEnd">終了矩形</param>
+        /// <param name="radiusOfInside">曲りの内側のR</param>
+        /// <param name="radiusOfOutside">曲りの外側のR</param>
+        /// <param name="ridgeArcOfOutSidePoints">外側線の分割点リスト</param>
+        public static Arc AddMeshElbow(Mesh mesh, DivideSetting divideSetting,
+                                       Rectangle shapeOfStart, Rectangle shapeOfEnd,
+                                       double radiusOfInside, double radiusOfOutside, ref PointArray ridgeArcOfOutSidePoints)
+        {
+            // When the Y axes of the two rectangles differ, the start rectangle's width and height
+            // are swapped and its X axis set to its old Y axis, so both ends share the same
+            // orientation before meshing.
+            bool flag;
+            Point vectorY;
+            Point vectorYOfStart;
+            double width;
+            Point vectorYOfEnd;
+            Arc arc;
+            arc = new Arc();
+            vectorYOfEnd = shapeOfEnd.YVector;
+            vectorYOfStart = shapeOfStart.YVector;
+            flag = !vectorYOfStart.IsNear(vectorYOfEnd);
+            if (flag)
+            {
+                width = shapeOfStart.Width;
+                shapeOfStart.Width = shapeOfStart.Height;
+                shapeOfStart.Height = width;
+                vectorY = shapeOfStart.YVector;
+                shapeOfStart.Vector = vectorY;
+            }
+            AddMeshElbow_Detail(mesh, divideSetting, flag, shapeOfStart, shapeOfEnd, radiusOfInside, radiusOfOutside, 0d, 0d, ref arc, ref ridgeArcOfOutSidePoints);
+            return arc;
+        }
+
+
+        /// <summary>
+        /// シェーディングを作成する
+        /// </summary>
+        /// <param name="shadingEntity">形状物</param>
+        /// <param name="createSettings">シェーディング設定</param>
+        /// <param name="mesh">メッシュ</param>
+        /// <param name="item">シェーディングアイテム</param>
+        public static void AddShadingItemsElbow(ShadingEntity shadingEntity, ShadingCreateSettings createSettings,
+                                                Mesh mesh, ShadingItem item)
+        {
+            // Builds shaded triangles and optional edge lines from an elbow mesh laid out as rings
+            // of 8 vertices. Each ring gives 4 faces of 3 vertices, 12 shading vertices in all.
+            DivideSetting divideSetting = ValleLia.Application.ShadingSettings.DivideSetting;
+            int num, num2, num3;
+            int vertexCount = item.VertexCount;
+            // An empty mesh adds nothing.
+            int num6 = mesh.Vertexs.Count / 8;
+            if (num6 <= 0)
+            {
+                return;
+            }
+            num = 0;
+            for (; ; )
+            {
+                num3 = num * 8;
+                num2 = 0;
+                int num5 = 2;
+                do
+                {
+                    // The 2, 4, 6, 8 steps take vertex triples (0,1,2), (2,3,4), (4,5,6) and
+                    // (6,7,0), wrapping through % 8.
+                    int num7 = (num5 - 2) % 8 + num3;
+                    int num9 = (num5 - 1) % 8 + num3;
+                    int num11 = num5 % 8 + num3;
+                    Point normal = Point.Empty;
+                    // Only faces 0 and 2 get a normal, taken across the ring from the opposite
+                    // vertex; faces 1 and 3 keep Point.Empty.
+                    if (num == 0 || num == 2)
+                    {
+                        PointF pointF = mesh.Vertexs[(num5 + 3) % 8 + num3].Point;
+                        PointF vector = mesh.Vertexs[num9].Point - pointF;
+                        normal = vector;
+                        normal = normal.UnitVector();
+                    }
+                    Point point = mesh.Vertexs[num7].Point;
+                    item.AddVertex(point, normal);
+                    Point point2 = mesh.Vertexs[num9].Point;
+                    item.AddVertex(point2, normal);
+                    Point point3 = mesh.Vertexs[num11].Point;
+                    item.AddVertex(point3, normal);
+                    // Edge lines join each face to the matching face of the next ring. Face 1
+                    // jumps 36 and face 3 links back toward the last rings, so the offsets depend
+                    // on the ring order the strips below use; there is no line after the last
+                    // ring.
+                    if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType) && num + 1 < num6)
+                    {
+                        int num15 = num * 12 + num2 + vertexCount;
+                        int num17;
+                        if (num == 1)
+                        {
+                            num17 = num15 + 36;
+                        }
+                        else if (num == 3)
+                        {
+                            num17 = (num6 - 4) * 12 + num15;
+                        }
+                        else
+                        {
+                            num17 = num15 + 12;
+                        }
+                        // The indices are cast to short, so total vertices must stay under 32768.
+                        item.AddLine((short)num15, (short)num17);
+                    }
+                    num5 += 2;
+                    num2 += 3;
+                } while (num5 < 10);
+                if (++num >= num6)
+                {
+                    break;
+                }
+            }
+            // The first four strips join the leading rings in a fixed order, 0 to 1, 3 to 2 and 1
+            // to 4, then the last ring to 3. This assumes at least five rings.
+            int num19 = vertexCount + 12;
+            item.AddTriangleStrip((short)vertexCount, (short)num19, 12, 3);
+            int num21 = vertexCount + 36;
+            item.AddTriangleStrip((short)num21, (short)(vertexCount + 24), 12, 3);
+            item.AddTriangleStrip((short)num19, (short)(vertexCount + 48), 12, 3);
+            item.AddTriangleStrip((short)(num6 * 12 + vertexCount - 12), (short)num21, 12, 3);
+            // The remaining rings from index 4 are joined one after another; with five or fewer
+            // rings nothing more is added.
+            int num22 = mesh.Vertexs.Count / 8 - 1 - 4;
+            if (0 >= num22)
+            {
+                return;
+            }
+            int num23 = vertexCount + 48;
+            uint num25 = (uint)num22;
+            do
+            {
+                int num26 = num23 + 12;
+                item.AddTriangleStrip((short)num23, (short)num26, 12, 3);
+                num23 = num26;
+                num25--;
+            } while (num25 > 0u);
+        }
+
+
+        /// <summary>
+        /// S曲がりのパラメータを円弧の位置指定により演算します。
+        /// </summary>
+        /// <param name="vertical">垂直ならtrue</param>
+        /// <param name="right">true:右 false:左</param>
+        /// <param name="shapeOfLower">下側の断面</param>
+        /// <param name="centerOfUpper">上側の断面の中心点</param>
+        /// <param name="widthOfUpper">上の断面の幅</param>
+        /// <param name="heightOfUpper">上の断面の高さ</param>
+        /// <param name="curvature">曲率</param>
+        /// <param name="straightOfLower">下の断面からの直線距離</param>
+        /// <param name="straightOfUpper">上の断面からの直線距離</param>
+        /// <param name="arcOfLower">求める下側のアーク</param>
+        /// <param name="arcOfUpper">求める上側のアーク</param>
+        /// <param name="okflag">演算に失敗したらfalseを格納する</param>
+        /// <param name="autoCalcCurvature">曲率を自動で演算するフラグ(trueならば演算する)</param>
+        /// <returns>true:成功</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        private static bool GetScurveParametersArcs([MarshalAs(UnmanagedType.U1)] bool vertical, [MarshalAs(UnmanagedType.U1)] bool right, Rectangle shapeOfLower,
+                                                    Point centerOfUpper, double widthOfUpper, double heightOfUpper, double curvature,
+                                                    double straightOfLower, double straightOfUpper, ref Arc arcOfLower, ref Arc arcOfUpper, ref bool okflag, [MarshalAs(UnmanagedType.U1)] bool autoCalcCurvature)
+        {
+            // Distance between the two sections measured along the lower section's normal; the
+            // straight runs are subtracted from it below.
+            double num10 = Point.Valvavan(centerOfUpper - shapeOfLower.Center, shapeOfLower.Normal);
+            Rectangle shapeOfLower1 = shapeOfLower;
+            Rectangle shapeOfUpper = shapeOfLower;
+            shapeOfUpper.Center = centerOfUpper;
+            shapeOfUpper.Width = widthOfUpper;
+            shapeOfUpper.Height = heightOfUpper;
+            // The wider of the two sections is narrowed to the smaller size and shifted half the
+            // difference toward the chosen side, so both arcs share one outer edge.
+            if (vertical)
+            {
+                double height = shapeOfLower1.Height;
+                if (height > heightOfUpper)
+                {
+                    // Example: heights 300 and 200 give a shift of 50 along YVector.
+                    double height2 = (height - heightOfUpper) * 0.5;
+                    shapeOfLower1.Height = heightOfUpper;
+                    if (right)
+                    {
+                        Point item1 = shapeOfLower1.YVector * height2;
+                        shapeOfLower1.Center = shapeOfLower1.Center + item1;
+                    }
+                    else
+                    {
+                        Point point2 = shapeOfLower1.YVector * height2;
+                        shapeOfLower1.Center = shapeOfLower1.Center - point2;
+                    }
+                }
+                else
+                {
+                    double width = (heightOfUpper - height) * 0.5;
+                    shapeOfUpper.Height = height;
+                    if (right)
+                    {
+                        Point point1 = shapeOfUpper.YVector * width;
+                        shapeOfUpper.Center = shapeOfUpper.Center + point1;
+                    }
+                    else
+                    {
+                        Point point = shapeOfUpper.YVector * width;
+                        shapeOfUpper.Center = shapeOfUpper.Center - point;
+                    }
+                }
+            }
+            else
+            {
+                double width2 = shapeOfLower1.Width;
+                double num7 = shapeOfUpper.Width;
+                if (width2 > num7)
+                {
+                    double num8 = (width2 - num7) * 0.5;
+                    shapeOfLower1.Width = num7;
+                    if (right)
+                    {
+                        Point point8 = shapeOfLower1.Vector * num8;
+                        shapeOfLower1.Center = shapeOfLower1.Center + point8;
+                    }
+                    else
+                    {
+                        Point point7 = shapeOfLower1.Vector * num8;
+                        shapeOfLower1.Center = shapeOfLower1.Center - point7;
+                    }
+                }
+                else
+                {
+                    double num3 = (num7 - width2) * 0.5;
+                    shapeOfUpper.Width = width2;
+                    if (right)
+                    {
+                        Point point6 = shapeOfUpper.Vector * num3;
+                        shapeOfUpper.Center = shapeOfUpper.Center + point6;
+                    }
+                    else
+                    {
+                        Point point5 = shapeOfUpper.Vector * num3;
+                        shapeOfUpper.Center = shapeOfUpper.Center - point5;
+                    }
+                }
+            }
+            // Axial length left for the two arcs after both straight runs are removed.
+            double height3 = num10 - straightOfLower - straightOfUpper;
+            double height4;
+            double num2;
+            double num;
+            Point item;
+            if (vertical)
+            {
+                height4 = shapeOfLower1.Height;
+                num2 = shapeOfLower.Height;
+                num = heightOfUpper;
+                item = shapeOfLower.YVector;
+            }
+            else
+            {
+                height4 = shapeOfLower1.Width;
+                num2 = shapeOfLower.Width;
+                num = widthOfUpper;
+                item = shapeOfLower.Vector;
+            }
+            Point point4;
+            if (vertical)
+            {
+                point4 = -shapeOfLower.Vector;
+            }
+            else
+            {
+                point4 = shapeOfLower.YVector;
+            }
+            Point vectorX = shapeOfLower.Normal;
+            Point negativeItem = -item;
+            Point pointY = shapeOfUpper.Center - shapeOfLower1.Center;
+            // Lateral offset between the aligned centres, measured against the bend direction; its
+            // sign decides which way the arcs turn.
+            double tangentDistance = pointY.ComponentsOfVector(negativeItem);
+            // A zero offset leaves nothing to bend around; okflag is left unchanged on this path.
+            if (Calc.IsNearZero(tangentDistance))
+            {
+                return false;
+            }
+            double rad = System.Math.Abs(tangentDistance);
+            double num14 = height3 * 2.0;
+            double num15 = -rad;
+            double num4;
+            if (autoCalcCurvature)
+            {
+                num4 = 0.5;
+            }
+            else
+            {
+                num4 = curvature;
+            }
+            double num17 = num14 * num14;
+            // Upper limit for the curvature factor derived from the offset and axial length, less
+            // 0.001 so the square-root term below stays on the valid side.
+            double num16 = -((num17 / (num15 * 4.0) - rad) / (num + num2)) * 0.5 - 0.001;
+            // A curvature of zero, or one above the limit, takes the limit; the value is then
+            // raised to at least 0.5.
+            if (num4 == 0.0 || num4 > num16)
+            {
+                num4 = num16;
+            }
+            if (num4 < 0.5)
+            {
+                num4 = 0.5;
+            }
+            // Leading coefficient of the quadratic in tan(angle/2); a zero value would divide by
+            // zero below.
+            double num18 = rad - num4 * 2.0 * height4 * 2.0;
+            if (Calc.IsNearZero(num18))
+            {
+                okflag = false;
+                return false;
+            }
+            // Discriminant; a negative value means no real bend angle fits the given offset and
+            // length.
+            double num19 = num17 - num18 * 4.0 * num15;
+            if (num19 < 0.0)
+            {
+                okflag = false;
+                return false;
+            }
+            // Root for tan(angle/2), so num21 is the full sweep angle in radians.
+            double num20 = (System.Math.Sqrt(num19) - num14) / (num18 * 2.0);
+            double num21 = System.Math.Atan(num20) * 2.0;
+            // A sweep beyond 90 degrees is allowed only when the curvature was zero; the sweep is
+            // then fixed at 90 degrees and the curvature recomputed, failing if it drops below
+            // 0.5.
+            if (Calc.IsNearZero(System.Math.Sin(num21)) || Angle.ToDegree(num21) > 90.0)
+            {
+                if (curvature != 0.0 || !(Angle.ToDegree(num21) > 90.0))
+                {
+                    okflag = false;
+                    return false;
+                }
+                num4 = (num15 + rad + num14) / (height4 * 4.0);
+                num21 = 1.5707963267948966;
+                if (num4 < 0.5)
+                {
+                    okflag = false;
+                    return false;
+                }
+            }
+            // Centre-line radii of the two arcs: the curvature factor times the full size of each
+            // section.
+            double num22 = num4 * num2;
+            double num23 = num4 * num;
+            pointY = shapeOfUpper.Center - shapeOfLower1.Center;
+            double num25 = pointY.ComponentsOfVector(point4);
+            if (tangentDistance >= 0.0)
+            {
+                arcOfLower.Vector = item;
+                arcOfLower.Normal = -point4;
+            }
+            else
+            {
+                arcOfLower.Vector = -item;
+                arcOfLower.Normal = point4;
+            }
+            // When the offset sign and the side agree, the lower arc turns about the chosen side,
+            // so its edge radius is the centre radius plus half the size; otherwise it is minus
+            // half. The upper arc uses the opposite rule.
+            if (tangentDistance >= 0.0 && right || tangentDistance < 0.0 && !right)
+            {
+                if (vertical)
+                {
+                    arcOfLower.Radius = shapeOfLower.Height * 0.5 + num22;
+                }
+                else
+                {
+                    arcOfLower.Radius = shapeOfLower.Width * 0.5 + num22;
+                }
+            }
+            else if (vertical)
+            {
+                arcOfLower.Radius = num22 - shapeOfLower.Height * 0.5;
+            }
+            else
+            {
+                arcOfLower.Radius = num22 - shapeOfLower.Width * 0.5;
+            }
+            // In auto mode a negative or near-zero radius is forced positive, with 0.001 as the
+            // floor, so the arc stays drawable.
+            if (autoCalcCurvature)
+            {
+                double num28 = System.Math.Abs(arcOfLower.Radius);
+                arcOfLower.Radius = num28;
+                if (Calc.IsNearZero(num28))
+                {
+                    arcOfLower.Radius = 0.001;
+                }
+            }
+            Point s = new Point();
+            if (right)
+            {
+                if (vertical)
+                {
+                    s = shapeOfLower.Top;
+                }
+                else
+                {
+                    s = shapeOfLower.Right;
+                }
+            }
+            else if (vertical)
+            {
+                s = shapeOfLower.Bottom;
+            }
+            else
+            {
+                s = shapeOfLower.Left;
+            }
+            Point radiusVector = arcOfLower.Vector * arcOfLower.Radius;
+            Point vector3 = vectorX * straightOfLower;
+            // The lower arc centre sits one radius back from the chosen side edge, after the lower
+            // straight run.
+            Point point10 = s + vector3 - radiusVector;
+            arcOfLower.Center = point10;
+            // The lower arc starts at 0 and sweeps the solved angle; the upper arc ends at 0 so
+            // the two meet tangentially.
+            arcOfLower.StartAngle = 0.0;
+            arcOfLower.SweepAngle = Angle.ToDegree(num21);
+            if (tangentDistance >= 0.0)
+            {
+                arcOfUpper.Vector = -item;
+                arcOfUpper.Normal = point4;
+            }
+            else
+            {
+                arcOfUpper.Vector = item;
+                arcOfUpper.Normal = -point4;
+            }
+            if (tangentDistance >= 0.0 && right || tangentDistance < 0.0 && !right)
+            {
+                if (vertical)
+                {
+                    arcOfUpper.Radius = num23 - heightOfUpper * 0.5;
+                }
+                else
+                {
+                    arcOfUpper.Radius = num23 - widthOfUpper * 0.5;
+                }
+            }
+            else if (vertical)
+            {
+                arcOfUpper.Radius = heightOfUpper * 0.5 + num23;
+            }
+            else
+            {
+                arcOfUpper.Radius = widthOfUpper * 0.5 + num23;
+            }
+            if (autoCalcCurvature)
+            {
+                double num29 = System.Math.Abs(arcOfUpper.Radius);
+                arcOfUpper.Radius = num29;
+                if (Calc.IsNearZero(num29))
+                {
+                    arcOfUpper.Radius = 0.001;
+                }
+            }
+            Point t = new Point();
+            if (right)
+            {
+                if (vertical)
+                {
+                    Point offset = item * heightOfUpper * 0.5;
+                    t = centerOfUpper + offset;
+                }
+                else
+                {
+                    Point offset = item * widthOfUpper * 0.5;
+                    t = centerOfUpper + offset;
+                }
+            }
+            else if (vertical)
+            {
+                Point offset = item * heightOfUpper * 0.5;
+                t = centerOfUpper - offset;
+            }
+            else
+            {
+                Point offset = item * widthOfUpper * 0.5;
+                t = centerOfUpper - offset;
+            }
+            // Removes the upper centre's offset across the bend plane so the upper arc lies in the
+            // same plane as the lower one.
+            Point shift = point4 * num25;
+            t = t - shift;
+            Point vector2 = arcOfUpper.Vector * arcOfUpper.Radius;
+            vector3 = vectorX * straightOfUpper;
+            Point point11 = t - vector3 - vector2;
+            arcOfUpper.Center = point11;
+            arcOfUpper.StartAngle = -Angle.ToDegree(num21);
+            arcOfUpper.SweepAngle = Angle.ToDegree(num21);
+            return true;
+        }
+
+
+        /// <summary>
+        /// S曲がりのパラメータを円弧の位置指定により演算します。
+        /// </summary>
+        /// <param name="vertical">垂直ならtrue</param>
+        /// <param name="right">true:右 false:左</param>
+        /// <param name="shapeOfLower">下側の断面</param>
+        /// <param name="centerOfUpper">上側の断面の中心点</param>
+        /// <param name="widthOfUpper">上の断面の幅</param>
+        /// <param name="heightOfUpper">上の断面の高さ</param>
+        /// <param name="curvature">曲率</param>
+        /// <param name="straightOfLower">下の断面からの直線距離</param>
+        /// <param name="straightOfUpper">上の断面からの直線距離</param>
+        /// <param name="arcOfLower">求める下側のアーク</param>
+        /// <param name="arcOfUpper">求める上側のアーク</param>
+        /// <param name="okflag">演算に失敗したらfalseを格納する</param>
+        /// <returns>true:成功</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        private static bool GetScurveParametersArcs([MarshalAs(UnmanagedType.U1)] bool vertical, [MarshalAs(UnmanagedType.U1)] bool right, Rectangle shapeOfLower,
+                                                    Point centerOfUpper, double widthOfUpper, double heightOfUpper, double curvature,
+                                                    double straightOfLower, double straightOfUpper, ref Arc arcOfLower, ref Arc arcOfUpper, ref bool okflag)
+        {
+            return GetScurveParametersArcs(vertical, right, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, curvature, straightOfLower, straightOfUpper,
+                                           ref arcOfLower, ref arcOfUpper, ref okflag, false);
+        }
+
+
+        /// <summary>
+        /// アークの演算設定での最大分割数を求める
+        /// </summary>
+        /// <param name="divideSetting">演算式設定</param>
+        /// <param name="arcList">アークのリスト</param>
+        /// <returns>最大分割数</returns>
+        private static int GetMaxDivideCount(DivideSetting divideSetting, List<Arc> arcList)
+        {
+            // Starts at 1, so an empty list still yields a usable count.
+            int num = 1;
+            foreach (Arc arc in arcList)
+            {
+                int divideCount = Calc.GetDivideCount(divideSetting, arc.SweepAngle, arc.Radius);
+                num = ((divideCount <= num) ? num : divideCount);
+            }
+            return num;
+        }
+
+
+        /// <summary>
+        /// 2つのArcから分割点を求める
+        /// </summary>
+        /// <param name="arc1">1つ目のアーク</param>
+        /// <param name="arc2">2つ目のアーク</param>
+        /// <param name="line">ライン</param>
+        /// <param name="normal">法線方向</param>
+        /// <param name="vector">ベクトル方向</param>
+        /// <param name="divideCount">分割数</param>
+        /// <returns>求めた点列</returns>
+        private static PointArray DividePoints(Arc arc1, Arc arc2, Line line, Point normal, Point vector, int divideCount)
+        {
+            Point point;
+            int num = 0;
+            PointArray pointArray2;
+            PointArray pointArray = new PointArray();
+            Point v = Point.Cross(normal, vector);
+            Point point4 = v.UnitVector();
+            // The longer arc is divided, so its spacing sets the point density; the shorter arc is
+            // reached by projection.
+            if (arc1.Length() < arc2.Length())
+            {
+                Arc arc = arc1;
+                arc1 = arc2;
+                arc2 = arc;
+            }
+            // The projection direction is the in-plane perpendicular unless the arc normal is
+            // parallel to vector, in which case vector itself is used.
+            bool flag = !arc1.Normal.IsParallel(vector);
+            PointArray pointArray3 = new PointArray();
+            pointArray3.Add(arc1.Divide(divideCount));
+            point = flag ? point4 : vector;
+            foreach (Point point5 in pointArray3)
+            {
+                Point point6 = new Point();
+                Point v2 = point5 + point;
+                pointArray2 = arc2.GetCrossPoint(point5, v2);
+                // Points that hit arc2 project onto it; the first miss before any hit snaps to
+                // arc2's start; later misses project onto the line. A miss on the line leaves the
+                // point at the origin.
+                if (pointArray2.Count != 0)
+                {
+                    Point v3 = pointArray2[0] - point5;
+                    Point point7 = point * Point.Valvavan(v3, point);
+                    point6 = point5 + point7;
+                    num = 1;
+                }
+                else if (num == 0)
+                {
+                    Point v4 = arc2.S - point5;
+                    Point point8 = point * Point.Valvavan(v4, point);
+                    point6 = point5 + point8;
+                    num = 1;
+                }
+                else if (num == 1)
+                {
+                    Line line2 = new Line();
+                    Point vector3 = point5 + point;
+                    if (Line.GetCrossPoint(line.S, line.E, point5, vector3, ref line2))
+                    {
+                        Point v5 = line2.S - point5;
+                        Point point9 = point * Point.Valvavan(v5, point);
+                        point6 = point5 + point9;
+                    }
+                }
+                pointArray.Add(point6);
+            }
+            return pointArray;
+        }
+
+
+        /// <summary>
+        /// 4つのArcから分割点を求める
+        /// </summary>
+        /// <param name="arc1">1つ目のアーク</param>
+        /// <param name="arc2">2つ目のアーク</param>
+        /// <param name="arc3">3つ目のアーク</param>
+        /// <param name="arc4">4つ目のアーク</param>
+        /// <param name="normal">法線ベクトル</param>
+        /// <param name="vector">方向ベクトル</param>
+        /// <param name="divideCount">分割数</param>
+        /// <returns>求めた点列</returns>
+        private static PointArray DividePoints(Arc arc1, Arc arc2, Arc arc3, Arc arc4, Point normal, Point vector, int divideCount)
+        {
+            Point point;
+            Point v;
+            PointArray pointArray2;
+            PointArray pointArray3;
+            int num = 0;
+            PointArray pointArray = new PointArray();
+            Point v2 = Point.Cross(normal, vector);
+            Point point4 = v2.UnitVector();
+            double num2 = arc1.Length() + arc3.Length();
+            // The pair with the larger total length is divided, so arc1/arc3 and arc2/arc4 swap
+            // together.
+            if (num2 < arc2.Length() + arc4.Length())
+            {
+                Arc arc = arc1;
+                arc1 = arc2;
+                arc2 = arc;
+                Arc arc5 = arc3;
+                arc3 = arc4;
+                arc4 = arc5;
+            }
+            bool flag = !arc1.Normal.IsParallel(vector);
+            PointArray point3 = new PointArray();
+            point3.Add(arc1.Divide(divideCount));
+            point3.Add(arc3.Divide(divideCount));
+            if (flag)
+            {
+                point = point4;
+                v = vector;
+            }
+            else
+            {
+                point = vector;
+                v = point4;
+            }
+            foreach (Point point5 in point3)
+            {
+                Point point6 = new Point();
+                Point v3 = point5 + point;
+                pointArray2 = arc2.GetCrossPoint(point5, v3);
+                if (pointArray2.Count != 0)
+                {
+                    Point v4 = pointArray2[0] - point5;
+                    Point point7 = point * Point.Valvavan(v4, point);
+                    point6 = point5 + point7;
+                    num = 1;
+                }
+                else if (num == 0)
+                {
+                    Point v5 = arc2.S - point5;
+                    Point point8 = point * Point.Valvavan(v5, point);
+                    point6 = point5 + point8;
+                    num = 1;
+                }
+                else
+                {
+                    // After the arc2 section, points project onto the plane bridging arc2's end
+                    // and arc4's start until they pass arc4's start along normal; num then becomes
+                    // 2 and arc4 is used.
+                    if (num == 1)
+                    {
+                        Plane plane = new Plane();
+                        Point point9 = arc2.E;
+                        plane.Point = point9;
+                        Point point10 = Point.Cross(arc4.S - arc2.E, v);
+                        Point point11 = point10.UnitVector();
+                        plane.Normal = point11;
+                        point10 = plane.Project(point5, point);
+                        double num3 = Point.Valvavan(arc4.S - arc2.E, normal);
+                        double num4 = Point.Valvavan(point10 - arc2.E, normal);
+                        if (num4 < num3)
+                        {
+                            Point v6 = point10 - point5;
+                            Point point12 = point * Point.Valvavan(v6, point);
+                            point6 = point5 + point12;
+                        }
+                        else
+                        {
+                            num = 2;
+                        }
+                    }
+                    if (num >= 2)
+                    {
+                        Point vector3 = point5 + point;
+                        pointArray3 = arc4.GetCrossPoint(point5, vector3);
+                        if (pointArray3.Count != 0)
+                        {
+                            Point v7 = pointArray3[0] - point5;
+                            Point point13 = point * Point.Valvavan(v7, point);
+                            point6 = point5 + point13;
+                            num = 3;
+                        }
+                        else if (num == 2)
+                        {
+                            Point v8 = arc4.S - point5;
+                            Point point14 = point * Point.Valvavan(v8, point);
+                            point6 = point5 + point14;
+                        }
+                        else
+                        {
+                            Point v9 = arc4.E - point5;
+                            Point point15 = point * Point.Valvavan(v9, point);
+                            point6 = point5 + point15;
+                        }
+                    }
+                }
+                pointArray.Add(point6);
+            }
+            return pointArray;
+        }
+
+
+        /// <summary>
+        /// 1つのArcから分割点を求める
+        /// </summary>
+        /// <param name="arc">基準弧</param>
+        /// <param name="line">ライン</param>
+        /// <param name="normal">法線ベクトル</param>
+        /// <param name="vector">方向ベクトル</param>
+        /// <param name="divideCount">分割数</param>
+        /// <returns>求めた点列</returns>
+        private static PointArray DividePoints(Arc arc, Line line, Point normal, Point vector, int divideCount)
+        {
+            Point v;
+            Point point;
+            Point item;
+            Point v2 = Point.Cross(normal, vector);
+            Point point4 = v2.UnitVector();
+            PointArray pointArray2 = new PointArray();
+            bool flag = !arc.Normal.IsParallel(vector);
+            PointArray pointArray = arc.Divide(divideCount);
+            if (flag)
+            {
+                v = point4;
+                point = vector;
+            }
+            else
+            {
+                v = vector;
+                point = point4;
+            }
+            // Plane through the line, spanned by its direction and the chosen in-plane axis; each
+            // arc division point is projected onto it along v.
+            Plane plane = new Plane();
+            plane.Point = line.S;
+            Point point3 = Point.Cross(line.Vector, point);
+            Point point5 = point3.UnitVector();
+            plane.Normal = point5;
+            foreach (Point point6 in pointArray)
+            {
+                item = plane.Project(point6, v);
+                pointArray2.Add(item);
+            }
+            return pointArray2;
+        }
+
+
+        /// <summary>
+        /// 2点間の分割点を求める
+        /// </summary>
+        /// <param name="line">2点間</param>
+        /// <param name="divideCount">分割数</param>
+        /// <returns>求めた点列</returns>
+        private static PointArray DividePoints(Line line, int divideCount)
+        {
+            PointArray pointArray = new PointArray();
+            // Gives divideCount+1 points including both ends; a zero count divides by zero.
+            // Example: length 100 and count 4 give a step of 25. The step is scaled by
+            // line.Vector, so the ends match only if that vector is a unit vector.
+            double num = line.Length() / (double) divideCount;
+            Point point3 = line.S;
+            pointArray.Add(point3);
+            for (int i = divideCount; i > 0; i--)
+            {
+                Point item = line.Vector * num;
+                point3 = point3 + item;
+                pointArray.Add(point3);
+            }
+            return pointArray;
+        }
+
+
+        /// <summary>
+        /// 点列を調整する
+        /// </summary>
+        /// <param name="isHead">始まりならtrue</param>
+        /// <param name="pointArray">点列</param>
+        /// <param name="vector">方向ベクトル</param>
+        private static void AdjustPointsForRidgeline([MarshalAs(UnmanagedType.U1)] bool isHead, PointArray pointArray, Point vector)
+        {
+            int count;
+            Point item;
+            Point item2;
+            Point pointInPlane;
+            Point point7;
+            Point intersectionPoint;
+            // Fewer than two points are left unchanged.
+            if (pointArray != null && pointArray.Count >= 2)
+            {
+                // Inserts an extra point next to the chosen end: the midpoint of the two end
+                // points projected onto the line through the end point along vector. The list
+                // grows by one.
+                if (isHead)
+                {
+                    item = pointArray[1];
+                    Point v = pointArray[0];
+                    v = v + item;
+                    point7 = v / 2.0;
+                    item2 = pointArray[0] + vector;
+                    pointInPlane = Line.Project(pointArray[0], item2, point7);
+                    pointArray.Insert(1, pointInPlane);
+                }
+                else
+                {
+                    count = pointArray.Count;
+                    Point v2 = pointArray[count - 1] + pointArray[count - 2];
+                    intersectionPoint = v2 / 2.0;
+                    int index = count - 1;
+                    v2 = pointArray[index] + vector;
+                    pointInPlane = Line.Project(pointArray[index], v2, intersectionPoint);
+                    pointArray.Insert(index, pointInPlane);
+                }
+            }
+        }
+    }
+}

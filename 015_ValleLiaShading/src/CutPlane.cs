@@ -1,0 +1,118 @@
+namespace ValleLia.Shading
+{
+	using ValleLia.Math;
+	using ValleLia.Tools;
+	using System;
+	using System.Runtime.InteropServices;
+
+	/// <summary>
+	/// A cutting plane with a mask of (external ID, layer ID) pairs that are exempt from cutting.
+	/// </summary>
+	public class CutPlane
+	{
+		private UInt32CollectionDictionary layerMask;
+		public PointF Point;
+		public PointF Normal;
+		public bool NotCutInfiPoints;
+
+		public CutPlane()
+		{
+			this.layerMask = new UInt32CollectionDictionary();
+		}
+
+		[global::System.Runtime.CompilerServices.IndexerName("Cut")]
+		public bool this[uint externalID, uint layerID]
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				// A pair listed in the mask is not cut; every other pair is cut.
+				bool flag = !this.layerMask.Contains(externalID, layerID);
+				GC.KeepAlive(this);
+				return flag;
+			}
+		}
+
+		public CutPlane Clone()
+		{
+			CutPlane cutPlane1 = new CutPlane();
+			CutPlane cutPlane2 = cutPlane1;
+			cutPlane1.Copy(this);
+			return cutPlane2;
+		}
+
+		/// <summary>
+		/// NotCutInfiPoints is not copied, so a clone keeps the default value.
+		/// </summary>
+		public void Copy(CutPlane cutPlanes)
+		{
+			this.Point = cutPlanes.Point;
+			this.Normal = cutPlanes.Normal;
+			this.layerMask.Clear();
+			this.layerMask.AddRange(cutPlanes.layerMask);
+			GC.KeepAlive(this);
+		}
+
+		public UInt32CollectionDictionary GetLayerMask()
+		{
+			// Returns a copy so that callers cannot change the plane's mask directly.
+			UInt32CollectionDictionary collectionDictionary = this.layerMask.Clone();
+			GC.KeepAlive(this);
+			return collectionDictionary;
+		}
+
+		public void SetLayerMask(UInt32CollectionDictionary mask)
+		{
+			this.layerMask.Clear();
+			this.layerMask.AddRange(mask);
+			GC.KeepAlive(this);
+		}
+
+		public void Load(string key, SettingsProvider settings)
+		{
+			// Values are read from keys that start with key; a key that is absent leaves the
+			// current field value.
+			settings.GetValue(key + "Point", ref this.Point);
+			settings.GetValue(key + "Normal", ref this.Normal);
+			settings.GetValue(key + "NotCutInfiPoints", ref this.NotCutInfiPoints);
+			int num1 = 0;
+			settings.GetValue(key + "LMCount", ref num1);
+			this.layerMask.Clear();
+			for (int index = 0; index < num1; ++index)
+			{
+				uint num2 = 0;
+				uint num3 = 0;
+				settings.GetValue(key + "LM." + (object)index + ".EID", ref num2);
+				settings.GetValue(key + "LM." + (object)index + ".LID", ref num3);
+				// Entries with layer ID 0 are skipped, and so are entries that were never stored.
+				if (num3 != 0U)
+					this.layerMask.Add(num2, num3);
+			}
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// NotCutInfiPoints is ignored when comparing. A null argument throws when Point is read.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool Equals(CutPlane plane)
+		{
+			if (!this.Point.IsEqual(plane.Point))
+			{
+				GC.KeepAlive(this);
+				return false;
+			}
+			if (!this.Normal.IsEqual(plane.Normal))
+			{
+				GC.KeepAlive(this);
+				return false;
+			}
+			if (!this.layerMask.Equals((object)plane.layerMask))
+			{
+				GC.KeepAlive(this);
+				return false;
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace ValleLia.Web.ACC
+{
+    public sealed class AccObject : AccEntry
+    {
+        private AccObject()
+        {
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Runtime.CompilerServices;
+using ValleLia.Math;
+using ValleLia.Primitives;
+
+namespace ValleLia.Databases
+{
+	[Serializable]
+	public class Part
+	{
+		[Flags]
+		public enum ViewMaskFlags : uint
+		{
+			None = 0u,
+			Top = 1u,
+			Bottom = 2u,
+			Left = 4u,
+			Right = 8u,
+			Front = 0x10u,
+			Back = 0x20u,
+			SingleTop = 0x40u,
+			SingleBottom = 0x80u,
+			SingleLeft = 0x100u,
+			SingleRight = 0x200u,
+			SingleFront = 0x400u,
+			SingleBack = 0x800u,
+			Vector = 0x1000u,
+			Billboard = 0x2000u,
+			NotRotate = 0x4000u,
+			Other = 0x10000u,
+			SingleOther = 0x20000u,
+			FreeDirection = 0x40000u,
+			SingleFreeDirection = 0x80000u,
+			HiddenLine = 0x1000000u,
+			Interference = 0x2000000u,
+			Shading = 0x4000000u,
+			All = 0xFFFFFFFFu,
+			/// <summary>
+			/// Single is the union of the Single view flags.
+			/// </summary>
+			Single = 0x20FC0u
+		}
+
+		public ViewMaskFlags ViewMask;
+
+		public Primitive Primitive;
+
+		public Point FreeDirection;
+
+		[IndexerName("IsShow")]
+		public bool this[ViewMaskFlags flags]
+		{
+			get
+			{
+				ViewMaskFlags viewMask = ViewMask;
+				// Any overlap between the mask and the queried flags counts as shown, so querying
+				// several flags means "shown in any of them". The All check is redundant for
+				// non-zero queries but makes a query with None return true.
+				return (uint)(viewMask & flags) != 0 || viewMask == ViewMaskFlags.All;
+			}
+		}
+
+		public Part Clone()
+		{
+			Part part = new Part();
+			part.ViewMask = ViewMask;
+			part.FreeDirection = FreeDirection;
+			// Deep copy: the clone gets its own Primitive, unlike SimpleClone. Throws if Primitive
+			// is null.
+			part.Primitive = Primitive.Clone();
+			GC.KeepAlive(this);
+			return part;
+		}
+
+		public Part SimpleClone()
+		{
+			Part part = new Part();
+			part.ViewMask = ViewMask;
+			part.FreeDirection = FreeDirection;
+			// The shape is shared, so edits to it show in both parts.
+			part.Primitive = Primitive;
+			return part;
+		}
+	}
+}

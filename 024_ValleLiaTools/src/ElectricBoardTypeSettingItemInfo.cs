@@ -1,0 +1,222 @@
+namespace ValleLia.Tools
+{
+    using System;
+
+    [Serializable]
+    public class ElectricBoardTypeSettingItemInfo
+    {
+        /// <summary>
+        /// Column kinds a board-type setting can show. Values are persisted as enum values, so
+        /// reordering or inserting members changes what stored settings load as.
+        /// </summary>
+        public enum SystemItem : uint
+        {
+            Free,
+            MainLineNumber,
+            CircuitType,
+            CircuitNumber,
+            CircuitNumberSubscript,
+            LoadName,
+            Voltage,
+            Phase,
+            LoadCapacityAllSum_kVA,
+            LoadCapacityAllSum_VA,
+            LoadCapacityAllSum_kW,
+            LoadCapacityAllSum_W,
+            LoadCapacityIndividual_kVA,
+            LoadCapacityIndividual_VA,
+            LoadCapacityIndividual_kW,
+            LoadCapacityIndividual_W,
+            PartCount,
+            PartsCode,
+            PartsItemName,
+            OpeMaxCurrent,
+            ConstructionSection,
+            StartMethod
+        }
+
+        private string itemTitle;
+
+        private SystemItem itemType;
+
+        private uint itemId;
+
+        public string ItemTitle
+        {
+            get
+            {
+                return this.itemTitle;
+            }
+            set
+            {
+                this.itemTitle = value;
+            }
+        }
+
+        public SystemItem ItemType
+        {
+            get
+            {
+                return this.itemType;
+            }
+            set
+            {
+                this.itemType = value;
+            }
+        }
+
+        public uint ItemId
+        {
+            get
+            {
+                return this.itemId;
+            }
+            set
+            {
+                this.itemId = value;
+            }
+        }
+
+        /// <summary>
+        /// True only for the four total-load columns (kVA, VA, kW, W), whatever the unit.
+        /// </summary>
+        public bool LoadCapacityAllSumType
+        {
+            get
+            {
+                SystemItem systemItem = this.itemType;
+                if (systemItem != SystemItem.LoadCapacityAllSum_kVA && systemItem != SystemItem.LoadCapacityAllSum_VA && systemItem != SystemItem.LoadCapacityAllSum_kW && systemItem != SystemItem.LoadCapacityAllSum_W)
+                {
+                    return false;
+                }
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// True only for the four per-load columns (kVA, VA, kW, W), whatever the unit.
+        /// </summary>
+        public bool LoadCapacityIndividualType
+        {
+            get
+            {
+                SystemItem systemItem = this.itemType;
+                if (systemItem != SystemItem.LoadCapacityIndividual_kVA && systemItem != SystemItem.LoadCapacityIndividual_VA && systemItem != SystemItem.LoadCapacityIndividual_kW && systemItem != SystemItem.LoadCapacityIndividual_W)
+                {
+                    return false;
+                }
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Copies all three fields. Throws if source is null.
+        /// </summary>
+        public void Copy(ElectricBoardTypeSettingItemInfo source)
+        {
+            this.itemTitle = source.itemTitle;
+            this.itemType = source.itemType;
+            this.itemId = source.itemId;
+        }
+
+        public ElectricBoardTypeSettingItemInfo Clone()
+        {
+            ElectricBoardTypeSettingItemInfo boardTypeSettingItemInfo = new ElectricBoardTypeSettingItemInfo();
+            boardTypeSettingItemInfo.Copy(this);
+            return boardTypeSettingItemInfo;
+        }
+
+        /// <summary>
+        /// Compares title, type and id by value, with strings compared ordinally. A null source
+        /// throws rather than returning false.
+        /// </summary>
+        public bool Equals(ElectricBoardTypeSettingItemInfo source)
+        {
+            if (this.itemTitle != source.itemTitle)
+            {
+                return false;
+            }
+            if (this.itemType != source.itemType)
+            {
+                return false;
+            }
+            if (this.itemId != source.itemId)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads three entries named key plus "ItemTitle", "ItemType" and "ItemId". Each local's
+        /// starting value is what gets assigned if the provider leaves it unchanged.
+        /// </summary>
+        public void Load(SettingsProvider settingsProvider, string key)
+        {
+            string text = string.Empty;
+            string text2 = key + "ItemTitle";
+            settingsProvider.GetValue(text2, ref text);
+            this.itemTitle = text;
+            SystemItem systemItem = SystemItem.Free;
+            string text3 = key + "ItemType";
+            settingsProvider.GetValue(text3, ref systemItem);
+            this.itemType = systemItem;
+            uint num = 0u;
+            string text4 = key + "ItemId";
+            settingsProvider.GetValue(text4, ref num);
+            this.itemId = num;
+        }
+
+        /// <summary>
+        /// Writes the same three key suffixes that Load reads, so both must change together.
+        /// </summary>
+        public void Save(SettingsProvider settingsProvider, string key)
+        {
+            string text = this.itemTitle;
+            string text2 = key + "ItemTitle";
+            settingsProvider.SetValue(text2, text);
+            SystemItem systemItem = this.itemType;
+            string text3 = key + "ItemType";
+            settingsProvider.SetValue(text3, systemItem);
+            uint num = this.itemId;
+            string text4 = key + "ItemId";
+            settingsProvider.SetValue(text4, num);
+        }
+
+        /// <summary>
+        /// Dictionary counterpart of Load. The title starts as null here, while Load starts it as
+        /// an empty string.
+        /// </summary>
+        public void Read(DictionaryReader reader, string key)
+        {
+            string value = null;
+            string key2 = key + "ItemTitle";
+            reader.ReadString(key2, ref value);
+            this.itemTitle = value;
+            SystemItem value2 = SystemItem.Free;
+            string key3 = key + "ItemType";
+            reader.ReadEnum(key3, ref value2);
+            this.itemType = value2;
+            uint value3 = 0u;
+            string key4 = key + "ItemId";
+            reader.ReadUInt32(key4, ref value3);
+            this.itemId = value3;
+        }
+
+        /// <summary>
+        /// Key suffixes must match Read.
+        /// </summary>
+        public void Write(DictionaryWriter writer, string key)
+        {
+            string value = this.itemTitle;
+            string key2 = key + "ItemTitle";
+            writer.WriteString(key2, value);
+            SystemItem value2 = this.itemType;
+            string key3 = key + "ItemType";
+            writer.WriteEnum(key3, value2);
+            uint value3 = this.itemId;
+            string key4 = key + "ItemId";
+            writer.WriteUInt32(key4, value3);
+        }
+    }
+}

@@ -1,0 +1,1056 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using ValleLia.Math;
+using ValleLia.Tools;
+
+namespace ValleLia.Tools
+{
+	/// <summary>
+	/// Floor levels in list order. Lookups assume ascending height, which only AddFloor with
+	/// sorting and SortFloorHeight keep; plain AddFloor, Load and Read keep the given order.
+	/// </summary>
+	[Serializable]
+	public class FloorHeightSetting : IEnumerable
+	{
+		private List<FloorHeightSetting.FloorData> floorDatas;
+
+		public string TemporaryCurrentFloorName;
+
+		[NonSerialized]
+		public double ExternalOffset;
+
+		public static bool LookUp;
+
+		public int FloorCount
+		{
+			get
+			{
+				List<FloorHeightSetting.FloorData> list = this.floorDatas;
+				int result;
+				if (list == null)
+				{
+					result = 0;
+				}
+				else
+				{
+					int count = list.Count;
+					GC.KeepAlive(this);
+					result = count;
+				}
+				return result;
+			}
+		}
+
+		public string get_FloorName(int no)
+		{
+			string result;
+			if (0 <= no && this.floorDatas.Count > no)
+			{
+				result = this.floorDatas[no].Name;
+			}
+			else
+			{
+				result = "";
+			}
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public void set_FloorName(int no, string value)
+		{
+			if (0 <= no && this.floorDatas.Count > no)
+			{
+				this.floorDatas[no].Name = value;
+			}
+			GC.KeepAlive(this);
+		}
+
+		[IndexerName("FloorHeight")]
+		public double this[int no]
+		{
+			get
+			{
+				double result;
+				if (0 <= no && this.floorDatas.Count > no)
+				{
+					result = this.floorDatas[no].Height;
+				}
+				else
+				{
+					result = 0.0;
+				}
+				GC.KeepAlive(this);
+				return result;
+			}
+			set
+			{
+				if (0 <= no && this.floorDatas.Count > no)
+				{
+					this.floorDatas[no].Height = value;
+				}
+				GC.KeepAlive(this);
+			}
+		}
+
+		public string CurrentFloorName
+		{
+			get
+			{
+				return this.get_FloorName(this.CurrentFloorNo);
+			}
+		}
+
+		/// <summary>
+		/// Index of the floor at height zero. With several such floors, the last one named
+		/// TemporaryCurrentFloorName wins, otherwise the first; with none, 0, so a caller cannot
+		/// tell "no zero floor" from floor 0 without EnableCurrentFloor.
+		/// </summary>
+		public int CurrentFloorNo
+		{
+			get
+			{
+				int num = -1;
+				int i = 0;
+				if (0 < this.floorDatas.Count)
+				{
+					do
+					{
+						if (Calc.IsNearZero(this.floorDatas[i].Height))
+						{
+							if (num < 0)
+							{
+								num = i;
+							}
+							else
+							{
+								string temporaryCurrentFloorName = this.TemporaryCurrentFloorName;
+								int num2;
+								if (this.floorDatas[i].Name == temporaryCurrentFloorName)
+								{
+									num2 = i;
+								}
+								else
+								{
+									num2 = num;
+								}
+								num = num2;
+							}
+						}
+						i++;
+					}
+					while (i < this.floorDatas.Count);
+				}
+				GC.KeepAlive(this);
+				int result;
+				if (num >= 0)
+				{
+					result = num;
+				}
+				else
+				{
+					result = 0;
+				}
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// True only when some floor sits at height zero, which is the same test CurrentFloorNo
+		/// uses to pick its floor.
+		/// </summary>
+		public bool EnableCurrentFloor
+		{
+			get
+			{
+				bool result;
+				int i = 0;
+				if (0 < this.floorDatas.Count)
+				{
+					while (!Calc.IsNearZero(this.floorDatas[i].Height))
+					{
+						i++;
+						if (i >= this.floorDatas.Count)
+						{
+							GC.KeepAlive(this);
+							return false;
+						}
+					}
+					result = true;
+				}
+				else
+				{
+					GC.KeepAlive(this);
+					result = false;
+				}
+				return result;
+			}
+		}
+
+		public FloorHeightSetting()
+		{
+			this.floorDatas = new List<FloorHeightSetting.FloorData>();
+		}
+
+		public FloorHeightSetting Clone()
+		{
+			FloorHeightSetting result = new FloorHeightSetting();
+			result.Copy(this);
+			return result;
+		}
+
+		public void Copy(FloorHeightSetting source)
+		{
+			this.floorDatas.Clear();
+			foreach (FloorHeightSetting.FloorData floorData in source.floorDatas)
+			{
+				FloorHeightSetting.FloorData floorData2 = new FloorHeightSetting.FloorData();
+				floorData2.Name = floorData.Name;
+				floorData2.Height = floorData.Height;
+				this.floorDatas.Add(floorData2);
+			}
+			this.TemporaryCurrentFloorName = source.TemporaryCurrentFloorName;
+		}
+
+		public bool IsEqual(FloorHeightSetting source)
+		{
+			int count = source.floorDatas.Count;
+			bool result;
+			if (this.floorDatas.Count != count)
+			{
+				GC.KeepAlive(this);
+				result = false;
+			}
+			else if (this.TemporaryCurrentFloorName != source.TemporaryCurrentFloorName)
+			{
+				GC.KeepAlive(this);
+				result = false;
+			}
+			else
+			{
+				int i = 0;
+				if (0 < this.floorDatas.Count)
+				{
+					do
+					{
+						FloorHeightSetting.FloorData floorData = this.floorDatas[i];
+						FloorHeightSetting.FloorData floorData2 = source.floorDatas[i];
+						if (floorData.Name != floorData2.Name)
+						{
+							return false;
+						}
+						if (floorData.Height != floorData2.Height)
+						{
+							return false;
+						}
+						i++;
+					}
+					while (i < this.floorDatas.Count);
+				}
+				GC.KeepAlive(this);
+				result = true;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Builds text such as "1F+250" or "1F-250". Negative values carry their own sign, so "+"
+		/// is added only for zero and above.
+		/// </summary>
+		public int GetReviceHeight(double height, ref string floorNameAndHeight)
+		{
+			string text = null;
+			double num = 0.0;
+			int reviceHeight = this.GetReviceHeight(FloorHeightSetting.LookUp, height, ref text, ref num);
+			if (num < 0.0)
+			{
+				floorNameAndHeight = text + num;
+			}
+			else
+			{
+				floorNameAndHeight = text + "+" + num;
+			}
+			GC.KeepAlive(this);
+			return reviceHeight;
+		}
+
+		/// <summary>
+		/// Returns the floor index used, or -1 with no floors. Only in that case does reviceHeight
+		/// include ExternalOffset; the floor branches overwrite it without the offset. With lookup,
+		/// the floor is the last one at or below height; otherwise it is the first at or above
+		/// height, or the top floor if none. Example with floors 0 and 3000 and height 1000: lookup
+		/// gives floor 0 and +1000, the other way gives floor 1 and -2000.
+		/// </summary>
+		public int GetReviceHeight(bool lookup, double height, ref string floorName, ref double reviceHeight)
+		{
+			floorName = "";
+			reviceHeight = this.ExternalOffset + height;
+			int floorCount = this.FloorCount;
+			int result;
+			if (floorCount <= 0)
+			{
+				result = -1;
+			}
+			else
+			{
+				int num;
+				if (lookup)
+				{
+					num = 0;
+					for (int i = 0; i < floorCount; i++)
+					{
+						if (height < this[i])
+						{
+							break;
+						}
+						num = i;
+					}
+					floorName = this.get_FloorName(num);
+					reviceHeight = height - this[num];
+					result = num;
+				}
+				else
+				{
+					int j = 0;
+					num = 0;
+					while (j < floorCount)
+					{
+						num = j;
+						if (height <= this[j])
+						{
+							break;
+						}
+						j++;
+					}
+					floorName = this.get_FloorName(num);
+					reviceHeight = height - this[num];
+					result = num;
+				}
+			}
+			return result;
+		}
+
+		public int GetReviceHeight(double height, ref string floorName, ref double reviceHeight)
+		{
+			return this.GetReviceHeight(FloorHeightSetting.LookUp, height, ref floorName, ref reviceHeight);
+		}
+
+		/// <summary>
+		/// ExternalOffset is added before the floor level is subtracted; an unknown floor name
+		/// leaves only the offset applied.
+		/// </summary>
+		public double GetReviceHeightFromFloor(double height, string floorName)
+		{
+			double num = this.ExternalOffset + height;
+			double num2 = 0.0;
+			if (this.GetFloorLevel(floorName, ref num2) >= 0)
+			{
+				num -= num2;
+			}
+			return num;
+		}
+
+		public string GetHeightString(double height, string baseFloor)
+		{
+			double num = this.ExternalOffset + height;
+			double num2 = 0.0;
+			if (this.GetFloorLevel(baseFloor, ref num2) >= 0)
+			{
+				num -= num2;
+			}
+			string result;
+			if (num < 0.0)
+			{
+				result = baseFloor + num;
+			}
+			else
+			{
+				result = baseFloor + "+" + num;
+			}
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public FloorHeightSetting.FloorData GetFloorData(string floorName)
+		{
+			for (int i = 0; i < this.FloorCount; i++)
+			{
+				if (this.get_FloorName(i) == floorName)
+				{
+					FloorHeightSetting.FloorData result = this.floorDatas[i];
+					GC.KeepAlive(this);
+					return result;
+				}
+			}
+			GC.KeepAlive(this);
+			return null;
+		}
+
+		/// <summary>
+		/// An unknown floor is taken as level 0, so the result is just reviceHeight.
+		/// </summary>
+		public double GetHeight(string floorName, double reviceHeight)
+		{
+			double num = 0.0;
+			if (this.GetFloorLevel(floorName, ref num) < 0)
+			{
+				num = 0.0;
+			}
+			num += reviceHeight;
+			return num;
+		}
+
+		/// <summary>
+		/// Parses "name+value" or "name-value" back to an absolute height. '+' is searched first,
+		/// so a name that holds '-' still parses when the value is positive. An unknown name leaves
+		/// the value relative, and text with no sign is read as a plain number.
+		/// </summary>
+		public double GetHeight(string floorNameAndHeight)
+		{
+			string text = "";
+			bool flag = false;
+			int num = floorNameAndHeight.IndexOf('+');
+			if (num == -1)
+			{
+				num = floorNameAndHeight.IndexOf('-');
+				if (num >= 0)
+				{
+					flag = true;
+				}
+			}
+			double num2;
+			if (num >= 0)
+			{
+				text = floorNameAndHeight.Substring(0, num);
+				num2 = StringConvert.ToDouble(floorNameAndHeight.Substring(num + 1));
+				if (flag)
+				{
+					num2 *= -1.0;
+				}
+			}
+			else
+			{
+				num2 = StringConvert.ToDouble(floorNameAndHeight);
+			}
+			if (!string.IsNullOrEmpty(text))
+			{
+				double num3 = 0.0;
+				if (this.GetFloorLevel(text, ref num3) >= 0)
+				{
+					num2 = num3 + num2;
+				}
+			}
+			return num2;
+		}
+
+		public int GetFloorLevel(string floorName, ref double height)
+		{
+			int floorCount = this.FloorCount;
+			for (int i = 0; i < floorCount; i++)
+			{
+				if (this.get_FloorName(i) == floorName)
+				{
+					height = this[i];
+					return i;
+				}
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// Returns the last floor at or below height, the first floor when height is below all of
+		/// them, and "" when there are no floors.
+		/// </summary>
+		public string GetNearFloorName(double height)
+		{
+			int floorCount = this.FloorCount;
+			for (int i = 0; i < floorCount; i++)
+			{
+				if (this[i] > height)
+				{
+					if (i > 0)
+					{
+						return this.get_FloorName(i - 1);
+					}
+					return this.get_FloorName(0);
+				}
+			}
+			if (floorCount > 0)
+			{
+				return this.get_FloorName(floorCount - 1);
+			}
+			return "";
+		}
+
+		public bool Contains(string floorName)
+		{
+			for (int i = 0; i < this.FloorCount; i++)
+			{
+				if (this.get_FloorName(i) == floorName)
+				{
+					GC.KeepAlive(this);
+					return true;
+				}
+			}
+			GC.KeepAlive(this);
+			return false;
+		}
+
+		/// <summary>
+		/// Names from top floor to bottom, the reverse of list order.
+		/// </summary>
+		public string[] GetNamesArray()
+		{
+			string[] array = new string[this.FloorCount];
+			for (int i = 0; i < this.FloorCount; i++)
+			{
+				string text = this.get_FloorName(this.FloorCount - i - 1);
+				array[i] = text;
+			}
+			return array;
+		}
+
+		public void ClearFloor()
+		{
+			this.floorDatas.Clear();
+			GC.KeepAlive(this);
+		}
+
+		public void AddFloor(string floorName, double floorLevel, bool isSort)
+		{
+			FloorHeightSetting.FloorData floorData = new FloorHeightSetting.FloorData();
+			floorData.Name = floorName;
+			floorData.Height = floorLevel;
+			if (isSort)
+			{
+				this.SortFloorHeight(floorData);
+			}
+			else
+			{
+				this.floorDatas.Add(floorData);
+			}
+			GC.KeepAlive(this);
+		}
+
+		public void AddFloor(string floorName, double floorLevel)
+		{
+			this.AddFloor(floorName, floorLevel, false);
+		}
+
+		/// <summary>
+		/// Adds a sorted floor at zero only when none exists, trying "Z=0", then "Z=0(2)" and up to
+		/// "Z=0(99)"; false if every name is taken.
+		/// </summary>
+		public bool AddDefaultCurrentFloor()
+		{
+			bool result;
+			if (this.EnableCurrentFloor)
+			{
+				result = false;
+			}
+			else
+			{
+				int i = 1;
+				while (i < 100)
+				{
+					string text = "Z=0";
+					if (i > 1)
+					{
+						text = text + "(" + i.ToString() + ")";
+					}
+					if (!this.Contains(text))
+					{
+						this.AddFloor(text, 0.0, true);
+						return true;
+					}
+					i++;
+				}
+				result = false;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Storey height is the next level minus this one, for example 3000 - 0 = 3000. The top
+		/// floor has no next level, so it returns false.
+		/// </summary>
+		public bool GetFloorHeight(string floorName, ref double height)
+		{
+			int floorCount = this.FloorCount;
+			for (int i = 0; i < floorCount - 1; i++)
+			{
+				if (this.get_FloorName(i) == floorName)
+				{
+					height = this[i + 1] - this[i];
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Returns 0 for an unknown name, which cannot be told apart from the first floor; Find
+		/// returns -1 instead.
+		/// </summary>
+		public int GetOrderIndex(string floorName)
+		{
+			int floorCount = this.FloorCount;
+			int result = 0;
+			for (int i = 0; i < floorCount; i++)
+			{
+				if (this.get_FloorName(i) == floorName)
+				{
+					result = i;
+					break;
+				}
+			}
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		/// <summary>
+		/// Inserts before the first level at or above data.Height, so an equal height goes ahead of
+		/// existing ones. Order is kept only if the list is already sorted.
+		/// </summary>
+		public void SortFloorHeight(FloorHeightSetting.FloorData data)
+		{
+			for (int i = 0; i < this.floorDatas.Count; i++)
+			{
+				if (data.Height <= this.floorDatas[i].Height)
+				{
+					this.floorDatas.Insert(i, data);
+					GC.KeepAlive(this);
+					return;
+				}
+			}
+			this.floorDatas.Add(data);
+			GC.KeepAlive(this);
+		}
+
+		public int Find(string floorName)
+		{
+			int floorCount = this.FloorCount;
+			for (int i = 0; i < floorCount; i++)
+			{
+				if (this.get_FloorName(i) == floorName)
+				{
+					GC.KeepAlive(this);
+					return i;
+				}
+			}
+			GC.KeepAlive(this);
+			return -1;
+		}
+
+		/// <summary>
+		/// First floor strictly above height, ignoring levels within Calc.IsNearValue of it; -1 if
+		/// none.
+		/// </summary>
+		public int GetNextIndex(double height)
+		{
+			int floorCount = this.FloorCount;
+			int i;
+			for (i = 0; i < floorCount; i++)
+			{
+				if (this[i] > height && !Calc.IsNearValue(this[i], height))
+				{
+					GC.KeepAlive(this);
+					return i;
+				}
+			}
+			GC.KeepAlive(this);
+			return -1;
+		}
+
+		/// <summary>
+		/// Last floor strictly below height under the same nearness rule; -1 if none.
+		/// </summary>
+		public int GetPrevIndex(double height)
+		{
+			for (int i = this.FloorCount - 1; i >= 0; i--)
+			{
+				if (this[i] < height && !Calc.IsNearValue(this[i], height))
+				{
+					GC.KeepAlive(this);
+					return i;
+				}
+			}
+			GC.KeepAlive(this);
+			return -1;
+		}
+
+		/// <summary>
+		/// First level at or above height within tolerance; height itself when none is above.
+		/// </summary>
+		public double GetCeilingSpaceHeight(double height)
+		{
+			int floorCount = this.FloorCount;
+			for (int i = 0; i < floorCount; i++)
+			{
+				if (this[i] > height || Calc.IsNearValue(this[i], height))
+				{
+					return this[i];
+				}
+			}
+			return height;
+		}
+
+		/// <summary>
+		/// An unknown name on either side falls back to CurrentFloorNo, so two unknown names give
+		/// 0.
+		/// </summary>
+		public int GetOffset(string baseFloorName, string floorName)
+		{
+			int num = this.Find(baseFloorName);
+			if (num < 0)
+			{
+				num = this.CurrentFloorNo;
+			}
+			int num2 = this.Find(floorName);
+			if (num2 < 0)
+			{
+				num2 = this.CurrentFloorNo;
+			}
+			return num2 - num;
+		}
+
+		/// <summary>
+		/// The resulting index is clamped to the list, so a large offset stops at the bottom or top
+		/// floor. With no floors, index -1 gives "".
+		/// </summary>
+		public string GetFloorName(string baseFloorName, int offset)
+		{
+			int num = this.Find(baseFloorName);
+			if (num < 0)
+			{
+				num = this.CurrentFloorNo;
+			}
+			num += offset;
+			if (num < 0)
+			{
+				num = 0;
+			}
+			if (num >= this.FloorCount)
+			{
+				num = this.FloorCount - 1;
+			}
+			return this.get_FloorName(num);
+		}
+
+		/// <summary>
+		/// Whole-number text of Z relative to its floor; the absolute Z rounded when there are no
+		/// floors.
+		/// </summary>
+		public string GetZPositionText(Point point)
+		{
+			double num = 0.0;
+			string text = null;
+			text = null;
+			double z = point.Z;
+			double reviceHeight = z;
+			string result2;
+			if (this.GetReviceHeight(FloorHeightSetting.LookUp, reviceHeight, ref text, ref num) < 0)
+			{
+				double num2 = Calc.Round(z, 0);
+				result2 = num2.ToString();
+			}
+			else
+			{
+				num = Calc.Round(num, 0);
+				if (!string.IsNullOrEmpty(text))
+				{
+					if (num < 0.0)
+					{
+						double num3 = num;
+						result2 = text + num3.ToString();
+					}
+					else
+					{
+						double num4 = num;
+						result2 = text + "+" + num4.ToString();
+					}
+				}
+				else
+				{
+					double num5 = num;
+					result2 = num5.ToString();
+				}
+			}
+			GC.KeepAlive(this);
+			return result2;
+		}
+
+		public string GetHeightText(string floorName, double z)
+		{
+			if (!string.IsNullOrEmpty(floorName))
+			{
+				double num = this.ExternalOffset + z;
+				double num2 = 0.0;
+				if (this.GetFloorLevel(floorName, ref num2) >= 0)
+				{
+					num -= num2;
+				}
+				z = num;
+			}
+			string result = StringConvert.ToStringFromHeight(floorName, z);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public List<FloorHeightSetting.FloorData> GetReverseList()
+		{
+			List<FloorHeightSetting.FloorData> list = new List<FloorHeightSetting.FloorData>();
+			IEnumerator enumerator = this.GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					FloorHeightSetting.FloorData item = (FloorHeightSetting.FloorData)enumerator.Current;
+					list.Insert(0, item);
+				}
+			}
+			finally
+			{
+				IDisposable disposable = enumerator as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			GC.KeepAlive(this);
+			return list;
+		}
+
+		public List<FloorHeightSetting.FloorData> GetList()
+		{
+			List<FloorHeightSetting.FloorData> list = new List<FloorHeightSetting.FloorData>();
+			IEnumerator enumerator = this.GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					FloorHeightSetting.FloorData item = (FloorHeightSetting.FloorData)enumerator.Current;
+					list.Add(item);
+				}
+			}
+			finally
+			{
+				IDisposable disposable = enumerator as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			GC.KeepAlive(this);
+			return list;
+		}
+
+		/// <summary>
+		/// Names from the top down to the first zero-height floor, then from the bottom up to just
+		/// below the first zero-height floor. This uses exact 0.0, not IsNearZero. With no zero
+		/// floor, every name appears twice.
+		/// </summary>
+		public List<string> GetMoveFloorToEntitiesList()
+		{
+			List<string> list = new List<string>();
+			List<FloorHeightSetting.FloorData> list2 = this.GetList();
+			List<FloorHeightSetting.FloorData> reverseList = this.GetReverseList();
+			for (int i = 0; i < reverseList.Count; i++)
+			{
+				list.Add(reverseList[i].Name);
+				if (reverseList[i].Height == 0.0)
+				{
+					break;
+				}
+			}
+			for (int j = 0; j < list2.Count; j++)
+			{
+				if (list2[j].Height == 0.0)
+				{
+					break;
+				}
+				list.Add(list2[j].Name);
+			}
+			GC.KeepAlive(this);
+			return list;
+		}
+
+		/// <summary>
+		/// Midpoints of adjacent levels, top pair first. Example: levels 0, 3000, 6000 give 4500,
+		/// 1500. Fewer than two floors gives an empty list.
+		/// </summary>
+		public List<double> GetBeamSortHeights()
+		{
+			List<double> list = new List<double>();
+			for (int i = this.floorDatas.Count - 1; i > 0; i--)
+			{
+				int num = i - 1;
+				double height = this.floorDatas[num].Height;
+				double height2 = this.floorDatas[i].Height;
+				list.Add((height2 + height) * 0.5);
+			}
+			GC.KeepAlive(this);
+			return list;
+		}
+
+		public virtual IEnumerator GetEnumerator()
+		{
+			IEnumerator enumerator = this.floorDatas.GetEnumerator();
+			GC.KeepAlive(this);
+			return enumerator;
+		}
+
+		/// <summary>
+		/// Replaces all floors. Missing keys leave the defaults "" and 0, so the count key alone
+		/// decides how many floors are made.
+		/// </summary>
+		public bool Load(SettingsProvider reader, string key)
+		{
+			string text = null;
+			string text2 = null;
+			this.floorDatas.Clear();
+			int num = 0;
+			reader.GetValue(key + "Count", ref num);
+			for (int i = 0; i < num; i++)
+			{
+				string text3 = key + i + ".";
+				FloorHeightSetting.FloorData floorData = new FloorHeightSetting.FloorData();
+				text = "";
+				reader.GetValue(text3 + "Name", ref text);
+				floorData.Name = text;
+				double num2 = 0.0;
+				reader.GetValue(text3 + "Height", ref num2);
+				floorData.Height = num2;
+				this.floorDatas.Add(floorData);
+			}
+			text2 = null;
+			reader.GetValue(key + "TemporaryCurrentFloorName", ref text2);
+			this.TemporaryCurrentFloorName = text2;
+			GC.KeepAlive(this);
+			return true;
+		}
+
+		/// <summary>
+		/// Any failure, such as a missing file or bad content, is swallowed and returns false. The
+		/// list may already be cleared by then.
+		/// </summary>
+		public bool Load(string filename)
+		{
+			bool result = false;
+			try
+			{
+				FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
+				this.Read(fileStream);
+				fileStream.Close();
+				result = true;
+			}
+			catch (Exception)
+			{
+			}
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public bool Save(SettingsProvider writer, string key)
+		{
+			int count = this.floorDatas.Count;
+			writer.SetValue<int>(key + "Count", count);
+			for (int i = 0; i < this.floorDatas.Count; i++)
+			{
+				string text = key + i + ".";
+				FloorHeightSetting.FloorData floorData = this.floorDatas[i];
+				string name = floorData.Name;
+				writer.SetValue(text + "Name", name);
+				double height = floorData.Height;
+				writer.SetValue<double>(text + "Height", height);
+			}
+			string temporaryCurrentFloorName = this.TemporaryCurrentFloorName;
+			writer.SetValue(key + "TemporaryCurrentFloorName", temporaryCurrentFloorName);
+			GC.KeepAlive(this);
+			return true;
+		}
+
+		public bool Save(string filename)
+		{
+			bool result = false;
+			try
+			{
+				FileStream fileStream = new FileStream(filename, FileMode.Create, FileAccess.Write);
+				this.Write(fileStream);
+				fileStream.Close();
+				result = true;
+			}
+			catch (Exception)
+			{
+			}
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public void Read(DictionaryReader reader, string key)
+		{
+			this.floorDatas.Clear();
+			int num = 0;
+			reader.ReadInt32(key + "Count", ref num);
+			for (int i = 0; i < num; i++)
+			{
+				string text = key + i + ".";
+				FloorHeightSetting.FloorData floorData = new FloorHeightSetting.FloorData();
+				reader.ReadString(text + "Name", ref floorData.Name);
+				reader.ReadDouble(text + "Height", ref floorData.Height);
+				this.floorDatas.Add(floorData);
+			}
+			reader.ReadString(key + "TemporaryCurrentFloorName", ref this.TemporaryCurrentFloorName);
+			GC.KeepAlive(this);
+		}
+
+		public bool Read(Stream stream)
+		{
+			SettingsProvider settingsProvider = new SettingsProvider();
+			settingsProvider.Read(stream);
+			return this.Load(settingsProvider, "");
+		}
+
+		public void Write(DictionaryWriter writer, string key)
+		{
+			writer.WriteInt32(key + "Count", this.floorDatas.Count);
+			for (int i = 0; i < this.floorDatas.Count; i++)
+			{
+				string text = key + i + ".";
+				FloorHeightSetting.FloorData floorData = this.floorDatas[i];
+				writer.WriteString(text + "Name", floorData.Name);
+				writer.WriteDouble(text + "Height", floorData.Height);
+			}
+			writer.WriteString(key + "TemporaryCurrentFloorName", this.TemporaryCurrentFloorName);
+			GC.KeepAlive(this);
+		}
+
+		public bool Write(Stream stream)
+		{
+			SettingsProvider settingsProvider = new SettingsProvider();
+			bool result = this.Save(settingsProvider, "");
+			settingsProvider.Write(stream);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		[Serializable]
+		public class FloorData
+		{
+			public string Name;
+
+			public double Height;
+
+			public FloorData()
+			{
+			}
+
+			public override string ToString()
+			{
+				return this.Name;
+			}
+		}
+	}
+}

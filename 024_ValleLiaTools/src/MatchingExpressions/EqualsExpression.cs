@@ -1,0 +1,115 @@
+using System;
+using System.Globalization;
+
+namespace ValleLia.Tools.MatchingExpressions
+{
+    /// <summary>
+    /// 等しいこと（指定した値と等しいこと）を表す比較演算を表すクラスである。
+    /// </summary>
+    public sealed class EqualsExpression : ValueMatchingExpression
+    {
+        /// <summary>
+        /// このクラスの新しいインスタンスを作成する。
+        /// </summary>
+        /// <param name="value">比較対象となる値。</param>
+        public EqualsExpression(string value) { this.Value = value; }
+
+        /// <summary>
+        /// 実数との比較が有効かどうかを、
+        /// 実数との比較が有効であればtrue、
+        /// そうでなければfalseを取得する。
+        /// </summary>
+        protected sealed override bool EnableValueDouble { get { return true; } }
+
+        /// <summary>
+        /// 日付との比較が有効かどうかを、
+        /// 日付との比較が有効であればtrue、
+        /// そうでなければfalseを取得する。
+        /// </summary>
+        protected sealed override bool EnableValueDate { get { return true; } }
+
+        /// <summary>
+        /// このインスタンスのコピーを作成する。
+        /// </summary>
+        /// <returns>作成したコピー。</returns>
+        public sealed override MatchingExpression Clone()
+        {
+            // The constructor reparses the text, so the copy has the same cached number and date.
+            return new EqualsExpression(this.Value);
+        }
+
+        /// <summary>
+        /// 指定したオブジェクトが表す条件演算式と、
+        /// この条件演算式のインスタンスが等しいかどうかを示す値を取得する。
+        /// </summary>
+        /// <param name="expression">この条件演算式と比較する条件演算式。</param>
+        /// <returns>値がtrueの場合、exp と、このインスタンスは等価。それ以外の場合は false。</returns>
+        public sealed override bool Equals(MatchingExpression expression)
+        {
+            // The exact type is checked because the base class compares only the text. Otherwise
+            // "ne" with the same text would count as equal.
+            if (!(expression is EqualsExpression))
+            {
+                return false;
+            }
+
+            return base.Equals(expression);
+        }
+        /// <summary>
+        /// 冗長表現を表す文字列を取得する。
+        /// </summary>
+        /// <returns>冗長表現を表す文字列。</returns>
+        public sealed override string ToString()
+        {
+            // The short name is "eq". The escaped value sits inside double quotes.
+            return "eq(\"" + this.EscapedValue + "\")";
+        }
+
+        /// <summary>
+        /// 比較演算子に従って、指定した値を文字列で比較する。
+        /// </summary>
+        /// <param name="value">比較する値。</param>
+        /// <returns>比較演算が成功した場合true、失敗した場合false。</returns>
+        protected sealed override bool IsMatchString(string value)
+        {
+            // An empty condition treats null and empty input as equal and matches nothing else.
+            if (string.IsNullOrEmpty(this.Value))
+            {
+                return string.IsNullOrEmpty(value);
+            }
+
+            if (string.IsNullOrEmpty(value))
+            {
+                // Non-empty text never equals empty or null input.
+                return false;
+            }
+
+            // Width is ignored, so "１２ａ" equals "12a". Purely numeric text is compared as numbers
+            // before this point is reached.
+            return compareInfo.Compare(value, this.Value, CompareOptions.IgnoreWidth) == 0;
+        }
+
+        /// <summary>
+        /// 比較演算子に従って、指定した値を実数で比較する。
+        /// </summary>
+        /// <param name="value">比較する値。</param>
+        /// <returns>比較演算が成功した場合true、失敗した場合false。</returns>
+        protected sealed override bool IsMatchDouble(double value)
+        {
+            // This is exact floating-point equality. "1.0" and "1" match because both parse to 1.
+            return value == this.ValueDouble;
+        }
+
+        /// <summary>
+        /// 比較演算子に従って、指定した値を日付で比較する。
+        /// </summary>
+        /// <param name="value">比較する値。</param>
+        /// <returns>比較演算が成功した場合true、失敗した場合false。</returns>
+        protected sealed override bool IsMatchDate(DateTime value)
+        {
+            // Both sides come from the same parser, so a date given without a time matches only
+            // input at that same midnight.
+            return value == this.ValueDate;
+        }
+    }
+}

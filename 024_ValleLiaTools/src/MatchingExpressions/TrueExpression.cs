@@ -1,0 +1,59 @@
+namespace ValleLia.Tools.MatchingExpressions
+{
+    /// <summary>
+    /// 「真」を表す条件式を表すクラスである。
+    /// </summary>
+    /// <remarks>
+    /// このクラスによる比較演算は、常に成立する。
+    /// </remarks>
+    public sealed class TrueExpression : MatchingExpression
+    {
+        /// <summary>
+        /// 条件式と、指定した文字列が一致しているかどうかを検討する。
+        /// </summary>
+        /// <param name="value">比較の対象となる文字列。</param>
+        /// <returns>一致した場合true、しなかった場合false。</returns>
+        public sealed override bool IsMatch(string value)
+        {
+            // The input is ignored, including null.
+            return true;
+        }
+
+        /// <summary>
+        /// このインスタンスのコピーを作成する。
+        /// </summary>
+        /// <returns>作成したコピー。</returns>
+        public sealed override MatchingExpression Clone()
+        {
+            // There is no state to copy, so a new instance is equivalent.
+            return new TrueExpression();
+        }
+
+        /// <summary>
+        /// 指定したオブジェクトが表す条件演算式と、
+        /// この条件演算式のインスタンスが等しいかどうかを示す値を取得する。
+        /// </summary>
+        /// <param name="expression">この条件演算式と比較する条件演算式。</param>
+        /// <returns>値がtrueの場合、exp と、このインスタンスは等価。それ以外の場合は false。</returns>
+        public sealed override bool Equals(MatchingExpression expression)
+        {
+            // Any two TrueExpression instances are equal.
+            if ((expression as TrueExpression) == null)
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// 冗長表現を表す文字列を取得する。
+        /// </summary>
+        /// <returns>冗長表現を表す文字列。</returns>
+        public sealed override string ToString()
+        {
+            // This is the short text form for the constant. It takes no arguments or parentheses.
+            return "true";
+        }
+    }
+}

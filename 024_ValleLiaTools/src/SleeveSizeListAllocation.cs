@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+
+namespace ValleLia.Tools
+{
+	/// <summary>
+	/// Maps a name and target pair to the index of a size table. An entry is stored under the key
+	/// "name|target".
+	/// </summary>
+	public class SleeveSizeListAllocation
+	{
+		private Dictionary<string, int> dictionary;
+
+		public SleeveSizeListAllocation()
+		{
+			dictionary = new Dictionary<string, int>();
+		}
+
+		public void Load(SettingsProvider settingsProvider, string key)
+		{
+			dictionary.Clear();
+			int value = 0;
+			string key2 = key + ".ItemCount";
+			settingsProvider.GetValue(key2, ref value);
+			int i = 0;
+			if (i < value)
+			{
+				do
+				{
+					int num = i;
+					string text = key + ".Item" + num;
+					string value2 = "";
+					string key3 = text + ".Key";
+					settingsProvider.GetValue(key3, ref value2);
+					string key4 = value2;
+					int value3 = 0;
+					string key5 = text + ".Index";
+					settingsProvider.GetValue(key5, ref value3);
+					dictionary[key4] = value3;
+					i++;
+				}
+				while (i < value);
+			}
+			GC.KeepAlive(this);
+		}
+
+		public int GetIndex(string name, SleeveSizeListTarget target)
+		{
+			string key = name + "|" + target;
+			if (dictionary.ContainsKey(key))
+			{
+				int result = dictionary[key];
+				GC.KeepAlive(this);
+				return result;
+			}
+			GC.KeepAlive(this);
+			// A result of -1 means no table has been assigned to this name and target.
+			return -1;
+		}
+
+		public void SetIndex(string name, SleeveSizeListTarget target, int index)
+		{
+			string key = name + "|" + target;
+			dictionary[key] = index;
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// Remaps stored indexes through the supplied map. An index that does not appear in the map
+		/// is left unchanged. The loop iterates over a copy of the keys, because writing to the
+		/// dictionary while enumerating it directly would throw.
+		/// </summary>
+		public void ChenageIndex(Dictionary<int, int> chenageIndexDic)
+		{
+			if (chenageIndexDic != null && chenageIndexDic.Count != 0)
+			{
+				foreach (string item in new List<string>(dictionary.Keys))
+				{
+					int num = dictionary[item];
+					if (chenageIndexDic.ContainsKey(num))
+					{
+						dictionary[item] = chenageIndexDic[num];
+					}
+				}
+				GC.KeepAlive(this);
+			}
+			else
+			{
+				GC.KeepAlive(this);
+			}
+		}
+
+		public void Clear()
+		{
+			dictionary.Clear();
+			GC.KeepAlive(this);
+		}
+
+		public bool ContainsIndex(int index)
+		{
+			bool result = dictionary.ContainsValue(index);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		/// <summary>
+		/// Shifts every index at or above the given one down by one, for example after a table is
+		/// removed. An entry that pointed at the removed index ends up pointing at its predecessor.
+		/// </summary>
+		public void DecrementIndex(int index)
+		{
+			foreach (string item in new List<string>(dictionary.Keys))
+			{
+				if (dictionary[item] >= index)
+				{
+					int value = dictionary[item] - 1;
+					dictionary[item] = value;
+				}
+			}
+			GC.KeepAlive(this);
+		}
+	}
+}

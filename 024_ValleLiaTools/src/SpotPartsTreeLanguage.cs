@@ -1,0 +1,11 @@
+namespace ValleLia.Tools {
+	/// <summary>
+	/// Language used for the spot parts tree: Japanese, Chinese or English. The order sets the
+	/// underlying numbers, so do not reorder it.
+	/// </summary>
+	public enum SpotPartsTreeLanguage {
+		JP,
+		CN,
+		EN,
+	}
+}

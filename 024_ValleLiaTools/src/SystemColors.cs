@@ -1,0 +1,446 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Xml;
+
+namespace ValleLia.Tools
+{
+    /// <summary>アプリケーションで色を設定できる個所の色を集めたクラス</summary>
+    [Serializable]
+    public class SystemColors
+    {
+        /// <summary>アプリケーションで色を設定できる個所のリスト</summary>
+        private aa[] items;
+
+        /// <summary>
+        /// The array holds 73 entries, but Copy, Save, Write and IsEqual only ever touch indexes 0
+        /// to 71, so the last slot keeps its default values through every copy and save.
+        /// </summary>
+        public SystemColors()
+        {
+            // Each slot is indexed by the integer value of a SystemColorNo, so the enum values
+            // must stay within 0 to 72.
+            this.items = new aa[73];
+            for (int i = 0; i < this.items.Count(); i++)
+            {
+                this.items[i] = new aa();
+            }
+        }
+
+        /// <summary>SystemColorクラスの要素</summary>
+        public SystemColors.aa this[SystemColorNo no]
+        {
+            get
+            {
+                // There is no range check here. A SystemColorNo value outside 0 to 72 throws
+                // IndexOutOfRangeException.
+                return this.items[(int)no];
+            }
+        }
+
+        public SystemColors Clone()
+        {
+            SystemColors systemColors = new SystemColors();
+            // Passing true for includeFixd means the clone also copies the Fix-category entries,
+            // so it matches the source completely.
+            systemColors.Copy(this, true);
+            return systemColors;
+        }
+
+        public void Copy(SystemColors colors)
+        {
+            if (colors == null)
+            {
+                return;
+            }
+
+            // Every entry from 0 to 71 is copied, including its category and name, whatever
+            // category it has.
+            for (int i = 0; i < 72; i++)
+            {
+                this.items[i].Copy(colors.items[i]);
+            }
+        }
+
+        /// <summary>
+        /// When includeFixd is false, entries whose current category in this instance is Fix keep
+        /// their colours. The check reads this instance's category, not the source's.
+        /// </summary>
+        public void Copy(SystemColors systemColors, bool includeFixd)
+        {
+            // No null check is made on systemColors, unlike the one-argument overload.
+            for (int i = 0; i < 72; i++)
+            {
+                aa item = this.items[i];
+                if (item.Category != SystemColorCategory.Fix || includeFixd)
+                {
+                    item.Copy(systemColors.items[i]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// This reads the full definition for each entry: category, name and both colours. Load, by
+        /// contrast, changes only the colours of entries that are not Fix. Elements that are not
+        /// SystemColor, or missing colour children, leave the existing values as they are.
+        /// </summary>
+        public bool Initialize(string filename)
+        {
+            XmlElement itemElement;
+
+            SystemColorNo index;
+            XmlElement item;
+            Color color;
+            int num;
+            int num2;
+            int num3;
+            Color color2;
+            int num4;
+            int num5;
+            int num6;
+            var xmlDocument = Xml.OpenXmlDocument(filename);
+            if (xmlDocument == null)
+            {
+                return false;
+            }
+
+            var documentElement = xmlDocument.DocumentElement;
+            if (documentElement == null)
+            {
+                return false;
+            }
+
+            foreach (var childNode in documentElement.ChildNodes)
+            {
+                if (childNode is XmlElement xmlElement)
+                {
+                    if (xmlElement.Name == "SystemColor")
+                    {
+                        // The ID attribute holds the SystemColorNo name as written by Save. It is
+                        // converted back to the enum to find the slot.
+                        index = ValleLia.Math.StringConvert.ToEnum<SystemColorNo>(xmlElement.GetAttribute("ID"));
+                        var items = this.items;
+                        items[(int)index].Category = ValleLia.Math.StringConvert.ToEnum<SystemColorCategory>(xmlElement.GetAttribute("Category"));
+                        this.items[(int)index].Name = xmlElement.GetAttribute("Name");
+                        // Viewer="False" forces the entry to Fix, overriding any Category
+                        // attribute. Load, Save and Write then skip that entry.
+                        if (xmlElement.GetAttribute("Viewer") == "False")
+                        {
+                            this.items[(int)index].Category = SystemColorCategory.Fix;
+                        }
+
+                        itemElement = xmlElement["BlackBackColor"];
+                        if (itemElement != null)
+                        {
+                            num6 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Red"));
+                            num5 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Green"));
+                            num4 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Blue"));
+                            // Alpha is always forced to 255, so colours read from the file are
+                            // always opaque. Color.FromArgb throws if any component is outside 0
+                            // to 255.
+                            color2 = Color.FromArgb(255, num6, num5, num4);
+                            this.items[(int)index].BlackBackColor = color2;
+                        }
+
+                        item = xmlElement["NormalColor"];
+                        if (item != null)
+                        {
+                            num3 = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Red"));
+                            num2 = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Green"));
+                            num = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Blue"));
+                            color = Color.FromArgb(255, num3, num2, num);
+                            this.items[(int)index].NormalColor = color;
+                        }
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Only the colours of entries that are not Fix are applied. Category and name come from
+        /// Initialize and are not changed by a user file.
+        /// </summary>
+        public bool Load(string filename)
+        {
+            XmlElement item;
+            SystemColorNo index;
+            XmlElement itemElement;
+            Color color;
+            int num;
+            int num2;
+            int num3;
+            Color color2;
+            int num4;
+            int num5;
+            int num6;
+            XmlDocument xmlDocument = Xml.OpenXmlDocument(filename);
+            if (xmlDocument == null)
+            {
+                return false;
+            }
+
+            XmlElement documentElement = xmlDocument.DocumentElement;
+            if (documentElement == null)
+            {
+                return false;
+            }
+
+            foreach (XmlNode childNode in documentElement.ChildNodes)
+            {
+                if (childNode is XmlElement xmlElement)
+                {
+                    if (xmlElement.Name == "SystemColor")
+                    {
+                        index = ValleLia.Math.StringConvert.ToEnum<SystemColorNo>(xmlElement.GetAttribute("ID"));
+                        if (this.items[(int)index].Category != SystemColorCategory.Fix)
+                        {
+                            itemElement = xmlElement["BlackBackColor"];
+                            if (itemElement != null)
+                            {
+                                num6 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Red"));
+                                num5 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Green"));
+                                num4 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Blue"));
+                                color2 = Color.FromArgb(255, num6, num5, num4);
+                                this.items[(int)index].BlackBackColor = color2;
+                            }
+
+                            item = xmlElement["NormalColor"];
+                            if (item != null)
+                            {
+                                num3 = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Red"));
+                                num2 = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Green"));
+                                num = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Blue"));
+                                color = Color.FromArgb(255, num3, num2, num);
+                                this.items[(int)index].NormalColor = color;
+                            }
+                        }
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Fix entries are left out of the file, so loading it back never overwrites them.
+        /// </summary>
+        public bool Save(string filename)
+        {
+            short num;
+            XmlElement itemElement;
+            XmlElement item;
+            string namespaceURI;
+            XmlElement xmlElement;
+
+            var xmlDocument = Xml.CreateXmlDocument();
+            if (xmlDocument == null)
+            {
+                return false;
+            }
+
+            var documentElement = xmlDocument.DocumentElement;
+            if (documentElement == null)
+            {
+                return false;
+            }
+
+            num = 0;
+            do
+            {
+                if (this.items[num].Category != SystemColorCategory.Fix)
+                {
+                    namespaceURI = documentElement.NamespaceURI;
+                    itemElement = xmlDocument.CreateElement("SystemColor", namespaceURI);
+                    item = xmlDocument.CreateElement("NormalColor", namespaceURI);
+                    xmlElement = xmlDocument.CreateElement("BlackBackColor", namespaceURI);
+                    documentElement.AppendChild(itemElement);
+                    itemElement.AppendChild(item);
+                    itemElement.AppendChild(xmlElement);
+                    itemElement.SetAttribute("ID", ((SystemColorNo)num).ToString());
+                    // Name is written only when it is non-empty. Load ignores it in any case.
+                    if (!string.IsNullOrEmpty(this.items[num].Name))
+                    {
+                        itemElement.SetAttribute("Name", this.items[num].Name);
+                    }
+
+                    // Only R, G and B are stored. Alpha is not kept, and readers restore it as
+                    // 255.
+                    item.SetAttribute("Red", this.items[num].NormalColor.R.ToString());
+                    item.SetAttribute("Green", this.items[num].NormalColor.G.ToString());
+                    item.SetAttribute("Blue", this.items[num].NormalColor.B.ToString());
+                    xmlElement.SetAttribute("Red", this.items[num].BlackBackColor.R.ToString());
+                    xmlElement.SetAttribute("Green", this.items[num].BlackBackColor.G.ToString());
+                    xmlElement.SetAttribute("Blue", this.items[num].BlackBackColor.B.ToString());
+                }
+
+                num++;
+            }
+            while (num < 72);
+            xmlDocument.Save(filename);
+            return true;
+        }
+
+        /// <summary>
+        /// The stream layout matches Write: an Int32 count, then for each entry the ID name string
+        /// followed by six Int32 values, in the order normal R, G, B, then black-background R, G,
+        /// B.
+        /// </summary>
+        public void Read(Stream stream)
+        {
+            short num;
+            Color color;
+            Color color2;
+            int num2;
+            int num3;
+            int num4;
+            int num5;
+            int num6;
+            int num7;
+            BinaryReader binaryReader = new BinaryReader(stream);
+            // A count of zero or less reads nothing more.
+            int num8 = binaryReader.ReadInt32();
+
+            if (0 < num8)
+            {
+                var items = this.items;
+                int num9 = num8;
+                do
+                {
+                    // All six values are read even for Fix entries, so the stream stays aligned
+                    // for the next record.
+                    num = (short)ValleLia.Math.StringConvert.ToEnum<SystemColorNo>(binaryReader.ReadString());
+                    num7 = binaryReader.ReadInt32();
+                    num6 = binaryReader.ReadInt32();
+                    num5 = binaryReader.ReadInt32();
+                    num4 = binaryReader.ReadInt32();
+                    num3 = binaryReader.ReadInt32();
+                    num2 = binaryReader.ReadInt32();
+                    if (items[num].Category != SystemColorCategory.Fix)
+                    {
+                        color = Color.FromArgb(255, num7, num6, num5);
+                        items[num].NormalColor = color;
+                        color2 = System.Drawing.Color.FromArgb(255, num4, num3, num2);
+                        items[num].BlackBackColor = color2;
+                    }
+                    num9--;
+                }
+                while (num9 > 0);
+            }
+        }
+
+        public void Write(Stream stream)
+        {
+            short num;
+
+            BinaryWriter binaryWriter = new BinaryWriter(stream);
+            int num2 = 0;
+
+            // The count has to be written first so that Read knows how many records follow. It
+            // counts only non-Fix entries, the same ones written below.
+            for (int i = 0; i < 72; i++)
+            {
+                if (this.items[i].Category != SystemColorCategory.Fix)
+                {
+                    num2++;
+                }
+            }
+
+            binaryWriter.Write(num2);
+            num = 0;
+            do
+            {
+                if (this.items[num].Category != SystemColorCategory.Fix)
+                {
+                    binaryWriter.Write(((SystemColorNo)num).ToString());
+                    binaryWriter.Write((int)this.items[num].NormalColor.R);
+                    binaryWriter.Write((int)this.items[num].NormalColor.G);
+                    binaryWriter.Write((int)this.items[num].NormalColor.B);
+                    binaryWriter.Write((int)this.items[num].BlackBackColor.R);
+                    binaryWriter.Write((int)this.items[num].BlackBackColor.G);
+                    binaryWriter.Write((int)this.items[num].BlackBackColor.B);
+                }
+                num++;
+            }
+            while (num < 72);
+            // Only flushed, not disposed, so the caller's stream stays open.
+            binaryWriter.Flush();
+        }
+
+        /// <summary>
+        /// Only entries whose category in this instance equals the given category are compared. All
+        /// other entries are treated as equal.
+        /// </summary>
+        public bool IsEqual(SystemColors colors, SystemColorCategory category)
+        {
+            for (int i = 0; i < 72; i++)
+            {
+                aa item = this.items[i];
+                if (item.Category == category && (item.NormalColor != colors.items[i].NormalColor || this.items[i].BlackBackColor != colors.items[i].BlackBackColor))
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        public void Clear()
+        {
+            this.items = new aa[73];
+            for (int i = 0; i < this.items.Count(); i++)
+            {
+                this.items[i] = new aa();
+            }
+        }
+
+        /// <summary>
+        /// One configurable colour: one colour for a normal background, one for a black background,
+        /// plus its category and display name.
+        /// </summary>
+        [System.Serializable]
+        public class aa
+        {
+            public Color NormalColor;
+
+            public Color BlackBackColor;
+
+            public SystemColorCategory Category;
+
+            public string Name;
+
+            public bool UseBlackBack
+            {
+                get
+                {
+                    SystemColorCategory category = this.Category;
+                    // CG and Other entries use NormalColor on a black background too. Every other
+                    // category has a separate BlackBackColor.
+                    if (category == SystemColorCategory.CG || category == SystemColorCategory.Other)
+                    {
+                        return false;
+                    }
+
+                    return true;
+                }
+            }
+
+            public void Copy(SystemColors.aa item)
+            {
+                this.NormalColor = item.NormalColor;
+                this.BlackBackColor = item.BlackBackColor;
+                this.Category = item.Category;
+                this.Name = item.Name;
+            }
+
+            public SystemColors.aa Clone()
+            {
+                SystemColors.aa aa = new SystemColors.aa();
+                aa.Copy(this);
+                return aa;
+            }
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Windows.Forms;
+
+namespace ValleLia.Forms.Controls;
+
+/// <summary>
+/// Label drawn as a flat scroll arrow button. Direction selects which arrow is drawn.
+/// </summary>
+public class FlatOffsetButton : Label
+{
+    private bool hot;
+
+    private bool mouseDown;
+
+    private ScrollButton direction;
+
+    public ScrollButton Direction
+    {
+        get
+        {
+            return direction;
+        }
+
+        // This repaints on every assignment, even when the value is unchanged.
+        set
+        {
+            direction = value;
+            Refresh();
+        }
+    }
+
+    /// <summary>
+    /// Background painting is left to OnPaint, which draws the whole client rectangle.
+    /// </summary>
+    protected override void OnPaintBackground(PaintEventArgs e)
+    {
+    }
+
+    protected override void OnPaint(PaintEventArgs e)
+    {
+        ButtonState buttonState = ButtonState.Normal;
+        if (Enabled)
+        {
+            bool flag = hot;
+            if (flag && mouseDown)
+            {
+                buttonState = ButtonState.Pressed;
+            }
+            else if (flag)
+            {
+                buttonState = ButtonState.Hot;
+            }
+        }
+        else
+        {
+            buttonState = ButtonState.Disabled;
+        }
+
+        ScrollButton scrollButton = direction;
+        ControlPaint.DrawScrollIconButton(e.Graphics, ClientRectangle, ForeColor, BackColor, scrollButton, buttonState);
+    }
+
+    protected override void OnMouseMove(MouseEventArgs e)
+    {
+        base.OnMouseMove(e);
+        bool contains = ClientRectangle.Contains(e.Location);
+        if (hot != contains)
+        {
+            hot = contains;
+            Refresh();
+        }
+    }
+
+    protected override void OnMouseLeave(EventArgs e)
+    {
+        base.OnMouseLeave(e);
+        if (hot || mouseDown)
+        {
+            mouseDown = false;
+            hot = false;
+            Refresh();
+        }
+    }
+
+    protected override void OnMouseDown(MouseEventArgs e)
+    {
+        base.OnMouseDown(e);
+        // A press only counts when it starts over the button.
+        if (e.Button == MouseButtons.Left && hot)
+        {
+            mouseDown = true;
+            Refresh();
+        }
+    }
+
+    protected override void OnMouseUp(MouseEventArgs e)
+    {
+        base.OnMouseUp(e);
+        // Release also clears hover, so the button repaints as normal until the next mouse move.
+        if (e.Button == MouseButtons.Left && mouseDown)
+        {
+            mouseDown = false;
+            hot = false;
+            Refresh();
+        }
+    }
+}

@@ -1,0 +1,301 @@
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// アドインの設定ボタンのインストールボタンを押した場合に発生するイベントハンドラ。
+    /// </summary>
+    public delegate void AddinSettingButtonInstallButtonClickEventHandler(object sender, AddinSettingButtonInstallButtonClickEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+
+    /// <summary>
+    /// 行が選択されるのとは別に、ユーザーの操作によって内容やPKが変更されることを許可したtrueの場合に発生する、イベントを処理するメソッドを表します。
+    /// </summary>
+    /// <param name="sender">イベントが発生したDataGridView。</param>
+    /// <param name="e">行の選択前のイベント情報が格納されたDataGridViewBeforeSelectCancelEventArgs。</param>
+    public delegate void DataGridViewBeforeSelectEventHandler(object sender, DataGridViewBeforeSelectCancelEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// DataGridViewドラッグオートフィルの方向
+    /// </summary>
+    public enum DataGridViewDragAutoFillDirection : int
+    {
+        /// <summary>
+        /// The values run from Up = 0 to Right = 3 in declared order, so stored numbers depend on
+        /// that order.
+        /// </summary>
+        Up = 0,
+        Down = Up + 1,
+        Left = Down + 1,
+        Right = Left + 1
+    }
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// DataGridViewが、横または縦の対応するドラッグオートフィルハンドルのドラッグ操作を認識したときに発生する、イベントを処理するメソッドを表します。
+    /// </summary>
+    /// <param name="sender">イベントが発生したDataGridView。</param>
+    /// <param name="e">ドラッグオートフィル縦、横情報が格納されたDataGridViewDragAutoFillEventArgs。</param>
+    public delegate void DataGridViewDragAutoFillEventHandler(object sender, DataGridViewDragAutoFillEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// ドラッグオートフィル機能のモード。
+    /// </summary>
+    public enum DataGridViewDragAutoFillMode : int
+    {
+        /// <summary>
+        /// Off is 0, so the default value turns drag auto-fill off.
+        /// </summary>
+        Off = 0,
+        Row = Off + 1,
+        Column = Row + 1,
+        Both = Column + 1
+    }
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// ドラッグのイベントハンドラ用のデリゲート。
+    /// </summary>
+    /// <param name="sender">このイベントを発生させたオブジェクト。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void DataGridViewRowsMoveEventHandler(object sender, DataGridViewRowsMoveEventArgs e);
+
+    /// <summary>
+    /// DataGridView のアイテム挿入完了ハンドラ。
+    /// </summary>
+    /// <param name="sender">イベント発生元のコントロール。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void DataGridViewRowsMoveInsertEventHandler(object sender, DataGridViewRowsMoveInsertEventArgs e);
+
+    /// <summary>
+    /// DataGridView のアイテム並び替え開始ハンドラ。
+    /// </summary>
+    /// <param name="sender">イベント発生元のコントロール。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void DataGridViewRowsMoveStartEventHandler(object sender, DataGridViewRowsMoveStartEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// DropDownFormの列挙ボタンリスト
+    /// </summary>
+    public delegate void DropDownFormAlignmentSelectedEventHandler(int index);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// レイヤー表示リストビューアイテムのプロパティ変更ハンドラ。
+    /// </summary>
+    /// <param name="sender">イベント発生元のコントロール。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void LayerThumbnailListViewItemEventHandler(object sender, LayerThumbnailListViewItemEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// ドラッグのイベントハンドラ用のデリゲート。
+    /// </summary>
+    /// <param name="sender">このイベントを発生させたオブジェクト。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void ListBoxRowsMoveEventHandler(object sender, ListBoxRowsMoveEventArgs e);
+
+    /// <summary>
+    /// ListBox のアイテム挿入完了ハンドラ。
+    /// </summary>
+    /// <param name="sender">イベント発生元のコントロール。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void ListBoxRowsMoveInsertEventHandler(object sender, ListBoxRowsMoveInsertEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// ドラッグのイベントハンドラ用のデリゲート。
+    /// </summary>
+    /// <param name="sender">このイベントを発生させたオブジェクト。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void ListViewRowsMoveEventHandler(object sender, ListViewRowsMoveEventArgs e);
+
+    /// <summary>
+    /// ListView のアイテム挿入完了ハンドラ。
+    /// </summary>
+    /// <param name="sender">イベント発生元のコントロール。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void ListViewRowsMoveInsertEventHandler(object sender, ListViewRowsMoveInsertEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// ListViewのスクロールバーが変化した際に発生する、イベントを処理するメソッドを表示します。
+    /// </summary>
+    /// <param name="sender">イベントが発生したListView。</param>
+    /// <param name="e">スクロールが発生した方向の情報が格納されたListViewScrollableEventArgs。</param>
+    public delegate void ListViewScrollableEventHandler(object sender, ListViewScrollableEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// ページ操作ボタン選択時に通知するイベントを処理するメソッドを表します。
+    /// </summary>
+    /// <param name="sender">選択されたボタン</param>
+    /// <param name="e">ページ操作ボタンの選択通知に関する情報</param>
+    public delegate void SelectNumberButtonEventHandler(object sender, SelectNumberButtonEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// 選択インデックスの変更時に発生する、イベントを処理するメソッドを表します。
+    /// </summary>
+    /// <param name="sender">イベントが発生したコントロール。</param>
+    /// <param name="e">選択した値が格納されたSelectedIndexEventArgs。</param>
+    public delegate void SelectedIndexEventHandler(object sender, SelectedIndexEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// 選択値の変更時に発生する、イベントを処理するメソッドを表します。
+    /// </summary>
+    /// <param name="sender">イベントが発生したコントロール。</param>
+    /// <param name="e">選択した値が格納されたSelectedItemEventArgs。</param>
+    public delegate void SelectedItemEventHandler(object sender, SelectedItemEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// 選択値の変更時に発生する、イベントを処理するメソッドを表します。
+    /// </summary>
+    /// <param name="sender">イベントが発生したコントロール。</param>
+    /// <param name="e">選択した値が格納されたSelectedValueEventArgs。</param>
+    public delegate void SelectedValueEventHandler(object sender, SelectedValueEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// 選択インデックスの変更時に発生する、イベントを処理するメソッドを表します。
+    /// </summary>
+    /// <param name="sender">イベントが発生したコントロール。</param>
+    /// <param name="e">選択した値が格納されたSelectingIndexEventArgs。</param>
+    public delegate void SelectingIndexEventHandler(object sender, SelectingIndexEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// ドラッグのイベントハンドラ用のデリゲート。
+    /// </summary>
+    /// <param name="sender">このイベントを発生させたオブジェクト。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void TreeViewRowsMoveEventHandler(object sender, TreeViewRowsMoveEventArgs e);
+
+    /// <summary>
+    /// TreeView のアイテム挿入完了ハンドラ。
+    /// </summary>
+    /// <param name="sender">イベント発生元のコントロール。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void TreeViewRowsMoveInsertEventHandler(object sender, TreeViewRowsMoveInsertEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// ドラッグのイベントハンドラ用のデリゲート。
+    /// </summary>
+    /// <param name="sender">このイベントを発生させたオブジェクト。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void TreeViewRowsMoveStartEventHandler(object sender, TreeViewRowsMoveStartEventArgs e);
+
+    /// <summary>
+    /// ドラッグのイベントハンドラ用のデリゲート。
+    /// dropTargetNodeになり得るノードが移動するときに発生します。
+    /// </summary>
+    /// <param name="sender">このイベントを発生させたオブジェクト。</param>
+    /// <param name="e">イベントのデータ。</param>
+    public delegate void TreeViewRowsMovingEventHandler(object sender, TreeViewRowsMovingEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// Windows のツリー ビュー スクロール バーが変化した際に発生する、イベントを処理するメソッドを表示します。
+    /// </summary>
+    /// <param name="sender">イベントが発生したTreeView。</param>
+    /// <param name="e">スクロールが発生した方向の情報が格納されたTreeViewScrollableEventArgs。</param>
+    public delegate void TreeViewScrollableEventHandler(object sender, TreeViewScrollableEventArgs e);
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// 値入力コントロールの形式。
+    /// </summary>
+    public enum ValueBoxStyle : short
+    {
+
+        /// <summary>
+        /// テキストボックス。
+        /// </summary>
+        TextBox = 0,
+
+        /// <summary>
+        /// コンボボックス。
+        /// </summary>
+        ComboBox = TextBox + 1,
+
+        /// <summary>
+        /// リスト形式で列挙するコンボボックス。
+        /// </summary>
+        ListComboBox = ComboBox + 1,
+
+        /// <summary>
+        /// アップダウンコントロールのついたテキストボックス。
+        /// </summary>
+        UpDownBox = ListComboBox + 1,
+
+    }
+}
+
+namespace ValleLia.Forms.Controls
+{
+    /// <summary>
+    /// 値入力コントロールの表示するデータの形式。
+    /// </summary>
+    public enum ValueType : short
+    {
+
+        /// <summary>
+        /// 文字列型。
+        /// </summary>
+        Text = 0,
+
+        /// <summary>
+        /// 実数型。
+        /// </summary>
+        Double = Text + 1,
+
+        /// <summary>
+        /// 整数型。
+        /// </summary>
+        Integer = Double + 1,
+    };
+
+}

@@ -1,0 +1,19 @@
+namespace ValleLia
+{
+	public partial class LanguageText
+	{
+		public partial class Commands
+		{
+			public partial class Architecture
+			{
+				public class FootingCubeLeanCreate
+				{
+					/// <summary>
+					/// Panel caption for choosing how the leaning rectangular footing is drawn.
+					/// </summary>
+					public const string Text01 = "作図方法";
+				}
+			}
+		}
+	}
+}
