@@ -1,5 +1,5 @@
 namespace ValleLia.Commands.Architecture {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Commands;
     using ValleLia.Databases;
     using ValleLia.Drawing;

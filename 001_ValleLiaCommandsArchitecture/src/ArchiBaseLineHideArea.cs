@@ -2,7 +2,7 @@
 
 using System;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Databases;

@@ -2,7 +2,7 @@ using ValleLia.Commands;
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Architecture
 {

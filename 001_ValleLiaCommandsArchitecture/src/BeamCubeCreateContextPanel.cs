@@ -8,7 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 
 namespace ValleLia.Commands.Architecture

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.Common;
 using ValleLia.Commands.General;
 using ValleLia.Entities.Architecture;

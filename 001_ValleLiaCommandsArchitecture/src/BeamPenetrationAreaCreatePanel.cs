@@ -7,7 +7,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Entities;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 
 namespace ValleLia.Commands.Architecture

@@ -5,7 +5,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System;
 using System.Collections.Generic;
 

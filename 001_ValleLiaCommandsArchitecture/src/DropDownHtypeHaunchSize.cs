@@ -3,7 +3,7 @@ namespace ValleLia.Commands.Architecture
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Entities.Architecture.ABeam;
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;

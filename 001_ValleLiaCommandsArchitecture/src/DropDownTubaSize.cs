@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Architecture
 {

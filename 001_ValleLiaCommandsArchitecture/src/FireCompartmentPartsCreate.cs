@@ -4,7 +4,7 @@
 
 namespace ValleLia.Commands.Architecture
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Entities.Architecture;
     using ValleLia.Math;

@@ -2,7 +2,7 @@ namespace ValleLia.Commands.Architecture
 {
     using System;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;
     using ValleLia.Tools;

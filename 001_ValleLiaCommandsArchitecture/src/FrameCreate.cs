@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Command;
 using ValleLia.Application.Form;
 using ValleLia.Application.Form.Control;

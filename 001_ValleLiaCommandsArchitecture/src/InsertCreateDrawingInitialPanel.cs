@@ -3,7 +3,7 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Collections;
 using ValleLia.Databases;
 using ValleLia.Databases.Symbols;

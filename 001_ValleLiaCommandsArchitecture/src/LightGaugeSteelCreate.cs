@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Drawing.Text;
 using ValleLia.Entities;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Color = System.Drawing.Color;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Architecture;
 using ValleLia.Drawing.Text;
 using ValleLia.Forms;

@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Architecture
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;
     using ValleLia.Drawing.Text;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Tools;
     
     

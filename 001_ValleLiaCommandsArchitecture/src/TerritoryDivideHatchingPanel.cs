@@ -3,7 +3,7 @@ namespace ValleLia.Commands.Architecture {
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;

@@ -6,7 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.Architecture;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 
 namespace ValleLia.Commands.Architecture

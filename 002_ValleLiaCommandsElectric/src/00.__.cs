@@ -12,7 +12,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using SpreadsheetGear;
 using SpreadsheetGear.Drawing;

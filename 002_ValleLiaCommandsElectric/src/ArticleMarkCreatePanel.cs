@@ -6,7 +6,7 @@ using System.Runtime.ExceptionServices;
 
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing.Text;
 
 

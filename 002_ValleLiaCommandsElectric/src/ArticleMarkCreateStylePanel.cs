@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 
 using CAD = ValleLia.Commands;

@@ -3,7 +3,7 @@ using System.Data;
 using System.Windows.Forms;
 
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Commands;

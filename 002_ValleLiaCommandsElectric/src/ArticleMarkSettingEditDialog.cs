@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Runtime.ExceptionServices;
 
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using ValleLia;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Data;
 using ValleLia.Databases;
 using ValleLia.Drawing;

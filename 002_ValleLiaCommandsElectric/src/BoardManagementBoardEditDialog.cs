@@ -7,7 +7,7 @@ namespace ValleLia.Commands.Electric
 	using System.Runtime.CompilerServices;
 	using System.Runtime.ExceptionServices;
 	using System.Windows.Forms;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Forms.Controls;
 	using ValleLia.Tools;
 

@@ -4,7 +4,7 @@ namespace ValleLia.Commands.Electric
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;
     using ValleLia.Tools;

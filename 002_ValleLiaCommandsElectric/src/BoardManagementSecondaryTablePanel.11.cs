@@ -12,7 +12,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {

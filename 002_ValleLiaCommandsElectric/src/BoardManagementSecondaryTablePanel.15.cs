@@ -10,7 +10,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using DialogResult = System.Windows.Forms.DialogResult;
 using MessageBox = ValleLia.Application.MessageBox;
 

@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Electric
     using System.ComponentModel;
     using System.Data;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using SpreadsheetGear;
     using SpreadsheetGear.Windows.Forms;
     using ValleLia.Forms.Controls;

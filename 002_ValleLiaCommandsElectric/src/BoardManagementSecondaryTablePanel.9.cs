@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 
 namespace ValleLia.Commands.Electric

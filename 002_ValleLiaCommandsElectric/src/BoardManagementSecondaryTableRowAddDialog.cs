@@ -3,7 +3,7 @@ namespace ValleLia.Commands.Electric
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms.Controls;
 
     /// <summary>

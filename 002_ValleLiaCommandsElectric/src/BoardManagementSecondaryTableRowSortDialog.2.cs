@@ -37,7 +37,7 @@ namespace ValleLia.Commands.Electric
 	// 未使用警告
 	// result 変数への代入アラートは #pragma warning disable CS1591 ～ #pragma warning restore CS1591 を使用しています
 
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Forms;
 	using ValleLia.Forms.Controls;
 	using ValleLia.Math;

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 #nullable enable
 namespace ValleLia.Commands.Electric

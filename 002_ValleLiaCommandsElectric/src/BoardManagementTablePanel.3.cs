@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Electric
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;
     using ValleLia.Tools;

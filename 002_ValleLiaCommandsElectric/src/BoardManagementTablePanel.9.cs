@@ -9,7 +9,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Entities.General;
 using System.Linq;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric {
 	/// <summary>

@@ -1,5 +1,5 @@
 namespace ValleLia.Commands.Electric {
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Forms;
 	using ValleLia.Forms.Controls;
 	using ValleLia.Math;

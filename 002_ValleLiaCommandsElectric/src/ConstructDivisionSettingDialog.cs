@@ -4,7 +4,7 @@ namespace ValleLia.Commands.Electric
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms.Controls;
     using ValleLia.Math;
     using ValleLia.Tools;

@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Runtime.ExceptionServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
@@ -27,7 +27,7 @@ namespace ValleLia.Commands.Electric
                 DpiHelper.SetupDefaultFont(this);
 
                 this.constructDivisionSetting = new ConstructDivisionSetting();
-                this.patterns = new PatternsEx(Application.Application.Patterns);
+                this.patterns = new PatternsEx(Application.Patterns);
 
                 // -1 marks that no row is being edited.
                 this.editingRowIndex = -1;

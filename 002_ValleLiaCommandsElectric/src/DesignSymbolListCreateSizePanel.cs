@@ -4,7 +4,7 @@ using System.Drawing;
 using System.ComponentModel;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {

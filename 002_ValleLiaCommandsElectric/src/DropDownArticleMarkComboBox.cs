@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing.Text;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -1,6 +1,6 @@
 namespace ValleLia.Commands.Electric
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -2,7 +2,7 @@ using System;
 
 using System.Diagnostics.CodeAnalysis;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using ValleLia.Drawing;
 using ValleLia.Math;

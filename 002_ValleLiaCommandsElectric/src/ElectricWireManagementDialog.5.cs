@@ -3,7 +3,7 @@ namespace ValleLia.Commands.Electric {
   using System.Collections.Generic;
   using System.Text;
   using System.Windows.Forms;
-  using ValleLia.Application;
+  using static ValleLia.Application;
   using ValleLia.Drawing;
   using ValleLia.Entities.Facility;
   using ValleLia.Forms.Controls;

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 using SpreadsheetGear;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Entities;

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -9,7 +9,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using System.Collections.Specialized;
 

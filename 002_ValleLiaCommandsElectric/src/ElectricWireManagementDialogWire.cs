@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using System.Drawing.Drawing2D;
 using ValleLia.Tools;

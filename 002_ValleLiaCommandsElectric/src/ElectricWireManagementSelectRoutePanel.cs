@@ -4,7 +4,7 @@ namespace ValleLia.Commands.Electric
     using System.ComponentModel;
     using System.Windows.Forms;
     using ValleLia.Forms.Controls;
-    using ValleLia.Application;
+    using static ValleLia.Application;
 
     /// <summary>
     /// A child panel that picks the route editing mode and preview state. It only raises events,

@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 using SpreadsheetGear;
 using SpreadsheetGear.Drawing;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Entities.Drawing;
 using ValleLia.Primitives;

@@ -8,7 +8,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Math;
 

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {

@@ -15,7 +15,7 @@ using ValleLia.Primitives.Geometries.Maps;
 using ValleLia.Tools;
 using ValleLia.Forms.DataGridView;
 using ValleLia.Tools.Config;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {

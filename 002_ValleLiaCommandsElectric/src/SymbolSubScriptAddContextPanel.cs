@@ -16,7 +16,7 @@ using ValleLia.Primitives.Geometries.Maps;
 using ValleLia.Tools;
 using ValleLia.Forms.DataGridView;
 using ValleLia.Tools.Config;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {

@@ -3,7 +3,7 @@ using System.Runtime.ExceptionServices;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.Electric

@@ -12,7 +12,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Databases;
 using ValleLia.Primitives.Geometries.Maps;
 using ValleLia.Tools.Config;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using IDataRecord = System.Data.IDataRecord;
 

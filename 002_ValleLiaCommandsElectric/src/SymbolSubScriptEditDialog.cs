@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.ExceptionServices;
 using System.ComponentModel;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {

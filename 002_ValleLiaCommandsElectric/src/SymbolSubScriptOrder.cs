@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;

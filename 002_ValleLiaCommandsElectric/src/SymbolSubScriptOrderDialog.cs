@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Data;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Security.AccessControl;
-using ValleLia.Application;
+using static ValleLia.Application;
 using SpreadsheetGear;
 using SpreadsheetGear.Drawing;
 using ValleLia.Commands;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
@@ -222,7 +222,7 @@ namespace ValleLia.Commands.Electric {
                 // 用紙
                 {
                     string key = "ElectricWireRearrangePitchOfPaper";
-                    ValueList values = Application.Application.ValueLists[key];
+                    ValueList values = Application.ValueLists[key];
                     if(values != null) {
                         valueBoxPitchOfPaper.Items.AddRange(values.GetValueArray());
                     }
@@ -230,7 +230,7 @@ namespace ValleLia.Commands.Electric {
                 // 実寸
                 {
                     string key = "ElectricWireRearrangePitchOfModel";
-                    ValueList values = Application.Application.ValueLists[key];
+                    ValueList values = Application.ValueLists[key];
                     if(values != null) {
                         valueBoxPitchOfModel.Items.AddRange(values.GetValueArray());
                     }

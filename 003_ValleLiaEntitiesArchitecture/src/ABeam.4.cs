@@ -5,7 +5,7 @@ using System.Text;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Drawing;
 

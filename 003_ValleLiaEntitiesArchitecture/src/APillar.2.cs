@@ -4,7 +4,7 @@ using System.Text;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 
 namespace ValleLia.Entities.Architecture

@@ -1,6 +1,6 @@
 #region Using
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;

@@ -1,6 +1,6 @@
 namespace ValleLia.Entities.Architecture
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Math;
     using ValleLia.Primitives;

@@ -7,7 +7,7 @@ using System.Collections.Specialized;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using Color = System.Drawing.Color;
 
 namespace ValleLia.Entities.Architecture

@@ -6,7 +6,7 @@ namespace ValleLia.Entities.Architecture
 	using ValleLia.Math;
 	using ValleLia.Primitives;
 	using ValleLia.Drawing;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Databases;
 	using ValleLia.Entities;
 	using ValleLia.Tools;

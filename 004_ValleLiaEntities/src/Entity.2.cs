@@ -8,7 +8,7 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities
 {

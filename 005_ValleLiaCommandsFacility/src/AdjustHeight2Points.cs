@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
@@ -101,7 +101,7 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         public override void OnStart()
         {
-            if(ValleLia.Application.Application.get_Debug("ラバー色表示"))
+            if(ValleLia.Application.get_Debug("ラバー色表示"))
             {
                 this.RubberColorInRubberEntities = true;
             }

@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Databases.Objects;
 using ValleLia.Tools;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Facility
 {

@@ -2,7 +2,7 @@ using ValleLia.Forms.Controls;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.Facility

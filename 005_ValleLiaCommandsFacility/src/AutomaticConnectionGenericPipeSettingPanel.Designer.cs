@@ -7,7 +7,7 @@ namespace ValleLia.Commands.Facility
   using System.Diagnostics.CodeAnalysis;
   using System.Runtime.ExceptionServices;
   using System.Security.Permissions;
-  using ValleLia.Application;
+  using static ValleLia.Application;
 
   public partial class AutomaticConnectionGenericPipeSettingPanel
   {

@@ -6,7 +6,7 @@ namespace ValleLia.Commands.Facility
   using System.Runtime.ExceptionServices;
   using System.Security.Permissions;
   using System.Runtime.InteropServices;
-  using ValleLia.Application;
+  using static ValleLia.Application;
   using ValleLia.Forms;
   using ValleLia.Tools;
 

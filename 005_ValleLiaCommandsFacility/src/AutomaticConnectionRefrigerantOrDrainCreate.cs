@@ -1,7 +1,7 @@
 namespace ValleLia.Commands.Facility
 {
   using System;
-  using ValleLia.Application;
+  using static ValleLia.Application;
   using ValleLia.Tools;
 
   /// <summary> 

@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Facility
   using System.Diagnostics.CodeAnalysis;
   using System.Runtime.ExceptionServices;
   using System.Security.Permissions;
-  using ValleLia.Application;
+  using static ValleLia.Application;
   using ValleLia.Forms.Controls;
   using ValleLia.Tools;
 

@@ -7,7 +7,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;

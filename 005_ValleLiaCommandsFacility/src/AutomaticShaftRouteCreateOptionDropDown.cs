@@ -17,7 +17,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Databases;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Facility
 {
@@ -308,7 +308,7 @@ namespace ValleLia.Commands.Facility
 			// with the items added to drop, not with propetyList.
 			foreach (string propertyId in propetyList)
 			{
-				PropertyInfo info = ValleLia.Application.Application.PropertyInfos[propertyId];
+				PropertyInfo info = ValleLia.Application.PropertyInfos[propertyId];
 				if (info != null)
 				{
 					drop.AddItem(info.Category, info.Name);

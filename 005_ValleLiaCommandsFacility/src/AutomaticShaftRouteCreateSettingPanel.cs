@@ -13,7 +13,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Databases;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Facility
 {

@@ -10,7 +10,7 @@ using ValleLia.Math;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using ValleLia.Tools;
 

@@ -1,6 +1,6 @@
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.Facility {

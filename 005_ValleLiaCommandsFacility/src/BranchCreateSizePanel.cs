@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
@@ -282,9 +282,9 @@ namespace ValleLia.Commands.Facility {
 				if (this.DuctMode) {
 					Application.ToolTip.Set(buttonSetup, "材料の設定", "材料の追加、変更を行います。", 2);
 					string key = "Cmd.Facility.PartsSubSetConfigure";
-                    this.buttonSetup.Image = Application.Application.SmallImages[key];
+                    this.buttonSetup.Image = Application.SmallImages[key];
 					string listName = "Duct_WH";
-					ValueList valueList = Application.Application.ValueLists[listName];
+					ValueList valueList = Application.ValueLists[listName];
 					if (valueList != null) {
 						this.comboBoxWithUnitSize1.Items.AddRange(valueList.GetValueArray());
 						this.comboBoxWithUnitSize2.Items.AddRange(valueList.GetValueArray());
@@ -309,7 +309,7 @@ namespace ValleLia.Commands.Facility {
 						buttonSetting.Visible = false;
 					}
 					string listName = "Pipe_Steel";
-					ValueList valueList = Application.Application.ValueLists[listName];
+					ValueList valueList = Application.ValueLists[listName];
 					if (valueList != null) {
 						this.comboBoxWithUnitSize1.Items.AddRange(valueList.GetValueArray());
 					}
@@ -335,7 +335,7 @@ namespace ValleLia.Commands.Facility {
 				this.noEvent = false;
 				// Loading parameters
                 string small = "Main.LocalSettings";
-				this.buttonSetting.Image = Application.Application.SmallImages[small];
+				this.buttonSetting.Image = Application.SmallImages[small];
 				if (this.PlanMode) {
 					this.comboBoxWithUnitSize1.Width = this.comboBoxWithUnitSize1.Width - DpiHelper.ToDevice(3);
 					this.comboBoxWithUnitSize2.Width = this.comboBoxWithUnitSize2.Width - DpiHelper.ToDevice(3);
@@ -2655,7 +2655,7 @@ namespace ValleLia.Commands.Facility {
 			// tab for this format type. Changes are reported after the dialog closes.
 			string key = "OptionPanel.OptionRouteInfomationFormatPanel2.TabPage";
 			Parameters.set_String(key, formatType);
-			Application.Application.ShowOptionSettingsDialog("サイズ・名称記入", "ルート作図の仮表示");
+			Application.ShowOptionSettingsDialog("サイズ・名称記入", "ルート作図の仮表示");
 			DuctSizeChanged?.Invoke(this, e);
 		}
 

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 
 namespace ValleLia.Commands.Facility

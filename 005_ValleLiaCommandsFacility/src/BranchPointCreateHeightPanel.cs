@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ValleLia;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Commands;

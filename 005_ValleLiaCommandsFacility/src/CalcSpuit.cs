@@ -4,7 +4,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 
 namespace ValleLia.Commands.Facility {

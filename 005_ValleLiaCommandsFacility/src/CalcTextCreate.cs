@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ValleLia.Databases;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

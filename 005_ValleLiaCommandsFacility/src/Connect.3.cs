@@ -2,7 +2,7 @@ namespace ValleLia.Commands.Facility
 {
     using System;
     using System.Collections.Generic;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
     using ValleLia.Entities;
     using ValleLia.Entities.Facility;

@@ -12,7 +12,7 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Entities.Drawing;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Shading;
 using ValleLia.Databases;
 

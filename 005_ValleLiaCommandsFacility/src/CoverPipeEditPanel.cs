@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems.CoverArea;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 
 namespace ValleLia.Commands.Facility

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Drawing = System.Drawing;
 
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;

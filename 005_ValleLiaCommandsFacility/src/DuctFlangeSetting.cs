@@ -16,7 +16,7 @@ using ValleLia.Drawing;
 
 using ValleLia.Tools;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Facility
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Web;
 using System.Windows.Forms;
 using System.Resources;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Math;
@@ -45,7 +45,7 @@ namespace ValleLia.Commands.Facility
 
             // This debug switch only turns on rubber-band colouring; it does not change which
             // entities are edited.
-            if (ValleLia.Application.Application.get_Debug("ラバー色表示"))
+            if (ValleLia.Application.get_Debug("ラバー色表示"))
             {
                 RubberColorInRubberEntities = true;
             }

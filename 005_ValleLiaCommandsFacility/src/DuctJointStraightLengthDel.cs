@@ -3,7 +3,7 @@ using System.Linq;
 using System.Web;
 using System.Windows.Forms;
 using System.Resources;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Math;
@@ -40,7 +40,7 @@ namespace ValleLia.Commands.Facility
         {
             // Despite the variable name, this only enables rubber-band colouring from a debug
             // switch.
-            var isViewport = ValleLia.Application.Application.get_Debug("ラバー色表示");
+            var isViewport = ValleLia.Application.get_Debug("ラバー色表示");
             if (isViewport)
             {
                 RubberColorInRubberEntities = true;

@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using System.Windows.Forms;
 using System.Resources;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Math;

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
@@ -111,7 +111,7 @@ namespace ValleLia.Commands.Facility
             // parameters, and normal is the default when no level is stored.
             IsViewOnly = true;
             key = "CmdPanel.Facility.ElBeamDispTypePanel.DisplayLevel";
-            DisplayLevel = Application.Application.Parameters.GetEnum<FacilityEntity.DisplayLevelFlag>(key, FacilityEntity.DisplayLevelFlag.DisplayNormal);
+            DisplayLevel = Application.Parameters.GetEnum<FacilityEntity.DisplayLevelFlag>(key, FacilityEntity.DisplayLevelFlag.DisplayNormal);
 
             GC.KeepAlive(this);
             return;
@@ -127,7 +127,7 @@ namespace ValleLia.Commands.Facility
             // Only the display level is saved; the view-only choice is not. This matches
             // AcquireParameters, which resets it to view-only.
             key = "CmdPanel.Facility.ElBeamDispTypePanel.DisplayLevel";
-            Application.Application.Parameters.SetValue<FacilityEntity.DisplayLevelFlag>(key, DisplayLevel);
+            Application.Parameters.SetValue<FacilityEntity.DisplayLevelFlag>(key, DisplayLevel);
 
             GC.KeepAlive(this);
             return;

@@ -6,7 +6,7 @@ using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Facility
 {

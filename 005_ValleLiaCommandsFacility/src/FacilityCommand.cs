@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Databases;
 using ValleLia.Drawing;

@@ -8,7 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 
 namespace ValleLia.Commands.Facility

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using ValleLia.Entities.Facility;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 
 namespace ValleLia.Commands.Facility

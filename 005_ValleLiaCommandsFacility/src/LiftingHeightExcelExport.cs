@@ -7,7 +7,7 @@ using ValleLia.Commands;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using SpreadsheetGear;
 
 namespace ValleLia.Commands.Facility

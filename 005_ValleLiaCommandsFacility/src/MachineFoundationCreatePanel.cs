@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using ValleLia.Drawing.Text;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;

@@ -6,7 +6,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Commands.Parts;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Facility
 {

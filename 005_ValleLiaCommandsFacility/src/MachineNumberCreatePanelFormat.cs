@@ -13,7 +13,7 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Data;
 

@@ -8,7 +8,7 @@ namespace ValleLia.Commands.Facility
 	using ValleLia.Tools;
 	using ValleLia.Math;
 	using ValleLia.Forms;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 
 	/// <summary>
 	/// Side panel that edits the mark settings held by the create panel and the alignment and

@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Facility
 	using System.Drawing;
 	using System.Windows.Forms;
 	using ValleLia.Forms;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Tools;
 
 	/// <summary>

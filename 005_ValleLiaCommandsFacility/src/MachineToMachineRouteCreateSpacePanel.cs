@@ -7,7 +7,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Commands;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
 using System.Runtime.CompilerServices;
 

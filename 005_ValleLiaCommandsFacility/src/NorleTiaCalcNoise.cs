@@ -4,7 +4,7 @@ using System.IO;
 using System.Diagnostics;
 using System.Text;
 using System.Xml;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Entities;

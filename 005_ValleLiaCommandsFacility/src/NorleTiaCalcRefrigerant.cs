@@ -6,7 +6,7 @@ namespace ValleLia.Commands.Facility
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Commands.Drawing;
     using ValleLia.Commands.Parts;
     using ValleLia.Databases;

@@ -5,7 +5,7 @@ using System.Runtime.ExceptionServices;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Database;
 using System.Windows.Forms;
 using SpreadsheetGear.Advanced.Cells;

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using System;
@@ -117,7 +117,7 @@ namespace ValleLia.Commands.Facility
             10000});
 
             string valueListName = "WaterTemperature";
-            ValleLia.Tools.ValueList experienceValueList = Application.Application.ValueLists[valueListName];
+            ValleLia.Tools.ValueList experienceValueList = Application.ValueLists[valueListName];
             // Without the value list the temperature box simply has no presets; typed values still
             // work.
             if (experienceValueList != null)
@@ -183,7 +183,7 @@ namespace ValleLia.Commands.Facility
             9000,
             10000});
             string valueListName = "WaterTemperature";
-            ValleLia.Tools.ValueList experienceValueList = Application.Application.ValueLists[valueListName];
+            ValleLia.Tools.ValueList experienceValueList = Application.ValueLists[valueListName];
             if (experienceValueList != null)
             {
                 comboBoxWithHeadlineWater.Items.AddRange(experienceValueList.GetValueArray());
@@ -389,11 +389,11 @@ namespace ValleLia.Commands.Facility
             string prefix = "OptionCalculationPipeDialog.";
             // Set first because in built-in mode this selection decides the roughness, coefficient
             // and size tables read by the updates below.
-            this.comboBoxWithHeadlineRoughnessDegree.SelectedIndex = Application.Application.Parameters.GetInt32(prefix + "RoughnessDegreeIndex", 0);
-            Rectangle r = new Rectangle(Application.Application.Parameters.GetInt32(prefix + "X", this.Location.X),
-                                        Application.Application.Parameters.GetInt32(prefix + "Y", this.Location.Y),
-                                        Application.Application.Parameters.GetInt32(prefix + "Width", this.Size.Width),
-                                        Application.Application.Parameters.GetInt32(prefix + "Height", this.Size.Height));
+            this.comboBoxWithHeadlineRoughnessDegree.SelectedIndex = Application.Parameters.GetInt32(prefix + "RoughnessDegreeIndex", 0);
+            Rectangle r = new Rectangle(Application.Parameters.GetInt32(prefix + "X", this.Location.X),
+                                        Application.Parameters.GetInt32(prefix + "Y", this.Location.Y),
+                                        Application.Parameters.GetInt32(prefix + "Width", this.Size.Width),
+                                        Application.Parameters.GetInt32(prefix + "Height", this.Size.Height));
             // Keeps a window saved on a monitor that is no longer attached inside the visible
             // working area.
             r = ValleLia.Forms.ControlPaint.BoundsIntersectWorkingArea(r);
@@ -408,14 +408,14 @@ namespace ValleLia.Commands.Facility
             //計算モード（実績）時の初期化
             else
             {
-                this.comboBoxWithUnitVolume.ValueDouble = Application.Application.Parameters.GetDouble(prefix + "Volume", 1000d);
-                this.checkBoxVolume.Checked = Application.Application.Parameters.GetBoolean(prefix + "VolumeChecked", false);
+                this.comboBoxWithUnitVolume.ValueDouble = Application.Parameters.GetDouble(prefix + "Volume", 1000d);
+                this.checkBoxVolume.Checked = Application.Parameters.GetBoolean(prefix + "VolumeChecked", false);
                 // Each of these setters can raise a change handler that redraws with partly
                 // restored values; the explicit UpdateControl and UpdatePicture at the end draw
                 // the final state.
-                this.Loss = Application.Application.Parameters.GetDouble(prefix + "Loss", 1000d);
-                this.Temperature = Application.Application.Parameters.GetDouble(prefix + "Temperature", 20);
-                this.UseDW = Application.Application.Parameters.GetBoolean(prefix + "UseDW", true);
+                this.Loss = Application.Parameters.GetDouble(prefix + "Loss", 1000d);
+                this.Temperature = Application.Parameters.GetDouble(prefix + "Temperature", 20);
+                this.UseDW = Application.Parameters.GetBoolean(prefix + "UseDW", true);
                 this.UpdateControl();
                 this.UpdatePicture();
             }
@@ -429,18 +429,18 @@ namespace ValleLia.Commands.Facility
         public void UpdateParameters()
         {
             string prefix = "OptionCalculationPipeDialog.";
-            Application.Application.Parameters.set_Int32(prefix + "X", this.Location.X);
-            Application.Application.Parameters.set_Int32(prefix + "Y", this.Location.Y);
-            Application.Application.Parameters.set_Int32(prefix + "Width", this.Size.Width);
-            Application.Application.Parameters.set_Int32(prefix + "Height", this.Size.Height);
-            Application.Application.Parameters.set_Double(prefix + "Volume", this.comboBoxWithUnitVolume.ValueDouble);
-            Application.Application.Parameters.set_Boolean(prefix + "VolumeChecked", this.checkBoxVolume.Checked);
-            Application.Application.Parameters.set_Double(prefix + "Loss", this.Loss);
-            Application.Application.Parameters.set_Double(prefix + "Temperature", this.Temperature);
-            Application.Application.Parameters.set_Boolean(prefix + "UseDW", this.UseDW);
+            Application.Parameters.set_Int32(prefix + "X", this.Location.X);
+            Application.Parameters.set_Int32(prefix + "Y", this.Location.Y);
+            Application.Parameters.set_Int32(prefix + "Width", this.Size.Width);
+            Application.Parameters.set_Int32(prefix + "Height", this.Size.Height);
+            Application.Parameters.set_Double(prefix + "Volume", this.comboBoxWithUnitVolume.ValueDouble);
+            Application.Parameters.set_Boolean(prefix + "VolumeChecked", this.checkBoxVolume.Checked);
+            Application.Parameters.set_Double(prefix + "Loss", this.Loss);
+            Application.Parameters.set_Double(prefix + "Temperature", this.Temperature);
+            Application.Parameters.set_Boolean(prefix + "UseDW", this.UseDW);
             if (!this.flowMeasureMode)
             {
-                Application.Application.Parameters.set_Int32(prefix + "RoughnessDegreeIndex", this.comboBoxWithHeadlineRoughnessDegree.SelectedIndex);
+                Application.Parameters.set_Int32(prefix + "RoughnessDegreeIndex", this.comboBoxWithHeadlineRoughnessDegree.SelectedIndex);
             }
             GC.KeepAlive(this);
         }
@@ -464,23 +464,23 @@ namespace ValleLia.Commands.Facility
             }
             // In debug mode the calculation tables collect their steps while drawing, and each one
             // is shown as a message afterwards.
-            if (Application.Application.get_Debug("計算"))
+            if (Application.get_Debug("計算"))
             {
-                Application.Application.CalculationTables.DebugMode = true;
+                Application.CalculationTables.DebugMode = true;
             }
             // Margins here are 0 left, 10 top, MemorySizeY right, 0 bottom; the left offset
             // MemorySizeX leaves room for the flow labels.
             this.CreatePicture(graphics, this.pictureBox.Width, this.pictureBox.Height, MemorySizeX, MemorySizeY, 0, 10, MemorySizeY, 0, this.RoughnessDegree);
-            if (Application.Application.get_Debug("計算"))
+            if (Application.get_Debug("計算"))
             {
-                foreach (string item in Application.Application.CalculationTables.DebugStack)
+                foreach (string item in Application.CalculationTables.DebugStack)
                 {
-                    Application.Application.Message.Information(item);
+                    Application.Message.Information(item);
                 }
                 // The stack is cleared and debug mode switched off so the next calculation outside
                 // this dialog is not recorded.
-                Application.Application.CalculationTables.DebugStack.Clear();
-                Application.Application.CalculationTables.DebugMode = false;
+                Application.CalculationTables.DebugStack.Clear();
+                Application.CalculationTables.DebugMode = false;
             }
             graphics.Dispose();
             g.Dispose();
@@ -497,8 +497,8 @@ namespace ValleLia.Commands.Facility
             this.comboBoxWithUnitVolume.Enabled = this.checkBoxVolume.Checked;
             this.labelRoughnessDegree.Text = string.Format("絶対粗度 {0:0.000}mm", this.RoughnessDegree);
             // Both are for display only; the loss calls below take the temperature themselves.
-            double nu = Application.Application.CalculationTables.Water.GetKineticViscosity(this.Temperature);
-            double rho = Application.Application.CalculationTables.Water.GetDensity(this.Temperature);
+            double nu = Application.CalculationTables.Water.GetKineticViscosity(this.Temperature);
+            double rho = Application.CalculationTables.Water.GetDensity(this.Temperature);
             this.labelWater.Text = string.Format("密度 {0}kg/m³  動粘度 {1:f10}m²/s", rho, nu);
             this.labelOutput.Text = "";
             if (this.checkBoxVolume.Checked)
@@ -518,16 +518,16 @@ namespace ValleLia.Commands.Facility
                         // Sizes are in mm and the calculation tables take metres; 52.9 mm becomes
                         // 0.0529 m.
                         double d = innerSizies[count] * 0.001;
-                        ValleLia.Tools.CalculationTables calculationTables = Application.Application.CalculationTables;
+                        ValleLia.Tools.CalculationTables calculationTables = Application.CalculationTables;
                         double velocity = ValleLia.Tools.CalculationTables.GetPipeVelocity(this.Volume, d);
                         double loss;
                         if (UseDW)
                         {
-                            loss = Application.Application.CalculationTables.GetPressureLossUnitPipe2(d, velocity, this.RoughnessDegree, Temperature);
+                            loss = Application.CalculationTables.GetPressureLossUnitPipe2(d, velocity, this.RoughnessDegree, Temperature);
                         }
                         else
                         {
-                            loss = Application.Application.CalculationTables.GetPressureLossUnitPipeHW(this.Coefficient, d, this.Volume);
+                            loss = Application.CalculationTables.GetPressureLossUnitPipeHW(this.Coefficient, d, this.Volume);
                         }
                         if (Calc.IsNearValue(this.Loss, loss, 0.01) || this.Loss > loss)
                         {
@@ -859,29 +859,29 @@ namespace ValleLia.Commands.Facility
                             {
                                 double itemX1 = xValues[loop_count2];
                                 float Y1 = (float)(height - (float)(System.Math.Log(itemX1, 2) * lg_size3 + gradient3) + marginTop);
-                                double diameter = Application.Application.CalculationTables.GetPipeSize(itemX1, lineV);
+                                double diameter = Application.CalculationTables.GetPipeSize(itemX1, lineV);
                                 double loss1;
                                 if (UseDW)
                                 {
-                                    loss1 = Application.Application.CalculationTables.GetPressureLossUnitPipe2(diameter, lineV, roughnessDegree, this.Temperature);
+                                    loss1 = Application.CalculationTables.GetPressureLossUnitPipe2(diameter, lineV, roughnessDegree, this.Temperature);
                                 }
                                 else
                                 {
-                                    loss1 = Application.Application.CalculationTables.GetPressureLossUnitPipeHW(Coefficient, diameter, itemX1);
+                                    loss1 = Application.CalculationTables.GetPressureLossUnitPipeHW(Coefficient, diameter, itemX1);
                                 }
                                 float X1 = (float)(System.Math.Log(loss1, 2) * lg_size + gradient + offsetX + marginLeft);
 
                                 double itemX2 = xValues[loop_count2 + 1];
                                 float Y2 = (float)(height - (float)(System.Math.Log(itemX2, 2) * lg_size3 + gradient3) + marginTop);
-                                diameter = Application.Application.CalculationTables.GetPipeSize(itemX2, lineV);
+                                diameter = Application.CalculationTables.GetPipeSize(itemX2, lineV);
                                 double loss2;
                                 if (UseDW)
                                 {
-                                    loss2 = Application.Application.CalculationTables.GetPressureLossUnitPipe2(diameter, lineV, roughnessDegree, this.Temperature);
+                                    loss2 = Application.CalculationTables.GetPressureLossUnitPipe2(diameter, lineV, roughnessDegree, this.Temperature);
                                 }
                                 else
                                 {
-                                    loss2 = Application.Application.CalculationTables.GetPressureLossUnitPipeHW(Coefficient, diameter, itemX2);
+                                    loss2 = Application.CalculationTables.GetPressureLossUnitPipeHW(Coefficient, diameter, itemX2);
                                 }
                                 float X2 = (float)(System.Math.Log(loss2, 2) * lg_size + gradient + offsetX + marginLeft);
                                 baseGraphics.DrawLine(pen3, X1, Y1, X2, Y2);
@@ -905,15 +905,15 @@ namespace ValleLia.Commands.Facility
                     double D = MemoryDiameter;
                     // The label is placed at the point on the curve for the fixed MemoryDiameter,
                     // then backed with a white box so the line does not cross the text.
-                    double mean = Application.Application.CalculationTables.GetFlowVolume(D, lineV);
+                    double mean = Application.CalculationTables.GetFlowVolume(D, lineV);
                     double loss3;
                     if (UseDW)
                     {
-                        loss3 = Application.Application.CalculationTables.GetPressureLossUnitPipe2(D, lineV, roughnessDegree, this.Temperature);
+                        loss3 = Application.CalculationTables.GetPressureLossUnitPipe2(D, lineV, roughnessDegree, this.Temperature);
                     }
                     else
                     {
-                        loss3 = Application.Application.CalculationTables.GetPressureLossUnitPipeHW(Coefficient, D, mean);
+                        loss3 = Application.CalculationTables.GetPressureLossUnitPipeHW(Coefficient, D, mean);
                     }
                     float Xx = (float)(System.Math.Log(loss3, 2) * lg_size + gradient + offsetX + marginLeft);
                     double item = lineV;
@@ -963,16 +963,16 @@ namespace ValleLia.Commands.Facility
                                     double itemX1 = xValues[loop_count2];
                                     float Y1 = (float)(height - (float)(System.Math.Log(itemX1, 2) * lg_size3 + gradient3) + marginTop);
                                     var lineP2 = lineP * 0.001;
-                                    ValleLia.Tools.CalculationTables calculationTables = Application.Application.CalculationTables;
+                                    ValleLia.Tools.CalculationTables calculationTables = Application.CalculationTables;
                                     double velocity = ValleLia.Tools.CalculationTables.GetPipeVelocity(itemX1, lineP2);
                                     double pipeLoss;
                                     if (this.UseDW)
                                     {
-                                        pipeLoss = Application.Application.CalculationTables.GetPressureLossUnitPipe2(lineP2, velocity, roughnessDegree, this.Temperature);
+                                        pipeLoss = Application.CalculationTables.GetPressureLossUnitPipe2(lineP2, velocity, roughnessDegree, this.Temperature);
                                     }
                                     else
                                     {
-                                        pipeLoss = Application.Application.CalculationTables.GetPressureLossUnitPipeHW(this.Coefficient, lineP2, itemX1);
+                                        pipeLoss = Application.CalculationTables.GetPressureLossUnitPipeHW(this.Coefficient, lineP2, itemX1);
                                     }
                                     float X1 = (float)(System.Math.Log(pipeLoss, 2) * lg_size + gradient + offsetX + marginLeft);
                                     double itemX2 = xValues[loop_count2 + 1];
@@ -980,11 +980,11 @@ namespace ValleLia.Commands.Facility
                                     velocity = ValleLia.Tools.CalculationTables.GetPipeVelocity(itemX2, lineP2);
                                     if (this.UseDW)
                                     {
-                                        pipeLoss = Application.Application.CalculationTables.GetPressureLossUnitPipe2(lineP2, velocity, roughnessDegree, this.Temperature);
+                                        pipeLoss = Application.CalculationTables.GetPressureLossUnitPipe2(lineP2, velocity, roughnessDegree, this.Temperature);
                                     }
                                     else
                                     {
-                                        pipeLoss = Application.Application.CalculationTables.GetPressureLossUnitPipeHW(this.Coefficient, lineP2, itemX2);
+                                        pipeLoss = Application.CalculationTables.GetPressureLossUnitPipeHW(this.Coefficient, lineP2, itemX2);
                                     }
                                     float X2 = (float)(System.Math.Log(pipeLoss, 2) * lg_size + gradient + offsetX + marginLeft);
                                     baseGraphics.DrawLine(pen3, X1, Y1, X2, Y2);
@@ -1005,15 +1005,15 @@ namespace ValleLia.Commands.Facility
 
                         var lineP3 = lineP * 0.001;
                         // The label sits where this pipe carries MemoryVelocity.
-                        double mean = Application.Application.CalculationTables.GetFlowVolume(lineP3, MemoryVelocity);
+                        double mean = Application.CalculationTables.GetFlowVolume(lineP3, MemoryVelocity);
                         double loss3;
                         if (this.UseDW)
                         {
-                            loss3 = Application.Application.CalculationTables.GetPressureLossUnitPipe2(lineP3, MemoryVelocity, roughnessDegree, this.Temperature);
+                            loss3 = Application.CalculationTables.GetPressureLossUnitPipe2(lineP3, MemoryVelocity, roughnessDegree, this.Temperature);
                         }
                         else
                         {
-                            loss3 = Application.Application.CalculationTables.GetPressureLossUnitPipeHW(this.Coefficient, lineP3, mean);
+                            loss3 = Application.CalculationTables.GetPressureLossUnitPipeHW(this.Coefficient, lineP3, mean);
                         }
                         float Xx = (float)(System.Math.Log(loss3, 2) * lg_size + gradient + offsetX + marginLeft);
                         float Yy = (float)(height - (float)(System.Math.Log(mean, 2) * lg_size3 + gradient3) + marginTop - 1);
@@ -1285,7 +1285,7 @@ namespace ValleLia.Commands.Facility
                 printDialog.UseEXDialog = true;
                 if (printDialog.PrinterSettings != null)
                 {
-                    string s = Application.Application.Parameters.GetString(prefix + "PrinterName", "");
+                    string s = Application.Parameters.GetString(prefix + "PrinterName", "");
                     if (!string.IsNullOrEmpty(s))
                     {
                         printDialog.PrinterSettings.PrinterName = s;
@@ -1324,7 +1324,7 @@ namespace ValleLia.Commands.Facility
                     {
                         // The chosen printer is remembered even if printing then fails, so the
                         // next print starts from it.
-                        Application.Application.Parameters.set_String(prefix + "PrinterName", printDialog.PrinterSettings.PrinterName);
+                        Application.Parameters.set_String(prefix + "PrinterName", printDialog.PrinterSettings.PrinterName);
                     }
                     if (printDialog.PrinterSettings != null && printDialog.PrinterSettings.IsValid)
                     {
@@ -1332,13 +1332,13 @@ namespace ValleLia.Commands.Facility
                     }
                     else
                     {
-                        Application.Application.MessageBox.ShowError("印刷することができません。プリンタの設定を確認してください。");
+                        Application.MessageBox.ShowError("印刷することができません。プリンタの設定を確認してください。");
                     }
                 }
             }
             catch (System.Exception ex)
             {
-                Application.Application.MessageBox.ShowError("印刷することができません。(" + ex.Message + ")");
+                Application.MessageBox.ShowError("印刷することができません。(" + ex.Message + ")");
             }
             GC.KeepAlive(this);
         }
@@ -1362,7 +1362,7 @@ namespace ValleLia.Commands.Facility
             }
             catch (System.Exception ex)
             {
-                Application.Application.MessageBox.ShowError("摩擦損失線図の作成に失敗しました。(" + ex.Message + ")");
+                Application.MessageBox.ShowError("摩擦損失線図の作成に失敗しました。(" + ex.Message + ")");
             }
             GC.KeepAlive(this);
         }

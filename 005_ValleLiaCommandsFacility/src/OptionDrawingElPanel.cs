@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
@@ -31,7 +31,7 @@ namespace ValleLia.Commands.Facility
 
 			this.Text = "バスダクト";
 
-			ValueList vlbusduct = ValleLia.Application.Application.ValueLists["BusductMakerType"];
+			ValueList vlbusduct = ValleLia.Application.ValueLists["BusductMakerType"];
 			if (vlbusduct != null) comboBoxBusductName.Items.AddRange(vlbusduct.ToArray());
 			// Preselect the first maker so ExportSettings has an item to save even if
 			// ImportSettings finds no match; with an empty or missing value list the index stays

@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 using System.Text;
 using System.Data;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Entities;

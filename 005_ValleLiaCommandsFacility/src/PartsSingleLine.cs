@@ -6,7 +6,7 @@ using Drawing = System.Drawing;
 using ValleLia;
 using ValleLia.Drawing;
 using ValleLia.Entities;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
 using ValleLia.Primitives;

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 using Drawing = System.Drawing;
 
 using ValleLia;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Entities;

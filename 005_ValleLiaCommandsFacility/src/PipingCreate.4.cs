@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.Parts;
 using ValleLia.Databases;
 using ValleLia.Databases.EntityDatabases;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
@@ -158,14 +158,14 @@ namespace ValleLia.Commands.Facility
             ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 
             string layerkubunVL = "LayerKubun";
-            ValleLia.Tools.ValueList valueList = ValleLia.Application.Application.ValueLists[layerkubunVL];
+            ValleLia.Tools.ValueList valueList = ValleLia.Application.ValueLists[layerkubunVL];
             if (valueList != null)
             {
                 this.comboBoxKubun.Items.AddRange(valueList.GetNameArray());
             }
 
 
-            ValleLia.Application.Application.ToolTip.Set(this.refrigerantPipeSizeflatButton, "冷媒サイズの設定", "冷媒サイズの追加、変更及び表示方法の設定を行います。", 0);
+            ValleLia.Application.ToolTip.Set(this.refrigerantPipeSizeflatButton, "冷媒サイズの設定", "冷媒サイズの追加、変更及び表示方法の設定を行います。", 0);
             this.sizePanel = panel1;
             this.heightPanel = panel2;
             this.expansionPanel = panel3;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using SpreadsheetGear;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Properties;
 using ValleLia.Application.Commands;
 using ValleLia.Forms;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

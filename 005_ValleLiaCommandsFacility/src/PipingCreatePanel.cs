@@ -11,7 +11,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Drawing;
 using System.ComponentModel;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Facility
 {

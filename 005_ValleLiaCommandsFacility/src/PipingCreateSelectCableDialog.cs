@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
@@ -67,7 +67,7 @@ namespace ValleLia.Commands.Facility
 
 		public override void OnStart()
 		{
-			if (Application.Application.get_Debug("ラバー色表示"))
+			if (Application.get_Debug("ラバー色表示"))
 			{
 				// ラバー表示エンティティの色を使う
 				base.RubberColorInRubberEntities = true;

@@ -3,7 +3,7 @@ namespace ValleLia.Commands.Facility
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Entities.Facility;

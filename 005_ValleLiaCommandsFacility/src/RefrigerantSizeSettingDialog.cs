@@ -6,7 +6,7 @@ using System.IO;
 using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

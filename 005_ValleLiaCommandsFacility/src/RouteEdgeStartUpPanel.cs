@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Facility
 {

@@ -16,7 +16,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
 using ValleLia.Commands.Fabricate;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Config;
 using ValleLia.Application.Utils;
 using ValleLia.Tools;

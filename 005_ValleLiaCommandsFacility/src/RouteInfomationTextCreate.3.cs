@@ -12,7 +12,7 @@ using ValleLia.Primitives.Text;
 using ValleLia.Entities;
 using ValleLia.Entities.CommandClasses;
 using ValleLia.Entities.Facility;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 

@@ -11,7 +11,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Databases.Objects;
 using ValleLia.Forms.Inspectors;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Threading.Tasks;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.Facility;
 using ValleLia.Commands.Parts;
 using ValleLia.Databases;

@@ -1,5 +1,5 @@
 using System;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Facility;
 using ValleLia.Databases;

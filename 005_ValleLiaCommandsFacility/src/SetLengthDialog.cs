@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Facility
     using System.Drawing;
     using System.Windows.Forms;
     using System.ComponentModel;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using System.Collections.Generic;
     using ValleLia.Entities;
     using ValleLia.Entities.Architecture;

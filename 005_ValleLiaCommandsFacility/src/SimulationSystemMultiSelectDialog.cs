@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;

@@ -3,7 +3,7 @@
 using System;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Utility;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Utility;

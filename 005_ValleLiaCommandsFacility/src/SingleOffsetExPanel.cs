@@ -1,6 +1,6 @@
 namespace ValleLia.Commands.Facility
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Math;
     using System;
     using System.Windows.Forms;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;

@@ -11,7 +11,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Commands.Fabricate;
 

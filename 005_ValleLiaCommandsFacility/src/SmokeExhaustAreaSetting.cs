@@ -7,7 +7,7 @@ using ValleLia.Entities;
 using ValleLia.Tools;
 using ValleLia.Entities.Facility;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 
 namespace ValleLia.Commands.Facility

@@ -26,7 +26,7 @@ using Parameters = ValleLia.Application.Parameters;
 using Settings = ValleLia.Application.Settings;
 using SpreadsheetGear;
 using System.Drawing;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 
 namespace ValleLia.Commands.Facility
 {

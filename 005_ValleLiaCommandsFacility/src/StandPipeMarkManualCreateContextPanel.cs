@@ -4,7 +4,7 @@ using System.Resources;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities;

@@ -4,7 +4,7 @@ namespace ValleLia.Commands.Facility
     using System.ComponentModel;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
 
     /// <summary>
     /// 管座マーク順序パネルを表すクラス

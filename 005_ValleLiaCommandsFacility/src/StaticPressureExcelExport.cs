@@ -21,7 +21,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Tools;
 

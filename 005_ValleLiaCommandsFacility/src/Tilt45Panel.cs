@@ -13,7 +13,7 @@ using ValleLia.Commands.Fabricate;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Facility;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Facility {
 	public class Tilt45Panel : UserControl, ICommandChildPanel, IBaseFloorOfCommandChildPanel {

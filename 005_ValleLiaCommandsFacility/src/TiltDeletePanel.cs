@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Math;
 using ValleLia.Entities.Architecture;

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Commands;
@@ -60,7 +60,7 @@ namespace ValleLia.Commands.Facility
 				this.Text = "編集方法";
 				this.radioButtonGrade.Text = "勾配値";
 				this.comboBoxWithUnitGrade.ValueType = ValleLia.Forms.Controls.ValueType.None;
-				ValueList valueList = global::ValleLia.Application.Application.ValueLists["Slope"];
+				ValueList valueList = global::ValleLia.Application.ValueLists["Slope"];
 				bool flag2 = valueList != null;
 				if (flag2)
 				{
@@ -556,14 +556,14 @@ namespace ValleLia.Commands.Facility
 			// GradeMode defaults to true, and HeightMode is only read when GradeMode is false.
 			// Edit mode is never stored on its own: it is restored when both saved flags are
 			// false.
-			bool flag = global::ValleLia.Application.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.GradeMode" + this.commandKey, true);
+			bool flag = global::ValleLia.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.GradeMode" + this.commandKey, true);
 			if (flag)
 			{
 				this.GradeMode = true;
 			}
 			else
 			{
-				bool flag2 = global::ValleLia.Application.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.HeightMode" + this.commandKey, false);
+				bool flag2 = global::ValleLia.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.HeightMode" + this.commandKey, false);
 				if (flag2)
 				{
 					this.HeightMode = true;
@@ -573,9 +573,9 @@ namespace ValleLia.Commands.Facility
 					this.EditMode = true;
 				}
 			}
-			this.GradeText = global::ValleLia.Application.Application.Parameters.GetString("CmdPanel.Facility.TiltPanel.Grade" + this.commandKey, "1/100");
-			this.GradeHeightMode = global::ValleLia.Application.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.CheckGradeHeight" + this.commandKey, false);
-			this.GradeHeight = global::ValleLia.Application.Application.Parameters.GetDouble("CmdPanel.Facility.TiltPanel.GradeHeight" + this.commandKey, 0.0);
+			this.GradeText = global::ValleLia.Application.Parameters.GetString("CmdPanel.Facility.TiltPanel.Grade" + this.commandKey, "1/100");
+			this.GradeHeightMode = global::ValleLia.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.CheckGradeHeight" + this.commandKey, false);
+			this.GradeHeight = global::ValleLia.Application.Parameters.GetDouble("CmdPanel.Facility.TiltPanel.GradeHeight" + this.commandKey, 0.0);
 			// A stored height whose magnitude is 1,000,000 or more is replaced with 0, so an
 			// out-of-range saved value never reaches the text box.
 			bool flag3 = System.Math.Abs(this.GradeHeight) >= 1000000.0;
@@ -607,13 +607,13 @@ namespace ValleLia.Commands.Facility
 					}
 				}
 			}
-			this.Height1 = global::ValleLia.Application.Application.Parameters.GetDouble("CmdPanel.Facility.TiltPanel.Height1" + this.commandKey, 0.0);
+			this.Height1 = global::ValleLia.Application.Parameters.GetDouble("CmdPanel.Facility.TiltPanel.Height1" + this.commandKey, 0.0);
 			bool flag7 = System.Math.Abs(this.Height1) >= 1000000.0;
 			if (flag7)
 			{
 				this.Height1 = 0.0;
 			}
-			this.Height2 = global::ValleLia.Application.Application.Parameters.GetDouble("CmdPanel.Facility.TiltPanel.Height2" + this.commandKey, 0.0);
+			this.Height2 = global::ValleLia.Application.Parameters.GetDouble("CmdPanel.Facility.TiltPanel.Height2" + this.commandKey, 0.0);
 			bool flag8 = System.Math.Abs(this.Height2) >= 1000000.0;
 			if (flag8)
 			{
@@ -621,26 +621,26 @@ namespace ValleLia.Commands.Facility
 			}
 			// This restores the index into the height-type list built in the constructor; if that
 			// list's order changes, previously saved values will point at different items.
-			this.HeightType = global::ValleLia.Application.Application.Parameters.GetInt32("CmdPanel.Facility.TiltPanel.HeightType" + this.commandKey, 0);
-			this.IsSleeveExpand = global::ValleLia.Application.Application.Parameters.GetBoolean("StaticSettings.Facility.IsSleeveExpand" + this.commandKey, false);
+			this.HeightType = global::ValleLia.Application.Parameters.GetInt32("CmdPanel.Facility.TiltPanel.HeightType" + this.commandKey, 0);
+			this.IsSleeveExpand = global::ValleLia.Application.Parameters.GetBoolean("StaticSettings.Facility.IsSleeveExpand" + this.commandKey, false);
 			GC.KeepAlive(this);
 		}
 
 		public virtual void UpdateParameters()
 		{
-			global::ValleLia.Application.Application.Parameters.set_Boolean("CmdPanel.Facility.TiltPanel.GradeMode" + this.commandKey, this.GradeMode);
-			global::ValleLia.Application.Application.Parameters.set_Boolean("CmdPanel.Facility.TiltPanel.HeightMode" + this.commandKey, this.HeightMode);
-			global::ValleLia.Application.Application.Parameters.set_String("CmdPanel.Facility.TiltPanel.Grade" + this.commandKey, this.GradeText);
-			global::ValleLia.Application.Application.Parameters.set_Boolean("CmdPanel.Facility.TiltPanel.CheckGradeHeight" + this.commandKey, this.GradeHeightMode);
-			global::ValleLia.Application.Application.Parameters.set_Double("CmdPanel.Facility.TiltPanel.GradeHeight" + this.commandKey, this.GradeHeight);
+			global::ValleLia.Application.Parameters.set_Boolean("CmdPanel.Facility.TiltPanel.GradeMode" + this.commandKey, this.GradeMode);
+			global::ValleLia.Application.Parameters.set_Boolean("CmdPanel.Facility.TiltPanel.HeightMode" + this.commandKey, this.HeightMode);
+			global::ValleLia.Application.Parameters.set_String("CmdPanel.Facility.TiltPanel.Grade" + this.commandKey, this.GradeText);
+			global::ValleLia.Application.Parameters.set_Boolean("CmdPanel.Facility.TiltPanel.CheckGradeHeight" + this.commandKey, this.GradeHeightMode);
+			global::ValleLia.Application.Parameters.set_Double("CmdPanel.Facility.TiltPanel.GradeHeight" + this.commandKey, this.GradeHeight);
 			// Only the base floor name goes to the per-document settings; every other value is
 			// application-wide. All keys carry commandKey, so Pipe, Duct and Electric each keep
 			// their own settings.
 			this.documentSettings.set_String("CmdPanel.GradeBaseFloorName" + this.commandKey, this.flatComboBoxGradeBaseFloor.SelectedText);
-			global::ValleLia.Application.Application.Parameters.set_Double("CmdPanel.Facility.TiltPanel.Height1" + this.commandKey, this.Height1);
-			global::ValleLia.Application.Application.Parameters.set_Double("CmdPanel.Facility.TiltPanel.Height2" + this.commandKey, this.Height2);
-			global::ValleLia.Application.Application.Parameters.set_Int32("CmdPanel.Facility.TiltPanel.HeightType" + this.commandKey, this.HeightType);
-			global::ValleLia.Application.Application.Parameters.set_Boolean("StaticSettings.Facility.IsSleeveExpand" + this.commandKey, this.IsSleeveExpand);
+			global::ValleLia.Application.Parameters.set_Double("CmdPanel.Facility.TiltPanel.Height1" + this.commandKey, this.Height1);
+			global::ValleLia.Application.Parameters.set_Double("CmdPanel.Facility.TiltPanel.Height2" + this.commandKey, this.Height2);
+			global::ValleLia.Application.Parameters.set_Int32("CmdPanel.Facility.TiltPanel.HeightType" + this.commandKey, this.HeightType);
+			global::ValleLia.Application.Parameters.set_Boolean("StaticSettings.Facility.IsSleeveExpand" + this.commandKey, this.IsSleeveExpand);
 			GC.KeepAlive(this);
 		}
 
@@ -827,7 +827,7 @@ namespace ValleLia.Commands.Facility
 			// The dialog keeps its own size and is placed like a drop-down relative to the edit
 			// button's screen rectangle.
 			tiltEditDialog.Bounds = ValleLia.Forms.ControlPaint.GetDropDownBounds(base.RectangleToScreen(bounds), size);
-			ValleLia.Application.Application.ModalDialog.Show(tiltEditDialog, this);
+			ValleLia.Application.ModalDialog.Show(tiltEditDialog, this);
 		}
 
 		private void CheckBoxSleeveExpand_CheckedChanged(object sender, EventArgs e)

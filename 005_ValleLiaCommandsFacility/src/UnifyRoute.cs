@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Databases;
 using ValleLia.Drawing;
@@ -89,7 +89,7 @@ namespace ValleLia.Commands.Facility
 
 		public override void OnStart()
 		{
-			if(Application.Application.Debug("ラバー色表示"))
+			if(Application.Debug("ラバー色表示"))
 			{
 				this.RubberColorInRubberEntities = true;
 			}

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
@@ -221,43 +221,43 @@ namespace ValleLia.Commands.Facility
 				this.Width = leftWidth;
 
 				string name1 = "LayerKubun";
-				ValueList valueList2 = ValleLia.Application.Application.ValueLists[name1];
+				ValueList valueList2 = ValleLia.Application.ValueLists[name1];
 				if (valueList2 != null)
 				{
 					this.comboBoxKubun.Items.AddRange(valueList2.GetNameArray());
 				}
 				this.eventStarted = false;
 
-				Application.Application.ToolTip.Set(this.whSelectButton, "PipingCreate.WHChange_ElBusduct");
+				Application.ToolTip.Set(this.whSelectButton, "PipingCreate.WHChange_ElBusduct");
 
 				if (panel1.MaterialMode == (int)ValleLia.Entities.FacilityItems.Size.MaterialMode.Duct)
 				{
-					Application.Application.ToolTip.Set(this.flatButtonWHChange, "PipingCreate.WHChange");
+					Application.ToolTip.Set(this.flatButtonWHChange, "PipingCreate.WHChange");
 				}
 				else
 				{
-					Application.Application.ToolTip.Set(this.flatButtonWHChange, "PipingCreate.WHChange_El");
+					Application.ToolTip.Set(this.flatButtonWHChange, "PipingCreate.WHChange_El");
 				}
 
 				if (panel1.MaterialMode == (int)ValleLia.Entities.FacilityItems.Size.MaterialMode.Piping)
 				{
-					ValleLia.Application.Application.ToolTip.Set(this.ductulatorButton, "フローメジャー", "配管のサイズを求めます。");
+					ValleLia.Application.ToolTip.Set(this.ductulatorButton, "フローメジャー", "配管のサイズを求めます。");
 				}
 				else
 				{
-					ValleLia.Application.Application.ToolTip.Set(this.ductulatorButton, "ダクチュレーター", "ダクトのサイズを求めます。",
+					ValleLia.Application.ToolTip.Set(this.ductulatorButton, "ダクチュレーター", "ダクトのサイズを求めます。",
 						(int)ToolTip.Type.MessageBox);
 				}
 
 				if (panel1.MaterialMode == (int)ValleLia.Entities.FacilityItems.Size.MaterialMode.Electric)
 				{
-					ValleLia.Application.Application.ToolTip.Set(this.flatButtonElCalc, "電線管サイズの計算", "電線管に敷設したケーブルに併せて、管サイズを計算します。");
+					ValleLia.Application.ToolTip.Set(this.flatButtonElCalc, "電線管サイズの計算", "電線管に敷設したケーブルに併せて、管サイズを計算します。");
 				}
 				else if (panel1.MaterialMode == (int)ValleLia.Entities.FacilityItems.Size.MaterialMode.Rack)
 				{
-					ValleLia.Application.Application.ToolTip.Set(this.flatButtonElCalc, "ケーブルラックサイズの計算", "ケーブルラックに敷設したケーブルに併せて、ラックサイズを計算します。");
+					ValleLia.Application.ToolTip.Set(this.flatButtonElCalc, "ケーブルラックサイズの計算", "ケーブルラックに敷設したケーブルに併せて、ラックサイズを計算します。");
 				}
-				Application.Application.ToolTip.Set(this.refrigerantPipeSizeflatButton, "冷媒サイズの設定", "冷媒サイズの追加、変更及び表示方法の設定を行います。");
+				Application.ToolTip.Set(this.refrigerantPipeSizeflatButton, "冷媒サイズの設定", "冷媒サイズの追加、変更及び表示方法の設定を行います。");
 
 				//コントロールの初期化
 
@@ -302,7 +302,7 @@ namespace ValleLia.Commands.Facility
 					// In plan mode, material modes that sort below Electric replace the two height
 					// rows with a single base floor name selector. The panel is then shortened by
 					// one row.
-					if (ValleLia.Application.Application.PlanMode && panel1.MaterialMode < (int)ValleLia.Entities.FacilityItems.Size.MaterialMode.Electric)
+					if (ValleLia.Application.PlanMode && panel1.MaterialMode < (int)ValleLia.Entities.FacilityItems.Size.MaterialMode.Electric)
 					{
 						this.height1Label.Visible = false;
 						this.height2Label.Visible = false;
@@ -1025,7 +1025,7 @@ namespace ValleLia.Commands.Facility
 
 			//リストボックス設定
 			string name1 = "AutoInsulation";
-			this.insulationTypeValueBox.Items.AddRange(Application.Application.ValueLists[name1]);
+			this.insulationTypeValueBox.Items.AddRange(Application.ValueLists[name1]);
 
 			this.insulationThicknessValueBox.Items.AddRange(this.insulationAndFlowPanel.GetThicknessHistories());
 

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Web.OAuth;
 using ValleLia.Web.BIMXD;
 

@@ -14,7 +14,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Web;
@@ -77,7 +77,7 @@ namespace ValleLia.Forms
         this.MinimumSize = size;
         this.ParameterKeyPrefix = "CloudSaveFileDialog.";
         // The identifier column is shown only when debug output for cloud storage is enabled.
-        if (Application.Application.get_Debug("クラウドストレージ"))
+        if (Application.get_Debug("クラウドストレージ"))
           this.identifierColumn.Visible = true;
         // Column indexes are cached so the grid callbacks compare plain integers.
         this.fileNameColumnIndex = this.fileNameColumn.Index;
@@ -448,7 +448,7 @@ namespace ValleLia.Forms
         string serviceKey1 = this.firstLevelContainerValueBox.Value;
         if (string.IsNullOrEmpty(serviceKey1))
         {
-          Application.Application.MessageBox.ShowWarning(string.Format("利用可能な{0}が存在しません。", (object) this.firstLevelContainerValueBox.Title));
+          Application.MessageBox.ShowWarning(string.Format("利用可能な{0}が存在しません。", (object) this.firstLevelContainerValueBox.Title));
           this.cloudStorageClient = (ICloudStorageClient) null;
           return false;
         }
@@ -457,17 +457,17 @@ namespace ValleLia.Forms
           string serviceKey2 = this.secondLevelContainerValueBox.Value;
           if (string.IsNullOrEmpty(serviceKey2))
           {
-            Application.Application.MessageBox.ShowWarning(string.Format("利用可能な{0}が存在しません。", (object) this.secondLevelContainerValueBox.Title));
+            Application.MessageBox.ShowWarning(string.Format("利用可能な{0}が存在しません。", (object) this.secondLevelContainerValueBox.Title));
             this.cloudStorageClient = (ICloudStorageClient) null;
             return false;
           }
-          this.cloudStorageClient = CloudStorageManager.GetClient(CloudStorageManager.GetCloudStorageKey(this.CloudStorageService.ServiceKey, serviceKey1, serviceKey2), Application.Application.Parameters);
+          this.cloudStorageClient = CloudStorageManager.GetClient(CloudStorageManager.GetCloudStorageKey(this.CloudStorageService.ServiceKey, serviceKey1, serviceKey2), Application.Parameters);
         }
         else
-          this.cloudStorageClient = CloudStorageManager.GetClient(CloudStorageManager.GetCloudStorageKey(this.CloudStorageService.ServiceKey, serviceKey1), Application.Application.Parameters);
+          this.cloudStorageClient = CloudStorageManager.GetClient(CloudStorageManager.GetCloudStorageKey(this.CloudStorageService.ServiceKey, serviceKey1), Application.Parameters);
       }
       else
-        this.cloudStorageClient = CloudStorageManager.GetClient(CloudStorageManager.GetCloudStorageKey(this.CloudStorageService.ServiceKey), Application.Application.Parameters);
+        this.cloudStorageClient = CloudStorageManager.GetClient(CloudStorageManager.GetCloudStorageKey(this.CloudStorageService.ServiceKey), Application.Parameters);
       GC.KeepAlive((object) this);
       return this.cloudStorageClient != null;
     }
@@ -657,7 +657,7 @@ namespace ValleLia.Forms
         }
         else
         {
-          Application.Application.MessageBox.ShowWarning("フォルダが見つかりませんでした。", this.Text);
+          Application.MessageBox.ShowWarning("フォルダが見つかりませんでした。", this.Text);
           this.UpdateControlsEnabled(true);
         }
       }
@@ -690,7 +690,7 @@ namespace ValleLia.Forms
         }
         else
         {
-          Application.Application.MessageBox.ShowWarning("フォルダが見つかりませんでした。", this.Text);
+          Application.MessageBox.ShowWarning("フォルダが見つかりませんでした。", this.Text);
           this.UpdateControlsEnabled(true);
         }
       }
@@ -728,7 +728,7 @@ namespace ValleLia.Forms
         }
         else
         {
-          Application.Application.MessageBox.ShowWarning("パスが見つかりませんでした。", "クラウドから開く");
+          Application.MessageBox.ShowWarning("パスが見つかりませんでした。", "クラウドから開く");
           this.UpdateControlsEnabled(true);
         }
       }
@@ -859,7 +859,7 @@ namespace ValleLia.Forms
       this.suppressEvent = true;
       // The last container id saved for this service is selected again if it is still listed.
       // Otherwise the first one is selected, or -1 when the list is empty.
-      string str = Application.Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Container1", "");
+      string str = Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Container1", "");
       int count = containers.Length;
       int selectedIndex = count < 1 ? -1 : 0;
       string[] ids = new string[count];
@@ -881,7 +881,7 @@ namespace ValleLia.Forms
     private void UpdateSecondLevelContainerValueBox(ICloudStorageContainer[] containers)
     {
       this.suppressEvent = true;
-      string str = Application.Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Container2", "");
+      string str = Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Container2", "");
       int count = containers.Length;
       int selectedIndex = count < 1 ? -1 : 0;
       string[] ids = new string[count];
@@ -1032,7 +1032,7 @@ namespace ValleLia.Forms
     [return: MarshalAs(UnmanagedType.U1)]
     private bool ShowRetryDialog(Exception e)
     {
-      int num = Application.Application.MessageBox.ShowWarningRetryCancel(e.ToDisplayMessage(), this.Text) == DialogResult.Retry ? 1 : 0;
+      int num = Application.MessageBox.ShowWarningRetryCancel(e.ToDisplayMessage(), this.Text) == DialogResult.Retry ? 1 : 0;
       GC.KeepAlive((object) this);
       return num != 0;
     }
@@ -1199,7 +1199,7 @@ namespace ValleLia.Forms
 
     protected override void OnLoad(EventArgs e)
     {
-      if (Application.Application.SmallImages[this.CloudStorageService.ServiceKey] is Bitmap bitmap)
+      if (Application.SmallImages[this.CloudStorageService.ServiceKey] is Bitmap bitmap)
       {
         // GetHicon creates a native icon handle. The Icon object is kept in a field so that
         // ReleaseResources can dispose it.
@@ -1209,7 +1209,7 @@ namespace ValleLia.Forms
       // An InitialDirectory set by the caller wins. Otherwise the folder saved at the last OK
       // close for this service is used.
       if (string.IsNullOrEmpty(this.InitialDirectory))
-        this.InitialDirectory = Application.Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Directory", "");
+        this.InitialDirectory = Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Directory", "");
       base.OnLoad(e);
     }
 
@@ -1252,7 +1252,7 @@ namespace ValleLia.Forms
           else if (path.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0)
           {
             e.Cancel = true;
-            Application.Application.MessageBox.ShowWarning("ファイル名に使用できない文字が含まれています。", this.Text);
+            Application.MessageBox.ShowWarning("ファイル名に使用できない文字が含まれています。", this.Text);
             GC.KeepAlive((object) this);
           }
           else
@@ -1264,11 +1264,11 @@ namespace ValleLia.Forms
             {
               if (!file.CanWrite)
               {
-                Application.Application.MessageBox.ShowWarning("ファイルの書き込み権限がありません。", this.Text);
+                Application.MessageBox.ShowWarning("ファイルの書き込み権限がありません。", this.Text);
                 e.Cancel = true;
                 GC.KeepAlive((object) this);
               }
-              else if (Application.Application.MessageBox.ShowWarningYesNo(string.Format("ファイル {0} は既に存在します。\n上書きしますか？", (object) file.Name), this.Text) != DialogResult.Yes)
+              else if (Application.MessageBox.ShowWarningYesNo(string.Format("ファイル {0} は既に存在します。\n上書きしますか？", (object) file.Name), this.Text) != DialogResult.Yes)
               {
                 e.Cancel = true;
                 GC.KeepAlive((object) this);
@@ -1276,7 +1276,7 @@ namespace ValleLia.Forms
             }
             else if (!this.currentDirectory.CanWrite)
             {
-              Application.Application.MessageBox.ShowWarning("ファイルの書き込み権限がありません。", this.Text);
+              Application.MessageBox.ShowWarning("ファイルの書き込み権限がありません。", this.Text);
               e.Cancel = true;
               GC.KeepAlive((object) this);
             }
@@ -1291,11 +1291,11 @@ namespace ValleLia.Forms
       {
         // This only runs on OK. OnFormClosing cancels an OK close while currentDirectory is null,
         // so Path can be read here.
-        Application.Application.Parameters.set_String(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Directory", this.currentDirectory.Path);
+        Application.Parameters.set_String(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Directory", this.currentDirectory.Path);
         List<string> stringList = new List<string>();
-        int int32_1 = Application.Application.Parameters.GetInt32(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentCount", 0);
+        int int32_1 = Application.Parameters.GetInt32(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentCount", 0);
         for (int index = 0; index < int32_1; ++index)
-          stringList.Add(Application.Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentFile." + index.ToString(), ""));
+          stringList.Add(Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentFile." + index.ToString(), ""));
         // The path just saved moves to the front of the recent list, and any earlier copy of it is
         // dropped first. The list is then cut to the newest 10. Every kept slot is rewritten and
         // the count stored, so slots past the new count are never read again.
@@ -1312,12 +1312,12 @@ namespace ValleLia.Forms
           while (stringList.Count > 10);
         }
         for (int index = 0; index < stringList.Count; ++index)
-          Application.Application.Parameters.set_String(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentFile." + index.ToString(), stringList[index]);
-        Application.Application.Parameters.set_Int32(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentCount", stringList.Count);
+          Application.Parameters.set_String(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentFile." + index.ToString(), stringList[index]);
+        Application.Parameters.set_Int32(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentCount", stringList.Count);
         if (this.CloudStorageService is ICloudStorageLayeredService)
-          Application.Application.Parameters.set_String(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Container1", this.firstLevelContainerValueBox.Value);
+          Application.Parameters.set_String(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Container1", this.firstLevelContainerValueBox.Value);
         if (this.CloudStorageService is ICloudStorageDoubleLayeredService)
-          Application.Application.Parameters.set_String(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Container2", this.secondLevelContainerValueBox.Value);
+          Application.Parameters.set_String(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Container2", this.secondLevelContainerValueBox.Value);
         GC.KeepAlive((object) this);
       }
     }
@@ -1584,10 +1584,10 @@ namespace ValleLia.Forms
       ToolStripMenuItem toolStripMenuItem5 = new ToolStripMenuItem();
       toolStripMenuItem5.Text = "最近使った図面";
       toolStripMenuItem5.Enabled = false;
-      int int32 = Application.Application.Parameters.GetInt32(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentCount", 0);
+      int int32 = Application.Parameters.GetInt32(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentCount", 0);
       for (int index = 0; index < int32; ++index)
       {
-        string str = Application.Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentFile." + index.ToString(), "");
+        string str = Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".RecentFile." + index.ToString(), "");
         ToolStripMenuItem toolStripMenuItem4 = new ToolStripMenuItem();
         toolStripMenuItem4.Text = str;
         toolStripMenuItem4.Tag = (object) str;
@@ -1608,7 +1608,7 @@ namespace ValleLia.Forms
       dropDown.Items.Add((ToolStripItem) toolStripMenuItem5);
       dropDown.Items.Add((ToolStripItem) toolStripMenuItem6);
       dropDown.Items.Add((ToolStripItem) toolStripMenuItem7);
-      Application.Application.ContextMenu.Show(dropDown, (Control) this.optionButton, 0, this.optionButton.Height);
+      Application.ContextMenu.Show(dropDown, (Control) this.optionButton, 0, this.optionButton.Height);
       GC.KeepAlive((object) this);
     }
 
@@ -1663,7 +1663,7 @@ namespace ValleLia.Forms
       // containers and folder are rebuilt for the new service.
       this.Hide();
       string serviceName = this.CloudStorageService.ServiceName;
-      ICloudStorageService service = CloudStorageManager.GetService(CloudStorageSelectDialog.ShowDialog("クラウドに保存", true), Application.Application.Parameters);
+      ICloudStorageService service = CloudStorageManager.GetService(CloudStorageSelectDialog.ShowDialog("クラウドに保存", true), Application.Parameters);
       if (service == null)
       {
         this.Show();
@@ -1680,7 +1680,7 @@ namespace ValleLia.Forms
           // The old service name in the title is replaced with the new one, so the title must
           // contain the old name for this to change anything.
           this.Text = this.Text.Replace(serviceName, this.CloudStorageService.ServiceName);
-          this.InitialDirectory = Application.Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Directory", "");
+          this.InitialDirectory = Application.Parameters.GetString(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Directory", "");
           this.OnLoad((EventArgs) null);
           this.Show();
           this.OnShown((EventArgs) null);

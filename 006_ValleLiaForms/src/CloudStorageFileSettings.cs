@@ -4,7 +4,7 @@ namespace ValleLia.Forms
   using System.Runtime.ExceptionServices;
   using System.Windows.Forms;
 
-  using ValleLia.Application;
+  using static ValleLia.Application;
   using ValleLia.Forms.Controls;
   using ValleLia.Tools;
 

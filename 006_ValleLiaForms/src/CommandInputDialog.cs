@@ -3,7 +3,7 @@ namespace ValleLia.Forms {
 	using System.Windows.Forms;
 	using ValleLia.Forms.Controls;
 	using ValleLia.Tools;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 
 	/// <summary>
 	/// A class that represents a command input dialog box.

@@ -7,7 +7,7 @@ using System.Data;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 //
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 namespace ValleLia.Forms

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
@@ -64,7 +64,7 @@ namespace ValleLia.Forms
 
                 // The ZoneColors value list supplies the default swatch colors. When it is missing
                 // or empty, rows keep an empty color.
-                this.colorList = Application.Application.ValueLists["ZoneColors"];
+                this.colorList = Application.ValueLists["ZoneColors"];
             this.zoneSetting = new ZoneSetting();
 
             this.IsDirty = false;
@@ -387,7 +387,7 @@ namespace ValleLia.Forms
             // The drop-down is registered with the form manager after it is shown, and removed
             // again in OnClosed.
             base.OnShown(e);
-            ValleLia.Application.Application.FormManager.AddDropDown(this);
+            ValleLia.Application.FormManager.AddDropDown(this);
         }
 
         /// <summary>
@@ -410,10 +410,10 @@ namespace ValleLia.Forms
             // This key must match the one in SetDialogSizePosition so the saved size is restored
             // on the next open.
             string key = "DropDownCheckModeDialog.";
-            ValleLia.Application.Application.Parameters.SetWindowSize(key, this);
+            ValleLia.Application.Parameters.SetWindowSize(key, this);
 
             base.OnClosed(e);
-            ValleLia.Application.Application.FormManager.Remove(this);
+            ValleLia.Application.FormManager.Remove(this);
         }
 
         /// <summary>
@@ -527,7 +527,7 @@ namespace ValleLia.Forms
             else if (this.CheckMode == CheckModeSetting.CheckModeTypes.防火区画チェック)
             {
                 string valueListName = "FireCompartmentCheckModeTypes";
-                var valueList = ValleLia.Application.Application.ValueLists[valueListName];
+                var valueList = ValleLia.Application.ValueLists[valueListName];
                 // 表示する分繰り返し
                 for (var i = 0; i < this.checkModeSetting.CheckFireCompartmentColors.Length; i++)
                 {
@@ -1018,7 +1018,7 @@ namespace ValleLia.Forms
             string key = "DropDownCheckModeDialog.";
             // The saved size is restored before the position is computed, because the location
             // depends on Width and Height.
-            ValleLia.Application.Application.Parameters.GetWindowSize(key, this);
+            ValleLia.Application.Parameters.GetWindowSize(key, this);
 
             int parameterHeight = -1;
 
@@ -1385,7 +1385,7 @@ namespace ValleLia.Forms
             else if (this.CheckMode == CheckModeSetting.CheckModeTypes.部屋名称照合)
             {
                 string name = "Cmd.General.RoomSetting";
-                ValleLia.Application.Application.MainForm.OnCommand(name);
+                ValleLia.Application.MainForm.OnCommand(name);
                 // The room setting command may close this drop-down while it runs. The dialog must
                 // not raise events or touch the grid after it has been disposed.
                 if (this.IsDisposed)
@@ -1398,7 +1398,7 @@ namespace ValleLia.Forms
             else if (this.CheckMode == CheckModeSetting.CheckModeTypes.盤回路名称照合)
             {
                 string name = "Cmd.Electric.BoardTerritorySetting";
-                ValleLia.Application.Application.MainForm.OnCommand(name);
+                ValleLia.Application.MainForm.OnCommand(name);
                 // This is the same guard as for the room setting command, because the board
                 // territory command can also close this drop-down.
                 if (this.IsDisposed)

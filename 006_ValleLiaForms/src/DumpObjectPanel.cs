@@ -10,7 +10,7 @@ using System.Text;
 using System.Windows.Forms;
 
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Math;
 

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using MessageBox = ValleLia.Application.MessageBox;
 
 namespace ValleLia.Forms

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Linq;
 using ValleLia.Tools;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms
 {

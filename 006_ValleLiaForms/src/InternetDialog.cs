@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms
 {

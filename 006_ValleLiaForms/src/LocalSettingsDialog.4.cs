@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms.Properties;
 using ValleLia.Tools;
@@ -36,7 +36,7 @@ namespace ValleLia.Forms
 			}
 			else
 			{
-				fullPathDocument = Application.Application.Directories.LocalDataFiles;
+				fullPathDocument = Application.Directories.LocalDataFiles;
 			}
 			// Each order file is loaded before its list so that Sort can apply the stored
 			// ordering. Both paths assume the base directory string ends with a separator.
@@ -96,9 +96,9 @@ namespace ValleLia.Forms
 					int num2 = 0;
 					StringCollection stringCollection = new StringCollection();
 					RouteInfomationFormatList routeInfomationFormatList = null;
-					if (ValleLia.Application.Application.RouteInfomationFormats != null)
+					if (ValleLia.Application.RouteInfomationFormats != null)
 					{
-						routeInfomationFormatList = ValleLia.Application.Application.RouteInfomationFormats[text];
+						routeInfomationFormatList = ValleLia.Application.RouteInfomationFormats[text];
 					}
 					if (routeInfomationFormatList != null && routeInfomationFormatList.Count > 0)
 					{
@@ -118,7 +118,7 @@ namespace ValleLia.Forms
 							string text5 = "未設定";
 							string text6 = "FormatFormat";
 							string text7 = localSettings.GetString("StaticSettings.Facility." + text2 + text6 + num3, text5);
-							text7 = ValleLia.Application.Application.RouteInfomationFormats.ToLegitimateFormat(text, text7);
+							text7 = ValleLia.Application.RouteInfomationFormats.ToLegitimateFormat(text, text7);
 							if (!(text7 == null))
 							{
 								// Formats already present in the current list, or already copied
@@ -179,7 +179,7 @@ namespace ValleLia.Forms
 					if (data.RouteInformationSettings.NeedtoConvertFrom2022(data.LocalSettings))
 					{
 						SettingsProvider localSettings = data.LocalSettings;
-						data.RouteInformationSettings.ConvertFrom2022(localSettings, ValleLia.Application.Application.RouteInfomationFormats);
+						data.RouteInformationSettings.ConvertFrom2022(localSettings, ValleLia.Application.RouteInfomationFormats);
 					}
 				}
 				else
@@ -199,7 +199,7 @@ namespace ValleLia.Forms
 			{
 				ToolBarInfo toolBarInfo = new ToolBarInfo();
 				string text = "QuickAccessToolBarInfo.xml";
-				toolBarInfo.Load(ValleLia.Application.Application.Directories.DefaultLocalDataFiles + text);
+				toolBarInfo.Load(ValleLia.Application.Directories.DefaultLocalDataFiles + text);
 				data.QuickAccessToolBarInfo.ImportFloatingSetting(toolBarInfo);
 			}
 			GC.KeepAlive(this);
@@ -313,7 +313,7 @@ namespace ValleLia.Forms
 			// file in the local data directory.
 			data.RevitMEPMappingsStream.Position = 0L;
 			string text = "RevitMEPMappings.xml";
-			SectionFileReader.ReadFile(data.RevitMEPMappingsStream, ValleLia.Application.Application.Directories.LocalDataFiles + text);
+			SectionFileReader.ReadFile(data.RevitMEPMappingsStream, ValleLia.Application.Directories.LocalDataFiles + text);
 			text = "CmdPanel.RebroLink.RevitImportSettingsDialog.";
 			// Each of the four lists is copied as a count followed by indexed fields. Unlike the
 			// room list, empty values are copied too, so every index up to the count is written.
@@ -400,7 +400,7 @@ namespace ValleLia.Forms
 			// as it is at this moment.
 			data.RevitMEPMappingsStream = new MemoryStream();
 			string text = "RevitMEPMappings.xml";
-			SectionFileWriter.WriteFile(data.RevitMEPMappingsStream, ValleLia.Application.Application.Directories.LocalDataFiles + text);
+			SectionFileWriter.WriteFile(data.RevitMEPMappingsStream, ValleLia.Application.Directories.LocalDataFiles + text);
 			text = "CmdPanel.RebroLink.RevitImportSettingsDialog.";
 			int num = this.data.LocalSettings.GetInt32(text + "FireProofStructure.Count", 0);
 			data.LocalSettings.set_Int32(text + "FireProofStructure.Count", num);
@@ -484,7 +484,7 @@ namespace ValleLia.Forms
 			string[] array = new string[] { "RevitMEPMappings.xml" };
 			// Resetting restores the mapping file from the default data directory and empties each
 			// list by removing its keys and setting its count to 0.
-			ValleLia.Application.Application.Directories.FileCopy(ValleLia.Application.Application.Directories.DefaultLocalDataFiles, ValleLia.Application.Application.Directories.LocalDataFiles, array);
+			ValleLia.Application.Directories.FileCopy(ValleLia.Application.Directories.DefaultLocalDataFiles, ValleLia.Application.Directories.LocalDataFiles, array);
 			this.data.LocalSettings.RemoveStartsWith("CmdPanel.RebroLink.RevitImportSettingsDialog.FireProofStructure.");
 			this.data.LocalSettings.set_Int32("CmdPanel.RebroLink.RevitImportSettingsDialog.FireProofStructure.Count", 0);
 			this.data.LocalSettings.RemoveStartsWith("CmdPanel.RebroLink.RevitImportSettingsDialog.FireCompartment.");
@@ -517,19 +517,19 @@ namespace ValleLia.Forms
 				FabricateDuctExportSettings.ExportModes exportModes = (FabricateDuctExportSettings.ExportModes)obj;
 				string text = "Cmd.Drawing.FabricateDuctExportDialog." + exportModes.ToString() + ".OutputFilterSettings";
 				FabricateDuctExportSettings.OutputFilterSettings outputFilterSettings = new FabricateDuctExportSettings.OutputFilterSettings();
-				outputFilterSettings.Load(src, text, exportModes, ValleLia.Application.Application.EntityInfos.GetNumberingDuctTypes());
+				outputFilterSettings.Load(src, text, exportModes, ValleLia.Application.EntityInfos.GetNumberingDuctTypes());
 				List<string> list = new List<string>();
 				if (exportModes == FabricateDuctExportSettings.ExportModes.イメージ)
 				{
-					list = ValleLia.Application.Application.EntityInfos.GetFabricateDuctFPCExportTypes();
+					list = ValleLia.Application.EntityInfos.GetFabricateDuctFPCExportTypes();
 				}
 				else if (exportModes == FabricateDuctExportSettings.ExportModes.板金加工)
 				{
-					list = ValleLia.Application.Application.EntityInfos.GetFabricateDuctChartTypes();
+					list = ValleLia.Application.EntityInfos.GetFabricateDuctChartTypes();
 				}
 				else if (exportModes == FabricateDuctExportSettings.ExportModes.フランジ管理表)
 				{
-					list = ValleLia.Application.Application.EntityInfos.GetFabricateDuctFlangeListTypes();
+					list = ValleLia.Application.EntityInfos.GetFabricateDuctFlangeListTypes();
 				}
 				outputFilterSettings.Save(dst, text, exportModes, list);
 			}
@@ -556,7 +556,7 @@ namespace ValleLia.Forms
 			// written.
 			data.SmokeExhaustDiffuserSelectionTableStream.Position = 0L;
 			string text = "SmokeExhaustDiffuserSelectionTable.xlsx";
-			SectionFileReader.ReadFile(data.SmokeExhaustDiffuserSelectionTableStream, ValleLia.Application.Application.Directories.LocalDataFiles + text);
+			SectionFileReader.ReadFile(data.SmokeExhaustDiffuserSelectionTableStream, ValleLia.Application.Directories.LocalDataFiles + text);
 			GC.KeepAlive(this);
 		}
 
@@ -564,14 +564,14 @@ namespace ValleLia.Forms
 		{
 			data.SmokeExhaustDiffuserSelectionTableStream = new MemoryStream();
 			string text = "SmokeExhaustDiffuserSelectionTable.xlsx";
-			SectionFileWriter.WriteFile(data.SmokeExhaustDiffuserSelectionTableStream, ValleLia.Application.Application.Directories.LocalDataFiles + text);
+			SectionFileWriter.WriteFile(data.SmokeExhaustDiffuserSelectionTableStream, ValleLia.Application.Directories.LocalDataFiles + text);
 			GC.KeepAlive(this);
 		}
 
 		private void ClearSmokeExhaustDiffuserSelectionTableSettings(SettingsProvider defaultData)
 		{
 			string[] array = new string[] { "SmokeExhaustDiffuserSelectionTable.xlsx" };
-			ValleLia.Application.Application.Directories.FileCopy(ValleLia.Application.Application.Directories.DefaultLocalDataFiles, ValleLia.Application.Application.Directories.LocalDataFiles, array);
+			ValleLia.Application.Directories.FileCopy(ValleLia.Application.Directories.DefaultLocalDataFiles, ValleLia.Application.Directories.LocalDataFiles, array);
 			GC.KeepAlive(this);
 		}
 

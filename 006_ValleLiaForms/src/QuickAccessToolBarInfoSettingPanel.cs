@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 
 namespace ValleLia.Forms

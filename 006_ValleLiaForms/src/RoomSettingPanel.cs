@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms
 {

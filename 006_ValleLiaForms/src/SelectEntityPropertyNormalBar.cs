@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using System.Windows.Forms;
 using ToolTip = ValleLia.Application.ToolTip;

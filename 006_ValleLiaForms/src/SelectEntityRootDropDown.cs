@@ -1,5 +1,5 @@
 namespace ValleLia.Forms {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Tools;
     using System;
     using System.Windows.Forms;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using System.Drawing;
 

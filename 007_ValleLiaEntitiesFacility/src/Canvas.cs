@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 
 namespace ValleLia.Entities.Facility
 {
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Databases;
 	using ValleLia.Drawing;
 	using ValleLia.Math;

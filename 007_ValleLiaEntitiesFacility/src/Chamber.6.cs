@@ -1,6 +1,6 @@
 using System;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Databases;

@@ -12,7 +12,7 @@ using System.Runtime.InteropServices;
 using static ValleLia.Entities.EntityData;
 using static ValleLia.Entities.ProductionPlan;
 using System.IO;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using static ValleLia.Entities.FacilityItems.CEQRevitLoad;
 using System.Windows.Forms;

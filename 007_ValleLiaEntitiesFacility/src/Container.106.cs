@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using ValleLia;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Path;
 using ValleLia.Application.Trace;
 using ValleLia.Databases;

@@ -10,7 +10,7 @@ using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Drawing;
 using System.Collections;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.Facility
 {

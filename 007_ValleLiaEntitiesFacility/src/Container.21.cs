@@ -7,7 +7,7 @@ using ValleLia.Primitives;
 using System.Windows.Forms;
 using System.Data;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.Facility
 {

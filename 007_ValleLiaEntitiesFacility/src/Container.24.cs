@@ -9,7 +9,7 @@ using ValleLia.Entities;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using FE = ValleLia.Entities.Facility;
 using SC = System.Collections;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Security.Permissions;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;

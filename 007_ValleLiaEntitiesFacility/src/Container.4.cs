@@ -3,7 +3,7 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Shading;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using ValleLia.Prototype;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Shading;

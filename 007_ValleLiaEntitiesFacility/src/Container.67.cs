@@ -2,7 +2,7 @@ using System;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.FacilityItems;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Applications;
 using ValleLia.Databases;
 using ValleLia.Entities.Common;

@@ -1,5 +1,5 @@
 using ValleLia;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.CategoryConverters;
 using ValleLia.Command;
 using ValleLia.Command.ContextMenu.EntityProperties.CloneParts;

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Datas;
 using ValleLia.Drawing;
 using ValleLia.Entities.Facility.Texts;

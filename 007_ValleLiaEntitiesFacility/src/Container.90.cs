@@ -5,7 +5,7 @@ using System.Linq;
 using System.Data;
 using System.ComponentModel.Design;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Databases.ToSave;
 using ValleLia.Forms.UI;

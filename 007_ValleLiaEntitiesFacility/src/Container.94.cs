@@ -3,7 +3,7 @@ namespace ValleLia.Entities.Facility
     using System;
     using System.Collections.Generic;
 
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
 
     using Math = ValleLia.Math;

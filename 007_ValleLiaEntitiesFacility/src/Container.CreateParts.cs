@@ -12,7 +12,7 @@ using ValleLia.Entities.FacilityItems.DisplayCAD;
 using ValleLia.Entities.FacilityItems.DisplayCAD.Route;
 using ValleLia.Entities.FacilityItems.RouteNodeFlags;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -9,7 +9,7 @@ using ValleLia.Entities.Tables;
 using ValleLia.Exceptions.Facility;
 using ValleLia.Math;
 using ValleLia.Shading.Outlines;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Facility.Diagrams;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Basic.Attributes;

@@ -9,7 +9,7 @@ using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using IDTBL = ValleLia.Databases.DbObjectDataSet.IDTBLDataTable;
 using IDTYPE = ValleLia.Databases.DbObjectDataSet.IDTBLRow.IDType;

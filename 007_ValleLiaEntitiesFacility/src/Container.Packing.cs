@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
 
 namespace ValleLia.Entities.Facility

@@ -9,7 +9,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

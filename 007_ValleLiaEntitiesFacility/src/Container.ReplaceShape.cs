@@ -15,7 +15,7 @@ using ValleLia.Shading;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Drawing.Properties;
 

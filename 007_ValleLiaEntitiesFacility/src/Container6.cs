@@ -17,7 +17,7 @@ using ValleLia.Entities.Facility.Tool;
 using ValleLia.Entities.Facility.Tool.Form;
 using ValleLia.Entities.Facility.LinkageItem;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Database;
 
 namespace ValleLia.Entities.Facility

@@ -8,7 +8,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.Settings;
 using ValleLia.Tools;
 using ValleLia.ClassExtensions;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Utilities;
 using ValleLia.Shading;
 using ValleLia.Entities.Operations;

@@ -6,7 +6,7 @@ using ValleLia.Primitives;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.PropertyManager;
 using ValleLia.Entities.FacilityItems.PartsDataIO;
 

@@ -7,7 +7,7 @@ using ValleLia.Primitives;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Application.PropertyManager;
 using ValleLia.Entities.FacilityItems.PartsDataIO;

@@ -11,7 +11,7 @@ using ValleLia.Editors;
 using ValleLia.Application.Processes.Commands;
 using ValleLia.Databases.Data;
 using ValleLia.GraphicsDevice;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools.Points;
 using ValleLia.Shading;
 using ValleLia.Forms;

@@ -2,7 +2,7 @@
 #define _MODIFY_MINHEIGHT_OF_SIDE_
 using System;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Forms;

@@ -5,7 +5,7 @@ using System.Data;
 using System.Diagnostics;   //Debug
 using System.Linq;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;

@@ -4,7 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;

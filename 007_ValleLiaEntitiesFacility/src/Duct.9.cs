@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics.Contracts;
 using System.Runtime.CompilerServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Commands;
 using ValleLia.Databases;
 using ValleLia.Drawing;
@@ -203,7 +203,7 @@ namespace ValleLia.Entities.Facility
                         // This is a diagnostic mode only. It appends the start and end centre
                         // heights as " [start～end]" for checking slopes, so labels change when
                         // that debug flag is on.
-                        if (ValleLia.Application.Application.Debug && ValleLia.Application.Application.get_Debug("勾配チェック"))
+                        if (ValleLia.Application.Debug && ValleLia.Application.get_Debug("勾配チェック"))
                         {
                             var ci = get_ChainedItem(1);
                             if (ci != null)

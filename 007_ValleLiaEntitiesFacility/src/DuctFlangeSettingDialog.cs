@@ -5,7 +5,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 
 namespace ValleLia.Entities.Facility

@@ -1,5 +1,5 @@
 using System;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.ExportRenderer;

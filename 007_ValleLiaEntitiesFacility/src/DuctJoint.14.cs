@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Inventor;
 using ValleLia.Drawing;
 using ValleLia.Entities.Facility.Steelwork;

@@ -6,7 +6,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Entities.Facility

@@ -6,7 +6,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
 using System.Linq;
@@ -1626,8 +1626,8 @@ namespace ValleLia.Entities.Facility
         /// <returns>ツールチップメッセージ</returns>
         private string GetNearRouteToolTipMessage()
         {
-            string toolTipMessage = GetPropertyText(Application.Application.PropertyInfos["Route.BaseFloorName"]);
-            string layerStr = GetPropertyText(Application.Application.PropertyInfos["Route.Height"]).Replace("mm", "");
+            string toolTipMessage = GetPropertyText(Application.PropertyInfos["Route.BaseFloorName"]);
+            string layerStr = GetPropertyText(Application.PropertyInfos["Route.Height"]).Replace("mm", "");
             // Height is shown signed, with "+" added for zero and positive values.
             if (StringConvert.ToDouble(layerStr) >= 0)
             {

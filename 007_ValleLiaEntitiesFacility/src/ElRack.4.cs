@@ -7,7 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Shading;
 using ValleLia.Primitives;
 using ValleLia.Math;

@@ -9,7 +9,7 @@ using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.FacilityDetail;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.Facility
 {

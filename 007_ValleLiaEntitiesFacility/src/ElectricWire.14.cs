@@ -6,7 +6,7 @@ using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;

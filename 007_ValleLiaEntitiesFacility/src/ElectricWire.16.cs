@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Permissions;
 using System.Xml.Serialization;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;

@@ -7,7 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Databases;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 
 namespace ValleLia.Entities.Facility
@@ -427,11 +427,11 @@ namespace ValleLia.Entities.Facility
                 // The fallback is the localized "主管" value from the parts language. Any language
                 // other than Japanese or English uses the CN value list.
                 if (language == SpotPartsTreeLanguage.Japanese)
-                    valueList = Application.Application.ValueLists_JP["PartsLaunguageKeys"];
+                    valueList = Application.ValueLists_JP["PartsLaunguageKeys"];
                 else if (language == SpotPartsTreeLanguage.English)
-                    valueList = Application.Application.ValueLists_EN["PartsLaunguageKeys"];
+                    valueList = Application.ValueLists_EN["PartsLaunguageKeys"];
                 else
-                    valueList = Application.Application.ValueLists_CN["PartsLaunguageKeys"];
+                    valueList = Application.ValueLists_CN["PartsLaunguageKeys"];
                 string temp = valueList.get_ValueOfName("主管");
                 GC.KeepAlive(this);
                 return temp;
@@ -578,7 +578,7 @@ namespace ValleLia.Entities.Facility
                 // past the first two.
                 if (!IsPipe())
                     return false;
-                if (Application.Application.PlanMode)
+                if (Application.PlanMode)
                 {
                     GC.KeepAlive(this);
                     return false;
@@ -594,7 +594,7 @@ namespace ValleLia.Entities.Facility
                 }
                 // Without a destination of its own, the field still appears when the Polykan
                 // option is on.
-                if (!HaveDestination() && !Application.Application.Info.PolykanOption)
+                if (!HaveDestination() && !Application.Info.PolykanOption)
                 {
                     GC.KeepAlive(this);
                     return false;
@@ -868,7 +868,7 @@ namespace ValleLia.Entities.Facility
                     }
                     // The final answer comes from the entity type's IsNumberingDuct. An unknown
                     // type returns false.
-                    EntityInfo entityInfo = Application.Application.EntityInfos[EntityType];
+                    EntityInfo entityInfo = Application.EntityInfos[EntityType];
                     if (entityInfo != null)
                         return entityInfo.IsNumberingDuct;
                     GC.KeepAlive(this);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Dxf;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Event;
@@ -846,7 +846,7 @@ namespace ValleLia.Entities.Facility {
         // size on screen rather than on the model; e.g. a ratio of 300 at scale 2 gives 150.
         flowDispSize = toSize / drawingSurface.TransformScale;
       }
-      if (Application.Application.Debug && Application.Application.get_Debug("表示_拡張")) {
+      if (Application.Debug && Application.get_Debug("表示_拡張")) {
         flowDispSize *= 0.25;
         // When the flow line is short, the cone is capped to a quarter of its plan length, so the
         // full mark (depth twice the size) spans at most half the line; e.g. a 200-long line

@@ -5,7 +5,7 @@ using ValleLia.Shading;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Drawing.AttachedData;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using System.Windows.Forms;
 using ValleLia.Forms;

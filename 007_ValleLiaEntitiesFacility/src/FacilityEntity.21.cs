@@ -8,7 +8,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Tools.HiddenStates;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.Facility
 {

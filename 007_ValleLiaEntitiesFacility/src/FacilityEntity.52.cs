@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using ValleLia;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Databases.Facility;
 using ValleLia.Drawing;

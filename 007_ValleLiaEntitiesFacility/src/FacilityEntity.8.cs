@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;

@@ -10,7 +10,7 @@ using ValleLia.Shading;
 using ValleLia.Databases;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.ExternalFileHandler;
 using ValleLia.Entities.FacilityItems;

@@ -6,7 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.Facility
 {

@@ -6,7 +6,7 @@ namespace ValleLia.Entities.Facility
     using System.Collections.Generic;
     using System.Drawing;
     using System.Runtime.InteropServices;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Drawing.Text;
     using ValleLia.Entities.FacilityItems;

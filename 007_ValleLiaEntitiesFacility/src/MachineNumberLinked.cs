@@ -6,7 +6,7 @@ namespace ValleLia.Entities.Facility
 	using ValleLia.Drawing;
 	using ValleLia.Drawing.Text;
 	using ValleLia.Databases;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Math;
 	using ValleLia.Primitives;
 	using ValleLia.Shading;

@@ -9,7 +9,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using System.Linq;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;

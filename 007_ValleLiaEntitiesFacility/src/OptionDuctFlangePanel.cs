@@ -4,7 +4,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Forms;
 

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Entities.Facility

@@ -5,7 +5,7 @@ namespace ValleLia.Entities.Facility
   using System.Linq;
   using System.Windows.Forms;
 
-  using ValleLia.Application;
+  using static ValleLia.Application;
   using ValleLia.Databases;
   using ValleLia.Drawing;
   using ValleLia.Entities.FacilityItems;

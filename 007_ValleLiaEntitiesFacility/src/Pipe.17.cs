@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Specialized;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Graphics2d;
@@ -74,7 +74,7 @@ namespace ValleLia.Entities.Facility
 
                 // In plan mode only electric pipes get the name, floor, height and length lines;
                 // other pipes show only the extended info, if enabled.
-                if ((!Application.Application.PlanMode || IsElectric()))
+                if ((!Application.PlanMode || IsElectric()))
                 {
                     PropertyInfo p;
                     string temp;
@@ -94,7 +94,7 @@ namespace ValleLia.Entities.Facility
                     }
                     else if (!IsElPipeThin() && !IsElPipeThick())
                     {
-                        p = Application.Application.PropertyInfos["PartsSubSet.PipeName"];
+                        p = Application.PropertyInfos["PartsSubSet.PipeName"];
 
                         toolTipMessage += GetPropertyText(p);
 
@@ -104,11 +104,11 @@ namespace ValleLia.Entities.Facility
                     if (IsFlatRoute())
                     {
 
-                        p = Application.Application.PropertyInfos["Route.BaseFloorName"];
+                        p = Application.PropertyInfos["Route.BaseFloorName"];
 
                         toolTipMessage += GetPropertyText(p);
 
-                        p = Application.Application.PropertyInfos["Route.Height"];
+                        p = Application.PropertyInfos["Route.Height"];
                         // The flat case strips "mm" without the leading space, while the sloped
                         // case strips " mm"; the remaining text must parse as a number for the
                         // sign check.
@@ -126,13 +126,13 @@ namespace ValleLia.Entities.Facility
                     }
                     else
                     {
-                        p = Application.Application.PropertyInfos["Route.BaseFloorName1"];
+                        p = Application.PropertyInfos["Route.BaseFloorName1"];
 
                         string baseFloorName1 = GetPropertyText(p);
 
                         toolTipMessage += baseFloorName1;
 
-                        p = Application.Application.PropertyInfos["Route.Height1"];
+                        p = Application.PropertyInfos["Route.Height1"];
                         temp = GetPropertyText(p).Replace(" mm", "");
                         if (StringConvert.ToDouble(temp) >= 0)
                         {
@@ -143,7 +143,7 @@ namespace ValleLia.Entities.Facility
                             toolTipMessage += temp + "～";
                         }
 
-                        p = Application.Application.PropertyInfos["Route.BaseFloorName2"];
+                        p = Application.PropertyInfos["Route.BaseFloorName2"];
 
                         temp = GetPropertyText(p);
 
@@ -154,7 +154,7 @@ namespace ValleLia.Entities.Facility
                             toolTipMessage += temp;
                         }
 
-                        p = Application.Application.PropertyInfos["Route.Height2"];
+                        p = Application.PropertyInfos["Route.Height2"];
                         temp = GetPropertyText(p).Replace(" mm", "");
                         if (StringConvert.ToDouble(temp) >= 0)
                         {
@@ -168,13 +168,13 @@ namespace ValleLia.Entities.Facility
                         // Slope is omitted for vertical routes and shown in parentheses otherwise.
                         if (!IsVerticalRoute())
                         {
-                            p = Application.Application.PropertyInfos["Route.Slope"];
+                            p = Application.PropertyInfos["Route.Slope"];
                             toolTipMessage += "(" + GetPropertyText(p) + ") ";
                         }
                     }
 
 
-                    p = Application.Application.PropertyInfos["Route.LengthRealLines"];
+                    p = Application.PropertyInfos["Route.LengthRealLines"];
                     // Real line length is formatted with the "b0" format argument and separated by
                     // a space.
                     temp = " " + GetPropertyText(p, "b0");
@@ -188,7 +188,7 @@ namespace ValleLia.Entities.Facility
 
                 // Extended info is appended regardless of plan mode, so the text can hold only
                 // this part.
-                if (Application.Application.PartsOptionSettings.ExtendedInfoToolTip)
+                if (Application.PartsOptionSettings.ExtendedInfoToolTip)
                 {
                     toolTipMessage += GetDebugToolTipMessage();
 

@@ -9,7 +9,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Windows.Forms;
 using ValleLia.Entities.Parts;
 using ValleLia.Forms.Controls;

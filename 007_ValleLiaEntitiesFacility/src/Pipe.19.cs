@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 

@@ -13,7 +13,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Block;
 using ValleLia.Forms;

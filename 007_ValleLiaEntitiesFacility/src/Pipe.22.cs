@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Resources;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Primitives;
 using ValleLia.Math;
 using ValleLia.Primitives;

@@ -1,7 +1,7 @@
 namespace ValleLia.Entities.Facility
 {
 	using System.Collections.Generic;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Drawing;
 	using ValleLia.Databases;
 	using ValleLia.Entities.FacilityItems;

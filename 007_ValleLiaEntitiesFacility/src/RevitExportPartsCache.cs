@@ -9,7 +9,7 @@ using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
 
 using Point = ValleLia.Math.Point;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;

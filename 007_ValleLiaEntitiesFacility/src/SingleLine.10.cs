@@ -8,7 +8,7 @@ using ValleLia.Databases;
 using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.Facility
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Color = System.Drawing.Color;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;

@@ -5,7 +5,7 @@ using ValleLia.Forms;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.FacilityFreeArea;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Tools;

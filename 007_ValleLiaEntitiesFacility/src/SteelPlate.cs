@@ -11,7 +11,7 @@ using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,7 +9,7 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using SteelSizeTable = ValleLia.Tools.SteelSizeTable;

@@ -7,7 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Shading;
 using ValleLia.Entities;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Entities.Facility {

@@ -8,7 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.FacilityItems;

@@ -5,7 +5,7 @@ using System.Data.Common;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;

@@ -7,7 +7,7 @@ using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Web;
 using ValleLia.Web.CatendaHub;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Debug
 {

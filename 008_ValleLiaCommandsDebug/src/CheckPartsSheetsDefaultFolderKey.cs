@@ -2,7 +2,7 @@ using System.Collections.Specialized;
 using System.IO;
 using ValleLia.Tools;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Windows.Forms;
 
 namespace ValleLia.Commands.Debug

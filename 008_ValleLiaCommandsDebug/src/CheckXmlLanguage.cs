@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Tools;
 
@@ -199,7 +199,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     英語で比較
       //-------------------------------
-      Application.Application.CommandInfos.Compair(source, noContains, extra);
+      Application.CommandInfos.Compair(source, noContains, extra);
 
       //-------------------------------
       //     結果出力
@@ -214,7 +214,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     中国語で比較
       //-------------------------------
-      Application.Application.CommandInfos.Compair(destination, noContains, extra);
+      Application.CommandInfos.Compair(destination, noContains, extra);
 
       //-------------------------------
       //     結果出力
@@ -263,7 +263,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     英語で比較
       //-------------------------------
-      Application.Application.EntityInfos.Compair(source, noContains, extra);
+      Application.EntityInfos.Compair(source, noContains, extra);
 
       //-------------------------------
       //     結果出力
@@ -276,7 +276,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     中国語で比較
       //-------------------------------
-      Application.Application.EntityInfos.Compair(destination, noContains, extra);
+      Application.EntityInfos.Compair(destination, noContains, extra);
 
       //-------------------------------
       //     結果出力
@@ -323,7 +323,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     英語で比較
       //-------------------------------
-      Application.Application.PropertyInfos.Compair(source, noContains, extra);
+      Application.PropertyInfos.Compair(source, noContains, extra);
 
       //-------------------------------
       //     結果出力
@@ -336,7 +336,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     中国語で比較
       //-------------------------------
-      Application.Application.PropertyInfos.Compair(destination, noContains, extra);
+      Application.PropertyInfos.Compair(destination, noContains, extra);
 
       //-------------------------------
       //     結果出力
@@ -390,7 +390,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     英語で比較
       //-------------------------------
-      Application.Application.ValueLists.Compair(source, noContains, extra, difference);
+      Application.ValueLists.Compair(source, noContains, extra, difference);
 
       //-------------------------------
       //     結果出力
@@ -405,7 +405,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     中国語で比較
       //-------------------------------
-      Application.Application.ValueLists.Compair(destination, noContains, extra, difference);
+      Application.ValueLists.Compair(destination, noContains, extra, difference);
 
       //-------------------------------
       //     結果出力
@@ -457,7 +457,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     英語で比較
       //-------------------------------
-      Application.Application.ContextMenuInfos.Compair(source, noContains, extra, difference);
+      Application.ContextMenuInfos.Compair(source, noContains, extra, difference);
 
       //-------------------------------
       //     結果出力
@@ -470,7 +470,7 @@ namespace ValleLia.Commands.Debug
       //-------------------------------
       //     中国語で比較
       //-------------------------------
-      Application.Application.ContextMenuInfos.Compair(destination, noContains, extra, difference);
+      Application.ContextMenuInfos.Compair(destination, noContains, extra, difference);
 
       //-------------------------------
       //     結果出力

@@ -1,7 +1,7 @@
 using System;
 using ValleLia.Commands;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.Debug

@@ -1,6 +1,6 @@
 using System;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Tools;
 using SNYK = System.Runtime.InteropServices.MarshalAsAttribute;

@@ -6,7 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 

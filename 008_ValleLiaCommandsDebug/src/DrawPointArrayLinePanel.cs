@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 
 namespace ValleLia.Commands.Debug

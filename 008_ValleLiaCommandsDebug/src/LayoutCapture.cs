@@ -6,7 +6,7 @@ using System.IO;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Commands.General;
 using ValleLia.Databases;

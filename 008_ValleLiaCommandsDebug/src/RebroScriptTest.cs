@@ -4,7 +4,7 @@ namespace ValleLia.Commands.Debug
     using System.Collections.Generic;
     using System.IO;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Entities.Facility;

@@ -1,7 +1,7 @@
 namespace ValleLia.Commands.Fabricate
 {
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Commands;
     using ValleLia.Databases;
     using ValleLia.Math;

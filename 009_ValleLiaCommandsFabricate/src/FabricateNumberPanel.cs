@@ -10,7 +10,7 @@ using ValleLia.Commands.Common;
 using ValleLia.Common;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 
 namespace ValleLia.Commands.Fabricate

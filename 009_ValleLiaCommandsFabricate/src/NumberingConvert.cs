@@ -9,7 +9,7 @@
 				using ValleLia.Entities.Drawing;
 				using ValleLia.Entities.General;
 				using ValleLia.Primitives;
-				using ValleLia.Application;
+				using static ValleLia.Application;
 				using ValleLia.Tools;
 namespace ValleLia.Commands.Fabricate{public class NumberingConvert:Command{
 /// <summary>

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 				using ValleLia.Entities.Drawing;
 				using ValleLia.Entities.General;
 				using ValleLia.Primitives;
-				using ValleLia.Application;
+				using static ValleLia.Application;
 				using ValleLia.Tools;
 namespace ValleLia.Commands.Fabricate{public class NumberingFlexPipeRouteItem:NumberingPipeRouteBaseItem,INumberingRouteWithWedge{
 /// <summary>

@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Fabricate
 	using System.Collections.Generic;
 	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Databases;
 	using ValleLia.Forms.Controls;
 	using ValleLia.Math;

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 				using ValleLia.Entities.Drawing;
 				using ValleLia.Entities.General;
 				using ValleLia.Primitives;
-				using ValleLia.Application;
+				using static ValleLia.Application;
 namespace ValleLia.Commands.Fabricate{
 /// <summary>
 /// Adds length, unit weight and notes for straight and flexible route items; by default it returns

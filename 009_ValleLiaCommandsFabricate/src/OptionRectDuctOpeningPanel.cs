@@ -1,6 +1,6 @@
 using System.Data;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Fabricate
 {

@@ -3,7 +3,7 @@ using ValleLia.Databases;
 using ValleLia.Tools;
 using System.Windows.Forms;
 using System.Xml;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;

@@ -6,7 +6,7 @@ using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Math;

@@ -9,7 +9,7 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Fabricate
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Text;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.Common;
 using ValleLia.Data;
 using ValleLia.Drawing;

@@ -8,7 +8,7 @@ using System.Linq;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.General
 {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 using SpreadsheetGear.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;

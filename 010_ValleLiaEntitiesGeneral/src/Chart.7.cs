@@ -19,7 +19,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Solids;
 using ValleLia.Databases;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 

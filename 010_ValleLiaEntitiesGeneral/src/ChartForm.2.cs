@@ -3,7 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Math;
 using ValleLia.Primitives;

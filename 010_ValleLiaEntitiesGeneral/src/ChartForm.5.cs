@@ -21,7 +21,7 @@ using ValleLia.Electrics;
 using ValleLia.Drawing.CommandLine;
 using ValleLia.Primitives.Electrics;
 using ValleLia.Drawing.Annotation;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing.Text;
 
 namespace ValleLia.Entities.General

@@ -3,7 +3,7 @@ namespace ValleLia.Entities.General {
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
     using ValleLia.Drawing.Text;
     using ValleLia.Entities;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Databases;

@@ -4,7 +4,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Databases;
 using ValleLia.Entities;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Shading;

@@ -4,7 +4,7 @@ namespace ValleLia.Entities.General
     using System.Collections.Specialized;
     using System.Drawing;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Math;

@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Xml;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Shading;

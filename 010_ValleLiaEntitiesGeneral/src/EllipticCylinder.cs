@@ -7,7 +7,7 @@ using ValleLia.Databases;
 using ValleLia.Shading;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.General
 {

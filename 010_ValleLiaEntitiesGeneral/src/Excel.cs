@@ -4,7 +4,7 @@ namespace ValleLia.Entities.General
 {
 	using System;
 	using System.Drawing;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Tools;
 	using ValleLia.Math;
 	using ValleLia.Primitives;

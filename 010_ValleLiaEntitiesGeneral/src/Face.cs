@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Math;

@@ -6,7 +6,7 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Primitives;
 
@@ -183,7 +183,7 @@ namespace ValleLia.Entities.General
             {
                 string msg = "";
 
-                if (Application.Application.Debug == true)
+                if (Application.Debug == true)
                 {
                     Point basePoint = this.BasePoint;
 
@@ -363,8 +363,8 @@ namespace ValleLia.Entities.General
 
             // The no-round base point ID is listed only with the office licence and the
             // "[部材]タブの表示" debug switch, or with the parts option.
-            if ((Application.Application.Info.OfficeLicense == true && Application.Application.get_Debug("[部材]タブの表示") == true) ||
-                Application.Application.Info.PartsOption == true)
+            if ((Application.Info.OfficeLicense == true && Application.get_Debug("[部材]タブの表示") == true) ||
+                Application.Info.PartsOption == true)
             {
                 propertyIDList.Add("Geometry.BasePointNoRound");
             }

@@ -6,7 +6,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.General
 {

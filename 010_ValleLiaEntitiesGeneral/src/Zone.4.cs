@@ -5,7 +5,7 @@ namespace ValleLia.Entities.General {
     using ValleLia.Drawing;
     using ValleLia.Math;
     using ValleLia.Primitives;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Tools;
     using ValleLia.Databases;
     using ValleLia.Shading;

@@ -8,7 +8,7 @@ using ValleLia.Databases;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math.Exceptions;
 
 namespace ValleLia.Entities.General

@@ -1,5 +1,5 @@
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;

@@ -229,13 +229,13 @@ namespace ValleLia.Drawing
 					num = 2f;
 				}
 				float num2;
-				if (Application.Application.DrawingSettings.RubberTextScale >= 0f)
+				if (Application.DrawingSettings.RubberTextScale >= 0f)
 				{
-					num2 = Application.Application.DrawingSettings.RubberTextScale * 0.2f;
+					num2 = Application.DrawingSettings.RubberTextScale * 0.2f;
 				}
 				else
 				{
-					num2 = Application.Application.DrawingSettings.RubberTextScale * 0.05f;
+					num2 = Application.DrawingSettings.RubberTextScale * 0.05f;
 				}
 				return (float)(((double)num2 + 1.0) * (double)num);
 			}
@@ -770,15 +770,15 @@ namespace ValleLia.Drawing
 					Point vector = default(Point);
 					if (cmd == "Up")
 					{
-						vector.Y = base.Height / Application.Application.StaticSettings.ScrollRatio;
+						vector.Y = base.Height / Application.StaticSettings.ScrollRatio;
 					}
 					else if (cmd == "Down")
 					{
-						vector.Y = -(base.Height / Application.Application.StaticSettings.ScrollRatio);
+						vector.Y = -(base.Height / Application.StaticSettings.ScrollRatio);
 					}
 					else if (cmd == "Left")
 					{
-						vector.X = base.Width / Application.Application.StaticSettings.ScrollRatio;
+						vector.X = base.Width / Application.StaticSettings.ScrollRatio;
 					}
 					else
 					{
@@ -786,7 +786,7 @@ namespace ValleLia.Drawing
 						{
 							return;
 						}
-						vector.X = -(base.Width / Application.Application.StaticSettings.ScrollRatio);
+						vector.X = -(base.Width / Application.StaticSettings.ScrollRatio);
 					}
 					if (this.dragMouseButton != MouseButtons.Left)
 					{
@@ -831,21 +831,21 @@ namespace ValleLia.Drawing
 					{
 						Point point = new Point(base.Width / 2, base.Height / 2);
 						this.document.MouseLeave(this);
-						this.Zoom(point, Application.Application.StaticSettings.ZoomRatio);
+						this.Zoom(point, Application.StaticSettings.ZoomRatio);
 						return;
 					}
 					if (cmd == "Down")
 					{
 						Point point2 = new Point(base.Width / 2, base.Height / 2);
 						this.document.MouseLeave(this);
-						float magnification = (float)(1.0 / Application.Application.StaticSettings.ZoomRatio);
+						float magnification = (float)(1.0 / Application.StaticSettings.ZoomRatio);
 						this.Zoom(point2, magnification);
 						return;
 					}
 					if (cmd == "Set")
 					{
 						ZoomSettingDialog zoomSettingDialog = new ZoomSettingDialog();
-						if (Application.Application.ModalDialog.Show(zoomSettingDialog) == DialogResult.OK)
+						if (Application.ModalDialog.Show(zoomSettingDialog) == DialogResult.OK)
 						{
 							this.Zoom((float)zoomSettingDialog.ZoomRatio / 100f);
 						}
@@ -866,13 +866,13 @@ namespace ValleLia.Drawing
 					if (cmd == "Up")
 					{
 						Point point3 = new Point(base.Width / 2, base.Height / 2);
-						this.Zoom(point3, Application.Application.StaticSettings.ZoomRatio);
+						this.Zoom(point3, Application.StaticSettings.ZoomRatio);
 						return;
 					}
 					if (cmd == "Down")
 					{
 						Point point4 = new Point(base.Width / 2, base.Height / 2);
-						float magnification2 = (float)(1.0 / Application.Application.StaticSettings.ZoomRatio);
+						float magnification2 = (float)(1.0 / Application.StaticSettings.ZoomRatio);
 						this.Zoom(point4, magnification2);
 					}
 				}
@@ -1042,11 +1042,11 @@ namespace ValleLia.Drawing
 			if (this.document != null && this.blinkBitmapOfLine != null && this.blinkBitmapOfPaint != null)
 			{
 				string key = "Blink1";
-				float single = Application.Application.Parameters.GetSingle(key, 0.5f);
+				float single = Application.Parameters.GetSingle(key, 0.5f);
 				string key2 = "Blink2";
-				float single2 = Application.Application.Parameters.GetSingle(key2, 0.2f);
+				float single2 = Application.Parameters.GetSingle(key2, 0.2f);
 				string key3 = "Blink3";
-				float single3 = Application.Application.Parameters.GetSingle(key3, 0.3f);
+				float single3 = Application.Parameters.GetSingle(key3, 0.3f);
 				if (!this.blinkTimer.Enabled)
 				{
 					this.blinkTime = DateTime.Now;
@@ -1141,43 +1141,43 @@ namespace ValleLia.Drawing
 			DrawingPanel.MiddleButtonFlag flag = this.middleButtonFlag;
 			if (flag == DrawingPanel.MiddleButtonFlag.Scroll)
 			{
-				this.Cursor = Application.Application.Cursors["NoMove2D"];
+				this.Cursor = Application.Cursors["NoMove2D"];
 				return;
 			}
 			if (flag == DrawingPanel.MiddleButtonFlag.ViewScroll)
 			{
-				this.Cursor = Application.Application.Cursors["NoMove2D"];
+				this.Cursor = Application.Cursors["NoMove2D"];
 				return;
 			}
 			if (flag == DrawingPanel.MiddleButtonFlag.Range)
 			{
-				this.Cursor = Application.Application.Cursors["Cross"];
+				this.Cursor = Application.Cursors["Cross"];
 				return;
 			}
 			DrawingPanel.RightButtonFlag flag2 = this.rightButtonFlag;
 			if (flag2 == DrawingPanel.RightButtonFlag.Scroll)
 			{
-				this.Cursor = Application.Application.Cursors["NoMove2D"];
+				this.Cursor = Application.Cursors["NoMove2D"];
 				return;
 			}
 			if (flag2 == DrawingPanel.RightButtonFlag.Range)
 			{
-				this.Cursor = Application.Application.Cursors["Cross"];
+				this.Cursor = Application.Cursors["Cross"];
 				return;
 			}
 			if (flag2 == DrawingPanel.RightButtonFlag.Zoom)
 			{
-				this.Cursor = Application.Application.Cursors["SizeNS"];
+				this.Cursor = Application.Cursors["SizeNS"];
 				return;
 			}
 			if (flag2 == DrawingPanel.RightButtonFlag.Context)
 			{
-				this.Cursor = Application.Application.Cursors["Default"];
+				this.Cursor = Application.Cursors["Default"];
 				return;
 			}
 			if (flag2 == DrawingPanel.RightButtonFlag.Orbit)
 			{
-				this.Cursor = Application.Application.Cursors["Orbit"];
+				this.Cursor = Application.Cursors["Orbit"];
 				return;
 			}
 			this.document.SetCursor(this, point, mouseEvent);
@@ -1236,12 +1236,12 @@ namespace ValleLia.Drawing
 		protected override void OnHandleCreated(EventArgs e)
 		{
 			base.OnHandleCreated(e);
-			Application.Application.TouchWindow.RegisterGestureEvent(this, Application.Application.TouchWindow.GestureType.Pan);
+			Application.TouchWindow.RegisterGestureEvent(this, Application.TouchWindow.GestureType.Pan);
 		}
 
 		protected override void OnHandleDestroyed(EventArgs e)
 		{
-			Application.Application.TouchWindow.ReleaseGestureEvent(this);
+			Application.TouchWindow.ReleaseGestureEvent(this);
 			base.OnHandleDestroyed(e);
 		}
 
@@ -1261,7 +1261,7 @@ namespace ValleLia.Drawing
 		/// </summary>
 		protected bool ProcessKey(Keys keyData)
 		{
-			ValleLia.Tools.Document activeDocument = Application.Application.MainForm.GetActiveDocument();
+			ValleLia.Tools.Document activeDocument = Application.MainForm.GetActiveDocument();
 			if (activeDocument != this.document)
 			{
 				Document document = activeDocument as Document;
@@ -1290,7 +1290,7 @@ namespace ValleLia.Drawing
 					this.RepeatMouseMove();
 					return true;
 				}
-				string text = Application.Application.ShortcutKeys[keyData];
+				string text = Application.ShortcutKeys[keyData];
 				if (!string.IsNullOrEmpty(text))
 				{
 					// Back and Clear are swallowed during a drag, so undo-like commands cannot run
@@ -1420,7 +1420,7 @@ namespace ValleLia.Drawing
 				}
 				else
 				{
-					background = Application.Application.SystemColors.Paper;
+					background = Application.SystemColors.Paper;
 				}
 				e.Graphics.Clear(background);
 				return;
@@ -1435,7 +1435,7 @@ namespace ValleLia.Drawing
 				}
 				else
 				{
-					background = Application.Application.SystemColors.Paper;
+					background = Application.SystemColors.Paper;
 				}
 				e.Graphics.Clear(background);
 				return;
@@ -1443,7 +1443,7 @@ namespace ValleLia.Drawing
 			// While a progress bar, the layers dialog, or parallel processing is active, no redraw
 			// runs. The last composed frame in grafx4 is shown instead, or a plain workspace fill
 			// if none exists yet.
-			if (Application.Application.ProgressBar.Enabled)
+			if (Application.ProgressBar.Enabled)
 			{
 				if (this.grafx4 != null)
 				{
@@ -1453,10 +1453,10 @@ namespace ValleLia.Drawing
 				{
 					e.Graphics.Clear(System.Drawing.SystemColors.AppWorkspace);
 				}
-				Application.Application.ProgressBar.SetInvalidateControl(this);
+				Application.ProgressBar.SetInvalidateControl(this);
 				return;
 			}
-			if (Application.Application.FormManager.ShowLayersSettingDialog)
+			if (Application.FormManager.ShowLayersSettingDialog)
 			{
 				if (this.grafx4 != null)
 				{
@@ -1466,10 +1466,10 @@ namespace ValleLia.Drawing
 				{
 					e.Graphics.Clear(System.Drawing.SystemColors.AppWorkspace);
 				}
-				Application.Application.FormManager.SetInvalidateControl(this);
+				Application.FormManager.SetInvalidateControl(this);
 				return;
 			}
-			if (Application.Application.ParallelProcessing.Enabled)
+			if (Application.ParallelProcessing.Enabled)
 			{
 				if (this.grafx4 != null)
 				{
@@ -1494,7 +1494,7 @@ namespace ValleLia.Drawing
 				return;
 			}
 			Stopwatch stopwatch = null;
-			if (Application.Application.Debug && Application.Application.get_Debug("PaintTime"))
+			if (Application.Debug && Application.get_Debug("PaintTime"))
 			{
 				stopwatch = new Stopwatch();
 				stopwatch.Start();
@@ -1556,7 +1556,7 @@ namespace ValleLia.Drawing
 			if (this.redrawLayout)
 			{
 				Stopwatch stopwatch2 = null;
-				if (Application.Application.Debug && Application.Application.get_Debug("RedrawTime"))
+				if (Application.Debug && Application.get_Debug("RedrawTime"))
 				{
 					stopwatch2 = new Stopwatch();
 					stopwatch2.Start();
@@ -1564,12 +1564,12 @@ namespace ValleLia.Drawing
 				this.interruptPaint.DrawBufferedGraphics = this.grafx1;
 				if (this.IsViewportBar)
 				{
-					System.Drawing.Color paper = Application.Application.SystemColors.Paper;
+					System.Drawing.Color paper = Application.SystemColors.Paper;
 					this.grafx1.Graphics.Clear(paper);
 				}
 				else
 				{
-					System.Drawing.Color paperBackground = Application.Application.SystemColors.PaperBackground;
+					System.Drawing.Color paperBackground = Application.SystemColors.PaperBackground;
 					this.grafx1.Graphics.Clear(paperBackground);
 				}
 				InterruptPaint interruptPaint;
@@ -1594,9 +1594,9 @@ namespace ValleLia.Drawing
 				if (stopwatch2 != null)
 				{
 					stopwatch2.Stop();
-					if (Application.Application.Debug)
+					if (Application.Debug)
 					{
-						Application.Application.Message.Debug("RedrawTime", string.Format("RedrawTime : {0}ms({1})", stopwatch2.ElapsedMilliseconds, stopwatch2.Elapsed));
+						Application.Message.Debug("RedrawTime", string.Format("RedrawTime : {0}ms({1})", stopwatch2.ElapsedMilliseconds, stopwatch2.Elapsed));
 					}
 				}
 			}
@@ -1697,9 +1697,9 @@ namespace ValleLia.Drawing
 			if (stopwatch != null)
 			{
 				stopwatch.Stop();
-				if (Application.Application.Debug)
+				if (Application.Debug)
 				{
-					Application.Application.Message.Debug("PaintTime", string.Format("PaintTime : {0}ms({1})", stopwatch.ElapsedMilliseconds, stopwatch.Elapsed));
+					Application.Message.Debug("PaintTime", string.Format("PaintTime : {0}ms({1})", stopwatch.ElapsedMilliseconds, stopwatch.Elapsed));
 				}
 			}
 			// This is cleared last. Any path that returned earlier, after line 1416, would leave
@@ -2012,7 +2012,7 @@ namespace ValleLia.Drawing
 									// after moving 8 logical pixels (orbit, in the viewport bar)
 									// or 32 (range zoom). Releasing before that opens the context
 									// menu.
-									if (this.IsViewportBar && Application.Application.StaticSettings.OrbitModeOfViewportBar)
+									if (this.IsViewportBar && Application.StaticSettings.OrbitModeOfViewportBar)
 									{
 										int num2 = DpiHelper.ToDevice(8);
 										if (System.Math.Abs(this.mouseDownPoint.X - this.mouseMovePoint.X) >= num2 || System.Math.Abs(this.mouseDownPoint.Y - this.mouseMovePoint.Y) >= num2)
@@ -2088,7 +2088,7 @@ namespace ValleLia.Drawing
 
 		protected override void OnMouseEnter(EventArgs e)
 		{
-			Application.Application.MainForm.MouseEnterPanel = this;
+			Application.MainForm.MouseEnterPanel = this;
 			this.mouseEnter = true;
 			base.OnMouseEnter(e);
 		}
@@ -2101,11 +2101,11 @@ namespace ValleLia.Drawing
             }
 			// Leave is ignored while a progress bar is shown, so the drag state survives modal
 			// progress.
-			if (Application.Application.ProgressBar.Enabled)
+			if (Application.ProgressBar.Enabled)
 			{
 				return;
 			}
-			Application.Application.MainForm.MouseEnterPanel = null;
+			Application.MainForm.MouseEnterPanel = null;
 			this.mouseEnter = false;
 			// X = -1 marks the position as unknown, so the next move always differs from it.
 			this.mouseMovePoint.X = -1;
@@ -2198,7 +2198,7 @@ namespace ValleLia.Drawing
 				}
 				if (this.ParentForm != null && this.ParentForm.IsMdiChild)
 				{
-					Application.Application.MainForm.ActivateMdiChildWithFloating(this.ParentForm);
+					Application.MainForm.ActivateMdiChildWithFloating(this.ParentForm);
 				}
                 this.Focus();
             }
@@ -2292,9 +2292,9 @@ namespace ValleLia.Drawing
 
 		protected override void DestroyHandle()
 		{
-			if (Application.Application.MainForm.MouseEnterPanel == this)
+			if (Application.MainForm.MouseEnterPanel == this)
 			{
-				Application.Application.MainForm.MouseEnterPanel = null;
+				Application.MainForm.MouseEnterPanel = null;
 			}
 			base.DestroyHandle();
 		}

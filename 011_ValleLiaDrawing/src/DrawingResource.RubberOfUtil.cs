@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;

@@ -1,6 +1,6 @@
 namespace ValleLia.Drawing
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms;
     using System;
     using System.ComponentModel;
@@ -39,7 +39,7 @@ namespace ValleLia.Drawing
             try
             {
                 this.InitializeComponent();
-                ValleLia.Application.Application.DpiHelper.SetupDefaultFont((ContainerControl) this);
+                ValleLia.Application.DpiHelper.SetupDefaultFont((ContainerControl) this);
                 // The minimum size is taken after the default font is applied, so it reflects the
                 // font-scaled layout rather than the designer size.
                 base.MinimumSize = base.Size;

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Drawing
@@ -257,7 +257,7 @@ namespace ValleLia.Drawing
 				// Overrides the None border set in InitializeComponent; this runs after it, so the
 				// tool-window border is what takes effect.
 				this.FormBorderStyle = global::System.Windows.Forms.FormBorderStyle.FixedToolWindow;
-				global::ValleLia.Application.Application.DpiHelper.SetupDefaultFont(this);
+				global::ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 				// The order here is the row index of clearanceValueBoxes and must follow the
 				// numbering of ClearanceType.
 				this.clearanceEnableBaseCheckBoxes = new global::System.Windows.Forms.CheckBox[]
@@ -965,57 +965,57 @@ namespace ValleLia.Drawing
 		{
 			base.OnShown(e);
 			// Registered as a drop-down with the form manager; OnClosed removes it again.
-			global::ValleLia.Application.Application.FormManager.AddDropDown(this);
-			this.checkBoxPipe.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckPipe;
-			this.checkBoxCollectingPipe.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckCollectingPipe;
-			this.checkBoxCell.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckCell;
-			this.checkBoxDuct.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckDuct;
-			this.checkBoxFlexibleDuct.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckFlexibleDuct;
-			this.checkBoxElectric.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckElectric;
-			this.checkBoxRefrigerantPipeRack.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckRefrigerantPipeRack;
-			this.checkBoxIncludeInsulation.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckIncludeInsulation;
-			this.checkBoxEachRootRefrigerantPipeRack.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckEachRootRefrigerantPipeRack;
-			this.checkBoxBeamPenetrationArea.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckBeamPenetrationArea;
-			this.checkBoxMachine.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckMachine;
-			this.checkBoxUserParts.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckUserParts;
-			this.checkBoxDiffuser.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckDiffuser;
-			this.checkBoxMaintenanceSpace.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckMaintenanceSpace;
-			this.checkBoxMachineFoundation.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckMachineFoundation;
-			this.checkBoxSupport.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckSupport;
-			this.checkBoxSprinkler.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckSprinkler;
-			this.checkBoxFitting.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckFitting;
-			this.checkBoxSteel.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckSteel;
-			this.checkBoxMeterBox.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckMeterBox;
-			this.checkBoxGeneral.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckGeneral3D;
-			this.checkBoxArchitecture.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckArchitecture;
-			this.checkBoxWall.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckWall;
-			this.checkBoxPillar.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckPillar;
-			this.checkBoxBeam.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckBeam;
-			this.checkBoxFixture.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckFixture;
-			this.checkBoxLightGaugeSteel.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckLightGaugeSteel;
-			this.checkBoxFloor.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckFloor;
-			this.checkBoxCeiling.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckCeiling;
-			this.checkBoxRoof.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckRoof;
-			this.checkBoxFooting.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckFooting;
-			this.checkBoxEachOtherMachine.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckEachOtherMachine;
-			this.checkBoxEachOtherMaintenanceSpace.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckEachOtherMaintenanceSpace;
-			this.checkBoxEachOtherUserParts.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckEachOtherUserParts;
-			this.checkBoxIncludeResistCover.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckIncludeResistCover;
-			this.checkBoxEachOtherSupport.Checked = global::ValleLia.Application.Application.InterferenceSettings.CheckEachOtherSupport;
+			global::ValleLia.Application.FormManager.AddDropDown(this);
+			this.checkBoxPipe.Checked = global::ValleLia.Application.InterferenceSettings.CheckPipe;
+			this.checkBoxCollectingPipe.Checked = global::ValleLia.Application.InterferenceSettings.CheckCollectingPipe;
+			this.checkBoxCell.Checked = global::ValleLia.Application.InterferenceSettings.CheckCell;
+			this.checkBoxDuct.Checked = global::ValleLia.Application.InterferenceSettings.CheckDuct;
+			this.checkBoxFlexibleDuct.Checked = global::ValleLia.Application.InterferenceSettings.CheckFlexibleDuct;
+			this.checkBoxElectric.Checked = global::ValleLia.Application.InterferenceSettings.CheckElectric;
+			this.checkBoxRefrigerantPipeRack.Checked = global::ValleLia.Application.InterferenceSettings.CheckRefrigerantPipeRack;
+			this.checkBoxIncludeInsulation.Checked = global::ValleLia.Application.InterferenceSettings.CheckIncludeInsulation;
+			this.checkBoxEachRootRefrigerantPipeRack.Checked = global::ValleLia.Application.InterferenceSettings.CheckEachRootRefrigerantPipeRack;
+			this.checkBoxBeamPenetrationArea.Checked = global::ValleLia.Application.InterferenceSettings.CheckBeamPenetrationArea;
+			this.checkBoxMachine.Checked = global::ValleLia.Application.InterferenceSettings.CheckMachine;
+			this.checkBoxUserParts.Checked = global::ValleLia.Application.InterferenceSettings.CheckUserParts;
+			this.checkBoxDiffuser.Checked = global::ValleLia.Application.InterferenceSettings.CheckDiffuser;
+			this.checkBoxMaintenanceSpace.Checked = global::ValleLia.Application.InterferenceSettings.CheckMaintenanceSpace;
+			this.checkBoxMachineFoundation.Checked = global::ValleLia.Application.InterferenceSettings.CheckMachineFoundation;
+			this.checkBoxSupport.Checked = global::ValleLia.Application.InterferenceSettings.CheckSupport;
+			this.checkBoxSprinkler.Checked = global::ValleLia.Application.InterferenceSettings.CheckSprinkler;
+			this.checkBoxFitting.Checked = global::ValleLia.Application.InterferenceSettings.CheckFitting;
+			this.checkBoxSteel.Checked = global::ValleLia.Application.InterferenceSettings.CheckSteel;
+			this.checkBoxMeterBox.Checked = global::ValleLia.Application.InterferenceSettings.CheckMeterBox;
+			this.checkBoxGeneral.Checked = global::ValleLia.Application.InterferenceSettings.CheckGeneral3D;
+			this.checkBoxArchitecture.Checked = global::ValleLia.Application.InterferenceSettings.CheckArchitecture;
+			this.checkBoxWall.Checked = global::ValleLia.Application.InterferenceSettings.CheckWall;
+			this.checkBoxPillar.Checked = global::ValleLia.Application.InterferenceSettings.CheckPillar;
+			this.checkBoxBeam.Checked = global::ValleLia.Application.InterferenceSettings.CheckBeam;
+			this.checkBoxFixture.Checked = global::ValleLia.Application.InterferenceSettings.CheckFixture;
+			this.checkBoxLightGaugeSteel.Checked = global::ValleLia.Application.InterferenceSettings.CheckLightGaugeSteel;
+			this.checkBoxFloor.Checked = global::ValleLia.Application.InterferenceSettings.CheckFloor;
+			this.checkBoxCeiling.Checked = global::ValleLia.Application.InterferenceSettings.CheckCeiling;
+			this.checkBoxRoof.Checked = global::ValleLia.Application.InterferenceSettings.CheckRoof;
+			this.checkBoxFooting.Checked = global::ValleLia.Application.InterferenceSettings.CheckFooting;
+			this.checkBoxEachOtherMachine.Checked = global::ValleLia.Application.InterferenceSettings.CheckEachOtherMachine;
+			this.checkBoxEachOtherMaintenanceSpace.Checked = global::ValleLia.Application.InterferenceSettings.CheckEachOtherMaintenanceSpace;
+			this.checkBoxEachOtherUserParts.Checked = global::ValleLia.Application.InterferenceSettings.CheckEachOtherUserParts;
+			this.checkBoxIncludeResistCover.Checked = global::ValleLia.Application.InterferenceSettings.CheckIncludeResistCover;
+			this.checkBoxEachOtherSupport.Checked = global::ValleLia.Application.InterferenceSettings.CheckEachOtherSupport;
 			// The two radio buttons share groupBox3, and None is set explicitly so exactly one is
 			// checked even when Group is false.
-			this.radioButtonGroup.Checked = global::ValleLia.Application.Application.InterferenceSettings.Group;
+			this.radioButtonGroup.Checked = global::ValleLia.Application.InterferenceSettings.Group;
 			this.radioButtonNone.Checked = !this.radioButtonGroup.Checked;
-			this.checkBoxExternal.Checked = global::ValleLia.Application.Application.InterferenceSettings.External;
-			this.checkBoxExternalEachOther.Checked = global::ValleLia.Application.Application.InterferenceSettings.ExternalEachOther;
-			this.checkBoxLayer.Checked = global::ValleLia.Application.Application.InterferenceSettings.Layer;
+			this.checkBoxExternal.Checked = global::ValleLia.Application.InterferenceSettings.External;
+			this.checkBoxExternalEachOther.Checked = global::ValleLia.Application.InterferenceSettings.ExternalEachOther;
+			this.checkBoxLayer.Checked = global::ValleLia.Application.InterferenceSettings.Layer;
 			// These three settings are stored inverted relative to their check boxes; OnClosed
 			// writes them back negated, so the two sides must stay in step.
-			this.checkBoxArchitectureLayer.Checked = !global::ValleLia.Application.Application.InterferenceSettings.ArchitectureLayer;
+			this.checkBoxArchitectureLayer.Checked = !global::ValleLia.Application.InterferenceSettings.ArchitectureLayer;
 			// Loading LayerGroup before SameLayer matters: each one's handler clears the other
 			// when set, so if both come in checked, the later assignment wins.
-			this.checkBoxLayerGroup.Checked = !global::ValleLia.Application.Application.InterferenceSettings.LayerGroup;
-			this.checkBoxSameLayer.Checked = !global::ValleLia.Application.Application.InterferenceSettings.SameLayer;
+			this.checkBoxLayerGroup.Checked = !global::ValleLia.Application.InterferenceSettings.LayerGroup;
+			this.checkBoxSameLayer.Checked = !global::ValleLia.Application.InterferenceSettings.SameLayer;
 			// The clearance grid is indexed by the integer value of ClearanceType: row = base kind
 			// (pipe, duct, electric), column = target kind in the order of
 			// clearanceEnableTargetCheckBoxes. Enum values below zero or past an array's length
@@ -1031,11 +1031,11 @@ namespace ValleLia.Drawing
 						// Only the first three ClearanceType values have a base check box; for
 						// example a value of 3 has a target check box and a grid column but no
 						// row.
-						this.clearanceEnableBaseCheckBoxes[num].Checked = global::ValleLia.Application.Application.InterferenceSettings.get_EnableClearanceBase(clearanceType);
+						this.clearanceEnableBaseCheckBoxes[num].Checked = global::ValleLia.Application.InterferenceSettings.get_EnableClearanceBase(clearanceType);
 					}
 					if (num < this.clearanceEnableTargetCheckBoxes.Length)
 					{
-						this.clearanceEnableTargetCheckBoxes[num].Checked = global::ValleLia.Application.Application.InterferenceSettings.get_EnableClearanceTarget(clearanceType);
+						this.clearanceEnableTargetCheckBoxes[num].Checked = global::ValleLia.Application.InterferenceSettings.get_EnableClearanceTarget(clearanceType);
 					}
 					if (num < this.clearanceValueBoxes.Length)
 					{
@@ -1048,7 +1048,7 @@ namespace ValleLia.Drawing
 								{
 									// Example: base 1 (duct) and target 4 (beam) load into
 									// clearanceValueBoxes[1][4], which is valueBoxDuctRootBeam.
-									this.clearanceValueBoxes[num][num2].ValueDouble = global::ValleLia.Application.Application.InterferenceSettings.get_Clearance(clearanceType, clearanceType2);
+									this.clearanceValueBoxes[num][num2].ValueDouble = global::ValleLia.Application.InterferenceSettings.get_Clearance(clearanceType, clearanceType2);
 								}
 							}
 						}
@@ -1073,50 +1073,50 @@ namespace ValleLia.Drawing
 			base.OnClosed(e);
 			// Settings are written after the form has closed, so they are saved however it closed,
 			// including by Escape; there is no cancel path that discards edits.
-			global::ValleLia.Application.Application.FormManager.Remove(this);
-			global::ValleLia.Application.Application.InterferenceSettings.CheckPipe = this.checkBoxPipe.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckCollectingPipe = this.checkBoxCollectingPipe.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckCell = this.checkBoxCell.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckDuct = this.checkBoxDuct.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckFlexibleDuct = this.checkBoxFlexibleDuct.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckElectric = this.checkBoxElectric.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckRefrigerantPipeRack = this.checkBoxRefrigerantPipeRack.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckIncludeInsulation = this.checkBoxIncludeInsulation.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckEachRootRefrigerantPipeRack = this.checkBoxEachRootRefrigerantPipeRack.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckBeamPenetrationArea = this.checkBoxBeamPenetrationArea.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckMachine = this.checkBoxMachine.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckUserParts = this.checkBoxUserParts.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckDiffuser = this.checkBoxDiffuser.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckMaintenanceSpace = this.checkBoxMaintenanceSpace.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckMachineFoundation = this.checkBoxMachineFoundation.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckSupport = this.checkBoxSupport.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckSprinkler = this.checkBoxSprinkler.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckFitting = this.checkBoxFitting.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckSteel = this.checkBoxSteel.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckMeterBox = this.checkBoxMeterBox.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckGeneral3D = this.checkBoxGeneral.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckArchitecture = this.checkBoxArchitecture.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckWall = this.checkBoxWall.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckPillar = this.checkBoxPillar.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckBeam = this.checkBoxBeam.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckFixture = this.checkBoxFixture.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckLightGaugeSteel = this.checkBoxLightGaugeSteel.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckFloor = this.checkBoxFloor.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckCeiling = this.checkBoxCeiling.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckRoof = this.checkBoxRoof.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckFooting = this.checkBoxFooting.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckEachOtherMachine = this.checkBoxEachOtherMachine.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckEachOtherMaintenanceSpace = this.checkBoxEachOtherMaintenanceSpace.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckEachOtherUserParts = this.checkBoxEachOtherUserParts.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckIncludeResistCover = this.checkBoxIncludeResistCover.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.CheckEachOtherSupport = this.checkBoxEachOtherSupport.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.Group = this.radioButtonGroup.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.External = this.checkBoxExternal.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.ExternalEachOther = this.checkBoxExternalEachOther.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.Layer = this.checkBoxLayer.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.LayerGroup = !this.checkBoxLayerGroup.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.SameLayer = !this.checkBoxSameLayer.Checked;
-			global::ValleLia.Application.Application.InterferenceSettings.ArchitectureLayer = !this.checkBoxArchitectureLayer.Checked;
+			global::ValleLia.Application.FormManager.Remove(this);
+			global::ValleLia.Application.InterferenceSettings.CheckPipe = this.checkBoxPipe.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckCollectingPipe = this.checkBoxCollectingPipe.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckCell = this.checkBoxCell.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckDuct = this.checkBoxDuct.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckFlexibleDuct = this.checkBoxFlexibleDuct.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckElectric = this.checkBoxElectric.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckRefrigerantPipeRack = this.checkBoxRefrigerantPipeRack.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckIncludeInsulation = this.checkBoxIncludeInsulation.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckEachRootRefrigerantPipeRack = this.checkBoxEachRootRefrigerantPipeRack.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckBeamPenetrationArea = this.checkBoxBeamPenetrationArea.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckMachine = this.checkBoxMachine.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckUserParts = this.checkBoxUserParts.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckDiffuser = this.checkBoxDiffuser.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckMaintenanceSpace = this.checkBoxMaintenanceSpace.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckMachineFoundation = this.checkBoxMachineFoundation.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckSupport = this.checkBoxSupport.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckSprinkler = this.checkBoxSprinkler.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckFitting = this.checkBoxFitting.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckSteel = this.checkBoxSteel.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckMeterBox = this.checkBoxMeterBox.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckGeneral3D = this.checkBoxGeneral.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckArchitecture = this.checkBoxArchitecture.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckWall = this.checkBoxWall.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckPillar = this.checkBoxPillar.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckBeam = this.checkBoxBeam.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckFixture = this.checkBoxFixture.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckLightGaugeSteel = this.checkBoxLightGaugeSteel.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckFloor = this.checkBoxFloor.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckCeiling = this.checkBoxCeiling.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckRoof = this.checkBoxRoof.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckFooting = this.checkBoxFooting.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckEachOtherMachine = this.checkBoxEachOtherMachine.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckEachOtherMaintenanceSpace = this.checkBoxEachOtherMaintenanceSpace.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckEachOtherUserParts = this.checkBoxEachOtherUserParts.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckIncludeResistCover = this.checkBoxIncludeResistCover.Checked;
+			global::ValleLia.Application.InterferenceSettings.CheckEachOtherSupport = this.checkBoxEachOtherSupport.Checked;
+			global::ValleLia.Application.InterferenceSettings.Group = this.radioButtonGroup.Checked;
+			global::ValleLia.Application.InterferenceSettings.External = this.checkBoxExternal.Checked;
+			global::ValleLia.Application.InterferenceSettings.ExternalEachOther = this.checkBoxExternalEachOther.Checked;
+			global::ValleLia.Application.InterferenceSettings.Layer = this.checkBoxLayer.Checked;
+			global::ValleLia.Application.InterferenceSettings.LayerGroup = !this.checkBoxLayerGroup.Checked;
+			global::ValleLia.Application.InterferenceSettings.SameLayer = !this.checkBoxSameLayer.Checked;
+			global::ValleLia.Application.InterferenceSettings.ArchitectureLayer = !this.checkBoxArchitectureLayer.Checked;
 			// Save mirrors the load loop in OnShown with the same indexing and bounds, so any
 			// change to the array order must be made in both and must match the ClearanceType
 			// numbering.
@@ -1130,13 +1130,13 @@ namespace ValleLia.Drawing
 					if (num < baseCheckBoxes.Length)
 					{
 						global::System.Windows.Forms.CheckBox checkBox = baseCheckBoxes[num];
-						global::ValleLia.Application.Application.InterferenceSettings.set_EnableClearanceBase(clearanceType, checkBox.Checked);
+						global::ValleLia.Application.InterferenceSettings.set_EnableClearanceBase(clearanceType, checkBox.Checked);
 					}
 					global::System.Windows.Forms.CheckBox[] targetCheckBoxes = this.clearanceEnableTargetCheckBoxes;
 					if (num < targetCheckBoxes.Length)
 					{
 						global::System.Windows.Forms.CheckBox checkBox2 = targetCheckBoxes[num];
-						global::ValleLia.Application.Application.InterferenceSettings.set_EnableClearanceTarget(clearanceType, checkBox2.Checked);
+						global::ValleLia.Application.InterferenceSettings.set_EnableClearanceTarget(clearanceType, checkBox2.Checked);
 					}
 					if (num < this.clearanceValueBoxes.Length)
 					{
@@ -1149,7 +1149,7 @@ namespace ValleLia.Drawing
 								if (num2 < array.Length)
 								{
 									global::ValleLia.Forms.Controls.ValueBox valueBox = array[num2];
-									global::ValleLia.Application.Application.InterferenceSettings.set_Clearance(clearanceType, clearanceType2, valueBox.ValueDouble);
+									global::ValleLia.Application.InterferenceSettings.set_Clearance(clearanceType, clearanceType2, valueBox.ValueDouble);
 								}
 							}
 						}

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Drawing
 {

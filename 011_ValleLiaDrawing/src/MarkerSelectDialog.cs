@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Drawing
 {

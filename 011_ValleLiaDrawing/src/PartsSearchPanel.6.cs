@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Math.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.BasicForms;

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Web;
 
 namespace ValleLia.Drawing {

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
@@ -17,7 +17,7 @@ namespace ValleLia.Drawing
 
             // The debug panel button is hidden outside debug builds, so its click handler cannot
             // run there.
-            if (!ValleLia.Application.Application.Debug)
+            if (!ValleLia.Application.Debug)
             {
                 buttonSettingsDebug.Visible = false;
             }
@@ -30,9 +30,9 @@ namespace ValleLia.Drawing
 
             // Checkboxes are loaded from the application-wide settings on every show, so each
             // opening reflects the current values.
-            checkBoxOnViewport.Checked = ValleLia.Application.Application.PartsSearchSettings.OnViewport;
-            checkBoxOnCG.Checked = ValleLia.Application.Application.PartsSearchSettings.OnCG;
-            checkBoxMoveCenter.Checked = ValleLia.Application.Application.PartsSearchSettings.OnMove;
+            checkBoxOnViewport.Checked = ValleLia.Application.PartsSearchSettings.OnViewport;
+            checkBoxOnCG.Checked = ValleLia.Application.PartsSearchSettings.OnCG;
+            checkBoxMoveCenter.Checked = ValleLia.Application.PartsSearchSettings.OnMove;
         }
 
         protected override void OnClosed(EventArgs e)
@@ -41,9 +41,9 @@ namespace ValleLia.Drawing
             Application.FormManager.Remove(this);
 
             // Settings are written back on every close, Escape included; there is no cancel path.
-            ValleLia.Application.Application.PartsSearchSettings.OnViewport = checkBoxOnViewport.Checked;
-            ValleLia.Application.Application.PartsSearchSettings.OnCG = checkBoxOnCG.Checked;
-            ValleLia.Application.Application.PartsSearchSettings.OnMove = checkBoxMoveCenter.Checked;
+            ValleLia.Application.PartsSearchSettings.OnViewport = checkBoxOnViewport.Checked;
+            ValleLia.Application.PartsSearchSettings.OnCG = checkBoxOnCG.Checked;
+            ValleLia.Application.PartsSearchSettings.OnMove = checkBoxMoveCenter.Checked;
         }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)

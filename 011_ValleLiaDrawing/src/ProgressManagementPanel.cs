@@ -6,10 +6,10 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Tools;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 using Control = System.Windows.Forms.Control;
 using PropertyInfo = ValleLia.Tools.PropertyInfo;
 

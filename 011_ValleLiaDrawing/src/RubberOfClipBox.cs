@@ -3,7 +3,7 @@ namespace ValleLia.Drawing {
   using System.Drawing;
   using ValleLia.Tools;
   using ValleLia.Math;
-  using ValleLia.Application;
+  using static ValleLia.Application;
   using Point = ValleLia.Math.Point;
 
 

@@ -3,7 +3,7 @@ namespace ValleLia.Drawing {
   using System.Collections.Generic;
   using System.Drawing;
   using System.Drawing.Drawing2D;
-  using ValleLia.Application;
+  using static ValleLia.Application;
   using ValleLia.Math;
   using ValleLia.Tools;
   using Point = ValleLia.Math.Point;

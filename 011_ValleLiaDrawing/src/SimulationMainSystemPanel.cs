@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Data;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms;

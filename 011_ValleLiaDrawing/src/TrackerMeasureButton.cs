@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Drawing
 {

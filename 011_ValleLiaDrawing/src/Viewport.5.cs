@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Runtime;
 using Point = ValleLia.Math.Point;
 using Rectangle = System.Drawing.Rectangle;

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;

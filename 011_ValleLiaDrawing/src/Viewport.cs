@@ -7,7 +7,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using Point = ValleLia.Math.Point;
 using Matrix = ValleLia.Math.Matrix;
 

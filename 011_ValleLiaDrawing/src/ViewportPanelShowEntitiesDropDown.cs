@@ -219,7 +219,7 @@ namespace ValleLia.Drawing
 			try
 			{
 				InitializeComponent();
-				Application.Application.DpiHelper.SetupDefaultFont(this);
+				Application.DpiHelper.SetupDefaultFont(this);
 				// Overrides the borderless style set by InitializeComponent, so the drop-down
 				// shows a single fixed border.
 				FormBorderStyle = FormBorderStyle.FixedSingle;
@@ -379,13 +379,13 @@ namespace ValleLia.Drawing
 			base.OnShown(e);
 			// Registration happens on Shown and removal on FormClosed, so the form manager only
 			// tracks the drop-down while it is on screen.
-			Application.Application.FormManager.AddDropDown(this);
+			Application.FormManager.AddDropDown(this);
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)
 		{
 			base.OnFormClosed(e);
-			Application.Application.FormManager.Remove(this);
+			Application.FormManager.Remove(this);
 		}
 
 		/// <summary>
@@ -476,7 +476,7 @@ namespace ValleLia.Drawing
 			Close();
 			// Command name handed to the main form; it must match a command the main form handles.
 			string command = "Main.ViewportBarSettings.EntityTypeOpacitySetting";
-			Application.Application.MainForm.OnCommand(command);
+			Application.MainForm.OnCommand(command);
 			GC.KeepAlive(this);
 		}
 
@@ -484,7 +484,7 @@ namespace ValleLia.Drawing
 		{
 			Close();
 			string command = "Main.ViewportBarSettings.GridPitch";
-			Application.Application.MainForm.OnCommand(command);
+			Application.MainForm.OnCommand(command);
 			GC.KeepAlive(this);
 		}
 

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 namespace ValleLia.Commands.Parts
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.Parts {

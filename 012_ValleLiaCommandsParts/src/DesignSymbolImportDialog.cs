@@ -9,7 +9,7 @@ namespace ValleLia.Commands.Parts
     using System.Windows.Forms;
     using System.Drawing;
     using ValleLia.Math;
-    using ValleLia.Application;
+    using static ValleLia.Application;
 
     #endregion
 

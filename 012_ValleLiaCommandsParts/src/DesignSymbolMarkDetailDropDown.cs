@@ -17,7 +17,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

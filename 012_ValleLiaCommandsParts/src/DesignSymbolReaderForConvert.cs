@@ -7,7 +7,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Databases;
 using ValleLia.Commands;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Architecture;

@@ -5,7 +5,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Drawing;
 using ValleLia.Entities;

@@ -16,7 +16,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using System.Collections.Generic;
 

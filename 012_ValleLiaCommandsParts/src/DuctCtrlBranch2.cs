@@ -9,7 +9,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using ValleLia.Commands.Facility;
 

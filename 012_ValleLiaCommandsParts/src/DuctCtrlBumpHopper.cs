@@ -3,7 +3,7 @@ using System;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 
 namespace ValleLia.Commands.Parts

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 

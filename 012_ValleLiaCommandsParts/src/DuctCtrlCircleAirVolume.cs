@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;

@@ -17,7 +17,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.General;
 using ValleLia.Databases;
 using ValleLia.Databases.Manager;
-using ValleLia.Application;
+using static ValleLia.Application;
 namespace ValleLia.Commands.Parts
 {
 	public class DuctCtrlDodgeBeam : SpotPartsControl, IMoveFocusByEnterKey

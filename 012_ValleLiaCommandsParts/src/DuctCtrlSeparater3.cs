@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
@@ -306,7 +306,7 @@ namespace ValleLia.Commands.Parts
                 ValueList valuelist = null;
 
                 string listKey = "ElbowType2";
-                valuelist = ValleLia.Application.Application.ValueLists[listKey];
+                valuelist = ValleLia.Application.ValueLists[listKey];
                 if (null != valuelist)
                 {
                     comboBoxElbowType.Items.AddRange(valuelist.ToArray());
@@ -474,34 +474,34 @@ namespace ValleLia.Commands.Parts
             manual = true;
             if (!Arg.IsEdit)
             {
-                radioButtonPoint.Checked = ValleLia.Application.Application.Parameters.GetBoolean("Cmd.Parts.SpotParts.SetPoint", true);
+                radioButtonPoint.Checked = ValleLia.Application.Parameters.GetBoolean("Cmd.Parts.SpotParts.SetPoint", true);
                 radioButtonEntity.Checked = !radioButtonPoint.Checked;
-                comboBoxSideZ2.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "SideZ2", comboBoxSideZ2.ValueDouble);
-                comboBoxSideZ3.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "SideZ3", comboBoxSideZ3.ValueDouble);
+                comboBoxSideZ2.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "SideZ2", comboBoxSideZ2.ValueDouble);
+                comboBoxSideZ3.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "SideZ3", comboBoxSideZ3.ValueDouble);
             }
-            this.comboBoxW1.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "W1", this.comboBoxW1.ValueDouble);
-            this.comboBoxH1.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "H1", this.comboBoxH1.ValueDouble);
-            this.comboBoxW2.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "W2", this.comboBoxW2.ValueDouble);
-            this.comboBoxH2.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "H2", this.comboBoxH2.ValueDouble);
+            this.comboBoxW1.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "W1", this.comboBoxW1.ValueDouble);
+            this.comboBoxH1.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "H1", this.comboBoxH1.ValueDouble);
+            this.comboBoxW2.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "W2", this.comboBoxW2.ValueDouble);
+            this.comboBoxH2.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "H2", this.comboBoxH2.ValueDouble);
             // The fallback Y is round(W2 / 2) and the fallback radius is round(Y2 / 2). For
             // example, W2 500 gives Y2 250 and R2 125. W2 must therefore be loaded before Y2, and
             // Y2 before R2.
             double len = this.comboBoxW2.ValueDouble * 0.5;
-            this.comboBoxLengthY2.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "LengthY2", Calc.Round(len, 0));
+            this.comboBoxLengthY2.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "LengthY2", Calc.Round(len, 0));
             len = this.comboBoxLengthY2.ValueDouble * 0.5;
-            this.comboBoxRadius2.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "RadiusIn2", Calc.Round(len, 0));
-            this.comboBoxW3.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "W3", this.comboBoxW3.ValueDouble);
-            this.comboBoxH3.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "H3", this.comboBoxH3.ValueDouble);
+            this.comboBoxRadius2.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "RadiusIn2", Calc.Round(len, 0));
+            this.comboBoxW3.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "W3", this.comboBoxW3.ValueDouble);
+            this.comboBoxH3.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "H3", this.comboBoxH3.ValueDouble);
             len = this.comboBoxW3.ValueDouble * 0.5;
-            this.comboBoxLengthY3.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "LengthY3", Calc.Round(len, 0));
+            this.comboBoxLengthY3.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "LengthY3", Calc.Round(len, 0));
             len = this.comboBoxLengthY3.ValueDouble * 0.5;
-            this.comboBoxRadius3.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "RadiusIn3", Calc.Round(len, 0));
+            this.comboBoxRadius3.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "RadiusIn3", Calc.Round(len, 0));
             // A stored index beyond the current elbow list would be rejected by SelectedIndex.
-            this.comboBoxElbowType.SelectedIndex = ValleLia.Application.Application.Parameters.GetInt32(prmKey + "ElbowType", 0);
-            this.comboBoxLength.ValueDouble = ValleLia.Application.Application.Parameters.GetDouble(prmKey + "Length", this.comboBoxLength.ValueDouble);
+            this.comboBoxElbowType.SelectedIndex = ValleLia.Application.Parameters.GetInt32(prmKey + "ElbowType", 0);
+            this.comboBoxLength.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + "Length", this.comboBoxLength.ValueDouble);
             var valueBox = checkBoxT16;
             string key = "T16";
-            checkBoxT16.Checked = ValleLia.Application.Application.Parameters.GetBoolean((prmKey + key), valueBox.Checked);
+            checkBoxT16.Checked = ValleLia.Application.Parameters.GetBoolean((prmKey + key), valueBox.Checked);
             manual = false;
             this.UpdateEnabled();
         }
@@ -510,25 +510,25 @@ namespace ValleLia.Commands.Parts
         {
             if (!Arg.IsEdit)
             {
-                Application.Application.Parameters.set_Boolean("Cmd.Parts.SpotParts.SetPoint", this.radioButtonPoint.Checked);
-                Application.Application.Parameters.set_Double(prmKey + "SideZ2", this.comboBoxSideZ2.ValueDouble);
-                Application.Application.Parameters.set_Double(prmKey + "SideZ3", this.comboBoxSideZ3.ValueDouble);
+                Application.Parameters.set_Boolean("Cmd.Parts.SpotParts.SetPoint", this.radioButtonPoint.Checked);
+                Application.Parameters.set_Double(prmKey + "SideZ2", this.comboBoxSideZ2.ValueDouble);
+                Application.Parameters.set_Double(prmKey + "SideZ3", this.comboBoxSideZ3.ValueDouble);
             }
-            Application.Application.Parameters.set_Double(prmKey + "W1", this.comboBoxW1.ValueDouble);
-            Application.Application.Parameters.set_Double(prmKey + "H1", this.comboBoxH1.ValueDouble);
-            Application.Application.Parameters.set_Double(prmKey + "W2", this.comboBoxW2.ValueDouble);
-            Application.Application.Parameters.set_Double(prmKey + "H2", this.comboBoxH2.ValueDouble);
-            Application.Application.Parameters.set_Double(prmKey + "LengthY2", this.comboBoxLengthY2.ValueDouble);
-            Application.Application.Parameters.set_Double(prmKey + "RadiusIn2", this.comboBoxRadius2.ValueDouble);
-            Application.Application.Parameters.set_Double(prmKey + "W3", this.comboBoxW3.ValueDouble);
-            Application.Application.Parameters.set_Double(prmKey + "H3", this.comboBoxH3.ValueDouble);
-            Application.Application.Parameters.set_Double(prmKey + "LengthY3", this.comboBoxLengthY3.ValueDouble);
-            Application.Application.Parameters.set_Double(prmKey + "RadiusIn3", this.comboBoxRadius3.ValueDouble);
-            Application.Application.Parameters.set_Int32(prmKey + "ElbowType", this.comboBoxElbowType.SelectedIndex);
-            Application.Application.Parameters.set_Double(prmKey + "Length", this.comboBoxLength.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "W1", this.comboBoxW1.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "H1", this.comboBoxH1.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "W2", this.comboBoxW2.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "H2", this.comboBoxH2.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "LengthY2", this.comboBoxLengthY2.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "RadiusIn2", this.comboBoxRadius2.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "W3", this.comboBoxW3.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "H3", this.comboBoxH3.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "LengthY3", this.comboBoxLengthY3.ValueDouble);
+            Application.Parameters.set_Double(prmKey + "RadiusIn3", this.comboBoxRadius3.ValueDouble);
+            Application.Parameters.set_Int32(prmKey + "ElbowType", this.comboBoxElbowType.SelectedIndex);
+            Application.Parameters.set_Double(prmKey + "Length", this.comboBoxLength.ValueDouble);
             var valueBox = checkBoxT16;
             string key = "T16";
-            Application.Application.Parameters.set_Boolean(prmKey + key, valueBox.Checked);
+            Application.Parameters.set_Boolean(prmKey + key, valueBox.Checked);
         }
 
         /// <summary>

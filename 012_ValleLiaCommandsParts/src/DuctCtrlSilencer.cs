@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Parts
   using ValleLia.Forms;
   using ValleLia.Tools;
   using System.Runtime.ExceptionServices;
-  using ValleLia.Application;
+  using static ValleLia.Application;
 
   /// <summary>サイレンサー</summary>
   public class DuctCtrlSilencer : SpotPartsControl, IMoveFocusByEnterKey

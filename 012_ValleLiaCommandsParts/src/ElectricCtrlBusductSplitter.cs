@@ -4,7 +4,7 @@ using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Collections.Generic;
 
 namespace ValleLia.Commands.Parts 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Forms;
@@ -39,21 +39,21 @@ namespace ValleLia.Commands.Parts
                 string valueListKey;
 
                 valueListKey = "ElDuct_W";
-                valueList = Application.Application.ValueLists[valueListKey];
+                valueList = Application.ValueLists[valueListKey];
                 if (null != valueList)
                 {
                     comboBoxW.Items.AddRange(valueList.GetValueArray());
                 }
 
                 valueListKey = "ElDuct_H";
-                valueList = Application.Application.ValueLists[valueListKey];
+                valueList = Application.ValueLists[valueListKey];
                 if (null != valueList)
                 {
                     comboBoxH.Items.AddRange(valueList.GetValueArray());
                 }
 
                 valueListKey = "RackStraightLength";
-                valueList = Application.Application.ValueLists[valueListKey];
+                valueList = Application.ValueLists[valueListKey];
                 if (null != valueList)
                 {
                     comboBoxSt.Items.AddRange(valueList.ToArray());

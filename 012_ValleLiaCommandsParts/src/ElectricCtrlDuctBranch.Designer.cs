@@ -9,7 +9,7 @@ using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Commands.Parts;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 
 namespace ValleLia.Commands.Parts

@@ -1,6 +1,6 @@
 #nullable enable
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
@@ -86,7 +86,7 @@ namespace ValleLia.Commands.Parts
 
 				comboBoxWithHeadlineFloor.Items.Add(10);
 
-				if (Application.Application.ValueLists["LpRoomName"] is ValueList valueList)
+				if (Application.ValueLists["LpRoomName"] is ValueList valueList)
 				{
 					comboBoxWithHeadlineRoomName.Items.Clear();
 					for (var i = 0; i < valueList.Count; ++i)
@@ -737,7 +737,7 @@ namespace ValleLia.Commands.Parts
 			const string separator = ".";
 			// Each setting is read from the per-layout key (name + "." + LayoutID) first, then
 			// from the global key, then from a built-in default.
-			var roomName1 = databaseSettings.GetString(key + separator + layoutId, Application.Application.Parameters.GetString(key, "会議室"));
+			var roomName1 = databaseSettings.GetString(key + separator + layoutId, Application.Parameters.GetString(key, "会議室"));
 			RoomName = roomName1;
 			// The illuminance and desk height depend on the room name, so the name must be set
 			// before them.
@@ -754,21 +754,21 @@ namespace ValleLia.Commands.Parts
 			var key4 = "IlluminanceCalculationListDialog.CelingHeight";
 			var layoutId2 = LayoutID;
 			const string separator2 = ".";
-			CelingHeight = databaseSettings.GetDouble(key4 + separator2 + layoutId2, Application.Application.Parameters.GetDouble(key4, 3.2));
+			CelingHeight = databaseSettings.GetDouble(key4 + separator2 + layoutId2, Application.Parameters.GetDouble(key4, 3.2));
 			var key5 = "IlluminanceCalculationListDialog.LightDown";
 			var layoutId3 = LayoutID;
 			const string separator3 = ".";
-			LightDown = databaseSettings.GetDouble(key5 + separator3 + layoutId3, Application.Application.Parameters.GetDouble(key5, 0.0));
+			LightDown = databaseSettings.GetDouble(key5 + separator3 + layoutId3, Application.Parameters.GetDouble(key5, 0.0));
 			DeskHeight = GetDeskHeight(roomName1);
 			UpdateHeight();
 
 			// Reflectances are stored only per room name, never per layout.
 			var key6 = "IlluminanceCalculationListDialog.RefCeiling." + roomName1;
-			RefCeiling = Application.Application.Parameters.GetInt32(key6, 70);
+			RefCeiling = Application.Parameters.GetInt32(key6, 70);
 			var key7 = "IlluminanceCalculationListDialog.RefWall." + roomName1;
-			RefWall = Application.Application.Parameters.GetInt32(key7, 50);
+			RefWall = Application.Parameters.GetInt32(key7, 50);
 			var key8 = "IlluminanceCalculationListDialog.RefFloor." + roomName1;
-			RefFloor = Application.Application.Parameters.GetInt32(key8, 10);
+			RefFloor = Application.Parameters.GetInt32(key8, 10);
 			// The setters above raise change events anyway, but these calls make sure the labels
 			// are correct even when a value did not change.
 			UpdateLightCount();
@@ -786,9 +786,9 @@ namespace ValleLia.Commands.Parts
 			var layoutId = LayoutID;
 			const string separator = ".";
 			databaseSettings.set_String(key + separator + layoutId, roomName);
-			Application.Application.Parameters.set_String(key, roomName);
+			Application.Parameters.set_String(key, roomName);
 			var illuminanceKey = "IlluminanceCalculationListDialog.Illuminance." + roomName;
-			Application.Application.Parameters.set_Double(illuminanceKey, DesignIllumination);
+			Application.Parameters.set_Double(illuminanceKey, DesignIllumination);
 			var key2 = "IlluminanceCalculationListDialog.RoomSizeX." + LayoutID;
 			databaseSettings.set_Double(key2, RoomSizeX);
 			var key3 = "IlluminanceCalculationListDialog.RoomSizeY." + LayoutID;
@@ -797,20 +797,20 @@ namespace ValleLia.Commands.Parts
 			var layoutId2 = LayoutID;
 			const string separator2 = ".";
 			databaseSettings.set_Double(key4 + separator2 + layoutId2, CelingHeight);
-			Application.Application.Parameters.set_Double(key4, CelingHeight);
+			Application.Parameters.set_Double(key4, CelingHeight);
 			var key5 = "IlluminanceCalculationListDialog.LightDown";
 			var layoutId3 = LayoutID;
 			const string separator3 = ".";
 			databaseSettings.set_Double(key5 + separator3 + layoutId3, LightDown);
-			Application.Application.Parameters.set_Double(key5, LightDown);
+			Application.Parameters.set_Double(key5, LightDown);
 			var key6 = "IlluminanceCalculationListDialog.DeskHeight." + roomName;
-			Application.Application.Parameters.set_Double(key6, DeskHeight);
+			Application.Parameters.set_Double(key6, DeskHeight);
 			var key7 = "IlluminanceCalculationListDialog.RefCeiling." + roomName;
-			Application.Application.Parameters.set_Int32(key7, RefCeiling);
+			Application.Parameters.set_Int32(key7, RefCeiling);
 			var key8 = "IlluminanceCalculationListDialog.RefWall." + roomName;
-			Application.Application.Parameters.set_Int32(key8, RefWall);
+			Application.Parameters.set_Int32(key8, RefWall);
 			var key9 = "IlluminanceCalculationListDialog.RefFloor." + roomName;
-			Application.Application.Parameters.set_Int32(key9, RefFloor);
+			Application.Parameters.set_Int32(key9, RefFloor);
 			GC.KeepAlive(this);
 		}
 
@@ -821,9 +821,9 @@ namespace ValleLia.Commands.Parts
 		private double GetIlluminance(string roomName)
 		{
 			var key = "IlluminanceCalculationListDialog.Illuminance." + roomName;
-			if (Application.Application.Parameters.ContainsKey(key))
+			if (Application.Parameters.ContainsKey(key))
 			{
-				var value = Application.Application.Parameters.GetDouble(key, 0.0);
+				var value = Application.Parameters.GetDouble(key, 0.0);
 				GC.KeepAlive(this);
 				return value;
 			}
@@ -871,9 +871,9 @@ namespace ValleLia.Commands.Parts
 		private double GetDeskHeight(string roomName)
 		{
 			var key = "IlluminanceCalculationListDialog.DeskHeight." + roomName;
-			if (Application.Application.Parameters.ContainsKey(key))
+			if (Application.Parameters.ContainsKey(key))
 			{
-				var value = Application.Application.Parameters.GetDouble(key, 0.0);
+				var value = Application.Parameters.GetDouble(key, 0.0);
 				GC.KeepAlive(this);
 				return value;
 			}
@@ -893,11 +893,11 @@ namespace ValleLia.Commands.Parts
 			DesignIllumination = GetIlluminance(roomName);
 			DeskHeight = GetDeskHeight(roomName);
 			var key = "IlluminanceCalculationListDialog.RefCeiling." + roomName;
-			RefCeiling = Application.Application.Parameters.GetInt32(key, 70);
+			RefCeiling = Application.Parameters.GetInt32(key, 70);
 			var key2 = "IlluminanceCalculationListDialog.RefWall." + roomName;
-			RefWall = Application.Application.Parameters.GetInt32(key2, 50);
+			RefWall = Application.Parameters.GetInt32(key2, 50);
 			var key3 = "IlluminanceCalculationListDialog.RefFloor." + roomName;
-			RefFloor = Application.Application.Parameters.GetInt32(key3, 10);
+			RefFloor = Application.Parameters.GetInt32(key3, 10);
 			GC.KeepAlive(this);
 		}
 		private void UpdateArea()
@@ -1036,18 +1036,18 @@ namespace ValleLia.Commands.Parts
 				lightDistributionDataUtilDialog.UtilFactor = utilFactor;
 				lightDistributionDataUtilDialog.SelectUtil(RoomIndex, RefCeiling, RefWall, RefFloor);
 				lightDistributionDataUtilDialog.SetRefMode();
-				Application.Application.ModalDialog.Show(lightDistributionDataUtilDialog, "LightDistributionDataUtilDialog.Size");
+				Application.ModalDialog.Show(lightDistributionDataUtilDialog, "LightDistributionDataUtilDialog.Size");
 				GC.KeepAlive(this);
 			}
 		}
 		private void flatButtonCalc_ButtonClick(object sender, EventArgs e)
 		{
-			if (Application.Application.Info.LuminousPlannerAddin && lightData != null)
+			if (Application.Info.LuminousPlannerAddin && lightData != null)
 			{
-				var batchDirectory = Application.Application.Directories.LuminousPlanner.LPBatch;
+				var batchDirectory = Application.Directories.LuminousPlanner.LPBatch;
 				if (!File.Exists(batchDirectory + "LPBatch.exe"))
 				{
-					Application.Application.MessageBox.ShowError($"ルミナスプランナーが見つかりません。( {batchDirectory}LPBatch.exe )");
+					Application.MessageBox.ShowError($"ルミナスプランナーが見つかりません。( {batchDirectory}LPBatch.exe )");
 					GC.KeepAlive(this);
 					return;
 				}
@@ -1106,12 +1106,12 @@ namespace ValleLia.Commands.Parts
 						{
 							CountW = 0;
 							CountH = 0;
-							Application.Application.MessageBox.ShowError("器具の数が多すぎます。", Text);
+							Application.MessageBox.ShowError("器具の数が多すぎます。", Text);
 						}
 						GC.KeepAlive(this);
 						return;
 					}
-					Application.Application.Message.Debug(standardOutput);
+					Application.Message.Debug(standardOutput);
 				}
 			}
 
@@ -1194,7 +1194,7 @@ namespace ValleLia.Commands.Parts
 				{
 					CountW = 0;
 					CountH = 0;
-					Application.Application.MessageBox.ShowError("器具の数が多すぎます。", Text);
+					Application.MessageBox.ShowError("器具の数が多すぎます。", Text);
 				}
 				GC.KeepAlive(this);
 				return;

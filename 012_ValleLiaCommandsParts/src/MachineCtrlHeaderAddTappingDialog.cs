@@ -1,6 +1,6 @@
 #nullable disable
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using System;

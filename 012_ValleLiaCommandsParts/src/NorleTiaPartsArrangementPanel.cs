@@ -8,7 +8,7 @@ using System.Security.Permissions;
 using System.Security.Cryptography;
 using ValleLia.Drawing;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 
 namespace ValleLia.Commands.Parts

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using ValleLia.Primitives;
@@ -246,7 +246,7 @@ namespace ValleLia.Commands.Parts
             // The surrounding-shape list is always loaded under the Duct key, whatever the type.
             // For other types the box is hidden below.
             String canvasName = "ChainedCanvasTypeName.Duct";
-            ValueList canvasList = Application.Application.ValueLists[canvasName];
+            ValueList canvasList = Application.ValueLists[canvasName];
             if (canvasList != null)
             {
                 comboBoxCanvasTypeName.Items.AddRange(canvasList.ToArray());
@@ -255,7 +255,7 @@ namespace ValleLia.Commands.Parts
             // 挿入側の形状
             comboBoxInsertTypeName.Items.Clear();
             String insertName = "ChainedInsertTypeName";
-            ValueList insertList = Application.Application.ValueLists[insertName];
+            ValueList insertList = Application.ValueLists[insertName];
             if (insertList != null)
             {
                 comboBoxInsertTypeName.Items.AddRange(insertList.ToArray());
@@ -264,7 +264,7 @@ namespace ValleLia.Commands.Parts
             // 流れ方向
             comboBoxFlowDirection.Items.Clear();
             String flowDirectionName = "ChainedFlowDirection";
-            ValueList flowDirectionList = Application.Application.ValueLists[flowDirectionName];
+            ValueList flowDirectionList = Application.ValueLists[flowDirectionName];
             if (flowDirectionList != null)
             {
                 comboBoxFlowDirection.Items.AddRange(flowDirectionList.ToArray());
@@ -273,7 +273,7 @@ namespace ValleLia.Commands.Parts
             // 配管
             comboBoxPipeTypeName.Items.Clear();
             String pipeName = "ChainedPipeTypeName.";
-            ValueList pipeList = Application.Application.ValueLists[pipeName + typeName];
+            ValueList pipeList = Application.ValueLists[pipeName + typeName];
             if (pipeList != null)
             {
                 comboBoxPipeTypeName.Items.AddRange(pipeList.ToArray());

@@ -6,7 +6,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Parts
 {
@@ -186,10 +186,10 @@ namespace ValleLia.Commands.Parts
             {
                 String parameterName = "CmdPanel.General.PartsConnectingPortCreateHeightPanel.History.";
 
-                if (Application.Application.Parameters.ContainsKey(parameterName + count))
+                if (Application.Parameters.ContainsKey(parameterName + count))
                 {
                     String eachParameterName = "CmdPanel.General.PartsConnectingPortCreateHeightPanel.History.";
-                    comboBoxFloorHeight.AddHeightHistory(Application.Application.Parameters.GetDouble(eachParameterName + count, 0d));
+                    comboBoxFloorHeight.AddHeightHistory(Application.Parameters.GetDouble(eachParameterName + count, 0d));
                 }
                 count++;
             }
@@ -198,18 +198,18 @@ namespace ValleLia.Commands.Parts
             String heightName = "CmdPanel.General.PartsConnectingPortCreateHeightPanel.BaseHeight";
             // History is loaded before BaseHeight, so restoring the height does not add it to the
             // history.
-            BaseHeight = Application.Application.Parameters.GetDouble(heightName, 0d);
+            BaseHeight = Application.Parameters.GetDouble(heightName, 0d);
             // 高さ生成
             String isHeightName = "CmdPanel.General.PartsConnectingPortCreateHeightPanel.IsHeight";
             // The checked state defaults to true when nothing is stored. The handler is called
             // directly so the combo's enabled state matches even if the value did not change.
-            IsHeight = Application.Application.Parameters.GetBoolean(isHeightName, true);
+            IsHeight = Application.Parameters.GetBoolean(isHeightName, true);
             this.checkBoxHeight_CheckedChanged(null, null);
 
             // 階名をZone名orFloor名に切り替え
             string defaultHeight = "";
             String floorNameName = "CmdPanel.General.PartsConnectingPortCreateHeightPanel.FloorName";
-            FloorName = Application.Application.Parameters.GetString(floorNameName, defaultHeight);
+            FloorName = Application.Parameters.GetString(floorNameName, defaultHeight);
 
             GC.KeepAlive(this);
         }
@@ -228,21 +228,21 @@ namespace ValleLia.Commands.Parts
             {
                 String eachParameterName = "CmdPanel.General.PartsConnectingPortCreateHeightPanel.History.";
 
-                Application.Application.Parameters.set_Double(eachParameterName + count, historys[count]);
+                Application.Parameters.set_Double(eachParameterName + count, historys[count]);
 
                 count++;
             }
 
             // 高さ
             String heightName = "CmdPanel.General.PartsConnectingPortCreateHeightPanel.BaseHeight";
-            Application.Application.Parameters.set_Double(heightName, BaseHeight);
+            Application.Parameters.set_Double(heightName, BaseHeight);
             // 高さ生成
             String isHeightName = "CmdPanel.General.PartsConnectingPortCreateHeightPanel.IsHeight";
-            Application.Application.Parameters.set_Boolean(isHeightName, IsHeight);
+            Application.Parameters.set_Boolean(isHeightName, IsHeight);
 
             // 階名をZone名orFloor名に切り替え
             String floorNameName = "CmdPanel.General.PartsConnectingPortCreateHeightPanel.FloorName";
-            Application.Application.Parameters.set_String(floorNameName, FloorName);
+            Application.Parameters.set_String(floorNameName, FloorName);
 
             GC.KeepAlive(this);
         }

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
@@ -170,7 +170,7 @@ namespace ValleLia.Commands.Parts
 			Point temp = new Point(0, 0, offsetHeight);
 
 			connectingPort.BasePoint += temp;
-			Application.Application.Message.Information(string.Format("中心からの平面距離 {0}、勾配による差分 {1}、接続口の高さ( {2} → {3} )", distance, offsetHeight, basePoint2.Z, connectingPort.BasePoint.Z));
+			Application.Message.Information(string.Format("中心からの平面距離 {0}、勾配による差分 {1}、接続口の高さ( {2} → {3} )", distance, offsetHeight, basePoint2.Z, connectingPort.BasePoint.Z));
 		}
 		#endregion
 

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
@@ -34,7 +34,7 @@ namespace ValleLia.Commands.Parts
 			this.Text = "勾配";
 
 			ValueList valueList;
-			valueList = Application.Application.ValueLists["CellAngle"];
+			valueList = Application.ValueLists["CellAngle"];
 			if (valueList != null)
 			{
 				this.comboBoxWithHeadlineSlope.Items.AddRange(valueList.GetValueArray());
@@ -231,14 +231,14 @@ namespace ValleLia.Commands.Parts
 			// AngleMode is restored first, because the SlopeText and Angle setters choose between
 			// the combo box and the field based on the current mode.
 			key = "CmdPanel.General.PartsConnectingPortMoveBySlopePanel.AngleMode";
-			this.AngleMode = ValleLia.Application.Application.Parameters.GetBoolean(key, true);
+			this.AngleMode = ValleLia.Application.Parameters.GetBoolean(key, true);
 			string slopeTextInit = "2/100";
 			key = "CmdPanel.General.PartsConnectingPortMoveBySlopePanel.SlopeText";
-			this.SlopeText = ValleLia.Application.Application.Parameters.GetString(key, slopeTextInit);
+			this.SlopeText = ValleLia.Application.Parameters.GetString(key, slopeTextInit);
 			key = "CmdPanel.General.PartsConnectingPortMoveBySlopePanel.Angle";
-			this.Angle = ValleLia.Application.Application.Parameters.GetDouble(key, 1);
+			this.Angle = ValleLia.Application.Parameters.GetDouble(key, 1);
 			key = "CmdPanel.General.PartsConnectingPortMoveBySlopePanel.Reverse";
-			this.Reverse = ValleLia.Application.Application.Parameters.GetBoolean(key, false);
+			this.Reverse = ValleLia.Application.Parameters.GetBoolean(key, false);
 		}
 
 		/// <summary>
@@ -249,13 +249,13 @@ namespace ValleLia.Commands.Parts
 			string key;
 
 			key = "CmdPanel.General.PartsConnectingPortMoveBySlopePanel.AngleMode";
-			ValleLia.Application.Application.Parameters.set_Boolean(key, this.AngleMode);
+			ValleLia.Application.Parameters.set_Boolean(key, this.AngleMode);
 			key = "CmdPanel.General.PartsConnectingPortMoveBySlopePanel.SlopeText";
-			ValleLia.Application.Application.Parameters.set_String(key, this.SlopeText);
+			ValleLia.Application.Parameters.set_String(key, this.SlopeText);
 			key = "CmdPanel.General.PartsConnectingPortMoveBySlopePanel.Angle";
-			ValleLia.Application.Application.Parameters.set_Double(key, this.Angle);
+			ValleLia.Application.Parameters.set_Double(key, this.Angle);
 			key = "CmdPanel.General.PartsConnectingPortMoveBySlopePanel.Reverse";
-			ValleLia.Application.Application.Parameters.set_Boolean(key, this.Reverse);
+			ValleLia.Application.Parameters.set_Boolean(key, this.Reverse);
 		}
 
 		#endregion
@@ -282,7 +282,7 @@ namespace ValleLia.Commands.Parts
 
 				this.comboBoxWithHeadlineSlope.Items.Clear();
 				this.comboBoxWithHeadlineSlope.Items.Clear();
-				valueList = Application.Application.ValueLists["CellAngle"];
+				valueList = Application.ValueLists["CellAngle"];
 				if (valueList != null)
 				{
 					this.comboBoxWithHeadlineSlope.Items.AddRange(valueList.GetValueArray());
@@ -293,7 +293,7 @@ namespace ValleLia.Commands.Parts
 				angle = comboBoxWithHeadlineSlope.ValueDouble;
 				comboBoxWithHeadlineSlope.Text = slopeText;
 				this.comboBoxWithHeadlineSlope.Items.Clear();
-				valueList = Application.Application.ValueLists["CellSlope"];
+				valueList = Application.ValueLists["CellSlope"];
 				if (valueList != null)
 				{
 					this.comboBoxWithHeadlineSlope.Items.AddRange(valueList.GetValueArray());

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Specialized;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
@@ -130,7 +130,7 @@ namespace ValleLia.Commands.Parts
 				}
 				else
 				{
-					Application.Application.Message.Error(sc);
+					Application.Message.Error(sc);
 					CancelUpdateEntities();
 				}
 				Invalidate();

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Databases;
 using ValleLia.Drawing;

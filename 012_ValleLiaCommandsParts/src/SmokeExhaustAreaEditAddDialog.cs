@@ -6,7 +6,7 @@ using System.Data;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Primitives;
 using ValleLia.Entities;

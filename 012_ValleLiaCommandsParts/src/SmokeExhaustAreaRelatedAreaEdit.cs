@@ -7,7 +7,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using SmokeExhaustArea = ValleLia.Drawing.SmokeExhaustArea;
 

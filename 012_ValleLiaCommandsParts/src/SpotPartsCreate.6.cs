@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Entities;

@@ -1,6 +1,6 @@
 #region Using
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Forms.Controls;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Parts {
 	public partial class SpotPartsCreateSprinklerDesignPanel : UserControl, ICommandChildPanel {

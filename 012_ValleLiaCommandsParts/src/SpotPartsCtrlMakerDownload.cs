@@ -4,7 +4,7 @@ using System.Resources;
 
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Drawing;

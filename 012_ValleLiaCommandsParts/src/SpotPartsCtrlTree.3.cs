@@ -10,10 +10,10 @@ global using System.Collections.Generic;
 global using System.IO;
 global using System.Linq;
 global using System.Windows.Forms;
-global using Application = ValleLia.Application.Application;
+global using Application = ValleLia.Application;
 global using Graphics = ValleLia.Drawing.Graphics;
 #endregion
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using Bitmap = System.Drawing.Bitmap;
 using Color = System.Drawing.Color;

@@ -10,7 +10,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using SpreadsheetGear;

@@ -3,7 +3,7 @@ namespace ValleLia.Commands.Parts
 	using System;
 	using System.Windows.Forms;
 
-	using ValleLia.Application;
+	using static ValleLia.Application;
 
 	/// <summary>
 	/// SpotPartsSingleDoublePanelクラスの概要説明です。

@@ -8,7 +8,7 @@ namespace ValleLia.Commands.Parts
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
     using ValleLia;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Entities.Architecture;

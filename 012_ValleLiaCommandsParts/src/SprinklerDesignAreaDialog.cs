@@ -2,7 +2,7 @@ namespace ValleLia.Commands.Parts
 {
     using System;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms.Controls;
 
     public class SprinklerDesignAreaDialog : Form

@@ -6,7 +6,7 @@ using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Databases;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Parts
 {

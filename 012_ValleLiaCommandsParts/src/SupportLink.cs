@@ -12,7 +12,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Parts
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 
 using ValleLia.Forms.Controls;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Parts {
 	/// <summary>

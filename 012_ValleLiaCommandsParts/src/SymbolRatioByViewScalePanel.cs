@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using ValleLia.Databases;
 using ValleLia.General;

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Xml = System.Xml;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Forms;

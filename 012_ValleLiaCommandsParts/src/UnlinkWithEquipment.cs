@@ -1,6 +1,6 @@
 using System;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -32,7 +32,7 @@ namespace ValleLia.Commands.Parts
             // arrow.
             try
             {
-                this.pictureArrow.Image = ValleLia.Application.Application.SmallImages["ArrowRight"];
+                this.pictureArrow.Image = ValleLia.Application.SmallImages["ArrowRight"];
             }
             catch (System.Exception)
             {

@@ -6,7 +6,7 @@ using System.Web.Services;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

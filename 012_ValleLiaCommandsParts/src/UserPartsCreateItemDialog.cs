@@ -6,7 +6,7 @@ using SpreadsheetGear;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Math;
 

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
@@ -38,7 +38,7 @@ namespace ValleLia.Commands.Parts
             DpiHelper.SetupDefaultFont(this);
 
             this.modeAdd = add;
-            this.pictureBoxList.Image = Application.Application.SmallImages["Cmd.Parts.UserPartsCreateItemDialog.Dir2"];
+            this.pictureBoxList.Image = Application.SmallImages["Cmd.Parts.UserPartsCreateItemDialog.Dir2"];
 
             this.Text = this.modeAdd ? "リストの追加" : "リストの変更";
             CreateComboBoxList();
@@ -64,11 +64,11 @@ namespace ValleLia.Commands.Parts
         /// </summary>
         private void CreateComboBoxList()
         {
-            int count = Application.Application.Parameters.GetInt32("Cmds.Parts.UserPartsCreateListDialog.HistoryCount", 0);
+            int count = Application.Parameters.GetInt32("Cmds.Parts.UserPartsCreateListDialog.HistoryCount", 0);
             for (int i = 0; count > i; i++)
             {
                 string defLayerName = "";
-                string layerName = Application.Application.Parameters.GetString("Cmds.Parts.UserPartsCreateListDialog.LayerNameHistory_" + i.ToString(), defLayerName);
+                string layerName = Application.Parameters.GetString("Cmds.Parts.UserPartsCreateListDialog.LayerNameHistory_" + i.ToString(), defLayerName);
                 if (!String.IsNullOrEmpty(layerName))
                 {
                     this.comboBox1.Items.Add(layerName);
@@ -81,10 +81,10 @@ namespace ValleLia.Commands.Parts
             int count = this.comboBox1.Items.Count;
             // History is capped at 30 entries, matching the cap applied in AddHistory.
             count = (count <= 30) ? count : 30;
-            Application.Application.Parameters.set_Int32("Cmds.Parts.UserPartsCreateListDialog.HistoryCount", count);
+            Application.Parameters.set_Int32("Cmds.Parts.UserPartsCreateListDialog.HistoryCount", count);
             for(int i = 0; count > i;i++)
             {
-                Application.Application.Parameters.set_String("Cmds.Parts.UserPartsCreateListDialog.LayerNameHistory_" + i.ToString(), this.comboBox1.Items[i].ToString());
+                Application.Parameters.set_String("Cmds.Parts.UserPartsCreateListDialog.LayerNameHistory_" + i.ToString(), this.comboBox1.Items[i].ToString());
             }
         }
 

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using System;
 using System.Windows.Forms;
@@ -28,7 +28,7 @@ namespace ValleLia.Commands.Parts
             this.InitializeComponent();
             DpiHelper.SetupDefaultFont(this);
 
-            this.pictureBoxTab.Image = Application.Application.SmallImages["Cmd.Parts.UserPartsCreateItemDialog.Dir1"];
+            this.pictureBoxTab.Image = Application.SmallImages["Cmd.Parts.UserPartsCreateItemDialog.Dir1"];
         }
 
         private void ReleaseComponents()

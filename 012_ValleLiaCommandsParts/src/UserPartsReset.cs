@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using ValleLia.Entities.Facility;
 using ValleLia.EntityTools.Parts;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Parts
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Parts
 {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 
 using ValleLia.Forms.Controls;
@@ -94,12 +94,12 @@ namespace ValleLia.Commands.Parts
 
                 {
                     var imageKey = "Cmd.Parts.UserPartsCreateItemMoveDialog.Dir1";
-                    this.pictureBoxTab.Image = ValleLia.Application.Application.SmallImages[imageKey];
+                    this.pictureBoxTab.Image = ValleLia.Application.SmallImages[imageKey];
                 }
 
                 {
                     var imageKey = "Cmd.Parts.UserPartsCreateItemMoveDialog.Dir2";
-                    this.pictureBoxList.Image = ValleLia.Application.Application.SmallImages[imageKey];
+                    this.pictureBoxList.Image = ValleLia.Application.SmallImages[imageKey];
                 }
 
                 var imageKeys = new string[]
@@ -113,7 +113,7 @@ namespace ValleLia.Commands.Parts
                 // The load handler replaces this image list with one built from the other dialog's
                 // keys. The node image keys use that other set, so only the list set at load
                 // matches them.
-                this.treeViewDir.ImageList = ValleLia.Application.Application.SmallImages.CreateImageList(16, 16, imageKeys);
+                this.treeViewDir.ImageList = ValleLia.Application.SmallImages.CreateImageList(16, 16, imageKeys);
 
                 if (copyMode) {
                     Text = "ユーザー部材のコピー";
@@ -274,12 +274,12 @@ namespace ValleLia.Commands.Parts
         {
             {
                 var imageKey = "Cmd.Parts.UserPartsCreateItemDialog.Dir1";
-                this.pictureBoxTab.Image = ValleLia.Application.Application.SmallImages[imageKey];
+                this.pictureBoxTab.Image = ValleLia.Application.SmallImages[imageKey];
             }
 
             {
                 var imageKey = "Cmd.Parts.UserPartsCreateItemDialog.Dir2";
-                this.pictureBoxList.Image = ValleLia.Application.Application.SmallImages[imageKey];
+                this.pictureBoxList.Image = ValleLia.Application.SmallImages[imageKey];
             }
 
             var imageKeys = new string[]
@@ -290,7 +290,7 @@ namespace ValleLia.Commands.Parts
 				"Cmd.Parts.UserPartsCreateItemDialog.Dir3",
 				"Cmd.Parts.UserPartsCreateItemDialog.Dir4",
 			};
-            this.treeViewDir.ImageList = ValleLia.Application.Application.SmallImages.CreateImageList(16, 16, imageKeys);
+            this.treeViewDir.ImageList = ValleLia.Application.SmallImages.CreateImageList(16, 16, imageKeys);
 
             comboBoxTabName.Items.Clear();
             int selTabIndex = 0;
@@ -318,7 +318,7 @@ namespace ValleLia.Commands.Parts
             {
                 // for design symbol mode, don't check for selected node.
                 if (!isDesignSymbolMode && treeViewDir.SelectedNode == null) {
-                    ValleLia.Application.Application.MessageBox.Show("フォルダが選択されていません。", "移動");
+                    ValleLia.Application.MessageBox.Show("フォルダが選択されていません。", "移動");
                     e.Cancel = true;
                     return;
                 }
@@ -669,7 +669,7 @@ namespace ValleLia.Commands.Parts
                 // "Cmd.DesignSymbolCtrlResetDialog.Name.DesignSymbolEdit", so every kind keeps its
                 // own choices. The box's current state, which is checked, is the default when
                 // nothing is stored yet.
-                resetCheckBoxes.set_Checked(key, ValleLia.Application.Application.Parameters.GetBoolean("Cmd.DesignSymbolCtrlResetDialog." + key + "." + suffix, resetCheckBoxes.get_Checked(key)));
+                resetCheckBoxes.set_Checked(key, ValleLia.Application.Parameters.GetBoolean("Cmd.DesignSymbolCtrlResetDialog." + key + "." + suffix, resetCheckBoxes.get_Checked(key)));
             }
         }
         public void InitResetType(ResetTypes type)
@@ -709,7 +709,7 @@ namespace ValleLia.Commands.Parts
                 }
                 if (!isChecked)
                 {
-                    ValleLia.Application.Application.MessageBox.ShowError("リセットする項目にチェックを入れてください", this.Text);
+                    ValleLia.Application.MessageBox.ShowError("リセットする項目にチェックを入れてください", this.Text);
                     e.Cancel = true;
                 }
                 // The choices are saved even when the close was cancelled because nothing was
@@ -718,7 +718,7 @@ namespace ValleLia.Commands.Parts
                 string suffix = this.resetType.ToString();
                 foreach (string key in resetCheckBoxes.CheckKeys)
                 {
-                    ValleLia.Application.Application.Parameters.set_Boolean("Cmd.DesignSymbolCtrlResetDialog." + key + "." + suffix, resetCheckBoxes.get_Checked(key));
+                    ValleLia.Application.Parameters.set_Boolean("Cmd.DesignSymbolCtrlResetDialog." + key + "." + suffix, resetCheckBoxes.get_Checked(key));
                 }
             }
         }

@@ -18,7 +18,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Architecture;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Web;
 
 using ValleLia.Drawing.Win32.Forms;

@@ -7,7 +7,7 @@ using ValleLia.Entities;
 using ValleLia.Shading;
 using ValleLia.Drawing;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;

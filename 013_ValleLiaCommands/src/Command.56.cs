@@ -21,7 +21,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using ValleLia.Commands;
 

@@ -16,7 +16,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 

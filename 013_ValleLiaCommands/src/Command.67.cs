@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;

@@ -1,4 +1,4 @@
-using _Application = ValleLia.Application.Application;
+using _Application = ValleLia.Application;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +16,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Resource;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math.Geometry;
 
 

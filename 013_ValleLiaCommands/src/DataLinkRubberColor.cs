@@ -9,7 +9,7 @@ using SpreadsheetGear.Controls;
 using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Forms;

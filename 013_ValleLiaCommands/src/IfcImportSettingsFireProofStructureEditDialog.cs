@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using System.Linq;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

@@ -17,7 +17,7 @@ using ValleLia.Persistent;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using SW = System.Windows;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 using DBMath = ValleLia.Math;
 
 namespace ValleLia.Commands {

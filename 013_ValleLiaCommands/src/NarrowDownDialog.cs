@@ -10,7 +10,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.Architecture;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 
 namespace ValleLia.Commands

@@ -2,7 +2,7 @@ using ValleLia.Forms.Controls;
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 
 namespace ValleLia.Commands
 {

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 using System.Drawing.Drawing2D;
 
 namespace ValleLia.Commands

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands
 {

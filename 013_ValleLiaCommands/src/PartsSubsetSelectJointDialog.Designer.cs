@@ -3,7 +3,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 
 namespace ValleLia.Commands
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.AreaSetting;
 using ValleLia.Databases;
 using ValleLia.Databases.Drawing;
@@ -391,7 +391,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
             valueList.Add(valueListItem);
         }
         // The size-undecided entry is only offered in plan mode.
-        if (Application.Application.PlanMode)
+        if (Application.PlanMode)
         {
             string undecidedSize = "サイズ未定";
             valueList.Add(undecidedSize, undecidedSize);
@@ -423,9 +423,9 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
             }
         }
         ValueList valueList = new ValueList();
-        valueList.AddRange(Application.Application.ValueLists[text]);
+        valueList.AddRange(Application.ValueLists[text]);
         // Electrical pipe lists never get the size-undecided entry, even in plan mode.
-        if (Application.Application.PlanMode && valueListID != "Pipe_ElThin" && valueListID != "Pipe_ElThick" && valueListID != "Pipe_ElMetal" && valueListID != "Pipe_ElSteel" && valueListID != "Pipe_ElPoly" && valueListID != "Pipe_ElFlexible")
+        if (Application.PlanMode && valueListID != "Pipe_ElThin" && valueListID != "Pipe_ElThick" && valueListID != "Pipe_ElMetal" && valueListID != "Pipe_ElSteel" && valueListID != "Pipe_ElPoly" && valueListID != "Pipe_ElFlexible")
         {
             string undecidedSize = "サイズ未定";
             valueList.Add(undecidedSize, undecidedSize);
@@ -475,7 +475,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
         // The empty first entry lets the material be cleared.
         valueList.Add(string.Empty, string.Empty);
         WallInfos wallInfos = new WallInfos();
-        wallInfos.Load(Application.Application.Settings);
+        wallInfos.Load(Application.Settings);
         foreach (WallInfo info in wallInfos.Infos)
         {
             valueList.Add(info.WallMaterialName, info.WallMaterialName);
@@ -488,7 +488,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
         ValueList valueList = new ValueList();
         valueList.Add(string.Empty, string.Empty);
         FloorMaterialInfos floorMaterialInfos = new FloorMaterialInfos();
-        floorMaterialInfos.Load(Application.Application.Settings);
+        floorMaterialInfos.Load(Application.Settings);
         foreach (FloorMaterialInfo info in floorMaterialInfos.Infos)
         {
             valueList.Add(info.FloorMaterialName, info.FloorMaterialName);
@@ -500,7 +500,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
     {
         ValueList valueList = new ValueList();
         FireCompartmentPartsInfos fireCompartmentPartsInfos = new FireCompartmentPartsInfos();
-        fireCompartmentPartsInfos.Load(Application.Application.Settings);
+        fireCompartmentPartsInfos.Load(Application.Settings);
         foreach (FireCompartmentPartsInfo partsInfo in fireCompartmentPartsInfos.PartsInfos)
         {
             string certificationNumber = partsInfo.CertificationNumber;
@@ -516,7 +516,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
     private static ValueList CreateValueList_DivisionTypeValueName()
     {
         FireCompartmentTypes fireCompartmentTypes = new FireCompartmentTypes();
-        fireCompartmentTypes.Load(Application.Application.ValueLists["FireCompartmentDivisionType"], Application.Application.Settings);
+        fireCompartmentTypes.Load(Application.ValueLists["FireCompartmentDivisionType"], Application.Settings);
         ValueList valueList = new ValueList();
         foreach (FireCompartmentType type in fireCompartmentTypes.Types)
         {
@@ -530,7 +530,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
 
     private static ValueList CreateValueList_SleeveNumberPrefixSuffix(string key)
     {
-        List<string> list = Application.Application.Parameters.GetList(key);
+        List<string> list = Application.Parameters.GetList(key);
         ValueList valueList = new ValueList();
         for (int i = 0; i < list.Count; i++)
         {
@@ -547,7 +547,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
         // name with no matching Purpose entity is skipped.
         string text = "未定";
         valueList.Add(text, text);
-        PurposeOrder purposeOrder = new PurposeOrder(Application.Application.PurposeList);
+        PurposeOrder purposeOrder = new PurposeOrder(Application.PurposeList);
         purposeOrder.Load(database.DocumentSettings);
         for (int i = 0; i < purposeOrder.Count; i++)
         {
@@ -575,7 +575,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
             return valueList;
         }
         List<List<string>> purposeNameLists = new List<List<string>>();
-        foreach (PurposeCategory purposeCategory in Application.Application.PurposeList)
+        foreach (PurposeCategory purposeCategory in Application.PurposeList)
         {
             List<string> purposeNames = new List<string>();
             foreach (PurposeItem item in purposeCategory)
@@ -616,7 +616,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
                 }
                 for (int j = 0; j < matchedPurposes.Count; j++)
                 {
-                    string displayNameOfPurposeType = Application.Application.PurposeList.GetDisplayNameOfPurposeType(matchedPurposes[j].PurposeType);
+                    string displayNameOfPurposeType = Application.PurposeList.GetDisplayNameOfPurposeType(matchedPurposes[j].PurposeType);
                     uint id = matchedPurposes[j].ID;
                     // The value is the Purpose entity ID as text, so purposes of the same type
                     // show the same display name but keep distinct values.

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Math;

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 
 using ValleLia.Forms;
 

@@ -5,7 +5,7 @@ using ValleLia.Math;
 using ValleLia.Entities.Architecture;
 using System.ComponentModel;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Forms.Controls;
 using System.Diagnostics.CodeAnalysis;

@@ -10,7 +10,7 @@
 	using ValleLia.Forms.Controls;
 	using ValleLia.Math;
 	using ValleLia.Drawing;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Tools;
 
 	namespace ValleLia.Commands

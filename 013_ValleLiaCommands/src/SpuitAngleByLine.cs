@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Entities.Facility;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Math;

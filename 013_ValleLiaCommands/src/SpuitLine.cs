@@ -11,7 +11,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands
 {

@@ -9,7 +9,7 @@ using System.Drawing;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;

@@ -8,7 +8,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Persistent;
 using SW = System.Windows;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands
@@ -53,7 +53,7 @@ namespace ValleLia.Commands
 			// Set after InitializeComponent, which leaves the border as None, so this line decides
 			// the final border style.
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
-			ValleLia.Application.Application.DpiHelper.SetupDefaultFont(this);
+			ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 			// editType true yields the add title and false the edit title, so callers pass true
 			// when adding.
 			if (editType)

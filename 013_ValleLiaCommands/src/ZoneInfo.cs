@@ -10,7 +10,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Databases;
 using ValleLia.Web;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Primitives;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Shading;
 using ValleLia.Tools;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Shading;

@@ -2,7 +2,7 @@ using System;
 
 using ValleLia.Math;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using OM = ValleLia.Math;
 
 namespace ValleLia.Primitives

@@ -1,5 +1,5 @@
 using System;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Shading;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Shading;
@@ -909,7 +909,7 @@ namespace ValleLia.Primitives
 
                 fPitch = this.HatchPitch;
                 style = this.HatchStyle;
-                hatchingStyle = Application.Application.HatchStyles.GetHatchStyle(style, fPitch);
+                hatchingStyle = Application.HatchStyles.GetHatchStyle(style, fPitch);
                 if (hatchingStyle != null)
                 {
                     gdiItem = new GdiItem();
@@ -1217,7 +1217,7 @@ namespace ValleLia.Primitives
                     if (hatchStyle != 0)
                     {
                         fPitch = this.HatchPitch;
-                        hatchingStyle = Application.Application.HatchStyles.GetHatchStyle(hatchStyle, fPitch);
+                        hatchingStyle = Application.HatchStyles.GetHatchStyle(hatchStyle, fPitch);
                         if (hatchingStyle != null)
                         {
                             cprim2 = new PrimitiveCreator();

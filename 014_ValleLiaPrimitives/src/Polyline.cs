@@ -1,6 +1,6 @@
 namespace ValleLia.Primitives
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Math;
     using ValleLia.Shading;
@@ -447,7 +447,7 @@ namespace ValleLia.Primitives
 							if (index != 0)
 							{
 								float hatchPitch = this.HatchPitch;
-								ValleLia.Tools.HatchStyle style = ValleLia.Application.Application.HatchStyles.GetHatchStyle(index, hatchPitch);
+								ValleLia.Tools.HatchStyle style = ValleLia.Application.HatchStyles.GetHatchStyle(index, hatchPitch);
 								if (style != null)
 								{
 									ValleLia.Primitives.PrimitiveCreator creator2 = new ValleLia.Primitives.PrimitiveCreator();
@@ -531,7 +531,7 @@ namespace ValleLia.Primitives
 							if (index != 0)
 							{
 								float hatchPitch = this.HatchPitch;
-								ValleLia.Tools.HatchStyle style3 = ValleLia.Application.Application.HatchStyles.GetHatchStyle(index, hatchPitch);
+								ValleLia.Tools.HatchStyle style3 = ValleLia.Application.HatchStyles.GetHatchStyle(index, hatchPitch);
 								if (style3 != null)
 								{
 									ValleLia.Primitives.PrimitiveCreator creator3 = new ValleLia.Primitives.PrimitiveCreator();

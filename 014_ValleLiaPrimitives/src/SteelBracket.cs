@@ -8,7 +8,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Primitives
 {
@@ -381,9 +381,9 @@ namespace ValleLia.Primitives
             // entry. If that index is not enabled, it falls back to 0.
             if (!reader.ReadUInt32(key + "CGColor", ref this.CGColor))
             {
-                if (Application.Application.Colors.IsEnableIndex(this.PenColor))
+                if (Application.Colors.IsEnableIndex(this.PenColor))
                 {
-                    this.CGColor = (UInt32)Application.Application.Colors[this.PenColor].Color.ToArgb();
+                    this.CGColor = (UInt32)Application.Colors[this.PenColor].Color.ToArgb();
                 }
                 else
                 {

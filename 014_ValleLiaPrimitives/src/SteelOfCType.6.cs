@@ -2,7 +2,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Shading;
 
 namespace ValleLia.Primitives

@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Primitives
 {

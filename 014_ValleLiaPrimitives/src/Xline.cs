@@ -3,7 +3,7 @@ namespace ValleLia.Primitives
     using System;
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Math;
     using ValleLia.Shading;

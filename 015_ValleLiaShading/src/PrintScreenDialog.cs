@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Shading
@@ -34,7 +34,7 @@ namespace ValleLia.Shading
             try
             {
                 this.InitializeComponent();
-                ValleLia.Application.Application.DpiHelper.SetupDefaultFont((ContainerControl)this);
+                ValleLia.Application.DpiHelper.SetupDefaultFont((ContainerControl)this);
             }
             catch
             {
@@ -158,7 +158,7 @@ namespace ValleLia.Shading
         {
             this.dpi = dpi;
             string path = "Shading.PrintScreenDialog.Ratio";
-            this.ratioTrackBar.Value = ValleLia.Application.Application.Parameters.GetInt32(path, 1);
+            this.ratioTrackBar.Value = ValleLia.Application.Parameters.GetInt32(path, 1);
             this.UpdateDpiText();
         }
 
@@ -178,7 +178,7 @@ namespace ValleLia.Shading
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);
-            ValleLia.Application.Application.Parameters.set_Int32("Shading.PrintScreenDialog.Ratio", this.ratioTrackBar.Value);
+            ValleLia.Application.Parameters.set_Int32("Shading.PrintScreenDialog.Ratio", this.ratioTrackBar.Value);
             GC.KeepAlive((object)this);
         }
 
@@ -212,13 +212,13 @@ namespace ValleLia.Shading
             MailSenderSetting mailSenderSetting = new MailSenderSetting();
             // Mail settings are loaded and saved under the "CaptureImage." prefix. They are
             // written back only when the settings dialog returns OK.
-            mailSenderSetting.Load(ValleLia.Application.Application.Parameters, "CaptureImage.");
+            mailSenderSetting.Load(ValleLia.Application.Parameters, "CaptureImage.");
             ValleLia.Forms.CaptureMailSettingDialog form = new ValleLia.Forms.CaptureMailSettingDialog(false);
             form.Setting = mailSenderSetting;
-            if (ValleLia.Application.Application.ModalDialog.Show((Form)form, "PrintScreenDialog.CaptureMailSettingDialog.FormSize") == DialogResult.OK)
+            if (ValleLia.Application.ModalDialog.Show((Form)form, "PrintScreenDialog.CaptureMailSettingDialog.FormSize") == DialogResult.OK)
             {
                 mailSenderSetting = form.Setting;
-                mailSenderSetting.Save(ValleLia.Application.Application.Parameters, "CaptureImage.");
+                mailSenderSetting.Save(ValleLia.Application.Parameters, "CaptureImage.");
             }
             GC.KeepAlive((object)this);
         }

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 
@@ -25,8 +25,8 @@ namespace ValleLia.Shading
             try
             {
                 this.InitializeComponent();
-                this.widthTextBox.ValueInteger = ValleLia.Application.Application.Parameters.GetInt32("SaveAVICustomSizeDialog.CustomWidth", 640);
-                this.heightTextBox.ValueInteger = ValleLia.Application.Application.Parameters.GetInt32("SaveAVICustomSizeDialog.CustomHeight", 480);
+                this.widthTextBox.ValueInteger = ValleLia.Application.Parameters.GetInt32("SaveAVICustomSizeDialog.CustomWidth", 640);
+                this.heightTextBox.ValueInteger = ValleLia.Application.Parameters.GetInt32("SaveAVICustomSizeDialog.CustomHeight", 480);
                 GC.KeepAlive((object)this);
             }
             catch
@@ -106,8 +106,8 @@ namespace ValleLia.Shading
             base.OnFormClosed(e);
             if (this.DialogResult == DialogResult.OK)
             {
-                ValleLia.Application.Application.Parameters.set_Int32("SaveAVICustomSizeDialog.CustomWidth", this.widthTextBox.ValueInteger);
-                ValleLia.Application.Application.Parameters.set_Int32("SaveAVICustomSizeDialog.CustomHeight", this.heightTextBox.ValueInteger);
+                ValleLia.Application.Parameters.set_Int32("SaveAVICustomSizeDialog.CustomWidth", this.widthTextBox.ValueInteger);
+                ValleLia.Application.Parameters.set_Int32("SaveAVICustomSizeDialog.CustomHeight", this.heightTextBox.ValueInteger);
             }
             GC.KeepAlive((object)this);
         }

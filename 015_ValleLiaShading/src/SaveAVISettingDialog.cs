@@ -3,7 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
@@ -34,19 +34,19 @@ namespace ValleLia.Shading
             try
             {
                 this.InitializeComponent();
-                this.sizeComboBox.Items.AddRange((ICollection)ValleLia.Application.Application.ValueLists["AVIImageSize"].GetNameArray());
+                this.sizeComboBox.Items.AddRange((ICollection)ValleLia.Application.ValueLists["AVIImageSize"].GetNameArray());
                 // The custom entry must stay last, because ImageSize and the selection handler
                 // treat Count - 1 as custom.
                 this.sizeComboBox.Items.Add((object)"カスタム");
                 // Fires the selection handler, so lastImageSizeIndex starts at 0.
                 this.sizeComboBox.SelectedIndex = 0;
-                this.Quality = ValleLia.Application.Application.Parameters.GetInt32("SaveAVISettingDialog.Quality", 0);
-                this.customSize.Width = ValleLia.Application.Application.Parameters.GetInt32("SaveAVISettingDialog.CustomSize.Width", 640);
-                this.customSize.Height = ValleLia.Application.Application.Parameters.GetInt32("SaveAVISettingDialog.CustomSize.Height", 480);
+                this.Quality = ValleLia.Application.Parameters.GetInt32("SaveAVISettingDialog.Quality", 0);
+                this.customSize.Width = ValleLia.Application.Parameters.GetInt32("SaveAVISettingDialog.CustomSize.Width", 640);
+                this.customSize.Height = ValleLia.Application.Parameters.GetInt32("SaveAVISettingDialog.CustomSize.Height", 480);
                 // The empty text must be ready before the index is restored, since a stored index
                 // of -1 means custom and shows that text.
                 this.UpdateCustomSizeText();
-                this.sizeComboBox.SelectedIndex = ValleLia.Application.Application.Parameters.GetInt32("SaveAVISettingDialog.Size.Index", 0);
+                this.sizeComboBox.SelectedIndex = ValleLia.Application.Parameters.GetInt32("SaveAVISettingDialog.Size.Index", 0);
                 GC.KeepAlive((object)this);
             }
             catch
@@ -137,7 +137,7 @@ namespace ValleLia.Shading
                 {
                     if (this.sizeComboBox.SelectedIndex < this.sizeComboBox.Items.Count - 1)
                     {
-                        int[] int32Array = StringConvert.ToInt32Array(ValleLia.Application.Application.ValueLists["AVIImageSize"].get_ValueOfIndex(this.sizeComboBox.SelectedIndex));
+                        int[] int32Array = StringConvert.ToInt32Array(ValleLia.Application.ValueLists["AVIImageSize"].get_ValueOfIndex(this.sizeComboBox.SelectedIndex));
                         System.Drawing.Size size = new System.Drawing.Size(int32Array[0], int32Array[1]);
                         GC.KeepAlive((object)this);
                         return size;
@@ -223,10 +223,10 @@ namespace ValleLia.Shading
             base.OnFormClosed(e);
             if (this.DialogResult == DialogResult.OK)
             {
-                ValleLia.Application.Application.Parameters.set_Int32("SaveAVISettingDialog.Quality", this.Quality);
-                ValleLia.Application.Application.Parameters.set_Int32("SaveAVISettingDialog.CustomSize.Width", this.customSize.Width);
-                ValleLia.Application.Application.Parameters.set_Int32("SaveAVISettingDialog.CustomSize.Height", this.customSize.Height);
-                ValleLia.Application.Application.Parameters.set_Int32("SaveAVISettingDialog.Size.Index", this.sizeComboBox.SelectedIndex);
+                ValleLia.Application.Parameters.set_Int32("SaveAVISettingDialog.Quality", this.Quality);
+                ValleLia.Application.Parameters.set_Int32("SaveAVISettingDialog.CustomSize.Width", this.customSize.Width);
+                ValleLia.Application.Parameters.set_Int32("SaveAVISettingDialog.CustomSize.Height", this.customSize.Height);
+                ValleLia.Application.Parameters.set_Int32("SaveAVISettingDialog.Size.Index", this.sizeComboBox.SelectedIndex);
             }
             GC.KeepAlive((object)this);
         }
@@ -240,7 +240,7 @@ namespace ValleLia.Shading
             if (this.sizeComboBox.SelectedIndex == this.sizeComboBox.Items.Count - 1)
             {
                 SaveAVICustomSizeDialog form = new SaveAVICustomSizeDialog();
-                if (ValleLia.Application.Application.ModalDialog.Show((Form)form, (IWin32Window)this) == DialogResult.OK)
+                if (ValleLia.Application.ModalDialog.Show((Form)form, (IWin32Window)this) == DialogResult.OK)
                 {
                     this.customSize = form.CustomSize;
                     this.UpdateCustomSizeText();

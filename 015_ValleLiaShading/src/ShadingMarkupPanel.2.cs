@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using SpreadsheetGear;
 using ValleLia;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Drawing;

@@ -2,7 +2,7 @@ namespace ValleLia.Shading
 {
    using System.Collections.Generic;
    using System.Windows.Forms;
-   using ValleLia.Application;
+   using static ValleLia.Application;
    using ValleLia.Forms;
    using ValleLia.Forms.Controls;
    using ValleLia.Math;

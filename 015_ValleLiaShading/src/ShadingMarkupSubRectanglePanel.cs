@@ -5,7 +5,7 @@ using ValleLia.Forms.Controls;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 
 namespace ValleLia.Shading
 {

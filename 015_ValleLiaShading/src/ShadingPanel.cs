@@ -10,7 +10,7 @@ using System.Threading;
 using ValleLia.Drawing;
 
 using ValleLia;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Math;
 

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Entities.Architecture;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.RebroLink {
 	/// <summary>
@@ -229,7 +229,7 @@ namespace ValleLia.Commands.RebroLink {
 				SpotPartsTreeLanguage language = SelectedLanguage;
 				// The default-language ID is used as is. For other languages the equivalent ID is
 				// looked up.
-				if (language != Application.Application.SpotPartsTreeDefaultLanguage) {
+				if (language != Application.SpotPartsTreeDefaultLanguage) {
 					partsKindID = partsKindID.GetPartsIDByLanguage(language);
 				}
 				// パーツデータベース

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Databases;
@@ -768,7 +768,7 @@ namespace ValleLia.Commands.RebroLink
         {
             // The image key is built from the index; with no selection this looks up
             // "DiffuserMark-1".
-            imagePictureBox.Image = Application.Application.OtherImages["DiffuserMark" + pithTypeComboBox.SelectedIndex.ToString()];
+            imagePictureBox.Image = Application.OtherImages["DiffuserMark" + pithTypeComboBox.SelectedIndex.ToString()];
         }
 
         /// <summary>

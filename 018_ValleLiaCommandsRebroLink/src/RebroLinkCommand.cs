@@ -11,7 +11,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Commands.IFCdirect;
 using ValleLia.Commands.DWGdirect;

@@ -16,7 +16,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Databases;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Elements;
 using RebroLinkForRevit.Geometries;

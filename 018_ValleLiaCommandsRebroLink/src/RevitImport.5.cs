@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Command;
 using ValleLia.Databases;
 using ValleLia.Drawing;

@@ -8,7 +8,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Geometries;
 using RebroLinkForRevit.Elements;

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using RebroLinkForRevit.Documents;
 using SpreadsheetGear;

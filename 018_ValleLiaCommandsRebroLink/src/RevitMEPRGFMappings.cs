@@ -4,7 +4,7 @@ using System.Linq;
 using System.IO;
 using System.Drawing;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Math;
 using ValleLia.Databases;

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Elements;
 using RebroLinkForRevit.Geometries;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Databases;
 using ValleLia.Drawing;

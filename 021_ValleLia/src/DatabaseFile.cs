@@ -3,7 +3,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 
 namespace ValleLia
@@ -182,7 +182,7 @@ namespace ValleLia
             }
             else if (header == "Rebro Database Ver1.1")
             {
-                if (Application.Application.Info.AcademicOption)
+                if (Application.Info.AcademicOption)
                 {
                     if (sourceType == SourceType.DialogOpen)
                     {
@@ -192,7 +192,7 @@ namespace ValleLia
                 // バージョン2008
                 databaseVersion = 257;
             }
-            else if (header == "ARebro Database Ver1.1" && Application.Application.Info.AcademicOption)
+            else if (header == "ARebro Database Ver1.1" && Application.Info.AcademicOption)
             {
                 // バージョン2008
                 databaseVersion = 257;
@@ -200,7 +200,7 @@ namespace ValleLia
             }
             else if (header == "Rebro Database Ver1.2")
             {
-                if (Application.Application.Info.AcademicOption)
+                if (Application.Info.AcademicOption)
                 {
                     if (sourceType == SourceType.DialogOpen)
                     {
@@ -210,7 +210,7 @@ namespace ValleLia
                 // バージョン2009
                 databaseVersion = 258;
             }
-            else if (header == "ARebro Database Ver1.2" && Application.Application.Info.AcademicOption)
+            else if (header == "ARebro Database Ver1.2" && Application.Info.AcademicOption)
             {
                 // バージョン2009
                 databaseVersion = 258;
@@ -218,7 +218,7 @@ namespace ValleLia
             }
             else if (header == "Rebro Database Ver1.3")
             {
-                if (Application.Application.Info.AcademicOption)
+                if (Application.Info.AcademicOption)
                 {
                     if (sourceType == SourceType.DialogOpen)
                     {
@@ -228,7 +228,7 @@ namespace ValleLia
                 // Ver1.3
                 databaseVersion = 259;
             }
-            else if (header == "ARebro Database Ver1.3" && Application.Application.Info.AcademicOption)
+            else if (header == "ARebro Database Ver1.3" && Application.Info.AcademicOption)
             {
                 // Ver1.3
                 databaseVersion = 259;
@@ -236,7 +236,7 @@ namespace ValleLia
             }
             else if (header == "Rebro Database Ver2.0")
             {
-                if (Application.Application.Info.AcademicOption)
+                if (Application.Info.AcademicOption)
                 {
                     if (sourceType == SourceType.DialogOpen)
                     {
@@ -246,7 +246,7 @@ namespace ValleLia
                 // Ver2.0
                 databaseVersion = 512;
             }
-            else if (header == "ARebro Database Ver2.0" && Application.Application.Info.AcademicOption)
+            else if (header == "ARebro Database Ver2.0" && Application.Info.AcademicOption)
             {
                 // Ver2.0
                 databaseVersion = 512;
@@ -254,7 +254,7 @@ namespace ValleLia
             }
             else if (header == "Rebro Database Ver2.1")
             {
-                if (Application.Application.Info.AcademicOption)
+                if (Application.Info.AcademicOption)
                 {
                     if (sourceType == SourceType.DialogOpen)
                     {
@@ -264,7 +264,7 @@ namespace ValleLia
                 // Ver2.1
                 databaseVersion = 513;
             }
-            else if (header == "ARebro Database Ver2.1" && Application.Application.Info.AcademicOption)
+            else if (header == "ARebro Database Ver2.1" && Application.Info.AcademicOption)
             {
                 // Ver2.1
                 databaseVersion = 513;
@@ -272,7 +272,7 @@ namespace ValleLia
             }
             else if (header == "Rebro Database Ver2.2")
             {
-                if (Application.Application.Info.AcademicOption)
+                if (Application.Info.AcademicOption)
                 {
                     if (sourceType == SourceType.DialogOpen)
                     {
@@ -282,7 +282,7 @@ namespace ValleLia
                 // Ver2.2
                 databaseVersion = 514;
             }
-            else if (header == "ARebro Database Ver2.2" && Application.Application.Info.AcademicOption)
+            else if (header == "ARebro Database Ver2.2" && Application.Info.AcademicOption)
             {
                 // Ver2.2
                 databaseVersion = 514;
@@ -290,7 +290,7 @@ namespace ValleLia
             }
             else if (header == "Rebro Database Ver2.3")
             {
-                if (Application.Application.Info.AcademicOption)
+                if (Application.Info.AcademicOption)
                 {
                     if (sourceType == SourceType.DialogOpen)
                     {
@@ -300,7 +300,7 @@ namespace ValleLia
                 // Ver2.3
                 databaseVersion = 515;
             }
-            else if (header == "ARebro Database Ver2.3" && Application.Application.Info.AcademicOption)
+            else if (header == "ARebro Database Ver2.3" && Application.Info.AcademicOption)
             {
                 // Ver2.3
                 databaseVersion = 515;
@@ -312,7 +312,7 @@ namespace ValleLia
                 {
                     throw new ApplicationException("NewRebroFile");
                 }
-                else if (header.StartsWith("ARebro Database Ver") && Application.Application.Info.AcademicOption)
+                else if (header.StartsWith("ARebro Database Ver") && Application.Info.AcademicOption)
                 {
                     throw new ApplicationException("NewRebroFile");
                 }

@@ -4,7 +4,7 @@ using System;
 using System.Linq;
 using System.Collections.Specialized;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;

@@ -17,7 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.Drawing;
 using View = ValleLia.Math.View;
 

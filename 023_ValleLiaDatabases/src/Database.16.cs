@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;

@@ -6,7 +6,7 @@ using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Drawing;
 using System.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using Point = ValleLia.Math.Point;
 using PointF = System.Drawing.PointF;
 

@@ -1,6 +1,6 @@
 namespace ValleLia.Databases
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Forms;
     using ValleLia.Math;

@@ -18,7 +18,7 @@ using String = System.String;
 
 namespace ValleLia.Databases
 {
-	using Application = ValleLia.Application.Application;
+	using Application = ValleLia.Application;
 
 	public partial class Database
 	{

@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using System.Data;
 using System.Collections.Generic;
 using System.ComponentModel;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Databases;
 using ValleLia.Drawing;

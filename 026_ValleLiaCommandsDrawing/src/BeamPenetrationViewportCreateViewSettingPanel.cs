@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 using Calc = ValleLia.Math.Calc;
 using DpiHelper = ValleLia.Application.DpiHelper;
 using Parameters = ValleLia.Application.Parameters;

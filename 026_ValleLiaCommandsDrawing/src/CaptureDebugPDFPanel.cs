@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using System.IO.Compression;
 using System.Xml.Serialization;

@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Entities;

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
@@ -39,7 +39,7 @@ namespace ValleLia.Commands.Drawing
             InitializeComponent();
             DpiHelper.SetupDefaultFont(this);
             // コンボボックスにアイテムを追加
-            ValueList unitName = Application.Application.ValueLists["CellListUnit"];
+            ValueList unitName = Application.ValueLists["CellListUnit"];
             valueList2 = unitName;
             if (unitName != null)
             {
@@ -54,7 +54,7 @@ namespace ValleLia.Commands.Drawing
             SetList();
 
             // 文字サイズの選択リスト
-            ValueList size = Application.Application.ValueLists["TextSizePaper"];
+            ValueList size = Application.ValueLists["TextSizePaper"];
             if (size != null)
             {
                 valueBoxSize.Items.AddRange(size.GetValueArray());

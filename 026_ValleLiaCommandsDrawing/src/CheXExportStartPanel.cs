@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using Forms = System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 				
 namespace ValleLia.Commands.Drawing
 {

@@ -1,5 +1,5 @@
 #if V24
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Databases;

@@ -8,7 +8,7 @@ namespace ValleLia.Commands.Drawing {
 	using ValleLia.Entities;
 	using ValleLia.Databases;
 	using ValleLia.Drawing;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Tools;
 	using ValleLia.Entities.Drawing;
 	using ValleLia.Entities.Facility;

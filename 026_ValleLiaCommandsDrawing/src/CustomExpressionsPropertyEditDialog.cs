@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools.MatchingExpressions;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using ValleLia.Drawing;
 using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
 

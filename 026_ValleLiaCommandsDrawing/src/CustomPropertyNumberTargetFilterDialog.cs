@@ -18,7 +18,7 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing {
   public class CustomPropertyNumberTargetFilterDialog : Form {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 
 namespace ValleLia.Commands.Drawing

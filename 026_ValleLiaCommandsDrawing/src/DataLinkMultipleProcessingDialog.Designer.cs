@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using System.Linq;

@@ -8,7 +8,7 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing {
 	public class DataLinkMultipleProcessingItemDialog : Form {

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using System;
 using System.Text;
 using System.Windows.Forms;

@@ -4,7 +4,7 @@ using System.Data.SqlTypes;
 using ValleLia.Entities;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms;

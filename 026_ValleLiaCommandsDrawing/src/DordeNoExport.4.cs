@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace ValleLia.Commands.Drawing
 {
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Databases;
 	using ValleLia.Drawing;
 	using ValleLia.Entities;

@@ -8,7 +8,7 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;

@@ -2,7 +2,7 @@ namespace ValleLia.Commands.Drawing
 {
     using System;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms.Controls;
     using System.ComponentModel;
 

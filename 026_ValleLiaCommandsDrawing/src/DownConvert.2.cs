@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ValleLia.Entities;
 using ValleLia.Databases;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Drawing;
 
 using ValleLia.Math;

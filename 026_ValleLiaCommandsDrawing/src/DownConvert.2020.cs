@@ -12,7 +12,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Architecture;
 using ValleLia.Commands;
 using System.Drawing.Imaging;

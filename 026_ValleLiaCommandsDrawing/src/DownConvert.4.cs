@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;

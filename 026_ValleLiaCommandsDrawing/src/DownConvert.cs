@@ -9,7 +9,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Entities;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;

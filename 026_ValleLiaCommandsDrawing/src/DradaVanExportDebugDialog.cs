@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Databases;

@@ -7,7 +7,7 @@ using System.Xml;
 using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;

@@ -3,7 +3,7 @@ using System.Linq;
 using ValleLia.Databases;
 using ValleLia.Commands.Properties;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Math;
 

@@ -13,7 +13,7 @@ using ValleLia.Forms;
 using ValleLia.Databases;
 using ValleLia.Commands.Properties;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.DOC.PagedTreePanel;
 using ValleLia.Commands.Drawing;
 

@@ -10,7 +10,7 @@ using ValleLia.Databases;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLiaControls = ValleLia.Forms.Controls;
 using ValleLia.Web;

@@ -17,7 +17,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using SpreadsheetGear.Windows.Forms;
 using SpreadsheetGear;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing.Dialogs;
 using ValleLia.Forms;
 using ValleLia.Math;

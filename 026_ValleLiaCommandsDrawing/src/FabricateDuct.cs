@@ -8,7 +8,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using ValleLia.Tools;
 using ValleLia.Entities.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Entities;

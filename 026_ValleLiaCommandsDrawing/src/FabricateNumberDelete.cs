@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using valleLia.ProductSettings;
 using ValleLia.Runtime.Interop;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Data;
 using ValleLia.Data.Database;

@@ -3,7 +3,7 @@ using ValleLia.Entities;
 using System.Collections.Generic;
 using valleLia.ProductSettings;
 using ValleLia.Runtime.Interop;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Data;
 using ValleLia.Data.Database;

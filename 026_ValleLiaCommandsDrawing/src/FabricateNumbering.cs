@@ -6,7 +6,7 @@ using ValleLia.Entities;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.General;
 

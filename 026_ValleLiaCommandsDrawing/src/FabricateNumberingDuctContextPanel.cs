@@ -1,6 +1,6 @@
 namespace ValleLia.Commands.Drawing
 {
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Drawing;
 	using ValleLia.Entities.Architecture;
 	using ValleLia.Forms.Controls;

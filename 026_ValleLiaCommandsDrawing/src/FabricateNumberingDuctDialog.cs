@@ -6,7 +6,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using System.ComponentModel;
 using System.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using MessageBox = ValleLia.Application.MessageBox;
 
 namespace ValleLia.Commands.Drawing

@@ -1,6 +1,6 @@
 namespace ValleLia.Commands.Drawing
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using System;
     using System.ComponentModel;
     using System.Runtime.CompilerServices;

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Primitives;
 using ValleLia.Tools;

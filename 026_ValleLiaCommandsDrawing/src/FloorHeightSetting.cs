@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Math;
 using ValleLia.Entities;

@@ -5,7 +5,7 @@ using IO = System.IO;
 using SWF = System.Windows.Forms;
 using System.Collections.Generic;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Math;

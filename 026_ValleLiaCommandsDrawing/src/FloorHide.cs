@@ -10,7 +10,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using System.Collections.Generic;
 using ValleLia.Web;

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms.ObjectExtentions;
 using System;

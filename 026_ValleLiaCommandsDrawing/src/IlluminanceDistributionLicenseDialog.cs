@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Runtime.ExceptionServices;
 
 namespace ValleLia.Commands.Drawing

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using ValleLia.InfiPoints;
 using ValleLia.Forms.Controls;
 using System.Collections.Generic;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {

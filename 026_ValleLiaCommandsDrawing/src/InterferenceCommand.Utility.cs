@@ -8,7 +8,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math.Geometry;
 using ValleLia.Drawing;
 using ValleLia.Primitives;

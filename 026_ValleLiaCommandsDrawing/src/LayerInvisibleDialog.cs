@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 
 namespace ValleLia.Commands.Drawing

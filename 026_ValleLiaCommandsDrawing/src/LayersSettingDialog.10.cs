@@ -7,7 +7,7 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
@@ -452,7 +452,7 @@ namespace ValleLia.Commands.Drawing
                     uint holdCG = layer.CGColor;
                     // A CGColor of 0 is written as the "layer colour" text instead of an RGB
                     // colour name.
-                    if (holdCG == 0u) { cgColor = cgColor + "レイヤー色"; } else { cgColor = cgColor + (Application.Application.RGBColorNames[holdCG]); }
+                    if (holdCG == 0u) { cgColor = cgColor + "レイヤー色"; } else { cgColor = cgColor + (Application.RGBColorNames[holdCG]); }
                     writeRow.Add(cgColor);
 
                     var notSearchColor = layer.NotSearchColor;
@@ -566,7 +566,7 @@ namespace ValleLia.Commands.Drawing
                     colorCordDic[i.ToString()] = Colors[i].Color;
             }
 
-            for (int t = 0; t < Application.Application.RGBColorNames.Names.Length; t++)
+            for (int t = 0; t < Application.RGBColorNames.Names.Length; t++)
             {
                 int i = 0;
                 bool nextexists;
@@ -574,13 +574,13 @@ namespace ValleLia.Commands.Drawing
                 // colours still makes one call.
                 do
                 {
-                    var colorname = Application.Application.RGBColorNames.Names[t];
+                    var colorname = Application.RGBColorNames.Names[t];
                     Color color;
-                    nextexists = Application.Application.RGBColorNames[colorname].GetColor(i, out color);
+                    nextexists = Application.RGBColorNames[colorname].GetColor(i, out color);
                     if (nextexists)
                     {
                         uint colorNumber = (uint)color.ToArgb();
-                        colorCordDic[Application.Application.RGBColorNames[colorname][colorNumber]] = color;
+                        colorCordDic[Application.RGBColorNames[colorname][colorNumber]] = color;
                     }
                     i++;
                 } while (nextexists);

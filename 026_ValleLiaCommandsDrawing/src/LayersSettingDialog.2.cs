@@ -7,7 +7,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.IFCdirect;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Entities.Facility.Description;

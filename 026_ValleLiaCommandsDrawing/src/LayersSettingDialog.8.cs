@@ -6,7 +6,7 @@ using ValleLia.Drawing;
 using elco = ValleLia.Entities.Drawing;
 using Excel = ValleLia.Forms.Office.Excel;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing.DwgOptions;
 using ValleLia.Forms.Controls.TextBoxExtended;
 using ValleLia.Entities.Drawing;

@@ -11,7 +11,7 @@ using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Shading;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using SpreadsheetGear;
 using SS = SpreadsheetGear.Shapes;
 using ST=ValleLia.Tools.ActionTargetType;

@@ -6,7 +6,7 @@ using ValleLia.Forms.Drawing;
 #elif V2018
 #else
 #endif
-using ValleLia.Application;
+using static ValleLia.Application;
 using MessageBox = ValleLia.Application.MessageBox;
 
 namespace ValleLia.Commands.Drawing

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Collections.Specialized;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using MessageBox = ValleLia.Application.MessageBox;
 #if V2017
 using ValleLia.Forms.Drawing;

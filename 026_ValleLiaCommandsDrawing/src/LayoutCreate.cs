@@ -1,6 +1,6 @@
 using System;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Drawing;
 using ValleLia.Math;
 

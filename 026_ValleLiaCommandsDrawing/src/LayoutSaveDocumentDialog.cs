@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Windows.Forms;
 
 namespace ValleLia.Commands.Drawing

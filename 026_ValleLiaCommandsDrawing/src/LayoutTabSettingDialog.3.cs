@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using EntityViewport = ValleLia.Entities.Drawing.Viewport;
 using DrawingViewport = ValleLia.Drawing.Viewport;

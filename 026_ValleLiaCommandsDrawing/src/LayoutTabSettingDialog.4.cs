@@ -9,7 +9,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using System.ComponentModel;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Math;

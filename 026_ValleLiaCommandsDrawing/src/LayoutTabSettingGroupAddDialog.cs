@@ -10,7 +10,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 
@@ -46,7 +46,7 @@ namespace ValleLia.Commands.Drawing
             DpiHelper.SetupDefaultFont(this);
             // Without this value list both drop-downs stay empty, GetBoolean always returns null
             // and SetBoolean does nothing.
-            booleanDoCancelValueList = Application.Application.ValueLists["BooleanDoCancel"];
+            booleanDoCancelValueList = Application.ValueLists["BooleanDoCancel"];
             if(booleanDoCancelValueList != null) {
                 this.framePrintValueBox.Items.AddRange(booleanDoCancelValueList.GetNameArray());
                 this.viewportNamePrintValueBox.Items.AddRange(booleanDoCancelValueList.GetNameArray());

@@ -4,7 +4,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.Runtime.ExceptionServices;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Shading;

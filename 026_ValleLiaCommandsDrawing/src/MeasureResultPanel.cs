@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using ValleLia.Primitives;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 
 namespace ValleLia.Commands.Drawing

@@ -1,7 +1,7 @@
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System;
 using System.ComponentModel;
 using System.Drawing;

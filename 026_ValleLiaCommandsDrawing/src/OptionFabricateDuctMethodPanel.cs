@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Collections.Specialized;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
@@ -411,7 +411,7 @@ namespace ValleLia.Commands.Drawing
 			// number.
 			if (item.Output.OutputThicknessAutoMode)
 			{
-				ValueList valueList = Application.Application.ValueLists["FabricateDuctMethodOutputThicknessAutoMode"];
+				ValueList valueList = Application.ValueLists["FabricateDuctMethodOutputThicknessAutoMode"];
 				this.dataGridView[7, rowIndex].Value = valueList.NameOfValue(item.Output.OutputThicknessAutoMode.ToString());
 			}
 			else
@@ -510,7 +510,7 @@ namespace ValleLia.Commands.Drawing
 
 			// The first category that knows the purpose key supplies the name; an empty string
 			// means no category knows it.
-			foreach (PurposeCategory category in Application.Application.PurposeList)
+			foreach (PurposeCategory category in Application.PurposeList)
 			{
 				PurposeItem purposeItem = category[item.Target.TargetPurpose];
 				if (purposeItem != null)
@@ -525,7 +525,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="item">対象加工方法データ</param>
 		private static string GetTargetMaterialName(FabricateDuctMethodItem item)
 		{
-			ValueList valueList = Application.Application.ValueLists["FabricateDuctMethodTargetMaterials"];
+			ValueList valueList = Application.ValueLists["FabricateDuctMethodTargetMaterials"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Target.TargetMaterial.ToString());
 			return "";
@@ -537,7 +537,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="item">対象加工方法データ</param>
 		private static string GetTargetPressureName(FabricateDuctMethodItem item)
 		{
-			ValueList valueList = Application.Application.ValueLists["FabricateDuctMethodTargetPressures"];
+			ValueList valueList = Application.ValueLists["FabricateDuctMethodTargetPressures"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Target.TargetPressure.ToString());
 			return "";
@@ -549,7 +549,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="item">対象加工方法データ</param>
 		private static string GetTargetMethodName(FabricateDuctMethodItem item)
 		{
-			ValueList valueList = Application.Application.ValueLists["FabricateDuctMethodTargetMethods"];
+			ValueList valueList = Application.ValueLists["FabricateDuctMethodTargetMethods"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Target.TargetMethod.ToString());
 			return "";
@@ -561,7 +561,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="item">対象加工方法データ</param>
 		private static string GetTargetT16Name(FabricateDuctMethodItem item)
 		{
-			ValueList valueList = Application.Application.ValueLists["FabricateDuctMethodTargetT16s"];
+			ValueList valueList = Application.ValueLists["FabricateDuctMethodTargetT16s"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Target.TargetT16.ToString());
 			return "";
@@ -573,7 +573,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="item">対象加工方法データ</param>
 		private static string GetOutputThicknessAutoModeName(FabricateDuctMethodItem item)
 		{
-			ValueList valueList = Application.Application.ValueLists["FabricateDuctMethodOutputThicknessAutoMode"];
+			ValueList valueList = Application.ValueLists["FabricateDuctMethodOutputThicknessAutoMode"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Output.OutputThicknessAutoMode.ToString());
 			return "";
@@ -585,7 +585,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="item">対象加工方法データ</param>
 		private static string GetOutputSeamName(FabricateDuctMethodItem item)
 		{
-			ValueList valueList = Application.Application.ValueLists["FabricateDuctMethodOutputSeams"];
+			ValueList valueList = Application.ValueLists["FabricateDuctMethodOutputSeams"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Output.OutputSeam.ToString());
 			return "";
@@ -597,7 +597,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="item">対象加工方法データ</param>
 		private static string GetOutputReinforcingRibName(FabricateDuctMethodItem item)
 		{
-			ValueList valueList = Application.Application.ValueLists["FabricateDuctMethodOutputReinforcingRibs"];
+			ValueList valueList = Application.ValueLists["FabricateDuctMethodOutputReinforcingRibs"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Output.OutputReinforcingRib.ToString());
 			return "";
@@ -609,7 +609,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="item">対象加工方法データ</param>
 		private static string GetOutputSealName(FabricateDuctMethodItem item)
 		{
-			ValueList valueList = Application.Application.ValueLists["FabricateDuctMethodOutputSeals"];
+			ValueList valueList = Application.ValueLists["FabricateDuctMethodOutputSeals"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Output.OutputSeal.ToString());
 			return "";
@@ -622,7 +622,7 @@ namespace ValleLia.Commands.Drawing
 		private static string GetOutputReinforcingHorizontalName(FabricateDuctMethodItem item)
 		{
 			// Horizontal and vertical reinforcement share one value list.
-			ValueList valueList = Application.Application.ValueLists["BooleanFewOrNo2"];
+			ValueList valueList = Application.ValueLists["BooleanFewOrNo2"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Output.OutputReinforcingHorizontal.ToString());
 			return "";
@@ -634,7 +634,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="item">対象加工方法データ</param>
 		private static string GetOutputReinforcingVerticalName(FabricateDuctMethodItem item)
 		{
-			ValueList valueList = Application.Application.ValueLists["BooleanFewOrNo2"];
+			ValueList valueList = Application.ValueLists["BooleanFewOrNo2"];
 			if (valueList != null)
 				return valueList.NameOfValue(item.Output.OutputReinforcingVertical.ToString());
 			return "";
@@ -819,7 +819,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="e">イベントデータ</param>
 		private void DeleteSetToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (ValleLia.Application.Application.MessageBox.Show(string.Format("是否删除“{0}”的设置？", comboBox.Value), "设置删除",
+			if (ValleLia.Application.MessageBox.Show(string.Format("是否删除“{0}”的设置？", comboBox.Value), "设置删除",
 				MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
 			{
 				string name = this.comboBox.Value;

@@ -8,7 +8,7 @@ using System.Collections.Specialized;
 
 using DialogResult = System.Windows.Forms.DialogResult;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Math;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using SpreadsheetGear;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Entities;
 using ValleLia.Forms.Controls;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -11,7 +11,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Drawing;
 using static ValleLia.Commands.Drawing.PolyBackDataSetting;
 
@@ -56,11 +56,11 @@ namespace ValleLia.Commands.Drawing
             backDataSettings = new PolyBackDataSettings();
 
             //参照リストの取得
-            polyTypeValueList = ValleLia.Application.Application.ValueLists["PolyBackDataType"];
+            polyTypeValueList = ValleLia.Application.ValueLists["PolyBackDataType"];
 
             //ボタン画像設定
-            upButton.Image = ValleLia.Application.Application.SmallImages["ArrowUp"];
-            downButton.Image = ValleLia.Application.Application.SmallImages["ArrowDown"];
+            upButton.Image = ValleLia.Application.SmallImages["ArrowUp"];
+            downButton.Image = ValleLia.Application.SmallImages["ArrowDown"];
         }
         /// <summary>
         /// 使用中のリソースをすべてクリーンアップします。
@@ -394,7 +394,7 @@ namespace ValleLia.Commands.Drawing
             //ダイヤログ
             var dialog = new OptionPolyPipeBackDataDialog();
 
-            if (ValleLia.Application.Application.ModalDialog.Show(dialog, this) == DialogResult.OK)
+            if (ValleLia.Application.ModalDialog.Show(dialog, this) == DialogResult.OK)
             {
                 //メモリデータのバックアップ更新
                 UpdateBackDataSettings();
@@ -472,7 +472,7 @@ namespace ValleLia.Commands.Drawing
             // goes through the cascade so duplicates get bumped.
             dialog.SortOrderNo = setting.SortOrderNo;
 
-            if (ValleLia.Application.Application.ModalDialog.Show(dialog, this) == DialogResult.OK)
+            if (ValleLia.Application.ModalDialog.Show(dialog, this) == DialogResult.OK)
             {
                 //変更を反映
                 setting.TypeString = dialog.ColumnType;

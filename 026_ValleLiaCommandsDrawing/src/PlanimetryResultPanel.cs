@@ -1,6 +1,6 @@
 namespace ValleLia.Commands.Drawing
 {
-  using ValleLia.Application;
+  using static ValleLia.Application;
   using ValleLia.Forms;
   using ValleLia.Forms.Controls;
   using ValleLia.Math;

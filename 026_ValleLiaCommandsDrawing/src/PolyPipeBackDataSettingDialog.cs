@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 
 namespace ValleLia.Commands.Drawing

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Drawing;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using MessageBox = ValleLia.Application.MessageBox;
@@ -82,7 +82,7 @@ namespace ValleLia.Commands.Drawing
             this.fileID = "";
             this.fileNameValueBox.Value = "";
             // The delete button is shown only when the application runs in debug mode.
-            this.deleteButton.Visible = Application.Application.Debug;
+            this.deleteButton.Visible = Application.Debug;
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using ValleLia.Shading;
 using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Entities;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Drawing;
 using ValleLia.Databases;
 using ValleLia.Drawing;

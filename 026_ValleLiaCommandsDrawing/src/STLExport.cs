@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Math.Mesh;
 using ValleLia.Entities;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Tools;
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 
 

@@ -4,7 +4,7 @@ using Entities = ValleLia.Entities;
 using EntityCollection = ValleLia.Entities.EntityCollection;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 

@@ -12,7 +12,7 @@ using System.Data;
 using System.Runtime.InteropServices;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -329,7 +329,7 @@ namespace ValleLia.Commands.Drawing
 		{
 			if(this.importDialog) {
 				// Overwrite is the default when no setting has been saved yet.
-				this.Overwrite = Application.Application.Settings.GetBoolean("SelectLayoutSetsDialog.Overwrite", true);
+				this.Overwrite = Application.Settings.GetBoolean("SelectLayoutSetsDialog.Overwrite", true);
 			}
 		}
 
@@ -337,7 +337,7 @@ namespace ValleLia.Commands.Drawing
 		{
 			if(this.importDialog) {
 				// The choice is saved on every close of the import dialog, including Cancel.
-				Application.Application.Settings.set_Boolean("SelectLayoutSetsDialog.Overwrite", this.Overwrite);
+				Application.Settings.set_Boolean("SelectLayoutSetsDialog.Overwrite", this.Overwrite);
 			}
 		}
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;

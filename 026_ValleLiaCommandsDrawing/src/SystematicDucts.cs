@@ -9,7 +9,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
 using System.IO;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {

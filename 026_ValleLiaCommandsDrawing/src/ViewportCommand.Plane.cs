@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Drawing.Text;
 using System.Linq;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Commands.IFCdirect;
 using ValleLia.Databases;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Specialized;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities.Drawing;
 using ValleLia.Math;

@@ -9,7 +9,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Shading;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Drawing;

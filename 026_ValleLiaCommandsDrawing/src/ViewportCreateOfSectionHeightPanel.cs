@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using ValleLia.Drawing;
 using ValleLia.Entities.Drawing.Views;

@@ -8,7 +8,7 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Entities.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Media;
 using System.Resources;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {

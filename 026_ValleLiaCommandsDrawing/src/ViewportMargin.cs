@@ -1,7 +1,7 @@
 using System;
 using ValleLia.Drawing;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Drawing;
 using ValleLia.Databases;
 

@@ -4,7 +4,7 @@ namespace ValleLia.Commands.Drawing {
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Drawing.Text;
     using ValleLia.Forms;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Drawing;
 using ValleLia.Drawing;
 using ValleLia.Entities;

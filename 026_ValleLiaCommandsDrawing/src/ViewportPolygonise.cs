@@ -1,5 +1,5 @@
 #pragma warning disable 1591
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
 using ValleLia.Tools;

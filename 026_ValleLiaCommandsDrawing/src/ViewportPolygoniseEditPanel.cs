@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Windows.Forms;
 
 namespace ValleLia.Commands.Drawing

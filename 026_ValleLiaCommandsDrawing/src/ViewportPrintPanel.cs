@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ValleLia.Entities.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.Drawing

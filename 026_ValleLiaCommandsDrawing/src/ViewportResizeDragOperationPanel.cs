@@ -5,7 +5,7 @@
 using System;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 
 

@@ -5,7 +5,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {

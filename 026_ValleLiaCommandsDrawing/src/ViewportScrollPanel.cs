@@ -1,6 +1,6 @@
 using System;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {

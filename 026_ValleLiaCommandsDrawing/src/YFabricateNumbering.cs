@@ -8,7 +8,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Databases;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.Runtime.ExceptionServices;
 using System.Security;
 

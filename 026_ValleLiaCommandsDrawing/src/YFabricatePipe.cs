@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;//Dictionary
 using System.Data;//DataTable
 using System.Xml.Serialization;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Entities;

@@ -8,7 +8,7 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using MessageBox = ValleLia.Application.MessageBox;
 
 namespace ValleLia.Commands.Drawing

@@ -1,7 +1,7 @@
 using System;
 using static System.Windows.Forms.DialogResult;
 using DialogResult = System.Windows.Forms.DialogResult;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.General;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 
 namespace ValleLia.Commands.General

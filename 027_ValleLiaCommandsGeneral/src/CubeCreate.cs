@@ -1,6 +1,6 @@
 using ValleLia.Entities;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Commands;
 

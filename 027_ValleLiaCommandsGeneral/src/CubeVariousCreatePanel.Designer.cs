@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Text.Json;
 using ValleLia.Primitives;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Forms.Controls;
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using ValleLia.Entities;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 #endregion
 
 namespace ValleLia.Commands.General

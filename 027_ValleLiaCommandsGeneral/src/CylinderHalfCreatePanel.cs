@@ -4,7 +4,7 @@ using System;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using System.Collections.Specialized;
 #endregion

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Specialized;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Forms;

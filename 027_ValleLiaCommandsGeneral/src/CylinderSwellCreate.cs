@@ -1,6 +1,6 @@
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.General
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.General

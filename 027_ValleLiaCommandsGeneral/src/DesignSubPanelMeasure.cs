@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Data;
 using System.Text.Json;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;

@@ -3,7 +3,7 @@ using ValleLia.Entities;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;

@@ -7,7 +7,7 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using ValleLia.Databases;
 using ValleLia.Primitives.Text;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Architecture;
 
 namespace ValleLia.Commands.General

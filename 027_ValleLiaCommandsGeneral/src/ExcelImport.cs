@@ -9,7 +9,7 @@ using ValleLia.Drawing.Text;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 
 namespace ValleLia.Commands.General

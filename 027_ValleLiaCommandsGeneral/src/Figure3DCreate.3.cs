@@ -10,7 +10,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using CubeBend = ValleLia.Entities.General.CubeBend;
 using CubeVarious = ValleLia.Entities.General.CubeVarious;
 using TrianglePrism = ValleLia.Entities.General.TrianglePrism;

@@ -1,6 +1,6 @@
 using System;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.Controls;
 using ValleLia.Databases;
 using ValleLia.Drawing;

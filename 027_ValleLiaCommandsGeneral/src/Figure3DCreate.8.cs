@@ -3,7 +3,7 @@ using ValleLia.Entities;
 using System.Collections.Specialized;
 using ValleLia.Entities.General;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Databases;
 using static ValleLia.Entities.General.SpecialShape;

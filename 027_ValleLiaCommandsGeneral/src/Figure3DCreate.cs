@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
@@ -1119,7 +1119,7 @@ namespace ValleLia.Commands.General
                 this.onSelectChangedPoint = OnSelectChangedPointTankBottomRib;
             }
             // デバッグ項目
-            else if(ValleLia.Application.Application.Debug)
+            else if(ValleLia.Application.Debug)
             {
                 if (cmdId == "RoundedRectangleSolid")
                 {

@@ -6,7 +6,7 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Forms.Controls;
@@ -104,14 +104,14 @@ namespace ValleLia.Commands.General
 				tabControlPreview.TabPages.Add( previewPages[1] );
 
 				// アイコン表示
-				buttonRotateL.Image = Application.Application.OtherImages["RotateZ0"];
-				buttonRotateR.Image = Application.Application.OtherImages["RotateZ1"];
-				buttonRotateL1.Image = Application.Application.OtherImages["RotateZ3"];
-				buttonRotateR1.Image = Application.Application.OtherImages["RotateZ2"];
-				buttonAxisT.Image = Application.Application.OtherImages["RotateX0"];
-				buttonAxisB.Image = Application.Application.OtherImages["RotateX1"];
-				buttonAxisL.Image = Application.Application.OtherImages["RotateY0"];
-				buttonAxisR.Image = Application.Application.OtherImages["RotateY1"];
+				buttonRotateL.Image = Application.OtherImages["RotateZ0"];
+				buttonRotateR.Image = Application.OtherImages["RotateZ1"];
+				buttonRotateL1.Image = Application.OtherImages["RotateZ3"];
+				buttonRotateR1.Image = Application.OtherImages["RotateZ2"];
+				buttonAxisT.Image = Application.OtherImages["RotateX0"];
+				buttonAxisB.Image = Application.OtherImages["RotateX1"];
+				buttonAxisL.Image = Application.OtherImages["RotateY0"];
+				buttonAxisR.Image = Application.OtherImages["RotateY1"];
 
 				// 回転角設定
 				comboBoxWithHeadlinePith.Items.Add("5.0");
@@ -122,13 +122,13 @@ namespace ValleLia.Commands.General
 				comboBoxWithHeadlinePith.Items.Add("180.0");
 
 				// 表示方法
-				ValueList vl = Application.Application.ValueLists["View"] ;
+				ValueList vl = Application.ValueLists["View"] ;
 				if ( vl != null ) {
 					comboBoxView.Items.AddRange( vl.GetNameArray() ) ;
 				}
 			
 				// 定義ファイルが無く、デバッグ時でもない場合は、タンク定義のタブを表示しない
-				if( !File.Exists( Application.Application.Directories.LocalData + "nyktank.dat" ) && !Application.Application.Debug ){
+				if( !File.Exists( Application.Directories.LocalData + "nyktank.dat" ) && !Application.Debug ){
 					// The tab page is removed, but listItems[4] is still filled below. Tab indexes
 					// 0 to 3 therefore keep matching listItems indexes.
 					tabControlMain.Controls.Remove( tabPage5 ) ;
@@ -314,7 +314,7 @@ namespace ValleLia.Commands.General
                     "RightBottomPointOfUpper", "RightBottomPointOfLower", "LeftBottomPointOfUpper", "LeftBottomPointOfLower"}, new GuidePointInfo[]{ new GuidePointInfo(){point_t =  new Point(145, 190 ), point_b = new Point(145, 190 )}}) );
 
 				// デバッグ時のみ追加する図形
-				if ( Application.Application.Debug )
+				if ( Application.Debug )
 				{
 					// Debug-only figures are appended to tab 0 after the regular ones, so the
 					// indexes of the regular entries do not change.
@@ -341,11 +341,11 @@ namespace ValleLia.Commands.General
 				activeMenuItem = null;
 
 				// Apllication.Parametersで指定のあるパラメータを設定する
-				PreviewDirection = Application.Application.Parameters.GetInt32( "Cmd.General.Figure3DCreate.PreviewDirection", 1 );
+				PreviewDirection = Application.Parameters.GetInt32( "Cmd.General.Figure3DCreate.PreviewDirection", 1 );
 				// Setting these properties writes to the controls. That can fire
 				// ComboBoxView_SelectedIndexChanged, which returns early while nothing is
 				// selected.
-				PreviewHidden = Application.Application.Parameters.GetBoolean( "Cmd.General.Figure3DCreate.PreviewHidden", true );
+				PreviewHidden = Application.Parameters.GetBoolean( "Cmd.General.Figure3DCreate.PreviewHidden", true );
 
 				GC.KeepAlive(this);
 
@@ -795,7 +795,7 @@ namespace ValleLia.Commands.General
 					return;
 				}
 
-                ValueList vl = Application.Application.ValueLists["View"];
+                ValueList vl = Application.ValueLists["View"];
                 ValleLia.Math.View v2 = new ValleLia.Math.View( 0.0, 0.0, 0.0 );
 				if ( vl != null )
 				{
@@ -840,9 +840,9 @@ namespace ValleLia.Commands.General
 				if ( ((OctagonPrismCreatePanel)this.activeMenuItem.CmdPanel).TrimRadiusType == true ){
 					// With the radius trim type, the "OctagonPrismRadius" guide image is loaded
 					// instead of the plain one.
-					pictureBoxGuide.Image = Application.Application.CreateFigure3DImage(this.activeMenuItem.cmdID + "Radius");
+					pictureBoxGuide.Image = Application.CreateFigure3DImage(this.activeMenuItem.cmdID + "Radius");
 				} else {
-					pictureBoxGuide.Image = Application.Application.CreateFigure3DImage(this.activeMenuItem.cmdID);
+					pictureBoxGuide.Image = Application.CreateFigure3DImage(this.activeMenuItem.cmdID);
 				}
 			}
 			GC.KeepAlive(this);
@@ -920,7 +920,7 @@ namespace ValleLia.Commands.General
 							{
 								message += "\r\n・" + error ;
 							}
-							Application.Application.MessageBox.ShowWarning( message );
+							Application.MessageBox.ShowWarning( message );
 							// Setting Cancel keeps the dialog open so the user can correct the
 							// listed inputs.
 							e.Cancel = true;
@@ -954,9 +954,9 @@ namespace ValleLia.Commands.General
 			// selection change.
 			TabSelectedIndex = tabControlMain.SelectedIndex;
             string key = "Cmd.General.Figure3DCreate.PreviewDirection";
-            Application.Application.Parameters.set_Int32( key, this.PreviewDirection );
+            Application.Parameters.set_Int32( key, this.PreviewDirection );
 			key = "Cmd.General.Figure3DCreate.PreviewHidden";
-			Application.Application.Parameters.set_Boolean( key, this.PreviewHidden );
+			Application.Parameters.set_Boolean( key, this.PreviewHidden );
 			GC.KeepAlive(this);
 		}
 		#endregion
@@ -1069,7 +1069,7 @@ namespace ValleLia.Commands.General
 				// ガイド図設定
 				if( this.activeMenuItem.cmdGuide == null ){
 					// The guide image is built once per item and cached in cmdGuide.
-					this.activeMenuItem.cmdGuide = Application.Application.CreateFigure3DImage(this.activeMenuItem.cmdID);
+					this.activeMenuItem.cmdGuide = Application.CreateFigure3DImage(this.activeMenuItem.cmdID);
 				}
 				pictureBoxGuide.Image = this.activeMenuItem.cmdGuide;
 				// For OctagonPrism this may replace the cached image with the variant that matches
@@ -2102,7 +2102,7 @@ namespace ValleLia.Commands.General
 				this.cmdTitle = cmdTitle;
 				// The list icon is looked up by the "Cmd.General.Figure3DCreate." key plus the ID,
 				// so every ID needs a matching image key.
-				this.cmdImage = Application.Application.LargeImages["Cmd.General.Figure3DCreate." + cmdID];
+				this.cmdImage = Application.LargeImages["Cmd.General.Figure3DCreate." + cmdID];
 				this.cmdGuide = null;
 				this.cmdPanelClassName = cmdPanelClassName;
 				this.cmdPanelCtorArg1 = cmdPanelCtorArg1;

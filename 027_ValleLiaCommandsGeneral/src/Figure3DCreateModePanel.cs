@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.General
 {

@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
 using System.Windows.Forms;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using MathPoint = ValleLia.Math.Point;
 using SysPoint = System.Drawing.Point;

@@ -12,7 +12,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Databases;
 using ValleLia.InfiPoints;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 using Point = ValleLia.Math.Point;
 using View = ValleLia.Math.View;

@@ -4,7 +4,7 @@ using System.Text;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.General
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Specialized;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;

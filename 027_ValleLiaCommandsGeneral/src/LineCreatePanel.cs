@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.General
 {

@@ -6,7 +6,7 @@ using System;
 using System.ComponentModel;
 using ValleLia.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using SpreadsheetGear;
 using ValleLia.Forms;

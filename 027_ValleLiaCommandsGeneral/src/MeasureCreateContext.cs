@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 
@@ -62,12 +62,12 @@ namespace ValleLia.Commands.General
 
 			// Preset values are added only when the named value list exists; otherwise the combo
 			// box stays empty but editable.
-			if ((list2 = Application.Application.ValueLists["Percent"]) != null)
+			if ((list2 = Application.ValueLists["Percent"]) != null)
 			{
 				this.comboBoxRatio.Items.AddRange(list2.GetValueArray());
 			}
 
-			if ((list = Application.Application.ValueLists["TextSizePaper"]) != null)
+			if ((list = Application.ValueLists["TextSizePaper"]) != null)
 			{
 				this.comboBoxTextSize.Items.AddRange(list.GetValueArray());
 			}
@@ -535,9 +535,9 @@ namespace ValleLia.Commands.General
 			// exist, so edits made there do not touch the globals directly.
 			form.TextFormats = new TextFormatSettings();
 			{
-				if (Application.Application.TextFormatSettings != null)
+				if (Application.TextFormatSettings != null)
 				{
-					form.TextFormats.Copy(Application.Application.TextFormatSettings);
+					form.TextFormats.Copy(Application.TextFormatSettings);
 				}
 			}
 
@@ -553,15 +553,15 @@ namespace ValleLia.Commands.General
 
 			form.MeasureStyles = new MeasureStyleSettings();
 			{
-				if (Application.Application.MeasureStyleSettings != null)
+				if (Application.MeasureStyleSettings != null)
 				{
-					form.MeasureStyles.Copy(Application.Application.MeasureStyleSettings);
+					form.MeasureStyles.Copy(Application.MeasureStyleSettings);
 				}
 			}
 
 			form.MeasureStyle = this.panelStyle.Style;
 			form.TabPageIndex = tabIndex;
-			if (Application.Application.ModalDialog.Show(form, Application.Application.MainForm) ==
+			if (Application.ModalDialog.Show(form, Application.MainForm) ==
 				DialogResult.OK)
 			{
 				this.panelFormat.Billboard = form.Billboard;
@@ -571,10 +571,10 @@ namespace ValleLia.Commands.General
 				// 文字の高さが50以上で標準倍率が初期値以外の場合に確認ダイアログを表示する
 				if (panelFormat.Format.TextSize >= 50d && panelFormat.StandardScale != 1)
 				{
-					if (!Application.Application.Parameters.GetBoolean(ParamNameOfConfirmIgnoreScaling, false))
+					if (!Application.Parameters.GetBoolean(ParamNameOfConfirmIgnoreScaling, false))
 					{
 						var dialog = new TextFormatSettingInformationDialog();
-						if (Application.Application.ModalDialog.Show(dialog, Application.Application.MainForm) ==
+						if (Application.ModalDialog.Show(dialog, Application.MainForm) ==
 							DialogResult.Yes)
 						{
 							panelFormat.StandardScale = 1;
@@ -582,7 +582,7 @@ namespace ValleLia.Commands.General
 
 						// The stored flag is overwritten on every display with the dialog's
 						// choice, so a later unticked answer re-enables the warning.
-						Application.Application.Parameters.set_Boolean(ParamNameOfConfirmIgnoreScaling, dialog.IsNext);
+						Application.Parameters.set_Boolean(ParamNameOfConfirmIgnoreScaling, dialog.IsNext);
 					}
 				}
 
@@ -600,7 +600,7 @@ namespace ValleLia.Commands.General
 				this.Magnification = panelFormat.Magnification;
 				this.ArrowSelectIndex = panelStyle.ArrowSelectIndex;
 				this.checkBoxBillboard.Checked = panelFormat.Billboard;
-				Application.Application.CommandOperation.RepeatTemp();
+				Application.CommandOperation.RepeatTemp();
 			}
 		}
 
@@ -608,31 +608,31 @@ namespace ValleLia.Commands.General
 		{
 			this.panelStyle.IsSum = this.IsSum;
 			this.textBoxParallelOffset.Enabled = (this.IsSum && this.EnabledSum);
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
 		private void comboBoxEdgeMark_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			this.panelStyle.ArrowSelectIndex = this.ArrowSelectIndex;
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
 		private void comboBoxFamilyName_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			this.panelFormat.FamilyName = this.FamilyName;
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
 		private void comboBoxTextSize_TextChanged(object sender, EventArgs e)
 		{
 			this.panelFormat.TextSize = this.TextSize;
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
 		private void comboBoxRatio_TextChanged(object sender, EventArgs e)
 		{
 			this.panelFormat.Magnification = this.Magnification;
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
 		private void DropDownButton_ButtonClick(object sender, EventArgs e)
@@ -640,10 +640,10 @@ namespace ValleLia.Commands.General
 			this.contextMenuStripSizeSet.Items.Clear();
 			// The menu is rebuilt on every click, so it always reflects the current global preset
 			// list. Each item carries its setting in Tag for the click handler.
-			var count = Application.Application.TextFormatSettings.Count;
+			var count = Application.TextFormatSettings.Count;
 			for (var i = 0; i < count; ++i)
 			{
-				var formatSetting = Application.Application.TextFormatSettings[i];
+				var formatSetting = Application.TextFormatSettings[i];
 				this.contextMenuStripSizeSet.Items.Add(
 					formatSetting.FormatName, null, this.OnClickMenuStripSizeSet);
 				this.contextMenuStripSizeSet.Items[this.contextMenuStripSizeSet.Items.Count - 1].Tag =
@@ -666,11 +666,11 @@ namespace ValleLia.Commands.General
 		private void LeadDropDownButton_ButtonClick(object sender, EventArgs e)
 		{
 			this.contextMenuStripStyleSet.Items.Clear();
-			var count = Application.Application.MeasureStyleSettings.Count;
+			var count = Application.MeasureStyleSettings.Count;
 			for (var i = 0; i < count; ++i)
 			{
 				{
-					var styleSetting = Application.Application.MeasureStyleSettings[i];
+					var styleSetting = Application.MeasureStyleSettings[i];
 					this.contextMenuStripStyleSet.Items.Add(
 						styleSetting.StyleName, null, this.OnClickMenuStripStyleSet);
 					this.contextMenuStripStyleSet.Items[this.contextMenuStripStyleSet.Items.Count - 1].Tag =
@@ -696,20 +696,20 @@ namespace ValleLia.Commands.General
 				// 文字の高さが50以上で標準倍率が初期値以外の場合に確認ダイアログを表示する
 				if (panelFormat.Format.TextSize >= 50d && panelFormat.StandardScale != 1)
 				{
-					if (!Application.Application.Parameters.GetBoolean(ParamNameOfConfirmIgnoreScaling, false))
+					if (!Application.Parameters.GetBoolean(ParamNameOfConfirmIgnoreScaling, false))
 					{
 						var form = new TextCreatePanelInformationDialog();
-						if (Application.Application.ModalDialog.Show(form, Application.Application.MainForm) ==
+						if (Application.ModalDialog.Show(form, Application.MainForm) ==
 							DialogResult.Yes)
 						{
 							panelFormat.StandardScale = 1;
 						}
 
-						Application.Application.Parameters.set_Boolean(ParamNameOfConfirmIgnoreScaling, form.IsNext);
+						Application.Parameters.set_Boolean(ParamNameOfConfirmIgnoreScaling, form.IsNext);
 					}
 				}
 
-				Application.Application.CommandOperation.RepeatTemp();
+				Application.CommandOperation.RepeatTemp();
 			}
 		}
 
@@ -730,7 +730,7 @@ namespace ValleLia.Commands.General
 		private void checkBoxBillboard_CheckedChanged(object sender, EventArgs e)
 		{
 			this.panelFormat.Billboard = this.Billboard;
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
 		private void flatButtonDropper_ButtonClick(object sender, EventArgs e)
@@ -743,19 +743,19 @@ namespace ValleLia.Commands.General
 		private void checkBoxLink_CheckedChanged(object sender, EventArgs e)
 		{
 			this.panelStyle.LinkEntity = this.LinkEntity;
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
 		private void textBoxParallelOffset_TextChanged(object sender, EventArgs e)
 		{
 			this.panelStyle.ParallelOffset = this.ParallelOffset;
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
 		private void checkBoxWH_CheckedChanged(object sender, EventArgs e)
 		{
 			this.panelFormat.WHChecked = this.WHChecked;
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
 		private void OnRadioButton3DCheckedChanged(object sender, EventArgs e)
@@ -776,7 +776,7 @@ namespace ValleLia.Commands.General
 		private void CheckBoxAutoAdjustDragLine_CheckedChanged(object sender, EventArgs e)
 		{
 			this.panelStyle.AutoAdjustDragLine = this.AutoAdjustDragLine;
-			Application.Application.CommandOperation.RepeatTemp();
+			Application.CommandOperation.RepeatTemp();
 		}
 
         protected override void Dispose(bool disposing)

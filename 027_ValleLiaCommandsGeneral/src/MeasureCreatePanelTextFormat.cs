@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using SpreadsheetGear;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Commands;
 using Alignment = ValleLia.Drawing.Text.Alignment;

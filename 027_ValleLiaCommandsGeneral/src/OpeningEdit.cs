@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using Databases = ValleLia.Databases;
 using ValleLia.Drawing;
 using Enums = ValleLia.Drawing.Text;

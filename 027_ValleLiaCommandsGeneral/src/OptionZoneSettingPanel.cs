@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 using System.Drawing;
 using System.Globalization;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
@@ -58,7 +58,7 @@ namespace ValleLia.Commands.General
 				InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
 				string category = "ZoneColors";
-				colorList = Application.Application.ValueLists[category];
+				colorList = Application.ValueLists[category];
 				base.Text = "ゾーン";
 				constructed = true;
 			}
@@ -655,7 +655,7 @@ namespace ValleLia.Commands.General
 					// to the old name.
 					if (!string.IsNullOrEmpty(text) && text != dataGridViewZoneData.Name && flag)
 					{
-						Application.Application.MessageBox.ShowError("すでに同じ名称の項目があります。");
+						Application.MessageBox.ShowError("すでに同じ名称の項目があります。");
 						dataGridViewZoneData.Name = "";
 					    string strTemp = "";
 						dataGridViewRow.Cells[0].Value = strTemp;
@@ -840,7 +840,7 @@ namespace ValleLia.Commands.General
 
 		private void flatButtonCategoryDel_ButtonClick(object sender, System.EventArgs e)
 		{
-			if (Application.Application.MessageBox.Show("ゾーン種類を削除しますか？", "ゾーン種類の削除", System.Windows.Forms.MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.OK)
+			if (Application.MessageBox.Show("ゾーン種類を削除しますか？", "ゾーン種類の削除", System.Windows.Forms.MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.OK)
 			{
 				int selectedIndex = comboBoxWithHeadlineCategory.SelectedIndex;
 				ZoneCategoryEdit category = Category;
@@ -868,12 +868,12 @@ namespace ValleLia.Commands.General
 		private void LoadToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
 			System.Windows.Forms.OpenFileDialog dlg = new System.Windows.Forms.OpenFileDialog();
-			dlg.InitialDirectory = Application.Application.Parameters.GetDirectory("ZoneSetting.SaveFolder");
+			dlg.InitialDirectory = Application.Parameters.GetDirectory("ZoneSetting.SaveFolder");
 			dlg.Filter = "ゾーン定義ファイル (*.RebroZoneDefine)|*.RebroZoneDefine";
 			dlg.RestoreDirectory = true;
 			dlg.Multiselect = false;
 			dlg.Title = "ゾーン定義の読み込み";
-			if (Application.Application.ModalDialog.Show(dlg) != System.Windows.Forms.DialogResult.OK)
+			if (Application.ModalDialog.Show(dlg) != System.Windows.Forms.DialogResult.OK)
 			{
 				System.GC.KeepAlive(this);
 				return;
@@ -886,7 +886,7 @@ namespace ValleLia.Commands.General
 				if (zoneSetting.Contains(category.Name))
 				{
 					ZoneCategoryEdit zoneCategoryEdit = zoneSetting[category.Name] as ZoneCategoryEdit;
-					if (zoneCategoryEdit != null && !zoneCategoryEdit.Deleted && Application.Application.MessageBox.Show("同じ名前のゾーン種類があります。上書きしますか？", "種類の追加", System.Windows.Forms.MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.Cancel)
+					if (zoneCategoryEdit != null && !zoneCategoryEdit.Deleted && Application.MessageBox.Show("同じ名前のゾーン種類があります。上書きしますか？", "種類の追加", System.Windows.Forms.MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.Cancel)
 					{
 						System.GC.KeepAlive(this);
 						return;
@@ -907,7 +907,7 @@ namespace ValleLia.Commands.General
 			}
 			else
 			{
-				Application.Application.MessageBox.ShowError("指定されたゾーン定義ファイルが読み込めませんでした。");
+				Application.MessageBox.ShowError("指定されたゾーン定義ファイルが読み込めませんでした。");
 			}
 			System.GC.KeepAlive(this);
 		}
@@ -919,7 +919,7 @@ namespace ValleLia.Commands.General
 			UpdateCategory();
 			string defaultExt = "RebroZoneDefine";
 			System.Windows.Forms.SaveFileDialog saveFileDialog = new System.Windows.Forms.SaveFileDialog();
-			saveFileDialog.InitialDirectory = Application.Application.Parameters.GetDirectory("ZoneSetting.SaveFolder");
+			saveFileDialog.InitialDirectory = Application.Parameters.GetDirectory("ZoneSetting.SaveFolder");
 			saveFileDialog.Filter = "ゾーン定義ファイル (*.RebroZoneDefine)|*.RebroZoneDefine";
 			saveFileDialog.RestoreDirectory = true;
 			saveFileDialog.DefaultExt = defaultExt;
@@ -928,14 +928,14 @@ namespace ValleLia.Commands.General
 			saveFileDialog.FileName = System.DateTime.Today.ToString("yyMMdd") + CategoryName;
 			saveFileDialog.FileName = StringConvert.GetUniqueFileName(saveFileDialog.InitialDirectory, saveFileDialog.FileName, saveFileDialog.DefaultExt);
 			saveFileDialog.Title = "ゾーン定義の保存";
-			if (Application.Application.ModalDialog.Show(saveFileDialog) != System.Windows.Forms.DialogResult.OK)
+			if (Application.ModalDialog.Show(saveFileDialog) != System.Windows.Forms.DialogResult.OK)
 			{
 				System.GC.KeepAlive(this);
 				return;
 			}
 			if (!((ZoneCategory)Category).Save(saveFileDialog.FileName))
 			{
-				Application.Application.MessageBox.ShowError("ゾーン定義ファイルに保存できませんでした。");
+				Application.MessageBox.ShowError("ゾーン定義ファイルに保存できませんでした。");
 			}
 			System.GC.KeepAlive(this);
 		}

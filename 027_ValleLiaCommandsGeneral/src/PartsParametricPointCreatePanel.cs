@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.General
 {

@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Entities;
 using Cylinder = ValleLia.Primitives.Cylinder;

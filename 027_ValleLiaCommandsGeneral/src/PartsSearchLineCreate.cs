@@ -6,7 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace  ValleLia.Commands.General
 {

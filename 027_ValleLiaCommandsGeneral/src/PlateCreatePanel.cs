@@ -14,7 +14,7 @@ using ValleLia.Math;
 using ValleLia.Entities.Math;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.General.Plate;
 

@@ -8,7 +8,7 @@ using ValleLia.Entities.General;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.General;
 

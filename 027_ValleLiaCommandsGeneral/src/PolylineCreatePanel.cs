@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Entities;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Tools;
 

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Collections.Specialized;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools.Extensions;
 
 namespace ValleLia.Commands.General

@@ -13,7 +13,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using ValleLia.Shading;
-using ValleLia.Application;
+using static ValleLia.Application;
 using Point = ValleLia.Math.Point;
 using Message = ValleLia.Application.Message;
 

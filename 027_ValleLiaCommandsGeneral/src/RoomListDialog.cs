@@ -13,7 +13,7 @@ using ValleLia.Shading;
 using ValleLia.Commands;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.General
 {

@@ -6,7 +6,7 @@ namespace ValleLia.Commands.General
 	using System.Drawing;
 	using System.Windows.Forms;
 	using ValleLia.Forms;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 
 	/// <summary>
 	/// Command child panel that loads its settings from Parameters in AcquireParameters and writes

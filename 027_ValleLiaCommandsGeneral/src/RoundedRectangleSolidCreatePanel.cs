@@ -3,7 +3,7 @@ using ValleLia.Forms.Controls;
 using System.Windows.Forms;
 using System.Collections.Specialized;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 namespace ValleLia.Commands.General
 {
 	/// <summary>

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

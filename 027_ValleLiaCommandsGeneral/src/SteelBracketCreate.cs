@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.General

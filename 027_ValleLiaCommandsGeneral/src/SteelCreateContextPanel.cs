@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing.Text;
 using ValleLia.Entities.General;
 using ValleLia.Forms;

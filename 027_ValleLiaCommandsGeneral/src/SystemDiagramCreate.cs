@@ -8,7 +8,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Databases;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using DRW = ValleLia.Drawing;
 using Line = ValleLia.Math.Line;

@@ -5,7 +5,7 @@ using System.Data;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

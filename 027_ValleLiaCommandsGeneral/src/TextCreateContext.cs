@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
 using ValleLia.Forms.Controls;
@@ -77,25 +77,25 @@ namespace ValleLia.Commands.General
 
                 // Each value list is optional. When a list is missing, its combo box stays empty
                 // apart from items set by resources.
-                ValueList textDecorations = Application.Application.ValueLists["TextDecoration"];
+                ValueList textDecorations = Application.ValueLists["TextDecoration"];
                 if (textDecorations != null)
                 {
                     comboBoxDecoration.Items.AddRange(textDecorations.GetNameArray());
                 }
 
-                ValueList ratioDecorations = Application.Application.ValueLists["Percent"];
+                ValueList ratioDecorations = Application.ValueLists["Percent"];
                 if (ratioDecorations != null)
                 {
                     comboBoxRatio.Items.AddRange(ratioDecorations.GetValueArray());
                 }
 
-                ValueList textSizes = Application.Application.ValueLists["TextSizePaper"];
+                ValueList textSizes = Application.ValueLists["TextSizePaper"];
                 if (textSizes != null)
                 {
                     comboBoxTextSize.Items.AddRange(textSizes.GetValueArray());
                 }
 
-                ValueList valueLists = Application.Application.ValueLists["TextCreateContext.arrowComboBox"];
+                ValueList valueLists = Application.ValueLists["TextCreateContext.arrowComboBox"];
                 if (valueLists != null)
                 {
                     this.arrowComboBox.Items.AddRange(valueLists.GetNameArray());
@@ -106,7 +106,7 @@ namespace ValleLia.Commands.General
                 this.comboBoxAngle.Items.AddRange(new string[] { "-90", "-45", "0", "45", "90" });
                 // Only the Dropper and InsertTextLink images are loaded. The default mode's
                 // "DrawingProperty" key is not in this list.
-                buttonLink.ImageList = Application.Application.SmallImages.CreateImageList(16, 16, new string[] { "Dropper", "InsertTextLink" });
+                buttonLink.ImageList = Application.SmallImages.CreateImageList(16, 16, new string[] { "Dropper", "InsertTextLink" });
                 SetButtonLinkText();
 
                 disposing = true;
@@ -1118,7 +1118,7 @@ namespace ValleLia.Commands.General
                 d.AddItem(h.Text, h.Keep);
             }
 
-            d.Show(Application.Application.MainForm);
+            d.Show(Application.MainForm);
 
             GC.KeepAlive(this);
         }
@@ -1362,7 +1362,7 @@ namespace ValleLia.Commands.General
 
             f.StandardScale = style.StandardScale;
 
-            if (ModalDialog.Show(f, Application.Application.MainForm) == System.Windows.Forms.DialogResult.OK)
+            if (ModalDialog.Show(f, Application.MainForm) == System.Windows.Forms.DialogResult.OK)
             {
                 style.Billboard = f.Billboard;
                 style.Background = f.Background;
@@ -1379,7 +1379,7 @@ namespace ValleLia.Commands.General
                     if (!r)
                     {
                         var d2 = new TextCreatePanelInformationDialog();
-                        if (ModalDialog.Show(d2, ValleLia.Application.Application.MainForm) == System.Windows.Forms.DialogResult.Yes)
+                        if (ModalDialog.Show(d2, ValleLia.Application.MainForm) == System.Windows.Forms.DialogResult.Yes)
                         {
                             this.panelFormat.StandardScale = 1.0;
                         }
@@ -1407,9 +1407,9 @@ namespace ValleLia.Commands.General
             // cleared and refilled each time it opens. Each item's Tag holds its
             // TextFormatSetting, which OnClickMenuStripSizeSet reads back.
             this.contextMenuStripSizeSet.Items.Clear();
-            for (int i = 0, n = Application.Application.TextFormatSettings.Count; i < n; i++)
+            for (int i = 0, n = Application.TextFormatSettings.Count; i < n; i++)
             {
-                var f = Application.Application.TextFormatSettings[i];
+                var f = Application.TextFormatSettings[i];
                 this.contextMenuStripSizeSet.Items.Add(f.FormatName, null, this.OnClickMenuStripSizeSet);
                 // The Tag is set on the last item because Items.Add returns the new item only
                 // through the collection here.
@@ -1440,7 +1440,7 @@ namespace ValleLia.Commands.General
 
             // The cast gives null if Add does not return a ToolStripMenuItem, so the check mark is
             // set only when the cast succeeds.
-            ToolStripMenuItem i = this.contextMenuStripSizeSet.Items.Add("スポイト(項目指定)", Application.Application.SmallImages["Dropper"], this.OnSelectSpuitClicked) as ToolStripMenuItem;
+            ToolStripMenuItem i = this.contextMenuStripSizeSet.Items.Add("スポイト(項目指定)", Application.SmallImages["Dropper"], this.OnSelectSpuitClicked) as ToolStripMenuItem;
 
             if (i != null)
             {
@@ -1472,7 +1472,7 @@ namespace ValleLia.Commands.General
                     if (!r)
                     {
                         var d = new TextCreatePanelInformationDialog();
-                        if (ModalDialog.Show(d, ValleLia.Application.Application.MainForm) == System.Windows.Forms.DialogResult.Yes)
+                        if (ModalDialog.Show(d, ValleLia.Application.MainForm) == System.Windows.Forms.DialogResult.Yes)
                         {
                             this.panelFormat.StandardScale = 1.0;
                         }

@@ -7,7 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Databases;
 using ValleLia.Drawing;

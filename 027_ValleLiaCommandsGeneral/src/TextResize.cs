@@ -6,7 +6,7 @@ using ValleLia.Databases;
 using ValleLia.Forms.General;
 using ValleLia.Forms.Facility;
 using ValleLia.Forms.Architecture;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.General;

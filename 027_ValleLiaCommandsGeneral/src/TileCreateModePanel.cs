@@ -5,7 +5,7 @@ namespace ValleLia.Commands.General
     using System.Runtime.ExceptionServices;
     using System.Windows.Forms;
 
-    using ValleLia.Application;
+    using static ValleLia.Application;
 
     /// <summary>
     /// Panel with two radio buttons choosing how the tile area is given: by clicking corner points

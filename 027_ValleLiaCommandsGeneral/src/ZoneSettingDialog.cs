@@ -7,7 +7,7 @@ using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System.IO;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
 using MessageBox = ValleLia.Application.MessageBox;

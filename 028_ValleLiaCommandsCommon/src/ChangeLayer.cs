@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ValleLia.Actions;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Databases;

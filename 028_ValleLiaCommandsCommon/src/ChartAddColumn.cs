@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;

@@ -11,7 +11,7 @@ using ValleLia.Drawing;
 using ValleLia.Drawing.Functions;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Common
 {

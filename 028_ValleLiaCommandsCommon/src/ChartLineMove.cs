@@ -2,7 +2,7 @@ namespace ValleLia.Commands.Common {
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.General;

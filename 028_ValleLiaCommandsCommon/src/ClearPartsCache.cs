@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Drawing;
 using ValleLia.Math;

@@ -1,6 +1,6 @@
 namespace ValleLia.Commands.Common
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms.Controls;
     using System;
     using System.ComponentModel;

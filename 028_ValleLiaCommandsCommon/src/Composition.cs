@@ -1,6 +1,6 @@
 namespace ValleLia.Commands.Common
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
     using ValleLia.Entities.General;
     using ValleLia.Tools;

@@ -3,7 +3,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System;
 using System.Linq;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using ValleLia.Drawing;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Entities;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using ValleLia.Adapter;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;

@@ -8,7 +8,7 @@ using ValleLia.Entities.General;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 
 namespace ValleLia.Commands.Common

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using ValleLia.Entities;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Common
 {

@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Common
 	using System.Windows.Forms;
 	using System.Data;
 
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Entities;
 	using ValleLia.Entities.Facility;
 	using ValleLia.Math;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace ValleLia.Commands.Common
 {
-	using ValleLia.Application;
+	using static ValleLia.Application;
 
 	// マーカーの移動の移動方法コンテキストパネル
 	public class ModifyMoveWithAuxiliaryPointContextPanel : UserControl

@@ -7,7 +7,7 @@ using ValleLia.Primitives;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -4,7 +4,7 @@ namespace ValleLia.Commands.Common
     using System.Xml;
     using System.Xml.XPath;
     using System.IO;
-    using ValleLia.Application;
+    using static ValleLia.Application;
 
     public partial class OpeningEditIconManager
     {

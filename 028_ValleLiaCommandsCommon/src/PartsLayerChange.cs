@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Databases;
 using ValleLia.Entities;

@@ -6,7 +6,7 @@ using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Entities;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 
 namespace ValleLia.Commands.Common

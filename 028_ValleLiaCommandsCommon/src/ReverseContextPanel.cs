@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Databases;
 using ValleLia.Entities;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Common
 {

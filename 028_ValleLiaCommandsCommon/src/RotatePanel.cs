@@ -8,7 +8,7 @@ using ValleLia.Entities;
 using ValleLia.Tools;
 using ValleLia.Shading;
 using ValleLia.Forms.Controls;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Common
 {

@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Common
     using System.Windows.Forms;
     using System.Xml.XPath;
     using System.Xml.Xsl;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Tools;
     using ValleLia.Forms;

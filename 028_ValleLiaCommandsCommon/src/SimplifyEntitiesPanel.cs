@@ -5,7 +5,7 @@ namespace ValleLia.Commands.Common
 	using global::System.Drawing;
 	using global::System.Runtime.CompilerServices;
 	using global::System.Windows.Forms;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Forms.Controls;
 
 	/// <summary>

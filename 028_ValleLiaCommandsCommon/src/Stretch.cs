@@ -3,7 +3,7 @@ namespace ValleLia.Commands.Common
 	using global::System;
 	using global::System.Drawing;
 	using ValleLia;
-	using ValleLia.Application;
+	using static ValleLia.Application;
 	using ValleLia.Databases;
 	using ValleLia.Drawing;
 	using ValleLia.Entities;

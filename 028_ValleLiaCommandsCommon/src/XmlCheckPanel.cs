@@ -1,7 +1,7 @@
 #nullable enable
 using System;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Drawing;
 using Message = ValleLia.Application.Message;
 

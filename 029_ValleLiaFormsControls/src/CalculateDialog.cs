@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Application = ValleLia.Application.Application;
+using Application = ValleLia.Application;
 
 namespace ValleLia.Forms.Controls
 {

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using System.Drawing;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Resources;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Tools;
 

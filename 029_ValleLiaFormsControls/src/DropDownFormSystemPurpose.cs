@@ -9,7 +9,7 @@ namespace ValleLia.Forms.Controls
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Math;
     using ValleLia.Tools;
 

@@ -1,4 +1,4 @@
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Math.Drawing;
 using System;
@@ -488,24 +488,24 @@ namespace ValleLia.Forms.Controls
                 {
                     if (LargeImage)
                     {
-                        if (Application.Application.LargeImages != null)
+                        if (Application.LargeImages != null)
                         {
-                            image = Application.Application.LargeImages[imageKey];
+                            image = Application.LargeImages[imageKey];
                         }
                         else
                         {
-                            image = Application.Application.CreateLargeImageForDesigner(imageKey);
+                            image = Application.CreateLargeImageForDesigner(imageKey);
                         }
                     }
                     else
                     {
-                        if (Application.Application.SmallImages != null)
+                        if (Application.SmallImages != null)
                         {
-                            image = Application.Application.SmallImages[imageKey];
+                            image = Application.SmallImages[imageKey];
                         }
                         else
                         {
-                            image = Application.Application.CreateSmallImageForDesigner(imageKey);
+                            image = Application.CreateSmallImageForDesigner(imageKey);
                         }
                     }
                 }
@@ -531,24 +531,24 @@ namespace ValleLia.Forms.Controls
                 {
                     if (LargeImage)
                     {
-                        if (Application.Application.LargeImages != null)
+                        if (Application.LargeImages != null)
                         {
-                            image = Application.Application.LargeImages[imageKey];
+                            image = Application.LargeImages[imageKey];
                         }
                         else
                         {
-                            image = Application.Application.CreateLargeImageForDesigner(imageKey);
+                            image = Application.CreateLargeImageForDesigner(imageKey);
                         }
                     }
                     else
                     {
-                        if (Application.Application.SmallImages != null)
+                        if (Application.SmallImages != null)
                         {
-                            image = Application.Application.SmallImages[imageKey];
+                            image = Application.SmallImages[imageKey];
                         }
                         else
                         {
-                            image = Application.Application.CreateSmallImageForDesigner(imageKey);
+                            image = Application.CreateSmallImageForDesigner(imageKey);
                         }
                     }
                 }
@@ -637,7 +637,7 @@ namespace ValleLia.Forms.Controls
                             // For the large menu, a 32x32 logical size is converted to device
                             // pixels. For example, at 150% scaling this becomes 48x48.
                             Size imageScalingSize = new Size(32, 32);
-                            Size deviceImageScalingSize = Application.Application.DpiHelper.ToDevice(imageScalingSize);
+                            Size deviceImageScalingSize = Application.DpiHelper.ToDevice(imageScalingSize);
                             menu.ImageScalingSize = deviceImageScalingSize;
                         }
                         EventHandler click = Menu_Click;
@@ -668,12 +668,12 @@ namespace ValleLia.Forms.Controls
                                             // The key is read directly from the application's
                                             // image list. Unlike GetButtonImage, this has no
                                             // fallback for when the list has not been created.
-                                            item.Image = Application.Application.LargeImages[collection[i]];
+                                            item.Image = Application.LargeImages[collection[i]];
                                         }
                                         else
                                         {
                                             StringCollection collection = itemImageKeys;
-                                            item.Image = Application.Application.SmallImages[collection[i]];
+                                            item.Image = Application.SmallImages[collection[i]];
                                         }
                                     }
                                     item.Checked = i == selected;
@@ -687,7 +687,7 @@ namespace ValleLia.Forms.Controls
                         // The menu is positioned in client coordinates at the bottom-left of the
                         // button. The ContextMenu helper receives the control itself.
                         Point point = new Point(contentRectangleContentRectangle.Left, contentRectangle.Bottom);
-                        Application.Application.ContextMenu.Show(menu, this, point);
+                        Application.ContextMenu.Show(menu, this, point);
                     }
                     break;
                 case DropDownStyleFlags.Button:

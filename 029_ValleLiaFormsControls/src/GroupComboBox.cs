@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 using ValleLia.Tools;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms.Controls
 {

@@ -5,7 +5,7 @@ namespace ValleLia.Forms.Controls
     using System.Drawing;
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using Application = ValleLia.Application;
 
     /// <summary>

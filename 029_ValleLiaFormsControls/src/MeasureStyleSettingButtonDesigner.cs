@@ -5,7 +5,7 @@ using System.ComponentModel.Design;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Tools;
 

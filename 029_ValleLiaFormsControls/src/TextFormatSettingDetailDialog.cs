@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms.Controls
 {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Runtime.ExceptionServices;
 using System.Drawing;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 
 namespace ValleLia.Forms.Controls

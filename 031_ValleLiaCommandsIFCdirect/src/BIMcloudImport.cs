@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Tools;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.IFCdirect
 {

@@ -3,7 +3,7 @@ namespace ValleLia.Commands.IFCdirect
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using Databases;
     using ValleLia.Commands;
     using ValleLia.Drawing;

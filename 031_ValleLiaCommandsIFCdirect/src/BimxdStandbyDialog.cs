@@ -6,7 +6,7 @@ namespace ValleLia.Commands.IFCdirect
     using System.Threading;
     using System.Threading.Tasks;
     using System.Windows.Forms;
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Entities;

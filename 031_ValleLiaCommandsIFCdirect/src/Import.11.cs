@@ -15,7 +15,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
-using ValleLia.Application;
+using static ValleLia.Application;
 using PColor = System.Drawing.Color;
 
 namespace ValleLia.Commands.IFCdirect

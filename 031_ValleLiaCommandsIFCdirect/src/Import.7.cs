@@ -5,7 +5,7 @@ using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Databases;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Forms;
 using ValleLia.Drawing;

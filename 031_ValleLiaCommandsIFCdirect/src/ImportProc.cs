@@ -5,7 +5,7 @@ using ValleLia.Drawing;
 using Ent = ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using System.Collections.Generic;

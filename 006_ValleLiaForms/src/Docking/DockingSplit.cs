@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms.Docking
 {

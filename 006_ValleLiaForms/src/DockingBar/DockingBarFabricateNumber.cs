@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms.Docking;
-using ValleLia.Application;
+using static ValleLia.Application;
 namespace ValleLia.Forms.DockingBar {
 	/// <summary>
 	/// Dockable panel for fabrication numbering that hosts one child panel and supplies the help

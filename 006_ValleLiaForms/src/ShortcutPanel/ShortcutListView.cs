@@ -1,6 +1,6 @@
 namespace ValleLia.Forms.ShortcutPanel
 {
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Forms.Controls;
     using ValleLia.Tools;
     using System;

@@ -3,7 +3,7 @@ using System.Drawing;
 using ValleLia.Tools;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 
 namespace ValleLia.Forms

@@ -4,7 +4,7 @@ using System.Linq;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using System.Runtime.InteropServices;
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Entities;

@@ -3,7 +3,7 @@ namespace ValleLia.Entities.FacilityItems
     using System;
     using System.Collections.Generic;
 
-    using ValleLia.Application;
+    using static ValleLia.Application;
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Math;

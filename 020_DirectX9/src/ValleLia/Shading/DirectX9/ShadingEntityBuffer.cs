@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
 
-using ValleLia.Application;
+using static ValleLia.Application;
 using ValleLia.Application.Xml;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Utils;
