@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml;
 using System.Runtime.InteropServices;
 
 namespace RebroLauncher
 {
     /// <summary>
-    /// Setters change only the in-memory values; nothing in this class writes them back to the
-    /// file.
+    /// Setters change only the in-memory values; Save writes them back to the file.
     /// </summary>
     public class Settings
     {
@@ -104,6 +104,42 @@ namespace RebroLauncher
                 dictionary["Academic"] = value.ToString();
             }
         }
+
+        public string LoginServer
+        {
+            get { return GetString("LoginServer"); }
+            set { dictionary["LoginServer"] = value; }
+        }
+
+        public int LoginPort
+        {
+            get { return GetInt("LoginPort", 443); }
+            set { dictionary["LoginPort"] = value.ToString(); }
+        }
+
+        public bool LoginUseSsl
+        {
+            get { return GetBool("LoginUseSsl", true); }
+            set { dictionary["LoginUseSsl"] = value.ToString(); }
+        }
+
+        public string SubLoginServer
+        {
+            get { return GetString("SubLoginServer"); }
+            set { dictionary["SubLoginServer"] = value; }
+        }
+
+        public int SubLoginPort
+        {
+            get { return GetInt("SubLoginPort", 443); }
+            set { dictionary["SubLoginPort"] = value.ToString(); }
+        }
+
+        public bool SubLoginUseSsl
+        {
+            get { return GetBool("SubLoginUseSsl", true); }
+            set { dictionary["SubLoginUseSsl"] = value.ToString(); }
+        }
         #endregion
 
         #region Public Methods
@@ -143,6 +179,43 @@ namespace RebroLauncher
             catch (Exception)
             {
             }
+        }
+
+        // Writes every value as a Value element with its Key, the form Load reads.
+        public void Save()
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement("Settings");
+            doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", null));
+            doc.AppendChild(root);
+            foreach (KeyValuePair<string, string> pair in dictionary)
+            {
+                XmlElement element = doc.CreateElement("Value");
+                element.SetAttribute("Key", pair.Key);
+                element.InnerText = pair.Value ?? string.Empty;
+                root.AppendChild(element);
+            }
+            new FileInfo(path).Directory.Create();
+            doc.Save(path);
+        }
+        #endregion
+
+        #region Private Methods
+        private string GetString(string key)
+        {
+            return dictionary.ContainsKey(key) ? dictionary[key] : string.Empty;
+        }
+
+        private int GetInt(string key, int defaultValue)
+        {
+            int result;
+            return dictionary.ContainsKey(key) && int.TryParse(dictionary[key], out result) ? result : defaultValue;
+        }
+
+        private bool GetBool(string key, bool defaultValue)
+        {
+            bool result;
+            return dictionary.ContainsKey(key) && bool.TryParse(dictionary[key], out result) ? result : defaultValue;
         }
         #endregion
 
