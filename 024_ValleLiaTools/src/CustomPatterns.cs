@@ -16,7 +16,7 @@ namespace ValleLia.Tools
 		/// 拡張パターンを格納したクラス
 		/// </summary>
 		[Serializable]
-		public class l : Patterns.j
+		public class l : Patterns.PatternItem
 		{
 			/// <summary>
 			/// Numeric key under which the entry is stored; ids from 100 to 9999 are treated as

@@ -66,12 +66,14 @@ namespace ValleLia.Tools
         ElectricBoardManagementInfo boardManagementInfo;
         ElectricBoardManagementPrimaryTable boardManagementPrimaryTable;
         ElectricBoardManagementSecondaryTable boardManagementSecondaryTable;
+        ElectricBoardManagementTable boardManagementTable;
 
         public ElectricBoardManagementInfoBoardItem(ElectricBoardManagementInfo boardManagementInfo)
         {
             this.boardManagementInfo = boardManagementInfo;
             boardManagementPrimaryTable = new ElectricBoardManagementPrimaryTable(boardManagementInfo, this);
             boardManagementSecondaryTable = new ElectricBoardManagementSecondaryTable(boardManagementInfo, this);
+            boardManagementTable = new ElectricBoardManagementTable(boardManagementInfo, this);
 
             // A new board starts under the main line that is active at construction time.
             ParentMainLineID = boardManagementInfo.ActiveMainLineID;
@@ -195,6 +197,12 @@ namespace ValleLia.Tools
         public ElectricBoardManagementSecondaryTable BoardManagementSecondaryTable
         {
             get { return boardManagementSecondaryTable; }
+        }
+
+        /// <summary>分電盤編集表</summary>
+        public ElectricBoardManagementTable BoardManagementTable
+        {
+            get { return boardManagementTable; }
         }
 
         #region Secondary
@@ -1577,6 +1585,7 @@ namespace ValleLia.Tools
             this.ParentMainLineID = source.ParentMainLineID;
             this.boardManagementPrimaryTable = source.boardManagementPrimaryTable.Clone(boardManagementInfo, this);
             this.boardManagementSecondaryTable = source.boardManagementSecondaryTable.Clone(boardManagementInfo, this);
+            this.boardManagementTable = source.boardManagementTable.Clone(boardManagementInfo, this);
         }
 
         public ElectricBoardManagementInfoBoardItem Clone(ElectricBoardManagementInfo boardManagementInfo)

@@ -56,7 +56,7 @@ namespace ValleLia.Tools
         //高さ設定数プロパティ
         public int IntervalCount { get { return liftingHeightIntervals.Count; } }
         //高さ設定[no]プロパティ
-        public LiftingHeightInterval Interval(int no)
+        public LiftingHeightInterval get_Interval(int no)
         {
             // An index out of range gives null, not an exception.
             if ((no > -1) && (no < liftingHeightIntervals.Count))
@@ -759,16 +759,16 @@ namespace ValleLia.Tools
             // from setBak's result into this set's result wherever the IDs match.
             for (int i = 0; i < this.IntervalCount; i++)
             {
-                foreach (var id in this.Interval(i).Results.Keys)
+                foreach (var id in this.get_Interval(i).Results.Keys)
                 {
-                    baktblById[id] = this.Interval(i).Results[id];
+                    baktblById[id] = this.get_Interval(i).Results[id];
                 }
             }
             for (int i = 0; i < setBak.IntervalCount; i++)
             {
-                foreach (var id in setBak.Interval(i).Results.Keys)
+                foreach (var id in setBak.get_Interval(i).Results.Keys)
                 {
-                    tblById[id] = setBak.Interval(i).Results[id];
+                    tblById[id] = setBak.get_Interval(i).Results[id];
                 }
             }
             //2) 結果にユーザー入力を移し替える

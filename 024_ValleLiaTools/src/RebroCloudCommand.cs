@@ -11,7 +11,7 @@ using System.Windows;
 namespace ValleLia.Tools{
     /// <summary>RebroCloudFile</summary>
     [DataContract]
-	class File{
+	class FileItem{
 		#region プロパティ
 		/// <summary>ユーザーID</summary>
 		[DataMember(Name = "userID")]
@@ -40,7 +40,7 @@ namespace ValleLia.Tools{
 
 		/// <summary>ファイル情報数分配列を使用</summary>
 		[DataMember(Name = "files")]
-		public File[] Files {get; set;}
+		public FileItem[] Files {get; set;}
 		#endregion
 	}	//	FileList
 	[DataContract]
@@ -138,13 +138,13 @@ namespace ValleLia.Tools{
 		public static bool GetFileList(RebroCloudInfos infos, IWebProxy proxy, ref int count, ref List<RebroCloudFile> list){
 			RebroCloudFile				copy_01;
 			HttpWebResponse				copy_02;
-			File						copy_03;
+			FileItem						copy_03;
 			int copy_04;
 			FileList					copy_05;
 			bool ret_var			= false;
             copy_02					= null;
 			count					= 0;
-            File[]				copy_06;
+            FileItem[]				copy_06;
 			List<RebroCloudFile>		copy_07 = list;
 			if(copy_07 == null){
 				list	= new List<RebroCloudFile>();

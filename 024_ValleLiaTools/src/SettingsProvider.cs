@@ -815,6 +815,57 @@ namespace ValleLia.Tools
       GC.KeepAlive(this);
       return true;
     }
+    ///Loadで読める形式(rootの下にKey属性付きのValue要素)でファイルへ書き込む
+    public bool Save(string filename)
+    {
+      XmlDocument document = Xml.CreateXmlDocument(false);
+      XmlElement root = document.DocumentElement;
+      foreach (KeyValuePair<string, string> ei in dictionary)
+      {
+        XmlElement element = document.CreateElement("Value");
+        element.SetAttribute("Key", ei.Key);
+        element.InnerText = ei.Value;
+        root.AppendChild(element);
+      }
+      try { document.Save(filename); }
+      catch (Exception) { GC.KeepAlive(this); return false; }
+      GC.KeepAlive(this);
+      return true;
+    }
+    ///Read(DictionaryReader, string)で読める形式で書き込む
+    public void Write(DictionaryWriter writer, string key)
+    {
+      int index = 0;
+      writer.WriteInt32(key + "Count", dictionary.Count);
+      foreach (KeyValuePair<string, string> ei in dictionary)
+      {
+        writer.WriteString(key + index + ".Key", ei.Key);
+        writer.WriteString(key + index + ".Value", ei.Value);
+        index = index + 1;
+      }
+      GC.KeepAlive(this);
+    }
+    ///Read(Stream)で読める形式で書き込む（ストリームは閉じない）
+    public void Write(Stream stream)
+    {
+      BinaryWriter bw = new BinaryWriter(stream);
+      bw.Write(dictionary.Count);
+      foreach (KeyValuePair<string, string> ei in dictionary)
+      {
+        bw.Write(ei.Key);
+        bw.Write(ei.Value ?? string.Empty);
+      }
+      bw.Flush();
+      GC.KeepAlive(this);
+    }
+    ///内容を指定の設定と同じにする
+    public void Copy(SettingsProvider source)
+    {
+      if (ReferenceEquals(source, this)) return;
+      dictionary.Clear();
+      foreach (KeyValuePair<string, string> ei in source.dictionary) dictionary[ei.Key] = ei.Value;
+      GC.KeepAlive(this);
+    }
     public void Read(DictionaryReader reader, string key)
     {
       int index;
