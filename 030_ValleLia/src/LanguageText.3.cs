@@ -1,30 +1,4 @@
-using ValleLia.Extensions;
-using ValleLia.IO;
 using ValleLia.Math;
-using ValleLia.Math.Geometries;
-using ValleLia.Math.Geometries.Extensions;
-using ValleLia.Presenter;
-using Rebro;
-using Rebro.DrawingObjects;
-using Rebro.Extensions;
-using Rebro.Files.Outputs;
-using Rebro.Operations;
-using Rebro.Operations.Electrics;
-using Rebro.Operations.Piping;
-using Rebro.Operations.Structures;
-using Rebro.Outputs;
-using Rebro.Parts;
-using Rebro.Presenters;
-using Rebro.Presenters.Dialogs;
-using Rebro.Presenters.Dialogs.Electrics;
-using Rebro.Presenters.Dialogs.Parts;
-using Rebro.Presenters.Dialogs.Piping;
-using Rebro.Presenters.Dialogs.Structures;
-using Rebro.Presenters.Selectings;
-using Rebro.ProjectObjects.Meschanics;
-using Rebro.ProjectObjects.Meschanics.Parts;
-using Rebro.ProjectObjects.Studio.Constructions.Electric;
-using Rebro.SectionObjects;
 
 namespace ValleLia {
     public partial class LanguageText {

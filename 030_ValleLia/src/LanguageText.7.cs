@@ -7,20 +7,20 @@ namespace ValleLia
     /// screen or command displays it. Every value is a const, so callers in other assemblies get
     /// the text copied in at build time; after editing a string here, rebuild those callers too.
     /// </summary>
-    public class LanguageText
+    public partial class LanguageText
     {
         /// <summary>
         /// Texts shown by interactive commands, dialogs and property grid cells. A command's nested
         /// class holds the texts it uses even when another class has the same wording, so one can
         /// be changed without touching the other.
         /// </summary>
-        public class Commands
+        public partial class Commands
         {
             /// <summary>
             /// Deliberately empty. It keeps the class path available to the command of the same
             /// name.
             /// </summary>
-            public class SpotPartsHeight
+            public partial class SpotPartsHeight
             {
             }
 
@@ -755,7 +755,7 @@ namespace ValleLia
             #endregion
         }   // public class Databases
 
-        public class Entities
+        public partial class Entities
         {
             #region DLLの作者用
 
@@ -1032,7 +1032,7 @@ namespace ValleLia
 
             #region 機器
 
-            public class Facility
+            public partial class Facility
             {
                 #region DLL作者用
 

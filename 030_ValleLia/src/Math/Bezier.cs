@@ -428,6 +428,32 @@ namespace ValleLia.Math
         }
 
         /// <summary>
+        /// 指定始点終点を通る直線との交点位置を、自分ベジェ上での線形補間で昇順に返すメソッド。
+        /// 曲線は DivideMaxCount 本の線分で近似し、epsilon 以内で重なる交点は 1 つにまとめます。
+        /// </summary>
+        public List<double> GetCrossPointProjectInterpolaterXY(Point sp, Point ep, double epsilon)
+        {
+            List<double> interpolaters = new List<double>();
+            PointArray bezierPoints = this.Divide(DivideMaxCount);
+            Point crossPoint = default(Point);
+            for (int i = 1; i < bezierPoints.Count; i++)
+            {
+                Point b1 = bezierPoints[i - 1];
+                Point b2 = bezierPoints[i];
+                if (Line.GetCrossPointXY(sp, ep, b1, b2, ref crossPoint) && Line.IsOnLineXY(b1, b2, crossPoint, epsilon))
+                {
+                    double f = System.Math.Min(System.Math.Max(Line.GetProjectInterpolaterXY(b1, b2, crossPoint), 0.0), 1.0);
+                    double interpolater = (i - 1 + f) / DivideMaxCount;
+                    if (interpolaters.Count == 0 || !(this.Lerp(interpolaters[interpolaters.Count - 1]) - this.Lerp(interpolater)).IsNearXY(epsilon))
+                    {
+                        interpolaters.Add(interpolater);
+                    }
+                }
+            }
+            return interpolaters;
+        }
+
+        /// <summary>
         /// 指定した線形補間で、交点から始点終点で分割処理するメソッド。
         /// </summary>
         /// <param name="interpolaters">Listの中にそれぞれ交点の線形補間をもったList</param>

@@ -9,6 +9,7 @@ namespace ValleLia.Math
 {
     public struct Calc
     {
+        public const double PI = System.Math.PI;
         public const double Epsilon = 0.001;
         public const float EpsilonF = 0.001f;
         public const double MinimumValue = 0.01;

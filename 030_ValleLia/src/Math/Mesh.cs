@@ -1015,6 +1015,7 @@ namespace ValleLia.Math {
             None        = 0x0000,
             FrontOnly   = 0x0001,
             Edge        = 0x0010,
+            Line        = Edge,
             Hide        = 0x0100,
         }
         /// <summary>

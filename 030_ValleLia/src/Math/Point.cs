@@ -666,7 +666,7 @@ namespace ValleLia.Math
 		}
 
 		//------------------------------------------------------------------
-		public static implicit operator Point( PointF p )
+		public static implicit operator Point( System.Drawing.PointF p )
 		{
 			Point np;
 			np.X = p.X;
@@ -675,10 +675,15 @@ namespace ValleLia.Math
 			return np;
 		}
 
-		public PointF op_Implicit()
+		public System.Drawing.PointF op_Implicit()
 		{
 			// Narrowing to float can lose precision on large coordinates, and Z is dropped.
-			return new PointF( (float)this.X, (float)this.Y );
+			return new System.Drawing.PointF( (float)this.X, (float)this.Y );
+		}
+
+		public static explicit operator System.Drawing.PointF( Point p )
+		{
+			return p.op_Implicit();
 		}
 
 		public void Set( double x, double y, double z )

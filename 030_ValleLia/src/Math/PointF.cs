@@ -579,6 +579,11 @@ namespace ValleLia.Math
 			return result;
 		}
 
+		public Point op_Implicit()
+		{
+			return this;
+		}
+
 		public void Set(float x, float y, float z)
 		{
 			X = x;

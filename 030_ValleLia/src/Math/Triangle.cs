@@ -263,7 +263,7 @@ namespace ValleLia.Math
 			Int32 i = 0;
 			do
 			{
-				System.Drawing.Point point = System.Drawing.Point.Round(this.get_Edge(i));
+				System.Drawing.Point point = System.Drawing.Point.Round((System.Drawing.PointF)this.get_Edge(i));
 				array[i] = point;
 				i++;
 			}

@@ -1,0 +1,22 @@
+using System;
+
+namespace ValleLia.Math {
+
+  /// <summary>
+  /// 点と図形の位置関係。値はビットで、OnLine | OnEdge のように重ねて返すことがある。
+  /// OnLine は辺の上、OnEdge は頂点の上。
+  /// </summary>
+  [Flags]
+  public enum SpatialResult {
+    None = 0,
+    InSide = 1,
+    OutSide = 2,
+    OnLine = 4,
+    OnEdge = 8,
+    Inside = InSide,
+    Inner = InSide,
+    Outside = OutSide,
+    OutOver = OutSide,
+    Cross = OnLine,
+  }
+}
