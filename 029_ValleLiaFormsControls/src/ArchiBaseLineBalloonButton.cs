@@ -4,6 +4,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms.Controls
 {

@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Windows.Forms.Design;
 using System.Drawing.Design;
 using System.ComponentModel.Design;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms.Controls
 {

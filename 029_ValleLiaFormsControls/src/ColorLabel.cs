@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms.Controls
 {

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using ValleLia.Math;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Forms.Controls
 {

@@ -7,6 +7,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using SystemColors = System.Drawing.SystemColors;
 namespace ValleLia.Forms.Controls
 {
     //

@@ -8,6 +8,7 @@ using System.Resources;
 using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Forms.Controls
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Tools.DocumentInformation;
+using static ValleLia.Tools.DocumentInformation;
 using static ValleLia.Application;
 
 namespace ValleLia.Forms.Controls

@@ -6,6 +6,7 @@ using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Forms.Controls
 {

@@ -1,3 +1,4 @@
+using Rectangle = System.Drawing.Rectangle;
 namespace ValleLia.Forms.Controls
 {
     #region 使用宣言

@@ -6,6 +6,7 @@ using System.ComponentModel;
 
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Forms.Controls
 {

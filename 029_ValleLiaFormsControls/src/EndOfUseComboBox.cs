@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using ValleLia.Math;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Forms.Controls
 {

@@ -1,4 +1,4 @@
-using Application = ValleLia.Tools.Application;
+using static ValleLia.Application;
 
 using System;
 using System.ComponentModel;

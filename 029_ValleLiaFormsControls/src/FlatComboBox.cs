@@ -1,6 +1,5 @@
 using static ValleLia.Application;
 using ValleLia.Math;
-using ValleLia.Math.Drawing;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,6 +10,8 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Forms.Controls
 {

@@ -8,6 +8,7 @@ using System.Drawing.Text;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Forms.Controls
 {

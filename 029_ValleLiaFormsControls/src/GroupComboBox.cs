@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 
 using static ValleLia.Application;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Forms.Controls
 {

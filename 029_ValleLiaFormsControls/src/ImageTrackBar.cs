@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms.Controls
 {

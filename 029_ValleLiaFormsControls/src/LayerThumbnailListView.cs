@@ -4,8 +4,7 @@ using System.Windows.Forms ;
 using System.Windows.Forms.Design ;
 using System.Collections ;
 using ValleLia.Math;
-using Application;
-using Application.Image;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms.Controls
 {

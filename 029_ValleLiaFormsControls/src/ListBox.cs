@@ -9,6 +9,7 @@ using System.Windows.Forms.Design;
 using System.Runtime.CompilerServices;
 
 using ValleLia.Tools;
+using Cursors = System.Windows.Forms.Cursors;
 
 namespace ValleLia.Forms.Controls
 {

@@ -10,7 +10,7 @@ namespace ValleLia.Forms.Controls
     using System.Drawing;
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
-    using Application;
+    using static ValleLia.Application;
     using SystemColors = Application.SystemColors;
     /// <summary>
     /// ミニタイトル

@@ -383,7 +383,7 @@ namespace ValleLia.Forms.Controls
 						this.higherScrollButton.Height + 
 						this.MaxVisibleButtonCount * this.dummyButton.Height + 
 						this.lowerScrollButton.Height;
-					return new Size(Math.Max(this.lowerScrollButton.Width, this.dummyButton.Width), height);
+					return new Size(System.Math.Max(this.lowerScrollButton.Width, this.dummyButton.Width), height);
 				}
 				else
 				{
@@ -499,7 +499,7 @@ namespace ValleLia.Forms.Controls
 				{
 					// Puts the selected button in the last visible slot; for example selecting 9
 					// with 5 slots shows 5 to 9.
-					int index = Math.Max(0, selectIndex - this.MaxVisibleButtonCount + 1);
+					int index = System.Math.Max(0, selectIndex - this.MaxVisibleButtonCount + 1);
 					this.UpdateChildButtons(index);
 					this.ArrangeButtons();
 				}

@@ -585,7 +585,7 @@ internal class PartsListViewItem : UserControl
                 // The name column's share of the combined width as a percentage rounded to one
                 // decimal, e.g. 120 and 180 pixels give 40.0. Saving only the name share keeps the
                 // value share implied as 100 minus it.
-                var fillWeight = (float)Math.Round(nameWidth / total * 100, 1);
+                var fillWeight = (float)System.Math.Round(nameWidth / total * 100, 1);
                 var data = partsData;
                 // Comparing against the stored weight means a drag that ends on the same rounded
                 // share neither writes back nor raises the notification.

@@ -5,6 +5,7 @@ using System.Windows.Forms.Design;
 using System.Drawing;
 
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
 
 
 namespace ValleLia.Forms.Controls

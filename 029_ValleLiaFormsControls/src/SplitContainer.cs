@@ -188,7 +188,7 @@ namespace ValleLia.Forms.Controls
 		{
 			get
 			{
-				int value = (int)Math.Round(this.panel1MinSize);
+				int value = (int)System.Math.Round(this.panel1MinSize);
 				return value;
 			}
 			set
@@ -206,7 +206,7 @@ namespace ValleLia.Forms.Controls
 		{
 			get
 			{
-				int value = (int)Math.Round(this.panel2MinSize);
+				int value = (int)System.Math.Round(this.panel2MinSize);
 				return value;
 			}
 			set
@@ -223,7 +223,7 @@ namespace ValleLia.Forms.Controls
 		{
 			get
 			{
-				int value = (int)Math.Round(this.splitterWidth);
+				int value = (int)System.Math.Round(this.splitterWidth);
 				return value;
 			}
 			set
@@ -245,7 +245,7 @@ namespace ValleLia.Forms.Controls
 				// The stored distance is clamped on read. For example, with width 300,
 				// Panel2MinSize 25 and splitter 4, anything above 271 reads as 271. The Panel2
 				// limit is checked last, so it wins when the minimums cannot both be met.
-				int value = (int)Math.Round(this.splitterDistance);
+				int value = (int)System.Math.Round(this.splitterDistance);
 
 				if (this.Orientation == Orientation.Vertical)
 				{
@@ -302,7 +302,7 @@ namespace ValleLia.Forms.Controls
 		{
 			get
 			{
-				int value = (int)Math.Round(this.splitterDistance);
+				int value = (int)System.Math.Round(this.splitterDistance);
 
 				return value;
 			}

@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms.Controls {
 

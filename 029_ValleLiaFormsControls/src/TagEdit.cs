@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
-using Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Forms.Controls
 {
@@ -130,13 +130,13 @@ namespace ValleLia.Forms.Controls
 
 			var tagAreaBounds = GetTagAreaBounds(width, DEVICE_TAG_HEIGHT);
 			int usableWidth = tagAreaBounds.Width;
-			int actualTagHeight = Math.Max(tagAreaBounds.Height, FontHeight);
+			int actualTagHeight = System.Math.Max(tagAreaBounds.Height, FontHeight);
 			// The chrome is the part of the single-row height not used by the tag area, so it
 			// stays constant as rows are added.
 			int totalHeight = DEVICE_TAG_HEIGHT - tagAreaBounds.Height;
 			int rows = 1;
 			if (sizeCache.Count >= 1) {
-				int textboxWidth = Math.Min(usableWidth, DpiHelper.ToDevice(100));
+				int textboxWidth = System.Math.Min(usableWidth, DpiHelper.ToDevice(100));
 				int totalWidth = 0;
 				foreach (int tagWidth in sizeCache) {
 					// This wrapping rule must match UpdateTextBoxBounds, HitTest and OnPaint, or
@@ -162,11 +162,11 @@ namespace ValleLia.Forms.Controls
 
 			var area = GetTagAreaBounds(Width, DEVICE_TAG_HEIGHT);
 			int usableWidth = area.Width;
-			int actualTagHeight = Math.Max(area.Height, FontHeight);
+			int actualTagHeight = System.Math.Max(area.Height, FontHeight);
 			int row = 1;
 			int totalWidth = 0;
 			if (sizeCache.Count >= 1) {
-				int textboxWidth = Math.Min(usableWidth, DpiHelper.ToDevice(100));
+				int textboxWidth = System.Math.Min(usableWidth, DpiHelper.ToDevice(100));
 				foreach (int tagWidth in sizeCache) {
 					if (totalWidth != 0 && ((tagWidth + totalWidth) > usableWidth)) {
 						row++;
@@ -205,7 +205,7 @@ namespace ValleLia.Forms.Controls
 			int DEVICE_TAG_HEIGHT = DpiHelper.ToDevice(DEFAULT_HEIGHT);
 			var area = GetTagAreaBounds(Width, DEVICE_TAG_HEIGHT);
 			int totalWidth = 0;
-			int height = Math.Max(area.Height, FontHeight);
+			int height = System.Math.Max(area.Height, FontHeight);
 			int index = 0;
 			if (index < Tags.Count) {
 				int advanceY = height + DEVICE_TAG_MARGIN;
@@ -383,7 +383,7 @@ namespace ValleLia.Forms.Controls
 			int DEVICE_TAG_MARGIN = DpiHelper.ToDevice(TAG_MARGIN);
 			var area = GetTagAreaBounds(Width, DEVICE_TAG_HEIGHT);
 			int usableWidth = area.Width;
-			int actualHeight = Math.Max(area.Height, FontHeight);
+			int actualHeight = System.Math.Max(area.Height, FontHeight);
 			CalculateSizeCache();
 			int totalWidth = 0;
 			Font normalFont = Font;

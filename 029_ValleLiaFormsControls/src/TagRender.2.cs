@@ -5,7 +5,7 @@ namespace ValleLia.Forms.Controls
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;
     using System.Windows.Forms.VisualStyles;
-    using Application;
+    using static ValleLia.Application;
 
     // Helper class for rendering tag-style items with a rounded border, text and an optional icon
     public class TagRender

@@ -188,7 +188,7 @@ namespace ValleLia.Forms.Controls
         {
             get
             {
-                return (int)Math.Round(itemHeight);
+                return (int)System.Math.Round(itemHeight);
             }
             set
             {
@@ -1064,7 +1064,7 @@ namespace ValleLia.Forms.Controls
                 itemHeight *= heightFactor;
                 base.ItemHeight = ItemHeight;
                 float indent = Indent;
-                Indent = (int)Math.Round(factor.Height * indent);
+                Indent = (int)System.Math.Round(factor.Height * indent);
             }
         }
     }

@@ -640,7 +640,7 @@ public class TreeView : System.Windows.Forms.TreeView
     {
         // The height is kept unrounded, so DPI scaling multiplies the exact value: 15 × 1.25 =
         // 18.75, which is reported and passed to the base as 19.
-        get => (int)Math.Round(itemHeight);
+        get => (int)System.Math.Round(itemHeight);
         set
         {
             itemHeight = value;
@@ -1098,7 +1098,7 @@ public class TreeView : System.Windows.Forms.TreeView
             itemHeight *= factor.Height;
             base.ItemHeight = ItemHeight;
             double num = Indent;
-            Indent = (int)Math.Round(factor.Height * num);
+            Indent = (int)System.Math.Round(factor.Height * num);
         }
     }
 

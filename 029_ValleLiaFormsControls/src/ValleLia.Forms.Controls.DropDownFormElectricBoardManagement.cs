@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
 using System.Runtime.ExceptionServices;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Forms.Controls
 {

@@ -4,6 +4,7 @@ using System.Runtime.ExceptionServices;
 using System.Drawing;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using SystemColors = System.Drawing.SystemColors;
 
 
 namespace ValleLia.Forms.Controls

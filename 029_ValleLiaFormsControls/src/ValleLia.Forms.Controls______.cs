@@ -58,7 +58,9 @@ namespace ValleLia.Forms.Controls
         Off = 0,
         Row = Off + 1,
         Column = Row + 1,
-        Both = Column + 1
+        Both = Column + 1,
+        // the names that callers write for Off
+        None = Off, Disabled = Off, Disable = Off
     }
 }
 

@@ -1,4 +1,4 @@
-using ValleLia.Tools.DocumentInformation;
+using static ValleLia.Tools.DocumentInformation;
 using System;
 using System.ComponentModel;
 using System.Drawing;

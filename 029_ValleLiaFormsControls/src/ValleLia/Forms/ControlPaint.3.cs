@@ -565,7 +565,7 @@ namespace ValleLia.Forms
 				// The arc size is h times the square root of 2 over 2, for example about 7.8 when
 				// h is 11. The two quarter arcs, at 135 and -45 degrees, sit just before the right
 				// end, and the straight line runs from the start to where the arcs begin.
-				float ww = (float)(Math.Sqrt(2.0) * h) * 0.5F;
+				float ww = (float)(System.Math.Sqrt(2.0) * h) * 0.5F;
 				float hh = h;
 				float x = (float)(ww - hh * 0.5);
 				float y = hh * 0.5F;

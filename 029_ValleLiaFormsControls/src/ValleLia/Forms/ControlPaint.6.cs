@@ -90,8 +90,8 @@ namespace ValleLia.Forms
             // at (5, 7) from the passed corner, the arms end at (9, 3) and (1, 3), and the inner
             // notch is at (5, 5).
             float diff = size / 11f;
-            x += (int)Math.Round(diff * 5);
-            y += (int)Math.Round(diff * 7);
+            x += (int)System.Math.Round(diff * 5);
+            y += (int)System.Math.Round(diff * 7);
             // Casting a negative float truncates toward zero, so this is (floor(9 * diff) - 1) / 2
             // in integer division. Size 11 gives an arm length of 4 and size 22 gives 8; the same
             // formula recurs in every arrow below.
@@ -137,10 +137,10 @@ namespace ValleLia.Forms
         {
             Point[] points = new Point[6];
             float diff = size / 11f;
-            x += (int)Math.Round(diff * 5);
+            x += (int)System.Math.Round(diff * 5);
             // Mirror of the down arrow. At size 11 the tip is at (5, 3), the arms end at (9, 7)
             // and (1, 7), and the notch is at (5, 5).
-            y += (int)Math.Round(diff * 3);
+            y += (int)System.Math.Round(diff * 3);
             int height = (-1 - (int)(diff * -9)) / 2;
             int width = (int)(diff * 1.5);
             int _height = width + height + y;
@@ -183,8 +183,8 @@ namespace ValleLia.Forms
             float diff = size / 11f;
             // At size 11 the tip is at (3, 5), the arms end at (7, 9) and (7, 1), and the notch is
             // at (5, 5).
-            x += (int)Math.Round(diff * 3);
-            y += (int)Math.Round(diff * 5);
+            x += (int)System.Math.Round(diff * 3);
+            y += (int)System.Math.Round(diff * 5);
             int height = (-1 - (int)(diff * -9)) / 2;
             int width = (int)(diff * 1.5);
             int _width = width + height + x;
@@ -227,8 +227,8 @@ namespace ValleLia.Forms
             float diff = size / 11f;
             // At size 11 the tip is at (7, 5), the arms end at (3, 9) and (3, 1), and the notch is
             // at (5, 5).
-            x += (int)Math.Round(diff * 7);
-            y += (int)Math.Round(diff * 5);
+            x += (int)System.Math.Round(diff * 7);
+            y += (int)System.Math.Round(diff * 5);
             int height = (-1 - (int)(diff * -9)) / 2;
             int width = (int)(diff * 1.5);
             int _width = x - width - height;
@@ -269,10 +269,10 @@ namespace ValleLia.Forms
         {
             Point[] points = new Point[6];
             float diff = size / 11f;
-            x += (int)Math.Round(diff * 5);
+            x += (int)System.Math.Round(diff * 5);
             // Unlike the plain arrows, the notch is only one width behind the tip and the arm ends
             // are cut square. Size 11 gives (5, 8), (9, 4), (9, 3), (5, 7), (1, 3), (1, 4).
-            y += (int)Math.Round(diff * 8);
+            y += (int)System.Math.Round(diff * 8);
             int height = (-1 - (int)(diff * -9)) / 2;
             int width = (int)(diff * 1.5);
             int _y = y - width;
@@ -315,10 +315,10 @@ namespace ValleLia.Forms
         {
             Point[] points = new Point[6];
             float diff = size / 11f;
-            x += (int)Math.Round(diff * 5);
+            x += (int)System.Math.Round(diff * 5);
             // Size 11 gives (5, 2), (9, 6), (9, 7), (5, 3), (1, 7), (1, 6), with the notch one
             // width below the tip.
-            y += (int)Math.Round(diff * 2);
+            y += (int)System.Math.Round(diff * 2);
             int height = (-1 - (int)(diff * -9)) / 2;
             int width = (int)(diff * 1.5);
             int _y = width + height + y;
@@ -362,8 +362,8 @@ namespace ValleLia.Forms
             float diff = size / 11f;
             // Size 11 gives (2, 5), (6, 9), (7, 9), (3, 5), (7, 1), (6, 1), so the arm ends are
             // cut horizontally.
-            x += (int)Math.Round(diff * 2);
-            y += (int)Math.Round(diff * 5);
+            x += (int)System.Math.Round(diff * 2);
+            y += (int)System.Math.Round(diff * 5);
             int height = (-1 - (int)(diff * -9)) / 2;
             int width = (int)(diff * 1.5);
             int _x = width + height + x;
@@ -406,8 +406,8 @@ namespace ValleLia.Forms
             Point[] points = new Point[6];
             float diff = size / 11f;
             // Size 11 gives (8, 5), (4, 9), (3, 9), (7, 5), (3, 1), (4, 1).
-            x += (int)Math.Round(diff * 8);
-            y += (int)Math.Round(diff * 5);
+            x += (int)System.Math.Round(diff * 8);
+            y += (int)System.Math.Round(diff * 5);
             int height = (-1 - (int)(diff * -9)) / 2;
             int width = (int)(diff * 1.5);
             int _x = x - height;
@@ -547,8 +547,8 @@ namespace ValleLia.Forms
         {
             Point[] points = new Point[7];
             float diff = size / 11f;
-            x += (int)Math.Round(diff);
-            y += (int)Math.Round(diff * 5);
+            x += (int)System.Math.Round(diff);
+            y += (int)System.Math.Round(diff * 5);
             int height = (-1 - (int)(diff * -9)) / 2;
             // Same truncation rule with 3 in place of 9, giving the shaft half-thickness. It is 1
             // at size 11.
