@@ -28,9 +28,9 @@ namespace RebroLinkBimRvTaskMgr
         {
             Graphics g = Graphics.FromHwnd(IntPtr.Zero);
             IntPtr desktop = g.GetHdc();
-            // Index 88 is LOGPIXELSX, the horizontal pixels per logical inch, despite the
-            // variable's name; the vertical value is not read.
-            int LogicalScreenHeight = GetDeviceCaps(desktop, LOGPIXELSX);
+            // The screen's LOGPIXELSX, the horizontal pixels per logical inch, despite the
+            // variable's name; read from a second Graphics, as Mono has no gdi32.
+            int LogicalScreenHeight = (int)Graphics.FromHwnd(IntPtr.Zero).DpiX;
             // The device context from GetHdc must be released before the Graphics object is used
             // again.
             g.ReleaseHdc();
