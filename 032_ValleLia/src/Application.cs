@@ -1,6 +1,4 @@
-using ValleLia.Controls;
 using ValleLia.Math;
-using ValleLia.Parts;
 using ValleLia.Tools;
 using ValleLia.Tools.Controls;
 using System;
@@ -337,7 +335,7 @@ namespace ValleLia
             {
                 // Fixed to Japan, the same fallback the language switches use for any value they
                 // do not list.
-                return SpotPartsTreeLanguage.Japan;
+                return SpotPartsTreeLanguage.JP;
             }
         }
 
@@ -345,13 +343,13 @@ namespace ValleLia
         {
             switch (language)
             {
-                case SpotPartsTreeLanguage.Japan:
+                case SpotPartsTreeLanguage.JP:
                     return SpotPartsTreeSystem_JP;
 
-                case SpotPartsTreeLanguage.China:
+                case SpotPartsTreeLanguage.CN:
                     return SpotPartsTreeSystem_CN;
 
-                case SpotPartsTreeLanguage.English:
+                case SpotPartsTreeLanguage.EN:
                     return SpotPartsTreeSystem_EN;
 
                 default:
@@ -385,7 +383,7 @@ namespace ValleLia
                 if (spotPartsTreeSystem_JP == null)
                 {
                     spotPartsTreeSystem_JP = new SpotPartsTree();
-                    List<string> paths = spotPartsTreeLanguagePack.GetSpotPartsTreeFilePathList(SpotPartsTreeLanguage.Japan);
+                    List<string> paths = spotPartsTreeLanguagePack.GetSpotPartsTreeFilePathList(SpotPartsTreeLanguage.JP);
                     // The program's own SpotPartsTree.xml is put at index 0 so it always loads
                     // before the language-pack files. The Japanese tree is the only one that gets
                     // this base file; the Chinese and English trees load only their language-pack
@@ -417,7 +415,7 @@ namespace ValleLia
                 if (spotPartsTreeSystem_CN == null)
                 {
                     spotPartsTreeSystem_CN = new SpotPartsTree();
-                    foreach (string path in spotPartsTreeLanguagePack.GetSpotPartsTreeFilePathList(SpotPartsTreeLanguage.China))
+                    foreach (string path in spotPartsTreeLanguagePack.GetSpotPartsTreeFilePathList(SpotPartsTreeLanguage.CN))
                     {
                         spotPartsTreeSystem_CN.Load(path);
                     }
@@ -439,7 +437,7 @@ namespace ValleLia
                 if (spotPartsTreeSystem_EN == null)
                 {
                     spotPartsTreeSystem_EN = new SpotPartsTree();
-                    foreach (string path in spotPartsTreeLanguagePack.GetSpotPartsTreeFilePathList(SpotPartsTreeLanguage.English))
+                    foreach (string path in spotPartsTreeLanguagePack.GetSpotPartsTreeFilePathList(SpotPartsTreeLanguage.EN))
                     {
                         spotPartsTreeSystem_EN.Load(path);
                     }
@@ -602,13 +600,13 @@ namespace ValleLia
         {
             switch (language)
             {
-                case SpotPartsTreeLanguage.Japan:
+                case SpotPartsTreeLanguage.JP:
                     return SpotPartsTreeItemsSystem_JP;
 
-                case SpotPartsTreeLanguage.China:
+                case SpotPartsTreeLanguage.CN:
                     return SpotPartsTreeItemsSystem_CN;
 
-                case SpotPartsTreeLanguage.English:
+                case SpotPartsTreeLanguage.EN:
                     return SpotPartsTreeItemsSystem_EN;
 
                 default:

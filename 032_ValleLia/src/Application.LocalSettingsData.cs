@@ -1,0 +1,152 @@
+using ValleLia.Tools;
+using System;
+using System.IO;
+
+namespace ValleLia
+{
+    public partial class Application
+    {
+        /// <summary>
+        /// The local settings: what the user sets for this machine (Application.Settings, kept in
+        /// LocalSettings.xml under the local data folder) and the settings objects built from them.
+        /// The static fields are the settings in force; an instance is a copy that the local
+        /// settings dialog edits and hands back with SetData.
+        /// </summary>
+        public class LocalSettingsData
+        {
+            private const string FileName = "LocalSettings.xml";
+
+            internal static ContextMenuInfos contextMenuInfos = new ContextMenuInfos();
+            internal static PipeInsertLengthSettings pipeInsertLengthSettings = new PipeInsertLengthSettings();
+            internal static CutLengthSettings cutLengthSettings = new CutLengthSettings();
+            internal static WeightSettings weightSettings = new WeightSettings();
+            internal static SupportIntervalSettings supportIntervalSettings = new SupportIntervalSettings();
+            internal static DestinationSettings destinationSettings = new DestinationSettings();
+            internal static SupportSelectionTable supportSelectionTable = new SupportSelectionTable();
+            internal static MemoryStream supportSelectionTableStream = new MemoryStream();
+            internal static RouteInformationLocalSettings routeInformationSettings = new RouteInformationLocalSettings();
+            internal static FilenameFormatSetting filenameFormatSetting = new FilenameFormatSetting();
+            internal static FablicateDBSettings bendDBSettings = new FablicateDBSettings();
+            internal static FablicateDBSettings burringDBSettings = new FablicateDBSettings();
+            internal static FablicateDBSettings flareDBSettings = new FablicateDBSettings();
+            internal static FablicateDBSettings groovingDBSettings = new FablicateDBSettings();
+            internal static FablicateDBSettings clincherDBSettings = new FablicateDBSettings();
+            internal static FablicateDBSettings expansionDBSettings = new FablicateDBSettings();
+            internal static FablicateDBSettings weldDBSettings = new FablicateDBSettings();
+            // The settings that new drawings start with.
+            private static SettingsProvider databaseSettings = LoadSettings("DatabaseSettings.xml");
+
+            public SettingsProvider LocalSettings { get; set; } = new SettingsProvider(DpiHelper.DeviceDpi);
+            public SettingsProvider DatabaseSettings { get; set; } = new SettingsProvider(DpiHelper.DeviceDpi);
+            public ContextMenuInfos ContextMenuInfos { get; set; }
+            public PipeInsertLengthSettings PipeInsertLengthSettings { get; set; }
+            public CutLengthSettings CutLengthSettings { get; set; }
+            public WeightSettings WeightSettings { get; set; }
+            public SupportIntervalSettings SupportIntervalSettings { get; set; }
+            public DestinationSettings DestinationSettings { get; set; }
+            public MemoryStream SupportSelectionTableStream { get; set; }
+            public RouteInformationLocalSettings RouteInformationSettings { get; set; }
+            public FilenameFormatSetting FilenameFormatSetting { get; set; }
+            public FablicateDBSettings BendDBSettings { get; set; }
+            public FablicateDBSettings BurringDBSettings { get; set; }
+            public FablicateDBSettings FlareDBSettings { get; set; }
+            public FablicateDBSettings GroovingDBSettings { get; set; }
+            public FablicateDBSettings ClincherDBSettings { get; set; }
+            public FablicateDBSettings ExpansionDBSettings { get; set; }
+            public FablicateDBSettings WeldDBSettings { get; set; }
+
+            /// <summary>A copy of the local settings in force, for the local settings dialog to edit.</summary>
+            public static LocalSettingsData GetData(bool sharing)
+            {
+                LocalSettingsData data = new LocalSettingsData();
+                data.LocalSettings = settings.Clone();
+                data.DatabaseSettings = databaseSettings.Clone();
+                data.ContextMenuInfos = contextMenuInfos;
+                data.PipeInsertLengthSettings = pipeInsertLengthSettings;
+                data.CutLengthSettings = cutLengthSettings;
+                data.WeightSettings = weightSettings;
+                data.SupportIntervalSettings = supportIntervalSettings;
+                data.DestinationSettings = destinationSettings;
+                data.SupportSelectionTableStream = supportSelectionTableStream;
+                data.RouteInformationSettings = routeInformationSettings;
+                data.FilenameFormatSetting = filenameFormatSetting;
+                data.BendDBSettings = bendDBSettings;
+                data.BurringDBSettings = burringDBSettings;
+                data.FlareDBSettings = flareDBSettings;
+                data.GroovingDBSettings = groovingDBSettings;
+                data.ClincherDBSettings = clincherDBSettings;
+                data.ExpansionDBSettings = expansionDBSettings;
+                data.WeldDBSettings = weldDBSettings;
+                return data;
+            }
+
+            /// <summary>The settings as the program ships them, read from its default files.</summary>
+            public static LocalSettingsData GetDefaultData()
+            {
+                return GetDefaultData(false);
+            }
+
+            public static LocalSettingsData GetDefaultData(bool sharing)
+            {
+                LocalSettingsData data = GetData(sharing);
+                data.LocalSettings = new SettingsProvider(DpiHelper.DeviceDpi);
+                data.LocalSettings.Load(Directories.DefaultLocalDataFiles + FileName);
+                data.DatabaseSettings = new SettingsProvider(DpiHelper.DeviceDpi);
+                data.DatabaseSettings.Load(Directories.DefaultLocalDataFiles + "DatabaseSettings.xml");
+                return data;
+            }
+
+            /// <summary>Puts the edited settings in force; the objects it does not hold are kept.</summary>
+            public static void SetData(LocalSettingsData data, bool sharing, bool isSelectLocalSetting)
+            {
+                settings.Copy(data.LocalSettings);
+                databaseSettings.Copy(data.DatabaseSettings);
+                contextMenuInfos = data.ContextMenuInfos ?? contextMenuInfos;
+                pipeInsertLengthSettings = data.PipeInsertLengthSettings ?? pipeInsertLengthSettings;
+                cutLengthSettings = data.CutLengthSettings ?? cutLengthSettings;
+                weightSettings = data.WeightSettings ?? weightSettings;
+                supportIntervalSettings = data.SupportIntervalSettings ?? supportIntervalSettings;
+                destinationSettings = data.DestinationSettings ?? destinationSettings;
+                supportSelectionTableStream = data.SupportSelectionTableStream ?? supportSelectionTableStream;
+                routeInformationSettings = data.RouteInformationSettings ?? routeInformationSettings;
+                filenameFormatSetting = data.FilenameFormatSetting ?? filenameFormatSetting;
+                bendDBSettings = data.BendDBSettings ?? bendDBSettings;
+                burringDBSettings = data.BurringDBSettings ?? burringDBSettings;
+                flareDBSettings = data.FlareDBSettings ?? flareDBSettings;
+                groovingDBSettings = data.GroovingDBSettings ?? groovingDBSettings;
+                clincherDBSettings = data.ClincherDBSettings ?? clincherDBSettings;
+                expansionDBSettings = data.ExpansionDBSettings ?? expansionDBSettings;
+                weldDBSettings = data.WeldDBSettings ?? weldDBSettings;
+            }
+
+            /// <summary>Writes the settings in force to the local data folder.</summary>
+            public static bool Save()
+            {
+                Directory.CreateDirectory(Directories.LocalDataFiles);
+                return settings.Save(Directories.LocalDataFiles + FileName) && databaseSettings.Save(Directories.LocalDataFiles + "DatabaseSettings.xml");
+            }
+
+            /// <summary>Writes this copy's local settings to a file, for the export of the dialog.</summary>
+            public bool Save(string fileName)
+            {
+                return LocalSettings.Save(fileName);
+            }
+        }
+
+        /// <summary>Reads a settings file from the user's local data folder, else the one that ships with the program.</summary>
+        private static SettingsProvider LoadSettings(string fileName)
+        {
+            SettingsProvider provider = new SettingsProvider(DpiHelper.DeviceDpi);
+            string path = Directories.LocalDataFiles + fileName;
+            if (!File.Exists(path))
+            {
+                path = Directories.DefaultLocalDataFiles + fileName;
+            }
+            if (File.Exists(path))
+            {
+                provider.Load(path);
+            }
+            return provider;
+        }
+    }
+}
