@@ -879,6 +879,35 @@ namespace ValleLia.Tools {
             GC.KeepAlive(this);
 		}
 
+		// ReadValues の対：件数（null は 0 件）、続いてキーと値の組
+		void WriteValues<T>(BinaryWriter writer, Dictionary<int, T> values, Action<BinaryWriter, T> write) {
+            WriteIndex(writer, values == null ? 0 : values.Count);
+            if(values != null) {
+                foreach(KeyValuePair<int, T> pair in values) {
+                    WriteIndex(writer, pair.Key);
+                    write(writer, pair.Value);
+                }
+            }
+            GC.KeepAlive(this);
+		}
+
+		void WriteValues(BinaryWriter writer, Dictionary<int, int> values) { WriteValues(writer, values, WriteIndex); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, PointIndex> values) { WriteValues(writer, values, WritePointIndex); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, bool> values) { WriteValues(writer, values, WriteBoolean); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, byte> values) { WriteValues(writer, values, WriteByte); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, ushort> values) { WriteValues(writer, values, WriteUInt16); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, uint> values) { WriteValues(writer, values, WriteUInt32); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, ulong> values) { WriteValues(writer, values, WriteUInt64); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, object> values) { WriteValues(writer, values, WriteObject); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, int[]> values) { WriteValues(writer, values, WriteIndexArray); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, float[]> values) { WriteValues(writer, values, WriteSingleArray); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, double[]> values) { WriteValues(writer, values, WriteDoubleArray); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, bool[]> values) { WriteValues(writer, values, WriteBooleanArray); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, byte[]> values) { WriteValues(writer, values, WriteByteArray); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, ushort[]> values) { WriteValues(writer, values, WriteUInt16Array); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, uint[]> values) { WriteValues(writer, values, WriteUInt32Array); }
+		void WriteValues(BinaryWriter writer, Dictionary<int, ulong[]> values) { WriteValues(writer, values, WriteUInt64Array); }
+
 		protected void ReadValues(BinaryReader reader) {
             ClearValues();
             if(format > 0) {

@@ -1521,7 +1521,7 @@ namespace ValleLia.Tools
                     circuitItem = this.boardManagementInfo.get_CircuitItem(circuitId);
                     if (circuitItem != null)
                     {
-                        opeMaxCurrents = circuitItem.OpeMaxCurrents;
+                        opeMaxCurrents = circuitItem.OpeMaxCurrentIndividual;
                     }
                 }
             }
@@ -1742,7 +1742,7 @@ namespace ValleLia.Tools
             if (this.TryGetCircuitID(ref circuitId) == true)
             {
                 ElectricBoardManagementInfoCircuitItem circuitItem = this.boardManagementInfo.get_CircuitItem(circuitId);
-                return circuitItem.WireEntityList;
+                return circuitItem.WireAndFixtureEntityList;
             }
 
             return new List<EntityKey>();

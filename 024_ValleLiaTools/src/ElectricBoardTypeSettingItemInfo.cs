@@ -32,7 +32,9 @@ namespace ValleLia.Tools
             PartsItemName,
             OpeMaxCurrent,
             ConstructionSection,
-            StartMethod
+            StartMethod,
+            None,
+            Normal
         }
 
         private string itemTitle;

@@ -784,6 +784,72 @@ namespace ValleLia.Tools
         
         
         /// <summary>
+        /// 分電盤編集表（ElectricBoardManagementTable）向けに、二次選択情報を項目情報として返します。
+        /// </summary>
+        public bool TryGetItemInfo(UInt32 itemId, ref ElectricBoardTypeSettingItemInfo itemInfo)
+        {
+            ElectricBoardTypeSettingSecondaryItemInfo secondaryItemInfo = null;
+            if (!TryGetSecondaryItemInfo(itemId, ref secondaryItemInfo))
+            {
+                return false;
+            }
+            itemInfo = ToItemInfo(secondaryItemInfo);
+            return true;
+        }
+
+        /// <summary>
+        /// 分電盤編集表向けに、項目種類が一致する最初の二次選択情報を項目情報として返します。
+        /// </summary>
+        public bool TryGetItemInfo(ElectricBoardTypeSettingItemInfo.SystemItem itemType, ref ElectricBoardTypeSettingItemInfo itemInfo)
+        {
+            foreach (ElectricBoardTypeSettingSecondaryItemInfo selectedItemInfo in secondaryItemList)
+            {
+                ElectricBoardTypeSettingItemInfo candidate = ToItemInfo(selectedItemInfo);
+                if (candidate.ItemType == itemType)
+                {
+                    itemInfo = candidate;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>分電盤編集表向けに、項目種類の二次選択情報を含むか否かを返します。</summary>
+        public bool ContainsItem(ElectricBoardTypeSettingItemInfo.SystemItem itemType)
+        {
+            ElectricBoardTypeSettingItemInfo itemInfo = null;
+            return TryGetItemInfo(itemType, ref itemInfo);
+        }
+
+        /// <summary>分電盤編集表向けの TryGetSecondaryItemTitle です。</summary>
+        public bool TryGetItemTitle(UInt32 itemId, ref string itemTitle)
+        {
+            return TryGetSecondaryItemTitle(itemId, ref itemTitle);
+        }
+
+        /// <summary>分電盤編集表向けの TryGetSecondaryItemID です。</summary>
+        public bool TryGetItemID(string itemTitle, ref UInt32 itemId)
+        {
+            return TryGetSecondaryItemID(itemTitle, ref itemId);
+        }
+
+        /// <summary>
+        /// 二次選択情報を項目情報に写します。種類は同じ名前の項目に（添え字キーは添え字に）、無ければ Normal にします。
+        /// </summary>
+        private static ElectricBoardTypeSettingItemInfo ToItemInfo(ElectricBoardTypeSettingSecondaryItemInfo secondaryItemInfo)
+        {
+            ElectricBoardTypeSettingItemInfo itemInfo = new ElectricBoardTypeSettingItemInfo();
+            itemInfo.ItemTitle = secondaryItemInfo.ItemTitle;
+            itemInfo.ItemId = secondaryItemInfo.ItemId;
+            string name = secondaryItemInfo.ItemType == ElectricBoardTypeSettingSecondaryItemType.CircuitNumberSubscriptKey
+                ? ElectricBoardTypeSettingItemInfo.SystemItem.CircuitNumberSubscript.ToString()
+                : secondaryItemInfo.ItemType.ToString();
+            ElectricBoardTypeSettingItemInfo.SystemItem itemType;
+            itemInfo.ItemType = Enum.TryParse(name, out itemType) ? itemType : ElectricBoardTypeSettingItemInfo.SystemItem.Normal;
+            return itemInfo;
+        }
+
+        /// <summary>
 		/// 文字列に変換して返します。
 		/// </summary>
 		/// <returns>名称</returns>

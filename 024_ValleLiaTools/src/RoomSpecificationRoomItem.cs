@@ -50,9 +50,10 @@ namespace ValleLia.Tools
         /// <summary>
         /// 値を取得
         /// </summary>
-        public abstract string Value
+        public virtual string Value
         {
-            get;
+            get { return this.value; }
+            set { this.value = value; }
         }
         /// <summary>
         /// 複製を作成する
@@ -238,7 +239,7 @@ namespace ValleLia.Tools
                 // "Space" names, not "Room" names.
                 switch( this.propertyType )
                 {
-                    case RoomSpecificationRoomPropertyType.BaseFloorName:
+                    case RoomSpecificationRoomPropertyType.Floor:
                         return "BaseFloorName";
                     case RoomSpecificationRoomPropertyType.RoomName:
                         return "RoomName";

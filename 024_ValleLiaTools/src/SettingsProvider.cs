@@ -122,8 +122,11 @@ namespace ValleLia.Tools
     public void set_UInt64Array(string key, ulong[] value) { SetValue(key, value); }
     public float[] get_SingleArray(string key) { float[] ei = null; GetValue(key, ref ei); return ei; }
     public void set_SingleArray(string key, float[] value) { SetValue(key, value); }
-    [IndexerName("DoubleArray")]
-    public double[] this[string key] { get { double[] ei = null; GetValue(key, ref ei); return ei; } set { SetValue(key, value); } }
+    public double[] get_DoubleArray(string key) { double[] ei = null; GetValue(key, ref ei); return ei; }
+    public void set_DoubleArray(string key, double[] value) { SetValue(key, value); }
+    ///文字列の値（get_Item / set_Item と同じ）
+    [IndexerName("Value")]
+    public string this[string key] { get { return get_Item(key); } set { set_Item(key, value); } }
 
     /// キーに対応するデータを検索し、あれば取り出す。無ければfalseを返す
     public bool GetValue<TInput>(string key, ref TInput value) where TInput : Enum
@@ -557,6 +560,10 @@ namespace ValleLia.Tools
       GC.KeepAlive(this);
       return false;
     }
+    public bool SetString(string key, string value) { return SetValue(key, value); }
+    public bool SetBoolean(string key, bool value) { return SetValue(key, value); }
+    public bool SetInt32(string key, int value) { return SetValue(key, value); }
+    public bool SetDouble(string key, double value) { return SetValue(key, value); }
     public void SetDots(string key, int value)
     {
       SetDots(key, deviceDPI, value);
