@@ -21,6 +21,7 @@ namespace RebroLauncher
             Settings settings = new Settings(featureID);
             settings.Load();
 
+            // With the licence held there is nothing for the launcher to ask.
             if (LDKUtility.HasLicense(featureID))
             {
                 return;
