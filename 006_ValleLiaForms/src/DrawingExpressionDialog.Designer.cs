@@ -9,7 +9,7 @@ using StringCollection = ValleLia.Tools.StringCollection;
 using SplitContainer = ValleLia.Forms.Controls.SplitContainer;
 using MessageBox = ValleLia.Application.MessageBox;
 using Cursors = ValleLia.Application.Cursors;
-using LocalSettingsData = ValleLia.Tools.LocalSettingsData;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Forms
 {

@@ -25,7 +25,7 @@ namespace ValleLia.Forms
         /// 古いIDを処理予定の新しいIDに変更し、IDを返す。(古い設定の存在が記憶されていく)
         /// 古い設定が存在しない場合は、        
         /// IDが存在しないIDを返す。</summary>
-        private StringCollection ConvertOldIDs(ValleLia.Tools.LocalSettingsData data)
+        private StringCollection ConvertOldIDs(ValleLia.Application.LocalSettingsData data)
         {
             // Collects the new IDs that replace old IDs found in the data. Each match is also
             // appended to data.IDs, so the caller's data is changed as well as the result being

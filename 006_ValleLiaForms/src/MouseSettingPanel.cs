@@ -158,7 +158,7 @@ public class MouseSettingPanel : UserControl, ILocalSettingsPanel
     /// The defaults used when a key is missing are: no cross cursor, zoom by scroll on, wheel
     /// messages taken, cursor moved to context forms, scroll ratio 5, zoom ratio 1.5.
     /// </summary>
-    public virtual void ImportSettings(Tools.LocalSettingsData data)
+    public virtual void ImportSettings(ValleLia.Application.LocalSettingsData data)
     {
         this.crossCursorCheckBox.Checked =
             data.LocalSettings.GetBoolean("StaticSettings.ShowCrossCursor", false);
@@ -177,7 +177,7 @@ public class MouseSettingPanel : UserControl, ILocalSettingsPanel
         GC.KeepAlive(this);
     }
 
-    public virtual void ExportSettings(Tools.LocalSettingsData data, LocalSettingsStatus status)
+    public virtual void ExportSettings(ValleLia.Application.LocalSettingsData data, LocalSettingsStatus status)
     {
         var @checked = this.crossCursorCheckBox.Checked;
         data.LocalSettings.set_Boolean("StaticSettings.ShowCrossCursor", @checked);

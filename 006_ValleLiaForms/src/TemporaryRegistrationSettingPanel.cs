@@ -157,14 +157,14 @@ namespace ValleLia.Forms
         #region ILocalSettingsPanel ÉÅÉìÉo
 
 
-        public virtual void ImportSettings(ValleLia.Tools.LocalSettingsData data)
+        public virtual void ImportSettings(ValleLia.Application.LocalSettingsData data)
         {
             // Missing keys fall back to autosave on with 10 copies kept.
             this.TemporarySave = data.LocalSettings.GetBoolean("StaticSettings.TemporarySave", true);
             this.TemporaryFileCount = data.LocalSettings.GetInt32("StaticSettings.TemporaryFileCount", 10);
         }
 
-        public virtual void ExportSettings(ValleLia.Tools.LocalSettingsData data, LocalSettingsStatus status)
+        public virtual void ExportSettings(ValleLia.Application.LocalSettingsData data, LocalSettingsStatus status)
         {
             int fileCount = this.TemporaryFileCount;
             // The saved count is clamped to 0 to 30 whatever was typed; 45 is stored as 30 and -3

@@ -142,8 +142,8 @@ namespace ValleLia.Forms {
 	/// status.
 	/// </summary>
 	public interface ILocalSettingsPanel {
-		void ImportSettings( ValleLia.Tools.LocalSettingsData data);
-		void ExportSettings( ValleLia.Tools.LocalSettingsData data, LocalSettingsStatus status);
+		void ImportSettings( ValleLia.Application.LocalSettingsData data);
+		void ExportSettings( ValleLia.Application.LocalSettingsData data, LocalSettingsStatus status);
 		void UpdatePanel( ILocalSettingsDialog dialog);
 		void OnActionMessage( LocalSettingsPanelActionMessageArgs args);
 	}
@@ -182,8 +182,8 @@ namespace ValleLia.Forms {
 	/// cannot be used in place of each other.
 	/// </summary>
 	public interface ISharingSettingsPanel {
-		void ImportSettings( ValleLia.Tools.LocalSettingsData data);
-		void ExportSettings( ValleLia.Tools.LocalSettingsData data, LocalSettingsStatus status);
+		void ImportSettings( ValleLia.Application.LocalSettingsData data);
+		void ExportSettings( ValleLia.Application.LocalSettingsData data, LocalSettingsStatus status);
 		void UpdatePanel( ILocalSettingsDialog dialog);
 		void OnActionMessage( LocalSettingsPanelActionMessageArgs args);
 	}

@@ -18,6 +18,7 @@ namespace ValleLia.Forms.Docking
         public enum Types
         {
             None,
+            Normal = None,
             Size,
             SplitSize,        
             SplitTitle,
