@@ -621,7 +621,7 @@ namespace ValleLia.Tools
           dimension2 = dMin2;
         } 
       }
-      retLength = Math.Max(Math.Max(dimension0, dimension1), dimension2);
+      retLength = System.Math.Max(System.Math.Max(dimension0, dimension1), dimension2);
       GC.KeepAlive(this);
       return retLength;
     }
@@ -652,7 +652,7 @@ namespace ValleLia.Tools
           dimension1 = dMin;
         }
       }
-      retLength = Math.Max(dimension0, dimension1);
+      retLength = System.Math.Max(dimension0, dimension1);
       GC.KeepAlive(this);
       return retLength;
     }
@@ -682,7 +682,7 @@ namespace ValleLia.Tools
           dimension1 = dMin;
         }
       }
-      retLength = Math.Max(dimension0, dimension1);
+      retLength = System.Math.Max(dimension0, dimension1);
       GC.KeepAlive(this);
       return retLength;
     }
@@ -726,7 +726,7 @@ namespace ValleLia.Tools
           dimension2 = dMin2;
         } 
       }
-      retLength = Math.Max(Math.Max(dimension0, dimension1), dimension2);
+      retLength = System.Math.Max(System.Math.Max(dimension0, dimension1), dimension2);
       // The cap applies after the maximum is taken, so no LS rule can make the clearance exceed
       // half the width.
       if (retLength > beamWidth * 0.5)
@@ -766,7 +766,7 @@ namespace ValleLia.Tools
           dimension1 = dMin;
         }
       }
-      retLength = Math.Max(dimension0, dimension1);
+      retLength = System.Math.Max(dimension0, dimension1);
       GC.KeepAlive(this);
       return retLength;
     }
@@ -813,7 +813,7 @@ namespace ValleLia.Tools
           dimension0 = this.PRatio1Room + (diameter1 + diameter2) * 0.5 * dimension1;
         }
         // Clamping at 0 stops a negative PRatio1Room from producing a negative spacing.
-        dimension3 = Math.Max(dimension0, 0.0);
+        dimension3 = System.Math.Max(dimension0, 0.0);
       }
       double dimension4 = 0.0;
       if (this.CheckedPRatio2)
@@ -823,7 +823,7 @@ namespace ValleLia.Tools
         {
           dimension4 = dimension2 * beamDepth;
         }
-        dimension3 = Math.Max(dimension4, dimension3);
+        dimension3 = System.Math.Max(dimension4, dimension3);
       }
       double dimension5 = 0.0;
       if (this.CheckedPMin)
@@ -833,7 +833,7 @@ namespace ValleLia.Tools
         {
           dimension5 = dimension1;
         } 
-        dimension3 = Math.Max(dimension5, dimension3);
+        dimension3 = System.Math.Max(dimension5, dimension3);
       }
       retLength = dimension3;
       GC.KeepAlive(this);

@@ -1336,9 +1336,9 @@ namespace ValleLia.Tools
                         continue;
 
                     ElectricBoardTypeSettingSecondaryItemInfo thisItemInfo = null;
-                    // Typed secondary items are matched by ItemType. Unknown and SystemDiagram
+                    // Typed secondary items are matched by ItemType. Free and SystemDiagram
                     // items have no unique type, so they are matched by title plus type instead.
-                    if (sourceItemInfo.ItemType != ElectricBoardTypeSettingSecondaryItemType.Unknown && 
+                    if (sourceItemInfo.ItemType != ElectricBoardTypeSettingSecondaryItemType.Free && 
                         sourceItemInfo.ItemType != ElectricBoardTypeSettingSecondaryItemType.SystemDiagram)
                     {
                         thisTypeInfo.TryGetSecondaryItemInfo(sourceItemInfo.ItemType, ref thisItemInfo);

@@ -1356,7 +1356,7 @@ namespace ValleLia.Tools
 						electricBoardManagementSecondaryTableRow.SetCell(itemInfo.ItemId, value);
 						continue;
 					}
-					if (itemInfo.ItemType != ElectricBoardTypeSettingSecondaryItemType.None)
+					if (itemInfo.ItemType != ElectricBoardTypeSettingSecondaryItemType.Free)
 					{
 						ElectricBoardTypeSettingSecondaryItemInfo itemInfo2 = null;
 						if (!afterBoardTypeInfo.TryGetSecondaryItemInfo(itemInfo.ItemType, ref itemInfo2))
@@ -1381,7 +1381,7 @@ namespace ValleLia.Tools
 						{
 							uint itemID = 0u;
 							ElectricBoardTypeSettingSecondaryItemInfo itemInfo3 = null;
-							if (afterBoardTypeInfo.TryGetSecondaryItemID(itemName, ref itemID) && afterBoardTypeInfo.TryGetSecondaryItemInfo(itemID, ref itemInfo3) && itemInfo3.ItemType == ElectricBoardTypeSettingSecondaryItemType.None)
+							if (afterBoardTypeInfo.TryGetSecondaryItemID(itemName, ref itemID) && afterBoardTypeInfo.TryGetSecondaryItemInfo(itemID, ref itemInfo3) && itemInfo3.ItemType == ElectricBoardTypeSettingSecondaryItemType.Free)
 							{
 								electricBoardManagementSecondaryTableRow.SetCell(itemID, value);
 							}

@@ -715,7 +715,7 @@ namespace ValleLia.Tools
 
                 switch (itemInfo.ItemType)
                 {
-                    case ElectricBoardTypeSettingSecondaryItemType.Empty:
+                    case ElectricBoardTypeSettingSecondaryItemType.Free:
                         this.SetCellText(typeItemID, value);
                         return true;
 
@@ -1524,7 +1524,7 @@ namespace ValleLia.Tools
                 }
                 else
                 {
-                    if (tmpSrcSysItem.ItemType != ElectricBoardTypeSettingSecondaryItemType.Empty)
+                    if (tmpSrcSysItem.ItemType != ElectricBoardTypeSettingSecondaryItemType.Free)
                     {
                         tmpDestSysItem = null;
                         if (!otherTypeInfo.TryGetSecondaryItemInfo(tmpSrcSysItem.ItemType, ref tmpDestSysItem))

@@ -899,8 +899,8 @@ namespace ValleLia.Tools
 			reader.ReadUInt32(key + "Start", ref this.startEntityID);
 			reader.ReadUInt32(key + "EndEx", ref this.endExternalID);
 			reader.ReadUInt32(key + "End", ref this.endEntityID);
-			this.startPoint = ValleLia.Math.Nullable.ReadPoint(reader, key + "S");
-			this.endPoint = ValleLia.Math.Nullable.ReadPoint(reader, key + "E");
+			this.startPoint = ValleLia.Tools.Nullable.ReadPoint(reader, key + "S");
+			this.endPoint = ValleLia.Tools.Nullable.ReadPoint(reader, key + "E");
 			reader.ReadString(key + "ExtraLength", ref this.extraLengthExpression);
 			reader.ReadString(key + "Remark", ref this.remark);
 			reader.ReadInt16(key + "Color", ref this.color);
@@ -937,8 +937,8 @@ namespace ValleLia.Tools
 			writer.WriteUInt32(key + "Start", this.startEntityID);
 			writer.WriteUInt32(key + "EndEx", this.endExternalID);
 			writer.WriteUInt32(key + "End", this.endEntityID);
-			ValleLia.Math.Nullable.WritePoint(writer, key + "S", this.startPoint);
-			ValleLia.Math.Nullable.WritePoint(writer, key + "E", this.endPoint);
+			ValleLia.Tools.Nullable.WritePoint(writer, key + "S", this.startPoint);
+			ValleLia.Tools.Nullable.WritePoint(writer, key + "E", this.endPoint);
 			writer.WriteString(key + "ExtraLength", this.extraLengthExpression);
 			writer.WriteString(key + "Remark", this.remark);
 			writer.WriteInt16(key + "Color", this.color);

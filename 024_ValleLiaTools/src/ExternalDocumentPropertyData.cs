@@ -437,7 +437,7 @@ namespace ValleLia.Tools
 			if (filenameColumn >= 0 && groupColumn >= 0 && layoutColumn >= 0) {
 				// The range starts at the leftmost of the three key columns, so property columns
 				// can sit only to the right of them.
-				int left = Math.Min(filenameColumn, Math.Min(groupColumn, layoutColumn));
+				int left = System.Math.Min(filenameColumn, System.Math.Min(groupColumn, layoutColumn));
 				// 図面情報の範囲を取得する
 				IWorksheet sheet = workBook.Worksheets[sheetName];
 				if (sheet.Visible == SheetVisibility.Visible) {
@@ -531,7 +531,7 @@ namespace ValleLia.Tools
 							}
 						} while (r.Row < down);
 					}
-					row = Math.Max(row, row1);
+					row = System.Math.Max(row, row1);
 					i = i + 1;
 				} while (i < cell.ColumnCount);
 			}
@@ -595,7 +595,7 @@ namespace ValleLia.Tools
 				int groupColumn = groupRange.Column - left;
 				int layoutColumn = layoutRange.Column - left;
 				// Properties start right of the rightmost key column.
-				int startColumn = Math.Max(filenameColumn, Math.Max(groupColumn, layoutColumn)) + 1;
+				int startColumn = System.Math.Max(filenameColumn, System.Math.Max(groupColumn, layoutColumn)) + 1;
 				if (drawingInfoRange.RowCount >= 2) {
 					StringCollection doneGroupnames = new StringCollection();
 					StringCollection doneLayoutnames = new StringCollection();

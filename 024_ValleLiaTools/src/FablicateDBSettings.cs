@@ -103,7 +103,7 @@ namespace ValleLia.Tools
                         {
                             switch (new PartsID(p).GetPartsLanguage())
                             {
-                                case SpotPartsTreeLanguage.NONE: jap = true; break;
+                                case SpotPartsTreeLanguage.JP: jap = true; break;
                                 case SpotPartsTreeLanguage.CN: chi = true; break;
                                 case SpotPartsTreeLanguage.EN: eng = true; break;
                             }
@@ -127,7 +127,7 @@ namespace ValleLia.Tools
                         {
                             switch (new PartsID(p).GetPartsLanguage())
                             {
-                                case SpotPartsTreeLanguage.NONE: if (jap) removes.Add(p); break;
+                                case SpotPartsTreeLanguage.JP: if (jap) removes.Add(p); break;
                                 case SpotPartsTreeLanguage.CN: if (chi) removes.Add(p); break;
                                 case SpotPartsTreeLanguage.EN: if (eng) removes.Add(p); break;
                             }
@@ -146,7 +146,7 @@ namespace ValleLia.Tools
                         var valid = false;
                         switch (new PartsID(p).GetPartsLanguage())
                         {
-                            case SpotPartsTreeLanguage.NONE: valid = jap; break;
+                            case SpotPartsTreeLanguage.JP: valid = jap; break;
                             case SpotPartsTreeLanguage.CN: valid = chi; break;
                             case SpotPartsTreeLanguage.EN: valid = eng; break;
                         }

@@ -61,9 +61,9 @@ namespace ValleLia.Tools
                         double zx = (double)image.Width;
                         // Images are drawn at 96 dpi and scaled by dpi / 96, so a 16 x 16 icon at
                         // 144 dpi becomes 24 x 24.
-                        int width = Convert.ToInt32(Math.Round((double)this.dpi / 96.0 * zx));
+                        int width = Convert.ToInt32(System.Math.Round((double)this.dpi / 96.0 * zx));
                         double zy = (double)image.Height;
-                        int height = Convert.ToInt32(Math.Round((double)this.dpi / 96.0 * zy));
+                        int height = Convert.ToInt32(System.Math.Round((double)this.dpi / 96.0 * zy));
                         // The 32-bit ARGB target cleared to transparent keeps the icon's
                         // transparent areas after scaling.
                         Bitmap newBmp = new Bitmap(width, height, PixelFormat.Format32bppArgb);

@@ -858,7 +858,7 @@ public class LayerCreateItems
 		{
 			switch (layerDic[key])
 			{
-			case PartsSubSetCreateItem.ConvertTypes.Add:
+			case PartsSubSetCreateItem.ConvertTypes.NotUpdate:
 				list.Add(key);
 				break;
 			case PartsSubSetCreateItem.ConvertTypes.Rename:

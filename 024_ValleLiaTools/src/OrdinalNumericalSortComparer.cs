@@ -16,7 +16,7 @@ namespace ValleLia.Tools
 		/// </summary>
 		protected override sealed int CompareString(string x, int xOffset, int xLength, string y, int yOffset, int yLength)
 		{
-			int min = Math.Min(xLength, yLength);
+			int min = System.Math.Min(xLength, yLength);
 
 			int result;
 			if (this.ignoreCase)

@@ -430,7 +430,7 @@ public class PurposeCreateItem
 			{
 				text = source.PurposeOrder[num];
 			}
-			if (purposeDic[key] == PartsSubSetCreateItem.ConvertTypes.Add)
+			if (purposeDic[key] == PartsSubSetCreateItem.ConvertTypes.NotUpdate)
 			{
 				AddPurposeNotSame(source, key, text);
 			}

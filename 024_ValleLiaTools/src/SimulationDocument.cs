@@ -713,10 +713,10 @@ namespace ValleLia.Tools
         {
             switch (classification)
             {
-                case SimulationClassification.Pipe:
+                case SimulationClassification.PipeResistance:
                     return "Cmd.Facility.BranchDesignSymbolCreate.Pipe";
-                case SimulationClassification.Duct:
-                case SimulationClassification.SmokeExhaustDuct:
+                case SimulationClassification.DuctPressureLoss:
+                case SimulationClassification.DuctSmokeExhaust:
                     return "Cmd.Facility.BranchDesignSymbolCreate.Duct";
             }
             return "";
@@ -725,10 +725,10 @@ namespace ValleLia.Tools
         {
             switch (classification)
             {
-                case SimulationClassification.Pipe:
+                case SimulationClassification.PipeResistance:
                     return "Cmd.Facility.PipingCreate.PlanPipe";
-                case SimulationClassification.Duct:
-                case SimulationClassification.SmokeExhaustDuct:
+                case SimulationClassification.DuctPressureLoss:
+                case SimulationClassification.DuctSmokeExhaust:
                     return "Cmd.Facility.PipingCreate.PlanDuct";
             }
             return "";

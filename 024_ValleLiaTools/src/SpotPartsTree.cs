@@ -304,7 +304,7 @@ namespace ValleLia.Tools
             for ( int i = 0; i < this.TreeItemCount; i++ )
             {
                 SpotPartsTreeItem item = treeItems[i];
-                if ( item.ItemType.IsUserParts() && !userPartsTree.ContainsKey(item.FolderFullID) )
+                if ( item.IsUserParts && !userPartsTree.ContainsKey(item.FolderFullID) )
                 {
                     userPartsTree[item.FolderFullID] = this;
                 }
@@ -894,7 +894,7 @@ namespace ValleLia.Tools
             {
                 for ( int k = 0; k < treeItems.Count; k++ )
                 {
-                    if ( treeItems[k].ItemType.IsUserParts() )
+                    if ( treeItems[k].IsUserParts )
                     {
                         return true;
                     }

@@ -27,7 +27,7 @@ namespace ValleLia.Tools
 		/// コンストラクタ
 		/// </summary>
 		/// <param name="xmlElement">パラメータファイルの貫通部処理</param>
-		public SupportIntervalItem(Xml.XmlElement xmlElement)
+		public SupportIntervalItem(System.Xml.XmlElement xmlElement)
 		{
 			// A null element leaves supportIntervalList null, so every property and GetValue on
 			// that item throws; the parameterless constructor is the one that allocates the array.
@@ -35,9 +35,9 @@ namespace ValleLia.Tools
 			{
 
 				// ノードを順次取得する
-				foreach (Xml.XmlNode xmlNode in xmlElement.ChildNodes)
+				foreach (System.Xml.XmlNode xmlNode in xmlElement.ChildNodes)
 				{
-					Xml.XmlElement element = xmlNode as Xml.XmlElement;
+					System.Xml.XmlElement element = xmlNode as System.Xml.XmlElement;
 
 					if (element != null)
 					{
@@ -433,7 +433,7 @@ namespace ValleLia.Tools
 		/// コンストラクタ
 		/// </summary>
 		/// <param name="xmlElement">パラメータファイルの貫通部処理</param>
-		public SupportIntervalExcludeCondition(Xml.XmlElement xmlElement)
+		public SupportIntervalExcludeCondition(System.Xml.XmlElement xmlElement)
 		{
 			// Enabled and Value come from the "Enabled" and "Value" attributes; the element must
 			// not be null.
@@ -531,7 +531,7 @@ namespace ValleLia.Tools
 		/// コンストラクタ
 		/// </summary>
 		/// <param name="xmlElement">パラメータファイルの貫通部処理</param>
-		public SupportIntervalItems(Xml.XmlElement xmlElement)
+		public SupportIntervalItems(System.Xml.XmlElement xmlElement)
 		{
 			if (xmlElement != null)
 			{
@@ -553,9 +553,9 @@ namespace ValleLia.Tools
 				// The table is created only when an element is given; the null case leaves it
 				// null, and the indexer, Copy and GetKeysOrderByAsc then throw.
 				this.supportIntervalItems = new Dictionary<double, SupportIntervalItem>();
-				foreach (Xml.XmlNode xmlNode in xmlElement.ChildNodes)
+				foreach (System.Xml.XmlNode xmlNode in xmlElement.ChildNodes)
                 {
-					Xml.XmlElement element = xmlNode as Xml.XmlElement;
+					System.Xml.XmlElement element = xmlNode as System.Xml.XmlElement;
 					if(element == null)
                     {
 						continue;

@@ -551,14 +551,14 @@ namespace ValleLia.Tools
             {
                 // Any horizontalType other than Straight or Edge is treated as a branch.
                 if (direction == SupportIntervalItem.SupportDirection.Horizontal)
-                    column = horizontalType == SupportIntervalItem.SupportHorizontalType.Straight ? SupportIntervalItem.ListIndex.AntiseismicHorizontal : (horizontalType == SupportIntervalItem.SupportHorizontalType.Edge ? SupportIntervalItem.ListIndex.AntiseismicEdge : SupportIntervalItem.ListIndex.AntiseismicBranch);
+                    column = horizontalType == SupportIntervalItem.SupportHorizontalType.Horizontal ? SupportIntervalItem.ListIndex.AntiseismicHorizontal : (horizontalType == SupportIntervalItem.SupportHorizontalType.Edge ? SupportIntervalItem.ListIndex.AntiseismicEdge : SupportIntervalItem.ListIndex.AntiseismicBranch);
                 else
                     column = purposeType == SupportIntervalItem.SupportPurposeType.Empty ? SupportIntervalItem.ListIndex.AntiseismicVerticalEmpty : SupportIntervalItem.ListIndex.AntiseismicVerticalFull;
             }
             else
             {
                 if (direction == SupportIntervalItem.SupportDirection.Horizontal)
-                    column = horizontalType == SupportIntervalItem.SupportHorizontalType.Straight ? SupportIntervalItem.ListIndex.StandardHorizontal : (horizontalType == SupportIntervalItem.SupportHorizontalType.Edge ? SupportIntervalItem.ListIndex.StandardEdge : SupportIntervalItem.ListIndex.StandardBranch);
+                    column = horizontalType == SupportIntervalItem.SupportHorizontalType.Horizontal ? SupportIntervalItem.ListIndex.StandardHorizontal : (horizontalType == SupportIntervalItem.SupportHorizontalType.Edge ? SupportIntervalItem.ListIndex.StandardEdge : SupportIntervalItem.ListIndex.StandardBranch);
                 else
                     column = SupportIntervalItem.ListIndex.StandardVertical;
             }
@@ -638,14 +638,14 @@ namespace ValleLia.Tools
             if (supportType == SupportIntervalItem.SupportType.Antiseismic)
             {
                 if (direction == SupportIntervalItem.SupportDirection.Horizontal)
-                    return horizontalType == SupportIntervalItem.SupportHorizontalType.Straight ? SupportIntervalItem.ListIndex.AntiseismicHorizontal : (horizontalType == SupportIntervalItem.SupportHorizontalType.Edge ? SupportIntervalItem.ListIndex.AntiseismicEdge : SupportIntervalItem.ListIndex.AntiseismicBranch);
+                    return horizontalType == SupportIntervalItem.SupportHorizontalType.Horizontal ? SupportIntervalItem.ListIndex.AntiseismicHorizontal : (horizontalType == SupportIntervalItem.SupportHorizontalType.Edge ? SupportIntervalItem.ListIndex.AntiseismicEdge : SupportIntervalItem.ListIndex.AntiseismicBranch);
                 else
                     return purposeType == SupportIntervalItem.SupportPurposeType.Empty ? SupportIntervalItem.ListIndex.AntiseismicVerticalEmpty : SupportIntervalItem.ListIndex.AntiseismicVerticalFull;
             }
             else
             {
                 if (direction == SupportIntervalItem.SupportDirection.Horizontal)
-                    return horizontalType == SupportIntervalItem.SupportHorizontalType.Straight ? SupportIntervalItem.ListIndex.StandardHorizontal : (horizontalType == SupportIntervalItem.SupportHorizontalType.Edge ? SupportIntervalItem.ListIndex.StandardEdge : SupportIntervalItem.ListIndex.StandardBranch);
+                    return horizontalType == SupportIntervalItem.SupportHorizontalType.Horizontal ? SupportIntervalItem.ListIndex.StandardHorizontal : (horizontalType == SupportIntervalItem.SupportHorizontalType.Edge ? SupportIntervalItem.ListIndex.StandardEdge : SupportIntervalItem.ListIndex.StandardBranch);
                 else
                     return SupportIntervalItem.ListIndex.StandardVertical;
             }

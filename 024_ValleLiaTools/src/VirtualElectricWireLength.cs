@@ -182,18 +182,18 @@ namespace ValleLia.Tools
 				// Only the absolute value of the Z difference is stored, so a segment going up and
 				// one going down add the same length.
 				double zz = s.Z - e.Z;
-				double yy = Math.Abs(s.Y - e.Y);
+				double yy = System.Math.Abs(s.Y - e.Y);
 				// With rightAngle, the horizontal part is the X run plus the Y run rather than the
 				// straight distance: a 3000 by 4000 offset gives 7000, not 5000.
-				double xy = Math.Abs(s.X - e.X) + yy;
-				partialLengths.Add(new VirtualElectricWirePartialLength(xy, Math.Abs(zz), extra));
+				double xy = System.Math.Abs(s.X - e.X) + yy;
+				partialLengths.Add(new VirtualElectricWirePartialLength(xy, System.Math.Abs(zz), extra));
 			}
 			else
 			{
 				z = s.Z - e.Z;
 				// Without rightAngle, the horizontal part is the straight XY distance and the
 				// height difference is still kept as a separate Z part.
-				partialLengths.Add(new VirtualElectricWirePartialLength(s.DistanceXY(e), Math.Abs(z), extra));
+				partialLengths.Add(new VirtualElectricWirePartialLength(s.DistanceXY(e), System.Math.Abs(z), extra));
 			}
 			GC.KeepAlive(this);
 		}

@@ -146,7 +146,7 @@ namespace ValleLia.Tools
                                 {
                                     // A part with language NONE is handled together with the JP
                                     // flag here and in both loops below.
-                                    case SpotPartsTreeLanguage.NONE: jap = true; break;
+                                    case SpotPartsTreeLanguage.JP: jap = true; break;
                                     case SpotPartsTreeLanguage.CN: chi = true; break;
                                     case SpotPartsTreeLanguage.EN: eng = true; break;
                                 }
@@ -179,7 +179,7 @@ namespace ValleLia.Tools
                             {
                                 switch (new PartsID(p).GetPartsLanguage())
                                 {
-                                    case SpotPartsTreeLanguage.NONE: if (jap) removes.Add(p); break;
+                                    case SpotPartsTreeLanguage.JP: if (jap) removes.Add(p); break;
                                     case SpotPartsTreeLanguage.CN: if (chi) removes.Add(p); break;
                                     case SpotPartsTreeLanguage.EN: if (eng) removes.Add(p); break;
                                 }
@@ -205,7 +205,7 @@ namespace ValleLia.Tools
                             var valid = false;
                             switch (new PartsID(p).GetPartsLanguage())
                             {
-                                case SpotPartsTreeLanguage.NONE: valid = jap; break;
+                                case SpotPartsTreeLanguage.JP: valid = jap; break;
                                 case SpotPartsTreeLanguage.CN: valid = chi; break;
                                 case SpotPartsTreeLanguage.EN: valid = eng; break;
                             }

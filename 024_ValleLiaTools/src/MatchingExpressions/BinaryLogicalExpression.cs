@@ -8,6 +8,15 @@ namespace ValleLia.Tools.MatchingExpressions
 	public abstract class BinaryLogicalExpression : LogicalExpression
 	{
 		/// <summary>
+		/// 内側の論理照合式を二つ指定して作成します。
+		/// </summary>
+		protected BinaryLogicalExpression( MatchingExpression expression1, MatchingExpression expression2 )
+		{
+			InnerExpression1 = expression1;
+			InnerExpression2 = expression2;
+		}
+
+		/// <summary>
 		/// 内側の一つ目の論理照合式を取得します。
 		/// </summary>
 		public MatchingExpression InnerExpression1 { get; set; }

@@ -20,6 +20,18 @@ namespace ValleLia.Tools.MatchingExpressions
         /// </remarks>
         public int Days { get { return this.days; } set { this.days = value; } }
 
+        protected DaysMatchingExpression()
+        {
+        }
+
+        /// <summary>
+        /// 今日からの乗離を指定して作成する。
+        /// </summary>
+        protected DaysMatchingExpression(int days)
+        {
+            this.days = days;
+        }
+
         /// <summary>
         /// 今日からの乗離が設定されたときの日付を取得する。
         /// </summary>

@@ -8,6 +8,14 @@ namespace ValleLia.Tools.MatchingExpressions
 	public abstract class UnaryLogicalExpression : LogicalExpression
 	{
 		/// <summary>
+		/// 内側の照合式を指定して作成します。
+		/// </summary>
+		protected UnaryLogicalExpression( MatchingExpression expression )
+		{
+			InnerExpression = expression;
+		}
+
+		/// <summary>
 		/// 内側の照合式を取得します。
 		/// </summary>
 		public MatchingExpression InnerExpression { get; set; }

@@ -51,6 +51,18 @@ namespace ValleLia.Tools.MatchingExpressions
         /// 実数、日付に対する比較であっても、
         /// 文字列として指定しなければならない。
         /// </remarks>
+        protected ValueMatchingExpression()
+        {
+        }
+
+        /// <summary>
+        /// 比較対象となる値を指定して作成する。
+        /// </summary>
+        protected ValueMatchingExpression(string value)
+        {
+            this.Value = value;
+        }
+
         public string Value
         {
             // Holds the raw text, which is kept even when it also parses as a number or date, so
