@@ -1,4 +1,3 @@
-using Rectangle = System.Drawing.Rectangle;
 namespace ValleLia.Forms.Controls
 {
     #region 使用宣言
@@ -13,6 +12,7 @@ namespace ValleLia.Forms.Controls
     using static ValleLia.Application;
     using ValleLia.Math;
     using ValleLia.Tools;
+    using Rectangle = System.Drawing.Rectangle;
 
     #endregion 使用宣言
 

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Forms.Controls
 {

@@ -7,6 +7,8 @@ namespace ValleLia.Forms.Controls
     using System.Windows.Forms.Design;
     using static ValleLia.Application;
     using Application = ValleLia.Application;
+    using Message = System.Windows.Forms.Message;
+    using SystemColors = System.Drawing.SystemColors;
 
     /// <summary>
     /// レイヤサムネイル用のリストビューのクラスです。
@@ -832,7 +834,7 @@ namespace ValleLia.Forms.Controls
     /// 標準の ListView クラスです。
     /// </summary>
     [Designer(typeof(NormalListViewDesigner))]
-    public class NormalListView : ListView
+    public class NormalListView : System.Windows.Forms.ListView
     {
         /// <summary>
         /// ScaleControl メソッドをオーバーライドします。

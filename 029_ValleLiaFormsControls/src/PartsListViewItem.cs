@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using static ValleLia.Application;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms.Controls;
 

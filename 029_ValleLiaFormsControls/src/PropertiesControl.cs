@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using SpreadsheetGear;
 using ValleLia.Tools;
 
 namespace ValleLia.Forms.Controls

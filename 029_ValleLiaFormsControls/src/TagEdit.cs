@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using static ValleLia.Application;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms.Controls
 {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms
 {
