@@ -32,7 +32,7 @@ namespace ValleLia
                 get
                 {
                     Version v = ProgramVersion;
-                    return ((uint)(v.Major & 0xff) << 24) | ((uint)(v.Minor & 0xff) << 16) | ((uint)(Math.Max(v.Build, 0) & 0xff) << 8) | (uint)(Math.Max(v.Revision, 0) & 0xff);
+                    return ((uint)(v.Major & 0xff) << 24) | ((uint)(v.Minor & 0xff) << 16) | ((uint)(System.Math.Max(v.Build, 0) & 0xff) << 8) | (uint)(System.Math.Max(v.Revision, 0) & 0xff);
                 }
             }
             public static string VersionText
@@ -40,7 +40,7 @@ namespace ValleLia
                 get
                 {
                     Version v = ProgramVersion;
-                    return string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}", v.Major, v.Minor, Math.Max(v.Build, 0), Math.Max(v.Revision, 0));
+                    return string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}", v.Major, v.Minor, System.Math.Max(v.Build, 0), System.Math.Max(v.Revision, 0));
                 }
             }
             public static string VersionText00
@@ -48,7 +48,7 @@ namespace ValleLia
                 get
                 {
                     Version v = ProgramVersion;
-                    return string.Format(CultureInfo.InvariantCulture, "{0:00}.{1:00}.{2:00}.{3:00}", v.Major, v.Minor, Math.Max(v.Build, 0), Math.Max(v.Revision, 0));
+                    return string.Format(CultureInfo.InvariantCulture, "{0:00}.{1:00}.{2:00}.{3:00}", v.Major, v.Minor, System.Math.Max(v.Build, 0), System.Math.Max(v.Revision, 0));
                 }
             }
             public static long FileSize

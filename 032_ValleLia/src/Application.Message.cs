@@ -196,7 +196,7 @@ namespace ValleLia
             private static void Begin(int min, int max, int stepValue)
             {
                 minimum = min;
-                maximum = Math.Max(min, max);
+                maximum = System.Math.Max(min, max);
                 step = stepValue;
                 value = min;
                 enabled = true;
@@ -238,7 +238,7 @@ namespace ValleLia
             /// <summary>Sets the value; true when the user has cancelled.</summary>
             public static bool Set(int newValue)
             {
-                value = Math.Min(Math.Max(newValue, minimum), maximum);
+                value = System.Math.Min(System.Math.Max(newValue, minimum), maximum);
                 if (Bar != null && Bar.SetProgressValue(value)) { cancel = true; }
                 return IsCancel();
             }
@@ -247,7 +247,7 @@ namespace ValleLia
             {
                 lock (typeof(ProgressBar))
                 {
-                    value = Math.Min(Math.Max(newValue, minimum), maximum);
+                    value = System.Math.Min(System.Math.Max(newValue, minimum), maximum);
                 }
                 if (Bar != null && Bar.SetProgressValueForParallel(newValue)) { cancel = true; }
                 return IsCancel();
@@ -256,7 +256,7 @@ namespace ValleLia
             /// <summary>Moves on one step; true when the user has cancelled.</summary>
             public static bool PerformStep()
             {
-                value = Math.Min(value + step, maximum);
+                value = System.Math.Min(value + step, maximum);
                 if (Bar != null && Bar.PerformStepProgressValue()) { cancel = true; }
                 return IsCancel();
             }
@@ -265,7 +265,7 @@ namespace ValleLia
             {
                 lock (typeof(ProgressBar))
                 {
-                    value = Math.Min(value + step, maximum);
+                    value = System.Math.Min(value + step, maximum);
                 }
                 if (Bar != null && Bar.PerformStepProgressValueForParallel()) { cancel = true; }
                 return IsCancel();

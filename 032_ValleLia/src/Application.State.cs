@@ -137,7 +137,7 @@ namespace ValleLia
         private static ValueLists valueListsCN = new ValueLists();
         private static ValueLists valueListsEN = new ValueLists();
 
-        public static SystemColors SystemColors { get; } = new SystemColors();
+        public static ValleLia.Tools.SystemColors SystemColors { get; } = new ValleLia.Tools.SystemColors();
         public static Colors Colors { get; } = new Colors();
         public static Widths Widths { get; } = new Widths();
         public static Patterns Patterns { get; } = new Patterns();
@@ -146,7 +146,7 @@ namespace ValleLia
         public static RGBColorNames RGBColorNames { get; } = new RGBColorNames();
         public static AggregateFiles AggregateFiles { get; } = new AggregateFiles();
         public static UserInfo UserInfo { get; } = new UserInfo();
-        public static Cursors Cursors { get; } = new Cursors();
+        public static ValleLia.Tools.Cursors Cursors { get; } = new ValleLia.Tools.Cursors();
         public static CalculationTables CalculationTables
         {
             get
@@ -168,6 +168,31 @@ namespace ValleLia
         public static FablicateDBSettings BurringDBSettings { get { return LocalSettingsData.burringDBSettings; } }
         public static FablicateDBSettings FlareDBSettings { get { return LocalSettingsData.flareDBSettings; } }
         public static FablicateDBSettings GroovingDBSettings { get { return LocalSettingsData.groovingDBSettings; } }
+
+        /// <summary>The display name of a name the program uses inside, from Files\Names.xml; the name itself when it has none.</summary>
+        public static string get_Names(string name)
+        {
+            if (names == null)
+            {
+                names = new SettingsProvider();
+                names.Load(Directories.Files + "Names.xml");
+            }
+            string text = names.get_String(name);
+            return string.IsNullOrEmpty(text) ? name : text;
+        }
+        public static string Names(string name) { return get_Names(name); }
+        private static SettingsProvider names;
+
+        /// <summary>The user's own colours, looked up by pen colour number.</summary>
+        public static class CustomColors
+        {
+            private static readonly Colors colors = new Colors();
+
+            public static bool IsEnableIndex(int index) { return colors.IsEnableIndex(index); }
+            public static Color get_Color(int index) { return colors.IsEnableIndex(index) ? colors[index].Color : Color.Empty; }
+            /// <summary>The pen colour number nearest the colour.</summary>
+            public static short GetPenColor(Color color) { return (short)colors.NearIndexOf(color.R, color.G, color.B); }
+        }
 
         public static IMainFormShortcutBar ShortcutBar { get { return mainForm != null ? mainForm.ShortcutBar : null; } }
 
