@@ -3,8 +3,9 @@
 // connects to the pipe RebroLinkBimRvPipe_<task guid> and goes through the protocol the task
 // manager reads: it registers its sections, moves through them step by step and ends with OK.
 // When a reply is Pause or Cancel it ends with that instead; a pause leaves the task's .pause
-// marker beside the XML. It converts and writes no model: the temporary <guid>.rvt that the task
-// manager copies to the output file once section 3 begins is an empty file.
+// marker beside the XML, holding the section to start again from. It converts and writes no
+// model: the temporary <guid>.rvt that the task manager copies to the output file once section 3
+// begins is an empty file.
 using System;
 using System.IO;
 using System.IO.Pipes;
@@ -62,7 +63,10 @@ namespace RebroLinkBimRvExporter
                 Sections.CopyTo(register, 1);
                 string reply = Send(register);
 
-                for (int section = 0; section < Sections.Length && reply == "OK"; section++)
+                // A paused task starts again at the section where it stopped.
+                string pauseFileName = Path.Combine(taskFolder, taskGuid + ".pause");
+                int section = File.Exists(pauseFileName) ? int.Parse(File.ReadAllText(pauseFileName)) : 0;
+                for (; section < Sections.Length && reply == "OK"; section++)
                 {
                     if (section == 3)
                     {
@@ -74,11 +78,12 @@ namespace RebroLinkBimRvExporter
                         Thread.Sleep(StepMilliseconds);
                         reply = Send(section == 0 ? "SetProgressValue|" + step : "ProgressPerformStep");
                     }
+                    if (reply != "OK") break;
                 }
 
                 if (reply == "Pause")
                 {
-                    File.WriteAllText(Path.Combine(taskFolder, taskGuid + ".pause"), "");
+                    File.WriteAllText(pauseFileName, section.ToString());
                 }
                 if (reply == "OK" || reply == "Pause" || reply == "Cancel")
                 {
