@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using Label = System.Windows.Forms.Label;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Forms
 {

@@ -9,6 +9,7 @@ using System.IO;
 using System.Drawing.Drawing2D;
 using ValleLia.Forms.Controls;
 using MessageBox = ValleLia.Application.MessageBox;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Forms {
 
@@ -575,7 +576,7 @@ namespace ValleLia.Forms {
 			try {
 				// The client is replaced through the ref parameter before login. On failure, the
 				// caller's reference therefore already points to the new, unauthenticated client.
-				bimCloudClient = new BimCloudClient(bcUri, InternetInfos.GetProxy());
+				bimCloudClient = new BimCloudClient(bcUri, Application.InternetInfos.GetProxy());
 				if (bimCloudClient.Login(account, password) == false) {
 					MessageBox.ShowError("BIMcloudの接続に失敗しました。BIMcloudログイン設定を行ってください。");
 					return false;

@@ -15,6 +15,10 @@ using ValleLia.Web.OAuth;
 using ValleLia.Web.BIMXD;
 
 using fenrenexApp  = ValleLia.Application;
+using BimXdClient = ValleLia.Web.BIMXD.BimXdClient;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using SystemColors = System.Drawing.SystemColors;
 
 
 #endregion

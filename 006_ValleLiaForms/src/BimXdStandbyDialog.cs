@@ -11,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using static ValleLia.Forms.BimXdDrawingInfoDialog;
+using Message = ValleLia.Application.Message;
 
 namespace ValleLia.Forms
 {

@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Forms
 {

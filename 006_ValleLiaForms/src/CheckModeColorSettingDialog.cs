@@ -7,6 +7,9 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using System.Collections.Generic;
 using System.IO;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
 namespace ValleLia.Forms
 {

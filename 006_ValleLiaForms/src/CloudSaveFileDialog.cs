@@ -20,6 +20,11 @@ using ValleLia.Tools;
 using ValleLia.Web;
 using ValleLia.Web.CloudStorage;
 using ValleLia.Web.OAuth;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Nullable = System.Nullable;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using SystemColors = System.Drawing.SystemColors;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Forms
 {

@@ -6,6 +6,8 @@ namespace ValleLia.Forms
   using System.Windows.Forms;
 
   using ValleLia.Forms.Controls;
+  using Label = System.Windows.Forms.Label;
+  using RadioButton = System.Windows.Forms.RadioButton;
 
   /// <summary>
   /// A control that allows the user to configure file settings associated with the cloud storage.

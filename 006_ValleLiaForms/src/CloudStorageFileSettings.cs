@@ -161,7 +161,7 @@ namespace ValleLia.Forms
     {
       string commandName = "Main.ClearCloudStorageCache";
 
-      MainForm.OnCommand(commandName);
+      Application.MainForm.OnCommand(commandName);
       GC.KeepAlive(this);
     }
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using Images = ValleLia.Application.Images;
 
 namespace ValleLia.Forms
 {

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using Images = ValleLia.Application.Images;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Forms { 
 	public partial class CustomRibbonButtonDialog : Form {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms
 {
@@ -361,9 +362,9 @@ namespace ValleLia.Forms
             {
                 return "";
             }
-            if (CommandInfos.Contains(id))
+            if (Application.CommandInfos.Contains(id))
             {
-                string name = CommandInfos[id].Name;
+                string name = Application.CommandInfos[id].Name;
                 return name;
             }
             return "不明なコマンド";
@@ -1041,7 +1042,7 @@ namespace ValleLia.Forms
                             text = button.Text;
                             if (string.IsNullOrEmpty(text))
                             {
-                                CommandInfo commandInfo = CommandInfos[button.ID];
+                                CommandInfo commandInfo = Application.CommandInfos[button.ID];
                                 if (commandInfo != null)
                                 {
                                     text = commandInfo.Name;
@@ -1080,7 +1081,7 @@ namespace ValleLia.Forms
                         string text3 = menuItem.Text;
                         if (string.IsNullOrEmpty(text3))
                         {
-                            CommandInfo commandInfo2 = CommandInfos[menuItem.ID];
+                            CommandInfo commandInfo2 = Application.CommandInfos[menuItem.ID];
                             if (commandInfo2 != null)
                             {
                                 text3 = commandInfo2.Name;

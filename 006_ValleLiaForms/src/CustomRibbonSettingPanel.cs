@@ -7,6 +7,10 @@ using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Images = ValleLia.Application.Images;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms
 {

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using static ValleLia.Application;
+using MessageBox = ValleLia.Application.MessageBox;
 
 namespace ValleLia.Forms
 {

@@ -185,12 +185,12 @@ namespace ValleLia.Forms
               if (filenameList != null && 0 < filenameList.Count)
               {
                 //共有モードのときはとりあえず一つに纏める
-                bool commonSheetSharingMode = SharingSettings.SharingModeLibrary;
+                bool commonSheetSharingMode = Application.SharingSettings.SharingModeLibrary;
                 // Sharing is turned off while sheets are imported so they all land in one local
                 // set, and is then restored and reloaded.
                 if(commonSheetSharingMode)
                 {
-                  SharingSettings.SharingModeLibrary = false;
+                  Application.SharingSettings.SharingModeLibrary = false;
                   shortcutPanel.Load();
                 }
 
@@ -205,7 +205,7 @@ namespace ValleLia.Forms
 
                 if(commonSheetSharingMode)
                 {
-                  SharingSettings.SharingModeLibrary = true;
+                  Application.SharingSettings.SharingModeLibrary = true;
                   shortcutPanel.Load();
                 }
               }

@@ -10,6 +10,8 @@ using SplitContainer = ValleLia.Forms.Controls.SplitContainer;
 using MessageBox = ValleLia.Application.MessageBox;
 using Cursors = ValleLia.Application.Cursors;
 using LocalSettingsData = ValleLia.Application.LocalSettingsData;
+using Images = ValleLia.Application.Images;
+using TreeView = System.Windows.Forms.TreeView;
 
 namespace ValleLia.Forms
 {

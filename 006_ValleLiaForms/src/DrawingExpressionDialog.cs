@@ -3,6 +3,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Math;
 using static ValleLia.Application;
+using TreeView = System.Windows.Forms.TreeView;
 
 namespace ValleLia.Forms
 {

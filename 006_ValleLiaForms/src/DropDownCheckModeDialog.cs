@@ -9,6 +9,10 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
+using Label = System.Windows.Forms.Label;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms
 {

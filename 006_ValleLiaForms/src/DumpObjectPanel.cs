@@ -11,6 +11,8 @@ using System.Windows.Forms;
 
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
+using Label = System.Windows.Forms.Label;
+using ProgressBar = System.Windows.Forms.ProgressBar;
 
 namespace ValleLia.Forms
 {
@@ -1999,7 +2001,7 @@ namespace ValleLia.Forms
                 // colouring below can still override the colour.
                 if (((itemArray[2] == (object)typeof(uint)) || ((itemArray[2]).ToString() == "ValleLia.Tools.PartsID")))
                 {
-                    color = SystemColors.HotTrack;
+                    color = System.Drawing.SystemColors.HotTrack;
                     font = new Font(font, FontStyle.Bold);
                 }
                 Rectangle bounds;

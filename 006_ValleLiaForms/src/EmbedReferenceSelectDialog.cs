@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Math;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms
 {

@@ -8,6 +8,8 @@ using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Web.CloudStorage;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms
 {

@@ -9,6 +9,8 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using TreeView = System.Windows.Forms.TreeView;
 
 namespace ValleLia.Forms
 {
@@ -38,16 +40,16 @@ namespace ValleLia.Forms
          System.String fileName = "LocalSettingsInfos.xml";
          infos.Load( Application.Directories.Files + fileName, versionOptions );
 
-         sharingModeNewDocumentBf = SharingSettings.SharingModeDocument;
-         SharingModeChecked = SharingSettings.SharingModeDocument;
-         labelSharingPath.Text = SharingSettings.PathDocument;
+         sharingModeNewDocumentBf = Application.SharingSettings.SharingModeDocument;
+         SharingModeChecked = Application.SharingSettings.SharingModeDocument;
+         labelSharingPath.Text = Application.SharingSettings.PathDocument;
          // Centres the path label vertically in the upper panel. EnterEditMode later moves it down
          // to make room for the editing label.
          labelSharingPath.Top = ( splitContainerInitDrawingPage.Panel1.Height - labelSharingPath.Height ) / 2;
          labelSharingPath.Visible = SharingModeChecked;
          // If the read cannot start, the method returns before ReadEndDocument, so no read is left
          // open.
-         if ( SharingModeChecked == true && SharingSettings.ReadStartDocument() == false )
+         if ( SharingModeChecked == true && Application.SharingSettings.ReadStartDocument() == false )
          {
             GC.KeepAlive( this );
             return false;
@@ -58,7 +60,7 @@ namespace ValleLia.Forms
          // data folder. Both paths are joined directly with "Layouts\\" and "Frames\\", so each
          // must already end with a separator.
          string fullDocumentPath = Application.Directories.LocalDataFiles;
-         if ( SharingModeChecked == true ) fullDocumentPath = SharingSettings.FullPathDocument;
+         if ( SharingModeChecked == true ) fullDocumentPath = Application.SharingSettings.FullPathDocument;
 
          LayoutOrder layoutOrder = new LayoutOrder();
          // The order file is loaded before the infos and then applied by Sort. Loading the infos
@@ -76,7 +78,7 @@ namespace ValleLia.Forms
 
          // Closes the read that was opened at the start of this method. Every shared-file access
          // above must happen before this line.
-         if ( SharingModeChecked == true ) SharingSettings.ReadEndDocument();
+         if ( SharingModeChecked == true ) Application.SharingSettings.ReadEndDocument();
 
          // The list index matches the tab index. SelectPage and the saved keys
          // "LocalSettingsDialog.<tab>.*" rely on this order.
@@ -500,19 +502,19 @@ namespace ValleLia.Forms
       /// </summary>
       public virtual Boolean EnterEditMode( Boolean updateOnlyIfIsNeed )
       {
-         if ( this.isEditingSharingDocument == false && SharingSettings.SharingModeDocument == true )
+         if ( this.isEditingSharingDocument == false && Application.SharingSettings.SharingModeDocument == true )
          {
-            SharingLockInfo t = SharingSettings.LockDocument();
+            SharingLockInfo t = Application.SharingSettings.LockDocument();
             if ( t.Success == true )
             {
                // When the shared copy changed and updateOnlyIfIsNeed is true, the pages are
                // reloaded and false is returned, so the user edits fresh data on a later call.
                // When updateOnlyIfIsNeed is false, as in EnterEditModeAndWriteStart, editing goes
                // ahead.
-               if ( SharingSettings.IsNeedReadDocument() == true && updateOnlyIfIsNeed == true )
+               if ( Application.SharingSettings.IsNeedReadDocument() == true && updateOnlyIfIsNeed == true )
                {
                   Application.MessageBox.ShowInformation( "共有している設定(図面の初期値)が変更されています。\n最新の設定に更新します。", "共有の設定" );
-                  SharingSettings.UnlockDocument();
+                  Application.SharingSettings.UnlockDocument();
                   UpdateSharingDocumentPages();
                   return false;
                }
@@ -524,7 +526,7 @@ namespace ValleLia.Forms
                   // edit mode.
                   if ( tabControlMain.SelectedIndex == 1 ) //sharingTab
                   {
-                     if ( SharingSettings.IsNeedReadDocument() == true )
+                     if ( Application.SharingSettings.IsNeedReadDocument() == true )
                      {
                         UpdateSharingDocumentPages();
                      }
@@ -544,7 +546,7 @@ namespace ValleLia.Forms
                }
                else
                {
-                  SharingSettings.UnlockDocument();
+                  Application.SharingSettings.UnlockDocument();
                   GC.KeepAlive( this );
                   return false;
                }
@@ -557,7 +559,7 @@ namespace ValleLia.Forms
                return false;
             }
          }
-         else if ( this.isEditingLocalDocument == false && SharingSettings.SharingModeDocument == false )
+         else if ( this.isEditingLocalDocument == false && Application.SharingSettings.SharingModeDocument == false )
          {
             this.isEditingLocalDocument = true;
          }
@@ -625,7 +627,7 @@ namespace ValleLia.Forms
 
          if ( ret == true && isNeedWriteDocument == true )
          {
-            if ( SharingSettings.WriteStartDocument() == true )
+            if ( Application.SharingSettings.WriteStartDocument() == true )
             {
                bufWriteDocument = true;
             }
@@ -637,7 +639,7 @@ namespace ValleLia.Forms
 
          if ( ret == true && isNeedWriteLibrary == true )
          {
-            if ( SharingSettings.WriteStartLibrary() == true )
+            if ( Application.SharingSettings.WriteStartLibrary() == true )
             {
                bufWriteLibrary = true;
             }
@@ -650,7 +652,7 @@ namespace ValleLia.Forms
          if ( ret == true && isNeedWriteParts == true )
          {
             // Parts is the last step, so no flag is needed to undo its write start.
-            if ( SharingSettings.WriteStartParts() == false )
+            if ( Application.SharingSettings.WriteStartParts() == false )
             {
                ret = false;
             }
@@ -660,19 +662,19 @@ namespace ValleLia.Forms
          {
             if ( bufWriteDocument == true )
             {
-               SharingSettings.WriteEndDocument();
+               Application.SharingSettings.WriteEndDocument();
             }
             if ( bufWriteLibrary == true )
             {
-               SharingSettings.WriteEndLibrary();
+               Application.SharingSettings.WriteEndLibrary();
             }
             if ( bufEditLibrary == true )
             {
-               SharingSettings.UnlockLibrary();
+               Application.SharingSettings.UnlockLibrary();
             }
             if ( bufEditParts == true )
             {
-               SharingSettings.UnlockParts();
+               Application.SharingSettings.UnlockParts();
             }
          }
 
@@ -685,7 +687,7 @@ namespace ValleLia.Forms
       /// </summary>
       public Boolean EnterEditModeLibraryForImportResetSettings()
       {
-         SharingLockInfo t = SharingSettings.LockLibrary();
+         SharingLockInfo t = Application.SharingSettings.LockLibrary();
          if ( t.Success == true )
          {
             if ( Application.MessageBox.ShowInformationYesNo( "共有している設定(ライブラリ)の編集を開始します。\n編集中、同じ設定を共有している他のユーザーは編集できません。", "共有の設定" ) == DialogResult.Yes )
@@ -695,7 +697,7 @@ namespace ValleLia.Forms
             }
             else
             {
-               SharingSettings.UnlockLibrary();
+               Application.SharingSettings.UnlockLibrary();
                GC.KeepAlive( this );
                return false;
             }
@@ -711,7 +713,7 @@ namespace ValleLia.Forms
 
       public Boolean EnterEditModePartsForImportResetSettings()
       {
-         SharingLockInfo t = SharingSettings.LockParts();
+         SharingLockInfo t = Application.SharingSettings.LockParts();
          if ( t.Success == true )
          {
             if ( Application.MessageBox.ShowInformationYesNo( "共有している設定(ユーザー部材、メーカー提供部材、ユーザー記号)の編集を開始します。\n編集中、同じ設定を共有している他のユーザーは編集できません。", "共有の設定" ) == DialogResult.Yes )
@@ -721,7 +723,7 @@ namespace ValleLia.Forms
             }
             else
             {
-               SharingSettings.UnlockParts();
+               Application.SharingSettings.UnlockParts();
                GC.KeepAlive( this );
                return false;
             }
@@ -750,12 +752,12 @@ namespace ValleLia.Forms
          {
             // A changed shared document is reloaded into the pages before the read starts, so the
             // pages match the files being read.
-            if ( SharingSettings.IsNeedReadDocument() == true )
+            if ( Application.SharingSettings.IsNeedReadDocument() == true )
             {
                Application.MessageBox.ShowInformation( "共有している設定(図面の初期値)が変更されています。\n最新の設定に更新します。", "共有設定の保存" );
                this.UpdateSharingDocumentPages();
             }
-            if ( SharingSettings.ReadStartDocument() == true )
+            if ( Application.SharingSettings.ReadStartDocument() == true )
             {
                bufReadDocument = true;
             }
@@ -767,7 +769,7 @@ namespace ValleLia.Forms
 
          if ( ret == true && isNeedReadLibrary == true )
          {
-            if ( SharingSettings.ReadStartLibrary() == true )
+            if ( Application.SharingSettings.ReadStartLibrary() == true )
             {
                bufReadLibrary = true;
             }
@@ -779,7 +781,7 @@ namespace ValleLia.Forms
 
          if ( ret == true && isNeedReadParts == true )
          {
-            if ( SharingSettings.ReadStartParts() == false )
+            if ( Application.SharingSettings.ReadStartParts() == false )
             {
                ret = false;
             }
@@ -789,11 +791,11 @@ namespace ValleLia.Forms
          {
             if ( bufReadDocument == true )
             {
-               SharingSettings.ReadEndDocument();
+               Application.SharingSettings.ReadEndDocument();
             }
             if ( bufReadLibrary == true )
             {
-               SharingSettings.ReadEndLibrary();
+               Application.SharingSettings.ReadEndLibrary();
             }
          }
 

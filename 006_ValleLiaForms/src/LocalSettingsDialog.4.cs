@@ -10,6 +10,7 @@ using ValleLia.Forms.Properties;
 using ValleLia.Tools;
 using ValleLia.Tools.IFCdirect;
 using ValleLia.Web.HelpWeb.Pages;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Forms
 {
@@ -20,7 +21,7 @@ namespace ValleLia.Forms
 			bool flag = false;
 			// In sharing mode the shared document must be opened first. If that fails, nothing is
 			// reloaded and the existing layout and frame lists stay as they were.
-			if (this.SharingModeChecked && !SharingSettings.ReadStartDocument())
+			if (this.SharingModeChecked && !Application.SharingSettings.ReadStartDocument())
 			{
 				GC.KeepAlive(this);
 				return false;
@@ -32,7 +33,7 @@ namespace ValleLia.Forms
 			string fullPathDocument;
 			if (this.SharingModeChecked)
 			{
-				fullPathDocument = SharingSettings.FullPathDocument;
+				fullPathDocument = Application.SharingSettings.FullPathDocument;
 			}
 			else
 			{
@@ -54,7 +55,7 @@ namespace ValleLia.Forms
 			// when sharing mode opened the document above.
 			if (flag)
 			{
-				SharingSettings.ReadEndDocument();
+				Application.SharingSettings.ReadEndDocument();
 			}
 			GC.KeepAlive(this);
 			return true;

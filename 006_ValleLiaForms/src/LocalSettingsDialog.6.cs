@@ -7,6 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows.Forms;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using TreeView = System.Windows.Forms.TreeView;
 
 #endregion
 

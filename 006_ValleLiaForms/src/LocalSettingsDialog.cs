@@ -5,6 +5,11 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using RadioButton = System.Windows.Forms.RadioButton;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
+using TreeView = System.Windows.Forms.TreeView;
 
 namespace ValleLia.Forms
 {

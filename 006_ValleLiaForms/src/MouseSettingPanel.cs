@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Forms;
 

@@ -10,6 +10,8 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Web;
 using ValleLia.Web.OAuth;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Forms
 {

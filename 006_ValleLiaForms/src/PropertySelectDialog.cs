@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using RadioButton = System.Windows.Forms.RadioButton;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Forms {
   public class PropertySelectDialog : Form {
@@ -124,7 +126,7 @@ namespace ValleLia.Forms {
         // The fixed entity-tree and non-property categories are then appended last, so they always
         // sit at the end of the list.
         StringCollection exceptCategoryNames = PropertyExportPropertyInfo.GetExceptCategoryNames(Info.AcademicOption, Info.DordeNoAddin);
-        foreach (string current in PropertyInfos.GetCategoryList(loadedExternalPropertyNames, customPropertySettings)) {
+        foreach (string current in Application.PropertyInfos.GetCategoryList(loadedExternalPropertyNames, customPropertySettings)) {
           if (!exceptCategoryNames.Contains(current))
             this.selectPropertyButton.CategoryItems.Add((object) current);
         }
@@ -356,7 +358,7 @@ namespace ValleLia.Forms {
           GC.KeepAlive((object) this);
           return true;
         }
-        foreach (PropertyInfo info in PropertyInfos.GetInfos(categoryName, true)) {
+        foreach (PropertyInfo info in Application.PropertyInfos.GetInfos(categoryName, true)) {
           if (info.Name == propertyName) {
             GC.KeepAlive((object) this);
             return true;
@@ -407,9 +409,9 @@ namespace ValleLia.Forms {
         valueList1.Add(valueList2[index2]);
       }
       else {
-        StringCollection iDs = PropertyInfos.GetIDs(categoryName, propertyName);
+        StringCollection iDs = Application.PropertyInfos.GetIDs(categoryName, propertyName);
         bool flag = true;
-        foreach (PropertyInfo propertyInfo in PropertyInfos.GetInfos(iDs, true)) {
+        foreach (PropertyInfo propertyInfo in Application.PropertyInfos.GetInfos(iDs, true)) {
           // If any one of the IDs has no format, or its Title list is missing, formatting is
           // turned off for the whole selection. Partial results gathered so far are thrown away.
           if (string.IsNullOrEmpty(propertyInfo.FormatID)) {
@@ -571,9 +573,9 @@ namespace ValleLia.Forms {
           propertyItems.Add("スリーブリストの位置（X）");
           propertyItems.Add("スリーブリストの位置（Y）");
           propertyItems.Add("スリーブリストの高さ");
-          propertyItems.Add(PropertyInfos.GetInfo("Geometry.BasePointX").Name);
-          propertyItems.Add(PropertyInfos.GetInfo("Geometry.BasePointY").Name);
-          propertyItems.Add(PropertyInfos.GetInfo("Geometry.BasePointZ").Name);
+          propertyItems.Add(Application.PropertyInfos.GetInfo("Geometry.BasePointX").Name);
+          propertyItems.Add(Application.PropertyInfos.GetInfo("Geometry.BasePointY").Name);
+          propertyItems.Add(Application.PropertyInfos.GetInfo("Geometry.BasePointZ").Name);
           propertyItems.Add("防火区画貫通の区画");
           propertyItems.Add("防火区画貫通の建築種類");
           propertyItems.Add("防火区画貫通の建築情報");
@@ -617,9 +619,9 @@ namespace ValleLia.Forms {
             propertyName == "スリーブリストの位置（X）" ||
             propertyName == "スリーブリストの位置（Y）" ||
             propertyName == "スリーブリストの高さ" ||
-            propertyName == PropertyInfos.GetInfo("Geometry.BasePointX").Name ||
-            propertyName == PropertyInfos.GetInfo("Geometry.BasePointY").Name ||
-            propertyName == PropertyInfos.GetInfo("Geometry.BasePointZ").Name ||
+            propertyName == Application.PropertyInfos.GetInfo("Geometry.BasePointX").Name ||
+            propertyName == Application.PropertyInfos.GetInfo("Geometry.BasePointY").Name ||
+            propertyName == Application.PropertyInfos.GetInfo("Geometry.BasePointZ").Name ||
             propertyName == "防火区画貫通の区画" ||
             propertyName == "防火区画貫通の建築種類" ||
             propertyName == "防火区画貫通の建築情報" ||

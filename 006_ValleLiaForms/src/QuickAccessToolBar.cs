@@ -8,6 +8,9 @@ using static ValleLia.Application;
 using ContextMenuStrip = ValleLia.Forms.Controls.ContextMenuStrip;
 using ToolStripMenuItem = ValleLia.Forms.Controls.ToolStripMenuItem;
 using ToolStripSeparator = ValleLia.Forms.Controls.ToolStripSeparator;
+using Images = ValleLia.Application.Images;
+using Label = System.Windows.Forms.Label;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms
 {

@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Forms
 {

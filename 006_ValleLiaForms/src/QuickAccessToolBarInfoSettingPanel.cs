@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Forms
 {
@@ -487,9 +488,9 @@ namespace ValleLia.Forms
 				string name = string.Empty;
 				if(item.ID != "Separator")
 				{
-					if(CommandInfos.Contains(item.ID))
+					if(Application.CommandInfos.Contains(item.ID))
 					{
-						name = CommandInfos[item.ID].Name;
+						name = Application.CommandInfos[item.ID].Name;
 					}
 					else
 					{
@@ -589,7 +590,7 @@ namespace ValleLia.Forms
 				{
 					if(string.IsNullOrEmpty(item.Text))
 					{
-						CommandInfo command = CommandInfos[item.ID];
+						CommandInfo command = Application.CommandInfos[item.ID];
 						if(command != null)
 						{
 							text = command.Name;
@@ -643,9 +644,9 @@ namespace ValleLia.Forms
 				ToolBarInfo.Item item = new ToolBarInfo.Item();
 				dialog.GetItem(item);
 				string name;
-				if(CommandInfos.Contains(item.ID))
+				if(Application.CommandInfos.Contains(item.ID))
 				{
-					name = CommandInfos[item.ID].Name;
+					name = Application.CommandInfos[item.ID].Name;
 				}
 				else
 				{
@@ -677,9 +678,9 @@ namespace ValleLia.Forms
 			{
 				dialog.GetItem(item);
 				string name;
-				if(CommandInfos.Contains(item.ID))
+				if(Application.CommandInfos.Contains(item.ID))
 				{
-					name = CommandInfos[item.ID].Name;
+					name = Application.CommandInfos[item.ID].Name;
 				}
 				else
 				{
@@ -769,7 +770,7 @@ namespace ValleLia.Forms
 						string text = item.Text;
 						if (item.ShowText && string.IsNullOrEmpty(text))
 						{
-							CommandInfo command = CommandInfos[item.ID];
+							CommandInfo command = Application.CommandInfos[item.ID];
 							if (command != null)
 							{
 								text = command.Name;
@@ -879,7 +880,7 @@ namespace ValleLia.Forms
 			// The reset is carried out by the main form immediately. It does not wait for the
 			// settings to be exported.
 			const string cmd = "Panel.ResetQuickAccessFloatingBar";
-			MainForm.OnCommand(cmd);
+			Application.MainForm.OnCommand(cmd);
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Forms {
 	public class RibbonPage : Label {
@@ -229,18 +230,18 @@ namespace ValleLia.Forms {
 
 			if (this.Actived) {
 
-				Color fillColor = SystemColors.Control;
+				Color fillColor = System.Drawing.SystemColors.Control;
 				ControlPaint.FillRectangle(e.Graphics, clientRect, fillColor);
 
-				Color rectColor = SystemColors.ActiveCaption;
+				Color rectColor = System.Drawing.SystemColors.ActiveCaption;
 				Rectangle topLine = new Rectangle(clientRect.Left, clientRect.Top, clientRect.Width, 1);
 				ControlPaint.FillRectangle(e.Graphics, topLine, rectColor);
 
-				Color rectColor1 = SystemColors.ActiveCaption;
+				Color rectColor1 = System.Drawing.SystemColors.ActiveCaption;
 				Rectangle leftLine = new Rectangle(clientRect.Left, clientRect.Top, 1, clientRect.Height);
 				ControlPaint.FillRectangle(e.Graphics, leftLine, rectColor1);
 
-				Color rectColor2 = SystemColors.ActiveCaption;
+				Color rectColor2 = System.Drawing.SystemColors.ActiveCaption;
 				int right = clientRect.Right - 1;
 				Rectangle rightLine = new Rectangle(right, clientRect.Top, 1, clientRect.Height);
 				ControlPaint.FillRectangle(e.Graphics, rightLine, rectColor2);
@@ -254,7 +255,7 @@ namespace ValleLia.Forms {
 				// above it.
 				clientRect.Height -= 1;
 
-				Color rectColor = SystemColors.ActiveCaption;
+				Color rectColor = System.Drawing.SystemColors.ActiveCaption;
 				Rectangle bottomLine = new Rectangle(clientRect.Left, clientRect.Bottom, clientRect.Width, 1);
 				ControlPaint.FillRectangle(e.Graphics, bottomLine, rectColor);
 

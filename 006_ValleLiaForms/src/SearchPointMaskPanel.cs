@@ -5,6 +5,9 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
+using SystemColors = System.Drawing.SystemColors;
+using TreeView = System.Windows.Forms.TreeView;
 
 namespace ValleLia.Forms {
     public partial class SearchPointMaskPanel : UserControl {
@@ -450,11 +453,11 @@ namespace ValleLia.Forms {
                     continue;
                 }
                 if(String.IsNullOrEmpty(commandButton.Argument) == true) {
-                    MainForm.OnCommand(commandButton.Command);
+                    Application.MainForm.OnCommand(commandButton.Command);
                 }
                 else {
                     // A command with an argument is sent as "Command|Argument".
-                    MainForm.OnCommand(commandButton.Command + '|' + commandButton.Argument);
+                    Application.MainForm.OnCommand(commandButton.Command + '|' + commandButton.Argument);
                 }
                 send = true;
             }
@@ -546,7 +549,7 @@ namespace ValleLia.Forms {
             }
             CommandStatus cs = new CommandStatus();
             string command = "Cmd.Operation.SearchEntity";
-            MainForm.OnCommandStatus(command, cs);
+            Application.MainForm.OnCommandStatus(command, cs);
             entityTreeView.Enabled = cs.Enabled;
             // Selecting the node from the status value while suppressEvent is set sends no
             // SearchEntity command back.
@@ -557,7 +560,7 @@ namespace ValleLia.Forms {
             // Sent as "Cmd.Operation.SearchEntity|key". With no selection the key is "", giving
             // "Cmd.Operation.SearchEntity|".
             string searchEntityCommand = "Cmd.Operation.SearchEntity" + '|';
-            MainForm.OnCommand(searchEntityCommand + SearchEntityKey);
+            Application.MainForm.OnCommand(searchEntityCommand + SearchEntityKey);
         }
 
         /// <summary>

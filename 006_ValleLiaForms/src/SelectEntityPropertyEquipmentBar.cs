@@ -6,6 +6,8 @@ using System.Windows.Forms;
 
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Forms
 {

@@ -4,6 +4,9 @@ using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Forms
 {

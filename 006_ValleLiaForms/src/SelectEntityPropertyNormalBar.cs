@@ -207,7 +207,7 @@ namespace ValleLia.Forms
 			if( ContainsFocus ) {
 				// The bar is shown without activation, so any focus it gains is handed back to the
 				// main window before the click is handled.
-				MainForm.Activate();
+				Application.MainForm.Activate();
 			}
 
 			// 右
@@ -219,7 +219,7 @@ namespace ValleLia.Forms
         void ViewportBarSplitButton_ButtonClick(object sender, EventArgs e)
         {
             string command = "Cmd.Drawing.ViewportBarShow";
-            MainForm.OnCommand( command );
+            Application.MainForm.OnCommand( command );
             GC.KeepAlive(this);
         }
 

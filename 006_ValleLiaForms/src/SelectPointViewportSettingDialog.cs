@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Forms
 {

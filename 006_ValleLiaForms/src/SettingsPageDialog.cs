@@ -5,6 +5,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using RadioButton = System.Windows.Forms.RadioButton;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms {
 	public class SettingsPageDialog : Form {

@@ -106,6 +106,23 @@ namespace ValleLia.Forms
         }
 
         /// <summary>
+        /// Shows every entry of settings as a row, key then value; the inverse of GetData.
+        /// </summary>
+        public void SetData(SettingsProvider settings)
+        {
+            dataGridView.Rows.Clear();
+            foreach (string key in settings.Keys)
+            {
+                string text = settings[key];
+                if (key.StartsWith("RecentUserInfos.Info") && !string.IsNullOrEmpty(text))
+                {
+                    text = Encoding.UTF8.GetString(Convert.FromBase64String(text));
+                }
+                dataGridView.Rows.Add(key, text);
+            }
+        }
+
+        /// <summary>
         /// Copies every grid row into settings, with column 0 as the key and column 1 as the value.
         /// </summary>
         public void GetData(SettingsProvider settings)

@@ -7,6 +7,8 @@ using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using MessageBox = ValleLia.Application.MessageBox;
+using Label = System.Windows.Forms.Label;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms;
 
@@ -243,25 +245,25 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
         }
 
         if (!string.IsNullOrEmpty(value) && 
-            value.EndsWith(SharingSettings.DirDocument))
+            value.EndsWith(Application.SharingSettings.DirDocument))
         {
-            var num = SharingSettings.DirDocument.Length;
+            var num = Application.SharingSettings.DirDocument.Length;
             // The extra -1 also removes the separator before the subfolder name. This assumes the
             // character before the match is a separator, but the match is a plain suffix check.
             value = value.Substring(0, value.Length - num - 1);
         }
 
         if (!string.IsNullOrEmpty(value) && 
-            value.EndsWith(SharingSettings.DirLibrary))
+            value.EndsWith(Application.SharingSettings.DirLibrary))
         {
-            var num2 = SharingSettings.DirLibrary.Length;
+            var num2 = Application.SharingSettings.DirLibrary.Length;
             value = value.Substring(0, value.Length - num2 - 1);
         }
 
         if (!string.IsNullOrEmpty(value) && 
-            value.EndsWith(SharingSettings.DirParts))
+            value.EndsWith(Application.SharingSettings.DirParts))
         {
-            var num3 = SharingSettings.DirParts.Length;
+            var num3 = Application.SharingSettings.DirParts.Length;
             value = value.Substring(0, value.Length - num3 - 1);
         }
 
@@ -326,12 +328,12 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
                 // as "no shared folder", while a nonempty missing one is an error.
                 if (Directory.Exists(this.PathDocument))
                 {
-                    var text = this.PathDocument + "\\" + SharingSettings.DirDocument;
+                    var text = this.PathDocument + "\\" + Application.SharingSettings.DirDocument;
                     // An existing subfolder is used as is. It is neither reseeded nor checked.
                     if (!Directory.Exists(text))
                     {
-                        text = this.PathDocument + "\\" + SharingSettings.DirDocument;
-                        Directory.CreateDirectory(this.PathDocument + "\\" + SharingSettings.DirDocument);
+                        text = this.PathDocument + "\\" + Application.SharingSettings.DirDocument;
+                        Directory.CreateDirectory(this.PathDocument + "\\" + Application.SharingSettings.DirDocument);
                         var defaultLocalDataFiles = Directories.DefaultLocalDataFiles;
                         Directories.DirectoryCopy(defaultLocalDataFiles + "Frames",
                             text + "\\Frames", true);
@@ -362,7 +364,7 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
                         // The seeding counts as successful only if the folder passes the
                         // read/write check and holds at least one .dat file.
                         var files = Directory.GetFiles(text, "*.dat");
-                        if (!SharingSettings.CheckReadWriteDirectory(text) ||
+                        if (!Application.SharingSettings.CheckReadWriteDirectory(text) ||
                             files == null ||
                             files.Length == 0)
                         {
@@ -398,11 +400,11 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
             {
                 if (Directory.Exists(this.PathLibrary))
                 {
-                    var text4 = this.PathLibrary + "\\" + SharingSettings.DirLibrary;
+                    var text4 = this.PathLibrary + "\\" + Application.SharingSettings.DirLibrary;
                     if (!Directory.Exists(text4))
                     {
-                        text4 = this.PathLibrary + "\\" + SharingSettings.DirLibrary;
-                        Directory.CreateDirectory(this.PathLibrary + "\\" + SharingSettings.DirLibrary);
+                        text4 = this.PathLibrary + "\\" + Application.SharingSettings.DirLibrary;
+                        Directory.CreateDirectory(this.PathLibrary + "\\" + Application.SharingSettings.DirLibrary);
                         var defaultLocalDataFiles2 = Directories.DefaultLocalDataFiles;
                         Directories.DirectoryCopy(defaultLocalDataFiles2 + "LibraryFiles",
                             text4 + "\\LibraryFiles", true);
@@ -419,7 +421,7 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
                         // The subfolder must pass the read/write check and hold at least one .dat
                         // file, such as LibraryPanel.dat, before it is accepted.
                         var files2 = Directory.GetFiles(text4, "*.dat");
-                        if (!SharingSettings.CheckReadWriteDirectory(text4) ||
+                        if (!Application.SharingSettings.CheckReadWriteDirectory(text4) ||
                             files2 == null ||
                             files2.Length == 0)
                         {
@@ -458,16 +460,16 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
             {
                 if (Directory.Exists(this.PathParts))
                 {
-                    var text6 = this.PathParts + "\\" + SharingSettings.DirParts;
+                    var text6 = this.PathParts + "\\" + Application.SharingSettings.DirParts;
                     if (!Directory.Exists(text6))
                     {
-                        text6 = this.PathParts + "\\" + SharingSettings.DirParts;
-                        Directory.CreateDirectory(this.PathParts + "\\" + SharingSettings.DirParts);
+                        text6 = this.PathParts + "\\" + Application.SharingSettings.DirParts;
+                        Directory.CreateDirectory(this.PathParts + "\\" + Application.SharingSettings.DirParts);
                         // The parts folder is seeded from the whole program-default parts
                         // directory and is later validated by its .xml files, not by .dat files.
                         Directories.DirectoryCopy(Directories.Parts.ProgramDefault, text6, true);
                         var files3 = Directory.GetFiles(text6, "*.xml");
-                        if (!SharingSettings.CheckReadWriteDirectory(text6) ||
+                        if (!Application.SharingSettings.CheckReadWriteDirectory(text6) ||
                             files3 == null ||
                             files3.Length == 0)
                         {

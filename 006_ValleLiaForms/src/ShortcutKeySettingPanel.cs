@@ -166,10 +166,10 @@ namespace ValleLia.Forms
 			
 			foreach(string key in keys.Keys)
 			{
-				if(CommandInfos.Contains(keys[key]))
+				if(Application.CommandInfos.Contains(keys[key]))
 				{
 					string cmdId = keys[key];
-					string cmdName = CommandInfos.get_Item(cmdId).Name;
+					string cmdName = Application.CommandInfos.get_Item(cmdId).Name;
 					dataGridView1.Rows.Add(
 						SmallImages.get_Item(cmdId),
 					cmdName,
@@ -245,7 +245,7 @@ namespace ValleLia.Forms
 				}
 				
 				this.dataGridView1.Rows[pos].Cells[(int)ColumnInfo.CommandIcon].Value = SmallImages.get_Item(id);
-				string name = CommandInfos.get_Item(id).Name;
+				string name = Application.CommandInfos.get_Item(id).Name;
 				this.dataGridView1.Rows[pos].Cells[(int)ColumnInfo.CommandName].Value = name;
 				this.dataGridView1.Rows[pos].Cells[(int)ColumnInfo.ShortcutKey].Value = newKey;
 				this.dataGridView1.Rows[pos].Cells[(int)ColumnInfo.CommandID].Value = id;
@@ -315,7 +315,7 @@ namespace ValleLia.Forms
 					if(row.Cells[(int)ColumnInfo.ShortcutKey].Value.ToString() == newKey)
 					{
 						row.Cells[(int)ColumnInfo.CommandIcon].Value = SmallImages.get_Item(id);
-						string name = CommandInfos.get_Item(id).Name;
+						string name = Application.CommandInfos.get_Item(id).Name;
 						row.Cells[(int)ColumnInfo.CommandName].Value = name;
 						row.Cells[(int)ColumnInfo.CommandID].Value = id;
 						this.dataGridView1.ClearSelection();
@@ -328,7 +328,7 @@ namespace ValleLia.Forms
 				// New rows go at the end, so the last row is selected and scrolled into view.
 				if(added == true)
 				{
-					object[] rdat = {SmallImages.get_Item(id), CommandInfos.get_Item(id).Name, newKey, id};
+					object[] rdat = {SmallImages.get_Item(id), Application.CommandInfos.get_Item(id).Name, newKey, id};
 					dataGridView1.Rows.Add(rdat);
 					this.dataGridView1.ClearSelection();
 					int idx = this.dataGridView1.RowCount-1;

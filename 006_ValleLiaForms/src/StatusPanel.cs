@@ -7,6 +7,11 @@ using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Cursors = System.Windows.Forms.Cursors;
+using Point = System.Drawing.Point;
+using SystemColors = System.Drawing.SystemColors;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Forms
 {
@@ -457,7 +462,7 @@ namespace ValleLia.Forms
 			ValleLia.Tools.CommandStatus commandStatus = new ValleLia.Tools.CommandStatus();
 			// 相対距離入力ラベル
 			string command = "Cmd.Operation.ReviseFixLength";
-			MainForm.OnCommandStatus(command, commandStatus);
+			Application.MainForm.OnCommandStatus(command, commandStatus);
 			if (commandStatus.Enabled)
 			{
 				this.reviseFixLengthLabel.ForeColor = SystemColors.ControlText;
@@ -466,7 +471,7 @@ namespace ValleLia.Forms
 				commandStatus.Reset();
 				// 相対距離入力ONでドキュメントにフォーカスがある時にカーソルを表示
 				command = "Doc.ContainsFocus";
-				MainForm.OnCommandStatus(command, commandStatus);
+				Application.MainForm.OnCommandStatus(command, commandStatus);
 				this.reviseFixLengthLabel.ShowCaret = commandStatus.Enabled;
 			}
 			else
@@ -665,7 +670,7 @@ namespace ValleLia.Forms
 		{
 			if (!this.DisabledWaitCursor)
 			{
-				MainForm.Cursor = Cursors.WaitCursor;
+				Application.MainForm.Cursor = Cursors.WaitCursor;
 			}
 			this.enableCancelProgress = enableCancel;
 			// Clears any cancel request left over from a previous run.
@@ -967,7 +972,7 @@ namespace ValleLia.Forms
 			{
 				// Only the item named "LookUp" turns look-up on. Any other item turns it off.
 				ValleLia.Tools.FloorHeightSetting.LookUp = listItem.Name == "LookUp";
-				MainForm.RedrawShading();
+				Application.MainForm.RedrawShading();
 			}
 			GC.KeepAlive(this);
 		}
@@ -992,7 +997,7 @@ namespace ValleLia.Forms
 			// The command string passes the button's screen position and the owner window handle,
 			// separated by '|'. The drop-down variant uses the position of the button's right
 			// edge.
-			MainForm.OnCommand($"Doc.CheckMode|{location.X}|{location.Y}|{handle}", form );
+			Application.MainForm.OnCommand($"Doc.CheckMode|{location.X}|{location.Y}|{handle}", form );
 			GC.KeepAlive(this);
 		}
 
@@ -1002,7 +1007,7 @@ namespace ValleLia.Forms
 			Point location = this.PointToScreen( this.checkModeButton.Location );
 			location.X += this.checkModeButton.Size.Width;
 			IntPtr handle = form.Handle;
-			MainForm.OnCommand($"Doc.CheckModeSetting|{location.X}|{location.Y}|{handle}", form );
+			Application.MainForm.OnCommand($"Doc.CheckModeSetting|{location.X}|{location.Y}|{handle}", form );
 			GC.KeepAlive(this);
 		}
 	}

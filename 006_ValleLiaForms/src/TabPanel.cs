@@ -7,6 +7,8 @@ using System.Runtime.InteropServices;
 using static ValleLia.Application;
 using ValleLia.Tools;
 using System.Drawing;
+using Message = ValleLia.Application.Message;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms
 {

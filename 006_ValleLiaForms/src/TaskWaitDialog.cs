@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Web;
+using ProgressBar = System.Windows.Forms.ProgressBar;
 
 namespace ValleLia.Forms
 {

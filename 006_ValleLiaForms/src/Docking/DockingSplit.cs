@@ -132,7 +132,7 @@ namespace ValleLia.Forms.Docking
                     grp.ResetClip();
 
                     var str = DpiHelper.ToDevice(1);
-                    using (var pen1 = new Pen(SystemColors.ControlDarkDark, str))
+                    using (var pen1 = new Pen(System.Drawing.SystemColors.ControlDarkDark, str))
                     {
                         if (this.Panel.IsVertical)
                         {

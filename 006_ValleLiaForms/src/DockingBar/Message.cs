@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms.Docking;
 using ValleLia.Forms.Controls;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Forms.DockingBar
 {

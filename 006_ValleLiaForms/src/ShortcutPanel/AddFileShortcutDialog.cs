@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Forms.ShortcutPanel
 {

@@ -5,6 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Forms.ShortcutPanel
 {

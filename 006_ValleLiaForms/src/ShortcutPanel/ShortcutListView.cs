@@ -10,6 +10,8 @@ namespace ValleLia.Forms.ShortcutPanel
     using System.IO;
     using System.Windows.Forms;
     using System.Windows.Forms.VisualStyles;
+    using ListView = System.Windows.Forms.ListView;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     /// <summary>
     /// Owner-drawn list of shortcut entries for one sheet. It also serves as its own item sorter so
@@ -626,7 +628,7 @@ namespace ValleLia.Forms.ShortcutPanel
                             // For a library file, this asks the main form to produce temporary
                             // preview images, which the dialog can offer as icons. They are
                             // removed again below.
-                            MainForm.OnCommand(tag.ID + "|" + tag.Arg + "|CreateTempBitmap");
+                            Application.MainForm.OnCommand(tag.ID + "|" + tag.Arg + "|CreateTempBitmap");
                         }
                     }
                     AddShortcutDialog dialog = new AddShortcutDialog();
@@ -778,7 +780,7 @@ namespace ValleLia.Forms.ShortcutPanel
                         isLibraryFile = tag.ID == "Cmd.Common.Paste.LoadToLibrary";
                         if (isLibraryFile)
                         {
-                            MainForm.OnCommand(tag.ID + "|" + tag.Arg + "|CreateTempBitmap");
+                            Application.MainForm.OnCommand(tag.ID + "|" + tag.Arg + "|CreateTempBitmap");
                             // If no preview image came back, there is nothing to take an icon
                             // from, so the method stops here.
                             if (this.UserImages["tempimage0"] == null)
@@ -859,7 +861,7 @@ namespace ValleLia.Forms.ShortcutPanel
                     {
                         // In shared mode, the shared library must be locked for writing before
                         // anything is removed. If that fails, the delete is abandoned.
-                        if (SharingSettings.SharingModeLibrary && !SharingSettings.WriteStartLibrary())
+                        if (Application.SharingSettings.SharingModeLibrary && !Application.SharingSettings.WriteStartLibrary())
                         {
                             return;
                         }
@@ -895,9 +897,9 @@ namespace ValleLia.Forms.ShortcutPanel
                         }
                         // In shared mode, the write lock is released and the panel saved
                         // immediately after the delete.
-                        if (SharingSettings.SharingModeLibrary && (this.ParentPanel != null))
+                        if (Application.SharingSettings.SharingModeLibrary && (this.ParentPanel != null))
                         {
-                            SharingSettings.WriteEndLibrary();
+                            Application.SharingSettings.WriteEndLibrary();
                             this.ParentPanel.Save();
                         }
                     }
@@ -1395,20 +1397,20 @@ namespace ValleLia.Forms.ShortcutPanel
                                 string str3 = "|";
                                 string arg = tag.Arg;
                                 string id = tag.ID;
-                                MainForm.OnCommand(id + str3 + arg + str3 + tag.SubArg);
+                                Application.MainForm.OnCommand(id + str3 + arg + str3 + tag.SubArg);
                             }
                             else
                             {
                                 string str2 = "|";
                                 string str = tag.Arg;
                                 string str9 = tag.ID;
-                                MainForm.OnCommand(str9 + str2 + str);
+                                Application.MainForm.OnCommand(str9 + str2 + str);
                             }
                         }
                         else
                         {
                             string id = tag.ID;
-                            MainForm.OnCommand(id);
+                            Application.MainForm.OnCommand(id);
                         }
                     }
                 }
