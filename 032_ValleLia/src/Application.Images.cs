@@ -49,6 +49,11 @@ namespace ValleLia
                 return get_LayoutIcon(color);
             }
 
+            public Image get_ColorIcon(Color color)
+            {
+                return Tinted("Color", color);
+            }
+
             public Image get_FolderIcon(Color color)
             {
                 return Tinted("Folder", color);
@@ -98,7 +103,9 @@ namespace ValleLia
         /// <summary>The program's images by kind.</summary>
         public static class Images
         {
+            public static ImageStore SmallImages { get { return Application.SmallImages; } }
             public static Image GetSmallIcon(string key) { return SmallImages[key]; }
+            public static Image GetLayoutIcon(Color color) { return SmallImages.get_LayoutIcon(color); }
             public static Image GetLargeIcon(string key) { return LargeImages[key]; }
             public static Image GetOther(string key) { return OtherImages[key]; }
             public static Image GetOtherLanguage(string key) { return OtherImages.get_LanguageImage(key); }

@@ -1,5 +1,6 @@
 using ValleLia.Tools;
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace ValleLia
@@ -54,6 +55,48 @@ namespace ValleLia
             public FablicateDBSettings ClincherDBSettings { get; set; }
             public FablicateDBSettings ExpansionDBSettings { get; set; }
             public FablicateDBSettings WeldDBSettings { get; set; }
+
+            // What the local settings dialog exports and imports besides the above; a copy from
+            // GetData leaves them empty for the dialog to fill from its pages.
+            public List<string> IDs { get; } = new List<string>();
+            public ValleLia.Tools.SystemColors SystemColors { get; set; }
+            public ArticleMarkSetting ArticleMarkSetting { get; set; }
+            public ConstructDivisionSetting ConstructDivisionSetting { get; set; }
+            public CustomPatterns CustomPatterns { get; set; }
+            public ElectricBoardTypeSetting ElectricBoardTypeSetting { get; set; }
+            public RefrigerantSizeSetting RefrigerantSizeSetting { get; set; }
+            public ZoneSetting ZoneSetting { get; set; }
+            public LayoutCreateItems LayoutCreateItems { get; set; }
+            public LayerCreateItems LayerCreateItems { get; set; }
+            public PurposeCreateItem PurposeCreateItem { get; set; }
+            public PartsSubSetCreateItem PartsSubSetCreateItem { get; set; }
+            public PropertyExportSettings PropertyExportSettings { get; set; }
+            public PropertyImportSettings PropertyImportSettings { get; set; }
+            public SingleLineSetting SingleLineSetting { get; set; }
+            public WiringHiddenLineSetting WiringHiddenLineSetting { get; set; }
+            public WiringMarkSetting WiringMarkSetting { get; set; }
+            public FloorHeightSetting FloorHeightSetting { get; set; }
+            public PrintPenWidths PrintPenWidths { get; set; }
+            public PrintPenColors PrintPenColors { get; set; }
+            public CustomPropertySettings CustomPropertySettings { get; set; }
+            public LinkedChartSettings LinkedChartSettings { get; set; }
+            public DataLinkSettings DataLinkSettings { get; set; }
+            public MemoryStream AggregateFilesStream { get; set; }
+            public MemoryStream AggregateTemplatesStream { get; set; }
+            public MemoryStream AutomaticConnectionSettingsStream { get; set; }
+            public MemoryStream FabricateTemplatesStream { get; set; }
+            public MemoryStream FramesStream { get; set; }
+            public MemoryStream LayoutsStream { get; set; }
+            public MemoryStream LibraryStream { get; set; }
+            public MemoryStream OldAutoConnectionSettingsStream { get; set; }
+            public MemoryStream PartsLibraryStream { get; set; }
+            public MemoryStream PolyPipeTemplatesStream { get; set; }
+            public MemoryStream RevitMEPMappingsStream { get; set; }
+            public MemoryStream SmokeExhaustDiffuserSelectionTableStream { get; set; }
+            public MemoryStream SystemDesignSymbolStream { get; set; }
+            public MemoryStream SystemPartsStream { get; set; }
+            public MemoryStream UserDesignSymbolStream { get; set; }
+            public MemoryStream UserPartsStream { get; set; }
 
             /// <summary>A copy of the local settings in force, for the local settings dialog to edit.</summary>
             public static LocalSettingsData GetData(bool sharing)

@@ -146,6 +146,7 @@ namespace ValleLia
         public static RGBColorNames RGBColorNames { get; } = new RGBColorNames();
         public static AggregateFiles AggregateFiles { get; } = new AggregateFiles();
         public static UserInfo UserInfo { get; } = new UserInfo();
+        public static UserInfo GetUserInfo() { return UserInfo; }
         public static ValleLia.Tools.Cursors Cursors { get; } = new ValleLia.Tools.Cursors();
         public static CalculationTables CalculationTables
         {

@@ -204,6 +204,19 @@ namespace ValleLia
                 return Path.Combine(Directories.Temporary, Guid.NewGuid().ToString("N") + "." + extension);
             }
 
+            /// <summary>A new working file open for reading and writing; DeleteStream closes and removes it.</summary>
+            public static FileStream CreateStream()
+            {
+                return new FileStream(CreateFileName("tmp"), FileMode.CreateNew, FileAccess.ReadWrite);
+            }
+
+            public static void DeleteStream(FileStream stream)
+            {
+                string path = stream.Name;
+                stream.Dispose();
+                DeleteFile(path);
+            }
+
             public static bool DeleteFolder(string path)
             {
                 try
@@ -527,6 +540,8 @@ namespace ValleLia
         {
             /// <summary>Times the shading movie and the start, for the debug switch of that name.</summary>
             public static bool Benchmark { get { return get_Debug("Benchmark"); } }
+            /// <summary>Opens the commands still in beta, for the debug switch of that name.</summary>
+            public static bool RebroBetaCmd { get { return get_Debug("RebroBetaCmd"); } }
         }
 
         /// <summary>Counts the parallel jobs running, so drawing waits until none is.</summary>
