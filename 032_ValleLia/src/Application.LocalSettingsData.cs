@@ -139,6 +139,55 @@ namespace ValleLia
                 return data;
             }
 
+            // The drawing-creation data of the local settings and of the shared folder.
+            private static SharingDocumentData localDocumentData = new SharingDocumentData();
+            private static SharingDocumentData sharingDocumentData = new SharingDocumentData();
+
+            /// <summary>A copy of the drawing-creation data, the shared folder's when sharing is set.</summary>
+            public static SharingDocumentData GetSharingDocumentData(bool sharing)
+            {
+                SharingDocumentData source = sharing ? sharingDocumentData : localDocumentData;
+                SharingDocumentData data = new SharingDocumentData();
+                data.LayoutCreateItems = source.LayoutCreateItems;
+                data.LayerCreateItems = source.LayerCreateItems;
+                data.PurposeCreateItem = source.PurposeCreateItem;
+                data.PartsSubSetCreateItem = source.PartsSubSetCreateItem;
+                data.CustomPatterns = source.CustomPatterns;
+                return data;
+            }
+
+            public static void SetSharingDocumentData(SharingDocumentData data, bool sharing)
+            {
+                if (sharing)
+                {
+                    sharingDocumentData = data;
+                }
+                else
+                {
+                    localDocumentData = data;
+                }
+            }
+
+            /// <summary>What a new drawing starts from: the drawing settings in force and the drawing-creation data.</summary>
+            public static NewDocumentData GetNewDocumentData(bool sharing)
+            {
+                SharingDocumentData document = GetSharingDocumentData(sharing);
+                NewDocumentData data = new NewDocumentData();
+                data.DatabaseSettings = databaseSettings.Clone();
+                data.LayoutCreateItems = document.LayoutCreateItems;
+                data.LayerCreateItems = document.LayerCreateItems;
+                data.PurposeCreateItem = document.PurposeCreateItem;
+                data.PartsSubSetCreateItem = document.PartsSubSetCreateItem;
+                data.CustomPatterns = document.CustomPatterns;
+                return data;
+            }
+
+            /// <summary>The same data, for bringing an old drawing up to date.</summary>
+            public static NewDocumentData GetNewDocumentDataForDatabaseConvert(bool sharing)
+            {
+                return GetNewDocumentData(sharing);
+            }
+
             /// <summary>Puts the edited settings in force; the objects it does not hold are kept.</summary>
             public static void SetData(LocalSettingsData data, bool sharing, bool isSelectLocalSetting)
             {
@@ -174,6 +223,16 @@ namespace ValleLia
             {
                 return LocalSettings.Save(fileName);
             }
+        }
+
+        /// <summary>The data new drawings are created with, kept locally or in the shared folder.</summary>
+        public class SharingDocumentData
+        {
+            public LayoutCreateItems LayoutCreateItems { get; set; }
+            public LayerCreateItems LayerCreateItems { get; set; }
+            public PurposeCreateItem PurposeCreateItem { get; set; }
+            public PartsSubSetCreateItem PartsSubSetCreateItem { get; set; }
+            public CustomPatterns CustomPatterns { get; set; }
         }
 
         /// <summary>Reads a settings file from the user's local data folder, else the one that ships with the program.</summary>
