@@ -25,6 +25,8 @@ namespace ValleLia
             {
                 Double,
                 Single,
+                AllDouble,
+                AllSingle,
             }
 
             public static ShadingSettings.AlphaModes AlphaModeOfViewportBar

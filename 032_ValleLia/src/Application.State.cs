@@ -184,21 +184,40 @@ namespace ValleLia
         public static string Names(string name) { return get_Names(name); }
         private static SettingsProvider names;
 
-        /// <summary>The user's own colours, looked up by pen colour number.</summary>
-        public static class CustomColors
+        /// <summary>The pen colours by number, as colours to draw with.</summary>
+        public class CustomColorTable
         {
-            private static readonly Colors colors = new Colors();
+            private readonly Colors colors = new Colors();
 
-            public static bool IsEnableIndex(int index) { return colors.IsEnableIndex(index); }
-            public static Color get_Color(int index) { return colors.IsEnableIndex(index) ? colors[index].Color : Color.Empty; }
+            public Color this[int index] { get { return get_Color(index); } }
+            public bool IsEnableIndex(int index) { return colors.IsEnableIndex(index); }
+            public Color get_Color(int index) { return colors.IsEnableIndex(index) ? colors[index].Color : Color.Empty; }
             /// <summary>The pen colour number nearest the colour.</summary>
-            public static short GetPenColor(Color color) { return (short)colors.NearIndexOf(color.R, color.G, color.B); }
+            public short GetPenColor(Color color) { return (short)colors.NearIndexOf(color.R, color.G, color.B); }
         }
+
+        public static CustomColorTable CustomColors { get; } = new CustomColorTable();
 
         public static IMainFormShortcutBar ShortcutBar { get { return mainForm != null ? mainForm.ShortcutBar : null; } }
 
         /// <summary>The default layer name for a key, as read from the layer names file.</summary>
         public static string get_DefaultLayerNames(string key) { return defaultLayerNames.get_String(key); }
+
+        /// <summary>
+        /// Opens the local settings dialog at a page: the dialog opens at the page that Parameters
+        /// names for its selected tab.
+        /// </summary>
+        public static void ShowOptionSettingsDialog(string category, string page)
+        {
+            int tab = temporaryParameters.GetInt32("LocalSettingsDialog.SelectedTab", 0);
+            parameters.SetValue("LocalSettingsDialog." + tab + ".Category", category);
+            parameters.SetValue("LocalSettingsDialog." + tab + ".SubCategory", string.Empty);
+            parameters.SetValue("LocalSettingsDialog." + tab + ".Page", page);
+            if (mainForm != null)
+            {
+                mainForm.OnCommand("Main.LocalSettings");
+            }
+        }
 
         public static bool OpenHyperLink(string path)
         {
