@@ -34,6 +34,7 @@ namespace ValleLia
             internal static FablicateDBSettings clincherDBSettings = new FablicateDBSettings();
             internal static FablicateDBSettings expansionDBSettings = new FablicateDBSettings();
             internal static FablicateDBSettings weldDBSettings = new FablicateDBSettings();
+            internal static ShortcutKeys shortcutKeys = new ShortcutKeys();
             // The settings that new drawings start with.
             private static SettingsProvider databaseSettings = LoadSettings("DatabaseSettings.xml");
 
@@ -55,6 +56,7 @@ namespace ValleLia
             public FablicateDBSettings ClincherDBSettings { get; set; }
             public FablicateDBSettings ExpansionDBSettings { get; set; }
             public FablicateDBSettings WeldDBSettings { get; set; }
+            public ShortcutKeys ShortcutKeys { get; set; } = new ShortcutKeys();
 
             // What the local settings dialog exports and imports besides the above; a copy from
             // GetData leaves them empty for the dialog to fill from its pages.
@@ -120,6 +122,7 @@ namespace ValleLia
                 data.ClincherDBSettings = clincherDBSettings;
                 data.ExpansionDBSettings = expansionDBSettings;
                 data.WeldDBSettings = weldDBSettings;
+                data.ShortcutKeys.Copy(shortcutKeys);
                 return data;
             }
 
@@ -209,6 +212,10 @@ namespace ValleLia
                 clincherDBSettings = data.ClincherDBSettings ?? clincherDBSettings;
                 expansionDBSettings = data.ExpansionDBSettings ?? expansionDBSettings;
                 weldDBSettings = data.WeldDBSettings ?? weldDBSettings;
+                if (data.ShortcutKeys != null)
+                {
+                    shortcutKeys.Copy(data.ShortcutKeys);
+                }
             }
 
             /// <summary>Writes the settings in force to the local data folder.</summary>

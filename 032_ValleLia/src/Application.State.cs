@@ -198,6 +198,9 @@ namespace ValleLia
 
         public static CustomColorTable CustomColors { get; } = new CustomColorTable();
 
+        /// <summary>The shortcut keys in force, as the local settings set them.</summary>
+        public static ShortcutKeys ShortcutKeys { get { return LocalSettingsData.shortcutKeys; } }
+
         public static IMainFormShortcutBar ShortcutBar { get { return mainForm != null ? mainForm.ShortcutBar : null; } }
 
         /// <summary>The default layer name for a key, as read from the layer names file.</summary>
