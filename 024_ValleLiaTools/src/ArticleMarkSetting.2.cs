@@ -6,7 +6,6 @@ using System.Security.AccessControl;
 using System.Security.Policy;
 using ValleLia;
 using ValleLia.Math;
-using static ValleLia.Tools.ArticleMark;
 namespace ValleLia.Tools
 {
     public partial class ArticleMarkSetting

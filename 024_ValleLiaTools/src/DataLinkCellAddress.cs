@@ -1,6 +1,5 @@
 using System;
 
-using MyExtensions;
 using SpreadsheetGear;
 
 namespace ValleLia.Tools

@@ -1,6 +1,5 @@
 using System;
 
-using MyExtensions;
 
 namespace ValleLia.Tools
 {

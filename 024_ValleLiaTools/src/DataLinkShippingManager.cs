@@ -6,10 +6,7 @@ using System.Xml;
 using System.IO;
 using System.Security.Cryptography;
 
-using ValleLia.DOM;
 using ValleLia.Math;
-using ValleLia.Logic;
-using ValleLia.Logic.Utility;
 
 
 namespace ValleLia.Tools

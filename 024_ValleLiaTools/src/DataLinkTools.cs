@@ -1,4 +1,3 @@
-using ValleLia.GControls.Utility;
 using ValleLia.Math;
 using SpreadsheetGear;
 using System;

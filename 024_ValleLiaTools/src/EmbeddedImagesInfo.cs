@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValleLia.Logic;
 using ValleLia.Math;
 using System.IO;
 

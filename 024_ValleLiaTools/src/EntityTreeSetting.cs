@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using ValleLia.Math;
-using ValleLia.Parts.Kinds;
 using ValleLia.Tools.MatchingExpressions;
 
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ValleLia.Work.Base;
-using ValleLia.Work.Jwc;
 
 namespace ValleLia.Tools
 {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 namespace ValleLia.Tools
 {
 	/// <summary>アイテム名称によるソート順序</summary>
-	public class ItemNameComparer : IComparer<ExternalReferenceSetting.r>
+	public class ItemNameComparer : IComparer<ExternalReferenceSetting.ReferenceItem>
 	{
-		public virtual int Compare(ExternalReferenceSetting.r x, ExternalReferenceSetting.r y)
+		public virtual int Compare(ExternalReferenceSetting.ReferenceItem x, ExternalReferenceSetting.ReferenceItem y)
 		{
 			// Uses the culture-sensitive string.Compare; null names sort before any other name.
 			return string.Compare(x.Name, y.Name);

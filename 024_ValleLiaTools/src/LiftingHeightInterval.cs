@@ -5,13 +5,7 @@ using System.Collections.Generic;
 namespace ValleLia.Tools
 {
     using System.Runtime.InteropServices;
-    using ValleLia.CA;
-    using ValleLia.Drawing;
     using ValleLia.Math;
-    using ValleLia.Network.Geometry.Sketch;
-    using ValleLia.Network.Generic;
-    using ValleLia.Network.Part;
-    using ValleLia.Number;
     using Point = ValleLia.Math.Point;
 
     /// <summary>

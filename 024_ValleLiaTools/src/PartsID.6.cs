@@ -1,14 +1,6 @@
 namespace ValleLia.Tools
 {
-	using AxEXCELLib;
-	using ValleLia.CadDefUtility;
-	using ValleLia.CadUtility;
-	using ValleLia.CommonUtility;
-	using ValleLia.Layout;
 	using ValleLia.Math;
-	using FurnishPaletteAction;
-	using Microsoft.Office.Interop.Excel;
-	using Rational.CAD.Library.Forms;
 	using SpreadsheetGear;
 	using System;
 	using System.Windows.Forms;

@@ -7,6 +7,7 @@ using System.Drawing.Drawing2D;
 using ValleLia.Math;
 using System.Runtime.InteropServices;
 using PDFXCore;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Tools
 {

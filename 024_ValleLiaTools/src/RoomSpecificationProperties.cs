@@ -2,8 +2,6 @@ using System;
 using ValleLia.Math;
 using System.Text.RegularExpressions;
 using SpreadsheetGear;
-using SpreadsheetGear.Advanced.Cells;
-using SpreadsheetGear.Data;
 
 namespace ValleLia.Tools
 {

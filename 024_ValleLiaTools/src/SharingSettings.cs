@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Tools.Settings;
 
 
 

@@ -1,6 +1,4 @@
 using ValleLia;
-using ValleLia.AutoCAD;
-using ValleLia.DSystem;
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,3 @@
-using ValleLia.Math.Geometry;
 using System;
 using System.Collections.Generic;
 using System.IO;
