@@ -10,6 +10,9 @@ using System.Net;
 using System.DirectoryServices;
 using System.Web;
 using System.Threading;
+using ValleLia.Tools;
+using ValleLia.Forms;
+using LanguageText = ValleLia.Application.DpiHelper;
 
 namespace RebroUp
 {
