@@ -232,7 +232,7 @@ namespace ValleLia.Forms.Controls
             }
 
             // ComboBoxButtonを描画
-            rect = ControlPaint.DrawComboBox(e.Graphics, rect, bs);
+            ControlPaint.DrawComboBox(e.Graphics, rect, bs); rect = ControlPaint.GetComboBoxItemBounds(rect);
 
             forecolor = new Color();
             backcolor = new Color();

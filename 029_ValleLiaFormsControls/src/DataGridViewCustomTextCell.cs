@@ -399,7 +399,7 @@ namespace ValleLia.Forms.Controls
             // a button.
             base.OnMouseDown(e);
             if (e.Button != MouseButtons.Left) { return; }
-            if (Application.ModifierKeys != Keys.None) { return; }
+            if (Control.ModifierKeys != Keys.None) { return; }
             var point = e.Location;
             var hitTestResult = HitTest(e.ColumnIndex, e.RowIndex, point);
             switch (hitTestResult)
@@ -474,7 +474,7 @@ namespace ValleLia.Forms.Controls
                 DataGridView.InvalidateCell(this);
                 // With a modifier key held at release the cell is repainted, but no click event is
                 // raised.
-                if (Application.ModifierKeys != Keys.None) { return; }
+                if (Control.ModifierKeys != Keys.None) { return; }
                 // The event goes to whichever button is under the pointer on release. Releasing
                 // outside every button raises nothing.
                 if (dropDownButtonState == ButtonState.Hot)

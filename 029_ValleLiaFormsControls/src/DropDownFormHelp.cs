@@ -174,7 +174,7 @@ namespace ValleLia.Forms.Controls
         {
             // Integer percentage of device to logical DPI, e.g. 144 * 100 /96 = 150, so the page
             // zooms to 150%.
-            UInt32 zoom = Application.DpiHelper.DeviceDpi * 100 / Application.DpiHelper.LogicalDpi;
+            UInt32 zoom = (UInt32)(Application.DpiHelper.DeviceDpi * 100 / Application.DpiHelper.LogicalDpi);
             string css = "zoom:{0}%";
             // This needs a loaded body, which is why it runs only once the document has completed.
             this.webBrowser1.Document.Body.Style = string.Format(css, zoom);

@@ -495,7 +495,7 @@ private System.ComponentModel.Container components = null;
 						{
 							// The image key is the propertyID, a valvavan, and the row's ValueList
 							// value.
-							Image image = ApplicationInternal.OtherImages[propertyID + "." + GetValueListValue(i)];
+							Image image = Application.OtherImages[propertyID + "." + GetValueListValue(i)];
 							textSize = ControlPaint.MeasureImageItem(image, listBox.GetItemText(listBox.Items[i]), listBox.Font);
 							
 							if(width < textSize.Width)
@@ -716,7 +716,7 @@ private System.ComponentModel.Container components = null;
 			
 			// The drop-down is registered once it is shown and unregistered in OnClosed, so the
 			// two calls stay paired.
-			ApplicationInternal.FormManager.AddDropDown(this);
+			Application.FormManager.AddDropDown(this);
 		}
 		
 		//概要:オブジェクトが解放された場合
@@ -724,7 +724,7 @@ private System.ComponentModel.Container components = null;
 		{
 			base.OnClosed(e);
 			
-			ApplicationInternal.FormManager.Remove(this);
+			Application.FormManager.Remove(this);
 		}
 
 		//概要:GetValueListValue
@@ -773,7 +773,7 @@ private System.ComponentModel.Container components = null;
 						}
 						else
 						{
-							ControlPaint.DrawImageItem(e.Graphics, ApplicationInternal.OtherImages[propertyID + "." + GetValueListValue(e.Index)], listBox.GetItemText(listBox.Items[e.Index]), e.Font, e.Bounds, e.ForeColor, e.BackColor);
+							ControlPaint.DrawImageItem(e.Graphics, Application.OtherImages[propertyID + "." + GetValueListValue(e.Index)], listBox.GetItemText(listBox.Items[e.Index]), e.Font, e.Bounds, e.ForeColor, e.BackColor);
 						}
 						break;
 					

@@ -5,73 +5,61 @@ using System.Windows.Forms;
 namespace ValleLia.Forms.Controls
 {
 	/// <summary>
-	/// 「\」で区切った名前をツリーにして選ぶドロップダウン。ノードの Name はその完全な名前で、
-	/// 項目は元の名前、フォルダは区切りまでの名前の末尾に「\」を付けたもの、ルートは「\」です。
+	/// 「\」で区切った名前をツリーにして選ぶドロップダウン。名前の形は TreeView.GetNode と同じで、
+	/// フォルダは「\A\B\」、項目は「\A\f」です。選んで閉じると項目の名前を Selected で知らせます。
 	/// </summary>
 	public class DropDownFormPartsTree : DropDownFormTreeView
 	{
 		/// <summary>
-		/// 項目が選ばれて閉じた時に、項目の完全な名前を知らせます。
+		/// 項目が選ばれて閉じた時に、項目の名前を知らせます。
 		/// </summary>
 		public new event DropDownFormPartsTreeSelectedEventHandler Selected;
 
 		/// <summary>
-		/// ルートの下に names のノードを作ります。folderOnly の時はフォルダだけを作ります。
+		/// names のノードを作ります。先頭の「\」はあってもなくても同じです。folderOnly の時はフォルダだけを作ります。
+		/// rootText はフォームの Text にします。
 		/// </summary>
 		public void SetNodes(StringCollection names, string rootText, bool folderOnly)
 		{
 			treeView.Nodes.Clear();
-			TreeNode root = new TreeNode(rootText);
-			root.Name = "\\";
-			root.ImageKey = root.SelectedImageKey = FolderKey;
-			treeView.Nodes.Add(root);
+			Text = rootText;
 			foreach (string name in names)
 			{
 				if (string.IsNullOrEmpty(name)) continue;
-				string[] parts = name.Split('\\');
-				TreeNode current = root;
-				string path = "\\";
+				string[] parts = name.TrimStart('\\').Split('\\');
+				TreeNodeCollection nodes = treeView.Nodes;
 				for (int i = 0; i < parts.Length - 1; i++)
 				{
-					if (parts[i].Length == 0) continue;
-					path += parts[i] + "\\";
 					TreeNode folder = null;
-					foreach (TreeNode node in current.Nodes)
+					foreach (TreeNode node in nodes)
 					{
-						if (node.Name == path) { folder = node; break; }
+						if (node.Name == parts[i] && node.ImageKey == FolderKey) { folder = node; break; }
 					}
 					if (folder == null)
 					{
-						folder = new TreeNode(parts[i]);
-						folder.Name = path;
-						folder.ImageKey = folder.SelectedImageKey = FolderKey;
-						current.Nodes.Add(folder);
+						folder = nodes.Add(parts[i], parts[i], FolderKey, FolderKey);
 					}
-					current = folder;
+					nodes = folder.Nodes;
 				}
 				string last = parts[parts.Length - 1];
-				if (!folderOnly && last.Length > 0 && current.Nodes.Find(name, false).Length == 0)
-				{
-					AddFile(current.Nodes, name, last, null);
-				}
+				if (!folderOnly && last.Length > 0) AddFile(nodes, last, last, null);
 			}
-			root.Expand();
 		}
 
 		/// <summary>
-		/// 完全な名前のノードを返します。なければ null を返します。
+		/// 名前のノードを返します。なければ null を返します。
 		/// </summary>
 		public TreeNode GetNode(string name)
 		{
-			return string.IsNullOrEmpty(name) ? null : NodeFind(name);
+			return treeView.GetNode(name);
 		}
 
 		/// <summary>
-		/// ノードの完全な名前を返します。
+		/// ノードの名前を返します。
 		/// </summary>
 		public string NodeFullName(TreeNode node)
 		{
-			return node.Name;
+			return treeView.NodeFullName(node);
 		}
 
 		/// <summary>
@@ -90,7 +78,7 @@ namespace ValleLia.Forms.Controls
 		}
 
 		/// <summary>
-		/// 全部を開いた時の表示順で、前のノードを返します。ルートなら null を返します。
+		/// 全部を開いた時の表示順で、前のノードを返します。最初なら null を返します。
 		/// </summary>
 		public TreeNode PrevNode(TreeNode node)
 		{
@@ -102,7 +90,7 @@ namespace ValleLia.Forms.Controls
 		}
 
 		/// <summary>
-		/// 完全な名前のノードを選択します。
+		/// 名前のノードを選択します。
 		/// </summary>
 		public void SetSelectedNode(string name)
 		{
@@ -111,7 +99,7 @@ namespace ValleLia.Forms.Controls
 		}
 
 		/// <summary>
-		/// 選択するノードの完全な名前を設定します。
+		/// 選択するノードの名前を設定します。
 		/// </summary>
 		public string SelectedNode
 		{
@@ -119,35 +107,12 @@ namespace ValleLia.Forms.Controls
 		}
 
 		/// <summary>
-		/// 閉じているフォルダの完全な名前。設定するとそのフォルダを閉じます。
+		/// 閉じているフォルダの名前。設定するとそのフォルダを閉じます。
 		/// </summary>
 		public StringCollection CollapseNames
 		{
-			get
-			{
-				StringCollection names = new StringCollection();
-				AddCollapseNames(treeView.Nodes, names);
-				return names;
-			}
-			set
-			{
-				if (value == null) return;
-				foreach (string name in value)
-				{
-					TreeNode node = GetNode(name);
-					if (node != null) node.Collapse();
-				}
-			}
-		}
-
-		private static void AddCollapseNames(TreeNodeCollection nodes, StringCollection names)
-		{
-			foreach (TreeNode node in nodes)
-			{
-				if (node.Nodes.Count == 0) continue;
-				if (!node.IsExpanded) names.Add(node.Name);
-				AddCollapseNames(node.Nodes, names);
-			}
+			get { return treeView.GetCollapseNames(); }
+			set { treeView.SetCollapseNames(value); }
 		}
 
 		public bool Sorted
@@ -169,7 +134,7 @@ namespace ValleLia.Forms.Controls
 
 		protected override void OnSelected(TreeNode node)
 		{
-			Selected?.Invoke(this, node.Name);
+			Selected?.Invoke(this, NodeFullName(node));
 		}
 	}
 }

@@ -33,7 +33,7 @@ namespace ValleLia.Forms.Controls
 			try
 			{
 				this.InitializeComponent();
-				ValleLia.Forms.Application.DpiHelper.SetupDefaultFont(this);
+				Application.DpiHelper.SetupDefaultFont(this);
 				flag=true;
 			}
 			finally
@@ -264,12 +264,12 @@ namespace ValleLia.Forms.Controls
 			base.OnShown(e);
 			// The form is registered with FormManager only once it is shown, and OnClosed removes
 			// it again.
-			ValleLia.Forms.Application.FormManager.AddDropDown(this);
+			Application.FormManager.AddDropDown(this);
 		}
 		protected override void OnClosed(System.EventArgs e)
 		{
 			base.OnClosed(e);
-			ValleLia.Forms.Application.FormManager.Remove(this);
+			Application.FormManager.Remove(this);
 			// Guards against a second OnClosed raising Selected twice. The colour is read after
 			// the base close has run.
 			if(!this.closed)

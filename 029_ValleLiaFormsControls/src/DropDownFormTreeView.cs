@@ -24,11 +24,11 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		protected const string FileKey = "File";
 
-		protected System.Windows.Forms.TreeView treeView;
+		protected TreeView treeView;
 
 		public DropDownFormTreeView()
 		{
-			treeView = new System.Windows.Forms.TreeView();
+			treeView = new TreeView();
 			treeView.BorderStyle = BorderStyle.None;
 			treeView.Dock = DockStyle.Fill;
 			treeView.HideSelection = false;

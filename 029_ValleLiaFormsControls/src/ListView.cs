@@ -2283,6 +2283,17 @@ namespace ValleLia.Forms.Controls
             }
         }
         /// <summary>
+        /// リストビューの表示位置を取得する。アイコン表示でなければ false を返す
+        /// </summary>
+        public unsafe bool TryGetOrigin(ref Point origin)
+        {
+            const uint LVM_GETORIGIN = 0x1029;
+            Point point;
+            if (global::Module1.SendMessageW((global::HWND__*)this.Handle.ToPointer(), LVM_GETORIGIN, 0ul, (long)&point) == 0) return false;
+            origin = point;
+            return true;
+        }
+        /// <summary>
         /// リストビューの表示位置を指定した座標にスクロールする
         /// </summary>
         /// <param name="point">表示位置</param>

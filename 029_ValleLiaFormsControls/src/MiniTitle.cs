@@ -11,7 +11,8 @@ namespace ValleLia.Forms.Controls
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
     using static ValleLia.Application;
-    using SystemColors = Application.SystemColors;
+    using ButtonState = ValleLia.Forms.ButtonState;
+    using ControlPaint = ValleLia.Forms.ControlPaint;
     /// <summary>
     /// ミニタイトル
     /// </summary>
@@ -253,7 +254,7 @@ namespace ValleLia.Forms.Controls
         {
             // The whole client area is filled here, which is why OnPaintBackground can skip
             // painting without leaving stale pixels.
-            Color colorFace = SystemColors.RibonItemBorder;
+            Color colorFace = Application.SystemColors.RibonItemBorder;
             Rectangle rectangle = this.ClientRectangle;
             ControlPaint.FillRectangle(e.Graphics, rectangle, colorFace);
             if (this.showCloseButton)
@@ -278,8 +279,8 @@ namespace ValleLia.Forms.Controls
                 {
                     d = ButtonState.Disabled;
                 }
-                Color colorBG = SystemColors.RibonItemBorder;
-                Color colorFG = SystemColors.RibonItemText;
+                Color colorBG = Application.SystemColors.RibonItemBorder;
+                Color colorFG = Application.SystemColors.RibonItemText;
                 Rectangle bounds2 = this.GetCloseButtonBounds();
                 ControlPaint.DrawCloseIconButton(e.Graphics, bounds2, colorFG, colorBG, d);
             }
@@ -302,8 +303,8 @@ namespace ValleLia.Forms.Controls
                 {
                     d = ButtonState.Disabled;
                 }
-                Color colorBG = SystemColors.RibonItemBorder;
-                Color colorFG =  SystemColors.RibonItemText;
+                Color colorBG = Application.SystemColors.RibonItemBorder;
+                Color colorFG =  Application.SystemColors.RibonItemText;
                 Rectangle bounds2 = this.GetPinButtonBounds();
                 // The pin button is drawn with its on/off state as well as its hover/press state,
                 // so a pushed pin still shows Hot or Pressed feedback.

@@ -209,8 +209,8 @@ namespace ValleLia.Forms.Controls
                     Size size = new Size();
                     // Width and height are read separately; if either is zero or missing, the
                     // default bounds are used instead of a half-stored size.
-                    size.Width = this.Application.Parameters.GetDots(this.ParametersKey + "Width", 0, true);
-                    size.Height = this.Application.Parameters.GetDots(this.ParametersKey + "Height", 0, false);
+                    size.Width = Application.Parameters.GetDots(this.ParametersKey + "Width", 0, true);
+                    size.Height = Application.Parameters.GetDots(this.ParametersKey + "Height", 0, false);
                     if (size.Width > 0 && size.Height > 0)
                     {
                         dropDownform.CalcBounds(this.RectangleToScreen(this.BoxBounds), size);
@@ -222,10 +222,10 @@ namespace ValleLia.Forms.Controls
                     // Duplicates and empty entries are skipped, so a count written with repeated
                     // names still yields a clean list.
                     StringCollection stringCollection = new StringCollection();
-                    int count = this.Application.Parameters.GetInt32(this.ParametersKey + "CollapseCount", 0);
+                    int count = Application.Parameters.GetInt32(this.ParametersKey + "CollapseCount", 0);
                     for (int i = 0; i < count; i++)
                     {
-                        string collapse = this.Application.Parameters.GetString(this.ParametersKey + "Collapse" + i, "");
+                        string collapse = Application.Parameters.GetString(this.ParametersKey + "Collapse" + i, "");
                         // Each stored name is read as prefix + "Collapse" + index, for example
                         // "TreeCollapse0", "TreeCollapse1".
                         if (!string.IsNullOrEmpty(collapse) && !stringCollection.Contains(collapse))
@@ -352,15 +352,15 @@ namespace ValleLia.Forms.Controls
 
             if (!string.IsNullOrEmpty(this.ParametersKey))
             {
-                this.Application.Parameters.SetDots(this.ParametersKey + "Width", dropDownform.Width);
-                this.Application.Parameters.SetDots(this.ParametersKey + "Height", dropDownform.Height);
+                Application.Parameters.SetDots(this.ParametersKey + "Width", dropDownform.Width);
+                Application.Parameters.SetDots(this.ParametersKey + "Height", dropDownform.Height);
                 StringCollection col = dropDownform.CollapseNames;
                 // Only as many entries as the current count are written; the count read back
                 // limits which ones are used.
-                this.Application.Parameters.set_Int32(this.ParametersKey + "CollapseCount", col.Count);
+                Application.Parameters.set_Int32(this.ParametersKey + "CollapseCount", col.Count);
                 for (int i = 0; i < col.Count; i++)
                 {
-                    this.Application.Parameters.set_String(this.ParametersKey + "Collapse" + i, col[i]);
+                    Application.Parameters.set_String(this.ParametersKey + "Collapse" + i, col[i]);
                 }
             }
             else

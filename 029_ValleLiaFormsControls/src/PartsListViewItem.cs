@@ -180,7 +180,7 @@ internal class PartsListViewItem : UserControl
     /// <summary>
     ///     部品プロパティ情報リストのコンテキストメニューを取得または設定する。
     /// </summary>
-    public ContextMenuStrip PropertyContextMenuStrip
+    public System.Windows.Forms.ContextMenuStrip PropertyContextMenuStrip
     {
         get
         {

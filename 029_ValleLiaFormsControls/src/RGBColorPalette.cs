@@ -47,11 +47,11 @@ namespace ValleLia.Forms.Controls
         /// <summary>
         /// ホットしている色ボックス
         /// </summary>
-        private Label hotColorBox = null;
+        private System.Windows.Forms.Label hotColorBox = null;
         /// <summary>
         /// 選択された色ボックス
         /// </summary>
-        private Label selectedColorBox = null;
+        private System.Windows.Forms.Label selectedColorBox = null;
 
         /// <summary>
         /// カラーパレット
@@ -268,7 +268,7 @@ namespace ValleLia.Forms.Controls
                             // the same.
                             if (c.ToArgb() == (int)this.selectedColor)
                             {
-                                selectedColorBox = ctrl as Label;
+                                selectedColorBox = ctrl as System.Windows.Forms.Label;
                                 if (selectedColorBox != null)
                                     break;
                             }
@@ -285,7 +285,7 @@ namespace ValleLia.Forms.Controls
                             Color c = ctrl.BackColor;
                             if (c.ToArgb() == (int)this.selectedColor)
                             {
-                                selectedColorBox = ctrl as Label;
+                                selectedColorBox = ctrl as System.Windows.Forms.Label;
                                 if (selectedColorBox != null)
                                     break;
                             }
@@ -367,7 +367,7 @@ namespace ValleLia.Forms.Controls
                 return;
             }
 
-			var labels = new Label[] { recentBox1, recentBox2, recentBox3, recentBox4, recentBox5, recentBox6, recentBox7, recentBox8, recentBox9, recentBox10, recentBox11, recentBox12, recentBox13, recentBox14 };
+			var labels = new System.Windows.Forms.Label[] { recentBox1, recentBox2, recentBox3, recentBox4, recentBox5, recentBox6, recentBox7, recentBox8, recentBox9, recentBox10, recentBox11, recentBox12, recentBox13, recentBox14 };
 			int index;
             string text = recentKey + ".RecentColor";
             int length = labels.Length;
@@ -397,7 +397,7 @@ namespace ValleLia.Forms.Controls
                 return;
             }
 
-            Label[] labels = new Label[] { recentBox1, recentBox2, recentBox3, recentBox4, recentBox5, recentBox6, recentBox7, recentBox8, recentBox9, recentBox10, recentBox11, recentBox12, recentBox13, recentBox14 };
+            System.Windows.Forms.Label[] labels = new System.Windows.Forms.Label[] { recentBox1, recentBox2, recentBox3, recentBox4, recentBox5, recentBox6, recentBox7, recentBox8, recentBox9, recentBox10, recentBox11, recentBox12, recentBox13, recentBox14 };
             int i2, l, u, j, w;
 			uint num2;
             string text = recentKey + ".RecentColor";
@@ -515,12 +515,12 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		private void ColorBox_Click(Object sender, EventArgs e)
 		{
-			var colorBox = sender as Label;
+			var colorBox = sender as System.Windows.Forms.Label;
             if (colorBox != null)
 			{
                 ColorDialog diag;
-                Label colorBox3;
-                Label colorBox2;
+                System.Windows.Forms.Label colorBox3;
+                System.Windows.Forms.Label colorBox2;
                 uint sc;
                 string text;
                 string name2;
@@ -607,7 +607,7 @@ namespace ValleLia.Forms.Controls
         /// </summary>
 		private void ColorBox_Paint(Object sender, PaintEventArgs e)
 		{
-			var colorBox = sender as Label;
+			var colorBox = sender as System.Windows.Forms.Label;
             if (colorBox != null)
 			{
 				Rectangle clientRectangle = colorBox.ClientRectangle;

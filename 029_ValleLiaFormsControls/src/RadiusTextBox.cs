@@ -82,7 +82,7 @@ namespace ValleLia.Forms.Controls
 			this.valueBox.Location = new Point(50,0);
 			this.valueBox.Size = new Size(80,22);
 			this.valueBox.FormatString = "{0} mm";
-			this.valueBox.ValueType = ValleLia.Tools.ValueType.Double;
+			this.valueBox.ValueType = ValueType.Double;
 			this.valueBox.Text = "0";
 			
 			this.Controls.Add(this.valueBox);

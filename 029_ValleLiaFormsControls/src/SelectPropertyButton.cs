@@ -473,7 +473,7 @@ namespace ValleLia.Forms.Controls
         }
 
         [Browsable(false)]
-        public override Size DefaultSize
+        protected override Size DefaultSize
         {
             get
             {
@@ -485,7 +485,7 @@ namespace ValleLia.Forms.Controls
         }
 
         [Browsable(false)]
-        public override Padding DefaultMargin
+        protected override Padding DefaultMargin
         {
             get
             {
@@ -497,7 +497,7 @@ namespace ValleLia.Forms.Controls
         }
 
         [Browsable(false)]
-        public override Padding DefaultPadding
+        protected override Padding DefaultPadding
         {
             get
             {

@@ -179,11 +179,11 @@ public class TreeView : System.Windows.Forms.TreeView
         // A non-empty last segment names a file in the deepest folder walked. An empty one comes
         // from a trailing backslash, meaning the path is a folder, so the last folder walked is
         // returned. "\" alone walks nothing and returns null.
-        if (!string.IsNullOrEmpty(array[^1]))
+        if (!string.IsNullOrEmpty(array[array.Length - 1]))
         {
             foreach (TreeNode treeNode3 in treeNodeCollection)
             {
-                if (treeNode3.Name == array[^1] && treeNode3.ImageKey == "File")
+                if (treeNode3.Name == array[array.Length - 1] && treeNode3.ImageKey == "File")
                 {
                     return treeNode3;
                 }
@@ -746,7 +746,7 @@ public class TreeView : System.Windows.Forms.TreeView
                         }
                         if (!flag)
                         {
-                            treeNode = brotherNodes[^1];
+                            treeNode = brotherNodes[brotherNodes.Count - 1];
                             dropToUpper = false;
                         }
                     }

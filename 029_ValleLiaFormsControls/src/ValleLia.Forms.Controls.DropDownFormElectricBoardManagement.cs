@@ -18,7 +18,7 @@ namespace ValleLia.Forms.Controls
 	{
 		// コントロールフィールド =============================================
 		private ElectricBoardManagementTreeView treeView;
-		private Label label1;
+		private System.Windows.Forms.Label label1;
 		private Container components;
 
 		// コントロールメンバ -------------------------------------------------

@@ -273,6 +273,9 @@ namespace ValleLia.Forms.Controls
         /// </summary>
         UpDownBox = ListComboBox + 1,
 
+        // the names that callers write for ComboBox and ListComboBox
+        DropDown = ComboBox, DropDownList = ListComboBox,
+
     }
 }
 

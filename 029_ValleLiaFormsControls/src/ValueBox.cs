@@ -2828,7 +2828,7 @@ namespace ValleLia.Forms.Controls
                     if (IsShowImage())
                         ControlPaint.DrawImageItem(e.Graphics, GetImage(e.Index), text, e.Font, e.Bounds, foreColor, e.BackColor);
                     else if (IsShowColor())
-                        ControlPaint.DrawColorItem(e.Graphics, DrawColorType.Vertical, GetColor(e.Index), text, e.Font, e.Bounds, foreColor, e.BackColor);
+                        ControlPaint.DrawColorItem(e.Graphics, DrawColorType.Normal, GetColor(e.Index), text, e.Font, e.Bounds, foreColor, e.BackColor);
                     else
                         ControlPaint.DrawTextItem(e.Graphics, text, e.Font, e.Bounds, foreColor, e.BackColor, TextAlign);
                     e.DrawFocusRectangle();
@@ -2854,7 +2854,7 @@ namespace ValleLia.Forms.Controls
                     if (IsShowImage())
                         ControlPaint.DrawImageItem(e.Graphics, GetImage(e.Index), GetDisplayItemText(e.Index), e.Font, e.Bounds, e.ForeColor, e.BackColor);
                     else if (IsShowColor())
-                        ControlPaint.DrawColorItem(e.Graphics, DrawColorType.Vertical, GetColor(e.Index), GetDisplayItemText(e.Index), e.Font, e.Bounds, e.ForeColor, e.BackColor);
+                        ControlPaint.DrawColorItem(e.Graphics, DrawColorType.Normal, GetColor(e.Index), GetDisplayItemText(e.Index), e.Font, e.Bounds, e.ForeColor, e.BackColor);
                     else
                         ControlPaint.DrawTextItem(e.Graphics, GetDisplayItemText(e.Index), e.Font, e.Bounds, e.ForeColor, e.BackColor, TextAlign);
                 }

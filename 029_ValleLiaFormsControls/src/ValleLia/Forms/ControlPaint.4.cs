@@ -562,7 +562,7 @@ public partial class ControlPaint {
     pbState = state switch {
        ButtonState.Normal => PushButtonState.Normal,
        ButtonState.Hot => PushButtonState.Hot,
-       ButtonState.Pushed => PushButtonState.Pressed,
+       ButtonState.Pressed => PushButtonState.Pressed,
        ButtonState.Disabled => PushButtonState.Disabled,
        _ => PushButtonState.Normal
     };
@@ -683,7 +683,7 @@ public partial class ControlPaint {
        ComboBoxState cbState = state switch {
           ButtonState.Normal => ComboBoxState.Normal,
           ButtonState.Hot => ComboBoxState.Hot,
-          ButtonState.Pushed => ComboBoxState.Pressed,
+          ButtonState.Pressed => ComboBoxState.Pressed,
           ButtonState.Disabled => ComboBoxState.Disabled,
           _ => ComboBoxState.Normal
        };
@@ -693,7 +693,7 @@ public partial class ControlPaint {
        System.Windows.Forms.ButtonState wfState = state switch {
           ButtonState.Normal => System.Windows.Forms.ButtonState.Normal,
           ButtonState.Hot => System.Windows.Forms.ButtonState.Normal,
-          ButtonState.Pushed => System.Windows.Forms.ButtonState.Pushed,
+          ButtonState.Pressed => System.Windows.Forms.ButtonState.Pushed,
           ButtonState.Disabled => System.Windows.Forms.ButtonState.Inactive,
           _ => System.Windows.Forms.ButtonState.Normal
        };
@@ -716,7 +716,7 @@ public partial class ControlPaint {
     pbState = state switch {
        ButtonState.Normal => PushButtonState.Normal,
        ButtonState.Hot => PushButtonState.Hot,
-       ButtonState.Pushed => PushButtonState.Pressed,
+       ButtonState.Pressed => PushButtonState.Pressed,
        ButtonState.Disabled => PushButtonState.Disabled,
        _ => PushButtonState.Normal
     };
@@ -748,7 +748,7 @@ public partial class ControlPaint {
     PushButtonState pbState = state switch {
        ButtonState.Normal => PushButtonState.Normal,
        ButtonState.Hot => PushButtonState.Hot,
-       ButtonState.Pushed => PushButtonState.Pressed,
+       ButtonState.Pressed => PushButtonState.Pressed,
        ButtonState.Disabled => PushButtonState.Disabled,
        _ => PushButtonState.Normal
     };

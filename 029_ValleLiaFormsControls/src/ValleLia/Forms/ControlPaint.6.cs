@@ -789,8 +789,7 @@ namespace ValleLia.Forms
                     case TextBoxState.Disabled:
                         textBoxState = System.Windows.Forms.VisualStyles.TextBoxState.Disabled;
                         break;
-                    case TextBoxState.ReadOnly:
-                        // Windows Forms spells this value Readonly.
+                    case TextBoxState.Readonly:
                         textBoxState = System.Windows.Forms.VisualStyles.TextBoxState.Readonly;
                         break;
                     // Values outside the enum draw as Normal.
@@ -817,14 +816,14 @@ namespace ValleLia.Forms
             if (ComboBoxRenderer.IsSupported)
             {
                 System.Windows.Forms.VisualStyles.ComboBoxState comboBoxState;
-                // This ButtonState is the project's own enum, not the Windows Forms one. None is
-                // the resting look and Normal maps to Hot.
+                // This ButtonState is the project's own enum, not the Windows Forms one; each
+                // state draws as the theme state of the same name.
                 switch (buttonState)
                 {
-                    case ButtonState.None:
+                    case ButtonState.Normal:
                         comboBoxState = System.Windows.Forms.VisualStyles.ComboBoxState.Normal;
                         break;
-                    case ButtonState.Normal:
+                    case ButtonState.Hot:
                         comboBoxState = System.Windows.Forms.VisualStyles.ComboBoxState.Hot;
                         break;
                     case ButtonState.Pressed:
@@ -845,10 +844,10 @@ namespace ValleLia.Forms
                 switch (buttonState)
                 {
                     // Classic drawing has no hot look, so None and Normal render the same.
-                    case ButtonState.None:
+                    case ButtonState.Normal:
                         button_state = System.Windows.Forms.ButtonState.Normal;
                         break;
-                    case ButtonState.Normal:
+                    case ButtonState.Hot:
                         button_state = System.Windows.Forms.ButtonState.Normal;
                         break;
                     case ButtonState.Pressed:
@@ -879,13 +878,13 @@ namespace ValleLia.Forms
             ButtonState buttonState, bool up)
         {
             System.Windows.Forms.VisualStyles.PushButtonState pushButtonState;
-            // Same mapping as DrawComboBoxButton: None is the resting look and Normal draws Hot.
+            // Same mapping as DrawComboBoxButton.
             switch (buttonState)
             {
-                case ButtonState.None:
+                case ButtonState.Normal:
                     pushButtonState = System.Windows.Forms.VisualStyles.PushButtonState.Normal;
                     break;
-                case ButtonState.Normal:
+                case ButtonState.Hot:
                     pushButtonState = System.Windows.Forms.VisualStyles.PushButtonState.Hot;
                     break;
                 case ButtonState.Pressed:

@@ -23,16 +23,16 @@ namespace ValleLia.Forms
                 // Normal.
                 switch (buttonState)
                 {
-                    case ButtonState.Unknown:
+                    case ButtonState.Normal:
                         state = System.Windows.Forms.VisualStyles.ComboBoxState.Normal;
                         break;
-                    case ButtonState.Normal:
+                    case ButtonState.Hot:
                         state = System.Windows.Forms.VisualStyles.ComboBoxState.Hot;
                         break;
-                    case ButtonState.Flat:
+                    case ButtonState.Pressed:
                         state = System.Windows.Forms.VisualStyles.ComboBoxState.Pressed;
                         break;
-                    case ButtonState.Pushed:
+                    case ButtonState.Disabled:
                         state = System.Windows.Forms.VisualStyles.ComboBoxState.Disabled;
                         break;
                     default:
@@ -50,16 +50,16 @@ namespace ValleLia.Forms
                 // default of Normal.
                 switch (buttonState)
                 {
-                    case ButtonState.Unknown:
-                        buttonState2 = System.Windows.Forms.ButtonState.Normal;
-                        break;
                     case ButtonState.Normal:
                         buttonState2 = System.Windows.Forms.ButtonState.Normal;
                         break;
-                    case ButtonState.Flat:
+                    case ButtonState.Hot:
+                        buttonState2 = System.Windows.Forms.ButtonState.Normal;
+                        break;
+                    case ButtonState.Pressed:
                         buttonState2 = System.Windows.Forms.ButtonState.Flat | System.Windows.Forms.ButtonState.Pushed;
                         break;
-                    case ButtonState.Pushed:
+                    case ButtonState.Disabled:
                         buttonState2 = System.Windows.Forms.ButtonState.Inactive;
                         break;
                     default:
