@@ -35,6 +35,8 @@ namespace ValleLia
             internal static FablicateDBSettings expansionDBSettings = new FablicateDBSettings();
             internal static FablicateDBSettings weldDBSettings = new FablicateDBSettings();
             internal static ShortcutKeys shortcutKeys = new ShortcutKeys();
+            internal static PrintPenWidths printPenWidths = new PrintPenWidths();
+            internal static PrintPenColors printPenColors = new PrintPenColors();
             // The settings that new drawings start with.
             private static SettingsProvider databaseSettings = LoadSettings("DatabaseSettings.xml");
 
@@ -123,6 +125,8 @@ namespace ValleLia
                 data.ExpansionDBSettings = expansionDBSettings;
                 data.WeldDBSettings = weldDBSettings;
                 data.ShortcutKeys.Copy(shortcutKeys);
+                data.PrintPenWidths = printPenWidths;
+                data.PrintPenColors = printPenColors;
                 return data;
             }
 
@@ -212,10 +216,37 @@ namespace ValleLia
                 clincherDBSettings = data.ClincherDBSettings ?? clincherDBSettings;
                 expansionDBSettings = data.ExpansionDBSettings ?? expansionDBSettings;
                 weldDBSettings = data.WeldDBSettings ?? weldDBSettings;
+                printPenWidths = data.PrintPenWidths ?? printPenWidths;
+                printPenColors = data.PrintPenColors ?? printPenColors;
                 if (data.ShortcutKeys != null)
                 {
                     shortcutKeys.Copy(data.ShortcutKeys);
                 }
+            }
+
+            /// <summary>
+            /// Brings the settings in force into Settings before Settings is shown for editing. The
+            /// settings groups (StaticSettings, SelectEntitySettings, ...) read and write Settings
+            /// itself, so only the shortcut keys are copied.
+            /// </summary>
+            public static void FromStatic()
+            {
+                settings.RemoveStartsWith("ShortcutKeys.");
+                foreach (ShortcutKeys.ShortCutKeyItem item in shortcutKeys.GetShortCutKeyItems())
+                {
+                    settings.SetValue("ShortcutKeys." + item.ShortCutKey, item.CommandID);
+                }
+            }
+
+            /// <summary>Puts the edited Settings back in force: the reverse of FromStatic.</summary>
+            public static void ToStatic()
+            {
+                ShortcutKeys keys = new ShortcutKeys();
+                foreach (string key in settings.GetPrefixKeys("ShortcutKeys."))
+                {
+                    keys[key.Substring("ShortcutKeys.".Length)] = settings.get_String(key);
+                }
+                shortcutKeys.Copy(keys);
             }
 
             /// <summary>Writes the settings in force to the local data folder.</summary>
