@@ -107,6 +107,11 @@ public class BimXdClient : OAuth2Client, IService
     
     #region パブリックメソッド
     /// <summary>
+    /// Makes the shared HTTP clients anew, so changed proxy settings take effect.
+    /// </summary>
+    public static void ProxyReset() => HttpClientPool.Reset();
+
+    /// <summary>
     /// APIのベースURIを取得します。
     /// </summary>
     /// <returns>取得したベースURIを返します。</returns>
@@ -123,7 +128,7 @@ public class BimXdClient : OAuth2Client, IService
                 // A UriBuilder given only scheme and host has the path "/". The relative paths
                 // used with this base, such as "forge/api/v1/buildings", therefore resolve
                 // directly under the root.
-                var builder = new UriBuilder("https", Token.ExtensionData["host"] as string);
+                var builder = new UriBuilder("https", Token.ExtensionData["host"]?.ToString());
                 return builder.Uri;
             }
         }

@@ -71,7 +71,7 @@ namespace ValleLia.Web.CaltaNoBim {
                                 // then filtered by column count, so short rows are skipped
                                 // silently rather than failing the whole download.
                                 doc.Load(reader, false);
-                                foreach (var row in doc) {
+                                foreach (List<string> row in doc) {
                                     // ColumnCount is the number of CsvColumn names, which is 6,
                                     // matching the six cells read next. Extra trailing cells are
                                     // ignored.

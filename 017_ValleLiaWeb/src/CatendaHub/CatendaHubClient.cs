@@ -11,8 +11,6 @@ using System.Drawing;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Json.Serialization;
-using ValleLia.Diagnostics;
-using ValleLia.Text;
 using ValleLia.Web.CloudStorage;
 using ValleLia.Web.Imaging;
 using ValleLia.Web.Json;
@@ -2074,9 +2072,9 @@ namespace ValleLia.Web.CatendaHub
                 // is rethrown, so a server fault is not mistaken for a signed-out state.
                 switch (exception.Type)
                 {
-                    case CatendaHubErrorType.TokenNotFound:
-                    case CatendaHubErrorType.TokenExpired:
-                    case CatendaHubErrorType.TokenNotVisibleForClient:
+                    case CatendaHubErrorType.AccessTokenMissing:
+                    case CatendaHubErrorType.AccessTokenExpired:
+                    case CatendaHubErrorType.AccessTokenInvalid:
                         return false;
                     default:
                         throw;

@@ -273,7 +273,7 @@ public partial class DropboxClient : OAuth2Client, CloudStorage.ICloudStorageSer
                 }
                 catch (Exception ex)
                 {
-                    throw new DropboxException((int)response.StatusCode, DropboxCode.Unknown);
+                    throw new DropboxException((int)response.StatusCode, DropboxCode.Unknown, ex.Message);
                 }
                 throw new DropboxException(dbError);
             }

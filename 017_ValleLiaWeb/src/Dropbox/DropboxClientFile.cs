@@ -355,7 +355,7 @@ public partial class DropboxClient
                 while (hasmore)
                 {
                     currentPosition = fileStream.Position;
-                    var length = Math.Min(PartialStreamSize, totalLength - currentPosition);
+                    var length = System.Math.Min(PartialStreamSize, totalLength - currentPosition);
                     // A chunk shorter than the full size is the last one, and it closes the
                     // session. When the length is an exact multiple of 140 MiB, a final empty
                     // chunk of length 0 is what closes the session.

@@ -81,7 +81,7 @@ public abstract class OAuth2Client : IOAuth2Client, IService, IDisposable
    /// <param name="oauth2">OAuth2 クラスのインスタンス。</param>
    /// <param name="token">認証情報。</param>
    /// <exception cref="ArgumentNullException"><paramref name="oauth2"/> が <see langword="null"/> です。</exception>
-   protected void InitializeOAuth2(OAuth2 oauth2, OAuth2Token? token)
+   protected void InitializeOAuth2(OAuth2 oauth2, OAuth2Token? token = null)
    {
       if (OAuth2 is not null)
       {

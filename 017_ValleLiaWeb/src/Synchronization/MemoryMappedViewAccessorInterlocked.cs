@@ -18,5 +18,25 @@ namespace ValleLia.Web.Synchronization
             if (accessor.Capacity < position + size)
                 throw new ArgumentOutOfRangeException();
         }
+
+        /// <summary>
+        /// Adds value to the 64-bit number at position as one atomic step, seen by every process
+        /// that maps the same memory, and returns the sum.
+        /// </summary>
+        public static unsafe long Add(this System.IO.MemoryMappedFiles.MemoryMappedViewAccessor accessor, long position, long value)
+        {
+            EnsureSafe(accessor, position, sizeof(long));
+            byte* pointer = null;
+            var handle = accessor.SafeMemoryMappedViewHandle;
+            handle.AcquirePointer(ref pointer);
+            try
+            {
+                return System.Threading.Interlocked.Add(ref *(long*)(pointer + accessor.PointerOffset + position), value);
+            }
+            finally
+            {
+                handle.ReleasePointer();
+            }
+        }
     }
 }
