@@ -34,7 +34,14 @@ namespace ValleLia.Forms {
 			/// <summary>
 			/// 読込
 			/// </summary>
-			Import
+			Import,
+
+			/// <summary>
+			/// Names the standby dialog and the IFCdirect commands use for the same kinds.
+			/// </summary>
+			Export = SaveIFC,
+			IFCexport = SaveIFC,
+			Main = Import
 		}
 
 		/// <summary>

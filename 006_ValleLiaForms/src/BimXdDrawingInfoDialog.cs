@@ -32,6 +32,7 @@ namespace ValleLia.Forms
         {
             UploadIFC,
             DownloadCSV,
+            ExportBimXd = UploadIFC,
         }
 
         const int ColumnCheckIndex             = 0;

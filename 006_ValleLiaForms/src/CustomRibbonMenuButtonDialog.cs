@@ -203,6 +203,19 @@ namespace ValleLia.Forms
 		}
 		#endregion
         /// <summary>
+        /// Button の値を入力されている状態にします（GetValue の逆）。
+        /// </summary>
+        public void SetValue(RibbonInfo.Button button)
+        {
+            textValueBox.Value = button.Text;
+            largeRadioButton.Checked = button.Size == RibbonInfo.ButtonSize.Large;
+            mediumRadioButton.Checked = button.Size == RibbonInfo.ButtonSize.Medium;
+            smallRadioButton.Checked = button.Size != RibbonInfo.ButtonSize.Large && button.Size != RibbonInfo.ButtonSize.Medium;
+            samelineRadioButton.Checked = button.Position == RibbonInfo.ButtonPosition.SameLine;
+            firstlineRadioButton.Checked = button.Position == RibbonInfo.ButtonPosition.FirstLine;
+            nextlineRadioButton.Checked = button.Position != RibbonInfo.ButtonPosition.SameLine && button.Position != RibbonInfo.ButtonPosition.FirstLine;
+        }
+        /// <summary>
         /// ダイアログで入力された値を Button に反映します。
         /// </summary>
         public void GetValue(RibbonInfo.Button button)
@@ -225,11 +238,11 @@ namespace ValleLia.Forms
             //
             if (samelineRadioButton.Checked) {
                 // Sameline wins over Firstline. Nextline is the fallback when neither is checked.
-                button.Position = RibbonInfo.ButtonPosition.Sameline;
+                button.Position = RibbonInfo.ButtonPosition.SameLine;
             } else if (firstlineRadioButton.Checked) { 
-                    button.Position = RibbonInfo.ButtonPosition.Firstline;
+                    button.Position = RibbonInfo.ButtonPosition.FirstLine;
                 } else { 
-                    button.Position = RibbonInfo.ButtonPosition.Nextline;
+                    button.Position = RibbonInfo.ButtonPosition.NextLine;
                 }
         }
     }

@@ -34,6 +34,8 @@ namespace ValleLia.Forms
             None,
             LineDesignation,
             PointsDesignation,
+            Line = LineDesignation,
+            Points = PointsDesignation,
         }
 
         private NeedsBaseAngleDesignationType needsBaseAngleDesignation;

@@ -18,6 +18,13 @@ namespace ValleLia.Forms {
 		/// Union of every mode: 1 | 2 | 4 = 7. Update it when a new flag is added.
 		/// </summary>
 		All						= 0x0007, 
+		/// <summary>
+		/// Names the callers use: the shortcut key dialog (Command, ByKey) and the ribbon button
+		/// dialog (OnlyButton).
+		/// </summary>
+		Command					= ShortcutKey,
+		ByKey					= ShortcutKey,
+		OnlyButton				= All,
 	}
 	/// <summary>
 	/// Moves drawing-expression settings to and from a settings provider.
@@ -193,6 +200,7 @@ namespace ValleLia.Forms {
 	public enum LocalSettingsPanelMessageAction {
 		Non,
 		AfterInitialize,
+		LocalSettingsDialogLoaded = AfterInitialize,
 		AfterReset,
 		AfterImport,
 		PageArgs, 
