@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+
+namespace ValleLia.Tools
+{
+    /// <summary>
+    /// 部屋仕様書の手入力の値：分類ごとに、階・室ごとの（項目名→値）を持つ。
+    /// </summary>
+    public class RoomSpecificationData
+    {
+        /// <summary>１室分の値（項目名→値）</summary>
+        public class PropertyData : Dictionary<string, string>
+        {
+            public PropertyData Clone()
+            {
+                PropertyData clone = new PropertyData();
+                foreach (KeyValuePair<string, string> pair in this) clone[pair.Key] = pair.Value;
+                return clone;
+            }
+        }
+
+        /// <summary>１分類分の値（階・室→値）</summary>
+        public class RoomSpecificationProperties
+        {
+            private readonly Dictionary<FloorAndRoomKeyPair, PropertyData> rooms = new Dictionary<FloorAndRoomKeyPair, PropertyData>();
+
+            public int Count { get { return rooms.Count; } }
+            public Dictionary<FloorAndRoomKeyPair, PropertyData>.KeyCollection Keys { get { return rooms.Keys; } }
+            public Dictionary<FloorAndRoomKeyPair, PropertyData>.ValueCollection Values { get { return rooms.Values; } }
+
+            public bool TryGetPropertyData(string floor, string room, out PropertyData propertyData)
+            {
+                return rooms.TryGetValue(new FloorAndRoomKeyPair(floor, room), out propertyData);
+            }
+
+            public void SetPropertyData(string floor, string room, PropertyData propertyData)
+            {
+                rooms[new FloorAndRoomKeyPair(floor, room)] = propertyData;
+            }
+
+            /// <summary>全室から指定した項目を除く</summary>
+            public void RemovePropertyDataKey(string title)
+            {
+                foreach (PropertyData propertyData in rooms.Values) propertyData.Remove(title);
+            }
+
+            public void Copy(RoomSpecificationProperties source)
+            {
+                rooms.Clear();
+                foreach (KeyValuePair<FloorAndRoomKeyPair, PropertyData> pair in source.rooms) rooms[pair.Key.Clone()] = pair.Value.Clone();
+            }
+
+            public RoomSpecificationProperties Clone()
+            {
+                RoomSpecificationProperties clone = new RoomSpecificationProperties();
+                clone.Copy(this);
+                return clone;
+            }
+
+            internal bool IsSame(RoomSpecificationProperties other)
+            {
+                if (other == null || other.rooms.Count != rooms.Count) return false;
+                foreach (KeyValuePair<FloorAndRoomKeyPair, PropertyData> pair in rooms)
+                {
+                    PropertyData data;
+                    if (!other.rooms.TryGetValue(pair.Key, out data) || data.Count != pair.Value.Count) return false;
+                    foreach (KeyValuePair<string, string> item in pair.Value)
+                    {
+                        string value;
+                        if (!data.TryGetValue(item.Key, out value) || value != item.Value) return false;
+                    }
+                }
+                return true;
+            }
+        }
+
+        private readonly Dictionary<string, RoomSpecificationProperties> classifications = new Dictionary<string, RoomSpecificationProperties>();
+
+        /// <summary>分類の値（無ければ null）</summary>
+        public RoomSpecificationProperties this[string classification]
+        {
+            get
+            {
+                RoomSpecificationProperties properties;
+                return classifications.TryGetValue(classification ?? string.Empty, out properties) ? properties : null;
+            }
+        }
+
+        public void Add(string classification, RoomSpecificationProperties properties) { classifications[classification ?? string.Empty] = properties; }
+        public void Remove(string classification) { classifications.Remove(classification ?? string.Empty); }
+        public void Clear() { classifications.Clear(); }
+
+        public bool TryGetPropertyData(string classification, string floor, string room, out PropertyData propertyData)
+        {
+            propertyData = null;
+            RoomSpecificationProperties properties = this[classification];
+            return properties != null && properties.TryGetPropertyData(floor, room, out propertyData);
+        }
+
+        public bool TryGetValue(string classification, string floor, string room, string title, ref string value)
+        {
+            PropertyData propertyData;
+            string found;
+            if (!TryGetPropertyData(classification, floor, room, out propertyData) || !propertyData.TryGetValue(title, out found)) return false;
+            value = found;
+            return true;
+        }
+
+        /// <summary>値を設定する（分類・室が無ければ作る）</summary>
+        public void SetValue(string classification, string floor, string room, string title, string value)
+        {
+            RoomSpecificationProperties properties = this[classification];
+            if (properties == null)
+            {
+                properties = new RoomSpecificationProperties();
+                Add(classification, properties);
+            }
+            PropertyData propertyData;
+            if (!properties.TryGetPropertyData(floor, room, out propertyData))
+            {
+                propertyData = new PropertyData();
+                properties.SetPropertyData(floor, room, propertyData);
+            }
+            propertyData[title] = value;
+        }
+
+        public void Copy(RoomSpecificationData source)
+        {
+            classifications.Clear();
+            foreach (KeyValuePair<string, RoomSpecificationProperties> pair in source.classifications) classifications[pair.Key] = pair.Value.Clone();
+        }
+
+        public RoomSpecificationData Clone()
+        {
+            RoomSpecificationData clone = new RoomSpecificationData();
+            clone.Copy(this);
+            return clone;
+        }
+
+        public override bool Equals(object obj)
+        {
+            RoomSpecificationData other = obj as RoomSpecificationData;
+            if (other == null || other.classifications.Count != classifications.Count) return false;
+            foreach (KeyValuePair<string, RoomSpecificationProperties> pair in classifications)
+            {
+                RoomSpecificationProperties properties;
+                if (!other.classifications.TryGetValue(pair.Key, out properties) || !pair.Value.IsSame(properties)) return false;
+            }
+            return true;
+        }
+
+        public override int GetHashCode() { return classifications.Count; }
+
+        /// <summary>
+        /// 読み込む：key+"Count" 個の分類、分類ごとに ".Classification" と ".Count" 個の室、室ごとに階・室と ".Count" 個の（".Title"、".Value"）。
+        /// </summary>
+        public void Read(DictionaryReader reader, string key)
+        {
+            classifications.Clear();
+            int count = 0;
+            reader.ReadInt32(key + "Count", ref count);
+            for (int i = 0; i < count; i++)
+            {
+                string classKey = key + i + ".";
+                string classification = string.Empty;
+                reader.ReadString(classKey + "Classification", ref classification);
+                RoomSpecificationProperties properties = new RoomSpecificationProperties();
+                int roomCount = 0;
+                reader.ReadInt32(classKey + "Count", ref roomCount);
+                for (int j = 0; j < roomCount; j++)
+                {
+                    string roomKey = classKey + j + ".";
+                    FloorAndRoomKeyPair keyPair = new FloorAndRoomKeyPair();
+                    keyPair.Read(reader, roomKey);
+                    PropertyData propertyData = new PropertyData();
+                    int itemCount = 0;
+                    reader.ReadInt32(roomKey + "Count", ref itemCount);
+                    for (int k = 0; k < itemCount; k++)
+                    {
+                        string title = null, value = null;
+                        reader.ReadString(roomKey + k + ".Title", ref title);
+                        reader.ReadString(roomKey + k + ".Value", ref value);
+                        if (title != null) propertyData[title] = value;
+                    }
+                    properties.SetPropertyData(keyPair.Floor, keyPair.Room, propertyData);
+                }
+                classifications[classification] = properties;
+            }
+        }
+
+        public void Write(DictionaryWriter writer, string key)
+        {
+            writer.WriteInt32(key + "Count", classifications.Count);
+            int i = 0;
+            foreach (KeyValuePair<string, RoomSpecificationProperties> pair in classifications)
+            {
+                string classKey = key + i++ + ".";
+                writer.WriteString(classKey + "Classification", pair.Key);
+                writer.WriteInt32(classKey + "Count", pair.Value.Count);
+                int j = 0;
+                foreach (FloorAndRoomKeyPair keyPair in pair.Value.Keys)
+                {
+                    string roomKey = classKey + j++ + ".";
+                    keyPair.Write(writer, roomKey);
+                    PropertyData propertyData;
+                    pair.Value.TryGetPropertyData(keyPair.Floor, keyPair.Room, out propertyData);
+                    writer.WriteInt32(roomKey + "Count", propertyData.Count);
+                    int k = 0;
+                    foreach (KeyValuePair<string, string> item in propertyData)
+                    {
+                        writer.WriteString(roomKey + k + ".Title", item.Key);
+                        writer.WriteString(roomKey + k + ".Value", item.Value);
+                        k++;
+                    }
+                }
+            }
+        }
+    }
+}
