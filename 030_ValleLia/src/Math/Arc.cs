@@ -28,7 +28,7 @@ public struct Arc
 
 	public Point Middle => GetPointInCircumference(SweepAngle * 0.5 + StartAngle);
 
-	[System.Runtime.CompilerServices.IndexerName("Edge")]
+	public Point get_Edge(int index) { return this[index]; }
 	public Point this[int index]
 	{
 		get

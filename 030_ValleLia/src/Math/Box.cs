@@ -37,6 +37,12 @@ namespace ValleLia.Math
       Top = 4,
     }
 
+    /// <summary>get_Plane で指定する面。XY は Normal 側の面 (面 0)</summary>
+    public enum PlaneType
+    {
+      XY = 0,
+    }
+
     /// <summary>高さ方向の軸 (Normal × Vector)</summary>
     public Point YVector
     {
@@ -161,6 +167,11 @@ namespace ValleLia.Math
           break;
       }
       return rect;
+    }
+
+    public Rectangle get_Plane(PlaneType type)
+    {
+      return get_Plane((int)type);
     }
 
     public Rectangle GetPlane(int index)

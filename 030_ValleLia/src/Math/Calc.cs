@@ -81,6 +81,9 @@ namespace ValleLia.Math
         /// is treated as that number, so float noise does not push it up one step. For example,
         /// 1.2300001 to 2 digits gives 1.23, and -1.234 gives -1.24.
         /// </summary>
+        /// <summary>RoundUp to 3 digits.</summary>
+        public static double RoundUp3(double value) => RoundUp(value, 3);
+
         public static double RoundUp(double value, int digits)
         {
             double scaled = System.Math.Pow(10.0, (double)digits) * value;

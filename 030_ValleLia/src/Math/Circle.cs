@@ -63,7 +63,7 @@ namespace ValleLia.Math
         /// </summary>
         /// <param name="index">0,1,2,3</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.IndexerName("Edge")]
+        public Point get_Edge(int index) { return this[index]; }
         public Point this[int index]
         {
             get

@@ -29,7 +29,7 @@ namespace ValleLia.Math
         /// Index 0 is the +X end, 1 the +Y end, 2 the -X end and 3 the -Y end; any other index,
         /// negative ones included, falls back to the +X end.
         /// </summary>
-        [IndexerName("Edge")]
+        public Point get_Edge(int index) { return this[index]; }
         public Point this[int index]
         {
             get

@@ -42,7 +42,7 @@ namespace ValleLia.Math
 		/// Axis end points: 0 (and any other value) is +Vector, 1 is +YVector, 2 is -Vector, 3 is
 		/// -YVector, each scaled by its radius and offset by Center.
 		/// </summary>
-		[IndexerName("Edge")]
+		public Point get_Edge(int index) { return this[index]; }
 		public Point this[int index] {
 			get {
 				Point result = default(Point);

@@ -37,7 +37,7 @@ namespace ValleLia.Math {
             /// then shifts right 1 to 0x0009, which is FrontOnly|bit3. Only bit 0 of each nibble
             /// matches an enum value when index &gt; 0, because higher bits of Edges leak in.
             /// </summary>
-            [System.Runtime.CompilerServices.IndexerName("FaceEdgeFlag")]
+            public FaceEdgeFlags get_FaceEdgeFlag(int index) { return this[index]; }
             public FaceEdgeFlags this[int index] {
                 get {
                     return (FaceEdgeFlags)(ushort)((Edges & (0x1111 << index)) >> index);

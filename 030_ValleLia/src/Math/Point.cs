@@ -686,6 +686,16 @@ namespace ValleLia.Math
 			return p.op_Implicit();
 		}
 
+		// 他の呼び方
+		public System.Drawing.PointF ToPointF() { return op_Implicit(); }
+		public System.Drawing.PointF Cast { get { return op_Implicit(); } }
+		public static Point Zero { get { return Empty; } }
+		public static Point ZERO { get { return Empty; } }
+		public static double Dot( Point v1, Point v2 ) { return Valvavan( v1, v2 ); }
+		public Point Clone() { return this; }
+		public Point Subtract( Point p ) { return this - p; }
+		public void MultiplicationAssignment( Matrix mat ) { op_MultiplicationAssignment( mat ); }
+
 		public void Set( double x, double y, double z )
 		{
 			this.X = x;

@@ -86,6 +86,12 @@ namespace ValleLia.Math
 			return Point.IsParallel( op_Implicit(), vector.op_Implicit() );
 		}
 
+		// axisVector 方向の成分
+		public double ComponentsOfVector( Point2D axisVector )
+		{
+			return op_Implicit().ComponentsOfVector( axisVector.op_Implicit() );
+		}
+
 		public double Length()
 		{
 			return System.Math.Sqrt( X * X + Y * Y );

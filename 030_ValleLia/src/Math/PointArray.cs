@@ -1290,6 +1290,8 @@ namespace ValleLia.Math
         /// 4×4回転マトリックスを使用して回転
         /// </summary>
         /// <param name="mat">4×4回転マトリックス</param>
+        public void Transform(Matrix mat) => Rotate(mat);
+
         public void Rotate(Matrix mat)
         {
             for (int i = 0; i < this.points.Count; i++)

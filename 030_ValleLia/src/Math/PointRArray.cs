@@ -22,7 +22,8 @@ namespace ValleLia.Math
 			}
 		}
 
-		[System.Runtime.CompilerServices.IndexerName("Radius")]
+		public double get_Radius(int index) { return this[index]; }
+		[System.Runtime.CompilerServices.IndexerName("RadiusAt")]
 		public double this[int index]
 		{
 			get

@@ -72,7 +72,7 @@ namespace ValleLia.Math
         /// </summary>
         /// <param name="index">0から</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.IndexerName("EdgeLine")]
+        public Line get_EdgeLine(int index) { return this[index]; }
         public Line this[int index]
         {
             get

@@ -125,7 +125,7 @@ namespace ValleLia.Math
     /// </summary>
     /// <param name="index">矩形の辺の index。0:上, 1:左, 2:下, 3:右 で指定する。</param>
     /// <returns></returns>
-    [System.Runtime.CompilerServices.IndexerName("EdgeLine")]
+    public Line get_EdgeLine(int index) { return this[index]; }
     public Line this[int index]
     {
       get
@@ -3227,6 +3227,20 @@ namespace ValleLia.Math
 
       /// <summary>境界</summary>
       OnLine,
+
+      // 他の呼び方
+      Inside = InSide,
+      In = InSide,
+      Inner = InSide,
+      Include = InSide,
+      Included = InSide,
+      Outside = OutSide,
+      Out = OutSide,
+      Outer = OutSide,
+      On = OnLine,
+      Cross = OnLine,
+      Intersect = OnLine,
+      Intersects = OnLine,
     }
   }
 }

@@ -18,5 +18,14 @@ namespace ValleLia.Math {
     Outside = OutSide,
     OutOver = OutSide,
     Cross = OnLine,
+    Edge = OnLine,
+    On = OnLine,
+    OnTheLine = OnLine,
+    OnPoint = OnEdge,
+    In = InSide,
+    Out = OutSide,
+    Outer = OutSide,
+    OUTSIDE = OutSide,
+    Empty = None,
   }
 }

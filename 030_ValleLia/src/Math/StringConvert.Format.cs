@@ -1,6 +1,6 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.Linq;
 using System.Text;
 
@@ -59,7 +59,7 @@ namespace ValleLia.Math
 		}
 
 		// 区切りごとの値を 5 つの一覧に分けて入れる (リンクでない区切りは LinkName などが null)
-		public static void DivStringFormat( string format, StringCollection linkNames, StringCollection entityIDs, StringCollection propertyIDs, StringCollection parameterTypes, StringCollection values )
+		public static void DivStringFormat( string format, IList linkNames, IList entityIDs, IList propertyIDs, IList parameterTypes, IList values )
 		{
 			foreach( FormatComponent component in DivStringFormat( format ) )
 			{
@@ -72,7 +72,7 @@ namespace ValleLia.Math
 		}
 
 		// 区切りから書式付き文字列を作る
-		public static string JoinStringFormat( IEnumerable<FormatComponent> components )
+		public static string JoinStringFormat( List<FormatComponent> components )
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach( FormatComponent c in components )
@@ -90,21 +90,27 @@ namespace ValleLia.Math
 			return sb.ToString();
 		}
 
-		public static string JoinStringFormat( StringCollection linkNames, StringCollection entityIDs, StringCollection propertyIDs, StringCollection parameterTypes, StringCollection values )
+		public static string JoinStringFormat( IList linkNames, IList entityIDs, IList propertyIDs, IList parameterTypes, IList values )
 		{
 			List<FormatComponent> components = new List<FormatComponent>();
 			for( int i = 0; i < values.Count; i++ )
 			{
-				components.Add( new FormatComponent { LinkName = linkNames[i], EntityID = entityIDs[i], PropertyID = propertyIDs[i], ParameterType = parameterTypes[i], Value = values[i] } );
+				components.Add( new FormatComponent { LinkName = (string)linkNames[i], EntityID = (string)entityIDs[i], PropertyID = (string)propertyIDs[i], ParameterType = (string)parameterTypes[i], Value = (string)values[i] } );
 			}
 			return JoinStringFormat( components );
 		}
 
+		// リンク 1 つだけの書式付き文字列
+		public static string JoinStringFormat( string linkName, string entityID, string propertyID, string parameterType, string value )
+		{
+			return JoinStringFormat( new List<FormatComponent> { new FormatComponent { LinkName = linkName, EntityID = entityID, PropertyID = propertyID, ParameterType = parameterType, Value = value } } );
+		}
+
 		// 表示する文字列 (値をつなげたもの)
-		public static string JoinStringFormat( StringCollection values )
+		public static string JoinStringFormat( IList values )
 		{
 			StringBuilder sb = new StringBuilder();
-			foreach( string value in values )
+			foreach( object value in values )
 			{
 				sb.Append( value );
 			}

@@ -288,6 +288,11 @@ namespace ValleLia.Math
 		// GetCsvString の逆。閉じていない '"' は行末までを値とする
 		public static List<string> SplitCsvString( string line )
 		{
+			return SplitCsvString( line, ',' );
+		}
+
+		public static List<string> SplitCsvString( string line, char separator )
+		{
 			List<string> values = new List<string>();
 			if( line == null ) return values;
 			StringBuilder sb = new StringBuilder();
@@ -302,7 +307,7 @@ namespace ValleLia.Math
 					else sb.Append( c );
 				}
 				else if( c == '"' ) quoted = true;
-				else if( c == ',' ) { values.Add( sb.ToString() ); sb.Clear(); }
+				else if( c == separator ) { values.Add( sb.ToString() ); sb.Clear(); }
 				else sb.Append( c );
 			}
 			values.Add( sb.ToString() );

@@ -204,6 +204,11 @@ namespace ValleLia.Math
 			return Join( values, ',' );
 		}
 
+		public static string ToString( params double[] values )
+		{
+			return Join( values, ',' );
+		}
+
 		public static string Join<T>( IEnumerable<T> values, char separator )
 		{
 			if( values == null ) return string.Empty;
@@ -488,6 +493,16 @@ namespace ValleLia.Math
 		public static int GetParameterBracketToInt( string value, int index )
 		{
 			return ToInt32( GetParameterBracket( value, index ) );
+		}
+
+		public static int GetParameterParenthesisToInt( string value )
+		{
+			return GetParameterParenthesisToInt( value, 0 );
+		}
+
+		public static double GetParameterBracketToDouble( string value )
+		{
+			return GetParameterBracketToDouble( value, 0 );
 		}
 
 		public static int GetParameterBracketToInt( string value )

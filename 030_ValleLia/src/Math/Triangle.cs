@@ -58,7 +58,8 @@ namespace ValleLia.Math
 			return basePoint;
 		}
 
-		[IndexerName("EdgeLine")]
+		public Line get_EdgeLine(int index) { return this[index]; }
+		[IndexerName("EdgeLineAt")]
 		public Line this[int index]
 		{
 			get
