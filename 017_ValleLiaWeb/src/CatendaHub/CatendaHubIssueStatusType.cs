@@ -9,5 +9,6 @@ namespace ValleLia.Web.CatendaHub
         Open = 1,
         Closed = 2,
         Candidate = 3,
+        KeepDoing = 4,
     }
 }
