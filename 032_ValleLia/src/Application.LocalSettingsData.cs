@@ -64,6 +64,8 @@ namespace ValleLia
             // GetData leaves them empty for the dialog to fill from its pages.
             public List<string> IDs { get; } = new List<string>();
             public ValleLia.Tools.SystemColors SystemColors { get; set; }
+            public ToolBarInfo QuickAccessToolBarInfo { get; set; } = new ToolBarInfo();
+            public RibbonInfo CustomRibbonInfo { get; set; } = new RibbonInfo();
             public ArticleMarkSetting ArticleMarkSetting { get; set; }
             public ConstructDivisionSetting ConstructDivisionSetting { get; set; }
             public CustomPatterns CustomPatterns { get; set; }
