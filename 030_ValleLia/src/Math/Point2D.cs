@@ -138,7 +138,7 @@ namespace ValleLia.Math
 			return new Point2D( v.X, v.Y );
 		}
 
-		// 原点を中心に回転 ラジアン角で指示する
+		// 原点を中心に回転 (度)
 		public void Rotate( double angle )
 		{
 			Point p = op_Implicit();
@@ -241,6 +241,11 @@ namespace ValleLia.Math
 		public Point op_Implicit()
 		{
 			return new Point( X, Y, 0 );
+		}
+
+		public static implicit operator Point( Point2D p )
+		{
+			return p.op_Implicit();
 		}
 
 		public Point Implicit()

@@ -532,6 +532,28 @@ namespace ValleLia.Math
 			}
 		}
 
+		// "[Size] [Common.Annotation]" → { "{0} {1}", "Size", "Common.Annotation" }。[ ] の中が引数のキーになる
+		public static string[] CreateParameterFormat( string text )
+		{
+			List<string> result = new List<string> { string.Empty };
+			StringBuilder format = new StringBuilder();
+			string s = text ?? string.Empty;
+			int pos = 0;
+			while( pos < s.Length )
+			{
+				int start = s.IndexOf( '[', pos );
+				int end = ( start < 0 ) ? -1 : s.IndexOf( ']', start + 1 );
+				string literal = ( end < 0 ) ? s.Substring( pos ) : s.Substring( pos, start - pos );
+				format.Append( literal.Replace( "{", "{{" ).Replace( "}", "}}" ) );
+				if( end < 0 ) break;
+				format.Append( "{" ).Append( result.Count - 1 ).Append( "}" );
+				result.Add( s.Substring( start + 1, end - start - 1 ) );
+				pos = end + 1;
+			}
+			result[0] = format.ToString();
+			return result.ToArray();
+		}
+
 		// "A3-15" のような "外部ID-ID"。外部IDがなければ 0
 		public static uint GetEntityIDAndExternalID( string value, ref uint externalID )
 		{
