@@ -5,6 +5,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using Label = System.Windows.Forms.Label;
 using CheckBox = System.Windows.Forms.CheckBox;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Forms
 {

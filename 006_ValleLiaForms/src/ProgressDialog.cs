@@ -74,7 +74,7 @@ namespace ValleLia.Forms
 		public int Value
 		{
 			get { return progressBar.Value; }
-			set { progressBar.Value = Math.Max(progressBar.Minimum, Math.Min(progressBar.Maximum, value)); }
+			set { progressBar.Value = System.Math.Max(progressBar.Minimum, System.Math.Min(progressBar.Maximum, value)); }
 		}
 
 		/// <summary>

@@ -865,7 +865,7 @@ namespace ValleLia.Forms
 								width = MeasureCellContentsWidth(cell);
 								break;
 						}
-						cellWidth = Math.Max(cellWidth, width);
+						cellWidth = System.Math.Max(cellWidth, width);
 					}
 					column.Width = cellWidth;
 

@@ -127,7 +127,7 @@ namespace ValleLia.Forms
 			MinimumSize = Size.Empty;
 			MaximumSize = Size.Empty;
 			MaximumSize = size;
-			MinimumSize = new Size(Math.Min(size.Width, DpiHelper.ToDevice(MinimumWidthBase)), size.Height);
+			MinimumSize = new Size(System.Math.Min(size.Width, DpiHelper.ToDevice(MinimumWidthBase)), size.Height);
 			ResetCovered();
 			if (Parent != null)
 				Parent.PerformLayout();

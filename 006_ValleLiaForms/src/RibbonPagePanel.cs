@@ -343,7 +343,7 @@ namespace ValleLia.Forms
 				int minSpeed = DpiHelper.ToDevice(10);
 				// The step is 1/20 of the distance but never less than 10 logical pixels; a 400
 				// pixel move starts with 20 pixel steps.
-				int speed = Math.Abs(slide - newSlide) / 20;
+				int speed = System.Math.Abs(slide - newSlide) / 20;
 				int loopSpeed = ((minSpeed < speed) ? speed : minSpeed);
 
 				if (slide < newSlide)

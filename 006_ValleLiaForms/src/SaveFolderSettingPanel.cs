@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Tools;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Forms {
 	public class SaveFolderSettingPanel : UserControl, ILocalSettingsPanel {

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using static ValleLia.Application;
 using ValleLia.Tools;
 using System.Drawing;
-using Message = ValleLia.Application.Message;
+using Message = System.Windows.Forms.Message;
 using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Forms

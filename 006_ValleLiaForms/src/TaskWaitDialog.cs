@@ -198,7 +198,7 @@ namespace ValleLia.Forms
                         this.progressBar.Style = ProgressBarStyle.Continuous;
                         // The bar's Maximum is 1000, so the ratio is scaled to tenths of a
                         // percent; 512 of 2048 bytes gives 0.25 * 1000 = 250.
-                        this.progressBar.Value = Convert.ToInt32(Math.Round(((double)current / (double)max) * 1000, 0));
+                        this.progressBar.Value = Convert.ToInt32(System.Math.Round(((double)current / (double)max) * 1000, 0));
                         this.size1Panel.Visible = false;
                         this.size2Panel.Visible = true;
                         this.sizeLabel.Text = "";
@@ -252,7 +252,7 @@ namespace ValleLia.Forms
                     {
                         this.progressBar.Style = ProgressBarStyle.Continuous;
                         // Scaled to the bar's 0 to 1000 range; 0.4567 gives 457.
-                        this.progressBar.Value = Convert.ToInt32(Math.Round(progress * 1000, 0));
+                        this.progressBar.Value = Convert.ToInt32(System.Math.Round(progress * 1000, 0));
                         this.size1Panel.Visible = true;
                         this.size2Panel.Visible = false;
                         this.sizeLabel.Text = this.ToPercentageString(progress);
@@ -284,7 +284,7 @@ namespace ValleLia.Forms
             {
                 // Rounds to two places before the "%" format multiplies by 100, so 0.456 shows as
                 // "46 %".
-                double roundedPercentage = Math.Round(progress, 2);
+                double roundedPercentage = System.Math.Round(progress, 2);
                 return roundedPercentage.ToString("0 %");
             }
 
