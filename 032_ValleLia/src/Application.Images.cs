@@ -49,6 +49,17 @@ namespace ValleLia
                 return get_LayoutIcon(color);
             }
 
+            /// <summary>The same for a tab colour held as 0xRRGGBB.</summary>
+            public Image get_LayoutIcon(uint rgb)
+            {
+                return get_LayoutIcon(Color.FromArgb((int)(0xFF000000 | rgb)));
+            }
+
+            public Image LayoutIcon(uint rgb)
+            {
+                return get_LayoutIcon(rgb);
+            }
+
             public Image get_ColorIcon(Color color)
             {
                 return Tinted("Color", color);

@@ -64,6 +64,7 @@ namespace ValleLia
             // GetData leaves them empty for the dialog to fill from its pages.
             public List<string> IDs { get; } = new List<string>();
             public ValleLia.Tools.SystemColors SystemColors { get; set; }
+            public RestartCondition RestartCondition { get; } = new RestartCondition();
             public ToolBarInfo QuickAccessToolBarInfo { get; set; } = new ToolBarInfo();
             public RibbonInfo CustomRibbonInfo { get; set; } = new RibbonInfo();
             public ArticleMarkSetting ArticleMarkSetting { get; set; }
@@ -262,6 +263,26 @@ namespace ValleLia
             public bool Save(string fileName)
             {
                 return LocalSettings.Save(fileName);
+            }
+        }
+
+        /// <summary>The settings pages whose changes take effect only after the program restarts.</summary>
+        public class RestartCondition
+        {
+            private readonly List<string> classes = new List<string>();
+
+            public void AddRestartRequiredClass(string className)
+            {
+                if (!classes.Contains(className))
+                {
+                    classes.Add(className);
+                }
+            }
+
+            /// <summary>The pages named so far, null when none is.</summary>
+            public string[] GetRestartRequiredClasses()
+            {
+                return classes.Count == 0 ? null : classes.ToArray();
             }
         }
 

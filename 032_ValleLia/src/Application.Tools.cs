@@ -52,6 +52,21 @@ namespace ValleLia
                 return (int)System.Math.Round(logical * (double)DeviceDpi / LogicalDpi);
             }
 
+            public static Size ToDevice(Size logical)
+            {
+                return new Size(ToDevice(logical.Width), ToDevice(logical.Height));
+            }
+
+            public static Point ToDevice(Point logical)
+            {
+                return new Point(ToDevice(logical.X), ToDevice(logical.Y));
+            }
+
+            public static Rectangle ToDevice(Rectangle logical)
+            {
+                return new Rectangle(ToDevice(logical.X), ToDevice(logical.Y), ToDevice(logical.Width), ToDevice(logical.Height));
+            }
+
             public static int ToLogical(int device)
             {
                 return (int)System.Math.Round(device * (double)LogicalDpi / DeviceDpi);
