@@ -63,6 +63,24 @@ namespace ValleLia.Web.ACC
         public bool SupportsFindPath { get => false; }
 
         /// <summary>
+        /// Signs in through the Autodesk authorization code flow as a public client (PKCE).
+        /// </summary>
+        public AccClient()
+        {
+            InitializeOAuth2(new OAuth2Setting
+            {
+                ClientID = "YOUR_APS_CLIENT_ID",
+                ClientSecret = null,
+                AuthorizationEndpointUrl = new Uri($"{ApiBaseUrl}authentication/v2/authorize"),
+                TokenEndpointUrl = new Uri($"{ApiBaseUrl}authentication/v2/token"),
+                Scopes = new[] { "data:read", "data:write", "data:create" },
+                UseState = true,
+                UsePKCE = true,
+                RedirectPortType = OAuth2RedirectPortType.Semidynamic,
+            }, null);
+        }
+
+        /// <summary>
         /// Revoke the Forma token.
         /// </summary>
         /// <param name="cancellationToken">A cancellation token.</param>

@@ -2035,6 +2035,23 @@ namespace ValleLia.Web.CatendaHub
         protected override string TokenKey => "CatendaHub.Token";
 
         /// <summary>
+        /// Signs in through Catenda's OAuth 2.0 authorization code flow.
+        /// </summary>
+        public CatendaHubClient()
+        {
+            InitializeOAuth2(new OAuth2Setting
+            {
+                ClientID = "YOUR_CATENDA_CLIENT_ID",
+                ClientSecret = "YOUR_CATENDA_CLIENT_SECRET",
+                AuthorizationEndpointUrl = new Uri("https://api.catenda.com/oauth2/authorize"),
+                TokenEndpointUrl = new Uri("https://api.catenda.com/oauth2/token"),
+                UseState = true,
+                UsePKCE = false,
+                RedirectPortType = OAuth2RedirectPortType.Semidynamic,
+            }, null);
+        }
+
+        /// <summary>
         /// Locks, shared-link lookup and path lookup are not offered for this service.
         /// </summary>
         public Boolean SupportsLock => false;
