@@ -4,6 +4,7 @@ namespace ValleLia.Forms.Controls {
     using System.Windows.Forms;
     using System.ComponentModel;
     using ValleLia.Tools;
+    using ControlPaint = ValleLia.Forms.ControlPaint;
 
     /// <summary>
     /// Palette of the indexed colours 1 to 255, plus number 0 for the layer colour entry and 999

@@ -599,7 +599,7 @@ namespace ValleLia.Forms.Controls
                     dropDown.SetDropDownItems(column.ValueList);
                     // The current value is looked up as a string to preselect the matching entry
                     // in the list.
-                    dropDown.SelectedIndex = column.ValueList.get_IndexOfValue(Value as string);
+                    dropDown.SelectedIndex = column.ValueList[Value as string];
                     // The drop-down is positioned from the cell's displayed rectangle converted to
                     // screen coordinates.
                     var rectangle = DataGridView.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, true);

@@ -13,6 +13,8 @@ namespace ValleLia.Forms.Controls
     using ValleLia.Math;
     using ValleLia.Tools;
     using Rectangle = System.Drawing.Rectangle;
+    using Application = ValleLia.Application;
+    using ControlPaint = ValleLia.Forms.ControlPaint;
 
     #endregion 使用宣言
 

@@ -11,6 +11,7 @@ using System.Windows.Forms.VisualStyles;
 namespace ValleLia.Forms.Controls
 {
   using ValleLia.Tools;
+  using SystemColors = System.Drawing.SystemColors;
 
   [Designer(typeof(FlatButtonDesigner))]
   [DefaultProperty("Name")]

@@ -9,6 +9,7 @@ namespace ValleLia.Forms.Controls
     using Application = ValleLia.Application;
     using Message = System.Windows.Forms.Message;
     using SystemColors = System.Drawing.SystemColors;
+    using ControlPaint = ValleLia.Forms.ControlPaint;
 
     /// <summary>
     /// レイヤサムネイル用のリストビューのクラスです。

@@ -981,13 +981,13 @@ namespace ValleLia.Forms.Controls
 				Size orgSize = this.Size;
 				base.ScaleControl(factor, BoundsSpecified.All);
 				double itemHeight = this.ItemHeight;
-				this.ItemHeight = (int)Math.Round(factor.Height * itemHeight);
+				this.ItemHeight = (int)System.Math.Round(factor.Height * itemHeight);
 				double columnWidth = this.ColumnWidth;
-				this.ColumnWidth = (int)Math.Round(factor.Height * columnWidth);
+				this.ColumnWidth = (int)System.Math.Round(factor.Height * columnWidth);
 				double width = orgSize.Width;
-				orgSize.Width = (int)Math.Round(factor.Width * width);
+				orgSize.Width = (int)System.Math.Round(factor.Width * width);
 				double height = orgSize.Height;
-				orgSize.Height = (int)Math.Round(factor.Height * height);
+				orgSize.Height = (int)System.Math.Round(factor.Height * height);
 				this.Size = orgSize;
 			}
 		}

@@ -13,6 +13,7 @@ namespace ValleLia.Forms.Controls
     using static ValleLia.Application;
     using ButtonState = ValleLia.Forms.ButtonState;
     using ControlPaint = ValleLia.Forms.ControlPaint;
+    using Application = ValleLia.Application;
     /// <summary>
     /// ミニタイトル
     /// </summary>

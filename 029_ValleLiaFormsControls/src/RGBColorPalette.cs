@@ -504,7 +504,7 @@ namespace ValleLia.Forms.Controls
 			// With a zero color of 0, the zero box keeps its tooltip from the resources.
 			if (num != 0u)
 			{
-				string toolTip = this.zeroText + " " + Application.RGBColorNames.get_SubFullName(num);
+				string toolTip = this.zeroText + " " + Application.RGBColorNames[num];
                 toolTip1.SetToolTip(zeroBox, toolTip);
 			}
             GC.KeepAlive(this);
@@ -786,7 +786,7 @@ namespace ValleLia.Forms.Controls
                 return;
             }
 
-            RGBColorName lhs = Application.RGBColorNames[categoryName];
+            RGBColorName lhs = Application.RGBColorNames.get_Item(categoryName);
             foreach (Control control in this.panelColors.Controls)
             {
                 string text = "color";

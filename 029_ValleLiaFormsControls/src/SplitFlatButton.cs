@@ -340,7 +340,7 @@ namespace ValleLia.Forms.Controls {
         public int HorizontalSplitSize {
             // The value is rounded from the float that is kept for scaling.
             get {
-                return (int)Math.Round(horizontalSplitSize);
+                return (int)System.Math.Round(horizontalSplitSize);
             }
             set {
                 horizontalSplitSize = value;
@@ -354,7 +354,7 @@ namespace ValleLia.Forms.Controls {
         [DefaultValue(0)]
         public int VerticalSplitSize {
             get {
-                return (int)Math.Round(verticalSplitSize);
+                return (int)System.Math.Round(verticalSplitSize);
             }
             set {
                 verticalSplitSize = value;

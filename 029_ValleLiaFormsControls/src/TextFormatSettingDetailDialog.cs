@@ -1379,7 +1379,7 @@ namespace ValleLia.Forms.Controls
                 // and only the other fields are applied.
                 if (decorationTypeList != null)
                 {
-                    comboBoxDecoration.SelectedIndex = decorationTypeList.get_IndexOfValue(value.DecorationType);
+                    comboBoxDecoration.SelectedIndex = decorationTypeList[value.DecorationType];
                 }
                 textBoxWithHeadlineDecorationSize.ValueDouble = value.DecorationSize;
                 checkBoxTentative.Checked = value.IsTentative;
@@ -1662,12 +1662,12 @@ namespace ValleLia.Forms.Controls
             // Images are added in designer tab order, and each page takes the index equal to its
             // position. This must run before the constructors clear and re-add pages, because at
             // this point all six pages are still present in designer order.
-            images.Images.Add(Application.SmallImages.get_Item("TextFormatDetail"));
-            images.Images.Add(Application.SmallImages.get_Item("MeasureStyleDetail"));
-            images.Images.Add(Application.SmallImages.get_Item("MeasureStyleWxH"));
-            images.Images.Add(Application.SmallImages.get_Item("DecorationDetail"));
-            images.Images.Add(Application.SmallImages.get_Item("EtceteraStyleDetail"));
-            images.Images.Add(Application.SmallImages.get_Item("ArchiBalloonPlane"));
+            images.Images.Add(Application.SmallImages["TextFormatDetail"]);
+            images.Images.Add(Application.SmallImages["MeasureStyleDetail"]);
+            images.Images.Add(Application.SmallImages["MeasureStyleWxH"]);
+            images.Images.Add(Application.SmallImages["DecorationDetail"]);
+            images.Images.Add(Application.SmallImages["EtceteraStyleDetail"]);
+            images.Images.Add(Application.SmallImages["ArchiBalloonPlane"]);
             this.mainTabControl.ImageList = images;
             int pageNo;
             for (pageNo = 0; pageNo < this.mainTabControl.TabPages.Count; pageNo++)

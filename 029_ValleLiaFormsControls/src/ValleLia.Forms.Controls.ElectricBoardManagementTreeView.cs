@@ -373,7 +373,7 @@ namespace ValleLia.Forms.Controls
                 {
                     // The tooltip is replaced only when the classification is found. Otherwise the
                     // previous tooltip stays.
-                    ElectricBoardClassificationItem classificationItem = boardManagementInfo.get_BoardClassificationItem(boardItem.BoardClassificationID);
+                    ElectricBoardClassificationItem classificationItem = boardManagementInfo[boardItem.BoardClassificationID];
                     if (classificationItem != null)
                     {
                         string classificationItemName = classificationItem.Name;
@@ -552,7 +552,7 @@ namespace ValleLia.Forms.Controls
             node.Tag = boardItem;
 
             // Boards whose classification is not found get no tooltip.
-            ElectricBoardClassificationItem classificationItem = boardManagementInfo.get_BoardClassificationItem(boardItem.BoardClassificationID);
+            ElectricBoardClassificationItem classificationItem = boardManagementInfo[boardItem.BoardClassificationID];
             if (classificationItem != null)
             {
                 string classificationItemName = classificationItem.Name;

@@ -504,7 +504,7 @@ namespace ValleLia.Forms
             // Zero adds no sub-name. Any other value adds the name from RGBColorNames.SubName,
             // with nothing placed between the label and the sub-name.
             if (layerCGColor != 0)
-                text += Application.RGBColorNames.SubName(layerCGColor);
+                text += Application.RGBColorNames.get_SubName(layerCGColor);
             // The uint is reinterpreted as a signed ARGB value, so the top byte becomes alpha. For
             // example, 0 gives a fully transparent swatch, which shows only the background and the
             // border.
@@ -564,7 +564,7 @@ namespace ValleLia.Forms
             else
                 text = "レイヤーＣＧ色";
             if (layerCGColor != 0)
-                text += Application.RGBColorNames.SubName(layerCGColor);
+                text += Application.RGBColorNames.get_SubName(layerCGColor);
             return MeasureColorItem(text, font);
         }
 
