@@ -544,6 +544,95 @@ namespace ValleLia.Math
       Move(p);
     }
 
+    /// <summary>
+    /// 直方体の 8 頂点 (順不同) から直方体を作る。最初の頂点から互いに直交する 3 辺がとれないときや、
+    /// 8 点がその辺の組み合わせで表せないときは false。奥行きは最もＺ向きの辺、幅は残りの長い方の辺。
+    /// </summary>
+    public static bool TryCreateBoxFrom8Vertex(System.Collections.Generic.IList<Point> vertexs, ref Box box)
+    {
+      if (vertexs == null || vertexs.Count != 8)
+      {
+        return false;
+      }
+      Point origin = vertexs[0];
+      System.Collections.Generic.List<Point> sides = new System.Collections.Generic.List<Point>();
+      for (int i = 1; i < 8; i++)
+      {
+        sides.Add(vertexs[i] - origin);
+      }
+      // 辺は、互いに直交する 3 本 (他は辺の和)
+      Point[] edges = null;
+      for (int i = 0; i < 7 && edges == null; i++)
+      {
+        for (int j = i + 1; j < 7 && edges == null; j++)
+        {
+          for (int k = j + 1; k < 7 && edges == null; k++)
+          {
+            if (!sides[i].IsNear() && !sides[j].IsNear() && !sides[k].IsNear()
+              && sides[i].IsVertical(sides[j]) && sides[j].IsVertical(sides[k]) && sides[k].IsVertical(sides[i]))
+            {
+              edges = new Point[] { sides[i], sides[j], sides[k] };
+            }
+          }
+        }
+      }
+      if (edges == null)
+      {
+        return false;
+      }
+      // 8 点が origin + 各辺の 0 倍か 1 倍の和になっているか
+      for (int mask = 0; mask < 8; mask++)
+      {
+        Point corner = origin;
+        for (int i = 0; i < 3; i++)
+        {
+          if ((mask & (1 << i)) != 0)
+          {
+            corner += edges[i];
+          }
+        }
+        bool found = false;
+        foreach (Point p in vertexs)
+        {
+          found |= p.IsNear(corner);
+        }
+        if (!found)
+        {
+          return false;
+        }
+      }
+      int depth = 0;
+      for (int i = 1; i < 3; i++)
+      {
+        if (System.Math.Abs(edges[i].UnitVector().Z) > System.Math.Abs(edges[depth].UnitVector().Z))
+        {
+          depth = i;
+        }
+      }
+      Point side1 = edges[(depth + 1) % 3];
+      Point side2 = edges[(depth + 2) % 3];
+      if (side2.Length() > side1.Length())
+      {
+        Point temp = side1;
+        side1 = side2;
+        side2 = temp;
+      }
+      Box result = new Box();
+      result.Normal = edges[depth].UnitVector();
+      result.Vector = side1.UnitVector();
+      // YVector (Normal × Vector) を side2 の向きにそろえる
+      if (Point.Valvavan(result.YVector, side2) < 0.0)
+      {
+        result.Vector = -result.Vector;
+      }
+      result.Width = side1.Length();
+      result.Height = side2.Length();
+      result.Depth = edges[depth].Length();
+      result.Center = origin + (side1 + side2) * 0.5;
+      box = result;
+      return true;
+    }
+
     /// <summary>保存用の値の並び: Center, Normal, Vector の XYZ と Width, Height, Depth (12 個)</summary>
     public double[] GetData()
     {
