@@ -90,8 +90,8 @@ namespace ValleLia.Tools
             int stride = (width * 3 + 3) & ~3;
             IAvifile.AVISTREAMINFOW info = new IAvifile.AVISTREAMINFOW();
             info.fccType = FourCC("vids");
-            info.dwScale = (uint)Math.Max(1, rate);
-            info.dwRate = (uint)Math.Max(1, frameCount);
+            info.dwScale = (uint)System.Math.Max(1, rate);
+            info.dwRate = (uint)System.Math.Max(1, frameCount);
             info.dwSuggestedBufferSize = (uint)(stride * height);
             info.right = width;
             info.bottom = height;

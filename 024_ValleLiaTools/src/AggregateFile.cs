@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Tools
 {

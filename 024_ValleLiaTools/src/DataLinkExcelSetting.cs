@@ -766,6 +766,64 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
+        /// 設定ファイルから読み込む（Read(string, DictionaryReader) と同じキー）
+        /// </summary>
+        public void Read(SettingsProvider settings, string key, float version)
+        {
+            cellRange.Read(settings, key + ".CellRange");
+            attrItemList.Clear();
+            int count = 0;
+            settings.GetValue(key + ".AttrItemCount", ref count);
+            for (int index = 0; index < count; index++)
+            {
+                DataLinkAttrItem attrItem = new DataLinkAttrItem();
+                attrItem.Read(settings, key + ".AttrItem" + index);
+                attrItemList.Add(attrItem);
+            }
+            settings.GetValue(key + ".IsDirLeftRight", ref IsDirLeftRight);
+            settings.GetValue(key + ".IsUseFloor", ref IsUseFloor);
+            settings.GetValue(key + ".IsRoomFloorFromDrawing", ref IsRoomFloorFromDrawing);
+            bool flag = false;
+            settings.GetValue(key + ".HaveElBoardLink", ref flag);
+            if (flag)
+            {
+                elBoardLink = new DataLinkElBoardLink();
+                elBoardLink.Read(settings, key + ".ElBoard", version);
+            }
+            else
+                elBoardLink = null;
+            parameters.Clear();
+            string prefix = key + ".Parameters.";
+            foreach (string parameterKey in settings.GetPrefixKeys(prefix))
+            {
+                parameters.SetValue(parameterKey.Substring(prefix.Length), settings.get_String(parameterKey));
+            }
+        }
+
+        /// <summary>
+        /// 設定ファイルへ書き出す（Write(string, DictionaryWriter) と同じキー）
+        /// </summary>
+        public void Write(SettingsProvider settings, string key)
+        {
+            cellRange.Write(settings, key + ".CellRange");
+            settings.SetValue(key + ".AttrItemCount", attrItemList.Count);
+            for (int index = 0; index < attrItemList.Count; index++)
+            {
+                attrItemList[index].Write(settings, key + ".AttrItem" + index);
+            }
+            settings.SetValue(key + ".IsDirLeftRight", IsDirLeftRight);
+            settings.SetValue(key + ".IsUseFloor", IsUseFloor);
+            settings.SetValue(key + ".IsRoomFloorFromDrawing", IsRoomFloorFromDrawing);
+            settings.SetValue(key + ".HaveElBoardLink", elBoardLink != null);
+            if (elBoardLink != null) elBoardLink.Write(settings, key + ".ElBoard");
+            settings.RemoveStartsWith(key + ".Parameters.");
+            foreach (KeyValuePair<string, string> pair in parameters.Dictionary)
+            {
+                settings.SetValue(key + ".Parameters." + pair.Key, pair.Value);
+            }
+        }
+
+        /// <summary>
         /// 新バージョンへデータを変換する
         /// </summary>
         /// <param name="version">任意の変数で相互に管理しているバージョン</param>

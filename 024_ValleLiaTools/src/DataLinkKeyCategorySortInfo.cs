@@ -59,7 +59,7 @@ namespace ValleLia.Tools
                 {
                     string key = this.ValueOrder.PriorityList[priorityIndex];
                     DataLinkValueOrder.Type type = this.ValueOrder[key];
-                    if (type == DataLinkValueOrder.Type.Asending)
+                    if (type == DataLinkValueOrder.Type.Ascending)
                     {
                         int num1 = StringConvert.CompareDivideNumber(str2, str1);
                         if (num1 != 0)

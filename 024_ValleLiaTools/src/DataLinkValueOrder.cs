@@ -245,6 +245,46 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
+        /// 設定ファイル書き込み（Read(SettingsProvider, string) と同じキー）
+        /// </summary>
+        public void Write(SettingsProvider settings, string key)
+        {
+            settings.SetValue($"{key}PriorityList.Count", priorityList.Count);
+            for (int i = 0; i < priorityList.Count; i++)
+            {
+                settings.SetValue($"{key}PriorityList.{i}", priorityList[i]);
+            }
+            settings.SetValue($"{key}orderDict.Count", orderDict.Count);
+            int j = 0;
+            foreach (KeyValuePair<string, Type> pair in orderDict)
+            {
+                settings.SetValue($"{key}orderDict.Key.{j}", pair.Key);
+                settings.SetValue($"{key}orderDict.Value.{j}", pair.Value);
+                j++;
+            }
+        }
+
+        /// <summary>
+        /// 書き込み（Read(string, DictionaryReader) と同じキー）
+        /// </summary>
+        public void Write(string key, DictionaryWriter writer)
+        {
+            writer.WriteInt32($"{key}PriorityList.Count", priorityList.Count);
+            for (int i = 0; i < priorityList.Count; i++)
+            {
+                writer.WriteString($"{key}PriorityList.{i}", priorityList[i]);
+            }
+            writer.WriteInt32($"{key}orderDict.Count", orderDict.Count);
+            int j = 0;
+            foreach (KeyValuePair<string, Type> pair in orderDict)
+            {
+                writer.WriteString($"{key}orderDict.Key.{j}", pair.Key);
+                writer.WriteEnum<Type>($"{key}orderDict.Value.{j}", pair.Value);
+                j++;
+            }
+        }
+
+        /// <summary>
         /// データ変換
         /// </summary>
         public void Convert(float version)

@@ -116,12 +116,12 @@ namespace ValleLia.Tools
         /// </summary>
         public bool IsElDuct()
         {
-            return this.IsEqualFolder_Original(this.GetElDuctFolderPartsID());
+            return this.IsEqualFolder_Original(GetElDuctFolderPartsID());
         }
 
         public bool IsElLaceway()
         {
-            return this.IsEqualFolder_Original(this.GetElLacewayFolderPartsID());
+            return this.IsEqualFolder_Original(GetElLacewayFolderPartsID());
         }
 
         public bool IsElBusduct()
@@ -166,16 +166,16 @@ namespace ValleLia.Tools
         }
         public bool IsElPipeThin()
         {
-            return this.IsEqualFolder_Original(this.GetElPipeThinFolderPartsID());
+            return this.IsEqualFolder_Original(GetElPipeThinFolderPartsID());
         }
         public bool IsElPipeThick()
         {
-            return this.IsEqualFolder_Original(this.GetElPipeThickFolderPartsID());
+            return this.IsEqualFolder_Original(GetElPipeThickFolderPartsID());
         }
 
         public bool IsElFlexiblePipe()
         {
-            return this.IsEqualFolder_Original(this.GetElFlexiblePipeFolderPartsID());
+            return this.IsEqualFolder_Original(GetElFlexiblePipeFolderPartsID());
         }
         /// <summary>
         /// Matches only "1-03-01-02-030" in folder "100". It has no retired counterpart, so it
@@ -413,11 +413,11 @@ namespace ValleLia.Tools
         /// </summary>
         public bool IsElPipeThinJoint()
         {
-            return this.IsEqualSheet_OriginalAndChineseVersion(this.GetElPipeThinJointFolderPartsID());
+            return this.IsEqualSheet_OriginalAndChineseVersion(GetElPipeThinJointFolderPartsID());
         }
         public bool IsElPipeThickJoint()
         {
-            return this.IsEqualSheet_OriginalAndChineseVersion(this.GetElPipeThickJointFolderPartsID());
+            return this.IsEqualSheet_OriginalAndChineseVersion(GetElPipeThickJointFolderPartsID());
         }
         /// <summary>
         /// Compares by sheet only, through IsEqualSheet_Original rather than the comparison that
@@ -425,7 +425,7 @@ namespace ValleLia.Tools
         /// </summary>
         public bool IsElFlexiblePipeBend()
         {
-            return this.IsEqualSheet_Original(this.GetElFlexiblePipeBendFolderPartsID());
+            return this.IsEqualSheet_Original(GetElFlexiblePipeBendFolderPartsID());
         }
         /// <summary>
         /// Every busduct joiner variant first requires the joiner sheet and is then told apart only
@@ -532,7 +532,7 @@ namespace ValleLia.Tools
 
         public bool IsElBusDuctJointSType()
         {
-            return this.IsEqualFolder_Original(this.GetElBusductJointSTypeFolderPartsID());
+            return this.IsEqualFolder_Original(GetElBusductJointSTypeFolderPartsID());
         }
 
         /// <summary>
@@ -652,20 +652,20 @@ namespace ValleLia.Tools
 
         public bool IsAnemoRect()
         {
-            return this.IsEqualFolder_Original(this.GetAnemoRectPartsID());
+            return this.IsEqualFolder_Original(GetAnemoRectPartsID());
         }
 
         public bool IsBendcapCircle()
         {
-            return this.IsEqualFolder_Original(this.GetBendcapCirclePartsID());
+            return this.IsEqualFolder_Original(GetBendcapCirclePartsID());
         }
         public bool IsBendcapDeep()
         {
-            return this.IsEqualFolder_Original(this.GetBendcapDeepPartsID());
+            return this.IsEqualFolder_Original(GetBendcapDeepPartsID());
         }
         public bool IsNozzleDouble()
         {
-            return this.IsEqualFolder_Original(this.GetNozzleDoublePartsID());
+            return this.IsEqualFolder_Original(GetNozzleDoublePartsID());
         }
 
         /// <summary>

@@ -146,12 +146,12 @@ namespace ValleLia.Tools
 			{
 				// A missing count key leaves count at 0, so no names are read and list stays
 				// empty.
-				setting.GetValue<int>("PartsSubSetOrder.Count", ref count);
+				setting.GetValue("PartsSubSetOrder.Count", ref count);
 			}
 			else
 			{
 				key = $"Item{index}.PartsSubSetOrder.Count";
-				setting.GetValue<int>(key, ref count);
+				setting.GetValue(key, ref count);
 			}
 			int nameIndex = 0;
 			if (0 < count)
@@ -167,7 +167,7 @@ namespace ValleLia.Tools
 					{
 						key = $"Item{index}.PartsSubSetOrder.Name{nameIndex}";
 					}
-					setting.GetValue<string>(key, ref name);
+					setting.GetValue(key, ref name);
 					// Names are added as read, with no empty or duplicate check, and dictionary is
 					// not rebuilt here; the next Contains or IndexOf rebuilds it from the
 					// mismatched counts.
@@ -182,12 +182,12 @@ namespace ValleLia.Tools
 			int groupCount = 0;
 			if (index == 0)
 			{
-				setting.GetValue<int>("PartsSubSetOrder.GroupCount", ref groupCount);
+				setting.GetValue("PartsSubSetOrder.GroupCount", ref groupCount);
 			}
 			else
 			{
 				key = $"Item{index}.PartsSubSetOrder.GroupCount";
-				setting.GetValue<int>(key, ref groupCount);
+				setting.GetValue(key, ref groupCount);
 			}
 			int groupIndex = 0;
 			if (0 < groupCount)
@@ -203,7 +203,7 @@ namespace ValleLia.Tools
 					{
 						key = $"Item{index}.PartsSubSetOrder.GroupName{groupIndex}";
 					}
-					setting.GetValue<string>(key, ref groupName);
+					setting.GetValue(key, ref groupName);
 					this.groupList.Add(groupName);
 					groupIndex = checked(groupIndex + 1);
 					if (groupIndex >= groupCount)
@@ -240,7 +240,7 @@ namespace ValleLia.Tools
 				return false;
 			}
 			int count = 0;
-			setting.GetValue<int>("PartsSubSetOrder.Count", ref count);
+			setting.GetValue("PartsSubSetOrder.Count", ref count);
 			int nameIndex = 0;
 			if (0 < count)
 			{
@@ -248,7 +248,7 @@ namespace ValleLia.Tools
 				{
 					string name = "";
 					string key = $"PartsSubSetOrder.Name{nameIndex}";
-					setting.GetValue<string>(key, ref name);
+					setting.GetValue(key, ref name);
 					this.list.Add(name);
 					nameIndex = checked(nameIndex + 1);
 					if (nameIndex >= count)
@@ -258,7 +258,7 @@ namespace ValleLia.Tools
 				}
 			}
 			int groupCount = 0;
-			setting.GetValue<int>("PartsSubSetOrder.GroupCount", ref groupCount);
+			setting.GetValue("PartsSubSetOrder.GroupCount", ref groupCount);
 			int groupIndex = 0;
 			if (0 < groupCount)
 			{
@@ -266,7 +266,7 @@ namespace ValleLia.Tools
 				{
 					string groupName = "";
 					string key2 = $"PartsSubSetOrder.GroupName{groupIndex}";
-					setting.GetValue<string>(key2, ref groupName);
+					setting.GetValue(key2, ref groupName);
 					this.groupList.Add(groupName);
 					groupIndex = checked(groupIndex + 1);
 					if (groupIndex >= groupCount)

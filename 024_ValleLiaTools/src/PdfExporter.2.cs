@@ -85,8 +85,8 @@ namespace ValleLia.Tools
             float left = points[0].X, top = points[0].Y, right = left, bottom = top;
             foreach (PointF p in points)
             {
-                left = Math.Min(left, p.X); top = Math.Min(top, p.Y);
-                right = Math.Max(right, p.X); bottom = Math.Max(bottom, p.Y);
+                left = System.Math.Min(left, p.X); top = System.Math.Min(top, p.Y);
+                right = System.Math.Max(right, p.X); bottom = System.Math.Max(bottom, p.Y);
             }
             IntersectClip(RectangleF.FromLTRB(left, top, right, bottom));
         }

@@ -87,6 +87,7 @@ namespace SpreadsheetGear
     public interface IRange : IEnumerable
     {
         IRange this[int row, int column] { get; }
+        IRange this[int row, int column, int row2, int column2] { get; }
         IRange this[string address] { get; }
         IWorksheet Worksheet { get; }
         IWorkbookSet WorkbookSet { get; }

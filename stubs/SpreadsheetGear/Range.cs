@@ -75,6 +75,16 @@ namespace SpreadsheetGear
         // Indexers: positions are relative to the range's top-left cell.
         public IRange this[int row, int column] { get { return new Range(Sheet, new Area(First.Row + row, First.Column + column, 1, 1)); } }
 
+        /// <summary>The rectangle from (row, column) to (row2, column2), both included.</summary>
+        public IRange this[int row, int column, int row2, int column2]
+        {
+            get
+            {
+                int top = Math.Min(row, row2), left = Math.Min(column, column2);
+                return new Range(Sheet, new Area(First.Row + top, First.Column + left, Math.Abs(row2 - row) + 1, Math.Abs(column2 - column) + 1));
+            }
+        }
+
         public IRange this[string address]
         {
             get

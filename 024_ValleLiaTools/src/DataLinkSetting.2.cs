@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using SpreadsheetGear;
+
+namespace ValleLia.Tools
+{
+    public partial class DataLinkSetting
+    {
+        /// <summary>文書のあるフォルダ（末尾に区切り）。文書がファイルを持たなければ null。</summary>
+        public static string GetDocumentPath(Document document)
+        {
+            if (document == null || string.IsNullOrEmpty(document.FileName)) return null;
+            string directory = Path.GetDirectoryName(document.FileName);
+            return string.IsNullOrEmpty(directory) ? null : directory + Path.DirectorySeparatorChar;
+        }
+
+        /// <summary>
+        /// 設定が対象とするシートのうち、Excelファイルに無いものがあるかどうか（ファイルが開けなければ true）。
+        /// </summary>
+        public bool ExistsNotWorksheetInExcel(string excelPath)
+        {
+            IWorkbook workbook;
+            try
+            {
+                workbook = Factory.GetWorkbook(excelPath);
+            }
+            catch (Exception)
+            {
+                return true;
+            }
+            try
+            {
+                foreach (string sheetName in dataLinkExcel.CellRange.GetSheetNames())
+                {
+                    if (workbook.Worksheets[sheetName] == null) return true;
+                }
+                return false;
+            }
+            finally
+            {
+                workbook.Close();
+            }
+        }
+    }
+}

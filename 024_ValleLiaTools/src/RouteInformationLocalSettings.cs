@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+
+namespace ValleLia
+{
+    /// <summary>
+    /// The route information texts' local settings: for each format type, its list of formats,
+    /// the text placement chosen for each format, and the placement used when no format fits.
+    /// </summary>
+    public class RouteInformationLocalSettings
+    {
+        private readonly Dictionary<string, List<string>> formats = new Dictionary<string, List<string>>();
+        private readonly Dictionary<string, string> alignments = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> notFoundAlignments = new Dictionary<string, string>();
+
+        /// <summary>Set once the settings have been read from the local settings.</summary>
+        public bool IsRead { get; set; }
+
+        public bool Contains(string formatType)
+        {
+            return formatType != null && formats.ContainsKey(formatType);
+        }
+
+        /// <summary>Adds a format type with no formats; a type already there is kept as it is.</summary>
+        public void AddType(string formatType)
+        {
+            if (!Contains(formatType))
+            {
+                formats.Add(formatType, new List<string>());
+            }
+        }
+
+        /// <summary>The formats of the type, an empty list for an unknown type.</summary>
+        public List<string> GetFormatList(string formatType)
+        {
+            AddType(formatType);
+            return formats[formatType];
+        }
+
+        private static string AlignmentKey(string formatType, int formatNo)
+        {
+            return formatType + "\t" + formatNo;
+        }
+
+        /// <summary>The placement kept for the format, empty when none was kept.</summary>
+        public string GetAlignment(string formatType, int formatNo)
+        {
+            string alignment;
+            return alignments.TryGetValue(AlignmentKey(formatType, formatNo), out alignment) ? alignment : string.Empty;
+        }
+
+        public void SetAlignment(string formatType, int formatNo, string alignment)
+        {
+            alignments[AlignmentKey(formatType, formatNo)] = alignment;
+        }
+
+        /// <summary>With all set the placement is kept for every format of the type.</summary>
+        public void SetAlignment(string formatType, int formatNo, string alignment, bool all)
+        {
+            if (all)
+            {
+                int count = GetFormatList(formatType).Count;
+                for (int i = 0; i < count; i++)
+                {
+                    SetAlignment(formatType, i, alignment);
+                }
+            }
+            SetAlignment(formatType, formatNo, alignment);
+        }
+
+        public string GetNotFoundAlignment(string formatType)
+        {
+            string alignment;
+            return notFoundAlignments.TryGetValue(formatType, out alignment) ? alignment : string.Empty;
+        }
+
+        public void SetNotFoundAlignment(string formatType, string alignment)
+        {
+            notFoundAlignments[formatType] = alignment;
+        }
+
+        /// <summary>The default placement is kept as an empty string, so only other values are stored.</summary>
+        public static bool IsDefaultAlignment(string alignment)
+        {
+            return string.IsNullOrEmpty(alignment);
+        }
+    }
+}
