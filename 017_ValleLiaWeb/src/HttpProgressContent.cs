@@ -12,7 +12,6 @@ namespace ValleLia.Web
     /// </summary>
     public class HttpProgressContent : HttpContent
     {
-        private const int BufferSize = 81920;
         private readonly HttpContent content;
         private readonly IHttpProgress progress;
 
@@ -28,19 +27,10 @@ namespace ValleLia.Web
 
         protected override async Task SerializeToStreamAsync(Stream stream, TransportContext context)
         {
-            var length = content.Headers.ContentLength ?? -1;
-            using (var source = await content.ReadAsStreamAsync().ConfigureAwait(false))
+            progress?.Report(0, content.Headers.ContentLength ?? -1);
+            using (var progressStream = new HttpProgressStream(stream, null, progress, leaveOpen: true))
             {
-                var buffer = new byte[BufferSize];
-                long sent = 0;
-                progress?.Report(0, length);
-                int n;
-                while ((n = await source.ReadAsync(buffer, 0, buffer.Length).ConfigureAwait(false)) > 0)
-                {
-                    await stream.WriteAsync(buffer, 0, n).ConfigureAwait(false);
-                    sent += n;
-                    progress?.Report(sent, length);
-                }
+                await content.CopyToAsync(progressStream).ConfigureAwait(false);
             }
         }
 
