@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
+using System.Security.Cryptography;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
@@ -19,7 +20,7 @@ namespace ValleLia.Web.Box {
 	/// <summary>
 	/// The client of Box (Content API 2.0). It is its own storage client: folders and files are
 	/// found by id, by name under a folder, or by shared link; paths are walked by
-	/// CompatibleCloudStorageClient. Files are sent in one upload request.
+	/// CompatibleCloudStorageClient. Large files are sent in parts through an upload session.
 	/// </summary>
 	public class BoxClient : OAuth2Client, ICloudStorageService, ICloudStorageClient {
 
@@ -39,6 +40,12 @@ namespace ValleLia.Web.Box {
 		private const int PageSize = 1000;
 
 		private const int DefaultBufferSize = 81920;
+
+		/// <summary>
+		/// Files of this size or more go up in parts through an upload session; Box takes at most
+		/// 50 MB in one request.
+		/// </summary>
+		private const long SessionUploadThreshold = 50L * 1024 * 1024;
 		#endregion
 
 		#region Properties
@@ -352,8 +359,12 @@ namespace ValleLia.Web.Box {
 		/// <summary>
 		/// Sends a new file named name into parent.
 		/// </summary>
-		public Task<IFile> UploadFileAsync(string path, string name, IDirectory parent, IHttpProgress progress, CancellationToken cancellationToken)
-			=> UploadAsync(UploadBaseUrl + "files/content?fields=" + Fields, path, new { name, parent = new { id = parent.Id } }, progress, cancellationToken);
+		public Task<IFile> UploadFileAsync(string path, string name, IDirectory parent, IHttpProgress progress, CancellationToken cancellationToken) {
+			var length = new FileInfo(path).Length;
+			return length >= SessionUploadThreshold
+				? UploadWithSessionAsync(UploadBaseUrl + "files/upload_sessions", new { folder_id = parent.Id, file_size = length, file_name = name }, path, progress, cancellationToken)
+				: UploadAsync(UploadBaseUrl + "files/content?fields=" + Fields, path, new { name, parent = new { id = parent.Id } }, progress, cancellationToken);
+		}
 
 		public Task<IFile> UploadFileAsync(string path, IFile file, CancellationToken cancellationToken)
 			=> UploadFileAsync(path, file, null, cancellationToken);
@@ -361,8 +372,12 @@ namespace ValleLia.Web.Box {
 		/// <summary>
 		/// Sends the local file as a new version of file.
 		/// </summary>
-		public Task<IFile> UploadFileAsync(string path, IFile file, IHttpProgress progress, CancellationToken cancellationToken)
-			=> UploadAsync($"{UploadBaseUrl}files/{file.Id}/content?fields={Fields}", path, new { name = file.Name }, progress, cancellationToken);
+		public Task<IFile> UploadFileAsync(string path, IFile file, IHttpProgress progress, CancellationToken cancellationToken) {
+			var length = new FileInfo(path).Length;
+			return length >= SessionUploadThreshold
+				? UploadWithSessionAsync($"{UploadBaseUrl}files/{file.Id}/upload_sessions", new { file_size = length }, path, progress, cancellationToken)
+				: UploadAsync($"{UploadBaseUrl}files/{file.Id}/content?fields={Fields}", path, new { name = file.Name }, progress, cancellationToken);
+		}
 
 		private async Task<IFile> UploadAsync<T>(string url, string path, T attributes, IHttpProgress progress, CancellationToken cancellationToken) {
 			using (var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -373,6 +388,65 @@ namespace ValleLia.Web.Box {
 				content.Add(new HttpProgressContent(fileContent, new HttpProgressWrapper(progress, fileStream.Length)), "file", Path.GetFileName(path));
 				using (var json = await SendAsync(() => new HttpRequestMessage(HttpMethod.Post, url) { Content = content }, false, cancellationToken).ConfigureAwait(false)) {
 					return ToEntry(json.RootElement.GetProperty("entries")[0]) as IFile;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Opens an upload session, sends the file in the parts the session asks for, each with its
+		/// SHA-1, and commits the parts with the SHA-1 of the whole file. A commit the service is
+		/// still working on (202) is asked again after the time it gives.
+		/// </summary>
+		private async Task<IFile> UploadWithSessionAsync<T>(string sessionUrl, T sessionBody, string path, IHttpProgress progress, CancellationToken cancellationToken) {
+			BoxUploadSession session;
+			using (var json = await SendAsync(() => new HttpRequestMessage(HttpMethod.Post, sessionUrl) { Content = sessionBody.ToJsonContent() }, false, cancellationToken).ConfigureAwait(false)) {
+				session = json.RootElement.Deserialize<BoxUploadSession>(JsonSerializerGlobal.DefaultOptions);
+			}
+			var parts = new List<BoxUploadPart>();
+			string digest;
+			using (var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+			using (var whole = SHA1.Create())
+			using (var sha = SHA1.Create()) {
+				var total = fileStream.Length;
+				while (fileStream.Position < total) {
+					var offset = fileStream.Position;
+					var buffer = new byte[System.Math.Min((long)session.PartSize, total - offset)];
+					var filled = 0;
+					while (filled < buffer.Length) {
+						filled += await fileStream.ReadAsync(buffer, filled, buffer.Length - filled, cancellationToken).ConfigureAwait(false);
+					}
+					whole.TransformBlock(buffer, 0, buffer.Length, null, 0);
+					var partDigest = "sha=" + Convert.ToBase64String(sha.ComputeHash(buffer));
+					using (var json = await SendAsync(() => {
+						var content = new HttpProgressContent(new ByteArrayContent(buffer), new HttpProgressWrapper(progress, offset, total));
+						content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+						content.Headers.ContentRange = new ContentRangeHeaderValue(offset, offset + buffer.Length - 1, total);
+						var request = new HttpRequestMessage(HttpMethod.Put, session.EndPoints.UploadPartsEndPointUrl) { Content = content };
+						request.Headers.TryAddWithoutValidation("Digest", partDigest);
+						return request;
+					}, false, cancellationToken).ConfigureAwait(false)) {
+						parts.Add(json.RootElement.GetProperty("part").Deserialize<BoxUploadPart>(JsonSerializerGlobal.DefaultOptions));
+					}
+				}
+				whole.TransformFinalBlock(new byte[0], 0, 0);
+				digest = "sha=" + Convert.ToBase64String(whole.Hash);
+			}
+			var body = new { parts };
+			while (true) {
+				await RefreshTokenIfNeededAsync(cancellationToken).ConfigureAwait(false);
+				using (var request = new HttpRequestMessage(HttpMethod.Post, session.EndPoints.CommitSessionEndPointUrl) { Content = body.ToJsonContent() }) {
+					request.Headers.TryAddWithoutValidation("Digest", digest);
+					using (var response = await HttpClientPool.Default.SendAsync(request, Token, cancellationToken).ConfigureAwait(false)) {
+						if (response.StatusCode == HttpStatusCode.Accepted) {
+							var wait = response.Headers.RetryAfter?.Delta ?? TimeSpan.FromSeconds(1);
+							await Task.Delay(wait, cancellationToken).ConfigureAwait(false);
+							continue;
+						}
+						await ThrowIfErrorResponseAsync(response, cancellationToken).ConfigureAwait(false);
+						using (var json = await response.Content.ReadFromJsonAsync<JsonDocument>(JsonSerializerGlobal.DefaultOptions, cancellationToken).ConfigureAwait(false)) {
+							return ToEntry(json.RootElement.GetProperty("entries")[0]) as IFile;
+						}
+					}
 				}
 			}
 		}
