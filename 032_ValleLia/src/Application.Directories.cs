@@ -28,12 +28,12 @@ namespace ValleLia
                 return string.IsNullOrEmpty(path) ? Path.GetTempPath() : path;
             }
 
-            /// <summary>The folder that holds the program.</summary>
+            /// <summary>The folder that holds the program: the one its assemblies are in.</summary>
             public static string Startup
             {
                 get
                 {
-                    string path = AppDomain.CurrentDomain.BaseDirectory;
+                    string path = Path.GetDirectoryName(typeof(Application).Assembly.Location);
                     return path.EndsWith(separator) ? path : path + separator;
                 }
             }
