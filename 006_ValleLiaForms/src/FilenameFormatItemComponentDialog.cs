@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using ListBox = System.Windows.Forms.ListBox;
 
 namespace ValleLia.Forms
 {

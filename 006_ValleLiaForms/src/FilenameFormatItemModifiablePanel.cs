@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using ValleLia.Math;
 using ValleLia.Tools;
 
 namespace ValleLia.Forms.Controls
@@ -78,7 +79,7 @@ namespace ValleLia.Forms.Controls
 		private readonly List<FilenameFormatItem> formatItems = new List<FilenameFormatItem>();
 		private readonly List<FilenameFormatComponent> components = new List<FilenameFormatComponent>();
 		private ValueBox nameBox;
-		private ListBox componentListBox;
+		private System.Windows.Forms.ListBox componentListBox;
 		private TextBox textBox;
 		private Button addLinkButton;
 		private Button addTextButton;
@@ -88,7 +89,7 @@ namespace ValleLia.Forms.Controls
 		public FilenameFormatItemModifiablePanel()
 		{
 			nameBox = new ValueBox();
-			componentListBox = new ListBox();
+			componentListBox = new System.Windows.Forms.ListBox();
 			textBox = new TextBox();
 			addLinkButton = new Button();
 			addTextButton = new Button();

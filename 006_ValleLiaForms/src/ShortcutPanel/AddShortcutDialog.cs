@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using CheckBox = System.Windows.Forms.CheckBox;
-using StringCollection = System.Collections.Specialized.StringCollection;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Forms.ShortcutPanel
 {

@@ -11,7 +11,7 @@ namespace ValleLia.Forms.ShortcutPanel
     using System.Windows.Forms;
     using System.Windows.Forms.VisualStyles;
     using ListView = System.Windows.Forms.ListView;
-    using StringCollection = System.Collections.Specialized.StringCollection;
+    using StringCollection = ValleLia.Tools.StringCollection;
 
     /// <summary>
     /// Owner-drawn list of shortcut entries for one sheet. It also serves as its own item sorter so

@@ -48,8 +48,16 @@ namespace ValleLia.Forms.ShortcutPanel
 				SharingSettings sharing = Application.SharingSettings;
 				if (sharing != null && sharing.SharingModeLibrary && !string.IsNullOrEmpty(sharing.FullPathLibrary))
 					return AddSeparator(sharing.FullPathLibrary);
-				return AddSeparator(Path.Combine(Application.Directories.LocalDataFiles, "Library"));
+				return LocalLibraryPath;
 			}
+		}
+
+		/// <summary>
+		/// ローカルのライブラリ・フォルダ（末尾に区切り）
+		/// </summary>
+		private static string LocalLibraryPath
+		{
+			get { return AddSeparator(Path.Combine(Application.Directories.LocalDataFiles, "Library")); }
 		}
 
 		/// <summary>
@@ -128,6 +136,15 @@ namespace ValleLia.Forms.ShortcutPanel
 		{
 			Directory.CreateDirectory(LibraryPath);
 			shortcutPanelInfo.Save(LibraryPath + PanelFileName);
+		}
+
+		/// <summary>
+		/// パネル情報をローカルのライブラリ・フォルダに保存する（共有モードでも）
+		/// </summary>
+		public void SaveLocalLibrary()
+		{
+			Directory.CreateDirectory(LocalLibraryPath);
+			shortcutPanelInfo.Save(LocalLibraryPath + PanelFileName);
 		}
 
 		/// <summary>
