@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using StringCollection = System.Collections.Specialized.StringCollection;
+
 
 namespace ValleLia.Tools
 {
@@ -149,7 +149,7 @@ namespace ValleLia.Tools
 		}
 
 		/// <summary>辞書で名称を対訳に変換します。</summary>
-		public void Translation(Dictionary<string, string> words, StringCollection lostWords)
+		public void Translation(Dictionary<string, string> words, System.Collections.Specialized.StringCollection lostWords)
 		{
 			foreach (AggregateFileBunrui bunrui in bunruis)
 			{
@@ -227,7 +227,7 @@ namespace ValleLia.Tools
 		}
 
 		/// <summary>辞書で名称を対訳に変換します。</summary>
-		public void Translation(Dictionary<string, string> words, StringCollection lostWords)
+		public void Translation(Dictionary<string, string> words, System.Collections.Specialized.StringCollection lostWords)
 		{
 			string val;
 			if (!string.IsNullOrEmpty(Title))

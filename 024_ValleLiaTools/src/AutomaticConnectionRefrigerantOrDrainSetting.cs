@@ -83,7 +83,7 @@ namespace ValleLia.Tools
                 }
                 else
                 {
-                    result2 = AutomaticConnectionSettingType.DrainOrEqpDrainOut;
+                    result2 = AutomaticConnectionSettingType.Drain;
                 }
                 return result2;
             }

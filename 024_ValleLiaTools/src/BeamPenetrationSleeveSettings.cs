@@ -74,7 +74,7 @@ namespace ValleLia.Tools
 		/// </summary>
 		/// <param name="value">梁成</param>
 		/// <returns>設定のインスタンス</returns>
-		public BeamPenetrationSleeveSetting this[double value]
+		public BeamPenetrationSleeveSetting this[double depth]
 		{
 			get
 			{
@@ -82,12 +82,19 @@ namespace ValleLia.Tools
 				{
 					// Uses exact double equality, so a height like 599.9999 will not match a band
 					// of 600.
-					if (sleeveSetting.BeamDepthSize == value)
+					if (sleeveSetting.BeamDepthSize == depth)
 					{
 						return sleeveSetting;
 					}
 				}
 				return null;
+			}
+			// 同じ梁せいの設定を置き換え、無ければ加える
+			set
+			{
+				int index = sleeveSettings.FindIndex(s => s.BeamDepthSize == depth);
+				if (index >= 0) sleeveSettings[index] = value;
+				else sleeveSettings.Add(value);
 			}
 		}
 

@@ -93,6 +93,12 @@ namespace ValleLia.Tools
 
         /// <summary>接続印</summary>
         ConnectMark = 1 << 16,
+
+        /// <summary>形（上下左右）だけを取り出すマスク</summary>
+        Pure = Left | Right | Up | Down,
+
+        /// <summary>印だけを取り出すマスク</summary>
+        Mark = BMark | ConnectMark,
     }
 
     /// <summary>分電盤種類設定の二次項目の種類です。</summary>

@@ -52,7 +52,7 @@ namespace ValleLia.Tools
 			{
 				// Boards are looked up through the owner by this item's ID, not taken from
 				// boardOrder, so the two can differ.
-				System.Collections.Generic.IList<ElectricBoardManagementInfoBoardItem> result = boardManagementInfo.GetBoardItem(ID);
+				System.Collections.Generic.IList<ElectricBoardManagementInfoBoardItem> result = boardManagementInfo.get_BoardItems(ID);
 				GC.KeepAlive(this);
 				return result;
 			}

@@ -44,7 +44,7 @@ namespace ValleLia.Tools {
 
 		public ElectricBoardManagementInfoBoardItem ParentBoardItem {
 			get {
-				return boardManagementInfo[ParentBoardID];
+				return boardManagementInfo.get_BoardItem(ParentBoardID);
 			}
 		}
 

@@ -960,10 +960,10 @@ namespace ValleLia.Tools
 				return false;
 			}
 			uint id = boardItem.ID;
-			bool flag = mainLineManagementInfo.IsEmptyBranchForCombineBoardRow(id, mainLineID, 0, firstOnly: true);
+			bool flag = mainLineManagementInfo.IsEmptyBranchForCombineBoardRow(id, mainLineID, 0, isIgnoreStartEntityID: true);
 			uint id2 = boardItem.ID;
 			int branchIndex = num2 - num;
-			bool flag2 = mainLineManagementInfo.IsEmptyBranchForCombineBoardRow(id2, mainLineID, branchIndex, firstOnly: false);
+			bool flag2 = mainLineManagementInfo.IsEmptyBranchForCombineBoardRow(id2, mainLineID, branchIndex, isIgnoreStartEntityID: false);
 			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[num];
 			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow2 = boardTableRows[num2];
 			ElectricBoardTypeSettingSecondaryItemInfo itemInfo = null;

@@ -77,7 +77,8 @@ namespace ValleLia.Tools
         /// </summary>
         public override string ToString()
         {
-            if (!this.boardManagementInfo.TryGetCircuitItem(this.CircuitID, out ElectricBoardManagementInfoCircuitItem circuitItem))
+            ElectricBoardManagementInfoCircuitItem circuitItem = null;
+            if (!this.boardManagementInfo.TryGetCircuitItem(this.CircuitID, ref circuitItem))
             {
                 return string.Empty;
             }

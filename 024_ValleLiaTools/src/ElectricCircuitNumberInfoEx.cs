@@ -76,13 +76,13 @@ namespace ValleLia.Tools
 		}
 
 		/// <summary>
-		/// This counts as unset only when the circuit type is Light and all four name parts are
+		/// This counts as unset only when the circuit type is Empty (the default) and all four name parts are
 		/// null or empty. Any other circuit type counts as set, even with empty names.
 		/// </summary>
 		public bool IsUnset()
 		{
             
-            if (this.CircuitType != CircuitTypes.Light)
+            if (this.CircuitType != ElectricCircuitType.Empty)
 				return false;
 
 			if (!string.IsNullOrEmpty(this.CircuitNumberName))

@@ -1521,7 +1521,7 @@ namespace ValleLia.Tools
 		/// 指定されたパラメーターを削除する
 		/// </summary>
 		/// <param name="sameIDs">指定されたパラメーターのキー</param>
-		public void DeleteSystemPurpose(System.Collections.Specialized.StringCollection sameIDs)
+		public void DeleteSystemPurpose(IEnumerable<string> sameIDs)
 		{
 			String oldValue = "";
 			List<EntityTreeItem> items2 = new List<EntityTreeItem>();

@@ -135,10 +135,10 @@ namespace ValleLia.Tools
 			var result = new List<string>();
 			for( int i = 0; i < list.Length; i++ ) {
 				setting = list[i];
-				// Only UnLoad and Loaded count as enabled; any other status, such as Disabled, is
+				// Only None (not referenced) and Loaded count as enabled; any other status, such as Disabled, is
 				// left out.
 				switch( setting.Status ) {
-					case ExternalPropertySetting.ReferenceStatus.UnLoad: // 非参照
+					case ExternalPropertySetting.ReferenceStatus.None: // 非参照
 					case ExternalPropertySetting.ReferenceStatus.Loaded: // 参照
 						result.Add( setting.Name );
 						break;

@@ -127,7 +127,7 @@ namespace ValleLia.Tools
 			if(points.Count > 0)
 			{
 				SpatialResult spatialResult = points.Spatial(pt);
-				result = !spatialResult.HasFlag(SpatialResult.OutArea);
+				result = !spatialResult.HasFlag(SpatialResult.Outside);
 			}
 			else
 			{

@@ -29,7 +29,7 @@ namespace ValleLia.Tools
                 // Mark-type equipment items store no value slot; -1 tells readers to return the
                 // parts code instead.
                 if (mark != null &&
-                    mark.PropertyType == RoomSpecificationEquipmentPropertyType.Mark)
+                    mark.PropertyType == RoomSpecificationEquipmentPropertyType.PartsCode)
                 {
                     equipmentValueIndexTable.Add(setting.EquipmentItemList[i].Title, -1);
                 }
