@@ -1356,7 +1356,7 @@ namespace ValleLia.Forms
 		private void AddTabButton_ButtonClick(object sender, EventArgs e)
 		{
 			string input = null;
-			if (NameInputDialog.Show("タブの追加", "タブ名", null, null, ref input) != DialogResult.OK)
+			if (NameInputDialog.Show("タブの追加", "タブ名", null, (string[])null, ref input) != DialogResult.OK)
 			{
 				return;
 			}
@@ -1438,7 +1438,7 @@ namespace ValleLia.Forms
 
 			if (selectedNode.Parent == null)
 			{
-				if (NameInputDialog.Show("タブの編集", "タブ名", selectedNode.Text, null, ref name) != DialogResult.OK)
+				if (NameInputDialog.Show("タブの編集", "タブ名", selectedNode.Text, (string[])null, ref name) != DialogResult.OK)
 				{
 					return;
 				}

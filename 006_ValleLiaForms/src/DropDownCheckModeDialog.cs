@@ -433,7 +433,7 @@ namespace ValleLia.Forms
                 var customPropertyColorData = this.CurrentCustomPropertyColorSetting;
                 if (null != customPropertyColorData)
                 {
-                    foreach (var checkModeSetting in customPropertyColorData)
+                    foreach (CheckCustomPropertyColorData checkModeSetting in customPropertyColorData)
                     {
                         // Empty colors are filled in while the grid is built. The color is written
                         // back to the setting object, so each row keeps its default once assigned.

@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Tools.IFCdirect;
 using ValleLia.Forms.Controls;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Forms
 {

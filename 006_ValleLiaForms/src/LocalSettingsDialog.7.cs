@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Tools.IFCdirect;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Forms
 {

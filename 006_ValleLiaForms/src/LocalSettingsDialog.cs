@@ -10,6 +10,7 @@ using RadioButton = System.Windows.Forms.RadioButton;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 using TreeView = System.Windows.Forms.TreeView;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Forms
 {
