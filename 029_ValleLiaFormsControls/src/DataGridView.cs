@@ -254,6 +254,63 @@ namespace ValleLia.Forms.Controls
 		}
 
 		/// <summary>
+		/// すべてのセルを行、列の順に返します。
+		/// </summary>
+		public DataGridViewCell[] GetAllCells()
+		{
+			return Rows.Cast<DataGridViewRow>().SelectMany(row => row.Cells.Cast<DataGridViewCell>()).ToArray();
+		}
+
+		/// <summary>
+		/// 指定したセルを現在のセルにします。範囲外なら何もしません。
+		/// </summary>
+		public void SetCurrentCell(int columnIndex, int rowIndex)
+		{
+			if (columnIndex < 0 || columnIndex >= ColumnCount || rowIndex < 0 || rowIndex >= RowCount) return;
+			CurrentCell = this[columnIndex, rowIndex];
+		}
+
+		/// <summary>
+		/// 指定した行を一番上に表示します。範囲外や非表示の行なら何もしません。
+		/// </summary>
+		public void SetFirstDisplayedScrollingRowIndex(int rowIndex)
+		{
+			if (rowIndex < 0 || rowIndex >= RowCount || !Rows[rowIndex].Visible) return;
+			FirstDisplayedScrollingRowIndex = rowIndex;
+		}
+
+		/// <summary>
+		/// 指定した行が見えていなければ、見えるようにスクロールします。
+		/// </summary>
+		public void SetDisplayedScrollingRowIndex(int rowIndex)
+		{
+			if (rowIndex < 0 || rowIndex >= RowCount || Rows[rowIndex].Displayed) return;
+			int first = FirstDisplayedScrollingRowIndex;
+			int count = System.Math.Max(1, DisplayedRowCount(false));
+			SetFirstDisplayedScrollingRowIndex(rowIndex < first ? rowIndex : System.Math.Max(0, rowIndex - count + 1));
+		}
+
+		/// <summary>
+		/// 列ヘッダーの文字を折り返すかどうか。
+		/// </summary>
+		[Browsable(false)]
+		public DataGridViewTriState ColumnHeadersWrapMode
+		{
+			get { return ColumnHeadersDefaultCellStyle.WrapMode; }
+			set { ColumnHeadersDefaultCellStyle.WrapMode = value; }
+		}
+
+		public void BeginInit()
+		{
+			((ISupportInitialize)this).BeginInit();
+		}
+
+		public void EndInit()
+		{
+			((ISupportInitialize)this).EndInit();
+		}
+
+		/// <summary>
 		/// セルの集まりを囲む範囲を返します。長方形を埋めていなければ空の範囲を返します。
 		/// </summary>
 		internal static DataGridViewSelectedArea GetArea(IEnumerable<DataGridViewCell> cells)

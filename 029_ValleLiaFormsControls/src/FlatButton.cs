@@ -31,6 +31,8 @@ namespace ValleLia.Forms.Controls
       Near,
       Center,
       Far,
+      // the names that callers write for Near and Far
+      Left = Near, Right = Far,
     }
 
     readonly PushButtonState buttonState;

@@ -779,6 +779,8 @@ namespace ValleLia.Forms.Controls
             Menu,
             LargeMenu,
             Button,
+            // the name that callers write for ListBox
+            DropDownList = ListBox,
         }        
         #endregion
     }

@@ -301,6 +301,9 @@ namespace ValleLia.Forms.Controls
         /// 整数型。
         /// </summary>
         Integer = Double + 1,
+
+        // the names that callers write for Double and Integer
+        Length = Double, Distance = Double, PositiveDouble = Double, Number = Double, Int = Integer,
     };
 
 }

@@ -33,6 +33,9 @@ namespace ValleLia.Forms
         /// </summary>
         Disabled = Pressed + 1,
 
+        // the name that callers write for Pressed
+        Pushed = Pressed,
+
     }
 
     /// <summary>
