@@ -144,53 +144,6 @@ namespace ValleLia.Forms
 		}
 		#region Designer generated code
 		/// <summary>
-		/// Shows the route's size properties: the refrigerant pipe size (an ID containing
-		/// "Refrigerant") in its own box, the others in the size boxes in list order. Boxes
-		/// without a property are hidden; commands go out as command||parameter|value.
-		/// </summary>
-		public void SetProperty(PropertyDataList dataList, string command, IMainFormSelectBarValueListCreator valueListCreator)
-		{
-			this.command = command;
-			this.size1ParameterName = this.size2ParameterName = this.size3ParameterName = this.refrigerantSizeParameterName = null;
-			this.size1Value = this.size2Value = this.size3Value = this.refrigerantSizeValue = null;
-			ValueBox[] boxes = { this.size1ComboBox, this.size2ComboBox, this.size3ComboBox };
-			string[] names = new string[3];
-			string[] values = new string[3];
-			int count = 0;
-			bool refrigerant = false;
-			foreach (PropertyData data in dataList)
-			{
-				if (!refrigerant && data.Info.ID != null && data.Info.ID.Contains("Refrigerant"))
-				{
-					this.InitControl(this.sizeRefrigerantPipeComboBox, data, valueListCreator);
-					this.refrigerantSizeParameterName = data.Info.ID;
-					this.refrigerantSizeValue = data.Value;
-					this.sizeRefrigerantPipeComboBox.Text = data.Value;
-					this.sizeRefrigerantPipeComboBox.Enabled = !data.ReadOnly;
-					refrigerant = true;
-				}
-				else if (count < boxes.Length)
-				{
-					this.InitControl(boxes[count], data, valueListCreator);
-					boxes[count].Text = data.Value;
-					boxes[count].Enabled = !data.ReadOnly;
-					names[count] = data.Info.ID;
-					values[count] = data.Value;
-					count++;
-				}
-			}
-			for (int i = 0; i < boxes.Length; i++)
-				boxes[i].Visible = i < count;
-			this.sizeRefrigerantPipeComboBox.Visible = refrigerant;
-			this.size1ParameterName = names[0];
-			this.size1Value = values[0];
-			this.size2ParameterName = names[1];
-			this.size2Value = values[1];
-			this.size3ParameterName = names[2];
-			this.size3Value = values[2];
-		}
-
-		/// <summary>
 		/// デザイナ サポートに必要なメソッドです。このメソッドの内容を
 		/// コード エディタで変更しないでください。
 		/// </summary>
@@ -382,6 +335,53 @@ namespace ValleLia.Forms
 			{
 				return this;
 			}
+		}
+
+		/// <summary>
+		/// Shows the route's size properties: the refrigerant pipe size (an ID containing
+		/// "Refrigerant") in its own box, the others in the size boxes in list order. Boxes
+		/// without a property are hidden; commands go out as command||parameter|value.
+		/// </summary>
+		public void SetProperty(PropertyDataList dataList, string command, IMainFormSelectBarValueListCreator valueListCreator)
+		{
+			this.command = command;
+			this.size1ParameterName = this.size2ParameterName = this.size3ParameterName = this.refrigerantSizeParameterName = null;
+			this.size1Value = this.size2Value = this.size3Value = this.refrigerantSizeValue = null;
+			ValueBox[] boxes = { this.size1ComboBox, this.size2ComboBox, this.size3ComboBox };
+			string[] names = new string[3];
+			string[] values = new string[3];
+			int count = 0;
+			bool refrigerant = false;
+			foreach (PropertyData data in dataList)
+			{
+				if (!refrigerant && data.Info.ID != null && data.Info.ID.Contains("Refrigerant"))
+				{
+					this.InitControl(this.sizeRefrigerantPipeComboBox, data, valueListCreator);
+					this.refrigerantSizeParameterName = data.Info.ID;
+					this.refrigerantSizeValue = data.Value;
+					this.sizeRefrigerantPipeComboBox.Text = data.Value;
+					this.sizeRefrigerantPipeComboBox.Enabled = !data.ReadOnly;
+					refrigerant = true;
+				}
+				else if (count < boxes.Length)
+				{
+					this.InitControl(boxes[count], data, valueListCreator);
+					boxes[count].Text = data.Value;
+					boxes[count].Enabled = !data.ReadOnly;
+					names[count] = data.Info.ID;
+					values[count] = data.Value;
+					count++;
+				}
+			}
+			for (int i = 0; i < boxes.Length; i++)
+				boxes[i].Visible = i < count;
+			this.sizeRefrigerantPipeComboBox.Visible = refrigerant;
+			this.size1ParameterName = names[0];
+			this.size1Value = values[0];
+			this.size2ParameterName = names[1];
+			this.size2Value = values[1];
+			this.size3ParameterName = names[2];
+			this.size3Value = values[2];
 		}
 
 		public virtual void UpdateState()
