@@ -1150,6 +1150,11 @@ public struct Arc
 		Center.op_AdditionAssignment(p);
 	}
 
+	// 演算子 (*=, += もこれで使える)
+	public static Arc operator *(Arc a, Matrix mat) { a.op_MultiplicationAssignment(mat); return a; }
+	public static Arc operator *(Arc a, double s) { a.op_MultiplicationAssignment(s); return a; }
+	public static Arc operator +(Arc a, Point p) { a.op_AdditionAssignment(p); return a; }
+
 	[return: MarshalAs(UnmanagedType.U1)]
 	public bool IsNear(Arc arc, double epsilon)
 	{

@@ -933,6 +933,11 @@ namespace ValleLia.Math
         {
             this.Move(p);
         }
+
+        // 演算子 (*=, += もこれで使える)
+        public static Bezier operator *(Bezier b, Matrix mat) { b.op_MultiplicationAssignment(mat); return b; }
+        public static Bezier operator *(Bezier b, double s) { b.op_MultiplicationAssignment(s); return b; }
+        public static Bezier operator +(Bezier b, Point p) { b.op_AdditionAssignment(p); return b; }
         #endregion
     }
 }

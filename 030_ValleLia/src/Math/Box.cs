@@ -544,6 +544,11 @@ namespace ValleLia.Math
       Move(p);
     }
 
+    // 演算子 (*=, += もこれで使える)
+    public static Box operator *(Box b, Matrix mat) { b.op_MultiplicationAssignment(mat); return b; }
+    public static Box operator *(Box b, double s) { b.op_MultiplicationAssignment(s); return b; }
+    public static Box operator +(Box b, Point p) { b.op_AdditionAssignment(p); return b; }
+
     /// <summary>
     /// 直方体の 8 頂点 (順不同) から直方体を作る。最初の頂点から互いに直交する 3 辺がとれないときや、
     /// 8 点がその辺の組み合わせで表せないときは false。奥行きは最もＺ向きの辺、幅は残りの長い方の辺。

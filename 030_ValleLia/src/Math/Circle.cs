@@ -1050,6 +1050,11 @@ namespace ValleLia.Math
             // オーバーロード
             Center += p;
         }
+
+        // 演算子 (*=, += もこれで使える)
+        public static Circle operator *(Circle c, Matrix mat) { c.op_MultiplicationAssignment(mat); return c; }
+        public static Circle operator *(Circle c, double s) { c.op_MultiplicationAssignment(s); return c; }
+        public static Circle operator +(Circle c, Point p) { c.op_AdditionAssignment(p); return c; }
     }
 
 }

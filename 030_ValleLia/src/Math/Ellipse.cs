@@ -428,5 +428,10 @@ namespace ValleLia.Math
         {
             Center.op_AdditionAssignment(p);
         }
+
+        // 演算子 (*=, += もこれで使える)
+        public static Ellipse operator *(Ellipse e, Matrix mat) { e.op_MultiplicationAssignment(mat); return e; }
+        public static Ellipse operator *(Ellipse e, double s) { e.op_MultiplicationAssignment(s); return e; }
+        public static Ellipse operator +(Ellipse e, Point p) { e.op_AdditionAssignment(p); return e; }
     }
 }

@@ -540,6 +540,11 @@ namespace ValleLia.Math
 			this.Center += p;
 		}
 
+		// 演算子 (*=, += もこれで使える)
+		public static EllipseArc operator *(EllipseArc e, Matrix mat) { e.op_MultiplicationAssignment(mat); return e; }
+		public static EllipseArc operator *(EllipseArc e, double s) { e.op_MultiplicationAssignment(s); return e; }
+		public static EllipseArc operator +(EllipseArc e, Point p) { e.op_AdditionAssignment(p); return e; }
+
 		public Point Center;
 
 		public Point Normal;

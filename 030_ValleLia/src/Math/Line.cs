@@ -1626,6 +1626,10 @@ namespace ValleLia.Math
             S += p;
             E += p;
         }
+
+        // 演算子 (*=, += もこれで使える)
+        public static Line operator *(Line l, double s) { l.op_MultiplicationAssignment(s); return l; }
+        public static Line operator +(Line l, Point p) { l.op_AdditionAssignment(p); return l; }
         public void op_SubtractionAssignment(Point p)
         {
             Point n = -p;

@@ -1416,6 +1416,20 @@ namespace ValleLia.Math
             return ary + point;
         }
 
+        public static PointArray operator *(PointArray ary, Matrix mat)
+        {
+            PointArray result = ary.Clone();
+            result.Rotate(mat);
+            return result;
+        }
+
+        public static PointArray operator *(PointArray ary, double s)
+        {
+            PointArray result = ary.Clone();
+            result.op_MultiplicationAssignment(s);
+            return result;
+        }
+
         #endregion
         #region IEnumerable メンバ 
         public virtual IEnumerator GetEnumerator()

@@ -435,6 +435,11 @@ namespace ValleLia.Math
             // オーバーロード
             Center += p;
         }
+
+        // 演算子 (*=, += もこれで使える)
+        public static Polygon operator *(Polygon g, Matrix mat) { g.op_MultiplicationAssignment(mat); return g; }
+        public static Polygon operator *(Polygon g, double s) { g.op_MultiplicationAssignment(s); return g; }
+        public static Polygon operator +(Polygon g, Point p) { g.op_AdditionAssignment(p); return g; }
         /// <summary>
         /// 外接円の半径
         /// </summary>

@@ -1461,6 +1461,11 @@ namespace ValleLia.Math
       this.Center += p;
     }
 
+    // 演算子 (*=, += もこれで使える)
+    public static Rectangle operator *(Rectangle r, Matrix mat) { r.op_MultiplicationAssignment(mat); return r; }
+    public static Rectangle operator *(Rectangle r, double s) { r.op_MultiplicationAssignment(s); return r; }
+    public static Rectangle operator +(Rectangle r, Point p) { r.op_AdditionAssignment(p); return r; }
+
     /// <summary>
     /// 大きさを持たないこと
     /// </summary>

@@ -71,5 +71,10 @@ namespace ValleLia.Math {
     public void op_AdditionAssignment(ValleLia.Math.Point p) {
       BasePoint+=p;
     }
+
+    // 演算子 (*=, += もこれで使える)
+    public static ShapeOfOType operator *(ShapeOfOType shape, ValleLia.Math.Matrix mat) { shape.op_MultiplicationAssignment(mat); return shape; }
+    public static ShapeOfOType operator *(ShapeOfOType shape, double s) { shape.op_MultiplicationAssignment(s); return shape; }
+    public static ShapeOfOType operator +(ShapeOfOType shape, ValleLia.Math.Point p) { shape.op_AdditionAssignment(p); return shape; }
   }
 }

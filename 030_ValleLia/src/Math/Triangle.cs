@@ -452,5 +452,10 @@ namespace ValleLia.Math
 		{
 			this.Move(p);
 		}
+
+		// 演算子 (*=, += もこれで使える)
+		public static Triangle operator *(Triangle t, Matrix mat) { t.op_MultiplicationAssignment(mat); return t; }
+		public static Triangle operator *(Triangle t, double s) { t.op_MultiplicationAssignment(s); return t; }
+		public static Triangle operator +(Triangle t, Point p) { t.op_AdditionAssignment(p); return t; }
 	}
 }

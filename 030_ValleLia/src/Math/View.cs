@@ -49,6 +49,26 @@ namespace ValleLia.Math
 			ZY,
 		}
 
+		public static bool operator ==( View v1, View v2 )
+		{
+			return v1.Direction == v2.Direction && v1.Elevation == v2.Elevation && v1.Rotate == v2.Rotate;
+		}
+
+		public static bool operator !=( View v1, View v2 )
+		{
+			return !( v1 == v2 );
+		}
+
+		public override bool Equals( object obj )
+		{
+			return obj is View && this == (View)obj;
+		}
+
+		public override int GetHashCode()
+		{
+			return Direction.GetHashCode() ^ ( Elevation.GetHashCode() * 397 ) ^ ( Rotate.GetHashCode() * 7919 );
+		}
+
 		// モデル座標 → 紙面座標
 		public Matrix Matrix
 		{
