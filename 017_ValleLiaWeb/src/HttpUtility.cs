@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Security.Cryptography;
 
-namespace ValleLia.Web.OAuth
+namespace ValleLia.Web
 {
     /// <summary>
     /// Helpers of the OAuth 2.0 sign-in: random state and verifier strings, the PKCE challenge, and
