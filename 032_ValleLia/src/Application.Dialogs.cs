@@ -48,6 +48,26 @@ namespace ValleLia
                 return WinFormsMessageBox.Show(text, Caption(caption), buttons, icon, defaultButton);
             }
 
+            public static DialogResult Show(IWin32Window owner, string text)
+            {
+                return Show(owner, text, null, MessageBoxButtons.OK, MessageBoxIcon.None);
+            }
+
+            public static DialogResult Show(IWin32Window owner, string text, string caption)
+            {
+                return Show(owner, text, caption, MessageBoxButtons.OK, MessageBoxIcon.None);
+            }
+
+            public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons)
+            {
+                return Show(owner, text, caption, buttons, MessageBoxIcon.None);
+            }
+
+            public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+            {
+                return WinFormsMessageBox.Show(owner, text, Caption(caption), buttons, icon);
+            }
+
             public static DialogResult ShowError(string text, string caption = null)
             {
                 return Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);

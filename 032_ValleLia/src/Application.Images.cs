@@ -205,6 +205,30 @@ namespace ValleLia
             public static System.Drawing.Icon Shading { get { return Get("Shading"); } }
         }
 
+        public static class HelpIcon
+        {
+            /// <summary>
+            /// The logical size a help page wants, kept beside the page as "width,height" in
+            /// Helps\page.size; Size.Empty when the page has none.
+            /// </summary>
+            public static Size get_Size(string page)
+            {
+                string path = Directories.Helps + page + ".size";
+                if (!File.Exists(path))
+                {
+                    return Size.Empty;
+                }
+                string[] parts = File.ReadAllText(path).Split(',');
+                int width;
+                int height;
+                if (parts.Length == 2 && int.TryParse(parts[0].Trim(), out width) && int.TryParse(parts[1].Trim(), out height))
+                {
+                    return new Size(width, height);
+                }
+                return Size.Empty;
+            }
+        }
+
         public static class MarkImages
         {
             public static Image InterferenceMark { get { return OtherImages["InterferenceMark"]; } }

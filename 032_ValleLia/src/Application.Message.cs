@@ -222,6 +222,12 @@ namespace ValleLia
                 if (Bar != null) { Bar.StartProgress(enableCancel, message, min, max, stepValue); }
             }
 
+            public static void Start(bool enableCancel, string message, int min, int max, int stepValue, int interval, string dialogTitle, Form owner)
+            {
+                Begin(min, max, stepValue);
+                if (Bar != null) { Bar.StartProgress(enableCancel, message, min, max, stepValue, dialogTitle, owner); }
+            }
+
             /// <summary>The job's range is drawn between startPosition and endPosition of the whole bar.</summary>
             public static void Start(bool enableCancel, string message, int startPosition, int endPosition, int min, int max, int stepValue, int interval)
             {
@@ -326,6 +332,18 @@ namespace ValleLia
             public static void Set(Control control, string title, string text, int offsetParentCount)
             {
                 if (Tip != null) { Tip.Set(control, title, text, offsetParentCount); }
+            }
+
+            /// <summary>Tool tips by ID show no shortcut key: only a command has one.</summary>
+            public static void Set(Control control, string toolTipInfoID, bool shortcutKey)
+            {
+                Set(control, toolTipInfoID, 0);
+            }
+
+            /// <summary>With shortcutKey set the command's shortcut key shows in the tool tip.</summary>
+            public static void SetByCommand(Control control, string commandID, bool shortcutKey)
+            {
+                SetByCommand(control, commandID, 0, shortcutKey);
             }
 
             public static void SetByCommand(Control control, string commandID)

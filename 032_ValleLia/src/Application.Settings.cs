@@ -120,8 +120,8 @@ namespace ValleLia
             /// <summary>The angle steps, as the angle list writes them.</summary>
             public static string AnglePitchPoint { get { return SettingKeys.Get(P + "AnglePitchPoint", "15"); } set { SettingKeys.Set(P + "AnglePitchPoint", value); } }
             public static string AnglePitchAngle { get { return SettingKeys.Get(P + "AnglePitchAngle", "15"); } set { SettingKeys.Set(P + "AnglePitchAngle", value); } }
-            public static int DivideNumerator { get { return SettingKeys.Get(P + "DivideNumerator", 1); } set { SettingKeys.Set(P + "DivideNumerator", value); } }
-            public static int DivideDenominator { get { return SettingKeys.Get(P + "DivideDenominator", 2); } set { SettingKeys.Set(P + "DivideDenominator", value); } }
+            public static double DivideNumerator { get { return SettingKeys.Get(P + "DivideNumerator", 1.0); } set { SettingKeys.Set(P + "DivideNumerator", value); } }
+            public static double DivideDenominator { get { return SettingKeys.Get(P + "DivideDenominator", 2.0); } set { SettingKeys.Set(P + "DivideDenominator", value); } }
         }
 
         /// <summary>How drawings are drawn on the screen, kept in Settings under "DrawingSettings.".</summary>
