@@ -149,7 +149,7 @@ namespace ValleLia.Tools
 		}
 
 		/// <summary>辞書で名称を対訳に変換します。</summary>
-		public void Translation(Dictionary<string, string> words, System.Collections.Specialized.StringCollection lostWords)
+		public void Translation(Dictionary<string, string> words, StringCollection lostWords)
 		{
 			foreach (AggregateFileBunrui bunrui in bunruis)
 			{
@@ -227,7 +227,7 @@ namespace ValleLia.Tools
 		}
 
 		/// <summary>辞書で名称を対訳に変換します。</summary>
-		public void Translation(Dictionary<string, string> words, System.Collections.Specialized.StringCollection lostWords)
+		public void Translation(Dictionary<string, string> words, StringCollection lostWords)
 		{
 			string val;
 			if (!string.IsNullOrEmpty(Title))
@@ -239,7 +239,12 @@ namespace ValleLia.Tools
 				}
 				Title = val;
 			}
-			Data.Translation(words, lostWords);
+			System.Collections.Specialized.StringCollection dataLostWords = new System.Collections.Specialized.StringCollection();
+			Data.Translation(words, dataLostWords);
+			foreach (string word in dataLostWords)
+			{
+				if (!lostWords.Contains(word)) lostWords.Add(word);
+			}
 		}
 
 		/// <summary>複製です。</summary>

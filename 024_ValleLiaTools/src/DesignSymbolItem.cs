@@ -1037,7 +1037,7 @@ namespace ValleLia.Tools
 			if (num >= 0)
 			{
 				this.lp_EmergencyLightingData = new EmergencyLightingItemList();
-				this.lp_EmergencyLightingData.Read(reader, key + "LP_");
+				this.lp_EmergencyLightingData.ReadForConvert(reader, key + "LP_");
 				return;
 			}
 			this.lp_EmergencyLightingData = null;
@@ -1125,7 +1125,7 @@ namespace ValleLia.Tools
 			// Read turns back into null.
 			if (this.lp_EmergencyLightingData != null)
 			{
-				this.lp_EmergencyLightingData.Write(writer, key + "LP_");
+				this.lp_EmergencyLightingData.WriteForConvert(writer, key + "LP_");
 				return;
 			}
 			writer.WriteInt32(key + "LP_EmergencyLighting.Count", -1);

@@ -278,8 +278,8 @@ namespace ValleLia.Tools
                 if (!String.IsNullOrEmpty(cellString) && !String.IsNullOrEmpty(cellString3) && !String.IsNullOrEmpty(cellString2))
                 {
                     ConditionalExpression conditionalExpression = new ConditionalExpression();
-                    conditionalExpression[1] = cellString;
-                    conditionalExpression[2] = cellString2;
+                    conditionalExpression.set_Value(1, cellString);
+                    conditionalExpression.set_Value(2, cellString2);
                     conditionalExpression.SetOperator(cellString3);
                     list.Add(conditionalExpression);
                 }

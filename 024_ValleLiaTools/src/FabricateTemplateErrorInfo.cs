@@ -41,6 +41,8 @@ namespace ValleLia.Tools
 
         /// <summary>フレキシブルダクト：フレキシブルダクト一覧表</summary>
         FlexibleDuctList,
+        /// <summary>配管横ユニット図</summary>
+        PipeHorizontalUnitChart,
     }
 
     /// <summary>製作帳票のファイルの種類を表しています。</summary>

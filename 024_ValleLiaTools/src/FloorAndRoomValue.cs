@@ -23,6 +23,12 @@ namespace ValleLia.Tools
             this.setting = setting;
         }
 
+        /// <summary>項目名の設定（無ければ null）</summary>
+        public RoomSpecificationItem this[string title]
+        {
+            get { return setting == null ? null : setting.GetItem(title); }
+        }
+
         /// <summary>階と室</summary>
         public FloorAndRoomKeyPair KeyPair { get { return keyPair; } }
 

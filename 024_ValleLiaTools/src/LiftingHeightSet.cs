@@ -410,7 +410,7 @@ namespace ValleLia.Tools
             int itvCount = this.IntervalCount;
             for (int i = 0; i < itvCount; i++)
             {
-                var itv = Interval(i);
+                var itv = get_Interval(i);
                 if (itv.IDs.Contains(entityID)) return itv;
             }
             return null;

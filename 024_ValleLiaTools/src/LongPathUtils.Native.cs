@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
 
 namespace ValleLia.Tools
@@ -60,6 +61,33 @@ namespace ValleLia.Tools
             }
             buffer[absolutePath.Length] = '\0';
             return buffer;
+        }
+
+        public partial class File
+        {
+            /// <summary>ファイルの属性（読み取り専用・隠し・フォルダなど）を返す</summary>
+            public static FileAttributes GetAttributes(string path)
+            {
+                if (String.IsNullOrEmpty(path))
+                {
+                    throw new ArgumentNullException();
+                }
+                unsafe
+                {
+                    char* absolutePath = ToAbsolutePath(true, path);
+                    if (absolutePath == null)
+                    {
+                        throw new ArgumentException();
+                    }
+                    uint attributes = GetFileAttributesW(absolutePath);
+                    LongPathUtils.delete(absolutePath);
+                    if (attributes == INVALID_FILE_ATTRIBUTES)
+                    {
+                        throw new FileNotFoundException();
+                    }
+                    return (FileAttributes)attributes;
+                }
+            }
         }
 
         public partial class Directory

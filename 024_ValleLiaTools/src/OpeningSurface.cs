@@ -29,7 +29,7 @@ namespace ValleLia.Tools
             Point2D pointXY;
             // Subtracts the origin before applying the rotation, so that BasePoint maps to (0,0).
             var temp = (point - BasePoint) * ToPlane;
-            pointXY = new Point2D(temp);
+            pointXY = temp.ToPoint2D();
 
             return pointXY;
         }

@@ -174,8 +174,8 @@ namespace ValleLia.Tools
 						{
 							// Without pass points the record is treated as one straight segment
 							// from start to end.
-							System.Drawing.PointF tpfe = pe;
-							System.Drawing.PointF tpfs = ps;
+							System.Drawing.PointF tpfe = (System.Drawing.PointF)pe;
+							System.Drawing.PointF tpfs = (System.Drawing.PointF)ps;
 
 							if (Calc.GetClipLine(rectF, tpfs, tpfe, ref ptfe, ref ptfs))
 							{

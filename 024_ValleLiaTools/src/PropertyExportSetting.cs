@@ -849,7 +849,7 @@ namespace	ValleLia.Tools
 		/// <param name="entityInfos">機器情報</param>
 		public void ConvertSupport2020SP1(EntityInfos entityInfos)
 		{
-			StringEnumerator enumerator;
+			System.Collections.Generic.IEnumerator<string> enumerator;
 			string ID;
 			string targetID;
 			string viewName;

@@ -675,6 +675,17 @@ namespace ValleLia.Tools
       }
       GC.KeepAlive(this);
     }
+    ///まだ無いキーだけを指定の設定から加える
+    public void AddByNewly(SettingsProvider source)
+    {
+      foreach (KeyValuePair<string, string> ei in source.dictionary)
+      {
+        if (dictionary.ContainsKey(ei.Key) == false) dictionary[ei.Key] = ei.Value;
+      }
+      GC.KeepAlive(this);
+    }
+    ///キーの文字列の値（無ければ空文字列）
+    public string GetValue(string key) { return get_Item(key); }
     public void AddByNewly(XmlNodeList xmlNodeList)
     {
       XmlElement element;

@@ -44,6 +44,21 @@ namespace ValleLia.Tools
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>Load と同じキーで書き込む</summary>
+		public void Save(SettingsProvider settingsProvider, string key)
+		{
+			settingsProvider.SetValue(key + ".ItemCount", dictionary.Count);
+			int i = 0;
+			foreach (KeyValuePair<string, int> pair in dictionary)
+			{
+				string text = key + ".Item" + i;
+				settingsProvider.SetValue(text + ".Key", pair.Key);
+				settingsProvider.SetValue(text + ".Index", pair.Value);
+				i++;
+			}
+			GC.KeepAlive(this);
+		}
+
 		public int GetIndex(string name, SleeveSizeListTarget target)
 		{
 			string key = name + "|" + target;

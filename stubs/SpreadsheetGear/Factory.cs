@@ -34,6 +34,8 @@ namespace SpreadsheetGear
         public IWorkbooks Workbooks { get { return workbooks; } }
         public int MaxRows { get { return Limits.Rows; } }
         public int MaxColumns { get { return Limits.Columns; } }
+        /// <summary>True while the calling thread holds the lock.</summary>
+        public bool HasLock { get { return Monitor.IsEntered(gate); } }
         public void GetLock() { Monitor.Enter(gate); }
         public void ReleaseLock() { Monitor.Exit(gate); }
     }

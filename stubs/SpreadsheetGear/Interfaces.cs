@@ -9,6 +9,7 @@ namespace SpreadsheetGear
         IWorkbooks Workbooks { get; }
         int MaxRows { get; }
         int MaxColumns { get; }
+        bool HasLock { get; }
         void GetLock();
         void ReleaseLock();
     }
@@ -135,6 +136,7 @@ namespace SpreadsheetGear
         IRange Union(IRange range);
         IRange Intersect(IRange range);
         IRange Offset(int rowOffset, int columnOffset);
+        void AutoFit();
         void Merge();
         void UnMerge();
         void Clear();

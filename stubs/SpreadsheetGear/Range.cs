@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 
 namespace SpreadsheetGear
@@ -426,6 +427,36 @@ namespace SpreadsheetGear
         public IRange Offset(int rowOffset, int columnOffset)
         {
             return new Range(Sheet, Areas.ConvertAll(a => new Area(a.Row + rowOffset, a.Column + columnOffset, a.RowCount, a.ColumnCount)), mode);
+        }
+
+        /// <summary>
+        /// Fits the columns (for Columns or whole columns) to their longest shown text, else the rows
+        /// to their largest font and line count.
+        /// </summary>
+        public void AutoFit()
+        {
+            Dictionary<int, double> sizes = new Dictionary<int, double>();
+            bool columns = ColumnsWise;
+            foreach (KeyValuePair<Area, Cell> pair in Sheet.StoredCells())
+            {
+                Area at = pair.Key;
+                if (!Areas.Exists(a => columns ? at.Column >= a.Column && at.Column <= a.LastColumn : at.Row >= a.Row && at.Row <= a.LastRow)) continue;
+                if (Sheet.FindMerge(at.Row, at.Column).HasValue) continue;
+                string text = new Range(Sheet, at).Text;
+                if (text.Length == 0) continue;
+                CellFormat format = pair.Value.Format;
+                string[] lines = text.Split('\n');
+                double size = columns
+                    ? Workbook.CharactersToPoints(Array.ConvertAll(lines, l => l.Length).Max() * format.FontSize / 11.0 + 1)
+                    : lines.Length * format.FontSize * 1.3 + 2;
+                int key = columns ? at.Column : at.Row;
+                double current;
+                if (!sizes.TryGetValue(key, out current) || current < size) sizes[key] = size;
+            }
+            foreach (KeyValuePair<int, double> pair in sizes)
+            {
+                if (columns) Sheet.ColumnWidths[pair.Key] = pair.Value; else Sheet.RowHeights[pair.Key] = pair.Value;
+            }
         }
 
         public void Merge()
