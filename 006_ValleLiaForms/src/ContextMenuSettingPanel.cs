@@ -570,7 +570,7 @@ namespace ValleLia.Forms
                     else
                     {
                         // An empty name from the dialog falls back to the registered command name.
-                        newNode.Text = Info.CommandInfos[cd.CommandID].Name;
+                        newNode.Text = Application.CommandInfos[cd.CommandID].Name;
                     }
                     newNode.ImageKey = cd.CommandID;
                     newNode.SelectedImageKey = cd.CommandID;
@@ -715,7 +715,7 @@ namespace ValleLia.Forms
                     }
                     else
                     {
-                        nodeText = Info.CommandInfos[cd.CommandID].Name;
+                        nodeText = Application.CommandInfos[cd.CommandID].Name;
                     }
                     node.Text = nodeText;
                     // Only the text and image keys follow the new command; the node key set when

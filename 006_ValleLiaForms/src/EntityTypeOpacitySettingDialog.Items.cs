@@ -40,7 +40,7 @@ namespace ValleLia.Forms
                             CategoryName = categoryPath,
                             IsCategory = true,
                             Level = level,
-                            IsExpand = entityTypeOpacitySetting.get_IsExpand(categoryPath),
+                            IsExpand = entityTypeOpacitySetting[categoryPath],
                         });
                     }
                 }

@@ -371,17 +371,17 @@ namespace ValleLia.Forms
             if (type == 1)
             {
                 string imageKey = "DisplayOn_Question";
-                displayImage = SmallImages.get_Item(imageKey);
+                displayImage = SmallImages[imageKey];
             }
             else if (type == 2)
             {
                 string imageKey = "DisplayOn";
-                displayImage = SmallImages.get_Item(imageKey);
+                displayImage = SmallImages[imageKey];
             }
             else
             {
                 string imageKey = "DisplayOff";
-                displayImage = SmallImages.get_Item(imageKey);
+                displayImage = SmallImages[imageKey];
             }
 
             if (displayImage != null)
@@ -421,7 +421,7 @@ namespace ValleLia.Forms
             else
             {
                 string imageKey = "Opacity_Question";
-                opacityImage = SmallImages.get_Item(imageKey);
+                opacityImage = SmallImages[imageKey];
                 if (opacityImage != null)
                 {
                     int x = e.CellBounds.X + e.CellBounds.Width / 2 - DpiHelper.ToDevice(8);
@@ -505,11 +505,11 @@ namespace ValleLia.Forms
                 if (entityTypeItems[i].IsCategory)
                 {
                     var categoryName = entityTypeItems[i].CategoryName;
-                    if (entityTypeOpacitySetting.get_IsExpand(categoryName) != entityTypeItems[i].IsExpand)
+                    if (entityTypeOpacitySetting[categoryName] != entityTypeItems[i].IsExpand)
                     {
                         bool isExpand = entityTypeItems[i].IsExpand;
                         string catgoryName = entityTypeItems[i].CategoryName;
-                        entityTypeOpacitySetting.set_IsExpand(catgoryName, isExpand);
+                        entityTypeOpacitySetting[catgoryName] = isExpand;
                     }
                 }
                 else
@@ -544,11 +544,11 @@ namespace ValleLia.Forms
                 if (entityTypeItems[i].IsCategory)
                 {
                     var categoryName = entityTypeItems[i].CategoryName;
-                    if (entityTypeOpacitySetting.get_IsExpand(categoryName) != entityTypeItems[i].IsExpand)
+                    if (entityTypeOpacitySetting[categoryName] != entityTypeItems[i].IsExpand)
                     {
                         bool isExpand = entityTypeItems[i].IsExpand;
                         string catgoryName = entityTypeItems[i].CategoryName;
-                        entityTypeOpacitySetting.set_IsExpand(catgoryName, isExpand);
+                        entityTypeOpacitySetting[catgoryName] = isExpand;
                     }
                 }
             }

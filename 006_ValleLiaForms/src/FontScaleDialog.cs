@@ -285,7 +285,7 @@ namespace ValleLia.Forms
 				}
 				else
 				{
-					str = setting.get_ReplaceFontName(fontName);
+					str = setting[fontName];
 					// The raw stored value, which may be empty, goes into the Tag, while the cell
 					// shows substitute text. GetSettings reads the Tag, not the text.
 					string str2 = str;

@@ -402,7 +402,7 @@ namespace ValleLia.Forms {
       // just the two fixed entries "a" and "ax" from the pipe format title list.
       if (categoryName == "サイズとルート" && propertyName == "サイズ") {
         string str = "Pipe_AFormatTitle";
-        ValueList valueList2 = Info.ValueLists[str];
+        ValueList valueList2 = Application.ValueLists[str];
         int index1 = valueList2.get_IndexOfName("a");
         int index2 = valueList2.get_IndexOfName("ax");
         valueList1.Add(valueList2[index1]);
@@ -420,7 +420,7 @@ namespace ValleLia.Forms {
             return;
           }
           string formatId = propertyInfo.FormatID;
-          ValueList valueList2 = Info.ValueLists[formatId + "Title"];
+          ValueList valueList2 = Application.ValueLists[formatId + "Title"];
           if ((object) valueList2 == null) {
             this.comboBoxFormatName.Enabled = false;
             GC.KeepAlive((object) this);
@@ -584,7 +584,7 @@ namespace ValleLia.Forms {
           propertyItems.Add("防火区画貫通の用途");
           propertyItems.Add("防火区画貫通の材料サブセット");
           propertyItems.Add("防火区画貫通のルートサイズ");
-          foreach (ValueListItem item in Info.ValueLists["NonPropertyItem_ConnectionProperties"])
+          foreach (ValueListItem item in Application.ValueLists["NonPropertyItem_ConnectionProperties"])
             propertyItems.Add(item.Name);
         }
         // This is set after filling the list, so that later changes to the button's state do not
@@ -633,7 +633,7 @@ namespace ValleLia.Forms {
           if (!isValueItem) {
             // Connection items come from a value list that can change, so they are matched by name
             // at run time.
-            foreach (ValueListItem item in Info.ValueLists["NonPropertyItem_ConnectionProperties"]) {
+            foreach (ValueListItem item in Application.ValueLists["NonPropertyItem_ConnectionProperties"]) {
               if (propertyName == item.Name) {
                 isValueItem = true;
                 break;

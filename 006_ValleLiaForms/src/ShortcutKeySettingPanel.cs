@@ -169,9 +169,9 @@ namespace ValleLia.Forms
 				if(Application.CommandInfos.Contains(keys[key]))
 				{
 					string cmdId = keys[key];
-					string cmdName = Application.CommandInfos.get_Item(cmdId).Name;
+					string cmdName = Application.CommandInfos[cmdId].Name;
 					dataGridView1.Rows.Add(
-						SmallImages.get_Item(cmdId),
+						SmallImages[cmdId],
 					cmdName,
 					key,
 					cmdId);
@@ -244,8 +244,8 @@ namespace ValleLia.Forms
 					}
 				}
 				
-				this.dataGridView1.Rows[pos].Cells[(int)ColumnInfo.CommandIcon].Value = SmallImages.get_Item(id);
-				string name = Application.CommandInfos.get_Item(id).Name;
+				this.dataGridView1.Rows[pos].Cells[(int)ColumnInfo.CommandIcon].Value = SmallImages[id];
+				string name = Application.CommandInfos[id].Name;
 				this.dataGridView1.Rows[pos].Cells[(int)ColumnInfo.CommandName].Value = name;
 				this.dataGridView1.Rows[pos].Cells[(int)ColumnInfo.ShortcutKey].Value = newKey;
 				this.dataGridView1.Rows[pos].Cells[(int)ColumnInfo.CommandID].Value = id;
@@ -314,8 +314,8 @@ namespace ValleLia.Forms
 				{
 					if(row.Cells[(int)ColumnInfo.ShortcutKey].Value.ToString() == newKey)
 					{
-						row.Cells[(int)ColumnInfo.CommandIcon].Value = SmallImages.get_Item(id);
-						string name = Application.CommandInfos.get_Item(id).Name;
+						row.Cells[(int)ColumnInfo.CommandIcon].Value = SmallImages[id];
+						string name = Application.CommandInfos[id].Name;
 						row.Cells[(int)ColumnInfo.CommandName].Value = name;
 						row.Cells[(int)ColumnInfo.CommandID].Value = id;
 						this.dataGridView1.ClearSelection();
@@ -328,7 +328,7 @@ namespace ValleLia.Forms
 				// New rows go at the end, so the last row is selected and scrolled into view.
 				if(added == true)
 				{
-					object[] rdat = {SmallImages.get_Item(id), Application.CommandInfos.get_Item(id).Name, newKey, id};
+					object[] rdat = {SmallImages[id], Application.CommandInfos[id].Name, newKey, id};
 					dataGridView1.Rows.Add(rdat);
 					this.dataGridView1.ClearSelection();
 					int idx = this.dataGridView1.RowCount-1;

@@ -691,11 +691,11 @@ namespace ValleLia.Forms.Docking
                                 // -tab.Right. The rotation is undone right after drawing.
                                 grp.RotateTransform(90);
                                 //リソースの取得
-                                if (SmallImages.get_Item(icon) != null)
+                                if (SmallImages[icon] != null)
                                 {
                                     top = 1 - tab.Right + border;
                                     left = tab.Top + this.IconSpace;
-                                    grp.DrawImage(SmallImages.get_Item(icon), left, top, this.IconSize, this.IconSize);
+                                    grp.DrawImage(SmallImages[icon], left, top, this.IconSize, this.IconSize);
                                 }
                                 top = border - tab.Right;
                                 left = tab.Top + this.IconSize + this.TextSpace + this.IconSpace;
@@ -715,11 +715,11 @@ namespace ValleLia.Forms.Docking
                                 }
                                 grp.RotateTransform(90);
                                 //リソースの取得
-                                if (SmallImages.get_Item(icon) != null)
+                                if (SmallImages[icon] != null)
                                 {
                                     top = 1 - tab.Right + border;
                                     left = tab.Top + this.IconSpace;
-                                    grp.DrawImage(SmallImages.get_Item(icon), left, top, this.IconSize, this.IconSize);
+                                    grp.DrawImage(SmallImages[icon], left, top, this.IconSize, this.IconSize);
                                 }
                                 top = border - tab.Right;
                                 left = tab.Top + this.IconSize + this.TextSpace + this.IconSpace;
@@ -743,11 +743,11 @@ namespace ValleLia.Forms.Docking
                                         SystemColors.ControlDarkDark, TabAlignment.Top);
                                 }
                                 //リソースの取得
-                                if (SmallImages.get_Item(icon) != null)
+                                if (SmallImages[icon] != null)
                                 {
                                     top = tab.Top + border;
                                     left = tab.Left + this.IconSpace;
-                                    grp.DrawImage(SmallImages.get_Item(icon), left, top, this.IconSize, this.IconSize);
+                                    grp.DrawImage(SmallImages[icon], left, top, this.IconSize, this.IconSize);
                                 }
                                 top = tab.Top + border;
                                 left = tab.Left + this.IconSize + this.TextSpace + this.IconSpace;
@@ -764,11 +764,11 @@ namespace ValleLia.Forms.Docking
                                     grp.DrawLine(White, tab.Right, start, tab.Right, end);
                                 }
                                 //リソースの取得
-                                if (SmallImages.get_Item(icon) != null)
+                                if (SmallImages[icon] != null)
                                 {
                                     top = tab.Top + border;
                                     left = tab.Left + this.IconSpace;
-                                    grp.DrawImage(SmallImages.get_Item(icon), left, top, this.IconSize, this.IconSize);
+                                    grp.DrawImage(SmallImages[icon], left, top, this.IconSize, this.IconSize);
                                 }
                                 top = tab.Top + border;
                                 left = tab.Left + this.IconSize + this.TextSpace + this.IconSpace;

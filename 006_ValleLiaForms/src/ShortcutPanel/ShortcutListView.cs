@@ -1280,7 +1280,7 @@ namespace ValleLia.Forms.ShortcutPanel
                         // Built-in images are drawn at 32, centred in the icon area whatever the
                         // configured size.
                         largeIconSize = 0x20;
-                        image = LargeImages.get_Item(tag.ImageKey);
+                        image = LargeImages[tag.ImageKey];
                     }
                     int num3 = DpiHelper.ToDevice(1);
                     largeIconSize = DpiHelper.ToDevice(largeIconSize);
@@ -1305,7 +1305,7 @@ namespace ValleLia.Forms.ShortcutPanel
                     }
                     else
                     {
-                        image = SmallImages.get_Item(tag.ImageKey);
+                        image = SmallImages[tag.ImageKey];
                     }
                     destRect.X = e.Bounds.X + (num4 * 2);
                     destRect.Y = e.Bounds.Y + ((e.Bounds.Height - num5) / 2);
