@@ -1016,6 +1016,15 @@ namespace ValleLia.Math {
             FrontOnly   = 0x0001,
             Edge        = 0x0010,
             Line        = Edge,
+            // 他の呼び方
+            Visible     = Edge,
+            VisibleEdge = Edge,
+            LEdgeShown  = Edge,
+            Invisible   = None,
+            InvisibleEdgeFlag = None,
+            none        = None,
+            LineNone    = None,
+            Front       = FrontOnly,
             Hide        = 0x0100,
         }
         /// <summary>

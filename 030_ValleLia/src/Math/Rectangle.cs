@@ -3246,6 +3246,13 @@ namespace ValleLia.Math
       Cross = OnLine,
       Intersect = OnLine,
       Intersects = OnLine,
+      Overlap = OnLine,
+      Permeated = OnLine,
+      Part = OnLine,
+      Straddle = OnLine,
+      IsInside = InSide,
+      NotIncluded = OutSide,
+      NonIntersect = OutSide,
     }
   }
 }
