@@ -26,6 +26,26 @@ namespace ValleLia.Math
 		private const char LinkEnd = '\u0003';
 		private const char FieldSeparator = '\u001D';
 
+		// リンクの ParameterType は "種類" か "種類" + ParameterTypeSeparator + "追加の種類"
+		private const char ParameterTypeSeparator = '\u001F';
+
+		public static string JoinParameterType( string parameterType, string extendsParameterType )
+		{
+			return string.IsNullOrEmpty( extendsParameterType ) ? parameterType : parameterType + ParameterTypeSeparator + extendsParameterType;
+		}
+
+		// { 種類, 追加の種類 (なければ空文字列) }
+		public static string[] SplitParameterType( string parameterType )
+		{
+			string[] parts = ( parameterType ?? string.Empty ).Split( new char[] { ParameterTypeSeparator }, 2 );
+			return new string[] { parts[0], ( parts.Length > 1 ) ? parts[1] : string.Empty };
+		}
+
+		public static string GetParameterType( string parameterType )
+		{
+			return SplitParameterType( parameterType )[0];
+		}
+
 		// 書式付き文字列を区切りに分ける
 		public static List<FormatComponent> DivStringFormat( string format )
 		{
