@@ -1055,6 +1055,12 @@ namespace ValleLia.Math
         public static Circle operator *(Circle c, Matrix mat) { c.op_MultiplicationAssignment(mat); return c; }
         public static Circle operator *(Circle c, double s) { c.op_MultiplicationAssignment(s); return c; }
         public static Circle operator +(Circle c, Point p) { c.op_AdditionAssignment(p); return c; }
+
+        // 中心・向き・半径がそれぞれ epsilon 以内か
+        public bool IsNear(Circle circle, double epsilon)
+        {
+            return Center.IsNear(circle.Center, epsilon) && Normal.IsNear(circle.Normal, epsilon) && Vector.IsNear(circle.Vector, epsilon) && Calc.IsNearValue(Radius, circle.Radius, epsilon);
+        }
     }
 
 }

@@ -440,6 +440,12 @@ namespace ValleLia.Math
         public static Polygon operator *(Polygon g, Matrix mat) { g.op_MultiplicationAssignment(mat); return g; }
         public static Polygon operator *(Polygon g, double s) { g.op_MultiplicationAssignment(s); return g; }
         public static Polygon operator +(Polygon g, Point p) { g.op_AdditionAssignment(p); return g; }
+
+        // 中心・向き・半径がそれぞれ epsilon 以内で角数が同じか
+        public bool IsNear(Polygon polygon, double epsilon)
+        {
+            return Corners == polygon.Corners && Center.IsNear(polygon.Center, epsilon) && Normal.IsNear(polygon.Normal, epsilon) && Vector.IsNear(polygon.Vector, epsilon) && Calc.IsNearValue(Radius, polygon.Radius, epsilon);
+        }
         /// <summary>
         /// 外接円の半径
         /// </summary>

@@ -457,5 +457,13 @@ namespace ValleLia.Math
 		public static Triangle operator *(Triangle t, Matrix mat) { t.op_MultiplicationAssignment(mat); return t; }
 		public static Triangle operator *(Triangle t, double s) { t.op_MultiplicationAssignment(s); return t; }
 		public static Triangle operator +(Triangle t, Point p) { t.op_AdditionAssignment(p); return t; }
+
+		// 基点・向き・頂点の位置がそれぞれ epsilon 以内か
+		public bool IsNear(Triangle triangle, double epsilon)
+		{
+			return BasePoint.IsNear(triangle.BasePoint, epsilon) && Normal.IsNear(triangle.Normal, epsilon) && Vector.IsNear(triangle.Vector, epsilon)
+				&& Calc.IsNearValue(OffsetX2, triangle.OffsetX2, epsilon) && Calc.IsNearValue(OffsetY2, triangle.OffsetY2, epsilon)
+				&& Calc.IsNearValue(OffsetX3, triangle.OffsetX3, epsilon) && Calc.IsNearValue(OffsetY3, triangle.OffsetY3, epsilon);
+		}
 	}
 }
