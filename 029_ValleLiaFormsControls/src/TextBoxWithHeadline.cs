@@ -25,12 +25,6 @@ namespace ValleLia.Forms.Controls
 		public string LabelText { get { return Title; } set { Title = value; } }
 
 		/// <summary>
-		/// Titleを使用してください。
-		/// </summary>
-		[Browsable(false)]
-		public string Headline { get { return Title; } set { Title = value; } }
-
-		/// <summary>
 		/// TitleWidthを使用してください。
 		/// </summary>
 		[Browsable(false)]

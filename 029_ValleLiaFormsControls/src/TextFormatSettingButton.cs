@@ -242,7 +242,7 @@ namespace ValleLia.Forms.Controls
 			for (int i = 0; i < settings.Count; i++)
 			{
 				TextFormatSetting setting = settings[i];
-				ToolStripMenuItem item = new ToolStripMenuItem(setting.FormatName);
+				ToolStripMenuItem item = new ToolStripMenuItem { Text = setting.FormatName };
 				item.Checked = !textFormat.Custom && setting.FormatName == textFormat.FormatName;
 				item.Click += (s, args) => { TextFormat = setting; OnTextFormatChanged(EventArgs.Empty); };
 				menu.Items.Add(item);

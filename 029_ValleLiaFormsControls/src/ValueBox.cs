@@ -417,6 +417,11 @@ namespace ValleLia.Forms.Controls
             }
         }
         /// <summary>
+        /// Titleを使用してください。
+        /// </summary>
+        [Browsable(false)]
+        public string Headline { get { return Title; } set { Title = value; } }
+        /// <summary>
         /// TitleWidthを取得、設定します。
         /// </summary>
         [Description("タイトルの幅を取得、設定します。")]
