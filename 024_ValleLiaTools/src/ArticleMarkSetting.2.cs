@@ -18,7 +18,7 @@ namespace ValleLia.Tools
 			if (version < 2)
 			{
 				materialCandidate.Clear();
-				this.AddMaterialLists(source.materialCandidate);
+				this.AddMaterialLists(source.materialCandidate, false);
 				List<ArticleMarkGroup> marks = source.groups.GetGroupList();
 				GC.KeepAlive(source);
 				foreach (ArticleMarkGroup src in marks)
@@ -112,16 +112,16 @@ namespace ValleLia.Tools
 							{
 								// The new candidate lands after the predecessor's current
 								// position; the new ID is cast from the returned value.
-								destID = (UInt32)materialCandidate.Insert(prevPos + 1, WiringMaterialInfo.KindFlags.Cable, mate.GroupName, mate.MaterialName);
+								destID = (UInt32)materialCandidate.Insert(prevPos + 1, mate.GroupName, mate.MaterialName);
 							}
 							else
 							{
-								destID = (UInt32)materialCandidate.Add(WiringMaterialInfo.KindFlags.Cable, mate.GroupName, mate.MaterialName);
+								destID = (UInt32)materialCandidate.Add(mate.GroupName, mate.MaterialName);
 							}
 						}
 						else
 						{
-							destID = (UInt32)materialCandidate.Add(WiringMaterialInfo.KindFlags.Cable, mate.GroupName, mate.MaterialName);
+							destID = (UInt32)materialCandidate.Add(mate.GroupName, mate.MaterialName);
 						}
 						materialIDList[mate.ID] = destID;
 					}

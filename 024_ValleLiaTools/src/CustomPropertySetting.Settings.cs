@@ -2457,7 +2457,7 @@ namespace ValleLia.Tools
 				{
 					for(int casePropertyIndex=0; casePropertyIndex<expPropertySetting.Expressions.Count;casePropertyIndex++)
 					{
-						CustomCalculationPropertySetting caseSetting = expPropertySetting.Expressions[casePropertyIndex];
+						CustomPropertyExpression caseSetting = expPropertySetting.Expressions[casePropertyIndex];
 						for(int formatIndex = 0; formatIndex < caseSetting.Count; formatIndex++)
 						{
 							// Expression settings are followed through the matching property of

@@ -58,6 +58,24 @@ namespace ValleLia.Tools
             }
         }
 
+        /// <summary>
+        /// Excel の Workbooks を包んだものを返す（初回に作る）。Excel が起動していなければ null。
+        /// </summary>
+        protected T GetWorkbooks()
+        {
+            if (excelWorkbooks == null && excel != null)
+            {
+                object workbooks = GetPropertyGetter<object>(excel, "Workbooks");
+                if (workbooks != null)
+                {
+                    excelWorkbooks = (T)Activator.CreateInstance(typeof(T),
+                        System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
+                        null, new object[] { workbooks }, null);
+                }
+            }
+            return excelWorkbooks;
+        }
+
         protected virtual bool Begin()
         {
             // A second Begin quits and releases the previous instance before starting a new one.

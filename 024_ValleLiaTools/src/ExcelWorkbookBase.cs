@@ -19,6 +19,13 @@ namespace ValleLia.Tools
         object workbook;
         #endregion
 
+        #region コンストラクタ
+        protected ExcelWorkbookBase(object workbook)
+        {
+            this.workbook = workbook;
+        }
+        #endregion
+
         #region プロパティ                    
         //---------------------
         // Workbook IDISPATCH

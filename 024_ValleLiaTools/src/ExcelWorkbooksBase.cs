@@ -19,6 +19,13 @@ namespace ValleLia.Tools
         object workbooks;
         #endregion
 
+        #region コンストラクタ
+        protected ExcelWorkbooksBase(object workbooks)
+        {
+            this.workbooks = workbooks;
+        }
+        #endregion
+
         #region プロパティ
         //---------------------
         // Workbooks IDISPATCH

@@ -292,6 +292,32 @@ namespace ValleLia.Tools
         //
         //index:インデックス
         //
+        /// <summary>
+        /// プロパティ書き出し用：データ１件ごとに、ゾーン名（分類→名称）とデータ（キー→値、数値は小数２桁に丸める）を１つの辞書にする。
+        /// </summary>
+        public List<Dictionary<string, string>> GetCSVDataForPropertyExport()
+        {
+            List<Dictionary<string, string>> result = new List<Dictionary<string, string>>();
+            foreach (PropertyDataOnZone item in this.data)
+            {
+                Dictionary<string, string> row = new Dictionary<string, string>();
+                foreach (KeyValuePair<string, string> name in this.zoneName)
+                {
+                    row[name.Key] = name.Value;
+                }
+                foreach (KeyValuePair<string, object> pair in item)
+                {
+                    object value = pair.Value == null ? null : RoundValue(pair.Value);
+                    List<double> list = value as List<double>;
+                    row[pair.Key] = list != null
+                        ? string.Join(",", list.ConvertAll(v => System.Math.Round(v, 2, MidpointRounding.AwayFromZero).ToString(System.Globalization.CultureInfo.InvariantCulture)))
+                        : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+                }
+                result.Add(row);
+            }
+            return result;
+        }
+
         public bool ContainsIndex(int index)
         {
             return (index >= 0) && (index < this.data.Count);

@@ -97,7 +97,7 @@ namespace ValleLia.Tools
 			// Release before reassigning so the old key the caller passed in is not left
 			// unreleased.
 			if ( entityKey != null )
-				entityKey = null;
+				entityKey = EntityKey.Empty;
 
 			entityKey = fullEntityKey;
 
