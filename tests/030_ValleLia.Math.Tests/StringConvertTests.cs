@@ -13,11 +13,11 @@ namespace ValleLia.Math.Tests
         [Theory]
         [InlineData("1.5", 1.5)]
         [InlineData(" -2e3 ", -2000.0)]
-        [InlineData("1,000", 1000.0)]
+        [InlineData("1,000", 0.0)]
         [InlineData("abc", 0.0)]
         [InlineData("", 0.0)]
         [InlineData(null, 0.0)]
-        public void ToDoubleReadsInvariantNumbersAndGivesZeroForTheRest(string text, double expected)
+        public void ToDoubleReadsPlainInvariantNumbersAndGivesZeroForTheRest(string text, double expected)
         {
             Assert.Equal(expected, StringConvert.ToDouble(text));
         }

@@ -8,7 +8,7 @@ namespace ValleLia.Math
 {
 	/// <summary>
 	/// 文字列と値の変換。読めない文字列・空文字列・null は例外にせず 0 (false, 既定値) を返す。
-	/// 数値は前後の空白を除き、小数点は '.' で読む (カルチャに依らない)。
+	/// 数値は前後の空白を除き、小数点は '.' で読む (カルチャに依らない、桁区切りの ',' は読まない)。
 	/// </summary>
 	public static partial class StringConvert
 	{
@@ -19,7 +19,7 @@ namespace ValleLia.Math
 		public static double ToDouble( string value )
 		{
 			double result;
-			if( value != null && double.TryParse( value.Trim(), NumberStyles.Float | NumberStyles.AllowThousands, Invariant, out result ) )
+			if( value != null && double.TryParse( value.Trim(), NumberStyles.Float, Invariant, out result ) )
 			{
 				return result;
 			}
