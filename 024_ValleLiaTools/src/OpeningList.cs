@@ -301,7 +301,7 @@ namespace ValleLia.Tools
                 {
                     foreach (Point2DArray pts2 in ptArrayArray1)
                     {
-                        Point2DArray ptArray1 = Point2DArray.Cliping(pts2, pts);
+                        Point2DArrayArray ptArray1 = Point2DArray.Cliping(pts2, pts);
                         ptArrayArray2.Add(ptArray1);
                     }
                 }
