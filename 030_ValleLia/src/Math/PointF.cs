@@ -584,6 +584,11 @@ namespace ValleLia.Math
 			return this;
 		}
 
+		public System.Drawing.PointF Cast
+		{
+			get { return this; }
+		}
+
 		public void Set(float x, float y, float z)
 		{
 			X = x;
