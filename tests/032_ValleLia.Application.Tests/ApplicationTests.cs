@@ -16,6 +16,8 @@ namespace ValleLia.ApplicationTests
             File.WriteAllText(ValleLia.Application.Directories.DefaultLocalDataFiles + "Parameters.xml",
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?><Root><Value Key=\"Test.Width\">42</Value><Value Key=\"" + HTypeKey + "\">Left</Value></Root>");
             SettingsProvider interactive = ValleLia.Application.Parameters;
+            SettingsProvider interactiveTemporary = ValleLia.Application.TemporaryParameters;
+            interactiveTemporary.SetValue("Test.Temporary", "1");
             ValleLia.Application.Script.Start = true;
             try
             {
@@ -27,7 +29,7 @@ namespace ValleLia.ApplicationTests
                 Assert.Equal("Center", script.GetString("CmdPanel.General.SteelCreatePanel.CType.Alignment", null));
                 script.SetValue("Test.Width", "7");
                 Assert.NotEqual("7", interactive.GetString("Test.Width", null));
-                Assert.NotSame(ValleLia.Application.TemporaryParameters, interactive);
+                Assert.False(ValleLia.Application.TemporaryParameters.ContainsKey("Test.Temporary"));
             }
             finally
             {
