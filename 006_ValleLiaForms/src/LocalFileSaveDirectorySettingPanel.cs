@@ -9,6 +9,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Label = System.Windows.Forms.Label;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
 
 namespace ValleLia.Forms
 {

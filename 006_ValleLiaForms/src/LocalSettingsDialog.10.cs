@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
+using SharingDocumentData = ValleLia.Application.SharingDocumentData;
 
 namespace ValleLia.Forms {
 	public partial class LocalSettingsDialog : Form, ILocalSettingsDialog, IHelpTopic {

@@ -6,6 +6,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using LocalSettingsData = ValleLia.Application.LocalSettingsData;
+using SharingDocumentData = ValleLia.Application.SharingDocumentData;
 
 namespace ValleLia.Forms
 {

@@ -94,7 +94,7 @@ namespace ValleLia.Forms
 			// the same skip rule as the panel tree.
 			for (int i = this.localSettingPageTree.Count - 1; i >= 0; --i)
 			{
-				TreeNode rootNode = this.localSettingPageTree[i];
+				var rootNode = this.localSettingPageTree[i];
 				foreach (TreeNode node in rootNode.Nodes)
 				{
 					foreach (TreeNode leaf in node.Nodes)
@@ -191,7 +191,7 @@ namespace ValleLia.Forms
 				var status = new LocalSettingsStatus();
 				for (int i = this.localSettingPageTree.Count - 1; i >= 0; --i)
 				{
-					TreeNode rootNode = this.localSettingPageTree[i];
+					var rootNode = this.localSettingPageTree[i];
 					foreach (TreeNode node in rootNode.Nodes)
 					{
 						foreach (TreeNode leaf in node.Nodes)
@@ -294,7 +294,7 @@ namespace ValleLia.Forms
 					{
 						for (int i = this.localSettingPageTree.Count - 1; i >= 0; --i)
 						{
-							TreeNode rootNode = this.localSettingPageTree[i];
+							var rootNode = this.localSettingPageTree[i];
 							foreach (TreeNode node in rootNode.Nodes)
 							{
 								foreach (TreeNode leaf in node.Nodes)

@@ -11,6 +11,7 @@ using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 using TreeView = System.Windows.Forms.TreeView;
 using LocalSettingsData = ValleLia.Application.LocalSettingsData;
+using SharingDocumentData = ValleLia.Application.SharingDocumentData;
 
 namespace ValleLia.Forms
 {

@@ -8,6 +8,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
 
 namespace ValleLia.Forms
 {

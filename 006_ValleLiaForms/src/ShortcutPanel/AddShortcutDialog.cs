@@ -346,7 +346,7 @@ namespace ValleLia.Forms.ShortcutPanel
 			{
 				bool isCeiling = true;
 				double heightOffset = 0;
-				this.roomCheckBox.Checked = ShortcutInfo.GetRoomData(info.SubArg, out isCeiling, out heightOffset);
+				this.roomCheckBox.Checked = ShortcutInfo.GetRoomData(info.SubArg, ref isCeiling, ref heightOffset);
 				this.roomTextBoxWithHeadline.ValueDouble = heightOffset;
 
 				if(isCeiling)
