@@ -140,6 +140,26 @@ namespace ValleLia.Forms.Controls
 		}
 		#endregion
 
+		/// <summary>
+		/// 表示している文章の左上の位置(スクロール位置)を取得、設定します。
+		/// </summary>
+		[System.ComponentModel.Browsable(false)]
+		public unsafe Point ScrollPosition
+		{
+			get
+			{
+				const uint EM_GETSCROLLPOS = 0x4DD;
+				Point point = Point.Empty;
+				if (IsHandleCreated) global::Module1.SendMessageW((global::HWND__*)Handle.ToPointer(), EM_GETSCROLLPOS, 0ul, (long)&point);
+				return point;
+			}
+			set
+			{
+				const uint EM_SETSCROLLPOS = 0x4DE;
+				Point point = value;
+				if (IsHandleCreated) global::Module1.SendMessageW((global::HWND__*)Handle.ToPointer(), EM_SETSCROLLPOS, 0ul, (long)&point);
+			}
+		}
 		#region パブリック プロパティ
 		/// <summary>
 		/// テキストと、テキストリンクをつなげた文字列を取得/設定するプロパティです。
