@@ -31,8 +31,8 @@ namespace ValleLia.Forms.Controls
       Near,
       Center,
       Far,
-      // the names that callers write for Near and Far
-      Left = Near, Right = Far,
+      // the names that callers write for Near, Center and Far
+      Left = Near, Right = Far, far = Far, BottomRight = Far, MiddleCenter = Center,
     }
 
     readonly PushButtonState buttonState;

@@ -38,7 +38,7 @@ namespace ValleLia.Forms.Controls {
         /// </summary>
         public enum ButtonState { Normal, Hot, LowHot,Pressed ,Disabled}
 
-        public enum TextAlignment { Auto, Near, Center, Far }
+        public enum TextAlignment { Auto, Near, Center, Far, Right = Far, MiddleCenter = Center }
 
         PushButtonState buttonState = PushButtonState.Normal;
 

@@ -275,6 +275,7 @@ namespace ValleLia.Forms.Controls
 
         // the names that callers write for ComboBox and ListComboBox
         DropDown = ComboBox, DropDownList = ListComboBox,
+        Editable = ComboBox, UserEditable = ComboBox, DropdownList = ListComboBox, Select = ListComboBox, ReadOnly = ListComboBox, Label = ListComboBox, Normal = TextBox, TextChangable = TextBox,
 
     }
 }
@@ -303,7 +304,7 @@ namespace ValleLia.Forms.Controls
         Integer = Double + 1,
 
         // the names that callers write for Double and Integer
-        Length = Double, Distance = Double, PositiveDouble = Double, Number = Double, Int = Integer,
+        Length = Double, Distance = Double, PositiveDouble = Double, Number = Double, Angle = Double, DoubleValue = Double, Float = Double, Int = Integer,
     };
 
 }
