@@ -33,6 +33,7 @@ namespace ValleLia.Forms.Controls
 			treeView.Dock = DockStyle.Fill;
 			treeView.HideSelection = false;
 			treeView.NodeMouseClick += TreeView_NodeMouseClick;
+			treeView.ImageList = Application.SmallImages.CreateImageList(16, 16, FolderKey, FileKey);
 			ClientSize = new Size(284, 284);
 			ControlBox = false;
 			Controls.Add(treeView);
