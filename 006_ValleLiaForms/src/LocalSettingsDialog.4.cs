@@ -9,7 +9,6 @@ using ValleLia.Forms.Controls;
 using ValleLia.Forms.Properties;
 using ValleLia.Tools;
 using ValleLia.Tools.IFCdirect;
-using ValleLia.Web.HelpWeb.Pages;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Forms

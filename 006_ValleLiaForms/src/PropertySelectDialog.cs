@@ -125,7 +125,7 @@ namespace ValleLia.Forms {
         // Categories excluded for the current option and add-in set are left out of the picker.
         // The fixed entity-tree and non-property categories are then appended last, so they always
         // sit at the end of the list.
-        StringCollection exceptCategoryNames = PropertyExportPropertyInfo.GetExceptCategoryNames(Info.AcademicOption, Info.DordeNoAddin);
+        var exceptCategoryNames = PropertyExportPropertyInfo.GetExceptCategoryNames(Info.AcademicOption, Info.DordeNoAddin);
         foreach (string current in Application.PropertyInfos.GetCategoryList(loadedExternalPropertyNames, customPropertySettings)) {
           if (!exceptCategoryNames.Contains(current))
             this.selectPropertyButton.CategoryItems.Add((object) current);
@@ -409,7 +409,7 @@ namespace ValleLia.Forms {
         valueList1.Add(valueList2[index2]);
       }
       else {
-        StringCollection iDs = Application.PropertyInfos.GetIDs(categoryName, propertyName);
+        var iDs = Application.PropertyInfos.GetIDs(categoryName, propertyName);
         bool flag = true;
         foreach (PropertyInfo propertyInfo in Application.PropertyInfos.GetInfos(iDs, true)) {
           // If any one of the IDs has no format, or its Title list is missing, formatting is

@@ -34,9 +34,9 @@ namespace ValleLia.Forms
 				// フォント
 				DpiHelper.SetupDefaultFont( this );
 
-				ToolTip.SetByCommand( expandButton, expandButton.Command );
-                ToolTip.SetByCommand(narrowDownButton, narrowDownButton.Command);
-                ToolTip.Set(viewportBarSplitButton, "SelectEntityBar.ViewportBar");
+				Application.ToolTip.SetByCommand( expandButton, expandButton.Command );
+                Application.ToolTip.SetByCommand(narrowDownButton, narrowDownButton.Command);
+                Application.ToolTip.Set(viewportBarSplitButton, "SelectEntityBar.ViewportBar");
 
                 GC.KeepAlive(this);
 				succeeded = true;

@@ -48,7 +48,7 @@ namespace ValleLia.Forms.DockingBar
     public static void ShowObjects(object object1, object object2, DumpObjectPanel.CompareFlags compareFlags)
     {
       // 結果表示欄の取得
-      IMainFormDebugPanel debugPanel = Application.MainForm.get_DebugPanel("DumpObject");
+      IMainFormDebugPanel debugPanel = Application.MainForm["DumpObject"];
       if (debugPanel != null)
       {
         DumpObjectPanel panel = debugPanel.Panel as DumpObjectPanel;
