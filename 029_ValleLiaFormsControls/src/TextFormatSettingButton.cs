@@ -256,32 +256,57 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		private void FontDetailButton_ButtonClick(object sender, EventArgs e)
 		{
-			using (TextFormatSettingDetailDialog dialog = new TextFormatSettingDetailDialog(false, false, EnabledStandardScale, EnabledBillboard, EnabledBackground,
-				EnabledArchiXType, EnabledArchiYType, EnabledArchiType, ArchiXYText))
+			using (TextFormatSettingDetailDialog dialog = CreateDetailDialog())
 			{
-				dialog.InitilizeTabPageText(false, VisibleVMargin, VisibleHMargin, VisibleLnVacancy);
-				dialog.TextFormat = TextFormat;
-				dialog.UndecidedTextSize = UndecidedTextSize;
-				dialog.StandardScale = StandardScale;
-				dialog.UndecidedStandardScale = UndecidedStandardScale;
-				dialog.Billboard = Billboard;
-				dialog.Background = Background;
-				if (EnabledArchiType) dialog.ArchiBalloonTypeName = ArchiBalloonTypeName;
-				if (EnabledArchiXType) dialog.ArchiBalloonXTypeName = ArchiBalloonXTypeName;
-				if (EnabledArchiYType) dialog.ArchiBalloonYTypeName = ArchiBalloonYTypeName;
 				if (Application.ModalDialog.Show(dialog, this) != DialogResult.OK) return;
-				TextFormat = dialog.TextFormat;
-				UndecidedTextSize = dialog.UndecidedTextSize;
-				StandardScale = dialog.StandardScale;
-				UndecidedStandardScale = dialog.UndecidedStandardScale;
-				Billboard = dialog.Billboard;
-				Background = dialog.Background;
-				if (EnabledArchiType) ArchiBalloonTypeName = dialog.ArchiBalloonTypeName;
-				if (EnabledArchiXType) ArchiBalloonXTypeName = dialog.ArchiBalloonXTypeName;
-				if (EnabledArchiYType) ArchiBalloonYTypeName = dialog.ArchiBalloonYTypeName;
+				ReadDetailDialog(dialog);
 			}
 			OnTextFormatChanged(EventArgs.Empty);
 			StyleDialogChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// 今の値を入れた詳細設定ダイアログを作ります。
+		/// </summary>
+		protected virtual TextFormatSettingDetailDialog CreateDetailDialog()
+		{
+			TextFormatSettingDetailDialog dialog = new TextFormatSettingDetailDialog(false, false, EnabledStandardScale, EnabledBillboard, EnabledBackground,
+				EnabledArchiXType, EnabledArchiYType, EnabledArchiType, ArchiXYText);
+			WriteDetailDialog(dialog);
+			return dialog;
+		}
+
+		/// <summary>
+		/// 今の値を詳細設定ダイアログに入れます。
+		/// </summary>
+		protected void WriteDetailDialog(TextFormatSettingDetailDialog dialog)
+		{
+			dialog.InitilizeTabPageText(false, VisibleVMargin, VisibleHMargin, VisibleLnVacancy);
+			dialog.TextFormat = TextFormat;
+			dialog.UndecidedTextSize = UndecidedTextSize;
+			dialog.StandardScale = StandardScale;
+			dialog.UndecidedStandardScale = UndecidedStandardScale;
+			dialog.Billboard = Billboard;
+			dialog.Background = Background;
+			if (EnabledArchiType) dialog.ArchiBalloonTypeName = ArchiBalloonTypeName;
+			if (EnabledArchiXType) dialog.ArchiBalloonXTypeName = ArchiBalloonXTypeName;
+			if (EnabledArchiYType) dialog.ArchiBalloonYTypeName = ArchiBalloonYTypeName;
+		}
+
+		/// <summary>
+		/// 詳細設定ダイアログで決められた値を取り込みます。
+		/// </summary>
+		protected virtual void ReadDetailDialog(TextFormatSettingDetailDialog dialog)
+		{
+			TextFormat = dialog.TextFormat;
+			UndecidedTextSize = dialog.UndecidedTextSize;
+			StandardScale = dialog.StandardScale;
+			UndecidedStandardScale = dialog.UndecidedStandardScale;
+			Billboard = dialog.Billboard;
+			Background = dialog.Background;
+			if (EnabledArchiType) ArchiBalloonTypeName = dialog.ArchiBalloonTypeName;
+			if (EnabledArchiXType) ArchiBalloonXTypeName = dialog.ArchiBalloonXTypeName;
+			if (EnabledArchiYType) ArchiBalloonYTypeName = dialog.ArchiBalloonYTypeName;
 		}
 		#endregion
 	}
