@@ -713,6 +713,14 @@ namespace ValleLia.Math
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
+		// 拡大縮小した複製を返す (*= もこれで使える)
+		public static Point2DArray operator *(Point2DArray ary, double s)
+		{
+			Point2DArray result = ary.Clone();
+			result.op_MultiplicationAssignment(s);
+			return result;
+		}
+
 		public void op_MultiplicationAssignment(double s)
 		{
 			Scale(s);

@@ -14,6 +14,13 @@ namespace ValleLia.Math
 		public double Elevation;
 		public double Rotate;
 
+		public View( double direction, double elevation, double rotate )
+		{
+			Direction = direction;
+			Elevation = elevation;
+			Rotate = rotate;
+		}
+
 		/// <summary>作図の基準にする軸 (見る向きに最も近いモデルの軸)</summary>
 		public enum Axis
 		{
