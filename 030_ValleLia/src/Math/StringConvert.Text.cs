@@ -99,6 +99,7 @@ namespace ValleLia.Math
 			string head = text.Substring( 0, start );
 			if( type == NumberType.NumberHalf || type == NumberType.NumberFull )
 			{
+				if( counter.Length > 18 ) return text;
 				long value = long.Parse( ToHalfNumber( counter, NumberType.NumberFull ) ) + step;
 				string digits = System.Math.Max( value, 0 ).ToString().PadLeft( counter.Length, '0' );
 				return head + ( ( type == NumberType.NumberFull ) ? ToFullNumber( digits ) : digits );

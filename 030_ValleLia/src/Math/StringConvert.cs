@@ -250,7 +250,7 @@ namespace ValleLia.Math
 			error = false;
 			try
 			{
-				string s = ToHalfNumber( expression ?? string.Empty, NumberType.Real ).Replace( "×", "*" ).Replace( "÷", "/" ).Replace( " ", "" );
+				string s = ToHalfNumber( expression ?? string.Empty, NumberType.Real ).Replace( "×", "*" ).Replace( "＊", "*" ).Replace( "÷", "/" ).Replace( "／", "/" ).Replace( "（", "(" ).Replace( "）", ")" ).Replace( " ", "" );
 				int pos = 0;
 				double result = CalcAdd( s, ref pos );
 				if( pos == s.Length && !double.IsNaN( result ) && !double.IsInfinity( result ) )
