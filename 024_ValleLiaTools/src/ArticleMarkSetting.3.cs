@@ -127,6 +127,10 @@ namespace ValleLia.Tools
             Keep = 0,
             Overwrite = 1,
             Rename = 2
+            ,
+            // 呼び出し側が使う項目
+            NewID = 3,
+            Replace = 4,
         }
         /********************************************************/
 

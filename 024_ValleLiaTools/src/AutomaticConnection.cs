@@ -24,6 +24,14 @@ namespace ValleLia.Tools
 
         /// <summary>配管</summary>
         GenericPipe = 5,
+        // 呼び出し側が使う項目
+        ChangeDiameter = 6,
+        DrainOrEqpDrainOut = Drain,
+        ExtendFromCenter = 8,
+        InsertCross = 9,
+        InsertElbow = 10,
+        Pattern = 11,
+        Pipe = 12,
     }
 
     /// <summary>衛生配管の設定で合流・分流を切替えるのに使います。</summary>
@@ -34,6 +42,8 @@ namespace ValleLia.Tools
 
 		/// <summary>分流。</summary>
 		Tributary,
+		// 呼び出し側が使う項目
+		None = 2,
 	}
 
     /// <summary>衛生配管の設定で使うシステムの種類を表します。</summary>
@@ -60,6 +70,20 @@ namespace ValleLia.Tools
 
         /// <summary>通気。</summary>
         Vent = 1 << 8,
+        // 呼び出し側が使う項目
+        Hot_Backward = 257,
+        Hot_Forward = 258,
+        None = 259,
+        RecycleWater = 260,
+        Stw = 261,
+        StwService = 262,
+        ToiletFlush = 263,
+        Va = 264,
+        VentPiping = 265,
+        WaterDrainage = 266,
+        WaterDrainageNoGrading = 267,
+        Wte = 268,
+        Wtr = 269,
     }
 
     /// <summary>
@@ -92,5 +116,11 @@ namespace ValleLia.Tools
         VerticalLeft = Top + Bottom + Left,
         VerticalRight = Top + Bottom + Right,
         Cross = Top + Bottom + Left + Right
+        ,
+        // 呼び出し側が使う項目
+        OpenLeftLink = 52,
+        OpenLowerLink = 53,
+        OpenRightLink = 54,
+        OpenUpperLink = 55,
     }
 }

@@ -13,6 +13,10 @@ namespace ValleLia.Tools
         {
             Ceiling,
             Floor
+            ,
+            // 呼び出し側が使う項目
+            CeilingBase = 2,
+            FloorBase = 3,
         }
 
         /// <summary>

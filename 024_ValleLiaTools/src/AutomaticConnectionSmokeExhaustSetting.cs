@@ -14,6 +14,10 @@ namespace ValleLia.Tools
             None,
             Automatic,
             Manual
+            ,
+            // 呼び出し側が使う項目
+            Inner = 3,
+            Outer = 4,
         }
 
         public InsulationModes InsulationMode;

@@ -148,6 +148,8 @@ namespace ValleLia.Tools
         /// ライセンス数不足エラーです。
         /// </summary>
         InsufficientLicenseError,
+        // 呼び出し側が使う項目
+        NotAccept = 28,
     }
 
     /// <summary>

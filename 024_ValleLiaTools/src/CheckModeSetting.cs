@@ -281,6 +281,24 @@ namespace ValleLia.Tools
             ExternalProperty,
             ProgressManagement,
             CaltaNoBIM
+            ,
+            // 呼び出し側が使う項目
+            CaltaNoBIMNubmerNotMatched = 10,
+            CaltaNoBIMWithWarning = 11,
+            CustomPropertyExternal = 12,
+            CustomPropertyWithWarning = 13,
+            EntityTreePanel = 14,
+            ExternalPropertyWithWarning = 15,
+            S_BIM属性チェック = 16,
+            ZoneWithWarning = 17,
+            ゾーン名称照合 = 18,
+            ツリー図 = 19,
+            外部属性チェック = 20,
+            属性チェック = 21,
+            床下端高さ = 22,
+            盤回路名称照合 = 23,
+            部屋名称照合 = 24,
+            防火区画チェック = 25,
         }
 
         /// <summary>

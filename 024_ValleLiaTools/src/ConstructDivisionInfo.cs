@@ -20,6 +20,12 @@ namespace ValleLia.Tools
 			Room,
 			Floor,
 			Ceiling,
+			// 呼び出し側が使う項目
+			BasicFloor = 3,
+			FLOOR = 4,
+			FloorHeightType = 5,
+			Manual = 6,
+			RelativeHeight = 7,
 		}
 
 		uint id;

@@ -729,6 +729,8 @@ namespace ValleLia.Tools
       Keep,
       Overwrite,
       Rename,
+      // 呼び出し側が使う項目
+      AllTable = 3,
     }
   }
 }

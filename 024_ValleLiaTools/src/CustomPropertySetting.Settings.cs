@@ -39,6 +39,11 @@ namespace ValleLia.Tools
 			/// 取り込まない。
 			/// </summary>
 			NotAdd
+			,
+			// 呼び出し側が使う項目
+			Add = 3,
+			RenameLoad = 4,
+			Update = 5,
 		}
 
 		/// <summary>

@@ -22,6 +22,8 @@ namespace ValleLia.Tools
             RightTop,       // 右上
             LeftBottom,     // 左下
             RightBottom,    // 右下
+            // 呼び出し側が使う項目
+            Unspecified = 5,
         }
 
         // 最新のコメントのみ有効にする

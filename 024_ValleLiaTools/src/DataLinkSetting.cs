@@ -21,6 +21,10 @@ namespace ValleLia.Tools
             Unknown,    // 不明
             Standard,   // 標準[パーツ]
             DrawingMarker,  // 部品表[ドキュメント]
+            // 呼び出し側が使う項目
+            ElectronicChart = 3,
+            Marker = 4,
+            MultiRows = 5,
         }
         private float version;     // バージョン
         private string name;        // 名前

@@ -18,6 +18,11 @@ namespace ValleLia.Tools
             Ascending,         // 昇順
             Desending,         // 降順
             SettingDefined,    // 設定ファイル定義
+            // 呼び出し側が使う項目
+            Asending = 3,
+            Decimal = 4,
+            Same = 5,
+            SettingOrder = 6,
         }
 
         // カスタムプロパティの属性名接頭辞

@@ -15,5 +15,8 @@ namespace ValleLia.Tools
 		CircuitItem = 5,
 		OldPhaseType = 6,
 		CircuitType = 7
+		,
+		// 呼び出し側が使う項目
+		PhaseType = 8,
 	}
 }

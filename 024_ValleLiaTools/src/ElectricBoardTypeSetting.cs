@@ -77,6 +77,8 @@ namespace ValleLia.Tools
 			OverWrite,
 			AddNewName,
 			NotAdd,
+			// 呼び出し側が使う項目
+			Multimatchcase = 3,
 		}
 
 		/// <summary>

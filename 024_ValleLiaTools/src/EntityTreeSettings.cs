@@ -1050,6 +1050,9 @@ namespace ValleLia.Tools
             Unknown = 0,
             NORLETIA = 1,
             DRADAVAN = 2,
+            // 呼び出し側が使う項目
+            DradaVan = 3,
+            Facility = 4,
         }
     }
 }

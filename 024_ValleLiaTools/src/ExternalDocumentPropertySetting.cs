@@ -25,6 +25,10 @@ namespace ValleLia.Tools
 			None,		// 未読込
 			Loaded,		// 読込済
 			Error,		// 読込エラー
+			// 呼び出し側が使う項目
+			Finished = 4,
+			Requested = 5,
+			Update = 6,
 		};
 
 		#endregion

@@ -14,6 +14,12 @@ namespace ValleLia.Tools
 			Loaded,
 			Error,
 			NoKeys
+			,
+			// 呼び出し側が使う項目
+			Normal = 5,
+			Reference = 6,
+			Unknown = 7,
+			UnLoad = None,
 		}
 		public enum PathTypes
 		{

@@ -17,6 +17,20 @@ namespace ValleLia.Tools
             Chart,      //単位図出力
             StraightList,   //直管リスト出力
             FlangeList,     //フランジリスト出力
+            // 呼び出し側が使う項目
+            Drain = 4,
+            FabricateDuctChart = 5,
+            FabricateDuctFlangeList = 6,
+            FabricateDuctStraightList = 7,
+            FabricationPipingCamLink = 8,
+            FPC = 9,
+            OneSideList = 10,
+            Parameter = 11,
+            Parts = 12,
+            Pipe = 13,
+            イメージ = 14,
+            フランジ管理表 = 15,
+            板金加工 = 16,
         }
 
 

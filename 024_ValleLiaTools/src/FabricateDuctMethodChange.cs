@@ -42,6 +42,16 @@ namespace ValleLia.Tools
             /// 開口部開口オフセット
             /// </summary>
             DuctOpeningOffset,
+            // 呼び出し側が使う項目
+            Location = 7,
+            Method = 8,
+            Opening = 9,
+            OpeningOffset = 10,
+            ReinforcingHorizontal = 11,
+            ReinforcingRib = 12,
+            ReinforcingVertical = 13,
+            Seal = 14,
+            Seam = 15,
         }
         #endregion
     }

@@ -100,6 +100,8 @@ namespace ValleLia.Tools
             /// 高速
             /// </summary>
             High,
+            // 呼び出し側が使う項目
+            AllValues = 3,
         }
 
         /// <summary>
@@ -127,6 +129,8 @@ namespace ValleLia.Tools
             /// 外アングル
             /// </summary>
             Angle_In,
+            // 呼び出し側が使う項目
+            AllValues = 5,
         }
 
         /// <summary>
@@ -154,6 +158,8 @@ namespace ValleLia.Tools
             /// 塩ビライニング鋼板
             /// </summary>
             PVCLiningSteel,
+            // 呼び出し側が使う項目
+            AllValues = 5,
         }
 
         /// <summary>
@@ -173,6 +179,8 @@ namespace ValleLia.Tools
             /// T16なし
             /// </summary>
             No,
+            // 呼び出し側が使う項目
+            AllValues = 3,
         }
 
         #endregion

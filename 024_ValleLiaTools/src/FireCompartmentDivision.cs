@@ -37,6 +37,23 @@ namespace ValleLia.Tools
 
         /// <summary>その他指導要綱等によるもの</summary>
         Other = 100,
+        // 呼び出し側が使う項目
+        _100 = 101,
+        _180 = 102,
+        Article84 = 103,
+        DiffrentUse = 104,
+        Division114 = 105,
+        Enduring_Half = 106,
+        Enduring_Hour = 107,
+        Enduring_Qurter = 108,
+        Enduring_ThreeQuarter = 109,
+        kNone = 110,
+        OldEnduring_Qurter = 111,
+        OtherInvalid = 112,
+        PartitionMain = 113,
+        SmokeProofOther = 114,
+        User = 115,
+        UserSetting = 116,
     }
 
     /// <summary>耐火構造の分類を表します。</summary>
@@ -48,5 +65,19 @@ namespace ValleLia.Tools
         FireProof = 1,
         /// <summary>準耐火構造の部分です。</summary>
         SemiFireProof = 2,
+        // 呼び出し側が使う項目
+        Fireproof = 3,
+        FireProtection = 4,
+        FireProtectionGlass = 5,
+        kNone = 6,
+        None = 7,
+        NonFireProof = 8,
+        Nothing = 9,
+        QuasiFireProof = 10,
+        Semifinished = 11,
+        Semifireproof = 12,
+        未選択 = 13,
+        準耐火 = 14,
+        耐火 = 15,
     }
 }

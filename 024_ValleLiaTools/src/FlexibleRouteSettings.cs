@@ -18,6 +18,21 @@ namespace ValleLia.Tools {
             Sgp,
             Sus,
             Susthin
+            ,
+            // 呼び出し側が使う項目
+            DuctRoute = 8,
+            ElectricRouteNormal = 9,
+            FlexibleDuctRoute = 10,
+            PipeBend = 11,
+            PipeFlexDefault = 12,
+            PolyPipe = 13,
+            RefrigerantPipeSize19AndLess = 14,
+            SgpPipe = 15,
+            Sus304Pipe = 16,
+            Sus316LPipe = 17,
+            冷媒 = 18,
+            新ホープ = 19,
+            通常 = 20,
         }
 
         /// <summary>

@@ -110,6 +110,20 @@ namespace ValleLia.Tools
 	        Machine,
 	        Electric,
 	        UnitChartShape,
+	        // 呼び出し側が使う項目
+	        CommonPlumbing = 12,
+	        CommonText = 13,
+	        DuctBox = 14,
+	        ElectricalEquipment = 15,
+	        ElectricalLight = 16,
+	        General = 17,
+	        HeatPipe = 18,
+	        LifeEquipment = 19,
+	        Permit = 20,
+	        Piping = 21,
+	        ThreeD = 22,
+	        ThreeDObject = 23,
+	        TwoD = 24,
         };
 
         public class HiddenTarget

@@ -8,6 +8,25 @@ namespace ValleLia.Tools
 	    {
 		    IFC2x3,
 		    IFC4_0,
+		    // 呼び出し側が使う項目
+		    IFC2 = 2,
+		    Ifc2x3 = 3,
+		    Ifc2X3 = 4,
+		    IFC2x3_TC1 = 5,
+		    IFC2X3_TC1 = 6,
+		    Ifc4 = 7,
+		    IFC4 = 8,
+		    Ifc4_0 = 9,
+		    IFC4_ADD2_TC1 = 10,
+		    IFC4Only = 11,
+		    IFCIFC3 = 12,
+		    IFCSchemaVersionIFC2x3 = 13,
+		    IFCSchemaVersionIFC4 = 14,
+		    V2x3 = 15,
+		    V4 = 16,
+		    Ver4 = 17,
+		    Version2X = 18,
+		    Version4 = 19,
 	    }
 	    public const Versions	LatestIfcSchemaVersion = Versions.IFC4_0;
 	}
@@ -19,6 +38,11 @@ namespace ValleLia.Tools
 	    {
 		    EntityClass,
 		    EntityType,
+		    // 呼び出し側が使う項目
+		    eEntity = 2,
+		    Entity = 3,
+		    ePredefinedType = 4,
+		    Type = 5,
 	    }
 	    public string Id;
 	    public EntityTypes EntityType;

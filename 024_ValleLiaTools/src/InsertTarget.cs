@@ -29,5 +29,15 @@ namespace ValleLia.Tools {
 		DamperRect,
 		/// <summary> ダンパー(丸) </summary>
 		DamperCircle,
+		// 呼び出し側が使う項目
+		DamperDuct1 = 13,
+		DamperPipe = 14,
+		ElBusduct = 15,
+		ElDuct = 16,
+		ElLaceway = 17,
+		ElPiping = 18,
+		FlowControlDeviceForChipreader = 19,
+		Rack = 20,
+		SpiralDuctFlex = 21,
 	}
 }

@@ -335,6 +335,10 @@ namespace ValleLia.Tools
 			/// 指定なし。
 			/// </summary>
 			Other = -1,
+			// 呼び出し側が使う項目
+			Facility = 13,
+			FloorBase = 14,
+			RoofBase = 15,
 		}
 
 		/// <summary>
@@ -398,6 +402,15 @@ namespace ValleLia.Tools
 			/// 指定なし。
 			/// </summary>
 			Other = -1,
+			// 呼び出し側が使う項目
+			Beam = 13,
+			BeamPenetrationArea = 14,
+			Equipment = 15,
+			FloorDown = 16,
+			FloorUp = 17,
+			FootingDown = 18,
+			FootingUp = 19,
+			Pillar = 20,
 		}
 
 		/// <summary>
@@ -437,6 +450,11 @@ namespace ValleLia.Tools
 			/// 指定なし。
 			/// </summary>
 			Other = -1,
+			// 呼び出し側が使う項目
+			Duct = 7,
+			Duct3D = 8,
+			FirePiping = 9,
+			Route = 10,
 		}
 		#endregion
 
@@ -1378,6 +1396,14 @@ namespace ValleLia.Tools
 			/// 表示しない。
 			/// </summary>
 			Hide,
+			// 呼び出し側が使う項目
+			Default = 3,
+			Interference = 4,
+			New = 5,
+			None = 6,
+			Plan = 7,
+			ShowAlways = 8,
+			ShowEveryWorking = 9,
 		}
 
 		/// <summary>
@@ -1393,6 +1419,13 @@ namespace ValleLia.Tools
 			/// 図面印刷する。
 			/// </summary>
 			Print,
+			// 呼び出し側が使う項目
+			AutoCAD = 2,
+			None = 3,
+			PrintBalloon = 4,
+			ScreenBalloon = 5,
+			Type0 = 6,
+			Type1 = 7,
 		}
 		#endregion
 	}

@@ -15,6 +15,19 @@ public class LayerInfo
 		General,
 		Architecture,
 		Facility
+		,
+		// 呼び出し側が使う項目
+		ArchitecturalOutline = 3,
+		Building = 4,
+		Facilities = 5,
+		FacilityEquipment = 6,
+		FacilitySet = 7,
+		Layer = 8,
+		Logical = 9,
+		None = 10,
+		PartsLayer = 11,
+		Structure = 12,
+		Undefined = 13,
 	}
 
 	public string Name;

@@ -47,6 +47,21 @@ namespace ValleLia.Tools
             PE = 12,
             /// <summary>フレキシブルチューブ インデックス13 </summary>
             FLX = 13
+            ,
+            // 呼び出し側が使う項目
+            Cup = 14,
+            FlZp = 15,
+            Gpp = 16,
+            HeatResistantSpp = 17,
+            Ip = 18,
+            Lp = 19,
+            Pbp = 20,
+            Pep = 21,
+            Spp = 22,
+            Ssp = 23,
+            Tp = 24,
+            Vp = 25,
+            XlpP = 26,
         }
 
         /// <summary>名称</summary>

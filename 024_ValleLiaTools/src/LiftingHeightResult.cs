@@ -188,6 +188,16 @@ namespace ValleLia.Tools
             /// 対象外.
             /// </summary>
             Exclusion = 99,
+            // 呼び出し側が使う項目
+            Elbow_45 = 100,
+            Elbow_90 = 101,
+            Excluded = 102,
+            Other = 103,
+            SizeChangingSocket = 104,
+            Socket_8 = 105,
+            Tee_90_Branch = 106,
+            Tee_90_Socket = 107,
+            インターバル境界 = 108,
         }
 
         /// <summary>

@@ -20,6 +20,12 @@ namespace ValleLia.Tools
 			NG			= 2,
 			/// <summary>！</summary>
 			Confirmed	= 3,
+			// 呼び出し側が使う項目
+			Confirm = 4,
+			Fail = 5,
+			NotSet = 6,
+			Success = 7,
+			Warning = 8,
 		}
 
 		/// <summary>Guid文字列</summary>

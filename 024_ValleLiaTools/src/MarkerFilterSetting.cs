@@ -67,6 +67,9 @@ namespace ValleLia.Tools
             /// 全て
             /// </summary>
             Full = 0x000F
+            ,
+            // 呼び出し側が使う項目
+            None = 16,
         }
 
         #endregion
@@ -113,6 +116,9 @@ namespace ValleLia.Tools
             /// 全て
             /// </summary>
             Full = 0x001F
+            ,
+            // 呼び出し側が使う項目
+            None = 32,
         }
 
         #endregion

@@ -29,6 +29,12 @@ namespace ValleLia.Tools
 			Center,
 			/// <summary>上</summary>
 			Top,
+			// 呼び出し側が使う項目
+			Above = 3,
+			Below = 4,
+			Left = 5,
+			Right = 6,
+			Under = 7,
 		}
 
 		/// <summary>

@@ -22,6 +22,10 @@ namespace ValleLia.Tools
         {
             Ceiling,
             Floor
+            ,
+            // 呼び出し側が使う項目
+            吊頂 = 2,
+            板 = 3,
         }
 
         public string SettingName;

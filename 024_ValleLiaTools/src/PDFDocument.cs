@@ -67,6 +67,9 @@ namespace ValleLia.Tools
             Success = 0,            // オープンに成功した
             Error = 1,              // オープンに失敗した
             PasswordError = 2,      // パスワードが間違ってる
+            // 呼び出し側が使う項目
+            Failed = 3,
+            NeedPassword = 4,
         }
 
         /// <summary>

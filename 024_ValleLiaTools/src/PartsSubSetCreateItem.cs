@@ -1942,6 +1942,8 @@ namespace ValleLia.Tools {
       /// 強制上書き
       /// </summary>
       Update = 2,
+      // 呼び出し側が使う項目
+      Add = NotUpdate,
     }
   }
 }

@@ -605,6 +605,9 @@ namespace ValleLia.Tools
             None,
             UpperEqual,
             LowerEqual,
+            // 呼び出し側が使う項目
+            GreaterOrEqual = 3,
+            LessOrEqual = 4,
         }
 
 

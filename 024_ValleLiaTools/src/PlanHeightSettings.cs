@@ -23,6 +23,10 @@ namespace ValleLia.Tools
             WallL,
             Floor,
             UnderFloor,
+            // 呼び出し側が使う項目
+            AboveCeilingHeightOffSet = 7,
+            FoorToLowest = 8,
+            UpFacilityHeightOffSet = 9,
         }
 
         /// <summary>

@@ -17,6 +17,9 @@ namespace ValleLia.Tools {
 		///  プロパティの項目名とステムコードの両方が表示される。
 		/// </summary>
 		Both
-
+		,
+		// 呼び出し側が使う項目
+		Plain = 3,
+		PropertyStemCode = 4,
 	}
 }

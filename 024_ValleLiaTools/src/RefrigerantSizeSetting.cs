@@ -15,6 +15,12 @@ namespace ValleLia.Tools
 		{
 			Gas = 0,
 			Liquid = 1
+			,
+			// 呼び出し側が使う項目
+			GasFirst = 2,
+			GasLiquid = 3,
+			In = 4,
+			LiquidPipeGasPipe = 5,
 		};
 
 		/// <summary>

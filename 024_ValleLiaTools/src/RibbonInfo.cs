@@ -522,6 +522,13 @@ namespace ValleLia.Tools
 
 			/// <summary>リボンのボタンの位置指定項目の「Separator」</summary>
 			Separator
+			,
+			// 呼び出し側が使う項目
+			AfterSeparator = 4,
+			Firstline = 5,
+			Nextline = 6,
+			Normal = 7,
+			Sameline = 8,
 		}
 
 		/// <summary>リボンのボタンのサイズ項目を列挙します。</summary>

@@ -11,5 +11,10 @@ namespace ValleLia.Tools {
       Max = 3,
       /// <summary>平均</summary>
       Average = 4
+      ,
+      // 呼び出し側が使う項目
+      EachRoom = 5,
+      ThrowError = 6,
+      Total = 7,
    }
 }

@@ -11,5 +11,9 @@ namespace ValleLia.Tools {
       AirVolume = 3,
       /// <summary>個数</summary>
       PartsCount = 4
+      ,
+      // 呼び出し側が使う項目
+      Count = 5,
+      Mark = PartsCode,
    }
 }

@@ -11,5 +11,11 @@ namespace ValleLia.Tools {
       RoomArea = 3,
       /// <summary>室容積</summary>
       RoomVolume = 4
+      ,
+      // 呼び出し側が使う項目
+      BaseFloorName = Floor,
+      Max = 6,
+      Sum = 7,
+      SumWith二捨三入 = 8,
    }
 }

@@ -14,6 +14,10 @@ namespace ValleLia.Tools
 			Operation = 0x2,
 			Parameter = 0x3,
 			Point			= 0x4
+			,
+			// 呼び出し側が使う項目
+			Key = 5,
+			Param = 6,
 		}
 		Type commandType;
 		string? paramID;

@@ -47,5 +47,35 @@ namespace ValleLia.Tools {
       /// 電気の線図の場合に使用されます。
       /// </summary>
       EntityPropertyRoute = 7
+      ,
+      // 呼び出し側が使う項目
+      Both = 8,
+      ContextBar = 9,
+      DynamicValue = 10,
+      Entity = 11,
+      Equipment = 12,
+      Equipment2 = 13,
+      ExtendedSelection = 14,
+      External = 15,
+      FloorLine = 16,
+      ForPropertyEquipment = 17,
+      ForPropertyJoint = 18,
+      ForPropertyNormal = 19,
+      ForPropertyRoute = 20,
+      LineSelectHighPriority = 21,
+      MaterialDesign = 22,
+      None = 23,
+      NoneProperty = 24,
+      Normal = 25,
+      Other = 26,
+      OtherProperty = 27,
+      ParentEntity = 28,
+      Point = 29,
+      PointProperty = 30,
+      Route = 31,
+      Text = 32,
+      TextProperty = 33,
+      VerticalHorizontal = 34,
+      Wire = 35,
    }
 }

@@ -7,5 +7,9 @@ namespace ValleLia.Tools {
       Sky,
       /// <summary> 画像 </summary>
       Image
+      ,
+      // 呼び出し側が使う項目
+      ImageFile = 3,
+      SkyGroundColor = 4,
    }
 }

@@ -5,5 +5,8 @@ namespace ValleLia.Tools {
       Other,
       /// <summary>建材</summary>
       Architecture,
+      // 呼び出し側が使う項目
+      AllTypeShadingModel = 2,
+      TriangleShadingModel = 3,
    }
 }

@@ -17,6 +17,18 @@ namespace ValleLia.Tools
             Alpha,
             Hide,
             Solid
+            ,
+            // 呼び出し側が使う項目
+            AlphaMode1 = 3,
+            AlphaMode2 = 4,
+            Blend = 5,
+            CenterValid = 6,
+            Faces = 7,
+            Lines = 8,
+            Reverse = 9,
+            Tones = 10,
+            Valid = 11,
+            VisibleOnly = 12,
         }
 
         /// <summary>
@@ -30,6 +42,17 @@ namespace ValleLia.Tools
             ResistCover,
             Cover,
             Temporary
+            ,
+            // 呼び出し側が使う項目
+            Alpha1 = 5,
+            DarkTransparent = 6,
+            Flat = 7,
+            Hide = 8,
+            None = 9,
+            OnlyBorder = 10,
+            OptimizeTransparent = 11,
+            SemiTransparent = 12,
+            Transparent = 13,
         }
 
         private int divideLevel;

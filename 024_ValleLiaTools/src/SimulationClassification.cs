@@ -9,5 +9,23 @@ namespace ValleLia.Tools {
 		DuctPressureLoss = 0x2000,
 		/// <summary>ダクト排煙計算</summary>
 		DuctSmokeExhaust = 0x2001,
+		// 呼び出し側が使う項目
+		Density = 8194,
+		DistributedDisaster = 8195,
+		Duct = DuctPressureLoss,
+		LiftingHeight = 8197,
+		LiftingHeightMainType = 8198,
+		Pipe = PipeResistance,
+		sc0x1000_LiftingHeight = 8200,
+		sc0x2000_StaticPressure = 8201,
+		sc0x2001_Duct = 8202,
+		SmokeExhaust = 8203,
+		SmokeExhaustDuct = DuctSmokeExhaust,
+		SmokeExhaustFan = 8205,
+		SpotFan = 8206,
+		StaticPressure = 8207,
+		StaticPressureMainType = 8208,
+		StaticPressureReturnType = 8209,
+		SupplyAndExhaust = 8210,
 	}
 }

@@ -110,6 +110,8 @@ namespace ValleLia.Tools
             /// Dock at the closest position of arec/sbase line.
             /// </summary>
             ClosestArchiBaseLine,
+            // 呼び出し側が使う項目
+            RelayPoint = 2,
         }
     }
 

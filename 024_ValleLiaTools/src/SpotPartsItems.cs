@@ -404,6 +404,22 @@ namespace ValleLia.Tools
 			/// パラメトリックタイプかつユーザー定義部品タイプの混合。
 			/// </summary>
 			TYPE_PARAMETRIC_USERPARTS = 0x1100
+			,
+			// 呼び出し側が使う項目
+			_3DADP_Mask = 4370,
+			_DCM2D_Mask = 4371,
+			DesignSymbol = 4372,
+			Js = 4373,
+			None = 4374,
+			Proto_Mask = 4375,
+			PSNODE = 4376,
+			Type2D = 4377,
+			Type3D = 4378,
+			TypeParametric = 4379,
+			TypeUserParts = 4380,
+			User = 4381,
+			コピー = 4382,
+			登録 = 4383,
 		}
 
 		/// <summary>

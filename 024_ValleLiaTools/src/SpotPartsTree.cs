@@ -44,6 +44,12 @@ namespace ValleLia.Tools
             GROOVING_DB     = 4,
             EXPANSION_DB    = 8,
             CLINCHER_DB     = 0x0010,
+            // 呼び出し側が使う項目
+            Bend = 32,
+            Clincher = 64,
+            Expansion = 128,
+            Flare = 256,
+            Grooving = 512,
         }
 
         public FablicateDbFlags   FablicateDbFlag;

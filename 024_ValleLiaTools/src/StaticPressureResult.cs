@@ -892,6 +892,18 @@ namespace ValleLia.Tools
             /// 分岐
             /// </summary>
             Divide,
+            // 呼び出し側が使う項目
+            BentPipe = 5,
+            BUILDER_PARTS = 6,
+            Fitting = 7,
+            Joint = 8,
+            Normal = 9,
+            Parts = 10,
+            PressureLossResult = 11,
+            Silencer = 12,
+            SiphonOrValve = 13,
+            Sudden = 14,
+            Wedged = 15,
         }
     }
 }

@@ -20,6 +20,16 @@ namespace ValleLia.Tools
             Box,            // 箱
             Etc,            // その他       
             ContainsDivide, // 継手内に継手境界を含む
+            // 呼び出し側が使う項目
+            Facility = 7,
+            Fitting = 8,
+            HPipe = 9,
+            HPipesWedged = 10,
+            Louver = 11,
+            OTHER = 12,
+            Parts = 13,
+            Route = 14,
+            Single = 15,
         }
         /// <summary>
         /// Zero marks a record with nothing saved; Load stops when it reads zero.

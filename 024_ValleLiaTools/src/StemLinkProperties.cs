@@ -169,6 +169,23 @@ namespace ValleLia.Tools
             OPE_A,
             OPE_A_MAX,
             STR_TYPE
+            ,
+            // 呼び出し側が使う項目
+            ElPartsAccountElectricPotential = 8,
+            ElPartsApparentPower = 9,
+            ElPartsLoadCapacityW = 10,
+            ElPartsOpeMaxCurrent = 11,
+            ElPartsOpeRatedCurrent = 12,
+            ElPartsPowerInSelect = 13,
+            ElPartsTsukaiLevel = 14,
+            LoadCapacityVA = 15,
+            LoadCapacityW = 16,
+            Nothing = 17,
+            OperatingMaximumCurrent = 18,
+            OperatingRatedCurrent = 19,
+            Phase = 20,
+            StartMethod = 21,
+            Voltage = 22,
         }
 
         public enum StemLinkUnit_SIPrefix

@@ -153,6 +153,11 @@ namespace ValleLia.Tools
 			Horizontal = 0,
 			Edge,
 			Branch,
+			// 呼び出し側が使う項目
+			IntermittentWork = 3,
+			Joint = 4,
+			Route = 5,
+			Straight = Horizontal,
 		}
 
 		/// <summary>
@@ -162,6 +167,9 @@ namespace ValleLia.Tools
 		{
 			Empty = 0,
 			Full,
+			// 呼び出し側が使う項目
+			LSC = 2,
+			Normal = 3,
 		}
 
 		/// <summary>
@@ -171,6 +179,8 @@ namespace ValleLia.Tools
 		{
 			Standard = 0,
 			Antiseismic,
+			// 呼び出し側が使う項目
+			Normal = 2,
 		}
 
 		#region プロパティ

@@ -17,5 +17,13 @@ namespace ValleLia.Tools {
 		/// <summary>S＋Ａ</summary>
 		/// <remarks>支持材、取付け部材、取付け用ボルト、基礎ボルト等は60%割増</remarks>
 		SA = 3
+		,
+		// 呼び出し側が使う項目
+		AAndB = 4,
+		AntiseismicSupportA = 5,
+		AntiseismicSupportAs = 6,
+		AntiseismicSupportB = 7,
+		StandardSupport = 8,
+		なし = 9,
 	}
 }

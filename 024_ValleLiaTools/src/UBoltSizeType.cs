@@ -9,5 +9,11 @@ namespace ValleLia.Tools {
 		A,
 		/// <summary>ＶＰ種</summary>
 		VP
+		,
+		// 呼び出し側が使う項目
+		Normal = 3,
+		SekisyoType = 4,
+		Size = 5,
+		VpType = 6,
 	}
 }

@@ -549,6 +549,10 @@ namespace ValleLia.Tools
             Guid,
             /// <see cref="Item"/>
             Comment,
+            // 呼び出し側が使う項目
+            CommentText = 6,
+            Condition = 7,
+            DateTime = 8,
         }
 
         #endregion Public Classes
@@ -575,6 +579,10 @@ namespace ValleLia.Tools
 
             /// <see cref="SizeType"/>
             Width,
+            // 呼び出し側が使う項目
+            FixedHeight = 3,
+            FixedRatio = 4,
+            FixedWidth = 5,
         }
 
         /// <summary>

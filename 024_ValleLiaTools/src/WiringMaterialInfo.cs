@@ -10,6 +10,9 @@ namespace ValleLia.Tools
 		{
 			Cable = 0,
 			Conduit = 1
+			,
+			// 呼び出し側が使う項目
+			wire = 2,
 		}
 
 		private System.UInt32 id;

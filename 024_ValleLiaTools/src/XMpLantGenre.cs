@@ -31,6 +31,9 @@ namespace ValleLia.Tools {
 		SpiralDuctSocket,
 		/// <summary>径違い</summary>
 		SpiralDuctReducer
+		,
+		// 呼び出し側が使う項目
+		Bend = 14,
 	}
 
 	/// <summary>
