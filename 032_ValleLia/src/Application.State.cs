@@ -133,6 +133,24 @@ namespace ValleLia
                     return valueLists;
             }
         }
+        /// <summary>
+        /// The name in one language of the value list item named in another: the item at the same
+        /// place in the list. The name is kept as it is when either list lacks it.
+        /// </summary>
+        public static bool ConvertLanguageOfValueListName(string listName, SpotPartsTreeLanguage fromLanguage, string name, SpotPartsTreeLanguage toLanguage, ref string result)
+        {
+            ValueList source = get_ValueLists(fromLanguage)[listName];
+            ValueList target = get_ValueLists(toLanguage)[listName];
+            int index = source != null ? source.get_IndexOfName(name) : -1;
+            if (target == null || index < 0 || index >= target.Count)
+            {
+                result = name;
+                return false;
+            }
+            result = target.get_NameOfIndex(index);
+            return true;
+        }
+
         private static ValueLists valueLists = new ValueLists();
         private static ValueLists valueListsCN = new ValueLists();
         private static ValueLists valueListsEN = new ValueLists();
