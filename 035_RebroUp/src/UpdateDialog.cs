@@ -904,7 +904,7 @@ namespace RebroUp
             }
             else
             {
-                string urlpath = "file:" + Application.StartupPath + "\\" + "CommunicationErr.htm";
+                string urlpath = Application.StartupPath + "\\" + "CommunicationErr.htm";
                 this.webBrowser1.Url = new System.Uri(urlpath, System.UriKind.Absolute);
             }
 
