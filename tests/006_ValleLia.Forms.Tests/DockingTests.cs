@@ -133,7 +133,7 @@ namespace ValleLia.Forms.Tests
                 total += split[(byte)i];
             }
             // When the minimums do not fit, the sections stay at the minimum and overflow.
-            int fitted = Math.Max(length, 3 * DockingSplit.SplitMinWidth + 2 * DockingSplit.SplitSpace);
+            int fitted = System.Math.Max(length, 3 * DockingSplit.SplitMinWidth + 2 * DockingSplit.SplitSpace);
             Assert.Equal(fitted, total);
         }
 
