@@ -109,7 +109,8 @@ namespace ValleLia
 
         public static bool ElectricMode { get { return electricMode; } set { electricMode = value; } }
         public static bool PlanMode { get; set; }
-        public static int ModeIndex { get { return electricMode ? 1 : 0; } }
+        /// <summary>The ribbon's mode: 0 plan (single line), 1 fabrication (double line), 2 equipment (electric).</summary>
+        public static int ModeIndex { get { return electricMode ? 2 : (PlanMode ? 0 : 1); } }
         public static SpotPartsTreeLanguage SpotPartsTreeLanguage { get; set; } = SpotPartsTreeLanguage.JP;
 
         /// <summary>True when the program runs with its debug switches on.</summary>
