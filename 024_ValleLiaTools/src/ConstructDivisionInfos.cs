@@ -675,7 +675,7 @@ namespace ValleLia.Tools
                 Dictionary<short, short> patternIDMap = new Dictionary<short, short>();
                 foreach (short item6 in list)
                 {
-                    CustomPatterns.l customPattern = patterns[item6];
+                    CustomPatterns.Item customPattern = patterns[item6];
                     string text3 = customPattern.Name;
                     int i = 2;
                     short num2 = patternsToFile.Find(text3, customPattern.Pattern);
@@ -729,7 +729,7 @@ namespace ValleLia.Tools
             // Load can rebuild it from the same settings.
             foreach (short item9 in list)
             {
-                CustomPatterns.l customPattern2 = patterns[item9];
+                CustomPatterns.Item customPattern2 = patterns[item9];
                 string text7 = ".";
                 string text8 = key + "CustomPattern" + item9 + text7;
 

@@ -16,7 +16,7 @@ namespace ValleLia.Tools
 		/// 拡張パターンを格納したクラス
 		/// </summary>
 		[Serializable]
-		public class l : Patterns.PatternItem
+		public class Item : Patterns.Item
 		{
 			/// <summary>
 			/// Numeric key under which the entry is stored; ids from 100 to 9999 are treated as
@@ -28,7 +28,7 @@ namespace ValleLia.Tools
 		/// <summary>
 		/// Keyed by ID, so storing an entry whose ID already exists replaces the earlier one.
 		/// </summary>
-		Dictionary<short, CustomPatterns.l> dictionary;
+		Dictionary<short, CustomPatterns.Item> dictionary;
 		/// <summary>
 		/// Next ID that Add will try; zero until the first Add or a load, and Add moves anything
 		/// outside 100 to 9999 back to 100.
@@ -38,14 +38,14 @@ namespace ValleLia.Tools
 		/// <summary>
 		/// コンストラクタ
 		/// </summary>
-		public CustomPatterns(List<CustomPatterns.l> patternList)
+		public CustomPatterns(List<CustomPatterns.Item> patternList)
 		{
 			// Each entry is rebuilt with its own copy of the pattern array, so later changes to
 			// the caller's list do not reach this set; duplicate IDs in the list keep the last
 			// one.
-			dictionary = new Dictionary<short, CustomPatterns.l>();
-			foreach (CustomPatterns.l l in patternList) {
-				CustomPatterns.l l0 = new CustomPatterns.l();
+			dictionary = new Dictionary<short, CustomPatterns.Item>();
+			foreach (CustomPatterns.Item l in patternList) {
+				CustomPatterns.Item l0 = new CustomPatterns.Item();
 				l0.ID = l.ID;
 				l0.Name = l.Name;
 				if (l.Pattern != null)
@@ -60,16 +60,16 @@ namespace ValleLia.Tools
 		/// </summary>
 		public CustomPatterns()
 		{
-			this.dictionary = new Dictionary<short, CustomPatterns.l>();
+			this.dictionary = new Dictionary<short, CustomPatterns.Item>();
 		}
 
 		/// <summary>
 		/// キー
 		/// </summary>
-		public Dictionary<short, CustomPatterns.l>.KeyCollection Keys
+		public Dictionary<short, CustomPatterns.Item>.KeyCollection Keys
 		{
 			get {
-				Dictionary<short, CustomPatterns.l>.KeyCollection dictionary = this.dictionary.Keys;
+				Dictionary<short, CustomPatterns.Item>.KeyCollection dictionary = this.dictionary.Keys;
 				GC.KeepAlive(this);
 				return dictionary;
 			}
@@ -78,10 +78,10 @@ namespace ValleLia.Tools
 		/// <summary>
 		/// 格納情報
 		/// </summary>
-		public Dictionary<short, CustomPatterns.l>.ValueCollection Values
+		public Dictionary<short, CustomPatterns.Item>.ValueCollection Values
 		{
 			get {
-				Dictionary<short, CustomPatterns.l>.ValueCollection dictionary = this.dictionary.Values;
+				Dictionary<short, CustomPatterns.Item>.ValueCollection dictionary = this.dictionary.Values;
 				GC.KeepAlive(this);
 				return dictionary;
 			}
@@ -90,7 +90,7 @@ namespace ValleLia.Tools
 		/// <summary>
 		/// 辞書
 		/// </summary>
-		public Dictionary<short, CustomPatterns.l> Dictionary
+		public Dictionary<short, CustomPatterns.Item> Dictionary
 		{
 			get {
 				// Hands out the live dictionary itself, so a caller's changes bypass Add and the
@@ -114,10 +114,11 @@ namespace ValleLia.Tools
 		/// <summary>
 		/// インデックサ
 		/// </summary>
-		public CustomPatterns.l this[short id] {
+		[System.Runtime.CompilerServices.IndexerName("Pattern")]
+		public CustomPatterns.Item this[short id] {
 			get {
 				// Returns null for an unknown id, not an exception.
-				CustomPatterns.l l = null;
+				CustomPatterns.Item l = null;
 				if (this.dictionary.TryGetValue(id, out l)) {
 					GC.KeepAlive(this);
 					return l;
@@ -163,7 +164,7 @@ namespace ValleLia.Tools
 					this.newID = (short)(this.newID + 1);
 				while (this.dictionary.ContainsKey(this.newID));
 			}
-			CustomPatterns.l l = new CustomPatterns.l();
+			CustomPatterns.Item l = new CustomPatterns.Item();
 			l.ID = this.newID;
 			l.Name = name;
 			// The stored array is a copy; a null pattern throws here, unlike the constructor and
@@ -203,7 +204,7 @@ namespace ValleLia.Tools
 		{
 			// Both name and pattern must match; a null pattern matches only an entry whose pattern
 			// is also null.
-			foreach (CustomPatterns.l l in this.dictionary.Values) {
+			foreach (CustomPatterns.Item l in this.dictionary.Values) {
 				if (l.Name == name) {
 					if (pattern == null) {
 						if (l.Pattern == null) {
@@ -247,7 +248,7 @@ namespace ValleLia.Tools
 		{
 			// Matches on the pattern alone, ignoring the name; the first match in dictionary order
 			// is returned.
-			foreach (CustomPatterns.l l in this.dictionary.Values) {
+			foreach (CustomPatterns.Item l in this.dictionary.Values) {
 				if (pattern == null) {
 					if (l.Pattern == null) {
 						GC.KeepAlive(this);
@@ -287,7 +288,7 @@ namespace ValleLia.Tools
 		public short Find(string name)
 		{
 			// Returns the first entry with this name; 0 if none.
-			foreach (CustomPatterns.l l in this.dictionary.Values) {
+			foreach (CustomPatterns.Item l in this.dictionary.Values) {
 				if (l.Name == name) {
 					GC.KeepAlive(this);
 					return l.ID;
@@ -302,7 +303,7 @@ namespace ValleLia.Tools
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool IsEqualPattern(short id, float[] pattern)
 		{
-			CustomPatterns.l l = null;
+			CustomPatterns.Item l = null;
 			if (!this.dictionary.TryGetValue(id, out l)) {
 				GC.KeepAlive(this);
 				return false;
@@ -349,8 +350,8 @@ namespace ValleLia.Tools
 		{
 			// Entries already here are dropped first, so the result mirrors the source.
 			Clear();
-			foreach (CustomPatterns.l l2 in source.dictionary.Values) {
-				CustomPatterns.l l = new CustomPatterns.l();
+			foreach (CustomPatterns.Item l2 in source.dictionary.Values) {
+				CustomPatterns.Item l = new CustomPatterns.Item();
 				l.ID = l2.ID;
 				l.Name = l2.Name;
 				float[] pattern;
@@ -375,7 +376,7 @@ namespace ValleLia.Tools
 			int value2 = this.dictionary.Count;
 			settingsProvider.SetValue(key + "Count", value2);
 			int num = 0;
-			foreach (CustomPatterns.l l in this.dictionary.Values) {
+			foreach (CustomPatterns.Item l in this.dictionary.Values) {
 				// n is the position in the enumeration, not the ID, so entries can be read back by
 				// index 0..Count-1.
 				string text = key + num + ".";
@@ -419,7 +420,7 @@ namespace ValleLia.Tools
 			}
 			// The XML holds one CustomPattern element per entry with ID and Name attributes and
 			// one Pitch child per pattern value; newID is not saved.
-			foreach (CustomPatterns.l l in this.dictionary.Values) {
+			foreach (CustomPatterns.Item l in this.dictionary.Values) {
 				XmlElement xmlElement;
 				if ((xmlElement = xmlDocument.CreateElement("CustomPattern", documentElement.NamespaceURI)) != null) {
 					documentElement.AppendChild(xmlElement);
@@ -455,7 +456,7 @@ namespace ValleLia.Tools
 		/// </summary>
 		public void Load(SettingsProvider settingsProvider, string key)
 		{
-			CustomPatterns.l l = null;
+			CustomPatterns.Item l = null;
 			// Replaces the whole contents; missing keys leave the defaults of zero and an empty
 			// name.
 			this.dictionary.Clear();
@@ -469,7 +470,7 @@ namespace ValleLia.Tools
 			if (0 < value2) {
 				do {
 					string text = key + j + ".";
-					l = new CustomPatterns.l();
+					l = new CustomPatterns.Item();
 					short value3 = 0;
 					settingsProvider.GetValue(text + "ID", ref value3);
 					l.ID = value3;
@@ -521,7 +522,7 @@ namespace ValleLia.Tools
 					// Elements with IDs below 100 are skipped; existing entries are not cleared,
 					// so this merges into the current set and overwrites same-ID entries.
 					if (id >= 100) {
-						CustomPatterns.l l = new CustomPatterns.l();
+						CustomPatterns.Item l = new CustomPatterns.Item();
 						l.ID = id;
 						l.Name = xmlElement.GetAttribute("Name");
 						this.dictionary[id] = l;
@@ -569,7 +570,7 @@ namespace ValleLia.Tools
 			if (0 < value) {
 				do {
 					string text = key + j + ".";
-					CustomPatterns.l l = new CustomPatterns.l();
+					CustomPatterns.Item l = new CustomPatterns.Item();
 					reader.ReadInt16(text + "ID", ref l.ID);
 					reader.ReadString(text + "Name", ref l.Name);
 					int value2 = 0;
@@ -613,7 +614,7 @@ namespace ValleLia.Tools
 			writer.WriteInt16(key + "NewID", value);
 			writer.WriteInt32(key + "Count", this.dictionary.Count);
 			int num = 0;
-			foreach (CustomPatterns.l l in this.dictionary.Values) {
+			foreach (CustomPatterns.Item l in this.dictionary.Values) {
 				string text = key + num + ".";
 				short value2 = l.ID;
 				writer.WriteInt16(text + "ID", value2);
@@ -651,17 +652,17 @@ namespace ValleLia.Tools
 				GC.KeepAlive(this);
 				return false;
 			}
-			Dictionary<short, CustomPatterns.l>.KeyCollection keys = this.dictionary.Keys;
+			Dictionary<short, CustomPatterns.Item>.KeyCollection keys = this.dictionary.Keys;
 			GC.KeepAlive(this);
 			foreach (short num3 in keys) {
-				CustomPatterns.l l = this[num3];
+				CustomPatterns.Item l = this[num3];
 				bool flag = customPatterns.dictionary.ContainsKey(num3);
 				GC.KeepAlive(customPatterns);
 				if (!flag) {
 					GC.KeepAlive(this);
 					return false;
 				}
-				CustomPatterns.l l2 = customPatterns[num3];
+				CustomPatterns.Item l2 = customPatterns[num3];
 				// Compares this set's entry for the id with the other set's pattern.
 				if (!IsEqualPattern(num3, l2.Pattern)) {
 					GC.KeepAlive(this);

@@ -16,7 +16,7 @@ namespace ValleLia.Tools
     public class ExternalReferenceSetting : System.Collections.IEnumerable
     {
         [Serializable]
-        public class ReferenceItem
+        public class Item
              {
                 public uint ID;
                 public bool Enabled;
@@ -53,7 +53,7 @@ namespace ValleLia.Tools
                 public string CacheGUID;
                 private FloorExchangeSetting floorExchangeSetting;
 
-                public ReferenceItem()
+                public Item()
                 {
                     this.floorExchangeSetting = new FloorExchangeSetting();
                     this.IfcSetting = new SettingsProvider();
@@ -144,7 +144,7 @@ namespace ValleLia.Tools
                 /// Copies references, so LayerNames, IfcSetting and the floor exchange setting
                 /// become shared with source.
                 /// </summary>
-                public void ShallowCopy(ReferenceItem source)
+                public void ShallowCopy(Item source)
                 {
                     this.ID = source.ID;
                     this.Enabled = source.Enabled;
@@ -196,7 +196,7 @@ namespace ValleLia.Tools
             }
         }
 
-        private List<ReferenceItem> items;
+        private List<Item> items;
         private List<GroupItem> groupItems;
         private uint maxID;
         private uint maxGroupID;
@@ -216,7 +216,7 @@ namespace ValleLia.Tools
         
         public ExternalReferenceSetting()
         {
-            this.items = new List<ReferenceItem>();
+            this.items = new List<Item>();
             this.groupItems = new List<GroupItem>();
         }
 
@@ -230,7 +230,7 @@ namespace ValleLia.Tools
             }
         }
 
-        public ReferenceItem get_Item(int index)
+        public Item get_Item(int index)
         {
             var item = this.items[index];
             GC.KeepAlive(this);
@@ -268,7 +268,7 @@ namespace ValleLia.Tools
             this.items.Clear();
             foreach (var itemSource in source.items)
             {
-                var item = new ReferenceItem();
+                var item = new Item();
                 item.ID = itemSource.ID;
                 item.Enabled = itemSource.Enabled;
                 item.LastLoadVersion = itemSource.LastLoadVersion;
@@ -348,7 +348,7 @@ namespace ValleLia.Tools
                 }
                 else
                 {
-                    var item = new ReferenceItem();
+                    var item = new Item();
                     item.ShallowCopy(itemSource);
                     this.items.Add(item);
                     var id = item.ID;
@@ -410,7 +410,7 @@ namespace ValleLia.Tools
             this.items.Clear();
             for (int i = 0; i < count; i++)
             {
-                var item = new ReferenceItem();
+                var item = new Item();
                 item.ID = br.ReadUInt32();
                 item.Enabled = br.ReadBoolean();
                 item.LastLoadVersion = br.ReadUInt32();
@@ -688,7 +688,7 @@ namespace ValleLia.Tools
             this.items.Clear();
             for (int i = 0; i < count; i++)
             {
-                var item = new ReferenceItem();
+                var item = new Item();
 
                 string key = "";
                 string value = "";
@@ -1143,7 +1143,7 @@ namespace ValleLia.Tools
         /// 2147483647, the next candidate is 1, then 2, and so on, skipping IDs already in use. If
         /// every ID in the range were taken, the loop would never end.
         /// </summary>
-        public uint AddNewItem(ReferenceItem item)
+        public uint AddNewItem(Item item)
         {
             uint num;
             var m = this.maxID;
@@ -1178,7 +1178,7 @@ namespace ValleLia.Tools
         /// Appends the item with its existing ID, without checking for duplicates or updating
         /// maxID.
         /// </summary>
-        public void AddItem(ReferenceItem item)
+        public void AddItem(Item item)
         {
             this.items.Add(item);
             GC.KeepAlive(this);
@@ -1394,7 +1394,7 @@ namespace ValleLia.Tools
             return false;
         }
 
-        public ReferenceItem Find(uint id)
+        public Item Find(uint id)
         {
             foreach (var item in this.items)
             {
@@ -1407,7 +1407,7 @@ namespace ValleLia.Tools
             return null;
         }
 
-        public ReferenceItem Find(string name)
+        public Item Find(string name)
         {
             foreach (var item in this.items)
             {
@@ -1567,7 +1567,7 @@ namespace ValleLia.Tools
         /// go after all listed ones, and null items come last. List.Sort is unstable, so the
         /// relative order of unlisted items is not preserved.
         /// </summary>
-        private sealed class ExternalReferenceSettingItemComparer : IComparer<ReferenceItem>
+        private sealed class ExternalReferenceSettingItemComparer : IComparer<Item>
         {
             public ExternalReferenceSettingItemComparer(IList<uint> externalIDs)
             {
@@ -1576,7 +1576,7 @@ namespace ValleLia.Tools
 
             private IList<uint> externalIdOrder;
 
-            public int Compare(ReferenceItem x, ReferenceItem y)
+            public int Compare(Item x, Item y)
             {
                 // reference comparison
                 if (ReferenceEquals(x, y))

@@ -12,28 +12,28 @@ namespace ValleLia.Tools
 		#region 構造体の定義
 		// 駒柄
 		[Serializable]
-        public class PatternItem
+        public class Item
 		{
             public Int16 SortNo;
 			public String Name=null;
 			public float[] Pattern=null;
-			public PatternItem(){}
+			public Item(){}
 		}
 		#endregion
 
 		#region 変数の定義
 		// 駒柄
-        private PatternItem[] items;
+        private Item[] items;
 		#endregion
 
 		#region 基本メソッド
 		// コンストラクタ
         public Patterns()
         {
-            items = new PatternItem[29];
+            items = new Item[29];
             for (int i = 0; i < 29; i++)
             {
-                items[i] = new PatternItem();
+                items[i] = new Item();
             }
         }
 
@@ -44,7 +44,8 @@ namespace ValleLia.Tools
 		}
 
 		// インデックスアドレッサ
-		public PatternItem this[Int32 index]
+		[System.Runtime.CompilerServices.IndexerName("Pattern")]
+		public Item this[Int32 index]
 		{
 			// Number 1 maps to items[0]; 0 or 30 throws.
 			get { return(items[index - 1]); }
@@ -86,7 +87,7 @@ namespace ValleLia.Tools
         {
          	for(int i=0; i < 29; i++)
 		    {
-       			PatternItem item = items[i];
+       			Item item = items[i];
                 if(item.Name == name)
                 {
                     if(pattern == null)

@@ -37,7 +37,7 @@ namespace ValleLia.Tools
         /*
 		 * id -- インデックス
 		 */
-        public Patterns.PatternItem this[int id] { get {
+        public Patterns.Item this[int id] { get {
                 // Indices 1 to 29 go to the built-in table; any other value is looked up among the
                 // custom patterns.
                 if (1 <= id && id <= 29) {

@@ -561,6 +561,22 @@ namespace ValleLia.Tools
       return false;
     }
     public bool SetString(string key, string value) { return SetValue(key, value); }
+    public void Add(string key, string value) { SetValue(key, value); }
+    public bool Set<T>(string key, T value) { return SetValue<T>(key, value); }
+    ///キーの値を型に変換して返す（無い・変換できなければ既定値）
+    public T Get<T>(string key)
+    {
+      string data = null;
+      if (GetValue(key, ref data) == false) return default(T);
+      Type type = typeof(T);
+      try
+      {
+        if (type.IsEnum) return (T)Enum.Parse(type, data);
+        if (type == typeof(bool)) { bool flag = false; GetValue(key, ref flag); return (T)(object)flag; }
+        return (T)Convert.ChangeType(data, type, System.Globalization.CultureInfo.InvariantCulture);
+      }
+      catch (Exception) { return default(T); }
+    }
     public bool SetBoolean(string key, bool value) { return SetValue(key, value); }
     public bool SetInt32(string key, int value) { return SetValue(key, value); }
     public bool SetDouble(string key, double value) { return SetValue(key, value); }

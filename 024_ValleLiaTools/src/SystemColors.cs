@@ -19,9 +19,9 @@ namespace ValleLia.Tools
         /// </summary>
         public SystemColors()
         {
-            // Each slot is indexed by the integer value of a SystemColorNo, so the enum values
-            // must stay within 0 to 72.
-            this.items = new aa[73];
+            // Each slot is indexed by the integer value of a SystemColorNo; the array covers every
+            // value of the enum (at least the 73 the colour file holds).
+            this.items = new aa[SlotCount];
             for (int i = 0; i < this.items.Count(); i++)
             {
                 this.items[i] = new aa();
@@ -29,6 +29,15 @@ namespace ValleLia.Tools
         }
 
         /// <summary>SystemColorクラスの要素</summary>
+        private static readonly int SlotCount = System.Math.Max(73, Enum.GetValues(typeof(SystemColorNo)).Cast<int>().Max() + 1);
+
+        /// <summary>Colours asked for by name: the normal (white background) colour of the entry.</summary>
+        public Color Paper { get { return this[SystemColorNo.Paper].NormalColor; } }
+        public Color RibonItemBorder { get { return this[SystemColorNo.RibonItemBorder].NormalColor; } }
+        public Color RibonItemText { get { return this[SystemColorNo.RibonItemText].NormalColor; } }
+        public Color Rubber { get { return this[SystemColorNo.Rubber].NormalColor; } }
+        public Color CheckModeUnsetEntity { get { return this[SystemColorNo.CheckModeUnsetEntity].NormalColor; } }
+
         public SystemColors.aa this[SystemColorNo no]
         {
             get
@@ -389,7 +398,7 @@ namespace ValleLia.Tools
 
         public void Clear()
         {
-            this.items = new aa[73];
+            this.items = new aa[SlotCount];
             for (int i = 0; i < this.items.Count(); i++)
             {
                 this.items[i] = new aa();
