@@ -40,13 +40,13 @@ namespace ValleLia
                 set { SettingKeys.Set(P + "DoubleSingleOfViewportBar", value); }
             }
             /// <summary>Minutes between two automatic backups.</summary>
-            public static int AutoBackupSpan { get { return SettingKeys.Get(P + "AutoBackupSpan", 10); } set { SettingKeys.Set(P + "AutoBackupSpan", value); } }
+            public static int AutoBackupSpan { get { return SettingKeys.Get(P + "AutoBackupSpan", 60); } set { SettingKeys.Set(P + "AutoBackupSpan", value); } }
             /// <summary>Days a backup is kept.</summary>
             public static int DeleteBackupSpan { get { return SettingKeys.Get(P + "DeleteBackupSpan", 30); } set { SettingKeys.Set(P + "DeleteBackupSpan", value); } }
-            public static bool EnabledAutoBackup { get { return SettingKeys.Get(P + "EnabledAutoBackup", true); } set { SettingKeys.Set(P + "EnabledAutoBackup", value); } }
+            public static bool EnabledAutoBackup { get { return SettingKeys.Get(P + "EnabledAutoBackup2", true); } set { SettingKeys.Set(P + "EnabledAutoBackup2", value); } }
             public static bool EnabledAutoBackupOfOverwrite { get { return SettingKeys.Get(P + "EnabledAutoBackupOfOverwrite", true); } set { SettingKeys.Set(P + "EnabledAutoBackupOfOverwrite", value); } }
             public static bool EnabledAutoBackupOfOverwriteLowerVersion { get { return SettingKeys.Get(P + "EnabledAutoBackupOfOverwriteLowerVersion", true); } set { SettingKeys.Set(P + "EnabledAutoBackupOfOverwriteLowerVersion", value); } }
-            public static bool EnabledDeleteBackup { get { return SettingKeys.Get(P + "EnabledDeleteBackup", false); } set { SettingKeys.Set(P + "EnabledDeleteBackup", value); } }
+            public static bool EnabledDeleteBackup { get { return SettingKeys.Get(P + "EnabledDeleteBackup", true); } set { SettingKeys.Set(P + "EnabledDeleteBackup", value); } }
             public static bool EntityTreeFolderLink { get { return SettingKeys.Get(P + "EntityTreeFolderLink", false); } set { SettingKeys.Set(P + "EntityTreeFolderLink", value); } }
             public static bool HiddenLineSimpleMode { get { return SettingKeys.Get(P + "HiddenLineSimpleMode", false); } set { SettingKeys.Set(P + "HiddenLineSimpleMode", value); } }
             public static bool IsLookupInShading { get { return SettingKeys.Get(P + "IsLookupInShading", false); } set { SettingKeys.Set(P + "IsLookupInShading", value); } }
@@ -58,12 +58,12 @@ namespace ValleLia
             public static int NonSearchColorExternal { get { return SettingKeys.Get(P + "NonSearchColorExternal", 8); } set { SettingKeys.Set(P + "NonSearchColorExternal", value); } }
             public static int KeepDrawEntityCount { get { return SettingKeys.Get(P + "KeepDrawEntityCount", 0); } set { SettingKeys.Set(P + "KeepDrawEntityCount", value); } }
             public static bool MeasureRubber { get { return SettingKeys.Get(P + "MeasureRubber", true); } set { SettingKeys.Set(P + "MeasureRubber", value); } }
-            public static bool MoveMouseCursorOnContextForm { get { return SettingKeys.Get(P + "MoveMouseCursorOnContextForm", false); } set { SettingKeys.Set(P + "MoveMouseCursorOnContextForm", value); } }
+            public static bool MoveMouseCursorOnContextForm { get { return SettingKeys.Get(P + "MoveMouseCursorOnContextForm", true); } set { SettingKeys.Set(P + "MoveMouseCursorOnContextForm", value); } }
             public static bool OrbitModeOfViewportBar { get { return SettingKeys.Get(P + "OrbitModeOfViewportBar", false); } set { SettingKeys.Set(P + "OrbitModeOfViewportBar", value); } }
-            public static bool PerformZoomByScroll { get { return SettingKeys.Get(P + "PerformZoomByScroll", false); } set { SettingKeys.Set(P + "PerformZoomByScroll", value); } }
+            public static bool PerformZoomByScroll { get { return SettingKeys.Get(P + "PerformZoomByScroll", true); } set { SettingKeys.Set(P + "PerformZoomByScroll", value); } }
             /// <summary>The part of the window's size that one scroll step moves.</summary>
-            public static int ScrollRatio { get { return System.Math.Max(1, SettingKeys.Get(P + "ScrollRatio", 8)); } set { SettingKeys.Set(P + "ScrollRatio", value); } }
-            public static double ZoomRatio { get { return SettingKeys.Get(P + "ZoomRatio", 1.25); } set { SettingKeys.Set(P + "ZoomRatio", value); } }
+            public static int ScrollRatio { get { return System.Math.Max(1, SettingKeys.Get(P + "ScrollRatio", 5)); } set { SettingKeys.Set(P + "ScrollRatio", value); } }
+            public static float ZoomRatio { get { return SettingKeys.Get(P + "ZoomRatio", 1.5f); } set { SettingKeys.Set(P + "ZoomRatio", value); } }
             public static bool ShowTopArchiBalloon { get { return SettingKeys.Get(P + "ShowTopArchiBalloon", true); } set { SettingKeys.Set(P + "ShowTopArchiBalloon", value); } }
             public static bool ShowBottomArchiBalloon { get { return SettingKeys.Get(P + "ShowBottomArchiBalloon", true); } set { SettingKeys.Set(P + "ShowBottomArchiBalloon", value); } }
             public static bool ShowLeftArchiBalloon { get { return SettingKeys.Get(P + "ShowLeftArchiBalloon", true); } set { SettingKeys.Set(P + "ShowLeftArchiBalloon", value); } }
@@ -115,8 +115,8 @@ namespace ValleLia
             public static bool EnableAddAdditionalPointBySelect { get { return SettingKeys.Get(P + "EnableAddAdditionalPointBySelect", true); } set { SettingKeys.Set(P + "EnableAddAdditionalPointBySelect", value); } }
             public static double LengthPitchPaper { get { return SettingKeys.Get(P + "LengthPitchPaper", 1.0); } set { SettingKeys.Set(P + "LengthPitchPaper", value); } }
             public static double LengthPitchModel { get { return SettingKeys.Get(P + "LengthPitchModel", 50.0); } set { SettingKeys.Set(P + "LengthPitchModel", value); } }
-            public static double DragPitchPaper { get { return SettingKeys.Get(P + "DragPitchPaper", 1.0); } set { SettingKeys.Set(P + "DragPitchPaper", value); } }
-            public static double DragPitchModel { get { return SettingKeys.Get(P + "DragPitchModel", 50.0); } set { SettingKeys.Set(P + "DragPitchModel", value); } }
+            public static double DragPitchPaper { get { return SettingKeys.Get(P + "DragPitchPaper", 10.0); } set { SettingKeys.Set(P + "DragPitchPaper", value); } }
+            public static double DragPitchModel { get { return SettingKeys.Get(P + "DragPitchModel", 100.0); } set { SettingKeys.Set(P + "DragPitchModel", value); } }
             /// <summary>The angle steps, as the angle list writes them.</summary>
             public static string AnglePitchPoint { get { return SettingKeys.Get(P + "AnglePitchPoint", "15"); } set { SettingKeys.Set(P + "AnglePitchPoint", value); } }
             public static string AnglePitchAngle { get { return SettingKeys.Get(P + "AnglePitchAngle", "15"); } set { SettingKeys.Set(P + "AnglePitchAngle", value); } }
