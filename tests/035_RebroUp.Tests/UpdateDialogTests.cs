@@ -63,7 +63,7 @@ namespace RebroUp.Tests
                 string[] args = { "1", "12345", "ND", "STD", "64", "1.0.0.0", "Rebro 1.0", data, server.Url };
                 using (UpdateDialog dialog = new UpdateDialog(args))
                 {
-                    Assert.True(dialog.IsNeedShowDialog());
+                    Assert.True((bool)Call(dialog, "IsNeedShowDialog"));
                     UpdateDialog.VersionInfo versionNew = (UpdateDialog.VersionInfo)typeof(UpdateDialog).GetField("VersionNew", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
                     Assert.Equal("02.00.01.00", versionNew.Version);
                     Assert.Equal("Rebro 2.0 SP1", versionNew.VersionName);
