@@ -105,6 +105,16 @@ namespace ValleLia
             return LargeImages[key] ?? new Bitmap(32, 32);
         }
 
+        /// <summary>
+        /// A copy of the guide picture of a 3D figure command, from Images\Others\Figure3D; null
+        /// when the figure has none.
+        /// </summary>
+        public static Image CreateFigure3DImage(string figureID)
+        {
+            Image image = OtherImages["Figure3D\\" + figureID];
+            return image != null ? new Bitmap(image) : null;
+        }
+
         /// <summary>The image the academic edition prints over drawings.</summary>
         public static Bitmap AcademicWaterMarkImage
         {
