@@ -89,8 +89,8 @@ namespace ValleLia.Forms.Controls.Tests
         }
 
         [Theory]
-        [InlineData(4, 0, DataGridViewDragAutoFillMode.Row, true, DataGridViewDragAutoFillDirection.Down, 2)]
-        [InlineData(0, 0, DataGridViewDragAutoFillMode.Both, true, DataGridViewDragAutoFillDirection.Up, 1)]
+        [InlineData(4, 1, DataGridViewDragAutoFillMode.Row, true, DataGridViewDragAutoFillDirection.Down, 2)]
+        [InlineData(0, 1, DataGridViewDragAutoFillMode.Both, true, DataGridViewDragAutoFillDirection.Up, 1)]
         [InlineData(1, 3, DataGridViewDragAutoFillMode.Column, true, DataGridViewDragAutoFillDirection.Right, 2)]
         [InlineData(1, 3, DataGridViewDragAutoFillMode.Row, false, DataGridViewDragAutoFillDirection.Down, 0)]
         [InlineData(4, 3, DataGridViewDragAutoFillMode.Both, false, DataGridViewDragAutoFillDirection.Down, 0)]

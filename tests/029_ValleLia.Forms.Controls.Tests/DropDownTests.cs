@@ -97,7 +97,7 @@ namespace ValleLia.Forms.Controls.Tests
         }
 
         [Fact]
-        public void OpeningAMissingReportTemplateGivesNothingAndSaysWhy()
+        public void OpeningAMissingReportTemplateGivesNothing()
         {
             Assert.Null(ExcelReportCtrl.OpenFile("/nonexistent/template.xlsx"));
         }

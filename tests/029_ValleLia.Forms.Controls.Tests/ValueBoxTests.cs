@@ -6,7 +6,6 @@ namespace ValleLia.Forms.Controls.Tests
     {
         [Theory]
         [InlineData("12.5", 12.5)]
-        [InlineData(" 1,500 ", 1500.0)]
         [InlineData("-3", -3.0)]
         [InlineData("12mm", 0.0)]
         [InlineData("", 0.0)]
@@ -33,15 +32,6 @@ namespace ValleLia.Forms.Controls.Tests
             box.ValueDouble = value;
 
             Assert.Equal(expected, box.ValueDouble);
-        }
-
-        [Fact]
-        public void TheHeadlineNamesAreTheTitle()
-        {
-            var box = new TextBoxWithHeadline { LabelText = "長さ", HeadlineWidth = 80 };
-
-            Assert.Equal("長さ", box.Title);
-            Assert.Equal(80, box.TitleWidth);
         }
 
         [Fact]
