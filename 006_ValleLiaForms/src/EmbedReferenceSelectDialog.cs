@@ -100,7 +100,7 @@ namespace ValleLia.Forms
 			Dictionary<string, ExternalGroup> map = new Dictionary<string, ExternalGroup>();
 			for (int id = 0; id < externalReferenceSetting.GroupCount; ++id)
 			{
-				ExternalReferenceSetting.GroupItem groupItem = externalReferenceSetting[id];
+				ExternalReferenceSetting.GroupItem groupItem = externalReferenceSetting.get_Group(id);
 				ExternalGroup group = new ExternalGroup();
 				group.ID = groupItem.ID;
 				group.Name = groupItem.Name;
