@@ -203,6 +203,7 @@ namespace SpreadsheetGear
 
     public interface IWorksheetWindowInfo
     {
+        IRange ActiveCell { get; }
         bool FreezePanes { get; set; }
         int SplitRows { get; set; }
         int SplitColumns { get; set; }

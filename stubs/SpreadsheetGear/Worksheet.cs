@@ -225,6 +225,10 @@ namespace SpreadsheetGear
         public double Zoom { get; set; } = 100;
         public IPanes Panes { get { return this; } }
 
+        /// <summary>The cell selected last (Range.Select); A1 at first.</summary>
+        public IRange ActiveCell { get { return new Range(this, ActiveArea); } }
+        internal Area ActiveArea = new Area(0, 0, 1, 1);
+
         /// <summary>Distance in points from the sheet's left edge to column (fractions allowed).</summary>
         public double ColumnToPoints(double column)
         {
