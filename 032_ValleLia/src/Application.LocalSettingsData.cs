@@ -299,12 +299,14 @@ namespace ValleLia
         /// <summary>Reads a settings file from the user's local data folder, else the one that ships with the program.</summary>
         private static SettingsProvider LoadSettings(string fileName)
         {
-            SettingsProvider provider = new SettingsProvider(DpiHelper.DeviceDpi);
             string path = Directories.LocalDataFiles + fileName;
-            if (!File.Exists(path))
-            {
-                path = Directories.DefaultLocalDataFiles + fileName;
-            }
+            return LoadFile(File.Exists(path) ? path : Directories.DefaultLocalDataFiles + fileName);
+        }
+
+        /// <summary>The settings the file holds; empty settings when there is no such file.</summary>
+        private static SettingsProvider LoadFile(string path)
+        {
+            SettingsProvider provider = new SettingsProvider(DpiHelper.DeviceDpi);
             if (File.Exists(path))
             {
                 provider.Load(path);

@@ -183,7 +183,13 @@ namespace ValleLia
             private static IStatusBar Bar { get { return mainForm != null ? mainForm.StatusBar : null; } }
 
             public static bool Enabled { get { return enabled; } }
-            public static bool Stop { get; set; }
+            /// <summary>Set while the job's bar is held, for a dialog to show over it; the job goes on.</summary>
+            public static bool Stop
+            {
+                get { return Bar != null ? Bar.StopProgress : stop; }
+                set { stop = value; if (Bar != null) { Bar.StopProgress = value; } }
+            }
+            private static bool stop;
             public static Form Dialog { get { return Bar != null ? Bar.Dialog : null; } }
             public static int Value { get { return value; } }
 
@@ -201,7 +207,6 @@ namespace ValleLia
                 value = min;
                 enabled = true;
                 cancel = false;
-                Stop = false;
             }
 
             public static void Start()
@@ -280,7 +285,7 @@ namespace ValleLia
             public static bool IsCancel()
             {
                 if (Bar != null && Bar.IsCancelProgress()) { cancel = true; }
-                return cancel || Stop;
+                return cancel;
             }
 
             /// <summary>The Escape key cancels the job in progress.</summary>

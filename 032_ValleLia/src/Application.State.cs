@@ -47,7 +47,8 @@ namespace ValleLia
         private static InternetInfos internetInfos;
         private static NotifyUpdateInfo notifyUpdateInfo;
         private static LayersInitialInfo layersInitialInfo;
-        private static SettingsProvider defaultLayerNames = new SettingsProvider();
+        // The default layer names by layer key, from the program's Files folder.
+        private static SettingsProvider defaultLayerNames = LoadFile(Directories.Files + "DefaultLayerNames.xml");
         private static SettingsProvider layersInitialInfoForSpotParts;
         private static SteelSizeTable steelSizeTable = new SteelSizeTable();
         private static LightGaugeSteelSizeTable lightGaugeSteelSizeTable = new LightGaugeSteelSizeTable();
@@ -194,8 +195,7 @@ namespace ValleLia
         {
             if (names == null)
             {
-                names = new SettingsProvider();
-                names.Load(Directories.Files + "Names.xml");
+                names = LoadFile(Directories.Files + "Names.xml");
             }
             string text = names.get_String(name);
             return string.IsNullOrEmpty(text) ? name : text;
