@@ -1550,6 +1550,12 @@ namespace ValleLia.Tools
         /// The indexer indexes groups, not items. Items are accessed through get_Item and the
         /// enumerator.
         /// </summary>
+        /// <summary>指定した位置のグループ（インデクサと同じ）</summary>
+        public GroupItem GetGroup(int index)
+        {
+            return this[index];
+        }
+
         [System.Runtime.CompilerServices.IndexerName("Group")]
         public GroupItem this[int index]
         {
