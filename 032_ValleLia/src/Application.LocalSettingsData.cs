@@ -105,7 +105,11 @@ namespace ValleLia
             public MemoryStream UserDesignSymbolStream { get; set; }
             public MemoryStream UserPartsStream { get; set; }
 
-            /// <summary>A copy of the local settings in force, for the local settings dialog to edit.</summary>
+            /// <summary>
+            /// The local settings in force, for the local settings dialog: Settings and the drawing
+            /// settings as copies, the settings objects as they are (the dialog's panels copy what
+            /// they edit).
+            /// </summary>
             public static LocalSettingsData GetData(bool sharing)
             {
                 LocalSettingsData data = new LocalSettingsData();
