@@ -25,11 +25,10 @@ namespace ValleLia.Tools
         public abstract IMainFormToolTip ToolTip { get; }
         public abstract IMainFormSelectBar SelectBar { get; }
         /// <summary>
-        /// Exposed to other languages under the name DebugPanel rather than Item; callers look
-        /// panels up by string key.
+        /// Panels are looked up by string key, through get_DebugPanel or the indexer.
         /// </summary>
-        [IndexerName("DebugPanel")]
-        public abstract IMainFormDebugPanel this[string key] { get; }
+        public abstract IMainFormDebugPanel get_DebugPanel(string key);
+        public IMainFormDebugPanel this[string key] { get { return get_DebugPanel(key); } }
         public abstract string SelectedRibonPageName { get; set; }
         public abstract IMouseEnterPanel MouseEnterPanel { get; set; }
         public abstract EventHandler ClickEventHandler { get; }
