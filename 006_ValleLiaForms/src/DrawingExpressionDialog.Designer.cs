@@ -8,7 +8,6 @@ using ValleLia.Tools;
 using StringCollection = ValleLia.Tools.StringCollection;
 using SplitContainer = ValleLia.Forms.Controls.SplitContainer;
 using MessageBox = ValleLia.Application.MessageBox;
-using Cursors = ValleLia.Application.Cursors;
 using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 using Images = ValleLia.Application.Images;
 using TreeView = System.Windows.Forms.TreeView;
@@ -702,7 +701,7 @@ namespace ValleLia.Forms
 
             Cursor cursor = Cursor;
             string key1 = "WaitCursor";
-            Cursor = Cursors[key1];
+            Cursor = Application.Cursors[key1];
 
             #region 表示されていないDrawingExpressionPanelを作成する
             DelayCreatePanels();
@@ -768,7 +767,7 @@ namespace ValleLia.Forms
 
             Cursor cursor = Cursor;
             string key1 = "WaitCursor";
-            Cursor = Cursors[key1];
+            Cursor = Application.Cursors[key1];
 
             #region 表示されていないInitDrawingPanelを作成する
             DelayCreatePanels();
@@ -845,7 +844,7 @@ namespace ValleLia.Forms
 
             Cursor cursor = Cursor;
             string key = "WaitCursor";
-            Cursor = Cursors[key];
+            Cursor = Application.Cursors[key];
 
             #region 表示されていないDrawingExpressionPanelを作成する
             DelayCreatePanels();
@@ -902,7 +901,7 @@ namespace ValleLia.Forms
 
             Cursor cursor = Cursor;
             string key = "WaitCursor";
-            Cursor = Cursors[key];
+            Cursor = Application.Cursors[key];
 
             #region 表示されていないDrawingExpressionPanelを作成する
             DelayCreatePanels();
