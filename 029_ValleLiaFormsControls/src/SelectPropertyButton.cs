@@ -750,7 +750,7 @@ namespace ValleLia.Forms.Controls
             {
                 LoadedExternalPropertyNames loadedExternalPropertyNames = this.LoadedExternalPropertyNames;
                 CustomPropertySettings customPropertySettings = this.CustomPropertySettings;
-                StringCollection categoryList = Application.PropertyInfos.GetCategoryList(loadedExternalPropertyNames, customPropertySettings);
+                var categoryList = Application.PropertyInfos.GetCategoryList(loadedExternalPropertyNames, customPropertySettings);
                 int num = categoryList.IndexOf(categoryName);
                 if (num >= 0)
                 {
@@ -963,7 +963,10 @@ namespace ValleLia.Forms.Controls
                 }
                 else
                 {
-                    list = new List<string>(Application.PropertyInfos.GetNameList(categoryName, true, this.ExcludeIDs).OfType<string>());
+                    // PropertyInfos takes its own string collection, so the excluded IDs are copied into one.
+                    var excludeIDs = new ValleLia.Tools.StringCollection();
+                    if (this.ExcludeIDs != null) foreach (string id in this.ExcludeIDs) if (!excludeIDs.Contains(id)) excludeIDs.Add(id);
+                    list = new List<string>(Application.PropertyInfos.GetNameList(categoryName, true, excludeIDs).OfType<string>());
                 }
                 if (list != null)
                 {
