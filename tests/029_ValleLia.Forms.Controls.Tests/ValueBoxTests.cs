@@ -48,5 +48,33 @@ namespace ValleLia.Forms.Controls.Tests
             box.AddItem("c", "C", null);
             Assert.Null(box.GetItemData(0));
         }
+
+        [Fact]
+        public void AHeightBoxKeepsTheNewestTenHeightsOnce()
+        {
+            var box = new HeightComboBox();
+            for (int i = 1; i <= 12; i++) box.AddHistory(i * 100);
+
+            box.AddHistory(500);
+
+            Assert.Equal(new double[] { 300, 400, 600, 700, 800, 900, 1000, 1100, 1200, 500 }, box.GetHistories());
+        }
+
+        [Fact]
+        public void AHeightBoxTakesTheConnectHeightOnlyWhenItMayAndReadsExpressions()
+        {
+            var box = new HeightComboBox();
+            box.ConnectHeight = true;
+            Assert.False(box.ConnectHeight);
+
+            box.UseConnectHeight = true;
+            box.ConnectHeight = true;
+            Assert.True(box.ConnectHeight);
+            Assert.Equal(0.0, box.RouteHeight);
+
+            box.RouteHeightText = "1000+200";
+            Assert.False(box.ConnectHeight);
+            Assert.Equal(1200.0, box.RouteHeight);
+        }
     }
 }
