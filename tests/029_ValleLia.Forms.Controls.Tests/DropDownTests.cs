@@ -101,5 +101,22 @@ namespace ValleLia.Forms.Controls.Tests
         {
             Assert.Null(ExcelReportCtrl.OpenFile("/nonexistent/template.xlsx"));
         }
+
+        [Fact]
+        public void APartsFolderTreeShowsTheFoldersBelowTheGivenOneToTheDepthAndLeavesOutDeletedOnes()
+        {
+            var root = new ValleLia.Tools.SpotPartsTree();
+            root.AddByName("Pipe").AddByName("Elbow");
+            root.AddByName("Trash");
+            var view = new SpotPartsTreeView { DelFolders = new System.Collections.Generic.List<string> { "Trash" } };
+
+            view.InitTreeFolder(root, 1);
+
+            Assert.Equal(1, view.Nodes.Count);
+            Assert.Equal(0, view.Nodes[0].Nodes.Count);
+            view.SelectedNode = view.Nodes[0];
+            Assert.Equal("Pipe", view.GetSetectionPartsTree().Name);
+            Assert.Null(view.GetSetectionPartsID());
+        }
     }
 }
