@@ -65,6 +65,8 @@ namespace ValleLia
             public List<string> IDs { get; } = new List<string>();
             public ValleLia.Tools.SystemColors SystemColors { get; set; }
             public RestartCondition RestartCondition { get; } = new RestartCondition();
+            /// <summary>The shortcut bar's layout, as files of the oldest format carry it.</summary>
+            public ShortcutPanelInfo ShortcutPanelInfo { get; set; }
             public ToolBarInfo QuickAccessToolBarInfo { get; set; } = new ToolBarInfo();
             public RibbonInfo CustomRibbonInfo { get; set; } = new RibbonInfo();
             public ArticleMarkSetting ArticleMarkSetting { get; set; }
@@ -267,6 +269,21 @@ namespace ValleLia
             public bool Save(string fileName)
             {
                 return LocalSettings.Save(fileName);
+            }
+
+            /// <summary>
+            /// Reads a file that Save wrote into this copy's local settings and gives its format
+            /// version: 0, the format Save writes (the older formats had negative numbers).
+            /// </summary>
+            public int Load(string fileName, EntityInfos entityInfos)
+            {
+                SettingsProvider loaded = new SettingsProvider(DpiHelper.DeviceDpi);
+                if (!loaded.Load(fileName))
+                {
+                    throw new InvalidDataException(fileName);
+                }
+                LocalSettings = loaded;
+                return 0;
             }
         }
 

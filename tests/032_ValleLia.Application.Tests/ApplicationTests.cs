@@ -60,6 +60,23 @@ namespace ValleLia.ApplicationTests
         }
     }
 
+    public class LocalSettingsFileTests
+    {
+        [Fact]
+        public void ExportedLocalSettingsAreReadBackAsTheCurrentFormat()
+        {
+            string fileName = ValleLia.Application.Temporary.CreateFileName("RebroLocalSettings");
+            ValleLia.Application.LocalSettingsData exported = ValleLia.Application.LocalSettingsData.GetData(false);
+            exported.LocalSettings.SetValue("Test.Exported", "a<b&c");
+            Assert.True(exported.Save(fileName));
+            ValleLia.Application.LocalSettingsData imported = new ValleLia.Application.LocalSettingsData();
+            Assert.Equal(0, imported.Load(fileName, null));
+            Assert.Equal("a<b&c", imported.LocalSettings.GetString("Test.Exported", null));
+            ValleLia.Application.Temporary.DeleteFile(fileName);
+            Assert.Throws<InvalidDataException>(() => imported.Load(fileName, null));
+        }
+    }
+
     public class DirectoriesTests
     {
         public static readonly TheoryData<string, string> Folders = new TheoryData<string, string>
