@@ -1,3 +1,4 @@
+using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -215,27 +216,29 @@ namespace ValleLia
             public static System.Drawing.Icon Shading { get { return Get("Shading"); } }
         }
 
+        /// <summary>The help pages' settings, read from Helps\Settings.xml.</summary>
         public static class HelpIcon
         {
+            private static SettingsProvider settings;
+
+            /// <summary>Reads Helps\Settings.xml again, for help pages edited while the program runs.</summary>
+            public static void Load()
+            {
+                settings = new SettingsProvider();
+                settings.Load(Path.Combine(Directories.Helps, "Settings.xml"));
+            }
+
             /// <summary>
-            /// The logical size a help page wants, kept beside the page as "width,height" in
-            /// Helps\page.size; Size.Empty when the page has none.
+            /// The logical size a help page wants, from its "page.Width" and "page.Height" settings;
+            /// Size.Empty when the page has none.
             /// </summary>
             public static Size get_Size(string page)
             {
-                string path = Directories.Helps + page + ".size";
-                if (!File.Exists(path))
+                if (settings == null)
                 {
-                    return Size.Empty;
+                    Load();
                 }
-                string[] parts = File.ReadAllText(path).Split(',');
-                int width;
-                int height;
-                if (parts.Length == 2 && int.TryParse(parts[0].Trim(), out width) && int.TryParse(parts[1].Trim(), out height))
-                {
-                    return new Size(width, height);
-                }
-                return Size.Empty;
+                return new Size(settings.GetInt32(page + ".Width", 0), settings.GetInt32(page + ".Height", 0));
             }
         }
 
