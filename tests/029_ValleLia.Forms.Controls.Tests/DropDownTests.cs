@@ -118,5 +118,19 @@ namespace ValleLia.Forms.Controls.Tests
             Assert.Equal("Pipe", view.GetSetectionPartsTree().Name);
             Assert.Null(view.GetSetectionPartsID());
         }
+        [Theory]
+        [InlineData("1 , 2 , 3", false, "1 , 2 , 3")]
+        [InlineData("1,,", false, "1 , 0 , 0")]
+        [InlineData("1,,", true, "1")]
+        [InlineData(",2,", true, " , 2")]
+        [InlineData("", true, "")]
+        public void APointDropDownGivesBackItsAxesAndFillsEmptyOnesOnlyWhenTheyAreNotAllowed(string value, bool enabledEmpty, string expected)
+        {
+            var form = new DropDownFormPoint { EnabledEmpty = enabledEmpty };
+
+            form.SetCellData(new System.Drawing.Rectangle(0, 0, 100, 20), value, null);
+
+            Assert.Equal(expected, form.GetValue());
+        }
     }
 }
