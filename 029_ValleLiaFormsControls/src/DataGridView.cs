@@ -478,8 +478,10 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		private bool IsOnFillHandle(Point client, out DataGridViewSelectedArea area)
 		{
+			area = new DataGridViewSelectedArea(-1, -1, -1, -1);
+			if (EnabledDragAutoFillMode == DataGridViewDragAutoFillMode.Off) return false;
 			area = SelectedArea;
-			if (EnabledDragAutoFillMode == DataGridViewDragAutoFillMode.Off || area.IsEmpty) return false;
+			if (area.IsEmpty) return false;
 			Rectangle cell = GetCellDisplayRectangle(area.ColumnIndex + area.ColumnCount - 1, area.RowIndex + area.RowCount - 1, false);
 			if (cell.IsEmpty) return false;
 			Rectangle handle = new Rectangle(cell.Right - FillHandleSize, cell.Bottom - FillHandleSize, FillHandleSize, FillHandleSize);
