@@ -10,6 +10,41 @@ namespace ValleLia.Tools
     /// </summary>
     public abstract class AggregateData
     {
+        // 集計項目データのキー（GetData / SetData に渡す名前）
+        public const string Key_ArticleMark = "ArticleMark";
+        public const string Key_AssortGroup = "AssortGroup";
+        public const string Key_BlinkPartition = "BlinkPartition";
+        public const string Key_BoardName = "BoardName";
+        public const string Key_BunruiKey = "BunruiKey";
+        public const string Key_CircuitNumber = "CircuitNumber";
+        public const string Key_ConstructDivision = "ConstructDivision";
+        public const string Key_Construction = "Construction";
+        public const string Key_CustomProperty = "CustomProperty_";
+        public const string Key_DuctSize = "DuctSize";
+        public const string Key_ElectricMaterial = "ElectricMaterial";
+        public const string Key_Floor = "Floor";
+        public const string Key_FullID = "FullID";
+        public const string Key_Group1 = "Group1";
+        public const string Key_Group2 = "Group2";
+        public const string Key_Group3 = "Group3";
+        public const string Key_GroupKey = "GroupKey";
+        public const string Key_Item = "Item";
+        public const string Key_ItemCategory = "ItemCategory";
+        public const string Key_Length = "Length";
+        public const string Key_LengthCategorize = "LengthCategorize";
+        public const string Key_Note = "Note";
+        public const string Key_PartsCode = "PartsCode";
+        public const string Key_PipeMaterial = "PipeMaterial";
+        public const string Key_Purpose = "Purpose";
+        public const string Key_PurposeKey = "PurposeKey";
+        public const string Key_PurposeOrder = "PurposeOrder";
+        public const string Key_Size = "Size";
+        public const string Key_SystemPurpose = "SystemPurpose";
+        public const string Key_Thickness = "Thickness";
+        public const string Key_UnitWeight = "UnitWeight";
+        public const string Key_WiringMaterial = "WiringMaterial";
+        public const string Key_ZoneProperty = "ZoneProperty.";
+
         /// <summary>
         /// 集計項目データのディクショナリ。
         /// KeyはPropertyの名称とする。

@@ -85,6 +85,12 @@ namespace ValleLia.Tools
 		public bool IsElExtraLength;
 		/// <summary>電気の長さを芯々で拾います。</summary>
 		public bool IsLengthCenterElectric;
+		/// <summary>配管の長さを芯々で拾います。</summary>
+		public bool IsLengthCenterPipe;
+		/// <summary>スパイラルダクトの長さを芯々で拾います。</summary>
+		public bool IsLengthCenterSpiral;
+		/// <summary>スリーブの長さを拾います。</summary>
+		public bool IsSleeveLength;
 		/// <summary>支持材を部材ごとに拾います。</summary>
 		public bool IsEachPrimitiveSupport;
 		/// <summary>鋼材の支持材を部材ごとに拾います。</summary>
@@ -100,6 +106,12 @@ namespace ValleLia.Tools
 		public AggregateFileBunrui this[int index]
 		{
 			get { return bunruis[index]; }
+		}
+
+		/// <summary>分類をすべて除きます。</summary>
+		public void Clear()
+		{
+			bunruis.Clear();
 		}
 
 		/// <summary>分類を末尾に追加します。</summary>

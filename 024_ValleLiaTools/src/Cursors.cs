@@ -62,6 +62,16 @@ namespace ValleLia.Tools
             GC.KeepAlive(this);
         }
 
+        // 名前で読み込まれたカーソル（ファイル名と同じ名前）
+        public Cursor AddPoint { get { return this[nameof(AddPoint)]; } }
+        public Cursor DeletePoint { get { return this[nameof(DeletePoint)]; } }
+        public Cursor Modify { get { return this[nameof(Modify)]; } }
+        public Cursor ModifyAngle { get { return this[nameof(ModifyAngle)]; } }
+        public Cursor ModifyOnAxis { get { return this[nameof(ModifyOnAxis)]; } }
+        public Cursor ModifyOnPlane { get { return this[nameof(ModifyOnPlane)]; } }
+        public Cursor ModifyPoint { get { return this[nameof(ModifyPoint)]; } }
+        public Cursor ModifyTrimLength { get { return this[nameof(ModifyTrimLength)]; } }
+
         public Cursor this[string key]
         {
             get

@@ -38,6 +38,20 @@ namespace ValleLia.Tools
                 rooms[new FloorAndRoomKeyPair(floor, room)] = propertyData;
             }
 
+            /// <summary>全室で項目名を付け替える（新しい名前に値が既にあれば上書き）</summary>
+            public void ReplacePropertyDataKey(string oldTitle, string newTitle)
+            {
+                foreach (PropertyData propertyData in rooms.Values)
+                {
+                    string value;
+                    if (propertyData.TryGetValue(oldTitle, out value))
+                    {
+                        propertyData.Remove(oldTitle);
+                        propertyData[newTitle] = value;
+                    }
+                }
+            }
+
             /// <summary>全室から指定した項目を除く</summary>
             public void RemovePropertyDataKey(string title)
             {

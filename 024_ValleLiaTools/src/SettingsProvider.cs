@@ -579,6 +579,8 @@ namespace ValleLia.Tools
     }
     public bool SetBoolean(string key, bool value) { return SetValue(key, value); }
     public bool SetInt32(string key, int value) { return SetValue(key, value); }
+    public bool SetInt16(string key, short value) { return SetValue(key, value); }
+    public bool SetBool(string key, bool value) { return SetValue(key, value); }
     public bool SetDouble(string key, double value) { return SetValue(key, value); }
     public void SetDots(string key, int value)
     {

@@ -37,6 +37,52 @@ namespace ValleLia.Tools
         public Color RibonItemText { get { return this[SystemColorNo.RibonItemText].NormalColor; } }
         public Color Rubber { get { return this[SystemColorNo.Rubber].NormalColor; } }
         public Color CheckModeUnsetEntity { get { return this[SystemColorNo.CheckModeUnsetEntity].NormalColor; } }
+        public Color ArchiBaseLine { get { return this[SystemColorNo.ArchiBaseLine].NormalColor; } }
+        public Color ArchiBaseLineText { get { return this[SystemColorNo.ArchiBaseLineText].NormalColor; } }
+        public Color ArchiBaseLineTextBack { get { return this[SystemColorNo.ArchiBaseLineTextBack].NormalColor; } }
+        public Color AutoConnectionAvoidance { get { return this[SystemColorNo.AutoConnectionAvoidance].NormalColor; } }
+        public Color AutoConnectionMainRoute { get { return this[SystemColorNo.AutoConnectionMainRoute].NormalColor; } }
+        public Color AutoConnectionOtherRoom { get { return this[SystemColorNo.AutoConnectionOtherRoom].NormalColor; } }
+        public Color AutoConnectionShaft { get { return this[SystemColorNo.AutoConnectionShaft].NormalColor; } }
+        public Color AxisNone { get { return this[SystemColorNo.AxisNone].NormalColor; } }
+        public Color AxisX { get { return this[SystemColorNo.AxisX].NormalColor; } }
+        public Color AxisY { get { return this[SystemColorNo.AxisY].NormalColor; } }
+        public Color AxisZ { get { return this[SystemColorNo.AxisZ].NormalColor; } }
+        public Color CalcRubberBack { get { return this[SystemColorNo.CalcRubberBack].NormalColor; } }
+        public Color CalcRubberFrame { get { return this[SystemColorNo.CalcRubberFrame].NormalColor; } }
+        public Color CalcRubberRedBack { get { return this[SystemColorNo.CalcRubberRedBack].NormalColor; } }
+        public Color CrossCursor { get { return this[SystemColorNo.CrossCursor].NormalColor; } }
+        public Color DisableEntity { get { return this[SystemColorNo.DisableEntity].NormalColor; } }
+        public Color DrawingsComparisonAdd { get { return this[SystemColorNo.DrawingsComparisonAdd].NormalColor; } }
+        public Color DrawingsComparisonDelete { get { return this[SystemColorNo.DrawingsComparisonDelete].NormalColor; } }
+        public Color EditingEntity { get { return this[SystemColorNo.EditingEntity].NormalColor; } }
+        public Color FloorHeightLine { get { return this[SystemColorNo.FloorHeightLine].NormalColor; } }
+        public Color FloorHeightLineText { get { return this[SystemColorNo.FloorHeightLineText].NormalColor; } }
+        public Color FloorHeightLineTextBack { get { return this[SystemColorNo.FloorHeightLineTextBack].NormalColor; } }
+        public Color InfipointsImageInnerRubber { get { return this[SystemColorNo.InfipointsImageInnerRubber].NormalColor; } }
+        public Color InfipointsImageRubber { get { return this[SystemColorNo.InfipointsImageRubber].NormalColor; } }
+        public Color Measure { get { return this[SystemColorNo.Measure].NormalColor; } }
+        public Color PaperBackground { get { return this[SystemColorNo.PaperBackground].NormalColor; } }
+        public Color PaperShadow { get { return this[SystemColorNo.PaperShadow].NormalColor; } }
+        public Color PaperSizeText { get { return this[SystemColorNo.PaperSizeText].NormalColor; } }
+        public Color PDFBackground { get { return this[SystemColorNo.PDFBackground].NormalColor; } }
+        public Color ReadOnlyProperty { get { return this[SystemColorNo.ReadOnlyProperty].NormalColor; } }
+        public Color SearchEntity { get { return this[SystemColorNo.SearchEntity].NormalColor; } }
+        public Color SearchExternalEntity { get { return this[SystemColorNo.SearchExternalEntity].NormalColor; } }
+        public Color SelectedEntity { get { return this[SystemColorNo.SelectedEntity].NormalColor; } }
+        public Color SelectedExternalEntity { get { return this[SystemColorNo.SelectedExternalEntity].NormalColor; } }
+        public Color ShadingMeasure { get { return this[SystemColorNo.ShadingMeasure].NormalColor; } }
+        public Color ShadingSelectedEntity { get { return this[SystemColorNo.ShadingSelectedEntity].NormalColor; } }
+        public Color Temporary { get { return this[SystemColorNo.Temporary].NormalColor; } }
+        public Color ViewportClip { get { return this[SystemColorNo.ViewportClip].NormalColor; } }
+        public Color ViewportFrame { get { return this[SystemColorNo.ViewportFrame].NormalColor; } }
+        public Color ViewportGrid { get { return this[SystemColorNo.ViewportGrid].NormalColor; } }
+
+        /// <summary>指定した番号の色（通常の背景の色）</summary>
+        public Color get_Color(SystemColorNo no) { return this[no].NormalColor; }
+
+        /// <summary>色の番号が表の範囲にあるかどうか</summary>
+        public bool IsEnableIndex(int index) { return 0 <= index && index < this.items.Length; }
 
         public SystemColors.aa this[SystemColorNo no]
         {

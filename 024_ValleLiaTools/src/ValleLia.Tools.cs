@@ -419,6 +419,11 @@ namespace ValleLia.Tools {
     /// Lookups here and below return the first match, so on duplicate names or values later entries
     /// are never found. Misses return null, or -1 for index lookups.
     /// </summary>
+    public string ValueOfName(string name) { return get_ValueOfName(name); }
+    public string NameOfValue(string value) { return get_NameOfValue(value); }
+    public string ValueOfIndex(int index) { return get_ValueOfIndex(index); }
+    public int IndexOfValue(string value) { return this[value]; }
+
     public string get_ValueOfName(string name) {
       for (int index = 0; index < Count; index++) {
         if (this[index].Name == name) { return this[index].Value; }
