@@ -462,7 +462,6 @@ namespace ValleLia.Tools {
     /// Looks up by value rather than position, returning the index of the first matching entry or
     /// -1.
     /// </summary>
-    [System.Runtime.CompilerServices.IndexerName("IndexOfValue")]
     public int this[string value]
     {
       get {
