@@ -161,7 +161,7 @@ namespace ValleLia.Forms
     {
       string commandName = "Main.ClearCloudStorageCache";
 
-      Application.MainForm.OnCommand(commandName);
+      ValleLia.Application.MainForm.OnCommand(commandName);
       GC.KeepAlive(this);
     }
 

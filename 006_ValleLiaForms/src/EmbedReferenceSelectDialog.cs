@@ -100,7 +100,7 @@ namespace ValleLia.Forms
 			Dictionary<string, ExternalGroup> map = new Dictionary<string, ExternalGroup>();
 			for (int id = 0; id < externalReferenceSetting.GroupCount; ++id)
 			{
-				ExternalReferenceSetting.GroupItem groupItem = externalReferenceSetting.get_Group(id);
+				ExternalReferenceSetting.GroupItem groupItem = externalReferenceSetting.GetGroup(id);
 				ExternalGroup group = new ExternalGroup();
 				group.ID = groupItem.ID;
 				group.Name = groupItem.Name;
@@ -131,7 +131,7 @@ namespace ValleLia.Forms
 			// リスト作成
 			for (int index = 0; index < externalReferenceSetting.Count; ++index)
 			{
-				ExternalReferenceSetting.Item externalItem = externalReferenceSetting[index];
+				ExternalReferenceSetting.Item externalItem = externalReferenceSetting.get_Item(index);
 				ExternalDrawing item = new ExternalDrawing();
 				item.ID = externalItem.ID;
 				item.Enable = externalItem.Enabled;
@@ -204,7 +204,7 @@ namespace ValleLia.Forms
 			HashSet<uint> selectedExternalIDs = new HashSet<uint>();
 			for (int i = 0; i < externalReferenceSetting.Count; ++i)
 			{
-				ExternalReferenceSetting.Item item = externalReferenceSetting[i];
+				ExternalReferenceSetting.Item item = externalReferenceSetting.get_Item(i);
 				if (item.Enabled)
 				{
 					selectedExternalIDs.Add(item.ID);

@@ -236,7 +236,7 @@ namespace ValleLia.Forms
 			var externalList = new Dictionary<string, ExternalDrawing>();
 			for (int index = 0; index < externalReferenceSetting.Count; ++index)
 			{
-				var externalItem = externalReferenceSetting[index];
+				var externalItem = externalReferenceSetting.get_Item(index);
 				if (externalItem.Enabled)
 				{
 					var dg = new ExternalDrawing();
@@ -299,7 +299,7 @@ namespace ValleLia.Forms
 			var selectedExternalIDs = new HashSet<uint>();
 			for (var index = 0; index < externalReferenceSetting.Count; ++index)
 			{
-				var externalItem = externalReferenceSetting[index];
+				var externalItem = externalReferenceSetting.get_Item(index);
 				if (externalItem.Enabled)
 				{
 					selectedExternalIDs.Add(externalItem.ID);

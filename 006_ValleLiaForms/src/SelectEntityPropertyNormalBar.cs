@@ -231,7 +231,7 @@ namespace ValleLia.Forms
             Rectangle rect = viewportBarSplitButton.ClientRectangle;
             // The menu opens at the button's bottom-left corner, in the button's own coordinates.
             var pt = new System.Drawing.Point( rect.Left, btnRect.Bottom );
-            ContextMenu.Show(menu, viewportBarSplitButton, pt);
+            Application.ContextMenu.Show(menu, viewportBarSplitButton, pt);
             GC.KeepAlive(this);
         }
 	}

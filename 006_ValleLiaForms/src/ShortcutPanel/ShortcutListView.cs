@@ -628,7 +628,7 @@ namespace ValleLia.Forms.ShortcutPanel
                             // For a library file, this asks the main form to produce temporary
                             // preview images, which the dialog can offer as icons. They are
                             // removed again below.
-                            Application.MainForm.OnCommand(tag.ID + "|" + tag.Arg + "|CreateTempBitmap");
+                            ValleLia.Application.MainForm.OnCommand(tag.ID + "|" + tag.Arg + "|CreateTempBitmap");
                         }
                     }
                     AddShortcutDialog dialog = new AddShortcutDialog();
@@ -780,7 +780,7 @@ namespace ValleLia.Forms.ShortcutPanel
                         isLibraryFile = tag.ID == "Cmd.Common.Paste.LoadToLibrary";
                         if (isLibraryFile)
                         {
-                            Application.MainForm.OnCommand(tag.ID + "|" + tag.Arg + "|CreateTempBitmap");
+                            ValleLia.Application.MainForm.OnCommand(tag.ID + "|" + tag.Arg + "|CreateTempBitmap");
                             // If no preview image came back, there is nothing to take an icon
                             // from, so the method stops here.
                             if (this.UserImages["tempimage0"] == null)
@@ -861,7 +861,7 @@ namespace ValleLia.Forms.ShortcutPanel
                     {
                         // In shared mode, the shared library must be locked for writing before
                         // anything is removed. If that fails, the delete is abandoned.
-                        if (Application.SharingSettings.SharingModeLibrary && !Application.SharingSettings.WriteStartLibrary())
+                        if (ValleLia.Application.SharingSettings.SharingModeLibrary && !ValleLia.Application.SharingSettings.WriteStartLibrary())
                         {
                             return;
                         }
@@ -897,9 +897,9 @@ namespace ValleLia.Forms.ShortcutPanel
                         }
                         // In shared mode, the write lock is released and the panel saved
                         // immediately after the delete.
-                        if (Application.SharingSettings.SharingModeLibrary && (this.ParentPanel != null))
+                        if (ValleLia.Application.SharingSettings.SharingModeLibrary && (this.ParentPanel != null))
                         {
-                            Application.SharingSettings.WriteEndLibrary();
+                            ValleLia.Application.SharingSettings.WriteEndLibrary();
                             this.ParentPanel.Save();
                         }
                     }
@@ -1397,20 +1397,20 @@ namespace ValleLia.Forms.ShortcutPanel
                                 string str3 = "|";
                                 string arg = tag.Arg;
                                 string id = tag.ID;
-                                Application.MainForm.OnCommand(id + str3 + arg + str3 + tag.SubArg);
+                                ValleLia.Application.MainForm.OnCommand(id + str3 + arg + str3 + tag.SubArg);
                             }
                             else
                             {
                                 string str2 = "|";
                                 string str = tag.Arg;
                                 string str9 = tag.ID;
-                                Application.MainForm.OnCommand(str9 + str2 + str);
+                                ValleLia.Application.MainForm.OnCommand(str9 + str2 + str);
                             }
                         }
                         else
                         {
                             string id = tag.ID;
-                            Application.MainForm.OnCommand(id);
+                            ValleLia.Application.MainForm.OnCommand(id);
                         }
                     }
                 }
