@@ -29,6 +29,8 @@ namespace ValleLia.Forms.Controls
 		private bool cellDragging;
 		private bool autoFilling;
 		private DataGridViewSelectedArea autoFillArea;
+		private int dropTarget = -1;
+		private bool dropToLower;
 
 		public DataGridView()
 		{
@@ -445,7 +447,10 @@ namespace ValleLia.Forms.Controls
 			DataGridViewRowsMoveEventArgs e = new DataGridViewRowsMoveEventArgs(rowIndexes, target, client);
 			e.DropToLower = lower;
 			RowsMove?.Invoke(this, e);
-			drgevent.Effect = e.RowsMove && target >= 0 ? DragDropEffects.Move : DragDropEffects.None;
+			// ドロップでは最後にここで決まった位置を使います。
+			dropTarget = e.RowsMove ? e.TargetRowIndex : -1;
+			dropToLower = e.DropToLower;
+			drgevent.Effect = dropTarget >= 0 ? DragDropEffects.Move : DragDropEffects.None;
 		}
 
 		protected override void OnDragDrop(DragEventArgs drgevent)
@@ -456,14 +461,10 @@ namespace ValleLia.Forms.Controls
 				base.OnDragDrop(drgevent);
 				return;
 			}
-			Point client = PointToClient(new Point(drgevent.X, drgevent.Y));
-			bool lower;
-			int target = GetDropTarget(client, out lower);
-			DataGridViewRowsMoveEventArgs e = new DataGridViewRowsMoveEventArgs(rowIndexes, target, client);
-			e.DropToLower = lower;
-			RowsMove?.Invoke(this, e);
-			if (!e.RowsMove || e.TargetRowIndex < 0) return;
-			InsertRows(rowIndexes, e.TargetRowIndex + (e.DropToLower ? 1 : 0), e.DropToLower);
+			int target = dropTarget;
+			dropTarget = -1;
+			if (target < 0) return;
+			InsertRows(rowIndexes, target + (dropToLower ? 1 : 0), dropToLower);
 		}
 		#endregion
 
