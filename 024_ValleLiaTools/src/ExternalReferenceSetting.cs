@@ -1547,24 +1547,27 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
-        /// The indexer indexes groups, not items. Items are accessed through get_Item and the
-        /// enumerator.
+        /// Groups are reached through get_Group / GetGroup; the indexer gives items, as get_Item
+        /// and the enumerator do.
         /// </summary>
-        /// <summary>指定した位置のグループ（インデクサと同じ）</summary>
-        public GroupItem GetGroup(int index)
+        public GroupItem get_Group(int index)
         {
-            return this[index];
+            var item = this.groupItems[index];
+            GC.KeepAlive(this);
+            return item;
         }
 
-        [System.Runtime.CompilerServices.IndexerName("Group")]
-        public GroupItem this[int index]
+        /// <summary>指定した位置のグループ</summary>
+        public GroupItem GetGroup(int index)
         {
-            get
-            {
-                var item = this.groupItems[index];
-                GC.KeepAlive(this);
-                return item;
-            }
+            return get_Group(index);
+        }
+
+        /// <summary>指定した位置の外部参照</summary>
+        [System.Runtime.CompilerServices.IndexerName("ReferenceItem")]
+        public Item this[int index]
+        {
+            get { return get_Item(index); }
         }
 
 
