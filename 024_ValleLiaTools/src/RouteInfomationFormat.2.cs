@@ -47,13 +47,6 @@ namespace ValleLia.Tools
         /// <summary>
         /// Returns null for an unknown group and also when Load has not been called.
         /// </summary>
-        /// <summary>グループの書式の一覧（get_Item と同じ）</summary>
-        [System.Runtime.CompilerServices.IndexerName("Format")]
-        public RouteInfomationFormatList this[string group]
-        {
-            get { return get_Item(group); }
-        }
-
         public RouteInfomationFormatList get_Item(string group)
         {
             Dictionary<string, RouteInfomationFormatList> dictionary = this.formats;
