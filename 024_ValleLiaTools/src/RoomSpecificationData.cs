@@ -38,6 +38,55 @@ namespace ValleLia.Tools
                 rooms[new FloorAndRoomKeyPair(floor, room)] = propertyData;
             }
 
+            /// <summary>
+            /// 設定へ書き込む：key+".RoomData.Count" 室、室ごとに ".Floor"、".Room"、".Count" 個の（".Title"、".Value"）。
+            /// </summary>
+            public void Save(string key, SettingsProvider settings)
+            {
+                string baseKey = key + ".RoomData.";
+                settings.RemoveStartsWith(baseKey);
+                settings.SetValue(baseKey + "Count", rooms.Count);
+                int i = 0;
+                foreach (KeyValuePair<FloorAndRoomKeyPair, PropertyData> pair in rooms)
+                {
+                    string roomKey = baseKey + i++ + ".";
+                    settings.SetValue(roomKey + "Floor", pair.Key.Floor ?? string.Empty);
+                    settings.SetValue(roomKey + "Room", pair.Key.Room ?? string.Empty);
+                    settings.SetValue(roomKey + "Count", pair.Value.Count);
+                    int j = 0;
+                    foreach (KeyValuePair<string, string> item in pair.Value)
+                    {
+                        settings.SetValue(roomKey + j + ".Title", item.Key);
+                        settings.SetValue(roomKey + j + ".Value", item.Value ?? string.Empty);
+                        j++;
+                    }
+                }
+            }
+
+            /// <summary>Save と同じキーで読み込む（今の内容は捨てる）</summary>
+            public void Load(string key, SettingsProvider settings)
+            {
+                rooms.Clear();
+                string baseKey = key + ".RoomData.";
+                int count = 0;
+                settings.GetValue(baseKey + "Count", ref count);
+                for (int i = 0; i < count; i++)
+                {
+                    string roomKey = baseKey + i + ".";
+                    PropertyData propertyData = new PropertyData();
+                    int itemCount = 0;
+                    settings.GetValue(roomKey + "Count", ref itemCount);
+                    for (int j = 0; j < itemCount; j++)
+                    {
+                        string title = null, value = string.Empty;
+                        settings.GetValue(roomKey + j + ".Title", ref title);
+                        settings.GetValue(roomKey + j + ".Value", ref value);
+                        if (!string.IsNullOrEmpty(title)) propertyData[title] = value;
+                    }
+                    SetPropertyData(settings.get_String(roomKey + "Floor"), settings.get_String(roomKey + "Room"), propertyData);
+                }
+            }
+
             /// <summary>全室で項目名を付け替える（新しい名前に値が既にあれば上書き）</summary>
             public void ReplacePropertyDataKey(string oldTitle, string newTitle)
             {
