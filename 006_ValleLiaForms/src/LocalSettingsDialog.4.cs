@@ -98,7 +98,7 @@ namespace ValleLia.Forms
 					RouteInfomationFormatList routeInfomationFormatList = null;
 					if (ValleLia.Application.RouteInfomationFormats != null)
 					{
-						routeInfomationFormatList = ValleLia.Application.RouteInfomationFormats[text];
+						routeInfomationFormatList = ValleLia.Application.RouteInfomationFormats.get_Item(text);
 					}
 					if (routeInfomationFormatList != null && routeInfomationFormatList.Count > 0)
 					{

@@ -50,7 +50,8 @@ namespace ValleLia.Forms.Tests
             LocalFileSaveDirectorySetting setting = new LocalFileSaveDirectorySetting("Company", "Product", false);
             setting.AfterCommonDataDirectory = "/data/common";
             setting.Save();
-            Assert.False(setting.ShouldCopyCommonDataDirectory);
+            // From the default folder to the new one: a move is pending.
+            Assert.True(setting.ShouldCopyCommonDataDirectory);
 
             Assert.True(setting.Reset());
             Assert.False(setting.Reset());
