@@ -116,7 +116,7 @@ namespace ValleLia.Forms
             // selectLineButton
             //
             resources.ApplyResources(this.selectLineButton, "selectLineButton");
-            this.selectLineButton.DropDownStyle = ValleLia.Forms.Controls.CommandSplitButton.DropDownStyleFlags.Fill;
+            this.selectLineButton.DropDownStyle = ValleLia.Forms.Controls.CommandSplitButton.DropDownStyleFlags.Menu;
             this.selectLineButton.FlatStyle = false;
             this.selectLineButton.HelpTopic = null;
             this.selectLineButton.Name = "selectLineButton";

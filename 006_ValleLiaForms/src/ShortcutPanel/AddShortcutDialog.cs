@@ -162,7 +162,7 @@ namespace ValleLia.Forms.ShortcutPanel
 			// 
 			resources.ApplyResources(this.roomTextBoxWithHeadline, "roomTextBoxWithHeadline");
 			this.roomTextBoxWithHeadline.Name = "roomTextBoxWithHeadline";
-			this.roomTextBoxWithHeadline.ValueType = ValleLia.Forms.Controls.ValueType.Unit;
+			this.roomTextBoxWithHeadline.ValueType = ValleLia.Forms.Controls.ValueType.Double;
 			// 
 			// roomComboBox
 			// 

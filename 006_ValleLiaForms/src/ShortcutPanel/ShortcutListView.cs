@@ -1360,7 +1360,7 @@ namespace ValleLia.Forms.ShortcutPanel
                         rect.Height = dy * 2;
                     }
                     System.Drawing.Color foreColor2 = base.ForeColor;
-                    ControlPaint.DrawInsertLine(e.Graphics, rect, this.LargeIcon, foreColor2);
+                    ValleLia.Forms.ControlPaint.DrawInsertLine(e.Graphics, rect, this.LargeIcon, foreColor2);
                 }
             }
         }
