@@ -65,6 +65,14 @@ namespace ValleLia.Tools
         /// Call before reusing the object for another command, otherwise flags from the previous
         /// query carry over.
         /// </summary>
+        /// <summary>チェックボタンとして扱うかどうか</summary>
+        public bool IsCheckBtn { get; set; }
+
+        public void SetEnabled(bool enabled)
+        {
+            this.Enabled = enabled;
+        }
+
         public void Reset()
         {
             this.exists = false;

@@ -114,6 +114,9 @@ namespace ValleLia.Tools
 		/// <summary>
 		/// インデックサ
 		/// </summary>
+		/// <summary>インデクサと同じ</summary>
+		public CustomPatterns.Item get_Item(short id) { return this[id]; }
+
 		[System.Runtime.CompilerServices.IndexerName("Pattern")]
 		public CustomPatterns.Item this[short id] {
 			get {

@@ -108,6 +108,18 @@ namespace ValleLia.Tools
             }
         }
 
+        /// <summary>get_BoardItem と同じ</summary>
+        public ElectricBoardManagementInfoBoardItem BoardItem(uint id)
+        {
+            return get_BoardItem(id);
+        }
+
+        /// <summary>get_CircuitItem と同じ</summary>
+        public ElectricBoardManagementInfoCircuitItem CircuitItem(uint id)
+        {
+            return get_CircuitItem(id);
+        }
+
         public ElectricBoardManagementInfoBoardItem get_BoardItem(uint id)
         {
             ElectricBoardManagementInfoBoardItem boardItem = null;

@@ -236,6 +236,20 @@ namespace ValleLia.Tools
 			set => this.remark = value!;
 		}
 
+		/// <summary>番号（PreviewText と同じ）</summary>
+		public string? Number
+		{
+			get => this.number;
+			set => this.number = value!;
+		}
+
+		/// <summary>色（PreviewColor と同じ）</summary>
+		public short Color
+		{
+			get => this.color;
+			set => this.color = value;
+		}
+
 		/// <summary>
 		/// プレビュー色を取得または設定します。
 		/// </summary>

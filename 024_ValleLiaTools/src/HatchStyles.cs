@@ -61,6 +61,26 @@ namespace ValleLia.Tools
             }
             return hatch;
         }
+        /// <summary>
+        /// 種類 styleType のハッチングのうち、ピッチが pitch に最も近いもののID（無ければ 0）。
+        /// </summary>
+        public short GetNearID(short styleType, float pitch)
+        {
+            short nearID = 0;
+            float nearDistance = float.MaxValue;
+            foreach (KeyValuePair<short, HatchStyle> pair in items)
+            {
+                if (pair.Value.StyleType != styleType) continue;
+                float distance = System.Math.Abs(pair.Value.Pitch - pitch);
+                if (distance < nearDistance || (distance == nearDistance && pair.Key < nearID))
+                {
+                    nearDistance = distance;
+                    nearID = pair.Key;
+                }
+            }
+            return nearID;
+        }
+
         public short GetHatchStyleType(short id)
         {
             if (items.TryGetValue(id, out HatchStyle hatch))

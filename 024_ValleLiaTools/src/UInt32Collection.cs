@@ -154,6 +154,19 @@ namespace ValleLia.Tools
          protected UInt32CollectionDictionary( System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context){}
         public UInt32CollectionDictionary() : base(){}
 
+        /// <summary>キーごとのIDの集まりも複製する</summary>
+        public UInt32CollectionDictionary Clone()
+        {
+            UInt32CollectionDictionary clone = new UInt32CollectionDictionary();
+            foreach (KeyValuePair<UInt32, UInt32Collection> pair in this)
+            {
+                UInt32Collection ids = new UInt32Collection();
+                if (pair.Value != null) foreach (UInt32 id in pair.Value) ids.Add(id);
+                clone[pair.Key] = ids;
+            }
+            return clone;
+        }
+
         /// <summary>
         /// Total number of second ids over all keys, e.g. {1:{5,6}, 2:{7}} gives 3. TotalCount
         /// returns the same number.

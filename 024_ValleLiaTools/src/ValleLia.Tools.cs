@@ -423,6 +423,7 @@ namespace ValleLia.Tools {
     public string NameOfValue(string value) { return get_NameOfValue(value); }
     public string ValueOfIndex(int index) { return get_ValueOfIndex(index); }
     public int IndexOfValue(string value) { return this[value]; }
+    public int get_IndexOfValue(string value) { return this[value]; }
 
     public string get_ValueOfName(string name) {
       for (int index = 0; index < Count; index++) {
