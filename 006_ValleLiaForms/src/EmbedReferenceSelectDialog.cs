@@ -519,12 +519,12 @@ namespace ValleLia.Forms
 							if (drawing.IsEmbed)
 							{
 								Rectangle rect2 = e.CellBounds;
-								ControlPaint.DrawCheckBox(e.Graphics, rect2, CheckState.Checked, System.Windows.Forms.ButtonState.Flat | System.Windows.Forms.ButtonState.Inactive);
+								ControlPaint.DrawCheckBox(e.Graphics, rect2, CheckState.Checked, ButtonState.Disabled);
 							}
 							else
 							{
 								Rectangle rect2 = e.CellBounds;
-								ControlPaint.DrawCheckBox(e.Graphics, rect2, CheckState.Unchecked, System.Windows.Forms.ButtonState.Flat | System.Windows.Forms.ButtonState.Inactive);
+								ControlPaint.DrawCheckBox(e.Graphics, rect2, CheckState.Unchecked, ButtonState.Disabled);
 							}
 						}
 						else
