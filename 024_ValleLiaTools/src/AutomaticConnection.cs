@@ -26,7 +26,6 @@ namespace ValleLia.Tools
         GenericPipe = 5,
         // 呼び出し側が使う項目
         ChangeDiameter = 6,
-        DrainOrEqpDrainOut = Drain,
         ExtendFromCenter = 8,
         InsertCross = 9,
         InsertElbow = 10,

@@ -19,7 +19,6 @@ namespace ValleLia.Tools
 			Normal = 5,
 			Reference = 6,
 			Unknown = 7,
-			UnLoad = None,
 		}
 		public enum PathTypes
 		{

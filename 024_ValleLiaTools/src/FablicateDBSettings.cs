@@ -52,6 +52,13 @@ namespace ValleLia.Tools
         /// <summary>
         /// 各言語のパーツリスト表示の有効性
         /// </summary>
+        // インデクサと同じ（DB[partsFullID]、LanguageFlag[language] の形の呼び出し用）
+        public double get_DB(string partsFullID) { return this[partsFullID]; }
+        public double GetDB(string partsFullID) { return this[partsFullID]; }
+        public void set_DB(string partsFullID, double value) { this[partsFullID] = value; }
+        public bool get_LanguageFlag(SpotPartsTreeLanguage language) { return this[language]; }
+        public void set_LanguageFlag(SpotPartsTreeLanguage language, bool value) { this[language] = value; }
+
         public bool this[SpotPartsTreeLanguage language]
         {
             // Only the presence of the key counts as the flag. Its stored value 0 is written

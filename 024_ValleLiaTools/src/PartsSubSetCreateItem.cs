@@ -1943,7 +1943,6 @@ namespace ValleLia.Tools {
       /// </summary>
       Update = 2,
       // 呼び出し側が使う項目
-      Add = NotUpdate,
     }
   }
 }

@@ -14,6 +14,5 @@ namespace ValleLia.Tools {
       ,
       // 呼び出し側が使う項目
       Count = 5,
-      Mark = PartsCode,
    }
 }

@@ -13,7 +13,6 @@ namespace ValleLia.Tools {
       RoomVolume = 4
       ,
       // 呼び出し側が使う項目
-      BaseFloorName = Floor,
       Max = 6,
       Sum = 7,
       SumWith二捨三入 = 8,

@@ -157,7 +157,6 @@ namespace ValleLia.Tools
 			IntermittentWork = 3,
 			Joint = 4,
 			Route = 5,
-			Straight = Horizontal,
 		}
 
 		/// <summary>

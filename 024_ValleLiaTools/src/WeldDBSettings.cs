@@ -34,6 +34,12 @@ namespace ValleLia.Tools
         /// </summary>
         /// <param name="weldType">溶接タイプ</param>
         /// <param name="partsFullID">DB管理ID</param>
+        // インデクサと同じ（WeldDB[...]、LanguageFlag[language] の形の呼び出し用）
+        public double get_WeldDB(WeldType weldType, string partsFullID) { return this[weldType, partsFullID]; }
+        public void set_WeldDB(WeldType weldType, string partsFullID, double value) { this[weldType, partsFullID] = value; }
+        public bool get_LanguageFlag(SpotPartsTreeLanguage language) { return this[language]; }
+        public void set_LanguageFlag(SpotPartsTreeLanguage language, bool value) { this[language] = value; }
+
         public double this[WeldType weldType, string partsFullID]
         {
             get { return this[(int) weldType, partsFullID]; }
