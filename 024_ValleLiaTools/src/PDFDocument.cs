@@ -68,8 +68,8 @@ namespace ValleLia.Tools
             Error = 1,              // オープンに失敗した
             PasswordError = 2,      // パスワードが間違ってる
             // 呼び出し側が使う項目
-            Failed = 3,
-            NeedPassword = 4,
+            Failed = Error,
+            NeedPassword = PasswordError,
         }
 
         /// <summary>
