@@ -560,6 +560,20 @@ namespace ValleLia.Tools
       GC.KeepAlive(this);
       return false;
     }
+    /// <summary>型ごとの値への名前付きの添え字（settings.Double["key"] のように使う）</summary>
+    public sealed class TypedValues<T>
+    {
+      private readonly Func<string, T> getter;
+      private readonly Action<string, T> setter;
+      internal TypedValues(Func<string, T> getter, Action<string, T> setter) { this.getter = getter; this.setter = setter; }
+      public T this[string key] { get { return getter(key); } set { setter(key, value); } }
+    }
+    public TypedValues<string> String { get { return new TypedValues<string>(get_String, set_String); } }
+    public TypedValues<bool> Boolean { get { return new TypedValues<bool>(get_Boolean, set_Boolean); } }
+    public TypedValues<short> Int16 { get { return new TypedValues<short>(get_Int16, set_Int16); } }
+    public TypedValues<int> Int32 { get { return new TypedValues<int>(get_Int32, set_Int32); } }
+    public TypedValues<double> Double { get { return new TypedValues<double>(get_Double, set_Double); } }
+
     public bool SetString(string key, string value) { return SetValue(key, value); }
     public void Add(string key, string value) { SetValue(key, value); }
     public bool Set<T>(string key, T value) { return SetValue<T>(key, value); }
@@ -988,7 +1002,7 @@ namespace ValleLia.Tools
     ///設定内に空文字列が含まれているかを判定する
     public bool IsExistsEmptyValue(string key)
     {
-      if (dictionary.ContainsKey(key) && String.IsNullOrEmpty(dictionary[key])) { GC.KeepAlive(this); return true; }
+      if (dictionary.ContainsKey(key) && string.IsNullOrEmpty(dictionary[key])) { GC.KeepAlive(this); return true; }
       return false;
     }
 
