@@ -65,6 +65,16 @@ namespace ValleLia
             public List<string> IDs { get; } = new List<string>();
             public ValleLia.Tools.SystemColors SystemColors { get; set; }
             public RestartCondition RestartCondition { get; } = new RestartCondition();
+            // The add-ins' import and export settings, and the document and drawing information
+            // properties that file names link to.
+            public PropertyImportSettings DordeNoImportSettings { get; set; }
+            public PropertyImportSettings DordeNoImportJSONForIlluminanceSettings { get; set; }
+            public PropertyImportSettings DordeNoImportJSONForPressureSettings { get; set; }
+            public PropertyImportSettings CheXImportSettings { get; set; }
+            public PropertyExportSettings CheXExportSettings { get; set; }
+            public PropertyExportSettings ANDPADExportSettings { get; set; }
+            public CustomPropertySettings DocumentInfoPropertySettings { get; set; } = new CustomPropertySettings();
+            public CustomPropertySettings DrawingInfoPropertySettings { get; set; } = new CustomPropertySettings();
             /// <summary>The shortcut bar's layout, as files of the oldest format carry it.</summary>
             public ShortcutPanelInfo ShortcutPanelInfo { get; set; }
             public ToolBarInfo QuickAccessToolBarInfo { get; set; } = new ToolBarInfo();

@@ -22,5 +22,7 @@ namespace ValleLia.Tools
         public WiringHiddenLineSetting WiringHiddenLineSetting { get; set; }
         public WiringMarkSetting WiringMarkSetting { get; set; }
         public ZoneSetting ZoneSetting { get; set; }
+        public CustomPropertySettings DocumentInfoPropertySettings { get; set; }
+        public CustomPropertySettings DrawingInfoPropertySettings { get; set; }
     }
 }
