@@ -200,11 +200,11 @@ namespace ValleLia
                 SharingDocumentData document = GetSharingDocumentData(sharing);
                 NewDocumentData data = new NewDocumentData();
                 data.DatabaseSettings = databaseSettings.Clone();
-                data.LayoutCreateItems = document.LayoutCreateItems;
-                data.LayerCreateItems = document.LayerCreateItems;
-                data.PurposeCreateItem = document.PurposeCreateItem;
-                data.PartsSubSetCreateItem = document.PartsSubSetCreateItem;
-                data.CustomPatterns = document.CustomPatterns;
+                data.LayoutCreateItems = document.LayoutCreateItems ?? data.LayoutCreateItems;
+                data.LayerCreateItems = document.LayerCreateItems ?? data.LayerCreateItems;
+                data.PurposeCreateItem = document.PurposeCreateItem ?? data.PurposeCreateItem;
+                data.PartsSubSetCreateItem = document.PartsSubSetCreateItem ?? data.PartsSubSetCreateItem;
+                data.CustomPatterns = document.CustomPatterns ?? data.CustomPatterns;
                 return data;
             }
 
@@ -320,11 +320,11 @@ namespace ValleLia
         /// <summary>The data new drawings are created with, kept locally or in the shared folder.</summary>
         public class SharingDocumentData
         {
-            public LayoutCreateItems LayoutCreateItems { get; set; }
-            public LayerCreateItems LayerCreateItems { get; set; }
-            public PurposeCreateItem PurposeCreateItem { get; set; }
-            public PartsSubSetCreateItem PartsSubSetCreateItem { get; set; }
-            public CustomPatterns CustomPatterns { get; set; }
+            public LayoutCreateItems LayoutCreateItems { get; set; } = new LayoutCreateItems();
+            public LayerCreateItems LayerCreateItems { get; set; } = new LayerCreateItems();
+            public PurposeCreateItem PurposeCreateItem { get; set; } = new PurposeCreateItem();
+            public PartsSubSetCreateItem PartsSubSetCreateItem { get; set; } = new PartsSubSetCreateItem();
+            public CustomPatterns CustomPatterns { get; set; } = new CustomPatterns();
         }
 
         /// <summary>Reads a settings file from the user's local data folder, else the one that ships with the program.</summary>
