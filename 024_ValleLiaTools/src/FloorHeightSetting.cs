@@ -44,6 +44,16 @@ namespace ValleLia.Tools
 			}
 		}
 
+		/// <summary>階の名前への添え字（FloorName[no]、get_FloorName / set_FloorName と同じ）</summary>
+		public sealed class FloorNames
+		{
+			private readonly FloorHeightSetting owner;
+			internal FloorNames(FloorHeightSetting owner) { this.owner = owner; }
+			public string this[int no] { get { return owner.get_FloorName(no); } set { owner.set_FloorName(no, value); } }
+		}
+
+		public FloorNames FloorName { get { return new FloorNames(this); } }
+
 		public string get_FloorName(int no)
 		{
 			string result;
