@@ -1,3 +1,4 @@
+// Stand-in: the BIMcloud server is not available here (see the class comment).
 using System;
 using System.Net;
 using System.Threading;

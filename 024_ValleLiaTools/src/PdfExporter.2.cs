@@ -1,3 +1,4 @@
+// Stand-in half of PDFExporter/PDFDocument: PDF-XChange Core (native) is not available here (see the class comments).
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,3 +1,4 @@
+// SpreadsheetGear stand-in (not the vendor's library), written for this project from the calls its parts make.
 using System.Collections;
 using System.IO;
 
