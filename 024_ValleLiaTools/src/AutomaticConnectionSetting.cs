@@ -179,6 +179,27 @@ namespace ValleLia.Tools
 			}
 		}
 
+		/// <summary>設定名の一覧（並び順）</summary>
+		public System.Collections.Generic.List<string> GetSettingNames()
+		{
+			System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+			foreach( AutomaticConnectionSetting setting in automaticConnectionSettings )
+			{
+				names.Add( setting.SettingName );
+			}
+			return names;
+		}
+
+		/// <summary>既存の設定名と重ならない名前（重なれば "名前(2)"、"名前(3)"… とする）</summary>
+		public string GetUniqueSettingName( string name )
+		{
+			System.Collections.Generic.List<string> names = GetSettingNames();
+			if( !names.Contains( name ) ) return name;
+			int number = 2;
+			while( names.Contains( name + "(" + number + ")" ) ) number++;
+			return name + "(" + number + ")";
+		}
+
 		public void Add( AutomaticConnectionSetting setting )
 		{
 			automaticConnectionSettings.Add( setting );

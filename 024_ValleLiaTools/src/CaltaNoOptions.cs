@@ -139,6 +139,21 @@ namespace ValleLia.Tools
         /// 外部プロパティのクローンを作成します。
         /// </summary>
         /// <returns>作成した外部プロパティです。</returns>
+        /// <summary>二つの外部プロパティが同じ値を持つかどうか（null と空は同じ）</summary>
+        public static bool IsEqual(ExternalProperties properties1, ExternalProperties properties2)
+        {
+            int count1 = properties1 == null ? 0 : properties1.properties.Count;
+            int count2 = properties2 == null ? 0 : properties2.properties.Count;
+            if (count1 != count2) return false;
+            if (count1 == 0) return true;
+            foreach (KeyValuePair<string, string> pair in properties1.properties)
+            {
+                string value;
+                if (!properties2.properties.TryGetValue(pair.Key, out value) || value != pair.Value) return false;
+            }
+            return true;
+        }
+
         public ExternalProperties Clone()
         {
             ExternalProperties result = new ExternalProperties();

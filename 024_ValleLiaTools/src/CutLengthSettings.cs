@@ -18,6 +18,9 @@ namespace ValleLia.Tools
 		{	//////////////////////////////////////////////////////////////////
 			pipes	=	new Dictionary<string, CutLengthPipeSettings>();
 		}
+		/// <summary>Length(pipePath) と同じ</summary>
+		public double get_Length(string pipePath) { return Length(pipePath); }
+
 		public double Length(string pipePath)
 		{	//	パイプ取得
 			if (string.IsNullOrEmpty(pipePath)) {

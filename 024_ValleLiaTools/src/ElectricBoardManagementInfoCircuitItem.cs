@@ -370,6 +370,11 @@ namespace ValleLia.Tools {
 			}
 		}
 
+		/// <summary>OpeMaxCurrentIndividual と同じ</summary>
+		public List<double> OpeMaxCurrents {
+			get { return OpeMaxCurrentIndividual; }
+		}
+
 		public List<double> OpeMaxCurrentIndividual {
 			get {
 				List<double> result = new List<double>();

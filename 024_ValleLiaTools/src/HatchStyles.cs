@@ -40,6 +40,9 @@ namespace ValleLia.Tools
             get => items.Values;
         }
          
+        /// <summary>ハッチングなしのID</summary>
+        public const short None = 0;
+
         public bool Contains(int id)
         {
             return items.ContainsKey((short) id);

@@ -8,6 +8,12 @@ namespace ValleLia.Tools
     [Serializable]
     public class PatternsEx
     {
+        /// <summary>Patterns.NormalizePattern と同じ</summary>
+        public static void NormalizePattern(System.Collections.Generic.List<float> pattern, float epsilon)
+        {
+            Patterns.NormalizePattern(pattern, epsilon);
+        }
+
         // 補助線パターン
         private Patterns patterns;
         // 追加補助線パターン
