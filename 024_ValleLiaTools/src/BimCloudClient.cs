@@ -14,12 +14,19 @@ namespace ValleLia.Tools
     public class BimCloudClient
     {
         private const string NotAvailableMessage = "BIMcloud server is not available here.";
-        private readonly Uri server;
+        private Uri server;
         private readonly IWebProxy proxy;
 
         public BimCloudClient(Uri server, IWebProxy proxy)
         {
             this.server = server;
+            this.proxy = proxy;
+        }
+
+        /// <summary>サーバーのURLを文字列で渡すとき（読めないURLは null）</summary>
+        public BimCloudClient(string serverUrl, IWebProxy proxy)
+        {
+            Uri.TryCreate(serverUrl, UriKind.Absolute, out this.server);
             this.proxy = proxy;
         }
 

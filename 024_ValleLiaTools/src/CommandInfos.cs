@@ -208,6 +208,20 @@ namespace ValleLia.Tools
 		{
 			return Load(stream, appOptions, false);
 		}
+		/// <summary>System.Collections.Specialized の文字列の集まりで渡すとき（Application.Info.GetOptions）</summary>
+		public bool Load(string fileName, System.Collections.Specialized.StringCollection appOptions)
+		{
+			StringCollection options = new StringCollection();
+			if (appOptions != null)
+			{
+				foreach (string option in appOptions)
+				{
+					if (option != null && !options.Contains(option)) options.Add(option);
+				}
+			}
+			return Load(fileName, options);
+		}
+
 		public bool Load(string fileName, StringCollection appOptions)
 		{
 			using (FileStream stream = File.OpenRead(fileName))

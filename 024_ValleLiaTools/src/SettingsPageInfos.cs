@@ -40,6 +40,20 @@ namespace ValleLia.Tools
         /// Returns false only when the document has no root element; a missing or malformed file
         /// throws from XmlDocument.Load. Pages are added to any already loaded, not cleared first.
         /// </summary>
+        /// <summary>System.Collections.Specialized の文字列の集まりで渡すとき（Application.Info.GetOptions）</summary>
+        public bool Load(string fileName, System.Collections.Specialized.StringCollection appOptions)
+        {
+            StringCollection options = new StringCollection();
+            if (appOptions != null)
+            {
+                foreach (string option in appOptions)
+                {
+                    if (option != null && !options.Contains(option)) options.Add(option);
+                }
+            }
+            return Load(fileName, options);
+        }
+
         public bool Load(string fileName, StringCollection appOptions)
         {
             XmlDocument document = new XmlDocument();
