@@ -80,6 +80,7 @@ namespace SpreadsheetGear
         IRange UsedRange { get; }
         bool ProtectContents { get; set; }
         IWorksheetWindowInfo WindowInfo { get; }
+        SpreadsheetGear.Shapes.IShapes Shapes { get; }
         ISheet CopyAfter(ISheet sheet);
         ISheet CopyBefore(ISheet sheet);
         void MoveAfter(ISheet sheet);

@@ -165,6 +165,8 @@ namespace SpreadsheetGear
         public bool ProtectContents { get; set; }
         public IRange Cells { get { return new Range(this, new Area(0, 0, Limits.Rows, Limits.Columns)); } }
         public IWorksheetWindowInfo WindowInfo { get { return this; } }
+        private SpreadsheetGear.Shapes.ShapeList shapes;
+        public SpreadsheetGear.Shapes.IShapes Shapes { get { return shapes ?? (shapes = new SpreadsheetGear.Shapes.ShapeList(this)); } }
 
         /// <summary>The smallest rectangle holding every stored cell; A1 for an empty sheet.</summary>
         public IRange UsedRange
