@@ -146,6 +146,12 @@ namespace ValleLia
                 data.ShortcutKeys.Copy(shortcutKeys);
                 data.PrintPenWidths = printPenWidths;
                 data.PrintPenColors = printPenColors;
+                SharingDocumentData document = GetSharingDocumentData(sharing);
+                data.LayoutCreateItems = document.LayoutCreateItems;
+                data.LayerCreateItems = document.LayerCreateItems;
+                data.PurposeCreateItem = document.PurposeCreateItem;
+                data.PartsSubSetCreateItem = document.PartsSubSetCreateItem;
+                data.CustomPatterns = document.CustomPatterns;
                 return data;
             }
 
@@ -273,6 +279,24 @@ namespace ValleLia
             {
                 Directory.CreateDirectory(Directories.LocalDataFiles);
                 return settings.Save(Directories.LocalDataFiles + FileName) && databaseSettings.Save(Directories.LocalDataFiles + "DatabaseSettings.xml");
+            }
+
+            /// <summary>
+            /// Builds this copy's electric parts subsets from the electric materials, then gives
+            /// every electric purpose the subset it names, both from the defaults where this copy
+            /// lacks them.
+            /// </summary>
+            public void CreateElectricMaterialAndPurpose(LocalSettingsData defaultData, ElectricMaterials electricMaterials)
+            {
+                if (PartsSubSetCreateItem == null || defaultData.PartsSubSetCreateItem == null)
+                {
+                    return;
+                }
+                PartsSubSetCreateItem.CreateElectricPartsSubSet(electricMaterials, defaultData.PartsSubSetCreateItem);
+                if (PurposeCreateItem != null)
+                {
+                    PurposeCreateItem.CreateElectricPurpose(defaultData.PurposeCreateItem, PartsSubSetCreateItem, defaultData.PartsSubSetCreateItem);
+                }
             }
 
             /// <summary>Writes this copy's local settings to a file, for the export of the dialog.</summary>
