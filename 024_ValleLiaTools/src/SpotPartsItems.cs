@@ -814,7 +814,7 @@ namespace ValleLia.Tools
 			{
 				do
 				{
-					SpotPartsTreeItem treeItem = tree[depthIndex];
+					SpotPartsTreeItem treeItem = tree.get_TreeItem(depthIndex);
 					// Keys have the form FolderFullID, or FolderFullID + "||" + SubKey when the
 					// subtree has a SubKey. FolderFullID "GUID\S1\F7" with SubKey "A" gives
 					// "GUID\S1\F7||A". FindParts, FindDatas and FindPartsAndDatas build the same

@@ -96,10 +96,16 @@ namespace ValleLia.Tools
             }
         }
 
-        [System.Runtime.CompilerServices.IndexerName("TreeItem")]
-        public SpotPartsTreeItem this[int index]
+        /// <summary>子の木（get_Item と同じ）。項目は get_TreeItem で取る。</summary>
+        [System.Runtime.CompilerServices.IndexerName("Node")]
+        public SpotPartsTree this[int index]
         {
-            get { return treeItems[index]; }
+            get { return get_Item(index); }
+        }
+
+        public SpotPartsTreeItem get_TreeItem(int index)
+        {
+            return treeItems[index];
         }
         public int TreeItemCount
         {
@@ -1256,7 +1262,7 @@ namespace ValleLia.Tools
 
                         for (int j = 0; j < this.TreeItemCount; j++)
                         {
-                            SpotPartsTreeItem treeItem2 = this[j];
+                            SpotPartsTreeItem treeItem2 = get_TreeItem(j);
                             if (treeItem2.SheetID == str5 && treeItem2.FolderID == str4)
                             {
                                 treeItem = treeItem2;
