@@ -126,5 +126,29 @@ namespace ValleLia.Tools
         {
             pDocument = null;
         }
+
+        /// <summary>ページ数（文書を開けないので 0）</summary>
+        public int PageCount { get { return 0; } }
+
+        /// <summary>ページの大きさ（mm）。開いたページが無いので空。</summary>
+        public SizeF GetPageSize(int page) { return SizeF.Empty; }
+
+        /// <summary>ページの画像（開いたページが無いので null）</summary>
+        public Bitmap CreateImage(int page, Size size) { return null; }
+
+        public Bitmap CreateImage(int page, Size size, Point leftTop, Point rightTop, Point leftBottom, Point rightBottom) { return null; }
+
+        /// <summary>指定ページ以外を除く（開いたページが無いので何もしない）</summary>
+        public void DeletePageExcept(int page) { }
+
+        /// <summary>描く・印刷する（開いたページが無いので何もしない）</summary>
+        public unsafe void Draw(int page, void* hDC, Rectangle clip, Point leftTop, Point rightTop, Point leftBottom, Color backColor) { }
+
+        public unsafe void Print(int page, void* hDC, Rectangle clip, Point leftTop, Point rightTop, Point leftBottom) { }
+
+        public void DrawPage(int page, Graphics graphics, Rectangle pageRect, Point origin, double scale) { }
+
+        /// <summary>ファイルへ書き出す（開いた文書が無いので false）</summary>
+        public bool Write(string fileName) { return false; }
     }
 }
