@@ -63,7 +63,7 @@ namespace ValleLia.Forms.Controls
 		public PartsID GetSetectionPartsID()
 		{
 			SpotPartsTree tree = GetSetectionPartsTree();
-			return tree != null && tree.TreeItemCount > 0 ? tree[0].PartsID : null;
+			return tree != null && tree.TreeItemCount > 0 ? tree.get_TreeItem(0).PartsID : null;
 		}
 
 		/// <summary>
