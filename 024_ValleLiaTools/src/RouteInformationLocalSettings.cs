@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ValleLia.Tools;
 
 namespace ValleLia
 {
@@ -77,6 +78,65 @@ namespace ValleLia
         public void SetNotFoundAlignment(string formatType, string alignment)
         {
             notFoundAlignments[formatType] = alignment;
+        }
+
+        // The 2022 form kept each format type's formats and placements as plain local settings
+        // keys (those the settings dialog's key conversion writes): FormatCount, FormatFormat<n>
+        // and the text create panel's Placement.<n>.
+        private static readonly string[] FormatTypes2022 = { "Pipe", "Duct", "Electric", "Sleeve" };
+        private const string FormatKey2022 = "StaticSettings.Facility.RouteInfomation";
+        private const string PlacementKey2022 = "CmdPanel.RouteInfomationTextCreatePanel.";
+
+        /// <summary>True when the local settings still hold formats in the 2022 form.</summary>
+        public bool NeedtoConvertFrom2022(SettingsProvider localSettings)
+        {
+            foreach (string formatType in FormatTypes2022)
+            {
+                if (localSettings.ContainsKey(FormatKey2022 + formatType + "FormatCount"))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>Takes the formats of the 2022 form, each once, with the placement kept for it.</summary>
+        public void ConvertFrom2022(SettingsProvider localSettings, RouteInfomationFormats routeInfomationFormats)
+        {
+            foreach (string formatType in FormatTypes2022)
+            {
+                List<string> formatList = GetFormatList(formatType);
+                int count = localSettings.GetInt32(FormatKey2022 + formatType + "FormatCount", 0);
+                for (int i = 0; i < count; i++)
+                {
+                    string format = localSettings.GetString(FormatKey2022 + formatType + "FormatFormat" + i, null);
+                    if (format != null && routeInfomationFormats != null)
+                    {
+                        format = routeInfomationFormats.ToLegitimateFormat(formatType, format);
+                    }
+                    if (format == null || formatList.Contains(format))
+                    {
+                        continue;
+                    }
+                    formatList.Add(format);
+                    string alignment = localSettings.GetString(PlacementKey2022 + formatType + ".Placement." + i, string.Empty);
+                    if (!IsDefaultAlignment(alignment))
+                    {
+                        SetAlignment(formatType, formatList.Count - 1, alignment);
+                    }
+                }
+            }
+            IsRead = true;
+        }
+
+        /// <summary>Removes the keys of the 2022 form from the local settings.</summary>
+        public static void Reset2022Setting(SettingsProvider localSettings)
+        {
+            foreach (string formatType in FormatTypes2022)
+            {
+                localSettings.RemoveStartsWith(FormatKey2022 + formatType + "Format");
+                localSettings.RemoveStartsWith(PlacementKey2022 + formatType + ".Placement.");
+            }
         }
 
         /// <summary>The default placement is kept as an empty string, so only other values are stored.</summary>
