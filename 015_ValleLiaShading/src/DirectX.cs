@@ -3,6 +3,7 @@ namespace ValleLia.Shading
 	using System;
 	using System.Drawing;
 	using ValleLia.Math;
+	using Point = System.Drawing.Point;
 
 	/// <summary>
 	/// All static members go through one back end that is chosen at run time; until Initialize

@@ -8,6 +8,7 @@ using ValleLia.Math;
 
 using Point = System.Drawing.Point;
 using PointF = System.Drawing.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Shading
 {

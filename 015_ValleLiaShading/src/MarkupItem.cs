@@ -11,6 +11,8 @@ using Point = System.Drawing.Point;
 using Enum = System.Enum;
 using Char = System.Char;
 using String = System.String;
+using PointF = System.Drawing.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 #endregion
 

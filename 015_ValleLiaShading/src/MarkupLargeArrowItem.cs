@@ -6,6 +6,7 @@ namespace ValleLia.Shading
 	using ValleLia.Math;
 	using ValleLia.Tools;
 	using PointF = System.Drawing.PointF;
+	using Point = System.Drawing.Point;
 
 	/// <summary>
 	/// マークアップの大きい線矢印アイテムクラスです。

@@ -7,6 +7,8 @@ using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Shading
 {

@@ -5,6 +5,8 @@ using ValleLia.Math;
 
 using Application = ValleLia.Application;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Shading
 {

@@ -7,6 +7,10 @@ using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using PointF = System.Drawing.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Shading {
 

@@ -14,6 +14,7 @@ namespace ValleLia.Shading
     using System.Drawing.Printing;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using Rectangle = System.Drawing.Rectangle;
 
     #endregion
 

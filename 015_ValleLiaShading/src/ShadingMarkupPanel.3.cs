@@ -10,6 +10,7 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
 using SpreadsheetGear;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Shading
 {

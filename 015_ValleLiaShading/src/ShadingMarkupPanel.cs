@@ -9,6 +9,8 @@ namespace ValleLia.Shading
    using ValleLia.Tools;
    using DataGridView = ValleLia.Forms.Controls.DataGridView;
    using SplitContainer = ValleLia.Forms.Controls.SplitContainer;
+   using Label = System.Windows.Forms.Label;
+   using ToolTip = System.Windows.Forms.ToolTip;
 
    /// <summary>
    /// The ShadingMarkupPanel class.

@@ -10,6 +10,9 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using ComboBox = System.Windows.Forms.ComboBox;
+using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace ValleLia.Shading
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Tools;
+using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace ValleLia.Shading
 {

@@ -1,6 +1,7 @@
 using System;
 using ValleLia.Forms.Controls;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Shading 
 {

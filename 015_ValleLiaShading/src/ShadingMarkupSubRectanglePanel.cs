@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
 using Application = ValleLia.Application;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Shading
 {

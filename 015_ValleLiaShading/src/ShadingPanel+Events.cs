@@ -9,6 +9,7 @@ namespace ValleLia.Shading
 	using ValleLia.Forms;
 	using ValleLia.Math;
 	using ValleLia.Tools;
+	using Rectangle = System.Drawing.Rectangle;
 
 	/// <summary>
 	/// Shading パネルイベント定義部

@@ -3,6 +3,9 @@ using ValleLia.Tools;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Shading
 {

@@ -25,6 +25,7 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using System.Linq;
 using SpreadsheetGear;
+using Rectangle = System.Drawing.Rectangle;
 #endregion
 namespace ValleLia.Shading
 {

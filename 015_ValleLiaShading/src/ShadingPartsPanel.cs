@@ -8,6 +8,11 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Cursors = System.Windows.Forms.Cursors;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using TreeView = System.Windows.Forms.TreeView;
 
 namespace ValleLia.Shading
 {

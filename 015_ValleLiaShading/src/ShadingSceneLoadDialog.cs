@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using ComboBox = System.Windows.Forms.ComboBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Shading
 {

@@ -7,6 +7,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 #endregion
 
