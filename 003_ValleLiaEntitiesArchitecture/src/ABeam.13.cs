@@ -9,6 +9,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Arc = ValleLia.Math.Arc;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -5,6 +5,7 @@ using ValleLia.Entities;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Drawing;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -6,6 +6,9 @@ using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Shading;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -7,6 +7,11 @@ using ValleLia.Forms;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
 using System.Runtime.InteropServices;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
+using Rectangle = ValleLia.Math.Rectangle;
+using Circle = ValleLia.Math.Circle;
 
 namespace ValleLia.Entities.Architecture
 {

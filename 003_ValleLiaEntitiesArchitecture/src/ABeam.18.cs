@@ -3,6 +3,10 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Forms.Controls;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -8,6 +8,9 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Databases;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
 
 namespace ValleLia.Entities.Architecture
 {

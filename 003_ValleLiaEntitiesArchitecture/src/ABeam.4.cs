@@ -8,6 +8,9 @@ using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Drawing;
+using Point = ValleLia.Math.Point;
+using Arc = ValleLia.Math.Arc;
+using Rectangle = ValleLia.Math.Rectangle;
 
 
 namespace ValleLia.Entities.Architecture

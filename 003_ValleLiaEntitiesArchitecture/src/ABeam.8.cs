@@ -12,6 +12,7 @@ using Circle = ValleLia.Math.Circle;
 using Rectangle = ValleLia.Math.Rectangle;
 using Polyface = ValleLia.Math.Polyface;
 using Line = ValleLia.Primitives.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Architecture
 {

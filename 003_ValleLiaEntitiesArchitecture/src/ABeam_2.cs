@@ -1,6 +1,8 @@
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
 
 
 namespace ValleLia.Entities.Architecture

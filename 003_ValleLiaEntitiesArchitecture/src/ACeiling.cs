@@ -11,6 +11,8 @@ using ValleLia.Primitives;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using Color = System.Drawing.Color;
+using Line = ValleLia.Math.Line;
+using Circle = ValleLia.Math.Circle;
 
 namespace ValleLia.Entities.Architecture
 {

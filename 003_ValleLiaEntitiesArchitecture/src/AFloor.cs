@@ -11,6 +11,10 @@ using ValleLia.Databases;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Rectangle = ValleLia.Math.Rectangle;
+using Circle = ValleLia.Math.Circle;
 
 #endregion Imports
 

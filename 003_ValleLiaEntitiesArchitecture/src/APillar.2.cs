@@ -6,6 +6,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using static ValleLia.Application;
 using ValleLia.Databases;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Ellipse = ValleLia.Math.Ellipse;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -5,6 +5,8 @@ using ValleLia.Model;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Architecture
 {

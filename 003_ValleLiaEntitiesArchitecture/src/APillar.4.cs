@@ -11,6 +11,8 @@ using ValleLia.Entities.ShapeCheck;
 using System.Runtime.InteropServices;
 
 using ValleLia.Forms.Controls;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Architecture
 {

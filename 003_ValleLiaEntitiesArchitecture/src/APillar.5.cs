@@ -4,6 +4,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using System;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Mesh = ValleLia.Primitives.Mesh;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -10,6 +10,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using Circle = ValleLia.Math.Circle;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -10,6 +10,10 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls.RuntimeInspection;
 using ValleLia.Shading;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Ellipse = ValleLia.Math.Ellipse;
+using Mesh = ValleLia.Primitives.Mesh;
 
 namespace ValleLia.Entities.Architecture
 {

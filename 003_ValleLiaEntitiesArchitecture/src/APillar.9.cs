@@ -12,6 +12,9 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
+using Circle = ValleLia.Math.Circle;
 
 #endregion
 

@@ -8,6 +8,10 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Rectangle = ValleLia.Math.Rectangle;
+using Circle = ValleLia.Math.Circle;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -16,6 +16,9 @@ using Math;
 using Primitives;
 using Shading;
 using Tools;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
 
 /// <summary>
 /// 壁クラス

@@ -7,6 +7,9 @@ namespace ValleLia.Entities.Architecture
     using ValleLia.Tools;
     using System;
     using System.Collections.Generic;
+    using Point = ValleLia.Math.Point;
+    using Arc = ValleLia.Math.Arc;
+    using Rectangle = ValleLia.Math.Rectangle;
 
     public partial class AWall : ArchitectureEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList, IMeasure, IModifyOnAxis, IModifyAngle, IRoute, IRouteInfomation, IFrameRoute, IFrameArcRoute, IBaseFloorName, IOpeningEdit, IFireCompartmentArchitecture
     {

@@ -10,6 +10,11 @@ using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
+using Rectangle = ValleLia.Math.Rectangle;
+using Circle = ValleLia.Math.Circle;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -7,6 +7,10 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -10,6 +10,11 @@ using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Shading;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
+using Rectangle = ValleLia.Math.Rectangle;
+using Circle = ValleLia.Math.Circle;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -15,6 +15,9 @@ using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using PointF = System.Drawing.PointF;
+using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Math.Arc;
+using Circle = ValleLia.Math.Circle;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -8,6 +8,8 @@ using System;
 using System.Drawing;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using Line = ValleLia.Math.Line;
+using Circle = ValleLia.Math.Circle;
 
 namespace ValleLia.Entities.Architecture
 {

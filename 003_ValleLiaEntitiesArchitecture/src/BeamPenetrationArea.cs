@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using ValleLia.Math.View;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Architecture
 {

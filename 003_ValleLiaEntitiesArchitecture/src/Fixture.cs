@@ -19,6 +19,7 @@ namespace ValleLia.Entities.Architecture
     using Line = ValleLia.Primitives.Line;
     using Arc = ValleLia.Primitives.Arc;
     using PolygonMesh = ValleLia.Primitives.PolygonMesh;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     /// <summary>
     /// 開口（窓・扉）を扱うエンティティクラスです。

@@ -7,6 +7,7 @@ using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Shading;
 using PropertyInfo = ValleLia.Tools.PropertyInfo;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -9,6 +9,7 @@ using System.Collections.Specialized;
 using System.Drawing;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Architecture
 {

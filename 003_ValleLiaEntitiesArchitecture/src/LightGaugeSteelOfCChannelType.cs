@@ -17,6 +17,7 @@ namespace ValleLia.Entities.Architecture
     using ValleLia.Shading;
     using Point = ValleLia.Math.Point;
     using Rectangle = ValleLia.Math.Rectangle;
+    using StringCollection = System.Collections.Specialized.StringCollection;
     
     [Serializable]
     public class LightGaugeSteelOfCChannelType : CommonEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList, IMeasure, IModifyOnAxis, IDeleteRange, IRoute, IRouteInfomation, IFrameRoute, IBaseFloorName, IStretch

@@ -9,6 +9,9 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using static ValleLia.Application;
 using Color = System.Drawing.Color;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -7,6 +7,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Shading;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Architecture
 {

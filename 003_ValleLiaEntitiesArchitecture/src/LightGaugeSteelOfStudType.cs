@@ -13,6 +13,8 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Architecture
 {

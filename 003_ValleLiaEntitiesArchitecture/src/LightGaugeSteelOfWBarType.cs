@@ -14,6 +14,9 @@ using ValleLia.Tools;
 
 using PIT = ValleLia.Primitives.SteelOfLipType.CutTypeFlag;
 using VCBOX = ValleLia.Drawing.ViewportClipBox;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Architecture {
 	/// <summary>軽天材に使用するダブルバーの製品サイズのソードです</summary>

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -12,6 +12,9 @@ using ValleLia.Forms.Parameters;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Rectangle = ValleLia.Math.Rectangle;
 
 
 namespace ValleLia.Entities.Architecture

@@ -12,6 +12,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -5,6 +5,8 @@ using System;
 using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Entities.Architecture
 {

@@ -13,6 +13,8 @@ namespace ValleLia.Entities.Architecture
 	using ValleLia.Shading;
 	using Point = ValleLia.Math.Point;
 	using Rectangle = ValleLia.Math.Rectangle;
+	using Line = ValleLia.Math.Line;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 	[Serializable]
 	public class Wall : ArchitectureEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList, IMeasure, IModifyOnAxis, IRouteInfomation, IBaseFloorName
