@@ -445,7 +445,7 @@ namespace ValleLia.Entities.Drawing
 			foreach (uint layoutID in this.Database.FrameExternalReferenceSetting.ReferenceLayouts.Keys) {
 				// The layout indexer may yield null for IDs in ReferenceLayouts, so those layouts
 				// are skipped.
-				Layout layout = this.Database.Layouts[layoutID];
+				ValleLia.Drawing.Layout layout = this.Database.Layouts[layoutID];
 				if (layout != null) {
 					layout.UpdateDrawEntityOfFrameExternalReference = true;
 					this.Database.SetRedrawLayout(layoutID);

@@ -7,6 +7,7 @@ using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Math;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Entities.Drawing
 {

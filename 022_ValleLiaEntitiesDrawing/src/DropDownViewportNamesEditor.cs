@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Math;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Entities.Drawing
 {

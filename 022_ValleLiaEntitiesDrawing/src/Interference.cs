@@ -10,6 +10,10 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
+using Mesh = ValleLia.Math.Mesh;
+using Circle = ValleLia.Math.Circle;
+using Ellipse = ValleLia.Math.Ellipse;
 
 namespace ValleLia.Entities.Drawing
 {
@@ -1331,7 +1335,7 @@ namespace ValleLia.Entities.Drawing
                     if (Application.Colors.IsEnableIndex(penColor))
                     {
                         int colorIndex = this.penColor;
-                        ObjectColor color = Application.Colors[colorIndex];
+                        ColorItem color = Application.Colors[colorIndex];
                         this.cgColor = (uint)color.Color.ToArgb();
                     }
                     else
@@ -1865,7 +1869,7 @@ namespace ValleLia.Entities.Drawing
                     if (this.IsLackOfSeparation != lackOfSeparation)
                     {
                         this.IsLackOfSeparation = lackOfSeparation;
-                        Layer layer;
+                        ValleLia.Drawing.Layer layer;
                         if (this.IsLackOfSeparation)
                         {
                             string text3 = "干渉位置(離隔距離)";

@@ -129,7 +129,7 @@ namespace ValleLia.Entities.Drawing
             {
                 // Ids with no matching layout are dropped from the result, so Sort can shorten the
                 // order.
-                Layout layout = this.FindLayout(id);
+                ValleLia.Drawing.Layout layout = this.FindLayout(id);
                 if (layout != null)
                 {
                     Int32 groupIndex = groupNames.IndexOf(layout.TabGroupText);

@@ -7,6 +7,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Entities.Drawing
 {

@@ -4,7 +4,6 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Tools.Books;
 
 using System;
 using System.Collections.Generic;

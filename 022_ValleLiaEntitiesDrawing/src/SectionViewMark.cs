@@ -10,6 +10,8 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
+using Line = ValleLia.Math.Line;
 using DrawingType = ValleLia.Primitives.Text.DrawingType;
 using TextSetting = ValleLia.Drawing.Text.Setting;
 using Alignment = ValleLia.Drawing.Text.Alignment;
@@ -577,11 +579,11 @@ namespace ValleLia.Entities.Drawing
 		/// <summary>
 		/// 対象ビューポートを取得する
 		/// </summary>
-		public Viewport TargetViewport
+		public ValleLia.Drawing.Viewport TargetViewport
 		{
 			get
 			{
-				Viewport tv = this.Database.Viewports[this.targetViewportID];
+				ValleLia.Drawing.Viewport tv = this.Database.Viewports[this.targetViewportID];
 				if (tv == null) { return null; }
 				return tv;
 			}
@@ -1151,7 +1153,7 @@ namespace ValleLia.Entities.Drawing
 			Point defaultRightPoint = this.DefaultRightPoint;
 
 			// 所属しているビューポート
-			Viewport tv = this.TargetViewport;
+			ValleLia.Drawing.Viewport tv = this.TargetViewport;
 
 			if (tv == null) { return false; }
 

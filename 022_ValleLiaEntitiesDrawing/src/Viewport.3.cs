@@ -7,6 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Entities.Drawing
 {

@@ -312,10 +312,10 @@ namespace ValleLia.Entities.Drawing {
       reader.ReadInt16("FramePenPattern", ref this.framePenPattern);
       // The name data object is assigned to the field first. The reads below then write straight
       // into its fields through ref.
-      var printViewportNameData = new PrintViewportNameData();
+      var printViewportNameData = new ValleLia.Drawing.PrintViewportNameData();
       this.printViewportNameData2 = printViewportNameData;
       reader.ReadBoolean("EnableViewportNamePrint", ref printViewportNameData.Enable);
-      reader.ReadEnum<ViewportNamePrintType>("ViewportNamePrint", ref this.printViewportNameData2.PrintType);
+      reader.ReadEnum<ValleLia.Drawing.ViewportNamePrintType>("ViewportNamePrint", ref this.printViewportNameData2.PrintType);
       reader.ReadEnum<ValleLia.Drawing.Text.Alignment>("ViewportNamePosition", ref this.printViewportNameData2.Position);
       reader.ReadInt16("ViewportNameColor", ref this.printViewportNameData2.Color);
       reader.ReadString("ViewportNameFontName", ref this.printViewportNameData2.FontName);
@@ -606,9 +606,9 @@ namespace ValleLia.Entities.Drawing {
       writer.WriteInt16("FramePenPattern", this.framePenPattern);
       // When the name data is null, a default instance is written. Every key therefore exists, and
       // Read always gets a value for each field.
-      var pvnd = this.printViewportNameData2 ?? new PrintViewportNameData();
+      var pvnd = this.printViewportNameData2 ?? new ValleLia.Drawing.PrintViewportNameData();
       writer.WriteBoolean("EnableViewportNamePrint", pvnd.Enable);
-      writer.WriteEnum<ViewportNamePrintType>("ViewportNamePrint", pvnd.PrintType);
+      writer.WriteEnum<ValleLia.Drawing.ViewportNamePrintType>("ViewportNamePrint", pvnd.PrintType);
       writer.WriteEnum<ValleLia.Drawing.Text.Alignment>("ViewportNamePosition", pvnd.Position);
       writer.WriteInt16("ViewportNameColor", pvnd.Color);
       writer.WriteString("ViewportNameFontName", pvnd.FontName);

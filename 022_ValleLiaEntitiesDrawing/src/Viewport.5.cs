@@ -6,7 +6,7 @@ using System.Collections.Specialized;
 using Application = ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 
@@ -18,6 +18,15 @@ namespace ValleLia.Entities.Drawing
 	public partial class Viewport : SystemEntity, ILinkExternalEntity
 	{
 		#region パラメータ
+
+		/// <summary>
+		/// 基準面の名前(パラメータ "BasePlane" の値)
+		/// </summary>
+		public string BasePlaneName
+		{
+			get { return this.View.BasePlane.ToString(); }
+		}
+
 
 		/// <summary>
 		/// パラメータを取得する

@@ -14,6 +14,7 @@ using ValleLia.Tools;
 namespace ValleLia.Entities.Drawing
 {
     using Alignment = ValleLia.Drawing.Text.Alignment;
+    using TextAlignment = ValleLia.Drawing.Text.Alignment;
     using Point = ValleLia.Math.Point;
 
     public partial class Viewport : SystemEntity, ILinkExternalEntity
@@ -742,14 +743,14 @@ namespace ValleLia.Entities.Drawing
 
                 // For any other position value, the label is placed at its default point without
                 // anchoring to the frame.
-                if (this.ViewportNamePosition == Alignment.BottomLeft)
+                if (this.ViewportNamePosition == TextAlignment.LeftBottom)
                 {
                     Point edge = frame.Shape.Edges[1];
                     text.Point = edge;
                     text.Point.X = this.ViewportNameMargin + text.Point.X;
                     text.Point.Y = text.Point.Y - this.ViewportNameMargin;
                 }
-                else if (this.ViewportNamePosition == Alignment.BottomCenter)
+                else if (this.ViewportNamePosition == TextAlignment.Bottom)
                 {
                     Point edge1 = frame.Shape.Edges[0];
                     Point edge2 = frame.Shape.Edges[1];
@@ -757,21 +758,21 @@ namespace ValleLia.Entities.Drawing
                     text.Point = edge;
                     text.Point.Y = text.Point.Y - this.ViewportNameMargin;
                 }
-                else if (this.ViewportNamePosition == Alignment.BottomRight)
+                else if (this.ViewportNamePosition == TextAlignment.RightBottom)
                 {
                     Point edge = frame.Shape.Edges[0];
                     text.Point = edge;
                     text.Point.X = text.Point.X - this.ViewportNameMargin;
                     text.Point.Y = text.Point.Y - this.ViewportNameMargin;
                 }
-                else if (this.ViewportNamePosition == Alignment.TopLeft)
+                else if (this.ViewportNamePosition == TextAlignment.LeftTop)
                 {
                     Point edge = frame.Shape.Edges[2];
                     text.Point = edge;
                     text.Point.X = this.ViewportNameMargin + text.Point.X;
                     text.Point.Y = this.ViewportNameMargin + text.Point.Y;
                 }
-                else if (this.ViewportNamePosition == Alignment.TopCenter)
+                else if (this.ViewportNamePosition == TextAlignment.Top)
                 {
                     Point edge1 = frame.Shape.Edges[2];
                     Point edge2 = frame.Shape.Edges[3];
@@ -779,7 +780,7 @@ namespace ValleLia.Entities.Drawing
                     text.Point = edge;
                     text.Point.Y = this.ViewportNameMargin + text.Point.Y;
                 }
-                else if (this.ViewportNamePosition == Alignment.TopRight)
+                else if (this.ViewportNamePosition == TextAlignment.RightTop)
                 {
                     Point edge = frame.Shape.Edges[3];
                     text.Point = edge;
@@ -1029,9 +1030,9 @@ namespace ValleLia.Entities.Drawing
             this.EnableViewportNamePrint = databaseSetting.GetBoolean
                 ("PrintSettingViewPort.EnableViewportNamePrint", false);
 
-            this.ViewportNamePrint = databaseSetting.GetEnum<ViewportNamePrintType>
+            this.ViewportNamePrint = databaseSetting.GetEnum<ValleLia.Drawing.ViewportNamePrintType>
                 ("PrintSettingViewPort.EnableViewportNamePrint.PrintType"
-                , ViewportNamePrintType.None);
+                , ValleLia.Drawing.ViewportNamePrintType.ViewportNameAndScale);
 
             this.ViewportNameColor = databaseSetting.GetInt16
                 ("PrintSettingViewPort.EnableViewportNamePrint.Color", 7);
@@ -1058,9 +1059,9 @@ namespace ValleLia.Entities.Drawing
             this.ViewportNameBold = viewportName.Bold;
             this.ViewportNameItalic = viewportName.Italic;
 
-            this.ViewportNamePosition = databaseSetting.GetEnum<Alignment>
+            this.ViewportNamePosition = databaseSetting.GetEnum<TextAlignment>
                 ("PrintSettingViewPort.EnableViewportNamePrint.Position"
-                , Alignment.BottomLeft);
+                , TextAlignment.LeftBottom);
 
             this.ViewportNameMargin = databaseSetting.GetDouble
                 ("PrintSettingViewPort.EnableViewportNamePrint.Margin", 2);

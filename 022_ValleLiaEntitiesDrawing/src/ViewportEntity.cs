@@ -781,7 +781,7 @@ namespace ValleLia.Entities.Drawing
         // With no name data, every name property reports a default: printing off, outside,
         // bottomRight, colour 7, size 4, width ratio 80, margin 2, no bold or italic, and
         // underline decoration. The data object is created on the first real change.
-        PrintViewportNameData xData = this.printViewportNameData2;
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
         if (null == xData) { return false; }
 
         return xData.Enable;
@@ -794,7 +794,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.Enable = value;
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
           if (null != xViewport)
@@ -815,8 +815,8 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
-        if (null == xData) { return ValleLia.Drawing.ViewportNamePrintType.outside; }
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
+        if (null == xData) { return ValleLia.Drawing.PrintViewportNameData.DefaultPrintType; }
 
         return xData.PrintType;
       }
@@ -826,7 +826,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.PrintType = value;
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
           if (null != xViewport)
@@ -847,8 +847,8 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
-        if (null == xData) { return Text.Alignment.bottomRight; }
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
+        if (null == xData) { return Text.Alignment.RightBottom; }
 
         return xData.Position;
       }
@@ -858,7 +858,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.Position = value;
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
           if (null != xViewport)
@@ -879,7 +879,7 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
         if (null == xData) { return 7; }
 
         return xData.Color;
@@ -890,7 +890,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.Color = value;
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
           if (null != xViewport)
@@ -911,7 +911,7 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
         if (null == xData) { return "HGPｺﾞｼｯｸM"; }
 
         return xData.FontName;
@@ -925,7 +925,7 @@ namespace ValleLia.Entities.Drawing
         }
         this.Backup();
 
-        if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+        if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
         this.printViewportNameData2.FontName = value;
         ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
         if (null != xViewport)
@@ -945,7 +945,7 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
         if (null == xData) { return 4d; }
 
         return xData.Size;
@@ -956,7 +956,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.Size = value;
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
           if (null != xViewport)
@@ -977,7 +977,7 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
         if (null == xData) { return 80d; }
 
         return xData.FontRatio;
@@ -988,7 +988,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.FontRatio = value;
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
           if (null != xViewport)
@@ -1009,7 +1009,7 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
         if (null == xData) { return false; }
 
         return xData.Bold;
@@ -1020,7 +1020,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.Bold = value;
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
           if ( null != xViewport)
@@ -1041,7 +1041,7 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
         if (null == xData) { return false; }
 
         return xData.Italic;
@@ -1052,7 +1052,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.Italic = value;
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
           if (null != xViewport)
@@ -1073,9 +1073,9 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
         int decoration;
-        if (null == xData) { decoration = (int)ValleLia.Drawing.Text.DecorationType.underline; }
+        if (null == xData) { decoration = (int)ValleLia.Drawing.Text.DecorationType.Underline; }
         else{ decoration = (int)xData.Decoration; }
 
         // The decoration is moved between the two enum types by member name. Each member of one
@@ -1092,7 +1092,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.Decoration =
             ValleLia.Math.StringConvert.ToEnum<ValleLia.Drawing.Text.DecorationType>(((ValleLia.Primitives.Text.DecorationType)value).ToString());
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
@@ -1115,7 +1115,7 @@ namespace ValleLia.Entities.Drawing
     {
       get
       {
-        PrintViewportNameData xData = this.printViewportNameData2;
+        ValleLia.Drawing.PrintViewportNameData xData = this.printViewportNameData2;
         if (null == xData) { return 2d; }
 
         return xData.Margin;
@@ -1126,7 +1126,7 @@ namespace ValleLia.Entities.Drawing
         {
           this.Backup();
 
-          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new PrintViewportNameData(); }
+          if (null == this.printViewportNameData2) { this.printViewportNameData2 = new ValleLia.Drawing.PrintViewportNameData(); }
           this.printViewportNameData2.Margin = value;
           ValleLia.Drawing.Viewport xViewport = this.Database.Viewports[this.ID];
           if (null != xViewport)
