@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Point = ValleLia.Math.Point;
+using Matrix = System.Drawing.Drawing2D.Matrix;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Drawing
 {

@@ -13,6 +13,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Web.CatendaHub;
 using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

@@ -9,6 +9,9 @@ using System.Drawing.Imaging;
 using System.Media;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
+using PointF = System.Drawing.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

@@ -8,6 +8,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Tools.MatchingExpressions;
 using SpreadsheetGear;
+using Cursors = System.Windows.Forms.Cursors;
 
 namespace ValleLia.Drawing
 {

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Drawing
 {

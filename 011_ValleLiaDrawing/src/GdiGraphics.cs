@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = System.Drawing.Point;
+using PointF = System.Drawing.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 
 namespace ValleLia.Drawing

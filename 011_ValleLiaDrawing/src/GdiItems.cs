@@ -8,6 +8,7 @@ using System.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Drawing
 {

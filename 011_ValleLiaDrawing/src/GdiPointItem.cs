@@ -1,6 +1,7 @@
 using static ValleLia.Application;
 using ValleLia.Math;
 using System.Drawing;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Drawing
 {

@@ -11,6 +11,10 @@ using System.Windows.Forms;
 using Color = System.Drawing.Color;
 using DataGridView = System.Windows.Forms.DataGridView;
 using SplitContainer = System.Windows.Forms.SplitContainer;
+using CheckBox = ValleLia.Forms.Controls.CheckBox;
+using Label = ValleLia.Forms.Controls.Label;
+using Point = System.Drawing.Point;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Drawing
 {

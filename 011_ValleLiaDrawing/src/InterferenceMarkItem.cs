@@ -10,6 +10,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Drawing {
 	/// <summary>

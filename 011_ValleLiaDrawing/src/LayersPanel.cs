@@ -8,6 +8,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Label = System.Windows.Forms.Label;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
 namespace ValleLia.Drawing
 {

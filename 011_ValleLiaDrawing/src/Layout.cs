@@ -6,6 +6,8 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using Matrix = System.Drawing.Drawing2D.Matrix;
 using Point = System.Drawing.Point;
+using PointF = ValleLia.Math.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

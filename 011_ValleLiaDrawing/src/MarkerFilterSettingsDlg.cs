@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using ValleLia;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Drawing
 {

@@ -17,6 +17,8 @@ using ValleLia.Model.Property;
 using ValleLia.Model.Parts;
 using ValleLia.Model.Drawing;
 using ValleLia.Tools;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Point = ValleLia.Math.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing {
     // 部品検索パネル

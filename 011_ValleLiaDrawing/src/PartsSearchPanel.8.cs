@@ -9,6 +9,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Web;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Drawing {
     public partial class PartsSearchPanel : UserControl {

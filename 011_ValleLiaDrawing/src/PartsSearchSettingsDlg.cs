@@ -5,6 +5,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using System.Windows.Forms;
+using Message = System.Windows.Forms.Message;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

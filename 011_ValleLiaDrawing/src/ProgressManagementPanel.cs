@@ -12,6 +12,9 @@ using ValleLia.Tools;
 using Application = ValleLia.Application;
 using Control = System.Windows.Forms.Control;
 using PropertyInfo = ValleLia.Tools.PropertyInfo;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Drawing
 {

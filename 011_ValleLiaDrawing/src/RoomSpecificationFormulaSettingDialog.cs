@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using ValleLia.Tools;
 using ValleLia.Tools.NumericalExpressions;
 using ValleLia.Math;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Drawing
 {

@@ -12,6 +12,7 @@ using ValleLia.Math;
 
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Drawing
 {

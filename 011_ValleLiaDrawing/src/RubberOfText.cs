@@ -1,3 +1,4 @@
+using PointF = ValleLia.Math.PointF;
 namespace ValleLia.Drawing
 {
 	using ValleLia.Math;

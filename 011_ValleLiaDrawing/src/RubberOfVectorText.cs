@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Drawing
 {

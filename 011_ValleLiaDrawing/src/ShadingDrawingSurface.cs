@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using ValleLia.Math;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Drawing
 {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Drawing
 {

@@ -1,3 +1,9 @@
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using Point = ValleLia.Math.Point;
+using SystemColors = System.Drawing.SystemColors;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 namespace ValleLia.Drawing
 {
 	using System;

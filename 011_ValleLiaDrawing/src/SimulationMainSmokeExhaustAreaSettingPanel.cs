@@ -10,6 +10,7 @@ using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Drawing
 {

@@ -12,6 +12,12 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Label = System.Windows.Forms.Label;
+using Rectangle = System.Drawing.Rectangle;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
 namespace ValleLia.Drawing
 {

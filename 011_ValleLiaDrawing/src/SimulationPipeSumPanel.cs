@@ -5,6 +5,9 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Math;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Drawing
 {

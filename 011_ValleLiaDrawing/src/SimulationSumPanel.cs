@@ -7,6 +7,8 @@ using ValleLia.Math;
 using System.Drawing;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using ButtonState = ValleLia.Forms.ButtonState;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing {
     public class SimulationSumPanel : UserControl {

@@ -1,3 +1,4 @@
+using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Drawing
 {
   using global::System;

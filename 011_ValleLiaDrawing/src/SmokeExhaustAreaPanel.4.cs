@@ -9,6 +9,7 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

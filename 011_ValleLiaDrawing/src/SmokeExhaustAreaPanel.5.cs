@@ -6,6 +6,8 @@ using ValleLia.Tools;
 using System.Drawing;
 using System.Windows.Forms;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

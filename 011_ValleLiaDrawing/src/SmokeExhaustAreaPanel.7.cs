@@ -10,6 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Drawing {
 	

@@ -14,6 +14,7 @@ using ValleLia.Tools;
 using SpreadsheetGear;
 
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
+using Rectangle = System.Drawing.Rectangle;
 
 
 namespace ValleLia.Drawing

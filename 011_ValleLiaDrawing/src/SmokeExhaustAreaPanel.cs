@@ -11,6 +11,10 @@ using ValleLia.Graphics;
 using ValleLia.Math;
 using ValleLia.Resources.Properties;
 using ValleLia.Tools;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Point = ValleLia.Math.Point;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
 namespace ValleLia.Drawing {
     /// <summary>排煙区画設定パネル</summary>

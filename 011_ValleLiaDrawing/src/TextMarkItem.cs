@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using ValleLia.Math;
 
 using Point = ValleLia.Math.Point;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Drawing {
 	/// <summary>

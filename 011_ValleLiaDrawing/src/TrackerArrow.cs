@@ -1,3 +1,5 @@
+using PointF = ValleLia.Math.PointF;
+using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Drawing
 {
 	using System;

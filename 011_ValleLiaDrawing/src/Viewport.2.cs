@@ -6,6 +6,8 @@ using System.Threading;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using PointF = ValleLia.Math.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

@@ -6,6 +6,7 @@ using System.Drawing.Drawing2D;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Drawing
 {

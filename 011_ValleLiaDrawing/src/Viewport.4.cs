@@ -5,6 +5,8 @@ using System.Runtime.InteropServices;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using PointF = ValleLia.Math.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

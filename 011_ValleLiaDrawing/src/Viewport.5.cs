@@ -11,6 +11,7 @@ using System.Runtime;
 using Point = ValleLia.Math.Point;
 using Rectangle = System.Drawing.Rectangle;
 using Matrix = ValleLia.Math.Matrix;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Drawing
 {

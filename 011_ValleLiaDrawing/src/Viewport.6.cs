@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Point = ValleLia.Math.Point;
 using Matrix = System.Drawing.Drawing2D.Matrix;
+using PointF = System.Drawing.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {

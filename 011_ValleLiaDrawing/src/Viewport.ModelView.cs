@@ -10,6 +10,7 @@ using GL = System.Drawing.GraphicsUnit;
 using Colors = System.Drawing.Color;
 using Point = ValleLia.Math.Point;
 using Rectangle = System.Drawing.Rectangle;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Drawing {
   public partial class Viewport: IDrawingSurface {

@@ -9,6 +9,7 @@ using static ValleLia.Application;
 
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Drawing
 {

@@ -10,6 +10,7 @@ using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using Point = ValleLia.Math.Point;
 using Matrix = ValleLia.Math.Matrix;
+using PointF = ValleLia.Math.PointF;
 
 
 namespace ValleLia.Drawing

@@ -7,6 +7,9 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms.DockingBar;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
+using SystemColors = System.Drawing.SystemColors;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Drawing
 {

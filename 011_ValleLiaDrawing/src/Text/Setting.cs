@@ -1,6 +1,7 @@
 using ValleLia.Math;
 using System;
 using System.Drawing;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Drawing.Text
 {
