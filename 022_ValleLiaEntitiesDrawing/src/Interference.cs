@@ -1001,7 +1001,7 @@ namespace ValleLia.Entities.Drawing
         /// </summary>
         /// <param name="viewport">ビューポート。</param>
         /// <returns>陰影を作成するならば真。</returns>
-        public override bool IsShading(Viewport viewport)
+        public override bool IsShading(ValleLia.Drawing.Viewport viewport)
         {
             if (this.Target1EntityID != 0
                 && this.Target2EntityID != 0)
@@ -1090,7 +1090,7 @@ namespace ValleLia.Entities.Drawing
                 setting.Scaling = true;
                 setting.Size = h;
                 setting.Magnification = 1;
-                setting.Position = Alignment.MiddleCenter;
+                setting.Position = Alignment.Center;
                 setting.String = this.interferenceNo.ToString();
                 ShadingTextItem shadingTextItem = new ShadingTextItem();
                 shadingTextItem.Color = 0xff000000;
@@ -1335,7 +1335,7 @@ namespace ValleLia.Entities.Drawing
                     if (Application.Colors.IsEnableIndex(penColor))
                     {
                         int colorIndex = this.penColor;
-                        ColorItem color = Application.Colors[colorIndex];
+                        Colors.ColorItem color = Application.Colors[colorIndex];
                         this.cgColor = (uint)color.Color.ToArgb();
                     }
                     else
@@ -1420,9 +1420,9 @@ namespace ValleLia.Entities.Drawing
                 return null;
 
             double scaling = 1.0;
-            // In a variable viewport, sizes given in paper units are divided by the base viewport
+            // In a viewport, sizes given in paper units are divided by the base viewport
             // scale so the exported mark keeps its printed size.
-            if (drawingSurface.Type == DrawingSurfaceType.VariableViewport)
+            if (drawingSurface.Type == DrawingSurfaceType.Viewport)
             {
                 if (drawingSurface.BaseViewport != null)
                     scaling = scaling / drawingSurface.BaseViewport.Scale;
@@ -1456,7 +1456,7 @@ namespace ValleLia.Entities.Drawing
             setting.Scaling = false;
             setting.Size = (double)Application.InterferenceSettings.MarkTextSize / drawingSurface.TransformScale * scaling;
             setting.Magnification = 1;
-            setting.Position = Alignment.TopCenter;
+            setting.Position = Alignment.Top;
             setting.String = this.interferenceNo.ToString();
             Text text = new Text();
             text.Setting = setting;
@@ -1467,7 +1467,7 @@ namespace ValleLia.Entities.Drawing
             Point d = polyline.Points[1];
             Point t = polyline.Points[2];
             // The number is centred on the triangle's top edge and hangs down from it through
-            // TopCenter alignment.
+            // Top alignment.
             Point p = (d + t) * 0.5;
             text.Point = p;
             primitives.Add(text);
@@ -2291,49 +2291,18 @@ namespace ValleLia.Entities.Drawing
             }
         }
         #region IDeleteRange メンバー
-        bool IDeleteRange.DeleteControlPoint(Point support)
-        {
-            return false;
-        }
-
-        bool IDeleteRange.DeleteRange(DeleteRange range, bool partial, bool delete)
+        void IDeleteRange.DeleteRange(DeleteRangeArg arg)
         {
             if (this.Target1EntityID != 0 && this.Target2EntityID != 0)
             {
-                //範囲で高速化
-                //外形で消したものに部分削除しない
-                if (this.IsSelected(range, (delete || partial == false) == false) == false)
-                    return false;
-
-                if (this.IsNotDeleteFrame())
-                {//情報欄に入っていると消さない
-                    return false;
-                }
-
-                if (delete)
+                // A mark is never cut in pieces. Erasing a range that reaches it removes the whole
+                // mark (the command deletes the entities reported as Target); moving or copying
+                // a range leaves it.
+                if (arg.Mode == DeleteRangeArg.MovementMode.Erase)
                 {
-                    // 支点を削除する前に消去リストにあるかを確認
-                    bool isExist = false;
-                    // Membership in the deleting list is checked before Delete, because Delete can
-                    // add this entity to that list.
-                    DeletingList list1 = this.Database.FindDeletingList(this);
-                    if (list1 != null)
-                        isExist = true;
-                    this.Delete();
-                    if (isExist == false)
-                    {
-                        // 消去リストを確認していないならば消す
-                        this.Database.RemoveDeletingList(this);
-                    }
-                    return true;
+                    arg.Target = true;
                 }
-                else
-                {
-                    return false;
-                }
-
             }
-            return false;
         }
         #endregion//IDeleteRange メンバー
     }

@@ -363,7 +363,7 @@ namespace ValleLia.Entities.Drawing
             // width.
             get
             {
-                if (Category == ValleLia.Drawing.Layer.LayerCategory.標準)
+                if (Category == ValleLia.Drawing.Layer.LayerCategory.Facility)
                 {
                     return (this.singlePenWidth);
                 }
@@ -415,7 +415,7 @@ namespace ValleLia.Entities.Drawing
             // itself is left untouched.
             get
             {
-                if (Category == ValleLia.Drawing.Layer.LayerCategory.標準)
+                if (Category == ValleLia.Drawing.Layer.LayerCategory.Facility)
                 {
                     return (this.singlePenPattern);
                 }
@@ -466,7 +466,7 @@ namespace ValleLia.Entities.Drawing
                 ValleLia.Drawing.Layer.LayerCategory layerType;
 
                 layerType = this.Category;
-                if (layerType == ValleLia.Drawing.Layer.LayerCategory.標準)
+                if (layerType == ValleLia.Drawing.Layer.LayerCategory.Facility)
                 {
                     if (this.PurposeID != 0)
                     {
@@ -689,7 +689,7 @@ namespace ValleLia.Entities.Drawing
                     }
                     return "汎用";
                 }
-                else if (category == ValleLia.Drawing.Layer.LayerCategory.建築)
+                else if (category == ValleLia.Drawing.Layer.LayerCategory.Architecture)
                 {
                     return "建築";
                 }
@@ -1246,9 +1246,9 @@ namespace ValleLia.Entities.Drawing
             }
 
             // 用途が設定されていない標準レイヤは汎用として扱う
-            if (this.category == ValleLia.Drawing.Layer.LayerCategory.標準 && this.purposeID == 0 && this.partsSubSetID == 0 )
+            if (this.category == ValleLia.Drawing.Layer.LayerCategory.Facility && this.purposeID == 0 && this.partsSubSetID == 0 )
             {
-                this.category = ValleLia.Drawing.Layer.LayerCategory.汎用;
+                this.category = ValleLia.Drawing.Layer.LayerCategory.General;
             }
 
             // ファイル名,元名称

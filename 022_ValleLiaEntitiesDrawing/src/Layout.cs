@@ -282,7 +282,7 @@ namespace ValleLia.Entities.Drawing
             Mask mask = this.layerMask;
             if(mask == null)
             {
-                return Mask.Flags.Nothing;
+                return Mask.Flags.None;
             }
             Mask.Flags ret2 = mask[layerID];
             GC.KeepAlive(this);
@@ -1544,13 +1544,13 @@ namespace ValleLia.Entities.Drawing
         {
             // The sheet is drawn only on a sheet surface, and only for the surface whose sheet ID
             // matches this one.
-            if(drawingSurface.Type != DrawingSurfaceType.ClientLayout)
+            if(drawingSurface.Type != DrawingSurfaceType.Layout)
             {
                 GC.KeepAlive(this);
                 return false;
             }
 
-            int id = drawingSurface.LayoutID;
+            uint id = drawingSurface.LayoutID;
 
             return (id == this.ID ? true : false);
         }

@@ -1087,12 +1087,32 @@ namespace ValleLia.Entities.Drawing
 			st.Size = this.TextSize;
 			st.Magnification = this.TextMagnification;
 			st.Space = this.TextSpace;
-			st.Position = Alignment.BottomLeft;
-			st.Fitting = Alignment.BottomLeft;
+			st.Position = Alignment.LeftBottom;
+			st.Fitting = Alignment.LeftBottom;
 			st.Bold = this.TextBold;
 			st.Italic = this.TextItalic;
 
 			return st;
+		}
+
+		/// <summary>
+		/// 文字のプリミティブを取得する
+		/// </summary>
+		private Text GetPrimitiveText(IDrawingSurface drawingSurface, [MarshalAs(UnmanagedType.U1)] bool isRight)
+		{
+			Text primitive = new Text();
+			primitive.Setting = this.GetTextSetting(isRight);
+			primitive.PenColor = this.PenColor;
+			primitive.PenWidth = this.PenWidth;
+			primitive.PenPattern = this.PenPattern;
+			primitive.Background = this.TextBackground;
+			primitive.TypeOfText = this.TextType;
+			primitive.Normal = this.Normal;
+			// The text runs along the mark's direction turned by TextAngle about the normal, as
+			// the rotate trackers show it.
+			primitive.Vector = this.Vector * Matrix.RotationV(this.Normal, this.TextAngle);
+			primitive.Point = isRight ? this.get_RightTextPoint(drawingSurface) : this.get_LeftTextPoint(drawingSurface);
+			return primitive;
 		}
 
 		/// <summary>
@@ -1827,7 +1847,7 @@ namespace ValleLia.Entities.Drawing
 			}
 			// Only the base point is added as a search range, after transform and scaling into
 			// surface space.
-			PointF sr = p;
+			PointF sr = (PointF)p;
 			drawEntity.AddSearchRange(sr);
 
 			return drawEntity;

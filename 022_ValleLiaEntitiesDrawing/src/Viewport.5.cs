@@ -734,8 +734,8 @@ namespace ValleLia.Entities.Drawing
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool IsDraw(ValleLia.Drawing.IDrawingSurface drawingSurface)
 		{
-			// Viewports draw only on normal surfaces, and only on the one whose layout ID matches.
-			if( drawingSurface.Type != ValleLia.Drawing.DrawingSurfaceType.Normal )
+			// Viewports draw only on layout (sheet) surfaces, and only on the one whose layout ID matches.
+			if( drawingSurface.Type != ValleLia.Drawing.DrawingSurfaceType.Layout )
 			{
 				GC.KeepAlive(this);
 				return false;

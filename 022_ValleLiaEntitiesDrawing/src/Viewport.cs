@@ -481,7 +481,7 @@ public partial class Viewport : SystemEntity, ILinkExternalEntity
 		    // Unlike MarginRange, negative margins are not clamped here, and the rectangle is
 		    // moved into offset-relative space. The setter adds the offset back before it works
 		    // out the four margins.
-		    fixRange.Location = (Point)fixRange.Location - Offset;
+		    fixRange.Location = (PointF)((Point)fixRange.Location - Offset);
 
 			fixRange.Width -= marginRight + marginLeft;
 			fixRange.Height -= marginBottom + marginTop;
@@ -493,7 +493,7 @@ public partial class Viewport : SystemEntity, ILinkExternalEntity
 		}
 		set
 		{
-		    value.Location = (Point)value.Location + Offset;
+		    value.Location = (PointF)((Point)value.Location + Offset);
 
 			// Each margin is written through its own property, so one call can give up to four
 			// backups and redraws.
@@ -579,7 +579,7 @@ public partial class Viewport : SystemEntity, ILinkExternalEntity
 			{
 				if(polygonClip != null && polygonClip.Length != 0)
 				{
-					viewport.PolygonClip = (PointF[])polygonClip.Clone(); 
+					viewport.PolygonClip = Array.ConvertAll(polygonClip, p => (ValleLia.Math.PointF)p); 
 				}
 				else
 				{
