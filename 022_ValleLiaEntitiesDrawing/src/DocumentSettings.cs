@@ -278,7 +278,7 @@ namespace ValleLia.Entities.Drawing
 				// value, then the InitKey default, otherwise null.
 				if (this.extDocPropertyData.HasDesignOutdoorConditionPropertyValues &&
 					this.extDocPropertyData.ContainsDesignOutdoorConditionProperty(name)) {
-					value = this.extDocPropertyData.get_DesignOutdoorConditionProperty(name);
+					value = this.extDocPropertyData[name];
 				}
 				else if (this.DesignOutdoorConditionSettings.Contains(name)) {
 					if (this.designOutdoorConditionProperties != null &&
@@ -574,7 +574,7 @@ namespace ValleLia.Entities.Drawing
 		}
 
 		public bool IsBeamComfirmed(EntityKey id) {
-			return DocumentSettings.IsBeamComfirmed(this.Settings, id);
+			return Drawing.DocumentSettings.IsBeamComfirmed(this.Settings, id);
 		}
 
 		public void RemoveExternalBeamComfirmed(List<uint> removeExternalIDs) {
@@ -676,7 +676,7 @@ namespace ValleLia.Entities.Drawing
 		}
 
 		public bool IsFirePenetrationComfirmed(EntityKey id, EntityKey fireCompartmentID) {
-			return DocumentSettings.IsFirePenetrationComfirmed(this.Settings, id, fireCompartmentID);
+			return Drawing.DocumentSettings.IsFirePenetrationComfirmed(this.Settings, id, fireCompartmentID);
 		}
 
 		public void RemoveExternalFirePenetrationComfirmed(List<uint> removeExternalIDs) {

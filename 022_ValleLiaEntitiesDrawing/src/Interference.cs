@@ -546,7 +546,7 @@ namespace ValleLia.Entities.Drawing
             get
             {
                 Point position = this.CrossPoint;
-                ArchiBaseLine baseLine = this.get_ArchiBaseLineList(0);
+                ArchiBaseLineList baseLine = this.get_ArchiBaseLineList(0);
                 string text = baseLine.GetXPositionText(position);
                 return text;
             }
@@ -559,7 +559,7 @@ namespace ValleLia.Entities.Drawing
             get
             {
                 Point position = this.CrossPoint;
-                ArchiBaseLine baseLine = this.get_ArchiBaseLineList(0);
+                ArchiBaseLineList baseLine = this.get_ArchiBaseLineList(0);
                 string text = baseLine.GetYPositionText(position);
                 return text;
             }
@@ -572,7 +572,7 @@ namespace ValleLia.Entities.Drawing
             get
             {
                 Point position = this.CrossPoint;
-                FloorHeight floorHeight = this.FloorHeightSetting;
+                FloorHeightSetting floorHeight = this.FloorHeightSetting;
                 string text = floorHeight.GetZPositionText(position);
                 return text;
             }
@@ -2037,7 +2037,7 @@ namespace ValleLia.Entities.Drawing
             if (this.InterferencePanel != null)
             {
                 string target1 = "";
-                InterferenceFilterCategory category1 = InterferenceFilterCategory.Default;
+                InterferenceFilterCategory category1 = InterferenceFilterCategory.Otherwise;
                 if (entity1 != null)
                 {
                     target1 = entity1.GetInterferenceName();
@@ -2045,7 +2045,7 @@ namespace ValleLia.Entities.Drawing
                 }
 
                 string target2 = "";
-                InterferenceFilterCategory category2 = InterferenceFilterCategory.Default;
+                InterferenceFilterCategory category2 = InterferenceFilterCategory.Otherwise;
                 if (entity2 != null)
                 {
                     target2 = entity2.GetInterferenceName();
