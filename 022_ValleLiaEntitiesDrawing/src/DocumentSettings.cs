@@ -20,12 +20,13 @@ namespace ValleLia.Entities.Drawing
 		public enum DrawingInfoTargets {
 			/// <summary>
 			/// Selects which layouts get_DrawingInfoProperty and set_DrawingInfoProperty act on:
-			/// the current layout, the layouts sharing its tab group, or all layouts. Any value
-			/// other than Current or Group is treated as All.
+			/// the current layout, the layouts sharing its tab group, or all layouts. None targets
+			/// no layout (reads give "", writes are dropped); any other value is treated as All.
 			/// </summary>
 			Current = 0,
 			Group = 1,
-			All = 2
+			All = 2,
+			None = 3
 		}
 
 		private SettingsProvider settings;
@@ -166,6 +167,8 @@ namespace ValleLia.Entities.Drawing
 			// In Group and All mode, "" means the layouts disagree, so a genuine empty value and a
 			// mixed value look the same to the caller.
 			switch (this.DrawingInfoTarget) {
+			case DrawingInfoTargets.None:
+				break;
 			case DrawingInfoTargets.Current: {
 				Layout layout = this.FindEntity(layoutID) as Layout;
 				if (layout == null)
@@ -233,6 +236,8 @@ namespace ValleLia.Entities.Drawing
 			// In Group mode the group is always taken from the current layout, not from a layout
 			// ID passed in, unlike the getter overload.
 			switch (this.DrawingInfoTarget) {
+			case DrawingInfoTargets.None:
+				break;
 			case DrawingInfoTargets.Current: {
 				Layout layout = this.FindEntity(this.CurrentLayoutID) as Layout;
 				if (layout != null)
