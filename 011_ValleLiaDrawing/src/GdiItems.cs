@@ -8,7 +8,7 @@ using System.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
-using PointF = ValleLia.Math.PointF;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Drawing
 {

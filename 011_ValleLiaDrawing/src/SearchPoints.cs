@@ -207,7 +207,7 @@ namespace ValleLia.Drawing
         /// <summary>
         /// 点群。
         /// </summary>
-        PointArray points;
+        PointArray points = new PointArray();
 
         /// <summary>
         /// ベジェかどうか。

@@ -1,4 +1,4 @@
-namespace ValleLia.Drawing.ConnectorMark;
+namespace ValleLia.Drawing; public static partial class ConnectorMark {
 
 public enum Direction : short
 {
@@ -37,4 +37,5 @@ public enum Type : short
 
     FillCircle = 11
 
+}
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValleLia.Drawing.ConnectorMark
+namespace ValleLia.Drawing { public static partial class ConnectorMark
 {
 	/// <summary>
 	/// コネクタ部品の寸法情報です。
@@ -36,4 +36,5 @@ namespace ValleLia.Drawing.ConnectorMark
 			Diameter = (float)(Diameter * scale);
 		}
 	}
+}
 }

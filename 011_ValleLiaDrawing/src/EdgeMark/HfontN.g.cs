@@ -1,4 +1,4 @@
-namespace ValleLia.Drawing.EdgeMark;
+namespace ValleLia.Drawing; public static partial class EdgeMark {
 
 public enum Direction : short
 {
@@ -36,4 +36,5 @@ public enum Type : short
     HalfArrow = 10,
 
     HalfTriangle = 11
+}
 }

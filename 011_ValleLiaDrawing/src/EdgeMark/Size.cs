@@ -1,6 +1,6 @@
 using System;
 
-namespace ValleLia.Drawing.EdgeMark
+namespace ValleLia.Drawing { public static partial class EdgeMark
 {
 	/// <summary>
 	/// エッジ部品の寸法情報です。
@@ -36,4 +36,5 @@ namespace ValleLia.Drawing.EdgeMark
 			Diameter = (float)(Diameter * scale);
 		}
 	}
+}
 }

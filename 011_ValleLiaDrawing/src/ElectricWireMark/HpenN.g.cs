@@ -1,4 +1,4 @@
-namespace ValleLia.Drawing.ElectricWireMark;
+namespace ValleLia.Drawing; public static partial class ElectricWireMark {
 
 public enum Type : short
 {
@@ -30,4 +30,5 @@ public enum Type : short
     FillCircle = 12,
 
     Nothing = 13
+}
 }

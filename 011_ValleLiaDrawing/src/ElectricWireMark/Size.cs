@@ -1,6 +1,6 @@
 using System;
 
-namespace ValleLia.Drawing.ElectricWireMark
+namespace ValleLia.Drawing { public static partial class ElectricWireMark
 {
 	/// <summary>
 	/// 電線部品の寸法情報です。
@@ -36,4 +36,5 @@ namespace ValleLia.Drawing.ElectricWireMark
 			Diameter = (float)(Diameter * scale);
 		}
 	}
+}
 }

@@ -1,4 +1,4 @@
-namespace ValleLia.Drawing.PointMark;
+namespace ValleLia.Drawing; public static partial class PointMark {
 
 public enum Type
 {
@@ -15,4 +15,5 @@ public enum Type
 
     Mark = 5
 
+}
 }
