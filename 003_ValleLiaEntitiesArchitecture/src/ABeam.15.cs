@@ -437,9 +437,9 @@ namespace ValleLia.Entities.Architecture
                 {
                     // When drawings are being compared, unpainted primitives are painted so the
                     // beam shows as filled. This changes the primitives in the returned list.
-                    if (this.DrawingsComparison && p.Paint == Drawing.PaintFlags.None)
+                    if (this.DrawingsComparison && p.Paint == ValleLia.Drawing.PaintFlags.None)
                     {
-                        p.Paint = Drawing.PaintFlags.Paint;
+                        p.Paint = ValleLia.Drawing.PaintFlags.Paint;
                     }
                     if (this.CheckMode == true)
                     {

@@ -1,8 +1,5 @@
 using System;
-using ValleLia.Database;
 using ValleLia.Drawing;
-using ValleLia.Entities.Attributes;
-using ValleLia.Entities.Legends;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;

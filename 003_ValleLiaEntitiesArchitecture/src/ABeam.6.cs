@@ -1,4 +1,3 @@
-using ValleLia.Entities.Grids;
 using ValleLia.Forms;
 using ValleLia.Primitives;
 using System;

@@ -1,17 +1,7 @@
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Info;
-using ValleLia.Drawing.Layouts;
-using ValleLia.Entities.Architecture.Route;
-using ValleLia.Entities.Common;
-using ValleLia.Entities.Dimension;
-using ValleLia.Forms.Controls.Dialogs;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Resources;
-using ValleLia.Shading.Constans;
-using ValleLia.Shading.Tools;
-using ValleLia.Shading.Tools.ModifyController;
 using ValleLia.Tools;
 using System;
 

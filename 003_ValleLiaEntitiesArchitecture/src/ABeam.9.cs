@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Schema;
-using ValleLia.Entities.ExportField;
-using ValleLia.Entities.Fabs;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;

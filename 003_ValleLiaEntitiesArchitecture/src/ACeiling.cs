@@ -946,7 +946,7 @@ namespace ValleLia.Entities.Architecture
 		/// </summary>
 		/// <param name="drawingSurface">描画面</param>
 		/// <returns>プリミティブリスト</returns>
-		protected override PrimitiveList GetPrimitives(Drawing.IDrawingSurface drawingSurface, bool clipCheck)
+		protected override PrimitiveList GetPrimitives(ValleLia.Drawing.IDrawingSurface drawingSurface, bool clipCheck)
 		{
 			bool clipped = false;
 			return GetPrimitives(drawingSurface, clipCheck, ref clipped, null);
@@ -2022,14 +2022,14 @@ namespace ValleLia.Entities.Architecture
 					ValleLia.Application.DrawingSettings.DivideLevel = level;
 					// An opening counts as bad when no part of it lies inside the outline. A
 					// partly overlapping opening is kept.
-					if ((this.polyface.Vertexs.Spatial(projectPoints2D) & Point2DArray.SpatialRange.Inside) == Point2DArray.SpatialRange.None)
+					if ((this.polyface.Vertexs.Spatial(projectPoints2D) & SpatialResult.Inside) == SpatialResult.None)
 					{
 						errIndexList.Add(index);
 					}
 				}
 				else
 				{
-					if ((this.polyface.Vertexs.Spatial(this.openingList.GetOpeningPoints2D(index)) & Point2DArray.SpatialRange.Inside) == Point2DArray.SpatialRange.None)
+					if ((this.polyface.Vertexs.Spatial(this.openingList.GetOpeningPoints2D(index)) & SpatialResult.Inside) == SpatialResult.None)
 					{
 						errIndexList.Add(index);
 					}
@@ -2111,14 +2111,14 @@ namespace ValleLia.Entities.Architecture
 					ValleLia.Application.DrawingSettings.DivideLevel = 5;
 					points = this.polyface.CreateOpeningPoints(circle.Divide(Calc.DefaultDivideSetting));
 					ValleLia.Application.DrawingSettings.DivideLevel = level;
-					if ((this.polyface.Vertexs.Spatial(points) & Point2DArray.SpatialRange.Inside) == Point2DArray.SpatialRange.None)
+					if ((this.polyface.Vertexs.Spatial(points) & SpatialResult.Inside) == SpatialResult.None)
 					{
 						return true;
 					}
 				}
 				else
 				{
-					if ((this.polyface.Vertexs.Spatial(this.openingList.GetOpeningPoints2D(index)) & Point2DArray.SpatialRange.Inside) == Point2DArray.SpatialRange.None)
+					if ((this.polyface.Vertexs.Spatial(this.openingList.GetOpeningPoints2D(index)) & SpatialResult.Inside) == SpatialResult.None)
 					{
 						return true;
 					}

@@ -4144,14 +4144,14 @@ namespace ValleLia.Entities.Architecture
                     Application.DrawingSettings.DivideLevel = 5;
                     Point2DArray openingPoints = this.polyface.CreateOpeningPoints(circle.Divide(ValleLia.Math.Calc.DefaultDivideSetting));
                     Application.DrawingSettings.DivideLevel = openingRiezNum;
-                    if ((this.polyface.Vertexs.Spatial(openingPoints) & Spatials.Spatial) == 0)
+                    if ((this.polyface.Vertexs.Spatial(openingPoints) & SpatialResult.Inside) == 0)
                     {
                         indexList.Add(i);
                     }
                 }
                 else
                 {
-                    if ((this.polyface.Vertexs.Spatial(this.openingList.GetOpeningPoints2D(i)) & Spatials.Spatial) == 0)
+                    if ((this.polyface.Vertexs.Spatial(this.openingList.GetOpeningPoints2D(i)) & SpatialResult.Inside) == 0)
                     {
                         indexList.Add(i);
                     }
@@ -4212,14 +4212,14 @@ namespace ValleLia.Entities.Architecture
                     Application.DrawingSettings.DivideLevel = 5; //エラー回避
                     Point2DArray divisionPoint2D = this.polyface.CreateOpeningPoints(circle.Divide(ValleLia.Math.Calc.DefaultDivideSetting));
                     Application.DrawingSettings.DivideLevel = oldDrawingSetting;
-                    if ((this.polyface.Vertexs.Spatial(divisionPoint2D) & Spatials.Spatial) == 0)
+                    if ((this.polyface.Vertexs.Spatial(divisionPoint2D) & SpatialResult.Inside) == 0)
                     {
                         return true;
                     }
                 }
                 else
                 {
-                    if ((this.polyface.Vertexs.Spatial(this.openingList.GetOpeningPoints2D(i)) & Spatials.Spatial) == 0)
+                    if ((this.polyface.Vertexs.Spatial(this.openingList.GetOpeningPoints2D(i)) & SpatialResult.Inside) == 0)
                     {
                         return true;
                     }

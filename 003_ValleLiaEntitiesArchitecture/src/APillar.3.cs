@@ -1,7 +1,5 @@
-using ValleLia.Data;
 using ValleLia.Drawing;
 using ValleLia.Math;
-using ValleLia.Model;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;

@@ -7,7 +7,6 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Entities.ShapeCheck;
 using System.Runtime.InteropServices;
 
 using ValleLia.Forms.Controls;
@@ -34,7 +33,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineRightBottomPoint(value);
+				p = get_OnLineRightBottomPoint(value);
 				return p.ToString();
 			}
 
@@ -42,7 +41,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineRightTopPoint(value);
+				p = get_OnLineRightTopPoint(value);
 				return p.ToString();
 			}
 
@@ -50,7 +49,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineLeftTopPoint(value);
+				p = get_OnLineLeftTopPoint(value);
 				return p.ToString();
 			}
 
@@ -58,7 +57,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineLeftBottomPoint(value);
+				p = get_OnLineLeftBottomPoint(value);
 				return p.ToString();
 			}
 
@@ -66,7 +65,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineRightOfLowerPoint(value);
+				p = get_OnLineRightOfLowerPoint(value);
 				return p.ToString();
 			}
 
@@ -74,7 +73,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineLeftOfLowerPoint(value);
+				p = get_OnLineLeftOfLowerPoint(value);
 				return p.ToString();
 			}
 
@@ -82,7 +81,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineTopOfLowerPoint(value);
+				p = get_OnLineTopOfLowerPoint(value);
 				return p.ToString();
 			}
 
@@ -90,7 +89,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineBottomOfLowerPoint(value);
+				p = get_OnLineBottomOfLowerPoint(value);
 				return p.ToString();
 			}
 
@@ -98,7 +97,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineRightOfUpperPoint(value);
+				p = get_OnLineRightOfUpperPoint(value);
 				return p.ToString();
 			}
 
@@ -106,7 +105,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineLeftOfUpperPoint(value);
+				p = get_OnLineLeftOfUpperPoint(value);
 				return p.ToString();
 			}
 
@@ -114,7 +113,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineTopOfUpperPoint(value);
+				p = get_OnLineTopOfUpperPoint(value);
 				return p.ToString();
 			}
 
@@ -122,14 +121,14 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineBottomOfUpperPoint(value);
+				p = get_OnLineBottomOfUpperPoint(value);
 				return p.ToString();
 			}
 			if (prmName == "OnLineCenter")
 			{
 				Point p;
 				value = StringConvert.GetParameterBracketToDouble(name, 0);
-				p = GetOnLineCenter(value);
+				p = get_OnLineCenter(value);
 				return p.ToString();
 			}
 
@@ -141,14 +140,14 @@ namespace ValleLia.Entities.Architecture
 				{
 					Point p;
 					value = StringConvert.GetParameterBracketToDouble(name, 0);
-					p = GetOnLineOfLowerPoint(value);
+					p = get_OnLineOfLowerPoint(value);
 					return p.ToString();
 				}
 				if (prmName == "OnLineOfUpper")
 				{
 					Point p;
 					value = StringConvert.GetParameterBracketToDouble(name, 0);
-					p = GetOnLineOfUpperPoint(value);
+					p = get_OnLineOfUpperPoint(value);
 					return p.ToString();
 				}
 				// This is the only spot that takes two parameters. Index 0 and index 1 of name are
@@ -159,7 +158,7 @@ namespace ValleLia.Entities.Architecture
 					double dValue;
 					value = StringConvert.GetParameterBracketToDouble(name, 0);
 					dValue = StringConvert.GetParameterBracketToDouble(name, 1);
-					p = GetOnLineRidgePoint(value, dValue);
+					p = get_OnLineRidgePoint(value, dValue);
 					return p.ToString();
 				}
 			}

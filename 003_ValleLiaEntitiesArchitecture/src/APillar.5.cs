@@ -50,7 +50,7 @@ namespace ValleLia.Entities.Architecture
                     PointArray edges = (primitives[0] as SteelOfHType).Edges;
                     // The Simple cover shape follows the H outline edge by edge. The other shapes
                     // use a reduced set of names: four sides per level plus four vertical edges.
-                    if (ResistCoverShape == APillar.ResistCoverShapeType.Simple)
+                    if (ResistCoverShape == ResistCoverSetting.Shape.HShape)
                     {
                         if (prmName == "OnLineCoverTopOfLower")
                         {

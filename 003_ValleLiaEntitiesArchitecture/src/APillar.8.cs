@@ -8,7 +8,6 @@ using ValleLia.Tools;
 using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Forms.Controls.RuntimeInspection;
 using ValleLia.Shading;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
@@ -287,7 +286,7 @@ namespace ValleLia.Entities.Architecture
                                     // shapes are used only with exactly 52 vertices, and other
                                     // shapes only with exactly 20. Any other count adds no cover
                                     // lines, and nothing is thrown.
-                                    if (this.ResistCoverShape == ResistCoverShapeIndex.Inner)
+                                    if (this.ResistCoverShape == ResistCoverSetting.Shape.HShape)
                                     {
                                         if (cp.Count == 52)
                                         {

@@ -1,6 +1,5 @@
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Forms.Basic;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
@@ -1180,14 +1179,14 @@ namespace ValleLia.Entities.Architecture
                     Application.DrawingSettings.DivideLevel = 5;
                     Point2DArray points = polyface.CreateOpeningPoints(circle.Divide(Calc.DefaultDivideSetting));
                     Application.DrawingSettings.DivideLevel = priorLevel;
-                    if ((Qualify)((Int32)polyface.Vertexs.Spatial(points) & (Int32)Qualify.In) == Qualify.Neither)
+                    if ((SpatialResult)((Int32)polyface.Vertexs.Spatial(points) & (Int32)SpatialResult.In) == SpatialResult.None)
                     {
                         deleteIndexs.Add(index);
                     }
                 }
                 else
                 {
-                    if ((Qualify)((Int32)polyface.Vertexs.Spatial(openingList.GetOpeningPoints2D(index)) & (Int32)Qualify.In) == Qualify.Neither)
+                    if ((SpatialResult)((Int32)polyface.Vertexs.Spatial(openingList.GetOpeningPoints2D(index)) & (Int32)SpatialResult.In) == SpatialResult.None)
                     {
                         deleteIndexs.Add(index);
                     }
@@ -1255,14 +1254,14 @@ namespace ValleLia.Entities.Architecture
                     Application.DrawingSettings.DivideLevel = 5;
                     Point2DArray points = polyface.CreateOpeningPoints(circle.Divide(Calc.DefaultDivideSetting));
                     Application.DrawingSettings.DivideLevel = priorLevel;
-                    if ((Qualify)((Int32)polyface.Vertexs.Spatial(points) & (Int32)Qualify.In) == Qualify.Neither)
+                    if ((SpatialResult)((Int32)polyface.Vertexs.Spatial(points) & (Int32)SpatialResult.In) == SpatialResult.None)
                     {
                         return true;
                     }
                 }
                 else
                 {
-                    if ((Qualify)((Int32)polyface.Vertexs.Spatial(openingList.GetOpeningPoints2D(index)) & (Int32)Qualify.In) == Qualify.Neither)
+                    if ((SpatialResult)((Int32)polyface.Vertexs.Spatial(openingList.GetOpeningPoints2D(index)) & (Int32)SpatialResult.In) == SpatialResult.None)
                     {
                         return true;
                     }

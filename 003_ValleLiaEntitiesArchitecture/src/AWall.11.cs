@@ -1,6 +1,6 @@
 namespace ValleLia.Entities.Architecture
 {
-	using FireCompartmentPenetrationArgs;
+	using static FireCompartmentPenetrationArgs;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;

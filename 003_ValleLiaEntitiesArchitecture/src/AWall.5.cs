@@ -705,16 +705,16 @@ namespace ValleLia.Entities.Architecture
                     // An opening is flagged only when neither polygon reports any Inside part
                     // against the other, meaning the opening and the wall outline do not overlap
                     // at all.
-                    if ((shaperPolyface.GetVertexs().Spatial(openingPoints) & Point2DArray.SpatialAttribute.Inside) == 0 &&
-                        (openingPoints.Spatial(shaperPolyface.GetVertexs()) & Point2DArray.SpatialAttribute.Inside) == 0)
+                    if ((shaperPolyface.GetVertexs().Spatial(openingPoints) & SpatialResult.Inside) == 0 &&
+                        (openingPoints.Spatial(shaperPolyface.GetVertexs()) & SpatialResult.Inside) == 0)
                     {
                         list.Add(i);
                     }
                 }
                 else if ((shaperPolyface.GetVertexs().Spatial(this.openingList.GetOpeningPoints2D(i)) &
-                    Point2DArray.SpatialAttribute.Inside) == 0 &&
+                    SpatialResult.Inside) == 0 &&
                     (this.openingList.GetOpeningPoints2D(i).Spatial(shaperPolyface.GetVertexs()) &
-                    Point2DArray.SpatialAttribute.Inside) == 0)
+                    SpatialResult.Inside) == 0)
                 {
                     list.Add(i);
                 }
@@ -808,16 +808,16 @@ namespace ValleLia.Entities.Architecture
 
                     DrawingSettings.DivideLevel = divideLevel;
 
-                    if ((shaperPolyface.GetVertexs().Spatial(openingPoints) & Point2DArray.SpatialAttribute.Inside) == 0 &&
-                        (openingPoints.Spatial(shaperPolyface.GetVertexs()) & Point2DArray.SpatialAttribute.Inside) == 0)
+                    if ((shaperPolyface.GetVertexs().Spatial(openingPoints) & SpatialResult.Inside) == 0 &&
+                        (openingPoints.Spatial(shaperPolyface.GetVertexs()) & SpatialResult.Inside) == 0)
                     {
                         return true;
                     }
                 }
                 else if ((shaperPolyface.GetVertexs().Spatial(this.openingList.GetOpeningPoints2D(i)) &
-                    Point2DArray.SpatialAttribute.Inside) == 0 &&
+                    SpatialResult.Inside) == 0 &&
                     (this.openingList.GetOpeningPoints2D(i).Spatial(shaperPolyface.GetVertexs()) &
-                    Point2DArray.SpatialAttribute.Inside) == 0)
+                    SpatialResult.Inside) == 0)
                 {
                     return true;
                 }
@@ -851,8 +851,8 @@ namespace ValleLia.Entities.Architecture
 
                         DrawingSettings.DivideLevel = divideLevel;
 
-                        if ((openingPointsLeft.Spatial(openingPointsRight) & Point2DArray.SpatialAttribute.Outside) == 0 &&
-                            (openingPointsRight.Spatial(openingPointsLeft) & Point2DArray.SpatialAttribute.Inside) == 0)
+                        if ((openingPointsLeft.Spatial(openingPointsRight) & SpatialResult.Outside) == 0 &&
+                            (openingPointsRight.Spatial(openingPointsLeft) & SpatialResult.Inside) == 0)
                         {
                             return true;
                         }
@@ -862,8 +862,8 @@ namespace ValleLia.Entities.Architecture
                         var leftArr = this.openingList.GetOpeningPoints2D(i);
                         var rightArr = this.openingList.GetOpeningPoints2D(j);
 
-                        if ((leftArr.Spatial(rightArr) & Point2DArray.SpatialAttribute.Outside) == 0 &&
-                            (rightArr.Spatial(leftArr) & Point2DArray.SpatialAttribute.Inside) == 0)
+                        if ((leftArr.Spatial(rightArr) & SpatialResult.Outside) == 0 &&
+                            (rightArr.Spatial(leftArr) & SpatialResult.Inside) == 0)
                         {
                             return true;
                         }

@@ -324,7 +324,7 @@ namespace ValleLia.Entities.Architecture
 		/// 図形描画用の DrawEntity を作成します
 		/// </summary>
 		/// <param name="drawingSurface">描画サーフェス</param>
-		public override ValleLia.Drawing.DrawEntity CreateDrawEntity(Drawing.IDrawingSurface drawingSurface)
+		public override ValleLia.Drawing.DrawEntity CreateDrawEntity(ValleLia.Drawing.IDrawingSurface drawingSurface)
 		{
 			ValleLia.Drawing.DrawEntity drawEn = this.CreateBasicDrawEntity(drawingSurface);
 			if (drawEn == null)
@@ -426,9 +426,9 @@ namespace ValleLia.Entities.Architecture
 				// stand out.
 				if (this.DrawingsComparison)
 				{
-					if (primitive.Paint == Drawing.PaintFlags.None)
+					if (primitive.Paint == ValleLia.Drawing.PaintFlags.None)
 					{
-						primitive.Paint = Drawing.PaintFlags.Paint;
+						primitive.Paint = ValleLia.Drawing.PaintFlags.Paint;
 					}
 				}
 				// In check mode every primitive takes the single check color chosen above.
@@ -444,9 +444,9 @@ namespace ValleLia.Entities.Architecture
 		/// <summary>
 		/// 検索点群を求めるメソッド
 		/// </summary>
-		public override ValleLia.Drawing.SearchPoints CreateSearchPoints(Drawing.IDrawingSurface drawingSurface)
+		public override ValleLia.Drawing.SearchPoints CreateSearchPoints(ValleLia.Drawing.IDrawingSurface drawingSurface)
 		{
-			Drawing.SearchPoints sps = new Drawing.SearchPoints();
+			ValleLia.Drawing.SearchPoints sps = new ValleLia.Drawing.SearchPoints();
 			
 			sps.AddPoint("CenterPointOfLower", this.CenterPointOfLower, drawingSurface);
 			sps.AddPoint("RightTopPointOfLower", this.RightTopPointOfLower, drawingSurface);

@@ -5,7 +5,6 @@ using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Primitives;
-using ValleLia.Primitives.Shading;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

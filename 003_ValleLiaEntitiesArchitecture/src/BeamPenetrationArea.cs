@@ -9,7 +9,6 @@ using System.Collections.Specialized;
 using ValleLia.Shading;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Math.View;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using Line = ValleLia.Math.Line;

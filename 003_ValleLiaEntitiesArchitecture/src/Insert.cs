@@ -1056,10 +1056,10 @@ namespace ValleLia.Entities.Architecture
                             text.TypeOfText = Primitives.Text.DrawingType.Viewport;
                             text.Decoration = Primitives.Text.DecorationType.None;
 
-                            Drawing.Text.Setting setting = new Drawing.Text.Setting();
+                            ValleLia.Drawing.Text.Setting setting = new ValleLia.Drawing.Text.Setting();
                             setting.FamilyName = "ＭＳ ゴシック";
-                            setting.Fitting = Drawing.Text.Alignment.Middle;
-                            setting.Position = Drawing.Text.Alignment.TopLeft;
+                            setting.Fitting = ValleLia.Drawing.Text.Alignment.Middle;
+                            setting.Position = ValleLia.Drawing.Text.Alignment.TopLeft;
                             setting.Scaling = false;
                             setting.Size = textHeight;
                             // In plan-like views (normal near Z, pointing up) the labels read

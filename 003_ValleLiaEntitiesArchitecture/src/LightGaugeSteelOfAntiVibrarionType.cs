@@ -3721,9 +3721,9 @@ namespace ValleLia.Entities.Architecture
         /// ルート案内文字列の基点文字列
         /// </summary>
         /// <returns></returns>
-        public virtual Text.Alignment GetFrameRouteInfomationTextAlignment()
+        public virtual ValleLia.Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment()
         {
-            return Text.Alignment.MiddleCenter;
+            return ValleLia.Drawing.Text.Alignment.MiddleCenter;
         }
         #endregion
 

@@ -3319,9 +3319,9 @@ namespace ValleLia.Entities.Architecture
         }
 
 
-        public virtual Text.Alignment GetFrameRouteInfomationTextAlignment()
+        public virtual ValleLia.Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment()
         {
-            return Text.Alignment.MiddleLeft;
+            return ValleLia.Drawing.Text.Alignment.MiddleLeft;
         }
         
         // ------------------------------------------------------------------------------

@@ -3348,9 +3348,9 @@ namespace ValleLia.Entities.Architecture
         /// フレームルートに必要な文字入りのテキストのアライメントを取得する。
         /// </summary>
         /// <returns>フレームルートに必要な文字入りのテキストのアライメント</returns>
-        public virtual Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment()
+        public virtual ValleLia.Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment()
         {
-            return Drawing.Text.Alignment.Right;
+            return ValleLia.Drawing.Text.Alignment.Right;
         }
         #endregion
 

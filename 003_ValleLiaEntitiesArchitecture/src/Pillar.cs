@@ -8,7 +8,6 @@ using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Forms;
-using ValleLia.Forms.Parameters;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
@@ -374,7 +373,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Point result = primitive.ShapeOfLower.Edge[2];
+				Point result = primitive.ShapeOfLower.get_Edge(2);
 				return result;
 			}
 		}
@@ -389,7 +388,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Point result = primitive.ShapeOfLower.Edge[1];
+				Point result = primitive.ShapeOfLower.get_Edge(1);
 				return result;
 			}
 		}
@@ -404,7 +403,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Point result = primitive.ShapeOfLower.Edge[3];
+				Point result = primitive.ShapeOfLower.get_Edge(3);
 				return result;
 			}
 		}
@@ -419,7 +418,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Point result = primitive.ShapeOfLower.Edge[0];
+				Point result = primitive.ShapeOfLower.get_Edge(0);
 				return result;
 			}
 		}
@@ -460,7 +459,7 @@ namespace ValleLia.Entities.Architecture
 			get
 			{
 				Rectangle shp = this.primitive.ShapeOfUpper;
-				Point result = shp.Edge[2];
+				Point result = shp.get_Edge(2);
 				return result;
 			}
 		}
@@ -476,7 +475,7 @@ namespace ValleLia.Entities.Architecture
 			get
 			{
 				Rectangle shp = this.primitive.ShapeOfUpper;
-				Point result = shp.Edge[1];
+				Point result = shp.get_Edge(1);
 				return result;
 			}
 		}
@@ -492,7 +491,7 @@ namespace ValleLia.Entities.Architecture
 			get
 			{
 				Rectangle shp = this.primitive.ShapeOfUpper;
-				Point result = shp.Edge[3];
+				Point result = shp.get_Edge(3);
 				return result;
 			}
 		}
@@ -508,7 +507,7 @@ namespace ValleLia.Entities.Architecture
 			get
 			{
 				Rectangle shp = this.primitive.ShapeOfUpper;
-				Point result = shp.Edge[0];
+				Point result = shp.get_Edge(0);
 				return result;
 			}
 		}
@@ -554,7 +553,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Line line = primitive.ShapeOfLower.EdgeLine[3];
+				Line line = primitive.ShapeOfLower.get_EdgeLine(3);
 				Point result = line.Middle;
 				return result;
 			}
@@ -569,7 +568,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Line line = primitive.ShapeOfLower.EdgeLine[0];
+				Line line = primitive.ShapeOfLower.get_EdgeLine(0);
 				Point result = line.Middle;
 				return result;
 			}
@@ -584,7 +583,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Line line = primitive.ShapeOfLower.EdgeLine[1];
+				Line line = primitive.ShapeOfLower.get_EdgeLine(1);
 				Point result = line.Middle;
 				return result;
 			}
@@ -599,7 +598,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Line line = primitive.ShapeOfLower.EdgeLine[2];
+				Line line = primitive.ShapeOfLower.get_EdgeLine(2);
 				Point result = line.Middle;
 				return result;
 			}
@@ -614,7 +613,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Line line; Rectangle shp = primitive.ShapeOfUpper; line = shp.EdgeLine[3];
+				Line line; Rectangle shp = primitive.ShapeOfUpper; line = shp.get_EdgeLine(3);
 				Point result = line.Middle;
 				return result;
 			}
@@ -629,7 +628,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Line line; Rectangle shp = primitive.ShapeOfUpper; line = shp.EdgeLine[0];
+				Line line; Rectangle shp = primitive.ShapeOfUpper; line = shp.get_EdgeLine(0);
 				Point result = line.Middle;
 				return result;
 			}
@@ -644,7 +643,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Line line; Rectangle shp = primitive.ShapeOfUpper; line = shp.EdgeLine[1];
+				Line line; Rectangle shp = primitive.ShapeOfUpper; line = shp.get_EdgeLine(1);
 				Point result = line.Middle;
 				return result;
 			}
@@ -659,7 +658,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				Line line; Rectangle shp = primitive.ShapeOfUpper; line = shp.EdgeLine[2];
+				Line line; Rectangle shp = primitive.ShapeOfUpper; line = shp.get_EdgeLine(2);
 				Point result = line.Middle;
 				return result;
 			}

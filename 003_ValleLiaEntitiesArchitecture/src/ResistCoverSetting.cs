@@ -299,7 +299,7 @@ namespace ValleLia.Entities.Architecture
         /// <param name="key">キー文字</param>
         public void Write(
             Tools.DictionaryWriter writer,
-            Drawing.Viewports viewports,
+            ValleLia.Drawing.Viewports viewports,
             string key)
         {
             Shape shape = coverShape;
