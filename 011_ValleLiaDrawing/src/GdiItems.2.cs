@@ -50,7 +50,7 @@ namespace ValleLia.Drawing
 		{
 			Point point = (Point)source;
 			point.RotateZ(angle);
-			return point;
+			return (PointF)point;
 		}
 
 		/// <summary>

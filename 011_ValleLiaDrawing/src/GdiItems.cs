@@ -535,7 +535,7 @@ namespace ValleLia.Drawing
                     // axis-aligned range stand in for a rotated selection rectangle.
                     Point point = (Point)source;
                     point.RotateZ(angle);
-                    PointF rotated = point;
+                    PointF rotated = (PointF)point;
                     if (!range.Contains(rotated))
                     {
                         GC.KeepAlive(this);
@@ -580,7 +580,7 @@ namespace ValleLia.Drawing
                 {
                     Point point = (Point)source;
                     point.RotateZ(angle);
-                    PointF rotated = point;
+                    PointF rotated = (PointF)point;
                     if (range.Contains(rotated))
                     {
                         GC.KeepAlive(this);
@@ -1030,7 +1030,7 @@ namespace ValleLia.Drawing
                 // not move the stored position.
                 Point point = (Point)this.point;
                 point.RotateZ(angle);
-                PointF rotated = point;
+                PointF rotated = (PointF)point;
                 bool result = range.Contains(rotated);
                 GC.KeepAlive(this);
                 return result;
@@ -1050,7 +1050,7 @@ namespace ValleLia.Drawing
                 // For a single point, Intersects and Contains give the same answer.
                 Point point = (Point)this.point;
                 point.RotateZ(angle);
-                PointF rotated = point;
+                PointF rotated = (PointF)point;
                 bool result = range.Contains(rotated);
                 GC.KeepAlive(this);
                 return result;
@@ -1141,7 +1141,7 @@ namespace ValleLia.Drawing
             {
                 Point point = (Point)this.point;
                 point.RotateZ(angle);
-                PointF rotated = point;
+                PointF rotated = (PointF)point;
                 bool result = range.Contains(rotated);
                 GC.KeepAlive(this);
                 return result;
@@ -1160,7 +1160,7 @@ namespace ValleLia.Drawing
             {
                 Point point = (Point)this.point;
                 point.RotateZ(angle);
-                PointF rotated = point;
+                PointF rotated = (PointF)point;
                 bool result = range.Contains(rotated);
                 GC.KeepAlive(this);
                 return result;
@@ -1284,7 +1284,7 @@ namespace ValleLia.Drawing
                 {
                     Point point = (Point)this.point;
                     point.RotateZ(angle);
-                    PointF rotated = point;
+                    PointF rotated = (PointF)point;
                     bool result = range.Contains(rotated);
                     GC.KeepAlive(this);
                     return result;
@@ -1313,7 +1313,7 @@ namespace ValleLia.Drawing
                 // before any ray or line test runs.
                 Point point = (Point)this.point;
                 point.RotateZ(angle);
-                PointF rotatedPoint = point;
+                PointF rotatedPoint = (PointF)point;
                 if (range.Contains(rotatedPoint))
                 {
                     GC.KeepAlive(this);
@@ -1330,14 +1330,14 @@ namespace ValleLia.Drawing
                 direction.RotateZ(angle);
                 if (!isBoth)
                 {
-                    PointF rayVector = direction;
-                    PointF rayPoint = point;
+                    PointF rayVector = (PointF)direction;
+                    PointF rayPoint = (PointF)point;
                     bool result = Calc.IntersectsRay(range, rayPoint, rayVector);
                     GC.KeepAlive(this);
                     return result;
                 }
-                PointF xlineVector = direction;
-                PointF xlinePoint = point;
+                PointF xlineVector = (PointF)direction;
+                PointF xlinePoint = (PointF)point;
                 bool intersects = Calc.IntersectsXline(range, xlinePoint, xlineVector);
                 GC.KeepAlive(this);
                 return intersects;

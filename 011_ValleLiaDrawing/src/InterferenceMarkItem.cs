@@ -80,13 +80,13 @@ namespace ValleLia.Drawing {
 			bottomleft.RotateZ(angle);
 			topright.RotateZ(angle);
 			bottomright.RotateZ(angle);
-			PointF pt =  topleft;
+			PointF pt = (PointF)topleft;
 			if(range.Contains(pt)) {
-				PointF _bottomleft =  bottomleft;
+				PointF _bottomleft = (PointF)bottomleft;
 				if(range.Contains(_bottomleft)) {
-					PointF _topright =  topright;
+					PointF _topright = (PointF)topright;
 					if(range.Contains(_topright)) {
-						PointF _bottomright =  bottomright;
+						PointF _bottomright = (PointF)bottomright;
 						if(range.Contains(_bottomright)) {
 							returnValue = ( true );
 							GC.KeepAlive( this );
@@ -159,13 +159,13 @@ namespace ValleLia.Drawing {
 			bottomleft.RotateZ(angle);
 			topright.RotateZ(angle);
 			bottomright.RotateZ(angle);
-			PointF pt =  topleft;
+			PointF pt = (PointF)topleft;
 			if(!range.Contains(pt)) {
-				PointF _bottomleft =  bottomleft;
+				PointF _bottomleft = (PointF)bottomleft;
 				if(!range.Contains(_bottomleft)) {
-					PointF _topright =  topright;
+					PointF _topright = (PointF)topright;
 					if(!range.Contains(_topright)) {
-						PointF _bottomright =  bottomright;
+						PointF _bottomright = (PointF)bottomright;
 						if(!range.Contains(_bottomright)) {
 							returnValue = ( false );
 							GC.KeepAlive( this );

@@ -65,8 +65,8 @@ namespace ValleLia.Drawing
             s.RotateZ(angle);
             e.RotateZ(angle);
 
-            PointF startf = s;
-            PointF endf = e;
+            PointF startf = (PointF)s;
+            PointF endf = (PointF)e;
 
             // Both ends must lie inside the range; a mark with one end outside counts only for
             // Intersects.
@@ -104,8 +104,8 @@ namespace ValleLia.Drawing
             s.RotateZ(angle);
             e.RotateZ(angle);
 
-            PointF startf = s;
-            PointF endf = e;
+            PointF startf = (PointF)s;
+            PointF endf = (PointF)e;
 
             if(Math.Calc.Intersects(range, startf, endf))
             {

@@ -93,16 +93,16 @@ namespace ValleLia.Drawing
 
 			PointF pt;
 
-			pt = leftTop;
+			pt = (PointF)leftTop;
 			if (range.Contains(pt))
 			{
-				pt = rightTop;
+				pt = (PointF)rightTop;
 				if (range.Contains(pt))
 				{
-					pt = leftBottom;
+					pt = (PointF)leftBottom;
 					if (range.Contains(pt))
 					{
-						pt = rightBottom;
+						pt = (PointF)rightBottom;
 						if (range.Contains(pt))
 						{
 							return (true);
@@ -150,32 +150,32 @@ namespace ValleLia.Drawing
 
 			// The edges are left-top to right-top, left-top to left-bottom, right-top to
 			// right-bottom and left-bottom to right-bottom, which closes the quadrilateral.
-			p1 = leftTop;
-			p2 = rightTop;
+			p1 = (PointF)leftTop;
+			p2 = (PointF)rightTop;
 			if (ValleLia.Math.Calc.Intersects(range, p1, p2))
 			{
 				GC.KeepAlive(this);
 				return (true);
 			}
 
-			p1 = leftTop;
-			p2 = leftBottom;
+			p1 = (PointF)leftTop;
+			p2 = (PointF)leftBottom;
 			if (ValleLia.Math.Calc.Intersects(range, p1, p2))
 			{
 				GC.KeepAlive(this);
 				return (true);
 			}
 
-			p1 = rightTop;
-			p2 = rightBottom;
+			p1 = (PointF)rightTop;
+			p2 = (PointF)rightBottom;
 			if (ValleLia.Math.Calc.Intersects(range, p1, p2))
 			{
 				GC.KeepAlive(this);
 				return (true);
 			}
 
-			p1 = leftBottom;
-			p2 = rightBottom;
+			p1 = (PointF)leftBottom;
+			p2 = (PointF)rightBottom;
 			if (ValleLia.Math.Calc.Intersects(range, p1, p2))
 			{
 				GC.KeepAlive(this);

@@ -326,7 +326,7 @@ namespace ValleLia.Drawing
 		public SearchPoint AddOnLine(string name, Bezier bezier, IDrawingSurface drawingSurface)
 		{
 			var searchPoint = new SearchOnBezierPoint { PropertyNamePrefix = name, Bezier = bezier, BezierForSearch = ToSearch(bezier, drawingSurface) };
-			return NewPoint(searchPoint, OSnapType.OnLine, name, bezier.StartPoint, drawingSurface);
+			return NewPoint(searchPoint, OSnapType.OnLine, name, bezier.S, drawingSurface);
 		}
 
 		/// <summary>
