@@ -1,5 +1,4 @@
 using static ValleLia.Application;
-using ValleLia.Math3d;
 
 namespace ValleLia.Drawing
 {

@@ -124,7 +124,7 @@ namespace ValleLia.Drawing
 			}
 			else if (Application.SystemColors.IsEnableIndex(colorNo))
 			{
-				color = Application.SystemColors[colorNo];
+				color = Application.SystemColors[(SystemColorNo)colorNo].NormalColor;
 			}
 			else if (Application.CustomColors.IsEnableIndex(colorNo))
 			{

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValleLia.Math3d;
-using ValleLia.Math3d.Geometry;
 
 namespace ValleLia.Drawing
 {

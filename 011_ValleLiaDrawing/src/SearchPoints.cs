@@ -114,7 +114,7 @@ namespace ValleLia.Drawing
         {
             // Goes through the implicit conversion to System.Drawing.PointF so that
             // RectangleF.Contains can be used, which checks X and Y only.
-            System.Drawing.PointF v = PointForSearch;
+            System.Drawing.PointF v = (System.Drawing.PointF)PointForSearch;
             bool b = range.Contains(v);
             GC.KeepAlive(this);
             return b;

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using ValleLia.Tools;
+
+namespace ValleLia.Drawing
+{
+	public partial class Mask
+	{
+		/// <summary>
+		/// Replaces the target's flags by these (the pair of Clone).
+		/// </summary>
+		public void CopyTo(Mask mask)
+		{
+			mask.m_dictionary = new Dictionary<uint, Mask.Flags>(this.m_dictionary);
+		}
+
+		/// <summary>
+		/// The key layout Read(SettingsProvider, key) reads: key + "Count", then key + i + "." + "ID" / "Flag".
+		/// </summary>
+		public void Write(SettingsProvider settings, string key)
+		{
+			settings.set_Int32(key + "Count", this.m_dictionary.Count);
+			int i = 0;
+			foreach (KeyValuePair<uint, Mask.Flags> item in this.m_dictionary)
+			{
+				string key1 = key + i.ToString() + ".";
+				settings.set_UInt32(key1 + "ID", item.Key);
+				settings.SetValue(key1 + "Flag", item.Value);
+				i++;
+			}
+		}
+
+		/// <summary>
+		/// The key layout Read(DictionaryReader, key) reads.
+		/// </summary>
+		public void Write(DictionaryWriter writer, string key)
+		{
+			writer.WriteInt32(key + "Count", this.m_dictionary.Count);
+			int i = 0;
+			foreach (KeyValuePair<uint, Mask.Flags> item in this.m_dictionary)
+			{
+				string key1 = key + i.ToString() + ".";
+				writer.WriteID(key1 + "ID", item.Key);
+				writer.WriteEnum(key1 + "Flag", item.Value);
+				i++;
+			}
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using ValleLia.Tools;
+
+namespace ValleLia.Drawing
+{
+	public partial class Opacities
+	{
+		/// <summary>
+		/// Replaces the target's opacities by these.
+		/// </summary>
+		public void CopyTo(Opacities opacities)
+		{
+			opacities.dictionary = new Dictionary<uint, short>(this.dictionary);
+		}
+
+		/// <summary>
+		/// The key layout Read reads: key + "Count", then key + i + "." + "ID" / "Opacity".
+		/// </summary>
+		public void Write(DictionaryWriter writer, string key)
+		{
+			writer.WriteInt32(key + "Count", this.dictionary.Count);
+			int i = 0;
+			foreach (KeyValuePair<uint, short> item in this.dictionary)
+			{
+				string arg = key + i.ToString() + ".";
+				writer.WriteID(arg + "ID", item.Key);
+				writer.WriteInt16(arg + "Opacity", item.Value);
+				i++;
+			}
+		}
+	}
+}
