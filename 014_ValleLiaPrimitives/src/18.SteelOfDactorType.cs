@@ -15,7 +15,7 @@ namespace ValleLia.Primitives
 		{
 			GdiItem pen1, pen2;
 
-			Point basePoint = this.BasePoint, normal = this.Normal, vector = this.Vector;
+			Math.Point basePoint = this.BasePoint, normal = this.Normal, vector = this.Vector;
 			double depth = this.Depth, thickness = this.Thickness;
 			double heightA = this.HeightA, heightB = this.HeightB, heightLip = this.HeightLip;
 			CutTypeFlag cutTypeOfLower = this.CutTypeOfLower, cutTypeOfUpper = this.CutTypeOfUpper;
@@ -71,7 +71,7 @@ namespace ValleLia.Primitives
 							pen.PenColor = this.PenColor;
 							pen.PenWidth = this.PenWidth;
 							pen.PenPattern = 2;
-							foreach (Line line in GetBrokenLines(points, directionFlag))
+							foreach (Math.Line line in GetBrokenLines(points, directionFlag))
 							{
 								pen.AddLine(line);
 							}
@@ -147,13 +147,13 @@ namespace ValleLia.Primitives
 				List<PointFArray> lines, brokens;
 				lines = new List<PointFArray>();
 				brokens = new List<PointFArray>();
-				Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper);
+				Math.Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper);
 				// Visible mesh edges go to lines and hidden ones to brokens. The broken-line step
 				// below still uses the flat outline points, not the mesh.
 				mesh.GetDrawLine(lines, brokens);
 				// This list holds every segment already emitted. Broken lines are recorded first,
 				// so mesh edges lying on them are not drawn twice. Matches ignore direction.
-				List<Line> list = new List<Line>();
+				List<Math.Line> list = new List<Math.Line>();
 
 				pen1 = null;
 				if (!NoneShowPart)
@@ -174,7 +174,7 @@ namespace ValleLia.Primitives
 							pen.PenColor = this.PenColor;
 							pen.PenWidth = this.PenWidth;
 							pen.PenPattern = 2;
-							foreach (Line line in GetBrokenLines(points, directionFlag))
+							foreach (Math.Line line in GetBrokenLines(points, directionFlag))
 							{
 								pen.AddLine(line);
 								list.Add(line);
@@ -207,11 +207,11 @@ namespace ValleLia.Primitives
 						// segments.
 						for (int t = 0; t < lines[n].Count - 1; t++)
 						{
-							PointF o = lines[n][t + 1]; Point p2 = o;
-							PointF p = lines[n][t]; Point p1 = p;
-							Line line = new Line(p1, p2);
+							PointF o = lines[n][t + 1]; Math.Point p2 = o;
+							PointF p = lines[n][t]; Math.Point p1 = p;
+							Math.Line line = new Math.Line(p1, p2);
 							bool exists = false;
-							foreach (Line l in list)
+							foreach (Math.Line l in list)
 							{
 								if (line.S.IsNearXY(l.S) && line.E.IsNearXY(l.E) || line.E.IsNearXY(l.S) && line.S.IsNearXY(l.E))
 								{
@@ -239,13 +239,13 @@ namespace ValleLia.Primitives
 					{
 						for (int c = 0; c < brokens[b].Count - 1; c++)
 						{
-							PointF f = brokens[b][c + 1]; Point p2 = f;
-							PointF e = brokens[b][c]; Point p1 = e;
-							Line line = new Line(p1, p2);
+							PointF f = brokens[b][c + 1]; Math.Point p2 = f;
+							PointF e = brokens[b][c]; Math.Point p1 = e;
+							Math.Line line = new Math.Line(p1, p2);
 							bool exists = false;
 							// A hidden edge that coincides with an already drawn visible or broken
 							// segment is dropped rather than overdrawn in the hidden pen.
-							foreach (Line l in list)
+							foreach (Math.Line l in list)
 							{
 								if (line.S.IsNearXY(l.S) && line.E.IsNearXY(l.E) || line.E.IsNearXY(l.S) && line.S.IsNearXY(l.E))
 								{
@@ -301,7 +301,7 @@ namespace ValleLia.Primitives
 		//隠し線アイテムの追加
 		public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
 		{
-			Point basePoint = this.BasePoint, normal = this.Normal, vector = this.Vector;
+			Math.Point basePoint = this.BasePoint, normal = this.Normal, vector = this.Vector;
 			double depth = this.Depth, thickness = this.Thickness;
 			double heightA = this.HeightA, heightB = this.HeightB, heightLip = this.HeightLip;
 			CutTypeFlag cutTypeOfLower = this.CutTypeOfLower, cutTypeOfUpper = this.CutTypeOfUpper;
@@ -367,7 +367,7 @@ namespace ValleLia.Primitives
 						pen.PenColor = this.PenColor;
 						pen.PenWidth = this.PenWidth;
 						pen.PenPattern = 2;
-						foreach (Line line in GetBrokenLines(points, directionFlag))
+						foreach (Math.Line line in GetBrokenLines(points, directionFlag))
 						{
 							pen.AddLine(line);
 						}
@@ -416,7 +416,7 @@ namespace ValleLia.Primitives
 						pen.PenColor = this.PenColor;
 						pen.PenWidth = this.PenWidth;
 						pen.PenPattern = 2;
-						foreach (Line line in GetBrokenLines(points, directionFlag))
+						foreach (Math.Line line in GetBrokenLines(points, directionFlag))
 						{
 							pen.AddLine(line);
 						}
@@ -436,7 +436,7 @@ namespace ValleLia.Primitives
 					items.PenWidth = this.PenWidth;
 					items.PenPattern = this.PenPattern;
 					List<PointFArray> lines = new List<PointFArray>();
-					Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper);
+					Math.Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper);
 					mesh.GetDrawLine(lines);
 					items.AddPolyline(lines);
 					// Mesh-derived outlines always need hidden-line processing inside the item,
@@ -464,7 +464,7 @@ namespace ValleLia.Primitives
 			// This mesh is built even when no lines were added above, because the masking lists
 			// below need it. The same instance is shared by up to four lists, so it must not be
 			// altered after this point.
-			Mesh mesh1 = CreateMesh(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper);
+			Math.Mesh mesh1 = CreateMesh(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper);
 			mesh1.DeleteBackFace();
 			mesh1.PurgeVertex();
 			if (!HL_NoneHideMesh)
@@ -477,7 +477,7 @@ namespace ValleLia.Primitives
 					// negative gap, GapHideMeshes stays empty.
 					if (gap > 0)
 					{
-						Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper, gap);
+						Math.Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper, gap);
 						mesh.DeleteBackFace();
 						mesh.PurgeVertex();
 						item.GapHideMeshes.Add(mesh);
@@ -512,14 +512,14 @@ namespace ValleLia.Primitives
 				item.AlphaType = ShadingAlphaType;
 				PointArray points = GetPoints(BasePoint, Normal, Vector, HeightA, HeightB, HeightLip, Thickness, Depth, CutTypeOfLower, CutAngleOfLower, CutTypeOfUpper, CutAngleOfUpper);
 
-				Point pnA = YVector, pnN = -Normal, pn;
+				Math.Point pnA = YVector, pnN = -Normal, pn;
 
 				// Shading ignores the cut types and drawing-surface transform: it always builds
 				// the uncut 28-point outline from the stored, unscaled values. Points 0-13 form
 				// the lower face and get -Normal as their normal.
 				for (int n = 0; n < 14; n ++)
 				{
-					Point p = points[n]; item.AddVertex(p, pnN);
+					Math.Point p = points[n]; item.AddVertex(p, pnN);
 				}
 				pnN = Normal;
 				// Points 14-27 are the upper face, in the same order as 0-13, so point n+14 lies
@@ -537,11 +537,11 @@ namespace ValleLia.Primitives
 					// Side 13 wraps back to point 0 to close the outline.
 					i = (n != 13) ? n + 1 : 0; i2 = i + 14; i3 = n + 14;
 
-					Point p = points[n];
-					Point p1 = points[i];
-					Point p2 = points[i2];
-					Point p3 = points[i3];
-					Point pn1;
+					Math.Point p = points[n];
+					Math.Point p1 = points[i];
+					Math.Point p2 = points[i2];
+					Math.Point p3 = points[i3];
+					Math.Point pn1;
 
 					// These sides use a fixed normal taken straight from Vector or YVector. Every
 					// other side derives it from its edge direction crossed with Normal, so the
@@ -565,8 +565,8 @@ namespace ValleLia.Primitives
 							pn = -pnA;
 							break;
 						default:
-							Point p4 = p; pn1 = p1;
-							pn = Point.Cross(pn1 - p4, Normal).UnitVector();
+							Math.Point p4 = p; pn1 = p1;
+							pn = Math.Point.Cross(pn1 - p4, Normal).UnitVector();
 							break;
 					}
 
@@ -622,7 +622,7 @@ namespace ValleLia.Primitives
 			Box box = GetBoundingBox();
 			// Parts lying fully inside the range return an empty list. Only parts partly inside or
 			// outside are exploded.
-			if (explode2DSettings.Range.Contains3D(box) != Rectangle.ContainsRes.Inside)
+			if (explode2DSettings.Range.Contains3D(box) != Math.Rectangle.ContainsRes.Inside)
 			{
 				//方向の取得
 				byte directionFlag = GetDirectionFlag(Normal, Vector);
@@ -655,7 +655,7 @@ namespace ValleLia.Primitives
 							pen2.PenColor = PenColor;
 							pen2.PenWidth = PenWidth;
 							pen2.PenPattern = 2;
-							foreach (Line line in GetBrokenLines(points, directionFlag))
+							foreach (Math.Line line in GetBrokenLines(points, directionFlag))
 							{
 								pen2.AddLine(line);
 							}
@@ -705,7 +705,7 @@ namespace ValleLia.Primitives
 				else
 				{
 					List<PointFArray> lines = new List<PointFArray>();
-					Mesh mesh = CreateMesh(BasePoint, Normal, Vector, HeightA, HeightB, HeightLip, Thickness, Depth, CutTypeOfLower, CutAngleOfLower, CutTypeOfUpper, CutAngleOfUpper);
+					Math.Mesh mesh = CreateMesh(BasePoint, Normal, Vector, HeightA, HeightB, HeightLip, Thickness, Depth, CutTypeOfLower, CutAngleOfLower, CutTypeOfUpper, CutAngleOfUpper);
 					mesh.GetDrawLine(lines);
 
 					//表示線
@@ -729,7 +729,7 @@ namespace ValleLia.Primitives
 							pen2.PenColor = PenColor;
 							pen2.PenWidth = PenWidth;
 							pen2.PenPattern = 2;
-							foreach (Line line in GetBrokenLines(points, directionFlag))
+							foreach (Math.Line line in GetBrokenLines(points, directionFlag))
 							{
 								pen2.AddLine(line);
 							}

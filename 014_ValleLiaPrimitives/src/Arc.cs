@@ -224,7 +224,7 @@ namespace ValleLia.Primitives
 				{
 					// すき間がある場合
 					PointF[] rect = new PointF[4];
-					Mesh gapHideMesh = new Mesh();
+					Math.Mesh gapHideMesh = new Math.Mesh();
 					PointArray divideArray = arcSource.Divide();
 					for (int divideIndex = 0; divideIndex < divideArray.Count - 1; divideIndex++)
 					{
@@ -362,7 +362,7 @@ namespace ValleLia.Primitives
 								newArc.StartAngle = angleList[index];
 								double a = angleList[index + 1];
 								newArc.SweepAngle = a - newArc.StartAngle;
-								Point m = newArc.Middle;
+								Math.Point m = newArc.Middle;
 								// A piece is kept only when its midpoint lies strictly inside the
 								// range rectangle in XY. A midpoint exactly on an edge drops the
 								// piece.
@@ -418,11 +418,11 @@ namespace ValleLia.Primitives
 				{
 					index2 = 0;
 				}
-				Point s = rangePoints[index1];
-				Point e = rangePoints[index2];
-				foreach (Point cp in this.Shape.GetCrossPointXY(s, e))
+				Math.Point s = rangePoints[index1];
+				Math.Point e = rangePoints[index2];
+				foreach (Math.Point cp in this.Shape.GetCrossPointXY(s, e))
 				{
-					Point cpe = rangePoints[index2];
+					Math.Point cpe = rangePoints[index2];
 					double p = ValleLia.Math.Line.GetProjectInterpolaterXY(rangePoints[index1], cpe, cp);
 					// Only crossings within the segment itself (parameter 0..1) count, not
 					// crossings on its extension.
@@ -437,7 +437,7 @@ namespace ValleLia.Primitives
 			// the edge keeps the arc in both modes.
 			if (crossPointArray.Count == 0)
 			{
-				Point middle = this.Shape.Middle;
+				Math.Point middle = this.Shape.Middle;
 				SpatialResult spatialResult = rangePoints.SpatialXY(middle);
 				if ((spatialResult & SpatialResult.Edge) != 0 ||
 					(inside ? (spatialResult & SpatialResult.Inside) != 0 : (spatialResult & SpatialResult.Outside) != 0))
@@ -451,7 +451,7 @@ namespace ValleLia.Primitives
 			// wrapping pair from last to first + 360, form candidate pieces.
 			angleList.Add(ValleLia.Math.Angle.Revise360(this.Shape.StartAngle));
 			angleList.Add(ValleLia.Math.Angle.Revise360(this.Shape.SweepAngle + this.Shape.StartAngle));
-			foreach (Point cp in crossPointArray)
+			foreach (Math.Point cp in crossPointArray)
 			{
 				angleList.Add(ValleLia.Math.Angle.Revise360(this.Shape.GetAngle(cp)));
 			}
@@ -475,7 +475,7 @@ namespace ValleLia.Primitives
 				double mA = (aE + aS) * 0.5;
 				if (this.Shape.IsInAngleRange(mA))
 				{
-					Point mp = this.Shape.GetPointInCircumference(mA);
+					Math.Point mp = this.Shape.GetPointInCircumference(mA);
 					SpatialResult spatialResult = rangePoints.SpatialXY(mp);
 					if ((spatialResult & SpatialResult.Edge) != 0 ||
 						(inside ? (spatialResult & SpatialResult.Inside) != 0 : (spatialResult & SpatialResult.Outside) != 0))
@@ -504,7 +504,7 @@ namespace ValleLia.Primitives
 		public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface)
 		{
 			// Snap points are the start, the end and the midpoint, plus the curve itself.
-			Point p = this.Shape.S;
+			Math.Point p = this.Shape.S;
 			searchPoints.AddPrimitivePoint(p, drawingSurface);
 			p = this.Shape.E;
 			searchPoints.AddPrimitivePoint(p, drawingSurface);
@@ -512,7 +512,7 @@ namespace ValleLia.Primitives
 			searchPoints.AddPrimitivePoint(p, drawingSurface);
 			searchPoints.AddPrimitiveLine(this.Shape, drawingSurface);
 		}
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			this.Shape.Move(vector);
 		}
@@ -562,7 +562,7 @@ namespace ValleLia.Primitives
 		}
 		public override System.Drawing.RectangleF GetDrawRange(IDrawingSurface drawingSurface)
 		{
-			Rectangle rangeRectangle = this.Shape.GetRange();
+			Math.Rectangle rangeRectangle = this.Shape.GetRange();
 			if (drawingSurface != null)
 			{
 				rangeRectangle *= drawingSurface.TransformMatrix;
@@ -612,9 +612,9 @@ namespace ValleLia.Primitives
 		{
 			parameter.SetValue(targetName + "Center", this.Shape.Center);
 		}
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
-			Point[] circleAxis = new Point[]
+			Math.Point[] circleAxis = new Math.Point[]
 			{
 				this.Shape.Vector, this.Shape.YVector, this.Shape.Normal
 			};
@@ -719,7 +719,7 @@ namespace ValleLia.Primitives
 				{
 					return false;
 				}
-				else if (!Point.IsParallel(this.Shape.Normal, targetArc.Shape.Normal, epsilonAngle))
+				else if (!Math.Point.IsParallel(this.Shape.Normal, targetArc.Shape.Normal, epsilonAngle))
 				{
 					return false;
 				}

@@ -108,7 +108,7 @@ namespace ValleLia.Primitives
                 // angle about the arc normal.
                 maxtox = Matrix.RotationV(arc.Normal, arc.StartAngle);
                 vector = -arc.YVector * maxtox;
-                Point sPoint = arc.S;
+                Math.Point sPoint = arc.S;
 
                 plist.AddRange(Primitive.ExplodeEdgeMark(this.MarkTypeS, EdgeMark.Direction.ToStart, markSize,
                     sPoint, vector, arc.Normal, this.PenColor, this.PenWidth, this.PenPattern));
@@ -121,7 +121,7 @@ namespace ValleLia.Primitives
                 maxte = Matrix.RotationV(arc.Normal, arc.StartAngle + (arc.SweepAngle + 180));
                 vector = -arc.YVector * maxte;
 
-                Point ePoint = arc.E;
+                Math.Point ePoint = arc.E;
 
                 plist.AddRange(Primitive.ExplodeEdgeMark(this.MarkTypeE, EdgeMark.Direction.ToEnd, markSize,
                     ePoint, vector, arc.Normal, this.PenColor, this.PenWidth, this.PenPattern));
@@ -228,7 +228,7 @@ namespace ValleLia.Primitives
                 Matrix maxtox = Matrix.RotationV(selfClone.Shape.Normal, selfClone.Shape.StartAngle);
                 vector = -selfClone.Shape.YVector * maxtox;
 
-                Point sPoint = selfClone.Shape.S;
+                Math.Point sPoint = selfClone.Shape.S;
 
                 // Unlike the shading and 3D paths, the mark size is passed unchanged here, since
                 // the clone was already scaled into surface units.
@@ -244,7 +244,7 @@ namespace ValleLia.Primitives
                 Matrix maxte = Matrix.RotationV(selfClone.Shape.Normal, selfClone.Shape.StartAngle + (selfClone.Shape.SweepAngle + 180));
                 vector = -selfClone.Shape.YVector * maxte;
 
-                Point ePoint = selfClone.Shape.E;
+                Math.Point ePoint = selfClone.Shape.E;
 
                 PrimitiveList plist3 = Primitive.ExplodeEdgeMark(this.MarkTypeE, EdgeMark.Direction.ToEnd, this.MarkSize,
                     ePoint, vector, selfClone.Shape.Normal, selfClone.PenColor, selfClone.PenWidth, selfClone.PenPattern);
@@ -303,7 +303,7 @@ namespace ValleLia.Primitives
 
                 Matrix maxtox = Matrix.RotationV(arc.Normal, arc.StartAngle);
                 vector = -arc.YVector * maxtox;
-                Point sPoint = arc.S;
+                Math.Point sPoint = arc.S;
 
                 plist.AddRange(Primitive.ExplodeEdgeMark(this.MarkTypeS, EdgeMark.Direction.ToStart, markSize,
                     sPoint, vector, arc.Normal, this.PenColor, this.PenWidth, this.PenPattern));
@@ -311,7 +311,7 @@ namespace ValleLia.Primitives
                 Matrix maxte = Matrix.RotationV(arc.Normal, arc.StartAngle + (arc.SweepAngle + 180));
                 vector = -arc.YVector * maxte;
 
-                Point ePoint = arc.E;
+                Math.Point ePoint = arc.E;
 
                 plist.AddRange(Primitive.ExplodeEdgeMark(this.MarkTypeE, EdgeMark.Direction.ToEnd, markSize,
                     ePoint, vector, arc.Normal, this.PenColor, this.PenWidth, this.PenPattern));

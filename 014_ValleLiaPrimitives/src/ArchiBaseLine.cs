@@ -75,13 +75,13 @@ public partial class ArchiBaseLine : Primitive
     public uint CGColor;
 
     /// <summary>基点</summary>
-    public Point BasePoint;
+    public Math.Point BasePoint;
 
     /// <summary>基線ベクトル</summary>
-    public Point Vector;
+    public Math.Point Vector;
 
     /// <summary>法線ベクトル</summary>
-    public Point Normal;
+    public Math.Point Normal;
 
     /// <summary>基線の長さ</summary>
     public double Length;
@@ -95,14 +95,14 @@ public partial class ArchiBaseLine : Primitive
     /// <summary>終点から円までの距離</summary>
     public double BalloonOffsetE;
 
-    public Point YVector
+    public Math.Point YVector
     {
         get
         {
             // Cross of Normal and Vector gives the in-plane direction perpendicular to the line,
             // normalised to unit length.
-            Point result = Point.Cross(Normal, Vector);
-            Point result2 = result.UnitVector();
+            Math.Point result = Math.Point.Cross(Normal, Vector);
+            Math.Point result2 = result.UnitVector();
             GC.KeepAlive(this);
             return result2;
         }
@@ -577,18 +577,18 @@ public partial class ArchiBaseLine : Primitive
             {
                 // For a viewport bar the line direction is mapped to paper, so floating balloons
                 // pick the side by the paper direction.
-                Point vector = viewport2.VectorToPaper(Vector);
-                CreatePrimitiveArchiBaseLine(drawingSurface.TransformScale, drawingSurface.TransformMatrix, Point.Empty, drawEntity, isShowFloating, isShowShape, viewport2.IsPrintFloating, null, vector);
+                Math.Point vector = viewport2.VectorToPaper(Vector);
+                CreatePrimitiveArchiBaseLine(drawingSurface.TransformScale, drawingSurface.TransformMatrix, Math.Point.Empty, drawEntity, isShowFloating, isShowShape, viewport2.IsPrintFloating, null, vector);
             }
             else
             {
-                CreatePrimitiveArchiBaseLine(drawingSurface.TransformScale, drawingSurface.TransformMatrix, Point.Empty, drawEntity, isShowFloating, isShowShape, viewport2.IsPrintFloating, null, Point.Empty);
+                CreatePrimitiveArchiBaseLine(drawingSurface.TransformScale, drawingSurface.TransformMatrix, Math.Point.Empty, drawEntity, isShowFloating, isShowShape, viewport2.IsPrintFloating, null, Math.Point.Empty);
                 GC.KeepAlive(this);
             }
         }
         else
         {
-            CreatePrimitiveArchiBaseLine(1.0, Matrix.Identity, Point.Empty, drawEntity, isShowFloating, isShowShape, false, null, Point.Empty);
+            CreatePrimitiveArchiBaseLine(1.0, Matrix.Identity, Math.Point.Empty, drawEntity, isShowFloating, isShowShape, false, null, Math.Point.Empty);
             GC.KeepAlive(this);
         }
         GC.KeepAlive(this);
@@ -613,13 +613,13 @@ public partial class ArchiBaseLine : Primitive
             return primitiveList;
         }
         PrimitiveList primitiveList2 = new PrimitiveList();
-        Point transformOffset = drawingSurface.TransformOffset;
+        Math.Point transformOffset = drawingSurface.TransformOffset;
         Matrix transformMatrix = drawingSurface.TransformMatrix;
         bool isShowShape = (baseLineFlags & showShape) != 0;
         bool isShowFloating = (baseLineFlags & showFloating) != 0;
         // The offset is passed in so the resulting line and circle primitives land in drawing
         // coordinates.
-        CreatePrimitiveArchiBaseLine(drawingSurface.TransformScale, transformMatrix, transformOffset, null, isShowFloating, isShowShape, false, primitiveList2, Point.Empty);
+        CreatePrimitiveArchiBaseLine(drawingSurface.TransformScale, transformMatrix, transformOffset, null, isShowFloating, isShowShape, false, primitiveList2, Math.Point.Empty);
         GC.KeepAlive(this);
         foreach (Primitive item in primitiveList2)
         {
@@ -632,7 +632,7 @@ public partial class ArchiBaseLine : Primitive
                 // unrotated. This returns it from screen space to model space before exploding.
                 setting.Scaling = false;
                 text.Setting = setting;
-                Point vector = drawingSurface.TransformOffset * -1.0;
+                Math.Point vector = drawingSurface.TransformOffset * -1.0;
                 text.Move(vector);
                 text.Scale(1.0 / drawingSurface.TransformScale);
                 Matrix transformReverseMatrix = drawingSurface.TransformReverseMatrix;
@@ -663,7 +663,7 @@ public partial class ArchiBaseLine : Primitive
         BalloonOffsetE /= explode3DSettings.Scale;
         bool isShowShape = (baseLineFlags & showShape) != 0;
         bool isShowFloating = (baseLineFlags & showFloating) != 0;
-        CreatePrimitiveArchiBaseLine(1.0, Matrix.Identity, Point.Empty, null, isShowFloating, isShowShape, false, primitiveList, Point.Empty);
+        CreatePrimitiveArchiBaseLine(1.0, Matrix.Identity, Math.Point.Empty, null, isShowFloating, isShowShape, false, primitiveList, Math.Point.Empty);
         GC.KeepAlive(this);
         textSize = explode3DSettings.Scale * textSize;
         drawingData = null;
@@ -677,7 +677,7 @@ public partial class ArchiBaseLine : Primitive
     {
     }
 
-    public override void Move(Point vector)
+    public override void Move(Math.Point vector)
     {
         BasePoint += vector;
         GC.KeepAlive(this);
@@ -729,13 +729,13 @@ public partial class ArchiBaseLine : Primitive
                         // half of that toward its end. With a radius of 10 and both ends shown,
                         // the width grows by 20 and the center comes back to where it was.
                         boundingBox.Width += radius;
-                        Point point = boundingBox.Vector * radius * 0.5;
+                        Math.Point point = boundingBox.Vector * radius * 0.5;
                         boundingBox.Center -= point;
                     }
                     if ((baseLineFlags & showBalloonE) != 0)
                     {
                         boundingBox.Width += radius;
-                        Point point2 = boundingBox.Vector * radius * 0.5;
+                        Math.Point point2 = boundingBox.Vector * radius * 0.5;
                         boundingBox.Center += point2;
                     }
                 }
@@ -786,7 +786,7 @@ public partial class ArchiBaseLine : Primitive
     }
 
     /// <summary>ドラッグでの軸パラメーターポイントのパラメーターを与える</summary>
-    public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+    public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
     {
     }
 
@@ -872,7 +872,7 @@ public partial class ArchiBaseLine : Primitive
     }
 
     /// <summary>基準座標を得る</summary>
-    public override Point GetBasePoint()
+    public override Math.Point GetBasePoint()
     {
         return BasePoint;
     }
@@ -892,12 +892,12 @@ public partial class ArchiBaseLine : Primitive
     }
 
     /// <summary>プリミティブの集合を作る</summary>
-    protected void CreatePrimitiveArchiBaseLine(double scale, Matrix matrix, Point offset, DrawEntity drawEntity, bool isShowFloating, bool isShowShape, bool isPrintFloating, PrimitiveList primitiveList, Point viewportBarVector)
+    protected void CreatePrimitiveArchiBaseLine(double scale, Matrix matrix, Math.Point offset, DrawEntity drawEntity, bool isShowFloating, bool isShowShape, bool isPrintFloating, PrimitiveList primitiveList, Math.Point viewportBarVector)
     {
         ValleLia.Math.Line baseLine = default(ValleLia.Math.Line);
         // Vector is used as a unit direction, so the line runs Length/2 either side of BasePoint.
         // For example, a Length of 6000 gives ends at -3000 and +3000.
-        Point halfVector = Vector * Length * 0.5;
+        Math.Point halfVector = Vector * Length * 0.5;
         baseLine.S = BasePoint - halfVector;
         baseLine.E = BasePoint + halfVector;
         List<ValleLia.Math.Line> dividedLines = DivideLineByHideArea(baseLine);
@@ -929,8 +929,8 @@ public partial class ArchiBaseLine : Primitive
             bool showBottomArchiBalloon = Application.StaticSettings.ShowBottomArchiBalloon;
             bool showLeftArchiBalloon = Application.StaticSettings.ShowLeftArchiBalloon;
             bool showRightArchiBalloon = Application.StaticSettings.ShowRightArchiBalloon;
-            Point direction = Vector * matrix;
-            if (viewportBarVector != Point.Empty)
+            Math.Point direction = Vector * matrix;
+            if (viewportBarVector != Math.Point.Empty)
             {
                 direction = viewportBarVector;
             }
@@ -988,8 +988,8 @@ public partial class ArchiBaseLine : Primitive
         }
         ValleLia.Math.Circle balloonCircleS = GetBalloonCircle(true, baseLine, radius, offsetS, offsetE, isBalloonS, isBalloonE);
         ValleLia.Math.Circle balloonCircleE = GetBalloonCircle(false, baseLine, radius, offsetS, offsetE, isBalloonS, isBalloonE);
-        Point normal = Normal;
-        Point textVector;
+        Math.Point normal = Normal;
+        Math.Point textVector;
         if ((baseLineFlags & textLean) != 0)
         {
             textVector = Vector;
@@ -1000,11 +1000,11 @@ public partial class ArchiBaseLine : Primitive
         }
         if ((baseLineFlags & textVertical) != 0)
         {
-            Point crossVector = Point.Cross(normal, textVector);
+            Math.Point crossVector = Math.Point.Cross(normal, textVector);
             textVector = crossVector.UnitVector();
         }
-        Point crossVector2 = Point.Cross(normal, textVector);
-        Point textYVector = crossVector2.UnitVector();
+        Math.Point crossVector2 = Math.Point.Cross(normal, textVector);
+        Math.Point textYVector = crossVector2.UnitVector();
         if (isShowShape)
         {
             ValleLia.Math.Line shapeLine = baseLine;
@@ -1024,9 +1024,9 @@ public partial class ArchiBaseLine : Primitive
             ValleLia.Math.Circle circleE = balloonCircleE;
             circleE *= matrix;
             circleE *= scale;
-            Point drawNormal = normal;
-            Point drawVector = textVector;
-            Point drawYVector = textYVector;
+            Math.Point drawNormal = normal;
+            Math.Point drawVector = textVector;
+            Math.Point drawYVector = textYVector;
             drawNormal *= matrix;
             drawVector *= matrix;
             drawYVector *= matrix;
@@ -1045,8 +1045,8 @@ public partial class ArchiBaseLine : Primitive
             // With neither lean nor vertical text, the text is always horizontal on the drawing.
             if ((baseLineFlags & textLean) == 0 && (baseLineFlags & textVertical) == 0)
             {
-                drawVector = Point.XVector;
-                Point crossVector3 = Point.Cross(drawNormal, drawVector);
+                drawVector = Math.Point.XVector;
+                Math.Point crossVector3 = Math.Point.Cross(drawNormal, drawVector);
                 drawYVector = crossVector3.UnitVector();
             }
             if ((baseLineFlags & textReverse) != 0)
@@ -1177,7 +1177,7 @@ public partial class ArchiBaseLine : Primitive
                     }
                     if (textSize > 0.0 && textMagnification > 0.0)
                     {
-                        Point textPointS = circleS.Center + offset;
+                        Math.Point textPointS = circleS.Center + offset;
                         Text primitive2 = CreatePrimitivesTextForBalloon(textPointS, drawVector, drawNormal);
                         primitiveList.Add(primitive2);
                     }
@@ -1191,7 +1191,7 @@ public partial class ArchiBaseLine : Primitive
                     }
                     if (textSize > 0.0 && textMagnification > 0.0)
                     {
-                        Point textPointE = circleE.Center + offset;
+                        Math.Point textPointE = circleE.Center + offset;
                         Text primitive4 = CreatePrimitivesTextForBalloon(textPointE, drawVector, drawNormal);
                         primitiveList.Add(primitive4);
                     }
@@ -1206,7 +1206,7 @@ public partial class ArchiBaseLine : Primitive
                 {
                     bool hasOffsetLineS = false;
                     ValleLia.Math.Line offsetLineS = default(ValleLia.Math.Line);
-                    Point startPoint = baseLine.S;
+                    Math.Point startPoint = baseLine.S;
                     if (isBalloonS)
                     {
                         if (offsetS != 0.0)
@@ -1223,7 +1223,7 @@ public partial class ArchiBaseLine : Primitive
                     }
                     bool hasOffsetLineE = false;
                     ValleLia.Math.Line offsetLineE = default(ValleLia.Math.Line);
-                    Point endPoint = baseLine.E;
+                    Math.Point endPoint = baseLine.E;
                     if (isBalloonE)
                     {
                         if (offsetE != 0.0)
@@ -1235,19 +1235,19 @@ public partial class ArchiBaseLine : Primitive
                         }
                         endPoint += Vector * radius * 2.0;
                     }
-                    Point drawLineVector = Vector;
+                    Math.Point drawLineVector = Vector;
                     drawLineVector *= matrix;
-                    Point drawStartPoint = startPoint;
+                    Math.Point drawStartPoint = startPoint;
                     drawStartPoint *= matrix;
                     drawStartPoint *= scale;
-                    Point drawEndPoint = endPoint;
+                    Math.Point drawEndPoint = endPoint;
                     drawEndPoint *= matrix;
                     drawEndPoint *= scale;
                     GdiXlineItem gdiXlineItem = new GdiXlineItem();
                     gdiXlineItem.Hide = HideShowPart;
                     System.Drawing.PointF startPointF = drawStartPoint;
                     gdiXlineItem.Point = startPointF;
-                    Point reverseVector = -drawLineVector;
+                    Math.Point reverseVector = -drawLineVector;
                     System.Drawing.PointF reverseVectorF = reverseVector;
                     gdiXlineItem.Vector = reverseVectorF;
                     gdiXlineItem.IsBoth = false;
@@ -1303,9 +1303,9 @@ public partial class ArchiBaseLine : Primitive
                 }
                 else
                 {
-                    Point drawLineVector2 = Vector;
+                    Math.Point drawLineVector2 = Vector;
                     drawLineVector2 *= matrix;
-                    Point drawBasePoint = BasePoint;
+                    Math.Point drawBasePoint = BasePoint;
                     drawBasePoint *= matrix;
                     drawBasePoint *= scale;
                     GdiXlineItem gdiXlineItem3 = new GdiXlineItem();
@@ -1320,11 +1320,11 @@ public partial class ArchiBaseLine : Primitive
                     gdiXlineItem3.PenPattern = 1;
                     drawEntity.AddGdiItem(gdiXlineItem3);
                 }
-                Point markVector = Vector;
+                Math.Point markVector = Vector;
                 markVector *= matrix;
                 // The mark direction is taken in the XY plane only.
                 markVector.UnitVectorXY();
-                Point markPoint = BasePoint;
+                Math.Point markPoint = BasePoint;
                 markPoint *= matrix;
                 markPoint *= scale;
                 ArchiLineBalloonMarkItem archiLineBalloonMarkItem = new ArchiLineBalloonMarkItem();
@@ -1339,9 +1339,9 @@ public partial class ArchiBaseLine : Primitive
     }
 
     /// <summary>プリミティブの集合を作る</summary>
-    protected void CreatePrimitiveArchiBaseLine(double scale, Matrix matrix, Point offset, bool isShowFloating, bool isShowShape, bool isPrintFloating, PrimitiveList primitiveList)
+    protected void CreatePrimitiveArchiBaseLine(double scale, Matrix matrix, Math.Point offset, bool isShowFloating, bool isShowShape, bool isPrintFloating, PrimitiveList primitiveList)
     {
-        Point viewportBarVector = Point.Empty;
+        Math.Point viewportBarVector = Math.Point.Empty;
         CreatePrimitiveArchiBaseLine(scale, matrix, offset, null, isShowFloating, isShowShape, isPrintFloating, primitiveList, viewportBarVector);
         GC.KeepAlive(this);
     }
@@ -1349,12 +1349,12 @@ public partial class ArchiBaseLine : Primitive
     /// <summary>プリミティブの集合を作る</summary>
     protected void CreatePrimitiveArchiBaseLine(double scale, Matrix matrix, DrawEntity drawEntity, bool isShowFloating, bool isShowShape, bool isPrintFloating)
     {
-        CreatePrimitiveArchiBaseLine(scale, matrix, Point.Empty, drawEntity, isShowFloating, isShowShape, isPrintFloating, null, Point.Empty);
+        CreatePrimitiveArchiBaseLine(scale, matrix, Math.Point.Empty, drawEntity, isShowFloating, isShowShape, isPrintFloating, null, Math.Point.Empty);
         GC.KeepAlive(this);
     }
 
     /// <summary>circleからプリミティブを作る</summary>
-    private Circle CreatePrimitivesCircleForBalloon(ValleLia.Math.Circle circle, Point offset)
+    private Circle CreatePrimitivesCircleForBalloon(ValleLia.Math.Circle circle, Math.Point offset)
     {
         Circle circle2 = new Circle();
         if (balloonColor == 0)
@@ -1382,7 +1382,7 @@ public partial class ArchiBaseLine : Primitive
     }
 
     /// <summary>符号のテキストプリミティブを作る</summary>
-    private Text CreatePrimitivesTextForBalloon(Point point, Point vector, Point normal)
+    private Text CreatePrimitivesTextForBalloon(Math.Point point, Math.Point vector, Math.Point normal)
     {
         Text text = new Text();
         Setting setting = default(Setting);
@@ -1427,7 +1427,7 @@ public partial class ArchiBaseLine : Primitive
         {
             result.Center = line.E;
         }
-        Point vector = Normal.Vertical();
+        Math.Point vector = Normal.Vertical();
         result.Vector = vector;
         result.Normal = Normal;
         result.Radius = balloonRadius;
@@ -1441,9 +1441,9 @@ public partial class ArchiBaseLine : Primitive
                 // centred on the line end that was extended earlier.
                 if ((flags & showBalloonS) != 0 || (flags & showBalloonE) == 0)
                 {
-                    Point value = Vector * balloonRadius;
+                    Math.Point value = Vector * balloonRadius;
                     result.Center -= value;
-                    Point value2 = Vector * balloonOffsetS;
+                    Math.Point value2 = Vector * balloonOffsetS;
                     result.Center -= value2;
                 }
             }
@@ -1453,9 +1453,9 @@ public partial class ArchiBaseLine : Primitive
             ushort flags2 = baseLineFlags;
             if ((flags2 & showBalloonE) != 0 || (flags2 & showBalloonS) == 0)
             {
-                Point value3 = Vector * balloonRadius;
+                Math.Point value3 = Vector * balloonRadius;
                 result.Center += value3;
-                Point value4 = Vector * balloonOffsetE;
+                Math.Point value4 = Vector * balloonOffsetE;
                 result.Center += value4;
             }
         }
@@ -1476,8 +1476,8 @@ public partial class ArchiBaseLine : Primitive
         foreach (HideArea item in list2)
         {
             ValleLia.Math.Line hideLine = item.GetLine(BasePoint, Vector);
-            Point vector = hideLine.Vector;
-            Point vector2 = baseLine.Vector;
+            Math.Point vector = hideLine.Vector;
+            Math.Point vector2 = baseLine.Vector;
             // The hide segment is aligned with the base line's direction so that S and E compare
             // consistently.
             if (!vector2.IsSameDirection(vector))

@@ -68,11 +68,11 @@ public class ArchiBaseLineArc : Primitive
 
     public uint CGColor;
 
-    public Point BasePoint;
+    public Math.Point BasePoint;
 
-    public Point Vector;
+    public Math.Point Vector;
 
-    public Point Normal;
+    public Math.Point Normal;
 
     public double Radius;
 
@@ -574,7 +574,7 @@ public class ArchiBaseLineArc : Primitive
             Matrix transformMatrix = drawingSurface.TransformMatrix;
             bool isPrintFloating = viewport.IsPrintFloating;
             double transformScale = drawingSurface.TransformScale;
-            Point empty = Point.Empty;
+            Math.Point empty = Math.Point.Empty;
             this.CreatePrimitiveArchiBaseLineArc(transformScale, transformMatrix, empty, drawEntity, flag, isShowShape,
                 isPrintFloating, null);
             GC.KeepAlive(this);
@@ -583,7 +583,7 @@ public class ArchiBaseLineArc : Primitive
         {
             Matrix identity = Matrix.Identity;
             bool isPrintFloating2 = viewport.IsPrintFloating;
-            Point empty2 = Point.Empty;
+            Math.Point empty2 = Math.Point.Empty;
             this.CreatePrimitiveArchiBaseLineArc(1.0, identity, empty2, drawEntity, flag, isShowShape, isPrintFloating2,
                 null);
             GC.KeepAlive(this);
@@ -613,7 +613,7 @@ public class ArchiBaseLineArc : Primitive
         }
 
         PrimitiveList primitiveList2 = new PrimitiveList();
-        Point transformOffset = drawingSurface.TransformOffset;
+        Math.Point transformOffset = drawingSurface.TransformOffset;
         Matrix transformMatrix = drawingSurface.TransformMatrix;
         ushort num = this.baseLineFlags;
         byte show = (byte)(num & 1);
@@ -632,7 +632,7 @@ public class ArchiBaseLineArc : Primitive
             if (item.GetType() == typeof(Text))
             {
                 Text text = (Text)item;
-                Point vector = drawingSurface.TransformOffset * -1.0;
+                Math.Point vector = drawingSurface.TransformOffset * -1.0;
                 text.Move(vector);
                 text.Scale(1.0 / drawingSurface.TransformScale);
                 Matrix transformReverseMatrix = drawingSurface.TransformReverseMatrix;
@@ -672,9 +672,9 @@ public class ArchiBaseLineArc : Primitive
         int showBalloon2;
         byte show;
         Matrix identity;
-        Point empty;
+        Math.Point empty;
         {
-            Point empty2 = Point.Empty;
+            Math.Point empty2 = Math.Point.Empty;
             identity = Matrix.Identity;
             ushort num = baseLineFlags;
             show = (byte)(num & 1);
@@ -699,7 +699,7 @@ public class ArchiBaseLineArc : Primitive
     {
     }
 
-    public override void Move(Point vector)
+    public override void Move(Math.Point vector)
     {
         // Only the centre moves; the angles and radius stay as they are.
         this.BasePoint.op_AdditionAssignment(vector);
@@ -744,7 +744,7 @@ public class ArchiBaseLineArc : Primitive
     {
     }
 
-    public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis,
+    public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis,
         string targetName, SettingsProvider parameter)
     {
     }
@@ -816,7 +816,7 @@ public class ArchiBaseLineArc : Primitive
         this.CGColor = cgColor;
     }
 
-    public override Point GetBasePoint()
+    public override Math.Point GetBasePoint()
     {
         return this.BasePoint;
     }
@@ -834,7 +834,7 @@ public class ArchiBaseLineArc : Primitive
         GC.KeepAlive(this);
     }
 
-    protected void CreatePrimitiveArchiBaseLineArc(double scale, Matrix matrix, Point offset, DrawEntity drawEntity,
+    protected void CreatePrimitiveArchiBaseLineArc(double scale, Matrix matrix, Math.Point offset, DrawEntity drawEntity,
         [MarshalAs(UnmanagedType.U1)] bool isShowFloating, [MarshalAs(UnmanagedType.U1)] bool isShowShape,
         [MarshalAs(UnmanagedType.U1)] bool isPrintFloating, PrimitiveList primitiveList)
     {
@@ -931,9 +931,9 @@ public class ArchiBaseLineArc : Primitive
         // radius, or when there are not exactly two crossings, no room is made.
         if (!Calc.IsNearZero(value) && crossPointXY.Count == 2)
         {
-            Point p = crossPointXY[0];
+            Math.Point p = crossPointXY[0];
             double angle = circle3.GetAngle(p);
-            Point p2 = crossPointXY[1];
+            Math.Point p2 = crossPointXY[1];
             double angle2 = circle3.GetAngle(p2);
             num4 = Angle.Revise(angle - angle2);
             num4 = System.Math.Abs(num4);
@@ -966,10 +966,10 @@ public class ArchiBaseLineArc : Primitive
 
         num7 = 0.5 * num4 + num8 + num7;
         circle2.Center = circle3.GetPointInCircumference(num7);
-        Point normal = this.Normal;
-        Point normal2 = this.Normal;
-        Point lhs = default;
-        Point lhs2 = default;
+        Math.Point normal = this.Normal;
+        Math.Point normal2 = this.Normal;
+        Math.Point lhs = default;
+        Math.Point lhs2 = default;
         if ((this.baseLineFlags & 0x10) != 0)
         {
             lhs = this.Vector;
@@ -991,16 +991,16 @@ public class ArchiBaseLineArc : Primitive
         // is made.
         if ((num10 ^ num11) != 0)
         {
-            Point point = Point.Cross(normal, lhs);
+            Math.Point point = Math.Point.Cross(normal, lhs);
             lhs = point.UnitVector();
-            Point point2 = Point.Cross(normal2, lhs2);
+            Math.Point point2 = Math.Point.Cross(normal2, lhs2);
             lhs2 = point2.UnitVector();
         }
 
-        Point point3 = Point.Cross(normal, lhs);
-        Point point4 = point3.UnitVector();
-        Point point5 = Point.Cross(normal2, lhs2);
-        Point point6 = point5.UnitVector();
+        Math.Point point3 = Math.Point.Cross(normal, lhs);
+        Math.Point point4 = point3.UnitVector();
+        Math.Point point5 = Math.Point.Cross(normal2, lhs2);
+        Math.Point point6 = point5.UnitVector();
         if (isShowShape)
         {
             ValleLia.Math.Arc arc = baseLine;
@@ -1021,15 +1021,15 @@ public class ArchiBaseLineArc : Primitive
             circle4.op_MultiplicationAssignment(scale);
             circle5.op_MultiplicationAssignment(matrix);
             circle5.op_MultiplicationAssignment(scale);
-            Point lhs3 = normal;
-            Point rhs = lhs;
-            Point rhs2 = point4;
+            Math.Point lhs3 = normal;
+            Math.Point rhs = lhs;
+            Math.Point rhs2 = point4;
             lhs3.op_MultiplicationAssignment(matrix);
             rhs.op_MultiplicationAssignment(matrix);
             rhs2.op_MultiplicationAssignment(matrix);
-            Point lhs4 = normal2;
-            Point rhs3 = lhs2;
-            Point rhs4 = point6;
+            Math.Point lhs4 = normal2;
+            Math.Point rhs3 = lhs2;
+            Math.Point rhs4 = point6;
             lhs4.op_MultiplicationAssignment(matrix);
             rhs3.op_MultiplicationAssignment(matrix);
             rhs4.op_MultiplicationAssignment(matrix);
@@ -1066,11 +1066,11 @@ public class ArchiBaseLineArc : Primitive
             // direction worked out above is discarded; only the corrected normal is kept.
             if (((num12 >> 4) & 1) == 0 && ((num12 >> 5) & 1) == 0)
             {
-                rhs = Point.XVector;
-                Point point7 = Point.Cross(lhs3, rhs);
+                rhs = Math.Point.XVector;
+                Math.Point point7 = Math.Point.Cross(lhs3, rhs);
                 rhs2 = point7.UnitVector();
-                rhs3 = Point.XVector;
-                Point point8 = Point.Cross(lhs4, rhs3);
+                rhs3 = Math.Point.XVector;
+                Math.Point point8 = Math.Point.Cross(lhs4, rhs3);
                 rhs4 = point8.UnitVector();
             }
 
@@ -1245,7 +1245,7 @@ public class ArchiBaseLineArc : Primitive
                             text.PenWidth = this.PenWidth;
                             text.PenPattern = this.PenPattern;
                             text.CGColor = this.CGColor;
-                            Point point9 = circle4.Center + offset;
+                            Math.Point point9 = circle4.Center + offset;
                             text.Point = point9;
                             text.Normal = lhs3;
                             text.Vector = rhs;
@@ -1307,7 +1307,7 @@ public class ArchiBaseLineArc : Primitive
                             text2.PenWidth = this.PenWidth;
                             text2.PenPattern = this.PenPattern;
                             text2.CGColor = this.CGColor;
-                            Point point10 = circle5.Center + offset;
+                            Math.Point point10 = circle5.Center + offset;
                             text2.Point = point10;
                             text2.Normal = lhs4;
                             text2.Vector = rhs3;
@@ -1490,7 +1490,7 @@ public class ArchiBaseLineArc : Primitive
     /// <summary>
     /// This overload draws nothing to a draw entity and only fills primitiveList.
     /// </summary>
-    protected void CreatePrimitiveArchiBaseLineArc(double scale, Matrix matrix, Point offset,
+    protected void CreatePrimitiveArchiBaseLineArc(double scale, Matrix matrix, Math.Point offset,
         [MarshalAs(UnmanagedType.U1)] bool isShowFloating, [MarshalAs(UnmanagedType.U1)] bool isShowShape,
         [MarshalAs(UnmanagedType.U1)] bool isPrintFloating, PrimitiveList primitiveList)
     {
@@ -1505,7 +1505,7 @@ public class ArchiBaseLineArc : Primitive
         [MarshalAs(UnmanagedType.U1)] bool isShowFloating, [MarshalAs(UnmanagedType.U1)] bool isShowShape,
         [MarshalAs(UnmanagedType.U1)] bool isPrintFloating)
     {
-        Point empty = Point.Empty;
+        Math.Point empty = Math.Point.Empty;
         this.CreatePrimitiveArchiBaseLineArc(scale, matrix, empty, drawEntity, isShowFloating, isShowShape,
             isPrintFloating, null);
         GC.KeepAlive(this);
@@ -1709,11 +1709,11 @@ public class ArchiBaseLineArc : Primitive
         private static ValleLia.Math.Arc GetArc(double startAngle, double sweepAngle)
         {
             ValleLia.Math.Arc result = default;
-            Point empty = Point.Empty;
+            Math.Point empty = Math.Point.Empty;
             result.Center = empty;
-            Point xVector = Point.XVector;
+            Math.Point xVector = Math.Point.XVector;
             result.Vector = xVector;
-            Point zVector = Point.ZVector;
+            Math.Point zVector = Math.Point.ZVector;
             result.Normal = zVector;
             result.Radius = 1.0;
             result.StartAngle = startAngle;

@@ -42,16 +42,16 @@ public partial class ArchiBaseLine
         }
 
         /// <summary>線分を得る</summary>
-        public ValleLia.Math.Line GetLine(Point basePoint, Point vector)
+        public ValleLia.Math.Line GetLine(Math.Point basePoint, Math.Point vector)
         {
             ValleLia.Math.Line result = default(ValleLia.Math.Line);
             // The end points are basePoint minus vector times PointS and basePoint plus vector
             // times PointE. For example, with base 0, S=2 and E=5, the line runs from -2 to 5.
-            Point value = vector * PointS;
-            Point value2 = basePoint - value;
+            Math.Point value = vector * PointS;
+            Math.Point value2 = basePoint - value;
             result.S = value2;
-            Point value3 = vector * PointE;
-            Point value4 = basePoint + value3;
+            Math.Point value3 = vector * PointE;
+            Math.Point value4 = basePoint + value3;
             result.E = value4;
             return result;
         }
@@ -59,8 +59,8 @@ public partial class ArchiBaseLine
         /// <summary>線分同志で重なっている部分を返す</summary>
         public ValleLia.Math.Line GetOverlapLine(ValleLia.Math.Line targetLine)
         {
-            Point vector = targetLine.Vector;
-            Point middle = targetLine.Middle;
+            Math.Point vector = targetLine.Vector;
+            Math.Point middle = targetLine.Middle;
             // The area is measured from the target's midpoint along its own vector. This matches
             // how the element measures it from BasePoint, since BasePoint is the middle of the
             // base line.

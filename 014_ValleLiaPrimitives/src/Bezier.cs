@@ -37,8 +37,8 @@ namespace ValleLia.Primitives {
 				PointArray pa = GetPolyline();
 				double length = 0;
 				for(int i = 1; i < pa.Count; i++) {
-					Point e = pa[i];
-					Point s = pa[i - 1];
+					Math.Point e = pa[i];
+					Math.Point s = pa[i - 1];
 					length += s.Distance(e);
 				}
 				GC.KeepAlive(this);
@@ -46,9 +46,9 @@ namespace ValleLia.Primitives {
 			}
 		}
 
-		public Point CenterPoint {
+		public Math.Point CenterPoint {
 			get {
-				Point pt = pointArray.CenterPoint;
+				Math.Point pt = pointArray.CenterPoint;
 				GC.KeepAlive(this);
 				return pt;
 			}
@@ -126,7 +126,7 @@ namespace ValleLia.Primitives {
 		public PointArray GetPolyline() {
 			PointArray pa = pointArray.BezierToMaxPolyline(Closed);
 			if(Closed && pa.Count > 1) {
-				Point pt = pa[0]; //1Ç¬áCÇ∑
+				Math.Point pt = pa[0]; //1Ç¬áCÇ∑
 				pa.Add(pt);
 			}
 			GC.KeepAlive(this);
@@ -194,7 +194,7 @@ namespace ValleLia.Primitives {
 			int count = 0;
 			// If the count key is absent, count stays 0 and the curve loads with no points.
 			reader.ReadInt32(lk + "Count", ref count);
-			Point pt = new Point();
+			Math.Point pt = new Math.Point();
 			for(int i = 0; i < count; i++) {
 				reader.ReadPoint(lk + i.ToString(), ref pt);
 				pointArray.Add(pt);
@@ -225,7 +225,7 @@ namespace ValleLia.Primitives {
 			string lk = key + "Point.";
 			writer.WriteInt32(lk + "Count", pointArray.Count);
 			for(int i = 0; i < pointArray.Count; i++) {
-				Point pt = pointArray[i];
+				Math.Point pt = pointArray[i];
 				writer.WritePoint(lk + i.ToString(), pt);
 			}
 			GC.KeepAlive(this);
@@ -240,8 +240,8 @@ namespace ValleLia.Primitives {
 			PointArray pa = new PointArray();
 			if(drawingSurface != null) {
 				for(int i = 0; i < pointArray.Count; i++) {
-					Point pp = pointArray[i];
-					Point p3 = pp * drawingSurface.TransformMatrix * drawingSurface.TransformScale;
+					Math.Point pp = pointArray[i];
+					Math.Point p3 = pp * drawingSurface.TransformMatrix * drawingSurface.TransformScale;
 					pa.Add(p3);
 				}
 			} else {
@@ -295,8 +295,8 @@ namespace ValleLia.Primitives {
 			PointArray pa = new PointArray();
 			if(drawingSurface != null) {
 				for(int i = 0; i < pointArray.Count; i++) {
-					Point pp = pointArray[i];
-					Point p3 = pp * drawingSurface.TransformMatrix * drawingSurface.TransformScale;
+					Math.Point pp = pointArray[i];
+					Math.Point p3 = pp * drawingSurface.TransformMatrix * drawingSurface.TransformScale;
 					pa.Add(p3);
 				}
 			} else {
@@ -335,10 +335,10 @@ namespace ValleLia.Primitives {
 			// again on closed curves so the closing span also gets a gap quad.
 			if(!HL_NoneHideMesh && !HL_NoneGapHideMesh && hiddenEntity.Gap > 0) {
 				PointF[] points = new PointF[4];
-				Mesh mesh = new Mesh();
+				Math.Mesh mesh = new Math.Mesh();
 				PointArray pa2 = pa.BezierToPolyline(Closed);
 				if(Closed && pa2.Count > 1) {
-					Point pt = pa2[0]; //1Ç¬áCÇ∑
+					Math.Point pt = pa2[0]; //1Ç¬áCÇ∑
 					pa2.Add(pt);
 				}
 				for(int i = 1; i < pa2.Count; i++) {
@@ -370,7 +370,7 @@ namespace ValleLia.Primitives {
 			Box box = GetBoundingBox();
 			// Returns null when the bounding box lies wholly outside the range. Callers must
 			// handle both a null result and an empty list.
-			if(explode2DSettings.Range.Contains3D(box) == Rectangle.ContainsRes.Out) {
+			if(explode2DSettings.Range.Contains3D(box) == Math.Rectangle.ContainsRes.Out) {
 				GC.KeepAlive(this);
 				return null; //RangeÉGÉäÉAÇ…ä‹Ç‹ÇÍÇ»Ç©Ç¡ÇΩ
 			}
@@ -435,18 +435,18 @@ namespace ValleLia.Primitives {
 		public override void AddSearchPoints(Drawing.SearchPoints searchPoints, IDrawingSurface drawingSurface) {
 			PointArray pa = pointArray;
 			if(pa.Count > 0) {
-				Point pt = pa[0];
+				Math.Point pt = pa[0];
 				searchPoints.AddPrimitivePoint(pt, drawingSurface);
 				// Segment joints sit at every third index. The loop stops before the last point so
 				// that point is not added twice.
 				for(int i = 3; i < pa.Count - 1; i += 3) {
-					Point p = pa[i];
+					Math.Point p = pa[i];
 					searchPoints.AddPrimitivePoint(p, drawingSurface);
 				}
 				// On a closed curve whose count is not 3n+1, the last stored point is a control
 				// point borrowed for the wrap, not a joint, so it is not offered as a snap point.
 				if(!Closed || (pa.Count - 1) % 3 == 0) {
-					Point p = pa[pa.Count - 1];
+					Math.Point p = pa[pa.Count - 1];
 					searchPoints.AddPrimitivePoint(p, drawingSurface);
 				}
 				List<ValleLia.Math.Bezier> bls = GetBezierList();
@@ -459,7 +459,7 @@ namespace ValleLia.Primitives {
 		}
 
 
-		public override void Move(Point vector) {
+		public override void Move(Math.Point vector) {
 			pointArray.Move(vector);
 			GC.KeepAlive(this);
 		}
@@ -507,7 +507,7 @@ namespace ValleLia.Primitives {
 			parameter.SetValue(targetName + "Closed", Closed);
 
 			for(int i = 0; i < pointArray.Count; i++) {
-				Point pt = pointArray[i];
+				Math.Point pt = pointArray[i];
 				parameter.SetValue(targetName + "Point" + i.ToString(), pt);
 			}
 			GC.KeepAlive(this);
@@ -523,7 +523,7 @@ namespace ValleLia.Primitives {
 			parameter.GetValue(targetName + "CGColor", ref this.CGColor);
 			parameter.GetValue(targetName + "Closed", ref Closed);
 
-			Point pt = new Point();
+			Math.Point pt = new Math.Point();
 			int i = 0;
 			// Points are read as "Point0", "Point1" and so on until a key is missing. Indices
 			// beyond the current count are read but ignored, so this call never changes how many
@@ -555,7 +555,7 @@ namespace ValleLia.Primitives {
 		/// Every axis is offered with a neutral scale of 1.0, which SetParameter then reads back
 		/// through the X_Scale, Y_Scale and Z_Scale keys.
 		/// </summary>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
 			switch(axis) {
 				case ParameterAxis.X:
 					parameter.SetValue(targetName + "X_Scale", 1.0);
@@ -629,11 +629,11 @@ namespace ValleLia.Primitives {
 			this.CGColor = cgColor;
 		}
 
-		public override Point GetBasePoint() {
+		public override Math.Point GetBasePoint() {
 			return CenterPoint;
 		}
 
-		public override PointArray GetCrossPointXY(Point s, Point e) {
+		public override PointArray GetCrossPointXY(Math.Point s, Math.Point e) {
 			bool c = Closed;
 			PointArray pa = ValleLia.Math.Line.ProjectXY(s, e, GetPolyline().GetCrossPointXY(c, s, e, 0.001, false));
 			GC.KeepAlive(this);

@@ -20,7 +20,7 @@ namespace ValleLia.Primitives
         public ConnectorMark.Size MarkSizeS;
         public ConnectorMark.Type MarkTypeE;
         public ConnectorMark.Size MarkSizeE;
-        public Point Normal;
+        public Math.Point Normal;
         public Connector.RouteType TypeOfRoute;
         public enum RouteType { Polyline = 0, Bezier = 1 }
         public double BendRadius;
@@ -39,8 +39,8 @@ namespace ValleLia.Primitives
         [System.Runtime.CompilerServices.SpecialName]
         public ValleLia.Math.Line get_Line(int index)
         {
-            Point e = this.pointArray[index + 1];
-            Point s = this.pointArray[index];
+            Math.Point e = this.pointArray[index + 1];
+            Math.Point s = this.pointArray[index];
             ValleLia.Math.Line line = new ValleLia.Math.Line(s, e);
 
             // KeepAlive holds this object reachable until the value has been read out of its point
@@ -53,7 +53,7 @@ namespace ValleLia.Primitives
             get
             {
                 ValleLia.Math.Bezier bezier = new ValleLia.Math.Bezier();
-                Point xP1, xP2, xP3, xP4;
+                Math.Point xP1, xP2, xP3, xP4;
 
                 xP1 = this[0];
                 bezier.S = xP1;
@@ -89,7 +89,7 @@ namespace ValleLia.Primitives
         }
 
         [System.Runtime.CompilerServices.IndexerName("Point")]
-        public Point this[int index]
+        public Math.Point this[int index]
         {
             get
             {
@@ -119,17 +119,17 @@ namespace ValleLia.Primitives
                     }
                     else
                     {
-                        Point s = this.pointArray[0];
+                        Math.Point s = this.pointArray[0];
 
                         // Moving point 0 out of the connector plane reprojects every other point
                         // onto the plane through the new start. The plane is still defined by
                         // Normal, so the connector stays planar.
-                        Point xP = value - s;
-                        if (!ValleLia.Math.Calc.IsNearZero(Point.Valvavan(xP, this.Normal)))
+                        Math.Point xP = value - s;
+                        if (!ValleLia.Math.Calc.IsNearZero(Math.Point.Valvavan(xP, this.Normal)))
                         {
                             for (int i = 1; i < this.pointArray.Count; i++)
                             {
-                                Point xP2 = this.pointArray[i];
+                                Math.Point xP2 = this.pointArray[i];
                                 s = Plane.Project(value, this.Normal, xP2);
                                 this.pointArray[i] = s;
                             }
@@ -148,7 +148,7 @@ namespace ValleLia.Primitives
                         {
                             // Every point except the first is projected onto the plane through
                             // point 0 with Normal.
-                            Point xP = Plane.Project(this.pointArray[0], this.Normal,value);
+                            Math.Point xP = Plane.Project(this.pointArray[0], this.Normal,value);
                             this.pointArray.Add(xP);
                             j--;
                         } while (j > 0);
@@ -156,7 +156,7 @@ namespace ValleLia.Primitives
                 }
                 else
                 {
-                    Point xP = Plane.Project(this.pointArray[0], this.Normal, value);
+                    Math.Point xP = Plane.Project(this.pointArray[0], this.Normal, value);
                     this.pointArray[index] = xP;
                 }
 
@@ -169,7 +169,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
             return result;
         }
-        public void Add(Point point)
+        public void Add(Math.Point point)
         {
             if (this.pointArray.Count == 0)
             {
@@ -177,29 +177,29 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Point xP = Plane.Project(this.pointArray[0], this.Normal, point);
+                Math.Point xP = Plane.Project(this.pointArray[0], this.Normal, point);
                 this.pointArray.Add(xP);
             }
 
             GC.KeepAlive(this);
         }
-        public void Insert(int index, Point point)
+        public void Insert(int index, Math.Point point)
         {
             if (index == 0)
             {
                 if (this.pointArray.Count != 0)
                 {
-                    Point s = this.pointArray[0];
+                    Math.Point s = this.pointArray[0];
 
-                    Point xP = point - s;
-                    if (!ValleLia.Math.Calc.IsNearZero(Point.Valvavan(xP, this.Normal)))
+                    Math.Point xP = point - s;
+                    if (!ValleLia.Math.Calc.IsNearZero(Math.Point.Valvavan(xP, this.Normal)))
                     {
                         // Unlike the setter, this loop starts at 0: all existing points, including
                         // the old start, are reprojected before the new start is inserted in
                         // front.
                         for (int i = 0; i < this.pointArray.Count; i++)
                         {
-                            Point xP2 = this.pointArray[i];
+                            Math.Point xP2 = this.pointArray[i];
                             s = Plane.Project(point, this.Normal, xP2);
                             this.pointArray[i] = s;
                         }
@@ -210,7 +210,7 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Point xP = Plane.Project(this.pointArray[0], this.Normal, point);
+                Math.Point xP = Plane.Project(this.pointArray[0], this.Normal, point);
                 this.pointArray.Insert(index, xP);
             }
 
@@ -227,7 +227,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
         // Methods ///////////////////////////////////////////////
-        public static void GetLineAndBend(Matrix transformMatrix, double transformScale, Point transformOffset, double bendRadius, PointArray pointArray, PointArray sourceViewPoints, int index, ref ValleLia.Math.Line resultLine, ref ValleLia.Math.Arc resultArcOfBendNext, ref ValleLia.Math.Bezier resultBezierOfBendNext, ref int bendModeNext)
+        public static void GetLineAndBend(Matrix transformMatrix, double transformScale, Math.Point transformOffset, double bendRadius, PointArray pointArray, PointArray sourceViewPoints, int index, ref ValleLia.Math.Line resultLine, ref ValleLia.Math.Arc resultArcOfBendNext, ref ValleLia.Math.Bezier resultBezierOfBendNext, ref int bendModeNext)
         {
             PointArray viewPoints;
 
@@ -258,7 +258,7 @@ namespace ValleLia.Primitives
                     viewPoints = new PointArray();
                     for (int k = startIndex; k <= i; k++)
                     {
-                        Point xP = ((pointArray[k] * transformMatrix) * transformScale) + transformOffset;
+                        Math.Point xP = ((pointArray[k] * transformMatrix) * transformScale) + transformOffset;
                         viewPoints.Add(xP);
                     }
 
@@ -270,7 +270,7 @@ namespace ValleLia.Primitives
                     viewPoints = sourceViewPoints;
                 }
 
-                Point xVectorXZ2 = viewPoints[startIndex];
+                Math.Point xVectorXZ2 = viewPoints[startIndex];
 
                 // For index > 0 the first pass only works out where the previous bend ends. The
                 // flag is raised after that pass, so only the bend at the far end of segment index
@@ -288,39 +288,39 @@ namespace ValleLia.Primitives
                     do
                     {
                         double bendAngle, t, tX;
-                        Point xBendPoint1, xBendPoint2, vX;
+                        Math.Point xBendPoint1, xBendPoint2, vX;
                         bool xIsBend = false;
 
-                        xBendPoint1 = new Point(); //0,0,0
-                        xBendPoint2 = new Point();//0,0,0
+                        xBendPoint1 = new Math.Point(); //0,0,0
+                        xBendPoint2 = new Math.Point();//0,0,0
 
                         // A bend needs a non-zero radius, an interior vertex, two non-degenerate
                         // legs and legs that are not parallel. Otherwise both trim points fall on
                         // the vertex and the corner stays sharp.
                         if (!ValleLia.Math.Calc.IsNearZero(bendRadius) && j < viewPoints.Count - 1)
                         {
-                            Point xVectorXZ1 = viewPoints[j];
-                            Point xP2 = viewPoints[j - 1];
+                            Math.Point xVectorXZ1 = viewPoints[j];
+                            Math.Point xP2 = viewPoints[j - 1];
                             if (!xP2.IsNear(xVectorXZ1))
                             {
-                                Point xP3 = viewPoints[j];
+                                Math.Point xP3 = viewPoints[j];
                                 vX = viewPoints[j + 1];
                                 if (!vX.IsNear(xP3))
                                 {
-                                    Point xP4 = viewPoints[j];
-                                    Point xP5 = viewPoints[j + 1] - xP4;
-                                    Point xP6 = viewPoints[j];
-                                    Point xP7 = viewPoints[j - 1] - xP6;
+                                    Math.Point xP4 = viewPoints[j];
+                                    Math.Point xP5 = viewPoints[j + 1] - xP4;
+                                    Math.Point xP6 = viewPoints[j];
+                                    Math.Point xP7 = viewPoints[j - 1] - xP6;
                                     if (!xP7.IsParallel(xP5))
                                     {
                                         xIsBend = true;
 
-                                        Point xP8 = viewPoints[j];
-                                        Point xP9 = viewPoints[j - 1] - xP8;
-                                        Point xP10 = viewPoints[j];
-                                        Point xP11 = viewPoints[j + 1] - xP10;
-                                        Point xPoint = Point.Cross(xP11, xP9);
-                                        Point xCrossZ = xPoint.UnitVector();
+                                        Math.Point xP8 = viewPoints[j];
+                                        Math.Point xP9 = viewPoints[j - 1] - xP8;
+                                        Math.Point xP10 = viewPoints[j];
+                                        Math.Point xP11 = viewPoints[j + 1] - xP10;
+                                        Math.Point xPoint = Math.Point.Cross(xP11, xP9);
+                                        Math.Point xCrossZ = xPoint.UnitVector();
                                         // bendAngle is the turn angle, 180 minus the angle between
                                         // the legs. The trim length along each leg is t =
                                         // tan(bendAngle / 2) * r. A right-angle turn with r = 10
@@ -329,7 +329,7 @@ namespace ValleLia.Primitives
                                         double xAngle = ValleLia.Math.Angle.ToRadian(bendAngle * 0.5D);
                                         t = System.Math.Tan(xAngle) * bendRadius;
                                         bool xMove1 = false;
-                                        Point xP13 = viewPoints[j];
+                                        Math.Point xP13 = viewPoints[j];
                                         // If the incoming leg is shorter than t, the bend starts
                                         // at the leg's start instead, and xMove1 switches the
                                         // output from an exact arc to a fitted Bezier.
@@ -340,15 +340,15 @@ namespace ValleLia.Primitives
                                         }
                                         else
                                         {
-                                            Point xP14 = viewPoints[j];
-                                            Point xP15 = xVectorXZ2 - xP14;
-                                            Point xP16 = xP15.UnitVector();
-                                            Point xP17 = xP16 * t;
+                                            Math.Point xP14 = viewPoints[j];
+                                            Math.Point xP15 = xVectorXZ2 - xP14;
+                                            Math.Point xP16 = xP15.UnitVector();
+                                            Math.Point xP17 = xP16 * t;
                                             xBendPoint1 = viewPoints[j] + xP17;
                                         }
 
-                                        Point xP18 = viewPoints[j];
-                                        Point xP19 = viewPoints[j + 1];
+                                        Math.Point xP18 = viewPoints[j];
+                                        Math.Point xP19 = viewPoints[j + 1];
                                         // The last leg only has to hold this bend. An inner leg is
                                         // shared with the next bend, so its length is split in the
                                         // ratio t : q. Example: t = 4, q = 6 on a leg of 5 puts
@@ -360,40 +360,40 @@ namespace ValleLia.Primitives
                                         }
                                         else if (j + 1 < viewPoints.Count - 1)
                                         {
-                                            Point xP20 = viewPoints[j + 1];
-                                            Point xP21 = viewPoints[j] - xP20;
-                                            Point xP22 = viewPoints[j + 1];
-                                            Point xP23 = viewPoints[j + 1 + 1] - xP22;
-                                            Point xPoint3 = Point.Cross(xP23, xP21);
-                                            Point xCrossZ2 = xPoint3.UnitVector();
+                                            Math.Point xP20 = viewPoints[j + 1];
+                                            Math.Point xP21 = viewPoints[j] - xP20;
+                                            Math.Point xP22 = viewPoints[j + 1];
+                                            Math.Point xP23 = viewPoints[j + 1 + 1] - xP22;
+                                            Math.Point xPoint3 = Math.Point.Cross(xP23, xP21);
+                                            Math.Point xCrossZ2 = xPoint3.UnitVector();
                                             double xAngle2 = 180D - xP21.Angle(xP23);
                                             double xRadian = ValleLia.Math.Angle.ToRadian(xAngle2 * 0.5D);
                                             double q = System.Math.Tan(xRadian) * bendRadius;
-                                            Point xP25 = viewPoints[j];
-                                            Point xP26 = viewPoints[j + 1];
+                                            Math.Point xP25 = viewPoints[j];
+                                            Math.Point xP26 = viewPoints[j + 1];
                                             tX = q + t;
                                             if (xP26.Distance(xP25) < tX)
                                             {
                                                 xMove1 = true;
-                                                Point xP27 = viewPoints[j];
-                                                Point xP28 = (viewPoints[j + 1] - xP27) * (t / tX);
+                                                Math.Point xP27 = viewPoints[j];
+                                                Math.Point xP28 = (viewPoints[j + 1] - xP27) * (t / tX);
                                                 xBendPoint2 = viewPoints[j] + xP28;
                                             }
                                             else
                                             {
-                                                Point xP29 = viewPoints[j];
-                                                Point xP30 = viewPoints[j + 1] - xP29;
-                                                Point xP31 = xP30.UnitVector();
-                                                Point xP32 = xP31 * t;
+                                                Math.Point xP29 = viewPoints[j];
+                                                Math.Point xP30 = viewPoints[j + 1] - xP29;
+                                                Math.Point xP31 = xP30.UnitVector();
+                                                Math.Point xP32 = xP31 * t;
                                                 xBendPoint2 = viewPoints[j] + xP32;
                                             }
                                         }
                                         else
                                         {
-                                            Point xP33 = viewPoints[j];
-                                            Point xP34 = viewPoints[j + 1] - xP33;
-                                            Point xP35 = xP34.UnitVector();
-                                            Point xP36 = xP35 * t;
+                                            Math.Point xP33 = viewPoints[j];
+                                            Math.Point xP34 = viewPoints[j + 1] - xP33;
+                                            Math.Point xP35 = xP34.UnitVector();
+                                            Math.Point xP36 = xP35 * t;
                                             xBendPoint2 = viewPoints[j] + xP36;
                                         }
 
@@ -406,12 +406,12 @@ namespace ValleLia.Primitives
                                                 // already holds half the turn in radians, so halving
                                                 // it again gives the quarter angle.
                                                 double tan2 = System.Math.Tan(xAngle * 0.5D) * (bendRadius * 4D / 3D);
-                                                Point xP38 = viewPoints[j];
+                                                Math.Point xP38 = viewPoints[j];
                                                 // The handles are scaled by how much of t each
                                                 // shortened leg kept, capped at 1, so a shortened
                                                 // bend gets proportionally shorter handles.
                                                 double xVectorDistance1 = xP38.Distance(xBendPoint1) / t;
-                                                Point xP39 = viewPoints[j];
+                                                Math.Point xP39 = viewPoints[j];
                                                 double xVectorDistance2 = xP39.Distance(xBendPoint2) / t;
                                                 if (xVectorDistance1 > 1)
                                                 {
@@ -426,30 +426,30 @@ namespace ValleLia.Primitives
 
                                                 xBezierPV.Add(xBendPoint1);
 
-                                                Point xP41 = viewPoints[j] - xBendPoint1;
-                                                Point xP42 = xP41.UnitVector();
-                                                Point xP43 = xP42 * tan2 * xVectorDistance1;
-                                                Point xP44 = xBendPoint1 + xP43;
+                                                Math.Point xP41 = viewPoints[j] - xBendPoint1;
+                                                Math.Point xP42 = xP41.UnitVector();
+                                                Math.Point xP43 = xP42 * tan2 * xVectorDistance1;
+                                                Math.Point xP44 = xBendPoint1 + xP43;
                                                 xBezierPV.Add(xP44);
 
-                                                Point xP45 = viewPoints[j] - xBendPoint2;
-                                                Point xP46 = xP45.UnitVector();
-                                                Point xP47 = xP46 * tan2 * xVectorDistance2;
-                                                Point xP48 = xBendPoint2 + xP47;
+                                                Math.Point xP45 = viewPoints[j] - xBendPoint2;
+                                                Math.Point xP46 = xP45.UnitVector();
+                                                Math.Point xP47 = xP46 * tan2 * xVectorDistance2;
+                                                Math.Point xP48 = xBendPoint2 + xP47;
                                                 xBezierPV.Add(xP48);
 
                                                 xBezierPV.Add(xBendPoint2);
 
-                                                Point xP49 = xBezierPV[0];
+                                                Math.Point xP49 = xBezierPV[0];
                                                 resultBezierOfBendNext.S = xP49;
 
-                                                Point xP50 = xBezierPV[1];
+                                                Math.Point xP50 = xBezierPV[1];
                                                 resultBezierOfBendNext.C1 = xP50;
 
-                                                Point xP51 = xBezierPV[2];
+                                                Math.Point xP51 = xBezierPV[2];
                                                 resultBezierOfBendNext.C2 = xP51;
 
-                                                Point xP52 = xBezierPV[3];
+                                                Math.Point xP52 = xBezierPV[3];
                                                 resultBezierOfBendNext.E = xP52;
 
                                                 // bendModeNext: 0 means no bend, 1 means an exact
@@ -467,12 +467,12 @@ namespace ValleLia.Primitives
                                                 // incoming leg within the bend plane, so the centre
                                                 // lies one radius in from xBendPoint1 and the sweep
                                                 // equals the turn angle.
-                                                Point xP53 = Point.Cross(xCrossZ, xP9);
-                                                Point xUnitVector = xP53.UnitVector();
+                                                Math.Point xP53 = Math.Point.Cross(xCrossZ, xP9);
+                                                Math.Point xUnitVector = xP53.UnitVector();
                                                 xArc.Vector = xUnitVector;
                                                 xArc.Normal = xCrossZ;
-                                                Point xP54 = xArc.Vector * bendRadius;
-                                                Point xP55 = xBendPoint1 - xP54;
+                                                Math.Point xP54 = xArc.Vector * bendRadius;
+                                                Math.Point xP55 = xBendPoint1 - xP54;
                                                 xArc.Center = xP55;
                                                 xArc.Radius = bendRadius;
                                                 xArc.StartAngle = 0;
@@ -553,7 +553,7 @@ namespace ValleLia.Primitives
         /// mode 2: HiddenLine
         /// mode 3: PointArray
         /// </param>
-        protected void CreateConnectorDrawingObjects(int mode, Matrix transformMatrix, double transformScale, Point transformOffset, object object1, object object2)
+        protected void CreateConnectorDrawingObjects(int mode, Matrix transformMatrix, double transformScale, Math.Point transformOffset, object object1, object object2)
         {
             Line xLine3;
             Polyline xPolyline2;
@@ -596,18 +596,18 @@ namespace ValleLia.Primitives
             }
 
             xPA1 = new PointArray(pointArray.Count);
-            foreach (Point xP in pointArray)
+            foreach (Math.Point xP in pointArray)
             {
-                Point xP1 = ((xP * transformMatrix) * transformScale) + transformOffset;
+                Math.Point xP1 = ((xP * transformMatrix) * transformScale) + transformOffset;
                 xPA1.Add(xP1);
             }
-            Point xP2 = pointArray[1];
-            Point vZX = pointArray[0] - xP2;
+            Math.Point xP2 = pointArray[1];
+            Math.Point vZX = pointArray[0] - xP2;
             vZX.UnitVector();
             int index2 = pointArray.Count - 2;
-            Point xP3 = pointArray[index2];
+            Math.Point xP3 = pointArray[index2];
             int index3 = pointArray.Count - 1;
-            Point vEX = pointArray[index3] - xP3;
+            Math.Point vEX = pointArray[index3] - xP3;
             vEX.UnitVector();
             // Both mark calls receive object1 and object2. In modes 1 and 2 they draw into
             // object2, so marks land in the separate mark item, while the line and bends go into
@@ -621,16 +621,16 @@ namespace ValleLia.Primitives
             {
                 ValleLia.Math.Bezier xBezier = new ValleLia.Math.Bezier();
 
-                Point xP4 = xPA1[0];
+                Math.Point xP4 = xPA1[0];
                 xBezier.S = xP4;
 
-                Point xP5 = xPA1[1];
+                Math.Point xP5 = xPA1[1];
                 xBezier.C1 = xP5;
 
-                Point xP6 = xPA1[2];
+                Math.Point xP6 = xPA1[2];
                 xBezier.C2 = xP6;
 
-                Point xP7 = xPA1[3];
+                Math.Point xP7 = xPA1[3];
                 xBezier.E = xP7;
 
                 if (xDMStart > 0)
@@ -717,18 +717,18 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Point xP8 = xPA1[1];
-                Point xP9 = xPA1[0];
+                Math.Point xP8 = xPA1[1];
+                Math.Point xP9 = xPA1[0];
                 // Only the first and last points are pulled to the mark bases. The inner vertices
                 // keep their positions, so bend geometry is measured on the shortened outer legs.
-                Point xP11 = ValleLia.Math.Line.Lerp(xP9, xP8, xDMStart);
+                Math.Point xP11 = ValleLia.Math.Line.Lerp(xP9, xP8, xDMStart);
                 xPA1[0] = xP11;
 
                 int index4 = xPA1.Count - 1;
-                Point xP12 = xPA1[index4];
+                Math.Point xP12 = xPA1[index4];
                 int index5 = xPA1.Count - 2;
-                Point xP13 = xPA1[index5];
-                Point xP14 = ValleLia.Math.Line.Lerp(xP13, xP12, xDMEnd);
+                Math.Point xP13 = xPA1[index5];
+                Math.Point xP14 = ValleLia.Math.Line.Lerp(xP13, xP12, xDMEnd);
                 int index6 = xPA1.Count - 1;
                 xPA1[index6] = xP14;
                 // The bend radius is in model units and is converted to view units. A non-zero
@@ -885,8 +885,8 @@ namespace ValleLia.Primitives
 
                                     if (!(xDividePoints is null))
                                     {
-                                        Point xP = xDividePoints[xDividePoints.Count - 1];
-                                        Point xP0 = xPA2[xPA2.Count - 1];
+                                        Math.Point xP = xDividePoints[xDividePoints.Count - 1];
+                                        Math.Point xP0 = xPA2[xPA2.Count - 1];
                                         // Divided bend points may run from either end. If their
                                         // last point equals the current end of the output, they
                                         // are reversed so they continue from it; their first point
@@ -912,9 +912,9 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        protected double CreateConnectorDrawingObjectsAddMark(int mode, Matrix transformMatrix, double transformScale, Point transformOffset, ConnectorMark.Type markType, ConnectorMark.Direction direction, ConnectorMark.Size size, [MarshalAs(UnmanagedType.U1)] bool isEnd, short penPattern, object object1, object object2)
+        protected double CreateConnectorDrawingObjectsAddMark(int mode, Matrix transformMatrix, double transformScale, Math.Point transformOffset, ConnectorMark.Type markType, ConnectorMark.Direction direction, ConnectorMark.Size size, [MarshalAs(UnmanagedType.U1)] bool isEnd, short penPattern, object object1, object object2)
         {
-            Point xDM2, xDFW;
+            Math.Point xDM2, xDFW;
             PrimitiveList xPrimList;
             HiddenLine xHiddenLine;
             GdiItem xGdiItem;
@@ -947,13 +947,13 @@ namespace ValleLia.Primitives
             }
 
             PointArray xViewOfConnector = new PointArray(this.pointArray.Count);
-            foreach (Point xP in pointArray)
+            foreach (Math.Point xP in pointArray)
             {
-                Point xP1 = ((xP * transformMatrix) * transformScale) + transformOffset;
+                Math.Point xP1 = ((xP * transformMatrix) * transformScale) + transformOffset;
                 xViewOfConnector.Add(xP1);
             }
 
-            xDM2 = new Point();
+            xDM2 = new Math.Point();
 
             // For a Bezier route the mark direction is taken from the chord between the end point
             // and the curve point at parameter size.Length * scale / curve length, clamped to
@@ -964,16 +964,16 @@ namespace ValleLia.Primitives
             {
                 ValleLia.Math.Bezier xBezier = new ValleLia.Math.Bezier();
 
-                Point xP4 = pointArray[0];
+                Math.Point xP4 = pointArray[0];
                 xBezier.S = xP4;
 
-                Point xP5 = pointArray[1];
+                Math.Point xP5 = pointArray[1];
                 xBezier.C1 = xP5;
 
-                Point xP6 = pointArray[2];
+                Math.Point xP6 = pointArray[2];
                 xBezier.C2 = xP6;
 
-                Point xP7 = pointArray[3];
+                Math.Point xP7 = pointArray[3];
                 xBezier.E = xP7;
 
                 PointArray xDMP = xBezier.Divide(24);
@@ -981,8 +981,8 @@ namespace ValleLia.Primitives
                 double xApproximateBezierLength = 0;
                 for (int i = 1; i < xDMP.Count; i++)
                 {
-                    Point xP8 = xDMP[i];
-                    Point xP9 = xDMP[i - 1];
+                    Math.Point xP8 = xDMP[i];
+                    Math.Point xP9 = xDMP[i - 1];
 
                     xApproximateBezierLength = xP9.Distance(xP8) + xApproximateBezierLength;
                 }
@@ -1013,23 +1013,23 @@ namespace ValleLia.Primitives
                         xRatio = 1;
                     }
 
-                    Point xLinearInterpolatedPoint = xBezier.Lerp(xRatio);
+                    Math.Point xLinearInterpolatedPoint = xBezier.Lerp(xRatio);
                     int x2 = pointArray.Count - 1;
-                    Point xP = pointArray[x2];
+                    Math.Point xP = pointArray[x2];
                     // If the sampled point coincides with the end point, the direction falls back
                     // to the last control leg so the unit vector is never taken of a zero vector.
                     if (xLinearInterpolatedPoint.IsNear(xP))
                     {
                         int x3 = pointArray.Count - 2;
-                        Point xP0 = pointArray[x3];
+                        Math.Point xP0 = pointArray[x3];
                         int x4 = pointArray.Count - 1;
-                        Point xP1 = pointArray[x4] - xP0;
+                        Math.Point xP1 = pointArray[x4] - xP0;
                         xDM2 = xP1.UnitVector();
                     }
                     else
                     {
                         int x5 = pointArray.Count - 1;
-                        Point xP1 = pointArray[x5] - xLinearInterpolatedPoint;
+                        Math.Point xP1 = pointArray[x5] - xLinearInterpolatedPoint;
                         xDM2 = xP1.UnitVector();
                     }
                 }
@@ -1045,17 +1045,17 @@ namespace ValleLia.Primitives
                         xRatio = 1;
                     }
 
-                    Point xLinearInterpolatedPoint = xBezier.Lerp(xRatio);
-                    Point xP = pointArray[0];
+                    Math.Point xLinearInterpolatedPoint = xBezier.Lerp(xRatio);
+                    Math.Point xP = pointArray[0];
                     if (xLinearInterpolatedPoint.IsNear(xP))
                     {
-                        Point xP0 = pointArray[1];
-                        Point xP1 = pointArray[0] - xP0;
+                        Math.Point xP0 = pointArray[1];
+                        Math.Point xP1 = pointArray[0] - xP0;
                         xDM2 = xP1.UnitVector();
                     }
                     else
                     {
-                        Point xP0 = pointArray[0] - xLinearInterpolatedPoint;
+                        Math.Point xP0 = pointArray[0] - xLinearInterpolatedPoint;
                         xDM2 = xP0.UnitVector();
                     }
                 }
@@ -1065,15 +1065,15 @@ namespace ValleLia.Primitives
                 if (isEnd)
                 {
                     int x2 = pointArray.Count - 2;
-                    Point xP0 = pointArray[x2];
+                    Math.Point xP0 = pointArray[x2];
                     int x3 = pointArray.Count - 1;
-                    Point xP1 = pointArray[x3] - xP0;
+                    Math.Point xP1 = pointArray[x3] - xP0;
                     xDM2 = xP1.UnitVector();
                 }
                 else
                 {
-                    Point xP = pointArray[1];
-                    Point xP0 = pointArray[0] - xP;
+                    Math.Point xP = pointArray[1];
+                    Math.Point xP0 = pointArray[0] - xP;
                     xDM2 = xP0.UnitVector();
                 }
             }
@@ -1081,13 +1081,13 @@ namespace ValleLia.Primitives
             // Local frame at the connector end: xDM2 points outward along the connector, xDY is
             // sideways within the connector plane, xDZ is perpendicular to both. Each is then
             // rotated into view by the matrix alone, since these are directions, not positions.
-            Point xSide = Point.Cross(Normal, xDM2);
-            Point xDY = xSide.UnitVector();
-            Point xUp = Point.Cross(xDM2, xDY);
-            Point xDZ = xUp.UnitVector();
-            Point xZX = xDM2 * transformMatrix;
-            Point xZZ = xDZ * transformMatrix;
-            Point xZY = xDY * transformMatrix;
+            Math.Point xSide = Math.Point.Cross(Normal, xDM2);
+            Math.Point xDY = xSide.UnitVector();
+            Math.Point xUp = Math.Point.Cross(xDM2, xDY);
+            Math.Point xDZ = xUp.UnitVector();
+            Math.Point xZX = xDM2 * transformMatrix;
+            Math.Point xZZ = xDZ * transformMatrix;
+            Math.Point xZY = xDY * transformMatrix;
 
             if (isEnd)
             {
@@ -1229,23 +1229,23 @@ namespace ValleLia.Primitives
                             }
                         }
 
-                        Point xX = xZX * (-xMarkLength2);
-                        Point xMarkCenterX = xDFW + xX;
+                        Math.Point xX = xZX * (-xMarkLength2);
+                        Math.Point xMarkCenterX = xDFW + xX;
 
                         if(TypeOfRoute == RouteType.Bezier)
                         {
                             ValleLia.Math.Bezier xBezier = new ValleLia.Math.Bezier();
 
-                            Point xP4 = xViewOfConnector[0];
+                            Math.Point xP4 = xViewOfConnector[0];
                             xBezier.S = xP4;
 
-                            Point xP5 = xViewOfConnector[1];
+                            Math.Point xP5 = xViewOfConnector[1];
                             xBezier.C1 = xP5;
 
-                            Point xP6 = xViewOfConnector[2];
+                            Math.Point xP6 = xViewOfConnector[2];
                             xBezier.C2 = xP6;
 
-                            Point xP7 = xViewOfConnector[3];
+                            Math.Point xP7 = xViewOfConnector[3];
                             xBezier.E = xP7;
 
                             // Arrows return the curve or segment parameter of the arrow base, so
@@ -1349,7 +1349,7 @@ namespace ValleLia.Primitives
                         xP2PDash.Add(xDFW);
                         xP2PDash.Add(xZX * (-xMarkLength2) + xZY * xMarkWidth + xDFW);
 
-                        Point xMarkCenterDash = xZX * (-xMarkLength2) + xDFW;
+                        Math.Point xMarkCenterDash = xZX * (-xMarkLength2) + xDFW;
 
                         xP2PDash.Add(xMarkCenterDash);
 
@@ -1390,8 +1390,8 @@ namespace ValleLia.Primitives
                         // centred on the end point.
                         if (ValleLia.Math.Calc.IsNearZero(xMarkLength2))
                         {
-                            Point xAP2 = -xZY * xMarkWidth / 2D + xDFW;
-                            Point xEP2 = xZY * xMarkWidth / 2D + xDFW;
+                            Math.Point xAP2 = -xZY * xMarkWidth / 2D + xDFW;
+                            Math.Point xEP2 = xZY * xMarkWidth / 2D + xDFW;
 
                             Line xLine = new Line();
 
@@ -1434,37 +1434,37 @@ namespace ValleLia.Primitives
                             }
 
                             // Opening angle of the arc
-                            Point xD2 = xDM2 * num18 / 2D;
+                            Math.Point xD2 = xDM2 * num18 / 2D;
                             // The opening angle is found in the model-space frame (xDM2, xDY,
                             // xDZ): a circle through the chord points at half and quarter width,
                             // with the centre on the connector axis. It is then rebuilt in view
                             // space using the same construction.
-                            Point xDP = -xDY * xMarkWidth / 4D + xD2 + xDFW;
-                            Point xSP = -xDY * xMarkWidth / 2D + xDFW;
-                            Point xCenterOfChord = (xDP + xSP) / 2D;
-                            Point xPerpendicular = Point.Cross(xDZ, xSP - xDP);
+                            Math.Point xDP = -xDY * xMarkWidth / 4D + xD2 + xDFW;
+                            Math.Point xSP = -xDY * xMarkWidth / 2D + xDFW;
+                            Math.Point xCenterOfChord = (xDP + xSP) / 2D;
+                            Math.Point xPerpendicular = Math.Point.Cross(xDZ, xSP - xDP);
 
                             ValleLia.Math.Line xCenterLine = new ValleLia.Math.Line();
-                            Point xChordEnd = xDP - xDM2;
-                            Point xPerpendicularEnd = xCenterOfChord + xPerpendicular;
+                            Math.Point xChordEnd = xDP - xDM2;
+                            Math.Point xPerpendicularEnd = xCenterOfChord + xPerpendicular;
                             ValleLia.Math.Line.GetCrossPoint(xCenterOfChord, xPerpendicularEnd, xDP, xChordEnd, ref xCenterLine);
 
-                            Point xMiddlePoint = xCenterLine.Middle;
-                            Point xP5 = xSP - xMiddlePoint;
-                            Point xP6 = xDP - xMiddlePoint;
+                            Math.Point xMiddlePoint = xCenterLine.Middle;
+                            Math.Point xP5 = xSP - xMiddlePoint;
+                            Math.Point xP6 = xDP - xMiddlePoint;
 
                             double xAngle = System.Math.Abs(xP6.Angle(xP5));
 
                             // Arc in view coordinates
-                            Point xP8 = xZX * num18 / 2D;
-                            Point xWP1 = -xZY * xMarkWidth / 4D + xP8 + xDFW;
-                            Point xWP2 = -xZY * xMarkWidth / 2D + xDFW;
-                            Point xP9 = (xWP1 + xWP2) / 2D;
-                            Point xViewPerpendicular = xPerpendicular * transformMatrix;
+                            Math.Point xP8 = xZX * num18 / 2D;
+                            Math.Point xWP1 = -xZY * xMarkWidth / 4D + xP8 + xDFW;
+                            Math.Point xWP2 = -xZY * xMarkWidth / 2D + xDFW;
+                            Math.Point xP9 = (xWP1 + xWP2) / 2D;
+                            Math.Point xViewPerpendicular = xPerpendicular * transformMatrix;
 
                             ValleLia.Math.Line xViewCenterLine = new ValleLia.Math.Line();
-                            Point xViewChordEnd = xWP1 - xZX;
-                            Point xViewPerpendicularEnd = xP9 + xViewPerpendicular;
+                            Math.Point xViewChordEnd = xWP1 - xZX;
+                            Math.Point xViewPerpendicularEnd = xP9 + xViewPerpendicular;
                             ValleLia.Math.Line.GetCrossPoint(xP9, xViewPerpendicularEnd, xWP1, xViewChordEnd, ref xViewCenterLine);
 
                             ValleLia.Math.Arc xMarkArc = new ValleLia.Math.Arc();
@@ -1517,7 +1517,7 @@ namespace ValleLia.Primitives
                             }
 
                             // Mirrored arc on the other side of the end point
-                            Point xShift = (xDFW - xMarkArc.Center) * 2D;
+                            Math.Point xShift = (xDFW - xMarkArc.Center) * 2D;
                             // Moving the centre by twice (end - centre) mirrors it through the end
                             // point: centre' = 2 * end - centre. Reversing Vector and Normal then
                             // draws the same arc turned half a turn on the other side.
@@ -1579,12 +1579,12 @@ namespace ValleLia.Primitives
                         // closed by a semicircle of radius width / 2. The semicircle's centre sits
                         // width / 2 behind the end point and it sweeps -90..90 toward the end
                         // point.
-                        Point xLP1 = xZX * xNegativeWidth / 2D + xZY * xHalfNegativeWidth + xDFW;
-                        Point xLP2 = xZX * (-xMarkLength2) + xZY * xHalfNegativeWidth + xDFW;
+                        Math.Point xLP1 = xZX * xNegativeWidth / 2D + xZY * xHalfNegativeWidth + xDFW;
+                        Math.Point xLP2 = xZX * (-xMarkLength2) + xZY * xHalfNegativeWidth + xDFW;
                         ValleLia.Math.Line xSideLine1 = new ValleLia.Math.Line(xLP2, xLP1);
 
-                        Point xLP3 = xZX * (-xMarkLength2) + xZY * xHalfWidth + xDFW;
-                        Point xLP4 = xZX * xNegativeWidth / 2D + xZY * xHalfWidth + xDFW;
+                        Math.Point xLP3 = xZX * (-xMarkLength2) + xZY * xHalfWidth + xDFW;
+                        Math.Point xLP4 = xZX * xNegativeWidth / 2D + xZY * xHalfWidth + xDFW;
                         ValleLia.Math.Line xSideLine2 = new ValleLia.Math.Line(xLP4, xLP3);
 
                         Line xLine1 = new Line();
@@ -1793,29 +1793,29 @@ namespace ValleLia.Primitives
         }
 
 
-        protected void CreateConnectorPrimitives(Matrix transformMatrix, double transformScale, Point transformOffset, DivideSetting divideSetting, PrimitiveList primList)
+        protected void CreateConnectorPrimitives(Matrix transformMatrix, double transformScale, Math.Point transformOffset, DivideSetting divideSetting, PrimitiveList primList)
         {
             CreateConnectorDrawingObjects(0, transformMatrix, transformScale, transformOffset, divideSetting, primList);
         }
-        protected void CreateConnectorDrawItems(Matrix transformMatrix, double transformScale, Point transformOffset, GdiItem gdiItem, GdiItem gdiMarkItem)
+        protected void CreateConnectorDrawItems(Matrix transformMatrix, double transformScale, Math.Point transformOffset, GdiItem gdiItem, GdiItem gdiMarkItem)
         {
             CreateConnectorDrawingObjects(1, transformMatrix, transformScale, transformOffset, gdiItem, gdiMarkItem);
         }
-        protected void CreateConnectorHiddenLines(Matrix transformMatrix, double transformScale, Point transformOffset, HiddenLine hiddenLine, HiddenLine hiddenMarkLine)
+        protected void CreateConnectorHiddenLines(Matrix transformMatrix, double transformScale, Math.Point transformOffset, HiddenLine hiddenLine, HiddenLine hiddenMarkLine)
         {
             CreateConnectorDrawingObjects(2, transformMatrix, transformScale, transformOffset, hiddenLine, hiddenMarkLine);
         }
-        protected void CreateConnectorPointArray(Matrix transformMatrix, double transformScale, Point transformOffset, DivideSetting divideSetting, PointArray pointArray)
+        protected void CreateConnectorPointArray(Matrix transformMatrix, double transformScale, Math.Point transformOffset, DivideSetting divideSetting, PointArray pointArray)
         {
             CreateConnectorDrawingObjects(3, transformMatrix, transformScale, transformOffset, divideSetting, pointArray);
         }
-        public static PrimitiveList GetArticleMarkPrimitives([MarshalAs(UnmanagedType.U1)] bool enableHiddenLine, double denominator, ArticleMarkInfo info, Point basePoint, Point vector, Point normal, double markLength, double markAngle, double markPitchA, double markPitchB, double markPitchC, string subscriptFontName, double subscriptFontSize, double subscriptFontRatio, ValleLia.Drawing.Text.Alignment subscriptAlignment, Point2D subscriptMargin, double subscriptSpace, double subscriptLineSpace, [MarshalAs(UnmanagedType.U1)] bool subscriptBold, [MarshalAs(UnmanagedType.U1)] bool subscriptItalic, short penColor, short penWidth, short penPattern, uint cgColor)
+        public static PrimitiveList GetArticleMarkPrimitives([MarshalAs(UnmanagedType.U1)] bool enableHiddenLine, double denominator, ArticleMarkInfo info, Math.Point basePoint, Math.Point vector, Math.Point normal, double markLength, double markAngle, double markPitchA, double markPitchB, double markPitchC, string subscriptFontName, double subscriptFontSize, double subscriptFontRatio, ValleLia.Drawing.Text.Alignment subscriptAlignment, Point2D subscriptMargin, double subscriptSpace, double subscriptLineSpace, [MarshalAs(UnmanagedType.U1)] bool subscriptBold, [MarshalAs(UnmanagedType.U1)] bool subscriptItalic, short penColor, short penWidth, short penPattern, uint cgColor)
         {
             // This overload omits the ellipse width, height and interval by passing 0, so with
             // EmptyPlumbing set only the subscript can be drawn.
             return GetArticleMarkPrimitives(enableHiddenLine, denominator, info, basePoint, vector, normal, markLength, markAngle, markPitchA, markPitchB, markPitchC, 0D, 0D, 0D, subscriptFontName, subscriptFontSize, subscriptFontRatio, subscriptAlignment, subscriptMargin, subscriptSpace, subscriptLineSpace, subscriptBold, subscriptItalic, penColor, penWidth, penPattern, cgColor);
         }
-        public static PrimitiveList GetArticleMarkPrimitives([MarshalAs(UnmanagedType.U1)] bool enableHiddenLine, double denominator, ArticleMarkInfo info, Point basePoint, Point vector, Point normal, double markLength, double markAngle, double markPitchA, double markPitchB, double markPitchC, double markWidth, double markHeight, double markInterval, string subscriptFontName, double subscriptFontSize, double subscriptFontRatio, ValleLia.Drawing.Text.Alignment subscriptAlignment, Point2D subscriptMargin, double subscriptSpace, double subscriptLineSpace, [MarshalAs(UnmanagedType.U1)] bool subscriptBold, [MarshalAs(UnmanagedType.U1)] bool subscriptItalic, short penColor, short penWidth, short penPattern, uint cgColor)
+        public static PrimitiveList GetArticleMarkPrimitives([MarshalAs(UnmanagedType.U1)] bool enableHiddenLine, double denominator, ArticleMarkInfo info, Math.Point basePoint, Math.Point vector, Math.Point normal, double markLength, double markAngle, double markPitchA, double markPitchB, double markPitchC, double markWidth, double markHeight, double markInterval, string subscriptFontName, double subscriptFontSize, double subscriptFontRatio, ValleLia.Drawing.Text.Alignment subscriptAlignment, Point2D subscriptMargin, double subscriptSpace, double subscriptLineSpace, [MarshalAs(UnmanagedType.U1)] bool subscriptBold, [MarshalAs(UnmanagedType.U1)] bool subscriptItalic, short penColor, short penWidth, short penPattern, uint cgColor)
         {
             Text subscriptText;
             EllipseArc xEllipseArc;
@@ -1831,8 +1831,8 @@ namespace ValleLia.Primitives
 
             // xP1M5 is the in-plane direction perpendicular to vector. Slashes lean along it, and
             // the ellipse gap is measured along it.
-            Point xP1M4 = Point.Cross(normal, vector);
-            Point xP1M5 = xP1M4.UnitVector();
+            Math.Point xP1M4 = Math.Point.Cross(normal, vector);
+            Math.Point xP1M5 = xP1M4.UnitVector();
             if (!info.EmptyPlumbing)
             {
                 markLength = denominator * markLength;
@@ -1887,11 +1887,11 @@ namespace ValleLia.Primitives
                 xMarkHeight2 = xMarkDiameter;
 
 
-                Point xM1 = vector * xMarkWidth * 0.5D;
-                Point xXP1V3 = vector * xMarkLength2 * 0.5D;
+                Math.Point xM1 = vector * xMarkWidth * 0.5D;
+                Math.Point xXP1V3 = vector * xMarkLength2 * 0.5D;
                 // The first stroke centre is placed half a span before basePoint plus half a
                 // stroke width, so the whole group is centred on basePoint.
-                Point xD2 = basePoint - xXP1V3 + xM1;
+                Math.Point xD2 = basePoint - xXP1V3 + xM1;
 
                 for (int i5 = 0; i5 < xPowerLines.Length; i5++)
                 {
@@ -1908,17 +1908,17 @@ namespace ValleLia.Primitives
                             xHiddenLine.PenPattern = penPattern;
                             xHiddenLine.CGColor = cgColor;
 
-                            Point xP1M6 = xP1M5 * xMarkDiameter * 0.5D;
-                            Point xXP1V4 = vector * xMarkWidth * 0.5D;
+                            Math.Point xP1M6 = xP1M5 * xMarkDiameter * 0.5D;
+                            Math.Point xXP1V4 = vector * xMarkWidth * 0.5D;
                             // Power strokes rise across the slash height; earth strokes below use
                             // the opposite slope so the two kinds can be told apart.
-                            Point xD3 = xD2 - xXP1V4 - xP1M6;
+                            Math.Point xD3 = xD2 - xXP1V4 - xP1M6;
 
                             xHiddenLine.Shape.S = xD3;
 
-                            Point xP1M7 = xP1M5 * xMarkDiameter * 0.5D;
-                            Point xXP1V5 = vector * xMarkWidth * 0.5D;
-                            Point xD4 = xD2 + xXP1V5 + xP1M7;
+                            Math.Point xP1M7 = xP1M5 * xMarkDiameter * 0.5D;
+                            Math.Point xXP1V5 = vector * xMarkWidth * 0.5D;
+                            Math.Point xD4 = xD2 + xXP1V5 + xP1M7;
 
                             xHiddenLine.Shape.E = xD4;
 
@@ -1933,15 +1933,15 @@ namespace ValleLia.Primitives
                             offsetDashLine.PenPattern = penPattern;
                             offsetDashLine.CGColor = cgColor;
 
-                            Point xP1M8 = xP1M5 * xMarkDiameter * 0.5D;
-                            Point xXP1V6 = vector * xMarkWidth * 0.5D;
-                            Point xD5 = xD2 - xXP1V6 - xP1M8;
+                            Math.Point xP1M8 = xP1M5 * xMarkDiameter * 0.5D;
+                            Math.Point xXP1V6 = vector * xMarkWidth * 0.5D;
+                            Math.Point xD5 = xD2 - xXP1V6 - xP1M8;
 
                             offsetDashLine.Shape.S = xD5;
 
-                            Point xP1M9 = xP1M5 * xMarkDiameter * 0.5D;
-                            Point xXP1V7 = vector * xMarkWidth * 0.5D;
-                            Point xD6 = xD2 + xXP1V7 + xP1M9;
+                            Math.Point xP1M9 = xP1M5 * xMarkDiameter * 0.5D;
+                            Math.Point xXP1V7 = vector * xMarkWidth * 0.5D;
+                            Math.Point xD6 = xD2 + xXP1V7 + xP1M9;
 
                             offsetDashLine.Shape.E = xD6;
 
@@ -1950,14 +1950,14 @@ namespace ValleLia.Primitives
 
                         if (test != xPowerLines[i5] - 1)
                         {
-                            Point xXP1V8 = vector * markPitchA;
+                            Math.Point xXP1V8 = vector * markPitchA;
                             xD2.op_AdditionAssignment(xXP1V8);
                         }
                     }
 
                     if (i5 != xPowerLines.Length - 1)
                     {
-                        Point xXP1V9 = vector * markPitchB;
+                        Math.Point xXP1V9 = vector * markPitchB;
                         xD2.op_AdditionAssignment(xXP1V9);
                     }
                 }
@@ -1966,7 +1966,7 @@ namespace ValleLia.Primitives
                 // matching the span computed above.
                 if (xPowerLineCount > 0 && xEarthLineCount > 0)
                 {
-                    Point xXP1V10 = vector * markPitchC;
+                    Math.Point xXP1V10 = vector * markPitchC;
                     xD2.op_AdditionAssignment(xXP1V10);
                 }
 
@@ -1983,15 +1983,15 @@ namespace ValleLia.Primitives
                             xHiddenLine2.PenPattern = penPattern;
                             xHiddenLine2.CGColor = cgColor;
 
-                            Point xP1M10 = xP1M5 * xMarkDiameter * 0.5D;
-                            Point xXP1V11 = vector * xMarkWidth * 0.5D;
-                            Point xD7 = xD2 - xXP1V11 + xP1M10;
+                            Math.Point xP1M10 = xP1M5 * xMarkDiameter * 0.5D;
+                            Math.Point xXP1V11 = vector * xMarkWidth * 0.5D;
+                            Math.Point xD7 = xD2 - xXP1V11 + xP1M10;
 
                             xHiddenLine2.Shape.S = xD7;
 
-                            Point xP1M11 = xP1M5 * xMarkDiameter * 0.5D;
-                            Point xXP1V12 = vector * xMarkWidth * 0.5D;
-                            Point xD8 = xD2 + xXP1V12 - xP1M11;
+                            Math.Point xP1M11 = xP1M5 * xMarkDiameter * 0.5D;
+                            Math.Point xXP1V12 = vector * xMarkWidth * 0.5D;
+                            Math.Point xD8 = xD2 + xXP1V12 - xP1M11;
 
                             xHiddenLine2.Shape.E = xD8;
                             xPrimList.Add(xHiddenLine2);
@@ -2005,15 +2005,15 @@ namespace ValleLia.Primitives
                             offsetDashLine2.PenPattern = penPattern;
                             offsetDashLine2.CGColor = cgColor;
 
-                            Point xP1M12 = xP1M5 * xMarkDiameter * 0.5D;
-                            Point xXP1V13 = vector * xMarkWidth * 0.5D;
-                            Point xD9 = xD2 - xXP1V13 + xP1M12;
+                            Math.Point xP1M12 = xP1M5 * xMarkDiameter * 0.5D;
+                            Math.Point xXP1V13 = vector * xMarkWidth * 0.5D;
+                            Math.Point xD9 = xD2 - xXP1V13 + xP1M12;
 
                             offsetDashLine2.Shape.S = xD9;
 
-                            Point xP1M13 = xP1M5 * xMarkDiameter * 0.5D;
-                            Point xXP1V14 = vector * xMarkWidth * 0.5D;
-                            Point xD10 = xD2 + xXP1V14 - xP1M13;
+                            Math.Point xP1M13 = xP1M5 * xMarkDiameter * 0.5D;
+                            Math.Point xXP1V14 = vector * xMarkWidth * 0.5D;
+                            Math.Point xD10 = xD2 + xXP1V14 - xP1M13;
 
                             offsetDashLine2.Shape.E = xD10;
                             xPrimList.Add(offsetDashLine2);
@@ -2021,14 +2021,14 @@ namespace ValleLia.Primitives
 
                         if (test != xEarthLines[i6] - 1)
                         {
-                            Point xXP1V15 = vector * markPitchA;
+                            Math.Point xXP1V15 = vector * markPitchA;
                             xD2.op_AdditionAssignment(xXP1V15);
                         }
                     }
 
                     if (i6 != xEarthLines.Length - 1)
                     {
-                        Point xXP1V16 = vector * markPitchB;
+                        Math.Point xXP1V16 = vector * markPitchB;
                         xD2.op_AdditionAssignment(xXP1V16);
                     }
                 }
@@ -2070,12 +2070,12 @@ namespace ValleLia.Primitives
                     // is centred on vector's side.
                     if (!ValleLia.Math.Calc.IsNearZero(markInterval))
                     {
-                        Point xP1M18 = vector * markWidth;
-                        Point xP1M19 = xP1M5 * markInterval * 0.5D;
-                        Point xD13 = basePoint + xP1M19 + xP1M18;
+                        Math.Point xP1M18 = vector * markWidth;
+                        Math.Point xP1M19 = xP1M5 * markInterval * 0.5D;
+                        Math.Point xD13 = basePoint + xP1M19 + xP1M18;
 
-                        Point xP1M20 = xP1M5 * markInterval * 0.5D;
-                        Point xD14 = basePoint + xP1M20;
+                        Math.Point xP1M20 = xP1M5 * markInterval * 0.5D;
+                        Math.Point xD14 = basePoint + xP1M20;
 
                         ValleLia.Math.Line xCrossLine = new ValleLia.Math.Line(xD14, xD13);
                         PointArray xCrossPointXYList = xEllipseArc.Shape.GetCrossPointXY(xCrossLine.S, xCrossLine.E);
@@ -2084,13 +2084,13 @@ namespace ValleLia.Primitives
                         {
                             for (int i7 = 0; i7 < xCrossPointXYList.Count; i7++)
                             {
-                                Point xCrossPointXYV1 = xCrossPointXYList[i7];
+                                Math.Point xCrossPointXYV1 = xCrossPointXYList[i7];
                                 if (xCrossLine.IsOnLineXY(xCrossPointXYV1))
                                 {
-                                    Point xCrossPointXYV2 = xCrossPointXYList[i7] - basePoint;
-                                    Point xUV7 = xCrossPointXYV2.UnitVector();
+                                    Math.Point xCrossPointXYV2 = xCrossPointXYList[i7] - basePoint;
+                                    Math.Point xUV7 = xCrossPointXYV2.UnitVector();
 
-                                    double xStartAngle = Point.AngleXY(vector, xUV7);
+                                    double xStartAngle = Math.Point.AngleXY(vector, xUV7);
 
                                     xEllipseArc.Shape.StartAngle = xStartAngle;
 
@@ -2193,8 +2193,8 @@ namespace ValleLia.Primitives
                         case ValleLia.Drawing.Text.Alignment.MiddleLeft:
                         case ValleLia.Drawing.Text.Alignment.TopLeft:
                             {
-                                Point xP1M15 = vector * xMarkLength2 * 0.5D;
-                                Point xD11 = basePoint - xP1M15;
+                                Math.Point xP1M15 = vector * xMarkLength2 * 0.5D;
+                                Math.Point xD11 = basePoint - xP1M15;
                                 subscriptText.Point = xD11;
 
                                 break;
@@ -2202,8 +2202,8 @@ namespace ValleLia.Primitives
 
                         case ValleLia.Drawing.Text.Alignment.BaseCenter:
                             {
-                                Point xP1M16 = xP1M5 * xMarkHeight2 * 0.5D;
-                                Point xD15 = basePoint - xP1M16;
+                                Math.Point xP1M16 = xP1M5 * xMarkHeight2 * 0.5D;
+                                Math.Point xD15 = basePoint - xP1M16;
                                 subscriptText.Point = xD15;
 
                                 break;
@@ -2215,8 +2215,8 @@ namespace ValleLia.Primitives
 
                         case ValleLia.Drawing.Text.Alignment.TopCenter:
                             {
-                                Point xP1M21 = xP1M5 * xMarkHeight2 * 0.5D;
-                                Point xD16 = basePoint + xP1M21;
+                                Math.Point xP1M21 = xP1M5 * xMarkHeight2 * 0.5D;
+                                Math.Point xD16 = basePoint + xP1M21;
                                 subscriptText.Point = xD16;
 
                                 break;
@@ -2226,8 +2226,8 @@ namespace ValleLia.Primitives
                         case ValleLia.Drawing.Text.Alignment.MiddleRight:
                         case ValleLia.Drawing.Text.Alignment.TopRight:
                             {
-                                Point xP1M17 = vector * xMarkLength2 * 0.5D;
-                                Point xD12 = basePoint + xP1M17;
+                                Math.Point xP1M17 = vector * xMarkLength2 * 0.5D;
+                                Math.Point xD12 = basePoint + xP1M17;
                                 subscriptText.Point = xD12;
 
                                 break;
@@ -2250,7 +2250,7 @@ namespace ValleLia.Primitives
             var matrix = Matrix.Identity;
             // Builds the divided outline in model coordinates. Bends use the default divide
             // setting, and marks add nothing in this mode.
-            CreateConnectorDrawingObjects(3, matrix, 1, Point.Empty, null, result);
+            CreateConnectorDrawingObjects(3, matrix, 1, Math.Point.Empty, null, result);
             GC.KeepAlive(this);
             return result;
         }
@@ -2261,12 +2261,12 @@ namespace ValleLia.Primitives
             if (isEnd)
             {
                 var matrix = Matrix.Identity;
-                CreateConnectorDrawingObjectsAddMark(0, matrix, 1, Point.Empty, this.MarkTypeE, ConnectorMark.Direction.Continue, this.MarkSizeE, true, 1, null, result);
+                CreateConnectorDrawingObjectsAddMark(0, matrix, 1, Math.Point.Empty, this.MarkTypeE, ConnectorMark.Direction.Continue, this.MarkSizeE, true, 1, null, result);
             }
             else
             {
                 var matrix = Matrix.Identity;
-                CreateConnectorDrawingObjectsAddMark(0, matrix, 1, Point.Empty, this.MarkTypeS, ConnectorMark.Direction.Continue, this.MarkSizeS, false, 1, null, result);
+                CreateConnectorDrawingObjectsAddMark(0, matrix, 1, Math.Point.Empty, this.MarkTypeS, ConnectorMark.Direction.Continue, this.MarkSizeS, false, 1, null, result);
             }
 
             return result;
@@ -2353,7 +2353,7 @@ namespace ValleLia.Primitives
             {
                 do
                 {
-                    Point xP = default(Point);
+                    Math.Point xP = default(Math.Point);
 
                     reader.ReadPoint(key + "Point" + "." + i1, ref xP);
 
@@ -2401,7 +2401,7 @@ namespace ValleLia.Primitives
                     matrix = Matrix.Identity;
                     num = 1.0;
                 }
-                Point transformOffset = Point.Empty;
+                Math.Point transformOffset = Math.Point.Empty;
                 this.CreateConnectorDrawingObjects(1, matrix, num, transformOffset, item, gdiMarkItem);
                 drawEntity.AddGdiItem(item);
                 drawEntity.AddGdiItem(gdiMarkItem);
@@ -2443,7 +2443,7 @@ namespace ValleLia.Primitives
                     transformMatrix = Matrix.Identity;
                     transformScale = 1.0;
                 }
-                Point transformOffset = Point.Empty;
+                Math.Point transformOffset = Math.Point.Empty;
                 this.CreateConnectorDrawingObjects(2, transformMatrix, transformScale, transformOffset, item, hiddenMarkLine);
                 xHiddenEntityItem.HiddenLines.Add(item);
                 xHiddenEntityItem.HiddenLines.Add(hiddenMarkLine);
@@ -2452,7 +2452,7 @@ namespace ValleLia.Primitives
             if (!this.HL_NoneHideMesh && !this.HL_NoneGapHideMesh && hiddenEntity.Gap > 0f)
             {
                 var endPoints = new ValleLia.Math.PointF[4];
-                var mesh = new Mesh();
+                var mesh = new Math.Mesh();
                 if (this.TypeOfRoute == Connector.RouteType.Polyline)
                 {
                     for (int i = 0; i < this.pointArray.Count; i++)
@@ -2509,7 +2509,7 @@ namespace ValleLia.Primitives
                 xConnector.BendRadius *= value;
             }
             PrimitiveList primList = new PrimitiveList();
-            xConnector.CreateConnectorDrawingObjects(0, Matrix.Identity, 1.0, Point.Empty, null, primList);
+            xConnector.CreateConnectorDrawingObjects(0, Matrix.Identity, 1.0, Math.Point.Empty, null, primList);
             foreach (Primitive primitive in primList)
             {
                 if (primitive.GetType() == typeof(Line))
@@ -2583,7 +2583,7 @@ namespace ValleLia.Primitives
                 var matrix = drawingSurface.TransformMatrix;
                 connector.Rotate(matrix);
                 connector.Scale(drawingSurface.TransformScale);
-                Point transformOffset = drawingSurface.TransformOffset;
+                Math.Point transformOffset = drawingSurface.TransformOffset;
                 connector.Move(transformOffset);
                 PrimitiveList item = new PrimitiveList();
                 transformOffset = drawingSurface.TransformOffset;
@@ -2613,7 +2613,7 @@ namespace ValleLia.Primitives
                 }
                 PrimitiveList result = new PrimitiveList();
                 var transformMatrix = Matrix.Identity;
-                xConnector.CreateConnectorDrawingObjects(0, transformMatrix, 1.0, Point.Empty, null, result);
+                xConnector.CreateConnectorDrawingObjects(0, transformMatrix, 1.0, Math.Point.Empty, null, result);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -2640,11 +2640,11 @@ namespace ValleLia.Primitives
             }
             GC.KeepAlive(this);
         }
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             for (int i = 0; i < pointArray.Count; i++)
             {
-                Point xP = pointArray[i] + vector;
+                Math.Point xP = pointArray[i] + vector;
                 pointArray[i] = xP;
             }
 
@@ -2654,7 +2654,7 @@ namespace ValleLia.Primitives
         {
             for (int i = 0; i < this.pointArray.Count; i++)
             {
-                Point xP = this.pointArray[i] * mat;
+                Math.Point xP = this.pointArray[i] * mat;
                 this.pointArray[i] = xP;
             }
             // Normal is rotated with the points so later projections keep using the connector's
@@ -2666,7 +2666,7 @@ namespace ValleLia.Primitives
         {
             for (int i = 0; i < pointArray.Count; i++)
             {
-                Point xPoint = pointArray[i];
+                Math.Point xPoint = pointArray[i];
                 xPoint.Scale(scale, scale, scale);
                 pointArray[i] = xPoint;
             }
@@ -2679,7 +2679,7 @@ namespace ValleLia.Primitives
         {
             for (int i = 0; i < pointArray.Count; i++)
             {
-                Point xPoint = pointArray[i];
+                Math.Point xPoint = pointArray[i];
                 xPoint.Reverse(x, y, z);
                 pointArray[i] = xPoint;
             }
@@ -2689,30 +2689,30 @@ namespace ValleLia.Primitives
         public override ValleLia.Math.Box GetBoundingBox()
         {
             double xMinX, xMaxX, xMinY, xMaxY;
-            Point xVector;
+            Math.Point xVector;
             ValleLia.Math.Box xBox = new ValleLia.Math.Box();
 
             xBox.Normal = Normal;
 
             // The box X axis is Y × Normal, or X × Normal when Normal is parallel to Y, so the
             // cross product never collapses to zero.
-            xVector = Point.YVector;
+            xVector = Math.Point.YVector;
             if (!Normal.IsParallel(xVector))
             {
-                Point xP1 = Point.Cross(Point.YVector, Normal);
-                Point xP2 = xP1.UnitVector();
+                Math.Point xP1 = Math.Point.Cross(Math.Point.YVector, Normal);
+                Math.Point xP2 = xP1.UnitVector();
                 xBox.Vector = xP2;
             }
             else
             {
-                Point xP1 = Point.Cross(Point.XVector, Normal);
-                Point xP2 = xP1.UnitVector();
+                Math.Point xP1 = Math.Point.Cross(Math.Point.XVector, Normal);
+                Math.Point xP2 = xP1.UnitVector();
                 xBox.Vector = xP2;
             }
 
             xBox.Depth = 0;
 
-            Point xCenterPoint = pointArray.CenterPoint;
+            Math.Point xCenterPoint = pointArray.CenterPoint;
             xBox.Center = xCenterPoint;
 
             // The extents start at 0, so the starting centre is always inside the range. Since the
@@ -2722,10 +2722,10 @@ namespace ValleLia.Primitives
             xMinY = 0;
             xMaxY = 0;
 
-            foreach (Point xP in pointArray)
+            foreach (Math.Point xP in pointArray)
             {
-                Point xP3M8 = xP - xBox.Center;
-                double xNum3 = Point.Valvavan(xBox.Vector, xP3M8);
+                Math.Point xP3M8 = xP - xBox.Center;
+                double xNum3 = Math.Point.Valvavan(xBox.Vector, xP3M8);
                 if (xNum3 < xMinX)
                 {
                     xMinX = xNum3;
@@ -2735,8 +2735,8 @@ namespace ValleLia.Primitives
                     xMaxX = xNum3;
                 }
 
-                Point xP4 = xP - xBox.Center;
-                double xNum4 = Point.Valvavan(xBox.YVector, xP4);
+                Math.Point xP4 = xP - xBox.Center;
+                double xNum4 = Math.Point.Valvavan(xBox.YVector, xP4);
                 if (xNum4 < xMinY)
                 {
                     xMinY = xNum4;
@@ -2752,10 +2752,10 @@ namespace ValleLia.Primitives
 
             // The centre is moved to the middle of the measured range. Example: X extents -2..6
             // give width 8 and shift the centre by +2 along Vector.
-            Point xYPoint2Offset = xBox.YVector * (xMaxY + xMinY) * 0.5D;
-            Point xXPoint2Offset = xBox.Vector * (xMaxX + xMinX) * 0.5D;
+            Math.Point xYPoint2Offset = xBox.YVector * (xMaxY + xMinY) * 0.5D;
+            Math.Point xXPoint2Offset = xBox.Vector * (xMaxX + xMinX) * 0.5D;
 
-            Point xPoint4Offset = xBox.Center + xXPoint2Offset + xYPoint2Offset;
+            Math.Point xPoint4Offset = xBox.Center + xXPoint2Offset + xYPoint2Offset;
             xBox.Center = xPoint4Offset;
 
             GC.KeepAlive(this);
@@ -2770,7 +2770,7 @@ namespace ValleLia.Primitives
         public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
         {
         }
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
         public override short GetPenColor()
@@ -2826,7 +2826,7 @@ namespace ValleLia.Primitives
         {
             this.CGColor = cgColor;
         }
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             var result = this.pointArray.CenterPoint;
             GC.KeepAlive(this);

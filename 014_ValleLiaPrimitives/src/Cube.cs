@@ -26,16 +26,16 @@ namespace ValleLia.Primitives
 		public bool HideShapeOfRight;
 		public double Depth;
 		// ジオメトリ系
-		public Rectangle ShapeOfLower;
+		public Math.Rectangle ShapeOfLower;
 		/// <summary>
 		/// The upper face is the lower face shifted by Depth along Normal. It is computed on each
 		/// access and is never stored.
 		/// </summary>
-		public Rectangle ShapeOfUpper
+		public Math.Rectangle ShapeOfUpper
 		{
 			get
 			{
-				Rectangle upper = ShapeOfLower;
+				Math.Rectangle upper = ShapeOfLower;
 				upper.Center += ShapeOfLower.Normal * this.Depth;
 				return upper;
 			}
@@ -243,7 +243,7 @@ namespace ValleLia.Primitives
 		/// 0x04/0x08 for YVector.Z, and 0x10/0x20 for Vector.Z. An axis with |Z| under 0.001 sets
 		/// neither bit, so a face seen exactly edge-on gets no hatch or fill.
 		/// </summary>
-		private byte GetDirectionFlag(Rectangle shapeOfLower)
+		private byte GetDirectionFlag(Math.Rectangle shapeOfLower)
 		{
 			byte direction = 0;
 			double z;
@@ -269,15 +269,15 @@ namespace ValleLia.Primitives
 		/// lower face, and points 4..7 sit above 0..3 by depth along Normal. For example, Center at
 		/// the origin with Width 4, Height 2 and unit axes gives point 0 = (2,1,0).
 		/// </summary>
-		private PointArray GetPoints(Rectangle shapeOfLower, double depth)
+		private PointArray GetPoints(Math.Rectangle shapeOfLower, double depth)
 		{
 			//直方体の３Ｄ空間座標配列を返す
 			PointArray points;
-			Point vMW;
+			Math.Point vMW;
 			points = new PointArray();
 			vMW = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
-			Point vYH = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
-			Point vD = shapeOfLower.Normal * depth;
+			Math.Point vYH = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
+			Math.Point vD = shapeOfLower.Normal * depth;
 			//points[0]へのAdd
 			points.Add(shapeOfLower.Center + vMW + vYH);
 			//points[1]へのAdd
@@ -297,11 +297,11 @@ namespace ValleLia.Primitives
 			points.Add(points[3] + vD);
 			return points;
 		}
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
 			bool hideShapeOfRight, hideShapeOfLeft, hideShapeOfBack, hideShapeOfFront, hideShapeOfUpper, hideShapeOfLower;
 			double depth;
-			Rectangle shapeOfLower;
+			Math.Rectangle shapeOfLower;
 			hideShapeOfRight = this.HideShapeOfRight;
 			hideShapeOfLeft = this.HideShapeOfLeft;
 			hideShapeOfBack = this.HideShapeOfBack;
@@ -317,11 +317,11 @@ namespace ValleLia.Primitives
 		/// A mesh edge stays visible only when neither the face nor the neighbouring face that
 		/// shares it is hidden.
 		/// </summary>
-		private static Mesh.FaceEdgeFlags GetEdgeFlag(bool hideFace, bool hideNeighbour)
+		private static Math.Mesh.FaceEdgeFlags GetEdgeFlag(bool hideFace, bool hideNeighbour)
 		{
 			if (!hideFace && !hideNeighbour)
-				return Mesh.FaceEdgeFlags.VisibleMesh;
-			return Mesh.FaceEdgeFlags.Invisible;
+				return Math.Mesh.FaceEdgeFlags.VisibleMesh;
+			return Math.Mesh.FaceEdgeFlags.Invisible;
 		}
 
 		/// <summary>
@@ -329,14 +329,14 @@ namespace ValleLia.Primitives
 		/// 2*gap, Center moves back along Normal by gap, and depth gains 2*gap. For example, with
 		/// gap 1, a 4x2x3 box becomes 6x4x5. A negative gap shrinks the box in the same way.
 		/// </summary>
-		public static Mesh CreateMesh(Rectangle shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfFront, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfBack, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLeft, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfRight, double gap,
+		public static Math.Mesh CreateMesh(Math.Rectangle shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfFront, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfBack, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLeft, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfRight, double gap,
 			[MarshalAs(UnmanagedType.U1)] bool noneShowPart)
 		{
-			Mesh mesh;
+			Math.Mesh mesh;
 			int i;
-			Point gapVectorL;
+			Math.Point gapVectorL;
 			PointF vertex;
-			Point point;
+			Math.Point point;
 			PointF pv;
 			if (gap != 0)
 			{
@@ -371,7 +371,7 @@ namespace ValleLia.Primitives
 					depth = gap * 2 + depth;
 				}
 			}
-			mesh = new Mesh();
+			mesh = new Math.Mesh();
 			// Mesh vertex indices 0..3 are the lower corners from get_Edge, and 4..7 are the same
 			// corners shifted by Normal*depth. The face index lists below depend on this order.
 			for (i = 0; i < 4; i++)
@@ -423,11 +423,11 @@ namespace ValleLia.Primitives
 				GetEdgeFlag(hideShapeOfRight, hideShapeOfFront));
 			return mesh;
 		}
-		public static Mesh CreateMesh(Rectangle shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfFront, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfBack, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLeft, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfRight, double gap)
+		public static Math.Mesh CreateMesh(Math.Rectangle shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfFront, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfBack, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLeft, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfRight, double gap)
 		{
 			return CreateMesh(shapeOfLower, depth, hideShapeOfLower, hideShapeOfUpper, hideShapeOfFront, hideShapeOfBack, hideShapeOfLeft, hideShapeOfRight, gap, false);
 		}
-		public static Mesh CreateMesh(Rectangle shapeOfLower, double depth, double gap)
+		public static Math.Mesh CreateMesh(Math.Rectangle shapeOfLower, double depth, double gap)
 		{
 			return CreateMesh(shapeOfLower, depth, false, false, false, false, false, false, gap, false);
 		}
@@ -550,7 +550,7 @@ namespace ValleLia.Primitives
 			GdiItem hsp;
 			FillItem fp;
 			HatchStyle hatchStyle;
-			Rectangle shapeOfLower = this.ShapeOfLower;
+			Math.Rectangle shapeOfLower = this.ShapeOfLower;
 			depth = this.Depth;
 			// The transform is applied to a local copy, so the stored geometry never changes.
 			// Depth is scaled by the same factor to keep its proportion.
@@ -693,8 +693,8 @@ namespace ValleLia.Primitives
 			HiddenLine hl;
 			HatchStyle hatchStyle;
 			byte direction;
-			Mesh hideMesh;
-			Rectangle shapeOfLower = this.ShapeOfLower;
+			Math.Mesh hideMesh;
+			Math.Rectangle shapeOfLower = this.ShapeOfLower;
 			double depth = this.Depth;
 			PointArray points;
 			HiddenLine hlhh;
@@ -786,7 +786,7 @@ namespace ValleLia.Primitives
 				if (this.HL_NoneGapHideMesh == false && hiddenEntity.Gap > 0)
 				{
 					//ギャップhide
-					Mesh gapHideMesh = CreateMesh(shapeOfLower, depth, this.HideShapeOfLower, this.HideShapeOfUpper, this.HideShapeOfFront, this.HideShapeOfBack, this.HideShapeOfLeft, this.HideShapeOfRight, hiddenEntity.Gap,
+					Math.Mesh gapHideMesh = CreateMesh(shapeOfLower, depth, this.HideShapeOfLower, this.HideShapeOfUpper, this.HideShapeOfFront, this.HideShapeOfBack, this.HideShapeOfLeft, this.HideShapeOfRight, hiddenEntity.Gap,
 																		this.NoneShowPart);
 					gapHideMesh.DeleteBackFace();
 					gapHideMesh.PurgeVertex();
@@ -826,7 +826,7 @@ namespace ValleLia.Primitives
 		public override void AddShadingItemsToShadingEntity(ShadingEntity shadingEntity, ShadingCreateSettings createSettings)
 		{
 			PointArray pos;
-			Point vec;
+			Math.Point vec;
 			ShadingItem sd;
 			if (!this.NoneShowPart && !this.NoneShowPartExceptHatch && !this.HideShowPart)
 			{
@@ -834,7 +834,7 @@ namespace ValleLia.Primitives
 				sd.Color = this.CGColor;
 				sd.AlphaType = this.ShadingAlphaType;
 				pos = GetPoints(ShapeOfLower, Depth);
-				vec = new Point();
+				vec = new Math.Point();
 				int idx;
 				int idx1;
 				int idx2;
@@ -966,8 +966,8 @@ namespace ValleLia.Primitives
 				{
 					// A drill mesh is anchored at the middle of the box: the lower centre plus
 					// half the depth along Normal.
-					Point bp = ShapeOfLower.Normal * Depth * 0.5;
-					Point sp = ShapeOfLower.Center + bp;
+					Math.Point bp = ShapeOfLower.Normal * Depth * 0.5;
+					Math.Point sp = ShapeOfLower.Center + bp;
 					shadingEntity.AddDrill(sd, sp);
 				}
 			}
@@ -983,9 +983,9 @@ namespace ValleLia.Primitives
 			PrimitiveList result;
 			Box boundingBox = this.GetBoundingBox();
 			// Explode2D returns an empty list when the bounding box lies fully outside the range.
-			Rectangle.ContainsRes res = explode2DSettings.Range.Contains3D(boundingBox);
+			Math.Rectangle.ContainsRes res = explode2DSettings.Range.Contains3D(boundingBox);
 			result = new PrimitiveList();
-			if (res != Rectangle.ContainsRes.Outside)
+			if (res != Math.Rectangle.ContainsRes.Outside)
 			{
 				direction = this.GetDirectionFlag(this.ShapeOfLower);
 				points = this.GetPoints(this.ShapeOfLower, this.Depth);
@@ -1111,38 +1111,38 @@ namespace ValleLia.Primitives
 			searchPoints.AddPrimitivePoint(this.ShapeOfLower.Center, drawingSurface);
 			for (int i = 0; i < 4; i++)
 			{
-				Point edgePoint = this.ShapeOfLower.get_Edge(i);
+				Math.Point edgePoint = this.ShapeOfLower.get_Edge(i);
 				searchPoints.AddPrimitivePoint(edgePoint, drawingSurface);
 			}
 			for (int i = 0; i < 4; i++)
 			{
-				Point p = this.ShapeOfLower.get_EdgeLine(i).Middle;
+				Math.Point p = this.ShapeOfLower.get_EdgeLine(i).Middle;
 				searchPoints.AddPrimitivePoint(p, drawingSurface);
 			}
 			//ShapeOfUpper.Center
 			searchPoints.AddPrimitivePoint(this.ShapeOfUpper.Center, drawingSurface);
 			for (int i = 0; i < 4; i++)
 			{
-				Point edgePoint = this.ShapeOfUpper.get_Edge(i);
+				Math.Point edgePoint = this.ShapeOfUpper.get_Edge(i);
 				searchPoints.AddPrimitivePoint(edgePoint, drawingSurface);
 			}
 			for (int i = 0; i < 4; i++)
 			{
-				Point p = this.ShapeOfUpper.get_EdgeLine(i).Middle;
+				Math.Point p = this.ShapeOfUpper.get_EdgeLine(i).Middle;
 				searchPoints.AddPrimitivePoint(p, drawingSurface);
 			}
 			//Edge
-			Point edgeCenter = (this.ShapeOfLower.Center + this.ShapeOfUpper.Center) * 0.5;
+			Math.Point edgeCenter = (this.ShapeOfLower.Center + this.ShapeOfUpper.Center) * 0.5;
 			searchPoints.AddPrimitivePoint(edgeCenter, drawingSurface);
 			for (int i = 0; i < 4; i++)
 			{
-				Point fourEdgeCenter = (this.ShapeOfLower.get_Edge(i) + this.ShapeOfUpper.get_Edge(i)) * 0.5;
+				Math.Point fourEdgeCenter = (this.ShapeOfLower.get_Edge(i) + this.ShapeOfUpper.get_Edge(i)) * 0.5;
 				searchPoints.AddPrimitivePoint(fourEdgeCenter, drawingSurface);
 			}
 			for (int i = 0; i < 4; i++)
 			{
-				Point startP = this.ShapeOfLower.get_Edge(i);
-				Point endP = this.ShapeOfUpper.get_Edge(i);
+				Math.Point startP = this.ShapeOfLower.get_Edge(i);
+				Math.Point endP = this.ShapeOfUpper.get_Edge(i);
 				searchPoints.AddPrimitiveLine(startP, endP, drawingSurface);
 			}
 			for (int i = 0; i < 4; i++)
@@ -1157,7 +1157,7 @@ namespace ValleLia.Primitives
 
 		public override void CheckEnvelopeData(IDrawingSurface drawingSurface, EnvelopeData envelopeData)
 		{
-			Rectangle shapeOfLower = this.ShapeOfLower;
+			Math.Rectangle shapeOfLower = this.ShapeOfLower;
 			double depth = this.Depth;
 			if (drawingSurface != null)
 			{
@@ -1174,7 +1174,7 @@ namespace ValleLia.Primitives
 			gdiItem.PenPattern = this.PenPattern;
 			this.AddDrawItemTo(gdiItem, null, points, direction, envelopeData);
 		}
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			this.ShapeOfLower.Move(vector);
 		}
@@ -1224,7 +1224,7 @@ namespace ValleLia.Primitives
 		public Box GetBeamBox()
 		{
 			Box baseBox = GetBoundingBox();
-			Point axis = Point.ZVector;
+			Math.Point axis = Math.Point.ZVector;
 			Box sameBox = baseBox.GetSameBoxforBeamCase(axis);
 			// GC.KeepAlive keeps this object reachable until the box has been built.
 			GC.KeepAlive(this);
@@ -1258,11 +1258,11 @@ namespace ValleLia.Primitives
 			parameter.SetValue(targetName + "HideShapeOfLeft", hSOL);
 			bool hSOR = HideShapeOfRight;
 			parameter.SetValue(targetName + "HideShapeOfRight", hSOR);
-			Point center = ShapeOfLower.Center;
+			Math.Point center = ShapeOfLower.Center;
 			parameter.SetValue(targetName + "Center", center);
-			Point normal = ShapeOfLower.Normal;
+			Math.Point normal = ShapeOfLower.Normal;
 			parameter.SetValue(targetName + "Normal", normal);
-			Point vector = ShapeOfLower.Vector;
+			Math.Point vector = ShapeOfLower.Vector;
 			parameter.SetValue(targetName + "Vector", vector);
 			double width = ShapeOfLower.Width;
 			parameter.SetValue(targetName + "Width", width);
@@ -1295,16 +1295,16 @@ namespace ValleLia.Primitives
 		}
 		public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
 		{
-			Point center = this.ShapeOfLower.Center;
+			Math.Point center = this.ShapeOfLower.Center;
 			parameter.SetValue(targetName + "Center", center);
 		}
 		/// <summary>
 		/// The size reported is the one whose own axis lies nearest the requested base axis: Vector
 		/// gives Width, YVector gives Height, and Normal gives Depth.
 		/// </summary>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
-			var vectorAxis = new Point[3];
+			var vectorAxis = new Math.Point[3];
 			vectorAxis[0] = ShapeOfLower.Vector;
 			vectorAxis[1] = ShapeOfLower.YVector;
 			vectorAxis[2] = ShapeOfLower.Normal;
@@ -1362,7 +1362,7 @@ namespace ValleLia.Primitives
 			return false;
 		}
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return this.ShapeOfLower.Center;
 		}

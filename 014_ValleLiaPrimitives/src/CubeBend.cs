@@ -35,7 +35,7 @@ namespace ValleLia.Primitives
             get
             {
                 ValleLia.Math.Rectangle shape = this.ShapeOfPassUpper;
-                Point straight = shape.Normal * this.StraightOfUpper;
+                ValleLia.Math.Point straight = shape.Normal * this.StraightOfUpper;
                 shape.Center.op_AdditionAssignment(straight);
                 return shape;
             }
@@ -63,7 +63,7 @@ namespace ValleLia.Primitives
             get
             {
                 ValleLia.Math.Rectangle shape = this.ShapeOfLower;
-                Point straight = shape.Normal * this.StraightOfLower;
+                ValleLia.Math.Point straight = shape.Normal * this.StraightOfLower;
                 shape.Center.op_AdditionAssignment(straight);
                 return shape;
             }
@@ -78,19 +78,19 @@ namespace ValleLia.Primitives
         {
             get
             {
-                Circle circle = new Circle();
+                ValleLia.Math.Circle circle = new ValleLia.Math.Circle();
                 circle.Center = this.ShapeOfLower.Center;
-                Point straight = this.ShapeOfLower.Normal * this.StraightOfLower;
+                ValleLia.Math.Point straight = this.ShapeOfLower.Normal * this.StraightOfLower;
                 circle.Center.op_AdditionAssignment(straight);
-                Point offset = this.ShapeOfLower.Vector * this.Deflection;
+                ValleLia.Math.Point offset = this.ShapeOfLower.Vector * this.Deflection;
                 circle.Center.op_SubtractionAssignment(offset);
                 circle.Radius = this.Deflection;
                 // The plane normal is -YVector. This matches the Arc normals used when drawing, so
                 // positive theta sweeps the same way here as in the drawn arcs.
-                Point normal = this.ShapeOfLower.YVector * -1.0;
+                ValleLia.Math.Point normal = this.ShapeOfLower.YVector * -1.0;
                 circle.Normal = normal;
-                Point direction = this.ShapeOfPassUpper.Center - circle.Center;
-                Point unitVector = direction.UnitVector();
+                ValleLia.Math.Point direction = this.ShapeOfPassUpper.Center - circle.Center;
+                ValleLia.Math.Point unitVector = direction.UnitVector();
                 circle.Vector = unitVector;
                 return circle;
             }
@@ -159,8 +159,8 @@ namespace ValleLia.Primitives
                     }
                     if(addEdge)
                     {
-                        Point point = shapeOfLower.get_Edge(1) + (shapeOfLower.Normal * straightOfLower);
-                        Point point2 = shapeOfLower.get_Edge(2) + (shapeOfLower.Normal * straightOfLower);
+                        ValleLia.Math.Point point = shapeOfLower.get_Edge(1) + (shapeOfLower.Normal * straightOfLower);
+                        ValleLia.Math.Point point2 = shapeOfLower.get_Edge(2) + (shapeOfLower.Normal * straightOfLower);
                         // The seam is hidden only when the lower normal points up and the upper
                         // normal points down. In every other orientation it goes to the visible
                         // item.
@@ -188,22 +188,22 @@ namespace ValleLia.Primitives
         /// </summary>
         private void AddDrawItemToByCalcSide(IAddDrawItem showItem, IAddDrawItem hideItem, ValleLia.Math.Rectangle shapeOfLower, ValleLia.Math.Rectangle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, EnvelopeData envelopeData)
         {
-            Point yVector = shapeOfLower.YVector;
-            Point halfHeight = yVector * (shapeOfLower.Height * 0.5);
+            ValleLia.Math.Point yVector = shapeOfLower.YVector;
+            ValleLia.Math.Point halfHeight = yVector * (shapeOfLower.Height * 0.5);
             // halfHeight is forced to point upward (positive Z). The lines then lie on the top
             // face, which is the one visible from above, whichever way YVector was stored.
             if(yVector.Z < 0.0)
             {
                 halfHeight.Reverse();
             }
-            Point halfWidth = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
-            Point lowerRight = (shapeOfLower.Center + halfHeight) + halfWidth;
-            Point lowerLeft = (shapeOfLower.Center + halfHeight) - halfWidth;
+            ValleLia.Math.Point halfWidth = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
+            ValleLia.Math.Point lowerRight = (shapeOfLower.Center + halfHeight) + halfWidth;
+            ValleLia.Math.Point lowerLeft = (shapeOfLower.Center + halfHeight) - halfWidth;
             // halfHeight is reused for the upper end. This relies on YVector being unchanged by a
             // bend about the YVector axis.
             halfWidth = shapeOfUpper.Vector * (shapeOfUpper.Width * 0.5);
-            Point upperRight = (shapeOfUpper.Center + halfHeight) + halfWidth;
-            Point upperLeft = (shapeOfUpper.Center + halfHeight) - halfWidth;
+            ValleLia.Math.Point upperRight = (shapeOfUpper.Center + halfHeight) + halfWidth;
+            ValleLia.Math.Point upperLeft = (shapeOfUpper.Center + halfHeight) - halfWidth;
             // A full 360 turn with no straight runs closes on itself. Its two end faces coincide,
             // so neither is drawn as a visible end.
             bool isLoop = Calc.IsNearValue(theta, 360.0) && ((straightOfLower == 0.0) && (straightOfUpper == 0.0));
@@ -242,26 +242,26 @@ namespace ValleLia.Primitives
             }
             if((straightOfLower != 0.0) && (showItem != null))
             {
-                Point straight = shapeOfLower.Normal * straightOfLower;
-                Point endPoint = lowerRight + straight;
+                ValleLia.Math.Point straight = shapeOfLower.Normal * straightOfLower;
+                ValleLia.Math.Point endPoint = lowerRight + straight;
                 showItem.AddLine(lowerRight, endPoint, envelopeData);
                 endPoint = lowerLeft + straight;
                 showItem.AddLine(lowerLeft, endPoint, envelopeData);
             }
             if((straightOfUpper != 0.0) && (showItem != null))
             {
-                Point straight = shapeOfUpper.Normal * straightOfUpper;
+                ValleLia.Math.Point straight = shapeOfUpper.Normal * straightOfUpper;
                 // The upper straight run is drawn back from the end face toward the bend exit,
                 // hence the subtraction.
-                Point endPoint = upperRight - straight;
+                ValleLia.Math.Point endPoint = upperRight - straight;
                 showItem.AddLine(upperRight, endPoint, envelopeData);
                 endPoint = upperLeft - straight;
                 showItem.AddLine(upperLeft, endPoint, envelopeData);
             }
             if((theta != 0.0) && (showItem != null))
             {
-                Arc arc = new Arc();
-                Point normal = yVector * -1.0;
+                ValleLia.Math.Arc arc = new ValleLia.Math.Arc();
+                ValleLia.Math.Point normal = yVector * -1.0;
                 arc.Normal = normal;
                 arc.Vector = shapeOfLower.Vector;
                 // Inner arc radius. Example: Deflection 100 and Width 40 give 80; the outer arc
@@ -270,18 +270,18 @@ namespace ValleLia.Primitives
                 arc.Radius = deflection - (shapeOfLower.Width * 0.5);
                 if(0.0 < theta)
                 {
-                    Point offset = shapeOfLower.Vector * -deflection;
-                    Point straight = shapeOfLower.Normal * straightOfLower;
-                    Point center = ((shapeOfLower.Center + straight) + offset) + halfHeight;
+                    ValleLia.Math.Point offset = shapeOfLower.Vector * -deflection;
+                    ValleLia.Math.Point straight = shapeOfLower.Normal * straightOfLower;
+                    ValleLia.Math.Point center = ((shapeOfLower.Center + straight) + offset) + halfHeight;
                     arc.Center = center;
                     arc.StartAngle = 0.0;
                     arc.SweepAngle = theta;
                 }
                 else
                 {
-                    Point offset = shapeOfLower.Vector * deflection;
-                    Point straight = shapeOfLower.Normal * straightOfLower;
-                    Point center = ((shapeOfLower.Center + straight) + offset) + halfHeight;
+                    ValleLia.Math.Point offset = shapeOfLower.Vector * deflection;
+                    ValleLia.Math.Point straight = shapeOfLower.Normal * straightOfLower;
+                    ValleLia.Math.Point center = ((shapeOfLower.Center + straight) + offset) + halfHeight;
                     arc.Center = center;
                     // A negative theta mirrors the pivot to +Vector. The arc starts at 360 - theta
                     // and sweeps by -theta, so the swept range stays positive.
@@ -357,7 +357,7 @@ namespace ValleLia.Primitives
                 }
                 if(straightOfLower != 0.0)
                 {
-                    Point straight = shapeOfLower.Normal * straightOfLower;
+                    ValleLia.Math.Point straight = shapeOfLower.Normal * straightOfLower;
                     // The section is advanced to the bend start. The edge points taken next sit
                     // where the arcs begin, not at the far end of the straight run.
                     shapeOfLower.Center.op_AdditionAssignment(straight);
@@ -374,15 +374,15 @@ namespace ValleLia.Primitives
                 }
                 else if(showItem != null)
                 {
-                    Arc arc = new Arc();
+                    ValleLia.Math.Arc arc = new ValleLia.Math.Arc();
                     // Inner radius from edge 1. Example: Deflection 100 and Width 40 put the arc
                     // centre 80 behind edge 1 along Vector.
                     double radius = deflection - (shapeOfLower.Width * 0.5);
                     arc.Radius = radius;
-                    Point offset = shapeOfLower.Vector * radius;
-                    Point center = lowerEdges[1] - offset;
+                    ValleLia.Math.Point offset = shapeOfLower.Vector * radius;
+                    ValleLia.Math.Point center = lowerEdges[1] - offset;
                     arc.Center = center;
-                    Point normal = shapeOfLower.YVector * -1.0;
+                    ValleLia.Math.Point normal = shapeOfLower.YVector * -1.0;
                     arc.Normal = normal;
                     arc.Vector = shapeOfLower.Vector;
                     arc.StartAngle = 0.0;
@@ -396,8 +396,8 @@ namespace ValleLia.Primitives
                     showItem.AddArc(arc, envelopeData);
                     if((straightOfUpper != 0.0) && !shapeOfUpper.Normal.IsNearXY())
                     {
-                        Point straight = shapeOfUpper.Normal * straightOfUpper;
-                        Point endPoint = upperEdges[1] - straight;
+                        ValleLia.Math.Point straight = shapeOfUpper.Normal * straightOfUpper;
+                        ValleLia.Math.Point endPoint = upperEdges[1] - straight;
                         showItem.AddLine(upperEdges[1], endPoint, envelopeData);
                         endPoint = upperEdges[2] - straight;
                         showItem.AddLine(upperEdges[2], endPoint, envelopeData);
@@ -444,7 +444,7 @@ namespace ValleLia.Primitives
             {
                 if(straightOfLower != 0.0)
                 {
-                    Point straight = shapeOfLower.Normal * straightOfLower;
+                    ValleLia.Math.Point straight = shapeOfLower.Normal * straightOfLower;
                     shapeOfLower.Center.op_AdditionAssignment(straight);
                 }
                 PointArray lowerEdges = shapeOfLower.GetEdgePointArray();
@@ -467,14 +467,14 @@ namespace ValleLia.Primitives
                 }
                 else if(showItem != null)
                 {
-                    Arc arc = new Arc();
+                    ValleLia.Math.Arc arc = new ValleLia.Math.Arc();
                     // Outer radius. Example: Width 40 and Deflection 100 give 120.
                     double radius = (shapeOfLower.Width * 0.5) + deflection;
                     arc.Radius = radius;
-                    Point offset = shapeOfLower.Vector * radius;
-                    Point center = lowerEdges[0] - offset;
+                    ValleLia.Math.Point offset = shapeOfLower.Vector * radius;
+                    ValleLia.Math.Point center = lowerEdges[0] - offset;
                     arc.Center = center;
-                    Point normal = shapeOfLower.YVector * -1.0;
+                    ValleLia.Math.Point normal = shapeOfLower.YVector * -1.0;
                     arc.Normal = normal;
                     arc.Vector = shapeOfLower.Vector;
                     arc.StartAngle = 0.0;
@@ -486,8 +486,8 @@ namespace ValleLia.Primitives
                     showItem.AddArc(arc, envelopeData);
                     if((straightOfUpper != 0.0) && !shapeOfUpper.Normal.IsNearXY())
                     {
-                        Point straight = shapeOfUpper.Normal * straightOfUpper;
-                        Point endPoint = upperEdges[0] - straight;
+                        ValleLia.Math.Point straight = shapeOfUpper.Normal * straightOfUpper;
+                        ValleLia.Math.Point endPoint = upperEdges[0] - straight;
                         showItem.AddLine(upperEdges[0], endPoint, envelopeData);
                         endPoint = upperEdges[3] - straight;
                         showItem.AddLine(upperEdges[3], endPoint, envelopeData);
@@ -509,17 +509,17 @@ namespace ValleLia.Primitives
                 }
                 else if(shapeOfUpper.Normal.IsNearXY())
                 {
-                    Point straight = shapeOfUpper.Normal * straightOfUpper;
+                    ValleLia.Math.Point straight = shapeOfUpper.Normal * straightOfUpper;
                     if(showItem != null)
                     {
-                        Point endPoint = upperEdges[3] - straight;
-                        Point startPoint = upperEdges[0] - straight;
+                        ValleLia.Math.Point endPoint = upperEdges[3] - straight;
+                        ValleLia.Math.Point startPoint = upperEdges[0] - straight;
                         showItem.AddLine(startPoint, endPoint, envelopeData);
                     }
                     if(hideItem != null)
                     {
-                        Point endPoint = upperEdges[2] - straight;
-                        Point startPoint = upperEdges[1] - straight;
+                        ValleLia.Math.Point endPoint = upperEdges[2] - straight;
+                        ValleLia.Math.Point startPoint = upperEdges[1] - straight;
                         hideItem.AddLine(startPoint, endPoint);
                     }
                 }
@@ -592,11 +592,11 @@ namespace ValleLia.Primitives
         /// Normal and Deflection along -Vector. It is the same point GetShapeOfBendPass uses for
         /// positive angles.
         /// </summary>
-        public Point GetBendCenterPoint()
+        public ValleLia.Math.Point GetBendCenterPoint()
         {
-            Point straight = this.ShapeOfLower.Normal * this.StraightOfLower;
-            Point offset = this.ShapeOfLower.Vector * -this.Deflection;
-            Point center = (this.ShapeOfLower.Center + offset) + straight;
+            ValleLia.Math.Point straight = this.ShapeOfLower.Normal * this.StraightOfLower;
+            ValleLia.Math.Point offset = this.ShapeOfLower.Vector * -this.Deflection;
+            ValleLia.Math.Point center = (this.ShapeOfLower.Center + offset) + straight;
             GC.KeepAlive(this);
             return center;
         }
@@ -613,27 +613,27 @@ namespace ValleLia.Primitives
             double radian = Angle.ToRadian(theta);
             double cos = System.Math.Cos(radian);
             double sin = System.Math.Sin(radian);
-            Point normalPart = shape.Normal * sin;
-            Point vector = (shape.Vector * cos) + normalPart;
+            ValleLia.Math.Point normalPart = shape.Normal * sin;
+            ValleLia.Math.Point vector = (shape.Vector * cos) + normalPart;
             shapeOfBendPass.Vector = vector;
-            Point vectorPart = shape.Vector * -sin;
-            Point normal = (shape.Normal * cos) + vectorPart;
+            ValleLia.Math.Point vectorPart = shape.Vector * -sin;
+            ValleLia.Math.Point normal = (shape.Normal * cos) + vectorPart;
             shapeOfBendPass.Normal = normal;
             // Example: theta = 90 gives cos = 0 and sin = 1. Vector' becomes Normal and Normal'
             // becomes -Vector. Center' = Center - Vector*d + Normal*d, a quarter turn about the
             // axis. Theta = 0 returns the input unchanged.
             if(0.0 <= radian)
             {
-                Point passOffset = shapeOfBendPass.Vector * deflection;
-                Point offset = shape.Vector * deflection;
-                Point center = (shape.Center - offset) + passOffset;
+                ValleLia.Math.Point passOffset = shapeOfBendPass.Vector * deflection;
+                ValleLia.Math.Point offset = shape.Vector * deflection;
+                ValleLia.Math.Point center = (shape.Center - offset) + passOffset;
                 shapeOfBendPass.Center = center;
             }
             else
             {
-                Point passOffset = shapeOfBendPass.Vector * deflection;
-                Point offset = shape.Vector * deflection;
-                Point center = (shape.Center + offset) - passOffset;
+                ValleLia.Math.Point passOffset = shapeOfBendPass.Vector * deflection;
+                ValleLia.Math.Point offset = shape.Vector * deflection;
+                ValleLia.Math.Point center = (shape.Center + offset) - passOffset;
                 shapeOfBendPass.Center = center;
             }
             return shapeOfBendPass;
@@ -647,7 +647,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public static ValleLia.Math.Rectangle GetShapeOfUpper(ValleLia.Math.Rectangle shapeOfLower, double deflection, double theta, double straightOfLower, double straightOfUpper)
         {
-            Point point = shapeOfLower.Normal * straightOfLower;
+            ValleLia.Math.Point point = shapeOfLower.Normal * straightOfLower;
             shapeOfLower.Center.op_AdditionAssignment(point);
             // After this call Normal is the rotated one, so the upper straight run below extends
             // along the bend's exit direction.
@@ -698,7 +698,7 @@ namespace ValleLia.Primitives
             // earlier. The far end therefore moves out by the extra 2+2 along the straight runs.
             if(gap != 0.0)
             {
-                Point offset = shapeOfLower.Normal * gap;
+                ValleLia.Math.Point offset = shapeOfLower.Normal * gap;
                 shapeOfLower.Center.op_SubtractionAssignment(offset);
                 double grow = gap * 2.0;
                 shapeOfLower.Width += grow;
@@ -725,7 +725,7 @@ namespace ValleLia.Primitives
                     PointF vertex = (PointF)section.get_Edge(i);
                     mesh.AddVertex(vertex);
                 }
-                Point straight = section.Normal * straightOfLower;
+                ValleLia.Math.Point straight = section.Normal * straightOfLower;
                 section.Center.op_AdditionAssignment(straight);
                 for(int i = 0; i < 4; i++)
                 {
@@ -753,7 +753,7 @@ namespace ValleLia.Primitives
                     }
                     else
                     {
-                        Point shift = pass.Vector * innerRadius;
+                        ValleLia.Math.Point shift = pass.Vector * innerRadius;
                         PointF vertex = (PointF)pass.get_Edge(0);
                         mesh.AddVertex(vertex);
                         vertex = (PointF)(pass.get_Edge(1) - shift);
@@ -785,7 +785,7 @@ namespace ValleLia.Primitives
                     PointF vertex = (PointF)section.get_Edge(i);
                     mesh.AddVertex(vertex);
                 }
-                Point straight = section.Normal * straightOfUpper;
+                ValleLia.Math.Point straight = section.Normal * straightOfUpper;
                 section.Center.op_AdditionAssignment(straight);
                 for(int i = 0; i < 4; i++)
                 {
@@ -866,10 +866,10 @@ namespace ValleLia.Primitives
                     PointF vertex = (PointF)section.get_Edge(i);
                     mesh.AddVertex(vertex);
                 }
-                Point straight = section.Normal * straightOfLower;
+                ValleLia.Math.Point straight = section.Normal * straightOfLower;
                 section.Center.op_AdditionAssignment(straight);
             }
-            Point lowerNormal = section.Normal;
+            ValleLia.Math.Point lowerNormal = section.Normal;
             if(segmentCount != 0)
             {
                 ValleLia.Math.Rectangle pass = section;
@@ -893,10 +893,10 @@ namespace ValleLia.Primitives
                     mesh.AddVertex(vertex);
                 }
             }
-            Point upperNormal = section.Normal;
+            ValleLia.Math.Point upperNormal = section.Normal;
             if(!Calc.IsNearZero(straightOfUpper, 0.01))
             {
-                Point straight = section.Normal * straightOfUpper;
+                ValleLia.Math.Point straight = section.Normal * straightOfUpper;
                 section.Center.op_AdditionAssignment(straight);
                 for(int i = 0; i < 4; i++)
                 {
@@ -1444,8 +1444,8 @@ namespace ValleLia.Primitives
                 // offset from here.
                 int vertexCount = item.VertexCount;
                 ValleLia.Math.Rectangle section = this.ShapeOfLower;
-                Point vector;
-                Point yVector;
+                ValleLia.Math.Point vector;
+                ValleLia.Math.Point yVector;
                 int ringCount = 0;
                 double theta = this.Theta;
                 if(theta != 0.0)
@@ -1468,7 +1468,7 @@ namespace ValleLia.Primitives
                     item.AddVertex(section.get_Edge(3), yVector * -1.0);
                     item.AddVertex(section.get_Edge(3), vector);
                     item.AddVertex(section.get_Edge(0), vector);
-                    Point straight = section.Normal * this.StraightOfLower;
+                    ValleLia.Math.Point straight = section.Normal * this.StraightOfLower;
                     section.Center.op_AdditionAssignment(straight);
                 }
                 if(ringCount != 0)
@@ -1478,8 +1478,8 @@ namespace ValleLia.Primitives
                     for(int i = 0; i <= ringCount; i++)
                     {
                         shapeOfBendPass = GetShapeOfBendPass(section, this.Deflection, i * step);
-                        Point passVector = shapeOfBendPass.Vector;
-                        Point passYVector = shapeOfBendPass.YVector;
+                        ValleLia.Math.Point passVector = shapeOfBendPass.Vector;
+                        ValleLia.Math.Point passYVector = shapeOfBendPass.YVector;
                         item.AddVertex(shapeOfBendPass.get_Edge(0), passYVector);
                         item.AddVertex(shapeOfBendPass.get_Edge(1), passYVector);
                         item.AddVertex(shapeOfBendPass.get_Edge(1), passVector * -1.0);
@@ -1506,7 +1506,7 @@ namespace ValleLia.Primitives
                 }
                 if(this.StraightOfUpper != 0.0)
                 {
-                    Point straight = section.Normal * this.StraightOfUpper;
+                    ValleLia.Math.Point straight = section.Normal * this.StraightOfUpper;
                     section.Center.op_AdditionAssignment(straight);
                     vector = section.Vector;
                     yVector = section.YVector;
@@ -1675,7 +1675,7 @@ namespace ValleLia.Primitives
             searchPoints.AddPrimitivePoint(this.ShapeOfLower.Center, drawingSurface);
             for(int i = 0; i < 4; i++)
             {
-                Point point = this.ShapeOfLower.get_Edge(i);
+                ValleLia.Math.Point point = this.ShapeOfLower.get_Edge(i);
                 searchPoints.AddPrimitivePoint(point, drawingSurface);
             }
             ValleLia.Math.Rectangle shapeOfUpper = this.ShapeOfUpper;
@@ -1683,7 +1683,7 @@ namespace ValleLia.Primitives
             for(int j = 0; j < 4; j++)
             {
                 ValleLia.Math.Rectangle upper = this.ShapeOfUpper;
-                Point point = upper.get_Edge(j);
+                ValleLia.Math.Point point = upper.get_Edge(j);
                 searchPoints.AddPrimitivePoint(point, drawingSurface);
             }
             ValleLia.Math.Rectangle shapeOfPassLower = this.ShapeOfPassLower;
@@ -1691,7 +1691,7 @@ namespace ValleLia.Primitives
             for(int k = 0; k < 4; k++)
             {
                 ValleLia.Math.Rectangle passLower = this.ShapeOfPassLower;
-                Point point = passLower.get_Edge(k);
+                ValleLia.Math.Point point = passLower.get_Edge(k);
                 searchPoints.AddPrimitivePoint(point, drawingSurface);
             }
             ValleLia.Math.Rectangle shapeOfPassUpper = this.ShapeOfPassUpper;
@@ -1699,20 +1699,20 @@ namespace ValleLia.Primitives
             for(int m = 0; m < 4; m++)
             {
                 ValleLia.Math.Rectangle passUpper = this.ShapeOfPassUpper;
-                Point point = passUpper.get_Edge(m);
+                ValleLia.Math.Point point = passUpper.get_Edge(m);
                 searchPoints.AddPrimitivePoint(point, drawingSurface);
             }
-            Point createPoint = this.GetBendCenterPoint();
+            ValleLia.Math.Point createPoint = this.GetBendCenterPoint();
             searchPoints.AddPrimitivePoint(createPoint, drawingSurface);
             for(int n = 0; n < 4; n++)
             {
-                Line line = this.ShapeOfLower.get_EdgeLine(n);
+                ValleLia.Math.Line line = this.ShapeOfLower.get_EdgeLine(n);
                 searchPoints.AddPrimitiveLine(line, drawingSurface);
             }
             for(int n = 0; n < 4; n++)
             {
                 ValleLia.Math.Rectangle upper = this.ShapeOfUpper;
-                Line line = upper.get_EdgeLine(n);
+                ValleLia.Math.Line line = upper.get_EdgeLine(n);
                 searchPoints.AddPrimitiveLine(line, drawingSurface);
             }
         }
@@ -1750,7 +1750,7 @@ namespace ValleLia.Primitives
         /// Only ShapeOfLower is stored; the rest is derived from it. Moving, rotating and reversing
         /// it carries the whole bend along.
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(ValleLia.Math.Point vector)
         {
             this.ShapeOfLower.Move(vector);
         }
@@ -1787,7 +1787,7 @@ namespace ValleLia.Primitives
             PointArray zSorted = new PointArray();
             for(int i = 0; i < 4; i += 2)
             {
-                Point point = this.ShapeOfLower.get_Edge(i) * toPlane;
+                ValleLia.Math.Point point = this.ShapeOfLower.get_Edge(i) * toPlane;
                 xSorted.AddXSort(point);
                 zSorted.AddZSort(point);
                 ValleLia.Math.Rectangle shapeOfUpper = this.ShapeOfUpper;
@@ -1799,30 +1799,30 @@ namespace ValleLia.Primitives
             // StraightOfLower - Deflection - Width/2 along Normal.
             if(this.Theta >= 270.0)
             {
-                Point center = this.ShapeOfLower.Center;
-                Point offset = this.ShapeOfLower.Normal * ((this.StraightOfLower - this.Deflection) - (this.ShapeOfLower.Width * 0.5));
+                ValleLia.Math.Point center = this.ShapeOfLower.Center;
+                ValleLia.Math.Point offset = this.ShapeOfLower.Normal * ((this.StraightOfLower - this.Deflection) - (this.ShapeOfLower.Width * 0.5));
                 center.op_AdditionAssignment(offset);
-                Point planePoint = center * toPlane;
+                ValleLia.Math.Point planePoint = center * toPlane;
                 zSorted.AddZSort(planePoint);
             }
             // Past 180 the bend reaches its farthest point behind, 2*Deflection + Width/2 from the
             // centre along -Vector. Example: Deflection 100 and Width 40 give 220.
             if(this.Theta >= 180.0)
             {
-                Point center = this.ShapeOfLower.Center;
-                Point offset = this.ShapeOfLower.Vector * ((this.ShapeOfLower.Width * 0.5) + (this.Deflection * 2.0));
+                ValleLia.Math.Point center = this.ShapeOfLower.Center;
+                ValleLia.Math.Point offset = this.ShapeOfLower.Vector * ((this.ShapeOfLower.Width * 0.5) + (this.Deflection * 2.0));
                 center.op_SubtractionAssignment(offset);
-                Point planePoint = center * toPlane;
+                ValleLia.Math.Point planePoint = center * toPlane;
                 xSorted.AddXSort(planePoint);
             }
             // Past 90 it reaches its farthest point along Normal, at StraightOfLower + Deflection
             // + Width/2.
             if(this.Theta >= 90.0)
             {
-                Point center = this.ShapeOfLower.Center;
-                Point offset = this.ShapeOfLower.Normal * (this.ShapeOfLower.Width * 0.5 + (this.Deflection + this.StraightOfLower));
+                ValleLia.Math.Point center = this.ShapeOfLower.Center;
+                ValleLia.Math.Point offset = this.ShapeOfLower.Normal * (this.ShapeOfLower.Width * 0.5 + (this.Deflection + this.StraightOfLower));
                 center.op_AdditionAssignment(offset);
-                Point planePoint = center * toPlane;
+                ValleLia.Math.Point planePoint = center * toPlane;
                 zSorted.AddZSort(planePoint);
             }
             ValleLia.Math.Box box = new ValleLia.Math.Box
@@ -1831,27 +1831,27 @@ namespace ValleLia.Primitives
                 Vector = this.ShapeOfLower.Vector,
                 Height = this.ShapeOfLower.Height
             };
-            Point first = xSorted[0];
-            Point last = xSorted[xSorted.Count - 1];
+            ValleLia.Math.Point first = xSorted[0];
+            ValleLia.Math.Point last = xSorted[xSorted.Count - 1];
             box.Width = System.Math.Abs(first.X - last.X);
             first = zSorted[0];
             last = zSorted[zSorted.Count - 1];
             box.Depth = System.Math.Abs(first.Z - last.Z);
-            Line edgeLine = this.ShapeOfLower.get_EdgeLine(3);
-            Point middle = edgeLine.Middle;
+            ValleLia.Math.Line edgeLine = this.ShapeOfLower.get_EdgeLine(3);
+            ValleLia.Math.Point middle = edgeLine.Middle;
             // The centre starts at the middle of edge 3. It is then shifted to the lowest Z in the
             // plane frame and moved along Vector by half the offset of each X extreme, which
             // centres it between them.
             box.Center = middle;
-            Point planeCenter = box.Center * toPlane;
-            Point lowest = zSorted[0];
-            Point shift = this.ShapeOfLower.Normal * (lowest.Z - planeCenter.Z);
+            ValleLia.Math.Point planeCenter = box.Center * toPlane;
+            ValleLia.Math.Point lowest = zSorted[0];
+            ValleLia.Math.Point shift = this.ShapeOfLower.Normal * (lowest.Z - planeCenter.Z);
             box.Center.op_AdditionAssignment(shift);
             double centerX = planeCenter.X;
-            Point minX = xSorted[0];
+            ValleLia.Math.Point minX = xSorted[0];
             shift = this.ShapeOfLower.Vector * ((minX.X - centerX) * 0.5);
             box.Center.op_AdditionAssignment(shift);
-            Point maxX = xSorted[xSorted.Count - 1];
+            ValleLia.Math.Point maxX = xSorted[xSorted.Count - 1];
             shift = this.ShapeOfLower.Vector * ((maxX.X - centerX) * 0.5);
             box.Center.op_AdditionAssignment(shift);
             return box;
@@ -1868,9 +1868,9 @@ namespace ValleLia.Primitives
             parameter.SetValue<uint>(targetName + "CGColor", this.CGColor);
             parameter.SetValue<bool>(targetName + "HideShapeOfLower", this.HideShapeOfLower);
             parameter.SetValue<bool>(targetName + "HideShapeOfUpper", this.HideShapeOfUpper);
-            parameter.SetValue<Point>(targetName + "Center", this.ShapeOfLower.Center);
-            parameter.SetValue<Point>(targetName + "Normal", this.ShapeOfLower.Normal);
-            parameter.SetValue<Point>(targetName + "Vector", this.ShapeOfLower.Vector);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "Center", this.ShapeOfLower.Center);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "Normal", this.ShapeOfLower.Normal);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "Vector", this.ShapeOfLower.Vector);
             parameter.SetValue<double>(targetName + "Width", this.ShapeOfLower.Width);
             parameter.SetValue<double>(targetName + "Height", this.ShapeOfLower.Height);
             parameter.SetValue<double>(targetName + "Deflection", this.Deflection);
@@ -1903,16 +1903,16 @@ namespace ValleLia.Primitives
 
         public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
         {
-            parameter.SetValue<Point>(targetName + "Center", this.ShapeOfLower.Center);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "Center", this.ShapeOfLower.Center);
         }
 
         /// <summary>
         /// Maps each length to the axis nearest to it: Vector for width and the in-plane lengths,
         /// YVector for height, and Normal for the lower straight run.
         /// </summary>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(ValleLia.Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
-            Point[] points = new Point[] { this.ShapeOfLower.Vector, this.ShapeOfLower.YVector, this.ShapeOfLower.Normal };
+            ValleLia.Math.Point[] points = new ValleLia.Math.Point[] { this.ShapeOfLower.Vector, this.ShapeOfLower.YVector, this.ShapeOfLower.Normal };
             switch(base.GetNearAxis(axis, vectorBaseAxis, points))
             {
                 case Primitive.ParameterAxis.X:
@@ -2011,7 +2011,7 @@ namespace ValleLia.Primitives
             return (this.ShapeOfLower.Width < 0.1) || (this.ShapeOfLower.Height < 0.1);
         }
 
-        public override Point GetBasePoint()
+        public override ValleLia.Math.Point GetBasePoint()
         {
             return this.ShapeOfLower.Center;
         }

@@ -30,7 +30,7 @@ namespace ValleLia.Primitives
         public uint CGColor = 0;
         public bool HideShapeOfLower = false;
         public bool HideShapeOfUpper = false;
-        public Rectangle ShapeOfLower = new Rectangle();
+        public Math.Rectangle ShapeOfLower = new Math.Rectangle();
         public double OffsetOfXVector = 0;
         public double OffsetOfYVector = 0;
         public double RadiusOfUpper = 0;
@@ -50,7 +50,7 @@ namespace ValleLia.Primitives
         }
 
         /// <summary>上面の円(ShapeOfUpper) </summary>
-        public Circle ShapeOfUpper
+        public Math.Circle ShapeOfUpper
         {
             get 
             {
@@ -59,8 +59,8 @@ namespace ValleLia.Primitives
                 // base center shifted by OffsetOfXVector along Vector, OffsetOfYVector along
                 // YVector and Depth along Normal. For example, base center (0,0,0), Vector X,
                 // Normal Z, offsets 10 and 5 and Depth 20 put the top center at (10,5,20).
-                Point p;
-                Circle shapeOfUpper = new Circle();
+                Math.Point p;
+                Math.Circle shapeOfUpper = new Math.Circle();
                 shapeOfUpper.Normal = ShapeOfLower.Normal;
                 shapeOfUpper.Vector = ShapeOfLower.Vector;
                 shapeOfUpper.Center = ShapeOfLower.Center;
@@ -87,7 +87,7 @@ namespace ValleLia.Primitives
         /// through sideFaceMesh so callers can reuse it.
         /// </summary>
         void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem,
-            Rectangle shapeOfLower, Circle shapeOfUpper, bool simple, ref Mesh sideFaceMesh)
+            Math.Rectangle shapeOfLower, Math.Circle shapeOfUpper, bool simple, ref Math.Mesh sideFaceMesh)
         {
             if (Calc.IsNearZero(shapeOfLower.Normal.Z))
             {
@@ -101,7 +101,7 @@ namespace ValleLia.Primitives
                     AddDrawItemToByCalc(showItem, hideItem, shapeOfLower, shapeOfUpper, 0, simple);
                     return;
                 }
-                Point yVector = shapeOfLower.YVector;
+                Math.Point yVector = shapeOfLower.YVector;
                 if (yVector.IsNearXY())
                 {
                     if (yVector.Z < 0)
@@ -122,21 +122,21 @@ namespace ValleLia.Primitives
         /// top circle is spanned along the same axis, so the silhouette sides join matching ends.
         /// </summary>
         void AddDrawItemToByCalc(IAddDrawItem showItem, IAddDrawItem hideItem,
-            Rectangle shapeOfLower, Circle shapeOfUpper, int direction, bool simple)
+            Math.Rectangle shapeOfLower, Math.Circle shapeOfUpper, int direction, bool simple)
         {
-            Point yVector = shapeOfLower.YVector;
-            Point startPoint;
-            Point nextPoint;
-            Point upperStartPoint;
-            Point upperNextPoint;
-            Point center;
+            Math.Point yVector = shapeOfLower.YVector;
+            Math.Point startPoint;
+            Math.Point nextPoint;
+            Math.Point upperStartPoint;
+            Math.Point upperNextPoint;
+            Math.Point center;
             double Radius;
             switch (direction)
             {
                 case 0:
                 case 2:
                 {
-                    Point p = yVector * (shapeOfLower.Height * 0.5);
+                    Math.Point p = yVector * (shapeOfLower.Height * 0.5);
                     startPoint = shapeOfLower.Center + p;
                     nextPoint = shapeOfLower.Center - p;
                     Radius = shapeOfUpper.Radius;
@@ -149,7 +149,7 @@ namespace ValleLia.Primitives
 
                 default:
                 {
-                    Point p = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
+                    Math.Point p = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
                     startPoint = shapeOfLower.Center + p;
                     nextPoint = shapeOfLower.Center - p;
                     Radius = shapeOfUpper.Radius;
@@ -176,7 +176,7 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Arc arc = new Arc();
+                Math.Arc arc = new Math.Arc();
                 arc.Center = shapeOfUpper.Center;
                 arc.Normal = shapeOfUpper.Normal;
                 arc.Vector = shapeOfUpper.Vector;
@@ -185,7 +185,7 @@ namespace ValleLia.Primitives
                 // Each direction moves the base line to the rectangle edge on that side and the
                 // apex by one radius the same way, with the arc start angle turned to match:
                 // 0→270°, 2→90°, 1→0°, 3→180°.
-                Point offset;
+                Math.Point offset;
                 if (direction == 0)
                 {
                     arc.StartAngle = 270;
@@ -255,7 +255,7 @@ namespace ValleLia.Primitives
         #endregion
         #region AddDrawItemToByMesh
         void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem,
-            Rectangle shapeOfLower, Circle shapeOfUpper, ref Mesh sideFaceMesh)
+            Math.Rectangle shapeOfLower, Math.Circle shapeOfUpper, ref Math.Mesh sideFaceMesh)
         {
             // The mesh is built only when the caller hasn't supplied one. It is passed back
             // through ref so hatching and fill reuse it.
@@ -290,9 +290,9 @@ namespace ValleLia.Primitives
 
         #region CreateMesh
 
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
-            Circle upper = ShapeOfUpper;
+            Math.Circle upper = ShapeOfUpper;
             return CreateMesh(divideSetting, ShapeOfLower, upper, HideShapeOfLower, HideShapeOfUpper, 0);
         }
 
@@ -303,8 +303,8 @@ namespace ValleLia.Primitives
         /// moved top center. The gap enlarges the base by 2*gap on each side length and the radius
         /// by gap: a 100 x 60 base with gap 2 becomes 104 x 64.
         /// </summary>
-        public static Mesh CreateMesh(DivideSetting divideSetting,
-            Rectangle shapeOfLower, Circle shapeOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, double gap)
+        public static Math.Mesh CreateMesh(DivideSetting divideSetting,
+            Math.Rectangle shapeOfLower, Math.Circle shapeOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, double gap)
         {
             if (gap != 0)
             {
@@ -314,7 +314,7 @@ namespace ValleLia.Primitives
                 shapeOfUpper.Radius = shapeOfUpper.Radius + gap;
             }
 
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             mesh.AddVertex((PointF)shapeOfLower.get_Edge(0));
             mesh.AddVertex((PointF)shapeOfLower.get_Edge(1));
             mesh.AddVertex((PointF)shapeOfLower.get_Edge(2));
@@ -332,7 +332,7 @@ namespace ValleLia.Primitives
             if (gap != 0)
             {
                 upperEdgePointsCount = mesh.Vertexs.Count;
-                Point zOffset = shapeOfLower.Normal * gap;
+                Math.Point zOffset = shapeOfLower.Normal * gap;
                 mesh.AddVertex((PointF)(shapeOfLower.get_Edge(0) - zOffset));
                 mesh.AddVertex((PointF)(shapeOfLower.get_Edge(1) - zOffset));
                 mesh.AddVertex((PointF)(shapeOfLower.get_Edge(2) - zOffset));
@@ -349,7 +349,7 @@ namespace ValleLia.Primitives
                 mesh.AddVertex((PointF)shapeOfUpper.Center);
             }
 
-            Mesh.FaceEdgeFlags hidePenLower = (Mesh.FaceEdgeFlags)(!hideShapeOfLower ? 1 : 0);
+            Math.Mesh.FaceEdgeFlags hidePenLower = (Math.Mesh.FaceEdgeFlags)(!hideShapeOfLower ? 1 : 0);
             // Face indices are shorts, so the total vertex count must stay below 32768.
             short centerLowerIndex = (short)upperEdgePointsCount;
             int centerLowerIndexPlus1 = upperEdgePointsCount + 1;
@@ -359,7 +359,7 @@ namespace ValleLia.Primitives
             // top fan. Its edges are drawn only when the base is not hidden.
             mesh.AddFace((short)centerLowerIndexPlus3, (short)centerLowerIndexPlus2, (short)centerLowerIndexPlus1, centerLowerIndex, hidePenLower, hidePenLower, hidePenLower, hidePenLower);
 
-            Mesh.FaceEdgeFlags hidePenUpper = (Mesh.FaceEdgeFlags)(!hideShapeOfUpper ? 1 : 0);
+            Math.Mesh.FaceEdgeFlags hidePenUpper = (Math.Mesh.FaceEdgeFlags)(!hideShapeOfUpper ? 1 : 0);
             // The top center is always the last vertex added, with or without a gap.
             short centerUpperIndex = (short)(mesh.Vertexs.Count - 1);
             if (upperEdgePoints.Count > 0)
@@ -472,10 +472,10 @@ namespace ValleLia.Primitives
         /// visible edge flags depend on which way the base faces, so outlines are kept only on the
         /// side facing the view.
         /// </summary>
-        public static Mesh CreateMeshSideFace(
-            Rectangle shapeOfLower, Circle shapeOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper)
+        public static Math.Mesh CreateMeshSideFace(
+            Math.Rectangle shapeOfLower, Math.Circle shapeOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper)
         {
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             mesh.AddVertex((PointF)shapeOfLower.get_Edge(0));
             mesh.AddVertex((PointF)shapeOfLower.get_Edge(1));
             mesh.AddVertex((PointF)shapeOfLower.get_Edge(2));
@@ -487,19 +487,19 @@ namespace ValleLia.Primitives
                 mesh.AddVertex((PointF)upperEdgePoints[i]);
             }
 
-            Mesh.FaceEdgeFlags hidePenLower = (Mesh.FaceEdgeFlags)0;
-            Mesh.FaceEdgeFlags hidePenUpper = (Mesh.FaceEdgeFlags)0;
+            Math.Mesh.FaceEdgeFlags hidePenLower = (Math.Mesh.FaceEdgeFlags)0;
+            Math.Mesh.FaceEdgeFlags hidePenUpper = (Math.Mesh.FaceEdgeFlags)0;
             // When the base faces down (normal Z <= -0.001), its edges get FirstNext; otherwise
             // they get flag 1. A hidden base leaves its flags at 0.
             if (!hideShapeOfLower)
             {
                 if (shapeOfLower.Normal.Z <= -0.001)
                 {
-                    hidePenLower = Mesh.FaceEdgeFlags.FirstNext;
+                    hidePenLower = Math.Mesh.FaceEdgeFlags.FirstNext;
                 }
                 else
                 {
-                    hidePenLower = (Mesh.FaceEdgeFlags)1UL;
+                    hidePenLower = (Math.Mesh.FaceEdgeFlags)1UL;
                 }
             }
 
@@ -509,19 +509,19 @@ namespace ValleLia.Primitives
             {
                 if (shapeOfLower.Normal.Z >= 0.001)
                 {
-                    hidePenUpper = Mesh.FaceEdgeFlags.Third;
+                    hidePenUpper = Math.Mesh.FaceEdgeFlags.Third;
                 }
                 else
                 {
-                    hidePenUpper = (Mesh.FaceEdgeFlags)1UL;
+                    hidePenUpper = (Math.Mesh.FaceEdgeFlags)1UL;
                 }
             }
 
             int div1 = upperEdgePoints.Count / 4;
-            mesh.AddFace((short)0, (short)1, (short)(div1 + 4), (short)0, hidePenLower, (Mesh.FaceEdgeFlags)1UL, (Mesh.FaceEdgeFlags)1UL, (Mesh.FaceEdgeFlags)0);
-            mesh.AddFace((short)1, (short)2, (short)((div1 + 2) * 2), (short)1, hidePenLower, (Mesh.FaceEdgeFlags)1UL, (Mesh.FaceEdgeFlags)1UL, (Mesh.FaceEdgeFlags)0);
-            mesh.AddFace((short)2, (short)3, (short)(div1 * 3 + 4), (short)2, hidePenLower, (Mesh.FaceEdgeFlags)1UL, (Mesh.FaceEdgeFlags)1UL, (Mesh.FaceEdgeFlags)0);
-            mesh.AddFace((short)3, (short)0, (short)4, (short)3, hidePenLower, (Mesh.FaceEdgeFlags)1UL, (Mesh.FaceEdgeFlags)1UL, (Mesh.FaceEdgeFlags)0);
+            mesh.AddFace((short)0, (short)1, (short)(div1 + 4), (short)0, hidePenLower, (Math.Mesh.FaceEdgeFlags)1UL, (Math.Mesh.FaceEdgeFlags)1UL, (Math.Mesh.FaceEdgeFlags)0);
+            mesh.AddFace((short)1, (short)2, (short)((div1 + 2) * 2), (short)1, hidePenLower, (Math.Mesh.FaceEdgeFlags)1UL, (Math.Mesh.FaceEdgeFlags)1UL, (Math.Mesh.FaceEdgeFlags)0);
+            mesh.AddFace((short)2, (short)3, (short)(div1 * 3 + 4), (short)2, hidePenLower, (Math.Mesh.FaceEdgeFlags)1UL, (Math.Mesh.FaceEdgeFlags)1UL, (Math.Mesh.FaceEdgeFlags)0);
+            mesh.AddFace((short)3, (short)0, (short)4, (short)3, hidePenLower, (Math.Mesh.FaceEdgeFlags)1UL, (Math.Mesh.FaceEdgeFlags)1UL, (Math.Mesh.FaceEdgeFlags)0);
 
             for (int i = 1; i < upperEdgePoints.Count + 1; i++)
             {
@@ -538,7 +538,7 @@ namespace ValleLia.Primitives
                 // (i-1)/div1 picks the base corner for ring segment i-1..i. Edge flags go only on
                 // the first edge, which is the rim segment.
                 mesh.AddFace((short)vertexIndex, (short)(i + 3), (short)((i - 1) / div1), (short)vertexIndex, hidePenUpper,
-                            (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0);
+                            (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0);
             }
             return mesh;
         }
@@ -684,9 +684,9 @@ namespace ValleLia.Primitives
             GdiItem hideGdiItem = null;
             GdiItem showGdiItem = null;
             GdiItem hatchGdiItem = null;
-            Mesh sideFaceMesh = null;
-            Rectangle rectangle = ShapeOfLower;
-            Circle circle = ShapeOfUpper;
+            Math.Mesh sideFaceMesh = null;
+            Math.Rectangle rectangle = ShapeOfLower;
+            Math.Circle circle = ShapeOfUpper;
             if (drawingSurface != null)
             {
                 rectangle *= drawingSurface.TransformMatrix;
@@ -794,9 +794,9 @@ namespace ValleLia.Primitives
             HiddenEntityItem hiddenEntityItem = null;
             HiddenLine hiddenLine = null;
 
-            Mesh sideFaceMesh = null;
-            Rectangle rectangle = ShapeOfLower;
-            Circle circle = ShapeOfUpper;
+            Math.Mesh sideFaceMesh = null;
+            Math.Rectangle rectangle = ShapeOfLower;
+            Math.Circle circle = ShapeOfUpper;
             if (drawingSurface != null)
             {
                 rectangle *= drawingSurface.TransformMatrix;
@@ -860,7 +860,7 @@ namespace ValleLia.Primitives
             #region 隠れ線データ
             // Back faces are dropped and unused vertices purged. This one mesh instance is then
             // added to each of the lists below.
-            Mesh hideMesh = CreateMesh(Calc.DefaultDivideSetting, rectangle, circle, HideShapeOfLower, HideShapeOfUpper, 0);
+            Math.Mesh hideMesh = CreateMesh(Calc.DefaultDivideSetting, rectangle, circle, HideShapeOfLower, HideShapeOfUpper, 0);
             hideMesh.DeleteBackFace();
             hideMesh.PurgeVertex();
             if (!HL_NoneHideMesh)
@@ -873,7 +873,7 @@ namespace ValleLia.Primitives
                     float gap = hiddenEntity.Gap;
                     if (gap > 0f)
                     {
-                        Mesh gapHideMesh = CreateMesh(Calc.DefaultDivideSetting, rectangle, circle, HideShapeOfLower, HideShapeOfUpper, (double)gap);
+                        Math.Mesh gapHideMesh = CreateMesh(Calc.DefaultDivideSetting, rectangle, circle, HideShapeOfLower, HideShapeOfUpper, (double)gap);
                         gapHideMesh.DeleteBackFace();
                         gapHideMesh.PurgeVertex();
                         hiddenEntityItem.GapHideMeshes.Add(gapHideMesh);
@@ -911,7 +911,7 @@ namespace ValleLia.Primitives
             shadingItem.AlphaType = ShadingAlphaType;
             if (!HideShapeOfLower)
             {
-                Rectangle shapeOfLower = ShapeOfLower;
+                Math.Rectangle shapeOfLower = ShapeOfLower;
                 // The base normal is reversed so that the base shades as an outward face pointing
                 // away from the top.
                 shapeOfLower.Normal.Reverse();
@@ -919,12 +919,12 @@ namespace ValleLia.Primitives
             }
             if (!HideShapeOfUpper)
             {
-                Circle shapeOfUpper = ShapeOfUpper;
+                Math.Circle shapeOfUpper = ShapeOfUpper;
                 shadingItem.AddPrimitive(shapeOfUpper, createSettings.get_CreateEdgeLine(shadingEntity.MaterialType));
             }
             // The new side vertices are numbered after the ones the caps already added.
             int vertexCount = shadingItem.VertexCount;
-            Circle circle = ShapeOfUpper;
+            Math.Circle circle = ShapeOfUpper;
             PointArray pointArray = circle.Divide(Application.ShadingSettings.DivideSetting);
             // Ring indices quarter, half, threeQuarter and 0 are the apexes of the four flat
             // triangles over base edges 0-1, 1-2, 2-3 and 3-0. For example, with 32 points they
@@ -934,23 +934,23 @@ namespace ValleLia.Primitives
             int threeQuarter = quarter * 3;
 
             // 上面の円の分割点を底面の各辺へ投影
-            Point projected1 = Line.Project(ShapeOfLower.get_Edge(0), ShapeOfLower.get_Edge(1), pointArray[quarter]);
+            Math.Point projected1 = Math.Line.Project(ShapeOfLower.get_Edge(0), ShapeOfLower.get_Edge(1), pointArray[quarter]);
             // Each apex is projected onto its base edge, so apex minus projection lies in the
             // triangle's plane, at right angles to that edge.
-            Point projected2 = Line.Project(ShapeOfLower.get_Edge(1), ShapeOfLower.get_Edge(2), pointArray[half]);
-            Point projected3 = Line.Project(ShapeOfLower.get_Edge(2), ShapeOfLower.get_Edge(3), pointArray[threeQuarter]);
-            Point projected4 = Line.Project(ShapeOfLower.get_Edge(3), ShapeOfLower.get_Edge(0), pointArray[0]);
+            Math.Point projected2 = Math.Line.Project(ShapeOfLower.get_Edge(1), ShapeOfLower.get_Edge(2), pointArray[half]);
+            Math.Point projected3 = Math.Line.Project(ShapeOfLower.get_Edge(2), ShapeOfLower.get_Edge(3), pointArray[threeQuarter]);
+            Math.Point projected4 = Math.Line.Project(ShapeOfLower.get_Edge(3), ShapeOfLower.get_Edge(0), pointArray[0]);
 
             // 三角形側面の法線
             PointArray normals = new PointArray();
-            Point direction1 = pointArray[quarter] - projected1;
-            normals.Add(Point.Cross(ShapeOfLower.Vector * -1.0, direction1.UnitVector()));
-            Point direction2 = pointArray[half] - projected2;
-            normals.Add(Point.Cross(ShapeOfLower.YVector * -1.0, direction2.UnitVector()));
-            Point direction3 = pointArray[threeQuarter] - projected3;
-            normals.Add(Point.Cross(ShapeOfLower.Vector, direction3.UnitVector()));
-            Point direction4 = pointArray[0] - projected4;
-            normals.Add(Point.Cross(ShapeOfLower.YVector, direction4.UnitVector()));
+            Math.Point direction1 = pointArray[quarter] - projected1;
+            normals.Add(Math.Point.Cross(ShapeOfLower.Vector * -1.0, direction1.UnitVector()));
+            Math.Point direction2 = pointArray[half] - projected2;
+            normals.Add(Math.Point.Cross(ShapeOfLower.YVector * -1.0, direction2.UnitVector()));
+            Math.Point direction3 = pointArray[threeQuarter] - projected3;
+            normals.Add(Math.Point.Cross(ShapeOfLower.Vector, direction3.UnitVector()));
+            Math.Point direction4 = pointArray[0] - projected4;
+            normals.Add(Math.Point.Cross(ShapeOfLower.YVector, direction4.UnitVector()));
 
             // Each triangle gets its own copies of its corners and apex, so its flat normal is not
             // averaged with the neighbouring cone faces. Vertices 0-7 are the corner pairs and
@@ -998,14 +998,14 @@ namespace ValleLia.Primitives
             {
                 if (i == quarter || i == half || i == threeQuarter)
                 {
-                    shadingItem.AddVertex(pointArray[i], Point.Empty);
-                    shadingItem.AddVertex(ShapeOfLower.get_Edge(i / quarter - 1), Point.Empty);
+                    shadingItem.AddVertex(pointArray[i], Math.Point.Empty);
+                    shadingItem.AddVertex(ShapeOfLower.get_Edge(i / quarter - 1), Math.Point.Empty);
                 }
-                shadingItem.AddVertex(pointArray[i], Point.Empty);
-                shadingItem.AddVertex(ShapeOfLower.get_Edge(i / quarter), Point.Empty);
+                shadingItem.AddVertex(pointArray[i], Math.Point.Empty);
+                shadingItem.AddVertex(ShapeOfLower.get_Edge(i / quarter), Math.Point.Empty);
             }
-            shadingItem.AddVertex(pointArray[0], Point.Empty);
-            shadingItem.AddVertex(ShapeOfLower.get_Edge(3), Point.Empty);
+            shadingItem.AddVertex(pointArray[0], Math.Point.Empty);
+            shadingItem.AddVertex(ShapeOfLower.get_Edge(3), Math.Point.Empty);
 
             // The four loops cover one quadrant each. They skip the two indices at each boundary
             // so that no quad joins two different corners.
@@ -1042,12 +1042,12 @@ namespace ValleLia.Primitives
 
         public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, EnvelopeData envelopeData)
         {
-            Mesh mesh = null;
+            Math.Mesh mesh = null;
             PrimitiveList primitiveList = new PrimitiveList();
             Box boundingBox = GetBoundingBox();
             // Output is produced only when Contains3D reports anything other than Contain;
             // otherwise the list stays empty.
-            if (explode2DSettings.Range.Contains3D(boundingBox) != Rectangle.ContainsRes.Contain)
+            if (explode2DSettings.Range.Contains3D(boundingBox) != Math.Rectangle.ContainsRes.Contain)
             {
                 mesh = null;
                 // Outlines and hatching are skipped for paint-only output and, unless this element
@@ -1059,7 +1059,7 @@ namespace ValleLia.Primitives
                     primitiveCreator.PenColor = PenColor;
                     primitiveCreator.PenWidth = PenWidth;
                     primitiveCreator.PenPattern = PenPattern;
-                    Circle upper = ShapeOfUpper;
+                    Math.Circle upper = ShapeOfUpper;
                     AddDrawItemTo(primitiveCreator, null, ShapeOfLower, upper, true, ref mesh);
                     foreach (Primitive primitive in primitiveCreator.List)
                     {
@@ -1115,12 +1115,12 @@ namespace ValleLia.Primitives
                     }
                     if (!HideShapeOfUpper && ShapeOfUpper.Normal.Z >= 0.001)
                     {
-                        Circle upper = ShapeOfUpper;
+                        Math.Circle upper = ShapeOfUpper;
                         paintCreator.AddPaint(upper);
                     }
                     if (mesh == null)
                     {
-                        Circle upper = ShapeOfUpper;
+                        Math.Circle upper = ShapeOfUpper;
                         mesh = CreateMeshSideFace(ShapeOfLower, upper, HideShapeOfLower, HideShapeOfUpper);
                     }
                     if (mesh != null)
@@ -1152,27 +1152,27 @@ namespace ValleLia.Primitives
             }
             for (int i = 0; i < 4; i++)
             {
-                Line edgeLine = ShapeOfLower.get_EdgeLine(i);
-                Point middle = edgeLine.Middle;
+                Math.Line edgeLine = ShapeOfLower.get_EdgeLine(i);
+                Math.Point middle = edgeLine.Middle;
                 searchPoints.AddPrimitivePoint(middle, drawingSurface);
             }
             searchPoints.AddPrimitivePoint(ShapeOfUpper.Center, drawingSurface);
             for (int i = 0; i < 4; i++)
             {
-                Point edge = ShapeOfUpper.get_Edge(i);
+                Math.Point edge = ShapeOfUpper.get_Edge(i);
                 searchPoints.AddPrimitivePoint(edge, drawingSurface);
             }
             for (int i = 0; i < 4; i++)
             {
-                Point circumferencePoint = ShapeOfUpper.GetPointInCircumference(i * 90.0 + 45.0);
+                Math.Point circumferencePoint = ShapeOfUpper.GetPointInCircumference(i * 90.0 + 45.0);
                 searchPoints.AddPrimitivePoint(circumferencePoint, drawingSurface);
             }
-            Point point = (ShapeOfLower.Center + ShapeOfUpper.Center) * 0.5;
+            Math.Point point = (ShapeOfLower.Center + ShapeOfUpper.Center) * 0.5;
             searchPoints.AddPrimitivePoint(point, drawingSurface);
             searchPoints.AddPrimitiveLine(ShapeOfUpper, drawingSurface);
             for (int i = 0; i < 4; i++)
             {
-                Line edgeLine = ShapeOfLower.get_EdgeLine(i);
+                Math.Line edgeLine = ShapeOfLower.get_EdgeLine(i);
                 searchPoints.AddPrimitiveLine(edgeLine, drawingSurface);
             }
         }
@@ -1184,7 +1184,7 @@ namespace ValleLia.Primitives
         #region マトリックス処理
 
         /// <summary>移動(Move) </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             // Only the base is moved; the top follows because it is derived from the base.
             ShapeOfLower.Move(vector);
@@ -1221,7 +1221,7 @@ namespace ValleLia.Primitives
         {
             // The box is measured in the base plane's frame. The top is sampled only at its four
             // quadrant points, which bound the circle along the base axes.
-            Point point;
+            Math.Point point;
             Matrix mat = Matrix.ToPlane(ShapeOfLower.Normal, ShapeOfLower.Vector);
             PointArray xSort = new PointArray();
             PointArray ySort = new PointArray();
@@ -1248,17 +1248,17 @@ namespace ValleLia.Primitives
             // bottom face in Z.
             boundingBox.Center = ShapeOfLower.get_Edge(3);
             point = boundingBox.Center * mat;
-            Point zOffset = ShapeOfLower.Normal * (zSort[0].Z - point.Z);
+            Math.Point zOffset = ShapeOfLower.Normal * (zSort[0].Z - point.Z);
             boundingBox.Center += zOffset;
             double baseX = point.X;
-            Point xOffset = ShapeOfLower.Vector * ((xSort[0].X - baseX) * 0.5);
+            Math.Point xOffset = ShapeOfLower.Vector * ((xSort[0].X - baseX) * 0.5);
             boundingBox.Center += xOffset;
-            Point xLast = ShapeOfLower.Vector * ((xSort[xSort.Count - 1].X - baseX) * 0.5);
+            Math.Point xLast = ShapeOfLower.Vector * ((xSort[xSort.Count - 1].X - baseX) * 0.5);
             boundingBox.Center += xLast;
             double baseY = point.Y;
-            Point yOffset = ShapeOfLower.YVector * ((ySort[0].Y - baseY) * 0.5);
+            Math.Point yOffset = ShapeOfLower.YVector * ((ySort[0].Y - baseY) * 0.5);
             boundingBox.Center += yOffset;
-            Point yLast = ShapeOfLower.YVector * ((ySort[ySort.Count - 1].Y - baseY) * 0.5);
+            Math.Point yLast = ShapeOfLower.YVector * ((ySort[ySort.Count - 1].Y - baseY) * 0.5);
             boundingBox.Center += yLast;
             return boundingBox;
         }
@@ -1293,12 +1293,12 @@ namespace ValleLia.Primitives
             parameter.SetValue<bool>(targetName + "HideShapeOfLower", hideLow);
             bool hideUp = HideShapeOfUpper;
             parameter.SetValue<bool>(targetName + "HideShapeOfUpper", hideUp);
-            Point center = ShapeOfLower.Center;
-            parameter.SetValue<Point>(targetName + "Center", center);
-            Point normal = ShapeOfLower.Normal;
-            parameter.SetValue<Point>(targetName + "Normal", normal);
-            Point vector = ShapeOfLower.Vector;
-            parameter.SetValue<Point>(targetName + "Vector", vector);
+            Math.Point center = ShapeOfLower.Center;
+            parameter.SetValue<Math.Point>(targetName + "Center", center);
+            Math.Point normal = ShapeOfLower.Normal;
+            parameter.SetValue<Math.Point>(targetName + "Normal", normal);
+            Math.Point vector = ShapeOfLower.Vector;
+            parameter.SetValue<Math.Point>(targetName + "Vector", vector);
             double width = ShapeOfLower.Width;
             parameter.SetValue<double>(targetName + "Width", width);
             double height = ShapeOfLower.Height;
@@ -1351,7 +1351,7 @@ namespace ValleLia.Primitives
         /// <summary>parameterにパラメトリック移動固有データ格納(GetParametricPointParameter) </summary>
         public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
         {
-            parameter.SetValue<Point>(targetName + "Center", ShapeOfLower.Center);
+            parameter.SetValue<Math.Point>(targetName + "Center", ShapeOfLower.Center);
         }
         #endregion
 
@@ -1360,10 +1360,10 @@ namespace ValleLia.Primitives
         #region パラメトリック　軸移動変更値
 
         /// <summary>parameterにパラメトリック軸移動固有データ格納(GetParametricAxisParameter) </summary>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis,
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis,
             string targetName, SettingsProvider parameter)
         {
-            Point[] pointList = 
+            Math.Point[] pointList = 
             {
                 ShapeOfLower.Vector, 
                 ShapeOfLower.YVector, 
@@ -1511,7 +1511,7 @@ namespace ValleLia.Primitives
         #region 接線等取得
 
         /// <summary>基点を求める(GetBasePoint) </summary>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return ShapeOfLower.Center;
         }

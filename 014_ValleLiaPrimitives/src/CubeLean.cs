@@ -27,7 +27,7 @@ namespace ValleLia.Primitives {
 		/// <summary>
 		/// Width and Height are stored at full size. GetPoints halves them where needed.
 		/// </summary>
-		public Rectangle ShapeOfLower = new Rectangle();// 入力からは実際の大きさを扱い、各種演算には0.5倍した幅高さを使用する
+		public Math.Rectangle ShapeOfLower = new Math.Rectangle();// 入力からは実際の大きさを扱い、各種演算には0.5倍した幅高さを使用する
 
 		/// <summary>
 		/// A ridge line joins matching corners of the lower and upper faces and skips any pass
@@ -40,12 +40,12 @@ namespace ValleLia.Primitives {
 		/// The upper face is the lower face resized, shifted by the X and Y offsets within its
 		/// plane, and moved Depth along the normal.
 		/// </summary>
-		public Rectangle ShapeOfUpper {
+		public Math.Rectangle ShapeOfUpper {
 			get {
-				Rectangle r = this.ShapeOfLower;
+				Math.Rectangle r = this.ShapeOfLower;
 				r.Width = this.WidthOfUpper;
 				r.Height = this.HeightOfUpper;
-				Point p = r.Vector * this.OffsetOfXVector;
+				Math.Point p = r.Vector * this.OffsetOfXVector;
 				p += this.ShapeOfLower.Center;
 				r.Center = p;
 				p = r.YVector * this.OffsetOfYVector;
@@ -60,12 +60,12 @@ namespace ValleLia.Primitives {
 		/// The lower pass ring is the lower face raised by StraightOfLower. With no straight
 		/// section it is the lower face itself.
 		/// </summary>
-		public Rectangle ShapeOfPassLower {
+		public Math.Rectangle ShapeOfPassLower {
 			get {
 				double d = this.StraightOfLower;
 				if(d == 0) return this.ShapeOfLower;
-				Rectangle r = this.ShapeOfLower;
-				Point p = r.Normal * d;
+				Math.Rectangle r = this.ShapeOfLower;
+				Math.Point p = r.Normal * d;
 				r.Center += p;
 				return r;
 			}
@@ -75,13 +75,13 @@ namespace ValleLia.Primitives {
 		/// The upper pass ring is the upper face lowered by StraightOfUpper. With no straight
 		/// section it is the upper face itself.
 		/// </summary>
-		public Rectangle ShapeOfPassUpper {
+		public Math.Rectangle ShapeOfPassUpper {
 			get {
 				if(this.StraightOfUpper == 0) return this.ShapeOfUpper;
-				Rectangle	r = this.ShapeOfLower;
+				Math.Rectangle	r = this.ShapeOfLower;
 				r.Width = this.WidthOfUpper;
 				r.Height = this.HeightOfUpper;
-				Point p = r.Vector * this.OffsetOfXVector;
+				Math.Point p = r.Vector * this.OffsetOfXVector;
 				r.Center += p;
 				p = r.YVector * this.OffsetOfYVector;
 				r.Center += p;
@@ -100,7 +100,7 @@ namespace ValleLia.Primitives {
 				Cube r = null;
 				if(0 < this.StraightOfUpper) {
 					r = new Cube();
-					Rectangle s = this.ShapeOfPassUpper;
+					Math.Rectangle s = this.ShapeOfPassUpper;
 					r.ShapeOfLower = s;
 					r.Depth = this.StraightOfUpper;
 				}
@@ -155,12 +155,12 @@ namespace ValleLia.Primitives {
 			}
 
 			// 下面の各辺と上面の各辺のずれ量
-			Point xVector = (points[3] - points[2]).UnitVector();
-			Point yVector = (points[0] - points[3]).UnitVector();
-			double backOffset = Point.Valvavan(points[0] - points[12], yVector);
-			double leftOffset = Point.Valvavan(points[2] - points[14], -xVector);
-			double frontOffset = Point.Valvavan(points[2] - points[14], -yVector);
-			double rightOffset = Point.Valvavan(points[0] - points[12], xVector);
+			Math.Point xVector = (points[3] - points[2]).UnitVector();
+			Math.Point yVector = (points[0] - points[3]).UnitVector();
+			double backOffset = Math.Point.Valvavan(points[0] - points[12], yVector);
+			double leftOffset = Math.Point.Valvavan(points[2] - points[14], -xVector);
+			double frontOffset = Math.Point.Valvavan(points[2] - points[14], -yVector);
+			double rightOffset = Math.Point.Valvavan(points[0] - points[12], xVector);
 
 			// An edge where a straight section meets the leaning part is dropped when that side
 			// does not lean, since both faces are then coplanar. ShowEdgeLineOfPassAlways
@@ -270,7 +270,7 @@ namespace ValleLia.Primitives {
 			AddEdge(11, 15, hasUpper && !this.HideShapeOfFront && !this.HideShapeOfRight && (direction & 576) != 0, 576);
 		}
 
-		private static ushort GetDirectionFlag(Rectangle shapeOfLower, double depth, double widthOfUpper, double heightOfUpper, double offsetOfXVector, double offsetOfYVector, double straightOfLower,
+		private static ushort GetDirectionFlag(Math.Rectangle shapeOfLower, double depth, double widthOfUpper, double heightOfUpper, double offsetOfXVector, double offsetOfYVector, double straightOfLower,
 		  double straightOfUpper) {
 			ushort result = 0;
 			// GetDirectionFlag packs visibility into bits: 1 lower face (normal Z <= -0.001), 2
@@ -280,7 +280,7 @@ namespace ValleLia.Primitives {
 			// exactly edge-on sets no bit.
 			if(shapeOfLower.Normal.Z <= -0.001) result = 1;
 			else if(shapeOfLower.Normal.Z >= 0.001) result = 2;
-			Point vector, temp = new Point();
+			Math.Point vector, temp = new Math.Point();
 			// d is the length of the leaning part only. For example, Depth 100 with straight
 			// sections of 10 and 20 gives d = 70.
 			double d = ((depth - straightOfLower) - straightOfUpper);
@@ -351,13 +351,13 @@ namespace ValleLia.Primitives {
 		/// the upper straight section, and 12-15 the upper face. AddDrawItemTo, the hatching, fill
 		/// and shading all depend on this order.
 		/// </summary>
-		private PointArray GetPoints(Rectangle shapeOfLower, double depth, double widthOfUpper, double heightOfUpper, double offsetOfXVector, double offsetOfYVector, double straightOfLower,
+		private PointArray GetPoints(Math.Rectangle shapeOfLower, double depth, double widthOfUpper, double heightOfUpper, double offsetOfXVector, double offsetOfYVector, double straightOfLower,
 			double straightOfUpper) {
 			PointArray result = new PointArray();
 			// ShapeOfLower keeps full width and height, so the half extents used for the corners
 			// are taken here.
-			Point yVector = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
-			Point vector = shapeOfLower.Vector * (shapeOfLower.Width * 0.5), temp;
+			Math.Point yVector = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
+			Math.Point vector = shapeOfLower.Vector * (shapeOfLower.Width * 0.5), temp;
 			// 下面長方形の角点を求める
 			result.Add(shapeOfLower.Center + vector + yVector);
 			result.Add(shapeOfLower.Center - vector + yVector);
@@ -391,17 +391,17 @@ namespace ValleLia.Primitives {
 			return result;
 		}
 
-		public override Mesh CreateMesh(DivideSetting divideSetting) {
-			Rectangle u1 = this.ShapeOfPassUpper;
-			Rectangle l1 = this.ShapeOfPassLower;
-			Rectangle u = this.ShapeOfUpper;
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting) {
+			Math.Rectangle u1 = this.ShapeOfPassUpper;
+			Math.Rectangle l1 = this.ShapeOfPassLower;
+			Math.Rectangle u = this.ShapeOfUpper;
 			return CreateMesh(this.ShapeOfLower, l1, u1, u, this.HideShapeOfLower, this.HideShapeOfUpper, this.HideShapeOfFront, this.HideShapeOfBack, this.HideShapeOfLeft, this.HideShapeOfRight, this.HideEdgeLineOfPassLower, this.HideEdgeLineOfPassUpper, this.ShowEdgeLineOfPassAlways, 0);
 		}
 
-		public static Mesh CreateMesh(Rectangle shapeOfLower, Rectangle shapeOfPassLower, Rectangle shapeOfPassUpper, Rectangle shapeOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, bool hideShapeOfFront, bool hideShapeOfBack, bool hideShapeOfLeft, bool hideShapeOfRight, bool hideEdgeLineOfPassLower, bool hideEdgeLineOfPassUpper, bool showEdgeLineOfPassAlways, double gap) {
+		public static Math.Mesh CreateMesh(Math.Rectangle shapeOfLower, Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfPassUpper, Math.Rectangle shapeOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, bool hideShapeOfFront, bool hideShapeOfBack, bool hideShapeOfLeft, bool hideShapeOfRight, bool hideEdgeLineOfPassLower, bool hideEdgeLineOfPassUpper, bool showEdgeLineOfPassAlways, double gap) {
 			// Edge flags are chosen per face. An edge stays visible only when neither face that
 			// meets at it is hidden.
-			Mesh.FaceEdgeFlags EdgeFlag(bool hide) => hide ? Mesh.FaceEdgeFlags.None : Mesh.FaceEdgeFlags.Visible;
+			Math.Mesh.FaceEdgeFlags EdgeFlag(bool hide) => hide ? Math.Mesh.FaceEdgeFlags.None : Math.Mesh.FaceEdgeFlags.Visible;
 
 			// Pass rings are added only when they differ from the end faces. This keeps
 			// zero-length straight sections out of the mesh as degenerate faces.
@@ -422,7 +422,7 @@ namespace ValleLia.Primitives {
 				shapeOfUpper.Height += wh;
 			}
 
-			Mesh result = new Mesh();
+			Math.Mesh result = new Math.Mesh();
 
 			int i;
 			int sideDataStart = 0;
@@ -462,7 +462,7 @@ namespace ValleLia.Primitives {
 			int upper0 = sideDataStart + 4, upper1 = sideDataStart + 5, upper2 = sideDataStart + 6, upper3 = sideDataStart + 7;
 
 			if(0 != gap) {
-				Point n = shapeOfLower.Normal * gap;
+				Math.Point n = shapeOfLower.Normal * gap;
 				for(i = 0; i < 4; i++) {
 					result.AddVertex((PointF)(shapeOfLower.get_Edge(i) - n));
 				}
@@ -488,35 +488,35 @@ namespace ValleLia.Primitives {
 				result.AddFace((short)upper2, (short)upper3, (short)basePoint7, (short)basePoint6);
 				result.AddFace((short)upper3, (short)upper0, (short)basePoint4, (short)basePoint7);
 			} else {
-				Mesh.FaceEdgeFlags r0 = EdgeFlag(hideShapeOfLower || hideShapeOfRight);
-				Mesh.FaceEdgeFlags r1 = EdgeFlag(hideShapeOfLower || hideShapeOfBack);
-				Mesh.FaceEdgeFlags r2 = EdgeFlag(hideShapeOfLower || hideShapeOfLeft);
-				Mesh.FaceEdgeFlags r3 = EdgeFlag(hideShapeOfLower || hideShapeOfFront);
+				Math.Mesh.FaceEdgeFlags r0 = EdgeFlag(hideShapeOfLower || hideShapeOfRight);
+				Math.Mesh.FaceEdgeFlags r1 = EdgeFlag(hideShapeOfLower || hideShapeOfBack);
+				Math.Mesh.FaceEdgeFlags r2 = EdgeFlag(hideShapeOfLower || hideShapeOfLeft);
+				Math.Mesh.FaceEdgeFlags r3 = EdgeFlag(hideShapeOfLower || hideShapeOfFront);
 				// The lower face is wound in reverse so that its normal points outward, opposite
 				// the plane normal.
 				result.AddFace(3, 2, 1, 0, r3, r2, r1, r0);
 
-				Mesh.FaceEdgeFlags r4 = EdgeFlag(hideShapeOfUpper || hideShapeOfRight);
-				Mesh.FaceEdgeFlags r5 = EdgeFlag(hideShapeOfUpper || hideShapeOfFront);
-				Mesh.FaceEdgeFlags r6 = EdgeFlag(hideShapeOfUpper || hideShapeOfLeft);
-				Mesh.FaceEdgeFlags r7 = EdgeFlag(hideShapeOfUpper || hideShapeOfBack);
+				Math.Mesh.FaceEdgeFlags r4 = EdgeFlag(hideShapeOfUpper || hideShapeOfRight);
+				Math.Mesh.FaceEdgeFlags r5 = EdgeFlag(hideShapeOfUpper || hideShapeOfFront);
+				Math.Mesh.FaceEdgeFlags r6 = EdgeFlag(hideShapeOfUpper || hideShapeOfLeft);
+				Math.Mesh.FaceEdgeFlags r7 = EdgeFlag(hideShapeOfUpper || hideShapeOfBack);
 				result.AddFace((short)upper0, (short)upper1, (short)upper2, (short)upper3, r7, r6, r5, r4);
 			}
 
-			Point vvv1 = shapeOfLower.YVector, vvv2 = shapeOfUpper.Top;
+			Math.Point vvv1 = shapeOfLower.YVector, vvv2 = shapeOfUpper.Top;
 			// The top, left, bottom and right results are true when that side of the upper face
 			// lines up with the lower face, meaning the side does not lean. They are used to drop
 			// the crease edge between a straight section and the leaning part.
-			bool top = showEdgeLineOfPassAlways ? false : Calc.IsNearZero(Point.Valvavan(shapeOfLower.Top - vvv2, vvv1));
+			bool top = showEdgeLineOfPassAlways ? false : Calc.IsNearZero(Math.Point.Valvavan(shapeOfLower.Top - vvv2, vvv1));
 			vvv2 = shapeOfUpper.Left;
 			vvv1 = shapeOfLower.Vector;
-			bool left = showEdgeLineOfPassAlways ? false : Calc.IsNearZero(Point.Valvavan(shapeOfLower.Left - vvv2, vvv1));
+			bool left = showEdgeLineOfPassAlways ? false : Calc.IsNearZero(Math.Point.Valvavan(shapeOfLower.Left - vvv2, vvv1));
 			vvv1 = shapeOfLower.YVector;
 			vvv2 = shapeOfUpper.Bottom;
-			bool bottom = showEdgeLineOfPassAlways ? false : Calc.IsNearZero(Point.Valvavan(shapeOfLower.Bottom - vvv2, vvv1));
+			bool bottom = showEdgeLineOfPassAlways ? false : Calc.IsNearZero(Math.Point.Valvavan(shapeOfLower.Bottom - vvv2, vvv1));
 			vvv2 = shapeOfUpper.Right;
 			vvv1 = shapeOfLower.Vector;
-			bool right = showEdgeLineOfPassAlways ? false : Calc.IsNearZero(Point.Valvavan(shapeOfLower.Right - vvv2, vvv1));
+			bool right = showEdgeLineOfPassAlways ? false : Calc.IsNearZero(Math.Point.Valvavan(shapeOfLower.Right - vvv2, vvv1));
 
 			// 下端の直線部
 			if(shapeLowerChanged) {
@@ -531,10 +531,10 @@ namespace ValleLia.Primitives {
 			}
 
 			// 傾斜部
-			result.AddFace((short)v, (short)(v + 1), (short)(v + 5), (short)(v + 4), Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfBack || hideShapeOfLeft), Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfBack || hideShapeOfRight));
-			result.AddFace((short)(v + 1), (short)(v + 2), (short)(v + 6), (short)(v + 5), Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfLeft || hideShapeOfFront), Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfLeft || hideShapeOfBack));
-			result.AddFace((short)(v + 2), (short)(v + 3), (short)(v + 7), (short)(v + 6), Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfFront || hideShapeOfRight), Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfFront || hideShapeOfLeft));
-			result.AddFace((short)(v + 3), (short)v, (short)(v + 4), (short)(v + 7), Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfRight || hideShapeOfBack), Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfRight || hideShapeOfFront));
+			result.AddFace((short)v, (short)(v + 1), (short)(v + 5), (short)(v + 4), Math.Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfBack || hideShapeOfLeft), Math.Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfBack || hideShapeOfRight));
+			result.AddFace((short)(v + 1), (short)(v + 2), (short)(v + 6), (short)(v + 5), Math.Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfLeft || hideShapeOfFront), Math.Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfLeft || hideShapeOfBack));
+			result.AddFace((short)(v + 2), (short)(v + 3), (short)(v + 7), (short)(v + 6), Math.Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfFront || hideShapeOfRight), Math.Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfFront || hideShapeOfLeft));
+			result.AddFace((short)(v + 3), (short)v, (short)(v + 4), (short)(v + 7), Math.Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfRight || hideShapeOfBack), Math.Mesh.FaceEdgeFlags.None, EdgeFlag(hideShapeOfRight || hideShapeOfFront));
 
 			// 上端の直線部
 			if(shapeUpperChanged) {
@@ -697,7 +697,7 @@ namespace ValleLia.Primitives {
 			DrawEntity drawEntity,
 			IDrawingSurface drawingSurface,
 			EnvelopeData envelopeData) {
-			Rectangle s = this.ShapeOfLower;
+			Math.Rectangle s = this.ShapeOfLower;
 			double depth = this.Depth;
 			double widthOfUpper = this.WidthOfUpper;
 			double heightOfUpper = this.HeightOfUpper;
@@ -818,10 +818,10 @@ namespace ValleLia.Primitives {
 
 		public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface, EnvelopeData envelopeData) {
 			CubeLean item = this;
-			Rectangle shapeOfLower = item.ShapeOfLower;
-			Rectangle shapePassLower = item.ShapeOfPassLower;
-			Rectangle shapePassUpper = item.ShapeOfPassUpper;
-			Rectangle shapeOfUpper = item.ShapeOfUpper;
+			Math.Rectangle shapeOfLower = item.ShapeOfLower;
+			Math.Rectangle shapePassLower = item.ShapeOfPassLower;
+			Math.Rectangle shapePassUpper = item.ShapeOfPassUpper;
+			Math.Rectangle shapeOfUpper = item.ShapeOfUpper;
 			double depth = item.Depth;
 			double widthOfUpper = item.WidthOfUpper;
 			double heightOfUpper = item.HeightOfUpper;
@@ -918,7 +918,7 @@ namespace ValleLia.Primitives {
 			}
 			// Back faces and unused vertices are removed before the mesh is shared. The same m0
 			// instance is added to several lists.
-			Mesh m0 = CreateMesh(shapeOfLower, shapePassLower, shapePassUpper, shapeOfUpper, this.HideShapeOfLower, this.HideShapeOfUpper, this.HideShapeOfFront, this.HideShapeOfBack, this.HideShapeOfLeft, this.HideShapeOfRight, this.HideEdgeLineOfPassLower, this.HideEdgeLineOfPassUpper, this.ShowEdgeLineOfPassAlways, 0);
+			Math.Mesh m0 = CreateMesh(shapeOfLower, shapePassLower, shapePassUpper, shapeOfUpper, this.HideShapeOfLower, this.HideShapeOfUpper, this.HideShapeOfFront, this.HideShapeOfBack, this.HideShapeOfLeft, this.HideShapeOfRight, this.HideEdgeLineOfPassLower, this.HideEdgeLineOfPassUpper, this.ShowEdgeLineOfPassAlways, 0);
 			m0.DeleteBackFace();
 			m0.PurgeVertex();
 			if(!this.HL_NoneHideMesh) {
@@ -928,7 +928,7 @@ namespace ValleLia.Primitives {
 					// The enlarged gap mesh is built only for a positive gap. A gap of zero or
 					// less would add nothing.
 					if(gap > 0) {
-						Mesh m1 = CreateMesh(shapeOfLower, shapePassLower, shapePassUpper, shapeOfUpper, this.HideShapeOfLower, this.HideShapeOfUpper, this.HideShapeOfFront, this.HideShapeOfBack, this.HideShapeOfLeft, this.HideShapeOfRight, this.HideEdgeLineOfPassLower, this.HideEdgeLineOfPassUpper, this.ShowEdgeLineOfPassAlways, gap);
+						Math.Mesh m1 = CreateMesh(shapeOfLower, shapePassLower, shapePassUpper, shapeOfUpper, this.HideShapeOfLower, this.HideShapeOfUpper, this.HideShapeOfFront, this.HideShapeOfBack, this.HideShapeOfLeft, this.HideShapeOfRight, this.HideEdgeLineOfPassLower, this.HideEdgeLineOfPassUpper, this.ShowEdgeLineOfPassAlways, gap);
 						m1.DeleteBackFace();
 						m1.PurgeVertex();
 						hEItem.GapHideMeshes.Add(m1);
@@ -958,12 +958,12 @@ namespace ValleLia.Primitives {
 				item.AlphaType = this.ShadingAlphaType;
 				PointArray points = this.GetPoints(this.ShapeOfLower, this.Depth, this.WidthOfUpper, this.HeightOfUpper, this.OffsetOfXVector, this.OffsetOfYVector, this.StraightOfLower, this.StraightOfUpper);
 
-				Point xVector = (points[3] - points[2]).UnitVector();
-				Point yVector = (points[0] - points[3]).UnitVector();
-				double backOffset = Point.Valvavan(points[0] - points[12], yVector);
-				double leftOffset = Point.Valvavan(points[2] - points[14], -xVector);
-				double frontOffset = Point.Valvavan(points[2] - points[14], -yVector);
-				double rightOffset = Point.Valvavan(points[0] - points[12], xVector);
+				Math.Point xVector = (points[3] - points[2]).UnitVector();
+				Math.Point yVector = (points[0] - points[3]).UnitVector();
+				double backOffset = Math.Point.Valvavan(points[0] - points[12], yVector);
+				double leftOffset = Math.Point.Valvavan(points[2] - points[14], -xVector);
+				double frontOffset = Math.Point.Valvavan(points[2] - points[14], -yVector);
+				double rightOffset = Math.Point.Valvavan(points[0] - points[12], xVector);
 
 				bool hideLowerBack = this.HideEdgeLineOfPassLower || (!this.ShowEdgeLineOfPassAlways && Calc.IsNearZero(backOffset));
 				bool hideLowerLeft = this.HideEdgeLineOfPassLower || (!this.ShowEdgeLineOfPassAlways && Calc.IsNearZero(leftOffset));
@@ -977,7 +977,7 @@ namespace ValleLia.Primitives {
 				// 下面
 				if(!this.HideShapeOfLower) {
 					// The lower face normal is reversed so that it points outward.
-					Point normal = this.ShapeOfLower.Normal;
+					Math.Point normal = this.ShapeOfLower.Normal;
 					normal.Reverse();
 					int v = item.VertexCount;
 					item.AddVertex(points[3], normal);
@@ -995,7 +995,7 @@ namespace ValleLia.Primitives {
 
 				// 上面
 				if(!this.HideShapeOfUpper) {
-					Point normal = this.ShapeOfLower.Normal;
+					Math.Point normal = this.ShapeOfLower.Normal;
 					int v = item.VertexCount;
 					item.AddVertex(points[12], normal);
 					item.AddVertex(points[13], normal);
@@ -1033,10 +1033,10 @@ namespace ValleLia.Primitives {
 						int v = baseIndex + (i - first);
 						// The vertices get an empty normal here, and ReCalcNormal fills it in at
 						// the end.
-						item.AddVertex(points[i + 2], Point.Empty);
-						item.AddVertex(points[i + 3], Point.Empty);
-						item.AddVertex(points[i + 7], Point.Empty);
-						item.AddVertex(points[i + 6], Point.Empty);
+						item.AddVertex(points[i + 2], Math.Point.Empty);
+						item.AddVertex(points[i + 3], Math.Point.Empty);
+						item.AddVertex(points[i + 7], Math.Point.Empty);
+						item.AddVertex(points[i + 6], Math.Point.Empty);
 						item.AddTriangle((short)v, (short)(v + 1), (short)(v + 2), (short)(v + 3));
 						if(createSettings.get_CreateEdgeLine(shadingEntity.MaterialType)) {
 							if(!this.HideShapeOfLeft) item.AddLine((short)v, (short)(v + 3));
@@ -1054,10 +1054,10 @@ namespace ValleLia.Primitives {
 					int baseIndex = item.VertexCount;
 					for(int i = first; i < last; i += 4) {
 						int v = baseIndex + (i - first);
-						item.AddVertex(points[i], Point.Empty);
-						item.AddVertex(points[i + 1], Point.Empty);
-						item.AddVertex(points[i + 5], Point.Empty);
-						item.AddVertex(points[i + 4], Point.Empty);
+						item.AddVertex(points[i], Math.Point.Empty);
+						item.AddVertex(points[i + 1], Math.Point.Empty);
+						item.AddVertex(points[i + 5], Math.Point.Empty);
+						item.AddVertex(points[i + 4], Math.Point.Empty);
 						item.AddTriangle((short)v, (short)(v + 1), (short)(v + 2), (short)(v + 3));
 						if(createSettings.get_CreateEdgeLine(shadingEntity.MaterialType)) {
 							if(!this.HideShapeOfLeft) item.AddLine((short)(v + 1), (short)(v + 2));
@@ -1075,10 +1075,10 @@ namespace ValleLia.Primitives {
 					int baseIndex = item.VertexCount;
 					for(int i = first; i < last; i += 4) {
 						int v = baseIndex + (i - first);
-						item.AddVertex(points[i + 1], Point.Empty);
-						item.AddVertex(points[i + 2], Point.Empty);
-						item.AddVertex(points[i + 6], Point.Empty);
-						item.AddVertex(points[i + 5], Point.Empty);
+						item.AddVertex(points[i + 1], Math.Point.Empty);
+						item.AddVertex(points[i + 2], Math.Point.Empty);
+						item.AddVertex(points[i + 6], Math.Point.Empty);
+						item.AddVertex(points[i + 5], Math.Point.Empty);
 						item.AddTriangle((short)v, (short)(v + 1), (short)(v + 2), (short)(v + 3));
 					}
 					if(createSettings.get_CreateEdgeLine(shadingEntity.MaterialType)) {
@@ -1092,10 +1092,10 @@ namespace ValleLia.Primitives {
 					int baseIndex = item.VertexCount;
 					for(int i = first; i < last; i += 4) {
 						int v = baseIndex + (i - first);
-						item.AddVertex(points[i + 3], Point.Empty);
-						item.AddVertex(points[i], Point.Empty);
-						item.AddVertex(points[i + 4], Point.Empty);
-						item.AddVertex(points[i + 7], Point.Empty);
+						item.AddVertex(points[i + 3], Math.Point.Empty);
+						item.AddVertex(points[i], Math.Point.Empty);
+						item.AddVertex(points[i + 4], Math.Point.Empty);
+						item.AddVertex(points[i + 7], Math.Point.Empty);
 						item.AddTriangle((short)v, (short)(v + 1), (short)(v + 2), (short)(v + 3));
 					}
 					if(createSettings.get_CreateEdgeLine(shadingEntity.MaterialType)) {
@@ -1114,7 +1114,7 @@ namespace ValleLia.Primitives {
 			Box box = this.GetBoundingBox();
 			// Export is skipped only when the bounding box lies fully outside the range. A partial
 			// overlap still goes to each primitive's own Explode2D for clipping.
-			if(explode2DSettings.Range.Contains3D(box) != Rectangle.ContainsRes.Outside) {
+			if(explode2DSettings.Range.Contains3D(box) != Math.Rectangle.ContainsRes.Outside) {
 				ushort d1 = GetDirectionFlag(this.ShapeOfLower, this.Depth, this.WidthOfUpper, this.HeightOfUpper, this.OffsetOfXVector, this.OffsetOfYVector, this.StraightOfLower, this.StraightOfUpper);
 				PointArray pa1 = this.GetPoints(this.ShapeOfLower, this.Depth, this.WidthOfUpper, this.HeightOfUpper, this.OffsetOfXVector, this.OffsetOfYVector, this.StraightOfLower, this.StraightOfUpper);
 				if(!this.NoneShowPart && !this.HideShowPart && !explode2DSettings.PaintOnly && (!explode2DSettings.FinishedHiddenLine || this.HL_NoneHiddenLine)) {
@@ -1209,12 +1209,12 @@ namespace ValleLia.Primitives {
 			searchPoints.AddPrimitivePoint(this.ShapeOfLower.Center, drawingSurface);
 
 			for(int i = 0; i < 4; i++) {
-				Point p = this.ShapeOfLower.get_Edge(i);
+				Math.Point p = this.ShapeOfLower.get_Edge(i);
 				searchPoints.AddPrimitivePoint(p, drawingSurface);
 			}
 
 			for(int i = 0; i < 4; i++) {
-				Point p = this.ShapeOfLower.get_EdgeLine(i).Middle;
+				Math.Point p = this.ShapeOfLower.get_EdgeLine(i).Middle;
 				searchPoints.AddPrimitivePoint(p, drawingSurface);
 			}
 
@@ -1222,24 +1222,24 @@ namespace ValleLia.Primitives {
 			// would repeat the end face points.
 			if(0 != this.StraightOfLower) {
 				for(int i = 0; i < 4; i++) {
-					Point p = this.ShapeOfPassLower.get_Edge(i);
+					Math.Point p = this.ShapeOfPassLower.get_Edge(i);
 					searchPoints.AddPrimitivePoint(p, drawingSurface);
 				}
 
 				for(int i = 0; i < 4; i++) {
-					Point p = this.ShapeOfPassLower.get_EdgeLine(i).Middle;
+					Math.Point p = this.ShapeOfPassLower.get_EdgeLine(i).Middle;
 					searchPoints.AddPrimitivePoint(p, drawingSurface);
 				}
 			}
 
 			if(0 != this.StraightOfUpper) {
 				for(int i = 0; i < 4; i++) {
-					Point p = this.ShapeOfPassUpper.get_Edge(i);
+					Math.Point p = this.ShapeOfPassUpper.get_Edge(i);
 					searchPoints.AddPrimitivePoint(p, drawingSurface);
 				}
 
 				for(int i = 0; i < 4; i++) {
-					Point p = this.ShapeOfPassUpper.get_EdgeLine(i).Middle;
+					Math.Point p = this.ShapeOfPassUpper.get_EdgeLine(i).Middle;
 					searchPoints.AddPrimitivePoint(p, drawingSurface);
 				}
 			}
@@ -1247,32 +1247,32 @@ namespace ValleLia.Primitives {
 			searchPoints.AddPrimitivePoint(this.ShapeOfUpper.Center, drawingSurface);
 
 			for(int i = 0; i < 4; i++) {
-				Point p = this.ShapeOfUpper.get_Edge(i);
+				Math.Point p = this.ShapeOfUpper.get_Edge(i);
 				searchPoints.AddPrimitivePoint(p, drawingSurface);
 			}
 
 			for(int i = 0; i < 4; i++) {
-				Point p = this.ShapeOfUpper.get_EdgeLine(i).Middle;
+				Math.Point p = this.ShapeOfUpper.get_EdgeLine(i).Middle;
 				searchPoints.AddPrimitivePoint(p, drawingSurface);
 			}
 
 			{
 				// The midpoints of the centres and corners give snap points halfway up the solid.
-				Point p = (this.ShapeOfLower.Center + this.ShapeOfUpper.Center) * 0.5;
+				Math.Point p = (this.ShapeOfLower.Center + this.ShapeOfUpper.Center) * 0.5;
 				searchPoints.AddPrimitivePoint(p, drawingSurface);
 
 				for(int i = 0; i < 4; i++) {
-					Point p1 = this.ShapeOfLower.get_Edge(i);
-					Point p2 = this.ShapeOfUpper.get_Edge(i);
-					Point p3 = (p1 + p2) * 0.5;
+					Math.Point p1 = this.ShapeOfLower.get_Edge(i);
+					Math.Point p2 = this.ShapeOfUpper.get_Edge(i);
+					Math.Point p3 = (p1 + p2) * 0.5;
 					searchPoints.AddPrimitivePoint(p3, drawingSurface);
 				}
 			}
 
 			if(0 != this.StraightOfLower) {
 				for(int i = 0; i < 4; i++) {
-					Point p1 = this.ShapeOfLower.get_Edge(i);
-					Point p2 = this.ShapeOfPassLower.get_Edge(i);
+					Math.Point p1 = this.ShapeOfLower.get_Edge(i);
+					Math.Point p2 = this.ShapeOfPassLower.get_Edge(i);
 					searchPoints.AddPrimitiveLine(p1, p2, drawingSurface);
 				}
 			}
@@ -1280,46 +1280,46 @@ namespace ValleLia.Primitives {
 			// These snap lines run along the leaning ridges between the pass rings. The pass rings
 			// fall back to the end faces when a straight section is zero.
 			for(int i = 0; i < 4; i++) {
-				Point p1 = this.ShapeOfPassLower.get_Edge(i);
-				Point p2 = this.ShapeOfPassUpper.get_Edge(i);
+				Math.Point p1 = this.ShapeOfPassLower.get_Edge(i);
+				Math.Point p2 = this.ShapeOfPassUpper.get_Edge(i);
 				searchPoints.AddPrimitiveLine(p1, p2, drawingSurface);
 			}
 
 			if(0 != this.StraightOfUpper) {
 				for(int i = 0; i < 4; i++) {
-					Point p1 = this.ShapeOfPassUpper.get_Edge(i);
-					Point p2 = this.ShapeOfUpper.get_Edge(i);
+					Math.Point p1 = this.ShapeOfPassUpper.get_Edge(i);
+					Math.Point p2 = this.ShapeOfUpper.get_Edge(i);
 					searchPoints.AddPrimitiveLine(p1, p2, drawingSurface);
 				}
 			}
 
 			for(int i = 0; i < 4; i++) {
-				Line l = this.ShapeOfLower.get_EdgeLine(i);
+				Math.Line l = this.ShapeOfLower.get_EdgeLine(i);
 				searchPoints.AddPrimitiveLine(l, drawingSurface);
 			}
 
 			if(0 != this.StraightOfLower) {
 				for(int i = 0; i < 4; i++) {
-					Line l = this.ShapeOfPassLower.get_EdgeLine(i);
+					Math.Line l = this.ShapeOfPassLower.get_EdgeLine(i);
 					searchPoints.AddPrimitiveLine(l, drawingSurface);
 				}
 			}
 
 			if(0 != this.StraightOfUpper) {
 				for(int i = 0; i < 4; i++) {
-					Line l = this.ShapeOfPassUpper.get_EdgeLine(i);
+					Math.Line l = this.ShapeOfPassUpper.get_EdgeLine(i);
 					searchPoints.AddPrimitiveLine(l, drawingSurface);
 				}
 			}
 
 			for(int i = 0; i < 4; i++) {
-				Line l = this.ShapeOfUpper.get_EdgeLine(i);
+				Math.Line l = this.ShapeOfUpper.get_EdgeLine(i);
 				searchPoints.AddPrimitiveLine(l, drawingSurface);
 			}
 		}
 
 		public override void CheckEnvelopeData(IDrawingSurface drawingSurface, EnvelopeData envelopeData) {
-			Rectangle s = this.ShapeOfLower;
+			Math.Rectangle s = this.ShapeOfLower;
 			double depth = this.Depth;
 			double widthOfUpper = this.WidthOfUpper;
 			double heightOfUpper = this.HeightOfUpper;
@@ -1353,7 +1353,7 @@ namespace ValleLia.Primitives {
 		/// Only the lower face is stored as a position. The upper face is always derived from it,
 		/// so moving or rotating the lower face carries the whole solid.
 		/// </summary>
-		public override void Move(Point vector) {
+		public override void Move(Math.Point vector) {
 			this.ShapeOfLower.Move(vector);
 		}
 
@@ -1393,7 +1393,7 @@ namespace ValleLia.Primitives {
 		}
 
 		public override Box GetBoundingBox() {
-			Point p;
+			Math.Point p;
 			PointArray sortX, sortY, sortZ;
 			// The corners are projected into the rectangle's own frame, so the box stays aligned
 			// to that frame rather than to the world axes.
@@ -1420,7 +1420,7 @@ namespace ValleLia.Primitives {
 			box.Depth = System.Math.Abs(sortZ[0].Z - sortZ[sortZ.Count - 1].Z);
 			// 直方体の中心を求める。
 			box.Center = this.ShapeOfLower.get_Edge(3);
-			Point p1 = box.Center * mat;
+			Math.Point p1 = box.Center * mat;
 			p = this.ShapeOfLower.Normal * (sortZ[0].Z - p1.Z);
 			box.Center += p;
 			p = this.ShapeOfLower.Vector * ((sortX[0].X - p1.X) * 0.5);
@@ -1436,7 +1436,7 @@ namespace ValleLia.Primitives {
 
 		public Box GetBeamBox() {
 			Box work1ret = this.GetBoundingBox();
-			Point p = Point.ZVector;
+			Math.Point p = Math.Point.ZVector;
 			Box ret = work1ret.GetSameBoxforBeamCase(p);
 			GC.KeepAlive(this);
 			return ret;
@@ -1517,8 +1517,8 @@ namespace ValleLia.Primitives {
 			parameter.SetValue(targetName + "Center", this.ShapeOfLower.Center);
 		}
 
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
-			Point[] vectors = new Point[3];
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
+			Math.Point[] vectors = new Math.Point[3];
 			vectors[0] = this.ShapeOfLower.Vector;
 			vectors[1] = this.ShapeOfLower.YVector;
 			vectors[2] = this.ShapeOfLower.Normal;
@@ -1587,7 +1587,7 @@ namespace ValleLia.Primitives {
 			else return false;
 		}
 
-		public override Point GetBasePoint() {
+		public override Math.Point GetBasePoint() {
 			return this.ShapeOfLower.Center;
 		}
 

@@ -219,25 +219,25 @@ namespace ValleLia.Primitives {
     /// Lower face moved out along its normal by the lower straight length. It is where the bend
     /// starts.
     /// </summary>
-    public Rectangle ShapeOfPassLower {
+    public Math.Rectangle ShapeOfPassLower {
       get {
-        Rectangle result = ShapeOfLower;
+        Math.Rectangle result = ShapeOfLower;
         result.Center += ShapeOfLower.Normal * StraightOfLower;
         return result;
       }
     }
 
     /// <summary>変形部分の形状</summary>
-    public Rectangle ShapeOfBend {
+    public Math.Rectangle ShapeOfBend {
       get {
-        Line lineOfBendLeft = new Line();
+        Math.Line lineOfBendLeft = new Math.Line();
         //セット
         if (Calc.IsNearValue (0.0, Theta)) {
           // 直線
           lineOfBendLeft.S = ShapeOfLower.Center - (ShapeOfLower.Normal * DeflectionOfLower);
         } else {
           // それ以外
-          Line.GetCrossPoint (ShapeOfLower.Right, ShapeOfLower.Right + ShapeOfLower.Normal, ShapeOfUpper.Right, ShapeOfUpper.Right + ShapeOfUpper.Normal, ref lineOfBendLeft);
+          Math.Line.GetCrossPoint (ShapeOfLower.Right, ShapeOfLower.Right + ShapeOfLower.Normal, ShapeOfUpper.Right, ShapeOfUpper.Right + ShapeOfUpper.Normal, ref lineOfBendLeft);
         }
         // Share of the total deflection taken by the lower side. It places the bend face's height
         // and Y offset partway between the two ends. Example: lower height 10, HeightOfUpper 20,
@@ -246,7 +246,7 @@ namespace ValleLia.Primitives {
         double deflection = DeflectionOfUpper + DeflectionOfLower;
         double upperHeight = HeightOfUpper - ShapeOfLower.Height;
 
-        Rectangle result = ShapeOfLower;
+        Math.Rectangle result = ShapeOfLower;
         // The bend face normal is its in-plane direction turned 90 degrees about -YVector.
         ValleLia.Math.Matrix matRot = Math.Matrix.RotationV(-ShapeOfLower.YVector, 90);
         result.Center += ShapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
@@ -259,21 +259,21 @@ namespace ValleLia.Primitives {
       }
     }
 
-    public Rectangle ShapeOfPassUpper {
+    public Math.Rectangle ShapeOfPassUpper {
       get {
-        Rectangle result = ShapeOfUpper;
+        Math.Rectangle result = ShapeOfUpper;
         result.Center -= ShapeOfUpper.Normal * StraightOfUpper;
         return result;
       }
     }
 
-    public Rectangle ShapeOfUpper {
+    public Math.Rectangle ShapeOfUpper {
       get {
         // The upper face is the lower face turned by Theta degrees about -YVector. It is moved
         // along the lower normal by the lower straight part plus deflection, then along its own
         // turned normal by the upper straight part plus deflection, then by the Y offset.
         ValleLia.Math.Matrix mat = Math.Matrix.RotationV(-ShapeOfLower.YVector, Theta);
-        Rectangle result = ShapeOfLower;
+        Math.Rectangle result = ShapeOfLower;
         result.Normal *= mat;
         result.Vector *= mat;
         result.Center += ShapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
@@ -289,9 +289,9 @@ namespace ValleLia.Primitives {
     /// Arc marker for the tilt. It sits halfway along the Y offset and its radius is
     /// DeflectionOfUpper.
     /// </summary>
-    public Circle ShapeOfTheta {
+    public Math.Circle ShapeOfTheta {
       get {
-        Circle result = new Circle();
+        Math.Circle result = new Math.Circle();
         result.Center = ShapeOfLower.Center;
         result.Center += ShapeOfLower.Normal * StraightOfLower;
         result.Center += ShapeOfLower.Normal * DeflectionOfLower;
@@ -351,13 +351,13 @@ namespace ValleLia.Primitives {
     /// Builds the side mesh only when none is passed in, and hands it back through sideFaceMesh for
     /// reuse. Either item may be null, and its lines are then not collected.
     /// </summary>
-    private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, TypeFlag typeL, TypeFlag typeR,  double theta, Rectangle shapeOfLower,  Rectangle shapeOfPassLower, Rectangle shapeOfBend,  Rectangle shapeOfPassUpper, Rectangle shapeOfUpper, double curveRadiusOfL, double curveRadiusOfR, ref Mesh sideFaceMesh) {
+    private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, TypeFlag typeL, TypeFlag typeR,  double theta, Math.Rectangle shapeOfLower,  Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfBend,  Math.Rectangle shapeOfPassUpper, Math.Rectangle shapeOfUpper, double curveRadiusOfL, double curveRadiusOfR, ref Math.Mesh sideFaceMesh) {
       if (sideFaceMesh == null) {
         bool hideShapeOfUpper = HideShapeOfUpper;
         bool hideShapeOfLower = HideShapeOfLower;
-        Rectangle hideMeshOfUpper = shapeOfPassUpper;
-        Rectangle passInfo = shapeOfPassLower;
-        Rectangle shapeOfLock = shapeOfLower;
+        Math.Rectangle hideMeshOfUpper = shapeOfPassUpper;
+        Math.Rectangle passInfo = shapeOfPassLower;
+        Math.Rectangle shapeOfLock = shapeOfLower;
         DivideSetting defaultDivideSetting = Math.Calc.DefaultDivideSetting;
         int cornerL = 0;
         int cornerR = 0;
@@ -384,19 +384,19 @@ namespace ValleLia.Primitives {
           hideItem.AddRectangle (shapeOfUpper);
         }
       }
-      Point v = shapeOfPassLower.Left;
-      double num3 = Point.Valvavan (shapeOfPassUpper.Left - v, shapeOfPassLower.Normal);
-      Point v2 = shapeOfPassLower.Left;
-      double num4 = Point.Valvavan (shapeOfPassUpper.Left - v2, shapeOfPassLower.Vector);
-      double num5 = Point.Valvavan (shapeOfPassLower.Center - shapeOfLower.Center, shapeOfLower.Normal);
-      double num6 = Point.Valvavan (shapeOfUpper.Center - shapeOfPassUpper.Center, shapeOfUpper.Normal);
+      Math.Point v = shapeOfPassLower.Left;
+      double num3 = Math.Point.Valvavan (shapeOfPassUpper.Left - v, shapeOfPassLower.Normal);
+      Math.Point v2 = shapeOfPassLower.Left;
+      double num4 = Math.Point.Valvavan (shapeOfPassUpper.Left - v2, shapeOfPassLower.Vector);
+      double num5 = Math.Point.Valvavan (shapeOfPassLower.Center - shapeOfLower.Center, shapeOfLower.Normal);
+      double num6 = Math.Point.Valvavan (shapeOfUpper.Center - shapeOfPassUpper.Center, shapeOfUpper.Normal);
       // The pass faces' left edges coincide in both normal and width direction, so the seam line
       // across the lower face's edges 1 to 2 is drawn as well. It goes to the hidden item when the
       // lower face points up and the upper face points down, and to the shown item otherwise.
       if (Calc.IsNearZero (num3) && Calc.IsNearZero (num4)) {
 
-        Point v3 = new Point ();
-        Point v4 = new Point ();
+        Math.Point v3 = new Math.Point ();
+        Math.Point v4 = new Math.Point ();
 
         // Drawn only when both straight parts are zero, or both are non-zero.
         if (Calc.IsNearZero (num5) == Calc.IsNearZero (num6)) {
@@ -425,9 +425,9 @@ namespace ValleLia.Primitives {
       return num / System.Math.Sin (d);
     }
 
-    public static Arc GetRidgeArc ([MarshalAs (UnmanagedType.U1)] bool isRight, double theta, double curveRadius, Rectangle shapeOfPassLower, Rectangle shapeOfBend, Rectangle shapeOfPassUpper) {
+    public static Math.Arc GetRidgeArc ([MarshalAs (UnmanagedType.U1)] bool isRight, double theta, double curveRadius, Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfBend, Math.Rectangle shapeOfPassUpper) {
       double num = 180.0 - theta;
-      Arc result = new Arc ();
+      Math.Arc result = new Math.Arc ();
       if (isRight) {
         result.Normal = -shapeOfBend.YVector;
         result.SweepAngle = (90.0 - num * 0.5) * 2.0;
@@ -436,16 +436,16 @@ namespace ValleLia.Primitives {
         if (shapeOfPassLower.Right.Distance (shapeOfBend.Right) < shapeOfPassUpper.Right.Distance (shapeOfBend.Right)) {
           result.Radius = CubeVarious.GetRidgeRadius (num, shapeOfPassLower.Right.Distance (shapeOfBend.Right));
           result.Vector = shapeOfPassLower.Vector;
-          Point sVC = result.Vector * result.Radius;
-          Point center = shapeOfPassLower.Right - sVC;
+          Math.Point sVC = result.Vector * result.Radius;
+          Math.Point center = shapeOfPassLower.Right - sVC;
           result.Center = center;
           result.StartAngle = 0.0;
         } else {
           result.Radius = CubeVarious.GetRidgeRadius (num, shapeOfPassUpper.Right.Distance (shapeOfBend.Right));
           Matrix mat = Matrix.RotationV(-shapeOfPassLower.YVector, 180.0 - num);
           result.Vector = shapeOfPassLower.Vector * mat;
-          Point sVC = result.Vector * result.Radius;
-          Point center = shapeOfPassUpper.Right - sVC;
+          Math.Point sVC = result.Vector * result.Radius;
+          Math.Point center = shapeOfPassUpper.Right - sVC;
           result.Center = center;
           result.StartAngle = 360.0 - result.SweepAngle;
         }
@@ -455,16 +455,16 @@ namespace ValleLia.Primitives {
         if (shapeOfPassLower.Left.Distance (shapeOfBend.Left) < shapeOfPassUpper.Left.Distance (shapeOfBend.Left)) {
           result.Radius = CubeVarious.GetRidgeRadius (num, shapeOfPassLower.Left.Distance (shapeOfBend.Left));
           result.Vector = shapeOfPassLower.Vector;
-          Point sVC = result.Vector * result.Radius;
-          Point center = shapeOfPassLower.Left - sVC;
+          Math.Point sVC = result.Vector * result.Radius;
+          Math.Point center = shapeOfPassLower.Left - sVC;
           result.Center = center;
           result.StartAngle = 0.0;
         } else {
           result.Radius = CubeVarious.GetRidgeRadius (num, shapeOfPassUpper.Left.Distance (shapeOfBend.Left));
           Matrix mat = Matrix.RotationV(-shapeOfPassLower.YVector,180.0 - num);
           result.Vector = shapeOfPassLower.Vector * mat;
-          Point sVC = result.Vector * result.Radius;
-          Point center = shapeOfPassUpper.Left - sVC;
+          Math.Point sVC = result.Vector * result.Radius;
+          Math.Point center = shapeOfPassUpper.Left - sVC;
           result.Center = center;
           result.StartAngle = 360.0 - result.SweepAngle;
         }
@@ -497,8 +497,8 @@ namespace ValleLia.Primitives {
     /// in order from lower to upper. A face index is ring*8 + position, so rings 0 to 3 must be
     /// added before any bend ring. Any exception is logged and an empty mesh is returned instead.
     /// </summary>
-    public static Mesh CreateMeshSideFace (DivideSetting divideSetting, ref int cornerL, ref int cornerR, TypeFlag typeIn, TypeFlag typeOut, double theta, Rectangle shapeOfLower, Rectangle shapeOfPassLower, Rectangle shapeOfBend, Rectangle shapeOfPassUpper, Rectangle shapeOfUpper, double curveRadiusOfInside, double curveRadiusOfOutside, [MarshalAs ( UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper) {
-      Mesh mesh = new Mesh ();
+    public static Math.Mesh CreateMeshSideFace (DivideSetting divideSetting, ref int cornerL, ref int cornerR, TypeFlag typeIn, TypeFlag typeOut, double theta, Math.Rectangle shapeOfLower, Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfBend, Math.Rectangle shapeOfPassUpper, Math.Rectangle shapeOfUpper, double curveRadiusOfInside, double curveRadiusOfOutside, [MarshalAs ( UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper) {
+      Math.Mesh mesh = new Math.Mesh ();
       try {
         TypeFlag typeFlag;
         TypeFlag typeFlag2;
@@ -547,12 +547,12 @@ namespace ValleLia.Primitives {
         // first bend band instead.
         bool isLowerOnPass = shapeOfLower.Center.IsNear (shapeOfPassLower.Center);
         if (!isLowerOnPass) {
-          Mesh.FaceEdgeFlags faceEdgeFlags = (Mesh.FaceEdgeFlags)0;
+          Math.Mesh.FaceEdgeFlags faceEdgeFlags = (Math.Mesh.FaceEdgeFlags)0;
           if (!hideShapeOfLower) {
             if (shapeOfLower.Normal.Z >= 0.0) {
-              faceEdgeFlags = (Mesh.FaceEdgeFlags)1;
+              faceEdgeFlags = (Math.Mesh.FaceEdgeFlags)1;
             } else {
-              faceEdgeFlags = (Mesh.FaceEdgeFlags)16;
+              faceEdgeFlags = (Math.Mesh.FaceEdgeFlags)16;
             }
           }
           for (int k = 0; k < num; k++) {
@@ -562,7 +562,7 @@ namespace ValleLia.Primitives {
             bool isUp_On_Left = k % 2 == 0;
             int num3 = passLowerPolySetIndex * num;
             int num4 = lowerPolySetIndex * num;
-            mesh.AddFace ((short)(num4 + k), (short)(num4 + next_Point + k), (short)(num3 + next_Point + k), (short)(num3 + k), faceEdgeFlags, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0, isUp_On_Left ? (Mesh.FaceEdgeFlags)1 : (Mesh.FaceEdgeFlags)0);
+            mesh.AddFace ((short)(num4 + k), (short)(num4 + next_Point + k), (short)(num3 + next_Point + k), (short)(num3 + k), faceEdgeFlags, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, isUp_On_Left ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
           }
         }
 
@@ -580,12 +580,12 @@ namespace ValleLia.Primitives {
         // to the last bend band.
         bool isUpperOnPass = shapeOfUpper.Center.IsNear (shapeOfPassUpper.Center);
         if (!isUpperOnPass) {
-          Mesh.FaceEdgeFlags faceEdgeFlags2 = (Mesh.FaceEdgeFlags)0;
+          Math.Mesh.FaceEdgeFlags faceEdgeFlags2 = (Math.Mesh.FaceEdgeFlags)0;
           if (!hideShapeOfUpper) {
             if (shapeOfUpper.Normal.Z <= 0.0) {
-              faceEdgeFlags2 = (Mesh.FaceEdgeFlags)1;
+              faceEdgeFlags2 = (Math.Mesh.FaceEdgeFlags)1;
             } else {
-              faceEdgeFlags2 = (Mesh.FaceEdgeFlags)16;
+              faceEdgeFlags2 = (Math.Mesh.FaceEdgeFlags)16;
             }
           }
           for (int n = 0; n < num; n++) {
@@ -593,7 +593,7 @@ namespace ValleLia.Primitives {
             bool isUp_On_Left2 = n % 2 == 0;
             int num5 = upperPolySetIndex * num;
             int num6 = passUpperPolySetIndex * num;
-            mesh.AddFace ((short)(num6 + n), (short)(num6 + next_Point2 + n), (short)(num5 + next_Point2 + n), (short)(num5 + n), (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0, faceEdgeFlags2, isUp_On_Left2 ? (Mesh.FaceEdgeFlags)1 : (Mesh.FaceEdgeFlags)0);
+            mesh.AddFace ((short)(num6 + n), (short)(num6 + next_Point2 + n), (short)(num5 + next_Point2 + n), (short)(num5 + n), (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, faceEdgeFlags2, isUp_On_Left2 ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
           }
         }
         // Signed distance from the lower pass centre to the upper pass centre along the lower
@@ -601,7 +601,7 @@ namespace ValleLia.Primitives {
         // are built in the plane through the lower pass centre and then shifted back by a share of
         // this distance.
         double distance = Plane.GetDistance (shapeOfPassLower.Center, shapeOfPassLower.YVector, shapeOfPassUpper.Center);
-        if (0.0 > Point.Valvavan (shapeOfPassUpper.Center - shapeOfPassLower.Center, shapeOfPassLower.YVector)) {
+        if (0.0 > Math.Point.Valvavan (shapeOfPassUpper.Center - shapeOfPassLower.Center, shapeOfPassLower.YVector)) {
           distance *= -1;
         }
         // Projects the bend and upper pass centres onto that plane. This keeps the Y offset from
@@ -614,14 +614,14 @@ namespace ValleLia.Primitives {
         // A side is forced to Straight when the bend edge lies behind the lower pass edge along
         // its normal, or beyond the upper pass edge. A ridge arc on that side could not join the
         // two faces.
-        bool isBendLeft = 0.0 > Point.Valvavan (shapeOfPassLower.Normal, shapeOfBend.Left - shapeOfPassLower.Left);
-        bool isBendLeft2 = 0.0 > Point.Valvavan (shapeOfPassUpper.Normal, shapeOfPassUpper.Left - shapeOfBend.Left);
+        bool isBendLeft = 0.0 > Math.Point.Valvavan (shapeOfPassLower.Normal, shapeOfBend.Left - shapeOfPassLower.Left);
+        bool isBendLeft2 = 0.0 > Math.Point.Valvavan (shapeOfPassUpper.Normal, shapeOfPassUpper.Left - shapeOfBend.Left);
         bool isStraightLeft = isBendLeft || isBendLeft2;
         if (isStraightLeft) {
           typeFlag = TypeFlag.Straight;
         }
-        bool isBendRight = 0.0 > Point.Valvavan (shapeOfPassLower.Normal, shapeOfBend.Right - shapeOfPassLower.Right);
-        bool isBendRight2 = 0.0 > Point.Valvavan (shapeOfPassUpper.Normal, shapeOfPassUpper.Right - shapeOfBend.Right);
+        bool isBendRight = 0.0 > Math.Point.Valvavan (shapeOfPassLower.Normal, shapeOfBend.Right - shapeOfPassLower.Right);
+        bool isBendRight2 = 0.0 > Math.Point.Valvavan (shapeOfPassUpper.Normal, shapeOfPassUpper.Right - shapeOfBend.Right);
         bool isStraightRight = isBendRight || isBendRight2;
         if (isStraightRight) {
           typeFlag2 = TypeFlag.Straight;
@@ -630,8 +630,8 @@ namespace ValleLia.Primitives {
         // num13 is the number of bend sections, which is the number of points each side list must
         // end up holding. The value 1 means a single section, as used for a plain corner.
         int num13 = 1;
-        Arc arc = default(Arc);
-        Arc arc2 = default(Arc);
+        Math.Arc arc = default(Math.Arc);
+        Math.Arc arc2 = default(Math.Arc);
         if (typeFlag == TypeFlag.Curve || typeFlag == TypeFlag.StraightRadius) {
           arc = CubeVarious.GetRidgeArc (false, theta, curveRadiusL, shapeOfPassLower, shapeOfBend, shapeOfPassUpper);
         }
@@ -698,14 +698,14 @@ namespace ValleLia.Primitives {
               break;
             }
             {
-              Line line = new Line (shapeOfPassLower.Left, shapeOfPassUpper.Left);
+              Math.Line line = new Math.Line (shapeOfPassLower.Left, shapeOfPassUpper.Left);
               // A forced-straight side has no bend of its own but must still supply num13 points.
               // It repeats either the first or the last interpolated point, depending on which
               // face the bend edge fell behind. The repeated points give zero-length bands.
               if (isStraightLeft) {
                 double t = num13 + 1;
-                Point item3 = line.Lerp (1 / t);
-                Point item4 = line.Lerp (num13 / t);
+                Math.Point item3 = line.Lerp (1 / t);
+                Math.Point item4 = line.Lerp (num13 / t);
                 if (isBendLeft) {
                   for (int i = 1; i < num13; i++) {
                     list.Add (item3);
@@ -721,7 +721,7 @@ namespace ValleLia.Primitives {
                 // Evenly spaced interior points. Example: num13 = 3 gives t = 1/4, 2/4 and 3/4
                 // along the edge line.
                 for (int num18 = 0; num18 < num13; num18++) {
-                  Point item5 = line.Lerp ((double)(num18 + 1) / (double)(num13 + 1));
+                  Math.Point item5 = line.Lerp ((double)(num18 + 1) / (double)(num13 + 1));
                   list.Add (item5);
                 }
               }
@@ -731,7 +731,7 @@ namespace ValleLia.Primitives {
             // Plain corner with a single section: the bend corner itself, copied once more if the
             // extra crease section was added.
             if (num14 == 1) {
-              Point item6 = shapeOfBend.Left;
+              Math.Point item6 = shapeOfBend.Left;
               list.Add (item6);
               // cornerIndexL is the position in this list where the second leg starts. The body
               // loop below compares it with the section index to flag the edges next to the
@@ -739,18 +739,18 @@ namespace ValleLia.Primitives {
               cornerIndexL = list.Count;
               if (1 < num13) {
                 cornerL = 1;
-                Point item7 = shapeOfBend.Left;
+                Math.Point item7 = shapeOfBend.Left;
                 list.Add (item7);
               }
             } else {
-              Line line2 = new Line (shapeOfPassLower.Left, shapeOfBend.Left);
-              Line line3 = new Line (shapeOfBend.Left, shapeOfPassUpper.Left);
+              Math.Line line2 = new Math.Line (shapeOfPassLower.Left, shapeOfBend.Left);
+              Math.Line line3 = new Math.Line (shapeOfBend.Left, shapeOfPassUpper.Left);
               // About half the points go on the leg from the lower pass edge to the corner, not
               // counting the leg's ends. Example: num13 = 6 gives 3 points, at t = 1/4, 2/4 and
               // 3/4.
               int num19 = num13 / 2;
               for (int j = 0; j < num19; j++) {
-                Point item8 = line2.Lerp ((double)(j + 1)/ (double)(num19+1));
+                Math.Point item8 = line2.Lerp ((double)(j + 1)/ (double)(num19+1));
                 list.Add (item8);
               }
               if (num14 < num13) {
@@ -761,7 +761,7 @@ namespace ValleLia.Primitives {
               // The second leg starts at t = 0, the corner itself, and stops short of the upper
               // pass edge, which is appended later.
               for (int num21 = 0; num21 < num13 - num19; num21++) {
-                Point item9 = line3.Lerp ((double)num21 / (double)(num13 - num19));
+                Math.Point item9 = line3.Lerp ((double)num21 / (double)(num13 - num19));
                 list.Add (item9);
               }
             }
@@ -771,7 +771,7 @@ namespace ValleLia.Primitives {
               // Rounded-straight: only the two ends of the ridge arc are used. The first half of
               // the points sit on the start and the rest on the end, so the transition shows as
               // one straight chord.
-              Line line7 = new Line (arc.S, arc.E);
+              Math.Line line7 = new Math.Line (arc.S, arc.E);
               int num26 = num13 / 2;
               for (int k = 0; k < num26; k++) {
                 list.Add (line7.S);
@@ -811,18 +811,18 @@ namespace ValleLia.Primitives {
             // two cut points, one on the lower leg and one on the upper leg. The section count
             // drops to 2 to match.
             if (!isStraightRight && theta >= 0 && !Calc.IsNearZero (curveRadiusR)) {
-              Line line = new Line (shapeOfPassLower.Right, shapeOfPassLower.Left);
-              Line line2 = new Line (shapeOfPassUpper.Right, shapeOfPassUpper.Left);
-              Line line3 = new Line ();
+              Math.Line line = new Math.Line (shapeOfPassLower.Right, shapeOfPassLower.Left);
+              Math.Line line2 = new Math.Line (shapeOfPassUpper.Right, shapeOfPassUpper.Left);
+              Math.Line line3 = new Math.Line ();
               if (line.GetCrossPoint (line2, ref line3)) {
-                Line line4 = new Line (shapeOfPassLower.Right, shapeOfPassUpper.Right);
-                Line line5 = new Line (shapeOfPassLower.Left, shapeOfPassUpper.Left);
-                Point direction = line4.Middle - line5.Middle;
-                Point crossPoint = line3.E + (direction.UnitVector () * curveRadiusR);
-                Line line6 = new Line ();
-                Line line7 = new Line ();
-                bool isCrossLower = Line.GetCrossPoint (crossPoint, crossPoint + line4.Vector, shapeOfBend.Right, shapeOfPassLower.Right, ref line6);
-                bool isCrossUpper = Line.GetCrossPoint (crossPoint, crossPoint + line4.Vector, shapeOfBend.Right, shapeOfPassUpper.Right, ref line7);
+                Math.Line line4 = new Math.Line (shapeOfPassLower.Right, shapeOfPassUpper.Right);
+                Math.Line line5 = new Math.Line (shapeOfPassLower.Left, shapeOfPassUpper.Left);
+                Math.Point direction = line4.Middle - line5.Middle;
+                Math.Point crossPoint = line3.E + (direction.UnitVector () * curveRadiusR);
+                Math.Line line6 = new Math.Line ();
+                Math.Line line7 = new Math.Line ();
+                bool isCrossLower = Math.Line.GetCrossPoint (crossPoint, crossPoint + line4.Vector, shapeOfBend.Right, shapeOfPassLower.Right, ref line6);
+                bool isCrossUpper = Math.Line.GetCrossPoint (crossPoint, crossPoint + line4.Vector, shapeOfBend.Right, shapeOfPassUpper.Right, ref line7);
                 if (isCrossLower && isCrossUpper) {
                   list2.Add (line6.E);
                   list2.Add (line7.E);
@@ -832,21 +832,21 @@ namespace ValleLia.Primitives {
               // When the crossing or a cut point cannot be found, the right side falls back to a
               // single corner at the bend edge.
               if (list2.Count == 0) {
-                Point right5 = shapeOfBend.Right;
+                Math.Point right5 = shapeOfBend.Right;
                 list2.Add (right5);
                 cornerIndexR = list2.Count;
                 if (num14 < num13) {
                   cornerR = 1;
-                  Point right6 = shapeOfBend.Right;
+                  Math.Point right6 = shapeOfBend.Right;
                   list2.Add (right6);
                 }
               }
             } else {
-              Line line8 = new Line (shapeOfPassLower.Right, shapeOfPassUpper.Right);
+              Math.Line line8 = new Math.Line (shapeOfPassLower.Right, shapeOfPassUpper.Right);
               if (isStraightRight) {
                 double t = num13 + 1;
-                Point item10 = line8.Lerp (1 / t);
-                Point item11 = line8.Lerp (num13 / t);
+                Math.Point item10 = line8.Lerp (1 / t);
+                Math.Point item11 = line8.Lerp (num13 / t);
                 if (isBendRight) {
                   for (int num27 = 1; num27 < num13; num27++) {
                     list2.Add (item10);
@@ -860,7 +860,7 @@ namespace ValleLia.Primitives {
                 }
               } else {
                 for (int num29 = 0; num29 < num13; num29++) {
-                  Point item12 = line8.Lerp ((double)(num29 + 1) / (double)(num13 + 1));
+                  Math.Point item12 = line8.Lerp ((double)(num29 + 1) / (double)(num13 + 1));
                   list2.Add (item12);
                 }
               }
@@ -868,20 +868,20 @@ namespace ValleLia.Primitives {
             break;
           case ((short)TypeFlag.Corner):
             if (num14 == 1) {
-              Point right3 = shapeOfBend.Right;
+              Math.Point right3 = shapeOfBend.Right;
               list2.Add (right3);
               cornerIndexR = list2.Count;
               if (1 < num13) {
                 cornerR = 1;
-                Point right4 = shapeOfBend.Right;
+                Math.Point right4 = shapeOfBend.Right;
                 list2.Add (right4);
               }
             } else {
-              Line line9 = new Line (shapeOfPassLower.Right, shapeOfBend.Right);
-              Line line10 = new Line (shapeOfBend.Right, shapeOfPassUpper.Right);
+              Math.Line line9 = new Math.Line (shapeOfPassLower.Right, shapeOfBend.Right);
+              Math.Line line10 = new Math.Line (shapeOfBend.Right, shapeOfPassUpper.Right);
               int num30 = num13 / 2;
               for (int m = 0; m < num30; m++) {
-                Point item13 = line9.Lerp ((double)(m + 1) / (double)(num30 + 1));
+                Math.Point item13 = line9.Lerp ((double)(m + 1) / (double)(num30 + 1));
                 list2.Add (item13);
               }
               if (num14 < num13) {
@@ -890,14 +890,14 @@ namespace ValleLia.Primitives {
               }
               cornerIndexR = list2.Count;
               for (int num31 = 0; num31 < num13 - num30; num31++) {
-                Point item14 = line10.Lerp ((double)num31 / (double)(num13 - num30));
+                Math.Point item14 = line10.Lerp ((double)num31 / (double)(num13 - num30));
                 list2.Add (item14);
               }
             }
             break;
           case ((short)TypeFlag.StraightRadius):
             {
-              Line line13 = new Line (arc2.S, arc2.E);
+              Math.Line line13 = new Math.Line (arc2.S, arc2.E);
               int num36 = num13 / 2;
               for (int n = 0; n < num36; n++) {
                 list2.Add (line13.S);
@@ -938,26 +938,26 @@ namespace ValleLia.Primitives {
         // 5) / 2 = 7.5.
         for (int num43 = 0; num43 < num13; num43++) {
           int next_Point3 = num43 + 1;
-          Point item15 = list2[next_Point3];
-          Point vector = shapeOfPassLower.YVector;
-          Point p = list2[num43];
+          Math.Point item15 = list2[next_Point3];
+          Math.Point vector = shapeOfPassLower.YVector;
+          Math.Point p = list2[num43];
           num38 = item15.Distance (p) + num38;
           // A zero total length would divide by zero, so the ring keeps the lower half height and
           // no Y shift.
           if (0.0 < totalLength2) {
-            Point vector2 = shapeOfPassLower.YVector;
+            Math.Point vector2 = shapeOfPassLower.YVector;
             double num44 = num38 / totalLength2;
             item15 += vector2 * (num44 * distance);
             vector *= (shapeOfPassLower.Height + num44 * num7) * 0.5;
           } else {
             vector *= shapeOfPassLower.Height * 0.5;
           }
-          Point item16 = list[next_Point3];
-          Point vector3 = shapeOfPassLower.YVector;
-          Point p2 = list[num43];
+          Math.Point item16 = list[next_Point3];
+          Math.Point vector3 = shapeOfPassLower.YVector;
+          Math.Point p2 = list[num43];
           num42 = item16.Distance (p2) + num42;
           if (0.0 < totalLength) {
-            Point vector4 = shapeOfPassLower.YVector;
+            Math.Point vector4 = shapeOfPassLower.YVector;
             double num45 = num42 / totalLength;
             item16 += vector4 * (num45 * distance);
             vector3 *= (shapeOfPassLower.Height + num45 * num7) * 0.5;
@@ -968,57 +968,57 @@ namespace ValleLia.Primitives {
           // to the next. Positions 0, 1, 4 and 5 therefore lie on the ±Y faces, 2 and 3 on the
           // left side, and 6 and 7 on the right side. The left/right checks below depend on this.
           mesh.AddVertex((PointF)(item15 + vector));
-          mesh.AddVertex((PointF)(new Line(item15 + vector, item16 + vector3).Middle));
+          mesh.AddVertex((PointF)(new Math.Line(item15 + vector, item16 + vector3).Middle));
           mesh.AddVertex((PointF)(item16 + vector3));
-          mesh.AddVertex((PointF)(new Line(item16 + vector3, item16 - vector3).Middle));
+          mesh.AddVertex((PointF)(new Math.Line(item16 + vector3, item16 - vector3).Middle));
           mesh.AddVertex((PointF)(item16 - vector3));
-          mesh.AddVertex((PointF)(new Line(item16 - vector3, item15 - vector).Middle));
+          mesh.AddVertex((PointF)(new Math.Line(item16 - vector3, item15 - vector).Middle));
           mesh.AddVertex((PointF)(item15 - vector));
-          mesh.AddVertex((PointF)(new Line(item15 - vector, item15 + vector).Middle));
+          mesh.AddVertex((PointF)(new Math.Line(item15 - vector, item15 + vector).Middle));
         }
         // First bend band, joining the lower pass ring (1) to the first bend ring (4).
         int num46 = passLowerPolySetIndex * num;
         int num47 = bendPolySetIndex * num;
         for (int num48 = 0; num48 < num; num48++) {
-          Mesh.FaceEdgeFlags faceEdgeFlags3 = (Mesh.FaceEdgeFlags)0;
+          Math.Mesh.FaceEdgeFlags faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)0;
           if (!hideShapeOfLower && isLowerOnPass) {
             if (shapeOfLower.Normal.Z >= 0.0) {
-              faceEdgeFlags3 = (Mesh.FaceEdgeFlags)1;
+              faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)1;
             } else {
-              faceEdgeFlags3 = (Mesh.FaceEdgeFlags)16;
+              faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)16;
             }
           }
 
           // 底面取り込み
           if (shapeOfLower.Normal.Z >= 0.0 && shapeOfLower.Normal.IsNearXY ()) {
 
-            bool isParallelWithXYLeft = -0.001 > Point.Valvavan (shapeOfLower.YVector, shapeOfUpper.Top - shapeOfLower.Top);
-            bool isParallelWithXYRight = 0.001 < Point.Valvavan (shapeOfLower.Vector, shapeOfUpper.Left - shapeOfLower.Left);
+            bool isParallelWithXYLeft = -0.001 > Math.Point.Valvavan (shapeOfLower.YVector, shapeOfUpper.Top - shapeOfLower.Top);
+            bool isParallelWithXYRight = 0.001 < Math.Point.Valvavan (shapeOfLower.Vector, shapeOfUpper.Left - shapeOfLower.Left);
 
-            bool isParallelWithXYUp = 0.001 < Point.Valvavan (shapeOfLower.YVector, shapeOfUpper.Bottom - shapeOfLower.Bottom);
-            bool isParallelWithXYDown = -0.001 > Point.Valvavan (shapeOfLower.Vector, shapeOfUpper.Right - shapeOfLower.Right);
+            bool isParallelWithXYUp = 0.001 < Math.Point.Valvavan (shapeOfLower.YVector, shapeOfUpper.Bottom - shapeOfLower.Bottom);
+            bool isParallelWithXYDown = -0.001 > Math.Point.Valvavan (shapeOfLower.Vector, shapeOfUpper.Right - shapeOfLower.Right);
 
             if (isParallelWithXYLeft) {
               if (num48 == 0 || num48 == 1) {
-                faceEdgeFlags3 = (Mesh.FaceEdgeFlags)16;
+                faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
 
             if (isParallelWithXYRight) {
               if (num48 == 2 || num48 == 3) {
-                faceEdgeFlags3 = (Mesh.FaceEdgeFlags)16;
+                faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
 
             if (isParallelWithXYUp) {
               if (num48 == 4 || num48 == 5) {
-                faceEdgeFlags3 = (Mesh.FaceEdgeFlags)16;
+                faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
 
             if (isParallelWithXYDown) {
               if (num48 == 6 || num48 == 7) {
-                faceEdgeFlags3 = (Mesh.FaceEdgeFlags)16;
+                faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
           }
@@ -1029,23 +1029,23 @@ namespace ValleLia.Primitives {
           // which side edge gets flag 1. That places the drawn side edge on the corner, not on the
           // midpoint.
           if (num48 == 0 || num48 == 1 || num48 == 4 || num48 == 5) {
-            Mesh.FaceEdgeFlags faceEdgeFlags4;
-            Mesh.FaceEdgeFlags faceEdgeFlags5;
+            Math.Mesh.FaceEdgeFlags faceEdgeFlags4;
+            Math.Mesh.FaceEdgeFlags faceEdgeFlags5;
             if (num48 == 0 || num48 == 4) {
-              faceEdgeFlags4 = (Mesh.FaceEdgeFlags)1;
-              faceEdgeFlags5 = (Mesh.FaceEdgeFlags)256;
+              faceEdgeFlags4 = (Math.Mesh.FaceEdgeFlags)1;
+              faceEdgeFlags5 = (Math.Mesh.FaceEdgeFlags)256;
             } else {
-              faceEdgeFlags4 = (Mesh.FaceEdgeFlags)256;
-              faceEdgeFlags5 = (Mesh.FaceEdgeFlags)1;
+              faceEdgeFlags4 = (Math.Mesh.FaceEdgeFlags)256;
+              faceEdgeFlags5 = (Math.Mesh.FaceEdgeFlags)1;
             }
-            mesh.AddFace ((short)(num48 + num46), (short)(num46 + next_Point5), (short)(num47 + next_Point5), (short)(num48 + num47), faceEdgeFlags3, faceEdgeFlags5, (Mesh.FaceEdgeFlags)0, faceEdgeFlags4);
+            mesh.AddFace ((short)(num48 + num46), (short)(num46 + next_Point5), (short)(num47 + next_Point5), (short)(num48 + num47), faceEdgeFlags3, faceEdgeFlags5, (Math.Mesh.FaceEdgeFlags)0, faceEdgeFlags4);
           } else {
             bool isSide = num48 == 2 || num48 == 6;
             bool isCorner = (typeFlag == TypeFlag.Corner && (num48 == 2 || num48 == 3)) || (typeFlag2 == TypeFlag.Corner && (num48 == 6 || num48 == 7));
             // Corner crease edges are flagged only when there are two sections or fewer. With more
             // sections, the body loop flags them through the corner index.
             isCorner = num13 <= 2 && isCorner;
-            mesh.AddFace ((short)(num48 + num46), (short)(num46 + next_Point5), (short)(num47 + next_Point5), (short)(num48 + num47), faceEdgeFlags3, isSide ? (Mesh.FaceEdgeFlags)0 : (Mesh.FaceEdgeFlags)1, isCorner ? (Mesh.FaceEdgeFlags)1 : (Mesh.FaceEdgeFlags)0, isSide ? (Mesh.FaceEdgeFlags)1 : (Mesh.FaceEdgeFlags)0);
+            mesh.AddFace ((short)(num48 + num46), (short)(num46 + next_Point5), (short)(num47 + next_Point5), (short)(num48 + num47), faceEdgeFlags3, isSide ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1, isCorner ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
           }
         }
 
@@ -1057,23 +1057,23 @@ namespace ValleLia.Primitives {
             int num58 = num57 + num56;
             int num59 = next_Point7 + num57 + num56;
             if (num57 == 0 || num57 == 1 || num57 == 4 || num57 == 5) {
-              Mesh.FaceEdgeFlags faceEdgeFlags7;
-              Mesh.FaceEdgeFlags faceEdgeFlags8;
+              Math.Mesh.FaceEdgeFlags faceEdgeFlags7;
+              Math.Mesh.FaceEdgeFlags faceEdgeFlags8;
               if (num57 == 0 || num57 == 4) {
-                faceEdgeFlags7 = (Mesh.FaceEdgeFlags)1;
-                faceEdgeFlags8 = (Mesh.FaceEdgeFlags)256;
+                faceEdgeFlags7 = (Math.Mesh.FaceEdgeFlags)1;
+                faceEdgeFlags8 = (Math.Mesh.FaceEdgeFlags)256;
               } else {
-                faceEdgeFlags7 = (Mesh.FaceEdgeFlags)256;
-                faceEdgeFlags8 = (Mesh.FaceEdgeFlags)1;
+                faceEdgeFlags7 = (Math.Mesh.FaceEdgeFlags)256;
+                faceEdgeFlags8 = (Math.Mesh.FaceEdgeFlags)1;
               }
-              mesh.AddFace ((short)num58, (short)num59, (short)(num59 + num), (short)(num58 + num), (Mesh.FaceEdgeFlags)256, faceEdgeFlags8, (Mesh.FaceEdgeFlags)256, faceEdgeFlags7);
+              mesh.AddFace ((short)num58, (short)num59, (short)(num59 + num), (short)(num58 + num), (Math.Mesh.FaceEdgeFlags)256, faceEdgeFlags8, (Math.Mesh.FaceEdgeFlags)256, faceEdgeFlags7);
             } else {
               // The corner index is compared with the section index, and with the section index +
               // 2, to flag the crease edge on the band that starts or ends at the corner point.
               bool isCornerStart = ((num57 == 2 || num57 == 3) && next_Section == cornerIndexL) || ((num57 == 6 || num57 == 7) && next_Section == cornerIndexR);
               bool isCornerEnd = ((num57 == 2 || num57 == 3) && next_Section + 2 == cornerIndexL) || ((num57 == 6 || num57 == 7) && next_Section + 2 == cornerIndexR);
               bool isSide = num57 == 2 || num57 == 6;
-              mesh.AddFace ((short)num58, (short)num59, (short)(num59 + num), (short)(num58 + num), isCornerStart ? (Mesh.FaceEdgeFlags)1 : (Mesh.FaceEdgeFlags)0, isSide ? (Mesh.FaceEdgeFlags)0 : (Mesh.FaceEdgeFlags)1, isCornerEnd ? (Mesh.FaceEdgeFlags)1 : (Mesh.FaceEdgeFlags)0, isSide ? (Mesh.FaceEdgeFlags)1 : (Mesh.FaceEdgeFlags)0);
+              mesh.AddFace ((short)num58, (short)num59, (short)(num59 + num), (short)(num58 + num), isCornerStart ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1, isCornerEnd ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
             }
           }
         }
@@ -1081,45 +1081,45 @@ namespace ValleLia.Primitives {
         num46 = (num13 + bendPolySetIndex - 1) * num;
         num47 = passUpperPolySetIndex * num;
         for (int next_Point8 = 0; next_Point8 < num; next_Point8++) {
-          Mesh.FaceEdgeFlags faceEdgeFlags11 = (Mesh.FaceEdgeFlags)0;
+          Math.Mesh.FaceEdgeFlags faceEdgeFlags11 = (Math.Mesh.FaceEdgeFlags)0;
           if (!hideShapeOfUpper && isUpperOnPass) {
             if (shapeOfUpper.Normal.Z <= 0.0) {
-              faceEdgeFlags11 = (Mesh.FaceEdgeFlags)1;
+              faceEdgeFlags11 = (Math.Mesh.FaceEdgeFlags)1;
             } else {
-              faceEdgeFlags11 = (Mesh.FaceEdgeFlags)16;
+              faceEdgeFlags11 = (Math.Mesh.FaceEdgeFlags)16;
             }
           }
 
           // 上面取り込み
           if (shapeOfUpper.Normal.Z <= 0.0 && shapeOfUpper.Normal.IsNearXY ()) {
 
-            bool isParallelWithXYLeft = 0.001 < Point.Valvavan (shapeOfUpper.YVector, shapeOfUpper.Top - shapeOfLower.Top);
-            bool isParallelWithXYRight = -0.001 > Point.Valvavan (shapeOfUpper.Vector, shapeOfUpper.Left - shapeOfLower.Left);
+            bool isParallelWithXYLeft = 0.001 < Math.Point.Valvavan (shapeOfUpper.YVector, shapeOfUpper.Top - shapeOfLower.Top);
+            bool isParallelWithXYRight = -0.001 > Math.Point.Valvavan (shapeOfUpper.Vector, shapeOfUpper.Left - shapeOfLower.Left);
 
-            bool isParallelWithXYUp = -0.001 > Point.Valvavan (shapeOfUpper.YVector, shapeOfUpper.Bottom - shapeOfLower.Bottom);
-            bool isParallelWithXYDown = 0.001 < Point.Valvavan (shapeOfUpper.Vector, shapeOfUpper.Right - shapeOfLower.Right);
+            bool isParallelWithXYUp = -0.001 > Math.Point.Valvavan (shapeOfUpper.YVector, shapeOfUpper.Bottom - shapeOfLower.Bottom);
+            bool isParallelWithXYDown = 0.001 < Math.Point.Valvavan (shapeOfUpper.Vector, shapeOfUpper.Right - shapeOfLower.Right);
 
             if (isParallelWithXYLeft) {
               if (next_Point8 == 0 || next_Point8 == 1) {
-                faceEdgeFlags11 = (Mesh.FaceEdgeFlags)16;
+                faceEdgeFlags11 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
 
             if (isParallelWithXYRight) {
               if (next_Point8 == 2 || next_Point8 == 3) {
-                faceEdgeFlags11 = (Mesh.FaceEdgeFlags)16;
+                faceEdgeFlags11 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
 
             if (isParallelWithXYUp) {
               if (next_Point8 == 4 || next_Point8 == 5) {
-                faceEdgeFlags11 = (Mesh.FaceEdgeFlags)16;
+                faceEdgeFlags11 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
 
             if (isParallelWithXYDown) {
               if (next_Point8 == 6 || next_Point8 == 7) {
-                faceEdgeFlags11 = (Mesh.FaceEdgeFlags)16;
+                faceEdgeFlags11 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
           }
@@ -1127,34 +1127,34 @@ namespace ValleLia.Primitives {
           int next_Point9 = ((next_Point8 >= num - 1) ? (1 - num) : 1);
           int num68 = next_Point9 + next_Point8;
           if (next_Point8 == 0 || next_Point8 == 1 || next_Point8 == 4 || next_Point8 == 5) {
-            Mesh.FaceEdgeFlags faceEdgeFlags12;
-            Mesh.FaceEdgeFlags faceEdgeFlags13;
+            Math.Mesh.FaceEdgeFlags faceEdgeFlags12;
+            Math.Mesh.FaceEdgeFlags faceEdgeFlags13;
             if (next_Point8 == 0 || next_Point8 == 4) {
-              faceEdgeFlags12 = (Mesh.FaceEdgeFlags)1;
-              faceEdgeFlags13 = (Mesh.FaceEdgeFlags)256;
+              faceEdgeFlags12 = (Math.Mesh.FaceEdgeFlags)1;
+              faceEdgeFlags13 = (Math.Mesh.FaceEdgeFlags)256;
             } else {
-              faceEdgeFlags12 = (Mesh.FaceEdgeFlags)256;
-              faceEdgeFlags13 = (Mesh.FaceEdgeFlags)1;
+              faceEdgeFlags12 = (Math.Mesh.FaceEdgeFlags)256;
+              faceEdgeFlags13 = (Math.Mesh.FaceEdgeFlags)1;
             }
-            mesh.AddFace ((short)(next_Point8 + num46), (short)(num46 + num68), (short)(num47 + num68), (short)(next_Point8 + num47), (Mesh.FaceEdgeFlags)0, faceEdgeFlags13, faceEdgeFlags11, faceEdgeFlags12);
+            mesh.AddFace ((short)(next_Point8 + num46), (short)(num46 + num68), (short)(num47 + num68), (short)(next_Point8 + num47), (Math.Mesh.FaceEdgeFlags)0, faceEdgeFlags13, faceEdgeFlags11, faceEdgeFlags12);
           } else {
             // A single-section corner whose index is 1 places the crease on this last band.
             bool isCornerEdge = ((next_Point8 == 2 || next_Point8 == 3) && num13 == 1 && cornerIndexL == 1) || ((next_Point8 == 6 || next_Point8 == 7) && num13 == 1 && cornerIndexR == 1);
             bool isSide = next_Point8 == 2 || next_Point8 == 6;
             bool isCorner = (typeFlag == TypeFlag.Corner && (next_Point8 == 2 || next_Point8 == 3)) || (typeFlag2 == TypeFlag.Corner && (next_Point8 == 6 || next_Point8 == 7));
             isCorner = num13 <= 2 && isCorner;
-            mesh.AddFace ((short)(next_Point8 + num46), (short)(num46 + num68), (short)(num47 + num68), (short)(next_Point8 + num47), (isCornerEdge || isCorner) ? (Mesh.FaceEdgeFlags)1 : (Mesh.FaceEdgeFlags)0, isSide ? (Mesh.FaceEdgeFlags)0 : (Mesh.FaceEdgeFlags)1, faceEdgeFlags11, isSide ? (Mesh.FaceEdgeFlags)1 : (Mesh.FaceEdgeFlags)0);
+            mesh.AddFace ((short)(next_Point8 + num46), (short)(num46 + num68), (short)(num47 + num68), (short)(next_Point8 + num47), (isCornerEdge || isCorner) ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1, faceEdgeFlags11, isSide ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
           }
         }
       } catch (Exception ex) {
         Application.Message.Debug (string.Format ("CubeVarious::CreateMeshSideFaceでエラー!{0}", ex.Message));
-        mesh = new Mesh ();
+        mesh = new Math.Mesh ();
       }
       return mesh;
     }
 
 
-    public static Mesh CreateMeshSideFace(DivideSetting divideSetting, TypeFlag typeIn, TypeFlag typeOut, double theta, Rectangle shapeOfLower, Rectangle shapeOfPassLower, Rectangle shapeOfBend, Rectangle shapeOfPassUpper, Rectangle shapeOfUpper, double curveRadiusOfInside, double curveRadiusOfOutside, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper) {
+    public static Math.Mesh CreateMeshSideFace(DivideSetting divideSetting, TypeFlag typeIn, TypeFlag typeOut, double theta, Math.Rectangle shapeOfLower, Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfBend, Math.Rectangle shapeOfPassUpper, Math.Rectangle shapeOfUpper, double curveRadiusOfInside, double curveRadiusOfOutside, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper) {
       int cornerL = 0;
       int cornerR = 0;
       return CreateMeshSideFace(divideSetting, ref cornerL, ref cornerR, typeIn, typeOut, theta, shapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, curveRadiusOfInside, curveRadiusOfOutside, hideShapeOfLower, hideShapeOfUpper);
@@ -1168,11 +1168,11 @@ namespace ValleLia.Primitives {
     /// Splits the stored Type into its inner and outer parts, in the same way as TypeIn and
     /// TypeOut, then builds the closed solid.
     /// </summary>
-    public override Mesh CreateMesh (DivideSetting divideSetting) {
-      Rectangle shapeOfUpper = ShapeOfUpper;
-      Rectangle shapeOfPassUpper = ShapeOfPassUpper;
-      Rectangle shapeOfBend = ShapeOfBend;
-      Rectangle shapeOfPassLower = ShapeOfPassLower;
+    public override Math.Mesh CreateMesh (DivideSetting divideSetting) {
+      Math.Rectangle shapeOfUpper = ShapeOfUpper;
+      Math.Rectangle shapeOfPassUpper = ShapeOfPassUpper;
+      Math.Rectangle shapeOfBend = ShapeOfBend;
+      Math.Rectangle shapeOfPassLower = ShapeOfPassLower;
       TypeFlag type = Type;
       TypeFlag typeOut;
       switch (type) {
@@ -1233,8 +1233,8 @@ namespace ValleLia.Primitives {
     /// The theta-based side swap is done here and again inside CreateMeshSideFace. A negative Theta
     /// therefore swaps twice, which leaves typeIn and typeOut on their original sides there.
     /// </summary>
-    public static Mesh CreateMesh(DivideSetting divideSetting,TypeFlag typeIn, TypeFlag typeOut, double theta, Rectangle shapeOfLower, Rectangle shapeOfPassLower, Rectangle shapeOfBend, Rectangle shapeOfPassUpper, Rectangle shapeOfUpper, double curveRadiusOfInside, double curveRadiusOfOutside, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper) {
-      Mesh mesh;
+    public static Math.Mesh CreateMesh(DivideSetting divideSetting,TypeFlag typeIn, TypeFlag typeOut, double theta, Math.Rectangle shapeOfLower, Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfBend, Math.Rectangle shapeOfPassUpper, Math.Rectangle shapeOfUpper, double curveRadiusOfInside, double curveRadiusOfOutside, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper) {
+      Math.Mesh mesh;
       double num;
       double num2;
       TypeFlag typeFlag;
@@ -1257,12 +1257,12 @@ namespace ValleLia.Primitives {
       mesh = CreateMeshSideFace (divideSetting, ref cornerL, ref cornerR, typeFlag, typeFlag2, theta, shapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, num, num2, true, true);
 
       // 張弦錘の上下の面を作る
-      Mesh.FaceEdgeFlags num12 = hideShapeOfLower ? (Mesh.FaceEdgeFlags)0 : (Mesh.FaceEdgeFlags)1;
+      Math.Mesh.FaceEdgeFlags num12 = hideShapeOfLower ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1;
       // Cap over the lower face's four corners (even indices 0 to 6 of ring 0). The order is
       // reversed relative to the upper cap so the two caps face opposite ways. This needs the full
       // ring layout, so the mesh must not be the empty one.
       mesh.AddFace (6, 4, 2, 0, num12, num12, num12, num12);
-      Mesh.FaceEdgeFlags num8 = hideShapeOfUpper ? (Mesh.FaceEdgeFlags)0 : (Mesh.FaceEdgeFlags)1;
+      Math.Mesh.FaceEdgeFlags num8 = hideShapeOfUpper ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1;
       // Cap over the upper face's corners, at even indices 16 to 22 of ring 2.
       mesh.AddFace (16, 18, 20, 22, num8, num8, num8, num8);
       return mesh;
@@ -1274,7 +1274,7 @@ namespace ValleLia.Primitives {
     /// each width and height, adds 1 to each straight part, and changes the inner and outer radii
     /// by 1 in opposite directions.
     /// </summary>
-    public Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap) {
+    public Math.Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap) {
       CubeVarious cubeVarious = Clone() as CubeVarious;
       if (drawingSurface != null) {
         var mat = drawingSurface.TransformMatrix;
@@ -1291,11 +1291,11 @@ namespace ValleLia.Primitives {
       cubeVarious.StraightOfUpper = cubeVarious.StraightOfUpper + gap;
       cubeVarious.CurveRadiusOfInside = cubeVarious.CurveRadiusOfInside - gap;
       cubeVarious.CurveRadiusOfOutside = cubeVarious.CurveRadiusOfOutside + gap;
-      Rectangle shapeOfLower = cubeVarious.ShapeOfLower;
-      Rectangle shapeOfPassLower = cubeVarious.ShapeOfPassLower;
-      Rectangle shapeOfPassUpper = cubeVarious.ShapeOfPassUpper;
-      Rectangle shapeOfUpper = cubeVarious.ShapeOfUpper;
-      Rectangle shapeOfBend = cubeVarious.ShapeOfBend;
+      Math.Rectangle shapeOfLower = cubeVarious.ShapeOfLower;
+      Math.Rectangle shapeOfPassLower = cubeVarious.ShapeOfPassLower;
+      Math.Rectangle shapeOfPassUpper = cubeVarious.ShapeOfPassUpper;
+      Math.Rectangle shapeOfUpper = cubeVarious.ShapeOfUpper;
+      Math.Rectangle shapeOfBend = cubeVarious.ShapeOfBend;
       double curveRadiusOfInside = cubeVarious.CurveRadiusOfInside;
       double curveRadiusOfOutside = cubeVarious.CurveRadiusOfOutside;
       TypeFlag type = Type;
@@ -1354,7 +1354,7 @@ namespace ValleLia.Primitives {
       bool hideShapeOfUpper = HideShapeOfUpper;
       bool hideShapeOfLower = HideShapeOfLower;
       double theta = Theta;
-      Mesh result = CreateMesh(Math.Calc.DefaultDivideSetting, typeIn, typeOut, theta, shapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, curveRadiusOfInside, curveRadiusOfOutside, hideShapeOfLower, hideShapeOfUpper);
+      Math.Mesh result = CreateMesh(Math.Calc.DefaultDivideSetting, typeIn, typeOut, theta, shapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, curveRadiusOfInside, curveRadiusOfOutside, hideShapeOfLower, hideShapeOfUpper);
       return result;
     }
 
@@ -1492,7 +1492,7 @@ namespace ValleLia.Primitives {
     public override void AddDrawItemsToDrawEntity (DrawEntity drawEntity, IDrawingSurface drawingSurface) {
       // The side mesh is created at most once and shared by the outline, hatch and fill outputs
       // through the ref parameter.
-      Mesh mesh = null;
+      Math.Mesh mesh = null;
       int cornerL = 0;
       int cornerR = 0;
       // A zero scale produces no output at all.
@@ -1503,11 +1503,11 @@ namespace ValleLia.Primitives {
           cubeVarious.Rotate (mat);
           cubeVarious.Scale (drawingSurface.TransformScale);
         }
-        Rectangle shapeOfLower = cubeVarious.ShapeOfLower;
-        Rectangle  shapeOfPassLower = cubeVarious.ShapeOfPassLower;
-        Rectangle shapeOfPassUpper = cubeVarious.ShapeOfPassUpper;
-        Rectangle shapeOfUpper = cubeVarious.ShapeOfUpper;
-        Rectangle shapeOfBend = cubeVarious.ShapeOfBend;
+        Math.Rectangle shapeOfLower = cubeVarious.ShapeOfLower;
+        Math.Rectangle  shapeOfPassLower = cubeVarious.ShapeOfPassLower;
+        Math.Rectangle shapeOfPassUpper = cubeVarious.ShapeOfPassUpper;
+        Math.Rectangle shapeOfUpper = cubeVarious.ShapeOfUpper;
+        Math.Rectangle shapeOfBend = cubeVarious.ShapeOfBend;
         double curveRadiusOfInside = cubeVarious.CurveRadiusOfInside;
         double curveRadiusOfOutside = cubeVarious.CurveRadiusOfOutside;
 
@@ -1747,18 +1747,18 @@ namespace ValleLia.Primitives {
 
     /// <summary>非表示アイテムの追加</summary>
     public override void AddHiddenItemsToHiddenEntity (HiddenEntity hiddenEntity, IDrawingSurface drawingSurface) {
-      Mesh mesh = null;
+      Math.Mesh mesh = null;
       CubeVarious cubeVarious = (CubeVarious)Clone ();
       if (drawingSurface != null) {
         var mat = drawingSurface.TransformMatrix;
         cubeVarious.Rotate (mat);
         cubeVarious.Scale (drawingSurface.TransformScale);
       }
-      Rectangle shapeOfLower = cubeVarious.ShapeOfLower;
-      Rectangle shapeOfPassLower = cubeVarious.ShapeOfPassLower;
-      Rectangle shapeOfPassUpper = cubeVarious.ShapeOfPassUpper;
-      Rectangle shapeOfUpper = cubeVarious.ShapeOfUpper;
-      Rectangle shapeOfBend = cubeVarious.ShapeOfBend;
+      Math.Rectangle shapeOfLower = cubeVarious.ShapeOfLower;
+      Math.Rectangle shapeOfPassLower = cubeVarious.ShapeOfPassLower;
+      Math.Rectangle shapeOfPassUpper = cubeVarious.ShapeOfPassUpper;
+      Math.Rectangle shapeOfUpper = cubeVarious.ShapeOfUpper;
+      Math.Rectangle shapeOfBend = cubeVarious.ShapeOfBend;
       double curveRadiusOfInside = cubeVarious.CurveRadiusOfInside;
       double curveRadiusOfOutside = cubeVarious.CurveRadiusOfOutside;
       HiddenEntityItem hiddenEntityItem = new HiddenEntityItem ();
@@ -1912,7 +1912,7 @@ namespace ValleLia.Primitives {
       }
       // The unenlarged hide mesh is shared by the hide, cross-line and in-entity lists. The
       // gap-enlarged copy is built only for a positive gap.
-      Mesh mesh3 = CreateHideMesh (drawingSurface, 0.0);
+      Math.Mesh mesh3 = CreateHideMesh (drawingSurface, 0.0);
       mesh3.DeleteBackFace ();
       mesh3.PurgeVertex ();
       if (!HL_NoneHideMesh) {
@@ -1920,7 +1920,7 @@ namespace ValleLia.Primitives {
         if (!HL_NoneGapHideMesh) {
           float gap = hiddenEntity.Gap;
           if (gap > 0f) {
-            Mesh mesh4 = CreateHideMesh (drawingSurface, gap);
+            Math.Mesh mesh4 = CreateHideMesh (drawingSurface, gap);
             mesh4.DeleteBackFace ();
             mesh4.PurgeVertex ();
             hiddenEntityItem.GapHideMeshes.Add (mesh4);
@@ -1948,21 +1948,21 @@ namespace ValleLia.Primitives {
         // The lower face is added with its normal flipped, so it faces away from the body like the
         // upper face.
         if (!HideShapeOfLower) {
-          Rectangle shape = ShapeOfLower;
+          Math.Rectangle shape = ShapeOfLower;
           shape.Normal.Reverse ();
           shadingItem.AddPrimitive (shape, createSettings.get_CreateEdgeLine (shadingEntity.MaterialType));
         }
         if (!HideShapeOfUpper) {
-          Rectangle shape = ShapeOfUpper;
+          Math.Rectangle shape = ShapeOfUpper;
           shadingItem.AddPrimitive (shape, createSettings.get_CreateEdgeLine (shadingEntity.MaterialType));
         }
         DivideSetting divideSetting = Application.ShadingSettings.DivideSetting;
         int out_cornerR = 0;
         int out_cornerL = 0;
-        Rectangle shapeOfUpper = ShapeOfUpper;
-        Rectangle shapeOfPassUpper = ShapeOfPassUpper;
-        Rectangle shapeOfBend = ShapeOfBend;
-        Rectangle shapeOfPassLower = ShapeOfPassLower;
+        Math.Rectangle shapeOfUpper = ShapeOfUpper;
+        Math.Rectangle shapeOfPassUpper = ShapeOfPassUpper;
+        Math.Rectangle shapeOfBend = ShapeOfBend;
+        Math.Rectangle shapeOfPassLower = ShapeOfPassLower;
         TypeFlag type = Type;
         TypeFlag typeOut;
         switch (type) {
@@ -2016,7 +2016,7 @@ namespace ValleLia.Primitives {
             typeIn = TypeFlag.Curve;
             break;
         }
-        Mesh mesh = CreateMeshSideFace (divideSetting, ref out_cornerL, ref out_cornerR, typeIn, typeOut, Theta, ShapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, CurveRadiusOfInside, CurveRadiusOfOutside, HideShapeOfLower, HideShapeOfUpper);
+        Math.Mesh mesh = CreateMeshSideFace (divideSetting, ref out_cornerL, ref out_cornerR, typeIn, typeOut, Theta, ShapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, CurveRadiusOfInside, CurveRadiusOfOutside, HideShapeOfLower, HideShapeOfUpper);
         int vertexNum = shadingItem.VertexCount;
         // Number of 8-vertex rings. Each ring is expanded below into 12 shading vertices: 4
         // triangles of 3, for positions (0,1,2), (2,3,4), (4,5,6) and (6,7,0).
@@ -2031,7 +2031,7 @@ namespace ValleLia.Primitives {
               int num3 = (i - 2) % 8;
               int num4 = (i - 1) % 8;
               int num2 = i % 8;
-              Point v = Point.Empty;
+              Math.Point v = Math.Point.Empty;
               // Only the lower and upper face rings (0 and 2) get an explicit normal. It runs from
               // the opposite midpoint to this triangle's midpoint. The other rings get an empty
               // vector and rely on ReCalcNormal.
@@ -2039,11 +2039,11 @@ namespace ValleLia.Primitives {
                 v = (mesh.Vertexs[num4 + polySetIndex].Point - mesh.Vertexs[(i + 3) % 8 + polySetIndex].Point);
                 v = v.UnitVector();
               }
-              Point item = mesh.Vertexs[num3 + polySetIndex].Point;
+              Math.Point item = mesh.Vertexs[num3 + polySetIndex].Point;
               shadingItem.AddVertex (item, v);
-              Point item2 = mesh.Vertexs[num4 + polySetIndex].Point;
+              Math.Point item2 = mesh.Vertexs[num4 + polySetIndex].Point;
               shadingItem.AddVertex (item2, v);
-              Point item3 = mesh.Vertexs[num2 + polySetIndex].Point;
+              Math.Point item3 = mesh.Vertexs[num2 + polySetIndex].Point;
 
               shadingItem.AddVertex (item3, v);
               if (createSettings.get_CreateEdgeLine (shadingEntity.MaterialType) && k + 1 < num) {
@@ -2244,8 +2244,8 @@ namespace ValleLia.Primitives {
     public override PrimitiveList Explode2D (Explode2DSettings explode2DSettings, EnvelopeData envelopeData) {
       PrimitiveList result = new PrimitiveList ();
       Box boundingBox = GetBoundingBox ();
-      if (explode2DSettings.Range.Contains3D (boundingBox) != (Rectangle.ContainsRes)2) {
-        Mesh mesh = null;
+      if (explode2DSettings.Range.Contains3D (boundingBox) != (Math.Rectangle.ContainsRes)2) {
+        Math.Mesh mesh = null;
         int cornerL = 0;
         int cornerR = 0;
         if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly) {
@@ -2255,7 +2255,7 @@ namespace ValleLia.Primitives {
               lineCreator.PenColor = PenColor;
               lineCreator.PenWidth = PenWidth;
               lineCreator.PenPattern = PenPattern;
-              Mesh sideFaceMesh = null;
+              Math.Mesh sideFaceMesh = null;
               AddDrawItemTo (lineCreator, null, TypeIn, TypeOut, Theta, ShapeOfLower, ShapeOfPassLower, ShapeOfBend, ShapeOfPassUpper, ShapeOfUpper, CurveRadiusOfInside, CurveRadiusOfOutside, ref sideFaceMesh);
               foreach (Primitive primitive in lineCreator.List) {
                 primitive.HL_NoneHiddenLine = HL_NoneHiddenLine;
@@ -2274,7 +2274,7 @@ namespace ValleLia.Primitives {
                   hatchCreator.AddHatch (ShapeOfLower, hatchStyle);
                 }
                 if (!HideShapeOfUpper) {
-                  Rectangle shapeOfUpper = ShapeOfUpper;
+                  Math.Rectangle shapeOfUpper = ShapeOfUpper;
                   if (shapeOfUpper.Normal.Z >= 0.001) {
                     hatchCreator.AddHatch (shapeOfUpper, hatchStyle);
                   }
@@ -2300,7 +2300,7 @@ namespace ValleLia.Primitives {
             paintCreator.AddPaint (ShapeOfLower);
           }
           if (!HideShapeOfUpper) {
-            Rectangle shapeOfUpper = ShapeOfUpper;
+            Math.Rectangle shapeOfUpper = ShapeOfUpper;
             if (shapeOfUpper.Normal.Z >= 0.001) {
               paintCreator.AddPaint (shapeOfUpper);
             }
@@ -2320,11 +2320,11 @@ namespace ValleLia.Primitives {
     }
 
     public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface) {
-      Rectangle shapeOfLower = ShapeOfLower;
-      Rectangle shapeOfUpper = ShapeOfUpper;
-      Rectangle shapeOfPassLower = ShapeOfPassLower;
-      Rectangle shapeOfPassUpper = ShapeOfPassUpper;
-      Rectangle shapeOfBend = ShapeOfBend;
+      Math.Rectangle shapeOfLower = ShapeOfLower;
+      Math.Rectangle shapeOfUpper = ShapeOfUpper;
+      Math.Rectangle shapeOfPassLower = ShapeOfPassLower;
+      Math.Rectangle shapeOfPassUpper = ShapeOfPassUpper;
+      Math.Rectangle shapeOfBend = ShapeOfBend;
       searchPoints.AddPrimitivePoint(shapeOfLower.Center, drawingSurface);
       for (int j = 0; j < 4; j++) {
         searchPoints.AddPrimitivePoint(shapeOfLower.get_Edge(j), drawingSurface);
@@ -2351,55 +2351,55 @@ namespace ValleLia.Primitives {
       // Example: legs 3 and 1 give 0.75. The snap point's Y position is interpolated with the same
       // share between the pass faces' bottom edges.
       double weightBottom = (shapeOfPassLower.Left * mat).DistanceXY(shapeOfBend.Left * mat) / ((shapeOfPassUpper.Left * mat).DistanceXY(shapeOfBend.Left * mat) + (shapeOfPassLower.Left * mat).DistanceXY(shapeOfBend.Left * mat));
-      Point source = (shapeOfPassLower.YVector * Point.Valvavan(shapeOfPassLower.Bottom + ((shapeOfPassUpper.Bottom - shapeOfPassLower.Bottom) * weightBottom), shapeOfPassLower.YVector));
-      double y = Point.Valvavan((shapeOfBend.Left), shapeOfPassLower.Vector);
-      double x = Point.Valvavan(shapeOfBend.Left, shapeOfPassLower.Normal);
-      Point point = shapeOfPassLower.Normal*x;
-      Point point2 = shapeOfPassLower.Vector * y;
-      Point item = point2 + source+point;
+      Math.Point source = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Bottom + ((shapeOfPassUpper.Bottom - shapeOfPassLower.Bottom) * weightBottom), shapeOfPassLower.YVector));
+      double y = Math.Point.Valvavan((shapeOfBend.Left), shapeOfPassLower.Vector);
+      double x = Math.Point.Valvavan(shapeOfBend.Left, shapeOfPassLower.Normal);
+      Math.Point point = shapeOfPassLower.Normal*x;
+      Math.Point point2 = shapeOfPassLower.Vector * y;
+      Math.Point item = point2 + source+point;
       searchPoints.AddPrimitivePoint(item, drawingSurface);
 
       double num9 = (shapeOfPassLower.Left * mat).DistanceXY(shapeOfBend.Left * mat) / ((shapeOfPassUpper.Left * mat).DistanceXY(shapeOfBend.Left * mat) + (shapeOfPassLower.Left * mat).DistanceXY(shapeOfBend.Left * mat));
-      Point source2 = (shapeOfPassLower.YVector * Point.Valvavan(shapeOfPassLower.Top + ((shapeOfPassUpper.Top - shapeOfPassLower.Top) * num9), shapeOfPassLower.YVector));
-      double num10 = Point.Valvavan((shapeOfBend.Left), shapeOfPassLower.Vector);
-      double num11 = Point.Valvavan(shapeOfBend.Left, shapeOfPassLower.Normal);
-      Point point3 = shapeOfPassLower.Normal * num11;
-      Point point4 = shapeOfPassLower.Vector * num10;
-      Point item2 = point4 + source2 + point3;
+      Math.Point source2 = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Top + ((shapeOfPassUpper.Top - shapeOfPassLower.Top) * num9), shapeOfPassLower.YVector));
+      double num10 = Math.Point.Valvavan((shapeOfBend.Left), shapeOfPassLower.Vector);
+      double num11 = Math.Point.Valvavan(shapeOfBend.Left, shapeOfPassLower.Normal);
+      Math.Point point3 = shapeOfPassLower.Normal * num11;
+      Math.Point point4 = shapeOfPassLower.Vector * num10;
+      Math.Point item2 = point4 + source2 + point3;
       searchPoints.AddPrimitivePoint(item2, drawingSurface);
 
       double num13 = (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat) / ((shapeOfPassUpper.Right * mat).DistanceXY(shapeOfBend.Right * mat) + (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat));
-      Point source3 = (shapeOfPassLower.YVector * Point.Valvavan(shapeOfPassLower.Bottom + ((shapeOfPassUpper.Bottom - shapeOfPassLower.Bottom) * num13), shapeOfPassLower.YVector));
-      double num14 = Point.Valvavan((shapeOfBend.Right), shapeOfPassLower.Vector);
-      double num15 = Point.Valvavan(shapeOfBend.Right, shapeOfPassLower.Normal);
-      Point point5 = shapeOfPassLower.Normal * num15;
-      Point point6 = shapeOfPassLower.Vector * num14;
-      Point item3 = point6 + source3 + point5;
+      Math.Point source3 = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Bottom + ((shapeOfPassUpper.Bottom - shapeOfPassLower.Bottom) * num13), shapeOfPassLower.YVector));
+      double num14 = Math.Point.Valvavan((shapeOfBend.Right), shapeOfPassLower.Vector);
+      double num15 = Math.Point.Valvavan(shapeOfBend.Right, shapeOfPassLower.Normal);
+      Math.Point point5 = shapeOfPassLower.Normal * num15;
+      Math.Point point6 = shapeOfPassLower.Vector * num14;
+      Math.Point item3 = point6 + source3 + point5;
       searchPoints.AddPrimitivePoint(item3, drawingSurface);
 
       double num17 = (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat) / ((shapeOfPassUpper.Right * mat).DistanceXY(shapeOfBend.Right * mat) + (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat));
-      Point source4 = (shapeOfPassLower.YVector * Point.Valvavan(shapeOfPassLower.Top + ((shapeOfPassUpper.Top - shapeOfPassLower.Top) * num17), shapeOfPassLower.YVector));
-      double num18 = Point.Valvavan((shapeOfBend.Right), shapeOfPassLower.Vector);
-      double num19 = Point.Valvavan(shapeOfBend.Right, shapeOfPassLower.Normal);
-      Point point7 = shapeOfPassLower.Normal * num19;
-      Point point8 = shapeOfPassLower.Vector * num18;
-      Point item4 = point8 + source4 + point7;
+      Math.Point source4 = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Top + ((shapeOfPassUpper.Top - shapeOfPassLower.Top) * num17), shapeOfPassLower.YVector));
+      double num18 = Math.Point.Valvavan((shapeOfBend.Right), shapeOfPassLower.Vector);
+      double num19 = Math.Point.Valvavan(shapeOfBend.Right, shapeOfPassLower.Normal);
+      Math.Point point7 = shapeOfPassLower.Normal * num19;
+      Math.Point point8 = shapeOfPassLower.Vector * num18;
+      Math.Point item4 = point8 + source4 + point7;
       searchPoints.AddPrimitivePoint(item4, drawingSurface);
 
       // Skipped for angles under 5 degrees, where tan(Theta/2) nears zero and the point would run
       // far off. Example: Theta 90 and DeflectionOfLower 10 give 10 / tan 45° = 10 along -Vector.
       if (System.Math.Abs(Theta) >= 5.0) {
-        Point point9 = shapeOfPassLower.Center;
+        Math.Point point9 = shapeOfPassLower.Center;
         double deflectionOfLower = DeflectionOfLower;
         double num21 = (deflectionOfLower / System.Math.Tan(Angle.ToRadian (Theta * 0.5)));
-        Point iVC = shapeOfLower.Vector * num21;
+        Math.Point iVC = shapeOfLower.Vector * num21;
         point9 -= iVC;
         searchPoints.AddPrimitivePoint(point9, drawingSurface);
       }
       if (System.Math.Abs(Theta) <= 90.0) {
-        Point iVC2 = shapeOfLower.YVector * (OffsetOfYVector * 0.5);
-        Point iVC3 = shapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
-        Point item5 = shapeOfLower.Center + iVC3 + iVC2;
+        Math.Point iVC2 = shapeOfLower.YVector * (OffsetOfYVector * 0.5);
+        Math.Point iVC3 = shapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
+        Math.Point item5 = shapeOfLower.Center + iVC3 + iVC2;
         searchPoints.AddPrimitivePoint(item5, drawingSurface);
       }
       for (int j = 0; j < 4; j++)
@@ -2415,10 +2415,10 @@ namespace ValleLia.Primitives {
       int cornerR = 0;
       int cornerL = 0;
 
-      Rectangle shapeOfUpper2 = ShapeOfUpper;
-      Rectangle shapeOfPassUpper2 = ShapeOfPassUpper;
-      Rectangle shapeOfBend2 = ShapeOfBend;
-      Rectangle shapeOfPassLower2 = ShapeOfPassLower;
+      Math.Rectangle shapeOfUpper2 = ShapeOfUpper;
+      Math.Rectangle shapeOfPassUpper2 = ShapeOfPassUpper;
+      Math.Rectangle shapeOfBend2 = ShapeOfBend;
+      Math.Rectangle shapeOfPassLower2 = ShapeOfPassLower;
       TypeFlag type = Type;
       TypeFlag typeOut;
       switch (type) {
@@ -2472,7 +2472,7 @@ namespace ValleLia.Primitives {
           typeIn = TypeFlag.Curve;
           break;
       }
-      Mesh mesh = CreateMeshSideFace(Application.ShadingSettings.DivideSetting, ref cornerL, ref cornerR, typeIn, typeOut, Theta, ShapeOfLower, shapeOfPassLower2, shapeOfBend2, shapeOfPassUpper2, shapeOfUpper2, CurveRadiusOfInside, CurveRadiusOfOutside, HideShapeOfLower, HideShapeOfUpper);
+      Math.Mesh mesh = CreateMeshSideFace(Application.ShadingSettings.DivideSetting, ref cornerL, ref cornerR, typeIn, typeOut, Theta, ShapeOfLower, shapeOfPassLower2, shapeOfBend2, shapeOfPassUpper2, shapeOfUpper2, CurveRadiusOfInside, CurveRadiusOfOutside, HideShapeOfLower, HideShapeOfUpper);
 
       // Same ring expansion as the shading code: 12 points per ring, joined with the same
       // ring-to-ring jumps, to give snap lines along the surface.
@@ -2489,11 +2489,11 @@ namespace ValleLia.Primitives {
             int num3 = (i - 2) % 8;
             int num4 = (i - 1) % 8;
             int num2 = i % 8;
-            Point item6 = mesh.Vertexs[num3 + num7].Point;
+            Math.Point item6 = mesh.Vertexs[num3 + num7].Point;
             pointArray.Add(item6);
-            Point item7 = mesh.Vertexs[num4 + num7].Point;
+            Math.Point item7 = mesh.Vertexs[num4 + num7].Point;
             pointArray.Add(item7);
-            Point item8 = mesh.Vertexs[num2 + num7].Point;
+            Math.Point item8 = mesh.Vertexs[num2 + num7].Point;
             pointArray.Add(item8);
             i += 2;
           } while (i < 10);
@@ -2518,8 +2518,8 @@ namespace ValleLia.Primitives {
               {
                 vertexNoB = num6 + 12;
               }
-              Point v2 = pointArray[vertexNoB];
-              Point v = pointArray[num6];
+              Math.Point v2 = pointArray[vertexNoB];
+              Math.Point v = pointArray[num6];
               searchPoints.AddPrimitiveLine(v, v2, drawingSurface);
             }
           }
@@ -2528,7 +2528,7 @@ namespace ValleLia.Primitives {
     }
 
     /// <summary>図形移動</summary>
-    public override void Move (Point vector) {
+    public override void Move (Math.Point vector) {
       // 座標系の中心位置(拾い点位置)を移動
       ShapeOfLower.Move (vector);
     }
@@ -2586,7 +2586,7 @@ namespace ValleLia.Primitives {
       int polySetIndex = 0;
       /* 2D変換 */
       do {
-        Point item2 = (ShapeOfLower.get_Edge (polySetIndex) * mat);
+        Math.Point item2 = (ShapeOfLower.get_Edge (polySetIndex) * mat);
         pointArray.AddXSort (item2);
         pointArrayY.AddYSort (item2);
         pointArrayZ.AddZSort (item2);
@@ -2603,18 +2603,18 @@ namespace ValleLia.Primitives {
       // edge normals are added to the depth range. The factor 100 only sets the direction of each
       // normal line.
       if (theta > 90.0 || theta < -90.0) {
-        Line line = new Line ();
-        Line line2 = new Line ();
-        line2 = new Line (ShapeOfLower.Right, ShapeOfLower.Right + (ShapeOfLower.Normal * 100.0));
+        Math.Line line = new Math.Line ();
+        Math.Line line2 = new Math.Line ();
+        line2 = new Math.Line (ShapeOfLower.Right, ShapeOfLower.Right + (ShapeOfLower.Normal * 100.0));
         if (line2.GetCrossPoint (ShapeOfUpper.Right, ShapeOfUpper.Right + (ShapeOfUpper.Normal * 100.0), ref line)) {
-          Point item3 = line.S * mat;
+          Math.Point item3 = line.S * mat;
           pointArrayZ.AddZSort (item3);
           item3 = line.E * mat;
           pointArrayZ.AddZSort (item3);
         }
-        line2 = new Line (ShapeOfLower.Left, ShapeOfLower.Left + (ShapeOfLower.Normal * 100.0));
+        line2 = new Math.Line (ShapeOfLower.Left, ShapeOfLower.Left + (ShapeOfLower.Normal * 100.0));
         if (line2.GetCrossPoint (ShapeOfUpper.Left, ShapeOfUpper.Left + (ShapeOfUpper.Normal * 100.0), ref line)) {
-          Point item3 = line.S * mat;
+          Math.Point item3 = line.S * mat;
           pointArrayZ.AddZSort (item3);
           item3 = line.E * mat;
           pointArrayZ.AddZSort (item3);
@@ -2625,31 +2625,31 @@ namespace ValleLia.Primitives {
       Box result = new Box ();
       result.Normal = ShapeOfLower.Normal;
       result.Vector = ShapeOfLower.Vector;
-      Point bigPoint = pointArray[0];
-      Point smallPoint = pointArray[pointArray.Count - 1];
+      Math.Point bigPoint = pointArray[0];
+      Math.Point smallPoint = pointArray[pointArray.Count - 1];
       result.Width = System.Math.Abs (bigPoint.X - smallPoint.X);
-      Point bigPointY = pointArrayY[0];
-      Point smallPointY = pointArrayY[pointArrayY.Count - 1];
+      Math.Point bigPointY = pointArrayY[0];
+      Math.Point smallPointY = pointArrayY[pointArrayY.Count - 1];
       result.Height = System.Math.Abs (bigPointY.Y - smallPointY.Y);
-      Point bigPointZ = pointArrayZ[0];
-      Point smallPointZ = pointArrayZ[pointArrayZ.Count - 1];
+      Math.Point bigPointZ = pointArrayZ[0];
+      Math.Point smallPointZ = pointArrayZ[pointArrayZ.Count - 1];
       result.Depth = System.Math.Abs (bigPointZ.Z - smallPointZ.Z);
       result.Center = ShapeOfLower.get_Edge (3);
-      Point point3 = result.Center * mat;
-      Point point4 = pointArrayZ[0];
+      Math.Point point3 = result.Center * mat;
+      Math.Point point4 = pointArrayZ[0];
       // The centre is rebuilt from edge 3 of the lower face, moved to the deepest Z and to the
       // middle of the X and Y ranges.
       result.Center += ShapeOfLower.Normal * (point4.Z - point3.Z);
-      Point item = pointArray[0];
+      Math.Point item = pointArray[0];
       double x = point3.X;
       result.Center += ShapeOfLower.Vector * ((item.X - x) * 0.5);
-      Point item4 = pointArray[pointArray.Count - 1];
+      Math.Point item4 = pointArray[pointArray.Count - 1];
       result.Center += ShapeOfLower.Vector * ((item4.X - x) * 0.5);
-      Point item5 = pointArrayY[0];
-      Point yVector = ShapeOfLower.YVector;
+      Math.Point item5 = pointArrayY[0];
+      Math.Point yVector = ShapeOfLower.YVector;
       double y = point3.Y;
       result.Center += yVector * ((item5.Y - y) * 0.5);
-      Point item6 = pointArrayY[pointArrayY.Count - 1];
+      Math.Point item6 = pointArrayY[pointArrayY.Count - 1];
       result.Center += ShapeOfLower.YVector * ((item6.Y - y) * 0.5);
       return result;
     }
@@ -2732,8 +2732,8 @@ namespace ValleLia.Primitives {
     }
 
     /// <summary>軸パラメータ取得(パラメトリック用)</summary>
-    public override void GetParametricAxisParameter (Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter) {
-      Point[] vectorAxis = new Point[]
+    public override void GetParametricAxisParameter (Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter) {
+      Math.Point[] vectorAxis = new Math.Point[]
       {
         ShapeOfLower.Vector,
         ShapeOfLower.YVector,
@@ -2845,7 +2845,7 @@ namespace ValleLia.Primitives {
       return false;
     }
     /// <summary>アイテムのベースポイントを取得</summary>
-    public override Point GetBasePoint () {
+    public override Math.Point GetBasePoint () {
       return ShapeOfLower.Center;
     }
 

@@ -39,20 +39,20 @@ namespace ValleLia.Primitives
 
 		public double Depth = 0;
 
-		public Circle ShapeOfLower = new Circle();
+		public Math.Circle ShapeOfLower = new Math.Circle();
 
 
 		/// <summary>
 		///		上辺の円
 		/// </summary>
-		public Circle ShapeOfUpper
+		public Math.Circle ShapeOfUpper
 		{
 			// Works on a copy: Circle is assigned by value here, so shifting the center does not
 			// move ShapeOfLower. For a lower center (0,0,0), normal (0,0,1) and Depth 5, the upper
 			// center is (0,0,5).
 			get
 			{
-				Circle circle = ShapeOfLower;
+				Math.Circle circle = ShapeOfLower;
 				circle.Center += ShapeOfLower.Normal * Depth;
 				GC.KeepAlive( this );
 				return circle;
@@ -77,7 +77,7 @@ namespace ValleLia.Primitives
 		/// <param name="shapeOfLower">下辺の円パラメータです。</param>
 		/// <param name="depth">厚みです。</param>
 		/// <param name="simple">正常に円描画できない場合に簡易的に線描画します。(True 簡易は線描画，False 円描画)</param>
-		private void AddDrawItemTo( IAddDrawItem showItem, IAddDrawItem hideItem, Circle shapeOfLower, double depth, bool simple )
+		private void AddDrawItemTo( IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shapeOfLower, double depth, bool simple )
 		{
 			// A normal near the Z axis means the cylinder is seen end-on, so only the circle
 			// facing the viewer is drawn; the side lines would collapse onto it.
@@ -118,15 +118,15 @@ namespace ValleLia.Primitives
 				// lines sit at the outermost points of the circle as seen from the view direction.
 				shapeOfLower.Vector = shapeOfLower.Normal.Vertical();
 
-				Point vect = shapeOfLower.Vector * shapeOfLower.Radius;
+				Math.Point vect = shapeOfLower.Vector * shapeOfLower.Radius;
 
-				Point depthVector = shapeOfLower.Normal * depth;
+				Math.Point depthVector = shapeOfLower.Normal * depth;
 
-				Point leftPoint = shapeOfLower.Center + vect;
-				Point rightPoint = shapeOfLower.Center - vect;
+				Math.Point leftPoint = shapeOfLower.Center + vect;
+				Math.Point rightPoint = shapeOfLower.Center - vect;
 
-				Point leftTop = leftPoint + depthVector;
-				Point rightTop = rightPoint + depthVector;
+				Math.Point leftTop = leftPoint + depthVector;
+				Math.Point rightTop = rightPoint + depthVector;
 
 				if( showItem != null )
 				{
@@ -162,7 +162,7 @@ namespace ValleLia.Primitives
 					}
 					else
 					{
-						Arc arc = new Arc();
+						Math.Arc arc = new Math.Arc();
 						arc.Center = shapeOfLower.Center;
 						arc.Normal = shapeOfLower.Normal;
 						arc.Vector = shapeOfLower.Vector;
@@ -196,7 +196,7 @@ namespace ValleLia.Primitives
 				}
 				else
 				{
-					Arc arc = new Arc();
+					Math.Arc arc = new Math.Arc();
 					arc.Center = shapeOfLower.Center;
 					arc.Normal = shapeOfLower.Normal;
 					arc.Vector = shapeOfLower.Vector;
@@ -281,7 +281,7 @@ namespace ValleLia.Primitives
 		/// <param name="shapeOfLower">下辺円です。</param>
 		/// <param name="depth">厚みです。</param>
 		/// <returns>塗り領域が返ります。</returns>
-		private PointArray GetPaintAre( Circle shapeOfLower, double depth )
+		private PointArray GetPaintAre( Math.Circle shapeOfLower, double depth )
 		{
 			// Returns null when the cylinder is end-on and the visible end is hidden; callers then
 			// skip hatching and fill.
@@ -312,13 +312,13 @@ namespace ValleLia.Primitives
 			{
 				// When the axis lies in the view plane, the silhouette is a rectangle: lower
 				// diameter, up by depth, across, and back down.
-				Point vector = shapeOfLower.Normal.Vertical();
+				Math.Point vector = shapeOfLower.Normal.Vertical();
 				vector *= shapeOfLower.Radius;
 
-				Point leftBottom = shapeOfLower.Center + vector;
-				Point rightBottom = shapeOfLower.Center - vector;
+				Math.Point leftBottom = shapeOfLower.Center + vector;
+				Math.Point rightBottom = shapeOfLower.Center - vector;
 
-				Point vectorDepth = shapeOfLower.Normal;
+				Math.Point vectorDepth = shapeOfLower.Normal;
 				vectorDepth *= depth;
 
 				sa = new PointArray();
@@ -329,8 +329,8 @@ namespace ValleLia.Primitives
 			}
 			else
 			{
-				Arc downCircle = new Arc();
-				Arc upCircle = new Arc();
+				Math.Arc downCircle = new Math.Arc();
+				Math.Arc upCircle = new Math.Arc();
 
 				downCircle.Center = shapeOfLower.Center;
 				downCircle.Normal = shapeOfLower.Normal;
@@ -397,9 +397,9 @@ namespace ValleLia.Primitives
 		/// normal times depth, joined by a loop of faces. The ±0.001 threshold marks the end facing
 		/// away from the viewer as a hidden edge.
 		/// </summary>
-		public static Mesh CreateMeshSideFace( Circle shapeOfLower, double depth, bool hideShapeOfLower, bool hideShapeOfUpper )
+		public static Math.Mesh CreateMeshSideFace( Math.Circle shapeOfLower, double depth, bool hideShapeOfLower, bool hideShapeOfUpper )
 		{
-			Mesh mesh = new Mesh();
+			Math.Mesh mesh = new Math.Mesh();
 
 			PointArray ta = shapeOfLower.Divide();
 
@@ -409,7 +409,7 @@ namespace ValleLia.Primitives
 				mesh.AddVertex( p );
 			}
 
-			Point vect = shapeOfLower.Normal * depth;
+			Math.Point vect = shapeOfLower.Normal * depth;
 
 			for( int i = 0; i < ta.Count; i++ )
 			{
@@ -419,31 +419,31 @@ namespace ValleLia.Primitives
 
 			// The flags stay 0 (no edge) when the end is hidden, so that end contributes no
 			// outline to the mesh.
-			Mesh.FaceEdgeFlags f1 = 0;
+			Math.Mesh.FaceEdgeFlags f1 = 0;
 
 			if( hideShapeOfLower == false )
 			{
 				if( shapeOfLower.Normal.Z <= -0.001 )
 				{
-					f1 = Mesh.FaceEdgeFlags.Hide;
+					f1 = Math.Mesh.FaceEdgeFlags.Hide;
 				}
 				else
 				{
-					f1 = Mesh.FaceEdgeFlags.Show;
+					f1 = Math.Mesh.FaceEdgeFlags.Show;
 				}
 			}
 
-			Mesh.FaceEdgeFlags f2 = 0;
+			Math.Mesh.FaceEdgeFlags f2 = 0;
 
 			if( hideShapeOfUpper == false )
 			{
 				if( shapeOfLower.Normal.Z >= 0.001 )
 				{
-					f2 = Mesh.FaceEdgeFlags.Hide;
+					f2 = Math.Mesh.FaceEdgeFlags.Hide;
 				}
 				else
 				{
-					f2 = Mesh.FaceEdgeFlags.Show;
+					f2 = Math.Mesh.FaceEdgeFlags.Show;
 				}
 			}
 
@@ -454,9 +454,9 @@ namespace ValleLia.Primitives
 		}
 
 
-		public override Mesh CreateMesh( DivideSetting divideSetting )
+		public override Math.Mesh CreateMesh( DivideSetting divideSetting )
 		{
-			Mesh mesh = CreateMesh( divideSetting, ShapeOfLower, Depth, HideShapeOfLower, HideShapeOfUpper, 0 );
+			Math.Mesh mesh = CreateMesh( divideSetting, ShapeOfLower, Depth, HideShapeOfLower, HideShapeOfUpper, 0 );
 
 			GC.KeepAlive( this );
 			return mesh;
@@ -472,7 +472,7 @@ namespace ValleLia.Primitives
 		/// <param name="hideShapeOfLower">True 非表示，False 表示</param>
 		/// <param name="hideShapeOfUpper">True 非表示，False 表示</param>
 		/// <param name="gap">円および高さの広げる、または削る隙間</param>
-		public static Mesh CreateMesh( DivideSetting divideSetting, Circle shapeOfLower, double depth, bool hideShapeOfLower, bool hideShapeOfUpper, double gap )
+		public static Math.Mesh CreateMesh( DivideSetting divideSetting, Math.Circle shapeOfLower, double depth, bool hideShapeOfLower, bool hideShapeOfUpper, double gap )
 		{
 			// A nonzero gap grows the solid on every side: radius + gap, start moved back by gap,
 			// height + 2·gap. For radius 10, depth 5 and gap 1, this gives radius 11 and depth 7,
@@ -486,7 +486,7 @@ namespace ValleLia.Primitives
 
 			PointArray sa = shapeOfLower.Divide( divideSetting );
 
-			Mesh mesh = new Mesh();
+			Math.Mesh mesh = new Math.Mesh();
 
 			for( int i = 0; i < sa.Count; i++ )
 			{
@@ -494,7 +494,7 @@ namespace ValleLia.Primitives
 				mesh.AddVertex( p );
 			}
 
-			Point vect = shapeOfLower.Normal * depth;
+			Math.Point vect = shapeOfLower.Normal * depth;
 
 			for( int i = 0; i < sa.Count; i++ )
 			{
@@ -510,8 +510,8 @@ namespace ValleLia.Primitives
 			PointF upper = (PointF)(shapeOfLower.Center + vect);
 			mesh.AddVertex( upper );
 
-			Mesh.FaceEdgeFlags f1 = hideShapeOfLower ? 0 : Mesh.FaceEdgeFlags.Show;
-			Mesh.FaceEdgeFlags f2 = hideShapeOfUpper ? 0 : Mesh.FaceEdgeFlags.Show;
+			Math.Mesh.FaceEdgeFlags f1 = hideShapeOfLower ? 0 : Math.Mesh.FaceEdgeFlags.Show;
+			Math.Mesh.FaceEdgeFlags f2 = hideShapeOfUpper ? 0 : Math.Mesh.FaceEdgeFlags.Show;
 
 			// Vertex indexes are short, so a division finer than about 16000 points per ring would
 			// overflow these casts.
@@ -536,7 +536,7 @@ namespace ValleLia.Primitives
 		/// A reduced hide mesh: two crossing rectangles through the axis plus the two end caps, in
 		/// place of the full side wall.
 		/// </summary>
-		public static Mesh CreateMeshSimple( DivideSetting divideSetting, Circle shapeOfLower, double depth, double gap )
+		public static Math.Mesh CreateMeshSimple( DivideSetting divideSetting, Math.Circle shapeOfLower, double depth, double gap )
 		{
 			if( shapeOfLower.Normal.IsNearXY() == false )
 			{
@@ -557,7 +557,7 @@ namespace ValleLia.Primitives
 
 			PointArray sa = shapeOfLower.Divide( divideSetting );
 
-			Mesh mesh = new Mesh();
+			Math.Mesh mesh = new Math.Mesh();
 
 			for( int i = 0; i < sa.Count; i++ )
 			{
@@ -565,7 +565,7 @@ namespace ValleLia.Primitives
 				mesh.AddVertex( p );
 			}
 
-			Point vect = shapeOfLower.Normal * depth;
+			Math.Point vect = shapeOfLower.Normal * depth;
 
 			for( int i = 0; i < sa.Count; i++ )
 			{
@@ -755,7 +755,7 @@ namespace ValleLia.Primitives
 		{
 			GdiItem showItem = null, hideItem = null;
 
-			Circle cir = this.ShapeOfLower;
+			Math.Circle cir = this.ShapeOfLower;
 			double depth = this.Depth;
 
 			if( drawingSurface != null )
@@ -874,7 +874,7 @@ namespace ValleLia.Primitives
 			item.CrossLinePenWidth = this.PenWidth;
 			item.CrossLinePenPattern = this.PenPattern;
 
-			Circle cir = this.ShapeOfLower;
+			Math.Circle cir = this.ShapeOfLower;
 			double depth = this.Depth;
 
 			if( drawingSurface != null )
@@ -923,8 +923,8 @@ namespace ValleLia.Primitives
 						{
 							if( HideShapeOfUpper == false )
 							{
-								Circle upperCirle = cir;
-								Point vect = upperCirle.Normal * depth;
+								Math.Circle upperCirle = cir;
+								Math.Point vect = upperCirle.Normal * depth;
 								upperCirle.Center += vect;
 
 								hatch.AddHatch( upperCirle, hatchStyle );
@@ -935,7 +935,7 @@ namespace ValleLia.Primitives
 						{
 							// Both ends are passed as hidden so that the side-wall mesh adds no
 							// cap edges to the hatch.
-							Mesh mesh = CreateMeshSideFace( cir, depth, true, true );
+							Math.Mesh mesh = CreateMeshSideFace( cir, depth, true, true );
 
 							if( mesh != null )
 							{
@@ -960,7 +960,7 @@ namespace ValleLia.Primitives
 
 			// This one mesh, built at the real size, is shared by the hide, cross-line and
 			// in-entity lists, so changes to it affect all of them.
-			Mesh mesh_HideMesh = CreateMesh( Calc.DefaultDivideSetting, cir, depth, hideLower, hideUpper, 0 );
+			Math.Mesh mesh_HideMesh = CreateMesh( Calc.DefaultDivideSetting, cir, depth, hideLower, hideUpper, 0 );
 
 			mesh_HideMesh.DeleteBackFace();
 			mesh_HideMesh.PurgeVertex();
@@ -969,7 +969,7 @@ namespace ValleLia.Primitives
 			{
 				if( simple == true )
 				{
-					Mesh simpleMesh = CreateMeshSimple( Calc.DefaultDivideSetting, cir, depth, 0 );
+					Math.Mesh simpleMesh = CreateMeshSimple( Calc.DefaultDivideSetting, cir, depth, 0 );
 
 					simpleMesh.DeleteBackFace();
 					simpleMesh.PurgeVertex();
@@ -990,7 +990,7 @@ namespace ValleLia.Primitives
 					{
 						if( simple == true )
 						{
-							Mesh gapSimpleMesh = CreateMeshSimple( Calc.DefaultDivideSetting, cir, depth, gap );
+							Math.Mesh gapSimpleMesh = CreateMeshSimple( Calc.DefaultDivideSetting, cir, depth, gap );
 
 							gapSimpleMesh.DeleteBackFace();
 							gapSimpleMesh.PurgeVertex();
@@ -1002,7 +1002,7 @@ namespace ValleLia.Primitives
 							Boolean upper = HideShapeOfUpper;
 							Boolean lower = HideShapeOfLower;
 
-							Mesh gapMesh = CreateMesh( Calc.DefaultDivideSetting, cir, depth, lower, upper, gap );
+							Math.Mesh gapMesh = CreateMesh( Calc.DefaultDivideSetting, cir, depth, lower, upper, gap );
 
 							gapMesh.DeleteBackFace();
 							gapMesh.PurgeVertex();
@@ -1044,7 +1044,7 @@ namespace ValleLia.Primitives
 				item.HideBack = true;
 				item.AlphaType = this.ShadingAlphaType;
 
-				Circle circle = this.ShapeOfLower;
+				Math.Circle circle = this.ShapeOfLower;
 				// The radius grows by 2 so that the texture lies just outside the solid surface.
 				circle.Radius += 2; // 描画できるように微妙に大きくする。
 
@@ -1070,13 +1070,13 @@ namespace ValleLia.Primitives
 				info.Rectangle.Height = this.ShapeOfLower.Radius * 2;
 				info.Depth = this.Depth;
 
-				Circle upper = this.ShapeOfLower;
-				Point depth = this.ShapeOfLower.Normal * Depth;
+				Math.Circle upper = this.ShapeOfLower;
+				Math.Point depth = this.ShapeOfLower.Normal * Depth;
 				upper.Center += depth;
 
 				if( HideShapeOfLower == false )
 				{
-					Circle circle = this.ShapeOfLower;
+					Math.Circle circle = this.ShapeOfLower;
 					circle.Normal.Reverse();
 					item.AddPrimitive( circle, createSettings.get_CreateEdgeLine(shadingEntity.MaterialType) );
 				}
@@ -1086,7 +1086,7 @@ namespace ValleLia.Primitives
 					item.AddPrimitive( upper, createSettings.get_CreateEdgeLine(shadingEntity.MaterialType) );
 				}
 
-				Point normal = new Point();
+				Math.Point normal = new Math.Point();
 				PointArray sa = this.ShapeOfLower.Divide( Application.ShadingSettings.DivideSetting );
 
 				PointArray tb = new PointArray();
@@ -1107,7 +1107,7 @@ namespace ValleLia.Primitives
 				int first = item.VertexCount;
 				item.AddVertex( sa, tb );
 
-				Point v = this.ShapeOfLower.Normal * this.Depth;
+				Math.Point v = this.ShapeOfLower.Normal * this.Depth;
 
 				// Moves the same point array up by the height, so the second AddVertex adds the
 				// upper ring, placed right after the lower one.
@@ -1124,8 +1124,8 @@ namespace ValleLia.Primitives
 				}
 				else
 				{
-					Point temp = this.ShapeOfLower.Normal * (this.Depth / 2);
-					Point center = this.ShapeOfLower.Center + temp;
+					Math.Point temp = this.ShapeOfLower.Normal * (this.Depth / 2);
+					Math.Point center = this.ShapeOfLower.Center + temp;
 
 					// A drill mesh is anchored at the midpoint of the axis.
 					shadingEntity.AddDrill( item, center );
@@ -1143,7 +1143,7 @@ namespace ValleLia.Primitives
 			Box box = GetBoundingBox();
 
 			// Anything wholly outside the range yields an empty list.
-			if( explode2DSettings.Range.Contains3D( box ) != Rectangle.ContainsRes.Outside )
+			if( explode2DSettings.Range.Contains3D( box ) != Math.Rectangle.ContainsRes.Outside )
 			{
 				PointArray sa = null;
 
@@ -1244,37 +1244,37 @@ namespace ValleLia.Primitives
 			// 下辺の４方向
 			for( int i = 0; i < 4; i++ )
 			{
-				Point p = this.ShapeOfLower.get_Edge(i);
+				Math.Point p = this.ShapeOfLower.get_Edge(i);
 				searchPoints.AddPrimitivePoint( p, drawingSurface );
 			}
 
 			// 下辺の４方向(45度)
 			for( int i = 0; i < 4; i++ )
 			{
-				Point p = this.ShapeOfLower.GetPointInCircumference( (i * 90) + 45 );
+				Math.Point p = this.ShapeOfLower.GetPointInCircumference( (i * 90) + 45 );
 				searchPoints.AddPrimitivePoint( p, drawingSurface );
 			}
 
 			// 上辺の中心
-			Circle circle = this.ShapeOfUpper;
+			Math.Circle circle = this.ShapeOfUpper;
 			searchPoints.AddPrimitivePoint( circle.Center, drawingSurface );
 
 			// 上辺の４方向
 			for( int i = 0; i < 4; i++ )
 			{
-				Point p = circle.get_Edge(i);
+				Math.Point p = circle.get_Edge(i);
 				searchPoints.AddPrimitivePoint( p, drawingSurface );
 			}
 
 			// 上辺の４方向(45度)
 			for( int i = 0; i < 4; i++ )
 			{
-				Point p = circle.GetPointInCircumference( (i * 90) + 45 );
+				Math.Point p = circle.GetPointInCircumference( (i * 90) + 45 );
 				searchPoints.AddPrimitivePoint( p, drawingSurface );
 			}
 
 			// 上辺円と下辺円の中心点
-			Point s = (this.ShapeOfLower.Center + circle.Center) * 0.5;
+			Math.Point s = (this.ShapeOfLower.Center + circle.Center) * 0.5;
 			searchPoints.AddPrimitivePoint( s, drawingSurface );
 
 			// 上辺円と下辺円
@@ -1282,11 +1282,11 @@ namespace ValleLia.Primitives
 			searchPoints.AddPrimitiveLine( circle, drawingSurface );
 
 			// 筒の外周高さ線
-			Point vector = this.ShapeOfLower.Vector;
+			Math.Point vector = this.ShapeOfLower.Vector;
 
 			if( drawingSurface != null )
 			{
-				Point normal = this.ShapeOfLower.Normal;
+				Math.Point normal = this.ShapeOfLower.Normal;
 				normal *= drawingSurface.TransformMatrix;
 
 				// The snap lines along the height follow the silhouette in the current view: the
@@ -1295,7 +1295,7 @@ namespace ValleLia.Primitives
 				vector *= drawingSurface.TransformReverseMatrix;
 			}
 
-			Point temp = vector + this.ShapeOfLower.Center;
+			Math.Point temp = vector + this.ShapeOfLower.Center;
 
 			double angle = this.ShapeOfLower.GetAngle(temp);
 			angle = Angle.Revise360( angle );
@@ -1307,19 +1307,19 @@ namespace ValleLia.Primitives
 			angle = Calc.Round( angle );
 			angle2 = Calc.Round( angle2 );
 
-			Point p1 = this.ShapeOfLower.GetPointInCircumference(angle);
-			Point p2 = circle.GetPointInCircumference(angle);
+			Math.Point p1 = this.ShapeOfLower.GetPointInCircumference(angle);
+			Math.Point p2 = circle.GetPointInCircumference(angle);
 			searchPoints.AddPrimitiveLine( p1, p2, drawingSurface );
 
-			Point p3 = this.ShapeOfLower.GetPointInCircumference(angle2);
-			Point p4 = circle.GetPointInCircumference(angle2);
+			Math.Point p3 = this.ShapeOfLower.GetPointInCircumference(angle2);
+			Math.Point p4 = circle.GetPointInCircumference(angle2);
 			searchPoints.AddPrimitiveLine( p3, p4, drawingSurface );
 
 			GC.KeepAlive( this );
 		}
 
 
-		public override void Move( Point vector )
+		public override void Move( Math.Point vector )
 		{
 			this.ShapeOfLower.Move( vector );
 			GC.KeepAlive( this );
@@ -1351,7 +1351,7 @@ namespace ValleLia.Primitives
 		}
 
 
-		public override Box GetBoundingBox( Point normal, Point vector )
+		public override Box GetBoundingBox( Math.Point normal, Math.Point vector )
 		{
 			Box guideBox = new Box();
 			guideBox.Normal = normal;
@@ -1361,26 +1361,26 @@ namespace ValleLia.Primitives
 
 			double r = ShapeOfLower.Radius;
 
-			Point o = ShapeOfLower.Center;
-			Point vt = ShapeOfLower.Normal * Depth;
-			Point tt = ShapeOfLower.Center + vt;
+			Math.Point o = ShapeOfLower.Center;
+			Math.Point vt = ShapeOfLower.Normal * Depth;
+			Math.Point tt = ShapeOfLower.Center + vt;
 
 			// The extreme points are taken in three directions, each perpendicular to the axis, on
 			// both end circles. A cross product of parallel vectors gives zero, so in that case
 			// the unit vector depends on UnitVector's handling of a zero vector.
-			Point tempVect1 = Point.Cross( normal, ShapeOfLower.Normal );
-			Point vectLongAxis = Point.Cross( tempVect1.UnitVector(), ShapeOfLower.Normal );
-			Point vectShortAxis = vectLongAxis.UnitVector();
+			Math.Point tempVect1 = Math.Point.Cross( normal, ShapeOfLower.Normal );
+			Math.Point vectLongAxis = Math.Point.Cross( tempVect1.UnitVector(), ShapeOfLower.Normal );
+			Math.Point vectShortAxis = vectLongAxis.UnitVector();
 
-			Point tempVect2 = Point.Cross( vector, ShapeOfLower.Normal );
-			Point vectLongAxis2 = Point.Cross( tempVect2.UnitVector(), ShapeOfLower.Normal );
-			Point vectShortAxis2 = vectLongAxis2.UnitVector();
+			Math.Point tempVect2 = Math.Point.Cross( vector, ShapeOfLower.Normal );
+			Math.Point vectLongAxis2 = Math.Point.Cross( tempVect2.UnitVector(), ShapeOfLower.Normal );
+			Math.Point vectShortAxis2 = vectLongAxis2.UnitVector();
 
-			Point tempVect3 = Point.Cross( Point.Cross( normal, vector ), ShapeOfLower.Normal );
-			Point vectShortAxis3 = Point.Cross( tempVect3.UnitVector(), ShapeOfLower.Normal );
-			Point vectLongAxis3 = vectShortAxis3.UnitVector();
+			Math.Point tempVect3 = Math.Point.Cross( Math.Point.Cross( normal, vector ), ShapeOfLower.Normal );
+			Math.Point vectShortAxis3 = Math.Point.Cross( tempVect3.UnitVector(), ShapeOfLower.Normal );
+			Math.Point vectLongAxis3 = vectShortAxis3.UnitVector();
 
-			Point highAngle, lowOngle;
+			Math.Point highAngle, lowOngle;
 
 			highAngle = o + (vectShortAxis * r);
 			guideBox.ExpandArea( highAngle );
@@ -1446,7 +1446,7 @@ namespace ValleLia.Primitives
 		{
 			Box box = GetBoundingBox();
 
-			Point zVect = Point.ZVector;
+			Math.Point zVect = Math.Point.ZVector;
 
 			// A vertical axis already matches the beam frame, so the box is returned unchanged.
 			if( ShapeOfLower.Normal.IsParallel( zVect ) == true )
@@ -1455,17 +1455,17 @@ namespace ValleLia.Primitives
 				return box;
 			}
 
-			Point tempNv = Point.Cross( ShapeOfLower.Normal, Point.ZVector );
-			Point nv = tempNv.UnitVector();
+			Math.Point tempNv = Math.Point.Cross( ShapeOfLower.Normal, Math.Point.ZVector );
+			Math.Point nv = tempNv.UnitVector();
 
-			Point tempVect = Point.Cross( ShapeOfLower.Normal, nv );
-			Point vect = tempVect.UnitVector();
+			Math.Point tempVect = Math.Point.Cross( ShapeOfLower.Normal, nv );
+			Math.Point vect = tempVect.UnitVector();
 
 			// The box vector is turned to point upward (non-negative Z), so the beam frame is the
 			// same whichever way the axis points.
 			if( vect.Z < 0 ) vect = -vect;
 			box.Vector = vect;
-			box = box.GetSameBoxforBeamCase( Point.ZVector );
+			box = box.GetSameBoxforBeamCase( Math.Point.ZVector );
 
 			GC.KeepAlive( this );
 			return box;
@@ -1502,14 +1502,14 @@ namespace ValleLia.Primitives
 			parameter.SetValue<Boolean>( targetName + "HideShapeOfUpper", boolValue );
 
 
-			Point pointValue = this.ShapeOfLower.Center;
-			parameter.SetValue<Point>( targetName + "Center", pointValue );
+			Math.Point pointValue = this.ShapeOfLower.Center;
+			parameter.SetValue<Math.Point>( targetName + "Center", pointValue );
 
 			pointValue = this.ShapeOfLower.Normal;
-			parameter.SetValue<Point>( targetName + "Normal", pointValue );
+			parameter.SetValue<Math.Point>( targetName + "Normal", pointValue );
 
 			pointValue = this.ShapeOfLower.Vector;
-			parameter.SetValue<Point>( targetName + "Vector", pointValue );
+			parameter.SetValue<Math.Point>( targetName + "Vector", pointValue );
 
 			double radius = this.ShapeOfLower.Radius;
 			parameter.SetValue<double>( targetName + "Radius", radius );
@@ -1547,15 +1547,15 @@ namespace ValleLia.Primitives
 
 		public override void GetParametricPointParameter( string targetName, SettingsProvider parameter )
 		{
-			parameter.SetValue<Point>( targetName + "Center", ShapeOfLower.Center );
+			parameter.SetValue<Math.Point>( targetName + "Center", ShapeOfLower.Center );
 
 			GC.KeepAlive( this );
 		}
 
 
-		public override void GetParametricAxisParameter( Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter )
+		public override void GetParametricAxisParameter( Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter )
 		{
-			Point[] vectors = new Point[]
+			Math.Point[] vectors = new Math.Point[]
 			{
 				ShapeOfLower.Vector,
 				ShapeOfLower.YVector,
@@ -1695,7 +1695,7 @@ namespace ValleLia.Primitives
 		}
 
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return ShapeOfLower.Center;
 		}

@@ -56,7 +56,7 @@ namespace ValleLia.Primitives
     /// <summary>
     /// 下端の円
     /// </summary>
-    public Circle ShapeOfLower;
+    public Math.Circle ShapeOfLower;
     /// <summary>
     /// 開口の半径
     /// </summary>
@@ -69,13 +69,13 @@ namespace ValleLia.Primitives
     /// <summary>
     /// 開口の円
     /// </summary>
-    public Circle ShapeOfPass
+    public Math.Circle ShapeOfPass
     {
       get
       {
         // Circle is copied by value here, so moving the copy leaves ShapeOfLower unchanged. The
         // opening sits at mid-depth.
-        Circle circle = ShapeOfLower;
+        Math.Circle circle = ShapeOfLower;
         circle.Center += circle.Normal * Depth * 0.5;
         circle.Radius = RadiusOfPass;
         return circle;
@@ -84,12 +84,12 @@ namespace ValleLia.Primitives
     /// <summary>
     /// 上端の円
     /// </summary>
-    public Circle ShapeOfUpper
+    public Math.Circle ShapeOfUpper
     {
       get
       {
         // The upper rim shares the lower radius. Only the opening radius differs.
-        Circle circle = ShapeOfLower;
+        Math.Circle circle = ShapeOfLower;
         circle.Center += circle.Normal * Depth;
         return circle;
       }
@@ -111,7 +111,7 @@ namespace ValleLia.Primitives
     /// <param name="simple"></param>
     /// <param name="sideFaceMesh"></param>
     private bool AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem,
-      Circle shapeOfLower, double radiusOfPass, double depth, bool simple, ref Mesh sideFaceMesh)
+      Math.Circle shapeOfLower, double radiusOfPass, double depth, bool simple, ref Math.Mesh sideFaceMesh)
     {
       int direction = -1;
 
@@ -154,21 +154,21 @@ namespace ValleLia.Primitives
     /// <param name="showItem"></param>
     /// <param name="hideItem"></param>
     private void AddDrawItemToByCalc(IAddDrawItem showItem, IAddDrawItem hideItem,
-      Circle shapeOfLower, double radiusOfPass, double depth, int direction, bool simple)
+      Math.Circle shapeOfLower, double radiusOfPass, double depth, int direction, bool simple)
     {
       if (direction == 1)
       {
         // In a side view the rim projects to a line through the centre along a vector
         // perpendicular to the normal, and p1/p2 are its ends.
-        Point vector = shapeOfLower.Normal.Vertical();
+        Math.Point vector = shapeOfLower.Normal.Vertical();
         shapeOfLower.Vector = vector;
-        Point r1 = shapeOfLower.Vector * shapeOfLower.Radius;
-        Point vzv = shapeOfLower.Normal * depth;
+        Math.Point r1 = shapeOfLower.Vector * shapeOfLower.Radius;
+        Math.Point vzv = shapeOfLower.Normal * depth;
 
-        Point p1 = shapeOfLower.Center + r1;
-        Point p2 = shapeOfLower.Center - r1;
-        Point p1v = p1 + vzv;
-        Point p2v = p2 + vzv;
+        Math.Point p1 = shapeOfLower.Center + r1;
+        Math.Point p2 = shapeOfLower.Center - r1;
+        Math.Point p1v = p1 + vzv;
+        Math.Point p2v = p2 + vzv;
 
         if (simple)
         {
@@ -195,7 +195,7 @@ namespace ValleLia.Primitives
         }
         else
         {
-          Arc arc = new Arc();
+          Math.Arc arc = new Math.Arc();
           {
             arc.Center = shapeOfLower.Center;
             arc.Normal = shapeOfLower.Normal;
@@ -248,11 +248,11 @@ namespace ValleLia.Primitives
             // = 5.
             double b = System.Math.PI / 2.0 - (System.Math.PI - (System.Math.Atan2(hv, a) * 2.0));
             double r2 = hv / System.Math.Cos(b);
-            Point r2hu = shapeOfLower.Vector * (r2 - a);
-            Point du = shapeOfLower.Normal * hv;
-            Arc arc = new Arc();
+            Math.Point r2hu = shapeOfLower.Vector * (r2 - a);
+            Math.Point du = shapeOfLower.Normal * hv;
+            Math.Arc arc = new Math.Arc();
             {
-              arc.Normal = Point.ZVector;
+              arc.Normal = Math.Point.ZVector;
               arc.Vector = shapeOfLower.Normal;
               arc.Radius = r2;
               double start = Angle.ToDegree(b);
@@ -263,20 +263,20 @@ namespace ValleLia.Primitives
             // second arc is turned 180° to mirror the first onto the other side.
             if (radiusOfPass > shapeOfLower.Radius)
             {
-              Point c = p2 + du + r2hu;
+              Math.Point c = p2 + du + r2hu;
               arc.Center = c;
               showItem.AddArc(arc);
-              Point cv = p1 + du - r2hu;
+              Math.Point cv = p1 + du - r2hu;
               arc.Center = cv;
               arc.StartAngle += 180.0;
               showItem.AddArc(arc);
             }
             else
             {
-              Point c = p1 + du + r2hu;
+              Math.Point c = p1 + du + r2hu;
               arc.Center = c;
               showItem.AddArc(arc);
-              Point cv = p2 + du - r2hu;
+              Math.Point cv = p2 + du - r2hu;
               arc.Center = cv;
               arc.StartAngle += 180.0;
               showItem.AddArc(arc);
@@ -303,8 +303,8 @@ namespace ValleLia.Primitives
         }
         else
         {
-          Circle shapeOfUpper = shapeOfLower;
-          Point zv = shapeOfLower.Normal * depth;
+          Math.Circle shapeOfUpper = shapeOfLower;
+          Math.Point zv = shapeOfLower.Normal * depth;
 
           shapeOfUpper.Center += zv;
 
@@ -325,9 +325,9 @@ namespace ValleLia.Primitives
         {
           if (radiusOfPass > shapeOfLower.Radius)
           {
-            Circle shapePass = shapeOfLower;
+            Math.Circle shapePass = shapeOfLower;
             shapePass.Radius = radiusOfPass;
-            Point l = shapeOfLower.Normal * (depth * 0.5);
+            Math.Point l = shapeOfLower.Normal * (depth * 0.5);
             shapePass.Center += l;
             if (showItem != null)
               showItem.AddCircle(shapePass);
@@ -342,7 +342,7 @@ namespace ValleLia.Primitives
     /// <param name="showItem"></param>
     /// <param name="hideItem"></param>
     private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem,
-      Circle shapeOfLower, double radiusOfPass, double depth, ref Mesh sideFaceMesh)
+      Math.Circle shapeOfLower, double radiusOfPass, double depth, ref Math.Mesh sideFaceMesh)
     {
       // The mesh is built once and handed back by ref, so the later hatch and fill steps reuse it
       // and don't rebuild it.
@@ -376,8 +376,8 @@ namespace ValleLia.Primitives
         {
           if (shapeOfLower.Normal.Z >= 0.001)
           {
-            Circle shapeOfUpper = shapeOfLower;
-            Point zv = shapeOfLower.Normal * depth;
+            Math.Circle shapeOfUpper = shapeOfLower;
+            Math.Point zv = shapeOfLower.Normal * depth;
             shapeOfUpper.Center += zv;
             showItem.AddCircle(shapeOfUpper);
           }
@@ -392,8 +392,8 @@ namespace ValleLia.Primitives
         }
         if (HideShapeOfUpper)
         {
-          Circle shapeOfUpper = shapeOfLower;
-          Point zv = shapeOfLower.Normal * depth;
+          Math.Circle shapeOfUpper = shapeOfLower;
+          Math.Point zv = shapeOfLower.Normal * depth;
           shapeOfUpper.Center += zv;
           hideItem.AddCircle(shapeOfUpper);
         }
@@ -404,10 +404,10 @@ namespace ValleLia.Primitives
     /// Mesh を作成
     /// </summary>
     /// <returns></returns>
-    public static Mesh CreateMeshSideFace(Circle shapeOfLower, double radiusOfPass, double depth,
+    public static Math.Mesh CreateMeshSideFace(Math.Circle shapeOfLower, double radiusOfPass, double depth,
       bool hideShapeOfLower, bool hideShapeOfUpper)
     {
-      Mesh faceMesh = new Mesh();
+      Math.Mesh faceMesh = new Math.Mesh();
       int divisionCount;
       int divisionCountR;
       if (Calc.IsNearValue(shapeOfLower.Radius, radiusOfPass))
@@ -418,7 +418,7 @@ namespace ValleLia.Primitives
           faceMesh.AddVertex((PointF)primaryPoints[c]);
         }
 
-        Point vzv = shapeOfLower.Normal * depth;
+        Math.Point vzv = shapeOfLower.Normal * depth;
         for (int c = 0; c < primaryPoints.Count; c++)
         {
           faceMesh.AddVertex((PointF)(primaryPoints[c] + vzv));
@@ -453,13 +453,13 @@ namespace ValleLia.Primitives
           double cos = System.Math.Cos(angle);
           double sin = System.Math.Sin(angle);
           double r = ar1;
-          Circle circleL = shapeOfLower;
-          Point vector = circleL.Normal * hv;
+          Math.Circle circleL = shapeOfLower;
+          Math.Point vector = circleL.Normal * hv;
           circleL.Center += vector;
 
           circleL.Radius = radiusOfPass;
           double r3 = r * sin;
-          Point sinv = circleL.Normal * r3;
+          Math.Point sinv = circleL.Normal * r3;
           circleL.Center += sinv;
           double r4 = r * cos;
           if (shapeOfLower.Radius < radiusOfPass)
@@ -475,36 +475,36 @@ namespace ValleLia.Primitives
       }
       for (int c = 0; c < divisionCount; c++)
       {
-        Mesh.FaceEdgeFlags flags0, flags1;
+        Math.Mesh.FaceEdgeFlags flags0, flags1;
         // A bulging side hides its interior ring edges. A narrowing side shows them as back lines.
         // The first and last bands then override the edge at a shown rim.
         if (radiusOfPass > shapeOfLower.Radius)
         {
-          flags0 = Mesh.FaceEdgeFlags.lineHide;
-          flags1 = Mesh.FaceEdgeFlags.lineHide;
+          flags0 = Math.Mesh.FaceEdgeFlags.lineHide;
+          flags1 = Math.Mesh.FaceEdgeFlags.lineHide;
         }
         else
         {
-          flags0 = Mesh.FaceEdgeFlags.lineBack;
-          flags1 = Mesh.FaceEdgeFlags.lineBack;
+          flags0 = Math.Mesh.FaceEdgeFlags.lineBack;
+          flags1 = Math.Mesh.FaceEdgeFlags.lineBack;
         }
         // The first band's start edge is the lower rim. It is a back line when the lower cap faces
         // away, otherwise front.
         if (c == 0 && !hideShapeOfLower)
         {
           if (shapeOfLower.Normal.Z <= -0.001)
-            flags0 = Mesh.FaceEdgeFlags.lineBack;
+            flags0 = Math.Mesh.FaceEdgeFlags.lineBack;
           else
-            flags0 = Mesh.FaceEdgeFlags.lineFront;
+            flags0 = Math.Mesh.FaceEdgeFlags.lineFront;
         }
         // The last band's end edge is the upper rim, with the facing test mirrored from the lower
         // rim.
         if (c == (divisionCount - 1) && !hideShapeOfUpper)
         {
           if (shapeOfLower.Normal.Z >= 0.001)
-            flags1 = Mesh.FaceEdgeFlags.lineBack;
+            flags1 = Math.Mesh.FaceEdgeFlags.lineBack;
           else
-            flags1 = Mesh.FaceEdgeFlags.lineFront;
+            flags1 = Math.Mesh.FaceEdgeFlags.lineFront;
         }
         // Vertex indices are short, so divisionCountR × (divisionCount+1) must stay below 32768 or
         // the casts wrap.
@@ -518,17 +518,17 @@ namespace ValleLia.Primitives
     /// Mesh を作成
     /// </summary>
     /// <returns></returns>
-    public override Mesh CreateMesh(DivideSetting divideSetting)
+    public override Math.Mesh CreateMesh(DivideSetting divideSetting)
     {
       return CreateMesh(divideSetting,
         ShapeOfLower, RadiusOfPass, Depth, HideShapeOfLower, HideShapeOfUpper, 0.0);
     }
 
-    public static Mesh CreateMesh(DivideSetting divideSetting,
-        Circle shapeOfLower, double radiusOfPass, double depth,
+    public static Math.Mesh CreateMesh(DivideSetting divideSetting,
+        Math.Circle shapeOfLower, double radiusOfPass, double depth,
         bool hideShapeOfLower, bool hideShapeOfUpper, double gap)
     {
-      Mesh faceMesh = new Mesh();
+      Math.Mesh faceMesh = new Math.Mesh();
       int divisionCount;
       int divisionCountR;
       if (Calc.IsNearValue(shapeOfLower.Radius, radiusOfPass))
@@ -536,7 +536,7 @@ namespace ValleLia.Primitives
         // 単純円柱
         if (gap != 0.0)
         {
-          Point m = shapeOfLower.Normal * gap;
+          Math.Point m = shapeOfLower.Normal * gap;
           shapeOfLower.Center -= m;
           shapeOfLower.Radius += gap;
           depth += gap * 2.0;
@@ -547,7 +547,7 @@ namespace ValleLia.Primitives
           faceMesh.AddVertex((PointF)shapePartLower[c]);
         }
         // vzv
-        Point vzv = shapeOfLower.Normal * depth;
+        Math.Point vzv = shapeOfLower.Normal * depth;
         for (int c = 0; c < shapePartLower.Count; c++)
         {
           faceMesh.AddVertex((PointF)(shapePartLower[c] + vzv));
@@ -579,17 +579,17 @@ namespace ValleLia.Primitives
         double ar1 = hv / ar2;
         divisionCount = Calc.GetDivideCount(divideSetting, Angle.ToDegree(a2), ar1);
         divisionCountR = Calc.GetDivideCount(divideSetting, 360.0, System.Math.Max(shapeOfLower.Radius, radiusOfPass));
-        Point center = shapeOfLower.Center;
-        Point vzv = shapeOfLower.Normal * depth;
-        Point centerV = shapeOfLower.Center + vzv;
+        Math.Point center = shapeOfLower.Center;
+        Math.Point vzv = shapeOfLower.Normal * depth;
+        Math.Point centerV = shapeOfLower.Center + vzv;
 
         if (gap != 0.0)
         {
-          Point vz = shapeOfLower.Normal * gap;
+          Math.Point vz = shapeOfLower.Normal * gap;
           center -= vz;
-          Point vzv2 = shapeOfLower.Normal * gap;
+          Math.Point vzv2 = shapeOfLower.Normal * gap;
           centerV += vzv2;
-          Circle circle = shapeOfLower;
+          Math.Circle circle = shapeOfLower;
           {
             circle.Center = center;
           }
@@ -608,13 +608,13 @@ namespace ValleLia.Primitives
           double cos = System.Math.Cos(angle);
           double sin = System.Math.Sin(angle);
           double r = ar1;
-          Circle circleL = shapeOfLower;
-          Point vector = circleL.Normal * hv;
+          Math.Circle circleL = shapeOfLower;
+          Math.Point vector = circleL.Normal * hv;
           circleL.Center += vector;
 
           circleL.Radius = radiusOfPass;
           double r3 = r * sin;
-          Point sinv = circleL.Normal * r3;
+          Math.Point sinv = circleL.Normal * r3;
           circleL.Center += sinv;
           double r4 = r * cos;
           if (shapeOfLower.Radius < radiusOfPass)
@@ -629,7 +629,7 @@ namespace ValleLia.Primitives
         }
         if (gap != 0.0)
         {
-          Circle circle = shapeOfLower;
+          Math.Circle circle = shapeOfLower;
           {
             circle.Center = centerV;
           }
@@ -643,13 +643,13 @@ namespace ValleLia.Primitives
         faceMesh.AddVertex((PointF)centerV);
       }
       //
-      Mesh.FaceEdgeFlags flags1 = hideShapeOfLower ? Mesh.FaceEdgeFlags.lineHide : Mesh.FaceEdgeFlags.lineFront;
-      Mesh.FaceEdgeFlags flags1v = hideShapeOfUpper ? Mesh.FaceEdgeFlags.lineHide : Mesh.FaceEdgeFlags.lineFront;
+      Math.Mesh.FaceEdgeFlags flags1 = hideShapeOfLower ? Math.Mesh.FaceEdgeFlags.lineHide : Math.Mesh.FaceEdgeFlags.lineFront;
+      Math.Mesh.FaceEdgeFlags flags1v = hideShapeOfUpper ? Math.Mesh.FaceEdgeFlags.lineHide : Math.Mesh.FaceEdgeFlags.lineFront;
       for (int c = 0; c < divisionCount; c++)
       {
         short lineBegin = (short)(c * divisionCountR);
-        Mesh.FaceEdgeFlags flagsE = (c == (divisionCount - 1)) ? flags1v : Mesh.FaceEdgeFlags.lineHide;
-        Mesh.FaceEdgeFlags flagsS = (c == 0) ? flags1 : Mesh.FaceEdgeFlags.lineHide;
+        Math.Mesh.FaceEdgeFlags flagsE = (c == (divisionCount - 1)) ? flags1v : Math.Mesh.FaceEdgeFlags.lineHide;
+        Math.Mesh.FaceEdgeFlags flagsS = (c == 0) ? flags1 : Math.Mesh.FaceEdgeFlags.lineHide;
         {
           faceMesh.AddLoopFace(lineBegin, (short)(lineBegin + divisionCountR), (short)divisionCountR, flagsS, flagsE);
         }
@@ -814,10 +814,10 @@ namespace ValleLia.Primitives
       GdiItem hideItem = null;
       GdiItem hatchItem = null;
       FillItem fillItem = null;
-      Mesh faceMesh = null;
+      Math.Mesh faceMesh = null;
       double depth, radiusOfPass;
       #region TransformMatrix
-      Circle shapeOfLower = this.ShapeOfLower;
+      Math.Circle shapeOfLower = this.ShapeOfLower;
       radiusOfPass = RadiusOfPass;
       depth = Depth;
       if (drawingSurface != null)
@@ -889,8 +889,8 @@ namespace ValleLia.Primitives
               {
                 if (shapeOfLower.Normal.Z >= 0.001)
                 {
-                  Circle shapeOfUpper = shapeOfLower;
-                  Point zv = shapeOfLower.Normal * depth;
+                  Math.Circle shapeOfUpper = shapeOfLower;
+                  Math.Point zv = shapeOfLower.Normal * depth;
                   shapeOfUpper.Center += zv;
                   hatchItem.AddHatch(shapeOfUpper, hatchStyle);
                 }
@@ -927,8 +927,8 @@ namespace ValleLia.Primitives
           {
             if (shapeOfLower.Normal.Z >= 0.001)
             {
-              Circle shapeOfUpper = shapeOfLower;
-              Point zv = shapeOfLower.Normal * depth;
+              Math.Circle shapeOfUpper = shapeOfLower;
+              Math.Point zv = shapeOfLower.Normal * depth;
               shapeOfUpper.Center += zv;
               fillItem.AddCircle(shapeOfUpper);
             }
@@ -954,9 +954,9 @@ namespace ValleLia.Primitives
       HiddenEntityItem hiddenEntityItem;
       HiddenLine hiddenLine;
       double depth, radiusOfPass;
-      Mesh mesh = null;
+      Math.Mesh mesh = null;
       #region TransformMatrix
-      Circle shapeOfLower = this.ShapeOfLower;
+      Math.Circle shapeOfLower = this.ShapeOfLower;
       radiusOfPass = RadiusOfPass;
       depth = Depth;
       if (drawingSurface != null)
@@ -1022,8 +1022,8 @@ namespace ValleLia.Primitives
                   {
                     if (shapeOfLower.Normal.Z >= 0.001)
                     {
-                      Circle shapeOfUpper = shapeOfLower;
-                      Point zv = shapeOfLower.Normal * depth;
+                      Math.Circle shapeOfUpper = shapeOfLower;
+                      Math.Point zv = shapeOfLower.Normal * depth;
                       shapeOfUpper.Center += zv;
                       hiddenLine.AddHatch(shapeOfUpper, hatchStyle2);
                     }
@@ -1059,7 +1059,7 @@ namespace ValleLia.Primitives
             hideShapeOfUpper = HideShapeOfUpper;
             hideShapeOfLower = HideShapeOfLower;
             // A second, enlarged copy grown by the surface's gap gives the clearance mesh.
-            Mesh gapMesh = CreateMesh((ValleLia.Math.Calc.DefaultDivideSetting), shapeOfLower, radiusOfPass, depth, hideShapeOfLower, hideShapeOfUpper, gap);
+            Math.Mesh gapMesh = CreateMesh((ValleLia.Math.Calc.DefaultDivideSetting), shapeOfLower, radiusOfPass, depth, hideShapeOfLower, hideShapeOfUpper, gap);
             gapMesh.DeleteBackFace();
             gapMesh.PurgeVertex();
             hiddenEntityItem.GapHideMeshes.Add(gapMesh);
@@ -1102,8 +1102,8 @@ namespace ValleLia.Primitives
       int divisionCount;
       int divisionCountR;
       //
-      Circle shapeOfUpper = this.ShapeOfLower;
-      Point vv = shapeOfUpper.Normal * Depth;
+      Math.Circle shapeOfUpper = this.ShapeOfLower;
+      Math.Point vv = shapeOfUpper.Normal * Depth;
       shapeOfUpper.Center += vv;
       if (Calc.IsNearValue(this.ShapeOfLower.Radius, this.RadiusOfPass))
       {
@@ -1114,12 +1114,12 @@ namespace ValleLia.Primitives
         {
           // For a straight cylinder the normal is radial, and the same normals are reused for the
           // upper ring, since shifting along the axis doesn't change them.
-          Point nn = shapeL[c] - ShapeOfLower.Center;
+          Math.Point nn = shapeL[c] - ShapeOfLower.Center;
           nn = nn.UnitVector();
           n.Add(nn);
         }
         shadingItem.AddVertex(shapeL, n);
-        Point vzv = this.ShapeOfLower.Normal * Depth;
+        Math.Point vzv = this.ShapeOfLower.Normal * Depth;
 
         shapeL.Move(vzv);
         shadingItem.AddVertex(shapeL, n);
@@ -1146,7 +1146,7 @@ namespace ValleLia.Primitives
         // shapeU is the circle holding the profile arc's centre. Side normals point from that
         // centre toward each surface point, flipped in the narrowing case so they still face
         // outward.
-        Circle circle = this.ShapeOfPass;
+        Math.Circle circle = this.ShapeOfPass;
         {
           if (this.ShapeOfLower.Radius < this.RadiusOfPass)
           {
@@ -1162,12 +1162,12 @@ namespace ValleLia.Primitives
         for (int cV = 0; cV <= divisionCount; cV++)
         {
           double angle = (cV * delAngle) - a2;
-          Circle shapeLower = ShapeOfLower;
-          Point yv = shapeLower.Normal * hv;
+          Math.Circle shapeLower = ShapeOfLower;
+          Math.Point yv = shapeLower.Normal * hv;
           shapeLower.Center += yv;
           shapeLower.Radius = RadiusOfPass;
           double r3 = System.Math.Sin(angle) * ar1;
-          Point yv2 = shapeLower.Normal * r3;
+          Math.Point yv2 = shapeLower.Normal * r3;
           shapeLower.Center += yv2;
           double r4 = System.Math.Cos(angle) * ar1;
           if (this.ShapeOfLower.Radius < this.RadiusOfPass)
@@ -1183,14 +1183,14 @@ namespace ValleLia.Primitives
           {
             if (this.ShapeOfLower.Radius < this.RadiusOfPass)
             {
-              Point normalL = shape[cR] - shapeU[cR];
-              Point unitL = normalL.UnitVector();
+              Math.Point normalL = shape[cR] - shapeU[cR];
+              Math.Point unitL = normalL.UnitVector();
               shadingItem.AddVertex(shape[cR], unitL);
             }
             else
             {
-              Point normalL = shapeU[cR] - shape[cR];
-              Point unitL = normalL.UnitVector();
+              Math.Point normalL = shapeU[cR] - shape[cR];
+              Math.Point unitL = normalL.UnitVector();
               shadingItem.AddVertex(shape[cR], unitL);
             }
           }
@@ -1212,9 +1212,9 @@ namespace ValleLia.Primitives
       // 下蓋
       if (!HideShapeOfLower)
       {
-        Point normalLower = ShapeOfLower.Normal * -1.0;
+        Math.Point normalLower = ShapeOfLower.Normal * -1.0;
         shadingItem.AddVertex(ShapeOfLower.Center, normalLower);
-        Point normalLowerEdge = ShapeOfLower.Normal * -1.0;
+        Math.Point normalLowerEdge = ShapeOfLower.Normal * -1.0;
         shadingItem.AddVertex(ShapeOfLower.Divide(divisionCountR), normalLowerEdge);
         for (int c = startVertex + 1; c < startVertex + divisionCountR; c++)
         {
@@ -1254,7 +1254,7 @@ namespace ValleLia.Primitives
     public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, EnvelopeData envelopeData)
     {
       PrimitiveList list = new PrimitiveList();
-      Mesh faceMesh = null;
+      Math.Mesh faceMesh = null;
       ValleLia.Math.Box box = GetBoundingBox();
       // Skip the element entirely when its box lies outside the range.
       if (explode2DSettings.Range.Contains3D(box) != ValleLia.Math.Rectangle.ContainsRes.Not)
@@ -1304,8 +1304,8 @@ namespace ValleLia.Primitives
                     {
                       if (ShapeOfLower.Normal.Z >= 0.001)
                       {
-                        Circle shapeOfUpper = ShapeOfLower;
-                        Point zv = ShapeOfLower.Normal * Depth;
+                        Math.Circle shapeOfUpper = ShapeOfLower;
+                        Math.Point zv = ShapeOfLower.Normal * Depth;
                         shapeOfUpper.Center += zv;
                         hatchprimitive.AddHatch(shapeOfUpper, hatchStyle2);
                       }
@@ -1350,8 +1350,8 @@ namespace ValleLia.Primitives
               {
                 if (ShapeOfLower.Normal.Z >= 0.001)
                 {
-                  Circle shapeOfUpper = ShapeOfLower;
-                  Point zv = ShapeOfLower.Normal * Depth;
+                  Math.Circle shapeOfUpper = ShapeOfLower;
+                  Math.Point zv = ShapeOfLower.Normal * Depth;
                   shapeOfUpper.Center += zv;
                   fillprimitive.AddPaint(shapeOfUpper);
                 }
@@ -1386,49 +1386,49 @@ namespace ValleLia.Primitives
       searchPoints.AddPrimitivePoint(ShapeOfLower.Center, drawingSurface);
       for (int c = 0; c < 4; c++)
       {
-        Point edge = ShapeOfLower.get_Edge(c);
+        Math.Point edge = ShapeOfLower.get_Edge(c);
         searchPoints.AddPrimitivePoint(edge, drawingSurface);
       }
       for (int c = 0; c < 4; c++)
       {
         // Adds the 45°, 135°, 225° and 315° rim points between the four edge points.
-        Point edgec = ShapeOfLower.GetPointInCircumference(c * 90.0 + 45.0);
+        Math.Point edgec = ShapeOfLower.GetPointInCircumference(c * 90.0 + 45.0);
         searchPoints.AddPrimitivePoint(edgec, drawingSurface);
       }
 
-      Circle shapeOfUpper = ShapeOfUpper;
+      Math.Circle shapeOfUpper = ShapeOfUpper;
       searchPoints.AddPrimitivePoint(shapeOfUpper.Center, drawingSurface);
 
       for (int c = 0; c < 4; c++)
       {
-        Point edge = ShapeOfUpper.get_Edge(c);
+        Math.Point edge = ShapeOfUpper.get_Edge(c);
         searchPoints.AddPrimitivePoint(edge, drawingSurface);
       }
       for (int c = 0; c < 4; c++)
       {
-        Point edgec = ShapeOfUpper.GetPointInCircumference(c * 90.0 + 45.0);
+        Math.Point edgec = ShapeOfUpper.GetPointInCircumference(c * 90.0 + 45.0);
         searchPoints.AddPrimitivePoint(edgec, drawingSurface);
       }
 
       for (int c = 0; c < 4; c++)
       {
-        Point edge = ShapeOfPass.get_Edge(c);
+        Math.Point edge = ShapeOfPass.get_Edge(c);
         searchPoints.AddPrimitivePoint(edge, drawingSurface); ;
       }
 
       for (int c = 0; c < 4; c++)
       {
-        Point edgec = ShapeOfPass.GetPointInCircumference(c * 90.0 + 45.0);
+        Math.Point edgec = ShapeOfPass.GetPointInCircumference(c * 90.0 + 45.0);
         searchPoints.AddPrimitivePoint(edgec, drawingSurface);
       }
 
       // Snaps to the mid-point of the axis, which is the centre of the opening circle.
-      Point pz = (ShapeOfLower.Center + shapeOfUpper.Center) * 0.5;
+      Math.Point pz = (ShapeOfLower.Center + shapeOfUpper.Center) * 0.5;
       searchPoints.AddPrimitivePoint(pz, drawingSurface);
 
       searchPoints.AddPrimitiveLine(ShapeOfLower, drawingSurface);
 
-      Circle p2 = ShapeOfUpper;
+      Math.Circle p2 = ShapeOfUpper;
       searchPoints.AddPrimitiveLine(p2, drawingSurface);
     }
 
@@ -1436,7 +1436,7 @@ namespace ValleLia.Primitives
     /// 移動させる
     /// </summary>
     /// <param name="vector">移動ベクトル</param>
-    public override void Move(Point vector)
+    public override void Move(Math.Point vector)
     {
       // Moving, rotating and mirroring touch only the lower circle. The upper and opening circles
       // are derived from it, so they follow.
@@ -1546,8 +1546,8 @@ namespace ValleLia.Primitives
         bool v = HideShapeOfUpper;
         parameter.SetValue<bool>(targetName + "HideShapeOfUpper", v);
       }
-      parameter.SetValue<Point>(targetName + "ShapeOfLower.Center", ShapeOfLower.Center);
-      parameter.SetValue<Point>(targetName + "ShapeOfLower.Normal", ShapeOfLower.Normal);
+      parameter.SetValue<Math.Point>(targetName + "ShapeOfLower.Center", ShapeOfLower.Center);
+      parameter.SetValue<Math.Point>(targetName + "ShapeOfLower.Normal", ShapeOfLower.Normal);
       {
         double v = ShapeOfLower.Radius;
         parameter.SetValue<double>(targetName + "ShapeOfLower.Radius", v);
@@ -1592,7 +1592,7 @@ namespace ValleLia.Primitives
     /// <param name="parameter"></param>
     public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
     {
-      parameter.SetValue<Point>(targetName + "ShapeOfLower.Center", ShapeOfLower.Center);
+      parameter.SetValue<Math.Point>(targetName + "ShapeOfLower.Center", ShapeOfLower.Center);
     }
 
     /// <summary>
@@ -1601,9 +1601,9 @@ namespace ValleLia.Primitives
     /// <param name="vectorBaseAxis"></param>
     /// <param name="axis"></param>
     /// <param name="parameter"></param>
-    public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+    public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
     {
-      Point[] distAxis = new Point[]
+      Math.Point[] distAxis = new Math.Point[]
       {
         this.ShapeOfLower.Vector, this.ShapeOfLower.YVector, this.ShapeOfLower.Normal,
       };

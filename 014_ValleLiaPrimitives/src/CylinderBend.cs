@@ -21,7 +21,7 @@ namespace ValleLia.Primitives
         public uint CGColor;
         public bool HideShapeOfLower;
         public bool HideShapeOfUpper;
-        public Circle ShapeOfLower;
+        public Math.Circle ShapeOfLower;
         public double Deflection;
         public double Theta;
         public double StraightOfLower;
@@ -30,12 +30,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Only ShapeOfLower is stored. Every other section is worked out from it when asked for.
         /// </summary>
-        public Circle ShapeOfUpper
+        public Math.Circle ShapeOfUpper
         {
             get
             {
-                Point point;
-                Circle result = ShapeOfPassUpper;
+                Math.Point point;
+                Math.Circle result = ShapeOfPassUpper;
                 point = result.Normal * StraightOfUpper;
                 result.Center += point;
                 return result;
@@ -45,11 +45,11 @@ namespace ValleLia.Primitives
         /// <summary>
         /// The cross-section where the bend meets the upper straight.
         /// </summary>
-        public Circle ShapeOfPassUpper
+        public Math.Circle ShapeOfPassUpper
         {
             get
             {
-                Circle result = GetShapeOfBendPass(ShapeOfPassLower, Deflection, Theta);
+                Math.Circle result = GetShapeOfBendPass(ShapeOfPassLower, Deflection, Theta);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -59,12 +59,12 @@ namespace ValleLia.Primitives
         /// The cross-section where the lower straight meets the bend: the start moved along its
         /// normal by StraightOfLower.
         /// </summary>
-        public Circle ShapeOfPassLower
+        public Math.Circle ShapeOfPassLower
         {
             get
             {
-                Point point;
-                Circle result = ShapeOfLower;
+                Math.Point point;
+                Math.Circle result = ShapeOfLower;
                 point = result.Normal * StraightOfLower;
                 result.Center += point;
                 return result;
@@ -75,22 +75,22 @@ namespace ValleLia.Primitives
         /// A circle traced by the pipe's centerline: centered on the bend axis, with radius
         /// deflection, and its Vector aimed at the upper bend-end center.
         /// </summary>
-        public Circle ShapeOfTheta
+        public Math.Circle ShapeOfTheta
         {
             get
             {
-                Circle circle = default;
-                ref Point center = ref circle.Center;
+                Math.Circle circle = default;
+                ref Math.Point center = ref circle.Center;
                 center = ShapeOfLower.Center;
-                Point point9 = ShapeOfLower.Normal * StraightOfLower;
+                Math.Point point9 = ShapeOfLower.Normal * StraightOfLower;
                 circle.Center += point9;
-                Point point2 = ShapeOfLower.Vector * Deflection;
+                Math.Point point2 = ShapeOfLower.Vector * Deflection;
                 circle.Center -= point2;
                 circle.Radius = Deflection;
-                Point unitVectorY = ShapeOfLower.YVector * (-1.0);
+                Math.Point unitVectorY = ShapeOfLower.YVector * (-1.0);
                 circle.Normal = unitVectorY;
-                Point point4 = ShapeOfPassUpper.Center - circle.Center;
-                Point point12;
+                Math.Point point4 = ShapeOfPassUpper.Center - circle.Center;
+                Math.Point point12;
                 point12 = point4.UnitVector();
                 circle.Vector = point12;
                 return circle;
@@ -103,35 +103,35 @@ namespace ValleLia.Primitives
         /// axis and its Normal along the pipe.
         /// </summary>
         [IndexerName("ShapeOfBend")]
-        public Circle this[double interpolater]
+        public Math.Circle this[double interpolater]
         {
             get
             {
-                Point unitVectorX;
-                Arc arc = default;
+                Math.Point unitVectorX;
+                Math.Arc arc = default;
                 ref double radius = ref arc.Radius;
                 double num = Deflection;
                 radius = num;
-                Point point9 = ShapeOfLower.Vector * num;
-                Point center = ShapeOfLower.Center - point9;
+                Math.Point point9 = ShapeOfLower.Vector * num;
+                Math.Point center = ShapeOfLower.Center - point9;
                 arc.Center = center;
-                Point unitVectorY = ShapeOfLower.YVector * (-1.0);
+                Math.Point unitVectorY = ShapeOfLower.YVector * (-1.0);
                 arc.Normal = unitVectorY;
-                ref Point vector = ref arc.Vector;
+                ref Math.Point vector = ref arc.Vector;
                 vector = ShapeOfLower.Vector;
                 arc.StartAngle = 0.0;
                 double num3 = Theta;
                 arc.SweepAngle = num3;
-                Circle circle2 = default;
-                Point pointInCircumference = arc.GetPointInCircumference(num3 * interpolater);
+                Math.Circle circle2 = default;
+                Math.Point pointInCircumference = arc.GetPointInCircumference(num3 * interpolater);
                 circle2.Center = pointInCircumference;
                 circle2.Radius = ShapeOfLower.Radius;
-                Point point3 = circle2.Center - arc.Center;
-                Point point7;
+                Math.Point point3 = circle2.Center - arc.Center;
+                Math.Point point7;
                 point7 = point3.UnitVector();
                 circle2.Vector = point7;
-                Point yVector = ShapeOfLower.YVector;
-                Point point13 = Point.Cross(circle2.Vector, yVector);
+                Math.Point yVector = ShapeOfLower.YVector;
+                Math.Point point13 = Math.Point.Cross(circle2.Vector, yVector);
                 unitVectorX = point13.UnitVector();
                 circle2.Normal = unitVectorX;
                 return circle2;
@@ -149,7 +149,7 @@ namespace ValleLia.Primitives
                 if (0.0 < StraightOfUpper)
                 {
                     result = new Cylinder();
-                    Circle shapeOfPassUpper = ShapeOfPassUpper;
+                    Math.Circle shapeOfPassUpper = ShapeOfPassUpper;
                     result.ShapeOfLower = shapeOfPassUpper;
                     result.Depth = StraightOfUpper;
                 }
@@ -165,7 +165,7 @@ namespace ValleLia.Primitives
                 if (0.0 < StraightOfLower)
                 {
                     result = new Cylinder();
-                    ref Circle shapeOfLower = ref result.ShapeOfLower;
+                    ref Math.Circle shapeOfLower = ref result.ShapeOfLower;
                     shapeOfLower = ShapeOfLower;
                     result.Depth = StraightOfLower;
                 }
@@ -188,7 +188,7 @@ namespace ValleLia.Primitives
         /// the hidden-line caller stores this result.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shapeOfLower, Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool simple, ref Mesh sideFaceMesh)
+        private bool AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shapeOfLower, Math.Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool simple, ref Math.Mesh sideFaceMesh)
         {
             int num = -1;
             if (theta <= 180.0)
@@ -239,16 +239,16 @@ namespace ValleLia.Primitives
         /// Side view. Each end shows as a line across its diameter (simple) or a half circle. The
         /// sides are the two straight pairs and two arcs around the bend center.
         /// </summary>
-        private void AddDrawItemToByCalcSide(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shapeOfLower, Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool simple)
+        private void AddDrawItemToByCalcSide(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shapeOfLower, Math.Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool simple)
         {
             double num;
-            Point yVector = shapeOfLower.YVector;
-            Point point6 = shapeOfLower.Vector * shapeOfLower.Radius;
-            Point point9 = shapeOfLower.Center + point6;
-            Point point13 = shapeOfLower.Center - point6;
+            Math.Point yVector = shapeOfLower.YVector;
+            Math.Point point6 = shapeOfLower.Vector * shapeOfLower.Radius;
+            Math.Point point9 = shapeOfLower.Center + point6;
+            Math.Point point13 = shapeOfLower.Center - point6;
             point6 = shapeOfUpper.Vector * shapeOfUpper.Radius;
-            Point point17 = shapeOfUpper.Center + point6;
-            Point point21 = shapeOfUpper.Center - point6;
+            Math.Point point17 = shapeOfUpper.Center + point6;
+            Math.Point point21 = shapeOfUpper.Center - point6;
             if (simple)
             {
                 if (!HideShapeOfLower)
@@ -299,32 +299,32 @@ namespace ValleLia.Primitives
             }
             if (straightOfLower != 0.0 && showItem != null)
             {
-                Point point3 = shapeOfLower.Normal * straightOfLower;
-                Point end = point9 + point3;
+                Math.Point point3 = shapeOfLower.Normal * straightOfLower;
+                Math.Point end = point9 + point3;
                 showItem.AddLine(point9, end);
                 end = point13 + point3;
                 showItem.AddLine(point13, end);
             }
             if (straightOfUpper != 0.0 && showItem != null)
             {
-                Point point8 = shapeOfUpper.Normal * straightOfUpper;
+                Math.Point point8 = shapeOfUpper.Normal * straightOfUpper;
                 // The upper straight is drawn backwards from the upper end along minus its normal,
                 // because shapeOfUpper already sits at the end of that straight.
-                Point end = point17 - point8;
+                Math.Point end = point17 - point8;
                 showItem.AddLine(point17, end);
                 end = point21 - point8;
                 showItem.AddLine(point21, end);
             }
             if (theta != 0.0 && showItem != null)
             {
-                Arc arc = default;
-                Point point = shapeOfLower.Vector * (0.0 - deflection);
-                Point point2 = shapeOfLower.Normal * straightOfLower;
-                Point point3 = shapeOfLower.Center + point2 + point;
+                Math.Arc arc = default;
+                Math.Point point = shapeOfLower.Vector * (0.0 - deflection);
+                Math.Point point2 = shapeOfLower.Normal * straightOfLower;
+                Math.Point point3 = shapeOfLower.Center + point2 + point;
                 arc.Center = point3;
-                Point unitVectorY = yVector * (-1.0);
+                Math.Point unitVectorY = yVector * (-1.0);
                 arc.Normal = unitVectorY;
-                ref Point vector = ref arc.Vector;
+                ref Math.Point vector = ref arc.Vector;
                 vector = shapeOfLower.Vector;
                 // The inner and outer silhouettes are arcs at deflection minus radius and
                 // deflection plus radius. Example: deflection 100 and radius 20 give 80 and 120.
@@ -341,7 +341,7 @@ namespace ValleLia.Primitives
         /// View for a pipe whose start end faces roughly straight up or down. With theta 0 it is
         /// one circle: the lower end when its normal points down, otherwise the upper end.
         /// </summary>
-        private void AddDrawItemToByCalcVertical(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shapeOfLower, Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, [MarshalAs(UnmanagedType.U1)] bool simple)
+        private void AddDrawItemToByCalcVertical(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shapeOfLower, Math.Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, [MarshalAs(UnmanagedType.U1)] bool simple)
         {
             if (theta == 0.0)
             {
@@ -366,8 +366,8 @@ namespace ValleLia.Primitives
                 }
                 return;
             }
-            Point unitVectorX = shapeOfLower.YVector;
-            Point yPoint = unitVectorX * shapeOfLower.Radius;
+            Math.Point unitVectorX = shapeOfLower.YVector;
+            Math.Point yPoint = unitVectorX * shapeOfLower.Radius;
             // A lower normal pointing down means the start cap is visible. The outline then
             // continues from the end of the straight. Otherwise the straight end shows a visible
             // front half circle and a hidden back half.
@@ -383,7 +383,7 @@ namespace ValleLia.Primitives
                 }
                 if (straightOfLower != 0.0)
                 {
-                    Point point3 = shapeOfLower.Normal * straightOfLower;
+                    Math.Point point3 = shapeOfLower.Normal * straightOfLower;
                     shapeOfLower.Center += point3;
                 }
             }
@@ -391,7 +391,7 @@ namespace ValleLia.Primitives
             {
                 if (straightOfLower != 0.0)
                 {
-                    Point point7 = shapeOfLower.Normal * straightOfLower;
+                    Math.Point point7 = shapeOfLower.Normal * straightOfLower;
                     shapeOfLower.Center += point7;
                 }
                 showItem?.AddArc(shapeOfLower, -90.0, 180.0);
@@ -401,11 +401,11 @@ namespace ValleLia.Primitives
             {
                 if (showItem != null)
                 {
-                    Point point9 = shapeOfUpper.Center + yPoint;
-                    Point end = shapeOfLower.Center + yPoint;
+                    Math.Point point9 = shapeOfUpper.Center + yPoint;
+                    Math.Point end = shapeOfLower.Center + yPoint;
                     showItem.AddLine(end, point9);
-                    Point point11 = shapeOfUpper.Center - yPoint;
-                    Point end2 = shapeOfLower.Center - yPoint;
+                    Math.Point point11 = shapeOfUpper.Center - yPoint;
+                    Math.Point end2 = shapeOfLower.Center - yPoint;
                     showItem.AddLine(end2, point11);
                 }
             }
@@ -414,15 +414,15 @@ namespace ValleLia.Primitives
                 // The bend's two sides are arcs of radius deflection, shifted by plus and minus
                 // the tube radius along Y. This gives the silhouette when the pipe is seen along
                 // its start.
-                Point point2 = shapeOfLower.Vector * deflection;
-                Arc arc3 = default;
+                Math.Point point2 = shapeOfLower.Vector * deflection;
+                Math.Arc arc3 = default;
                 ref double radius = ref arc3.Radius;
                 double radius2 = deflection;
                 radius = radius2;
                 arc3.Center = shapeOfLower.Center + yPoint - point2;
-                Point reverseY = unitVectorX * -1.0;
+                Math.Point reverseY = unitVectorX * -1.0;
                 arc3.Normal = reverseY;
-                ref Point vector = ref arc3.Vector;
+                ref Math.Point vector = ref arc3.Vector;
                 vector = shapeOfLower.Vector;
                 arc3.StartAngle = 0.0;
                 arc3.SweepAngle = theta;
@@ -431,12 +431,12 @@ namespace ValleLia.Primitives
                 showItem.AddArc(arc3);
                 if (straightOfUpper != 0.0 && !shapeOfUpper.Normal.IsNearXY())
                 {
-                    Point point4 = shapeOfUpper.Normal * straightOfUpper;
-                    Point end = shapeOfUpper.Center + yPoint - point4;
-                    Point point10 = shapeOfUpper.Center + yPoint;
+                    Math.Point point4 = shapeOfUpper.Normal * straightOfUpper;
+                    Math.Point end = shapeOfUpper.Center + yPoint - point4;
+                    Math.Point point10 = shapeOfUpper.Center + yPoint;
                     showItem.AddLine(point10, end);
                     end = shapeOfUpper.Center - yPoint - point4;
-                    Point point12 = shapeOfUpper.Center - yPoint;
+                    Math.Point point12 = shapeOfUpper.Center - yPoint;
                     showItem.AddLine(point12, end);
                 }
             }
@@ -452,15 +452,15 @@ namespace ValleLia.Primitives
                     {
                         if (showItem != null)
                         {
-                            Point begin = shapeOfUpper.Center - yPoint;
-                            Point point15 = shapeOfUpper.Center + yPoint;
+                            Math.Point begin = shapeOfUpper.Center - yPoint;
+                            Math.Point point15 = shapeOfUpper.Center + yPoint;
                             showItem.AddLine(point15, begin);
                         }
                     }
                     else if (hideItem != null)
                     {
-                        Point point16 = shapeOfUpper.Center - yPoint;
-                        Point point18 = shapeOfUpper.Center + yPoint;
+                        Math.Point point16 = shapeOfUpper.Center - yPoint;
+                        Math.Point point18 = shapeOfUpper.Center + yPoint;
                         hideItem.AddLine(point18, point16);
                     }
                 }
@@ -492,7 +492,7 @@ namespace ValleLia.Primitives
             {
                 if (straightOfUpper != 0.0)
                 {
-                    Point point19 = shapeOfUpper.Normal * straightOfUpper;
+                    Math.Point point19 = shapeOfUpper.Normal * straightOfUpper;
                     shapeOfUpper.Center -= point19;
                 }
                 showItem?.AddArc(shapeOfUpper, -90.0, 180.0);
@@ -515,7 +515,7 @@ namespace ValleLia.Primitives
         /// later hatch and paint steps reuse it. A list is created only for each item that is
         /// present, so GetDrawLine fills only what is needed.
         /// </summary>
-        private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shapeOfLower, Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, ref Mesh sideFaceMesh)
+        private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shapeOfLower, Math.Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, ref Math.Mesh sideFaceMesh)
         {
             if (sideFaceMesh == null)
             {
@@ -565,14 +565,14 @@ namespace ValleLia.Primitives
         /// Adds one ring of shading vertices. Each normal points straight out from the ring center,
         /// which gives a smooth tube. The points argument is not written to here.
         /// </summary>
-        private void AddPoints(Circle shape, ShadingItem item, PointArray points, int divCountXY)
+        private void AddPoints(Math.Circle shape, ShadingItem item, PointArray points, int divCountXY)
         {
             PointArray vertexToPointArray = shape.Divide(divCountXY);
             for (int i = 0; i < divCountXY; i++)
             {
-                Point point = vertexToPointArray[i] - shape.Center;
-                Point unitVectorY = point.UnitVector();
-                Point bufferPoint2 = vertexToPointArray[i];
+                Math.Point point = vertexToPointArray[i] - shape.Center;
+                Math.Point unitVectorY = point.UnitVector();
+                Math.Point bufferPoint2 = vertexToPointArray[i];
                 item.AddVertex(bufferPoint2, unitVectorY);
             }
         }
@@ -581,12 +581,12 @@ namespace ValleLia.Primitives
         /// The bend axis point: the end of the lower straight moved back by deflection along
         /// Vector.
         /// </summary>
-        public Point GetBendCenterPoint()
+        public Math.Point GetBendCenterPoint()
         {
-            Point point3;
-            Point point2 = ShapeOfLower.Normal * StraightOfLower;
+            Math.Point point3;
+            Math.Point point2 = ShapeOfLower.Normal * StraightOfLower;
             point3 = ShapeOfLower.Vector * (0.0 - Deflection);
-            Point result = ShapeOfLower.Center + point3 + point2;
+            Math.Point result = ShapeOfLower.Center + point3 + point2;
             GC.KeepAlive(this);
             return result;
         }
@@ -599,23 +599,23 @@ namespace ValleLia.Primitives
         /// Normal, the new Normal becomes minus the old Vector, and the center moves by -Vector*100
         /// + Normal*100.
         /// </summary>
-        public static Circle GetShapeOfBendPass(Circle shape, double deflection, double theta)
+        public static Math.Circle GetShapeOfBendPass(Math.Circle shape, double deflection, double theta)
         {
-            Circle circle = shape;
+            Math.Circle circle = shape;
             double radian = Angle.ToRadian(theta);
             double num = System.Math.Cos(radian);
             double num2 = System.Math.Sin(radian);
-            Point point3 = shape.Normal * num2;
-            Point vector = shape.Vector * num + point3;
+            Math.Point point3 = shape.Normal * num2;
+            Math.Point vector = shape.Vector * num + point3;
             circle.Vector = vector;
-            Point point2 = shape.Vector * (0.0 - num2);
-            Point normal = shape.Normal * num + point2;
+            Math.Point point2 = shape.Vector * (0.0 - num2);
+            Math.Point normal = shape.Normal * num + point2;
             circle.Normal = normal;
             // The center is taken back to the bend axis first and then pushed out along the
             // rotated Vector, so it stays exactly deflection away from the axis at every angle.
-            Point point7 = circle.Vector * deflection;
-            Point point9 = shape.Vector * deflection;
-            Point center = shape.Center - point9 + point7;
+            Math.Point point7 = circle.Vector * deflection;
+            Math.Point point9 = shape.Vector * deflection;
+            Math.Point center = shape.Center - point9 + point7;
             circle.Center = center;
             return circle;
         }
@@ -625,10 +625,10 @@ namespace ValleLia.Primitives
         /// the bend, then the upper straight along the rotated normal. Swapping the steps would run
         /// the upper straight along the wrong direction.
         /// </summary>
-        public static Circle GetShapeOfUpper(Circle shapeOfLower, double deflection, double theta, double straightOfLower, double straightOfUpper)
+        public static Math.Circle GetShapeOfUpper(Math.Circle shapeOfLower, double deflection, double theta, double straightOfLower, double straightOfUpper)
         {
-            Point point;
-            Point point4 = shapeOfLower.Normal * straightOfLower;
+            Math.Point point;
+            Math.Point point4 = shapeOfLower.Normal * straightOfLower;
             shapeOfLower.Center += point4;
             shapeOfLower = GetShapeOfBendPass(shapeOfLower, deflection, theta);
             point = shapeOfLower.Normal * straightOfUpper;
@@ -641,9 +641,9 @@ namespace ValleLia.Primitives
         /// add one ring each, not two, so the number of rings is always the number of bands plus
         /// one, except in the closed-loop case.
         /// </summary>
-        public static Mesh CreateMeshSideFace(Circle shapeOfLower, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper)
+        public static Math.Mesh CreateMeshSideFace(Math.Circle shapeOfLower, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper)
         {
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             // A full 360 bend with no straights closes on itself. Its last ring would repeat the
             // first, so that ring is left out and the last band joins back to ring 0.
             bool flag = Calc.IsNearValue(theta, 360.0) && (straightOfLower == 0.0) && (straightOfUpper == 0.0);
@@ -658,15 +658,15 @@ namespace ValleLia.Primitives
             if (straightOfLower != 0.0)
             {
                 mesh.AddVertex(shapeOfLower.Divide(forCountY));
-                Point point7 = shapeOfLower.Normal * straightOfLower;
+                Math.Point point7 = shapeOfLower.Normal * straightOfLower;
                 shapeOfLower.Center += point7;
             }
             // The lower normal is saved before the center is moved or the shape is rotated. It
             // decides how the first band's edge is shown.
-            Point point2 = shapeOfLower.Normal;
+            Math.Point point2 = shapeOfLower.Normal;
             if (forCountX != 0)
             {
-                Circle shape = shapeOfLower;
+                Math.Circle shape = shapeOfLower;
                 double num5 = theta / forCountX;
                 for (int num3 = 0; num3 <= forCountX; num3++)
                 {
@@ -691,10 +691,10 @@ namespace ValleLia.Primitives
             }
             // This normal is taken after the bend, so it is the upper end's direction. It is used
             // for the last band's edge flag.
-            Point point = shapeOfLower.Normal;
+            Math.Point point = shapeOfLower.Normal;
             if (straightOfUpper != 0.0)
             {
-                Point point6 = shapeOfLower.Normal * straightOfUpper;
+                Math.Point point6 = shapeOfLower.Normal * straightOfUpper;
                 shapeOfLower.Center += point6;
                 mesh.AddVertex(shapeOfLower.Divide(forCountY));
             }
@@ -725,8 +725,8 @@ namespace ValleLia.Primitives
                     }
                     continue;
                 }
-                Mesh.FaceEdgeFlags end = 0;
-                Mesh.FaceEdgeFlags flags7 = 0;
+                Math.Mesh.FaceEdgeFlags end = 0;
+                Math.Mesh.FaceEdgeFlags flags7 = 0;
                 // The lower end's outer direction is minus its normal, because the normal points
                 // into the pipe. A normal Z at or below -0.001 means the cap faces the viewer, and
                 // the 2D edge is switched off because the cap circle is drawn on its own.
@@ -734,11 +734,11 @@ namespace ValleLia.Primitives
                 {
                     if (point2.Z <= -0.001)
                     {
-                        end = Mesh.FaceEdgeFlags.Edge2DOff;
+                        end = Math.Mesh.FaceEdgeFlags.Edge2DOff;
                     }
                     else
                     {
-                        end = Mesh.FaceEdgeFlags.Edge3DOff;
+                        end = Math.Mesh.FaceEdgeFlags.Edge3DOff;
                     }
                 }
                 // The upper normal points out of the pipe. The cap faces the viewer when its Z is
@@ -747,11 +747,11 @@ namespace ValleLia.Primitives
                 {
                     if (point.Z >= 0.001)
                     {
-                        flags7 = Mesh.FaceEdgeFlags.Edge2DOff;
+                        flags7 = Math.Mesh.FaceEdgeFlags.Edge2DOff;
                     }
                     else
                     {
-                        flags7 = Mesh.FaceEdgeFlags.Edge3DOff;
+                        flags7 = Math.Mesh.FaceEdgeFlags.Edge3DOff;
                     }
                 }
                 mesh.AddLoopFace(division, (short)(division + forCountY), (short)forCountY, end, flags7);
@@ -759,7 +759,7 @@ namespace ValleLia.Primitives
             return mesh;
         }
 
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             return CreateMesh(divideSetting, ShapeOfLower, Deflection, Theta, StraightOfLower, StraightOfUpper, HideShapeOfLower, HideShapeOfUpper, 0.0);
         }
@@ -769,13 +769,13 @@ namespace ValleLia.Primitives
         /// center points, then two end caps. When everything is zero and there is no gap, only a
         /// flat disc is built. A disc whose normal is near horizontal gives an empty mesh.
         /// </summary>
-        public static Mesh CreateMesh(DivideSetting divideSetting, Circle shape, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, double gap)
+        public static Math.Mesh CreateMesh(DivideSetting divideSetting, Math.Circle shape, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, double gap)
         {
             if (theta == 0.0 && straightOfLower == 0.0 && straightOfUpper == 0.0)
             {
                 if (gap == 0.0)
                 {
-                    Mesh mesh = new Mesh();
+                    Math.Mesh mesh = new Math.Mesh();
                     if (!Calc.IsNearZero(shape.Normal.Z))
                     {
                         // The disc normal is flipped to point up so the single cap face always
@@ -785,7 +785,7 @@ namespace ValleLia.Primitives
                         int divCount = Calc.GetDivideCount(divideSetting, 360.0, shape.Radius);
                         mesh.AddVertex((PointF)shape.Center);
                         mesh.AddVertex(shape.Divide(divCount));
-                        mesh.AddCircleFace(0, 1, (short)divCount, false, Mesh.FaceEdgeFlags.Edge3DOff);
+                        mesh.AddCircleFace(0, 1, (short)divCount, false, Math.Mesh.FaceEdgeFlags.Edge3DOff);
                     }
                     return mesh;
                 }
@@ -801,8 +801,8 @@ namespace ValleLia.Primitives
                 straightOfLower += gap;
                 straightOfUpper += gap;
             }
-            Mesh mesh2 = new Mesh();
-            Circle shapeOfLower = shape;
+            Math.Mesh mesh2 = new Math.Mesh();
+            Math.Circle shapeOfLower = shape;
             int num = Calc.GetDivideCount(divideSetting, 360.0, shapeOfLower.Radius);
             int num2 = 0;
             if (theta != 0.0)
@@ -823,7 +823,7 @@ namespace ValleLia.Primitives
                 // pass across the bend axis and fold over itself. num5 is how far the axis lies
                 // inside the inner edge.
                 double num3 = deflection - shapeOfLower.Radius;
-                Circle circle = shapeOfLower;
+                Math.Circle circle = shapeOfLower;
                 double num4 = theta / num2;
                 for (int i = 0; i <= num2; i++)
                 {
@@ -843,15 +843,15 @@ namespace ValleLia.Primitives
                             // Example: radius 50 and deflection 30 give num5 = 20. The inner edge
                             // point has valvavan -50, so num6 = 0, and it moves 20 along Vector so that
                             // it sits on the bend axis.
-                            Point point = vertexToPointArray[j] - circle.Center;
-                            double num6 = Point.Valvavan(circle.Vector, point);
+                            Math.Point point = vertexToPointArray[j] - circle.Center;
+                            double num6 = Math.Point.Valvavan(circle.Vector, point);
                             num6 = circle.Radius + num6;
                             if (num6 >= num5)
                             {
                                 mesh2.AddVertex((PointF)vertexToPointArray[j]);
                                 continue;
                             }
-                            Point point2 = circle.Vector * (num5 - num6);
+                            Math.Point point2 = circle.Vector * (num5 - num6);
                             PointF pf = (PointF)(vertexToPointArray[j] + point2);
                             mesh2.AddVertex(pf);
                         }
@@ -862,7 +862,7 @@ namespace ValleLia.Primitives
             if (straightOfUpper != 0.0)
             {
                 mesh2.AddVertex(shapeOfLower.Divide(num));
-                Point point5 = shapeOfLower.Normal * straightOfUpper;
+                Math.Point point5 = shapeOfLower.Normal * straightOfUpper;
                 shapeOfLower.Center += point5;
                 mesh2.AddVertex(shapeOfLower.Divide(num));
             }
@@ -893,13 +893,13 @@ namespace ValleLia.Primitives
             short centerIndex = (short)(mesh2.Vertexs.Count - 2);
             // An end cap keeps its 3D edge visible only when that end is marked hidden. Otherwise
             // the edge is switched off, because the cap outline is drawn separately.
-            Mesh.FaceEdgeFlags flags = hideShapeOfLower ? default(Mesh.FaceEdgeFlags) : Mesh.FaceEdgeFlags.Edge3DOff;
+            Math.Mesh.FaceEdgeFlags flags = hideShapeOfLower ? default(Math.Mesh.FaceEdgeFlags) : Math.Mesh.FaceEdgeFlags.Edge3DOff;
             // The lower cap is wound the other way (true) from the upper cap, because the two caps
             // face opposite ways along the pipe.
             mesh2.AddCircleFace(centerIndex, 0, (short)num, true, flags);
             centerIndex++;
             short beginVertex = (short)(mesh2.Vertexs.Count - 2 - num);
-            Mesh.FaceEdgeFlags flags2 = hideShapeOfUpper ? default(Mesh.FaceEdgeFlags) : Mesh.FaceEdgeFlags.Edge3DOff;
+            Math.Mesh.FaceEdgeFlags flags2 = hideShapeOfUpper ? default(Math.Mesh.FaceEdgeFlags) : Math.Mesh.FaceEdgeFlags.Edge3DOff;
             mesh2.AddCircleFace(centerIndex, beginVertex, (short)num, false, flags2);
             return mesh2;
         }
@@ -908,13 +908,13 @@ namespace ValleLia.Primitives
         /// A light hidden-line mesh: only two points per ring (edges 0 and 2), joined into a strip.
         /// It is used only when the bend lies so that this strip is enough.
         /// </summary>
-        public static Mesh CreateMeshSimple(DivideSetting divideSetting, Circle shape, double deflection, double theta, double straightOfLower, double straightOfUpper, double gap)
+        public static Math.Mesh CreateMeshSimple(DivideSetting divideSetting, Math.Circle shape, double deflection, double theta, double straightOfLower, double straightOfUpper, double gap)
         {
             if (theta == 0.0 && straightOfLower == 0.0 && straightOfUpper == 0.0)
             {
                 if (gap == 0.0)
                 {
-                    Mesh mesh = new Mesh();
+                    Math.Mesh mesh = new Math.Mesh();
                     if (!Calc.IsNearZero(shape.Normal.Z))
                     {
                         if (shape.Normal.Z < 0.0)
@@ -934,8 +934,8 @@ namespace ValleLia.Primitives
                 straightOfLower += gap;
                 straightOfUpper += gap;
             }
-            Mesh mesh2 = new Mesh();
-            Circle circle = shape;
+            Math.Mesh mesh2 = new Math.Mesh();
+            Math.Circle circle = shape;
             Calc.GetDivideCount(divideSetting, 360.0, circle.Radius);
             int num = 0;
             if (theta != 0.0)
@@ -953,7 +953,7 @@ namespace ValleLia.Primitives
             if (num != 0)
             {
                 double num2 = deflection - circle.Radius;
-                Circle circle2 = circle;
+                Math.Circle circle2 = circle;
                 double num3 = theta / num;
                 for (int i = 0; i <= num; i++)
                 {
@@ -965,7 +965,7 @@ namespace ValleLia.Primitives
                         continue;
                     }
                     mesh2.AddVertex((PointF)circle2.get_Edge(0));
-                    Point point = circle2.Vector * (0.0 - num2);
+                    Math.Point point = circle2.Vector * (0.0 - num2);
                     PointF pf = (PointF)(circle2.get_Edge(2) + point);
                     mesh2.AddVertex(pf);
                 }
@@ -973,7 +973,7 @@ namespace ValleLia.Primitives
             }
             if (straightOfUpper != 0.0)
             {
-                Point point3 = circle.Normal * straightOfUpper;
+                Math.Point point3 = circle.Normal * straightOfUpper;
                 circle.Center += point3;
                 mesh2.AddVertex((PointF)circle.get_Edge(0));
                 mesh2.AddVertex((PointF)circle.get_Edge(2));
@@ -1064,7 +1064,7 @@ namespace ValleLia.Primitives
                 CGColor = cylinderBend.CGColor;
                 HideShapeOfLower = cylinderBend.HideShapeOfLower;
                 HideShapeOfUpper = cylinderBend.HideShapeOfUpper;
-                ref Circle shapeOfLower = ref ShapeOfLower;
+                ref Math.Circle shapeOfLower = ref ShapeOfLower;
                 shapeOfLower = cylinderBend.ShapeOfLower;
                 Deflection = cylinderBend.Deflection;
                 Theta = cylinderBend.Theta;
@@ -1153,8 +1153,8 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
         {
-            Mesh sideFaceMesh = null;
-            Circle shapeOfLower = ShapeOfLower;
+            Math.Mesh sideFaceMesh = null;
+            Math.Circle shapeOfLower = ShapeOfLower;
             double straightOfLower = StraightOfLower;
             double straightOfUpper = StraightOfUpper;
             double deflection = Deflection;
@@ -1167,7 +1167,7 @@ namespace ValleLia.Primitives
                 straightOfUpper = drawingSurface.TransformScale * straightOfUpper;
                 deflection = drawingSurface.TransformScale * deflection;
             }
-            Circle shapeOfUpper = GetShapeOfUpper(shapeOfLower, deflection, Theta, straightOfLower, straightOfUpper);
+            Math.Circle shapeOfUpper = GetShapeOfUpper(shapeOfLower, deflection, Theta, straightOfLower, straightOfUpper);
             GdiItem item2 = null;
             GdiItem showItem = null;
             // The visible outline is skipped once hidden-line processing has finished, unless this
@@ -1270,7 +1270,7 @@ namespace ValleLia.Primitives
             hiddenEntityItem.CrossLinePenPattern = PenPattern;
             double num = StraightOfLower;
             double num2 = StraightOfUpper;
-            Circle circle = ShapeOfLower;
+            Math.Circle circle = ShapeOfLower;
             double num3 = Deflection;
             if (drawingSurface != null)
             {
@@ -1281,8 +1281,8 @@ namespace ValleLia.Primitives
                 num2 = drawingSurface.TransformScale * num2;
                 num3 = drawingSurface.TransformScale * num3;
             }
-            Circle shapeOfUpper = GetShapeOfUpper(circle, num3, Theta, num, num2);
-            Mesh mesh = null;
+            Math.Circle shapeOfUpper = GetShapeOfUpper(circle, num3, Theta, num, num2);
+            Math.Mesh mesh = null;
             if (!(NoneShowPart || HideShowPart || HL_NoneHiddenLine || hiddenEntity.FinishedHiddenLine))
             {
                 HiddenLine hiddenLine = new HiddenLine();
@@ -1329,7 +1329,7 @@ namespace ValleLia.Primitives
             bool hideShapeOfUpper = HideShapeOfUpper;
             bool hideShapeOfLower = HideShapeOfLower;
             double theta = Theta;
-            Mesh mesh2 = CreateMesh(Calc.DefaultDivideSetting, circle, num3, theta, num, num2, hideShapeOfLower, hideShapeOfUpper, 0.0);
+            Math.Mesh mesh2 = CreateMesh(Calc.DefaultDivideSetting, circle, num3, theta, num, num2, hideShapeOfLower, hideShapeOfUpper, 0.0);
             // Back faces are removed and unused vertices cleared before the mesh is shared, so
             // every list gets the trimmed mesh.
             mesh2.DeleteBackFace();
@@ -1339,13 +1339,13 @@ namespace ValleLia.Primitives
                 bool simpleHideMesh = false;
                 if (flag)
                 {
-                    Point unitVectorX = circle.YVector;
+                    Math.Point unitVectorX = circle.YVector;
                     simpleHideMesh = unitVectorX.IsNearXY();
                 }
                 if (simpleHideMesh)
                 {
                     double theta2 = Theta;
-                    Mesh mesh3 = CreateMeshSimple(Calc.DefaultDivideSetting, circle, num3, theta2, num, num2, 0.0);
+                    Math.Mesh mesh3 = CreateMeshSimple(Calc.DefaultDivideSetting, circle, num3, theta2, num, num2, 0.0);
                     mesh3.DeleteBackFace();
                     mesh3.PurgeVertex();
                     hiddenEntityItem.HideMeshes.Add(mesh3);
@@ -1359,14 +1359,14 @@ namespace ValleLia.Primitives
                     bool simpleGapMesh = false;
                     if (flag)
                     {
-                        Point point = circle.YVector;
+                        Math.Point point = circle.YVector;
                         simpleGapMesh = point.IsNearXY();
                     }
                     if (simpleGapMesh)
                     {
                         double gap = hiddenEntity.Gap;
                         double theta3 = Theta;
-                        Mesh mesh4 = CreateMeshSimple(Calc.DefaultDivideSetting, circle, num3, theta3, num, num2, gap);
+                        Math.Mesh mesh4 = CreateMeshSimple(Calc.DefaultDivideSetting, circle, num3, theta3, num, num2, gap);
                         mesh4.DeleteBackFace();
                         mesh4.PurgeVertex();
                         hiddenEntityItem.GapHideMeshes.Add(mesh4);
@@ -1377,7 +1377,7 @@ namespace ValleLia.Primitives
                         bool hideShapeOfUpper2 = HideShapeOfUpper;
                         bool hideShapeOfLower2 = HideShapeOfLower;
                         double theta4 = Theta;
-                        Mesh mesh5 = CreateMesh(Calc.DefaultDivideSetting, circle, num3, theta4, num, num2, hideShapeOfLower2, hideShapeOfUpper2, gap2);
+                        Math.Mesh mesh5 = CreateMesh(Calc.DefaultDivideSetting, circle, num3, theta4, num, num2, hideShapeOfLower2, hideShapeOfUpper2, gap2);
                         mesh5.DeleteBackFace();
                         mesh5.PurgeVertex();
                         hiddenEntityItem.GapHideMeshes.Add(mesh5);
@@ -1410,7 +1410,7 @@ namespace ValleLia.Primitives
             item.AlphaType = ShadingAlphaType;
             if (!HideShapeOfLower && !IsLoop())
             {
-                Circle shapeOfLower = ShapeOfLower;
+                Math.Circle shapeOfLower = ShapeOfLower;
                 // The lower cap's normal is reversed so that its shaded face points out of the
                 // pipe.
                 shapeOfLower.Normal.Reverse();
@@ -1418,13 +1418,13 @@ namespace ValleLia.Primitives
             }
             if (!HideShapeOfUpper && !IsLoop())
             {
-                Circle shapeOfUpper = ShapeOfUpper;
+                Math.Circle shapeOfUpper = ShapeOfUpper;
                 item.AddPrimitive(shapeOfUpper, createSettings.get_CreateEdgeLine(shadingEntity.MaterialType));
             }
             // The caps are added first. The wall's triangle indices are therefore offset by the
             // number of vertices the caps already used.
             int vertexCount = item.VertexCount;
-            Circle circle = ShapeOfLower;
+            Math.Circle circle = ShapeOfLower;
             // The shading rings follow the same layout as the wall mesh: one ring at the start of
             // the lower straight, bend rings, then one ring at the end of the upper straight.
             int num = Calc.GetDivideCount(Application.ShadingSettings.DivideSetting, 360.0, circle.Radius);
@@ -1439,12 +1439,12 @@ namespace ValleLia.Primitives
             if (StraightOfLower != 0.0)
             {
                 AddPoints(circle, item, pointArray, num);
-                Point point = circle.Normal * StraightOfLower;
+                Math.Point point = circle.Normal * StraightOfLower;
                 circle.Center += point;
             }
             if (num2 != 0)
             {
-                Circle shapeOfLower = circle;
+                Math.Circle shapeOfLower = circle;
                 double num4 = Theta / num2;
                 for (int i = 0; i <= num2; i++)
                 {
@@ -1460,7 +1460,7 @@ namespace ValleLia.Primitives
             double straightOfUpper = StraightOfUpper;
             if (straightOfUpper != 0.0)
             {
-                Point point3 = circle.Normal * straightOfUpper;
+                Math.Point point3 = circle.Normal * straightOfUpper;
                 circle.Center += point3;
                 AddPoints(circle, item, pointArray, num);
             }
@@ -1495,10 +1495,10 @@ namespace ValleLia.Primitives
         /// </summary>
         public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, EnvelopeData envelopeData)
         {
-            Mesh mesh = null;
+            Math.Mesh mesh = null;
             PrimitiveList primitiveList = new PrimitiveList();
             Box boundingBox = GetBoundingBox();
-            if (explode2DSettings.Range.Contains3D(boundingBox) == Rectangle.ContainsRes.NoContaine)
+            if (explode2DSettings.Range.Contains3D(boundingBox) == Math.Rectangle.ContainsRes.NoContaine)
             {
                 return primitiveList;
             }
@@ -1509,7 +1509,7 @@ namespace ValleLia.Primitives
                 primitiveCreator.PenColor = PenColor;
                 primitiveCreator.PenWidth = PenWidth;
                 primitiveCreator.PenPattern = PenPattern;
-                Circle shapeOfUpper = ShapeOfUpper;
+                Math.Circle shapeOfUpper = ShapeOfUpper;
                 AddDrawItemTo(primitiveCreator, null, ShapeOfLower, shapeOfUpper, Deflection, Theta, StraightOfLower, StraightOfUpper, simple: true, ref mesh);
                 foreach (Primitive item in primitiveCreator.List)
                 {
@@ -1529,7 +1529,7 @@ namespace ValleLia.Primitives
                         primitiveCreator2.PenPattern = 1;
                         if (!HideShapeOfLower && !IsLoop())
                         {
-                            Circle shapeOfLower = ShapeOfLower;
+                            Math.Circle shapeOfLower = ShapeOfLower;
                             if (shapeOfLower.Normal.Z <= -0.001)
                             {
                                 primitiveCreator2.AddHatch(ShapeOfLower, hatchStyle);
@@ -1537,10 +1537,10 @@ namespace ValleLia.Primitives
                         }
                         if (!HideShapeOfUpper && !IsLoop())
                         {
-                            Circle shapeOfUpper2 = ShapeOfUpper;
+                            Math.Circle shapeOfUpper2 = ShapeOfUpper;
                             if (shapeOfUpper2.Normal.Z >= 0.001)
                             {
-                                Circle shape = ShapeOfUpper;
+                                Math.Circle shape = ShapeOfUpper;
                                 primitiveCreator2.AddHatch(shape, hatchStyle);
                             }
                         }
@@ -1567,7 +1567,7 @@ namespace ValleLia.Primitives
                 primitiveCreator3.AlwaysPaint = AlwaysPaint;
                 if (!HideShapeOfLower && !IsLoop())
                 {
-                    Circle shapeOfLower = ShapeOfLower;
+                    Math.Circle shapeOfLower = ShapeOfLower;
                     if (shapeOfLower.Normal.Z <= -0.001)
                     {
                         primitiveCreator3.AddPaint(ShapeOfLower);
@@ -1575,10 +1575,10 @@ namespace ValleLia.Primitives
                 }
                 if (!HideShapeOfUpper && !IsLoop())
                 {
-                    Circle shapeOfUpper2 = ShapeOfUpper;
+                    Math.Circle shapeOfUpper2 = ShapeOfUpper;
                     if (shapeOfUpper2.Normal.Z >= 0.001)
                     {
-                        Circle shape = ShapeOfUpper;
+                        Math.Circle shape = ShapeOfUpper;
                         primitiveCreator3.AddPaint(shape);
                     }
                 }
@@ -1603,31 +1603,31 @@ namespace ValleLia.Primitives
             searchPoints.AddPrimitivePoint(ShapeOfLower.Center, drawingSurface);
             for (int j = 0; j < 4; j++)
             {
-                Point point = ShapeOfLower.get_Edge(j);
+                Math.Point point = ShapeOfLower.get_Edge(j);
                 searchPoints.AddPrimitivePoint(point, drawingSurface);
             }
             searchPoints.AddPrimitivePoint(ShapeOfUpper.Center, drawingSurface);
             for (int k = 0; k < 4; k++)
             {
-                Point point2 = ShapeOfUpper.get_Edge(k);
+                Math.Point point2 = ShapeOfUpper.get_Edge(k);
                 searchPoints.AddPrimitivePoint(point2, drawingSurface);
             }
             searchPoints.AddPrimitivePoint(ShapeOfPassLower.Center, drawingSurface);
             for (int l = 0; l < 4; l++)
             {
-                Point point3 = ShapeOfPassLower.get_Edge(l);
+                Math.Point point3 = ShapeOfPassLower.get_Edge(l);
                 searchPoints.AddPrimitivePoint(point3, drawingSurface);
             }
             searchPoints.AddPrimitivePoint(ShapeOfPassUpper.Center, drawingSurface);
             for (int i = 0; i < 4; i++)
             {
-                Point point4 = ShapeOfPassUpper.get_Edge(i);
+                Math.Point point4 = ShapeOfPassUpper.get_Edge(i);
                 searchPoints.AddPrimitivePoint(point4, drawingSurface);
             }
-            Point point5 = GetBendCenterPoint();
+            Math.Point point5 = GetBendCenterPoint();
             searchPoints.AddPrimitivePoint(point5, drawingSurface);
             searchPoints.AddPrimitiveLine(ShapeOfLower, drawingSurface);
-            Circle linePrimitive = ShapeOfUpper;
+            Math.Circle linePrimitive = ShapeOfUpper;
             searchPoints.AddPrimitiveLine(linePrimitive, drawingSurface);
         }
 
@@ -1635,7 +1635,7 @@ namespace ValleLia.Primitives
         /// Move, Rotate and Reverse only need to touch ShapeOfLower, because every other section is
         /// derived from it.
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             ShapeOfLower.Move(vector);
         }
@@ -1672,7 +1672,7 @@ namespace ValleLia.Primitives
             PointArray pointArray2 = new PointArray();
             for (int i = 0; i < 4; i += 2)
             {
-                Point point = ShapeOfLower.get_Edge(i) * matrix;
+                Math.Point point = ShapeOfLower.get_Edge(i) * matrix;
                 pointArray.AddXSort(point);
                 pointArray2.AddZSort(point);
                 point = ShapeOfUpper.get_Edge(i) * matrix;
@@ -1683,8 +1683,8 @@ namespace ValleLia.Primitives
             // Vector*(radius + 2*deflection).
             if (Theta >= 180.0)
             {
-                Point point = ShapeOfLower.Center;
-                Point point2 = ShapeOfLower.Vector * (ShapeOfLower.Radius + Deflection * 2.0);
+                Math.Point point = ShapeOfLower.Center;
+                Math.Point point2 = ShapeOfLower.Vector * (ShapeOfLower.Radius + Deflection * 2.0);
                 point -= point2;
                 point *= matrix;
                 pointArray.AddXSort(point);
@@ -1693,8 +1693,8 @@ namespace ValleLia.Primitives
             // Normal, can rise above both ends.
             if (Theta >= 90.0)
             {
-                Point point = ShapeOfLower.Center;
-                Point point2 = ShapeOfLower.Normal * (ShapeOfLower.Radius + (StraightOfLower + Deflection));
+                Math.Point point = ShapeOfLower.Center;
+                Math.Point point2 = ShapeOfLower.Normal * (ShapeOfLower.Radius + (StraightOfLower + Deflection));
                 point += point2;
                 point *= matrix;
                 pointArray2.AddZSort(point);
@@ -1710,7 +1710,7 @@ namespace ValleLia.Primitives
             // The box center starts at edge 0 and is then moved to the lowest Z and to the middle
             // of the X span. Height is always the pipe's diameter.
             box.Center = ShapeOfLower.get_Edge(0);
-            Point edgeOnPlane = box.Center * matrix;
+            Math.Point edgeOnPlane = box.Center * matrix;
             box.Center += ShapeOfLower.Normal * (pointArray2[0].Z - edgeOnPlane.Z);
             box.Center += ShapeOfLower.Vector * ((pointArray[0].X - edgeOnPlane.X) * 0.5);
             box.Center += ShapeOfLower.Vector * ((pointArray[pointArray.Count - 1].X - edgeOnPlane.X) * 0.5);
@@ -1737,11 +1737,11 @@ namespace ValleLia.Primitives
             parameter.SetValue(targetName + "HideShapeOfLower", hideShapeOfLower);
             bool hideShapeOfUpper = HideShapeOfUpper;
             parameter.SetValue(targetName + "HideShapeOfUpper", hideShapeOfUpper);
-            Point center = ShapeOfLower.Center;
+            Math.Point center = ShapeOfLower.Center;
             parameter.SetValue(targetName + "Center", center);
-            Point normal = ShapeOfLower.Normal;
+            Math.Point normal = ShapeOfLower.Normal;
             parameter.SetValue(targetName + "Normal", normal);
-            Point vector = ShapeOfLower.Vector;
+            Math.Point vector = ShapeOfLower.Vector;
             parameter.SetValue(targetName + "Vector", vector);
             double radius = ShapeOfLower.Radius;
             parameter.SetValue(targetName + "Radius", radius);
@@ -1778,7 +1778,7 @@ namespace ValleLia.Primitives
 
         public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
         {
-            Point center = ShapeOfLower.Center;
+            Math.Point center = ShapeOfLower.Center;
             parameter.SetValue(targetName + "Center", center);
         }
 
@@ -1786,9 +1786,9 @@ namespace ValleLia.Primitives
         /// The XY axis edits the radius. The XZ axis edits the lengths along the pipe: deflection
         /// and the two straights.
         /// </summary>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
-            Point[] vector = new Point[3]
+            Math.Point[] vector = new Math.Point[3]
             {
             ShapeOfLower.Vector,
             ShapeOfLower.YVector,
@@ -1903,7 +1903,7 @@ namespace ValleLia.Primitives
             return num != 0;
         }
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return ShapeOfLower.Center;
         }

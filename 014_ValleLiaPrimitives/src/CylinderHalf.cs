@@ -19,13 +19,13 @@ namespace ValleLia.Primitives
         public uint CGColor;
 
         public bool HideShapeOfLower, HideShapeOfUpper, HideShapeOfSide;
-        public Arc ShapeOfLower;
-        public Arc ShapeOfUpper
+        public Math.Arc ShapeOfLower;
+        public Math.Arc ShapeOfUpper
         {
             get
             {
                 // Arc is copied here, so moving this copy leaves ShapeOfLower unchanged.
-                Arc upper = ShapeOfLower;
+                Math.Arc upper = ShapeOfLower;
                 upper.Center += ShapeOfLower.Normal * Depth;
                 return upper;
             }
@@ -34,22 +34,22 @@ namespace ValleLia.Primitives
         /// <summary>
         /// The diameter edge of the lower cap, from angle 0 to 180.
         /// </summary>
-        public Line CenterLineOfLower
+        public Math.Line CenterLineOfLower
         {
             get
             {
-                Point p0 = ShapeOfLower.GetPointInCircumference(0.0);
-                Point p1 = ShapeOfLower.GetPointInCircumference(180.0);
-                return new Line(p0, p1);
+                Math.Point p0 = ShapeOfLower.GetPointInCircumference(0.0);
+                Math.Point p1 = ShapeOfLower.GetPointInCircumference(180.0);
+                return new Math.Line(p0, p1);
             }
         }
 
-        public Line CenterLineOfUpper
+        public Math.Line CenterLineOfUpper
         {
             get
             {
-                Line line = CenterLineOfLower;
-                Point trans = ShapeOfLower.Normal * Depth;
+                Math.Line line = CenterLineOfLower;
+                Math.Point trans = ShapeOfLower.Normal * Depth;
                 line.S += trans;
                 line.E += trans;
                 return line;
@@ -64,18 +64,18 @@ namespace ValleLia.Primitives
         /// split at angle yesR when the curved face is tilted: one part goes to the shown list and
         /// the rest to the hidden list. The sweeps always add up to 180 degrees.
         /// </summary>
-        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Arc shapeOfLower, double depth, byte direction)
+        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Arc shapeOfLower, double depth, byte direction)
         {
-            Point vector0 = shapeOfLower.Vector * shapeOfLower.Radius;
-            Point p0 = shapeOfLower.Center + vector0;
-            Point p1 = shapeOfLower.Center - vector0;
-            Point trans = shapeOfLower.Normal * depth;
-            Point p2 = p0 + trans;
-            Point p3 = p1 + trans;
-            Arc upper = shapeOfLower;
+            Math.Point vector0 = shapeOfLower.Vector * shapeOfLower.Radius;
+            Math.Point p0 = shapeOfLower.Center + vector0;
+            Math.Point p1 = shapeOfLower.Center - vector0;
+            Math.Point trans = shapeOfLower.Normal * depth;
+            Math.Point p2 = p0 + trans;
+            Math.Point p3 = p1 + trans;
+            Math.Arc upper = shapeOfLower;
             upper.Center += trans;
-            Point ycenter = new Point(0, 0, 0);
-            Point yesM = new Point(0, 0, 0);
+            Math.Point ycenter = new Math.Point(0, 0, 0);
+            Math.Point yesM = new Math.Point(0, 0, 0);
             double yesR = 0.0;
             // Bits 16 and 32 mean the curved face has a silhouette line along the depth. The
             // silhouette point ycenter lies on the rim, perpendicular to Normal. It is mirrored
@@ -105,7 +105,7 @@ namespace ValleLia.Primitives
                     {
                         if ((direction & 32) != 0)
                         {
-                            Arc a = shapeOfLower;
+                            Math.Arc a = shapeOfLower;
                             a.SweepAngle = yesR;
                             showItem?.AddArc(a);
                             a.StartAngle = yesR;
@@ -116,7 +116,7 @@ namespace ValleLia.Primitives
                         {
                             if ((direction & 16) != 0)
                             {
-                                Arc a = shapeOfLower;
+                                Math.Arc a = shapeOfLower;
                                 a.SweepAngle = yesR;
                                 hideItem?.AddArc(a);
                                 a.StartAngle = yesR;
@@ -175,7 +175,7 @@ namespace ValleLia.Primitives
                     {
                         if ((direction & 32) != 0)
                         {
-                            Arc a = upper;
+                            Math.Arc a = upper;
                             a.SweepAngle = yesR;
                             showItem?.AddArc(a);
                             a.StartAngle = yesR;
@@ -186,7 +186,7 @@ namespace ValleLia.Primitives
                         {
                             if ((direction & 16) != 0)
                             {
-                                Arc a = upper;
+                                Math.Arc a = upper;
                                 a.SweepAngle = yesR;
                                 hideItem?.AddArc(a);
                                 a.StartAngle = yesR;
@@ -305,7 +305,7 @@ namespace ValleLia.Primitives
         /// 32 do the same for Vector, which tilts the curved face so that part of it is hidden. For
         /// example, Normal (0,0,-1) with Vector and YVector lying in the XY plane gives 1.
         /// </summary>
-        private byte GetDirectionFlag(Arc shapeOfLower)
+        private byte GetDirectionFlag(Math.Arc shapeOfLower)
         {
             byte direction = 0;
             double z = shapeOfLower.Normal.Z;
@@ -313,7 +313,7 @@ namespace ValleLia.Primitives
                 direction |= 1;
             else if (z >= 0.001)
                 direction |= 2;
-            Point yv = shapeOfLower.YVector;
+            Math.Point yv = shapeOfLower.YVector;
             z = yv.Z;
             if (z <= -0.001)
                 direction |= 4;
@@ -332,19 +332,19 @@ namespace ValleLia.Primitives
         /// It does not clip, so outlines of different faces may overlap. The arc is passed by
         /// value, so changes to shapeOfLower and upper stay local.
         /// </summary>
-        private List<PointArray> GetPaintAre(Arc shapeOfLower, double depth, byte direction)
+        private List<PointArray> GetPaintAre(Math.Arc shapeOfLower, double depth, byte direction)
         {
             List<PointArray> pas = new List<PointArray>();
-            Point vector0 = shapeOfLower.Vector * shapeOfLower.Radius;
-            Point p0 = shapeOfLower.Center + vector0;
-            Point p1 = shapeOfLower.Center - vector0;
-            Point trans = shapeOfLower.Normal * depth;
-            Point p2 = p0 + trans;
-            Point p3 = p1 + trans;
-            Arc upper = shapeOfLower;
+            Math.Point vector0 = shapeOfLower.Vector * shapeOfLower.Radius;
+            Math.Point p0 = shapeOfLower.Center + vector0;
+            Math.Point p1 = shapeOfLower.Center - vector0;
+            Math.Point trans = shapeOfLower.Normal * depth;
+            Math.Point p2 = p0 + trans;
+            Math.Point p3 = p1 + trans;
+            Math.Arc upper = shapeOfLower;
             upper.Center += trans;
-            Point p4 = new Point(0.0, 0.0, 0.0);
-            Point p5 = new Point(0.0, 0.0, 0.0);
+            Math.Point p4 = new Math.Point(0.0, 0.0, 0.0);
+            Math.Point p5 = new Math.Point(0.0, 0.0, 0.0);
             double yesR = 0.0;
             if ((direction & 48) != 0)
             {
@@ -443,9 +443,9 @@ namespace ValleLia.Primitives
         /// are the same points moved by depth. The cap hide flags decide only which edge flags are
         /// set.
         /// </summary>
-        public static Mesh CreateMeshSideFace(Arc shapeOfLower, double depth, bool hideShapeOfLower, bool hideShapeOfUpper, bool hideShapeOfSide)
+        public static Math.Mesh CreateMeshSideFace(Math.Arc shapeOfLower, double depth, bool hideShapeOfLower, bool hideShapeOfUpper, bool hideShapeOfSide)
         {
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             PointArray pa = shapeOfLower.Divide();
             int j;
             for (j = 0; j < pa.Count; ++j)
@@ -453,31 +453,31 @@ namespace ValleLia.Primitives
                 PointF p = (PointF)pa[j];
                 mesh.AddVertex(p);
             }
-            Point tr = shapeOfLower.Normal * depth;
+            Math.Point tr = shapeOfLower.Normal * depth;
             for (j = 0; j < pa.Count; ++j)
             {
                 PointF p = (PointF)(pa[j] + tr);
                 mesh.AddVertex(p);
             }
-            Mesh.FaceEdgeFlags flagL;
-            Mesh.FaceEdgeFlags flagU;
+            Math.Mesh.FaceEdgeFlags flagL;
+            Math.Mesh.FaceEdgeFlags flagU;
             if (!hideShapeOfLower)
             {
                 // The edge of a cap that faces away from the viewer is marked as an internal
                 // hidden edge instead of being shown.
                 if (shapeOfLower.Normal.Z <= -0.001)
-                    flagL = Mesh.FaceEdgeFlags.HiddenInternal;
+                    flagL = Math.Mesh.FaceEdgeFlags.HiddenInternal;
                 else
-                    flagL = Mesh.FaceEdgeFlags.Show;
+                    flagL = Math.Mesh.FaceEdgeFlags.Show;
             }
             else
                 flagL = 0;
             if (!hideShapeOfUpper)
             {
                 if (shapeOfLower.Normal.Z >= 0.001)
-                    flagU = Mesh.FaceEdgeFlags.HiddenInternal;
+                    flagU = Math.Mesh.FaceEdgeFlags.HiddenInternal;
                 else
-                    flagU = Mesh.FaceEdgeFlags.Show;
+                    flagU = Math.Mesh.FaceEdgeFlags.Show;
             }
             else
                 flagU = 0;
@@ -490,7 +490,7 @@ namespace ValleLia.Primitives
                 int j3 = i + 1;
                 if (j3 >= j0)
                     j3 = 0;
-                Mesh.FaceEdgeFlags flag = j3 != 0 ? 0 : Mesh.FaceEdgeFlags.Show;
+                Math.Mesh.FaceEdgeFlags flag = j3 != 0 ? 0 : Math.Mesh.FaceEdgeFlags.Show;
                 // With the side hidden, the closing quad is left out, because the j3 != 0 test
                 // skips it. The first and last quads are kept, with their outer edge flags
                 // adjusted.
@@ -509,7 +509,7 @@ namespace ValleLia.Primitives
             return mesh;
         }
 
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             return CreateMesh(divideSetting, ShapeOfLower, Depth, HideShapeOfLower, HideShapeOfUpper, HideShapeOfSide, 0.0);
         }
@@ -519,11 +519,11 @@ namespace ValleLia.Primitives
         /// face. The centre moves back along Normal by gap, the radius grows by gap, and the depth
         /// grows by 2×gap. For example, radius 10, depth 5 and gap 1 give radius 11 and depth 7.
         /// </summary>
-        public static Mesh CreateMesh(DivideSetting divideSetting, Arc shapeOfLower, double depth, bool hideShapeOfLower, bool hideShapeOfUpper, bool hideShapeOfSide, double gap)
+        public static Math.Mesh CreateMesh(DivideSetting divideSetting, Math.Arc shapeOfLower, double depth, bool hideShapeOfLower, bool hideShapeOfUpper, bool hideShapeOfSide, double gap)
         {
             if (gap != 0.0)
             {
-                Point gvec = shapeOfLower.Normal * gap;
+                Math.Point gvec = shapeOfLower.Normal * gap;
                 shapeOfLower.Center -= gvec;
                 shapeOfLower.Radius += gap;
                 depth += gap * 2.0;
@@ -533,8 +533,8 @@ namespace ValleLia.Primitives
             // offset by gap against YVector, so that the flat face moves outward too.
             if (gap != 0.0)
             {
-                Point gvec = shapeOfLower.YVector * gap;
-                Point np;
+                Math.Point gvec = shapeOfLower.YVector * gap;
+                Math.Point np;
                 np = pa[0] - gvec;
                 pa.Insert(0, np);
                 np = pa[pa.Count - 1] - gvec;
@@ -543,25 +543,25 @@ namespace ValleLia.Primitives
             // The midpoint of the first and last points, which is the centre of the diameter, is
             // inserted at index 0. The cap loops use it as a shared vertex. Every later index is
             // one higher because of this. For example, 7 divided points give j0 = 8.
-            Point p2 = pa[pa.Count - 1];
-            Point cos2 = (pa[0] + p2) * 0.5;
+            Math.Point p2 = pa[pa.Count - 1];
+            Math.Point cos2 = (pa[0] + p2) * 0.5;
             pa.Insert(0, cos2);
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             int j;
             for (j = 0; j < pa.Count; ++j)
             {
                 PointF p = (PointF)pa[j];
                 mesh.AddVertex(p);
             }
-            Point tr = shapeOfLower.Normal * depth;
+            Math.Point tr = shapeOfLower.Normal * depth;
             for (j = 0; j < pa.Count; ++j)
             {
                 PointF p = (PointF)(pa[j] + tr);
                 mesh.AddVertex(p);
             }
-            Mesh.FaceEdgeFlags flagS = hideShapeOfSide ? 0 : Mesh.FaceEdgeFlags.Show;
-            Mesh.FaceEdgeFlags flagLU = hideShapeOfUpper ? 0 : Mesh.FaceEdgeFlags.Show;
-            Mesh.FaceEdgeFlags flagCL = hideShapeOfLower ? 0 : Mesh.FaceEdgeFlags.Show;
+            Math.Mesh.FaceEdgeFlags flagS = hideShapeOfSide ? 0 : Math.Mesh.FaceEdgeFlags.Show;
+            Math.Mesh.FaceEdgeFlags flagLU = hideShapeOfUpper ? 0 : Math.Mesh.FaceEdgeFlags.Show;
+            Math.Mesh.FaceEdgeFlags flagCL = hideShapeOfLower ? 0 : Math.Mesh.FaceEdgeFlags.Show;
             int j0 = pa.Count;
 
             // Quad i joins lower i and i+1 with their upper copies; j0 - 1 + (i + 1) equals i +
@@ -572,7 +572,7 @@ namespace ValleLia.Primitives
                 int j3 = i + 1;
                 if (j3 >= j0)
                     j3 = 0;
-                Mesh.FaceEdgeFlags flag2, flag3;
+                Math.Mesh.FaceEdgeFlags flag2, flag3;
                 if (i == 1 || i == j0 - 1)
                     flag2 = flagS;
                 else
@@ -716,7 +716,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
         {
-            Arc shape = ShapeOfLower;
+            Math.Arc shape = ShapeOfLower;
             double d = Depth;
             if (drawingSurface != null)
             {
@@ -832,7 +832,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
         {
-            Arc shape = ShapeOfLower;
+            Math.Arc shape = ShapeOfLower;
             double d = Depth;
             if (drawingSurface != null)
             {
@@ -891,15 +891,15 @@ namespace ValleLia.Primitives
                         {
                             if (!HideShapeOfUpper)
                             {
-                                Arc upper = shape;
-                                Point trans = upper.Normal * d;
+                                Math.Arc upper = shape;
+                                Math.Point trans = upper.Normal * d;
                                 upper.Center += trans;
                                 h.AddHatch(upper.Divide(), style);
                             }
                         }
                         if ((direction & 60) != 0)
                         {
-                            Mesh mesh = CreateMeshSideFace(shape, d, true, true, HideShapeOfSide);
+                            Math.Mesh mesh = CreateMeshSideFace(shape, d, true, true, HideShapeOfSide);
                             if (mesh != null)
                                 h.AddHatch(mesh, style);
                         }
@@ -907,13 +907,13 @@ namespace ValleLia.Primitives
                     }
                 }
             }
-            Mesh tmpm = null;
+            Math.Mesh tmpm = null;
             bool ho = HideShapeOfLower;
             bool hu = HideShapeOfUpper;
             bool hs = HideShapeOfSide;
             // One mesh with its back faces removed is shared by every mesh list below. The gap
             // mesh is built separately, only when the entity's gap is positive.
-            Mesh mesho = CreateMesh(Calc.DefaultDivideSetting, shape, d, ho, hu, hs, 0.0);
+            Math.Mesh mesho = CreateMesh(Calc.DefaultDivideSetting, shape, d, ho, hu, hs, 0.0);
             mesho.DeleteBackFace();
             mesho.PurgeVertex();
             if (!HL_NoneHideMesh)
@@ -957,11 +957,11 @@ namespace ValleLia.Primitives
                     Color = CGColor,
                     AlphaType = ShadingAlphaType
                 };
-                Point cop1 = ShapeOfLower.Center + ShapeOfLower.Normal * Depth;
+                Math.Point cop1 = ShapeOfLower.Center + ShapeOfLower.Normal * Depth;
                 PointArray pas = ShapeOfLower.Divide(Application.ShadingSettings.DivideSetting), pau;
                 PointArray paout = new PointArray();
                 paout.Add(pas);
-                Point ot = ShapeOfLower.Normal * Depth;
+                Math.Point ot = ShapeOfLower.Normal * Depth;
                 paout.Move(ot);
                 int res = 0;
                 // The flat face uses six vertices: both diameter ends and the centre, at the
@@ -969,7 +969,7 @@ namespace ValleLia.Primitives
                 // column.
                 if (!HideShapeOfSide)
                 {
-                    Point normal = ShapeOfLower.YVector * -1.0;
+                    Math.Point normal = ShapeOfLower.YVector * -1.0;
                     shi.AddVertex(pas[0], normal);
                     shi.AddVertex(ShapeOfLower.Center, normal);
                     shi.AddVertex(pas[pas.Count - 1], normal);
@@ -1040,7 +1040,7 @@ namespace ValleLia.Primitives
                 // Normals of the curved face point radially from the centre and are shared by the
                 // bottom and top rings. A single triangle strip joins the two rings.
                 pau = new PointArray();
-                Point norm = new Point();
+                Math.Point norm = new Math.Point();
                 for (int j = 0; j < pas.Count; ++j)
                 {
                     norm = pas[j] - ShapeOfLower.Center;
@@ -1063,7 +1063,7 @@ namespace ValleLia.Primitives
         {
             PrimitiveList pl = new PrimitiveList();
             Box bo = GetBoundingBox();
-            if (explode2DSettings.Range.Contains3D(bo) != Rectangle.ContainsRes.No)
+            if (explode2DSettings.Range.Contains3D(bo) != Math.Rectangle.ContainsRes.No)
             {
                 List<PointArray> pas = null;
                 if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly)
@@ -1076,7 +1076,7 @@ namespace ValleLia.Primitives
                             PenWidth = PenWidth,
                             PenPattern = PenPattern
                         };
-                        Arc shape = ShapeOfLower;
+                        Math.Arc shape = ShapeOfLower;
                         // Here d holds the start angle, not a depth; the depth passed on is Depth.
                         double d = ShapeOfLower.StartAngle;
                         if (d != 0.0)
@@ -1137,7 +1137,7 @@ namespace ValleLia.Primitives
                             };
                             if (pas == null)
                             {
-                                Arc shape = ShapeOfLower;
+                                Math.Arc shape = ShapeOfLower;
                                 double d = ShapeOfLower.StartAngle;
                                 if (d != 0.0)
                                 {
@@ -1174,51 +1174,51 @@ namespace ValleLia.Primitives
             searchPoints.AddPrimitivePoint(ShapeOfLower.Center, drawingSurface);
             for (int n = 0; n < 3; ++n)
             {
-                Point np = ShapeOfLower.get_Edge(n);
+                Math.Point np = ShapeOfLower.get_Edge(n);
                 searchPoints.AddPrimitivePoint(np, drawingSurface);
             }
             for (int n = 0; n < 2; ++n)
             {
-                Point np = ShapeOfLower.GetPointInCircumference(n * 90.0 + 45.0);
+                Math.Point np = ShapeOfLower.GetPointInCircumference(n * 90.0 + 45.0);
                 searchPoints.AddPrimitivePoint(np, drawingSurface);
             }
-            Arc upper = ShapeOfUpper;
+            Math.Arc upper = ShapeOfUpper;
             searchPoints.AddPrimitivePoint(upper.Center, drawingSurface);
             for (int n = 0; n < 3; ++n)
             {
-                Arc temp = ShapeOfUpper;
-                Point np = temp.get_Edge(n);
+                Math.Arc temp = ShapeOfUpper;
+                Math.Point np = temp.get_Edge(n);
                 searchPoints.AddPrimitivePoint(np, drawingSurface);
             }
             for (int n = 0; n < 2; ++n)
             {
-                Arc temp = ShapeOfUpper;
-                Point np = temp.GetPointInCircumference(n * 90.0 + 45.0);
+                Math.Arc temp = ShapeOfUpper;
+                Math.Point np = temp.GetPointInCircumference(n * 90.0 + 45.0);
                 searchPoints.AddPrimitivePoint(np, drawingSurface);
             }
             upper = ShapeOfUpper;
-            Point ptwo = (ShapeOfLower.Center + upper.Center) * 0.5;
+            Math.Point ptwo = (ShapeOfLower.Center + upper.Center) * 0.5;
             searchPoints.AddPrimitivePoint(ptwo, drawingSurface);
-            Line centerLineLower = CenterLineOfLower;
+            Math.Line centerLineLower = CenterLineOfLower;
             searchPoints.AddPrimitiveLine(centerLineLower, drawingSurface);
-            Line centerLineUpper = CenterLineOfUpper;
+            Math.Line centerLineUpper = CenterLineOfUpper;
             searchPoints.AddPrimitiveLine(centerLineUpper, drawingSurface);
             searchPoints.AddPrimitiveLine(ShapeOfLower, drawingSurface);
-            Arc shapeOfUpper = ShapeOfUpper;
+            Math.Arc shapeOfUpper = ShapeOfUpper;
             searchPoints.AddPrimitiveLine(shapeOfUpper, drawingSurface);
             // With a drawing surface, the silhouette direction is found perpendicular to the
             // normal in view space and then mapped back to model space. A line along the depth is
             // offered there. When the angle lies past 180, the opposite angle is used so that the
             // point stays on the half arc.
-            Point np1 = ShapeOfLower.Vector;
+            Math.Point np1 = ShapeOfLower.Vector;
             if (drawingSurface != null)
             {
-                Point tmp = ShapeOfLower.Normal;
+                Math.Point tmp = ShapeOfLower.Normal;
                 tmp *= drawingSurface.TransformMatrix;
                 np1 = tmp.Vertical();
                 np1 *= drawingSurface.TransformReverseMatrix;
             }
-            Point pp0 = np1 + ShapeOfLower.Center;
+            Math.Point pp0 = np1 + ShapeOfLower.Center;
             double a0 = ShapeOfLower.GetAngle(pp0);
             a0 = Angle.Revise360(a0);
             double a1 = Angle.Revise360(a0 + 180.0);
@@ -1226,28 +1226,28 @@ namespace ValleLia.Primitives
             a1 = Calc.Round(a1);
             if (a0 <= 180.0)
             {
-                Point p01 = ShapeOfUpper.GetPointInCircumference(a0);
-                Point p00 = ShapeOfLower.GetPointInCircumference(a0);
+                Math.Point p01 = ShapeOfUpper.GetPointInCircumference(a0);
+                Math.Point p00 = ShapeOfLower.GetPointInCircumference(a0);
                 searchPoints.AddPrimitiveLine(p00, p01, drawingSurface);
             }
             else
             {
-                Point p11 = ShapeOfUpper.GetPointInCircumference(a1);
-                Point p10 = ShapeOfLower.GetPointInCircumference(a1);
+                Math.Point p11 = ShapeOfUpper.GetPointInCircumference(a1);
+                Math.Point p10 = ShapeOfLower.GetPointInCircumference(a1);
                 searchPoints.AddPrimitiveLine(p10, p11, drawingSurface);
             }
-            Point p01_ = ShapeOfUpper.GetPointInCircumference(0.0);
-            Point p00_ = ShapeOfLower.GetPointInCircumference(0.0);
+            Math.Point p01_ = ShapeOfUpper.GetPointInCircumference(0.0);
+            Math.Point p00_ = ShapeOfLower.GetPointInCircumference(0.0);
             searchPoints.AddPrimitiveLine(p00_, p01_, drawingSurface);
-            Point p11_ = ShapeOfUpper.GetPointInCircumference(180.0);
-            Point p10_ = ShapeOfLower.GetPointInCircumference(180.0);
+            Math.Point p11_ = ShapeOfUpper.GetPointInCircumference(180.0);
+            Math.Point p10_ = ShapeOfLower.GetPointInCircumference(180.0);
             searchPoints.AddPrimitiveLine(p10_, p11_, drawingSurface);
         }
 
         /// <summary>
         /// Only ShapeOfLower is stored, so the upper cap follows it through the getter.
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             ShapeOfLower.Move(vector);
         }
@@ -1290,8 +1290,8 @@ namespace ValleLia.Primitives
             b.Width = r * 2.0;
             b.Height = r;
             b.Depth = Depth;
-            Point ytrans = ShapeOfLower.YVector * (ShapeOfLower.Radius * 0.5);
-            Point cent = ShapeOfLower.Center + ytrans;
+            Math.Point ytrans = ShapeOfLower.YVector * (ShapeOfLower.Radius * 0.5);
+            Math.Point cent = ShapeOfLower.Center + ytrans;
             b.Center = cent;
             b.Normal = ShapeOfLower.Normal;
             b.Vector = ShapeOfLower.Vector;
@@ -1357,9 +1357,9 @@ namespace ValleLia.Primitives
         /// Radius is offered for the X or Y axis and Depth for Z, based on the local axis nearest
         /// to the requested one.
         /// </summary>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
-            Point[] pv = new Point[3];
+            Math.Point[] pv = new Math.Point[3];
             pv[0] = ShapeOfLower.Vector;
             pv[1] = ShapeOfLower.YVector;
             pv[2] = ShapeOfLower.Normal;
@@ -1461,7 +1461,7 @@ namespace ValleLia.Primitives
             return false;
         }
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return ShapeOfLower.Center;
         }

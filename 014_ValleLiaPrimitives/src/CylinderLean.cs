@@ -23,7 +23,7 @@ namespace ValleLia.Primitives {
 		public bool HideEdgeLineOfPassUpper;
 		public bool ShowEdgeLineOfOfPassAlways;
 
-		public Circle ShapeOfLower;
+		public Math.Circle ShapeOfLower;
 		public Double RadiusOfUpper;
 		public Double OffsetOfXVector;
 		public Double OffsetOfYVector;
@@ -36,10 +36,10 @@ namespace ValleLia.Primitives {
 		/// OffsetOfXVector along Vector, OffsetOfYVector along YVector, and Depth along Normal.
 		/// Orientation is always that of the lower circle.
 		/// </summary>
-		public Circle ShapeOfUpper {
+		public Math.Circle ShapeOfUpper {
 			get {
-				Point vector;
-				Circle upper = ShapeOfLower;
+				Math.Point vector;
+				Math.Circle upper = ShapeOfLower;
 				upper.Radius = RadiusOfUpper;
 
 				vector = upper.Vector * OffsetOfXVector;
@@ -56,13 +56,13 @@ namespace ValleLia.Primitives {
 		/// Same offsets as ShapeOfUpper, but lowered along the normal by StraightOfUpper. With zero
 		/// it equals the upper circle exactly.
 		/// </summary>
-		public Circle ShapeOfPassUpper {
+		public Math.Circle ShapeOfPassUpper {
 			get {
 				if(StraightOfUpper == 0) {
 					return ShapeOfUpper;
 				}else {
-					Point vector;
-					Circle upper = ShapeOfLower;
+					Math.Point vector;
+					Math.Circle upper = ShapeOfLower;
 					upper.Radius = RadiusOfUpper;
 
 					vector = upper.Vector * OffsetOfXVector;
@@ -80,12 +80,12 @@ namespace ValleLia.Primitives {
 		/// Copy of the lower circle raised by StraightOfLower along the normal; radius stays the
 		/// lower radius, so the lower straight section is a plain cylinder.
 		/// </summary>
-		public Circle ShapeOfPassLower {
+		public Math.Circle ShapeOfPassLower {
 			get {
 				Double s;
-				Point v;
-				Circle l;
-				Circle u;
+				Math.Point v;
+				Math.Circle l;
+				Math.Circle u;
 				l = ShapeOfLower;
 				u = l;
 				s = StraightOfLower;
@@ -108,7 +108,7 @@ namespace ValleLia.Primitives {
 				Cylinder ret = null;
 				if(0 < StraightOfUpper) {
 					ret = new Cylinder();
-					Circle shape = ShapeOfPassUpper;
+					Math.Circle shape = ShapeOfPassUpper;
 					ret.ShapeOfLower = shape;
 					ret.Depth = StraightOfUpper;
 				}
@@ -134,8 +134,8 @@ namespace ValleLia.Primitives {
 		}
 
 		private Boolean AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem,
-			Circle shapeOfLower, Circle shapeOfUpper, Circle shapeOfPassLower, Circle shapeOfPassUpper,
-			Boolean simple, ref Mesh sideFaceMesh) {
+			Math.Circle shapeOfLower, Math.Circle shapeOfUpper, Math.Circle shapeOfPassLower, Math.Circle shapeOfPassUpper,
+			Boolean simple, ref Math.Mesh sideFaceMesh) {
 			Int32 direction = -1;
 			Boolean isSmooth;
 			// A normal with near-zero Z means the axis lies in the drawing plane (side view),
@@ -168,42 +168,42 @@ namespace ValleLia.Primitives {
 		}
 
 		private void AddDrawItemToByCalc(IAddDrawItem showItem, IAddDrawItem hideItem,
-			Circle shapeOfLower, Circle shapeOfUpper, Circle shapeOfPassLower, Circle shapeOfPassUpper,
+			Math.Circle shapeOfLower, Math.Circle shapeOfUpper, Math.Circle shapeOfPassLower, Math.Circle shapeOfPassUpper,
 			Double straightOfLower, Double straightOfUpper,
 			Int32 direction, Boolean simple) {
-			Point vector;
+			Math.Point vector;
 			Double d;
 			Double d1;
 			Double d2;
-			Arc arc;
+			Math.Arc arc;
 			Double d3;
 			PointArray arrayFront;
 			PointArray arrayBack;
 			Double d4;
-			Point lowerFront;
-			Point lowerBack;
-			Point passLowerFront;
-			Point passLowerBack;
-			Point upperFront;
-			Point upperBack;
-			Point passUpperFront;
-			Point passUpperBack;
-			Point point1;
-			Point point2;
-			Point point3;
-			Point point4;
+			Math.Point lowerFront;
+			Math.Point lowerBack;
+			Math.Point passLowerFront;
+			Math.Point passLowerBack;
+			Math.Point upperFront;
+			Math.Point upperBack;
+			Math.Point passUpperFront;
+			Math.Point passUpperBack;
+			Math.Point point1;
+			Math.Point point2;
+			Math.Point point3;
+			Math.Point point4;
 			Double d5;
-			Arc arc1;
+			Math.Arc arc1;
 			Double d6;
 			Double d7;
-			Arc arc2;
+			Math.Arc arc2;
 			Double d8;
-			Point point5;
-			Point point7;
-			Point point8;
-			Point point9;
-			Point point10;
-			Point point11;
+			Math.Point point5;
+			Math.Point point7;
+			Math.Point point8;
+			Math.Point point9;
+			Math.Point point10;
+			Math.Point point11;
 			if(direction != 1) {
 				if(shapeOfLower.Normal.Z < 0) {
 					if(HideShapeOfLower == false) {
@@ -288,7 +288,7 @@ namespace ValleLia.Primitives {
 								showItem.AddLine(point7, point8);
 							}
 							if(HideShapeOfUpper == false || straightOfUpper != 0) {
-								arc2 = new Arc();
+								arc2 = new Math.Arc();
 								arc2.Center = shapeOfPassUpper.Center;
 								arc2.Normal = shapeOfPassUpper.Normal;
 								arc2.Vector = shapeOfPassUpper.Vector;
@@ -330,7 +330,7 @@ namespace ValleLia.Primitives {
 								showItem.AddLine(point1, point2);
 							}
 							if(HideShapeOfLower == false || straightOfLower != 0) {
-								arc1 = new Arc();
+								arc1 = new Math.Arc();
 								arc1.Center = shapeOfPassLower.Center;
 								arc1.Normal = shapeOfPassLower.Normal;
 								arc1.Vector = shapeOfPassLower.Vector;
@@ -467,7 +467,7 @@ namespace ValleLia.Primitives {
 						}
 					}
 				}else {
-					arc = new Arc();
+					arc = new Math.Arc();
 					arc.Center = shapeOfLower.Center;
 					arc.Normal = shapeOfLower.Normal;
 					arc.Vector = shapeOfLower.Vector;
@@ -521,9 +521,9 @@ namespace ValleLia.Primitives {
 		}
 
 		private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem,
-				Circle shapeOfLower, Circle shapeOfUpper,
-				Circle shapeOfPassLower, Circle shapeOfPassUpper,
-				Double straightOfLower, Double straightOfUpper, ref Mesh sideFaceMesh) {
+				Math.Circle shapeOfLower, Math.Circle shapeOfUpper,
+				Math.Circle shapeOfPassLower, Math.Circle shapeOfPassUpper,
+				Double straightOfLower, Double straightOfUpper, ref Math.Mesh sideFaceMesh) {
 			List<PointFArray> array;
 			List<PointFArray> hide;
 			// The side mesh is created once and handed back through ref so later hatching and
@@ -570,46 +570,46 @@ namespace ValleLia.Primitives {
 			}
 		}
 
-		public static Mesh CreateMeshSideFace(Circle shapeOfLower, Circle shapeOfUpper,
-				Circle shapeOfPassLower, Circle shapeOfPassUpper,
+		public static Math.Mesh CreateMeshSideFace(Math.Circle shapeOfLower, Math.Circle shapeOfUpper,
+				Math.Circle shapeOfPassLower, Math.Circle shapeOfPassUpper,
 				Boolean hideShapeOfLower, Boolean hideShapeOfUpper,
 				Boolean hideEdgeLineOfPassLower, Boolean hideEdgeLineOfPassUpper,
 				Double straightOfLower, Double straightOfUpper) {
 			Int32 verticalCount;
-			Mesh mesh = new Mesh();
+			Math.Mesh mesh = new Math.Mesh();
 
 			verticalCount = Calc.GetDivideCount(360, System.Math.Max(shapeOfLower.Radius, shapeOfUpper.Radius));
 			mesh.AddVertex(shapeOfLower.Divide(verticalCount));
 			mesh.AddVertex(shapeOfPassLower.Divide(verticalCount));
 			mesh.AddVertex(shapeOfPassUpper.Divide(verticalCount));
 			mesh.AddVertex(shapeOfUpper.Divide(verticalCount));
-			Mesh.FaceEdgeFlags lowerFaceF = 0;
-			Mesh.FaceEdgeFlags upperFaceF = 0;
-			Mesh.FaceEdgeFlags lowerPassF = 0;
-			Mesh.FaceEdgeFlags upperPassF = 0;
+			Math.Mesh.FaceEdgeFlags lowerFaceF = 0;
+			Math.Mesh.FaceEdgeFlags upperFaceF = 0;
+			Math.Mesh.FaceEdgeFlags lowerPassF = 0;
+			Math.Mesh.FaceEdgeFlags upperPassF = 0;
 			if(hideShapeOfLower == false) {
 				// The 0.001 thresholds separate facing-up and facing-down ends; an end seen
 				// edge-on gets only DrawLoop, not All.
 				if(shapeOfLower.Normal.Z <= -0.001) {
-					lowerFaceF = Mesh.FaceEdgeFlags.All;
+					lowerFaceF = Math.Mesh.FaceEdgeFlags.All;
 				}else {
-					lowerFaceF = Mesh.FaceEdgeFlags.DrawLoop;
+					lowerFaceF = Math.Mesh.FaceEdgeFlags.DrawLoop;
 				}
 			}
 			if(hideShapeOfUpper == false) {
 				// This tests the lower circle's normal; the upper circle shares that normal, so
 				// the facing test is the same either way.
 				if(shapeOfLower.Normal.Z >= 0.001) {
-					upperFaceF = Mesh.FaceEdgeFlags.All;
+					upperFaceF = Math.Mesh.FaceEdgeFlags.All;
 				}else {
-					upperFaceF = Mesh.FaceEdgeFlags.DrawLoop;
+					upperFaceF = Math.Mesh.FaceEdgeFlags.DrawLoop;
 				}
 			}
 			if(hideEdgeLineOfPassLower == false && straightOfLower != 0) {
-				lowerPassF = Mesh.FaceEdgeFlags.DrawLoop;
+				lowerPassF = Math.Mesh.FaceEdgeFlags.DrawLoop;
 			}
 			if(hideEdgeLineOfPassUpper == false && straightOfUpper != 0) {
-				upperPassF = Mesh.FaceEdgeFlags.DrawLoop;
+				upperPassF = Math.Mesh.FaceEdgeFlags.DrawLoop;
 			}
 			// Missing straight sections still have rings (their pass circle equals the end
 			// circle), and these branches skip the zero-length bands by jumping straight to ring
@@ -645,10 +645,10 @@ namespace ValleLia.Primitives {
 		/// <summary>
 		/// No gap (0): the mesh is the solid itself.
 		/// </summary>
-		public override Mesh CreateMesh(DivideSetting divideSetting) {
-			Circle pupper;
-			Circle plower;
-			Circle upper;
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting) {
+			Math.Circle pupper;
+			Math.Circle plower;
+			Math.Circle upper;
 			pupper = ShapeOfPassUpper;
 			plower = ShapeOfPassLower;
 			upper = ShapeOfUpper;
@@ -658,15 +658,15 @@ namespace ValleLia.Primitives {
 				StraightOfLower, StraightOfUpper, 0);
 		}
 
-		public static Mesh CreateMesh(DivideSetting divideSetting, Circle shapeOfLower, Circle shapeOfUpper,
-			Circle shapeOfPassLower, Circle shapeOfPassUpper,
+		public static Math.Mesh CreateMesh(DivideSetting divideSetting, Math.Circle shapeOfLower, Math.Circle shapeOfUpper,
+			Math.Circle shapeOfPassLower, Math.Circle shapeOfPassUpper,
 			Boolean hideShapeOfLower, Boolean hideShapeOfUpper,
 			Boolean hideEdgeLineOfPassLower, Boolean hideEdgeLineOfPassUpper,
 			Double straightOfLower, Double straightOfUpper, Double gap) {
 			Int32 verticalCount;
-			Mesh mesh = new Mesh();
-			Point lowerCenter = shapeOfLower.Center;
-			Point upperCenter = shapeOfUpper.Center;
+			Math.Mesh mesh = new Math.Mesh();
+			Math.Point lowerCenter = shapeOfLower.Center;
+			Math.Point upperCenter = shapeOfUpper.Center;
 
 			// A nonzero gap enlarges every ring radially and pushes the end centers outward along
 			// the normals, so the gap mesh encloses the solid by the gap on all sides.
@@ -682,7 +682,7 @@ namespace ValleLia.Primitives {
 			// The gap rings are added outside the end rings so band indexing stays contiguous;
 			// these rings share the enlarged radius but sit at the shifted centers.
 			if(gap != 0) {
-				Circle lowerGap = shapeOfLower;
+				Math.Circle lowerGap = shapeOfLower;
 				lowerGap.Center = lowerCenter;
 				mesh.AddVertex(lowerGap.Divide(verticalCount));
 			}
@@ -695,19 +695,19 @@ namespace ValleLia.Primitives {
 			}
 			mesh.AddVertex(shapeOfUpper.Divide(verticalCount));
 			if(gap != 0) {
-				Circle upperGap = shapeOfUpper;
+				Math.Circle upperGap = shapeOfUpper;
 				upperGap.Center = upperCenter;
 				mesh.AddVertex(upperGap.Divide(verticalCount));
 			}
-			Mesh.FaceEdgeFlags upperFace;
-			Mesh.FaceEdgeFlags lowerFace;
+			Math.Mesh.FaceEdgeFlags upperFace;
+			Math.Mesh.FaceEdgeFlags lowerFace;
 			if(hideShapeOfLower == false) {
-				lowerFace = Mesh.FaceEdgeFlags.DrawLoop;
+				lowerFace = Math.Mesh.FaceEdgeFlags.DrawLoop;
 			}else {
 				lowerFace = 0;
 			}
 			if(hideShapeOfUpper == false) {
-				upperFace = Mesh.FaceEdgeFlags.DrawLoop;
+				upperFace = Math.Mesh.FaceEdgeFlags.DrawLoop;
 			}else {
 				upperFace = 0;
 			}
@@ -728,21 +728,21 @@ namespace ValleLia.Primitives {
 				Int16 v1 = (Int16)verticalCount;
 				do {
 					Int16 v0 = (Int16)(faceLevel * verticalCount);
-					Mesh.FaceEdgeFlags fl4 = 0;
+					Math.Mesh.FaceEdgeFlags fl4 = 0;
 					if(straightOfUpper != 0 && faceLevel == faceCount - 1) {
-						Mesh.FaceEdgeFlags fl3;
+						Math.Mesh.FaceEdgeFlags fl3;
 						if(hideEdgeLineOfPassUpper == false) {
-							fl3 = Mesh.FaceEdgeFlags.DrawLoop;
+							fl3 = Math.Mesh.FaceEdgeFlags.DrawLoop;
 						}else {
 							fl3 = 0;
 						}
 						fl4 = fl3;
 					}
-					Mesh.FaceEdgeFlags fl2 = 0;
+					Math.Mesh.FaceEdgeFlags fl2 = 0;
 					if(straightOfLower != 0 && faceLevel == 0) {
-						Mesh.FaceEdgeFlags fl1;
+						Math.Mesh.FaceEdgeFlags fl1;
 						if(hideEdgeLineOfPassLower == false) {
-							fl1 = Mesh.FaceEdgeFlags.DrawLoop;
+							fl1 = Math.Mesh.FaceEdgeFlags.DrawLoop;
 						}else {
 							fl1 = 0;
 						}
@@ -871,9 +871,9 @@ namespace ValleLia.Primitives {
 			Double vDouble3;
 			Double vDouble4;
 			Double vDouble5;
-			Point vPoint0;
-			Point vVector0;
-			Point vVector1;
+			Math.Point vPoint0;
+			Math.Point vVector0;
+			Math.Point vVector1;
 			vInt160 = PenColor;
 			writer.WriteInt16(key + "PenColor", vInt160);
 			vInt161 = PenWidth;
@@ -916,11 +916,11 @@ namespace ValleLia.Primitives {
 			GdiItem beforeItem = null;
 			GdiItem hatchItem = null;
 			FillItem paintItem = null;
-			Mesh apartMesh = null;
-			Circle shape = ShapeOfLower;
-			Circle pShape = ShapeOfUpper;
-			Circle pPassLower = ShapeOfPassLower;
-			Circle pPassUpper = ShapeOfPassUpper;
+			Math.Mesh apartMesh = null;
+			Math.Circle shape = ShapeOfLower;
+			Math.Circle pShape = ShapeOfUpper;
+			Math.Circle pPassLower = ShapeOfPassLower;
+			Math.Circle pPassUpper = ShapeOfPassUpper;
 			if(drawingSurface != null) {
 				shape = shape * drawingSurface.TransformMatrix;
 				shape = shape * drawingSurface.TransformScale;
@@ -1003,15 +1003,15 @@ namespace ValleLia.Primitives {
 		public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface) {
 			HiddenEntityItem item = null;
 			HiddenLine hiddenLine = null;
-			Mesh apartMesh = null;
+			Math.Mesh apartMesh = null;
 			HatchStyle hatchStyle = null;
 			HiddenLine crossLine = null;
-			Circle shapeOfLower = ShapeOfLower;
-			Circle shapeOfUpper = ShapeOfUpper;
-			Circle shapeOfPassLower = ShapeOfPassLower;
-			Circle shapeOfPassUpper = ShapeOfPassUpper;
-			Mesh hiddenMesh;
-			Mesh gapMesh;
+			Math.Circle shapeOfLower = ShapeOfLower;
+			Math.Circle shapeOfUpper = ShapeOfUpper;
+			Math.Circle shapeOfPassLower = ShapeOfPassLower;
+			Math.Circle shapeOfPassUpper = ShapeOfPassUpper;
+			Math.Mesh hiddenMesh;
+			Math.Mesh gapMesh;
 			if(drawingSurface != null) {
 				shapeOfLower = shapeOfLower * drawingSurface.TransformMatrix;
 				shapeOfLower = shapeOfLower * drawingSurface.TransformScale;
@@ -1099,11 +1099,11 @@ namespace ValleLia.Primitives {
 			PointArray lower;
 			PointArray upper;
 			Double maxRadius;
-			Point normal;
-			Circle shapeOfLower = ShapeOfLower;
-			Circle shapeOfUpper = ShapeOfUpper;
-			Circle shapeOfPassLower = ShapeOfPassLower;
-			Circle shapeOfPassUpper = ShapeOfPassUpper;
+			Math.Point normal;
+			Math.Circle shapeOfLower = ShapeOfLower;
+			Math.Circle shapeOfUpper = ShapeOfUpper;
+			Math.Circle shapeOfPassLower = ShapeOfPassLower;
+			Math.Circle shapeOfPassUpper = ShapeOfPassUpper;
 			if(!this.NoneShowPart && HideShowPart == false) {
 				maxRadius = System.Math.Max(ShapeOfLower.Radius, shapeOfUpper.Radius);
 				divideCount = Calc.GetDivideCount(Application.ShadingSettings.DivideSetting, 360, maxRadius);
@@ -1115,27 +1115,27 @@ namespace ValleLia.Primitives {
 				item.Color = CGColor;
 				item.AlphaType = ShadingAlphaType;
 				Int32 faceCount;
-				normal = Point.Empty;
+				normal = Math.Point.Empty;
 				item.AddVertex(lower, normal);
 				faceCount = 0;
 				// The pass ring is added twice so the straight band and the leaning band do not
 				// share vertices; shared vertices would average their normals and blur the crease
 				// in shading.
 				if(StraightOfLower != 0) {
-					normal = Point.Empty;
+					normal = Math.Point.Empty;
 					item.AddVertex(upper, normal);
-					normal = Point.Empty;
+					normal = Math.Point.Empty;
 					item.AddVertex(upper, normal);
 					faceCount = 2;
 				}
 				if(StraightOfUpper != 0) {
-					normal = Point.Empty;
+					normal = Math.Point.Empty;
 					item.AddVertex(lowerPass, normal);
-					normal = Point.Empty;
+					normal = Math.Point.Empty;
 					item.AddVertex(lowerPass, normal);
 					faceCount = faceCount + 2;
 				}
-				normal = Point.Empty;
+				normal = Math.Point.Empty;
 				item.AddVertex(upperPass, normal);
 				faceCount = faceCount + 2;
 				if(faceCount > 0) {
@@ -1165,24 +1165,24 @@ namespace ValleLia.Primitives {
 				}
 				if(HideEdgeLineOfPassLower == false && StraightOfLower != 0) {
 					Int32 startIndex = item.VertexCount;
-					normal = Point.Empty;
+					normal = Math.Point.Empty;
 					item.AddVertex(upper, normal);
 					item.AddLineLoop((Int16)startIndex, (Int16)divideCount);
 				}
 				if(HideEdgeLineOfPassUpper == false && StraightOfUpper != 0) {
 					Int32 startIndex = item.VertexCount;
-					normal = Point.Empty;
+					normal = Math.Point.Empty;
 					item.AddVertex(lowerPass, normal);
 					item.AddLineLoop((Int16)startIndex, (Int16)divideCount);
 				}
 				if(HideShapeOfLower == false) {
-					Circle create = ShapeOfLower;
+					Math.Circle create = ShapeOfLower;
 					// The lower cap's normal is flipped so it faces outward, away from the body.
 					create.Normal.Reverse();
 					item.AddPrimitive(create, createSettings.get_CreateEdgeLine(shadingEntity.MaterialType), divideCount);
 				}
 				if(HideShapeOfUpper == false) {
-					Circle create = ShapeOfUpper;
+					Math.Circle create = ShapeOfUpper;
 					item.AddPrimitive(create, createSettings.get_CreateEdgeLine(shadingEntity.MaterialType), divideCount);
 				}
 				item.ReCalcNormal(true);
@@ -1195,8 +1195,8 @@ namespace ValleLia.Primitives {
 			Box boundingBox = GetBoundingBox();
 			// Shapes completely inside the range produce nothing; partly inside or outside are
 			// exploded.
-			if(explode2DSettings.Range.Contains3D(boundingBox) != Rectangle.ContainsRes.Inside) {
-				Mesh apartMesh = null;
+			if(explode2DSettings.Range.Contains3D(boundingBox) != Math.Rectangle.ContainsRes.Inside) {
+				Math.Mesh apartMesh = null;
 				PrimitiveCreator creator;
 				if(NoneShowPart == false && HideShowPart == false && explode2DSettings.PaintOnly == false) {
 					if(explode2DSettings.FinishedHiddenLine == false || this.HL_NoneHiddenLine == true) {
@@ -1204,9 +1204,9 @@ namespace ValleLia.Primitives {
 						creator.PenColor = PenColor;
 						creator.PenWidth = PenWidth;
 						creator.PenPattern = PenPattern;
-						Circle passUpper = ShapeOfPassUpper;
-						Circle passLower = ShapeOfPassLower;
-						Circle upper = ShapeOfUpper;
+						Math.Circle passUpper = ShapeOfPassUpper;
+						Math.Circle passLower = ShapeOfPassLower;
+						Math.Circle upper = ShapeOfUpper;
 						AddDrawItemTo(creator, null, ShapeOfLower, upper, passLower, passUpper, true, ref apartMesh);
 						foreach(Primitive line in creator.List) {
 							line.HL_NoneHiddenLine = this.HL_NoneHiddenLine;
@@ -1256,9 +1256,9 @@ namespace ValleLia.Primitives {
 							creator.AddPaint(ShapeOfUpper);
 						}
 						if(apartMesh == null) {
-							Circle passUpper = ShapeOfPassUpper;
-							Circle passLower = ShapeOfPassLower;
-							Circle upper = ShapeOfUpper;
+							Math.Circle passUpper = ShapeOfPassUpper;
+							Math.Circle passLower = ShapeOfPassLower;
+							Math.Circle upper = ShapeOfUpper;
 							apartMesh = CreateMeshSideFace(ShapeOfLower, upper, passLower, passUpper,
 								HideShapeOfLower, HideShapeOfUpper, HideEdgeLineOfPassLower, HideEdgeLineOfPassUpper,
 								StraightOfLower, StraightOfUpper);
@@ -1277,8 +1277,8 @@ namespace ValleLia.Primitives {
 
 		public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface) {
 			Int32 i;
-			Point p0;
-			Point temp;
+			Math.Point p0;
+			Math.Point temp;
 			searchPoints.AddPrimitivePoint(ShapeOfLower.Center, drawingSurface);
 			i = 0;
 			do {
@@ -1292,7 +1292,7 @@ namespace ValleLia.Primitives {
 				searchPoints.AddPrimitivePoint(temp, drawingSurface);
 				i = i + 1;
 			} while (i < 4);
-			Circle pShape = ShapeOfUpper;
+			Math.Circle pShape = ShapeOfUpper;
 			searchPoints.AddPrimitivePoint(pShape.Center, drawingSurface);
 			i = 0;
 			do {
@@ -1359,7 +1359,7 @@ namespace ValleLia.Primitives {
 		/// Only the lower circle moves; every other circle is derived from it, so the whole solid
 		/// follows.
 		/// </summary>
-		public override void Move(Point vector) {
+		public override void Move(Math.Point vector) {
 			ShapeOfLower.Move(vector);
 		}
 
@@ -1398,7 +1398,7 @@ namespace ValleLia.Primitives {
 		}
 
 		public override Box GetBoundingBox() {
-			Point p;
+			Math.Point p;
 			PointArray xAxis;
 			PointArray yAxis;
 			PointArray zAxis;
@@ -1415,7 +1415,7 @@ namespace ValleLia.Primitives {
 				xAxis.AddXSort(p);
 				yAxis.AddYSort(p);
 				zAxis.AddZSort(p);
-				Circle pShape = ShapeOfUpper;
+				Math.Circle pShape = ShapeOfUpper;
 				p = pShape.get_Edge(i) * mat;
 				xAxis.AddXSort(p);
 				yAxis.AddYSort(p);
@@ -1432,7 +1432,7 @@ namespace ValleLia.Primitives {
 			// axis by half the min and max extents measured from that point, ending at the middle
 			// of the range.
 			boundBox.Center = ShapeOfLower.get_Edge(3);
-			Point planePoint = boundBox.Center * mat;
+			Math.Point planePoint = boundBox.Center * mat;
 			p = ShapeOfLower.Normal * (zAxis[0].Z - planePoint.Z);
 			boundBox.Center += p;
 			Double xOffset = planePoint.X;
@@ -1440,7 +1440,7 @@ namespace ValleLia.Primitives {
 			boundBox.Center += p;
 			p = ShapeOfLower.Vector * ((xAxis[xAxis.Count - 1].X - xOffset) * 0.5);
 			boundBox.Center += p;
-			Point yOffsetPoint = ShapeOfLower.YVector;
+			Math.Point yOffsetPoint = ShapeOfLower.YVector;
 			Double yOffset = planePoint.Y;
 			p = yOffsetPoint * ((yAxis[0].Y - yOffset) * 0.5);
 			boundBox.Center += p;
@@ -1451,32 +1451,32 @@ namespace ValleLia.Primitives {
 
 		public Box GetBeamBox() {
 			// An axis parallel to world Z already gives the beam box.
-			if(ShapeOfLower.Normal.IsParallel(Point.ZVector)) {
+			if(ShapeOfLower.Normal.IsParallel(Math.Point.ZVector)) {
 				return GetBoundingBox();
 			}
-			Circle pShape = ShapeOfUpper;
-			Point revision;
+			Math.Circle pShape = ShapeOfUpper;
+			Math.Point revision;
 			// Subtracting Depth along the normal puts this point at the top center's projection
 			// onto the base plane, used to rederive the offsets.
 			revision = pShape.Normal * Depth;
 			pShape.Center -= revision;
 			CylinderLean clone = (CylinderLean)Clone();
-			Point originalNormal = ShapeOfLower.Normal;
-			Point planeNormal = Point.ZVector;
+			Math.Point originalNormal = ShapeOfLower.Normal;
+			Math.Point planeNormal = Math.Point.ZVector;
 			// For a tilted axis the clone's reference vector is redirected to the upward-pointing
 			// direction perpendicular to the axis, and the offsets are recomputed in that frame so
 			// the top stays where it was.
-			Point planeVector = Point.Cross(originalNormal, planeNormal);
-			Point planeVector2 = planeVector.UnitVector();
-			Point planeNormal2 = Point.Cross(originalNormal, planeVector2);
-			Point tempNormal = planeNormal2.UnitVector();
+			Math.Point planeVector = Math.Point.Cross(originalNormal, planeNormal);
+			Math.Point planeVector2 = planeVector.UnitVector();
+			Math.Point planeNormal2 = Math.Point.Cross(originalNormal, planeVector2);
+			Math.Point tempNormal = planeNormal2.UnitVector();
 			if(tempNormal.Z < 0)
 				tempNormal = -tempNormal;
 			clone.ShapeOfLower.Vector = tempNormal;
-			Point tempPointX = pShape.Center - clone.ShapeOfLower.Center;
+			Math.Point tempPointX = pShape.Center - clone.ShapeOfLower.Center;
 			clone.OffsetOfXVector = (Double)tempPointX.ComponentsOfVector(clone.ShapeOfLower.Vector);
-			Point uniteAxis = clone.ShapeOfLower.YVector;
-			Point tempPointY = pShape.Center - clone.ShapeOfLower.Center;
+			Math.Point uniteAxis = clone.ShapeOfLower.YVector;
+			Math.Point tempPointY = pShape.Center - clone.ShapeOfLower.Center;
 			clone.OffsetOfYVector = (Double)tempPointY.ComponentsOfVector(uniteAxis);
 			Box beamBox = clone.GetBoundingBox();
 			beamBox = beamBox.GetSameBoxforBeamCase(planeNormal);
@@ -1495,9 +1495,9 @@ namespace ValleLia.Primitives {
 			parameter.SetValue(targetName + "HideShapeOfUpper", HideShapeOfUpper);
 			parameter.SetValue(targetName + "HideEdgeLineOfPassLower", HideEdgeLineOfPassLower);
 			parameter.SetValue(targetName + "HideEdgeLineOfPassUpper", HideEdgeLineOfPassUpper);
-			parameter.SetValue<Point>(targetName + "Center", ShapeOfLower.Center);
-			parameter.SetValue<Point>(targetName + "Normal", ShapeOfLower.Normal);
-			parameter.SetValue<Point>(targetName + "Vector", ShapeOfLower.Vector);
+			parameter.SetValue<Math.Point>(targetName + "Center", ShapeOfLower.Center);
+			parameter.SetValue<Math.Point>(targetName + "Normal", ShapeOfLower.Normal);
+			parameter.SetValue<Math.Point>(targetName + "Vector", ShapeOfLower.Vector);
 			parameter.SetValue<Double>(targetName + "Radius", ShapeOfLower.Radius);
 			parameter.SetValue<Double>(targetName + "RadiusOfUpper", RadiusOfUpper);
 			parameter.SetValue<Double>(targetName + "OffsetOfXVector", OffsetOfXVector);
@@ -1535,11 +1535,11 @@ namespace ValleLia.Primitives {
 		}
 
 		public override void GetParametricPointParameter(String targetName, SettingsProvider parameter) {
-			parameter.SetValue<Point>(targetName + "Center", ShapeOfLower.Center);
+			parameter.SetValue<Math.Point>(targetName + "Center", ShapeOfLower.Center);
 		}
 
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, String targetName, SettingsProvider parameter) {
-			Point[] vectorParameterAxis = new Point[3];
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, String targetName, SettingsProvider parameter) {
+			Math.Point[] vectorParameterAxis = new Math.Point[3];
 			vectorParameterAxis[0] = ShapeOfLower.Vector;
 			vectorParameterAxis[1] = ShapeOfLower.YVector;
 			vectorParameterAxis[2] = ShapeOfLower.Normal;
@@ -1643,7 +1643,7 @@ namespace ValleLia.Primitives {
 			return false;
 		}
 
-		public override Point GetBasePoint() {
+		public override Math.Point GetBasePoint() {
 			return this.ShapeOfLower.Center;
 		}
 

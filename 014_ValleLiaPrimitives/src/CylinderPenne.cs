@@ -42,7 +42,7 @@ namespace ValleLia.Primitives
         /// The only stored placement of the solid. Move, Rotate, Scale and Reverse act on this
         /// circle alone, so both end ellipses follow it.
         /// </summary>
-        public Circle ShapeOfLower;
+        public Math.Circle ShapeOfLower;
         /// <summary>
         /// Distance between the centres of the two end faces, measured along ShapeOfLower.Normal.
         /// </summary>
@@ -57,12 +57,12 @@ namespace ValleLia.Primitives
         /// The lower circle moved to the midpoint between the two end centres. The radius and axes
         /// are kept, and it is used for the base point and for snap points.
         /// </summary>
-        public Circle ShapeOfCenter
+        public Math.Circle ShapeOfCenter
         {
             get
             {
-                Point point;
-                Circle circle;
+                Math.Point point;
+                Math.Circle circle;
 
                 circle = ShapeOfLower;
                 point = GetCenterPoint();
@@ -76,16 +76,16 @@ namespace ValleLia.Primitives
         /// ellipse. The Y radius stays equal to the cylinder radius, and the X radius stretches by
         /// 1/cos(angle).
         /// </summary>
-        public Ellipse ShapeOfLowerEllipse
+        public Math.Ellipse ShapeOfLowerEllipse
         {
             get
             {
                 double length;
                 Matrix mat1;
                 Matrix mat2;
-                Ellipse ellipse;
+                Math.Ellipse ellipse;
 
-                ellipse = new Ellipse();
+                ellipse = new Math.Ellipse();
 
                 ellipse.Center = ShapeOfLower.Center;
                 ellipse.Vector = ShapeOfLower.Vector;
@@ -119,18 +119,18 @@ namespace ValleLia.Primitives
         /// The upper end face: the same construction as the lower one, with the centre moved by
         /// Depth along the uncut normal and tilted by AngleOfUpper.
         /// </summary>
-        public Ellipse ShapeOfUpperEllipse
+        public Math.Ellipse ShapeOfUpperEllipse
         {
             get
             {
                 double length;
                 Matrix mat1;
                 Matrix mat2;
-                Point vector;
-                Point vector2;
-                Ellipse ellipse;
+                Math.Point vector;
+                Math.Point vector2;
+                Math.Ellipse ellipse;
 
-                ellipse = new Ellipse();
+                ellipse = new Math.Ellipse();
 
                 // The offset uses the uncut normal, so Depth is the axial length between the two
                 // end centres whatever the cut angles are.
@@ -165,7 +165,7 @@ namespace ValleLia.Primitives
         /// be null, and that half is then skipped. The depth and simple arguments are not read
         /// here.
         /// </summary>
-        void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shapeOfLower, Ellipse shapeOfLowerEllipse, Ellipse shapeOfUpperEllipse, double depth, bool simple, EnvelopeData envelopeData)
+        void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shapeOfLower, Math.Ellipse shapeOfLowerEllipse, Math.Ellipse shapeOfUpperEllipse, double depth, bool simple, EnvelopeData envelopeData)
         {
             // When the axis is near the Z direction, only one end face faces the viewer and the
             // side silhouette is the outline of that face. The other end is drawn only as hidden.
@@ -222,24 +222,24 @@ namespace ValleLia.Primitives
                 // ellipses, plus an arc or full ellipse for each end depending on which way it
                 // faces.
                 double angle;
-                Point ps1;
-                Point ps2;
-                Point pc1;
-                Point pc2;
+                Math.Point ps1;
+                Math.Point ps2;
+                Math.Point pc1;
+                Math.Point pc2;
                 double zheight;
-                EllipseArc showEllipse1;
-                EllipseArc showEllipse2;
+                Math.EllipseArc showEllipse1;
+                Math.EllipseArc showEllipse2;
                 double v1;
                 Matrix mat4;
 
-                Point vecxy;
-                Point vecv;
+                Math.Point vecxy;
+                Math.Point vecv;
 
                 vecxy = shapeOfLower.Vector;
                 vecv = shapeOfLower.Normal.Vertical();
                 // The angle from the circle's X axis to the direction perpendicular to the normal
                 // finds where the silhouette lines touch the ends.
-                angle = Point.Angle(vecxy, vecv);
+                angle = Math.Point.Angle(vecxy, vecv);
 
                 // The X axis is taken into the plane frame so that the sign of its Y tells which
                 // way to measure. Point.Angle only gives an unsigned angle, so the 360 - angle
@@ -268,7 +268,7 @@ namespace ValleLia.Primitives
                     showItem.AddLine(pc2, ps2, envelopeData);
                 }
 
-                showEllipse1 = new EllipseArc();
+                showEllipse1 = new Math.EllipseArc();
 
                 showEllipse1.Center = shapeOfLowerEllipse.Center;
                 showEllipse1.Normal = shapeOfLowerEllipse.Normal;
@@ -282,7 +282,7 @@ namespace ValleLia.Primitives
                 showEllipse1.StartAngle = shapeOfLowerEllipse.GetAngle(pc2);
                 showEllipse1.SweepAngle = 180.0;
 
-                showEllipse2 = new EllipseArc();
+                showEllipse2 = new Math.EllipseArc();
 
                 showEllipse2.Center = shapeOfUpperEllipse.Center;
                 showEllipse2.Normal = shapeOfUpperEllipse.Normal;
@@ -327,7 +327,7 @@ namespace ValleLia.Primitives
                         {
                             // EllipseArc is copied by assignment, so shifting its start does not
                             // change showEllipse1. The hidden half is the other 180°.
-                            EllipseArc tempEllipse;
+                            Math.EllipseArc tempEllipse;
 
                             tempEllipse = showEllipse1;
                             tempEllipse.StartAngle = showEllipse1.StartAngle + 180;
@@ -390,7 +390,7 @@ namespace ValleLia.Primitives
                         }
                         if (hideItem != null)
                         {
-                            EllipseArc tempEllipse;
+                            Math.EllipseArc tempEllipse;
 
                             tempEllipse = showEllipse2;
                             tempEllipse.StartAngle = showEllipse2.StartAngle + 180;
@@ -430,18 +430,18 @@ namespace ValleLia.Primitives
         /// near Z and the face toward the viewer is hidden. shapeOfLower is passed by value, so the
         /// changes made below stay local.
         /// </summary>
-        PointArray GetPaintAre(Circle shapeOfLower, Ellipse shapeOfLowerEllipse, Ellipse shapeOfUpperEllipse, double depth)
+        PointArray GetPaintAre(Math.Circle shapeOfLower, Math.Ellipse shapeOfLowerEllipse, Math.Ellipse shapeOfUpperEllipse, double depth)
         {
             PointArray pa = null;
             double angle;
             double angle2;
             double zheight;
-            Point pc1;
-            Point pc2;
-            Point ps1;
-            Point ps2;
-            Point vecxy;
-            Point vecynormal;
+            Math.Point pc1;
+            Math.Point pc2;
+            Math.Point ps1;
+            Math.Point ps2;
+            Math.Point vecxy;
+            Math.Point vecynormal;
             Matrix mat4;
 
             if (shapeOfLower.Normal.IsNearXY() == true)
@@ -460,7 +460,7 @@ namespace ValleLia.Primitives
                 {
                     if (HideShapeOfUpper == false)
                     {
-                        Point v;
+                        Math.Point v;
 
                         // Moves the local circle to the upper end so its outline is the one that
                         // gets divided.
@@ -474,7 +474,7 @@ namespace ValleLia.Primitives
             {
                 vecxy = shapeOfLower.Vector;
                 vecynormal = shapeOfLower.Normal.Vertical();
-                angle = Point.Angle(vecxy, vecynormal);
+                angle = Math.Point.Angle(vecxy, vecynormal);
 
                 mat4 = Matrix.ToPlane(shapeOfLower.Normal, vecynormal);
                 vecxy *= mat4;
@@ -493,9 +493,9 @@ namespace ValleLia.Primitives
                 ps2 = shapeOfUpperEllipse.GetPointInCircumferenceInEccentric(angle);
                 ps1 = shapeOfUpperEllipse.GetPointInCircumferenceInEccentric(angle2);
 
-                EllipseArc el1;
+                Math.EllipseArc el1;
 
-                el1 = new EllipseArc();
+                el1 = new Math.EllipseArc();
                 el1.Center = shapeOfLowerEllipse.Center;
                 el1.Normal = shapeOfLowerEllipse.Normal;
                 el1.Vector = shapeOfLowerEllipse.Vector;
@@ -504,8 +504,8 @@ namespace ValleLia.Primitives
                 el1.StartAngle = shapeOfLowerEllipse.GetAngle(pc1);
                 el1.SweepAngle = 180.0;
 
-                EllipseArc el2;
-                el2 = new EllipseArc();
+                Math.EllipseArc el2;
+                el2 = new Math.EllipseArc();
                 el2.Center = shapeOfUpperEllipse.Center;
                 el2.Normal = shapeOfUpperEllipse.Normal;
                 el2.Vector = shapeOfUpperEllipse.Vector;
@@ -576,10 +576,10 @@ namespace ValleLia.Primitives
         /// Midpoint of the two end centres. It also serves as the base point. The GC.KeepAlive call
         /// has no effect on the result.
         /// </summary>
-        public Point GetCenterPoint()
+        public Math.Point GetCenterPoint()
         {
-            Ellipse ue;
-            Point p;
+            Math.Ellipse ue;
+            Math.Point p;
 
             ue = ShapeOfUpperEllipse;
 
@@ -594,14 +594,14 @@ namespace ValleLia.Primitives
         /// Side-face mesh only, with no end caps, used as the area for hatching the side. The depth
         /// argument is not read.
         /// </summary>
-        public static Mesh CreateMeshSideFace(
-            Ellipse shapeOfLowerEllipse,
-            Ellipse shapeOfUpperEllipse,
+        public static Math.Mesh CreateMeshSideFace(
+            Math.Ellipse shapeOfLowerEllipse,
+            Math.Ellipse shapeOfUpperEllipse,
             double depth,
             bool hideShapeOfLower,
             bool hideShapeOfUpper)
         {
-            Mesh mesh;
+            Math.Mesh mesh;
             PointArray left;
             PointArray right;
             int max;
@@ -609,11 +609,11 @@ namespace ValleLia.Primitives
             int num2;
             PointF leftPointf;
             PointF rightPointf;
-            Mesh.FaceEdgeFlags flag1;
-            Mesh.FaceEdgeFlags flag2;
+            Math.Mesh.FaceEdgeFlags flag1;
+            Math.Mesh.FaceEdgeFlags flag2;
             short num4;
 
-            mesh = new Mesh();
+            mesh = new Math.Mesh();
 
             left = shapeOfLowerEllipse.Divide();
             right = shapeOfUpperEllipse.Divide();
@@ -646,30 +646,30 @@ namespace ValleLia.Primitives
                 mesh.AddVertex(rightPointf);
             }
 
-            flag2 = Mesh.FaceEdgeFlags.None;
-            flag1 = Mesh.FaceEdgeFlags.None;
+            flag2 = Math.Mesh.FaceEdgeFlags.None;
+            flag1 = Math.Mesh.FaceEdgeFlags.None;
             if (hideShapeOfLower == false)
             {
                 // The 0.001 tolerance treats nearly edge-on faces as not facing the viewer, which
                 // keeps noise from flipping the edge flag.
                 if (shapeOfLowerEllipse.Normal.Z <= -0.001)
                 {
-                    flag2 = Mesh.FaceEdgeFlags.Hide;
+                    flag2 = Math.Mesh.FaceEdgeFlags.Hide;
                 }
                 else
                 {
-                    flag2 = Mesh.FaceEdgeFlags.Crossline;
+                    flag2 = Math.Mesh.FaceEdgeFlags.Crossline;
                 }
             }
             if (hideShapeOfUpper == false)
             {
                 if (shapeOfUpperEllipse.Normal.Z >= 0.001)
                 {
-                    flag1 = Mesh.FaceEdgeFlags.Hide;
+                    flag1 = Math.Mesh.FaceEdgeFlags.Hide;
                 }
                 else
                 {
-                    flag1 = Mesh.FaceEdgeFlags.Crossline;
+                    flag1 = Math.Mesh.FaceEdgeFlags.Crossline;
                 }
             }
 
@@ -682,7 +682,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Mesh of the solid at its stored size, with zero gap.
         /// </summary>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             return CreateMesh(
                 divideSetting,
@@ -700,9 +700,9 @@ namespace ValleLia.Primitives
         /// gap on every side. Example: radius 10, depth 50, gap 1 gives radius 11 and depth 52,
         /// with the lower centre moved back by 1.
         /// </summary>
-        public static Mesh CreateMesh(
+        public static Math.Mesh CreateMesh(
             DivideSetting divideSetting,
-            Circle shapeOfLower,
+            Math.Circle shapeOfLower,
             double angleOfLower,
             double angleOfUpper,
             double depth,
@@ -710,7 +710,7 @@ namespace ValleLia.Primitives
             bool hideShapeOfUpper,
             double gap)
         {
-            Mesh mesh;
+            Math.Mesh mesh;
             PointArray left;
             PointArray right;
             int max;
@@ -720,21 +720,21 @@ namespace ValleLia.Primitives
             PointF rightPointf;
             PointF apex;
             PointF bottom;
-            Mesh.FaceEdgeFlags flag1;
-            Mesh.FaceEdgeFlags flag2;
+            Math.Mesh.FaceEdgeFlags flag1;
+            Math.Mesh.FaceEdgeFlags flag2;
             short num4;
-            Ellipse shapeOfLowerEllipse;
-            Ellipse shapeOfUpperEllipse;
-            Point vector;
+            Math.Ellipse shapeOfLowerEllipse;
+            Math.Ellipse shapeOfUpperEllipse;
+            Math.Point vector;
             double length;
-            Point vector2;
+            Math.Point vector2;
             Matrix mat2;
             Matrix mat4;
             Matrix mat6;
             Matrix mat8;
 
-            shapeOfLowerEllipse = new Ellipse();
-            shapeOfUpperEllipse = new Ellipse();
+            shapeOfLowerEllipse = new Math.Ellipse();
+            shapeOfUpperEllipse = new Math.Ellipse();
 
             // The gap is applied before the ellipses are built, so both ends and the radius grow
             // together. shapeOfLower is a copy and the caller's circle is unchanged.
@@ -788,7 +788,7 @@ namespace ValleLia.Primitives
             left = shapeOfLowerEllipse.Divide(divideSetting);
             right = shapeOfUpperEllipse.Divide(divideSetting);
 
-            mesh = new Mesh();
+            mesh = new Math.Mesh();
 
             max = left.Count;
             if (max > right.Count)
@@ -821,8 +821,8 @@ namespace ValleLia.Primitives
             apex = (PointF)shapeOfUpperEllipse.Center;
             mesh.AddVertex(apex);
 
-            flag1 = hideShapeOfLower == false ? Mesh.FaceEdgeFlags.Crossline : Mesh.FaceEdgeFlags.None;
-            flag2 = hideShapeOfUpper == false ? Mesh.FaceEdgeFlags.Crossline : Mesh.FaceEdgeFlags.None;
+            flag1 = hideShapeOfLower == false ? Math.Mesh.FaceEdgeFlags.Crossline : Math.Mesh.FaceEdgeFlags.None;
+            flag2 = hideShapeOfUpper == false ? Math.Mesh.FaceEdgeFlags.Crossline : Math.Mesh.FaceEdgeFlags.None;
             num4 = (short)max;
             mesh.AddLoopFace(0, num4, num4, flag1, flag2);
             // The two caps use opposite winding flags (true/false) so both face outward.
@@ -990,9 +990,9 @@ namespace ValleLia.Primitives
         {
             GdiItem hideGdiItem = null;
             GdiItem showGdiItem;
-            Circle shapeOfLower = this.ShapeOfLower;
-            Ellipse shapeOfLowerEllipse = this.ShapeOfLowerEllipse;
-            Ellipse shapeOfUpperEllipse = this.ShapeOfUpperEllipse;
+            Math.Circle shapeOfLower = this.ShapeOfLower;
+            Math.Ellipse shapeOfLowerEllipse = this.ShapeOfLowerEllipse;
+            Math.Ellipse shapeOfUpperEllipse = this.ShapeOfUpperEllipse;
             PointArray paintArea = null;
             double depth = this.Depth;
             FillItem fillItem;
@@ -1126,11 +1126,11 @@ namespace ValleLia.Primitives
         {
             HiddenEntityItem item;
             HiddenLine hiddenLine;
-            Mesh mesh;
+            Math.Mesh mesh;
 
-            Circle shapeOfLower = this.ShapeOfLower;
-            Ellipse shapeOfLowerEllipse = this.ShapeOfLowerEllipse;
-            Ellipse shapeOfUpperEllipse = this.ShapeOfUpperEllipse;
+            Math.Circle shapeOfLower = this.ShapeOfLower;
+            Math.Ellipse shapeOfLowerEllipse = this.ShapeOfLowerEllipse;
+            Math.Ellipse shapeOfUpperEllipse = this.ShapeOfUpperEllipse;
             double depth;
             double angleOfLower;
             double angleOfUpper;
@@ -1251,7 +1251,7 @@ namespace ValleLia.Primitives
                     // The gap mesh is made only for a positive gap.
                     if (gap > 0.0)
                     {
-                        Mesh mesh2;
+                        Math.Mesh mesh2;
                         mesh2 = CreateMesh(Calc.DefaultDivideSetting, shapeOfLower, angleOfLower, angleOfUpper, depth, hideShapeOfLower, hideShapeOfUpper, gap);
 
                         mesh2.DeleteBackFace();
@@ -1300,12 +1300,12 @@ namespace ValleLia.Primitives
                 int start;
                 int end;
 
-                Ellipse ellipse1 = this.ShapeOfLowerEllipse;
-                Ellipse ellipse2 = this.ShapeOfUpperEllipse;
+                Math.Ellipse ellipse1 = this.ShapeOfLowerEllipse;
+                Math.Ellipse ellipse2 = this.ShapeOfUpperEllipse;
 
-                Point v2 = new Point();
+                Math.Point v2 = new Math.Point();
 
-                Point posit;
+                Math.Point posit;
 
                 item.Color = this.CGColor;
                 item.AlphaType = this.ShadingAlphaType;
@@ -1317,9 +1317,9 @@ namespace ValleLia.Primitives
 
                 double len;
                 double an;
-                Point v3;
-                Point v4;
-                Circle sc = this.ShapeOfLower;
+                Math.Point v3;
+                Math.Point v4;
+                Math.Circle sc = this.ShapeOfLower;
 
                 // sc is moved back along the axis by tan(AngleOfLower)·radius, the furthest the
                 // cut lower face reaches. Example: radius 10 at 45° moves it by 10.
@@ -1344,10 +1344,10 @@ namespace ValleLia.Primitives
                 {
                     do
                     {
-                        Point v;
+                        Math.Point v;
 
-                        Point v13;
-                        Point v14;
+                        Math.Point v13;
+                        Math.Point v14;
 
                         PointArray pointarray;
 
@@ -1380,11 +1380,11 @@ namespace ValleLia.Primitives
                 {
                     do
                     {
-                        Point v5;
-                        Point v7;
-                        Point v8;
-                        Point v11;
-                        Point v12;
+                        Math.Point v5;
+                        Math.Point v7;
+                        Math.Point v8;
+                        Math.Point v11;
+                        Math.Point v12;
 
                         PointArray array3;
 
@@ -1437,13 +1437,13 @@ namespace ValleLia.Primitives
 
             Box bb;
 
-            Ellipse shapeOfUpperEllipse;
-            Ellipse shapeOfLowerEllipse;
+            Math.Ellipse shapeOfUpperEllipse;
+            Math.Ellipse shapeOfLowerEllipse;
 
             list = new PrimitiveList();
 
             bb = this.GetBoundingBox();
-            if (explode2DSettings.Range.Contains3D(bb) != Rectangle.ContainsRes.Out)
+            if (explode2DSettings.Range.Contains3D(bb) != Math.Rectangle.ContainsRes.Out)
             {
                 paintArea = null;
 
@@ -1470,8 +1470,8 @@ namespace ValleLia.Primitives
 
                         if (this.HatchStyle != 0)
                         {
-                            Ellipse el1;
-                            Ellipse el2;
+                            Math.Ellipse el1;
+                            Math.Ellipse el2;
 
                             el1 = this.ShapeOfUpperEllipse;
                             el2 = this.ShapeOfLowerEllipse;
@@ -1520,8 +1520,8 @@ namespace ValleLia.Primitives
 
                             if (paintArea == null)
                             {
-                                Ellipse el1;
-                                Ellipse el2;
+                                Math.Ellipse el1;
+                                Math.Ellipse el2;
 
                                 el1 = this.ShapeOfUpperEllipse;
                                 el2 = this.ShapeOfLowerEllipse;
@@ -1552,10 +1552,10 @@ namespace ValleLia.Primitives
             double angle1;
             double angle2;
             double angle3;
-            Ellipse ellipse;
+            Math.Ellipse ellipse;
 
-            Ellipse ue;
-            Ellipse le;
+            Math.Ellipse ue;
+            Math.Ellipse le;
 
             ue = this.ShapeOfUpperEllipse;
             le = this.ShapeOfLowerEllipse;
@@ -1567,7 +1567,7 @@ namespace ValleLia.Primitives
             {
                 le = this.ShapeOfLowerEllipse;
 
-                Point point11;
+                Math.Point point11;
 
                 point11 = le.get_Edge(i);
                 searchPoints.AddPrimitivePoint(point11, drawingSurface);
@@ -1577,13 +1577,13 @@ namespace ValleLia.Primitives
             {
                 le = this.ShapeOfLowerEllipse;
 
-                Point point12;
+                Math.Point point12;
 
                 point12 = le.GetPointInCircumference(i * 90.0 + 45.0);
                 searchPoints.AddPrimitivePoint(point12, drawingSurface);
             }
 
-            Ellipse elli;
+            Math.Ellipse elli;
             elli = ue;
             searchPoints.AddPrimitivePoint(elli.Center, drawingSurface);
 
@@ -1591,7 +1591,7 @@ namespace ValleLia.Primitives
             {
                 ue = this.ShapeOfUpperEllipse;
 
-                Point point7;
+                Math.Point point7;
 
                 point7 = ue.get_Edge(i);
                 searchPoints.AddPrimitivePoint(point7, drawingSurface);
@@ -1601,21 +1601,21 @@ namespace ValleLia.Primitives
             {
                 ue = this.ShapeOfUpperEllipse;
 
-                Point point8;
+                Math.Point point8;
 
                 point8 = ue.GetPointInCircumference(i * 90.0 + 45.0);
                 searchPoints.AddPrimitivePoint(point8, drawingSurface);
             }
 
-            Circle circ;
+            Math.Circle circ;
             circ = this.ShapeOfCenter;
             searchPoints.AddPrimitivePoint(circ.Center, drawingSurface);
 
             for (int i = 0; i < 4; i++)
             {
-                Circle shapeOfCenter = this.ShapeOfCenter;
+                Math.Circle shapeOfCenter = this.ShapeOfCenter;
 
-                Point point3;
+                Math.Point point3;
 
                 point3 = shapeOfCenter.get_Edge(i);
                 searchPoints.AddPrimitivePoint(point3, drawingSurface);
@@ -1623,9 +1623,9 @@ namespace ValleLia.Primitives
 
             for (int i = 0; i < 4; i++)
             {
-                Circle shapeOfCenter = this.ShapeOfCenter;
+                Math.Circle shapeOfCenter = this.ShapeOfCenter;
 
-                Point point4;
+                Math.Point point4;
 
                 point4 = shapeOfCenter.GetPointInCircumference(i * 90.0 + 45.0);
                 searchPoints.AddPrimitivePoint(point4, drawingSurface);
@@ -1636,7 +1636,7 @@ namespace ValleLia.Primitives
 
             // On a drawing surface, the silhouette direction is worked out in view space and
             // brought back to model space. Without a surface, the circle's X axis is used.
-            Point offset = this.ShapeOfLower.Vector;
+            Math.Point offset = this.ShapeOfLower.Vector;
             if (drawingSurface != null)
             {
                 Matrix mat;
@@ -1650,24 +1650,24 @@ namespace ValleLia.Primitives
                 offset *= mat;
             }
 
-            Point point6;
+            Math.Point point6;
             point6 = offset + this.ShapeOfLower.Center;
 
-            Ellipse e2;
+            Math.Ellipse e2;
             e2 = this.ShapeOfLowerEllipse;
             angle1 = e2.GetAngle(point6);
             angle1 = Angle.Revise360(angle1);
 
             angle2 = Angle.Revise360(angle1 + 180);
 
-            Point point9;
+            Math.Point point9;
 
-            Point point10;
-            Ellipse ue2;
+            Math.Point point10;
+            Math.Ellipse ue2;
             ue2 = this.ShapeOfUpperEllipse;
             point10 = offset + ue2.Center;
 
-            Ellipse elli2;
+            Math.Ellipse elli2;
             elli2 = this.ShapeOfUpperEllipse;
             angle3 = elli2.GetAngle(point10);
             angle3 = Angle.Revise360(angle3);
@@ -1678,22 +1678,22 @@ namespace ValleLia.Primitives
             angle1 = Calc.Round(angle1);
             angle2 = Calc.Round(angle2);
 
-            Ellipse e1;
+            Math.Ellipse e1;
             e1 = this.ShapeOfUpperEllipse;
             point9 = e1.GetPointInCircumference(angle1);
 
-            Point point5;
+            Math.Point point5;
             point5 = this.ShapeOfLowerEllipse.GetPointInCircumference(angle1);
             searchPoints.AddPrimitiveLine(point5, point9, drawingSurface);
 
-            Point point;
+            Math.Point point;
 
-            Point point2;
-            Ellipse ue3;
+            Math.Point point2;
+            Math.Ellipse ue3;
             ue3 = this.ShapeOfUpperEllipse;
             point = ue3.GetPointInCircumference(angle2);
 
-            Ellipse shapeOfLowerEllipse = this.ShapeOfLowerEllipse;
+            Math.Ellipse shapeOfLowerEllipse = this.ShapeOfLowerEllipse;
             point2 = shapeOfLowerEllipse.GetPointInCircumference(angle2);
             searchPoints.AddPrimitiveLine(point2, point, drawingSurface);
         }
@@ -1705,9 +1705,9 @@ namespace ValleLia.Primitives
         public override void CheckEnvelopeData(IDrawingSurface drawingSurface, EnvelopeData envelopeData)
         {
             GdiItem item;
-            Circle shapeOfLower = this.ShapeOfLower;
-            Ellipse shapeOfLowerEllipse = this.ShapeOfLowerEllipse;
-            Ellipse shapeOfUpperEllipse = this.ShapeOfUpperEllipse;
+            Math.Circle shapeOfLower = this.ShapeOfLower;
+            Math.Ellipse shapeOfLowerEllipse = this.ShapeOfLowerEllipse;
+            Math.Ellipse shapeOfUpperEllipse = this.ShapeOfUpperEllipse;
             double depth = this.Depth;
 
             if (drawingSurface != null)
@@ -1737,7 +1737,7 @@ namespace ValleLia.Primitives
         }
 
 
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             ShapeOfLower.Move(vector);
         }
@@ -1767,7 +1767,7 @@ namespace ValleLia.Primitives
         {
             double angleOfLower;
             double angleOfUpper;
-            Point vector;
+            Math.Point vector;
             double length;
             Box result;
 
@@ -1886,7 +1886,7 @@ namespace ValleLia.Primitives
         /// solid's axes is nearest to the requested one.
         /// </summary>
         public override void GetParametricAxisParameter(
-            Point[] vectorBaseAxis,
+            Math.Point[] vectorBaseAxis,
             ParameterAxis axis,
             string targetName,
             SettingsProvider parameter)
@@ -1894,9 +1894,9 @@ namespace ValleLia.Primitives
             double depth;
             double radius;
             ParameterAxis nearAxis;
-            Point[] vectorTargetAxis;
+            Math.Point[] vectorTargetAxis;
 
-            vectorTargetAxis = new Point[3];
+            vectorTargetAxis = new Math.Point[3];
             vectorTargetAxis[0] = this.ShapeOfLower.Vector;
             vectorTargetAxis[1] = this.ShapeOfLower.YVector;
             vectorTargetAxis[2] = this.ShapeOfLower.Normal;
@@ -2012,9 +2012,9 @@ namespace ValleLia.Primitives
             return false;
         }
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
-            Circle circ;
+            Math.Circle circ;
             circ = this.ShapeOfCenter;
             return circ.Center;
         }

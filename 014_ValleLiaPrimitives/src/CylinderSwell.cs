@@ -28,16 +28,16 @@ public class CylinderSwell : Primitive {
 
 	public bool HideShapeOfUpper;
 
-	public Circle ShapeOfLower;
+	public ValleLia.Math.Circle ShapeOfLower;
 
 	public double RadiusOfUpper;
 
 	public double Depth;
 
-	public Circle ShapeOfUpper {
+	public ValleLia.Math.Circle ShapeOfUpper {
 		get {
-			Point point;
-			Circle shapeOfLower = this.ShapeOfLower;
+			ValleLia.Math.Point point;
+			ValleLia.Math.Circle shapeOfLower = this.ShapeOfLower;
 			shapeOfLower.Radius = this.RadiusOfUpper;
 			point = shapeOfLower.Normal * this.Depth;
 			shapeOfLower.Center.op_AdditionAssignment(point);
@@ -58,7 +58,7 @@ public class CylinderSwell : Primitive {
 	/// other tilt goes through the side mesh. Returns true only for the mesh route.
 	/// </summary>
 	[return: MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	private bool AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shapeOfLower, double radiusOfUpper, double depth, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool simple, ref Mesh sideFaceMesh) {
+	private bool AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, ValleLia.Math.Circle shapeOfLower, double radiusOfUpper, double depth, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool simple, ref ValleLia.Math.Mesh sideFaceMesh) {
 		int direction = -1;
 		bool byMesh;
 		if (Calc.IsNearZero(shapeOfLower.Normal.Z)) {
@@ -79,22 +79,22 @@ public class CylinderSwell : Primitive {
 		return byMesh;
 	}
 
-	private void AddDrawItemToByCalc(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shapeOfLower, double radiusOfUpper, double depth, int direction, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool simple) {
+	private void AddDrawItemToByCalc(IAddDrawItem showItem, IAddDrawItem hideItem, ValleLia.Math.Circle shapeOfLower, double radiusOfUpper, double depth, int direction, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool simple) {
 		if (direction == 1) {
-			Circle shapeOfUpper = shapeOfLower;
+			ValleLia.Math.Circle shapeOfUpper = shapeOfLower;
 			shapeOfUpper.Radius = radiusOfUpper;
-			Point upperOffset = shapeOfUpper.Normal * depth;
+			ValleLia.Math.Point upperOffset = shapeOfUpper.Normal * depth;
 			shapeOfUpper.Center.op_AdditionAssignment(upperOffset);
 			// The silhouette lies along the perpendicular of the normal, so both circles share
 			// that vector to keep their end points aligned.
 			shapeOfLower.Vector = shapeOfLower.Normal.Vertical();
 			shapeOfUpper.Vector = shapeOfLower.Vector;
-			Point radiusVector = shapeOfLower.Vector * shapeOfLower.Radius;
-			Point lowerStart = shapeOfLower.Center + radiusVector;
-			Point lowerEnd = shapeOfLower.Center - radiusVector;
+			ValleLia.Math.Point radiusVector = shapeOfLower.Vector * shapeOfLower.Radius;
+			ValleLia.Math.Point lowerStart = shapeOfLower.Center + radiusVector;
+			ValleLia.Math.Point lowerEnd = shapeOfLower.Center - radiusVector;
 			radiusVector = shapeOfUpper.Vector * shapeOfUpper.Radius;
-			Point upperStart = shapeOfUpper.Center + radiusVector;
-			Point upperEnd = shapeOfUpper.Center - radiusVector;
+			ValleLia.Math.Point upperStart = shapeOfUpper.Center + radiusVector;
+			ValleLia.Math.Point upperEnd = shapeOfUpper.Center - radiusVector;
 			if (simple) {
 				if (!this.HideShapeOfLower) {
 					if (showItem != null) {
@@ -113,7 +113,7 @@ public class CylinderSwell : Primitive {
 			} else {
 				// The non-simple form draws only the half arc from 180 through 360 degrees of each
 				// end circle.
-				Arc arc = default(Arc);
+				ValleLia.Math.Arc arc = default(ValleLia.Math.Arc);
 				arc.Center = shapeOfLower.Center;
 				arc.Normal = shapeOfLower.Normal;
 				arc.Vector = shapeOfLower.Vector;
@@ -157,9 +157,9 @@ public class CylinderSwell : Primitive {
 				// offset.
 				double angle = 1.5707963267948966 - (3.141592653589793 - Math.Atan2(depth, length) * 2);
 				double radius = depth / Math.Cos(angle);
-				Point shift = shapeOfLower.Vector * radius;
-				Arc sideArc = default(Arc);
-				sideArc.Normal = Point.ZVector;
+				ValleLia.Math.Point shift = shapeOfLower.Vector * radius;
+				ValleLia.Math.Arc sideArc = default(ValleLia.Math.Arc);
+				sideArc.Normal = ValleLia.Math.Point.ZVector;
 				sideArc.Vector = shapeOfLower.Normal;
 				sideArc.Radius = radius;
 				double degree = Angle.ToDegree(angle);
@@ -177,7 +177,7 @@ public class CylinderSwell : Primitive {
 					// Straight edges join the arc ends to the upper circle only when the radius
 					// drop exceeds the depth.
 					if (lowerRadius - shapeOfUpper.Radius > depth) {
-						Point edgeVector = shapeOfLower.Vector * (lowerRadius - length);
+						ValleLia.Math.Point edgeVector = shapeOfLower.Vector * (lowerRadius - length);
 						showItem.AddLine(upperStart, shapeOfUpper.Center + edgeVector);
 						showItem.AddLine(upperEnd, shapeOfUpper.Center - edgeVector);
 					}
@@ -190,9 +190,9 @@ public class CylinderSwell : Primitive {
 				}
 			}
 		} else {
-			Circle shapeOfUpper = shapeOfLower;
+			ValleLia.Math.Circle shapeOfUpper = shapeOfLower;
 			shapeOfUpper.Radius = radiusOfUpper;
-			Point upperOffset = shapeOfUpper.Normal * depth;
+			ValleLia.Math.Point upperOffset = shapeOfUpper.Normal * depth;
 			shapeOfUpper.Center.op_AdditionAssignment(upperOffset);
 			// With the normal pointing down the lower circle faces the viewer; the upper circle
 			// shows only when it is larger and so sticks out past it.
@@ -240,7 +240,7 @@ public class CylinderSwell : Primitive {
 	/// Builds the side mesh once and hands it back through the ref argument, so later hatch and
 	/// fill steps reuse it.
 	/// </summary>
-	private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shapeOfLower, double radiusOfUpper, double depth, ref Mesh sideFaceMesh) {
+	private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, ValleLia.Math.Circle shapeOfLower, double radiusOfUpper, double depth, ref ValleLia.Math.Mesh sideFaceMesh) {
 		if (sideFaceMesh == null) {
 			sideFaceMesh = CylinderSwell.CreateMeshSideFace(shapeOfLower, radiusOfUpper, depth, this.HideShapeOfLower, this.HideShapeOfUpper);
 		}
@@ -261,9 +261,9 @@ public class CylinderSwell : Primitive {
 				showItem.AddCircle(shapeOfLower);
 			}
 			if (!this.HideShapeOfUpper && shapeOfLower.Normal.Z >= 0.001) {
-				Circle shapeOfUpper = shapeOfLower;
+				ValleLia.Math.Circle shapeOfUpper = shapeOfLower;
 				shapeOfUpper.Radius = radiusOfUpper;
-				Point upperOffset = shapeOfUpper.Normal * depth;
+				ValleLia.Math.Point upperOffset = shapeOfUpper.Normal * depth;
 				shapeOfUpper.Center.op_AdditionAssignment(upperOffset);
 				showItem.AddCircle(shapeOfUpper);
 			}
@@ -274,17 +274,17 @@ public class CylinderSwell : Primitive {
 				hideItem.AddCircle(shapeOfLower);
 			}
 			if (this.HideShapeOfUpper) {
-				Circle circle = shapeOfLower;
+				ValleLia.Math.Circle circle = shapeOfLower;
 				circle.Radius = radiusOfUpper;
-				Point point = circle.Normal * depth;
+				ValleLia.Math.Point point = circle.Normal * depth;
 				circle.Center.op_AdditionAssignment(point);
 				hideItem.AddCircle(circle);
 			}
 		}
 	}
 
-	public static Mesh CreateMeshSideFace(Circle shapeOfLower, double radiusOfUpper, double depth, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfUpper) {
-		Mesh mesh = new Mesh();
+	public static ValleLia.Math.Mesh CreateMeshSideFace(ValleLia.Math.Circle shapeOfLower, double radiusOfUpper, double depth, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfUpper) {
+		ValleLia.Math.Mesh mesh = new ValleLia.Math.Mesh();
 		int ringCount;
 		int divideCount;
 		if (Calc.IsNearValue(shapeOfLower.Radius, radiusOfUpper)) {
@@ -293,7 +293,7 @@ public class CylinderSwell : Primitive {
 				PointF pt = (PointF)pointArray[i];
 				mesh.AddVertex(pt);
 			}
-			Point offset = shapeOfLower.Normal * depth;
+			ValleLia.Math.Point offset = shapeOfLower.Normal * depth;
 			for (int i = 0; i < pointArray.Count; i++) {
 				PointF pt = (PointF)(pointArray[i] + offset);
 				mesh.AddVertex(pt);
@@ -319,8 +319,8 @@ public class CylinderSwell : Primitive {
 			double step = angle / ringCount;
 			for (int j = 0; j <= ringCount; j++) {
 				double currentAngle = j * step;
-				Circle ring = shapeOfLower;
-				Point ringOffset = ring.Normal * (Math.Sin(currentAngle) * radius);
+				ValleLia.Math.Circle ring = shapeOfLower;
+				ValleLia.Math.Point ringOffset = ring.Normal * (Math.Sin(currentAngle) * radius);
 				ring.Center.op_AdditionAssignment(ringOffset);
 				double cosLength = Math.Cos(currentAngle) * radius;
 				double lowerRadius = shapeOfLower.Radius;
@@ -336,8 +336,8 @@ public class CylinderSwell : Primitive {
 			// The extra ring is the true upper circle when the arc stops short of it; ringCount
 			// grows so the face loop below joins it.
 			if (!Calc.IsNearValue(difference, depth) && difference > depth) {
-				Circle circle = shapeOfLower;
-				Point upperOffset = circle.Normal * depth;
+				ValleLia.Math.Circle circle = shapeOfLower;
+				ValleLia.Math.Point upperOffset = circle.Normal * depth;
 				circle.Center.op_AdditionAssignment(upperOffset);
 				circle.Radius = radiusOfUpper;
 				mesh.AddVertex(circle.Divide(divideCount));
@@ -354,31 +354,31 @@ public class CylinderSwell : Primitive {
 		short count = (short)divideCount;
 		short startIndex = 0;
 		for (int ringIndex = 0; ringIndex < ringCount; ringIndex++) {
-			Mesh.FaceEdgeFlags lowerFlag;
-			Mesh.FaceEdgeFlags upperFlag;
+			ValleLia.Math.Mesh.FaceEdgeFlags lowerFlag;
+			ValleLia.Math.Mesh.FaceEdgeFlags upperFlag;
 			// A shrinking shape leaves side edges unflagged; a growing one marks them as
 			// back-painted.
 			if (radiusOfUpper < shapeOfLower.Radius) {
-				lowerFlag = default(Mesh.FaceEdgeFlags);
-				upperFlag = default(Mesh.FaceEdgeFlags);
+				lowerFlag = default(ValleLia.Math.Mesh.FaceEdgeFlags);
+				upperFlag = default(ValleLia.Math.Mesh.FaceEdgeFlags);
 			} else {
-				lowerFlag = Mesh.FaceEdgeFlags.BackPaint;
-				upperFlag = Mesh.FaceEdgeFlags.BackPaint;
+				lowerFlag = ValleLia.Math.Mesh.FaceEdgeFlags.BackPaint;
+				upperFlag = ValleLia.Math.Mesh.FaceEdgeFlags.BackPaint;
 			}
 			// Only the first and last rings take the end-circle edge flags, chosen by which way
 			// the normal faces Z.
 			if (ringIndex == 0 && !hideShapeOfLower) {
 				if (shapeOfLower.Normal.Z <= -0.001) {
-					lowerFlag = Mesh.FaceEdgeFlags.BackPaint;
+					lowerFlag = ValleLia.Math.Mesh.FaceEdgeFlags.BackPaint;
 				} else {
-					lowerFlag = Mesh.FaceEdgeFlags.FrontPaint;
+					lowerFlag = ValleLia.Math.Mesh.FaceEdgeFlags.FrontPaint;
 				}
 			}
 			if (ringIndex == lastRing && !hideShapeOfUpper) {
 				if (shapeOfLower.Normal.Z >= 0.001) {
-					upperFlag = Mesh.FaceEdgeFlags.BackPaint;
+					upperFlag = ValleLia.Math.Mesh.FaceEdgeFlags.BackPaint;
 				} else {
-					upperFlag = Mesh.FaceEdgeFlags.FrontPaint;
+					upperFlag = ValleLia.Math.Mesh.FaceEdgeFlags.FrontPaint;
 				}
 			}
 			int nextIndex = startIndex + divideCount;
@@ -388,7 +388,7 @@ public class CylinderSwell : Primitive {
 		return mesh;
 	}
 
-	public override Mesh CreateMesh(DivideSetting divideSetting) {
+	public override ValleLia.Math.Mesh CreateMesh(DivideSetting divideSetting) {
 		return CylinderSwell.CreateMesh(divideSetting, this.ShapeOfLower, this.RadiusOfUpper, this.Depth, this.HideShapeOfLower, this.HideShapeOfUpper, 0.0);
 	}
 
@@ -396,15 +396,15 @@ public class CylinderSwell : Primitive {
 	/// Builds a closed mesh: side loops plus two end discs. A nonzero gap grows the shape outward
 	/// by gap on every side, for the gap hide mesh.
 	/// </summary>
-	public static Mesh CreateMesh(DivideSetting divideSetting, Circle shapeOfLower, double radiusOfUpper, double depth, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfUpper, double gap) {
-		Mesh mesh = new Mesh();
+	public static ValleLia.Math.Mesh CreateMesh(DivideSetting divideSetting, ValleLia.Math.Circle shapeOfLower, double radiusOfUpper, double depth, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfUpper, double gap) {
+		ValleLia.Math.Mesh mesh = new ValleLia.Math.Mesh();
 		int ringCount;
 		int divideCount;
 		if (Calc.IsNearValue(shapeOfLower.Radius, radiusOfUpper)) {
 			// For a straight cylinder the gap moves the base down by gap and adds 2*gap of depth,
 			// so both ends move out by gap.
 			if (gap != 0.0) {
-				Point gapOffset = shapeOfLower.Normal * gap;
+				ValleLia.Math.Point gapOffset = shapeOfLower.Normal * gap;
 				shapeOfLower.Center.op_SubtractionAssignment(gapOffset);
 				shapeOfLower.Radius = shapeOfLower.Radius + gap;
 				depth = gap * 2 + depth;
@@ -414,7 +414,7 @@ public class CylinderSwell : Primitive {
 				PointF pt = (PointF)pointArray[i];
 				mesh.AddVertex(pt);
 			}
-			Point offset = shapeOfLower.Normal * depth;
+			ValleLia.Math.Point offset = shapeOfLower.Normal * depth;
 			for (int i = 0; i < pointArray.Count; i++) {
 				PointF pt = (PointF)(pointArray[i] + offset);
 				mesh.AddVertex(pt);
@@ -441,12 +441,12 @@ public class CylinderSwell : Primitive {
 			double radius = depth / Math.Sin(angle);
 			ringCount = Calc.GetDivideCount(divideSetting, Angle.ToDegree(angle), radius);
 			divideCount = Calc.GetDivideCount(divideSetting, 360.0, Math.Max(shapeOfLower.Radius, radiusOfUpper));
-			Point lowerCenter = shapeOfLower.Center;
-			Point upperCenter = shapeOfLower.Center + shapeOfLower.Normal * depth;
+			ValleLia.Math.Point lowerCenter = shapeOfLower.Center;
+			ValleLia.Math.Point upperCenter = shapeOfLower.Center + shapeOfLower.Normal * depth;
 			// The gap shifts both centers away from the larger end, and an extra ring past the
 			// smaller end closes that side.
 			if (gap != 0.0) {
-				Point gapOffset;
+				ValleLia.Math.Point gapOffset;
 				if (radiusOfUpper > shapeOfLower.Radius) {
 					gapOffset = -shapeOfLower.Normal * gap;
 				} else {
@@ -455,7 +455,7 @@ public class CylinderSwell : Primitive {
 				lowerCenter.op_AdditionAssignment(gapOffset);
 				upperCenter.op_AdditionAssignment(gapOffset);
 				if (radiusOfUpper < shapeOfLower.Radius) {
-					Circle circle = shapeOfLower;
+					ValleLia.Math.Circle circle = shapeOfLower;
 					circle.Center = lowerCenter - shapeOfLower.Normal * (gap * 2);
 					mesh.AddVertex(circle.Divide(divideCount));
 					ringCount++;
@@ -464,9 +464,9 @@ public class CylinderSwell : Primitive {
 			double step = angle / ringCount;
 			for (int j = 0; j <= ringCount; j++) {
 				double currentAngle = j * step;
-				Circle ring = shapeOfLower;
+				ValleLia.Math.Circle ring = shapeOfLower;
 				ring.Center = lowerCenter;
-				Point ringOffset = ring.Normal * (Math.Sin(currentAngle) * radius);
+				ValleLia.Math.Point ringOffset = ring.Normal * (Math.Sin(currentAngle) * radius);
 				ring.Center.op_AdditionAssignment(ringOffset);
 				double cosLength = Math.Cos(currentAngle) * radius;
 				double lowerRadius = shapeOfLower.Radius;
@@ -478,14 +478,14 @@ public class CylinderSwell : Primitive {
 				mesh.AddVertex(ring.Divide(divideCount));
 			}
 			if (!Calc.IsNearValue(difference, depth) && difference > depth) {
-				Circle circle = shapeOfLower;
+				ValleLia.Math.Circle circle = shapeOfLower;
 				circle.Center = upperCenter;
 				circle.Radius = radiusOfUpper;
 				mesh.AddVertex(circle.Divide(divideCount));
 				ringCount++;
 			}
 			if (gap != 0.0 && radiusOfUpper > shapeOfLower.Radius) {
-				Circle circle = shapeOfLower;
+				ValleLia.Math.Circle circle = shapeOfLower;
 				circle.Center = upperCenter + shapeOfLower.Normal * (gap * 2);
 				circle.Radius = radiusOfUpper;
 				mesh.AddVertex(circle.Divide(divideCount));
@@ -498,14 +498,14 @@ public class CylinderSwell : Primitive {
 			PointF upperCenterPoint = (PointF)upperCenter;
 			mesh.AddVertex(upperCenterPoint);
 		}
-		Mesh.FaceEdgeFlags lowerFlag = hideShapeOfLower ? default(Mesh.FaceEdgeFlags) : Mesh.FaceEdgeFlags.FrontPaint;
-		Mesh.FaceEdgeFlags upperFlag = hideShapeOfUpper ? default(Mesh.FaceEdgeFlags) : Mesh.FaceEdgeFlags.FrontPaint;
+		ValleLia.Math.Mesh.FaceEdgeFlags lowerFlag = hideShapeOfLower ? default(ValleLia.Math.Mesh.FaceEdgeFlags) : ValleLia.Math.Mesh.FaceEdgeFlags.FrontPaint;
+		ValleLia.Math.Mesh.FaceEdgeFlags upperFlag = hideShapeOfUpper ? default(ValleLia.Math.Mesh.FaceEdgeFlags) : ValleLia.Math.Mesh.FaceEdgeFlags.FrontPaint;
 		short count = (short)divideCount;
 		int lastRing = ringCount - 1;
 		for (int ringIndex = 0; ringIndex < ringCount; ringIndex++) {
 			short startIndex = (short)(ringIndex * divideCount);
-			Mesh.FaceEdgeFlags upperEdge = ringIndex == lastRing ? upperFlag : default(Mesh.FaceEdgeFlags);
-			Mesh.FaceEdgeFlags lowerEdge = ringIndex == 0 ? lowerFlag : default(Mesh.FaceEdgeFlags);
+			ValleLia.Math.Mesh.FaceEdgeFlags upperEdge = ringIndex == lastRing ? upperFlag : default(ValleLia.Math.Mesh.FaceEdgeFlags);
+			ValleLia.Math.Mesh.FaceEdgeFlags lowerEdge = ringIndex == 0 ? lowerFlag : default(ValleLia.Math.Mesh.FaceEdgeFlags);
 			mesh.AddLoopFace(startIndex, (short)(startIndex + divideCount), count, lowerEdge, upperEdge);
 		}
 		// The lower disc uses the first ring at index 0; the upper disc uses the last ring, just
@@ -607,8 +607,8 @@ public class CylinderSwell : Primitive {
 	public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface) {
 		GdiItem hideGdiItem;
 		GdiItem showGdiItem;
-		Mesh mesh = null;
-		Circle circle = this.ShapeOfLower;
+		ValleLia.Math.Mesh mesh = null;
+		ValleLia.Math.Circle circle = this.ShapeOfLower;
 		double radiusOfUpper = this.RadiusOfUpper;
 		double depth = this.Depth;
 		if (drawingSurface != null) {
@@ -664,9 +664,9 @@ public class CylinderSwell : Primitive {
 						hatchGdiItem.AddHatch(circle, hatch);
 					}
 					if (!this.HideShapeOfUpper && circle.Normal.Z >= 0.001) {
-						Circle upperCircle = circle;
+						ValleLia.Math.Circle upperCircle = circle;
 						upperCircle.Radius = radiusOfUpper;
-						Point upperOffset = circle.Normal * depth;
+						ValleLia.Math.Point upperOffset = circle.Normal * depth;
 						upperCircle.Center.op_AdditionAssignment(upperOffset);
 						hatchGdiItem.AddHatch(upperCircle, hatch);
 					}
@@ -689,9 +689,9 @@ public class CylinderSwell : Primitive {
 			fillItem.AddCircle(circle);
 		}
 		if (!this.HideShapeOfUpper && circle.Normal.Z >= 0.001) {
-			Circle upperCircle = circle;
+			ValleLia.Math.Circle upperCircle = circle;
 			upperCircle.Radius = radiusOfUpper;
-			Point upperOffset = circle.Normal * depth;
+			ValleLia.Math.Point upperOffset = circle.Normal * depth;
 			upperCircle.Center.op_AdditionAssignment(upperOffset);
 			fillItem.AddCircle(upperCircle);
 		}
@@ -705,9 +705,9 @@ public class CylinderSwell : Primitive {
 	public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface) {
 		HiddenEntityItem hiddenEntityItem;
 		HiddenLine hiddenLine;
-		Mesh mesh;
-		Mesh sideFaceMesh = null;
-		Circle circle = this.ShapeOfLower;
+		ValleLia.Math.Mesh mesh;
+		ValleLia.Math.Mesh sideFaceMesh = null;
+		ValleLia.Math.Circle circle = this.ShapeOfLower;
 		double radiusOfUpper = this.RadiusOfUpper;
 		double depth = this.Depth;
 		if (drawingSurface != null) {
@@ -749,9 +749,9 @@ public class CylinderSwell : Primitive {
 						hiddenLine.AddHatch(circle, hatch);
 					}
 					if (!this.HideShapeOfUpper && circle.Normal.Z >= 0.001) {
-						Circle upperCircle = circle;
+						ValleLia.Math.Circle upperCircle = circle;
 						upperCircle.Radius = radiusOfUpper;
-						Point upperOffset = circle.Normal * depth;
+						ValleLia.Math.Point upperOffset = circle.Normal * depth;
 						upperCircle.Center.op_AdditionAssignment(upperOffset);
 						hiddenLine.AddHatch(upperCircle, hatch);
 					}
@@ -777,7 +777,7 @@ public class CylinderSwell : Primitive {
 				if (gap > 0f) {
 					hideShapeOfUpper = this.HideShapeOfUpper;
 					hideShapeOfLower = this.HideShapeOfLower;
-					Mesh gapMesh = CylinderSwell.CreateMesh(Calc.DefaultDivideSetting, circle, radiusOfUpper, depth, hideShapeOfLower, hideShapeOfUpper, (double)gap);
+					ValleLia.Math.Mesh gapMesh = CylinderSwell.CreateMesh(Calc.DefaultDivideSetting, circle, radiusOfUpper, depth, hideShapeOfLower, hideShapeOfUpper, (double)gap);
 					gapMesh.DeleteBackFace();
 					gapMesh.PurgeVertex();
 					hiddenEntityItem.GapHideMeshes.Add(gapMesh);
@@ -808,16 +808,16 @@ public class CylinderSwell : Primitive {
 		// Side normals point from the axis outward; the same normals serve both rings of a
 		// straight cylinder.
 		if (Calc.IsNearValue(this.ShapeOfLower.Radius, this.RadiusOfUpper)) {
-			Circle shapeOfLower = this.ShapeOfLower;
+			ValleLia.Math.Circle shapeOfLower = this.ShapeOfLower;
 			PointArray points = shapeOfLower.Divide(Application.ShadingSettings.DivideSetting);
 			PointArray normals = new PointArray();
 			for (int i = 0; i < points.Count; i++) {
-				Point direction = points[i] - shapeOfLower.Center;
-				Point normal = direction.UnitVector();
+				ValleLia.Math.Point direction = points[i] - shapeOfLower.Center;
+				ValleLia.Math.Point normal = direction.UnitVector();
 				normals.Add(normal);
 			}
 			shadingItem.AddVertex(points, normals);
-			Point offset = shapeOfLower.Normal * this.Depth;
+			ValleLia.Math.Point offset = shapeOfLower.Normal * this.Depth;
 			points.Move(offset);
 			shadingItem.AddVertex(points, normals);
 			ringCount = 1;
@@ -835,7 +835,7 @@ public class CylinderSwell : Primitive {
 			double step = angle / ringCount;
 			// Centers of the swell arc lie on a circle offset from the lower radius by the arc
 			// radius; normals run between those centers and the ring points.
-			Circle centerCircle = this.ShapeOfLower;
+			ValleLia.Math.Circle centerCircle = this.ShapeOfLower;
 			if (this.RadiusOfUpper < this.ShapeOfLower.Radius) {
 				centerCircle.Radius = centerCircle.Radius - radius;
 			} else {
@@ -844,8 +844,8 @@ public class CylinderSwell : Primitive {
 			PointArray centers = centerCircle.Divide(divideCount);
 			for (int j = 0; j <= ringCount; j++) {
 				double currentAngle = j * step;
-				Circle ring = this.ShapeOfLower;
-				Point ringOffset = ring.Normal * (Math.Sin(currentAngle) * radius);
+				ValleLia.Math.Circle ring = this.ShapeOfLower;
+				ValleLia.Math.Point ringOffset = ring.Normal * (Math.Sin(currentAngle) * radius);
 				ring.Center.op_AdditionAssignment(ringOffset);
 				double cosLength = Math.Cos(currentAngle) * radius;
 				double lowerRadius = this.ShapeOfLower.Radius;
@@ -856,7 +856,7 @@ public class CylinderSwell : Primitive {
 				}
 				PointArray ringPoints = ring.Divide(divideCount);
 				for (int k = 0; k < divideCount; k++) {
-					Point normal;
+					ValleLia.Math.Point normal;
 					if (this.RadiusOfUpper < this.ShapeOfLower.Radius) {
 						normal = (ringPoints[k] - centers[k]).UnitVector();
 					} else {
@@ -866,15 +866,15 @@ public class CylinderSwell : Primitive {
 				}
 			}
 			if (!Calc.IsNearValue(difference, this.Depth) && difference > this.Depth) {
-				Circle upperCircle = this.ShapeOfLower;
-				Point upperOffset = this.ShapeOfLower.Normal * this.Depth;
+				ValleLia.Math.Circle upperCircle = this.ShapeOfLower;
+				ValleLia.Math.Point upperOffset = this.ShapeOfLower.Normal * this.Depth;
 				upperCircle.Center.op_AdditionAssignment(upperOffset);
 				upperCircle.Radius = this.RadiusOfUpper;
 				PointArray upperPoints = upperCircle.Divide(divideCount);
 				if (this.RadiusOfUpper < this.ShapeOfLower.Radius) {
 					shadingItem.AddVertex(upperPoints, this.ShapeOfLower.Normal);
 				} else {
-					Point reverseNormal = this.ShapeOfLower.Normal * -1;
+					ValleLia.Math.Point reverseNormal = this.ShapeOfLower.Normal * -1;
 					shadingItem.AddVertex(upperPoints, reverseNormal);
 				}
 				ringCount++;
@@ -890,7 +890,7 @@ public class CylinderSwell : Primitive {
 		// End discs are fans around a center vertex; the lower one winds in reverse so it faces
 		// along the reversed normal.
 		if (!this.HideShapeOfLower) {
-			Point lowerNormal = this.ShapeOfLower.Normal * -1;
+			ValleLia.Math.Point lowerNormal = this.ShapeOfLower.Normal * -1;
 			shadingItem.AddVertex(this.ShapeOfLower.Center, lowerNormal);
 			shadingItem.AddVertex(this.ShapeOfLower.Divide(divideCount), lowerNormal);
 			short centerIndex = (short)vertexIndex;
@@ -906,7 +906,7 @@ public class CylinderSwell : Primitive {
 			vertexIndex = vertexIndex + divideCount + 1;
 		}
 		if (!this.HideShapeOfUpper) {
-			Circle shapeOfUpper = this.ShapeOfUpper;
+			ValleLia.Math.Circle shapeOfUpper = this.ShapeOfUpper;
 			shadingItem.AddVertex(shapeOfUpper.Center, shapeOfUpper.Normal);
 			shadingItem.AddVertex(shapeOfUpper.Divide(divideCount), shapeOfUpper.Normal);
 			short centerIndex = (short)vertexIndex;
@@ -923,10 +923,10 @@ public class CylinderSwell : Primitive {
 	}
 
 	public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, EnvelopeData envelopeData) {
-		Mesh mesh = null;
+		ValleLia.Math.Mesh mesh = null;
 		PrimitiveList primitiveList = new PrimitiveList();
 		// Shapes wholly outside the range give an empty list.
-		if (explode2DSettings.Range.Contains3D(this.GetBoundingBox()) != Rectangle.ContainsRes.Outside) {
+		if (explode2DSettings.Range.Contains3D(this.GetBoundingBox()) != ValleLia.Math.Rectangle.ContainsRes.Outside) {
 			mesh = null;
 			if (!this.NoneShowPart && !this.HideShowPart && !explode2DSettings.PaintOnly && (!explode2DSettings.FinishedHiddenLine || this.HL_NoneHiddenLine)) {
 				PrimitiveCreator primitiveCreator = new PrimitiveCreator();
@@ -954,9 +954,9 @@ public class CylinderSwell : Primitive {
 							hatchCreator.AddHatch(this.ShapeOfLower, hatch);
 						}
 						if (!this.HideShapeOfUpper && this.ShapeOfLower.Normal.Z >= 0.001) {
-							Circle circle = this.ShapeOfLower;
+							ValleLia.Math.Circle circle = this.ShapeOfLower;
 							circle.Radius = this.RadiusOfUpper;
-							Point upperOffset = this.ShapeOfLower.Normal * this.Depth;
+							ValleLia.Math.Point upperOffset = this.ShapeOfLower.Normal * this.Depth;
 							circle.Center.op_AdditionAssignment(upperOffset);
 							hatchCreator.AddHatch(circle, hatch);
 						}
@@ -985,7 +985,7 @@ public class CylinderSwell : Primitive {
 					paintCreator.AddPaint(this.ShapeOfLower);
 				}
 				if (!this.HideShapeOfUpper && this.ShapeOfLower.Normal.Z >= 0.001) {
-					Circle shapeOfUpper = this.ShapeOfUpper;
+					ValleLia.Math.Circle shapeOfUpper = this.ShapeOfUpper;
 					paintCreator.AddPaint(shapeOfUpper);
 				}
 				if (mesh == null) {
@@ -1010,29 +1010,29 @@ public class CylinderSwell : Primitive {
 		// Snap points for each end: center, four edge points and four points at 45 degrees between
 		// them.
 		for (int edgeIndex = 0; edgeIndex < 4; edgeIndex++) {
-			Point edge = this.ShapeOfLower.get_Edge(edgeIndex);
+			ValleLia.Math.Point edge = this.ShapeOfLower.get_Edge(edgeIndex);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
 		}
 		for (int i = 0; i < 4; i++) {
-			Point pointInCircumference = this.ShapeOfLower.GetPointInCircumference((double)(i * 90 + 45));
+			ValleLia.Math.Point pointInCircumference = this.ShapeOfLower.GetPointInCircumference((double)(i * 90 + 45));
 			searchPoints.AddPrimitivePoint(pointInCircumference, drawingSurface);
 		}
 		searchPoints.AddPrimitivePoint(this.ShapeOfUpper.Center, drawingSurface);
 		for (int edgeIndex = 0; edgeIndex < 4; edgeIndex++) {
-			Circle shapeOfUpper = this.ShapeOfUpper;
-			Point edge = shapeOfUpper.get_Edge(edgeIndex);
+			ValleLia.Math.Circle shapeOfUpper = this.ShapeOfUpper;
+			ValleLia.Math.Point edge = shapeOfUpper.get_Edge(edgeIndex);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
 		}
 		for (int j = 0; j < 4; j++) {
-			Circle shapeOfUpper = this.ShapeOfUpper;
-			Point pointInCircumference = shapeOfUpper.GetPointInCircumference((double)(j * 90 + 45));
+			ValleLia.Math.Circle shapeOfUpper = this.ShapeOfUpper;
+			ValleLia.Math.Point pointInCircumference = shapeOfUpper.GetPointInCircumference((double)(j * 90 + 45));
 			searchPoints.AddPrimitivePoint(pointInCircumference, drawingSurface);
 		}
-		Circle upperCircle = this.ShapeOfUpper;
-		Point point = (this.ShapeOfLower.Center + upperCircle.Center) * 0.5;
+		ValleLia.Math.Circle upperCircle = this.ShapeOfUpper;
+		ValleLia.Math.Point point = (this.ShapeOfLower.Center + upperCircle.Center) * 0.5;
 		searchPoints.AddPrimitivePoint(point, drawingSurface);
 		searchPoints.AddPrimitiveLine(this.ShapeOfLower, drawingSurface);
-		Circle upperLine = this.ShapeOfUpper;
+		ValleLia.Math.Circle upperLine = this.ShapeOfUpper;
 		searchPoints.AddPrimitiveLine(upperLine, drawingSurface);
 	}
 
@@ -1040,7 +1040,7 @@ public class CylinderSwell : Primitive {
 	/// Only the lower circle is stored; the upper circle is derived from it, so moving it moves the
 	/// whole shape.
 	/// </summary>
-	public override void Move(Point vector) {
+	public override void Move(ValleLia.Math.Point vector) {
 		this.ShapeOfLower.Move(vector);
 	}
 
@@ -1093,8 +1093,8 @@ public class CylinderSwell : Primitive {
 		parameter.SetValue<uint>(targetName + "CGColor", this.CGColor);
 		parameter.SetValue<bool>(targetName + "HideShapeOfLower", this.HideShapeOfLower);
 		parameter.SetValue<bool>(targetName + "HideShapeOfUpper", this.HideShapeOfUpper);
-		parameter.SetValue<Point>(targetName + "Center", this.ShapeOfLower.Center);
-		parameter.SetValue<Point>(targetName + "Normal", this.ShapeOfLower.Normal);
+		parameter.SetValue<ValleLia.Math.Point>(targetName + "Center", this.ShapeOfLower.Center);
+		parameter.SetValue<ValleLia.Math.Point>(targetName + "Normal", this.ShapeOfLower.Normal);
 		double radius = this.ShapeOfLower.Radius;
 		parameter.SetValue<double>(targetName + "Radius", radius);
 		double radiusOfUpper = this.RadiusOfUpper;
@@ -1121,13 +1121,13 @@ public class CylinderSwell : Primitive {
 	}
 
 	public override void GetParametricPointParameter(string targetName, SettingsProvider parameter) {
-		parameter.SetValue<Point>(targetName + "Center", this.ShapeOfLower.Center);
+		parameter.SetValue<ValleLia.Math.Point>(targetName + "Center", this.ShapeOfLower.Center);
 	}
 
-	public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter) {
-		Point[] array = new Point[3];
+	public override void GetParametricAxisParameter(ValleLia.Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter) {
+		ValleLia.Math.Point[] array = new ValleLia.Math.Point[3];
 		array[0] = this.ShapeOfLower.Vector;
-		Point yVector = this.ShapeOfLower.YVector;
+		ValleLia.Math.Point yVector = this.ShapeOfLower.YVector;
 		array[1] = yVector;
 		array[2] = this.ShapeOfLower.Normal;
 		Primitive.ParameterAxis nearAxis = base.GetNearAxis(axis, vectorBaseAxis, array);
@@ -1210,7 +1210,7 @@ public class CylinderSwell : Primitive {
 		return result;
 	}
 
-	public override Point GetBasePoint() {
+	public override ValleLia.Math.Point GetBasePoint() {
 		return ShapeOfLower.Center;
 	}
 

@@ -42,7 +42,7 @@ namespace ValleLia.Primitives
         public uint CGColor;
         public TypeFlag Type;
 
-        public Ellipse ShapeOfLower;        // 下の円又は立体下面の楕円
+        public Math.Ellipse ShapeOfLower;        // 下の円又は立体下面の楕円
         public Double XRadiusOfUpper;       // 上部立体上面X軸方向半径
         public Double YRadiusOfUpper;       // 上部立体上面Y軸方向半径 
         public Double OffsetOfYVector;      // 上部立体上面Y軸方向のオフセット
@@ -58,22 +58,22 @@ namespace ValleLia.Primitives
 
         #region Shape properties
 
-        public Ellipse ShapeOfPassLower
+        public Math.Ellipse ShapeOfPassLower
         {
             get
             {
                 // ShapeOfLower通過面楕円
-                Ellipse shape = ShapeOfLower;
+                Math.Ellipse shape = ShapeOfLower;
                 shape.Center += ShapeOfLower.Normal * StraightOfLower;
                 return shape;
             }
         }
 
-        public Ellipse ShapeOfBend
+        public Math.Ellipse ShapeOfBend
         {
             get
             {
-                Line line = new Line();
+                Math.Line line = new Math.Line();
 
                 // With no bend angle the two edge lines are parallel, so no crossing point exists.
                 // Instead, the start is set on the lower axis, moved back from the lower centre by
@@ -81,24 +81,24 @@ namespace ValleLia.Primitives
                 if (Calc.IsNearValue(0, Theta))
                 {
                     // 直線上に楕円ががっ付いている
-                    Point pt = ShapeOfLower.Normal * DeflectionOfLower;
-                    Point s = ShapeOfLower.Center - pt;
+                    Math.Point pt = ShapeOfLower.Normal * DeflectionOfLower;
+                    Math.Point s = ShapeOfLower.Center - pt;
                     line.S = s;
                 }
                 else
                 {
-                    Point s, e;
+                    Math.Point s, e;
 
                     e = ShapeOfUpper.get_Edge(0) + ShapeOfUpper.Normal;
                     s = ShapeOfUpper.get_Edge(0);
                     
-                    Point p1 = ShapeOfLower.get_Edge(0);
-                    Point p2 = p1 + ShapeOfLower.Normal;   // ShapeOfLower.Normal にシフトした点
+                    Math.Point p1 = ShapeOfLower.get_Edge(0);
+                    Math.Point p2 = p1 + ShapeOfLower.Normal;   // ShapeOfLower.Normal にシフトした点
 
                     // The lines through edge 0 of each end, running along that end's normal, meet
                     // on the outer side of the bend. That crossing point gives the bend ellipse's
                     // X radius and direction.
-                    Line.GetCrossPoint(p1, p2, s, e, ref line);
+                    Math.Line.GetCrossPoint(p1, p2, s, e, ref line);
                 }
 
                 // The bend ellipse's normal is its vector turned 90° about the negative lower
@@ -108,8 +108,8 @@ namespace ValleLia.Primitives
                 double diffRadius = YRadiusOfUpper - ShapeOfLower.YRadius;
 
                 // 偏心楕円を作成
-                Ellipse e0 = ShapeOfLower;
-                Point s0 = ShapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
+                Math.Ellipse e0 = ShapeOfLower;
+                Math.Point s0 = ShapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
                 e0.Center += s0;
                 e0.XRadius = line.S.Distance(e0.Center);
                 // The Y radius is interpolated by how much of the total deflection lies on the
@@ -119,34 +119,34 @@ namespace ValleLia.Primitives
                 e0.YRadius = (DeflectionOfLower / totalDeflection) * diffRadius + e0.YRadius;
 
                 // 楕円を回転
-                Point v = line.S - e0.Center;
-                Point v1 = v.UnitVector();
+                Math.Point v = line.S - e0.Center;
+                Math.Point v1 = v.UnitVector();
                 e0.Vector = v1;
 
-                Point n = e0.Vector * mat;
+                Math.Point n = e0.Vector * mat;
                 e0.Normal = n;
 
                 // The Y offset is shared out in the same proportion as the radius, so the bend
                 // sits partway along the offset.
-                Point e1 = ShapeOfLower.YVector * (DeflectionOfLower / totalDeflection * OffsetOfYVector);
+                Math.Point e1 = ShapeOfLower.YVector * (DeflectionOfLower / totalDeflection * OffsetOfYVector);
                 e0.Center += e1;
 
                 return e0;
             }
         }
 
-        public Ellipse ShapeOfPassUpper
+        public Math.Ellipse ShapeOfPassUpper
         {
             get
             {
                 // ShapeOfUpper通過面楕円
-                Ellipse shape = ShapeOfUpper;
+                Math.Ellipse shape = ShapeOfUpper;
                 shape.Center -= ShapeOfUpper.Normal * StraightOfUpper;
                 return shape;
             }
         }
 
-        public Ellipse ShapeOfUpper
+        public Math.Ellipse ShapeOfUpper
         {
             get
             {
@@ -156,17 +156,17 @@ namespace ValleLia.Primitives
                 // deflection, and finally sideways by OffsetOfYVector.
                 Matrix mat = Matrix.RotationV(-ShapeOfLower.YVector, Theta);
 
-                Ellipse result = ShapeOfLower;
+                Math.Ellipse result = ShapeOfLower;
                 result.Normal *= mat;
                 result.Vector *= mat;
 
-                Point pt1 = ShapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
+                Math.Point pt1 = ShapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
                 result.Center += pt1;
 
-                Point pt2 = result.Normal * (StraightOfUpper + DeflectionOfUpper);
+                Math.Point pt2 = result.Normal * (StraightOfUpper + DeflectionOfUpper);
                 result.Center += pt2;
 
-                Point pt3 = ShapeOfLower.YVector * OffsetOfYVector;
+                Math.Point pt3 = ShapeOfLower.YVector * OffsetOfYVector;
                 result.Center += pt3;
 
                 result.XRadius = XRadiusOfUpper;
@@ -176,11 +176,11 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Circle ShapeOfTheta
+        public Math.Circle ShapeOfTheta
         {
             get
             {
-                Circle result = new Circle();
+                Math.Circle result = new Math.Circle();
 
                 result.Center = ShapeOfLower.Center;
                 result.Center += ShapeOfLower.Normal * StraightOfLower;
@@ -192,7 +192,7 @@ namespace ValleLia.Primitives
                 // the negative YVector used for the upper end.
                 result.Normal = ShapeOfLower.YVector * -1;  // 符号を反転させる
 
-                Point vector = ShapeOfPassUpper.Center - result.Center;
+                Math.Point vector = ShapeOfPassUpper.Center - result.Center;
                 result.Vector = vector.UnitVector();
 
                 return result;
@@ -209,7 +209,7 @@ namespace ValleLia.Primitives
                 if (0 < StraightOfUpper)
                 {
                     cylinder = new EllipticCylinder();
-                    Ellipse ellipse = ShapeOfPassUpper;
+                    Math.Ellipse ellipse = ShapeOfPassUpper;
                     cylinder.ShapeOfLower = ellipse;
                     cylinder.Depth = StraightOfUpper;
                 }
@@ -580,14 +580,14 @@ namespace ValleLia.Primitives
                 cylinder.Scale(drawingSurface.TransformScale);
             }
 
-            Ellipse ellipseOfLower = cylinder.ShapeOfLower;
-            Ellipse ellipseOfPassLower = cylinder.ShapeOfPassLower;
-            Ellipse shapeOfBend = cylinder.ShapeOfBend;
-            Ellipse ellipseOfPassUpper = cylinder.ShapeOfPassUpper;
-            Ellipse ellipseOfUpper = cylinder.ShapeOfUpper;
+            Math.Ellipse ellipseOfLower = cylinder.ShapeOfLower;
+            Math.Ellipse ellipseOfPassLower = cylinder.ShapeOfPassLower;
+            Math.Ellipse shapeOfBend = cylinder.ShapeOfBend;
+            Math.Ellipse ellipseOfPassUpper = cylinder.ShapeOfPassUpper;
+            Math.Ellipse ellipseOfUpper = cylinder.ShapeOfUpper;
 
             //メッシュ属性と構成面の作成
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
 
             GdiItem itemShow = null;
             if (!NoneShowPart)
@@ -846,7 +846,7 @@ namespace ValleLia.Primitives
 
                     sideFaceMesh = CreateMeshSideFace(Calc.DefaultDivideSetting, typeBottom, typeTop, theta, ellipseOfLower, ellipseOfPassLower, shapeOfBend, ellipseOfPassUpper, ellipseOfUpper, hideLower, hideUpper);
                 }
-                foreach (Mesh.Face mesh in sideFaceMesh.Faces)
+                foreach (Math.Mesh.Face mesh in sideFaceMesh.Faces)
                 {
                     // Faces are split into FillItems of about 2000. A new item copies the pen
                     // colour and alpha settings.
@@ -876,11 +876,11 @@ namespace ValleLia.Primitives
                 cylinder.Scale(drawingSurface.TransformScale);
             }
 
-            Ellipse ellipseOfLower = cylinder.ShapeOfLower;
-            Ellipse ellipseOfPassLower = cylinder.ShapeOfPassLower;
-            Ellipse shapeOfBend = cylinder.ShapeOfBend;
-            Ellipse ellipseOfPassUpper = cylinder.ShapeOfPassUpper;
-            Ellipse ellipseOfUpper = cylinder.ShapeOfUpper;
+            Math.Ellipse ellipseOfLower = cylinder.ShapeOfLower;
+            Math.Ellipse ellipseOfPassLower = cylinder.ShapeOfPassLower;
+            Math.Ellipse shapeOfBend = cylinder.ShapeOfBend;
+            Math.Ellipse ellipseOfPassUpper = cylinder.ShapeOfPassUpper;
+            Math.Ellipse ellipseOfUpper = cylinder.ShapeOfUpper;
 
 
             HiddenEntityItem item = new HiddenEntityItem();
@@ -893,7 +893,7 @@ namespace ValleLia.Primitives
 
 
 
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
             if (!NoneShowPart && !HideShowPart)
             {
                 if (!HL_NoneHiddenLine)
@@ -1046,7 +1046,7 @@ namespace ValleLia.Primitives
             }
             // One hide mesh with its back faces removed is shared by several lists below. The gap
             // mesh is a separate, enlarged copy.
-            Mesh mesh = CreateHideMesh(drawingSurface, 0);
+            Math.Mesh mesh = CreateHideMesh(drawingSurface, 0);
             mesh.DeleteBackFace();
             mesh.PurgeVertex();
             if (!HL_NoneHideMesh)
@@ -1058,7 +1058,7 @@ namespace ValleLia.Primitives
                     // A gap mesh is built only for a positive gap.
                     if (gap > 0f)
                     {
-                        Mesh gapMesh = CreateHideMesh(drawingSurface, gap);
+                        Math.Mesh gapMesh = CreateHideMesh(drawingSurface, gap);
                         gapMesh.DeleteBackFace();
                         gapMesh.PurgeVertex();
                         item.GapHideMeshes.Add(gapMesh);
@@ -1094,7 +1094,7 @@ namespace ValleLia.Primitives
                 int divCountXY = GetDivCountXY(divideSetting, ShapeOfLower, ShapeOfUpper);
                 if (!HideShapeOfLower)
                 {
-                    Ellipse ellipse = ShapeOfLower;
+                    Math.Ellipse ellipse = ShapeOfLower;
                     // The lower cap is added with its normal reversed so that it faces out of the
                     // solid.
                     ellipse.Normal.Reverse();
@@ -1102,13 +1102,13 @@ namespace ValleLia.Primitives
                 }
                 if (!HideShapeOfUpper)
                 {
-                    Ellipse ellipse = ShapeOfUpper;
+                    Math.Ellipse ellipse = ShapeOfUpper;
                     shadingItem.AddPrimitive(ellipse, createSettings.get_CreateEdgeLine(shadingEntity.MaterialType), divCountXY);
                 }
-                Ellipse ellipseOfUpper = ShapeOfUpper;
-                Ellipse ellipseOfPassUpper = ShapeOfPassUpper;
-                Ellipse shapeOfBend = ShapeOfBend;
-                Ellipse ellipseOfPassLower = ShapeOfPassLower;
+                Math.Ellipse ellipseOfUpper = ShapeOfUpper;
+                Math.Ellipse ellipseOfPassUpper = ShapeOfPassUpper;
+                Math.Ellipse shapeOfBend = ShapeOfBend;
+                Math.Ellipse ellipseOfPassLower = ShapeOfPassLower;
                 TypeFlag typeTop;
                 switch (Type)
                 {
@@ -1154,13 +1154,13 @@ namespace ValleLia.Primitives
                         break;
                 }
 
-                Mesh mesh = CreateMeshSideFace(divideSetting, typeBottom, typeTop, Theta, ShapeOfLower, ellipseOfPassLower, shapeOfBend, ellipseOfPassUpper, ellipseOfUpper, HideShapeOfLower, HideShapeOfUpper);
+                Math.Mesh mesh = CreateMeshSideFace(divideSetting, typeBottom, typeTop, Theta, ShapeOfLower, ellipseOfPassLower, shapeOfBend, ellipseOfPassUpper, ellipseOfUpper, HideShapeOfLower, HideShapeOfUpper);
                 if (mesh.Faces.Count > 0)
                 {
                     int vertexStart = shadingItem.VertexCount;
                     for (int i = 0; i < mesh.Vertexs.Count; i++)
                     {
-                        Point normal = Point.Empty;
+                        Math.Point normal = Math.Point.Empty;
                         int ring = i / divCountXY;
                         // Only rings 0 and 2 get a normal here. They are the lower and upper end
                         // rings, because CreateMeshSideFace adds rows in the order lower, pass
@@ -1182,7 +1182,7 @@ namespace ValleLia.Primitives
                             normal = normal.UnitVector();
                         }
 
-                        Point vertex = mesh.Vertexs[i].Point;
+                        Math.Point vertex = mesh.Vertexs[i].Point;
                         shadingItem.AddVertex(vertex, normal);
                     }
                     // The loop indices below are passed as short, so vertexStart plus the mesh
@@ -1235,11 +1235,11 @@ namespace ValleLia.Primitives
             double theta;
             bool hideLower;
             bool hideUpper;
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
             PrimitiveList list = new PrimitiveList();
             Box boundingBox = GetBoundingBox();
             // Nothing is produced when the bounding box lies wholly outside the range.
-            if (explode2DSettings.Range.Contains3D(boundingBox) != Rectangle.ContainsRes.Out)
+            if (explode2DSettings.Range.Contains3D(boundingBox) != Math.Rectangle.ContainsRes.Out)
             {
                 if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly)
                 {
@@ -1249,10 +1249,10 @@ namespace ValleLia.Primitives
                         primitiveCreator.PenColor = PenColor;
                         primitiveCreator.PenWidth = PenWidth;
                         primitiveCreator.PenPattern = PenPattern;
-                        Ellipse ellipseOfUpper = ShapeOfUpper;
-                        Ellipse ellipseOfPassUpper = ShapeOfPassUpper;
-                        Ellipse shapeOfBend = ShapeOfBend;
-                        Ellipse ellipseOfPassLower = ShapeOfPassLower;
+                        Math.Ellipse ellipseOfUpper = ShapeOfUpper;
+                        Math.Ellipse ellipseOfPassUpper = ShapeOfPassUpper;
+                        Math.Ellipse shapeOfBend = ShapeOfBend;
+                        Math.Ellipse ellipseOfPassLower = ShapeOfPassLower;
 
                         TypeFlag typeTop;
                         TypeFlag kind = Type;
@@ -1329,11 +1329,11 @@ namespace ValleLia.Primitives
                                 }
                                 if (!HideShapeOfUpper)
                                 {
-                                    Ellipse shape = ShapeOfUpper;
+                                    Math.Ellipse shape = ShapeOfUpper;
                                     if (shape.Normal.Z >= 0.001)
                                     {
 
-                                        Ellipse ellipseUpper = ShapeOfUpper;
+                                        Math.Ellipse ellipseUpper = ShapeOfUpper;
                                         hatchPrimitiveCreator.AddHatch(ellipseUpper, hatchStyle);
                                     }
                                 }
@@ -1420,20 +1420,20 @@ namespace ValleLia.Primitives
                     }
                     if (!HideShapeOfUpper)
                     {
-                        Ellipse paintShape = ShapeOfUpper;
+                        Math.Ellipse paintShape = ShapeOfUpper;
                         if (paintShape.Normal.Z >= 0.001)
                         {
 
-                            Ellipse paintUpper = ShapeOfUpper;
+                            Math.Ellipse paintUpper = ShapeOfUpper;
                             paintCreator.AddPaint(paintUpper);
                         }
                     }
                     if (sideFaceMesh == null)
                     {
-                        Ellipse ellipseOfUpper = ShapeOfUpper;
-                        Ellipse ellipseOfPassUpper = ShapeOfPassUpper;
-                        Ellipse shapeOfBend = ShapeOfBend;
-                        Ellipse ellipseOfPassLower = ShapeOfPassLower;
+                        Math.Ellipse ellipseOfUpper = ShapeOfUpper;
+                        Math.Ellipse ellipseOfPassUpper = ShapeOfPassUpper;
+                        Math.Ellipse shapeOfBend = ShapeOfBend;
+                        Math.Ellipse ellipseOfPassLower = ShapeOfPassLower;
                         TypeFlag typeTop;
                         TypeFlag kind = Type;
                         switch (kind)
@@ -1508,36 +1508,36 @@ namespace ValleLia.Primitives
 
             for (int i = 0; i < 4; i++)
             {
-                Point lowerEdge = ShapeOfLower.get_Edge(i);
+                Math.Point lowerEdge = ShapeOfLower.get_Edge(i);
                 searchPoints.AddPrimitivePoint(lowerEdge, drawingSurface);
             }
 
-            Ellipse upperShape = ShapeOfUpper;
+            Math.Ellipse upperShape = ShapeOfUpper;
             searchPoints.AddPrimitivePoint(upperShape.Center, drawingSurface);
             for (int j = 0; j < 4; j++)
             {
-                Ellipse upper = ShapeOfUpper;
-                Point upperEdge = upper.get_Edge(j);
+                Math.Ellipse upper = ShapeOfUpper;
+                Math.Point upperEdge = upper.get_Edge(j);
                 searchPoints.AddPrimitivePoint(upperEdge, drawingSurface);
             }
 
-            Ellipse passLowerShape = ShapeOfPassLower;
+            Math.Ellipse passLowerShape = ShapeOfPassLower;
             searchPoints.AddPrimitivePoint(passLowerShape.Center, drawingSurface);
             
             for (int k = 0; k < 4; k++)
             {
-                Ellipse passLower = ShapeOfPassLower;
-                Point passLowerEdge = passLower.get_Edge(k);
+                Math.Ellipse passLower = ShapeOfPassLower;
+                Math.Point passLowerEdge = passLower.get_Edge(k);
                 searchPoints.AddPrimitivePoint(passLowerEdge, drawingSurface);
             }
 
-            Ellipse passUpperShape = ShapeOfPassUpper;
+            Math.Ellipse passUpperShape = ShapeOfPassUpper;
             searchPoints.AddPrimitivePoint(passUpperShape.Center, drawingSurface);
             
             for (int l = 0; l < 4; l++)
             {
-                Ellipse passUpper = ShapeOfPassUpper;
-                Point passUpperEdge = passUpper.get_Edge(l);
+                Math.Ellipse passUpper = ShapeOfPassUpper;
+                Math.Point passUpperEdge = passUpper.get_Edge(l);
                 searchPoints.AddPrimitivePoint(passUpperEdge, drawingSurface);
             }
 
@@ -1546,24 +1546,24 @@ namespace ValleLia.Primitives
             // tan tends to 0 and the distance grows without bound.
             if (System.Math.Abs(Theta) >= 5.0)
             {
-                Ellipse bendShape = ShapeOfPassLower;
-                Point point = bendShape.Center;
+                Math.Ellipse bendShape = ShapeOfPassLower;
+                Math.Point point = bendShape.Center;
                 double deflectionOfLower = DeflectionOfLower;
                 double radian = Angle.ToRadian((Theta * 0.5));
                 double distance = deflectionOfLower / System.Math.Tan(radian);
-                Point value = ShapeOfLower.Vector * distance;
+                Math.Point value = ShapeOfLower.Vector * distance;
                 point -= value;
                 searchPoints.AddPrimitivePoint(point, drawingSurface);
             }
             // The midpoint at half the Y offset is offered only up to a 90° bend.
             if (System.Math.Abs(Theta) <= 90.0)
             {
-                Point offsetY = ShapeOfLower.YVector * (OffsetOfYVector * 0.5);
-                Point offsetNormal = ShapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
-                Point pt = ShapeOfLower.Center + offsetNormal + offsetY;
+                Math.Point offsetY = ShapeOfLower.YVector * (OffsetOfYVector * 0.5);
+                Math.Point offsetNormal = ShapeOfLower.Normal * (StraightOfLower + DeflectionOfLower);
+                Math.Point pt = ShapeOfLower.Center + offsetNormal + offsetY;
                 searchPoints.AddPrimitivePoint(pt, drawingSurface);
             }
-            Ellipse upperLine = ShapeOfUpper;
+            Math.Ellipse upperLine = ShapeOfUpper;
             searchPoints.AddPrimitiveLine(upperLine, drawingSurface);
             searchPoints.AddPrimitiveLine(ShapeOfLower, drawingSurface);
         }
@@ -1576,7 +1576,7 @@ namespace ValleLia.Primitives
         /// Only the lower ellipse holds a position and orientation. Every other shape is derived
         /// from it, so moving or rotating it moves the whole piece.
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             ShapeOfLower.Move(vector);
         }
@@ -1625,7 +1625,7 @@ namespace ValleLia.Primitives
             PointArray sortZ = new PointArray();
             for (int i = 0; i < 4; ++i)
             {
-                Point pt = ShapeOfLower.get_Edge(i) * mat;
+                Math.Point pt = ShapeOfLower.get_Edge(i) * mat;
                 sortX.AddXSort(pt);
                 sortY.AddYSort(pt);
                 sortZ.AddZSort(pt);
@@ -1638,12 +1638,12 @@ namespace ValleLia.Primitives
             // of the edge lines are added to the Z extent so the box still encloses it.
             if (Theta > 90.0 || Theta < -90.0)
             {
-                Line line;
-                Line crossLine = new Line();
-                Point pt;
+                Math.Line line;
+                Math.Line crossLine = new Math.Line();
+                Math.Point pt;
                 // The 100-unit length only sets the direction of each line. The crossing point
                 // does not depend on it.
-                line = new Line(ShapeOfLower.get_Edge(0), ShapeOfLower.get_Edge(0) + ShapeOfLower.Normal * 100);
+                line = new Math.Line(ShapeOfLower.get_Edge(0), ShapeOfLower.get_Edge(0) + ShapeOfLower.Normal * 100);
                 if (line.GetCrossPoint(ShapeOfUpper.get_Edge(0), ShapeOfUpper.get_Edge(0) + ShapeOfUpper.Normal * 100, ref crossLine))
                 {
                     pt = crossLine.S * mat;
@@ -1651,7 +1651,7 @@ namespace ValleLia.Primitives
                     pt = crossLine.E * mat;
                     sortZ.AddZSort(pt);
                 }
-                line = new Line(ShapeOfLower.get_Edge(2), ShapeOfLower.get_Edge(2) + ShapeOfLower.Normal * 100);
+                line = new Math.Line(ShapeOfLower.get_Edge(2), ShapeOfLower.get_Edge(2) + ShapeOfLower.Normal * 100);
                 if (line.GetCrossPoint(ShapeOfUpper.get_Edge(2), ShapeOfUpper.get_Edge(2) + ShapeOfUpper.Normal * 100, ref crossLine))
                 {
                     pt = crossLine.S * mat;
@@ -1666,37 +1666,37 @@ namespace ValleLia.Primitives
             box.Vector = ShapeOfLower.Vector;
 
 
-            Point minX = sortX[0];
-            Point maxX = sortX[sortX.Count - 1];
+            Math.Point minX = sortX[0];
+            Math.Point maxX = sortX[sortX.Count - 1];
             box.Width = System.Math.Abs(minX.X - maxX.X);
-            Point minY = sortY[0];
-            Point maxY = sortY[sortY.Count - 1];
+            Math.Point minY = sortY[0];
+            Math.Point maxY = sortY[sortY.Count - 1];
             box.Height = System.Math.Abs(minY.Y - maxY.Y);
-            Point minZ = sortZ[0];
-            Point maxZ = sortZ[sortZ.Count - 1];
+            Math.Point minZ = sortZ[0];
+            Math.Point maxZ = sortZ[sortZ.Count - 1];
             box.Depth = System.Math.Abs(minZ.Z - maxZ.Z);
             // The centre starts at edge 3. It is moved to the lowest Z, then by half of each X and
             // Y extremum from the base point, which puts it midway across those extents.
             box.Center = ShapeOfLower.get_Edge(3);
-            Point basePoint = box.Center * mat;
-            Point value = ShapeOfLower.Normal * (sortZ[0].Z - basePoint.Z);
+            Math.Point basePoint = box.Center * mat;
+            Math.Point value = ShapeOfLower.Normal * (sortZ[0].Z - basePoint.Z);
             box.Center += value;
-            Point firstX = sortX[0];
+            Math.Point firstX = sortX[0];
             double x = basePoint.X;
             // Adding half the distance to the minimum and half the distance to the maximum places
             // the centre at their midpoint.
-            Point value2 = ShapeOfLower.Vector * ((firstX.X - x) * 0.5);
+            Math.Point value2 = ShapeOfLower.Vector * ((firstX.X - x) * 0.5);
             box.Center += value2;
-            Point lastX = sortX[sortX.Count - 1];
-            Point value3 = ShapeOfLower.Vector * ((lastX.X - x) * 0.5);
+            Math.Point lastX = sortX[sortX.Count - 1];
+            Math.Point value3 = ShapeOfLower.Vector * ((lastX.X - x) * 0.5);
             box.Center += value3;
-            Point firstY = sortY[0];
-            Point yVector = ShapeOfLower.YVector;
+            Math.Point firstY = sortY[0];
+            Math.Point yVector = ShapeOfLower.YVector;
             double y = basePoint.Y;
-            Point point = yVector * ((firstY.Y - y) * 0.5);
+            Math.Point point = yVector * ((firstY.Y - y) * 0.5);
             box.Center += point;
-            Point lastY = sortY[sortY.Count - 1];
-            Point value4 = ShapeOfLower.YVector * ((lastY.Y - y) * 0.5);
+            Math.Point lastY = sortY[sortY.Count - 1];
+            Math.Point value4 = ShapeOfLower.YVector * ((lastY.Y - y) * 0.5);
             box.Center += value4;
             return box;
         }
@@ -1802,9 +1802,9 @@ namespace ValleLia.Primitives
             parameter.SetValue(targetName + "Center", ShapeOfLower.Center);
         }
 
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
-            Point[] axisVector = new Point[]
+            Math.Point[] axisVector = new Math.Point[]
             {
                 ShapeOfLower.Vector,
                 ShapeOfLower.YVector,
@@ -1949,7 +1949,7 @@ namespace ValleLia.Primitives
 
         #region GetBasePoint
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return ShapeOfLower.Center;
         }
@@ -2016,7 +2016,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 側面メッシュから表示線と隠線を追加する
         /// </summary>
-        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, TypeFlag typeIn, TypeFlag typeOut, double theta, Ellipse shapeOfLower, Ellipse shapeOfPassLower, Ellipse shapeOfBend, Ellipse shapeOfPassUpper, Ellipse shapeOfUpper, ref Mesh sideFaceMesh)
+        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, TypeFlag typeIn, TypeFlag typeOut, double theta, Math.Ellipse shapeOfLower, Math.Ellipse shapeOfPassLower, Math.Ellipse shapeOfBend, Math.Ellipse shapeOfPassUpper, Math.Ellipse shapeOfUpper, ref Math.Mesh sideFaceMesh)
         {
             // The side mesh is built only if the caller did not pass one in, and it is returned
             // through ref so the caller can reuse it.
@@ -2085,9 +2085,9 @@ namespace ValleLia.Primitives
         /// <param name="shapeOfBend"></param>
         /// <param name="shapeOfPassUpper"></param>
         /// <returns></returns>
-        public static Arc GetRidgeArc(Boolean isRight, double theta, Ellipse shapeOfPassLower, Ellipse shapeOfBend, Ellipse shapeOfPassUpper)
+        public static Math.Arc GetRidgeArc(Boolean isRight, double theta, Math.Ellipse shapeOfPassLower, Math.Ellipse shapeOfBend, Math.Ellipse shapeOfPassUpper)
         {
-            Arc result = new Arc();
+            Math.Arc result = new Math.Arc();
             // theta2 is the inside angle between the two runs. The sweep (90 - theta2/2) * 2 works
             // out to theta itself. Example: theta 60 gives theta2 120 and a sweep of 60.
             double theta2 = 180.0 - theta;
@@ -2097,9 +2097,9 @@ namespace ValleLia.Primitives
             // pairing is used in CreateMeshSideFace.
             int edgeIndex = isRight ? 0 : 2;
 
-            Point bendEdge = shapeOfBend.get_Edge(edgeIndex);
-            Point lowerEdge = shapeOfPassLower.get_Edge(edgeIndex);
-            Point upperEdge = shapeOfPassUpper.get_Edge(edgeIndex);
+            Math.Point bendEdge = shapeOfBend.get_Edge(edgeIndex);
+            Math.Point lowerEdge = shapeOfPassLower.get_Edge(edgeIndex);
+            Math.Point upperEdge = shapeOfPassUpper.get_Edge(edgeIndex);
             // The arc is fitted to whichever pass end is nearer the bend edge, so it stays within
             // both straight legs. If the lower end is nearer, the arc starts at the lower edge
             // with angle 0. Otherwise it ends at the upper edge, using a vector rotated by 180 -
@@ -2108,7 +2108,7 @@ namespace ValleLia.Primitives
             {
                 result.Radius = GetRidgeRadius(theta2, lowerEdge.Distance(bendEdge));
                 result.Vector = shapeOfPassLower.Vector;
-                Point offset = result.Vector * result.Radius;
+                Math.Point offset = result.Vector * result.Radius;
                 result.Center = lowerEdge - offset;
                 result.StartAngle = 0.0;
             }
@@ -2117,7 +2117,7 @@ namespace ValleLia.Primitives
                 result.Radius = GetRidgeRadius(theta2, upperEdge.Distance(bendEdge));
                 Matrix mat = Matrix.RotationV(-shapeOfPassLower.YVector, 180.0 - theta2);
                 result.Vector = shapeOfPassLower.Vector * mat;
-                Point offset = result.Vector * result.Radius;
+                Math.Point offset = result.Vector * result.Radius;
                 result.Center = upperEdge - offset;
                 result.StartAngle = 360.0 - result.SweepAngle;
             }
@@ -2170,7 +2170,7 @@ namespace ValleLia.Primitives
             return result2;
         }
 
-        public static void AddRidgeSpline(DivideSetting divideSetting, int edgeIndex, double rOffset, ref PointArray points, Ellipse shapeOfLower, Point cross, Ellipse shapeOfUpper)
+        public static void AddRidgeSpline(DivideSetting divideSetting, int edgeIndex, double rOffset, ref PointArray points, Math.Ellipse shapeOfLower, Math.Point cross, Math.Ellipse shapeOfUpper)
         {
             double len;
             int count;
@@ -2180,7 +2180,7 @@ namespace ValleLia.Primitives
             double totalV;
             double distanceNormal;
 
-            Point edge = shapeOfLower.get_Edge(edgeIndex);
+            Math.Point edge = shapeOfLower.get_Edge(edgeIndex);
             len = edge.Distance(cross);
             distanceVector = Plane.GetDistance(shapeOfLower.get_Edge(edgeIndex), shapeOfLower.Vector, cross);
             distanceNormal = Plane.GetDistance(shapeOfLower.get_Edge(edgeIndex), shapeOfLower.Normal, cross);
@@ -2199,7 +2199,7 @@ namespace ValleLia.Primitives
                 {
                     double ratio = i / total;
                     double sin = GetSinValue(totalV, ratio * len, totalLen);
-                    Point pt = shapeOfLower.get_Edge(edgeIndex);
+                    Math.Point pt = shapeOfLower.get_Edge(edgeIndex);
                     pt += shapeOfLower.Normal * (ratio * distanceNormal);
 
                     // The sign of the sideways displacement depends on the edge side and on
@@ -2234,7 +2234,7 @@ namespace ValleLia.Primitives
                 {
                     double ratio = i / total;
                     double sin = GetSinValue(totalV, ratio * len, totalLen);
-                    Point pt = shapeOfUpper.get_Edge(edgeIndex);
+                    Math.Point pt = shapeOfUpper.get_Edge(edgeIndex);
                     // The point is moved back along the upper normal, because the upper shape's
                     // normal points away from the bend.
                     pt -= shapeOfUpper.Normal * (ratio * distanceNormal);
@@ -2253,7 +2253,7 @@ namespace ValleLia.Primitives
             }
         }
 
-        public static int GetDivCountXY(DivideSetting divideSetting, Ellipse shapeOfLower, Ellipse shapeOfUpper)
+        public static int GetDivCountXY(DivideSetting divideSetting, Math.Ellipse shapeOfLower, Math.Ellipse shapeOfUpper)
         {
             double num = shapeOfLower.YRadius;
             double radius;
@@ -2278,7 +2278,7 @@ namespace ValleLia.Primitives
             return (Calc.GetDivideCount(divideSetting, 360, num) / 4 + 1) * 4;
         }
 
-        public static Mesh CreateMeshSideFace(DivideSetting divideSetting, TypeFlag typeIn, TypeFlag typeOut, double theta, Ellipse shapeOfLower, Ellipse shapeOfPassLower, Ellipse shapeOfBend, Ellipse shapeOfPassUpper, Ellipse shapeOfUpper, Boolean hideShapeOfLower, Boolean hideShapeOfUpper)
+        public static Math.Mesh CreateMeshSideFace(DivideSetting divideSetting, TypeFlag typeIn, TypeFlag typeOut, double theta, Math.Ellipse shapeOfLower, Math.Ellipse shapeOfPassLower, Math.Ellipse shapeOfBend, Math.Ellipse shapeOfPassUpper, Math.Ellipse shapeOfUpper, Boolean hideShapeOfLower, Boolean hideShapeOfUpper)
         {
             const int indexLower = 0;
             const int indexPassLower = 1;
@@ -2287,7 +2287,7 @@ namespace ValleLia.Primitives
             const int indexCross = 4;
 
             // メッシュ属性と構成面の作成
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             PointArray ridgeRight = null;
             PointArray ridgeLeft = null;
             try
@@ -2342,18 +2342,18 @@ namespace ValleLia.Primitives
                 // cross section further down.
                 if (!isNearShapeLower)
                 {
-                    Mesh.FaceEdgeFlags edgeFlags = Mesh.FaceEdgeFlags.None;
+                    Math.Mesh.FaceEdgeFlags edgeFlags = Math.Mesh.FaceEdgeFlags.None;
                     if (!hideShapeOfLower)
                     {
                         // A visible edge is used when the end faces +Z. Otherwise the ring is kept
                         // only as an outline.
                         if (shapeOfLower.Normal.Z > 0.0)
                         {
-                            edgeFlags = Mesh.FaceEdgeFlags.Visible;
+                            edgeFlags = Math.Mesh.FaceEdgeFlags.Visible;
                         }
                         else
                         {
-                            edgeFlags = Mesh.FaceEdgeFlags.Outline;
+                            edgeFlags = Math.Mesh.FaceEdgeFlags.Outline;
                         }
                     }
                     for (int i = 0; i < divideCountCircle; i++)
@@ -2372,7 +2372,7 @@ namespace ValleLia.Primitives
                         }
                         int startRow = indexLower * divideCountCircle;
                         int endRow = indexPassLower * divideCountCircle;
-                        mesh.AddFace((short)(startRow + i), (short)(startRow + next + i), (short)(endRow + next + i), (short)(endRow + i), edgeFlags, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
+                        mesh.AddFace((short)(startRow + i), (short)(startRow + next + i), (short)(endRow + next + i), (short)(endRow + i), edgeFlags, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
                     }
                 }
 
@@ -2390,18 +2390,18 @@ namespace ValleLia.Primitives
                 Boolean isNearShapeUpper = shapeOfUpper.Center.IsNear(shapeOfPassUpper.Center);
                 if (!isNearShapeUpper)
                 {
-                    Mesh.FaceEdgeFlags edgeFlags = Mesh.FaceEdgeFlags.None;
+                    Math.Mesh.FaceEdgeFlags edgeFlags = Math.Mesh.FaceEdgeFlags.None;
                     if (!hideShapeOfUpper)
                     {
                         // The upper end's normal points away from the piece, so the Z test is the
                         // reverse of the lower one.
                         if (shapeOfUpper.Normal.Z < 0.0)
                         {
-                            edgeFlags = Mesh.FaceEdgeFlags.Visible;
+                            edgeFlags = Math.Mesh.FaceEdgeFlags.Visible;
                         }
                         else
                         {
-                            edgeFlags = Mesh.FaceEdgeFlags.Outline;
+                            edgeFlags = Math.Mesh.FaceEdgeFlags.Outline;
                         }
                     }
                     for (int i = 0; i < divideCountCircle; i++)
@@ -2420,17 +2420,17 @@ namespace ValleLia.Primitives
                         // Vertices are taken from the pass-upper row to the upper row, with the
                         // flag on the third edge. This keeps the winding consistent with the lower
                         // straight run.
-                        mesh.AddFace((short)(i + startRow), (short)(next + i + startRow), (short)(next + i + endRow), (short)(i + endRow), Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, edgeFlags, Mesh.FaceEdgeFlags.None);
+                        mesh.AddFace((short)(i + startRow), (short)(next + i + startRow), (short)(next + i + endRow), (short)(i + endRow), Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, edgeFlags, Math.Mesh.FaceEdgeFlags.None);
                     }
                 }
 
                 // offsetY is the Y-direction gap between the two pass centres. Its sign is set
                 // from the direction of travel, because Plane.GetDistance gives only a magnitude.
                 double offsetY = Plane.GetDistance(shapeOfPassLower.Center, shapeOfPassLower.YVector, shapeOfPassUpper.Center);
-                Point passDirection = shapeOfPassUpper.Center - shapeOfPassLower.Center;
+                Math.Point passDirection = shapeOfPassUpper.Center - shapeOfPassLower.Center;
 
                 // ｙ寸法の積を見て、ｙ寸法の符合を決めている
-                if (0.0 > Point.Valvavan(passDirection, shapeOfPassLower.YVector))
+                if (0.0 > Math.Point.Valvavan(passDirection, shapeOfPassLower.YVector))
                 {
                     offsetY = offsetY * -1;
                 }
@@ -2455,26 +2455,26 @@ namespace ValleLia.Primitives
                 // spline instead of a ridge arc, and a Corner side gets the midpoint instead of
                 // the bend edge.
                 Boolean isInvertedRight = true;
-                Point directionRightLower = shapeOfBend.get_Edge(0) - shapeOfPassLower.get_Edge(0);
+                Math.Point directionRightLower = shapeOfBend.get_Edge(0) - shapeOfPassLower.get_Edge(0);
                 directionRightLower = directionRightLower.UnitVector();
-                if (!(0.0 > Point.Valvavan(shapeOfPassLower.Normal, directionRightLower)))
+                if (!(0.0 > Math.Point.Valvavan(shapeOfPassLower.Normal, directionRightLower)))
                 {
-                    Point directionRightUpper = shapeOfPassUpper.get_Edge(0) - shapeOfBend.get_Edge(0);
+                    Math.Point directionRightUpper = shapeOfPassUpper.get_Edge(0) - shapeOfBend.get_Edge(0);
                     directionRightUpper = directionRightUpper.UnitVector();
-                    if (!(0.0 > Point.Valvavan(shapeOfPassUpper.Normal, directionRightUpper)))
+                    if (!(0.0 > Math.Point.Valvavan(shapeOfPassUpper.Normal, directionRightUpper)))
                     {
                         isInvertedRight = false;
                     }
                 }
 
                 Boolean isInvertedLeft = true;
-                Point directionLeftLower = shapeOfBend.get_Edge(2) - shapeOfPassLower.get_Edge(2);
+                Math.Point directionLeftLower = shapeOfBend.get_Edge(2) - shapeOfPassLower.get_Edge(2);
                 directionLeftLower = directionLeftLower.UnitVector();
-                if (!(0.0 > Point.Valvavan(shapeOfPassLower.Normal, directionLeftLower)))
+                if (!(0.0 > Math.Point.Valvavan(shapeOfPassLower.Normal, directionLeftLower)))
                 {
-                    Point directionLeftUpper = shapeOfPassUpper.get_Edge(2) - shapeOfBend.get_Edge(2);
+                    Math.Point directionLeftUpper = shapeOfPassUpper.get_Edge(2) - shapeOfBend.get_Edge(2);
                     directionLeftUpper = directionLeftUpper.UnitVector();
-                    if (!(0.0 > Point.Valvavan(shapeOfPassUpper.Normal, directionLeftUpper)))
+                    if (!(0.0 > Math.Point.Valvavan(shapeOfPassUpper.Normal, directionLeftUpper)))
                     {
                         isInvertedLeft = false;
                     }
@@ -2501,8 +2501,8 @@ namespace ValleLia.Primitives
                                     // calcValue exceeds baseValue, the side is convex: no spline
                                     // is added, and the ridge stays a straight line between the
                                     // two pass edges.
-                                    baseValue = Point.Angle(shapeOfPassLower.Center - shapeOfBend.Center, shapeOfPassLower.get_Edge(0) - shapeOfBend.Center);
-                                    calcValue = Point.Angle(shapeOfPassLower.Center - shapeOfBend.Center, shapeOfBend.get_Edge(0) - shapeOfBend.Center);
+                                    baseValue = Math.Point.Angle(shapeOfPassLower.Center - shapeOfBend.Center, shapeOfPassLower.get_Edge(0) - shapeOfBend.Center);
+                                    calcValue = Math.Point.Angle(shapeOfPassLower.Center - shapeOfBend.Center, shapeOfBend.get_Edge(0) - shapeOfBend.Center);
                                 }
                                 else
                                 {
@@ -2512,8 +2512,8 @@ namespace ValleLia.Primitives
                             }
                             else if (theta > 0.0)
                             {
-                                baseValue = Point.Angle(shapeOfPassUpper.Center - shapeOfBend.Center, shapeOfPassUpper.get_Edge(0) - shapeOfBend.Center);
-                                calcValue = Point.Angle(shapeOfPassUpper.Center - shapeOfBend.Center, shapeOfBend.get_Edge(0) - shapeOfBend.Center);
+                                baseValue = Math.Point.Angle(shapeOfPassUpper.Center - shapeOfBend.Center, shapeOfPassUpper.get_Edge(0) - shapeOfBend.Center);
+                                calcValue = Math.Point.Angle(shapeOfPassUpper.Center - shapeOfBend.Center, shapeOfBend.get_Edge(0) - shapeOfBend.Center);
                             }
                             else
                             {
@@ -2521,8 +2521,8 @@ namespace ValleLia.Primitives
                                 calcValue = Plane.GetDistance(shapeOfPassUpper.get_Edge(0), shapeOfPassUpper.Vector, shapeOfPassLower.get_Edge(0));
                             }
 
-                            Line ridgeLine = new Line(shapeOfPassUpper.get_Edge(0), shapeOfPassLower.get_Edge(0));
-                            Point cross;
+                            Math.Line ridgeLine = new Math.Line(shapeOfPassUpper.get_Edge(0), shapeOfPassLower.get_Edge(0));
+                            Math.Point cross;
                             if (Calc.IsNearValue(theta, 0.0))
                             {
                                 cross = ridgeLine.Middle;
@@ -2564,7 +2564,7 @@ namespace ValleLia.Primitives
                         }
                         else
                         {
-                            Arc ridgeArc = GetRidgeArc(true, theta, shapeOfPassLower, shapeOfBend, shapeOfPassUpper);
+                            Math.Arc ridgeArc = GetRidgeArc(true, theta, shapeOfPassLower, shapeOfBend, shapeOfPassUpper);
                             // The arc is divided according to the combined length of the two legs,
                             // and the count is doubled for a smoother bend.
                             int divideCountArc = Calc.GetDivideCount(divideSetting, 180.0, shapeOfPassLower.Center.Distance(shapeOfBend.Center) + shapeOfPassUpper.Center.Distance(shapeOfBend.Center));
@@ -2573,8 +2573,8 @@ namespace ValleLia.Primitives
                         break;
                     case TypeFlag.Corner:
                         {
-                            Point bendEdge = shapeOfBend.get_Edge(0);
-                            Point lowerEdge = shapeOfPassLower.get_Edge(0);
+                            Math.Point bendEdge = shapeOfBend.get_Edge(0);
+                            Math.Point lowerEdge = shapeOfPassLower.get_Edge(0);
                             // cornerLengthRight is the ridge length from the pass-lower edge to
                             // the corner. The cross-section loop later snaps one section onto that
                             // length so the crease lies on a ring. It is set to 0 for the inverted
@@ -2586,7 +2586,7 @@ namespace ValleLia.Primitives
                             }
                             else
                             {
-                                Point middle = (shapeOfPassLower.get_Edge(0) + shapeOfPassUpper.get_Edge(0)) / 2.0;
+                                Math.Point middle = (shapeOfPassLower.get_Edge(0) + shapeOfPassUpper.get_Edge(0)) / 2.0;
                                 ridgeRight.Add(middle);
                                 cornerLengthRight = 0.0;
                             }
@@ -2617,8 +2617,8 @@ namespace ValleLia.Primitives
                                 }
                                 else
                                 {
-                                    baseValue = Point.Angle(shapeOfPassLower.Center - shapeOfBend.Center, shapeOfPassLower.get_Edge(2) - shapeOfBend.Center);
-                                    calcValue = Point.Angle(shapeOfPassLower.Center - shapeOfBend.Center, shapeOfBend.get_Edge(2) - shapeOfBend.Center);
+                                    baseValue = Math.Point.Angle(shapeOfPassLower.Center - shapeOfBend.Center, shapeOfPassLower.get_Edge(2) - shapeOfBend.Center);
+                                    calcValue = Math.Point.Angle(shapeOfPassLower.Center - shapeOfBend.Center, shapeOfBend.get_Edge(2) - shapeOfBend.Center);
                                 }
                             }
                             else if (theta > 0.0)
@@ -2628,12 +2628,12 @@ namespace ValleLia.Primitives
                             }
                             else
                             {
-                                baseValue = Point.Angle(shapeOfPassUpper.Center - shapeOfBend.Center, shapeOfPassUpper.get_Edge(2) - shapeOfBend.Center);
-                                calcValue = Point.Angle(shapeOfPassUpper.Center - shapeOfBend.Center, shapeOfBend.get_Edge(2) - shapeOfBend.Center);
+                                baseValue = Math.Point.Angle(shapeOfPassUpper.Center - shapeOfBend.Center, shapeOfPassUpper.get_Edge(2) - shapeOfBend.Center);
+                                calcValue = Math.Point.Angle(shapeOfPassUpper.Center - shapeOfBend.Center, shapeOfBend.get_Edge(2) - shapeOfBend.Center);
                             }
 
-                            Line ridgeLine = new Line(shapeOfPassUpper.get_Edge(2), shapeOfPassLower.get_Edge(2));
-                            Point cross;
+                            Math.Line ridgeLine = new Math.Line(shapeOfPassUpper.get_Edge(2), shapeOfPassLower.get_Edge(2));
+                            Math.Point cross;
                             if (Calc.IsNearValue(theta, 0.0))
                             {
                                 cross = ridgeLine.Middle;
@@ -2670,15 +2670,15 @@ namespace ValleLia.Primitives
                         }
                         else
                         {
-                            Arc ridgeArc = GetRidgeArc(false, theta, shapeOfPassLower, shapeOfBend, shapeOfPassUpper);
+                            Math.Arc ridgeArc = GetRidgeArc(false, theta, shapeOfPassLower, shapeOfBend, shapeOfPassUpper);
                             int divideCountArc = Calc.GetDivideCount(divideSetting, 180.0, shapeOfPassLower.Center.Distance(shapeOfBend.Center) + shapeOfPassUpper.Center.Distance(shapeOfBend.Center));
                             ridgeLeft = ridgeArc.Divide(divideCountArc * 2);
                         }
                         break;
                     case TypeFlag.Corner:
                         {
-                            Point bendEdge = shapeOfBend.get_Edge(2);
-                            Point lowerEdge = shapeOfPassLower.get_Edge(2);
+                            Math.Point bendEdge = shapeOfBend.get_Edge(2);
+                            Math.Point lowerEdge = shapeOfPassLower.get_Edge(2);
                             cornerLengthLeft = lowerEdge.Distance(bendEdge);
                             if (!isInvertedLeft)
                             {
@@ -2686,7 +2686,7 @@ namespace ValleLia.Primitives
                             }
                             else
                             {
-                                Point middle = (shapeOfPassLower.get_Edge(2) + shapeOfPassUpper.get_Edge(2)) / 2.0;
+                                Math.Point middle = (shapeOfPassLower.get_Edge(2) + shapeOfPassUpper.get_Edge(2)) / 2.0;
                                 ridgeLeft.Add(middle);
                                 cornerLengthLeft = 0.0;
                             }
@@ -2714,7 +2714,7 @@ namespace ValleLia.Primitives
                 // 断面中心の累積長さ
                 double totalLength = 0.0;
                 double[] lengths = new double[divideCountCross + 4];
-                Point prevCenter = shapeOfPassLower.Center;
+                Math.Point prevCenter = shapeOfPassLower.Center;
                 Boolean checkLeft = 0.0 < cornerLengthLeft;
                 Boolean checkRight = 0.0 < cornerLengthRight;
                 // First pass: only works out the cumulative length along the section centres,
@@ -2723,7 +2723,7 @@ namespace ValleLia.Primitives
                 // section i.
                 for (int i = 0; i <= divideCountCross + 1; i++)
                 {
-                    Point center;
+                    Math.Point center;
                     if (i < divideCountCross + 1)
                     {
                         double count = divideCountCross;
@@ -2751,7 +2751,7 @@ namespace ValleLia.Primitives
                                 checkLeft = false;
                             }
                         }
-                        Point pointLeft = ridgeLeft.GetLengthPoint(positionLeft);
+                        Math.Point pointLeft = ridgeLeft.GetLengthPoint(positionLeft);
                         center = (ridgeRight.GetLengthPoint(positionRight) + pointLeft) / 2.0;
                     }
                     else
@@ -2807,17 +2807,17 @@ namespace ValleLia.Primitives
                             }
                         }
                     }
-                    Point pointRight = ridgeRight.GetLengthPoint(positionRight);
-                    Point pointLeft = ridgeLeft.GetLengthPoint(positionLeft);
+                    Math.Point pointRight = ridgeRight.GetLengthPoint(positionRight);
+                    Math.Point pointLeft = ridgeLeft.GetLengthPoint(positionLeft);
                     double length = lengths[i];
 
-                    Ellipse section = new Ellipse();
+                    Math.Ellipse section = new Math.Ellipse();
                     section.Center = (pointRight + pointLeft) / 2.0;
                     // The Y offset and the Y radius both move along the centre path with the
                     // S-shaped blend. At the centre-path midpoint they have reached half their
                     // change.
                     section.Center += shapeOfPassLower.YVector * GetSinValue(offsetY, length, totalLength);
-                    Point sectionVector = pointRight - pointLeft;
+                    Math.Point sectionVector = pointRight - pointLeft;
                     section.Vector = sectionVector.UnitVector();
                     Matrix mat = Matrix.RotationV(-shapeOfPassLower.YVector, 90);
                     // The section normal is the section vector turned 90° about the negative
@@ -2842,18 +2842,18 @@ namespace ValleLia.Primitives
                 int toRow = indexCross * divideCountCircle;
                 for (int i = 0; i < divideCountCircle; i++)
                 {
-                    Mesh.FaceEdgeFlags edgeFlags = Mesh.FaceEdgeFlags.None;
+                    Math.Mesh.FaceEdgeFlags edgeFlags = Math.Mesh.FaceEdgeFlags.None;
                     // The ring edge flag is placed here only when there is no straight lower run.
                     // Otherwise it was already set on the straight-run faces.
                     if (!hideShapeOfLower && isNearShapeLower)
                     {
                         if (shapeOfLower.Normal.Z > 0.0)
                         {
-                            edgeFlags = Mesh.FaceEdgeFlags.Visible;
+                            edgeFlags = Math.Mesh.FaceEdgeFlags.Visible;
                         }
                         else
                         {
-                            edgeFlags = Mesh.FaceEdgeFlags.Outline;
+                            edgeFlags = Math.Mesh.FaceEdgeFlags.Outline;
                         }
                     }
                     int next;
@@ -2870,8 +2870,8 @@ namespace ValleLia.Primitives
                     int fromNext = fromRow + offset;
                     // Each pair of faces forms a quad split into two triangles. Repeating the apex
                     // as the fourth index makes a face a triangle.
-                    mesh.AddFace((short)(i + fromRow), (short)fromNext, (short)apex, (short)apex, edgeFlags, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
-                    mesh.AddFace((short)fromNext, (short)(toRow + offset), (short)apex, (short)apex, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
+                    mesh.AddFace((short)(i + fromRow), (short)fromNext, (short)apex, (short)apex, edgeFlags, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
+                    mesh.AddFace((short)fromNext, (short)(toRow + offset), (short)apex, (short)apex, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
                 }
 
                 // 断面同士の面
@@ -2892,8 +2892,8 @@ namespace ValleLia.Primitives
                         int current = rowStart + i;
                         int upper = current + divideCountCircle;
                         int currentNext = next + rowStart + i;
-                        mesh.AddFace((short)current, (short)currentNext, (short)upper, (short)upper, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
-                        mesh.AddFace((short)currentNext, (short)(currentNext + divideCountCircle), (short)upper, (short)upper, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
+                        mesh.AddFace((short)current, (short)currentNext, (short)upper, (short)upper, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
+                        mesh.AddFace((short)currentNext, (short)(currentNext + divideCountCircle), (short)upper, (short)upper, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
                     }
                 }
 
@@ -2902,16 +2902,16 @@ namespace ValleLia.Primitives
                 toRow = indexPassUpper * divideCountCircle;
                 for (int i = 0; i < divideCountCircle; i++)
                 {
-                    Mesh.FaceEdgeFlags edgeFlags = Mesh.FaceEdgeFlags.None;
+                    Math.Mesh.FaceEdgeFlags edgeFlags = Math.Mesh.FaceEdgeFlags.None;
                     if (!hideShapeOfUpper && isNearShapeUpper)
                     {
                         if (shapeOfUpper.Normal.Z < 0.0)
                         {
-                            edgeFlags = Mesh.FaceEdgeFlags.Visible;
+                            edgeFlags = Math.Mesh.FaceEdgeFlags.Visible;
                         }
                         else
                         {
-                            edgeFlags = Mesh.FaceEdgeFlags.Outline;
+                            edgeFlags = Math.Mesh.FaceEdgeFlags.Outline;
                         }
                     }
                     int next;
@@ -2926,14 +2926,14 @@ namespace ValleLia.Primitives
                     int apex = i + toRow;
                     int offset = next + i;
                     int fromNext = fromRow + offset;
-                    mesh.AddFace((short)(i + fromRow), (short)fromNext, (short)apex, (short)apex, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
-                    mesh.AddFace((short)fromNext, (short)(toRow + offset), (short)apex, (short)apex, Mesh.FaceEdgeFlags.None, edgeFlags, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
+                    mesh.AddFace((short)(i + fromRow), (short)fromNext, (short)apex, (short)apex, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
+                    mesh.AddFace((short)fromNext, (short)(toRow + offset), (short)apex, (short)apex, Math.Mesh.FaceEdgeFlags.None, edgeFlags, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
                 }
             }
             catch (Exception ex)
             {
                 Application.Message.Debug(string.Format("CylinderVarious::CreateMeshSideFaceでエラー!{0}", ex.Message));
-                mesh = new Mesh();
+                mesh = new Math.Mesh();
             }
 
             return mesh;
@@ -2943,12 +2943,12 @@ namespace ValleLia.Primitives
         /// 主な作成メソッド
         /// </summary>
         /// <param name="divideSetting"></param>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
-            Ellipse ellipseOfUpper = this.ShapeOfUpper;
-            Ellipse ellipseOfPassUpper = this.ShapeOfPassUpper;
-            Ellipse shapeOfBend = this.ShapeOfBend;
-            Ellipse ellipseOfPassLower = this.ShapeOfPassLower;
+            Math.Ellipse ellipseOfUpper = this.ShapeOfUpper;
+            Math.Ellipse ellipseOfPassUpper = this.ShapeOfPassUpper;
+            Math.Ellipse shapeOfBend = this.ShapeOfBend;
+            Math.Ellipse ellipseOfPassLower = this.ShapeOfPassLower;
             TypeFlag typeTop;
             TypeFlag kind = this.Type;
             switch (kind)
@@ -2998,15 +2998,15 @@ namespace ValleLia.Primitives
             return CreateMesh(divideSetting, typeBottom, typeTop, this.Theta, this.ShapeOfLower, ellipseOfPassLower, shapeOfBend, ellipseOfPassUpper, ellipseOfUpper, this.HideShapeOfLower, this.HideShapeOfUpper);
         }
 
-        public static Mesh CreateMesh(DivideSetting divideSetting, TypeFlag typeIn, TypeFlag typeOut, double theta, Ellipse shapeOfLower, Ellipse shapeOfPassLower, Ellipse shapeOfBend, Ellipse shapeOfPassUpper, Ellipse shapeOfUpper, Boolean hideShapeOfLower, Boolean hideShapeOfUpper)
+        public static Math.Mesh CreateMesh(DivideSetting divideSetting, TypeFlag typeIn, TypeFlag typeOut, double theta, Math.Ellipse shapeOfLower, Math.Ellipse shapeOfPassLower, Math.Ellipse shapeOfBend, Math.Ellipse shapeOfPassUpper, Math.Ellipse shapeOfUpper, Boolean hideShapeOfLower, Boolean hideShapeOfUpper)
         {
             // The division count must match the one CreateMeshSideFace uses, so that rows 0 and 2
             // line up with the caps built here.
             int divCountXY = GetDivCountXY(divideSetting, shapeOfLower, shapeOfUpper);
-            Mesh mesh = CreateMeshSideFace(divideSetting, typeIn, typeOut, theta, shapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, hideShapeOfLower, hideShapeOfUpper);
+            Math.Mesh mesh = CreateMeshSideFace(divideSetting, typeIn, typeOut, theta, shapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, hideShapeOfLower, hideShapeOfUpper);
 
             // 下面
-            Mesh.FaceEdgeFlags edgeFlags = !hideShapeOfLower ? Mesh.FaceEdgeFlags.Visible : Mesh.FaceEdgeFlags.None;
+            Math.Mesh.FaceEdgeFlags edgeFlags = !hideShapeOfLower ? Math.Mesh.FaceEdgeFlags.Visible : Math.Mesh.FaceEdgeFlags.None;
             // Each cap is a fan of triangles round an added centre vertex. The lower cap winds in
             // reverse so that it faces outward.
             short lowerCenterIndex = (short)mesh.Vertexs.Count;
@@ -3022,11 +3022,11 @@ namespace ValleLia.Primitives
                 {
                     next = 1 - divCountXY;
                 }
-                mesh.AddFace((short)(next + i), (short)i, lowerCenterIndex, lowerCenterIndex, edgeFlags, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
+                mesh.AddFace((short)(next + i), (short)i, lowerCenterIndex, lowerCenterIndex, edgeFlags, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
             }
 
             // 上面
-            edgeFlags = !hideShapeOfUpper ? Mesh.FaceEdgeFlags.Visible : Mesh.FaceEdgeFlags.None;
+            edgeFlags = !hideShapeOfUpper ? Math.Mesh.FaceEdgeFlags.Visible : Math.Mesh.FaceEdgeFlags.None;
             short upperCenterIndex = (short)mesh.Vertexs.Count;
             mesh.AddVertex((PointF)shapeOfUpper.Center);
             // Row 2 is the upper end ring.
@@ -3042,12 +3042,12 @@ namespace ValleLia.Primitives
                 {
                     next = 1 - divCountXY;
                 }
-                mesh.AddFace((short)(i + upperStart), (short)(next + i + upperStart), upperCenterIndex, upperCenterIndex, edgeFlags, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
+                mesh.AddFace((short)(i + upperStart), (short)(next + i + upperStart), upperCenterIndex, upperCenterIndex, edgeFlags, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
             }
             return mesh;
         }
 
-        public Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
+        public Math.Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
         {
             CylinderVarious cylinder = Clone() as CylinderVarious;
             if (drawingSurface != null)
@@ -3059,7 +3059,7 @@ namespace ValleLia.Primitives
             // The lower end is pushed back by gap, and every radius and straight run grows by gap.
             // The enlarged hide mesh then covers the piece with a margin. The upper end is moved
             // out as well, because StraightOfUpper grows.
-            Point pt0 = cylinder.ShapeOfLower.Normal * gap;
+            Math.Point pt0 = cylinder.ShapeOfLower.Normal * gap;
             cylinder.ShapeOfLower.Center -= pt0;
             cylinder.ShapeOfLower.YRadius += gap;
             cylinder.ShapeOfLower.XRadius += gap;
@@ -3068,11 +3068,11 @@ namespace ValleLia.Primitives
             cylinder.StraightOfLower += gap;
             cylinder.StraightOfUpper += gap;
 
-            Ellipse ellipseOfLower = cylinder.ShapeOfLower;
-            Ellipse ellipseOfPassLower = cylinder.ShapeOfPassLower;
-            Ellipse ellipseOfPassUpper = cylinder.ShapeOfPassUpper;
-            Ellipse ellipseOfUpper = cylinder.ShapeOfUpper;
-            Ellipse shapeOfBend = cylinder.ShapeOfBend;
+            Math.Ellipse ellipseOfLower = cylinder.ShapeOfLower;
+            Math.Ellipse ellipseOfPassLower = cylinder.ShapeOfPassLower;
+            Math.Ellipse ellipseOfPassUpper = cylinder.ShapeOfPassUpper;
+            Math.Ellipse ellipseOfUpper = cylinder.ShapeOfUpper;
+            Math.Ellipse shapeOfBend = cylinder.ShapeOfBend;
             double theta = Theta;
             TypeFlag typeTop;
             TypeFlag typeBottom;
@@ -3181,7 +3181,7 @@ namespace ValleLia.Primitives
             }
             Boolean hideUpper = HideShapeOfUpper;
             Boolean hideLower = HideShapeOfLower;
-            Mesh result = CylinderVarious.CreateMesh(Calc.DefaultDivideSetting, typeTop, typeBottom, theta, ellipseOfLower, ellipseOfPassLower, shapeOfBend, ellipseOfPassUpper, ellipseOfUpper, hideLower, hideUpper);
+            Math.Mesh result = CylinderVarious.CreateMesh(Calc.DefaultDivideSetting, typeTop, typeBottom, theta, ellipseOfLower, ellipseOfPassLower, shapeOfBend, ellipseOfPassUpper, ellipseOfUpper, hideLower, hideUpper);
 
             return result;
 

@@ -21,7 +21,7 @@ namespace ValleLia.Primitives {
       public uint CGColor;
 
       // 主ダクト
-      public Rectangle ShapeOfLower;
+      public Math.Rectangle ShapeOfLower;
 
       // 主ダクトの直管タイプ
       public DuctPartsCreator.StraightTypeFlag StraightType;
@@ -33,14 +33,14 @@ namespace ValleLia.Primitives {
       public bool RightBranch;
 
       // 上流ダクト
-      public Point CenterOfUpper;
+      public Math.Point CenterOfUpper;
       public double WidthOfUpper;
       public double HeightOfUpper;
       public double StraightOfUpper;
 
       // 分岐先の形
       // 通常経路の時は形状はこちら
-      public Point CenterOfBranch;
+      public Math.Point CenterOfBranch;
       public double WidthOfBranch;
       public double HeightOfBranch;
       public double AngleOfBranch;
@@ -95,7 +95,7 @@ namespace ValleLia.Primitives {
       /// so this instance's geometry is never changed. A gap of zero gives the plain shape; a
       /// positive gap gives a shape enlarged by that amount on every side.
       /// </summary>
-      private Mesh CreateHideMesh( IDrawingSurface drawingSurface, double gap ) {
+      private Math.Mesh CreateHideMesh( IDrawingSurface drawingSurface, double gap ) {
 
          // コピーを作成する
          var clone = Clone() as DuctBranch;
@@ -151,10 +151,10 @@ namespace ValleLia.Primitives {
       /// </summary>
       private void AddDrawItemTo(
          IAddDrawItem showItem, IAddDrawItem hideItem,
-         Rectangle shapeOfLower, bool rightBranch, double widthOfLowerBranch,
-         Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, DuctPartsCreator.StraightTypeFlag straightType,
-         Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusOfBranch,
-         ref Mesh sideFaceMesh) {
+         Math.Rectangle shapeOfLower, bool rightBranch, double widthOfLowerBranch,
+         Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, DuctPartsCreator.StraightTypeFlag straightType,
+         Math.Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusOfBranch,
+         ref Math.Mesh sideFaceMesh) {
 
          if( sideFaceMesh == null ) {
             // 側面メッシュを作成する
@@ -183,16 +183,16 @@ namespace ValleLia.Primitives {
 
       // 形状の表現メッシュを作成する
       // 隠線、クロス線の計算は現行処理のまま、それぞれのサブクラスで作成して戻す
-      public override Mesh CreateMesh( DivideSetting divideSetting ) => CreateMeshSideFace( divideSetting, ShapeOfLower, RightBranch, WidthOfLowerBranch, CenterOfUpper, WidthOfUpper, HeightOfUpper, StraightOfUpper, StraightType, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch, RadiusOfBranch );
+      public override Math.Mesh CreateMesh( DivideSetting divideSetting ) => CreateMeshSideFace( divideSetting, ShapeOfLower, RightBranch, WidthOfLowerBranch, CenterOfUpper, WidthOfUpper, HeightOfUpper, StraightOfUpper, StraightType, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch, RadiusOfBranch );
 
       /// <summary>
       /// The same as the side-face builder, kept so callers can pass an explicit subdivision
       /// setting.
       /// </summary>
-      private static Mesh CreateMesh(
-         DivideSetting divideSetting, Rectangle shapeOfLower, bool rightBranch, double widthOfLowerBranch,
-         Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, DuctPartsCreator.StraightTypeFlag straightType,
-         Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusOfBranch ) =>
+      private static Math.Mesh CreateMesh(
+         DivideSetting divideSetting, Math.Rectangle shapeOfLower, bool rightBranch, double widthOfLowerBranch,
+         Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, DuctPartsCreator.StraightTypeFlag straightType,
+         Math.Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusOfBranch ) =>
 
          // 側面メッシュを作成する
          CreateMeshSideFace(
@@ -203,26 +203,26 @@ namespace ValleLia.Primitives {
 
       //-------------------------------------------------------------------------
 
-      private static Mesh CreateMeshSideFace(
+      private static Math.Mesh CreateMeshSideFace(
          DivideSetting divideSetting,
-         Rectangle lower, bool rightBranch, double widthOfLowerBranch,
-         Point upperCenter, double upperWidth, double upperHeight, double upperStraight, DuctPartsCreator.StraightTypeFlag straightType,
-         Point branchCenter, double branchWidth, double branchHeight, double branchAngle, double branchRadius ) {
+         Math.Rectangle lower, bool rightBranch, double widthOfLowerBranch,
+         Math.Point upperCenter, double upperWidth, double upperHeight, double upperStraight, DuctPartsCreator.StraightTypeFlag straightType,
+         Math.Point branchCenter, double branchWidth, double branchHeight, double branchAngle, double branchRadius ) {
 
          // Builds the outer surface. The elbow on the branch side is built first, then the main
          // duct. The main-duct call needs the adjacent width computed in the elbow step, so that
          // order is fixed.
-         Mesh mesh = new Mesh();
+         Math.Mesh mesh = new Math.Mesh();
          double adjacentWidth;
 
          // 右外部曲線側
          if( rightBranch ) {
 
             // 右側分離
-            Rectangle lowerRight = DuctPartsCreator.GetShapeOfLowerRight(
+            Math.Rectangle lowerRight = DuctPartsCreator.GetShapeOfLowerRight(
                lower, widthOfLowerBranch, false, 0, upperWidth, branchWidth, 0 );
 
-            Rectangle right = DuctPartsCreator.GetShapeOfRight( lower, branchCenter, branchWidth, branchHeight, branchAngle );
+            Math.Rectangle right = DuctPartsCreator.GetShapeOfRight( lower, branchCenter, branchWidth, branchHeight, branchAngle );
 
             // The elbow side and the main-duct faces share this adjacent width: the narrower of
             // the two joined sections plus the bend radius. For example, widths 300 and 200 with
@@ -239,10 +239,10 @@ namespace ValleLia.Primitives {
          // 左側曲線側
          else {
 
-            Rectangle lowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(
+            Math.Rectangle lowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(
                lower, false, 0, widthOfLowerBranch, upperWidth, 0, branchWidth );
 
-            Rectangle left = DuctPartsCreator.GetShapeOfLeft( lower, branchCenter, branchWidth, branchHeight, branchAngle );
+            Math.Rectangle left = DuctPartsCreator.GetShapeOfLeft( lower, branchCenter, branchWidth, branchHeight, branchAngle );
 
             adjacentWidth = System.Math.Min( lowerLeft.Width, left.Width ) + branchRadius;
 
@@ -526,18 +526,18 @@ namespace ValleLia.Primitives {
                clone.Scale( drawingSurface.TransformScale );
             }
 
-            Rectangle shapeOfLower = clone.ShapeOfLower;
+            Math.Rectangle shapeOfLower = clone.ShapeOfLower;
             DuctPartsCreator.StraightTypeFlag straightType = clone.StraightType;
 
             bool rightBranch = clone.RightBranch;
             double widthOfLowerBranch = clone.WidthOfLowerBranch;
 
-            Point centerOfUpper = clone.CenterOfUpper;
+            Math.Point centerOfUpper = clone.CenterOfUpper;
             double widthOfUpper = clone.WidthOfUpper;
             double heightOfUpper = clone.HeightOfUpper;
             double straightOfUpper = clone.StraightOfUpper;
 
-            Point centerOfBranch = clone.CenterOfBranch;
+            Math.Point centerOfBranch = clone.CenterOfBranch;
             double widthOfBranch = clone.WidthOfBranch;
             double heightOfBranch = clone.HeightOfBranch;
             double angleOfBranch = clone.AngleOfBranch;
@@ -545,7 +545,7 @@ namespace ValleLia.Primitives {
 
             // The mesh is created at most once, by whichever of lines, hatch or fill needs it
             // first, and reused by the rest.
-            Mesh mesh = null;
+            Math.Mesh mesh = null;
 
             GdiItem penShow = null, penHide = null;
             if( !NoneShowPart ) {
@@ -689,18 +689,18 @@ namespace ValleLia.Primitives {
             clone.Scale( drawingSurface.TransformScale );
          }
 
-         Rectangle shapeOfLower = clone.ShapeOfLower;
+         Math.Rectangle shapeOfLower = clone.ShapeOfLower;
          DuctPartsCreator.StraightTypeFlag straightType = clone.StraightType;
 
          bool rightBranch = clone.RightBranch;
          double widthOfLowerBranch = clone.WidthOfLowerBranch;
 
-         Point centerOfUpper = clone.CenterOfUpper;
+         Math.Point centerOfUpper = clone.CenterOfUpper;
          double widthOfUpper = clone.WidthOfUpper;
          double heightOfUpper = clone.HeightOfUpper;
          double straightOfUpper = clone.StraightOfUpper;
 
-         Point centerOfBranch = clone.CenterOfBranch;
+         Math.Point centerOfBranch = clone.CenterOfBranch;
          double widthOfBranch = clone.WidthOfBranch;
          double heightOfBranch = clone.HeightOfBranch;
          double angleOfBranch = clone.AngleOfBranch;
@@ -732,7 +732,7 @@ namespace ValleLia.Primitives {
                hiddenLine.PenWidth = PenWidth;
                hiddenLine.PenPattern = PenPattern;
 
-               Mesh mesh = null;
+               Math.Mesh mesh = null;
 
                // 側面メッシュを作成する
                mesh ??= CreateMeshSideFace(
@@ -793,7 +793,7 @@ namespace ValleLia.Primitives {
          #region 図面表示設定に基づいて隠メッシュを登録する
 
          // 立体視隠線用の形状は隠線が図面設定でしない設定でも計算する
-         Mesh hideMesh = CreateHideMesh( drawingSurface, 0 );
+         Math.Mesh hideMesh = CreateHideMesh( drawingSurface, 0 );
 
          // 裏面を削除する
          hideMesh.DeleteBackFace();
@@ -811,7 +811,7 @@ namespace ValleLia.Primitives {
                // A zero or negative gap adds no gap mesh. The grown shape can produce degenerate
                // faces, so NaN faces are also removed here, unlike for the plain hide mesh.
                if( gap > 0 ) {
-                  Mesh gapHideMesh = CreateHideMesh( drawingSurface, gap );
+                  Math.Mesh gapHideMesh = CreateHideMesh( drawingSurface, gap );
                   gapHideMesh.DeleteBackFace();
                   gapHideMesh.DeleteNanFace();
                   gapHideMesh.PurgeVertex();
@@ -863,16 +863,16 @@ namespace ValleLia.Primitives {
                AlphaType = ShadingAlphaType
             };
 
-            var mesh = new Mesh();
+            var mesh = new Math.Mesh();
             double branchRadius = RadiusOfBranch;
             double adjacentWidth;
             if( RightBranch ) {
 
                // 右側分離
-               Rectangle lowerRight = DuctPartsCreator.GetShapeOfLowerRight(
+               Math.Rectangle lowerRight = DuctPartsCreator.GetShapeOfLowerRight(
                   ShapeOfLower, WidthOfLowerBranch, false, 0, WidthOfUpper, WidthOfBranch, 0 );
 
-               Rectangle right = DuctPartsCreator.GetShapeOfRight( ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch );
+               Math.Rectangle right = DuctPartsCreator.GetShapeOfRight( ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch );
 
                adjacentWidth = System.Math.Min( lowerRight.Width, right.Width ) + branchRadius;
                //-------------------------------------------------------------------------
@@ -884,10 +884,10 @@ namespace ValleLia.Primitives {
 
                // 左に分岐している場合
 
-               Rectangle lowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(
+               Math.Rectangle lowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(
                   ShapeOfLower, false, 0, WidthOfLowerBranch, WidthOfUpper, 0, WidthOfBranch );
 
-               Rectangle left = DuctPartsCreator.GetShapeOfLeft( ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch );
+               Math.Rectangle left = DuctPartsCreator.GetShapeOfLeft( ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch );
 
                adjacentWidth = System.Math.Min( lowerLeft.Width, left.Width ) + branchRadius;
                //-------------------------------------------------------------------------
@@ -899,7 +899,7 @@ namespace ValleLia.Primitives {
             DuctPartsCreator.AddShadingItemsElbow( shadingEntity, createSettings, mesh, item );
 
             // 主ダクトの部分
-            var mesh2 = new Mesh();
+            var mesh2 = new Math.Mesh();
 
             // These counters come back from AddMeshMainDuct and are passed to
             // AddShadingItemsMainDuct, which needs the index ranges the main duct produced.
@@ -934,8 +934,8 @@ namespace ValleLia.Primitives {
          PrimitiveList plist = new PrimitiveList();
 
          // 範囲内の図形か
-         if( explode2DSettings.Range.Contains3D( GetBoundingBox() ) != Rectangle.ContainsRes.Out ) {
-            Mesh mesh = null;
+         if( explode2DSettings.Range.Contains3D( GetBoundingBox() ) != Math.Rectangle.ContainsRes.Out ) {
+            Math.Mesh mesh = null;
 
             // 表示部分かつクロスハッチとハッチの登録の場合のみ表示を行う
             if( !NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly ) {
@@ -949,18 +949,18 @@ namespace ValleLia.Primitives {
                   impl.PenPattern = PenPattern;
 
                   // 側面メッシュを取得する
-                  Rectangle shapeOfLower = ShapeOfLower;
+                  Math.Rectangle shapeOfLower = ShapeOfLower;
                   DuctPartsCreator.StraightTypeFlag straightType = StraightType;
 
                   bool rightBranch = RightBranch;
                   double widthOfLowerBranch = WidthOfLowerBranch;
 
-                  Point centerOfUpper = CenterOfUpper;
+                  Math.Point centerOfUpper = CenterOfUpper;
                   double widthOfUpper = WidthOfUpper;
                   double heightOfUpper = HeightOfUpper;
                   double straightOfUpper = StraightOfUpper;
 
-                  Point centerOfBranch = CenterOfBranch;
+                  Math.Point centerOfBranch = CenterOfBranch;
                   double widthOfBranch = WidthOfBranch;
                   double heightOfBranch = HeightOfBranch;
                   double angleOfBranch = AngleOfBranch;
@@ -1079,14 +1079,14 @@ namespace ValleLia.Primitives {
       public override void AddSearchPoints( SearchPoints searchPoints, IDrawingSurface drawingSurface ) {
          // ReSharper disable InconsistentNaming
 
-         Point ZVector;
-         Point YVector;
-         Point primitiveCenter;
-         Point vec;
-         Point wvec;
+         Math.Point ZVector;
+         Math.Point YVector;
+         Math.Point primitiveCenter;
+         Math.Point vec;
+         Math.Point wvec;
          double width = 0;
          double sideWidth = 0;
-         Point p;
+         Math.Point p;
 
          // 下流幅選択点
          if( RightBranch ) {
@@ -1128,7 +1128,7 @@ namespace ValleLia.Primitives {
          searchPoints.AddPrimitivePoint( primitiveCenter, drawingSurface );
 
          // 下流分岐側選択点
-         Point v0;
+         Math.Point v0;
 
          if( RightBranch ) {
             // sideWidth comes back from this call and sets the spread of the two inner corners on
@@ -1167,7 +1167,7 @@ namespace ValleLia.Primitives {
          }
 
          // 上流幅選択点
-         Rectangle v = DuctPartsCreator.GetShapeOfUpper( ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper );
+         Math.Rectangle v = DuctPartsCreator.GetShapeOfUpper( ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper );
 
          // 上流ダクト右上
          ZVector = v.Vector;
@@ -1197,7 +1197,7 @@ namespace ValleLia.Primitives {
 
          // 分岐幅選択点
 
-         Rectangle v2;
+         Math.Rectangle v2;
          if( RightBranch ) {
             v2 = DuctPartsCreator.GetShapeOfRight( ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch );
          }
@@ -1240,10 +1240,10 @@ namespace ValleLia.Primitives {
       public override Box GetBoundingBox() {
 
          // 上流ダクトの断面
-         Rectangle shapeOfUpper = DuctPartsCreator.GetShapeOfUpper( ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper );
+         Math.Rectangle shapeOfUpper = DuctPartsCreator.GetShapeOfUpper( ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper );
 
          // 分岐の断面
-         Rectangle v2;
+         Math.Rectangle v2;
          if( RightBranch ) {
             v2 = DuctPartsCreator.GetShapeOfRight(
                 ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch );
@@ -1261,11 +1261,11 @@ namespace ValleLia.Primitives {
          // Each of the three sections adds its corner i in turn, so the array is interleaved as
          // lower, upper, branch for each corner.
          do {
-            Point p = ShapeOfLower.get_Edge( i );
+            Math.Point p = ShapeOfLower.get_Edge( i );
             array.Add( p );
-            Point u = shapeOfUpper.get_Edge( i );
+            Math.Point u = shapeOfUpper.get_Edge( i );
             array.Add( u );
-            Point b = v2.get_Edge( i );
+            Math.Point b = v2.get_Edge( i );
             array.Add( b );
             i++;
          }
@@ -1274,18 +1274,18 @@ namespace ValleLia.Primitives {
          // 各方向の最大・最小の点を求める
 
          // 初期化
-         Point exMax = array[0];
-         Point exMin = array[0];
-         Point eyMax = array[0];
-         Point eyMin = array[0];
-         Point ezMax = array[0];
-         Point ezMin = array[0];
+         Math.Point exMax = array[0];
+         Math.Point exMin = array[0];
+         Math.Point eyMax = array[0];
+         Math.Point eyMin = array[0];
+         Math.Point ezMax = array[0];
+         Math.Point ezMin = array[0];
 
          // 点ごとに検査する
-         foreach( Point v in array ) {
+         foreach( Math.Point v in array ) {
 
             // X方向+ 最大値
-            Point delta = v - exMax;
+            Math.Point delta = v - exMax;
             // A comparison of greater-than-or-equal means that when points tie, the later point in
             // the array wins. The extent is the same either way.
             if( delta.ComponentsOfVector( ShapeOfLower.Vector ) >= 0 ) {
@@ -1293,21 +1293,21 @@ namespace ValleLia.Primitives {
             }
 
             // X方向- 最大値（反転したベクトルで計算)
-            Point negativeX = -ShapeOfLower.Vector;
+            Math.Point negativeX = -ShapeOfLower.Vector;
             delta = v - exMin;
             if( delta.ComponentsOfVector( negativeX ) >= 0 ) {
                exMin = v;
             }
 
             // Y方向+ 最大値
-            Point yVec = ShapeOfLower.YVector;
+            Math.Point yVec = ShapeOfLower.YVector;
             delta = v - eyMax;
             if( delta.ComponentsOfVector( yVec ) >= 0 ) {
                eyMax = v;
             }
 
             // Y方向- 最大値（反転したベクトルで計算)
-            Point negativeY = -ShapeOfLower.YVector;
+            Math.Point negativeY = -ShapeOfLower.YVector;
             delta = v - eyMin;
             if( delta.ComponentsOfVector( negativeY ) >= 0 ) {
                eyMin = v;
@@ -1320,7 +1320,7 @@ namespace ValleLia.Primitives {
             }
 
             // Z方向- 最大値（反転したベクトルで計算)
-            Point negativeZ = -ShapeOfLower.Normal;
+            Math.Point negativeZ = -ShapeOfLower.Normal;
             delta = v - ezMin;
             if( delta.ComponentsOfVector( negativeZ ) >= 0 ) {
                ezMin = v;
@@ -1334,27 +1334,27 @@ namespace ValleLia.Primitives {
          };
 
          // 幅を求める
-         Point xDelta = exMax - exMin;
+         Math.Point xDelta = exMax - exMin;
          box.Width = xDelta.ComponentsOfVector( ShapeOfLower.Vector );
 
          // 高さを求める
-         Point yvec = ShapeOfLower.YVector;
-         Point yDelta = eyMax - eyMin;
+         Math.Point yvec = ShapeOfLower.YVector;
+         Math.Point yDelta = eyMax - eyMin;
          box.Height = yDelta.ComponentsOfVector( yvec );
 
          // 奥行きを求める
-         Point zDelta = ezMax - ezMin;
+         Math.Point zDelta = ezMax - ezMin;
          box.Depth = zDelta.ComponentsOfVector( ShapeOfLower.Normal );
 
          // 奥行き方向は最小側の座標
-         Point zPart = ShapeOfLower.Normal * ezMin.ComponentsOfVector( ShapeOfLower.Normal );
+         Math.Point zPart = ShapeOfLower.Normal * ezMin.ComponentsOfVector( ShapeOfLower.Normal );
 
          // Y方向の中心座標
-         Point yCenter = (eyMax + eyMin) * 0.5;
-         Point eyPart = ShapeOfLower.YVector * yCenter.ComponentsOfVector( yvec );
+         Math.Point yCenter = (eyMax + eyMin) * 0.5;
+         Math.Point eyPart = ShapeOfLower.YVector * yCenter.ComponentsOfVector( yvec );
 
          // X方向の中心座標
-         Point xCenter = (exMax + exMin) * 0.5;
+         Math.Point xCenter = (exMax + exMin) * 0.5;
          box.Center = ShapeOfLower.Vector * xCenter.ComponentsOfVector( ShapeOfLower.Vector ) + eyPart + zPart;
          return box;
       }
@@ -1362,7 +1362,7 @@ namespace ValleLia.Primitives {
       /// <summary>
       /// Only positions move. The sizes and the branch angle do not depend on location.
       /// </summary>
-      public override void Move( Point vector ) {
+      public override void Move( Math.Point vector ) {
          ShapeOfLower += vector;
          CenterOfUpper += vector;
          CenterOfBranch += vector;
@@ -1410,7 +1410,7 @@ namespace ValleLia.Primitives {
       public override void GetParametricPointParameter( string targetName, SettingsProvider parameter ) {
       }
 
-      public override void GetParametricAxisParameter( Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter ) {
+      public override void GetParametricAxisParameter( Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter ) {
       }
       #endregion
 
@@ -1489,7 +1489,7 @@ namespace ValleLia.Primitives {
       /// <summary>
       /// 基点座標取得 形状編集ボックスの中心
       /// </summary>
-      public override Point GetBasePoint() => ShapeOfLower.Center;
+      public override Math.Point GetBasePoint() => ShapeOfLower.Center;
       #endregion
 
       /// <summary>

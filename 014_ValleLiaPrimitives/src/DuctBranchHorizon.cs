@@ -30,7 +30,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 単線として主ダクトの形状
 		/// </summary>
-		public Rectangle ShapeOfLower = new Rectangle();
+		public Math.Rectangle ShapeOfLower = new Math.Rectangle();
 		/// <summary>
 		/// 分岐
 		/// </summary>
@@ -46,7 +46,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 倍ダクトの形状
 		/// </summary>
-		public Point CenterOfUpper = new Point();
+		public Math.Point CenterOfUpper = new Math.Point();
 		public double WidthOfUpper = 0.0;
 		public double HeightOfUpper = 0.0;
 		public double Straight1OfUpper = 0.0;
@@ -55,7 +55,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 分岐ダクトの形状
 		/// </summary>
-		public Point CenterOfBranch = new Point();
+		public Math.Point CenterOfBranch = new Math.Point();
 		public double WidthOfBranch;
 		public double HeightOfBranch = 0.0;
 		public double Straight1OfBranch = 0.0;
@@ -76,7 +76,7 @@ namespace ValleLia.Primitives
 
 
 		#region Private Method
-		Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
+		Math.Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
 		{
 			// The clone takes the view transform so that this primitive's own coordinates are
 			// never changed by drawing. Rotation is applied before scaling.
@@ -93,7 +93,7 @@ namespace ValleLia.Primitives
 			// its normal by gap, and its width and height each grow by 2*gap so every side gains
 			// gap. For example, gap 5 turns a 200 x 100 section into 210 x 110, with the centre
 			// moved 5 against the normal.
-			Point moveVector = tempDuct.ShapeOfLower.Normal * gap;
+			Math.Point moveVector = tempDuct.ShapeOfLower.Normal * gap;
 			tempDuct.ShapeOfLower.Center -= moveVector;
 			double s2 = gap * 2.0;
 			tempDuct.ShapeOfLower.Height = tempDuct.ShapeOfLower.Height + s2;
@@ -131,24 +131,24 @@ namespace ValleLia.Primitives
 		void AddDrawItemTo(
 			IAddDrawItem showItem,
 			IAddDrawItem hideItem,
-			Rectangle shapeOfLower,
+			Math.Rectangle shapeOfLower,
 			bool rightBranch,
 			double widthOfLowerBranch,
-			Point centerOfUpper,
+			Math.Point centerOfUpper,
 			double widthOfUpper,
 			double heightOfUpper,
 			double curvatureOfUpper,
 			double straight1OfUpper,
 			double straight2OfUpper,
 			DuctPartsCreator.StraightTypeFlag straightTypeOfUpper,
-			Point centerOfBranch,
+			Math.Point centerOfBranch,
 			double widthOfBranch,
 			double heightOfBranch,
 			double curvatureOfBranch,
 			double straight1OfBranch,
 			double straight2OfBranch,
 			DuctPartsCreator.StraightTypeFlag straightTypeOfBranch,
-			ref Mesh sideFaceMesh)
+			ref Math.Mesh sideFaceMesh)
 		{
 			// The mesh is built only when the caller passes null. It is handed back through ref so
 			// later passes such as hatch or paint can reuse it instead of rebuilding it.
@@ -194,19 +194,19 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// メッシュ作成 3D段ダクト用
 		/// </summary>
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
-			Rectangle tempShapeOfLower = ShapeOfLower;
+			Math.Rectangle tempShapeOfLower = ShapeOfLower;
 			bool tempRightBranch = RightBranch;
 			double tempWidthOfLower = WidthOfLowerBranch;
-			Point tempCenterOfUpper = CenterOfUpper;
+			Math.Point tempCenterOfUpper = CenterOfUpper;
 			double tempWidthOfUpper = WidthOfUpper;
 			double tempHeightOfUpper = HeightOfUpper;
 			double tempCurvatureOfUpper = CurvatureOfUpper;
 			double tempStraight1OfUpper = Straight1OfUpper;
 			double tempStraight2OfUpper = Straight2OfUpper;
 			DuctPartsCreator.StraightTypeFlag tempStraightTypeOfUpper = StraightTypeOfUpper;
-			Point tempCenterOfBranch = CenterOfBranch;
+			Math.Point tempCenterOfBranch = CenterOfBranch;
 			double tempWidthOfBranch = WidthOfBranch;
 			double tempHeightOfBranch = HeightOfBranch;
 			double tempCurvatureOfBranch = CurvatureOfBranch;
@@ -234,19 +234,19 @@ namespace ValleLia.Primitives
 				tempStraightTypeOfBranch);
 		}
 
-		static Mesh CreateMesh(
+		static Math.Mesh CreateMesh(
 			DivideSetting divideSetting,
-			Rectangle shapeOfLower,
+			Math.Rectangle shapeOfLower,
 			bool rightBranch,
 			double widthOfLowerBranch,
-			Point centerOfUpper,
+			Math.Point centerOfUpper,
 			double widthOfUpper,
 			double heightOfUpper,
 			double curvatureOfUpper,
 			double straight1OfUpper,
 			double straight2OfUpper,
 			DuctPartsCreator.StraightTypeFlag straightTypeOfUpper,
-			Point centerOfBranch,
+			Math.Point centerOfBranch,
 			double widthOfBranch,
 			double heightOfBranch,
 			double curvatureOfBranch,
@@ -276,18 +276,18 @@ namespace ValleLia.Primitives
 		}
 
 
-		static Mesh CreateMeshSideFace(DivideSetting divideSetting,
-			Rectangle shapeOfLower,
+		static Math.Mesh CreateMeshSideFace(DivideSetting divideSetting,
+			Math.Rectangle shapeOfLower,
 			bool rightBranch,
 			double widthOfLowerBranch,
-			Point centerOfUpper,
+			Math.Point centerOfUpper,
 			double widthOfUpper,
 			double heightOfUpper,
 			double curvatureOfUpper,
 			double straight1OfUpper,
 			double straight2OfUpper,
 			DuctPartsCreator.StraightTypeFlag straightTypeOfUpper,
-			Point centerOfBranch,
+			Math.Point centerOfBranch,
 			double widthOfBranch,
 			double heightOfBranch,
 			double curvatureOfBranch,
@@ -295,9 +295,9 @@ namespace ValleLia.Primitives
 			double straight2OfBranch,
 			DuctPartsCreator.StraightTypeFlag straightTypeOfBranch)
 		{
-			Mesh ret = new Mesh();
+			Math.Mesh ret = new Math.Mesh();
 
-			Rectangle shapeOfLowerLeftR = new Rectangle();
+			Math.Rectangle shapeOfLowerLeftR = new Math.Rectangle();
 			// The section the branch grows from depends on the side. For a right branch the
 			// lower-branch width goes into the right-hand slot; otherwise it goes into the
 			// left-hand slot. The two calls take their arguments in different orders, so keep them
@@ -350,7 +350,7 @@ namespace ValleLia.Primitives
 			// The upper run is built on the remaining centre part of the lower section, after the
 			// branch side has been taken out. It must stay consistent with the side chosen above,
 			// or the two runs overlap or leave a gap.
-			Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower,
+			Math.Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower,
 				rightBranch,
 				widthOfLowerBranch,
 				ru != 0 ? true : false,
@@ -607,9 +607,9 @@ namespace ValleLia.Primitives
 			uint cgColor = this.CGColor;
 			parameter.SetValue<uint>(targetName + "CGColor", cgColor);
 			// 単線位置情報
-			parameter.SetValue<Point>(targetName + "Normal", this.ShapeOfLower.Normal);
-			parameter.SetValue<Point>(targetName + "Vector", this.ShapeOfLower.Vector);
-			parameter.SetValue<Point>(targetName + "CenterOfLower", this.ShapeOfLower.Center);
+			parameter.SetValue<Math.Point>(targetName + "Normal", this.ShapeOfLower.Normal);
+			parameter.SetValue<Math.Point>(targetName + "Vector", this.ShapeOfLower.Vector);
+			parameter.SetValue<Math.Point>(targetName + "CenterOfLower", this.ShapeOfLower.Center);
 			double widthOfLower = this.ShapeOfLower.Width;
 			parameter.SetValue<double>(targetName + "WidthOfLower", widthOfLower);
 			double heightOfLower = this.ShapeOfLower.Height;
@@ -621,7 +621,7 @@ namespace ValleLia.Primitives
 			double widthOfLowerBranch = this.WidthOfLowerBranch;
 			parameter.SetValue<double>(targetName + "WidthOfLowerBranch", widthOfLowerBranch);
 			// 倍線場回情報
-			parameter.SetValue<Point>(targetName + "CenterOfUpper", this.CenterOfUpper);
+			parameter.SetValue<Math.Point>(targetName + "CenterOfUpper", this.CenterOfUpper);
 			double widthOfUpper = this.WidthOfUpper;
 			parameter.SetValue<double>(targetName + "WidthOfUpper", widthOfUpper);
 			double heightOfUpper = this.HeightOfUpper;
@@ -635,7 +635,7 @@ namespace ValleLia.Primitives
 			DuctPartsCreator.StraightTypeFlag straightTypeOfUpper = this.StraightTypeOfUpper;
 			parameter.SetValue<DuctPartsCreator.StraightTypeFlag>(targetName + "StraightTypeOfUpper", straightTypeOfUpper);
 			// 分岐管位置情報
-			parameter.SetValue<Point>(targetName + "CenterOfBranch", this.CenterOfBranch);
+			parameter.SetValue<Math.Point>(targetName + "CenterOfBranch", this.CenterOfBranch);
 			double widthOfBranch = this.WidthOfBranch;
 			parameter.SetValue<double>(targetName + "WidthOfBranch", widthOfBranch);
 			double heightOfBranch = this.HeightOfBranch;
@@ -719,17 +719,17 @@ namespace ValleLia.Primitives
 				tempDuct.Scale(drawingSurface.TransformScale);
 			}
 
-			Rectangle tempShapeOfLower = tempDuct.ShapeOfLower;
+			Math.Rectangle tempShapeOfLower = tempDuct.ShapeOfLower;
 			bool tempRightBranch = tempDuct.RightBranch;
 			double tempWidthOfLower = tempDuct.WidthOfLowerBranch;
-			Point tempCenterOfUpper = tempDuct.CenterOfUpper;
+			Math.Point tempCenterOfUpper = tempDuct.CenterOfUpper;
 			double tempWidthOfUpper = tempDuct.WidthOfUpper;
 			double tempHeightOfUpper = tempDuct.HeightOfUpper;
 			double tempCurvatureOfUpper = tempDuct.CurvatureOfUpper;
 			double tempStraight1OfUpper = tempDuct.Straight1OfUpper;
 			double tempStraight2OfUpper = tempDuct.Straight2OfUpper;
 			DuctPartsCreator.StraightTypeFlag tempStraightTypeOfUpper = tempDuct.StraightTypeOfUpper;
-			Point tempCenterOfBranch = tempDuct.CenterOfBranch;
+			Math.Point tempCenterOfBranch = tempDuct.CenterOfBranch;
 			double tempWidthOfBranch = tempDuct.WidthOfBranch;
 			double tempHeightOfBranch = tempDuct.HeightOfBranch;
 			double tempCurvatureOfBranch = tempDuct.CurvatureOfBranch;
@@ -737,7 +737,7 @@ namespace ValleLia.Primitives
 			double tempStraight2OfBranch = tempDuct.Straight2OfBranch;
 			DuctPartsCreator.StraightTypeFlag tempStraightTypeOfBranch = tempDuct.StraightTypeOfBranch;
 
-			Mesh sideFaceMesh = null;
+			Math.Mesh sideFaceMesh = null;
 			GdiItem showItem = null;
 			GdiItem hideItem = null;
 			// Visible lines are emitted when the entity has not yet done hidden-line removal, when
@@ -900,17 +900,17 @@ namespace ValleLia.Primitives
 				tempDuct.Scale(drawingSurface.TransformScale);
 			}
 
-			Rectangle tempShapeOfLower = tempDuct.ShapeOfLower;
+			Math.Rectangle tempShapeOfLower = tempDuct.ShapeOfLower;
 			bool tempRightBranch = tempDuct.RightBranch;
 			double tempWidthOfLower = tempDuct.WidthOfLowerBranch;
-			Point tempCenterOfUpper = tempDuct.CenterOfUpper;
+			Math.Point tempCenterOfUpper = tempDuct.CenterOfUpper;
 			double tempWidthOfUpper = tempDuct.WidthOfUpper;
 			double tempHeightOfUpper = tempDuct.HeightOfUpper;
 			double tempCurvatureOfUpper = tempDuct.CurvatureOfUpper;
 			double tempStraight1OfUpper = tempDuct.Straight1OfUpper;
 			double tempStraight2OfUpper = tempDuct.Straight2OfUpper;
 			DuctPartsCreator.StraightTypeFlag tempStraightTypeOfUpper = tempDuct.StraightTypeOfUpper;
-			Point tempCenterOfBranch = tempDuct.CenterOfBranch;
+			Math.Point tempCenterOfBranch = tempDuct.CenterOfBranch;
 			double tempWidthOfBranch = tempDuct.WidthOfBranch;
 			double tempHeightOfBranch = tempDuct.HeightOfBranch;
 			double tempCurvatureOfBranch = tempDuct.CurvatureOfBranch;
@@ -927,7 +927,7 @@ namespace ValleLia.Primitives
 			hiddenItem.CrossLinePenWidth = PenWidth;
 			hiddenItem.CrossLinePenPattern = PenPattern;
 
-			Mesh basicMesh = null;
+			Math.Mesh basicMesh = null;
 			// Visible and hatch lines enter the hidden-line pass only when they were not already
 			// emitted directly by AddDrawItemsToDrawEntity. This condition complements the one
 			// used there.
@@ -989,7 +989,7 @@ namespace ValleLia.Primitives
 			}
 
 			// クロス線
-			Mesh hideMesh = CreateHideMesh(drawingSurface, 0.0);
+			Math.Mesh hideMesh = CreateHideMesh(drawingSurface, 0.0);
 			hideMesh.DeleteBackFace();
 			hideMesh.PurgeVertex();
 			if(!HL_NoneHideMesh)
@@ -1004,7 +1004,7 @@ namespace ValleLia.Primitives
 					// adds none.
 					if(gap > 0f)
 					{
-						Mesh gapHideMesh = CreateHideMesh(drawingSurface, gap);
+						Math.Mesh gapHideMesh = CreateHideMesh(drawingSurface, gap);
 						gapHideMesh.DeleteBackFace();
 						gapHideMesh.PurgeVertex();
 						hiddenItem.GapHideMeshes.Add(gapHideMesh);
@@ -1043,11 +1043,11 @@ namespace ValleLia.Primitives
 			//--------------------------------
 			// 枝管のメッシュ
 			//--------------------------------
-			Mesh branchMesh = new Mesh();
+			Math.Mesh branchMesh = new Math.Mesh();
 
 			// The shading geometry is built from the untransformed fields in model coordinates; no
 			// drawing surface is involved.
-			Rectangle shapeOfLowerLeftR = new Rectangle();
+			Math.Rectangle shapeOfLowerLeftR = new Math.Rectangle();
 			if(RightBranch)
 				shapeOfLowerLeftR = DuctPartsCreator.GetShapeOfLowerRight(ShapeOfLower, WidthOfLowerBranch, false, 0.0, WidthOfUpper, WidthOfBranch, 0.0);
 			else
@@ -1104,14 +1104,14 @@ namespace ValleLia.Primitives
 			//--------------------------------
 			// 倍線管のメッシュ
 			//--------------------------------
-			Mesh upperMesh = new Mesh();
+			Math.Mesh upperMesh = new Math.Mesh();
 			// This repeats the centre-section selection of CreateMeshSideFace. u2 is 1 for a left
 			// branch, and w1 and w2 stand for WidthOfBranch and WidthOfLowerBranch.
 			bool tmpRight = RightBranch;
 			var u2 = (byte)(tmpRight == true ? 0 : 1);
 			double w1 = WidthOfBranch;
 			double w2 = WidthOfLowerBranch;
-			Rectangle re = DuctPartsCreator.GetShapeOfLowerCenter(ShapeOfLower,
+			Math.Rectangle re = DuctPartsCreator.GetShapeOfLowerCenter(ShapeOfLower,
 				tmpRight,
 				w2,
 				u2 != 0 ? true : false,
@@ -1187,28 +1187,28 @@ namespace ValleLia.Primitives
 			Box bbox = this.GetBoundingBox();
 			// An element entirely outside the range returns an empty list before any mesh is
 			// built.
-			if(explode2DSettings.Range.Contains3D(bbox) == Rectangle.ContainsRes.Out)
+			if(explode2DSettings.Range.Contains3D(bbox) == Math.Rectangle.ContainsRes.Out)
 				return new PrimitiveList();
 			PrimitiveList lst = new PrimitiveList();
 
-			Rectangle tempShapeOfLower = ShapeOfLower;
+			Math.Rectangle tempShapeOfLower = ShapeOfLower;
 			bool tempRightBranch = RightBranch;
 			double tempWidthOfLower = WidthOfLowerBranch;
-			Point tempCenterOfUpper = CenterOfUpper;
+			Math.Point tempCenterOfUpper = CenterOfUpper;
 			double tempWidthOfUpper = WidthOfUpper;
 			double tempHeightOfUpper = HeightOfUpper;
 			double tempCurvatureOfUpper = CurvatureOfUpper;
 			double tempStraight1OfUpper = Straight1OfUpper;
 			double tempStraight2OfUpper = Straight2OfUpper;
 			DuctPartsCreator.StraightTypeFlag tempStraightTypeOfUpper = StraightTypeOfUpper;
-			Point tempCenterOfBranch = CenterOfBranch;
+			Math.Point tempCenterOfBranch = CenterOfBranch;
 			double tempWidthOfBranch = WidthOfBranch;
 			double tempHeightOfBranch = HeightOfBranch;
 			double tempCurvatureOfBranch = CurvatureOfBranch;
 			double tempStraight1OfBranch = Straight1OfBranch;
 			double tempStraight2OfBranch = Straight2OfBranch;
 			DuctPartsCreator.StraightTypeFlag tempStraightTypeOfBranch = StraightTypeOfBranch;
-			Mesh basicMesh = null;
+			Math.Mesh basicMesh = null;
 			// Lines and hatch are flattened only when this is not a paint-only export, and when
 			// hidden-line removal has not yet run or this element opts out of it.
 			if(!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly && (!explode2DSettings.FinishedHiddenLine || HL_NoneHiddenLine))
@@ -1333,10 +1333,10 @@ namespace ValleLia.Primitives
 		{
 			// Snap points are rectangle corners. Each corner is centre ± Vector * width/2 ±
 			// YVector * height/2.
-			Point downLeftVec, upLeftVec;
-			Point tmpDVector;
+			Math.Point downLeftVec, upLeftVec;
+			Math.Point tmpDVector;
 			double dw = 0.0;
-			Point ptTemp;
+			Math.Point ptTemp;
 			// The centre part of the lower section, and its width dw, are computed for the side
 			// that is not occupied by the branch.
 			if(RightBranch)
@@ -1385,7 +1385,7 @@ namespace ValleLia.Primitives
 				tmpDVector * ShapeOfLower.Height * 0.5,
 				drawingSurface);
 
-			Point ptTempLeft;
+			Math.Point ptTempLeft;
 			// Only the two outer corners of the branch-side part are added, on the far side of
 			// that part. Its inner corners coincide with those already added.
 			if(RightBranch)
@@ -1433,7 +1433,7 @@ namespace ValleLia.Primitives
 			}
 
 			// Four corners of the upper run's end face, centred on CenterOfUpper.
-			Rectangle tmpUpperRight = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower,
+			Math.Rectangle tmpUpperRight = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower,
 				CenterOfUpper,
 				WidthOfUpper,
 				HeightOfUpper);
@@ -1465,7 +1465,7 @@ namespace ValleLia.Primitives
 
 			// The end-face size and axes used here come from the upper run, but the corners are
 			// placed around CenterOfBranch.
-			Rectangle tmpUpperLeft = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower,
+			Math.Rectangle tmpUpperLeft = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower,
 				CenterOfUpper,
 				WidthOfUpper,
 				HeightOfUpper);
@@ -1507,11 +1507,11 @@ namespace ValleLia.Primitives
 		{
 			// The box covers the corners of three rectangles: the lower section, the upper end
 			// face, and a copy of it moved to CenterOfBranch with the branch width and height.
-			Rectangle tmpRecUpperLeft = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower,
+			Math.Rectangle tmpRecUpperLeft = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower,
 				CenterOfUpper,
 				WidthOfUpper,
 				HeightOfUpper);
-			Rectangle tempShapeOfUpperR = tmpRecUpperLeft;
+			Math.Rectangle tempShapeOfUpperR = tmpRecUpperLeft;
 			tempShapeOfUpperR.Center = this.CenterOfBranch;
 			tempShapeOfUpperR.Width = this.WidthOfBranch;
 			tempShapeOfUpperR.Height = this.HeightOfBranch;
@@ -1524,7 +1524,7 @@ namespace ValleLia.Primitives
 				pts.Add(tempShapeOfUpperR.Edge[i]);
 			}
 
-			Point maxX = pts[0],
+			Math.Point maxX = pts[0],
 				minX = pts[0],
 				maxY = pts[0],
 				minY = pts[0],
@@ -1532,27 +1532,27 @@ namespace ValleLia.Primitives
 				minZ = pts[0];
 			// For each of the lower section's three axes, this keeps the point with the greatest
 			// and least projection. Ties take the later point.
-			foreach(Point p in pts)
+			foreach(Math.Point p in pts)
 			{
-				Point ts = p - maxX;
+				Math.Point ts = p - maxX;
 				if(ts.ComponentsOfVector(this.ShapeOfLower.Vector) >= 0.0)
 					maxX = p;
-				Point vec1 = -(this.ShapeOfLower.Vector);
+				Math.Point vec1 = -(this.ShapeOfLower.Vector);
 				ts = p - minX;
 				if(ts.ComponentsOfVector(vec1) >= 0.0)
 					minX = p;
-				Point vec2 = (this.ShapeOfLower.YVector);
+				Math.Point vec2 = (this.ShapeOfLower.YVector);
 				ts = p - maxY;
 				if(ts.ComponentsOfVector(vec2) >= 0.0)
 					maxY = p;
-				Point vec3 = -(this.ShapeOfLower.YVector);
+				Math.Point vec3 = -(this.ShapeOfLower.YVector);
 				ts = p - minY;
 				if(ts.ComponentsOfVector(vec3) >= 0.0)
 					minY = p;
 				ts = p - maxZ;
 				if(ts.ComponentsOfVector(this.ShapeOfLower.Normal) >= 0.0)
 					maxZ = p;
-				Point vec = -(this.ShapeOfLower.Normal);
+				Math.Point vec = -(this.ShapeOfLower.Normal);
 				ts = p - minZ;
 				if(ts.ComponentsOfVector(vec) >= 0.0)
 					minZ = p;
@@ -1561,7 +1561,7 @@ namespace ValleLia.Primitives
 			b.Vector = this.ShapeOfLower.Vector;
 			b.Normal = this.ShapeOfLower.Normal;
 			double w, h, d;
-			Point ymid, center, zmid;
+			Math.Point ymid, center, zmid;
 			// The extents are measured along the lower section's axes, so the box is aligned with
 			// the fitting and not with the world axes.
 			w = maxX.ComponentsOfVector(this.ShapeOfLower.Vector) -
@@ -1588,7 +1588,7 @@ namespace ValleLia.Primitives
 		/// プリミティブを移動する
 		/// </summary>
 		/// <param name="vector">移動ベクトル</param>
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			// The lower section and both centre points move together, so the fitting keeps its
 			// shape.
@@ -1661,7 +1661,7 @@ namespace ValleLia.Primitives
 		/// <param name="axis">軸要素</param>
 		/// <param name="targetName">対象名</param>
 		/// <param name="parameter">パラメトリック情報取得の引き渡しもと</param>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 		}
 
@@ -1776,7 +1776,7 @@ namespace ValleLia.Primitives
 		/// 基点となるポイントを得る
 		/// </summary>
 		/// <returns>基点となるポイント</returns>
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			// The base point is the centre of the lower section, the same point Move and Scale act
 			// on.

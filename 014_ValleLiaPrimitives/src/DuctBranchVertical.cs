@@ -20,17 +20,17 @@ namespace ValleLia.Primitives
         public float HatchPitch;
         public short HatchWidth;
 		public UInt32 CGColor;
-        public Rectangle ShapeOfLower;
+        public Math.Rectangle ShapeOfLower;
 		public StraightTypeFlag StraightType;
         public double WidthOfLowerBranch;
         public bool RightBranch;
-        public Point CenterOfUpper;
+        public Math.Point CenterOfUpper;
         public double WidthOfUpper;
         public double HeightOfUpper;
         public double CurvatureOfUpper;
         public double Straight1OfUpper;
         public double Straight2OfUpper;
-        public Point CenterOfBranch;
+        public Math.Point CenterOfBranch;
         public double WidthOfBranch;
         public double HeightOfBranch;
         public double AngleOfBranch;
@@ -38,7 +38,7 @@ namespace ValleLia.Primitives
 
         public override bool Is2D => false;
 
-        private Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
+        private Math.Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
         {
             // Works on a clone so the gap offsets and view transform never change this element's
             // own fields.
@@ -58,7 +58,7 @@ namespace ValleLia.Primitives
 
             // Moves the lower face back by the gap along its normal, against the direction the
             // fitting is built in.
-            Point vector = branchTee.ShapeOfLower.Normal * gap;
+            Math.Point vector = branchTee.ShapeOfLower.Normal * gap;
             branchTee.ShapeOfLower.Center -= vector;
 
             // Each cross-section dimension grows by twice the gap, so the surface sits one gap
@@ -124,22 +124,22 @@ namespace ValleLia.Primitives
         /// </summary>
         void AddDrawItemTo(IAddDrawItem showItem,
 		                   IAddDrawItem hideItem,
-                           Rectangle shapeOfLower,
+                           Math.Rectangle shapeOfLower,
                            bool rightBranch, 
 		                   double widthOfLowerBranch,
-	                       Point centerOfUpper,
+	                       Math.Point centerOfUpper,
                            double widthOfUpper, 
 		                   double heightOfUpper, 
 		                   double curvatureOfUpper, 
                            double straight1OfUpper, 
                            double straight2OfUpper,
                            StraightTypeFlag straightType,
-	                       Point centerOfBranch, 
+	                       Math.Point centerOfBranch, 
 		                   double widthOfBranch, 
 		                   double heightOfBranch, 
 		                   double angleOfBranch,
                            double radiusOfBranch,
-						   ref Mesh sideFaceMesh)
+						   ref Math.Mesh sideFaceMesh)
         {
 	        if (sideFaceMesh == null)
 	        {
@@ -183,23 +183,23 @@ namespace ValleLia.Primitives
         /// Builds from the stored fields as they are, in model coordinates, with the caller's
         /// division setting.
         /// </summary>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
 	        double radiusOfBranch = RadiusOfBranch;
 	        double angleOfBranch = AngleOfBranch;
 	        double heightOfBranch = HeightOfBranch;
 	        double widthOfBranch = WidthOfBranch;
-	        Point centerOfBranch = CenterOfBranch;
+	        Math.Point centerOfBranch = CenterOfBranch;
 	        StraightTypeFlag straightType = StraightType;
 	        double straight2OfUpper = Straight2OfUpper;
 	        double straight1OfUpper = Straight1OfUpper;
 	        double curvatureOfUpper = CurvatureOfUpper;
 	        double heightOfUpper = HeightOfUpper;
 	        double widthOfUpper = WidthOfUpper;
-	        Point centerOfUpper = CenterOfUpper;
+	        Math.Point centerOfUpper = CenterOfUpper;
 	        double widthOfLowerBranch = WidthOfLowerBranch;
 	        bool rightBranch = RightBranch;
-	        Rectangle shapeOfLower = ShapeOfLower;
+	        Math.Rectangle shapeOfLower = ShapeOfLower;
 
 	        return CreateMeshSideFace(divideSetting,
                                       shapeOfLower,
@@ -223,18 +223,18 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Thin static entry point with the same argument order as CreateMeshSideFace.
         /// </summary>
-        static Mesh CreateMesh(DivideSetting divideSetting, 
-                               Rectangle shapeOfLower,
+        static Math.Mesh CreateMesh(DivideSetting divideSetting, 
+                               Math.Rectangle shapeOfLower,
                                bool rightBranch, 
                                double widthOfLowerBranch, 
-                               Point centerOfUpper,
+                               Math.Point centerOfUpper,
                                double widthOfUpper, 
                                double heightOfUpper, 
                                double curvatureOfUpper, 
                                double straight1OfUpper, 
                                double straight2OfUpper,
                                StraightTypeFlag straightType,
-                               Point centerOfBranch, 
+                               Math.Point centerOfBranch, 
                                double widthOfBranch, 
                                double heightOfBranch, 
                                double angleOfBranch,
@@ -262,30 +262,30 @@ namespace ValleLia.Primitives
 		/// on the remaining centre part of the lower face. All lengths must already be in the
 		/// coordinate system the mesh is wanted in.
 		/// </summary>
-		static Mesh CreateMeshSideFace(DivideSetting divideSetting,
-										 Rectangle shapeOfLower, 
+		static Math.Mesh CreateMeshSideFace(DivideSetting divideSetting,
+										 Math.Rectangle shapeOfLower, 
 										 bool rightBranch,
 										 double widthOfLowerBranch, 
-										 Point centerOfUpper,
+										 Math.Point centerOfUpper,
 										 double widthOfUpper, 
 										 double heightOfUpper, 
 										 double curvatureOfUpper, 
 										 double straight1OfUpper, 
 										 double straight2OfUpper,
 										 StraightTypeFlag straightType,
-										 Point centerOfBranch, 
+										 Math.Point centerOfBranch, 
 										 double widthOfBranch, 
 										 double heightOfBranch, 
 										 double angleOfBranch,
 										 double radiusOfBranch)
         {
-			Mesh mesh = new Mesh();
+			Math.Mesh mesh = new Math.Mesh();
 
-            Rectangle shapeOfBranch;
+            Math.Rectangle shapeOfBranch;
 			// Chooses the top or bottom builder by which side of the lower face's Y axis the
 			// branch centre lies on. A centre exactly on the axis (valvavan product 0) goes to the
 			// bottom builder.
-			if (Point.Valvavan(centerOfBranch - shapeOfLower.Center, shapeOfLower.YVector) > 0)
+			if (Math.Point.Valvavan(centerOfBranch - shapeOfLower.Center, shapeOfLower.YVector) > 0)
 			{
 				shapeOfBranch = DuctPartsCreator.GetShapeOfTop(shapeOfLower, centerOfBranch, widthOfBranch, heightOfBranch, angleOfBranch);
 			}
@@ -301,7 +301,7 @@ namespace ValleLia.Primitives
 			if (rightBranch)
 			{
                 // エルボ右
-                Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerRight(shapeOfLower, widthOfLowerBranch,
+                Math.Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerRight(shapeOfLower, widthOfLowerBranch,
                     false, 0, widthOfUpper, widthOfBranch, 0);
 
                 // The last argument is the larger of the lower-side height and the branch width
@@ -313,7 +313,7 @@ namespace ValleLia.Primitives
 			else
 			{
                 //エルボ左
-                Rectangle shapeOfLowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(shapeOfLower, false, 0, widthOfLowerBranch, 
+                Math.Rectangle shapeOfLowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(shapeOfLower, false, 0, widthOfLowerBranch, 
                                                                                 widthOfUpper,0, widthOfBranch);
                 
                 DuctPartsCreator.AddMeshElbow(mesh, divideSetting, shapeOfLowerLeft, shapeOfBranch, radiusOfBranch, 
@@ -321,7 +321,7 @@ namespace ValleLia.Primitives
             }
 
             // 分岐管
-            Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower, rightBranch, 
+            Math.Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower, rightBranch, 
                         widthOfLowerBranch, !rightBranch,
                         widthOfLowerBranch , widthOfUpper, widthOfBranch ,widthOfBranch);
 
@@ -618,8 +618,8 @@ namespace ValleLia.Primitives
 	        double widthOfLowerBranch;
 	        double widthOfUpper, heightOfUpper, curvatureOfUpper, straight1OfUpper, straight2OfUpper, radiusOfBranch;
 	        double angleOfBranch, heightOfBranch, widthOfBranch;
-	        Point centerOfUpper;
-	        Point centerOfBranch;
+	        Math.Point centerOfUpper;
+	        Math.Point centerOfBranch;
 
             // With a zero scale every length would collapse to zero, so nothing is drawn.
             if (drawingSurface.TransformScale == 0)
@@ -642,7 +642,7 @@ namespace ValleLia.Primitives
             }
 
 
-            Rectangle shapeOfLower = branchTee.ShapeOfLower;
+            Math.Rectangle shapeOfLower = branchTee.ShapeOfLower;
 
             bool rightBranch = branchTee.RightBranch;
 
@@ -665,7 +665,7 @@ namespace ValleLia.Primitives
 
             // One side mesh is built lazily and shared by the lines, hatch and fill below, so it
             // is computed at most once per call.
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
 
 			// 表側のDrawItem
 			GdiItem showItem = null;
@@ -844,17 +844,17 @@ namespace ValleLia.Primitives
             }
 
 
-			Rectangle shapeOfLower = branchTee.ShapeOfLower;
+			Math.Rectangle shapeOfLower = branchTee.ShapeOfLower;
 			bool rightBranch = branchTee.RightBranch;
 			double widthOfLowerBranch = branchTee.WidthOfLowerBranch;
-			Point centerOfUpper = branchTee.CenterOfUpper;
+			Math.Point centerOfUpper = branchTee.CenterOfUpper;
 			double widthOfUpper = branchTee.WidthOfUpper;
 			double heightOfUpper = branchTee.HeightOfUpper;
 			double curvatureOfUpper = branchTee.CurvatureOfUpper;
 			double straight1OfUpper = branchTee.Straight1OfUpper;
 			double straight2OfUpper = branchTee.Straight2OfUpper;
 			StraightTypeFlag straightType = branchTee.StraightType;
-			Point centerOfBranch = branchTee.CenterOfBranch;
+			Math.Point centerOfBranch = branchTee.CenterOfBranch;
 			double widthOfBranch = branchTee.WidthOfBranch;
 			double heightOfBranch = branchTee.HeightOfBranch;
 			double angleOfBranch = branchTee.AngleOfBranch;
@@ -882,7 +882,7 @@ namespace ValleLia.Primitives
 				showItem.PenWidth = PenWidth;
 				showItem.PenPattern = PenPattern;
 
-				Mesh sideFaceMesh = null;
+				Math.Mesh sideFaceMesh = null;
 
 				if (sideFaceMesh == null)
 				{
@@ -956,7 +956,7 @@ namespace ValleLia.Primitives
 
             // The hiding mesh uses a zero gap, so it matches the drawn surface. It is built even
             // when no list below takes it.
-            Mesh hideMesh = CreateHideMesh(drawingSurface,  0);
+            Math.Mesh hideMesh = CreateHideMesh(drawingSurface,  0);
             // Back faces are removed first, then vertices are purged, so the purge also drops
             // vertices that only the removed faces used.
             hideMesh.DeleteBackFace();
@@ -975,7 +975,7 @@ namespace ValleLia.Primitives
                     // nearby lines are hidden with a margin.
                     if (gap > 0)
                     {
-                        Mesh gapMesh = CreateHideMesh(drawingSurface, gap);
+                        Math.Mesh gapMesh = CreateHideMesh(drawingSurface, gap);
                         gapMesh.DeleteBackFace();
                         gapMesh.PurgeVertex();
 
@@ -1022,13 +1022,13 @@ namespace ValleLia.Primitives
 	        item.Color = CGColor;
 	        item.AlphaType = ShadingAlphaType;
 
-	        Mesh partsMesh = new Mesh();
+	        Math.Mesh partsMesh = new Math.Mesh();
 
 	        // エルボの座標のを求める
-	        Rectangle shapeOfLower = ShapeOfLower;
+	        Math.Rectangle shapeOfLower = ShapeOfLower;
 
-	        Rectangle shapeOfBranch;
-	        if (Point.Valvavan(CenterOfBranch - shapeOfLower.Center, shapeOfLower.YVector) > 0)
+	        Math.Rectangle shapeOfBranch;
+	        if (Math.Point.Valvavan(CenterOfBranch - shapeOfLower.Center, shapeOfLower.YVector) > 0)
 	        {
 		        shapeOfBranch = DuctPartsCreator.GetShapeOfTop(shapeOfLower, CenterOfBranch, WidthOfBranch,
 			        HeightOfBranch, AngleOfBranch);
@@ -1043,7 +1043,7 @@ namespace ValleLia.Primitives
 	        if (RightBranch)
 	        {
 		        // エルボ右
-		        Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerRight(shapeOfLower, WidthOfLowerBranch,
+		        Math.Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerRight(shapeOfLower, WidthOfLowerBranch,
 			        false, 0, WidthOfUpper, WidthOfBranch, 0);
 
 		        // Unlike the line mesh, the elbow here gets 0 as its last argument.
@@ -1053,7 +1053,7 @@ namespace ValleLia.Primitives
 	        else
 	        {
 		        //エルボ左
-		        Rectangle shapeOfLowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(shapeOfLower, false, 0,
+		        Math.Rectangle shapeOfLowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(shapeOfLower, false, 0,
 			        WidthOfLowerBranch, WidthOfUpper, 0, WidthOfBranch);
 
 		        DuctPartsCreator.AddMeshElbow(partsMesh, divideSetting, shapeOfLowerLeft, shapeOfBranch,
@@ -1064,10 +1064,10 @@ namespace ValleLia.Primitives
 	        DuctPartsCreator.AddShadingItemsElbow(shadingEntity, createSettings, partsMesh, item);
 
 	        // 分岐部
-	        partsMesh = new Mesh();
+	        partsMesh = new Math.Mesh();
 
 
-	        Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower, RightBranch,
+	        Math.Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower, RightBranch,
 		        WidthOfLowerBranch, !RightBranch, WidthOfLowerBranch, WidthOfUpper, WidthOfBranch, WidthOfBranch);
 
 	        if (StraightType == StraightTypeFlag.Scurve)
@@ -1115,9 +1115,9 @@ namespace ValleLia.Primitives
 
 			// Elements that cross the range boundary produce nothing. Any other containment result
 			// is processed.
-			if (explode2DSettings.Range.Contains3D(GetBoundingBox()) != Rectangle.ContainsRes.Cross)
+			if (explode2DSettings.Range.Contains3D(GetBoundingBox()) != Math.Rectangle.ContainsRes.Cross)
 			{
-				Mesh sideFaceMesh = null;
+				Math.Mesh sideFaceMesh = null;
 
 				if (NoneShowPart == false && 
 					HideShowPart == false && 
@@ -1137,17 +1137,17 @@ namespace ValleLia.Primitives
 						double angleOfBranch = AngleOfBranch;
 						double heightOfBranch = HeightOfBranch;
 						double widthOfBranch = WidthOfBranch;
-						Point centerOfBranch = CenterOfBranch;
+						Math.Point centerOfBranch = CenterOfBranch;
 						StraightTypeFlag straightType = StraightType;
 						double straight2OfUpper = Straight2OfUpper;
 						double straight1OfUpper = Straight1OfUpper;
 						double curvatureOfUpper = CurvatureOfUpper;
 						double heightOfUpper = HeightOfUpper;
 						double widthOfUpper = WidthOfUpper;
-						Point centerOfUpper = CenterOfUpper;
+						Math.Point centerOfUpper = CenterOfUpper;
 						double widthOfLowerBranch = WidthOfLowerBranch;
 						bool rightBranch = RightBranch;
-						Rectangle shapeOfLower = ShapeOfLower;
+						Math.Rectangle shapeOfLower = ShapeOfLower;
 
 						if (sideFaceMesh == null)
 						{
@@ -1263,17 +1263,17 @@ namespace ValleLia.Primitives
 								double angleOfBranch = AngleOfBranch;
 								double heightOfBranch = HeightOfBranch;
 								double widthOfBranch = WidthOfBranch;
-								Point centerOfBranch = CenterOfBranch;
+								Math.Point centerOfBranch = CenterOfBranch;
 								StraightTypeFlag straightType = StraightType;
 								double straight2OfUpper = Straight2OfUpper;
 								double straight1OfUpper = Straight1OfUpper;
 								double curvatureOfUpper = CurvatureOfUpper;
 								double heightOfUpper = HeightOfUpper;
 								double widthOfUpper = WidthOfUpper;
-								Point centerOfUpper = CenterOfUpper;
+								Math.Point centerOfUpper = CenterOfUpper;
 								double widthOfLowerBranch = WidthOfLowerBranch;
 								bool rightBranch = RightBranch;
-								Rectangle shapeOfLower = ShapeOfLower;
+								Math.Rectangle shapeOfLower = ShapeOfLower;
 
 
 
@@ -1322,7 +1322,7 @@ namespace ValleLia.Primitives
         {
 	        // 下側
 
-	        Point centerOfLower;
+	        Math.Point centerOfLower;
 	        double widthOfLower = 0;
 	        // The lower centre excludes the branch side. The helper returns its width through
 	        // widthOfLower, which the corners use instead of the full face width.
@@ -1337,25 +1337,25 @@ namespace ValleLia.Primitives
 			        WidthOfUpper, 0, WidthOfBranch, ref widthOfLower);
 	        }
 
-	        Point xVectorOfLower = ShapeOfLower.Vector;
-	        Point yVectorOfLower = ShapeOfLower.YVector;
+	        Math.Point xVectorOfLower = ShapeOfLower.Vector;
+	        Math.Point yVectorOfLower = ShapeOfLower.YVector;
 
 	        // 左下
-	        Point leftBottomOfLower = centerOfLower - xVectorOfLower * widthOfLower * 0.5 + yVectorOfLower * ShapeOfLower.Height * 0.5;
+	        Math.Point leftBottomOfLower = centerOfLower - xVectorOfLower * widthOfLower * 0.5 + yVectorOfLower * ShapeOfLower.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(leftBottomOfLower, drawingSurface);
 
 
 	        // 左上
-	        Point leftTopOfLower = centerOfLower - xVectorOfLower * widthOfLower * 0.5 - yVectorOfLower * ShapeOfLower.Height * 0.5;
+	        Math.Point leftTopOfLower = centerOfLower - xVectorOfLower * widthOfLower * 0.5 - yVectorOfLower * ShapeOfLower.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(leftTopOfLower, drawingSurface);
 
 
 	        // 右上
-	        Point rightTopOfLower = centerOfLower + xVectorOfLower * widthOfLower * 0.5 + yVectorOfLower * ShapeOfLower.Height * 0.5;
+	        Math.Point rightTopOfLower = centerOfLower + xVectorOfLower * widthOfLower * 0.5 + yVectorOfLower * ShapeOfLower.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(rightTopOfLower, drawingSurface);
 
 	        // 右下
-	        Point rightBottomOfLower = centerOfLower + xVectorOfLower * widthOfLower * 0.5 - yVectorOfLower * ShapeOfLower.Height * 0.5;
+	        Math.Point rightBottomOfLower = centerOfLower + xVectorOfLower * widthOfLower * 0.5 - yVectorOfLower * ShapeOfLower.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(rightBottomOfLower, drawingSurface);
 
 
@@ -1364,7 +1364,7 @@ namespace ValleLia.Primitives
 
 	        // エルボ
 
-	        Point pointOfElbow;
+	        Math.Point pointOfElbow;
 	        double widthOfElbow = 0;
 	        // Only two points are added on the elbow side, both offset by half the elbow width
 	        // from the returned point.
@@ -1381,12 +1381,12 @@ namespace ValleLia.Primitives
 
 	        
 	        // 左上
-	        Point leftTopOfElbow = pointOfElbow + xVectorOfLower * widthOfElbow * 0.5 + yVectorOfLower * ShapeOfLower.Height * 0.5;
+	        Math.Point leftTopOfElbow = pointOfElbow + xVectorOfLower * widthOfElbow * 0.5 + yVectorOfLower * ShapeOfLower.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(leftTopOfElbow, drawingSurface);
 
 
 	        // 左下
-	        Point leftBottomOfElbow = pointOfElbow + xVectorOfLower * widthOfElbow * 0.5 - yVectorOfLower * ShapeOfLower.Height * 0.5;
+	        Math.Point leftBottomOfElbow = pointOfElbow + xVectorOfLower * widthOfElbow * 0.5 - yVectorOfLower * ShapeOfLower.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(leftBottomOfElbow, drawingSurface);
 
 
@@ -1395,34 +1395,34 @@ namespace ValleLia.Primitives
 			// 上側
 
 
-			Rectangle shapeOfUpper = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper);
+			Math.Rectangle shapeOfUpper = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper);
 
-	        Point xVectorOfUpper = shapeOfUpper.Vector;
-	        Point yVectorOfUpper = shapeOfUpper.YVector;
+	        Math.Point xVectorOfUpper = shapeOfUpper.Vector;
+	        Math.Point yVectorOfUpper = shapeOfUpper.YVector;
 
 	        // 左上
-	        Point leftTopOfUpper = CenterOfUpper - xVectorOfUpper * shapeOfUpper.Width * 0.5 + yVectorOfUpper * shapeOfUpper.Height * 0.5;
+	        Math.Point leftTopOfUpper = CenterOfUpper - xVectorOfUpper * shapeOfUpper.Width * 0.5 + yVectorOfUpper * shapeOfUpper.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(leftTopOfUpper, drawingSurface);
 
 
 	        // 左下
-	        Point leftBottomOfUpper = CenterOfUpper - xVectorOfUpper * shapeOfUpper.Width * 0.5 - yVectorOfUpper * shapeOfUpper.Height * 0.5;
+	        Math.Point leftBottomOfUpper = CenterOfUpper - xVectorOfUpper * shapeOfUpper.Width * 0.5 - yVectorOfUpper * shapeOfUpper.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(leftBottomOfUpper, drawingSurface);
 
 	        // 右上
-	        Point rightTopOfUpper = CenterOfUpper + xVectorOfUpper * shapeOfUpper.Width * 0.5 + yVectorOfUpper * shapeOfUpper.Height * 0.5;
+	        Math.Point rightTopOfUpper = CenterOfUpper + xVectorOfUpper * shapeOfUpper.Width * 0.5 + yVectorOfUpper * shapeOfUpper.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(rightTopOfUpper, drawingSurface);
 
 	        // 右下
-	        Point rightBottomOfUpper = CenterOfUpper + xVectorOfUpper * shapeOfUpper.Width * 0.5 - yVectorOfUpper * shapeOfUpper.Height * 0.5;
+	        Math.Point rightBottomOfUpper = CenterOfUpper + xVectorOfUpper * shapeOfUpper.Width * 0.5 - yVectorOfUpper * shapeOfUpper.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(rightBottomOfUpper, drawingSurface);
 
 
 	        // 枝管
-	        Rectangle shapeOfBranch;
+	        Math.Rectangle shapeOfBranch;
 	        // Uses the same top or bottom choice as the mesh, so the snap points match the drawn
 	        // branch face.
-	        if (Point.Valvavan(CenterOfBranch - ShapeOfLower.Center, ShapeOfLower.YVector) > 0)
+	        if (Math.Point.Valvavan(CenterOfBranch - ShapeOfLower.Center, ShapeOfLower.YVector) > 0)
 	        {
 		        shapeOfBranch = DuctPartsCreator.GetShapeOfTop(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch);
 	        }
@@ -1431,24 +1431,24 @@ namespace ValleLia.Primitives
 		        shapeOfBranch = DuctPartsCreator.GetShapeOfBottom(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch);
 	        }
 
-	        Point xVectorOfBranch = shapeOfBranch.Vector;
-	        Point yVectorOfBranch = shapeOfBranch.YVector;
+	        Math.Point xVectorOfBranch = shapeOfBranch.Vector;
+	        Math.Point yVectorOfBranch = shapeOfBranch.YVector;
 
 	        // 左上
-	        Point leftTopOfBranch = CenterOfBranch - xVectorOfBranch * shapeOfBranch.Width * 0.5 + yVectorOfBranch * shapeOfBranch.Height * 0.5;
+	        Math.Point leftTopOfBranch = CenterOfBranch - xVectorOfBranch * shapeOfBranch.Width * 0.5 + yVectorOfBranch * shapeOfBranch.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(leftTopOfBranch, drawingSurface);
 
 
 	        // 左下
-	        Point leftBottomOfBranch = CenterOfBranch - xVectorOfBranch * shapeOfBranch.Width * 0.5 - yVectorOfBranch * shapeOfBranch.Height * 0.5;
+	        Math.Point leftBottomOfBranch = CenterOfBranch - xVectorOfBranch * shapeOfBranch.Width * 0.5 - yVectorOfBranch * shapeOfBranch.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(leftBottomOfBranch, drawingSurface);
 
 	        // 右上
-	        Point rightTopOfBranch = CenterOfBranch + xVectorOfBranch * shapeOfBranch.Width * 0.5 + yVectorOfBranch * shapeOfBranch.Height * 0.5;
+	        Math.Point rightTopOfBranch = CenterOfBranch + xVectorOfBranch * shapeOfBranch.Width * 0.5 + yVectorOfBranch * shapeOfBranch.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(rightTopOfBranch, drawingSurface);
 
 	        // 右下
-	        Point rightBottomOfBranch = CenterOfBranch + xVectorOfBranch * shapeOfBranch.Width * 0.5 - yVectorOfBranch * shapeOfBranch.Height * 0.5;
+	        Math.Point rightBottomOfBranch = CenterOfBranch + xVectorOfBranch * shapeOfBranch.Width * 0.5 - yVectorOfBranch * shapeOfBranch.Height * 0.5;
 	        searchPoints.AddPrimitivePoint(rightBottomOfBranch, drawingSurface);
         }
 
@@ -1459,10 +1459,10 @@ namespace ValleLia.Primitives
         /// </summary>
         public override Box GetBoundingBox()
         {
-            Rectangle shapeOfUpper = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper);
+            Math.Rectangle shapeOfUpper = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper);
 
-            Rectangle shapeOfBranch;
-            if (Point.Valvavan(CenterOfBranch - ShapeOfLower.Center, ShapeOfLower.YVector) > 0)
+            Math.Rectangle shapeOfBranch;
+            if (Math.Point.Valvavan(CenterOfBranch - ShapeOfLower.Center, ShapeOfLower.YVector) > 0)
             {
                 shapeOfBranch = DuctPartsCreator.GetShapeOfTop(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch);
             }
@@ -1481,14 +1481,14 @@ namespace ValleLia.Primitives
                 pointArray.Add(shapeOfBranch.Edge(i));
             }
 
-            Point minVectorPoint = pointArray[0];
-            Point maxVectorPoint = pointArray[0];
-            Point minYVectorPoint = pointArray[0];
-            Point maxYVectorPoint = pointArray[0];
-            Point minNormalPoint = pointArray[0];
-            Point maxNormalPoint = pointArray[0];
+            Math.Point minVectorPoint = pointArray[0];
+            Math.Point maxVectorPoint = pointArray[0];
+            Math.Point minYVectorPoint = pointArray[0];
+            Math.Point maxYVectorPoint = pointArray[0];
+            Math.Point minNormalPoint = pointArray[0];
+            Math.Point maxNormalPoint = pointArray[0];
 
-            foreach (Point point in pointArray)
+            foreach (Math.Point point in pointArray)
             {
                 // Comparing with >= lets later points replace earlier ones on ties; only the
                 // extreme component matters.
@@ -1536,8 +1536,8 @@ namespace ValleLia.Primitives
             // Along the normal the centre takes the minimum component, so Center lies on the face
             // nearest to -Normal. Along the other two axes it is the midpoint. With normal
             // components 10 to 50, the centre's normal component is 10.
-            Point normalOffset = ShapeOfLower.Normal * minNormalPoint.ComponentsOfVector(ShapeOfLower.Normal);
-            Point yVectorOffset = ShapeOfLower.YVector * ((maxYVectorPoint + minYVectorPoint) * 0.5).ComponentsOfVector(ShapeOfLower.YVector);
+            Math.Point normalOffset = ShapeOfLower.Normal * minNormalPoint.ComponentsOfVector(ShapeOfLower.Normal);
+            Math.Point yVectorOffset = ShapeOfLower.YVector * ((maxYVectorPoint + minYVectorPoint) * 0.5).ComponentsOfVector(ShapeOfLower.YVector);
             boundingBox.Center = ShapeOfLower.Vector * ((maxVectorPoint + minVectorPoint) * 0.5).ComponentsOfVector(ShapeOfLower.Vector) + yVectorOffset + normalOffset;
 
             return boundingBox;
@@ -1547,7 +1547,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Only positions move. Widths, heights, radius and angle are unchanged.
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             ShapeOfLower += vector;
             CenterOfUpper += vector;
@@ -1603,7 +1603,7 @@ namespace ValleLia.Primitives
         }
 
 
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
 
@@ -1694,7 +1694,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// The lower face centre is the element's base point.
         /// </summary>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return ShapeOfLower.Center;
         }

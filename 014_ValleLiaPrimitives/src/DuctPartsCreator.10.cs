@@ -48,28 +48,28 @@ namespace ValleLia.Primitives
         /// <returns>左右の点列の作成結果</returns> 
         public static bool AddMeshMainDuct
         (
-            Mesh mesh,
+            Math.Mesh mesh,
             DivideSetting divideSetting,
-            Rectangle shapeOfLower,
+            Math.Rectangle shapeOfLower,
             bool attachOfRight,
             double widthOfLowerRight,
             double straightOfLowerRight,
             bool attachOfLeft,
             double widthOfLowerLeft,
             double straightOfLowerLeft,
-            Point centerOfUpper,
+            Math.Point centerOfUpper,
             double widthOfUpper,
             double heightOfUpper,
             double straightOfUpper,
             StraightTypeFlag straightType,
-            Point centerOfRight,
+            Math.Point centerOfRight,
             double widthOfRight,
             double heightOfRight,
             double angleOfRight,
             double radiusOfRight,
             double outRadiusOfRight,
             double straightOfRight,
-            Point centerOfLeft,
+            Math.Point centerOfLeft,
             double widthOfLeft,
             double heightOfLeft,
             double angleOfLeft,
@@ -82,27 +82,27 @@ namespace ValleLia.Primitives
             ref int pointsRightCount
         )
         {
-            Point vector = shapeOfLower.Vector;
-            Point yVector = shapeOfLower.YVector;
-            Point normal = shapeOfLower.Normal;
+            Math.Point vector = shapeOfLower.Vector;
+            Math.Point yVector = shapeOfLower.YVector;
+            Math.Point normal = shapeOfLower.Normal;
             double heightOfColumn = 0.0;
-            Point pointOfLowerCenter = DuctPartsCreator.GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref heightOfColumn);
-            Rectangle shapeOfLowerRight = shapeOfLower;
-            Point pointOfLowerRight = DuctPartsCreator.GetPointOfLowerRight(shapeOfLower, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref shapeOfLowerRight.Width);
+            Math.Point pointOfLowerCenter = DuctPartsCreator.GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref heightOfColumn);
+            Math.Rectangle shapeOfLowerRight = shapeOfLower;
+            Math.Point pointOfLowerRight = DuctPartsCreator.GetPointOfLowerRight(shapeOfLower, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref shapeOfLowerRight.Width);
             shapeOfLowerRight.Center = pointOfLowerRight;
-            Rectangle shapeOfRight = DuctPartsCreator.GetShapeOfRight(shapeOfLower, centerOfRight, widthOfRight, heightOfRight, angleOfRight);
+            Math.Rectangle shapeOfRight = DuctPartsCreator.GetShapeOfRight(shapeOfLower, centerOfRight, widthOfRight, heightOfRight, angleOfRight);
             PointArray pointsOfRightElbow = null;
-            Arc arcOfRight = DuctPartsCreator.AddMeshElbow(null, divideSetting, shapeOfLowerRight, shapeOfRight, radiusOfRight, outRadiusOfRight, ref pointsOfRightElbow);
-            Rectangle shapeOfLowerLeft = shapeOfLower;
-            Point pointOfLowerLeft = DuctPartsCreator.GetPointOfLowerLeft(shapeOfLower, attachOfRight, widthOfLowerRight, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref shapeOfLowerLeft.Width);
+            Math.Arc arcOfRight = DuctPartsCreator.AddMeshElbow(null, divideSetting, shapeOfLowerRight, shapeOfRight, radiusOfRight, outRadiusOfRight, ref pointsOfRightElbow);
+            Math.Rectangle shapeOfLowerLeft = shapeOfLower;
+            Math.Point pointOfLowerLeft = DuctPartsCreator.GetPointOfLowerLeft(shapeOfLower, attachOfRight, widthOfLowerRight, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref shapeOfLowerLeft.Width);
             shapeOfLowerLeft.Center = pointOfLowerLeft;
-            Rectangle shapeOfLeft = DuctPartsCreator.GetShapeOfLeft(shapeOfLower, centerOfLeft, widthOfLeft, heightOfLeft, angleOfLeft);
+            Math.Rectangle shapeOfLeft = DuctPartsCreator.GetShapeOfLeft(shapeOfLower, centerOfLeft, widthOfLeft, heightOfLeft, angleOfLeft);
             PointArray pointsOfLeftElbow = null;
-            Arc arcOfLeft = DuctPartsCreator.AddMeshElbow(null, divideSetting, shapeOfLowerLeft, shapeOfLeft, radiusOfLeft, outRadiusOfLeft, ref pointsOfLeftElbow);
+            Math.Arc arcOfLeft = DuctPartsCreator.AddMeshElbow(null, divideSetting, shapeOfLowerLeft, shapeOfLeft, radiusOfLeft, outRadiusOfLeft, ref pointsOfLeftElbow);
             // If an attached branch frame does not lie beyond the upper frame centre, facing
             // outward along Vector, the side runs cannot be built. The body is then drawn as a
             // plain hopper from the column rectangle instead.
-            if ((attachOfRight && Point.Valvavan(shapeOfRight.Center - centerOfUpper, shapeOfLower.Vector) <= 0.0) || (attachOfLeft && Point.Valvavan(shapeOfLeft.Center - centerOfUpper, -shapeOfLower.Vector) <= 0.0))
+            if ((attachOfRight && Math.Point.Valvavan(shapeOfRight.Center - centerOfUpper, shapeOfLower.Vector) <= 0.0) || (attachOfLeft && Math.Point.Valvavan(shapeOfLeft.Center - centerOfUpper, -shapeOfLower.Vector) <= 0.0))
             {
                 shapeOfLower.Center = pointOfLowerCenter;
                 shapeOfLower.Width = heightOfColumn;
@@ -119,8 +119,8 @@ namespace ValleLia.Primitives
                 pointsRightCount = -1;
                 return false;
             }
-            Point rightLowerPoint = default(Point);
-            Point rightUpperPoint = default(Point);
+            Math.Point rightLowerPoint = default(Math.Point);
+            Math.Point rightUpperPoint = default(Math.Point);
             bool rightFlag = false;
             bool rightSucceeded = true;
             PointArray mainDuctRightPointsHopper;
@@ -132,8 +132,8 @@ namespace ValleLia.Primitives
             {
                 mainDuctRightPointsHopper = DuctPartsCreator.GetMainDuctRightPointsHopper(divideSetting, shapeOfLower, attachOfRight, widthOfLowerRight, straightOfLowerRight, attachOfLeft, widthOfLowerLeft, straightOfLowerLeft, centerOfUpper, widthOfUpper, heightOfUpper, straightOfUpper, centerOfRight, widthOfRight, heightOfRight, angleOfRight, straightOfRight, arcOfRight, pointsOfRightElbow, centerOfLeft, widthOfLeft, heightOfLeft, angleOfLeft, straightOfLeft, arcOfLeft, pointsOfLeftElbow, ref rightLowerPoint, ref rightUpperPoint, ref rightFlag, ref rightSucceeded);
             }
-            Point leftLowerPoint = default(Point);
-            Point leftUpperPoint = default(Point);
+            Math.Point leftLowerPoint = default(Math.Point);
+            Math.Point leftUpperPoint = default(Math.Point);
             bool leftFlag = false;
             bool leftSucceeded = true;
             PointArray mainDuctLeftPointsHopper;
@@ -156,9 +156,9 @@ namespace ValleLia.Primitives
             DuctPartsCreator.RevisePointArray(mainDuctLeftPointsHopper, mainDuctRightPointsHopper, shapeOfLower.Normal, shapeOfLower.Vector);
             pointsLeftCount = mainDuctLeftPointsHopper.Count;
             pointsRightCount = mainDuctRightPointsHopper.Count;
-            double offsetOfLowerCenter = Point.Valvavan(pointOfLowerCenter - centerOfUpper, yVector);
-            Point basePointOfLower;
-            Point basePointOfUpper;
+            double offsetOfLowerCenter = Math.Point.Valvavan(pointOfLowerCenter - centerOfUpper, yVector);
+            Math.Point basePointOfLower;
+            Math.Point basePointOfUpper;
             // If one side reports its flag, the other side's lower and upper points become the
             // reference. Otherwise the lower reference is the right lower point when the left one
             // lies further along the normal, and the upper reference is the left upper point in
@@ -175,59 +175,59 @@ namespace ValleLia.Primitives
             }
             else
             {
-                basePointOfLower = ((Point.Valvavan(leftLowerPoint - rightLowerPoint, normal) > 0.0) ? rightLowerPoint : leftLowerPoint);
-                basePointOfUpper = ((Point.Valvavan(leftUpperPoint - rightUpperPoint, normal) > 0.0) ? leftUpperPoint : rightUpperPoint);
+                basePointOfLower = ((Math.Point.Valvavan(leftLowerPoint - rightLowerPoint, normal) > 0.0) ? rightLowerPoint : leftLowerPoint);
+                basePointOfUpper = ((Math.Point.Valvavan(leftUpperPoint - rightUpperPoint, normal) > 0.0) ? leftUpperPoint : rightUpperPoint);
             }
-            Point offsetOfLowerBottom = yVector * shapeOfLower.Height * 0.5;
-            Point lowerBottomPoint = basePointOfLower - offsetOfLowerBottom;
+            Math.Point offsetOfLowerBottom = yVector * shapeOfLower.Height * 0.5;
+            Math.Point lowerBottomPoint = basePointOfLower - offsetOfLowerBottom;
             double halfHeightOfUpper = heightOfUpper * 0.5;
             // The upper frame's bottom and top edges are measured from its centre, corrected by
             // how far the column centre sits from it along YVector. For example, heightOfUpper 400
             // with an offset of 50 gives 250 down and 150 up.
-            Point offsetOfUpperBottom = yVector * (halfHeightOfUpper + offsetOfLowerCenter);
-            Point upperBottomPoint = basePointOfUpper - offsetOfUpperBottom;
-            Point offsetOfLowerTop = yVector * shapeOfLower.Height * 0.5;
-            Point lowerTopPoint = basePointOfLower + offsetOfLowerTop;
-            Point offsetOfUpperTop = yVector * (halfHeightOfUpper - offsetOfLowerCenter);
-            Point upperTopPoint = basePointOfUpper + offsetOfUpperTop;
+            Math.Point offsetOfUpperBottom = yVector * (halfHeightOfUpper + offsetOfLowerCenter);
+            Math.Point upperBottomPoint = basePointOfUpper - offsetOfUpperBottom;
+            Math.Point offsetOfLowerTop = yVector * shapeOfLower.Height * 0.5;
+            Math.Point lowerTopPoint = basePointOfLower + offsetOfLowerTop;
+            Math.Point offsetOfUpperTop = yVector * (halfHeightOfUpper - offsetOfLowerCenter);
+            Math.Point upperTopPoint = basePointOfUpper + offsetOfUpperTop;
             // Each sloped plane contains the lower edge point and the upper edge point, and runs
             // along Vector. Inner points are projected onto it along YVector, so each side wall
             // keeps a straight slope between the lower and upper edges.
             Plane bottomPlane = new Plane
             {
                 Point = lowerBottomPoint,
-                Normal = Point.Cross(upperBottomPoint - lowerBottomPoint, vector).UnitVector()
+                Normal = Math.Point.Cross(upperBottomPoint - lowerBottomPoint, vector).UnitVector()
             };
             Plane topPlane = new Plane
             {
                 Point = lowerTopPoint,
-                Normal = Point.Cross(upperTopPoint - lowerTopPoint, vector).UnitVector()
+                Normal = Math.Point.Cross(upperTopPoint - lowerTopPoint, vector).UnitVector()
             };
             // Vertex indices are kept relative to the vertex count on entry. Bottom vertices start
             // at 0, and top vertices start at the number of bottom vertices added.
             int count = mesh.Vertexs.Count;
             baseVertexBottomIndex = 0;
-            Rectangle shapeOfColumn = shapeOfLower;
+            Math.Rectangle shapeOfColumn = shapeOfLower;
             shapeOfColumn.Center = pointOfLowerCenter;
             shapeOfColumn.Width = heightOfColumn;
-            Rectangle shiftedShapeOfColumn = shapeOfColumn;
+            Math.Rectangle shiftedShapeOfColumn = shapeOfColumn;
             // The column and the upper centre are moved along the normal to the level of the
             // chosen base points. This makes the S-curve arcs lie in the same plane as the side
             // runs.
-            Point offsetToLower = basePointOfLower - shapeOfLower.Center;
-            Point normalOffsetOfLower = shapeOfLower.Normal * Point.Valvavan(offsetToLower, shapeOfLower.Normal);
+            Math.Point offsetToLower = basePointOfLower - shapeOfLower.Center;
+            Math.Point normalOffsetOfLower = shapeOfLower.Normal * Math.Point.Valvavan(offsetToLower, shapeOfLower.Normal);
             shiftedShapeOfColumn.Center += normalOffsetOfLower;
-            Point offsetToUpper = centerOfUpper - basePointOfUpper;
-            Point normalOffsetOfUpper = shapeOfLower.Normal * Point.Valvavan(offsetToUpper, shapeOfLower.Normal);
-            Point shiftedCenterOfUpper = centerOfUpper - normalOffsetOfUpper;
+            Math.Point offsetToUpper = centerOfUpper - basePointOfUpper;
+            Math.Point normalOffsetOfUpper = shapeOfLower.Normal * Math.Point.Valvavan(offsetToUpper, shapeOfLower.Normal);
+            Math.Point shiftedCenterOfUpper = centerOfUpper - normalOffsetOfUpper;
             // The same flag is passed by ref to both S-curve arc queries, so the top query sees
             // whatever the bottom query left in it.
             bool scurveFlag = true;
-            Arc bottomFirstArc = default(Arc);
-            Arc bottomSecondArc = default(Arc);
+            Math.Arc bottomFirstArc = default(Math.Arc);
+            Math.Arc bottomSecondArc = default(Math.Arc);
             bool hasBottomScurve = DuctPartsCreator.GetScurveParametersArcs(true, false, shiftedShapeOfColumn, shiftedCenterOfUpper, widthOfUpper, heightOfUpper, 0.0, 0.0, 0.0, ref bottomFirstArc, ref bottomSecondArc, ref scurveFlag);
-            Arc topFirstArc = default(Arc);
-            Arc topSecondArc = default(Arc);
+            Math.Arc topFirstArc = default(Math.Arc);
+            Math.Arc topSecondArc = default(Math.Arc);
             bool hasTopScurve = DuctPartsCreator.GetScurveParametersArcs(true, true, shiftedShapeOfColumn, shiftedCenterOfUpper, widthOfUpper, heightOfUpper, 0.0, 0.0, 0.0, ref topFirstArc, ref topSecondArc, ref scurveFlag);
             // The S-curve vertices are used only when the arcs exist and the S-curve shape is
             // requested. Otherwise the flat projection below is used.
@@ -241,30 +241,30 @@ namespace ValleLia.Primitives
                 // The first point goes onto the line through the lower edge, and the last onto the
                 // line through the upper edge, both along YVector. This pins the run's ends
                 // exactly to the two frames. Inner points go onto the sloped plane.
-                Point leftFirst = mainDuctLeftPointsHopper[0];
+                Math.Point leftFirst = mainDuctLeftPointsHopper[0];
                 PointF leftFirstVertex = (PointF)Plane.Project(lowerBottomPoint, yVector, leftFirst);
                 mesh.AddVertex(leftFirstVertex);
                 for (int i = 1; i < mainDuctLeftPointsHopper.Count - 1; i++)
                 {
-                    Point leftPoint = mainDuctLeftPointsHopper[i];
+                    Math.Point leftPoint = mainDuctLeftPointsHopper[i];
                     PointF leftVertex = (PointF)bottomPlane.Project(leftPoint, yVector);
                     mesh.AddVertex(leftVertex);
                 }
-                Point leftLast = mainDuctLeftPointsHopper[mainDuctLeftPointsHopper.Count - 1];
+                Math.Point leftLast = mainDuctLeftPointsHopper[mainDuctLeftPointsHopper.Count - 1];
                 PointF leftLastVertex = (PointF)Plane.Project(upperBottomPoint, yVector, leftLast);
                 mesh.AddVertex(leftLastVertex);
                 // Within each band, all left points come first and then all right points. The face
                 // loops below rely on this order.
-                Point rightFirst = mainDuctRightPointsHopper[0];
+                Math.Point rightFirst = mainDuctRightPointsHopper[0];
                 PointF rightFirstVertex = (PointF)Plane.Project(lowerBottomPoint, yVector, rightFirst);
                 mesh.AddVertex(rightFirstVertex);
                 for (int j = 1; j < mainDuctRightPointsHopper.Count - 1; j++)
                 {
-                    Point rightPoint = mainDuctRightPointsHopper[j];
+                    Math.Point rightPoint = mainDuctRightPointsHopper[j];
                     PointF rightVertex = (PointF)bottomPlane.Project(rightPoint, yVector);
                     mesh.AddVertex(rightVertex);
                 }
-                Point rightLast = mainDuctRightPointsHopper[mainDuctRightPointsHopper.Count - 1];
+                Math.Point rightLast = mainDuctRightPointsHopper[mainDuctRightPointsHopper.Count - 1];
                 PointF rightLastVertex = (PointF)Plane.Project(upperBottomPoint, yVector, rightLast);
                 mesh.AddVertex(rightLastVertex);
             }
@@ -278,28 +278,28 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Point leftFirst = mainDuctLeftPointsHopper[0];
+                Math.Point leftFirst = mainDuctLeftPointsHopper[0];
                 PointF leftFirstVertex = (PointF)Plane.Project(lowerTopPoint, yVector, leftFirst);
                 mesh.AddVertex(leftFirstVertex);
                 for (int k = 1; k < mainDuctLeftPointsHopper.Count - 1; k++)
                 {
-                    Point leftPoint = mainDuctLeftPointsHopper[k];
+                    Math.Point leftPoint = mainDuctLeftPointsHopper[k];
                     PointF leftVertex = (PointF)topPlane.Project(leftPoint, yVector);
                     mesh.AddVertex(leftVertex);
                 }
-                Point leftLast = mainDuctLeftPointsHopper[mainDuctLeftPointsHopper.Count - 1];
+                Math.Point leftLast = mainDuctLeftPointsHopper[mainDuctLeftPointsHopper.Count - 1];
                 PointF leftLastVertex = (PointF)Plane.Project(upperTopPoint, yVector, leftLast);
                 mesh.AddVertex(leftLastVertex);
-                Point rightFirst = mainDuctRightPointsHopper[0];
+                Math.Point rightFirst = mainDuctRightPointsHopper[0];
                 PointF rightFirstVertex = (PointF)Plane.Project(lowerTopPoint, yVector, rightFirst);
                 mesh.AddVertex(rightFirstVertex);
                 for (int l = 1; l < mainDuctRightPointsHopper.Count - 1; l++)
                 {
-                    Point rightPoint = mainDuctRightPointsHopper[l];
+                    Math.Point rightPoint = mainDuctRightPointsHopper[l];
                     PointF rightVertex = (PointF)topPlane.Project(rightPoint, yVector);
                     mesh.AddVertex(rightVertex);
                 }
-                Point rightLast = mainDuctRightPointsHopper[mainDuctRightPointsHopper.Count - 1];
+                Math.Point rightLast = mainDuctRightPointsHopper[mainDuctRightPointsHopper.Count - 1];
                 PointF rightLastVertex = (PointF)Plane.Project(upperTopPoint, yVector, rightLast);
                 mesh.AddVertex(rightLastVertex);
             }
@@ -312,7 +312,7 @@ namespace ValleLia.Primitives
                 int secondIndex = firstIndex + pointsLeftCount;
                 // Indices are narrowed to short, so vertex positions above 32767 wrap and give
                 // wrong faces.
-                mesh.AddFace((short)firstIndex, (short)secondIndex, (short)(secondIndex + 1), (short)(firstIndex + 1), Mesh.FaceEdgeFlags.FaceEdgeAdd, Mesh.FaceEdgeFlags.FaceEdgeNothing, Mesh.FaceEdgeFlags.FaceEdgeAdd, Mesh.FaceEdgeFlags.FaceEdgeNothing);
+                mesh.AddFace((short)firstIndex, (short)secondIndex, (short)(secondIndex + 1), (short)(firstIndex + 1), Math.Mesh.FaceEdgeFlags.FaceEdgeAdd, Math.Mesh.FaceEdgeFlags.FaceEdgeNothing, Math.Mesh.FaceEdgeFlags.FaceEdgeAdd, Math.Mesh.FaceEdgeFlags.FaceEdgeNothing);
             }
             for (int i = 0; i < pointsLeftCount - 1; i++)
             {
@@ -320,7 +320,7 @@ namespace ValleLia.Primitives
                 int secondIndex = firstIndex + pointsLeftCount;
                 // The top faces list the same quad corners in reverse order to the bottom ones, so
                 // their winding is opposite.
-                mesh.AddFace((short)(firstIndex + 1), (short)(secondIndex + 1), (short)secondIndex, (short)firstIndex, Mesh.FaceEdgeFlags.FaceEdgeAdd, Mesh.FaceEdgeFlags.FaceEdgeNothing, Mesh.FaceEdgeFlags.FaceEdgeAdd, Mesh.FaceEdgeFlags.FaceEdgeNothing);
+                mesh.AddFace((short)(firstIndex + 1), (short)(secondIndex + 1), (short)secondIndex, (short)firstIndex, Math.Mesh.FaceEdgeFlags.FaceEdgeAdd, Math.Mesh.FaceEdgeFlags.FaceEdgeNothing, Math.Mesh.FaceEdgeFlags.FaceEdgeAdd, Math.Mesh.FaceEdgeFlags.FaceEdgeNothing);
             }
             // These faces close the left side wall, joining each top vertex with the bottom vertex
             // at the same position.
@@ -328,7 +328,7 @@ namespace ValleLia.Primitives
             {
                 int firstIndex = i + baseVertexTopIndex + count;
                 int secondIndex = baseVertexBottomIndex + i + count;
-                mesh.AddFace((short)firstIndex, (short)secondIndex, (short)(secondIndex + 1), (short)(firstIndex + 1), Mesh.FaceEdgeFlags.FaceEdgeAdd, Mesh.FaceEdgeFlags.FaceEdgeNothing, Mesh.FaceEdgeFlags.FaceEdgeAdd, Mesh.FaceEdgeFlags.FaceEdgeNothing);
+                mesh.AddFace((short)firstIndex, (short)secondIndex, (short)(secondIndex + 1), (short)(firstIndex + 1), Math.Mesh.FaceEdgeFlags.FaceEdgeAdd, Math.Mesh.FaceEdgeFlags.FaceEdgeNothing, Math.Mesh.FaceEdgeFlags.FaceEdgeAdd, Math.Mesh.FaceEdgeFlags.FaceEdgeNothing);
             }
             // These faces close the right side wall, skipping past the left run in both bands.
             // Their winding is reversed from the left wall.
@@ -337,7 +337,7 @@ namespace ValleLia.Primitives
                 int offset = pointsLeftCount;
                 int firstIndex = offset + i + baseVertexTopIndex + count;
                 int secondIndex = offset + baseVertexBottomIndex + i + count;
-                mesh.AddFace((short)(firstIndex + 1), (short)(secondIndex + 1), (short)secondIndex, (short)firstIndex, Mesh.FaceEdgeFlags.FaceEdgeAdd, Mesh.FaceEdgeFlags.FaceEdgeNothing, Mesh.FaceEdgeFlags.FaceEdgeAdd, Mesh.FaceEdgeFlags.FaceEdgeNothing);
+                mesh.AddFace((short)(firstIndex + 1), (short)(secondIndex + 1), (short)secondIndex, (short)firstIndex, Math.Mesh.FaceEdgeFlags.FaceEdgeAdd, Math.Mesh.FaceEdgeFlags.FaceEdgeNothing, Math.Mesh.FaceEdgeFlags.FaceEdgeAdd, Math.Mesh.FaceEdgeFlags.FaceEdgeNothing);
             }
             // Vertices and faces are added even when a side reports failure. The result only
             // reports that failure.
@@ -359,7 +359,7 @@ namespace ValleLia.Primitives
         (
             ShadingEntity shadingEntity,
             ShadingCreateSettings createSettings,
-            Mesh mesh,
+            Math.Mesh mesh,
             int baseVertexBottomIndex,
             int baseVertexTopIndex,
             int pointsLeftCount,
@@ -384,8 +384,8 @@ namespace ValleLia.Primitives
             while (baseVertexTopIndex > bottomIndex)
             {
                 Vertex vertex = mesh.Vertexs[bottomIndex];
-                Point position = vertex.Point;
-                Point normal = Point.Empty;
+                Math.Point position = vertex.Point;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(position, normal);
                 bottomIndex++;
             }
@@ -432,8 +432,8 @@ namespace ValleLia.Primitives
             while (mesh.Vertexs.Count > topIndex)
             {
                 Vertex vertex = mesh.Vertexs[topIndex];
-                Point position = vertex.Point;
-                Point normal = Point.Empty;
+                Math.Point position = vertex.Point;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(position, normal);
                 topIndex++;
             }
@@ -486,12 +486,12 @@ namespace ValleLia.Primitives
                 while (remain-- > 0)
                 {
                     Vertex lowerVertex = mesh.Vertexs[offset + sideIndex];
-                    Point lowerPosition = lowerVertex.Point;
-                    Point lowerNormal = Point.Empty;
+                    Math.Point lowerPosition = lowerVertex.Point;
+                    Math.Point lowerNormal = Math.Point.Empty;
                     item.AddVertex(lowerPosition, lowerNormal);
                     Vertex upperVertex = mesh.Vertexs[sideIndex];
-                    Point upperPosition = upperVertex.Point;
-                    Point upperNormal = Point.Empty;
+                    Math.Point upperPosition = upperVertex.Point;
+                    Math.Point upperNormal = Math.Point.Empty;
                     item.AddVertex(upperPosition, upperNormal);
                     sideIndex++;
                 }
@@ -515,12 +515,12 @@ namespace ValleLia.Primitives
                 while (remain-- > 0)
                 {
                     Vertex lowerVertex = mesh.Vertexs[sideIndex + offset];
-                    Point lowerPosition = lowerVertex.Point;
-                    Point lowerNormal = Point.Empty;
+                    Math.Point lowerPosition = lowerVertex.Point;
+                    Math.Point lowerNormal = Math.Point.Empty;
                     item.AddVertex(lowerPosition, lowerNormal);
                     Vertex upperVertex = mesh.Vertexs[sideIndex];
-                    Point upperPosition = upperVertex.Point;
-                    Point upperNormal = Point.Empty;
+                    Math.Point upperPosition = upperVertex.Point;
+                    Math.Point upperNormal = Math.Point.Empty;
                     item.AddVertex(upperPosition, upperNormal);
                     sideIndex++;
                 }
@@ -553,23 +553,23 @@ namespace ValleLia.Primitives
         /// <param name="radiusOfBranch">枝管側面接続部半径</param> 
         /// <param name="cutXOfBranch">枝管長</param> 
         /// <param name="cutZOfBranch">枝管高</param> 
-        public static void CalcTjointCornerSize(bool right, Rectangle shapeOfLower, Point centerOfBranch, double widthOfBranch, DuctPartsCreator.ElbowTypeFlag typeOfBranch, ref Point pointOfBranchLower, ref Point pointOfBranchUpper, ref double radiusOfBranch, ref double cutXOfBranch, ref double cutZOfBranch)
+        public static void CalcTjointCornerSize(bool right, Math.Rectangle shapeOfLower, Math.Point centerOfBranch, double widthOfBranch, DuctPartsCreator.ElbowTypeFlag typeOfBranch, ref Math.Point pointOfBranchLower, ref Math.Point pointOfBranchUpper, ref double radiusOfBranch, ref double cutXOfBranch, ref double cutZOfBranch)
         {
             // DistanceX is how far the branch centre lies outward beyond the side edge. DistanceZ
             // is how far the branch's lower edge lies above the body centre along the normal.
-            Point vector = shapeOfLower.Vector;
-            Point normal = shapeOfLower.Normal;
+            Math.Point vector = shapeOfLower.Vector;
+            Math.Point normal = shapeOfLower.Normal;
             double distanceX;
             double distanceZ;
             if (right)
             {
-                distanceX = Point.Valvavan(centerOfBranch - shapeOfLower.Right, vector);
-                distanceZ = Point.Valvavan(centerOfBranch - normal * widthOfBranch * 0.5 - shapeOfLower.Center, normal);
+                distanceX = Math.Point.Valvavan(centerOfBranch - shapeOfLower.Right, vector);
+                distanceZ = Math.Point.Valvavan(centerOfBranch - normal * widthOfBranch * 0.5 - shapeOfLower.Center, normal);
             }
             else
             {
-                distanceX = Point.Valvavan(centerOfBranch - shapeOfLower.Left, -vector);
-                distanceZ = Point.Valvavan(centerOfBranch - normal * widthOfBranch * 0.5 - shapeOfLower.Center, normal);
+                distanceX = Math.Point.Valvavan(centerOfBranch - shapeOfLower.Left, -vector);
+                distanceZ = Math.Point.Valvavan(centerOfBranch - normal * widthOfBranch * 0.5 - shapeOfLower.Center, normal);
             }
             // The corner radius cannot exceed the smaller of the two distances.
             double maxRadius = System.Math.Min(distanceX, distanceZ);
@@ -612,16 +612,16 @@ namespace ValleLia.Primitives
             // Both points are projected along Vector onto the side edge of the lower rectangle.
             if (right)
             {
-                pointOfBranchLower -= vector * Point.Valvavan(pointOfBranchLower - shapeOfLower.Right, vector);
-                pointOfBranchUpper -= vector * Point.Valvavan(pointOfBranchUpper - shapeOfLower.Right, vector);
+                pointOfBranchLower -= vector * Math.Point.Valvavan(pointOfBranchLower - shapeOfLower.Right, vector);
+                pointOfBranchUpper -= vector * Math.Point.Valvavan(pointOfBranchUpper - shapeOfLower.Right, vector);
             }
             else
             {
-                pointOfBranchLower += vector * Point.Valvavan(pointOfBranchLower - shapeOfLower.Left, -vector);
-                pointOfBranchUpper += vector * Point.Valvavan(pointOfBranchUpper - shapeOfLower.Left, -vector);
+                pointOfBranchLower += vector * Math.Point.Valvavan(pointOfBranchLower - shapeOfLower.Left, -vector);
+                pointOfBranchUpper += vector * Math.Point.Valvavan(pointOfBranchUpper - shapeOfLower.Left, -vector);
             }
             // Both points are moved along YVector to the lower rectangle's centre level.
-            double offsetY = Point.Valvavan(centerOfBranch - shapeOfLower.Center, shapeOfLower.YVector);
+            double offsetY = Math.Point.Valvavan(centerOfBranch - shapeOfLower.Center, shapeOfLower.YVector);
             pointOfBranchLower -= shapeOfLower.YVector * offsetY;
             pointOfBranchUpper -= shapeOfLower.YVector * offsetY;
         }
@@ -636,60 +636,60 @@ namespace ValleLia.Primitives
         /// <param name="centerOfBranch">枝管中心座標</param> 
         /// <param name="widthOfBranch">枝管横幅</param> 
         /// <param name="heightOfBranch">枝管縦幅</param> 
-        public static Box GetTjointBoxOfMain(Rectangle shapeOfLower, Point centerOfUpper, double widthOfUpper, double heightOfUpper, Point centerOfBranch, double widthOfBranch, double heightOfBranch)
+        public static Box GetTjointBoxOfMain(Math.Rectangle shapeOfLower, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, Math.Point centerOfBranch, double widthOfBranch, double heightOfBranch)
         {
-            Point vector = shapeOfLower.Vector;
-            Point normal = shapeOfLower.Normal;
+            Math.Point vector = shapeOfLower.Vector;
+            Math.Point normal = shapeOfLower.Normal;
             // The height axis is the unit cross product of the normal and Vector. Lower, upper,
             // and branch extents are all measured against it from the lower centre.
-            Point crossVector = Point.Cross(normal, vector);
-            Point unitVector = crossVector.UnitVector();
-            Point leftOffset = shapeOfLower.Left - shapeOfLower.Center;
-            double leftOfLower = Point.Valvavan(leftOffset, vector);
-            Point upperLeftPoint = centerOfUpper - vector * widthOfUpper * 0.5;
-            double leftOfUpper = Point.Valvavan(upperLeftPoint - shapeOfLower.Center, vector);
+            Math.Point crossVector = Math.Point.Cross(normal, vector);
+            Math.Point unitVector = crossVector.UnitVector();
+            Math.Point leftOffset = shapeOfLower.Left - shapeOfLower.Center;
+            double leftOfLower = Math.Point.Valvavan(leftOffset, vector);
+            Math.Point upperLeftPoint = centerOfUpper - vector * widthOfUpper * 0.5;
+            double leftOfUpper = Math.Point.Valvavan(upperLeftPoint - shapeOfLower.Center, vector);
             // Width spans the outermost left and right edges of the lower and upper frames. The
             // branch is not included in the width.
             double minX = System.Math.Min(leftOfLower, leftOfUpper);
-            Point rightOffset = shapeOfLower.Right - shapeOfLower.Center;
-            double rightOfLower = Point.Valvavan(rightOffset, vector);
-            Point upperRightPoint = centerOfUpper + vector * widthOfUpper * 0.5;
-            double rightOfUpper = Point.Valvavan(upperRightPoint - shapeOfLower.Center, vector);
+            Math.Point rightOffset = shapeOfLower.Right - shapeOfLower.Center;
+            double rightOfLower = Math.Point.Valvavan(rightOffset, vector);
+            Math.Point upperRightPoint = centerOfUpper + vector * widthOfUpper * 0.5;
+            double rightOfUpper = Math.Point.Valvavan(upperRightPoint - shapeOfLower.Center, vector);
             double maxX = System.Math.Max(rightOfLower, rightOfUpper);
-            Point bottomOffset = shapeOfLower.Bottom - shapeOfLower.Center;
-            double bottomOfLower = Point.Valvavan(bottomOffset, unitVector);
-            Point upperBottomPoint = centerOfUpper - unitVector * heightOfUpper * 0.5;
-            double bottomOfUpper = Point.Valvavan(upperBottomPoint - shapeOfLower.Center, unitVector);
-            Point branchBottomPoint = centerOfBranch - unitVector * heightOfBranch * 0.5;
-            double bottomOfBranch = Point.Valvavan(branchBottomPoint - shapeOfLower.Center, unitVector);
+            Math.Point bottomOffset = shapeOfLower.Bottom - shapeOfLower.Center;
+            double bottomOfLower = Math.Point.Valvavan(bottomOffset, unitVector);
+            Math.Point upperBottomPoint = centerOfUpper - unitVector * heightOfUpper * 0.5;
+            double bottomOfUpper = Math.Point.Valvavan(upperBottomPoint - shapeOfLower.Center, unitVector);
+            Math.Point branchBottomPoint = centerOfBranch - unitVector * heightOfBranch * 0.5;
+            double bottomOfBranch = Math.Point.Valvavan(branchBottomPoint - shapeOfLower.Center, unitVector);
             double minY = System.Math.Min(System.Math.Min(bottomOfLower, bottomOfUpper), bottomOfBranch);
-            Point topOffset = shapeOfLower.Top - shapeOfLower.Center;
-            double topOfLower = Point.Valvavan(topOffset, unitVector);
-            Point upperTopPoint = centerOfUpper + unitVector * heightOfUpper * 0.5;
-            double topOfUpper = Point.Valvavan(upperTopPoint - shapeOfLower.Center, unitVector);
-            Point branchTopPoint = centerOfBranch + unitVector * heightOfBranch * 0.5;
-            double topOfBranch = Point.Valvavan(branchTopPoint - shapeOfLower.Center, unitVector);
+            Math.Point topOffset = shapeOfLower.Top - shapeOfLower.Center;
+            double topOfLower = Math.Point.Valvavan(topOffset, unitVector);
+            Math.Point upperTopPoint = centerOfUpper + unitVector * heightOfUpper * 0.5;
+            double topOfUpper = Math.Point.Valvavan(upperTopPoint - shapeOfLower.Center, unitVector);
+            Math.Point branchTopPoint = centerOfBranch + unitVector * heightOfBranch * 0.5;
+            double topOfBranch = Math.Point.Valvavan(branchTopPoint - shapeOfLower.Center, unitVector);
             double maxY = System.Math.Max(System.Math.Max(topOfLower, topOfUpper), topOfBranch);
             // Depth comes only from the branch width along the normal. With a unit normal, it
             // equals widthOfBranch.
-            Point frontOffset = normal * widthOfBranch * 0.5;
-            Point branchFront = centerOfBranch - frontOffset;
-            Point backOffset = normal * widthOfBranch * 0.5;
-            Point branchBack = centerOfBranch + backOffset;
+            Math.Point frontOffset = normal * widthOfBranch * 0.5;
+            Math.Point branchFront = centerOfBranch - frontOffset;
+            Math.Point backOffset = normal * widthOfBranch * 0.5;
+            Math.Point branchBack = centerOfBranch + backOffset;
             Box result = default(Box);
             result.Width = maxX - minX;
             result.Height = maxY - minY;
-            Point depthVector = branchBack - branchFront;
-            result.Depth = Point.Valvavan(depthVector, normal);
-            Point branchOffset = branchFront - shapeOfLower.Center;
-            Point depthOffset = normal * Point.Valvavan(branchOffset, normal);
+            Math.Point depthVector = branchBack - branchFront;
+            result.Depth = Math.Point.Valvavan(depthVector, normal);
+            Math.Point branchOffset = branchFront - shapeOfLower.Center;
+            Math.Point depthOffset = normal * Math.Point.Valvavan(branchOffset, normal);
             // The box centre is the midpoint of each extent along Vector and the height axis,
             // offset along the normal by the level of the branch's front edge.
-            Point heightOffset = unitVector * (maxY + minY) * 0.5;
-            Point widthOffset = vector * (maxX + minX) * 0.5;
-            Point centerAlongWidth = shapeOfLower.Center + widthOffset;
-            Point centerAlongHeight = centerAlongWidth + heightOffset;
-            Point center = centerAlongHeight + depthOffset;
+            Math.Point heightOffset = unitVector * (maxY + minY) * 0.5;
+            Math.Point widthOffset = vector * (maxX + minX) * 0.5;
+            Math.Point centerAlongWidth = shapeOfLower.Center + widthOffset;
+            Math.Point centerAlongHeight = centerAlongWidth + heightOffset;
+            Math.Point center = centerAlongHeight + depthOffset;
             result.Center = center;
             result.Vector = shapeOfLower.Vector;
             result.Normal = shapeOfLower.Normal;

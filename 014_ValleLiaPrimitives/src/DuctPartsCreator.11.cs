@@ -16,21 +16,21 @@ namespace ValleLia.Primitives
     (
       [MarshalAs(UnmanagedType.U1)] bool vertical,
       [MarshalAs(UnmanagedType.U1)] bool right,
-      Rectangle shapeOfLower,
-      Point centerOfUpper,
+      Math.Rectangle shapeOfLower,
+      Math.Point centerOfUpper,
       double widthOfUpper,
       double heightOfUpper,
       double radius,
       ref ValleLia.Math.Arc arc
     )
     {
-      Point yVector;
-      Point normal;
-      Point vector = shapeOfLower.Vector;
+      Math.Point yVector;
+      Math.Point normal;
+      Math.Point vector = shapeOfLower.Vector;
       normal = shapeOfLower.Normal;
       yVector = shapeOfLower.YVector;
       double lengthOfLine;
-      Rectangle rectangle = shapeOfLower;
+      Math.Rectangle rectangle = shapeOfLower;
       rectangle.Center = centerOfUpper;
       rectangle.Width = widthOfUpper;
       rectangle.Height = heightOfUpper;
@@ -40,7 +40,7 @@ namespace ValleLia.Primitives
       {
         if (right)
         {
-          Point top;
+          Math.Point top;
           {
             top = shapeOfLower.Top;
             lengthOfLine = ValleLia.Math.Point.Valvavan(rectangle.Top - top, yVector);
@@ -48,7 +48,7 @@ namespace ValleLia.Primitives
         }
         else
         {
-          Point bottom;
+          Math.Point bottom;
           {
             bottom = shapeOfLower.Bottom;
             lengthOfLine = ValleLia.Math.Point.Valvavan(rectangle.Bottom - bottom, yVector);
@@ -63,13 +63,13 @@ namespace ValleLia.Primitives
       {
         if (right)
         {
-          Point rightOfLower;
+          Math.Point rightOfLower;
           rightOfLower = shapeOfLower.Right;
           lengthOfLine = ValleLia.Math.Point.Valvavan(rectangle.Right - rightOfLower, vector);
         }
         else
         {
-          Point left;
+          Math.Point left;
           left = shapeOfLower.Left;
           lengthOfLine = ValleLia.Math.Point.Valvavan(rectangle.Left - left, vector);
         }
@@ -96,33 +96,33 @@ namespace ValleLia.Primitives
       {
         if (right)
         {
-          Point lineOffset;
-          Point radiusOffset;
+          Math.Point lineOffset;
+          Math.Point radiusOffset;
           radiusOffset = normal * arc.Radius;
           // The start of the arc is moved along the side by the straight part (lengthOfLine -
           // radius), and it is raised by the radius along the normal so that the arc center sits
           // off the lower plane.
           lineOffset = yVector * (lengthOfLine - arc.Radius);
-          Point center;
+          Math.Point center;
           center = shapeOfLower.Top - lineOffset + radiusOffset;
           arc.Center = center;
-          Point arcVector;
+          Math.Point arcVector;
           arcVector = -normal;
           arc.Vector = arcVector;
-          Point arcNormal;
+          Math.Point arcNormal;
           arcNormal = -vector;
           arc.Normal = arcNormal;
         }
         else
         {
-          Point lineOffset;
-          Point radiusOffset;
+          Math.Point lineOffset;
+          Math.Point radiusOffset;
           radiusOffset = normal * arc.Radius;
           lineOffset = yVector * (lengthOfLine - arc.Radius);
-          Point center;
+          Math.Point center;
           center = shapeOfLower.Bottom + lineOffset + radiusOffset;
           arc.Center = center;
-          Point arcVector;
+          Math.Point arcVector;
           arcVector = -normal;
           arc.Vector = arcVector;
           arc.Normal = vector;
@@ -130,31 +130,31 @@ namespace ValleLia.Primitives
       }
       else if (right)
       {
-        Point lineOffset;
-        Point radiusOffset;
+        Math.Point lineOffset;
+        Math.Point radiusOffset;
         radiusOffset = normal * arc.Radius;
         lineOffset = vector * (lengthOfLine - arc.Radius);
-        Point center;
+        Math.Point center;
         center = shapeOfLower.Right - lineOffset + radiusOffset;
         arc.Center = center;
-        Point arcVector;
+        Math.Point arcVector;
         arcVector = -normal;
         arc.Vector = arcVector;
         arc.Normal = yVector;
       }
       else
       {
-        Point lineOffset;
-        Point radiusOffset;
+        Math.Point lineOffset;
+        Math.Point radiusOffset;
         radiusOffset = normal * arc.Radius;
         lineOffset = vector * (lengthOfLine - arc.Radius);
-        Point center;
+        Math.Point center;
         center = shapeOfLower.Left + lineOffset + radiusOffset;
         arc.Center = center;
-        Point arcVector;
+        Math.Point arcVector;
         arcVector = -normal;
         arc.Vector = arcVector;
-        Point arcNormal;
+        Math.Point arcNormal;
         arcNormal = -yVector;
         arc.Normal = arcNormal;
       }
@@ -171,7 +171,7 @@ namespace ValleLia.Primitives
     /// pointsLeftTop and pointsRightTop.
     /// </summary>
     public static void AddMeshThopper_AddMesh(
-      Mesh mesh,
+      Math.Mesh mesh,
       PointArray pointsRightTop,
       PointArray pointsLeftTop,
       PointArray pointsLeftBottom,
@@ -198,7 +198,7 @@ namespace ValleLia.Primitives
       {
         do
         {
-          Point point = (Point)pointsLeftBottom[indexLeftBottom];
+          Math.Point point = (Math.Point)pointsLeftBottom[indexLeftBottom];
           mesh.AddVertex((PointF)point);
           indexLeftBottom++;
         }
@@ -209,7 +209,7 @@ namespace ValleLia.Primitives
       {
         do
         {
-          Point point = (Point)pointsRightBottom[indexRightBottom];
+          Math.Point point = (Math.Point)pointsRightBottom[indexRightBottom];
           mesh.AddVertex((PointF)point);
           indexRightBottom++;
         }
@@ -224,7 +224,7 @@ namespace ValleLia.Primitives
       {
         do
         {
-          Point point = (Point)pointsLeftTop[indexLeftTop];
+          Math.Point point = (Math.Point)pointsLeftTop[indexLeftTop];
           mesh.AddVertex((PointF)point);
           indexLeftTop++;
         }
@@ -235,7 +235,7 @@ namespace ValleLia.Primitives
       {
         do
         {
-          Point point = (Point)pointsRightTop[indexRightTop];
+          Math.Point point = (Math.Point)pointsRightTop[indexRightTop];
           mesh.AddVertex((PointF)point);
           indexRightTop++;
         }
@@ -248,12 +248,12 @@ namespace ValleLia.Primitives
       {
         do
         {
-          Mesh.FaceEdgeFlags faceEdgeFlags = Mesh.FaceEdgeFlags.None;
+          Math.Mesh.FaceEdgeFlags faceEdgeFlags = Math.Mesh.FaceEdgeFlags.None;
           // Only the first quad of the strip gets the caller's visible flag on its start edge. The
           // edges inside the strip stay hidden, so the side reads as one face.
           if (faceIndexBottom == 0 && edgeOfBottom)
           {
-            faceEdgeFlags = Mesh.FaceEdgeFlags.Visible;
+            faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Visible;
           }
 
           int baseIndex = baseVertexBottomIndex;
@@ -265,9 +265,9 @@ namespace ValleLia.Primitives
           // stay below 32768 vertices.
           mesh.AddFace((short)vertexIndex, (short)vertexIndexOpposite, (short)(vertexIndexOpposite + 1), (short)(vertexIndex + 1),
             faceEdgeFlags,
-            Mesh.FaceEdgeFlags.Visible,
-            Mesh.FaceEdgeFlags.None,
-            Mesh.FaceEdgeFlags.Visible);
+            Math.Mesh.FaceEdgeFlags.Visible,
+            Math.Mesh.FaceEdgeFlags.None,
+            Math.Mesh.FaceEdgeFlags.Visible);
           faceIndexBottom++;
         }
         while (faceIndexBottom < pointsLeftCount - 1);
@@ -278,10 +278,10 @@ namespace ValleLia.Primitives
       {
         do
         {
-          Mesh.FaceEdgeFlags faceEdgeFlags = Mesh.FaceEdgeFlags.None;
+          Math.Mesh.FaceEdgeFlags faceEdgeFlags = Math.Mesh.FaceEdgeFlags.None;
           if (faceIndexTop == 0 && edgeOfTop)
           {
-            faceEdgeFlags = Mesh.FaceEdgeFlags.Visible;
+            faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Visible;
           }
 
           int baseIndex = baseVertexTopIndex;
@@ -290,10 +290,10 @@ namespace ValleLia.Primitives
           // The winding is the reverse of the bottom strip, so that this face's normal points
           // outward on the opposite side.
           mesh.AddFace((short)(vertexIndex + 1), (short)(vertexIndexOpposite + 1), (short)vertexIndexOpposite, (short)vertexIndex,
-            Mesh.FaceEdgeFlags.None,
-            Mesh.FaceEdgeFlags.Visible,
+            Math.Mesh.FaceEdgeFlags.None,
+            Math.Mesh.FaceEdgeFlags.Visible,
             faceEdgeFlags,
-            Mesh.FaceEdgeFlags.Visible);
+            Math.Mesh.FaceEdgeFlags.Visible);
           faceIndexTop++;
         }
         while (faceIndexTop < pointsLeftCount - 1);
@@ -304,10 +304,10 @@ namespace ValleLia.Primitives
       {
         do
         {
-          Mesh.FaceEdgeFlags faceEdgeFlags = Mesh.FaceEdgeFlags.None;
+          Math.Mesh.FaceEdgeFlags faceEdgeFlags = Math.Mesh.FaceEdgeFlags.None;
           if (faceIndexLeft == 0 && edgeOfLeftStart)
           {
-            faceEdgeFlags = Mesh.FaceEdgeFlags.Visible;
+            faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Visible;
           }
           // The left strip joins index i of the first bottom array to index i of the first top
           // array.
@@ -315,9 +315,9 @@ namespace ValleLia.Primitives
           int vertexIndexTop = baseVertexTopIndex + faceIndexLeft + vertexCount;
           mesh.AddFace((short)vertexIndexTop, (short)vertexIndexBottom, (short)(vertexIndexBottom + 1), (short)(vertexIndexTop + 1),
             faceEdgeFlags,
-            Mesh.FaceEdgeFlags.Visible,
-            Mesh.FaceEdgeFlags.None,
-            Mesh.FaceEdgeFlags.Visible);
+            Math.Mesh.FaceEdgeFlags.Visible,
+            Math.Mesh.FaceEdgeFlags.None,
+            Math.Mesh.FaceEdgeFlags.Visible);
           faceIndexLeft++;
         }
         while (faceIndexLeft < pointsLeftCount - 1);
@@ -328,10 +328,10 @@ namespace ValleLia.Primitives
       {
         do
         {
-          Mesh.FaceEdgeFlags faceEdgeFlags = Mesh.FaceEdgeFlags.None;
+          Math.Mesh.FaceEdgeFlags faceEdgeFlags = Math.Mesh.FaceEdgeFlags.None;
           if (faceIndexRight == 0 && edgeOfRightStart)
           {
-            faceEdgeFlags = Mesh.FaceEdgeFlags.Visible;
+            faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Visible;
           }
 
           int leftCount = pointsLeftCount;
@@ -340,10 +340,10 @@ namespace ValleLia.Primitives
           int vertexIndexTop = leftCount + baseVertexTopIndex + faceIndexRight + vertexCount;
           int vertexIndexBottom = baseVertexBottomIndex + leftCount + faceIndexRight + vertexCount;
           mesh.AddFace((short)(vertexIndexTop + 1), (short)(vertexIndexBottom + 1), (short)vertexIndexBottom, (short)vertexIndexTop,
-            Mesh.FaceEdgeFlags.None,
-            Mesh.FaceEdgeFlags.Visible,
+            Math.Mesh.FaceEdgeFlags.None,
+            Math.Mesh.FaceEdgeFlags.Visible,
             faceEdgeFlags,
-            Mesh.FaceEdgeFlags.Visible);
+            Math.Mesh.FaceEdgeFlags.Visible);
           faceIndexRight++;
         }
         while (faceIndexRight < pointsRightCount - 1);
@@ -356,10 +356,10 @@ namespace ValleLia.Primitives
     /// matching point counts.
     /// </summary>
     public static void AddMeshCurveThopper(
-      Mesh mesh,
+      Math.Mesh mesh,
       DivideSetting divideSetting,
-      Rectangle shapeOfLower,
-      Point centerOfUpper,
+      Math.Rectangle shapeOfLower,
+      Math.Point centerOfUpper,
       double widthOfUpper,
       double heightOfUpper,
       double radius,
@@ -372,18 +372,18 @@ namespace ValleLia.Primitives
       ref int pointsLeftCount,
       ref int pointsRightCount)
     {
-      Point normal;
-      Point vector;
+      Math.Point normal;
+      Math.Point vector;
       vector = shapeOfLower.Vector;
       normal = shapeOfLower.Normal;
-      Point yVector;
+      Math.Point yVector;
       yVector = shapeOfLower.YVector;
-      Arc arcLeft;
-      arcLeft = new Arc();
+      Math.Arc arcLeft;
+      arcLeft = new Math.Arc();
       // Only the horizontal arcs (vertical = false) are used here.
       bool arcLeftExist = GetThopperParametersArcs(false, false, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, radius, ref arcLeft);
-      Arc arcRight;
-      arcRight = new Arc();
+      Math.Arc arcRight;
+      arcRight = new Math.Arc();
       bool arcRightExist = GetThopperParametersArcs(false, true, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, radius, ref arcRight);
       List<ValleLia.Math.Arc> arcs = new List<ValleLia.Math.Arc>();
       if (arcLeftExist)
@@ -398,32 +398,32 @@ namespace ValleLia.Primitives
       // One divide count is shared by both arcs, so that the opposite sides get the same number of
       // points.
       maxDivideCount = GetMaxDivideCount(divideSetting, arcs);
-      Point upperRightY = yVector * heightOfUpper * 0.5;
-      Point upperRightX = vector * widthOfUpper * 0.5;
-      Point eUpperRight = centerOfUpper + upperRightX + upperRightY;
+      Math.Point upperRightY = yVector * heightOfUpper * 0.5;
+      Math.Point upperRightX = vector * widthOfUpper * 0.5;
+      Math.Point eUpperRight = centerOfUpper + upperRightX + upperRightY;
       // The edges of the lower rectangle are indexed 0 right-top, 1 left-top, 2 left-bottom and 3
       // right-bottom. Each one is paired with the matching corner of the upper opening.
-      Point edgeRight = shapeOfLower.get_Edge(0);
-      Line lineRight = new Line(edgeRight, eUpperRight);
-      Point upperLeftY = yVector * heightOfUpper * 0.5;
-      Point upperLeftX = vector * widthOfUpper * 0.5;
-      Point eUpperLeft = centerOfUpper - upperLeftX + upperLeftY;
-      Point edgeLeft = shapeOfLower.get_Edge(1);
-      Line lineLeft = new Line(edgeLeft, eUpperLeft);
-      Point underLeftY = yVector * heightOfUpper * 0.5;
-      Point underLeftX = vector * widthOfUpper * 0.5;
-      Point eUnderLeft = centerOfUpper - underLeftX - underLeftY;
-      Point edgeUnderLeft = shapeOfLower.get_Edge(2);
-      Line lineOLeft = new Line(edgeUnderLeft, eUnderLeft);
-      Point underRightY = yVector * heightOfUpper * 0.5;
-      Point underRightX = vector * widthOfUpper * 0.5;
-      Point eUnderRight = centerOfUpper + underRightX - underRightY;
-      Point edgeUnderRight = shapeOfLower.get_Edge(3);
-      Line lineORight = new Line(edgeUnderRight, eUnderRight);
-      Line lineTRight = new ValleLia.Math.Line(lineRight.S, lineRight.E);
-      Line lineTLeft = new Line(lineLeft.S, lineLeft.E);
-      Line lineOTLeft = new Line(lineOLeft.S, lineOLeft.E);
-      Line lineOTRight = new Line(lineORight.S, lineORight.E);
+      Math.Point edgeRight = shapeOfLower.get_Edge(0);
+      Math.Line lineRight = new Math.Line(edgeRight, eUpperRight);
+      Math.Point upperLeftY = yVector * heightOfUpper * 0.5;
+      Math.Point upperLeftX = vector * widthOfUpper * 0.5;
+      Math.Point eUpperLeft = centerOfUpper - upperLeftX + upperLeftY;
+      Math.Point edgeLeft = shapeOfLower.get_Edge(1);
+      Math.Line lineLeft = new Math.Line(edgeLeft, eUpperLeft);
+      Math.Point underLeftY = yVector * heightOfUpper * 0.5;
+      Math.Point underLeftX = vector * widthOfUpper * 0.5;
+      Math.Point eUnderLeft = centerOfUpper - underLeftX - underLeftY;
+      Math.Point edgeUnderLeft = shapeOfLower.get_Edge(2);
+      Math.Line lineOLeft = new Math.Line(edgeUnderLeft, eUnderLeft);
+      Math.Point underRightY = yVector * heightOfUpper * 0.5;
+      Math.Point underRightX = vector * widthOfUpper * 0.5;
+      Math.Point eUnderRight = centerOfUpper + underRightX - underRightY;
+      Math.Point edgeUnderRight = shapeOfLower.get_Edge(3);
+      Math.Line lineORight = new Math.Line(edgeUnderRight, eUnderRight);
+      Math.Line lineTRight = new ValleLia.Math.Line(lineRight.S, lineRight.E);
+      Math.Line lineTLeft = new Math.Line(lineLeft.S, lineLeft.E);
+      Math.Line lineOTLeft = new Math.Line(lineOLeft.S, lineOLeft.E);
+      Math.Line lineOTRight = new Math.Line(lineORight.S, lineORight.E);
       PointArray pointsBottomRight = new PointArray();
       PointArray pointsBottomLeft = new PointArray();
       PointArray pointsTopLeft = new PointArray();
@@ -436,19 +436,19 @@ namespace ValleLia.Primitives
         // Each arc point is copied to the opposite straight edge at the same fraction of rise
         // along the normal. For example, if a point is 30 up and the edge rises 120 in total, it
         // lands a quarter of the way along that edge.
-        double lengthOfNormal = Point.Valvavan(lineOTLeft.E - lineOTLeft.S, normal);
+        double lengthOfNormal = Math.Point.Valvavan(lineOTLeft.E - lineOTLeft.S, normal);
         index = 0;
         if (0 < maxDivideCount + 1)
         {
           do
           {
-            double lengthTop = Point.Valvavan(pointsTopRight[index] - lineOTLeft.S, normal);
-            Point offsetTop = lineOTLeft.Vector * lineOTLeft.Length() * (lengthTop / lengthOfNormal);
-            Point pointTop = lineOTLeft.S + offsetTop;
+            double lengthTop = Math.Point.Valvavan(pointsTopRight[index] - lineOTLeft.S, normal);
+            Math.Point offsetTop = lineOTLeft.Vector * lineOTLeft.Length() * (lengthTop / lengthOfNormal);
+            Math.Point pointTop = lineOTLeft.S + offsetTop;
             pointsTopLeft.Add(pointTop);
-            double lengthBottom = Point.Valvavan(pointsBottomRight[index] - lineTLeft.S, normal);
-            Point offsetBottom = lineTLeft.Vector * lineTLeft.Length() * (lengthBottom / lengthOfNormal);
-            Point pointBottom = lineTLeft.S + offsetBottom;
+            double lengthBottom = Math.Point.Valvavan(pointsBottomRight[index] - lineTLeft.S, normal);
+            Math.Point offsetBottom = lineTLeft.Vector * lineTLeft.Length() * (lengthBottom / lengthOfNormal);
+            Math.Point pointBottom = lineTLeft.S + offsetBottom;
             pointsBottomLeft.Add(pointBottom);
             index++;
           }
@@ -460,19 +460,19 @@ namespace ValleLia.Primitives
       {
         pointsTopLeft.Add(DividePoints(arcLeft, lineOTLeft, normal, vector, maxDivideCount));
         pointsBottomLeft.Add(DividePoints(arcLeft, lineTLeft, normal, vector, maxDivideCount));
-        double lengthOfNormal = Point.Valvavan(lineOTRight.E - lineOTRight.S, normal);
+        double lengthOfNormal = Math.Point.Valvavan(lineOTRight.E - lineOTRight.S, normal);
         index = 0;
         if (0 < maxDivideCount + 1)
         {
           do
           {
-            double lengthTop = Point.Valvavan(pointsTopLeft[index] - lineOTRight.S, normal);
-            Point offsetTop = lineOTRight.Vector * lineOTRight.Length() * (lengthTop / lengthOfNormal);
-            Point pointTop = lineOTRight.S + offsetTop;
+            double lengthTop = Math.Point.Valvavan(pointsTopLeft[index] - lineOTRight.S, normal);
+            Math.Point offsetTop = lineOTRight.Vector * lineOTRight.Length() * (lengthTop / lengthOfNormal);
+            Math.Point pointTop = lineOTRight.S + offsetTop;
             pointsTopRight.Add(pointTop);
-            double lengthBottom = Point.Valvavan(pointsBottomLeft[index] - lineTRight.S, normal);
-            Point offsetBottom = lineTRight.Vector * lineTRight.Length() * (lengthBottom / lengthOfNormal);
-            Point pointBottom = lineTRight.S + offsetBottom;
+            double lengthBottom = Math.Point.Valvavan(pointsBottomLeft[index] - lineTRight.S, normal);
+            Math.Point offsetBottom = lineTRight.Vector * lineTRight.Length() * (lengthBottom / lengthOfNormal);
+            Math.Point pointBottom = lineTRight.S + offsetBottom;
             pointsBottomRight.Add(pointBottom);
             index++;
           }
@@ -496,13 +496,13 @@ namespace ValleLia.Primitives
 
       // The face direction is taken before the final end points are added, so it runs from the
       // first point to the last sampled point.
-      Point startOfTopRight = pointsTopRight[0];
-      Point directionOfTopRight = pointsTopRight[pointsTopRight.Count - 1] - startOfTopRight;
-      Point normalOfFace = Point.Cross(vector, directionOfTopRight);
-      Point unitNormalOfBottom = normalOfFace.UnitVector();
-      Point halfHeightBottom = yVector * heightOfUpper * 0.5;
-      Point bottomOfUpper = centerOfUpper - halfHeightBottom;
-      double gapOfBottom = Point.Valvavan(shapeOfLower.Bottom - bottomOfUpper, yVector);
+      Math.Point startOfTopRight = pointsTopRight[0];
+      Math.Point directionOfTopRight = pointsTopRight[pointsTopRight.Count - 1] - startOfTopRight;
+      Math.Point normalOfFace = Math.Point.Cross(vector, directionOfTopRight);
+      Math.Point unitNormalOfBottom = normalOfFace.UnitVector();
+      Math.Point halfHeightBottom = yVector * heightOfUpper * 0.5;
+      Math.Point bottomOfUpper = centerOfUpper - halfHeightBottom;
+      double gapOfBottom = Math.Point.Valvavan(shapeOfLower.Bottom - bottomOfUpper, yVector);
       // The bottom outline is drawn only when the upper opening does not line up with the lower
       // bottom edge.
       bool hasGapOfBottom = !Calc.IsNearZero(gapOfBottom);
@@ -511,13 +511,13 @@ namespace ValleLia.Primitives
       // This depends on the view orientation of the part.
       bool sameDirection = zOfNormal < 0.0 && yVector.Z < 0.0 || zOfNormal > 0.0 && yVector.Z > 0.0;
       edgeOfBottom = hasGapOfBottom && (Calc.IsNearZero(yVector.Z) || sameDirection);
-      Point startOfBottomRight = pointsBottomRight[0];
-      Point directionOfBottomRight = pointsBottomRight[pointsBottomRight.Count - 1] - startOfBottomRight;
-      normalOfFace = Point.Cross(-vector, directionOfBottomRight);
-      Point unitNormalOfTop = normalOfFace.UnitVector();
-      Point halfHeightTop = yVector * heightOfUpper * 0.5;
-      Point topOfUpper = centerOfUpper + halfHeightTop;
-      double gapOfTop = Point.Valvavan(shapeOfLower.Top - topOfUpper, yVector);
+      Math.Point startOfBottomRight = pointsBottomRight[0];
+      Math.Point directionOfBottomRight = pointsBottomRight[pointsBottomRight.Count - 1] - startOfBottomRight;
+      normalOfFace = Math.Point.Cross(-vector, directionOfBottomRight);
+      Math.Point unitNormalOfTop = normalOfFace.UnitVector();
+      Math.Point halfHeightTop = yVector * heightOfUpper * 0.5;
+      Math.Point topOfUpper = centerOfUpper + halfHeightTop;
+      double gapOfTop = Math.Point.Valvavan(shapeOfLower.Top - topOfUpper, yVector);
       bool hasGapOfTop = !Calc.IsNearZero(gapOfTop);
       zOfNormal = unitNormalOfTop.Z;
       // For the top face the test is reversed: the normal's Z sign must be opposite to yVector's.
@@ -552,10 +552,10 @@ namespace ValleLia.Primitives
     /// then on to the upper corners. Each side gives three points.
     /// </summary>
     public static void AddMeshStraightThopper(
-      Mesh mesh,
+      Math.Mesh mesh,
       DivideSetting divideSetting,
-      Rectangle shapeOfLower,
-      Point centerOfUpper,
+      Math.Rectangle shapeOfLower,
+      Math.Point centerOfUpper,
       double widthOfUpper,
       double heightOfUpper,
       double cutX,
@@ -568,65 +568,65 @@ namespace ValleLia.Primitives
       ref int pointsLeftCount,
       ref int pointsRightCount)
     {
-      Point vector = shapeOfLower.Vector;
-      Point normal = shapeOfLower.Normal;
-      Point yVector = shapeOfLower.YVector;
-      double lengthOfNormal = Point.Valvavan(centerOfUpper - shapeOfLower.Center, normal);
+      Math.Point vector = shapeOfLower.Vector;
+      Math.Point normal = shapeOfLower.Normal;
+      Math.Point yVector = shapeOfLower.YVector;
+      double lengthOfNormal = Math.Point.Valvavan(centerOfUpper - shapeOfLower.Center, normal);
       // A cut that is not positive, or that lies beyond the normal distance between the centers,
       // is clamped to that distance. In that case the cut lands at the upper height.
       if (cutX <= 0.0 || cutX > lengthOfNormal)
       {
         cutX = lengthOfNormal;
       }
-      Point upperRightY = yVector * heightOfUpper * 0.5;
-      Point upperRightX = vector * widthOfUpper * 0.5;
-      Point eUpperRight = centerOfUpper + upperRightX + upperRightY;
-      Point edgeRight = shapeOfLower.get_Edge(0);
-      Line lineRight = new Line(edgeRight, eUpperRight);
-      Point upperLeftY = yVector * heightOfUpper * 0.5;
-      Point upperLeftX = vector * widthOfUpper * 0.5;
-      Point eUpperLeft = centerOfUpper - upperLeftX + upperLeftY;
-      Point edgeLeft = shapeOfLower.get_Edge(1);
-      Line lineLeft = new Line(edgeLeft, eUpperLeft);
-      Point underLeftY = yVector * heightOfUpper * 0.5;
-      Point underLeftX = vector * widthOfUpper * 0.5;
-      Point eUnderLeft = centerOfUpper - underLeftX - underLeftY;
-      Point edgeUnderLeft = shapeOfLower.get_Edge(2);
-      Line lineOLeft = new Line(edgeUnderLeft, eUnderLeft);
-      Point underRightY = yVector * heightOfUpper * 0.5;
-      Point underRightX = vector * widthOfUpper * 0.5;
-      Point eUnderRight = centerOfUpper + underRightX - underRightY;
-      Point edgeUnderRight = shapeOfLower.get_Edge(3);
-      Line lineORight = new Line(edgeUnderRight, eUnderRight);
-      Point directionRight = lineRight.E - lineRight.S;
+      Math.Point upperRightY = yVector * heightOfUpper * 0.5;
+      Math.Point upperRightX = vector * widthOfUpper * 0.5;
+      Math.Point eUpperRight = centerOfUpper + upperRightX + upperRightY;
+      Math.Point edgeRight = shapeOfLower.get_Edge(0);
+      Math.Line lineRight = new Math.Line(edgeRight, eUpperRight);
+      Math.Point upperLeftY = yVector * heightOfUpper * 0.5;
+      Math.Point upperLeftX = vector * widthOfUpper * 0.5;
+      Math.Point eUpperLeft = centerOfUpper - upperLeftX + upperLeftY;
+      Math.Point edgeLeft = shapeOfLower.get_Edge(1);
+      Math.Line lineLeft = new Math.Line(edgeLeft, eUpperLeft);
+      Math.Point underLeftY = yVector * heightOfUpper * 0.5;
+      Math.Point underLeftX = vector * widthOfUpper * 0.5;
+      Math.Point eUnderLeft = centerOfUpper - underLeftX - underLeftY;
+      Math.Point edgeUnderLeft = shapeOfLower.get_Edge(2);
+      Math.Line lineOLeft = new Math.Line(edgeUnderLeft, eUnderLeft);
+      Math.Point underRightY = yVector * heightOfUpper * 0.5;
+      Math.Point underRightX = vector * widthOfUpper * 0.5;
+      Math.Point eUnderRight = centerOfUpper + underRightX - underRightY;
+      Math.Point edgeUnderRight = shapeOfLower.get_Edge(3);
+      Math.Line lineORight = new Math.Line(edgeUnderRight, eUnderRight);
+      Math.Point directionRight = lineRight.E - lineRight.S;
       // At the cut, each edge already has its full offset along the vector. The offset along
       // yVector is scaled by the share of the rise reached. For example, if the rise is 100, the
       // cut is 40 and the y offset is 50, the cut point is 20 along y and 40 up.
-      double ratio = cutX / Point.Valvavan(directionRight, normal);
-      Point yOffsetRight = yVector * Point.Valvavan(directionRight, yVector) * ratio;
-      Point xOffsetRight = vector * Point.Valvavan(directionRight, vector);
-      Point normalOffsetRight = normal * cutX;
-      Point point;
+      double ratio = cutX / Math.Point.Valvavan(directionRight, normal);
+      Math.Point yOffsetRight = yVector * Math.Point.Valvavan(directionRight, yVector) * ratio;
+      Math.Point xOffsetRight = vector * Math.Point.Valvavan(directionRight, vector);
+      Math.Point normalOffsetRight = normal * cutX;
+      Math.Point point;
       point = lineRight.S + normalOffsetRight + xOffsetRight + yOffsetRight;
-      Line lineTRight = new ValleLia.Math.Line(lineRight.S, point);
-      Point directionLeft = lineLeft.E - lineLeft.S;
-      Point yOffsetLeft = yVector * Point.Valvavan(directionLeft, yVector) * ratio;
-      Point xOffsetLeft = vector * Point.Valvavan(directionLeft, vector);
-      Point normalOffsetLeft = normal * cutX;
+      Math.Line lineTRight = new ValleLia.Math.Line(lineRight.S, point);
+      Math.Point directionLeft = lineLeft.E - lineLeft.S;
+      Math.Point yOffsetLeft = yVector * Math.Point.Valvavan(directionLeft, yVector) * ratio;
+      Math.Point xOffsetLeft = vector * Math.Point.Valvavan(directionLeft, vector);
+      Math.Point normalOffsetLeft = normal * cutX;
       point = lineLeft.S + normalOffsetLeft + xOffsetLeft + yOffsetLeft;
-      Line lineTLeft = new Line(lineLeft.S, point);
-      Point directionOLeft = lineOLeft.E - lineOLeft.S;
-      Point yOffsetOLeft = yVector * Point.Valvavan(directionOLeft, yVector) * ratio;
-      Point xOffsetOLeft = vector * Point.Valvavan(directionOLeft, vector);
-      Point normalOffsetOLeft = normal * cutX;
+      Math.Line lineTLeft = new Math.Line(lineLeft.S, point);
+      Math.Point directionOLeft = lineOLeft.E - lineOLeft.S;
+      Math.Point yOffsetOLeft = yVector * Math.Point.Valvavan(directionOLeft, yVector) * ratio;
+      Math.Point xOffsetOLeft = vector * Math.Point.Valvavan(directionOLeft, vector);
+      Math.Point normalOffsetOLeft = normal * cutX;
       point = lineOLeft.S + normalOffsetOLeft + xOffsetOLeft + yOffsetOLeft;
-      Line lineOTLeft = new Line(lineOLeft.S, point);
-      Point directionORight = lineORight.E - lineORight.S;
-      Point yOffsetORight = yVector * Point.Valvavan(directionORight, yVector) * ratio;
-      Point xOffsetORight = vector * Point.Valvavan(directionORight, vector);
-      Point normalOffsetORight = normal * cutX;
+      Math.Line lineOTLeft = new Math.Line(lineOLeft.S, point);
+      Math.Point directionORight = lineORight.E - lineORight.S;
+      Math.Point yOffsetORight = yVector * Math.Point.Valvavan(directionORight, yVector) * ratio;
+      Math.Point xOffsetORight = vector * Math.Point.Valvavan(directionORight, vector);
+      Math.Point normalOffsetORight = normal * cutX;
       point = lineORight.S + normalOffsetORight + xOffsetORight + yOffsetORight;
-      Line lineOTRight = new Line(lineORight.S, point);
+      Math.Line lineOTRight = new Math.Line(lineORight.S, point);
       PointArray pointsTopLeft = new PointArray();
       PointArray pointsOTLeft = new PointArray();
       PointArray pointsOTRight = new PointArray();
@@ -639,24 +639,24 @@ namespace ValleLia.Primitives
       pointsOTLeft.Add(lineTLeft.E);
       pointsOTRight.Add(lineOTLeft.E);
       pointsOTTop.Add(lineOTRight.E);
-      Point startOfBottom = pointsOTTop[0];
-      Point directionOfBottom = pointsOTTop[pointsOTTop.Count - 1] - startOfBottom;
-      Point normalOfFace = Point.Cross(vector, directionOfBottom);
-      Point unitNormalOfBottom = normalOfFace.UnitVector();
-      Point halfHeightBottom = yVector * heightOfUpper * 0.5;
-      Point bottomOfUpper = centerOfUpper - halfHeightBottom;
-      double gapOfBottom = Point.Valvavan(shapeOfLower.Bottom - bottomOfUpper, yVector);
+      Math.Point startOfBottom = pointsOTTop[0];
+      Math.Point directionOfBottom = pointsOTTop[pointsOTTop.Count - 1] - startOfBottom;
+      Math.Point normalOfFace = Math.Point.Cross(vector, directionOfBottom);
+      Math.Point unitNormalOfBottom = normalOfFace.UnitVector();
+      Math.Point halfHeightBottom = yVector * heightOfUpper * 0.5;
+      Math.Point bottomOfUpper = centerOfUpper - halfHeightBottom;
+      double gapOfBottom = Math.Point.Valvavan(shapeOfLower.Bottom - bottomOfUpper, yVector);
       bool hasGapOfBottom = !Calc.IsNearZero(gapOfBottom);
       double zOfNormal = unitNormalOfBottom.Z;
       bool sameDirection = zOfNormal < 0.0 && yVector.Z < 0.0 || zOfNormal > 0.0 && yVector.Z > 0.0;
       edgeOfBottom = hasGapOfBottom && (Calc.IsNearZero(yVector.Z) || sameDirection);
-      Point startOfTop = pointsTopLeft[0];
-      Point directionOfTop = pointsTopLeft[pointsTopLeft.Count - 1] - startOfTop;
-      normalOfFace = Point.Cross(-vector, directionOfTop);
-      Point unitNormalOfTop = normalOfFace.UnitVector();
-      Point halfHeightTop = yVector * heightOfUpper * 0.5;
-      Point topOfUpper = centerOfUpper + halfHeightTop;
-      double gapOfTop = Point.Valvavan(shapeOfLower.Top - topOfUpper, yVector);
+      Math.Point startOfTop = pointsTopLeft[0];
+      Math.Point directionOfTop = pointsTopLeft[pointsTopLeft.Count - 1] - startOfTop;
+      normalOfFace = Math.Point.Cross(-vector, directionOfTop);
+      Math.Point unitNormalOfTop = normalOfFace.UnitVector();
+      Math.Point halfHeightTop = yVector * heightOfUpper * 0.5;
+      Math.Point topOfUpper = centerOfUpper + halfHeightTop;
+      double gapOfTop = Math.Point.Valvavan(shapeOfLower.Top - topOfUpper, yVector);
       bool hasGapOfTop = !Calc.IsNearZero(gapOfTop);
       zOfNormal = unitNormalOfTop.Z;
       bool oppositeDirection = zOfNormal < 0.0 && yVector.Z > 0.0 || zOfNormal > 0.0 && yVector.Z < 0.0;
@@ -665,12 +665,12 @@ namespace ValleLia.Primitives
       pointsOTLeft.Add(lineLeft.E);
       pointsOTRight.Add(lineOLeft.E);
       pointsOTTop.Add(lineORight.E);
-      Point rightOfLower = shapeOfLower.Right;
-      Point leftOfLower = shapeOfLower.Left;
+      Math.Point rightOfLower = shapeOfLower.Right;
+      Math.Point leftOfLower = shapeOfLower.Left;
       // A start edge is shown only when the upper side is flush with the lower side along the
       // vector, and the caller has not hidden it.
-      bool edgeOfRightStart = Calc.IsNearZero(Point.Valvavan(centerOfUpper + vector * widthOfUpper * 0.5 - rightOfLower, vector)) && !hideEdgeOfRightStart;
-      bool edgeOfLeftStart = Calc.IsNearZero(Point.Valvavan(centerOfUpper - vector * widthOfUpper * 0.5 - leftOfLower, vector)) && !hideEdgeOfLeftStart;
+      bool edgeOfRightStart = Calc.IsNearZero(Math.Point.Valvavan(centerOfUpper + vector * widthOfUpper * 0.5 - rightOfLower, vector)) && !hideEdgeOfRightStart;
+      bool edgeOfLeftStart = Calc.IsNearZero(Math.Point.Valvavan(centerOfUpper - vector * widthOfUpper * 0.5 - leftOfLower, vector)) && !hideEdgeOfLeftStart;
       AddMeshThopper_AddMesh(mesh,
         pointsTopLeft,
         pointsOTLeft,
@@ -691,10 +691,10 @@ namespace ValleLia.Primitives
     /// corner. Each edge gives two points, so each side is a single quad.
     /// </summary>
     public static void AddMeshCornerThopper(
-      Mesh mesh,
+      Math.Mesh mesh,
       DivideSetting divideSetting,
-      Rectangle shapeOfLower,
-      Point centerOfUpper,
+      Math.Rectangle shapeOfLower,
+      Math.Point centerOfUpper,
       double widthOfUpper,
       double heightOfUpper,
       [MarshalAs(UnmanagedType.U1)] bool hideEdgeOfRightStart,
@@ -706,28 +706,28 @@ namespace ValleLia.Primitives
       ref int pointsLeftCount,
       ref int pointsRightCount)
     {
-      Point vector = shapeOfLower.Vector;
-      Point yVector = shapeOfLower.YVector;
-      Point upperRightY = yVector * heightOfUpper * 0.5;
-      Point upperRightX = vector * widthOfUpper * 0.5;
-      Point eUpperRight = centerOfUpper + upperRightX + upperRightY;
-      Point edgeRight = shapeOfLower.get_Edge(0);
-      Line lineRight = new Line(edgeRight, eUpperRight);
-      Point upperLeftY = yVector * heightOfUpper * 0.5;
-      Point upperLeftX = vector * widthOfUpper * 0.5;
-      Point eUpperLeft = centerOfUpper - upperLeftX + upperLeftY;
-      Point edgeLeft = shapeOfLower.get_Edge(1);
-      Line lineLeft = new Line(edgeLeft, eUpperLeft);
-      Point underLeftY = yVector * heightOfUpper * 0.5;
-      Point underLeftX = vector * widthOfUpper * 0.5;
-      Point eUnderLeft = centerOfUpper - underLeftX - underLeftY;
-      Point edgeUnderLeft = shapeOfLower.get_Edge(2);
-      Line lineOLeft = new Line(edgeUnderLeft, eUnderLeft);
-      Point underRightY = yVector * heightOfUpper * 0.5;
-      Point underRightX = vector * widthOfUpper * 0.5;
-      Point eUnderRight = centerOfUpper + underRightX - underRightY;
-      Point edgeUnderRight = shapeOfLower.get_Edge(3);
-      Line lineORight = new Line(edgeUnderRight, eUnderRight);
+      Math.Point vector = shapeOfLower.Vector;
+      Math.Point yVector = shapeOfLower.YVector;
+      Math.Point upperRightY = yVector * heightOfUpper * 0.5;
+      Math.Point upperRightX = vector * widthOfUpper * 0.5;
+      Math.Point eUpperRight = centerOfUpper + upperRightX + upperRightY;
+      Math.Point edgeRight = shapeOfLower.get_Edge(0);
+      Math.Line lineRight = new Math.Line(edgeRight, eUpperRight);
+      Math.Point upperLeftY = yVector * heightOfUpper * 0.5;
+      Math.Point upperLeftX = vector * widthOfUpper * 0.5;
+      Math.Point eUpperLeft = centerOfUpper - upperLeftX + upperLeftY;
+      Math.Point edgeLeft = shapeOfLower.get_Edge(1);
+      Math.Line lineLeft = new Math.Line(edgeLeft, eUpperLeft);
+      Math.Point underLeftY = yVector * heightOfUpper * 0.5;
+      Math.Point underLeftX = vector * widthOfUpper * 0.5;
+      Math.Point eUnderLeft = centerOfUpper - underLeftX - underLeftY;
+      Math.Point edgeUnderLeft = shapeOfLower.get_Edge(2);
+      Math.Line lineOLeft = new Math.Line(edgeUnderLeft, eUnderLeft);
+      Math.Point underRightY = yVector * heightOfUpper * 0.5;
+      Math.Point underRightX = vector * widthOfUpper * 0.5;
+      Math.Point eUnderRight = centerOfUpper + underRightX - underRightY;
+      Math.Point edgeUnderRight = shapeOfLower.get_Edge(3);
+      Math.Line lineORight = new Math.Line(edgeUnderRight, eUnderRight);
       PointArray pointsRightTop = new PointArray();
       PointArray pointsLeftTop = new PointArray();
       PointArray pointsLeftBottom = new PointArray();
@@ -742,24 +742,24 @@ namespace ValleLia.Primitives
       pointsRightBottom.Add(lineORight.E);
       // The top and bottom edge tests match those of the other hopper kinds, so the outlines agree
       // between variants.
-      Point startOfBottom = pointsRightBottom[0];
-      Point directionOfBottom = pointsRightBottom[pointsRightBottom.Count - 1] - startOfBottom;
-      Point normal = Point.Cross(vector, directionOfBottom);
-      Point unitNormalOfBottom = normal.UnitVector();
-      Point halfHeightBottom = yVector * heightOfUpper * 0.5;
-      Point bottomOfUpper = centerOfUpper - halfHeightBottom;
-      double gapOfBottom = Point.Valvavan(shapeOfLower.Bottom - bottomOfUpper, yVector);
+      Math.Point startOfBottom = pointsRightBottom[0];
+      Math.Point directionOfBottom = pointsRightBottom[pointsRightBottom.Count - 1] - startOfBottom;
+      Math.Point normal = Math.Point.Cross(vector, directionOfBottom);
+      Math.Point unitNormalOfBottom = normal.UnitVector();
+      Math.Point halfHeightBottom = yVector * heightOfUpper * 0.5;
+      Math.Point bottomOfUpper = centerOfUpper - halfHeightBottom;
+      double gapOfBottom = Math.Point.Valvavan(shapeOfLower.Bottom - bottomOfUpper, yVector);
       bool hasGapOfBottom = !Calc.IsNearZero(gapOfBottom);
       double zOfNormal = unitNormalOfBottom.Z;
       bool sameDirection = zOfNormal < 0.0 && yVector.Z < 0.0 || zOfNormal > 0.0 && yVector.Z > 0.0;
       edgeOfBottom = hasGapOfBottom && (Calc.IsNearZero(yVector.Z) || sameDirection);
-      Point startOfTop = pointsRightTop[0];
-      Point directionOfTop = pointsRightTop[pointsRightTop.Count - 1] - startOfTop;
-      normal = Point.Cross(-vector, directionOfTop);
-      Point unitNormalOfTop = normal.UnitVector();
-      Point halfHeightTop = yVector * heightOfUpper * 0.5;
-      Point topOfUpper = centerOfUpper + halfHeightTop;
-      double gapOfTop = Point.Valvavan(shapeOfLower.Top - topOfUpper, yVector);
+      Math.Point startOfTop = pointsRightTop[0];
+      Math.Point directionOfTop = pointsRightTop[pointsRightTop.Count - 1] - startOfTop;
+      normal = Math.Point.Cross(-vector, directionOfTop);
+      Math.Point unitNormalOfTop = normal.UnitVector();
+      Math.Point halfHeightTop = yVector * heightOfUpper * 0.5;
+      Math.Point topOfUpper = centerOfUpper + halfHeightTop;
+      double gapOfTop = Math.Point.Valvavan(shapeOfLower.Top - topOfUpper, yVector);
       bool hasGapOfTop = !Calc.IsNearZero(gapOfTop);
       zOfNormal = unitNormalOfTop.Z;
       bool oppositeDirection = zOfNormal < 0.0 && yVector.Z > 0.0 || zOfNormal > 0.0 && yVector.Z < 0.0;

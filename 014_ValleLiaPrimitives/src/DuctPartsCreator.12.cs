@@ -14,7 +14,7 @@ namespace ValleLia.Primitives
         /// a left row of pointsLeftCount points followed by a right row of pointsRightCount points.
         /// Corners are shared between neighbouring faces, so this gives a smooth look.
         /// </summary>
-        public static void AddShadingItemsCurveThopper(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Mesh mesh, int baseVertexBottomIndex, int baseVertexTopIndex, int pointsLeftCount, int pointsRightCount, ShadingItem item)
+        public static void AddShadingItemsCurveThopper(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Math.Mesh mesh, int baseVertexBottomIndex, int baseVertexTopIndex, int pointsLeftCount, int pointsRightCount, ShadingItem item)
         {
             ShadingDivideSetting shadingDivideSetting = Application.ShadingSettings.DivideSetting;
             // The indices are cast to short, so the item's vertex count must stay within 32767 or
@@ -26,7 +26,7 @@ namespace ValleLia.Primitives
             for (vertexIndex = baseVertexBottomIndex; vertexIndex < baseVertexTopIndex; ++vertexIndex)
             {
                 Vertex meshVertex = mesh.Vertexs[vertexIndex];
-                Point normal = Point.Empty;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(meshVertex.Point, normal);
             }
 
@@ -54,7 +54,7 @@ namespace ValleLia.Primitives
             for (vertexIndex = baseVertexTopIndex; vertexIndex < mesh.Vertexs.Count; ++vertexIndex)
             {
                 Vertex meshVertex = mesh.Vertexs[vertexIndex];
-                Point normal = Point.Empty;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(meshVertex.Point, normal);
             }
 
@@ -86,10 +86,10 @@ namespace ValleLia.Primitives
                     // Adding (baseVertexBottomIndex - baseVertexTopIndex) maps a top point to its
                     // bottom partner.
                     Vertex meshVertex1 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                    Point normal1 = Point.Empty;
+                    Math.Point normal1 = Math.Point.Empty;
                     item.AddVertex(meshVertex1.Point, normal1);
                     Vertex meshVertex2 = mesh.Vertexs[vertexIndex];
-                    Point normal2 = Point.Empty;
+                    Math.Point normal2 = Math.Point.Empty;
                     item.AddVertex(meshVertex2.Point, normal2);
                 }
             }
@@ -106,10 +106,10 @@ namespace ValleLia.Primitives
                 for (vertexIndex = baseVertexTopIndex + pointsLeftCount; vertexIndex < baseVertexTopIndex + pointsLeftCount + pointsRightCount; ++vertexIndex)
                 {
                     Vertex meshVertex1 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                    Point normal1 = Point.Empty;
+                    Math.Point normal1 = Math.Point.Empty;
                     item.AddVertex(meshVertex1.Point, normal1);
                     Vertex meshVertex2 = mesh.Vertexs[vertexIndex];
-                    Point normal2 = Point.Empty;
+                    Math.Point normal2 = Math.Point.Empty;
                     item.AddVertex(meshVertex2.Point, normal2);
                 }
             }
@@ -128,7 +128,7 @@ namespace ValleLia.Primitives
         /// of a row is added twice. Neighbouring faces then get their own copy of the shared
         /// corner, and the corners stay sharp.
         /// </summary>
-        public static void AddShadingItemsCornerThopper(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Mesh mesh, int baseVertexBottomIndex, int baseVertexTopIndex, int pointsLeftCount, int pointsRightCount, ShadingItem item)
+        public static void AddShadingItemsCornerThopper(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Math.Mesh mesh, int baseVertexBottomIndex, int baseVertexTopIndex, int pointsLeftCount, int pointsRightCount, ShadingItem item)
         {
             ShadingDivideSetting shadingDivideSetting = Application.ShadingSettings.DivideSetting;
             int shadingVertexCount1 = item.VertexCount;
@@ -144,11 +144,11 @@ namespace ValleLia.Primitives
                     || (vertexIndex > baseVertexBottomIndex + pointsLeftCount && vertexIndex < baseVertexBottomIndex + pointsLeftCount + pointsRightCount - 1))
                 {
                     Vertex meshVertex1 = mesh.Vertexs[vertexIndex];
-                    Point normal1 = Point.Empty;
+                    Math.Point normal1 = Math.Point.Empty;
                     item.AddVertex(meshVertex1.Point, normal1);
                 }
                 Vertex meshVertex = mesh.Vertexs[vertexIndex];
-                Point normal = Point.Empty;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(meshVertex.Point, normal);
             }
 
@@ -178,11 +178,11 @@ namespace ValleLia.Primitives
                     || (vertexIndex > baseVertexTopIndex + pointsLeftCount && vertexIndex < baseVertexTopIndex + pointsLeftCount + pointsRightCount - 1))
                 {
                     Vertex meshVertex1 = mesh.Vertexs[vertexIndex];
-                    Point normal1 = Point.Empty;
+                    Math.Point normal1 = Math.Point.Empty;
                     item.AddVertex(meshVertex1.Point, normal1);
                 }
                 Vertex meshVertex = mesh.Vertexs[vertexIndex];
-                Point normal = Point.Empty;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(meshVertex.Point, normal);
             }
 
@@ -215,17 +215,17 @@ namespace ValleLia.Primitives
                     if (pointIndex > 0 && pointIndex < pointsLeftCount - 1)
                     {
                         Vertex meshVertex1 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                        Point normal1 = Point.Empty;
+                        Math.Point normal1 = Math.Point.Empty;
                         item.AddVertex(meshVertex1.Point, normal1);
                         Vertex meshVertex2 = mesh.Vertexs[vertexIndex];
-                        Point normal2 = Point.Empty;
+                        Math.Point normal2 = Math.Point.Empty;
                         item.AddVertex(meshVertex2.Point, normal2);
                     }
                     Vertex meshVertex3 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                    Point normal3 = Point.Empty;
+                    Math.Point normal3 = Math.Point.Empty;
                     item.AddVertex(meshVertex3.Point, normal3);
                     Vertex meshVertex4 = mesh.Vertexs[vertexIndex];
-                    Point normal4 = Point.Empty;
+                    Math.Point normal4 = Math.Point.Empty;
                     item.AddVertex(meshVertex4.Point, normal4);
                 }
             }
@@ -246,17 +246,17 @@ namespace ValleLia.Primitives
                     if (pointIndex > 0 && pointIndex < pointsRightCount - 1)
                     {
                         Vertex meshVertex1 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                        Point normal1 = Point.Empty;
+                        Math.Point normal1 = Math.Point.Empty;
                         item.AddVertex(meshVertex1.Point, normal1);
                         Vertex meshVertex2 = mesh.Vertexs[vertexIndex];
-                        Point normal2 = Point.Empty;
+                        Math.Point normal2 = Math.Point.Empty;
                         item.AddVertex(meshVertex2.Point, normal2);
                     }
                     Vertex meshVertex3 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                    Point normal3 = Point.Empty;
+                    Math.Point normal3 = Math.Point.Empty;
                     item.AddVertex(meshVertex3.Point, normal3);
                     Vertex meshVertex4 = mesh.Vertexs[vertexIndex];
-                    Point normal4 = Point.Empty;
+                    Math.Point normal4 = Math.Point.Empty;
                     item.AddVertex(meshVertex4.Point, normal4);
                 }
             }
@@ -275,7 +275,7 @@ namespace ValleLia.Primitives
         /// 0, and the top face holds the same number starting at facePointsCount. No edge lines are
         /// added here.
         /// </summary>
-        public static void AddShadingItemsTjointBox(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Mesh mesh, [MarshalAs(UnmanagedType.U1)] bool attachOfUpper, [MarshalAs(UnmanagedType.U1)] bool attachOfRight, [MarshalAs(UnmanagedType.U1)] bool attachOfLeft, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerLeft, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperLeft, ShadingItem item)
+        public static void AddShadingItemsTjointBox(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Math.Mesh mesh, [MarshalAs(UnmanagedType.U1)] bool attachOfUpper, [MarshalAs(UnmanagedType.U1)] bool attachOfRight, [MarshalAs(UnmanagedType.U1)] bool attachOfLeft, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerLeft, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperLeft, ShadingItem item)
         {
             ShadingDivideSetting shadingDivideSetting = Application.ShadingSettings.DivideSetting;
             // A side has 2 points when every length is zero. It gains one point when either lower
@@ -293,7 +293,7 @@ namespace ValleLia.Primitives
             for (int vertexIndex = 0; vertexIndex < facePointsCount; ++vertexIndex)
             {
                 Vertex meshVertex = mesh.Vertexs[vertexIndex];
-                Point normal = Point.Empty;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(meshVertex.Point, normal);
             }
 
@@ -307,7 +307,7 @@ namespace ValleLia.Primitives
             for (int vertexIndex = 0; vertexIndex < facePointsCount; ++vertexIndex)
             {
                 Vertex meshVertex = mesh.Vertexs[vertexIndex + facePointsCount];
-                Point normal = Point.Empty;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(meshVertex.Point, normal);
             }
 
@@ -327,10 +327,10 @@ namespace ValleLia.Primitives
             for (int vertexIndex = 0; vertexIndex < sidePointsCount; ++vertexIndex)
             {
                 Vertex meshVertex1 = mesh.Vertexs[vertexIndex];
-                Point normal1 = Point.Empty;
+                Math.Point normal1 = Math.Point.Empty;
                 item.AddVertex(meshVertex1.Point, normal1);
                 Vertex meshVertex2 = mesh.Vertexs[vertexIndex + facePointsCount];
-                Point normal2 = Point.Empty;
+                Math.Point normal2 = Math.Point.Empty;
                 item.AddVertex(meshVertex2.Point, normal2);
             }
 
@@ -348,10 +348,10 @@ namespace ValleLia.Primitives
             for (int vertexIndex = sidePointsCount; vertexIndex < sidePointsCount * 2; ++vertexIndex)
             {
                 Vertex meshVertex1 = mesh.Vertexs[vertexIndex];
-                Point normal1 = Point.Empty;
+                Math.Point normal1 = Math.Point.Empty;
                 item.AddVertex(meshVertex1.Point, normal1);
                 Vertex meshVertex2 = mesh.Vertexs[vertexIndex + facePointsCount];
-                Point normal2 = Point.Empty;
+                Math.Point normal2 = Math.Point.Empty;
                 item.AddVertex(meshVertex2.Point, normal2);
             }
 
@@ -372,7 +372,7 @@ namespace ValleLia.Primitives
         /// shadingVertexOfSideTop, which must already be in the item. For Straight, inner points
         /// are duplicated as in the cornered hopper.
         /// </summary>
-        public static void AddShadingItemsThopper(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Mesh mesh, ElbowTypeFlag elbowType, [MarshalAs(UnmanagedType.U1)] bool rightBranch, int baseVertexBottomIndex, int baseVertexTopIndex, int pointsLeftCount, int pointsRightCount, int shadingVertexOfBottom, int shadingVertexOfTop, int shadingVertexOfSideBottom, int shadingVertexOfSideTop, ShadingItem item)
+        public static void AddShadingItemsThopper(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Math.Mesh mesh, ElbowTypeFlag elbowType, [MarshalAs(UnmanagedType.U1)] bool rightBranch, int baseVertexBottomIndex, int baseVertexTopIndex, int pointsLeftCount, int pointsRightCount, int shadingVertexOfBottom, int shadingVertexOfTop, int shadingVertexOfSideBottom, int shadingVertexOfSideTop, ShadingItem item)
         {
             // For Straight, a row of n points becomes 2n-2 vertices and faces step by 2. Otherwise
             // a row has n vertices and faces step by 1. Only pointsLeftCount is used for the cap
@@ -388,11 +388,11 @@ namespace ValleLia.Primitives
                     && ((pointIndex > 0 && pointIndex < pointsLeftCount - 1) || (pointIndex > pointsLeftCount && pointIndex < pointsCount - 1)))
                 {
                     Vertex meshVertex1 = mesh.Vertexs[pointIndex + baseVertexBottomIndex];
-                    Point normal1 = Point.Empty;
+                    Math.Point normal1 = Math.Point.Empty;
                     item.AddVertex(meshVertex1.Point, normal1);
                 }
                 Vertex meshVertex = mesh.Vertexs[pointIndex + baseVertexBottomIndex];
-                Point normal = Point.Empty;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(meshVertex.Point, normal);
             }
 
@@ -434,11 +434,11 @@ namespace ValleLia.Primitives
                     && ((pointIndex > 0 && pointIndex < pointsLeftCount - 1) || (pointIndex > pointsLeftCount && pointIndex < pointsCount - 1)))
                 {
                     Vertex meshVertex1 = mesh.Vertexs[pointIndex + baseVertexTopIndex];
-                    Point normal1 = Point.Empty;
+                    Math.Point normal1 = Math.Point.Empty;
                     item.AddVertex(meshVertex1.Point, normal1);
                 }
                 Vertex meshVertex = mesh.Vertexs[pointIndex + baseVertexTopIndex];
-                Point normal = Point.Empty;
+                Math.Point normal = Math.Point.Empty;
                 item.AddVertex(meshVertex.Point, normal);
             }
 
@@ -478,17 +478,17 @@ namespace ValleLia.Primitives
                 if (elbowType == ElbowTypeFlag.Straight && pointIndex > 0 && pointIndex < pointsLeftCount - 1)
                 {
                     Vertex meshVertex1 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                    Point normal1 = Point.Empty;
+                    Math.Point normal1 = Math.Point.Empty;
                     item.AddVertex(meshVertex1.Point, normal1);
                     Vertex meshVertex2 = mesh.Vertexs[vertexIndex];
-                    Point normal2 = Point.Empty;
+                    Math.Point normal2 = Math.Point.Empty;
                     item.AddVertex(meshVertex2.Point, normal2);
                 }
                 Vertex meshVertex3 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                Point normal3 = Point.Empty;
+                Math.Point normal3 = Math.Point.Empty;
                 item.AddVertex(meshVertex3.Point, normal3);
                 Vertex meshVertex4 = mesh.Vertexs[vertexIndex];
-                Point normal4 = Point.Empty;
+                Math.Point normal4 = Math.Point.Empty;
                 item.AddVertex(meshVertex4.Point, normal4);
             }
 
@@ -514,17 +514,17 @@ namespace ValleLia.Primitives
                 if (elbowType == ElbowTypeFlag.Straight && pointIndex > 0 && pointIndex < pointsRightCount - 1)
                 {
                     Vertex meshVertex1 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                    Point normal1 = Point.Empty;
+                    Math.Point normal1 = Math.Point.Empty;
                     item.AddVertex(meshVertex1.Point, normal1);
                     Vertex meshVertex2 = mesh.Vertexs[vertexIndex];
-                    Point normal2 = Point.Empty;
+                    Math.Point normal2 = Math.Point.Empty;
                     item.AddVertex(meshVertex2.Point, normal2);
                 }
                 Vertex meshVertex3 = mesh.Vertexs[vertexIndex + (baseVertexBottomIndex - baseVertexTopIndex)];
-                Point normal3 = Point.Empty;
+                Math.Point normal3 = Math.Point.Empty;
                 item.AddVertex(meshVertex3.Point, normal3);
                 Vertex meshVertex4 = mesh.Vertexs[vertexIndex];
-                Point normal4 = Point.Empty;
+                Math.Point normal4 = Math.Point.Empty;
                 item.AddVertex(meshVertex4.Point, normal4);
             }
 

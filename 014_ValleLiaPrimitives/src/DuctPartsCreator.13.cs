@@ -14,7 +14,7 @@ namespace ValleLia.Primitives{
 		/// side branch through AddShadingItemsThopper, then a cap quad when nothing is attached on
 		/// top. Local vertex indices are cast to short, so item must stay under 32768 vertices.
 		/// </summary>
-		public static void AddShadingItemsTjoint(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Mesh mesh, [MarshalAs(UnmanagedType.U1)] bool attachOfUpper, [MarshalAs(UnmanagedType.U1)] bool attachOfRight, [MarshalAs(UnmanagedType.U1)] bool attachOfLeft, ElbowTypeFlag typeOfRight, ElbowTypeFlag typeOfLeft, int baseVertexRightHopperBottomIndex, int baseVertexRightHopperTopIndex, int pointsRightHopperLeftCount, int pointsRightHopperRightCount, int baseVertexLeftHopperBottomIndex, int baseVertexLeftHopperTopIndex, int pointsLeftHopperLeftCount, int pointsLeftHopperRightCount, int baseVertexStraightIndex, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerLeft, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperLeft, ShadingItem item){
+		public static void AddShadingItemsTjoint(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Math.Mesh mesh, [MarshalAs(UnmanagedType.U1)] bool attachOfUpper, [MarshalAs(UnmanagedType.U1)] bool attachOfRight, [MarshalAs(UnmanagedType.U1)] bool attachOfLeft, ElbowTypeFlag typeOfRight, ElbowTypeFlag typeOfLeft, int baseVertexRightHopperBottomIndex, int baseVertexRightHopperTopIndex, int pointsRightHopperLeftCount, int pointsRightHopperRightCount, int baseVertexLeftHopperBottomIndex, int baseVertexLeftHopperTopIndex, int pointsLeftHopperLeftCount, int pointsLeftHopperRightCount, int baseVertexStraightIndex, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerLeft, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperLeft, ShadingItem item){
 
 
 			// num2 is the number of points along one edge of the straight section. It starts at 4,
@@ -53,10 +53,10 @@ namespace ValleLia.Primitives{
 			int vertexCount = item.VertexCount;
 			int i;
 			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
 			}
 			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex + i].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex + i].Point.op_Implicit(), Math.Point.Empty);
 			}
 			// The top end of each strip is clamped to num2 - num4 on the left and num2 - num5 on
 			// the right, so the strip stops short where the cap quad will go. For example, with
@@ -87,10 +87,10 @@ namespace ValleLia.Primitives{
 			// is reversed so the face points the other way.
 			vertexCount = item.VertexCount;
 			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex2].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex2].Point.op_Implicit(), Math.Point.Empty);
 			}
 			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex2 + i].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex2 + i].Point.op_Implicit(), Math.Point.Empty);
 			}
 			int num11 = num2 - num4;
 			int num12 = num2 - num5;
@@ -126,10 +126,10 @@ namespace ValleLia.Primitives{
 			// added again rather than reused, so the shading for this face stays separate.
 			int vertexCount2 = item.VertexCount;
 			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
 			}
 			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex2].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex2].Point.op_Implicit(), Math.Point.Empty);
 			}
 			int num18 = num2 - num4;
 
@@ -160,10 +160,10 @@ namespace ValleLia.Primitives{
 
 			vertexCount2 = item.VertexCount;
 			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex + i].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex + i].Point.op_Implicit(), Math.Point.Empty);
 			}
 			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex2 + i].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex2 + i].Point.op_Implicit(), Math.Point.Empty);
 			}
 			num18 = num2 - num5;
 			if (0 < num18){
@@ -224,11 +224,11 @@ namespace ValleLia.Primitives{
 			// first held-back point of each of the four rows.
 			if (!attachOfUpper){
 				num40 = item.VertexCount;
-				item.AddVertex(mesh.Vertexs[num2 - num4 + baseVertexStraightIndex].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[num2 - num4 + baseVertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
 				int num41 = num3 - num5;
-				item.AddVertex(mesh.Vertexs[num41 + baseVertexStraightIndex].Point.op_Implicit(), Point.Empty);
-				item.AddVertex(mesh.Vertexs[num41 + vertexStraightIndex2].Point.op_Implicit(), Point.Empty);
-				item.AddVertex(mesh.Vertexs[vertexStraightIndex2 - num4 + num2].Point.op_Implicit(), Point.Empty);
+				item.AddVertex(mesh.Vertexs[num41 + baseVertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[num41 + vertexStraightIndex2].Point.op_Implicit(), Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[vertexStraightIndex2 - num4 + num2].Point.op_Implicit(), Math.Point.Empty);
 				int num42 = num40 + 3;
 				int num43 = num40 + 2;
 				int num44 = num40 + 1;
@@ -248,11 +248,11 @@ namespace ValleLia.Primitives{
 		/// larger than the axial offset.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static bool GetTortevexParametersArc([MarshalAs(UnmanagedType.U1)] bool right, Rectangle shapeOfLower, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straight1, double straight2, ref Arc arc, ref bool edgeLower, ref bool okflag){
-			Point point2 = shapeOfLower.Vector;
-			Point yVector = shapeOfLower.YVector;
-			Point normal = shapeOfLower.Normal;
-			Rectangle rectangle = shapeOfLower;
+		public static bool GetTortevexParametersArc([MarshalAs(UnmanagedType.U1)] bool right, Math.Rectangle shapeOfLower, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straight1, double straight2, ref Math.Arc arc, ref bool edgeLower, ref bool okflag){
+			Math.Point point2 = shapeOfLower.Vector;
+			Math.Point yVector = shapeOfLower.YVector;
+			Math.Point normal = shapeOfLower.Normal;
+			Math.Rectangle rectangle = shapeOfLower;
 			// The upper rectangle takes the lower one's orientation and changes only its center
 			// and size.
 			rectangle.Center = centerOfUpper;
@@ -260,25 +260,25 @@ namespace ValleLia.Primitives{
 			rectangle.Height = heightOfUpper;
 			// Both ends are moved inward by their straight lengths, so the arc spans only the part
 			// in between.
-			Point a = normal * straight1;
+			Math.Point a = normal * straight1;
 			shapeOfLower.Center.op_AdditionAssignment(a);
-			Point a2 = normal * straight2;
+			Math.Point a2 = normal * straight2;
 			rectangle.Center.op_SubtractionAssignment(a2);
-			Point point6 = rectangle.Center - shapeOfLower.Center;
+			Math.Point point6 = rectangle.Center - shapeOfLower.Center;
 			// Removes the offset along YVector, which keeps the arc in the plane set by Vector and
 			// Normal.
-			Point b = yVector * Point.Valvavan(point6, yVector);
+			Math.Point b = yVector * Math.Point.Valvavan(point6, yVector);
 			rectangle.Center.op_SubtractionAssignment(b);
-			Point point3 = default(Point);
-			Point point4 = default(Point);
-			Point point5 = default(Point);
-			Point yVector2 = default(Point);
-			Point vector = default(Point);
+			Math.Point point3 = default(Math.Point);
+			Math.Point point4 = default(Math.Point);
+			Math.Point point5 = default(Math.Point);
+			Math.Point yVector2 = default(Math.Point);
+			Math.Point vector = default(Math.Point);
 			if (right){
 				point3 = shapeOfLower.Right;
 				point4 = rectangle.Right;
-				Point right2 = shapeOfLower.Right;
-				double num = Point.Valvavan(rectangle.Right - right2, point2);
+				Math.Point right2 = shapeOfLower.Right;
+				double num = Math.Point.Valvavan(rectangle.Right - right2, point2);
 				if (Calc.IsNearZero(num)){
 					return false;
 				}
@@ -301,9 +301,9 @@ namespace ValleLia.Primitives{
 			}else{
 				point3 = shapeOfLower.Left;
 				point4 = rectangle.Left;
-				Point point7 = -point2;
-				Point left = shapeOfLower.Left;
-				double num2 = Point.Valvavan(rectangle.Left - left, point7);
+				Math.Point point7 = -point2;
+				Math.Point left = shapeOfLower.Left;
+				double num2 = Math.Point.Valvavan(rectangle.Left - left, point7);
 				if (Calc.IsNearZero(num2)){
 					return false;
 				}
@@ -322,8 +322,8 @@ namespace ValleLia.Primitives{
 				vector = yVector;
 				yVector2 = point2;
 			}
-			double num3 = System.Math.Abs(Point.Valvavan(point4 - point3, point2));
-			double num4 = System.Math.Abs(Point.Valvavan(point4 - point3, normal));
+			double num3 = System.Math.Abs(Math.Point.Valvavan(point4 - point3, point2));
+			double num4 = System.Math.Abs(Math.Point.Valvavan(point4 - point3, normal));
 			if (num3 > num4){
 				okflag = false;
 				return false;
@@ -334,12 +334,12 @@ namespace ValleLia.Primitives{
 			double num6 = num4 / System.Math.Tan(num5);
 			// Because num3 ≤ num4 is checked above, Min here always returns num3.
 			double num7 = System.Math.Min(num3, num4) + num6;
-			Point point = yVector2 * num7;
-			Point center = point5 + point;
+			Math.Point point = yVector2 * num7;
+			Math.Point center = point5 + point;
 			arc.Center = center;
 			arc.Radius = num7;
-			Point vector2 = point3 - arc.Center;
-			Point vector3 = vector2.UnitVector();
+			Math.Point vector2 = point3 - arc.Center;
+			Math.Point vector3 = vector2.UnitVector();
 			arc.Vector = vector3;
 			arc.Normal = vector;
 			arc.StartAngle = 0.0;
@@ -352,7 +352,7 @@ namespace ValleLia.Primitives{
 		/// null it only tests whether the arcs can be made.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static bool AddMeshTortevex(Mesh mesh, DivideSetting divideSetting, Rectangle shapeOfLower, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straight1, double straight2, ref int baseVertexBottomIndex, ref int baseVertexTopIndex, ref int pointsLeftCount, ref int pointsRightCount, ref bool edgeOfRightLower, ref bool edgeOfLeftLower, ref bool edgeOfRightUpper, ref bool edgeOfLeftUpper){
+		public static bool AddMeshTortevex(Math.Mesh mesh, DivideSetting divideSetting, Math.Rectangle shapeOfLower, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straight1, double straight2, ref int baseVertexBottomIndex, ref int baseVertexTopIndex, ref int pointsLeftCount, ref int pointsRightCount, ref bool edgeOfRightLower, ref bool edgeOfLeftLower, ref bool edgeOfRightUpper, ref bool edgeOfLeftUpper){
 
 			bool okflag = true;
 			// Negative straight lengths are treated as no straight run.
@@ -362,12 +362,12 @@ namespace ValleLia.Primitives{
 			if (straight2 < 0.0){
 				straight2 = 0.0;
 			}
-			Point vector = shapeOfLower.Vector;
-			Point normal2 = shapeOfLower.Normal;
-			Arc arc = default(Arc);
+			Math.Point vector = shapeOfLower.Vector;
+			Math.Point normal2 = shapeOfLower.Normal;
+			Math.Arc arc = default(Math.Arc);
 			bool edgeLower = false;
 			bool num = GetTortevexParametersArc(right: false, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, straight1, straight2, ref arc, ref edgeLower, ref okflag);
-			Arc arc2 = default(Arc);
+			Math.Arc arc2 = default(Math.Arc);
 			bool edgeLower2 = false;
 			bool num2 = GetTortevexParametersArc(right: true, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, straight1, straight2, ref arc2, ref edgeLower2, ref okflag);
 			// Both arcs are computed first so that okflag reflects both sides even when only a
@@ -381,7 +381,7 @@ namespace ValleLia.Primitives{
 				num = false;
 				num2 = false;
 			}
-			List<Arc> list = new List<Arc>();
+			List<Math.Arc> list = new List<Math.Arc>();
 			if (num){
 				list.Add(arc);
 			}
@@ -391,26 +391,26 @@ namespace ValleLia.Primitives{
 			// All four edges are split with the same count, so vertex i on one edge pairs with
 			// vertex i on the next. This is what lets the faces below join them by index.
 			int maxDivideCount = GetMaxDivideCount(divideSetting, list);
-			Point yVector = shapeOfLower.YVector * (heightOfUpper * 0.5);
-			Point point = shapeOfLower.Vector * (widthOfUpper * 0.5);
-			Point point2 = centerOfUpper + point + yVector;
-			Point edge = shapeOfLower.get_Edge(0);
-			Line line = new Line(edge, point2);
-			Point yVector2 = shapeOfLower.YVector * (heightOfUpper * 0.5);
-			Point point3 = shapeOfLower.Vector * (widthOfUpper * 0.5);
-			Point point4 = centerOfUpper - point3 + yVector2;
-			Point edge2 = shapeOfLower.get_Edge(1);
-			Line line2 = new Line(edge2, point4);
-			Point yVector3 = shapeOfLower.YVector * (heightOfUpper * 0.5);
-			Point point5 = shapeOfLower.Vector * (widthOfUpper * 0.5);
-			Point point6 = centerOfUpper - point5 - yVector3;
-			Point edge3 = shapeOfLower.get_Edge(2);
-			Line line3 = new Line(edge3, point6);
-			Point yVector4 = shapeOfLower.YVector * (heightOfUpper * 0.5);
-			Point point7 = shapeOfLower.Vector * (widthOfUpper * 0.5);
-			Point point8 = centerOfUpper + point7 - yVector4;
-			Point edge4 = shapeOfLower.get_Edge(3);
-			Line line4 = new Line(edge4, point8);
+			Math.Point yVector = shapeOfLower.YVector * (heightOfUpper * 0.5);
+			Math.Point point = shapeOfLower.Vector * (widthOfUpper * 0.5);
+			Math.Point point2 = centerOfUpper + point + yVector;
+			Math.Point edge = shapeOfLower.get_Edge(0);
+			Math.Line line = new Math.Line(edge, point2);
+			Math.Point yVector2 = shapeOfLower.YVector * (heightOfUpper * 0.5);
+			Math.Point point3 = shapeOfLower.Vector * (widthOfUpper * 0.5);
+			Math.Point point4 = centerOfUpper - point3 + yVector2;
+			Math.Point edge2 = shapeOfLower.get_Edge(1);
+			Math.Line line2 = new Math.Line(edge2, point4);
+			Math.Point yVector3 = shapeOfLower.YVector * (heightOfUpper * 0.5);
+			Math.Point point5 = shapeOfLower.Vector * (widthOfUpper * 0.5);
+			Math.Point point6 = centerOfUpper - point5 - yVector3;
+			Math.Point edge3 = shapeOfLower.get_Edge(2);
+			Math.Line line3 = new Math.Line(edge3, point6);
+			Math.Point yVector4 = shapeOfLower.YVector * (heightOfUpper * 0.5);
+			Math.Point point7 = shapeOfLower.Vector * (widthOfUpper * 0.5);
+			Math.Point point8 = centerOfUpper + point7 - yVector4;
+			Math.Point edge4 = shapeOfLower.get_Edge(3);
+			Math.Line line4 = new Math.Line(edge4, point8);
 			PointArray pointArray = new PointArray();
 			PointArray pointArray2 = new PointArray();
 			if (num2){
@@ -450,21 +450,21 @@ namespace ValleLia.Primitives{
 				}
 			}
 			if (straight2 != 0.0){
-				Point yVector5 = shapeOfLower.YVector * (heightOfUpper * 0.5);
-				Point point9 = shapeOfLower.Vector * (widthOfUpper * 0.5);
-				Point point10 = centerOfUpper + point9 + yVector5;
+				Math.Point yVector5 = shapeOfLower.YVector * (heightOfUpper * 0.5);
+				Math.Point point9 = shapeOfLower.Vector * (widthOfUpper * 0.5);
+				Math.Point point10 = centerOfUpper + point9 + yVector5;
 				pointArray2.Add(point10);
-				Point yVector6 = shapeOfLower.YVector * (heightOfUpper * 0.5);
-				Point point11 = shapeOfLower.Vector * (widthOfUpper * 0.5);
-				Point point12 = centerOfUpper - point11 + yVector6;
+				Math.Point yVector6 = shapeOfLower.YVector * (heightOfUpper * 0.5);
+				Math.Point point11 = shapeOfLower.Vector * (widthOfUpper * 0.5);
+				Math.Point point12 = centerOfUpper - point11 + yVector6;
 				pointArray4.Add(point12);
-				Point yVector7 = shapeOfLower.YVector * (heightOfUpper * 0.5);
-				Point point13 = shapeOfLower.Vector * (widthOfUpper * 0.5);
-				Point point14 = centerOfUpper - point13 - yVector7;
+				Math.Point yVector7 = shapeOfLower.YVector * (heightOfUpper * 0.5);
+				Math.Point point13 = shapeOfLower.Vector * (widthOfUpper * 0.5);
+				Math.Point point14 = centerOfUpper - point13 - yVector7;
 				pointArray3.Add(point14);
-				Point yVector8 = shapeOfLower.YVector * (heightOfUpper * 0.5);
-				Point point15 = shapeOfLower.Vector * (widthOfUpper * 0.5);
-				Point point16 = centerOfUpper + point15 - yVector8;
+				Math.Point yVector8 = shapeOfLower.YVector * (heightOfUpper * 0.5);
+				Math.Point point15 = shapeOfLower.Vector * (widthOfUpper * 0.5);
+				Math.Point point16 = centerOfUpper + point15 - yVector8;
 				pointArray.Add(point16);
 				if (!edgeLower2){
 					edgeOfRightUpper = num2;
@@ -499,54 +499,54 @@ namespace ValleLia.Primitives{
 				int num17 = baseVertexBottomIndex;
 				int num3 = i2 + length + num17;
 				int num4 = pointsLeftCount + i2 + length + num17;
-				mesh.AddFace((short)num3, (short)num4, (short)(num4 + 1), (short)(num3 + 1), Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)num3, (short)num4, (short)(num4 + 1), (short)(num3 + 1), Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible);
 			}
 			for (int i3 = 0; i3 < pointsLeftCount - 1; i3++){
 				int num5 = baseVertexTopIndex;
 				int num6 = i3 + length + num5;
 				int num7 = pointsLeftCount + i3 + length + num5;
-				mesh.AddFace((short)(num6 + 1), (short)(num7 + 1), (short)num7, (short)num6, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)(num6 + 1), (short)(num7 + 1), (short)num7, (short)num6, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible);
 			}
 			for (int i4 = 0; i4 < pointsLeftCount - 1; i4++){
-				Mesh.FaceEdgeFlags b;
+				Math.Mesh.FaceEdgeFlags b;
 				// Shows the crease lines of the first and last segments on each side. The indices
 				// count − 2 and count − 3 assume that both straight runs added a point.
 				if (i4 == 1 && edgeOfLeftLower || i4 == pointsLeftCount - 2 && edgeOfLeftUpper){
-					b = Mesh.FaceEdgeFlags.Visible;
+					b = Math.Mesh.FaceEdgeFlags.Visible;
 				}else{
-					b = Mesh.FaceEdgeFlags.None;
+					b = Math.Mesh.FaceEdgeFlags.None;
 				}
-				Mesh.FaceEdgeFlags b2;
+				Math.Mesh.FaceEdgeFlags b2;
 				if (i4 == 0 && edgeOfLeftLower || i4 == pointsLeftCount - 3 && edgeOfLeftUpper){
-					b2 = Mesh.FaceEdgeFlags.Visible;
+					b2 = Math.Mesh.FaceEdgeFlags.Visible;
 				}else{
-					b2 = Mesh.FaceEdgeFlags.None;
+					b2 = Math.Mesh.FaceEdgeFlags.None;
 				}
 				int num8 = baseVertexTopIndex;
 				int num9 = i4 + length;
 				int num10 = num9 + baseVertexBottomIndex;
 				int num11 = num8 + i4 + length;
-				mesh.AddFace((short)num11, (short)num10, (short)(num10 + 1), (short)(num11 + 1), b, Mesh.FaceEdgeFlags.Visible, b2, Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)num11, (short)num10, (short)(num10 + 1), (short)(num11 + 1), b, Math.Mesh.FaceEdgeFlags.Visible, b2, Math.Mesh.FaceEdgeFlags.Visible);
 			}
 			for (int i5 = 0; i5 < pointsRightCount - 1; i5++){
-				Mesh.FaceEdgeFlags b3;
+				Math.Mesh.FaceEdgeFlags b3;
 				if (i5 == 0 && edgeOfRightLower || i5 == pointsRightCount - 3 && edgeOfRightUpper){
-					b3 = Mesh.FaceEdgeFlags.Visible;
+					b3 = Math.Mesh.FaceEdgeFlags.Visible;
 				}else{
-					b3 = Mesh.FaceEdgeFlags.None;
+					b3 = Math.Mesh.FaceEdgeFlags.None;
 				}
-				Mesh.FaceEdgeFlags b4;
+				Math.Mesh.FaceEdgeFlags b4;
 				if (i5 == 1 && edgeOfRightLower || i5 == pointsRightCount - 2 && edgeOfRightUpper){
-					b4 = Mesh.FaceEdgeFlags.Visible;
+					b4 = Math.Mesh.FaceEdgeFlags.Visible;
 				}else{
-					b4 = Mesh.FaceEdgeFlags.None;
+					b4 = Math.Mesh.FaceEdgeFlags.None;
 				}
 				int num12 = pointsLeftCount;
 				int num13 = baseVertexTopIndex;
 				int num14 = i5 + length + num12;
 				int num15 = num13 + num14;
 				int num16 = i5 + length + num12 + baseVertexBottomIndex;
-				mesh.AddFace((short)(num15 + 1), (short)(num16 + 1), (short)num16, (short)num15, b3, Mesh.FaceEdgeFlags.Visible, b4, Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)(num15 + 1), (short)(num16 + 1), (short)num16, (short)num15, b3, Math.Mesh.FaceEdgeFlags.Visible, b4, Math.Mesh.FaceEdgeFlags.Visible);
 			}
 			return okflag;
 		}

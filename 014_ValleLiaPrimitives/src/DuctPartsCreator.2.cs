@@ -12,7 +12,7 @@ namespace ValleLia.Primitives
         /// the outside ridge arc and its points. cornerL and cornerR receive the division index of
         /// a doubled corner point when one is inserted.
         /// </summary>
-        private static void AddMeshElbow_Detail(Mesh mesh, DivideSetting divideSetting, ref int cornerL, ref int cornerR, ElbowTypeFlag typeIn, ElbowTypeFlag typeOut, double theta, Rectangle shapeOfLower, Rectangle shapeOfPassLower, Rectangle shapeOfBend, Rectangle shapeOfPassUpper, Rectangle shapeOfUpper, double curveRadiusOfInside, double curveRadiusOfOutside, bool hideShapeOfLower, bool hideShapeOfUpper, ref Arc ridgeArcOutside, ref PointArray ridgeArcOutSidePoints)
+        private static void AddMeshElbow_Detail(Math.Mesh mesh, DivideSetting divideSetting, ref int cornerL, ref int cornerR, ElbowTypeFlag typeIn, ElbowTypeFlag typeOut, double theta, Math.Rectangle shapeOfLower, Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfBend, Math.Rectangle shapeOfPassUpper, Math.Rectangle shapeOfUpper, double curveRadiusOfInside, double curveRadiusOfOutside, bool hideShapeOfLower, bool hideShapeOfUpper, ref Math.Arc ridgeArcOutside, ref PointArray ridgeArcOutSidePoints)
         {
             bool isPositiveTheta = theta >= 0.0;
             // Every face index is relative to the vertex count present on entry, so this segment
@@ -79,7 +79,7 @@ namespace ValleLia.Primitives
                         {
                             PointF corner = (PointF)shapeOfLower.get_Edge(i);
                             mesh.AddVertex(corner);
-                            Line line = shapeOfLower.get_EdgeLine(i);
+                            Math.Line line = shapeOfLower.get_EdgeLine(i);
                             PointF middle = (PointF)line.Middle;
                             mesh.AddVertex(middle);
                         }
@@ -87,7 +87,7 @@ namespace ValleLia.Primitives
                         {
                             PointF corner = (PointF)shapeOfPassLower.get_Edge(i);
                             mesh.AddVertex(corner);
-                            Line line = shapeOfPassLower.get_EdgeLine(i);
+                            Math.Line line = shapeOfPassLower.get_EdgeLine(i);
                             PointF middle = (PointF)line.Middle;
                             mesh.AddVertex(middle);
                         }
@@ -98,18 +98,18 @@ namespace ValleLia.Primitives
                     bool lowerIsPass = shapeOfLower.Center.IsNear(shapeOfPassLower.Center);
                     if (!lowerIsPass && mesh != null)
                     {
-                        Mesh.FaceEdgeFlags faceEdgeFlags = 0;
+                        Math.Mesh.FaceEdgeFlags faceEdgeFlags = 0;
                         if (!hideShapeOfLower)
                         {
                             // The end outline is drawn solid when its normal faces up (Z >= 0) and
                             // translucent otherwise. The upper end uses the opposite sign test.
                             if (shapeOfLower.Normal.Z >= 0.0)
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.Outside;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Outside;
                             }
                             else
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
                         }
                         for (int j = 0; j < edgeCount; j++)
@@ -123,7 +123,7 @@ namespace ValleLia.Primitives
                             else step = 1 - edgeCount;
                             // Only edges that start at a corner (even ring index) are marked as
                             // drawn seams; edges that start at a midpoint stay hidden.
-                            Mesh.FaceEdgeFlags evenEdge = j % 2 == 0 ? Mesh.FaceEdgeFlags.Outside : 0;
+                            Math.Mesh.FaceEdgeFlags evenEdge = j % 2 == 0 ? Math.Mesh.FaceEdgeFlags.Outside : 0;
                             int lowerRow = 0 * edgeCount;
                             int passLowerRow = 1 * edgeCount;
                             mesh.AddFace((short)(lowerRow + j + baseIndex), (short)(lowerRow + step + j + baseIndex), (short)(passLowerRow + step + j + baseIndex), (short)(passLowerRow + j + baseIndex), faceEdgeFlags, 0, 0, evenEdge);
@@ -138,7 +138,7 @@ namespace ValleLia.Primitives
                         {
                             PointF corner = (PointF)shapeOfUpper.get_Edge(i);
                             mesh.AddVertex(corner);
-                            Line line = shapeOfUpper.get_EdgeLine(i);
+                            Math.Line line = shapeOfUpper.get_EdgeLine(i);
                             PointF middle = (PointF)line.Middle;
                             mesh.AddVertex(middle);
                         }
@@ -146,7 +146,7 @@ namespace ValleLia.Primitives
                         {
                             PointF corner = (PointF)shapeOfPassUpper.get_Edge(i);
                             mesh.AddVertex(corner);
-                            Line line = shapeOfPassUpper.get_EdgeLine(i);
+                            Math.Line line = shapeOfPassUpper.get_EdgeLine(i);
                             PointF middle = (PointF)line.Middle;
                             mesh.AddVertex(middle);
                         }
@@ -154,16 +154,16 @@ namespace ValleLia.Primitives
                     bool upperIsPass = shapeOfUpper.Center.IsNear(shapeOfPassUpper.Center);
                     if (mesh != null && !upperIsPass)
                     {
-                        Mesh.FaceEdgeFlags faceEdgeFlags = 0;
+                        Math.Mesh.FaceEdgeFlags faceEdgeFlags = 0;
                         if (!hideShapeOfUpper)
                         {
                             if (shapeOfUpper.Normal.Z <= 0.0)
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.Outside;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Outside;
                             }
                             else
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
                         }
                         for (int k = 0; k < edgeCount; k++)
@@ -174,7 +174,7 @@ namespace ValleLia.Primitives
                                 step = 1;
                             }
                             else step = 1 - edgeCount;
-                            Mesh.FaceEdgeFlags evenEdge = k % 2 == 0 ? Mesh.FaceEdgeFlags.Outside : 0;
+                            Math.Mesh.FaceEdgeFlags evenEdge = k % 2 == 0 ? Math.Mesh.FaceEdgeFlags.Outside : 0;
                             int upperRow = 2 * edgeCount;
                             int passUpperRow = 3 * edgeCount;
                             // Vertex order is reversed compared with the lower band so the face
@@ -185,46 +185,46 @@ namespace ValleLia.Primitives
                     // Signed offset of the upper pass from the lower one along the lower section's
                     // Y axis. It is spread over the ridge points later so the duct shifts height
                     // gradually through the bend.
-                    Point yVector = shapeOfPassLower.YVector;
+                    Math.Point yVector = shapeOfPassLower.YVector;
                     double distance = Plane.GetDistance(shapeOfPassLower.Center, yVector, shapeOfPassUpper.Center);
-                    Point yVector2 = shapeOfPassLower.YVector;
-                    Point passOffset = shapeOfPassUpper.Center - shapeOfPassLower.Center;
+                    Math.Point yVector2 = shapeOfPassLower.YVector;
+                    Math.Point passOffset = shapeOfPassUpper.Center - shapeOfPassLower.Center;
                     // Plane.GetDistance gives a magnitude here; the valvavan product restores the sign.
-                    if (0.0 > Point.Valvavan(passOffset, yVector2))
+                    if (0.0 > Math.Point.Valvavan(passOffset, yVector2))
                     {
                         distance *= -1.0;
                     }
-                    Point yVector3 = shapeOfPassLower.YVector;
+                    Math.Point yVector3 = shapeOfPassLower.YVector;
                     // The bend and the upper pass are flattened onto the lower pass plane along Y,
                     // so the ridges are planar. The Y offset is added back per vertex afterwards.
-                    Point center = Plane.Project(shapeOfPassLower.Center, yVector3, shapeOfBend.Center);
+                    Math.Point center = Plane.Project(shapeOfPassLower.Center, yVector3, shapeOfBend.Center);
                     shapeOfBend.Center = center;
-                    Point yVector4 = shapeOfPassLower.YVector;
-                    Point center2 = Plane.Project(shapeOfPassLower.Center, yVector4, shapeOfPassUpper.Center);
+                    Math.Point yVector4 = shapeOfPassLower.YVector;
+                    Math.Point center2 = Plane.Project(shapeOfPassLower.Center, yVector4, shapeOfPassUpper.Center);
                     shapeOfPassUpper.Center = center2;
                     // The height change is blended linearly along each ridge, the same way as the
                     // Y offset.
                     double heightDiff = shapeOfPassUpper.Height - shapeOfPassLower.Height;
-                    Point lowerLeft = shapeOfPassLower.Left;
-                    Point leftLowerOffset = shapeOfBend.Left - lowerLeft;
+                    Math.Point lowerLeft = shapeOfPassLower.Left;
+                    Math.Point leftLowerOffset = shapeOfBend.Left - lowerLeft;
                     // If the bend point lies behind the lower pass, or the upper pass lies behind
                     // the bend, a curve or corner on that side would fold back. That side falls
                     // back to a straight ridge.
-                    bool leftLowerBack = 0.0 > Point.Valvavan(shapeOfPassLower.Normal, leftLowerOffset);
-                    Point bendLeft = shapeOfBend.Left;
-                    Point leftUpperOffset = shapeOfPassUpper.Left - bendLeft;
-                    bool leftUpperBack = 0.0 > Point.Valvavan(shapeOfPassUpper.Normal, leftUpperOffset);
+                    bool leftLowerBack = 0.0 > Math.Point.Valvavan(shapeOfPassLower.Normal, leftLowerOffset);
+                    Math.Point bendLeft = shapeOfBend.Left;
+                    Math.Point leftUpperOffset = shapeOfPassUpper.Left - bendLeft;
+                    bool leftUpperBack = 0.0 > Math.Point.Valvavan(shapeOfPassUpper.Normal, leftUpperOffset);
                     bool leftStraight = leftLowerBack || leftUpperBack;
                     if (leftStraight)
                     {
                         typeL = ElbowTypeFlag.Straight;
                     }
-                    Point lowerRight = shapeOfPassLower.Right;
-                    Point rightLowerOffset = shapeOfBend.Right - lowerRight;
-                    bool rightLowerBack = 0.0 > Point.Valvavan(shapeOfPassLower.Normal, rightLowerOffset);
-                    Point bendRight = shapeOfBend.Right;
-                    Point rightUpperOffset = shapeOfPassUpper.Right - bendRight;
-                    bool rightUpperBack = 0.0 > Point.Valvavan(shapeOfPassUpper.Normal, rightUpperOffset);
+                    Math.Point lowerRight = shapeOfPassLower.Right;
+                    Math.Point rightLowerOffset = shapeOfBend.Right - lowerRight;
+                    bool rightLowerBack = 0.0 > Math.Point.Valvavan(shapeOfPassLower.Normal, rightLowerOffset);
+                    Math.Point bendRight = shapeOfBend.Right;
+                    Math.Point rightUpperOffset = shapeOfPassUpper.Right - bendRight;
+                    bool rightUpperBack = 0.0 > Math.Point.Valvavan(shapeOfPassUpper.Normal, rightUpperOffset);
                     bool rightStraight = rightLowerBack || rightUpperBack;
                     if (rightStraight)
                     {
@@ -232,8 +232,8 @@ namespace ValleLia.Primitives
                     }
                     // A ridge with no curve has a single interior division.
                     int divisions = 1;
-                    Arc arcL = default(Arc);
-                    Arc arcR = default(Arc);
+                    Math.Arc arcL = default(Math.Arc);
+                    Math.Arc arcR = default(Math.Arc);
                     if (typeL == ElbowTypeFlag.Curve)
                     {
                         arcL = GetRidgeArc(false, theta, radiusL, shapeOfPassLower, shapeOfBend, shapeOfPassUpper);
@@ -276,12 +276,12 @@ namespace ValleLia.Primitives
                     {
                         case ElbowTypeFlag.Curve:
                         {
-                            Point lowerEdge = shapeOfPassLower.Left;
+                            Math.Point lowerEdge = shapeOfPassLower.Left;
                             // Arc endpoints that coincide with the pass edge points are dropped,
                             // because those points are added separately. The divide count is
                             // adjusted so the number of points kept stays constant.
                             bool startsAtLower = lowerEdge.IsNear(arcL.S);
-                            Point upperEdge = shapeOfPassUpper.Left;
+                            Math.Point upperEdge = shapeOfPassUpper.Left;
                             bool endsAtUpper = upperEdge.IsNear(arcL.E);
                             if (startsAtLower)
                             {
@@ -313,9 +313,9 @@ namespace ValleLia.Primitives
                         }
                         case ElbowTypeFlag.Straight:
                         {
-                            Point upperEdge = shapeOfPassUpper.Left;
-                            Point lowerEdge = shapeOfPassLower.Left;
-                            Line line = new Line(lowerEdge, upperEdge);
+                            Math.Point upperEdge = shapeOfPassUpper.Left;
+                            Math.Point lowerEdge = shapeOfPassLower.Left;
+                            Math.Line line = new Math.Line(lowerEdge, upperEdge);
                             // When folding back, the points collapse onto the first or last
                             // interior point, so the ridge has no span on the reversed stretch but
                             // still keeps the point count.
@@ -323,8 +323,8 @@ namespace ValleLia.Primitives
                             {
                                 // For example, divisions = 3 gives the fractions 1/4 and 3/4.
                                 double count = divisions + 1;
-                                Point first = line.Lerp(1.0 / count);
-                                Point last = line.Lerp(divisions / count);
+                                Math.Point first = line.Lerp(1.0 / count);
+                                Math.Point last = line.Lerp(divisions / count);
                                 if (leftLowerBack)
                                 {
                                     for (int i = 1; i < divisions; i++)
@@ -349,7 +349,7 @@ namespace ValleLia.Primitives
                                     int index = i + 1;
                                     // Evenly spaced interior points; for example, divisions = 3
                                     // gives 1/4, 1/2 and 3/4 of the line.
-                                    Point point = line.Lerp((double)index / (double)(divisions + 1));
+                                    Math.Point point = line.Lerp((double)index / (double)(divisions + 1));
                                     pointsL.Add(point);
                                 }
                             }
@@ -361,7 +361,7 @@ namespace ValleLia.Primitives
                             // when the extra corner division exists.
                             if (baseDivisions == 1)
                             {
-                                Point bendPoint = shapeOfBend.Left;
+                                Math.Point bendPoint = shapeOfBend.Left;
                                 pointsL.Add(bendPoint);
                                 // cornerIndexL is the count of points before the crease point and
                                 // is matched later against band rows for seam edges.
@@ -371,16 +371,16 @@ namespace ValleLia.Primitives
                                     break;
                                 }
                                 cornerL = 1;
-                                Point bendPoint2 = shapeOfBend.Left;
+                                Math.Point bendPoint2 = shapeOfBend.Left;
                                 pointsL.Add(bendPoint2);
                                 break;
                             }
-                            Point bendEdge = shapeOfBend.Left;
-                            Point lowerEdge = shapeOfPassLower.Left;
-                            Line toBend = new Line(lowerEdge, bendEdge);
-                            Point upperEdge = shapeOfPassUpper.Left;
-                            Point bendEdge2 = shapeOfBend.Left;
-                            Line fromBend = new Line(bendEdge2, upperEdge);
+                            Math.Point bendEdge = shapeOfBend.Left;
+                            Math.Point lowerEdge = shapeOfPassLower.Left;
+                            Math.Line toBend = new Math.Line(lowerEdge, bendEdge);
+                            Math.Point upperEdge = shapeOfPassUpper.Left;
+                            Math.Point bendEdge2 = shapeOfBend.Left;
+                            Math.Line fromBend = new Math.Line(bendEdge2, upperEdge);
                             // Points are split between the two legs: half of them toward the bend,
                             // and the rest from the bend, starting at the bend itself.
                             int half = divisions / 2;
@@ -389,7 +389,7 @@ namespace ValleLia.Primitives
                                 int index = i + 1;
                                 // For example, half = 2 places points at 1/3 and 2/3 of the lower
                                 // leg.
-                                Point point = toBend.Lerp((double)index / (double)(half + 1));
+                                Math.Point point = toBend.Lerp((double)index / (double)(half + 1));
                                 pointsL.Add(point);
                             }
                             if (baseDivisions < divisions)
@@ -405,7 +405,7 @@ namespace ValleLia.Primitives
                             {
                                 // Fraction i/rest starts at 0, so the first point on this leg is
                                 // the bend.
-                                Point point = fromBend.Lerp((double)i / (double)rest);
+                                Math.Point point = fromBend.Lerp((double)i / (double)rest);
                                 pointsL.Add(point);
                             }
                             break;
@@ -416,9 +416,9 @@ namespace ValleLia.Primitives
                     {
                         case ElbowTypeFlag.Curve:
                         {
-                            Point lowerEdge = shapeOfPassLower.Right;
+                            Math.Point lowerEdge = shapeOfPassLower.Right;
                             bool startsAtLower = lowerEdge.IsNear(arcR.S);
-                            Point upperEdge = shapeOfPassUpper.Right;
+                            Math.Point upperEdge = shapeOfPassUpper.Right;
                             bool endsAtUpper = upperEdge.IsNear(arcR.E);
                             if (startsAtLower)
                             {
@@ -447,14 +447,14 @@ namespace ValleLia.Primitives
                         }
                         case ElbowTypeFlag.Straight:
                         {
-                            Point upperEdge = shapeOfPassUpper.Right;
-                            Point lowerEdge = shapeOfPassLower.Right;
-                            Line line = new Line(lowerEdge, upperEdge);
+                            Math.Point upperEdge = shapeOfPassUpper.Right;
+                            Math.Point lowerEdge = shapeOfPassLower.Right;
+                            Math.Line line = new Math.Line(lowerEdge, upperEdge);
                             if (rightStraight)
                             {
                                 double count = divisions + 1;
-                                Point first = line.Lerp(1.0 / count);
-                                Point last = line.Lerp(divisions / count);
+                                Math.Point first = line.Lerp(1.0 / count);
+                                Math.Point last = line.Lerp(divisions / count);
                                 if (rightLowerBack)
                                 {
                                     for (int i = 1; i < divisions; i++)
@@ -477,7 +477,7 @@ namespace ValleLia.Primitives
                                 for (int i = 0; i < divisions; i++)
                                 {
                                     int index = i + 1;
-                                    Point point = line.Lerp((double)index / (double)(divisions + 1));
+                                    Math.Point point = line.Lerp((double)index / (double)(divisions + 1));
                                     pointsR.Add(point);
                                 }
                             }
@@ -487,7 +487,7 @@ namespace ValleLia.Primitives
                         {
                             if (baseDivisions == 1)
                             {
-                                Point bendPoint = shapeOfBend.Right;
+                                Math.Point bendPoint = shapeOfBend.Right;
                                 pointsR.Add(bendPoint);
                                 cornerIndexR = pointsR.Count;
                                 if (1 >= divisions)
@@ -495,21 +495,21 @@ namespace ValleLia.Primitives
                                     break;
                                 }
                                 cornerR = 1;
-                                Point bendPoint2 = shapeOfBend.Right;
+                                Math.Point bendPoint2 = shapeOfBend.Right;
                                 pointsR.Add(bendPoint2);
                                 break;
                             }
-                            Point bendEdge = shapeOfBend.Right;
-                            Point lowerEdge = shapeOfPassLower.Right;
-                            Line toBend = new Line(lowerEdge, bendEdge);
-                            Point upperEdge = shapeOfPassUpper.Right;
-                            Point bendEdge2 = shapeOfBend.Right;
-                            Line fromBend = new Line(bendEdge2, upperEdge);
+                            Math.Point bendEdge = shapeOfBend.Right;
+                            Math.Point lowerEdge = shapeOfPassLower.Right;
+                            Math.Line toBend = new Math.Line(lowerEdge, bendEdge);
+                            Math.Point upperEdge = shapeOfPassUpper.Right;
+                            Math.Point bendEdge2 = shapeOfBend.Right;
+                            Math.Line fromBend = new Math.Line(bendEdge2, upperEdge);
                             int half = divisions / 2;
                             for (int i = 0; i < half; i++)
                             {
                                 int index = i + 1;
-                                Point point = toBend.Lerp((double)index / (double)(half + 1));
+                                Math.Point point = toBend.Lerp((double)index / (double)(half + 1));
                                 pointsR.Add(point);
                             }
                             if (baseDivisions < divisions)
@@ -521,7 +521,7 @@ namespace ValleLia.Primitives
                             int rest = divisions - half;
                             for (int i = 0; i < rest; i++)
                             {
-                                Point point = fromBend.Lerp((double)i / (double)rest);
+                                Math.Point point = fromBend.Lerp((double)i / (double)rest);
                                 pointsR.Add(point);
                             }
                             break;
@@ -547,13 +547,13 @@ namespace ValleLia.Primitives
                     }
                     // The pass edge points are added at both ends so the ridge lengths cover the
                     // full path. Point i+1 is then interior point i.
-                    Point passLowerLeft = shapeOfPassLower.Left;
+                    Math.Point passLowerLeft = shapeOfPassLower.Left;
                     pointsL.Insert(0, passLowerLeft);
-                    Point passUpperLeft = shapeOfPassUpper.Left;
+                    Math.Point passUpperLeft = shapeOfPassUpper.Left;
                     pointsL.Add(passUpperLeft);
-                    Point passLowerRight = shapeOfPassLower.Right;
+                    Math.Point passLowerRight = shapeOfPassLower.Right;
                     pointsR.Insert(0, passLowerRight);
-                    Point passUpperRight = shapeOfPassUpper.Right;
+                    Math.Point passUpperRight = shapeOfPassUpper.Right;
                     pointsR.Add(passUpperRight);
                     double lengthL = pointsL.GetTotalLength();
                     double lengthR = pointsR.GetTotalLength();
@@ -564,18 +564,18 @@ namespace ValleLia.Primitives
                     for (int i = 0; i < divisions; i++)
                     {
                         int next = i + 1;
-                        Point right = pointsR[next];
-                        Point halfR = shapeOfPassLower.YVector;
-                        Point prevRight = pointsR[i];
+                        Math.Point right = pointsR[next];
+                        Math.Point halfR = shapeOfPassLower.YVector;
+                        Math.Point prevRight = pointsR[i];
                         sumR = right.Distance(prevRight) + sumR;
                         if (0.0 < lengthR)
                         {
-                            Point direction = shapeOfPassLower.YVector;
+                            Math.Point direction = shapeOfPassLower.YVector;
                             // rate runs from 0 at the lower pass to 1 at the upper pass. For
                             // example, halfway along a 1000-long ridge with distance 40 the point
                             // is raised by 20.
                             double rate = sumR / lengthR;
-                            Point offset = direction * (rate * distance);
+                            Math.Point offset = direction * (rate * distance);
                             right += offset;
                             // Half height at this fraction; for example, heights of 100 and 140 at
                             // rate 0.5 give 60.
@@ -587,15 +587,15 @@ namespace ValleLia.Primitives
                             // kept and no offset is applied.
                             halfR *= shapeOfPassLower.Height * 0.5;
                         }
-                        Point left = pointsL[next];
-                        Point halfL = shapeOfPassLower.YVector;
-                        Point prevLeft = pointsL[i];
+                        Math.Point left = pointsL[next];
+                        Math.Point halfL = shapeOfPassLower.YVector;
+                        Math.Point prevLeft = pointsL[i];
                         sumL = left.Distance(prevLeft) + sumL;
                         if (0.0 < lengthL)
                         {
-                            Point direction = shapeOfPassLower.YVector;
+                            Math.Point direction = shapeOfPassLower.YVector;
                             double rate = sumL / lengthL;
-                            Point offset = direction * (rate * distance);
+                            Math.Point offset = direction * (rate * distance);
                             left += offset;
                             halfL *= (shapeOfPassLower.Height + rate * heightDiff) * 0.5;
                         }
@@ -609,30 +609,30 @@ namespace ValleLia.Primitives
                         // right.
                         PointF rightTopVertex = (PointF)(right + halfR);
                         mesh.AddVertex(rightTopVertex);
-                        Point leftTop = left + halfL;
-                        Point rightTop = right + halfR;
-                        Line topLine = new Line(rightTop, leftTop);
+                        Math.Point leftTop = left + halfL;
+                        Math.Point rightTop = right + halfR;
+                        Math.Line topLine = new Math.Line(rightTop, leftTop);
                         PointF topMiddle = (PointF)topLine.Middle;
                         mesh.AddVertex(topMiddle);
                         PointF leftTopVertex = (PointF)(left + halfL);
                         mesh.AddVertex(leftTopVertex);
-                        Point leftBottom = left - halfL;
-                        Point leftTop2 = left + halfL;
-                        Line leftLine = new Line(leftTop2, leftBottom);
+                        Math.Point leftBottom = left - halfL;
+                        Math.Point leftTop2 = left + halfL;
+                        Math.Line leftLine = new Math.Line(leftTop2, leftBottom);
                         PointF leftMiddle = (PointF)leftLine.Middle;
                         mesh.AddVertex(leftMiddle);
                         PointF leftBottomVertex = (PointF)(left - halfL);
                         mesh.AddVertex(leftBottomVertex);
-                        Point rightBottom = right - halfR;
-                        Point leftBottom2 = left - halfL;
-                        Line bottomLine = new Line(leftBottom2, rightBottom);
+                        Math.Point rightBottom = right - halfR;
+                        Math.Point leftBottom2 = left - halfL;
+                        Math.Line bottomLine = new Math.Line(leftBottom2, rightBottom);
                         PointF bottomMiddle = (PointF)bottomLine.Middle;
                         mesh.AddVertex(bottomMiddle);
                         PointF rightBottomVertex = (PointF)(right - halfR);
                         mesh.AddVertex(rightBottomVertex);
-                        Point rightTop2 = right + halfR;
-                        Point rightBottom2 = right - halfR;
-                        Line rightLine = new Line(rightBottom2, rightTop2);
+                        Math.Point rightTop2 = right + halfR;
+                        Math.Point rightBottom2 = right - halfR;
+                        Math.Line rightLine = new Math.Line(rightBottom2, rightTop2);
                         PointF rightMiddle = (PointF)rightLine.Middle;
                         mesh.AddVertex(rightMiddle);
                     }
@@ -641,17 +641,17 @@ namespace ValleLia.Primitives
                     int rowTo = 4 * edgeCount;
                     for (int n = 0; n < edgeCount; n++)
                     {
-                        Mesh.FaceEdgeFlags faceEdgeFlags = 0;
+                        Math.Mesh.FaceEdgeFlags faceEdgeFlags = 0;
                         // The end outline is drawn here only when the lower band was skipped.
                         if (!hideShapeOfLower && lowerIsPass)
                         {
                             if (shapeOfLower.Normal.Z >= 0.0)
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.Outside;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Outside;
                             }
                             else
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
                         }
                         // For a near-horizontal lower end, any side whose matching upper edge lies
@@ -659,35 +659,35 @@ namespace ValleLia.Primitives
                         // elbow.
                         if (shapeOfLower.Normal.Z >= 0.0 && shapeOfLower.Normal.IsNearXY())
                         {
-                            Point top = shapeOfLower.Top;
-                            Point topOffset = shapeOfUpper.Top - top;
-                            Point lowerYVector = shapeOfLower.YVector;
-                            bool topBack = -0.001 > Point.Valvavan(lowerYVector, topOffset);
+                            Math.Point top = shapeOfLower.Top;
+                            Math.Point topOffset = shapeOfUpper.Top - top;
+                            Math.Point lowerYVector = shapeOfLower.YVector;
+                            bool topBack = -0.001 > Math.Point.Valvavan(lowerYVector, topOffset);
                             if (topBack && (n == 0 || n == 1))
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
-                            Point sideLeft = shapeOfLower.Left;
-                            Point leftOffset = shapeOfUpper.Left - sideLeft;
-                            bool leftBack = 0.001 < Point.Valvavan(shapeOfLower.Vector, leftOffset);
+                            Math.Point sideLeft = shapeOfLower.Left;
+                            Math.Point leftOffset = shapeOfUpper.Left - sideLeft;
+                            bool leftBack = 0.001 < Math.Point.Valvavan(shapeOfLower.Vector, leftOffset);
                             if (leftBack && (n == 2 || n == 3))
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
-                            Point bottom = shapeOfLower.Bottom;
-                            Point bottomOffset = shapeOfUpper.Bottom - bottom;
-                            Point lowerYVector2 = shapeOfLower.YVector;
-                            bool bottomBack = 0.001 < Point.Valvavan(lowerYVector2, bottomOffset);
+                            Math.Point bottom = shapeOfLower.Bottom;
+                            Math.Point bottomOffset = shapeOfUpper.Bottom - bottom;
+                            Math.Point lowerYVector2 = shapeOfLower.YVector;
+                            bool bottomBack = 0.001 < Math.Point.Valvavan(lowerYVector2, bottomOffset);
                             if (bottomBack && (n == 4 || n == 5))
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
-                            Point sideRight = shapeOfLower.Right;
-                            Point rightOffset = shapeOfUpper.Right - sideRight;
-                            bool rightBack = -0.001 > Point.Valvavan(shapeOfLower.Vector, rightOffset);
+                            Math.Point sideRight = shapeOfLower.Right;
+                            Math.Point rightOffset = shapeOfUpper.Right - sideRight;
+                            bool rightBack = -0.001 > Math.Point.Valvavan(shapeOfLower.Vector, rightOffset);
                             if (rightBack && (n == 6 || n == 7))
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
                         }
                         int step;
@@ -701,17 +701,17 @@ namespace ValleLia.Primitives
                         // and 7 lie on the ridge sides, where seam edges depend on corners.
                         if (n != 2 && n != 3 && n != 6 && n != 7)
                         {
-                            Mesh.FaceEdgeFlags material;
-                            Mesh.FaceEdgeFlags material2;
+                            Math.Mesh.FaceEdgeFlags material;
+                            Math.Mesh.FaceEdgeFlags material2;
                             if (n == 0 || n == 4)
                             {
-                                material = Mesh.FaceEdgeFlags.Outside;
-                                material2 = Mesh.FaceEdgeFlags.Inside;
+                                material = Math.Mesh.FaceEdgeFlags.Outside;
+                                material2 = Math.Mesh.FaceEdgeFlags.Inside;
                             }
                             else
                             {
-                                material = Mesh.FaceEdgeFlags.Inside;
-                                material2 = Mesh.FaceEdgeFlags.Outside;
+                                material = Math.Mesh.FaceEdgeFlags.Inside;
+                                material2 = Math.Mesh.FaceEdgeFlags.Outside;
                             }
                             mesh.AddFace((short)(n + rowFrom + baseIndex), (short)(rowFrom + nextIndex + baseIndex), (short)(rowTo + nextIndex + baseIndex), (short)(n + rowTo + baseIndex), faceEdgeFlags, material2, 0, material);
                         }
@@ -734,9 +734,9 @@ namespace ValleLia.Primitives
                             {
                                 isCorner = false;
                             }
-                            Mesh.FaceEdgeFlags material3 = isFrontSide ? Mesh.FaceEdgeFlags.Outside : 0;
-                            Mesh.FaceEdgeFlags material4 = isCorner ? Mesh.FaceEdgeFlags.Outside : 0;
-                            Mesh.FaceEdgeFlags material5 = isFrontSide ? 0 : Mesh.FaceEdgeFlags.Outside;
+                            Math.Mesh.FaceEdgeFlags material3 = isFrontSide ? Math.Mesh.FaceEdgeFlags.Outside : 0;
+                            Math.Mesh.FaceEdgeFlags material4 = isCorner ? Math.Mesh.FaceEdgeFlags.Outside : 0;
+                            Math.Mesh.FaceEdgeFlags material5 = isFrontSide ? 0 : Math.Mesh.FaceEdgeFlags.Outside;
                             mesh.AddFace((short)(n + rowFrom + baseIndex), (short)(rowFrom + nextIndex + baseIndex), (short)(rowTo + nextIndex + baseIndex), (short)(n + rowTo + baseIndex), faceEdgeFlags, material5, material4, material3);
                         }
                     }
@@ -756,19 +756,19 @@ namespace ValleLia.Primitives
                             int endIndex = step + col + rowStart;
                             if (col != 2 && col != 3 && col != 6 && col != 7)
                             {
-                                Mesh.FaceEdgeFlags material;
-                                Mesh.FaceEdgeFlags material2;
+                                Math.Mesh.FaceEdgeFlags material;
+                                Math.Mesh.FaceEdgeFlags material2;
                                 if (col == 0 || col == 4)
                                 {
-                                    material = Mesh.FaceEdgeFlags.Outside;
-                                    material2 = Mesh.FaceEdgeFlags.Inside;
+                                    material = Math.Mesh.FaceEdgeFlags.Outside;
+                                    material2 = Math.Mesh.FaceEdgeFlags.Inside;
                                 }
                                 else
                                 {
-                                    material = Mesh.FaceEdgeFlags.Inside;
-                                    material2 = Mesh.FaceEdgeFlags.Outside;
+                                    material = Math.Mesh.FaceEdgeFlags.Inside;
+                                    material2 = Math.Mesh.FaceEdgeFlags.Outside;
                                 }
-                                mesh.AddFace((short)(startIndex + baseIndex), (short)(endIndex + baseIndex), (short)(endIndex + edgeCount + baseIndex), (short)(startIndex + edgeCount + baseIndex), Mesh.FaceEdgeFlags.Inside, material2, Mesh.FaceEdgeFlags.Inside, material);
+                                mesh.AddFace((short)(startIndex + baseIndex), (short)(endIndex + baseIndex), (short)(endIndex + edgeCount + baseIndex), (short)(startIndex + edgeCount + baseIndex), Math.Mesh.FaceEdgeFlags.Inside, material2, Math.Mesh.FaceEdgeFlags.Inside, material);
                             }
                             else
                             {
@@ -778,10 +778,10 @@ namespace ValleLia.Primitives
                                 bool atCornerStart = ((col == 2 || col == 3) && row == cornerIndexL) || ((col == 6 || col == 7) && row == cornerIndexR);
                                 bool atCornerEnd = ((col == 2 || col == 3) && row + 2 == cornerIndexL) || ((col == 6 || col == 7) && row + 2 == cornerIndexR);
                                 bool isFrontSide = col == 2 || col == 6;
-                                Mesh.FaceEdgeFlags material6 = isFrontSide ? Mesh.FaceEdgeFlags.Outside : 0;
-                                Mesh.FaceEdgeFlags material7 = atCornerEnd ? Mesh.FaceEdgeFlags.Outside : 0;
-                                Mesh.FaceEdgeFlags material8 = isFrontSide ? 0 : Mesh.FaceEdgeFlags.Outside;
-                                Mesh.FaceEdgeFlags material9 = atCornerStart ? Mesh.FaceEdgeFlags.Outside : 0;
+                                Math.Mesh.FaceEdgeFlags material6 = isFrontSide ? Math.Mesh.FaceEdgeFlags.Outside : 0;
+                                Math.Mesh.FaceEdgeFlags material7 = atCornerEnd ? Math.Mesh.FaceEdgeFlags.Outside : 0;
+                                Math.Mesh.FaceEdgeFlags material8 = isFrontSide ? 0 : Math.Mesh.FaceEdgeFlags.Outside;
+                                Math.Mesh.FaceEdgeFlags material9 = atCornerStart ? Math.Mesh.FaceEdgeFlags.Outside : 0;
                                 mesh.AddFace((short)(startIndex + baseIndex), (short)(endIndex + baseIndex), (short)(endIndex + edgeCount + baseIndex), (short)(startIndex + edgeCount + baseIndex), material9, material8, material7, material6);
                             }
                         }
@@ -791,51 +791,51 @@ namespace ValleLia.Primitives
                     rowTo = 3 * edgeCount;
                     for (int m = 0; m < edgeCount; m++)
                     {
-                        Mesh.FaceEdgeFlags faceEdgeFlags = 0;
+                        Math.Mesh.FaceEdgeFlags faceEdgeFlags = 0;
                         if (!hideShapeOfUpper && upperIsPass)
                         {
                             if (shapeOfUpper.Normal.Z <= 0.0)
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.Outside;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Outside;
                             }
                             else
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
                         }
                         if (shapeOfUpper.Normal.Z <= 0.0 && shapeOfUpper.Normal.IsNearXY())
                         {
                             // Same visibility rule as the lower end, tested against the upper
                             // end's axes with the opposite signs.
-                            Point top = shapeOfLower.Top;
-                            Point topOffset = shapeOfUpper.Top - top;
-                            Point upperYVector = shapeOfUpper.YVector;
-                            bool topBack = 0.001 < Point.Valvavan(upperYVector, topOffset);
+                            Math.Point top = shapeOfLower.Top;
+                            Math.Point topOffset = shapeOfUpper.Top - top;
+                            Math.Point upperYVector = shapeOfUpper.YVector;
+                            bool topBack = 0.001 < Math.Point.Valvavan(upperYVector, topOffset);
                             if (topBack && (m == 0 || m == 1))
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
-                            Point sideLeft = shapeOfLower.Left;
-                            Point leftOffset = shapeOfUpper.Left - sideLeft;
-                            bool leftBack = -0.001 > Point.Valvavan(shapeOfUpper.Vector, leftOffset);
+                            Math.Point sideLeft = shapeOfLower.Left;
+                            Math.Point leftOffset = shapeOfUpper.Left - sideLeft;
+                            bool leftBack = -0.001 > Math.Point.Valvavan(shapeOfUpper.Vector, leftOffset);
                             if (leftBack && (m == 2 || m == 3))
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
-                            Point bottom = shapeOfLower.Bottom;
-                            Point bottomOffset = shapeOfUpper.Bottom - bottom;
-                            Point upperYVector2 = shapeOfUpper.YVector;
-                            bool bottomBack = -0.001 > Point.Valvavan(upperYVector2, bottomOffset);
+                            Math.Point bottom = shapeOfLower.Bottom;
+                            Math.Point bottomOffset = shapeOfUpper.Bottom - bottom;
+                            Math.Point upperYVector2 = shapeOfUpper.YVector;
+                            bool bottomBack = -0.001 > Math.Point.Valvavan(upperYVector2, bottomOffset);
                             if (bottomBack && (m == 4 || m == 5))
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
-                            Point sideRight = shapeOfLower.Right;
-                            Point rightOffset = shapeOfUpper.Right - sideRight;
-                            bool rightBack = 0.001 < Point.Valvavan(shapeOfUpper.Vector, rightOffset);
+                            Math.Point sideRight = shapeOfLower.Right;
+                            Math.Point rightOffset = shapeOfUpper.Right - sideRight;
+                            bool rightBack = 0.001 < Math.Point.Valvavan(shapeOfUpper.Vector, rightOffset);
                             if (rightBack && (m == 6 || m == 7))
                             {
-                                faceEdgeFlags = Mesh.FaceEdgeFlags.TransLucent;
+                                faceEdgeFlags = Math.Mesh.FaceEdgeFlags.TransLucent;
                             }
                         }
                         int step;
@@ -847,17 +847,17 @@ namespace ValleLia.Primitives
                         int nextIndex = step + m;
                         if (m != 2 && m != 3 && m != 6 && m != 7)
                         {
-                            Mesh.FaceEdgeFlags material11;
-                            Mesh.FaceEdgeFlags material12;
+                            Math.Mesh.FaceEdgeFlags material11;
+                            Math.Mesh.FaceEdgeFlags material12;
                             if (m == 0 || m == 4)
                             {
-                                material11 = Mesh.FaceEdgeFlags.Outside;
-                                material12 = Mesh.FaceEdgeFlags.Inside;
+                                material11 = Math.Mesh.FaceEdgeFlags.Outside;
+                                material12 = Math.Mesh.FaceEdgeFlags.Inside;
                             }
                             else
                             {
-                                material11 = Mesh.FaceEdgeFlags.Inside;
-                                material12 = Mesh.FaceEdgeFlags.Outside;
+                                material11 = Math.Mesh.FaceEdgeFlags.Inside;
+                                material12 = Math.Mesh.FaceEdgeFlags.Outside;
                             }
                             mesh.AddFace((short)(m + rowFrom + baseIndex), (short)(rowFrom + nextIndex + baseIndex), (short)(rowTo + nextIndex + baseIndex), (short)(m + rowTo + baseIndex), 0, material12, faceEdgeFlags, material11);
                         }
@@ -880,24 +880,24 @@ namespace ValleLia.Primitives
                             {
                                 isCorner = false;
                             }
-                            Mesh.FaceEdgeFlags material13;
-                            Mesh.FaceEdgeFlags material14;
+                            Math.Mesh.FaceEdgeFlags material13;
+                            Math.Mesh.FaceEdgeFlags material14;
                             if (isFrontSide)
                             {
-                                material13 = Mesh.FaceEdgeFlags.Outside;
+                                material13 = Math.Mesh.FaceEdgeFlags.Outside;
                                 material14 = 0;
                             }
                             else
                             {
                                 material13 = 0;
-                                material14 = Mesh.FaceEdgeFlags.Outside;
+                                material14 = Math.Mesh.FaceEdgeFlags.Outside;
                             }
-                            Mesh.FaceEdgeFlags material15;
+                            Math.Mesh.FaceEdgeFlags material15;
                             if (!isSingleCorner && !isCorner)
                             {
                                 material15 = 0;
                             }
-                            else material15 = Mesh.FaceEdgeFlags.Outside;
+                            else material15 = Math.Mesh.FaceEdgeFlags.Outside;
                             mesh.AddFace((short)(m + rowFrom + baseIndex), (short)(rowFrom + nextIndex + baseIndex), (short)(rowTo + nextIndex + baseIndex), (short)(m + rowTo + baseIndex), material15, material14, faceEdgeFlags, material13);
                         }
                     }

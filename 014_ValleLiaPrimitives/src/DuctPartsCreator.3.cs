@@ -21,8 +21,8 @@ namespace ValleLia.Primitives
         /// <param name="shapeOfEnd">終了矩形</param>
         /// <param name="radiusOfInside">曲りの内側のR</param>
         /// <param name="radiusOfOutside">曲りの外側のR</param>
-        public static void AddMeshElbow(Mesh mesh, DivideSetting divideSetting,
-                                        Rectangle shapeOfStart, Rectangle shapeOfEnd,
+        public static void AddMeshElbow(Math.Mesh mesh, DivideSetting divideSetting,
+                                        Math.Rectangle shapeOfStart, Math.Rectangle shapeOfEnd,
                                         double radiusOfInside, double radiusOfOutside)
         {
             PointArray pointArray = null;
@@ -40,20 +40,20 @@ namespace ValleLia.Primitives
         /// <param name="radiusOfInside">曲りの内側のR</param>
         /// <param name="radiusOfOutside">曲りの外側のR</param>
         /// <param name="ridgeArcOfOutSidePoints">外側線の分割点リスト</param>
-        public static Arc AddMeshElbow(Mesh mesh, DivideSetting divideSetting,
-                                       Rectangle shapeOfStart, Rectangle shapeOfEnd,
+        public static Math.Arc AddMeshElbow(Math.Mesh mesh, DivideSetting divideSetting,
+                                       Math.Rectangle shapeOfStart, Math.Rectangle shapeOfEnd,
                                        double radiusOfInside, double radiusOfOutside, ref PointArray ridgeArcOfOutSidePoints)
         {
             // When the Y axes of the two rectangles differ, the start rectangle's width and height
             // are swapped and its X axis set to its old Y axis, so both ends share the same
             // orientation before meshing.
             bool flag;
-            Point vectorY;
-            Point vectorYOfStart;
+            Math.Point vectorY;
+            Math.Point vectorYOfStart;
             double width;
-            Point vectorYOfEnd;
-            Arc arc;
-            arc = new Arc();
+            Math.Point vectorYOfEnd;
+            Math.Arc arc;
+            arc = new Math.Arc();
             vectorYOfEnd = shapeOfEnd.YVector;
             vectorYOfStart = shapeOfStart.YVector;
             flag = !vectorYOfStart.IsNear(vectorYOfEnd);
@@ -78,7 +78,7 @@ namespace ValleLia.Primitives
         /// <param name="mesh">メッシュ</param>
         /// <param name="item">シェーディングアイテム</param>
         public static void AddShadingItemsElbow(ShadingEntity shadingEntity, ShadingCreateSettings createSettings,
-                                                Mesh mesh, ShadingItem item)
+                                                Math.Mesh mesh, ShadingItem item)
         {
             // Builds shaded triangles and optional edge lines from an elbow mesh laid out as rings
             // of 8 vertices. Each ring gives 4 faces of 3 vertices, 12 shading vertices in all.
@@ -104,7 +104,7 @@ namespace ValleLia.Primitives
                     int num7 = (num5 - 2) % 8 + num3;
                     int num9 = (num5 - 1) % 8 + num3;
                     int num11 = num5 % 8 + num3;
-                    Point normal = Point.Empty;
+                    Math.Point normal = Math.Point.Empty;
                     // Only faces 0 and 2 get a normal, taken across the ring from the opposite
                     // vertex; faces 1 and 3 keep Point.Empty.
                     if (num == 0 || num == 2)
@@ -114,11 +114,11 @@ namespace ValleLia.Primitives
                         normal = vector;
                         normal = normal.UnitVector();
                     }
-                    Point point = mesh.Vertexs[num7].Point;
+                    Math.Point point = mesh.Vertexs[num7].Point;
                     item.AddVertex(point, normal);
-                    Point point2 = mesh.Vertexs[num9].Point;
+                    Math.Point point2 = mesh.Vertexs[num9].Point;
                     item.AddVertex(point2, normal);
-                    Point point3 = mesh.Vertexs[num11].Point;
+                    Math.Point point3 = mesh.Vertexs[num11].Point;
                     item.AddVertex(point3, normal);
                     // Edge lines join each face to the matching face of the next ring. Face 1
                     // jumps 36 and face 3 links back toward the last rings, so the offsets depend
@@ -196,15 +196,15 @@ namespace ValleLia.Primitives
         /// <param name="autoCalcCurvature">曲率を自動で演算するフラグ(trueならば演算する)</param>
         /// <returns>true:成功</returns>
         [return: MarshalAs(UnmanagedType.U1)]
-        private static bool GetScurveParametersArcs([MarshalAs(UnmanagedType.U1)] bool vertical, [MarshalAs(UnmanagedType.U1)] bool right, Rectangle shapeOfLower,
-                                                    Point centerOfUpper, double widthOfUpper, double heightOfUpper, double curvature,
-                                                    double straightOfLower, double straightOfUpper, ref Arc arcOfLower, ref Arc arcOfUpper, ref bool okflag, [MarshalAs(UnmanagedType.U1)] bool autoCalcCurvature)
+        private static bool GetScurveParametersArcs([MarshalAs(UnmanagedType.U1)] bool vertical, [MarshalAs(UnmanagedType.U1)] bool right, Math.Rectangle shapeOfLower,
+                                                    Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double curvature,
+                                                    double straightOfLower, double straightOfUpper, ref Math.Arc arcOfLower, ref Math.Arc arcOfUpper, ref bool okflag, [MarshalAs(UnmanagedType.U1)] bool autoCalcCurvature)
         {
             // Distance between the two sections measured along the lower section's normal; the
             // straight runs are subtracted from it below.
-            double num10 = Point.Valvavan(centerOfUpper - shapeOfLower.Center, shapeOfLower.Normal);
-            Rectangle shapeOfLower1 = shapeOfLower;
-            Rectangle shapeOfUpper = shapeOfLower;
+            double num10 = Math.Point.Valvavan(centerOfUpper - shapeOfLower.Center, shapeOfLower.Normal);
+            Math.Rectangle shapeOfLower1 = shapeOfLower;
+            Math.Rectangle shapeOfUpper = shapeOfLower;
             shapeOfUpper.Center = centerOfUpper;
             shapeOfUpper.Width = widthOfUpper;
             shapeOfUpper.Height = heightOfUpper;
@@ -220,12 +220,12 @@ namespace ValleLia.Primitives
                     shapeOfLower1.Height = heightOfUpper;
                     if (right)
                     {
-                        Point item1 = shapeOfLower1.YVector * height2;
+                        Math.Point item1 = shapeOfLower1.YVector * height2;
                         shapeOfLower1.Center = shapeOfLower1.Center + item1;
                     }
                     else
                     {
-                        Point point2 = shapeOfLower1.YVector * height2;
+                        Math.Point point2 = shapeOfLower1.YVector * height2;
                         shapeOfLower1.Center = shapeOfLower1.Center - point2;
                     }
                 }
@@ -235,12 +235,12 @@ namespace ValleLia.Primitives
                     shapeOfUpper.Height = height;
                     if (right)
                     {
-                        Point point1 = shapeOfUpper.YVector * width;
+                        Math.Point point1 = shapeOfUpper.YVector * width;
                         shapeOfUpper.Center = shapeOfUpper.Center + point1;
                     }
                     else
                     {
-                        Point point = shapeOfUpper.YVector * width;
+                        Math.Point point = shapeOfUpper.YVector * width;
                         shapeOfUpper.Center = shapeOfUpper.Center - point;
                     }
                 }
@@ -255,12 +255,12 @@ namespace ValleLia.Primitives
                     shapeOfLower1.Width = num7;
                     if (right)
                     {
-                        Point point8 = shapeOfLower1.Vector * num8;
+                        Math.Point point8 = shapeOfLower1.Vector * num8;
                         shapeOfLower1.Center = shapeOfLower1.Center + point8;
                     }
                     else
                     {
-                        Point point7 = shapeOfLower1.Vector * num8;
+                        Math.Point point7 = shapeOfLower1.Vector * num8;
                         shapeOfLower1.Center = shapeOfLower1.Center - point7;
                     }
                 }
@@ -270,12 +270,12 @@ namespace ValleLia.Primitives
                     shapeOfUpper.Width = width2;
                     if (right)
                     {
-                        Point point6 = shapeOfUpper.Vector * num3;
+                        Math.Point point6 = shapeOfUpper.Vector * num3;
                         shapeOfUpper.Center = shapeOfUpper.Center + point6;
                     }
                     else
                     {
-                        Point point5 = shapeOfUpper.Vector * num3;
+                        Math.Point point5 = shapeOfUpper.Vector * num3;
                         shapeOfUpper.Center = shapeOfUpper.Center - point5;
                     }
                 }
@@ -285,7 +285,7 @@ namespace ValleLia.Primitives
             double height4;
             double num2;
             double num;
-            Point item;
+            Math.Point item;
             if (vertical)
             {
                 height4 = shapeOfLower1.Height;
@@ -300,7 +300,7 @@ namespace ValleLia.Primitives
                 num = widthOfUpper;
                 item = shapeOfLower.Vector;
             }
-            Point point4;
+            Math.Point point4;
             if (vertical)
             {
                 point4 = -shapeOfLower.Vector;
@@ -309,9 +309,9 @@ namespace ValleLia.Primitives
             {
                 point4 = shapeOfLower.YVector;
             }
-            Point vectorX = shapeOfLower.Normal;
-            Point negativeItem = -item;
-            Point pointY = shapeOfUpper.Center - shapeOfLower1.Center;
+            Math.Point vectorX = shapeOfLower.Normal;
+            Math.Point negativeItem = -item;
+            Math.Point pointY = shapeOfUpper.Center - shapeOfLower1.Center;
             // Lateral offset between the aligned centres, measured against the bend direction; its
             // sign decides which way the arcs turn.
             double tangentDistance = pointY.ComponentsOfVector(negativeItem);
@@ -432,7 +432,7 @@ namespace ValleLia.Primitives
                     arcOfLower.Radius = 0.001;
                 }
             }
-            Point s = new Point();
+            Math.Point s = new Math.Point();
             if (right)
             {
                 if (vertical)
@@ -452,11 +452,11 @@ namespace ValleLia.Primitives
             {
                 s = shapeOfLower.Left;
             }
-            Point radiusVector = arcOfLower.Vector * arcOfLower.Radius;
-            Point vector3 = vectorX * straightOfLower;
+            Math.Point radiusVector = arcOfLower.Vector * arcOfLower.Radius;
+            Math.Point vector3 = vectorX * straightOfLower;
             // The lower arc centre sits one radius back from the chosen side edge, after the lower
             // straight run.
-            Point point10 = s + vector3 - radiusVector;
+            Math.Point point10 = s + vector3 - radiusVector;
             arcOfLower.Center = point10;
             // The lower arc starts at 0 and sweeps the solved angle; the upper arc ends at 0 so
             // the two meet tangentially.
@@ -500,37 +500,37 @@ namespace ValleLia.Primitives
                     arcOfUpper.Radius = 0.001;
                 }
             }
-            Point t = new Point();
+            Math.Point t = new Math.Point();
             if (right)
             {
                 if (vertical)
                 {
-                    Point offset = item * heightOfUpper * 0.5;
+                    Math.Point offset = item * heightOfUpper * 0.5;
                     t = centerOfUpper + offset;
                 }
                 else
                 {
-                    Point offset = item * widthOfUpper * 0.5;
+                    Math.Point offset = item * widthOfUpper * 0.5;
                     t = centerOfUpper + offset;
                 }
             }
             else if (vertical)
             {
-                Point offset = item * heightOfUpper * 0.5;
+                Math.Point offset = item * heightOfUpper * 0.5;
                 t = centerOfUpper - offset;
             }
             else
             {
-                Point offset = item * widthOfUpper * 0.5;
+                Math.Point offset = item * widthOfUpper * 0.5;
                 t = centerOfUpper - offset;
             }
             // Removes the upper centre's offset across the bend plane so the upper arc lies in the
             // same plane as the lower one.
-            Point shift = point4 * num25;
+            Math.Point shift = point4 * num25;
             t = t - shift;
-            Point vector2 = arcOfUpper.Vector * arcOfUpper.Radius;
+            Math.Point vector2 = arcOfUpper.Vector * arcOfUpper.Radius;
             vector3 = vectorX * straightOfUpper;
-            Point point11 = t - vector3 - vector2;
+            Math.Point point11 = t - vector3 - vector2;
             arcOfUpper.Center = point11;
             arcOfUpper.StartAngle = -Angle.ToDegree(num21);
             arcOfUpper.SweepAngle = Angle.ToDegree(num21);
@@ -555,9 +555,9 @@ namespace ValleLia.Primitives
         /// <param name="okflag">演算に失敗したらfalseを格納する</param>
         /// <returns>true:成功</returns>
         [return: MarshalAs(UnmanagedType.U1)]
-        private static bool GetScurveParametersArcs([MarshalAs(UnmanagedType.U1)] bool vertical, [MarshalAs(UnmanagedType.U1)] bool right, Rectangle shapeOfLower,
-                                                    Point centerOfUpper, double widthOfUpper, double heightOfUpper, double curvature,
-                                                    double straightOfLower, double straightOfUpper, ref Arc arcOfLower, ref Arc arcOfUpper, ref bool okflag)
+        private static bool GetScurveParametersArcs([MarshalAs(UnmanagedType.U1)] bool vertical, [MarshalAs(UnmanagedType.U1)] bool right, Math.Rectangle shapeOfLower,
+                                                    Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double curvature,
+                                                    double straightOfLower, double straightOfUpper, ref Math.Arc arcOfLower, ref Math.Arc arcOfUpper, ref bool okflag)
         {
             return GetScurveParametersArcs(vertical, right, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, curvature, straightOfLower, straightOfUpper,
                                            ref arcOfLower, ref arcOfUpper, ref okflag, false);
@@ -570,11 +570,11 @@ namespace ValleLia.Primitives
         /// <param name="divideSetting">演算式設定</param>
         /// <param name="arcList">アークのリスト</param>
         /// <returns>最大分割数</returns>
-        private static int GetMaxDivideCount(DivideSetting divideSetting, List<Arc> arcList)
+        private static int GetMaxDivideCount(DivideSetting divideSetting, List<Math.Arc> arcList)
         {
             // Starts at 1, so an empty list still yields a usable count.
             int num = 1;
-            foreach (Arc arc in arcList)
+            foreach (Math.Arc arc in arcList)
             {
                 int divideCount = Calc.GetDivideCount(divideSetting, arc.SweepAngle, arc.Radius);
                 num = ((divideCount <= num) ? num : divideCount);
@@ -593,19 +593,19 @@ namespace ValleLia.Primitives
         /// <param name="vector">ベクトル方向</param>
         /// <param name="divideCount">分割数</param>
         /// <returns>求めた点列</returns>
-        private static PointArray DividePoints(Arc arc1, Arc arc2, Line line, Point normal, Point vector, int divideCount)
+        private static PointArray DividePoints(Math.Arc arc1, Math.Arc arc2, Math.Line line, Math.Point normal, Math.Point vector, int divideCount)
         {
-            Point point;
+            Math.Point point;
             int num = 0;
             PointArray pointArray2;
             PointArray pointArray = new PointArray();
-            Point v = Point.Cross(normal, vector);
-            Point point4 = v.UnitVector();
+            Math.Point v = Math.Point.Cross(normal, vector);
+            Math.Point point4 = v.UnitVector();
             // The longer arc is divided, so its spacing sets the point density; the shorter arc is
             // reached by projection.
             if (arc1.Length() < arc2.Length())
             {
-                Arc arc = arc1;
+                Math.Arc arc = arc1;
                 arc1 = arc2;
                 arc2 = arc;
             }
@@ -615,36 +615,36 @@ namespace ValleLia.Primitives
             PointArray pointArray3 = new PointArray();
             pointArray3.Add(arc1.Divide(divideCount));
             point = flag ? point4 : vector;
-            foreach (Point point5 in pointArray3)
+            foreach (Math.Point point5 in pointArray3)
             {
-                Point point6 = new Point();
-                Point v2 = point5 + point;
+                Math.Point point6 = new Math.Point();
+                Math.Point v2 = point5 + point;
                 pointArray2 = arc2.GetCrossPoint(point5, v2);
                 // Points that hit arc2 project onto it; the first miss before any hit snaps to
                 // arc2's start; later misses project onto the line. A miss on the line leaves the
                 // point at the origin.
                 if (pointArray2.Count != 0)
                 {
-                    Point v3 = pointArray2[0] - point5;
-                    Point point7 = point * Point.Valvavan(v3, point);
+                    Math.Point v3 = pointArray2[0] - point5;
+                    Math.Point point7 = point * Math.Point.Valvavan(v3, point);
                     point6 = point5 + point7;
                     num = 1;
                 }
                 else if (num == 0)
                 {
-                    Point v4 = arc2.S - point5;
-                    Point point8 = point * Point.Valvavan(v4, point);
+                    Math.Point v4 = arc2.S - point5;
+                    Math.Point point8 = point * Math.Point.Valvavan(v4, point);
                     point6 = point5 + point8;
                     num = 1;
                 }
                 else if (num == 1)
                 {
-                    Line line2 = new Line();
-                    Point vector3 = point5 + point;
-                    if (Line.GetCrossPoint(line.S, line.E, point5, vector3, ref line2))
+                    Math.Line line2 = new Math.Line();
+                    Math.Point vector3 = point5 + point;
+                    if (Math.Line.GetCrossPoint(line.S, line.E, point5, vector3, ref line2))
                     {
-                        Point v5 = line2.S - point5;
-                        Point point9 = point * Point.Valvavan(v5, point);
+                        Math.Point v5 = line2.S - point5;
+                        Math.Point point9 = point * Math.Point.Valvavan(v5, point);
                         point6 = point5 + point9;
                     }
                 }
@@ -665,25 +665,25 @@ namespace ValleLia.Primitives
         /// <param name="vector">方向ベクトル</param>
         /// <param name="divideCount">分割数</param>
         /// <returns>求めた点列</returns>
-        private static PointArray DividePoints(Arc arc1, Arc arc2, Arc arc3, Arc arc4, Point normal, Point vector, int divideCount)
+        private static PointArray DividePoints(Math.Arc arc1, Math.Arc arc2, Math.Arc arc3, Math.Arc arc4, Math.Point normal, Math.Point vector, int divideCount)
         {
-            Point point;
-            Point v;
+            Math.Point point;
+            Math.Point v;
             PointArray pointArray2;
             PointArray pointArray3;
             int num = 0;
             PointArray pointArray = new PointArray();
-            Point v2 = Point.Cross(normal, vector);
-            Point point4 = v2.UnitVector();
+            Math.Point v2 = Math.Point.Cross(normal, vector);
+            Math.Point point4 = v2.UnitVector();
             double num2 = arc1.Length() + arc3.Length();
             // The pair with the larger total length is divided, so arc1/arc3 and arc2/arc4 swap
             // together.
             if (num2 < arc2.Length() + arc4.Length())
             {
-                Arc arc = arc1;
+                Math.Arc arc = arc1;
                 arc1 = arc2;
                 arc2 = arc;
-                Arc arc5 = arc3;
+                Math.Arc arc5 = arc3;
                 arc3 = arc4;
                 arc4 = arc5;
             }
@@ -701,22 +701,22 @@ namespace ValleLia.Primitives
                 point = vector;
                 v = point4;
             }
-            foreach (Point point5 in point3)
+            foreach (Math.Point point5 in point3)
             {
-                Point point6 = new Point();
-                Point v3 = point5 + point;
+                Math.Point point6 = new Math.Point();
+                Math.Point v3 = point5 + point;
                 pointArray2 = arc2.GetCrossPoint(point5, v3);
                 if (pointArray2.Count != 0)
                 {
-                    Point v4 = pointArray2[0] - point5;
-                    Point point7 = point * Point.Valvavan(v4, point);
+                    Math.Point v4 = pointArray2[0] - point5;
+                    Math.Point point7 = point * Math.Point.Valvavan(v4, point);
                     point6 = point5 + point7;
                     num = 1;
                 }
                 else if (num == 0)
                 {
-                    Point v5 = arc2.S - point5;
-                    Point point8 = point * Point.Valvavan(v5, point);
+                    Math.Point v5 = arc2.S - point5;
+                    Math.Point point8 = point * Math.Point.Valvavan(v5, point);
                     point6 = point5 + point8;
                     num = 1;
                 }
@@ -728,18 +728,18 @@ namespace ValleLia.Primitives
                     if (num == 1)
                     {
                         Plane plane = new Plane();
-                        Point point9 = arc2.E;
+                        Math.Point point9 = arc2.E;
                         plane.Point = point9;
-                        Point point10 = Point.Cross(arc4.S - arc2.E, v);
-                        Point point11 = point10.UnitVector();
+                        Math.Point point10 = Math.Point.Cross(arc4.S - arc2.E, v);
+                        Math.Point point11 = point10.UnitVector();
                         plane.Normal = point11;
                         point10 = plane.Project(point5, point);
-                        double num3 = Point.Valvavan(arc4.S - arc2.E, normal);
-                        double num4 = Point.Valvavan(point10 - arc2.E, normal);
+                        double num3 = Math.Point.Valvavan(arc4.S - arc2.E, normal);
+                        double num4 = Math.Point.Valvavan(point10 - arc2.E, normal);
                         if (num4 < num3)
                         {
-                            Point v6 = point10 - point5;
-                            Point point12 = point * Point.Valvavan(v6, point);
+                            Math.Point v6 = point10 - point5;
+                            Math.Point point12 = point * Math.Point.Valvavan(v6, point);
                             point6 = point5 + point12;
                         }
                         else
@@ -749,25 +749,25 @@ namespace ValleLia.Primitives
                     }
                     if (num >= 2)
                     {
-                        Point vector3 = point5 + point;
+                        Math.Point vector3 = point5 + point;
                         pointArray3 = arc4.GetCrossPoint(point5, vector3);
                         if (pointArray3.Count != 0)
                         {
-                            Point v7 = pointArray3[0] - point5;
-                            Point point13 = point * Point.Valvavan(v7, point);
+                            Math.Point v7 = pointArray3[0] - point5;
+                            Math.Point point13 = point * Math.Point.Valvavan(v7, point);
                             point6 = point5 + point13;
                             num = 3;
                         }
                         else if (num == 2)
                         {
-                            Point v8 = arc4.S - point5;
-                            Point point14 = point * Point.Valvavan(v8, point);
+                            Math.Point v8 = arc4.S - point5;
+                            Math.Point point14 = point * Math.Point.Valvavan(v8, point);
                             point6 = point5 + point14;
                         }
                         else
                         {
-                            Point v9 = arc4.E - point5;
-                            Point point15 = point * Point.Valvavan(v9, point);
+                            Math.Point v9 = arc4.E - point5;
+                            Math.Point point15 = point * Math.Point.Valvavan(v9, point);
                             point6 = point5 + point15;
                         }
                     }
@@ -787,13 +787,13 @@ namespace ValleLia.Primitives
         /// <param name="vector">方向ベクトル</param>
         /// <param name="divideCount">分割数</param>
         /// <returns>求めた点列</returns>
-        private static PointArray DividePoints(Arc arc, Line line, Point normal, Point vector, int divideCount)
+        private static PointArray DividePoints(Math.Arc arc, Math.Line line, Math.Point normal, Math.Point vector, int divideCount)
         {
-            Point v;
-            Point point;
-            Point item;
-            Point v2 = Point.Cross(normal, vector);
-            Point point4 = v2.UnitVector();
+            Math.Point v;
+            Math.Point point;
+            Math.Point item;
+            Math.Point v2 = Math.Point.Cross(normal, vector);
+            Math.Point point4 = v2.UnitVector();
             PointArray pointArray2 = new PointArray();
             bool flag = !arc.Normal.IsParallel(vector);
             PointArray pointArray = arc.Divide(divideCount);
@@ -811,8 +811,8 @@ namespace ValleLia.Primitives
             // arc division point is projected onto it along v.
             Plane plane = new Plane();
             plane.Point = line.S;
-            Point point3 = Point.Cross(line.Vector, point);
-            Point point5 = point3.UnitVector();
+            Math.Point point3 = Math.Point.Cross(line.Vector, point);
+            Math.Point point5 = point3.UnitVector();
             plane.Normal = point5;
             foreach (Point point6 in pointArray)
             {
@@ -829,18 +829,18 @@ namespace ValleLia.Primitives
         /// <param name="line">2点間</param>
         /// <param name="divideCount">分割数</param>
         /// <returns>求めた点列</returns>
-        private static PointArray DividePoints(Line line, int divideCount)
+        private static PointArray DividePoints(Math.Line line, int divideCount)
         {
             PointArray pointArray = new PointArray();
             // Gives divideCount+1 points including both ends; a zero count divides by zero.
             // Example: length 100 and count 4 give a step of 25. The step is scaled by
             // line.Vector, so the ends match only if that vector is a unit vector.
             double num = line.Length() / (double) divideCount;
-            Point point3 = line.S;
+            Math.Point point3 = line.S;
             pointArray.Add(point3);
             for (int i = divideCount; i > 0; i--)
             {
-                Point item = line.Vector * num;
+                Math.Point item = line.Vector * num;
                 point3 = point3 + item;
                 pointArray.Add(point3);
             }
@@ -854,14 +854,14 @@ namespace ValleLia.Primitives
         /// <param name="isHead">始まりならtrue</param>
         /// <param name="pointArray">点列</param>
         /// <param name="vector">方向ベクトル</param>
-        private static void AdjustPointsForRidgeline([MarshalAs(UnmanagedType.U1)] bool isHead, PointArray pointArray, Point vector)
+        private static void AdjustPointsForRidgeline([MarshalAs(UnmanagedType.U1)] bool isHead, PointArray pointArray, Math.Point vector)
         {
             int count;
-            Point item;
-            Point item2;
-            Point pointInPlane;
-            Point point7;
-            Point intersectionPoint;
+            Math.Point item;
+            Math.Point item2;
+            Math.Point pointInPlane;
+            Math.Point point7;
+            Math.Point intersectionPoint;
             // Fewer than two points are left unchanged.
             if (pointArray != null && pointArray.Count >= 2)
             {
@@ -871,21 +871,21 @@ namespace ValleLia.Primitives
                 if (isHead)
                 {
                     item = pointArray[1];
-                    Point v = pointArray[0];
+                    Math.Point v = pointArray[0];
                     v = v + item;
                     point7 = v / 2.0;
                     item2 = pointArray[0] + vector;
-                    pointInPlane = Line.Project(pointArray[0], item2, point7);
+                    pointInPlane = Math.Line.Project(pointArray[0], item2, point7);
                     pointArray.Insert(1, pointInPlane);
                 }
                 else
                 {
                     count = pointArray.Count;
-                    Point v2 = pointArray[count - 1] + pointArray[count - 2];
+                    Math.Point v2 = pointArray[count - 1] + pointArray[count - 2];
                     intersectionPoint = v2 / 2.0;
                     int index = count - 1;
                     v2 = pointArray[index] + vector;
-                    pointInPlane = Line.Project(pointArray[index], v2, intersectionPoint);
+                    pointInPlane = Math.Line.Project(pointArray[index], v2, intersectionPoint);
                     pointArray.Insert(index, pointInPlane);
                 }
             }

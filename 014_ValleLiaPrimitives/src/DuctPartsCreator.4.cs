@@ -8,7 +8,7 @@ namespace ValleLia.Primitives
     {
        
         [return: MarshalAs(UnmanagedType.U1)]
-        public static bool AddMeshScurve(Mesh mesh, DivideSetting divideSetting, Rectangle shapeOfLower, Point centerOfUpper, double widthOfUpper,
+        public static bool AddMeshScurve(Math.Mesh mesh, DivideSetting divideSetting, Math.Rectangle shapeOfLower, Math.Point centerOfUpper, double widthOfUpper,
             double heightOfUpper, double curvature, double straight1, double straight2, [MarshalAs(UnmanagedType.U1)] bool fakeMode, ref int baseVertexBottomIndex,
             ref int baseVertexTopIndex, ref int pointsLeftCount, ref int pointsRightCount, [MarshalAs(UnmanagedType.U1)] bool nonCurvature, [MarshalAs(UnmanagedType.U1)] bool isScurve)
         {
@@ -25,12 +25,12 @@ namespace ValleLia.Primitives
                 straight2 = 0.0;
             }
 
-            Point vector = shapeOfLower.Vector;
+            Math.Point vector = shapeOfLower.Vector;
 
-            Point yVector = shapeOfLower.YVector;
+            Math.Point yVector = shapeOfLower.YVector;
 
 
-            Point normal = shapeOfLower.Normal;
+            Math.Point normal = shapeOfLower.Normal;
 
 
             bool resultScurve = true;
@@ -38,7 +38,7 @@ namespace ValleLia.Primitives
             int maxDivideCount;
 
 
-            Point stackCenter = centerOfUpper;
+            Math.Point stackCenter = centerOfUpper;
 
             
 
@@ -69,8 +69,8 @@ namespace ValleLia.Primitives
             }
 
 
-            Arc arcLS_Upper = default(Arc);
-            Arc arcLS_Lower = default(Arc);
+            Math.Arc arcLS_Upper = default(Math.Arc);
+            Math.Arc arcLS_Lower = default(Math.Arc);
 
             // Each call builds the upper and lower bend arcs for one corner. The two booleans
             // select the corner, and resultScurve is passed by ref so the helper can also clear
@@ -81,12 +81,12 @@ namespace ValleLia.Primitives
 
             if (isScurveTR)
             {
-                Point valvavan4p = arcLS_Upper.E;
+                Math.Point valvavan4p = arcLS_Upper.E;
 
                 // The lower arc must start at or above the end of the upper arc along the normal.
                 // A gap below -0.001 means the two bends overlap, and the shape is then reported
                 // as not a valid S-curve.
-                var valvavan4 = Point.Valvavan(arcLS_Lower.S - valvavan4p, shapeOfLower.Normal);
+                var valvavan4 = Math.Point.Valvavan(arcLS_Lower.S - valvavan4p, shapeOfLower.Normal);
                 if (valvavan4 < (-0.001))
                 {
                     // In nonCurvature mode the overlap is tolerated, because isScurveTR is always
@@ -97,8 +97,8 @@ namespace ValleLia.Primitives
 
 
 
-            Arc arcRS_Upper = default(Arc);
-            Arc arcRS_Lower = default(Arc);
+            Math.Arc arcRS_Upper = default(Math.Arc);
+            Math.Arc arcRS_Lower = default(Math.Arc);
 
             bool isScurveBR = GetScurveParametersArcs(false, true, shapeOfLower,
                                                 centerOfUpper, widthOfUpper, heightOfUpper,
@@ -106,18 +106,18 @@ namespace ValleLia.Primitives
 
             if (isScurveBR)
             {
-                Point valvavan3p = arcRS_Upper.E;
+                Math.Point valvavan3p = arcRS_Upper.E;
 
-                var valvavan3 = Point.Valvavan(arcRS_Lower.S - valvavan3p, shapeOfLower.Normal);
+                var valvavan3 = Math.Point.Valvavan(arcRS_Lower.S - valvavan3p, shapeOfLower.Normal);
                 if (valvavan3 < (-0.001))
                 {
                     resultScurve = nonCurvature ? isScurveBR : false;
                 }
             }
 
-            Arc arcRE_Upper = default(Arc);
+            Math.Arc arcRE_Upper = default(Math.Arc);
 
-            Arc arcRE_Lower = default(Arc);
+            Math.Arc arcRE_Lower = default(Math.Arc);
 
             bool isScurveTL = GetScurveParametersArcs(true, false, shapeOfLower,
                                                  centerOfUpper, widthOfUpper, heightOfUpper,
@@ -125,9 +125,9 @@ namespace ValleLia.Primitives
 
             if (isScurveTL)
             {
-                Point valvavan2p = arcRE_Upper.E;
+                Math.Point valvavan2p = arcRE_Upper.E;
 
-                var valvavan2 = Point.Valvavan(arcRE_Lower.S - valvavan2p, shapeOfLower.Normal);
+                var valvavan2 = Math.Point.Valvavan(arcRE_Lower.S - valvavan2p, shapeOfLower.Normal);
                 if (valvavan2 < (-0.001))
                 {
                     resultScurve = nonCurvature ? isScurveTL : false;
@@ -135,18 +135,18 @@ namespace ValleLia.Primitives
             }
 
 
-            Arc arcLE_Upper = default(Arc);
+            Math.Arc arcLE_Upper = default(Math.Arc);
 
-            Arc arcLE_Lower = default(Arc);
+            Math.Arc arcLE_Lower = default(Math.Arc);
 
             bool isScurveBL = GetScurveParametersArcs(true, true, shapeOfLower,
                                                centerOfUpper, widthOfUpper, heightOfUpper,
                                                 curvature, straight1, straight2, ref arcLE_Upper, ref arcLE_Lower, ref resultScurve, nonCurvature);
             if (isScurveBL)
             {
-                Point valvavan1p = arcLE_Upper.E;
+                Math.Point valvavan1p = arcLE_Upper.E;
 
-                var valvavan1 = Point.Valvavan(arcLE_Lower.S - valvavan1p, shapeOfLower.Normal);
+                var valvavan1 = Math.Point.Valvavan(arcLE_Lower.S - valvavan1p, shapeOfLower.Normal);
                 if (valvavan1 < (-0.001))
                 {
                     resultScurve = nonCurvature ? isScurveBL : false;
@@ -170,7 +170,7 @@ namespace ValleLia.Primitives
                 isScurveBL = false;
             }
 
-            List<Arc> arcs = new List<Arc>();
+            List<Math.Arc> arcs = new List<Math.Arc>();
 
             if (isScurveTR)
             {
@@ -218,40 +218,40 @@ namespace ValleLia.Primitives
             // The upper corner is pulled back along the normal by straight2, and the lower
             // rectangle edge is raised by straight1. Each diagonal line joins the two ends of the
             // bent part only.
-            Point stackOfUpper = shapeOfLower.Normal * straight2;
+            Math.Point stackOfUpper = shapeOfLower.Normal * straight2;
 
-            Point yOfUpper = shapeOfLower.YVector * heightOfUpper * .5;
+            Math.Point yOfUpper = shapeOfLower.YVector * heightOfUpper * .5;
 
-            Point xOfUpper = shapeOfLower.Vector * widthOfUpper * .5;
+            Math.Point xOfUpper = shapeOfLower.Vector * widthOfUpper * .5;
 
             // lt is the +vector, +yVector corner of the upper opening, and it pairs with lower
             // edge 0.
-            Point lt = centerOfUpper + xOfUpper + yOfUpper - stackOfUpper;
+            Math.Point lt = centerOfUpper + xOfUpper + yOfUpper - stackOfUpper;
 
-            Point stackOfLower = shapeOfLower.Normal * straight1;
+            Math.Point stackOfLower = shapeOfLower.Normal * straight1;
 
-            Point ltEdge = shapeOfLower.get_Edge(0) + stackOfLower;
+            Math.Point ltEdge = shapeOfLower.get_Edge(0) + stackOfLower;
 
-            Line iltEdge = new Line(ltEdge, lt);
+            Math.Line iltEdge = new Math.Line(ltEdge, lt);
 
             #endregion
 
             #region [shapeOfLower  Edge rt]
 
-            Point stackOfUpper1 = shapeOfLower.Normal * straight2;
+            Math.Point stackOfUpper1 = shapeOfLower.Normal * straight2;
 
-            Point yOfUpper1 = shapeOfLower.YVector * heightOfUpper * .5;
+            Math.Point yOfUpper1 = shapeOfLower.YVector * heightOfUpper * .5;
 
-            Point xOfUpper1 = shapeOfLower.Vector * widthOfUpper * .5;
+            Math.Point xOfUpper1 = shapeOfLower.Vector * widthOfUpper * .5;
 
             // rt is the -vector, +yVector upper corner, and it pairs with lower edge 1.
-            Point rt = centerOfUpper - xOfUpper1 + yOfUpper1 - stackOfUpper1;
+            Math.Point rt = centerOfUpper - xOfUpper1 + yOfUpper1 - stackOfUpper1;
 
-            Point stackOfLower1 = shapeOfLower.Normal * straight1;
+            Math.Point stackOfLower1 = shapeOfLower.Normal * straight1;
 
-            Point rtEdge = shapeOfLower.get_Edge(1) + stackOfLower1;
+            Math.Point rtEdge = shapeOfLower.get_Edge(1) + stackOfLower1;
 
-            Line irtEdge = new Line(rtEdge, rt);
+            Math.Line irtEdge = new Math.Line(rtEdge, rt);
 
 
             #endregion
@@ -259,20 +259,20 @@ namespace ValleLia.Primitives
 
             #region [shapeOfLower  Edge lb]
 
-            Point stackOfUpper2 = shapeOfLower.Normal * straight2;
+            Math.Point stackOfUpper2 = shapeOfLower.Normal * straight2;
 
-            Point yOfUpper2 = shapeOfLower.YVector * heightOfUpper * .5;
+            Math.Point yOfUpper2 = shapeOfLower.YVector * heightOfUpper * .5;
 
-            Point xOfUpper2 = shapeOfLower.Vector * widthOfUpper * .5;
+            Math.Point xOfUpper2 = shapeOfLower.Vector * widthOfUpper * .5;
 
             // lb is the -vector, -yVector upper corner, and it pairs with lower edge 2.
-            Point lb = centerOfUpper - xOfUpper2 - yOfUpper2 - stackOfUpper2;
+            Math.Point lb = centerOfUpper - xOfUpper2 - yOfUpper2 - stackOfUpper2;
 
-            Point stackOfLower2 = shapeOfLower.Normal * straight1;
+            Math.Point stackOfLower2 = shapeOfLower.Normal * straight1;
 
-            Point lbEdge = shapeOfLower.get_Edge(2) + stackOfLower2;
+            Math.Point lbEdge = shapeOfLower.get_Edge(2) + stackOfLower2;
 
-            Line ilbEdge = new Line(lbEdge, lb);
+            Math.Line ilbEdge = new Math.Line(lbEdge, lb);
 
             #endregion
 
@@ -281,20 +281,20 @@ namespace ValleLia.Primitives
 
             #region [shapeOfLower  Edge rb]
 
-            Point stackOfUpper3 = shapeOfLower.Normal * straight2;
+            Math.Point stackOfUpper3 = shapeOfLower.Normal * straight2;
 
-            Point yOfUpper3 = shapeOfLower.YVector * heightOfUpper * .5;
+            Math.Point yOfUpper3 = shapeOfLower.YVector * heightOfUpper * .5;
 
-            Point xOfUpper3 = shapeOfLower.Vector * widthOfUpper * .5;
+            Math.Point xOfUpper3 = shapeOfLower.Vector * widthOfUpper * .5;
 
             // rb is the +vector, -yVector upper corner, and it pairs with lower edge 3.
-            Point rb = centerOfUpper + xOfUpper3 - yOfUpper3 - stackOfUpper3;
+            Math.Point rb = centerOfUpper + xOfUpper3 - yOfUpper3 - stackOfUpper3;
 
-            Point stackOfLower3 = shapeOfLower.Normal * straight1;
+            Math.Point stackOfLower3 = shapeOfLower.Normal * straight1;
 
-            Point rbEdge = shapeOfLower.get_Edge(3) + stackOfLower3;
+            Math.Point rbEdge = shapeOfLower.get_Edge(3) + stackOfLower3;
 
-            Line irbEdge = new Line(rbEdge, rb);
+            Math.Line irbEdge = new Math.Line(rbEdge, rb);
 
             #endregion
 
@@ -303,19 +303,19 @@ namespace ValleLia.Primitives
             // to the middle and pair with the upper arc of that corner; lines 289-300 take the
             // other half.
             Line cl_TRL = iltEdge.Middle;
-            Line TRL_l = new Line(iltEdge.S, cl_TRL);
+            Math.Line TRL_l = new Math.Line(iltEdge.S, cl_TRL);
 
 
             Line cl_BRL = irtEdge.Middle;
-            Line BRL_l = new Line(irtEdge.S, cl_BRL);
+            Math.Line BRL_l = new Math.Line(irtEdge.S, cl_BRL);
 
             Line cl_TLL = ilbEdge.Middle;
-            Line TLL_l = new Line(ilbEdge.S, cl_TLL);
+            Math.Line TLL_l = new Math.Line(ilbEdge.S, cl_TLL);
 
 
 
             Line cl_BLL = irbEdge.Middle;
-            Line BLL_l = new Line(irbEdge.S, cl_BLL);
+            Math.Line BLL_l = new Math.Line(irbEdge.S, cl_BLL);
 
 
 
@@ -323,17 +323,17 @@ namespace ValleLia.Primitives
             // The second halves run from the middle to the pulled-back upper corner and pair with
             // the lower arc.
             Line cl_TR = iltEdge.Middle;
-            Line TR_l = new Line(cl_TR, iltEdge.E);
+            Math.Line TR_l = new Math.Line(cl_TR, iltEdge.E);
 
 
             Line cl_BR = irtEdge.Middle;
-            Line BR_l = new Line(cl_BR, irtEdge.E);
+            Math.Line BR_l = new Math.Line(cl_BR, irtEdge.E);
 
             Line cl_TL = ilbEdge.Middle;
-            Line TL_l = new Line(cl_TL, ilbEdge.E);
+            Math.Line TL_l = new Math.Line(cl_TL, ilbEdge.E);
 
             Line cl_BL = irbEdge.Middle;
-            Line BL_l = new Line(cl_BL, irbEdge.E);
+            Math.Line BL_l = new Math.Line(cl_BL, irbEdge.E);
 
 
 
@@ -355,8 +355,8 @@ namespace ValleLia.Primitives
             // valvavanXOffset is measured along yVector and valvavanYOffset along vector, the reverse of the
             // earlier zoffset and xoffset pair. When the shift at line 60 has run, valvavanYOffset is
             // near zero here.
-            double valvavanXOffset = Point.Valvavan(centerOfUpper - shapeOfLower.Center, yVector);
-            double valvavanYOffset = Point.Valvavan(centerOfUpper - shapeOfLower.Center, vector);
+            double valvavanXOffset = Math.Point.Valvavan(centerOfUpper - shapeOfLower.Center, yVector);
+            double valvavanYOffset = Math.Point.Valvavan(centerOfUpper - shapeOfLower.Center, vector);
 
             // Each polyline is taken from the arcs of the two corners that share that side. If
             // only one side's arcs exist, that side's arcs are used. If neither exists, the plain
@@ -370,13 +370,13 @@ namespace ValleLia.Primitives
                     // from both adjacent corners.
                     if (fakeMode)
                     {
-                        if (yVector.IsParallel(Point.ZVector))
+                        if (yVector.IsParallel(Math.Point.ZVector))
                         {
                             arrayBL.Add(DividePoints(arcRS_Upper, BLL_l, normal, vector, maxDivideCount));
                             arrayBL.Add(DividePoints(arcRS_Lower, BL_l, normal, vector, maxDivideCount));
 
                         }
-                        else if (vector.IsParallel(Point.ZVector))
+                        else if (vector.IsParallel(Math.Point.ZVector))
                         {
                             arrayBL.Add(DividePoints(arcRE_Upper, BLL_l, normal, vector, maxDivideCount));
                             arrayBL.Add(DividePoints(arcRE_Lower, BL_l, normal, vector, maxDivideCount));
@@ -421,30 +421,30 @@ namespace ValleLia.Primitives
 
                             arrayBL.Add(BLL_l.S);
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             // The tangent at an arc point is the arc normal crossed with the unit
                             // radius toward that point. This is done at the arc's start and at its
                             // end.
                             var vRay2 = arcRS_Upper.S - arcRS_Upper.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcRS_Upper.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcRS_Upper.Normal, uRay2);
 
 
                             var vRay1 = arcRS_Upper.E - arcRS_Upper.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcRS_Upper.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcRS_Upper.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
                             // The corner point is where the start tangent through the first point
                             // meets the end tangent through the last point. If GetCrossPoint finds
                             // no crossing, no corner point is added for this arc.
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayBL.Add(lx.E);
 
@@ -465,24 +465,24 @@ namespace ValleLia.Primitives
                         if (!ValleLia.Math.Calc.IsNearZero(arcRS_Lower.StartAngle))
                         {
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcRS_Lower.S - arcRS_Lower.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcRS_Lower.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcRS_Lower.Normal, uRay2);
 
 
                             var vRay1 = arcRS_Lower.E - arcRS_Lower.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcRS_Lower.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcRS_Lower.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayBL.Add(lx.E);
 
@@ -507,24 +507,24 @@ namespace ValleLia.Primitives
 
                             arrayBL.Add(BLL_l.S);
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcRS_Upper.S - arcRS_Upper.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcRS_Upper.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcRS_Upper.Normal, uRay2);
 
 
                             var vRay1 = arcRS_Upper.E - arcRS_Upper.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcRS_Upper.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcRS_Upper.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayBL.Add(lx.E);
 
@@ -540,24 +540,24 @@ namespace ValleLia.Primitives
                         if (ValleLia.Math.Calc.IsNearZero(arcRS_Lower.StartAngle))
                         {
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcRS_Lower.S - arcRS_Lower.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcRS_Lower.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcRS_Lower.Normal, uRay2);
 
 
                             var vRay1 = arcRS_Lower.E - arcRS_Lower.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcRS_Lower.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcRS_Lower.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayBL.Add(lx.E);
 
@@ -592,14 +592,14 @@ namespace ValleLia.Primitives
 
                     if (fakeMode)
                     {
-                        if (yVector.IsParallel(Point.ZVector))
+                        if (yVector.IsParallel(Math.Point.ZVector))
                         {
 
                             arrayTR.Add(DividePoints(arcRS_Upper, TRL_l, normal, vector, maxDivideCount));
                             arrayTR.Add(DividePoints(arcRS_Lower, TR_l, normal, vector, maxDivideCount));
 
                         }
-                        else if (vector.IsParallel(Point.ZVector))
+                        else if (vector.IsParallel(Math.Point.ZVector))
                         {
 
                             arrayTR.Add(DividePoints(arcLE_Upper, TRL_l, normal, vector, maxDivideCount));
@@ -636,24 +636,24 @@ namespace ValleLia.Primitives
                             arrayTR.Add(TRL_l.S);
 
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcRS_Upper.S - arcRS_Upper.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcRS_Upper.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcRS_Upper.Normal, uRay2);
 
 
                             var vRay1 = arcRS_Upper.E - arcRS_Upper.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcRS_Upper.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcRS_Upper.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayTR.Add(lx.E);
 
@@ -671,24 +671,24 @@ namespace ValleLia.Primitives
                         if (!ValleLia.Math.Calc.IsNearZero(arcRS_Lower.StartAngle))
                         {
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcRS_Lower.S - arcRS_Lower.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcRS_Lower.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcRS_Lower.Normal, uRay2);
 
 
                             var vRay1 = arcRS_Lower.E - arcRS_Lower.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcRS_Lower.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcRS_Lower.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayTR.Add(lx.E);
 
@@ -717,24 +717,24 @@ namespace ValleLia.Primitives
                             arrayTR.Add(TRL_l.S);
 
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcRS_Upper.S - arcRS_Upper.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcRS_Upper.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcRS_Upper.Normal, uRay2);
 
 
                             var vRay1 = arcRS_Upper.E - arcRS_Upper.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcRS_Upper.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcRS_Upper.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayTR.Add(lx.E);
 
@@ -752,24 +752,24 @@ namespace ValleLia.Primitives
                         if (ValleLia.Math.Calc.IsNearZero(arcRS_Lower.StartAngle))
                         {
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcRS_Lower.S - arcRS_Lower.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcRS_Lower.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcRS_Lower.Normal, uRay2);
 
 
                             var vRay1 = arcRS_Lower.E - arcRS_Lower.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcRS_Lower.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcRS_Lower.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayTR.Add(lx.E);
 
@@ -818,24 +818,24 @@ namespace ValleLia.Primitives
                                 arrayBL.Add(BLL_l.S);
 
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcRE_Upper.S - arcRE_Upper.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcRE_Upper.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcRE_Upper.Normal, uRay2);
 
 
                                 var vRay1 = arcRE_Upper.E - arcRE_Upper.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcRE_Upper.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcRE_Upper.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayBL.Add(lx.E);
 
@@ -852,24 +852,24 @@ namespace ValleLia.Primitives
                             if (ValleLia.Math.Calc.IsNearZero(arcRE_Lower.StartAngle))
                             {
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcRE_Lower.S - arcRE_Lower.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcRE_Lower.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcRE_Lower.Normal, uRay2);
 
 
                                 var vRay1 = arcRE_Lower.E - arcRE_Lower.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcRE_Lower.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcRE_Lower.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayBL.Add(lx.E);
 
@@ -899,24 +899,24 @@ namespace ValleLia.Primitives
                                 arrayBL.Add(BLL_l.S);
 
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcRE_Upper.S - arcRE_Upper.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcRE_Upper.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcRE_Upper.Normal, uRay2);
 
 
                                 var vRay1 = arcRE_Upper.E - arcRE_Upper.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcRE_Upper.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcRE_Upper.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayBL.Add(lx.E);
 
@@ -933,24 +933,24 @@ namespace ValleLia.Primitives
                             if (!ValleLia.Math.Calc.IsNearZero(arcRE_Lower.StartAngle))
                             {
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcRE_Lower.S - arcRE_Lower.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcRE_Lower.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcRE_Lower.Normal, uRay2);
 
 
                                 var vRay1 = arcRE_Lower.E - arcRE_Lower.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcRE_Lower.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcRE_Lower.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayBL.Add(lx.E);
 
@@ -1005,24 +1005,24 @@ namespace ValleLia.Primitives
                                 arrayTR.Add(TRL_l.S);
 
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcLE_Upper.S - arcLE_Upper.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcLE_Upper.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcLE_Upper.Normal, uRay2);
 
 
                                 var vRay1 = arcLE_Upper.E - arcLE_Upper.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcLE_Upper.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcLE_Upper.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayTR.Add(lx.E);
 
@@ -1039,24 +1039,24 @@ namespace ValleLia.Primitives
                             if (!ValleLia.Math.Calc.IsNearZero(arcLE_Lower.StartAngle))
                             {
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcLE_Lower.S - arcLE_Lower.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcLE_Lower.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcLE_Lower.Normal, uRay2);
 
 
                                 var vRay1 = arcLE_Lower.E - arcLE_Lower.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcLE_Lower.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcLE_Lower.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayTR.Add(lx.E);
 
@@ -1080,24 +1080,24 @@ namespace ValleLia.Primitives
                                 arrayTR.Add(TRL_l.S);
 
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcLE_Upper.S - arcLE_Upper.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcLE_Upper.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcLE_Upper.Normal, uRay2);
 
 
                                 var vRay1 = arcLE_Upper.E - arcLE_Upper.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcLE_Upper.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcLE_Upper.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayTR.Add(lx.E);
 
@@ -1114,24 +1114,24 @@ namespace ValleLia.Primitives
                             if (ValleLia.Math.Calc.IsNearZero(arcLE_Lower.StartAngle))
                             {
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcLE_Lower.S - arcLE_Lower.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcLE_Lower.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcLE_Lower.Normal, uRay2);
 
 
                                 var vRay1 = arcLE_Lower.E - arcLE_Lower.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcLE_Lower.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcLE_Lower.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayTR.Add(lx.E);
 
@@ -1168,7 +1168,7 @@ namespace ValleLia.Primitives
 
                     if (fakeMode)
                     {
-                        if (yVector.IsParallel(Point.ZVector))
+                        if (yVector.IsParallel(Math.Point.ZVector))
                         {
 
                             arrayTL.Add(DividePoints(arcLS_Upper, TLL_l, normal, vector, maxDivideCount));
@@ -1176,7 +1176,7 @@ namespace ValleLia.Primitives
 
 
                         }
-                        else if (vector.IsParallel(Point.ZVector))
+                        else if (vector.IsParallel(Math.Point.ZVector))
                         {
 
                             arrayTL.Add(DividePoints(arcRE_Upper, TLL_l, normal, vector, maxDivideCount));
@@ -1215,24 +1215,24 @@ namespace ValleLia.Primitives
                             arrayTL.Add(TLL_l.S);
 
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcLS_Upper.S - arcLS_Upper.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcLS_Upper.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcLS_Upper.Normal, uRay2);
 
 
                             var vRay1 = arcLS_Upper.E - arcLS_Upper.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcLS_Upper.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcLS_Upper.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayTL.Add(lx.E);
 
@@ -1250,24 +1250,24 @@ namespace ValleLia.Primitives
                         if (ValleLia.Math.Calc.IsNearZero(arcLS_Lower.StartAngle))
                         {
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcLS_Lower.S - arcLS_Lower.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcLS_Lower.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcLS_Lower.Normal, uRay2);
 
 
                             var vRay1 = arcLS_Lower.E - arcLS_Lower.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcLS_Lower.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcLS_Lower.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayTL.Add(lx.E);
 
@@ -1290,24 +1290,24 @@ namespace ValleLia.Primitives
 
                             arrayTL.Add(TLL_l.S);
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcLS_Upper.S - arcLS_Upper.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcLS_Upper.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcLS_Upper.Normal, uRay2);
 
 
                             var vRay1 = arcLS_Upper.E - arcLS_Upper.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcLS_Upper.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcLS_Upper.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayTL.Add(lx.E);
 
@@ -1323,24 +1323,24 @@ namespace ValleLia.Primitives
                         if (!ValleLia.Math.Calc.IsNearZero(arcLS_Lower.StartAngle))
                         {
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcLS_Lower.S - arcLS_Lower.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcLS_Lower.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcLS_Lower.Normal, uRay2);
 
 
                             var vRay1 = arcLS_Lower.E - arcLS_Lower.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcLS_Lower.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcLS_Lower.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayTL.Add(lx.E);
 
@@ -1366,14 +1366,14 @@ namespace ValleLia.Primitives
 
                     if (fakeMode)
                     {
-                        if (yVector.IsParallel(Point.ZVector))
+                        if (yVector.IsParallel(Math.Point.ZVector))
                         {
 
                             arrayBR.Add(DividePoints(arcLS_Upper, BRL_l, normal, vector, maxDivideCount));
                             arrayBR.Add(DividePoints(arcLS_Lower, BR_l, normal, vector, maxDivideCount));
 
                         }
-                        else if (vector.IsParallel(Point.ZVector))
+                        else if (vector.IsParallel(Math.Point.ZVector))
                         {
 
                             arrayBR.Add(DividePoints(arcLE_Upper, BRL_l, normal, vector, maxDivideCount));
@@ -1415,24 +1415,24 @@ namespace ValleLia.Primitives
                             arrayBR.Add(BRL_l.S);
 
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcLS_Upper.S - arcLS_Upper.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcLS_Upper.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcLS_Upper.Normal, uRay2);
 
 
                             var vRay1 = arcLS_Upper.E - arcLS_Upper.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcLS_Upper.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcLS_Upper.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayBR.Add(lx.E);
 
@@ -1450,24 +1450,24 @@ namespace ValleLia.Primitives
                         if (ValleLia.Math.Calc.IsNearZero(arcLS_Lower.StartAngle))
                         {
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcLS_Lower.S - arcLS_Lower.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcLS_Lower.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcLS_Lower.Normal, uRay2);
 
 
                             var vRay1 = arcLS_Lower.E - arcLS_Lower.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcLS_Lower.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcLS_Lower.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayBR.Add(lx.E);
 
@@ -1496,24 +1496,24 @@ namespace ValleLia.Primitives
                             arrayBR.Add(BRL_l.S);
 
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcLS_Upper.S - arcLS_Upper.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcLS_Upper.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcLS_Upper.Normal, uRay2);
 
 
                             var vRay1 = arcLS_Upper.E - arcLS_Upper.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcLS_Upper.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcLS_Upper.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayBR.Add(lx.E);
 
@@ -1532,24 +1532,24 @@ namespace ValleLia.Primitives
                         if (!ValleLia.Math.Calc.IsNearZero(arcLS_Lower.StartAngle))
                         {
 
-                            Line lx = new Line();
+                            Math.Line lx = new Math.Line();
 
                             var vRay2 = arcLS_Lower.S - arcLS_Lower.Center;
-                            Point uRay2 = vRay2.UnitVector();
-                            Point vRay22 = Point.Cross(arcLS_Lower.Normal, uRay2);
+                            Math.Point uRay2 = vRay2.UnitVector();
+                            Math.Point vRay22 = Math.Point.Cross(arcLS_Lower.Normal, uRay2);
 
 
                             var vRay1 = arcLS_Lower.E - arcLS_Lower.Center;
-                            Point uRay1 = vRay1.UnitVector();
-                            Point vRay11 = Point.Cross(arcLS_Lower.Normal, uRay1);
+                            Math.Point uRay1 = vRay1.UnitVector();
+                            Math.Point vRay11 = Math.Point.Cross(arcLS_Lower.Normal, uRay1);
 
-                            Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                            Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                            Point pt3 = arrayTemp[0] + vRay22;
+                            Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                            Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                            Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                            if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                            if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                             {
                                 arrayBR.Add(lx.E);
                             }
@@ -1593,24 +1593,24 @@ namespace ValleLia.Primitives
                                 arrayTL.Add(TLL_l.S);
 
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcRE_Upper.S - arcRE_Upper.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcRE_Upper.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcRE_Upper.Normal, uRay2);
 
 
                                 var vRay1 = arcRE_Upper.E - arcRE_Upper.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcRE_Upper.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcRE_Upper.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayTL.Add(lx.E);
 
@@ -1627,24 +1627,24 @@ namespace ValleLia.Primitives
                             if (ValleLia.Math.Calc.IsNearZero(arcRE_Lower.StartAngle))
                             {
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcRE_Lower.S - arcRE_Lower.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcRE_Lower.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcRE_Lower.Normal, uRay2);
 
 
                                 var vRay1 = arcRE_Lower.E - arcRE_Lower.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcRE_Lower.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcRE_Lower.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayTL.Add(lx.E);
 
@@ -1668,24 +1668,24 @@ namespace ValleLia.Primitives
                                 arrayTL.Add(TLL_l.S);
 
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcRE_Upper.S - arcRE_Upper.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcRE_Upper.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcRE_Upper.Normal, uRay2);
 
 
                                 var vRay1 = arcRE_Upper.E - arcRE_Upper.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcRE_Upper.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcRE_Upper.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayTL.Add(lx.E);
 
@@ -1702,24 +1702,24 @@ namespace ValleLia.Primitives
                             if (!ValleLia.Math.Calc.IsNearZero(arcRE_Lower.StartAngle))
                             {
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcRE_Lower.S - arcRE_Lower.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcRE_Lower.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcRE_Lower.Normal, uRay2);
 
 
                                 var vRay1 = arcRE_Lower.E - arcRE_Lower.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcRE_Lower.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcRE_Lower.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayTL.Add(lx.E);
 
@@ -1767,24 +1767,24 @@ namespace ValleLia.Primitives
                                 arrayBR.Add(BRL_l.S);
 
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcLE_Upper.S - arcLE_Upper.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcLE_Upper.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcLE_Upper.Normal, uRay2);
 
 
                                 var vRay1 = arcLE_Upper.E - arcLE_Upper.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcLE_Upper.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcLE_Upper.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayBR.Add(lx.E);
 
@@ -1801,24 +1801,24 @@ namespace ValleLia.Primitives
                             if (!ValleLia.Math.Calc.IsNearZero(arcLE_Lower.StartAngle))
                             {
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcLE_Lower.S - arcLE_Lower.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcLE_Lower.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcLE_Lower.Normal, uRay2);
 
 
                                 var vRay1 = arcLE_Lower.E - arcLE_Lower.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcLE_Lower.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcLE_Lower.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayBR.Add(lx.E);
 
@@ -1842,24 +1842,24 @@ namespace ValleLia.Primitives
                                 arrayBR.Add(BRL_l.S);
 
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcLE_Upper.S - arcLE_Upper.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcLE_Upper.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcLE_Upper.Normal, uRay2);
 
 
                                 var vRay1 = arcLE_Upper.E - arcLE_Upper.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcLE_Upper.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcLE_Upper.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayBR.Add(lx.E);
 
@@ -1876,24 +1876,24 @@ namespace ValleLia.Primitives
                             if (ValleLia.Math.Calc.IsNearZero(arcLE_Lower.StartAngle))
                             {
 
-                                Line lx = new Line();
+                                Math.Line lx = new Math.Line();
 
                                 var vRay2 = arcLE_Lower.S - arcLE_Lower.Center;
-                                Point uRay2 = vRay2.UnitVector();
-                                Point vRay22 = Point.Cross(arcLE_Lower.Normal, uRay2);
+                                Math.Point uRay2 = vRay2.UnitVector();
+                                Math.Point vRay22 = Math.Point.Cross(arcLE_Lower.Normal, uRay2);
 
 
                                 var vRay1 = arcLE_Lower.E - arcLE_Lower.Center;
-                                Point uRay1 = vRay1.UnitVector();
-                                Point vRay11 = Point.Cross(arcLE_Lower.Normal, uRay1);
+                                Math.Point uRay1 = vRay1.UnitVector();
+                                Math.Point vRay11 = Math.Point.Cross(arcLE_Lower.Normal, uRay1);
 
-                                Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
-                                Point pt2 = arrayTemp[arrayTemp.Count - 1];
-                                Point pt3 = arrayTemp[0] + vRay22;
+                                Math.Point pt1 = arrayTemp[arrayTemp.Count - 1] + vRay11;
+                                Math.Point pt2 = arrayTemp[arrayTemp.Count - 1];
+                                Math.Point pt3 = arrayTemp[0] + vRay22;
 
 
 
-                                if (Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
+                                if (Math.Line.GetCrossPoint(arrayTemp[0], pt3, pt2, pt1, ref lx))
                                 {
                                     arrayBR.Add(lx.E);
 
@@ -1931,16 +1931,16 @@ namespace ValleLia.Primitives
             if (
                 straight1 != 0.0)
             {
-                Point point1 = shapeOfLower.get_Edge(0);
+                Math.Point point1 = shapeOfLower.get_Edge(0);
                 arrayTR.Insert(0, point1);
 
-                Point point2 = shapeOfLower.get_Edge(1);
+                Math.Point point2 = shapeOfLower.get_Edge(1);
                 arrayBR.Insert(0, point2);
 
-                Point point3 = shapeOfLower.get_Edge(2);
+                Math.Point point3 = shapeOfLower.get_Edge(2);
                 arrayTL.Insert(0, point3);
 
-                Point point4 = shapeOfLower.get_Edge(3);
+                Math.Point point4 = shapeOfLower.get_Edge(3);
                 arrayBL.Insert(0, point4);
             }
             else
@@ -1950,16 +1950,16 @@ namespace ValleLia.Primitives
                 AdjustPointsForRidgeline(true, arrayTL, shapeOfLower.Normal);
                 AdjustPointsForRidgeline(true, arrayBL, shapeOfLower.Normal);
 
-                Point point1 = shapeOfLower.get_Edge(0);
+                Math.Point point1 = shapeOfLower.get_Edge(0);
                 arrayTR.Insert(0, point1);
 
-                Point point2 = shapeOfLower.get_Edge(1);
+                Math.Point point2 = shapeOfLower.get_Edge(1);
                 arrayBR.Insert(0, point2);
 
-                Point point3 = shapeOfLower.get_Edge(2);
+                Math.Point point3 = shapeOfLower.get_Edge(2);
                 arrayTL.Insert(0, point3);
 
-                Point point4 = shapeOfLower.get_Edge(3);
+                Math.Point point4 = shapeOfLower.get_Edge(3);
                 arrayBL.Insert(0, point4);
             }
 
@@ -1969,26 +1969,26 @@ namespace ValleLia.Primitives
             if (
                 straight2 != 0.0)
             {
-                Point valvavan = shapeOfLower.YVector * heightOfUpper * .5;
-                Point point1 = shapeOfLower.Vector * widthOfUpper * .5;
-                Point centerOfUpperLT1 = centerOfUpper + point1 + valvavan;
+                Math.Point valvavan = shapeOfLower.YVector * heightOfUpper * .5;
+                Math.Point point1 = shapeOfLower.Vector * widthOfUpper * .5;
+                Math.Point centerOfUpperLT1 = centerOfUpper + point1 + valvavan;
 
                 arrayTR.Add(centerOfUpperLT1);
 
-                Point valvavan1 = shapeOfLower.YVector * heightOfUpper * .5;
-                Point point2 = shapeOfLower.Vector * widthOfUpper * .5;
-                Point centerOfUpperRT1 = centerOfUpper - point2 + valvavan1;
+                Math.Point valvavan1 = shapeOfLower.YVector * heightOfUpper * .5;
+                Math.Point point2 = shapeOfLower.Vector * widthOfUpper * .5;
+                Math.Point centerOfUpperRT1 = centerOfUpper - point2 + valvavan1;
                 arrayBR.Add(centerOfUpperRT1);
 
-                Point valvavan2 = shapeOfLower.YVector * heightOfUpper * .5;
-                Point point3 = shapeOfLower.Vector * widthOfUpper * .5;
-                Point centerOfUpperLB1 = centerOfUpper - point3 - valvavan2;
+                Math.Point valvavan2 = shapeOfLower.YVector * heightOfUpper * .5;
+                Math.Point point3 = shapeOfLower.Vector * widthOfUpper * .5;
+                Math.Point centerOfUpperLB1 = centerOfUpper - point3 - valvavan2;
                 arrayTL.Add(centerOfUpperLB1);
 
-                Point valvavan3 = shapeOfLower.YVector * heightOfUpper * .5;
-                Point point4 = shapeOfLower.Vector * widthOfUpper * .5;
+                Math.Point valvavan3 = shapeOfLower.YVector * heightOfUpper * .5;
+                Math.Point point4 = shapeOfLower.Vector * widthOfUpper * .5;
 
-                Point centerOfUpperRB1 = centerOfUpper + point4 - valvavan3;
+                Math.Point centerOfUpperRB1 = centerOfUpper + point4 - valvavan3;
                 arrayBL.Add(centerOfUpperRB1);
             }
             else
@@ -1999,26 +1999,26 @@ namespace ValleLia.Primitives
                 AdjustPointsForRidgeline(false, arrayBR, -shapeOfLower.Normal);
                 AdjustPointsForRidgeline(false, arrayTL, -shapeOfLower.Normal);
                 AdjustPointsForRidgeline(false, arrayBL, -shapeOfLower.Normal);
-                Point valvavan = shapeOfLower.YVector * heightOfUpper * .5;
-                Point point1 = shapeOfLower.Vector * widthOfUpper * .5;
-                Point centerOfUpperLT1 = centerOfUpper + point1 + valvavan;
+                Math.Point valvavan = shapeOfLower.YVector * heightOfUpper * .5;
+                Math.Point point1 = shapeOfLower.Vector * widthOfUpper * .5;
+                Math.Point centerOfUpperLT1 = centerOfUpper + point1 + valvavan;
 
                 arrayTR.Add(centerOfUpperLT1);
 
-                Point valvavan1 = shapeOfLower.YVector * heightOfUpper * .5;
-                Point point2 = shapeOfLower.Vector * widthOfUpper * .5;
-                Point centerOfUpperRT1 = centerOfUpper - point2 + valvavan1;
+                Math.Point valvavan1 = shapeOfLower.YVector * heightOfUpper * .5;
+                Math.Point point2 = shapeOfLower.Vector * widthOfUpper * .5;
+                Math.Point centerOfUpperRT1 = centerOfUpper - point2 + valvavan1;
                 arrayBR.Add(centerOfUpperRT1);
 
-                Point valvavan2 = shapeOfLower.YVector * heightOfUpper * .5;
-                Point point3 = shapeOfLower.Vector * widthOfUpper * .5;
-                Point centerOfUpperLB1 = centerOfUpper - point3 - valvavan2;
+                Math.Point valvavan2 = shapeOfLower.YVector * heightOfUpper * .5;
+                Math.Point point3 = shapeOfLower.Vector * widthOfUpper * .5;
+                Math.Point centerOfUpperLB1 = centerOfUpper - point3 - valvavan2;
                 arrayTL.Add(centerOfUpperLB1);
 
-                Point valvavan3 = shapeOfLower.YVector * heightOfUpper * .5;
-                Point point4 = shapeOfLower.Vector * widthOfUpper * .5;
+                Math.Point valvavan3 = shapeOfLower.YVector * heightOfUpper * .5;
+                Math.Point point4 = shapeOfLower.Vector * widthOfUpper * .5;
 
-                Point centerOfUpperRB1 = centerOfUpper + point4 - valvavan3;
+                Math.Point centerOfUpperRB1 = centerOfUpper + point4 - valvavan3;
                 arrayBL.Add(centerOfUpperRB1);
             }
 
@@ -2050,7 +2050,7 @@ namespace ValleLia.Primitives
 
                     var basePoint = pointArray[baseIndex - 1];
                     var lastVec = pointArray[lastIndex - 1] - basePoint;
-                    var lastVecValvavan = Point.Valvavan(normal, lastVec);
+                    var lastVecValvavan = Math.Point.Valvavan(normal, lastVec);
 
                     for (int index = baseIndex; index < lastIndex; index++)
                     {
@@ -2061,7 +2061,7 @@ namespace ValleLia.Primitives
                         // this point at 25, the fraction is 0.25. With xoffset 40 the point then
                         // moves 10 along vector. The point at lastIndex-1 gets fraction 1 and so
                         // the full xoffset.
-                        var valvavanDistAdjust = Point.Valvavan(normal, tempVec) / lastVecValvavan;
+                        var valvavanDistAdjust = Math.Point.Valvavan(normal, tempVec) / lastVecValvavan;
                         var move = vector * xoffset * valvavanDistAdjust;
 
                         pointArray[index] = pointArray[index] + move;
@@ -2119,22 +2119,22 @@ namespace ValleLia.Primitives
                 mesh.AddVertex(po);
             }
 
-            Point leftPoint = shapeOfLower.Bottom;
+            Math.Point leftPoint = shapeOfLower.Bottom;
             // leftFlag1 is set when the upper opening's bottom edge sits above the lower one's by
             // more than 0.001 along yVector. leftFlag2 is set when it sits below.
-            bool leftFlag1 = (Point.Valvavan(centerOfUpper - (yVector * heightOfUpper * .5) - leftPoint, yVector) > 0.001);
+            bool leftFlag1 = (Math.Point.Valvavan(centerOfUpper - (yVector * heightOfUpper * .5) - leftPoint, yVector) > 0.001);
 
-            Point leftPoint1 = shapeOfLower.Bottom;
-            bool leftFlag2 = (Point.Valvavan(centerOfUpper - (yVector * heightOfUpper * .5) - leftPoint1, yVector) < -(0.001));
+            Math.Point leftPoint1 = shapeOfLower.Bottom;
+            bool leftFlag2 = (Math.Point.Valvavan(centerOfUpper - (yVector * heightOfUpper * .5) - leftPoint1, yVector) < -(0.001));
 
             for (int num5 = 0; num5 < pointsLeftCount - 1; num5++)
             {
                 // Flag 16 is put on the first or last edge strip only when the axis is level (Z
                 // near zero) and the upper opening sticks out past the lower one on that side. The
                 // tolerance is 0.001.
-                Mesh.FaceEdgeFlags e1Flags = (Mesh.FaceEdgeFlags)(num5 == 0 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && leftFlag1 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션.
+                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(num5 == 0 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && leftFlag1 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션.
 
-                Mesh.FaceEdgeFlags e2Flags = (Mesh.FaceEdgeFlags)(num5 == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && leftFlag2 ? 16 : 0);
+                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(num5 == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && leftFlag2 ? 16 : 0);
 
 
                 int num6 = baseVertexBottomIndex;
@@ -2143,20 +2143,20 @@ namespace ValleLia.Primitives
                 int num7 = num5 + num6 + num4;
                 int num8 = pointsLeftCount + num5 + num6 + num4;
 
-                mesh.AddFace((short)num7, (short)num8, (short)(num8 + 1), (short)(num7 + 1), e1Flags, (Mesh.FaceEdgeFlags)1, e2Flags, (Mesh.FaceEdgeFlags)1);
+                mesh.AddFace((short)num7, (short)num8, (short)(num8 + 1), (short)(num7 + 1), e1Flags, (Math.Mesh.FaceEdgeFlags)1, e2Flags, (Math.Mesh.FaceEdgeFlags)1);
             }
 
-            Point rightPoint = shapeOfLower.Top;
-            bool rightFlag1 = (Point.Valvavan(centerOfUpper + (yVector * heightOfUpper * .5) - rightPoint, yVector) > 0.001);
+            Math.Point rightPoint = shapeOfLower.Top;
+            bool rightFlag1 = (Math.Point.Valvavan(centerOfUpper + (yVector * heightOfUpper * .5) - rightPoint, yVector) > 0.001);
 
-            Point rightPoint1 = shapeOfLower.Top;
-            bool rightFlag2 = (Point.Valvavan(centerOfUpper + (yVector * heightOfUpper * .5) - rightPoint1, yVector) < -(0.001));
+            Math.Point rightPoint1 = shapeOfLower.Top;
+            bool rightFlag2 = (Math.Point.Valvavan(centerOfUpper + (yVector * heightOfUpper * .5) - rightPoint1, yVector) < -(0.001));
 
             for (int num9 = 0; num9 < pointsLeftCount - 1; num9++)
             {
-                Mesh.FaceEdgeFlags e1Flags = (Mesh.FaceEdgeFlags)(num9 == 0 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && rightFlag2 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
+                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(num9 == 0 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && rightFlag2 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
 
-                Mesh.FaceEdgeFlags e2Flags = (Mesh.FaceEdgeFlags)(num9 == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && rightFlag1 ? 16 : 0);
+                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(num9 == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && rightFlag1 ? 16 : 0);
 
                 int num10 = baseVertexTopIndex;
                 int num11 = num9 + num10 + num4;
@@ -2164,21 +2164,21 @@ namespace ValleLia.Primitives
 
                 // The second side joins BR to TR. The vertex order is reversed compared with the
                 // first loop, and the edge flags are swapped to match.
-                mesh.AddFace((short)(num11 + 1), (short)(num12 + 1), (short)num12, (short)num11, e2Flags, (Mesh.FaceEdgeFlags)1, e1Flags, (Mesh.FaceEdgeFlags)1);
+                mesh.AddFace((short)(num11 + 1), (short)(num12 + 1), (short)num12, (short)num11, e2Flags, (Math.Mesh.FaceEdgeFlags)1, e1Flags, (Math.Mesh.FaceEdgeFlags)1);
             }
 
-            Point leftPoint2 = shapeOfLower.Left;
-            bool leftFlag3 = (Point.Valvavan(centerOfUpper - (vector * widthOfUpper * .5) - leftPoint2, vector) > 0.001);
+            Math.Point leftPoint2 = shapeOfLower.Left;
+            bool leftFlag3 = (Math.Point.Valvavan(centerOfUpper - (vector * widthOfUpper * .5) - leftPoint2, vector) > 0.001);
 
-            Point leftPoint3 = shapeOfLower.Left;
-            bool leftFlag4 = (Point.Valvavan(centerOfUpper - (vector * widthOfUpper * .5) - leftPoint3, vector) < -(0.001));
+            Math.Point leftPoint3 = shapeOfLower.Left;
+            bool leftFlag4 = (Math.Point.Valvavan(centerOfUpper - (vector * widthOfUpper * .5) - leftPoint3, vector) < -(0.001));
 
 
             for (int num9 = 0; num9 < pointsLeftCount - 1; num9++)
             {
-                Mesh.FaceEdgeFlags e1Flags = (Mesh.FaceEdgeFlags)(num9 == 0 && ValleLia.Math.Calc.IsNearZero(vector.Z) && leftFlag3 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
+                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(num9 == 0 && ValleLia.Math.Calc.IsNearZero(vector.Z) && leftFlag3 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
 
-                Mesh.FaceEdgeFlags e2Flags = (Mesh.FaceEdgeFlags)(num9 == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(vector.Z) && leftFlag4 ? 16 : 0);
+                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(num9 == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(vector.Z) && leftFlag4 ? 16 : 0);
 
                 // This face spans TL (bottom base) and BR (top base) on the vector-axis side,
                 // using the widthOfUpper comparison for its flags.
@@ -2186,28 +2186,28 @@ namespace ValleLia.Primitives
                 int num7 = baseVertexBottomIndex + num9 + num4;
 
 
-                mesh.AddFace((short)num6, (short)num7, (short)(num7 + 1), (short)(num6 + 1), e1Flags, (Mesh.FaceEdgeFlags)1, e2Flags, (Mesh.FaceEdgeFlags)1);
+                mesh.AddFace((short)num6, (short)num7, (short)(num7 + 1), (short)(num6 + 1), e1Flags, (Math.Mesh.FaceEdgeFlags)1, e2Flags, (Math.Mesh.FaceEdgeFlags)1);
             }
 
-            Point rightPoint2 = shapeOfLower.Right;
-            bool rightFlag3 = (Point.Valvavan(centerOfUpper + (vector * widthOfUpper * .5) - rightPoint2, vector) > 0.001);
+            Math.Point rightPoint2 = shapeOfLower.Right;
+            bool rightFlag3 = (Math.Point.Valvavan(centerOfUpper + (vector * widthOfUpper * .5) - rightPoint2, vector) > 0.001);
 
-            Point rightPoint3 = shapeOfLower.Right;
-            bool rightFlag4 = (Point.Valvavan(centerOfUpper + (vector * widthOfUpper * .5) - rightPoint3, vector) < -(0.001));
+            Math.Point rightPoint3 = shapeOfLower.Right;
+            bool rightFlag4 = (Math.Point.Valvavan(centerOfUpper + (vector * widthOfUpper * .5) - rightPoint3, vector) < -(0.001));
 
 
             for (int num13 = 0; num13 < pointsRightCount - 1; num13++)
             {
-                Mesh.FaceEdgeFlags e1Flags = (Mesh.FaceEdgeFlags)(num13 == 0 && ValleLia.Math.Calc.IsNearZero(vector.Z) && rightFlag4 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
+                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(num13 == 0 && ValleLia.Math.Calc.IsNearZero(vector.Z) && rightFlag4 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
 
-                Mesh.FaceEdgeFlags e2Flags = (Mesh.FaceEdgeFlags)(num13 == pointsRightCount - 2 && ValleLia.Math.Calc.IsNearZero(vector.Z) && rightFlag3 ? 16 : 0);
+                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(num13 == pointsRightCount - 2 && ValleLia.Math.Calc.IsNearZero(vector.Z) && rightFlag3 ? 16 : 0);
 
                 // The last side pairs BL with TR by adding pointsLeftCount to both bases. Its
                 // count is pointsRightCount, the length of arrayTR.
                 int num14 = pointsLeftCount;
                 int num15 = baseVertexTopIndex + num13 + num4 + num14;
                 int num16 = baseVertexBottomIndex + num13 + num4 + num14;
-                mesh.AddFace((short)(num15 + 1), (short)(num16 + 1), (short)num16, (short)num15, e2Flags, (Mesh.FaceEdgeFlags)1, e1Flags, (Mesh.FaceEdgeFlags)1);
+                mesh.AddFace((short)(num15 + 1), (short)(num16 + 1), (short)num16, (short)num15, e2Flags, (Math.Mesh.FaceEdgeFlags)1, e1Flags, (Math.Mesh.FaceEdgeFlags)1);
             }
 
             #endregion

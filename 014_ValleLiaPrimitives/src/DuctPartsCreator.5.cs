@@ -10,7 +10,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// Passes false for the two trailing flags of the full overload.
 		/// </summary>
-		public static bool AddMeshScurve(Mesh mesh, DivideSetting divideSetting, Rectangle shapeOfLower, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double curvature, double straight1, double straight2, bool fakeMode, ref int baseVertexBottomIndex, ref int baseVertexTopIndex, ref int pointsLeftCount, ref int pointsRightCount)
+		public static bool AddMeshScurve(Math.Mesh mesh, DivideSetting divideSetting, Math.Rectangle shapeOfLower, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double curvature, double straight1, double straight2, bool fakeMode, ref int baseVertexBottomIndex, ref int baseVertexTopIndex, ref int pointsLeftCount, ref int pointsRightCount)
 		{
 			return DuctPartsCreator.AddMeshScurve(mesh, divideSetting, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, curvature, straight1, straight2, fakeMode, ref baseVertexBottomIndex, ref baseVertexTopIndex, ref pointsLeftCount, ref pointsRightCount, false, false);
 		}
@@ -21,14 +21,14 @@ namespace ValleLia.Primitives
 		/// mesh. Each holds pointsLeftCount left points followed by pointsRightCount right points.
 		/// Indices are cast to short, so the item must stay below 32768 vertices.
 		/// </summary>
-		public static void AddShadingItemsScurve(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Mesh mesh, int baseVertexBottomIndex, int baseVertexTopIndex, int pointsLeftCount, int pointsRightCount, ShadingItem item)
+		public static void AddShadingItemsScurve(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Math.Mesh mesh, int baseVertexBottomIndex, int baseVertexTopIndex, int pointsLeftCount, int pointsRightCount, ShadingItem item)
 		{
 			DivideSetting divideSetting = Application.ShadingSettings.DivideSetting;
 
 			int bottomStart = item.VertexCount;
 			for (int i = baseVertexBottomIndex; i < baseVertexTopIndex; i++)
 			{
-				item.AddVertex(mesh.Vertexs[i].Point, Point.Empty);
+				item.AddVertex(mesh.Vertexs[i].Point, Math.Point.Empty);
 			}
 			// Caps the bottom by joining left point k with right point k. This relies on
 			// pointsRightCount being at least pointsLeftCount.
@@ -51,7 +51,7 @@ namespace ValleLia.Primitives
 			int topStart = item.VertexCount;
 			for (int i = baseVertexTopIndex; i < mesh.Vertexs.Count; i++)
 			{
-				item.AddVertex(mesh.Vertexs[i].Point, Point.Empty);
+				item.AddVertex(mesh.Vertexs[i].Point, Math.Point.Empty);
 			}
 			// The top cap uses the reverse winding of the bottom cap.
 			for (int i = topStart; i < topStart + pointsLeftCount - 1; i++)
@@ -75,8 +75,8 @@ namespace ValleLia.Primitives
 			int leftSideStart = item.VertexCount;
 			for (int i = 0; i < pointsLeftCount; i++)
 			{
-				item.AddVertex(mesh.Vertexs[baseVertexBottomIndex + i].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[baseVertexTopIndex + i].Point, Point.Empty);
+				item.AddVertex(mesh.Vertexs[baseVertexBottomIndex + i].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[baseVertexTopIndex + i].Point, Math.Point.Empty);
 			}
 			for (int i = 1; i < pointsLeftCount; i++)
 			{
@@ -87,8 +87,8 @@ namespace ValleLia.Primitives
 			int rightSideStart = item.VertexCount;
 			for (int i = 0; i < pointsRightCount; i++)
 			{
-				item.AddVertex(mesh.Vertexs[baseVertexBottomIndex + pointsLeftCount + i].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[baseVertexTopIndex + pointsLeftCount + i].Point, Point.Empty);
+				item.AddVertex(mesh.Vertexs[baseVertexBottomIndex + pointsLeftCount + i].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[baseVertexTopIndex + pointsLeftCount + i].Point, Math.Point.Empty);
 			}
 			// The vertex order is swapped relative to the left strip, so the right wall winds the
 			// opposite way.
@@ -104,9 +104,9 @@ namespace ValleLia.Primitives
 		/// collar, the optional upper collar and the upper rectangle. Each ring is joined to the
 		/// previous one by four faces. Only the edges running between rings are visible.
 		/// </summary>
-		public static void AddMeshHopper(Mesh mesh, DivideSetting divideSetting, Rectangle shapeOfLower, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straight1, double straight2)
+		public static void AddMeshHopper(Math.Mesh mesh, DivideSetting divideSetting, Math.Rectangle shapeOfLower, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straight1, double straight2)
 		{
-			Rectangle rectangle = default(Rectangle);
+			Math.Rectangle rectangle = default(Math.Rectangle);
 			rectangle.Vector = shapeOfLower.Vector;
 			rectangle.Normal = shapeOfLower.Normal;
 			rectangle.Center = centerOfUpper;
@@ -124,7 +124,7 @@ namespace ValleLia.Primitives
 			{
 				// The lower collar is pushed forward along the normal by straight1. A value of
 				// zero adds no ring.
-				Rectangle rectangle2 = shapeOfLower;
+				Math.Rectangle rectangle2 = shapeOfLower;
 				rectangle2.Center.op_AdditionAssignment(rectangle2.Normal * straight1);
 				int j = 0;
 				while (j < 4)
@@ -133,16 +133,16 @@ namespace ValleLia.Primitives
 					mesh.AddVertex(edge2);
 					j++;
 				}
-				mesh.AddFace((short)count, (short)(count + 1), (short)(count + 5), (short)(count + 4), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
-				mesh.AddFace((short)(count + 1), (short)(count + 2), (short)(count + 6), (short)(count + 5), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
-				mesh.AddFace((short)(count + 2), (short)(count + 3), (short)(count + 7), (short)(count + 6), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
-				mesh.AddFace((short)(count + 3), (short)count, (short)(count + 4), (short)(count + 7), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)count, (short)(count + 1), (short)(count + 5), (short)(count + 4), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)(count + 1), (short)(count + 2), (short)(count + 6), (short)(count + 5), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)(count + 2), (short)(count + 3), (short)(count + 7), (short)(count + 6), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)(count + 3), (short)count, (short)(count + 4), (short)(count + 7), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
 				// Moves the base to the newly added ring so the next faces start from it.
 				count += 4;
 			}
 			if (straight2 != 0.0)
 			{
-				Rectangle rectangle3 = rectangle;
+				Math.Rectangle rectangle3 = rectangle;
 				// The upper collar sits behind the upper rectangle, moved back along the normal by
 				// straight2.
 				rectangle3.Center.op_SubtractionAssignment(rectangle3.Normal * straight2);
@@ -153,10 +153,10 @@ namespace ValleLia.Primitives
 					mesh.AddVertex(edge3);
 					k++;
 				}
-				mesh.AddFace((short)count, (short)(count + 1), (short)(count + 5), (short)(count + 4), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
-				mesh.AddFace((short)(count + 1), (short)(count + 2), (short)(count + 6), (short)(count + 5), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
-				mesh.AddFace((short)(count + 2), (short)(count + 3), (short)(count + 7), (short)(count + 6), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
-				mesh.AddFace((short)(count + 3), (short)count, (short)(count + 4), (short)(count + 7), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)count, (short)(count + 1), (short)(count + 5), (short)(count + 4), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)(count + 1), (short)(count + 2), (short)(count + 6), (short)(count + 5), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)(count + 2), (short)(count + 3), (short)(count + 7), (short)(count + 6), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
+				mesh.AddFace((short)(count + 3), (short)count, (short)(count + 4), (short)(count + 7), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
 				count += 4;
 			}
 			int m = 0;
@@ -166,10 +166,10 @@ namespace ValleLia.Primitives
 				mesh.AddVertex(edge4);
 				m++;
 			}
-			mesh.AddFace((short)count, (short)(count + 1), (short)(count + 5), (short)(count + 4), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
-			mesh.AddFace((short)(count + 1), (short)(count + 2), (short)(count + 6), (short)(count + 5), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
-			mesh.AddFace((short)(count + 2), (short)(count + 3), (short)(count + 7), (short)(count + 6), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
-			mesh.AddFace((short)(count + 3), (short)count, (short)(count + 4), (short)(count + 7), Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible, Mesh.FaceEdgeFlags.Invisible, Mesh.FaceEdgeFlags.Visible);
+			mesh.AddFace((short)count, (short)(count + 1), (short)(count + 5), (short)(count + 4), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
+			mesh.AddFace((short)(count + 1), (short)(count + 2), (short)(count + 6), (short)(count + 5), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
+			mesh.AddFace((short)(count + 2), (short)(count + 3), (short)(count + 7), (short)(count + 6), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
+			mesh.AddFace((short)(count + 3), (short)count, (short)(count + 4), (short)(count + 7), Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.Invisible, Math.Mesh.FaceEdgeFlags.Visible);
 		}
 
 		/// <summary>
@@ -177,7 +177,7 @@ namespace ValleLia.Primitives
 		/// holds nothing else. Each pass joins the ring starting at index - 2 to the next ring with
 		/// four quads.
 		/// </summary>
-		public static void AddShadingItemsHopper(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Mesh mesh, ShadingItem item)
+		public static void AddShadingItemsHopper(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Math.Mesh mesh, ShadingItem item)
 		{
 			DivideSetting divideSetting = Application.ShadingSettings.DivideSetting;
 			int vertexCount = item.VertexCount;
@@ -186,10 +186,10 @@ namespace ValleLia.Primitives
 			// current one.
 			while (index - 2 <= mesh.Vertexs.Count - 8)
 			{
-				item.AddVertex(mesh.Vertexs[index].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index + 1].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index + 5].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index + 4].Point, Point.Empty);
+				item.AddVertex(mesh.Vertexs[index].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 1].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 5].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 4].Point, Math.Point.Empty);
 				item.AddTriangle((short)vertexCount, (short)(vertexCount + 1), (short)(vertexCount + 2), (short)(vertexCount + 3));
 				// Edge lines are added only for the first two walls of each pair of rings.
 				if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType))
@@ -198,10 +198,10 @@ namespace ValleLia.Primitives
 					item.AddLine((short)(vertexCount + 1), (short)(vertexCount + 2));
 				}
 				int vertexCount2 = item.VertexCount;
-				item.AddVertex(mesh.Vertexs[index - 2].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index - 1].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index + 3].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index + 2].Point, Point.Empty);
+				item.AddVertex(mesh.Vertexs[index - 2].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index - 1].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 3].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 2].Point, Math.Point.Empty);
 				item.AddTriangle((short)vertexCount2, (short)(vertexCount2 + 1), (short)(vertexCount2 + 2), (short)(vertexCount2 + 3));
 				if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType))
 				{
@@ -209,16 +209,16 @@ namespace ValleLia.Primitives
 					item.AddLine((short)(vertexCount2 + 1), (short)(vertexCount2 + 2));
 				}
 				int vertexCount3 = item.VertexCount;
-				item.AddVertex(mesh.Vertexs[index - 1].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index + 4].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index + 3].Point, Point.Empty);
+				item.AddVertex(mesh.Vertexs[index - 1].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 4].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 3].Point, Math.Point.Empty);
 				item.AddTriangle((short)vertexCount3, (short)(vertexCount3 + 1), (short)(vertexCount3 + 2), (short)(vertexCount3 + 3));
 				vertexCount = item.VertexCount;
-				item.AddVertex(mesh.Vertexs[index + 1].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index - 2].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index + 2].Point, Point.Empty);
-				item.AddVertex(mesh.Vertexs[index + 5].Point, Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 1].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index - 2].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 2].Point, Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[index + 5].Point, Math.Point.Empty);
 				item.AddTriangle((short)vertexCount, (short)(vertexCount + 1), (short)(vertexCount + 2), (short)(vertexCount + 3));
 				index += 4;
 				vertexCount += 4;
@@ -232,7 +232,7 @@ namespace ValleLia.Primitives
 		/// at the other row's height. Both lists are changed in place, and both hold the same
 		/// number of points on return.
 		/// </summary>
-		private static void RevisePointArray(PointArray pointsLeft, PointArray pointsRight, Point zv, Point xv)
+		private static void RevisePointArray(PointArray pointsLeft, PointArray pointsRight, Math.Point zv, Math.Point xv)
 		{
 			int leftCount = pointsLeft.Count;
 			int rightCount = pointsRight.Count;
@@ -244,11 +244,11 @@ namespace ValleLia.Primitives
 				int prevRightIndex = 0;
 				while (rightIndex < rightCount)
 				{
-					Point rightPoint = pointsRight[rightIndex];
+					Math.Point rightPoint = pointsRight[rightIndex];
 					// Signed height difference along zv. Negative means the left point lies below
 					// the right one, so the right row gets the new point. Positive means the left
 					// row gets it.
-					double distance = Point.Valvavan(pointsLeft[leftIndex] - rightPoint, zv);
+					double distance = Math.Point.Valvavan(pointsLeft[leftIndex] - rightPoint, zv);
 					if (Calc.IsNearZero(distance))
 					{
 						leftIndex++;
@@ -258,12 +258,12 @@ namespace ValleLia.Primitives
 					}
 					else if (distance < 0.0)
 					{
-						Point prevRight = pointsRight[prevRightIndex];
-						double stepZ = Point.Valvavan(pointsRight[rightIndex] - prevRight, zv);
-						double stepX = Point.Valvavan(pointsRight[rightIndex] - prevRight, xv);
-						Point offsetX = xv * stepX * (distance / stepZ);
-						Point offsetZ = zv * distance;
-						Point inserted = pointsRight[rightIndex] + offsetZ + offsetX;
+						Math.Point prevRight = pointsRight[prevRightIndex];
+						double stepZ = Math.Point.Valvavan(pointsRight[rightIndex] - prevRight, zv);
+						double stepX = Math.Point.Valvavan(pointsRight[rightIndex] - prevRight, xv);
+						Math.Point offsetX = xv * stepX * (distance / stepZ);
+						Math.Point offsetZ = zv * distance;
+						Math.Point inserted = pointsRight[rightIndex] + offsetZ + offsetX;
 						pointsRight.Insert(rightIndex, inserted);
 						rightIndex++;
 						prevRightIndex++;
@@ -273,12 +273,12 @@ namespace ValleLia.Primitives
 					}
 					else
 					{
-						Point prevLeft = pointsLeft[prevLeftIndex];
-						double stepZ = Point.Valvavan(pointsLeft[leftIndex] - prevLeft, zv);
-						double stepX = Point.Valvavan(pointsLeft[leftIndex] - prevLeft, xv);
-						Point offsetX = xv * stepX * (distance / stepZ);
-						Point offsetZ = zv * distance;
-						Point inserted = pointsLeft[leftIndex] - offsetZ - offsetX;
+						Math.Point prevLeft = pointsLeft[prevLeftIndex];
+						double stepZ = Math.Point.Valvavan(pointsLeft[leftIndex] - prevLeft, zv);
+						double stepX = Math.Point.Valvavan(pointsLeft[leftIndex] - prevLeft, xv);
+						Math.Point offsetX = xv * stepX * (distance / stepZ);
+						Math.Point offsetZ = zv * distance;
+						Math.Point inserted = pointsLeft[leftIndex] - offsetZ - offsetX;
 						pointsLeft.Insert(leftIndex, inserted);
 						leftIndex++;
 						prevLeftIndex++;
@@ -298,12 +298,12 @@ namespace ValleLia.Primitives
 			// degenerate but keep the index pairing valid.
 			while (pointsLeft.Count > pointsRight.Count)
 			{
-				Point lastRight = pointsRight[pointsRight.Count - 1];
+				Math.Point lastRight = pointsRight[pointsRight.Count - 1];
 				pointsRight.Add(lastRight);
 			}
 			while (pointsRight.Count > pointsLeft.Count)
 			{
-				Point lastLeft = pointsLeft[pointsLeft.Count - 1];
+				Math.Point lastLeft = pointsLeft[pointsLeft.Count - 1];
 				pointsLeft.Add(lastLeft);
 			}
 		}

@@ -17,49 +17,49 @@ namespace ValleLia.Primitives
 		/// Sets okflag to false when the outline would cross the right ridge arc or the right
 		/// slanted edge, or when the left part reaches past the lower corner.
 		/// </summary>
-		private static PointArray GetMainDuctLeftPointsHopper(DivideSetting divideSetting, Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double straightOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double straightOfLowerLeft, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, Point centerOfRight, double widthOfRight, double heightOfRight, double angleOfRight, double straightOfRight, Arc ridgeArcOutSideRight, PointArray ridgeArcOutSideRightPoints, Point centerOfLeft, double widthOfLeft, double heightOfLeft, double angleOfLeft, double straightOfLeft, Arc ridgeArcOutSideLeft, PointArray ridgeArcOutSideLeftPoints, ref Point slantingStartPoint, ref Point slantingEndPoint, ref bool straight, ref bool okflag)
+		private static PointArray GetMainDuctLeftPointsHopper(DivideSetting divideSetting, Math.Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double straightOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double straightOfLowerLeft, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, Math.Point centerOfRight, double widthOfRight, double heightOfRight, double angleOfRight, double straightOfRight, Math.Arc ridgeArcOutSideRight, PointArray ridgeArcOutSideRightPoints, Math.Point centerOfLeft, double widthOfLeft, double heightOfLeft, double angleOfLeft, double straightOfLeft, Math.Arc ridgeArcOutSideLeft, PointArray ridgeArcOutSideLeftPoints, ref Math.Point slantingStartPoint, ref Math.Point slantingEndPoint, ref bool straight, ref bool okflag)
 		{
 			double z = 0.0;
-			Point point = DuctPartsCreator.GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref z);
+			Math.Point point = DuctPartsCreator.GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref z);
 			PointArray result;
-			Point rhs3;
+			Math.Point rhs3;
 			int i;
 			Matrix mat2;
 			bool blnLeftExtend;
-			Point start;
+			Math.Point start;
 			double num3;
-			Point item5;
+			Math.Point item5;
 			double value5;
-			Point item3;
-			Point item4;
-			Point item2;
-			Point item7;
-			Circle circle2;
+			Math.Point item3;
+			Math.Point item4;
+			Math.Point item2;
+			Math.Point item7;
+			Math.Circle circle2;
 			double value6;
 			double value7;
-			Point item24;
-			Point item25;
+			Math.Point item24;
+			Math.Point item25;
 			bool flag;
 			// Points toward the left, so a positive valvavan product means the point lies further left.
-			Point rhs = -shapeOfLower.Vector;
-			Point vector = shapeOfLower.Vector * z * 0.5;
-			Point a = point - vector;
-			Point vector2 = shapeOfLower.Vector * widthOfUpper * 0.5;
+			Math.Point rhs = -shapeOfLower.Vector;
+			Math.Point vector = shapeOfLower.Vector * z * 0.5;
+			Math.Point a = point - vector;
+			Math.Point vector2 = shapeOfLower.Vector * widthOfUpper * 0.5;
 			// Horizontal offset of the upper-left corner from the lower-left corner. A positive
 			// value means the upper edge sticks out past the lower edge on the left side.
-			value5 = Point.Valvavan(centerOfUpper - vector2 - a, rhs);
+			value5 = Math.Point.Valvavan(centerOfUpper - vector2 - a, rhs);
 			flag = value5 > 0.0;
-			rhs3 = default(Point);
+			rhs3 = default(Math.Point);
 			item7 = shapeOfLower.Normal * straightOfUpper;
 			start = centerOfUpper - item7;
 			straight = Calc.IsNearZero(value5);
-			Rectangle shapeOfLeft = DuctPartsCreator.GetShapeOfLeft(shapeOfLower, centerOfLeft, widthOfLeft, heightOfLeft, angleOfLeft);
+			Math.Rectangle shapeOfLeft = DuctPartsCreator.GetShapeOfLeft(shapeOfLower, centerOfLeft, widthOfLeft, heightOfLeft, angleOfLeft);
 			item5 = -shapeOfLower.Vector;
-			Point vector3 = shapeOfLower.Vector * z * 0.5;
-			Point point2 = point - vector3;
+			Math.Point vector3 = shapeOfLower.Vector * z * 0.5;
+			Math.Point point2 = point - vector3;
 			// The 0.001 tolerance also counts a left part whose right edge sits on the lower-left
 			// corner as extending, not just one that reaches past it.
-			blnLeftExtend = Point.Valvavan(shapeOfLeft.Right - point2, item5) < 0.001;
+			blnLeftExtend = Math.Point.Valvavan(shapeOfLeft.Right - point2, item5) < 0.001;
 			if (!straight)
 			{
 				// A slant around the left part is only needed when the upper edge sticks out to
@@ -72,10 +72,10 @@ namespace ValleLia.Primitives
 						okflag = false;
 						// Copies the left part's right corner into the lower frame by splitting it
 						// into Vector and Normal parts and adding them back to the lower centre.
-						value7 = Point.Valvavan(shapeOfLeft.Right - point, shapeOfLower.Vector);
-						value6 = Point.Valvavan(shapeOfLeft.Right - point, shapeOfLower.Normal);
-						Point vector5 = shapeOfLower.Normal * value6;
-						Point vector4 = shapeOfLower.Vector * value7;
+						value7 = Math.Point.Valvavan(shapeOfLeft.Right - point, shapeOfLower.Vector);
+						value6 = Math.Point.Valvavan(shapeOfLeft.Right - point, shapeOfLower.Normal);
+						Math.Point vector5 = shapeOfLower.Normal * value6;
+						Math.Point vector4 = shapeOfLower.Vector * value7;
 						rhs3 = point + vector4 + vector5;
 					}
 					else
@@ -83,25 +83,25 @@ namespace ValleLia.Primitives
 						// Works in the plane facing -YVector so the tangent from the upper corner
 						// to the left ridge circle can be found as a 2D problem.
 						mat2 = ValleLia.Math.Matrix.ToPlane(-shapeOfLower.YVector, shapeOfLower.Normal);
-						Arc arcOfLeft = ridgeArcOutSideLeft;
+						Math.Arc arcOfLeft = ridgeArcOutSideLeft;
 						arcOfLeft.op_MultiplicationAssignment(mat2);
-						Point vector6 = shapeOfLower.Vector * z * 0.5;
+						Math.Point vector6 = shapeOfLower.Vector * z * 0.5;
 						item24 = point - vector6;
 						item24.op_MultiplicationAssignment(mat2);
-						Point vector7 = shapeOfLower.Vector * widthOfUpper * 0.5;
+						Math.Point vector7 = shapeOfLower.Vector * widthOfUpper * 0.5;
 						item25 = start - vector7;
 						item25.op_MultiplicationAssignment(mat2);
-						circle2 = new Circle();
+						circle2 = new Math.Circle();
 						circle2.Center = arcOfLeft.Center;
 						circle2.Vector = arcOfLeft.Vector;
 						circle2.Normal = arcOfLeft.Normal;
 						circle2.Radius = System.Math.Abs(arcOfLeft.Radius);
 						// Both tangent points are NaN when no tangent exists, for example when the
 						// upper corner lies inside the circle.
-						Line polarLineXY = circle2.GetPolarLineXY(item25);
+						Math.Line polarLineXY = circle2.GetPolarLineXY(item25);
 						if (!polarLineXY.S.IsNaN() && !polarLineXY.E.IsNaN())
 						{
-							Point toArcStart = item25 - arcOfLeft.S;
+							Math.Point toArcStart = item25 - arcOfLeft.S;
 							double num = (item25 - polarLineXY.S).Angle(toArcStart);
 							double num4 = (item25 - polarLineXY.E).Angle(toArcStart);
 							ValleLia.Math.Matrix matrix = ValleLia.Math.Matrix.FromPlane(-shapeOfLower.YVector, shapeOfLower.Normal);
@@ -123,11 +123,11 @@ namespace ValleLia.Primitives
 							// With no tangent, the result holds only the upper-left points and the
 							// slanting points are left as they were.
 							result = new PointArray();
-							Point vector8 = shapeOfLower.Vector * widthOfUpper * 0.5;
+							Math.Point vector8 = shapeOfLower.Vector * widthOfUpper * 0.5;
 							result.Add(start - vector8);
 							if (straightOfUpper != 0.0)
 							{
-								Point vector9 = shapeOfLower.Vector * widthOfUpper * 0.5;
+								Math.Point vector9 = shapeOfLower.Vector * widthOfUpper * 0.5;
 								result.Add(centerOfUpper - vector9);
 							}
 							return result;
@@ -139,66 +139,66 @@ namespace ValleLia.Primitives
 					straight = true;
 				}
 			}
-			Circle circle = new Circle();
+			Math.Circle circle = new Math.Circle();
 			circle.Center = ridgeArcOutSideRight.Center;
 			circle.Radius = System.Math.Abs(ridgeArcOutSideRight.Radius);
 			circle.Vector = ridgeArcOutSideRight.Vector;
 			circle.Normal = ridgeArcOutSideRight.Normal;
 			ValleLia.Math.Matrix mat3 = ValleLia.Math.Matrix.ToPlane(ridgeArcOutSideRight.Normal, ridgeArcOutSideRight.Vector);
-			Arc arc = ridgeArcOutSideRight;
+			Math.Arc arc = ridgeArcOutSideRight;
 			double radius = arc.Radius;
 			// Turns a negative radius or sweep into a positive one by flipping Vector or Normal,
 			// so the on-arc tests below see an arc with the usual orientation.
 			if (radius < 0.0)
 			{
 				arc.Radius = -radius;
-				Point vector10 = -arc.Vector;
+				Math.Point vector10 = -arc.Vector;
 				arc.Vector = vector10;
 			}
 			double sweepAngle = arc.SweepAngle;
 			if (sweepAngle < 0.0)
 			{
 				arc.SweepAngle = -sweepAngle;
-				Point normal = -arc.Normal;
+				Math.Point normal = -arc.Normal;
 				arc.Normal = normal;
 			}
-			Point vector11 = shapeOfLower.Vector * widthOfUpper * 0.5;
-			Point vector12 = centerOfUpper - vector11;
-			Point vector13 = shapeOfLower.Vector * z * 0.5;
-			Point vector14 = point - vector13;
-			Line line = new Line(vector14, vector12);
-			Point s = ridgeArcOutSideRight.S;
-			Point vector15 = shapeOfLower.Vector * z * 0.5;
-			Point vector16 = point + vector15;
-			Line line2 = new Line(vector16, s);
-			Circle circle3 = circle;
+			Math.Point vector11 = shapeOfLower.Vector * widthOfUpper * 0.5;
+			Math.Point vector12 = centerOfUpper - vector11;
+			Math.Point vector13 = shapeOfLower.Vector * z * 0.5;
+			Math.Point vector14 = point - vector13;
+			Math.Line line = new Math.Line(vector14, vector12);
+			Math.Point s = ridgeArcOutSideRight.S;
+			Math.Point vector15 = shapeOfLower.Vector * z * 0.5;
+			Math.Point vector16 = point + vector15;
+			Math.Line line2 = new Math.Line(vector16, s);
+			Math.Circle circle3 = circle;
 			line.op_MultiplicationAssignment(mat3);
 			line2.op_MultiplicationAssignment(mat3);
 			arc.op_MultiplicationAssignment(mat3);
 			circle3.op_MultiplicationAssignment(mat3);
 			// Any crossing between the left edge and the right ridge arc that lies on both the arc
 			// and the edge makes the outline invalid.
-			foreach (Point point4 in circle3.GetCrossPointXY(line.S, line.E))
+			foreach (Math.Point point4 in circle3.GetCrossPointXY(line.S, line.E))
 			{
 				if (arc.IsOnLineXY(point4) && line.IsOnLineXY(point4))
 				{
 					okflag = false;
 				}
 			}
-			Point point5 = default(Point);
+			Math.Point point5 = default(Math.Point);
 			if (line.GetCrossPointXY(line2.S, line2.E, ref point5) && line.IsOnLineXY(point5) && line2.IsOnLineXY(point5))
 			{
 				okflag = false;
 			}
 			result = new PointArray();
-			Point vector17 = shapeOfLower.Vector * z * 0.5;
+			Math.Point vector17 = shapeOfLower.Vector * z * 0.5;
 			result.Add(point - vector17);
-			Point item;
+			Math.Point item;
 			if (!straight)
 			{
 				if (!blnLeftExtend)
 				{
-					double num2 = Point.Valvavan(rhs3 - point, shapeOfLower.Normal);
+					double num2 = Math.Point.Valvavan(rhs3 - point, shapeOfLower.Normal);
 					i = 0;
 					// Adds ridge points in order until one goes above the tangent point's height.
 					// This assumes the points are sorted from low to high along Normal.
@@ -207,7 +207,7 @@ namespace ValleLia.Primitives
 						do
 						{
 							item = ridgeArcOutSideLeftPoints[i];
-							double value2 = Point.Valvavan(item - point, shapeOfLower.Normal);
+							double value2 = Math.Point.Valvavan(item - point, shapeOfLower.Normal);
 							if (value2 > num2)
 							{
 								break;
@@ -220,11 +220,11 @@ namespace ValleLia.Primitives
 				}
 				result.Add(rhs3);
 			}
-			Point vector18 = shapeOfLower.Vector * widthOfUpper * 0.5;
+			Math.Point vector18 = shapeOfLower.Vector * widthOfUpper * 0.5;
 			result.Add(start - vector18);
 			if (straightOfUpper != 0.0)
 			{
-				Point vector19 = shapeOfLower.Vector * widthOfUpper * 0.5;
+				Math.Point vector19 = shapeOfLower.Vector * widthOfUpper * 0.5;
 				result.Add(centerOfUpper - vector19);
 			}
 			if (!straight && !blnLeftExtend)
@@ -239,8 +239,8 @@ namespace ValleLia.Primitives
 			}
 			// The end point is the lower-left corner raised to the height of the upper-left
 			// corner's start point.
-			num3 = Point.Valvavan(start - shapeOfLower.Center, shapeOfLower.Normal);
-			Point vector20 = shapeOfLower.Normal * num3;
+			num3 = Math.Point.Valvavan(start - shapeOfLower.Center, shapeOfLower.Normal);
+			Math.Point vector20 = shapeOfLower.Normal * num3;
 			item4 = shapeOfLower.Left + vector20;
 			slantingEndPoint = item4;
 			return result;

@@ -15,19 +15,19 @@ namespace ValleLia.Primitives
         /// whether the outline is valid. okflag is only ever cleared here, never set, so the caller
         /// has to initialise it to true.
         /// </summary>
-        private static PointArray GetMainDuctRightPointsHopper(DivideSetting divideSetting, Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double straightOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double straightOfLowerLeft, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, Point centerOfRight, double widthOfRight, double heightOfRight, double angleOfRight, double straightOfRight, Arc ridgeArcOutSideRight, PointArray ridgeArcOutSideRightPoints, Point centerOfLeft, double widthOfLeft, double heightOfLeft, double angleOfLeft, double straightOfLeft, Arc ridgeArcOutSideLeft, PointArray ridgeArcOutSideLeftPoints, ref Point slantingStartPoint, ref Point slantingEndPoint, ref bool straight, ref bool okflag)
+        private static PointArray GetMainDuctRightPointsHopper(DivideSetting divideSetting, Math.Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double straightOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double straightOfLowerLeft, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, Math.Point centerOfRight, double widthOfRight, double heightOfRight, double angleOfRight, double straightOfRight, Math.Arc ridgeArcOutSideRight, PointArray ridgeArcOutSideRightPoints, Math.Point centerOfLeft, double widthOfLeft, double heightOfLeft, double angleOfLeft, double straightOfLeft, Math.Arc ridgeArcOutSideLeft, PointArray ridgeArcOutSideLeftPoints, ref Math.Point slantingStartPoint, ref Math.Point slantingEndPoint, ref bool straight, ref bool okflag)
         {
             double heightOfShape = 0;
-            Point pointOfLowerCenter = GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref heightOfShape);
-            Point point = pointOfLowerCenter + shapeOfLower.Vector * heightOfShape * 0.5;
+            Math.Point pointOfLowerCenter = GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref heightOfShape);
+            Math.Point point = pointOfLowerCenter + shapeOfLower.Vector * heightOfShape * 0.5;
             double leftCenter = ValleLia.Math.Point.Valvavan(centerOfUpper + shapeOfLower.Vector * widthOfUpper * 0.5 - point, shapeOfLower.Vector);
             bool left = leftCenter > 0;
-            Point slantingPoint = default(Point);
-            Point rightHop = centerOfUpper - shapeOfLower.Normal * straightOfUpper;
+            Math.Point slantingPoint = default(Math.Point);
+            Math.Point rightHop = centerOfUpper - shapeOfLower.Normal * straightOfUpper;
             // When the upper right edge lies on the lower edge midpoint along shapeOfLower.Vector,
             // the side is treated as straight and the slanted branch below is skipped.
             straight = ValleLia.Math.Calc.IsNearZero(leftCenter);
-            Rectangle shapeOfRight = GetShapeOfRight(shapeOfLower, centerOfRight, widthOfRight, heightOfRight, angleOfRight);
+            Math.Rectangle shapeOfRight = GetShapeOfRight(shapeOfLower, centerOfRight, widthOfRight, heightOfRight, angleOfRight);
             // The 0.001 tolerance counts the right shape as being on the left when its Left point
             // is at, or only just past, the lower midpoint.
             bool isLeft = ValleLia.Math.Point.Valvavan(shapeOfRight.Left - (pointOfLowerCenter + shapeOfLower.Vector * heightOfShape * 0.5), shapeOfLower.Vector) < 0.001;
@@ -42,22 +42,22 @@ namespace ValleLia.Primitives
                         okflag = false;
                         double lowert = ValleLia.Math.Point.Valvavan(shapeOfRight.Left - pointOfLowerCenter, shapeOfLower.Vector);
                         double vect = ValleLia.Math.Point.Valvavan(shapeOfRight.Left - pointOfLowerCenter, shapeOfLower.Normal);
-                        Point left2 = shapeOfLower.Normal * vect;
-                        Point right = shapeOfLower.Vector * lowert;
+                        Math.Point left2 = shapeOfLower.Normal * vect;
+                        Math.Point right = shapeOfLower.Vector * lowert;
                         slantingPoint = pointOfLowerCenter + right + left2;
                     }
                     else
                     {
                         Matrix mtxY = Matrix.ToPlane(-shapeOfLower.YVector, shapeOfLower.Normal);
                         //外円弧を回転して寄席を移動
-                        Arc arc = ridgeArcOutSideRight;
+                        Math.Arc arc = ridgeArcOutSideRight;
                         arc *= mtxY;
-                        Point ridgeStartPointShapeBuilder = pointOfLowerCenter + shapeOfLower.Vector * heightOfShape * 0.5;
+                        Math.Point ridgeStartPointShapeBuilder = pointOfLowerCenter + shapeOfLower.Vector * heightOfShape * 0.5;
                         ridgeStartPointShapeBuilder *= mtxY;
-                        Point toPoint = rightHop + shapeOfLower.Vector * widthOfUpper * 0.5;
+                        Math.Point toPoint = rightHop + shapeOfLower.Vector * widthOfUpper * 0.5;
                         toPoint *= mtxY;
                         //回転した外円弧と線分を作る
-                        Circle cs = new Circle();
+                        Math.Circle cs = new Math.Circle();
                         cs.Center = arc.Center;
                         cs.Vector = arc.Vector;
                         cs.Normal = arc.Normal;
@@ -65,11 +65,11 @@ namespace ValleLia.Primitives
                         ValleLia.Math.Line ln = cs.GetPolarLineXY(toPoint);
                         if (!ln.S.IsNaN() && !ln.E.IsNaN())
                         {
-                            Point vct = toPoint - arc.S;//回転した円弧の始点から寄席への方向    
-                            Point sec = toPoint - ln.S;
+                            Math.Point vct = toPoint - arc.S;//回転した円弧の始点から寄席への方向    
+                            Math.Point sec = toPoint - ln.S;
                             double s = sec.Angle(vct);//角度差
-                            Point vet = toPoint - arc.S;//回転した円弧の始点から寄席への方向    
-                            Point ect = toPoint - ln.E;
+                            Math.Point vet = toPoint - arc.S;//回転した円弧の始点から寄席への方向    
+                            Math.Point ect = toPoint - ln.E;
                             double e = ect.Angle(vet);//角度差
                             // FromPlane takes the chosen point back from the rotated plane into
                             // the original coordinates that ToPlane left on line 43.
@@ -108,13 +108,13 @@ namespace ValleLia.Primitives
                     straight = true;//直線にしてしまおう
                 }
             }
-            Circle cir = new Circle();
+            Math.Circle cir = new Math.Circle();
             cir.Center = ridgeArcOutSideLeft.Center;
             cir.Radius = System.Math.Abs(ridgeArcOutSideLeft.Radius);
             cir.Vector = ridgeArcOutSideLeft.Vector;
             cir.Normal = ridgeArcOutSideLeft.Normal;
             Matrix mtx1 = Matrix.ToPlane(ridgeArcOutSideLeft.Normal, ridgeArcOutSideLeft.Vector);
-            Arc arc1 = ridgeArcOutSideLeft;
+            Math.Arc arc1 = ridgeArcOutSideLeft;
             double radius = arc1.Radius;
             // The radius and sweep are made positive and the vector and normal flipped to match,
             // because the on-arc test on line 125 needs a positive arc. The circle keeps the
@@ -130,25 +130,25 @@ namespace ValleLia.Primitives
                 arc1.SweepAngle = -d;
                 arc1.Normal = -arc1.Normal;
             }
-            Point toPoint1 = centerOfUpper + shapeOfLower.Vector * widthOfUpper * 0.5;
-            Point sourceshapeBuilder = pointOfLowerCenter + shapeOfLower.Vector * heightOfShape * 0.5;
+            Math.Point toPoint1 = centerOfUpper + shapeOfLower.Vector * widthOfUpper * 0.5;
+            Math.Point sourceshapeBuilder = pointOfLowerCenter + shapeOfLower.Vector * heightOfShape * 0.5;
             ValleLia.Math.Line ln1 = new ValleLia.Math.Line(sourceshapeBuilder, toPoint1);
-            Point ridgeStartPoint = ridgeArcOutSideLeft.S;
-            Point ridgeStartinght = pointOfLowerCenter - shapeOfLower.Vector * heightOfShape * 0.5;
+            Math.Point ridgeStartPoint = ridgeArcOutSideLeft.S;
+            Math.Point ridgeStartinght = pointOfLowerCenter - shapeOfLower.Vector * heightOfShape * 0.5;
             ValleLia.Math.Line ln2 = new ValleLia.Math.Line(ridgeStartinght, ridgeStartPoint);
-            Circle cir1 = cir;
+            Math.Circle cir1 = cir;
             ln1 *= mtx1;
             ln2 *= mtx1;
             arc1 *= mtx1;
             cir1 *= mtx1;
             // The crossing points are tested against the full circle, so each one must also lie on
             // both the arc and the segment before it counts as crossing the left ridge.
-            foreach (Point p in cir1.GetCrossPointXY(ln1.S, ln1.E))
+            foreach (Math.Point p in cir1.GetCrossPointXY(ln1.S, ln1.E))
             {
                 if (arc1.IsOnLineXY(p) && ln1.IsOnLineXY(p))
                     okflag = false;
             }
-            Point p1 = default(Point);
+            Math.Point p1 = default(Math.Point);
             if (ln2.GetCrossPointXY(ln1.S, ln1.E, ref p1) && ln2.IsOnLineXY(p1) && ln1.IsOnLineXY(p1))
                 okflag = false;
             PointArray transeliftConvPoints = new PointArray();
@@ -163,7 +163,7 @@ namespace ValleLia.Primitives
                     double totalRightSink = ValleLia.Math.Point.Valvavan(slantingPoint - pointOfLowerCenter, shapeOfLower.Normal);
                     for (int i = 0; i < ridgeArcOutSideRightPoints.Count; i++)
                     {
-                        Point ridgeShapePoint = ridgeArcOutSideRightPoints[i];
+                        Math.Point ridgeShapePoint = ridgeArcOutSideRightPoints[i];
                         if (ValleLia.Math.Point.Valvavan(ridgeShapePoint - pointOfLowerCenter, shapeOfLower.Normal) > totalRightSink)
                             break;
                         transeliftConvPoints.Add(ridgeShapePoint);
@@ -180,19 +180,19 @@ namespace ValleLia.Primitives
             // arc. Otherwise it starts at the lower shape's right corner.
             if (!straight && !isLeft)
             {
-                Point transeCright = ridgeArcOutSideRight.S;
+                Math.Point transeCright = ridgeArcOutSideRight.S;
                 slantingStartPoint = transeCright;
             }
             else
             {
-                Point transeCright = shapeOfLower.Right;
+                Math.Point transeCright = shapeOfLower.Right;
                 slantingStartPoint = transeCright;
             }
             // The end point is the lower right corner moved along Normal by the depth of rightHop,
             // so it sits level with the upper hop.
             double sink = ValleLia.Math.Point.Valvavan(rightHop - shapeOfLower.Center, shapeOfLower.Normal);
-            Point sinkVec = shapeOfLower.Normal * sink;
-            Point transeVBright = shapeOfLower.Right + sinkVec;
+            Math.Point sinkVec = shapeOfLower.Normal * sink;
+            Math.Point transeVBright = shapeOfLower.Right + sinkVec;
             slantingEndPoint = transeVBright;
             return transeliftConvPoints;
         }

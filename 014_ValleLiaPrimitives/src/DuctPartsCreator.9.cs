@@ -12,47 +12,47 @@ namespace ValleLia.Primitives
     /// set to false here, so the caller's incoming value decides whether the S-curve can be kept at
     /// all.
     /// </summary>
-    private static PointArray GetMainDuctRightPointsScurve(DivideSetting divideSetting, Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double straightOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double straightOfLowerLeft, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, Point centerOfRight, double widthOfRight, double heightOfRight, double angleOfRight, double straightOfRight, Arc ridgeArcOutSideRight, PointArray ridgeArcOutSideRightPoints, Point centerOfLeft, double widthOfLeft, double heightOfLeft, double angleOfLeft, double straightOfLeft, Arc ridgeArcOutSideLeft, PointArray ridgeArcOutSideLeftPoints, ref Point slantingStartPoint, ref Point slantingEndPoint, ref bool straight, ref bool okflag)
+    private static PointArray GetMainDuctRightPointsScurve(DivideSetting divideSetting, Math.Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double straightOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double straightOfLowerLeft, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double straightOfUpper, Math.Point centerOfRight, double widthOfRight, double heightOfRight, double angleOfRight, double straightOfRight, Math.Arc ridgeArcOutSideRight, PointArray ridgeArcOutSideRightPoints, Math.Point centerOfLeft, double widthOfLeft, double heightOfLeft, double angleOfLeft, double straightOfLeft, Math.Arc ridgeArcOutSideLeft, PointArray ridgeArcOutSideLeftPoints, ref Math.Point slantingStartPoint, ref Math.Point slantingEndPoint, ref bool straight, ref bool okflag)
     {
       double lowerWidth = 0;
       // lowerWidth is filled in through the ref argument and sizes both lower ends.
-      Point pointOfLower = GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref lowerWidth);
+      Math.Point pointOfLower = GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref lowerWidth);
       double delta;
       bool isFromLeft;
       int sideSelect;
-      Arc[] arcs;
+      Math.Arc[] arcs;
       double wtemp;
       Matrix m;
       double angle, angle2;
-      Point startOfUpperLeft;
+      Math.Point startOfUpperLeft;
 
       startOfUpperLeft = pointOfLower + shapeOfLower.Vector * lowerWidth * 0.5;
 
-      Point pointOfUpperLeft = centerOfUpper + shapeOfLower.Vector * widthOfUpper * 0.5;
+      Math.Point pointOfUpperLeft = centerOfUpper + shapeOfLower.Vector * widthOfUpper * 0.5;
 
-      delta = Point.Valvavan(pointOfUpperLeft - startOfUpperLeft, shapeOfLower.Vector);
+      delta = Math.Point.Valvavan(pointOfUpperLeft - startOfUpperLeft, shapeOfLower.Vector);
       double restAngle = 0;
       bool doubleCurve = false;
       sideSelect = delta > 0.0 ? 1 : 0;
       isFromLeft = sideSelect > 0;
 
-      arcs = new Arc[2];
+      arcs = new Math.Arc[2];
 
       // A near-zero offset between the lower and upper right edges means no curve is needed.
       straight = Calc.IsNearZero(delta);
-      Rectangle shapeOfRight = GetShapeOfRight(shapeOfLower, centerOfRight, widthOfRight, heightOfRight, angleOfRight);
+      Math.Rectangle shapeOfRight = GetShapeOfRight(shapeOfLower, centerOfRight, widthOfRight, heightOfRight, angleOfRight);
 
-      Point lowerRightEnd = pointOfLower + shapeOfLower.Vector * lowerWidth * 0.5;
+      Math.Point lowerRightEnd = pointOfLower + shapeOfLower.Vector * lowerWidth * 0.5;
       // The 0.001 tolerance counts a right branch that touches the lower end as overlapping.
-      bool overlapOfRight = Point.Valvavan(shapeOfRight.Left - lowerRightEnd, shapeOfLower.Vector) < 0.001;
+      bool overlapOfRight = Math.Point.Valvavan(shapeOfRight.Left - lowerRightEnd, shapeOfLower.Vector) < 0.001;
 
-      Rectangle shapeOfLeft = GetShapeOfLeft(shapeOfLower, centerOfLeft, widthOfLeft, heightOfLeft, angleOfLeft);
+      Math.Rectangle shapeOfLeft = GetShapeOfLeft(shapeOfLower, centerOfLeft, widthOfLeft, heightOfLeft, angleOfLeft);
 
       bool overlapOfLeft;
       if (attachOfLeft)
       {
-        Point lowerLeftEnd = pointOfLower - shapeOfLower.Vector * lowerWidth * 0.5;
-        overlapOfLeft = Point.Valvavan(shapeOfLeft.Right - lowerLeftEnd, -shapeOfLower.Vector) < 0.001;
+        Math.Point lowerLeftEnd = pointOfLower - shapeOfLower.Vector * lowerWidth * 0.5;
+        overlapOfLeft = Math.Point.Valvavan(shapeOfLeft.Right - lowerLeftEnd, -shapeOfLower.Vector) < 0.001;
       }
       else
       {
@@ -141,7 +141,7 @@ namespace ValleLia.Primitives
             // Without a left attachment, the right ridge arc is mirrored one diameter along
             // Vector. StartAngle + 180 and the negated sweep keep it tracing the same curve in the
             // opposite sense.
-            Point startDelta = shapeOfLower.Vector * System.Math.Abs(arcs[0].Radius) * 2;
+            Math.Point startDelta = shapeOfLower.Vector * System.Math.Abs(arcs[0].Radius) * 2;
 
             arcs[0].Center -= startDelta;
             arcs[0].StartAngle += 180;
@@ -177,7 +177,7 @@ namespace ValleLia.Primitives
           // side.
           if (isFromLeft)
           {
-            Point angleDelta = shapeOfLower.Vector * System.Math.Abs(arcs[0].Radius) * 2;
+            Math.Point angleDelta = shapeOfLower.Vector * System.Math.Abs(arcs[0].Radius) * 2;
 
             arcs[0].StartAngle += 180;
             arcs[0].SweepAngle = -arcs[0].SweepAngle;
@@ -244,14 +244,14 @@ namespace ValleLia.Primitives
         }
 
         var fromTo = arcs[0].E - arcs[0].S;
-        double p = Point.Valvavan(fromTo, shapeOfLower.Vector);
+        double p = Math.Point.Valvavan(fromTo, shapeOfLower.Vector);
         var d = delta - p * 2;
 
         // The leftover offset d is covered by sliding the second arc along the branch angle. Its
         // normal component is |d| / tan(a). Example: d = 10 and a = 45 give a normal shift of 10.
         double dt2 = System.Math.Abs(d) / System.Math.Tan(Angle.ToRadian(a));
-        Point dt3 = shapeOfLower.Normal * dt2;
-        Point dt4 = shapeOfLower.Vector * d + dt3;
+        Math.Point dt3 = shapeOfLower.Normal * dt2;
+        Math.Point dt4 = shapeOfLower.Vector * d + dt3;
         arcs[1].Center += dt4;
       }
 
@@ -261,40 +261,40 @@ namespace ValleLia.Primitives
       arcs[1].StartAngle += arcs[1].SweepAngle;
       arcs[1].SweepAngle = -arcs[1].SweepAngle;
 
-      Point pointOfUpperRight = centerOfUpper - shapeOfLower.Normal * straightOfUpper;
+      Math.Point pointOfUpperRight = centerOfUpper - shapeOfLower.Normal * straightOfUpper;
 
       if (doubleCurve)
       {
         if (isFromLeft)
         {
-          Point fromToRight = pointOfLower - arcs[0].S;
-          double normalDelta1 = Point.Valvavan(fromToRight, shapeOfLower.Normal);
+          Math.Point fromToRight = pointOfLower - arcs[0].S;
+          double normalDelta1 = Math.Point.Valvavan(fromToRight, shapeOfLower.Normal);
 
-          Point startOffset1 = shapeOfLower.Normal * normalDelta1;
+          Math.Point startOffset1 = shapeOfLower.Normal * normalDelta1;
 
           // Move both arcs together along Normal so the curve starts at the lower opening (from
           // left) or ends at the upper opening (otherwise). Moving both keeps their tangency.
           arcs[0].Center += startOffset1;
-          Point startOffset2 = shapeOfLower.Normal * normalDelta1;
+          Math.Point startOffset2 = shapeOfLower.Normal * normalDelta1;
 
           arcs[1].Center += startOffset2;
         }
         else
         {
-          Point fromToLeft = pointOfUpperRight - arcs[1].E;
-          double normalDelta1 = Point.Valvavan(fromToLeft, shapeOfLower.Normal);
+          Math.Point fromToLeft = pointOfUpperRight - arcs[1].E;
+          double normalDelta1 = Math.Point.Valvavan(fromToLeft, shapeOfLower.Normal);
 
-          Point startOffset1 = shapeOfLower.Normal * normalDelta1;
+          Math.Point startOffset1 = shapeOfLower.Normal * normalDelta1;
 
           arcs[0].Center += startOffset1;
-          Point startOffset2 = shapeOfLower.Normal * normalDelta1;
+          Math.Point startOffset2 = shapeOfLower.Normal * normalDelta1;
 
           arcs[1].Center += startOffset2;
         }
 
-        Point fromToEnd1 = arcs[1].E - arcs[0].S;
-        double statrFromEndDelta1 = Point.Valvavan(fromToEnd1, shapeOfLower.Normal);
-        double p1 = Point.Valvavan(pointOfUpperRight - pointOfLower, shapeOfLower.Normal);
+        Math.Point fromToEnd1 = arcs[1].E - arcs[0].S;
+        double statrFromEndDelta1 = Math.Point.Valvavan(fromToEnd1, shapeOfLower.Normal);
+        double p1 = Math.Point.Valvavan(pointOfUpperRight - pointOfLower, shapeOfLower.Normal);
 
         // If the pair spans more along Normal than the gap between the openings, half the excess
         // goes to each arc.
@@ -303,13 +303,13 @@ namespace ValleLia.Primitives
           double delta1;
           if (isFromLeft)
           {
-            Point fromToEnd2 = arcs[1].E - pointOfUpperRight;
-            delta1 = Point.Valvavan(fromToEnd2, shapeOfLower.Normal);
+            Math.Point fromToEnd2 = arcs[1].E - pointOfUpperRight;
+            delta1 = Math.Point.Valvavan(fromToEnd2, shapeOfLower.Normal);
           }
           else
           {
-            Point fromToEnd2 = arcs[0].S - pointOfLower;
-            delta1 = Point.Valvavan(fromToEnd2, shapeOfLower.Normal);
+            Math.Point fromToEnd2 = arcs[0].S - pointOfLower;
+            delta1 = Math.Point.Valvavan(fromToEnd2, shapeOfLower.Normal);
           }
 
           double shift;
@@ -333,42 +333,42 @@ namespace ValleLia.Primitives
 
       // When the second arc overshoots the upper opening, its radius is refitted as a fillet
       // between its tangent line and the upper side line.
-      if (Point.Valvavan(arcs[1].E - pointOfUpperRight, shapeOfLower.Normal) > 0.001)
+      if (Math.Point.Valvavan(arcs[1].E - pointOfUpperRight, shapeOfLower.Normal) > 0.001)
       {
         #region p
-        Point pointOfUpperLeft2 = pointOfUpperRight + shapeOfLower.Vector * widthOfUpper * 0.5;
+        Math.Point pointOfUpperLeft2 = pointOfUpperRight + shapeOfLower.Vector * widthOfUpper * 0.5;
 
-        Point shapeOfLowerYVector;
-        Point v;
+        Math.Point shapeOfLowerYVector;
+        Math.Point v;
         if (isFromLeft)
         {
           shapeOfLowerYVector = shapeOfLower.YVector;
-          Point sub = arcs[1].S - arcs[1].Center;
-          Point tapTo = Point.Cross(sub, shapeOfLowerYVector);
+          Math.Point sub = arcs[1].S - arcs[1].Center;
+          Math.Point tapTo = Math.Point.Cross(sub, shapeOfLowerYVector);
 
           v = tapTo.UnitVector();
         }
         else
         {
           shapeOfLowerYVector = shapeOfLower.YVector;
-          Point center = arcs[1].S;
-          Point sub = arcs[1].Center - center;
-          Point tapTo = Point.Cross(sub, shapeOfLowerYVector);
+          Math.Point center = arcs[1].S;
+          Math.Point sub = arcs[1].Center - center;
+          Math.Point tapTo = Math.Point.Cross(sub, shapeOfLowerYVector);
 
           v = tapTo.UnitVector();
         }
 
         double vangle = v.Angle(shapeOfLower.Normal);
 
-        Point p1 = pointOfUpperLeft2 + shapeOfLower.Normal;
-        Point p = arcs[1].S + v;
-        Line line = new Line();
+        Math.Point p1 = pointOfUpperLeft2 + shapeOfLower.Normal;
+        Math.Point p = arcs[1].S + v;
+        Math.Line line = new Math.Line();
 
-        if (Line.GetCrossPoint(arcs[1].S, p, pointOfUpperLeft2, p1, ref line))
+        if (Math.Line.GetCrossPoint(arcs[1].S, p, pointOfUpperLeft2, p1, ref line))
         {
-          Point middle = line.Middle;
+          Math.Point middle = line.Middle;
 
-          double p2 = Point.Valvavan(pointOfUpperRight - middle, shapeOfLower.Normal);
+          double p2 = Math.Point.Valvavan(pointOfUpperRight - middle, shapeOfLower.Normal);
 
           // An intersection at or past the upper opening leaves no room for a fillet, so the
           // hopper outline is used instead.
@@ -410,24 +410,24 @@ namespace ValleLia.Primitives
           // This is the fillet tangent length p2 / tan(half the angle). Example: p2 = 10 and
           // vangle = 90 give dt = 10.
           double dt = p2 / System.Math.Tan(Angle.ToRadian(vangle * 0.5));
-          Point ep = new Point();
+          Math.Point ep = new Math.Point();
 
           if (isFromLeft)
           {
-            Point deltaOfEndent1 = shapeOfLower.Vector * dt;
+            Math.Point deltaOfEndent1 = shapeOfLower.Vector * dt;
             ep = pointOfUpperLeft2 - deltaOfEndent1;
           }
           else
           {
-            Point deltaOfEndent1 = shapeOfLower.Vector * dt;
+            Math.Point deltaOfEndent1 = shapeOfLower.Vector * dt;
             ep = pointOfUpperLeft2 + deltaOfEndent1;
           }
 
-          double normalDelta3 = Point.Valvavan(ep - arcs[1].Center, shapeOfLower.Normal);
-          double normalDelta4 = Point.Valvavan(ep - arcs[1].Center, shapeOfLower.Vector);
+          double normalDelta3 = Math.Point.Valvavan(ep - arcs[1].Center, shapeOfLower.Normal);
+          double normalDelta4 = Math.Point.Valvavan(ep - arcs[1].Center, shapeOfLower.Vector);
 
-          Point endentDelta2 = shapeOfLower.Vector * normalDelta4;
-          Point endentDelta1 = shapeOfLower.Normal * normalDelta3 + endentDelta2;
+          Math.Point endentDelta2 = shapeOfLower.Vector * normalDelta4;
+          Math.Point endentDelta1 = shapeOfLower.Normal * normalDelta3 + endentDelta2;
 
           arcs[1].Center += endentDelta1;
           if (arcs[1].Radius < 0)
@@ -443,57 +443,57 @@ namespace ValleLia.Primitives
       }
 
       // Same refit for the first arc when it starts before the lower opening.
-      if (Point.Valvavan(pointOfLower - arcs[0].S, shapeOfLower.Normal) > 0.001)
+      if (Math.Point.Valvavan(pointOfLower - arcs[0].S, shapeOfLower.Normal) > 0.001)
       {
-        Point pointOfLowerRight = pointOfLower + shapeOfLower.Vector * lowerWidth * 0.5;
-        Point shapeOfLowerYVector;
-        Point v;
+        Math.Point pointOfLowerRight = pointOfLower + shapeOfLower.Vector * lowerWidth * 0.5;
+        Math.Point shapeOfLowerYVector;
+        Math.Point v;
         if (isFromLeft)
         {
           shapeOfLowerYVector = shapeOfLower.YVector;
-          Point center = arcs[0].E;
-          Point sub = arcs[0].Center - center;
-          Point tapTo = Point.Cross(sub, shapeOfLowerYVector);
+          Math.Point center = arcs[0].E;
+          Math.Point sub = arcs[0].Center - center;
+          Math.Point tapTo = Math.Point.Cross(sub, shapeOfLowerYVector);
 
           v = tapTo.UnitVector();
         }
         else
         {
           shapeOfLowerYVector = shapeOfLower.YVector;
-          Point arcEnd = arcs[0].E;
-          Point arcCenter = arcs[0].Center;
-          Point sub = arcEnd - arcCenter;
-          Point tapTo = Point.Cross(sub, shapeOfLowerYVector);
+          Math.Point arcEnd = arcs[0].E;
+          Math.Point arcCenter = arcs[0].Center;
+          Math.Point sub = arcEnd - arcCenter;
+          Math.Point tapTo = Math.Point.Cross(sub, shapeOfLowerYVector);
 
           v = tapTo.UnitVector();
         }
         double vangle = v.Angle(shapeOfLower.Normal);
-        Point p1 = pointOfLowerRight + shapeOfLower.Normal;
-        Point p = arcs[0].E + v;
-        Line line = new Line();
-        if (Line.GetCrossPoint(arcs[0].E, p, pointOfLowerRight, p1, ref line))
+        Math.Point p1 = pointOfLowerRight + shapeOfLower.Normal;
+        Math.Point p = arcs[0].E + v;
+        Math.Line line = new Math.Line();
+        if (Math.Line.GetCrossPoint(arcs[0].E, p, pointOfLowerRight, p1, ref line))
         {
-          double p2 = Point.Valvavan(line.Middle - pointOfLower, shapeOfLower.Normal);
-          Point ep = new Point();
+          double p2 = Math.Point.Valvavan(line.Middle - pointOfLower, shapeOfLower.Normal);
+          Math.Point ep = new Math.Point();
           double dt;
           dt = p2 / System.Math.Tan(Angle.ToRadian(vangle * 0.5));
 
           if (isFromLeft)
           {
-            Point endentDelta1 = shapeOfLower.Vector * dt;
+            Math.Point endentDelta1 = shapeOfLower.Vector * dt;
             ep = pointOfLowerRight + endentDelta1;
           }
           else
           {
-            Point endentDelta1 = shapeOfLower.Vector * dt;
+            Math.Point endentDelta1 = shapeOfLower.Vector * dt;
             ep = pointOfLowerRight - endentDelta1;
           }
 
-          double normalDelta3 = Point.Valvavan(ep - arcs[0].Center, shapeOfLower.Normal);
-          double normalDelta4 = Point.Valvavan(ep - arcs[0].Center, shapeOfLower.Vector);
+          double normalDelta3 = Math.Point.Valvavan(ep - arcs[0].Center, shapeOfLower.Normal);
+          double normalDelta4 = Math.Point.Valvavan(ep - arcs[0].Center, shapeOfLower.Vector);
 
-          Point endentDelta2 = shapeOfLower.Vector * normalDelta4;
-          Point endentDelta3 = shapeOfLower.Normal * normalDelta3 + endentDelta2;
+          Math.Point endentDelta2 = shapeOfLower.Vector * normalDelta4;
+          Math.Point endentDelta3 = shapeOfLower.Normal * normalDelta3 + endentDelta2;
 
           arcs[0].Center += endentDelta3;
           if (arcs[0].Radius < 0)
@@ -507,7 +507,7 @@ namespace ValleLia.Primitives
         }
       }
 
-      Circle circle1 = new Circle();
+      Math.Circle circle1 = new Math.Circle();
       circle1.Center = ridgeArcOutSideLeft.Center;
       circle1.Radius = System.Math.Abs(ridgeArcOutSideLeft.Radius);
       circle1.Vector = ridgeArcOutSideLeft.Vector;
@@ -515,7 +515,7 @@ namespace ValleLia.Primitives
 
       // Everything is mapped into the left ridge arc's plane so the crossing tests can work in XY.
       m = Matrix.ToPlane(ridgeArcOutSideLeft.Normal, ridgeArcOutSideLeft.Vector);
-      Arc arcRight = ridgeArcOutSideLeft;
+      Math.Arc arcRight = ridgeArcOutSideLeft;
       double r = arcRight.Radius;
       // A negative radius is made positive by flipping Vector. This describes the same arc, and
       // the XY tests expect a positive radius.
@@ -524,13 +524,13 @@ namespace ValleLia.Primitives
         arcRight.Radius = -r;
         arcRight.Vector = -arcRight.Vector;
       }
-      Circle circleRight = circle1;
+      Math.Circle circleRight = circle1;
       arcRight *= m;
       circleRight *= m;
       
       for (int i = 0; i < 2; ++i)
       {
-        Circle circle2 = new Circle();
+        Math.Circle circle2 = new Math.Circle();
         circle2.Center = arcs[i].Center;
         circle2.Radius = arcs[i].Radius;
         circle2.Vector = arcs[i].Vector;
@@ -544,7 +544,7 @@ namespace ValleLia.Primitives
 
         // Any point where an S arc crosses the outer left ridge arc makes the outline
         // self-intersect, so the S-curve is rejected.
-        foreach (Point p in circleRight.GetCrossPointXY(circleLeft))
+        foreach (Math.Point p in circleRight.GetCrossPointXY(circleLeft))
         {
           if (arcLeft.IsOnLineXY(p) && arcRight.IsOnLineXY(p))
           {
@@ -563,14 +563,14 @@ namespace ValleLia.Primitives
         arcR *= m;
         arcL *= m;
 
-        Point s1p = arcL.S;
-        Point se1p = arcR.E;
+        Math.Point s1p = arcL.S;
+        Math.Point se1p = arcR.E;
 
         // When the arcs do not touch, the straight segment joining them is checked against the
         // ridge arc in the same way.
-        foreach (Point p in circleRight.GetCrossPointXY(se1p, s1p))
+        foreach (Math.Point p in circleRight.GetCrossPointXY(se1p, s1p))
         {
-          if (Line.IsOnLineXY(arcR.E, arcL.S, p) && arcRight.IsOnLineXY(p))
+          if (Math.Line.IsOnLineXY(arcR.E, arcL.S, p) && arcRight.IsOnLineXY(p))
           {
             okflag = false;
           }
@@ -580,7 +580,7 @@ namespace ValleLia.Primitives
 
         // Separate arc ends with no gap along Normal leave a joining segment perpendicular to the
         // duct axis, which forces the hopper outline.
-        if (Calc.IsNearZero(Point.Valvavan(arcs[1].S - end, shapeOfLower.Normal)))
+        if (Calc.IsNearZero(Math.Point.Valvavan(arcs[1].S - end, shapeOfLower.Normal)))
         {
           okflag = false;
           return GetMainDuctRightPointsHopper(
@@ -654,8 +654,8 @@ namespace ValleLia.Primitives
 
       PointArray points = new PointArray();
 
-      Point startPoint = shapeOfLower.Vector * lowerWidth * 0.5;
-      Point startOfLeft = pointOfLower + startPoint;
+      Math.Point startPoint = shapeOfLower.Vector * lowerWidth * 0.5;
+      Math.Point startOfLeft = pointOfLower + startPoint;
 
       points.Add(startOfLeft);
 
@@ -665,13 +665,13 @@ namespace ValleLia.Primitives
       {
         if (!doubleCurve)
         {
-          double transPointX = Point.Valvavan(arcs[0].E - pointOfLower, shapeOfLower.Normal);
+          double transPointX = Math.Point.Valvavan(arcs[0].E - pointOfLower, shapeOfLower.Normal);
           for (int j = 0; j < ridgeArcOutSideRightPoints.Count; ++j)
           {
-            Point p = ridgeArcOutSideRightPoints[j];
+            Math.Point p = ridgeArcOutSideRightPoints[j];
             // Ridge points are taken only up to the first arc's end, measured along Normal. The
             // second arc continues from there.
-            if (Point.Valvavan(p - pointOfLower, shapeOfLower.Normal) > transPointX)
+            if (Math.Point.Valvavan(p - pointOfLower, shapeOfLower.Normal) > transPointX)
             {
               break;
             }
@@ -679,7 +679,7 @@ namespace ValleLia.Primitives
           }
           var temp = arcs[1].Divide(divideSetting);
 
-          Point outPoint1 = arcs[1].S;
+          Math.Point outPoint1 = arcs[1].S;
           // Drop the repeated first point when the ridge already ends there. Otherwise insert the
           // first arc's end so the outline has no gap.
           if (points[points.Count - 1].IsNear(outPoint1))
@@ -688,7 +688,7 @@ namespace ValleLia.Primitives
           }
           else
           {
-            Point outPoint = arcs[0].E;
+            Math.Point outPoint = arcs[0].E;
             temp.Insert(0, outPoint);
           }
           points.Add(temp);
@@ -696,8 +696,8 @@ namespace ValleLia.Primitives
         else
         {
           points.Add(arcs[0].Divide(divideSetting));
-          Point arcPoint30 = arcs[1].S;
-          Point arcPoint29 = arcs[0].E;
+          Math.Point arcPoint30 = arcs[1].S;
+          Math.Point arcPoint29 = arcs[0].E;
 
           // Avoid a duplicate vertex where the two arcs meet.
           if (arcPoint29.IsNear(arcPoint30))
@@ -708,17 +708,17 @@ namespace ValleLia.Primitives
         }
       }
 
-      Point deltaOfEnd = shapeOfLower.Vector * widthOfUpper * 0.5;
+      Math.Point deltaOfEnd = shapeOfLower.Vector * widthOfUpper * 0.5;
 
-      Point endOfRight = pointOfUpperRight + deltaOfEnd;
+      Math.Point endOfRight = pointOfUpperRight + deltaOfEnd;
 
       points.Add(endOfRight);
 
       // A straight upper section adds one more point at the upper opening's own centre plane.
       if (straightOfUpper != 0)
       {
-        Point pointOfUpperRightStart = shapeOfLower.Vector * widthOfUpper * 0.5;
-        Point pointOfUpperRightEnd = centerOfUpper + pointOfUpperRightStart;
+        Math.Point pointOfUpperRightStart = shapeOfLower.Vector * widthOfUpper * 0.5;
+        Math.Point pointOfUpperRightEnd = centerOfUpper + pointOfUpperRightStart;
 
         points.Add(pointOfUpperRightEnd);
       }
@@ -728,11 +728,11 @@ namespace ValleLia.Primitives
 
         // For a straight side, the slanting edge runs from the lower right corner up to the upper
         // opening's plane.
-        var delta1 = Point.Valvavan(pointOfUpperRight - shapeOfLower.Center, shapeOfLower.Normal);
+        var delta1 = Math.Point.Valvavan(pointOfUpperRight - shapeOfLower.Center, shapeOfLower.Normal);
 
         slantingStartPoint = shapeOfLower.Right;
 
-        Point a = shapeOfLower.Normal  * delta1;
+        Math.Point a = shapeOfLower.Normal  * delta1;
         slantingEndPoint = shapeOfLower.Right + a;
       }
       else
@@ -749,50 +749,50 @@ namespace ValleLia.Primitives
     /// surface at that position. The profile bounds are the lower rectangle, the lower arc, a
     /// joining line, the upper arc and the upper opening.
     /// </summary>
-    private static void AddMeshMainDuct_AddScurveVertex(Mesh mesh, Rectangle shapeOfLower, Point centerOfUpper, double heightOfUpper, Arc arcOfLower, Arc arcOfUpper, PointArray points, bool isTop)
+    private static void AddMeshMainDuct_AddScurveVertex(Math.Mesh mesh, Math.Rectangle shapeOfLower, Math.Point centerOfUpper, double heightOfUpper, Math.Arc arcOfLower, Math.Arc arcOfUpper, PointArray points, bool isTop)
     {
       double delta;
       Matrix m1;
 
       // pd1 to pd4 mark, along Normal, where each arc begins and ends. They choose which profile
       // piece a point falls on and assume that order along Normal.
-      double pd1 = Point.Valvavan(arcOfLower.S - shapeOfLower.Center, shapeOfLower.Normal);
+      double pd1 = Math.Point.Valvavan(arcOfLower.S - shapeOfLower.Center, shapeOfLower.Normal);
 
-      double pd2 = Point.Valvavan(arcOfLower.E - shapeOfLower.Center, shapeOfLower.Normal);
+      double pd2 = Math.Point.Valvavan(arcOfLower.E - shapeOfLower.Center, shapeOfLower.Normal);
 
-      double pd3 = Point.Valvavan(arcOfUpper.S - shapeOfLower.Center, shapeOfLower.Normal);
+      double pd3 = Math.Point.Valvavan(arcOfUpper.S - shapeOfLower.Center, shapeOfLower.Normal);
 
-      double pd4 = Point.Valvavan(arcOfUpper.E - shapeOfLower.Center, shapeOfLower.Normal);
+      double pd4 = Math.Point.Valvavan(arcOfUpper.E - shapeOfLower.Center, shapeOfLower.Normal);
 
       for (int i = 0; i < points.Count; ++i)
       {
         // Points on the lower or upper opening plane take the opening's top or bottom edge
         // directly.
-        if (Calc.IsNearZero(Point.Valvavan(points[i] - shapeOfLower.Center, shapeOfLower.Normal)))
+        if (Calc.IsNearZero(Math.Point.Valvavan(points[i] - shapeOfLower.Center, shapeOfLower.Normal)))
         {
-          delta = isTop ? Point.Valvavan(shapeOfLower.Top - points[i], shapeOfLower.YVector) : Point.Valvavan(shapeOfLower.Bottom - points[i], shapeOfLower.YVector);
+          delta = isTop ? Math.Point.Valvavan(shapeOfLower.Top - points[i], shapeOfLower.YVector) : Math.Point.Valvavan(shapeOfLower.Bottom - points[i], shapeOfLower.YVector);
 
-          Point p2 = shapeOfLower.YVector * delta;
+          Math.Point p2 = shapeOfLower.YVector * delta;
 
           mesh.AddVertex((PointF)(points[i] + p2));
         }
-        else if (Calc.IsNearZero(Point.Valvavan(points[i] - centerOfUpper, shapeOfLower.Normal)))
+        else if (Calc.IsNearZero(Math.Point.Valvavan(points[i] - centerOfUpper, shapeOfLower.Normal)))
         {
-          delta = isTop ? Point.Valvavan(centerOfUpper + shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector) : Point.Valvavan(centerOfUpper - shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector);
+          delta = isTop ? Math.Point.Valvavan(centerOfUpper + shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector) : Math.Point.Valvavan(centerOfUpper - shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector);
           
-          Point p2 = shapeOfLower.YVector * delta;
+          Math.Point p2 = shapeOfLower.YVector * delta;
 
           mesh.AddVertex((PointF)(points[i] + p2));
         }
         else
         {
 
-          Point p1 = points[i];
-          Point plusVector = shapeOfLower.YVector;
-          Point ct1 = shapeOfLower.Center;
-          Point ct2 = centerOfUpper;
-          Arc arcs1 = arcOfLower;
-          Arc arcs2 = arcOfUpper;
+          Math.Point p1 = points[i];
+          Math.Point plusVector = shapeOfLower.YVector;
+          Math.Point ct1 = shapeOfLower.Center;
+          Math.Point ct2 = centerOfUpper;
+          Math.Arc arcs1 = arcOfLower;
+          Math.Arc arcs2 = arcOfUpper;
 
           // Profiles are intersected in the Vector/Normal plane. m2 maps each crossing back before
           // the offset along YVector is measured.
@@ -806,18 +806,18 @@ namespace ValleLia.Primitives
           arcs1 *= m1;
           arcs2 *= m1;
 
-          delta = Point.Valvavan(points[i] - shapeOfLower.Center, shapeOfLower.Normal);
+          delta = Math.Point.Valvavan(points[i] - shapeOfLower.Center, shapeOfLower.Normal);
           if (delta < pd1)
           {
-            Point cp = new Point();
-            if (Line.GetCrossPointXY(ct1, arcs1.S, p1, p1 + plusVector, ref cp))
+            Math.Point cp = new Math.Point();
+            if (Math.Line.GetCrossPointXY(ct1, arcs1.S, p1, p1 + plusVector, ref cp))
             {
               cp *= m2;
-              delta = Point.Valvavan(cp - points[i], shapeOfLower.YVector);
+              delta = Math.Point.Valvavan(cp - points[i], shapeOfLower.YVector);
             }
             else
             {
-              delta = isTop ? Point.Valvavan(shapeOfLower.Top - points[i], shapeOfLower.YVector) : Point.Valvavan(shapeOfLower.Bottom - points[i], shapeOfLower.YVector);
+              delta = isTop ? Math.Point.Valvavan(shapeOfLower.Top - points[i], shapeOfLower.YVector) : Math.Point.Valvavan(shapeOfLower.Bottom - points[i], shapeOfLower.YVector);
             }
           }
           else if (delta < pd2)
@@ -825,22 +825,22 @@ namespace ValleLia.Primitives
             PointArray cpa = arcs1.GetCrossPointXY(p1, p1 + plusVector);
             if (cpa.Count > 0)
             {
-              Point cp = cpa[0];
+              Math.Point cp = cpa[0];
               cp *= m2;
-              delta = Point.Valvavan(cp - points[i], shapeOfLower.YVector);
+              delta = Math.Point.Valvavan(cp - points[i], shapeOfLower.YVector);
             }
             else
             {
-              delta = isTop ? Point.Valvavan(shapeOfLower.Top - points[i], shapeOfLower.YVector) : Point.Valvavan(shapeOfLower.Bottom - points[i], shapeOfLower.YVector);
+              delta = isTop ? Math.Point.Valvavan(shapeOfLower.Top - points[i], shapeOfLower.YVector) : Math.Point.Valvavan(shapeOfLower.Bottom - points[i], shapeOfLower.YVector);
             }
           }
           else if (delta < pd3)
           {
-            Point cp = new Point();
-            if (Line.GetCrossPointXY(arcs2.S, arcs1.E, p1, p1 + plusVector, ref cp))
+            Math.Point cp = new Math.Point();
+            if (Math.Line.GetCrossPointXY(arcs2.S, arcs1.E, p1, p1 + plusVector, ref cp))
             {
               cp *= m2;
-              delta = Point.Valvavan(cp - points[i], shapeOfLower.YVector);
+              delta = Math.Point.Valvavan(cp - points[i], shapeOfLower.YVector);
             }
             else
             {
@@ -854,31 +854,31 @@ namespace ValleLia.Primitives
             PointArray cpa = arcs2.GetCrossPointXY(p1, p1 + plusVector);
             if (cpa.Count > 0)
             {
-              Point cp = cpa[0];
+              Math.Point cp = cpa[0];
               
               cp *= m2;
-              delta = Point.Valvavan(cp - points[i], shapeOfLower.YVector);
+              delta = Math.Point.Valvavan(cp - points[i], shapeOfLower.YVector);
             }
             else
             {
-              delta = isTop ? Point.Valvavan(centerOfUpper + shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector) : Point.Valvavan(centerOfUpper - shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector);
+              delta = isTop ? Math.Point.Valvavan(centerOfUpper + shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector) : Math.Point.Valvavan(centerOfUpper - shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector);
             }
           }
           else
           {
-            Point cp = new Point();
-            if (Line.GetCrossPointXY(ct2, arcs2.E, p1, p1 + plusVector, ref cp))
+            Math.Point cp = new Math.Point();
+            if (Math.Line.GetCrossPointXY(ct2, arcs2.E, p1, p1 + plusVector, ref cp))
             {
               cp *= m2;
-              delta = Point.Valvavan(cp - points[i], shapeOfLower.YVector);
+              delta = Math.Point.Valvavan(cp - points[i], shapeOfLower.YVector);
             }
             else
             {
-              delta = isTop ? Point.Valvavan(centerOfUpper + shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector) : Point.Valvavan(centerOfUpper - shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector);
+              delta = isTop ? Math.Point.Valvavan(centerOfUpper + shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector) : Math.Point.Valvavan(centerOfUpper - shapeOfLower.YVector * heightOfUpper * 0.5 - points[i], shapeOfLower.YVector);
             }
           }
 
-          Point p2 = shapeOfLower.YVector * delta;
+          Math.Point p2 = shapeOfLower.YVector * delta;
 
           mesh.AddVertex((PointF)(points[i] + p2));
         }

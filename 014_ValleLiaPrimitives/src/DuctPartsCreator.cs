@@ -17,12 +17,12 @@ namespace ValleLia.Primitives
 		/// <param name="shapeOfUpper">継ぎ手の上部の形状</param>
 		/// <param name="straightOfUpper">継ぎ手の上部の直進部長</param>
 		/// <returns>継ぎ手の上部パスの形状</returns>
-		private static Rectangle GetShapeOfPassUpper(Rectangle shapeOfUpper, double straightOfUpper)
+		private static Math.Rectangle GetShapeOfPassUpper(Math.Rectangle shapeOfUpper, double straightOfUpper)
 		{
-			Rectangle _shapeOfPassUpper = shapeOfUpper;
+			Math.Rectangle _shapeOfPassUpper = shapeOfUpper;
 			// The upper path sits one straight length back along the normal, against the flow
 			// direction; the lower path is moved forward along its normal instead.
-			Point _straight = shapeOfUpper.Normal * straightOfUpper;
+			Math.Point _straight = shapeOfUpper.Normal * straightOfUpper;
 			_shapeOfPassUpper.Center -= _straight;
 
 			return _shapeOfPassUpper;
@@ -34,10 +34,10 @@ namespace ValleLia.Primitives
 		/// <param name="shapeOfLower">継ぎ手の下部の形状</param>
 		/// <param name="straightOfLower">継ぎ手の下部の直進部長</param>
 		/// <returns>継ぎ手の下部パスの形状</returns>
-		private static Rectangle GetShapeOfPassLower(Rectangle shapeOfLower, double straightOfLower)
+		private static Math.Rectangle GetShapeOfPassLower(Math.Rectangle shapeOfLower, double straightOfLower)
 		{
-			Rectangle _shapeOfPassLower = shapeOfLower;
-			Point _straight = shapeOfLower.Normal * straightOfLower;
+			Math.Rectangle _shapeOfPassLower = shapeOfLower;
+			Math.Point _straight = shapeOfLower.Normal * straightOfLower;
 			_shapeOfPassLower.Center += _straight;
 
 			return _shapeOfPassLower;
@@ -55,28 +55,28 @@ namespace ValleLia.Primitives
 		/// <param name="straightOfUpper">継ぎ手の上部の直進部長</param>
 		/// <param name="straightOfLower">継ぎ手の下部の直進部長</param>
 		/// <returns>継ぎ手の曲がり部の形状</returns>
-		private static Rectangle GetShapeOfBend(Rectangle shapeOfLower, Rectangle shapeOfUpper, double offsetOfYVector, double theta, double deflectionOfLower, double deflectionOfUpper, double straightOfUpper, double straightOfLower)
+		private static Math.Rectangle GetShapeOfBend(Math.Rectangle shapeOfLower, Math.Rectangle shapeOfUpper, double offsetOfYVector, double theta, double deflectionOfLower, double deflectionOfUpper, double straightOfUpper, double straightOfLower)
 		{
-			Rectangle _shapeOfBend = new Rectangle();
-			Line _bendGuideBarLine = new Line();
+			Math.Rectangle _shapeOfBend = new Math.Rectangle();
+			Math.Line _bendGuideBarLine = new Math.Line();
 			// When theta is near zero the two normals are parallel and have no crossing point, so
 			// the guide point is taken by stepping back along the lower normal instead.
 			if (Calc.IsNearValue(0, theta) == true)
 			{
-				Point _downStraight = shapeOfLower.Normal * deflectionOfLower;
-				Point _lowerTopPoint = shapeOfLower.Center - _downStraight;
+				Math.Point _downStraight = shapeOfLower.Normal * deflectionOfLower;
+				Math.Point _lowerTopPoint = shapeOfLower.Center - _downStraight;
 				_bendGuideBarLine.S = _lowerTopPoint;
 			}
 			else
 			{
-				Point _fromTopPoint = shapeOfUpper.Right + shapeOfUpper.Normal;
-				Point _toTopPoint = shapeOfUpper.Right;
-				Point _fromUnderPoint = shapeOfLower.Right + shapeOfLower.Normal;
-				Point _toUnderPoint = shapeOfLower.Right;
+				Math.Point _fromTopPoint = shapeOfUpper.Right + shapeOfUpper.Normal;
+				Math.Point _toTopPoint = shapeOfUpper.Right;
+				Math.Point _fromUnderPoint = shapeOfLower.Right + shapeOfLower.Normal;
+				Math.Point _toUnderPoint = shapeOfLower.Right;
 
 				// The guide point is where the right edges of the lower and upper sections, each
 				// extended along its normal, cross.
-				Line.GetCrossPoint(_toUnderPoint, _fromUnderPoint, _toTopPoint, _fromTopPoint, ref _bendGuideBarLine);
+				Math.Line.GetCrossPoint(_toUnderPoint, _fromUnderPoint, _toTopPoint, _fromTopPoint, ref _bendGuideBarLine);
 			}
 
 			double _bendDif = deflectionOfLower + deflectionOfUpper;
@@ -86,7 +86,7 @@ namespace ValleLia.Primitives
 			// axis, which keeps it square to the new width direction.
 			Matrix _bendMatrix = Matrix.RotationV(-shapeOfLower.YVector, 90.0);
 
-			Point _insertDif = shapeOfLower.Normal * (deflectionOfLower + straightOfLower);
+			Math.Point _insertDif = shapeOfLower.Normal * (deflectionOfLower + straightOfLower);
 			_shapeOfBend.Center += _insertDif;
 			// The guide point lies on the right edge, so twice its distance from the bend center
 			// gives the full bend width.
@@ -98,13 +98,13 @@ namespace ValleLia.Primitives
 			double _heightOfBendCoefficienct = deflectionOfLower / _bendDif;
 			_shapeOfBend.Height = _shapeOfBend.Height + (_heightOfBendCoefficienct * _heightDif);
 
-			Point _temp2 = _bendGuideBarLine.S - _shapeOfBend.Center;
-			Point _temp = _temp2.UnitVector();
+			Math.Point _temp2 = _bendGuideBarLine.S - _shapeOfBend.Center;
+			Math.Point _temp = _temp2.UnitVector();
 			_shapeOfBend.Vector = _temp;
-			Point _normal = _shapeOfBend.Vector * _bendMatrix;
+			Math.Point _normal = _shapeOfBend.Vector * _bendMatrix;
 			_shapeOfBend.Normal = _normal;
 
-			Point _dif = shapeOfLower.YVector * (_heightOfBendCoefficienct * offsetOfYVector);
+			Math.Point _dif = shapeOfLower.YVector * (_heightOfBendCoefficienct * offsetOfYVector);
 			_shapeOfBend.Center += _dif;
 
 			return _shapeOfBend;
@@ -118,9 +118,9 @@ namespace ValleLia.Primitives
 		/// <param name="widthOfUpper">入側矩形間口寸法</param>
 		/// <param name="heightOfUpper">入側矩形高さ寸法</param>
 		/// <returns>継ぎ手の上部の形状</returns>
-		public static Rectangle GetShapeOfUpper(Rectangle shapeOfLower, Point centerOfUpper, double widthOfUpper, double heightOfUpper)
+		public static Math.Rectangle GetShapeOfUpper(Math.Rectangle shapeOfLower, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper)
 		{
-			Rectangle creationShape = new Rectangle();
+			Math.Rectangle creationShape = new Math.Rectangle();
 			creationShape.Center = centerOfUpper;
 			creationShape.Width = widthOfUpper;
 			creationShape.Height = heightOfUpper;
@@ -139,12 +139,12 @@ namespace ValleLia.Primitives
 		/// <param name="heightOfRight">右側矩形高さ寸法</param>
 		/// <param name="angleOfRight">右側傾斜角(度)</param>
 		/// <returns>継ぎ手の右側の形状</returns>
-		public static Rectangle GetShapeOfRight(Rectangle shapeOfLower, Point centerOfRight, double widthOfRight, double heightOfRight, double angleOfRight)
+		public static Math.Rectangle GetShapeOfRight(Math.Rectangle shapeOfLower, Math.Point centerOfRight, double widthOfRight, double heightOfRight, double angleOfRight)
 		{
 			// The right outlet is rotated by the negative angle and the left by the positive one,
 			// so equal angles tilt them symmetrically away from the main line.
 			Matrix shiftMatrix = Matrix.RotationV(-shapeOfLower.YVector, -angleOfRight);
-			Rectangle _shapeOfRight = new Rectangle();
+			Math.Rectangle _shapeOfRight = new Math.Rectangle();
 			_shapeOfRight.Center = centerOfRight;
 			_shapeOfRight.Width = widthOfRight;
 			_shapeOfRight.Height = heightOfRight;
@@ -163,10 +163,10 @@ namespace ValleLia.Primitives
 		/// <param name="heightOfLeft">左側矩形高さ寸法</param>
 		/// <param name="angleOfLeft">左側傾斜角(度)</param>
 		/// <returns>継ぎ手の左側の形状</returns>
-		public static Rectangle GetShapeOfLeft(Rectangle shapeOfLower, Point centerOfLeft, double widthOfLeft, double heightOfLeft, double angleOfLeft)
+		public static Math.Rectangle GetShapeOfLeft(Math.Rectangle shapeOfLower, Math.Point centerOfLeft, double widthOfLeft, double heightOfLeft, double angleOfLeft)
 		{
 			Matrix shiftMatrix = Matrix.RotationV(-shapeOfLower.YVector, angleOfLeft);
-			Rectangle _shapeOfLeft = new Rectangle();
+			Math.Rectangle _shapeOfLeft = new Math.Rectangle();
 			_shapeOfLeft.Center = centerOfLeft;
 			_shapeOfLeft.Width = widthOfLeft;
 			_shapeOfLeft.Height = heightOfLeft;
@@ -185,13 +185,13 @@ namespace ValleLia.Primitives
 		/// <param name="heightOfTop">上側矩形高さ寸法</param>
 		/// <param name="angleOfTop">上側傾斜角(度)</param>
 		/// <returns>継ぎ手の上側の形状</returns>
-		public static Rectangle GetShapeOfTop(Rectangle shapeOfLower, Point centerOfTop, double widthOfTop, double heightOfTop, double angleOfTop)
+		public static Math.Rectangle GetShapeOfTop(Math.Rectangle shapeOfLower, Math.Point centerOfTop, double widthOfTop, double heightOfTop, double angleOfTop)
 		{
 			// Top and bottom outlets are turned about the width vector and take YVector as their
 			// width direction, so width and height are swapped to keep the sizes in the matching
 			// axes.
 			Matrix shiftMatrix = Matrix.RotationV(shapeOfLower.Vector, -angleOfTop);
-			Rectangle _shapeOfTop = new Rectangle();
+			Math.Rectangle _shapeOfTop = new Math.Rectangle();
 			_shapeOfTop.Center = centerOfTop;
 			_shapeOfTop.Width = heightOfTop;
 			_shapeOfTop.Height = widthOfTop;
@@ -210,10 +210,10 @@ namespace ValleLia.Primitives
 		/// <param name="heightOfBottom">下側矩形高さ寸法</param>
 		/// <param name="angleOfBottom">下側傾斜角(度)</param>
 		/// <returns>継ぎ手の下側の形状</returns>
-		public static Rectangle GetShapeOfBottom(Rectangle shapeOfLower, Point centerOfBottom, double widthOfBottom, double heightOfBottom, double angleOfBottom)
+		public static Math.Rectangle GetShapeOfBottom(Math.Rectangle shapeOfLower, Math.Point centerOfBottom, double widthOfBottom, double heightOfBottom, double angleOfBottom)
 		{
 			Matrix shiftMatrix = Matrix.RotationV(shapeOfLower.Vector, angleOfBottom);
-			Rectangle _shapeOfBottom = new Rectangle();
+			Math.Rectangle _shapeOfBottom = new Math.Rectangle();
 			_shapeOfBottom.Center = centerOfBottom;
 			_shapeOfBottom.Width = heightOfBottom;
 			_shapeOfBottom.Height = widthOfBottom;
@@ -235,9 +235,9 @@ namespace ValleLia.Primitives
 		/// <param name="widthOfRight">右出側矩形間口寸法</param>
 		/// <param name="widthOfLeft">左出側矩形間口寸法</param>
 		/// <returns>主線下側センター部の中心点座標</returns>
-		public static Point GetPointOfLowerCenter(Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft, ref double outWidthOfLowerCenter)
+		public static Math.Point GetPointOfLowerCenter(Math.Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft, ref double outWidthOfLowerCenter)
 		{
-			Point _centerLower = new Point();
+			Math.Point _centerLower = new Math.Point();
 
 			if (attachOfRight == false && attachOfLeft == false)
 			{
@@ -261,7 +261,7 @@ namespace ValleLia.Primitives
 					outWidthOfLowerCenter = shapeOfLower.Width - widthOfLowerLeft;
 				}
 
-				Point _length = (shapeOfLower.Vector * outWidthOfLowerCenter) * 0.5;
+				Math.Point _length = (shapeOfLower.Vector * outWidthOfLowerCenter) * 0.5;
 				_centerLower = shapeOfLower.Right - _length;
 			}
 			else if (attachOfRight == true && attachOfLeft == false)
@@ -275,7 +275,7 @@ namespace ValleLia.Primitives
 					outWidthOfLowerCenter = shapeOfLower.Width - widthOfLowerRight;
 				}
 
-				Point _length = (shapeOfLower.Vector * outWidthOfLowerCenter) * 0.5;
+				Math.Point _length = (shapeOfLower.Vector * outWidthOfLowerCenter) * 0.5;
 				_centerLower = shapeOfLower.Left + _length;
 			}
 			else
@@ -292,14 +292,14 @@ namespace ValleLia.Primitives
 					// a lower width of 800 give a left share of 200 and a center of 400, so the
 					// midpoint is 200 + 200 = 400 from Left.
 					double movingDistance = (widthOfLeft / temp * width + (coefficientOfMain * 0.5));
-					Point _paramOfCenter = shapeOfLower.Vector * movingDistance;
+					Math.Point _paramOfCenter = shapeOfLower.Vector * movingDistance;
 					_centerLower = shapeOfLower.Left + _paramOfCenter;
 				}
 				else
 				{
 					double temp = shapeOfLower.Width - widthOfLowerRight - widthOfLowerLeft;
 					outWidthOfLowerCenter = temp;
-					Point _centerOfLower = shapeOfLower.Vector * ((temp * 0.5) + widthOfLowerLeft);
+					Math.Point _centerOfLower = shapeOfLower.Vector * ((temp * 0.5) + widthOfLowerLeft);
 					_centerLower = shapeOfLower.Left + _centerOfLower;
 				}
 			}
@@ -319,12 +319,12 @@ namespace ValleLia.Primitives
 		/// <param name="widthOfRight">右出側矩形間口寸法</param>
 		/// <param name="widthOfLeft">左出側矩形間口寸法</param>
 		/// <returns>主線下側センター部の形状</returns>
-		public static Rectangle GetShapeOfLowerCenter(Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft)
+		public static Math.Rectangle GetShapeOfLowerCenter(Math.Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft)
 		{
-			Rectangle _shapeOfLowerCenter = shapeOfLower;
+			Math.Rectangle _shapeOfLowerCenter = shapeOfLower;
 			// The computed width is written straight into the copied rectangle's Width through the
 			// ref argument.
-			Point _centerLower = GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref _shapeOfLowerCenter.Width);
+			Math.Point _centerLower = GetPointOfLowerCenter(shapeOfLower, attachOfRight, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref _shapeOfLowerCenter.Width);
 			_shapeOfLowerCenter.Center = _centerLower;
 
 			return _shapeOfLowerCenter;
@@ -341,9 +341,9 @@ namespace ValleLia.Primitives
 		/// <param name="widthOfRight">右出側矩形間口</param>
 		/// <param name="widthOfLeft">左出側矩形間口</param>
 		/// <returns>主線下側右側部分の中心座標</returns>
-		public static Point GetPointOfLowerRight(Rectangle shapeOfLower, double widthOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft, ref double outWidthOfLowerRight)
+		public static Math.Point GetPointOfLowerRight(Math.Rectangle shapeOfLower, double widthOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft, ref double outWidthOfLowerRight)
 		{
-			Point _centerOflowerRight = new Point();
+			Math.Point _centerOflowerRight = new Math.Point();
 
 			if (attachOfLeft == false)
 			{
@@ -357,7 +357,7 @@ namespace ValleLia.Primitives
 					outWidthOfLowerRight = widthOfLowerRight;
 				}
 
-				Point _lowerRightLength = (shapeOfLower.Vector * outWidthOfLowerRight) * 0.5;
+				Math.Point _lowerRightLength = (shapeOfLower.Vector * outWidthOfLowerRight) * 0.5;
 				_centerOflowerRight = shapeOfLower.Right - _lowerRightLength;
 			}
 			else
@@ -371,7 +371,7 @@ namespace ValleLia.Primitives
 				{
 					outWidthOfLowerRight = widthOfLowerRight;
 				}
-				Point _dirLowerRight = (shapeOfLower.Vector * outWidthOfLowerRight) * 0.5;
+				Math.Point _dirLowerRight = (shapeOfLower.Vector * outWidthOfLowerRight) * 0.5;
 				_centerOflowerRight = shapeOfLower.Right - _dirLowerRight;
 			}
 
@@ -389,10 +389,10 @@ namespace ValleLia.Primitives
 		/// <param name="widthOfRight">右出側矩形間口</param>
 		/// <param name="widthOfLeft">左出側矩形間口</param>
 		/// <returns>主線下側右側部の矩形</returns>
-		public static Rectangle GetShapeOfLowerRight(Rectangle shapeOfLower, double widthOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft)
+		public static Math.Rectangle GetShapeOfLowerRight(Math.Rectangle shapeOfLower, double widthOfLowerRight, bool attachOfLeft, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft)
 		{
-			Rectangle _shapeOfLowerRight = shapeOfLower;
-			Point _lowerRightCenterPoint = GetPointOfLowerRight(shapeOfLower, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref _shapeOfLowerRight.Width);
+			Math.Rectangle _shapeOfLowerRight = shapeOfLower;
+			Math.Point _lowerRightCenterPoint = GetPointOfLowerRight(shapeOfLower, widthOfLowerRight, attachOfLeft, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref _shapeOfLowerRight.Width);
 			_shapeOfLowerRight.Center = _lowerRightCenterPoint;
 
 			return _shapeOfLowerRight;
@@ -409,9 +409,9 @@ namespace ValleLia.Primitives
 		/// <param name="widthOfRight">右出側矩形間口</param>
 		/// <param name="widthOfLeft">左出側矩形間口</param>
 		/// <returns>主線下側左側部分の中心座標</returns>
-		public static Point GetPointOfLowerLeft(Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft, ref double outWidthOfLowerLeft)
+		public static Math.Point GetPointOfLowerLeft(Math.Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft, ref double outWidthOfLowerLeft)
 		{
-			Point _centerOfLowerLeft = new Point();
+			Math.Point _centerOfLowerLeft = new Math.Point();
 
 			if (attachOfRight == false)
 			{
@@ -425,7 +425,7 @@ namespace ValleLia.Primitives
 					outWidthOfLowerLeft = widthOfLowerLeft;
 				}
 
-				Point _lowerLeftLength = (shapeOfLower.Vector * outWidthOfLowerLeft) * 0.5;
+				Math.Point _lowerLeftLength = (shapeOfLower.Vector * outWidthOfLowerLeft) * 0.5;
 				_centerOfLowerLeft = shapeOfLower.Left + _lowerLeftLength;
 			}
 			else
@@ -439,7 +439,7 @@ namespace ValleLia.Primitives
 				{
 					outWidthOfLowerLeft = widthOfLowerLeft;
 				}
-				Point _dirLowerLeft = (shapeOfLower.Vector * outWidthOfLowerLeft) * 0.5;
+				Math.Point _dirLowerLeft = (shapeOfLower.Vector * outWidthOfLowerLeft) * 0.5;
 				_centerOfLowerLeft = shapeOfLower.Left + _dirLowerLeft;
 			}
 
@@ -457,10 +457,10 @@ namespace ValleLia.Primitives
 		/// <param name="widthOfRight">右出側矩形間口</param>
 		/// <param name="widthOfLeft">左出側矩形間口</param>
 		/// <returns>継ぎ手の左側矩形</returns>
-		public static Rectangle GetShapeOfLowerLeft(Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft)
+		public static Math.Rectangle GetShapeOfLowerLeft(Math.Rectangle shapeOfLower, bool attachOfRight, double widthOfLowerRight, double widthOfLowerLeft, double widthOfUpper, double widthOfRight, double widthOfLeft)
 		{
-			Rectangle _shapeOfLowerLeft = shapeOfLower;
-			Point _shapeOfLowerLeftCenterPoint = GetPointOfLowerLeft(shapeOfLower, attachOfRight, widthOfLowerRight, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref _shapeOfLowerLeft.Width);
+			Math.Rectangle _shapeOfLowerLeft = shapeOfLower;
+			Math.Point _shapeOfLowerLeftCenterPoint = GetPointOfLowerLeft(shapeOfLower, attachOfRight, widthOfLowerRight, widthOfLowerLeft, widthOfUpper, widthOfRight, widthOfLeft, ref _shapeOfLowerLeft.Width);
 			_shapeOfLowerLeft.Center = _shapeOfLowerLeftCenterPoint;
 
 			return _shapeOfLowerLeft;
@@ -493,9 +493,9 @@ namespace ValleLia.Primitives
 		/// <param name="shapeOfBend">継ぎ手曲がり部の形状</param>
 		/// <param name="shapeOfPassUpper">継ぎ手入側のパス形状</param>
 		/// <returns>継ぎ手曲がり部外周の円弧</returns>
-		private static Arc GetRidgeArc(bool isRight, double theta, double curveRadius, Rectangle shapeOfPassLower, Rectangle shapeOfBend, Rectangle shapeOfPassUpper)
+		private static Math.Arc GetRidgeArc(bool isRight, double theta, double curveRadius, Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfBend, Math.Rectangle shapeOfPassUpper)
 		{
-			Arc _ridgeArcOutside = new Arc();
+			Math.Arc _ridgeArcOutside = new Math.Arc();
 
 			//b(入側の円外周)
 			double _insertAngle = 180.0 - theta;
@@ -568,16 +568,16 @@ namespace ValleLia.Primitives
 				// one it moves the other way along the same direction.
 				if (0 < curveRadius)
 				{
-					Point _upperDif = (_ridgeArcOutside.Middle - _ridgeArcOutside.Center);
-					Point _unitUpperDif = _upperDif.UnitVector();
-					Point _moveDir = _unitUpperDif * _workInterval;
+					Math.Point _upperDif = (_ridgeArcOutside.Middle - _ridgeArcOutside.Center);
+					Math.Point _unitUpperDif = _upperDif.UnitVector();
+					Math.Point _moveDir = _unitUpperDif * _workInterval;
 					_ridgeArcOutside.Center += _moveDir;
 				}
 				else
 				{
-					Point _lowerDif = (_ridgeArcOutside.Middle - _ridgeArcOutside.Center);
-					Point _unitLowerDif = _lowerDif.UnitVector();
-					Point _moveDir = _unitLowerDif * _workInterval;
+					Math.Point _lowerDif = (_ridgeArcOutside.Middle - _ridgeArcOutside.Center);
+					Math.Point _unitLowerDif = _lowerDif.UnitVector();
+					Math.Point _moveDir = _unitLowerDif * _workInterval;
 					_ridgeArcOutside.Center -= _moveDir;
 				}
 			}
@@ -599,41 +599,41 @@ namespace ValleLia.Primitives
 		/// <param name="straight2">二つ目の直進部長</param>
 		/// <param name="ridgeArcOutside">リブ長？</param>
 		/// <param name="ridgeArcOutSidePoints">外周部のエルボジョイントの天面が通るパスの点郡</param>
-		private static void AddMeshElbow_Detail(Mesh mesh, DivideSetting divideSetting, bool vertical, Rectangle shapeOfLower, Rectangle shapeOfUpper, double radiusOfInside, double radiusOfOutside, double straight1, double straight2, ref Arc ridgeArcOutside, ref PointArray ridgeArcOutSidePoints)
+		private static void AddMeshElbow_Detail(Math.Mesh mesh, DivideSetting divideSetting, bool vertical, Math.Rectangle shapeOfLower, Math.Rectangle shapeOfUpper, double radiusOfInside, double radiusOfOutside, double straight1, double straight2, ref Math.Arc ridgeArcOutside, ref PointArray ridgeArcOutSidePoints)
 		{
 			// 1
 			//直進成分
-			Rectangle _shapeOfLower = shapeOfLower;
-			Point _strait1 = (_shapeOfLower.Normal * straight1);
+			Math.Rectangle _shapeOfLower = shapeOfLower;
+			Math.Point _strait1 = (_shapeOfLower.Normal * straight1);
 			_shapeOfLower.Center += _strait1;
 			// 2
 			//直進成分
-			Rectangle _shapeOfUpper = shapeOfUpper;
-			Point _strait2 = (_shapeOfUpper.Normal * straight2);
+			Math.Rectangle _shapeOfUpper = shapeOfUpper;
+			Math.Point _strait2 = (_shapeOfUpper.Normal * straight2);
 			_shapeOfUpper.Center -= _strait2;
 
 			int _shiftH = 0;
 			int _shiftW = 0;
-			Line _crossPoint = new Line();
-			Point _lengthVectorE = _shapeOfUpper.Center - _shapeOfUpper.Normal;
-			Point _lengthVectorS = _shapeOfLower.Center + _shapeOfLower.Normal;
+			Math.Line _crossPoint = new Math.Line();
+			Math.Point _lengthVectorE = _shapeOfUpper.Center - _shapeOfUpper.Normal;
+			Math.Point _lengthVectorS = _shapeOfLower.Center + _shapeOfLower.Normal;
 			// The mesh is added only when the two section center lines cross; with no crossing
 			// (for example parallel runs) nothing is added.
-			bool _crossFlag = Line.GetCrossPoint(_shapeOfLower.Center, _lengthVectorS, _shapeOfUpper.Center, _lengthVectorE, ref _crossPoint);
+			bool _crossFlag = Math.Line.GetCrossPoint(_shapeOfLower.Center, _lengthVectorS, _shapeOfUpper.Center, _lengthVectorE, ref _crossPoint);
 			if (_crossFlag)
 			{
 				double _lowerDif = _crossPoint.S.Distance(_shapeOfLower.Center);
 				double _upperDif = _crossPoint.E.Distance(_shapeOfUpper.Center);
 				double _theta = -(shapeOfLower.Normal.Angle(shapeOfUpper.Normal));
-				Point _normal = shapeOfLower.YVector;
-				Point _limitDif = shapeOfUpper.Center - shapeOfLower.Center;
+				Math.Point _normal = shapeOfLower.YVector;
+				Math.Point _limitDif = shapeOfUpper.Center - shapeOfLower.Center;
 				// Both straight lengths are passed as zero because the sections were already moved
 				// by straight1 and straight2 above.
-				Rectangle _shapeOfBend = GetShapeOfBend(_shapeOfLower, _shapeOfUpper, Point.Valvavan(_limitDif, _normal), _theta, _lowerDif, _upperDif, 0, 0);
+				Math.Rectangle _shapeOfBend = GetShapeOfBend(_shapeOfLower, _shapeOfUpper, Math.Point.Valvavan(_limitDif, _normal), _theta, _lowerDif, _upperDif, 0, 0);
 				double _realTheta;
 				// The sign of the turn comes from which side the upper normal points relative to
 				// the lower width vector.
-				if (Point.Valvavan(shapeOfUpper.Normal, shapeOfLower.Vector) < 0)
+				if (Math.Point.Valvavan(shapeOfUpper.Normal, shapeOfLower.Vector) < 0)
 				{
 					_realTheta = -_theta;
 				}

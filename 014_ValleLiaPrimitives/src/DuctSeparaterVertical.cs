@@ -44,7 +44,7 @@ namespace ValleLia.Primitives {
 		/// <summary>
 		/// メイン矩形の形状。
 		/// </summary>
-		public Rectangle ShapeOfLower = new Rectangle();
+		public Math.Rectangle ShapeOfLower = new Math.Rectangle();
 		/// <summary>
 		/// メイン矩形左右ブランチの幅。
 		/// </summary>
@@ -56,7 +56,7 @@ namespace ValleLia.Primitives {
 		/// <summary>
 		/// 主ダクト中心点。
 		/// </summary>
-		public Point CenterOfUpper = new Point();
+		public Math.Point CenterOfUpper = new Math.Point();
 		/// <summary>
 		/// 主ダクト幅＝直径。
 		/// </summary>
@@ -80,7 +80,7 @@ namespace ValleLia.Primitives {
 		/// <summary>
 		/// 合流ダクト中心点。
 		/// </summary>
-		public Point CenterOfBranch = new Point();
+		public Math.Point CenterOfBranch = new Math.Point();
 		/// <summary>
 		/// 合流ダクト幅＝直径。
 		/// </summary>
@@ -118,7 +118,7 @@ namespace ValleLia.Primitives {
 		/// メッシュを生成します。
 		/// </summary>
 		/// <returns>メッシュ。</returns>
-		private Mesh CreateHideMesh(IDrawingSurface drawingSurface,double gap)
+		private Math.Mesh CreateHideMesh(IDrawingSurface drawingSurface,double gap)
 		{
 			// Works on a clone so the surface rotation and scale, and the gap growth below, never
 			// change this instance.
@@ -165,7 +165,7 @@ namespace ValleLia.Primitives {
 		/// shared between calls through the ref parameter. Only the visible lines are handed to
 		/// showItem. Hidden lines are gathered into hideLineList but not added to hideItem here.
 		/// </summary>
-		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Rectangle shapeOfLower, [MarshalAs(UnmanagedType.U1)] bool rightBranch, double widthOfLowerBranch, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double angleOfUpper, double radiusInsideOfUpper, double radiusOutsideOfUpper, Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusInsideOfBranch, double radiusOutsideOfBranch, ref Mesh sideFaceMesh)
+		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Rectangle shapeOfLower, [MarshalAs(UnmanagedType.U1)] bool rightBranch, double widthOfLowerBranch, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double angleOfUpper, double radiusInsideOfUpper, double radiusOutsideOfUpper, Math.Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusInsideOfBranch, double radiusOutsideOfBranch, ref Math.Mesh sideFaceMesh)
 		{
 			if (sideFaceMesh==null)
 				sideFaceMesh = CreateMeshSideFace(Calc.DefaultDivideSetting, shapeOfLower, rightBranch, widthOfLowerBranch, centerOfUpper, widthOfUpper, heightOfUpper, angleOfUpper, radiusInsideOfUpper, radiusOutsideOfUpper, centerOfBranch, widthOfBranch, heightOfBranch, angleOfBranch, radiusInsideOfBranch, radiusOutsideOfBranch);
@@ -192,7 +192,7 @@ namespace ValleLia.Primitives {
 		/// </summary>
 		/// <param name="divideSetting">曲面の分割を指定する設定情報。</param>
 		/// <returns>メッシュ。</returns>
-		public override Mesh CreateMesh(DivideSetting divideSetting) {
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting) {
 			return DuctSeparaterVertical.CreateMeshSideFace(divideSetting, ShapeOfLower, RightBranch, WidthOfLowerBranch, CenterOfUpper, WidthOfUpper, HeightOfUpper, AngleOfUpper, RadiusInsideOfUpper, RadiusOutsideOfUpper, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch, RadiusInsideOfBranch, RadiusOutsideOfBranch);
 		}
 		/// <summary>
@@ -215,7 +215,7 @@ namespace ValleLia.Primitives {
 		/// <param name="radiusInsideOfBranch">合流ダクト左右の内側の曲がりの半径。</param>
 		/// <param name="radiusOutsideOfBranch">合流ダクト左右の外側の曲がりの半径。</param>
 		/// <returns>メッシュ。</returns>
-		private static Mesh CreateMesh(DivideSetting divideSetting, Rectangle shapeOfLower, [MarshalAs(UnmanagedType.U1)] bool rightBranch, double widthOfLowerBranch, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double angleOfUpper, double radiusInsideOfUpper, double radiusOutsideOfUpper, Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusInsideOfBranch, double radiusOutsideOfBranch) {
+		private static Math.Mesh CreateMesh(DivideSetting divideSetting, Math.Rectangle shapeOfLower, [MarshalAs(UnmanagedType.U1)] bool rightBranch, double widthOfLowerBranch, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double angleOfUpper, double radiusInsideOfUpper, double radiusOutsideOfUpper, Math.Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusInsideOfBranch, double radiusOutsideOfBranch) {
 			return DuctSeparaterVertical.CreateMeshSideFace(divideSetting, shapeOfLower, rightBranch, widthOfLowerBranch, centerOfUpper, widthOfUpper, heightOfUpper, angleOfUpper, radiusInsideOfUpper, radiusOutsideOfUpper, centerOfBranch, widthOfBranch, heightOfBranch, angleOfBranch, radiusInsideOfBranch, radiusOutsideOfBranch);
 		}
 		/// <summary>
@@ -238,23 +238,23 @@ namespace ValleLia.Primitives {
 		/// <param name="radiusInsideOfBranch">合流ダクト左右の内側の曲がりの半径。</param>
 		/// <param name="radiusOutsideOfBranch">合流ダクト左右の外側の曲がりの半径。</param>
 		/// <returns>メッシュ。</returns>
-		private static Mesh CreateMeshSideFace(DivideSetting divideSetting, Rectangle shapeOfLower, [MarshalAs(UnmanagedType.U1)] bool rightBranch, double widthOfLowerBranch, Point centerOfUpper, double widthOfUpper, double heightOfUpper, double angleOfUpper, double radiusInsideOfUpper, double radiusOutsideOfUpper, Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusInsideOfBranch, double radiusOutsideOfBranch) {
-			Mesh mesh = new Mesh();
+		private static Math.Mesh CreateMeshSideFace(DivideSetting divideSetting, Math.Rectangle shapeOfLower, [MarshalAs(UnmanagedType.U1)] bool rightBranch, double widthOfLowerBranch, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, double angleOfUpper, double radiusInsideOfUpper, double radiusOutsideOfUpper, Math.Point centerOfBranch, double widthOfBranch, double heightOfBranch, double angleOfBranch, double radiusInsideOfBranch, double radiusOutsideOfBranch) {
+			Math.Mesh mesh = new Math.Mesh();
 			if (rightBranch) {
-				Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerRight(shapeOfLower, widthOfLowerBranch, false, 0, widthOfUpper, widthOfBranch, 0);
-				Rectangle shapeOfRight = DuctPartsCreator.GetShapeOfRight(shapeOfLower, centerOfBranch, widthOfBranch, heightOfBranch, angleOfBranch);
+				Math.Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerRight(shapeOfLower, widthOfLowerBranch, false, 0, widthOfUpper, widthOfBranch, 0);
+				Math.Rectangle shapeOfRight = DuctPartsCreator.GetShapeOfRight(shapeOfLower, centerOfBranch, widthOfBranch, heightOfBranch, angleOfBranch);
 				DuctPartsCreator.AddMeshElbow(mesh, divideSetting, shapeOfLowerRight, shapeOfRight, radiusInsideOfBranch, radiusOutsideOfBranch);
 			} else {
-				Rectangle shapeOfLowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(shapeOfLower, false, 0, widthOfLowerBranch, widthOfUpper, 0, widthOfBranch);
-				Rectangle shapeOfLeft = DuctPartsCreator.GetShapeOfLeft(shapeOfLower, centerOfBranch, widthOfBranch, heightOfBranch, angleOfBranch);
+				Math.Rectangle shapeOfLowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(shapeOfLower, false, 0, widthOfLowerBranch, widthOfUpper, 0, widthOfBranch);
+				Math.Rectangle shapeOfLeft = DuctPartsCreator.GetShapeOfLeft(shapeOfLower, centerOfBranch, widthOfBranch, heightOfBranch, angleOfBranch);
 				DuctPartsCreator.AddMeshElbow(mesh, divideSetting, shapeOfLowerLeft, shapeOfLeft, radiusInsideOfBranch, radiusOutsideOfBranch);
 			}
-			Point yVector = shapeOfLower.YVector;
-			Rectangle shapeOfUpper;
+			Math.Point yVector = shapeOfLower.YVector;
+			Math.Rectangle shapeOfUpper;
 			// A positive valvavan product puts the upper end on the +Y side of the lower rectangle, so
 			// it is built as a top face; otherwise it is built as a bottom face. An upper centre
 			// lying exactly on the lower centre line (valvavan product 0) counts as bottom.
-			if (Point.Valvavan(centerOfUpper - shapeOfLower.Center, yVector) > 0) {
+			if (Math.Point.Valvavan(centerOfUpper - shapeOfLower.Center, yVector) > 0) {
 				shapeOfUpper = DuctPartsCreator.GetShapeOfTop(shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, angleOfUpper);
 			} else {
 				shapeOfUpper = DuctPartsCreator.GetShapeOfBottom(shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, angleOfUpper);
@@ -263,10 +263,10 @@ namespace ValleLia.Primitives {
 				// The lower rectangle is split so that the centre part excludes the branch strip
 				// on the chosen side. The booleans and zero widths mark which side carries
 				// WidthOfLowerBranch.
-				Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower, true, widthOfLowerBranch, false, 0, widthOfUpper, widthOfBranch, 0);
+				Math.Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower, true, widthOfLowerBranch, false, 0, widthOfUpper, widthOfBranch, 0);
 				DuctPartsCreator.AddMeshElbow(mesh, divideSetting, shapeOfLowerCenter, shapeOfUpper, radiusInsideOfUpper, radiusOutsideOfUpper);
 			} else {
-				Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower, false, 0, true, widthOfLowerBranch, widthOfUpper, 0, widthOfBranch);
+				Math.Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(shapeOfLower, false, 0, true, widthOfLowerBranch, widthOfUpper, 0, widthOfBranch);
 				DuctPartsCreator.AddMeshElbow(mesh, divideSetting, shapeOfLowerCenter, shapeOfUpper, radiusInsideOfUpper, radiusOutsideOfUpper);
 			}
 			return mesh;
@@ -408,20 +408,20 @@ namespace ValleLia.Primitives {
 			parameter.SetValue<float>(targetName + "HatchPitch", this.HatchPitch);
 			parameter.SetValue<short>(targetName + "HatchWidth", this.HatchWidth);
 			parameter.SetValue<uint>(targetName + "CGColor", this.CGColor);
-			parameter.SetValue<Point>(targetName + "Normal", ShapeOfLower.Normal);
-			parameter.SetValue<Point>(targetName + "Vector", ShapeOfLower.Vector);
-			parameter.SetValue<Point>(targetName + "CenterOfLower", ShapeOfLower.Center);
+			parameter.SetValue<Math.Point>(targetName + "Normal", ShapeOfLower.Normal);
+			parameter.SetValue<Math.Point>(targetName + "Vector", ShapeOfLower.Vector);
+			parameter.SetValue<Math.Point>(targetName + "CenterOfLower", ShapeOfLower.Center);
 			parameter.SetValue<double>(targetName + "WidthOfLower", ShapeOfLower.Width);
 			parameter.SetValue<double>(targetName + "HeightOfLower", ShapeOfLower.Height);
 			parameter.SetValue<bool>(targetName + "RightBranch", RightBranch);
 			parameter.SetValue<double>(targetName + "WidthOfLowerBranch", WidthOfLowerBranch);
-			parameter.SetValue<Point>(targetName + "CenterOfUpper", CenterOfUpper);
+			parameter.SetValue<Math.Point>(targetName + "CenterOfUpper", CenterOfUpper);
 			parameter.SetValue<double>(targetName + "WidthOfUpper", WidthOfUpper);
 			parameter.SetValue<double>(targetName + "HeightOfUpper", HeightOfUpper);
 			parameter.SetValue<double>(targetName + "AngleOfUpper", AngleOfUpper);
 			parameter.SetValue<double>(targetName + "RadiusInsideOfUpper", RadiusInsideOfUpper);
 			parameter.SetValue<double>(targetName + "RadiusOutsideOfUpper", RadiusOutsideOfUpper);
-			parameter.SetValue<Point>(targetName + "CenterOfBranch", CenterOfBranch);
+			parameter.SetValue<Math.Point>(targetName + "CenterOfBranch", CenterOfBranch);
 			parameter.SetValue<double>(targetName + "WidthOfBranch", WidthOfBranch);
 			parameter.SetValue<double>(targetName + "HeightOfBranch", HeightOfBranch);
 			parameter.SetValue<double>(targetName + "AngleOfBranch", AngleOfBranch);
@@ -481,23 +481,23 @@ namespace ValleLia.Primitives {
 				target.Scale(drawingSurface.TransformScale);
 			}
 
-			Rectangle shapeOfLower = target.ShapeOfLower;
+			Math.Rectangle shapeOfLower = target.ShapeOfLower;
 			Boolean rightBranch = target.RightBranch;
 			double widthOfLowerBranch = target.WidthOfLowerBranch;
-			Point centerOfUpper = target.CenterOfUpper;
+			Math.Point centerOfUpper = target.CenterOfUpper;
 			double widthOfUpper = target.WidthOfUpper;
 			double heightOfUpper = target.HeightOfUpper;
 			double angleOfUpper = target.AngleOfUpper;
 			double radiusInsideOfUpper = target.RadiusInsideOfUpper;
 			double radiusOutsideOfUpper = target.RadiusOutsideOfUpper;
-			Point centerOfBranch = target.CenterOfBranch;
+			Math.Point centerOfBranch = target.CenterOfBranch;
 			double widthOfBranch = target.WidthOfBranch;
 			double heightOfBranch = target.HeightOfBranch;
 			double angleOfBranch = target.AngleOfBranch;
 			double radiusInsideOfBranch = target.RadiusInsideOfBranch;
 			double radiusOutsideOfBranch = target.RadiusOutsideOfBranch;
 
-			Mesh sideFaceMesh = null;
+			Math.Mesh sideFaceMesh = null;
 
 			GdiItem showItem = null;
 			GdiItem hideItem = null;
@@ -595,16 +595,16 @@ namespace ValleLia.Primitives {
 				target.Scale(drawingSurface.TransformScale);
 			}
 
-			Rectangle shapeOfLower = target.ShapeOfLower;
+			Math.Rectangle shapeOfLower = target.ShapeOfLower;
 			Boolean rightBranch = target.RightBranch;
 			double widthOfLowerBranch = target.WidthOfLowerBranch;
-			Point centerOfUpper = target.CenterOfUpper;
+			Math.Point centerOfUpper = target.CenterOfUpper;
 			double widthOfUpper = target.WidthOfUpper;
 			double heightOfUpper = target.HeightOfUpper;
 			double angleOfUpper = target.AngleOfUpper;
 			double radiusInsideOfUpper = target.RadiusInsideOfUpper;
 			double radiusOutsideOfUpper = target.RadiusOutsideOfUpper;
-			Point centerOfBranch = target.CenterOfBranch;
+			Math.Point centerOfBranch = target.CenterOfBranch;
 			double widthOfBranch = target.WidthOfBranch;
 			double heightOfBranch = target.HeightOfBranch;
 			double angleOfBranch = target.AngleOfBranch;
@@ -623,7 +623,7 @@ namespace ValleLia.Primitives {
 			hiddenItem.CrossLinePenWidth = PenWidth;
 			hiddenItem.CrossLinePenPattern = PenPattern;
 
-			Mesh sideFaceMesh = null;
+			Math.Mesh sideFaceMesh = null;
 			if ((!NoneShowPart) && (!HideShowPart) && (!HL_NoneHiddenLine) && (!hiddenEntity.FinishedHiddenLine)) {
 				//側面を作成
 				if (sideFaceMesh == null) {
@@ -666,7 +666,7 @@ namespace ValleLia.Primitives {
 			}
 
 			//隠線処理用メッシュ生成
-			Mesh mesh = CreateHideMesh(drawingSurface, 0);
+			Math.Mesh mesh = CreateHideMesh(drawingSurface, 0);
 			// Back faces are removed and unused vertices purged before the mesh is shared. The
 			// same mesh instance goes into every list below.
 			mesh.DeleteBackFace();
@@ -712,32 +712,32 @@ namespace ValleLia.Primitives {
 				metallicItem.Color = CGColor;
 				metallicItem.AlphaType = ShadingAlphaType;
 				//合流ダクト
-				Mesh mesh = new Mesh();
+				Math.Mesh mesh = new Math.Mesh();
 				if (RightBranch) {
-					Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerRight(ShapeOfLower, WidthOfLowerBranch, false, 0, WidthOfUpper, WidthOfBranch, 0);
-					Rectangle shapeOfRight = DuctPartsCreator.GetShapeOfRight(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch);
+					Math.Rectangle shapeOfLowerRight = DuctPartsCreator.GetShapeOfLowerRight(ShapeOfLower, WidthOfLowerBranch, false, 0, WidthOfUpper, WidthOfBranch, 0);
+					Math.Rectangle shapeOfRight = DuctPartsCreator.GetShapeOfRight(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch);
 					DuctPartsCreator.AddMeshElbow(mesh, divideSetting, shapeOfLowerRight, shapeOfRight, RadiusInsideOfBranch, RadiusOutsideOfBranch);
 				} else {
-					Rectangle shapeOfLowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(ShapeOfLower, false, 0, WidthOfLowerBranch, WidthOfUpper, 0, WidthOfBranch);
-					Rectangle shapeOfLeft = DuctPartsCreator.GetShapeOfLeft(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch);
+					Math.Rectangle shapeOfLowerLeft = DuctPartsCreator.GetShapeOfLowerLeft(ShapeOfLower, false, 0, WidthOfLowerBranch, WidthOfUpper, 0, WidthOfBranch);
+					Math.Rectangle shapeOfLeft = DuctPartsCreator.GetShapeOfLeft(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch);
 					DuctPartsCreator.AddMeshElbow(mesh, divideSetting, shapeOfLowerLeft, shapeOfLeft, RadiusInsideOfBranch, RadiusOutsideOfBranch);
 				}
 				DuctPartsCreator.AddShadingItemsElbow(shadingEntity, createSettings, mesh, metallicItem);
 				//主たるダクト
-				mesh = new Mesh();
-				Point yVector = ShapeOfLower.YVector;
-				Rectangle shapeOfUpper;
-				if (Point.Valvavan(CenterOfUpper - ShapeOfLower.Center, yVector) > 0) {
+				mesh = new Math.Mesh();
+				Math.Point yVector = ShapeOfLower.YVector;
+				Math.Rectangle shapeOfUpper;
+				if (Math.Point.Valvavan(CenterOfUpper - ShapeOfLower.Center, yVector) > 0) {
 					shapeOfUpper = DuctPartsCreator.GetShapeOfTop(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper, AngleOfUpper);
 				} else {
 					shapeOfUpper = DuctPartsCreator.GetShapeOfBottom(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper, AngleOfUpper);
 				}
 				if (RightBranch) {
-					Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(ShapeOfLower, true, WidthOfLowerBranch, false, 0, WidthOfUpper, WidthOfBranch, 0);
+					Math.Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(ShapeOfLower, true, WidthOfLowerBranch, false, 0, WidthOfUpper, WidthOfBranch, 0);
 					DuctPartsCreator.AddMeshElbow(mesh, divideSetting, shapeOfLowerCenter, shapeOfUpper, RadiusInsideOfUpper, RadiusOutsideOfUpper);
 					DuctPartsCreator.AddShadingItemsElbow(shadingEntity, createSettings, mesh, metallicItem);
 				} else {
-					Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(ShapeOfLower, false, 0, true, WidthOfLowerBranch, WidthOfUpper, 0, WidthOfBranch);
+					Math.Rectangle shapeOfLowerCenter = DuctPartsCreator.GetShapeOfLowerCenter(ShapeOfLower, false, 0, true, WidthOfLowerBranch, WidthOfUpper, 0, WidthOfBranch);
 					DuctPartsCreator.AddMeshElbow(mesh, divideSetting, shapeOfLowerCenter, shapeOfUpper, RadiusInsideOfUpper, RadiusOutsideOfUpper);
 					DuctPartsCreator.AddShadingItemsElbow(shadingEntity, createSettings, mesh, metallicItem);
 				}
@@ -757,27 +757,27 @@ namespace ValleLia.Primitives {
 			// Parts whose bounding box lies wholly outside the range give an empty list, and no
 			// mesh is built for them.
 			Box bBox = GetBoundingBox();
-			if (explode2DSettings.Range.Contains3D(bBox) == Rectangle.ContainsRes.Not)
+			if (explode2DSettings.Range.Contains3D(bBox) == Math.Rectangle.ContainsRes.Not)
 				return new PrimitiveList();
 
 			PrimitiveList res = new PrimitiveList();
 
-			Rectangle shapeOfLower = ShapeOfLower;
+			Math.Rectangle shapeOfLower = ShapeOfLower;
 			Boolean rightBranch = RightBranch;
 			double widthOfLowerBranch = WidthOfLowerBranch;
-			Point centerOfUpper = CenterOfUpper;
+			Math.Point centerOfUpper = CenterOfUpper;
 			double widthOfUpper = WidthOfUpper;
 			double heightOfUpper = HeightOfUpper;
 			double angleOfUpper = AngleOfUpper;
 			double radiusInsideOfUpper = RadiusInsideOfUpper;
 			double radiusOutsideOfUpper = RadiusOutsideOfUpper;
-			Point centerOfBranch = CenterOfBranch;
+			Math.Point centerOfBranch = CenterOfBranch;
 			double widthOfBranch = WidthOfBranch;
 			double heightOfBranch = HeightOfBranch;
 			double angleOfBranch = AngleOfBranch;
 			double radiusInsideOfBranch = RadiusInsideOfBranch;
 			double radiusOutsideOfBranch = RadiusOutsideOfBranch;
-			Mesh sideFaceMesh=null;
+			Math.Mesh sideFaceMesh=null;
 			if ((!NoneShowPart) && (!HideShowPart) && (!explode2DSettings.PaintOnly)) {
 				if ((!explode2DSettings.FinishedHiddenLine) || (HL_NoneHiddenLine)) {
 					PrimitiveCreator showTarget = new PrimitiveCreator();
@@ -855,10 +855,10 @@ namespace ValleLia.Primitives {
 		public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface) {
 			double width = 0;
 			double widthOfOutside = 0;
-			Point xVector;
-			Point yVector;
+			Math.Point xVector;
+			Math.Point yVector;
 			//下部分中央のスナップ点
-			Point centerOfLowerCenter;
+			Math.Point centerOfLowerCenter;
 			if (RightBranch) {
 				// GetPointOfLowerCenter returns the centre and also writes the central section
 				// width into width through the ref parameter.
@@ -873,7 +873,7 @@ namespace ValleLia.Primitives {
 			searchPoints.AddPrimitivePoint(((centerOfLowerCenter + ((xVector * width) * 0.5)) + ((yVector * ShapeOfLower.Height) * 0.5)), drawingSurface);
 			searchPoints.AddPrimitivePoint(((centerOfLowerCenter + ((xVector * width) * 0.5)) - ((yVector * ShapeOfLower.Height) * 0.5)), drawingSurface);
 			//下部分外側のスナップ点
-			Point centerOfLowerOutside;
+			Math.Point centerOfLowerOutside;
 			// Only the two corners on the far outer edge of the branch side are added, because the
 			// inner edge is the join with the central section.
 			if (RightBranch) {
@@ -886,8 +886,8 @@ namespace ValleLia.Primitives {
 				searchPoints.AddPrimitivePoint(((centerOfLowerOutside - ((xVector * widthOfOutside) * 0.5)) - ((yVector * ShapeOfLower.Height) * 0.5)), drawingSurface);
 			}
 			//主ダクトの枠のスナップ点
-			Rectangle shapeOfUpper;
-			if (Point.Valvavan(CenterOfUpper - ShapeOfLower.Center, ShapeOfLower.YVector) > 0)
+			Math.Rectangle shapeOfUpper;
+			if (Math.Point.Valvavan(CenterOfUpper - ShapeOfLower.Center, ShapeOfLower.YVector) > 0)
 				shapeOfUpper = DuctPartsCreator.GetShapeOfTop(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper, AngleOfUpper);
 			else
 				shapeOfUpper = DuctPartsCreator.GetShapeOfBottom(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper, AngleOfUpper);
@@ -900,7 +900,7 @@ namespace ValleLia.Primitives {
 			searchPoints.AddPrimitivePoint(((CenterOfUpper + ((xVector * shapeOfUpper.Width) * 0.5)) - ((yVector * shapeOfUpper.Height) * 0.5)), drawingSurface);
 
 			//合流ダクトの枠のスナップ点
-			Rectangle shapeOfBranch;
+			Math.Rectangle shapeOfBranch;
 			if (RightBranch) {
 				shapeOfBranch = DuctPartsCreator.GetShapeOfRight(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch);
 			} else {
@@ -919,15 +919,15 @@ namespace ValleLia.Primitives {
 		/// <returns>取得したボックス（直方体）。</returns>
 		public override Box GetBoundingBox() {
 			PointArray pa = new PointArray();
-			Rectangle shapeOfUpper;
+			Math.Rectangle shapeOfUpper;
 
-			Point yVector = this.ShapeOfLower.YVector;
-			if (Point.Valvavan(CenterOfUpper - ShapeOfLower.Center, yVector) > 0)
+			Math.Point yVector = this.ShapeOfLower.YVector;
+			if (Math.Point.Valvavan(CenterOfUpper - ShapeOfLower.Center, yVector) > 0)
 				shapeOfUpper = DuctPartsCreator.GetShapeOfTop(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper, AngleOfUpper);
 			else
 				shapeOfUpper= DuctPartsCreator.GetShapeOfBottom(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper, AngleOfUpper);
 
-			Rectangle shapeOfBranch;
+			Math.Rectangle shapeOfBranch;
 			if (RightBranch)
 				shapeOfBranch = DuctPartsCreator.GetShapeOfRight(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, AngleOfBranch);
 			else
@@ -942,14 +942,14 @@ namespace ValleLia.Primitives {
 				 pa.Add(shapeOfBranch.get_Edge(i));
 			}
 
-			Point min = pa[0];
-			Point max = pa[0];
-			Point yMin = pa[0];
-			Point yMax = pa[0];
-			Point zMin = pa[0];
-			Point zMax = pa[0];
+			Math.Point min = pa[0];
+			Math.Point max = pa[0];
+			Math.Point yMin = pa[0];
+			Math.Point yMax = pa[0];
+			Math.Point zMin = pa[0];
+			Math.Point zMax = pa[0];
 
-			foreach (Point point in pa)
+			foreach (Math.Point point in pa)
 			{
 				// Each extreme is tracked along the lower rectangle's own axes, not the world
 				// axes, so the box is oriented like ShapeOfLower. With >=, a later point at an
@@ -985,7 +985,7 @@ namespace ValleLia.Primitives {
 		/// 図形を平行移動して変形します。
 		/// </summary>
 		/// <param name="vector">移動量ベクトル。</param>
-		public override void Move(Point vector) {
+		public override void Move(Math.Point vector) {
 			// Only the centre points and the lower rectangle move. Widths, radii and angles stay
 			// the same under translation.
 			ShapeOfLower += vector;
@@ -1048,7 +1048,7 @@ namespace ValleLia.Primitives {
 		/// <param name="axis">指定できるパラメトリック軸。</param>
 		/// <param name="targetName">値の設定先の名前。</param>
 		/// <param name="parameter">値の設定先。</param>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter) {
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter) {
 		}
 		/// <summary>
 		/// ペン色を得る。
@@ -1153,7 +1153,7 @@ namespace ValleLia.Primitives {
         /// 個別プリミティブのパラメータを編集する画面における基点を返します。
         /// </summary>
         /// <returns>基点の値。</returns>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return this.ShapeOfLower.Center;
 		}

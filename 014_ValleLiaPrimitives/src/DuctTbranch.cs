@@ -27,17 +27,17 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 下座標系
 		/// </summary>
-		public Rectangle ShapeOfLower;
+		public Math.Rectangle ShapeOfLower;
 			/// <summary>
 			/// 上座標系
 			/// </summary>
-			public Rectangle ShapeOfUpper
+			public Math.Rectangle ShapeOfUpper
 			{
 				get
 				{
 					// The upper shape copies the lower orientation and replaces only its center
 					// and size, so the upper port is always parallel to the lower one.
-					Rectangle shape = ShapeOfLower;
+					Math.Rectangle shape = ShapeOfLower;
 					shape.Center = CenterOfUpper;
 					shape.Width = WidthOfUpper;
 					shape.Height = HeightOfUpper;
@@ -47,13 +47,13 @@ namespace ValleLia.Primitives
 			/// <summary>
 			/// 分岐座標系
 			/// </summary>
-			public Rectangle ShapeOfBranch
+			public Math.Rectangle ShapeOfBranch
 			{
 				get
 				{
 					// The branch shape also starts from the lower shape, and its axes are then
 					// turned so its face points sideways.
-					Rectangle shape = ShapeOfLower;
+					Math.Rectangle shape = ShapeOfLower;
 					shape.Center = CenterOfBranch;
 					shape.Width = WidthOfBranch;
 					shape.Height = HeightOfBranch;
@@ -79,7 +79,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 上座標系の中心点
 		/// </summary>
-		public Point CenterOfUpper;
+		public Math.Point CenterOfUpper;
 			/// <summary>
 			/// 上座標系の幅(X方向)
 			/// </summary>
@@ -93,7 +93,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 分岐座標系の中心点
 		/// </summary>
-		public Point CenterOfBranch;
+		public Math.Point CenterOfBranch;
 			/// <summary>
 			/// 分岐座標系の幅(X方向)
 			/// </summary>
@@ -111,7 +111,7 @@ namespace ValleLia.Primitives
 		/// Builds the side-face mesh used to hide lines, grown by the given gap. A gap of 0 gives
 		/// the fitting's own outline in surface coordinates.
 		/// </summary>
-		private Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
+		private Math.Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
 		{
 			// The transforms run on a clone so that this primitive's stored coordinates are never
 			// changed by drawing.
@@ -164,7 +164,7 @@ namespace ValleLia.Primitives
 		/// The mesh is passed by ref so a caller can reuse one mesh across several outputs. It is
 		/// built only when null.
 		/// </summary>
-		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Rectangle shapeOfLower, bool rightBranch, Point centerOfUpper, double widthOfUpper, double heightOfUpper, Point centerOfBranch, double widthOfBranch, double heightOfBranch, DuctPartsCreator.ElbowTypeFlag typeOfBranch, double radiusOfBranch, double cutXOfBranch, double cutZOfBranch, ref Mesh sideFaceMesh)
+		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Rectangle shapeOfLower, bool rightBranch, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, Math.Point centerOfBranch, double widthOfBranch, double heightOfBranch, DuctPartsCreator.ElbowTypeFlag typeOfBranch, double radiusOfBranch, double cutXOfBranch, double cutZOfBranch, ref Math.Mesh sideFaceMesh)
 		{
 			if (sideFaceMesh == null)
 			{
@@ -192,12 +192,12 @@ namespace ValleLia.Primitives
 			}
 		}
 
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
 			return CreateMeshSideFace(divideSetting, ShapeOfLower, RightBranch, CenterOfUpper, WidthOfUpper, HeightOfUpper, CenterOfBranch, WidthOfBranch, HeightOfBranch, TypeOfBranch, RadiusOfBranch, CutXOfBranch, CutZOfBranch);
 		}
 
-		private static Mesh CreateMesh(DivideSetting divideSetting, Rectangle shapeOfLower, bool rightBranch, Point centerOfUpper, double widthOfUpper, double heightOfUpper, Point centerOfBranch, double widthOfBranch, double heightOfBranch, DuctPartsCreator.ElbowTypeFlag typeOfBranch, double radiusOfBranch, double cutXOfBranch, double cutZOfBranch)
+		private static Math.Mesh CreateMesh(DivideSetting divideSetting, Math.Rectangle shapeOfLower, bool rightBranch, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, Math.Point centerOfBranch, double widthOfBranch, double heightOfBranch, DuctPartsCreator.ElbowTypeFlag typeOfBranch, double radiusOfBranch, double cutXOfBranch, double cutZOfBranch)
 		{
 			return CreateMeshSideFace(divideSetting, shapeOfLower, rightBranch, centerOfUpper, widthOfUpper, heightOfUpper, centerOfBranch, widthOfBranch, heightOfBranch, typeOfBranch, radiusOfBranch, cutXOfBranch, cutZOfBranch);
 		}
@@ -206,18 +206,18 @@ namespace ValleLia.Primitives
 		/// The single place where the fitting's surface is built. Drawing, hatching, painting,
 		/// hidden-line removal and explode all go through it with the same argument order.
 		/// </summary>
-		private static Mesh CreateMeshSideFace(DivideSetting divideSetting, Rectangle shapeOfLower, bool rightBranch, Point centerOfUpper, double widthOfUpper, double heightOfUpper, Point centerOfBranch, double widthOfBranch, double heightOfBranch, DuctPartsCreator.ElbowTypeFlag typeOfBranch, double radiusOfBranch, double cutXOfBranch, double cutZOfBranch)
+		private static Math.Mesh CreateMeshSideFace(DivideSetting divideSetting, Math.Rectangle shapeOfLower, bool rightBranch, Math.Point centerOfUpper, double widthOfUpper, double heightOfUpper, Math.Point centerOfBranch, double widthOfBranch, double heightOfBranch, DuctPartsCreator.ElbowTypeFlag typeOfBranch, double radiusOfBranch, double cutXOfBranch, double cutZOfBranch)
 		{
-			Mesh res = new Mesh();
+			Math.Mesh res = new Math.Mesh();
 			// Twice the distance along the lower Vector between the lower center and the branch
 			// center. Adding or subtracting it mirrors the branch center across the lower center.
 			// For example, if the branch center is 50 along Vector, l is 100 and the mirrored
 			// center is at -50.
-			double l = System.Math.Abs(Point.Valvavan((shapeOfLower.Center - centerOfBranch), shapeOfLower.Vector)) * 2.0;
+			double l = System.Math.Abs(Math.Point.Valvavan((shapeOfLower.Center - centerOfBranch), shapeOfLower.Vector)) * 2.0;
 			// The given branch center stays on the side named by rightBranch. The unused side gets
 			// the mirrored center.
-			Point leftCenter = rightBranch ? centerOfBranch : centerOfBranch + shapeOfLower.Vector * l;
-			Point rightCenter = rightBranch ? centerOfBranch - shapeOfLower.Vector * l : centerOfBranch;
+			Math.Point leftCenter = rightBranch ? centerOfBranch : centerOfBranch + shapeOfLower.Vector * l;
+			Math.Point rightCenter = rightBranch ? centerOfBranch - shapeOfLower.Vector * l : centerOfBranch;
 
 			int orgIdx = 0;
 			int idxHigh = 0;
@@ -408,20 +408,20 @@ namespace ValleLia.Primitives
 			parameter.SetValue<uint>(targetName + "CGColor", CGColor);
 
 
-			parameter.SetValue<Point>(targetName + "Normal", ShapeOfLower.Normal);
-			parameter.SetValue<Point>(targetName + "Vector", ShapeOfLower.Vector);
-			parameter.SetValue<Point>(targetName + "CenterOfLower", ShapeOfLower.Center);
+			parameter.SetValue<Math.Point>(targetName + "Normal", ShapeOfLower.Normal);
+			parameter.SetValue<Math.Point>(targetName + "Vector", ShapeOfLower.Vector);
+			parameter.SetValue<Math.Point>(targetName + "CenterOfLower", ShapeOfLower.Center);
 			parameter.SetValue<double>(targetName + "WidthOfLower", ShapeOfLower.Width);
 			parameter.SetValue<double>(targetName + "HeightOfLower", ShapeOfLower.Height);
 			parameter.SetValue<bool>(targetName + "RightBranch", RightBranch);
 
 
-			parameter.SetValue<Point>(targetName + "CenterOfUpper", CenterOfUpper);
+			parameter.SetValue<Math.Point>(targetName + "CenterOfUpper", CenterOfUpper);
 			parameter.SetValue<double>(targetName + "WidthOfUpper", WidthOfUpper);
 			parameter.SetValue<double>(targetName + "HeightOfUpper", HeightOfUpper);
 
 
-			parameter.SetValue<Point>(targetName + "CenterOfBranch", CenterOfBranch);
+			parameter.SetValue<Math.Point>(targetName + "CenterOfBranch", CenterOfBranch);
 			parameter.SetValue<double>(targetName + "WidthOfBranch", WidthOfBranch);
 			parameter.SetValue<double>(targetName + "HeightOfBranch", HeightOfBranch);
 			parameter.SetValue<DuctPartsCreator.ElbowTypeFlag>(targetName + "TypeOfBranch", TypeOfBranch);
@@ -487,12 +487,12 @@ namespace ValleLia.Primitives
 					parameter.Scale(drawingSurface.TransformScale);
 				}
 
-				Rectangle rectOfLower = parameter.ShapeOfLower;
+				Math.Rectangle rectOfLower = parameter.ShapeOfLower;
 				bool rightBranch = parameter.RightBranch;
-				Point centerOfUpper = parameter.CenterOfUpper;
+				Math.Point centerOfUpper = parameter.CenterOfUpper;
 				double widthOfUpper = parameter.WidthOfUpper;
 				double heightOfUpper = parameter.HeightOfUpper;
-				Point centerOfBranch = parameter.CenterOfBranch;
+				Math.Point centerOfBranch = parameter.CenterOfBranch;
 				double widthOfBranch = parameter.WidthOfBranch;
 				double heightOfBranch = parameter.HeightOfBranch;
 				DuctPartsCreator.ElbowTypeFlag typeOfBranch = parameter.TypeOfBranch;
@@ -502,7 +502,7 @@ namespace ValleLia.Primitives
 
 				// One mesh is built lazily and shared by the lines, the hatch and the fill, so it
 				// is built at most once per call.
-				Mesh mesh = null;
+				Math.Mesh mesh = null;
 
 				GdiItem showItem = null;
 				GdiItem hideItem = null;
@@ -639,12 +639,12 @@ namespace ValleLia.Primitives
 				parameter.Scale(drawingSurface.TransformScale);
 			}
 
-			Rectangle rectOfLower = parameter.ShapeOfLower;
+			Math.Rectangle rectOfLower = parameter.ShapeOfLower;
 			bool rightBranch = parameter.RightBranch;
-			Point centerOfUpper = parameter.CenterOfUpper;
+			Math.Point centerOfUpper = parameter.CenterOfUpper;
 			double widthOfUpper = parameter.WidthOfUpper;
 			double heightOfUpper = parameter.HeightOfUpper;
-			Point centerOfBranch = parameter.CenterOfBranch;
+			Math.Point centerOfBranch = parameter.CenterOfBranch;
 			double widthOfBranch = parameter.WidthOfBranch;
 			double heightOfBranch = parameter.HeightOfBranch;
 			DuctPartsCreator.ElbowTypeFlag typeOfBranch = parameter.TypeOfBranch;
@@ -672,7 +672,7 @@ namespace ValleLia.Primitives
 				hiddenLine.PenWidth = PenWidth;
 				hiddenLine.PenPattern = PenPattern;
 
-				Mesh mesh = null;
+				Math.Mesh mesh = null;
 
 				if (mesh == null)
 				{
@@ -723,7 +723,7 @@ namespace ValleLia.Primitives
 
 			// The zero-gap hide mesh keeps only front faces with unused vertices removed. The same
 			// instance is placed in every list below that is enabled.
-			Mesh hideMesh = CreateHideMesh(drawingSurface, 0);
+			Math.Mesh hideMesh = CreateHideMesh(drawingSurface, 0);
 			hideMesh.DeleteBackFace();
 			hideMesh.PurgeVertex();
 
@@ -738,7 +738,7 @@ namespace ValleLia.Primitives
 					// flags allow it.
 					if (gap > 0)
 					{
-						Mesh gapMesh = CreateHideMesh(drawingSurface, gap);
+						Math.Mesh gapMesh = CreateHideMesh(drawingSurface, gap);
 						gapMesh.DeleteBackFace();
 						gapMesh.PurgeVertex();
 						item.GapHideMeshes.Add(gapMesh);
@@ -781,12 +781,12 @@ namespace ValleLia.Primitives
 				item.Color = CGColor;
 				item.AlphaType = ShadingAlphaType;
 
-				Mesh mesh = new Mesh();
+				Math.Mesh mesh = new Math.Mesh();
 				// The same mirroring as in CreateMeshSideFace, so the shaded surface matches the
 				// line mesh.
-				double l = System.Math.Abs(Point.Valvavan((ShapeOfLower.Center - CenterOfBranch), ShapeOfLower.Vector)) * 2.0;
-				Point leftCenter = RightBranch ? CenterOfBranch : CenterOfBranch + ShapeOfLower.Vector * l;
-				Point rightCenter = RightBranch ? CenterOfBranch - ShapeOfLower.Vector * l : CenterOfBranch;
+				double l = System.Math.Abs(Math.Point.Valvavan((ShapeOfLower.Center - CenterOfBranch), ShapeOfLower.Vector)) * 2.0;
+				Math.Point leftCenter = RightBranch ? CenterOfBranch : CenterOfBranch + ShapeOfLower.Vector * l;
+				Math.Point rightCenter = RightBranch ? CenterOfBranch - ShapeOfLower.Vector * l : CenterOfBranch;
 				bool rightBranch = RightBranch;
 				byte leftBranch = (byte)(!rightBranch ? 1 : 0);
 				double cutZ = CutZOfBranch;
@@ -847,11 +847,11 @@ namespace ValleLia.Primitives
 			// range gives an empty list.
 			Box box = GetBoundingBox();
 
-			if (explode2DSettings.Range.Contains3D(box) != Rectangle.ContainsRes.Out)
+			if (explode2DSettings.Range.Contains3D(box) != Math.Rectangle.ContainsRes.Out)
 			{
 				PrimitiveList primitives = new PrimitiveList();
 
-				Mesh mesh = null;
+				Math.Mesh mesh = null;
 
 				if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly)
 				{
@@ -870,12 +870,12 @@ namespace ValleLia.Primitives
 						DuctPartsCreator.ElbowTypeFlag typeOfBranch = TypeOfBranch;
 						double h = HeightOfBranch;
 						double w = WidthOfBranch;
-						Point branchCenter = CenterOfBranch;
+						Math.Point branchCenter = CenterOfBranch;
 						double hu = HeightOfUpper;
 						double wu = WidthOfUpper;
-						Point upperCenter = CenterOfUpper;
+						Math.Point upperCenter = CenterOfUpper;
 						bool rightBranch = RightBranch;
-						Rectangle shapeOfLower = ShapeOfLower;
+						Math.Rectangle shapeOfLower = ShapeOfLower;
 
 						if (mesh == null)
 						{
@@ -964,7 +964,7 @@ namespace ValleLia.Primitives
 						double hu = HeightOfUpper;
 						double wu = WidthOfUpper;
 						bool rightBranch = RightBranch;
-						Rectangle shapeOfLower = ShapeOfLower;
+						Math.Rectangle shapeOfLower = ShapeOfLower;
 						mesh = CreateMeshSideFace(Calc.DefaultDivideSetting, shapeOfLower, rightBranch, CenterOfUpper, wu, hu, CenterOfBranch, w, h, typeOfBranch, r, cutX, cutZ);
 					}
 
@@ -993,33 +993,33 @@ namespace ValleLia.Primitives
 			// points.
 			for (int i = 0; i < 4; i++)
 			{
-				Point edge = ShapeOfLower.get_Edge(i);
+				Math.Point edge = ShapeOfLower.get_Edge(i);
 				searchPoints.AddPrimitivePoint(edge, drawingSurface);
 			}
 
 			for (int i = 0; i < 4; i++)
 			{
-				Point edge = ShapeOfUpper.get_Edge(i);
+				Math.Point edge = ShapeOfUpper.get_Edge(i);
 				searchPoints.AddPrimitivePoint(edge, drawingSurface);
 			}
 
 			for (int i = 0; i < 4; i++)
 			{
-				Point edge = ShapeOfBranch.get_Edge(i);
+				Math.Point edge = ShapeOfBranch.get_Edge(i);
 				searchPoints.AddPrimitivePoint(edge, drawingSurface);
 			}
 
 			double r = RadiusOfBranch;
 			double x = CutXOfBranch;
 			double z = CutZOfBranch;
-			Point l = default(Point);
-			Point h = default(Point);
+			Math.Point l = default(Math.Point);
+			Math.Point h = default(Math.Point);
 			// Fills l and h with the two corner points where the branch meets the main body. It
 			// may also adjust r, x and z, which is why they are passed by ref.
 			DuctPartsCreator.CalcTjointCornerSize(RightBranch, ShapeOfLower, CenterOfBranch, WidthOfBranch, TypeOfBranch, ref l, ref h, ref r, ref x, ref z);
 
 			// ポート始点
-			Point p = l + (ShapeOfLower.YVector * ShapeOfLower.Height * 0.5);
+			Math.Point p = l + (ShapeOfLower.YVector * ShapeOfLower.Height * 0.5);
 			// The top and bottom of each corner point are taken half the lower height along
 			// YVector.
 			searchPoints.AddPrimitivePoint(p, drawingSurface);		// ポート1角点上
@@ -1046,29 +1046,29 @@ namespace ValleLia.Primitives
 					z = r;
 				}
 
-				Point vector = RightBranch ? ShapeOfLower.Vector : -ShapeOfLower.Vector;
+				Math.Point vector = RightBranch ? ShapeOfLower.Vector : -ShapeOfLower.Vector;
 				// The ratio of the cut length to the distance from corner l to the branch center
 				// along the branch direction. It scales the height difference into the offset at
 				// the bend end.
-				double l2 = x / Point.Valvavan((CenterOfBranch - l), vector);
-				Point bVector = ShapeOfLower.YVector;
-				Point s = l - (ShapeOfLower.YVector * ShapeOfLower.Height * 0.5);
+				double l2 = x / Math.Point.Valvavan((CenterOfBranch - l), vector);
+				Math.Point bVector = ShapeOfLower.YVector;
+				Math.Point s = l - (ShapeOfLower.YVector * ShapeOfLower.Height * 0.5);
 				// The height offset between the bottom edge of the branch and the bottom of the
 				// lower port, scaled by l2.
-				double ch = Point.Valvavan((CenterOfBranch - (ShapeOfLower.YVector * HeightOfBranch * 0.5)) - (s), bVector) * l2;
-				Point dVector = -ShapeOfLower.YVector;
-				Point e = l + (ShapeOfLower.YVector * ShapeOfLower.Height * 0.5);
-				double cl = Point.Valvavan((CenterOfBranch + (ShapeOfLower.YVector * HeightOfBranch * 0.5)) - (e), dVector) * l2;
+				double ch = Math.Point.Valvavan((CenterOfBranch - (ShapeOfLower.YVector * HeightOfBranch * 0.5)) - (s), bVector) * l2;
+				Math.Point dVector = -ShapeOfLower.YVector;
+				Math.Point e = l + (ShapeOfLower.YVector * ShapeOfLower.Height * 0.5);
+				double cl = Math.Point.Valvavan((CenterOfBranch + (ShapeOfLower.YVector * HeightOfBranch * 0.5)) - (e), dVector) * l2;
 
 				// The bend end point lies x along the branch direction and z along the normal from
 				// corner l.
-				Point d = vector * x;
-				Point f = ShapeOfLower.Normal * z;
-				Point g = l + f + d;
+				Math.Point d = vector * x;
+				Math.Point f = ShapeOfLower.Normal * z;
+				Math.Point g = l + f + d;
 
-				Point pl = g + (ShapeOfLower.YVector * ((ShapeOfLower.Height * 0.5) - cl));	// 下
+				Math.Point pl = g + (ShapeOfLower.YVector * ((ShapeOfLower.Height * 0.5) - cl));	// 下
 				searchPoints.AddPrimitivePoint(pl, drawingSurface);
-				Point ph = g - (ShapeOfLower.YVector * ((ShapeOfLower.Height * 0.5) - ch));	// 上
+				Math.Point ph = g - (ShapeOfLower.YVector * ((ShapeOfLower.Height * 0.5) - ch));	// 上
 				searchPoints.AddPrimitivePoint(ph, drawingSurface);
 			}
 
@@ -1076,20 +1076,20 @@ namespace ValleLia.Primitives
 			// branch side. Edges 1 and 2 are used on the right, edges 0 and 3 on the left.
 			if (RightBranch)
 			{
-				Point p5 = ShapeOfUpper.get_Edge(1);
-				Point p8 = ShapeOfLower.get_Edge(1);
+				Math.Point p5 = ShapeOfUpper.get_Edge(1);
+				Math.Point p8 = ShapeOfLower.get_Edge(1);
 				searchPoints.AddPrimitiveLine(p8, p5, drawingSurface);
-				Point p6 = ShapeOfUpper.get_Edge(2);
-				Point p9 = ShapeOfLower.get_Edge(2);
+				Math.Point p6 = ShapeOfUpper.get_Edge(2);
+				Math.Point p9 = ShapeOfLower.get_Edge(2);
 				searchPoints.AddPrimitiveLine(p9, p6, drawingSurface);
 			}
 			else
 			{
-				Point p4 = ShapeOfUpper.get_Edge(0);
-				Point p7 = ShapeOfLower.get_Edge(0);
+				Math.Point p4 = ShapeOfUpper.get_Edge(0);
+				Math.Point p7 = ShapeOfLower.get_Edge(0);
 				searchPoints.AddPrimitiveLine(p7, p4, drawingSurface);
-				Point p10 = ShapeOfUpper.get_Edge(3);
-				Point p11 = ShapeOfLower.get_Edge(3);
+				Math.Point p10 = ShapeOfUpper.get_Edge(3);
+				Math.Point p11 = ShapeOfLower.get_Edge(3);
 				searchPoints.AddPrimitiveLine(p11, p10, drawingSurface);
 			}
 		}
@@ -1102,8 +1102,8 @@ namespace ValleLia.Primitives
 		{
 			// The box is measured from the corners of all three rectangles in the lower shape's
 			// axes, not in world axes.
-			Rectangle shapeOfUpper = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper);
-			Rectangle shapeOfBranch;
+			Math.Rectangle shapeOfUpper = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower, CenterOfUpper, WidthOfUpper, HeightOfUpper);
+			Math.Rectangle shapeOfBranch;
 			if (RightBranch)
 			{
 				shapeOfBranch = DuctPartsCreator.GetShapeOfRight(ShapeOfLower, CenterOfBranch, WidthOfBranch, HeightOfBranch, 90.0);
@@ -1123,14 +1123,14 @@ namespace ValleLia.Primitives
 
 			// Every extreme point starts at the first corner and is then replaced by any corner at
 			// least as far along its axis.
-			Point pp = pa[0];
-			Point mp = pa[0];
-			Point pv = pa[0];
-			Point mv = pa[0];
-			Point pn = pa[0];
-			Point mn = pa[0];
+			Math.Point pp = pa[0];
+			Math.Point mp = pa[0];
+			Math.Point pv = pa[0];
+			Math.Point mv = pa[0];
+			Math.Point pn = pa[0];
+			Math.Point mn = pa[0];
 
-			foreach (Point p in pa)
+			foreach (Math.Point p in pa)
 			{
 				if ((p - pp).ComponentsOfVector(ShapeOfLower.Vector) >= 0)
 				{
@@ -1177,7 +1177,7 @@ namespace ValleLia.Primitives
 		/// 移動
 		/// </summary>
 		/// <param name="vector">移動ベクトル</param>
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			// Moving shifts positions only, and sizes are kept.
 			ShapeOfLower += vector;
@@ -1245,7 +1245,7 @@ namespace ValleLia.Primitives
 		/// <param name="axis">軸</param>
 		/// <param name="targetName">ターゲット名</param>
 		/// <param name="parameter">設定入出力</param>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 		}
 
@@ -1379,7 +1379,7 @@ namespace ValleLia.Primitives
 		/// 基準点を取得
 		/// </summary>
 		/// <returns>基準点</returns>
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			// The base point is the lower port center.
 			return ShapeOfLower.Center;

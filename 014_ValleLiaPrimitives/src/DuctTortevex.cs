@@ -54,12 +54,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 下の長方形
         /// </summary>
-        public Rectangle ShapeOfLower = Rectangle.Parse("(1,0,0)(0,1,0)(0,0,0)400,300");
+        public Math.Rectangle ShapeOfLower = Rectangle.Parse("(1,0,0)(0,1,0)(0,0,0)400,300");
 
         /// <summary>
         /// 上の長方形中心
         /// </summary>
-        public Point CenterOfUpper = new Point(0, 0, 500);
+        public Math.Point CenterOfUpper = new Math.Point(0, 0, 500);
 
         /// <summary>
         /// 上の長方形幅
@@ -84,7 +84,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 上の長方形
         /// </summary>
-        public Rectangle ShapeOfUpper
+        public Math.Rectangle ShapeOfUpper
         {
             get
             {
@@ -102,7 +102,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// パス1を追加した下の長方形
         /// </summary>
-        public Rectangle ShapeOfPassLower
+        public Math.Rectangle ShapeOfPassLower
         {
             get
             {
@@ -113,7 +113,7 @@ namespace ValleLia.Primitives
                     // and Straight1 = 100 give t1 = 0.2. If the upper centre lies in the lower
                     // plane, vn is 0 and t1 becomes infinite or NaN.
                     var ctu = CenterOfUpper - ShapeOfLower.Center;
-                    var vn = Point.Valvavan(ctu, ShapeOfLower.Normal);
+                    var vn = Math.Point.Valvavan(ctu, ShapeOfLower.Normal);
                     var s1 = Straight1;
                     var t1 = s1 / vn;
 
@@ -121,7 +121,7 @@ namespace ValleLia.Primitives
                     // offset along Vector is not added to the centre.
                     var ctu2 = CenterOfUpper - ShapeOfLower.Center;
                     var vy = ShapeOfLower.YVector;
-                    var yd = Point.Valvavan(ctu2, vy);
+                    var yd = Math.Point.Valvavan(ctu2, vy);
                     // The centre moves along YVector by the same fraction t1 of the total Y
                     // offset. Example: a Y offset of 50 and t1 = 0.2 move it by 10.
                     var yv = ShapeOfLower.YVector * yd * t1;
@@ -144,7 +144,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// パス2を追加した上の長方形
         /// </summary>
-        public Rectangle ShapeOfPassUpper
+        public Math.Rectangle ShapeOfPassUpper
         {
             get
             {
@@ -153,7 +153,7 @@ namespace ValleLia.Primitives
                 var Value = ShapeOfUpper;
                 {
                     var ctu = CenterOfUpper - ShapeOfLower.Center;
-                    var vn = Point.Valvavan(ctu, ShapeOfLower.Normal);
+                    var vn = Math.Point.Valvavan(ctu, ShapeOfLower.Normal);
                     var s2 = Straight2;
                     // t2 is Straight2 over the same axial centre distance vn. When vn is 0, the
                     // result is infinite or NaN.
@@ -161,7 +161,7 @@ namespace ValleLia.Primitives
 
                     var ctu2 = CenterOfUpper - ShapeOfLower.Center;
                     var vy = ShapeOfLower.YVector;
-                    var yd = Point.Valvavan(ctu2, vy);
+                    var yd = Math.Point.Valvavan(ctu2, vy);
                     var yv = ShapeOfLower.YVector * yd * t2;
 
                     var c = ShapeOfLower.Normal * Straight2 + yv;
@@ -184,7 +184,7 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="arc">円弧の値</param>
         /// <param name="edgeLower">下辺から始まっているか</param>
-        public bool GetLeftArc(ref Arc arc, ref bool edgeLower)
+        public bool GetLeftArc(ref Math.Arc arc, ref bool edgeLower)
         {
             // The flag output from the call is not used.
             var flag = false;
@@ -212,7 +212,7 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="arc">円弧の値</param>
         /// <param name="edgeLower">下辺から始まっているか</param>
-        public bool GetRightArc(ref Arc arc, ref bool edgeLower)
+        public bool GetRightArc(ref Math.Arc arc, ref bool edgeLower)
         {
             // The flag output from the call is not used.
             var flag = false;
@@ -236,7 +236,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// メッシュを作る
         /// </summary>
-        private Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
+        private Math.Mesh CreateHideMesh(IDrawingSurface drawingSurface, double gap)
         {
             // Works on a clone so the view transform and the gap inflation never change this
             // primitive.
@@ -275,7 +275,7 @@ namespace ValleLia.Primitives
 
             var divideSetting = Calc.DefaultDivideSetting;
 
-            var Value = new Mesh();
+            var Value = new Math.Mesh();
             // The counts and flags returned by AddMeshTortevex are only needed for shading, so they
             // are dropped here.
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
@@ -307,13 +307,13 @@ namespace ValleLia.Primitives
         private void AddDrawItemTo(
             IAddDrawItem showItem,
             IAddDrawItem hideItem,
-            Rectangle shapeOfLower,
-            Point centerOfUpper,
+            Math.Rectangle shapeOfLower,
+            Math.Point centerOfUpper,
             double widthOfUpper,
             double heightOfUpper,
             double straight1,
             double straight2,
-            ref Mesh sideFaceMesh)
+            ref Math.Mesh sideFaceMesh)
         {
             // The mesh is built only when the caller did not pass one in. It goes back through ref
             // so the caller can reuse it for hatching or paint instead of building it again.
@@ -321,7 +321,7 @@ namespace ValleLia.Primitives
             {
                 var divideSetting = Calc.DefaultDivideSetting;
 
-                var Value = new Mesh();
+                var Value = new Math.Mesh();
                 int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
                 bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
                 DuctPartsCreator.AddMeshTortevex(
@@ -375,7 +375,7 @@ namespace ValleLia.Primitives
         /// 台錐ダクトのメッシュを作る
         /// </summary>
         /// <param name="divideSetting">分割設定</param>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             // The mesh is built from the fields as they stand, with no view transform applied.
             var straight2 = Straight2;
@@ -384,7 +384,7 @@ namespace ValleLia.Primitives
             var widthOfUpper = WidthOfUpper;
             var centerOfUpper = CenterOfUpper;
             var shapeOfLower = ShapeOfLower;
-            var Value = new Mesh();
+            var Value = new Math.Mesh();
 
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
             bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
@@ -420,16 +420,16 @@ namespace ValleLia.Primitives
         /// <param name="heightOfUpper">上の長方形高さ</param>
         /// <param name="straight1">ストレート部分1</param>
         /// <param name="straight2">ストレート部分2</param>
-        private static Mesh CreateMesh(
+        private static Math.Mesh CreateMesh(
             DivideSetting divideSetting,
-            Rectangle shapeOfLower,
-            Point centerOfUpper,
+            Math.Rectangle shapeOfLower,
+            Math.Point centerOfUpper,
             double widthOfUpper,
             double heightOfUpper,
             double straight1,
             double straight2)
         {
-            var Value = new Mesh();
+            var Value = new Math.Mesh();
 
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
             bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
@@ -464,16 +464,16 @@ namespace ValleLia.Primitives
         /// <param name="heightOfUpper">上の長方形高さ</param>
         /// <param name="straight1">ストレート部分1</param>
         /// <param name="straight2">ストレート部分2</param>
-        private static Mesh CreateMeshSideFace(
+        private static Math.Mesh CreateMeshSideFace(
             DivideSetting divideSetting,
-            Rectangle shapeOfLower,
-            Point centerOfUpper,
+            Math.Rectangle shapeOfLower,
+            Math.Point centerOfUpper,
             double widthOfUpper,
             double heightOfUpper,
             double straight1,
             double straight2)
         {
-            var Value = new Mesh();
+            var Value = new Math.Mesh();
 
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
             bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
@@ -782,7 +782,7 @@ namespace ValleLia.Primitives
 
             // sideFaceMesh is built at most once, by whichever step needs it first (lines, hatch
             // or paint), and then shared.
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
 
             GdiItem showItem = null;
             GdiItem hideItem = null;
@@ -862,7 +862,7 @@ namespace ValleLia.Primitives
                         if (sideFaceMesh == null)
                         {
                             var divideSetting = Calc.DefaultDivideSetting;
-                            var meshValue = new Mesh();
+                            var meshValue = new Math.Mesh();
                             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
                             bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
                             DuctPartsCreator.AddMeshTortevex(
@@ -905,7 +905,7 @@ namespace ValleLia.Primitives
                     if (sideFaceMesh == null)
                     {
                         var divideSetting = Calc.DefaultDivideSetting;
-                        var meshValue = new Mesh();
+                        var meshValue = new Math.Mesh();
                         int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
                         bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
                         DuctPartsCreator.AddMeshTortevex(
@@ -968,7 +968,7 @@ namespace ValleLia.Primitives
             hiddenEntityItem.CrossLinePenWidth = PenWidth;
             hiddenEntityItem.CrossLinePenPattern = PenPattern;
 
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
 
             if (!NoneShowPart)
             {
@@ -1016,7 +1016,7 @@ namespace ValleLia.Primitives
                             if (sideFaceMesh == null)
                             {
                                 var divideSetting = Calc.DefaultDivideSetting;
-                                var meshValue = new Mesh();
+                                var meshValue = new Math.Mesh();
                                 int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
                                 bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
                                 DuctPartsCreator.AddMeshTortevex(
@@ -1109,7 +1109,7 @@ namespace ValleLia.Primitives
             // counts and flags from AddMeshTortevex must be passed on unchanged to
             // AddShadingItemsTortevex.
             var divideSetting = Application.ShadingSettings.DivideSetting;
-            var mesh = new Mesh();
+            var mesh = new Math.Mesh();
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
             bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
             DuctPartsCreator.AddMeshTortevex(
@@ -1158,14 +1158,14 @@ namespace ValleLia.Primitives
             Explode2DSettings explode2DSettings,
             EnvelopeData envelopeData)
         {
-            Mesh mesh = null;
+            Math.Mesh mesh = null;
 
             var Value = new PrimitiveList();
 
             var boundingBox = GetBoundingBox();
             // Returns an empty list when the bounding box lies fully outside the range. A partial
             // overlap still counts as inside.
-            var contains = explode2DSettings.Range.Contains3D(boundingBox) != Rectangle.ContainsRes.Outside;
+            var contains = explode2DSettings.Range.Contains3D(boundingBox) != Math.Rectangle.ContainsRes.Outside;
             if (!contains)
             {
                 return Value;
@@ -1234,7 +1234,7 @@ namespace ValleLia.Primitives
                                         var shapeOfLower = ShapeOfLower;
                                         var divideSetting = Calc.DefaultDivideSetting;
 
-                                        var meshValue = new Mesh();
+                                        var meshValue = new Math.Mesh();
                                         int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
                                         bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
                                         DuctPartsCreator.AddMeshTortevex(
@@ -1294,7 +1294,7 @@ namespace ValleLia.Primitives
                             var centerOfUpper = CenterOfUpper;
                             var shapeOfLower = ShapeOfLower;
                             var divideSetting = Calc.DefaultDivideSetting;
-                            var meshValue = new Mesh();
+                            var meshValue = new Math.Mesh();
                             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
                             bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
                             DuctPartsCreator.AddMeshTortevex(
@@ -1390,7 +1390,7 @@ namespace ValleLia.Primitives
 
             var right = ShapeOfLower.Right;
             var ru = upper.Right - right;
-            Point rightPoint;
+            Math.Point rightPoint;
             // A tie of 0 picks the upper rectangle; the extent is the same either way.
             if (ru.ComponentsOfVector(ShapeOfLower.Vector) >= 0)
             {
@@ -1404,7 +1404,7 @@ namespace ValleLia.Primitives
             var vl = -ShapeOfLower.Vector;
             var left = ShapeOfLower.Left;
             var lu = upper.Left - left;
-            Point leftPoint;
+            Math.Point leftPoint;
             if (lu.ComponentsOfVector(vl) >= 0)
             {
                 leftPoint = upper.Left;
@@ -1417,7 +1417,7 @@ namespace ValleLia.Primitives
             var vt = ShapeOfLower.YVector;
             var top = ShapeOfLower.Top;
             var tu = upper.Top - top;
-            Point topPoint;
+            Math.Point topPoint;
             if (tu.ComponentsOfVector(vt) >= 0)
             {
                 topPoint = upper.Top;
@@ -1430,7 +1430,7 @@ namespace ValleLia.Primitives
             var vb = -ShapeOfLower.YVector;
             var bottom = ShapeOfLower.Bottom;
             var bu = upper.Bottom - bottom;
-            Point bottomPoint;
+            Math.Point bottomPoint;
             if (bu.ComponentsOfVector(vb) >= 0)
             {
                 bottomPoint = upper.Bottom;
@@ -1441,7 +1441,7 @@ namespace ValleLia.Primitives
             }
 
             var centerLower = upper.Center - ShapeOfLower.Center;
-            Point centerLowerPoint;
+            Math.Point centerLowerPoint;
             // centerLowerPoint is the end further along +Normal and centerUpperPoint the end
             // further along -Normal. The straight parts are not included in the depth.
             if (centerLower.ComponentsOfVector(ShapeOfLower.Normal) >= 0)
@@ -1455,7 +1455,7 @@ namespace ValleLia.Primitives
 
             var vp = -ShapeOfLower.Normal;
             var centerUpper = upper.Center - ShapeOfLower.Center;
-            Point centerUpperPoint;
+            Math.Point centerUpperPoint;
             if (centerUpper.ComponentsOfVector(vp) >= 0)
             {
                 centerUpperPoint = upper.Center;
@@ -1487,7 +1487,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// プリミティブを移動する
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             // Only the lower rectangle and the upper centre hold positions. Widths, heights and
             // straight lengths stay the same.
@@ -1544,7 +1544,7 @@ namespace ValleLia.Primitives
         /// プリミティブのパラメトリック軸を得る
         /// </summary>
         public override void GetParametricAxisParameter(
-            Point[] vectorBaseAxis,
+            Math.Point[] vectorBaseAxis,
             ParameterAxis axis,
             string targetName,
             SettingsProvider parameter)
@@ -1666,7 +1666,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 基準点を返す
         /// </summary>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             // The base point is the lower rectangle's centre.
             return ShapeOfLower.Center;

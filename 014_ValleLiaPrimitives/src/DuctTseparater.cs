@@ -32,7 +32,7 @@ public class DuctTseparater : Primitive
 
 	public ValleLia.Math.Rectangle ShapeOfLower;
 
-	public Point CenterOfRight;
+	public Math.Point CenterOfRight;
 
 	public double WidthOfRight;
 
@@ -46,7 +46,7 @@ public class DuctTseparater : Primitive
 
 	public double CutZOfRight;
 
-	public Point CenterOfLeft;
+	public Math.Point CenterOfLeft;
 
 	public double WidthOfLeft;
 
@@ -72,9 +72,9 @@ public class DuctTseparater : Primitive
 		get
 		{
 			ValleLia.Math.Rectangle shapeOfLower = this.ShapeOfLower;
-			Point value = shapeOfLower.Normal * this.WidthOfLeft * 0.5;
-			Point value2 = this.CenterOfLeft + value - this.ShapeOfLower.Center;
-			Point value3 = this.ShapeOfLower.Normal * Point.Valvavan(value2, this.ShapeOfLower.Normal);
+			Math.Point value = shapeOfLower.Normal * this.WidthOfLeft * 0.5;
+			Math.Point value2 = this.CenterOfLeft + value - this.ShapeOfLower.Center;
+			Math.Point value3 = this.ShapeOfLower.Normal * Math.Point.Valvavan(value2, this.ShapeOfLower.Normal);
 			shapeOfLower.Center += value3;
 			return shapeOfLower;
 		}
@@ -93,7 +93,7 @@ public class DuctTseparater : Primitive
 			shapeOfLower.Center = this.CenterOfRight;
 			shapeOfLower.Width = this.WidthOfRight;
 			shapeOfLower.Height = this.HeightOfRight;
-			Point point = (shapeOfLower.Vector = -this.ShapeOfLower.Normal);
+			Math.Point point = (shapeOfLower.Vector = -this.ShapeOfLower.Normal);
 			shapeOfLower.Normal = this.ShapeOfLower.Vector;
 			return shapeOfLower;
 		}
@@ -112,7 +112,7 @@ public class DuctTseparater : Primitive
 			shapeOfLower.Width = this.WidthOfLeft;
 			shapeOfLower.Height = this.HeightOfLeft;
 			shapeOfLower.Vector = this.ShapeOfLower.Normal;
-			Point point = (shapeOfLower.Normal = -this.ShapeOfLower.Vector);
+			Math.Point point = (shapeOfLower.Normal = -this.ShapeOfLower.Vector);
 			return shapeOfLower;
 		}
 	}
@@ -133,7 +133,7 @@ public class DuctTseparater : Primitive
 		// Moving the centre back by gap while the sizes grow by 2*gap pushes the bottom face out
 		// by gap. Example: with gap=5 a 200 wide inlet becomes 210, and its centre moves 5 along
 		// -Normal.
-		Point value = ductTseparater.ShapeOfLower.Normal * gap;
+		Math.Point value = ductTseparater.ShapeOfLower.Normal * gap;
 		ductTseparater.ShapeOfLower.Center -= value;
 		double num = gap * 2.0;
 		ductTseparater.ShapeOfLower.Height += num;
@@ -161,7 +161,7 @@ public class DuctTseparater : Primitive
 		return DuctTseparater.CreateMeshSideFace(Calc.DefaultDivideSetting, ductTseparater.ShapeOfLower, ductTseparater.CenterOfRight, num3, num2, ductTseparater.TypeOfRight, num6, ductTseparater.CutXOfRight, ductTseparater.CutZOfRight, ductTseparater.CenterOfLeft, num5, num4, ductTseparater.TypeOfLeft, num7, ductTseparater.CutXOfLeft, ductTseparater.CutZOfLeft);
 	}
 
-	private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, ValleLia.Math.Rectangle shapeOfLower, Point centerOfRight, double widthOfRight, double heightOfRight, DuctPartsCreator.ElbowTypeFlag typeOfRight, double radiusOfRight, double cutXOfRight, double cutZOfRight, Point centerOfLeft, double widthOfLeft, double heightOfLeft, DuctPartsCreator.ElbowTypeFlag typeOfLeft, double radiusOfLeft, double cutXOfLeft, double cutZOfLeft, ref ValleLia.Math.Mesh sideFaceMesh)
+	private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, ValleLia.Math.Rectangle shapeOfLower, Math.Point centerOfRight, double widthOfRight, double heightOfRight, DuctPartsCreator.ElbowTypeFlag typeOfRight, double radiusOfRight, double cutXOfRight, double cutZOfRight, Math.Point centerOfLeft, double widthOfLeft, double heightOfLeft, DuctPartsCreator.ElbowTypeFlag typeOfLeft, double radiusOfLeft, double cutXOfLeft, double cutZOfLeft, ref ValleLia.Math.Mesh sideFaceMesh)
 	{
 		if (sideFaceMesh == null)
 		{
@@ -192,19 +192,19 @@ public class DuctTseparater : Primitive
 		DuctPartsCreator.ElbowTypeFlag typeOfLeft = this.TypeOfLeft;
 		double heightOfLeft = this.HeightOfLeft;
 		double widthOfLeft = this.WidthOfLeft;
-		Point centerOfLeft = this.CenterOfLeft;
+		Math.Point centerOfLeft = this.CenterOfLeft;
 		double cutZOfRight = this.CutZOfRight;
 		double cutXOfRight = this.CutXOfRight;
 		double radiusOfRight = this.RadiusOfRight;
 		DuctPartsCreator.ElbowTypeFlag typeOfRight = this.TypeOfRight;
 		double heightOfRight = this.HeightOfRight;
 		double widthOfRight = this.WidthOfRight;
-		Point centerOfRight = this.CenterOfRight;
+		Math.Point centerOfRight = this.CenterOfRight;
 		ValleLia.Math.Rectangle shapeOfLower = this.ShapeOfLower;
 		return DuctTseparater.CreateMeshSideFace(divideSetting, shapeOfLower, centerOfRight, widthOfRight, heightOfRight, typeOfRight, radiusOfRight, cutXOfRight, cutZOfRight, centerOfLeft, widthOfLeft, heightOfLeft, typeOfLeft, radiusOfLeft, cutXOfLeft, cutZOfLeft);
 	}
 
-	private static ValleLia.Math.Mesh CreateMesh(ValleLia.Math.DivideSetting divideSetting, ValleLia.Math.Rectangle shapeOfLower, Point centerOfRight, double widthOfRight, double heightOfRight, DuctPartsCreator.ElbowTypeFlag typeOfRight, double radiusOfRight, double cutXOfRight, double cutZOfRight, Point centerOfLeft, double widthOfLeft, double heightOfLeft, DuctPartsCreator.ElbowTypeFlag typeOfLeft, double radiusOfLeft, double cutXOfLeft, double cutZOfLeft)
+	private static ValleLia.Math.Mesh CreateMesh(ValleLia.Math.DivideSetting divideSetting, ValleLia.Math.Rectangle shapeOfLower, Math.Point centerOfRight, double widthOfRight, double heightOfRight, DuctPartsCreator.ElbowTypeFlag typeOfRight, double radiusOfRight, double cutXOfRight, double cutZOfRight, Math.Point centerOfLeft, double widthOfLeft, double heightOfLeft, DuctPartsCreator.ElbowTypeFlag typeOfLeft, double radiusOfLeft, double cutXOfLeft, double cutZOfLeft)
 	{
 		return DuctTseparater.CreateMeshSideFace(divideSetting, shapeOfLower, centerOfRight, widthOfRight, heightOfRight, typeOfRight, radiusOfRight, cutXOfRight, cutZOfRight, centerOfLeft, widthOfLeft, heightOfLeft, typeOfLeft, radiusOfLeft, cutXOfLeft, cutZOfLeft);
 	}
@@ -216,13 +216,13 @@ public class DuctTseparater : Primitive
 	/// fills mesh in place. The nine counters and four flags are needed only for shading, so they
 	/// are thrown away here.
 	/// </summary>
-	private static ValleLia.Math.Mesh CreateMeshSideFace(ValleLia.Math.DivideSetting divideSetting, ValleLia.Math.Rectangle shapeOfLower, Point centerOfRight, double widthOfRight, double heightOfRight, DuctPartsCreator.ElbowTypeFlag typeOfRight, double radiusOfRight, double cutXOfRight, double cutZOfRight, Point centerOfLeft, double widthOfLeft, double heightOfLeft, DuctPartsCreator.ElbowTypeFlag typeOfLeft, double radiusOfLeft, double cutXOfLeft, double cutZOfLeft)
+	private static ValleLia.Math.Mesh CreateMeshSideFace(ValleLia.Math.DivideSetting divideSetting, ValleLia.Math.Rectangle shapeOfLower, Math.Point centerOfRight, double widthOfRight, double heightOfRight, DuctPartsCreator.ElbowTypeFlag typeOfRight, double radiusOfRight, double cutXOfRight, double cutZOfRight, Math.Point centerOfLeft, double widthOfLeft, double heightOfLeft, DuctPartsCreator.ElbowTypeFlag typeOfLeft, double radiusOfLeft, double cutXOfLeft, double cutZOfLeft)
 	{
 		ValleLia.Math.Mesh mesh = new ValleLia.Math.Mesh();
-		double value = Point.Valvavan(shapeOfLower.Normal * widthOfRight * 0.5 + centerOfRight - shapeOfLower.Center, shapeOfLower.Normal);
-		double value2 = Point.Valvavan(shapeOfLower.Normal * widthOfLeft * 0.5 + centerOfLeft - shapeOfLower.Center, shapeOfLower.Normal);
-		Point value3 = shapeOfLower.Normal * System.Math.Max(value, value2);
-		Point c = shapeOfLower.Center + value3;
+		double value = Math.Point.Valvavan(shapeOfLower.Normal * widthOfRight * 0.5 + centerOfRight - shapeOfLower.Center, shapeOfLower.Normal);
+		double value2 = Math.Point.Valvavan(shapeOfLower.Normal * widthOfLeft * 0.5 + centerOfLeft - shapeOfLower.Center, shapeOfLower.Normal);
+		Math.Point value3 = shapeOfLower.Normal * System.Math.Max(value, value2);
+		Math.Point c = shapeOfLower.Center + value3;
 		int item1 = 0, item2 = 0, item3 = 0, item4 = 0, item5 = 0, item6 = 0, item7 = 0, item8 = 0, item9 = 0;
 		bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
 		DuctPartsCreator.AddMeshTjoint(mesh, divideSetting, shapeOfLower, false, true, true, c, shapeOfLower.Width, shapeOfLower.Height, centerOfRight, widthOfRight, heightOfRight, typeOfRight, radiusOfRight, cutXOfRight, cutZOfRight, centerOfLeft, widthOfLeft, heightOfLeft, typeOfLeft, radiusOfLeft, cutXOfLeft, cutZOfLeft, ref item1, ref item2, ref item3, ref item4, ref item5, ref item6, ref item7, ref item8, ref item9, ref flag1, ref flag2, ref flag3, ref flag4);
@@ -384,14 +384,14 @@ public class DuctTseparater : Primitive
 		parameter.SetValue<short>(targetName + "HatchWidth", (short)hatchWidth);
 		uint cGColor = this.CGColor;
 		parameter.SetValue<uint>(targetName + "CGColor", cGColor);
-		parameter.SetValue<Point>(targetName + "Normal", this.ShapeOfLower.Normal);
-		parameter.SetValue<Point>(targetName + "Vector", this.ShapeOfLower.Vector);
-		parameter.SetValue<Point>(targetName + "CenterOfLower", this.ShapeOfLower.Center);
+		parameter.SetValue<Math.Point>(targetName + "Normal", this.ShapeOfLower.Normal);
+		parameter.SetValue<Math.Point>(targetName + "Vector", this.ShapeOfLower.Vector);
+		parameter.SetValue<Math.Point>(targetName + "CenterOfLower", this.ShapeOfLower.Center);
 		double width = this.ShapeOfLower.Width;
 		parameter.SetValue<double>(targetName + "WidthOfLower", width);
 		double height = this.ShapeOfLower.Height;
 		parameter.SetValue<double>(targetName + "HeightOfLower", height);
-		parameter.SetValue<Point>(targetName + "CenterOfRight", this.CenterOfRight);
+		parameter.SetValue<Math.Point>(targetName + "CenterOfRight", this.CenterOfRight);
 		double widthOfRight = this.WidthOfRight;
 		parameter.SetValue<double>(targetName + "WidthOfRight", widthOfRight);
 		double heightOfRight = this.HeightOfRight;
@@ -404,7 +404,7 @@ public class DuctTseparater : Primitive
 		parameter.SetValue<double>(targetName + "CutXOfRight", cutXOfRight);
 		double cutZOfRight = this.CutZOfRight;
 		parameter.SetValue<double>(targetName + "CutZOfRight", cutZOfRight);
-		parameter.SetValue<Point>(targetName + "CenterOfLeft", this.CenterOfLeft);
+		parameter.SetValue<Math.Point>(targetName + "CenterOfLeft", this.CenterOfLeft);
 		double widthOfLeft = this.WidthOfLeft;
 		parameter.SetValue<double>(targetName + "WidthOfLeft", widthOfLeft);
 		double heightOfLeft = this.HeightOfLeft;
@@ -467,14 +467,14 @@ public class DuctTseparater : Primitive
 			ductTseparater.Scale(drawingSurface.TransformScale);
 		}
 		ValleLia.Math.Rectangle shapeOfLower = ductTseparater.ShapeOfLower;
-		Point centerOfRight = ductTseparater.CenterOfRight;
+		Math.Point centerOfRight = ductTseparater.CenterOfRight;
 		double widthOfRight = ductTseparater.WidthOfRight;
 		double heightOfRight = ductTseparater.HeightOfRight;
 		DuctPartsCreator.ElbowTypeFlag typeOfRight = ductTseparater.TypeOfRight;
 		double radiusOfRight = ductTseparater.RadiusOfRight;
 		double cutXOfRight = ductTseparater.CutXOfRight;
 		double cutZOfRight = ductTseparater.CutZOfRight;
-		Point centerOfLeft = ductTseparater.CenterOfLeft;
+		Math.Point centerOfLeft = ductTseparater.CenterOfLeft;
 		double widthOfLeft = ductTseparater.WidthOfLeft;
 		double heightOfLeft = ductTseparater.HeightOfLeft;
 		DuctPartsCreator.ElbowTypeFlag typeOfLeft = ductTseparater.TypeOfLeft;
@@ -583,14 +583,14 @@ public class DuctTseparater : Primitive
 			ductTseparater.Scale(drawingSurface.TransformScale);
 		}
 		ValleLia.Math.Rectangle shapeOfLower = ductTseparater.ShapeOfLower;
-		Point centerOfRight = ductTseparater.CenterOfRight;
+		Math.Point centerOfRight = ductTseparater.CenterOfRight;
 		double widthOfRight = ductTseparater.WidthOfRight;
 		double heightOfRight = ductTseparater.HeightOfRight;
 		DuctPartsCreator.ElbowTypeFlag typeOfRight = ductTseparater.TypeOfRight;
 		double radiusOfRight = ductTseparater.RadiusOfRight;
 		double cutXOfRight = ductTseparater.CutXOfRight;
 		double cutZOfRight = ductTseparater.CutZOfRight;
-		Point centerOfLeft = ductTseparater.CenterOfLeft;
+		Math.Point centerOfLeft = ductTseparater.CenterOfLeft;
 		double widthOfLeft = ductTseparater.WidthOfLeft;
 		double heightOfLeft = ductTseparater.HeightOfLeft;
 		DuctPartsCreator.ElbowTypeFlag typeOfLeft = ductTseparater.TypeOfLeft;
@@ -705,10 +705,10 @@ public class DuctTseparater : Primitive
 			ValleLia.Math.Mesh mesh = new ValleLia.Math.Mesh();
 			// Same trunk top as in CreateMeshSideFace: the higher reach of the two branches along
 			// Normal.
-			double value = Point.Valvavan(ShapeOfLower.Normal * WidthOfRight * 0.5 + CenterOfRight - ShapeOfLower.Center, ShapeOfLower.Normal);
-			double value2 = Point.Valvavan(ShapeOfLower.Normal * WidthOfLeft * 0.5 + CenterOfLeft - ShapeOfLower.Center, ShapeOfLower.Normal);
-			Point value3 = ShapeOfLower.Normal * System.Math.Max(value, value2);
-			Point c = ShapeOfLower.Center + value3;
+			double value = Math.Point.Valvavan(ShapeOfLower.Normal * WidthOfRight * 0.5 + CenterOfRight - ShapeOfLower.Center, ShapeOfLower.Normal);
+			double value2 = Math.Point.Valvavan(ShapeOfLower.Normal * WidthOfLeft * 0.5 + CenterOfLeft - ShapeOfLower.Center, ShapeOfLower.Normal);
+			Math.Point value3 = ShapeOfLower.Normal * System.Math.Max(value, value2);
+			Math.Point c = ShapeOfLower.Center + value3;
 			// Add the Tjoint meshes
 			DuctPartsCreator.AddMeshTjoint(mesh, divideSetting, ShapeOfLower, false, true, true, c, ShapeOfLower.Width, ShapeOfLower.Height, CenterOfRight, WidthOfRight, HeightOfRight, TypeOfRight, RadiusOfRight, CutXOfRight, CutZOfRight, CenterOfLeft, WidthOfLeft, HeightOfLeft, TypeOfLeft, RadiusOfLeft, CutXOfLeft, CutZOfLeft, ref item1, ref item2, ref item3, ref item4, ref item5, ref item6, ref item7, ref item8, ref item9, ref flag1, ref flag2, ref flag3, ref flag4);
 			DuctPartsCreator.AddShadingItemsTjoint(shadingEntity, createSettings, mesh, false, true, true, TypeOfRight, TypeOfLeft, item1, item2, item3, item4, item5, item6, item7, item8, item9, flag1, flag2, flag3, flag4, shadingItem);
@@ -743,14 +743,14 @@ public class DuctTseparater : Primitive
 			DuctPartsCreator.ElbowTypeFlag typeOfLeft = this.TypeOfLeft;
 			double heightOfLeft = this.HeightOfLeft;
 			double widthOfLeft = this.WidthOfLeft;
-			Point centerOfLeft = this.CenterOfLeft;
+			Math.Point centerOfLeft = this.CenterOfLeft;
 			double cutZOfRight = this.CutZOfRight;
 			double cutXOfRight = this.CutXOfRight;
 			double radiusOfRight = this.RadiusOfRight;
 			DuctPartsCreator.ElbowTypeFlag typeOfRight = this.TypeOfRight;
 			double heightOfRight = this.HeightOfRight;
 			double widthOfRight = this.WidthOfRight;
-			Point centerOfRight = this.CenterOfRight;
+			Math.Point centerOfRight = this.CenterOfRight;
 			ValleLia.Math.Rectangle shapeOfLower = this.ShapeOfLower;
 			if (mesh == null)
 			{
@@ -871,7 +871,7 @@ public class DuctTseparater : Primitive
 		int num = 0;
 		do
 		{
-			Point edge = ShapeOfLower.get_Edge(num);
+			Math.Point edge = ShapeOfLower.get_Edge(num);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
 			num++;
 		}
@@ -880,7 +880,7 @@ public class DuctTseparater : Primitive
 		do
 		{
 			ValleLia.Math.Rectangle shapeOfUpper = ShapeOfUpper;
-			Point edge = shapeOfUpper.get_Edge(num2);
+			Math.Point edge = shapeOfUpper.get_Edge(num2);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
 			num2++;
 		}
@@ -889,7 +889,7 @@ public class DuctTseparater : Primitive
 		do
 		{
 			ValleLia.Math.Rectangle shapeOfRight = ShapeOfRight;
-			Point edge = shapeOfRight.get_Edge(num3);
+			Math.Point edge = shapeOfRight.get_Edge(num3);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
 			num3++;
 		}
@@ -898,7 +898,7 @@ public class DuctTseparater : Primitive
 		do
 		{
 			ValleLia.Math.Rectangle shapeOfLeft = ShapeOfLeft;
-			Point edge = shapeOfLeft.get_Edge(num4);
+			Math.Point edge = shapeOfLeft.get_Edge(num4);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
 			num4++;
 		}
@@ -906,16 +906,16 @@ public class DuctTseparater : Primitive
 		double radiusOfRight = RadiusOfRight;
 		double cutXOfRight = CutXOfRight;
 		double cutZOfRight = CutZOfRight;
-		Point corner = default(Point);
-		Point point = default(Point);
+		Math.Point corner = default(Math.Point);
+		Math.Point point = default(Math.Point);
 		// CalcTjointCornerSize sets corner, and may also adjust the radius and cut values passed
 		// by ref. The copies keep the stored fields unchanged.
 		DuctPartsCreator.CalcTjointCornerSize(true, ShapeOfLower, CenterOfRight, WidthOfRight, TypeOfRight, ref corner, ref point, ref radiusOfRight, ref cutXOfRight, ref cutZOfRight);
-		Point value = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
-		Point point2 = corner + value;
+		Math.Point value = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
+		Math.Point point2 = corner + value;
 		searchPoints.AddPrimitivePoint(point2, drawingSurface);
-		Point value2 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
-		Point point3 = corner - value2;
+		Math.Point value2 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
+		Math.Point point3 = corner - value2;
 		searchPoints.AddPrimitivePoint(point3, drawingSurface);
 		if (TypeOfRight != DuctPartsCreator.ElbowTypeFlag.Corner)
 		{
@@ -925,45 +925,45 @@ public class DuctTseparater : Primitive
 				cutXOfRight = radiusOfRight;
 				cutZOfRight = radiusOfRight;
 			}
-			Point value3 = CenterOfRight - corner;
+			Math.Point value3 = CenterOfRight - corner;
 			// num5 is the fraction of the distance from corner to branch centre, along Vector,
 			// that the cut covers. value7 and value11 narrow the top and bottom edges by that same
 			// fraction of the height difference between trunk and branch. Example: trunk height
 			// 200, branch height 100, fraction 0.5. Each side comes in by 25, so the points sit 75
 			// from the centre line.
-			double num5 = cutXOfRight / Point.Valvavan(value3, ShapeOfLower.Vector);
+			double num5 = cutXOfRight / Math.Point.Valvavan(value3, ShapeOfLower.Vector);
 			ValleLia.Math.Rectangle shapeOfLower = ShapeOfLower;
-			Point yVector = shapeOfLower.YVector;
-			Point value4 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
-			Point value5 = corner - value4;
-			Point value6 = ShapeOfLower.YVector * HeightOfRight * 0.5;
-			double value7 = Point.Valvavan(CenterOfRight - value6 - value5, yVector) * num5;
-			Point yVector2 = -ShapeOfLower.YVector;
-			Point value8 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
-			Point value9 = corner + value8;
-			Point value10 = ShapeOfLower.YVector * HeightOfRight * 0.5;
-			double value11 = Point.Valvavan(CenterOfRight + value10 - value9, yVector2) * num5;
-			Point value12 = ShapeOfLower.Vector * cutXOfRight;
-			Point value13 = ShapeOfLower.Normal * cutZOfRight;
-			Point c = corner + value13 + value12;
-			Point value14 = ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5 - value11);
-			Point point4 = c + value14;
+			Math.Point yVector = shapeOfLower.YVector;
+			Math.Point value4 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
+			Math.Point value5 = corner - value4;
+			Math.Point value6 = ShapeOfLower.YVector * HeightOfRight * 0.5;
+			double value7 = Math.Point.Valvavan(CenterOfRight - value6 - value5, yVector) * num5;
+			Math.Point yVector2 = -ShapeOfLower.YVector;
+			Math.Point value8 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
+			Math.Point value9 = corner + value8;
+			Math.Point value10 = ShapeOfLower.YVector * HeightOfRight * 0.5;
+			double value11 = Math.Point.Valvavan(CenterOfRight + value10 - value9, yVector2) * num5;
+			Math.Point value12 = ShapeOfLower.Vector * cutXOfRight;
+			Math.Point value13 = ShapeOfLower.Normal * cutZOfRight;
+			Math.Point c = corner + value13 + value12;
+			Math.Point value14 = ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5 - value11);
+			Math.Point point4 = c + value14;
 			searchPoints.AddPrimitivePoint(point4, drawingSurface);
-			Point value15 = ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5 - value7);
-			Point point5 = c - value15;
+			Math.Point value15 = ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5 - value7);
+			Math.Point point5 = c - value15;
 			searchPoints.AddPrimitivePoint(point5, drawingSurface);
 		}
 		double radiusOfLeft = RadiusOfLeft;
 		double cutXOfLeft = CutXOfLeft;
 		double cutZOfLeft = CutZOfLeft;
-		Point corner2 = default(Point);
-		Point point6 = default(Point);
+		Math.Point corner2 = default(Math.Point);
+		Math.Point point6 = default(Math.Point);
 		DuctPartsCreator.CalcTjointCornerSize(false, ShapeOfLower, CenterOfLeft, WidthOfLeft, TypeOfLeft, ref corner2, ref point6, ref radiusOfLeft, ref cutXOfLeft, ref cutZOfLeft);
-		Point value16 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
-		Point point7 = corner2 + value16;
+		Math.Point value16 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
+		Math.Point point7 = corner2 + value16;
 		searchPoints.AddPrimitivePoint(point7, drawingSurface);
-		Point value17 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
-		Point point8 = corner2 - value17;
+		Math.Point value17 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
+		Math.Point point8 = corner2 - value17;
 		searchPoints.AddPrimitivePoint(point8, drawingSurface);
 		if (TypeOfLeft != DuctPartsCreator.ElbowTypeFlag.Corner)
 		{
@@ -974,49 +974,49 @@ public class DuctTseparater : Primitive
 			}
 			// The left side measures along -Vector, so the cut offset is subtracted from corner,
 			// not added.
-			Point vector = -ShapeOfLower.Vector;
-			Point value18 = CenterOfLeft - corner2;
-			double num6 = cutXOfLeft / Point.Valvavan(value18, vector);
+			Math.Point vector = -ShapeOfLower.Vector;
+			Math.Point value18 = CenterOfLeft - corner2;
+			double num6 = cutXOfLeft / Math.Point.Valvavan(value18, vector);
 			ValleLia.Math.Rectangle shapeOfLower2 = ShapeOfLower;
-			Point yVector3 = shapeOfLower2.YVector;
-			Point value19 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
-			Point value20 = corner2 - value19;
-			Point value21 = ShapeOfLower.YVector * HeightOfLeft * 0.5;
-			double value22 = Point.Valvavan(CenterOfLeft - value21 - value20, yVector3) * num6;
-			Point yVector4 = -ShapeOfLower.YVector;
-			Point value23 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
-			Point value24 = corner2 + value23;
-			Point value25 = ShapeOfLower.YVector * HeightOfLeft * 0.5;
-			double value26 = Point.Valvavan(CenterOfLeft + value25 - value24, yVector4) * num6;
-			Point value27 = ShapeOfLower.Vector * cutXOfLeft;
-			Point value28 = ShapeOfLower.Normal * cutZOfLeft;
-			Point c2 = corner2 + value28 - value27;
-			Point value29 = ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5 - value26);
-			Point point9 = c2 + value29;
+			Math.Point yVector3 = shapeOfLower2.YVector;
+			Math.Point value19 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
+			Math.Point value20 = corner2 - value19;
+			Math.Point value21 = ShapeOfLower.YVector * HeightOfLeft * 0.5;
+			double value22 = Math.Point.Valvavan(CenterOfLeft - value21 - value20, yVector3) * num6;
+			Math.Point yVector4 = -ShapeOfLower.YVector;
+			Math.Point value23 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
+			Math.Point value24 = corner2 + value23;
+			Math.Point value25 = ShapeOfLower.YVector * HeightOfLeft * 0.5;
+			double value26 = Math.Point.Valvavan(CenterOfLeft + value25 - value24, yVector4) * num6;
+			Math.Point value27 = ShapeOfLower.Vector * cutXOfLeft;
+			Math.Point value28 = ShapeOfLower.Normal * cutZOfLeft;
+			Math.Point c2 = corner2 + value28 - value27;
+			Math.Point value29 = ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5 - value26);
+			Math.Point point9 = c2 + value29;
 			searchPoints.AddPrimitivePoint(point9, drawingSurface);
-			Point value30 = ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5 - value22);
-			Point point10 = c2 - value30;
+			Math.Point value30 = ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5 - value22);
+			Math.Point point10 = c2 - value30;
 			searchPoints.AddPrimitivePoint(point10, drawingSurface);
 		}
 		// Edge lines join the top rectangle to each branch on both sides, with the top face's own
 		// edges between them. They follow the edge indices of the derived rectangles.
-		Point edge2 = ShapeOfUpper.get_Edge(0);
-		Point edge3 = ShapeOfRight.get_Edge(1);
+		Math.Point edge2 = ShapeOfUpper.get_Edge(0);
+		Math.Point edge3 = ShapeOfRight.get_Edge(1);
 		searchPoints.AddPrimitiveLine(edge3, edge2, drawingSurface);
-		Point edge4 = ShapeOfUpper.get_Edge(1);
-		Point edge5 = ShapeOfUpper.get_Edge(0);
+		Math.Point edge4 = ShapeOfUpper.get_Edge(1);
+		Math.Point edge5 = ShapeOfUpper.get_Edge(0);
 		searchPoints.AddPrimitiveLine(edge5, edge4, drawingSurface);
-		Point edge6 = ShapeOfLeft.get_Edge(0);
-		Point edge7 = ShapeOfUpper.get_Edge(1);
+		Math.Point edge6 = ShapeOfLeft.get_Edge(0);
+		Math.Point edge7 = ShapeOfUpper.get_Edge(1);
 		searchPoints.AddPrimitiveLine(edge7, edge6, drawingSurface);
-		Point edge8 = ShapeOfUpper.get_Edge(3);
-		Point edge9 = ShapeOfRight.get_Edge(2);
+		Math.Point edge8 = ShapeOfUpper.get_Edge(3);
+		Math.Point edge9 = ShapeOfRight.get_Edge(2);
 		searchPoints.AddPrimitiveLine(edge9, edge8, drawingSurface);
-		Point edge10 = ShapeOfUpper.get_Edge(2);
-		Point edge11 = ShapeOfUpper.get_Edge(3);
+		Math.Point edge10 = ShapeOfUpper.get_Edge(2);
+		Math.Point edge11 = ShapeOfUpper.get_Edge(3);
 		searchPoints.AddPrimitiveLine(edge11, edge10, drawingSurface);
-		Point edge12 = ShapeOfLeft.get_Edge(3);
-		Point edge13 = ShapeOfUpper.get_Edge(2);
+		Math.Point edge12 = ShapeOfLeft.get_Edge(3);
+		Math.Point edge13 = ShapeOfUpper.get_Edge(2);
 		searchPoints.AddPrimitiveLine(edge13, edge12, drawingSurface);
 	}
 
@@ -1034,53 +1034,53 @@ public class DuctTseparater : Primitive
 		int num = 0;
 		do
 		{
-			Point edge = ShapeOfLower.get_Edge(num);
+			Math.Point edge = ShapeOfLower.get_Edge(num);
 			pointArray.Add(edge);
-			Point edge2 = shapeOfLeft.get_Edge(num);
+			Math.Point edge2 = shapeOfLeft.get_Edge(num);
 			pointArray.Add(edge2);
-			Point edge3 = shapeOfRight.get_Edge(num);
+			Math.Point edge3 = shapeOfRight.get_Edge(num);
 			pointArray.Add(edge3);
 			num++;
 		}
 		while (num < 4);
-		Point maxX = pointArray[0];
-		Point minX = pointArray[0];
-		Point maxY = pointArray[0];
-		Point minY = pointArray[0];
-		Point maxZ = pointArray[0];
-		Point minZ = pointArray[0];
-		foreach (Point point in pointArray)
+		Math.Point maxX = pointArray[0];
+		Math.Point minX = pointArray[0];
+		Math.Point maxY = pointArray[0];
+		Math.Point minY = pointArray[0];
+		Math.Point maxZ = pointArray[0];
+		Math.Point minZ = pointArray[0];
+		foreach (Math.Point point in pointArray)
 		{
-			Point value = point - maxX;
+			Math.Point value = point - maxX;
 			if (value.ComponentsOfVector(ShapeOfLower.Vector) >= 0.0)
 			{
 				maxX = point;
 			}
-			Point vector = -ShapeOfLower.Vector;
-			Point value2 = point - minX;
+			Math.Point vector = -ShapeOfLower.Vector;
+			Math.Point value2 = point - minX;
 			if (value2.ComponentsOfVector(vector) >= 0.0)
 			{
 				minX = point;
 			}
-			Point yVector = ShapeOfLower.YVector;
-			Point value3 = point - maxY;
+			Math.Point yVector = ShapeOfLower.YVector;
+			Math.Point value3 = point - maxY;
 			if (value3.ComponentsOfVector(yVector) >= 0.0)
 			{
 				maxY = point;
 			}
-			Point yVector2 = -ShapeOfLower.YVector;
-			Point value4 = point - minY;
+			Math.Point yVector2 = -ShapeOfLower.YVector;
+			Math.Point value4 = point - minY;
 			if (value4.ComponentsOfVector(yVector2) >= 0.0)
 			{
 				minY = point;
 			}
-			Point value5 = point - maxZ;
+			Math.Point value5 = point - maxZ;
 			if (value5.ComponentsOfVector(ShapeOfLower.Normal) >= 0.0)
 			{
 				maxZ = point;
 			}
-			Point vector2 = -ShapeOfLower.Normal;
-			Point value6 = point - minZ;
+			Math.Point vector2 = -ShapeOfLower.Normal;
+			Math.Point value6 = point - minZ;
 			if (value6.ComponentsOfVector(vector2) >= 0.0)
 			{
 				minZ = point;
@@ -1089,21 +1089,21 @@ public class DuctTseparater : Primitive
 		ValleLia.Math.Box result = default(ValleLia.Math.Box);
 		result.Vector = ShapeOfLower.Vector;
 		result.Normal = ShapeOfLower.Normal;
-		Point value7 = maxX - minX;
+		Math.Point value7 = maxX - minX;
 		result.Width = value7.ComponentsOfVector(ShapeOfLower.Vector);
-		Point yVector3 = ShapeOfLower.YVector;
-		Point value8 = maxY - minY;
+		Math.Point yVector3 = ShapeOfLower.YVector;
+		Math.Point value8 = maxY - minY;
 		result.Height = value8.ComponentsOfVector(yVector3);
-		Point value9 = maxZ - minZ;
+		Math.Point value9 = maxZ - minZ;
 		result.Depth = value9.ComponentsOfVector(ShapeOfLower.Normal);
 		// The centre is built from components along the three frame axes. It is the midpoint in X
 		// and Y, and the lowest point in Z, so the box rises from its base along Normal.
-		Point value10 = ShapeOfLower.Normal * minZ.ComponentsOfVector(ShapeOfLower.Normal);
-		Point yVector4 = ShapeOfLower.YVector;
-		Point value11 = (maxY + minY) * 0.5;
-		Point value12 = ShapeOfLower.YVector * value11.ComponentsOfVector(yVector4);
-		Point value13 = (maxX + minX) * 0.5;
-		Point value14 = ShapeOfLower.Vector * value13.ComponentsOfVector(ShapeOfLower.Vector) + value12 + value10;
+		Math.Point value10 = ShapeOfLower.Normal * minZ.ComponentsOfVector(ShapeOfLower.Normal);
+		Math.Point yVector4 = ShapeOfLower.YVector;
+		Math.Point value11 = (maxY + minY) * 0.5;
+		Math.Point value12 = ShapeOfLower.YVector * value11.ComponentsOfVector(yVector4);
+		Math.Point value13 = (maxX + minX) * 0.5;
+		Math.Point value14 = ShapeOfLower.Vector * value13.ComponentsOfVector(ShapeOfLower.Vector) + value12 + value10;
 		result.Center = value14;
 		return result;
 	}
@@ -1111,7 +1111,7 @@ public class DuctTseparater : Primitive
 	/// <summary>
 	/// Only positions move. Sizes, radii and cuts are relative, so they do not change.
 	/// </summary>
-	public override void Move(Point vector)
+	public override void Move(Math.Point vector)
 	{
 		ShapeOfLower.Center += vector;
 		CenterOfRight += vector;
@@ -1157,7 +1157,7 @@ public class DuctTseparater : Primitive
 	{
 	}
 
-	public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+	public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 	{
 	}
 
@@ -1231,7 +1231,7 @@ public class DuctTseparater : Primitive
 		CGColor = cgColor;
 	}
 
-	public override Point GetBasePoint()
+	public override Math.Point GetBasePoint()
 	{
 		return ShapeOfLower.Center;
 	}

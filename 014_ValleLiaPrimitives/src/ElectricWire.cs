@@ -51,13 +51,13 @@ namespace ValleLia.Primitives
         public uint CGColor;
         public ElectricWireMark.Type MarkTypeS;
         public ElectricWireMark.Size MarkSizeS;
-        public Point MarkVectorS;
+        public Math.Point MarkVectorS;
 
         public ElectricWireMark.Type MarkTypeE;
         public ElectricWireMark.Size MarkSizeE;
-        public Point MarkVectorE;
+        public Math.Point MarkVectorE;
 
-        public Point Normal;
+        public Math.Point Normal;
         public bool IsCurve;
         public double BendRadius;
 
@@ -82,20 +82,20 @@ namespace ValleLia.Primitives
         }
 
         [System.Runtime.CompilerServices.IndexerName("Point")]
-        public Point this[int index]
+        public Math.Point this[int index]
         {
             get
             {
                 if (pointArray.Count <= index)
                 {
                     int i = pointArray.Count - 1;
-                    Point result = pointArray[i];
+                    Math.Point result = pointArray[i];
                     GC.KeepAlive(this);
                     return result;
                 }
                 else
                 {
-                    Point result = pointArray[index];
+                    Math.Point result = pointArray[index];
                     GC.KeepAlive(this);
                     return result;
                 }
@@ -110,11 +110,11 @@ namespace ValleLia.Primitives
                     if (pointArray.Count == 0) pointArray.Add(value);
                     else
                     {
-                        Point p0 = pointArray[0];
-                        if (!Calc.IsNearZero(Point.Valvavan(value - p0, Normal)))
+                        Math.Point p0 = pointArray[0];
+                        if (!Calc.IsNearZero(Math.Point.Valvavan(value - p0, Normal)))
                         {
-                            Point project;
-                            Point spt;
+                            Math.Point project;
+                            Math.Point spt;
                             for (int i = 1; i < pointArray.Count; i++)
                             {
                                 spt = pointArray[i];
@@ -135,7 +135,7 @@ namespace ValleLia.Primitives
                         int n = index - c;
                         do
                         {
-                            Point v = Plane.Project(pointArray[0], Normal, value);
+                            Math.Point v = Plane.Project(pointArray[0], Normal, value);
                             pointArray.Add(v);
                         }
                         while (--n > 0);
@@ -143,7 +143,7 @@ namespace ValleLia.Primitives
                 }
                 else
                 {
-                    Point project = Plane.Project(pointArray[0], Normal, value);
+                    Math.Point project = Plane.Project(pointArray[0], Normal, value);
                     pointArray[index] = project;
                 }
                 GC.KeepAlive(this);
@@ -157,13 +157,13 @@ namespace ValleLia.Primitives
             return clone;
         }
 
-        public void Add(Point point)
+        public void Add(Math.Point point)
         {
             if (pointArray.Count == 0)
                 pointArray.Add(point);
             else
             {
-                Point project = Plane.Project(this.pointArray[0], this.Normal, point);
+                Math.Point project = Plane.Project(this.pointArray[0], this.Normal, point);
                 pointArray.Add(project);
             }
             GC.KeepAlive(this);
@@ -173,17 +173,17 @@ namespace ValleLia.Primitives
         /// Inserting at 0 moves the existing points onto the plane of the new first point. Other
         /// inserts are projected onto the current plane.
         /// </summary>
-        public void Insert(int index, Point point)
+        public void Insert(int index, Math.Point point)
         {
             if (index == 0)
             {
                 if (pointArray.Count != 0)
                 {
-                    Point p = pointArray[0];
-                    if (!Calc.IsNearZero(Point.Valvavan(point - p, Normal)))
+                    Math.Point p = pointArray[0];
+                    if (!Calc.IsNearZero(Math.Point.Valvavan(point - p, Normal)))
                     {
-                        Point project;
-                        Point spt;
+                        Math.Point project;
+                        Math.Point spt;
                         for (int i = 0; i < pointArray.Count; i++)
                         {
                             spt = pointArray[i];
@@ -196,7 +196,7 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Point project = Plane.Project(this.pointArray[0], this.Normal, point);
+                Math.Point project = Plane.Project(this.pointArray[0], this.Normal, point);
                 pointArray.Insert(index, project);
             }
             GC.KeepAlive(this);
@@ -221,7 +221,7 @@ namespace ValleLia.Primitives
         {
             for (int i = 0; i < pointArray.Count; i++)
             {
-                Point p = pointArray[i];
+                Math.Point p = pointArray[i];
                 p.Reverse(x, y, z);
                 pointArray[i] = p;
             }
@@ -245,7 +245,7 @@ namespace ValleLia.Primitives
             MarkSizeS = MarkSizeE;
             MarkSizeE = size;
 
-            Point vector = this.MarkVectorS;
+            Math.Point vector = this.MarkVectorS;
             MarkVectorS = MarkVectorE;
             MarkVectorE = vector;
         }
@@ -268,8 +268,8 @@ namespace ValleLia.Primitives
                 bool isL = (lineNo >= (c - 2));
 
                 Seg eLine;
-                Point p1 = points[lineNo];
-                Point p2 = points[lineNo + 1];
+                Math.Point p1 = points[lineNo];
+                Math.Point p2 = points[lineNo + 1];
                 Seg mLine = new Seg(p1, p2);
                 // On the final segment, the pair is shifted back by one: mLine becomes the
                 // previous segment and eLine becomes the final one. The curve is always built from
@@ -279,8 +279,8 @@ namespace ValleLia.Primitives
                     eLine = mLine;
 
                     int i2 = lineNo - 1;
-                    Point p3 = points[i2];
-                    Point p4 = points[i2 + 1];
+                    Math.Point p3 = points[i2];
+                    Math.Point p4 = points[i2 + 1];
                     Seg l5 = new Seg(p3, p4);// 1つ手前
                     mLine = l5;
                     isF = ((lineNo - 1) == 0);
@@ -288,8 +288,8 @@ namespace ValleLia.Primitives
                 else
                 {
                     int i2 = lineNo + 1;
-                    Point p3 = points[i2];
-                    Point p4 = points[i2 + 1];
+                    Math.Point p3 = points[i2];
+                    Math.Point p4 = points[i2 + 1];
                     Seg l5 = new Seg(p3, p4);// 1つ後
                     eLine = l5;
                 }
@@ -301,7 +301,7 @@ namespace ValleLia.Primitives
                 // previous split fraction. This keeps consecutive curves joined.
                 if (!isF)
                 {
-                    Point middle = mLine.Lerp(beforIntr);
+                    Math.Point middle = mLine.Lerp(beforIntr);
                     mLine.S = middle;
                 }
 
@@ -311,16 +311,16 @@ namespace ValleLia.Primitives
                     if (lineNo + 2 < c)
                     {
                         int i2 = lineNo + 2;
-                        Point p3 = points[i2];
-                        Point p4 = points[i2 + 1];
+                        Math.Point p3 = points[i2];
+                        Math.Point p4 = points[i2 + 1];
                         Seg l5 = new Seg(p3, p4);// 2つ後
                         Seg after2Line = l5;
 
                         double l4 = mLine2.Length();
                         double l3 = after2Line.Length();
 
-                        Point v = -after2Line.Vector;
-                        Point v2 = mLine2.Vector;
+                        Math.Point v = -after2Line.Vector;
+                        Math.Point v2 = mLine2.Vector;
 
                         // When the two segments point the same way along each other, the ratio is
                         // pulled halfway toward 0.5. For example, l4=1 and l3=3 give l2=0.25,
@@ -348,7 +348,7 @@ namespace ValleLia.Primitives
 
                     }
 
-                    Point middle = eLine.Lerp(beforIntr);
+                    Math.Point middle = eLine.Lerp(beforIntr);
                     eLine.E = middle;
                 }
 
@@ -369,9 +369,9 @@ namespace ValleLia.Primitives
                 }
                 Bez data1 = new Bez();
                 data1.S = mLine.S;
-                Point v3 = mLine.Lerp(fraction2);
+                Math.Point v3 = mLine.Lerp(fraction2);
                 data1.C1 = v3;
-                Point v4 = eLine.Lerp(fraction1);
+                Math.Point v4 = eLine.Lerp(fraction1);
                 data1.C2 = v4;
                 data1.E = eLine.E;
                 result.Add(data1);
@@ -410,14 +410,14 @@ namespace ValleLia.Primitives
         /// or nothing (0). Points come from sourceViewPoints when it is given. Otherwise only the
         /// window from start to end is transformed, and start and end are then re-based to 0.
         /// </summary>
-        public static void GetLineAndBend(Matrix transformMatrix, double transformScale, Point transformOffset, double bendRadius, Pts pointArray, Pts sourceViewPoints, int index, ref Seg resultLine, ref ArcShape resultArcOfBendNext, ref Bez resultBezierOfBendNext, ref int bendModeNext)
+        public static void GetLineAndBend(Matrix transformMatrix, double transformScale, Math.Point transformOffset, double bendRadius, Pts pointArray, Pts sourceViewPoints, int index, ref Seg resultLine, ref ArcShape resultArcOfBendNext, ref Bez resultBezierOfBendNext, ref int bendModeNext)
         {
             Pts points;
             int end;
             double radian;
             bool isTangent;
-            Point nextPoint;
-            Point afterPoint;
+            Math.Point nextPoint;
+            Math.Point afterPoint;
             // The window begins one point earlier than index, except on the first segment. The
             // straight part must start after the previous corner's rounding, so that corner has to
             // be recomputed.
@@ -439,9 +439,9 @@ namespace ValleLia.Primitives
                     {
                         do
                         {
-                            Point v2 = pointArray[j];
-                            Point v3 = v2 * transformMatrix;
-                            Point v4 = v3 * transformScale + transformOffset;
+                            Math.Point v2 = pointArray[j];
+                            Math.Point v3 = v2 * transformMatrix;
+                            Math.Point v4 = v3 * transformScale + transformOffset;
                             points.Add(v4);
                         }
                         while (++j <= end);
@@ -452,7 +452,7 @@ namespace ValleLia.Primitives
                 else points = sourceViewPoints;
 
                 // 最初の始点。
-                Point startPoint = points[start];
+                Math.Point startPoint = points[start];
                 // フラグで処理分けのやり方。
                 isTangent = false;
                 if (index == 0)
@@ -475,10 +475,10 @@ namespace ValleLia.Primitives
                            (!points[i + 1].IsNear(points[i])) &&
                            (!(points[i - 1] - points[i]).IsParallel(points[i + 1] - points[i])))
                         {
-                            Point v = points[i - 1] - points[i];
-                            Point v5 = points[i + 1] - points[i];
-                            Point normal = Point.Cross(v5, v);
-                            Point refPlane3Normal = normal.UnitVector();
+                            Math.Point v = points[i - 1] - points[i];
+                            Math.Point v5 = points[i + 1] - points[i];
+                            Math.Point normal = Math.Point.Cross(v5, v);
+                            Math.Point refPlane3Normal = normal.UnitVector();
                             // mAngle is the turning angle, and the tangent distance from the
                             // corner is tan(mAngle/2)*r. For example, a 90° turn with r=5 trims 5
                             // units off each leg.
@@ -493,7 +493,7 @@ namespace ValleLia.Primitives
                             }
                             else
                             {
-                                Point v6 = startPoint - points[i];
+                                Math.Point v6 = startPoint - points[i];
                                 nextPoint = points[i] + v6.UnitVector() * bendLength;
                             }
 
@@ -508,8 +508,8 @@ namespace ValleLia.Primitives
                             }
                             else if (i + 1 < points.Count - 1)
                             {
-                                Point v7 = points[i] - points[i + 1];
-                                Point v8 = points[i + 1 + 1] - points[i + 1];
+                                Math.Point v7 = points[i] - points[i + 1];
+                                Math.Point v8 = points[i + 1 + 1] - points[i + 1];
                                 double mAngle2 = 180.0 - v7.Angle(v8);
                                 double radian2 = Angle.ToRadian(mAngle2 * 0.5);
                                 double secBendLength = System.Math.Tan(radian2) * bendRadius;
@@ -518,18 +518,18 @@ namespace ValleLia.Primitives
                                 if (points[i + 1].Distance(points[i]) < totalLength)
                                 {
                                     isOver = true;
-                                    Point v9 = (points[i + 1] - points[i]) * (bendLength / totalLength);
+                                    Math.Point v9 = (points[i + 1] - points[i]) * (bendLength / totalLength);
                                     afterPoint = points[i] + v9;
                                 }
                                 else
                                 {
-                                    Point v9 = points[i + 1] - points[i];
+                                    Math.Point v9 = points[i + 1] - points[i];
                                     afterPoint = points[i] + v9.UnitVector() * bendLength;
                                 }
                             }
                             else
                             {
-                                Point v9 = points[i + 1] - points[i];
+                                Math.Point v9 = points[i + 1] - points[i];
                                 afterPoint = points[i] + v9.UnitVector() * bendLength;
                             }
 
@@ -553,12 +553,12 @@ namespace ValleLia.Primitives
                                     Pts pts0 = new Pts();
                                     pts0.Add(nextPoint);
 
-                                    Point v10 = points[i] - nextPoint;
-                                    Point p31 = v10.UnitVector() * length0 * f1;
+                                    Math.Point v10 = points[i] - nextPoint;
+                                    Math.Point p31 = v10.UnitVector() * length0 * f1;
                                     pts0.Add(nextPoint + p31);
 
-                                    Point v11 = points[i] - afterPoint;
-                                    Point p32 = v11.UnitVector() * length0 * f2;
+                                    Math.Point v11 = points[i] - afterPoint;
+                                    Math.Point p32 = v11.UnitVector() * length0 * f2;
                                     pts0.Add(afterPoint + p32);
 
                                     pts0.Add(afterPoint);
@@ -573,10 +573,10 @@ namespace ValleLia.Primitives
                                 else
                                 {
                                     ArcShape arc = default(ArcShape);
-                                    Point v12 = Point.Cross(refPlane3Normal, v);
+                                    Math.Point v12 = Math.Point.Cross(refPlane3Normal, v);
                                     arc.Vector = v12.UnitVector();
                                     arc.Normal = refPlane3Normal;
-                                    Point v13 = arc.Vector * bendRadius;
+                                    Math.Point v13 = arc.Vector * bendRadius;
                                     arc.Center = nextPoint - v13;
                                     arc.Radius = bendRadius;
                                     arc.StartAngle = 0.0;
@@ -624,7 +624,7 @@ namespace ValleLia.Primitives
         /// to object2 in modes 1 and 2. The wire needs at least two points, and four when IsCurve
         /// is set.
         /// </summary>
-        protected void CreateWireDrawingObjects(int mode, Matrix transformMatrix, double transformScale, Point transformOffset, object object1, object object2)
+        protected void CreateWireDrawingObjects(int mode, Matrix transformMatrix, double transformScale, Math.Point transformOffset, object object1, object object2)
         {
             DivideSetting divideSetting = null;
             PrimitiveList primList = null;
@@ -655,18 +655,18 @@ namespace ValleLia.Primitives
 
             Pts mpoints = new Pts(this.pointArray.Count);
 
-            foreach (Point point in this.pointArray)
+            foreach (Math.Point point in this.pointArray)
             {
-                Point v = point;
-                Point v2 = v * transformMatrix;
-                Point v3 = v2 * transformScale + transformOffset;
+                Math.Point v = point;
+                Math.Point v2 = v * transformMatrix;
+                Math.Point v3 = v2 * transformScale + transformOffset;
                 mpoints.Add(v3);
             }
-            Point v4 = pointArray[1];
-            Point v5 = this.pointArray[0] - v4;
+            Math.Point v4 = pointArray[1];
+            Math.Point v5 = this.pointArray[0] - v4;
             v5.UnitVector();
             int index = this.pointArray.Count - 2;
-            Point endLastVector = this.pointArray[index];
+            Math.Point endLastVector = this.pointArray[index];
             int lastIndex = this.pointArray.Count - 1;
             v5 = this.pointArray[lastIndex] - endLastVector;
             v5.UnitVector();
@@ -691,7 +691,7 @@ namespace ValleLia.Primitives
                 ArcShape arc = default(ArcShape);
                 bool actualArcFlag = item.TryGetArc(ref arc);
 
-                Point v = item.Middle;
+                Math.Point v = item.Middle;
                 arc.Center.Z = v.Z;
 
                 mpoints[0] = item.S;
@@ -753,18 +753,18 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Point v = mpoints[1];
-                Point v7 = v;
-                Point v8 = mpoints[0];
+                Math.Point v = mpoints[1];
+                Math.Point v7 = v;
+                Math.Point v8 = mpoints[0];
                 // Straight wires move the first and last points along their end segments by the
                 // mark interpolators. The trimmed points then feed the bend computation.
                 v7 = Seg.Lerp(v8, v7, startInterpolater);
                 mpoints[0] = v7;
 
                 int index2 = mpoints.Count - 1;
-                Point v9 = mpoints[index2];
-                Point v10 = v9;
-                Point v11 = mpoints[mpoints.Count - 2];
+                Math.Point v9 = mpoints[index2];
+                Math.Point v10 = v9;
+                Math.Point v11 = mpoints[mpoints.Count - 2];
                 v10 = Seg.Lerp(v11, v10, endInterpolater);
                 mpoints[mpoints.Count - 1] = v10;
 
@@ -859,7 +859,7 @@ namespace ValleLia.Primitives
                                 l.PenWidth = PenWidth;
                                 l.PenPattern = PenPattern;
                                 l.CGColor = CGColor;
-                                Point v15 = resultLine.S;
+                                Math.Point v15 = resultLine.S;
                                 l.Shape.S = v15;
                                 v15 = resultLine.E;
                                 l.Shape.E = v15;
@@ -878,8 +878,8 @@ namespace ValleLia.Primitives
                                     outPoints.Add(resultLine.E);
                                     if (subDivdePts != null)
                                     {
-                                        Point v16 = subDivdePts[subDivdePts.Count - 1];
-                                        Point p7 = outPoints[outPoints.Count - 1];
+                                        Math.Point v16 = subDivdePts[subDivdePts.Count - 1];
+                                        Math.Point p7 = outPoints[outPoints.Count - 1];
                                         // The bend samples must continue from the last emitted
                                         // point. If they run backwards, they are reversed, and
                                         // then their first, duplicate point is removed.
@@ -905,7 +905,7 @@ namespace ValleLia.Primitives
         /// Mark geometry is built from the model-space direction and then mapped through
         /// transformMatrix.
         /// </summary>
-        protected double CreateWireDrawingObjectsAddMark(int mode, Matrix transformMatrix, double transformScale, Point transformOffset, ElectricWireMark.Type markType, ElectricWireMark.Size size, Point markVector, bool isEnd, short penPattern, object object1, object object2)
+        protected double CreateWireDrawingObjectsAddMark(int mode, Matrix transformMatrix, double transformScale, Math.Point transformOffset, ElectricWireMark.Type markType, ElectricWireMark.Size size, Math.Point markVector, bool isEnd, short penPattern, object object1, object object2)
         {
             DivideSetting divideSetting = null;
             PrimitiveList primList = null;
@@ -934,18 +934,18 @@ namespace ValleLia.Primitives
             }
 
             Pts mpoints = new Pts(pointArray.Count);
-            foreach (Point current in this.pointArray)
+            foreach (Math.Point current in this.pointArray)
             {
-                Point mv = current;
-                Point v = mv * transformMatrix;
-                Point pnt = v * transformScale + transformOffset;
+                Math.Point mv = current;
+                Math.Point v = mv * transformMatrix;
+                Math.Point pnt = v * transformScale + transformOffset;
                 mpoints.Add(pnt);
             }
 
-            Point markUnitVector = default(Point);
-            Point v2;
-            Point spt;
-            Point v4;
+            Math.Point markUnitVector = default(Math.Point);
+            Math.Point v2;
+            Math.Point spt;
+            Math.Point v4;
             if (IsCurve)
             {
                 Bez myBezier = default(Bez);
@@ -978,7 +978,7 @@ namespace ValleLia.Primitives
                     if (interpolater < 0.0) interpolater = 0.0;
                     else if (interpolater > 1.0) interpolater = 1.0;
 
-                    Point se = myBezier.Lerp(interpolater);
+                    Math.Point se = myBezier.Lerp(interpolater);
                     spt = this.pointArray[pointArray.Count - 1];
                     // When the sample point coincides with the end (for example, a zero mark
                     // length), the chord to the adjacent control point gives the direction
@@ -991,7 +991,7 @@ namespace ValleLia.Primitives
                     }
                     else
                     {
-                        Point p2 = pointArray[pointArray.Count - 1] - se;
+                        Math.Point p2 = pointArray[pointArray.Count - 1] - se;
                         markUnitVector = p2.UnitVector();
                     }
                 }
@@ -1001,17 +1001,17 @@ namespace ValleLia.Primitives
                     if (interpolater < 0.0) interpolater = 0.0;
                     else if (interpolater > 1.0) interpolater = 1.0;
 
-                    Point se = myBezier.Lerp(interpolater);
+                    Math.Point se = myBezier.Lerp(interpolater);
                     spt = pointArray[0];
                     if (se.IsNear(spt))
                     {
                         v2 = pointArray[1];
-                        Point v3 = pointArray[0] - v2;
+                        Math.Point v3 = pointArray[0] - v2;
                         markUnitVector = v3.UnitVector();
                     }
                     else
                     {
-                        Point p2 = pointArray[0] - se;
+                        Math.Point p2 = pointArray[0] - se;
                         markUnitVector = p2.UnitVector();
                     }
                 }
@@ -1035,25 +1035,25 @@ namespace ValleLia.Primitives
             {
                 if (markType == ElectricWireMark.Type.Arc1 || markType == ElectricWireMark.Type.Arc0)
                 {
-                    Point p4 = markUnitVector;
-                    Point v5 = Point.Cross(Normal, markVector);
+                    Math.Point p4 = markUnitVector;
+                    Math.Point v5 = Math.Point.Cross(Normal, markVector);
                     markUnitVector = v5.UnitVector();
-                    if (Point.Valvavan(markUnitVector, p4) < 0.0) markUnitVector.Reverse();
+                    if (Math.Point.Valvavan(markUnitVector, p4) < 0.0) markUnitVector.Reverse();
                 }
             }
 
             // spt2 is the in-plane side direction and v8 the normal; both are rebuilt from the
             // mark direction. tV, p5 and eV are the same three axes after transformation.
-            Point v6 = Point.Cross(Normal, markUnitVector);
-            Point spt2 = v6.UnitVector();
-            Point v7 = Point.Cross(markUnitVector, spt2);
-            Point v8 = v7.UnitVector();
+            Math.Point v6 = Math.Point.Cross(Normal, markUnitVector);
+            Math.Point spt2 = v6.UnitVector();
+            Math.Point v7 = Math.Point.Cross(markUnitVector, spt2);
+            Math.Point v8 = v7.UnitVector();
 
-            Point tV = markUnitVector * transformMatrix;
-            Point p5 = v8 * transformMatrix;
-            Point eV = spt2 * transformMatrix;
+            Math.Point tV = markUnitVector * transformMatrix;
+            Math.Point p5 = v8 * transformMatrix;
+            Math.Point eV = spt2 * transformMatrix;
 
-            Point sPt = default(Point);
+            Math.Point sPt = default(Math.Point);
             if (isEnd) sPt = mpoints[mpoints.Count - 1];
             else sPt = mpoints[0];
 
@@ -1063,21 +1063,21 @@ namespace ValleLia.Primitives
 
             double interpolater2 = isEnd ? 1.0 : 0.0;
 
-            Point pP;
+            Math.Point pP;
             switch (markType)
             {
                 case ElectricWireMark.Type.NoUse2:
                     {
                         Pts subPoints = new Pts();
                         markWidth *= 0.5;
-                        Point v10 = eV * markWidth;
+                        Math.Point v10 = eV * markWidth;
                         markLength = -markLength;
 
                         pP = tV * markLength + v10 + sPt;
                         subPoints.Add(pP);
                         subPoints.Add(sPt);
 
-                        Point v11 = eV * -markWidth;
+                        Math.Point v11 = eV * -markWidth;
                         pP = tV * markLength + v11 + sPt;
                         subPoints.Add(pP);
 
@@ -1108,7 +1108,7 @@ namespace ValleLia.Primitives
                         Pts subPoints = new Pts();
                         subPoints.Add(sPt);
                         markWidth *= 0.5;
-                        Point v10 = eV * markWidth;
+                        Math.Point v10 = eV * markWidth;
                         // markLength is negated so the arrow barbs point back along the wire from
                         // the endpoint.
                         markLength = -markLength;
@@ -1116,7 +1116,7 @@ namespace ValleLia.Primitives
                         pP = tV * markLength + v10 + sPt;
                         subPoints.Add(pP);
 
-                        Point v11 = eV * -markWidth;
+                        Math.Point v11 = eV * -markWidth;
                         pP = tV * markLength + v11 + sPt;
                         subPoints.Add(pP);
 
@@ -1168,7 +1168,7 @@ namespace ValleLia.Primitives
                             }
                         }
 
-                        Point v12 = tV * markLength;
+                        Math.Point v12 = tV * markLength;
                         pP = sPt + v12;
 
                         // The wire is cut where the arrow base projects onto it, so the line ends
@@ -1204,7 +1204,7 @@ namespace ValleLia.Primitives
                     {
                         Pts subPoints = new Pts();
                         subPoints.Add(sPt);
-                        Point v13 = eV * markWidth;
+                        Math.Point v13 = eV * markWidth;
 
                         pP = tV * -markLength + v13 + sPt;
                         subPoints.Add(pP);
@@ -1237,12 +1237,12 @@ namespace ValleLia.Primitives
                     {
                         Pts subPoints = new Pts();
                         subPoints.Add(sPt);
-                        Point v14 = eV * markWidth;
+                        Math.Point v14 = eV * markWidth;
                         markLength = -markLength;
-                        Point v15 = tV * markLength + v14 + sPt;
+                        Math.Point v15 = tV * markLength + v14 + sPt;
                         subPoints.Add(v15);
 
-                        Point v16 = tV * markLength + sPt;
+                        Math.Point v16 = tV * markLength + sPt;
                         subPoints.Add(v16);
 
                         Polyline polyline = new Polyline();
@@ -1272,8 +1272,8 @@ namespace ValleLia.Primitives
                     // centred on the endpoint.
                     if (Calc.IsNearZero(size.Length))
                     {
-                        Point v17 = -eV * markWidth / 2.0 + sPt;
-                        Point v18 = eV * markWidth / 2.0 + sPt;
+                        Math.Point v17 = -eV * markWidth / 2.0 + sPt;
+                        Math.Point v18 = eV * markWidth / 2.0 + sPt;
 
                         Line l = new Line();
                         switch (mode)
@@ -1302,44 +1302,44 @@ namespace ValleLia.Primitives
                         // The bulge depth is limited to half the width.
                         if (size.Length > halfWidth) arcLength = halfWidth;
 
-                        Point v19 = markUnitVector * arcLength / 2.0;
-                        Point v20 = -spt2 * markWidth / 4.0 + v19 + sPt;
-                        Point v21 = -spt2 * markWidth / 2.0 + sPt;
-                        Point v22 = (v20 + v21) / 2.0;
-                        Point p28 = v21 - v20;
-                        Point p29 = Point.Cross(v8, p28);
+                        Math.Point v19 = markUnitVector * arcLength / 2.0;
+                        Math.Point v20 = -spt2 * markWidth / 4.0 + v19 + sPt;
+                        Math.Point v21 = -spt2 * markWidth / 2.0 + sPt;
+                        Math.Point v22 = (v20 + v21) / 2.0;
+                        Math.Point p28 = v21 - v20;
+                        Math.Point p29 = Math.Point.Cross(v8, p28);
 
                         Seg mySegment2 = default(Seg);
-                        Point v23 = v20 - markUnitVector;
-                        Point v24 = v22 + p29;
+                        Math.Point v23 = v20 - markUnitVector;
+                        Math.Point v24 = v22 + p29;
 
                         // The arc centre is the intersection of the chord's perpendicular bisector
                         // with the line through the chord end along the wire. The sweep is
                         // symmetric about the wire direction, ±mvAngle.
                         Seg.GetCrossPoint(v22, v24, v20, v23, ref mySegment2);
-                        Point v25 = mySegment2.Middle;
-                        Point v26 = v21 - v25;
-                        Point v27 = mySegment2.Middle;
-                        Point mvFrom = v20 - v27;
+                        Math.Point v25 = mySegment2.Middle;
+                        Math.Point v26 = v21 - v25;
+                        Math.Point v27 = mySegment2.Middle;
+                        Math.Point mvFrom = v20 - v27;
                         double mvAngle = System.Math.Abs(mvFrom.Angle(v26));
 
-                        Point v28 = tV * arcLength / 2.0;
-                        Point v29 = -eV * markWidth / 4.0 + v28 + sPt;
-                        Point v30 = -eV * markWidth / 2.0 + sPt;
-                        Point v31 = (v29 + v30) / 2.0;
-                        Point p36 = p29 * transformMatrix;
+                        Math.Point v28 = tV * arcLength / 2.0;
+                        Math.Point v29 = -eV * markWidth / 4.0 + v28 + sPt;
+                        Math.Point v30 = -eV * markWidth / 2.0 + sPt;
+                        Math.Point v31 = (v29 + v30) / 2.0;
+                        Math.Point p36 = p29 * transformMatrix;
                         Seg reSegment2 = default(Seg);
-                        Point v32 = v29 - tV;
-                        Point v33 = v31 + p36;
+                        Math.Point v32 = v29 - tV;
+                        Math.Point v33 = v31 + p36;
 
                         Seg.GetCrossPoint(v31, v33, v29, v32, ref reSegment2);
 
                         ArcShape arc2 = default(ArcShape);
-                        Point v34 = reSegment2.Middle;
+                        Math.Point v34 = reSegment2.Middle;
                         arc2.Center = v34;
                         arc2.Vector = tV;
                         arc2.Normal = p5;
-                        Point se = reSegment2.Middle;
+                        Math.Point se = reSegment2.Middle;
                         arc2.Radius = v29.Distance(se);
                         arc2.StartAngle = -mvAngle;
                         arc2.SweepAngle = mvAngle * 2.0;
@@ -1379,11 +1379,11 @@ namespace ValleLia.Primitives
 
                         // The second arc is the first one reflected through the endpoint: the
                         // centre mirrors about sPt, and the direction and normal are negated.
-                        Point v35 = (sPt - arc2.Center) * 2.0;
+                        Math.Point v35 = (sPt - arc2.Center) * 2.0;
                         arc2.Center = arc2.Center + v35;
-                        Point v36 = -tV;
+                        Math.Point v36 = -tV;
                         arc2.Vector = v36;
-                        Point v37 = -p5;
+                        Math.Point v37 = -p5;
                         arc2.Normal = v37;
 
                         switch (mode)
@@ -1426,20 +1426,20 @@ namespace ValleLia.Primitives
                         // half a width back from the end.
                         double subLength = -markWidth;
                         double wpos = subLength * 0.5;
-                        Point v38 = eV * wpos;
+                        Math.Point v38 = eV * wpos;
 
-                        Point v39 = tV * subLength / 2.0 + v38 + sPt;
-                        Point v40 = eV * wpos;
+                        Math.Point v39 = tV * subLength / 2.0 + v38 + sPt;
+                        Math.Point v40 = eV * wpos;
 
                         double negLength = -markLength;
-                        Point v41 = tV * negLength + v40 + sPt;
+                        Math.Point v41 = tV * negLength + v40 + sPt;
                         Seg left = new Seg(v41, v39);
 
                         markWidth *= 0.5;
-                        Point v42 = eV * markWidth;
+                        Math.Point v42 = eV * markWidth;
                         pP = tV * negLength + v42 + sPt;
-                        Point v43 = eV * markWidth;
-                        Point v44 = tV * subLength / 2.0 + v43 + sPt;
+                        Math.Point v43 = eV * markWidth;
+                        Math.Point v44 = tV * subLength / 2.0 + v43 + sPt;
                         Seg right = new Seg(v44, pP);
 
                         Line mySegment3 = new Line();
@@ -1475,7 +1475,7 @@ namespace ValleLia.Primitives
                         }
 
                         ArcShape arc = default(ArcShape);
-                        Point v45 = tV * subLength / 2.0 + sPt;
+                        Math.Point v45 = tV * subLength / 2.0 + sPt;
                         arc.Center = v45;
                         arc.Vector = tV;
                         arc.Normal = p5;
@@ -1522,20 +1522,20 @@ namespace ValleLia.Primitives
                     {
                         Pts subPoints = new Pts();
                         double wpos = -markWidth * 0.5;
-                        Point v46 = eV * wpos;
+                        Math.Point v46 = eV * wpos;
 
                         double negLength = -markLength;
                         markLength = negLength;
-                        Point v47 = tV * negLength + v46 + sPt;
+                        Math.Point v47 = tV * negLength + v46 + sPt;
                         subPoints.Add(v47);
-                        Point v48 = eV * wpos + sPt;
+                        Math.Point v48 = eV * wpos + sPt;
                         subPoints.Add(v48);
                         markWidth *= 0.5;
-                        Point v49 = eV * markWidth + sPt;
+                        Math.Point v49 = eV * markWidth + sPt;
                         subPoints.Add(v49);
-                        Point v50 = eV * markWidth;
+                        Math.Point v50 = eV * markWidth;
 
-                        Point v51 = tV * negLength + v50 + sPt;
+                        Math.Point v51 = tV * negLength + v50 + sPt;
                         subPoints.Add(v51);
                         Polyline polyline = new Polyline();
                         switch (mode)
@@ -1620,22 +1620,22 @@ namespace ValleLia.Primitives
         }
 
 
-        protected void CreateWirePrimitives(Matrix transformMatrix, double transformScale, Point transformOffset, DivideSetting divideSetting, PrimitiveList primList)
+        protected void CreateWirePrimitives(Matrix transformMatrix, double transformScale, Math.Point transformOffset, DivideSetting divideSetting, PrimitiveList primList)
         {
             CreateWireDrawingObjects(0, transformMatrix, transformScale, transformOffset, divideSetting, primList);
         }
 
-        protected void CreateWireDrawItems(Matrix transformMatrix, double transformScale, Point transformOffset, GdiItem gdiItem, GdiItem gdiMarkItem)
+        protected void CreateWireDrawItems(Matrix transformMatrix, double transformScale, Math.Point transformOffset, GdiItem gdiItem, GdiItem gdiMarkItem)
         {
             CreateWireDrawingObjects(1, transformMatrix, transformScale, transformOffset, gdiItem, gdiMarkItem);
         }
 
-        protected void CreateWireHiddenLines(Matrix transformMatrix, double transformScale, Point transformOffset, HiddenLine hiddenLine, HiddenLine hiddenMarkLine)
+        protected void CreateWireHiddenLines(Matrix transformMatrix, double transformScale, Math.Point transformOffset, HiddenLine hiddenLine, HiddenLine hiddenMarkLine)
         {
             CreateWireDrawingObjects(2, transformMatrix, transformScale, transformOffset, hiddenLine, hiddenMarkLine);
         }
 
-        protected void CreateWirePointArray(Matrix transformMatrix, double transformScale, Point transformOffset, DivideSetting divideSetting, Pts pointArray)
+        protected void CreateWirePointArray(Matrix transformMatrix, double transformScale, Math.Point transformOffset, DivideSetting divideSetting, Pts pointArray)
         {
             CreateWireDrawingObjects(3, transformMatrix, transformScale, transformOffset, divideSetting, pointArray);
         }
@@ -1644,7 +1644,7 @@ namespace ValleLia.Primitives
         /// Builds the cable-count mark and its subscript with no elliptic empty-conduit dimensions
         /// and no viewport.
         /// </summary>
-        public static PrimitiveList GetArticleMarkPrimitives(bool enableHiddenLine, double denominator, ArticleMarkInfo info, Point basePoint, Point vector, Point normal, double markLength, double markLengthB, double markAngle, double markAngleB, double markPitchA, double markPitchB, double markPitchC, string subscriptFontName, double subscriptFontSize, double subscriptFontRatio, Alignment subscriptAlignment, Point2D subscriptMargin, double subscriptSpace, double subscriptLineSpace, bool subscriptBold, bool subscriptItalic, short penColor, short penWidth, short penPattern, uint cgColor, Viewport viewport)
+        public static PrimitiveList GetArticleMarkPrimitives(bool enableHiddenLine, double denominator, ArticleMarkInfo info, Math.Point basePoint, Math.Point vector, Math.Point normal, double markLength, double markLengthB, double markAngle, double markAngleB, double markPitchA, double markPitchB, double markPitchC, string subscriptFontName, double subscriptFontSize, double subscriptFontRatio, Alignment subscriptAlignment, Point2D subscriptMargin, double subscriptSpace, double subscriptLineSpace, bool subscriptBold, bool subscriptItalic, short penColor, short penWidth, short penPattern, uint cgColor, Viewport viewport)
         {
             return GetArticleMarkPrimitives(enableHiddenLine, denominator, info, basePoint, vector, normal, vector, false, markLength, markLengthB, markAngle, markAngleB, markPitchA, markPitchB, markPitchC, 0.0, 0.0, 0.0, subscriptFontName, subscriptFontSize, subscriptFontRatio, subscriptAlignment, subscriptMargin, subscriptSpace, subscriptLineSpace, subscriptBold, subscriptItalic, penColor, penWidth, penPattern, cgColor, null);
         }
@@ -1654,11 +1654,11 @@ namespace ValleLia.Primitives
         /// adds the subscript text. For empty conduit (EmptyPlumbing) it draws an ellipse,
         /// optionally with a gap, instead. Lengths are multiplied by denominator.
         /// </summary>
-        public static PrimitiveList GetArticleMarkPrimitives(bool enableHiddenLine, double denominator, ArticleMarkInfo info, Point basePoint, Point vector, Point normal, Point subscriptVector, bool subscriptReverse, double markLength, double markLengthB, double markAngle, double markAngleB, double markPitchA, double markPitchB, double markPitchC, double markWidth, double markHeight, double markInterval, string subscriptFontName, double subscriptFontSize, double subscriptFontRatio, Alignment subscriptAlignment, Point2D subscriptMargin, double subscriptSpace, double subscriptLineSpace, bool subscriptBold, bool subscriptItalic, short penColor, short penWidth, short penPattern, uint cgColor, Viewport viewport)
+        public static PrimitiveList GetArticleMarkPrimitives(bool enableHiddenLine, double denominator, ArticleMarkInfo info, Math.Point basePoint, Math.Point vector, Math.Point normal, Math.Point subscriptVector, bool subscriptReverse, double markLength, double markLengthB, double markAngle, double markAngleB, double markPitchA, double markPitchB, double markPitchC, double markWidth, double markHeight, double markInterval, string subscriptFontName, double subscriptFontSize, double subscriptFontRatio, Alignment subscriptAlignment, Point2D subscriptMargin, double subscriptSpace, double subscriptLineSpace, bool subscriptBold, bool subscriptItalic, short penColor, short penWidth, short penPattern, uint cgColor, Viewport viewport)
         {
             PrimitiveList primList = new PrimitiveList();
-            Point v = Point.Cross(normal, vector);
-            Point v2 = v.UnitVector();
+            Math.Point v = Math.Point.Cross(normal, vector);
+            Math.Point v2 = v.UnitVector();
 
             int powerLineCount = (int)info.PowerLineCount;
             int earthLineCount = (int)info.EarthLineCount;
@@ -1726,11 +1726,11 @@ namespace ValleLia.Primitives
                 markBasicWidth = markLengthTrans + markBasicWidth;
                 markBasicHeight = markHeightTrans;
 
-                Point v5 = vector * markLengthTrans * 0.5;
+                Math.Point v5 = vector * markLengthTrans * 0.5;
 
-                Point v6 = vector * markBasicWidth * 0.5;
+                Math.Point v6 = vector * markBasicWidth * 0.5;
 
-                Point v7 = basePoint - v6 + v5;
+                Math.Point v7 = basePoint - v6 + v5;
 
                 int powerIndex = 0;
                 if (0 < powerLines.Length)
@@ -1749,14 +1749,14 @@ namespace ValleLia.Primitives
                                     line.PenWidth = penWidth;
                                     line.PenPattern = penPattern;
                                     line.CGColor = cgColor;
-                                    Point v8 = v2 * markHeightTrans * 0.5;
-                                    Point v9 = vector * markLengthTrans * 0.5;
-                                    Point v10 = v7 - v9 - v8;
+                                    Math.Point v8 = v2 * markHeightTrans * 0.5;
+                                    Math.Point v9 = vector * markLengthTrans * 0.5;
+                                    Math.Point v10 = v7 - v9 - v8;
                                     line.Shape.S = v10;
-                                    Point v11 = v2 * markHeightTrans * 0.5;
-                                    Point v12 = vector * markLengthTrans * 0.5;
+                                    Math.Point v11 = v2 * markHeightTrans * 0.5;
+                                    Math.Point v12 = vector * markLengthTrans * 0.5;
 
-                                    Point v13 = v7 + v12 + v11;
+                                    Math.Point v13 = v7 + v12 + v11;
                                     line.Shape.E = v13;
                                     primList.Add(line);
                                 }
@@ -1767,22 +1767,22 @@ namespace ValleLia.Primitives
                                     lineOffset.PenWidth = penWidth;
                                     lineOffset.PenPattern = penPattern;
                                     lineOffset.CGColor = cgColor;
-                                    Point v14 = v2 * markHeightTrans * 0.5;
-                                    Point v15 = vector * markLengthTrans * 0.5;
+                                    Math.Point v14 = v2 * markHeightTrans * 0.5;
+                                    Math.Point v15 = vector * markLengthTrans * 0.5;
 
-                                    Point v16 = v7 - v15 - v14;
+                                    Math.Point v16 = v7 - v15 - v14;
                                     lineOffset.Shape.S = v16;
-                                    Point v17 = v2 * markHeightTrans * 0.5;
-                                    Point v18 = vector * markLengthTrans * 0.5;
+                                    Math.Point v17 = v2 * markHeightTrans * 0.5;
+                                    Math.Point v18 = vector * markLengthTrans * 0.5;
 
-                                    Point v19 = v7 + v18 + v17;
+                                    Math.Point v19 = v7 + v18 + v17;
                                     lineOffset.Shape.E = v19;
                                     primList.Add(lineOffset);
                                 }
 
                                 if (lineIndex != powerLines[powerIndex] - 1)
                                 {
-                                    Point v20 = vector * markPitchA;
+                                    Math.Point v20 = vector * markPitchA;
                                     v7 = v7 + v20;
                                 }
                             }
@@ -1791,7 +1791,7 @@ namespace ValleLia.Primitives
 
                         if (powerIndex != powerLines.Length - 1)
                         {
-                            Point v21 = vector * markPitchB;
+                            Math.Point v21 = vector * markPitchB;
                             v7 = v7 + v21;
                         }
                     }
@@ -1800,7 +1800,7 @@ namespace ValleLia.Primitives
 
                 if (powerLineCount > 0 && earthLineCount > 0)
                 {
-                    Point v22 = vector * markPitchC;
+                    Math.Point v22 = vector * markPitchC;
                     v7 = v7 + v22;
                 }
 
@@ -1821,16 +1821,16 @@ namespace ValleLia.Primitives
                                     line.PenWidth = penWidth;
                                     line.PenPattern = penPattern;
                                     line.CGColor = cgColor;
-                                    Point v23 = v2 * markHeightBTrans * 0.5;
-                                    Point v24 = vector * markLengthBTrans * 0.5;
+                                    Math.Point v23 = v2 * markHeightBTrans * 0.5;
+                                    Math.Point v24 = vector * markLengthBTrans * 0.5;
                                     // Earth ticks lean the opposite way from power ticks: the side
                                     // offset is added at the start and subtracted at the end.
-                                    Point v25 = v7 - v24 + v23;
+                                    Math.Point v25 = v7 - v24 + v23;
                                     line.Shape.S = v25;
-                                    Point v26 = v2 * markHeightBTrans * 0.5;
-                                    Point v27 = vector * markLengthBTrans * 0.5;
+                                    Math.Point v26 = v2 * markHeightBTrans * 0.5;
+                                    Math.Point v27 = vector * markLengthBTrans * 0.5;
 
-                                    Point v28 = v7 + v27 - v26;
+                                    Math.Point v28 = v7 + v27 - v26;
                                     line.Shape.E = v28;
                                     primList.Add(line);
                                 }
@@ -1841,20 +1841,20 @@ namespace ValleLia.Primitives
                                     lineOffset.PenWidth = penWidth;
                                     lineOffset.PenPattern = penPattern;
                                     lineOffset.CGColor = cgColor;
-                                    Point v29 = v2 * markHeightBTrans * 0.5;
-                                    Point v30 = vector * markLengthBTrans * 0.5;
-                                    Point v31 = v7 - v30 + v29;
+                                    Math.Point v29 = v2 * markHeightBTrans * 0.5;
+                                    Math.Point v30 = vector * markLengthBTrans * 0.5;
+                                    Math.Point v31 = v7 - v30 + v29;
                                     lineOffset.Shape.S = v31;
-                                    Point v32 = v2 * markHeightBTrans * 0.5;
-                                    Point v33 = vector * markLengthBTrans * 0.5;
-                                    Point v34 = v7 + v33 - v32;
+                                    Math.Point v32 = v2 * markHeightBTrans * 0.5;
+                                    Math.Point v33 = vector * markLengthBTrans * 0.5;
+                                    Math.Point v34 = v7 + v33 - v32;
                                     lineOffset.Shape.E = v34;
                                     primList.Add(lineOffset);
                                 }
 
                                 if (lineIndex != earthLines[earthIndex] - 1)
                                 {
-                                    Point v35 = vector * markPitchA;
+                                    Math.Point v35 = vector * markPitchA;
                                     v7 = v7 + v35;
                                 }
                             }
@@ -1863,7 +1863,7 @@ namespace ValleLia.Primitives
 
                         if (earthIndex != earthLines.Length - 1)
                         {
-                            Point v36 = vector * markPitchB;
+                            Math.Point v36 = vector * markPitchB;
                             v7 = v7 + v36;
                         }
                     }
@@ -1885,7 +1885,7 @@ namespace ValleLia.Primitives
                     markBasicHeight = markHeight;
                     isOpcupied = false;
 
-                    Point p2 = vector;
+                    Math.Point p2 = vector;
                     if (viewport != null)
                     {
                         Matrix transformMatrix = viewport.TransformMatrix;
@@ -1896,9 +1896,9 @@ namespace ValleLia.Primitives
                     p2.Z = 0.0;
                     p2.Normalize();
 
-                    Point v37 = Point.ZVector;
-                    Point v38 = Point.Cross(v37, p2);
-                    Point up = v38.UnitVectorXY();
+                    Math.Point v37 = Math.Point.ZVector;
+                    Math.Point v38 = Math.Point.Cross(v37, p2);
+                    Math.Point up = v38.UnitVectorXY();
 
                     EllipseArc ellipseArc = new EllipseArc();
                     ellipseArc.PenColor = penColor;
@@ -1915,11 +1915,11 @@ namespace ValleLia.Primitives
 
                     if (!Calc.IsNearZero(markInterval))
                     {
-                        Point v39 = p2 * markWidth;
-                        Point v40 = up * markInterval * 0.5;
-                        Point v41 = basePoint + v40 + v39;
-                        Point v42 = up * markInterval * 0.5;
-                        Point v43 = basePoint + v42;
+                        Math.Point v39 = p2 * markWidth;
+                        Math.Point v40 = up * markInterval * 0.5;
+                        Math.Point v41 = basePoint + v40 + v39;
+                        Math.Point v42 = up * markInterval * 0.5;
+                        Math.Point v43 = basePoint + v42;
                         Seg myLine = new Seg(v43, v41);
 
                         // The gap cut uses the first intersection that lies on the offset segment.
@@ -1932,12 +1932,12 @@ namespace ValleLia.Primitives
                             {
                                 do
                                 {
-                                    Point v44 = intersections[j];
+                                    Math.Point v44 = intersections[j];
                                     if (myLine.IsOnLineXY(v44))
                                     {
-                                        Point v46 = intersections[j] - basePoint;
-                                        Point newVector = v46.UnitVector();
-                                        double angle = Point.AngleXY(p2, newVector);
+                                        Math.Point v46 = intersections[j] - basePoint;
+                                        Math.Point newVector = v46.UnitVector();
+                                        double angle = Math.Point.AngleXY(p2, newVector);
                                         ellipseArc.Shape.StartAngle = angle;
                                         ellipseArc.Shape.SweepAngle = 360.0 - angle * 2.0;
                                         break;
@@ -1958,12 +1958,12 @@ namespace ValleLia.Primitives
 
             if (!string.IsNullOrEmpty(info.Subscript))
             {
-                Point v47;
+                Math.Point v47;
                 if (subscriptReverse) v47 = -vector;
                 else v47 = vector;
 
-                Point v48 = Point.Cross(normal, v47);
-                Point up = v48.UnitVector();
+                Math.Point v48 = Math.Point.Cross(normal, v47);
+                Math.Point up = v48.UnitVector();
 
                 subscriptMargin = subscriptMargin * denominator;
                 subscriptSpace = denominator * subscriptSpace;
@@ -2069,15 +2069,15 @@ namespace ValleLia.Primitives
                         case Alignment.LeftMiddle:
                         case Alignment.LeftBottom:
                             {
-                                Point v49 = v47 * markBasicWidth * 0.5;
-                                Point v50 = basePoint - v49;
+                                Math.Point v49 = v47 * markBasicWidth * 0.5;
+                                Math.Point v50 = basePoint - v49;
                                 primitive.Point = v50;
                                 break;
                             }
                         case Alignment.CenterTop:
                             {
-                                Point v51 = up * markBasicHeight * 0.5;
-                                Point v52 = basePoint - v51;
+                                Math.Point v51 = up * markBasicHeight * 0.5;
+                                Math.Point v52 = basePoint - v51;
                                 primitive.Point = v52;
                                 break;
                             }
@@ -2086,8 +2086,8 @@ namespace ValleLia.Primitives
                             break;
                         case Alignment.CenterBottom:
                             {
-                                Point v53 = up * markBasicHeight * 0.5;
-                                Point v54 = basePoint + v53;
+                                Math.Point v53 = up * markBasicHeight * 0.5;
+                                Math.Point v54 = basePoint + v53;
                                 primitive.Point = v54;
                                 break;
                             }
@@ -2095,8 +2095,8 @@ namespace ValleLia.Primitives
                         case Alignment.RightMiddle:
                         case Alignment.RightBottom:
                             {
-                                Point v55 = v47 * markBasicWidth * 0.5;
-                                Point v56 = basePoint + v55;
+                                Math.Point v55 = v47 * markBasicWidth * 0.5;
+                                Math.Point v56 = basePoint + v55;
                                 primitive.Point = v56;
                                 break;
                             }
@@ -2109,7 +2109,7 @@ namespace ValleLia.Primitives
             return primList;
         }
 
-        public static PrimitiveList GetArticleMarkPrimitives(bool enableHiddenLine, double denominator, ArticleMarkInfo info, Point basePoint, Point vector, Point normal, WiringMarkSetting wiringMarkSetting, Alignment subscriptAlignment, short penColor, short penWidth, short penPattern, uint cgColor, Viewport viewport)
+        public static PrimitiveList GetArticleMarkPrimitives(bool enableHiddenLine, double denominator, ArticleMarkInfo info, Math.Point basePoint, Math.Point vector, Math.Point normal, WiringMarkSetting wiringMarkSetting, Alignment subscriptAlignment, short penColor, short penWidth, short penPattern, uint cgColor, Viewport viewport)
         {
             double markAngle = wiringMarkSetting.GetArticleMarkAngle();
             // Values read from the settings are already scaled by denominator, and the overload
@@ -2147,7 +2147,7 @@ namespace ValleLia.Primitives
         public Pts GetSubDivisionPointArray()
         {
             Pts subDivPts = new Pts();
-            CreateWireDrawingObjects(3, Matrix.Identity, 1.0, Point.Empty, null, subDivPts);
+            CreateWireDrawingObjects(3, Matrix.Identity, 1.0, Math.Point.Empty, null, subDivPts);
             GC.KeepAlive(this);
             return subDivPts;
         }
@@ -2161,13 +2161,13 @@ namespace ValleLia.Primitives
                 // The mark size is divided by transformScale, so that with an identity transform
                 // the mark matches its on-screen size.
                 s.Scale((float)(1.0 / (float)transformScale));
-                this.CreateWireDrawingObjectsAddMark(0, Matrix.Identity, 1.0, Point.Empty, this.MarkTypeE, s, this.MarkVectorE, true, 1, null, pl);
+                this.CreateWireDrawingObjectsAddMark(0, Matrix.Identity, 1.0, Math.Point.Empty, this.MarkTypeE, s, this.MarkVectorE, true, 1, null, pl);
             }
             else
             {
                 ElectricWireMark.Size s = this.MarkSizeS;
                 s.Scale((float)(1.0 / (float)transformScale));
-                this.CreateWireDrawingObjectsAddMark(0, Matrix.Identity, 1.0, Point.Empty, this.MarkTypeS, s, this.MarkVectorS, false, 1, null, pl);
+                this.CreateWireDrawingObjectsAddMark(0, Matrix.Identity, 1.0, Math.Point.Empty, this.MarkTypeS, s, this.MarkVectorS, false, 1, null, pl);
             }
             return pl;
         }
@@ -2261,7 +2261,7 @@ namespace ValleLia.Primitives
             {
                 do
                 {
-                    Point pt = new Point();
+                    Math.Point pt = new Math.Point();
 
                     reader.ReadPoint(key + "Point" + "." + i.ToString(), ref pt);
                     pointArray.Add(pt);
@@ -2301,7 +2301,7 @@ namespace ValleLia.Primitives
                         transformScale = 1.0;
                     }
 
-                    Point zero = Point.Empty;
+                    Math.Point zero = Math.Point.Empty;
                     CreateWireDrawingObjects(1, transformMatrix, transformScale, zero, gdiItem, gdiMarkItem);
 
                     drawEntity.AddGdiItem(gdiItem);
@@ -2347,7 +2347,7 @@ namespace ValleLia.Primitives
                     transformScale = 1.0;
                 }
 
-                Point zero = Point.Empty;
+                Math.Point zero = Math.Point.Empty;
                 CreateWireDrawingObjects(2, transformMatrix, transformScale, zero, hiddenLine, hiddenMarkLine);
                 hiddenEntityItem.HiddenLines.Add(hiddenLine);
                 hiddenEntityItem.HiddenLines.Add(hiddenMarkLine);
@@ -2357,7 +2357,7 @@ namespace ValleLia.Primitives
             {
                 PointF[] array = new PointF[4];
 
-                Mesh mesh = new Mesh();
+                Math.Mesh mesh = new Math.Mesh();
                 if (!this.IsCurve)
                 {
                     int i = 0;
@@ -2420,7 +2420,7 @@ namespace ValleLia.Primitives
             ew.BendRadius = ew.BendRadius * scale;
 
             PrimitiveList pl = new PrimitiveList();
-            ew.CreateWireDrawingObjects(0, Matrix.Identity, 1.0, Point.Empty, null, pl);
+            ew.CreateWireDrawingObjects(0, Matrix.Identity, 1.0, Math.Point.Empty, null, pl);
             bool closeFlag;
             short vertex1, vertex2;
             foreach (Primitive primitive in pl)
@@ -2486,7 +2486,7 @@ namespace ValleLia.Primitives
         public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, IDrawingSurface drawingSurface, EnvelopeData envelopeData)
         {
             PrimitiveList result = new PrimitiveList();
-            Point normalPoint = Normal;
+            Math.Point normalPoint = Normal;
 
             if (drawingSurface != null)
             {
@@ -2504,11 +2504,11 @@ namespace ValleLia.Primitives
                     Matrix matrix2 = drawingSurface.TransformMatrix;
                     clone.Rotate(matrix2);
                     clone.Scale(drawingSurface.TransformScale);
-                    Point point3 = drawingSurface.TransformOffset;
+                    Math.Point point3 = drawingSurface.TransformOffset;
                     clone.Move(point3);
 
                     PrimitiveList tempPrimList = new PrimitiveList();
-                    Point transformOffset = drawingSurface.TransformOffset;
+                    Math.Point transformOffset = drawingSurface.TransformOffset;
                     Matrix transformMatrix = drawingSurface.TransformMatrix;
                     DivideSetting calcDefaultDivideSetting = Calc.DefaultDivideSetting;
                     double transformScale = drawingSurface.TransformScale;
@@ -2536,7 +2536,7 @@ namespace ValleLia.Primitives
                 ew.MarkSizeS.Scale(scale);
                 ew.MarkSizeE.Scale(scale);
                 PrimitiveList pl = new PrimitiveList();
-                ew.CreateWireDrawingObjects(0, Matrix.Identity, 1.0, Point.Empty, null, pl);
+                ew.CreateWireDrawingObjects(0, Matrix.Identity, 1.0, Math.Point.Empty, null, pl);
                 GC.KeepAlive(this);
                 return pl;
             }
@@ -2545,7 +2545,7 @@ namespace ValleLia.Primitives
 
         public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface)
         {
-            Point p;
+            Math.Point p;
             p = this[0];
             searchPoints.AddPrimitivePoint(p, drawingSurface);
 
@@ -2579,10 +2579,10 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             int i;
-            Point v;
+            Math.Point v;
 
             i = 0;
             if (0 < this.pointArray.Count)
@@ -2600,7 +2600,7 @@ namespace ValleLia.Primitives
         public override void Rotate(Matrix mat)
         {
             int i;
-            Point v;
+            Math.Point v;
 
             i = 0;
             if (0 < this.pointArray.Count)
@@ -2620,7 +2620,7 @@ namespace ValleLia.Primitives
         public override void Scale(double scale)
         {
             int i;
-            Point v;
+            Math.Point v;
 
             i = 0;
             if (0 < this.pointArray.Count)
@@ -2641,30 +2641,30 @@ namespace ValleLia.Primitives
             Box mybox = default(Box);
             mybox.Normal = Normal;
 
-            Point myYvector = Point.YVector;
+            Math.Point myYvector = Math.Point.YVector;
             // The box X axis comes from the wire normal crossed with world Y. World X is used when
             // the normal is parallel to Y, where that cross product would vanish.
             if (!Normal.IsParallel(myYvector))
             {
-                Point v = Point.Cross(Point.YVector, Normal);
-                Point v2 = v.UnitVector();
+                Math.Point v = Math.Point.Cross(Math.Point.YVector, Normal);
+                Math.Point v2 = v.UnitVector();
                 mybox.Vector = v2;
             }
             else
             {
-                Point v = Point.Cross(Point.XVector, Normal);
-                Point v2 = v.UnitVector();
+                Math.Point v = Math.Point.Cross(Math.Point.XVector, Normal);
+                Math.Point v2 = v.UnitVector();
                 mybox.Vector = v2;
             }
 
             mybox.Depth = 0.0;
 
-            Point pt2 = pointArray.CenterPoint;
+            Math.Point pt2 = pointArray.CenterPoint;
             mybox.Center = pt2;
 
 
             double maxx, minx, maxy, miny;
-            Point mypt, mypt2;
+            Math.Point mypt, mypt2;
             double al;
 
             // The extents start at 0 relative to the point centroid, so the centre always falls
@@ -2674,10 +2674,10 @@ namespace ValleLia.Primitives
             maxy = 0;
             miny = 0;
 
-            foreach (Point pt in pointArray)
+            foreach (Math.Point pt in pointArray)
             {
                 mypt = pt - mybox.Center;
-                al = Point.Valvavan(mybox.Vector, mypt);
+                al = Math.Point.Valvavan(mybox.Vector, mypt);
                 // With else-if, a single value can update only one bound. This is correct only
                 // because both bounds start at 0.
                 if (al < minx)
@@ -2689,7 +2689,7 @@ namespace ValleLia.Primitives
                     maxx = al;
                 }
                 mypt2 = pt - mybox.Center;
-                al = Point.Valvavan(mybox.YVector, mypt2);
+                al = Math.Point.Valvavan(mybox.YVector, mypt2);
                 if (al < miny)
                 {
                     miny = al;
@@ -2702,9 +2702,9 @@ namespace ValleLia.Primitives
             mybox.Width = System.Math.Abs(maxx) + System.Math.Abs(minx);
             mybox.Height = System.Math.Abs(maxy) + System.Math.Abs(miny);
 
-            Point v3 = mybox.YVector * (maxy + miny) * 0.5;
-            Point pt12 = mybox.Vector * (maxx + minx) * 0.5;
-            Point v4 = mybox.Center + pt12 + v3;
+            Math.Point v3 = mybox.YVector * (maxy + miny) * 0.5;
+            Math.Point pt12 = mybox.Vector * (maxx + minx) * 0.5;
+            Math.Point v4 = mybox.Center + pt12 + v3;
             mybox.Center = v4;
 
             GC.KeepAlive(this);
@@ -2723,7 +2723,7 @@ namespace ValleLia.Primitives
         {
         }
 
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
 
@@ -2794,9 +2794,9 @@ namespace ValleLia.Primitives
             CGColor = cgColor;
         }
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
-            Point point = pointArray.CenterPoint;
+            Math.Point point = pointArray.CenterPoint;
             GC.KeepAlive(this);
             return point;
         }

@@ -115,7 +115,7 @@ namespace ValleLia.Primitives {
                 // 2*gap further forward, ends up gap in front of it.
                 shape.XRadius = shape.XRadius + gap;
                 shape.YRadius = shape.YRadius + gap;
-                Point gapVector = shape.Normal * gap;
+                Math.Point gapVector = shape.Normal * gap;
                 shape.Center -= gapVector;
                 PointArray divideShape = shape.Divide();
 
@@ -420,8 +420,8 @@ namespace ValleLia.Primitives {
                         PointArray divideShape = copyEllipse.Divide();
                         // Pairs of consecutive divided points, from i to i+1.
                         for (int i = 0; i < divideShape.Count - 1; i++) {
-                            Point startBase = (Point)divideShape[i];
-                            Point endBase = (Point)divideShape[i + 1];
+                            Math.Point startBase = (Math.Point)divideShape[i];
+                            Math.Point endBase = (Math.Point)divideShape[i + 1];
                             bool on = Line.GetGapRange((PointF)startBase, (PointF)endBase, hiddenEntity.Gap, hideFace);
                             if (on) {
                                 gapHideMesh.AddVertexAndFace(hideFace);
@@ -610,10 +610,10 @@ namespace ValleLia.Primitives {
                 // The last polygon point connects back to the first, so the range is always
                 // treated as closed.
                 int nextIndex = (i + 1 != rangePoints.Count) ? (i + 1) : 0;
-                Point firstP = rangePoints[i];
-                Point secondP = rangePoints[nextIndex];
-                foreach (Point crossPoint in this.Shape.GetCrossPointXY(firstP, secondP)) {
-                    Point lastP = rangePoints[nextIndex];
+                Math.Point firstP = rangePoints[i];
+                Math.Point secondP = rangePoints[nextIndex];
+                foreach (Math.Point crossPoint in this.Shape.GetCrossPointXY(firstP, secondP)) {
+                    Math.Point lastP = rangePoints[nextIndex];
                     double ratio = ValleLia.Math.Line.GetProjectInterpolaterXY(rangePoints[i], lastP, crossPoint);
                     // Only crossings that fall on the edge segment itself, not on its extension,
                     // are kept. The ratio 0..1 spans start to end.
@@ -628,14 +628,14 @@ namespace ValleLia.Primitives {
             // point decides it. The point used is the end of the X axis, centre + Vector *
             // XRadius.
             if (crossList.Count == 0) {
-                Point checkPoint = this.Shape.Center + (this.Shape.Vector * this.Shape.XRadius);
+                Math.Point checkPoint = this.Shape.Center + (this.Shape.Vector * this.Shape.XRadius);
                 SpatialResult spatial = rangePoints.SpatialXY(checkPoint);
                 if ((spatial & SpatialResult.Cross) != 0 || ((inside) ? ((spatial & SpatialResult.Inside) != 0) : ((spatial & SpatialResult.Outside) != 0))) {
                     r_list.Add(this.Clone());
                 }
             } else {
                 List<Double> angleList = new List<Double>();
-                foreach (Point crossPoint in crossList) {
+                foreach (Math.Point crossPoint in crossList) {
                     angleList.Add(ValleLia.Math.Angle.Revise360(this.Shape.GetAngle(crossPoint)));
                 }
                 // Sorting the angles orders the crossings around the ellipse. Each adjacent pair
@@ -658,7 +658,7 @@ namespace ValleLia.Primitives {
 
                     // The midpoint of an arc decides on which side of the boundary the whole arc
                     // lies.
-                    Point checkPoint = this.Shape.GetPointInCircumference((secondAngle + firstAngle) * 0.5);
+                    Math.Point checkPoint = this.Shape.GetPointInCircumference((secondAngle + firstAngle) * 0.5);
                     SpatialResult spatial = rangePoints.SpatialXY(checkPoint);
                     if ((spatial & SpatialResult.Cross) != 0 || ((inside) ? ((spatial & SpatialResult.Inside) != 0) : ((spatial & SpatialResult.Outside) != 0))) {
 
@@ -698,12 +698,12 @@ namespace ValleLia.Primitives {
             // axis end, plus the outline itself.
             searchPoints.AddPrimitivePoint(this.Shape.Center, drawingSurface);
             for (int i = 0; i < 4; i++) {
-                Point edgePoint = this.Shape.get_Edge(i);
+                Math.Point edgePoint = this.Shape.get_Edge(i);
                 searchPoints.AddPrimitivePoint(edgePoint, drawingSurface);
             }
             for (int i = 0; i < 4; i++) {
-                Point edgePoint = this.Shape.get_Edge(i);
-                Point gripPoint = this.Shape.GetPointInCircumference(this.Shape.GetAngle(edgePoint) + 45);
+                Math.Point edgePoint = this.Shape.get_Edge(i);
+                Math.Point gripPoint = this.Shape.GetPointInCircumference(this.Shape.GetAngle(edgePoint) + 45);
                 searchPoints.AddPrimitivePoint(gripPoint, drawingSurface);
             }
             searchPoints.AddPrimitiveLine(this.Shape, drawingSurface);
@@ -713,7 +713,7 @@ namespace ValleLia.Primitives {
         /// Move
         /// </summary>
         /// <param name="vector">Move vector</param>
-        public override void Move(Point vector) {
+        public override void Move(Math.Point vector) {
             this.Shape.Move(vector);
         }
 
@@ -745,7 +745,7 @@ namespace ValleLia.Primitives {
             }
 
             // YVector is the in-plane axis for YRadius, so it is checked separately from Vector.
-            Point yVector = this.Shape.YVector;
+            Math.Point yVector = this.Shape.YVector;
             if (Calc.IsNearValue(System.Math.Abs(yVector.X), 1)) {
                 this.Shape.YRadius *= scaleX;
             } else if (Calc.IsNearValue(System.Math.Abs(yVector.Y), 1)) {
@@ -855,11 +855,11 @@ namespace ValleLia.Primitives {
         /// <param name="axis">Axis</param>
         /// <param name="targetName">Target name</param>
         /// <param name="parameter">Parameter</param>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
             // The requested axis is matched to the nearest of the ellipse's X axis, Y axis or
             // normal. A match to the normal sets nothing, because the ellipse has no size along
             // it.
-            ParameterAxis nearAxis = this.GetNearAxis(axis, vectorBaseAxis, new Point[] { this.Shape.Vector, this.Shape.YVector, this.Shape.Normal });
+            ParameterAxis nearAxis = this.GetNearAxis(axis, vectorBaseAxis, new Math.Point[] { this.Shape.Vector, this.Shape.YVector, this.Shape.Normal });
             switch (nearAxis) {
                 case ParameterAxis.X: {
                     double xRadius = this.Shape.XRadius;
@@ -990,7 +990,7 @@ namespace ValleLia.Primitives {
         /// Get base point
         /// </summary>
         /// <returns>Base point</returns>
-        public override Point GetBasePoint() {
+        public override Math.Point GetBasePoint() {
             return this.Shape.Center;
         }
 
@@ -1000,7 +1000,7 @@ namespace ValleLia.Primitives {
         /// <param name="s">S</param>
         /// <param name="e">E</param>
         /// <returns>Point array</returns>
-        public override PointArray GetCrossPointXY(Point s, Point e) {
+        public override PointArray GetCrossPointXY(Math.Point s, Math.Point e) {
             // Crossings with the line s→e are projected to the XY plane. GC.KeepAlive keeps this
             // object reachable until after the call.
             PointArray pointArray = ValleLia.Math.Line.ProjectXY(s, e, this.Shape.GetCrossPoint(s, e));

@@ -57,7 +57,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// Circle.
 		/// </summary>
-		public Circle Shape;
+		public Math.Circle Shape;
 
 		/// <summary>
 		/// Half ellipsoid depth.
@@ -137,7 +137,7 @@ namespace ValleLia.Primitives
 		/// <param name="depth">Target circle's depth.</param>
 		/// <param name="straght">Target circle's straight.</param>
 		/// <param name="simple">Simple drawing flag.</param>
-		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shape, double depth, double straght, bool simple, ref Mesh sideFaceMesh)
+		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shape, double depth, double straght, bool simple, ref Math.Mesh sideFaceMesh)
 		{
 			int direction;
 			// A normal with no Z means the axis lies in the view plane, so the profile is drawn as
@@ -171,7 +171,7 @@ namespace ValleLia.Primitives
 		/// <param name="straght">Target circle's straight.</param>
 		/// <param name="direction">Target circle's direction. 0 or 1(horizon).</param>
 		/// <param name="simple">Simple drawing flag.</param>
-		private void AddDrawItemToByCalc(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shape, double depth, double straght, int direction, bool simple)
+		private void AddDrawItemToByCalc(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shape, double depth, double straght, int direction, bool simple)
 		{
 			if (depth < MinimumDepth)
 			{
@@ -187,17 +187,17 @@ namespace ValleLia.Primitives
 				// Add side face(top only).
 				if (showItem != null)
 				{
-					EllipseArc ellipse = default(EllipseArc);
+					Math.EllipseArc ellipse = default(Math.EllipseArc);
 
-					ellipse.Normal = Point.ZVector;
+					ellipse.Normal = Math.Point.ZVector;
 					ellipse.Vector = shape.Vector;
 
 					ellipse.XRadius = shape.Radius;
 					ellipse.YRadius = depth;
 
 					// Center of bottom circle.
-					Point normal = shape.Normal * straght;
-					Point center = shape.Center + normal;
+					Math.Point normal = shape.Normal * straght;
+					Math.Point center = shape.Center + normal;
 					ellipse.Center = center;
 
 					ellipse.StartAngle = 0d;
@@ -209,9 +209,9 @@ namespace ValleLia.Primitives
 					// Add straight lines.
 					if (straght > 0d)
 					{
-						Point p = shape.Vector * shape.Radius;
-						Point normalCenter1 = shape.Center + p;
-						Point normalCenter2 = shape.Center - p;
+						Math.Point p = shape.Vector * shape.Radius;
+						Math.Point normalCenter1 = shape.Center + p;
+						Math.Point normalCenter2 = shape.Center - p;
 						normal = shape.Normal * straght;
 						normalCenter1 = normalCenter1 + normal;
 						normalCenter2 = normalCenter2 + normal;
@@ -223,9 +223,9 @@ namespace ValleLia.Primitives
 				// Add bottom face(top only).
 				if (simple)
 				{
-					Point p = shape.Vector * shape.Radius;
-					Point center1 = shape.Center + p;
-					Point center2 = shape.Center - p;
+					Math.Point p = shape.Vector * shape.Radius;
+					Math.Point center1 = shape.Center + p;
+					Math.Point center2 = shape.Center - p;
 					if (HideShape == false)
 					{
 						if (showItem != null)
@@ -243,7 +243,7 @@ namespace ValleLia.Primitives
 				}
 				else
 				{
-					Arc arc = default(Arc);
+					Math.Arc arc = default(Math.Arc);
 
 					arc.Center = shape.Center;
 					arc.Normal = shape.Normal;
@@ -312,7 +312,7 @@ namespace ValleLia.Primitives
 		/// <param name="shape">Target circle.</param>
 		/// <param name="depth">Target circle's depth.</param>
 		/// <param name="straght">Target circle's straight.</param>
-		private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shape, double depth, double straght, ref Mesh sideFaceMesh)
+		private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shape, double depth, double straght, ref Math.Mesh sideFaceMesh)
 		{
 			if (depth < MinimumDepth)
 			{
@@ -369,7 +369,7 @@ namespace ValleLia.Primitives
 		/// <param name="shape">Target circle.</param>
 		/// <param name="straght">Target circle's straight.</param>
 		/// <returns>Center piont of sphere.</returns>
-		public static Circle CalcCircleOfSphere(Circle shape, double straght)
+		public static Math.Circle CalcCircleOfSphere(Math.Circle shape, double straght)
 		{
 			// The rim length is clamped to MinimumDepth, so the elliptic base is always offset a
 			// little from Shape, even when there is no rim.
@@ -379,11 +379,11 @@ namespace ValleLia.Primitives
 			}
 
 			// Center of top circle.
-			Point normal = shape.Normal * straght;
-			Point center = shape.Center + normal;
+			Math.Point normal = shape.Normal * straght;
+			Math.Point center = shape.Center + normal;
 
 			// Copy top circle to bottom circle.
-			Circle bottomCircle = shape;
+			Math.Circle bottomCircle = shape;
 
 			// Straight to the bottom from the top.
 			bottomCircle.Center = center;
@@ -399,7 +399,7 @@ namespace ValleLia.Primitives
 		/// <param name="straight">Straight length of height direction.</param>
 		/// <param name="hideShape">Hide shape flag. True or False(Default).</param>
 		/// <returns>Mesh.</returns>
-		public static Mesh CreateMeshSideFace(Circle shape, double depth, double straight, bool hideShape)
+		public static Math.Mesh CreateMeshSideFace(Math.Circle shape, double depth, double straight, bool hideShape)
 		{
 			if (depth < MinimumDepth)
 			{
@@ -420,7 +420,7 @@ namespace ValleLia.Primitives
 			var divideHorizon = Calc.GetDivideCount(360d, shape.Radius);
 
 			// Create mesh.
-			var mesh = new Mesh();
+			var mesh = new Math.Mesh();
 
 			// Bottom circle.
 			if (straight > 0d)
@@ -466,23 +466,23 @@ namespace ValleLia.Primitives
 			}
 
 			int ver;
-			Mesh.FaceEdgeFlags edge = Mesh.FaceEdgeFlags.None;
+			Math.Mesh.FaceEdgeFlags edge = Math.Mesh.FaceEdgeFlags.None;
 
 			// Bottom side face.
 			for (ver = 0; ver < divideVertical - 1; ver++)
 			{
-				edge = Mesh.FaceEdgeFlags.None;
+				edge = Math.Mesh.FaceEdgeFlags.None;
 				if (ver == 0)
 				{
 					if (hideShape == false)
 					{
 						if (shape.Normal.Z <= -0.001)
 						{
-							edge = Mesh.FaceEdgeFlags.BottomFaceHalf; // BottomFaceHalf.
+							edge = Math.Mesh.FaceEdgeFlags.BottomFaceHalf; // BottomFaceHalf.
 						}
 						else
 						{
-							edge = (Mesh.FaceEdgeFlags.A); // Bottom.
+							edge = (Math.Mesh.FaceEdgeFlags.A); // Bottom.
 						}
 					}
 				}
@@ -503,8 +503,8 @@ namespace ValleLia.Primitives
 					mesh.AddFace((short)(no1 + hor), (short)(no1 + next),
 						(short)(no1 + next + divideHorizon),
 						(short)(no1 + hor + divideHorizon),
-						edge, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None,
-						Mesh.FaceEdgeFlags.None);
+						edge, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None,
+						Math.Mesh.FaceEdgeFlags.None);
 				}
 			}
 
@@ -526,8 +526,8 @@ namespace ValleLia.Primitives
 
 				mesh.AddFace((short)(no + point_no), (short)no2,
 					(short)pt2, (short)pt2,
-					Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None,
-					Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None);
+					Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None,
+					Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None);
 			}
 
 			return mesh;
@@ -537,7 +537,7 @@ namespace ValleLia.Primitives
 		/// Draw mesh data of self.
 		/// </summary>
 		/// <returns>Mesh.</returns>
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
 			return CreateMesh(divideSetting, Shape, _depth, _straight, HideShape, 0d);
 		}
@@ -550,7 +550,7 @@ namespace ValleLia.Primitives
 		/// <param name="straght">Straight.</param>
 		/// <param name="hideShape">Hide shape flag. True or False(Default).</param>
 		/// <returns>Mesh.</returns>
-		public static Mesh CreateMesh(DivideSetting divideSetting, Circle shape, double depth, double straght, bool hideShape, double gap)
+		public static Math.Mesh CreateMesh(DivideSetting divideSetting, Math.Circle shape, double depth, double straght, bool hideShape, double gap)
 		{
 			if (depth < MinimumDepth)
 			{
@@ -577,7 +577,7 @@ namespace ValleLia.Primitives
 			var divideHorizon = Calc.GetDivideCount(divideSetting, 360d, shape.Radius);
 
 			// Create mesh.
-			var mesh = new Mesh();
+			var mesh = new Math.Mesh();
 
 			// divcHor counts the rings that get quads. It is one more when an extra ring (the gap
 			// ring or the rim base) comes first in the vertex list.
@@ -673,11 +673,11 @@ namespace ValleLia.Primitives
 				mesh.AddFace((short)(no + point_no), (short)(a + point_no), (short)(point_no + divideHorizon), (short)(point_no + divideHorizon));
 			}
 
-			Mesh.FaceEdgeFlags edge = Mesh.FaceEdgeFlags.None;
+			Math.Mesh.FaceEdgeFlags edge = Math.Mesh.FaceEdgeFlags.None;
 
 			if (hideShape == false)
 			{
-				edge |= Mesh.FaceEdgeFlags.A;
+				edge |= Math.Mesh.FaceEdgeFlags.A;
 			}
 
 			// Bottom faces.
@@ -714,7 +714,7 @@ namespace ValleLia.Primitives
 				// outline is drawn only for a visible bottom.
 				mesh.AddFace((short)horAngle1, (short)horAngle3,
 					(short)prevHorAngle1, (short)horAngle2,
-					edge, Mesh.FaceEdgeFlags.None, Mesh.FaceEdgeFlags.None,
+					edge, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.None,
 					edge);
 			}
 
@@ -840,10 +840,10 @@ namespace ValleLia.Primitives
 		/// <param name="drawingSurface">Drawing surface.</param>
 		public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
 		{
-			Mesh sideFaceMesh = null;
+			Math.Mesh sideFaceMesh = null;
 
 			// Copy data.
-			Circle shape = Shape;
+			Math.Circle shape = Shape;
 			double depth = _depth;
 			double straight = _straight;
 			if (drawingSurface != null)
@@ -968,7 +968,7 @@ namespace ValleLia.Primitives
 					sideFaceMesh = CreateMeshSideFace(shape, depth, straight, HideShape);
 				}
 
-				foreach (Mesh.Face face in sideFaceMesh.Faces)
+				foreach (Math.Mesh.Face face in sideFaceMesh.Faces)
 				{
 					// When over maximum drawing item.
 					if (paint.Count > 2000)
@@ -1005,7 +1005,7 @@ namespace ValleLia.Primitives
 			hitem.CrossLinePenPattern = PenPattern;
 
 			// Copy data.
-			Circle shape = Shape;
+			Math.Circle shape = Shape;
 			double depth = _depth;
 			double straight = _straight;
 			if (drawingSurface != null)
@@ -1017,7 +1017,7 @@ namespace ValleLia.Primitives
 			}
 
 			// Create Circle line and Hatch for HiddenLine.
-			Mesh sideFaceMesh = null;
+			Math.Mesh sideFaceMesh = null;
 
 			if (NoneShowPart == false && HideShowPart == false &&
 				HL_NoneHiddenLine == false && hiddenEntity.FinishedHiddenLine == false)
@@ -1120,7 +1120,7 @@ namespace ValleLia.Primitives
 			item.Color = this.CGColor;
 			item.AlphaType = this.ShadingAlphaType;
 
-			Circle bottom = Shape;
+			Math.Circle bottom = Shape;
 			if (HideShape == false)
 			{
 				// The base disc faces opposite to the dome, so its normal is flipped before it is
@@ -1158,11 +1158,11 @@ namespace ValleLia.Primitives
 				for (var hor = 0; hor < divideHorizon; ++hor)
 				{
 					// Normal.
-					Point n = divideCenter[hor] - Shape.Center;
-					Point normal = n.UnitVector();
+					Math.Point n = divideCenter[hor] - Shape.Center;
+					Math.Point normal = n.UnitVector();
 
 					// Vertex.
-					Point vertex = divideCenter[hor];
+					Math.Point vertex = divideCenter[hor];
 
 					item.AddVertex(vertex, normal);
 				}
@@ -1183,26 +1183,26 @@ namespace ValleLia.Primitives
 				for (var hor = 0; hor < divideHorizon; ++hor)
 				{
 					// Normals.
-					var normal = Point.Empty;
+					var normal = Math.Point.Empty;
 
 					// Vertices.
-					Point vertex = divideCenter[hor];
+					Math.Point vertex = divideCenter[hor];
 
 					item.AddVertex(vertex, normal);
 				}
 			}
 
 			// Top vertices.
-			Point nz = divCenter.Normal * depth;
-			Point topCenter = divCenter.Center + nz;
+			Math.Point nz = divCenter.Normal * depth;
+			Math.Point topCenter = divCenter.Center + nz;
 
 			// The apex is added divideHorizon times, so the last triangle loop has a full ring of
 			// vertices to meet.
 			for (int hor = divideHorizon; hor > 0; --hor)
 			{
 				// Normal.
-				Point n = topCenter - divCenter.Center;
-				Point normal = n.UnitVector();
+				Math.Point n = topCenter - divCenter.Center;
+				Math.Point normal = n.UnitVector();
 
 				item.AddVertex(topCenter, normal);
 			}
@@ -1243,12 +1243,12 @@ namespace ValleLia.Primitives
 		public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings,
 			EnvelopeData envelopeData)
 		{
-			Mesh sideFaceMesh = null;
+			Math.Mesh sideFaceMesh = null;
 
 			var primitiveList = new PrimitiveList();
 			var envelope = GetBoundingBox();
 			// Primitives are made only if the bounding box is not wholly outside the range.
-			if (explode2DSettings.Range.Contains3D(envelope) != Rectangle.ContainsRes.Out)
+			if (explode2DSettings.Range.Contains3D(envelope) != Math.Rectangle.ContainsRes.Out)
 			{
 				// Add item for drawing.
 				sideFaceMesh = null;
@@ -1387,7 +1387,7 @@ namespace ValleLia.Primitives
 		/// Move.
 		/// </summary>
 		/// <param name="vector">Move vector.</param>
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			Shape.Move(vector);
 		}
@@ -1534,10 +1534,10 @@ namespace ValleLia.Primitives
 		/// <param name="axis">Axis.</param>
 		/// <param name="targetName">Target name.</param>
 		/// <param name="parameter">Parameter.</param>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis,
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis,
 			ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
-			Point[] vector = new Point[3];
+			Math.Point[] vector = new Math.Point[3];
 			vector[0] = Shape.Vector;
 			vector[1] = Shape.YVector;
 			vector[2] = Shape.Normal;
@@ -1703,7 +1703,7 @@ namespace ValleLia.Primitives
 		/// Get base point.
 		/// </summary>
 		/// <returns>Base point.</returns>
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return Shape.Center;
 		}

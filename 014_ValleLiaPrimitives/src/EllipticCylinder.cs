@@ -30,13 +30,13 @@ namespace ValleLia.Primitives
 
 		public double Depth;
 
-		public Ellipse ShapeOfLower;
+		public Math.Ellipse ShapeOfLower;
 
 		/// <summary>
 		/// The lower face moved along Normal by Depth. For example, with centre (0,0,0), Normal
 		/// (0,0,1) and Depth 5, the centre becomes (0,0,5).
 		/// </summary>
-		public Ellipse ShapeOfUpper
+		public Math.Ellipse ShapeOfUpper
 		{
 			get
 			{
@@ -71,13 +71,13 @@ namespace ValleLia.Primitives
 				ellipse *= transformMatrix;
 				ellipse *= drawingSurface.TransformScale;
 			}
-			var vector = Point.ZVector;
-			var point = Point.Cross(ellipse.Normal, vector);
+			var vector = Math.Point.ZVector;
+			var point = Math.Point.Cross(ellipse.Normal, vector);
 			var direction = point.UnitVector();
 			var pointArray = ellipse.Divide();
-			var array = new Point[2];
-			var minValue = Point.Valvavan(direction, pointArray[0] - ellipse.Center);
-			var maxValue = Point.Valvavan(direction, pointArray[0] - ellipse.Center);
+			var array = new Math.Point[2];
+			var minValue = Math.Point.Valvavan(direction, pointArray[0] - ellipse.Center);
+			var maxValue = Math.Point.Valvavan(direction, pointArray[0] - ellipse.Center);
 			array[0] = pointArray[0];
 			array[1] = pointArray[0];
 			var i = 1;
@@ -85,7 +85,7 @@ namespace ValleLia.Primitives
 			{
 				do
 				{
-					var num = Point.Valvavan(direction, pointArray[i] - ellipse.Center);
+					var num = Math.Point.Valvavan(direction, pointArray[i] - ellipse.Center);
 					if (minValue > num)
 					{
 						minValue = num;
@@ -100,10 +100,10 @@ namespace ValleLia.Primitives
 				}
 				while (i < pointArray.Count);
 			}
-			var point2 = Point.Cross(Point.ZVector, direction);
+			var point2 = Math.Point.Cross(Math.Point.ZVector, direction);
 			var point3 = point2.UnitVector();
 			int num2;
-			if (Point.Valvavan(ellipse.Vector, point3) > 0.0)
+			if (Math.Point.Valvavan(ellipse.Vector, point3) > 0.0)
 			{
 				num2 = 1;
 			}
@@ -125,13 +125,13 @@ namespace ValleLia.Primitives
 			{
 				var point4 = array[0] - ellipse.Center;
 				var vector2 = point4.UnitVector();
-				result = Point.Angle(ellipse.Vector, vector2);
+				result = Math.Point.Angle(ellipse.Vector, vector2);
 			}
 			else
 			{
 				var point5 = array[1] - ellipse.Center;
 				var vector3 = point5.UnitVector();
-				result = Point.Angle(ellipse.Vector, vector3);
+				result = Math.Point.Angle(ellipse.Vector, vector3);
 			}
 			return result;
 		}
@@ -143,7 +143,7 @@ namespace ValleLia.Primitives
 		/// so the end faces are seen edge-on; or the general case, with two silhouette lines, one
 		/// whole end face and one end face split into visible and hidden halves.
 		/// </summary>
-		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Ellipse shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool simple)
+		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Ellipse shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool simple)
 		{
 			if (shapeOfLower.Normal.IsNearXY())
 			{
@@ -178,13 +178,13 @@ namespace ValleLia.Primitives
 				// the smallest and largest projection on it are where the silhouette lines touch
 				// the end faces. Divide must return at least one point, because index 0 is read
 				// unguarded.
-				var vector = Point.ZVector;
-				var point2 = Point.Cross(shapeOfLower.Normal, vector);
+				var vector = Math.Point.ZVector;
+				var point2 = Math.Point.Cross(shapeOfLower.Normal, vector);
 				var direction = point2.UnitVector();
 				var pointArray = shapeOfLower.Divide();
-				var array = new Point[2];
-				var minValue = Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
-				var maxValue = Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
+				var array = new Math.Point[2];
+				var minValue = Math.Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
+				var maxValue = Math.Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
 				array[0] = pointArray[0];
 				array[1] = pointArray[0];
 				var i = 1;
@@ -192,7 +192,7 @@ namespace ValleLia.Primitives
 				{
 					do
 					{
-						var num = Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
+						var num = Math.Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
 						if (minValue > num)
 						{
 							minValue = num;
@@ -242,7 +242,7 @@ namespace ValleLia.Primitives
 					}
 					else
 					{
-						var ellipseArc = default(EllipseArc);
+						var ellipseArc = default(Math.EllipseArc);
 						ellipseArc.Center = shapeOfLower.Center;
 						ellipseArc.Normal = shapeOfLower.Normal;
 						ellipseArc.Vector = shapeOfLower.Vector;
@@ -252,10 +252,10 @@ namespace ValleLia.Primitives
 						// axis and whether Normal faces away from Z. The XOR picks the extreme
 						// point that makes a 180 degree sweep cover the near half of the ellipse
 						// in either orientation.
-						var point4 = Point.Cross(Point.ZVector, direction);
+						var point4 = Math.Point.Cross(Math.Point.ZVector, direction);
 						var point5 = point4.UnitVector();
 						int num2;
-						if (Point.Valvavan(shapeOfLower.Vector, point5) > 0.0)
+						if (Math.Point.Valvavan(shapeOfLower.Vector, point5) > 0.0)
 						{
 							num2 = 1;
 						}
@@ -276,14 +276,14 @@ namespace ValleLia.Primitives
 						{
 							var point6 = array[0] - shapeOfLower.Center;
 							var vector2 = point6.UnitVector();
-							ellipseArc.StartAngle = Point.Angle(shapeOfLower.Vector, vector2);
+							ellipseArc.StartAngle = Math.Point.Angle(shapeOfLower.Vector, vector2);
 							ellipseArc.Vector = shapeOfLower.Vector;
 						}
 						else
 						{
 							var point7 = array[1] - shapeOfLower.Center;
 							var vector3 = point7.UnitVector();
-							ellipseArc.StartAngle = Point.Angle(shapeOfLower.Vector, vector3);
+							ellipseArc.StartAngle = Math.Point.Angle(shapeOfLower.Vector, vector3);
 							var vector4 = -shapeOfLower.Vector;
 							ellipseArc.Vector = vector4;
 						}
@@ -309,15 +309,15 @@ namespace ValleLia.Primitives
 				}
 				else
 				{
-					var ellipseArc = default(EllipseArc);
+					var ellipseArc = default(Math.EllipseArc);
 					ellipseArc.Center = shapeOfLower.Center;
 					ellipseArc.Normal = shapeOfLower.Normal;
 					ellipseArc.XRadius = shapeOfLower.XRadius;
 					ellipseArc.YRadius = shapeOfLower.YRadius;
-					var point8 = Point.Cross(Point.ZVector, direction);
+					var point8 = Math.Point.Cross(Math.Point.ZVector, direction);
 					var point9 = point8.UnitVector();
 					int num2;
-					if (Point.Valvavan(shapeOfLower.Vector, point9) > 0.0)
+					if (Math.Point.Valvavan(shapeOfLower.Vector, point9) > 0.0)
 					{
 						num2 = 1;
 					}
@@ -338,14 +338,14 @@ namespace ValleLia.Primitives
 					{
 						var point10 = array[0] - shapeOfLower.Center;
 						var vector5 = point10.UnitVector();
-						ellipseArc.StartAngle = Point.Angle(shapeOfLower.Vector, vector5);
+						ellipseArc.StartAngle = Math.Point.Angle(shapeOfLower.Vector, vector5);
 						ellipseArc.Vector = shapeOfLower.Vector;
 					}
 					else
 					{
 						var point11 = array[1] - shapeOfLower.Center;
 						var vector6 = point11.UnitVector();
-						ellipseArc.StartAngle = Point.Angle(shapeOfLower.Vector, vector6);
+						ellipseArc.StartAngle = Math.Point.Angle(shapeOfLower.Vector, vector6);
 						var vector7 = -shapeOfLower.Vector;
 						ellipseArc.Vector = vector7;
 					}
@@ -409,7 +409,7 @@ namespace ValleLia.Primitives
 		/// view direction and the facing end face is hidden. Points come in drawing order, so arc
 		/// pieces are reversed where needed to join into one loop.
 		/// </summary>
-		private PointArray GetPaintAre(Ellipse shapeOfLower, double depth)
+		private PointArray GetPaintAre(Math.Ellipse shapeOfLower, double depth)
 		{
 			PointArray result = null;
 			if (shapeOfLower.Normal.IsNearXY())
@@ -433,13 +433,13 @@ namespace ValleLia.Primitives
 			}
 			else if (Calc.IsNearZero(shapeOfLower.Normal.Z))
 			{
-				var vector = Point.ZVector;
-				var point2 = Point.Cross(shapeOfLower.Normal, vector);
+				var vector = Math.Point.ZVector;
+				var point2 = Math.Point.Cross(shapeOfLower.Normal, vector);
 				var direction = point2.UnitVector();
 				var pointArray = shapeOfLower.Divide();
-				var array = new Point[2];
-				var minValue = Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
-				var maxValue = Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
+				var array = new Math.Point[2];
+				var minValue = Math.Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
+				var maxValue = Math.Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
 				array[0] = pointArray[0];
 				array[1] = pointArray[0];
 				var i = 1;
@@ -447,7 +447,7 @@ namespace ValleLia.Primitives
 				{
 					do
 					{
-						var num = Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
+						var num = Math.Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
 						if (minValue > num)
 						{
 							minValue = num;
@@ -477,19 +477,19 @@ namespace ValleLia.Primitives
             }
             else
             {
-				var ellipseArc = default(EllipseArc);
+				var ellipseArc = default(Math.EllipseArc);
 				ellipseArc.Center = shapeOfLower.Center;
 				ellipseArc.Normal = shapeOfLower.Normal;
 				ellipseArc.XRadius = shapeOfLower.XRadius;
 				ellipseArc.YRadius = shapeOfLower.YRadius;
 				var point4 = shapeOfLower.Normal * depth;
-				var vector2 = Point.ZVector;
-				var point5 = Point.Cross(shapeOfLower.Normal, vector2);
+				var vector2 = Math.Point.ZVector;
+				var point5 = Math.Point.Cross(shapeOfLower.Normal, vector2);
 				var direction = point5.UnitVector();
 				var pointArray = shapeOfLower.Divide();
-				var array = new Point[2];
-				var minValue = Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
-				var maxValue = Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
+				var array = new Math.Point[2];
+				var minValue = Math.Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
+				var maxValue = Math.Point.Valvavan(direction, pointArray[0] - shapeOfLower.Center);
 				array[0] = pointArray[0];
 				array[1] = pointArray[0];
 				var i = 1;
@@ -497,7 +497,7 @@ namespace ValleLia.Primitives
 				{
 					do
 					{
-						var num = Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
+						var num = Math.Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
 						if (minValue > num)
 						{
 							minValue = num;
@@ -512,10 +512,10 @@ namespace ValleLia.Primitives
 					}
 					while (i < pointArray.Count);
 				}
-				var point6 = Point.Cross(Point.ZVector, direction);
+				var point6 = Math.Point.Cross(Math.Point.ZVector, direction);
 				var point7 = point6.UnitVector();
 				int num2;
-				if (Point.Valvavan(shapeOfLower.Vector, point7) > 0.0)
+				if (Math.Point.Valvavan(shapeOfLower.Vector, point7) > 0.0)
 				{
 					num2 = 1;
 				}
@@ -536,14 +536,14 @@ namespace ValleLia.Primitives
 				{
 					var point8 = array[0] - shapeOfLower.Center;
 					var vector3 = point8.UnitVector();
-					ellipseArc.StartAngle = Point.Angle(shapeOfLower.Vector, vector3);
+					ellipseArc.StartAngle = Math.Point.Angle(shapeOfLower.Vector, vector3);
 					ellipseArc.Vector = shapeOfLower.Vector;
 				}
 				else
 				{
 					var point9 = array[1] - shapeOfLower.Center;
 					var vector4 = point9.UnitVector();
-					ellipseArc.StartAngle = Point.Angle(shapeOfLower.Vector, vector4);
+					ellipseArc.StartAngle = Math.Point.Angle(shapeOfLower.Vector, vector4);
 					var vector5 = -shapeOfLower.Vector;
 					ellipseArc.Vector = vector5;
 				}
@@ -604,9 +604,9 @@ namespace ValleLia.Primitives
 		/// is the 0.001 tolerance on Normal.Z. They are Visible otherwise, and None when that end
 		/// is hidden.
 		/// </summary>
-		public static Mesh CreateMeshSideFace(Ellipse shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper)
+		public static Math.Mesh CreateMeshSideFace(Math.Ellipse shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper)
 		{
-			var mesh = new Mesh();
+			var mesh = new Math.Mesh();
 			var pointArray = shapeOfLower.Divide();
 			var i = 0;
 			if (i < pointArray.Count)
@@ -631,28 +631,28 @@ namespace ValleLia.Primitives
 				}
 				while (num < pointArray.Count);
 			}
-			var faceEdgeFlags = Mesh.FaceEdgeFlags.None;
-			var faceEdgeFlags2 = Mesh.FaceEdgeFlags.None;
+			var faceEdgeFlags = Math.Mesh.FaceEdgeFlags.None;
+			var faceEdgeFlags2 = Math.Mesh.FaceEdgeFlags.None;
 			if (!hideShapeOfLower)
 			{
 				if (shapeOfLower.Normal.Z <= -0.001)
 				{
-					faceEdgeFlags = Mesh.FaceEdgeFlags.Outline;
+					faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Outline;
 				}
 				else
 				{
-					faceEdgeFlags = Mesh.FaceEdgeFlags.Visible;
+					faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Visible;
 				}
 			}
 			if (!hideShapeOfUpper)
 			{
 				if (shapeOfLower.Normal.Z >= 0.001)
 				{
-					faceEdgeFlags2 = Mesh.FaceEdgeFlags.Outline;
+					faceEdgeFlags2 = Math.Mesh.FaceEdgeFlags.Outline;
 				}
 				else
 				{
-					faceEdgeFlags2 = Mesh.FaceEdgeFlags.Visible;
+					faceEdgeFlags2 = Math.Mesh.FaceEdgeFlags.Visible;
 				}
 			}
 			var count = (short)pointArray.Count;
@@ -660,7 +660,7 @@ namespace ValleLia.Primitives
 			return mesh;
 		}
 
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
 			return CreateMesh(divideSetting, ShapeOfLower, Depth, HideShapeOfLower, HideShapeOfUpper, 0.0);
 		}
@@ -672,7 +672,7 @@ namespace ValleLia.Primitives
 		/// depth grows by twice gap. For example, depth 10 and gap 0.5 give depth 11, with the caps
 		/// 0.5 below and 0.5 above the originals.
 		/// </summary>
-		public static Mesh CreateMesh(DivideSetting divideSetting, Ellipse shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, double gap)
+		public static Math.Mesh CreateMesh(DivideSetting divideSetting, Math.Ellipse shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper, double gap)
 		{
 			if (gap != 0.0)
 			{
@@ -683,7 +683,7 @@ namespace ValleLia.Primitives
 				depth = gap * 2.0 + depth;
 			}
 			var pointArray = shapeOfLower.Divide(divideSetting);
-			var mesh = new Mesh();
+			var mesh = new Math.Mesh();
 			var i = 0;
 			if (i < pointArray.Count)
 			{
@@ -711,8 +711,8 @@ namespace ValleLia.Primitives
 			mesh.AddVertex(v3);
 			var v4 = (PointF)(shapeOfLower.Center + point2);
 			mesh.AddVertex(v4);
-			var faceEdgeFlags = !hideShapeOfLower ? Mesh.FaceEdgeFlags.Visible : Mesh.FaceEdgeFlags.None;
-			var faceEdgeFlags2 = !hideShapeOfUpper ? Mesh.FaceEdgeFlags.Visible : Mesh.FaceEdgeFlags.None;
+			var faceEdgeFlags = !hideShapeOfLower ? Math.Mesh.FaceEdgeFlags.Visible : Math.Mesh.FaceEdgeFlags.None;
+			var faceEdgeFlags2 = !hideShapeOfUpper ? Math.Mesh.FaceEdgeFlags.Visible : Math.Mesh.FaceEdgeFlags.None;
 			// Indices are shorts, so the divided ring, doubled and plus two centres, has to stay
 			// within the short range.
 			var count = (short)pointArray.Count;
@@ -728,7 +728,7 @@ namespace ValleLia.Primitives
 			return mesh;
 		}
 
-		public static Mesh CreateMeshSimple(DivideSetting divideSetting, Ellipse shapeOfLower, double depth, double gap)
+		public static Math.Mesh CreateMeshSimple(DivideSetting divideSetting, Math.Ellipse shapeOfLower, double depth, double gap)
 		{
 			// When the axis is not near the view direction, Vector is reset to a perpendicular of
 			// Normal. This makes index 0 and index Count / 2 of the divided ring land at a fixed
@@ -747,7 +747,7 @@ namespace ValleLia.Primitives
 				depth = gap * 2.0 + depth;
 			}
 			var pointArray = shapeOfLower.Divide(divideSetting);
-			var mesh = new Mesh();
+			var mesh = new Math.Mesh();
 			var i = 0;
 			if (i < pointArray.Count)
 			{
@@ -1171,7 +1171,7 @@ namespace ValleLia.Primitives
 					{
 						// Normals are passed as zero and filled in by ReCalcNormal once all
 						// vertices and triangles exist.
-						var nvNormal = Point.Empty;
+						var nvNormal = Math.Point.Empty;
 						pointArray2.Add(nvNormal);
 						i++;
 					}
@@ -1201,7 +1201,7 @@ namespace ValleLia.Primitives
 		{
 			var primitiveList = new PrimitiveList();
 			var bounds = GetBoundingBox();
-			if (explode2DSettings.Range.Contains3D(bounds) != Rectangle.ContainsRes.All)
+			if (explode2DSettings.Range.Contains3D(bounds) != Math.Rectangle.ContainsRes.All)
 			{
 				PointArray pointArray = null;
 				if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly && (!explode2DSettings.FinishedHiddenLine || HL_NoneHiddenLine))
@@ -1330,7 +1330,7 @@ namespace ValleLia.Primitives
 			searchPoints.AddPrimitiveLine(pointInCircumference6, pointInCircumference5, drawingSurface);
 		}
 
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			ShapeOfLower.Move(vector);
 		}
@@ -1428,9 +1428,9 @@ namespace ValleLia.Primitives
 		/// The requested axis is matched to the nearest of Vector, YVector and Normal, which report
 		/// XRadius, YRadius and Depth respectively.
 		/// </summary>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
-			var array = new Point[]
+			var array = new Math.Point[]
 			{
 				ShapeOfLower.Vector,
 				ShapeOfLower.YVector,
@@ -1553,7 +1553,7 @@ namespace ValleLia.Primitives
 			return false;
 		}
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return ShapeOfLower.Center;
 		}

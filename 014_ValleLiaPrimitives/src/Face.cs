@@ -32,10 +32,10 @@ namespace ValleLia.Primitives
 		public float HatchPitch;
 		public short HatchWidth;
 		public uint CGColor;
-		public Point Point0;
-		public Point Point1;
-		public Point Point2;
-		public Point Point3;
+		public Math.Point Point0;
+		public Math.Point Point1;
+		public Math.Point Point2;
+		public Math.Point Point3;
 		public byte HideLine;
 
 		public bool HideLine0
@@ -164,20 +164,20 @@ namespace ValleLia.Primitives
 			}
 		}
 
-		public Point BasePoint
+		public Math.Point BasePoint
 		{
 			get
 			{
 				// The base point is the plain average of the four corners. For example, (0,0,0),
 				// (2,0,0), (2,2,0) and (0,2,0) give (1,1,0).
-				Point a = Point0;
-				Point a2 = default(Point);
+				Math.Point a = Point0;
+				Math.Point a2 = default(Math.Point);
 				a2 = a + Point1;
-				Point a3 = default(Point);
+				Math.Point a3 = default(Math.Point);
 				a3 = a2 + Point2;
-				Point a4 = default(Point);
+				Math.Point a4 = default(Math.Point);
 				a4 = a3 + Point3;
-				Point result = a4 / 4.0;
+				Math.Point result = a4 / 4.0;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -192,9 +192,9 @@ namespace ValleLia.Primitives
 			}
 		}
 
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
-			Mesh result = CreateMesh(Point0, Point1, Point2, Point3, 0.0);
+			Math.Mesh result = CreateMesh(Point0, Point1, Point2, Point3, 0.0);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -204,9 +204,9 @@ namespace ValleLia.Primitives
 		/// pair whichever way the face is viewed. When gap is not zero, a strip is also added along
 		/// each edge whose gap range Line.GetGapRange can build, and edges it rejects are skipped.
 		/// </summary>
-		public static Mesh CreateMesh(Point p0, Point p1, Point p2, Point p3, double gap)
+		public static Math.Mesh CreateMesh(Math.Point p0, Math.Point p1, Math.Point p2, Math.Point p3, double gap)
 		{
-			Mesh mesh = new Mesh();
+			Math.Mesh mesh = new Math.Mesh();
 			PointF p4 = (PointF)p0;
 			mesh.AddVertex(p4);
 			PointF p5 = (PointF)p1;
@@ -348,10 +348,10 @@ namespace ValleLia.Primitives
 		{
 			// These are local copies, so the surface transform below never changes the stored
 			// corners.
-			Point point = Point0;
-			Point point2 = Point1;
-			Point point3 = Point2;
-			Point point4 = Point3;
+			Math.Point point = Point0;
+			Math.Point point2 = Point1;
+			Math.Point point3 = Point2;
+			Math.Point point4 = Point3;
 			if (drawingSurface != null)
 			{
 				Matrix transformMatrix = drawingSurface.TransformMatrix;
@@ -508,10 +508,10 @@ namespace ValleLia.Primitives
 
 		public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
 		{
-			Point point = Point0;
-			Point point2 = Point1;
-			Point point3 = Point2;
-			Point point4 = Point3;
+			Math.Point point = Point0;
+			Math.Point point2 = Point1;
+			Math.Point point3 = Point2;
+			Math.Point point4 = Point3;
 			if (drawingSurface != null)
 			{
 				Matrix transformMatrix = drawingSurface.TransformMatrix;
@@ -537,7 +537,7 @@ namespace ValleLia.Primitives
 			hiddenEntityItem.CrossLinePenPattern = PenPattern;
 			// One mesh, with its back face removed, is shared by several lists below. Only the gap
 			// mesh is built separately.
-			Mesh mesh = CreateMesh(point, point2, point3, point4, 0.0);
+			Math.Mesh mesh = CreateMesh(point, point2, point3, point4, 0.0);
 			mesh.DeleteBackFace();
 			mesh.PurgeVertex();
 			if (!NoneShowPart && !HideShowPart && !HL_NoneHiddenLine && !hiddenEntity.FinishedHiddenLine)
@@ -640,7 +640,7 @@ namespace ValleLia.Primitives
 					// nothing to GapHideMeshes.
 					if (gap > 0f)
 					{
-						Mesh mesh2 = CreateMesh(point, point2, point3, point4, gap);
+						Math.Mesh mesh2 = CreateMesh(point, point2, point3, point4, gap);
 						mesh2.DeleteBackFace();
 						mesh2.PurgeVertex();
 						hiddenEntityItem.GapHideMeshes.Add(mesh2);
@@ -674,16 +674,16 @@ namespace ValleLia.Primitives
 				// The picture face is lifted 2 units off the surface, along the unit normal of
 				// (Point0-Point1)x(Point1-Point2). If two adjacent edges are parallel or of zero
 				// length, that normal has no defined direction.
-				Point p = Point0 - Point1;
-				Point p2 = p.UnitVector();
+				Math.Point p = Point0 - Point1;
+				Math.Point p2 = p.UnitVector();
 				p = Point1 - Point2;
-				Point p3 = p.UnitVector();
-				Point p4 = Point.Cross(p2, p3);
-				Point p5 = p4.UnitVector() * 2.0;
-				Point p6 = Point3 + p5;
-				Point p7 = Point2 + p5;
-				Point p8 = Point1 + p5;
-				Point p9 = Point0 + p5;
+				Math.Point p3 = p.UnitVector();
+				Math.Point p4 = Math.Point.Cross(p2, p3);
+				Math.Point p5 = p4.UnitVector() * 2.0;
+				Math.Point p6 = Point3 + p5;
+				Math.Point p7 = Point2 + p5;
+				Math.Point p8 = Point1 + p5;
+				Math.Point p9 = Point0 + p5;
 				// The corners keep their Point0 to Point3 order, so the picture keeps the face's
 				// orientation.
 				shadingTextureItem.AddFace(p9, p8, p7, p6);
@@ -858,16 +858,16 @@ namespace ValleLia.Primitives
 		public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface)
 		{
 			searchPoints.AddPrimitivePoint(Point0, drawingSurface);
-			Point p = (Point0 + Point1) * 0.5;
+			Math.Point p = (Point0 + Point1) * 0.5;
 			searchPoints.AddPrimitivePoint(p, drawingSurface);
 			searchPoints.AddPrimitivePoint(Point1, drawingSurface);
-			Point p2 = (Point1 + Point2) * 0.5;
+			Math.Point p2 = (Point1 + Point2) * 0.5;
 			searchPoints.AddPrimitivePoint(p2, drawingSurface);
 			searchPoints.AddPrimitivePoint(Point2, drawingSurface);
-			Point p3 = (Point2 + Point3) * 0.5;
+			Math.Point p3 = (Point2 + Point3) * 0.5;
 			searchPoints.AddPrimitivePoint(p3, drawingSurface);
 			searchPoints.AddPrimitivePoint(Point3, drawingSurface);
-			Point p4 = (Point3 + Point0) * 0.5;
+			Math.Point p4 = (Point3 + Point0) * 0.5;
 			searchPoints.AddPrimitivePoint(p4, drawingSurface);
 			searchPoints.AddPrimitiveLine(Point0, Point1, drawingSurface);
 			searchPoints.AddPrimitiveLine(Point1, Point2, drawingSurface);
@@ -876,7 +876,7 @@ namespace ValleLia.Primitives
 			GC.KeepAlive(this);
 		}
 
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			Point0 += vector;
 			Point1 += vector;
@@ -967,7 +967,7 @@ namespace ValleLia.Primitives
 				Matrix transformMatrix = drawingSurface.TransformMatrix;
 				pointArray *= transformMatrix;
 				pointArray *= drawingSurface.TransformScale;
-				Point transformOffset = drawingSurface.TransformOffset;
+				Math.Point transformOffset = drawingSurface.TransformOffset;
 				pointArray += transformOffset;
 			}
 			RectangleF rangeOnXY = pointArray.GetRangeOnXY();
@@ -1026,7 +1026,7 @@ namespace ValleLia.Primitives
 			GC.KeepAlive(this);
 		}
 
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 		}
 
@@ -1106,7 +1106,7 @@ namespace ValleLia.Primitives
 			return true;
 		}
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return BasePoint;
 		}

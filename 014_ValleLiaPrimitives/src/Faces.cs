@@ -41,11 +41,11 @@ namespace ValleLia.Primitives
         private PointArray pointArray3;
 
         /// <summary>基準点</summary>
-        public Point BasePoint
+        public Math.Point BasePoint
         {
             get
             {
-                Point basePoint = new Point();
+                Math.Point basePoint = new Math.Point();
 
                 // With no faces the default Point is returned, not a corner of the first face.
                 if (0 < Count)
@@ -77,9 +77,9 @@ namespace ValleLia.Primitives
         /// <summary>メッシュ生成</summary>
         /// <param name="divideSetting">分割設定</param>
         /// <returns>メッシュ</returns>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
-            Mesh mesh = CreateMesh(this.pointArray0, this.pointArray1, this.pointArray2, this.pointArray3, 0.0);
+            Math.Mesh mesh = CreateMesh(this.pointArray0, this.pointArray1, this.pointArray2, this.pointArray3, 0.0);
 
             GC.KeepAlive(this);
             return mesh;
@@ -87,9 +87,9 @@ namespace ValleLia.Primitives
 
         /// <summary>メッシュ生成</summary>
         /// <param name="gap">目地間隔</param>
-        public Mesh CreateMesh(double gap)
+        public Math.Mesh CreateMesh(double gap)
         {
-            Mesh mesh = CreateMesh(this.pointArray0, this.pointArray1, this.pointArray2, this.pointArray3, gap);
+            Math.Mesh mesh = CreateMesh(this.pointArray0, this.pointArray1, this.pointArray2, this.pointArray3, gap);
 
             GC.KeepAlive(this);
             return mesh;
@@ -102,22 +102,22 @@ namespace ValleLia.Primitives
         /// <param name="points3">頂点3リスト</param>
         /// <param name="gap">目地間隔</param>
         /// <returns>メッシュ</returns>
-        public static Mesh CreateMesh(PointArray points0, PointArray points1, PointArray points2, PointArray points3, double gap)
+        public static Math.Mesh CreateMesh(PointArray points0, PointArray points1, PointArray points2, PointArray points3, double gap)
         {
             // Each face contributes four vertices, so face p starts at vertex index 4*p. Indices
             // are stored as short, so once a mesh holds more than 32767 vertices (about 8192 faces
             // with no joints) the index cast overflows.
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
 
             for (int p = 0; p < points0.Count; p++)
             {
                 int n;
 
                 // 面追加
-                Point point0 = points0[p];
-                Point point1 = points1[p];
-                Point point2 = points2[p];
-                Point point3 = points3[p];
+                Math.Point point0 = points0[p];
+                Math.Point point1 = points1[p];
+                Math.Point point2 = points2[p];
+                Math.Point point3 = points3[p];
                 // Example: for the second face n2 is 4, so n0=4, n1=5, n3=6 and n=7. The triangles
                 // are 4-5-6 and 6-7-4.
                 int n2 = mesh.Vertexs.Count;
@@ -246,7 +246,7 @@ namespace ValleLia.Primitives
 
             // point and hideLine are reused across iterations. If an entry is absent, the value
             // from the previous face is kept because it is passed by ref.
-            Point point = new Point();
+            Math.Point point = new Math.Point();
             byte hideLine = 0;
 
             for (int n = 0; n < count; n++)
@@ -288,7 +288,7 @@ namespace ValleLia.Primitives
             writer.WriteInt32(key + nameof(Count), this.pointArray0.Count);
             for (int n = 0; n < this.pointArray0.Count; n++)
             {
-                Point point = this.pointArray0[n];
+                Math.Point point = this.pointArray0[n];
                 writer.WritePoint(key + "Pt0." + n, point);
                 point = this.pointArray1[n];
                 writer.WritePoint(key + "Pt1." + n, point);
@@ -320,13 +320,13 @@ namespace ValleLia.Primitives
                 {
                     // The transform matrix is applied before the scale. No offset is applied here,
                     // unlike in GetDrawRange.
-                    Point point0 = (this.pointArray0[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
+                    Math.Point point0 = (this.pointArray0[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
                     pointArray0.Add(point0);
-                    Point point1 = (this.pointArray1[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
+                    Math.Point point1 = (this.pointArray1[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
                     pointArray1.Add(point1);
-                    Point point2 = (this.pointArray2[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
+                    Math.Point point2 = (this.pointArray2[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
                     pointArray2.Add(point2);
-                    Point point3 = (this.pointArray3[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
+                    Math.Point point3 = (this.pointArray3[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
                     pointArray3.Add(point3);
                 }
             }
@@ -362,10 +362,10 @@ namespace ValleLia.Primitives
                         // to the outline.
                         if (hideLine != 15)
                         {
-                            Point point0 = pointArray0[i];
-                            Point point1 = pointArray1[i];
-                            Point point2 = pointArray2[i];
-                            Point point3 = pointArray3[i];
+                            Math.Point point0 = pointArray0[i];
+                            Math.Point point1 = pointArray1[i];
+                            Math.Point point2 = pointArray2[i];
+                            Math.Point point3 = pointArray3[i];
 
                             // 0 means every edge is visible, so the closed four-point outline is
                             // used.
@@ -454,10 +454,10 @@ namespace ValleLia.Primitives
                             // 面追加
                             for (int n = 0; n < pointArray0.Count; n++)
                             {
-                                Point point3 = pointArray3[n];
-                                Point point2 = pointArray2[n];
-                                Point point1 = pointArray1[n];
-                                Point point0 = pointArray0[n];
+                                Math.Point point3 = pointArray3[n];
+                                Math.Point point2 = pointArray2[n];
+                                Math.Point point1 = pointArray1[n];
+                                Math.Point point0 = pointArray0[n];
                                 // The hatch is computed from all four corners of each face,
                                 // regardless of which edges are hidden.
                                 hatchGdiItem.AddHatch(point0, point1, point2, point3, hatchStyleData);	// 図面補助情報追加
@@ -490,26 +490,26 @@ namespace ValleLia.Primitives
                     {
                         if ((hideLine & 0x01) != 0)
                         {
-                            Point point0 = pointArray0[i];
-                            Point point1 = pointArray1[i];
+                            Math.Point point0 = pointArray0[i];
+                            Math.Point point1 = pointArray1[i];
                             hideGdiItem.AddLine(point0, point1);
                         }
                         if ((hideLine & 0x02) != 0)
                         {
-                            Point point1 = pointArray1[i];
-                            Point point2 = pointArray2[i];
+                            Math.Point point1 = pointArray1[i];
+                            Math.Point point2 = pointArray2[i];
                             hideGdiItem.AddLine(point1, point2);
                         }
                         if ((hideLine & 0x04) != 0)
                         {
-                            Point point2 = pointArray2[i];
-                            Point point3 = pointArray3[i];
+                            Math.Point point2 = pointArray2[i];
+                            Math.Point point3 = pointArray3[i];
                             hideGdiItem.AddLine(point2, point3);
                         }
                         if ((hideLine & 0x08) != 0)
                         {
-                            Point point3 = pointArray3[i];
-                            Point point0 = pointArray0[i];
+                            Math.Point point3 = pointArray3[i];
+                            Math.Point point0 = pointArray0[i];
                             hideGdiItem.AddLine(point3, point0);
                         }
                     }
@@ -535,10 +535,10 @@ namespace ValleLia.Primitives
                     // 面追加
                     for (int i = 0; i < pointArray0.Count; i++)
                     {
-                        Point point0 = pointArray0[i];
-                        Point point1 = pointArray1[i];
-                        Point point2 = pointArray2[i];
-                        Point point3 = pointArray3[i];
+                        Math.Point point0 = pointArray0[i];
+                        Math.Point point1 = pointArray1[i];
+                        Math.Point point2 = pointArray2[i];
+                        Math.Point point3 = pointArray3[i];
                         // The fill always uses the full outline, independent of the hide-line
                         // bits.
                         fillItem.AddPolyline(point0, point1, point2, point3);
@@ -568,13 +568,13 @@ namespace ValleLia.Primitives
             {
                 for (int i = 0; i < this.pointArray0.Count; i++)
                 {
-                    Point point0 = (this.pointArray0[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
+                    Math.Point point0 = (this.pointArray0[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
                     pointArray0.Add(point0);
-                    Point point1 = (this.pointArray1[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
+                    Math.Point point1 = (this.pointArray1[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
                     pointArray1.Add(point1);
-                    Point point2 = (this.pointArray2[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
+                    Math.Point point2 = (this.pointArray2[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
                     pointArray2.Add(point2);
-                    Point point3 = (this.pointArray3[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
+                    Math.Point point3 = (this.pointArray3[i] * drawingSurface.TransformMatrix) * drawingSurface.TransformScale;
                     pointArray3.Add(point3);
                 }
             }
@@ -615,10 +615,10 @@ namespace ValleLia.Primitives
                             // hidden-line input stay consistent.
                             if (hideLine != 15)
                             {
-                                Point point0 = pointArray0[i];
-                                Point point1 = pointArray1[i];
-                                Point point2 = pointArray2[i];
-                                Point point3 = pointArray3[i];
+                                Math.Point point0 = pointArray0[i];
+                                Math.Point point1 = pointArray1[i];
+                                Math.Point point2 = pointArray2[i];
+                                Math.Point point3 = pointArray3[i];
 
                                 if (hideLine == 0)
                                 {
@@ -697,10 +697,10 @@ namespace ValleLia.Primitives
                                 // 面追加
                                 for (int n = 0; n < pointArray0.Count; n++)
                                 {
-                                    Point point3 = pointArray3[n];
-                                    Point point2 = pointArray2[n];
-                                    Point point1 = pointArray1[n];
-                                    Point point0 = pointArray0[n];
+                                    Math.Point point3 = pointArray3[n];
+                                    Math.Point point2 = pointArray2[n];
+                                    Math.Point point1 = pointArray1[n];
+                                    Math.Point point0 = pointArray0[n];
                                     hatchHiddenLine.AddHatch(point0, point1, point2, point3, hatchStyleData);	// 図面補助情報追加
                                 }
 
@@ -720,7 +720,7 @@ namespace ValleLia.Primitives
             {
                 // One mesh without joints is built and shared by every list below that needs it.
                 // It is the same instance, so a change made by one consumer is seen by all.
-                Mesh mesh = CreateMesh(pointArray0, pointArray1, pointArray2, pointArray3, 0.0);
+                Math.Mesh mesh = CreateMesh(pointArray0, pointArray1, pointArray2, pointArray3, 0.0);
                 // Back faces are removed after the two-sided triangles were created, so one side
                 // of each face remains per view.
                 mesh.DeleteBackFace();
@@ -738,7 +738,7 @@ namespace ValleLia.Primitives
                         // negative gap adds nothing.
                         if (gap > 0f)
                         {
-                            Mesh meshGap = CreateMesh(pointArray0, pointArray1, pointArray2, pointArray3, gap);
+                            Math.Mesh meshGap = CreateMesh(pointArray0, pointArray1, pointArray2, pointArray3, gap);
                             meshGap.DeleteBackFace();
                             meshGap.PurgeVertex();
 
@@ -800,10 +800,10 @@ namespace ValleLia.Primitives
 
                         byte hideLine = hideLines[i];
 
-                        Point point0 = pointArray0[i];
-                        Point point1 = pointArray1[i];
-                        Point point2 = pointArray2[i];
-                        Point point3 = pointArray3[i];
+                        Math.Point point0 = pointArray0[i];
+                        Math.Point point1 = pointArray1[i];
+                        Math.Point point2 = pointArray2[i];
+                        Math.Point point3 = pointArray3[i];
                         if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType))
                         {
                             // Each lineN is 1 when its edge is visible. line3 tests bit 0x01 (edge
@@ -908,7 +908,7 @@ namespace ValleLia.Primitives
 
         /// <summary>移動</summary>
         /// <param name="vector">移動量</param>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             this.pointArray0.Move(vector);
             this.pointArray1.Move(vector);
@@ -1032,7 +1032,7 @@ namespace ValleLia.Primitives
                 // extent.
                 points.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
                 points.op_MultiplicationAssignment(drawingSurface.TransformScale);
-                Point transformOffset = drawingSurface.TransformOffset;
+                Math.Point transformOffset = drawingSurface.TransformOffset;
                 points.op_AdditionAssignment(transformOffset);
             }
 
@@ -1062,7 +1062,7 @@ namespace ValleLia.Primitives
         /// <param name="axis">参照座標系</param>
         /// <param name="targetName">属性名</param>
         /// <param name="parameter">図形パラメータ辞書</param>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) { }
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) { }
 
         /// <summary>表示線色を取得</summary>
         /// <returns>表示線色</returns>
@@ -1126,7 +1126,7 @@ namespace ValleLia.Primitives
 
         /// <summary>基準点取得</summary>
         /// <returns>基準点</returns>
-        public override Point GetBasePoint() => this.BasePoint;
+        public override Math.Point GetBasePoint() => this.BasePoint;
 
         /// <summary>近傍図形判定</summary>
         /// <param name="primitive">検査対象図形</param>
@@ -1223,13 +1223,13 @@ namespace ValleLia.Primitives
 
             primitive.CGColor = CGColor;
 
-            Point point0 = this.pointArray0[index];
+            Math.Point point0 = this.pointArray0[index];
             primitive.Point0 = point0;
-            Point point1 = this.pointArray1[index];
+            Math.Point point1 = this.pointArray1[index];
             primitive.Point1 = point1;
-            Point point2 = this.pointArray2[index];
+            Math.Point point2 = this.pointArray2[index];
             primitive.Point2 = point2;
-            Point point3 = this.pointArray3[index];
+            Math.Point point3 = this.pointArray3[index];
             primitive.Point3 = point3;
 
             primitive.HideLine = this.hideLines[index];

@@ -96,7 +96,7 @@ namespace ValleLia.Primitives
         /// <param name="pointsOfLower"></param>
         /// <param name="pointsOfUpper"></param>
         /// <param name="entityNormal"></param>
-        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, ref ValleLia.Math.Mesh sideFaceMesh, ref PointArray pointsOfLower, ref PointArray pointsOfUpper, Point entityNormal)
+        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, ref ValleLia.Math.Mesh sideFaceMesh, ref PointArray pointsOfLower, ref PointArray pointsOfUpper, Math.Point entityNormal)
         {
             if (showItem != null)
             {
@@ -140,19 +140,19 @@ namespace ValleLia.Primitives
         /// <returns></returns>
         private Box GetBoundingBox(Polyface pf)
         {
-            Rectangle range;
+            Math.Rectangle range;
             Box res;
             Matrix mtxToPlane;
             PointArray pointArray;
-            Point point;
-            Point point5;
-            Point offset;
-            Point point7;
+            Math.Point point;
+            Math.Point point5;
+            Math.Point offset;
+            Math.Point point7;
             Plane plane2;
             Plane plane;
-            Point centerOnPlane;
-            Point firstPoint;
-            Point lastPoint;
+            Math.Point centerOnPlane;
+            Math.Point firstPoint;
+            Math.Point lastPoint;
             int index;
 
             range = pf.GetRange();
@@ -166,12 +166,12 @@ namespace ValleLia.Primitives
             pointArray = new PointArray();
             plane2 = new Plane();
             plane2.Point = this.GetBasePoint();
-            plane2.Normal = Point.ZVector;
+            plane2.Normal = Math.Point.ZVector;
             plane = new Plane();
-            point = Point.ZVector * this.Depth;
+            point = Math.Point.ZVector * this.Depth;
             point5 = plane2.Point + point;
             plane.Point = point5;
-            point7 = Point.ZVector;
+            point7 = Math.Point.ZVector;
             plane.Normal = point7;
             index = 0;
             // Each of the four range corners is projected along the range normal onto two
@@ -179,9 +179,9 @@ namespace ValleLia.Primitives
             // eight results ordered by Z in plane coordinates.
             do
             {
-                Point edgePoint;
-                Point lowerPoint;
-                Point upperPoint;
+                Math.Point edgePoint;
+                Math.Point lowerPoint;
+                Math.Point upperPoint;
 
                 edgePoint = range.get_Edge(index);
                 lowerPoint = plane2.Project(edgePoint, range.Normal) * mtxToPlane;
@@ -215,21 +215,21 @@ namespace ValleLia.Primitives
         {
             Polyface polyface;
             PointArray edges;
-            Point basePoint;
-            Point normal;
-            Point vector;
+            Math.Point basePoint;
+            Math.Point normal;
+            Math.Point vector;
 
             polyface = new Polyface();
             edges = this.GetEdgePoints();
             basePoint = this.GetBasePoint();
             polyface.Point = basePoint;
-            normal = Point.ZVector;
+            normal = Math.Point.ZVector;
             polyface.Normal = normal;
             // Passing true fixes the polyface X axis to world X. Passing false aligns it with the
             // longest edge, and GetBoundingBoxByLongSideReference relies on that.
             if (isXVector)
             {
-                vector = Point.XVector;
+                vector = Math.Point.XVector;
                 polyface.Vector = vector;
             }
             else
@@ -258,7 +258,7 @@ namespace ValleLia.Primitives
             {
                 do
                 {
-                    Point point;
+                    Math.Point point;
 
                     point = arrayOfPoints[istep];
                     this.AddVertex(point);
@@ -276,19 +276,19 @@ namespace ValleLia.Primitives
         /// <returns>作成されたメッシュ</returns>
         public override ValleLia.Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
-            Point entityNormal;
+            Math.Point entityNormal;
             PointArray edgeLoop, pointsOfLower;
 
             pointsOfLower = null;
             edgeLoop = null;
 
             // 面の法線は常に同じ
-            entityNormal = Point.ZVector;
+            entityNormal = Math.Point.ZVector;
             
             edgeLoop = this.GetEdgePoints();
 
             pointsOfLower = edgeLoop.Clone();
-            Point point;
+            Math.Point point;
             point = entityNormal * this.Depth;
             pointsOfLower.Move(point);
 
@@ -394,7 +394,7 @@ namespace ValleLia.Primitives
         /// <param name="pointsOfUpper">上面の頂点リスト</param>
         /// <param name="entityNormal">面に垂直なベクトル（厚み方向を示します）</param>
         /// <param name="gap">隙間 (＋の場合、上下を広げ、－の場合狭める)</param>
-        public ValleLia.Math.Mesh CreateMesh(ref PointArray pointsOfLower, ref PointArray pointsOfUpper, Point entityNormal, Double gap)
+        public ValleLia.Math.Mesh CreateMesh(ref PointArray pointsOfLower, ref PointArray pointsOfUpper, Math.Point entityNormal, Double gap)
         {
             Int32 istep, istep2;
             Point2DArray edgeLoop;
@@ -408,8 +408,8 @@ namespace ValleLia.Primitives
                 {
                     do
                     {
-                        Point gapPoint;
-                        Point clone;
+                        Math.Point gapPoint;
+                        Math.Point clone;
                         
                         // Lower points move against the normal and upper points move along it, so
                         // a positive gap widens the slab by 2 × gap in total.
@@ -425,7 +425,7 @@ namespace ValleLia.Primitives
                 {
                     do
                     {
-                        Point point, point3;
+                        Math.Point point, point3;
 
                         point3 = entityNormal * gap;
                         point = pointsOfUpper[istep] + point3;
@@ -460,7 +460,7 @@ namespace ValleLia.Primitives
         /// <param name="pointsOfUpper">上面の頂点リスト</param>
         /// <param name="entityNormal">面に垂直なベクトル（厚み方向を示します）</param>
         /// <returns></returns>
-        public ValleLia.Math.Mesh CreateMeshSideFace(ref PointArray pointsOfLower, ref PointArray pointsOfUpper, Point entityNormal)
+        public ValleLia.Math.Mesh CreateMeshSideFace(ref PointArray pointsOfLower, ref PointArray pointsOfUpper, Math.Point entityNormal)
         {
             ValleLia.Math.Mesh mesh;
             Int16 istep;
@@ -533,7 +533,7 @@ namespace ValleLia.Primitives
             Int32 istep;
             PointArray pointsOfEdge;
             Point2D point2D;
-            Point point, point2;
+            Math.Point point, point2;
             Matrix mtxTransform;
 
             pointsOfEdge = new PointArray();
@@ -544,7 +544,7 @@ namespace ValleLia.Primitives
                 {
                     // Every vertex is lifted to Height, so the returned ring lies at the floor's
                     // base level. The Depth offset is left to the callers.
-                    point = Point.ZVector * this.Height;
+                    point = Math.Point.ZVector * this.Height;
                     point2D = this.vertexs[istep];
                     point2 = point2D.op_Implicit() + point;
                     pointsOfEdge.Add(point2);
@@ -594,7 +594,7 @@ namespace ValleLia.Primitives
         /// 指定した頂点を終端に追加する
         /// </summary>
         /// <param name="point"></param>
-        public void AddVertex(Point point)
+        public void AddVertex(Math.Point point)
         {
             Point2D point2D;
 
@@ -608,7 +608,7 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="index"></param>
         /// <param name="point"></param>
-        public Boolean InsertVertex(Int32 index, Point point)
+        public Boolean InsertVertex(Int32 index, Math.Point point)
         {
             if (index >= 0 && index <= this.vertexs.Count)
             {
@@ -651,7 +651,7 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="index"></param>
         /// <param name="point"></param>
-        public void SetPoint(Int32 index, Point point)
+        public void SetPoint(Int32 index, Math.Point point)
         {
             Point2D point2D = new Point2D(point.X, point.Y);
             this.SetPoint(index, point2D);
@@ -847,9 +847,9 @@ namespace ValleLia.Primitives
             Double depth;
             ValleLia.Math.Mesh frameMesh;
             HatchStyle hatchingStyle;
-            Point entityNormal;
+            Math.Point entityNormal;
 
-            entityNormal = Point.ZVector;
+            entityNormal = Math.Point.ZVector;
             depth = this.Depth;
             if (drawingSurface != null)
             {
@@ -867,7 +867,7 @@ namespace ValleLia.Primitives
                 topFace.Reverse();
             }
             bottomFace = topFace.Clone();
-            Point point;
+            Math.Point point;
             // The second ring is offset by Depth, which has already been scaled by the surface,
             // along the transformed normal. It therefore follows the same view transform as the
             // first ring.
@@ -931,10 +931,10 @@ namespace ValleLia.Primitives
                             {
                                 // A triangle is passed to AddHatch as a quad with its last corner
                                 // duplicated.
-                                Point point7 = topFace[topFaceIndices[istep]];
-                                Point point6 = topFace[topFaceIndices[istep]];
-                                Point point5 = topFace[topFaceIndices[istep - 1]];
-                                Point point4 = topFace[topFaceIndices[istep - 2]];
+                                Math.Point point7 = topFace[topFaceIndices[istep]];
+                                Math.Point point6 = topFace[topFaceIndices[istep]];
+                                Math.Point point5 = topFace[topFaceIndices[istep - 1]];
+                                Math.Point point4 = topFace[topFaceIndices[istep - 2]];
                                 gdiItem.AddHatch(point4, point5, point6, point7, hatchingStyle);
                                 istep = (istep + 3);
                             }
@@ -951,10 +951,10 @@ namespace ValleLia.Primitives
                             istep2 = 2;
                             do
                             {
-                                Point point3 = bottomFace[bottomFaceIndices[istep2]];
-                                Point point2 = bottomFace[bottomFaceIndices[istep2]];
-                                Point point7 = bottomFace[bottomFaceIndices[istep2 - 1]];
-                                Point point6 = bottomFace[bottomFaceIndices[istep2 - 2]];
+                                Math.Point point3 = bottomFace[bottomFaceIndices[istep2]];
+                                Math.Point point2 = bottomFace[bottomFaceIndices[istep2]];
+                                Math.Point point7 = bottomFace[bottomFaceIndices[istep2 - 1]];
+                                Math.Point point6 = bottomFace[bottomFaceIndices[istep2 - 2]];
                                 gdiItem.AddHatch(point6, point7, point2, point3, hatchingStyle);
                                 istep2 = (istep2 + 3);
                             }
@@ -1044,16 +1044,16 @@ namespace ValleLia.Primitives
                     points.Reverse();
                 }
                 arrayOfPointsOfTopFace = points.Clone();
-                Point moveVector;
-                moveVector = Point.ZVector * this.Depth;
+                Math.Point moveVector;
+                moveVector = Math.Point.ZVector * this.Depth;
                 arrayOfPointsOfTopFace.Move(moveVector);
-                Point normal, normal2;
+                Math.Point normal, normal2;
 
                 // The base ring is added with a downward normal and the Depth-raised ring with an
                 // upward one. This gives indices 0..n-1 for the bottom and n..2n-1 for the top.
-                normal2 = -Point.ZVector;
+                normal2 = -Math.Point.ZVector;
                 shadingItem.AddVertex(points, normal2);
-                normal = Point.ZVector;
+                normal = Math.Point.ZVector;
                 shadingItem.AddVertex(arrayOfPointsOfTopFace, normal);
                 faceIndices = new Point2DArray(points).DivideTriangle();
                 pointCount = (Int16)points.Count;
@@ -1089,8 +1089,8 @@ namespace ValleLia.Primitives
                 vertexIndex = (Int16)(pointCount * 2);
                 // These first two vertices are extra, so the first side quad starts at index 2n +
                 // 2 once vertexIndex has been advanced by 2.
-                shadingItem.AddVertex(points[0], Point.Empty);
-                shadingItem.AddVertex(arrayOfPointsOfTopFace[0], Point.Empty);
+                shadingItem.AddVertex(points[0], Math.Point.Empty);
+                shadingItem.AddVertex(arrayOfPointsOfTopFace[0], Math.Point.Empty);
                 istep = 0;
                 sideCount = pointCount;
                 if (0 < sideCount)
@@ -1109,15 +1109,15 @@ namespace ValleLia.Primitives
                         {
                             nextIndex = istep + 1;
                         }
-                        shadingItem.AddVertex(points[istep], Point.Empty);
-                        shadingItem.AddVertex(arrayOfPointsOfTopFace[istep], Point.Empty);
+                        shadingItem.AddVertex(points[istep], Math.Point.Empty);
+                        shadingItem.AddVertex(arrayOfPointsOfTopFace[istep], Math.Point.Empty);
                         vertexIndex = (Int16)(vertexIndex + 2);
                         if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType))
                         {
                             shadingItem.AddLine(vertexIndex, (Int16)(vertexIndex + 1));
                         }
-                        shadingItem.AddVertex(points[nextIndex], Point.Empty);
-                        shadingItem.AddVertex(arrayOfPointsOfTopFace[nextIndex], Point.Empty);
+                        shadingItem.AddVertex(points[nextIndex], Math.Point.Empty);
+                        shadingItem.AddVertex(arrayOfPointsOfTopFace[nextIndex], Math.Point.Empty);
                         shadingItem.AddTriangle(vertexIndex, (Int16)(vertexIndex + 2), (Int16)(vertexIndex + 3), (Int16)(vertexIndex + 1));
                         vertexIndex = (Int16)(vertexIndex + 2);
                         istep = (istep + 1);
@@ -1149,20 +1149,20 @@ namespace ValleLia.Primitives
             PrimitiveList plist;
             PrimitiveCreator cprim;
             PrimitiveCreator cprim2;
-            Rectangle.ContainsRes contains;
+            Math.Rectangle.ContainsRes contains;
             Box box;
             PointArray topFaceVertexs = null;
-            Point normal;
-            Point point;
-            Point point2;
-            Point point3;
-            Point point4;
-            Point normal2;
+            Math.Point normal;
+            Math.Point point;
+            Math.Point point2;
+            Math.Point point3;
+            Math.Point point4;
+            Math.Point normal2;
             Int32 istep, istep2;
             PointArray clonedBottomFace = null;
-            Point point6;
-            Point point7;
-            Point point8;
+            Math.Point point6;
+            Math.Point point7;
+            Math.Point point8;
             List<Int16> topFaceIndices;
             List<Int16> bottomFaceIndices;
             Single fPitch;
@@ -1178,9 +1178,9 @@ namespace ValleLia.Primitives
             clonedPrimitive.Move(drawingSurface.TransformOffset);
             box = clonedPrimitive.GetBoundingBox();
             contains = explode2DSettings.Range.Contains3D(box);
-            if (contains != Rectangle.ContainsRes.Outside)
+            if (contains != Math.Rectangle.ContainsRes.Outside)
             {
-                point = Point.ZVector * drawingSurface.TransformMatrix;
+                point = Math.Point.ZVector * drawingSurface.TransformMatrix;
                 // 下面の頂点リスト
                 topFaceVertexs = this.GetEdgePoints(drawingSurface);
                 topFaceVertexs.Move(drawingSurface.TransformOffset);
@@ -1236,7 +1236,7 @@ namespace ValleLia.Primitives
                                         point3 = topFaceVertexs[topFaceIndices[istep]];
                                         point2 = topFaceVertexs[topFaceIndices[istep]];
                                         point4 = topFaceVertexs[topFaceIndices[istep - 1]];
-                                        Point point9 = topFaceVertexs[topFaceIndices[istep - 2]];
+                                        Math.Point point9 = topFaceVertexs[topFaceIndices[istep - 2]];
                                         cprim2.AddHatch(point9, point4, point2, point3, hatchingStyle);
                                         istep = (istep + 3);
                                     }
@@ -1325,12 +1325,12 @@ namespace ValleLia.Primitives
             Int16 hatchIndex1, count;
             PointArray topFaceVertexs;
             PointArray bottomFaceVertexs;
-            PolygonMesh pm;
+            Math.PolygonMesh pm;
             ValleLia.Math.Mesh shape;
             PrimitiveList plist;
 
             plist = new PrimitiveList();
-            pm = new PolygonMesh();
+            pm = new Math.PolygonMesh();
             bottomFaceVertexs = new PointArray();
             topFaceVertexs = new PointArray();
             istep = 0;
@@ -1339,12 +1339,12 @@ namespace ValleLia.Primitives
                 do
                 {
                     Point2D item = this.vertexs[istep];
-                    Point point = new Point(item.X, item.Y, this.Height);
+                    Math.Point point = new Math.Point(item.X, item.Y, this.Height);
                     bottomFaceVertexs.Add(point);
                     // The top ring is placed exactly 1.0 above Height, not Depth above it. The
                     // solid built here therefore always has a thickness of 1.0 whatever Depth
                     // holds.
-                    Point point2 = new Point(item.X, item.Y, (this.Height + 1.0));
+                    Math.Point point2 = new Math.Point(item.X, item.Y, (this.Height + 1.0));
                     topFaceVertexs.Add(point2);
                     istep++;
                 }
@@ -1477,9 +1477,9 @@ namespace ValleLia.Primitives
         /// 図形を移動する
         /// </summary>
         /// <param name="vector"></param>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
-            Point point;
+            Math.Point point;
             PointArray edges;
             Point2DArray newVertexs;
 
@@ -1503,12 +1503,12 @@ namespace ValleLia.Primitives
         {
             PointArray edges;
             Point2DArray newVertexs;
-            Point point;
-            Point normalVector;
+            Math.Point point;
+            Math.Point normalVector;
 
             edges = this.GetEdgePoints();
-            normalVector = Point.ZVector * mat;
-            point = Point.ZVector;
+            normalVector = Math.Point.ZVector * mat;
+            point = Math.Point.ZVector;
             // The outline is rotated only when the floor's Z axis stays upright. Any other
             // rotation leaves the vertices unchanged, because a tilted floor cannot be
             // represented.
@@ -1674,7 +1674,7 @@ namespace ValleLia.Primitives
         /// <param name="axis"></param>
         /// <param name="targetName"></param>
         /// <param name="parameter"></param>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, String targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, String targetName, SettingsProvider parameter)
         {
         }
 
@@ -1818,13 +1818,13 @@ namespace ValleLia.Primitives
         /// 図形の基準となる点を取得する
         /// </summary>
         /// <returns>基準点</returns>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             Point2D pointsOfCenter;
-            Point cpoint;
-            Point verticalVector;
+            Math.Point cpoint;
+            Math.Point verticalVector;
 
-            verticalVector = Point.ZVector * this.Height;
+            verticalVector = Math.Point.ZVector * this.Height;
             // The base point is the 2D vertex centre lifted to Height, and it anchors the polyface
             // and the bounding planes.
             pointsOfCenter = this.vertexs.CenterPoint;

@@ -25,11 +25,11 @@ namespace ValleLia.Primitives
 
         public uint CGColor;
 
-        public Point Point;
+        public Math.Point Point;
 
-        public Point Normal;
+        public Math.Point Normal;
 
-        public Point Vector;
+        public Math.Point Vector;
 
         private Point2DArray vertices;
 
@@ -68,11 +68,11 @@ namespace ValleLia.Primitives
             get { return true; }
         }
 
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                Point result = Point.Cross(Normal, Vector);
+                Math.Point result = Point.Cross(Normal, Vector);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -101,10 +101,10 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Point get_Vertex(int index)
+        public Math.Point get_Vertex(int index)
         {
             Point2D point = vertices[index];
-            Point result = ToAbsolutePoint(point);
+            Math.Point result = ToAbsolutePoint(point);
             GC.KeepAlive(this);
             return result;
         }
@@ -130,7 +130,7 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Point PatternBasePoint
+        public Math.Point PatternBasePoint
         {
             get { return ToAbsolutePoint(patternBasePoint); }
             set
@@ -169,7 +169,7 @@ namespace ValleLia.Primitives
         /// Negative radii are stored as zero, here and in the indexer and the Add and Insert
         /// methods; a zero radius means a sharp corner.
         /// </summary>
-        public void SetVertex(int index, Point vertex, double radius)
+        public void SetVertex(int index, Math.Point vertex, double radius)
         {
             double revisedRadius = radius;
             Point2D point = ToRelativePoint(vertex);
@@ -185,14 +185,14 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public void SetVertex(int index, Point vertex)
+        public void SetVertex(int index, Math.Point vertex)
         {
             Point2D point = ToRelativePoint(vertex);
             vertices[index] = point;
             GC.KeepAlive(this);
         }
 
-        public void AddVertex(Point vertex, double radius)
+        public void AddVertex(Math.Point vertex, double radius)
         {
             if (radius < 0.0)
             {
@@ -205,12 +205,12 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public void AddVertex(Point vertex)
+        public void AddVertex(Math.Point vertex)
         {
             AddVertex(vertex, 0.0);
         }
 
-        public void InsertVertex(int index, Point vertex, double radius)
+        public void InsertVertex(int index, Math.Point vertex, double radius)
         {
             if (radius < 0.0)
             {
@@ -223,7 +223,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public void InsertVertex(int index, Point vertex)
+        public void InsertVertex(int index, Math.Point vertex)
         {
             InsertVertex(index, vertex, 0.0);
         }
@@ -311,9 +311,9 @@ namespace ValleLia.Primitives
             int prevIndex = 0;
             PointArray absolutePoints = ToAbsolutePoints(vertices);
             double[] revisedRadiuses = GetRevisedRadiuses();
-            Point bisector = default(Point);
-            Point toNext = default(Point);
-            Point toPrev = default(Point);
+            Math.Point bisector = default(Math.Point);
+            Math.Point toNext = default(Math.Point);
+            Math.Point toPrev = default(Math.Point);
             PointArray result = absolutePoints.Clone();
             i = 0;
             if (0 >= absolutePoints.Count)
@@ -351,15 +351,15 @@ namespace ValleLia.Primitives
                     // For parallel edges there is no bisector, so the vertex is kept.
                     if (!Point.IsParallel(toPrev, toNext))
                     {
-                        Point nextUnit = toNext.UnitVector();
-                        Point prevUnit = toPrev.UnitVector();
-                        Point bisectorSum = prevUnit + nextUnit;
+                        Math.Point nextUnit = toNext.UnitVector();
+                        Math.Point prevUnit = toPrev.UnitVector();
+                        Math.Point bisectorSum = prevUnit + nextUnit;
                         bisector = bisectorSum.UnitVector();
                         double cornerAngle = Point.Angle(toPrev, toNext);
-                        Point toCenter = bisector * revisedRadiuses[i] / System.Math.Sin(Angle.ToRadian(cornerAngle * 0.5));
-                        Point center = absolutePoints[i] + toCenter;
-                        Point toArc = bisector * revisedRadiuses[i];
-                        Point arcMiddle = center - toArc;
+                        Math.Point toCenter = bisector * revisedRadiuses[i] / System.Math.Sin(Angle.ToRadian(cornerAngle * 0.5));
+                        Math.Point center = absolutePoints[i] + toCenter;
+                        Math.Point toArc = bisector * revisedRadiuses[i];
+                        Math.Point arcMiddle = center - toArc;
                         result[i] = arcMiddle;
                     }
                 }
@@ -436,13 +436,13 @@ namespace ValleLia.Primitives
                         }
                         else
                         {
-                            Point corner = absolutePoints[i];
+                            Math.Point corner = absolutePoints[i];
                             pointArray.Add(corner);
                         }
                     }
                     else
                     {
-                        Point corner = absolutePoints[i];
+                        Math.Point corner = absolutePoints[i];
                         pointArray.Add(corner);
                     }
 
@@ -475,7 +475,7 @@ namespace ValleLia.Primitives
         /// Splits the hatch pairs into lines and dots; the pairs with equal ends become entries in
         /// points.
         /// </summary>
-        public void GetHatchLinesAndPoints(List<ValleLia.Math.Line> lines, List<Point> points)
+        public void GetHatchLinesAndPoints(List<ValleLia.Math.Line> lines, List<Math.Point> points)
         {
             lines.Clear();
             points.Clear();
@@ -488,17 +488,17 @@ namespace ValleLia.Primitives
                 {
                     do
                     {
-                        Point end = hatchPoints[i + 1];
-                        Point start = hatchPoints[i];
+                        Math.Point end = hatchPoints[i + 1];
+                        Math.Point start = hatchPoints[i];
                         if (start.IsNearXY(end))
                         {
-                            Point item = hatchPoints[i];
+                            Math.Point item = hatchPoints[i];
                             points.Add(item);
                         }
                         else
                         {
-                            Point e = hatchPoints[i + 1];
-                            Point s = hatchPoints[i];
+                            Math.Point e = hatchPoints[i + 1];
+                            Math.Point s = hatchPoints[i];
                             ValleLia.Math.Line line = new ValleLia.Math.Line(s, e);
                             lines.Add(line);
                         }
@@ -530,14 +530,14 @@ namespace ValleLia.Primitives
                     GC.KeepAlive(this);
                     if (vertexIndex == currentCount - 1)
                     {
-                        Point end = get_Vertex(0);
-                        Point start = get_Vertex(vertexIndex);
+                        Math.Point end = get_Vertex(0);
+                        Math.Point start = get_Vertex(vertexIndex);
                         outerlines.Add(new ValleLia.Math.Line(start, end));
                     }
                     else
                     {
-                        Point end = get_Vertex(vertexIndex + 1);
-                        Point start = get_Vertex(vertexIndex);
+                        Math.Point end = get_Vertex(vertexIndex + 1);
+                        Math.Point start = get_Vertex(vertexIndex);
                         outerlines.Add(new ValleLia.Math.Line(start, end));
                     }
 
@@ -581,19 +581,19 @@ namespace ValleLia.Primitives
                         }
 
                         ValleLia.Math.Arc arc = default(ValleLia.Math.Arc);
-                        Point nextPoint = absolutePoints[nextIndex];
-                        Point currentPoint = absolutePoints[i];
-                        Point prevPoint = absolutePoints[prevIndex];
+                        Math.Point nextPoint = absolutePoints[nextIndex];
+                        Math.Point currentPoint = absolutePoints[i];
+                        Math.Point prevPoint = absolutePoints[prevIndex];
                         if (arc.SetArc(prevPoint, currentPoint, nextPoint, revisedRadiuses[i]))
                         {
                             hasArc = true;
                             EdgeInfo edgeInfo = new EdgeInfo();
                             edgeInfo.Arc = arc;
-                            Point[] arcEdges = new Point[2];
+                            Math.Point[] arcEdges = new Math.Point[2];
                             arcEdges[0] = arc.S;
                             arcEdges[1] = arc.E;
                             edgeInfo.Edges.Add(arcEdges);
-                            Point direction = absolutePoints[nextIndex] - absolutePoints[i];
+                            Math.Point direction = absolutePoints[nextIndex] - absolutePoints[i];
                             // The two arc ends are ordered along the direction to the next vertex,
                             // so Edges[1] is the end that joins the next edge.
                             edgeInfo.Edges.Sort(direction);
@@ -607,7 +607,7 @@ namespace ValleLia.Primitives
                     if (!added)
                     {
                         EdgeInfo cornerInfo = new EdgeInfo();
-                        Point[] cornerEdges = new Point[2];
+                        Math.Point[] cornerEdges = new Math.Point[2];
                         cornerEdges[0] = absolutePoints[i];
                         cornerEdges[1] = absolutePoints[i];
                         cornerInfo.Edges.Add(cornerEdges);
@@ -641,8 +641,8 @@ namespace ValleLia.Primitives
                             outerRoundedlines.Add(arc);
                         }
 
-                        Point end = edgeInfos[nextIndex].Edges[0];
-                        Point start = edgeInfos[i].Edges[1];
+                        Math.Point end = edgeInfos[nextIndex].Edges[0];
+                        Math.Point start = edgeInfos[i].Edges[1];
                         ValleLia.Math.Line line = new ValleLia.Math.Line(start, end);
                         // The joining line is skipped when two arcs meet, which happens when both
                         // radii were cut to half the edge.
@@ -671,7 +671,7 @@ namespace ValleLia.Primitives
                         // moved to world space.
                         ValleLia.Math.Circle openingCircle = OpeningList.GetOpeningCircle(i, Vector, Normal);
                         Point2D center2D = openingCircle.Center.ToPoint2D();
-                        Point center = ToAbsolutePoint(center2D);
+                        Math.Point center = ToAbsolutePoint(center2D);
                         openingCircle.Center = center;
                         ValueType[] circleItems = new ValueType[1] { openingCircle };
                         openinglines.Add(circleItems);
@@ -687,15 +687,15 @@ namespace ValleLia.Primitives
                             {
                                 if (pointIndex == openingPoints2D.Count - 1)
                                 {
-                                    Point end = ToAbsolutePoint(openingPoints2D[0]);
-                                    Point start = ToAbsolutePoint(openingPoints2D[pointIndex]);
+                                    Math.Point end = ToAbsolutePoint(openingPoints2D[0]);
+                                    Math.Point start = ToAbsolutePoint(openingPoints2D[pointIndex]);
                                     ValleLia.Math.Line line = new ValleLia.Math.Line(start, end);
                                     openingItems.Add(line);
                                 }
                                 else
                                 {
-                                    Point end = ToAbsolutePoint(openingPoints2D[pointIndex + 1]);
-                                    Point start = ToAbsolutePoint(openingPoints2D[pointIndex]);
+                                    Math.Point end = ToAbsolutePoint(openingPoints2D[pointIndex + 1]);
+                                    Math.Point start = ToAbsolutePoint(openingPoints2D[pointIndex]);
                                     ValleLia.Math.Line line = new ValleLia.Math.Line(start, end);
                                     openingItems.Add(line);
                                 }
@@ -743,15 +743,15 @@ namespace ValleLia.Primitives
                             GC.KeepAlive(this);
                             if (i == currentCount - 1)
                             {
-                                Point end = get_Vertex(0);
-                                Point start = get_Vertex(i);
+                                Math.Point end = get_Vertex(0);
+                                Math.Point start = get_Vertex(i);
                                 ValleLia.Math.Line shape = new ValleLia.Math.Line(start, end);
                                 line.Shape = shape;
                             }
                             else
                             {
-                                Point end = get_Vertex(i + 1);
-                                Point start = get_Vertex(i);
+                                Math.Point end = get_Vertex(i + 1);
+                                Math.Point start = get_Vertex(i);
                                 ValleLia.Math.Line shape = new ValleLia.Math.Line(start, end);
                                 line.Shape = shape;
                             }
@@ -818,11 +818,11 @@ namespace ValleLia.Primitives
         /// Moves the hatch but keeps the pattern where it is in the world: the base point is stored
         /// relative to Point, so it is captured before the move and converted back after it.
         /// </summary>
-        public void MoveWithoutPattern(Point vector)
+        public void MoveWithoutPattern(Math.Point vector)
         {
-            Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
-            Point point = this.Point;
-            Point moved = point + vector;
+            Math.Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
+            Math.Point point = this.Point;
+            Math.Point moved = point + vector;
             this.Point = moved;
             Point2D relativeBasePoint = ToRelativePoint(absoluteBasePoint);
             patternBasePoint = relativeBasePoint;
@@ -835,9 +835,9 @@ namespace ValleLia.Primitives
         /// </summary>
         public void RotateWithoutPattern(Matrix mat)
         {
-            Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
-            Point oldNormal = Normal;
-            Point oldVector = Vector;
+            Math.Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
+            Math.Point oldNormal = Normal;
+            Math.Point oldVector = Vector;
             this.Point = this.Point * mat;
             Normal = Normal * mat;
             Vector = Vector * mat;
@@ -881,19 +881,19 @@ namespace ValleLia.Primitives
         public void ReverseWithoutPattern([MarshalAs(UnmanagedType.U1)] bool x, [MarshalAs(UnmanagedType.U1)] bool y,
             [MarshalAs(UnmanagedType.U1)] bool z)
         {
-            Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
-            Point oldYVector = YVector;
-            Point point = this.Point;
+            Math.Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
+            Math.Point oldYVector = YVector;
+            Math.Point point = this.Point;
             point.Reverse(x, y, z);
             this.Point = point;
-            Point normal = Normal;
+            Math.Point normal = Normal;
             normal.Reverse(x, y, z);
             Normal = normal;
-            Point vector = Vector;
+            Math.Point vector = Vector;
             vector.Reverse(x, y, z);
             Vector = vector;
             oldYVector.Reverse(x, y, z);
-            Point newYVector = YVector;
+            Math.Point newYVector = YVector;
             if (Point.Valvavan(oldYVector, newYVector) < 0.0)
             {
                 vertices.Reverse(false, true);
@@ -929,7 +929,7 @@ namespace ValleLia.Primitives
                     {
                         ValleLia.Math.Circle openingCircle = OpeningList.GetOpeningCircle(i, Vector, Normal);
                         Point2D center2D = openingCircle.Center.ToPoint2D();
-                        Point center = ToAbsolutePoint(center2D);
+                        Math.Point center = ToAbsolutePoint(center2D);
                         openingCircle.Center = center;
                         if (includeCircleBounds)
                         {
@@ -1055,7 +1055,7 @@ namespace ValleLia.Primitives
             i = 0;
             while (i < combinedOpeningEdgePoints.Length)
             {
-                foreach (Point item in combinedOpeningEdgePoints[i])
+                foreach (Math.Point item in combinedOpeningEdgePoints[i])
                 {
                     if (!crossedPoints.Contains(item) && !outerPoints.Contains(item))
                     {
@@ -1092,7 +1092,7 @@ namespace ValleLia.Primitives
             {
                 circle = OpeningList.GetOpeningCircle(index, Vector, Normal);
                 Point2D center2D = circle.Center.ToPoint2D();
-                Point center = ToAbsolutePoint(center2D);
+                Math.Point center = ToAbsolutePoint(center2D);
                 circle.Center = center;
             }
             else
@@ -1109,7 +1109,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Radii of 0.001 or below are ignored without any signal.
         /// </summary>
-        public void AddOpening(Point center, double radius)
+        public void AddOpening(Math.Point center, double radius)
         {
             int isValid;
             if (radius > 0.001)
@@ -1161,7 +1161,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public void SetOpeningCircle(int index, Point center, double radius)
+        public void SetOpeningCircle(int index, Math.Point center, double radius)
         {
             int isValid;
             if (index >= 0 && index < OpeningList.Count())
@@ -1317,7 +1317,7 @@ namespace ValleLia.Primitives
                     {
                         ValleLia.Math.Circle circle = OpeningList.GetOpeningCircle(i, Vector, Normal);
                         Point2D center2D = circle.Center.ToPoint2D();
-                        Point center = ToAbsolutePoint(center2D);
+                        Math.Point center = ToAbsolutePoint(center2D);
                         circle.Center = center;
                         openingPoints = ToRelativePoints(circle.Divide(Calc.DefaultDivideSetting));
                     }
@@ -1405,12 +1405,12 @@ namespace ValleLia.Primitives
         /// Point as the origin; these four helpers convert between that form and world space.
         /// Changing Point, Normal or Vector moves every stored shape with it.
         /// </summary>
-        private Point ToAbsolutePoint(Point2D point)
+        private Math.Point ToAbsolutePoint(Point2D point)
         {
             Matrix mat = Matrix.FromPlane(Normal, Vector);
-            Point point3D = point.op_Implicit();
-            Point transformed = point3D * mat;
-            Point result = this.Point + transformed;
+            Math.Point point3D = point.op_Implicit();
+            Math.Point transformed = point3D * mat;
+            Math.Point result = this.Point + transformed;
             GC.KeepAlive(this);
             return result;
         }
@@ -1422,9 +1422,9 @@ namespace ValleLia.Primitives
             pointArray = new PointArray(points.Count);
             foreach (Point2D item in points)
             {
-                Point point = item.op_Implicit();
-                Point transformed = point * mat;
-                Point absolute = this.Point + transformed;
+                Math.Point point = item.op_Implicit();
+                Math.Point transformed = point * mat;
+                Math.Point absolute = this.Point + transformed;
                 pointArray.Add(absolute);
             }
 
@@ -1432,10 +1432,10 @@ namespace ValleLia.Primitives
             return pointArray;
         }
 
-        private Point2D ToRelativePoint(Point point)
+        private Point2D ToRelativePoint(Math.Point point)
         {
             Point2D point2D = default(Point2D);
-            Point relative = default(Point);
+            Math.Point relative = default(Math.Point);
             Matrix mat = Matrix.ToPlane(Normal, Vector);
             relative = (point - this.Point) * mat;
             point2D = new Point2D(relative.X, relative.Y);
@@ -1450,9 +1450,9 @@ namespace ValleLia.Primitives
             Point2D point2D = default(Point2D);
             Matrix mat = Matrix.ToPlane(Normal, Vector);
             point2DArray = new Point2DArray(points.Count);
-            foreach (Point item in points)
+            foreach (Math.Point item in points)
             {
-                Point point = (item - this.Point) * mat;
+                Math.Point point = (item - this.Point) * mat;
                 point2D = new Point2D(point.X, point.Y);
                 point2DArray.Add(point2D);
             }
@@ -1506,10 +1506,10 @@ namespace ValleLia.Primitives
 
                         Point2D current = vertices[i];
                         Point2D toPrev2D = vertices[prevIndex] - current;
-                        Point toPrev = toPrev2D.op_Implicit();
+                        Math.Point toPrev = toPrev2D.op_Implicit();
                         Point2D current2 = vertices[i];
                         Point2D toNext2D = vertices[nextIndex] - current2;
-                        Point toNext = toNext2D.op_Implicit();
+                        Math.Point toNext = toNext2D.op_Implicit();
                         if (!Point.IsParallel(toPrev, toNext))
                         {
                             angles[i] = Point.Angle(toPrev, toNext);
@@ -1622,19 +1622,19 @@ namespace ValleLia.Primitives
                 Matrix fromPlane = Matrix.FromPlane(Normal, Vector);
                 // Rotating into plane coordinates lets every later intersection test use XY only.
                 boundary.Rotate(toPlane);
-                Point minimum = boundary.Minimum();
-                Point maximum = boundary.Maximum();
+                Math.Point minimum = boundary.Minimum();
+                Math.Point maximum = boundary.Maximum();
                 // Axis-aligned box around the boundary in plane space; a hatch line that misses
                 // this box cannot meet the boundary, which is what stops the sweep in each
                 // direction.
                 PointArray range = new PointArray();
-                Point corner1 = new Point(minimum.X, minimum.Y, 0.0);
+                Math.Point corner1 = new Math.Point(minimum.X, minimum.Y, 0.0);
                 range.Add(corner1);
-                Point corner2 = new Point(minimum.X, maximum.Y, 0.0);
+                Math.Point corner2 = new Math.Point(minimum.X, maximum.Y, 0.0);
                 range.Add(corner2);
-                Point corner3 = new Point(maximum.X, maximum.Y, 0.0);
+                Math.Point corner3 = new Math.Point(maximum.X, maximum.Y, 0.0);
                 range.Add(corner3);
-                Point corner4 = new Point(maximum.X, minimum.Y, 0.0);
+                Math.Point corner4 = new Math.Point(maximum.X, minimum.Y, 0.0);
                 range.Add(corner4);
                 List<Pattern> list;
                 // With DoublePattern each pattern is repeated turned by 90 degrees, for example a
@@ -1671,10 +1671,10 @@ namespace ValleLia.Primitives
                         // Line direction is the pattern angle plus the overall PatternAngle; the
                         // offset is turned only by PatternAngle because it is already stored in
                         // the pattern's own frame.
-                        Point direction = Point.XVector;
+                        Math.Point direction = Point.XVector;
                         direction.RotateZ(current.Angle);
                         direction.RotateZ(PatternAngle);
-                        Point offset = current.Offset.op_Implicit();
+                        Math.Point offset = current.Offset.op_Implicit();
                         offset.RotateZ(PatternAngle);
                         offset = offset * PatternScale;
                         // A zero offset, or one parallel to the lines, would put every line on the
@@ -1682,36 +1682,36 @@ namespace ValleLia.Primitives
                         // skipped.
                         if (!offset.IsNear() && !direction.IsParallel(offset))
                         {
-                            Point origin = current.BasePoint.op_Implicit();
+                            Math.Point origin = current.BasePoint.op_Implicit();
                             origin.RotateZ(PatternAngle);
                             origin = origin * PatternScale;
-                            Point patternOrigin = ToAbsolutePoint(patternBasePoint) * toPlane;
+                            Math.Point patternOrigin = ToAbsolutePoint(patternBasePoint) * toPlane;
                             origin = origin + patternOrigin;
                             // Moves the origin a whole number of offsets toward the line through
                             // the box centre. The lines stay on the same grid, but the sweeps
                             // start near the middle and take fewer steps. Truncation keeps the
                             // shift an integer multiple, so for example 7.6 offsets becomes a
                             // shift of 7.
-                            Point center = new Point((maximum.X + minimum.X) * 0.5,
+                            Math.Point center = new Math.Point((maximum.X + minimum.X) * 0.5,
                                 (maximum.Y + minimum.Y) * 0.5, 0.0);
-                            Point crossPoint = default(Point);
-                            Point offsetEnd = origin + offset;
-                            Point directionEnd = center + direction;
+                            Math.Point crossPoint = default(Math.Point);
+                            Math.Point offsetEnd = origin + offset;
+                            Math.Point directionEnd = center + direction;
                             if (ValleLia.Math.Line.GetCrossPointXY(center, directionEnd, origin, offsetEnd, ref crossPoint))
                             {
-                                Point toCross = crossPoint - origin;
+                                Math.Point toCross = crossPoint - origin;
                                 // The sign of the valvavan product picks whether the cross point lies
                                 // behind or ahead of the origin along the offset.
                                 if (Point.Valvavan(offset, toCross) < 0.0)
                                 {
                                     double count = toCross.LengthXY() / offset.LengthXY();
-                                    Point shift = offset * System.Math.Truncate(count);
+                                    Math.Point shift = offset * System.Math.Truncate(count);
                                     origin = origin - shift;
                                 }
                                 else
                                 {
                                     double count = toCross.LengthXY() / offset.LengthXY();
-                                    Point shift = offset * System.Math.Truncate(count);
+                                    Math.Point shift = offset * System.Math.Truncate(count);
                                     origin = origin + shift;
                                 }
                             }
@@ -1732,7 +1732,7 @@ namespace ValleLia.Primitives
                             }
 
                             PointArray crossPoints = new PointArray();
-                            Point linePoint = origin;
+                            Math.Point linePoint = origin;
                             // Draws the line through the origin first, then sweeps forward and
                             // backward by one offset at a time. Each sweep stops at the first line
                             // that misses the box or when the point limit is passed.
@@ -1787,7 +1787,7 @@ namespace ValleLia.Primitives
 
                 // Plane-space points are given the plane's Z before rotating back, so the hatch
                 // lies on the hatch plane and not on Z = 0.
-                Point planeOrigin = this.Point * toPlane;
+                Math.Point planeOrigin = this.Point * toPlane;
                 hatchPoints.ZClear(planeOrigin.Z);
                 hatchPoints.Rotate(fromPlane);
                 // Openings are cut in relative coordinates after the lines are back in world
@@ -1827,7 +1827,7 @@ namespace ValleLia.Primitives
         /// offset is the span start's distance from the line's base point, so dashes stay in step
         /// across spans and across openings.
         /// </summary>
-        private void GetHatchLinePoints(Point sp, Point ep, Point v, double[] lineStyle, double offset,
+        private void GetHatchLinePoints(Math.Point sp, Math.Point ep, Math.Point v, double[] lineStyle, double offset,
             PointArray results)
         {
             int styleIndex = 0;
@@ -1880,7 +1880,7 @@ namespace ValleLia.Primitives
                         } while (position >= System.Math.Abs(lineStyle[styleIndex]));
                     }
 
-                    Point point = sp;
+                    Math.Point point = sp;
                     double remaining = System.Math.Abs(lineStyle[styleIndex]) - position;
                     bool isGap = lineStyle[styleIndex] < 0.0;
                     if (results.Count <= HatchPointLimit)
@@ -1908,8 +1908,8 @@ namespace ValleLia.Primitives
                                     return;
                                 }
 
-                                Point step = v * remaining;
-                                Point nextPoint = point + step;
+                                Math.Point step = v * remaining;
+                                Math.Point nextPoint = point + step;
                                 if (!isGap)
                                 {
                                     results.Add(point);
@@ -1954,7 +1954,7 @@ namespace ValleLia.Primitives
         /// inside the boundary. The start offset has a sign, so spans behind the base point line up
         /// with those ahead of it.
         /// </summary>
-        private void GetHatchLinePoints(PointArray crossPoints, Point p, Point v, double[] lineStyle,
+        private void GetHatchLinePoints(PointArray crossPoints, Math.Point p, Math.Point v, double[] lineStyle,
             PointArray results)
         {
             int i = 0;
@@ -1964,21 +1964,21 @@ namespace ValleLia.Primitives
                 do
                 {
                     bool isReverse = false;
-                    Point toCross = crossPoints[i] - p;
+                    Math.Point toCross = crossPoints[i] - p;
                     v.IsParallelXY(toCross, ref isReverse);
                     if (isReverse)
                     {
-                        Point point = crossPoints[i];
+                        Math.Point point = crossPoints[i];
                         startOffset = -p.DistanceXY(point);
                     }
                     else
                     {
-                        Point point = crossPoints[i];
+                        Math.Point point = crossPoints[i];
                         startOffset = p.DistanceXY(point);
                     }
 
-                    Point ep = crossPoints[i + 1];
-                    Point sp = crossPoints[i];
+                    Math.Point ep = crossPoints[i + 1];
+                    Math.Point sp = crossPoints[i];
                     GetHatchLinePoints(sp, ep, v, lineStyle, startOffset, results);
                     i += 2;
                 } while (i < crossPoints.Count - 1);
@@ -1993,27 +1993,27 @@ namespace ValleLia.Primitives
         /// must count once if it crosses the boundary there and twice (or not at all) if it only
         /// touches it; otherwise the entry/exit pairing would shift by one.
         /// </summary>
-        private void GetCrossLines(PointArray pointArray, Point basePoint, Point vector,
+        private void GetCrossLines(PointArray pointArray, Math.Point basePoint, Math.Point vector,
             PointArray linePoints)
         {
             double startSide = 0.0;
             linePoints.Clear();
-            Point sideVector = vector;
+            Math.Point sideVector = vector;
             sideVector.RotateZ(90.0);
             bool onVertex = false;
-            Point vertexPoint = default(Point);
-            Point crossPoint = default(Point);
+            Math.Point vertexPoint = default(Math.Point);
+            Math.Point crossPoint = default(Math.Point);
             int prevIndex = pointArray.Count - 1;
             int index = 0;
             if (0 < pointArray.Count)
             {
                 do
                 {
-                    Point current = pointArray[index];
+                    Math.Point current = pointArray[index];
                     if (ValleLia.Math.Line.GetProjectPointOnSegmentInXY(pointArray[prevIndex], current, basePoint,
                             vector, ref crossPoint))
                     {
-                        Point currentPoint = pointArray[index];
+                        Math.Point currentPoint = pointArray[index];
                         // The line hits the end vertex of this edge. The edge's side relative to
                         // the line is stored so the next edge can decide whether this is a real
                         // crossing.
@@ -2021,20 +2021,20 @@ namespace ValleLia.Primitives
                         {
                             onVertex = true;
                             vertexPoint = crossPoint;
-                            Point prevPoint = pointArray[prevIndex];
-                            Point edge = pointArray[index] - prevPoint;
+                            Math.Point prevPoint = pointArray[prevIndex];
+                            Math.Point edge = pointArray[index] - prevPoint;
                             startSide = Point.Valvavan(sideVector, edge);
                         }
                         else
                         {
-                            Point prevPoint = pointArray[prevIndex];
+                            Math.Point prevPoint = pointArray[prevIndex];
                             // The hit is at the start vertex of this edge, seen already from the
                             // previous edge. It is only resolved when a vertex hit is pending.
                             if (crossPoint.IsNearXY(prevPoint))
                             {
                                 if (onVertex)
                                 {
-                                    Point edge = pointArray[index] - prevPoint;
+                                    Math.Point edge = pointArray[index] - prevPoint;
                                     double endSide = Point.Valvavan(sideVector, edge);
                                     if (crossPoint.IsNearXY(vertexPoint))
                                     {
@@ -2047,7 +2047,7 @@ namespace ValleLia.Primitives
                                     }
                                     else if (endSide > 0.0 && startSide > 0.0 || endSide < 0.0 && startSide < 0.0)
                                     {
-                                        Point between = crossPoint - vertexPoint;
+                                        Math.Point between = crossPoint - vertexPoint;
                                         if (Point.Valvavan(vector, between) < 0.0)
                                         {
                                             linePoints.Add(vertexPoint);
@@ -2087,8 +2087,8 @@ namespace ValleLia.Primitives
                     bool found = false;
                     while (next < pointArray.Count)
                     {
-                        Point lineEnd = basePoint + vector;
-                        Point nextPoint = pointArray[next];
+                        Math.Point lineEnd = basePoint + vector;
+                        Math.Point nextPoint = pointArray[next];
                         if (ValleLia.Math.Line.GetCrossPointXY(pointArray[prev], nextPoint, basePoint, lineEnd,
                                 ref crossPoint))
                         {
@@ -2105,13 +2105,13 @@ namespace ValleLia.Primitives
 
                     if (found)
                     {
-                        Point nextPoint = pointArray[next];
+                        Math.Point nextPoint = pointArray[next];
                         if (!crossPoint.IsNearXY(nextPoint))
                         {
-                            Point prevPoint = pointArray[prev];
+                            Math.Point prevPoint = pointArray[prev];
                             if (crossPoint.IsNearXY(prevPoint))
                             {
-                                Point edge = pointArray[next] - prevPoint;
+                                Math.Point edge = pointArray[next] - prevPoint;
                                 double endSide = Point.Valvavan(sideVector, edge);
                                 if (crossPoint.IsNearXY(vertexPoint))
                                 {
@@ -2122,7 +2122,7 @@ namespace ValleLia.Primitives
                                 }
                                 else if (endSide > 0.0 && startSide > 0.0 || endSide < 0.0 && startSide < 0.0)
                                 {
-                                    Point between = crossPoint - vertexPoint;
+                                    Math.Point between = crossPoint - vertexPoint;
                                     if (Point.Valvavan(vector, between) < 0.0)
                                     {
                                         linePoints.Add(vertexPoint);
@@ -2152,17 +2152,17 @@ namespace ValleLia.Primitives
         /// closing edge. Here it is used on the four-corner box.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool IsCross(PointArray points, Point p, Point v)
+        private bool IsCross(PointArray points, Math.Point p, Math.Point v)
         {
-            Point p2 = p + v;
-            Point crossPoint = default(Point);
+            Math.Point p2 = p + v;
+            Math.Point crossPoint = default(Math.Point);
             int lastIndex = points.Count - 1;
             int i = 0;
             if (0 < lastIndex)
             {
                 do
                 {
-                    Point next = points[i + 1];
+                    Math.Point next = points[i + 1];
                     if (ValleLia.Math.Line.GetCrossPointXY(points[i], next, p, p2, ref crossPoint))
                     {
                         if (ValleLia.Math.Line.IsOnLineXY(points[i], next, crossPoint))
@@ -2176,7 +2176,7 @@ namespace ValleLia.Primitives
                 } while (i < lastIndex);
             }
 
-            Point first = points[0];
+            Math.Point first = points[0];
             if (ValleLia.Math.Line.GetCrossPointXY(points[lastIndex], first, p, p2, ref crossPoint))
             {
                 if (ValleLia.Math.Line.IsOnLineXY(points[lastIndex], first, crossPoint))
@@ -2199,9 +2199,9 @@ namespace ValleLia.Primitives
             PointArray pointArray = new PointArray();
             while (i < points.Count - 1)
             {
-                Point start = points[i];
+                Math.Point start = points[i];
                 Point2D relativeStart = ToRelativePoint(start);
-                Point end = points[i + 1];
+                Math.Point end = points[i + 1];
                 Point2D relativeEnd = ToRelativePoint(end);
                 foreach (Point2DArray item in OpeningList.Cut(relativeStart, relativeEnd))
                 {
@@ -2239,8 +2239,8 @@ namespace ValleLia.Primitives
                     do
                     {
                         Matrix transformMatrix = drawingSurface.TransformMatrix;
-                        Point source = pointArray[i];
-                        Point item = source * transformMatrix;
+                        Math.Point source = pointArray[i];
+                        Math.Point item = source * transformMatrix;
                         pointArray[i] = item;
                         i++;
                     } while (i < pointArray.Count);
@@ -2252,18 +2252,18 @@ namespace ValleLia.Primitives
             {
                 do
                 {
-                    Point end = pointArray[index + 1];
-                    Point start = pointArray[index];
+                    Math.Point end = pointArray[index + 1];
+                    Math.Point start = pointArray[index];
                     if (start.IsNearXY(end))
                     {
-                        Point p = pointArray[index];
-                        Point p2 = pointArray[index];
+                        Math.Point p = pointArray[index];
+                        Math.Point p2 = pointArray[index];
                         pointItem.AddLine(p2, p);
                     }
                     else
                     {
-                        Point lineEnd = pointArray[index + 1];
-                        Point lineStart = pointArray[index];
+                        Math.Point lineEnd = pointArray[index + 1];
+                        Math.Point lineStart = pointArray[index];
                         lineItem.AddLine(lineStart, lineEnd);
                     }
 
@@ -2704,25 +2704,25 @@ namespace ValleLia.Primitives
                     {
                         do
                         {
-                            Point end = hatchPoints[i + 1];
-                            Point start = hatchPoints[i];
+                            Math.Point end = hatchPoints[i + 1];
+                            Math.Point start = hatchPoints[i];
                             if (start.IsNear(end))
                             {
                                 int vertexIndex = shadingLineItem.VertexCount;
-                                Point valvavanStart = hatchPoints[i];
+                                Math.Point valvavanStart = hatchPoints[i];
                                 shadingLineItem.AddVertex(valvavanStart);
-                                Point valvavanSize = new Point(0.10000000149011612, 0.10000000149011612,
+                                Math.Point valvavanSize = new Math.Point(0.10000000149011612, 0.10000000149011612,
                                     0.10000000149011612);
-                                Point valvavanEnd = hatchPoints[i] + valvavanSize;
+                                Math.Point valvavanEnd = hatchPoints[i] + valvavanSize;
                                 shadingLineItem.AddVertex(valvavanEnd);
                                 shadingLineItem.AddLine((short)vertexIndex, (short)(vertexIndex + 1));
                             }
                             else
                             {
                                 int vertexIndex = shadingLineItem.VertexCount;
-                                Point lineStart = hatchPoints[i];
+                                Math.Point lineStart = hatchPoints[i];
                                 shadingLineItem.AddVertex(lineStart);
-                                Point lineEnd = hatchPoints[i + 1];
+                                Math.Point lineEnd = hatchPoints[i + 1];
                                 shadingLineItem.AddVertex(lineEnd);
                                 shadingLineItem.AddLine((short)vertexIndex, (short)(vertexIndex + 1));
                             }
@@ -2937,17 +2937,17 @@ namespace ValleLia.Primitives
                         // the projected direction, and dash lengths are scaled by how much the
                         // direction shortens.
                         Matrix rotation = Matrix.RotationV(Normal, PatternAngle);
-                        Point patternXVector = Vector * rotation;
+                        Math.Point patternXVector = Vector * rotation;
                         Matrix patternMatrix = Matrix.FromPlane(Normal, patternXVector);
                         List<Pattern> projectedPatterns = new List<Pattern>(patterns.Count);
                         foreach (Pattern pattern in patterns)
                         {
                             Matrix angleMatrix = Matrix.RotationZ(pattern.Angle);
-                            Point direction = Point.XVector * angleMatrix * patternMatrix;
-                            Point basePoint = new Point(pattern.BasePoint.X, pattern.BasePoint.Y, 0.0);
-                            Point projectedBasePoint = basePoint * patternMatrix;
-                            Point offset = new Point(pattern.Offset.X, pattern.Offset.Y, 0.0);
-                            Point projectedOffset = offset * patternMatrix;
+                            Math.Point direction = Point.XVector * angleMatrix * patternMatrix;
+                            Math.Point basePoint = new Math.Point(pattern.BasePoint.X, pattern.BasePoint.Y, 0.0);
+                            Math.Point projectedBasePoint = basePoint * patternMatrix;
+                            Math.Point offset = new Math.Point(pattern.Offset.X, pattern.Offset.Y, 0.0);
+                            Math.Point projectedOffset = offset * patternMatrix;
                             Pattern projectedPattern = new Pattern();
                             projectedPattern.Angle = direction.AngleXY();
                             projectedPattern.BasePoint = new Point2D(projectedBasePoint);
@@ -2987,7 +2987,7 @@ namespace ValleLia.Primitives
                                 hatch.PatternAngle = 0.0;
                                 // The base point is read from this hatch and converted into the
                                 // flat copy's frame, so the projected lines stay lined up.
-                                Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
+                                Math.Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
                                 hatch.patternBasePoint = hatch.ToRelativePoint(absoluteBasePoint);
                                 hatch.SetVertices(resultFaces[i].GetPoints());
                                 hatch.patterns.Clear();
@@ -3118,7 +3118,7 @@ namespace ValleLia.Primitives
                 do
                 {
                     Point2D point2D = vertices[i];
-                    Point point = point2D.op_Implicit();
+                    Math.Point point = point2D.op_Implicit();
                     searchPoints.AddPrimitivePoint(point, drawingSurface);
                     i++;
                 } while (i < vertices.Count);
@@ -3127,10 +3127,10 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
-            Point point = this.Point;
-            Point moved = point + vector;
+            Math.Point point = this.Point;
+            Math.Point moved = point + vector;
             this.Point = moved;
             GC.KeepAlive(this);
         }
@@ -3149,7 +3149,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void Scale(double scaleX, double scaleY, double scaleZ)
         {
-            Point point = this.Point;
+            Math.Point point = this.Point;
             point.Scale(scaleX, scaleY, scaleZ);
             this.Point = point;
             int i = 0;
@@ -3161,7 +3161,7 @@ namespace ValleLia.Primitives
                 do
                 {
                     Point2D vertex = vertices[i];
-                    Point relative = vertex.op_Implicit();
+                    Math.Point relative = vertex.op_Implicit();
                     relative = relative * fromPlane;
                     relative.Scale(scaleX, scaleY, scaleZ);
                     relative = relative * toPlane;
@@ -3181,7 +3181,7 @@ namespace ValleLia.Primitives
         public override void Scale(double scale)
         {
             int i = 0;
-            Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
+            Math.Point absoluteBasePoint = ToAbsolutePoint(patternBasePoint);
             this.Point = this.Point * scale;
             vertices.Scale(scale);
             i = 0;
@@ -3194,7 +3194,7 @@ namespace ValleLia.Primitives
                 } while (i < radiuses.Count);
             }
 
-            Point scaledBasePoint = absoluteBasePoint * scale;
+            Math.Point scaledBasePoint = absoluteBasePoint * scale;
             Point2D relativeBasePoint = ToRelativePoint(scaledBasePoint);
             patternBasePoint = relativeBasePoint;
             PatternScale = PatternScale * scale;
@@ -3205,15 +3205,15 @@ namespace ValleLia.Primitives
         public override void Reverse([MarshalAs(UnmanagedType.U1)] bool x, [MarshalAs(UnmanagedType.U1)] bool y,
             [MarshalAs(UnmanagedType.U1)] bool z)
         {
-            Point newYVector = default(Point);
-            Point oldYVector = YVector;
-            Point point = this.Point;
+            Math.Point newYVector = default(Math.Point);
+            Math.Point oldYVector = YVector;
+            Math.Point point = this.Point;
             point.Reverse(x, y, z);
             this.Point = point;
-            Point normal = Normal;
+            Math.Point normal = Normal;
             normal.Reverse(x, y, z);
             Normal = normal;
-            Point vector = Vector;
+            Math.Point vector = Vector;
             vector.Reverse(x, y, z);
             Vector = vector;
             oldYVector.Reverse(x, y, z);
@@ -3233,7 +3233,7 @@ namespace ValleLia.Primitives
             Point2D maximum = vertices.Maximum();
             ValleLia.Math.Box result = default(ValleLia.Math.Box);
             Point2D center2D = (minimum + maximum) / 2.0;
-            Point center = ToAbsolutePoint(center2D);
+            Math.Point center = ToAbsolutePoint(center2D);
             result.Center = center;
             result.Normal = Normal;
             result.Vector = Vector;
@@ -3327,7 +3327,7 @@ namespace ValleLia.Primitives
         {
         }
 
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis,
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis,
             string targetName, SettingsProvider parameter)
         {
         }
@@ -3399,10 +3399,10 @@ namespace ValleLia.Primitives
             CGColor = cgColor;
         }
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             Point2D point2D = vertices.CenterPoint;
-            Point result = ToAbsolutePoint(point2D);
+            Math.Point result = ToAbsolutePoint(point2D);
             GC.KeepAlive(this);
             return result;
         }

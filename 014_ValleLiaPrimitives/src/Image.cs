@@ -81,7 +81,7 @@ namespace ValleLia.Primitives
     /// <summary>
     /// The rectangle which locates the Image.
     /// </summary>
-    public Rectangle Shape;
+    public Math.Rectangle Shape;
 
     /// <summary>
     /// Whether it is shown in the top of other components.
@@ -271,7 +271,7 @@ namespace ValleLia.Primitives
     /// </summary>
     /// <param name="points">The clipping path.</param>
     /// <param name="vector">The clipping path of the point which is uninvolved in the plane is considered to project in the vector.</param>
-    public void SetClipPath(PointArray points, Point vector)
+    public void SetClipPath(PointArray points, Math.Point vector)
     {
       if (points == null)
       {
@@ -289,22 +289,22 @@ namespace ValleLia.Primitives
 
       this.ClipPath = new Point2DArray();
 
-      Point ep;
+      Math.Point ep;
       Point2D p = new Point2D();
 
       var baseVector = this.Shape.Vector;
       var baseYVector = this.Shape.YVector;
       var xDivisor = this.Shape.Width * 0.5;
       var yDivisor = this.Shape.Height * 0.5;
-      foreach (Point p3 in points)
+      foreach (Math.Point p3 in points)
       {
         ep = p3;
         // Points off the image plane are first projected onto it along the given vector, so their
         // height above the plane does not skew the normalized coordinates.
         ep = Plane.Project(this.Shape.Center, this.Shape.Normal, ep, vector);
         ep -= this.Shape.Center;
-        p.X = Point.Valvavan(baseVector, ep) / xDivisor;
-        p.Y = Point.Valvavan(baseYVector, ep) / yDivisor;
+        p.X = Math.Point.Valvavan(baseVector, ep) / xDivisor;
+        p.Y = Math.Point.Valvavan(baseYVector, ep) / yDivisor;
         this.ClipPath.Add(p);
       }
 
@@ -331,7 +331,7 @@ namespace ValleLia.Primitives
 
       this.ClipPath = new Point2DArray();
 
-      Point ep;
+      Math.Point ep;
       Point2D p = new Point2D();
 
       var baseVector = this.Shape.Vector;
@@ -339,12 +339,12 @@ namespace ValleLia.Primitives
       var xDivisor = this.Shape.Width * 0.5;
       var yDivisor = this.Shape.Height * 0.5;
 
-      foreach (Point p2 in points)
+      foreach (Math.Point p2 in points)
       {
         ep = p2;
         ep -= this.Shape.Center;
-        p.X = Point.Valvavan(baseVector, ep) / xDivisor;
-        p.Y = Point.Valvavan(baseYVector, ep) / yDivisor;
+        p.X = Math.Point.Valvavan(baseVector, ep) / xDivisor;
+        p.Y = Math.Point.Valvavan(baseYVector, ep) / yDivisor;
         this.ClipPath.Add(p);
       }
 
@@ -373,10 +373,10 @@ namespace ValleLia.Primitives
       var xDivisor = this.Shape.Width * 0.5;
       var yDivisor = this.Shape.Height * 0.5;
 
-      Point xp; 
-      Point yp; 
+      Math.Point xp; 
+      Math.Point yp; 
 
-      Point p = new Point();
+      Math.Point p = new Math.Point();
       // This is the inverse of SetClipPath: it maps normalized coordinates back to world points on
       // the shape plane.
       for (var i = 0; i < this.ClipPath.Count; i++)
@@ -397,7 +397,7 @@ namespace ValleLia.Primitives
     /// It returns the enclosing rectangle and the clipping path.
     /// </summary>
     /// <returns>The enclosing rectangle and the clipping path.</returns>
-    public Rectangle GetClipRectangle()
+    public Math.Rectangle GetClipRectangle()
     {
       var result = this.Shape;
 
@@ -608,7 +608,7 @@ namespace ValleLia.Primitives
         var yp = shape.YVector;
         var xDivisor = shape.Width * 0.5;
         var yDivisor = shape.Height * 0.5;
-        Point p = new Point();
+        Math.Point p = new Math.Point();
         for (var i = 0; i < this.ClipPath.Count; i++)
         {
           p = shape.Center;
@@ -764,7 +764,7 @@ namespace ValleLia.Primitives
       var points = this.GetClipPath();
       var spatialResult = explode2DSettings.Range.Contains3D(points);
       // Fully inside the range, the image is kept unchanged.
-      if (spatialResult == Rectangle.ContainsRes.In)
+      if (spatialResult == Math.Rectangle.ContainsRes.In)
       {
         result.Add(this);
         return result;
@@ -772,7 +772,7 @@ namespace ValleLia.Primitives
 
       // Only ranges that cross or touch the clip outline need clipping. Anything else lies outside
       // and yields nothing.
-      if (spatialResult != Rectangle.ContainsRes.InEdge && spatialResult != Rectangle.ContainsRes.Part)
+      if (spatialResult != Math.Rectangle.ContainsRes.InEdge && spatialResult != Math.Rectangle.ContainsRes.Part)
       {
         return result;
       }
@@ -780,21 +780,21 @@ namespace ValleLia.Primitives
       // The clip runs in the XY view plane, and the result is projected back onto the image plane
       // along Z.
       var clipPolyface = new Polyface();
-      clipPolyface.Normal = Point.ZVector;
-      clipPolyface.Vector = Point.XVector;
+      clipPolyface.Normal = Math.Point.ZVector;
+      clipPolyface.Vector = Math.Point.XVector;
       clipPolyface.Point = points[0];
       clipPolyface.SetPoints(points);
       
       if (clipPolyface.Cliping(explode2DSettings.Range.GetEdgePointArray()))
       {
-        this.SetClipPath(clipPolyface.GetPoints(), Point.ZVector);
+        this.SetClipPath(clipPolyface.GetPoints(), Math.Point.ZVector);
         result.Add(this);
       }
       else
       {
         // If clipping yields nothing but the outline only touches the range edge, the image is
         // kept whole.
-        if (spatialResult == Rectangle.ContainsRes.InEdge)
+        if (spatialResult == Math.Rectangle.ContainsRes.InEdge)
         {
           result.Add(this);
         }
@@ -820,7 +820,7 @@ namespace ValleLia.Primitives
       }
 
       var edgeNo = 0;
-      Point pp;
+      Math.Point pp;
       // This looks for a shape corner strictly inside the cutting outline, not on it. If none of
       // the four qualifies, the cut does not apply and an empty list is returned.
       while ((cuttingPoints.SpatialXY(this.Shape.get_Edge(edgeNo)) & SpatialResult.On) != 0 || (cuttingPoints
@@ -844,21 +844,21 @@ namespace ValleLia.Primitives
 
       Point2D p;
       Plane plane = new Plane();
-      plane.Point = Point.Empty;
+      plane.Point = Math.Point.Empty;
       plane.Normal = this.Shape.Normal;
       // Cutting points are mapped to pixel coordinates. Dividing by the full width and height
       // gives values in about -0.5 to 0.5, and Y is flipped because bitmap rows run downward. For
       // example, with a 100 px wide bitmap and p.X 0.25, fp.X = 50 + 25 = 75.
       for (var i = 0; i < cuttingPoints.Count; i++)
       {
-        Point ep = Point.ZVector;
+        Math.Point ep = Math.Point.ZVector;
         pp = cuttingPoints[i] - this.Shape.Center;
         pp = plane.Project(pp, ep);
         var num = this.Shape.Width;
-        p.X = Point.Valvavan(pp, this.Shape.Vector) / num;
+        p.X = Math.Point.Valvavan(pp, this.Shape.Vector) / num;
         ep = this.Shape.YVector;
         var num2 = this.Shape.Height;
-        p.Y = Point.Valvavan(pp, ep) / num2;
+        p.Y = Math.Point.Valvavan(pp, ep) / num2;
         var fp = new PointF();
         var value = baseBitmap.Width * p.X;
         fp.X = (float)(baseBitmap.Width * 0.5 + value);
@@ -958,7 +958,7 @@ namespace ValleLia.Primitives
     /// It is parallel to move.
     /// </summary>
     /// <param name="vector">The amount of movement.</param>
-    public override void Move(Point vector)
+    public override void Move(Math.Point vector)
     {
       this.Shape.Move(vector);
 
@@ -1084,11 +1084,11 @@ namespace ValleLia.Primitives
     /// <param name="axis">The axis.</param>
     /// <param name="targetName">The name of the target.</param>
     /// <param name="parameter">The property of place.</param>
-    public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+    public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
     {
       // The requested axis is matched to the shape's own X, Y or normal direction. The normal has
       // no size parameter, so it writes nothing.
-      var shapeAxisList = new Point[] { this.Shape.Vector, this.Shape.YVector, this.Shape.Normal };
+      var shapeAxisList = new Math.Point[] { this.Shape.Vector, this.Shape.YVector, this.Shape.Normal };
       Primitive.ParameterAxis parameterAxis = this.GetNearAxis(axis, vectorBaseAxis, shapeAxisList);
       switch (parameterAxis)
       {
@@ -1229,7 +1229,7 @@ namespace ValleLia.Primitives
     /// It returns the by-level base point.
     /// </summary>
     /// <returns>About Image, It returns the center.</returns>
-    public override Point GetBasePoint()
+    public override Math.Point GetBasePoint()
     {
       return this.Shape.Center;
     }

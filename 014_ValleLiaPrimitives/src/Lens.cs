@@ -29,7 +29,7 @@ namespace ValleLia.Primitives {
 
         public uint CGColor;
 
-        public Circle Shape;
+        public Math.Circle Shape;
 
         /// <summary>
         /// Height of the cap above the base plane. Every geometry routine raises values below
@@ -56,7 +56,7 @@ namespace ValleLia.Primitives {
         /// use exact arcs and circles. Any other tilt uses the tessellated side face, which is
         /// built once and handed back through sideFaceMesh for reuse by hatch and paint.
         /// </summary>
-        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shape, double depth, bool simple, ref Mesh sideFaceMesh) {
+        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shape, double depth, bool simple, ref Math.Mesh sideFaceMesh) {
             // Code 1 means the normal's Z is near zero. Code 2 means IsNearXY holds. Any other
             // tilt returns through the mesh path before this value is used.
             int direction = 0;     //0:non 1:Z 2:XY
@@ -76,17 +76,17 @@ namespace ValleLia.Primitives {
         /// as two arcs plus the base, seen edge-on. Otherwise the lens projects onto its base
         /// circle. The passed shape is modified locally by setting Vector.
         /// </summary>
-        private void AddDrawItemToByCalc(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shape, double depth, int direction, bool simple) {
+        private void AddDrawItemToByCalc(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shape, double depth, int direction, bool simple) {
             if (depth < MinimumDepth) { depth = MinimumDepth; }
             if (direction == 1) {            //Vertical
-                Point vector1 = shape.Normal.Vertical();
+                Math.Point vector1 = shape.Normal.Vertical();
                 // The arcs and base line are laid out along this in-plane direction, so the
                 // profile is drawn in the plane of Z and the normal.
                 shape.Vector = vector1;
                 if (showItem != null) {
 
-                    Arc arc1 = new Arc();
-                    arc1.Normal = Point.ZVector;
+                    Math.Arc arc1 = new Math.Arc();
+                    arc1.Normal = Math.Point.ZVector;
                     arc1.Vector = shape.Vector;
 
                     double r = shape.Radius;
@@ -96,8 +96,8 @@ namespace ValleLia.Primitives {
                     arc1.Radius = r1;
                     // The sphere centre lies R − d behind the base centre, opposite the bulge.
                     // With r = 3 and d = 1 that is 4 units.
-                    Point p1 = shape.Normal * (r1 - depth);
-                    Point p2 = shape.Center - p1;
+                    Math.Point p1 = shape.Normal * (r1 - depth);
+                    Math.Point p2 = shape.Center - p1;
                     arc1.Center = p2;
 
                     // This is the angle from the arc's X axis to the base edge as seen from the
@@ -122,9 +122,9 @@ namespace ValleLia.Primitives {
                 // hidden-line path (simple false) it is drawn as a half-circle arc from 180° for
                 // 180°.
                 if (simple) {
-                    Point vector = shape.Vector * shape.Radius;
-                    Point p1 = shape.Center + vector;
-                    Point p2 = shape.Center - vector;
+                    Math.Point vector = shape.Vector * shape.Radius;
+                    Math.Point p1 = shape.Center + vector;
+                    Math.Point p2 = shape.Center - vector;
                     if (!HideShape) {
                         if (showItem != null) {
                             showItem.AddLine(p1, p2);
@@ -135,7 +135,7 @@ namespace ValleLia.Primitives {
                         }
                     }
                 } else {
-                    Arc arc = new Arc();
+                    Math.Arc arc = new Math.Arc();
                     arc.Center = shape.Center;
                     arc.Normal = shape.Normal;
                     arc.Vector = shape.Vector;
@@ -172,7 +172,7 @@ namespace ValleLia.Primitives {
         /// mesh's edge flags, and the base circle is added according to HideShape and the facing
         /// rule.
         /// </summary>
-        private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, Circle shape, double depth, ref Mesh sideFaceMesh) {
+        private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shape, double depth, ref Math.Mesh sideFaceMesh) {
             if (depth < MinimumDepth) { depth = MinimumDepth; }
 
             // The mesh is built only once per caller. The same instance is later reused for
@@ -213,17 +213,17 @@ namespace ValleLia.Primitives {
         /// + d²) / (2d), centre moved R − d against the normal. Example: r = 3 and d = 1 give
         /// radius 5, centre 4 behind.
         /// </summary>
-        public static Circle CalcCircleOfSphere(Circle shape, double depth) {
+        public static Math.Circle CalcCircleOfSphere(Math.Circle shape, double depth) {
             if (depth < MinimumDepth) { depth = MinimumDepth; }
 
-            Circle shpereCircle = shape;
+            Math.Circle shpereCircle = shape;
             double radius;
             {
                 double r = shape.Radius;
                 radius = (r * r + depth * depth) / (depth * 2.0);
                 shpereCircle.Radius = radius;
-                Point p1 = shape.Normal * (radius - depth);
-                Point p2 = shape.Center - p1;
+                Math.Point p1 = shape.Normal * (radius - depth);
+                Math.Point p2 = shape.Center - p1;
                 shpereCircle.Center = p2;
             }
             return shpereCircle;
@@ -234,10 +234,10 @@ namespace ValleLia.Primitives {
         /// sXCount points from the base edge toward the apex, then the apex as the last vertex, at
         /// index sYCount·sXCount.
         /// </summary>
-        public static Mesh CreateMeshSideFace(Circle shape, double depth, bool hideShape) {
+        public static Math.Mesh CreateMeshSideFace(Math.Circle shape, double depth, bool hideShape) {
             if (depth < MinimumDepth) { depth = MinimumDepth; }
 
-            Circle shpereCircle = CalcCircleOfSphere(shape, depth);
+            Math.Circle shpereCircle = CalcCircleOfSphere(shape, depth);
             double shpereR = shpereCircle.Radius;
             double r = shape.Radius;
             // This is the half-angle of the cap at the sphere centre. Example: r = 3 and R − d = 4
@@ -250,15 +250,15 @@ namespace ValleLia.Primitives {
             int sXCount = Calc.GetDivideCount(360.0, r);
 
             PointF p;
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             for (int iY = 0; iY < sYCount; iY++) {
                 // Ring 0 uses the full half-angle, so its radius sin·R and offset cos·R reproduce
                 // the base circle exactly. Example: sin 36.87°·5 = 3 and cos·5 = 4.
                 double angleY = angleR - iY * sYAngle;
-                Circle circle = shpereCircle;
+                Math.Circle circle = shpereCircle;
                 double r1 = circle.Radius;
                 double r2 = System.Math.Cos(angleY) * r1;
-                Point p1 = circle.Normal * r2;
+                Math.Point p1 = circle.Normal * r2;
                 circle.Center += p1;
                 double r3 = circle.Radius;
                 circle.Radius = System.Math.Sin(angleY) * r3;
@@ -270,19 +270,19 @@ namespace ValleLia.Primitives {
             }
             // The apex is the sphere centre plus R along the normal. With R = 5 and an offset of 4
             // it sits d = 1 above the base.
-            Point p0 = shpereCircle.Normal * shpereR;
+            Math.Point p0 = shpereCircle.Normal * shpereR;
             p = (PointF)(shpereCircle.Center + p0);
             mesh.AddVertex(p);
             for (int iY = 0; iY < sYCount - 1; iY++) {
                 // Only the quads on ring 0, the base rim, carry an edge flag, and only when the
                 // base is not hidden. They get a paint edge when the base faces −Z, otherwise a
                 // drawn line.
-                Mesh.FaceEdgeFlags fef1 = 0;
+                Math.Mesh.FaceEdgeFlags fef1 = 0;
                 if (iY == 0 && !hideShape) {
                     if (shape.Normal.Z <= -0.001) {
-                        fef1 = Mesh.FaceEdgeFlags.Paint;
+                        fef1 = Math.Mesh.FaceEdgeFlags.Paint;
                     } else {
-                        fef1 = Mesh.FaceEdgeFlags.DrawLine;
+                        fef1 = Math.Mesh.FaceEdgeFlags.DrawLine;
                     }
                 }
                 // Quads join ring iY to ring iY+1. The index pos wraps to 0 at sXCount so the last
@@ -297,7 +297,7 @@ namespace ValleLia.Primitives {
                     do {
                         int pos = pos1;
                         pos = pos < sXCount ? pos : 0;
-                        mesh.AddFace((short)(pos3 + pos1), (short)(pos + pos0), (short)(pos + pos0 + sXCount), (short)(pos2 + pos1), fef1, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0);
+                        mesh.AddFace((short)(pos3 + pos1), (short)(pos + pos0), (short)(pos + pos0 + sXCount), (short)(pos2 + pos1), fef1, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0);
                         pos1++;
                         k--;
                     } while (k > 0);
@@ -314,7 +314,7 @@ namespace ValleLia.Primitives {
                 do {
                     int a = i;
                     a = a < sXCount ? a : 0;
-                    mesh.AddFace((short)(b + i), (short)(a + pos00), (short)c, (short)c, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0);
+                    mesh.AddFace((short)(b + i), (short)(a + pos00), (short)c, (short)c, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0);
                     i++;
                     j--;
                 } while (j > 0);
@@ -322,7 +322,7 @@ namespace ValleLia.Primitives {
             return mesh;
         }
 
-        public override Mesh CreateMesh(DivideSetting divideSetting) {
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting) {
             return CreateMesh(divideSetting, Shape, Depth, HideShape, 0.0);
         }
 
@@ -331,15 +331,15 @@ namespace ValleLia.Primitives {
         /// depth by gap and adds an extra base ring moved gap against the normal. This yields a
         /// slightly larger shell around the lens.
         /// </summary>
-        public static Mesh CreateMesh(DivideSetting divideSetting, Circle shape, double depth, bool hideShape, double gap) {
+        public static Math.Mesh CreateMesh(DivideSetting divideSetting, Math.Circle shape, double depth, bool hideShape, double gap) {
             if (depth < MinimumDepth) { depth = MinimumDepth; }
             if (gap != 0.0) {
                 shape.Radius = shape.Radius + gap;
                 depth = depth + gap;
             }
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
 
-            Circle shpereCircle = CalcCircleOfSphere(shape, depth);
+            Math.Circle shpereCircle = CalcCircleOfSphere(shape, depth);
             double shpereR = shpereCircle.Radius;
             double r = shape.Radius;
             double angleR = System.Math.Atan2(r, shpereR - depth);
@@ -352,8 +352,8 @@ namespace ValleLia.Primitives {
 
             PointF p;
             if (gap != 0.0) {
-                Circle circle1 = shape;
-                Point p1 = circle1.Normal * gap;
+                Math.Circle circle1 = shape;
+                Math.Point p1 = circle1.Normal * gap;
                 circle1.Center -= p1;
                 PointArray pointArray = circle1.Divide(sXCount);
                 for (int iX = 0; iX < sXCount; iX++) {
@@ -366,10 +366,10 @@ namespace ValleLia.Primitives {
             }
             for (int iY = 0; iY < sYCount; iY++) {
                 double angleY = angleR - iY * sYAngle;
-                Circle circle = shpereCircle;
+                Math.Circle circle = shpereCircle;
                 double r1 = circle.Radius;
                 double r2 = System.Math.Cos(angleY) * r1;
-                Point p1 = circle.Normal * r2;
+                Math.Point p1 = circle.Normal * r2;
                 circle.Center += p1;
                 double r3 = circle.Radius;
                 circle.Radius = System.Math.Sin(angleY) * r3;
@@ -379,7 +379,7 @@ namespace ValleLia.Primitives {
                     mesh.AddVertex(p);
                 }
             }
-            Point p0 = shpereCircle.Normal * shpereR;
+            Math.Point p0 = shpereCircle.Normal * shpereR;
             p = (PointF)(shpereCircle.Center + p0);
             mesh.AddVertex(p);
 
@@ -421,7 +421,7 @@ namespace ValleLia.Primitives {
                 } while (j > 0);
             }
             // Base disk edges are drawn unless the base is hidden.
-            Mesh.FaceEdgeFlags fef = hideShape ? (Mesh.FaceEdgeFlags)0 : Mesh.FaceEdgeFlags.DrawLine;
+            Math.Mesh.FaceEdgeFlags fef = hideShape ? (Math.Mesh.FaceEdgeFlags)0 : Math.Mesh.FaceEdgeFlags.DrawLine;
             if (sXCount > 0) {
                 // The base is fanned to the centre two rim segments per face: (k−1, k−2, centre,
                 // k). Indices past the rim wrap to 0. With an odd count, the final face repeats
@@ -431,7 +431,7 @@ namespace ValleLia.Primitives {
                     short sides = (previousSide - 1 < sXCount ? (short)(previousSide - 1) : (short)0);
                     short nextSide = (previousSide < sXCount ? (short)previousSide : (short)0);
 
-                    mesh.AddFace(sides, (short)(previousSide - 2), (short)(pos003 + 1), nextSide, fef, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)0, fef);
+                    mesh.AddFace(sides, (short)(previousSide - 2), (short)(pos003 + 1), nextSide, fef, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, fef);
                 }
             }
             return mesh;
@@ -537,10 +537,10 @@ namespace ValleLia.Primitives {
             GdiItem showLineItem = null;
             GdiItem hideLineItem = null;
             GdiItem crossLineItem = null;
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
             FillItem paintItem;
             double depth;
-            Circle shape = this.Shape;
+            Math.Circle shape = this.Shape;
             depth = this.Depth;
 
             if (drawingSurface != null) {
@@ -633,12 +633,12 @@ namespace ValleLia.Primitives {
         /// </summary>
         public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface) {
             HiddenEntityItem entityItem;
-            Mesh mesh;
+            Math.Mesh mesh;
             HiddenLine crossLine;
             HiddenLine hiddenLine;
             double depth;
-            Circle shape;
-            Mesh sideFaceMesh = null;
+            Math.Circle shape;
+            Math.Mesh sideFaceMesh = null;
 
             shape = Shape;
             depth = Depth;
@@ -707,7 +707,7 @@ namespace ValleLia.Primitives {
                     // radius and depth from CreateMesh.
                     if (gap > (float)0.0) {
                         bool hideShape = HideShape;
-                        Mesh gapHideMesh;
+                        Math.Mesh gapHideMesh;
                         gapHideMesh = CreateMesh(Calc.DefaultDivideSetting, shape, depth, hideShape, gap);
                         gapHideMesh.DeleteBackFace();
                         gapHideMesh.PurgeVertex();
@@ -750,10 +750,10 @@ namespace ValleLia.Primitives {
                 int yAngleCount;
                 int xAngleCount;
                 double angleY;
-                Circle sphereCircle;
+                Math.Circle sphereCircle;
                 PointArray pArray;
 
-                Circle shapeTemp = Shape;
+                Math.Circle shapeTemp = Shape;
                 if (!HideShape) {
                     // Reversed so the base disk's normal points away from the cap, out of the
                     // solid.
@@ -777,36 +777,36 @@ namespace ValleLia.Primitives {
                 xAngleCount = Calc.GetDivideCount(Application.ShadingSettings.DivideSetting, 360.0, r);
                 for (a = 0; a < yAngleCount; a++) {
                     angleY = Angle.ToRadian(angle - a * add_angle);
-                    Circle circle;
+                    Math.Circle circle;
                     {
                         circle = sphereCircle;
                         double a1;
                         a1 = circle.Radius;
                         double c;
                         c = System.Math.Cos(angleY) * a1;
-                        Point p = circle.Normal * c;
+                        Math.Point p = circle.Normal * c;
                         circle.Center += p;
                         a1 = circle.Radius;
                         circle.Radius = System.Math.Sin(angleY) * a1;
                     }
                     pArray = circle.Divide(xAngleCount);
                     for (b = 0; b < xAngleCount; b++) {
-                        Point p, v;
+                        Math.Point p, v;
                         p = pArray[b] - sphereCircle.Center;
                         v = p.UnitVector();
                         p = pArray[b];
                         shd.AddVertex(p, v);
                     }
                 }
-                Point p0;
-                Point pTop;
-                Point vTop;
+                Math.Point p0;
+                Math.Point pTop;
+                Math.Point vTop;
                 p0 = sphereCircle.Normal * top_r;
                 pTop = sphereCircle.Center + p0;
                 // The apex is added once per column so each final triangle loop has its own top
                 // vertex. All copies share one position and normal.
                 for (b = 0; b < xAngleCount; b++) {
-                    Point pT;
+                    Math.Point pT;
                     pT = pTop - sphereCircle.Center;
                     vTop = pT.UnitVector();
                     shd.AddVertex(pTop, vTop);
@@ -835,7 +835,7 @@ namespace ValleLia.Primitives {
         /// empty list when the bounding box is fully outside the range.
         /// </summary>
         public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, EnvelopeData envelopeData) {
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
             PrimitiveCreator drawPrimitives;
             HatchStyle hatchStyle;
             PrimitiveList primitiveList = new PrimitiveList();
@@ -846,7 +846,7 @@ namespace ValleLia.Primitives {
             float pitch;
             Box box = GetBoundingBox();
 
-            if (explode2DSettings.Range.Contains3D(box) == Rectangle.ContainsRes.Outside) { return primitiveList; }
+            if (explode2DSettings.Range.Contains3D(box) == Math.Rectangle.ContainsRes.Outside) { return primitiveList; }
 
             sideFaceMesh = null;
             if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly) {
@@ -927,9 +927,9 @@ namespace ValleLia.Primitives {
         /// 225° and 315°, plus the rim itself.
         /// </summary>
         public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface) {
-            Point p;
+            Math.Point p;
             int i;
-            Point v = Shape.Normal * Depth;
+            Math.Point v = Shape.Normal * Depth;
             p = Shape.Center + v;
             searchPoints.AddPrimitivePoint(p, drawingSurface);
             i = 0;
@@ -949,7 +949,7 @@ namespace ValleLia.Primitives {
         }
         #endregion
 
-        public override void Move(Point vector) {
+        public override void Move(Math.Point vector) {
             Shape.Move(vector);
         }
 
@@ -1048,8 +1048,8 @@ namespace ValleLia.Primitives {
         /// Depending on the nearest axis, the in-plane axes expose Radius and the normal axis
         /// exposes Depth. Any other result sets nothing.
         /// </summary>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
-            Point[] basePoints = new Point[] { Shape.Vector, Shape.YVector, Shape.Normal };
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
+            Math.Point[] basePoints = new Math.Point[] { Shape.Vector, Shape.YVector, Shape.Normal };
 
             double r;
             double d;
@@ -1131,7 +1131,7 @@ namespace ValleLia.Primitives {
             return false;
         }
 
-        public override Point GetBasePoint() {
+        public override Math.Point GetBasePoint() {
             return this.Shape.Center;
         }
 

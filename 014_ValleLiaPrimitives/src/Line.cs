@@ -173,7 +173,7 @@ namespace ValleLia.Primitives
 				PointF e = (PointF)shape.E;
 				if (Line.GetGapRange((PointF)shape.S, e, hiddenEntity.Gap, array))
 				{
-					Mesh mesh = new Mesh();
+					Math.Mesh mesh = new Math.Mesh();
 					mesh.AddVertexAndFace(array);
 					hiddenEntityItem.GapHideMeshes.Add(mesh);
 				}
@@ -199,21 +199,21 @@ namespace ValleLia.Primitives
 			PrimitiveList primitiveList = new PrimitiveList();
 			PointArray pointArray = new PointArray();
 			Box boundingBox = this.GetBoundingBox();
-			Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(boundingBox);
+			Math.Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(boundingBox);
 			// The cheap bounding-box test runs first; only a line that crosses the range boundary
 			// is intersected to get its split points.
-			if (containsRes == Rectangle.ContainsRes.Cross)
+			if (containsRes == Math.Rectangle.ContainsRes.Cross)
 			{
 				containsRes = explode2DSettings.Range.Intersect3D(this.Shape, pointArray);
 			}
-			if (containsRes == Rectangle.ContainsRes.Inside)
+			if (containsRes == Math.Rectangle.ContainsRes.Inside)
 			{
 				if (!this.NoneShowPart && !this.HideShowPart && !explode2DSettings.PaintOnly && (!explode2DSettings.FinishedHiddenLine || this.HL_NoneHiddenLine))
 				{
 					primitiveList.Add(this);
 				}
 			}
-			else if (containsRes == Rectangle.ContainsRes.Cross && !this.NoneShowPart && !this.HideShowPart && !explode2DSettings.PaintOnly && (!explode2DSettings.FinishedHiddenLine || this.HL_NoneHiddenLine))
+			else if (containsRes == Math.Rectangle.ContainsRes.Cross && !this.NoneShowPart && !this.HideShowPart && !explode2DSettings.PaintOnly && (!explode2DSettings.FinishedHiddenLine || this.HL_NoneHiddenLine))
 			{
 				// Consecutive crossing points bound the candidate pieces; with fewer than two
 				// points nothing is added.
@@ -222,14 +222,14 @@ namespace ValleLia.Primitives
 				{
 					do
 					{
-						Point point = pointArray[num - 1];
-						Point value = pointArray[num];
-						Point source = (point + value) * 0.5;
-						Point normal = Point.ZVector;
+						Math.Point point = pointArray[num - 1];
+						Math.Point value = pointArray[num];
+						Math.Point source = (point + value) * 0.5;
+						Math.Point normal = Math.Point.ZVector;
 						// The piece midpoint is projected onto the plane Z = 0 and rounded, then
 						// checked strictly inside the rounded range, so pieces running along an
 						// edge are dropped.
-						Point point2 = Plane.Project(Point.Empty, normal, source);
+						Math.Point point2 = Plane.Project(Math.Point.Empty, normal, source);
 						point2.Round();
 						if (Calc.Round(explode2DSettings.Range.Left.X) < point2.X && point2.X < Calc.Round(explode2DSettings.Range.Right.X) && Calc.Round(explode2DSettings.Range.Bottom.Y) < point2.Y && point2.Y < Calc.Round(explode2DSettings.Range.Top.Y))
 						{
@@ -262,7 +262,7 @@ namespace ValleLia.Primitives
 			// split.
 			PointArray crossPointXY = rangePoints.GetCrossPointXY(true, pointArray, false, 0.001);
 			List<double> list = new List<double>();
-			foreach (Point s in crossPointXY)
+			foreach (Math.Point s in crossPointXY)
 			{
 				// Each crossing becomes a parameter along the line, 0 at S and 1 at E, so sorting
 				// them orders the cut points from S to E.
@@ -273,7 +273,7 @@ namespace ValleLia.Primitives
 			// holds just 1.0 and the whole line is tested as a single piece.
 			list.Add(1.0);
 			PrimitiveList value = new PrimitiveList();
-			Point s2 = this.Shape.S;
+			Math.Point s2 = this.Shape.S;
 			double num = 0.0;
 			using (List<double>.Enumerator enumerator2 = list.GetEnumerator())
 			{
@@ -282,11 +282,11 @@ namespace ValleLia.Primitives
 					do
 					{
 						double num2 = enumerator2.Current;
-						Point point = this.Shape.Lerp(num2);
+						Math.Point point = this.Shape.Lerp(num2);
 						// A piece is classified by its midpoint, which lies strictly between two
 						// cuts and so cannot sit on the boundary unless the piece runs along it.
 						// For cuts at 0.25 and 0.75 the middle piece is tested at 0.5.
-						Point source = this.Shape.Lerp((num2 + num) * 0.5);
+						Math.Point source = this.Shape.Lerp((num2 + num) * 0.5);
 						SpatialResult spatialResult = rangePoints.SpatialXY(source);
 						// A piece lying on the boundary is always kept, whichever side is being
 						// deleted.
@@ -318,12 +318,12 @@ namespace ValleLia.Primitives
 		{
 			searchPoints.AddPrimitivePoint(this.Shape.S, drawingSurface);
 			searchPoints.AddPrimitivePoint(this.Shape.E, drawingSurface);
-			Point middle = this.Shape.Middle;
+			Math.Point middle = this.Shape.Middle;
 			searchPoints.AddPrimitivePoint(middle, drawingSurface);
 			searchPoints.AddPrimitiveLine(this.Shape, drawingSurface);
 		}
 
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			this.Shape.Move(vector);
 		}
@@ -353,21 +353,21 @@ namespace ValleLia.Primitives
 			this.Shape.Reverse(x, y, z);
 		}
 
-		public override Box GetBoundingBox(Point normal, Point vector)
+		public override Box GetBoundingBox(Math.Point normal, Math.Point vector)
 		{
 			Box result = default(Box);
 			result.Normal = normal;
 			result.Vector = vector;
 			// Width, height and depth are the absolute projections of the S-to-E vector on the box
 			// axes.
-			result.Width = System.Math.Abs(Point.Valvavan(this.Shape.E - this.Shape.S, result.Vector));
-			Point yVector = result.YVector;
-			result.Height = System.Math.Abs(Point.Valvavan(this.Shape.E - this.Shape.S, yVector));
-			double num = System.Math.Abs(Point.Valvavan(this.Shape.E - this.Shape.S, result.Normal));
+			result.Width = System.Math.Abs(Math.Point.Valvavan(this.Shape.E - this.Shape.S, result.Vector));
+			Math.Point yVector = result.YVector;
+			result.Height = System.Math.Abs(Math.Point.Valvavan(this.Shape.E - this.Shape.S, yVector));
+			double num = System.Math.Abs(Math.Point.Valvavan(this.Shape.E - this.Shape.S, result.Normal));
 			result.Depth = num;
 			// The center is moved back by half the depth along the normal.
-			Point source = result.Normal * num * 0.5;
-			Point source2 = (this.Shape.S + this.Shape.E) * 0.5 - source;
+			Math.Point source = result.Normal * num * 0.5;
+			Math.Point source2 = (this.Shape.S + this.Shape.E) * 0.5 - source;
 			result.Center = source2;
 			return result;
 		}
@@ -379,11 +379,11 @@ namespace ValleLia.Primitives
 			result.Width = this.Shape.Length();
 			result.Height = 0.0;
 			result.Depth = 0.0;
-			Point middle = this.Shape.Middle;
+			Math.Point middle = this.Shape.Middle;
 			result.Center = middle;
-			Point value = this.Shape.Vector.Vertical();
+			Math.Point value = this.Shape.Vector.Vertical();
 			result.Normal = value;
-			Point vector = this.Shape.Vector;
+			Math.Point vector = this.Shape.Vector;
 			result.Vector = vector;
 			return result;
 		}
@@ -392,8 +392,8 @@ namespace ValleLia.Primitives
 		{
 			// Unlike the draw and hidden paths, the surface offset is added here as well, because
 			// the result is in surface coordinates.
-			Point ss = this.Shape.S;
-			Point e = this.Shape.E;
+			Math.Point ss = this.Shape.S;
+			Math.Point e = this.Shape.E;
 			if (drawingSurface != null)
 			{
 				ss.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
@@ -442,8 +442,8 @@ namespace ValleLia.Primitives
 			parameter.SetValue<short>(targetName + "PenPattern", value);
 			uint value2 = this.CGColor;
 			parameter.SetValue<uint>(targetName + "CGColor", value2);
-			parameter.SetValue<Point>(targetName + "S", this.Shape.S);
-			parameter.SetValue<Point>(targetName + "E", this.Shape.E);
+			parameter.SetValue<Math.Point>(targetName + "S", this.Shape.S);
+			parameter.SetValue<Math.Point>(targetName + "E", this.Shape.E);
 		}
 
 		public override void SetParameter(string targetName, SettingsProvider parameter)
@@ -458,11 +458,11 @@ namespace ValleLia.Primitives
 
 		public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
 		{
-			parameter.SetValue<Point>(targetName + "S", this.Shape.S);
-			parameter.SetValue<Point>(targetName + "E", this.Shape.E);
+			parameter.SetValue<Math.Point>(targetName + "S", this.Shape.S);
+			parameter.SetValue<Math.Point>(targetName + "E", this.Shape.E);
 		}
 
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 		}
 
@@ -533,17 +533,17 @@ namespace ValleLia.Primitives
 			this.CGColor = cgColor;
 		}
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
-			Point middle = this.Shape.Middle;
+			Math.Point middle = this.Shape.Middle;
 			GC.KeepAlive(this);
 			return middle;
 		}
 
-		public override PointArray GetCrossPointXY(Point s, Point e)
+		public override PointArray GetCrossPointXY(Math.Point s, Math.Point e)
 		{
 			PointArray pointArray = new PointArray();
-			Point point = default(Point);
+			Math.Point point = default(Math.Point);
 			// A crossing counts only if it falls on this segment; the result is then projected
 			// onto the s-e line.
 			if (this.Shape.GetCrossPointXY(s, e, ref point) && this.Shape.IsOnLineXY(point))
@@ -562,16 +562,16 @@ namespace ValleLia.Primitives
 			{
 				return false;
 			}
-			Point middle = line.Shape.Middle;
-			Point point = this.Shape.Middle;
+			Math.Point middle = line.Shape.Middle;
+			Math.Point point = this.Shape.Middle;
 			// Two lines match when their midpoints are close and their directions are parallel;
 			// epsilonSize is not used, so lines of different length can match.
 			if (!point.IsNear(middle, epsilonPoint))
 			{
 				return false;
 			}
-			Point vector = line.Shape.Vector;
-			return Point.IsParallel(this.Shape.Vector, vector, epsilonAngle);
+			Math.Point vector = line.Shape.Vector;
+			return Math.Point.IsParallel(this.Shape.Vector, vector, epsilonAngle);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]

@@ -72,8 +72,8 @@ namespace ValleLia.Primitives
 				// and the negated OffsetE pushes E outward. Negative values pull the ends back.
 				// Offsets apply after the surface transform and scale, so they are in surface
 				// units.
-				Point unit_vector = (temp_line.S - temp_line.E).UnitVector();
-				Point offset = new Point();
+				ValleLia.Math.Point unit_vector = (temp_line.S - temp_line.E).UnitVector();
+				ValleLia.Math.Point offset = new ValleLia.Math.Point();
 
 				offset = unit_vector;
 				offset *= OffsetS;
@@ -113,7 +113,7 @@ namespace ValleLia.Primitives
 				temp_line.Copy(this);
 				// The offset is divided by the shading scale to convert it back to model units. A
 				// Scale of zero yields non-finite coordinates.
-				Point p = temp_line.Shape.Vector * OffsetS / createSettings.Scale;
+				ValleLia.Math.Point p = temp_line.Shape.Vector * OffsetS / createSettings.Scale;
 				temp_line.Shape.S -= p;
 				p = temp_line.Shape.Vector * OffsetE / createSettings.Scale;
 				temp_line.Shape.E += p;
@@ -132,10 +132,10 @@ namespace ValleLia.Primitives
 				Matrix matrix = drawingSurface.TransformMatrix;
 				temp_line.Rotate(matrix);
 				temp_line.Scale(drawingSurface.TransformScale);
-				Point move = drawingSurface.TransformOffset;
+				ValleLia.Math.Point move = drawingSurface.TransformOffset;
 				temp_line.Move(move);
 
-				Point p = temp_line.Shape.Vector * OffsetS;
+				ValleLia.Math.Point p = temp_line.Shape.Vector * OffsetS;
 				temp_line.Shape.S -= p;
 				p = temp_line.Shape.Vector * OffsetE;
 				temp_line.Shape.E += p;
@@ -156,7 +156,7 @@ namespace ValleLia.Primitives
 				PrimitiveList prim_list = new PrimitiveList();
 				Line temp_line = new Line();
 				temp_line.Copy(this);
-				Point p = temp_line.Shape.Vector * OffsetS / explode3DSettings.Scale;
+				ValleLia.Math.Point p = temp_line.Shape.Vector * OffsetS / explode3DSettings.Scale;
 				temp_line.Shape.S -= p;
 				p = temp_line.Shape.Vector * OffsetE / explode3DSettings.Scale;
 				temp_line.Shape.E += p;
@@ -168,7 +168,7 @@ namespace ValleLia.Primitives
 			return null;
 		}
 
-		public override void Move(Point vector)
+		public override void Move(ValleLia.Math.Point vector)
 		{
 			this.Shape.Move(vector);
 		}

@@ -250,7 +250,7 @@ namespace ValleLia.Primitives
 			copyPrimitive.Shape.E *= (float)scaleModel;
 			copyPrimitives.Add(copyPrimitive);
 
-			var zPoint = new Point(0, 0, 1);
+			var zPoint = new Math.Point(0, 0, 1);
 
 			// EdgeMark.Size is copied by value here, so dividing the copy leaves MarkSize
 			// unchanged. With Length 4 and a paper scale of 2, the mark is built with Length 2.
@@ -287,9 +287,9 @@ namespace ValleLia.Primitives
 		public short PenPattern;
 		public uint CGColor;
 
-		public Point Point;
-		public Point Normal;
-		public Point Vector;
+		public Math.Point Point;
+		public Math.Point Normal;
+		public Math.Point Vector;
 		public double Length;
 
 		public EdgeMark.Type MarkTypeS;
@@ -307,20 +307,20 @@ namespace ValleLia.Primitives
 			get { return true; }
 		}
 
-		public Point StartPoint
+		public Math.Point StartPoint
 		{
 			get { return Point; }
 		}
 
-		public Point EndPoint
+		public Math.Point EndPoint
 		{
 			get
 			{
 				// The end point is derived as Point + Vector * Length. It lies Length units from
 				// Point only when Vector has unit length. For example, Point (0,0,0), Vector
 				// (1,0,0) and Length 5 give (5,0,0).
-				Point vec = Vector * Length;
-				Point result = Point + vec;
+				Math.Point vec = Vector * Length;
+				Math.Point result = Point + vec;
 
 				// This keeps the object reachable until the result is computed. It has no effect
 				// on the value returned.
@@ -330,14 +330,14 @@ namespace ValleLia.Primitives
 			}
 		}
 
-		public Point MiddlePoint
+		public Math.Point MiddlePoint
 		{
 			get
 			{
 				// Same derivation as EndPoint with half the length. Point (0,0,0), Vector (1,0,0)
 				// and Length 5 give (2.5,0,0).
-				Point vec = Vector * (Length * 0.5);
-				Point result = Point + vec;
+				Math.Point vec = Vector * (Length * 0.5);
+				Math.Point result = Point + vec;
 
 				GC.KeepAlive(this);
 
@@ -445,28 +445,28 @@ namespace ValleLia.Primitives
 			Matrix mat = drawingSurface.TransformMatrix;
 			temp.Rotate(mat);
 			temp.Scale(drawingSurface.TransformScale);
-			Point offset = drawingSurface.TransformOffset;
+			Math.Point offset = drawingSurface.TransformOffset;
 			temp.Move(offset);
 
 			Line p = new Line();
 			p.PenColor = temp.PenColor;
 			p.PenWidth = temp.PenWidth;
 			p.PenPattern = temp.PenPattern;
-			Point start = temp.Point;
+			Math.Point start = temp.Point;
 			p.Shape.S = start;
-			Point end = temp.EndPoint;
+			Math.Point end = temp.EndPoint;
 			p.Shape.E = end;
 			// The line and the marks are flagged so that hidden-line processing leaves them out.
 			p.HL_NoneHiddenLine = true;
 			// The line and the marks are exploded with no envelope data.
 			list.AddRange(p.Explode2D(explode2DSettings, (EnvelopeData)null));
 
-			Point pVec = new Point();
+			Math.Point pVec = new Math.Point();
 			pVec = temp.Vector;
 			// The start mark is built along the reversed vector so that it points outward from the
 			// start point.
 			pVec.Reverse();
-			Point vecPoint = temp.Point;
+			Math.Point vecPoint = temp.Point;
 			PrimitiveList list3 = ExplodeEdgeMark(MarkTypeS, EdgeMark.Direction.Upper, MarkSize, vecPoint, pVec, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
 			for (int j = 0; j < list3.Count; j++)
 			{
@@ -474,7 +474,7 @@ namespace ValleLia.Primitives
 				list.AddRange(list3[j].Explode2D(explode2DSettings, (EnvelopeData)null));
 			}
 
-			Point e = temp.EndPoint;
+			Math.Point e = temp.EndPoint;
 			PrimitiveList list2 = ExplodeEdgeMark(MarkTypeE, EdgeMark.Direction.Upper, MarkSize, e, temp.Vector, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
 			for (int i = 0; i < list2.Count; i++)
 			{
@@ -507,20 +507,20 @@ namespace ValleLia.Primitives
 			line.PenColor = temp.PenColor;
 			line.PenWidth = temp.PenWidth;
 			line.PenPattern = temp.PenPattern;
-			Point start = temp.Point;
+			Math.Point start = temp.Point;
 			line.Shape.S = start;
-			Point end = temp.EndPoint;
+			Math.Point end = temp.EndPoint;
 			line.Shape.E = end;
 			PrimitiveList list = new PrimitiveList();
 			list.Add(line);
 
-			Point pVec = new Point();
+			Math.Point pVec = new Math.Point();
 			pVec = temp.Vector;
 			pVec.Reverse();
 			// Mark sizes are divided by the 3D scale on the clone. With a scale of 2, a mark
 			// Length of 4 becomes 2. The stored MarkSize is left as it is.
 			temp.MarkSize.Scale((float)(1.0 / explode3DSettings.Scale));
-			Point vecPoint = temp.Point;
+			Math.Point vecPoint = temp.Point;
 			// The start mark is placed with AlongVector and the end mark with VertVectorNormal.
 			// Both use the clone's Normal to orient them in the plane.
 			PrimitiveList list2 = ExplodeEdgeMark(MarkTypeS, EdgeMark.Direction.AlongVector, temp.MarkSize, vecPoint, pVec, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
@@ -529,7 +529,7 @@ namespace ValleLia.Primitives
 				list.Add(list2[j]);
 			}
 
-			Point e = temp.EndPoint;
+			Math.Point e = temp.EndPoint;
 			PrimitiveList list3 = ExplodeEdgeMark(MarkTypeE, EdgeMark.Direction.VertVectorNormal, temp.MarkSize, e, temp.Vector, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
 			for (int i = 0; i < list3.Count; i++)
 			{
@@ -543,7 +543,7 @@ namespace ValleLia.Primitives
 		/// 移動
 		/// </summary>
 		/// <param name="vector">移動ベクトル</param>
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			// Only the start point moves. Vector and Length keep the line's direction and extent.
 			Point += vector;
@@ -603,7 +603,7 @@ namespace ValleLia.Primitives
 			result.Width = Length;
 			result.Height = 0.0;
 			result.Depth = 0.0;
-			Point middlePoint = MiddlePoint;
+			Math.Point middlePoint = MiddlePoint;
 			result.Center = middlePoint;
 			result.Normal = Normal;
 			result.Vector = Vector;
@@ -648,7 +648,7 @@ namespace ValleLia.Primitives
 		/// <param name="axis">パラメトリック軸指定</param>
 		/// <param name="targetName">対象名</param>
 		/// <param name="parameter">対象名から値を取得する設定情報</param>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 		}
 		//---------------------------------------------------------------------
@@ -781,7 +781,7 @@ namespace ValleLia.Primitives
 		/// 基準表示点取得
 		/// </summary>
 		/// <returns>基準表示点</returns>
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			// The base display point is the middle of the line, not its start.
 			return MiddlePoint;

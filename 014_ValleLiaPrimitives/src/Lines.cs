@@ -56,12 +56,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 移動のベースポイント取得
         /// </summary>
-        public Point BasePoint
+        public Math.Point BasePoint
         {
             get
             {
                 // With no segments, the default-constructed Point is returned.
-                Point pt = new Point();
+                Math.Point pt = new Math.Point();
                 var count = pointArrayS.Count;
                 GC.KeepAlive(this);
 
@@ -138,7 +138,7 @@ namespace ValleLia.Primitives
             int count = 0;
             reader.ReadInt32(key + "Count", ref count);
 
-            Point point = new Point();
+            Math.Point point = new Math.Point();
             // A stored count of zero or less leaves the primitive with no segments.
             if (0 < count)
             {
@@ -192,9 +192,9 @@ namespace ValleLia.Primitives
                 for (int i = 0; i < this.pointArrayS.Count; i++)
                 {
                     // Segment i is written as "PtS.i" and "PtE.i", the same keys Read expects.
-                    Point filePoint = this.pointArrayS[i];
+                    Math.Point filePoint = this.pointArrayS[i];
                     writer.WritePoint(key + "PtS." + i, filePoint);
-                    Point fileVector = this.pointArrayE[i];
+                    Math.Point fileVector = this.pointArrayE[i];
                     writer.WritePoint(key + "PtE." + i, fileVector);
                 }
             }
@@ -318,7 +318,7 @@ namespace ValleLia.Primitives
             {
                 // A buffer of four vertices is reused for every segment and filled by GetGapRange.
                 var v = new PointF[4];
-                var mesh = new Mesh();
+                var mesh = new Math.Mesh();
                 var count = starts.Count;
                 if (0 < count)
                 {
@@ -450,7 +450,7 @@ namespace ValleLia.Primitives
         /// 移動
         /// </summary>
         /// <param name="vector">移動ベクトル</param>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             // Both arrays are moved by the same vector so that every segment keeps its shape.
             this.pointArrayS.Move(vector);
@@ -560,7 +560,7 @@ namespace ValleLia.Primitives
         /// <param name="targetName">対象名 0:Base, 1:X, 2:Z</param>
         /// <param name="axis">始点の位置 No:なし Start:始点 Middle:中間点 End:終点 Chord:弦 Perpendicular:垂線</param>
         /// <param name="parameter">パラメーター</param>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
 
@@ -692,7 +692,7 @@ namespace ValleLia.Primitives
         /// 移動のベースポイント取得
         /// </summary>
         /// <returns>移動のベースポイント</returns>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return this.BasePoint;
         }
@@ -703,11 +703,11 @@ namespace ValleLia.Primitives
         /// <param name="s">始点</param>
         /// <param name="e">終点</param>
         /// <returns>交点位置群</returns>
-        public override PointArray GetCrossPointXY(Point s, Point e)
+        public override PointArray GetCrossPointXY(Math.Point s, Math.Point e)
         {
             int i;
             PointArray cpSrc = new PointArray();
-            Point point = new Point();
+            Math.Point point = new Math.Point();
             {
                 i = 0;
                 // The count is read again after each segment rather than fixed once at the start.
@@ -792,7 +792,7 @@ namespace ValleLia.Primitives
                                 if (middle.IsNear(m, epsilonPoint))
                                 {
                                     var v = l.Vector;
-                                    if (Point.IsParallel(line1.Vector, v, epsilonAngle))
+                                    if (Math.Point.IsParallel(line1.Vector, v, epsilonAngle))
                                     {
                                         break;
                                     }

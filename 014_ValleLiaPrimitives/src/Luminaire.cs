@@ -94,7 +94,7 @@ namespace ValleLia.Primitives {
 		/// <summary>
 		/// Absolute normal
 		/// </summary>
-		public Point Normal {
+		public Math.Point Normal {
 			get { return Circle.Normal; }
 			set { Circle.Normal = value; }
 		}
@@ -102,14 +102,14 @@ namespace ValleLia.Primitives {
 		/// <summary>
 		/// Absolute Vector
 		/// </summary>
-		public Point Vector {
+		public Math.Point Vector {
 			get { return Circle.Vector; }
 			set { Circle.Vector = value; }
 		}
 		/// <summary>
 		/// Absolute Y Vector
 		/// </summary>
-		public Point YVector {
+		public Math.Point YVector {
 			// Read only; it comes from the circle's Vector and Normal.
 			get { return Circle.YVector; }
 		}
@@ -117,7 +117,7 @@ namespace ValleLia.Primitives {
 		/// <summary>
 		/// Points of the circle's center
 		/// </summary>
-		public Point BasePoint {
+		public Math.Point BasePoint {
 			get { return Circle.Center; }
 			set { Circle.Center = value; }
 		}
@@ -328,8 +328,8 @@ namespace ValleLia.Primitives {
 						if (CircleStyle == CircleHatchStyles.Cross || CircleStyle == CircleHatchStyles.CrossPaint || CircleStyle == CircleHatchStyles.CrossHatch) {
 							// Cross
 							double radius = circle.Radius * System.Math.Sqrt(2.0) * 0.5;
-							Point dY = circle.YVector * radius;
-							Point vect = circle.Vector * radius + dY;
+							Math.Point dY = circle.YVector * radius;
+							Math.Point vect = circle.Vector * radius + dY;
 							for (int cnt = 0; cnt < 2; cnt++) {
 								GdiItem cross = new GdiItem();
 								cross.NotSearch = NotSearch;
@@ -337,8 +337,8 @@ namespace ValleLia.Primitives {
 								cross.PenColor = PenColor;
 								cross.PenWidth = PenWidth;
 								cross.PenPattern = PenPattern;
-								Point s = circle.Center + vect;
-								Point e = circle.Center - vect;
+								Math.Point s = circle.Center + vect;
+								Math.Point e = circle.Center - vect;
 								cross.AddLine(s, e);
 								drawEntity.AddGdiItem(cross);
 								// The second pass uses vector minus y-vector, which gives the
@@ -558,12 +558,12 @@ namespace ValleLia.Primitives {
 				for (int i = 0; i < 4; i++) {
 					// The four quadrant points of the circle are used as snap points. Each
 					// quadrant point plus 45 degrees gives the diagonal points.
-					Point edget = Circle.get_Edge(i);
+					Math.Point edget = Circle.get_Edge(i);
 					searchPoints.AddPrimitivePoint(edget, drawingSurface);
 				}
 				for (int i = 0; i < 4; i++) {
-					Point next = Circle.get_Edge(i);
-					Point middle = Circle.GetPointInCircumference(Circle.GetAngle(next) + 45.0);
+					Math.Point next = Circle.get_Edge(i);
+					Math.Point middle = Circle.GetPointInCircumference(Circle.GetAngle(next) + 45.0);
 					searchPoints.AddPrimitivePoint(middle, drawingSurface);
 				}
 				searchPoints.AddPrimitiveLine(Circle, drawingSurface);
@@ -577,21 +577,21 @@ namespace ValleLia.Primitives {
 				sideRect.Normal = Circle.Normal;
 				sideRect.Width = Width;
 				sideRect.Height = Height;
-				Point[] edges = sideRect.Edges;
+				Math.Point[] edges = sideRect.Edges;
 
 				if (!HideLeft) {
 					// edges[1] and edges[2] are used as the left corners and edges[0] and edges[3]
 					// as the right corners.
 					searchPoints.AddPrimitivePoint(edges[1], drawingSurface);
 					searchPoints.AddPrimitivePoint(edges[2], drawingSurface);
-					Point middle = sideRect.Left;
+					Math.Point middle = sideRect.Left;
 					searchPoints.AddPrimitivePoint(middle, drawingSurface);
 				}
 
 				if (!HideRight) {
 					searchPoints.AddPrimitivePoint(edges[0], drawingSurface);
 					searchPoints.AddPrimitivePoint(edges[3], drawingSurface);
-					Point middle = sideRect.Right;
+					Math.Point middle = sideRect.Right;
 					searchPoints.AddPrimitivePoint(middle, drawingSurface);
 				}
 			}
@@ -601,7 +601,7 @@ namespace ValleLia.Primitives {
 		/// Move - Luminaire.
 		/// </summary>
 		/// <param name="vector">変位先の座標方向ベクトル。</param>
-		public override void Move(Point vector) {
+		public override void Move(Math.Point vector) {
 			Circle.Move(vector);
 		}
 
@@ -624,7 +624,7 @@ namespace ValleLia.Primitives {
 			Circle.Center.Scale(scaleX, scaleY, scaleZ);
 
 			// Width
-			Point v = Circle.Vector;
+			Math.Point v = Circle.Vector;
 			// Width is scaled only when Vector lies along a world axis. For an oblique vector,
 			// Width is left unchanged.
 			if (Calc.IsNearValue(System.Math.Abs(v.X), 1.0)) {
@@ -685,9 +685,9 @@ namespace ValleLia.Primitives {
 		public override void Reverse(bool x, bool y, bool z) {
 
 			// Circle
-			Point c = Circle.Center;
-			Point v = Circle.Vector;
-			Point yVtect = Circle.YVector;
+			Math.Point c = Circle.Center;
+			Math.Point v = Circle.Vector;
+			Math.Point yVtect = Circle.YVector;
 			c.Reverse(x, y, z);
 			v.Reverse(x, y, z);
 			yVtect.Reverse(x, y, z);
@@ -695,7 +695,7 @@ namespace ValleLia.Primitives {
 			Circle.Vector = v;
 			// The normal is rebuilt from the mirrored axes instead of being mirrored itself. This
 			// keeps Normal equal to Vector × YVector after an odd number of axis flips.
-			Point normal = Point.Cross(v, yVtect);
+			Math.Point normal = Math.Point.Cross(v, yVtect);
 			Circle.Normal = normal;
 		}
 
@@ -844,8 +844,8 @@ namespace ValleLia.Primitives {
 		/// <summary>
 		/// About the true shortened parametric transformation size.
 		/// </summary>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
-			Point[] vector = new Point[3];
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter) {
+			Math.Point[] vector = new Math.Point[3];
 			vector[0] = Circle.Vector;
 			vector[1] = Circle.YVector;
 			vector[2] = Circle.Normal;
@@ -953,14 +953,14 @@ namespace ValleLia.Primitives {
 		/// Get the base point.
 		/// </summary>
 		/// <returns>The base point.</returns>
-		public override Point GetBasePoint() { return Circle.Center; }
+		public override Math.Point GetBasePoint() { return Circle.Center; }
 
 		/// <summary>
 		/// Get an array of points that intersect with the two-dimensional segment.
 		/// </summary>
 		/// <param name="s">segment start point</param>
 		/// <param name="e">segment end  point</param>
-		public override PointArray GetCrossPointXY(Point s, Point e) {
+		public override PointArray GetCrossPointXY(Math.Point s, Math.Point e) {
 			PointArray pnts = new PointArray();
 
 			// HideAreaTypes.None means this primitive never occludes, so no crossings are
@@ -986,7 +986,7 @@ namespace ValleLia.Primitives {
 					// Remote the composition of circle.
 					if (!HideCircle) {
 						for (int i = 0; i < points.Count; i++) {
-							Point point = points[i];
+							Math.Point point = points[i];
 							double radius = Circle.Radius;
 							// Crossings inside the circle are dropped because the circle's own
 							// crossings already cover that span. After RemoveAt, i-- stops the
@@ -1079,17 +1079,17 @@ namespace ValleLia.Primitives {
 					case CircleHatchStyles.CrossPaint:
 					case CircleHatchStyles.CrossHatch: {
 						double length = Circle.Radius * System.Math.Sqrt(2.0) * 0.5;
-						Point dY = YVector * length;
-						Point vect = Circle.Vector * length + dY;
+						Math.Point dY = YVector * length;
+						Math.Point vect = Circle.Vector * length + dY;
 						for (int cnt = 0; cnt < 2; cnt++) {
 							Line line = new Line();
 							line.PenColor = PenColor;
 							line.PenPattern = PenPattern;
 							line.PenWidth = PenWidth;
 							line.CGColor = CGColor;
-							Point s = Circle.Center + vect;
+							Math.Point s = Circle.Center + vect;
 							line.Shape.S = s;
-							Point e = Circle.Center - vect;
+							Math.Point e = Circle.Center - vect;
 							line.Shape.E = e;
 							primlst.Add(line);
 							dY = YVector * length;
@@ -1104,7 +1104,7 @@ namespace ValleLia.Primitives {
 					for (int cnt = 0; cnt < 2; cnt++) {
 						WallSides arcSide = cnt == 0 ? WallSides.Top : WallSides.Bottom;
 						PointArray points = GetArcPoints(null, arcSide);
-						Point center = Circle.Center;
+						Math.Point center = Circle.Center;
 						points.Add(center);
 						FillStyles fillStyle;
 						if (CircleStyle != CircleHatchStyles.CrossHatch) {
@@ -1190,20 +1190,20 @@ namespace ValleLia.Primitives {
 					halfX = System.Math.Sqrt((radius * radius) - (halfY * halfY));
 				}
 			}
-			Point dX = Circle.Vector;
-			Point dY = YVector;
+			Math.Point dX = Circle.Vector;
+			Math.Point dY = YVector;
 
 			if (side == Side.Left) {
 				dX.op_MultiplicationAssignment(-1.0);
 			}
 
-			Point co1 = Circle.Center + (dX * halfX) + dY * halfY;
+			Math.Point co1 = Circle.Center + (dX * halfX) + dY * halfY;
 			points.Add(co1);
-			Point co2 = Circle.Center + (dX * (Width * 0.5)) + dY * halfY;
+			Math.Point co2 = Circle.Center + (dX * (Width * 0.5)) + dY * halfY;
 			points.Add(co2);
-			Point co3 = Circle.Center + (dX * (Width * 0.5)) - dY * halfY;
+			Math.Point co3 = Circle.Center + (dX * (Width * 0.5)) - dY * halfY;
 			points.Add(co3);
-			Point co4 = Circle.Center + (dX * halfX) - dY * halfY;
+			Math.Point co4 = Circle.Center + (dX * halfX) - dY * halfY;
 			points.Add(co4);
 
 			// Arc
@@ -1231,9 +1231,9 @@ namespace ValleLia.Primitives {
 					// points[3] is the lower inner corner and points[0] the upper inner corner.
 					// Both lie on the circle here, so the arc runs between them and closes the
 					// outline along the circumference.
-					Point co7 = points[3];
+					Math.Point co7 = points[3];
 					arc.StartAngle = Circle.GetAngle(co7);
-					Point co0 = points[0];
+					Math.Point co0 = points[0];
 					double angle = arc.StartAngle;
 					// Angle.Revise is applied so the sweep between the two corner angles is
 					// brought into its normalized range.
@@ -1247,7 +1247,7 @@ namespace ValleLia.Primitives {
 			if (drawingSurface != null) {
 				for (int i = 0; i < points.Count; i++) {
 					Matrix transformMatrix = drawingSurface.TransformMatrix;
-					Point point2 = points[i] * transformMatrix;
+					Math.Point point2 = points[i] * transformMatrix;
 					points[i] = point2;
 					point2 = points[i] * drawingSurface.TransformScale;
 					points[i] = point2;
@@ -1277,8 +1277,8 @@ namespace ValleLia.Primitives {
 					dX = System.Math.Sqrt((radius * radius) - (dY * dY));
 				}
 			}
-			Point vector = Circle.Vector;
-			Point dir = YVector;
+			Math.Point vector = Circle.Vector;
+			Math.Point dir = YVector;
 
 			if (side == Side.Left) {
 				vector.op_MultiplicationAssignment(-1.0);
@@ -1286,35 +1286,35 @@ namespace ValleLia.Primitives {
 
 			if (upper) {
 				// Upper part
-				Point p1 = vector * dX;
-				Point p = Circle.Center + p1;
+				Math.Point p1 = vector * dX;
+				Math.Point p = Circle.Center + p1;
 				points.Add(p);
-				Point p2 = vector * (Width * 0.5);
-				Point p3 = Circle.Center + p2;
+				Math.Point p2 = vector * (Width * 0.5);
+				Math.Point p3 = Circle.Center + p2;
 				points.Add(p3);
-				Point p4 = dir * dY;
-				Point p5 = vector * (Width * 0.5);
-				Point p6 = Circle.Center + p5 + p4;
+				Math.Point p4 = dir * dY;
+				Math.Point p5 = vector * (Width * 0.5);
+				Math.Point p6 = Circle.Center + p5 + p4;
 				points.Add(p6);
-				Point p7 = dir * dY;
-				Point p8 = vector * dX;
-				Point p9 = Circle.Center + p8 + p7;
+				Math.Point p7 = dir * dY;
+				Math.Point p8 = vector * dX;
+				Math.Point p9 = Circle.Center + p8 + p7;
 				points.Add(p9);
 			} else {
 				// Lower part
-				Point p10 = vector * dX;
-				Point p11 = Circle.Center + p10;
+				Math.Point p10 = vector * dX;
+				Math.Point p11 = Circle.Center + p10;
 				points.Add(p11);
-				Point p12 = vector * (Width * 0.5);
-				Point p13 = Circle.Center + p12;
+				Math.Point p12 = vector * (Width * 0.5);
+				Math.Point p13 = Circle.Center + p12;
 				points.Add(p13);
-				Point p14 = dir * dY;
-				Point p15 = vector * (Width * 0.5);
-				Point p16 = Circle.Center + p15 - p14;
+				Math.Point p14 = dir * dY;
+				Math.Point p15 = vector * (Width * 0.5);
+				Math.Point p16 = Circle.Center + p15 - p14;
 				points.Add(p16);
-				Point p17 = dir * dY;
-				Point p18 = vector * dX;
-				Point p19 = Circle.Center + p18 - p17;
+				Math.Point p17 = dir * dY;
+				Math.Point p18 = vector * dX;
+				Math.Point p19 = Circle.Center + p18 - p17;
 				points.Add(p19);
 			}
 
@@ -1340,9 +1340,9 @@ namespace ValleLia.Primitives {
 						arc.SweepAngle = -90.0;
 					}
 				} else {
-					Point co7 = points[3];
+					Math.Point co7 = points[3];
 					arc.StartAngle = Circle.GetAngle(co7);
-					Point co0 = points[0];
+					Math.Point co0 = points[0];
 					double angle = arc.StartAngle;
 					arc.SweepAngle = Angle.Revise(Circle.GetAngle(co0) - angle);
 				}
@@ -1354,7 +1354,7 @@ namespace ValleLia.Primitives {
 			if (drawingSurface != null) {
 				for (int i = 0; i < points.Count; i++) {
 					Matrix tfm = drawingSurface.TransformMatrix;
-					Point p20 = points[i] * tfm;
+					Math.Point p20 = points[i] * tfm;
 					points[i] = p20;
 					p20 = points[i] * drawingSurface.TransformScale;
 					points[i] = p20;
@@ -1394,7 +1394,7 @@ namespace ValleLia.Primitives {
 			if (drawingSurface != null) {
 				for (int i = 0; i < points.Count; i++) {
 					Matrix transformMatrix = drawingSurface.TransformMatrix;
-					Point point = points[i] * transformMatrix;
+					Math.Point point = points[i] * transformMatrix;
 					points[i] = point;
 					point = points[i] * drawingSurface.TransformScale;
 					points[i] = point;

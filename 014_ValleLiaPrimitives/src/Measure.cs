@@ -193,7 +193,7 @@ namespace ValleLia.Primitives
         /// <summary>
         ///	寸法線中心座標
         /// </summary>
-        public Point	MiddlePoint
+        public Math.Point	MiddlePoint
 		{
 			get
 			{
@@ -203,7 +203,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		///	計測点１
 		/// </summary>
-		public Point MeasurePoint0
+		public Math.Point MeasurePoint0
 		{
 			get
 			{
@@ -213,12 +213,12 @@ namespace ValleLia.Primitives
 		/// <summary>
 		///	引出線引き出し位置（始点側）
 		/// </summary>
-		public Point	DragPoint0
+		public Math.Point	DragPoint0
 		{
 			get
 			{
-                Point vector;
-                Point p;
+                Math.Point vector;
+                Math.Point p;
 
                 // A positive DragLengthS puts the drag point on the −YVector side of the start
                 // point, and a negative one puts it on the +YVector side.
@@ -229,15 +229,15 @@ namespace ValleLia.Primitives
 			}
 			set
 			{
-                Point start;
-                Point end;
-                Point vector;
+                Math.Point start;
+                Math.Point end;
+                Math.Point vector;
                 double length;
-                Point vector1;
-                Point vector2;
-                Point point;
+                Math.Point vector1;
+                Math.Point vector2;
+                Math.Point point;
 
-                Point yvect = YVector;
+                Math.Point yvect = YVector;
                 start = StartPoint;
                 point = start + yvect;
                 // The picked point is projected onto the line through the start along YVector, so
@@ -271,7 +271,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		///	計測点２
 		/// </summary>
-		public Point	MeasurePoint1
+		public Math.Point	MeasurePoint1
 		{
 			get
 			{
@@ -281,12 +281,12 @@ namespace ValleLia.Primitives
 		/// <summary>
 		///	引出線引き出し位置（終点側）
 		/// </summary>
-		public Point	DragPoint1
+		public Math.Point	DragPoint1
 		{
 			get
 			{
-                Point vector;
-                Point p;
+                Math.Point vector;
+                Math.Point p;
 
                 vector = YVector * DragLengthE;
                 p = EndPoint - vector;
@@ -295,15 +295,15 @@ namespace ValleLia.Primitives
 			}
 			set
 			{
-                Point start;
-                Point end;
-                Point vector;
+                Math.Point start;
+                Math.Point end;
+                Math.Point vector;
                 double length;
-                Point vector1;
-                Point vector2;
-                Point point;
+                Math.Point vector1;
+                Math.Point vector2;
+                Math.Point point;
 
-                Point yvect = YVector;
+                Math.Point yvect = YVector;
                 end = EndPoint;
                 point = end + yvect;
                 value = ValleLia.Math.Line.Project(end, point, value);
@@ -349,7 +349,7 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</returns>
 		/// </summary>
-		public Point	get_GapPoint0( IDrawingSurface drawingSurface )
+		public Math.Point	get_GapPoint0( IDrawingSurface drawingSurface )
 		{
 			// This picks the scale that turns stored sizes into model units. A non-zero
 			// standardScale gives 1/standardScale, otherwise the surface scale is used, and with
@@ -377,9 +377,9 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</returns>
 		/// </summary>
-		public Point	get_GapPoint0( double scale )
+		public Math.Point	get_GapPoint0( double scale )
 		{
-			Point	point;
+			Math.Point	point;
 			// The gap point is placed on the side given by the sign of DragLengthS: +YVector for
 			// zero or positive lengths and −YVector for negative ones.
 			if ( DragLengthS >= 0 )
@@ -429,17 +429,17 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</param>
 		/// </summary>
-		public void	set_GapPoint0( double scale, Point point )
+		public void	set_GapPoint0( double scale, Math.Point point )
 		{
-            Point yvect = this.YVector;
-            Point t = this.StartPoint + yvect;
+            Math.Point yvect = this.YVector;
+            Math.Point t = this.StartPoint + yvect;
 			point = ValleLia.Math.Line.Project( this.StartPoint, t, point );
 			// The distance is multiplied by the scale, which turns it back into the stored scaled
 			// units used by get_GapPoint0.
 			this.DragGap = this.StartPoint.Distance( point ) * scale;
-			Point v_vect = yvect;
-			Point vect = this.StartPoint - point;
-            Point v = vect.UnitVector();
+			Math.Point v_vect = yvect;
+			Math.Point vect = this.StartPoint - point;
+            Math.Point v = vect.UnitVector();
 			// The gap is made negative when the point lies at start − YVector, that is on the
 			// −YVector side.
 			if ( ValleLia.Math.Angle.IsNear( ValleLia.Math.Point.Angle( v, v_vect ), 0 ) )
@@ -456,7 +456,7 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</returns>
 		/// </summary>
-		public Point	get_OffsetPoint0( IDrawingSurface drawingSurface )
+		public Math.Point	get_OffsetPoint0( IDrawingSurface drawingSurface )
 		{
 			double	scale = 1;
 			double	standardScale = this.standardScale;
@@ -480,9 +480,9 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</returns>
 		/// </summary>
-		public Point	get_OffsetPoint0( double scale )
+		public Math.Point	get_OffsetPoint0( double scale )
 		{
-			Point	point;
+			Math.Point	point;
 			if ( DragLengthS >= 0 )
 			{
 				// This point is the drag point pulled back toward the start by DragOffset in model
@@ -532,10 +532,10 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</param>
 		/// </summary>
-		public void	set_OffsetPoint0( double scale, Point point )
+		public void	set_OffsetPoint0( double scale, Math.Point point )
 		{
-            Point yvect = this.YVector;
-            Point t = this.StartPoint + yvect;
+            Math.Point yvect = this.YVector;
+            Math.Point t = this.StartPoint + yvect;
 			point = ValleLia.Math.Line.Project( this.StartPoint, t, point );
 			double	units = this.StartPoint.Distance( point );
 			// This is the inverse of the getter for a positive length. The distance is never
@@ -552,7 +552,7 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</returns>
 		/// </summary>
-		public Point	get_GapPoint1( IDrawingSurface drawingSurface )
+		public Math.Point	get_GapPoint1( IDrawingSurface drawingSurface )
 		{
 			double	scale = 1;
 			double	standardScale = this.standardScale;
@@ -576,9 +576,9 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</returns>
 		/// </summary>
-		public Point	get_GapPoint1( double scale )
+		public Math.Point	get_GapPoint1( double scale )
 		{
-			Point	point;
+			Math.Point	point;
 			if ( DragLengthE >= 0 )
 			{
 				point = YVector * DragGap / scale;
@@ -623,15 +623,15 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</param>
 		/// </summary>
-		public void	set_GapPoint1( double scale, Point point )
+		public void	set_GapPoint1( double scale, Math.Point point )
 		{
-            Point yvect = this.YVector;
-            Point t = this.EndPoint + yvect;
+            Math.Point yvect = this.YVector;
+            Math.Point t = this.EndPoint + yvect;
 			point = ValleLia.Math.Line.Project( this.EndPoint, t, point );
 			this.DragGap = this.EndPoint.Distance( point ) * scale;
-			Point v_vect = yvect;
-			Point vect = this.EndPoint - point;
-            Point v = vect.UnitVector();
+			Math.Point v_vect = yvect;
+			Math.Point vect = this.EndPoint - point;
+            Math.Point v = vect.UnitVector();
 			if ( ValleLia.Math.Angle.IsNear( ValleLia.Math.Point.Angle( v, v_vect ), 0 ) )
 			{
 				this.DragGap *= -1;
@@ -647,7 +647,7 @@ namespace ValleLia.Primitives
 		///	</returns>
 		/// </summary>
 		[System.Runtime.CompilerServices.IndexerName( "OffsetPoint1" )]
-		public Point	this[ IDrawingSurface drawingSurface ]
+		public Math.Point	this[ IDrawingSurface drawingSurface ]
 		{
 			get
 			{
@@ -689,11 +689,11 @@ namespace ValleLia.Primitives
 		///	</returns>
 		/// </summary>
 		[System.Runtime.CompilerServices.IndexerName( "OffsetPoint1" )]
-		public Point	this[ double scale ]
+		public Math.Point	this[ double scale ]
 		{
 			get
 			{
-				Point	point;
+				Math.Point	point;
 				if ( DragLengthE >= 0 )
 				{
 					point = YVector * ( DragLengthE - DragOffset / scale );
@@ -708,8 +708,8 @@ namespace ValleLia.Primitives
 			}
 			set
 			{
-                Point yvect = this.YVector;
-                Point t = this.EndPoint + yvect;
+                Math.Point yvect = this.YVector;
+                Math.Point t = this.EndPoint + yvect;
                 value = ValleLia.Math.Line.Project(this.EndPoint, t, value);
                 double units = this.EndPoint.Distance(value);
                 // This follows set_OffsetPoint0, and the stored DragLengthE is always zero or
@@ -720,42 +720,42 @@ namespace ValleLia.Primitives
 		/// <summary>
 		///	テキスト配置基点座標
 		/// </summary>
-		public Point	TextPoint
+		public Math.Point	TextPoint
 		{
 			get
 			{
                 // The text anchor is Center moved by textDistanceX along Vector and by
                 // textDistanceY along YVector.
-                Point vectory = YVector * textDistanceY;
-                Point vector = Vector * textDistanceX;
-                Point point = Center + vector + vectory;
+                Math.Point vectory = YVector * textDistanceY;
+                Math.Point vector = Vector * textDistanceX;
+                Math.Point point = Center + vector + vectory;
                 GC.KeepAlive(this);
                 return point;
 			}
 			set
 			{
-                Point ep;
-                Point t = Center + Vector;
+                Math.Point ep;
+                Math.Point t = Center + Vector;
                 ep = ValleLia.Math.Line.Project(Center, t, value);
                 // Each offset is stored as a signed distance. It is negative when the projected
                 // point lies behind Center along that axis, which the interpolation parameter
                 // below 0 shows.
                 textDistanceX = Center.Distance(ep);
                 drawingData = null;
-                Point v_vector = Vector;
-                Point target = Center + v_vector;
+                Math.Point v_vector = Vector;
+                Math.Point target = Center + v_vector;
                 if (ValleLia.Math.Line.GetProjectInterpolater(Center, target, ep) < 0.0)
                 {
                     textDistanceX *= -1;
                     drawingData = null;
                 }
 
-                Point p = Center + YVector;
+                Math.Point p = Center + YVector;
                 ep = ValleLia.Math.Line.Project(Center, p, value);
                 textDistanceY = Center.Distance(ep);
                 drawingData = null;
-                Point v_vvect = YVector;
-                Point v = Center + v_vvect;
+                Math.Point v_vvect = YVector;
+                Math.Point v = Center + v_vvect;
                 if (ValleLia.Math.Line.GetProjectInterpolater(Center, v, ep) < 0.0)
                 {
                     textDistanceY *= -1;
@@ -1215,12 +1215,12 @@ namespace ValleLia.Primitives
 		/// <summary>
 		///	垂直ベクトル
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
                 // YVector is perpendicular to the dimension line within the plane given by Normal.
-                Point vector = Point.Cross(Normal, Vector);
+                Math.Point vector = Math.Point.Cross(Normal, Vector);
                 GC.KeepAlive( this );
 				return vector;
 			}
@@ -1247,7 +1247,7 @@ namespace ValleLia.Primitives
 		///	</param>
 		/// </summary>
 		private void CreateDrawItemsDragLine(
-			Point[]					points,
+			Math.Point[]					points,
 			IDrawingSurface			drawingSurface,
 			DrawEntity				drawEntity,
 			GdiItem					gdiItem )
@@ -1288,20 +1288,20 @@ namespace ValleLia.Primitives
 				}
 				else
 				{
-					Point	vector;
+					Math.Point	vector;
 
                     // When a segment is shorter than the mark radius it would lie wholly inside
                     // the circle, so it is not drawn.
                     if ((points[ 4 ] - points[ 0 ]).Length() > markRadiusS)
 					{
                         vector = ( points[ 4 ] - points[ 0 ]).UnitVector() * markRadiusS;
-						Point	edgePoint = points[ 0 ] + vector;
+						Math.Point	edgePoint = points[ 0 ] + vector;
 						gdiItem.AddLine( points[ 4 ], edgePoint );
 					}
 					if ((points[ 5 ] - points[ 0 ]).Length() > markRadiusS)
 					{
                         vector = (points[ 5 ] - points[ 0 ]).UnitVector() * markRadiusS;
-						Point	edgePoint = points[ 0 ] + vector;
+						Math.Point	edgePoint = points[ 0 ] + vector;
 						gdiItem.AddLine( points[ 5 ], edgePoint );
 					}
 				}
@@ -1316,18 +1316,18 @@ namespace ValleLia.Primitives
 				}
 				else
 				{
-					Point	vector;
+					Math.Point	vector;
                     
 					if ((points[ 6 ] - points[ 1 ]).Length() > markRadiusE )
 					{
                         vector = (points[ 6 ] - points[ 1 ]).UnitVector() * markRadiusE;
-						Point	edgePoint = points[ 1 ] + vector;
+						Math.Point	edgePoint = points[ 1 ] + vector;
 						gdiItem.AddLine( points[ 6 ], edgePoint );
 					}
 					if ((points[ 7 ] - points[ 1 ]).Length() > markRadiusE )
 					{
                         vector = (points[ 7 ] - points[ 1 ]).UnitVector() * markRadiusE;
-						Point	edgePoint = points[ 1 ] + vector;
+						Math.Point	edgePoint = points[ 1 ] + vector;
 						gdiItem.AddLine( points[ 7 ], edgePoint );
 					}
 				}
@@ -1335,8 +1335,8 @@ namespace ValleLia.Primitives
 
 			// The drag points are converted into surface space, through the matrix first and then
 			// the scale, so they can serve as pick ranges.
-			Point dragPoint0 = this.DragPoint0;
-			Point dragPoint1 = this.DragPoint1;
+			Math.Point dragPoint0 = this.DragPoint0;
+			Math.Point dragPoint1 = this.DragPoint1;
 			if ( drawingSurface != null )
 			{
 				dragPoint0.op_MultiplicationAssignment( drawingSurface.TransformMatrix );
@@ -1372,7 +1372,7 @@ namespace ValleLia.Primitives
 		///	座標配列
 		///	</returns>
 		/// </summary>
-		private Point[]	GetMeasureLinePoint(
+		private Math.Point[]	GetMeasureLinePoint(
 			ValleLia.Drawing.EdgeMark.Size		size,
 			double								scaleDraw,
             double                              scalePaper,
@@ -1381,7 +1381,7 @@ namespace ValleLia.Primitives
 		{
 			// Slot layout: 0 and 1 are the measure points, 2 and 3 are the drawn line ends after
 			// the edge-mark correction, and 4 to 7 are the leader points.
-			Point[]		points = new Point[ 8 ];
+			Math.Point[]		points = new Math.Point[ 8 ];
 			// Null is returned when the item is not shown, so callers must check for it before
 			// indexing.
 			if ( NoneShowPart )
@@ -1389,7 +1389,7 @@ namespace ValleLia.Primitives
 				return null;
 			}
 
-            Point normal = this.Vector;
+            Math.Point normal = this.Vector;
             points[0] = this.StartPoint;
             points[1] = this.EndPoint;
             points[4] = get_GapPoint0(scalePaper);
@@ -1452,7 +1452,7 @@ namespace ValleLia.Primitives
 		///	座標配列
 		///	</returns>
 		/// </summary>
-		private Point[]	GetMeasureLinePoint( IDrawingSurface drawingSurface )
+		private Math.Point[]	GetMeasureLinePoint( IDrawingSurface drawingSurface )
 		{
 			double   scalePaper = 1;
 			double   scaleDraw = 1;
@@ -1497,8 +1497,8 @@ namespace ValleLia.Primitives
 		///	</param>
 		/// </summary>
 		private void CreateDrawItemsTextOverLine(
-			Point[]					points,
-			Point[]					edge,
+			Math.Point[]					points,
+			Math.Point[]					edge,
 			IDrawingSurface			drawingSurface,
 			GdiItem					gdiItem )
 		{
@@ -1536,7 +1536,7 @@ namespace ValleLia.Primitives
 			}
 			if ( t > 1 )						//  文字領域が計測領域からはみ出る場合
 			{
-                Point p = ValleLia.Math.Line.Lerp(points[1], points[0], t);
+                Math.Point p = ValleLia.Math.Line.Lerp(points[1], points[0], t);
                 points[2] = p;
 				if ( markRadiusS == 0 )
 				{
@@ -1544,11 +1544,11 @@ namespace ValleLia.Primitives
 				}
 				else
 				{
-					Point	vector;
+					Math.Point	vector;
 					if ((points[ 2 ] - points[ 0 ]).Length() > markRadiusS)
 					{
                         vector = (points[ 2 ] - points[ 0]).UnitVector() * markRadiusS;
-						Point	edgePoint = points[ 0 ] + vector;
+						Math.Point	edgePoint = points[ 0 ] + vector;
 						gdiItem.AddLine( points[ 2 ], edgePoint );
 					}
 				}
@@ -1564,7 +1564,7 @@ namespace ValleLia.Primitives
 			}
 			if ( t > 1 )						//  文字領域が計測領域からはみ出る場合
 			{
-                Point p = ValleLia.Math.Line.Lerp(points[0], points[1], t);
+                Math.Point p = ValleLia.Math.Line.Lerp(points[0], points[1], t);
                 points[3] = p;
                 if ( markRadiusE == 0 )
 				{
@@ -1572,11 +1572,11 @@ namespace ValleLia.Primitives
 				}
 				else
 				{
-					Point	vector;
+					Math.Point	vector;
                     if ((points[ 3 ] - points[ 1 ]).Length() > markRadiusE)
 					{
                         vector = (points[3] - points[1]).UnitVector() * markRadiusE;
-						Point edgePoint = points[ 1 ] + vector;
+						Math.Point edgePoint = points[ 1 ] + vector;
 						gdiItem.AddLine( points[ 3 ], edgePoint );
 					}
 				}
@@ -1593,9 +1593,9 @@ namespace ValleLia.Primitives
 		///	領域座標（四点）
 		///	</returns>
 		/// </summary>
-		private Point[] GetEdge( double viewScale )
+		private Math.Point[] GetEdge( double viewScale )
 		{
-			Point[]			pts = new Point[ 4 ];
+			Math.Point[]			pts = new Math.Point[ 4 ];
 
 			// The text range is in units of 1/1000 of the character size. View-scaling text, which
 			// has Scaling false, is also multiplied by the view scale.
@@ -1669,8 +1669,8 @@ namespace ValleLia.Primitives
 		///	</returns>
 		/// </summary>
 		private double Get3DDragPoint(
-			ref Point dragPoint0,
-			ref Point dragPoint1 )
+			ref Math.Point dragPoint0,
+			ref Math.Point dragPoint1 )
 		{
 			// This returns the drag length both ends should share and moves the other point to
 			// match. An unfixed start side uses DragLengthS, and when only the end is fixed the
@@ -1679,8 +1679,8 @@ namespace ValleLia.Primitives
 			{
 				if ( FixDragLengthE )
 				{
-					Point vector = YVector * DragLengthS;
-					Point p = EndPoint - vector;
+					Math.Point vector = YVector * DragLengthS;
+					Math.Point p = EndPoint - vector;
 					dragPoint1 = p;
 				}
 				GC.KeepAlive( this );
@@ -1688,30 +1688,30 @@ namespace ValleLia.Primitives
 			}
 			if ( !FixDragLengthE )
 			{
-				Point	vector = YVector * DragLengthE;
-				Point	p = StartPoint - vector;
+				Math.Point	vector = YVector * DragLengthE;
+				Math.Point	p = StartPoint - vector;
 				dragPoint0 = p;
 				GC.KeepAlive( this );
 				return DragLengthE;
 			}
-			Point	start = this.StartPoint;
-			Point	end = this.EndPoint;
+			Math.Point	start = this.StartPoint;
+			Math.Point	end = this.EndPoint;
 			double	d1 = start.Distance( dragPoint0 );
 			double	 d2 = end.Distance( dragPoint1 );
 			// When both sides are fixed, the side whose drag point is farther from its measure
 			// point wins.
 			if ( d1 > d2 )
 			{
-				Point	vector = YVector * DragLengthS;
-				Point	p = EndPoint - vector;
+				Math.Point	vector = YVector * DragLengthS;
+				Math.Point	p = EndPoint - vector;
 				dragPoint1 = p;
 				GC.KeepAlive( this );
 				return DragLengthS;
 			}
 			else
 			{
-				Point	vector = YVector * DragLengthE;
-				Point	p = StartPoint - vector;
+				Math.Point	vector = YVector * DragLengthE;
+				Math.Point	p = StartPoint - vector;
 				dragPoint0 = p;
 				GC.KeepAlive( this );
 				return DragLengthE;
@@ -1723,12 +1723,12 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="drawingSurface"></param>
 		/// <returns></returns>
-		public Point[] GetTextEdge(IDrawingSurface drawingSurface)
+		public Math.Point[] GetTextEdge(IDrawingSurface drawingSurface)
 		{
-			Point[]		edge;
-			Point 		textPoint = this.TextPoint;
-			Point 		normal = this.Normal;
-			Point 		vect = this.Vector;
+			Math.Point[]		edge;
+			Math.Point 		textPoint = this.TextPoint;
+			Math.Point 		normal = this.Normal;
+			Math.Point 		vect = this.Vector;
 			double		viewScale = 1;
 			if( drawingSurface != null )
 			{
@@ -1739,7 +1739,7 @@ namespace ValleLia.Primitives
 				// Vector loses its Z part and is normalized again.
 				if( Billboard )
 				{
-                    Point size = ValleLia.Math.Point.ZVector;
+                    Math.Point size = ValleLia.Math.Point.ZVector;
                     if ( !normal.IsVertical( size ) )
 					{
 						normal = ValleLia.Math.Point.ZVector;
@@ -1748,14 +1748,14 @@ namespace ValleLia.Primitives
 					}
 				}
 			}
-            Point g = this.Normal;
-            Point point = this.Vector;
-            Point point1 = new Point();
+            Math.Point g = this.Normal;
+            Math.Point point = this.Vector;
+            Math.Point point1 = new Math.Point();
 			// For a billboard, the axes are mapped back out of view space with the reverse matrix
 			// so the box lines up with the text as drawn.
 			if ( drawingSurface != null && Billboard )
 			{
-                Point q = ValleLia.Math.Point.ZVector;
+                Math.Point q = ValleLia.Math.Point.ZVector;
 				if ( !normal.IsVertical( q ) )
 				{
                     Matrix matrix = drawingSurface.TransformReverseMatrix;
@@ -1785,20 +1785,20 @@ namespace ValleLia.Primitives
             edge = this.GetEdge( 1 );
 			for ( int i = 0; i < 4; i++ )
 			{
-                Point pt;
+                Math.Point pt;
                 // Text that scales with the view has its box divided by the view scale so the
                 // outline stays in model units.
                 if ( Setting.Scaling && drawingSurface != null )
 				{
-                    Point source = point1 * (edge[i].Y / viewScale);
-                    Point point2 = point * (edge[i].X / viewScale);
+                    Math.Point source = point1 * (edge[i].Y / viewScale);
+                    Math.Point point2 = point * (edge[i].X / viewScale);
                     pt = textPoint + point2 + source;
 					edge[ i ] = pt;
 				}	
 				else
 				{
-                    Point target = point1 * edge[i].Y;
-                    Point point3 = point * edge[i].X;
+                    Math.Point target = point1 * edge[i].Y;
+                    Math.Point point3 = point * edge[i].X;
                     pt = textPoint + point3 + target;
 					edge[ i ] = pt;
 				}
@@ -1841,21 +1841,21 @@ namespace ValleLia.Primitives
 		{
 			int				i;
 			double			markRadius;
-			Point[]			points;
+			Math.Point[]			points;
 			Text			text;
 			Line			line;
 
-			Point			textPoint = TextPoint;
-			Point			transNormal = this.Normal;
-			Point			transVect = this.Vector;
+			Math.Point			textPoint = TextPoint;
+			Math.Point			transNormal = this.Normal;
+			Math.Point			transVect = this.Vector;
 			transNormal.op_MultiplicationAssignment( matrix );
 			transVect.op_MultiplicationAssignment( matrix );
-			Point			normal = this.Normal;
-			Point			vect = this.Vector;
-			Point tx = new Point();
+			Math.Point			normal = this.Normal;
+			Math.Point			vect = this.Vector;
+			Math.Point tx = new Math.Point();
 			if ( is3D )
 			{
-				tx = Point.Cross( normal, vect );
+				tx = Math.Point.Cross( normal, vect );
 				double dnm = tx.Z;
 				// The cross product's Z value shows the line is read backwards, and 0.001 is the
 				// tolerance used. When it is almost zero the view-space test decides instead.
@@ -1880,7 +1880,7 @@ namespace ValleLia.Primitives
 			}
 			if ( Billboard )
 			{
-                Point vector = ValleLia.Math.Point.ZVector;
+                Math.Point vector = ValleLia.Math.Point.ZVector;
                 if ( !normal.IsVertical( vector ) )
 				{
 					normal = ValleLia.Math.Point.ZVector;
@@ -1888,7 +1888,7 @@ namespace ValleLia.Primitives
 					vect = vect.UnitVector();
 				}
 			}
-			tx = Point.Cross( normal, vect );
+			tx = Math.Point.Cross( normal, vect );
 			if ( TextReverse )
 			{
 				vect = -vect;
@@ -1897,12 +1897,12 @@ namespace ValleLia.Primitives
 
 			// The text box is built in paper units, and its corners are placed in model space
 			// around the text point.
-			Point[]	edge = GetEdge( scalePaper );
+			Math.Point[]	edge = GetEdge( scalePaper );
 			for ( i = 0; i < 4; i++ )
 			{
-				Point ty = tx * edge[ i ].Y;
-				Point point = vect * edge[ i ].X;
-				Point pt = textPoint + point + ty;
+				Math.Point ty = tx * edge[ i ].Y;
+				Math.Point point = vect * edge[ i ].X;
+				Math.Point pt = textPoint + point + ty;
 				edge[ i ] = pt;
 			}
 			PrimitiveList	primitiveList = new PrimitiveList();
@@ -1963,9 +1963,9 @@ namespace ValleLia.Primitives
 						line.PenWidth = PenWidth;
 						line.PenPattern = PenPattern;
 						line.Shape.S = points[ 4 ];
-                        Point ty = points[4] - points[0];
-                        Point point = ty.UnitVector() * markRadius;
-                        Point pt = points[0] + point;
+                        Math.Point ty = points[4] - points[0];
+                        Math.Point point = ty.UnitVector() * markRadius;
+                        Math.Point pt = points[0] + point;
                         line.Shape.E = pt;
 						primitiveList.Add( line );
 					}
@@ -1976,9 +1976,9 @@ namespace ValleLia.Primitives
 						line.PenWidth = PenWidth;
 						line.PenPattern = PenPattern;
 						line.Shape.S = points[ 5 ];
-                        Point ty = points[5] - points[0];
-                        Point point = ty.UnitVector() * markRadius;
-                        Point pt = points[0] + point;
+                        Math.Point ty = points[5] - points[0];
+                        Math.Point point = ty.UnitVector() * markRadius;
+                        Math.Point pt = points[0] + point;
                         line.Shape.E = pt;
 						primitiveList.Add( line );
 					}
@@ -2006,9 +2006,9 @@ namespace ValleLia.Primitives
 						line.PenWidth = PenWidth;
 						line.PenPattern = PenPattern;
 						line.Shape.S = points[ 6 ];
-                        Point vector = points[6] - points[1];
-                        Point vect2 = vector.UnitVector() * markRadius;
-                        Point pt = points[1] + vect2;
+                        Math.Point vector = points[6] - points[1];
+                        Math.Point vect2 = vector.UnitVector() * markRadius;
+                        Math.Point pt = points[1] + vect2;
                         line.Shape.E = pt;
                         primitiveList.Add( line );
 					}
@@ -2019,9 +2019,9 @@ namespace ValleLia.Primitives
 						line.PenWidth = PenWidth;
 						line.PenPattern = PenPattern;
 						line.Shape.S = points[ 7 ];
-                        Point vector = points[7] - points[1];
-                        Point vect2 = vector.UnitVector() * markRadius;
-                        Point pt = points[1] + vect2;
+                        Math.Point vector = points[7] - points[1];
+                        Math.Point vect2 = vector.UnitVector() * markRadius;
+                        Math.Point pt = points[1] + vect2;
                         line.Shape.E = pt;
                         primitiveList.Add( line );
 					}
@@ -2053,7 +2053,7 @@ namespace ValleLia.Primitives
             // it. With a circle mark the extension stops at the circle's edge.
             if (t > 1)                        //  文字領域が計測領域からはみ出る場合
             {
-                Point p = ValleLia.Math.Line.Lerp(points[1], points[0], t);
+                Math.Point p = ValleLia.Math.Line.Lerp(points[1], points[0], t);
                 points[2] = p;
                 if (MarkTypeS != ValleLia.Drawing.EdgeMark.Type.CIRCLE)
                 {
@@ -2072,9 +2072,9 @@ namespace ValleLia.Primitives
                     line2.PenWidth = PenWidth;
                     line2.PenPattern = PenPattern;
                     line2.Shape.S = points[2];
-                    Point p1 = points[2] - points[0];
-                    Point p2 = p1.UnitVector() * markRadius;
-                    Point p3 = points[0] + p2;
+                    Math.Point p1 = points[2] - points[0];
+                    Math.Point p2 = p1.UnitVector() * markRadius;
+                    Math.Point p3 = points[0] + p2;
                     line2.Shape.E = p3;
                     primitiveList.Add(line2);
                 }
@@ -2093,7 +2093,7 @@ namespace ValleLia.Primitives
 
             if (t > 1d)						 
             {
-                Point p = ValleLia.Math.Line.Lerp(points[0], points[1], t);
+                Math.Point p = ValleLia.Math.Line.Lerp(points[0], points[1], t);
                 points[3] = p;
                 if (MarkTypeE != ValleLia.Drawing.EdgeMark.Type.CIRCLE)
                 {
@@ -2112,15 +2112,15 @@ namespace ValleLia.Primitives
                     line.PenWidth = PenWidth;
                     line.PenPattern = PenPattern;
                     line.Shape.S = points[3];
-                    Point p1 = points[3] - points[1];
-                    Point p2 = p1.UnitVector() * markRadius;
-                    Point p3 = points[1] + p2;
+                    Math.Point p1 = points[3] - points[1];
+                    Math.Point p2 = p1.UnitVector() * markRadius;
+                    Math.Point p3 = points[1] + p2;
                     line.Shape.E = p3;
                     primitiveList.Add(line);
                 }
             }
             // Both end marks point outward, so the start mark uses the reversed Vector.
-            Point tem = -Vector;
+            Math.Point tem = -Vector;
             primitiveList.AddRange(Primitive.ExplodeEdgeMark(MarkTypeS,
                 EdgeMark.Direction.OUTSIDE,
 				edgeMarkSize,
@@ -2233,12 +2233,12 @@ namespace ValleLia.Primitives
 		///	</param>
 		/// </summary>
 		public void	Set3DDragPoint(
-			Point	sPoint,
-			Point	ePoint )
+			Math.Point	sPoint,
+			Math.Point	ePoint )
 		{
 			double	units;
-			Point	dragPoint0 = DragPoint0;
-            Point dragPoint1 = this.DragPoint1;
+			Math.Point	dragPoint0 = DragPoint0;
+            Math.Point dragPoint1 = this.DragPoint1;
             double dragLength = Get3DDragPoint(ref dragPoint0, ref dragPoint1);
 			// Nothing changes when both measured points already match the current drag points.
 			if (dragPoint0.IsNear( sPoint ) && dragPoint1.IsNear( ePoint ))
@@ -2246,27 +2246,27 @@ namespace ValleLia.Primitives
 				GC.KeepAlive( this );
 				return;
 			}
-			Point st_pEpvect = ePoint - sPoint;
-			Point st_pEpvect_unit = st_pEpvect.UnitVector();
+			Math.Point st_pEpvect = ePoint - sPoint;
+			Math.Point st_pEpvect_unit = st_pEpvect.UnitVector();
 			// When the new measure direction is not parallel to the old Vector, the turn of the
 			// dimension plane about Vector is measured against Z, or against Y if Vector is along
 			// Z. That same turn is then applied around the new Vector to rebuild Normal.
 			if (!st_pEpvect_unit.IsParallel( Vector ))
 			{
 				units = 0;
-				Point carriedVector = new Point();
-                Point point = ValleLia.Math.Point.ZVector;
+				Math.Point carriedVector = new Math.Point();
+                Math.Point point = ValleLia.Math.Point.ZVector;
                 if ( !point.IsParallel( Vector ) )
 				{
 					carriedVector = ValleLia.Math.Point.ZVector;
-					Point v_yvect = YVector;
+					Math.Point v_yvect = YVector;
 					Matrix matrix = ValleLia.Math.Matrix.ToPlane( Vector, v_yvect );
-                    Point pt = YVector * matrix;
+                    Math.Point pt = YVector * matrix;
                     point = ValleLia.Math.Point.ZVector * matrix;
                     units = ValleLia.Math.Point.AngleXY(point, pt);
                     Matrix matrix2 = ValleLia.Math.Matrix.RotationV( Vector, units );
-                    Point oP = ValleLia.Math.Point.ZVector * matrix2;
-                    Point carriedVector1 = YVector;
+                    Math.Point oP = ValleLia.Math.Point.ZVector * matrix2;
+                    Math.Point carriedVector1 = YVector;
 					if ( !oP.IsSameDirection( carriedVector1 ) )
 					{
 						units = -units;
@@ -2276,23 +2276,23 @@ namespace ValleLia.Primitives
 				{
 					carriedVector = ValleLia.Math.Point.YVector;
 					//	Ｘ軸ベクトルが鉛直の場合
-					Point yvect = YVector;
-                    Point point2 = ValleLia.Math.Point.YVector;
+					Math.Point yvect = YVector;
+                    Math.Point point2 = ValleLia.Math.Point.YVector;
                     if (!point2.IsParallel(yvect))
 					{
-                        Point matrix = YVector;
+                        Math.Point matrix = YVector;
 						units = ValleLia.Math.Point.AngleXY( ValleLia.Math.Point.YVector, matrix );
 						Matrix matrix3 = ValleLia.Math.Matrix.RotationV( Vector, units );
-						Point pt = ValleLia.Math.Point.YVector * matrix3;
-						Point v = YVector;
+						Math.Point pt = ValleLia.Math.Point.YVector * matrix3;
+						Math.Point v = YVector;
 						if ( !pt.IsSameDirection( v ) )
 						{
 							units = -units;
 						}
 					}
 				}
-				Point carried_vec_X_yvect;
-                Point carried_vect = YVector;
+				Math.Point carried_vec_X_yvect;
+                Math.Point carried_vect = YVector;
 				Vector = st_pEpvect_unit;
 				// When the reference axis is parallel to the new Vector, a different axis is
 				// chosen so the cross product does not vanish.
@@ -2309,19 +2309,19 @@ namespace ValleLia.Primitives
 					}
 				}
 				Matrix matrix4 = ValleLia.Math.Matrix.RotationV( Vector, units );
-				Point point3 = Point.Cross( (carriedVector * matrix4), Vector );
-				Point point4 = point3.UnitVector();
+				Math.Point point3 = Math.Point.Cross( (carriedVector * matrix4), Vector );
+				Math.Point point4 = point3.UnitVector();
 				Normal = point4;
 				// Normal is flipped when the new YVector points against the old one or is
 				// perpendicular to it, so the drag side is kept.
 				if ( (carried_vect.ComponentsOfVector( YVector ) < 0)
 					|| carried_vect.IsVertical( YVector ) )
 				{
-					Point temp = -Normal;
+					Math.Point temp = -Normal;
 					Normal = temp;
 				}
 			}	
-			Point t_p_v = YVector * dragLength;
+			Math.Point t_p_v = YVector * dragLength;
 
             // Center is moved off the measured points by the shared drag length along YVector.
             Center = (sPoint + ePoint) * 0.5 + t_p_v;
@@ -2340,11 +2340,11 @@ namespace ValleLia.Primitives
 		///	</param>
 		/// </summary>
 		public void	Set3DDragPoint(
-			Point	point,
+			Math.Point	point,
 			bool	isStart )
 		{
-			Point	dragPoint0 = DragPoint0;
-			Point	dragPoint1 = DragPoint1;
+			Math.Point	dragPoint0 = DragPoint0;
+			Math.Point	dragPoint1 = DragPoint1;
 			Get3DDragPoint( ref dragPoint0, ref dragPoint1 );
 			if ( isStart )
 			{
@@ -2382,15 +2382,15 @@ namespace ValleLia.Primitives
 		///	法線
 		///	</returns>
 		/// </summary>
-		public static Point Get3DTypeNormal(
+		public static Math.Point Get3DTypeNormal(
 			Viewport viewport,
-			Point measureVector,
-			Point dragLengthVector )
+			Math.Point measureVector,
+			Math.Point dragLengthVector )
 		{
 			double	elev;
 			bool	oblique = false;
-			Point point;
-			Point	normal;
+			Math.Point point;
+			Math.Point	normal;
 			if( viewport != null ) 
 			{
 				ValleLia.Math.View	view = viewport.View;
@@ -2405,8 +2405,8 @@ namespace ValleLia.Primitives
 				}
 			}
 						
-			Point	point2 = new Point();
-			Point[] point1 = new Point[ 2 ];
+			Math.Point	point2 = new Math.Point();
+			Math.Point[] point1 = new Math.Point[ 2 ];
 			if( oblique )
 			{
 				point = ValleLia.Math.Point.ZVector;
@@ -2415,14 +2415,14 @@ namespace ValleLia.Primitives
 					point = ValleLia.Math.Point.ZVector;
 					if( point.IsParallel( measureVector ) )
 					{
-						point = Point.Cross( dragLengthVector, measureVector );
+						point = Math.Point.Cross( dragLengthVector, measureVector );
 						point2 = point.UnitVector();
 					}
 					else
 					{
 						point = ValleLia.Math.Point.ZVector;
-						point = Point.Cross( point, measureVector );
-						point1[ 1 ] = Point.Cross( point.UnitVector(), measureVector );
+						point = Math.Point.Cross( point, measureVector );
+						point1[ 1 ] = Math.Point.Cross( point.UnitVector(), measureVector );
 						point2 = point1[ 1 ].UnitVector();
 						point = ValleLia.Math.Point.ZVector;
 						// The result is turned to point upward (+Z) in the oblique case, and
@@ -2435,22 +2435,22 @@ namespace ValleLia.Primitives
 				}
 				else if( ValleLia.Math.Point.ZVector.IsParallel( measureVector ) )
 				{
-					point2 = Point.Cross( ValleLia.Math.Point.XVector, measureVector );
+					point2 = Math.Point.Cross( ValleLia.Math.Point.XVector, measureVector );
 					point2 = point2.UnitVector();
 				}
 				else
 				{
-					point2 = Point.Cross( ValleLia.Math.Point.ZVector, measureVector );
+					point2 = Math.Point.Cross( ValleLia.Math.Point.ZVector, measureVector );
 					point2 = point2.UnitVector();
 				}
 			}
 			else
 			{
-				normal = new Point();
+				normal = new Math.Point();
 				// With no viewport, Z is used if the measure is along Z and X otherwise.
 				if( viewport == null )
 				{
-                    Point vect = ValleLia.Math.Point.ZVector;
+                    Math.Point vect = ValleLia.Math.Point.ZVector;
                     if ( vect.IsParallel( measureVector ) )
 					{
                         normal = ValleLia.Math.Point.ZVector;
@@ -2468,10 +2468,10 @@ namespace ValleLia.Primitives
 						normal = viewport.Vector;
 					}
 				}
-				point1[ 0 ] = Point.Cross( normal, measureVector );
+				point1[ 0 ] = Math.Point.Cross( normal, measureVector );
 				point = point1[ 0 ];
 				point = point.UnitVector();
-				point = Point.Cross( point, measureVector );
+				point = Math.Point.Cross( point, measureVector );
 				point1[ 1 ] = point;
 				point = point1[ 1 ];
 				point2 = point.UnitVector();
@@ -2494,11 +2494,11 @@ namespace ValleLia.Primitives
 		///	法線
 		///	</returns>
 		/// </summary>
-		public static Point Get3DTypeNormal(
+		public static Math.Point Get3DTypeNormal(
 			Viewport viewport,
-			Point measureVector )
+			Math.Point measureVector )
 		{
-			Point dragLengthVector = Point.Empty;
+			Math.Point dragLengthVector = Math.Point.Empty;
 			return Get3DTypeNormal( viewport, measureVector, dragLengthVector );
 		}
 
@@ -2745,7 +2745,7 @@ namespace ValleLia.Primitives
 						textItem.DrawingData = DrawingData;
 						textItem.Point = text.Point;
 						textItem.XVector = text.Vector;
-                        Point point = text.YVector;
+                        Math.Point point = text.YVector;
 						textItem.YVector = point;
 						textItem.Scale = (float)( createSettings.Scale );
 						textItem.Vertical = false;
@@ -2891,7 +2891,7 @@ namespace ValleLia.Primitives
                                     // The text is taken back from surface space to model space,
                                     // reversing offset, scale and rotation in that order, before
                                     // its own Explode2D.
-                                    Point temp = drawingSurface.TransformOffset * -1;
+                                    Math.Point temp = drawingSurface.TransformOffset * -1;
                                     text.Move(temp);
                                     text.Scale(1 / drawingSurface.TransformScale);
                                     Matrix temp1 = drawingSurface.TransformReverseMatrix;
@@ -3067,10 +3067,10 @@ namespace ValleLia.Primitives
             this.Center.Reverse( x, y, z );
             // YVector is taken before Vector is mirrored. Normal is then rebuilt from the two
             // mirrored axes, which keeps YVector as the mirrored image of the old one.
-            Point vector = YVector;
+            Math.Point vector = YVector;
             this.Vector.Reverse( x, y, z );
 			vector.Reverse( x, y, z );
-            Normal = Point.Cross(Vector, vector);
+            Normal = Math.Point.Cross(Vector, vector);
 
             GC.KeepAlive( this );
 		}
@@ -3083,8 +3083,8 @@ namespace ValleLia.Primitives
 		public override ValleLia.Math.Box GetBoundingBox()
 		{
 			ValleLia.Math.Box box = new ValleLia.Math.Box();
-			Point pt = StartPoint;
-			Point v_EndPt_pt = EndPoint;
+			Math.Point pt = StartPoint;
+			Math.Point v_EndPt_pt = EndPoint;
 			box.Width = pt.Distance( v_EndPt_pt );
 			double	d2 = DragLengthS;
 			// If both drag points are on the same side, the longer one sets the height. Otherwise
@@ -3093,15 +3093,15 @@ namespace ValleLia.Primitives
 			{
 				if ( System.Math.Abs( d2 ) > System.Math.Abs( DragLengthE ) )
 				{
-                    Point start = StartPoint;
-                    Point v_pVect = DragPoint0;
+                    Math.Point start = StartPoint;
+                    Math.Point v_pVect = DragPoint0;
 					box.Height = v_pVect.Distance( start );
 					box.Center = ( DragPoint0 + EndPoint ) * 0.5;
 				}
 				else
 				{
-                    Point dpp_pVect = DragPoint1;
-                    Point point1 = EndPoint;
+                    Math.Point dpp_pVect = DragPoint1;
+                    Math.Point point1 = EndPoint;
                     box.Height = dpp_pVect.Distance( point1 );
 					box.Center = ( DragPoint1 + StartPoint ) * 0.5;
 				}
@@ -3206,7 +3206,7 @@ namespace ValleLia.Primitives
 		///	</param>
 		/// </summary>
 		public override void GetParametricAxisParameter(
-			Point[]							vectorBaseAxis,
+			Math.Point[]							vectorBaseAxis,
 			Primitive.ParameterAxis			axis,
 			String							targetName,
 			ValleLia.Tools.SettingsProvider	parameter )
@@ -3413,7 +3413,7 @@ namespace ValleLia.Primitives
 		/// 基準点返還
 		/// </summary>
 		/// <returns></returns>
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
             return Center;
 		}

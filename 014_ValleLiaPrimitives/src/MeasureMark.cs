@@ -19,7 +19,7 @@ namespace ValleLia.Primitives
 		public short PenWidth;
 		public short PenPattern;
 		public bool Is2DMode;
-		public Line Shape;
+		public Math.Line Shape;
 
 		public bool LengthSet;
 		public double Length3D;
@@ -27,9 +27,9 @@ namespace ValleLia.Primitives
 		public bool AngleSet;
 		public double Angle3D;
 		public double Angle2D;
-		public Point AnglePoint;
-		public Point Vector;
-		public Point Normal;
+		public Math.Point AnglePoint;
+		public Math.Point Vector;
+		public Math.Point Normal;
 		public bool ShowDetailLength;
 
 		public override bool Is2D {[return: MarshalAs(UnmanagedType.U1)] get{return true;}}
@@ -37,7 +37,7 @@ namespace ValleLia.Primitives
 		/// Cross(Normal, Vector) is normalised, so the in-plane Y axis has length 1 even when
 		/// Normal and Vector are not perpendicular.
 		/// </summary>
-		public Point YVector {get{Point uy = Point.Cross (Normal, Vector);Point ret = uy.UnitVector ();GC.KeepAlive(this);return ret;}}
+		public Math.Point YVector {get{Math.Point uy = Math.Point.Cross (Normal, Vector);Math.Point ret = uy.UnitVector ();GC.KeepAlive(this);return ret;}}
 
 		public override Primitive Clone()
 		{
@@ -87,29 +87,29 @@ namespace ValleLia.Primitives
 			DrawEntity drawEntity,
 			IDrawingSurface drawingSurface)
 		{
-			Line line = this.Shape;
-			Point basePoint = this.AnglePoint;
-			Point Distance = line.E - line.S;
+			Math.Line line = this.Shape;
+			Math.Point basePoint = this.AnglePoint;
+			Math.Point Distance = line.E - line.S;
 			// Vector is used as a unit axis here: the projection length is Valvavan(Distance, Vector)
 			// only when Vector has length 1, so a non-unit Vector scales Base along that axis.
-			Point ProjectV = this.Vector * Point.Valvavan (Distance, this.Vector);
-			Point Base = line.S + ProjectV;
-			Point ProjectU = this.YVector;
-			Point Distance2 = line.E - line.S;
-			Point ProjectU2 = this.YVector * Point.Valvavan (Distance2, ProjectU);
+			Math.Point ProjectV = this.Vector * Math.Point.Valvavan (Distance, this.Vector);
+			Math.Point Base = line.S + ProjectV;
+			Math.Point ProjectU = this.YVector;
+			Math.Point Distance2 = line.E - line.S;
+			Math.Point ProjectU2 = this.YVector * Math.Point.Valvavan (Distance2, ProjectU);
 			// Base and Pos are taken from the unflattened 3D line, so they do not change when 2D
 			// mode moves the end point below.
-			Point Pos = Base + ProjectU2;
+			Math.Point Pos = Base + ProjectU2;
 			if (this.Is2DMode == true)
 			{
 				// In 2D mode the end point is projected onto the plane through S with Normal, so
 				// the drawn line and its length lie in that plane.
-				Point p = Plane.Project (line.S, this.Normal, line.E);
+				Math.Point p = Plane.Project (line.S, this.Normal, line.E);
 				line.E = p;
 			}
 			// lineView keeps model coordinates (after any 2D flattening) so the per-axis lengths
 			// below are in drawing units, not surface units.
-			Line lineView = line;
+			Math.Line lineView = line;
 			if (drawingSurface != null)
 			{
 				// Each point gets the matrix and then the scale, in that order; applying only one
@@ -152,9 +152,9 @@ namespace ValleLia.Primitives
 							// Per-axis lengths are absolute values, so the direction along each
 							// axis is not shown; for example a line from (0,0,0) to (-3,4,0) with
 							// Vector along X gives 3 mm and 4 mm.
-							lengthX = Calc.Round(System.Math.Abs(Point.Valvavan(lineView.E - lineView.S, this.Vector)), lengthRoundSize) + " mm";
-							lengthY = Calc.Round(System.Math.Abs(Point.Valvavan(lineView.E - lineView.S, this.YVector)), lengthRoundSize) + " mm";
-							lengthZ = Calc.Round(System.Math.Abs(Point.Valvavan(lineView.E - lineView.S, this.Normal)), lengthRoundSize) + " mm";
+							lengthX = Calc.Round(System.Math.Abs(Math.Point.Valvavan(lineView.E - lineView.S, this.Vector)), lengthRoundSize) + " mm";
+							lengthY = Calc.Round(System.Math.Abs(Math.Point.Valvavan(lineView.E - lineView.S, this.YVector)), lengthRoundSize) + " mm";
+							lengthZ = Calc.Round(System.Math.Abs(Math.Point.Valvavan(lineView.E - lineView.S, this.Normal)), lengthRoundSize) + " mm";
 						}
 					}
 					if (AngleSet)
@@ -208,7 +208,7 @@ namespace ValleLia.Primitives
 		}
 
 		//---------------------------------------------------------------
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			// Only Shape follows the transform; AnglePoint, Vector and Normal stay put, so the
 			// angle base and axes can drift from the line after a move, rotate, scale or mirror.
@@ -258,7 +258,7 @@ namespace ValleLia.Primitives
 		{
 		}
 
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 		}
 
@@ -319,9 +319,9 @@ namespace ValleLia.Primitives
 		{
 		}
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
-			Point point = this.Shape.Middle;
+			Math.Point point = this.Shape.Middle;
 			GC.KeepAlive (this);
 			return point;
 		}

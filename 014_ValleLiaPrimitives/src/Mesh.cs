@@ -44,7 +44,7 @@ namespace ValleLia.Primitives
 		{
 			public int Index;
 
-			public Point Normal;
+			public Math.Point Normal;
 		}
 
 		public override Primitive Clone()
@@ -455,7 +455,7 @@ namespace ValleLia.Primitives
 					if (list2[j] && list2[num2])
 					{
 						ValleLia.Math.Point normal = ValleLia.Math.Point.Empty;
-						Point vertex2 = Shape.Vertexs[list[j]].Point.op_Implicit();
+						Math.Point vertex2 = Shape.Vertexs[list[j]].Point.op_Implicit();
 						shadingItem.AddVertex(vertex2, normal);
 						// From here on, list holds indices into shadingItem rather than into
 						// Shape.Vertexs. The edge lines below rely on this.
@@ -489,12 +489,12 @@ namespace ValleLia.Primitives
 						// A new shading vertex is added with an empty normal. Real normals come
 						// from ReCalcNormal once every face is in.
 						ValleLia.Math.Point normal3 = ValleLia.Math.Point.Empty;
-						Point vertex3 = Shape.Vertexs[list[j]].Point.op_Implicit();
+						Math.Point vertex3 = Shape.Vertexs[list[j]].Point.op_Implicit();
 						shadingItem.AddVertex(vertex3, normal3);
 						num3 = shadingItem.VertexCount - 1;
 						IndexAndNormalForShading indexAndNormalForShading = new IndexAndNormalForShading();
 						indexAndNormalForShading.Index = num3;
-						Point normal4 = point.op_Implicit();
+						Math.Point normal4 = point.op_Implicit();
 						indexAndNormalForShading.Normal = normal4;
 						list3.Add(indexAndNormalForShading);
 					}
@@ -550,7 +550,7 @@ namespace ValleLia.Primitives
 			}
 			// A mesh lying entirely outside the range yields an empty list.
 			Box boundingBox = GetBoundingBox();
-			if (explode2DSettings.Range.Contains3D(boundingBox) == Rectangle.ContainsRes.None)
+			if (explode2DSettings.Range.Contains3D(boundingBox) == Math.Rectangle.ContainsRes.None)
 			{
 				return primitiveList;
 			}
@@ -610,7 +610,7 @@ namespace ValleLia.Primitives
 			return primitiveList;
 		}
 
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			if (Shape != null)
 			{
@@ -655,12 +655,12 @@ namespace ValleLia.Primitives
 		/// boxed, and the box is rotated back. The result is aligned to that plane rather than to
 		/// the world axes.
 		/// </summary>
-		public override Box GetBoundingBox(Point normal, Point vector)
+		public override Box GetBoundingBox(Math.Point normal, Math.Point vector)
 		{
 			PointArray pointArray = new PointArray();
 			foreach (ValleLia.Math.Mesh.Vertex vertex in Shape.Vertexs)
 			{
-				Point point = vertex.Point.op_Implicit();
+				Math.Point point = vertex.Point.op_Implicit();
 				pointArray.Add(point);
 			}
 			ValleLia.Math.Matrix mat = ValleLia.Math.Matrix.ToPlane(normal, vector);
@@ -690,12 +690,12 @@ namespace ValleLia.Primitives
 						ValleLia.Math.Mesh.Vertex vertex2 = vertexs[2];
 						if (vertex2 != null)
 						{
-							Point b = (vertex2.Point - vertex.Point).op_Implicit();
+							Math.Point b = (vertex2.Point - vertex.Point).op_Implicit();
 							ValleLia.Math.Mesh.Vertex[] vertexs2 = face.Vertexs;
-							Point a = (vertexs2[1].Point - vertexs2[0].Point).op_Implicit();
-							Point point = Point.Cross(a, b);
+							Math.Point a = (vertexs2[1].Point - vertexs2[0].Point).op_Implicit();
+							Math.Point point = Math.Point.Cross(a, b);
 							ValleLia.Math.Mesh.Vertex[] vertexs3 = face.Vertexs;
-							Point vector = (vertexs3[1].Point - vertexs3[0].Point).op_Implicit();
+							Math.Point vector = (vertexs3[1].Point - vertexs3[0].Point).op_Implicit();
 							point.Normalize();
 							vector.Normalize();
 							if (!point.IsEmpty() && !vector.IsEmpty())
@@ -706,8 +706,8 @@ namespace ValleLia.Primitives
 					}
 				}
 			}
-			Point vector2 = Point.XVector;
-			Point normal = Point.ZVector;
+			Math.Point vector2 = Math.Point.XVector;
+			Math.Point normal = Math.Point.ZVector;
 			Box boundingBox = GetBoundingBox(normal, vector2);
 			GC.KeepAlive(this);
 			return boundingBox;
@@ -760,7 +760,7 @@ namespace ValleLia.Primitives
 		{
 		}
 
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 			switch (axis)
 			{
@@ -848,16 +848,16 @@ namespace ValleLia.Primitives
 			CGColor = cgColor;
 		}
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			// The first vertex serves as the base point, and an empty shape gives Point.Empty.
 			if (Shape.Vertexs.Count > 0)
 			{
-				Point result = Shape.Vertexs[0].Point.op_Implicit();
+				Math.Point result = Shape.Vertexs[0].Point.op_Implicit();
 				GC.KeepAlive(this);
 				return result;
 			}
-			Point result2 = Point.Empty;
+			Math.Point result2 = Math.Point.Empty;
 			GC.KeepAlive(this);
 			return result2;
 		}

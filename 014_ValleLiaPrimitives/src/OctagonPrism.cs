@@ -80,18 +80,18 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面の図形
         /// </summary>
-        public Rectangle ShapeOfLower;
+        public Math.Rectangle ShapeOfLower;
 
         /// <summary>
         /// 天面の図形を取得します。
         /// </summary>
-        public Rectangle ShapeOfUpper
+        public Math.Rectangle ShapeOfUpper
         {
             get
             {
                 // The top is the bottom rectangle moved by Normal * Depth. Width, height and
                 // orientation stay the same.
-                Rectangle returnValue = ShapeOfLower;
+                Math.Rectangle returnValue = ShapeOfLower;
                 returnValue.Center += ShapeOfLower.Normal * Depth;
 
                 return returnValue;
@@ -101,7 +101,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の左上の点
         /// </summary>
-        public Point LeftTopPointOfLower0
+        public Math.Point LeftTopPointOfLower0
         {
             get
             {
@@ -116,7 +116,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の左上の点
         /// </summary>
-        public Point LeftTopPointOfLower1
+        public Math.Point LeftTopPointOfLower1
         {
             get
             {
@@ -127,7 +127,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の左下の点
         /// </summary>
-        public Point LeftBottomPointOfLower0
+        public Math.Point LeftBottomPointOfLower0
         {
             get
             {
@@ -138,7 +138,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の左下の点
         /// </summary>
-        public Point LeftBottomPointOfLower1
+        public Math.Point LeftBottomPointOfLower1
         {
             get
             {
@@ -149,7 +149,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の右上の点
         /// </summary>
-        public Point RightTopPointOfLower0
+        public Math.Point RightTopPointOfLower0
         {
             get
             {
@@ -160,7 +160,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の右上の点
         /// </summary>
-        public Point RightTopPointOfLower1
+        public Math.Point RightTopPointOfLower1
         {
             get
             {
@@ -171,7 +171,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の右下の点
         /// </summary>
-        public Point RightBottomPointOfLower0
+        public Math.Point RightBottomPointOfLower0
         {
             get
             {
@@ -182,7 +182,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の右下の点
         /// </summary>
-        public Point RightBottomPointOfLower1
+        public Math.Point RightBottomPointOfLower1
         {
             get
             {
@@ -193,7 +193,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の左上の点
         /// </summary>
-        public Point LeftTopPointOfUpper0
+        public Math.Point LeftTopPointOfUpper0
         {
             get
             {
@@ -205,7 +205,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の左上の点
         /// </summary>
-        public Point LeftTopPointOfUpper1
+        public Math.Point LeftTopPointOfUpper1
         {
             get
             {
@@ -216,7 +216,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の左下の点
         /// </summary>
-        public Point LeftBottomPointOfUpper0
+        public Math.Point LeftBottomPointOfUpper0
         {
             get
             {
@@ -227,7 +227,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の左下の点
         /// </summary>
-        public Point LeftBottomPointOfUpper1
+        public Math.Point LeftBottomPointOfUpper1
         {
             get
             {
@@ -238,7 +238,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の右上の点
         /// </summary>
-        public Point RightTopPointOfUpper0
+        public Math.Point RightTopPointOfUpper0
         {
             get
             {
@@ -249,7 +249,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の右上の点
         /// </summary>
-        public Point RightTopPointOfUpper1
+        public Math.Point RightTopPointOfUpper1
         {
             get
             {
@@ -260,7 +260,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の右下の点
         /// </summary>
-        public Point RightBottomPointOfUpper0
+        public Math.Point RightBottomPointOfUpper0
         {
             get
             {
@@ -271,7 +271,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の右下の点
         /// </summary>
-        public Point RightBottomPointOfUpper1
+        public Math.Point RightBottomPointOfUpper1
         {
             get
             {
@@ -282,18 +282,18 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の左上の面取り円弧
         /// </summary>
-        public Arc LeftTopArcOfLower
+        public Math.Arc LeftTopArcOfLower
         {
             get
             {
-                Arc returnValue = new Arc();
+                Math.Arc returnValue = new Math.Arc();
 
                 returnValue.Radius = TrimLength;
                 returnValue.StartAngle = 90.0;
                 returnValue.SweepAngle = 90.0;
                 // The centre lies TrimLength in from the corner along both axes, so the 90 to 180
                 // degree arc meets LeftTopPointOfLower0 and LeftTopPointOfLower1.
-                Point center = ShapeOfLower.Center - ShapeOfLower.Vector * (ShapeOfLower.Width * 0.5) + ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5) + ShapeOfLower.Vector * TrimLength - (ShapeOfLower.YVector * TrimLength);
+                Math.Point center = ShapeOfLower.Center - ShapeOfLower.Vector * (ShapeOfLower.Width * 0.5) + ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5) + ShapeOfLower.Vector * TrimLength - (ShapeOfLower.YVector * TrimLength);
                 returnValue.Center = center;
                 returnValue.Normal = ShapeOfLower.Normal;
                 returnValue.Vector = ShapeOfLower.Vector;
@@ -305,16 +305,16 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の左下の面取り円弧
         /// </summary>
-        public Arc LeftBottomArcOfLower
+        public Math.Arc LeftBottomArcOfLower
         {
             get
             {
-                Arc returnValue = new Arc();
+                Math.Arc returnValue = new Math.Arc();
 
                 returnValue.Radius = TrimLength;
                 returnValue.StartAngle = 180.0;
                 returnValue.SweepAngle = 90.0;
-                Point center = ShapeOfLower.Center - ShapeOfLower.Vector * (ShapeOfLower.Width * 0.5) - ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5) + (ShapeOfLower.YVector * TrimLength) + (ShapeOfLower.Vector * TrimLength);
+                Math.Point center = ShapeOfLower.Center - ShapeOfLower.Vector * (ShapeOfLower.Width * 0.5) - ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5) + (ShapeOfLower.YVector * TrimLength) + (ShapeOfLower.Vector * TrimLength);
                 returnValue.Center = center;
                 returnValue.Normal = ShapeOfLower.Normal;
                 returnValue.Vector = ShapeOfLower.Vector;
@@ -326,16 +326,16 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の右上の面取り円弧
         /// </summary>
-        public Arc RightTopArcOfLower
+        public Math.Arc RightTopArcOfLower
         {
             get
             {
-                Arc returnValue = new Arc();
+                Math.Arc returnValue = new Math.Arc();
 
                 returnValue.Radius = TrimLength;
                 returnValue.StartAngle = 0.0;
                 returnValue.SweepAngle = 90.0;
-                Point center = ShapeOfLower.Center + ShapeOfLower.Vector * (ShapeOfLower.Width * 0.5) + ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5) - (ShapeOfLower.YVector * TrimLength) - (ShapeOfLower.Vector * TrimLength);
+                Math.Point center = ShapeOfLower.Center + ShapeOfLower.Vector * (ShapeOfLower.Width * 0.5) + ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5) - (ShapeOfLower.YVector * TrimLength) - (ShapeOfLower.Vector * TrimLength);
                 returnValue.Center = center;
                 returnValue.Normal = ShapeOfLower.Normal;
                 returnValue.Vector = ShapeOfLower.Vector;
@@ -347,16 +347,16 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面図形の右下の面取り円弧
         /// </summary>
-        public Arc RightBottomArcOfLower
+        public Math.Arc RightBottomArcOfLower
         {
             get
             {
-                Arc returnValue = new Arc();
+                Math.Arc returnValue = new Math.Arc();
 
                 returnValue.Radius = TrimLength;
                 returnValue.StartAngle = 270.0;
                 returnValue.SweepAngle = 90.0;
-                Point center = ShapeOfLower.Center + ShapeOfLower.Vector * (ShapeOfLower.Width * 0.5) - ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5) - (ShapeOfLower.Vector * TrimLength) + (ShapeOfLower.YVector * TrimLength);
+                Math.Point center = ShapeOfLower.Center + ShapeOfLower.Vector * (ShapeOfLower.Width * 0.5) - ShapeOfLower.YVector * (ShapeOfLower.Height * 0.5) - (ShapeOfLower.Vector * TrimLength) + (ShapeOfLower.YVector * TrimLength);
                 returnValue.Center = center;
                 returnValue.Normal = ShapeOfLower.Normal;
                 returnValue.Vector = ShapeOfLower.Vector;
@@ -368,16 +368,16 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の左上の面取り円弧
         /// </summary>
-        public Arc LeftTopArcOfUpper
+        public Math.Arc LeftTopArcOfUpper
         {
             get
             {
-                Arc returnValue = new Arc();
+                Math.Arc returnValue = new Math.Arc();
 
                 returnValue.Radius = TrimLength;
                 returnValue.StartAngle = 90.0;
                 returnValue.SweepAngle = 90.0;
-                Point center = ShapeOfUpper.Center - ShapeOfUpper.Vector * (ShapeOfUpper.Width * 0.5) + ShapeOfUpper.YVector * (ShapeOfUpper.Height * 0.5) + ShapeOfUpper.Vector * TrimLength - (ShapeOfUpper.YVector * TrimLength);
+                Math.Point center = ShapeOfUpper.Center - ShapeOfUpper.Vector * (ShapeOfUpper.Width * 0.5) + ShapeOfUpper.YVector * (ShapeOfUpper.Height * 0.5) + ShapeOfUpper.Vector * TrimLength - (ShapeOfUpper.YVector * TrimLength);
                 returnValue.Center = center;
                 returnValue.Normal = ShapeOfUpper.Normal;
                 returnValue.Vector = ShapeOfUpper.Vector;
@@ -389,16 +389,16 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の左下の面取り円弧
         /// </summary>
-        public Arc LeftBottomArcOfUpper
+        public Math.Arc LeftBottomArcOfUpper
         {
             get
             {
-                Arc returnValue = new Arc();
+                Math.Arc returnValue = new Math.Arc();
 
                 returnValue.Radius = TrimLength;
                 returnValue.StartAngle = 180.0;
                 returnValue.SweepAngle = 90.0;
-                Point center = ShapeOfUpper.Center - ShapeOfUpper.Vector * (ShapeOfUpper.Width * 0.5) - ShapeOfUpper.YVector * (ShapeOfUpper.Height * 0.5) + (ShapeOfUpper.YVector * TrimLength) + (ShapeOfUpper.Vector * TrimLength);
+                Math.Point center = ShapeOfUpper.Center - ShapeOfUpper.Vector * (ShapeOfUpper.Width * 0.5) - ShapeOfUpper.YVector * (ShapeOfUpper.Height * 0.5) + (ShapeOfUpper.YVector * TrimLength) + (ShapeOfUpper.Vector * TrimLength);
                 returnValue.Center = center;
                 returnValue.Normal = ShapeOfUpper.Normal;
                 returnValue.Vector = ShapeOfUpper.Vector;
@@ -410,16 +410,16 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の右上の面取り円弧
         /// </summary>
-        public Arc RightTopArcOfUpper
+        public Math.Arc RightTopArcOfUpper
         {
             get
             {
-                Arc returnValue = new Arc();
+                Math.Arc returnValue = new Math.Arc();
 
                 returnValue.Radius = TrimLength;
                 returnValue.StartAngle = 0.0;
                 returnValue.SweepAngle = 90.0;
-                Point center = ShapeOfUpper.Center + ShapeOfUpper.Vector * (ShapeOfUpper.Width * 0.5) + ShapeOfUpper.YVector * (ShapeOfUpper.Height * 0.5) - (ShapeOfUpper.YVector * TrimLength) - (ShapeOfUpper.Vector * TrimLength);
+                Math.Point center = ShapeOfUpper.Center + ShapeOfUpper.Vector * (ShapeOfUpper.Width * 0.5) + ShapeOfUpper.YVector * (ShapeOfUpper.Height * 0.5) - (ShapeOfUpper.YVector * TrimLength) - (ShapeOfUpper.Vector * TrimLength);
                 returnValue.Center = center;
                 returnValue.Normal = ShapeOfUpper.Normal;
                 returnValue.Vector = ShapeOfUpper.Vector;
@@ -431,16 +431,16 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天面図形の右下の面取り円弧
         /// </summary>
-        public Arc RightBottomArcOfUpper
+        public Math.Arc RightBottomArcOfUpper
         {
             get
             {
-                Arc returnValue = new Arc();
+                Math.Arc returnValue = new Math.Arc();
 
                 returnValue.Radius = TrimLength;
                 returnValue.StartAngle = 270.0;
                 returnValue.SweepAngle = 90.0;
-                Point center = ShapeOfUpper.Center + ShapeOfUpper.Vector * (ShapeOfUpper.Width * 0.5) - ShapeOfUpper.YVector * (ShapeOfUpper.Height * 0.5) - (ShapeOfUpper.Vector * TrimLength) + (ShapeOfUpper.YVector * TrimLength);
+                Math.Point center = ShapeOfUpper.Center + ShapeOfUpper.Vector * (ShapeOfUpper.Width * 0.5) - ShapeOfUpper.YVector * (ShapeOfUpper.Height * 0.5) - (ShapeOfUpper.Vector * TrimLength) + (ShapeOfUpper.YVector * TrimLength);
                 returnValue.Center = center;
                 returnValue.Normal = ShapeOfUpper.Normal;
                 returnValue.Vector = ShapeOfUpper.Vector;
@@ -473,7 +473,7 @@ namespace ValleLia.Primitives
         /// <param name="depth">押し出す厚み</param>
         /// <param name="trimLength">面取り長さ</param>
         /// <param name="trimRadiusType">面取り形状</param>
-        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Rectangle shapeOfLower, double depth, double trimLength, bool trimRadiusType)
+        private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Rectangle shapeOfLower, double depth, double trimLength, bool trimRadiusType)
         {
             if (trimRadiusType == false)
             {
@@ -493,7 +493,7 @@ namespace ValleLia.Primitives
         /// <param name="shapeOfLower">底面図形</param>
         /// <param name="depth">押し出す厚み</param>
         /// <param name="trimLength">面取り長さ</param>
-        private void StraightDrawItem(IAddDrawItem showItem, IAddDrawItem hideItem, Rectangle shapeOfLower, double depth, double trimLength)
+        private void StraightDrawItem(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Rectangle shapeOfLower, double depth, double trimLength)
         {
 
             PointArray pointsOfLower = new PointArray();
@@ -502,30 +502,30 @@ namespace ValleLia.Primitives
 
             pointsOfUpper.Copy(pointsOfLower);
 
-            Point shapeOfLowerUpperMove = shapeOfLower.Normal * depth;
+            Math.Point shapeOfLowerUpperMove = shapeOfLower.Normal * depth;
 
             pointsOfUpper.Move(shapeOfLowerUpperMove);
        
             // These local names do not follow the point positions. Go by the index: 0 and 7 lie on
             // the +Vector side, 1 and 2 on the +YVector side, 3 and 4 on the -Vector side, and 5
             // and 6 on the -YVector side. The upper names repeat the same index pattern.
-            Point lowerRightBottom0 = pointsOfLower[3];
-            Point lowerRightTop0 = pointsOfLower[2];
-            Point lowerRightTop = pointsOfLower[4];
-            Point lowerRightBottom = pointsOfLower[5];
-            Point lowerTop0 = pointsOfLower[0];
-            Point lowerTop1 = pointsOfLower[1];
-            Point lowerLeftTop = pointsOfLower[7];
-            Point lowerLeftBottom = pointsOfLower[6];
+            Math.Point lowerRightBottom0 = pointsOfLower[3];
+            Math.Point lowerRightTop0 = pointsOfLower[2];
+            Math.Point lowerRightTop = pointsOfLower[4];
+            Math.Point lowerRightBottom = pointsOfLower[5];
+            Math.Point lowerTop0 = pointsOfLower[0];
+            Math.Point lowerTop1 = pointsOfLower[1];
+            Math.Point lowerLeftTop = pointsOfLower[7];
+            Math.Point lowerLeftBottom = pointsOfLower[6];
 
-            Point upperLeftBottom = pointsOfUpper[3];
-            Point upperLeftTop = pointsOfUpper[2];
-            Point upperLeftTop0 = pointsOfUpper[4];
-            Point upperLeftBottom0 = pointsOfUpper[5];
-            Point upperTop0 = pointsOfUpper[0];
-            Point upperTop1 = pointsOfUpper[1];
-            Point upperLeftTop1 = pointsOfUpper[7];
-            Point upperLeftBottom1 = pointsOfUpper[6];
+            Math.Point upperLeftBottom = pointsOfUpper[3];
+            Math.Point upperLeftTop = pointsOfUpper[2];
+            Math.Point upperLeftTop0 = pointsOfUpper[4];
+            Math.Point upperLeftBottom0 = pointsOfUpper[5];
+            Math.Point upperTop0 = pointsOfUpper[0];
+            Math.Point upperTop1 = pointsOfUpper[1];
+            Math.Point upperLeftTop1 = pointsOfUpper[7];
+            Math.Point upperLeftBottom1 = pointsOfUpper[6];
 
             // The flag decides which edges are drawn as visible. A side is drawn when its outward
             // direction has a positive Z component. For example, 0x0008 (YVector.Z > 0) draws the
@@ -718,50 +718,50 @@ namespace ValleLia.Primitives
         /// <param name="shapeOfLower">底面図形</param>
         /// <param name="depth">押し出す厚み</param>
         /// <param name="trimLength">面取り長さ</param>
-        private void ArcDrawItem(IAddDrawItem showItem, IAddDrawItem hideItem, Rectangle shapeOfLower, double depth, double trimLength)
+        private void ArcDrawItem(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Rectangle shapeOfLower, double depth, double trimLength)
         {
             PointArray pointsOfLower = new PointArray();
             PointArray pointsOfUpper = new PointArray();
             GetPoints(shapeOfLower, depth, trimLength, pointsOfLower);
             pointsOfUpper.Copy(pointsOfLower);
-            Point shapeOfLowerUpperMove = shapeOfLower.Normal * depth;
+            Math.Point shapeOfLowerUpperMove = shapeOfLower.Normal * depth;
             pointsOfUpper.Move(shapeOfLowerUpperMove);
             
-            Point lowerRightBottom0 = pointsOfLower[3];
-            Point lowerRightTop0 = pointsOfLower[2];
-            Point lowerRightTop = pointsOfLower[4];
-            Point lowerRightBottom = pointsOfLower[5];
-            Point lowerTop0 = pointsOfLower[0];
-            Point lowerTop1 = pointsOfLower[1];
-            Point lowerLeftTop = pointsOfLower[7];
-            Point lowerLeftBottom = pointsOfLower[6];
+            Math.Point lowerRightBottom0 = pointsOfLower[3];
+            Math.Point lowerRightTop0 = pointsOfLower[2];
+            Math.Point lowerRightTop = pointsOfLower[4];
+            Math.Point lowerRightBottom = pointsOfLower[5];
+            Math.Point lowerTop0 = pointsOfLower[0];
+            Math.Point lowerTop1 = pointsOfLower[1];
+            Math.Point lowerLeftTop = pointsOfLower[7];
+            Math.Point lowerLeftBottom = pointsOfLower[6];
 
-            Point upperLeftBottom = pointsOfUpper[3];
-            Point upperLeftTop = pointsOfUpper[2];
-            Point upperLeftTop0 = pointsOfUpper[4];
-            Point upperLeftBottom0 = pointsOfUpper[5];
-            Point upperTop0 = pointsOfUpper[0];
-            Point upperTop1 = pointsOfUpper[1];
-            Point upperLeftTop1 = pointsOfUpper[7];
-            Point upperLeftBottom1 = pointsOfUpper[6];
+            Math.Point upperLeftBottom = pointsOfUpper[3];
+            Math.Point upperLeftTop = pointsOfUpper[2];
+            Math.Point upperLeftTop0 = pointsOfUpper[4];
+            Math.Point upperLeftBottom0 = pointsOfUpper[5];
+            Math.Point upperTop0 = pointsOfUpper[0];
+            Math.Point upperTop1 = pointsOfUpper[1];
+            Math.Point upperLeftTop1 = pointsOfUpper[7];
+            Math.Point upperLeftBottom1 = pointsOfUpper[6];
 
             // These offsets repeat the ones in GetPoints, so the arc ends land on outline points 0
             // to 7.
-            Point shapeOfLowerVector_x = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
-            Point shapeOfLowerVector_y = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
-            Point shapeOfLowerVector_x_trimLength = shapeOfLower.Vector * trimLength;
-            Point shapeOfLowerVector_y_trimLength = shapeOfLower.YVector * trimLength;
-            Point shapeOfLowerNormalMul = shapeOfLower.Normal * depth;
+            Math.Point shapeOfLowerVector_x = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
+            Math.Point shapeOfLowerVector_y = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
+            Math.Point shapeOfLowerVector_x_trimLength = shapeOfLower.Vector * trimLength;
+            Math.Point shapeOfLowerVector_y_trimLength = shapeOfLower.YVector * trimLength;
+            Math.Point shapeOfLowerNormalMul = shapeOfLower.Normal * depth;
 
             // Each corner arc has radius trimLength and a centre inset by trimLength along both
             // axes. It sweeps 90 degrees from the start angle of its quadrant: 90 at the
             // -Vector/+YVector corner, 180 at -Vector/-YVector, 0 at +Vector/+YVector, and 270 at
             // +Vector/-YVector.
-            Arc lowerTopLeftArc = new Arc();
+            Math.Arc lowerTopLeftArc = new Math.Arc();
             lowerTopLeftArc.Radius = trimLength;
             lowerTopLeftArc.StartAngle = 90.0;
             lowerTopLeftArc.SweepAngle = 90.0;
-            Point center = shapeOfLower.Center - shapeOfLowerVector_x + shapeOfLowerVector_y + shapeOfLowerVector_x_trimLength - shapeOfLowerVector_y_trimLength;
+            Math.Point center = shapeOfLower.Center - shapeOfLowerVector_x + shapeOfLowerVector_y + shapeOfLowerVector_x_trimLength - shapeOfLowerVector_y_trimLength;
             lowerTopLeftArc.Center = center;
             lowerTopLeftArc.Normal = shapeOfLower.Normal;
             lowerTopLeftArc.Vector = shapeOfLower.Vector;
@@ -769,39 +769,39 @@ namespace ValleLia.Primitives
             // The names do not give the corner. This arc is the -Vector/-YVector corner (start
             // 180), lowerTopRightArc is the +Vector/+YVector corner (start 0), and
             // lowerRightTopArc is the +Vector/-YVector corner (start 270).
-            Arc lowerLeftTopArc = lowerTopLeftArc;
+            Math.Arc lowerLeftTopArc = lowerTopLeftArc;
             lowerLeftTopArc.StartAngle = 180.0;
-            Point center2 = shapeOfLower.Center - shapeOfLowerVector_x - shapeOfLowerVector_y + shapeOfLowerVector_y_trimLength + shapeOfLowerVector_x_trimLength;
+            Math.Point center2 = shapeOfLower.Center - shapeOfLowerVector_x - shapeOfLowerVector_y + shapeOfLowerVector_y_trimLength + shapeOfLowerVector_x_trimLength;
             lowerLeftTopArc.Center = center2;
 
-            Arc lowerTopRightArc = lowerTopLeftArc;
+            Math.Arc lowerTopRightArc = lowerTopLeftArc;
             lowerTopRightArc.StartAngle = 0.0;
-            Point center3 = shapeOfLower.Center + shapeOfLowerVector_x + shapeOfLowerVector_y - shapeOfLowerVector_x_trimLength - shapeOfLowerVector_y_trimLength;
+            Math.Point center3 = shapeOfLower.Center + shapeOfLowerVector_x + shapeOfLowerVector_y - shapeOfLowerVector_x_trimLength - shapeOfLowerVector_y_trimLength;
             lowerTopRightArc.Center = center3;
 
-            Arc lowerRightTopArc = lowerTopLeftArc;
+            Math.Arc lowerRightTopArc = lowerTopLeftArc;
             lowerRightTopArc.StartAngle = 270.0;
-            Point center4 = shapeOfLower.Center + shapeOfLowerVector_x - shapeOfLowerVector_y - shapeOfLowerVector_x_trimLength + shapeOfLowerVector_y_trimLength;
+            Math.Point center4 = shapeOfLower.Center + shapeOfLowerVector_x - shapeOfLowerVector_y - shapeOfLowerVector_x_trimLength + shapeOfLowerVector_y_trimLength;
             lowerRightTopArc.Center = center4;
 
             // The upper arcs are the lower arcs moved by Normal * depth.
-            Arc upperTopLeftArc = lowerTopLeftArc;
+            Math.Arc upperTopLeftArc = lowerTopLeftArc;
             upperTopLeftArc.StartAngle = 90.0;
             upperTopLeftArc.Center = shapeOfLower.Center - shapeOfLowerVector_x + shapeOfLowerVector_y + shapeOfLowerVector_x_trimLength - shapeOfLowerVector_y_trimLength + shapeOfLowerNormalMul;
 
-            Arc upperLeftTopArc = upperTopLeftArc;
+            Math.Arc upperLeftTopArc = upperTopLeftArc;
             upperLeftTopArc.StartAngle = 180.0;
             upperLeftTopArc.Center = shapeOfLower.Center - shapeOfLowerVector_x - shapeOfLowerVector_y + shapeOfLowerVector_y_trimLength + shapeOfLowerVector_x_trimLength + shapeOfLowerNormalMul;
 
-            Arc upperTopRightArc = upperTopLeftArc;
+            Math.Arc upperTopRightArc = upperTopLeftArc;
             upperTopRightArc.StartAngle = 0.0;
             upperTopRightArc.Center = shapeOfLower.Center + shapeOfLowerVector_x + shapeOfLowerVector_y - shapeOfLowerVector_x_trimLength - shapeOfLowerVector_y_trimLength + shapeOfLowerNormalMul;
 
-            Arc upperRightTopArc = upperTopLeftArc;
+            Math.Arc upperRightTopArc = upperTopLeftArc;
             upperRightTopArc.StartAngle = 270.0;
             upperRightTopArc.Center = shapeOfLower.Center + shapeOfLowerVector_x - shapeOfLowerVector_y - shapeOfLowerVector_x_trimLength + shapeOfLowerVector_y_trimLength + shapeOfLowerNormalMul;
 
-            Circle circle = new Circle();
+            Math.Circle circle = new Math.Circle();
             circle.Center = shapeOfLower.Center;
             circle.Normal = shapeOfLower.Normal;
             circle.Vector = shapeOfLower.Vector;
@@ -811,7 +811,7 @@ namespace ValleLia.Primitives
             // measured on a circle that lies in the base plane. It is brought into the range 0 to
             // 360. It selects the split point where the curved outline of the corners changes
             // between shown and not shown.
-            Point cornerPoint = shapeOfLower.Normal.Vertical() * trimLength + circle.Center;
+            Math.Point cornerPoint = shapeOfLower.Normal.Vertical() * trimLength + circle.Center;
 
             double cornerAngle = circle.GetAngle(cornerPoint);
             cornerAngle = Angle.Revise360(cornerAngle);
@@ -1148,7 +1148,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 上の円弧を追加
         /// </summary>
-        private void AddShowArc(IAddDrawItem showItem, Arc arc)
+        private void AddShowArc(IAddDrawItem showItem, Math.Arc arc)
         {
             if (showItem != null)
             {
@@ -1159,7 +1159,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 円弧の一部を追加　reverseがtrueの場合は開始角度をangleだけ進め、スイープ角度を90-angleにする
         /// </summary>
-        private void AddAngleArc(IAddDrawItem showItem, Arc arc, double angle, bool reverse)
+        private void AddAngleArc(IAddDrawItem showItem, Math.Arc arc, double angle, bool reverse)
         {
             if (reverse == false)
             {
@@ -1180,7 +1180,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 稜線の追加
         /// </summary>
-        private void AddAngleRidgeLine(IAddDrawItem showItem, Arc arc, double angle, Point zv, bool reverse)
+        private void AddAngleRidgeLine(IAddDrawItem showItem, Math.Arc arc, double angle, Math.Point zv, bool reverse)
         {
             if (reverse == false)
             {
@@ -1192,10 +1192,10 @@ namespace ValleLia.Primitives
                 arc.SweepAngle = (90.0 - angle);
             }
 
-            Point sp;
-            Point ep;
+            Math.Point sp;
+            Math.Point ep;
 
-            Arc arc2 = arc;
+            Math.Arc arc2 = arc;
             arc2.Center += zv;
 
             if (reverse == false)
@@ -1223,7 +1223,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 複数の円弧の追加
         /// </summary>
-        private void SetArcItem(IAddDrawItem showItem, IAddDrawItem hideItem, Arc showArc, Arc halfArc1, Arc halfArc2, Arc hideArc, double angle, Point zv)
+        private void SetArcItem(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Arc showArc, Math.Arc halfArc1, Math.Arc halfArc2, Math.Arc hideArc, double angle, Math.Point zv)
         {
             if (showItem != null)
             {
@@ -1235,11 +1235,11 @@ namespace ValleLia.Primitives
             {
                 showItem.AddArc(halfArc1);
 
-                Arc halfArc1Add = halfArc1;
+                Math.Arc halfArc1Add = halfArc1;
                 halfArc1Add.Center += zv;
 
-                Point ep = halfArc1Add.E;
-                Point sp = halfArc1.E;
+                Math.Point ep = halfArc1Add.E;
+                Math.Point sp = halfArc1.E;
 
                 showItem.AddLine(sp, ep);
             }
@@ -1265,11 +1265,11 @@ namespace ValleLia.Primitives
             {
                 showItem.AddArc(halfArc2);
 
-                Arc halfArc2Add = halfArc2;
+                Math.Arc halfArc2Add = halfArc2;
                 halfArc2Add.Center += zv;
 
-                Point ep2 = halfArc2Add.S;
-                Point sp2 = halfArc2.S;
+                Math.Point ep2 = halfArc2Add.S;
+                Math.Point sp2 = halfArc2.S;
 
                 showItem.AddLine(sp2, ep2);
             }
@@ -1283,26 +1283,26 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 複数の円弧の追加
         /// </summary>
-        private void SetArcItem(IAddDrawItem showItem, IAddDrawItem hideItem, Arc showArc1, Arc showArc2, Arc hideArc1, Arc hideArc2, Point zv)
+        private void SetArcItem(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Arc showArc1, Math.Arc showArc2, Math.Arc hideArc1, Math.Arc hideArc2, Math.Point zv)
         {
             if (showItem != null)
             {
                 showItem.AddArc(showArc1);
 
-                Arc showArc1Add = showArc1;
+                Math.Arc showArc1Add = showArc1;
                 showArc1Add.Center += zv;
 
-                Point ep = showArc1Add.S;
-                Point sp = showArc1.S;
+                Math.Point ep = showArc1Add.S;
+                Math.Point sp = showArc1.S;
 
                 showItem.AddLine(sp, ep);
                 showItem.AddArc(showArc2);
 
-                Arc showArc2Add = showArc2;
+                Math.Arc showArc2Add = showArc2;
                 showArc2Add.Center += zv;
 
-                Point ep2 = showArc2Add.E;
-                Point sp2 = showArc2.E;
+                Math.Point ep2 = showArc2Add.E;
+                Math.Point sp2 = showArc2.E;
 
                 showItem.AddLine(sp2, ep2);
             }
@@ -1321,42 +1321,42 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 角点
         /// </summary>
-        private void GetPoints(Rectangle shapeOfLower, double depth, double trimLength, PointArray pointsOfLower)
+        private void GetPoints(Math.Rectangle shapeOfLower, double depth, double trimLength, PointArray pointsOfLower)
         {
-            Point shapeOfLowerVector_x_Width = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
-            Point shapeOfLowerVector_y_Height = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
-            Point shapeOfLowerVector_x_trimLength = shapeOfLower.Vector * trimLength;
-            Point shapeOfLowerVector_y_trimLength = shapeOfLower.YVector * trimLength;
+            Math.Point shapeOfLowerVector_x_Width = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
+            Math.Point shapeOfLowerVector_y_Height = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
+            Math.Point shapeOfLowerVector_x_trimLength = shapeOfLower.Vector * trimLength;
+            Math.Point shapeOfLowerVector_y_trimLength = shapeOfLower.YVector * trimLength;
 
-            Point lowerTop0 = shapeOfLower.Center + (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_y_trimLength);
+            Math.Point lowerTop0 = shapeOfLower.Center + (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_y_trimLength);
             pointsOfLower.Add(lowerTop0);
 
-            Point lowerTop1 = shapeOfLower.Center + (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_x_trimLength);
+            Math.Point lowerTop1 = shapeOfLower.Center + (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_x_trimLength);
             pointsOfLower.Add(lowerTop1);
 
-            Point lowerLeftTop = shapeOfLower.Center - (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_x_trimLength);
+            Math.Point lowerLeftTop = shapeOfLower.Center - (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_x_trimLength);
             pointsOfLower.Add(lowerLeftTop);
 
-            Point lowerLeftBottom = shapeOfLower.Center - (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_y_trimLength);
+            Math.Point lowerLeftBottom = shapeOfLower.Center - (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_y_trimLength);
             pointsOfLower.Add(lowerLeftBottom);
 
-            Point lowerLeftBottom0 = shapeOfLower.Center - (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_y_trimLength);
+            Math.Point lowerLeftBottom0 = shapeOfLower.Center - (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_y_trimLength);
             pointsOfLower.Add(lowerLeftBottom0);
 
-            Point lowerLeftBottom1 = shapeOfLower.Center - (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_x_trimLength);
+            Math.Point lowerLeftBottom1 = shapeOfLower.Center - (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_x_trimLength);
             pointsOfLower.Add(lowerLeftBottom1);
 
-            Point lowerRightBottom1 = shapeOfLower.Center + (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_x_trimLength);
+            Math.Point lowerRightBottom1 = shapeOfLower.Center + (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_x_trimLength);
             pointsOfLower.Add(lowerRightBottom1);
 
-            Point lowerRightBottom0 = shapeOfLower.Center + (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_y_trimLength);
+            Math.Point lowerRightBottom0 = shapeOfLower.Center + (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_y_trimLength);
             pointsOfLower.Add(lowerRightBottom0);
         }
 
         /// <summary>
         /// 方向フラグ
         /// </summary>
-        private UInt16 GetDirectionFlag(Rectangle shapeOfLower, bool containsCompositeDirection)
+        private UInt16 GetDirectionFlag(Math.Rectangle shapeOfLower, bool containsCompositeDirection)
         {
             // Each bit records whether one outward side direction of the base has a clearly
             // positive or negative Z component. Values within ±0.001 of zero set neither bit of
@@ -1364,7 +1364,7 @@ namespace ValleLia.Primitives
             // and 0x0008 come from YVector.Z, and 0x0010 and 0x0020 from Vector.Z.
             UInt16 returnValue = 0;
 
-            Point shapeOfLowerVector = shapeOfLower.Normal;
+            Math.Point shapeOfLowerVector = shapeOfLower.Normal;
             double z = shapeOfLowerVector.Z;
 
             if (z <= -0.001)
@@ -1379,7 +1379,7 @@ namespace ValleLia.Primitives
                 }
             }
 
-            Point shapeOfLowerVector2 = shapeOfLower.YVector;
+            Math.Point shapeOfLowerVector2 = shapeOfLower.YVector;
             double y = shapeOfLowerVector2.Z;
 
             if (y <= -0.001)
@@ -1413,8 +1413,8 @@ namespace ValleLia.Primitives
             // Without these bits, StraightDrawItem could not tell which cut corners face +Z.
             if (containsCompositeDirection)
             {
-                Point ySpVector = shapeOfLower.YVector;
-                Point lowerReturnValue = shapeOfLower.Vector + (ySpVector);
+                Math.Point ySpVector = shapeOfLower.YVector;
+                Math.Point lowerReturnValue = shapeOfLower.Vector + (ySpVector);
 
                 x = lowerReturnValue.Z;
 
@@ -1428,8 +1428,8 @@ namespace ValleLia.Primitives
                     returnValue |= 0x0080;
                 }
 
-                Point result = shapeOfLower.YVector;
-                Point lowerReturnValue2 = shapeOfLower.Vector - (result);
+                Math.Point result = shapeOfLower.YVector;
+                Math.Point lowerReturnValue2 = shapeOfLower.Vector - (result);
 
                 x = lowerReturnValue2.Z;
 
@@ -1449,7 +1449,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 方向フラグ
         /// </summary>
-        private UInt16 GetDirectionFlag(Rectangle shapeOfLower)
+        private UInt16 GetDirectionFlag(Math.Rectangle shapeOfLower)
         {
             // This overload always includes the diagonal bits, as the straight-cut outline needs.
             // ArcDrawItem calls the two-argument form with false, so a bare side bit can equal the
@@ -1462,7 +1462,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 面とり円弧の場合の角点を求める
         /// </summary>
-        private void GetPointsForRadiusType(Rectangle shapeOfLower, double depth, double trimLength, DivideSetting divideSetting, ref PointArray points)
+        private void GetPointsForRadiusType(Math.Rectangle shapeOfLower, double depth, double trimLength, DivideSetting divideSetting, ref PointArray points)
         {
             // Callers that need only the points still go through the overload that fills normals;
             // those normals are thrown away.
@@ -1474,19 +1474,19 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 面とり円弧の場合の角点と法線を求める
         /// </summary>
-        private void GetPointsForRadiusType(Rectangle shapeOfLower, double depth, double trimLength, DivideSetting divideSetting, ref PointArray points, ref PointArray normals)
+        private void GetPointsForRadiusType(Math.Rectangle shapeOfLower, double depth, double trimLength, DivideSetting divideSetting, ref PointArray points, ref PointArray normals)
         {
-            Point shapeOfLowerVector_x_Width = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
-            Point shapeOfLowerVector_y_Height = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
-            Point shapeOfLowerVector_x_trimLength = shapeOfLower.Vector * trimLength;
-            Point shapeOfLowerVector_y_trimLength = shapeOfLower.YVector * trimLength;
+            Math.Point shapeOfLowerVector_x_Width = shapeOfLower.Vector * (shapeOfLower.Width * 0.5);
+            Math.Point shapeOfLowerVector_y_Height = shapeOfLower.YVector * (shapeOfLower.Height * 0.5);
+            Math.Point shapeOfLowerVector_x_trimLength = shapeOfLower.Vector * trimLength;
+            Math.Point shapeOfLowerVector_y_trimLength = shapeOfLower.YVector * trimLength;
 
             //上の右の面とりの円弧
-            Arc upRight = new Arc();
+            Math.Arc upRight = new Math.Arc();
             upRight.Radius = trimLength;
             upRight.StartAngle = 0.0;
             upRight.SweepAngle = 90.0;
-            Point upRightCenter = shapeOfLower.Center + (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_x_trimLength) - (shapeOfLowerVector_y_trimLength);
+            Math.Point upRightCenter = shapeOfLower.Center + (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_x_trimLength) - (shapeOfLowerVector_y_trimLength);
             upRight.Center = upRightCenter;
 
             upRight.Normal = shapeOfLower.Normal;
@@ -1494,32 +1494,32 @@ namespace ValleLia.Primitives
 
             foreach (Object obj in upRight.Divide(divideSetting))
             {
-                Point p = (Point)obj;
+                Math.Point p = (Math.Point)obj;
 
                 points.Add(p);
 
-                Point inp = new Point();
+                Math.Point inp = new Math.Point();
                 inp = p - upRight.Center;
                 inp.Normalize();
                 normals.Add(inp);
             }
 
             //上の左の面とり円弧
-            Arc upLeft = new Arc();
+            Math.Arc upLeft = new Math.Arc();
             upLeft.Radius = trimLength;
             upLeft.StartAngle = 90.0;
             upLeft.SweepAngle = 90.0;
-            Point upLeftCenter = shapeOfLower.Center - (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_x_trimLength) - (shapeOfLowerVector_y_trimLength);
+            Math.Point upLeftCenter = shapeOfLower.Center - (shapeOfLowerVector_x_Width) + (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_x_trimLength) - (shapeOfLowerVector_y_trimLength);
             upLeft.Center = upLeftCenter;
             upLeft.Normal = shapeOfLower.Normal;
             upLeft.Vector = shapeOfLower.Vector;
 
             foreach (Object obj2 in upLeft.Divide(divideSetting))
             {
-                Point p2 = (Point)obj2;
+                Math.Point p2 = (Math.Point)obj2;
                 points.Add(p2);
 
-                Point inp2 = new Point();
+                Math.Point inp2 = new Math.Point();
                 inp2 = p2 - upLeft.Center;
                 inp2.Normalize();
 
@@ -1527,11 +1527,11 @@ namespace ValleLia.Primitives
             }
 
             //下の左の面とり円弧
-            Arc downLeft = new Arc();
+            Math.Arc downLeft = new Math.Arc();
             downLeft.Radius = trimLength;
             downLeft.StartAngle = 180.0;
             downLeft.SweepAngle = 90.0;
-            Point leftDownCenter = shapeOfLower.Center - (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_y_trimLength) + (shapeOfLowerVector_x_trimLength);
+            Math.Point leftDownCenter = shapeOfLower.Center - (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) + (shapeOfLowerVector_y_trimLength) + (shapeOfLowerVector_x_trimLength);
             downLeft.Center = leftDownCenter;
 
             downLeft.Normal = shapeOfLower.Normal;
@@ -1539,22 +1539,22 @@ namespace ValleLia.Primitives
 
             foreach (Object obj3 in downLeft.Divide(divideSetting))
             {
-                Point p3 = (Point)obj3;
+                Math.Point p3 = (Math.Point)obj3;
 
                 points.Add(p3);
 
-                Point inp3 = new Point();
+                Math.Point inp3 = new Math.Point();
                 inp3 = p3 - downLeft.Center;
                 inp3.Normalize();
                 normals.Add(inp3);
             }
 
             //下の右の面とり円弧
-            Arc downRight = new Arc();
+            Math.Arc downRight = new Math.Arc();
             downRight.Radius = trimLength;
             downRight.StartAngle = 270.0;
             downRight.SweepAngle = 90.0;
-            Point rightDownCenter = shapeOfLower.Center + (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_x_trimLength) + (shapeOfLowerVector_y_trimLength);
+            Math.Point rightDownCenter = shapeOfLower.Center + (shapeOfLowerVector_x_Width) - (shapeOfLowerVector_y_Height) - (shapeOfLowerVector_x_trimLength) + (shapeOfLowerVector_y_trimLength);
             downRight.Center = rightDownCenter;
 
             downRight.Normal = shapeOfLower.Normal;
@@ -1562,11 +1562,11 @@ namespace ValleLia.Primitives
 
             foreach (Object obj4 in downRight.Divide(divideSetting))
             {
-                Point p4 = (Point)obj4;
+                Math.Point p4 = (Math.Point)obj4;
 
                 points.Add(p4);
 
-                Point inp4 = new Point();
+                Math.Point inp4 = new Math.Point();
                 inp4 = p4 - downRight.Center;
                 inp4.Normalize();
                 normals.Add(inp4);
@@ -1578,18 +1578,18 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="divideSetting">描画モードに対応したデータを作成する場合は Primitive.DefaultDivideSetting を</param>
         /// <returns></returns>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
-            Mesh returnValue = CreateMesh(ShapeOfLower, Depth, TrimLength, 0.0, this.TrimRadiusType, divideSetting);
+            Math.Mesh returnValue = CreateMesh(ShapeOfLower, Depth, TrimLength, 0.0, this.TrimRadiusType, divideSetting);
             return returnValue;
         }
 
         /// <summary>
         /// 指定した形状からメッシュデータを作成します
         /// </summary>
-        private Mesh CreateMesh(Rectangle shapeOfLower, double depth, double trimLength, double gap, bool trimRadiusType, DivideSetting divideSetting)
+        private Math.Mesh CreateMesh(Math.Rectangle shapeOfLower, double depth, double trimLength, double gap, bool trimRadiusType, DivideSetting divideSetting)
         {
-            Mesh mesh = null;
+            Math.Mesh mesh = null;
 
             // A nonzero gap grows the solid by gap on every side. The base moves back along the
             // normal by gap, and width, height and depth each grow by 2 * gap. For example, with
@@ -1597,7 +1597,7 @@ namespace ValleLia.Primitives
             // both faces.
             if (gap != 0.0)
             {
-                Point vGap = shapeOfLower.Normal * gap;
+                Math.Point vGap = shapeOfLower.Normal * gap;
                 shapeOfLower.Center -= vGap;
 
                 double gapW = gap * 2.0;
@@ -1617,7 +1617,7 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Rectangle shapeOfLower2 = shapeOfLower;
+                Math.Rectangle shapeOfLower2 = shapeOfLower;
                 PointArray normals = new PointArray();
 
                 this.GetPointsForRadiusType(shapeOfLower2, depth, trimLength, divideSetting, ref pointsOfLower, ref normals);
@@ -1625,21 +1625,21 @@ namespace ValleLia.Primitives
 
             pointsOfUpper.Copy(pointsOfLower);
 
-            Point normal = shapeOfLower.Normal * depth;
+            Math.Point normal = shapeOfLower.Normal * depth;
 
             pointsOfUpper.Move(normal);
 
             // Vertex layout: 0 is the bottom centre, 1 is the top centre, then n bottom outline
             // points starting at index 2, then n top outline points starting at index n + 2. The
             // face calls below use these indices, and the short casts limit them to 32767.
-            mesh = new Mesh();
+            mesh = new Math.Mesh();
 
             //ベースの点
             PointF shapeOfLowerCenter = (PointF)shapeOfLower.Center;
             mesh.AddVertex(shapeOfLowerCenter);
 
             //上部の点
-            Point shapeOfLowerNormal = shapeOfLower.Normal * depth;
+            Math.Point shapeOfLowerNormal = shapeOfLower.Normal * depth;
             PointF upperBasePoint = (PointF)(shapeOfLower.Center + shapeOfLowerNormal);
             mesh.AddVertex(upperBasePoint);
 
@@ -1655,19 +1655,19 @@ namespace ValleLia.Primitives
                 // The bottom and top are built as fans around their centres, with opposite winding
                 // flags so that both face outward. The sides loop between the two outline rings
                 // whether or not the end faces are hidden.
-                mesh.AddCircleFace(0, 2, (short)pointsOfLower.Count, true, Mesh.FaceEdgeFlags.ValleLiaNoneEdge);
+                mesh.AddCircleFace(0, 2, (short)pointsOfLower.Count, true, Math.Mesh.FaceEdgeFlags.ValleLiaNoneEdge);
             }
 
             //天面
             if (HideShapeOfUpper == false)
             {
                 short pointsOfUpperCount = (short)pointsOfUpper.Count;
-                mesh.AddCircleFace(1, (short)(pointsOfLower.Count + 2), pointsOfUpperCount, false, Mesh.FaceEdgeFlags.ValleLiaNoneEdge);
+                mesh.AddCircleFace(1, (short)(pointsOfLower.Count + 2), pointsOfUpperCount, false, Math.Mesh.FaceEdgeFlags.ValleLiaNoneEdge);
             }
 
             //側面
             short pointsOfLowerCount = (short)pointsOfLower.Count;
-            mesh.AddLoopFace(2, (short)(pointsOfLower.Count + 2), pointsOfLowerCount, Mesh.FaceEdgeFlags.ValleLiaNoneEdge, Mesh.FaceEdgeFlags.ValleLiaNoneEdge);
+            mesh.AddLoopFace(2, (short)(pointsOfLower.Count + 2), pointsOfLowerCount, Math.Mesh.FaceEdgeFlags.ValleLiaNoneEdge, Math.Mesh.FaceEdgeFlags.ValleLiaNoneEdge);
 
             return mesh;
         }
@@ -1675,9 +1675,9 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 指定した形状から既定の分割設定でメッシュデータを作成します
         /// </summary>
-        private Mesh CreateMesh(Rectangle shapeOfLower, double depth, double trimLength, double gap, bool trimRadiusType)
+        private Math.Mesh CreateMesh(Math.Rectangle shapeOfLower, double depth, double trimLength, double gap, bool trimRadiusType)
         {
-            Mesh returnValue = this.CreateMesh(shapeOfLower, depth, trimLength, gap, trimRadiusType, Calc.DefaultDivideSetting);
+            Math.Mesh returnValue = this.CreateMesh(shapeOfLower, depth, trimLength, gap, trimRadiusType, Calc.DefaultDivideSetting);
 
             GC.KeepAlive(this);
 
@@ -1820,7 +1820,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
         {
-            Rectangle sh = ShapeOfLower;
+            Math.Rectangle sh = ShapeOfLower;
             double depth = Depth;
             double tl = TrimLength;
             if (drawingSurface != null)
@@ -1902,7 +1902,7 @@ namespace ValleLia.Primitives
                             item.PenWidth = (short)(GetDrawingHatchPenWidth(hs, HatchWidth));
                             item.PenPattern = (short)(1);
 
-                            Mesh mesh = CreateMesh(sh, depth, tl, 0.0, trimRadiusType, Calc.DefaultDivideSetting);
+                            Math.Mesh mesh = CreateMesh(sh, depth, tl, 0.0, trimRadiusType, Calc.DefaultDivideSetting);
                             GC.KeepAlive(this);
 
                             // The hatch and fill use only front faces. Vertices left unused by the
@@ -1925,8 +1925,8 @@ namespace ValleLia.Primitives
                 item.Alpha = this.AlphaPaint;
                 item.Always = this.AlwaysPaint;
 
-                Rectangle sh2 = sh;
-                Mesh mesh = CreateMesh(sh2, depth, tl, 0.0, trimRadiusType, Calc.DefaultDivideSetting);
+                Math.Rectangle sh2 = sh;
+                Math.Mesh mesh = CreateMesh(sh2, depth, tl, 0.0, trimRadiusType, Calc.DefaultDivideSetting);
                 GC.KeepAlive(this);
                 mesh.DeleteBackFace();
                 mesh.PurgeVertex();
@@ -1941,7 +1941,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
         {
-            Rectangle sh = ShapeOfLower;
+            Math.Rectangle sh = ShapeOfLower;
             double depth = Depth;
             double tl = TrimLength;
             if (drawingSurface != null)
@@ -1994,8 +1994,8 @@ namespace ValleLia.Primitives
                         hidasLine2.PenWidth = (short)(GetDrawingHatchPenWidth(hs, HatchWidth));
                         hidasLine2.PenPattern = 1;
 
-                        Rectangle sh2 = sh;
-                        Mesh mesh = CreateMesh(sh2, depth, tl, 0.0, trimRadiusType, Calc.DefaultDivideSetting);
+                        Math.Rectangle sh2 = sh;
+                        Math.Mesh mesh = CreateMesh(sh2, depth, tl, 0.0, trimRadiusType, Calc.DefaultDivideSetting);
                         GC.KeepAlive(this);
 
                         mesh.DeleteBackFace();
@@ -2009,8 +2009,8 @@ namespace ValleLia.Primitives
 
             // One front-face mesh is shared by the hide, cross-line and in-entity lists. Only the
             // gap mesh is built separately, because its size differs.
-            Rectangle sh3 = sh;
-            Mesh mesh2 = CreateMesh(sh3, depth, tl, 0.0, trimRadiusType, Calc.DefaultDivideSetting);
+            Math.Rectangle sh3 = sh;
+            Math.Mesh mesh2 = CreateMesh(sh3, depth, tl, 0.0, trimRadiusType, Calc.DefaultDivideSetting);
             GC.KeepAlive(this);
 
             mesh2.DeleteBackFace();
@@ -2031,8 +2031,8 @@ namespace ValleLia.Primitives
                     {
                         double gap = hiddenEntityGap;
 
-                        Rectangle sh4 = sh;
-                        Mesh mesh4 = CreateMesh(sh4, depth, tl, gap, trimRadiusType, Calc.DefaultDivideSetting);
+                        Math.Rectangle sh4 = sh;
+                        Math.Mesh mesh4 = CreateMesh(sh4, depth, tl, gap, trimRadiusType, Calc.DefaultDivideSetting);
                         GC.KeepAlive(this);
 
                         mesh4.DeleteBackFace();
@@ -2089,7 +2089,7 @@ namespace ValleLia.Primitives
                     DivideSetting divideSetting = Application.ShadingSettings.DivideSetting;
                     double trimLength = TrimLength;
                     double depth = Depth;
-                    Rectangle shapeOfLower = ShapeOfLower;
+                    Math.Rectangle shapeOfLower = ShapeOfLower;
                     PointArray normals = new PointArray();//法線
 
                     GetPointsForRadiusType(shapeOfLower, depth, trimLength, divideSetting, ref pointsOfLower, ref normals);
@@ -2097,13 +2097,13 @@ namespace ValleLia.Primitives
 
                 pointsOfUpper.Copy(pointsOfLower);
 
-                Point normal = ShapeOfLower.Normal * Depth;
+                Math.Point normal = ShapeOfLower.Normal * Depth;
                 pointsOfUpper.Move(normal);
 
                 // The bottom vertices take the reversed normal so the bottom face shades as facing
                 // away from the top. The vertex indices match the layout used in CreateMesh:
                 // centres at 0 and 1, and the outlines from 2.
-                Point norMal = ShapeOfLower.Normal;
+                Math.Point norMal = ShapeOfLower.Normal;
                 norMal.Reverse();
                 item.AddVertex(ShapeOfLower.Center, norMal);
                 item.AddVertex(ShapeOfUpper.Center, ShapeOfUpper.Normal);
@@ -2142,25 +2142,25 @@ namespace ValleLia.Primitives
                         }
 
                         //右下
-                        Point p1 = pointsOfLower[i];
+                        Math.Point p1 = pointsOfLower[i];
                         pointsOfWall.Add(p1);
 
                         //左下
-                        Point p2 = pointsOfLower[nextIndex];
+                        Math.Point p2 = pointsOfLower[nextIndex];
                         pointsOfWall.Add(p2);
 
                         //左上
-                        Point p3 = pointsOfUpper[nextIndex];
+                        Math.Point p3 = pointsOfUpper[nextIndex];
                         pointsOfWall.Add(p3);
 
                         //右上
-                        Point p4 = pointsOfUpper[i];
+                        Math.Point p4 = pointsOfUpper[i];
                         pointsOfWall.Add(p4);
                     }
 
                     int vertexCount = item.VertexCount;
 
-                    Point note = Point.Empty;
+                    Math.Point note = Math.Point.Empty;
 
                     item.AddVertex(pointsOfWall, note);
 
@@ -2183,14 +2183,14 @@ namespace ValleLia.Primitives
 
                     double trimLength = TrimLength;
                     double depth = Depth;
-                    Rectangle shapeOfLower = ShapeOfLower;
+                    Math.Rectangle shapeOfLower = ShapeOfLower;
 
                     GetPointsForRadiusType(shapeOfLower, depth, trimLength, Application.ShadingSettings.DivideSetting, ref pointsOfLower2, ref normals);
 
                     int vertexCount = item.VertexCount;
                     item.AddVertex(pointsOfLower2, normals);
 
-                    Point normal2 = ShapeOfLower.Normal * Depth;
+                    Math.Point normal2 = ShapeOfLower.Normal * Depth;
                     pointsOfLower2.Move(normal2);
 
                     item.AddVertex(pointsOfLower2, normals);
@@ -2246,8 +2246,8 @@ namespace ValleLia.Primitives
             Box bounds = this.GetBoundingBox();
 
             // A shape wholly outside the range yields an empty list.
-            Rectangle.ContainsRes r = explode2DSettings.Range.Contains3D(bounds);
-            if (r == Rectangle.ContainsRes.OutSide)
+            Math.Rectangle.ContainsRes r = explode2DSettings.Range.Contains3D(bounds);
+            if (r == Math.Rectangle.ContainsRes.OutSide)
             {
                 return returnValue;
             }
@@ -2255,7 +2255,7 @@ namespace ValleLia.Primitives
             Boolean trimRadiusType = this.TrimRadiusType;
             Double trimLength = this.TrimLength;
             Double depth = this.Depth;
-            Rectangle shapeOfLower = this.ShapeOfLower;
+            Math.Rectangle shapeOfLower = this.ShapeOfLower;
 
             //線種
             if (!this.NoneShowPart)
@@ -2303,9 +2303,9 @@ namespace ValleLia.Primitives
                                 Boolean tfTrimRadiusType = trimRadiusType;
                                 Double tfTrimLength = trimLength;
                                 Double tfDepth = depth;
-                                Rectangle tfShapeOfLower = shapeOfLower;
+                                Math.Rectangle tfShapeOfLower = shapeOfLower;
 
-                                Mesh mesh = this.CreateMesh(tfShapeOfLower, tfDepth, tfTrimLength, 0.0, tfTrimRadiusType, Calc.DefaultDivideSetting);
+                                Math.Mesh mesh = this.CreateMesh(tfShapeOfLower, tfDepth, tfTrimLength, 0.0, tfTrimRadiusType, Calc.DefaultDivideSetting);
                                 GC.KeepAlive(this);
 
                                 mesh.DeleteBackFace();
@@ -2344,9 +2344,9 @@ namespace ValleLia.Primitives
                     Boolean tfTrimRadiusType = trimRadiusType;
                     Double tfTrimLength = trimLength;
                     Double tfDepth = depth;
-                    Rectangle tfShapeOfLower = shapeOfLower;
+                    Math.Rectangle tfShapeOfLower = shapeOfLower;
 
-                    Mesh mesh = this.CreateMesh(tfShapeOfLower, tfDepth, tfTrimLength, 0.0, tfTrimRadiusType, Calc.DefaultDivideSetting);
+                    Math.Mesh mesh = this.CreateMesh(tfShapeOfLower, tfDepth, tfTrimLength, 0.0, tfTrimRadiusType, Calc.DefaultDivideSetting);
                     GC.KeepAlive(this);
 
                     mesh.DeleteBackFace();
@@ -2380,71 +2380,71 @@ namespace ValleLia.Primitives
             GetPoints(ShapeOfLower, Depth, TrimLength, pointsOfLower);
             pointsOfUpper.Copy(pointsOfLower);
 
-            Point upperShapeOfLowerMove = ShapeOfLower.Normal * Depth;
+            Math.Point upperShapeOfLowerMove = ShapeOfLower.Normal * Depth;
             pointsOfUpper.Move(upperShapeOfLowerMove);
 
-            Point sp = ShapeOfLower.Center;
-            Point shapeOfLowerNormalMul = ShapeOfLower.Normal * Depth;
-            Point ep = ShapeOfLower.Center + shapeOfLowerNormalMul;
+            Math.Point sp = ShapeOfLower.Center;
+            Math.Point shapeOfLowerNormalMul = ShapeOfLower.Normal * Depth;
+            Math.Point ep = ShapeOfLower.Center + shapeOfLowerNormalMul;
 
             if (pointsOfLower.Count > 1)
             {
                 searchPoints.AddPrimitivePoint(sp, drawingSurface);
                 searchPoints.AddPrimitivePoint(ep, drawingSurface);
 
-                Point m = (sp + ep) * 0.5;
+                Math.Point m = (sp + ep) * 0.5;
 
                 searchPoints.AddPrimitivePoint(m, drawingSurface);
 
                 //底面-天面を結ぶ直線
                 for (int i = 0; i < pointsOfLower.Count; i++)
                 {
-                    Point lowerPoint = pointsOfLower[i];
+                    Math.Point lowerPoint = pointsOfLower[i];
                     searchPoints.AddPrimitivePoint(lowerPoint, drawingSurface);
-                    Point upperPoint = pointsOfUpper[i];
+                    Math.Point upperPoint = pointsOfUpper[i];
                     searchPoints.AddPrimitivePoint(upperPoint, drawingSurface);
                 }
 
                 //上面と底面の直線
                 for (int i = 0; i < (pointsOfLower.Count - 1); i++)
                 {
-                    Point s = pointsOfLower[i];
-                    Point p = pointsOfLower[i + 1];
+                    Math.Point s = pointsOfLower[i];
+                    Math.Point p = pointsOfLower[i + 1];
 
-                    Line lowerLine = new Line(s, p);
+                    Math.Line lowerLine = new Math.Line(s, p);
 
                     searchPoints.AddPrimitiveLine(lowerLine, drawingSurface);
 
-                    Point s2 = pointsOfUpper[i];
-                    Point p2 = pointsOfUpper[i + 1];
+                    Math.Point s2 = pointsOfUpper[i];
+                    Math.Point p2 = pointsOfUpper[i + 1];
 
-                    Line upperLine = new Line(s2, p2);
+                    Math.Line upperLine = new Math.Line(s2, p2);
 
                     searchPoints.AddPrimitiveLine(upperLine, drawingSurface);
-                    Point s3 = pointsOfLower[i];
-                    Point sp3 = pointsOfUpper[i];
-                    Line ridgeLine = new Line(s3, sp3);
+                    Math.Point s3 = pointsOfLower[i];
+                    Math.Point sp3 = pointsOfUpper[i];
+                    Math.Line ridgeLine = new Math.Line(s3, sp3);
                     searchPoints.AddPrimitiveLine(ridgeLine, drawingSurface);
                 }
 
                 if (pointsOfLower.Count > 2)
                 {
                     int lastIndex = pointsOfLower.Count - 1;
-                    Point s2 = pointsOfLower[0];
-                    Point p2 = pointsOfLower[lastIndex];
+                    Math.Point s2 = pointsOfLower[0];
+                    Math.Point p2 = pointsOfLower[lastIndex];
 
-                    Line lowerLine = new Line(p2, s2);
+                    Math.Line lowerLine = new Math.Line(p2, s2);
                     searchPoints.AddPrimitiveLine(lowerLine, drawingSurface);
 
-                    Point s = pointsOfUpper[0];
-                    Point p = pointsOfUpper[lastIndex];
+                    Math.Point s = pointsOfUpper[0];
+                    Math.Point p = pointsOfUpper[lastIndex];
 
-                    Line upperLine = new Line(p, s);
+                    Math.Line upperLine = new Math.Line(p, s);
                     searchPoints.AddPrimitiveLine(upperLine, drawingSurface);
 
-                    Point p3 = pointsOfUpper[lastIndex];
-                    Point s3 = pointsOfLower[lastIndex];
-                    Line ridgeLine = new Line(s3, p3);
+                    Math.Point p3 = pointsOfUpper[lastIndex];
+                    Math.Point s3 = pointsOfLower[lastIndex];
+                    Math.Line ridgeLine = new Math.Line(s3, p3);
                     searchPoints.AddPrimitiveLine(ridgeLine, drawingSurface);
                 }
             }
@@ -2453,7 +2453,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 内部情報をXY平面へ移動
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             ShapeOfLower.Move(vector);
         }
@@ -2551,11 +2551,11 @@ namespace ValleLia.Primitives
             parameter.SetValue<bool>(targetName + "HideShapeOfUpper", lhideShapeOfUpper);
 
             //中心
-            parameter.SetValue<Point>(targetName + "Center", ShapeOfLower.Center);
+            parameter.SetValue<Math.Point>(targetName + "Center", ShapeOfLower.Center);
             //法線ベクトル
-            parameter.SetValue<Point>(targetName + "Normal", ShapeOfLower.Normal);
+            parameter.SetValue<Math.Point>(targetName + "Normal", ShapeOfLower.Normal);
             //ベクトル
-            parameter.SetValue<Point>(targetName + "Vector", ShapeOfLower.Vector);
+            parameter.SetValue<Math.Point>(targetName + "Vector", ShapeOfLower.Vector);
             //幅
             double lw = ShapeOfLower.Width;
             parameter.SetValue<double>(targetName + "Width", lw);
@@ -2637,7 +2637,7 @@ namespace ValleLia.Primitives
         public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
         {
             //中心
-            parameter.SetValue<Point>(targetName + "Center", ShapeOfLower.Center);
+            parameter.SetValue<Math.Point>(targetName + "Center", ShapeOfLower.Center);
         }
 
         /// <summary>
@@ -2645,9 +2645,9 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="vectorBaseAxis">ローカル座標</param>
         /// <param name="parameter">戻り値</param>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
-            Point[] primitiveAxisSet = new Point[3];
+            Math.Point[] primitiveAxisSet = new Math.Point[3];
             primitiveAxisSet[0] = ShapeOfLower.Vector;
             primitiveAxisSet[1] = ShapeOfLower.YVector;
             primitiveAxisSet[2] = ShapeOfLower.Normal;
@@ -2824,7 +2824,7 @@ namespace ValleLia.Primitives
         /// プリミティブの基準点を返す
         /// </summary>
         /// <returns>基準点</returns>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return ShapeOfLower.Center;
         }

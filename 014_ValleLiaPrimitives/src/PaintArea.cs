@@ -87,7 +87,7 @@ namespace ValleLia.Primitives
                 // height is p1's distance from it.
                 if (pointArray.Count == 3)
                 {
-                    Point projectPoint, p0, p1, p2;
+                    Math.Point projectPoint, p0, p1, p2;
                     p0 = pointArray[0];
                     p1 = pointArray[1];
                     p2 = pointArray[2];
@@ -103,7 +103,7 @@ namespace ValleLia.Primitives
                 }
                 else if (IsCrossArea())
                 {
-                    Point projectPoint, p0, p1, p2;
+                    Math.Point projectPoint, p0, p1, p2;
 
                     PointArray newPoints = null;
                     var outerArea = 0.0;
@@ -136,7 +136,7 @@ namespace ValleLia.Primitives
         }
 
         //中心点
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
@@ -148,7 +148,7 @@ namespace ValleLia.Primitives
             // point.
             set
             {
-                Point vmPara, mp;
+                Math.Point vmPara, mp;
                 mp = pointArray.CenterPoint;
                 vmPara = value - mp;
                 Move(vmPara);
@@ -293,8 +293,8 @@ namespace ValleLia.Primitives
             }
 
             var polyface = new Polyface();
-            polyface.Normal = Point.ZVector;
-            polyface.Vector = Point.XVector;
+            polyface.Normal = Math.Point.ZVector;
+            polyface.Vector = Math.Point.XVector;
             polyface.Point = pointArray[0];
             polyface.SetPoints(pointArray);
 
@@ -313,7 +313,7 @@ namespace ValleLia.Primitives
                 paintArea.PenPattern = PenPattern;
                 paintArea.Paint = Paint;
 
-                foreach (Point p in pl.GetPoints())
+                foreach (Math.Point p in pl.GetPoints())
                 {
                     paintArea.pointArray.Add(p);
                     paintArea.isSplines.Add(false);
@@ -330,10 +330,10 @@ namespace ValleLia.Primitives
         /// Builds a triangle fan around the centroid. Vertex 0 is the centroid and vertices 1..n
         /// are the points. The fourth face index repeats the third to form a triangle.
         /// </summary>
-        public static Mesh CreateMesh(PointArray points, double gap)
+        public static Math.Mesh CreateMesh(PointArray points, double gap)
         {
             short p2;
-            var mesh = new Mesh();
+            var mesh = new Math.Mesh();
             var mp = points.CenterPoint;
 
             // A non-zero gap pushes every point radially away from the centroid by gap. Example: a
@@ -498,7 +498,7 @@ namespace ValleLia.Primitives
                 }
 
                 {
-                    bool result = plane.Value.Normal.IsParallel(Point.ZVector);
+                    bool result = plane.Value.Normal.IsParallel(Math.Point.ZVector);
                     GC.KeepAlive(this);
                     return result;
                 }
@@ -535,7 +535,7 @@ namespace ValleLia.Primitives
             }
 
             var isPlane = false;
-            var normal = new Point();
+            var normal = new Math.Point();
             if (pointArray.IsCoplanar(ref isPlane, ref normal))
             {
                 PointArray points;
@@ -581,7 +581,7 @@ namespace ValleLia.Primitives
             if (OpeningList.Count > 0)
             {
                 var isPlane = false;
-                var normal = new Point();
+                var normal = new Math.Point();
                 if (!vertices.IsCoplanar(ref isPlane, ref normal))
                 {
                     GC.KeepAlive(this);
@@ -624,15 +624,15 @@ namespace ValleLia.Primitives
                         points *= mm;
                     }
 
-                    Point pn = Point.ZVector;
+                    Math.Point pn = Math.Point.ZVector;
                     if (drawingSurface != null)
                     {
                         var m = drawingSurface.TransformReverseMatrix;
-                        pn = Point.ZVector * m;
+                        pn = Math.Point.ZVector * m;
                     }
 
                     //視線が点群の乗る面と垂直でなければ面へ投影する
-                    if (!Point.IsVertical(pn, paintAreaPlane.Normal))
+                    if (!Math.Point.IsVertical(pn, paintAreaPlane.Normal))
                         points = paintAreaPlane.Project(points, pn);
 
                     var newPoints = points.GetEdgePoint(160);
@@ -664,7 +664,7 @@ namespace ValleLia.Primitives
 
             for (var i = 0; i < pointArrays.Length; i++)
             {
-                foreach (Point p in pointArrays[i])
+                foreach (Math.Point p in pointArrays[i])
                     if (!points.Contains(p))
                         if (!vertices.Contains(p))
                             points.Add(p);
@@ -675,9 +675,9 @@ namespace ValleLia.Primitives
         }
 
         //開口領域の円を得る
-        public Circle GetOpeningCircle(int index)
+        public Math.Circle GetOpeningCircle(int index)
         {
-            Circle circle = new Circle();
+            Math.Circle circle = new Math.Circle();
 
             if (index >= 0 && index < OpeningList.Count)
             {
@@ -691,8 +691,8 @@ namespace ValleLia.Primitives
                 var center = CenterPoint;
 
                 circle.Center = center;
-                circle.Normal = Point.ZVector;
-                circle.Vector = Point.XVector;
+                circle.Normal = Math.Point.ZVector;
+                circle.Vector = Math.Point.XVector;
                 circle.Radius = 0;
             }
 
@@ -703,7 +703,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 開口を円で追加する
         /// </summary>
-        public void AddOpening(IDrawingSurface drawingSurface, Point center, double radius)
+        public void AddOpening(IDrawingSurface drawingSurface, Math.Point center, double radius)
         {
             if (CanOpeningSurface(drawingSurface))
                 if (IsValidOpeningRadius(radius))
@@ -728,7 +728,7 @@ namespace ValleLia.Primitives
             if (CanOpeningSurface(drawingSurface))
                 if (IsValidOpeningPointArray(drawingSurface, points))
                 {
-                    Point center = points.CenterPoint;
+                    Math.Point center = points.CenterPoint;
                     if (GetOpeningPlane(false) is Plane plane && plane.Contains(center))
                     {
                         var os = GetOpeningSurface(drawingSurface);
@@ -748,7 +748,7 @@ namespace ValleLia.Primitives
                 if (index >= 0 && index < OpeningList.Count)
                     if (IsValidOpeningPointArray(drawingSurface, points))
                     {
-                        Point center = points.CenterPoint;
+                        Math.Point center = points.CenterPoint;
                         var plane = GetOpeningPlane(false);
                         if (plane != null)
                         {
@@ -767,7 +767,7 @@ namespace ValleLia.Primitives
         }
 
         //円の開口を設定する
-        public void SetOpeningCircle(IDrawingSurface drawingSurface, int index, Point center, double radius)
+        public void SetOpeningCircle(IDrawingSurface drawingSurface, int index, Math.Point center, double radius)
         {
             if (CanOpeningSurface(drawingSurface))
                 if (index >= 0 && index < OpeningList.Count)
@@ -985,8 +985,8 @@ namespace ValleLia.Primitives
                 GetVectors(drawingSurface, out var oNormal, out _);
 
                 var isPlane = false;
-                var vSnormal = new Point();
-                if (points.IsCoplanar(ref isPlane, ref vSnormal) && Point.IsParallel(oNormal, vSnormal))
+                var vSnormal = new Math.Point();
+                if (points.IsCoplanar(ref isPlane, ref vSnormal) && Math.Point.IsParallel(oNormal, vSnormal))
                 {
                     var pointXYArray = points.Clone();
                     var m = drawingSurface.TransformMatrix;
@@ -1064,7 +1064,7 @@ namespace ValleLia.Primitives
 
         //開口が定義されている場合開口情報を座標変換する
         //移動
-        public void OpeningMove(Point vector)
+        public void OpeningMove(Math.Point vector)
         {
             OpeningList.MoveByBasePoint(vector);
 
@@ -1148,7 +1148,7 @@ namespace ValleLia.Primitives
         }
 
         //三角形の面積
-        private double GetTriangleArea(Point p1, Point p2, Point p3)
+        private double GetTriangleArea(Math.Point p1, Math.Point p2, Math.Point p3)
         {
             var bl = new ValleLia.Math.Line(p1, p3);
             var p = bl.Project(p2);
@@ -1171,7 +1171,7 @@ namespace ValleLia.Primitives
             {
                 var s = pointArray[i];
 
-                Point e;
+                Math.Point e;
                 if (i == count - 1)
                 {
                     e = pointArray[0];
@@ -1188,7 +1188,7 @@ namespace ValleLia.Primitives
                 {
                     var ss = pointArray[j];
 
-                    Point ee;
+                    Math.Point ee;
                     if (j == count - 1)
                     {
                         // For the first edge, the last edge is adjacent through the closing point,
@@ -1203,7 +1203,7 @@ namespace ValleLia.Primitives
                         ee = p;
                     }
 
-                    var vrs = new Point();
+                    var vrs = new Math.Point();
                     var l = new ValleLia.Math.Line(ss, ee);
                     // The crossing must lie on both finite segments. A crossing of their extended
                     // lines alone does not count.
@@ -1231,7 +1231,7 @@ namespace ValleLia.Primitives
             outerArea = 0;
 
             double S, D;
-            Point
+            Math.Point
                 pb,
                 p1,
                 p2,
@@ -1243,14 +1243,14 @@ namespace ValleLia.Primitives
 
             //図形の面の法線と基準ベクトルを求める
             var planeVector = (pointArray[1] - pointArray[2]).UnitVector();
-            var planeNormal = new Point();
+            var planeNormal = new Math.Point();
             for (var k = 1; k < pointArray.Count - 1; k++)
             {
                 var v1 = (pointArray[k - 1] - pointArray[k]).UnitVector();
                 var v2 = (pointArray[k] - pointArray[k + 1]).UnitVector();
                 if (!v1.IsParallel(v2))
                 {
-                    planeNormal = Point.Cross(v1, v2).UnitVector();
+                    planeNormal = Math.Point.Cross(v1, v2).UnitVector();
                     break;
                 }
             }
@@ -1260,7 +1260,7 @@ namespace ValleLia.Primitives
             var toPlane = Matrix.ToPlane(planeNormal, planeVector);
             var fromPlane = Matrix.FromPlane(planeNormal, planeVector);
 
-            foreach (Point p0 in points)
+            foreach (Math.Point p0 in points)
             {
                 p1 = p0 * toPlane;
                 newPoints.Add(p1);
@@ -1317,7 +1317,7 @@ namespace ValleLia.Primitives
             // is_cw = false.
             if (ccw_count <= cw_count) is_cw = false; //左回りの頂点が多くなければ is_cw= false
 
-            Point
+            Math.Point
                 YP1,
                 YP2,
                 YP3;
@@ -1327,7 +1327,7 @@ namespace ValleLia.Primitives
             while (true)
             {
                 tmpPoints.Clear();
-                foreach (Point p in newPoints)
+                foreach (Math.Point p in newPoints)
                     tmpPoints.Add(p);
 
                 newPoints.Clear();
@@ -1411,21 +1411,21 @@ namespace ValleLia.Primitives
         /// plane normal to the view and normalized. Otherwise the result is the Z normal with the X
         /// vector.
         /// </summary>
-        private void GetVectors(IDrawingSurface drawingSurface, out Point normal, out Point vector)
+        private void GetVectors(IDrawingSurface drawingSurface, out Math.Point normal, out Math.Point vector)
         {
             if (drawingSurface is Viewport v)
             {
                 normal = v.Normal;
                 var v1 = v.DrawingPlaneVector;
                 var v2 = v.Normal;
-                var v3 = Plane.Project(Point.Empty, v2, v1);
+                var v3 = Plane.Project(Math.Point.Empty, v2, v1);
                 var v4 = v3.UnitVector();
                 vector = v4;
             }
             else
             {
-                normal = Point.ZVector;
-                vector = Point.XVector;
+                normal = Math.Point.ZVector;
+                vector = Math.Point.XVector;
             }
 
             GC.KeepAlive(this);
@@ -1436,7 +1436,7 @@ namespace ValleLia.Primitives
         /// consecutive segments share their end point. Example: 7 points give two segments, 0-3 and
         /// 3-6. Leftover points that cannot form four are dropped.
         /// </summary>
-        private Bezier[] GetBezierList(PointArray points, [MarshalAs(UnmanagedType.U1)] bool closed)
+        private Math.Bezier[] GetBezierList(PointArray points, [MarshalAs(UnmanagedType.U1)] bool closed)
         {
             var polyline = points.SplineToPolyline(closed);
             // For a closed curve the first point is appended so the last segment ends where the
@@ -1448,12 +1448,12 @@ namespace ValleLia.Primitives
                     polyline.Add(pp0);
                 }
 
-            var blist = new List<Bezier>();
+            var blist = new List<Math.Bezier>();
             // Three or fewer points produce no segments and an empty array.
             if (polyline.Count > 3)
                 for (var i = 1; i + 2 < polyline.Count; i += 3)
                 {
-                    var b = new Bezier();
+                    var b = new Math.Bezier();
                     var p0 = polyline[i - 1];
                     b.S = p0;
                     var p1 = polyline[i];
@@ -1538,7 +1538,7 @@ namespace ValleLia.Primitives
             if (drawingSurface != null)
             {
                 var plane = new Plane(CenterPoint * drawingSurface.TransformMatrix * drawingSurface.TransformScale,
-                    Point.ZVector);
+                    Math.Point.ZVector);
                 var res = plane;
                 GC.KeepAlive(this);
                 return res;
@@ -1556,7 +1556,7 @@ namespace ValleLia.Primitives
             }
 
             {
-                var plane = new Plane(CenterPoint, Point.ZVector);
+                var plane = new Plane(CenterPoint, Math.Point.ZVector);
                 var res = plane;
                 GC.KeepAlive(this);
                 return res;
@@ -1586,9 +1586,9 @@ namespace ValleLia.Primitives
                             var p1 = p2d[divTriagle[i + 1]];
                             var p2 = p2d[divTriagle[i + 2]];
 
-                            Point vp0 = p0;
-                            Point vp1 = p1;
-                            Point vp2 = p2;
+                            Math.Point vp0 = p0;
+                            Math.Point vp1 = p1;
+                            Math.Point vp2 = p2;
 
                             var pa = plane.Project(vp0);
                             var pb = plane.Project(vp1);
@@ -1683,8 +1683,8 @@ namespace ValleLia.Primitives
 
                 var pCnt = 0;
                 reader.ReadInt32(newKey + "Count", ref pCnt);
-                Point p;
-                p = new Point();
+                Math.Point p;
+                p = new Math.Point();
 
                 for (var i = 0; i < pCnt; i++)
                 {
@@ -1913,7 +1913,7 @@ namespace ValleLia.Primitives
             HiddenEntityItem hiddenEntityItem;
             HiddenLine hiddenLine;
             PointArray hatchPoints;
-            Mesh mesh, gapMesh;
+            Math.Mesh mesh, gapMesh;
 
             List<PointArray> pointArrayList = new List<PointArray>();
 
@@ -1999,7 +1999,7 @@ namespace ValleLia.Primitives
                         hiddenEntityItem.GapHideMeshes.Add(gapMesh);
 
                         var depictRange = new PointF[4];
-                        var dgMesh = new Mesh();
+                        var dgMesh = new Math.Mesh();
 
                         for (var i = 0; i < hatchPoints.Count; i++)
                         {
@@ -2060,8 +2060,8 @@ namespace ValleLia.Primitives
 
                 var polyface = new Polyface();
                 polyface.Point = pointArray[0];
-                polyface.Normal = Point.ZVector;
-                polyface.Vector = Point.XVector;
+                polyface.Normal = Math.Point.ZVector;
+                polyface.Vector = Math.Point.XVector;
                 polyface.SetPoints(pointArray);
                 var polyfaceIndexOrigines = new Dictionary<int, Point2DArrayArray>();
                 // Splits a self-crossing outline into simple polyfaces. For each index,
@@ -2235,9 +2235,9 @@ namespace ValleLia.Primitives
                         else
                         {
                             var undividedPolyface2 = new Polyface();
-                            undividedPolyface2.Point = Point.Empty;
-                            undividedPolyface2.Normal = Point.ZVector;
-                            undividedPolyface2.Vector = Point.XVector;
+                            undividedPolyface2.Point = Math.Point.Empty;
+                            undividedPolyface2.Normal = Math.Point.ZVector;
+                            undividedPolyface2.Vector = Math.Point.XVector;
                             undividedPolyface2.SetPoints(v2DA1.GetPointArray());
                             list2.Add(undividedPolyface2);
                         }
@@ -2374,8 +2374,8 @@ namespace ValleLia.Primitives
 
             var polyface = new Polyface();
             polyface.Point = pointArray[0];
-            polyface.Normal = Point.ZVector;
-            polyface.Vector = Point.XVector;
+            polyface.Normal = Math.Point.ZVector;
+            polyface.Vector = Math.Point.XVector;
             polyface.SetPoints(pointArray);
             var polyfaceIndexOrigines = new Dictionary<int, Point2DArrayArray>();
             var undividedPolyfaces = polyface.DivideTwist(polyfaceIndexOrigines);
@@ -2506,7 +2506,7 @@ namespace ValleLia.Primitives
 
         /// <summary>座標移動する
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             pointArray.Move(vector);
             OpeningList.MoveByBasePoint(vector);
@@ -2529,14 +2529,14 @@ namespace ValleLia.Primitives
 
             // This must use the centre from before the rotation. Using vertices1 here would rotate
             // the openings about the wrong point.
-            Point pm0 = -vertices0.CenterPoint;
+            Math.Point pm0 = -vertices0.CenterPoint;
             OpeningList.MoveByBasePoint(pm0);
             GC.KeepAlive(this);
 
             OpeningList.Rotate(mat);
             GC.KeepAlive(this);
 
-            Point pm1 = vertices1.CenterPoint;
+            Math.Point pm1 = vertices1.CenterPoint;
             OpeningList.MoveByBasePoint(pm1);
             GC.KeepAlive(this);
             GC.KeepAlive(this);
@@ -2560,14 +2560,14 @@ namespace ValleLia.Primitives
             var vertices0 = GetDividedVertices();
             pointArray.Scale(scale);
             var vertices1 = GetDividedVertices();
-            Point pm0 = -vertices0.CenterPoint;
+            Math.Point pm0 = -vertices0.CenterPoint;
             OpeningList.MoveByBasePoint(pm0);
             GC.KeepAlive(this);
 
             OpeningList.Scale(scale);
             GC.KeepAlive(this);
 
-            Point pm1 = vertices1.CenterPoint;
+            Math.Point pm1 = vertices1.CenterPoint;
             OpeningList.MoveByBasePoint(pm1);
             GC.KeepAlive(this);
             GC.KeepAlive(this);
@@ -2582,12 +2582,12 @@ namespace ValleLia.Primitives
             pointArray.Reverse(x, y, z);
             var vertices1 = GetDividedVertices();
 
-            Point pm0 = -vertices0.CenterPoint;
+            Math.Point pm0 = -vertices0.CenterPoint;
             OpeningList.MoveByBasePoint(pm0);
             GC.KeepAlive(this);
 
             OpeningList.Reverse(x, y, z);
-            Point pm1 = vertices1.CenterPoint;
+            Math.Point pm1 = vertices1.CenterPoint;
             OpeningList.MoveByBasePoint(pm1);
             GC.KeepAlive(this);
             GC.KeepAlive(this);
@@ -2635,7 +2635,7 @@ namespace ValleLia.Primitives
             parameter.GetValue(targetName + "PenWidth", ref PenWidth);
             parameter.GetValue(targetName + "PenPattern", ref PenPattern);
 
-            var p2 = new Point();
+            var p2 = new Math.Point();
             if (parameter.GetValue(targetName + "Center", ref p2)) CenterPoint = p2;
 
             {
@@ -2681,7 +2681,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName,
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName,
             SettingsProvider parameter)
         {
             switch (axis)
@@ -2777,13 +2777,13 @@ namespace ValleLia.Primitives
 
         ///<summary>図形の基準点を得る。基準点がない場合はEmptyを返す
         ///</summary>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return CenterPoint;
         }
 
         //指定線分との交点座標を得る
-        public override PointArray GetCrossPointXY(Point s, Point e)
+        public override PointArray GetCrossPointXY(Math.Point s, Math.Point e)
         {
             var vxs = pointArray;
 
@@ -2825,7 +2825,7 @@ namespace ValleLia.Primitives
 
             for (var i = 0; i < pointArray.Count; i++)
             {
-                Point pt = pointArray[i];
+                Math.Point pt = pointArray[i];
                 if (paintArea.pointArray[0].IsNear(pt, epsilonPoint))
                 {
                     int startIndex = i;
@@ -2842,8 +2842,8 @@ namespace ValleLia.Primitives
                             if (j2 == pointArray.Count)
                                 j2 = 0;
 
-                            Point pt2 = pointArray[j2];
-                            Point pt1 = paintArea.pointArray[j1];
+                            Math.Point pt2 = pointArray[j2];
+                            Math.Point pt1 = paintArea.pointArray[j1];
 
                             if (!pt1.IsNear(pt2, epsilonPoint))
                             {
@@ -2871,8 +2871,8 @@ namespace ValleLia.Primitives
                                 if (j4 == pointArray.Count)
                                     j4 = 0;
 
-                                Point pt2 = pointArray[j4];
-                                Point pt3 = paintArea.pointArray[j3];
+                                Math.Point pt2 = pointArray[j4];
+                                Math.Point pt3 = paintArea.pointArray[j3];
 
                                 if (!pt3.IsNear(pt2, epsilonPoint))
                                 {

@@ -31,7 +31,7 @@ namespace ValleLia.Primitives
         public bool HideRidgeline;
         public bool NotHideConnection;
 
-        public Point Point
+        public ValleLia.Math.Point Point
         {
             get
             {
@@ -43,7 +43,7 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Point Vector
+        public ValleLia.Math.Point Vector
         {
             get
             {
@@ -55,7 +55,7 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Point Normal
+        public ValleLia.Math.Point Normal
         {
             get
             {
@@ -75,7 +75,7 @@ namespace ValleLia.Primitives
             get
             {
                 Polyface face = this.polyface;
-                Point vector = face.Vector;
+                ValleLia.Math.Point vector = face.Vector;
                 Point yVector = Point.Cross(face.Normal, vector);
                 GC.KeepAlive(this);
                 return yVector;
@@ -116,7 +116,7 @@ namespace ValleLia.Primitives
         {
             get
             {
-                Rectangle range = this.polyface.GetRange();
+                ValleLia.Math.Rectangle range = this.polyface.GetRange();
                 GC.KeepAlive(this);
                 return range.Width;
             }
@@ -147,7 +147,7 @@ namespace ValleLia.Primitives
         {
             get
             {
-                Rectangle range = this.polyface.GetRange();
+                ValleLia.Math.Rectangle range = this.polyface.GetRange();
                 GC.KeepAlive(this);
                 return range.Height;
             }
@@ -181,15 +181,15 @@ namespace ValleLia.Primitives
             get
             {
                 double depth;
-                Point normal = this.polyface.Normal;
+                ValleLia.Math.Point normal = this.polyface.Normal;
                 depth = Point.Valvavan(this.PlaneOfUpper.Point - this.PlaneOfLower.Point, normal);
                 GC.KeepAlive(this);
                 return depth;
             }
             set
             {
-                Point right = this.polyface.Normal * value;
-                Point left = this.PlaneOfLower.Point + right;
+                ValleLia.Math.Point right = this.polyface.Normal * value;
+                ValleLia.Math.Point left = this.PlaneOfLower.Point + right;
                 this.PlaneOfUpper.Point = left;
                 GC.KeepAlive(this);
             }
@@ -314,9 +314,9 @@ namespace ValleLia.Primitives
                         // used for arc corners, so hole and outline resolution match.
                         if (openingList.IsCircle(openingIndex))
                         {
-                            Point y = Point.ZVector;
-                            Point x = Point.XVector;
-                            Circle circle = openingList.GetOpeningCircle(openingIndex, x, y);
+                            ValleLia.Math.Point y = Point.ZVector;
+                            ValleLia.Math.Point x = Point.XVector;
+                            ValleLia.Math.Circle circle = openingList.GetOpeningCircle(openingIndex, x, y);
                             openings.Add(new Point2DArray(circle.Divide(divideSetting2)));
                         }
                         else
@@ -420,7 +420,7 @@ namespace ValleLia.Primitives
                         {
                             vtxIndex = 0;
                         }
-                        Arc arc = default(Arc);
+                        ValleLia.Math.Arc arc = default(ValleLia.Math.Arc);
                         if (TryGetArc(polyface, vtxTypeList, vtxIndex, ref arc))
                         {
                             // The arc's first point equals the previous corner, which was already
@@ -437,7 +437,7 @@ namespace ValleLia.Primitives
                             {
                                 do
                                 {
-                                    Point point = arcPoints[j];
+                                    ValleLia.Math.Point point = arcPoints[j];
                                     Point2D item = new Point2D(point);
                                     array.Add(item);
                                     // The arc's end points are real corners and keep ridge lines.
@@ -503,7 +503,7 @@ namespace ValleLia.Primitives
         /// in the outline's local 2D frame, and this overload maps that result into the world.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        public bool TryGetArc(int vtxIndex, ref Arc arc)
+        public bool TryGetArc(int vtxIndex, ref ValleLia.Math.Arc arc)
         {
             if (!PolyfaceSolid.TryGetArc(this.polyface, this.vertexTypeList, vtxIndex, ref arc))
             {
@@ -525,7 +525,7 @@ namespace ValleLia.Primitives
         /// three points are collinear.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private static bool TryGetArc(Polyface polyface, List<PolyfaceSolidVertexType> vtxTypeList, int vtxIndex, ref Arc arc)
+        private static bool TryGetArc(Polyface polyface, List<PolyfaceSolidVertexType> vtxTypeList, int vtxIndex, ref ValleLia.Math.Arc arc)
         {
             // The range is checked against the type list, but the neighbours are taken from the
             // vertex count. The two counts are expected to be equal.
@@ -544,14 +544,14 @@ namespace ValleLia.Primitives
                 if (((vtxTypeList[index] == PolyfaceSolidVertexType.Edge) && (vtxTypeList[vtxIndex] == PolyfaceSolidVertexType.Arc)) && (vtxTypeList[nextIndex] == PolyfaceSolidVertexType.Edge))
                 {
                     Point2D previousVertex = polyface.Vertexs[index];
-                    Point from = new Point(previousVertex.X, previousVertex.Y, 0.0);
+                    ValleLia.Math.Point from = new ValleLia.Math.Point(previousVertex.X, previousVertex.Y, 0.0);
                     Point2D nextVertex = polyface.Vertexs[nextIndex];
-                    Point to = new Point(nextVertex.X, nextVertex.Y, 0.0);
+                    ValleLia.Math.Point to = new ValleLia.Math.Point(nextVertex.X, nextVertex.Y, 0.0);
                     Point2D arcVertex = polyface.Vertexs[vtxIndex];
-                    Point through = new Point(arcVertex.X, arcVertex.Y, 0.0);
-                    if (!Line.IsOnLineXY(from, to, through))
+                    ValleLia.Math.Point through = new ValleLia.Math.Point(arcVertex.X, arcVertex.Y, 0.0);
+                    if (!ValleLia.Math.Line.IsOnLineXY(from, to, through))
                     {
-                        arc = Arc.GetArc(from, to, through);
+                        arc = ValleLia.Math.Arc.GetArc(from, to, through);
                         return true;
                     }
                     return false;
@@ -616,10 +616,10 @@ namespace ValleLia.Primitives
                 {
                     do
                     {
-                        Arc arc = default(Arc);
+                        ValleLia.Math.Arc arc = default(ValleLia.Math.Arc);
                         if (PolyfaceSolid.TryGetArc(this.polyface, this.vertexTypeList, index, ref arc))
                         {
-                            Point middle = arc.Middle;
+                            ValleLia.Math.Point middle = arc.Middle;
                             Point2D vertex = new Point2D(middle);
                             this.polyface.Vertexs[index] = vertex;
                         }
@@ -657,27 +657,27 @@ namespace ValleLia.Primitives
             return points;
         }
 
-        public Point GetPoint(int index)
+        public ValleLia.Math.Point GetPoint(int index)
         {
-            Point point = this.polyface.GetPoint(index);
+            ValleLia.Math.Point point = this.polyface.GetPoint(index);
             GC.KeepAlive(this);
             return point;
         }
 
-        public Point GetPointOfLower(int index)
+        public ValleLia.Math.Point GetPointOfLower(int index)
         {
-            Point from = this.polyface.GetPoint(index);
+            ValleLia.Math.Point from = this.polyface.GetPoint(index);
             GC.KeepAlive(this);
-            Point to = this.PlaneOfLower.Project(from, this.polyface.Normal);
+            ValleLia.Math.Point to = this.PlaneOfLower.Project(from, this.polyface.Normal);
             GC.KeepAlive(this);
             return to;
         }
 
-        public Point GetPointOfUpper(int index)
+        public ValleLia.Math.Point GetPointOfUpper(int index)
         {
-            Point from = this.polyface.GetPoint(index);
+            ValleLia.Math.Point from = this.polyface.GetPoint(index);
             GC.KeepAlive(this);
-            Point to = this.PlaneOfUpper.Project(from, this.polyface.Normal);
+            ValleLia.Math.Point to = this.PlaneOfUpper.Project(from, this.polyface.Normal);
             GC.KeepAlive(this);
             return to;
         }
@@ -689,7 +689,7 @@ namespace ValleLia.Primitives
             return vertexs;
         }
 
-        public void SetPoint(int index, Point point)
+        public void SetPoint(int index, ValleLia.Math.Point point)
         {
             this.polyface.SetPoint(index, point);
             GC.KeepAlive(this);
@@ -715,7 +715,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public void AddPoint(Point point)
+        public void AddPoint(ValleLia.Math.Point point)
         {
             this.polyface.AddPoint(point);
             this.vertexTypeList.Add(PolyfaceSolidVertexType.Edge);
@@ -742,7 +742,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public void InsertPoint(int index, Point point)
+        public void InsertPoint(int index, ValleLia.Math.Point point)
         {
             this.polyface.InsertPoint(index, point);
             this.vertexTypeList.Insert(index, PolyfaceSolidVertexType.Edge);
@@ -818,7 +818,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public void MovePoint(List<int> moveIndex, Point moveVector)
+        public void MovePoint(List<int> moveIndex, ValleLia.Math.Point moveVector)
         {
             this.polyface.MovePoint(moveIndex, moveVector);
             GC.KeepAlive(this);
@@ -842,10 +842,10 @@ namespace ValleLia.Primitives
             {
                 do
                 {
-                    Arc arc = default(Arc);
+                    ValleLia.Math.Arc arc = default(ValleLia.Math.Arc);
                     if (PolyfaceSolid.TryGetArc(this.polyface, this.vertexTypeList, arcIndex, ref arc))
                     {
-                        Point middle = arc.Middle;
+                        ValleLia.Math.Point middle = arc.Middle;
                         Point2D vertex = new Point2D(middle);
                         this.polyface.Vertexs[arcIndex] = vertex;
                     }
@@ -919,11 +919,11 @@ namespace ValleLia.Primitives
                         do
                         {
                             PointArray triangle = new PointArray();
-                            Point point1 = dividedPolyface.Vertexs[faceIndices[i]];
+                            ValleLia.Math.Point point1 = dividedPolyface.Vertexs[faceIndices[i]];
                             triangle.Add(point1);
-                            Point point2 = dividedPolyface.Vertexs[faceIndices[i + 1]];
+                            ValleLia.Math.Point point2 = dividedPolyface.Vertexs[faceIndices[i + 1]];
                             triangle.Add(point2);
-                            Point point3 = dividedPolyface.Vertexs[faceIndices[i + 2]];
+                            ValleLia.Math.Point point3 = dividedPolyface.Vertexs[faceIndices[i + 2]];
                             triangle.Add(point3);
                             area += triangle.AreaXY();
                             i += 3;
@@ -994,9 +994,9 @@ namespace ValleLia.Primitives
         /// The side mesh is returned through sideFaceMesh already scaled and moved.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private static bool AddDrawItemToByMesh(DivideSetting divideSetting, IAddDrawItem showItem, IAddDrawItem hideItem, Polyface polyface, List<PolyfaceSolidVertexType> vtxTypeList, OpeningList openingList, Plane planeOfLower, Plane planeOfUpper, double scale, Point offset, EnvelopeData envelopeData, [MarshalAs(UnmanagedType.U1)] bool hideRidgeline, [MarshalAs(UnmanagedType.U1)] bool notHideConnection, ref Polyface[] dividedPolyfaces, ref Mesh sideFaceMesh)
+        private static bool AddDrawItemToByMesh(DivideSetting divideSetting, IAddDrawItem showItem, IAddDrawItem hideItem, Polyface polyface, List<PolyfaceSolidVertexType> vtxTypeList, OpeningList openingList, Plane planeOfLower, Plane planeOfUpper, double scale, ValleLia.Math.Point offset, EnvelopeData envelopeData, [MarshalAs(UnmanagedType.U1)] bool hideRidgeline, [MarshalAs(UnmanagedType.U1)] bool notHideConnection, ref Polyface[] dividedPolyfaces, ref ValleLia.Math.Mesh sideFaceMesh)
         {
-            Mesh mesh = PolyfaceSolid.CreateMeshSideFace(divideSetting, polyface, vtxTypeList, openingList, planeOfLower, planeOfUpper, hideRidgeline, notHideConnection, ref dividedPolyfaces);
+            ValleLia.Math.Mesh mesh = PolyfaceSolid.CreateMeshSideFace(divideSetting, polyface, vtxTypeList, openingList, planeOfLower, planeOfUpper, hideRidgeline, notHideConnection, ref dividedPolyfaces);
             sideFaceMesh = mesh;
             mesh.Scale(scale);
             mesh.Move((PointF)offset);
@@ -1020,22 +1020,22 @@ namespace ValleLia.Primitives
             // otherwise, so the face toward the viewer is used.
             if (flag && Point.IsParallel(polyface.Normal, planeOfLower.Normal) && Point.IsParallel(polyface.Normal, planeOfUpper.Normal))
             {
-                Point z = Point.ZVector;
+                ValleLia.Math.Point z = Point.ZVector;
                 if (z.IsParallel(polyface.Normal, ref isSameDirection))
                 {
-                    Point planeBasePoint;
+                    ValleLia.Math.Point planeBasePoint;
                     if (isSameDirection)
                     {
-                        Point left = planeOfLower.Point - polyface.Point;
+                        ValleLia.Math.Point left = planeOfLower.Point - polyface.Point;
                         planeBasePoint = polyface.Normal * Point.Valvavan(left, polyface.Normal);
                     }
                     else
                     {
-                        Point right = planeOfUpper.Point - polyface.Point;
+                        ValleLia.Math.Point right = planeOfUpper.Point - polyface.Point;
                         planeBasePoint = polyface.Normal * Point.Valvavan(right, polyface.Normal);
                     }
                     List<PointArray> lines = new List<PointArray>();
-                    List<Arc> arcs = new List<Arc>();
+                    List<ValleLia.Math.Arc> arcs = new List<ValleLia.Math.Arc>();
                     PointArray bedPoints = null;
                     int index = 0;
                     // The loop runs to Count inclusive. The extra pass repeats vertex 0, which
@@ -1049,7 +1049,7 @@ namespace ValleLia.Primitives
                             {
                                 vtxIndex = 0;
                             }
-                            Arc arc = default(Arc);
+                            ValleLia.Math.Arc arc = default(ValleLia.Math.Arc);
                             if (PolyfaceSolid.TryGetArc(polyface, vtxTypeList, vtxIndex, ref arc))
                             {
                                 // The arc at vertex 0 was already emitted on the first pass, so it
@@ -1076,7 +1076,7 @@ namespace ValleLia.Primitives
                                 {
                                     bedPoints = new PointArray();
                                 }
-                                Point bedPoint = polyface.GetPoint(vtxIndex);
+                                ValleLia.Math.Point bedPoint = polyface.GetPoint(vtxIndex);
                                 bedPoint += planeBasePoint;
                                 bedPoints.Add(bedPoint);
                             }
@@ -1096,15 +1096,15 @@ namespace ValleLia.Primitives
                             showPoints.Scale(scale);
                             showPoints.Move(offset);
                             PointFArray line = new PointFArray();
-                            foreach (Point showPoint in showPoints)
+                            foreach (ValleLia.Math.Point showPoint in showPoints)
                             {
                                 line.Add((PointF)showPoint);
                             }
                             showItem.AddPolyline(line, false, envelopeData);
                         }
-                        foreach (Arc item in arcs)
+                        foreach (ValleLia.Math.Arc item in arcs)
                         {
-                            Arc showArc = item;
+                            ValleLia.Math.Arc showArc = item;
                             showArc.Scale(scale);
                             showArc.Move(offset);
                             showItem.AddArc(showArc, envelopeData);
@@ -1118,15 +1118,15 @@ namespace ValleLia.Primitives
                             hidePoints.Scale(scale);
                             hidePoints.Move(offset);
                             PointFArray line = new PointFArray();
-                            foreach (Point hidePoint in hidePoints)
+                            foreach (ValleLia.Math.Point hidePoint in hidePoints)
                             {
                                 line.Add((PointF)hidePoint);
                             }
                             hideItem.AddPolyline(line, false);
                         }
-                        foreach (Arc item in arcs)
+                        foreach (ValleLia.Math.Arc item in arcs)
                         {
-                            Arc hideArc = item;
+                            ValleLia.Math.Arc hideArc = item;
                             hideArc.Scale(scale);
                             hideArc.Move(offset);
                             hideItem.AddArc(hideArc);
@@ -1149,7 +1149,7 @@ namespace ValleLia.Primitives
                         lowerPoints.Scale(scale);
                         lowerPoints.Move(offset);
                         PointFArray lowerLine = new PointFArray();
-                        foreach (Point lowerPoint in lowerPoints)
+                        foreach (ValleLia.Math.Point lowerPoint in lowerPoints)
                         {
                             lowerLine.Add((PointF)lowerPoint);
                         }
@@ -1158,7 +1158,7 @@ namespace ValleLia.Primitives
                         upperPoints.Scale(scale);
                         upperPoints.Move(offset);
                         PointFArray upperLine = new PointFArray();
-                        foreach (Point upperPoint in upperPoints)
+                        foreach (ValleLia.Math.Point upperPoint in upperPoints)
                         {
                             upperLine.Add((PointF)upperPoint);
                         }
@@ -1196,7 +1196,7 @@ namespace ValleLia.Primitives
         /// whichever way the outline was drawn. The types are reversed together with the vertices
         /// to stay aligned.
         /// </summary>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override ValleLia.Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             List<PolyfaceSolidVertexType> vtxTypeList;
             Polyface polyface = this.polyface.Clone();
@@ -1207,7 +1207,7 @@ namespace ValleLia.Primitives
                 polyface.Vertexs.Reverse();
                 vtxTypeList.Reverse();
             }
-            Mesh mesh = PolyfaceSolid.CreateMesh(divideSetting, polyface, vtxTypeList, this.openingList, this.PlaneOfLower, this.PlaneOfUpper, this.HideRidgeline, this.NotHideConnection, 0.0);
+            ValleLia.Math.Mesh mesh = PolyfaceSolid.CreateMesh(divideSetting, polyface, vtxTypeList, this.openingList, this.PlaneOfLower, this.PlaneOfUpper, this.HideRidgeline, this.NotHideConnection, 0.0);
             GC.KeepAlive(this);
             return mesh;
         }
@@ -1217,9 +1217,9 @@ namespace ValleLia.Primitives
         /// are indices 0 to n-1 and upper vertices are n to 2n-1. Indices are short, so the total
         /// must stay below 32768.
         /// </summary>
-        private static Mesh CreateMesh(Point normalOfLower, PointArray pointsOfLower, Point normalOfUpper, PointArray pointsOfUpper, List<short> faceIndices, List<short> endIndices, bool[] hideRidgelines)
+        private static ValleLia.Math.Mesh CreateMesh(ValleLia.Math.Point normalOfLower, PointArray pointsOfLower, ValleLia.Math.Point normalOfUpper, PointArray pointsOfUpper, List<short> faceIndices, List<short> endIndices, bool[] hideRidgelines)
         {
-            Mesh mesh = new Mesh();
+            ValleLia.Math.Mesh mesh = new ValleLia.Math.Mesh();
             if ((pointsOfLower != null) && (pointsOfUpper != null))
             {
                 mesh.AddVertex(pointsOfLower);
@@ -1233,13 +1233,13 @@ namespace ValleLia.Primitives
                     int i = 2;
                     do
                     {
-                        Mesh.FaceEdgeFlags fefA = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfLower, pointsOfLower.Count, faceIndices[i], faceIndices[i - 1]);
-                        Mesh.FaceEdgeFlags fefB = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfLower, pointsOfLower.Count, faceIndices[i - 1], faceIndices[i - 2]);
-                        Mesh.FaceEdgeFlags fefC = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfLower, pointsOfLower.Count, faceIndices[i - 2], faceIndices[i]);
+                        ValleLia.Math.Mesh.FaceEdgeFlags fefA = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfLower, pointsOfLower.Count, faceIndices[i], faceIndices[i - 1]);
+                        ValleLia.Math.Mesh.FaceEdgeFlags fefB = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfLower, pointsOfLower.Count, faceIndices[i - 1], faceIndices[i - 2]);
+                        ValleLia.Math.Mesh.FaceEdgeFlags fefC = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfLower, pointsOfLower.Count, faceIndices[i - 2], faceIndices[i]);
                         // A triangle is stored as a quad whose last index repeats. The repeated
                         // edge has length zero and gets NONE. The lower cap reverses the triangle
                         // order so that it faces away from the upper cap.
-                        mesh.AddFace(faceIndices[i], faceIndices[i - 1], faceIndices[i - 2], faceIndices[i - 2], fefA, fefB, Mesh.FaceEdgeFlags.NONE, fefC);
+                        mesh.AddFace(faceIndices[i], faceIndices[i - 1], faceIndices[i - 2], faceIndices[i - 2], fefA, fefB, ValleLia.Math.Mesh.FaceEdgeFlags.NONE, fefC);
                         i += 3;
                     }
                     while ((i - 2) < (faceIndices.Count - 2));
@@ -1249,15 +1249,15 @@ namespace ValleLia.Primitives
                     int i = 2;
                     do
                     {
-                        Mesh.FaceEdgeFlags fefD = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfUpper, pointsOfLower.Count, faceIndices[i - 2], faceIndices[i - 1]);
-                        Mesh.FaceEdgeFlags fefE = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfUpper, pointsOfLower.Count, faceIndices[i - 1], faceIndices[i]);
-                        Mesh.FaceEdgeFlags fefF = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfUpper, pointsOfLower.Count, faceIndices[i], faceIndices[i - 2]);
+                        ValleLia.Math.Mesh.FaceEdgeFlags fefD = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfUpper, pointsOfLower.Count, faceIndices[i - 2], faceIndices[i - 1]);
+                        ValleLia.Math.Mesh.FaceEdgeFlags fefE = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfUpper, pointsOfLower.Count, faceIndices[i - 1], faceIndices[i]);
+                        ValleLia.Math.Mesh.FaceEdgeFlags fefF = CreateMesh_GetEdgeFlag(isOpeningGateIndexesOfUpper, pointsOfLower.Count, faceIndices[i], faceIndices[i - 2]);
                         short index3 = (short)(faceIndices[i] + lowerCount);
                         short index2 = (short)(faceIndices[i] + lowerCount);
                         short index1 = (short)(faceIndices[i - 1] + lowerCount);
                         // The upper cap keeps the triangle order and repeats the third index
                         // instead.
-                        mesh.AddFace((short)(faceIndices[i - 2] + lowerCount), index1, index2, index3, fefD, fefE, Mesh.FaceEdgeFlags.NONE, fefF);
+                        mesh.AddFace((short)(faceIndices[i - 2] + lowerCount), index1, index2, index3, fefD, fefE, ValleLia.Math.Mesh.FaceEdgeFlags.NONE, fefF);
                         i += 3;
                     }
                     while ((i - 2) < (faceIndices.Count - 2));
@@ -1272,12 +1272,12 @@ namespace ValleLia.Primitives
                         short endIndex = endIndices[index];
                         if (endIndex >= 0)
                         {
-                            Mesh.FaceEdgeFlags fefH = hideRidgelines[index] ? Mesh.FaceEdgeFlags.NONE : Mesh.FaceEdgeFlags.EF;
-                            Mesh.FaceEdgeFlags fefG = hideRidgelines[endIndex] ? Mesh.FaceEdgeFlags.NONE : Mesh.FaceEdgeFlags.EF;
+                            ValleLia.Math.Mesh.FaceEdgeFlags fefH = hideRidgelines[index] ? ValleLia.Math.Mesh.FaceEdgeFlags.NONE : ValleLia.Math.Mesh.FaceEdgeFlags.EF;
+                            ValleLia.Math.Mesh.FaceEdgeFlags fefG = hideRidgelines[endIndex] ? ValleLia.Math.Mesh.FaceEdgeFlags.NONE : ValleLia.Math.Mesh.FaceEdgeFlags.EF;
                             // The side quad runs lower i, lower end, upper end, upper i. The
                             // vertical edges are hidden where a ridge line is hidden. The
                             // horizontal edges always show.
-                            mesh.AddFace(index, endIndex, (short)(endIndex + lowerCount), (short)(index + lowerCount), Mesh.FaceEdgeFlags.EF, fefG, Mesh.FaceEdgeFlags.EF, fefH);
+                            mesh.AddFace(index, endIndex, (short)(endIndex + lowerCount), (short)(index + lowerCount), ValleLia.Math.Mesh.FaceEdgeFlags.EF, fefG, ValleLia.Math.Mesh.FaceEdgeFlags.EF, fefH);
                         }
                         index = (short)(index + 1);
                     }
@@ -1293,11 +1293,11 @@ namespace ValleLia.Primitives
         /// normals, producing a slightly larger solid for gap hiding. Each divided polygon's mesh
         /// is then appended to the first one.
         /// </summary>
-        private static Mesh CreateMesh(DivideSetting divideSetting, Polyface polyface, List<PolyfaceSolidVertexType> vtxTypeList, OpeningList openingList, Plane planeOfLower, Plane planeOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideRidgeline, [MarshalAs(UnmanagedType.U1)] bool notHideConnection, double gap)
+        private static ValleLia.Math.Mesh CreateMesh(DivideSetting divideSetting, Polyface polyface, List<PolyfaceSolidVertexType> vtxTypeList, OpeningList openingList, Plane planeOfLower, Plane planeOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideRidgeline, [MarshalAs(UnmanagedType.U1)] bool notHideConnection, double gap)
         {
             Polyface[] dividedPolyfaces;
             List<bool> isArcEdgeFlags = null;
-            Mesh mesh2 = null;
+            ValleLia.Math.Mesh mesh2 = null;
             if (gap != 0.0)
             {
                 planeOfLower.Point -= planeOfLower.Normal * gap;
@@ -1316,7 +1316,7 @@ namespace ValleLia.Primitives
                     List<short> endIndices = f.GetEndIndexOfLine(notHideConnection);
                     bool[] hideRidgelines = new bool[f.Vertexs.Count];
                     PolyfaceSolid.GetRidgelineParameter(f.GetPoints(), null, null, endIndices, isArcEdgeFlags, hideRidgeline, hideRidgelines, null);
-                    Mesh mesh = PolyfaceSolid.CreateMesh(planeOfLower.Normal, pointsOfLower, planeOfUpper.Normal, pointsOfUpper, faceIndices, endIndices, hideRidgelines);
+                    ValleLia.Math.Mesh mesh = PolyfaceSolid.CreateMesh(planeOfLower.Normal, pointsOfLower, planeOfUpper.Normal, pointsOfUpper, faceIndices, endIndices, hideRidgelines);
                     if (mesh2 != null)
                     {
                         mesh.SetupVertexIndex();
@@ -1324,13 +1324,13 @@ namespace ValleLia.Primitives
                         // the vertex count already present. For example, with 12 vertices present,
                         // index 3 becomes 15.
                         int vertexOffset = mesh2.Vertexs.Count;
-                        foreach (Mesh.Vertex item in mesh.Vertexs)
+                        foreach (ValleLia.Math.Mesh.Vertex item in mesh.Vertexs)
                         {
                             mesh2.AddVertex(item.Point);
                         }
-                        foreach (Mesh.Face face in mesh.Faces)
+                        foreach (ValleLia.Math.Mesh.Face face in mesh.Faces)
                         {
-                            Mesh.Vertex[] vertexs = face.Vertexs;
+                            ValleLia.Math.Mesh.Vertex[] vertexs = face.Vertexs;
                             int index3 = vertexs[3].index + vertexOffset;
                             int index2 = vertexs[2].index + vertexOffset;
                             int index1 = vertexs[1].index + vertexOffset;
@@ -1348,7 +1348,7 @@ namespace ValleLia.Primitives
             }
             if (mesh2 == null)
             {
-                return new Mesh();
+                return new ValleLia.Math.Mesh();
             }
             return mesh2;
         }
@@ -1358,13 +1358,13 @@ namespace ValleLia.Primitives
         /// first and last index. Triangulation diagonals return NONE. An outline edge starting at a
         /// slit index is also hidden.
         /// </summary>
-        private static Mesh.FaceEdgeFlags CreateMesh_GetEdgeFlag(HashSet<int> isOpeningGateIndexes, int vertexCount, int index1, int index2)
+        private static ValleLia.Math.Mesh.FaceEdgeFlags CreateMesh_GetEdgeFlag(HashSet<int> isOpeningGateIndexes, int vertexCount, int index1, int index2)
         {
             if (((index1 == 0) && (index2 == (vertexCount - 1))) || (((index1 == (vertexCount - 1)) && (index2 == 0)) || (System.Math.Abs(index1 - index2) == 1)))
             {
-                return isOpeningGateIndexes.Contains(index1) ? Mesh.FaceEdgeFlags.NONE : Mesh.FaceEdgeFlags.EF;
+                return isOpeningGateIndexes.Contains(index1) ? ValleLia.Math.Mesh.FaceEdgeFlags.NONE : ValleLia.Math.Mesh.FaceEdgeFlags.EF;
             }
-            return Mesh.FaceEdgeFlags.NONE;
+            return ValleLia.Math.Mesh.FaceEdgeFlags.NONE;
         }
 
         /// <summary>
@@ -1375,7 +1375,7 @@ namespace ValleLia.Primitives
         [return: MarshalAs(UnmanagedType.U1)]
         private static bool CreateMesh_CreateIsOpeningGateIndexes(PointArray points, HashSet<int> isOpeningGateIndexesOfLower, HashSet<int> isOpeningGateIndexesOfUpper)
         {
-            List<Tuple<int, int, Line>> list = new List<Tuple<int, int, Line>>();
+            List<Tuple<int, int, ValleLia.Math.Line>> list = new List<Tuple<int, int, ValleLia.Math.Line>>();
             int index = 0;
             if (0 < points.Count)
             {
@@ -1386,14 +1386,14 @@ namespace ValleLia.Primitives
                     {
                         nextIndex = 0;
                     }
-                    Point endPoint = points[nextIndex];
-                    Point startPoint = points[index];
-                    Line line = new Line(startPoint, endPoint);
-                    Tuple<int, int, Line> item = new Tuple<int, int, Line>(index, nextIndex, line);
-                    foreach (Tuple<int, int, Line> current in list)
+                    ValleLia.Math.Point endPoint = points[nextIndex];
+                    ValleLia.Math.Point startPoint = points[index];
+                    ValleLia.Math.Line line = new ValleLia.Math.Line(startPoint, endPoint);
+                    Tuple<int, int, ValleLia.Math.Line> item = new Tuple<int, int, ValleLia.Math.Line>(index, nextIndex, line);
+                    foreach (Tuple<int, int, ValleLia.Math.Line> current in list)
                     {
-                        Line currentLine = current.Item3;
-                        Line itemLine = item.Item3;
+                        ValleLia.Math.Line currentLine = current.Item3;
+                        ValleLia.Math.Line itemLine = item.Item3;
                         if (itemLine.S.IsNear(currentLine.E))
                         {
                             if (itemLine.E.IsNear(currentLine.S))
@@ -1430,23 +1430,23 @@ namespace ValleLia.Primitives
         /// get ND when that cap faces the viewer, which means the lower normal has Z at or below
         /// -0.001 or the upper normal has Z at or above 0.001.
         /// </summary>
-        private static Mesh CreateMeshSideFace(Point normalOfLower, PointArray pointsOfLower, Point normalOfUpper, PointArray pointsOfUpper, List<short> endIndices, bool[] hideRidglines)
+        private static ValleLia.Math.Mesh CreateMeshSideFace(ValleLia.Math.Point normalOfLower, PointArray pointsOfLower, ValleLia.Math.Point normalOfUpper, PointArray pointsOfUpper, List<short> endIndices, bool[] hideRidglines)
         {
             short index;
-            Mesh mesh = new Mesh();
+            ValleLia.Math.Mesh mesh = new ValleLia.Math.Mesh();
             if ((pointsOfLower != null) && (pointsOfUpper != null))
             {
                 mesh.AddVertex(pointsOfLower);
                 mesh.AddVertex(pointsOfUpper);
-                Mesh.FaceEdgeFlags fefLower = Mesh.FaceEdgeFlags.EF;
+                ValleLia.Math.Mesh.FaceEdgeFlags fefLower = ValleLia.Math.Mesh.FaceEdgeFlags.EF;
                 if (normalOfLower.Z <= -0.001)
                 {
-                    fefLower = Mesh.FaceEdgeFlags.ND;
+                    fefLower = ValleLia.Math.Mesh.FaceEdgeFlags.ND;
                 }
-                Mesh.FaceEdgeFlags fefUpper = Mesh.FaceEdgeFlags.EF;
+                ValleLia.Math.Mesh.FaceEdgeFlags fefUpper = ValleLia.Math.Mesh.FaceEdgeFlags.EF;
                 if (normalOfUpper.Z >= 0.001)
                 {
-                    fefUpper = Mesh.FaceEdgeFlags.ND;
+                    fefUpper = ValleLia.Math.Mesh.FaceEdgeFlags.ND;
                 }
                 short lowerCount = (short)pointsOfLower.Count;
                 index = 0;
@@ -1457,8 +1457,8 @@ namespace ValleLia.Primitives
                         short endIndex = endIndices[index];
                         if (endIndex >= 0)
                         {
-                            Mesh.FaceEdgeFlags fefSrc = hideRidglines[index] ? Mesh.FaceEdgeFlags.NONE : Mesh.FaceEdgeFlags.EF;
-                            Mesh.FaceEdgeFlags fefTarget = hideRidglines[endIndex] ? Mesh.FaceEdgeFlags.NONE : Mesh.FaceEdgeFlags.EF;
+                            ValleLia.Math.Mesh.FaceEdgeFlags fefSrc = hideRidglines[index] ? ValleLia.Math.Mesh.FaceEdgeFlags.NONE : ValleLia.Math.Mesh.FaceEdgeFlags.EF;
+                            ValleLia.Math.Mesh.FaceEdgeFlags fefTarget = hideRidglines[endIndex] ? ValleLia.Math.Mesh.FaceEdgeFlags.NONE : ValleLia.Math.Mesh.FaceEdgeFlags.EF;
                             mesh.AddFace(index, endIndex, (short)(endIndex + lowerCount), (short)(index + lowerCount), fefLower, fefTarget, fefUpper, fefSrc);
                         }
                         index = (short)(index + 1);
@@ -1470,11 +1470,11 @@ namespace ValleLia.Primitives
             return mesh;
         }
 
-        private static Mesh CreateMeshSideFace(DivideSetting divideSetting, Polyface polyface, List<PolyfaceSolidVertexType> vtxTypeList, OpeningList openingList, Plane planeOfLower, Plane planeOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideRidgeLine, [MarshalAs(UnmanagedType.U1)] bool notHideConnection, ref Polyface[] dividedPolyfaces)
+        private static ValleLia.Math.Mesh CreateMeshSideFace(DivideSetting divideSetting, Polyface polyface, List<PolyfaceSolidVertexType> vtxTypeList, OpeningList openingList, Plane planeOfLower, Plane planeOfUpper, [MarshalAs(UnmanagedType.U1)] bool hideRidgeLine, [MarshalAs(UnmanagedType.U1)] bool notHideConnection, ref Polyface[] dividedPolyfaces)
         {
             List<bool> list = null;
             dividedPolyfaces = PolyfaceSolid.CreateArcAndOpeningDividedPolyfaces(divideSetting, polyface, vtxTypeList, openingList, ref list);
-            Mesh mesh2 = null;
+            ValleLia.Math.Mesh mesh2 = null;
             Polyface[] polyfaceArray = dividedPolyfaces;
             int index = 0;
             if (0 < polyfaceArray.Length)
@@ -1487,18 +1487,18 @@ namespace ValleLia.Primitives
                     List<short> endIndices = f.GetEndIndexOfLine(notHideConnection);
                     bool[] hideRidglines = new bool[f.Vertexs.Count];
                     PolyfaceSolid.GetRidgelineParameter(f.GetPoints(), null, null, endIndices, list, hideRidgeLine, hideRidglines, null);
-                    Mesh mesh = PolyfaceSolid.CreateMeshSideFace(planeOfLower.Normal, pointsOfLower, planeOfUpper.Normal, pointsOfUpper, endIndices, hideRidglines);
+                    ValleLia.Math.Mesh mesh = PolyfaceSolid.CreateMeshSideFace(planeOfLower.Normal, pointsOfLower, planeOfUpper.Normal, pointsOfUpper, endIndices, hideRidglines);
                     if (mesh2 != null)
                     {
                         mesh.SetupVertexIndex();
                         int vertexOffset = mesh2.Vertexs.Count;
-                        foreach (Mesh.Vertex item in mesh.Vertexs)
+                        foreach (ValleLia.Math.Mesh.Vertex item in mesh.Vertexs)
                         {
                             mesh2.AddVertex(item.Point);
                         }
-                        foreach (Mesh.Face face in mesh.Faces)
+                        foreach (ValleLia.Math.Mesh.Face face in mesh.Faces)
                         {
-                            Mesh.Vertex[] vertexs = face.Vertexs;
+                            ValleLia.Math.Mesh.Vertex[] vertexs = face.Vertexs;
                             int index7 = vertexs[3].index + vertexOffset;
                             int index6 = vertexs[2].index + vertexOffset;
                             int index5 = vertexs[1].index + vertexOffset;
@@ -1516,7 +1516,7 @@ namespace ValleLia.Primitives
             }
             if (mesh2 == null)
             {
-                mesh2 = new Mesh();
+                mesh2 = new ValleLia.Math.Mesh();
             }
             return mesh2;
         }
@@ -1537,8 +1537,8 @@ namespace ValleLia.Primitives
             {
                 return 180.0;
             }
-            Point nextEdge = pointsOfLower[index3] - pointsOfLower[index2];
-            Point edge = pointsOfLower[index2] - pointsOfLower[index];
+            ValleLia.Math.Point nextEdge = pointsOfLower[index3] - pointsOfLower[index2];
+            ValleLia.Math.Point edge = pointsOfLower[index2] - pointsOfLower[index];
             return edge.Angle(nextEdge);
         }
 
@@ -1547,9 +1547,9 @@ namespace ValleLia.Primitives
         /// weighted by edge length. For example, lengths 3 and 1 give weights 0.75 and 0.25. A
         /// missing neighbour returns an empty vector.
         /// </summary>
-        private static Point GetLightSourceNormal(PointArray pointsOfLower, PointArray pointsOfUpper, List<short> endIndices, int index)
+        private static ValleLia.Math.Point GetLightSourceNormal(PointArray pointsOfLower, PointArray pointsOfUpper, List<short> endIndices, int index)
         {
-            Point empty = Point.Empty;
+            ValleLia.Math.Point empty = Point.Empty;
             short index2 = endIndices[index];
             if (index2 < 0)
             {
@@ -1560,12 +1560,12 @@ namespace ValleLia.Primitives
             {
                 return empty;
             }
-            Point edge = pointsOfLower[index2] - pointsOfLower[index];
-            Point height = pointsOfUpper[index] - pointsOfLower[index];
-            Point normal = Point.Cross(edge, height);
-            Point nextEdge = pointsOfLower[index3] - pointsOfLower[index2];
-            Point nextHeight = pointsOfUpper[index2] - pointsOfLower[index2];
-            Point nextNormal = Point.Cross(nextEdge, nextHeight);
+            ValleLia.Math.Point edge = pointsOfLower[index2] - pointsOfLower[index];
+            ValleLia.Math.Point height = pointsOfUpper[index] - pointsOfLower[index];
+            ValleLia.Math.Point normal = Point.Cross(edge, height);
+            ValleLia.Math.Point nextEdge = pointsOfLower[index3] - pointsOfLower[index2];
+            ValleLia.Math.Point nextHeight = pointsOfUpper[index2] - pointsOfLower[index2];
+            ValleLia.Math.Point nextNormal = Point.Cross(nextEdge, nextHeight);
             double edgeLength = edge.Length();
             double nextEdgeLength = nextEdge.Length();
             double totalLength = nextEdgeLength + edgeLength;
@@ -1582,7 +1582,7 @@ namespace ValleLia.Primitives
         /// blended normal when normalArray is given. pointsOfLower and pointsOfUpper are read only
         /// in that case.
         /// </summary>
-        internal static void GetRidgelineParameter(PointArray pointsOfBase, PointArray pointsOfLower, PointArray pointsOfUpper, List<short> endIndices, List<bool> isArcEdgeFlags, [MarshalAs(UnmanagedType.U1)] bool hideRidgeLine, bool[] hideRidgelines, Point[] normalArray)
+        internal static void GetRidgelineParameter(PointArray pointsOfBase, PointArray pointsOfLower, PointArray pointsOfUpper, List<short> endIndices, List<bool> isArcEdgeFlags, [MarshalAs(UnmanagedType.U1)] bool hideRidgeLine, bool[] hideRidgelines, ValleLia.Math.Point[] normalArray)
         {
             int count = pointsOfBase.Count;
             int index = 0;
@@ -1603,7 +1603,7 @@ namespace ValleLia.Primitives
                             hideRidgelines[endIndex] = true;
                             if (normalArray != null)
                             {
-                                Point lightSourceNormal = PolyfaceSolid.GetLightSourceNormal(pointsOfLower, pointsOfUpper, endIndices, index);
+                                ValleLia.Math.Point lightSourceNormal = PolyfaceSolid.GetLightSourceNormal(pointsOfLower, pointsOfUpper, endIndices, index);
                                 normalArray[endIndex] = lightSourceNormal;
                             }
                         }
@@ -1848,9 +1848,9 @@ namespace ValleLia.Primitives
                     if (this.OpeningList.IsCircle(openingIndex))
                     {
                         Polyface polyface = this.polyface;
-                        Point normal = polyface.Normal;
-                        Point vector = polyface.Vector;
-                        Circle circle = this.OpeningList.GetOpeningCircle(openingIndex, vector, normal);
+                        ValleLia.Math.Point normal = polyface.Normal;
+                        ValleLia.Math.Point vector = polyface.Vector;
+                        ValleLia.Math.Circle circle = this.OpeningList.GetOpeningCircle(openingIndex, vector, normal);
                         writer.WriteInt32(openingKey + ".VertexCount", 1);
                         writer.WriteDouble(openingKey + ".X.Center", circle.Center.X);
                         writer.WriteDouble(openingKey + ".Y.Center", circle.Center.Y);
@@ -1888,7 +1888,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface, EnvelopeData envelopeData)
         {
-            Mesh mesh = null;
+            ValleLia.Math.Mesh mesh = null;
             Polyface[] dividedPolyfaces = null;
             Plane planeOfLower = this.PlaneOfLower;
             Plane planeOfUpper = this.PlaneOfUpper;
@@ -1933,7 +1933,7 @@ namespace ValleLia.Primitives
                 hideItem.PenPattern = this.PenPattern;
             }
             DivideSetting modelDivideSetting = Calc.GetModelDivideSetting(drawingSurface.TransformScale);
-            Point offset = Point.Empty;
+            ValleLia.Math.Point offset = Point.Empty;
             bool notHideConnection = this.NotHideConnection;
             bool hideRidgeline = this.HideRidgeline;
             AddDrawItemToByMesh(modelDivideSetting, showItem, hideItem, rotatedPolyface, vtxTypeList, this.openingList, planeOfLower, planeOfUpper, drawingSurface.TransformScale, offset, envelopeData, hideRidgeline, notHideConnection, ref dividedPolyfaces, ref mesh);
@@ -1973,9 +1973,9 @@ namespace ValleLia.Primitives
                                     int i = 2;
                                     do
                                     {
-                                        Point point1 = points[faceIndices[i - 2]] * drawingSurface.TransformScale;
-                                        Point point2 = points[faceIndices[i - 1]] * drawingSurface.TransformScale;
-                                        Point point3 = points[faceIndices[i]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point1 = points[faceIndices[i - 2]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point2 = points[faceIndices[i - 1]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point3 = points[faceIndices[i]] * drawingSurface.TransformScale;
                                         hatchItem.AddHatch(point1, point2, point3, point3, hatchStyle);
                                         i += 3;
                                     }
@@ -1994,9 +1994,9 @@ namespace ValleLia.Primitives
                                     int i = 2;
                                     do
                                     {
-                                        Point point1 = points[faceIndices[i - 2]] * drawingSurface.TransformScale;
-                                        Point point2 = points[faceIndices[i - 1]] * drawingSurface.TransformScale;
-                                        Point point3 = points[faceIndices[i]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point1 = points[faceIndices[i - 2]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point2 = points[faceIndices[i - 1]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point3 = points[faceIndices[i]] * drawingSurface.TransformScale;
                                         hatchItem.AddHatch(point1, point2, point3, point3, hatchStyle);
                                         i += 3;
                                     }
@@ -2054,7 +2054,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface, EnvelopeData envelopeData)
         {
-            Mesh sideFaceMesh = null;
+            ValleLia.Math.Mesh sideFaceMesh = null;
             Plane planeOfLower = this.PlaneOfLower;
             Plane planeOfUpper = this.PlaneOfUpper;
             Polyface rotatedPolyface = this.polyface.Clone();
@@ -2094,7 +2094,7 @@ namespace ValleLia.Primitives
                 line.PenPattern = this.PenPattern;
                 Polyface[] dividedPolyfaces = null;
                 sideFaceMesh = null;
-                Point offset = Point.Empty;
+                ValleLia.Math.Point offset = Point.Empty;
                 bool notHideConnection = this.NotHideConnection;
                 bool hideRidgeline = this.HideRidgeline;
                 OpeningList openingList = this.openingList;
@@ -2123,9 +2123,9 @@ namespace ValleLia.Primitives
                                     int i = 2;
                                     do
                                     {
-                                        Point point1 = points[faceIndices[i - 2]] * drawingSurface.TransformScale;
-                                        Point point2 = points[faceIndices[i - 1]] * drawingSurface.TransformScale;
-                                        Point point3 = points[faceIndices[i]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point1 = points[faceIndices[i - 2]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point2 = points[faceIndices[i - 1]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point3 = points[faceIndices[i]] * drawingSurface.TransformScale;
                                         hatchLine.AddHatch(point1, point2, point3, point3, hatchStyle);
                                         i += 3;
                                     }
@@ -2144,9 +2144,9 @@ namespace ValleLia.Primitives
                                     int i = 2;
                                     do
                                     {
-                                        Point point1 = points[faceIndices[i - 2]] * drawingSurface.TransformScale;
-                                        Point point2 = points[faceIndices[i - 1]] * drawingSurface.TransformScale;
-                                        Point point3 = points[faceIndices[i]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point1 = points[faceIndices[i - 2]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point2 = points[faceIndices[i - 1]] * drawingSurface.TransformScale;
+                                        ValleLia.Math.Point point3 = points[faceIndices[i]] * drawingSurface.TransformScale;
                                         hatchLine.AddHatch(point1, point2, point3, point3, hatchStyle);
                                         i += 3;
                                     }
@@ -2159,7 +2159,7 @@ namespace ValleLia.Primitives
                     }
                 }
             }
-            Mesh mesh = PolyfaceSolid.CreateMesh(modelDivideSetting, rotatedPolyface, vtxTypeList, this.openingList, planeOfLower, planeOfUpper, this.HideRidgeline, this.NotHideConnection, 0.0);
+            ValleLia.Math.Mesh mesh = PolyfaceSolid.CreateMesh(modelDivideSetting, rotatedPolyface, vtxTypeList, this.openingList, planeOfLower, planeOfUpper, this.HideRidgeline, this.NotHideConnection, 0.0);
             // Back faces are removed before scaling, so only faces toward the viewer hide
             // anything. The same mesh instance is shared by several lists.
             mesh.DeleteBackFace();
@@ -2173,7 +2173,7 @@ namespace ValleLia.Primitives
                     float gap = hiddenEntity.Gap;
                     if (gap > 0f)
                     {
-                        Mesh gapMesh = PolyfaceSolid.CreateMesh(modelDivideSetting, rotatedPolyface, vtxTypeList, this.openingList, planeOfLower, planeOfUpper, this.HideRidgeline, this.NotHideConnection, gap);
+                        ValleLia.Math.Mesh gapMesh = PolyfaceSolid.CreateMesh(modelDivideSetting, rotatedPolyface, vtxTypeList, this.openingList, planeOfLower, planeOfUpper, this.HideRidgeline, this.NotHideConnection, gap);
                         gapMesh.DeleteBackFace();
                         gapMesh.PurgeVertex();
                         gapMesh.Scale(drawingSurface.TransformScale);
@@ -2233,7 +2233,7 @@ namespace ValleLia.Primitives
                         ShadingItem item = new ShadingItem();
                         item.Color = this.CGColor;
                         item.AlphaType = this.ShadingAlphaType;
-                        Point lowerNormal = this.PlaneOfLower.Normal;
+                        ValleLia.Math.Point lowerNormal = this.PlaneOfLower.Normal;
                         // The lower cap faces away from the upper cap, so its normal is flipped,
                         // and its triangles are added in reverse order below.
                         lowerNormal.Reverse();
@@ -2264,7 +2264,7 @@ namespace ValleLia.Primitives
                         }
                         List<short> endIndices = dividedPolyface.GetEndIndexOfLine(this.NotHideConnection);
                         bool[] hideRidgelines = new bool[vertexCount];
-                        Point[] normals = new Point[vertexCount];
+                        ValleLia.Math.Point[] normals = new ValleLia.Math.Point[vertexCount];
                         GetRidgelineParameter(dividedPolyface.GetPoints(), lowerPoints, upperPoints, endIndices, null, this.HideRidgeline, hideRidgelines, normals);
                         // Side vertices start after both caps. For example, with 4 cap vertices
                         // per side, the side quads start at index 8 and use 4 new vertices each.
@@ -2328,7 +2328,7 @@ namespace ValleLia.Primitives
                     ShadingItem item = new ShadingItem();
                     item.Color = this.CGColor;
                     item.AlphaType = this.ShadingAlphaType;
-                    Point lowerNormal = this.PlaneOfLower.Normal;
+                    ValleLia.Math.Point lowerNormal = this.PlaneOfLower.Normal;
                     lowerNormal.Reverse();
                     item.AddVertex(lowerPoints, lowerNormal);
                     item.AddVertex(upperPoints, this.PlaneOfUpper.Normal);
@@ -2357,7 +2357,7 @@ namespace ValleLia.Primitives
                     }
                     List<short> endIndices = dividedPolyface.GetEndIndexOfLine(this.NotHideConnection);
                     bool[] hideRidgelines = new bool[vertexCount];
-                    Point[] normals = new Point[vertexCount];
+                    ValleLia.Math.Point[] normals = new ValleLia.Math.Point[vertexCount];
                     bool hideRidgeline = this.HideRidgeline;
                     GetRidgelineParameter(dividedPolyface.GetPoints(), lowerPoints, upperPoints, endIndices, isArcEdgeFlags, hideRidgeline, hideRidgelines, normals);
                     short sideIndex = (short)(vertexCount * 2);
@@ -2417,16 +2417,16 @@ namespace ValleLia.Primitives
         /// box is not fully outside the range. Paint reuses the divided polygons and mesh from line
         /// output when they were built.
         /// </summary>
-        public PrimitiveList Explode2D(Explode2DSettings explode2DSettings, DivideSetting divideSetting, EnvelopeData envelopeData, double scale, Point offset)
+        public PrimitiveList Explode2D(Explode2DSettings explode2DSettings, DivideSetting divideSetting, EnvelopeData envelopeData, double scale, ValleLia.Math.Point offset)
         {
             PrimitiveList list = new PrimitiveList();
             Polyface[] dividedPolyfaces = null;
-            Mesh mesh = null;
+            ValleLia.Math.Mesh mesh = null;
             PolyfaceSolid solid = (PolyfaceSolid)this.Clone();
             solid.Scale(scale);
             solid.Move(offset);
             Box box = solid.GetBoundingBox();
-            if (explode2DSettings.Range.Contains3D(box) != Rectangle.ContainsRes.OUT)
+            if (explode2DSettings.Range.Contains3D(box) != ValleLia.Math.Rectangle.ContainsRes.OUT)
             {
                 dividedPolyfaces = null;
                 mesh = null;
@@ -2466,9 +2466,9 @@ namespace ValleLia.Primitives
                                             int i = 2;
                                             do
                                             {
-                                                Point point1 = (points[faceIndices[i - 2]] * scale) + offset;
-                                                Point point2 = (points[faceIndices[i - 1]] * scale) + offset;
-                                                Point point3 = (points[faceIndices[i]] * scale) + offset;
+                                                ValleLia.Math.Point point1 = (points[faceIndices[i - 2]] * scale) + offset;
+                                                ValleLia.Math.Point point2 = (points[faceIndices[i - 1]] * scale) + offset;
+                                                ValleLia.Math.Point point3 = (points[faceIndices[i]] * scale) + offset;
                                                 hatchCreator.AddHatch(point1, point2, point3, point3, hatchStyle);
                                                 i += 3;
                                             }
@@ -2487,9 +2487,9 @@ namespace ValleLia.Primitives
                                             int i = 2;
                                             do
                                             {
-                                                Point point1 = (points[faceIndices[i - 2]] * scale) + offset;
-                                                Point point2 = (points[faceIndices[i - 1]] * scale) + offset;
-                                                Point point3 = (points[faceIndices[i]] * scale) + offset;
+                                                ValleLia.Math.Point point1 = (points[faceIndices[i - 2]] * scale) + offset;
+                                                ValleLia.Math.Point point2 = (points[faceIndices[i - 1]] * scale) + offset;
+                                                ValleLia.Math.Point point3 = (points[faceIndices[i]] * scale) + offset;
                                                 hatchCreator.AddHatch(point1, point2, point3, point3, hatchStyle);
                                                 i += 3;
                                             }
@@ -2565,7 +2565,7 @@ namespace ValleLia.Primitives
             Matrix tmat = drawingSurface.TransformMatrix;
             solid.Rotate(tmat);
             DivideSetting modelDivideSetting = Calc.GetModelDivideSetting(drawingSurface.TransformScale);
-            Point offset = drawingSurface.TransformOffset;
+            ValleLia.Math.Point offset = drawingSurface.TransformOffset;
             PrimitiveList list = solid.Explode2D(explode2DSettings, modelDivideSetting, envelopeData, drawingSurface.TransformScale, offset);
             GC.KeepAlive(this);
             return list;
@@ -2579,21 +2579,21 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface)
         {
-            Point lowerBasePoint = this.PlaneOfLower.Project(this.polyface.Point);
-            Point upperBasePoint = this.PlaneOfUpper.Project(this.polyface.Point);
+            ValleLia.Math.Point lowerBasePoint = this.PlaneOfLower.Project(this.polyface.Point);
+            ValleLia.Math.Point upperBasePoint = this.PlaneOfUpper.Project(this.polyface.Point);
             searchPoints.AddPrimitivePoint(lowerBasePoint, drawingSurface);
             searchPoints.AddPrimitivePoint(upperBasePoint, drawingSurface);
-            Point middlePoint = (lowerBasePoint + upperBasePoint) * 0.5;
+            ValleLia.Math.Point middlePoint = (lowerBasePoint + upperBasePoint) * 0.5;
             searchPoints.AddPrimitivePoint(middlePoint, drawingSurface);
             int index = 0;
             if (0 < this.polyface.Vertexs.Count)
             {
                 do
                 {
-                    Point vertexPoint = this.polyface.GetPoint(index);
-                    Point lowerPoint = this.PlaneOfLower.Project(vertexPoint);
+                    ValleLia.Math.Point vertexPoint = this.polyface.GetPoint(index);
+                    ValleLia.Math.Point lowerPoint = this.PlaneOfLower.Project(vertexPoint);
                     searchPoints.AddPrimitivePoint(lowerPoint, drawingSurface);
-                    Point upperPoint = this.PlaneOfUpper.Project(vertexPoint);
+                    ValleLia.Math.Point upperPoint = this.PlaneOfUpper.Project(vertexPoint);
                     searchPoints.AddPrimitivePoint(upperPoint, drawingSurface);
                     index++;
                 }
@@ -2604,21 +2604,21 @@ namespace ValleLia.Primitives
             {
                 do
                 {
-                    Arc arc = default(Arc);
+                    ValleLia.Math.Arc arc = default(ValleLia.Math.Arc);
                     if (PolyfaceSolid.TryGetArc(this.polyface, this.vertexTypeList, index, ref arc))
                     {
                         Polyface polyface = this.polyface;
                         Matrix tmat = Matrix.FromPlane(polyface.Normal, polyface.Vector);
                         arc *= tmat;
                         arc += this.polyface.Point;
-                        Arc lowerArc = arc;
+                        ValleLia.Math.Arc lowerArc = arc;
                         // The arc is moved to each plane by projecting its centre, so it keeps the
                         // same radius and angles on both planes.
-                        Point lowerCenter = this.PlaneOfLower.Project(arc.Center);
+                        ValleLia.Math.Point lowerCenter = this.PlaneOfLower.Project(arc.Center);
                         lowerArc.Center = lowerCenter;
                         searchPoints.AddPrimitiveLine(lowerArc, drawingSurface);
-                        Arc upperArc = arc;
-                        Point upperCenter = this.PlaneOfUpper.Project(arc.Center);
+                        ValleLia.Math.Arc upperArc = arc;
+                        ValleLia.Math.Point upperCenter = this.PlaneOfUpper.Project(arc.Center);
                         upperArc.Center = upperCenter;
                         searchPoints.AddPrimitiveLine(upperArc, drawingSurface);
                     }
@@ -2629,15 +2629,15 @@ namespace ValleLia.Primitives
                         {
                             previousIndex = this.polyface.Vertexs.Count - 1;
                         }
-                        Arc previousArc = default(Arc);
+                        ValleLia.Math.Arc previousArc = default(ValleLia.Math.Arc);
                         if (!PolyfaceSolid.TryGetArc(this.polyface, this.vertexTypeList, previousIndex, ref previousArc))
                         {
-                            Point currentPoint = this.polyface.GetPoint(index);
-                            Point currentLower = this.PlaneOfLower.Project(currentPoint);
-                            Point currentUpper = this.PlaneOfUpper.Project(currentPoint);
-                            Point previousPoint = this.polyface.GetPoint(previousIndex);
-                            Point previousLower = this.PlaneOfLower.Project(previousPoint);
-                            Point previousUpper = this.PlaneOfUpper.Project(previousPoint);
+                            ValleLia.Math.Point currentPoint = this.polyface.GetPoint(index);
+                            ValleLia.Math.Point currentLower = this.PlaneOfLower.Project(currentPoint);
+                            ValleLia.Math.Point currentUpper = this.PlaneOfUpper.Project(currentPoint);
+                            ValleLia.Math.Point previousPoint = this.polyface.GetPoint(previousIndex);
+                            ValleLia.Math.Point previousLower = this.PlaneOfLower.Project(previousPoint);
+                            ValleLia.Math.Point previousUpper = this.PlaneOfUpper.Project(previousPoint);
                             searchPoints.AddPrimitiveLine(previousLower, currentLower, drawingSurface);
                             searchPoints.AddPrimitiveLine(previousUpper, currentUpper, drawingSurface);
                             searchPoints.AddPrimitiveLine(currentLower, currentUpper, drawingSurface);
@@ -2652,9 +2652,9 @@ namespace ValleLia.Primitives
 
         public override void CheckEnvelopeData(IDrawingSurface drawingSurface, EnvelopeData envelopeData)
         {
-            Point offset = Point.Empty;
+            ValleLia.Math.Point offset = Point.Empty;
             Polyface[] dividedPolyfaces = null;
-            Mesh mesh = null;
+            ValleLia.Math.Mesh mesh = null;
             Plane planeOfLower = this.PlaneOfLower;
             Plane planeOfUpper = this.PlaneOfUpper;
             Polyface polyface = this.polyface.Clone();
@@ -2687,7 +2687,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
 
-        public override void Move(Point vector)
+        public override void Move(ValleLia.Math.Point vector)
         {
             this.polyface.Move(vector);
             this.PlaneOfLower.Move(vector);
@@ -2731,7 +2731,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override Box GetBoundingBox()
         {
-            Rectangle range = this.polyface.GetRange();
+            ValleLia.Math.Rectangle range = this.polyface.GetRange();
             Box box = new Box();
             box.Normal = range.Normal;
             box.Vector = range.Vector;
@@ -2743,19 +2743,19 @@ namespace ValleLia.Primitives
             int edgeIndex = 0;
             do
             {
-                Point edge = range.get_Edge(edgeIndex);
-                Point lowerPoint = this.PlaneOfLower.Project(edge, range.Normal) * matrix;
+                ValleLia.Math.Point edge = range.get_Edge(edgeIndex);
+                ValleLia.Math.Point lowerPoint = this.PlaneOfLower.Project(edge, range.Normal) * matrix;
                 array.AddZSort(lowerPoint);
-                Point upperPoint = this.PlaneOfUpper.Project(edge, range.Normal) * matrix;
+                ValleLia.Math.Point upperPoint = this.PlaneOfUpper.Project(edge, range.Normal) * matrix;
                 array.AddZSort(upperPoint);
                 edgeIndex++;
             }
             while (edgeIndex < 4);
-            Point center = box.Center * matrix;
-            Point first = array[0];
-            Point last = array[array.Count - 1];
+            ValleLia.Math.Point center = box.Center * matrix;
+            ValleLia.Math.Point first = array[0];
+            ValleLia.Math.Point last = array[array.Count - 1];
             box.Depth = System.Math.Abs(first.Z - last.Z);
-            Point shift = box.Normal * (first.Z - center.Z);
+            ValleLia.Math.Point shift = box.Normal * (first.Z - center.Z);
             box.Center += shift;
             GC.KeepAlive(this);
             return box;
@@ -2763,7 +2763,7 @@ namespace ValleLia.Primitives
 
         public Box GetBeamBox()
         {
-            Point zVector;
+            ValleLia.Math.Point zVector;
             Box range = this.GetBoundingBox();
             zVector = Point.ZVector;
             Box box2 = range.GetSameBoxforBeamCase(zVector);
@@ -2782,13 +2782,13 @@ namespace ValleLia.Primitives
             parameter.SetValue<uint>(targetName + "CGColor", this.CGColor);
             parameter.SetValue<bool>(targetName + "HideRidgeline", this.HideRidgeline);
             parameter.SetValue<bool>(targetName + "NotHideConnection", this.NotHideConnection);
-            parameter.SetValue<Point>(targetName + "NormalOfLower", this.PlaneOfLower.Normal);
-            parameter.SetValue<Point>(targetName + "PointOfLower", this.PlaneOfLower.Point);
-            parameter.SetValue<Point>(targetName + "NormalOfUpper", this.PlaneOfUpper.Normal);
-            parameter.SetValue<Point>(targetName + "PointOfUpper", this.PlaneOfUpper.Point);
-            parameter.SetValue<Point>(targetName + "Point", this.polyface.Point);
-            parameter.SetValue<Point>(targetName + "Normal", this.polyface.Normal);
-            parameter.SetValue<Point>(targetName + "Vector", this.polyface.Vector);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "NormalOfLower", this.PlaneOfLower.Normal);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "PointOfLower", this.PlaneOfLower.Point);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "NormalOfUpper", this.PlaneOfUpper.Normal);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "PointOfUpper", this.PlaneOfUpper.Point);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "Point", this.polyface.Point);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "Normal", this.polyface.Normal);
+            parameter.SetValue<ValleLia.Math.Point>(targetName + "Vector", this.polyface.Vector);
             string xKey = targetName + "X.";
             string yKey = targetName + "Y.";
             int index = 0;
@@ -2851,7 +2851,7 @@ namespace ValleLia.Primitives
         {
         }
 
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(ValleLia.Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
 
@@ -2942,7 +2942,7 @@ namespace ValleLia.Primitives
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool IsIfcSurfaceModelShape()
         {
-            Rectangle range = this.polyface.GetRange();
+            ValleLia.Math.Rectangle range = this.polyface.GetRange();
             if (!(range.Width < 0.1))
             {
                 if (!(range.Height < 0.1))
@@ -2957,7 +2957,7 @@ namespace ValleLia.Primitives
             return true;
         }
 
-        public override Point GetBasePoint()
+        public override ValleLia.Math.Point GetBasePoint()
         {
             return this.polyface.Point;
         }

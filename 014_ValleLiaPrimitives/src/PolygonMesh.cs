@@ -17,7 +17,7 @@ namespace ValleLia.Primitives
         private class IndexAndNormalForShading
         {
             public int Index;
-            public Point Normal;
+            public Math.Point Normal;
         }
 
         // shapeを他スレッドから操作しないようするためにメッシュを再定義する
@@ -98,18 +98,18 @@ namespace ValleLia.Primitives
 
         public int FaceCount => meshData?.E1.Length ?? 0;
 
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
-                Point centerPoint = GetPoints().CenterPoint;
+                Math.Point centerPoint = GetPoints().CenterPoint;
                 GC.KeepAlive(this);
                 return centerPoint;
             }
             set
             {
                 PointArray points = GetPoints();
-                Point vector;
+                Math.Point vector;
                 vector = value - points.CenterPoint;
                 points.Move(vector);
                 SetPoints(points);
@@ -146,10 +146,10 @@ namespace ValleLia.Primitives
                         (int)shape_meshData.E2[i],
                         (int)shape_meshData.E3[i],
                         (int)shape_meshData.E4[i],
-                        (Mesh.FaceEdgeFlags)(flags & 0x1111),
-                        (Mesh.FaceEdgeFlags)((flags & 0x2222) >> 1),
-                        (Mesh.FaceEdgeFlags)((flags & 0x4444) >> 2),
-                        (Mesh.FaceEdgeFlags)((flags & 0x8888) >> 3)
+                        (Math.Mesh.FaceEdgeFlags)(flags & 0x1111),
+                        (Math.Mesh.FaceEdgeFlags)((flags & 0x2222) >> 1),
+                        (Math.Mesh.FaceEdgeFlags)((flags & 0x4444) >> 2),
+                        (Math.Mesh.FaceEdgeFlags)((flags & 0x8888) >> 3)
                         );
                 }
 
@@ -194,7 +194,7 @@ namespace ValleLia.Primitives
                 meshData.E2[i] = Face.Vertexs[1] != null ? (uint)Face.Vertexs[1].Index : unchecked((uint)(-1));
                 meshData.E3[i] = Face.Vertexs[2] != null ? (uint)Face.Vertexs[2].Index : unchecked((uint)(-1));
                 meshData.E4[i] = Face.Vertexs[3] != null ? (uint)Face.Vertexs[3].Index : unchecked((uint)(-1));
-                Mesh.FaceEdgeFlags[] flags = Face.Flags;
+                Math.Mesh.FaceEdgeFlags[] flags = Face.Flags;
                 // Packs the four edge flags into one ushort by shifting edge k left by k bits.
                 // This round-trips only for flag values whose set bits lie within 0x1111 (bits 0,
                 // 4, 8 and 12). For example, flags 0x0001 and 0x0010 on edges 0 and 1 pack to
@@ -222,7 +222,7 @@ namespace ValleLia.Primitives
 
                 for (int i = 0; i < points_meshData.X.Length; i++)
                 {
-                    Point point = new Point(meshData.X[i], meshData.Y[i], meshData.Z[i]);
+                    Math.Point point = new Math.Point(meshData.X[i], meshData.Y[i], meshData.Z[i]);
                     points.Add(point);
                 }
 
@@ -269,14 +269,14 @@ namespace ValleLia.Primitives
         /// Builds the display mesh. Mesh faces take short indices, so the stored uint.MaxValue for
         /// an absent corner arrives as -1.
         /// </summary>
-        public Mesh GetMesh()
+        public Math.Mesh GetMesh()
         {
             int i = 0;
             MeshData mesh_meshData = meshData;
 
             if (mesh_meshData != null)
             {
-                Mesh mesh = new Mesh(mesh_meshData.X.Length, mesh_meshData.E1.Length);
+                Math.Mesh mesh = new Math.Mesh(mesh_meshData.X.Length, mesh_meshData.E1.Length);
 
                 for (int index = 0; index < meshData.X.Length; index++)
                 {
@@ -293,10 +293,10 @@ namespace ValleLia.Primitives
                         (short)mesh_meshData.E2[i],
                         (short)mesh_meshData.E3[i],
                         (short)mesh_meshData.E4[i],
-                        (Mesh.FaceEdgeFlags)(flags & 0x1111),
-                        (Mesh.FaceEdgeFlags)((flags & 0x2222) >> 1),
-                        (Mesh.FaceEdgeFlags)((flags & 0x4444) >> 2),
-                        (Mesh.FaceEdgeFlags)((flags & 0x8888) >> 3)
+                        (Math.Mesh.FaceEdgeFlags)(flags & 0x1111),
+                        (Math.Mesh.FaceEdgeFlags)((flags & 0x2222) >> 1),
+                        (Math.Mesh.FaceEdgeFlags)((flags & 0x4444) >> 2),
+                        (Math.Mesh.FaceEdgeFlags)((flags & 0x8888) >> 3)
                         );
                 }
 
@@ -304,26 +304,26 @@ namespace ValleLia.Primitives
                 return mesh;
             }
 
-            return new Mesh();
+            return new Math.Mesh();
         }
 
         /// <summary>
         /// Returns Point.Empty for a null mesh or an out-of-range index rather than throwing.
         /// </summary>
-        public Point GetPoint(int index)
+        public Math.Point GetPoint(int index)
         {
             MeshData meshData_index = meshData;
 
             if (meshData_index != null && index >= 0 && index < meshData_index.X.Length)
             {
-                Point res = new Point(meshData_index.X[index], meshData_index.Y[index], meshData_index.Z[index]);
+                Math.Point res = new Math.Point(meshData_index.X[index], meshData_index.Y[index], meshData_index.Z[index]);
 
                 GC.KeepAlive(this);
                 return res;
             }
 
             GC.KeepAlive(this);
-            return Point.Empty;
+            return Math.Point.Empty;
         }
 
         /// <summary>
@@ -351,7 +351,7 @@ namespace ValleLia.Primitives
                     {
                         continue;
                     }
-                    Point res = new Point(
+                    Math.Point res = new Math.Point(
                         meshData.X[vertex],
                         meshData.Y[vertex],
                         meshData.Z[vertex]
@@ -527,10 +527,10 @@ namespace ValleLia.Primitives
                         reader.ReadUInt16(faceKeys + "E3", ref ef3);
 
                         shape.AddFace(v0, v1, v2, v3,
-                            (Mesh.FaceEdgeFlags)ef0,
-                            (Mesh.FaceEdgeFlags)ef1,
-                            (Mesh.FaceEdgeFlags)ef2,
-                            (Mesh.FaceEdgeFlags)ef3
+                            (Math.Mesh.FaceEdgeFlags)ef0,
+                            (Math.Mesh.FaceEdgeFlags)ef1,
+                            (Math.Mesh.FaceEdgeFlags)ef2,
+                            (Math.Mesh.FaceEdgeFlags)ef3
                         );
                     }
                 }
@@ -655,7 +655,7 @@ namespace ValleLia.Primitives
         {
             if (meshData != null)
             {
-                Mesh mesh = GetMesh();
+                Math.Mesh mesh = GetMesh();
                 if (drawingSurface != null)
                 {
                     mesh *= drawingSurface.TransformMatrix;
@@ -740,7 +740,7 @@ namespace ValleLia.Primitives
         {
             if (meshData != null)
             {
-                Mesh mesh = GetMesh();
+                Math.Mesh mesh = GetMesh();
                 if (drawingSurface != null)
                 {
                     mesh *= drawingSurface.TransformMatrix;
@@ -796,18 +796,18 @@ namespace ValleLia.Primitives
                                 if (!HL_NoneGapHideMesh && hiddenEntity.Gap > 0)
                                 {
                                     PointF[] pointsForAngle = new PointF[4];
-                                    Mesh gapEdgeMesh = new Mesh();
+                                    Math.Mesh gapEdgeMesh = new Math.Mesh();
 
                                     for (int j = 0; j < mesh.Faces.Count; j++)
                                     {
-                                        Mesh.Face f = mesh.Faces[j];
+                                        Math.Mesh.Face f = mesh.Faces[j];
                                         for (int i = 0; i < 4; i++)
                                         {
-                                            Mesh.Vertex[] clSkirtGap = f.Vertexs;
+                                            Math.Mesh.Vertex[] clSkirtGap = f.Vertexs;
 
-                                            Mesh.Vertex p1 = clSkirtGap[i];
+                                            Math.Mesh.Vertex p1 = clSkirtGap[i];
 
-                                            Mesh.Vertex p2 = clSkirtGap[(i + 1) % 4];
+                                            Math.Mesh.Vertex p2 = clSkirtGap[(i + 1) % 4];
 
                                             if (Line.GetGapRange(p1.Point, p2.Point, hiddenEntity.Gap, pointsForAngle))
                                             {
@@ -923,10 +923,10 @@ namespace ValleLia.Primitives
                         {
                             faceVertex.Add(v.Index);
 
-                            Mesh.FaceEdgeFlags flags = face.Flags[i];
+                            Math.Mesh.FaceEdgeFlags flags = face.Flags[i];
                             // Only the edge flag values 0x0001 and 0x10 count as drawn edges.
                             // isLines stays parallel to faceVertex.
-                            bool f = flags == (Mesh.FaceEdgeFlags)0x0001 || flags == (Mesh.FaceEdgeFlags)0x10;
+                            bool f = flags == (Math.Mesh.FaceEdgeFlags)0x0001 || flags == (Math.Mesh.FaceEdgeFlags)0x10;
                             isLines.Add(f);
                         }
                     }
@@ -963,8 +963,8 @@ namespace ValleLia.Primitives
                             if (isLines[i] && isLines[vIndex])
                             {
                                 // 頂点のリストを作る。
-                                Point normal2 = Point.Empty;
-                                Point vertex = shape.Vertexs[faceVertex[i]].Point.op_Implicit();
+                                Math.Point normal2 = Math.Point.Empty;
+                                Math.Point vertex = shape.Vertexs[faceVertex[i]].Point.op_Implicit();
                                 shadingItem.AddVertex(vertex, normal2);
                                 // From here on, faceVertex holds shading-item indices rather than
                                 // shape indices.
@@ -1000,13 +1000,13 @@ namespace ValleLia.Primitives
 
                                 if (k < 0)
                                 {
-                                    Point normal = Point.Empty;
-                                    Point vertex = shape.Vertexs[faceVertex[i]].Point.op_Implicit();
+                                    Math.Point normal = Math.Point.Empty;
+                                    Math.Point vertex = shape.Vertexs[faceVertex[i]].Point.op_Implicit();
                                     shadingItem.AddVertex(vertex, normal);
                                     k = shadingItem.VertexCount - 1;
                                     IndexAndNormalForShading indexAndNormal = new IndexAndNormalForShading();
                                     indexAndNormal.Index = k;
-                                    Point n = surfaceNormal.op_Implicit();
+                                    Math.Point n = surfaceNormal.op_Implicit();
                                     indexAndNormal.Normal = n;
                                     indexAndNormals.Add(indexAndNormal);
                                 }
@@ -1076,7 +1076,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, EnvelopeData envelopeData)
         {
-            Mesh mesh = GetMesh();
+            Math.Mesh mesh = GetMesh();
             PrimitiveList primitiveList2D = new PrimitiveList();
 
             Box boundingBox = GetBoundingBox();
@@ -1100,7 +1100,7 @@ namespace ValleLia.Primitives
                             for (int i = 0; i < pointFs.Count; i++)
                             {
                                 PointF pointF = pointFs[i];
-                                Point point = pointF.op_Implicit();
+                                Math.Point point = pointF.op_Implicit();
                                 line.Points.Add(point);
                             }
 
@@ -1151,8 +1151,8 @@ namespace ValleLia.Primitives
 
             foreach (Math.PolygonMesh.Vertex vertex in shape.Vertexs)
             {
-                Point point6 = vertex.Point.op_Implicit();
-                Point point3 = point6;
+                Math.Point point6 = vertex.Point.op_Implicit();
+                Math.Point point3 = point6;
 
                 point3 *= drawingSurface.TransformMatrix;
                 point3 *= drawingSurface.TransformScale;
@@ -1171,7 +1171,7 @@ namespace ValleLia.Primitives
                     }
                 }
 
-                Point pointFN = vertex.Point.op_Implicit();
+                Math.Point pointFN = vertex.Point.op_Implicit();
                 searchPoints.AddPrimitivePoint(pointFN, point3, drawingSurface);
             }
 
@@ -1198,12 +1198,12 @@ namespace ValleLia.Primitives
                                     {
                                         if (i0 >= 0 && i0 < points6.Count)
                                         {
-                                            Point p6_1 = points6[i0];
-                                            Point p6_2 = points6[i1];
+                                            Math.Point p6_1 = points6[i0];
+                                            Math.Point p6_2 = points6[i1];
                                             Math.Line line6 = new Math.Line(p6_1, p6_2);
 
-                                            Point p3_1 = points3[i0];
-                                            Point p3_2 = points3[i1];
+                                            Math.Point p3_1 = points3[i0];
+                                            Math.Point p3_2 = points3[i1];
                                             Math.Line line3 = new Math.Line(p3_1, p3_2);
                                             {
                                                 // 座標絞り込み：　X
@@ -1292,7 +1292,7 @@ namespace ValleLia.Primitives
         /// Computes the box in the plane given by normal and vector, then rotates it back. The
         /// result is oriented, not axis-aligned.
         /// </summary>
-        public override Box GetBoundingBox(Point normal, Point vector)
+        public override Box GetBoundingBox(Math.Point normal, Math.Point vector)
         {
             PointArray parrLocal = GetPoints();
             parrLocal.Rotate(Matrix.ToPlane(normal, vector));
@@ -1325,13 +1325,13 @@ namespace ValleLia.Primitives
                         Math.PolygonMesh.Vertex rcvert3 = vs[2];
                         if (rcvert3 != null)
                         {
-                            Point direction = ((PointF)(rcvert3.Point - rbx.Point)).op_Implicit();
+                            Math.Point direction = ((PointF)(rcvert3.Point - rbx.Point)).op_Implicit();
                             Math.PolygonMesh.Vertex[] vs2 = kmFace.Vertexs;
                             PointF pointf = vs2[1].Point - vs2[0].Point;
-                            Point normal = Point.Cross(pointf.op_Implicit(), direction);
+                            Math.Point normal = Math.Point.Cross(pointf.op_Implicit(), direction);
                             Math.PolygonMesh.Vertex[] vs3 = kmFace.Vertexs;
                             PointF pointf2 = vs3[1].Point - vs3[0].Point;
-                            Point vector = pointf2.op_Implicit();
+                            Math.Point vector = pointf2.op_Implicit();
                             normal.Normalize();
                             vector.Normalize();
                             if (!normal.IsEmpty() && !vector.IsEmpty())
@@ -1341,8 +1341,8 @@ namespace ValleLia.Primitives
                 }
             }
 
-            Point vector2 = Point.XVector;
-            Point normal2 = Point.ZVector;
+            Math.Point vector2 = Math.Point.XVector;
+            Math.Point normal2 = Math.Point.ZVector;
 
             Box boundingBox = GetBoundingBox(normal2, vector2);
             GC.KeepAlive(this);
@@ -1352,7 +1352,7 @@ namespace ValleLia.Primitives
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ContainsPolygonMeshPoints(Box box)
         {
-            foreach (Point item in (GetPoints()))
+            foreach (Math.Point item in (GetPoints()))
             {
                 if (!box.Contains(item))
                 {
@@ -1390,9 +1390,9 @@ namespace ValleLia.Primitives
         {
             Math.PolygonMesh mesh = GetShape();
             // 頂点が接するバウンディングボックスの面の数ごとの頂点
-            Dictionary<uint, List<Point>> dic1 = new Dictionary<uint, List<Point>>();
+            Dictionary<uint, List<Math.Point>> dic1 = new Dictionary<uint, List<Math.Point>>();
             // 面3・5に接する頂点
-            HashSet<Point> dic2 = new HashSet<Point>();
+            HashSet<Math.Point> dic2 = new HashSet<Math.Point>();
 
             Box bb = GetBoundingBox();
 
@@ -1401,11 +1401,11 @@ namespace ValleLia.Primitives
                 uint hit = 0;
                 for (int i = 0; i <= 5; i++)
                 {
-                    Point p6 = vertex.Point.op_Implicit();
-                    Point p3 = vertex.Point.op_Implicit();
+                    Math.Point p6 = vertex.Point.op_Implicit();
+                    Math.Point p3 = vertex.Point.op_Implicit();
 
                     Math.Rectangle rect = bb.get_Plane(i);
-                    Point p = rect.PlaneProject(p3);
+                    Math.Point p = rect.PlaneProject(p3);
                     if (p.IsNear(p6, 1E-1))
                     {
                         hit++;
@@ -1413,7 +1413,7 @@ namespace ValleLia.Primitives
                         // boxes below.
                         if (i == 3 || i == 5)
                         {
-                            Point p2 = vertex.Point.op_Implicit();
+                            Math.Point p2 = vertex.Point.op_Implicit();
                             dic2.Add(p2);
                         }
                     }
@@ -1421,13 +1421,13 @@ namespace ValleLia.Primitives
 
                 if (dic1.ContainsKey(hit))
                 {
-                    Point point6 = vertex.Point.op_Implicit();
+                    Math.Point point6 = vertex.Point.op_Implicit();
                     dic1[hit].Add(point6);
                 }
                 else
                 {
-                    dic1[hit] = new List<Point>();
-                    Point point = vertex.Point.op_Implicit();
+                    dic1[hit] = new List<Math.Point>();
+                    Math.Point point = vertex.Point.op_Implicit();
                     dic1[hit].Add(point);
                 }
             }
@@ -1461,11 +1461,11 @@ namespace ValleLia.Primitives
             // count 2 that are not on planes 3 or 5 then outline the big box.
             if (hitRangeCount == 8)
             {
-                List<Point> bigboxCont = new List<Point>();
+                List<Math.Point> bigboxCont = new List<Math.Point>();
 
                 if (dic1.ContainsKey(2))
                 {
-                    foreach (Point vertex in dic1[2])
+                    foreach (Math.Point vertex in dic1[2])
                     {
                         if (!(dic2.Contains(vertex)))
                         {
@@ -1480,12 +1480,12 @@ namespace ValleLia.Primitives
                     }
                     bigBoxes.Add(bigBox);
 
-                    List<Point> boxA = new List<Point>();
-                    List<Point> boxB = new List<Point>();
+                    List<Math.Point> boxA = new List<Math.Point>();
+                    List<Math.Point> boxB = new List<Math.Point>();
 
                     // The plane 3/5 vertices are split into two sets: a point joins boxB when the
                     // segment to boxA's first point passes through the big box.
-                    foreach (Point point in dic2)
+                    foreach (Math.Point point in dic2)
                     {
                         if (boxA.Count == 0)
                         {
@@ -1499,22 +1499,22 @@ namespace ValleLia.Primitives
                         }
                     }
 
-                    List<Tuple<double, Point>> distans = new List<Tuple<double, Point>>();
+                    List<Tuple<double, Math.Point>> distans = new List<Tuple<double, Math.Point>>();
                     for (int i = 0; i < 2; i++)
                     {
                         if (dic1.ContainsKey((uint)i))
                         {
-                            Point pCenter = new Point();
+                            Math.Point pCenter = new Math.Point();
 
-                            foreach (Point point in boxA)
+                            foreach (Math.Point point in boxA)
                             {
                                 pCenter += point;
                             }
                             pCenter /= boxA.Count;
 
-                            foreach (Point point in dic1[(uint)i])
+                            foreach (Math.Point point in dic1[(uint)i])
                             {
-                                distans.Add(new Tuple<double, Point>(pCenter.Distance(point), point));
+                                distans.Add(new Tuple<double, Math.Point>(pCenter.Distance(point), point));
                             }
                         }
                     }
@@ -1561,17 +1561,17 @@ namespace ValleLia.Primitives
             }
             else if (hitRangeCount == 4)
             {
-                List<Point> smallboxCont = new List<Point>();
+                List<Math.Point> smallboxCont = new List<Math.Point>();
                 if (dic1.ContainsKey(3))
                 {
-                    foreach (Point vertex in dic1[3])
+                    foreach (Math.Point vertex in dic1[3])
                     {
                         smallboxCont.Add(vertex);
                     }
                 }
                 if (dic1.ContainsKey(2))
                 {
-                    foreach (Point vertex in dic1[2])
+                    foreach (Math.Point vertex in dic1[2])
                     {
                         if (!(dic2.Contains(vertex)))
                         {
@@ -1587,7 +1587,7 @@ namespace ValleLia.Primitives
                 }
                 bigBoxes.Add(bigBox);
 
-                List<Point> bigboxCont = new List<Point>();
+                List<Math.Point> bigboxCont = new List<Math.Point>();
 
                 foreach (var x in dic1.Values)
                 {
@@ -1631,7 +1631,7 @@ namespace ValleLia.Primitives
 
         public override void GetParameter(string targetName, SettingsProvider parameter)
         {
-            Point centerPoint;
+            Math.Point centerPoint;
 
             parameter.SetValue(targetName + "PenColor", (short)PenColor);
             parameter.SetValue(targetName + "PenWidth", (short)PenWidth);
@@ -1646,7 +1646,7 @@ namespace ValleLia.Primitives
                 PointArray points = GetPoints();
                 for (int i = 0; i < points.Count; i++)
                 {
-                    Point point = points[i];
+                    Math.Point point = points[i];
                     parameter.SetValue(targetName + "Point" + i.ToString(), point);
                 }
             }
@@ -1668,7 +1668,7 @@ namespace ValleLia.Primitives
 
             {
                 {
-                    Point pCenter = new Point();
+                    Math.Point pCenter = new Math.Point();
                     if (parameter.GetValue(targetName + "Center", ref pCenter))
                     {
                         CenterPoint = pCenter;
@@ -1684,7 +1684,7 @@ namespace ValleLia.Primitives
                     int num = 0;
 
                     {
-                        Point point = new Point();
+                        Math.Point point = new Math.Point();
                         while ((parameter.GetValue(targetName + "Point" + num.ToString(), ref point)))
                         {
                             if (num < points.Count)
@@ -1713,8 +1713,8 @@ namespace ValleLia.Primitives
                         if (bx || by || bz)
                         {
                             // 中心を原点に移して拡大縮小し、元の位置に戻す。
-                            Point centerPoint2 = points.CenterPoint;
-                            Point vector = -centerPoint2;
+                            Math.Point centerPoint2 = points.CenterPoint;
+                            Math.Point vector = -centerPoint2;
                             points.Move(vector);
 
                             points.Scale(x_Scale, y_Scale, z_Scale);
@@ -1733,7 +1733,7 @@ namespace ValleLia.Primitives
 
         public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
         {
-            Point centerPoint = CenterPoint;
+            Math.Point centerPoint = CenterPoint;
             parameter.SetValue(targetName + "Center", centerPoint);
             GC.KeepAlive(this);
         }
@@ -1813,7 +1813,7 @@ namespace ValleLia.Primitives
             return true;
         }
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             {
                 return CenterPoint;

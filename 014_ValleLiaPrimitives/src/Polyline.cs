@@ -367,7 +367,7 @@ namespace ValleLia.Primitives
             if ((!this.HL_NoneHideMesh && !this.HL_NoneGapHideMesh) && (hiddenEntity.Gap > 0f))
             {
                 PointF[] rangePoints = new PointF[4];
-                Mesh item3 = new Mesh();
+                ValleLia.Math.Mesh item3 = new ValleLia.Math.Mesh();
                 num2 = 0;
                 if (num2 < array.Count)
                 {

@@ -121,7 +121,7 @@ namespace ValleLia.Primitives
             {
               if (temp2.Count > 0)
               {
-                Point temp4 = item.Point;
+                Math.Point temp4 = item.Point;
                 temp2.Add(temp4);
                 if (index != -1 && index != 0)
                 {
@@ -173,7 +173,7 @@ namespace ValleLia.Primitives
                 // them.
                 temp2.Clear();
               }
-              Point temp11 = item.Point;
+              Math.Point temp11 = item.Point;
               temp2.Add(temp11);
               index = newIndex;
               // Once a run has been split, the whole line can no longer be emitted as one closed
@@ -183,7 +183,7 @@ namespace ValleLia.Primitives
             }
             else
             {
-              Point temp12 = item.Point;
+              Math.Point temp12 = item.Point;
               temp2.Add(temp12);
             }
           }
@@ -191,7 +191,7 @@ namespace ValleLia.Primitives
           // the first vertex so no gap is left at the seam.
           if (!temp3 && line.Closed && line.Count > 0)
           {
-            Point temp13 = line[0].Point;
+            Math.Point temp13 = line[0].Point;
             temp2.Add(temp13);
           }
           // The final run needs at least two points. A single leftover vertex yields no shape.
@@ -347,14 +347,14 @@ namespace ValleLia.Primitives
     /// size.Length. For example, with Width 4 and Length 10, each arrow wing ends 10 back along
     /// vector and 2 to each side.
     /// </summary>
-    public static PrimitiveList ExplodeEdgeMark(EdgeMark.Type type, EdgeMark.Direction direction, EdgeMark.Size size, Point point, Point vector, Point normal, short penColor, short penWidth, short penPattern)
+    public static PrimitiveList ExplodeEdgeMark(EdgeMark.Type type, EdgeMark.Direction direction, EdgeMark.Size size, Math.Point point, Math.Point vector, Math.Point normal, short penColor, short penWidth, short penPattern)
     {
       PrimitiveList list = new PrimitiveList();
       switch (type)
       {
         case EdgeMark.Type.Arrow:
         {
-          var temp1 = Point.Cross(normal, vector);
+          var temp1 = Math.Point.Cross(normal, vector);
           var temp2 = new Polyline();
           temp2.PenColor   = penColor;
           temp2.PenWidth   = penWidth;
@@ -375,7 +375,7 @@ namespace ValleLia.Primitives
         }
         case EdgeMark.Type.Hatch:
         {
-          var temp10 = Point.Cross(normal, vector);
+          var temp10 = Math.Point.Cross(normal, vector);
           var temp11 = new Line();
           var temp12 = new Line();
           var temp13 = new Line();
@@ -447,7 +447,7 @@ namespace ValleLia.Primitives
         }
         case EdgeMark.Type.FillTriangle:
         {
-          var temp27 = Point.Cross(normal, vector);
+          var temp27 = Math.Point.Cross(normal, vector);
           var temp28 = new Polyline();
           temp28.PenColor   = penColor;
           temp28.PenWidth   = penWidth;
@@ -468,7 +468,7 @@ namespace ValleLia.Primitives
         }
         case EdgeMark.Type.FillSquare:
         {
-          var temp36 = Point.Cross(normal, vector);
+          var temp36 = Math.Point.Cross(normal, vector);
           var temp37 = new Polyline();
           temp37.PenColor   = penColor;
           temp37.PenWidth   = penWidth;
@@ -493,7 +493,7 @@ namespace ValleLia.Primitives
         }
         case EdgeMark.Type.Cross45:
         {
-          var temp45 = Point.Cross(normal, vector);
+          var temp45 = Math.Point.Cross(normal, vector);
           var temp46 = new Line();
           temp46.PenColor   = penColor;
           temp46.PenWidth   = penWidth;
@@ -513,7 +513,7 @@ namespace ValleLia.Primitives
         }
         case EdgeMark.Type.Cross:
         {
-          var temp55 = Point.Cross(normal, vector);
+          var temp55 = Math.Point.Cross(normal, vector);
           var temp56 = new Line();
           temp56.PenColor   = penColor;
           temp56.PenWidth   = penWidth;
@@ -533,7 +533,7 @@ namespace ValleLia.Primitives
         }
         case EdgeMark.Type.Mix:
         {
-          var temp65 = Point.Cross(normal, vector);
+          var temp65 = Math.Point.Cross(normal, vector);
           var temp66 = new Line();
           var temp67 = new Line();
           temp66.PenColor   = penColor;
@@ -566,7 +566,7 @@ namespace ValleLia.Primitives
         }
         case EdgeMark.Type.Cumul:
         {
-          var temp82 = Point.Cross(normal, vector);
+          var temp82 = Math.Point.Cross(normal, vector);
           // The cumulative marks flip their side direction either when asked (Reverse) or, under
           // Auto, when Text.Calc.IsReverse reports the vector as reversed. This keeps the tick on
           // the same visual side as text would be.
@@ -595,7 +595,7 @@ namespace ValleLia.Primitives
         }
         case EdgeMark.Type.CumulMark:
         {
-          var temp87 = Point.Cross(normal, vector);
+          var temp87 = Math.Point.Cross(normal, vector);
           if (direction == EdgeMark.Direction.Auto)
           {
             if (ValleLia.Drawing.Text.Calc.IsReverse(vector))
@@ -658,7 +658,7 @@ namespace ValleLia.Primitives
     /// place. A scale of 0 means the step is not applied. In the per-axis step, each axis given as
     /// 0 uses 1.0.
     /// </summary>
-    public void SetPartsAlignmentInfo(Matrix mat, double scale, double scaleX, double scaleY, double scaleZ, [MarshalAs(UnmanagedType.U1)] bool reverseX, [MarshalAs(UnmanagedType.U1)] bool reverseY, [MarshalAs(UnmanagedType.U1)] bool reverseZ, Point point)
+    public void SetPartsAlignmentInfo(Matrix mat, double scale, double scaleX, double scaleY, double scaleZ, [MarshalAs(UnmanagedType.U1)] bool reverseX, [MarshalAs(UnmanagedType.U1)] bool reverseY, [MarshalAs(UnmanagedType.U1)] bool reverseZ, Math.Point point)
     {
       if (scale != 0.0)
       {
@@ -725,7 +725,7 @@ namespace ValleLia.Primitives
     {
       return false;
     }
-    public virtual PointArray GetCrossPointXY(Point s, Point e)
+    public virtual PointArray GetCrossPointXY(Math.Point s, Math.Point e)
     {
       return new PointArray();
     }
@@ -745,7 +745,7 @@ namespace ValleLia.Primitives
     /// product that is not yet taken. A taken vector scores -1, so no vector is picked twice. Ties
     /// prefer X, then Y, then Z.
     /// </summary>
-    protected ParameterAxis GetNearAxis(ParameterAxis axis, Point[] vectorBaseAxis, Point[] vectorPrimitive)
+    protected ParameterAxis GetNearAxis(ParameterAxis axis, Math.Point[] vectorBaseAxis, Math.Point[] vectorPrimitive)
     {
       if (axis == ParameterAxis.XYZ)
       {
@@ -772,10 +772,10 @@ namespace ValleLia.Primitives
       nearAxes[2] = ParameterAxis.None;
       for (int i = 0; i < 3; i++)
       {
-        Point baseAxis = vectorBaseAxis[i];
-        double valvavanX = usedX ? -1.0 : System.Math.Abs(Point.Valvavan(baseAxis, vectorPrimitive[0]));
-        double valvavanY = usedY ? -1.0 : System.Math.Abs(Point.Valvavan(baseAxis, vectorPrimitive[1]));
-        double valvavanZ = usedZ ? -1.0 : System.Math.Abs(Point.Valvavan(baseAxis, vectorPrimitive[2]));
+        Math.Point baseAxis = vectorBaseAxis[i];
+        double valvavanX = usedX ? -1.0 : System.Math.Abs(Math.Point.Valvavan(baseAxis, vectorPrimitive[0]));
+        double valvavanY = usedY ? -1.0 : System.Math.Abs(Math.Point.Valvavan(baseAxis, vectorPrimitive[1]));
+        double valvavanZ = usedZ ? -1.0 : System.Math.Abs(Math.Point.Valvavan(baseAxis, vectorPrimitive[2]));
         if (valvavanX >= valvavanY && valvavanX >= valvavanZ)
         {
           usedX = true;
@@ -1561,7 +1561,7 @@ namespace ValleLia.Primitives
     public abstract void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface);
     public abstract void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface);
     public abstract void AddShadingItemsToShadingEntity(ShadingEntity shadingEntity, ShadingCreateSettings createSettings);
-    public abstract void Move(Point vector);
+    public abstract void Move(Math.Point vector);
     public abstract void Rotate(Matrix mat);
     public abstract void Scale(double scale);
     public abstract void Reverse([MarshalAs(UnmanagedType.U1)] bool x, [MarshalAs(UnmanagedType.U1)] bool y, [MarshalAs(UnmanagedType.U1)] bool z);
@@ -1569,7 +1569,7 @@ namespace ValleLia.Primitives
     public abstract void GetParameter(string targetName, SettingsProvider parameter);
     public abstract void SetParameter(string targetName, SettingsProvider parameter);
     public abstract void GetParametricPointParameter(string targetName, SettingsProvider parameter);
-    public abstract void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter);
+    public abstract void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter);
     public abstract short GetPenColor();
     public abstract short GetPenWidth();
     public abstract short GetPenPattern();
@@ -1584,7 +1584,7 @@ namespace ValleLia.Primitives
     public abstract void SetHatchPitch(float hatchPitch);
     public abstract void SetHatchWidth(short hatchWidth);
     public abstract void SetCGColor(uint cgColor);
-    public abstract Point GetBasePoint();
+    public abstract Math.Point GetBasePoint();
     /// <summary>
     /// Copy takes over only the two flag words. Subclasses copy their own data.
     /// </summary>
@@ -1667,7 +1667,7 @@ namespace ValleLia.Primitives
     /// The bounding box is aligned to the given plane. The shape is rotated into the plane, its box
     /// is measured, and the box is rotated back. A clone is used, so this shape is not changed.
     /// </summary>
-    public virtual Box GetBoundingBox(Point normal, Point vector)
+    public virtual Box GetBoundingBox(Math.Point normal, Math.Point vector)
     {
       var temp1 = Clone();
       var temp2 = Matrix.ToPlane(normal, vector);

@@ -97,7 +97,7 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="s">start point</param>
         /// <param name="e">end point</param>
-        public virtual void AddLine(Point s, Point e, EnvelopeData envelopeData)
+        public virtual void AddLine(Math.Point s, Math.Point e, EnvelopeData envelopeData)
         {
             if(envelopeData == null)
             {
@@ -147,8 +147,8 @@ namespace ValleLia.Primitives
         public virtual void AddLine(PointF s, PointF e)
         {
             Primitives.Line v;
-            Point t;
-            Point u;
+            Math.Point t;
+            Math.Point u;
             
             v = new Primitives.Line();
             v.PenColor = this.PenColor;
@@ -476,8 +476,8 @@ namespace ValleLia.Primitives
                 return;
             }
 
-            Point point0;
-            Point point1;
+            Math.Point point0;
+            Math.Point point1;
             PointF pointF0;
             PointF pointF1;
             
@@ -562,8 +562,8 @@ namespace ValleLia.Primitives
 
             int pcount;
             
-            Point point0;
-            Point point1;
+            Math.Point point0;
+            Math.Point point1;
             
             PointF pointF0;
             PointF pointF1;
@@ -574,8 +574,8 @@ namespace ValleLia.Primitives
             // is closed
             if(!closed)
             {
-                Point p1;
-                Point p2;
+                Math.Point p1;
+                Math.Point p2;
                 
                 // The closing point is tested against the first with IsNearXY; if near, the
                 // duplicate last point is dropped by reducing pcount and the polyline is treated
@@ -709,7 +709,7 @@ namespace ValleLia.Primitives
             {
                 do
                 {
-                    Point p;
+                    Math.Point p;
                     PointF pfloat = points[i];
                     // Each float point is converted to a Point before it is stored in the
                     // polyline.
@@ -740,7 +740,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
         
-        public virtual void AddPolyline(Point p0, Point p1, Point p2, Point p3)
+        public virtual void AddPolyline(Math.Point p0, Math.Point p1, Math.Point p2, Math.Point p3)
         {
             Primitives.Polyline pl;
             
@@ -789,7 +789,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
         
-        public virtual void AddHatch(Mesh mesh, ValleLia.Tools.HatchStyle hatchStyle)
+        public virtual void AddHatch(Math.Mesh mesh, ValleLia.Tools.HatchStyle hatchStyle)
         {
             JointLine[] jointLines;
             
@@ -811,7 +811,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
         
-        public virtual void AddHatch(Point p0, Point p1, Point p2, Point p3, ValleLia.Tools.HatchStyle hatchStyle)
+        public virtual void AddHatch(Math.Point p0, Math.Point p1, Math.Point p2, Math.Point p3, ValleLia.Tools.HatchStyle hatchStyle)
         {
             PointArray pointArray;
             JointLine[] jointLines;
@@ -869,13 +869,13 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
         
-        public void AddPaint(Mesh mesh)
+        public void AddPaint(Math.Mesh mesh)
         {
             Math.PointArray pointArray;
             
             pointArray = new Math.PointArray();
             
-            foreach(Mesh.Face face in mesh.Faces)
+            foreach(Math.Mesh.Face face in mesh.Faces)
             {
                 // Faces whose normal does not point toward positive Z, within 1.0e-3, are skipped,
                 // so only faces facing the viewer are painted.
@@ -892,10 +892,10 @@ namespace ValleLia.Primitives
                 
                 // Vertices are read in reverse order, so the painted outline runs opposite to the
                 // face's own vertex order.
-                Mesh.Vertex v3 = vertex[0];
-                Mesh.Vertex v2 = vertex[1];
-                Mesh.Vertex v1 = vertex[2];
-                Mesh.Vertex v0 = vertex[3];
+                Math.Mesh.Vertex v3 = vertex[0];
+                Math.Mesh.Vertex v2 = vertex[1];
+                Math.Mesh.Vertex v1 = vertex[2];
+                Math.Mesh.Vertex v0 = vertex[3];
                 
                 // When the third and fourth vertices are the same object the face is a triangle
                 // and only three distinct points are added.
@@ -957,7 +957,7 @@ namespace ValleLia.Primitives
             GC.KeepAlive(this);
         }
         
-        public void AddPaint(Point p0, Point p1, Point p2, Point p3)
+        public void AddPaint(Math.Point p0, Math.Point p1, Math.Point p2, Math.Point p3)
         {
             PointArray pointArray;
             

@@ -32,9 +32,9 @@ namespace ValleLia.Primitives
 
 
 		// 矩形メッシュの生成
-		public static Mesh CreateMesh(Math.Rectangle shape, double gap)
+		public static Math.Mesh CreateMesh(Math.Rectangle shape, double gap)
 		{
-			Mesh mesh = new Mesh();
+			Math.Mesh mesh = new Math.Mesh();
 
 			// With no gap the result is a single flat quad, or an empty mesh when the rectangle is
 			// seen edge-on (normal Z near zero), since such a face has no area in XY. The normal
@@ -56,7 +56,7 @@ namespace ValleLia.Primitives
 
 				// 矩形を表裏に少しずらして六面体を作る
 				PointF p;
-				Point pnt;
+				Math.Point pnt;
 
 				// 矩形の中心位置を移動させる
 				pnt = shape.Normal * gap;
@@ -243,7 +243,7 @@ namespace ValleLia.Primitives
 
 			// The mesh is built with no gap, then back faces and unused vertices are removed. The
 			// same mesh instance is then shared by the cross-line and in-entity lists below.
-			Mesh shapeMesh = CreateMesh(rectangle, 0);
+			Math.Mesh shapeMesh = CreateMesh(rectangle, 0);
 			shapeMesh.DeleteBackFace();
 			shapeMesh.PurgeVertex();
 
@@ -273,7 +273,7 @@ namespace ValleLia.Primitives
 			// 隠面「ギャップ隠線メッシュ」
 			if(!HL_NoneHideMesh && !HL_NoneGapHideMesh && hiddenEntity.Gap > 0) {
 				PointF[] gapLine = new PointF[4];
-				Mesh gapHiddenMesh = new Mesh();
+				Math.Mesh gapHiddenMesh = new Math.Mesh();
 				for(int i = 0; i < 4; ++i) {
 					// The last edge wraps from corner 3 back to corner 0, so all four sides get a
 					// gap band.
@@ -449,14 +449,14 @@ namespace ValleLia.Primitives
 			// the four edges as lines.
 			searchPoints.AddPrimitivePoint(Shape.Center, drawingSurface);
 			for(int i = 0; i < 4; ++i) {
-				Point edge = Shape.get_Edge(i);
+				Math.Point edge = Shape.get_Edge(i);
 				searchPoints.AddPrimitivePoint(edge, drawingSurface);
 			}
 
 			// 辺の中点
 			for(int i = 0; i < 4; ++i) {
 				Math.Line edge = Shape.get_EdgeLine(i);
-				Point middle = edge.Middle;
+				Math.Point middle = edge.Middle;
 				searchPoints.AddPrimitivePoint(middle, drawingSurface);
 			}
 
@@ -468,7 +468,7 @@ namespace ValleLia.Primitives
 
 
 		// 指定した移動量で図形を移動させます。
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			Shape.Move(vector);
 		}
@@ -495,7 +495,7 @@ namespace ValleLia.Primitives
 			} else if(Calc.IsNearValue(System.Math.Abs(Shape.Vector.Z), 1)) {
 				Shape.Width *= scaleZ;
 			}
-			Point temp = Shape.YVector;
+			Math.Point temp = Shape.YVector;
 			if(Calc.IsNearValue(System.Math.Abs(temp.X), 1)) {
 				Shape.Height *= scaleX;
 			} else if(Calc.IsNearValue(System.Math.Abs(temp.Y), 1)) {
@@ -546,9 +546,9 @@ namespace ValleLia.Primitives
 			parameter.SetValue<float>(targetName + nameof(HatchPitch), HatchPitch);
 			parameter.SetValue<short>(targetName + nameof(HatchWidth), HatchWidth);
 			parameter.SetValue<uint>(targetName + nameof(CGColor), CGColor);
-			parameter.SetValue<Point>(targetName + nameof(Shape.Center), Shape.Center);
-			parameter.SetValue<Point>(targetName + nameof(Shape.Normal), Shape.Normal);
-			parameter.SetValue<Point>(targetName + nameof(Shape.Vector), Shape.Vector);
+			parameter.SetValue<Math.Point>(targetName + nameof(Shape.Center), Shape.Center);
+			parameter.SetValue<Math.Point>(targetName + nameof(Shape.Normal), Shape.Normal);
+			parameter.SetValue<Math.Point>(targetName + nameof(Shape.Vector), Shape.Vector);
 			parameter.SetValue<double>(targetName + nameof(Shape.Width), Shape.Width);
 			parameter.SetValue<double>(targetName + nameof(Shape.Height), Shape.Height);
 		}
@@ -574,14 +574,14 @@ namespace ValleLia.Primitives
 		// 指定したパラメータを取得します。（任意配置ブロックの座標パラメータ格納用）
 		public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
 		{
-			parameter.SetValue<Point>(targetName + nameof(Shape.Center), Shape.Center);
+			parameter.SetValue<Math.Point>(targetName + nameof(Shape.Center), Shape.Center);
 		}
 
 		// 指定したパラメータを取得します。（任意配置ブロックの座標軸パラメータ格納用）
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 			// 指定した座標軸の近くの軸を取得します。
-			Point[] axisList = { Shape.Vector, Shape.YVector, Shape.Normal };
+			Math.Point[] axisList = { Shape.Vector, Shape.YVector, Shape.Normal };
 			// Only the in-plane axes map to a size. If the nearest axis is the normal, nothing is
 			// written.
 			ParameterAxis parameterAxis = GetNearAxis(axis, vectorBaseAxis, axisList);
@@ -684,14 +684,14 @@ namespace ValleLia.Primitives
 
 
 		// 基準位置を取得します。
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return Shape.Center;
 		}
 
 
 		// 指定したXY平面座標直線と、図形形状の交点を求めます。
-		public override PointArray GetCrossPointXY(Point s, Point e)
+		public override PointArray GetCrossPointXY(Math.Point s, Math.Point e)
 		{
 			// Crossings are found on the closed edge outline with a tolerance of 0.001 and then
 			// projected onto the XY line.

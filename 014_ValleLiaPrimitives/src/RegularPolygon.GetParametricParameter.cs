@@ -13,9 +13,9 @@ namespace ValleLia.Primitives
 		{
 			parameter.SetValue(targetName + "Center", Shape.Center);
 		}
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
-			Point[] axesXYZ = new Point[3] { Shape.Vector, Shape.YVector, Shape.Normal };
+			Math.Point[] axesXYZ = new Math.Point[3] { Shape.Vector, Shape.YVector, Shape.Normal };
 
 			// The radius is published only when the requested axis lies nearest the polygon's own
 			// XY plane; an axis nearest the normal gives no parameter, since a flat polygon has no

@@ -5,8 +5,8 @@ namespace ValleLia.Primitives
 {
 	partial class RegularPolygon
 	{
-		public override Point GetBasePoint() { return Shape.Center; }
-		public override PointArray GetCrossPointXY(Point s, Point e)
+		public override Math.Point GetBasePoint() { return Shape.Center; }
+		public override PointArray GetCrossPointXY(Math.Point s, Math.Point e)
 		{
 			// Cross points are found on the polygon's closed edge outline with tolerance 0.001,
 			// then projected back onto the s-e line in XY.

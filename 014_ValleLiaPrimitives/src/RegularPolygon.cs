@@ -30,9 +30,9 @@ namespace ValleLia.Primitives
 		/// it is a closed slab, gap thick on each side of the plane. shape is taken by value, so
 		/// the normal flip and the grown radius apply to this copy only.
 		/// </summary>
-		public static Mesh CreateMesh(Polygon shape, double gap)
+		public static Math.Mesh CreateMesh(Polygon shape, double gap)
 		{
-			var shapeMesh = new Mesh();
+			var shapeMesh = new Math.Mesh();
 			// A polygon whose normal lies in the XY plane, or that has fewer than 3 corners, gives
 			// an empty mesh here.
 			if (gap == 0d)
@@ -355,7 +355,7 @@ namespace ValleLia.Primitives
 					if (hiddenEntity.Gap > 0)
 					{
 						var shapePoints = new PointF[4];
-						var shapeGapMesh = new Mesh();
+						var shapeGapMesh = new Math.Mesh();
 
 						for (var i = 0; i < shapeMatrix.Corners; i++)
 						{
@@ -406,14 +406,14 @@ namespace ValleLia.Primitives
 			Box boundingBox = GetBoundingBox();
 			// A box wholly inside the range is tested again against the real outline. Only
 			// Intersect and Inside results produce output; anything else returns an empty list.
-			Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(boundingBox);
-			if (containsRes == Rectangle.ContainsRes.Inside)
+			Math.Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(boundingBox);
+			if (containsRes == Math.Rectangle.ContainsRes.Inside)
 			{
 				containsRes = explode2DSettings.Range.Intersect3D(Shape, null);
 			}
 			// In the Intersect case the polygon itself and its hatch are added uncut, rather than
 			// being split into pieces.
-			if (containsRes == Rectangle.ContainsRes.Intersect)
+			if (containsRes == Math.Rectangle.ContainsRes.Intersect)
 			{
 				if (!NoneShowPart && !HideShowPart)
 				{
@@ -458,7 +458,7 @@ namespace ValleLia.Primitives
 					}
 				}
 			}
-			else if (containsRes == Rectangle.ContainsRes.Inside)
+			else if (containsRes == Math.Rectangle.ContainsRes.Inside)
 			{
 				if (!NoneShowPart && !HideShowPart)
 				{
@@ -556,7 +556,7 @@ namespace ValleLia.Primitives
 				// end points
 				for (var i = 0; i < Shape.Corners; i++)
 				{
-					Point p = Shape.get_Edge(i);
+					Math.Point p = Shape.get_Edge(i);
 					searchPoints.AddPrimitivePoint(p, drawingSurface);
 				}
 
@@ -564,7 +564,7 @@ namespace ValleLia.Primitives
 				for (var i = 0; i < Shape.Corners; i++)
 				{
 					Math.Line l = Shape.get_EdgeLine(i);
-					Point p = l.Middle;
+					Math.Point p = l.Middle;
 					searchPoints.AddPrimitivePoint(p, drawingSurface);
 				}
 
@@ -576,7 +576,7 @@ namespace ValleLia.Primitives
 				}
 			}
 		}
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			Shape.Move(vector);
 		}
@@ -619,11 +619,11 @@ namespace ValleLia.Primitives
 			var point0 = new PointArray();
 			for (var i = 0; i < Shape.Corners; i++)
 			{
-				Point shapePoint = Shape.get_Edge(i) * rotMat;
+				Math.Point shapePoint = Shape.get_Edge(i) * rotMat;
 				point.AddXSort(shapePoint);
 				point0.AddYSort(shapePoint);
 			}
-			Point rotatedEdge = Shape.get_Edge(0) * rotMat;
+			Math.Point rotatedEdge = Shape.get_Edge(0) * rotMat;
 			return new Box()
 			{
 				Normal = Shape.Normal,
@@ -647,8 +647,8 @@ namespace ValleLia.Primitives
 			// Normals and vectors are compared only for parallelism, so reversed directions still
 			// count as near.
 			if (!Shape.Center.IsNear(_RegularPolygon.Shape.Center, epsilonPoint)) return false;
-			if (!Point.IsParallel(Shape.Normal, _RegularPolygon.Shape.Normal, epsilonAngle)) return false;
-			if (!Point.IsParallel(Shape.Vector, _RegularPolygon.Shape.Vector, epsilonAngle)) return false;
+			if (!Math.Point.IsParallel(Shape.Normal, _RegularPolygon.Shape.Normal, epsilonAngle)) return false;
+			if (!Math.Point.IsParallel(Shape.Vector, _RegularPolygon.Shape.Vector, epsilonAngle)) return false;
 			return Calc.IsNearValue(Shape.Radius, _RegularPolygon.Shape.Radius, epsilonSize);
 		}
 		[return: MarshalAs(UnmanagedType.U1)]

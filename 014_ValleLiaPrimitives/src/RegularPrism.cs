@@ -41,7 +41,7 @@ namespace ValleLia.Primitives
 		/// which may be null. sideFaceMesh is passed by ref so that the side mesh built here can be
 		/// reused by the hatch and paint steps of the same caller.
 		/// </summary>
-		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Polygon shapeOfLower, double depth, ref Mesh sideFaceMesh)
+		private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Polygon shapeOfLower, double depth, ref Math.Mesh sideFaceMesh)
 		{
 			List<PointFArray>? showPolylines;
 			List<PointFArray>? hidePolylines;
@@ -83,7 +83,7 @@ namespace ValleLia.Primitives
 					}
 					if (HideShapeOfUpper)
 					{
-						Point v;
+						Math.Point v;
 						// Offsetting the centre by Normal * Depth gives the upper cap. This
 						// changes only the local parameter, so the base of the primitive is not
 						// moved.
@@ -111,7 +111,7 @@ namespace ValleLia.Primitives
 			{
 				Polygon shapeOfUpper;
 				shapeOfUpper = shapeOfLower;
-				Point v;
+				Math.Point v;
 				v = (shapeOfLower.Normal * depth);
 				shapeOfUpper.Center = (shapeOfUpper.Center + v);
 				if (!HideShapeOfUpper)
@@ -131,23 +131,23 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 立面を描くためのメッシュを作る。
 		/// </summary>
-		public static Mesh CreateMeshSideFace(Polygon shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] Boolean hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] Boolean hideShapeOfUpper)
+		public static Math.Mesh CreateMeshSideFace(Polygon shapeOfLower, double depth, [MarshalAs(UnmanagedType.U1)] Boolean hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] Boolean hideShapeOfUpper)
 		{
-			Mesh createMesh;
+			Math.Mesh createMesh;
 			PointF pm;
 			PointF vt;
 			int i;
 			short cornerCount;
-			Mesh.FaceEdgeFlags lowerFaceFlags;
-			Mesh.FaceEdgeFlags upperFaceFlags;
-			createMesh = new Mesh();
+			Math.Mesh.FaceEdgeFlags lowerFaceFlags;
+			Math.Mesh.FaceEdgeFlags upperFaceFlags;
+			createMesh = new Math.Mesh();
 			for (i = 0; (i < shapeOfLower.Corners); i = (i + 1))
 			{
 				pm = (PointF)shapeOfLower.get_Edge(i);
 				createMesh.AddVertex(pm);
 			}
 			//upper
-			Point u = shapeOfLower.Normal * depth;
+			Math.Point u = shapeOfLower.Normal * depth;
 			for (i = 0; (i) < shapeOfLower.Corners; ++i)
 			{
 				vt = (PointF)(u + createMesh.Vertexs[i].Point);
@@ -162,28 +162,28 @@ namespace ValleLia.Primitives
 				// hatching and painting, so keep them in step.
 				if (shapeOfLower.Normal.Z <= -0.001)
 				{
-					lowerFaceFlags = Mesh.FaceEdgeFlags.FrontEdge;
+					lowerFaceFlags = Math.Mesh.FaceEdgeFlags.FrontEdge;
 				}
 				else
 				{
-					lowerFaceFlags = Mesh.FaceEdgeFlags.Edge;
+					lowerFaceFlags = Math.Mesh.FaceEdgeFlags.Edge;
 				}
 			}
 			if (!hideShapeOfUpper)
 			{
 				if (shapeOfLower.Normal.Z >= 0.001)
 				{
-					upperFaceFlags = Mesh.FaceEdgeFlags.FrontEdge;
+					upperFaceFlags = Math.Mesh.FaceEdgeFlags.FrontEdge;
 				}
 				else
 				{
-					upperFaceFlags = Mesh.FaceEdgeFlags.Edge;
+					upperFaceFlags = Math.Mesh.FaceEdgeFlags.Edge;
 				}
 			}
 			cornerCount = (short)shapeOfLower.Corners;
 			// One loop of side quads pairs lower vertex i with upper vertex i + cornerCount. The
 			// three flags apply to the lower rim, the upper rim and the vertical edges.
-			createMesh.AddLoopFace(0, cornerCount, cornerCount, lowerFaceFlags, upperFaceFlags, Mesh.FaceEdgeFlags.Edge);
+			createMesh.AddLoopFace(0, cornerCount, cornerCount, lowerFaceFlags, upperFaceFlags, Math.Mesh.FaceEdgeFlags.Edge);
 			return createMesh;
 		}
 		
@@ -192,7 +192,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// ポリゴン作成。
 		/// </summary>
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
 			return CreateMesh(ShapeOfLower, Depth, 0);
 		}
@@ -201,15 +201,15 @@ namespace ValleLia.Primitives
 		/// Builds a closed solid mesh. A non-zero gap inflates the solid by gap on every side,
 		/// which is used for the gap hide mesh.
 		/// </summary>
-		public static Mesh CreateMesh(Polygon shapeOfLower, double depth, double gap)
+		public static Math.Mesh CreateMesh(Polygon shapeOfLower, double depth, double gap)
 		{
-			Mesh createMesh;
+			Math.Mesh createMesh;
 			int count;
 			PointF pm = default;
 			PointF vt = default;
 			PointF ct2 = default;
 			PointF ct1;
-			Point bt = default;
+			Math.Point bt = default;
 			int i;
 			short cornerCount;
 			if (gap != 0)
@@ -219,14 +219,14 @@ namespace ValleLia.Primitives
 				// 45°, cos 0.7071, so a gap of 1 adds about 1.414 to the radius.
 				double angle = (360d / shapeOfLower.Corners) * 0.5;
 				double cosAngle = System.Math.Cos(Angle.ToRadian(angle));
-				Point offset = shapeOfLower.Normal * gap;
+				Math.Point offset = shapeOfLower.Normal * gap;
 				// The base moves back by gap and the depth grows by 2 * gap, so the solid also
 				// grows by gap at both ends.
 				shapeOfLower.Center = shapeOfLower.Center - offset;
 				shapeOfLower.Radius = shapeOfLower.Radius + (gap / cosAngle);
 				depth += gap * 2;
 			}
-			createMesh = new Mesh();
+			createMesh = new Math.Mesh();
 			for (i = 0; (i < shapeOfLower.Corners); i = (i + 1))
 			{
 				pm = (PointF)shapeOfLower.get_Edge(i);
@@ -402,7 +402,7 @@ namespace ValleLia.Primitives
 			FillItem paintItem;
 			double depth;
 			Polygon shapeOfLower;
-			Mesh? sideFaceMesh;
+			Math.Mesh? sideFaceMesh;
 			sideFaceMesh = null;
 			shapeOfLower = ShapeOfLower;
 			depth = this.Depth;
@@ -483,7 +483,7 @@ namespace ValleLia.Primitives
 						if ((!this.HideShapeOfUpper && (shapeOfLower.Normal.Z >= 0.001)))
 						{
 							Polygon shapeOfUpper;
-							Point bt;
+							Math.Point bt;
 							shapeOfUpper = shapeOfLower;
 							bt = (shapeOfLower.Normal * depth);
 							shapeOfUpper.Center = (shapeOfUpper.Center + bt);
@@ -517,7 +517,7 @@ namespace ValleLia.Primitives
 				if ((!this.HideShapeOfUpper && (shapeOfLower.Normal.Z >= 0.001)))
 				{
 					Polygon shapeOfUpper;
-					Point bt;
+					Math.Point bt;
 					shapeOfUpper = shapeOfLower;
 					bt = (shapeOfLower.Normal * depth);
 					shapeOfUpper.Center = (shapeOfUpper.Center + bt);
@@ -543,9 +543,9 @@ namespace ValleLia.Primitives
 			Polygon shapeOfLower;
 			HiddenEntityItem hiddenLineEntityInfo;
 			double depth;
-			Mesh? sideFaceMesh;
-			Mesh hideMesh;
-			Mesh gapHideMesh;
+			Math.Mesh? sideFaceMesh;
+			Math.Mesh hideMesh;
+			Math.Mesh gapHideMesh;
 			sideFaceMesh = null;
 			shapeOfLower = ShapeOfLower;
 			depth = Depth;
@@ -599,7 +599,7 @@ namespace ValleLia.Primitives
 						if ((!this.HideShapeOfUpper && (shapeOfLower.Normal.Z >= 0.001)))
 						{
 							Polygon shapeOfUpper;
-							Point bt;
+							Math.Point bt;
 							shapeOfUpper = shapeOfLower;
 							bt = (shapeOfLower.Normal * depth);
 							shapeOfUpper.Center = (shapeOfUpper.Center + bt);
@@ -665,7 +665,7 @@ namespace ValleLia.Primitives
 				shadingItem.AlphaType = ShadingAlphaType;
 				Polygon shapeOfLower;
 				shapeOfLower = ShapeOfLower;
-				Point pv;
+				Math.Point pv;
 				// shapeOfLower is moved to the upper cap here. From this point the name refers to
 				// the top face, and the lower cap is rebuilt from ShapeOfLower with its normal
 				// reversed so that it faces outward.
@@ -692,18 +692,18 @@ namespace ValleLia.Primitives
 				for (int loop = 0; loop < numVertices; loop++)
 				{
 					loopIndex = (loop + 1 != numVertices) ? (loop + 1) : 0;
-					Point p0 = ShapeOfLower.get_Edge(loop);
+					Math.Point p0 = ShapeOfLower.get_Edge(loop);
 					points.Add(p0);
-					Point p1 = ShapeOfLower.get_Edge(loopIndex);
+					Math.Point p1 = ShapeOfLower.get_Edge(loopIndex);
 					points.Add(p1);
-					Point p2 = ShapeOfUpper.get_Edge(loopIndex);
+					Math.Point p2 = ShapeOfUpper.get_Edge(loopIndex);
 					points.Add(p2);
-					Point p3 = ShapeOfUpper.get_Edge(loop);
+					Math.Point p3 = ShapeOfUpper.get_Edge(loop);
 					points.Add(p3);
 				}
 				PointArray normals;
 				normals = new PointArray();
-				Point center = default;
+				Math.Point center = default;
 				int loop3d;
 				int preIndex;
 				// The normal of a side is the unit direction from the base centre to the midpoint
@@ -712,7 +712,7 @@ namespace ValleLia.Primitives
 				for (loop3d = 0; loop3d < numVertices; loop3d++)
 				{
 					preIndex = (loop3d + 1 != numVertices) ? (loop3d + 1) : 0;
-					Point p0 = ShapeOfLower.get_Edge(preIndex);
+					Math.Point p0 = ShapeOfLower.get_Edge(preIndex);
 					center = ShapeOfLower.get_Edge(loop3d) + p0;
 					center *= 0.5;
 					center -= ShapeOfLower.Center;
@@ -760,9 +760,9 @@ namespace ValleLia.Primitives
 			lst = new PrimitiveList();
 			Box bBox;
 			bBox = GetBoundingBox();
-			if ((explode2DSettings.Range.Contains3D(bBox) != Rectangle.ContainsRes.Include))
+			if ((explode2DSettings.Range.Contains3D(bBox) != Math.Rectangle.ContainsRes.Include))
 			{
-                Mesh? tempMesh;
+                Math.Mesh? tempMesh;
                 tempMesh = null;
 				if ((!NoneShowPart)
 					&& (!HideShowPart)
@@ -838,7 +838,7 @@ namespace ValleLia.Primitives
 					if ((!this.HideShapeOfUpper && (ShapeOfLower.Normal.Z >= 0.001)))
 					{
 						Polygon shapeOfUpper;
-						Point bt;
+						Math.Point bt;
 						shapeOfUpper = ShapeOfLower;
 						bt = (ShapeOfLower.Normal * Depth);
 						shapeOfUpper.Center = (shapeOfUpper.Center + bt);
@@ -872,32 +872,32 @@ namespace ValleLia.Primitives
 				int i;
 				searchPoints.AddPrimitivePoint(ShapeOfLower.Center, drawingSurface);
 				searchPoints.AddPrimitivePoint(ShapeOfUpper.Center, drawingSurface);
-				Point ct = ((ShapeOfLower.Center + ShapeOfUpper.Center) * 0.5);
+				Math.Point ct = ((ShapeOfLower.Center + ShapeOfUpper.Center) * 0.5);
 				searchPoints.AddPrimitivePoint(ct, drawingSurface);
 				for (i = 0; i < ShapeOfLower.Corners; i = i + 1)
 				{
-					Point ptLower = ShapeOfLower.get_Edge(i);
+					Math.Point ptLower = ShapeOfLower.get_Edge(i);
 					searchPoints.AddPrimitivePoint(ptLower, drawingSurface);
-					Point ptUpper = ShapeOfUpper.get_Edge(i);
+					Math.Point ptUpper = ShapeOfUpper.get_Edge(i);
 					searchPoints.AddPrimitivePoint(ptUpper, drawingSurface);
-					Line ls1 = ShapeOfLower.get_EdgeLine(i);
-					Point ls1m = ls1.Middle;
+					Math.Line ls1 = ShapeOfLower.get_EdgeLine(i);
+					Math.Point ls1m = ls1.Middle;
 					searchPoints.AddPrimitivePoint(ls1m, drawingSurface);
-					Line ls2 = ShapeOfUpper.get_EdgeLine(i);
-					Point ls2m = ls2.Middle;
+					Math.Line ls2 = ShapeOfUpper.get_EdgeLine(i);
+					Math.Point ls2m = ls2.Middle;
 					searchPoints.AddPrimitivePoint(ls2m, drawingSurface);
-					Point ptmUpper = ShapeOfUpper.get_Edge(i);
-					Point ptm = ((ShapeOfLower.get_Edge(i) + ptmUpper) * 0.5);
+					Math.Point ptmUpper = ShapeOfUpper.get_Edge(i);
+					Math.Point ptm = ((ShapeOfLower.get_Edge(i) + ptmUpper) * 0.5);
 					searchPoints.AddPrimitivePoint(ptm, drawingSurface);
 				}
 				for (i = 0; i < ShapeOfLower.Corners; i = i + 1)
 				{
-					Line lsLower = ShapeOfLower.get_EdgeLine(i);
+					Math.Line lsLower = ShapeOfLower.get_EdgeLine(i);
 					searchPoints.AddPrimitiveLine(lsLower, drawingSurface);
-					Line lsUpper = ShapeOfUpper.get_EdgeLine(i);
+					Math.Line lsUpper = ShapeOfUpper.get_EdgeLine(i);
 					searchPoints.AddPrimitiveLine(lsUpper, drawingSurface);
-					Point ptUpper = ShapeOfUpper.get_Edge(i);
-					Point ptLower = ShapeOfLower.get_Edge(i);
+					Math.Point ptUpper = ShapeOfUpper.get_Edge(i);
+					Math.Point ptLower = ShapeOfLower.get_Edge(i);
 					searchPoints.AddPrimitiveLine(ptUpper, ptLower, drawingSurface);
 				}
 			}
@@ -906,7 +906,7 @@ namespace ValleLia.Primitives
 		/// Move, Rotate and Reverse touch only the base, because the upper cap is derived from the
 		/// base and Depth.
 		/// </summary>
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			ShapeOfLower.Move(vector);
 		}
@@ -933,9 +933,9 @@ namespace ValleLia.Primitives
 		{
 			PointArray bufX, bufY;
 			Matrix mat;
-			Point boxCenter;
+			Math.Point boxCenter;
 			Box ret;
-			Point pf = default;
+			Math.Point pf = default;
 			mat = Matrix.ToPlane(ShapeOfLower.Normal, ShapeOfLower.Vector);
 			bufX = new PointArray();
 			bufY = new PointArray();
@@ -1021,16 +1021,16 @@ namespace ValleLia.Primitives
 		}
 		public override void GetParametricPointParameter(String targetName, SettingsProvider parameter)
 		{
-			parameter.SetValue<Point>(targetName + "Center", this.ShapeOfLower.Center);
+			parameter.SetValue<Math.Point>(targetName + "Center", this.ShapeOfLower.Center);
 		}
 		/// <summary>
 		/// Maps the axis picked by the user onto the frame of the prism. The XY axis exposes Radius
 		/// and the Z axis exposes Depth; any other axis exposes nothing.
 		/// </summary>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, String targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, String targetName, SettingsProvider parameter)
 		{
-			Point[] normalBaseVectors;
-			normalBaseVectors = new Point[]
+			Math.Point[] normalBaseVectors;
+			normalBaseVectors = new Math.Point[]
 			{
 				ShapeOfLower.Vector, ShapeOfLower.YVector, ShapeOfLower.Normal
 			};
@@ -1095,7 +1095,7 @@ namespace ValleLia.Primitives
 			}
 			return false;
 		}
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return ShapeOfLower.Center;
 		}
@@ -1120,7 +1120,7 @@ namespace ValleLia.Primitives
 			get
 			{
 				Polygon ret = ShapeOfLower;
-				ret.Center += (Point)(ShapeOfLower.Normal * Depth);
+				ret.Center += (Math.Point)(ShapeOfLower.Normal * Depth);
 				return ret;
 			}
 		}

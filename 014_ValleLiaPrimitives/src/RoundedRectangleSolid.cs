@@ -36,8 +36,8 @@ namespace ValleLia.Primitives
         public uint CGColor;
         public bool HideShapeOfLower;
         public bool HideShapeOfUpper;
-        public Rectangle ShapeOfLower;
-        public Rectangle ShapeOfUpper;
+        public Math.Rectangle ShapeOfLower;
+        public Math.Rectangle ShapeOfUpper;
         public double RoundOfLower;
         public double RoundOfUpper;
         public double StraightOfLower;
@@ -58,19 +58,19 @@ namespace ValleLia.Primitives
                     // This projects the upper center onto the plane through the lower center. The
                     // distance to that projection is the height measured along the normal, so any
                     // sideways offset between the centers is left out.
-                    Point point1 = Plane.Project(this.ShapeOfLower.Center, this.ShapeOfLower.Normal, this.ShapeOfUpper.Center);
+                    Math.Point point1 = Plane.Project(this.ShapeOfLower.Center, this.ShapeOfLower.Normal, this.ShapeOfUpper.Center);
                     return point1.Distance(this.ShapeOfUpper.Center);
                 }
                 else
                 {
-                    Line line = new Line();
-                    Point point2 = this.ShapeOfUpper.Normal * 10.0;
-                    Point endPoint1 = this.ShapeOfUpper.Center + point2;
-                    Point point3 = this.ShapeOfLower.Normal * 10.0;
-                    Point endPoint2 = this.ShapeOfLower.Center + point3;
+                    Math.Line line = new Math.Line();
+                    Math.Point point2 = this.ShapeOfUpper.Normal * 10.0;
+                    Math.Point endPoint1 = this.ShapeOfUpper.Center + point2;
+                    Math.Point point3 = this.ShapeOfLower.Normal * 10.0;
+                    Math.Point endPoint2 = this.ShapeOfLower.Center + point3;
                     // The 10.0 only gives each normal line a second point. GetCrossPoint treats
                     // both as infinite lines, so the length does not change the crossing found.
-                    Line.GetCrossPoint(this.ShapeOfLower.Center, endPoint2, this.ShapeOfUpper.Center, endPoint1, ref line);
+                    Math.Line.GetCrossPoint(this.ShapeOfLower.Center, endPoint2, this.ShapeOfUpper.Center, endPoint1, ref line);
                     return this.ShapeOfUpper.Center.Distance(line.S) + this.ShapeOfLower.Center.Distance(line.S);
                 }
             }
@@ -85,10 +85,10 @@ namespace ValleLia.Primitives
                     {
                         // The upper center is rebuilt from its foot point on the lower plane. This
                         // keeps the X and Y offsets and changes only the height.
-                        Point point1 = Plane.Project(this.ShapeOfLower.Center, this.ShapeOfLower.Normal, this.ShapeOfUpper.Center);
-                        Point point3 = point1;
-                        Point point4 = this.ShapeOfUpper.Normal * value;
-                        Point point5 = point3 + point4;
+                        Math.Point point1 = Plane.Project(this.ShapeOfLower.Center, this.ShapeOfLower.Normal, this.ShapeOfUpper.Center);
+                        Math.Point point3 = point1;
+                        Math.Point point4 = this.ShapeOfUpper.Normal * value;
+                        Math.Point point5 = point3 + point4;
                         this.ShapeOfUpper.Center = point5;
                         return;
                     }
@@ -97,11 +97,11 @@ namespace ValleLia.Primitives
                         // With tilted normals, half the depth is walked along the lower normal and
                         // half along the upper normal from the lower center. For example, a value
                         // of 10 moves the center 5 along each normal.
-                        Point center = this.ShapeOfLower.Center;
+                        Math.Point center = this.ShapeOfLower.Center;
                         double halfDepth = value * 0.5;
-                        Point point1 = this.ShapeOfLower.Normal * halfDepth;
+                        Math.Point point1 = this.ShapeOfLower.Normal * halfDepth;
                         center.op_AdditionAssignment(point1);
-                        Point point2 = this.ShapeOfUpper.Normal * halfDepth;
+                        Math.Point point2 = this.ShapeOfUpper.Normal * halfDepth;
                         center.op_AdditionAssignment(point2);
                         this.ShapeOfUpper.Center = center;
                     }
@@ -124,7 +124,7 @@ namespace ValleLia.Primitives
                 double offset;
                 // Projecting onto the plane whose normal is Vector leaves only the component along
                 // Vector, as a distance.
-                Point point1 = Plane.Project(this.ShapeOfLower.Center, this.ShapeOfLower.Vector, this.ShapeOfUpper.Center);
+                Math.Point point1 = Plane.Project(this.ShapeOfLower.Center, this.ShapeOfLower.Vector, this.ShapeOfUpper.Center);
                 offset = point1.Distance(this.ShapeOfUpper.Center);
                 // When the centers already share that plane, the distance is zero and has no
                 // direction to sign. Returning early avoids a sign test on a zero vector.
@@ -132,7 +132,7 @@ namespace ValleLia.Primitives
                 {
                     return offset;
                 }
-                Point point2 = this.ShapeOfUpper.Center - point1;
+                Math.Point point2 = this.ShapeOfUpper.Center - point1;
                 // A distance carries no sign, so the direction from the foot point decides it. A
                 // center lying behind the lower rectangle's Vector gets a negative offset.
                 if (point2.ComponentsOfVector(this.ShapeOfLower.Vector) < 0.0)
@@ -149,9 +149,9 @@ namespace ValleLia.Primitives
                     // The upper center is rebuilt from its foot point on the lower center's
                     // Vector-plane. Only the component along Vector is replaced, so depth and the
                     // Y offset stay as they were.
-                    Point point1 = Plane.Project(this.ShapeOfLower.Center, this.ShapeOfLower.Vector, this.ShapeOfUpper.Center);
-                    Point point2;
-                    Point point3 = this.ShapeOfLower.Vector * value;
+                    Math.Point point1 = Plane.Project(this.ShapeOfLower.Center, this.ShapeOfLower.Vector, this.ShapeOfUpper.Center);
+                    Math.Point point2;
+                    Math.Point point3 = this.ShapeOfLower.Vector * value;
                     point2 = point1 + point3;
                     this.ShapeOfUpper.Center = point2;
                 }
@@ -170,15 +170,15 @@ namespace ValleLia.Primitives
                     return 0.0;
                 }
                 double offset;
-                Point yVector = this.ShapeOfLower.YVector;
-                Point point1 = Plane.Project(this.ShapeOfLower.Center, yVector, this.ShapeOfUpper.Center);
+                Math.Point yVector = this.ShapeOfLower.YVector;
+                Math.Point point1 = Plane.Project(this.ShapeOfLower.Center, yVector, this.ShapeOfUpper.Center);
                 offset = point1.Distance(this.ShapeOfUpper.Center);
                 if (point1.IsNear(this.ShapeOfUpper.Center))
                 {
                     return offset;
                 }
-                Point point2 = this.ShapeOfLower.YVector;
-                Point point3 = this.ShapeOfUpper.Center - point1;
+                Math.Point point2 = this.ShapeOfLower.YVector;
+                Math.Point point3 = this.ShapeOfUpper.Center - point1;
                 if (point3.ComponentsOfVector(point2) < 0.0)
                 {
                     offset = -offset;
@@ -190,12 +190,12 @@ namespace ValleLia.Primitives
             {
                 if (this.ShapeOfLower.Normal.IsParallel(this.ShapeOfUpper.Normal) && this.OffsetOfYVector != value)
                 {
-                    Point yVector = this.ShapeOfLower.YVector;
+                    Math.Point yVector = this.ShapeOfLower.YVector;
                     // The same rebuild as OffsetOfXVector, here only the component along YVector
                     // is replaced.
-                    Point point1 = Plane.Project(this.ShapeOfLower.Center, yVector, this.ShapeOfUpper.Center);
-                    Point point2;
-                    Point point3 = this.ShapeOfLower.YVector * value;
+                    Math.Point point1 = Plane.Project(this.ShapeOfLower.Center, yVector, this.ShapeOfUpper.Center);
+                    Math.Point point2;
+                    Math.Point point3 = this.ShapeOfLower.YVector * value;
                     point2 = point1 + point3;
                     this.ShapeOfUpper.Center = point2;
                 }
@@ -295,7 +295,7 @@ namespace ValleLia.Primitives
         /// Always reports success, and the simple flag is not used. All the drawing goes through
         /// the mesh path.
         /// </summary>
-        private bool AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Rectangle shapeOfLower, Rectangle shapeOfUpper, double roundOfLower, double roundOfUpper, double straightOfLower, double straightOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, SolidTypeFlag solidType, bool simple, ref Mesh sideFaceMesh)
+        private bool AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Rectangle shapeOfLower, Math.Rectangle shapeOfUpper, double roundOfLower, double roundOfUpper, double straightOfLower, double straightOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, SolidTypeFlag solidType, bool simple, ref Math.Mesh sideFaceMesh)
         {
             this.AddDrawItemToByMesh(showItem, hideItem, shapeOfLower, shapeOfUpper, roundOfLower, roundOfUpper, straightOfLower, straightOfUpper, hideShapeOfLower, hideShapeOfUpper, solidType, ref sideFaceMesh);
 
@@ -308,7 +308,7 @@ namespace ValleLia.Primitives
         /// and it is handed back through the ref parameter so callers can reuse it for hatching and
         /// fill.
         /// </summary>
-        private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, Rectangle shapeOfLower, Rectangle shapeOfUpper, double roundOfLower, double roundOfUpper, double straightOfLower, double straightOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, SolidTypeFlag solidType, ref Mesh sideFaceMesh)
+        private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Rectangle shapeOfLower, Math.Rectangle shapeOfUpper, double roundOfLower, double roundOfUpper, double straightOfLower, double straightOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, SolidTypeFlag solidType, ref Math.Mesh sideFaceMesh)
         {
             if (sideFaceMesh == null)
             {
@@ -342,9 +342,9 @@ namespace ValleLia.Primitives
                     {
                         for (int index = 0; index < 4; ++index)
                         {
-                            Arc edgeArc = shapeOfLower.GetEdgeArc(index, roundOfLower);
+                            Math.Arc edgeArc = shapeOfLower.GetEdgeArc(index, roundOfLower);
                             showItem.AddArc(edgeArc);
-                            Line edgeLine = shapeOfLower.GetEdgeLine(index, roundOfLower);
+                            Math.Line edgeLine = shapeOfLower.GetEdgeLine(index, roundOfLower);
                             showItem.AddLine(edgeLine);
                         }
                     }
@@ -361,9 +361,9 @@ namespace ValleLia.Primitives
                     {
                         for (int index = 0; index < 4; ++index)
                         {
-                            Arc edgeArc = shapeOfUpper.GetEdgeArc(index, roundOfUpper);
+                            Math.Arc edgeArc = shapeOfUpper.GetEdgeArc(index, roundOfUpper);
                             showItem.AddArc(edgeArc);
-                            Line edgeLine = shapeOfUpper.GetEdgeLine(index, roundOfUpper);
+                            Math.Line edgeLine = shapeOfUpper.GetEdgeLine(index, roundOfUpper);
                             showItem.AddLine(edgeLine);
                         }
                     }
@@ -384,9 +384,9 @@ namespace ValleLia.Primitives
                     {
                         for (int index = 0; index < 4; ++index)
                         {
-                            Arc edgeArc = shapeOfLower.GetEdgeArc(index, roundOfLower);
+                            Math.Arc edgeArc = shapeOfLower.GetEdgeArc(index, roundOfLower);
                             hideItem.AddArc(edgeArc);
-                            Line edgeLine = shapeOfLower.GetEdgeLine(index, roundOfLower);
+                            Math.Line edgeLine = shapeOfLower.GetEdgeLine(index, roundOfLower);
                             hideItem.AddLine(edgeLine);
                         }
                     }
@@ -401,9 +401,9 @@ namespace ValleLia.Primitives
                     {
                         for (int index = 0; index < 4; ++index)
                         {
-                            Arc edgeArc = shapeOfUpper.GetEdgeArc(index, roundOfUpper);
+                            Math.Arc edgeArc = shapeOfUpper.GetEdgeArc(index, roundOfUpper);
                             hideItem.AddArc(edgeArc);
-                            Line edgeLine = shapeOfUpper.GetEdgeLine(index, roundOfUpper);
+                            Math.Line edgeLine = shapeOfUpper.GetEdgeLine(index, roundOfUpper);
                             hideItem.AddLine(edgeLine);
                         }
                     }
@@ -420,10 +420,10 @@ namespace ValleLia.Primitives
         /// filled next to the lower ring and c2 next to the upper ring, both in ring order. Both
         /// rings must have the same count.
         /// </summary>
-        public static void GetCurveControlPoints(PointArray edgesOfLower, Point normalOfLower, PointArray edgesOfUpper, Point normalOfUpper, PointArray c1, PointArray c2)
+        public static void GetCurveControlPoints(PointArray edgesOfLower, Math.Point normalOfLower, PointArray edgesOfUpper, Math.Point normalOfUpper, PointArray c1, PointArray c2)
         {
-            Line line = new Line();
-            double angle = Point.Angle(normalOfLower, normalOfUpper);
+            Math.Line line = new Math.Line();
+            double angle = Math.Point.Angle(normalOfLower, normalOfUpper);
             // When the normals are parallel or opposite, the two normal lines never cross. Each
             // control point is then the foot of the segment midpoint on that end's normal line, so
             // the side bows out to half height along each normal.
@@ -431,13 +431,13 @@ namespace ValleLia.Primitives
             {
                 for (int index = 0; index < edgesOfLower.Count; ++index)
                 {
-                    Point endPoint = edgesOfUpper[index];
-                    Point point1 = (edgesOfLower[index] + endPoint) * 0.5;
-                    Point endPoint1 = edgesOfLower[index] + normalOfLower;
-                    Point point2 = Line.Project(edgesOfLower[index], endPoint1, point1);
+                    Math.Point endPoint = edgesOfUpper[index];
+                    Math.Point point1 = (edgesOfLower[index] + endPoint) * 0.5;
+                    Math.Point endPoint1 = edgesOfLower[index] + normalOfLower;
+                    Math.Point point2 = Math.Line.Project(edgesOfLower[index], endPoint1, point1);
                     line.S = point2;
-                    Point point3 = edgesOfUpper[index] + normalOfUpper;
-                    Point point4 = Line.Project(edgesOfUpper[index], point3, point1);
+                    Math.Point point3 = edgesOfUpper[index] + normalOfUpper;
+                    Math.Point point4 = Math.Line.Project(edgesOfUpper[index], point3, point1);
                     line.E = point4;
                     c1.Add(line.S);
                     c2.Add(line.E);
@@ -447,13 +447,13 @@ namespace ValleLia.Primitives
             {
                 for (int index = 0; index < edgesOfLower.Count; ++index)
                 {
-                    Point endPoint = edgesOfUpper[index];
-                    Point point1 = (edgesOfLower[index] + endPoint) * 0.5;
-                    Point endPoint1 = edgesOfLower[index] + normalOfLower;
-                    Point point2 = Line.Project(edgesOfLower[index], endPoint1, point1);
+                    Math.Point endPoint = edgesOfUpper[index];
+                    Math.Point point1 = (edgesOfLower[index] + endPoint) * 0.5;
+                    Math.Point endPoint1 = edgesOfLower[index] + normalOfLower;
+                    Math.Point point2 = Math.Line.Project(edgesOfLower[index], endPoint1, point1);
                     line.S = point2;
-                    Point point3 = edgesOfUpper[index] + normalOfUpper;
-                    Point point4 = Line.Project(edgesOfUpper[index], point3, point1);
+                    Math.Point point3 = edgesOfUpper[index] + normalOfUpper;
+                    Math.Point point4 = Math.Line.Project(edgesOfUpper[index], point3, point1);
                     line.E = point4;
                     c1.Add(line.S);
                     c2.Add(line.E);
@@ -473,30 +473,30 @@ namespace ValleLia.Primitives
                 double ratio = ((halfSin * 2.0 - sin) * 4.0 / 3.0 - (cos + 1.0 - halfCos * 2.0) * (cos * 4.0) / sin / 3.0) / System.Math.Tan(radian2);
                 for (int index = 0; index < edgesOfLower.Count; ++index)
                 {
-                    Point endPoint1 = edgesOfUpper[index] + normalOfUpper;
-                    Point endPoint2 = edgesOfUpper[index];
-                    Point endPoint3 = edgesOfLower[index] + normalOfLower;
+                    Math.Point endPoint1 = edgesOfUpper[index] + normalOfUpper;
+                    Math.Point endPoint2 = edgesOfUpper[index];
+                    Math.Point endPoint3 = edgesOfLower[index] + normalOfLower;
                     // GetCrossPoint returns the nearest points on the two normal lines. S lies on
                     // the lower line and E on the upper line, so each is pulled toward its own
                     // ring point by the same ratio.
-                    if (Line.GetCrossPoint(edgesOfLower[index], endPoint3, endPoint2, endPoint1, ref line))
+                    if (Math.Line.GetCrossPoint(edgesOfLower[index], endPoint3, endPoint2, endPoint1, ref line))
                     {
-                        Point point1 = Line.Lerp(edgesOfLower[index], line.S, ratio);
+                        Math.Point point1 = Math.Line.Lerp(edgesOfLower[index], line.S, ratio);
                         line.S = point1;
-                        Point point2 = Line.Lerp(edgesOfUpper[index], line.E, ratio);
+                        Math.Point point2 = Math.Line.Lerp(edgesOfUpper[index], line.E, ratio);
                         line.E = point2;
                     }
                     else
                     {
                         // When the lines do not cross, this falls back to the same midpoint
                         // projection used for parallel normals.
-                        Point endPoint = edgesOfUpper[index];
-                        Point point = (edgesOfLower[index] + endPoint) * 0.5;
-                        Point endPoint4 = edgesOfLower[index] + normalOfLower;
-                        Point point4 = Line.Project(edgesOfLower[index], endPoint4, point);
+                        Math.Point endPoint = edgesOfUpper[index];
+                        Math.Point point = (edgesOfLower[index] + endPoint) * 0.5;
+                        Math.Point endPoint4 = edgesOfLower[index] + normalOfLower;
+                        Math.Point point4 = Math.Line.Project(edgesOfLower[index], endPoint4, point);
                         line.S = point4;
-                        Point point5 = edgesOfUpper[index] + normalOfUpper;
-                        Point point6 = Line.Project(edgesOfUpper[index], point5, point);
+                        Math.Point point5 = edgesOfUpper[index] + normalOfUpper;
+                        Math.Point point6 = Math.Line.Project(edgesOfUpper[index], point5, point);
                         line.E = point6;
                     }
                     c1.Add(line.S);
@@ -511,21 +511,21 @@ namespace ValleLia.Primitives
         /// and c2 are its control points. With parallel or opposite normals, s and e are left
         /// empty.
         /// </summary>
-        public static void GetInCurveControlPoints(PointArray edgesOfLower, Point normalOfLower, PointArray edgesOfUpper, Point normalOfUpper, PointArray s, PointArray e, PointArray c1, PointArray c2)
+        public static void GetInCurveControlPoints(PointArray edgesOfLower, Math.Point normalOfLower, PointArray edgesOfUpper, Math.Point normalOfUpper, PointArray s, PointArray e, PointArray c1, PointArray c2)
         {
-            Line line = new Line();
-            double angle = Point.Angle(normalOfLower, normalOfUpper);
+            Math.Line line = new Math.Line();
+            double angle = Math.Point.Angle(normalOfLower, normalOfUpper);
             if (Calc.IsNearValue(angle, 0.0))
             {
                 for (int index = 0; index < edgesOfLower.Count; ++index)
                 {
-                    Point endPoint = edgesOfUpper[index];
-                    Point point1 = (edgesOfLower[index] + endPoint) * 0.5;
-                    Point endPoint1 = edgesOfLower[index] + normalOfLower;
-                    Point point2 = Line.Project(edgesOfLower[index], endPoint1, point1);
+                    Math.Point endPoint = edgesOfUpper[index];
+                    Math.Point point1 = (edgesOfLower[index] + endPoint) * 0.5;
+                    Math.Point endPoint1 = edgesOfLower[index] + normalOfLower;
+                    Math.Point point2 = Math.Line.Project(edgesOfLower[index], endPoint1, point1);
                     line.S = point2;
-                    Point point3 = edgesOfUpper[index] + normalOfUpper;
-                    Point point4 = Line.Project(edgesOfUpper[index], point3, point1);
+                    Math.Point point3 = edgesOfUpper[index] + normalOfUpper;
+                    Math.Point point4 = Math.Line.Project(edgesOfUpper[index], point3, point1);
                     line.E = point4;
                     c1.Add(line.S);
                     c2.Add(line.E);
@@ -535,13 +535,13 @@ namespace ValleLia.Primitives
             {
                 for (int index = 0; index < edgesOfLower.Count; ++index)
                 {
-                    Point endPoint = edgesOfUpper[index];
-                    Point point1 = (edgesOfLower[index] + endPoint) * 0.5;
-                    Point endPoint1 = edgesOfLower[index] + normalOfLower;
-                    Point point2 = Line.Project(edgesOfLower[index], endPoint1, point1);
+                    Math.Point endPoint = edgesOfUpper[index];
+                    Math.Point point1 = (edgesOfLower[index] + endPoint) * 0.5;
+                    Math.Point endPoint1 = edgesOfLower[index] + normalOfLower;
+                    Math.Point point2 = Math.Line.Project(edgesOfLower[index], endPoint1, point1);
                     line.S = point2;
-                    Point point3 = edgesOfUpper[index] + normalOfUpper;
-                    Point point4 = Line.Project(edgesOfUpper[index], point3, point1);
+                    Math.Point point3 = edgesOfUpper[index] + normalOfUpper;
+                    Math.Point point4 = Math.Line.Project(edgesOfUpper[index], point3, point1);
                     line.E = point4;
                     c1.Add(line.S);
                     c2.Add(line.E);
@@ -553,18 +553,18 @@ namespace ValleLia.Primitives
                 // is taken across that axis within its own plane, and points are measured along
                 // it.
                 double halfTan = System.Math.Tan(Angle.ToRadian(angle * 0.5));
-                Point crossNormal = Point.Cross(normalOfUpper, normalOfLower);
+                Math.Point crossNormal = Math.Point.Cross(normalOfUpper, normalOfLower);
                 crossNormal.Normalize();
-                Point directionOfLower = Point.Cross(normalOfLower, crossNormal);
+                Math.Point directionOfLower = Math.Point.Cross(normalOfLower, crossNormal);
                 int farIndexOfLower = 0;
                 double maxOfLower = 0.0;
                 // This finds the ring point farthest along directionOfLower, measured from point
                 // 0. Index 0 stays the choice unless some point lies further along.
                 for (int index2 = 1; index2 < edgesOfLower.Count; ++index2)
                 {
-                    Point point2 = edgesOfLower[0];
-                    Point point3 = edgesOfLower[index2] - point2;
-                    double distance = Point.Valvavan(directionOfLower, point3);
+                    Math.Point point2 = edgesOfLower[0];
+                    Math.Point point3 = edgesOfLower[index2] - point2;
+                    double distance = Math.Point.Valvavan(directionOfLower, point3);
                     if (distance > maxOfLower)
                     {
                         farIndexOfLower = index2;
@@ -576,23 +576,23 @@ namespace ValleLia.Primitives
                 // 90° with a point 4 behind, the shift is 4 × tan 45° = 4.
                 for (int index2 = 0; index2 < edgesOfLower.Count; ++index2)
                 {
-                    Point point2 = edgesOfLower[farIndexOfLower];
-                    Point point3 = edgesOfLower[index2] - point2;
-                    double distance = Point.Valvavan(directionOfLower, point3);
-                    Point point4 = edgesOfLower[index2];
-                    Point point5 = normalOfLower * (-distance * halfTan) + point4;
+                    Math.Point point2 = edgesOfLower[farIndexOfLower];
+                    Math.Point point3 = edgesOfLower[index2] - point2;
+                    double distance = Math.Point.Valvavan(directionOfLower, point3);
+                    Math.Point point4 = edgesOfLower[index2];
+                    Math.Point point5 = normalOfLower * (-distance * halfTan) + point4;
                     s.Add(point5);
                 }
-                Point directionOfUpper = Point.Cross(normalOfUpper, crossNormal);
+                Math.Point directionOfUpper = Math.Point.Cross(normalOfUpper, crossNormal);
                 int farIndexOfUpper = 0;
                 double maxOfUpper = 0.0;
                 // The same far-point search on the upper ring. The loop bound uses the lower
                 // count, so both rings must be the same size.
                 for (int index2 = 1; index2 < edgesOfLower.Count; ++index2)
                 {
-                    Point point2 = edgesOfUpper[0];
-                    Point point3 = edgesOfUpper[index2] - point2;
-                    double distance = Point.Valvavan(directionOfUpper, point3);
+                    Math.Point point2 = edgesOfUpper[0];
+                    Math.Point point3 = edgesOfUpper[index2] - point2;
+                    double distance = Math.Point.Valvavan(directionOfUpper, point3);
                     if (distance > maxOfUpper)
                     {
                         farIndexOfUpper = index2;
@@ -601,13 +601,13 @@ namespace ValleLia.Primitives
                 }
                 for (int index2 = 0; index2 < edgesOfLower.Count; ++index2)
                 {
-                    Point point2 = edgesOfUpper[farIndexOfUpper];
-                    Point point3 = edgesOfUpper[index2] - point2;
-                    double distance = Point.Valvavan(directionOfUpper, point3);
-                    Point point4 = edgesOfUpper[index2];
+                    Math.Point point2 = edgesOfUpper[farIndexOfUpper];
+                    Math.Point point3 = edgesOfUpper[index2] - point2;
+                    double distance = Math.Point.Valvavan(directionOfUpper, point3);
+                    Math.Point point4 = edgesOfUpper[index2];
                     // The upper points are shifted along the upper normal with the opposite sign
                     // to the lower ones.
-                    Point point5 = -normalOfUpper * (-distance * halfTan) + point4;
+                    Math.Point point5 = -normalOfUpper * (-distance * halfTan) + point4;
                     e.Add(point5);
                 }
                 double radian1 = Angle.ToRadian(angle);
@@ -619,27 +619,27 @@ namespace ValleLia.Primitives
                 double ratio = ((halfSin * 2.0 - sin) * 4.0 / 3.0 - (cos + 1.0 - halfCos * 2.0) * (cos * 4.0) / sin / 3.0) / System.Math.Tan(radian2);
                 for (int index2 = 0; index2 < edgesOfLower.Count; ++index2)
                 {
-                    Point endPoint1 = edgesOfUpper[index2] + normalOfUpper;
-                    Point endPoint2 = edgesOfUpper[index2];
-                    Point endPoint3 = edgesOfLower[index2] + normalOfLower;
-                    if (Line.GetCrossPoint(edgesOfLower[index2], endPoint3, endPoint2, endPoint1, ref line))
+                    Math.Point endPoint1 = edgesOfUpper[index2] + normalOfUpper;
+                    Math.Point endPoint2 = edgesOfUpper[index2];
+                    Math.Point endPoint3 = edgesOfLower[index2] + normalOfLower;
+                    if (Math.Line.GetCrossPoint(edgesOfLower[index2], endPoint3, endPoint2, endPoint1, ref line))
                     {
                         // The control points are placed from the shifted points s and e, not from
                         // the ring points. The ratio is the same as in GetCurveControlPoints.
-                        Point point2 = Line.Lerp(s[index2], line.S, ratio);
+                        Math.Point point2 = Math.Line.Lerp(s[index2], line.S, ratio);
                         line.S = point2;
-                        Point point3 = Line.Lerp(e[index2], line.E, ratio);
+                        Math.Point point3 = Math.Line.Lerp(e[index2], line.E, ratio);
                         line.E = point3;
                     }
                     else
                     {
-                        Point endPoint = e[index2];
-                        Point point2 = (s[index2] + endPoint) * 0.5;
-                        Point endPoint4 = edgesOfLower[index2] + normalOfLower;
-                        Point point5 = Line.Project(edgesOfLower[index2], endPoint4, point2);
+                        Math.Point endPoint = e[index2];
+                        Math.Point point2 = (s[index2] + endPoint) * 0.5;
+                        Math.Point endPoint4 = edgesOfLower[index2] + normalOfLower;
+                        Math.Point point5 = Math.Line.Project(edgesOfLower[index2], endPoint4, point2);
                         line.S = point5;
-                        Point point6 = edgesOfUpper[index2] + normalOfUpper;
-                        Point point7 = Line.Project(edgesOfUpper[index2], point6, point2);
+                        Math.Point point6 = edgesOfUpper[index2] + normalOfUpper;
+                        Math.Point point7 = Math.Line.Project(edgesOfUpper[index2], point6, point2);
                         line.E = point7;
                     }
                     c1.Add(line.S);
@@ -651,7 +651,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Builds the closed solid from the stored fields with no gap.
         /// </summary>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             return CreateMesh(divideSetting, this.ShapeOfLower, this.ShapeOfUpper, this.RoundOfLower, this.RoundOfUpper, this.StraightOfLower, this.StraightOfUpper, this.SolidType, 0.0);
         }
@@ -661,11 +661,11 @@ namespace ValleLia.Primitives
         /// rectangles outward by gap on every side and moves each cap out along its own normal. The
         /// copies made for hidden-line gap testing therefore enclose the solid.
         /// </summary>
-        public static Mesh CreateMesh(DivideSetting divideSetting, Rectangle shapeOfLower, Rectangle shapeOfUpper, double roundOfLower, double roundOfUpper, double straightOfLower, double straightOfUpper, SolidTypeFlag solidType, double gap)
+        public static Math.Mesh CreateMesh(DivideSetting divideSetting, Math.Rectangle shapeOfLower, Math.Rectangle shapeOfUpper, double roundOfLower, double roundOfUpper, double straightOfLower, double straightOfUpper, SolidTypeFlag solidType, double gap)
         {
             if (gap != 0.0)
             {
-                Point point3 = shapeOfLower.Normal * gap;
+                Math.Point point3 = shapeOfLower.Normal * gap;
                 // The lower cap moves against its normal and the upper cap along its normal, so
                 // the solid gets thicker at both ends. For example, a gap of 1 adds 2 to each
                 // width and height.
@@ -675,14 +675,14 @@ namespace ValleLia.Primitives
                 shapeOfLower.Height += doubleGap;
                 roundOfLower += gap;
                 straightOfLower += gap;
-                Point point5 = shapeOfUpper.Normal * gap;
+                Math.Point point5 = shapeOfUpper.Normal * gap;
                 shapeOfUpper.Center.op_AdditionAssignment(point5);
                 shapeOfUpper.Width += doubleGap;
                 shapeOfUpper.Height += doubleGap;
                 roundOfUpper += gap;
                 straightOfUpper += gap;
             }
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             // Negative radii are treated as square corners. A negative value would otherwise make
             // arcs that point inward.
             if (roundOfLower < 0.0)
@@ -718,7 +718,7 @@ namespace ValleLia.Primitives
             if (straightOfLower > 0.0)
             {
                 mesh.AddVertex(edgesOfLower);
-                Point point2 = shapeOfLower.Normal * straightOfLower;
+                Math.Point point2 = shapeOfLower.Normal * straightOfLower;
                 edgesOfLower.Move(point2);
             }
             PointArray edges2 = edgesOfUpper;
@@ -727,17 +727,17 @@ namespace ValleLia.Primitives
                 // The upper ring is cloned before it is moved. The unmoved original is still
                 // needed as the final ring.
                 edges2 = edgesOfUpper.Clone();
-                Point point2 = shapeOfUpper.Normal * -straightOfUpper;
+                Math.Point point2 = shapeOfUpper.Normal * -straightOfUpper;
                 edges2.Move(point2);
             }
-            Bezier bezier;
+            Math.Bezier bezier;
             if (solidType == SolidTypeFlag.Curve)
             {
                 mesh.AddVertex(edgesOfLower);
                 PointArray c1 = new PointArray(edgesOfLower.Count);
                 PointArray c2 = new PointArray(edgesOfLower.Count);
                 GetCurveControlPoints(edgesOfLower, shapeOfLower.Normal, edges2, shapeOfUpper.Normal, c1, c2);
-                bezier = new Bezier();
+                bezier = new Math.Bezier();
                 // Curve sides add 11 rings between the ends, at t = 1/12 through 11/12. With both
                 // end rings, that makes 13 rings for the side.
                 for (int index1 = 1; index1 < 12; ++index1)
@@ -768,7 +768,7 @@ namespace ValleLia.Primitives
                 {
                     mesh.AddVertex(startPoints);
                 }
-                bezier = new Bezier();
+                bezier = new Math.Bezier();
                 for (int index1 = 1; index1 < 12; ++index1)
                 {
                     for (int index2 = 0; index2 < edgesOfLower.Count; ++index2)
@@ -790,20 +790,20 @@ namespace ValleLia.Primitives
             else if (solidType == SolidTypeFlag.Corner)
             {
                 mesh.AddVertex(edgesOfLower);
-                Line line = new Line();
+                Math.Line line = new Math.Line();
                 for (int index = 0; index < edgesOfLower.Count; ++index)
                 {
                     // The corner ring is the middle of the nearest points between the two normal
                     // lines, so each side bends once. When the lines do not cross, it is the
                     // midpoint of the lower and upper points.
-                    Point endPoint1 = edges2[index] + shapeOfUpper.Normal;
-                    Point endPoint2 = edges2[index];
-                    Point endPoint3 = edgesOfLower[index] + shapeOfLower.Normal;
-                    if (!Line.GetCrossPoint(edgesOfLower[index], endPoint3, endPoint2, endPoint1, ref line))
+                    Math.Point endPoint1 = edges2[index] + shapeOfUpper.Normal;
+                    Math.Point endPoint2 = edges2[index];
+                    Math.Point endPoint3 = edgesOfLower[index] + shapeOfLower.Normal;
+                    if (!Math.Line.GetCrossPoint(edgesOfLower[index], endPoint3, endPoint2, endPoint1, ref line))
                     {
-                        Point lowerPoint = edgesOfLower[index];
+                        Math.Point lowerPoint = edgesOfLower[index];
                         line.S = lowerPoint;
-                        Point endPoint = edges2[index];
+                        Math.Point endPoint = edges2[index];
                         line.E = endPoint;
                     }
                     PointF pointF = (PointF)line.Middle;
@@ -861,9 +861,9 @@ namespace ValleLia.Primitives
         /// same ring layout as CreateMesh, but the divide count comes from the default setting
         /// rather than a DivideSetting.
         /// </summary>
-        public static Mesh CreateMeshSideFace(Rectangle shapeOfLower, Rectangle shapeOfUpper, double roundOfLower, double roundOfUpper, double straightOfLower, double straightOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, SolidTypeFlag solidType)
+        public static Math.Mesh CreateMeshSideFace(Math.Rectangle shapeOfLower, Math.Rectangle shapeOfUpper, double roundOfLower, double roundOfUpper, double straightOfLower, double straightOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, SolidTypeFlag solidType)
         {
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             if (roundOfLower < 0.0)
             {
                 roundOfLower = 0.0;
@@ -891,24 +891,24 @@ namespace ValleLia.Primitives
             if (straightOfLower > 0.0)
             {
                 mesh.AddVertex(edgesOfLower);
-                Point point2 = shapeOfLower.Normal * straightOfLower;
+                Math.Point point2 = shapeOfLower.Normal * straightOfLower;
                 edgesOfLower.Move(point2);
             }
             PointArray edges = edgesOfUpper;
             if (straightOfUpper > 0.0)
             {
                 edges = edgesOfUpper.Clone();
-                Point point2 = shapeOfUpper.Normal * -straightOfUpper;
+                Math.Point point2 = shapeOfUpper.Normal * -straightOfUpper;
                 edges.Move(point2);
             }
-            Bezier bezier;
+            Math.Bezier bezier;
             if (solidType == SolidTypeFlag.Curve)
             {
                 mesh.AddVertex(edgesOfLower);
                 PointArray c1 = new PointArray(edgesOfLower.Count);
                 PointArray c2 = new PointArray(edgesOfLower.Count);
                 GetCurveControlPoints(edgesOfLower, shapeOfLower.Normal, edges, shapeOfUpper.Normal, c1, c2);
-                bezier = new Bezier();
+                bezier = new Math.Bezier();
                 for (int index1 = 1; index1 < 12; ++index1)
                 {
                     for (int index2 = 0; index2 < edgesOfLower.Count; ++index2)
@@ -935,7 +935,7 @@ namespace ValleLia.Primitives
                 {
                     mesh.AddVertex(startPoints);
                 }
-                bezier = new Bezier();
+                bezier = new Math.Bezier();
                 for (int index1 = 1; index1 < 12; ++index1)
                 {
                     for (int index2 = 0; index2 < edgesOfLower.Count; ++index2)
@@ -957,17 +957,17 @@ namespace ValleLia.Primitives
             else if (solidType == SolidTypeFlag.Corner)
             {
                 mesh.AddVertex(edgesOfLower);
-                Line line = new Line();
+                Math.Line line = new Math.Line();
                 for (int index = 0; index < edgesOfLower.Count; ++index)
                 {
-                    Point endPoint1 = edges[index] + shapeOfUpper.Normal;
-                    Point endPoint2 = edges[index];
-                    Point endPoint3 = edgesOfLower[index] + shapeOfLower.Normal;
-                    if (!Line.GetCrossPoint(edgesOfLower[index], endPoint3, endPoint2, endPoint1, ref line))
+                    Math.Point endPoint1 = edges[index] + shapeOfUpper.Normal;
+                    Math.Point endPoint2 = edges[index];
+                    Math.Point endPoint3 = edgesOfLower[index] + shapeOfLower.Normal;
+                    if (!Math.Line.GetCrossPoint(edgesOfLower[index], endPoint3, endPoint2, endPoint1, ref line))
                     {
-                        Point lowerPoint = edgesOfLower[index];
+                        Math.Point lowerPoint = edgesOfLower[index];
                         line.S = lowerPoint;
-                        Point endPoint = edges[index];
+                        Math.Point endPoint = edges[index];
                         line.E = endPoint;
                     }
                     PointF pointF = (PointF)line.Middle;
@@ -992,8 +992,8 @@ namespace ValleLia.Primitives
                 short circleCount = (short)edgeCount;
                 for (int index = 0; index < loopCount; ++index)
                 {
-                    Mesh.FaceEdgeFlags faceEdgeFlags1 = (Mesh.FaceEdgeFlags)0;
-                    Mesh.FaceEdgeFlags faceEdgeFlags2 = (Mesh.FaceEdgeFlags)0;
+                    Math.Mesh.FaceEdgeFlags faceEdgeFlags1 = (Math.Mesh.FaceEdgeFlags)0;
+                    Math.Mesh.FaceEdgeFlags faceEdgeFlags2 = (Math.Mesh.FaceEdgeFlags)0;
                     // Flags are set only on the outer edge of the first and last loops. Which flag
                     // a cap edge gets depends on whether its cap faces the viewer, using the same
                     // Z tolerance as the outline drawing. A hidden cap gets no flag.
@@ -1001,22 +1001,22 @@ namespace ValleLia.Primitives
                     {
                         if (shapeOfLower.Normal.Z <= -0.001)
                         {
-                            faceEdgeFlags1 = (Mesh.FaceEdgeFlags)256;
+                            faceEdgeFlags1 = (Math.Mesh.FaceEdgeFlags)256;
                         }
                         else
                         {
-                            faceEdgeFlags1 = (Mesh.FaceEdgeFlags)1;
+                            faceEdgeFlags1 = (Math.Mesh.FaceEdgeFlags)1;
                         }
                     }
                     if (index == lastIndex && !hideShapeOfUpper)
                     {
                         if (shapeOfUpper.Normal.Z >= 0.001)
                         {
-                            faceEdgeFlags2 = (Mesh.FaceEdgeFlags)256;
+                            faceEdgeFlags2 = (Math.Mesh.FaceEdgeFlags)256;
                         }
                         else
                         {
-                            faceEdgeFlags2 = (Mesh.FaceEdgeFlags)1;
+                            faceEdgeFlags2 = (Math.Mesh.FaceEdgeFlags)1;
                         }
                     }
                     short i0 = (short)(index * edgeCount);
@@ -1031,17 +1031,17 @@ namespace ValleLia.Primitives
         /// four corner arcs are each divided and joined. Otherwise it returns only the four
         /// corners.
         /// </summary>
-        public static PointArray GetEdges(Rectangle shape, double round, int divCount)
+        public static PointArray GetEdges(Math.Rectangle shape, double round, int divCount)
         {
-            Point point;
+            Math.Point point;
             PointArray pointArray;
             if (divCount > 0)
             {
-                Arc edgeArc1 = shape.GetEdgeArc(0, round);
+                Math.Arc edgeArc1 = shape.GetEdgeArc(0, round);
                 pointArray = edgeArc1.Divide(divCount);
                 for (int index = 1; index < 4; ++index)
                 {
-                    Arc edgeArc2 = shape.GetEdgeArc(index, round);
+                    Math.Arc edgeArc2 = shape.GetEdgeArc(index, round);
                     pointArray.Add(edgeArc2.Divide(divCount));
                 }
             }
@@ -1220,9 +1220,9 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
         {
-            Mesh sideFaceMesh = null;
-            Rectangle shapeOfLower = this.ShapeOfLower;
-            Rectangle shapeOfUpper = this.ShapeOfUpper;
+            Math.Mesh sideFaceMesh = null;
+            Math.Rectangle shapeOfLower = this.ShapeOfLower;
+            Math.Rectangle shapeOfUpper = this.ShapeOfUpper;
             double roundOfLower = this.RoundOfLower;
             double roundOfUpper = this.RoundOfUpper;
             double straightOfLower = (double)this.StraightOfLower;
@@ -1370,8 +1370,8 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
         {
-            Rectangle shapeOfLower = this.ShapeOfLower;
-            Rectangle shapeOfUpper = this.ShapeOfUpper;
+            Math.Rectangle shapeOfLower = this.ShapeOfLower;
+            Math.Rectangle shapeOfUpper = this.ShapeOfUpper;
             double roundOfLower = this.RoundOfLower;
             double roundOfUpper = this.RoundOfUpper;
             double straightOfLower = (double)this.StraightOfLower;
@@ -1395,7 +1395,7 @@ namespace ValleLia.Primitives
             hiddenEntityItem.CrossLinePenColor = this.PenColor;
             hiddenEntityItem.CrossLinePenWidth = this.PenWidth;
             hiddenEntityItem.CrossLinePenPattern = this.PenPattern;
-            Mesh sideFaceMesh = (Mesh)null;
+            Math.Mesh sideFaceMesh = (Math.Mesh)null;
             // Lines are only added when this primitive takes part in hidden-line processing and
             // the entity has not finished it.
             if (!this.NoneShowPart && !this.HideShowPart && !this.HL_NoneHiddenLine && !hiddenEntity.FinishedHiddenLine)
@@ -1455,7 +1455,7 @@ namespace ValleLia.Primitives
             RoundedRectangleSolid.SolidTypeFlag solidType = (RoundedRectangleSolid.SolidTypeFlag)this.SolidType;
             // Back faces are removed and unused vertices purged, leaving only the faces toward the
             // viewer for hiding.
-            Mesh mesh1 = CreateMesh(Calc.DefaultDivideSetting, shapeOfLower, shapeOfUpper, roundOfLower, roundOfUpper, straightOfLower, straightOfUpper, solidType, 0.0);
+            Math.Mesh mesh1 = CreateMesh(Calc.DefaultDivideSetting, shapeOfLower, shapeOfUpper, roundOfLower, roundOfUpper, straightOfLower, straightOfUpper, solidType, 0.0);
             mesh1.DeleteBackFace();
             mesh1.PurgeVertex();
             if (!this.HL_NoneHideMesh)
@@ -1469,7 +1469,7 @@ namespace ValleLia.Primitives
                     if ((double)gap > 0.0)
                     {
                         RoundedRectangleSolid.SolidTypeFlag solidType2 = (RoundedRectangleSolid.SolidTypeFlag)this.SolidType;
-                        Mesh mesh2 = CreateMesh(Calc.DefaultDivideSetting, shapeOfLower, shapeOfUpper, roundOfLower, roundOfUpper, straightOfLower, straightOfUpper, solidType2, (double)gap);
+                        Math.Mesh mesh2 = CreateMesh(Calc.DefaultDivideSetting, shapeOfLower, shapeOfUpper, roundOfLower, roundOfUpper, straightOfLower, straightOfUpper, solidType2, (double)gap);
                         mesh2.DeleteBackFace();
                         mesh2.PurgeVertex();
                         hiddenEntityItem.GapHideMeshes.Add(mesh2);
@@ -1509,8 +1509,8 @@ namespace ValleLia.Primitives
             // That makes the solid a plain box of known depth.
             if (this.SolidType == 0 && this.ShapeOfLower.Normal.IsNear(this.ShapeOfUpper.Normal) && (this.ShapeOfLower.Vector.IsNear(this.ShapeOfUpper.Vector) && this.ShapeOfLower.Width == this.ShapeOfUpper.Width) && this.ShapeOfLower.Height == this.ShapeOfUpper.Height)
             {
-                Point sub = this.ShapeOfUpper.Center - this.ShapeOfLower.Center;
-                Point point1 = sub.UnitVector();
+                Math.Point sub = this.ShapeOfUpper.Center - this.ShapeOfLower.Center;
+                Math.Point point1 = sub.UnitVector();
                 if (this.ShapeOfLower.Normal.IsNear(point1))
                 {
                     ShadingMeasurePointInfo measurePointInfo = new ShadingMeasurePointInfo();
@@ -1543,7 +1543,7 @@ namespace ValleLia.Primitives
             PointArray edges2 = GetEdges(this.ShapeOfUpper, round2, divCount);
             if (!this.HideShapeOfLower)
             {
-                Point normalVertex = this.ShapeOfLower.Normal;
+                Math.Point normalVertex = this.ShapeOfLower.Normal;
                 // The lower cap uses the reversed normal and reversed point order, so its
                 // triangles face outward, away from the upper cap.
                 normalVertex.Reverse();
@@ -1551,7 +1551,7 @@ namespace ValleLia.Primitives
                 shadingItem.AddVertex(this.ShapeOfLower.Center, normalVertex);
                 for (int index = edges1.Count - 1; index >= 0; --index)
                 {
-                    Point vertex = edges1[index];
+                    Math.Point vertex = edges1[index];
                     shadingItem.AddVertex(vertex, normalVertex);
                 }
                 int startIndex = vertexCount + 1;
@@ -1578,70 +1578,70 @@ namespace ValleLia.Primitives
             int vertexCount1 = shadingItem.VertexCount;
             if (this.StraightOfLower > 0.0)
             {
-                Point normalVertex = Point.Empty;
+                Math.Point normalVertex = Math.Point.Empty;
                 shadingItem.AddVertex(edges1, normalVertex);
-                Point point1 = this.ShapeOfLower.Normal * this.StraightOfLower;
+                Math.Point point1 = this.ShapeOfLower.Normal * this.StraightOfLower;
                 edges1.Move(point1);
             }
             PointArray pointArray1 = edges2;
             if (this.StraightOfUpper > 0.0)
             {
                 pointArray1 = edges2.Clone();
-                Point point1 = this.ShapeOfUpper.Normal * -this.StraightOfUpper;
+                Math.Point point1 = this.ShapeOfUpper.Normal * -this.StraightOfUpper;
                 pointArray1.Move(point1);
             }
             SolidTypeFlag solidType = this.SolidType;
             if (solidType == SolidTypeFlag.Curve)
             {
-                Point normalVertex = Point.Empty;
+                Math.Point normalVertex = Math.Point.Empty;
                 shadingItem.AddVertex(edges1, normalVertex);
                 PointArray pointArray2 = new PointArray(edges1.Count);
                 PointArray pointArray3 = new PointArray(edges1.Count);
                 GetCurveControlPoints(edges1, this.ShapeOfLower.Normal, pointArray1, this.ShapeOfUpper.Normal, pointArray2, pointArray3);
-                Bezier bezier = new Bezier();
+                Math.Bezier bezier = new Math.Bezier();
                 for (int index1 = 1; index1 < 12; ++index1)
                 {
                     for (int index2 = 0; index2 < edges1.Count; ++index2)
                     {
-                        Point point1 = Point.Empty;
+                        Math.Point point1 = Math.Point.Empty;
                         bezier.S = edges1[index2];
                         bezier.E = pointArray1[index2];
                         bezier.C1 = pointArray2[index2];
                         bezier.C2 = pointArray3[index2];
-                        Point vertex = bezier.Lerp((double)index1 / 12.0);
+                        Math.Point vertex = bezier.Lerp((double)index1 / 12.0);
                         shadingItem.AddVertex(vertex, point1);
                     }
                 }
-                Point normalVertex1 = Point.Empty;
+                Math.Point normalVertex1 = Math.Point.Empty;
                 shadingItem.AddVertex(pointArray1, normalVertex1);
             }
             else if (solidType == SolidTypeFlag.Corner)
             {
-                Point normalVertex = Point.Empty;
+                Math.Point normalVertex = Math.Point.Empty;
                 shadingItem.AddVertex(edges1, normalVertex);
-                Line line = new Line();
+                Math.Line line = new Math.Line();
                 for (int index = 0; index < edges1.Count; ++index)
                 {
-                    Point point1 = pointArray1[index] + this.ShapeOfUpper.Normal;
-                    Point endPoint1 = pointArray1[index];
-                    Point point2 = edges1[index] + this.ShapeOfLower.Normal;
-                    if (!Line.GetCrossPoint(edges1[index], point2, endPoint1, point1, ref line))
+                    Math.Point point1 = pointArray1[index] + this.ShapeOfUpper.Normal;
+                    Math.Point endPoint1 = pointArray1[index];
+                    Math.Point point2 = edges1[index] + this.ShapeOfLower.Normal;
+                    if (!Math.Line.GetCrossPoint(edges1[index], point2, endPoint1, point1, ref line))
                     {
-                        Point endPoint2 = edges1[index];
+                        Math.Point endPoint2 = edges1[index];
                         line.S = endPoint2;
-                        Point endPoint3 = pointArray1[index];
+                        Math.Point endPoint3 = pointArray1[index];
                         line.E = endPoint3;
                     }
-                    Point normalVertex1 = Point.Empty;
-                    Point point3 = line.Middle;
+                    Math.Point normalVertex1 = Math.Point.Empty;
+                    Math.Point point3 = line.Middle;
                     shadingItem.AddVertex(point3, normalVertex1);
                 }
-                Point normalVertex2 = Point.Empty;
+                Math.Point normalVertex2 = Math.Point.Empty;
                 shadingItem.AddVertex(pointArray1, normalVertex2);
             }
             else if (solidType == SolidTypeFlag.InCurve)
             {
-                Point normalVertex = Point.Empty;
+                Math.Point normalVertex = Math.Point.Empty;
                 shadingItem.AddVertex(edges1, normalVertex);
                 PointArray pointArray2 = new PointArray(edges1.Count);
                 PointArray pointArray3 = new PointArray(edges1.Count);
@@ -1650,41 +1650,41 @@ namespace ValleLia.Primitives
                 GetInCurveControlPoints(edges1, this.ShapeOfLower.Normal, pointArray1, this.ShapeOfUpper.Normal, pointArray4, pointArray5, pointArray2, pointArray3);
                 if (pointArray4.Count > 0)
                 {
-                    Point normalVertex1 = Point.Empty;
+                    Math.Point normalVertex1 = Math.Point.Empty;
                     shadingItem.AddVertex(pointArray4, normalVertex1);
                 }
-                Bezier bezier = new Bezier();
+                Math.Bezier bezier = new Math.Bezier();
                 for (int index1 = 1; index1 < 12; ++index1)
                 {
                     for (int index2 = 0; index2 < edges1.Count; ++index2)
                     {
-                        Point point1 = Point.Empty;
+                        Math.Point point1 = Math.Point.Empty;
                         bezier.S = pointArray4[index2];
                         bezier.E = pointArray5[index2];
                         bezier.C1 = pointArray2[index2];
                         bezier.C2 = pointArray3[index2];
-                        Point vertex = bezier.Lerp((double)index1 / 12.0);
+                        Math.Point vertex = bezier.Lerp((double)index1 / 12.0);
                         shadingItem.AddVertex(vertex, point1);
                     }
                 }
                 if (pointArray5.Count > 0)
                 {
-                    Point normalVertex1 = Point.Empty;
+                    Math.Point normalVertex1 = Math.Point.Empty;
                     shadingItem.AddVertex(pointArray5, normalVertex1);
                 }
-                Point normalVertex2 = Point.Empty;
+                Math.Point normalVertex2 = Math.Point.Empty;
                 shadingItem.AddVertex(pointArray1, normalVertex2);
             }
             else
             {
-                Point normalVertex = Point.Empty;
+                Math.Point normalVertex = Math.Point.Empty;
                 shadingItem.AddVertex(edges1, normalVertex);
-                Point normalVertex1 = Point.Empty;
+                Math.Point normalVertex1 = Math.Point.Empty;
                 shadingItem.AddVertex(pointArray1, normalVertex1);
             }
             if (this.StraightOfUpper > 0.0)
             {
-                Point normalVertex = Point.Empty;
+                Math.Point normalVertex = Math.Point.Empty;
                 shadingItem.AddVertex(edges2, normalVertex);
             }
             int count = edges1.Count;
@@ -1713,11 +1713,11 @@ namespace ValleLia.Primitives
         /// </summary>
         public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, EnvelopeData envelopeData)
         {
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
             PointArray edgesOfLower = null;
             PointArray edges = null;
             PrimitiveList re = new PrimitiveList();
-            if (explode2DSettings.Range.Contains3D(this.GetBoundingBox()) == (Rectangle.ContainsRes)2)
+            if (explode2DSettings.Range.Contains3D(this.GetBoundingBox()) == (Math.Rectangle.ContainsRes)2)
             {
                 return re;
             }
@@ -1745,8 +1745,8 @@ namespace ValleLia.Primitives
                 primitiveCreator.PenColor = this.PenColor;
                 primitiveCreator.PenWidth = this.PenWidth;
                 primitiveCreator.PenPattern = this.PenPattern;
-                Rectangle shapeOfUpper = this.ShapeOfUpper;
-                Rectangle shapeOfLower = this.ShapeOfLower;
+                Math.Rectangle shapeOfUpper = this.ShapeOfUpper;
+                Math.Rectangle shapeOfLower = this.ShapeOfLower;
                 this.AddDrawItemToByMesh((IAddDrawItem)primitiveCreator, (IAddDrawItem)null, shapeOfLower, shapeOfUpper, this.RoundOfLower, this.RoundOfUpper, (double)this.StraightOfLower, (double)this.StraightOfUpper, this.HideShapeOfLower, this.HideShapeOfUpper, this.SolidType, ref sideFaceMesh);
                 foreach (Primitive primitive in primitiveCreator.List)
                 {
@@ -1804,8 +1804,8 @@ namespace ValleLia.Primitives
                 primitiveCreator.PenColor = this.PenColor;
                 primitiveCreator.AlphaPaint = this.AlphaPaint;
                 primitiveCreator.AlwaysPaint = this.AlwaysPaint;
-                Rectangle shapeOfUpper = this.ShapeOfUpper;
-                Rectangle shapeOfLower = this.ShapeOfLower;
+                Math.Rectangle shapeOfUpper = this.ShapeOfUpper;
+                Math.Rectangle shapeOfLower = this.ShapeOfLower;
                 if (!this.HideShapeOfLower && shapeOfLower.Normal.Z <= -0.001)
                 {
                     if (edgesOfLower == null)
@@ -1840,39 +1840,39 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface)
         {
-            Point point5 =  default(Point);
-            Point point6 = default(Point);
+            Math.Point point5 =  default(Math.Point);
+            Math.Point point6 = default(Math.Point);
             point5 = this.ShapeOfLower.Vector;
             point6 = this.ShapeOfLower.YVector;
-            Point sub3 = point5 * (this.ShapeOfLower.Width * 0.5);
-            Point point1 = this.ShapeOfLower.Center - sub3;
+            Math.Point sub3 = point5 * (this.ShapeOfLower.Width * 0.5);
+            Math.Point point1 = this.ShapeOfLower.Center - sub3;
             searchPoints.AddPrimitivePoint(point1, drawingSurface);
-            Point add3 = point5 * (this.ShapeOfLower.Width * 0.5);
-            Point point2 = this.ShapeOfLower.Center + add3;
+            Math.Point add3 = point5 * (this.ShapeOfLower.Width * 0.5);
+            Math.Point point2 = this.ShapeOfLower.Center + add3;
             searchPoints.AddPrimitivePoint(point2, drawingSurface);
-            Point sub4 = point6 * (this.ShapeOfLower.Height * 0.5);
-            Point point3 = this.ShapeOfLower.Center - sub4;
+            Math.Point sub4 = point6 * (this.ShapeOfLower.Height * 0.5);
+            Math.Point point3 = this.ShapeOfLower.Center - sub4;
             searchPoints.AddPrimitivePoint(point3, drawingSurface);
-            Point add4 = point6 * (this.ShapeOfLower.Height * 0.5);
-            Point point4 = this.ShapeOfLower.Center + add4;
+            Math.Point add4 = point6 * (this.ShapeOfLower.Height * 0.5);
+            Math.Point point4 = this.ShapeOfLower.Center + add4;
             searchPoints.AddPrimitivePoint(point4, drawingSurface);
             point5 = this.ShapeOfUpper.Vector;
             point6 = this.ShapeOfUpper.YVector;
-            Point sub5 = point5 * (this.ShapeOfUpper.Width * 0.5);
-            Point point7 = this.ShapeOfUpper.Center - sub5;
+            Math.Point sub5 = point5 * (this.ShapeOfUpper.Width * 0.5);
+            Math.Point point7 = this.ShapeOfUpper.Center - sub5;
             searchPoints.AddPrimitivePoint(point7, drawingSurface);
-            Point add5 = point5 * (this.ShapeOfUpper.Width * 0.5);
-            Point point8 = this.ShapeOfUpper.Center + add5;
+            Math.Point add5 = point5 * (this.ShapeOfUpper.Width * 0.5);
+            Math.Point point8 = this.ShapeOfUpper.Center + add5;
             searchPoints.AddPrimitivePoint(point8, drawingSurface);
-            Point sub6 = point6 * (this.ShapeOfUpper.Height * 0.5);
-            Point point9 = this.ShapeOfUpper.Center - sub6;
+            Math.Point sub6 = point6 * (this.ShapeOfUpper.Height * 0.5);
+            Math.Point point9 = this.ShapeOfUpper.Center - sub6;
             searchPoints.AddPrimitivePoint(point9, drawingSurface);
-            Point add6 = point6 * (this.ShapeOfUpper.Height * 0.5);
-            Point point10 = this.ShapeOfUpper.Center + add6;
+            Math.Point add6 = point6 * (this.ShapeOfUpper.Height * 0.5);
+            Math.Point point10 = this.ShapeOfUpper.Center + add6;
             searchPoints.AddPrimitivePoint(point10, drawingSurface);
         }
 
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             this.ShapeOfLower.Move(vector);
             this.ShapeOfUpper.Move(vector);
@@ -1915,11 +1915,11 @@ namespace ValleLia.Primitives
             PointArray pointArray3 = new PointArray();
             for (int index = 0; index < 4; ++index)
             {
-                Point point = this.ShapeOfLower.get_Edge(index) * matrix;
+                Math.Point point = this.ShapeOfLower.get_Edge(index) * matrix;
                 pointArray1.AddXSort(point);
                 pointArray2.AddYSort(point);
                 pointArray3.AddZSort(point);
-                Point endPoint2 = this.ShapeOfUpper.get_Edge(index) * matrix;
+                Math.Point endPoint2 = this.ShapeOfUpper.get_Edge(index) * matrix;
                 pointArray1.AddXSort(endPoint2);
                 pointArray2.AddYSort(endPoint2);
                 pointArray3.AddZSort(endPoint2);
@@ -1929,17 +1929,17 @@ namespace ValleLia.Primitives
             // points are added to the depth range only; their X and Y are not used.
             if (solidType == SolidTypeFlag.Corner || solidType == SolidTypeFlag.Curve || solidType == SolidTypeFlag.InCurve)
             {
-                Line line = new Line();
+                Math.Line line = new Math.Line();
                 for (int index = 0; index < 4; ++index)
                 {
-                    Point endPoint1 = this.ShapeOfUpper.get_Edge(index) + this.ShapeOfUpper.Normal;
-                    Point endPoint2 = this.ShapeOfUpper.get_Edge(index);
-                    Point endPoint3 = this.ShapeOfLower.get_Edge(index) + this.ShapeOfLower.Normal;
-                    if (Line.GetCrossPoint(this.ShapeOfLower.get_Edge(index), endPoint3, endPoint2, endPoint1, ref line))
+                    Math.Point endPoint1 = this.ShapeOfUpper.get_Edge(index) + this.ShapeOfUpper.Normal;
+                    Math.Point endPoint2 = this.ShapeOfUpper.get_Edge(index);
+                    Math.Point endPoint3 = this.ShapeOfLower.get_Edge(index) + this.ShapeOfLower.Normal;
+                    if (Math.Line.GetCrossPoint(this.ShapeOfLower.get_Edge(index), endPoint3, endPoint2, endPoint1, ref line))
                     {
-                        Point add = line.S * matrix;
+                        Math.Point add = line.S * matrix;
                         pointArray3.AddZSort(add);
-                        Point sub = line.E * matrix;
+                        Math.Point sub = line.E * matrix;
                         pointArray3.AddZSort(sub);
                     }
                 }
@@ -1948,35 +1948,35 @@ namespace ValleLia.Primitives
             box.Normal = this.ShapeOfLower.Normal;
             box.Vector = this.ShapeOfLower.Vector;
 
-            Point point1 = pointArray1[0];
-            Point point2 = pointArray1[pointArray1.Count - 1];
+            Math.Point point1 = pointArray1[0];
+            Math.Point point2 = pointArray1[pointArray1.Count - 1];
             box.Width = System.Math.Abs(point1.X - point2.X);
-            Point point3 = pointArray2[0];
-            Point point4 = pointArray2[pointArray2.Count - 1];
+            Math.Point point3 = pointArray2[0];
+            Math.Point point4 = pointArray2[pointArray2.Count - 1];
             box.Height = System.Math.Abs(point3.Y - point4.Y);
-            Point point5 = pointArray3[0];
-            Point point6 = pointArray3[pointArray3.Count - 1];
+            Math.Point point5 = pointArray3[0];
+            Math.Point point6 = pointArray3[pointArray3.Count - 1];
             box.Depth = System.Math.Abs(point5.Z - point6.Z);
             // The center starts at corner 3 of the lower rectangle. It is moved to the lowest Z,
             // then by half of each offset from that corner to the X and Y extremes, which lands it
             // midway between them.
-            Point point7 = this.ShapeOfLower.get_Edge(3);
+            Math.Point point7 = this.ShapeOfLower.get_Edge(3);
             box.Center = point7;
-            Point point8 = box.Center * matrix;
-            Point point9 = pointArray3[0];
-            Point point10 = this.ShapeOfLower.Normal * (point9.Z - point8.Z);
+            Math.Point point8 = box.Center * matrix;
+            Math.Point point9 = pointArray3[0];
+            Math.Point point10 = this.ShapeOfLower.Normal * (point9.Z - point8.Z);
             box.Center.op_AdditionAssignment(point10);
-            Point point11 = pointArray1[0];
-            Point numeric1 = this.ShapeOfLower.Vector * ((point11.X - point8.X) * 0.5);
+            Math.Point point11 = pointArray1[0];
+            Math.Point numeric1 = this.ShapeOfLower.Vector * ((point11.X - point8.X) * 0.5);
             box.Center.op_AdditionAssignment(numeric1);
-            Point point12 = pointArray1[pointArray1.Count - 1];
-            Point numeric2 = this.ShapeOfLower.Vector * ((point12.X - point8.X) * 0.5);
+            Math.Point point12 = pointArray1[pointArray1.Count - 1];
+            Math.Point numeric2 = this.ShapeOfLower.Vector * ((point12.X - point8.X) * 0.5);
             box.Center.op_AdditionAssignment(numeric2);
-            Point point13 = pointArray2[0];
-            Point numeric3 = this.ShapeOfLower.YVector * ((point13.Y - point8.Y) * 0.5);
+            Math.Point point13 = pointArray2[0];
+            Math.Point numeric3 = this.ShapeOfLower.YVector * ((point13.Y - point8.Y) * 0.5);
             box.Center.op_AdditionAssignment(numeric3);
-            Point point14 = pointArray2[pointArray2.Count - 1];
-            Point numeric4 = this.ShapeOfLower.YVector * ((point14.Y - point8.Y) * 0.5);
+            Math.Point point14 = pointArray2[pointArray2.Count - 1];
+            Math.Point numeric4 = this.ShapeOfLower.YVector * ((point14.Y - point8.Y) * 0.5);
             box.Center.op_AdditionAssignment(numeric4);
             return box;
         }
@@ -1992,16 +1992,16 @@ namespace ValleLia.Primitives
             parameter.SetValue<uint>(targetName + "CGColor", this.CGColor);
             parameter.SetValue<bool>(targetName + "HideShapeOfLower", this.HideShapeOfLower);
             parameter.SetValue<bool>(targetName + "HideShapeOfUpper", this.HideShapeOfUpper);
-            parameter.SetValue<Point>(targetName + "Center", this.ShapeOfLower.Center);
-            parameter.SetValue<Point>(targetName + "Normal", this.ShapeOfLower.Normal);
-            parameter.SetValue<Point>(targetName + "Vector", this.ShapeOfLower.Vector);
+            parameter.SetValue<Math.Point>(targetName + "Center", this.ShapeOfLower.Center);
+            parameter.SetValue<Math.Point>(targetName + "Normal", this.ShapeOfLower.Normal);
+            parameter.SetValue<Math.Point>(targetName + "Vector", this.ShapeOfLower.Vector);
             double width1 = this.ShapeOfLower.Width;
             parameter.SetValue<double>(targetName + "Width", width1);
             double width2 = this.ShapeOfLower.Height;
             parameter.SetValue<double>(targetName + "Height", width2);
-            parameter.SetValue<Point>(targetName + "CenterOfUpper", this.ShapeOfUpper.Center);
-            parameter.SetValue<Point>(targetName + "NormalOfUpper", this.ShapeOfUpper.Normal);
-            parameter.SetValue<Point>(targetName + "VectorOfUpper", this.ShapeOfUpper.Vector);
+            parameter.SetValue<Math.Point>(targetName + "CenterOfUpper", this.ShapeOfUpper.Center);
+            parameter.SetValue<Math.Point>(targetName + "NormalOfUpper", this.ShapeOfUpper.Normal);
+            parameter.SetValue<Math.Point>(targetName + "VectorOfUpper", this.ShapeOfUpper.Vector);
             double width3 = this.ShapeOfUpper.Width;
             parameter.SetValue<double>(targetName + "WidthOfUpper", width3);
             double width4 = this.ShapeOfUpper.Height;
@@ -2040,14 +2040,14 @@ namespace ValleLia.Primitives
             parameter.GetValue<uint>(targetName + "CGColor", ref this.CGColor);
             parameter.GetValue<bool>(targetName + "HideShapeOfLower", ref this.HideShapeOfLower);
             parameter.GetValue<bool>(targetName + "HideShapeOfUpper", ref this.HideShapeOfUpper);
-            parameter.GetValue<Point>(targetName + "Center", ref this.ShapeOfLower.Center);
-            parameter.GetValue<Point>(targetName + "Normal", ref this.ShapeOfLower.Normal);
-            parameter.GetValue<Point>(targetName + "Vector", ref this.ShapeOfLower.Vector);
+            parameter.GetValue<Math.Point>(targetName + "Center", ref this.ShapeOfLower.Center);
+            parameter.GetValue<Math.Point>(targetName + "Normal", ref this.ShapeOfLower.Normal);
+            parameter.GetValue<Math.Point>(targetName + "Vector", ref this.ShapeOfLower.Vector);
             parameter.GetValue<double>(targetName + "Width", ref this.ShapeOfLower.Width);
             parameter.GetValue<double>(targetName + "Height", ref this.ShapeOfLower.Height);
-            parameter.GetValue<Point>(targetName + "CenterOfUpper", ref this.ShapeOfUpper.Center);
-            parameter.GetValue<Point>(targetName + "NormalOfUpper", ref this.ShapeOfUpper.Normal);
-            parameter.GetValue<Point>(targetName + "VectorOfUpper", ref this.ShapeOfUpper.Vector);
+            parameter.GetValue<Math.Point>(targetName + "CenterOfUpper", ref this.ShapeOfUpper.Center);
+            parameter.GetValue<Math.Point>(targetName + "NormalOfUpper", ref this.ShapeOfUpper.Normal);
+            parameter.GetValue<Math.Point>(targetName + "VectorOfUpper", ref this.ShapeOfUpper.Vector);
             parameter.GetValue<double>(targetName + "WidthOfUpper", ref this.ShapeOfUpper.Width);
             parameter.GetValue<double>(targetName + "HeightOfUpper", ref this.ShapeOfUpper.Height);
             // The radii go through the checked setters, so they are clamped against the widths and
@@ -2075,17 +2075,17 @@ namespace ValleLia.Primitives
 
         public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
         {
-            parameter.SetValue<Point>(targetName + "Center", this.ShapeOfLower.Center);
-            parameter.SetValue<Point>(targetName + "CenterOfUpper", this.ShapeOfUpper.Center);
+            parameter.SetValue<Math.Point>(targetName + "Center", this.ShapeOfLower.Center);
+            parameter.SetValue<Math.Point>(targetName + "CenterOfUpper", this.ShapeOfUpper.Center);
         }
 
         /// <summary>
         /// Offers only the parameters that belong to whichever rectangle axis is nearest to the
         /// requested axis. Z covers depth and both straight lengths.
         /// </summary>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
-            Point[] vectors = new Point[3]
+            Math.Point[] vectors = new Math.Point[3]
             {
                 this.ShapeOfLower.Vector,
                 this.ShapeOfLower.YVector,
@@ -2208,7 +2208,7 @@ namespace ValleLia.Primitives
             return true;
         }
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return this.ShapeOfLower.Center;
         }

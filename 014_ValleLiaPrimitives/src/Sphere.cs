@@ -32,12 +32,12 @@ namespace ValleLia.Primitives
 		/// <param name="shape">円</param>
 		/// <param name="gap">円の半径に gap を加算した円から計算する（負の場合は減算）</param>
 		/// <returns>球体のメッシュ</returns>
-		public static Mesh CreateMeshHalf(Math.Circle shape,double gap)
+		public static Math.Mesh CreateMeshHalf(Math.Circle shape,double gap)
 		{
 			return CreateMeshProc(Calc.DefaultDivideSetting,shape,gap,true);
 		}
 
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
 			return CreateMeshProc(divideSetting,Shape,0,false);
 		}
@@ -48,7 +48,7 @@ namespace ValleLia.Primitives
 		/// <param name="shape">円</param>
 		/// <param name="gap">円の半径に gap を加算した円データから計算する（負の場合は減算）</param>
 		/// <returns>球体のメッシュ</returns>
-		public static Mesh CreateMesh(Math.Circle shape,double gap)
+		public static Math.Mesh CreateMesh(Math.Circle shape,double gap)
 		{
 			return CreateMeshProc(Calc.DefaultDivideSetting,shape,gap,false);
 		}
@@ -58,7 +58,7 @@ namespace ValleLia.Primitives
 		/// equator (half) up to the pole at Center + Normal*radius. Each row holds exactly vcount
 		/// vertices, so row r starts at index r*vcount.
 		/// </summary>
-		private static Mesh CreateMeshProc(DivideSetting divideSetting,Math.Circle shape,double gap,bool isHalf)
+		private static Math.Mesh CreateMeshProc(DivideSetting divideSetting,Math.Circle shape,double gap,bool isHalf)
 		{
 			// gap が 0 以外の場合は shape の半径に加える
 			if (gap != 0) {
@@ -71,8 +71,8 @@ namespace ValleLia.Primitives
 			// gives 9 rows for a full sphere or 5 rows (k = 0..4) for a half.
 			int		count = Calc.GetDivideCount(divideSetting,90,radius) + 1;
 			int		vcount = Calc.GetDivideCount(divideSetting,360,radius);
-			Point	normalVector = shape.Normal * radius;
-			Mesh	mesh = new Mesh();
+			Math.Point	normalVector = shape.Normal * radius;
+			Math.Mesh	mesh = new Math.Mesh();
 			// A half mesh starts at k = 0, the equator, so it covers only the +Normal hemisphere.
 			int		start = (isHalf) ? 0 : (-count);
 		
@@ -92,11 +92,11 @@ namespace ValleLia.Primitives
 						if (0 < vcount) {
 							for (i = 1; i <= vcount; i++) {
 								if (k == (-count)) {
-									Point	point = shape.Center - normalVector;
+									Math.Point	point = shape.Center - normalVector;
 									vertices.Add(point);
 								}
 								else {
-									Point	point = shape.Center + normalVector;
+									Math.Point	point = shape.Center + normalVector;
 									vertices.Add(point);
 								}
 							}
@@ -107,7 +107,7 @@ namespace ValleLia.Primitives
 						// centre along Normal, and its cosine gives the ring radius.
 						double	a = Angle.ToRadian((90d / (double)count) * k);
 						double	scale = System.Math.Cos(a) * radius;
-						Point	vector = normalVector * System.Math.Sin(a);
+						Math.Point	vector = normalVector * System.Math.Sin(a);
 						Math.Circle	ring = shape;
 						ring.Radius = scale;
 						ring.Center += vector;
@@ -234,9 +234,9 @@ namespace ValleLia.Primitives
 					shape *= drawingSurface.TransformScale;
 				}
 			
-				Point	z = Point.ZVector;
+				Math.Point	z = Math.Point.ZVector;
 				shape.Normal = z;
-				Point	x = Point.XVector;
+				Math.Point	x = Math.Point.XVector;
 				shape.Vector = x;
 			}
 		
@@ -301,9 +301,9 @@ namespace ValleLia.Primitives
 					shape *= drawingSurface.TransformScale;
 				}
 			
-				Point	z = Point.ZVector;
+				Math.Point	z = Math.Point.ZVector;
 				shape.Normal = z;
-				Point	x = Point.XVector;
+				Math.Point	x = Math.Point.XVector;
 				shape.Vector = x;
 			}
 		
@@ -318,7 +318,7 @@ namespace ValleLia.Primitives
 				Math.Circle	c = shape;
 				// Back faces are removed and unused vertices are purged. The same mesh instance is
 				// then shared by every mesh list below.
-				Mesh	mesh = CreateMeshProc(Calc.DefaultDivideSetting,c,0,true);
+				Math.Mesh	mesh = CreateMeshProc(Calc.DefaultDivideSetting,c,0,true);
 				mesh.DeleteBackFace();
 				mesh.PurgeVertex();
 				{
@@ -359,7 +359,7 @@ namespace ValleLia.Primitives
 							// the gap is positive.
 							if (gap > 0) {
 								Math.Circle	newShape = shape;
-								Mesh	gapMesh = CreateMeshProc(Calc.DefaultDivideSetting,newShape,gap,true);
+								Math.Mesh	gapMesh = CreateMeshProc(Calc.DefaultDivideSetting,newShape,gap,true);
 								gapMesh.DeleteBackFace();
 								gapMesh.PurgeVertex();
                                 item.GapHideMeshes.Add(gapMesh);
@@ -399,13 +399,13 @@ namespace ValleLia.Primitives
 		
 					item.AlphaType = ShadingAlphaType;
 					Math.Circle	shape = Shape;
-					Point		basePoint = shape.Center;
+					Math.Point		basePoint = shape.Center;
 					Double		radius = shape.Radius;
 					// There is no +1 here, unlike CreateMeshProc. The rows run a =
 					// -hcount..hcount, giving 2*hcount+1 rows of vcount vertices each.
 					int		hcount = Calc.GetDivideCount(Application.ShadingSettings.DivideSetting,90,radius);
 					int		vcount = Calc.GetDivideCount(Application.ShadingSettings.DivideSetting,360,radius);
-					Point		newVector = shape.Normal * radius;
+					Math.Point		newVector = shape.Normal * radius;
 					
 					int aTo = (-hcount);
 					a = aTo;
@@ -417,7 +417,7 @@ namespace ValleLia.Primitives
 							if (a != aTo && a != hcount) {
 								double	b = Angle.ToRadian((90d / (double)hcount) * a);
 								double	scale = System.Math.Cos(b) * radius;
-								Point	vector = newVector * System.Math.Sin(b);
+								Math.Point	vector = newVector * System.Math.Sin(b);
 								Math.Circle	ring = shape;
 								ring.Radius = scale;
 								ring.Center += vector;
@@ -435,15 +435,15 @@ namespace ValleLia.Primitives
 									int	count = vcount;
 									do {
 										if (a == aTo) {
-											Point	vertex1 = basePoint - newVector;
-											Point	vertex = basePoint - newVector - basePoint;
-											Point	nv1 = vertex.UnitVector();
+											Math.Point	vertex1 = basePoint - newVector;
+											Math.Point	vertex = basePoint - newVector - basePoint;
+											Math.Point	nv1 = vertex.UnitVector();
 											item.AddVertex(vertex1,nv1);
 										}
 										else {
-											Point	vertex1 = basePoint + newVector;
-											Point	vertex = basePoint + newVector - basePoint;
-											Point	nv1 = vertex.UnitVector();
+											Math.Point	vertex1 = basePoint + newVector;
+											Math.Point	vertex = basePoint + newVector - basePoint;
+											Math.Point	nv1 = vertex.UnitVector();
 											item.AddVertex(vertex1,nv1);
 										}
 										count = count - 1;
@@ -495,9 +495,9 @@ namespace ValleLia.Primitives
 						circle.AlwaysPaint = false;
 						circle.Shape.Center = Shape.Center;
 						circle.Shape.Radius = Shape.Radius;
-						Point	x = Point.XVector;
+						Math.Point	x = Math.Point.XVector;
 						circle.Shape.Vector = x;
-						Point	z = Point.ZVector;
+						Math.Point	z = Math.Point.ZVector;
 						circle.Shape.Normal = z;
 						circle.HL_NoneHiddenLine = HL_NoneHiddenLine;
 						list.AddRange(circle.Explode2D(explode2DSettings, null));
@@ -520,9 +520,9 @@ namespace ValleLia.Primitives
 								circle.AlwaysPaint = AlwaysPaint;
 								circle.Shape.Center = Shape.Center;
 								circle.Shape.Radius = Shape.Radius;
-								Point	x = Point.XVector;
+								Math.Point	x = Math.Point.XVector;
 								circle.Shape.Vector = x;
-								Point	z = Point.ZVector;
+								Math.Point	z = Math.Point.ZVector;
 								circle.Shape.Normal = z;
 								list.AddRange(circle.Explode2D(explode2DSettings, null));
 							}
@@ -534,9 +534,9 @@ namespace ValleLia.Primitives
 								Math.Circle	circle = new Math.Circle();
 								circle.Center = Shape.Center;
 								circle.Radius = Shape.Radius;
-								Point	x = Point.XVector;
+								Math.Point	x = Math.Point.XVector;
 								circle.Vector = x;
-								Point	z = Point.ZVector;
+								Math.Point	z = Math.Point.ZVector;
 								circle.Normal = z;
 								creator.AddPaint(circle);
 								foreach (Primitive primitive in creator.List) {
@@ -557,30 +557,30 @@ namespace ValleLia.Primitives
         public override void AddSearchPoints(SearchPoints searchPoints, Drawing.IDrawingSurface drawingSurface)
         {
 			{
-				Point	v = Shape.Normal * Shape.Radius;
-				Point	point = Shape.Center - v;
+				Math.Point	v = Shape.Normal * Shape.Radius;
+				Math.Point	point = Shape.Center - v;
 				searchPoints.AddPrimitivePoint(point,drawingSurface);
-				Point	v1 = Shape.Normal * Shape.Radius;
+				Math.Point	v1 = Shape.Normal * Shape.Radius;
 				searchPoints.AddPrimitivePoint(Shape.Center + v1,drawingSurface);
 			}
 			{
 				int	i;
 				for (i = 0; i < 4; i++) {
-					Point	point = Shape.get_Edge(i);
+					Math.Point	point = Shape.get_Edge(i);
 					searchPoints.AddPrimitivePoint(point,drawingSurface);
 				}
 			}
 			{
 				int	i;
 				for (i = 0; i < 4; i++) {
-					Point	point = Shape.GetPointInCircumference(i * 90 + 45);
+					Math.Point	point = Shape.GetPointInCircumference(i * 90 + 45);
 					searchPoints.AddPrimitivePoint(point,drawingSurface);
 				}
 			}
 			searchPoints.AddPrimitivePoint(Shape.Center,drawingSurface);
 		}
 
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
 			Shape.Move(vector);
 		}
@@ -609,12 +609,12 @@ namespace ValleLia.Primitives
 				box.Width = width;
 				box.Height = width;
 				box.Depth = width;
-				Point	v = Shape.Normal * radius;
-				Point	center = Shape.Center - v;
+				Math.Point	v = Shape.Normal * radius;
+				Math.Point	center = Shape.Center - v;
 				box.Center = center;
-				Point	normal = Shape.Normal;
+				Math.Point	normal = Shape.Normal;
 				box.Normal = normal;
-				Point	vector = Shape.Vector;
+				Math.Point	vector = Shape.Vector;
 				box.Vector = vector;
 			}
 			return box;
@@ -652,20 +652,20 @@ namespace ValleLia.Primitives
 			parameter.GetValue<Single>(targetName + "HatchPitch",ref HatchPitch);
 			parameter.GetValue<Int16>(targetName + "HatchWidth",ref HatchWidth);
 			parameter.GetValue<UInt32>(targetName + "CGColor",ref CGColor);
-			parameter.GetValue<Point>(targetName + "Center",ref Shape.Center);
-			parameter.GetValue<Point>(targetName + "Normal",ref Shape.Normal);
-			parameter.GetValue<Point>(targetName + "Vector",ref Shape.Vector);
+			parameter.GetValue<Math.Point>(targetName + "Center",ref Shape.Center);
+			parameter.GetValue<Math.Point>(targetName + "Normal",ref Shape.Normal);
+			parameter.GetValue<Math.Point>(targetName + "Vector",ref Shape.Vector);
 			parameter.GetValue<double>(targetName + "Radius",ref Shape.Radius);
 		}
         public override void GetParametricPointParameter(string targetName, Tools.SettingsProvider parameter)
         {
 			parameter.SetValue(targetName + "Center",Shape.Center);
 		}
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, Tools.SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, Tools.SettingsProvider parameter)
         {
 			// Radius is offered only when the nearest axis is XYZ. A single radius cannot follow
 			// one axis alone.
-			Point[]	vectors = new Point[] { Shape.Vector, Shape.YVector, Shape.Normal };
+			Math.Point[]	vectors = new Math.Point[] { Shape.Vector, Shape.YVector, Shape.Normal };
 			Primitive.ParameterAxis	nearAxis = GetNearAxis(axis,vectorBaseAxis,vectors);
 			if (nearAxis == Primitive.ParameterAxis.XYZ) {
 				// 具体的な影響を受けるベクトルは存在しない
@@ -734,7 +734,7 @@ namespace ValleLia.Primitives
 			// The threshold is a radius of 100e-3 (0.1) in model units.
 			return Shape.Radius < 100e-3;
 		}
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
 			return Shape.Center;
 		}

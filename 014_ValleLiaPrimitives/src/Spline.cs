@@ -59,8 +59,8 @@ namespace ValleLia.Primitives
 				PointArray segList = GetPolyline();
 
 				for (int i = 1; i < segList.Count; i++) {
-					Point p1 = segList[i];
-					Point p2 = segList[i - 1];
+					Math.Point p1 = segList[i];
+					Math.Point p2 = segList[i - 1];
 
 					ret += p2.Distance(p1);
 				}
@@ -72,10 +72,10 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 中心点を取得します。
 		/// </summary>
-		public Point CenterPoint
+		public Math.Point CenterPoint
 		{
 			get {
-				Point val = pointArray.CenterPoint;   // Propetyのため複数回呼ばれるとパフォーマンスが悪い
+				Math.Point val = pointArray.CenterPoint;   // Propetyのため複数回呼ばれるとパフォーマンスが悪い
 
 				GC.KeepAlive(this);
 				return val;
@@ -96,34 +96,34 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// ベジール曲線リストを獲得します。
 		/// </summary>
-		public List<Bezier> GetBezierList()
+		public List<Math.Bezier> GetBezierList()
 		{
-			List<Bezier> ret;
-			Point vector;
+			List<Math.Bezier> ret;
+			Math.Point vector;
 			PointArray splRes = pointArray.SplineToBezier(Closed);
 
 			// For a closed curve the first point is appended again, so the last Bezier segment
 			// runs back to the start.
 			if (Closed && splRes.Count > 1) {
-				Point t = splRes[0];
+				Math.Point t = splRes[0];
 
 				splRes.Add(t);
 			}
 
-			ret = new List<Bezier>();
+			ret = new List<Math.Bezier>();
 			// The Bezier points come in the order start, control 1, control 2, end, and each end
 			// is the next start. With 7 points the loop makes two segments, points 0 to 3 and 3 to
 			// 6. Leftover points that cannot make a full segment are ignored.
 			if (3 < splRes.Count) {
 				for (int ii = 1; ii + 2 < splRes.Count; ii += 3) {
-					Bezier bezier = new Bezier();
-					Point s = splRes[ii - 1];
+					Math.Bezier bezier = new Math.Bezier();
+					Math.Point s = splRes[ii - 1];
 
 					bezier.S = s;
-					Point c1 = splRes[ii];
+					Math.Point c1 = splRes[ii];
 
 					bezier.C1 = c1;
-					Point c2 = splRes[ii + 1];
+					Math.Point c2 = splRes[ii + 1];
 
 					bezier.C2 = c2;
 					vector = splRes[ii + 2];
@@ -146,7 +146,7 @@ namespace ValleLia.Primitives
 				// Closing repeats the first point at the end, so the length and the crossings
 				// include the closing span. A single point is never duplicated.
 				if (plineList.Count > 1) {
-					Point t = plineList[0];
+					Math.Point t = plineList[0];
 
 					plineList.Add(t);
 				}
@@ -198,7 +198,7 @@ namespace ValleLia.Primitives
 			int ii;
 			int cnt;
 			string buf;
-			Point p;
+			Math.Point p;
 
 			base.Read(reader, key);
 
@@ -224,7 +224,7 @@ namespace ValleLia.Primitives
 			cnt = 0;
 			// If the Count key is missing, cnt stays at 0 and the curve is loaded with no points.
 			reader.ReadInt32(buf + "Count", ref cnt);
-			p = new Point();
+			p = new Math.Point();
 			ii = 0;
 			if (0 < cnt) {
 				do {
@@ -248,7 +248,7 @@ namespace ValleLia.Primitives
 
 			int ii;
 			string key3;
-			Point pt;
+			Math.Point pt;
 			string key2;
 			PointArray pointArray3;
 			bool closed;
@@ -305,7 +305,7 @@ namespace ValleLia.Primitives
 				// drawing items never see model coordinates.
 				for (int ii = 0; ii < pointArray.Count; ii++) {
 					Matrix dm = drawingSurface.TransformMatrix;
-					Point pt = pointArray[ii] * dm * drawingSurface.TransformScale;
+					Math.Point pt = pointArray[ii] * dm * drawingSurface.TransformScale;
 
 					rtPointArray.Add(pt);
 				}
@@ -383,7 +383,7 @@ namespace ValleLia.Primitives
 
 			HiddenLine crossHiddenLine;
 			PointF[] pf4;
-			Mesh mesh;
+			Math.Mesh mesh;
 			PointArray rtPointArray = new PointArray();
 			HiddenEntityItem drawItem;
 			HatchStyle hatchStyle;
@@ -391,12 +391,12 @@ namespace ValleLia.Primitives
 			PointArray plineList;
 			PointArray dPointArray;
 			PointF pt;
-			Point p;
+			Math.Point p;
 
 			if (drawingSurface != null) {
 				for (int ii2 = 0; ii2 < pointArray.Count; ii2++) {
 					Matrix dm = drawingSurface.TransformMatrix;
-					Point pt2 = pointArray[ii2] * dm * drawingSurface.TransformScale;
+					Math.Point pt2 = pointArray[ii2] * dm * drawingSurface.TransformScale;
 
 					rtPointArray.Add(pt2);
 				}
@@ -443,7 +443,7 @@ namespace ValleLia.Primitives
 			if (!HL_NoneHideMesh && !HL_NoneGapHideMesh) {
 				if (hiddenEntity.Gap > 0f) {
 					pf4 = new PointF[4];
-					mesh = new Mesh();
+					mesh = new Math.Mesh();
 
 					plineList = rtPointArray.SplineToPolyline(Closed);
 					dPointArray = plineList;
@@ -515,7 +515,7 @@ namespace ValleLia.Primitives
 			Box pmb = GetBoundingBox();
 
 			// Curves whose bounding box is entirely outside the range produce nothing.
-			if (explode2DSettings.Range.Contains3D(pmb) != Rectangle.ContainsRes.Out) {
+			if (explode2DSettings.Range.Contains3D(pmb) != Math.Rectangle.ContainsRes.Out) {
 				PointArray polylineA = pointArray.SplineToPolyline(Closed);
 
 				if (!NoneShowPart) {
@@ -596,15 +596,15 @@ namespace ValleLia.Primitives
 			List<double> interpolaters;
 			double itp;
 			double[] interpolaterList;
-			Point vectorS;
+			Math.Point vectorS;
 			SpatialResult sr;
 			SpatialResult sr2;
 			PrimitiveList ret;
 			Spline spline;
 			int ij;
-			Point endPt;
-			Point vectorMid;
-			Point startPt;
+			Math.Point endPt;
+			Math.Point vectorMid;
+			Math.Point startPt;
 			double itpStart;
 			bool inRange;
 
@@ -726,17 +726,17 @@ namespace ValleLia.Primitives
 		public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface)
 		{
 			int ii;
-			Bezier bezier;
-			Point et;
+			Math.Bezier bezier;
+			Math.Point et;
 
-			Point vectorBuffer;
+			Math.Point vectorBuffer;
 
 			PointArray pointArray2 = pointArray;
 
 			// The snap candidates are the end points, the inner through points, and each Bezier
 			// segment as a line. An empty curve adds nothing.
 			if (pointArray2.Count > 0) {
-				Point startPt = pointArray2[0];
+				Math.Point startPt = pointArray2[0];
 
 				searchPoints.AddPrimitivePoint(startPt, drawingSurface);
 				// With two points there are no inner points; the end point is added separately
@@ -750,7 +750,7 @@ namespace ValleLia.Primitives
 				et = pointArray2[pointArray2.Count - 1];
 				searchPoints.AddPrimitivePoint(et, drawingSurface);
 
-				List<Bezier> bl = GetBezierList();
+				List<Math.Bezier> bl = GetBezierList();
 
 				ii = 0;
 				if (0 < bl.Count) {
@@ -767,7 +767,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 移動する
 		/// </summary>
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			pointArray.Move(vector);
 			GC.KeepAlive(this);
@@ -826,7 +826,7 @@ namespace ValleLia.Primitives
 		public override void GetParameter(string targetName, SettingsProvider parameter)
 		{
 			int ij;
-			Point vectorElem;
+			Math.Point vectorElem;
 
 			parameter.SetValue(targetName + "PenColor", PenColor);
 			parameter.SetValue(targetName + "PenWidth", PenWidth);
@@ -859,9 +859,9 @@ namespace ValleLia.Primitives
 			int ij = 0;
 			int count2 = 0;
 			string p9 = "Point";
-			Point pt;
+			Math.Point pt;
 
-			pt = new Point();
+			pt = new Math.Point();
 			// Points are read as Point0, Point1, and so on until a key is missing. Indexes beyond
 			// the current count are read but dropped, so this can move points but never add or
 			// remove them.
@@ -900,7 +900,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 図形パラメトリック軸パラメータを求める
 		/// </summary>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 			switch (axis) {
 			case ParameterAxis.X:
@@ -1033,7 +1033,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 基準点を獲得する
 		/// </summary>
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return CenterPoint;
 		}
@@ -1041,7 +1041,7 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 指定した二点による線分で最も近い交点を投影して求める
 		/// </summary>
-		public override PointArray GetCrossPointXY(Point s, Point e)
+		public override PointArray GetCrossPointXY(Math.Point s, Math.Point e)
 		{
 			bool tmpClosed = Closed;
 

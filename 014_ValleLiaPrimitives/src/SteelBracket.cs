@@ -27,21 +27,21 @@ namespace ValleLia.Primitives
         public float HatchPitch;
         public short HatchWidth;
         public UInt32 CGColor; //　レンダリング色
-        public Point BasePoint; // 基準点
-        public Point Normal;
-        public Point Vector;
+        public Math.Point BasePoint; // 基準点
+        public Math.Point Normal;
+        public Math.Point Vector;
 
         /// <summary>
         /// Normal × Vector, scaled to unit length. It is recomputed on every read, so it follows
         /// Rotate and Reverse without being stored. It is undefined when Normal and Vector are
         /// parallel.
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                Point v1 = Point.Cross(this.Normal, this.Vector);
-                Point ret = v1.UnitVector();
+                Math.Point v1 = Math.Point.Cross(this.Normal, this.Vector);
+                Math.Point ret = v1.UnitVector();
                 // Keeps this instance reachable until the cross product and normalisation have
                 // finished.
                 GC.KeepAlive(this);
@@ -85,8 +85,8 @@ namespace ValleLia.Primitives
                 st.ThicknessA = this.SteelThicknessA;
                 st.ThicknessB = this.SteelThicknessB;
                 st.Depth = this.Width;
-                Point v1 = this.Vector * (this.Width * 0.5);
-                Point v2 = BasePoint + v1;
+                Math.Point v1 = this.Vector * (this.Width * 0.5);
+                Math.Point v2 = BasePoint + v1;
                 st.BasePoint = v2;
                 // Both branches cut only the end that meets the vertical member at 45°. The end's
                 // name swaps with ReverseAxis because Normal and Vector are negated here, which
@@ -132,8 +132,8 @@ namespace ValleLia.Primitives
                 st.ThicknessA = this.SteelThicknessA;
                 st.ThicknessB = this.SteelThicknessB;
                 st.Depth = this.Height;
-                Point v1 = this.Normal * (this.Height * 0.5);
-                Point v2 = BasePoint - v1;
+                Math.Point v1 = this.Normal * (this.Height * 0.5);
+                Math.Point v2 = BasePoint - v1;
                 st.BasePoint = v2;
                 // This is the mitre partner of the horizontal member. The 45° cut sits on the
                 // opposite end name, so the two cuts meet at the corner near BasePoint.
@@ -180,26 +180,26 @@ namespace ValleLia.Primitives
                 st.HeightB = this.SteelHeightB;
                 st.ThicknessA = this.SteelThicknessA;
                 st.ThicknessB = this.SteelThicknessB;
-                Point va = this.BasePoint;
-                Point vb = this.Normal * this.SteelHeightA;
-                Point vc = this.Vector * this.Width;
-                Point vd = va + vc - vb;
-                Point ve = this.Vector * this.SteelHeightA;
-                Point vf = this.Normal * this.Height;
-                Point vr1 = va - vf + ve;
+                Math.Point va = this.BasePoint;
+                Math.Point vb = this.Normal * this.SteelHeightA;
+                Math.Point vc = this.Vector * this.Width;
+                Math.Point vd = va + vc - vb;
+                Math.Point ve = this.Vector * this.SteelHeightA;
+                Math.Point vf = this.Normal * this.Height;
+                Math.Point vr1 = va - vf + ve;
                 // These are the run along Vector and along Normal from vr1 to vd. They set the two
                 // end cut angles.
-                double cax = Point.Valvavan(vd - vr1, this.Vector);
-                double cay = Point.Valvavan(vd - vr1, this.Normal);
+                double cax = Math.Point.Valvavan(vd - vr1, this.Vector);
+                double cay = Math.Point.Valvavan(vd - vr1, this.Normal);
                 st.Depth = vd.Distance(vr1);
-                Point vr2 = (vr1 + vd) * 0.5;
+                Math.Point vr2 = (vr1 + vd) * 0.5;
                 st.BasePoint = vr2;
                 if (!this.ReverseAxis)
                 {
-                    Line va3 = new Line(vd, vr1);
+                    Math.Line va3 = new Math.Line(vd, vr1);
                     st.Normal = -va3.Vector;
-                    Point vb3 = -st.Normal;
-                    Point vc3 = Point.Cross(this.Vector, vb3);
+                    Math.Point vb3 = -st.Normal;
+                    Math.Point vc3 = Math.Point.Cross(this.Vector, vb3);
                     st.Vector = -vc3.UnitVector();
                     st.CutTypeOfLower = SteelOfLType.CutTypeFlag.Bottom;
                     // The end cuts are the two complementary angles of the brace slope, so they
@@ -212,9 +212,9 @@ namespace ValleLia.Primitives
                 }
                 else
                 {
-                    Line va3 = new Line(vd, vr1);
+                    Math.Line va3 = new Math.Line(vd, vr1);
                     st.Normal = va3.Vector;
-                    Point vb3 = Point.Cross(this.Vector, st.Normal);
+                    Math.Point vb3 = Math.Point.Cross(this.Vector, st.Normal);
                     st.Vector = vb3.UnitVector();
                     st.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Bottom;
                     st.CutAngleOfUpper = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(cay, cax)));
@@ -254,18 +254,18 @@ namespace ValleLia.Primitives
                 // lies on.
                 if (!this.ReverseAxis)
                 {
-                    Point v6 = this.Normal * (this.SteelThicknessA + this.SteelHeightA) * 0.5;
-                    Point v5 = this.YVector * (this.SteelThicknessB + this.SteelHeightB) * 0.5;
-                    Point v4 = this.Vector * this.Width;
-                    Point v3 = this.BasePoint + v4 - v5 - v6;
+                    Math.Point v6 = this.Normal * (this.SteelThicknessA + this.SteelHeightA) * 0.5;
+                    Math.Point v5 = this.YVector * (this.SteelThicknessB + this.SteelHeightB) * 0.5;
+                    Math.Point v4 = this.Vector * this.Width;
+                    Math.Point v3 = this.BasePoint + v4 - v5 - v6;
                     st.BasePoint = v3;
                 }
                 else
                 {
-                    Point v2 = this.Normal * (this.SteelThicknessA + this.SteelHeightA) * 0.5;
-                    Point v1 = this.YVector * (this.SteelThicknessB + this.SteelHeightB) * 0.5;
-                    Point v0 = this.Vector * this.Width;
-                    Point vr = this.BasePoint + v0 + v1 - v2;
+                    Math.Point v2 = this.Normal * (this.SteelThicknessA + this.SteelHeightA) * 0.5;
+                    Math.Point v1 = this.YVector * (this.SteelThicknessB + this.SteelHeightB) * 0.5;
+                    Math.Point v0 = this.Vector * this.Width;
+                    Math.Point vr = this.BasePoint + v0 + v1 - v2;
                     st.BasePoint = vr;
                 }
                 return st;
@@ -299,18 +299,18 @@ namespace ValleLia.Primitives
                 // the angle's legs.
                 if (!this.ReverseAxis)
                 {
-                    Point v6 = this.Normal * this.Height;
-                    Point v5 = this.YVector * (this.SteelThicknessB + this.SteelHeightB) * 0.5;
-                    Point v4 = this.Vector * (this.SteelThicknessA + this.SteelHeightA) * 0.5;
-                    Point v3 = this.BasePoint + v4 - v5 - v6;
+                    Math.Point v6 = this.Normal * this.Height;
+                    Math.Point v5 = this.YVector * (this.SteelThicknessB + this.SteelHeightB) * 0.5;
+                    Math.Point v4 = this.Vector * (this.SteelThicknessA + this.SteelHeightA) * 0.5;
+                    Math.Point v3 = this.BasePoint + v4 - v5 - v6;
                     st.BasePoint = v3;
                 }
                 else
                 {
-                    Point v2 = this.Normal * this.Height;
-                    Point v1 = this.YVector * (this.SteelThicknessB + this.SteelHeightB) * 0.5;
-                    Point v0 = this.Vector * (this.SteelThicknessA + this.SteelHeightA) * 0.5;
-                    Point vr = this.BasePoint + v0 + v1 - v2;
+                    Math.Point v2 = this.Normal * this.Height;
+                    Math.Point v1 = this.YVector * (this.SteelThicknessB + this.SteelHeightB) * 0.5;
+                    Math.Point v0 = this.Vector * (this.SteelThicknessA + this.SteelHeightA) * 0.5;
+                    Math.Point vr = this.BasePoint + v0 + v1 - v2;
                     st.BasePoint = vr;
                 }
                 return st;
@@ -529,7 +529,7 @@ namespace ValleLia.Primitives
         /// Only the position moves. Normal, Vector and every size are directions or lengths, so a
         /// translation leaves them unchanged.
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             this.BasePoint += vector;
         }
@@ -596,10 +596,10 @@ namespace ValleLia.Primitives
             ret.Height = this.SteelHeightB;
             double v0 = this.Height;
             ret.Depth = v0;
-            Point v1 = this.Normal * v0;
-            Point v2 = this.YVector * (this.SteelHeightB * 0.5);
-            Point v3 = this.Vector * (this.Width * 0.5);
-            Point v4 = this.BasePoint + v3 - v2 - v1;
+            Math.Point v1 = this.Normal * v0;
+            Math.Point v2 = this.YVector * (this.SteelHeightB * 0.5);
+            Math.Point v3 = this.Vector * (this.Width * 0.5);
+            Math.Point v4 = this.BasePoint + v3 - v2 - v1;
             ret.Center = v4;
             ret.Normal = this.Normal;
             ret.Vector = this.Vector;
@@ -609,31 +609,31 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Vertices and faces of the five part meshes are appended in part order into one mesh.
         /// </summary>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
-            Mesh retMesh = new Mesh();
+            Math.Mesh retMesh = new Math.Mesh();
             {
-                Mesh aMesh = this.SteelOfLTypeH.CreateMesh(divideSetting);
+                Math.Mesh aMesh = this.SteelOfLTypeH.CreateMesh(divideSetting);
                 retMesh.Vertexs.AddRange(aMesh.Vertexs);
                 retMesh.Faces.AddRange(aMesh.Faces);
             }
             {
-                Mesh aMesh = this.SteelOfLTypeV.CreateMesh(divideSetting);
+                Math.Mesh aMesh = this.SteelOfLTypeV.CreateMesh(divideSetting);
                 retMesh.Vertexs.AddRange(aMesh.Vertexs);
                 retMesh.Faces.AddRange(aMesh.Faces);
             }
             {
-                Mesh aMesh = this.SteelOfLTypeD.CreateMesh(divideSetting);
+                Math.Mesh aMesh = this.SteelOfLTypeD.CreateMesh(divideSetting);
                 retMesh.Vertexs.AddRange(aMesh.Vertexs);
                 retMesh.Faces.AddRange(aMesh.Faces);
             }
             {
-                Mesh aMesh = this.SteelOfFlatTypeH.CreateMesh(divideSetting);
+                Math.Mesh aMesh = this.SteelOfFlatTypeH.CreateMesh(divideSetting);
                 retMesh.Vertexs.AddRange(aMesh.Vertexs);
                 retMesh.Faces.AddRange(aMesh.Faces);
             }
             {
-                Mesh aMesh = this.SteelOfFlatTypeV.CreateMesh(divideSetting);
+                Math.Mesh aMesh = this.SteelOfFlatTypeV.CreateMesh(divideSetting);
                 retMesh.Vertexs.AddRange(aMesh.Vertexs);
                 retMesh.Faces.AddRange(aMesh.Faces);
             }
@@ -697,9 +697,9 @@ namespace ValleLia.Primitives
         /// Finds which of this bracket's axes (Vector, YVector, Normal) is nearest the requested
         /// axis. Only X maps to Width and only Z maps to Height. A Y match sets no value.
         /// </summary>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, String targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, String targetName, SettingsProvider parameter)
         {
-            var vectorAxis = new Point[] { this.Vector, this.YVector, this.Normal, };
+            var vectorAxis = new Math.Point[] { this.Vector, this.YVector, this.Normal, };
             ParameterAxis v = GetNearAxis(axis, vectorBaseAxis, vectorAxis);
             switch (v)
             {
@@ -804,7 +804,7 @@ namespace ValleLia.Primitives
             return false;
         }
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return this.BasePoint;
         }

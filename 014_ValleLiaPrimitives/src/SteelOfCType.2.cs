@@ -161,7 +161,7 @@ namespace ValleLia.Primitives
         /// 8 from normal x vector, 16 or 32 from vector.Z. Components within ±0.001 set no bit for
         /// that axis.
         /// </summary>
-        private byte GetDirectionFlag(Point normal, Point vector)
+        private byte GetDirectionFlag(Math.Point normal, Math.Point vector)
         {
             byte result = 0;
 
@@ -171,7 +171,7 @@ namespace ValleLia.Primitives
             else if (z >= 0.001)
                 result = 2; //+
 
-            Point cross = Point.Cross(normal, vector);
+            Math.Point cross = Math.Point.Cross(normal, vector);
             z = cross.Z;
             if (z <= -0.001)
                 result |= 4; //-
@@ -192,26 +192,26 @@ namespace ValleLia.Primitives
         /// normal by depth, 16-19 as cut helpers and 20-27 as centre-cut faces. basePoint is the
         /// mid-depth point, so the lower end lies at depth/2 behind it.
         /// </summary>
-        private static PointArray GetPoints(Point basePoint, Point normal, Point vector, double heightA, double heightB
+        private static PointArray GetPoints(Math.Point basePoint, Math.Point normal, Math.Point vector, double heightA, double heightB
             , double thicknessA, double thicknessB, double depth
             , CutTypeFlag cutTypeOfLower, double cutAngleOfLower, double cutTopOfLower, double cutCenterOfLower, double cutBottomOfLower
             , CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double cutTopOfUpper, double cutCenterOfUpper, double cutBottomOfUpper)
         {
             PointArray points = new PointArray();
-            Point yVector = Point.Cross(normal, vector);
+            Math.Point yVector = Math.Point.Cross(normal, vector);
             //heightB
-            Point heightVectorB = vector * heightB;
+            Math.Point heightVectorB = vector * heightB;
             //heightA
-            Point heightVectorA = yVector * heightA;
+            Math.Point heightVectorA = yVector * heightA;
 
             //projection(height)
-            Point p0 = (basePoint - normal * (depth * 0.5)) + heightVectorB;
+            Math.Point p0 = (basePoint - normal * (depth * 0.5)) + heightVectorB;
             points.Add(p0);
-            Point p1 = (basePoint - normal * (depth * 0.5));
+            Math.Point p1 = (basePoint - normal * (depth * 0.5));
             points.Add(p1);
-            Point p2 = (basePoint - normal * (depth * 0.5) - heightVectorA);
+            Math.Point p2 = (basePoint - normal * (depth * 0.5) - heightVectorA);
             points.Add(p2);
-            Point p3 = (basePoint - normal * (depth * 0.5)) + heightVectorB - heightVectorA;
+            Math.Point p3 = (basePoint - normal * (depth * 0.5)) + heightVectorB - heightVectorA;
             points.Add(p3);
 
             //thicknessB
@@ -221,37 +221,37 @@ namespace ValleLia.Primitives
 
             // The adds below run in the order p5, p6, p7, p4, so index 4 holds p5 and index 7
             // holds p4; the face tables depend on this order.
-            Point p5 = points[3] + heightVectorA;
+            Math.Point p5 = points[3] + heightVectorA;
             points.Add(p5);
-            Point p6 = points[2] + heightVectorB + heightVectorA;
+            Math.Point p6 = points[2] + heightVectorB + heightVectorA;
             points.Add(p6);
-            Point p7 = points[1] + heightVectorB - heightVectorA;
+            Math.Point p7 = points[1] + heightVectorB - heightVectorA;
             points.Add(p7);
-            Point p4 = points[0] - heightVectorA;
+            Math.Point p4 = points[0] - heightVectorA;
             points.Add(p4);
 
             //extrude
-            Point extrudeVector = normal * depth;
+            Math.Point extrudeVector = normal * depth;
             for (int i = 0; i < 8; i++)
             {
-                Point p = points[i] + extrudeVector;
+                Math.Point p = points[i] + extrudeVector;
                 points.Add(p);
             }
 
             // Points 16-19 are helper corners on the inner side of the flanges, used only as
             // distance references for the end cuts and as the centre-face source; they never
             // appear in the hatch or paint faces.
-            Point vectorToCutPoint = points[7] - points[0];
-            Point p16 = points[1] + vectorToCutPoint;
+            Math.Point vectorToCutPoint = points[7] - points[0];
+            Math.Point p16 = points[1] + vectorToCutPoint;
             points.Add(p16);
             vectorToCutPoint = points[4] - points[3];
-            Point p17 = points[2] + vectorToCutPoint;
+            Math.Point p17 = points[2] + vectorToCutPoint;
             points.Add(p17);
             vectorToCutPoint = points[15] - points[8];
-            Point p18 = points[9] + vectorToCutPoint;
+            Math.Point p18 = points[9] + vectorToCutPoint;
             points.Add(p18);
             vectorToCutPoint = points[12] - points[11];
-            Point p19 = points[10] + vectorToCutPoint;
+            Math.Point p19 = points[10] + vectorToCutPoint;
             points.Add(p19);
 
             // Slots 20-27 start as copies of 16, 17, 5, 6 and 18, 19, 13, 14; the cut loop
@@ -272,7 +272,7 @@ namespace ValleLia.Primitives
             {
                 double angle, bottomEdge, topEdge, topCenter;
                 CutTypeFlag cutType;
-                Point cut;
+                Math.Point cut;
 
                 int baseIndex = i * 8;
 
@@ -297,7 +297,7 @@ namespace ValleLia.Primitives
 
                 if (cutType == CutTypeFlag.Left)
                 {
-                    Point arc0, arc1;
+                    Math.Point arc0, arc1;
                     if (i == 0)
                     {
                         arc0 = points[16];
@@ -311,8 +311,8 @@ namespace ValleLia.Primitives
                     // For Left, points 0, 7, 4 and 3 are measured from their neighbours and points
                     // 6 and 5 from the helper corners; the reference points are read before they
                     // are moved in this branch.
-                    Point p = points[baseIndex + 1];
-                    Point vector2 = points[baseIndex];
+                    Math.Point p = points[baseIndex + 1];
+                    Math.Point vector2 = points[baseIndex];
                     // Every cut step moves a corner along cut by its distance to a reference
                     // corner times tan(angle); at angle 0 nothing moves, and near 90 degrees tan
                     // grows without bound.
@@ -342,8 +342,8 @@ namespace ValleLia.Primitives
                 {
                     // Right mirrors Left, moving the opposite corners and the helper corners too,
                     // because here the helpers lie on the moved side.
-                    Point p = points[baseIndex];
-                    Point vector2 = points[baseIndex + 1];
+                    Math.Point p = points[baseIndex];
+                    Math.Point vector2 = points[baseIndex + 1];
                     points[baseIndex + 1] = vector2 + (cut * p.Distance(vector2) * System.Math.Tan(Angle.ToRadian(angle)));
 
                     p = points[baseIndex + 3];
@@ -383,11 +383,11 @@ namespace ValleLia.Primitives
                 {
                     // The reference for 5 and 6 is point 3 moved by (5 - 4), the inner corner
                     // under the bottom flange; it is built before any point is moved.
-                    Point p = points[baseIndex + 3];
-                    Point vector1 = points[baseIndex + 4];
-                    Point vector2 = points[baseIndex + 5];
+                    Math.Point p = points[baseIndex + 3];
+                    Math.Point vector1 = points[baseIndex + 4];
+                    Math.Point vector2 = points[baseIndex + 5];
 
-                    Point vectorToCutPoint0 = p - vector1 + vector2;
+                    Math.Point vectorToCutPoint0 = p - vector1 + vector2;
 
                     p = points[baseIndex + 3];
                     vector2 = points[baseIndex];
@@ -438,11 +438,11 @@ namespace ValleLia.Primitives
                 {
                     // Mirror of Top: the reference for 5 and 6 is point 0 moved by (6 - 7), built
                     // from the uncut corners.
-                    Point p = points[baseIndex + 7];
-                    Point vector1 = points[baseIndex];
-                    Point vector2 = points[baseIndex + 6];
+                    Math.Point p = points[baseIndex + 7];
+                    Math.Point vector1 = points[baseIndex];
+                    Math.Point vector2 = points[baseIndex + 6];
 
-                    Point vectorToCutPoint0 = vector1 - p + vector2;
+                    Math.Point vectorToCutPoint0 = vector1 - p + vector2;
 
                     p = points[baseIndex];
                     vector2 = points[baseIndex + 3];
@@ -512,7 +512,7 @@ namespace ValleLia.Primitives
                 // The end shift scales with half the web thickness: at 30 degrees with ThicknessB
                 // 10, offset is tan(30°)*10*0.5, about 2.89.
                 double offset = System.Math.Tan(Angle.ToRadian(angle)) * thicknessB * 0.5;
-                Point cut2;
+                Math.Point cut2;
                 if (cutType == CutTypeFlag.Left)
                 {
                     cut2 = cut;
@@ -601,14 +601,14 @@ namespace ValleLia.Primitives
         {
             PointArray points = new PointArray();
 
-            Point normal = Normal * (Depth * 0.5);
-            Point basePoint = BasePoint - normal;
-            Point vector = Vector * HeightB;
-            Point vectorYHeight = YVector * HeightA;
-            Point p0 = basePoint + vector;
-            Point p1 = basePoint;
-            Point p2 = basePoint - vectorYHeight;
-            Point p3 = basePoint + vector - vectorYHeight;
+            Math.Point normal = Normal * (Depth * 0.5);
+            Math.Point basePoint = BasePoint - normal;
+            Math.Point vector = Vector * HeightB;
+            Math.Point vectorYHeight = YVector * HeightA;
+            Math.Point p0 = basePoint + vector;
+            Math.Point p1 = basePoint;
+            Math.Point p2 = basePoint - vectorYHeight;
+            Math.Point p3 = basePoint + vector - vectorYHeight;
 
             points.Add(p0);
             points.Add(p1);
@@ -617,10 +617,10 @@ namespace ValleLia.Primitives
 
             vector = Vector * ThicknessB;
             vectorYHeight = YVector * ThicknessA;
-            Point p5 = points[3] + vectorYHeight;
-            Point p6 = points[2] + vector + vectorYHeight;
-            Point p7 = points[1] + vector - vectorYHeight;
-            Point p4 = points[0] - vectorYHeight;
+            Math.Point p5 = points[3] + vectorYHeight;
+            Math.Point p6 = points[2] + vector + vectorYHeight;
+            Math.Point p7 = points[1] + vector - vectorYHeight;
+            Math.Point p4 = points[0] - vectorYHeight;
 
             points.Add(p4);
             points.Add(p5);
@@ -635,7 +635,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Forwards the stored section and cut settings; divideSetting is not passed on.
         /// </summary>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             return this.CreateMesh(this.BasePoint, this.Normal, this.Vector, this.HeightA, this.HeightB, this.ThicknessA
                 , this.ThicknessB, this.Depth

@@ -144,9 +144,9 @@ namespace ValleLia.Primitives
 		/// </summary>
 		public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
 		{
-			Point point = this.BasePoint;
-			Point point2 = this.Normal;
-			Point point3 = this.Vector;
+			Math.Point point = this.BasePoint;
+			Math.Point point2 = this.Normal;
+			Math.Point point3 = this.Vector;
 			double num = this.Depth;
 			double num2 = this.ThicknessA;
 			double num3 = this.ThicknessB;
@@ -291,11 +291,11 @@ namespace ValleLia.Primitives
 			List<PointFArray> list = new List<PointFArray>();
 			List<PointFArray> list2 = new List<PointFArray>();
 			// The trailing 0.0 is passed for every drawing call here.
-			Mesh mesh = this.CreateMesh(point, point2, point3, num4, num5, num2, num3, num, cutTypeFlag, num6, num7, num8, num9, cutTypeFlag2, num10, num11, num12, num13, 0.0);
+			Math.Mesh mesh = this.CreateMesh(point, point2, point3, num4, num5, num2, num3, num, cutTypeFlag, num6, num7, num8, num9, cutTypeFlag2, num10, num11, num12, num13, 0.0);
 			mesh.GetDrawLine(list, list2);
 			// Holds every line already emitted, in XY. It is used to skip later edges that would
 			// draw over an earlier one.
-			List<Line> list3 = new List<Line>();
+			List<Math.Line> list3 = new List<Math.Line>();
 			GdiItem gdiItem5 = null;
 			if (!this.NoneShowPart && (!drawEntity.FinishedHiddenLine || this.HL_NoneHiddenLine || this.HideShowPart))
 			{
@@ -338,7 +338,7 @@ namespace ValleLia.Primitives
 						gdiItem6.AddLine(points[index], points[index2]);
 						// These broken lines are recorded first, so mesh edges lying on them are
 						// not drawn again as solid lines.
-						Line item = new Line(points[index], points[index2]);
+						Math.Line item = new Math.Line(points[index], points[index2]);
 						list3.Add(item);
 					}
 					else if ((directionFlag & 8) != 0)
@@ -362,7 +362,7 @@ namespace ValleLia.Primitives
 							index4 = 27;
 						}
 						gdiItem6.AddLine(points[index3], points[index4]);
-						Line item2 = new Line(points[index3], points[index4]);
+						Math.Line item2 = new Math.Line(points[index3], points[index4]);
 						list3.Add(item2);
 					}
 					else if ((directionFlag & 16) != 0)
@@ -406,10 +406,10 @@ namespace ValleLia.Primitives
 							index8 = 26;
 						}
 						gdiItem6.AddLine(points[index5], points[index7]);
-						Line item3 = new Line(points[index5], points[index7]);
+						Math.Line item3 = new Math.Line(points[index5], points[index7]);
 						list3.Add(item3);
 						gdiItem6.AddLine(points[index6], points[index8]);
-						Line item4 = new Line(points[index6], points[index8]);
+						Math.Line item4 = new Math.Line(points[index6], points[index8]);
 						list3.Add(item4);
 					}
 					drawEntity.AddGdiItem(gdiItem6);
@@ -432,9 +432,9 @@ namespace ValleLia.Primitives
 					// points adds nothing.
 					for (int j = 0; j < list[i].Count - 1; j++)
 					{
-						Line line2 = new Line(list[i][j], list[i][j + 1]);
+						Math.Line line2 = new Math.Line(list[i][j], list[i][j + 1]);
 						bool exists = false;
-						foreach (Line added in list3)
+						foreach (Math.Line added in list3)
 						{
 							// Two segments match when their ends are near in XY in either order,
 							// so reversed duplicates are also dropped.
@@ -462,9 +462,9 @@ namespace ValleLia.Primitives
 				{
 					for (int l = 0; l < list2[k].Count - 1; l++)
 					{
-						Line line3 = new Line(list2[k][l], list2[k][l + 1]);
+						Math.Line line3 = new Math.Line(list2[k][l], list2[k][l + 1]);
 						bool exists2 = false;
-						foreach (Line added2 in list3)
+						foreach (Math.Line added2 in list3)
 						{
 							if ((line3.S.IsNearXY(added2.S) && line3.E.IsNearXY(added2.E)) || (line3.E.IsNearXY(added2.S) && line3.S.IsNearXY(added2.E)))
 							{

@@ -9,9 +9,9 @@ namespace ValleLia.Primitives
 	{
 		public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
 		{
-			Point point = BasePoint;
-			Point normal = Normal;
-			Point vector = Vector;
+			Math.Point point = BasePoint;
+			Math.Point normal = Normal;
+			Math.Point vector = Vector;
 			double depth = Depth;
 			double thicknessA = ThicknessA;
 			double thicknessB = ThicknessB;
@@ -220,7 +220,7 @@ namespace ValleLia.Primitives
 					System.Collections.Generic.List<PointFArray> list = new System.Collections.Generic.List<PointFArray>();
 					// With cut ends the outline comes from the mesh edges, not from the fixed
 					// point list, and the same mesh is used for the hatch.
-					Mesh mesh = CreateMesh(point, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, 0.0);
+					Math.Mesh mesh = CreateMesh(point, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, 0.0);
 					mesh.GetDrawLine(list, (System.Collections.Generic.List<PointFArray>)null);
 					drawLine.AddPolyline(list);
 					// A cut outline always hides within the item, whatever the direction flag is.
@@ -242,7 +242,7 @@ namespace ValleLia.Primitives
 					}
 				}
 			}
-			Mesh hideMesh = CreateMesh(point, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, 0.0);
+			Math.Mesh hideMesh = CreateMesh(point, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, 0.0);
 			// Back faces are removed first so that PurgeVertex can then drop the vertices that are
 			// no longer used.
 			hideMesh.DeleteBackFace();
@@ -260,7 +260,7 @@ namespace ValleLia.Primitives
 					// GapHideMeshes.
 					if (gap > 0f)
 					{
-						Mesh gapMesh = CreateMesh(point, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, gap);
+						Math.Mesh gapMesh = CreateMesh(point, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, gap);
 						gapMesh.DeleteBackFace();
 						gapMesh.PurgeVertex();
 						item.GapHideMeshes.Add(gapMesh);
@@ -293,8 +293,8 @@ namespace ValleLia.Primitives
 			item.Color = CGColor;
 			item.AlphaType = ShadingAlphaType;
 			PointArray points = GetPoints(BasePoint, Normal, Vector, HeightA, HeightB, ThicknessA, ThicknessB, Depth, CutTypeOfLower, CutAngleOfLower, CutTopOfLower, CutCenterOfLower, CutBottomOfLower, CutTypeOfUpper, CutAngleOfUpper, CutTopOfUpper, CutCenterOfUpper, CutBottomOfUpper);
-			Point yVector = YVector;
-			Point vertexNormal = default(Point);
+			Math.Point yVector = YVector;
+			Math.Point vertexNormal = default(Math.Point);
 			if (CutTypeOfLower == CutTypeFlag.None && CutTypeOfUpper == CutTypeFlag.None)
 			{
 				// Vertices 0-7 form the lower cap facing -Normal, and vertices 8-15 form the upper

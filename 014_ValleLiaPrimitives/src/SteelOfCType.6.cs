@@ -17,7 +17,7 @@ namespace ValleLia.Primitives
             PrimitiveList primitives = new PrimitiveList();
 
             // 二次元分解不要判定
-            if (explode2DSettings.Range.Contains3D(this.GetBoundingBox()) != Rectangle.ContainsRes.Nothing)
+            if (explode2DSettings.Range.Contains3D(this.GetBoundingBox()) != Math.Rectangle.ContainsRes.Nothing)
             {
                 // 面頂点の方向方式の取得
                 byte wDirectionPlane = this.GetDirectionFlag(this.Normal, this.Vector);
@@ -81,24 +81,24 @@ namespace ValleLia.Primitives
                                 // several of these bits set takes only the first matching branch.
                                 if ((wDirectionPlane & 4) != 0)
                                 {// X+方向
-                                    Point wStartPoint = wEdge[13];
-                                    Point wEndPoint = wEdge[5];
+                                    Math.Point wStartPoint = wEdge[13];
+                                    Math.Point wEndPoint = wEdge[5];
                                     wBrokenLine.AddLine(wEndPoint, wStartPoint);
                                 }
                                 else if ((wDirectionPlane & 8) != 0)
                                 {// X-方向
-                                    Point wStartPoint = wEdge[14];
-                                    Point wEndPoint = wEdge[6];
+                                    Math.Point wStartPoint = wEdge[14];
+                                    Math.Point wEndPoint = wEdge[6];
                                     wBrokenLine.AddLine(wEndPoint, wStartPoint);
                                 }
                                 else if ((wDirectionPlane & 16) != 0)
                                 {// X方向
-                                    Point wEdgeA0 = wEdge[14];
-                                    Point wEdgeB0 = wEdge[6];
+                                    Math.Point wEdgeA0 = wEdge[14];
+                                    Math.Point wEdgeB0 = wEdge[6];
                                     wBrokenLine.AddLine(wEdgeB0, wEdgeA0);
 
-                                    Point wEdgeA = wEdge[13];
-                                    Point wEdgeB = wEdge[5];
+                                    Math.Point wEdgeA = wEdge[13];
+                                    Math.Point wEdgeB = wEdge[5];
                                     wBrokenLine.AddLine(wEdgeB, wEdgeA);
                                 }
 
@@ -164,7 +164,7 @@ namespace ValleLia.Primitives
                     // Ｃ型鋼の傾斜角度による切取状態の場合のみ
                     List<PointFArray> wPolylines = new List<PointFArray>();
                     // 作図メッシュオブジェクトの生成（外観線）
-                    Mesh mesh = CreateMesh(this.BasePoint, this.Normal, this.Vector, this.HeightA, this.HeightB, 
+                    Math.Mesh mesh = CreateMesh(this.BasePoint, this.Normal, this.Vector, this.HeightA, this.HeightB, 
                         this.ThicknessA, this.ThicknessB, this.Depth, 
                         this.CutTypeOfLower, this.CutAngleOfLower, this.CutTopOfLower, this.CutCenterOfLower, this.CutBottomOfLower, 
                         this.CutTypeOfUpper, this.CutAngleOfUpper, this.CutTopOfUpper, this.CutCenterOfUpper, this.CutBottomOfUpper, 0.0);
@@ -216,8 +216,8 @@ namespace ValleLia.Primitives
                                     // The lower end follows the same rule with CutTopOfLower and
                                     // CutCenterOfLower, choosing between index 5 and index 22.
                                     int lower  = ((this.CutTopOfLower > this.CutCenterOfLower)? 5: 22);
-                                    Point pt0 = wEdge[upper];
-                                    Point pt1 = wEdge[lower];
+                                    Math.Point pt0 = wEdge[upper];
+                                    Math.Point pt1 = wEdge[lower];
                                     brokenLine.AddLine(pt1, pt0);
                                 }
                                 else if ((wDirectionPlane & 8) != 0)
@@ -227,8 +227,8 @@ namespace ValleLia.Primitives
                                     // end.
                                     int upper = ((this.CutTopOfUpper > this.CutCenterOfUpper)? 14: 27);
                                     int lower = ((this.CutTopOfLower > this.CutCenterOfLower)? 6: 23);
-                                    Point pt0 = wEdge[upper];
-                                    Point pt1 = wEdge[lower];
+                                    Math.Point pt0 = wEdge[upper];
+                                    Math.Point pt1 = wEdge[lower];
                                     brokenLine.AddLine(pt1, pt0);
                                 }
                                 else if ((wDirectionPlane & 16) != 0)
@@ -242,11 +242,11 @@ namespace ValleLia.Primitives
                                     double center2 = this.CutCenterOfUpper;
                                     int upper_upper = ((this.CutTopOfUpper > center2)? 14: 27);
                                     int lower_upper = ((this.CutBottomOfUpper > center2)? 13: 26);
-                                    Point lowerPt0 = wEdge[upper_upper];
-                                    Point lowerPt1 = wEdge[upper_lower];
+                                    Math.Point lowerPt0 = wEdge[upper_upper];
+                                    Math.Point lowerPt1 = wEdge[upper_lower];
                                     brokenLine.AddLine(lowerPt1, lowerPt0);
-                                    Point upperPt0 = wEdge[lower_upper];
-                                    Point upperPt1 = wEdge[lower_lower];
+                                    Math.Point upperPt0 = wEdge[lower_upper];
+                                    Math.Point upperPt1 = wEdge[lower_lower];
                                     brokenLine.AddLine(upperPt1, upperPt0);
                                 }
 
@@ -372,7 +372,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Only the base point moves, because all other geometry is relative to it.
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             this.BasePoint += vector;
         }
@@ -469,7 +469,7 @@ namespace ValleLia.Primitives
             double lowerDistance = 0;
             for (int index = 0; index < lowerIndexes.Length; index++)
             {
-                Point point = points[lowerIndexes[index]];
+                Math.Point point = points[lowerIndexes[index]];
                 double distance = plane.GetDistance(point);
                 if (lowerDistance < distance)
                     lowerDistance = distance;
@@ -477,21 +477,21 @@ namespace ValleLia.Primitives
             double upperDistance = 0;
             for (int index = 0; index < upperIndexes.Length; index++)
             {
-                Point point = points[upperIndexes[index]];
+                Math.Point point = points[upperIndexes[index]];
                 double distance = plane.GetDistance(point);
                 if (upperDistance < distance)
                     upperDistance = distance;
             }
             // Depth is the total reach on both sides of the base plane, not the Depth field.
             box.Depth = lowerDistance + upperDistance;
-            Point offset0 = this.Normal * lowerDistance;
-            Point offset1 = this.Vector * this.HeightB / 2;
-            Point offset2 = this.YVector * this.HeightA / 2;
+            Math.Point offset0 = this.Normal * lowerDistance;
+            Math.Point offset1 = this.Vector * this.HeightB / 2;
+            Math.Point offset2 = this.YVector * this.HeightA / 2;
             // The center is moved half of HeightB along Vector and back half of HeightA along
             // YVector. It is also shifted back by the lower reach along Normal. For example, with
             // HeightB = 100 and HeightA = 200, the center lies 50 along Vector and -100 along
             // YVector before the normal shift.
-            Point center = this.BasePoint - offset2 + offset1 - offset0;
+            Math.Point center = this.BasePoint - offset2 + offset1 - offset0;
             box.Center = center;
             return box;
         }
@@ -509,9 +509,9 @@ namespace ValleLia.Primitives
             parameter.SetValue<float>(targetName + "HatchPitch", HatchPitch);
             parameter.SetValue<short>(targetName + "HatchWidth", HatchWidth);
             parameter.SetValue<uint>(targetName + "CGColor", CGColor);
-            parameter.SetValue<Point>(targetName + "BasePoint", this.BasePoint);
-            parameter.SetValue<Point>(targetName + "Normal", this.Normal);
-            parameter.SetValue<Point>(targetName + "Vector", this.Vector);
+            parameter.SetValue<Math.Point>(targetName + "BasePoint", this.BasePoint);
+            parameter.SetValue<Math.Point>(targetName + "Normal", this.Normal);
+            parameter.SetValue<Math.Point>(targetName + "Vector", this.Vector);
             parameter.SetValue<double>(targetName + "HeightA", this.HeightA);
             parameter.SetValue<double>(targetName + "HeightB", this.HeightB);
             parameter.SetValue<double>(targetName + "ThicknessA", this.ThicknessA);
@@ -566,17 +566,17 @@ namespace ValleLia.Primitives
 
         public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
         {
-            parameter.SetValue<Point>(targetName + "BasePoint", this.BasePoint);
+            parameter.SetValue<Math.Point>(targetName + "BasePoint", this.BasePoint);
         }
 
         /// <summary>
         /// Only the dimension along the axis nearest the requested one is written: HeightB for
         /// Vector, HeightA for YVector, and Depth for Normal.
         /// </summary>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, 
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, 
             SettingsProvider parameter)
         {
-            Point[] vectorThisAxis = { this.Vector, this.YVector, this.Normal };
+            Math.Point[] vectorThisAxis = { this.Vector, this.YVector, this.Normal };
             switch(this.GetNearAxis(axis, vectorBaseAxis, vectorThisAxis))
             {
             case Primitive.ParameterAxis.X:
@@ -690,7 +690,7 @@ namespace ValleLia.Primitives
             return false;
         }
 
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return this.BasePoint;
         }

@@ -17,7 +17,7 @@ namespace ValleLia.Primitives
     private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, PointArray points, byte direction)
     {
       int i;
-      Point p0, p1;
+      Math.Point p0, p1;
 
       // The direction values behave as bit flags. 1 and 2 choose which outline is drawn in full, 4
       // and 8 are another pair, and 16 and 32 a third. For example 37 = 1 + 4 + 32. No case sets

@@ -28,9 +28,9 @@ namespace ValleLia.Primitives
         public uint CGColor;            //面の色（※C++側の保存用の【RB】ではここはRGBの順に数値が保存される）
 
         //========== SteelOfCType専用
-        public Point BasePoint;         //基準点
-        public Point Normal;            //法線ベクトル
-        public Point Vector;            //ベクトル
+        public Math.Point BasePoint;         //基準点
+        public Math.Point Normal;            //法線ベクトル
+        public Math.Point Vector;            //ベクトル
 
         public double HeightA;
         public double HeightB;
@@ -61,12 +61,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Ｙ方向の単位ベクトル
         /// </summary>
-        public Point YVector => Point.Cross(this.Normal, this.Vector);
+        public Math.Point YVector => Math.Point.Cross(this.Normal, this.Vector);
 
         /// <summary>
         /// 下フランジの中心
         /// </summary>
-        public Point CenterOfLower
+        public Math.Point CenterOfLower
         {
             get
             {
@@ -74,11 +74,11 @@ namespace ValleLia.Primitives
                 // Vector, minus half of HeightA along YVector, minus half of Depth along Normal.
                 // For example, HeightA 100, HeightB 50 and Depth 200 give BasePoint + 25·Vector −
                 // 50·YVector − 100·Normal.
-                Point HalfHeightA = this.YVector * (this.HeightA * 0.5);
-                Point HalfHeightB = this.Vector * (this.HeightB * 0.5);
-                Point HalfDepth = this.Normal * (this.Depth * 0.5);
-                Point v = HalfHeightB - HalfHeightA - HalfDepth;
-                Point p = this.BasePoint + v;
+                Math.Point HalfHeightA = this.YVector * (this.HeightA * 0.5);
+                Math.Point HalfHeightB = this.Vector * (this.HeightB * 0.5);
+                Math.Point HalfDepth = this.Normal * (this.Depth * 0.5);
+                Math.Point v = HalfHeightB - HalfHeightA - HalfDepth;
+                Math.Point p = this.BasePoint + v;
                 // Keeps this object reachable until every field read above has been used.
                 GC.KeepAlive(this);
                 return p;
@@ -143,10 +143,10 @@ namespace ValleLia.Primitives
                 };
                 // The operand order of the cross product fixes which side the normal faces.
                 // Swapping the operands flips the normal.
-                Point p = Point.Cross(pts[16] - pts[7], pts[1] - pts[16]);
+                Math.Point p = Math.Point.Cross(pts[16] - pts[7], pts[1] - pts[16]);
                 // If the chosen points are collinear, the cross product is zero and the normal has
                 // no direction.
-                Point n = p.UnitVector();
+                Math.Point n = p.UnitVector();
                 pln.Normal = n;
                 return pln;
             }
@@ -165,8 +165,8 @@ namespace ValleLia.Primitives
                     Point = new Point((pts[20] + pts[22]) * 0.5)
                 };
                 // The operand order here fixes the side the web cut normal faces.
-                Point p = Point.Cross(pts[21] - pts[22], pts[20] - pts[21]);
-                Point n = p.UnitVector();
+                Math.Point p = Math.Point.Cross(pts[21] - pts[22], pts[20] - pts[21]);
+                Math.Point n = p.UnitVector();
                 pln.Normal = n;
                 return pln;
             }
@@ -185,8 +185,8 @@ namespace ValleLia.Primitives
                     Point = new Point((pts[2] + pts[4]) * 0.5)
                 };
                 // The operand order here fixes the side the other flange's cut normal faces.
-                Point p = Point.Cross(pts[2] - pts[3], pts[4] - pts[3]);
-                Point n = p.UnitVector();
+                Math.Point p = Math.Point.Cross(pts[2] - pts[3], pts[4] - pts[3]);
+                Math.Point n = p.UnitVector();
                 pln.Normal = n;
                 return pln;
             }
@@ -206,8 +206,8 @@ namespace ValleLia.Primitives
                 };
                 // The upper-end planes use their own point indices and operand order. They are not
                 // mirrors of the lower-end planes.
-                Point p = Point.Cross(pts[8] - pts[9], pts[18] - pts[9]);
-                Point n = p.UnitVector();
+                Math.Point p = Math.Point.Cross(pts[8] - pts[9], pts[18] - pts[9]);
+                Math.Point n = p.UnitVector();
                 pln.Normal = n;
                 return pln;
             }
@@ -225,8 +225,8 @@ namespace ValleLia.Primitives
                 {
                     Point = new Point((pts[25] + pts[27]) * 0.5)
                 };
-                Point p = Point.Cross(pts[26] - pts[25], pts[27] - pts[26]);
-                Point n = p.UnitVector();
+                Math.Point p = Math.Point.Cross(pts[26] - pts[25], pts[27] - pts[26]);
+                Math.Point n = p.UnitVector();
                 pln.Normal = n;
                 return pln;
             }
@@ -244,8 +244,8 @@ namespace ValleLia.Primitives
                 {
                     Point = new Point((pts[10] + pts[12]) * 0.5)
                 };
-                Point p = Point.Cross(pts[11] - pts[10], pts[12] - pts[11]);
-                Point n = p.UnitVector();
+                Math.Point p = Math.Point.Cross(pts[11] - pts[10], pts[12] - pts[11]);
+                Math.Point n = p.UnitVector();
                 pln.Normal = n;
                 return pln;
             }
@@ -273,7 +273,7 @@ namespace ValleLia.Primitives
         /// <param name="p2">終点</param>
         /// <param name="normal">長さ方向の法線ベクトル</param>
         /// <param name="angle">勾配</param>
-        private static Point Cutting(Point p1, Point p2, Point normal, double angle)
+        private static Math.Point Cutting(Math.Point p1, Math.Point p2, Math.Point normal, double angle)
         {
             // The offset grows as the distance between p1 and p2 times the tangent of the slope.
             // For example, points 100 apart with a 45-degree slope give an offset of 100 along
@@ -285,8 +285,8 @@ namespace ValleLia.Primitives
             double tan = System.Math.Tan(Angle.ToRadian(angle));
             // The offset equals height times tan only when normal is a unit vector. A longer
             // vector scales the cut point by its length.
-            Point v1 = normal * (height * tan);
-            Point p = p1 + v1;
+            Math.Point v1 = normal * (height * tan);
+            Math.Point p = p1 + v1;
             return p;
         }
         #endregion

@@ -17,7 +17,7 @@ namespace ValleLia.Primitives
 		/// </summary>
 		private static PointArray GetPoints
 		(
-			Point basePoint, Point normal, Point vector,
+			Math.Point basePoint, Math.Point normal, Math.Point vector,
 			double heightA, double heightB, double heightLip, double thickness, double depth,
 			CutTypeFlag cutTypeOfLower, double cutAngleOfLower,
 			CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper
@@ -27,7 +27,7 @@ namespace ValleLia.Primitives
 			// cg is the second in-plane axis of the profile, across vector. Both vector and cg are
 			// scaled by lengths below, so vector and normal are expected to be unit length and at
 			// right angles, which keeps cg unit length too.
-			var cg = Point.Cross(normal, vector);
+			var cg = Math.Point.Cross(normal, vector);
 
 			var vec = vector * heightB;
 			var hei = cg * heightA;
@@ -127,7 +127,7 @@ namespace ValleLia.Primitives
 			// than the four listed leaves the face untouched.
 			for (var z = 0; z < 2; z++)
 			{
-				Point normalT;
+				Math.Point normalT;
 				CutTypeFlag cutTypeT;
 				var cutAngleT = 0.0;
 				var ix = 0;

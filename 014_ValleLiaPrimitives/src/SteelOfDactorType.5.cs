@@ -55,53 +55,53 @@ namespace ValleLia.Primitives
         /// <param name="points">外形用の全線分</param>
         /// <param name="direction">直線方向</param>
         /// <returns></returns>
-        private List<Line> GetBrokenLines(PointArray points, byte direction)
+        private List<Math.Line> GetBrokenLines(PointArray points, byte direction)
         {
             // Returns an empty list when none of the bits 4, 8, 16 or 32 is set. Each line pairs
             // point n with point n + 14, the matching corner on the other face.
-            var ret = new List<Line>();
+            var ret = new List<Math.Line>();
             // The bits are tested in the order 4, 8, 16, 32 and only the first set bit counts, so
             // a direction with several bits gets only the lines of the lowest one.
             if ((direction & 4) != 0)
             {
-                var lineA = new Line(points[9], points[23]);
+                var lineA = new Math.Line(points[9], points[23]);
                 ret.Add(lineA);
-                var lineB = new Line(points[12], points[26]);
+                var lineB = new Math.Line(points[12], points[26]);
                 ret.Add(lineB);
             }
             else if ((direction & 8) != 0)
             {
-                var lineA = new Line(points[10], points[24]);
+                var lineA = new Math.Line(points[10], points[24]);
                 ret.Add(lineA);
-                var lineB = new Line(points[7], points[21]);
+                var lineB = new Math.Line(points[7], points[21]);
                 ret.Add(lineB);
             }
             else if ((direction & 16) != 0)
             {
-                var lineA = new Line(points[10], points[24]);
+                var lineA = new Math.Line(points[10], points[24]);
                 ret.Add(lineA);
-                var lineB = new Line(points[9], points[23]);
+                var lineB = new Math.Line(points[9], points[23]);
                 ret.Add(lineB);
                 // The two extra lines are added only when the lower cut is Left or the upper cut
                 // is Right; any other cut pair gets just four lines.
                 if (CutTypeOfLower == CutTypeFlag.Left || CutTypeOfUpper == CutTypeFlag.Right)
                 {
-                    var lineThroatA = new Line(points[11], points[25]);
+                    var lineThroatA = new Math.Line(points[11], points[25]);
                     ret.Add(lineThroatA);
-                    var lineThroatB = new Line(points[8], points[22]);
+                    var lineThroatB = new Math.Line(points[8], points[22]);
                     ret.Add(lineThroatB);
 
                 }
-                var lineD = new Line(points[12], points[26]);
+                var lineD = new Math.Line(points[12], points[26]);
                 ret.Add(lineD);
-                var lineC = new Line(points[7], points[21]);
+                var lineC = new Math.Line(points[7], points[21]);
                 ret.Add(lineC);
             }
             else if ((direction & 32) != 0)
             {
-                var lineA = new Line(points[11], points[25]);
+                var lineA = new Math.Line(points[11], points[25]);
                 ret.Add(lineA);
-                var lineB = new Line(points[8], points[22]);
+                var lineB = new Math.Line(points[8], points[22]);
                 ret.Add(lineB);
             }
             return ret;
@@ -132,15 +132,15 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="divideSetting"></param>
         /// <returns></returns>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             // The instance overload always passes a gap of 0, so the stored dimensions are meshed
             // as they are; divideSetting is not used.
             return CreateMesh(BasePoint, Normal, Vector, HeightA, HeightB, HeightLip, Thickness, Depth, CutTypeOfLower, CutAngleOfLower, CutTypeOfUpper, CutAngleOfUpper, 0);
         }
-        public static Mesh CreateMesh(Point basePoint, Point normal, Point vector, double heightA, double heightB, double heightLip, double thickness, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double gap)
+        public static Math.Mesh CreateMesh(Math.Point basePoint, Math.Point normal, Math.Point vector, double heightA, double heightB, double heightLip, double thickness, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double gap)
         {
-            Mesh mesh;
+            Math.Mesh mesh;
             // A non-zero gap grows the section by gap on every side: the start point moves back by
             // gap along vector and out by gap along normal × vector, and each dimension gains 2 ×
             // gap. Example: gap 0.5 with heightA 100 and thickness 2.3 gives 101 and 3.3. With gap
@@ -152,7 +152,7 @@ namespace ValleLia.Primitives
                 var tangentOffset = vector * gap;
                 basePoint -= tangentOffset;
                 //法線分動かす
-                var verticalOffset = Point.Cross(normal, vector) * gap;
+                var verticalOffset = Math.Point.Cross(normal, vector) * gap;
                 basePoint += verticalOffset;
                 //大きさ修正
                 var doubleGap = gap * 2;
@@ -175,87 +175,87 @@ namespace ValleLia.Primitives
             // keep the same vertex order and count, up to index 67; renumbering points there
             // breaks every AddFace call here.
             var points = GetPoints(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper);
-            mesh = new Mesh();
+            mesh = new Math.Mesh();
             mesh.AddVertex(points);
             //左上カット面-立体面
-            mesh.AddFace(11, 12, 26, 25, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
-            mesh.AddFace(12, 13, 27, 26, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
-            mesh.AddFace(13, 34, 54, 27, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(11, 12, 26, 25, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(12, 13, 27, 26, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(13, 34, 54, 27, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
             //左カット面-直線面
-            mesh.AddFace(34, 1, 15, 54, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)0);
+            mesh.AddFace(34, 1, 15, 54, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)0);
             //リップ先端面
-            mesh.AddFace(1, 47, 67, 15, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(1, 47, 67, 15, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
             //リップ裏面
-            mesh.AddFace(47, 44, 64, 67, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256);
+            mesh.AddFace(47, 44, 64, 67, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256);
             //リップ上面
-            mesh.AddFace(10, 11, 25, 24, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256);
+            mesh.AddFace(10, 11, 25, 24, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256);
 
             //twf上面-直線面
-            mesh.AddFace(2, 16, 64, 44, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(2, 16, 64, 44, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //twf先端面
-            mesh.AddFace(2, 28, 48, 16, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(2, 28, 48, 16, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
             //twf下面-直線面
-            mesh.AddFace(28, 33, 53, 48, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256);
+            mesh.AddFace(28, 33, 53, 48, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256);
             //右カット面-直線面
-            mesh.AddFace(10, 24, 23, 9, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(10, 24, 23, 9, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
             //右下カット面-右カット
-            mesh.AddFace(33, 3, 17, 53, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256);
+            mesh.AddFace(33, 3, 17, 53, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256);
             //リップ下面
-            mesh.AddFace(3, 43, 63, 17, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(3, 43, 63, 17, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
             //リップ裏面
-            mesh.AddFace(43, 40, 60, 63, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256);
+            mesh.AddFace(43, 40, 60, 63, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256);
             //リップ先端面
-            mesh.AddFace(8, 9, 23, 22, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256);
+            mesh.AddFace(8, 9, 23, 22, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256);
 
             //三角おでき-１次面
-            mesh.AddFace(4, 18, 60, 40, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(4, 18, 60, 40, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //tｗフィレット-１次面-フィレット
-            mesh.AddFace(4, 39, 59, 18, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(4, 39, 59, 18, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
             //ｗフィレット-１次面
-            mesh.AddFace(6, 20, 59, 39, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)0, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(6, 20, 59, 39, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)1);
             //ｗフィレット-２次面
-            mesh.AddFace(6, 7, 21, 20, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(6, 7, 21, 20, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
             //三角おでき-２次面
-            mesh.AddFace(7, 8, 22, 21, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(7, 8, 22, 21, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
 
             //左カット上向きの側面
-            mesh.AddFace(13, 12, 11, 34, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(13, 12, 11, 34, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //リップ先端面
-            mesh.AddFace(1, 34, 11, 47, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(1, 34, 11, 47, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //リップ裏面
-            mesh.AddFace(47, 11, 10, 44, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(47, 11, 10, 44, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //twf先端面
-            mesh.AddFace(2, 44, 10, 28, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(2, 44, 10, 28, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //twf下面
-            mesh.AddFace(28, 10, 9, 33, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(28, 10, 9, 33, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
 
             //右カット左向き側面（リップ下面）
-            mesh.AddFace(3, 33, 9, 43, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(3, 33, 9, 43, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //右カット左向き側面（リップ先端）
-            mesh.AddFace(43, 9, 8, 40, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(43, 9, 8, 40, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
 
             //斜め1次面
-            mesh.AddFace(4, 40, 8, 39, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(4, 40, 8, 39, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //斜め2次面
-            mesh.AddFace(6, 39, 8, 7, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(6, 39, 8, 7, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
             //ｗフィレット下面
-            mesh.AddFace(27, 54, 25, 26, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(27, 54, 25, 26, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1);
             //リップ先端面
-            mesh.AddFace(15, 67, 25, 54, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(15, 67, 25, 54, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //リップ上面
-            mesh.AddFace(67, 64, 24, 25, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256);
+            mesh.AddFace(67, 64, 24, 25, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256);
             //twf上面
-            mesh.AddFace(16, 48, 24, 64, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(16, 48, 24, 64, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //twf先端面
-            mesh.AddFace(48, 53, 23, 24, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256);
+            mesh.AddFace(48, 53, 23, 24, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256);
             //リップ下面
-            mesh.AddFace(17, 63, 23, 53, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(17, 63, 23, 53, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //リップ先端面
-            mesh.AddFace(63, 60, 22, 23, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256);
+            mesh.AddFace(63, 60, 22, 23, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256);
             //三角おでき
-            mesh.AddFace(18, 59, 22, 60, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(18, 59, 22, 60, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             //ウェブフィレット
-            mesh.AddFace(20, 21, 22, 59, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)1, (Mesh.FaceEdgeFlags)256, (Mesh.FaceEdgeFlags)1);
+            mesh.AddFace(20, 21, 22, 59, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)1, (Math.Mesh.FaceEdgeFlags)256, (Math.Mesh.FaceEdgeFlags)1);
             return mesh;
         }
 
@@ -264,19 +264,19 @@ namespace ValleLia.Primitives
         /// 断面形鋼の法線方向に垂直な辺を取得
         /// </summary>
         /// <returns></returns>
-        public List<Line> GetNormalDirOuterLines()
+        public List<Math.Line> GetNormalDirOuterLines()
         {
             // Each line joins edge point n + 14 to edge point n for n from 1 to 4, so Edges must
             // hold at least 19 points.
             var edges = Edges;
-            List<Line> ret = new List<Line>();
-            var line41 = new Line(edges[15], edges[1]);
+            List<Math.Line> ret = new List<Math.Line>();
+            var line41 = new Math.Line(edges[15], edges[1]);
             ret.Add(line41);
-            var line42 = new Line(edges[16], edges[2]);
+            var line42 = new Math.Line(edges[16], edges[2]);
             ret.Add(line42);
-            var line43 = new Line(edges[18], edges[4]);
+            var line43 = new Math.Line(edges[18], edges[4]);
             ret.Add(line43);
-            var line44 = new Line(edges[17], edges[3]);
+            var line44 = new Math.Line(edges[17], edges[3]);
             ret.Add(line44);
             return ret;
         }

@@ -69,7 +69,7 @@ namespace ValleLia.Primitives
 
 
         #region トランザクション命令
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             BasePoint += vector;
         }
@@ -141,7 +141,7 @@ namespace ValleLia.Primitives
             double left = 0.0;
             for (int i = 0; i < indexLeft.Length; i++)
             {
-                Point v = arrayOfEdgeLeft[indexLeft[i]];
+                Math.Point v = arrayOfEdgeLeft[indexLeft[i]];
                 double tmp = plane.GetDistance(v);
                 if (left < tmp)
                 {
@@ -153,7 +153,7 @@ namespace ValleLia.Primitives
             double right = 0.0;
             for (int i = 0; i < indexRight.Length; i++)
             {
-                Point v = arrayOfEdgeLeft[indexRight[i]];
+                Math.Point v = arrayOfEdgeLeft[indexRight[i]];
                 double tmp = plane.GetDistance(v);
                 if (right < tmp)
                 {
@@ -165,14 +165,14 @@ namespace ValleLia.Primitives
             bound.Depth = left + right;
 
             // 中心設定
-            Point vecNormal = Normal * left;
-            Point vecVector = Vector * HeightB / 2.0;
-            Point vecYVector = YVector * HeightA / 2.0;
+            Math.Point vecNormal = Normal * left;
+            Math.Point vecVector = Vector * HeightB / 2.0;
+            Math.Point vecYVector = YVector * HeightA / 2.0;
 
             // The centre is BasePoint moved half of HeightB along Vector, half of HeightA against
             // YVector, and left against Normal. For example, with HeightB 100, HeightA 200 and
             // left 30, it is BasePoint + 50·Vector − 100·YVector − 30·Normal.
-            Point center = BasePoint - vecYVector + vecVector - vecNormal;
+            Math.Point center = BasePoint - vecYVector + vecVector - vecNormal;
             bound.Center = center;
 
             return bound;
@@ -192,9 +192,9 @@ namespace ValleLia.Primitives
             parameter.SetValue<uint>(targetName + "CGColor", CGColor);
 
             // 寸法情報
-            parameter.SetValue<Point>(targetName + "BasePoint", BasePoint);
-            parameter.SetValue<Point>(targetName + "Normal", Normal);
-            parameter.SetValue<Point>(targetName + "Vector", Vector);
+            parameter.SetValue<Math.Point>(targetName + "BasePoint", BasePoint);
+            parameter.SetValue<Math.Point>(targetName + "Normal", Normal);
+            parameter.SetValue<Math.Point>(targetName + "Vector", Vector);
             parameter.SetValue<double>(targetName + "HeightA", HeightA);
             parameter.SetValue<double>(targetName + "HeightB", HeightB);
             parameter.SetValue<double>(targetName + "HeightLip", HeightLip);
@@ -238,12 +238,12 @@ namespace ValleLia.Primitives
         {
             // Only the base point is exposed for parametric point editing; the dimensions are
             // written per axis by GetParametricAxisParameter.
-            parameter.SetValue<Point>(targetName + "BasePoint", BasePoint);
+            parameter.SetValue<Math.Point>(targetName + "BasePoint", BasePoint);
         }
 
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
-            Point[] objectAxis = new Point[3] { Vector, YVector, Normal };
+            Math.Point[] objectAxis = new Math.Point[3] { Vector, YVector, Normal };
 
             // get nearnest axis
             ParameterAxis trueAxis = GetNearAxis(axis, vectorBaseAxis, objectAxis);
@@ -369,7 +369,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 基点を返却するメソッドである。
         /// </summary>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return this.BasePoint;
         }

@@ -16,16 +16,16 @@ namespace ValleLia.Primitives
         public Int16 HatchWidth;
         public UInt32 CGColor;
 
-        public Point BasePoint;
-        public Point Normal;
-        public Point Vector;
-        public Point YVector
+        public Math.Point BasePoint;
+        public Math.Point Normal;
+        public Math.Point Vector;
+        public Math.Point YVector
         {
             get
             {
                 // YVector is recomputed on every read from the cross product of Normal and Vector,
                 // so it changes whenever either of them is reassigned.
-                Point y = Point.Cross(Normal, Vector);
+                Math.Point y = Math.Point.Cross(Normal, Vector);
                 GC.KeepAlive(this);
                 return y;
             }
@@ -49,32 +49,32 @@ namespace ValleLia.Primitives
         public Double CutAngleOfLower;
         public CutTypeFlag CutTypeOfUpper = 0;
         public Double CutAngleOfUpper;
-        public Point CenterOfLower
+        public Math.Point CenterOfLower
         {
             get
             {
                 // Offsets of half Depth, half HeightA and half HeightB from BasePoint; the lower
                 // face centre is BasePoint + Vector*HeightB/2 - YVector*HeightA/2 -
                 // Normal*Depth/2.
-                Point t0 = Normal * (Depth * 0.5);
-                Point t1 = YVector * (HeightA * 0.5);
-                Point v1 = Vector * (HeightB * 0.5) - t1 - t0;
-                Point p = BasePoint + v1;
+                Math.Point t0 = Normal * (Depth * 0.5);
+                Math.Point t1 = YVector * (HeightA * 0.5);
+                Math.Point v1 = Vector * (HeightB * 0.5) - t1 - t0;
+                Math.Point p = BasePoint + v1;
                 GC.KeepAlive(this);
                 return p;
             }
         }
 
-        public Rectangle ShapeOfLower
+        public Math.Rectangle ShapeOfLower
         {
             get
             {
                 // Width takes HeightB along Vector and Height takes HeightA, matching the offsets
                 // used in CenterOfLower.
-                Rectangle r = new Rectangle();
+                Math.Rectangle r = new Math.Rectangle();
                 r.Normal = Normal;
                 r.Vector = Vector;
-                Point c = CenterOfLower;
+                Math.Point c = CenterOfLower;
                 r.Center = c;
                 r.Height = HeightA;
                 r.Width = HeightB;
@@ -95,12 +95,12 @@ namespace ValleLia.Primitives
         /// </summary>
         public const Int16 OtherSideCutAxisIndexOffset = 2 * SideIndexCount + CutAxisIndexCount;
 
-        private static Point Cutting(Point p1, Point p2, Point normal, Double angle)
+        private static Math.Point Cutting(Math.Point p1, Math.Point p2, Math.Point normal, Double angle)
         {
             // The offset grows with the p1 to p2 distance times tan(angle), so an angle of 45
             // moves p1 by exactly that distance along normal; angles near 90 make the offset grow
             // without bound.
-            Point d = normal * (p2.Distance(p1))
+            Math.Point d = normal * (p2.Distance(p1))
                 * System.Math.Tan(Angle.ToRadian(angle));
             return p1 + d;
         }

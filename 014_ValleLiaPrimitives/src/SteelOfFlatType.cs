@@ -28,9 +28,9 @@ namespace ValleLia.Primitives
 		public float				HatchPitch;					/// <summary>ハッチングの間隔</summary>
 		public short				HatchWidth;					/// <summary>ハッチングの線の太さ</summary>
 		public uint					CGColor;					/// <summary>実体の色</summary>
-		public Point				BasePoint;					/// <summary>基準点</summary>
-		public Point				Normal;						/// <summary>法線ベクトル</summary>
-		public Point				Vector;						/// <summary>横方向ベクトル</summary>
+		public Math.Point				BasePoint;					/// <summary>基準点</summary>
+		public Math.Point				Normal;						/// <summary>法線ベクトル</summary>
+		public Math.Point				Vector;						/// <summary>横方向ベクトル</summary>
 		public double				Width;						/// <summary>横形</summary>
 		public double				Thickness;					/// <summary>厚さ</summary>
 		public double				Depth;						/// <summary>奥行き</summary>
@@ -39,34 +39,34 @@ namespace ValleLia.Primitives
 		public CutTypeFlag			CutTypeOfUpper;				/// <summary>上面の切断方式</summary>
 		public double				CutAngleOfUpper;			/// <summary>上面の切断角(厚さベクトルに対する±方向の角度)</summary>
 
-		public Point YVector									/// <summary>厚さベクトル</summary>
+		public Math.Point YVector									/// <summary>厚さベクトル</summary>
 		{
 			get
 			{
-				Point	v = Point.Cross(Normal, Vector);
+				Math.Point	v = Math.Point.Cross(Normal, Vector);
 				GC.KeepAlive(this);
 				return v;
 			}
 		}
-		public Point CenterOfLower								/// <summary>下面の中心点</summary>
+		public Math.Point CenterOfLower								/// <summary>下面の中心点</summary>
 		{
 			get
 			{
-				Point	depth = Normal * (Depth * 0.5);
-				Point	thick = YVector * (Thickness * 0.5);
-				Point	c = BasePoint - thick - depth;
+				Math.Point	depth = Normal * (Depth * 0.5);
+				Math.Point	thick = YVector * (Thickness * 0.5);
+				Math.Point	c = BasePoint - thick - depth;
 				GC.KeepAlive(this);
 				return c;
 			}
 		}
-		public Rectangle ShapeOfLower							/// <summary>下面の形状</summary>
+		public Math.Rectangle ShapeOfLower							/// <summary>下面の形状</summary>
 		{
 			get
 			{
-				Point	c;
-				Rectangle	r;
+				Math.Point	c;
+				Math.Rectangle	r;
 
-				r = new Rectangle();													// 継投が見にくいのでnewして代入する
+				r = new Math.Rectangle();													// 継投が見にくいのでnewして代入する
 				r.Normal	= Normal;
 				r.Vector	= Vector;
 				c			= CenterOfLower;
@@ -97,7 +97,7 @@ namespace ValleLia.Primitives
 				p			= Edges;
 				pl			= new Plane();				// 継投が見にくいのでnewして代入する
 				pl.Point	= (p[1] + p[3]) * 0.5;		// 左辺値には理解できる型がわからないので先に変数に入れる
-				pl.Normal	= Point.Cross(p[2] - p[3], p[1] - p[2]).UnitVector();
+				pl.Normal	= Math.Point.Cross(p[2] - p[3], p[1] - p[2]).UnitVector();
 				return pl;
 			}
 		}
@@ -111,7 +111,7 @@ namespace ValleLia.Primitives
 				p			= Edges;
 				pl			= new Plane();				// 継投が見にくいのでnewして代入する
 				pl.Point	= (p[5] + p[7]) * 0.5;		// 左辺値には理解できる型がわからないので先に変数に入れる
-				pl.Normal	= Point.Cross(p[7] - p[6], p[4] - p[7]).UnitVector();
+				pl.Normal	= Math.Point.Cross(p[7] - p[6], p[4] - p[7]).UnitVector();
 				return pl;
 			}
 		}
@@ -125,9 +125,9 @@ namespace ValleLia.Primitives
 		/// <param name="normal">法線ベクトル</param>
 		/// <param name="angle">切る角度</param>
 		/// <returns>切った点</returns>
-		static Point Cutting(Point p1,Point p2,Point normal,double angle)
+		static Math.Point Cutting(Math.Point p1,Math.Point p2,Math.Point normal,double angle)
 		{
-			Point	v = normal * p2.Distance(p1) * System.Math.Tan(Angle.ToRadian(angle));
+			Math.Point	v = normal * p2.Distance(p1) * System.Math.Tan(Angle.ToRadian(angle));
 
 			return p1 + v;										// 角を切った点2
 		}
@@ -146,30 +146,30 @@ namespace ValleLia.Primitives
 		/// <param name="cutTypeOfUpper">上面の切断方式</param>
 		/// <param name="cutAngleOfUpper">上面の切断角</param>
 		/// <returns>点リスト</returns>
-		private static PointArray GetPoints(Point basePoint, Point normal, Point vector, double width, double thickness, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper)
+		private static PointArray GetPoints(Math.Point basePoint, Math.Point normal, Math.Point vector, double width, double thickness, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper)
 		{
 			PointArray		pts = new PointArray();
-			Point			yVec = Point.Cross(normal, vector);
+			Math.Point			yVec = Math.Point.Cross(normal, vector);
 			int				sta;
 			// Corner order per face: 0 = +width top, 1 = -width top, 2 = -width at -thickness, 3 =
 			// +width at -thickness. Indices 4..7 repeat 0..3 shifted by depth along Normal. Edges,
 			// the mesh faces, shading and snap lines all index into this order, so it must not
 			// change.
 			double			angle;
-			Point			wid = vector * (width * 0.5);
+			Math.Point			wid = vector * (width * 0.5);
 			CutTypeFlag		cutType;
 			// Thickness runs from the base point toward -YVector only, while width and depth are
 			// centered on the base point. The base point therefore lies on the thickness edge face
 			// rather than at the solid's center.
-			Point			thick = yVec * thickness;
-			Point			depthVector;
+			Math.Point			thick = yVec * thickness;
+			Math.Point			depthVector;
 			// c is the base point moved back by half the depth, so corners 0..3 form the lower end
 			// and 4..7 the upper end. Example: depth 100 puts the lower end at -50 and the upper
 			// end at +50 along Normal.
-			Point			c = basePoint - normal * (depth * 0.5);
-			Point			arrowNormal;
+			Math.Point			c = basePoint - normal * (depth * 0.5);
+			Math.Point			arrowNormal;
 			int				start;
-			Point			tmpNormal;
+			Math.Point			tmpNormal;
 
 			pts.Add(c + wid);
 			pts.Add(c - wid);
@@ -230,7 +230,7 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="divideSetting">円の分割情報</param>
 		/// <returns>メッシュ</returns>
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
 			return CreateMesh(BasePoint, Normal, Vector, Width, Thickness, Depth, CutTypeOfLower, CutAngleOfLower, CutTypeOfUpper, CutAngleOfUpper, 0.0);
 		}
@@ -250,9 +250,9 @@ namespace ValleLia.Primitives
 		/// <param name="cutAngleOfUpper">上面の切断角</param>
 		/// <param name="gap">外側にはみ出すサイズ</param>
 		/// <returns>メッシュオブジェクト</returns>
-		public static Mesh CreateMesh(Point basePoint, Point normal, Point vector, double width, double thickness, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double gap)
+		public static Math.Mesh CreateMesh(Math.Point basePoint, Math.Point normal, Math.Point vector, double width, double thickness, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double gap)
 		{
-			Mesh	mesh = new Mesh();
+			Math.Mesh	mesh = new Math.Mesh();
 			PointArray	wrk;
 			double	twice;
 
@@ -262,7 +262,7 @@ namespace ValleLia.Primitives
 			// centered on the original.
 			if (gap != 0.0)
 			{
-				Point	yVec = Point.Cross(normal, vector) * gap;	// 幅ベクトル
+				Math.Point	yVec = Math.Point.Cross(normal, vector) * gap;	// 幅ベクトル
 
 				basePoint += yVec;
 				twice = (double)(gap * 2);
@@ -277,9 +277,9 @@ namespace ValleLia.Primitives
 			// Side faces come from the loop of vertices 0..3 joined to 4..7. The two end caps are
 			// wound in opposite orders (3,2,1,0 and 4,5,6,7) so that their normals face away from
 			// each other for back-face removal.
-			mesh.AddLoopFace((short)0, (short)4, (short)4, Mesh.FaceEdgeFlags.X_P, Mesh.FaceEdgeFlags.X_P, Mesh.FaceEdgeFlags.X_P);
-			mesh.AddFace((short)3, (short)2, (short)1, (short)0, Mesh.FaceEdgeFlags.X_P, Mesh.FaceEdgeFlags.X_P, Mesh.FaceEdgeFlags.X_P, Mesh.FaceEdgeFlags.X_P);
-			mesh.AddFace((short)4, (short)5, (short)6, (short)7, Mesh.FaceEdgeFlags.X_P, Mesh.FaceEdgeFlags.X_P, Mesh.FaceEdgeFlags.X_P, Mesh.FaceEdgeFlags.X_P);
+			mesh.AddLoopFace((short)0, (short)4, (short)4, Math.Mesh.FaceEdgeFlags.X_P, Math.Mesh.FaceEdgeFlags.X_P, Math.Mesh.FaceEdgeFlags.X_P);
+			mesh.AddFace((short)3, (short)2, (short)1, (short)0, Math.Mesh.FaceEdgeFlags.X_P, Math.Mesh.FaceEdgeFlags.X_P, Math.Mesh.FaceEdgeFlags.X_P, Math.Mesh.FaceEdgeFlags.X_P);
+			mesh.AddFace((short)4, (short)5, (short)6, (short)7, Math.Mesh.FaceEdgeFlags.X_P, Math.Mesh.FaceEdgeFlags.X_P, Math.Mesh.FaceEdgeFlags.X_P, Math.Mesh.FaceEdgeFlags.X_P);
 			return mesh;
 		}
 
@@ -417,8 +417,8 @@ namespace ValleLia.Primitives
 		/// <param name="drawingSurface">描画面</param>
 		public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity,IDrawingSurface drawingSurface)
 		{
-			Point	wrkBasePoint = BasePoint,wrkNormal = Normal;
-			Point	wrkVector = Vector;
+			Math.Point	wrkBasePoint = BasePoint,wrkNormal = Normal;
+			Math.Point	wrkVector = Vector;
 			double	wrkW,wrkH;
 			double	wrkD;
 			GdiItem	item,hiddenItem,hatchItem;
@@ -466,7 +466,7 @@ namespace ValleLia.Primitives
 			// drawedLines is shared by both loops. A segment already drawn as visible is skipped
 			// when it shows up again in the hidden set, and XY duplicates within either set are
 			// dropped in either direction.
-			var drawedLines = new List<Line>();
+			var drawedLines = new List<Math.Line>();
 
 			hiddenItem = null;
 			// Visible lines are emitted here only while hidden-line processing has not finished,
@@ -496,7 +496,7 @@ namespace ValleLia.Primitives
 				for (int i = 0; i < drawLines2.Count; i++)
 					for (int j = 0; j < drawLines2[i].Count - 1; j++)
 					{
-						var wrkLine = new Line((Point)drawLines2[i][j], (Point)drawLines2[i][j + 1]);
+						var wrkLine = new Math.Line((Math.Point)drawLines2[i][j], (Math.Point)drawLines2[i][j + 1]);
 						bool IsOverlap = false;
 						foreach (var x in drawedLines)
 						{
@@ -520,7 +520,7 @@ namespace ValleLia.Primitives
 				for (int i = 0; i < drawLines.Count; i++)
 					for (int j = 0; j < drawLines[i].Count - 1; j++)
 					{
-						var wrkLine = new Line((Point)drawLines[i][j], (Point)drawLines[i][j + 1]);
+						var wrkLine = new Math.Line((Math.Point)drawLines[i][j], (Math.Point)drawLines[i][j + 1]);
 						bool IsOverlap = false;
 						foreach (var x in drawedLines)
 						{
@@ -582,9 +582,9 @@ namespace ValleLia.Primitives
 		public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity,IDrawingSurface drawingSurface)
 		{
 			HiddenEntityItem	eItem;
-			Point	wrkBasePoint = BasePoint,wrkNormal = Normal;
-			Point	wrkVector = Vector;
-			Mesh	mesh;
+			Math.Point	wrkBasePoint = BasePoint,wrkNormal = Normal;
+			Math.Point	wrkVector = Vector;
+			Math.Mesh	mesh;
 			double	wrkW,wrkH;
 			double	wrkD;
 			double	width		 = Width;
@@ -679,7 +679,7 @@ namespace ValleLia.Primitives
 					// zero gap, only the exact-size mesh is registered.
 					if (gap > 0.0)
 					{
-						Mesh	gapHideMesh = CreateMesh(wrkBasePoint, wrkNormal, wrkVector, wrkW, wrkH, wrkD, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper, gap);
+						Math.Mesh	gapHideMesh = CreateMesh(wrkBasePoint, wrkNormal, wrkVector, wrkW, wrkH, wrkD, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper, gap);
 						gapHideMesh.DeleteBackFace();					// 裏向きのポリゴンを消去する
 						gapHideMesh.PurgeVertex();						// 使ってない頂点の削除
 						eItem.GapHideMeshes.Add(gapHideMesh);			// 立体のオフセットを持たせる
@@ -720,12 +720,12 @@ namespace ValleLia.Primitives
 
 				var points		= GetPoints(BasePoint, Normal, Vector, Width, Thickness, Depth, CutTypeOfLower, CutAngleOfLower, CutTypeOfUpper, CutAngleOfUpper);
 
-				var normal		= new Point();
+				var normal		= new Math.Point();
 				var yVec		= YVector;
 				// Vertex layout: 0..3 are the lower end with normal -Normal, and 4..7 are the
 				// upper end with normal +Normal. Then 8..23 are four side quads with four vertices
 				// each. Sides get their own copies so that each face carries a flat normal.
-				var wPoints		= new Point[8];
+				var wPoints		= new Math.Point[8];
 
 				wPoints[0] = points[0]; wPoints[1] = points[1]; wPoints[2] = points[2]; wPoints[3] = points[3];
 				wPoints[4] = points[4]; wPoints[5] = points[5]; wPoints[6] = points[6]; wPoints[7] = points[7];
@@ -828,7 +828,7 @@ namespace ValleLia.Primitives
 
 			// Only parts whose box is not fully outside the range are exploded. An empty list is
 			// returned otherwise.
-			if (explode2DSettings.Range.Contains3D(wrkBox) != Rectangle.ContainsRes.Outside)
+			if (explode2DSettings.Range.Contains3D(wrkBox) != Math.Rectangle.ContainsRes.Outside)
 			{
 				polPoints	= GetPoints(BasePoint, Normal, Vector, Width, Thickness, Depth, CutTypeOfLower, CutAngleOfLower, CutTypeOfUpper, CutAngleOfUpper);
 				mLine		= new List<PointFArray>();
@@ -946,7 +946,7 @@ namespace ValleLia.Primitives
 		/// プリミティブを平行移動
 		/// </summary>
 		/// <param name="vector">移動ベクトル</param>
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			BasePoint		+= vector;
 		}
@@ -1096,11 +1096,11 @@ namespace ValleLia.Primitives
 		/// <param name="axis">変形軸</param>
 		/// <param name="targetName">ターゲット名</param>
 		/// <param name="parameter">パラメータの取得のしかた</param>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 			double	width,thickness,depth;
 			ParameterAxis	nearAxis;
-			Point[]	vectors = new Point[]{Vector,YVector,Normal};
+			Math.Point[]	vectors = new Math.Point[]{Vector,YVector,Normal};
 
 			// The parametric axis picks whichever of Vector, YVector or Normal lies closest to the
 			// requested axis, and exposes Width, Thickness or Depth to match.
@@ -1285,7 +1285,7 @@ namespace ValleLia.Primitives
 		/// 図形の基準点を取得
 		/// </summary>
 		/// <returns>図形の基準点</returns>
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return BasePoint;
 		}

@@ -215,7 +215,7 @@ namespace ValleLia.Primitives
 		/// </param>
 		/// <returns>方向キー
 		/// </returns>
-		private byte GetDirectionFlag(Point normal, Point vector)
+		private byte GetDirectionFlag(Math.Point normal, Math.Point vector)
 		{
 			// Builds a bit mask of the sides that face the viewer from the Z components of the
 			// axis, the section height direction and the width direction. A component within
@@ -223,7 +223,7 @@ namespace ValleLia.Primitives
 			// single flag.
 			byte normalDirection = 0;
 
-			Point zerovector = Point.Cross(normal, vector);
+			Math.Point zerovector = Math.Point.Cross(normal, vector);
 
 			// Negative Z of the normal sets Top, positive Z sets Bottom, matching how the hatch
 			// and paint routines use the lower and upper sections.
@@ -294,7 +294,7 @@ namespace ValleLia.Primitives
 		/// 28～31:上部中央部<br />
 		/// </p>
 		/// </returns>
-		private static PointArray GetPoints(Point basePoint, Point normal, Point vector,
+		private static PointArray GetPoints(Math.Point basePoint, Math.Point normal, Math.Point vector,
 			 double heightA, double heightB, double thicknessA, double thicknessB, double depth,
 			 CutTypeFlag cutTypeOfLower, double cutAngleOfLower, double cutTopOfLower, double cutCenterOfLower, double cutBottomOfLower,
 			 CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double cutTopOfUpper, double cutCenterOfUpper, double cutBottomOfUpper)
@@ -306,30 +306,30 @@ namespace ValleLia.Primitives
 
 			// vector2 is the height direction of the section, perpendicular to both the beam axis
 			// (normal) and the width direction (vector).
-			Point vector2 = Point.Cross(normal, vector);
+			Math.Point vector2 = Math.Point.Cross(normal, vector);
 
 			// 下部座標作成
-			Point minusHalfVectorH = vector * (heightB * 0.5);
+			Math.Point minusHalfVectorH = vector * (heightB * 0.5);
 			// Full section height along vector2. p2 and p3 are p1 and p0 moved back by this
 			// amount, so the twelve corners run around the outline from one flange to the other.
-			Point fullVectorA = vector2 * heightA;
+			Math.Point fullVectorA = vector2 * heightA;
 
-			Point minusHalfNomal = normal * (depth * 0.5);
+			Math.Point minusHalfNomal = normal * (depth * 0.5);
 			// The base point lies at mid-depth, so the lower section starts half the depth back
 			// along the normal. Example: depth 1000 puts the lower section at -500 and the upper
 			// one at +500.
-			Point centerStart = basePoint - minusHalfNomal;
+			Math.Point centerStart = basePoint - minusHalfNomal;
 
-			Point p0 = centerStart + minusHalfVectorH;
-			Point p1 = centerStart - minusHalfVectorH;
-			Point p2 = centerStart - minusHalfVectorH - fullVectorA;
-			Point p3 = centerStart + minusHalfVectorH - fullVectorA;
+			Math.Point p0 = centerStart + minusHalfVectorH;
+			Math.Point p1 = centerStart - minusHalfVectorH;
+			Math.Point p2 = centerStart - minusHalfVectorH - fullVectorA;
+			Math.Point p3 = centerStart + minusHalfVectorH - fullVectorA;
 
 			// Offset across the width from the flange edge to the web face. Example: heightB 200,
 			// thicknessB 8 gives 96, so the web is 8 wide and centred.
-			Point subVectorAB = vector * ((heightB - thicknessB) * 0.5);
+			Math.Point subVectorAB = vector * ((heightB - thicknessB) * 0.5);
 			// Flange thickness measured inward from the outer faces.
-			Point subVectorA = vector2 * thicknessA;
+			Math.Point subVectorA = vector2 * thicknessA;
 
 			points.Add(p0);
 			points.Add(p1);
@@ -345,11 +345,11 @@ namespace ValleLia.Primitives
 			points.Add(p0 - subVectorA);
 
 			// 奥行タイプ
-			Point l_vector = normal * depth;
+			Math.Point l_vector = normal * depth;
 			// Indices 12-23 must mirror 0-11 in the same order, because the hatch and paint faces
 			// pair index i with i+12.
 			for(int c = 0; c < 12; c++){
-				Point newPoint = points[c] + l_vector;
+				Math.Point newPoint = points[c] + l_vector;
 				points.Add(newPoint);
 			}
 
@@ -367,7 +367,7 @@ namespace ValleLia.Primitives
 			// normal reversed, so the same offsets push each end inward or outward in the matching
 			// direction.
 			for(int counter = 0; counter < 2; counter++){
-				Point normal_work;
+				Math.Point normal_work;
 				CutTypeFlag planeType;
 				double cutAngle;
 				double cutTop;
@@ -401,135 +401,135 @@ namespace ValleLia.Primitives
 					// which stay in place. Every other corner moves along the axis by its distance
 					// from that edge times tan(cutAngle). Example: a width of 200 at 45 degrees
 					// moves corner 0 by 200.
-					Point no1 = (normal_work * points[indexStart + 1].Distance(points[indexStart]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point = points[indexStart];
+					Math.Point no1 = (normal_work * points[indexStart + 1].Distance(points[indexStart]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point = points[indexStart];
 					points[indexStart] = point  + no1;
-					Point no2 = (normal_work * points[indexStart + 2].Distance(points[indexStart + 11]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point2 = points[indexStart + 11];
+					Math.Point no2 = (normal_work * points[indexStart + 2].Distance(points[indexStart + 11]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point2 = points[indexStart + 11];
 					points[indexStart + 11] = point2  + no2;
-					Point no3 = (normal_work * points[indexStart + 5].Distance(points[indexStart + 8]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point3 = points[indexStart + 8];
+					Math.Point no3 = (normal_work * points[indexStart + 5].Distance(points[indexStart + 8]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point3 = points[indexStart + 8];
 					points[indexStart + 8] = point3  + no3;
-					Point no4 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 7]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point4 = points[indexStart + 7];
+					Math.Point no4 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 7]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point4 = points[indexStart + 7];
 					points[indexStart + 7] = point4  + no4;
-					Point no5 = (normal_work * points[indexStart + 2].Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point5 = points[indexStart + 10];
+					Math.Point no5 = (normal_work * points[indexStart + 2].Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point5 = points[indexStart + 10];
 					points[indexStart + 10] = point5  + no5;
-					Point no6 = (normal_work * points[indexStart + 5].Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point6 = points[indexStart + 9];
+					Math.Point no6 = (normal_work * points[indexStart + 5].Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point6 = points[indexStart + 9];
 					points[indexStart + 9] = point6  + no6;
-					Point no7 = (normal_work * points[indexStart + 2].Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point7 = points[indexStart + 3];
+					Math.Point no7 = (normal_work * points[indexStart + 2].Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point7 = points[indexStart + 3];
 					points[indexStart + 3] = point7  + no7;
-					Point no8 = (normal_work * points[indexStart + 5].Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point8 = points[indexStart + 4];
+					Math.Point no8 = (normal_work * points[indexStart + 5].Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point8 = points[indexStart + 4];
 					points[indexStart + 4] = point8  + no8;
 				} else if(planeType == CutTypeFlag.Right){
 					// The Right cut mirrors Left. Corners 0, 11, 8 and 7 stay fixed, and the
 					// opposite side moves by distance times tan(cutAngle).
-					Point no1 = (normal_work * points[indexStart].Distance(points[indexStart + 1]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point = points[indexStart + 1];
+					Math.Point no1 = (normal_work * points[indexStart].Distance(points[indexStart + 1]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point = points[indexStart + 1];
 					points[indexStart + 1] = point  + no1;
-					Point no2 = (normal_work * points[indexStart + 11].Distance(points[indexStart + 2]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point2 = points[indexStart + 2];
+					Math.Point no2 = (normal_work * points[indexStart + 11].Distance(points[indexStart + 2]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point2 = points[indexStart + 2];
 					points[indexStart + 2] = point2  + no2;
-					Point no3 = (normal_work * points[indexStart + 8].Distance(points[indexStart + 5]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point3 = points[indexStart + 5];
+					Math.Point no3 = (normal_work * points[indexStart + 8].Distance(points[indexStart + 5]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point3 = points[indexStart + 5];
 					points[indexStart + 5] = point3  + no3;
-					Point no4 = (normal_work * points[indexStart + 7].Distance(points[indexStart + 6]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point4 = points[indexStart + 6];
+					Math.Point no4 = (normal_work * points[indexStart + 7].Distance(points[indexStart + 6]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point4 = points[indexStart + 6];
 					points[indexStart + 6] = point4  + no4;
-					Point no5 = (normal_work * points[indexStart + 11].Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point5 = points[indexStart + 3];
+					Math.Point no5 = (normal_work * points[indexStart + 11].Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point5 = points[indexStart + 3];
 					points[indexStart + 3] = point5  + no5;
-					Point no6 = (normal_work * points[indexStart + 8].Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point6 = points[indexStart + 4];
+					Math.Point no6 = (normal_work * points[indexStart + 8].Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point6 = points[indexStart + 4];
 					points[indexStart + 4] = point6 + no6;
-					Point no7 = (normal_work * points[indexStart + 11].Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point7 = points[indexStart + 10];
+					Math.Point no7 = (normal_work * points[indexStart + 11].Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point7 = points[indexStart + 10];
 					points[indexStart + 10] = point7  + no7;
-					Point no8 = (normal_work * points[indexStart + 8].Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point8 = points[indexStart + 9];
+					Math.Point no8 = (normal_work * points[indexStart + 8].Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point8 = points[indexStart + 9];
 					points[indexStart + 9] = point8  + no8;
 				} else if(planeType == CutTypeFlag.Top){
 					/* 表面タイプ */
-					Point no_0 = points[indexStart + 8];
-					Point point10 = points[indexStart + 7] - no_0;
-					Point num3 = points[indexStart + 9] + point10;
-					Point no_2 = points[indexStart + 5];
-					Point point11 = points[indexStart + 6] - no_2;
-					Point num6 = points[indexStart + 4] + point11;
+					Math.Point no_0 = points[indexStart + 8];
+					Math.Point point10 = points[indexStart + 7] - no_0;
+					Math.Point num3 = points[indexStart + 9] + point10;
+					Math.Point no_2 = points[indexStart + 5];
+					Math.Point point11 = points[indexStart + 6] - no_2;
+					Math.Point num6 = points[indexStart + 4] + point11;
 					// The Top cut tilts about the edge through corners 7 and 6. Each corner moves
 					// by its height distance from that edge times tan(cutAngle), so corners 7 and
 					// 6 stay in place.
-					Point no1 = (normal_work * points[indexStart + 7].Distance(points[indexStart]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point0 = points[indexStart];
+					Math.Point no1 = (normal_work * points[indexStart + 7].Distance(points[indexStart]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point0 = points[indexStart];
 					points[indexStart] = point0  + no1;
-					Point no2 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 1]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point = points[indexStart + 1];
+					Math.Point no2 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 1]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point = points[indexStart + 1];
 					points[indexStart + 1] = point  + no2;
-					Point no3 = (normal_work * points[indexStart + 7].Distance(points[indexStart + 11]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point2 = points[indexStart + 11];
+					Math.Point no3 = (normal_work * points[indexStart + 7].Distance(points[indexStart + 11]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point2 = points[indexStart + 11];
 					points[indexStart + 11] = point2  + no3;
-					Point no4 = (normal_work * num3.Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point3 = points[indexStart + 10];
+					Math.Point no4 = (normal_work * num3.Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point3 = points[indexStart + 10];
 					points[indexStart + 10] = point3 + no4;
-					Point no5 = (normal_work * num6.Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point4 = points[indexStart + 3];
+					Math.Point no5 = (normal_work * num6.Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point4 = points[indexStart + 3];
 					points[indexStart + 3] = point4  + no5;
-					Point no6 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 2]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point5 = points[indexStart + 2];
+					Math.Point no6 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 2]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point5 = points[indexStart + 2];
 					points[indexStart + 2] = point5  + no6;
-					Point no7 = (normal_work * points[indexStart + 7].Distance(points[indexStart + 8]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point6 = points[indexStart + 8];
+					Math.Point no7 = (normal_work * points[indexStart + 7].Distance(points[indexStart + 8]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point6 = points[indexStart + 8];
 					points[indexStart + 8] = point6  + no7;
-					Point no8 = (normal_work * num3.Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point7 = points[indexStart + 9];
+					Math.Point no8 = (normal_work * num3.Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point7 = points[indexStart + 9];
 					points[indexStart + 9] = point7 + no8;
-					Point no9 = (normal_work * num6.Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point8 = points[indexStart + 4];
+					Math.Point no9 = (normal_work * num6.Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point8 = points[indexStart + 4];
 					points[indexStart + 4] = point8 + no9;
-					Point no10 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 5]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point9 = points[indexStart + 5];
+					Math.Point no10 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 5]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point9 = points[indexStart + 5];
 					points[indexStart + 5] = point9 + no10;
 				} else if(planeType == CutTypeFlag.Bottom){
 					/* 裏表面タイプ */
-					Point no_0 = points[indexStart + 11];
-					Point point10 = points[indexStart] - no_0;
-					Point num3 = points[indexStart + 10] + point10;
-					Point num4 = points[indexStart + 2];
-					Point point11 = points[indexStart + 1] - num4;
-					Point num5 = points[indexStart + 3] + point11;
-					Point no1 = (normal_work * points[indexStart].Distance(points[indexStart + 7]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point0 = points[indexStart + 7];
+					Math.Point no_0 = points[indexStart + 11];
+					Math.Point point10 = points[indexStart] - no_0;
+					Math.Point num3 = points[indexStart + 10] + point10;
+					Math.Point num4 = points[indexStart + 2];
+					Math.Point point11 = points[indexStart + 1] - num4;
+					Math.Point num5 = points[indexStart + 3] + point11;
+					Math.Point no1 = (normal_work * points[indexStart].Distance(points[indexStart + 7]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point0 = points[indexStart + 7];
 					points[indexStart + 7] = point0  + no1;
-					Point no2 = (normal_work * points[indexStart + 1].Distance(points[indexStart + 6]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point = points[indexStart + 6];
+					Math.Point no2 = (normal_work * points[indexStart + 1].Distance(points[indexStart + 6]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point = points[indexStart + 6];
 					points[indexStart + 6] = point  + no2;
-					Point no3 = (normal_work * points[indexStart].Distance(points[indexStart + 8]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point2 = points[indexStart + 8];
+					Math.Point no3 = (normal_work * points[indexStart].Distance(points[indexStart + 8]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point2 = points[indexStart + 8];
 					points[indexStart + 8] = point2  + no3;
-					Point no4 = (normal_work * num3.Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point3 = points[indexStart + 9];
+					Math.Point no4 = (normal_work * num3.Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point3 = points[indexStart + 9];
 					points[indexStart + 9] = point3 + no4;
-					Point no5 = (normal_work * num5.Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point4 = points[indexStart + 4];
+					Math.Point no5 = (normal_work * num5.Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point4 = points[indexStart + 4];
 					points[indexStart + 4] = point4 + no5;
-					Point no6 = (normal_work * points[indexStart + 1].Distance(points[indexStart + 5]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point5 = points[indexStart + 5];
+					Math.Point no6 = (normal_work * points[indexStart + 1].Distance(points[indexStart + 5]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point5 = points[indexStart + 5];
 					points[indexStart + 5] = point5 + no6;
-					Point no7 = (normal_work * points[indexStart].Distance(points[indexStart + 11]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point6 = points[indexStart + 11];
+					Math.Point no7 = (normal_work * points[indexStart].Distance(points[indexStart + 11]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point6 = points[indexStart + 11];
 					points[indexStart + 11] = point6  + no7;
-					Point no8 = (normal_work * num3.Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point7 = points[indexStart + 10];
+					Math.Point no8 = (normal_work * num3.Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point7 = points[indexStart + 10];
 					points[indexStart + 10] = point7 + no8;
-					Point no9 = (normal_work * num5.Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point8 = points[indexStart + 3];
+					Math.Point no9 = (normal_work * num5.Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point8 = points[indexStart + 3];
 					points[indexStart + 3] = point8 + no9;
-					Point no10 = (normal_work * points[indexStart + 1].Distance(points[indexStart + 2]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
-					Point point9 = points[indexStart + 2];
+					Math.Point no10 = (normal_work * points[indexStart + 1].Distance(points[indexStart + 2]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point point9 = points[indexStart + 2];
 					points[indexStart + 2] = point9 + no10;
 				}
 
@@ -553,7 +553,7 @@ namespace ValleLia.Primitives
 				// Axial offset across half the web thickness at the cut angle. Example: thicknessB
 				// 10 at 45 degrees gives 5.
 				double tanHalfThicknessB = System.Math.Tan(Angle.ToRadian(cutAngle)) * thicknessB * 0.5;
-				Point point_v;
+				Math.Point point_v;
 				if(planeType == CutTypeFlag.Left){
 					// For a Right cut the slope runs the other way, so the web correction is
 					// applied against the working normal.
@@ -626,7 +626,7 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="divideSetting">分割設定
 		/// </param>
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
 			// A zero final argument is passed together with all stored dimensions.
 			return CreateMesh(BasePoint, Normal, Vector, HeightA, HeightB, ThicknessA, ThicknessB, Depth, CutTypeOfLower, CutAngleOfLower, CutTopOfLower, CutCenterOfLower, CutBottomOfLower, CutTypeOfUpper, CutAngleOfUpper, CutTopOfUpper, CutCenterOfUpper, CutBottomOfUpper, 0.0);

@@ -11,7 +11,7 @@ namespace ValleLia.Primitives
         /// ("Lower"/"Upper") and per flange side ("Top"/"Bottom"). The branch taken depends on how
         /// each end's top, centre and bottom cut values compare.
         /// </summary>
-        public static Mesh CreateMesh(Point basePoint, Point normal, Point vector, double heightA, double heightB, double thicknessA, double thicknessB, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, double cutTopOfLower, double cutCenterOfLower, double cutBottomOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double cutTopOfUpper, double cutCenterOfUpper, double cutBottomOfUpper, double gap)
+        public static Math.Mesh CreateMesh(Math.Point basePoint, Math.Point normal, Math.Point vector, double heightA, double heightB, double thicknessA, double thicknessB, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, double cutTopOfLower, double cutCenterOfLower, double cutBottomOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double cutTopOfUpper, double cutCenterOfUpper, double cutBottomOfUpper, double gap)
         {
             // A non-zero gap grows the whole section by the gap on every side. Each size gets
             // twice the gap added, and the base point moves by one gap along Cross(normal,
@@ -21,7 +21,7 @@ namespace ValleLia.Primitives
             {
                 // The shift along the cross axis keeps the grown section centred on the ungrown
                 // one, since its width grew by 2*gap.
-                basePoint += Point.Cross(normal, vector) * gap;
+                basePoint += Math.Point.Cross(normal, vector) * gap;
                 double doubleGap = gap * 2.0;
                 heightA = doubleGap + heightA;
                 heightB = doubleGap + heightB;
@@ -57,276 +57,276 @@ namespace ValleLia.Primitives
             // between two other vertices: vertex = points[c] + (points[a] - points[b]). That is
             // the fourth corner of a parallelogram. This one becomes index 24, and each later Add
             // takes the next index.
-            Point origin1 = points[2];
-            Point offset1 = points[1] - origin1;
-            Point vertex1 = points[3] + offset1;
+            Math.Point origin1 = points[2];
+            Math.Point offset1 = points[1] - origin1;
+            Math.Point vertex1 = points[3] + offset1;
             points.Add(vertex1);
-            Point origin2 = points[5];
-            Point offset2 = points[6] - origin2;
-            Point vertex2 = points[4] + offset2;
+            Math.Point origin2 = points[5];
+            Math.Point offset2 = points[6] - origin2;
+            Math.Point vertex2 = points[4] + offset2;
             points.Add(vertex2);
-            Point origin3 = points[8];
-            Point offset3 = points[7] - origin3;
-            Point vertex3 = points[9] + offset3;
+            Math.Point origin3 = points[8];
+            Math.Point offset3 = points[7] - origin3;
+            Math.Point vertex3 = points[9] + offset3;
             points.Add(vertex3);
-            Point origin4 = points[11];
-            Point offset4 = points[0] - origin4;
-            Point vertex4 = points[10] + offset4;
+            Math.Point origin4 = points[11];
+            Math.Point offset4 = points[0] - origin4;
+            Math.Point vertex4 = points[10] + offset4;
             points.Add(vertex4);
-            Point origin5 = points[14];
-            Point offset5 = points[13] - origin5;
-            Point vertex5 = points[15] + offset5;
+            Math.Point origin5 = points[14];
+            Math.Point offset5 = points[13] - origin5;
+            Math.Point vertex5 = points[15] + offset5;
             points.Add(vertex5);
-            Point origin6 = points[17];
-            Point offset6 = points[18] - origin6;
-            Point vertex6 = points[16] + offset6;
+            Math.Point origin6 = points[17];
+            Math.Point offset6 = points[18] - origin6;
+            Math.Point vertex6 = points[16] + offset6;
             points.Add(vertex6);
-            Point origin7 = points[20];
-            Point offset7 = points[19] - origin7;
-            Point vertex7 = points[21] + offset7;
+            Math.Point origin7 = points[20];
+            Math.Point offset7 = points[19] - origin7;
+            Math.Point vertex7 = points[21] + offset7;
             points.Add(vertex7);
-            Point origin8 = points[23];
-            Point offset8 = points[12] - origin8;
-            Point vertex8 = points[22] + offset8;
+            Math.Point origin8 = points[23];
+            Math.Point offset8 = points[12] - origin8;
+            Math.Point vertex8 = points[22] + offset8;
             points.Add(vertex8);
-            Point origin9 = points[4];
-            Point offset9 = points[5] - origin9;
-            Point vertex9 = points[25] + offset9;
+            Math.Point origin9 = points[4];
+            Math.Point offset9 = points[5] - origin9;
+            Math.Point vertex9 = points[25] + offset9;
             points.Add(vertex9);
-            Point origin10 = points[9];
-            Point offset10 = points[8] - origin10;
-            Point vertex10 = points[26] + offset10;
+            Math.Point origin10 = points[9];
+            Math.Point offset10 = points[8] - origin10;
+            Math.Point vertex10 = points[26] + offset10;
             points.Add(vertex10);
-            Point origin11 = points[16];
-            Point offset11 = points[17] - origin11;
-            Point vertex11 = points[29] + offset11;
+            Math.Point origin11 = points[16];
+            Math.Point offset11 = points[17] - origin11;
+            Math.Point vertex11 = points[29] + offset11;
             points.Add(vertex11);
-            Point origin12 = points[21];
-            Point offset12 = points[20] - origin12;
-            Point vertex12 = points[30] + offset12;
+            Math.Point origin12 = points[21];
+            Math.Point offset12 = points[20] - origin12;
+            Math.Point vertex12 = points[30] + offset12;
             points.Add(vertex12);
-            Point origin13 = points[3];
-            Point offset13 = points[2] - origin13;
-            Point vertex13 = points[24] + offset13;
+            Math.Point origin13 = points[3];
+            Math.Point offset13 = points[2] - origin13;
+            Math.Point vertex13 = points[24] + offset13;
             points.Add(vertex13);
-            Point origin14 = points[10];
-            Point offset14 = points[11] - origin14;
-            Point vertex14 = points[27] + offset14;
+            Math.Point origin14 = points[10];
+            Math.Point offset14 = points[11] - origin14;
+            Math.Point vertex14 = points[27] + offset14;
             points.Add(vertex14);
-            Point origin15 = points[15];
-            Point offset15 = points[14] - origin15;
-            Point vertex15 = points[28] + offset15;
+            Math.Point origin15 = points[15];
+            Math.Point offset15 = points[14] - origin15;
+            Math.Point vertex15 = points[28] + offset15;
             points.Add(vertex15);
-            Point origin16 = points[22];
-            Point offset16 = points[23] - origin16;
-            Point vertex16 = points[31] + offset16;
+            Math.Point origin16 = points[22];
+            Math.Point offset16 = points[23] - origin16;
+            Math.Point vertex16 = points[31] + offset16;
             points.Add(vertex16);
-            Point origin17 = points[27];
-            Point offset17 = points[26] - origin17;
-            Point vertex17 = points[10] + offset17;
+            Math.Point origin17 = points[27];
+            Math.Point offset17 = points[26] - origin17;
+            Math.Point vertex17 = points[10] + offset17;
             points.Add(vertex17);
-            Point origin18 = points[24];
-            Point offset18 = points[25] - origin18;
-            Point vertex18 = points[3] + offset18;
+            Math.Point origin18 = points[24];
+            Math.Point offset18 = points[25] - origin18;
+            Math.Point vertex18 = points[3] + offset18;
             points.Add(vertex18);
-            Point origin19 = points[26];
-            Point offset19 = points[27] - origin19;
-            Point vertex19 = points[9] + offset19;
+            Math.Point origin19 = points[26];
+            Math.Point offset19 = points[27] - origin19;
+            Math.Point vertex19 = points[9] + offset19;
             points.Add(vertex19);
-            Point origin20 = points[25];
-            Point offset20 = points[24] - origin20;
-            Point vertex20 = points[4] + offset20;
+            Math.Point origin20 = points[25];
+            Math.Point offset20 = points[24] - origin20;
+            Math.Point vertex20 = points[4] + offset20;
             points.Add(vertex20);
-            Point origin21 = points[31];
-            Point offset21 = points[30] - origin21;
-            Point vertex21 = points[22] + offset21;
+            Math.Point origin21 = points[31];
+            Math.Point offset21 = points[30] - origin21;
+            Math.Point vertex21 = points[22] + offset21;
             points.Add(vertex21);
-            Point origin22 = points[28];
-            Point offset22 = points[29] - origin22;
-            Point vertex22 = points[15] + offset22;
+            Math.Point origin22 = points[28];
+            Math.Point offset22 = points[29] - origin22;
+            Math.Point vertex22 = points[15] + offset22;
             points.Add(vertex22);
-            Point origin23 = points[30];
-            Point offset23 = points[31] - origin23;
-            Point vertex23 = points[21] + offset23;
+            Math.Point origin23 = points[30];
+            Math.Point offset23 = points[31] - origin23;
+            Math.Point vertex23 = points[21] + offset23;
             points.Add(vertex23);
-            Point origin24 = points[29];
-            Point offset24 = points[28] - origin24;
-            Point vertex24 = points[16] + offset24;
+            Math.Point origin24 = points[29];
+            Math.Point offset24 = points[28] - origin24;
+            Math.Point vertex24 = points[16] + offset24;
             points.Add(vertex24);
             // From here on, some vertices are built from vertices derived just above (for example
             // 45 and 44). Each Add must therefore stay after the Add that creates the index it
             // reads.
-            Point origin25 = points[11];
-            Point offset25 = points[0] - origin25;
-            Point vertex25 = points[45] + offset25;
+            Math.Point origin25 = points[11];
+            Math.Point offset25 = points[0] - origin25;
+            Math.Point vertex25 = points[45] + offset25;
             points.Add(vertex25);
-            Point origin26 = points[11];
-            Point offset26 = points[0] - origin26;
-            Point vertex26 = points[27] + offset26;
+            Math.Point origin26 = points[11];
+            Math.Point offset26 = points[0] - origin26;
+            Math.Point vertex26 = points[27] + offset26;
             points.Add(vertex26);
-            Point origin27 = points[2];
-            Point offset27 = points[1] - origin27;
-            Point vertex27 = points[24] + offset27;
+            Math.Point origin27 = points[2];
+            Math.Point offset27 = points[1] - origin27;
+            Math.Point vertex27 = points[24] + offset27;
             points.Add(vertex27);
-            Point origin28 = points[2];
-            Point offset28 = points[1] - origin28;
-            Point vertex28 = points[44] + offset28;
+            Math.Point origin28 = points[2];
+            Math.Point offset28 = points[1] - origin28;
+            Math.Point vertex28 = points[44] + offset28;
             points.Add(vertex28);
-            Point origin29 = points[8];
-            Point offset29 = points[7] - origin29;
-            Point vertex29 = points[41] + offset29;
+            Math.Point origin29 = points[8];
+            Math.Point offset29 = points[7] - origin29;
+            Math.Point vertex29 = points[41] + offset29;
             points.Add(vertex29);
-            Point origin30 = points[8];
-            Point offset30 = points[7] - origin30;
-            Point vertex30 = points[26] + offset30;
+            Math.Point origin30 = points[8];
+            Math.Point offset30 = points[7] - origin30;
+            Math.Point vertex30 = points[26] + offset30;
             points.Add(vertex30);
-            Point origin31 = points[5];
-            Point offset31 = points[6] - origin31;
-            Point vertex31 = points[25] + offset31;
+            Math.Point origin31 = points[5];
+            Math.Point offset31 = points[6] - origin31;
+            Math.Point vertex31 = points[25] + offset31;
             points.Add(vertex31);
-            Point origin32 = points[5];
-            Point offset32 = points[6] - origin32;
-            Point vertex32 = points[40] + offset32;
+            Math.Point origin32 = points[5];
+            Math.Point offset32 = points[6] - origin32;
+            Math.Point vertex32 = points[40] + offset32;
             points.Add(vertex32);
-            Point origin33 = points[23];
-            Point offset33 = points[12] - origin33;
-            Point vertex33 = points[47] + offset33;
+            Math.Point origin33 = points[23];
+            Math.Point offset33 = points[12] - origin33;
+            Math.Point vertex33 = points[47] + offset33;
             points.Add(vertex33);
-            Point origin34 = points[23];
-            Point offset34 = points[12] - origin34;
-            Point vertex34 = points[31] + offset34;
+            Math.Point origin34 = points[23];
+            Math.Point offset34 = points[12] - origin34;
+            Math.Point vertex34 = points[31] + offset34;
             points.Add(vertex34);
-            Point origin35 = points[14];
-            Point offset35 = points[13] - origin35;
-            Point vertex35 = points[28] + offset35;
+            Math.Point origin35 = points[14];
+            Math.Point offset35 = points[13] - origin35;
+            Math.Point vertex35 = points[28] + offset35;
             points.Add(vertex35);
-            Point origin36 = points[14];
-            Point offset36 = points[13] - origin36;
-            Point vertex36 = points[46] + offset36;
+            Math.Point origin36 = points[14];
+            Math.Point offset36 = points[13] - origin36;
+            Math.Point vertex36 = points[46] + offset36;
             points.Add(vertex36);
-            Point origin37 = points[20];
-            Point offset37 = points[19] - origin37;
-            Point vertex37 = points[43] + offset37;
+            Math.Point origin37 = points[20];
+            Math.Point offset37 = points[19] - origin37;
+            Math.Point vertex37 = points[43] + offset37;
             points.Add(vertex37);
-            Point origin38 = points[20];
-            Point offset38 = points[19] - origin38;
-            Point vertex38 = points[30] + offset38;
+            Math.Point origin38 = points[20];
+            Math.Point offset38 = points[19] - origin38;
+            Math.Point vertex38 = points[30] + offset38;
             points.Add(vertex38);
-            Point origin39 = points[17];
-            Point offset39 = points[18] - origin39;
-            Point vertex39 = points[29] + offset39;
+            Math.Point origin39 = points[17];
+            Math.Point offset39 = points[18] - origin39;
+            Math.Point vertex39 = points[29] + offset39;
             points.Add(vertex39);
-            Point origin40 = points[17];
-            Point offset40 = points[18] - origin40;
-            Point vertex40 = points[42] + offset40;
+            Math.Point origin40 = points[17];
+            Math.Point offset40 = points[18] - origin40;
+            Math.Point vertex40 = points[42] + offset40;
             points.Add(vertex40);
-            Point origin41 = points[9];
-            Point offset41 = points[8] - origin41;
-            Point vertex41 = points[48] + offset41;
+            Math.Point origin41 = points[9];
+            Math.Point offset41 = points[8] - origin41;
+            Math.Point vertex41 = points[48] + offset41;
             points.Add(vertex41);
-            Point origin42 = points[4];
-            Point offset42 = points[5] - origin42;
-            Point vertex42 = points[49] + offset42;
+            Math.Point origin42 = points[4];
+            Math.Point offset42 = points[5] - origin42;
+            Math.Point vertex42 = points[49] + offset42;
             points.Add(vertex42);
             // These offsets reuse earlier derived points (72, 73, 78, 79, 84, 85, 90, 91) together
             // with section points 32-35. Reordering them would shift every index from here to 95.
-            Point origin43 = points[8];
-            Point offset43 = points[7] - origin43;
-            Point vertex43 = points[72] + offset43;
+            Math.Point origin43 = points[8];
+            Math.Point offset43 = points[7] - origin43;
+            Math.Point vertex43 = points[72] + offset43;
             points.Add(vertex43);
-            Point origin44 = points[9];
-            Point offset44 = points[34] - origin44;
-            Point vertex44 = points[73] + offset44;
+            Math.Point origin44 = points[9];
+            Math.Point offset44 = points[34] - origin44;
+            Math.Point vertex44 = points[73] + offset44;
             points.Add(vertex44);
-            Point origin45 = points[4];
-            Point offset45 = points[33] - origin45;
-            Point vertex45 = points[48] + offset45;
+            Math.Point origin45 = points[4];
+            Math.Point offset45 = points[33] - origin45;
+            Math.Point vertex45 = points[48] + offset45;
             points.Add(vertex45);
-            Point origin46 = points[5];
-            Point offset46 = points[6] - origin46;
-            Point vertex46 = points[49] + offset46;
+            Math.Point origin46 = points[5];
+            Math.Point offset46 = points[6] - origin46;
+            Math.Point vertex46 = points[49] + offset46;
             points.Add(vertex46);
-            Point origin47 = points[21];
-            Point offset47 = points[20] - origin47;
-            Point vertex47 = points[52] + offset47;
+            Math.Point origin47 = points[21];
+            Math.Point offset47 = points[20] - origin47;
+            Math.Point vertex47 = points[52] + offset47;
             points.Add(vertex47);
-            Point origin48 = points[16];
-            Point offset48 = points[17] - origin48;
-            Point vertex48 = points[53] + offset48;
+            Math.Point origin48 = points[16];
+            Math.Point offset48 = points[17] - origin48;
+            Math.Point vertex48 = points[53] + offset48;
             points.Add(vertex48);
-            Point origin49 = points[20];
-            Point offset49 = points[19] - origin49;
-            Point vertex49 = points[78] + offset49;
+            Math.Point origin49 = points[20];
+            Math.Point offset49 = points[19] - origin49;
+            Math.Point vertex49 = points[78] + offset49;
             points.Add(vertex49);
-            Point origin50 = points[21];
-            Point offset50 = points[38] - origin50;
-            Point vertex50 = points[79] + offset50;
+            Math.Point origin50 = points[21];
+            Math.Point offset50 = points[38] - origin50;
+            Math.Point vertex50 = points[79] + offset50;
             points.Add(vertex50);
-            Point origin51 = points[16];
-            Point offset51 = points[37] - origin51;
-            Point vertex51 = points[52] + offset51;
+            Math.Point origin51 = points[16];
+            Math.Point offset51 = points[37] - origin51;
+            Math.Point vertex51 = points[52] + offset51;
             points.Add(vertex51);
-            Point origin52 = points[17];
-            Point offset52 = points[18] - origin52;
-            Point vertex52 = points[53] + offset52;
+            Math.Point origin52 = points[17];
+            Math.Point offset52 = points[18] - origin52;
+            Math.Point vertex52 = points[53] + offset52;
             points.Add(vertex52);
-            Point origin53 = points[10];
-            Point offset53 = points[11] - origin53;
-            Point vertex53 = points[50] + offset53;
+            Math.Point origin53 = points[10];
+            Math.Point offset53 = points[11] - origin53;
+            Math.Point vertex53 = points[50] + offset53;
             points.Add(vertex53);
-            Point origin54 = points[3];
-            Point offset54 = points[2] - origin54;
-            Point vertex54 = points[51] + offset54;
+            Math.Point origin54 = points[3];
+            Math.Point offset54 = points[2] - origin54;
+            Math.Point vertex54 = points[51] + offset54;
             points.Add(vertex54);
-            Point origin55 = points[11];
-            Point offset55 = points[0] - origin55;
-            Point vertex55 = points[84] + offset55;
+            Math.Point origin55 = points[11];
+            Math.Point offset55 = points[0] - origin55;
+            Math.Point vertex55 = points[84] + offset55;
             points.Add(vertex55);
-            Point origin56 = points[2];
-            Point offset56 = points[1] - origin56;
-            Point vertex56 = points[85] + offset56;
+            Math.Point origin56 = points[2];
+            Math.Point offset56 = points[1] - origin56;
+            Math.Point vertex56 = points[85] + offset56;
             points.Add(vertex56);
-            Point origin57 = points[10];
-            Point offset57 = points[35] - origin57;
-            Point vertex57 = points[50] + offset57;
+            Math.Point origin57 = points[10];
+            Math.Point offset57 = points[35] - origin57;
+            Math.Point vertex57 = points[50] + offset57;
             points.Add(vertex57);
-            Point origin58 = points[3];
-            Point offset58 = points[32] - origin58;
-            Point vertex58 = points[51] + offset58;
+            Math.Point origin58 = points[3];
+            Math.Point offset58 = points[32] - origin58;
+            Math.Point vertex58 = points[51] + offset58;
             points.Add(vertex58);
-            Point origin59 = points[22];
-            Point offset59 = points[23] - origin59;
-            Point vertex59 = points[54] + offset59;
+            Math.Point origin59 = points[22];
+            Math.Point offset59 = points[23] - origin59;
+            Math.Point vertex59 = points[54] + offset59;
             points.Add(vertex59);
-            Point origin60 = points[15];
-            Point offset60 = points[14] - origin60;
-            Point vertex60 = points[55] + offset60;
+            Math.Point origin60 = points[15];
+            Math.Point offset60 = points[14] - origin60;
+            Math.Point vertex60 = points[55] + offset60;
             points.Add(vertex60);
-            Point origin61 = points[23];
-            Point offset61 = points[12] - origin61;
-            Point vertex61 = points[90] + offset61;
+            Math.Point origin61 = points[23];
+            Math.Point offset61 = points[12] - origin61;
+            Math.Point vertex61 = points[90] + offset61;
             points.Add(vertex61);
-            Point origin62 = points[14];
-            Point offset62 = points[13] - origin62;
-            Point vertex62 = points[91] + offset62;
+            Math.Point origin62 = points[14];
+            Math.Point offset62 = points[13] - origin62;
+            Math.Point vertex62 = points[91] + offset62;
             points.Add(vertex62);
-            Point origin63 = points[23];
-            Point offset63 = points[12] - origin63;
-            Point vertex63 = points[54] + offset63;
+            Math.Point origin63 = points[23];
+            Math.Point offset63 = points[12] - origin63;
+            Math.Point vertex63 = points[54] + offset63;
             points.Add(vertex63);
-            Point origin64 = points[14];
-            Point offset64 = points[13] - origin64;
-            Point vertex64 = points[55] + offset64;
+            Math.Point origin64 = points[14];
+            Math.Point offset64 = points[13] - origin64;
+            Math.Point vertex64 = points[55] + offset64;
             points.Add(vertex64);
             // AddVertex takes the whole array at once. Face indices below are positions in this
             // array, so 96 vertices are indexed 0-95 and stored as short.
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             mesh.AddVertex(points);
             // The web faces start with their edge hidden. The Enabled setting for each end's web
             // edge can come from the nested cut branches or from the near-equal check further
             // down.
-            Mesh.FaceEdgeFlags lowerWebEdge = Mesh.FaceEdgeFlags.Excluded;
-            Mesh.FaceEdgeFlags upperWebEdge = Mesh.FaceEdgeFlags.Excluded;
+            Math.Mesh.FaceEdgeFlags lowerWebEdge = Math.Mesh.FaceEdgeFlags.Excluded;
+            Math.Mesh.FaceEdgeFlags upperWebEdge = Math.Mesh.FaceEdgeFlags.Excluded;
 
             // The 16 slots name one end face's corners in a fixed role order that the shared
             // AddFace calls below rely on. Slots 0/1, 4/5, 10/11, 2/3, 6/7, 12/13 and 8/9 pair up
@@ -334,7 +334,7 @@ namespace ValleLia.Primitives
             // must fill all 16.
             short lowerBottom0, lowerBottom1, lowerBottom2, lowerBottom3, lowerBottom4, lowerBottom5, lowerBottom6, lowerBottom7;
             short lowerBottom8, lowerBottom9, lowerBottom10, lowerBottom11, lowerBottom12, lowerBottom13, lowerBottom14, lowerBottom15;
-            Mesh.FaceEdgeFlags lowerBottomEdge;
+            Math.Mesh.FaceEdgeFlags lowerBottomEdge;
             // Three cases for the lower end's bottom side. The bottom cut may be below the centre
             // cut (a notch), below the top cut only, or neither, which leaves the plain section
             // corners.
@@ -360,7 +360,7 @@ namespace ValleLia.Primitives
                     lowerBottom13 = 63;
                     lowerBottom14 = 26;
                     lowerBottom15 = 25;
-                    lowerWebEdge = Mesh.FaceEdgeFlags.Enabled;
+                    lowerWebEdge = Math.Mesh.FaceEdgeFlags.Enabled;
                 }
                 else
                 {
@@ -385,26 +385,26 @@ namespace ValleLia.Primitives
                     lowerBottom15 = 49;
                     // The seam between the two cut levels is drawn only when bottom and centre are
                     // near-equal, in which case it is a real edge.
-                    Mesh.FaceEdgeFlags lowerBottomCutEdge = !Calc.IsNearValue(cutBottomOfLower, cutCenterOfLower) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-                    mesh.AddFace(41, 26, 48, 72, lowerBottomCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(25, 40, 73, 49, lowerBottomCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(60, 41, 72, 74, lowerBottomCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(40, 63, 75, 73, lowerBottomCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(61, 60, 74, 76, lowerBottomCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                    mesh.AddFace(62, 61, 76, 77, lowerBottomCutEdge, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                    mesh.AddFace(63, 62, 77, 75, lowerBottomCutEdge, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
+                    Math.Mesh.FaceEdgeFlags lowerBottomCutEdge = !Calc.IsNearValue(cutBottomOfLower, cutCenterOfLower) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+                    mesh.AddFace(41, 26, 48, 72, lowerBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(25, 40, 73, 49, lowerBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(60, 41, 72, 74, lowerBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(40, 63, 75, 73, lowerBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(61, 60, 74, 76, lowerBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                    mesh.AddFace(62, 61, 76, 77, lowerBottomCutEdge, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                    mesh.AddFace(63, 62, 77, 75, lowerBottomCutEdge, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
                 // A cut end shows its outline on the notch faces, so the shared flange quads keep
                 // this edge hidden.
-                lowerBottomEdge = Mesh.FaceEdgeFlags.Excluded;
-                mesh.AddFace(41, 8, 9, 26, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(26, 9, 4, 25, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(4, 5, 40, 25, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(7, 8, 41, 60, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(5, 6, 63, 40, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(34, 7, 60, 61, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(33, 34, 61, 62, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(63, 6, 33, 62, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
+                lowerBottomEdge = Math.Mesh.FaceEdgeFlags.Excluded;
+                mesh.AddFace(41, 8, 9, 26, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(26, 9, 4, 25, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(4, 5, 40, 25, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(7, 8, 41, 60, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(5, 6, 63, 40, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(34, 7, 60, 61, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(33, 34, 61, 62, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(63, 6, 33, 62, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
             }
             else if (cutBottomOfLower < cutTopOfLower)
             {
@@ -426,14 +426,14 @@ namespace ValleLia.Primitives
                 lowerBottom13 = 75;
                 lowerBottom14 = 48;
                 lowerBottom15 = 49;
-                lowerBottomEdge = Mesh.FaceEdgeFlags.Excluded;
-                mesh.AddFace(8, 9, 48, 72, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(4, 5, 73, 49, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(7, 8, 72, 74, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(5, 6, 75, 73, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(34, 7, 74, 76, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(33, 34, 76, 77, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(6, 33, 77, 75, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
+                lowerBottomEdge = Math.Mesh.FaceEdgeFlags.Excluded;
+                mesh.AddFace(8, 9, 48, 72, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(4, 5, 73, 49, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(7, 8, 72, 74, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(5, 6, 75, 73, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(34, 7, 74, 76, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(33, 34, 76, 77, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(6, 33, 77, 75, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
             }
             else
             {
@@ -455,14 +455,14 @@ namespace ValleLia.Primitives
                 lowerBottom13 = 6;
                 lowerBottom14 = 9;
                 lowerBottom15 = 4;
-                lowerBottomEdge = Mesh.FaceEdgeFlags.Enabled;
+                lowerBottomEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
 
             // The upper end mirrors the lower-end logic, with indices 16-21, 37, 38 and the upper
             // derived points.
             short upperBottom0, upperBottom1, upperBottom2, upperBottom3, upperBottom4, upperBottom5, upperBottom6, upperBottom7;
             short upperBottom8, upperBottom9, upperBottom10, upperBottom11, upperBottom12, upperBottom13, upperBottom14, upperBottom15;
-            Mesh.FaceEdgeFlags upperBottomEdge;
+            Math.Mesh.FaceEdgeFlags upperBottomEdge;
             if (cutBottomOfUpper < cutCenterOfUpper)
             {
                 if (cutTopOfUpper < cutCenterOfUpper)
@@ -483,7 +483,7 @@ namespace ValleLia.Primitives
                     upperBottom13 = 42;
                     upperBottom14 = 30;
                     upperBottom15 = 29;
-                    upperWebEdge = Mesh.FaceEdgeFlags.Enabled;
+                    upperWebEdge = Math.Mesh.FaceEdgeFlags.Enabled;
                 }
                 else
                 {
@@ -503,24 +503,24 @@ namespace ValleLia.Primitives
                     upperBottom13 = 79;
                     upperBottom14 = 52;
                     upperBottom15 = 53;
-                    Mesh.FaceEdgeFlags upperBottomCutEdge = !Calc.IsNearValue(cutBottomOfUpper, cutCenterOfUpper) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-                    mesh.AddFace(78, 52, 30, 43, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(53, 79, 42, 29, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(80, 78, 43, 68, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(79, 81, 71, 42, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(82, 80, 68, 69, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Mesh.FaceEdgeFlags.Excluded);
-                    mesh.AddFace(83, 82, 69, 70, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, upperBottomCutEdge, Mesh.FaceEdgeFlags.Excluded);
-                    mesh.AddFace(81, 83, 70, 71, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, upperBottomCutEdge, Mesh.FaceEdgeFlags.Enabled);
+                    Math.Mesh.FaceEdgeFlags upperBottomCutEdge = !Calc.IsNearValue(cutBottomOfUpper, cutCenterOfUpper) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+                    mesh.AddFace(78, 52, 30, 43, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(53, 79, 42, 29, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(80, 78, 43, 68, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(79, 81, 71, 42, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(82, 80, 68, 69, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomCutEdge, Math.Mesh.FaceEdgeFlags.Excluded);
+                    mesh.AddFace(83, 82, 69, 70, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, upperBottomCutEdge, Math.Mesh.FaceEdgeFlags.Excluded);
+                    mesh.AddFace(81, 83, 70, 71, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, upperBottomCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
-                upperBottomEdge = Mesh.FaceEdgeFlags.Excluded;
-                mesh.AddFace(21, 20, 43, 30, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(21, 30, 29, 16, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(42, 17, 16, 29, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(68, 19, 38, 69, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(38, 37, 70, 69, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(37, 18, 71, 70, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(20, 19, 68, 43, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(18, 17, 42, 71, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
+                upperBottomEdge = Math.Mesh.FaceEdgeFlags.Excluded;
+                mesh.AddFace(21, 20, 43, 30, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(21, 30, 29, 16, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(42, 17, 16, 29, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(68, 19, 38, 69, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(38, 37, 70, 69, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(37, 18, 71, 70, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(20, 19, 68, 43, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(18, 17, 42, 71, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
             }
             else if (cutBottomOfUpper < cutTopOfUpper)
             {
@@ -540,14 +540,14 @@ namespace ValleLia.Primitives
                 upperBottom13 = 79;
                 upperBottom14 = 52;
                 upperBottom15 = 53;
-                upperBottomEdge = Mesh.FaceEdgeFlags.Excluded;
-                mesh.AddFace(78, 52, 21, 20, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(53, 79, 17, 16, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(80, 78, 20, 19, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(79, 81, 18, 17, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(82, 80, 19, 38, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(83, 82, 38, 37, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(81, 83, 37, 18, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                upperBottomEdge = Math.Mesh.FaceEdgeFlags.Excluded;
+                mesh.AddFace(78, 52, 21, 20, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(53, 79, 17, 16, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(80, 78, 20, 19, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(79, 81, 18, 17, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(82, 80, 19, 38, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(83, 82, 38, 37, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(81, 83, 37, 18, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
             }
             else
             {
@@ -567,7 +567,7 @@ namespace ValleLia.Primitives
                 upperBottom13 = 17;
                 upperBottom14 = 21;
                 upperBottom15 = 16;
-                upperBottomEdge = Mesh.FaceEdgeFlags.Enabled;
+                upperBottomEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
 
             // When all three cut values nearly coincide, the end is effectively square. The
@@ -575,28 +575,28 @@ namespace ValleLia.Primitives
             // of a tiny difference.
             if (Calc.IsNearValue(cutBottomOfLower, cutCenterOfLower) && Calc.IsNearValue(cutTopOfLower, cutCenterOfLower))
             {
-                lowerBottomEdge = Mesh.FaceEdgeFlags.Enabled;
+                lowerBottomEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
             if (Calc.IsNearValue(cutBottomOfUpper, cutCenterOfUpper) && Calc.IsNearValue(cutTopOfUpper, cutCenterOfUpper))
             {
-                upperBottomEdge = Mesh.FaceEdgeFlags.Enabled;
+                upperBottomEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
             // The seven faces run lengthwise along the bottom flange side, joining the lower end's
             // slots to the upper end's slots. The middle flags are the side seams that stay hidden
             // where faces meet flat.
-            mesh.AddFace(lowerBottom0, lowerBottom1, upperBottom0, upperBottom1, lowerBottomEdge, Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerBottom4, lowerBottom5, upperBottom4, upperBottom5, lowerBottomEdge, Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Mesh.FaceEdgeFlags.Excluded);
-            mesh.AddFace(lowerBottom10, lowerBottom11, upperBottom10, upperBottom11, lowerBottomEdge, Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerBottom2, lowerBottom3, upperBottom2, upperBottom3, lowerBottomEdge, Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerBottom6, lowerBottom7, upperBottom6, upperBottom7, lowerBottomEdge, Mesh.FaceEdgeFlags.Excluded, upperBottomEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerBottom12, lowerBottom13, upperBottom12, upperBottom13, lowerBottomEdge, Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerBottom8, lowerBottom9, upperBottom8, upperBottom9, lowerBottomEdge, Mesh.FaceEdgeFlags.Excluded, upperBottomEdge, Mesh.FaceEdgeFlags.Excluded);
+            mesh.AddFace(lowerBottom0, lowerBottom1, upperBottom0, upperBottom1, lowerBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerBottom4, lowerBottom5, upperBottom4, upperBottom5, lowerBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Math.Mesh.FaceEdgeFlags.Excluded);
+            mesh.AddFace(lowerBottom10, lowerBottom11, upperBottom10, upperBottom11, lowerBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerBottom2, lowerBottom3, upperBottom2, upperBottom3, lowerBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerBottom6, lowerBottom7, upperBottom6, upperBottom7, lowerBottomEdge, Math.Mesh.FaceEdgeFlags.Excluded, upperBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerBottom12, lowerBottom13, upperBottom12, upperBottom13, lowerBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerBottom8, lowerBottom9, upperBottom8, upperBottom9, lowerBottomEdge, Math.Mesh.FaceEdgeFlags.Excluded, upperBottomEdge, Math.Mesh.FaceEdgeFlags.Excluded);
 
             // The top side mirrors the bottom side. The roles of the top and bottom cuts are
             // swapped in every comparison.
             short lowerTop0, lowerTop1, lowerTop2, lowerTop3, lowerTop4, lowerTop5, lowerTop6, lowerTop7;
             short lowerTop8, lowerTop9, lowerTop10, lowerTop11, lowerTop12, lowerTop13, lowerTop14, lowerTop15;
-            Mesh.FaceEdgeFlags lowerTopEdge;
+            Math.Mesh.FaceEdgeFlags lowerTopEdge;
             if (cutTopOfLower < cutCenterOfLower)
             {
                 if (cutBottomOfLower < cutCenterOfLower)
@@ -617,7 +617,7 @@ namespace ValleLia.Primitives
                     lowerTop13 = 44;
                     lowerTop14 = 27;
                     lowerTop15 = 24;
-                    lowerWebEdge = Mesh.FaceEdgeFlags.Enabled;
+                    lowerWebEdge = Math.Mesh.FaceEdgeFlags.Enabled;
                 }
                 else
                 {
@@ -637,24 +637,24 @@ namespace ValleLia.Primitives
                     lowerTop13 = 85;
                     lowerTop14 = 50;
                     lowerTop15 = 51;
-                    Mesh.FaceEdgeFlags lowerTopCutEdge = !Calc.IsNearValue(cutTopOfLower, cutCenterOfLower) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-                    mesh.AddFace(84, 50, 27, 45, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(51, 85, 44, 24, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(86, 84, 45, 56, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(85, 87, 59, 44, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(88, 86, 56, 57, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Mesh.FaceEdgeFlags.Excluded);
-                    mesh.AddFace(89, 88, 57, 58, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, lowerTopCutEdge, Mesh.FaceEdgeFlags.Excluded);
-                    mesh.AddFace(87, 89, 58, 59, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, lowerTopCutEdge, Mesh.FaceEdgeFlags.Enabled);
+                    Math.Mesh.FaceEdgeFlags lowerTopCutEdge = !Calc.IsNearValue(cutTopOfLower, cutCenterOfLower) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+                    mesh.AddFace(84, 50, 27, 45, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(51, 85, 44, 24, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(86, 84, 45, 56, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(85, 87, 59, 44, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(88, 86, 56, 57, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, lowerTopCutEdge, Math.Mesh.FaceEdgeFlags.Excluded);
+                    mesh.AddFace(89, 88, 57, 58, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, lowerTopCutEdge, Math.Mesh.FaceEdgeFlags.Excluded);
+                    mesh.AddFace(87, 89, 58, 59, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, lowerTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
-                lowerTopEdge = Mesh.FaceEdgeFlags.Excluded;
-                mesh.AddFace(10, 11, 45, 27, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(10, 27, 24, 3, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(44, 2, 3, 24, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(11, 0, 56, 45, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(1, 2, 44, 59, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(56, 0, 35, 57, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(35, 32, 58, 57, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(32, 1, 59, 58, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
+                lowerTopEdge = Math.Mesh.FaceEdgeFlags.Excluded;
+                mesh.AddFace(10, 11, 45, 27, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(10, 27, 24, 3, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(44, 2, 3, 24, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(11, 0, 56, 45, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(1, 2, 44, 59, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(56, 0, 35, 57, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(35, 32, 58, 57, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(32, 1, 59, 58, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
             }
             else if (cutTopOfLower < cutBottomOfLower)
             {
@@ -674,14 +674,14 @@ namespace ValleLia.Primitives
                 lowerTop13 = 85;
                 lowerTop14 = 50;
                 lowerTop15 = 51;
-                lowerTopEdge = Mesh.FaceEdgeFlags.Excluded;
-                mesh.AddFace(10, 11, 84, 50, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(85, 2, 3, 51, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(11, 0, 86, 84, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(1, 2, 85, 87, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(86, 0, 35, 88, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(35, 32, 89, 88, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(32, 1, 87, 89, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
+                lowerTopEdge = Math.Mesh.FaceEdgeFlags.Excluded;
+                mesh.AddFace(10, 11, 84, 50, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(85, 2, 3, 51, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(11, 0, 86, 84, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(1, 2, 85, 87, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(86, 0, 35, 88, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(35, 32, 89, 88, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(32, 1, 87, 89, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
             }
             else
             {
@@ -701,12 +701,12 @@ namespace ValleLia.Primitives
                 lowerTop13 = 2;
                 lowerTop14 = 10;
                 lowerTop15 = 3;
-                lowerTopEdge = Mesh.FaceEdgeFlags.Enabled;
+                lowerTopEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
 
             short upperTop0, upperTop1, upperTop2, upperTop3, upperTop4, upperTop5, upperTop6, upperTop7;
             short upperTop8, upperTop9, upperTop10, upperTop11, upperTop12, upperTop13, upperTop14, upperTop15;
-            Mesh.FaceEdgeFlags upperTopEdge;
+            Math.Mesh.FaceEdgeFlags upperTopEdge;
             if (cutTopOfUpper < cutCenterOfUpper)
             {
                 if (cutBottomOfUpper < cutCenterOfUpper)
@@ -727,7 +727,7 @@ namespace ValleLia.Primitives
                     upperTop13 = 67;
                     upperTop14 = 31;
                     upperTop15 = 28;
-                    upperWebEdge = Mesh.FaceEdgeFlags.Enabled;
+                    upperWebEdge = Math.Mesh.FaceEdgeFlags.Enabled;
                 }
                 else
                 {
@@ -747,24 +747,24 @@ namespace ValleLia.Primitives
                     upperTop13 = 93;
                     upperTop14 = 54;
                     upperTop15 = 55;
-                    Mesh.FaceEdgeFlags upperTopCutEdge = !Calc.IsNearValue(cutTopOfUpper, cutCenterOfUpper) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-                    mesh.AddFace(47, 31, 54, 90, upperTopCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(28, 46, 91, 55, upperTopCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(64, 47, 90, 92, upperTopCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(46, 67, 93, 91, upperTopCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(65, 64, 92, 94, upperTopCutEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                    mesh.AddFace(66, 65, 94, 95, upperTopCutEdge, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                    mesh.AddFace(67, 66, 95, 93, upperTopCutEdge, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
+                    Math.Mesh.FaceEdgeFlags upperTopCutEdge = !Calc.IsNearValue(cutTopOfUpper, cutCenterOfUpper) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+                    mesh.AddFace(47, 31, 54, 90, upperTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(28, 46, 91, 55, upperTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(64, 47, 90, 92, upperTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(46, 67, 93, 91, upperTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(65, 64, 92, 94, upperTopCutEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                    mesh.AddFace(66, 65, 94, 95, upperTopCutEdge, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                    mesh.AddFace(67, 66, 95, 93, upperTopCutEdge, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
-                upperTopEdge = Mesh.FaceEdgeFlags.Excluded;
-                mesh.AddFace(47, 23, 22, 31, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(31, 22, 15, 28, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(15, 14, 46, 28, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(39, 12, 64, 65, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(36, 39, 65, 66, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(67, 13, 36, 66, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(12, 23, 47, 64, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(14, 13, 67, 46, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
+                upperTopEdge = Math.Mesh.FaceEdgeFlags.Excluded;
+                mesh.AddFace(47, 23, 22, 31, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(31, 22, 15, 28, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(15, 14, 46, 28, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(39, 12, 64, 65, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(36, 39, 65, 66, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(67, 13, 36, 66, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(12, 23, 47, 64, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(14, 13, 67, 46, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
             }
             else if (cutTopOfUpper < cutBottomOfUpper)
             {
@@ -784,14 +784,14 @@ namespace ValleLia.Primitives
                 upperTop13 = 93;
                 upperTop14 = 54;
                 upperTop15 = 55;
-                upperTopEdge = Mesh.FaceEdgeFlags.Excluded;
-                mesh.AddFace(54, 90, 23, 22, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(91, 55, 15, 14, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(90, 92, 12, 23, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(93, 91, 14, 13, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(92, 94, 39, 12, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(94, 95, 36, 39, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded);
-                mesh.AddFace(95, 93, 13, 36, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded);
+                upperTopEdge = Math.Mesh.FaceEdgeFlags.Excluded;
+                mesh.AddFace(54, 90, 23, 22, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(91, 55, 15, 14, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(90, 92, 12, 23, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(93, 91, 14, 13, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(92, 94, 39, 12, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(94, 95, 36, 39, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded);
+                mesh.AddFace(95, 93, 13, 36, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded);
             }
             else
             {
@@ -811,57 +811,57 @@ namespace ValleLia.Primitives
                 upperTop13 = 13;
                 upperTop14 = 22;
                 upperTop15 = 15;
-                upperTopEdge = Mesh.FaceEdgeFlags.Enabled;
+                upperTopEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
 
             if (Calc.IsNearValue(cutTopOfLower, cutCenterOfLower) && Calc.IsNearValue(cutBottomOfLower, cutCenterOfLower))
             {
-                lowerTopEdge = Mesh.FaceEdgeFlags.Enabled;
+                lowerTopEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
             if (Calc.IsNearValue(cutTopOfUpper, cutCenterOfUpper) && Calc.IsNearValue(cutBottomOfUpper, cutCenterOfUpper))
             {
-                upperTopEdge = Mesh.FaceEdgeFlags.Enabled;
+                upperTopEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
-            mesh.AddFace(lowerTop0, lowerTop1, upperTop0, upperTop1, lowerTopEdge, Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerTop4, lowerTop5, upperTop4, upperTop5, lowerTopEdge, Mesh.FaceEdgeFlags.Excluded, upperTopEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerTop10, lowerTop11, upperTop10, upperTop11, lowerTopEdge, Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerTop2, lowerTop3, upperTop2, upperTop3, lowerTopEdge, Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerTop6, lowerTop7, upperTop6, upperTop7, lowerTopEdge, Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Mesh.FaceEdgeFlags.Excluded);
-            mesh.AddFace(lowerTop12, lowerTop13, upperTop12, upperTop13, lowerTopEdge, Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(lowerTop8, lowerTop9, upperTop8, upperTop9, lowerTopEdge, Mesh.FaceEdgeFlags.Excluded, upperTopEdge, Mesh.FaceEdgeFlags.Excluded);
+            mesh.AddFace(lowerTop0, lowerTop1, upperTop0, upperTop1, lowerTopEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerTop4, lowerTop5, upperTop4, upperTop5, lowerTopEdge, Math.Mesh.FaceEdgeFlags.Excluded, upperTopEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerTop10, lowerTop11, upperTop10, upperTop11, lowerTopEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerTop2, lowerTop3, upperTop2, upperTop3, lowerTopEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerTop6, lowerTop7, upperTop6, upperTop7, lowerTopEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Math.Mesh.FaceEdgeFlags.Excluded);
+            mesh.AddFace(lowerTop12, lowerTop13, upperTop12, upperTop13, lowerTopEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperTopEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerTop8, lowerTop9, upperTop8, upperTop9, lowerTopEdge, Math.Mesh.FaceEdgeFlags.Excluded, upperTopEdge, Math.Mesh.FaceEdgeFlags.Excluded);
 
             // The web edge is drawn at an end when all cuts are equal, or when one cut equals the
             // centre and the other lies below it. This is in addition to the "both below centre"
             // case set above.
             if ((Calc.IsNearValue(cutBottomOfLower, cutCenterOfLower) && Calc.IsNearValue(cutTopOfLower, cutCenterOfLower)) || (Calc.IsNearValue(cutBottomOfLower, cutCenterOfLower) && (cutTopOfLower < cutCenterOfLower)) || (Calc.IsNearValue(cutTopOfLower, cutCenterOfLower) && (cutBottomOfLower < cutCenterOfLower)))
             {
-                lowerWebEdge = Mesh.FaceEdgeFlags.Enabled;
+                lowerWebEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
             if ((Calc.IsNearValue(cutBottomOfUpper, cutCenterOfUpper) && Calc.IsNearValue(cutTopOfUpper, cutCenterOfUpper)) || (Calc.IsNearValue(cutBottomOfUpper, cutCenterOfUpper) && (cutTopOfUpper < cutCenterOfUpper)) || (Calc.IsNearValue(cutTopOfUpper, cutCenterOfUpper) && (cutBottomOfUpper < cutCenterOfUpper)))
             {
-                upperWebEdge = Mesh.FaceEdgeFlags.Enabled;
+                upperWebEdge = Math.Mesh.FaceEdgeFlags.Enabled;
             }
             // The two web faces span the full length from the lower end to the upper end. Slots
             // 14/15 pick whichever corners the cut branches chose.
-            mesh.AddFace(lowerBottom14, lowerTop14, upperTop14, upperBottom14, lowerWebEdge, Mesh.FaceEdgeFlags.Enabled, upperWebEdge, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(upperBottom15, upperTop15, lowerTop15, lowerBottom15, upperWebEdge, Mesh.FaceEdgeFlags.Enabled, lowerWebEdge, Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(lowerBottom14, lowerTop14, upperTop14, upperBottom14, lowerWebEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperWebEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(upperBottom15, upperTop15, lowerTop15, lowerBottom15, upperWebEdge, Math.Mesh.FaceEdgeFlags.Enabled, lowerWebEdge, Math.Mesh.FaceEdgeFlags.Enabled);
 
             // These faces close the lower end across the web. Which set is used depends on which
             // cut reaches below the centre. When both cuts are below the centre, nothing is added
             // here, because the notch faces already close it.
             if ((cutBottomOfLower < cutCenterOfLower) && (cutTopOfLower >= cutCenterOfLower))
             {
-                mesh.AddFace(10, 48, 26, 27, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(49, 3, 24, 25, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(27, 24, 3, 10, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(10, 48, 26, 27, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(49, 3, 24, 25, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(27, 24, 3, 10, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
             }
             else if (cutTopOfLower < cutCenterOfLower)
             {
                 if (cutBottomOfLower >= cutCenterOfLower)
                 {
-                    mesh.AddFace(50, 9, 26, 27, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(4, 51, 24, 25, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(9, 4, 25, 26, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(50, 9, 26, 27, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(4, 51, 24, 25, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(9, 4, 25, 26, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
             }
             else if ((cutBottomOfLower >= cutCenterOfLower) && (cutTopOfLower >= cutCenterOfLower))
@@ -871,32 +871,32 @@ namespace ValleLia.Primitives
                 // centre. Equal cuts use the flat four-face closure.
                 if (cutBottomOfLower < cutTopOfLower)
                 {
-                    Mesh.FaceEdgeFlags lowerStepEdge = !Calc.IsNearValue(cutBottomOfLower, cutCenterOfLower) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-                    mesh.AddFace(10, 48, 9, 50, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(50, 9, 26, 27, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(49, 3, 51, 4, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(4, 51, 24, 25, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(50, 51, 3, 10, lowerStepEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(27, 24, 51, 50, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(9, 4, 25, 26, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                    Math.Mesh.FaceEdgeFlags lowerStepEdge = !Calc.IsNearValue(cutBottomOfLower, cutCenterOfLower) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+                    mesh.AddFace(10, 48, 9, 50, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(50, 9, 26, 27, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(49, 3, 51, 4, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(4, 51, 24, 25, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(50, 51, 3, 10, lowerStepEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(27, 24, 51, 50, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(9, 4, 25, 26, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
                 else if (cutBottomOfLower > cutTopOfLower)
                 {
-                    Mesh.FaceEdgeFlags lowerStepEdge = !Calc.IsNearValue(cutTopOfLower, cutCenterOfLower) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-                    mesh.AddFace(50, 9, 48, 10, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(10, 48, 26, 27, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(4, 51, 3, 49, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(49, 3, 24, 25, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(27, 24, 3, 10, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(9, 4, 49, 48, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(48, 49, 25, 26, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                    Math.Mesh.FaceEdgeFlags lowerStepEdge = !Calc.IsNearValue(cutTopOfLower, cutCenterOfLower) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+                    mesh.AddFace(50, 9, 48, 10, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(10, 48, 26, 27, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(4, 51, 3, 49, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(49, 3, 24, 25, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(27, 24, 3, 10, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(9, 4, 49, 48, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, lowerStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(48, 49, 25, 26, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
                 else
                 {
-                    mesh.AddFace(10, 9, 26, 27, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(4, 3, 24, 25, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(27, 24, 3, 10, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(9, 4, 25, 26, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(10, 9, 26, 27, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(4, 3, 24, 25, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(27, 24, 3, 10, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(9, 4, 25, 26, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
             }
 
@@ -904,78 +904,78 @@ namespace ValleLia.Primitives
             // 52-55.
             if ((cutBottomOfUpper < cutCenterOfUpper) && (cutTopOfUpper >= cutCenterOfUpper))
             {
-                mesh.AddFace(52, 22, 31, 30, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(15, 53, 29, 28, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                mesh.AddFace(28, 31, 22, 15, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(52, 22, 31, 30, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(15, 53, 29, 28, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                mesh.AddFace(28, 31, 22, 15, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
             }
             else if (cutTopOfUpper < cutCenterOfUpper)
             {
                 if (cutBottomOfUpper >= cutCenterOfUpper)
                 {
-                    mesh.AddFace(21, 54, 31, 30, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(55, 16, 29, 28, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(16, 21, 30, 29, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(21, 54, 31, 30, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(55, 16, 29, 28, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(16, 21, 30, 29, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
             }
             else if ((cutBottomOfUpper >= cutCenterOfUpper) && (cutTopOfUpper >= cutCenterOfUpper))
             {
                 if (cutBottomOfUpper < cutTopOfUpper)
                 {
-                    Mesh.FaceEdgeFlags upperStepEdge = !Calc.IsNearValue(cutBottomOfUpper, cutCenterOfUpper) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-                    mesh.AddFace(52, 22, 54, 21, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(21, 54, 31, 30, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(15, 53, 16, 55, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(55, 16, 29, 28, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(28, 31, 54, 55, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(55, 54, 22, 15, upperStepEdge, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(16, 21, 30, 29, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                    Math.Mesh.FaceEdgeFlags upperStepEdge = !Calc.IsNearValue(cutBottomOfUpper, cutCenterOfUpper) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+                    mesh.AddFace(52, 22, 54, 21, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(21, 54, 31, 30, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(15, 53, 16, 55, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(55, 16, 29, 28, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(28, 31, 54, 55, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(55, 54, 22, 15, upperStepEdge, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(16, 21, 30, 29, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
                 else if (cutBottomOfUpper > cutTopOfUpper)
                 {
-                    Mesh.FaceEdgeFlags upperStepEdge = !Calc.IsNearValue(cutTopOfUpper, cutCenterOfUpper) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-                    mesh.AddFace(21, 54, 22, 52, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(52, 22, 31, 30, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(55, 16, 53, 15, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(15, 53, 29, 28, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(16, 21, 52, 53, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(53, 52, 30, 29, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(28, 31, 22, 15, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                    Math.Mesh.FaceEdgeFlags upperStepEdge = !Calc.IsNearValue(cutTopOfUpper, cutCenterOfUpper) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+                    mesh.AddFace(21, 54, 22, 52, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(52, 22, 31, 30, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(55, 16, 53, 15, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(15, 53, 29, 28, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(16, 21, 52, 53, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, upperStepEdge, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(53, 52, 30, 29, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(28, 31, 22, 15, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
                 else
                 {
-                    mesh.AddFace(21, 22, 31, 30, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(15, 16, 29, 28, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(28, 31, 22, 15, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-                    mesh.AddFace(16, 21, 30, 29, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(21, 22, 31, 30, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(15, 16, 29, 28, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(28, 31, 22, 15, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+                    mesh.AddFace(16, 21, 30, 29, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
                 }
             }
 
             // These are the end faces of the section outline that every branch needs, in both
             // flanges and at both ends.
-            mesh.AddFace(0, 11, 10, 35, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(0, 11, 10, 35, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
             // Exact equality is used here, unlike the IsNearValue checks above. Values within the
             // near tolerance but not equal still draw this edge.
-            Mesh.FaceEdgeFlags lowerTopSideEdge = (cutTopOfLower == cutCenterOfLower) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-            mesh.AddFace(35, 10, 3, 32, Mesh.FaceEdgeFlags.Excluded, lowerTopSideEdge, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(32, 3, 2, 1, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(8, 7, 34, 9, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-            Mesh.FaceEdgeFlags lowerBottomSideEdge = (cutBottomOfLower == cutCenterOfLower) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-            mesh.AddFace(9, 34, 33, 4, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, lowerBottomSideEdge);
-            mesh.AddFace(4, 33, 6, 5, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-            Mesh.FaceEdgeFlags lowerEndTopEdge = (cutTopOfLower == cutCenterOfLower) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-            Mesh.FaceEdgeFlags lowerEndBottomEdge = (cutBottomOfLower == cutCenterOfLower) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-            mesh.AddFace(27, 26, 25, 24, Mesh.FaceEdgeFlags.Enabled, lowerEndBottomEdge, Mesh.FaceEdgeFlags.Enabled, lowerEndTopEdge);
-            mesh.AddFace(13, 14, 15, 36, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-            Mesh.FaceEdgeFlags upperTopSideEdge = (cutTopOfUpper == cutCenterOfUpper) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-            mesh.AddFace(36, 15, 22, 39, Mesh.FaceEdgeFlags.Excluded, upperTopSideEdge, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(39, 22, 23, 12, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-            mesh.AddFace(17, 18, 37, 16, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled);
-            Mesh.FaceEdgeFlags upperBottomSideEdge = (cutBottomOfUpper == cutCenterOfUpper) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-            mesh.AddFace(16, 37, 38, 21, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Excluded, upperBottomSideEdge);
-            mesh.AddFace(21, 38, 19, 20, Mesh.FaceEdgeFlags.Excluded, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled, Mesh.FaceEdgeFlags.Enabled);
-            Mesh.FaceEdgeFlags upperEndTopEdge = (cutTopOfUpper == cutCenterOfUpper) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-            Mesh.FaceEdgeFlags upperEndBottomEdge = (cutBottomOfUpper == cutCenterOfUpper) ? Mesh.FaceEdgeFlags.Excluded : Mesh.FaceEdgeFlags.Enabled;
-            mesh.AddFace(28, 29, 30, 31, Mesh.FaceEdgeFlags.Enabled, upperEndBottomEdge, Mesh.FaceEdgeFlags.Enabled, upperEndTopEdge);
+            Math.Mesh.FaceEdgeFlags lowerTopSideEdge = (cutTopOfLower == cutCenterOfLower) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+            mesh.AddFace(35, 10, 3, 32, Math.Mesh.FaceEdgeFlags.Excluded, lowerTopSideEdge, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(32, 3, 2, 1, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(8, 7, 34, 9, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+            Math.Mesh.FaceEdgeFlags lowerBottomSideEdge = (cutBottomOfLower == cutCenterOfLower) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+            mesh.AddFace(9, 34, 33, 4, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, lowerBottomSideEdge);
+            mesh.AddFace(4, 33, 6, 5, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+            Math.Mesh.FaceEdgeFlags lowerEndTopEdge = (cutTopOfLower == cutCenterOfLower) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+            Math.Mesh.FaceEdgeFlags lowerEndBottomEdge = (cutBottomOfLower == cutCenterOfLower) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+            mesh.AddFace(27, 26, 25, 24, Math.Mesh.FaceEdgeFlags.Enabled, lowerEndBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled, lowerEndTopEdge);
+            mesh.AddFace(13, 14, 15, 36, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+            Math.Mesh.FaceEdgeFlags upperTopSideEdge = (cutTopOfUpper == cutCenterOfUpper) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+            mesh.AddFace(36, 15, 22, 39, Math.Mesh.FaceEdgeFlags.Excluded, upperTopSideEdge, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(39, 22, 23, 12, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+            mesh.AddFace(17, 18, 37, 16, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled);
+            Math.Mesh.FaceEdgeFlags upperBottomSideEdge = (cutBottomOfUpper == cutCenterOfUpper) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+            mesh.AddFace(16, 37, 38, 21, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Excluded, upperBottomSideEdge);
+            mesh.AddFace(21, 38, 19, 20, Math.Mesh.FaceEdgeFlags.Excluded, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled, Math.Mesh.FaceEdgeFlags.Enabled);
+            Math.Mesh.FaceEdgeFlags upperEndTopEdge = (cutTopOfUpper == cutCenterOfUpper) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+            Math.Mesh.FaceEdgeFlags upperEndBottomEdge = (cutBottomOfUpper == cutCenterOfUpper) ? Math.Mesh.FaceEdgeFlags.Excluded : Math.Mesh.FaceEdgeFlags.Enabled;
+            mesh.AddFace(28, 29, 30, 31, Math.Mesh.FaceEdgeFlags.Enabled, upperEndBottomEdge, Math.Mesh.FaceEdgeFlags.Enabled, upperEndTopEdge);
             return mesh;
         }
     }

@@ -221,9 +221,9 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface, EnvelopeData envelopeData)
         {
-            Point basePoint = this.BasePoint;
-            Point normal = this.Normal;
-            Point vector = this.Vector;
+            Math.Point basePoint = this.BasePoint;
+            Math.Point normal = this.Normal;
+            Math.Point vector = this.Vector;
             double depth = this.Depth;
             double height1 = this.HeightA;
             double height2 = this.HeightB;
@@ -302,8 +302,8 @@ namespace ValleLia.Primitives
                                 centerLine.PenPattern = 2;
                                 if ((direction & (byte)0x04) != 0)
                                 {
-                                    Point p1 = points[9];
-                                    Point p2 = points[21];
+                                    Math.Point p1 = points[9];
+                                    Math.Point p2 = points[21];
                                     centerLine.AddLine(p1, p2, envelopeData);
                                     p1 = points[4];
                                     p2 = points[16];
@@ -311,8 +311,8 @@ namespace ValleLia.Primitives
                                 }
                                 else if ((direction & (byte)0x08) != 0)
                                 {
-                                    Point p1 = points[10];
-                                    Point p2 = points[22];
+                                    Math.Point p1 = points[10];
+                                    Math.Point p2 = points[22];
                                     centerLine.AddLine(p1, p2, envelopeData);
                                     p1 = points[3];
                                     p2 = points[15];
@@ -389,13 +389,13 @@ namespace ValleLia.Primitives
             {
                 List<PointFArray> outerList = new List<PointFArray>();
                 List<PointFArray> innerList = new List<PointFArray>();
-                Mesh mesh = CreateMesh(
+                Math.Mesh mesh = CreateMesh(
                     basePoint, normal, vector,
                     height1, height2, thick1, thick2, depth,
                     cutTypeLower, cutAngleLower, cutTopLower, cutCenterLower, cutBottomLower,
                     cutTypeUpper, cutAngleUpper, cutTopUpper, cutCenterUpper, cutBottomUpper);
                 mesh.GetDrawLine(outerList, innerList);
-                List<Line> drawedLine = new List<Line>();
+                List<Math.Line> drawedLine = new List<Math.Line>();
 
                 GdiItem showItem = null;
                 if (this.NoneShowPart == false)
@@ -466,22 +466,22 @@ namespace ValleLia.Primitives
                                     {
                                         indexBottomUpper = 0x1d;
                                     }
-                                    Point p1 = points[indexTopUpper];
-                                    Point p2 = points[indexTopLower];
+                                    Math.Point p1 = points[indexTopUpper];
+                                    Math.Point p2 = points[indexTopLower];
                                     centerLine.AddLine(p2, p1, envelopeData);
                                     p1 = points[indexTopUpper];
                                     p2 = points[indexTopLower];
                                     // Each break line is recorded so the outline loops below skip
                                     // a mesh edge that lies on it. Without this, the segment would
                                     // be drawn a second time as a solid line over the dashed one.
-                                    drawedLine.Add(new Line(p2, p1));
+                                    drawedLine.Add(new Math.Line(p2, p1));
 
                                     p1 = points[indexBottomUpper];
                                     p2 = points[indexBottomLower];
                                     centerLine.AddLine(p2, p1, envelopeData);
                                     p1 = points[indexBottomUpper];
                                     p2 = points[indexBottomLower];
-                                    drawedLine.Add(new Line(p2, p1));
+                                    drawedLine.Add(new Math.Line(p2, p1));
                                 }
                                 else if ((direction & (byte)0x08) != 0)
                                 {
@@ -526,19 +526,19 @@ namespace ValleLia.Primitives
                                     {
                                         indexBottomUpper = 0x1c;
                                     }
-                                    Point p1 = points[indexTopUpper];
-                                    Point p2 = points[indexTopLower];
+                                    Math.Point p1 = points[indexTopUpper];
+                                    Math.Point p2 = points[indexTopLower];
                                     centerLine.AddLine(p2, p1, envelopeData);
                                     p1 = points[indexTopUpper];
                                     p2 = points[indexTopLower];
-                                    drawedLine.Add(new Line(p2, p1));
+                                    drawedLine.Add(new Math.Line(p2, p1));
 
                                     p1 = points[indexBottomUpper];
                                     p2 = points[indexBottomLower];
                                     centerLine.AddLine(p2, p1, envelopeData);
                                     p1 = points[indexBottomUpper];
                                     p2 = points[indexBottomLower];
-                                    drawedLine.Add(new Line(p2, p1));
+                                    drawedLine.Add(new Math.Line(p2, p1));
                                 }
                                 drawEntity.AddGdiItem(centerLine);
                             }
@@ -563,7 +563,7 @@ namespace ValleLia.Primitives
                     {
                         for (int i = 0; i < outerList[j].Count - 1; ++i)
                         {
-                            Line drawLine = new Line(outerList[j][i], outerList[j][i + 1]);
+                            Math.Line drawLine = new Math.Line(outerList[j][i], outerList[j][i + 1]);
                             bool equal = false;
                             foreach (var l in drawedLine)
                             {
@@ -595,7 +595,7 @@ namespace ValleLia.Primitives
                     {
                         for (int i = 0; i < innerList[j].Count - 1; ++i)
                         {
-                            Line drawLine = new Line(innerList[j][i], innerList[j][i + 1]);
+                            Math.Line drawLine = new Math.Line(innerList[j][i], innerList[j][i + 1]);
 
                             bool equal = false;
                             foreach (var l in drawedLine)

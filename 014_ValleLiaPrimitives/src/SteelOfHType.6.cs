@@ -19,9 +19,9 @@ namespace ValleLia.Primitives
         {
             HiddenLine hiddenLine;
             HiddenEntityItem hiddenEntityItem;
-            Point basePoint = BasePoint;
-            Point normal = Normal;
-            Point vector = Vector;
+            Math.Point basePoint = BasePoint;
+            Math.Point normal = Normal;
+            Math.Point vector = Vector;
             double depth = Depth;
             double thicknessA = ThicknessA;
             double thicknessB = ThicknessB;
@@ -243,7 +243,7 @@ namespace ValleLia.Primitives
                     List<PointFArray> polyline = new List<PointFArray>();
                     // A gap of 0 gives the beam's true outline. The same mesh is reused for the
                     // hatching below, so the hatching follows the cut outline exactly.
-                    Mesh outlineMesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, 0d);
+                    Math.Mesh outlineMesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, 0d);
                     outlineMesh.GetDrawLine(polyline, null);
                     hiddenLine.AddPolyline(polyline, envelopeData);
                     // A cut outline can overlap itself in the view, so hidden-line removal inside
@@ -268,7 +268,7 @@ namespace ValleLia.Primitives
             // This mesh is built whether or not any lines were drawn, because it hides other
             // entities. One instance is shared by up to four lists, so it must not be changed
             // after it is added.
-            Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, 0d);
+            Math.Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, 0d);
             // Back faces are removed and unused vertices purged before the mesh is shared. Every
             // list therefore sees the trimmed mesh.
             mesh.DeleteBackFace();
@@ -283,7 +283,7 @@ namespace ValleLia.Primitives
                     // only the plain hide mesh is used.
                     if (gap > 0f)
                     {
-                        Mesh gapMesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, gap);
+                        Math.Mesh gapMesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thicknessA, thicknessB, depth, cutTypeOfLower, cutAngleOfLower, cutTopOfLower, cutCenterOfLower, cutBottomOfLower, cutTypeOfUpper, cutAngleOfUpper, cutTopOfUpper, cutCenterOfUpper, cutBottomOfUpper, gap);
                         gapMesh.DeleteBackFace();
                         gapMesh.PurgeVertex();
                         hiddenEntityItem.GapHideMeshes.Add(gapMesh);
@@ -325,9 +325,9 @@ namespace ValleLia.Primitives
                 shadingItem.Color = CGColor;
                 shadingItem.AlphaType = ShadingAlphaType;
                 PointArray points = GetPoints(BasePoint, Normal, Vector, HeightA, HeightB, ThicknessA, ThicknessB, Depth, CutTypeOfLower, CutAngleOfLower, CutTopOfLower, CutCenterOfLower, CutBottomOfLower, CutTypeOfUpper, CutAngleOfUpper, CutTopOfUpper, CutCenterOfUpper, CutBottomOfUpper);
-                Point yvector = YVector;
-                Point point;
-                Point vertex;
+                Math.Point yvector = YVector;
+                Math.Point point;
+                Math.Point vertex;
                 // Vertex layout for the uncut shape. Vertices 0 to 11 are the lower end with
                 // normal -Normal, and 12 to 23 are the upper end with normal Normal. Then come 12
                 // side faces, four vertices each, from 24 to 71. Every side face has its own flat

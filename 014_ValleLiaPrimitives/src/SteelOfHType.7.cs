@@ -34,13 +34,13 @@ namespace ValleLia.Primitives
             List<PointFArray> a;
             short hs;
             ValleLia.Tools.HatchStyle hsKey;
-            Mesh m;
+            Math.Mesh m;
             PrimitiveCreator hatchPC;
 
             boundingBox = GetBoundingBox();
             // Outside means the bounding box lies wholly outside the cut range, so the beam yields
             // an empty list rather than any drawing items.
-            isRemoveItem = explode2DSettings.Range.Contains3D(boundingBox) == Rectangle.ContainsRes.Outside;
+            isRemoveItem = explode2DSettings.Range.Contains3D(boundingBox) == Math.Rectangle.ContainsRes.Outside;
             pl = new PrimitiveList();
 
             if (isRemoveItem == true)
@@ -421,10 +421,10 @@ namespace ValleLia.Primitives
             List<PointFArray> e;
             int i;
             int i2;
-            List<Line> lines;
+            List<Math.Line> lines;
             GdiItem gi;
             GdiItem gi2;
-            Line line1;
+            Math.Line line1;
             bool isFound;
             double h1;
             double h2;
@@ -438,9 +438,9 @@ namespace ValleLia.Primitives
             double ctp2;
             double cc;
             double cc2;
-            Point bsePnt;
-            Point nrml;
-            Point vctr;
+            Math.Point bsePnt;
+            Math.Point nrml;
+            Math.Point vctr;
             double dpth;
             double tkn1;
             double tkn2;
@@ -542,12 +542,12 @@ namespace ValleLia.Primitives
                 a = new List<PointFArray>();
                 e = new List<PointFArray>();
 
-                Mesh m = CreateMesh(bsePnt, nrml, vctr, h1, h2, tkn1, tkn2, dpth, ct, ctp, cl, cc, cw, ct2, ctp2, cl2, cc2, cw2, 0);
+                Math.Mesh m = CreateMesh(bsePnt, nrml, vctr, h1, h2, tkn1, tkn2, dpth, ct, ctp, cl, cc, cw, ct2, ctp2, cl2, cc2, cw2, 0);
                 m.GetDrawLine(a, e);
 
                 // Lines already added are kept here so a mesh edge that coincides with an
                 // auxiliary line is not added twice.
-                lines = new List<Line>();
+                lines = new List<Math.Line>();
                 gi = new GdiItem();
                 gi.Hide = HideShowPart;
                 gi.PenColor = PenColor;
@@ -605,10 +605,10 @@ namespace ValleLia.Primitives
                                 gi2.AddLine(vertexes[index1], vertexes[index3], envelopeData);
                                 // Each auxiliary line is recorded so the mesh loop below skips the
                                 // matching edge.
-                                lines.Add(new Line(vertexes[index1], vertexes[index3]));
+                                lines.Add(new Math.Line(vertexes[index1], vertexes[index3]));
 
                                 gi2.AddLine(vertexes[index2], vertexes[index4], envelopeData);
-                                lines.Add(new Line(vertexes[index2], vertexes[index4]));
+                                lines.Add(new Math.Line(vertexes[index2], vertexes[index4]));
                             }
                             else if ((flag & 0x08) != 0) //Y
                             {
@@ -640,10 +640,10 @@ namespace ValleLia.Primitives
                                 }
 
                                 gi2.AddLine(vertexes[index1], vertexes[index3], envelopeData);
-                                lines.Add(new Line(vertexes[index1], vertexes[index3]));
+                                lines.Add(new Math.Line(vertexes[index1], vertexes[index3]));
 
                                 gi2.AddLine(vertexes[index2], vertexes[index4], envelopeData);
-                                lines.Add(new Line(vertexes[index2], vertexes[index4]));
+                                lines.Add(new Math.Line(vertexes[index2], vertexes[index4]));
                             }
 
                             break;
@@ -660,10 +660,10 @@ namespace ValleLia.Primitives
                     // none adds nothing.
                     while (i2 < a[i].Count - 1)
                     {
-                        line1 = new Line(a[i][i2], a[i][i2 + 1]);
+                        line1 = new Math.Line(a[i][i2], a[i][i2 + 1]);
 
                         isFound = false;
-                        foreach (Line line2 in lines)
+                        foreach (Math.Line line2 in lines)
                         {
                             // A segment counts as a duplicate in either direction, compared only
                             // in XY.
@@ -696,7 +696,7 @@ namespace ValleLia.Primitives
         /// オブジェクトの移動
         /// </summary>
         /// <param name="vector"></param>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             // Only the base point moves; size, cut values and directions are relative to it.
             this.BasePoint += vector;
@@ -795,8 +795,8 @@ namespace ValleLia.Primitives
             int[] flange;
             double h1;
             double h2;
-            Point w1;
-            Point h3;
+            Math.Point w1;
+            Math.Point h3;
 
             bx = new Box();
 
@@ -852,7 +852,7 @@ namespace ValleLia.Primitives
             h1 = 0;
             for (int i2 = 0; i2 < waist.Length; i2++)
             {
-                Point pnt1 = pnts[waist[i2]];
+                Math.Point pnt1 = pnts[waist[i2]];
                 double v1 = pln.GetDistance(pnt1);
                 if (h1 < v1)
                 {
@@ -863,7 +863,7 @@ namespace ValleLia.Primitives
             h2 = 0;
             for (int i3 = 0; i3 < flange.Length; i3++)
             {
-                Point pnt2 = pnts[flange[i3]];
+                Math.Point pnt2 = pnts[flange[i3]];
                 double v2 = pln.GetDistance(pnt2);
                 if (h2 < v2)
                 {

@@ -115,11 +115,11 @@ namespace ValleLia.Primitives
         /// Each size is tied to the beam direction nearest the requested axis. Vector gives
         /// HeightB, YVector gives HeightA, and Normal gives Depth. Any other result writes nothing.
         /// </summary>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, Primitive.ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
             // The order X, Y, Z here must match the case labels below, or a size would be written
             // under the wrong axis.
-            Point[] selectVectors = new Point[] {Vector, YVector, Normal};
+            Math.Point[] selectVectors = new Math.Point[] {Vector, YVector, Normal};
             switch (GetNearAxis(axis, vectorBaseAxis, selectVectors))
             {
                 case Primitive.ParameterAxis.X:
@@ -240,7 +240,7 @@ namespace ValleLia.Primitives
         {
             return ((this.HeightA < 0.1) || (this.HeightB < 0.1) || (this.ThicknessA < 0.1) || (this.ThicknessB < 0.1) || (this.Depth < 0.1));
         }
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return (BasePoint);
         }

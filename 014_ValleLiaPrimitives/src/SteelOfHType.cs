@@ -15,16 +15,16 @@ namespace ValleLia.Primitives
 		public float HatchPitch;
 		public short HatchWidth;
 		public uint CGColor;
-		public Point BasePoint;
-		public Point Normal;
-		public Point Vector;
-        public Point YVector
+		public Math.Point BasePoint;
+		public Math.Point Normal;
+		public Math.Point Vector;
+        public Math.Point YVector
         {
             get
             {
                 // The Y direction is Normal × Vector. Swapping the order reverses it, which moves
                 // CenterOfLower to the opposite side of BasePoint.
-                Point yv = Point.Cross(Normal, Vector);
+                Math.Point yv = Math.Point.Cross(Normal, Vector);
 
                 // KeepAlive keeps this instance reachable until the computed value has been taken.
                 GC.KeepAlive(this);
@@ -38,31 +38,31 @@ namespace ValleLia.Primitives
         public double Depth;
         public bool HaveBrokenLine;
         public const short BrokenLinePenPattern = 0x2;   // 破断線の線種
-        public Point CenterOfLower 
+        public Math.Point CenterOfLower 
         {
             get
             {
                 // The lower-end centre lies half the Depth back along Normal and half of HeightA
                 // back along YVector. With Depth 200 and HeightA 300, it is BasePoint -
                 // 150·YVector - 100·Normal.
-                Point xCenter = Normal * (Depth * 0.5);
-                Point yCenter = YVector * (HeightA * 0.5);
-                Point center = BasePoint - yCenter - xCenter;
+                Math.Point xCenter = Normal * (Depth * 0.5);
+                Math.Point yCenter = YVector * (HeightA * 0.5);
+                Math.Point center = BasePoint - yCenter - xCenter;
 
                 GC.KeepAlive(this);
                 return center;
             }
         }
-        public Rectangle ShapeOfLower 
+        public Math.Rectangle ShapeOfLower 
         {
             get
             {
                 // A new Rectangle is built on every read, so changing the returned value does not
                 // change this beam.
-                Rectangle Lower = new Rectangle();
+                Math.Rectangle Lower = new Math.Rectangle();
                 Lower.Normal = Normal;
                 Lower.Vector = Vector;
-                Point Center = CenterOfLower;
+                Math.Point Center = CenterOfLower;
                 Lower.Center = Center;
                 Lower.Height = HeightA;
                 Lower.Width = HeightB;
@@ -81,7 +81,7 @@ namespace ValleLia.Primitives
                 ShapeOfHType Lower = new ShapeOfHType();
                 Lower.Normal = Normal;
                 Lower.Vector = Vector;
-                Point Center = CenterOfLower;
+                Math.Point Center = CenterOfLower;
 
                 Lower.BasePoint = Center;
                 Lower.Height = HeightA;
@@ -137,10 +137,10 @@ namespace ValleLia.Primitives
             {
                 PointArray points = Edges;
                 Plane pl = new Plane();
-                Point Normal = new Point(0, 0, 0);
-                Point BasePoint = new Point(0, 0, 0);
-                Point CenterPoint = new Point(0, 0, 0);
-                Point Midpoint;
+                Math.Point Normal = new Math.Point(0, 0, 0);
+                Math.Point BasePoint = new Math.Point(0, 0, 0);
+                Math.Point CenterPoint = new Math.Point(0, 0, 0);
+                Math.Point Midpoint;
 
                 // The top cut plane of the lower end is taken from Edges indices 0, 1, 2 and 11.
                 // These indices depend on the point order GetPoints produces, so reordering that
@@ -153,12 +153,12 @@ namespace ValleLia.Primitives
                 pl.Point = Midpoint;
 
                 BasePoint = points[1];
-                Point v1 = (points[2] - BasePoint);
+                Math.Point v1 = (points[2] - BasePoint);
                 BasePoint = points[1];
-                Point v2 = (points[0] - BasePoint);
+                Math.Point v2 = (points[0] - BasePoint);
                 // Cross(v2, v1) with v2 = p0 - p1 and v1 = p2 - p1 fixes which side the normal
                 // faces. Swapping the operands flips the plane normal.
-                Point v3 = Point.Cross(v2, v1);
+                Math.Point v3 = Math.Point.Cross(v2, v1);
                 // If the three edge points are collinear, for example when a section size is zero,
                 // the cross product is zero and the unit vector cannot be formed from it.
                 Normal = v3.UnitVector();
@@ -175,10 +175,10 @@ namespace ValleLia.Primitives
             {
                 PointArray points = Edges;
                 Plane pl = new Plane();
-                Point Normal = new Point(0, 0, 0);
-                Point BasePoint = new Point(0, 0, 0);
-                Point CenterPoint = new Point(0, 0, 0);
-                Point Midpoint;
+                Math.Point Normal = new Math.Point(0, 0, 0);
+                Math.Point BasePoint = new Math.Point(0, 0, 0);
+                Math.Point CenterPoint = new Math.Point(0, 0, 0);
+                Math.Point Midpoint;
 
                 // The centre cut plane of the lower end uses indices 24, 25 and 27. Its two
                 // vectors start at different base points, 25 and 27, unlike the top plane.
@@ -188,10 +188,10 @@ namespace ValleLia.Primitives
 
 
                 BasePoint = points[25];
-                Point v1 = (points[24] - BasePoint);
+                Math.Point v1 = (points[24] - BasePoint);
                 BasePoint = points[27];
-                Point v2 = (points[24] - BasePoint);
-                Point v3 = Point.Cross(v2, v1);
+                Math.Point v2 = (points[24] - BasePoint);
+                Math.Point v3 = Math.Point.Cross(v2, v1);
                 Normal = v3.UnitVector();
                 pl.Normal = Normal;
 
@@ -205,10 +205,10 @@ namespace ValleLia.Primitives
             {
                 PointArray points = Edges;
                 Plane pl = new Plane();
-                Point Normal = new Point(0, 0, 0);
-                Point BasePoint = new Point(0, 0, 0);
-                Point CenterPoint = new Point(0, 0, 0);
-                Point Midpoint;
+                Math.Point Normal = new Math.Point(0, 0, 0);
+                Math.Point BasePoint = new Math.Point(0, 0, 0);
+                Math.Point CenterPoint = new Math.Point(0, 0, 0);
+                Math.Point Midpoint;
 
                 // The bottom cut plane of the lower end uses indices 5 to 8, so its normal is the
                 // cross of p6 - p7 with p5 - p6.
@@ -217,10 +217,10 @@ namespace ValleLia.Primitives
                 pl.Point = Midpoint;
 
                 BasePoint = points[6];
-                Point v1 = (points[5] - BasePoint);
+                Math.Point v1 = (points[5] - BasePoint);
                 BasePoint = points[7];
-                Point v2 = (points[6] - BasePoint);
-                Point v3 = Point.Cross(v2, v1);
+                Math.Point v2 = (points[6] - BasePoint);
+                Math.Point v3 = Math.Point.Cross(v2, v1);
                 Normal = v3.UnitVector();
                 pl.Normal = Normal;
 
@@ -234,10 +234,10 @@ namespace ValleLia.Primitives
             {
                 PointArray points = Edges;
                 Plane pl = new Plane();
-                Point Normal = new Point(0, 0, 0);
-                Point BasePoint = new Point(0, 0, 0);
-                Point CenterPoint = new Point(0, 0, 0);
-                Point Midpoint;
+                Math.Point Normal = new Math.Point(0, 0, 0);
+                Math.Point BasePoint = new Math.Point(0, 0, 0);
+                Math.Point CenterPoint = new Math.Point(0, 0, 0);
+                Math.Point Midpoint;
 
                 // The upper end's planes use indices 12 to 14, 28 to 30 and 17 to 20, which mirror
                 // the lower end's groups.
@@ -246,10 +246,10 @@ namespace ValleLia.Primitives
                 pl.Point = Midpoint;
 
                 BasePoint = points[14];
-                Point v1 = (points[13] - BasePoint);
+                Math.Point v1 = (points[13] - BasePoint);
                 BasePoint = points[13];
-                Point v2 = (points[12] - BasePoint);
-                Point v3 = Point.Cross(v2, v1);
+                Math.Point v2 = (points[12] - BasePoint);
+                Math.Point v3 = Math.Point.Cross(v2, v1);
                 Normal = v3.UnitVector();
                 pl.Normal = Normal;
 
@@ -264,20 +264,20 @@ namespace ValleLia.Primitives
             {
                 PointArray points = Edges;
                 Plane pl = new Plane();
-                Point Normal = new Point(0, 0, 0);
-                Point BasePoint = new Point(0, 0, 0);
-                Point CenterPoint = new Point(0, 0, 0);
-                Point Midpoint;
+                Math.Point Normal = new Math.Point(0, 0, 0);
+                Math.Point BasePoint = new Math.Point(0, 0, 0);
+                Math.Point CenterPoint = new Math.Point(0, 0, 0);
+                Math.Point Midpoint;
 
                 CenterPoint = points[30];
                 Midpoint = (points[28] + CenterPoint) * 0.5;
                 pl.Point = Midpoint;
 
                 BasePoint = points[29];
-                Point v1 = (points[28] - BasePoint);
+                Math.Point v1 = (points[28] - BasePoint);
                 BasePoint = points[29];
-                Point v2 = (points[30] - BasePoint);
-                Point v3 = Point.Cross(v2, v1);
+                Math.Point v2 = (points[30] - BasePoint);
+                Math.Point v3 = Math.Point.Cross(v2, v1);
                 Normal = v3.UnitVector();
                 pl.Normal = Normal;
 
@@ -291,20 +291,20 @@ namespace ValleLia.Primitives
             {
                 PointArray points = Edges;
                 Plane pl = new Plane();
-                Point Normal = new Point(0, 0, 0);
-                Point BasePoint = new Point(0, 0, 0);
-                Point CenterPoint = new Point(0, 0, 0);
-                Point Midpoint;
+                Math.Point Normal = new Math.Point(0, 0, 0);
+                Math.Point BasePoint = new Math.Point(0, 0, 0);
+                Math.Point CenterPoint = new Math.Point(0, 0, 0);
+                Math.Point Midpoint;
 
                 CenterPoint = points[20];
                 Midpoint = (points[18] + CenterPoint) * 0.5;
                 pl.Point = Midpoint;
 
                 BasePoint = points[18];
-                Point v1 = (points[17] - BasePoint);
+                Math.Point v1 = (points[17] - BasePoint);
                 BasePoint = points[18];
-                Point v2 = (points[19] - BasePoint);
-                Point v3 = Point.Cross(v2, v1);
+                Math.Point v2 = (points[19] - BasePoint);
+                Math.Point v3 = Math.Point.Cross(v2, v1);
                 Normal = v3.UnitVector();
                 pl.Normal = Normal;
 
@@ -313,9 +313,9 @@ namespace ValleLia.Primitives
             }
         }
 
-        private static Point Cutting(Point p1, Point p2, Point normal, double angle)
+        private static Math.Point Cutting(Math.Point p1, Math.Point p2, Math.Point normal, double angle)
             {
-            Point p, v;
+            Math.Point p, v;
 
             // The offset along normal is the length of p1-p2 times tan(angle), with angle in
             // degrees. For a distance of 100 and an angle of 45, p moves 100 along normal. Near 90

@@ -24,9 +24,9 @@ namespace ValleLia.Primitives
 		public float HatchPitch;
 		public short HatchWidth;
 		public uint CGColor;
-		public Point BasePoint;
-		public Point Normal;
-		public Point Vector;
+		public Math.Point BasePoint;
+		public Math.Point Normal;
+		public Math.Point Vector;
 		public double HeightA;
 		public double HeightB;
 		public double Thickness;
@@ -47,11 +47,11 @@ namespace ValleLia.Primitives
 		/// Third local axis, Normal × Vector. The section height (HeightA) runs along it and Vector
 		/// carries the flange width (HeightB).
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
-				Point yVector = Point.Cross(Normal, Vector);
+				Math.Point yVector = Math.Point.Cross(Normal, Vector);
 				GC.KeepAlive(this);
 				return yVector;
 			}
@@ -60,17 +60,17 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 下矩形の中心点を返します
 		/// </summary>
-		public Point CenterOfLower
+		public Math.Point CenterOfLower
 		{
 			get
 			{
 				// BasePoint sits halfway along Depth on the Normal axis, so the lower end face
 				// lies Depth/2 behind it.
-				Point normalVector = Normal * (Depth * 0.5);
+				Math.Point normalVector = Normal * (Depth * 0.5);
 				// BasePoint is on the section's outer edge, so the section centre lies HeightA/2
 				// back along YVector.
-				Point heightVector = YVector * (HeightA * 0.5);
-				Point centerOfLower = BasePoint - heightVector - normalVector;
+				Math.Point heightVector = YVector * (HeightA * 0.5);
+				Math.Point centerOfLower = BasePoint - heightVector - normalVector;
 				GC.KeepAlive(this);
 				return centerOfLower;
 			}
@@ -79,14 +79,14 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// 下矩形の図形を返します
 		/// </summary>
-		public Rectangle ShapeOfLower
+		public Math.Rectangle ShapeOfLower
 		{
 			get
 			{
-				Rectangle rect = new Rectangle();
+				Math.Rectangle rect = new Math.Rectangle();
 				rect.Normal = Normal;
 				rect.Vector = Vector;
-				Point cp = CenterOfLower;
+				Math.Point cp = CenterOfLower;
 				rect.Center = cp;
 				rect.Height = HeightA;
 				rect.Width = HeightB;
@@ -170,7 +170,7 @@ namespace ValleLia.Primitives
 			return false;
 		}
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return BasePoint;
 		}
@@ -800,11 +800,11 @@ namespace ValleLia.Primitives
 		/// <param name="normal">法線</param>
 		/// <param name="vector">ベクトル</param>
 		/// <returns>方向フラグ</returns>
-		private ushort GetDirectionFlag(Point normal, Point vector)
+		private ushort GetDirectionFlag(Math.Point normal, Math.Point vector)
 		{
 			// Components within ±0.001 of zero set neither bit, so axes lying in the view plane
 			// contribute nothing.
-			Point yVector = Point.Cross(normal, vector);
+			Math.Point yVector = Math.Point.Cross(normal, vector);
 			ushort direction = 0;
 
 			double z = normal.Z;
@@ -838,8 +838,8 @@ namespace ValleLia.Primitives
 			// Rotates the YVector/Vector pair by 8 degrees to get the outward normals of the four
 			// sloped inner flange faces. Each normal with Z ≥ 0.001 sets its bit from 0x0100 to
 			// 0x0800.
-			Point xLean = yVector * Cos8;
-			Point yLean = vector * Sin8;
+			Math.Point xLean = yVector * Cos8;
+			Math.Point yLean = vector * Sin8;
 			if ((-xLean + yLean).Z >= 0.001)
 			{
 				direction |= 0x0100;
@@ -872,9 +872,9 @@ namespace ValleLia.Primitives
 		/// <param name="depth"></param>
 		/// <returns></returns>
 		static PointArray GetPoints(
-			Point basePoint, 
-			Point normal, 
-			Point vector, 
+			Math.Point basePoint, 
+			Math.Point normal, 
+			Math.Point vector, 
 			double heightA, 
 			double heightB, 
 			double thickness, 
@@ -883,7 +883,7 @@ namespace ValleLia.Primitives
 		{
 			PointArray points = new PointArray();
 
-			Point yVector = Point.Cross(normal, vector);
+			Math.Point yVector = Math.Point.Cross(normal, vector);
 
 			// d is the flange overhang on each side of the web, and lean is the rise of the sloped
 			// face across that overhang.
@@ -893,22 +893,22 @@ namespace ValleLia.Primitives
 			// thickness is taken as the web thickness at the web, and the flange-tip value is half
 			// the rise thinner.
 			double thicknessA = thickness - lean * 0.5;
-			Point hVector = vector * (heightB * 0.5);
-			Point yLenVector = yVector * heightA;
+			Math.Point hVector = vector * (heightB * 0.5);
+			Math.Point yLenVector = yVector * heightA;
 
-			Point centerOfLower = basePoint - normal * (depth * 0.5);
+			Math.Point centerOfLower = basePoint - normal * (depth * 0.5);
 
 			// v3 and v2 are the outer-face corners and v1 and v0 the opposite corners, HeightA
 			// away along -YVector.
-			Point v3 = centerOfLower + hVector;
-			Point v2 = centerOfLower - hVector;
-			Point v1 = centerOfLower - hVector - yLenVector;
-			Point v0 = centerOfLower + hVector - yLenVector;
+			Math.Point v3 = centerOfLower + hVector;
+			Math.Point v2 = centerOfLower - hVector;
+			Math.Point v1 = centerOfLower - hVector - yLenVector;
+			Math.Point v0 = centerOfLower + hVector - yLenVector;
 
-			Point v8 = vector * d;
-			Point v9 = yVector * thicknessA;
+			Math.Point v8 = vector * d;
+			Math.Point v9 = yVector * thicknessA;
 
-			Point v10 = yVector * (thicknessA + lean);
+			Math.Point v10 = yVector * (thicknessA + lean);
 
 			// The outline runs v3, v2, then inward along the sloped face to the web, down the web,
 			// and out again. The order must match every index table in this class.
@@ -925,13 +925,13 @@ namespace ValleLia.Primitives
 			points.Add(v3 - v10 - v8);
 			points.Add(v3 - v9);
 
-			Point newLenVector = normal * depth;
+			Math.Point newLenVector = normal * depth;
 
 			// The upper copy keeps the same order, so point i + 12 always lies directly above
 			// point i.
 			for (int i = 0; i < 12; i++)
 			{
-				Point v = points[i] + newLenVector;
+				Math.Point v = points[i] + newLenVector;
 				points.Add(v);
 			}
 			return points;
@@ -945,21 +945,21 @@ namespace ValleLia.Primitives
 		{
 			PointArray points = new PointArray();
 
-			Point center = BasePoint - Normal * (Depth * 0.5);
+			Math.Point center = BasePoint - Normal * (Depth * 0.5);
 
-			Point hVector = Vector * (HeightB * 0.5);
-			Point yLenVector = YVector * HeightA;
+			Math.Point hVector = Vector * (HeightB * 0.5);
+			Math.Point yLenVector = YVector * HeightA;
 
-			Point v3 = center + hVector;
-			Point v2 = center - hVector;
-			Point v1 = center - hVector - yLenVector;
-			Point v0 = center + hVector - yLenVector;
+			Math.Point v3 = center + hVector;
+			Math.Point v2 = center - hVector;
+			Math.Point v1 = center - hVector - yLenVector;
+			Math.Point v0 = center + hVector - yLenVector;
 
 			// Repeats the lower-outline part of GetPoints using the field values. Both methods
 			// must keep the same point order.
-			Point vlh2 = Vector * ((HeightB - ThicknessB) * 0.5);
-			Point vlv2 = YVector * ThicknessA;
-			Point vlv3 = YVector * (ThicknessA + (HeightB - ThicknessB) * 0.5 * Tan8);
+			Math.Point vlh2 = Vector * ((HeightB - ThicknessB) * 0.5);
+			Math.Point vlv2 = YVector * ThicknessA;
+			Math.Point vlv3 = YVector * (ThicknessA + (HeightB - ThicknessB) * 0.5 * Tan8);
 
 			points.Add(v3);
 			points.Add(v2);
@@ -981,7 +981,7 @@ namespace ValleLia.Primitives
 		/// グローバル座標の Mesh を返します
 		/// </summary>
 		/// <returns></returns>
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
 			double depth = Depth;
 			double thicknessB = ThicknessB;
@@ -994,13 +994,13 @@ namespace ValleLia.Primitives
 		/// グローバル座標の Mesh を返します
 		/// </summary>
 		/// <returns></returns>
-		public static Mesh CreateMesh(Point basePoint, Point normal, Point vector, double heightA, double heightB, double thickness, double thicknessB, double depth, double gap)
+		public static Math.Mesh CreateMesh(Math.Point basePoint, Math.Point normal, Math.Point vector, double heightA, double heightB, double thickness, double thicknessB, double depth, double gap)
 		{
 			// A non-zero gap enlarges every dimension by 2*gap and shifts BasePoint by gap along
 			// YVector, giving a slightly bigger shell used for gap hiding.
 			if (gap != 0)
 			{
-				Point vector2 = Point.Cross(normal, vector) * gap;
+				Math.Point vector2 = Math.Point.Cross(normal, vector) * gap;
 				basePoint += vector2;
 				double gap2 = gap * 2;
 				heightA = gap2 + heightA;
@@ -1010,7 +1010,7 @@ namespace ValleLia.Primitives
 				thicknessB = gap2 + thicknessB;
 			}
 			PointArray points = GetPoints(basePoint, normal, vector, heightA, heightB, thickness, thicknessB, depth);
-			Mesh mesh = new Mesh();
+			Math.Mesh mesh = new Math.Mesh();
 			mesh.AddVertex(points);
 			// The two 12-point outlines form the side loop. The end caps are split into five quads
 			// each, because the outline is not convex.
@@ -1157,9 +1157,9 @@ namespace ValleLia.Primitives
 
 			ushort direction;
 
-			Point basePoint = BasePoint;
-			Point normal = Normal;
-			Point vector = Vector;
+			Math.Point basePoint = BasePoint;
+			Math.Point normal = Normal;
+			Math.Point vector = Vector;
 			double depth = Depth;
 			double thickness = Thickness;
 			double thicknessB = ThicknessB;
@@ -1314,9 +1314,9 @@ namespace ValleLia.Primitives
 			HiddenLine line;
 			ushort direction;
 
-			Point basePoint = BasePoint;
-			Point normal = Normal;
-			Point vector = Vector;
+			Math.Point basePoint = BasePoint;
+			Math.Point normal = Normal;
+			Math.Point vector = Vector;
 			double depth = Depth;
 			double thickness = Thickness;
 			double thicknessB = ThicknessB;
@@ -1445,7 +1445,7 @@ namespace ValleLia.Primitives
 
 			// The mesh is always built, even when the lines were skipped, because other parts
 			// still need it to hide against.
-			Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thickness, thicknessB, depth, 0);
+			Math.Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thickness, thicknessB, depth, 0);
 			// The same culled mesh instance is shared by the hide, cross-line and in-entity lists.
 			mesh.DeleteBackFace();
 			mesh.PurgeVertex();
@@ -1459,7 +1459,7 @@ namespace ValleLia.Primitives
 					// The gap mesh is added only for a positive entity gap.
 					if (gap > 0)
 					{
-						Mesh gapMesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thickness, thicknessB, depth, gap);
+						Math.Mesh gapMesh = CreateMesh(basePoint, normal, vector, heightA, heightB, thickness, thicknessB, depth, gap);
 						gapMesh.DeleteBackFace();
 						gapMesh.PurgeVertex();
 						item.GapHideMeshes.Add(gapMesh);
@@ -1501,21 +1501,21 @@ namespace ValleLia.Primitives
 
 			var mesh = GetPoints(BasePoint, Normal, Vector, depth, topWidth, ThicknessA, bottomWidth, height);
 
-			Point yVector = YVector;
+			Math.Point yVector = YVector;
 
-			Point xVector = yVector * Cos8, yyVector = Vector * Sin8;
+			Math.Point xVector = yVector * Cos8, yyVector = Vector * Sin8;
 
-			Point normal;
+			Math.Point normal;
 			// The end-cap vertices, 0-23, carry the cap normals -Normal and Normal.
 			for (int i = 0; i < 12; i++)
 			{
-				Point point = mesh[i];
+				Math.Point point = mesh[i];
 				normal = -Normal;
 				item.AddVertex(point, normal);
 			}
 			for (int i = 12; i < 24; i++)
 			{
-				Point point = mesh[i];
+				Math.Point point = mesh[i];
 				normal = Normal;
 				item.AddVertex(point, normal);
 			}
@@ -1570,7 +1570,7 @@ namespace ValleLia.Primitives
 						normal = Vector;
 						break;
 				}
-				Point p1 = mesh[i], p2 = mesh[ji], p3 = mesh[j12], p4 = mesh[i12];
+				Math.Point p1 = mesh[i], p2 = mesh[ji], p3 = mesh[j12], p4 = mesh[i12];
 				item.AddVertex(p1, normal);
 				item.AddVertex(p2, normal);
 				item.AddVertex(p3, normal);
@@ -1640,10 +1640,10 @@ namespace ValleLia.Primitives
 			list2 = new PrimitiveList();
 
 			// A solid wholly outside the range yields an empty list.
-			if (explode2DSettings.Range.Contains3D(box) == Rectangle.ContainsRes.Out) return list2;
+			if (explode2DSettings.Range.Contains3D(box) == Math.Rectangle.ContainsRes.Out) return list2;
 
-			Point normal = Normal;
-			Point vector = Vector;
+			Math.Point normal = Normal;
+			Math.Point vector = Vector;
 			double depth = Depth;
 			double thickness = ThicknessA;
 			double thicknessB = ThicknessB;
@@ -1765,7 +1765,7 @@ namespace ValleLia.Primitives
 			// Snap points are the corners and midpoints of the two outer flange faces (6, 7, 18,
 			// 19 and 0, 1, 12, 13) in model coordinates.
 			PointArray l = Edges;
-			Point p;
+			Math.Point p;
 
 			p = l[18];
 			searchPoints.AddPrimitivePoint(p, drawingSurface);
@@ -1815,7 +1815,7 @@ namespace ValleLia.Primitives
 				// Centre lines of the web: from the midpoint of each web edge pair on the lower
 				// end to its match on the upper end.
 				p = (l[9] + l[4]) * 0.5;
-				Point p0 = (l[16] + l[21]) * 0.5;
+				Math.Point p0 = (l[16] + l[21]) * 0.5;
 				searchPoints.AddPrimitiveLine(p0, p, drawingSurface);
 
 				p = (l[10] + l[3]) * 0.5;
@@ -1854,7 +1854,7 @@ namespace ValleLia.Primitives
 		/// 移動コピーします
 		/// </summary>
 		/// <param name="vector">ベクトル</param>
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			BasePoint += vector;
 		}
@@ -1911,7 +1911,7 @@ namespace ValleLia.Primitives
 			box.Width = HeightB;
 			box.Height = HeightA;
 			box.Depth = Depth;
-			Point cp = CenterOfLower;
+			Math.Point cp = CenterOfLower;
 			box.Center = cp;
 			box.Normal = Normal;
 			box.Vector = Vector;
@@ -1940,9 +1940,9 @@ namespace ValleLia.Primitives
 			parameter.SetValue<float>(targetName + "HatchPitch", hatchPitch);
 			parameter.SetValue<short>(targetName + "HatchWidth", hatchWidth);
 			parameter.SetValue<uint>(targetName + "CGColor", cgColor);
-			parameter.SetValue<Point>(targetName + "BasePoint", BasePoint);
-			parameter.SetValue<Point>(targetName + "Normal", Normal);
-			parameter.SetValue<Point>(targetName + "Vector", Vector);
+			parameter.SetValue<Math.Point>(targetName + "BasePoint", BasePoint);
+			parameter.SetValue<Math.Point>(targetName + "Normal", Normal);
+			parameter.SetValue<Math.Point>(targetName + "Vector", Vector);
 
 			double heightA = HeightA, heightB = HeightB, thickness = Thickness, thicknessB = ThicknessB, depth = Depth;
 
@@ -1986,7 +1986,7 @@ namespace ValleLia.Primitives
 		/// <param name="parameter">パラメータ配列</param>
 		public override void GetParametricPointParameter(string targetName, SettingsProvider parameter)
 		{
-			parameter.SetValue<Point>(targetName + "BasePoint", BasePoint);
+			parameter.SetValue<Math.Point>(targetName + "BasePoint", BasePoint);
 		}
 		/// <summary>
 		/// パラメトリック軸のパラメータを返します
@@ -1995,9 +1995,9 @@ namespace ValleLia.Primitives
 		/// <param name="axis">パラメトリック軸</param>
 		/// <param name="targetName">ターゲット名</param>
 		/// <param name="parameter">パラメータ配列</param>
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
-			Point[] workAxis = new Point[3];
+			Math.Point[] workAxis = new Math.Point[3];
 			workAxis[0] = Vector;
 			workAxis[1] = YVector;
 			workAxis[2] = Normal;

@@ -26,9 +26,9 @@ namespace ValleLia.Primitives{
   public short HatchWidth;
   public uint CGColor;
   
-  public Point BasePoint;
-  public Point Normal;
-  public Point Vector;
+  public Math.Point BasePoint;
+  public Math.Point Normal;
+  public Math.Point Vector;
   public double HeightA;
   public double HeightB;
   public double HeightLip;
@@ -56,10 +56,10 @@ namespace ValleLia.Primitives{
   /// Third axis of the section frame, Normal×Vector. The profile widths use it, and so does every
   /// method that needs the web direction.
   /// </summary>
-  public Point YVector{
+  public Math.Point YVector{
    get{
     try{
-     Point yVector=Point.Cross(Normal,Vector);
+     Math.Point yVector=Math.Point.Cross(Normal,Vector);
      return yVector;
     }finally{
      GC.KeepAlive(this);
@@ -71,19 +71,19 @@ namespace ValleLia.Primitives{
   /// Centre of the start face: half of HeightB along Vector and half of HeightA against YVector,
   /// moved back half of Depth.
   /// </summary>
-  public Point CenterOfLower{
+  public Math.Point CenterOfLower{
    get{
     try{
-     Point offsetToBasePoint;
+     Math.Point offsetToBasePoint;
 
-     Point offsetFromCLtoTL=Normal*(Depth*0.5);
+     Math.Point offsetFromCLtoTL=Normal*(Depth*0.5);
 
-     Point offsetFromCLtoCenter=YVector*(HeightA*0.5);
-     Point offsetToMiddle=Vector*(HeightB*0.5);
+     Math.Point offsetFromCLtoCenter=YVector*(HeightA*0.5);
+     Math.Point offsetToMiddle=Vector*(HeightB*0.5);
    
      offsetToBasePoint=offsetToMiddle-offsetFromCLtoCenter-offsetFromCLtoTL;
    
-     Point center=BasePoint+offsetToBasePoint;
+     Math.Point center=BasePoint+offsetToBasePoint;
 
      return center;
     }finally{
@@ -92,11 +92,11 @@ namespace ValleLia.Primitives{
    }
   }
 
-  public Rectangle ShapeOfLower{
+  public Math.Rectangle ShapeOfLower{
    get{
-    Point center;
+    Math.Point center;
 
-    Rectangle r=new Rectangle();
+    Math.Rectangle r=new Math.Rectangle();
     r.Normal=Normal;
     r.Vector=Vector;
     center=CenterOfLower;
@@ -128,9 +128,9 @@ namespace ValleLia.Primitives{
   /// 45° gives a shift of 100, and at 30° a shift of about 57.7. An angle of 0 leaves p1 unchanged,
   /// and angles near 90° give very large shifts.
   /// </summary>
-  private static Point Cutting(Point p1,Point p2,Point normal,double angle){
+  private static Math.Point Cutting(Math.Point p1,Math.Point p2,Math.Point normal,double angle){
    double length;
-   Point p;
+   Math.Point p;
 
    length = p2.Distance(p1);
    p = normal * length * System.Math.Tan(Angle.ToRadian(angle));
@@ -160,8 +160,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i];
-      Point second=points[j];
+      Math.Point first=points[i];
+      Math.Point second=points[j];
       showItem.AddLine(first,second);
      }
     }
@@ -173,8 +173,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i+12];
-      Point second=points[j+12];
+      Math.Point first=points[i+12];
+      Math.Point second=points[j+12];
       showItem.AddLine(first,second);
      }
     }
@@ -203,8 +203,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i];
-      Point second=points[j];
+      Math.Point first=points[i];
+      Math.Point second=points[j];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[15],points[16]);
@@ -232,8 +232,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i+12];
-      Point second=points[j+12];
+      Math.Point first=points[i+12];
+      Math.Point second=points[j+12];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[3],points[4]);
@@ -276,8 +276,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i];
-      Point second=points[j];
+      Math.Point first=points[i];
+      Math.Point second=points[j];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[13],points[14]);
@@ -305,8 +305,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i+12];
-      Point second=points[j+12];
+      Math.Point first=points[i+12];
+      Math.Point second=points[j+12];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[1],points[2]);
@@ -351,8 +351,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i];
-      Point second=points[j];
+      Math.Point first=points[i];
+      Math.Point second=points[j];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[14],points[15]);
@@ -380,8 +380,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i+12];
-      Point second=points[j+12];
+      Math.Point first=points[i+12];
+      Math.Point second=points[j+12];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[2],points[3]);
@@ -432,8 +432,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i];
-      Point second=points[j];
+      Math.Point first=points[i];
+      Math.Point second=points[j];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[14],points[15]);
@@ -471,8 +471,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i+12];
-      Point second=points[j+12];
+      Math.Point first=points[i+12];
+      Math.Point second=points[j+12];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[2],points[3]);
@@ -533,8 +533,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i];
-      Point second=points[j];
+      Math.Point first=points[i];
+      Math.Point second=points[j];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[13],points[14]);
@@ -572,8 +572,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i+12];
-      Point second=points[j+12];
+      Math.Point first=points[i+12];
+      Math.Point second=points[j+12];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[1],points[2]);
@@ -632,8 +632,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i];
-      Point second=points[j];
+      Math.Point first=points[i];
+      Math.Point second=points[j];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[12],points[13]);
@@ -661,8 +661,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i+12];
-      Point second=points[j+12];
+      Math.Point first=points[i+12];
+      Math.Point second=points[j+12];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[0],points[1]);
@@ -721,8 +721,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i];
-      Point second=points[j];
+      Math.Point first=points[i];
+      Math.Point second=points[j];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[12],points[13]);
@@ -760,8 +760,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i+12];
-      Point second=points[j+12];
+      Math.Point first=points[i+12];
+      Math.Point second=points[j+12];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[0],points[1]);
@@ -836,8 +836,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i];
-      Point second=points[j];
+      Math.Point first=points[i];
+      Math.Point second=points[j];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[12],points[13]);
@@ -875,8 +875,8 @@ namespace ValleLia.Primitives{
       int j;
       if(i!=11){j=i+1;}
        else{j=0;}
-      Point first=points[i+12];
-      Point second=points[j+12];
+      Math.Point first=points[i+12];
+      Math.Point second=points[j+12];
       showItem.AddLine(first,second);
      }
      showItem.AddLine(points[0],points[1]);
@@ -914,19 +914,19 @@ namespace ValleLia.Primitives{
   }
 
   private void AddHatchItemTo(IAddDrawItem item,ValleLia.Tools.HatchStyle hatchStyle,PointArray points,byte direction){
-   foreach(Point[] points4 in GetPaintItemPointsList(points,direction)){
+   foreach(Math.Point[] points4 in GetPaintItemPointsList(points,direction)){
     item.AddHatch(points4[0],points4[1],points4[2],points4[3],hatchStyle);
    }
   }
 
   private void AddPaintItemTo(PrimitiveCreator items,PointArray points,byte direction){
-   foreach(Point[] points4 in GetPaintItemPointsList(points,direction)){
+   foreach(Math.Point[] points4 in GetPaintItemPointsList(points,direction)){
     items.AddPaint(points4[0],points4[1],points4[2],points4[3]);
    }
   }
 
   private void AddPaintItemTo(FillItem item,PointArray points,byte direction){
-   foreach(Point[] points4 in GetPaintItemPointsList(points,direction)){
+   foreach(Math.Point[] points4 in GetPaintItemPointsList(points,direction)){
     item.AddPolyline(points4[0],points4[1],points4[2],points4[3]);
    }
   }
@@ -941,52 +941,52 @@ namespace ValleLia.Primitives{
   /// bit stands alone, only the main face is added; the extra faces are added only for oblique
   /// views that combine bits.
   /// </summary>
-  private List<Point[]> GetPaintItemPointsList(PointArray points, byte direction){
-   List<Point[]> points4list=new List<Point[]>();
+  private List<Math.Point[]> GetPaintItemPointsList(PointArray points, byte direction){
+   List<Math.Point[]> points4list=new List<Math.Point[]>();
 
    if((direction&1)!=0){
-    points4list.Add(new Point[]{points[0],points[1],points[10],points[11]});
-    points4list.Add(new Point[]{points[1],points[2],points[9],points[10]});
-    points4list.Add(new Point[]{points[2],points[3],points[8],points[9]});
-    points4list.Add(new Point[]{points[3],points[4],points[7],points[8]});
-    points4list.Add(new Point[]{points[4],points[5],points[6],points[7]});
+    points4list.Add(new Math.Point[]{points[0],points[1],points[10],points[11]});
+    points4list.Add(new Math.Point[]{points[1],points[2],points[9],points[10]});
+    points4list.Add(new Math.Point[]{points[2],points[3],points[8],points[9]});
+    points4list.Add(new Math.Point[]{points[3],points[4],points[7],points[8]});
+    points4list.Add(new Math.Point[]{points[4],points[5],points[6],points[7]});
    }
    if((direction&2)!=0){
-    points4list.Add(new Point[]{points[12],points[13],points[22],points[23]});
-    points4list.Add(new Point[]{points[13],points[14],points[21],points[22]});
-    points4list.Add(new Point[]{points[14],points[15],points[20],points[21]});
-    points4list.Add(new Point[]{points[15],points[16],points[19],points[20]});
-    points4list.Add(new Point[]{points[16],points[17],points[18],points[19]});
+    points4list.Add(new Math.Point[]{points[12],points[13],points[22],points[23]});
+    points4list.Add(new Math.Point[]{points[13],points[14],points[21],points[22]});
+    points4list.Add(new Math.Point[]{points[14],points[15],points[20],points[21]});
+    points4list.Add(new Math.Point[]{points[15],points[16],points[19],points[20]});
+    points4list.Add(new Math.Point[]{points[16],points[17],points[18],points[19]});
    }
 
    if((direction&8)!=0){
-    points4list.Add(new Point[]{points[1],points[2],points[14],points[13]});
+    points4list.Add(new Math.Point[]{points[1],points[2],points[14],points[13]});
     if(direction!=8){
-     points4list.Add(new Point[]{points[5],points[6],points[18],points[17]});
-     points4list.Add(new Point[]{points[7],points[8],points[20],points[19]});
+     points4list.Add(new Math.Point[]{points[5],points[6],points[18],points[17]});
+     points4list.Add(new Math.Point[]{points[7],points[8],points[20],points[19]});
     }
    }
 
    if((direction&16)!=0){
-    points4list.Add(new Point[]{points[2],points[3],points[15],points[14]});
+    points4list.Add(new Math.Point[]{points[2],points[3],points[15],points[14]});
     if(direction!=16){
-     points4list.Add(new Point[]{points[6],points[7],points[19],points[18]});
-     points4list.Add(new Point[]{points[10],points[11],points[23],points[22]});
+     points4list.Add(new Math.Point[]{points[6],points[7],points[19],points[18]});
+     points4list.Add(new Math.Point[]{points[10],points[11],points[23],points[22]});
     }
    }
 
    if((direction&4)!=0){
-    points4list.Add(new Point[]{points[3],points[4],points[16],points[15]});
+    points4list.Add(new Math.Point[]{points[3],points[4],points[16],points[15]});
     if(direction!=4){
-     points4list.Add(new Point[]{points[0],points[11],points[23],points[12]});
-     points4list.Add(new Point[]{points[9],points[10],points[22],points[21]});
+     points4list.Add(new Math.Point[]{points[0],points[11],points[23],points[12]});
+     points4list.Add(new Math.Point[]{points[9],points[10],points[22],points[21]});
     }
    }
 
    if((direction&32)!=0){
-    points4list.Add(new Point[]{points[0],points[1],points[13],points[12]});
-    points4list.Add(new Point[]{points[5],points[4],points[16],points[17]});
-    points4list.Add(new Point[]{points[8],points[9],points[21],points[20]});
+    points4list.Add(new Math.Point[]{points[0],points[1],points[13],points[12]});
+    points4list.Add(new Math.Point[]{points[5],points[4],points[16],points[17]});
+    points4list.Add(new Math.Point[]{points[8],points[9],points[21],points[20]});
    }
 
    return points4list;
@@ -1003,12 +1003,12 @@ namespace ValleLia.Primitives{
   /// 32 covers Vector.Z. A component within ±0.001 sets neither bit. For example, Normal.Z = -1 and
   /// YVector.Z = -0.5 give 1|4 = 5.
   /// </summary>
-  private byte GetDirectionFlag(Point normal,Point vector){
+  private byte GetDirectionFlag(Math.Point normal,Math.Point vector){
    byte direction;
    double d;
-   Point y;
+   Math.Point y;
    
-   y=Point.Cross(normal,vector);
+   y=Math.Point.Cross(normal,vector);
 
    direction = 0;
 
@@ -1047,21 +1047,21 @@ namespace ValleLia.Primitives{
   /// sets of six lip-border points, one per end face. Every caller relies on these indices, so the
   /// order of the Add calls must not change.
   /// </summary>
-  private static PointArray GetPoints(Point basePoint,Point normal,Point vector,double heightA,double heightB,double heightLip,double thickness,double depth,
+  private static PointArray GetPoints(Math.Point basePoint,Math.Point normal,Math.Point vector,double heightA,double heightB,double heightLip,double thickness,double depth,
                                       CutTypeFlag cutTypeOfLower,double cutAngleOfLower,CutTypeFlag cutTypeOfUpper,double cutAngleOfUpper){
    PointArray points=new PointArray();
    
-   Point y,offsetFromCLtoSide,offsetFromCLtoRadio,offsetFromThicknessToDepth;
+   Math.Point y,offsetFromCLtoSide,offsetFromCLtoRadio,offsetFromThicknessToDepth;
 
-   y=Point.Cross(normal,vector);
+   y=Math.Point.Cross(normal,vector);
    offsetFromCLtoRadio=vector*heightB;
    offsetFromCLtoSide=y*heightA;
-   Point offsetFromThicknessToLip;
+   Math.Point offsetFromThicknessToLip;
    offsetFromThicknessToLip=y*heightLip;
 
    // BasePoint sits at mid-depth, so it is moved back by half of Depth. For example, Depth 200
    // places the start face 100 behind BasePoint along Normal.
-   Point v;
+   Math.Point v;
    v=normal*(depth*0.5);
    basePoint-=v;
 
@@ -1121,7 +1121,7 @@ namespace ValleLia.Primitives{
    // Pass 0 cuts the start face along +Normal and pass 1 cuts the far face along -Normal. This way
    // both cuts bite into the member rather than extend it.
    for(i=0;i<2;i++){
-    Point normalOfCutAxis;
+    Math.Point normalOfCutAxis;
     CutTypeFlag ctFlag;
     double caFlag;
     int edgeIndexOffset;
@@ -1206,10 +1206,10 @@ namespace ValleLia.Primitives{
      Plane pl=new Plane();
      pl.Point=points[s+10];
      pl.Normal=vector;
-     Point p8,p9;
+     Math.Point p8,p9;
      p8=pl.Project(points[s+8]);
      p9=pl.Project(points[s+9]);
-     Line lipLine=new Line(p9,p8);
+     Math.Line lipLine=new Math.Line(p9,p8);
      for(int m=0;m<6;m++){
       if(m!=2&&m!=3){
        points[m+k]=lipLine.Project(points[m+k]);
@@ -1328,96 +1328,96 @@ namespace ValleLia.Primitives{
   /// Picks the lengthwise lines to draw with the broken pattern, using the first matching side bit
   /// only. Indices 45, 48, 51 and 54 are lip-border points, so these lines follow any end cut.
   /// </summary>
-  private List<Line> GetBrokenLines(PointArray points,byte direction){
-   List<Line> brokenLines=new List<Line>();
+  private List<Math.Line> GetBrokenLines(PointArray points,byte direction){
+   List<Math.Line> brokenLines=new List<Math.Line>();
    
    if((direction&4)!=0){
-    Point p08=points[8];
-    Point p20=points[20];
-    Line lineYZ=new Line(p08,p20);
+    Math.Point p08=points[8];
+    Math.Point p20=points[20];
+    Math.Line lineYZ=new Math.Line(p08,p20);
     brokenLines.Add(lineYZ);
    
-    Point p45=points[45];
-    Point p51=points[51];
-    Line lineWX=new Line(p45,p51);
+    Math.Point p45=points[45];
+    Math.Point p51=points[51];
+    Math.Line lineWX=new Math.Line(p45,p51);
     brokenLines.Add(lineWX);
    }else if((direction&8)!=0){
-    Point p09=points[9];
-    Point p21=points[21];
-    Line lineYZ=new Line(p09,p21);
+    Math.Point p09=points[9];
+    Math.Point p21=points[21];
+    Math.Line lineYZ=new Math.Line(p09,p21);
     brokenLines.Add(lineYZ);
    
-    Point p48=points[48];
-    Point p54=points[54];
-    Line lineWX=new Line(p48,p54);
+    Math.Point p48=points[48];
+    Math.Point p54=points[54];
+    Math.Line lineWX=new Math.Line(p48,p54);
     brokenLines.Add(lineWX);
    }else if((direction&16)!=0){
-    Point p09=points[9];
-    Point p21=points[21];
-    Line lineYZ=new Line(p09,p21);
+    Math.Point p09=points[9];
+    Math.Point p21=points[21];
+    Math.Line lineYZ=new Math.Line(p09,p21);
     brokenLines.Add(lineYZ);
     
-    Point p08=points[8];
-    Point p20=points[20];
-    Line zxLine=new Line(p08,p20);
+    Math.Point p08=points[8];
+    Math.Point p20=points[20];
+    Math.Line zxLine=new Math.Line(p08,p20);
     brokenLines.Add(zxLine);
 
     // With a Left cut on either end, the inner web lines 7-19 and 10-22 are also drawn broken.
     if(CutTypeOfLower==CutTypeFlag.Left||CutTypeOfUpper==CutTypeFlag.Left){
-     Point p10=points[10];
-     Point p22=points[22];
-     Line xyLine=new Line(p10,p22);
+     Math.Point p10=points[10];
+     Math.Point p22=points[22];
+     Math.Line xyLine=new Math.Line(p10,p22);
      brokenLines.Add(xyLine);
 
-     Point p07=points[7];
-     Point p19=points[19];
-     Line xzLine=new Line(p07,p19);
+     Math.Point p07=points[7];
+     Math.Point p19=points[19];
+     Math.Line xzLine=new Math.Line(p07,p19);
      brokenLines.Add(xzLine);
     }
 
-    Point p51=points[51];
-    Point p45=points[45];
-    Line lineWX=new Line(p45,p51);
+    Math.Point p51=points[51];
+    Math.Point p45=points[45];
+    Math.Line lineWX=new Math.Line(p45,p51);
     brokenLines.Add(lineWX);
 
-    Point p54=points[54];
-    Point p48=points[48];
-    Line lineVW=new Line(p48,p54);
+    Math.Point p54=points[54];
+    Math.Point p48=points[48];
+    Math.Line lineVW=new Math.Line(p48,p54);
     brokenLines.Add(lineVW);
 
     // For Top or Bottom cuts the lip border and the profile corner split apart, so the joining
     // segment is added per end.
     if(CutTypeOfLower==CutTypeFlag.Top||CutTypeOfLower==CutTypeFlag.Bottom){
-     Point p11=points[11];
-     Point p45b=points[45];
-     Line lineLower=new Line(p45b,p11);
+     Math.Point p11=points[11];
+     Math.Point p45b=points[45];
+     Math.Line lineLower=new Math.Line(p45b,p11);
      brokenLines.Add(lineLower);
 
-     Point p06=points[6];
-     Point p48b=points[48];
-     Line lineLower2=new Line(p48b,p06);
+     Math.Point p06=points[6];
+     Math.Point p48b=points[48];
+     Math.Line lineLower2=new Math.Line(p48b,p06);
      brokenLines.Add(lineLower2);
     }
 
     if(CutTypeOfUpper==CutTypeFlag.Top||CutTypeOfUpper==CutTypeFlag.Bottom){
-     Point p23=points[23];
-     Point p51b=points[51];
-     Line lineUpper=new Line(p51b,p23);
+     Math.Point p23=points[23];
+     Math.Point p51b=points[51];
+     Math.Line lineUpper=new Math.Line(p51b,p23);
      brokenLines.Add(lineUpper);
 
-     Point p18=points[18];
-     Point p54b=points[54];
-     Line lineUpper2=new Line(p54b,p18);
+     Math.Point p18=points[18];
+     Math.Point p54b=points[54];
+     Math.Line lineUpper2=new Math.Line(p54b,p18);
      brokenLines.Add(lineUpper2);
     }
    }else if((direction&32)!=0){
-    Point p10=points[10];
-    Point p22=points[22];
-    Line lineXY=new Line(p10,p22);
+    Math.Point p10=points[10];
+    Math.Point p22=points[22];
+    Math.Line lineXY=new Math.Line(p10,p22);
     brokenLines.Add(lineXY);
-    Point p07=points[7];
-    Point p19=points[19];
-    Line lineXZ=new Line(p07,p19);
+    Math.Point p07=points[7];
+    Math.Point p19=points[19];
+    Math.Line lineXZ=new Math.Line(p07,p19);
     brokenLines.Add(lineXZ);
    }
 
@@ -1438,7 +1438,7 @@ namespace ValleLia.Primitives{
    PointArray edges=Edges;
    int[] indexes=GetSideIndexList(true);
    int i,j;
-   Point p;
+   Math.Point p;
    for(i=0;i<indexes.Length;i++){
     j=indexes[i];
     p=edges[j];
@@ -1452,7 +1452,7 @@ namespace ValleLia.Primitives{
  
   #region CreateMesh
 
-  public override Mesh CreateMesh(DivideSetting divideSetting){
+  public override Math.Mesh CreateMesh(DivideSetting divideSetting){
    return CreateMesh(BasePoint,Normal,Vector,HeightA,HeightB,HeightLip,Thickness,Depth,CutTypeOfLower,CutAngleOfLower,CutTypeOfUpper,CutAngleOfUpper,0);
   }
 
@@ -1461,22 +1461,22 @@ namespace ValleLia.Primitives{
   /// Vector and +gap along YVector, and each size grows by 2·gap. For example, gap 1 turns HeightA
   /// 100 into 102. Sizes are rounded after this so near-equal values give identical meshes.
   /// </summary>
-  public static Mesh CreateMesh(Point basePoint,Point normal,Point vector,double heightA,double heightB,double heightLip,double thickness,double depth,
+  public static Math.Mesh CreateMesh(Math.Point basePoint,Math.Point normal,Math.Point vector,double heightA,double heightB,double heightLip,double thickness,double depth,
                                 CutTypeFlag cutTypeOfLower,double cutAngleOfLower,CutTypeFlag cutTypeOfUpper,double cutAngleOfUpper,double gap){
-   Mesh mesh;
+   Math.Mesh mesh;
    PointArray points;
    if(0!=gap){
     double x;
 
     {
-     Point xOffset;
+     Math.Point xOffset;
      xOffset=vector*gap;
      basePoint-=xOffset;
     }
     {
-     Point yOffset;
-     Point yVector;
-     yVector=Point.Cross(normal,vector);
+     Math.Point yOffset;
+     Math.Point yVector;
+     yVector=Math.Point.Cross(normal,vector);
      yOffset=yVector*gap;
      basePoint+=yOffset;
     }
@@ -1497,12 +1497,12 @@ namespace ValleLia.Primitives{
 
    points=GetPoints(basePoint,normal,vector,heightA,heightB,heightLip,thickness,depth,
                       cutTypeOfLower,cutAngleOfLower,cutTypeOfUpper,cutAngleOfUpper);
-   mesh=new Mesh();
+   mesh=new Math.Mesh();
    mesh.AddVertex(points);
 
-   Mesh.FaceEdgeFlags fel,fesl,fesr,fer;
-   Mesh.FaceEdgeFlags borrow=Mesh.FaceEdgeFlags.Borrow;
-   Mesh.FaceEdgeFlags bend=Mesh.FaceEdgeFlags.Bend;
+   Math.Mesh.FaceEdgeFlags fel,fesl,fesr,fer;
+   Math.Mesh.FaceEdgeFlags borrow=Math.Mesh.FaceEdgeFlags.Borrow;
+   Math.Mesh.FaceEdgeFlags bend=Math.Mesh.FaceEdgeFlags.Bend;
 
    // When neither end has a Bottom or Right cut with a non-zero angle, the lip faces stay flat
    // quads. Otherwise they are split through the lip-border points 44-52.
@@ -1615,23 +1615,23 @@ namespace ValleLia.Primitives{
   /// <summary>
   /// The four lengthwise outer corner lines, far face to start face.
   /// </summary>
-  public List<Line> GetNormalDirOuterLines(){
+  public List<Math.Line> GetNormalDirOuterLines(){
    PointArray edges;
    edges=Edges;
    
-   List<Line> lines=new List<Line>();
-   Line line;
+   List<Math.Line> lines=new List<Math.Line>();
+   Math.Line line;
 
-   line=new Line(edges[13],edges[1]);
+   line=new Math.Line(edges[13],edges[1]);
    lines.Add(line);
    
-   line=new Line(edges[14],edges[2]);
+   line=new Math.Line(edges[14],edges[2]);
    lines.Add(line);
    
-   line=new Line(edges[16],edges[4]);
+   line=new Math.Line(edges[16],edges[4]);
    lines.Add(line);
    
-   line=new Line(edges[15],edges[3]);
+   line=new Math.Line(edges[15],edges[3]);
    lines.Add(line);
 
    return lines;
@@ -1844,7 +1844,7 @@ namespace ValleLia.Primitives{
    PointArray points;
 
    double thickness,heightA,heightB,heightLip,depth;
-   Point normal,vector,basePoint;
+   Math.Point normal,vector,basePoint;
    byte direction;
 
    CutTypeFlag ctLower,ctUpper;
@@ -1911,7 +1911,7 @@ namespace ValleLia.Primitives{
        brokenLineItem.PenColor=PenColor;
        brokenLineItem.PenWidth=PenWidth;
        brokenLineItem.PenPattern=BrokenLinePenPattern;
-       foreach(Line brokenLine in GetBrokenLines(points,direction)){
+       foreach(Math.Line brokenLine in GetBrokenLines(points,direction)){
         brokenLineItem.AddLine(brokenLine);
        }
        drawEntity.AddGdiItem(brokenLineItem);
@@ -1971,13 +1971,13 @@ namespace ValleLia.Primitives{
     List<PointFArray> points1,points2;
     points1=new List<PointFArray>();
     points2=new List<PointFArray>();
-    Mesh mesh=CreateMesh(basePoint,normal,vector,heightA,heightB,heightLip,thickness,depth,
+    Math.Mesh mesh=CreateMesh(basePoint,normal,vector,heightA,heightB,heightLip,thickness,depth,
                       ctLower,caLower,ctUpper,caUpper,0);
     mesh.GetDrawLine(points1,points2);
     
-    Line line;
-    List<Line> lines;
-    lines=new List<Line>();
+    Math.Line line;
+    List<Math.Line> lines;
+    lines=new List<Math.Line>();
 
     GdiItem show,hide;
     show=null;hide=null;
@@ -1997,7 +1997,7 @@ namespace ValleLia.Primitives{
        brokenLineItem.PenColor=PenColor;
        brokenLineItem.PenWidth=PenWidth;
        brokenLineItem.PenPattern=BrokenLinePenPattern;
-       foreach(Line brokenLine in GetBrokenLines(points,direction)){
+       foreach(Math.Line brokenLine in GetBrokenLines(points,direction)){
         brokenLineItem.AddLine(brokenLine);
         lines.Add(brokenLine);
        }
@@ -2020,16 +2020,16 @@ namespace ValleLia.Primitives{
       for(int j=0;j<points1[i].Count-1;j++){
        {
         PointF pef2=points1[i][j+1];
-        Point pe2=pef2;
+        Math.Point pe2=pef2;
         PointF pef1=points1[i][j];
-        Point pe1=pef1;
-        line=new Line(pe1,pe2);
+        Math.Point pe1=pef1;
+        line=new Math.Line(pe1,pe2);
        }
        // A segment is skipped when it coincides in XY, in either direction, with a broken line or
        // an earlier segment. Without this, hidden segments would overdraw visible ones and broken
        // lines would be drawn twice.
        bool found=false;
-       foreach(Line l in lines){
+       foreach(Math.Line l in lines){
         if((line.S.IsNearXY(l.S)&&line.E.IsNearXY(l.E))||
            (line.E.IsNearXY(l.S)&&line.S.IsNearXY(l.E))){
          found=true;
@@ -2049,13 +2049,13 @@ namespace ValleLia.Primitives{
       for(int j=0;j<points2[i].Count-1;j++){
        {
         PointF pef2=points2[i][j+1];
-        Point pe2=pef2;
+        Math.Point pe2=pef2;
         PointF pef1=points2[i][j];
-        Point pe1=pef1;
-        line=new Line(pe1,pe2);
+        Math.Point pe1=pef1;
+        line=new Math.Line(pe1,pe2);
        }
        bool found=false;
-       foreach(Line l in lines){
+       foreach(Math.Line l in lines){
         if((line.S.IsNearXY(l.S)&&line.E.IsNearXY(l.E))||
            (line.E.IsNearXY(l.S)&&line.S.IsNearXY(l.E))){
          found=true;
@@ -2111,10 +2111,10 @@ namespace ValleLia.Primitives{
    HiddenEntityItem item;
    byte direction;
    double thickness,heightA,heightB,heightLip,depth,angleOfUpper,angleOfLower;
-   Point normal,vector,basePoint;
+   Math.Point normal,vector,basePoint;
    CutTypeFlag ctLower,ctUpper;
 
-   Mesh mesh;
+   Math.Mesh mesh;
    float gap;
 
    basePoint=BasePoint;
@@ -2188,7 +2188,7 @@ namespace ValleLia.Primitives{
        brokenLine.PenColor=PenColor;
        brokenLine.PenWidth=PenWidth;
        brokenLine.PenPattern=BrokenLinePenPattern;
-       foreach(Line line in GetBrokenLines(points,direction)){
+       foreach(Math.Line line in GetBrokenLines(points,direction)){
         brokenLine.AddLine(line);
        }
        HiddenEntityItem brokenItem=new HiddenEntityItem();
@@ -2237,7 +2237,7 @@ namespace ValleLia.Primitives{
        brokenLine.PenColor=PenColor;
        brokenLine.PenWidth=PenWidth;
        brokenLine.PenPattern=BrokenLinePenPattern;
-       foreach(Line line in GetBrokenLines(points,direction)){
+       foreach(Math.Line line in GetBrokenLines(points,direction)){
         brokenLine.AddLine(line);
        }
        HiddenEntityItem brokenItem=new HiddenEntityItem();
@@ -2300,7 +2300,7 @@ namespace ValleLia.Primitives{
     if(!HL_NoneGapHideMesh){
      gap=hiddenEntity.Gap;
      if(gap>0){
-      Mesh gapMesh;
+      Math.Mesh gapMesh;
       gapMesh=CreateMesh(basePoint,normal,vector,heightA,heightB,heightLip,thickness,depth
                         ,ctLower,angleOfLower,ctUpper,angleOfUpper,gap);
       gapMesh.DeleteBackFace();
@@ -2338,8 +2338,8 @@ namespace ValleLia.Primitives{
     shadingItem.AlphaType=ShadingAlphaType;
     PointArray points;
     points=GetPoints(BasePoint,Normal,Vector,HeightA,HeightB,HeightLip,Thickness,Depth,CutTypeOfLower,CutAngleOfLower,CutTypeOfUpper,CutAngleOfUpper);
-    Point yVector;
-    Point surfaceNormal;
+    Math.Point yVector;
+    Math.Point surfaceNormal;
     yVector=YVector;
     surfaceNormal=-Normal;
     for(int i=0;i<12;i++)
@@ -2445,7 +2445,7 @@ namespace ValleLia.Primitives{
 
    // Explode2D does nothing for a member wholly outside the range.
    Box box=GetBoundingBox();
-   if(explode2DSettings.Range.Contains3D(box)!=Rectangle.ContainsRes.Outer){
+   if(explode2DSettings.Range.Contains3D(box)!=Math.Rectangle.ContainsRes.Outer){
     direction=GetDirectionFlag(Normal,Vector);
     points=GetPoints(BasePoint,Normal,Vector,HeightA,HeightB,HeightLip,Thickness,Depth,
                       CutTypeOfLower,CutAngleOfLower,CutTypeOfUpper,CutAngleOfUpper);
@@ -2473,7 +2473,7 @@ namespace ValleLia.Primitives{
         brokenLine.PenColor=PenColor;
         brokenLine.PenWidth=PenWidth;
         brokenLine.PenPattern=BrokenLinePenPattern;
-        foreach(Line line in GetBrokenLines(points,direction)){
+        foreach(Math.Line line in GetBrokenLines(points,direction)){
          brokenLine.AddLine(line);
         }
         foreach(Primitive line in brokenLine.List){
@@ -2521,7 +2521,7 @@ namespace ValleLia.Primitives{
     }else{
      List<PointFArray> points1;
      points1=new List<PointFArray>();
-     Mesh mesh=CreateMesh(BasePoint,Normal,Vector,HeightA,HeightB,HeightLip,Thickness,Depth,
+     Math.Mesh mesh=CreateMesh(BasePoint,Normal,Vector,HeightA,HeightB,HeightLip,Thickness,Depth,
                       CutTypeOfLower,CutAngleOfLower,CutTypeOfUpper,CutAngleOfUpper,0);
      mesh.GetDrawLine(points1,null);
 
@@ -2548,7 +2548,7 @@ namespace ValleLia.Primitives{
         brokenLine.PenColor=PenColor;
         brokenLine.PenWidth=PenWidth;
         brokenLine.PenPattern=BrokenLinePenPattern;
-        foreach(Line line in GetBrokenLines(points,direction)){
+        foreach(Math.Line line in GetBrokenLines(points,direction)){
          brokenLine.AddLine(line);
         }
         foreach(Primitive line in brokenLine.List){
@@ -2648,7 +2648,7 @@ namespace ValleLia.Primitives{
 
   #region 移動,回転,拡大
 
-  public override void Move(Point vector){
+  public override void Move(Math.Point vector){
    BasePoint+=vector;
   }
 
@@ -2721,7 +2721,7 @@ namespace ValleLia.Primitives{
    int i;
    double distA,distB;
    double maxDistA,maxDistB;
-   Point toP;
+   Math.Point toP;
 
    Plane basePlane;
    basePlane=new Plane();
@@ -2805,9 +2805,9 @@ namespace ValleLia.Primitives{
    parameter.SetValue(targetName+"BasePoint",BasePoint);
   }
 
-  public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis,string targetName, SettingsProvider parameter)
+  public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis,string targetName, SettingsProvider parameter)
   {
-   Point[] vectorAxis=new Point[3];
+   Math.Point[] vectorAxis=new Math.Point[3];
    vectorAxis[0]=Vector;
    vectorAxis[1]=YVector;
    vectorAxis[2]=Normal;
@@ -2944,7 +2944,7 @@ namespace ValleLia.Primitives{
    return false;
   }
 
-  public override Point GetBasePoint()
+  public override Math.Point GetBasePoint()
   {
    return BasePoint;
   }

@@ -33,18 +33,18 @@ public uint CGColor;
 /// </summary>
 public const short BrokenLinePenPattern = 2;
 
-public Point BasePoint;
+public ValleLia.Math.Point BasePoint;
 
-public Point Normal;
+public ValleLia.Math.Point Normal;
 
-public Point Vector;
+public ValleLia.Math.Point Vector;
 
-public Point YVector
+public ValleLia.Math.Point YVector
 {
 get
 {
-Point yVector;
-yVector = Point.Cross(this.Normal, this.Vector);
+ValleLia.Math.Point yVector;
+yVector = ValleLia.Math.Point.Cross(this.Normal, this.Vector);
 System.GC.KeepAlive(this);
 return yVector;
 }
@@ -66,13 +66,13 @@ public bool HaveBrokenLine;
 /// Centre of the bounding box's lower face. With BasePoint at the origin, Normal along Z, Vector
 /// along X, HeightA 200 and Depth 1000, it is (0, -100, -500).
 /// </summary>
-public Point CenterOfLower
+public ValleLia.Math.Point CenterOfLower
 {
 get
 {
-Point centerOfLower;
-Point point;
-Point point2;
+ValleLia.Math.Point centerOfLower;
+ValleLia.Math.Point point;
+ValleLia.Math.Point point2;
 point = this.Normal * (this.Depth * 0.5);
 point2 = this.YVector * (this.HeightA * 0.5);
 centerOfLower = this.BasePoint - point2 - point;
@@ -85,12 +85,12 @@ return centerOfLower;
 /// Width takes HeightB and Height takes HeightA. The names of the steel dimensions do not match the
 /// rectangle's axes.
 /// </summary>
-public Rectangle ShapeOfLower
+public ValleLia.Math.Rectangle ShapeOfLower
 {
 get
 {
-Rectangle shapeOfLower;
-Rectangle rectangle = new Rectangle();
+ValleLia.Math.Rectangle shapeOfLower;
+ValleLia.Math.Rectangle rectangle = new ValleLia.Math.Rectangle();
 rectangle.Normal = this.Normal;
 rectangle.Vector = this.Vector;
 rectangle.Center = this.CenterOfLower;
@@ -131,8 +131,8 @@ if (showItem != null)
 {
 for (int i = 0; i < 8; i++)
 {
-Point item;
-Point point = points[i + 1 == 8 ? 0 : i + 1];
+ValleLia.Math.Point item;
+ValleLia.Math.Point point = points[i + 1 == 8 ? 0 : i + 1];
 item = points[i];
 showItem.AddLine(item, point);
 }
@@ -143,8 +143,8 @@ if (showItem != null)
 {
 for (int j = 8; j < 16; j++)
 {
-Point item2;
-Point point2 = points[j + 1 == 16 ? 8 : j + 1];
+ValleLia.Math.Point item2;
+ValleLia.Math.Point point2 = points[j + 1 == 16 ? 8 : j + 1];
 item2 = points[j];
 showItem.AddLine(item2, point2);
 }
@@ -836,11 +836,11 @@ item.AddPolyline(points[7], points[0], points[8], points[15]);
 /// Packs the sign of each axis's Z component into two bits per axis. Bits 1/2 hold Normal Z
 /// (negative/positive), bits 4/8 hold the height-axis Z, and bits 16/32 hold Vector Z.
 /// </summary>
-private byte GetDirectionFlag(Point normal, Point vector)
+private byte GetDirectionFlag(ValleLia.Math.Point normal, ValleLia.Math.Point vector)
 {
 byte directionFlag;
 double z;
-Point point = Point.Cross(normal, vector);
+ValleLia.Math.Point point = ValleLia.Math.Point.Cross(normal, vector);
 byte b = 0;
 // Points need no check here. Only direction vectors are passed in, already transformed by the
 // caller.
@@ -880,33 +880,33 @@ return directionFlag;
 /// along Normal, and 8-15 are the same outline moved by Normal*Depth. Every index used elsewhere in
 /// this class depends on this order.
 /// </summary>
-private static PointArray GetPoints(Point basePoint, Point normal, Point vector, double heightA, double heightB, double thicknessA, double thicknessB, double depth)
+private static PointArray GetPoints(ValleLia.Math.Point basePoint, ValleLia.Math.Point normal, ValleLia.Math.Point vector, double heightA, double heightB, double thicknessA, double thicknessB, double depth)
 {
 PointArray points;
 PointArray pointArray;
 int index;
-Point point;
-Point point2;
-Point point3;
+ValleLia.Math.Point point;
+ValleLia.Math.Point point2;
+ValleLia.Math.Point point3;
 pointArray = new PointArray();
 // The height axis is Cross(normal, vector), the same as YVector. The section extends from the base
 // along the negative of this axis.
-Point point4 = Point.Cross(normal, vector);
-Point point5 = normal * (depth * 0.5);
-Point point6 = vector * (heightB * 0.5);
+ValleLia.Math.Point point4 = ValleLia.Math.Point.Cross(normal, vector);
+ValleLia.Math.Point point5 = normal * (depth * 0.5);
+ValleLia.Math.Point point6 = vector * (heightB * 0.5);
 // This spans the full HeightA, so points 8 and 9 (locals) lie on the web bottom at HeightB/2
 // either side of centre.
-Point point7 = point4 * heightA;
+ValleLia.Math.Point point7 = point4 * heightA;
 point3 = basePoint - point5;
 point = point3 + point6;
 point2 = point3 - point6;
-Point point8 = point3 - point6 - point7;
-Point point9 = point3 + point6 - point7;
+ValleLia.Math.Point point8 = point3 - point6 - point7;
+ValleLia.Math.Point point9 = point3 + point6 - point7;
 // This is the offset from a flange edge to the web face. With HeightB = 100 and ThicknessB = 10 it
 // is 45, so the web runs from -5 to +5 across the Vector axis.
 point3 = vector * ((heightB - thicknessB) * 0.5);
 // ThicknessA is the flange thickness, measured down the height axis from the outer face.
-Point thicknessVector = point4 * thicknessA;
+ValleLia.Math.Point thicknessVector = point4 * thicknessA;
 pointArray.Add(point);
 pointArray.Add(point2);
 pointArray.Add(point2 - thicknessVector);
@@ -921,7 +921,7 @@ point2 = normal * depth;
 index = 0;
 while (index < 8)
 {
-Point point10;
+ValleLia.Math.Point point10;
 point10 = pointArray[index] + point2;
 pointArray.Add(point10);
 index++;
@@ -938,17 +938,17 @@ public PointArray GetLowerEdges()
 {
 PointArray pointArray;
 PointArray result;
-Point point;
-Point point2;
+ValleLia.Math.Point point;
+ValleLia.Math.Point point2;
 pointArray = new PointArray();
-Point point3 = Normal * (Depth * 0.5);
-Point point4 = Vector * HeightB * 0.5;
-Point point5 = YVector * HeightA;
+ValleLia.Math.Point point3 = Normal * (Depth * 0.5);
+ValleLia.Math.Point point4 = Vector * HeightB * 0.5;
+ValleLia.Math.Point point5 = YVector * HeightA;
 point2 = BasePoint - point3;
-Point point6 = point2 + point4;
-Point point7 = point2 - point4;
-Point point8 = point2 - point4 - point5;
-Point point9 = point2 + point4 - point5;
+ValleLia.Math.Point point6 = point2 + point4;
+ValleLia.Math.Point point7 = point2 - point4;
+ValleLia.Math.Point point8 = point2 - point4 - point5;
+ValleLia.Math.Point point9 = point2 + point4 - point5;
 point = Vector * ((HeightB - ThicknessB) * 0.5);
 point2 = YVector * ThicknessA;
 pointArray.Add(point6);
@@ -968,9 +968,9 @@ return result;
 /// </summary>
 /// <param name="divideSetting">分割数</param>
 /// <returns>メッシュ</returns>
-public override Mesh? CreateMesh(DivideSetting divideSetting)
+public override ValleLia.Math.Mesh? CreateMesh(DivideSetting divideSetting)
 {
-Mesh? result;
+ValleLia.Math.Mesh? result;
 result = SteelOfTType.CreateMesh(this.BasePoint, this.Normal, this.Vector, this.HeightA, this.HeightB, this.ThicknessA, this.ThicknessB, this.Depth, 0.0);
 return result;
 }
@@ -988,16 +988,16 @@ return result;
 /// <param name="depth">奥行</param>
 /// <param name="gap">隙間</param>
 /// <returns>メッシュ</returns>
-public static Mesh? CreateMesh(Point basePoint, Point normal, Point vector, double heightA, double heightB, double thicknessA, double thicknessB, double depth, double gap)
+public static ValleLia.Math.Mesh? CreateMesh(ValleLia.Math.Point basePoint, ValleLia.Math.Point normal, ValleLia.Math.Point vector, double heightA, double heightB, double thicknessA, double thicknessB, double depth, double gap)
 {
 // A non-zero gap grows every dimension by 2*gap and moves the base out along the height axis by
 // gap. This enlarges the solid by gap on every side.
-Mesh? result;
-Mesh mesh;
+ValleLia.Math.Mesh? result;
+ValleLia.Math.Mesh mesh;
 PointArray points;
 if (gap != 0.0)
 {
-Point point = Point.Cross(normal, vector) * gap;
+ValleLia.Math.Point point = ValleLia.Math.Point.Cross(normal, vector) * gap;
 basePoint += point;
 double num;
 num = gap * 2.0;
@@ -1008,7 +1008,7 @@ thicknessA = num + thicknessA;
 thicknessB = num + thicknessB;
 }
 points = SteelOfTType.GetPoints(basePoint, normal, vector, heightA, heightB, thicknessA, thicknessB, depth);
-mesh = new Mesh();
+mesh = new ValleLia.Math.Mesh();
 mesh.AddVertex(points);
 // The end caps are split into flange and web quads because the eight-point outline is concave.
 mesh.AddLoopFace(0, 8, 8);
@@ -1162,9 +1162,9 @@ writer.WriteBoolean(key + "HaveBrokenLine", haveBrokenLine);
 /// <param name="drawingSurface">DrawingSurface</param>
 public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface? drawingSurface)
 {
-Point basePoint = this.BasePoint;
-Point normal = this.Normal;
-Point vector2 = this.Vector;
+ValleLia.Math.Point basePoint = this.BasePoint;
+ValleLia.Math.Point normal = this.Normal;
+ValleLia.Math.Point vector2 = this.Vector;
 double depth = this.Depth;
 double thicknessA = this.ThicknessA;
 double thicknessB = this.ThicknessB;
@@ -1214,11 +1214,11 @@ gdiItem3.Hide = this.HideShowPart;
 gdiItem3.PenColor = this.PenColor;
 gdiItem3.PenWidth = this.PenWidth;
 gdiItem3.PenPattern = 2;
-Point point = points[11];
-Point point2 = points[3];
+ValleLia.Math.Point point = points[11];
+ValleLia.Math.Point point2 = points[3];
 gdiItem3.AddLine(point2, point);
-Point point3 = points[14];
-Point point4 = points[6];
+ValleLia.Math.Point point3 = points[14];
+ValleLia.Math.Point point4 = points[6];
 gdiItem3.AddLine(point4, point3);
 drawEntity.AddGdiItem(gdiItem3);
 break;
@@ -1284,9 +1284,9 @@ public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDr
 {
 // Works in the same transformed space as the drawing path, so meshes and lines line up with what
 // is drawn.
-Point point = this.BasePoint;
-Point point2 = this.Normal;
-Point vector2 = this.Vector;
+ValleLia.Math.Point point = this.BasePoint;
+ValleLia.Math.Point point2 = this.Normal;
+ValleLia.Math.Point vector2 = this.Vector;
 double depth = this.Depth;
 double thicknessA = this.ThicknessA;
 double thicknessB = this.ThicknessB;
@@ -1341,11 +1341,11 @@ HiddenLine hiddenLine = new HiddenLine();
 hiddenLine.PenColor = this.PenColor;
 hiddenLine.PenWidth = this.PenWidth;
 hiddenLine.PenPattern = 2;
-Point point3 = points[11];
-Point point4 = points[3];
+ValleLia.Math.Point point3 = points[11];
+ValleLia.Math.Point point4 = points[3];
 hiddenLine.AddLine(point4, point3);
-Point point5 = points[14];
-Point point6 = points[6];
+ValleLia.Math.Point point5 = points[14];
+ValleLia.Math.Point point6 = points[6];
 hiddenLine.AddLine(point6, point5);
 HiddenEntityItem hiddenEntityItem2 = new HiddenEntityItem();
 hiddenEntityItem2.HiddenLineInEntity = false;
@@ -1384,7 +1384,7 @@ hiddenEntityItem.HiddenLines.Add(hiddenLine3);
 }
 // The mesh is built even when no lines are added, because it still hides or cuts the lines of
 // other items.
-Mesh? mesh = SteelOfTType.CreateMesh(point, point2, vector2, heightA, heightB, thicknessA, thicknessB, depth, 0.0);
+ValleLia.Math.Mesh? mesh = SteelOfTType.CreateMesh(point, point2, vector2, heightA, heightB, thicknessA, thicknessB, depth, 0.0);
 // Faces turned away from the view are removed and unused vertices purged before the mesh is shared
 // across the lists below.
 mesh.DeleteBackFace();
@@ -1398,7 +1398,7 @@ float gap = hiddenEntity.Gap;
 // The enlarged mesh is made only for a positive gap. It hides slightly more than the solid itself.
 if (0.0f < gap)
 {
-Mesh? mesh2 = SteelOfTType.CreateMesh(point, point2, vector2, heightA, heightB, thicknessA, thicknessB, depth, gap);
+ValleLia.Math.Mesh? mesh2 = SteelOfTType.CreateMesh(point, point2, vector2, heightA, heightB, thicknessA, thicknessB, depth, gap);
 mesh2.DeleteBackFace();
 mesh2.PurgeVertex();
 hiddenEntityItem.GapHideMeshes.Add(mesh2);
@@ -1427,9 +1427,9 @@ hiddenEntity.Add(hiddenEntityItem);
 /// <param name="createSettings">陰面生成設定</param>
 public override void AddShadingItemsToShadingEntity(ShadingEntity shadingEntity, ShadingCreateSettings createSettings)
 {
-Point point = this.BasePoint;
-Point point2 = this.Normal;
-Point vector2 = this.Vector;
+ValleLia.Math.Point point = this.BasePoint;
+ValleLia.Math.Point point2 = this.Normal;
+ValleLia.Math.Point vector2 = this.Vector;
 double depth = this.Depth;
 double thicknessA = this.ThicknessA;
 double thicknessB = this.ThicknessB;
@@ -1443,16 +1443,16 @@ shadingItem.Color = this.CGColor;
 shadingItem.AlphaType = this.ShadingAlphaType;
 PointArray points = SteelOfTType.GetPoints(point, point2, vector2, heightA, heightB, thicknessA, thicknessB, depth);
 // Vertices 0-7 carry the -Normal cap normal and 8-15 carry +Normal, so each cap is shaded flat.
-Point normal = -point2;
+ValleLia.Math.Point normal = -point2;
 for (int i = 0; i < 8; i++)
 {
-Point point3 = points[i];
+ValleLia.Math.Point point3 = points[i];
 shadingItem.AddVertex(point3, normal);
 }
 normal = point2;
 for (int j = 8; j < 16; j++)
 {
-Point point4 = points[j];
+ValleLia.Math.Point point4 = points[j];
 shadingItem.AddVertex(point4, normal);
 }
 // Each outline edge k gets four fresh vertices at 16+4k, ordered k, k+1, k+9, k+8. Side faces
@@ -1485,13 +1485,13 @@ case 7:
 normal = vector2;
 break;
 }
-Point point6 = points[k];
+ValleLia.Math.Point point6 = points[k];
 shadingItem.AddVertex(point6, normal);
-Point point7 = points[num];
+ValleLia.Math.Point point7 = points[num];
 shadingItem.AddVertex(point7, normal);
-Point point8 = points[index];
+ValleLia.Math.Point point8 = points[index];
 shadingItem.AddVertex(point8, normal);
-Point point9 = points[num2];
+ValleLia.Math.Point point9 = points[num2];
 shadingItem.AddVertex(point9, normal);
 }
 shadingItem.AddTriangle(0, 7, 2, 1);
@@ -1533,8 +1533,8 @@ public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, Env
 {
 PrimitiveList result;
 PrimitiveList primitiveList;
-Point normal;
-Point vector;
+ValleLia.Math.Point normal;
+ValleLia.Math.Point vector;
 Box boundingBox;
 double depth;
 double thicknessA;
@@ -1548,7 +1548,7 @@ normal = this.Normal;
 vector = this.Vector;
 boundingBox = this.GetBoundingBox();
 // A solid whose bounding box lies wholly outside the range yields an empty list.
-if (explode2DSettings.Range.Contains3D(boundingBox) != Rectangle.ContainsRes.Out)
+if (explode2DSettings.Range.Contains3D(boundingBox) != ValleLia.Math.Rectangle.ContainsRes.Out)
 {
 depth = this.Depth;
 thicknessA = this.ThicknessA;
@@ -1594,11 +1594,11 @@ PrimitiveCreator primitiveCreator5 = new PrimitiveCreator();
 primitiveCreator5.PenColor = this.PenColor;
 primitiveCreator5.PenWidth = this.PenWidth;
 primitiveCreator5.PenPattern = 2;
-Point point2 = points[11];
-Point point3 = points[3];
+ValleLia.Math.Point point2 = points[11];
+ValleLia.Math.Point point3 = points[3];
 primitiveCreator5.AddLine(point3, point2);
-Point point4 = points[14];
-Point point5 = points[6];
+ValleLia.Math.Point point4 = points[14];
+ValleLia.Math.Point point5 = points[6];
 primitiveCreator5.AddLine(point5, point4);
 System.Collections.Generic.List<Primitive>.Enumerator enumerator2 = primitiveCreator5.List.GetEnumerator();
 try
@@ -1729,7 +1729,7 @@ searchPoints.AddPrimitiveLine(edges[4], edges[3], drawingSurface);
 /// 平行移動します。
 /// </summary>
 /// <param name="vector">移動ベクトル</param>
-public override void Move(Point vector)
+public override void Move(ValleLia.Math.Point vector)
 {
 this.BasePoint += vector;
 }
@@ -1894,9 +1894,9 @@ parameter.SetValue(targetName + "BasePoint", this.BasePoint);
 /// <param name="axis">ベクトルの軸</param>
 /// <param name="targetName">パラメータ名の付属文字列</param>
 /// <param name="parameter">パラメータプロバイダ</param>
-public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, String? targetName, SettingsProvider parameter)
+public override void GetParametricAxisParameter(ValleLia.Math.Point[] vectorBaseAxis, ParameterAxis axis, String? targetName, SettingsProvider parameter)
 {
-Point[] array;
+ValleLia.Math.Point[] array;
 double depth;
 double heightA;
 double heightB;
@@ -2069,9 +2069,9 @@ this.CGColor = cgColor;
 /// 基準点を返します。
 /// </summary>
 /// <returns>基準点</returns>
-public override Point GetBasePoint()
+public override ValleLia.Math.Point GetBasePoint()
 {
-Point result;
+ValleLia.Math.Point result;
 result = this.BasePoint;
 return result;
 }

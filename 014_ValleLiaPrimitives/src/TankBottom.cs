@@ -18,9 +18,9 @@ namespace ValleLia.Primitives
 	[Serializable]
 	public class TankBottom : Primitive
 	{
-		public Point BasePoint;
-		public Point Normal;
-		public Point Vector;
+		public Math.Point BasePoint;
+		public Math.Point Normal;
+		public Math.Point Vector;
 		public short PenColor;
 		public short PenWidth;
 		public short PenPattern;
@@ -83,12 +83,12 @@ namespace ValleLia.Primitives
 		/// The direction across the floor, the cross product of Normal and Vector. Every Plane*
 		/// point is measured along it, so swapping the operands mirrors the whole shape.
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
-				Point vector	// Normalの方向が高さになる
-					= Point.Cross(Normal, Vector);
+				Math.Point vector	// Normalの方向が高さになる
+					= Math.Point.Cross(Normal, Vector);
 
 				GC.KeepAlive(this);
 				return vector;
@@ -171,133 +171,133 @@ namespace ValleLia.Primitives
 		/// Top centre of the floor after adding the slope rise at PlaneTopPoint and the skirt
 		/// offset. RadiusToHeight relies on the distance from PlaneTopPoint to this point.
 		/// </summary>
-		public Point TopPoint
+		public Math.Point TopPoint
 		{
 			get
 			{
-				Point slopeComponentCenter;
+				Math.Point slopeComponentCenter;
 				slopeComponentCenter = SlopeComponentCenter(PlaneTopPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = PlaneTopPoint + slopeComponentCenter + skirtComponent;
+				Math.Point p = PlaneTopPoint + slopeComponentCenter + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point BottomPoint
+		public Math.Point BottomPoint
 		{
 			get
 			{
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = BasePoint + skirtComponent;
+				Math.Point p = BasePoint + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point LeftPoint
+		public Math.Point LeftPoint
 		{
 			get
 			{
-				Point slopeComponentLeft;
+				Math.Point slopeComponentLeft;
 				slopeComponentLeft = SlopeComponentLeft(PlaneLeftPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = PlaneLeftPoint + slopeComponentLeft + skirtComponent;
+				Math.Point p = PlaneLeftPoint + slopeComponentLeft + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point RightPoint
+		public Math.Point RightPoint
 		{
 			get
 			{
-				Point slopeComponentRight;
+				Math.Point slopeComponentRight;
 				slopeComponentRight = SlopeComponentRight(PlaneRightPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = PlaneRightPoint + slopeComponentRight + skirtComponent;
+				Math.Point p = PlaneRightPoint + slopeComponentRight + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point LeftBottomPoint
+		public Math.Point LeftBottomPoint
 		{
 			get
 			{
-				Point slopeComponentLeft;
+				Math.Point slopeComponentLeft;
 				slopeComponentLeft = SlopeComponentLeft(PlaneLeftBottomPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = PlaneLeftBottomPoint + slopeComponentLeft + skirtComponent;
+				Math.Point p = PlaneLeftBottomPoint + slopeComponentLeft + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point LeftTopPoint
+		public Math.Point LeftTopPoint
 		{
 			get
 			{
-				Point slopeComponentLeft;
+				Math.Point slopeComponentLeft;
 				slopeComponentLeft = SlopeComponentLeft(PlaneLeftTopPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = PlaneLeftTopPoint + slopeComponentLeft + skirtComponent;
+				Math.Point p = PlaneLeftTopPoint + slopeComponentLeft + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point RightBottomPoint
+		public Math.Point RightBottomPoint
 		{
 			get
 			{
-				Point slopeComponentRight;
+				Math.Point slopeComponentRight;
 				slopeComponentRight = SlopeComponentRight(PlaneRightBottomPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = PlaneRightBottomPoint + slopeComponentRight + skirtComponent;
+				Math.Point p = PlaneRightBottomPoint + slopeComponentRight + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point RightTopPoint
+		public Math.Point RightTopPoint
 		{
 			get
 			{
-				Point slopeComponentRight;
+				Math.Point slopeComponentRight;
 				slopeComponentRight = SlopeComponentRight(PlaneRightTopPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = PlaneRightTopPoint + slopeComponentRight + skirtComponent;
+				Math.Point p = PlaneRightTopPoint + slopeComponentRight + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
@@ -308,21 +308,21 @@ namespace ValleLia.Primitives
 		/// The Plane* points ignore slope, groove and skirt. They lie in the plane through
 		/// BasePoint spanned by YVector and Vector.
 		/// </summary>
-		public Point PlaneTopPoint
+		public Math.Point PlaneTopPoint
 		{
 			get
 			{
-				Point lengthYvector
+				Math.Point lengthYvector
 					= YVector * this.width;
 
-				Point tp = BasePoint + lengthYvector;
+				Math.Point tp = BasePoint + lengthYvector;
 
 				GC.KeepAlive(this);
 				return tp;
 			}
 		}
 
-		public Point PlaneBottomPoint
+		public Math.Point PlaneBottomPoint
 		{
 			get
 			{
@@ -334,96 +334,96 @@ namespace ValleLia.Primitives
 		/// Midway across the floor (width/2 along YVector), pushed LeftWidth to the left along
 		/// -Vector.
 		/// </summary>
-		public Point PlaneLeftPoint
+		public Math.Point PlaneLeftPoint
 		{
 			get
 			{
-				Point wvector
+				Math.Point wvector
 					= YVector * this.width * 0.5;
 
-				Point lvector
+				Math.Point lvector
 					= -Vector * LeftWidth;
 
-				Point lp = BasePoint + wvector + lvector;
+				Math.Point lp = BasePoint + wvector + lvector;
 
 				GC.KeepAlive(this);
 				return lp;
 			}
 		}
 
-		public Point PlaneRightPoint
+		public Math.Point PlaneRightPoint
 		{
 			get
 			{
-				Point wvector
+				Math.Point wvector
 					= YVector * this.width * 0.5;
 
-				Point rvector
+				Math.Point rvector
 					= Vector * RightWidth;
 
-				Point rp = BasePoint + wvector + rvector;
+				Math.Point rp = BasePoint + wvector + rvector;
 
 				GC.KeepAlive(this);
 				return rp;
 			}
 		}
 
-		public Point PlaneLeftBottomPoint
+		public Math.Point PlaneLeftBottomPoint
 		{
 			get
 			{
-				Point vector
+				Math.Point vector
 					= Vector * LeftWidth;
 
-				Point point = BasePoint - vector;
+				Math.Point point = BasePoint - vector;
 
 				GC.KeepAlive(this);
 				return point;
 			}
 		}
 
-		public Point PlaneLeftTopPoint
+		public Math.Point PlaneLeftTopPoint
 		{
 			get
 			{
-				Point wvector
+				Math.Point wvector
 					= YVector * this.width;
 
-				Point vector
+				Math.Point vector
 					= Vector * LeftWidth;
 
-				Point point = BasePoint - vector + wvector;
+				Math.Point point = BasePoint - vector + wvector;
 
 				GC.KeepAlive(this);
 				return point;
 			}
 		}
 
-		public Point PlaneRightBottomPoint
+		public Math.Point PlaneRightBottomPoint
 		{
 			get
 			{
-				Point vector
+				Math.Point vector
 					= Vector * RightWidth;
 
-				Point point = BasePoint + vector;
+				Math.Point point = BasePoint + vector;
 
 				GC.KeepAlive(this);
 				return point;
 			}
 		}
 
-		public Point PlaneRightTopPoint
+		public Math.Point PlaneRightTopPoint
 		{
 			get
 			{
-				Point wvector
+				Math.Point wvector
 					= YVector * this.width;
 
-				Point vector
+				Math.Point vector
 					= Vector * RightWidth;
 
-				Point point = BasePoint + vector + wvector;
+				Math.Point point = BasePoint + vector + wvector;
 
 				GC.KeepAlive(this);
 				return point;
@@ -434,152 +434,152 @@ namespace ValleLia.Primitives
 		/// The Offset* points move the top edge down by Offset2 and the bottom edge up by Offset1.
 		/// The mesh is built only between these two offset lines.
 		/// </summary>
-		public Point OffsetPlaneTopPoint
+		public Math.Point OffsetPlaneTopPoint
 		{
 			get
 			{
-				Point lengthYvector
+				Math.Point lengthYvector
 					= YVector * Offset2;
 
-				Point tp = PlaneTopPoint - lengthYvector;
+				Math.Point tp = PlaneTopPoint - lengthYvector;
 
 				GC.KeepAlive(this);
 				return tp;
 			}
 		}
 
-		public Point OffsetPlaneBottomPoint
+		public Math.Point OffsetPlaneBottomPoint
 		{
 			get
 			{
-				Point lengthYvector
+				Math.Point lengthYvector
 					= YVector * Offset1;
 
-				Point tp = BasePoint + lengthYvector;
+				Math.Point tp = BasePoint + lengthYvector;
 
 				GC.KeepAlive(this);
 				return tp;
 			}
 		}
 
-		public Point OffsetPlaneLeftBottomPoint
+		public Math.Point OffsetPlaneLeftBottomPoint
 		{
 			get
 			{
-				Point lengthYvector
+				Math.Point lengthYvector
 					= YVector * Offset1;
 
-				Point tp = PlaneLeftBottomPoint + lengthYvector;
+				Math.Point tp = PlaneLeftBottomPoint + lengthYvector;
 
 				GC.KeepAlive(this);
 				return tp;
 			}
 		}
 
-		public Point OffsetPlaneLeftTopPoint
+		public Math.Point OffsetPlaneLeftTopPoint
 		{
 			get
 			{
-				Point lengthYvector
+				Math.Point lengthYvector
 					= YVector * Offset2;
 
-				Point tp = PlaneLeftTopPoint - lengthYvector;
+				Math.Point tp = PlaneLeftTopPoint - lengthYvector;
 
 				GC.KeepAlive(this);
 				return tp;
 			}
 		}
 
-		public Point OffsetPlaneRightBottomPoint
+		public Math.Point OffsetPlaneRightBottomPoint
 		{
 			get
 			{
-				Point lengthYvector
+				Math.Point lengthYvector
 					= YVector * Offset1;
 
-				Point tp = PlaneRightBottomPoint + lengthYvector;
+				Math.Point tp = PlaneRightBottomPoint + lengthYvector;
 
 				GC.KeepAlive(this);
 				return tp;
 			}
 		}
 
-		public Point OffsetPlaneRightTopPoint
+		public Math.Point OffsetPlaneRightTopPoint
 		{
 			get
 			{
-				Point lengthYvector
+				Math.Point lengthYvector
 					= YVector * Offset2;
 
-				Point tp = PlaneRightTopPoint - lengthYvector;
+				Math.Point tp = PlaneRightTopPoint - lengthYvector;
 
 				GC.KeepAlive(this);
 				return tp;
 			}
 		}
 
-		public Point OffsetLeftBottomPoint
+		public Math.Point OffsetLeftBottomPoint
 		{
 			get
 			{
-				Point slopeComponentLeft;
+				Math.Point slopeComponentLeft;
 				slopeComponentLeft = SlopeComponentLeft(OffsetPlaneLeftBottomPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = OffsetPlaneLeftBottomPoint + slopeComponentLeft + skirtComponent;
+				Math.Point p = OffsetPlaneLeftBottomPoint + slopeComponentLeft + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point OffsetLeftTopPoint
+		public Math.Point OffsetLeftTopPoint
 		{
 			get
 			{
-				Point slopeComponentLeft;
+				Math.Point slopeComponentLeft;
 				slopeComponentLeft = SlopeComponentLeft(OffsetPlaneLeftTopPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = OffsetPlaneLeftTopPoint + slopeComponentLeft + skirtComponent;
+				Math.Point p = OffsetPlaneLeftTopPoint + slopeComponentLeft + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point OffsetRightBottomPoint
+		public Math.Point OffsetRightBottomPoint
 		{
 			get
 			{
-				Point slopeComponentRight;
+				Math.Point slopeComponentRight;
 				slopeComponentRight = SlopeComponentRight(OffsetPlaneRightBottomPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = OffsetPlaneRightBottomPoint + slopeComponentRight + skirtComponent;
+				Math.Point p = OffsetPlaneRightBottomPoint + slopeComponentRight + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
 			}
 		}
 
-		public Point OffsetRightTopPoint
+		public Math.Point OffsetRightTopPoint
 		{
 			get
 			{
-				Point slopeComponentRight;
+				Math.Point slopeComponentRight;
 				slopeComponentRight = SlopeComponentRight(OffsetPlaneRightTopPoint);
 
-				Point skirtComponent
+				Math.Point skirtComponent
 					= SkirtComponent;
 
-				Point p = OffsetPlaneRightTopPoint + slopeComponentRight + skirtComponent;
+				Math.Point p = OffsetPlaneRightTopPoint + slopeComponentRight + skirtComponent;
 
 				GC.KeepAlive(this);
 				return p;
@@ -590,11 +590,11 @@ namespace ValleLia.Primitives
 		/// Offset along Normal that lifts every surface point by SkirtHeight. It is zero when
 		/// SkirtHeight is 0.
 		/// </summary>
-		public Point SkirtComponent
+		public Math.Point SkirtComponent
 		{
 			get
 			{
-				Point vector
+				Math.Point vector
 					= Normal * SkirtHeight;
 
 				GC.KeepAlive(this);
@@ -606,10 +606,10 @@ namespace ValleLia.Primitives
 		/// ポリゴンメッシュの作成
 		/// </summary>
 		/// <returns>作成したポリゴンメッシュ</returns>
-		private PolygonMesh CreatePolyMesh()
+		private Math.PolygonMesh CreatePolyMesh()
 		{
 			PointArray baseLine;
-			PolygonMesh polyMesh = new PolygonMesh();
+			Math.PolygonMesh polyMesh = new Math.PolygonMesh();
 			PointArray points = new PointArray();
 			// Height is refreshed from radius first, so every slope component below uses a
 			// matching pair.
@@ -628,20 +628,20 @@ namespace ValleLia.Primitives
 				PointArray pointsCR;
 				PointArray pointsCL;
 
-				Point ctp = PlaneTopPoint;
-				Arc arcR = GetArcTopR(ctp);
+				Math.Point ctp = PlaneTopPoint;
+				Math.Arc arcR = GetArcTopR(ctp);
 				pointsR = arcR.Divide();
 
-				Point ltp = PlaneTopPoint;
-				Arc arcL = GetArcTopL(ltp);
+				Math.Point ltp = PlaneTopPoint;
+				Math.Arc arcL = GetArcTopL(ltp);
 				pointsL = arcL.Divide();
 
-				Point ctp2 = PlaneTopPoint;
-				Arc arcCR = GetArcTopCR(ctp2);
+				Math.Point ctp2 = PlaneTopPoint;
+				Math.Arc arcCR = GetArcTopCR(ctp2);
 				pointsCR = arcCR.Divide();
 
-				Point ctp3 = PlaneTopPoint;
-				Arc arcCL = GetArcTopCL(ctp3);
+				Math.Point ctp3 = PlaneTopPoint;
+				Math.Arc arcCL = GetArcTopCL(ctp3);
 				pointsCL = arcCL.Divide();
 
 				points.Add(pointsR);
@@ -651,8 +651,8 @@ namespace ValleLia.Primitives
 
 				// An extra sample just past the end of the inner left arc, 0.1 along -YVector, so
 				// the last groove segment gets its own strip.
-				Point offsetVector = -YVector * 0.1;
-				Point lastPoint = arcCL.E + offsetVector;
+				Math.Point offsetVector = -YVector * 0.1;
+				Math.Point lastPoint = arcCL.E + offsetVector;
 				points.Add(lastPoint);
 			}
 
@@ -662,7 +662,7 @@ namespace ValleLia.Primitives
 				if (this.height != 0 || this.radius != 0)
 				{
 					// 円弧で処理
-					Arc arc;
+					Math.Arc arc;
 					arc = GetArcSlope(BasePoint);
 
 					PointArray tmpBaseLine;
@@ -675,7 +675,7 @@ namespace ValleLia.Primitives
 
 			// Samples are ordered from the top edge toward the base, so consecutive entries form
 			// adjacent strips.
-			Point axis = -YVector;
+			Math.Point axis = -YVector;
 			points.Sort(axis);
 
 			PointArray rightLine = new PointArray();
@@ -683,30 +683,30 @@ namespace ValleLia.Primitives
 			baseLine = new PointArray();
 			for(int p = 0; p < points.Count; p++)
 			{
-				Point tmpPoint;
-				Point offsetLKB = OffsetPlaneLeftBottomPoint;
-				Point offsetLKT = OffsetPlaneLeftTopPoint;
-				Point offsetRKB = OffsetPlaneRightBottomPoint;
-				Point offsetRKT = OffsetPlaneRightTopPoint;
-				Point pp	= points[p];
+				Math.Point tmpPoint;
+				Math.Point offsetLKB = OffsetPlaneLeftBottomPoint;
+				Math.Point offsetLKT = OffsetPlaneLeftTopPoint;
+				Math.Point offsetRKB = OffsetPlaneRightBottomPoint;
+				Math.Point offsetRKT = OffsetPlaneRightTopPoint;
+				Math.Point pp	= points[p];
 
 				// 左面の計算
-				tmpPoint = Line.Project(offsetLKT, offsetLKB, pp);
+				tmpPoint = Math.Line.Project(offsetLKT, offsetLKB, pp);
 				// Only samples whose projection falls on the left side segment are used. This
 				// keeps leftLine, rightLine and baseLine the same length and index-aligned. The
 				// loops below index them in parallel, which relies on RemoveNearPoint dropping the
 				// same entries from each.
-				if(Line.IsOnLine(offsetLKT, offsetLKB, tmpPoint))
+				if(Math.Line.IsOnLine(offsetLKT, offsetLKB, tmpPoint))
 				{
 					// 左面のラインの追加
 					leftLine.Add(tmpPoint);
 
 					// 右面の計算
-					tmpPoint = Line.Project(offsetRKT, offsetRKB, pp);
+					tmpPoint = Math.Line.Project(offsetRKT, offsetRKB, pp);
 					rightLine.Add(tmpPoint);
 
 					// 底面の計算
-					tmpPoint = Line.Project(OffsetPlaneTopPoint, OffsetPlaneBottomPoint, pp);
+					tmpPoint = Math.Line.Project(OffsetPlaneTopPoint, OffsetPlaneBottomPoint, pp);
 					baseLine.Add(tmpPoint);
 				}
 			}
@@ -719,10 +719,10 @@ namespace ValleLia.Primitives
 			{
 				for(int i = 1; i < leftLine.Count; i++)
 				{
-					Point ip = leftLine[i];
-					Point oip = leftLine[oldBaseIndex];
-					Point onp = baseLine[oldBaseIndex];
-					Point np = baseLine[i];
+					Math.Point ip = leftLine[i];
+					Math.Point oip = leftLine[oldBaseIndex];
+					Math.Point onp = baseLine[oldBaseIndex];
+					Math.Point np = baseLine[i];
 
 					// Unlike SlopeComponent*, the whole slope step is skipped here when both
 					// values are 0.
@@ -732,8 +732,8 @@ namespace ValleLia.Primitives
 						// 根本で傾きの計算を行わない場合は、
 						// 計算を行わない。
 						//
-						Point sc;
-						Point sl;
+						Math.Point sc;
+						Math.Point sl;
 						sl = SlopeComponentLeft(leftLine[i]);
 						ip.op_AdditionAssignment(sl);
 						sl = SlopeComponentLeft(leftLine[oldBaseIndex]);
@@ -748,7 +748,7 @@ namespace ValleLia.Primitives
 					// groove is carved symmetrically toward the centre.
 					if (this.GrooveType != GrooveTypeFlag.None)
 					{
-						Point vector;
+						Math.Point vector;
 						// 溝をつける
 						vector = GrooveComponentTop(baseLine[oldBaseIndex]);
 						onp.op_AdditionAssignment(vector);
@@ -763,7 +763,7 @@ namespace ValleLia.Primitives
 					if(SkirtHeight != 0)
 					{
 						// 台板を適用する
-						Point sv;
+						Math.Point sv;
 						sv = SkirtComponent;
 						ip.op_AdditionAssignment(sv);
 						sv = SkirtComponent;
@@ -774,35 +774,35 @@ namespace ValleLia.Primitives
 						np.op_AdditionAssignment(sv);
 					}
 
-					PolygonMesh.Vertex upperLeftVertex;
+					Math.PolygonMesh.Vertex upperLeftVertex;
 					upperLeftVertex = polyMesh.AddVertex((PointF)ip, true);
-					PolygonMesh.Vertex upperRightVertex;
+					Math.PolygonMesh.Vertex upperRightVertex;
 					upperRightVertex = polyMesh.AddVertex((PointF)oip, true);
-					PolygonMesh.Vertex lowerRightVertex;
+					Math.PolygonMesh.Vertex lowerRightVertex;
 					lowerRightVertex = polyMesh.AddVertex((PointF)onp, true);
-					PolygonMesh.Vertex lowerLeftVertex;
+					Math.PolygonMesh.Vertex lowerLeftVertex;
 					lowerLeftVertex = polyMesh.AddVertex((PointF)np, true);
 
-					Mesh.FaceEdgeFlags rightFlag;
+					Math.Mesh.FaceEdgeFlags rightFlag;
 					// The first strip's shared edge gets Edge2Overlap and later strips get
 					// Edge3Overlap. The shading pass treats Edge1Overlap and Edge2Overlap as hard
 					// edges.
 					if(oldBaseIndex != 0)
-						rightFlag = Mesh.FaceEdgeFlags.Edge3Overlap;
+						rightFlag = Math.Mesh.FaceEdgeFlags.Edge3Overlap;
 					else
-						rightFlag = Mesh.FaceEdgeFlags.Edge2Overlap;
-					Mesh.FaceEdgeFlags leftFlag;
+						rightFlag = Math.Mesh.FaceEdgeFlags.Edge2Overlap;
+					Math.Mesh.FaceEdgeFlags leftFlag;
 
 					// Where a groove shift applies, the edge toward the centre is marked
 					// Edge2Overlap so it is kept as a visible crease.
 					if(GrooveType != GrooveTypeFlag.None && GrooveComponentTop(baseLine[oldBaseIndex]).Length() != 0)
 					{
 						// これから作った面の線分に左右からの溝をつける
-						leftFlag = Mesh.FaceEdgeFlags.Edge2Overlap;
+						leftFlag = Math.Mesh.FaceEdgeFlags.Edge2Overlap;
 					}
 					else
 					{
-						leftFlag = Mesh.FaceEdgeFlags.Edge3Overlap;
+						leftFlag = Math.Mesh.FaceEdgeFlags.Edge3Overlap;
 					}
 
 					// A quad is built only while the side edge stays left of the centre edge along
@@ -814,20 +814,20 @@ namespace ValleLia.Primitives
 						if(onp.ComponentsOfVector(Vector) < oip.ComponentsOfVector(Vector))
 						{
 							// おかしい場所があるのでやり直し
-							Line topBaseLine = new Line(ip, oip);
-							Line baseTopLine = new Line(onp, np);
-							Line cp = new Line();
+							Math.Line topBaseLine = new Math.Line(ip, oip);
+							Math.Line baseTopLine = new Math.Line(onp, np);
+							Math.Line cp = new Math.Line();
 							if(topBaseLine.GetCrossPoint(baseTopLine, ref cp))
 							{
-								PolygonMesh.Vertex cpVertex;
+								Math.PolygonMesh.Vertex cpVertex;
 								cpVertex = polyMesh.AddVertex((PointF)cp.S, true);
-								polyMesh.AddFace(upperLeftVertex, cpVertex, lowerLeftVertex, null, Mesh.FaceEdgeFlags.Edge3Overlap,  Mesh.FaceEdgeFlags.Edge2Overlap,  Mesh.FaceEdgeFlags.Edge3Overlap,  Mesh.FaceEdgeFlags.Edge3Overlap);
+								polyMesh.AddFace(upperLeftVertex, cpVertex, lowerLeftVertex, null, Math.Mesh.FaceEdgeFlags.Edge3Overlap,  Math.Mesh.FaceEdgeFlags.Edge2Overlap,  Math.Mesh.FaceEdgeFlags.Edge3Overlap,  Math.Mesh.FaceEdgeFlags.Edge3Overlap);
 							}
 						}
 						else
 						{
 							// 面を作る
-							polyMesh.AddFace(upperLeftVertex, upperRightVertex, lowerRightVertex, lowerLeftVertex, Mesh.FaceEdgeFlags.Edge3Overlap,  rightFlag, leftFlag, Mesh.FaceEdgeFlags.Edge3Overlap);
+							polyMesh.AddFace(upperLeftVertex, upperRightVertex, lowerRightVertex, lowerLeftVertex, Math.Mesh.FaceEdgeFlags.Edge3Overlap,  rightFlag, leftFlag, Math.Mesh.FaceEdgeFlags.Edge3Overlap);
 						}
 					}
 
@@ -841,13 +841,13 @@ namespace ValleLia.Primitives
 				int i;
 				for(i = 1; i < rightLine.Count; i++)
 				{
-					Point np = baseLine[i];
-					Point onp = baseLine[old_i];
-					Point oip = rightLine[old_i];
-					Point ip = rightLine[i];
+					Math.Point np = baseLine[i];
+					Math.Point onp = baseLine[old_i];
+					Math.Point oip = rightLine[old_i];
+					Math.Point ip = rightLine[i];
 					if (this.height != 0 || this.radius != 0)
 					{
-						Point sc;
+						Math.Point sc;
 						sc = SlopeComponentCenter(baseLine[i]);
 						np.op_AdditionAssignment(sc);
 						sc = SlopeComponentCenter(baseLine[old_i]);
@@ -860,7 +860,7 @@ namespace ValleLia.Primitives
 
 					if(GrooveType != GrooveTypeFlag.None)
 					{
-						Point vector;
+						Math.Point vector;
 						// 溝をつける
 						vector = GrooveComponentTop(baseLine[i]);
 						np.op_SubtractionAssignment(vector);
@@ -874,7 +874,7 @@ namespace ValleLia.Primitives
 					if(SkirtHeight != 0)
 					{
 						// 台板を適用する
-						Point sv;
+						Math.Point sv;
 						sv = SkirtComponent;
 						np.op_AdditionAssignment(sv);
 						sv = SkirtComponent;
@@ -885,33 +885,33 @@ namespace ValleLia.Primitives
 						ip.op_AdditionAssignment(sv);
 					}
 
-					PolygonMesh.Vertex upperLeftVertex;
+					Math.PolygonMesh.Vertex upperLeftVertex;
 					upperLeftVertex = polyMesh.AddVertex((PointF)np, true);
-					PolygonMesh.Vertex upperRightVertex;
+					Math.PolygonMesh.Vertex upperRightVertex;
 					upperRightVertex = polyMesh.AddVertex((PointF)onp, true);
-					PolygonMesh.Vertex lowerRightVertex;
+					Math.PolygonMesh.Vertex lowerRightVertex;
 					lowerRightVertex = polyMesh.AddVertex((PointF)oip, true);
-					PolygonMesh.Vertex lowerLeftVertex;
+					Math.PolygonMesh.Vertex lowerLeftVertex;
 					lowerLeftVertex = polyMesh.AddVertex((PointF)ip, true);
 
 					//
 					// フェイスのコントロールフラグを作る
 					//
-					Mesh.FaceEdgeFlags flag;
+					Math.Mesh.FaceEdgeFlags flag;
 					if(old_i != 0)
-						flag = Mesh.FaceEdgeFlags.Edge3Overlap;
+						flag = Math.Mesh.FaceEdgeFlags.Edge3Overlap;
 					else
-						flag = Mesh.FaceEdgeFlags.Edge2Overlap;
-					Mesh.FaceEdgeFlags flag2;
+						flag = Math.Mesh.FaceEdgeFlags.Edge2Overlap;
+					Math.Mesh.FaceEdgeFlags flag2;
 
 					if(GrooveType != GrooveTypeFlag.None && GrooveComponentTop(baseLine[old_i]).Length() != 0)
 					{
 						// これから作った面の線分に左右からの溝をつける
-						flag2 = Mesh.FaceEdgeFlags.Edge2Overlap;
+						flag2 = Math.Mesh.FaceEdgeFlags.Edge2Overlap;
 					}
 					else
 					{
-						flag2 = Mesh.FaceEdgeFlags.Edge3Overlap;
+						flag2 = Math.Mesh.FaceEdgeFlags.Edge3Overlap;
 					}
 
 					// Same crossing test as the left half, with the comparisons reversed because
@@ -921,20 +921,20 @@ namespace ValleLia.Primitives
 						if(oip.ComponentsOfVector(Vector) < onp.ComponentsOfVector(Vector))
 						{
 							// おかしい場所があるのでやり直し
-							Line topBaseLine = new Line(np, onp);
-							Line baseTopLine = new Line(oip, ip);
-							Line cp = new Line();
+							Math.Line topBaseLine = new Math.Line(np, onp);
+							Math.Line baseTopLine = new Math.Line(oip, ip);
+							Math.Line cp = new Math.Line();
 							if(topBaseLine.GetCrossPoint(baseTopLine, ref cp))
 							{
-								PolygonMesh.Vertex cpVertex;
+								Math.PolygonMesh.Vertex cpVertex;
 								cpVertex = polyMesh.AddVertex((PointF)cp.S, true);
-								polyMesh.AddFace(upperLeftVertex, cpVertex, lowerLeftVertex, null, Mesh.FaceEdgeFlags.Edge2Overlap,  Mesh.FaceEdgeFlags.Edge3Overlap,  Mesh.FaceEdgeFlags.Edge3Overlap,  Mesh.FaceEdgeFlags.Edge3Overlap);
+								polyMesh.AddFace(upperLeftVertex, cpVertex, lowerLeftVertex, null, Math.Mesh.FaceEdgeFlags.Edge2Overlap,  Math.Mesh.FaceEdgeFlags.Edge3Overlap,  Math.Mesh.FaceEdgeFlags.Edge3Overlap,  Math.Mesh.FaceEdgeFlags.Edge3Overlap);
 							}
 						}
 						else
 						{
 							// 面を作る
-							polyMesh.AddFace(upperLeftVertex, upperRightVertex, lowerRightVertex, lowerLeftVertex, flag2, flag, Mesh.FaceEdgeFlags.Edge3Overlap, Mesh.FaceEdgeFlags.Edge3Overlap);
+							polyMesh.AddFace(upperLeftVertex, upperRightVertex, lowerRightVertex, lowerLeftVertex, flag2, flag, Math.Mesh.FaceEdgeFlags.Edge3Overlap, Math.Mesh.FaceEdgeFlags.Edge3Overlap);
 						}
 					}
 
@@ -950,9 +950,9 @@ namespace ValleLia.Primitives
 		/// Its faces are reversed so this copy faces the other way, which gives the shaded model a
 		/// back side.
 		/// </summary>
-		private PolygonMesh CreatePolyMeshForCG()
+		private Math.PolygonMesh CreatePolyMeshForCG()
 		{
-			PolygonMesh polyMesh = new PolygonMesh();
+			Math.PolygonMesh polyMesh = new Math.PolygonMesh();
 
 			//
 			// 影付き用のポリゴンメッシュを作成する
@@ -977,10 +977,10 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="point">円弧を通る点</param>
 		/// <returns>円弧</returns>
-		private Arc GetArcTopR(Point point)
+		private Math.Arc GetArcTopR(Math.Point point)
 		{
-			Point sc;
-			Arc arc = new Arc();
+			Math.Point sc;
+			Math.Arc arc = new Math.Arc();
 
 			switch(GrooveType)
 			{
@@ -989,7 +989,7 @@ namespace ValleLia.Primitives
 					// 溝付きＷ１
 					//
 					// 根元の点の計算
-					Point wc;
+					Math.Point wc;
 					wc = -YVector * W1SideRadius;		// -YVectorでオフセット位置になる
 					// 移動距離を計算
 					double length;
@@ -1001,7 +1001,7 @@ namespace ValleLia.Primitives
 					// 移動距離 + 建具で計算出来る距離で移動させた位置を定点で計算
 					//
 					// 点指定で移動させる位置を計算 
-					Point moveVector;
+					Math.Point moveVector;
 					moveVector =  Vector * moveLength;
 					// 根本線から移動距離で移動
 					sc = point + moveVector + wc;
@@ -1020,7 +1020,7 @@ namespace ValleLia.Primitives
 					// 溝付きＶ３
 					//
 					// 根元の点の計算
-					Point vc;
+					Math.Point vc;
 					vc = -YVector * V3SideRadius;		// -YVectorでオフセット位置になる
 					// 移動距離を計算
 					double v3Length;
@@ -1046,10 +1046,10 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="point">円弧を通る点</param>
 		/// <returns>円弧</returns>
-		private Arc GetArcTopCR(Point point)
+		private Math.Arc GetArcTopCR(Math.Point point)
 		{
-			Point tmpPoint, sketchPoint;
-			Arc arc = new Arc();
+			Math.Point tmpPoint, sketchPoint;
+			Math.Arc arc = new Math.Arc();
 
 			switch(GrooveType)
 			{
@@ -1070,7 +1070,7 @@ namespace ValleLia.Primitives
 					// 移動距離 + 建具で計算出来る距離で移動させた位置を定点で計算
 					//
 					// 点指定で移動させる位置を計算 
-					Point moveVector;
+					Math.Point moveVector;
 					moveVector =  Vector * moveLength;
 					// 根本線から移動距離で移動
 					sketchPoint = point + moveVector + tmpPoint;
@@ -1111,10 +1111,10 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="point">円弧を通る点</param>
 		/// <returns>円弧</returns>
-		private Arc GetArcTopCL(Point point)
+		private Math.Arc GetArcTopCL(Math.Point point)
 		{
-			Point tmpPoint, sketchPoint;
-			Arc arc = new Arc();
+			Math.Point tmpPoint, sketchPoint;
+			Math.Arc arc = new Math.Arc();
 
 			switch(GrooveType)
 			{
@@ -1133,7 +1133,7 @@ namespace ValleLia.Primitives
 					// 移動距離 + 建具で計算出来る距離で移動させた位置を定点で計算
 					//
 					// 点指定で移動させる位置を計算 
-					Point moveVector;
+					Math.Point moveVector;
 					moveVector =  Vector * moveLength;
 					// 根本線から移動距離で移動
 					sketchPoint = point - moveVector + tmpPoint;
@@ -1174,10 +1174,10 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="point">円弧を通る点</param>
 		/// <returns>円弧</returns>
-		private Arc GetArcTopL(Point point)
+		private Math.Arc GetArcTopL(Math.Point point)
 		{
-			Point sc;
-			Arc arc = new Arc();
+			Math.Point sc;
+			Math.Arc arc = new Math.Arc();
 
 			switch(GrooveType)
 			{
@@ -1186,7 +1186,7 @@ namespace ValleLia.Primitives
 					// 溝付きＷ１
 					//
 					// 根元の点の計算
-					Point wc;
+					Math.Point wc;
 					wc = -YVector * W1SideRadius;
 					double length;
 					length = W1MaxWidth * 0.5;
@@ -1195,7 +1195,7 @@ namespace ValleLia.Primitives
 
 					// 移動距離 + 建具で計算出来る距離で移動させた位置を定点で計算
 					// 点指定で移動させる位置を計算 
-					Point moveVector;
+					Math.Point moveVector;
 					moveVector = Vector * moveLength;
 					// 根本線から移動距離で移動
 					sc = point - moveVector + wc;
@@ -1214,7 +1214,7 @@ namespace ValleLia.Primitives
 					// 溝付きＶ３
 					//
 					// 根元の点の計算
-					Point vc;
+					Math.Point vc;
 					vc = -YVector * V3SideRadius;
 					// 移動距離を計算
 					double v3Length;
@@ -1241,10 +1241,10 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="point">円弧を通る点</param>
 		/// <returns>円弧</returns>
-		private Arc GetArcSlope(Point point)
+		private Math.Arc GetArcSlope(Math.Point point)
 		{
-			Point vector, sc;
-			Arc arc = new Arc();
+			Math.Point vector, sc;
+			Math.Arc arc = new Math.Arc();
 
 			vector = Normal * radius;
 
@@ -1267,16 +1267,16 @@ namespace ValleLia.Primitives
 		/// outer and inner arc starts it is interpolated linearly. Up to the inner arc end it
 		/// follows the inner arc. Beyond that it is zero.
 		/// </summary>
-		private Point GrooveComponentTop(Point point)
+		private Math.Point GrooveComponentTop(Math.Point point)
 		{
-			Point baseline;
+			Math.Point baseline;
 
-			baseline = new Point();
+			baseline = new Math.Point();
 
 			double width;
 
 			PointArray crossPoints;
-			Point s;
+			Math.Point s;
 			double wTemp;
 
 			double moveV = W1SideArc * 2;
@@ -1287,21 +1287,21 @@ namespace ValleLia.Primitives
 				width = V3Width;
 			}
 
-			Point eb = PlaneLeftTopPoint;
-			Point fb = PlaneRightTopPoint;
-			Line l2 = new Line(fb, eb);
+			Math.Point eb = PlaneLeftTopPoint;
+			Math.Point fb = PlaneRightTopPoint;
+			Math.Line l2 = new Math.Line(fb, eb);
 
-			Point ctp = PlaneTopPoint;
-			Arc arcSC = GetArcTopR(ctp);
+			Math.Point ctp = PlaneTopPoint;
+			Math.Arc arcSC = GetArcTopR(ctp);
 
-			Point ltp = PlaneTopPoint;
-			Arc arcCS = GetArcTopCR(ltp);
+			Math.Point ltp = PlaneTopPoint;
+			Math.Arc arcCS = GetArcTopCR(ltp);
 
-			Point ctp2 = PlaneTopPoint;
-			Arc arcEC = GetArcTopL(ctp2);
+			Math.Point ctp2 = PlaneTopPoint;
+			Math.Arc arcEC = GetArcTopL(ctp2);
 
-			Point ltp2 = PlaneTopPoint;
-			Arc arcES = GetArcTopCL(ltp2);
+			Math.Point ltp2 = PlaneTopPoint;
+			Math.Arc arcES = GetArcTopCL(ltp2);
 
 			// クロスポイントを算出
 			Plane PlaneV = new Plane();
@@ -1317,7 +1317,7 @@ namespace ValleLia.Primitives
 			}
 			else
 			{
-				Point es = arcEC.S;
+				Math.Point es = arcEC.S;
 				if(l2.Distance(point) < l2.Distance(es))
 				{
 					// 外側の溝用の円弧がある
@@ -1333,14 +1333,14 @@ namespace ValleLia.Primitives
 				}
 				else
 				{
-					Point es2 = arcES.S;
+					Math.Point es2 = arcES.S;
 					if(l2.Distance(point) <= l2.Distance(es2))
 					{
-						Point outerStart = arcEC.S;
+						Math.Point outerStart = arcEC.S;
 						double ldd = l2.Distance(point) - l2.Distance(outerStart);
 
-						Point innerStart = arcES.S;
-						Point outerStart2 = arcEC.S;
+						Math.Point innerStart = arcES.S;
+						Math.Point outerStart2 = arcEC.S;
 						double ldd2 = l2.Distance(innerStart) - l2.Distance(outerStart2);
 
 						// Fraction of the way from the outer arc start to the inner arc start: 0
@@ -1348,10 +1348,10 @@ namespace ValleLia.Primitives
 						// between the two starts' Vector positions.
 						double ldd3 = ldd / ldd2;
 
-						Point cs2 = arcES.S;
+						Math.Point cs2 = arcES.S;
 						double cv = cs2.ComponentsOfVector(Vector);
 
-						Point es3 = arcEC.S;
+						Math.Point es3 = arcEC.S;
 						double al = (es3.ComponentsOfVector(Vector) - cv) * (1 - ldd3);
 						al = al + cv;
 						al = al - point.ComponentsOfVector(Vector);
@@ -1360,7 +1360,7 @@ namespace ValleLia.Primitives
 					}
 					else
 					{
-						Point ec = arcES.E;
+						Math.Point ec = arcES.E;
 						double sd = l2.Distance(ec);
 						double sd2 = l2.Distance(point);
 						if(sd2 < sd)
@@ -1386,11 +1386,11 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="point">円弧を通る点</param>
 		/// <returns>円弧</returns>
-		private Point SlopeComponentCenter(Point point)
+		private Math.Point SlopeComponentCenter(Math.Point point)
 		{
-			Point baseline;
+			Math.Point baseline;
 
-			baseline = new Point();
+			baseline = new Math.Point();
 
 			if(this.height == 0 && this.radius == 0)
 				return baseline;
@@ -1403,18 +1403,18 @@ namespace ValleLia.Primitives
 				// 半円で計算する
 				//
 				dd = 0;
-				Point a = YVector;
+				Math.Point a = YVector;
 				Plane PlaneV = new Plane();
 				PlaneV.Point = point;
 				PlaneV.Normal = a;
 				PointArray crossPoints;
-				Arc arc = GetArcSlope(BasePoint);
+				Math.Arc arc = GetArcSlope(BasePoint);
 				crossPoints = arc.GetCrossPoint(PlaneV);
 				// No intersection (point beyond the arc) leaves the rise at zero rather than
 				// extrapolating.
 				if(crossPoints.Count > 0)
 				{
-					Point s = crossPoints[0];
+					Math.Point s = crossPoints[0];
 					dd = s.ComponentsOfVector(Normal);
 					dd = dd - point.ComponentsOfVector(Normal);
 					baseline = Normal * dd;
@@ -1438,11 +1438,11 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="point">円弧を通る点</param>
 		/// <returns>円弧</returns>
-		private Point SlopeComponentLeft(Point point)
+		private Math.Point SlopeComponentLeft(Math.Point point)
 		{
-			Point result;
+			Math.Point result;
 
-			result = new Point();
+			result = new Math.Point();
 
 			if(this.height == 0 && this.radius == 0)
 				return result;
@@ -1450,23 +1450,23 @@ namespace ValleLia.Primitives
 			// クロスポイント算出用
 			PointArray cross;
 			// クロスポイント
-			Point crossPoint;
+			Math.Point crossPoint;
 			// 根本
-			Point bottomPoint;
+			Math.Point bottomPoint;
 
 			double xx;
 
 			if(this.ShapeType == true)
 			{
 				xx = 0;
-				Point v;
+				Math.Point v;
 				v = YVector;
 				Plane PlaneV = new Plane();
 				PlaneV.Point = point;
 				PlaneV.Normal = v;
-				Point right;
+				Math.Point right;
 				right = this.PlaneLeftBottomPoint;
-				Arc arc = GetArcSlope(right);
+				Math.Arc arc = GetArcSlope(right);
 				cross = arc.GetCrossPoint(PlaneV);
 				if(cross.Count > 0)
 				{
@@ -1491,17 +1491,17 @@ namespace ValleLia.Primitives
 		/// </summary>
 		/// <param name="point">円弧を通る点</param>
 		/// <returns>円弧</returns>
-		private Point SlopeComponentRight(Point point)
+		private Math.Point SlopeComponentRight(Math.Point point)
 		{
-			Point result;
+			Math.Point result;
 
-			result = new Point();
+			result = new Math.Point();
 
 			if(this.height == 0 && this.radius == 0)
 				return result;
 
 			PointArray cross;
-			Point crossPoint, bottomPoint;
+			Math.Point crossPoint, bottomPoint;
 			double xx;
 
 			if(this.ShapeType == true)
@@ -1510,14 +1510,14 @@ namespace ValleLia.Primitives
 				// 半円で計算する
 				//
 				xx = 0;
-				Point v;
+				Math.Point v;
 				v = YVector;
 				Plane PlaneV = new Plane();
 				PlaneV.Point = point;
 				PlaneV.Normal = v;
-				Point right;
+				Math.Point right;
 				right = this.PlaneRightBottomPoint;
-				Arc arc = GetArcSlope(right);
+				Math.Arc arc = GetArcSlope(right);
 				cross = arc.GetCrossPoint(PlaneV);
 				if(cross.Count > 0)
 				{
@@ -1552,31 +1552,31 @@ namespace ValleLia.Primitives
 			}
 			else
 			{
-				Point p, tmpPoint, p1, p2;
-				Line baseLine;
-				Point s;
-				Point e;
-				Line l;
-				Point temp2, temp1, temp;
-				Line l2;
+				Math.Point p, tmpPoint, p1, p2;
+				Math.Line baseLine;
+				Math.Point s;
+				Math.Point e;
+				Math.Line l;
+				Math.Point temp2, temp1, temp;
+				Math.Line l2;
 				p = BasePoint + SkirtComponent;
 				e = Normal * height;
 				s = YVector * width;
 				temp = p + s + e;
-				l = new Line(p, temp);
+				l = new Math.Line(p, temp);
 				tmpPoint = l.Middle;
 				// This reduces to Vector. Crossing it with the chord direction gives the bisector
 				// direction in the Normal/YVector plane.
 				temp1 = tmpPoint + Vector - tmpPoint;
-				temp2 = tmpPoint + Point.Cross(p - temp, temp1);
-				l2 = new Line(tmpPoint, temp2);
+				temp2 = tmpPoint + Math.Point.Cross(p - temp, temp1);
+				l2 = new Math.Line(tmpPoint, temp2);
 				// 線分の終端を作る
 				// 高さを考慮して半径を計算する
 				p1 = Normal * height;
 				p2 = p + p1;
-				baseLine = new Line(p, p2);
+				baseLine = new Math.Line(p, p2);
 
-				Line cp = new Line();
+				Math.Line cp = new Math.Line();
 				// The bisector meets the Normal line at the circle centre. If they do not meet,
 				// height and radius are both reset to 0, which makes the floor flat.
 				if(l2.GetCrossPoint(baseLine, ref cp))
@@ -1604,8 +1604,8 @@ namespace ValleLia.Primitives
 			}
 			else
 			{
-				Point end = this.TopPoint;
-				Point begin = this.PlaneTopPoint;
+				Math.Point end = this.TopPoint;
+				Math.Point begin = this.PlaneTopPoint;
 				height = begin.Distance(end) - SkirtHeight;
 			}
 		}
@@ -1875,8 +1875,8 @@ namespace ValleLia.Primitives
 
 		public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
 		{
-			Mesh mesh;
-			PolygonMesh polyMesh = CreatePolyMesh();
+			Math.Mesh mesh;
+			Math.PolygonMesh polyMesh = CreatePolyMesh();
 			mesh = polyMesh.CreateMesh();
 
 			//
@@ -1912,13 +1912,13 @@ namespace ValleLia.Primitives
 						// 面が作られていないので、ラインを別に分けて表記する
 						PointArray points = new PointArray();
 						int index = polyMesh.FaceCount - 1;
-						PolygonMesh.Face face = polyMesh.Faces[index];
+						Math.PolygonMesh.Face face = polyMesh.Faces[index];
 						for(int i = 0; i < 4; i++)
 						{
-							PolygonMesh.Vertex v = face.Vertexs[i];
+							Math.PolygonMesh.Vertex v = face.Vertexs[i];
 							if(v != null)
 							{
-								Point p = new Point(v.Point.X, v.Point.Y, v.Point.Z);
+								Math.Point p = new Math.Point(v.Point.X, v.Point.Y, v.Point.Z);
 								int j;
 								for(j = 0; j < points.Count; j++)
 								{
@@ -1961,8 +1961,8 @@ namespace ValleLia.Primitives
 				if(Offset1 != 0)
 				{
 					// オフセット部分の創造
-					Point p1 = LeftBottomPoint;
-					Point p2 = RightBottomPoint;
+					Math.Point p1 = LeftBottomPoint;
+					Math.Point p2 = RightBottomPoint;
 					if(drawingSurface != null)
 					{
 						p1.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
@@ -1974,8 +1974,8 @@ namespace ValleLia.Primitives
 				}
 				if(Offset2 != 0)
 				{
-					Point p1 = LeftTopPoint;
-					Point p2 = RightTopPoint;
+					Math.Point p1 = LeftTopPoint;
+					Math.Point p2 = RightTopPoint;
 					if(drawingSurface != null)
 					{
 						p1.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
@@ -2046,8 +2046,8 @@ namespace ValleLia.Primitives
 
 		public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
 		{
-			PolygonMesh polyMesh = CreatePolyMesh();
-			Mesh mesh = polyMesh.CreateMesh();
+			Math.PolygonMesh polyMesh = CreatePolyMesh();
+			Math.Mesh mesh = polyMesh.CreateMesh();
 
 			//
 			// 描画面のマトリックスをコピー
@@ -2094,16 +2094,16 @@ namespace ValleLia.Primitives
 				if(this.HL_NoneGapHideMesh == false && hiddenEntity.Gap > 0)
 				{
 					PointF[] p = new PointF[4];
-					Mesh newMesh = new Mesh();
+					Math.Mesh newMesh = new Math.Mesh();
 					int polyCount = mesh.Faces.Count;
 					int polyIndex;
 					for(polyIndex = 0; polyIndex < polyCount; polyIndex++)
 					{
-						Mesh.Face f = mesh.Faces[polyIndex];
+						Math.Mesh.Face f = mesh.Faces[polyIndex];
 						int pointIndex;
 						for(pointIndex = 0; pointIndex < 4; pointIndex++)
 						{
-							Mesh.Vertex[] vs = f.Vertexs;
+							Math.Mesh.Vertex[] vs = f.Vertexs;
 							// Assumes four vertex slots per face and walks the edges cyclically,
 							// index 3 back to 0.
 							if(Line.GetGapRange(vs[pointIndex].Point, vs[(pointIndex + 1) % 4].Point, hiddenEntity.Gap, p))
@@ -2139,13 +2139,13 @@ namespace ValleLia.Primitives
 			// 表示部分
 			if(NoneShowPart == false && HideShowPart == false)
 			{
-				PolygonMesh polyMesh = CreatePolyMesh();
+				Math.PolygonMesh polyMesh = CreatePolyMesh();
 				int i;
 
 				//
 				// 影付き用のポリゴンメッシュを作成する
 				//
-				PolygonMesh cgMesh = CreatePolyMeshForCG();
+				Math.PolygonMesh cgMesh = CreatePolyMeshForCG();
 
 				polyMesh.Add(cgMesh.CreateMesh());
 
@@ -2160,21 +2160,21 @@ namespace ValleLia.Primitives
 				List<int> indexArray = new List<int>(4);
 				List<bool> edgeArray = new List<bool>(4);
 
-				foreach(PolygonMesh.Face face in polyMesh.Faces)
+				foreach(Math.PolygonMesh.Face face in polyMesh.Faces)
 				{
 					indexArray.Clear();
 					edgeArray.Clear();
 					// 4点取るので、null以外の場合は、同じ点を連続では取らないような方法が取られている。
 					for(int j = 0; j < 4; j++)
 					{
-						PolygonMesh.Vertex vertex;
+						Math.PolygonMesh.Vertex vertex;
 						int nextIndex;
 						if(j == 3)
 							nextIndex = 0;
 						else
 							nextIndex = j + 1;
 						// 0 - 1 - 2 - 3
-						PolygonMesh.Vertex[] vertexs = face.Vertexs;
+						Math.PolygonMesh.Vertex[] vertexs = face.Vertexs;
 						vertex = vertexs[j];
 						// Null slots and a vertex repeated in the next slot are skipped, so a
 						// collapsed quad becomes a triangle and anything with fewer than 3 corners
@@ -2184,9 +2184,9 @@ namespace ValleLia.Primitives
 							if(vertex != vertexs[nextIndex])
 							{
 								indexArray.Add(vertex.Index);
-								Mesh.FaceEdgeFlags faceEdgeFlag = face.Flags[j];
+								Math.Mesh.FaceEdgeFlags faceEdgeFlag = face.Flags[j];
 								bool tmpEdge;
-								if(faceEdgeFlag == Mesh.FaceEdgeFlags.Edge1Overlap || faceEdgeFlag == Mesh.FaceEdgeFlags.Edge2Overlap)
+								if(faceEdgeFlag == Math.Mesh.FaceEdgeFlags.Edge1Overlap || faceEdgeFlag == Math.Mesh.FaceEdgeFlags.Edge2Overlap)
 									tmpEdge = true;
 								else
 									tmpEdge = false;
@@ -2217,8 +2217,8 @@ namespace ValleLia.Primitives
 							// normal is never averaged with a neighbour.
 							if(edgeArray[i] == true && edgeArray[startVertexIndex] == true)
 							{
-								Point normal = Point.Empty;
-								Point vector = polyMesh.Vertexs[indexArray[i]].Point.op_Implicit();
+								Math.Point normal = Math.Point.Empty;
+								Math.Point vector = polyMesh.Vertexs[indexArray[i]].Point.op_Implicit();
 								gameItem.AddVertex(vector, normal);
 								indexArray[i] = gameItem.VertexCount - 1;
 							}
@@ -2248,8 +2248,8 @@ namespace ValleLia.Primitives
 								}
 								if(newIndexNew < 0)
 								{
-									Point normalNew = Point.Empty;
-									Point vectorNew = polyMesh.Vertexs[indexArray[i]].Point.op_Implicit();
+									Math.Point normalNew = Math.Point.Empty;
+									Math.Point vectorNew = polyMesh.Vertexs[indexArray[i]].Point.op_Implicit();
 									gameItem.AddVertex(vectorNew, normalNew);
 									newIndexNew = gameItem.VertexCount - 1;
 									IndexAndNormalForShading indexNew = new IndexAndNormalForShading();
@@ -2283,9 +2283,9 @@ namespace ValleLia.Primitives
 			}
 		}
 
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
-			PolygonMesh polyMesh = CreatePolyMesh();
+			Math.PolygonMesh polyMesh = CreatePolyMesh();
 			return polyMesh.CreateMesh();
 		}
 
@@ -2305,10 +2305,10 @@ namespace ValleLia.Primitives
 			copyPrimitive.Move(drawingSurface.TransformOffset);
 
 			Box box = copyPrimitive.GetBoundingBox();
-			Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(box);
+			Math.Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(box);
 
-			PolygonMesh polyMesh = CreatePolyMesh();
-			Mesh mesh = polyMesh.CreateMesh();
+			Math.PolygonMesh polyMesh = CreatePolyMesh();
+			Math.Mesh mesh = polyMesh.CreateMesh();
 
 			//
 			// 描画面
@@ -2320,7 +2320,7 @@ namespace ValleLia.Primitives
 				mesh.Move((PointF)drawingSurface.TransformOffset);
 			}
 
-			if(containsRes != Rectangle.ContainsRes.NotIncluded)	// 描画領域(Range)以内
+			if(containsRes != Math.Rectangle.ContainsRes.NotIncluded)	// 描画領域(Range)以内
 			{	
 				//
 				// 表示部分
@@ -2341,7 +2341,7 @@ namespace ValleLia.Primitives
 							int pointIndex;
 							for(pointIndex = 0; pointIndex < points.Count; pointIndex++)
 							{
-								Point p = points[pointIndex].op_Implicit();
+								Math.Point p = points[pointIndex].op_Implicit();
 								showLine.Points.Add(p);
 							}
 
@@ -2379,65 +2379,65 @@ namespace ValleLia.Primitives
 			searchPoints.AddPrimitivePoint(this.BasePoint, drawingSurface);
 
 			// 上面中点
-			Point topPoint = this.TopPoint;
+			Math.Point topPoint = this.TopPoint;
 			searchPoints.AddPrimitivePoint(topPoint, drawingSurface);
 
 			// 地面中点
-			Point bottomPoint = this.BottomPoint;
+			Math.Point bottomPoint = this.BottomPoint;
 			searchPoints.AddPrimitivePoint(bottomPoint, drawingSurface);
 
 			//
 			// 頂面側
 			//
 			// 右上
-			Point rightTopPoint = this.RightTopPoint;
+			Math.Point rightTopPoint = this.RightTopPoint;
 			searchPoints.AddPrimitivePoint(rightTopPoint, drawingSurface);
 
 			// 左上
-			Point leftTopPoint = this.LeftTopPoint;
+			Math.Point leftTopPoint = this.LeftTopPoint;
 			searchPoints.AddPrimitivePoint(leftTopPoint, drawingSurface);
 
 			//
 			// 底面側
 			//
 			// 左下
-			Point leftBottomPoint = this.LeftBottomPoint;
+			Math.Point leftBottomPoint = this.LeftBottomPoint;
 			searchPoints.AddPrimitivePoint(leftBottomPoint, drawingSurface);
 
 			// 右下
-			Point rightBottomPoint = this.RightBottomPoint;
+			Math.Point rightBottomPoint = this.RightBottomPoint;
 			searchPoints.AddPrimitivePoint(rightBottomPoint, drawingSurface);
 
 			//
 			// 頂面側ライン
 			//
 			// 右上⇔左上
-			Point rightTopPoint2 = this.RightTopPoint;
-			Point leftTopPoint2 = this.LeftTopPoint;
+			Math.Point rightTopPoint2 = this.RightTopPoint;
+			Math.Point leftTopPoint2 = this.LeftTopPoint;
 			searchPoints.AddPrimitiveLine(leftTopPoint2, rightTopPoint2, drawingSurface);
 
 			//
 			// 側面左
 			//
 			// 底面左下⇔左上
-			Point leftBottomPoint2 = this.LeftBottomPoint;
-			Point leftTopPoint3 = this.LeftTopPoint;
+			Math.Point leftBottomPoint2 = this.LeftBottomPoint;
+			Math.Point leftTopPoint3 = this.LeftTopPoint;
 			searchPoints.AddPrimitiveLine(leftTopPoint3, leftBottomPoint2, drawingSurface);
 
 			//
 			// 側面右
 			//
 			// 底面右下⇔右上
-			Point rightTopPoint3 = this.RightTopPoint;
-			Point rightBottomPoint2 = this.RightBottomPoint;
+			Math.Point rightTopPoint3 = this.RightTopPoint;
+			Math.Point rightBottomPoint2 = this.RightBottomPoint;
 			searchPoints.AddPrimitiveLine(rightTopPoint3, rightBottomPoint2, drawingSurface);
 
 			//
 			// 底面側ライン
 			//
 			// 左下⇔右下
-			Point leftBottomPoint3 = this.LeftBottomPoint;
-			Point rightBottomPoint3 = this.RightBottomPoint;
+			Math.Point leftBottomPoint3 = this.LeftBottomPoint;
+			Math.Point rightBottomPoint3 = this.RightBottomPoint;
 			searchPoints.AddPrimitiveLine(leftBottomPoint3, rightBottomPoint3, drawingSurface);
 
 			//
@@ -2446,11 +2446,11 @@ namespace ValleLia.Primitives
 			if(this.Offset1 != 0)
 			{
 				// 底面オフセット
-				Point offsetLeftBottomPoint = this.OffsetLeftBottomPoint;
+				Math.Point offsetLeftBottomPoint = this.OffsetLeftBottomPoint;
 				searchPoints.AddPrimitivePoint(offsetLeftBottomPoint, drawingSurface);
 
 				// 底面オフセット
-				Point offsetRightBottomPoint = this.OffsetRightBottomPoint;
+				Math.Point offsetRightBottomPoint = this.OffsetRightBottomPoint;
 				searchPoints.AddPrimitivePoint(offsetRightBottomPoint, drawingSurface);
 			}
 
@@ -2460,11 +2460,11 @@ namespace ValleLia.Primitives
 			if(this.Offset2 != 0)
 			{
 				// 頂面オフセット
-				Point offsetLeftTopPoint = this.OffsetLeftTopPoint;
+				Math.Point offsetLeftTopPoint = this.OffsetLeftTopPoint;
 				searchPoints.AddPrimitivePoint(offsetLeftTopPoint, drawingSurface);
 
 				// 頂面オフセット
-				Point offsetRightTopPoint = this.OffsetRightTopPoint;
+				Math.Point offsetRightTopPoint = this.OffsetRightTopPoint;
 				searchPoints.AddPrimitivePoint(offsetRightTopPoint, drawingSurface);
 			}
 		}
@@ -2476,7 +2476,7 @@ namespace ValleLia.Primitives
 		/// 指定された量だけプリミティブを移動します
 		/// </summary>
 		/// <param name="vector">移動を表すベクトル</param>
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			this.BasePoint.op_AdditionAssignment(vector);
 		}
@@ -2556,8 +2556,8 @@ namespace ValleLia.Primitives
 		public override void Reverse(bool x, bool y, bool z)
 		{
 			double angle;
-			Point temp;
-			Point vectorX = Point.XVector;
+			Math.Point temp;
+			Math.Point vectorX = Math.Point.XVector;
 
 			angle = Vector.AngleXY(vectorX);
 
@@ -2602,7 +2602,7 @@ namespace ValleLia.Primitives
 			box.Normal = Normal;
 			box.Vector = Vector;
 
-			Point temp = this.RightTopPoint;
+			Math.Point temp = this.RightTopPoint;
 			box.ExpandArea(temp);
 			temp = this.RightBottomPoint;
 			box.ExpandArea(temp);
@@ -2669,9 +2669,9 @@ namespace ValleLia.Primitives
 			uint cGColor = this.CGColor;
 			parameter.SetValue<uint>(targetName + "CGColor", cGColor);
 
-			parameter.SetValue<Point>(targetName + "BasePoint", this.BasePoint);
-			parameter.SetValue<Point>(targetName + "Normal", this.Normal);
-			parameter.SetValue<Point>(targetName + "Vector", this.Vector);
+			parameter.SetValue<Math.Point>(targetName + "BasePoint", this.BasePoint);
+			parameter.SetValue<Math.Point>(targetName + "Normal", this.Normal);
+			parameter.SetValue<Math.Point>(targetName + "Vector", this.Vector);
 
 			GrooveTypeFlag grooveType = this.GrooveType;
 			parameter.SetValue<GrooveTypeFlag>(targetName + "GrooveType", grooveType);
@@ -2703,7 +2703,7 @@ namespace ValleLia.Primitives
 		{
 		}
 
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 		}
 
@@ -2777,7 +2777,7 @@ namespace ValleLia.Primitives
 			CGColor = cgColor;
 		}
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return BasePoint;
 		}
@@ -2808,12 +2808,12 @@ namespace ValleLia.Primitives
 				return false;
 			}
 
-			if(!Point.IsParallel(Normal, tankBottom.Normal, epsilonAngle))
+			if(!Math.Point.IsParallel(Normal, tankBottom.Normal, epsilonAngle))
 			{
 				return false;
 			}
 
-			if(!Point.IsParallel(Vector, tankBottom.Vector, epsilonAngle))
+			if(!Math.Point.IsParallel(Vector, tankBottom.Vector, epsilonAngle))
 			{
 				return false;
 			}
@@ -2911,7 +2911,7 @@ namespace ValleLia.Primitives
 		public class IndexAndNormalForShading
 		{
 			public int Index;
-			public Point Normal;
+			public Math.Point Normal;
 		}
 
 		/// <summary>

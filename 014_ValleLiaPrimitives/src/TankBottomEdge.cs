@@ -15,7 +15,7 @@ namespace ValleLia.Primitives
         public class IndexAndNormalForShading
         {
             public int Index;
-            public Point Normal;
+            public Math.Point Normal;
         }
 
         /// <summary>
@@ -51,27 +51,27 @@ namespace ValleLia.Primitives
         /// These flag values are cast from raw numbers so they match Mesh.FaceEdgeFlags. The
         /// shading code treats Solid and Border as sharp edges and Smooth as blended.
         /// </summary>
-        const Mesh.FaceEdgeFlags SolidEdgeFlag = (Mesh.FaceEdgeFlags)1;
-        const Mesh.FaceEdgeFlags BorderEdgeFlag = (Mesh.FaceEdgeFlags)16;
-        const Mesh.FaceEdgeFlags SmoothEdgeFlag = (Mesh.FaceEdgeFlags)256;
+        const Math.Mesh.FaceEdgeFlags SolidEdgeFlag = (Math.Mesh.FaceEdgeFlags)1;
+        const Math.Mesh.FaceEdgeFlags BorderEdgeFlag = (Math.Mesh.FaceEdgeFlags)16;
+        const Math.Mesh.FaceEdgeFlags SmoothEdgeFlag = (Math.Mesh.FaceEdgeFlags)256;
         /// <summary>
         /// The Contains3D result that means the bounding box lies wholly outside the export range.
         /// Explode2D emits nothing in that case.
         /// </summary>
-        const Rectangle.ContainsRes OutOfRange = (Rectangle.ContainsRes)2;
+        const Math.Rectangle.ContainsRes OutOfRange = (Math.Rectangle.ContainsRes)2;
 
         /// <summary>
         /// 基準点
         /// </summary>
-        public Point BasePoint;
+        public Math.Point BasePoint;
         /// <summary>
         /// 法線方向
         /// </summary>
-        public Point Normal;
+        public Math.Point Normal;
         /// <summary>
         /// 横向き方向
         /// </summary>
-        public Point Vector;
+        public Math.Point Vector;
         /// <summary>
         /// 色
         /// </summary>
@@ -160,7 +160,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 横向きに直角の方向
         /// </summary>
-        public Point YVector { get { var result = Point.Cross(Normal, Vector); GC.KeepAlive(this); return result; } }
+        public Math.Point YVector { get { var result = Math.Point.Cross(Normal, Vector); GC.KeepAlive(this); return result; } }
         /// <summary>
         /// 溝の縦幅
         /// </summary>
@@ -433,14 +433,14 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 最高到達点（スカートは含まない）
         /// </summary>
-        public Point TopPoint {
+        public Math.Point TopPoint {
             get
             {
                 // The slope is measured from the centre arc through BasePoint, and the skirt lifts
                 // the point further along Normal.
-                Point slope = SlopeComponentCenter(PlaneTopPoint);
-                Point component = SkirtComponent;
-                Point result = PlaneTopPoint + slope + component;
+                Math.Point slope = SlopeComponentCenter(PlaneTopPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = PlaneTopPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -448,13 +448,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 最低到達点（スカートは含まない）
         /// </summary>
-        public Point BottomPoint
+        public Math.Point BottomPoint
         {
             get
             {
-                Point slope = SlopeComponentCenter(PlaneBottomPoint);
-                Point component = SkirtComponent;
-                Point result = PlaneBottomPoint + slope + component;
+                Math.Point slope = SlopeComponentCenter(PlaneBottomPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = PlaneBottomPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -462,15 +462,15 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 左の最低到達点（スカートは含まない）
         /// </summary>
-        public Point LeftBottomPoint
+        public Math.Point LeftBottomPoint
         {
             get
             {
                 // The left points take their slope from the arc centred on PlaneLeftPoint. The
                 // right points use the arc on BasePoint, so the two sides can differ in height.
-                Point slope = SlopeComponentLeft(PlaneLeftBottomPoint);
-                Point component = SkirtComponent;
-                Point result = PlaneLeftBottomPoint + slope + component;
+                Math.Point slope = SlopeComponentLeft(PlaneLeftBottomPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = PlaneLeftBottomPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -478,13 +478,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 左の最高到達点（スカートは含まない）
         /// </summary>
-        public Point LeftTopPoint
+        public Math.Point LeftTopPoint
         {
             get
             {
-                Point slope = SlopeComponentLeft(PlaneLeftTopPoint);
-                Point component = SkirtComponent;
-                Point result = PlaneLeftTopPoint + slope + component;
+                Math.Point slope = SlopeComponentLeft(PlaneLeftTopPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = PlaneLeftTopPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -492,13 +492,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 右の最低到達点（スカートは含まない）
         /// </summary>
-        public Point RightBottomPoint
+        public Math.Point RightBottomPoint
         {
             get
             {
-                Point slope = SlopeComponentRight(PlaneRightBottomPoint);
-                Point component = SkirtComponent;
-                Point result = PlaneRightBottomPoint + slope + component;
+                Math.Point slope = SlopeComponentRight(PlaneRightBottomPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = PlaneRightBottomPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -506,13 +506,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 右の最高到達点（スカートは含まない）
         /// </summary>
-        public Point RightTopPoint
+        public Math.Point RightTopPoint
         {
             get
             {
-                Point slope = SlopeComponentRight(PlaneRightTopPoint);
-                Point component = SkirtComponent;
-                Point result = PlaneRightTopPoint + slope + component;
+                Math.Point slope = SlopeComponentRight(PlaneRightTopPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = PlaneRightTopPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -520,14 +520,14 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 基線の位置を出す（スカートは含む）
         /// </summary>
-        public Point LeftCenterPoint
+        public Math.Point LeftCenterPoint
         {
             get
             {
                 // The same value as PlaneLeftPoint: the left side lies VectorWidth back from
                 // BasePoint along Vector.
-                Point normal = Vector * VectorWidth;
-                Point result = BasePoint - normal;
+                Math.Point normal = Vector * VectorWidth;
+                Math.Point result = BasePoint - normal;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -535,12 +535,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での上端の位置
         /// </summary>
-        public Point PlaneTopPoint
+        public Math.Point PlaneTopPoint
         {
             get
             {
-                Point component = YVector * (width * 0.5);
-                Point result = BasePoint + component;
+                Math.Point component = YVector * (width * 0.5);
+                Math.Point result = BasePoint + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -548,12 +548,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での下端の位置
         /// </summary>
-        public Point PlaneBottomPoint
+        public Math.Point PlaneBottomPoint
         {
             get
             {
-                Point component = YVector * (width * 0.5);
-                Point result = BasePoint - component;
+                Math.Point component = YVector * (width * 0.5);
+                Math.Point result = BasePoint - component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -561,13 +561,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での左端の下端の位置
         /// </summary>
-        public Point PlaneLeftBottomPoint
+        public Math.Point PlaneLeftBottomPoint
         {
             get
             {
-                Point yComponent = YVector * (width * 0.5);
-                Point component = Vector * VectorWidth;
-                Point result = BasePoint - component - yComponent;
+                Math.Point yComponent = YVector * (width * 0.5);
+                Math.Point component = Vector * VectorWidth;
+                Math.Point result = BasePoint - component - yComponent;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -575,13 +575,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での左端の上端の位置
         /// </summary>
-        public Point PlaneLeftTopPoint
+        public Math.Point PlaneLeftTopPoint
         {
             get
             {
-                Point yComponent = YVector * (width * 0.5);
-                Point component = Vector * VectorWidth;
-                Point result = BasePoint - component + yComponent;
+                Math.Point yComponent = YVector * (width * 0.5);
+                Math.Point component = Vector * VectorWidth;
+                Math.Point result = BasePoint - component + yComponent;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -589,14 +589,14 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での右端の下端の位置
         /// </summary>
-        public Point PlaneRightBottomPoint
+        public Math.Point PlaneRightBottomPoint
         {
             // Equal to PlaneBottomPoint. In this plan, the right side sits at BasePoint itself and
             // the left side is offset by VectorWidth.
             get
             {
-                Point component = YVector * (width * 0.5);
-                Point result = BasePoint - component;
+                Math.Point component = YVector * (width * 0.5);
+                Math.Point result = BasePoint - component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -604,12 +604,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での右端の上端の位置
         /// </summary>
-        public Point PlaneRightTopPoint
+        public Math.Point PlaneRightTopPoint
         {
             get
             {
-                Point component = YVector * (width * 0.5);
-                Point result = BasePoint + component;
+                Math.Point component = YVector * (width * 0.5);
+                Math.Point result = BasePoint + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -617,15 +617,15 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での上端の位置
         /// </summary>
-        public Point OffsetPlaneTopPoint
+        public Math.Point OffsetPlaneTopPoint
         {
             get
             {
                 // Offset2 moves the top line inward and Offset1 moves the bottom line inward. Both
                 // move along YVector, so each must stay below half the width for the lines not to
                 // cross.
-                Point component = YVector * Offset2;
-                Point result = PlaneTopPoint - component;
+                Math.Point component = YVector * Offset2;
+                Math.Point result = PlaneTopPoint - component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -633,12 +633,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での下端の位置
         /// </summary>
-        public Point OffsetPlaneBottomPoint
+        public Math.Point OffsetPlaneBottomPoint
         {
             get
             {
-                Point component = YVector * Offset1;
-                Point result = PlaneBottomPoint + component;
+                Math.Point component = YVector * Offset1;
+                Math.Point result = PlaneBottomPoint + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -646,12 +646,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での左端の下端の位置
         /// </summary>
-        public Point OffsetPlaneLeftBottomPoint
+        public Math.Point OffsetPlaneLeftBottomPoint
         {
             get
             {
-                Point yComponent = YVector * Offset1;
-                Point result = PlaneLeftBottomPoint + yComponent;
+                Math.Point yComponent = YVector * Offset1;
+                Math.Point result = PlaneLeftBottomPoint + yComponent;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -659,12 +659,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での左端の上端の位置
         /// </summary>
-        public Point OffsetPlaneLeftTopPoint
+        public Math.Point OffsetPlaneLeftTopPoint
         {
             get
             {
-                Point yComponent = YVector * Offset2;
-                Point result = PlaneLeftTopPoint - yComponent;
+                Math.Point yComponent = YVector * Offset2;
+                Math.Point result = PlaneLeftTopPoint - yComponent;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -672,12 +672,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での右端の下端の位置
         /// </summary>
-        public Point OffsetPlaneRightBottomPoint
+        public Math.Point OffsetPlaneRightBottomPoint
         {
             get
             {
-                Point component = YVector * Offset1;
-                Point result = PlaneRightBottomPoint + component;
+                Math.Point component = YVector * Offset1;
+                Math.Point result = PlaneRightBottomPoint + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -685,12 +685,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 平面での右端の上端の位置
         /// </summary>
-        public Point OffsetPlaneRightTopPoint
+        public Math.Point OffsetPlaneRightTopPoint
         {
             get
             {
-                Point component = YVector * Offset2;
-                Point result = PlaneRightTopPoint - component;
+                Math.Point component = YVector * Offset2;
+                Math.Point result = PlaneRightTopPoint - component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -698,12 +698,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 中間での左の位置
         /// </summary>
-        public Point PlaneLeftPoint
+        public Math.Point PlaneLeftPoint
         {
             get
             {
-                Point component = Vector * VectorWidth;
-                Point result = BasePoint - component;
+                Math.Point component = Vector * VectorWidth;
+                Math.Point result = BasePoint - component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -711,83 +711,83 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 中間での右の位置
         /// </summary>
-        public Point PlaneRightPoint
+        public Math.Point PlaneRightPoint
         {
             get
             {
                 // The right-hand reference is BasePoint itself. This matches PlaneRightTopPoint
                 // and PlaneRightBottomPoint, which have no Vector term.
-                Point component = BasePoint;
+                Math.Point component = BasePoint;
                 return component;
             }
         }
         /// <summary>
         /// 左の上端を指す
         /// </summary>
-        public Point OffsetTopPoint
+        public Math.Point OffsetTopPoint
         {
             get
             {
                 // Each Offset point applies the slope of the side it belongs to, then adds the
                 // same skirt lift as the unoffset corners.
-                Point slope = SlopeComponentLeft(OffsetPlaneTopPoint);
-                Point component = SkirtComponent;
-                Point result = OffsetPlaneTopPoint + slope + component;
+                Math.Point slope = SlopeComponentLeft(OffsetPlaneTopPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = OffsetPlaneTopPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
         }
-        public Point OffsetBottomPoint
+        public Math.Point OffsetBottomPoint
         {
             get
             {
-                Point slope = SlopeComponentLeft(OffsetPlaneBottomPoint);
-                Point component = SkirtComponent;
-                Point result = OffsetPlaneBottomPoint + slope + component;
+                Math.Point slope = SlopeComponentLeft(OffsetPlaneBottomPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = OffsetPlaneBottomPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
         }
-        public Point OffsetLeftBottomPoint
+        public Math.Point OffsetLeftBottomPoint
         {
             get
             {
-                Point slope = SlopeComponentLeft(OffsetPlaneLeftBottomPoint);
-                Point component = SkirtComponent;
-                Point result = OffsetPlaneLeftBottomPoint + slope + component;
+                Math.Point slope = SlopeComponentLeft(OffsetPlaneLeftBottomPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = OffsetPlaneLeftBottomPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
         }
-        public Point OffsetLeftTopPoint
+        public Math.Point OffsetLeftTopPoint
         {
             get
             {
-                Point slope = SlopeComponentLeft(OffsetPlaneLeftTopPoint);
-                Point component = SkirtComponent;
-                Point result = OffsetPlaneLeftTopPoint + slope + component;
+                Math.Point slope = SlopeComponentLeft(OffsetPlaneLeftTopPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = OffsetPlaneLeftTopPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
         }
-        public Point OffsetRightBottomPoint
+        public Math.Point OffsetRightBottomPoint
         {
             get
             {
-                Point slope = SlopeComponentRight(OffsetPlaneRightBottomPoint);
-                Point component = SkirtComponent;
-                Point result = OffsetPlaneRightBottomPoint + slope + component;
+                Math.Point slope = SlopeComponentRight(OffsetPlaneRightBottomPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = OffsetPlaneRightBottomPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
         }
-        public Point OffsetRightTopPoint
+        public Math.Point OffsetRightTopPoint
         {
             get
             {
-                Point slope = SlopeComponentRight(OffsetPlaneRightTopPoint);
-                Point component = SkirtComponent;
-                Point result = OffsetPlaneRightTopPoint + slope + component;
+                Math.Point slope = SlopeComponentRight(OffsetPlaneRightTopPoint);
+                Math.Point component = SkirtComponent;
+                Math.Point result = OffsetPlaneRightTopPoint + slope + component;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -795,18 +795,18 @@ namespace ValleLia.Primitives
         /// <summary>
         /// スカートの成分を returnする
         /// </summary> 
-        public Point SkirtComponent { get { var component = Normal * SkirtHeight; GC.KeepAlive(this); return(component); } }
+        public Math.Point SkirtComponent { get { var component = Normal * SkirtHeight; GC.KeepAlive(this); return(component); } }
 
         /// <summary>
         /// ポリゴンメッシュを作成する
         /// </summary>
         /// <returns></returns>
-        PolygonMesh CreatePolyMesh()
+        Math.PolygonMesh CreatePolyMesh()
         {
             // Builds the surface as a strip of quads across the width. Each quad spans from the
             // left offset edge to the right offset edge, and every feature adds section lines
             // along the strip.
-            PolygonMesh result = new PolygonMesh();
+            Math.PolygonMesh result = new Math.PolygonMesh();
             // The height is derived from the current radius before any slope is evaluated. Without
             // this, a radius changed since the last height update would give a slope that
             // disagrees with the arc.
@@ -830,14 +830,14 @@ namespace ValleLia.Primitives
                 //溝中心間の線の移動
                 for (int grooveIndex = 0; grooveIndex < zigzagPoints.Count; grooveIndex++)
                 {
-                    Arc arrayR = GetArcTopR(zigzagPoints[grooveIndex]);
+                    Math.Arc arrayR = GetArcTopR(zigzagPoints[grooveIndex]);
                     points1 = arrayR.Divide();
-                    Arc arrayL = GetArcTopL(zigzagPoints[grooveIndex]);
+                    Math.Arc arrayL = GetArcTopL(zigzagPoints[grooveIndex]);
                     points2 = arrayL.Divide();
-                    Arc arrayCR = GetArcTopCR(zigzagPoints[grooveIndex]);
+                    Math.Arc arrayCR = GetArcTopCR(zigzagPoints[grooveIndex]);
                     PointArray points3 = arrayCR.Divide();
 
-                    Arc arrayCL = GetArcTopCL(zigzagPoints[grooveIndex]);
+                    Math.Arc arrayCL = GetArcTopCL(zigzagPoints[grooveIndex]);
                     PointArray points4 = arrayCL.Divide();
                     points.Add(points1);
                     points.Add(points3);
@@ -849,13 +849,13 @@ namespace ValleLia.Primitives
             {
                 if (EdgeType == EdgeTypeFlag.BottomEdge || EdgeType == EdgeTypeFlag.R)
                 {
-                    Arc arc = GetArcEdgeTopL();
+                    Math.Arc arc = GetArcEdgeTopL();
                     PointArray edge = arc.Divide();
                     points.Add(edge);
                 }
                 if (EdgeType == EdgeTypeFlag.TopEdge || EdgeType == EdgeTypeFlag.R)
                 {
-                    Arc arc = GetArcEdgeBottomL();
+                    Math.Arc arc = GetArcEdgeBottomL();
                     PointArray edge = arc.Divide();
                     points.Add(edge);
                 }
@@ -864,13 +864,13 @@ namespace ValleLia.Primitives
             {
                 if (NotchType != GrooveTypeFlag.None)
                 {
-                    Arc arcTopR = GetArcTopNotchR();
+                    Math.Arc arcTopR = GetArcTopNotchR();
                     PointArray outputTopR = arcTopR.Divide();
-                    Arc arcTopCR = GetArcTopNotchCR();
+                    Math.Arc arcTopCR = GetArcTopNotchCR();
                     PointArray outputTopCR = arcTopCR.Divide();
-                    Arc arcBottomL = GetArcBottomNotchL();
+                    Math.Arc arcBottomL = GetArcBottomNotchL();
                     PointArray outputBottonL = arcBottomL.Divide();
-                    Arc arcBottomCL = GetArcBottomNotchCL();
+                    Math.Arc arcBottomCL = GetArcBottomNotchCL();
                     PointArray outputBottonCL = arcBottomCL.Divide();
                     points.Add(outputTopR );
                     points.Add(outputTopCR);
@@ -879,8 +879,8 @@ namespace ValleLia.Primitives
                     // One point 0.1 outside each inner notch arc end adds a very narrow quad. This
                     // turns the jump to the notch floor into a near-vertical step instead of a
                     // long ramp.
-                    Point yComponent = -YVector * 0.1;
-                    Point addPoints = arcTopCR.S + yComponent;
+                    Math.Point yComponent = -YVector * 0.1;
+                    Math.Point addPoints = arcTopCR.S + yComponent;
                     points.Add(addPoints);
                     yComponent = YVector * 0.1;
                     addPoints = arcBottomCL.E + yComponent;
@@ -894,13 +894,13 @@ namespace ValleLia.Primitives
             {
                 if (height != 0 || radius != 0)
                 {
-                    Arc halfArc = GetArcSlope(BasePoint);
+                    Math.Arc halfArc = GetArcSlope(BasePoint);
                     PointArray halfCirclePoints = halfArc.Divide();
                     points.Add(halfCirclePoints);
                 }
             }
 
-            Point vector = -YVector;
+            Math.Point vector = -YVector;
             // The sections must be ordered along the width so that consecutive points form
             // adjacent quads.
             points.Sort(vector);
@@ -910,18 +910,18 @@ namespace ValleLia.Primitives
 
             for (int i = 0; i < points.Count; ++i)
             {
-                Point workPoints = points[i];
+                Math.Point workPoints = points[i];
                 // Every candidate is projected onto the left offset edge. Only those that land
                 // within that segment are kept, which drops arc points past the reinforcement
                 // lines.
-                Point projectPoints = Line.Project(OffsetPlaneLeftTopPoint, OffsetPlaneLeftBottomPoint, workPoints);
-                if (Line.IsOnLine(OffsetPlaneLeftTopPoint, OffsetPlaneLeftBottomPoint, projectPoints))
+                Math.Point projectPoints = Math.Line.Project(OffsetPlaneLeftTopPoint, OffsetPlaneLeftBottomPoint, workPoints);
+                if (Math.Line.IsOnLine(OffsetPlaneLeftTopPoint, OffsetPlaneLeftBottomPoint, projectPoints))
                 {
                     workPoints1.Add(projectPoints);
-                    Point workPoints2v2 = points[i];
+                    Math.Point workPoints2v2 = points[i];
                     // The right point is the same section projected onto the right edge, so each
                     // quad's sides stay parallel to Vector.
-                    Point projectPointsv2 = Line.Project(OffsetPlaneRightTopPoint, OffsetPlaneRightBottomPoint, workPoints2v2);
+                    Math.Point projectPointsv2 = Math.Line.Project(OffsetPlaneRightTopPoint, OffsetPlaneRightBottomPoint, workPoints2v2);
                     workPoints2.Add(projectPointsv2);
                 }
             }
@@ -940,23 +940,23 @@ namespace ValleLia.Primitives
                 grooveCode1 = 1;
                 do
                 {
-                    Point left = workPoints1[grooveCode1];
-                    Point left2 = workPoints1[grooveCode];
-                    Point right = workPoints2[grooveCode];
-                    Point right2 = workPoints2[grooveCode1];
+                    Math.Point left = workPoints1[grooveCode1];
+                    Math.Point left2 = workPoints1[grooveCode];
+                    Math.Point right = workPoints2[grooveCode];
+                    Math.Point right2 = workPoints2[grooveCode1];
 
                     if (height != 0 || radius != 0)
                     {
                         // Only the left side receives the groove, edge and notch displacements.
                         // The right side carries just the slope and skirt, so grooves show on the
                         // left face only.
-                        Point slopePoints = SlopeComponentLeft(workPoints1[grooveCode1]);
+                        Math.Point slopePoints = SlopeComponentLeft(workPoints1[grooveCode1]);
                         left.op_AdditionAssignment(slopePoints);
-                        Point slopePoints2 = SlopeComponentLeft(workPoints1[grooveCode]);
+                        Math.Point slopePoints2 = SlopeComponentLeft(workPoints1[grooveCode]);
                         left2.op_AdditionAssignment(slopePoints2);
-                        Point slopePoints3 = SlopeComponentCenter(workPoints2[grooveCode]);
+                        Math.Point slopePoints3 = SlopeComponentCenter(workPoints2[grooveCode]);
                         right.op_AdditionAssignment(slopePoints3);
-                        Point slopePoints4 = SlopeComponentCenter(workPoints2[grooveCode1]);
+                        Math.Point slopePoints4 = SlopeComponentCenter(workPoints2[grooveCode1]);
                         right2.op_AdditionAssignment(slopePoints4);
                     }
 
@@ -966,16 +966,16 @@ namespace ValleLia.Primitives
                         // component is subtracted.
                         if (BottomEdgeType == BottomEdgeTypeFlag.Partition1)
                         {
-                            Point slopePoints = GrooveComponentTop(workPoints1[grooveCode1]);
+                            Math.Point slopePoints = GrooveComponentTop(workPoints1[grooveCode1]);
                             left.op_SubtractionAssignment(slopePoints);
-                            Point slopePoints2 = GrooveComponentTop(workPoints1[grooveCode]);
+                            Math.Point slopePoints2 = GrooveComponentTop(workPoints1[grooveCode]);
                             left2.op_SubtractionAssignment(slopePoints2);
                         }
                         else
                         {
-                            Point slopePoints = GrooveComponentTop(workPoints1[grooveCode1]);
+                            Math.Point slopePoints = GrooveComponentTop(workPoints1[grooveCode1]);
                             left.op_AdditionAssignment(slopePoints);
-                            Point slopePoints2 = GrooveComponentTop(workPoints1[grooveCode]);
+                            Math.Point slopePoints2 = GrooveComponentTop(workPoints1[grooveCode]);
                             left2.op_AdditionAssignment(slopePoints2);
                         }
                     }
@@ -983,16 +983,16 @@ namespace ValleLia.Primitives
                     {
                         if (EdgeType == EdgeTypeFlag.BottomEdge || EdgeType == EdgeTypeFlag.R)
                         {
-                            Point pointsDiff = EdgeComponentTop(workPoints1[grooveCode1]);
+                            Math.Point pointsDiff = EdgeComponentTop(workPoints1[grooveCode1]);
                             left.op_AdditionAssignment(pointsDiff);
-                            Point pointsDiff2 = EdgeComponentTop(workPoints1[grooveCode]);
+                            Math.Point pointsDiff2 = EdgeComponentTop(workPoints1[grooveCode]);
                             left2.op_AdditionAssignment(pointsDiff2);
                         }
                         if (EdgeType == EdgeTypeFlag.TopEdge || EdgeType == EdgeTypeFlag.R)
                         {
-                            Point pointsDiff = EdgeComponentBottom(workPoints1[grooveCode1]);
+                            Math.Point pointsDiff = EdgeComponentBottom(workPoints1[grooveCode1]);
                             left.op_AdditionAssignment(pointsDiff);
-                            Point pointsDiff2 = EdgeComponentBottom(workPoints1[grooveCode]);
+                            Math.Point pointsDiff2 = EdgeComponentBottom(workPoints1[grooveCode]);
                             left2.op_AdditionAssignment(pointsDiff2);
                         }
                     }
@@ -1000,36 +1000,36 @@ namespace ValleLia.Primitives
                     {
                         if (NotchType != GrooveTypeFlag.None)
                         {
-                            Point formerPointsDiff = NotchComponent(workPoints1[grooveCode1]);
+                            Math.Point formerPointsDiff = NotchComponent(workPoints1[grooveCode1]);
                             left.op_AdditionAssignment(formerPointsDiff);
-                            Point latterPointsDiff = NotchComponent(workPoints1[grooveCode]);
+                            Math.Point latterPointsDiff = NotchComponent(workPoints1[grooveCode]);
                             left2.op_AdditionAssignment(latterPointsDiff);
                         }
                     }
                     if (SkirtHeight != 0)
                     {
-                        Point component = SkirtComponent;
+                        Math.Point component = SkirtComponent;
                         left.op_AdditionAssignment(component);
-                        Point component2 = SkirtComponent;
+                        Math.Point component2 = SkirtComponent;
                         left2.op_AdditionAssignment(component2);
-                        Point component3 = SkirtComponent;
+                        Math.Point component3 = SkirtComponent;
                         right.op_AdditionAssignment(component3);
-                        Point component4 = SkirtComponent;
+                        Math.Point component4 = SkirtComponent;
                         right2.op_AdditionAssignment(component4);
                     }
                     PointF pointF = (PointF)left;
-                    PolygonMesh.Vertex polyMesh1 = result.AddVertex(pointF, true);
+                    Math.PolygonMesh.Vertex polyMesh1 = result.AddVertex(pointF, true);
                     PointF pointF2 = (PointF)left2;
-                    PolygonMesh.Vertex polyMesh2 = result.AddVertex(pointF2, true);
+                    Math.PolygonMesh.Vertex polyMesh2 = result.AddVertex(pointF2, true);
                     PointF pointF3 = (PointF)right;
-                    PolygonMesh.Vertex polyMesh3 = result.AddVertex(pointF3, true);
+                    Math.PolygonMesh.Vertex polyMesh3 = result.AddVertex(pointF3, true);
                     PointF pointF4 = (PointF)right2;
-                    PolygonMesh.Vertex polyMesh4 = result.AddVertex(pointF4, true);
+                    Math.PolygonMesh.Vertex polyMesh4 = result.AddVertex(pointF4, true);
                     // The first and last quads get border edges on their outer sides and inner
                     // sides stay smooth. This lets drawing and shading treat the strip as one
                     // continuous surface.
-                    Mesh.FaceEdgeFlags faceEdgeFlags = ((grooveCode == 0) ? BorderEdgeFlag : SmoothEdgeFlag);
-                    Mesh.FaceEdgeFlags faceEdgeFlags2 = ((grooveCode + 2 == workPoints1.Count) ? BorderEdgeFlag : SmoothEdgeFlag);
+                    Math.Mesh.FaceEdgeFlags faceEdgeFlags = ((grooveCode == 0) ? BorderEdgeFlag : SmoothEdgeFlag);
+                    Math.Mesh.FaceEdgeFlags faceEdgeFlags2 = ((grooveCode + 2 == workPoints1.Count) ? BorderEdgeFlag : SmoothEdgeFlag);
                     result.AddFace(polyMesh1, polyMesh2, polyMesh3, polyMesh4, BorderEdgeFlag, faceEdgeFlags, SmoothEdgeFlag, faceEdgeFlags2);
 
                     grooveCode = grooveCode1;
@@ -1045,14 +1045,14 @@ namespace ValleLia.Primitives
         /// 最背面へのポリゴンメッシュを作成する
         /// </summary>
         /// <returns></returns>
-        PolygonMesh CreatePolyMeshForCG()
+        Math.PolygonMesh CreatePolyMeshForCG()
         {
             // The back-face mesh is built one unit along Normal. BasePoint is moved temporarily
             // and must be restored straight after, because every derived point reads it.
-            Point addNormal = Normal * 1.0;
+            Math.Point addNormal = Normal * 1.0;
             BasePoint.op_AdditionAssignment(addNormal);
-            PolygonMesh polyMeshHighest = CreatePolyMesh();
-            Point  addNormal1 = Normal * 1.0;
+            Math.PolygonMesh polyMeshHighest = CreatePolyMesh();
+            Math.Point  addNormal1 = Normal * 1.0;
             BasePoint.op_SubtractionAssignment(addNormal1);
             // Reversing each face makes the copy face the other way, so the shading shows the back
             // side.
@@ -1068,7 +1068,7 @@ namespace ValleLia.Primitives
         /// 上面の上R（R78, 250度から140度へ回転）
         /// </summary>
         /// <returns></returns>
-        Arc GetArcTopR(Point point)
+        Math.Arc GetArcTopR(Math.Point point)
         {
             // The outer right arc of a groove is placed half the maximum width plus the side arc
             // from the groove centre, then one side radius along Vector.
@@ -1076,10 +1076,10 @@ namespace ValleLia.Primitives
             {
                 case GrooveTypeFlag.W1:
                     {
-                        Point arcXVector = Vector * W1SideRadius;
-                        Point arcCenter = point + YVector * (W1SideArc + W1MaxWidth * 0.5) + arcXVector;
+                        Math.Point arcXVector = Vector * W1SideRadius;
+                        Math.Point arcCenter = point + YVector * (W1SideArc + W1MaxWidth * 0.5) + arcXVector;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = W1SideRadius;
                         arc.StartAngle = 90;
                         arc.SweepAngle = W1Angle;
@@ -1090,10 +1090,10 @@ namespace ValleLia.Primitives
                     }
                 case GrooveTypeFlag.V3:
                     {
-                        Point arcXVector = Vector * V3SideRadius;
-                        Point arcCenter = point + (YVector * (V3Width * 0.5)) + arcXVector;
+                        Math.Point arcXVector = Vector * V3SideRadius;
+                        Math.Point arcCenter = point + (YVector * (V3Width * 0.5)) + arcXVector;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = V3SideRadius;
                         arc.StartAngle = 90;
                         arc.SweepAngle = V3Angle;
@@ -1104,14 +1104,14 @@ namespace ValleLia.Primitives
                     }
             }
 
-            return new Arc();
+            return new Math.Arc();
         }
 
         /// <summary>
         /// 上面の真ん中R（R78, 250度から140度へ回転）
         /// </summary>
         /// <returns></returns>
-        Arc GetArcTopCR(Point point)
+        Math.Arc GetArcTopCR(Math.Point point)
         {
             switch (GrooveType)
             {
@@ -1120,10 +1120,10 @@ namespace ValleLia.Primitives
                         // The centre arcs sit at groove depth minus their radius, so their far
                         // side reaches the full groove depth. For W1 this is 98 - 30 = 68.
                         double yComponent = W1Height - W1CenterRadius;
-                        Point xComponent = Vector * yComponent;
-                        Point center = point + YVector * (W1MinWidth * 0.5 - W1CenterArc) + xComponent;
+                        Math.Point xComponent = Vector * yComponent;
+                        Math.Point center = point + YVector * (W1MinWidth * 0.5 - W1CenterArc) + xComponent;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = W1CenterRadius;
                         arc.StartAngle = 270;
                         arc.SweepAngle = W1Angle;
@@ -1136,10 +1136,10 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.V3:
                     {
                         double yComponent = V3Height - V3CenterRadius;
-                        Point xComponent = Vector * yComponent;
-                        Point center = point + xComponent;
+                        Math.Point xComponent = Vector * yComponent;
+                        Math.Point center = point + xComponent;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = V3CenterRadius;
                         arc.StartAngle = 270;
                         arc.SweepAngle = V3Angle;
@@ -1149,24 +1149,24 @@ namespace ValleLia.Primitives
                         return arc;
                     }
             }
-            return new Arc();
+            return new Math.Arc();
         }
 
         /// <summary>
         /// 上面の真ん中L（R78, 50度から320度へ回転）
         /// </summary>
         /// <returns></returns>
-        Arc GetArcTopCL(Point point)
+        Math.Arc GetArcTopCL(Math.Point point)
         {
             switch (GrooveType)
             {
                 case GrooveTypeFlag.W1:
                     {
                         double yComponent = W1Height - W1CenterRadius;
-                        Point xComponent = Vector * yComponent;
-                        Point center = point - YVector * (W1MinWidth * 0.5 - W1CenterArc) + xComponent;
+                        Math.Point xComponent = Vector * yComponent;
+                        Math.Point center = point - YVector * (W1MinWidth * 0.5 - W1CenterArc) + xComponent;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = W1CenterRadius;
                         arc.StartAngle = 200;
                         arc.SweepAngle = W1Angle;
@@ -1178,10 +1178,10 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.V3:
                     {
                         double yComponent = V3Height - V3CenterRadius;
-                        Point xComponent = Vector * yComponent;
-                        Point center = point + xComponent;
+                        Math.Point xComponent = Vector * yComponent;
+                        Math.Point center = point + xComponent;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = V3CenterRadius;
                         arc.StartAngle = 200;
                         arc.SweepAngle = V3Angle;
@@ -1191,23 +1191,23 @@ namespace ValleLia.Primitives
                         return arc;
                     }
             }
-            return new Arc();
+            return new Math.Arc();
         }
 
         /// <summary>
         /// 上面の左R（R78, 290度から240度へ回転）
         /// </summary>
         /// <returns></returns>
-        Arc GetArcTopL(Point point)
+        Math.Arc GetArcTopL(Math.Point point)
         {
             switch (GrooveType)
             {
                 case GrooveTypeFlag.W1:
                     {
-                        Point arcXVector = Vector * W1SideRadius;
-                        Point arcCenter = point - YVector * (W1SideArc + W1MaxWidth * 0.5) + arcXVector;
+                        Math.Point arcXVector = Vector * W1SideRadius;
+                        Math.Point arcCenter = point - YVector * (W1SideArc + W1MaxWidth * 0.5) + arcXVector;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = W1SideRadius;
                         arc.StartAngle = 20;
                         arc.SweepAngle = W1Angle;
@@ -1218,10 +1218,10 @@ namespace ValleLia.Primitives
                     }
                 case GrooveTypeFlag.V3:
                     {
-                        Point arcXVector = Vector * V3SideRadius;
-                        Point arcCenter = point - (YVector * (V3Width * 0.5)) + arcXVector;
+                        Math.Point arcXVector = Vector * V3SideRadius;
+                        Math.Point arcCenter = point - (YVector * (V3Width * 0.5)) + arcXVector;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = V3SideRadius;
                         arc.StartAngle = 20;
                         arc.SweepAngle = V3Angle;
@@ -1232,25 +1232,25 @@ namespace ValleLia.Primitives
                     }
             }
 
-            return new Arc();
+            return new Math.Arc();
         }
 
         /// <summary>
         /// 傾斜
         /// </summary>
         /// <returns></returns>
-        Arc GetArcSlope(Point point)
+        Math.Arc GetArcSlope(Math.Point point)
         {
             // A half circle in the plane across the width, with its centre one radius along Normal
             // from the given point. The slope height at a section is read from where this circle
             // crosses that section.
             double newRadius = radius;
 
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             arc.Radius = newRadius;
             arc.StartAngle = 180;
             arc.SweepAngle = 180;
-            Point center = point + Normal * newRadius;
+            Math.Point center = point + Normal * newRadius;
             arc.Center = center;
             arc.Normal = Vector ;
             arc.Vector = YVector;
@@ -1261,15 +1261,15 @@ namespace ValleLia.Primitives
         /// 左上部の切り込みの円弧を返す
         /// </summary>
         /// <returns></returns>
-        Arc GetArcEdgeTopL()
+        Math.Arc GetArcEdgeTopL()
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
 
             // The corner cut-out arc centre is one EdgeRadius inward from the left top corner in
             // both directions, so the quarter arc ends on the two sides.
-            Point component = -YVector * EdgeRadius;
-            Point component2 = -Vector * EdgeRadius;
-            Point center = PlaneLeftTopPoint + component2 + component;
+            Math.Point component = -YVector * EdgeRadius;
+            Math.Point component2 = -Vector * EdgeRadius;
+            Math.Point center = PlaneLeftTopPoint + component2 + component;
             arc.Radius = EdgeRadius;
             arc.StartAngle = 0;
             arc.SweepAngle = 90;
@@ -1283,13 +1283,13 @@ namespace ValleLia.Primitives
         /// 左下部の切り込みの円弧を返す
         /// </summary>
         /// <returns></returns>
-        Arc GetArcEdgeBottomL()
+        Math.Arc GetArcEdgeBottomL()
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
 
-            Point component = YVector * EdgeRadius;
-            Point component2 = -Vector * EdgeRadius;
-            Point center = PlaneLeftBottomPoint + component2 + component;
+            Math.Point component = YVector * EdgeRadius;
+            Math.Point component2 = -Vector * EdgeRadius;
+            Math.Point center = PlaneLeftBottomPoint + component2 + component;
             arc.Radius = EdgeRadius;
             arc.StartAngle = 270;
             arc.SweepAngle = 90;
@@ -1303,7 +1303,7 @@ namespace ValleLia.Primitives
         /// 上面の上R（R78, 250度から140度へ回転）
         /// </summary>
         /// <returns></returns>
-        Arc GetArcTopNotchR()
+        Math.Arc GetArcTopNotchR()
         {
             switch (NotchType)
             {
@@ -1312,12 +1312,12 @@ namespace ValleLia.Primitives
                         // The notch arcs are laid out from the left corners along Vector. This is
                         // the same profile as a groove turned a quarter so it runs across the left
                         // side.
-                        Point arcYVector = -YVector * W1SideRadius;
+                        Math.Point arcYVector = -YVector * W1SideRadius;
                         double width = W1SideArc + W1MaxWidth * 0.5;
-                        Point arcXVector = Vector * width;
-                        Point arcCenter = PlaneLeftTopPoint + arcXVector + arcYVector;
+                        Math.Point arcXVector = Vector * width;
+                        Math.Point arcCenter = PlaneLeftTopPoint + arcXVector + arcYVector;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = W1SideRadius;
                         arc.StartAngle = 90;
                         arc.SweepAngle = W1Angle;
@@ -1329,12 +1329,12 @@ namespace ValleLia.Primitives
                     }
                 case GrooveTypeFlag.V3:
                     {
-                        Point arcYVector = -YVector * V3SideRadius;
+                        Math.Point arcYVector = -YVector * V3SideRadius;
                         double width = (V3Width * 0.5);
-                        Point arcXVector = Vector * width;
-                        Point arcCenter = PlaneLeftTopPoint + arcXVector + arcYVector;
+                        Math.Point arcXVector = Vector * width;
+                        Math.Point arcCenter = PlaneLeftTopPoint + arcXVector + arcYVector;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = V3SideRadius;
                         arc.StartAngle = 90;
                         arc.SweepAngle = V3Angle;
@@ -1344,25 +1344,25 @@ namespace ValleLia.Primitives
                         return arc;
                     }
             }
-            return new Arc();
+            return new Math.Arc();
         }
 
         /// <summary>
         /// 上面の真ん中R（R78, 250度から140度へ回転）
         /// </summary>
         /// <returns></returns>
-        Arc GetArcTopNotchCR()
+        Math.Arc GetArcTopNotchCR()
         {
             switch (NotchType)
             {
                 case GrooveTypeFlag.W1:
                     {
-                        Point yComponent = -YVector * (W1Height - W1CenterRadius);
+                        Math.Point yComponent = -YVector * (W1Height - W1CenterRadius);
                         double width = W1MinWidth * 0.5 - W1CenterArc;
-                        Point xComponent = Vector * width;
-                        Point center = PlaneLeftTopPoint + xComponent + yComponent;
+                        Math.Point xComponent = Vector * width;
+                        Math.Point center = PlaneLeftTopPoint + xComponent + yComponent;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius =W1CenterRadius ;
                         arc.StartAngle = 270;
                         arc.SweepAngle = W1Angle;
@@ -1374,10 +1374,10 @@ namespace ValleLia.Primitives
                     }
                 case GrooveTypeFlag.V3:
                     {
-                        Point yComponent = -YVector * (V3Height - V3CenterRadius);
-                        Point center = PlaneLeftTopPoint + yComponent;
+                        Math.Point yComponent = -YVector * (V3Height - V3CenterRadius);
+                        Math.Point center = PlaneLeftTopPoint + yComponent;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = V3CenterRadius;
                         arc.StartAngle = 270;
                         arc.SweepAngle = V3Angle;
@@ -1387,25 +1387,25 @@ namespace ValleLia.Primitives
                         return arc;
                     }
             }
-            return new Arc();
+            return new Math.Arc();
         }
 
         /// <summary>
         /// 上面の左R（R78, 50度から320度へ回転）
         /// </summary>
         /// <returns></returns>
-        Arc GetArcBottomNotchL()
+        Math.Arc GetArcBottomNotchL()
         {
             switch (NotchType)
             {
                 case GrooveTypeFlag.W1:
                     {
-                        Point arcYVector = -YVector * W1SideRadius;
+                        Math.Point arcYVector = -YVector * W1SideRadius;
                         double yComponent = W1SideArc + W1MaxWidth * 0.5;
-                        Point xComponent = Vector * yComponent;
-                        Point arcCenter = PlaneLeftBottomPoint + xComponent - arcYVector;
+                        Math.Point xComponent = Vector * yComponent;
+                        Math.Point arcCenter = PlaneLeftBottomPoint + xComponent - arcYVector;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = W1SideRadius;
                         arc.StartAngle = 200;
                         arc.SweepAngle = W1Angle;
@@ -1417,12 +1417,12 @@ namespace ValleLia.Primitives
                     }
                 case GrooveTypeFlag.V3:
                     {
-                        Point arcYVector = -YVector * V3SideRadius;
+                        Math.Point arcYVector = -YVector * V3SideRadius;
                         double yComponent = V3Width * 0.5;
-                        Point xComponent = Vector * yComponent;
-                        Point arcCenter = PlaneLeftBottomPoint + xComponent - arcYVector;
+                        Math.Point xComponent = Vector * yComponent;
+                        Math.Point arcCenter = PlaneLeftBottomPoint + xComponent - arcYVector;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = V3SideRadius;
                         arc.StartAngle = 200;
                         arc.SweepAngle = V3Angle;
@@ -1433,25 +1433,25 @@ namespace ValleLia.Primitives
                     }
             }
 
-            return new Arc();
+            return new Math.Arc();
         }
 
         /// <summary>
         /// 上面の真ん中R（R78, 50度から320度へ回転）
         /// </summary>
         /// <returns></returns>
-        Arc GetArcBottomNotchCL()
+        Math.Arc GetArcBottomNotchCL()
         {
             switch (NotchType)
             {
                 case GrooveTypeFlag.W1:
                     {
-                        Point yComponent = -YVector * (W1Height - W1CenterRadius);
+                        Math.Point yComponent = -YVector * (W1Height - W1CenterRadius);
                         double width = W1MinWidth * 0.5 - W1CenterArc;
-                        Point xComponent = Vector * width;
-                        Point center = PlaneLeftBottomPoint + xComponent - yComponent;
+                        Math.Point xComponent = Vector * width;
+                        Math.Point center = PlaneLeftBottomPoint + xComponent - yComponent;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = W1CenterRadius;
                         arc.StartAngle = 20;
                         arc.SweepAngle = W1Angle;
@@ -1463,10 +1463,10 @@ namespace ValleLia.Primitives
                     }
                 case GrooveTypeFlag.V3:
                     {
-                        Point yComponent = -YVector * (V3Height - V3CenterRadius);
-                        Point center = PlaneLeftBottomPoint - yComponent;
+                        Math.Point yComponent = -YVector * (V3Height - V3CenterRadius);
+                        Math.Point center = PlaneLeftBottomPoint - yComponent;
 
-                        Arc arc = new Arc();
+                        Math.Arc arc = new Math.Arc();
                         arc.Radius = V3CenterRadius;
                         arc.StartAngle = 20;
                         arc.SweepAngle = V3Angle;
@@ -1476,7 +1476,7 @@ namespace ValleLia.Primitives
                         return arc;
                     }
             }
-            return new Arc();
+            return new Math.Arc();
         }
 
         /// <summary>
@@ -1484,11 +1484,11 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        Point GrooveComponentTop(Point point)
+        Math.Point GrooveComponentTop(Math.Point point)
         {
             // Returns how far a section is displaced along Vector by the groove it falls in. A
             // zero vector means the section lies outside every groove.
-            Point result = new Point();
+            Math.Point result = new Math.Point();
             // The W1 values are the defaults and V3 overrides them. Any other type also measures
             // with W1, but GetGroovePoints then yields no centres.
             double groveWidth= W1MaxWidth + W1SideArc * 2; // W1 の場合
@@ -1519,20 +1519,20 @@ namespace ValleLia.Primitives
 
                 if (grooveCode != -1)
                 {
-                    Point pointTop = grooveCenter[grooveCode];
-                    Arc arcTopL = GetArcTopR(pointTop);
-                    Arc arcTopR = GetArcTopCR(pointTop);
-                    Arc arcBottomR = GetArcTopL(pointTop);
-                    Arc arcBottomL = GetArcTopCL(pointTop);
+                    Math.Point pointTop = grooveCenter[grooveCode];
+                    Math.Arc arcTopL = GetArcTopR(pointTop);
+                    Math.Arc arcTopR = GetArcTopCR(pointTop);
+                    Math.Arc arcBottomR = GetArcTopL(pointTop);
+                    Math.Arc arcBottomL = GetArcTopCL(pointTop);
 
 
                     Plane plane = new Plane();
                     plane.Point = point;
                     plane.Normal = YVector;
 
-                    Point p1 = PlaneLeftTopPoint;
-                    Point p2 = PlaneRightTopPoint;
-                    Line line = new Line(p2, p1);
+                    Math.Point p1 = PlaneLeftTopPoint;
+                    Math.Point p2 = PlaneRightTopPoint;
+                    Math.Line line = new Math.Line(p2, p1);
 
                     // The ranges below step across the groove profile by distance from the top
                     // line. Each range either intersects an arc with the section plane or
@@ -1619,11 +1619,11 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        Point SlopeComponentCenter(Point point)
+        Math.Point SlopeComponentCenter(Math.Point point)
         {
             // Returns the lift along Normal from the slope at a section. Zero height and zero
             // radius mean a flat element.
-            Point result = new Point();
+            Math.Point result = new Math.Point();
             if (height == 0 && radius == 0)
             {
                 return result;
@@ -1638,7 +1638,7 @@ namespace ValleLia.Primitives
                 plane.Point = point;
                 plane.Normal = YVector;
 
-                Arc arc = GetArcSlope(BasePoint);
+                Math.Arc arc = GetArcSlope(BasePoint);
                 crossPoints = arc.GetCrossPoint(plane);
                 if (0 < crossPoints.Count)
                 {
@@ -1662,9 +1662,9 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        Point SlopeComponentLeft(Point point)
+        Math.Point SlopeComponentLeft(Math.Point point)
         {
-            Point result = new Point();
+            Math.Point result = new Math.Point();
             if (height == 0 && radius == 0)
             {
                 return result;
@@ -1679,8 +1679,8 @@ namespace ValleLia.Primitives
                 plane.Point = point;
                 plane.Normal = YVector;
 
-                Point centerPoint = PlaneLeftPoint;
-                Arc arc = GetArcSlope(centerPoint);
+                Math.Point centerPoint = PlaneLeftPoint;
+                Math.Arc arc = GetArcSlope(centerPoint);
                 crossPoints = arc.GetCrossPoint(plane);
                 if (0 < crossPoints.Count)
                 {
@@ -1691,7 +1691,7 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Point centerPoint = PlaneLeftPoint;
+                Math.Point centerPoint = PlaneLeftPoint;
                 double distance = centerPoint.Distance(point);
                 result = Normal * ((distance / (width * 0.5)) * height);
             }
@@ -1703,9 +1703,9 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        Point SlopeComponentRight(Point point)
+        Math.Point SlopeComponentRight(Math.Point point)
         {
-            Point result = new Point();
+            Math.Point result = new Math.Point();
             if (height == 0 && radius == 0)
             {
                 return result;
@@ -1720,8 +1720,8 @@ namespace ValleLia.Primitives
                 plane.Point = point;
                 plane.Normal = YVector;
 
-                Point centerPoint = BasePoint;
-                Arc arc = GetArcSlope(centerPoint);
+                Math.Point centerPoint = BasePoint;
+                Math.Arc arc = GetArcSlope(centerPoint);
                 crossPoints = arc.GetCrossPoint(plane);
                 if (0 < crossPoints.Count)
                 {
@@ -1732,7 +1732,7 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Point centerPoint = BasePoint;
+                Math.Point centerPoint = BasePoint;
                 double distance = centerPoint.Distance(point);
                 result = Normal * ((distance / (width * 0.5)) * height);
             }
@@ -1744,28 +1744,28 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        Point EdgeComponentTop(Point  point)
+        Math.Point EdgeComponentTop(Math.Point  point)
         {
             // Returns the corner cut-out depth along Vector for a section. The cut only applies
             // within EdgeRadius of the top line.
-            Point result = new Point();
+            Math.Point result = new Math.Point();
             PointArray crossPoints;
 
-            Point a = PlaneLeftTopPoint;
-            Point a2 = PlaneTopPoint;
-            Line line = new Line(a, a2);
+            Math.Point a = PlaneLeftTopPoint;
+            Math.Point a2 = PlaneTopPoint;
+            Math.Line line = new Math.Line(a, a2);
 
             Plane plane = new Plane();
             plane.Point = point;
             plane.Normal = YVector;
 
-            Arc arc = GetArcEdgeTopL();
+            Math.Arc arc = GetArcEdgeTopL();
 
             if (EdgeType == EdgeTypeFlag.R || EdgeType == EdgeTypeFlag.BottomEdge)
             {
                 // The corner point itself can miss the arc intersection, so it takes the full
                 // radius directly.
-                Point movePoints = PlaneLeftTopPoint;
+                Math.Point movePoints = PlaneLeftTopPoint;
                 if (movePoints.IsNear(point))
                 {
                     result = Vector * EdgeRadius;
@@ -1791,23 +1791,23 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        Point EdgeComponentBottom(Point point)
+        Math.Point EdgeComponentBottom(Math.Point point)
         {
-            Point result = new Point();
+            Math.Point result = new Math.Point();
             PointArray crossPoints;
 
-            Point a = PlaneLeftBottomPoint;
-            Point a2 = PlaneBottomPoint;
-            Line line = new Line(a, a2);
+            Math.Point a = PlaneLeftBottomPoint;
+            Math.Point a2 = PlaneBottomPoint;
+            Math.Line line = new Math.Line(a, a2);
 
             Plane plane = new Plane();
             plane.Point = point;
             plane.Normal = YVector;
 
-            Arc arc = GetArcEdgeBottomL();
+            Math.Arc arc = GetArcEdgeBottomL();
             if (EdgeType == EdgeTypeFlag.R || EdgeType == EdgeTypeFlag.TopEdge)
             {
-                Point movePoints = PlaneLeftBottomPoint;
+                Math.Point movePoints = PlaneLeftBottomPoint;
                 if (movePoints.IsNear(point))
                 {
                     result = Vector * EdgeRadius;
@@ -1830,34 +1830,34 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        Point NotchComponent(Point point)
+        Math.Point NotchComponent(Math.Point point)
         {
             // Returns the notch step depth for a section. The top and bottom notch profiles are
             // checked independently, and the bottom one is evaluated last.
-            Point result = new Point();
+            Math.Point result = new Math.Point();
 
             Plane plane = new Plane();
             plane.Point = point;
             plane.Normal = YVector;
 
-            Point p1 = PlaneLeftTopPoint;
-            Point p2 = PlaneRightTopPoint;
-            Line lineTop = new Line(p2, p1);
+            Math.Point p1 = PlaneLeftTopPoint;
+            Math.Point p2 = PlaneRightTopPoint;
+            Math.Line lineTop = new Math.Line(p2, p1);
 
-            Point p3 = PlaneLeftBottomPoint;
-            Point p4 = PlaneRightBottomPoint;
-            Line lineBottom = new Line(p4, p3);
+            Math.Point p3 = PlaneLeftBottomPoint;
+            Math.Point p4 = PlaneRightBottomPoint;
+            Math.Line lineBottom = new Math.Line(p4, p3);
 
-            Arc arcTopR = GetArcTopNotchR();
-            Arc arcTopCR = GetArcTopNotchCR();
-            Arc arcBottomL = GetArcBottomNotchL();
-            Arc arcBottomCL = GetArcBottomNotchCL();
+            Math.Arc arcTopR = GetArcTopNotchR();
+            Math.Arc arcTopCR = GetArcTopNotchCR();
+            Math.Arc arcBottomL = GetArcBottomNotchL();
+            Math.Arc arcBottomCL = GetArcBottomNotchCL();
 
             bool isCorner = false;
 
             if (EdgeType == EdgeTypeFlag.R || EdgeType == EdgeTypeFlag.BottomEdge)
             {
-                Point movePoints = PlaneLeftTopPoint;
+                Math.Point movePoints = PlaneLeftTopPoint;
                 if (movePoints.IsNear(point))
                 {
                     // A corner under a cut-out takes half the notch width directly instead of
@@ -1870,7 +1870,7 @@ namespace ValleLia.Primitives
 
             if (!isCorner && (EdgeType == EdgeTypeFlag.R || EdgeType == EdgeTypeFlag.TopEdge))
             {
-                Point movePoints = PlaneLeftBottomPoint;
+                Math.Point movePoints = PlaneLeftBottomPoint;
                 if (movePoints.IsNear(point))
                 {
                     double z = NotchGrooveWidth * 0.5;
@@ -1953,20 +1953,20 @@ namespace ValleLia.Primitives
             // intersected with the line along Normal.
             if (height != 0)
             {
-                Point midpointBottom = BasePoint + SkirtComponent;
-                Point midpointTop = midpointBottom + YVector * (width * 0.5) + Normal * height;
-                Line line = new Line(midpointBottom, midpointTop);
-                Point midpoint = line.Middle;
-                Point p = midpoint + Vector - midpoint;
+                Math.Point midpointBottom = BasePoint + SkirtComponent;
+                Math.Point midpointTop = midpointBottom + YVector * (width * 0.5) + Normal * height;
+                Math.Line line = new Math.Line(midpointBottom, midpointTop);
+                Math.Point midpoint = line.Middle;
+                Math.Point p = midpoint + Vector - midpoint;
                 // The cross product gives the bisector direction perpendicular to the chord within
                 // the profile plane.
-                Point diffPoints1 = Point.Cross(midpointBottom - midpointTop, p);
-                Point p2 = midpoint + diffPoints1;
-                Line line2 = new Line(midpoint, p2);
-                Point p3 = Normal * height;
-                Point p4 = midpointBottom + p3;
-                Line line3 = new Line(midpointBottom, p4);
-                Line result = default(Line);
+                Math.Point diffPoints1 = Math.Point.Cross(midpointBottom - midpointTop, p);
+                Math.Point p2 = midpoint + diffPoints1;
+                Math.Line line2 = new Math.Line(midpoint, p2);
+                Math.Point p3 = Normal * height;
+                Math.Point p4 = midpointBottom + p3;
+                Math.Line line3 = new Math.Line(midpointBottom, p4);
+                Math.Line result = default(Math.Line);
                 if (line2.GetCrossPoint(line3, ref result))
                 {
                     radius = result.S.Distance(midpointBottom);
@@ -1993,8 +1993,8 @@ namespace ValleLia.Primitives
             {
                 // TopPoint includes the slope arc and the skirt, so the skirt height is subtracted
                 // to leave only the arch rise.
-                Point point = TopPoint;
-                Point pointLeft = PlaneTopPoint;
+                Math.Point point = TopPoint;
+                Math.Point pointLeft = PlaneTopPoint;
                 double restHeight = SkirtHeight;
                 height = pointLeft.Distance(point)- restHeight;
             }
@@ -2119,11 +2119,11 @@ namespace ValleLia.Primitives
 
             for (int grooveCode = 0; grooveCode < GrooveWidths.Count; grooveCode++)
             {
-                Point component = -Vector * VectorWidth;
-                Point hightComponent = YVector * (GrooveWidths[grooveCode] * assumedWidth);
+                Math.Point component = -Vector * VectorWidth;
+                Math.Point hightComponent = YVector * (GrooveWidths[grooveCode] * assumedWidth);
                 // A ratio of 0 is at the top point and 1 at the bottom, measured along the left
                 // side.
-                Point point = PlaneTopPoint - hightComponent + component;
+                Math.Point point = PlaneTopPoint - hightComponent + component;
 
                 points.Add(point);
             }
@@ -2328,9 +2328,9 @@ namespace ValleLia.Primitives
         /// <param name="drawingSurface">描画対象</param>
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
         {
-            Mesh mesh;
+            Math.Mesh mesh;
             {
-                PolygonMesh polyMesh = CreatePolyMesh();
+                Math.PolygonMesh polyMesh = CreatePolyMesh();
                 mesh = polyMesh.CreateMesh();
 
                 if (drawingSurface != null)
@@ -2358,13 +2358,13 @@ namespace ValleLia.Primitives
                         if (mesh.Faces.Count < polyMesh.FaceCount)
                         {
                             PointArray hide = new PointArray();
-                            PolygonMesh.Face face = polyMesh.Faces[polyMesh.FaceCount - 1];
+                            Math.PolygonMesh.Face face = polyMesh.Faces[polyMesh.FaceCount - 1];
                             for (int j = 0; j < 4; j++)
                             {
-                                PolygonMesh.Vertex vertex = face.Vertexs[j];
+                                Math.PolygonMesh.Vertex vertex = face.Vertexs[j];
                                 if (vertex != null)
                                 {
-                                    Point point = new Point(vertex.Point.X, vertex.Point.Y, vertex.Point.Z);
+                                    Math.Point point = new Math.Point(vertex.Point.X, vertex.Point.Y, vertex.Point.Z);
                                     bool found = false;
                                     for (int m = 0; m < hide.Count; m++)
                                     {
@@ -2411,10 +2411,10 @@ namespace ValleLia.Primitives
                         {
                             // Each groove centre is added as a zero-length line. The hidden-line
                             // pass then has a mark at every groove.
-                            Point component = -Vector * VectorWidth;
+                            Math.Point component = -Vector * VectorWidth;
                             double baseWidth = width;
-                            Point hightComponent = YVector * (GrooveWidths[notch] * baseWidth);
-                            Point point = PlaneTopPoint - hightComponent + component;
+                            Math.Point hightComponent = YVector * (GrooveWidths[notch] * baseWidth);
+                            Math.Point point = PlaneTopPoint - hightComponent + component;
                             //ドローイング情報を加工
                             if (drawingSurface != null)
                             {
@@ -2422,7 +2422,7 @@ namespace ValleLia.Primitives
                                 point.op_MultiplicationAssignment(drawingSurface.TransformScale);
                             }
                             GdiItem gdiItem2 = gdiItem;
-                            Point p = point;
+                            Math.Point p = point;
                             gdiItem2.AddLine(p, p);
                         }
                         while (++notch < GrooveWidths.Count);
@@ -2430,8 +2430,8 @@ namespace ValleLia.Primitives
                     //補強線を表示する
                     if (Offset1 != 0)
                     {
-                        Point left = LeftBottomPoint;
-                        Point right = RightBottomPoint;
+                        Math.Point left = LeftBottomPoint;
+                        Math.Point right = RightBottomPoint;
                         if (drawingSurface != null)
                         {
                             left.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
@@ -2443,8 +2443,8 @@ namespace ValleLia.Primitives
                     }
                     if (Offset2 != 0)
                     {
-                        Point left = LeftTopPoint;
-                        Point right = RightTopPoint;
+                        Math.Point left = LeftTopPoint;
+                        Math.Point right = RightTopPoint;
                         if (drawingSurface != null)
                         {
                             left.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
@@ -2503,8 +2503,8 @@ namespace ValleLia.Primitives
         public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
         {
             //mesh
-            PolygonMesh polyMesh = CreatePolyMesh();
-            Mesh mesh = polyMesh.CreateMesh();
+            Math.PolygonMesh polyMesh = CreatePolyMesh();
+            Math.Mesh mesh = polyMesh.CreateMesh();
 
             if (drawingSurface != null)
             {
@@ -2544,14 +2544,14 @@ namespace ValleLia.Primitives
                 if (!HL_NoneGapHideMesh && 0f < hiddenEntity.Gap)
                 {
                     PointF[] vertexs = new PointF[4];
-                    Mesh diffChange = new Mesh();
+                    Math.Mesh diffChange = new Math.Mesh();
                     int count = mesh.Faces.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        Mesh.Face tempFace = mesh.Faces[i];
+                        Math.Mesh.Face tempFace = mesh.Faces[i];
                         for (int index = 0; index < 4; index++)
                         {
-                            Mesh.Vertex[] points = tempFace.Vertexs;
+                            Math.Mesh.Vertex[] points = tempFace.Vertexs;
 
                             // The modulo closes each quad by pairing vertex 3 with vertex 0.
                             if (Line.GetGapRange(points[index].Point, points[(index + 1) % 4].Point, hiddenEntity.Gap, vertexs))
@@ -2592,8 +2592,8 @@ namespace ValleLia.Primitives
             if (!NoneShowPart && !HideShowPart)
             {
                 //mesh
-                PolygonMesh polyMesh = CreatePolyMesh();
-                PolygonMesh polyMeshBack = CreatePolyMeshForCG();//背面に表示するポリゴンメッシュ
+                Math.PolygonMesh polyMesh = CreatePolyMesh();
+                Math.PolygonMesh polyMeshBack = CreatePolyMeshForCG();//背面に表示するポリゴンメッシュ
                 polyMesh.Add(polyMeshBack.CreateMesh());
 
                 // Faces meeting at more than 45 degrees get separate vertices, and gentler ones
@@ -2606,7 +2606,7 @@ namespace ValleLia.Primitives
                 Dictionary<int, List<IndexAndNormalForShading>> dictionary = new Dictionary<int, List<IndexAndNormalForShading>>();
                 List<int> facesVertexIndex = new List<int>(4);
                 List<bool> sharpEdges = new List<bool>(4);
-                foreach (PolygonMesh.Face face in polyMesh.Faces)
+                foreach (Math.PolygonMesh.Face face in polyMesh.Faces)
                 {
                     facesVertexIndex.Clear();
                     sharpEdges.Clear();
@@ -2621,14 +2621,14 @@ namespace ValleLia.Primitives
                         {
                             nextIndex = edgeIndex + 1;
                         }
-                        PolygonMesh.Vertex[] vertexs = face.Vertexs;
-                        PolygonMesh.Vertex vertex = vertexs[edgeIndex];
+                        Math.PolygonMesh.Vertex[] vertexs = face.Vertexs;
+                        Math.PolygonMesh.Vertex vertex = vertexs[edgeIndex];
                         // Null and repeated vertices are skipped, so a quad collapsed to a
                         // triangle is emitted as one.
                         if (vertex != null && vertex != vertexs[nextIndex])
                         {
                             facesVertexIndex.Add(vertex.Index);
-                            Mesh.FaceEdgeFlags faceEdgeFlags = face.Flags[edgeIndex];
+                            Math.Mesh.FaceEdgeFlags faceEdgeFlags = face.Flags[edgeIndex];
                             sharpEdges.Add(faceEdgeFlags == SolidEdgeFlag || faceEdgeFlags == BorderEdgeFlag);
                         }
                     }
@@ -2655,8 +2655,8 @@ namespace ValleLia.Primitives
                             // crisp normal.
                             if (sharpEdges[facesIndex] && sharpEdges[prevIndex])
                             {
-                                Point normal2 = Point.Empty;
-                                Point position2 = polyMesh.Vertexs[facesVertexIndex[facesIndex]].Point;
+                                Math.Point normal2 = Math.Point.Empty;
+                                Math.Point position2 = polyMesh.Vertexs[facesVertexIndex[facesIndex]].Point;
                                 result.AddVertex(position2, normal2);
                                 facesVertexIndex[facesIndex] = result.VertexCount - 1;
                                 continue;
@@ -2677,13 +2677,13 @@ namespace ValleLia.Primitives
                             }
                             if (vertexIndex < 0)
                             {
-                                Point normal3 = Point.Empty;
-                                Point position3 = polyMesh.Vertexs[facesVertexIndex[facesIndex]].Point;
+                                Math.Point normal3 = Math.Point.Empty;
+                                Math.Point position3 = polyMesh.Vertexs[facesVertexIndex[facesIndex]].Point;
                                 result.AddVertex(position3, normal3);
                                 vertexIndex = result.VertexCount - 1;
                                 IndexAndNormalForShading newItem = new IndexAndNormalForShading();
                                 newItem.Index = vertexIndex;
-                                Point p = faceNormal;
+                                Math.Point p = faceNormal;
                                 newItem.Normal = p;
                                 value.Add(newItem);
                             }
@@ -2711,10 +2711,10 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="divideSetting"></param>
         /// <returns></returns>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
-            PolygonMesh polyMesh = CreatePolyMesh();
-            Mesh mesh = polyMesh.CreateMesh();
+            Math.PolygonMesh polyMesh = CreatePolyMesh();
+            Math.Mesh mesh = polyMesh.CreateMesh();
             GC.KeepAlive(this);
             return mesh;
         }
@@ -2734,9 +2734,9 @@ namespace ValleLia.Primitives
             dest.Scale(drawingSurface.TransformScale);
             dest.Move(drawingSurface.TransformOffset);
             Box boundingBox = dest.GetBoundingBox();
-            Rectangle.ContainsRes contains = explode2DSettings.Range.Contains3D(boundingBox);
+            Math.Rectangle.ContainsRes contains = explode2DSettings.Range.Contains3D(boundingBox);
             var polyMesh = CreatePolyMesh();
-            Mesh mesh = polyMesh.CreateMesh();
+            Math.Mesh mesh = polyMesh.CreateMesh();
             if (drawingSurface != null)
             {
                 mesh.Rotate(drawingSurface.TransformMatrix);
@@ -2767,7 +2767,7 @@ namespace ValleLia.Primitives
                             {
                                 do
                                 {
-                                    Point p = item[i];
+                                    Math.Point p = item[i];
                                     polyline.Points.Add(p);
                                 }
                                 while (++i < item.Count);
@@ -2804,16 +2804,16 @@ namespace ValleLia.Primitives
             searchPoints.AddPrimitivePoint(BasePoint, drawingSurface);
 
             {
-                Point tanKBottomRightTop = RightTopPoint;
+                Math.Point tanKBottomRightTop = RightTopPoint;
                 searchPoints.AddPrimitivePoint(tanKBottomRightTop, drawingSurface);
 
-                Point tanKBottomLeftTop = LeftTopPoint;
+                Math.Point tanKBottomLeftTop = LeftTopPoint;
                 searchPoints.AddPrimitivePoint(tanKBottomLeftTop, drawingSurface);
 
-                Point tanKBottomLeftBottom = LeftBottomPoint;
+                Math.Point tanKBottomLeftBottom = LeftBottomPoint;
                 searchPoints.AddPrimitivePoint(tanKBottomLeftBottom, drawingSurface);
 
-                Point tanKBottomRightBottom = RightBottomPoint;
+                Math.Point tanKBottomRightBottom = RightBottomPoint;
                 searchPoints.AddPrimitivePoint(tanKBottomRightBottom, drawingSurface);
 
                 searchPoints.AddPrimitiveLine(LeftTopPoint, RightTopPoint, drawingSurface);
@@ -2826,25 +2826,25 @@ namespace ValleLia.Primitives
                 // GetGroovePoints.
                 for (int i = 0; i < GrooveWidths.Count; i++)
                 {
-                    Point diffY = -Vector * VectorWidth;
-                    Point grooveWidthY = YVector * (GrooveWidths[i] * width);
-                    Point grooveTopPoint = PlaneTopPoint - grooveWidthY + diffY;
+                    Math.Point diffY = -Vector * VectorWidth;
+                    Math.Point grooveWidthY = YVector * (GrooveWidths[i] * width);
+                    Math.Point grooveTopPoint = PlaneTopPoint - grooveWidthY + diffY;
 
                     searchPoints.AddPrimitivePoint(grooveTopPoint, drawingSurface);
                 }
             }
             if ( Offset1 != 0 )
             {
-                Point offsetLBP = OffsetLeftBottomPoint;
+                Math.Point offsetLBP = OffsetLeftBottomPoint;
                 searchPoints.AddPrimitivePoint(offsetLBP, drawingSurface);
-                Point offsetRBP = OffsetRightBottomPoint;
+                Math.Point offsetRBP = OffsetRightBottomPoint;
                 searchPoints.AddPrimitivePoint(offsetRBP, drawingSurface);
             }
             if(Offset2 != 0 )
             {
-                Point offsetLTP = OffsetLeftTopPoint;
+                Math.Point offsetLTP = OffsetLeftTopPoint;
                 searchPoints.AddPrimitivePoint(offsetLTP, drawingSurface);
-                Point offsetRTP = OffsetRightTopPoint;
+                Math.Point offsetRTP = OffsetRightTopPoint;
                 searchPoints.AddPrimitivePoint(offsetRTP, drawingSurface);
             }
             GC.KeepAlive(this);
@@ -2853,7 +2853,7 @@ namespace ValleLia.Primitives
         /// 移動させる
         /// </summary>
         /// <param name="vector">移動ベクトル</param>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             BasePoint.op_AdditionAssignment(vector);
             GC.KeepAlive(this);
@@ -2963,7 +2963,7 @@ namespace ValleLia.Primitives
         /// <param name="z">Z成分</param>
         public override void Reverse(bool x, bool y, bool z)
         {
-            var angle = Vector.AngleXY(Point.XVector);
+            var angle = Vector.AngleXY(Math.Point.XVector);
             BasePoint.Reverse(x, y, z);
             // When Vector is closer to Y, a Y mirror flips it; otherwise an X mirror does. Top and
             // bottom cut-outs swap to stay on the same physical side.
@@ -3019,13 +3019,13 @@ namespace ValleLia.Primitives
             result.Center = BasePoint;
             result.Normal = Normal;
             result.Vector = Vector;
-            Point p = RightTopPoint;
+            Math.Point p = RightTopPoint;
             result.ExpandArea(p);
-            Point point = RightBottomPoint;
+            Math.Point point = RightBottomPoint;
             result.ExpandArea(point);
-            Point point2 = LeftTopPoint;
+            Math.Point point2 = LeftTopPoint;
             result.ExpandArea(point2);
-            Point point3 = LeftBottomPoint;
+            Math.Point point3 = LeftBottomPoint;
             result.ExpandArea(point3);
             GC.KeepAlive(this);
             return result;
@@ -3149,7 +3149,7 @@ namespace ValleLia.Primitives
         /// <param name="axis"></param>
         /// <param name="targetName"></param>
         /// <param name="parameter"></param>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
         /// <summary>
@@ -3268,7 +3268,7 @@ namespace ValleLia.Primitives
         /// BasePointを取得する
         /// </summary>
         /// <returns></returns>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return BasePoint;
         }
@@ -3296,13 +3296,13 @@ namespace ValleLia.Primitives
                     return false;
                 }
                 //回転（法線ＶＥＣＴＯＲ）
-                if (!Point.IsParallel(Normal, destination.Normal, epsilonAngle))
+                if (!Math.Point.IsParallel(Normal, destination.Normal, epsilonAngle))
                 {
                     GC.KeepAlive(this);
                     return false;
                 }
                 //回転（横向きＶＥＣＴＯＲ）
-                if (!Point.IsParallel(Vector, destination.Vector, epsilonAngle))
+                if (!Math.Point.IsParallel(Vector, destination.Vector, epsilonAngle))
                 {
                     GC.KeepAlive(this);
                     return false;

@@ -12,9 +12,9 @@ namespace ValleLia.Primitives
     [Serializable]
     public class TankBottomRib : Primitive
     {
-        public Point BasePoint;
-        public Point Normal;
-        public Point Vector;
+        public Math.Point BasePoint;
+        public Math.Point Normal;
+        public Math.Point Vector;
         public short PenColor;
         public short PenWidth;
         public short PenPattern;
@@ -36,7 +36,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Y方向のベクトル
         /// </summary>
-        public Point YVector => Point.Cross(Normal, Vector);
+        public Math.Point YVector => Math.Point.Cross(Normal, Vector);
 
         /// <summary>
         /// 横
@@ -111,14 +111,14 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 中心上部
         /// </summary>
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
-                Point vecFront = Vector * (Thickness * 0.5);
-                Point vecTop = Normal * (Height2 * 0.5);
-                Point vecLeft = YVector * (width * 0.5);
-                Point centerPointOfUpper = BasePoint + vecFront + vecTop + vecLeft;
+                Math.Point vecFront = Vector * (Thickness * 0.5);
+                Math.Point vecTop = Normal * (Height2 * 0.5);
+                Math.Point vecLeft = YVector * (width * 0.5);
+                Math.Point centerPointOfUpper = BasePoint + vecFront + vecTop + vecLeft;
 
                 GC.KeepAlive(this);
                 return centerPointOfUpper;
@@ -128,14 +128,14 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 中心下部
         /// </summary>
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get
             {
-                Point vecFront = -Vector * (Thickness * 0.5);
-                Point vecTop = Normal * (Height2 * 0.5);
-                Point vecLeft = YVector * (width * 0.5);
-                Point centerPointOfLower = BasePoint + vecFront + vecTop + vecLeft;
+                Math.Point vecFront = -Vector * (Thickness * 0.5);
+                Math.Point vecTop = Normal * (Height2 * 0.5);
+                Math.Point vecLeft = YVector * (width * 0.5);
+                Math.Point centerPointOfLower = BasePoint + vecFront + vecTop + vecLeft;
 
                 GC.KeepAlive(this);
                 return centerPointOfLower;
@@ -145,14 +145,14 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 上部右の上部の点
         /// </summary>
-        public Point RightTopPointOfUpper
+        public Math.Point RightTopPointOfUpper
         {
             get
             {
-                Point vecFront = Vector * (Thickness * 0.5);
-                Point vecTop = Normal * Height;
-                Point vecLeft = YVector * width;
-                Point pointOfRight = BasePoint + vecFront + vecTop + vecLeft;
+                Math.Point vecFront = Vector * (Thickness * 0.5);
+                Math.Point vecTop = Normal * Height;
+                Math.Point vecLeft = YVector * width;
+                Math.Point pointOfRight = BasePoint + vecFront + vecTop + vecLeft;
 
                 GC.KeepAlive(this);
                 return pointOfRight;
@@ -162,14 +162,14 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 下部右の上部の点
         /// </summary>
-        public Point RightTopPointOfLower
+        public Math.Point RightTopPointOfLower
         {
             get
             {
-                Point vecFront = -Vector * (Thickness * 0.5);
-                Point vecTop = Normal * Height;
-                Point vecLeft = YVector * width;
-                Point pointOfRight = BasePoint + vecFront + vecTop + vecLeft;
+                Math.Point vecFront = -Vector * (Thickness * 0.5);
+                Math.Point vecTop = Normal * Height;
+                Math.Point vecLeft = YVector * width;
+                Math.Point pointOfRight = BasePoint + vecFront + vecTop + vecLeft;
 
                 GC.KeepAlive(this);
                 return pointOfRight;
@@ -179,13 +179,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 上部左の上部の点
         /// </summary>
-        public Point LeftTopPointOfUpper
+        public Math.Point LeftTopPointOfUpper
         {
             get
             {
-                Point vecFront = Vector * (Thickness * 0.5);
-                Point vecTop = Normal * Height2;
-                Point pointOfLeft = BasePoint + vecFront + vecTop;
+                Math.Point vecFront = Vector * (Thickness * 0.5);
+                Math.Point vecTop = Normal * Height2;
+                Math.Point pointOfLeft = BasePoint + vecFront + vecTop;
                 GC.KeepAlive(this);
                 return pointOfLeft;
             }
@@ -194,13 +194,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 下部左の上部の点
         /// </summary>
-        public Point LeftTopPointOfLower
+        public Math.Point LeftTopPointOfLower
         {
             get
             {
-                Point vecFront = -Vector * (Thickness * 0.5);
-                Point vecTop = Normal * Height2;
-                Point pointOfLeft = BasePoint + vecFront + vecTop;
+                Math.Point vecFront = -Vector * (Thickness * 0.5);
+                Math.Point vecTop = Normal * Height2;
+                Math.Point pointOfLeft = BasePoint + vecFront + vecTop;
 
                 GC.KeepAlive(this);
                 return pointOfLeft;
@@ -210,13 +210,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 上部右の下部の点
         /// </summary>
-        public Point RightBottomPointOfUpper
+        public Math.Point RightBottomPointOfUpper
         {
             get
             {
-                Point vecFront = Vector * (Thickness * 0.5);
-                Point vecLeft = YVector * width;
-                Point pointOfRight = BasePoint + vecFront + vecLeft;
+                Math.Point vecFront = Vector * (Thickness * 0.5);
+                Math.Point vecLeft = YVector * width;
+                Math.Point pointOfRight = BasePoint + vecFront + vecLeft;
 
                 GC.KeepAlive(this);
                 return pointOfRight;
@@ -226,13 +226,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 下部右の下部の点
         /// </summary>
-        public Point RightBottomPointOfLower
+        public Math.Point RightBottomPointOfLower
         {
             get
             {
-                Point vecFront = -Vector * (Thickness * 0.5);
-                Point vecLeft = YVector * width;
-                Point pointOfRight = BasePoint + vecFront + vecLeft;
+                Math.Point vecFront = -Vector * (Thickness * 0.5);
+                Math.Point vecLeft = YVector * width;
+                Math.Point pointOfRight = BasePoint + vecFront + vecLeft;
 
                 GC.KeepAlive(this);
                 return pointOfRight;
@@ -242,12 +242,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 上部左の下部の点
         /// </summary>
-        public Point LeftBottomPointOfUpper
+        public Math.Point LeftBottomPointOfUpper
         {
             get
             {
-                Point vecFront = Vector * (Thickness * 0.5);
-                Point pointOfLeft = BasePoint + vecFront;
+                Math.Point vecFront = Vector * (Thickness * 0.5);
+                Math.Point pointOfLeft = BasePoint + vecFront;
 
                 GC.KeepAlive(this);
                 return pointOfLeft;
@@ -257,12 +257,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 下部左の下部の点
         /// </summary>
-        public Point LeftBottomPointOfLower
+        public Math.Point LeftBottomPointOfLower
         {
             get
             {
-                Point vecFront = -Vector * (Thickness * 0.5);
-                Point pointOfLeft = BasePoint + vecFront;
+                Math.Point vecFront = -Vector * (Thickness * 0.5);
+                Math.Point pointOfLeft = BasePoint + vecFront;
 
                 GC.KeepAlive(this);
                 return pointOfLeft;
@@ -272,13 +272,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 中心の右上の点
         /// </summary>
-        public Point RightTopPointOfCenter
+        public Math.Point RightTopPointOfCenter
         {
             get
             {
-                Point vecTop = Normal * Height;
-                Point vecLeft = YVector * width;
-                Point pointOfRight = BasePoint + vecTop + vecLeft;
+                Math.Point vecTop = Normal * Height;
+                Math.Point vecLeft = YVector * width;
+                Math.Point pointOfRight = BasePoint + vecTop + vecLeft;
 
                 GC.KeepAlive(this);
                 return pointOfRight;
@@ -288,12 +288,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 中心の左上の点
         /// </summary>
-        public Point LeftTopPointOfCenter
+        public Math.Point LeftTopPointOfCenter
         {
             get
             {
-                Point vecTop = Normal * Height2;
-                Point pointOfLeft = BasePoint + vecTop;
+                Math.Point vecTop = Normal * Height2;
+                Math.Point pointOfLeft = BasePoint + vecTop;
 
                 GC.KeepAlive(this);
                 return pointOfLeft;
@@ -303,12 +303,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 中心の右下の点
         /// </summary>
-        public Point RightBottomPointOfCenter
+        public Math.Point RightBottomPointOfCenter
         {
             get
             {
-                Point vecLeft = YVector * width;
-                Point pointOfRight = BasePoint + vecLeft;
+                Math.Point vecLeft = YVector * width;
+                Math.Point pointOfRight = BasePoint + vecLeft;
 
                 GC.KeepAlive(this);
                 return pointOfRight;
@@ -318,7 +318,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 中心の左下の点
         /// </summary>
-        public Point LeftBottomPointOfCenter
+        public Math.Point LeftBottomPointOfCenter
         {
             get
             {
@@ -329,15 +329,15 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセットした上部右上の点
         /// </summary>
-        public Point OffsetRightTopPointOfUpper
+        public Math.Point OffsetRightTopPointOfUpper
         {
             get
             {
-                Point vecTop = Normal * Height2;
-                Point point = OffsetRightBottomPointOfUpper + vecTop;
+                Math.Point vecTop = Normal * Height2;
+                Math.Point point = OffsetRightBottomPointOfUpper + vecTop;
                 // 傾斜の成分
-                Point slopeComponent = SlopeComponenOfUpper(point);
-                Point offsetRightTopPointOfUpper = point + slopeComponent;
+                Math.Point slopeComponent = SlopeComponenOfUpper(point);
+                Math.Point offsetRightTopPointOfUpper = point + slopeComponent;
 
                 GC.KeepAlive(this);
                 return offsetRightTopPointOfUpper;
@@ -346,12 +346,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセットした下部右上の点
         /// </summary>
-        public Point OffsetRightTopPointOfLower
+        public Math.Point OffsetRightTopPointOfLower
         {
             get
             {
-                Point vecLeft = -YVector * Offset2;
-                Point offsetRightTopPointOfLower = RightTopPointOfLower + vecLeft;
+                Math.Point vecLeft = -YVector * Offset2;
+                Math.Point offsetRightTopPointOfLower = RightTopPointOfLower + vecLeft;
 
                 GC.KeepAlive(this);
                 return offsetRightTopPointOfLower;
@@ -360,15 +360,15 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセットした上部左上の点
         /// </summary>
-        public Point OffsetLeftTopPointOfUpper
+        public Math.Point OffsetLeftTopPointOfUpper
         {
             get
             {
-                Point vecTop = Normal * Height2;
-                Point point = OffsetLeftBottomPointOfUpper + vecTop;
+                Math.Point vecTop = Normal * Height2;
+                Math.Point point = OffsetLeftBottomPointOfUpper + vecTop;
                 // 傾斜の成分
-                Point slopeComponent = SlopeComponenOfUpper(point);
-                Point offsetLeftTopPointOfUpper = point + slopeComponent;
+                Math.Point slopeComponent = SlopeComponenOfUpper(point);
+                Math.Point offsetLeftTopPointOfUpper = point + slopeComponent;
 
                 GC.KeepAlive(this);
                 return offsetLeftTopPointOfUpper;
@@ -377,12 +377,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセットした下部左上の点
         /// </summary>
-        public Point OffsetLeftTopPointOfLower
+        public Math.Point OffsetLeftTopPointOfLower
         {
             get
             {
-                Point vecRight = YVector * Offset1;
-                Point offsetLeftTopPointOfLower = LeftTopPointOfLower + vecRight;
+                Math.Point vecRight = YVector * Offset1;
+                Math.Point offsetLeftTopPointOfLower = LeftTopPointOfLower + vecRight;
 
                 GC.KeepAlive(this);
                 return offsetLeftTopPointOfLower;
@@ -393,12 +393,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセットした上部右下の点
         /// </summary>
-        public Point OffsetRightBottomPointOfUpper
+        public Math.Point OffsetRightBottomPointOfUpper
         {
             get
             {
-                Point vecLeft = -YVector * Offset2;
-                Point offsetRightBottomPointOfUpper = RightBottomPointOfUpper + vecLeft;
+                Math.Point vecLeft = -YVector * Offset2;
+                Math.Point offsetRightBottomPointOfUpper = RightBottomPointOfUpper + vecLeft;
 
                 GC.KeepAlive(this);
                 return offsetRightBottomPointOfUpper;
@@ -408,12 +408,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセットした下部右下の点
         /// </summary>
-        public Point OffsetRightBottomPointOfLower
+        public Math.Point OffsetRightBottomPointOfLower
         {
             get
             {
-                Point vecLeft = -YVector * Offset2;
-                Point offsetRightBottomPointOfLower = RightBottomPointOfLower + vecLeft;
+                Math.Point vecLeft = -YVector * Offset2;
+                Math.Point offsetRightBottomPointOfLower = RightBottomPointOfLower + vecLeft;
 
                 GC.KeepAlive(this);
                 return offsetRightBottomPointOfLower;
@@ -424,12 +424,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセットした上部左下の点
         /// </summary>
-        public Point OffsetLeftBottomPointOfUpper
+        public Math.Point OffsetLeftBottomPointOfUpper
         {
             get
             {
-                Point vecRight = YVector * Offset1;
-                Point offsetLeftBottomPointOfUpper = LeftBottomPointOfUpper + vecRight;
+                Math.Point vecRight = YVector * Offset1;
+                Math.Point offsetLeftBottomPointOfUpper = LeftBottomPointOfUpper + vecRight;
 
                 GC.KeepAlive(this);
                 return offsetLeftBottomPointOfUpper;
@@ -438,12 +438,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセットした下部左下の点
         /// </summary>
-        public Point OffsetLeftBottomPointOfLower
+        public Math.Point OffsetLeftBottomPointOfLower
         {
             get
             {
-                Point vecRight = YVector * Offset1;
-                Point offsetLeftBottomPointOfLower = LeftBottomPointOfLower + vecRight;
+                Math.Point vecRight = YVector * Offset1;
+                Math.Point offsetLeftBottomPointOfLower = LeftBottomPointOfLower + vecRight;
 
                 GC.KeepAlive(this);
                 return offsetLeftBottomPointOfLower;
@@ -453,14 +453,14 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 横寸法線位置
         /// </summary>
-        public Point WidthPoint
+        public Math.Point WidthPoint
         {
             get
             {
                 double heightPointNormal = Height * 0.5;
-                Point vecTop = Normal * heightPointNormal;
-                Point vecLeft = YVector * width;
-                Point point = BasePoint + vecTop + vecLeft;
+                Math.Point vecTop = Normal * heightPointNormal;
+                Math.Point vecLeft = YVector * width;
+                Math.Point point = BasePoint + vecTop + vecLeft;
 
                 GC.KeepAlive(this);
                 return point;
@@ -470,13 +470,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 上部寸法線位置
         /// </summary>
-        public Point Height1Point
+        public Math.Point Height1Point
         {
             get
             {
-                Point vecTop = Normal * Height;
-                Point vecLeft = YVector * width;
-                Point point = BasePoint + vecTop + vecLeft;
+                Math.Point vecTop = Normal * Height;
+                Math.Point vecLeft = YVector * width;
+                Math.Point point = BasePoint + vecTop + vecLeft;
 
                 GC.KeepAlive(this);
                 return point;
@@ -486,12 +486,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 下部寸法線位置
         /// </summary>
-        public Point Height2Point
+        public Math.Point Height2Point
         {
             get
             {
-                Point vecTop = Normal * Height2;
-                Point point = BasePoint + vecTop;
+                Math.Point vecTop = Normal * Height2;
+                Math.Point point = BasePoint + vecTop;
 
                 GC.KeepAlive(this);
                 return point;
@@ -501,12 +501,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセット寸法線位置1
         /// </summary>
-        public Point Offset1Point
+        public Math.Point Offset1Point
         {
             get
             {
-                Point vecLeft = YVector * Offset1;
-                Point point = BasePoint + vecLeft;
+                Math.Point vecLeft = YVector * Offset1;
+                Math.Point point = BasePoint + vecLeft;
 
                 GC.KeepAlive(this);
                 return point;
@@ -516,13 +516,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// オフセット寸法線位置2
         /// </summary>
-        public Point Offset2Point
+        public Math.Point Offset2Point
         {
             get
             {
                 // Measured from the left end, so the right offset point sits at Width - Offset2.
-                Point vecLeft = YVector * (width - Offset2);
-                Point point = BasePoint + vecLeft;
+                Math.Point vecLeft = YVector * (width - Offset2);
+                Math.Point point = BasePoint + vecLeft;
 
                 GC.KeepAlive(this);
                 return point;
@@ -562,11 +562,11 @@ namespace ValleLia.Primitives
             polyfaceSolid.CGColor = CGColor;
 
             // 座標を作成
-            Point point = CenterPointOfLower;
+            Math.Point point = CenterPointOfLower;
             polyfaceSolid.Point = point;
 
             // Y方向ベクトル
-            Point vectorXYZ = YVector;
+            Math.Point vectorXYZ = YVector;
             polyfaceSolid.Vector = vectorXYZ;
 
             // 法線ベクトル
@@ -579,12 +579,12 @@ namespace ValleLia.Primitives
             polyfaceSolid.NotHideConnection = true;
 
             // 上部の面
-            Point upperPoint = CenterPointOfUpper;
+            Math.Point upperPoint = CenterPointOfUpper;
             polyfaceSolid.PlaneOfUpper.Point = upperPoint;
             polyfaceSolid.PlaneOfUpper.Normal = Vector;
 
             // 下部の面
-            Point lowerPoint = CenterPointOfLower;
+            Math.Point lowerPoint = CenterPointOfLower;
             polyfaceSolid.PlaneOfLower.Point = lowerPoint;
             polyfaceSolid.PlaneOfLower.Normal = Vector;
 
@@ -605,10 +605,10 @@ namespace ValleLia.Primitives
             PointArray points = new PointArray();
 
             // 傾斜の円弧
-            Point basePoint = LeftTopPointOfUpper;
+            Math.Point basePoint = LeftTopPointOfUpper;
             // The arc always starts at the unoffset left top, so with Offset1 > 0 its leading
             // points lie left of the outline and are dropped by the filter below.
-            Arc arc = GetArcSlope(basePoint);
+            Math.Arc arc = GetArcSlope(basePoint);
 
             // 円弧を分割
             PointArray dividePoints = arc.Divide();
@@ -621,36 +621,36 @@ namespace ValleLia.Primitives
             // matches the trimmed plate.
             for (int i = 0; i < maxDivCount; i++)
             {
-                Point divPoint = dividePoints[i];
-                Point right = OffsetRightTopPointOfUpper;
-                Point proj = Line.Project(OffsetLeftTopPointOfUpper, right, divPoint);
+                Math.Point divPoint = dividePoints[i];
+                Math.Point right = OffsetRightTopPointOfUpper;
+                Math.Point proj = Math.Line.Project(OffsetLeftTopPointOfUpper, right, divPoint);
                 // This is the same point as right, so the test below checks the projection against
                 // the same segment it was projected onto.
-                Point left = OffsetRightTopPointOfUpper;
+                Math.Point left = OffsetRightTopPointOfUpper;
 
                 // 分割の点が直線の上にあるか
-                if (Line.IsOnLine(OffsetLeftTopPointOfUpper, left, proj))
+                if (Math.Line.IsOnLine(OffsetLeftTopPointOfUpper, left, proj))
                 {
-                    Point point = dividePoints[i];
+                    Math.Point point = dividePoints[i];
                     points.Add(point);
                 }
             }
 
             // 右上
-            Point pointRightTop = OffsetRightTopPointOfUpper;
+            Math.Point pointRightTop = OffsetRightTopPointOfUpper;
             points.Add(pointRightTop);
 
             // 右下
-            Point pointRightBottom = OffsetRightBottomPointOfUpper;
+            Math.Point pointRightBottom = OffsetRightBottomPointOfUpper;
             points.Add(pointRightBottom);
 
             // 左下
-            Point pointLeftBottom = OffsetLeftBottomPointOfUpper;
+            Math.Point pointLeftBottom = OffsetLeftBottomPointOfUpper;
             points.Add(pointLeftBottom);
 
 
             // 左上
-            Point pointLeftTop = OffsetLeftTopPointOfUpper;
+            Math.Point pointLeftTop = OffsetLeftTopPointOfUpper;
             points.Add(pointLeftTop);
 
             return points;
@@ -661,14 +661,14 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="point">点</param>
         /// <returns></returns>
-        private Arc GetArcSlope(Point point)
+        private Math.Arc GetArcSlope(Math.Point point)
         {
-            Point vectorXYZ;
-            Point center;
-            Arc arc = default;
+            Math.Point vectorXYZ;
+            Math.Point center;
+            Math.Arc arc = default;
 
             // 中心座標
-            Point vec = Normal * radius;
+            Math.Point vec = Normal * radius;
             center = point + vec;
 
             // 円弧を作成
@@ -698,30 +698,30 @@ namespace ValleLia.Primitives
             else
             {
                 // 頂点
-                Point point;
-                Point basePoint = LeftTopPointOfUpper;
-                Point vec = Normal * Height;
+                Math.Point point;
+                Math.Point basePoint = LeftTopPointOfUpper;
+                Math.Point vec = Normal * Height;
                 point = RightBottomPointOfUpper + vec;
 
                 // 線
-                Line lineBaseHeight = new Line(basePoint, point);
+                Math.Line lineBaseHeight = new Math.Line(basePoint, point);
 
                 // 垂直二等分線
-                Line lineSlope;
-                Point middle = lineBaseHeight.Middle;
+                Math.Line lineSlope;
+                Math.Point middle = lineBaseHeight.Middle;
                 // Reduces to Vector itself; crossing it with the chord gives the in-plane
                 // direction perpendicular to the chord.
-                Point p1 = middle + Vector - middle;
-                Point cross = Point.Cross(basePoint - point, p1);
-                Point plus = middle + cross;
-                Line bisec = new Line(middle, plus);
+                Math.Point p1 = middle + Vector - middle;
+                Math.Point cross = Math.Point.Cross(basePoint - point, p1);
+                Math.Point plus = middle + cross;
+                Math.Line bisec = new Math.Line(middle, plus);
                 lineSlope = bisec;
 
                 // 垂直二等分線とTop部の法線ベクトル線の交点を求める
-                Point pointNormal = Normal * Height;
-                Point plusPointBase = basePoint + pointNormal;
-                Line lineNormal = new Line(basePoint, plusPointBase);
-                Line lineIntersectionPoint = default;
+                Math.Point pointNormal = Normal * Height;
+                Math.Point plusPointBase = basePoint + pointNormal;
+                Math.Line lineNormal = new Math.Line(basePoint, plusPointBase);
+                Math.Line lineIntersectionPoint = default;
 
                 // 垂直二等分線と法線ベクトルの交点
                 if (lineSlope.GetCrossPoint(lineNormal, ref lineIntersectionPoint))
@@ -755,12 +755,12 @@ namespace ValleLia.Primitives
                 basePlane.Normal = YVector;
 
                 // 傾斜の円弧
-                Point basePoint = LeftTopPointOfUpper;
-                Arc arc = GetArcSlope(basePoint);
+                Math.Point basePoint = LeftTopPointOfUpper;
+                Math.Arc arc = GetArcSlope(basePoint);
 
                 // 円弧と面の交点
-                Point crossPoint = arc.GetCrossPoint(basePlane)[0];
-                Point rightBottom = RightBottomPointOfUpper;
+                Math.Point crossPoint = arc.GetCrossPoint(basePlane)[0];
+                Math.Point rightBottom = RightBottomPointOfUpper;
                 // The crossing is measured from the bottom right, so Height2 is subtracted to
                 // leave only the arc's rise. The current Height2 is used, so it must be set before
                 // Radius for the result to match.
@@ -773,10 +773,10 @@ namespace ValleLia.Primitives
         /// the curve. It returns a zero vector for a flat, zero-height plate or when the arc does
         /// not reach the point's YVector position.
         /// </summary>
-        Point SlopeComponenOfUpper(Point point)
+        Math.Point SlopeComponenOfUpper(Math.Point point)
         {
             double crosspMargin;
-            Point slopeComponent = default;
+            Math.Point slopeComponent = default;
             if (Height == 0.0 && radius == 0.0)
             {
                 return slopeComponent;
@@ -786,15 +786,15 @@ namespace ValleLia.Primitives
             Plane basePlane = new Plane();
             basePlane.Point = point;
             basePlane.Normal = YVector;
-            Point basePoint = LeftTopPointOfUpper;
-            Arc arc = GetArcSlope(basePoint);
+            Math.Point basePoint = LeftTopPointOfUpper;
+            Math.Arc arc = GetArcSlope(basePoint);
 
             // クロスポイントを求める
             PointArray arcCross = arc.GetCrossPoint(basePlane);
 
             if (arcCross.Count > 0)
             {
-                Point crosspPoint = arcCross[0];
+                Math.Point crosspPoint = arcCross[0];
                 crosspMargin = crosspPoint.ComponentsOfVector(Normal);
                 crosspMargin -= point.ComponentsOfVector(Normal);
                 slopeComponent = Normal * crosspMargin;
@@ -1066,10 +1066,10 @@ namespace ValleLia.Primitives
                 // 接続線の表示 オフセットがないなら表示準備しない
                 if (Offset1 != 0)
                 {
-                    Point leftTop = LeftTopPointOfUpper;
-                    Point leftBottom = LeftBottomPointOfUpper;
-                    Point downLeftTop = LeftTopPointOfLower;
-                    Point downLeftBottom = LeftBottomPointOfLower;
+                    Math.Point leftTop = LeftTopPointOfUpper;
+                    Math.Point leftBottom = LeftBottomPointOfUpper;
+                    Math.Point downLeftTop = LeftTopPointOfLower;
+                    Math.Point downLeftBottom = LeftBottomPointOfLower;
 
                     Matrix inverseMatrix;
                     // With a surface the points are converted to its coordinates and scale. With
@@ -1100,10 +1100,10 @@ namespace ValleLia.Primitives
                 if (Offset2 != 0)
                 {
                     Matrix inverseMatrix;
-                    Point rightTop = RightTopPointOfUpper;
-                    Point rightBottom = RightBottomPointOfUpper;
-                    Point rightTopLower = RightTopPointOfLower;
-                    Point rightBottomLower = RightBottomPointOfLower;
+                    Math.Point rightTop = RightTopPointOfUpper;
+                    Math.Point rightBottom = RightBottomPointOfUpper;
+                    Math.Point rightTopLower = RightTopPointOfLower;
+                    Math.Point rightBottomLower = RightBottomPointOfLower;
 
                     if (drawingSurface != null )
                     {
@@ -1184,7 +1184,7 @@ namespace ValleLia.Primitives
         {
             searchPoints.AddPrimitivePoint(BasePoint, drawingSurface);
 
-            Point point;
+            Math.Point point;
 
             point = RightTopPointOfCenter;
             searchPoints.AddPrimitivePoint(point, drawingSurface);
@@ -1248,7 +1248,7 @@ namespace ValleLia.Primitives
         /// 図形を平行移動する
         /// </summary>
         /// <param name="vector">平行量</param>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             BasePoint += vector;
         }
@@ -1357,7 +1357,7 @@ namespace ValleLia.Primitives
             // Only Vector is flipped, never Normal. When Vector is within 45 to 135 degrees of X
             // in the XY plane the X flag is used, otherwise the Y flag. The Z flag only affects
             // BasePoint.
-            Point xvec = Point.XVector;
+            Math.Point xvec = Math.Point.XVector;
             double angle = Vector.AngleXY(xvec);
 
             BasePoint.Reverse(x, y, z);
@@ -1366,7 +1366,7 @@ namespace ValleLia.Primitives
             {
                 if (x)
                 {
-                    Point negVec = -Vector;
+                    Math.Point negVec = -Vector;
                     Vector = negVec;
                 }
             }
@@ -1374,7 +1374,7 @@ namespace ValleLia.Primitives
             {
                 if (y)
                 {
-                    Point negVec = -Vector;
+                    Math.Point negVec = -Vector;
                     Vector = negVec;
                 }
             }
@@ -1389,7 +1389,7 @@ namespace ValleLia.Primitives
             // Two pairs of opposite corners of the extruded box cover the full width, height and
             // thickness; the curved top never rises above Height.
             Box box = new Box();
-            Point point;
+            Math.Point point;
 
             box.Center = BasePoint;
             box.Normal = Normal;
@@ -1462,9 +1462,9 @@ namespace ValleLia.Primitives
             uint cgColor = CGColor;
             parameter.SetValue<uint>(targetName + nameof(CGColor), cgColor);
 
-            parameter.SetValue<Point>(targetName + nameof(BasePoint), BasePoint);
-            parameter.SetValue<Point>(targetName + nameof(Normal), Normal);
-            parameter.SetValue<Point>(targetName + nameof(Vector), Vector);
+            parameter.SetValue<Math.Point>(targetName + nameof(BasePoint), BasePoint);
+            parameter.SetValue<Math.Point>(targetName + nameof(Normal), Normal);
+            parameter.SetValue<Math.Point>(targetName + nameof(Vector), Vector);
             double maxWidth = width;
             parameter.SetValue<double>(targetName + "TankWidth", maxWidth);
             double thickness = Thickness;
@@ -1497,7 +1497,7 @@ namespace ValleLia.Primitives
         /// <param name="vectorBaseAxis">軸原点とベクトル</param>
         /// <param name="targetName">対象となる具体的な名前</param>
         /// <param name="parameter">パラメータファイル</param>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
 
@@ -1631,7 +1631,7 @@ namespace ValleLia.Primitives
         /// 基点を取得
         /// </summary>
         /// <returns>基点</returns>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return BasePoint;
         }
@@ -1656,11 +1656,11 @@ namespace ValleLia.Primitives
             {
                 return false;
             }
-            if (!Point.IsParallel(Normal, tankBottomRib.Normal, epsilonAngle))
+            if (!Math.Point.IsParallel(Normal, tankBottomRib.Normal, epsilonAngle))
             {
                 return false;
             }
-            if (!Point.IsParallel(Vector, tankBottomRib.Vector, epsilonAngle))
+            if (!Math.Point.IsParallel(Vector, tankBottomRib.Vector, epsilonAngle))
             {
                 return false;
             }

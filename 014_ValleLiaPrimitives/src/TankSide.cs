@@ -61,16 +61,16 @@ namespace ValleLia.Primitives
         public class IndexAndNormalForShading
         {
             public int Index;
-            public Point Normal;
+            public Math.Point Normal;
 
             public IndexAndNormalForShading()
             {
             }
 
         }
-        public Point BasePoint;
-        public Point Normal;
-        public Point Vector;
+        public Math.Point BasePoint;
+        public Math.Point Normal;
+        public Math.Point Vector;
         public short PenColor;
         public short PenWidth;
         public short PenPattern;
@@ -128,7 +128,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Y方向ベクトル
         /// </summary>
-        public Point YVector { get => Point.Cross(Normal, Vector); }
+        public Math.Point YVector { get => Math.Point.Cross(Normal, Vector); }
 
         /// <summary>
         /// 横方向の傾き値
@@ -188,16 +188,16 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 天頂の座標
         /// </summary>
-        public Point TopPoint { get { var height = YVector * Height; var point = BasePoint + height; GC.KeepAlive(this); return point; } }
+        public Math.Point TopPoint { get { var height = YVector * Height; var point = BasePoint + height; GC.KeepAlive(this); return point; } }
         /// <summary>
         /// 底面の座標
         /// </summary>
-        public Point BottomPoint { get => BasePoint; }
+        public Math.Point BottomPoint { get => BasePoint; }
 
         /// <summary>
         /// 立面左端中央の座標
         /// </summary>
-        public Point LeftPoint
+        public Math.Point LeftPoint
         {
             get
             {
@@ -212,7 +212,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 立面右端中央の座標
         /// </summary>
-        public Point RightPoint
+        public Math.Point RightPoint
         {
             get
             {
@@ -227,7 +227,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 立面高さの中間の座標
         /// </summary>
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
@@ -241,7 +241,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 左下の座標
         /// </summary>
-        public Point LeftBottomPoint
+        public Math.Point LeftBottomPoint
         {
             get
             {
@@ -255,7 +255,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 左上の座標
         /// </summary>
-        public Point LeftTopPoint
+        public Math.Point LeftTopPoint
         {
             get
             {
@@ -276,7 +276,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 右下の座標
         /// </summary>
-        public Point RightBottomPoint
+        public Math.Point RightBottomPoint
         {
             get
             {
@@ -290,7 +290,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 右上の座標
         /// </summary>
-        public Point RightTopPoint
+        public Math.Point RightTopPoint
         {
             get
             {
@@ -309,7 +309,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 右上の座標
         /// </summary>
-        public Point PlaneRightTopPoint
+        public Math.Point PlaneRightTopPoint
         {
             get
             {
@@ -324,7 +324,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 左上の座標
         /// </summary>
-        public Point PlaneLeftTopPoint
+        public Math.Point PlaneLeftTopPoint
         {
             get
             {
@@ -339,7 +339,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 底面中心軸のオフセットした中心軸座標
         /// </summary>
-        public Point OffsetBasePoint
+        public Math.Point OffsetBasePoint
         {
             get
             {
@@ -353,7 +353,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// ヒダの中心の天頂
         /// </summary>
-        public Point OffsetTopPoint
+        public Math.Point OffsetTopPoint
         {
             get
             {
@@ -367,7 +367,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// ヒダの中心の底面
         /// </summary>
-        public Point OffsetBottomPoint
+        public Math.Point OffsetBottomPoint
         {
             get
             {
@@ -379,7 +379,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// ヒダの中心の天頂
         /// </summary>
-        public Point SlopeOffsetTopPoint
+        public Math.Point SlopeOffsetTopPoint
         {
             get
             {
@@ -409,7 +409,7 @@ namespace ValleLia.Primitives
                         {
                             double width = V3Ridge * 0.5;
                             var hol = Vector * width;
-                            Point point;
+                            Math.Point point;
                             point = tpoint + hol;
                             points.Add(point);
                             point = tpoint - hol;
@@ -422,7 +422,7 @@ namespace ValleLia.Primitives
                             var hol = Vector * width;
                             width = W1MinWidth * 0.5;
                             var hol1 = Vector * width;
-                            Point point;
+                            Math.Point point;
                             point = tpoint + hol;
                             points.Add(point);
                             point = tpoint - hol;
@@ -438,11 +438,11 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Line BasePlateLine
+        public Math.Line BasePlateLine
         {
             get
             {
-                Line line = new Line();
+                Math.Line line = new Math.Line();
                 if (!BasePlate) return line;
                 switch (EdgeType)
                 {
@@ -485,11 +485,11 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Arc BasePlateArc
+        public Math.Arc BasePlateArc
         {
             get
             {
-                Arc arc = new Arc();
+                Math.Arc arc = new Math.Arc();
                 if (!BasePlate) return arc;
                 switch (EdgeType)
                 {
@@ -548,11 +548,11 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Line BasePlateVerticalLine
+        public Math.Line BasePlateVerticalLine
         {
             get
             {
-                Line line = new Line();
+                Math.Line line = new Math.Line();
                 if (!BasePlate) return line;
                 switch (EdgeType)
                 {
@@ -607,11 +607,11 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Line VerticalPlateEdgeLine
+        public Math.Line VerticalPlateEdgeLine
         {
             get
             {
-                Line line = new Line();
+                Math.Line line = new Math.Line();
                 switch (EdgeType)
                 {
                     case EdgeTypeFlag.LeftR:
@@ -626,7 +626,7 @@ namespace ValleLia.Primitives
                         }
                         else
                         {
-                            Arc arc = new Arc();
+                            Math.Arc arc = new Math.Arc();
                             var vert = -Normal * Radius;
                             var hol = Vector * Radius;
                             var center = LeftTopPoint + hol + vert;
@@ -658,7 +658,7 @@ namespace ValleLia.Primitives
                         }
                         else
                         {
-                            Arc arc = new Arc();
+                            Math.Arc arc = new Math.Arc();
                             var vert = -Normal * Radius;
                             var hol = -Vector * Radius;
                             var center = RightTopPoint + hol + vert;
@@ -703,11 +703,11 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Line VerticalPlateTopLine
+        public Math.Line VerticalPlateTopLine
         {
             get
             {
-                Line line = new Line();
+                Math.Line line = new Math.Line();
                 switch (EdgeType)
                 {
                     case EdgeTypeFlag.LeftEdge:
@@ -755,11 +755,11 @@ namespace ValleLia.Primitives
             }
         }
 
-        public Line VerticalPlateBottomLine
+        public Math.Line VerticalPlateBottomLine
         {
             get
             {
-                Line line = new Line();
+                Math.Line line = new Math.Line();
                 switch (EdgeType)
                 {
                     case EdgeTypeFlag.LeftEdge:
@@ -812,9 +812,9 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="cg"><see cref="TankSide"/>の重心を調べるのに使用されるフラグです。</param>
         /// <param name="ridgHideFlag"><see cref="TankSide"/>の立面に折り返しの見える部分に折り返しの外角を追加しないフラグです。</param>
-        private PolygonMesh CreatePolyMesh(bool cg, bool ridgHideFlag)
+        private Math.PolygonMesh CreatePolyMesh(bool cg, bool ridgHideFlag)
         {
-            PolygonMesh res = new PolygonMesh();
+            Math.PolygonMesh res = new Math.PolygonMesh();
             res.Add(CreatePolyMesh_Main(cg, ridgHideFlag));
             if (EdgeType != EdgeTypeFlag.None)
             {
@@ -830,9 +830,9 @@ namespace ValleLia.Primitives
         /// <summary>
         /// ポリゴンメッシュを作成します。
         /// </summary>
-        private PolygonMesh CreatePolyMeshForCG()
+        private Math.PolygonMesh CreatePolyMeshForCG()
         {
-            var res = new PolygonMesh();
+            var res = new Math.PolygonMesh();
             switch (EdgeType)
             {
                 case EdgeTypeFlag.None:
@@ -936,30 +936,30 @@ namespace ValleLia.Primitives
             return res;
         }
 
-        private PolygonMesh CreatePolyMesh_Main(bool cg, bool ridgHideFlag)
+        private Math.PolygonMesh CreatePolyMesh_Main(bool cg, bool ridgHideFlag)
         {
             PointArray pointsPrev, tgp;
             int fPrev, fCurr;
             int ix;
 
-            PolygonMesh mesh = new PolygonMesh();
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
             int ig;
             PointArray hideRidgePoint;
 
             // 山折りの稜線作図フラグ
-            Mesh.FaceEdgeFlags q1, q2;
-            q1 = Mesh.FaceEdgeFlags.Hide;
-            q2 = Mesh.FaceEdgeFlags.Hide;
+            Math.Mesh.FaceEdgeFlags q1, q2;
+            q1 = Math.Mesh.FaceEdgeFlags.Hide;
+            q2 = Math.Mesh.FaceEdgeFlags.Hide;
             if (!cg)
             {
-                q1 = TopRidge ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
-                q2 = BasePlate ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
+                q1 = TopRidge ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
+                q2 = BasePlate ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
             }
 
             // 稜線用頂点の作成
             PointArray pts = new PointArray();
             {
-                Point p2, p3, p4, p5, p6;
+                Math.Point p2, p3, p4, p5, p6;
                 p6 = PlaneRightTopPoint;
                 pts.Add(p6);
                 p6 = PlaneLeftTopPoint;
@@ -967,8 +967,8 @@ namespace ValleLia.Primitives
 
                 if (SideGrooveType != GrooveTypeFlag.None)
                 {
-                    Point p1;
-                    Arc arc;
+                    Math.Point p1;
+                    Math.Arc arc;
                     p1 = TopPoint;
                     arc = GetArcSideR(p1);
                     var arrr = arc.Divide();
@@ -988,8 +988,8 @@ namespace ValleLia.Primitives
                 }
                 if (TopGrooveType != GrooveTypeFlag.None)
                 {
-                    Point p1;
-                    Arc arc;
+                    Math.Point p1;
+                    Math.Arc arc;
                     p1 = TopPoint;
                     arc = GetArcTopR(p1);
                     var arrr = arc.Divide();
@@ -1009,8 +1009,8 @@ namespace ValleLia.Primitives
                 }
                 if (EdgeType == EdgeTypeFlag.LeftR)
                 {
-                    Point p1;
-                    Arc arc;
+                    Math.Point p1;
+                    Math.Arc arc;
                     p1 = TopPoint;
                     arc = GetArcEdgeL(p1);
                     var arcl = arc.Divide();
@@ -1018,8 +1018,8 @@ namespace ValleLia.Primitives
                 }
                 if (EdgeType == EdgeTypeFlag.RightR)
                 {
-                    Point p1;
-                    Arc arc;
+                    Math.Point p1;
+                    Math.Arc arc;
                     p1 = TopPoint;
                     arc = GetArcEdgeR(p1);
                     var arcr = arc.Divide();
@@ -1037,16 +1037,16 @@ namespace ValleLia.Primitives
                 {
                     var tpp = pts[ix];
                     p2 = PlaneLeftTopPoint;
-                    p3 = Line.Project(PlaneRightTopPoint, p2, tpp);
+                    p3 = Math.Line.Project(PlaneRightTopPoint, p2, tpp);
                     p4 = PlaneLeftTopPoint;
                     // Only points whose projection lands on the top edge between the two plane
                     // corners become strip boundaries; points outside the panel width are dropped.
-                    if (Line.IsOnLine(PlaneRightTopPoint, p4, p3))
+                    if (Math.Line.IsOnLine(PlaneRightTopPoint, p4, p3))
                     {
                         pointsPrev.Add(p3);
                         p5 = LeftBottomPoint;
                         p6 = pts[ix];
-                        var bte = Line.Project(RightBottomPoint, p5, p6);
+                        var bte = Math.Line.Project(RightBottomPoint, p5, p6);
                         tgp.Add(bte);
                         for (ig = 0; ig < RidgePoints.Count; ig++)
                         {
@@ -1065,7 +1065,7 @@ namespace ValleLia.Primitives
             if (pointsPrev.Count > 1)
             {
                 int i2 = 1;
-                PolygonMesh.Vertex vt2, vt3, vt4, vt5;
+                Math.PolygonMesh.Vertex vt2, vt3, vt4, vt5;
                 do
                 {
                     var p3 = pointsPrev[i2];
@@ -1100,7 +1100,7 @@ namespace ValleLia.Primitives
                     }
                     if ((EdgeType == EdgeTypeFlag.LeftR) || (EdgeType == EdgeTypeFlag.RightR))
                     {
-                        Point p1;
+                        Math.Point p1;
                         p1 = pointsPrev[i2];
                         var temp = EdgeComponentTop(p1);
                         p3 += temp;
@@ -1117,7 +1117,7 @@ namespace ValleLia.Primitives
                     if (((SlopeNum != 0) && (SlopeDen != 0)) &&
                         ((SlopeType == SlopeTypeFlag.Front) || (SlopeType == SlopeTypeFlag.Back)))
                     {
-                        Point p1;
+                        Math.Point p1;
                         p1 = pointsPrev[i2];
                         var temp = SlopeFrontComponent(p1);
                         p3 += temp;
@@ -1128,7 +1128,7 @@ namespace ValleLia.Primitives
                     if (((SlopeNum != 0) && (SlopeDen != 0)) &&
                         ((SlopeType == SlopeTypeFlag.Left) || (SlopeType == SlopeTypeFlag.Right)))
                     {
-                        Point p1;
+                        Math.Point p1;
                         p1 = pointsPrev[i2];
                         var temp = SlopeComponent(p1);
                         p3 += temp;
@@ -1146,25 +1146,25 @@ namespace ValleLia.Primitives
                     pointF = (PointF)bb;
                     vt4 = mesh.AddVertex(pointF, true);
 
-                    Mesh.FaceEdgeFlags p14;
-                    Mesh.FaceEdgeFlags p13;
+                    Math.Mesh.FaceEdgeFlags p14;
+                    Math.Mesh.FaceEdgeFlags p13;
                     if ((fPrev == 0) && (EdgeTypeFlag.LeftEdge == EdgeType))
                     {
-                        p13 = Mesh.FaceEdgeFlags.CrossLine;
+                        p13 = Math.Mesh.FaceEdgeFlags.CrossLine;
                     }
                     else
                     {
-                        p13 = Mesh.FaceEdgeFlags.Hide;
+                        p13 = Math.Mesh.FaceEdgeFlags.Hide;
                     }
                     // fPrev + 2 == Count means this is the last strip, whose right side is the
                     // panel's right edge.
                     if (((fPrev + 2) == pointsPrev.Count) && (EdgeType == EdgeTypeFlag.RightEdge))
                     {
-                        p14 = Mesh.FaceEdgeFlags.CrossLine;
+                        p14 = Math.Mesh.FaceEdgeFlags.CrossLine;
                     }
                     else
                     {
-                        p14 = Mesh.FaceEdgeFlags.Hide;
+                        p14 = Math.Mesh.FaceEdgeFlags.Hide;
                     }
                     // When the view looks along the panel surface (ridgHideFlag), the strip edges
                     // at ridge corners are not marked as lines.
@@ -1173,14 +1173,14 @@ namespace ValleLia.Primitives
                         int ic = 0;
                         if (ic < hideRidgePoint.Count)
                         {
-                            Point p7;
-                            Point p5;
+                            Math.Point p7;
+                            Math.Point p5;
                             do
                             {
                                 p7 = pointsPrev[i2];
-                                p14 = (hideRidgePoint[ic] == p7) ? Mesh.FaceEdgeFlags.CrossLine : p14;
+                                p14 = (hideRidgePoint[ic] == p7) ? Math.Mesh.FaceEdgeFlags.CrossLine : p14;
                                 p5 = pointsPrev[fPrev];
-                                p13 = (hideRidgePoint[ic] == p5) ? Mesh.FaceEdgeFlags.CrossLine : p13;
+                                p13 = (hideRidgePoint[ic] == p5) ? Math.Mesh.FaceEdgeFlags.CrossLine : p13;
                                 ic++;
                             }
                             while (ic < hideRidgePoint.Count);
@@ -1198,9 +1198,9 @@ namespace ValleLia.Primitives
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_BasePlate()
+        private Math.PolygonMesh CreatePolyMesh_BasePlate()
         {
-            PolygonMesh mesh = new PolygonMesh();
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
             switch (EdgeType)
             {
                 case EdgeTypeFlag.LeftR:
@@ -1213,9 +1213,9 @@ namespace ValleLia.Primitives
                     return CreatePolyMesh_RightEdgeBasePlate();
             }
             PointF pt;
-            PolygonMesh.Vertex vt2, vt3, vt4, vt5;
+            Math.PolygonMesh.Vertex vt2, vt3, vt4, vt5;
             var vert = -Normal * PlateA;
-            Point p1 = LeftBottomPoint + vert;
+            Math.Point p1 = LeftBottomPoint + vert;
             vert = Normal * PlateB;
 
             var p3 = LeftBottomPoint + vert;
@@ -1234,16 +1234,16 @@ namespace ValleLia.Primitives
             pt = (PointF)p7;
             vt2 = mesh.AddVertex(pt, true);
             mesh.AddFace(vt3, vt2, vt5, vt4,
-                Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine);
+                Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine);
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_LeftEdgeBasePlate()
+        private Math.PolygonMesh CreatePolyMesh_LeftEdgeBasePlate()
         {
-            PolygonMesh mesh = new PolygonMesh();
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
             PointF pt;
-            PolygonMesh.Vertex vt1, vt2, vt3, vt4, vt5;
-            PolygonMesh.Vertex vt6, vt7, vt8, vt9, vt10;
+            Math.PolygonMesh.Vertex vt1, vt2, vt3, vt4, vt5;
+            Math.PolygonMesh.Vertex vt6, vt7, vt8, vt9, vt10;
             PointArray tgp;
             int ix;
             var vert = -Normal * PlateA;
@@ -1286,12 +1286,12 @@ namespace ValleLia.Primitives
             pt = (PointF)p19;
             vt10 = mesh.AddVertex(pt, true);
             mesh.AddFace(vt5, vt4, vt3, vt2,
-                Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
             mesh.AddFace(vt9, vt10, vt8, vt7,
-                Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine);
+                Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine);
             mesh.AddFace(vt5, vt6, vt10, vt9,
-                Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
-            Arc arc = new Arc();
+                Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
+            Math.Arc arc = new Math.Arc();
             var po1 = LeftBottomPoint;
             arc.Radius = PlateB;
             arc.StartAngle = 180;
@@ -1301,7 +1301,7 @@ namespace ValleLia.Primitives
             arc.Vector = Vector;
             tgp = arc.Divide();
             pt = (PointF)po1;
-            PolygonMesh.Vertex tgv = mesh.AddVertex(pt, true);
+            Math.PolygonMesh.Vertex tgv = mesh.AddVertex(pt, true);
             if (tgp.Count > 1)
             {
                 for (ix = 1; ix < tgp.Count; ix++)
@@ -1311,18 +1311,18 @@ namespace ValleLia.Primitives
                     pt = (PointF)tgp[ix];
                     vt2 = mesh.AddVertex(pt, true);
                     mesh.AddFace(vt1, vt2, tgv, null,
-                        Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                        Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 }
             }
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_RightEdgeBasePlate()
+        private Math.PolygonMesh CreatePolyMesh_RightEdgeBasePlate()
         {
-            PolygonMesh mesh = new PolygonMesh();
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
             PointF pt;
-            PolygonMesh.Vertex vt1, vt2, vt3, vt4, vt5;
-            PolygonMesh.Vertex vt6, vt7, vt8, vt9, vt10;
+            Math.PolygonMesh.Vertex vt1, vt2, vt3, vt4, vt5;
+            Math.PolygonMesh.Vertex vt6, vt7, vt8, vt9, vt10;
             PointArray tgp;
             int ix;
             var vert = -Normal * PlateA;
@@ -1365,12 +1365,12 @@ namespace ValleLia.Primitives
             pt = (PointF)p19;
             vt10 = mesh.AddVertex(pt, true);
             mesh.AddFace(vt6, vt5, vt4, vt3,
-                Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
             mesh.AddFace(vt7, vt8, vt10, vt9,
-                Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine);
+                Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine);
             mesh.AddFace(vt9, vt10, vt2, vt3,
-                Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
-            Arc arc = new Arc();
+                Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
+            Math.Arc arc = new Math.Arc();
             var po1 = RightBottomPoint;
             arc.Radius = PlateB;
             arc.StartAngle = 270;
@@ -1380,7 +1380,7 @@ namespace ValleLia.Primitives
             arc.Vector = Vector;
             tgp = arc.Divide();
             pt = (PointF)po1;
-            PolygonMesh.Vertex tgv = mesh.AddVertex(pt, true);
+            Math.PolygonMesh.Vertex tgv = mesh.AddVertex(pt, true);
             if (tgp.Count > 1)
             {
                 for (ix = 1; ix < tgp.Count; ix++)
@@ -1390,17 +1390,17 @@ namespace ValleLia.Primitives
                     pt = (PointF)tgp[ix];
                     vt2 = mesh.AddVertex(pt, true);
                     mesh.AddFace(vt1, vt2, tgv, null,
-                        Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                        Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 }
             }
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_LeftRBasePlate()
+        private Math.PolygonMesh CreatePolyMesh_LeftRBasePlate()
         {
-            PolygonMesh mesh = new PolygonMesh();
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
             PointF pt;
-            PolygonMesh.Vertex vt1, vt2, vt3, vt4, vt5;
+            Math.PolygonMesh.Vertex vt1, vt2, vt3, vt4, vt5;
             int ix;
             PointArray tgp;
             var hol = Vector * Radius;
@@ -1423,7 +1423,7 @@ namespace ValleLia.Primitives
             pt = (PointF)p7;
             vt1 = mesh.AddVertex(pt, true);
             mesh.AddFace(vt4, vt3, vt2, vt1,
-                Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
             // The extra flat pieces at the left end are only built when the rounded corner is
             // smaller than the plate depth PlateA; the branch depends also on whether the radius
             // is below EdgePlate.
@@ -1458,9 +1458,9 @@ namespace ValleLia.Primitives
                     pt = (PointF)p25;
                     var vt25 = mesh.AddVertex(pt, true);
                     mesh.AddFace(vt24, vt22, vt25, vt31,
-                        Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine);
+                        Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine);
                     mesh.AddFace(vt21, vt23, vt31, vt25,
-                        Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                        Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 }
                 else
                 {
@@ -1479,13 +1479,13 @@ namespace ValleLia.Primitives
                     pt = (PointF)p13;
                     var vt24 = mesh.AddVertex(pt, true);
                     mesh.AddFace(vt21, vt22, vt23, vt24,
-                        Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                        Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 }
             }
             var po = -Normal * Radius;
             hol = Vector * Radius;
             var p9 = LeftBottomPoint + hol + po;
-            var arc = new Arc();
+            var arc = new Math.Arc();
             arc.Radius = PlateB + Radius;
             arc.StartAngle = 180;
             arc.SweepAngle = 90;
@@ -1523,9 +1523,9 @@ namespace ValleLia.Primitives
                 pt = (PointF)p25;
                 vt3 = mesh.AddVertex(pt, true);
                 mesh.AddFace(vt4, vt2, vt1, null,
-                    Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                    Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 mesh.AddFace(vt1, vt5, vt3, null,
-                    Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                    Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 if (tgp.Count > 1)
                 {
                     for (ix = 1; ix < tgp.Count; ix++)
@@ -1535,7 +1535,7 @@ namespace ValleLia.Primitives
                         pt = (PointF)tgp[ix];
                         vt3 = mesh.AddVertex(pt, true);
                         mesh.AddFace(vt2, vt3, vt1, null,
-                            Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                            Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                     }
                 }
             }
@@ -1552,18 +1552,18 @@ namespace ValleLia.Primitives
                         pt = (PointF)tgp[ix];
                         vt3 = mesh.AddVertex(pt, true);
                         mesh.AddFace(vt2, vt3, vt1, null,
-                            Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                            Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                     }
                 }
             }
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_RightRBasePlate()
+        private Math.PolygonMesh CreatePolyMesh_RightRBasePlate()
         {
-            PolygonMesh mesh = new PolygonMesh();
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
             PointF pt;
-            PolygonMesh.Vertex vt1, vt2, vt3, vt4, vt5;
+            Math.PolygonMesh.Vertex vt1, vt2, vt3, vt4, vt5;
             PointArray tgp;
             int ix;
             var vert = -Normal * PlateA;
@@ -1585,7 +1585,7 @@ namespace ValleLia.Primitives
             pt = (PointF)p7;
             vt1 = mesh.AddVertex(pt, true);
             mesh.AddFace(vt4, vt3, vt2, vt1,
-                Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
             if (Radius < PlateA)
             {
                 if (Radius < EdgePlate)
@@ -1613,9 +1613,9 @@ namespace ValleLia.Primitives
                     pt = (PointF)p19;
                     var vt26 = mesh.AddVertex(pt, true);
                     mesh.AddFace(vt26, vt24, vt23, vt25,
-                        Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide);
+                        Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide);
                     mesh.AddFace(vt21, vt26, vt25, vt22,
-                        Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                        Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 }
                 else
                 {
@@ -1634,10 +1634,10 @@ namespace ValleLia.Primitives
                     pt = (PointF)p13;
                     var vt24 = mesh.AddVertex(pt, true);
                     mesh.AddFace(vt21, vt24, vt23, vt22,
-                        Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                        Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 }
             }
-            var arc = new Arc();
+            var arc = new Math.Arc();
             po = -Normal * Radius;
             hol = -Vector * Radius;
             var p17 = RightBottomPoint + hol + po;
@@ -1676,9 +1676,9 @@ namespace ValleLia.Primitives
                 pt = (PointF)p30;
                 vt3 = mesh.AddVertex(pt, true);
                 mesh.AddFace(vt4, vt5, vt2, null,
-                    Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                    Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 mesh.AddFace(vt3, vt1, vt4, null,
-                    Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                    Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                 // Divide is called again on the same arc here, so tgp is replaced with an equal
                 // list.
                 tgp = arc.Divide();
@@ -1691,7 +1691,7 @@ namespace ValleLia.Primitives
                         pt = (PointF)tgp[ix];
                         vt1 = mesh.AddVertex(pt, true);
                         mesh.AddFace(vt2, vt1, vt4, null,
-                            Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                            Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                     }
                 }
             }
@@ -1708,16 +1708,16 @@ namespace ValleLia.Primitives
                         pt = (PointF)tgp[ix];
                         vt1 = mesh.AddVertex(pt, true);
                         mesh.AddFace(vt2, vt1, vt3, null,
-                            Mesh.FaceEdgeFlags.CrossLine, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide, Mesh.FaceEdgeFlags.Hide);
+                            Math.Mesh.FaceEdgeFlags.CrossLine, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide, Math.Mesh.FaceEdgeFlags.Hide);
                     }
                 }
             }
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_VerticalPlate(bool cg)
+        private Math.PolygonMesh CreatePolyMesh_VerticalPlate(bool cg)
         {
-            PolygonMesh mesh = new PolygonMesh();
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
             if (EdgeType == EdgeTypeFlag.LeftR)
             {
                 // A rounded edge gets a flat vertical plate only if the radius is smaller than
@@ -1745,19 +1745,19 @@ namespace ValleLia.Primitives
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_LeftEdgeVerticalPlate(bool cg)
+        private Math.PolygonMesh CreatePolyMesh_LeftEdgeVerticalPlate(bool cg)
         {
-            PolygonMesh mesh = new PolygonMesh();
-            PolygonMesh.Vertex vt1, vt2, vt3, vt4;
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
+            Math.PolygonMesh.Vertex vt1, vt2, vt3, vt4;
             PointF pt;
             // 山折りの稜線作図フラグ
-            Mesh.FaceEdgeFlags q1, q2;
-            q1 = Mesh.FaceEdgeFlags.Hide;
-            q2 = Mesh.FaceEdgeFlags.Hide;
+            Math.Mesh.FaceEdgeFlags q1, q2;
+            q1 = Math.Mesh.FaceEdgeFlags.Hide;
+            q2 = Math.Mesh.FaceEdgeFlags.Hide;
             if (!cg)
             {
-                q1 = TopRidge ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
-                q2 = BasePlate ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
+                q1 = TopRidge ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
+                q2 = BasePlate ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
             }
             var ira = LeftBottomPoint;
             var del = LeftTopPoint;
@@ -1779,23 +1779,23 @@ namespace ValleLia.Primitives
             pt = (PointF)reu;
             vt4 = mesh.AddVertex(pt, true);
             mesh.AddFace(vt1, vt2, vt4, vt3,
-                Mesh.FaceEdgeFlags.CrossLine, q1, Mesh.FaceEdgeFlags.Hide, q2);
+                Math.Mesh.FaceEdgeFlags.CrossLine, q1, Math.Mesh.FaceEdgeFlags.Hide, q2);
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_RightEdgeVerticalPlate(bool cg)
+        private Math.PolygonMesh CreatePolyMesh_RightEdgeVerticalPlate(bool cg)
         {
-            PolygonMesh mesh = new PolygonMesh();
-            PolygonMesh.Vertex vt1, vt2, vt3, vt4;
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
+            Math.PolygonMesh.Vertex vt1, vt2, vt3, vt4;
             PointF pt;
             // 山折りの稜線作図フラグ
-            Mesh.FaceEdgeFlags q1, q2;
-            q1 = Mesh.FaceEdgeFlags.Hide;
-            q2 = Mesh.FaceEdgeFlags.Hide;
+            Math.Mesh.FaceEdgeFlags q1, q2;
+            q1 = Math.Mesh.FaceEdgeFlags.Hide;
+            q2 = Math.Mesh.FaceEdgeFlags.Hide;
             if (!cg)
             {
-                q1 = TopRidge ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
-                q2 = BasePlate ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
+                q1 = TopRidge ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
+                q2 = BasePlate ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
             }
             var ira = RightBottomPoint;
             var del = RightTopPoint;
@@ -1815,23 +1815,23 @@ namespace ValleLia.Primitives
             pt = (PointF)reu;
             vt4 = mesh.AddVertex(pt, true);
             mesh.AddFace(vt2, vt1, vt3, vt4,
-                Mesh.FaceEdgeFlags.CrossLine, q2, Mesh.FaceEdgeFlags.Hide, q1);
+                Math.Mesh.FaceEdgeFlags.CrossLine, q2, Math.Mesh.FaceEdgeFlags.Hide, q1);
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_LeftRVerticalPlate(bool cg)
+        private Math.PolygonMesh CreatePolyMesh_LeftRVerticalPlate(bool cg)
         {
-            PolygonMesh mesh = new PolygonMesh();
-            PolygonMesh.Vertex vt1, vt2, vt3, vt4;
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
+            Math.PolygonMesh.Vertex vt1, vt2, vt3, vt4;
             PointF pt;
             // 山折りの稜線作図フラグ
-            Mesh.FaceEdgeFlags q1, q2;
-            q1 = Mesh.FaceEdgeFlags.Hide;
-            q2 = Mesh.FaceEdgeFlags.Hide;
+            Math.Mesh.FaceEdgeFlags q1, q2;
+            q1 = Math.Mesh.FaceEdgeFlags.Hide;
+            q2 = Math.Mesh.FaceEdgeFlags.Hide;
             if (!cg)
             {
-                q1 = TopRidge ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
-                q2 = BasePlate ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
+                q1 = TopRidge ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
+                q2 = BasePlate ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
             }
             var vert = -Normal * Radius;
             var ira = LeftBottomPoint + vert;
@@ -1855,24 +1855,24 @@ namespace ValleLia.Primitives
             pt = (PointF)reu;
             vt4 = mesh.AddVertex(pt, true);
             mesh.AddFace(vt1, vt2, vt4, vt3,
-                Mesh.FaceEdgeFlags.Hide, q1, Mesh.FaceEdgeFlags.Hide, q2);
+                Math.Mesh.FaceEdgeFlags.Hide, q1, Math.Mesh.FaceEdgeFlags.Hide, q2);
             return mesh;
         }
 
-        private PolygonMesh CreatePolyMesh_RightRVerticalPlate(bool cg)
+        private Math.PolygonMesh CreatePolyMesh_RightRVerticalPlate(bool cg)
         {
-            PolygonMesh mesh = new PolygonMesh();
-            PolygonMesh.Vertex vt1, vt2, vt3, vt4;
+            Math.PolygonMesh mesh = new Math.PolygonMesh();
+            Math.PolygonMesh.Vertex vt1, vt2, vt3, vt4;
             PointF pt;
 
             // 山折りの稜線作図フラグ
-            Mesh.FaceEdgeFlags q1, q2;
-            q1 = Mesh.FaceEdgeFlags.Hide;
-            q2 = Mesh.FaceEdgeFlags.Hide;
+            Math.Mesh.FaceEdgeFlags q1, q2;
+            q1 = Math.Mesh.FaceEdgeFlags.Hide;
+            q2 = Math.Mesh.FaceEdgeFlags.Hide;
             if (!cg)
             {
-                q1 = TopRidge ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
-                q2 = BasePlate ? Mesh.FaceEdgeFlags.CrossLine : Mesh.FaceEdgeFlags.Hide;
+                q1 = TopRidge ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
+                q2 = BasePlate ? Math.Mesh.FaceEdgeFlags.CrossLine : Math.Mesh.FaceEdgeFlags.Hide;
             }
             var vert = -Normal * Radius;
             var ira = RightBottomPoint + vert;
@@ -1896,13 +1896,13 @@ namespace ValleLia.Primitives
             pt = (PointF)reu;
             vt4 = mesh.AddVertex(pt, true);
             mesh.AddFace(vt2, vt1, vt3, vt4,
-                Mesh.FaceEdgeFlags.Hide, q2, Mesh.FaceEdgeFlags.Hide, q1);
+                Math.Mesh.FaceEdgeFlags.Hide, q2, Math.Mesh.FaceEdgeFlags.Hide, q1);
             return mesh;
         }
 
-        private Arc GetArcSideR(Point point)
+        private Math.Arc GetArcSideR(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (SideGrooveType)
             {
                 case GrooveTypeFlag.W1:
@@ -1940,9 +1940,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcSideCR(Point point)
+        private Math.Arc GetArcSideCR(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (SideGrooveType)
             {
                 case GrooveTypeFlag.W1:
@@ -1980,9 +1980,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcSideL(Point point)
+        private Math.Arc GetArcSideL(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (SideGrooveType)
             {
                 case GrooveTypeFlag.W1:
@@ -2021,9 +2021,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcSideCL(Point point)
+        private Math.Arc GetArcSideCL(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (SideGrooveType)
             {
                 case GrooveTypeFlag.W1:
@@ -2061,9 +2061,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcTopR(Point point)
+        private Math.Arc GetArcTopR(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (TopGrooveType)
             {
                 case GrooveTypeFlag.W1:
@@ -2103,9 +2103,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcTopCR(Point point)
+        private Math.Arc GetArcTopCR(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (TopGrooveType)
             {
                 case GrooveTypeFlag.W1:
@@ -2142,9 +2142,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcTopCL(Point point)
+        private Math.Arc GetArcTopCL(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (TopGrooveType)
             {
                 case GrooveTypeFlag.W1:
@@ -2182,9 +2182,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcTopL(Point point)
+        private Math.Arc GetArcTopL(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (TopGrooveType)
             {
                 case GrooveTypeFlag.W1:
@@ -2223,9 +2223,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcEdgeR(Point point)
+        private Math.Arc GetArcEdgeR(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (EdgeType)
             {
                 case EdgeTypeFlag.RightR:
@@ -2247,9 +2247,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcEdgeL(Point point)
+        private Math.Arc GetArcEdgeL(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (EdgeType)
             {
                 case EdgeTypeFlag.LeftR:
@@ -2271,20 +2271,20 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Point SideGrooveComponentTop(Point point)
+        private Math.Point SideGrooveComponentTop(Math.Point point)
         {
-            Point res = new Point();
+            Math.Point res = new Math.Point();
             double height = (SideGrooveType == GrooveTypeFlag.V3) ? V3Height : W1Height;
             var depth = -Normal * height;
-            Line axis = new Line(TopPoint, TopPoint + depth);
-            Arc arcR = GetArcSideR(TopPoint);
-            Arc arcCR = GetArcSideCR(TopPoint);
-            Arc arcL = GetArcSideL(TopPoint);
-            Arc arcCL = GetArcSideCL(TopPoint);
+            Math.Line axis = new Math.Line(TopPoint, TopPoint + depth);
+            Math.Arc arcR = GetArcSideR(TopPoint);
+            Math.Arc arcCR = GetArcSideCR(TopPoint);
+            Math.Arc arcL = GetArcSideL(TopPoint);
+            Math.Arc arcCL = GetArcSideCL(TopPoint);
             Plane plane = new Plane();
             plane.Point = point;
             plane.Normal = Vector;
-            Point down = -Normal;
+            Math.Point down = -Normal;
             double dist = axis.Distance(point);
             // The sign of this difference says which side of the groove axis the point lies on;
             // positive means the left half.
@@ -2361,20 +2361,20 @@ namespace ValleLia.Primitives
             return res;
         }
 
-        private Point SideGrooveComponentBottom(Point point)
+        private Math.Point SideGrooveComponentBottom(Math.Point point)
         {
-            Point res = new Point();
+            Math.Point res = new Math.Point();
             double height = (SideGrooveType == GrooveTypeFlag.V3) ? V3Height : W1Height;
             var depth = -Normal * height;
-            Line axis = new Line(BasePoint, BasePoint + depth);
-            Arc arcR = GetArcSideR(BasePoint);
-            Arc arcCR = GetArcSideCR(BasePoint);
-            Arc arcL = GetArcSideL(BasePoint);
-            Arc arcCL = GetArcSideCL(BasePoint);
+            Math.Line axis = new Math.Line(BasePoint, BasePoint + depth);
+            Math.Arc arcR = GetArcSideR(BasePoint);
+            Math.Arc arcCR = GetArcSideCR(BasePoint);
+            Math.Arc arcL = GetArcSideL(BasePoint);
+            Math.Arc arcCL = GetArcSideCL(BasePoint);
             Plane plane = new Plane();
             plane.Point = point;
             plane.Normal = Vector;
-            Point down = -Normal;
+            Math.Point down = -Normal;
             double dist = axis.Distance(point);
             // The side is tested against TopPoint even for bottom points; both share the same
             // Vector component only when BasePoint and TopPoint align along Vector.
@@ -2447,19 +2447,19 @@ namespace ValleLia.Primitives
             return res;
         }
 
-        private Point TopGrooveComponentTop(Point point)
+        private Math.Point TopGrooveComponentTop(Math.Point point)
         {
-            Point res = new Point();
+            Math.Point res = new Math.Point();
             double height = (TopGrooveType == GrooveTypeFlag.V3) ? V3Height : W1Height;
-            Line axis = new Line(OffsetTopPoint, OffsetBasePoint);
-            Arc arcR = GetArcTopR(TopPoint);
-            Arc arcCR = GetArcTopCR(TopPoint);
-            Arc arcL = GetArcTopL(TopPoint);
-            Arc arcCL = GetArcTopCL(TopPoint);
+            Math.Line axis = new Math.Line(OffsetTopPoint, OffsetBasePoint);
+            Math.Arc arcR = GetArcTopR(TopPoint);
+            Math.Arc arcCR = GetArcTopCR(TopPoint);
+            Math.Arc arcL = GetArcTopL(TopPoint);
+            Math.Arc arcCL = GetArcTopCL(TopPoint);
             Plane plane = new Plane();
             plane.Point = point;
             plane.Normal = Vector;
-            Point up = YVector;
+            Math.Point up = YVector;
             double dist = axis.Distance(point);
             if ((OffsetTopPoint.ComponentsOfVector(Vector) - point.ComponentsOfVector(Vector)) > 0)
             {
@@ -2530,15 +2530,15 @@ namespace ValleLia.Primitives
             return res;
         }
 
-        private Point EdgeComponentTop(Point point)
+        private Math.Point EdgeComponentTop(Math.Point point)
         {
-            Point res = new Point();
+            Math.Point res = new Math.Point();
             // The axis length uses W1Height whatever groove is set; only its direction matters for
             // Distance.
             var depth = -Normal * W1Height;
-            Line axis = new Line(TopPoint, TopPoint + depth);
-            Arc arcR = GetArcEdgeR(TopPoint);
-            Arc arcL = GetArcEdgeL(TopPoint);
+            Math.Line axis = new Math.Line(TopPoint, TopPoint + depth);
+            Math.Arc arcR = GetArcEdgeR(TopPoint);
+            Math.Arc arcL = GetArcEdgeL(TopPoint);
             Plane plane = new Plane();
             plane.Point = point;
             plane.Normal = Vector;
@@ -2560,7 +2560,7 @@ namespace ValleLia.Primitives
                     return res;
                 }
             }
-            Point down = -Normal;
+            Math.Point down = -Normal;
             if ((TopPoint.ComponentsOfVector(Vector) - point.ComponentsOfVector(Vector)) > 0)
             {
                 if ((LeftWidth - Radius) < axis.Distance(point))
@@ -2588,13 +2588,13 @@ namespace ValleLia.Primitives
             return res;
         }
 
-        private Point EdgeComponentBottom(Point point)
+        private Math.Point EdgeComponentBottom(Math.Point point)
         {
-            Point res = new Point();
+            Math.Point res = new Math.Point();
             var depth = -Normal * W1Height;
-            Line axis = new Line(BasePoint, BasePoint + depth);
-            Arc arcR = GetArcEdgeR(BasePoint);
-            Arc arcL = GetArcEdgeL(BasePoint);
+            Math.Line axis = new Math.Line(BasePoint, BasePoint + depth);
+            Math.Arc arcR = GetArcEdgeR(BasePoint);
+            Math.Arc arcL = GetArcEdgeL(BasePoint);
             Plane plane = new Plane();
             plane.Point = point;
             plane.Normal = Vector;
@@ -2614,7 +2614,7 @@ namespace ValleLia.Primitives
                     return res;
                 }
             }
-            Point down = -Normal;
+            Math.Point down = -Normal;
             if ((TopPoint.ComponentsOfVector(Vector) - point.ComponentsOfVector(Vector)) > 0)
             {
                 if ((LeftWidth - Radius) < axis.Distance(point))
@@ -2642,18 +2642,18 @@ namespace ValleLia.Primitives
             return res;
         }
 
-        private Point SlopeComponent(Point point)
+        private Math.Point SlopeComponent(Math.Point point)
         {
-            Point cs = new Point();
-            Point res;
+            Math.Point cs = new Math.Point();
+            Math.Point res;
             if ((SlopeNum != 0) && (SlopeDen != 0))
             {
                 switch (SlopeType)
                 {
                     case SlopeTypeFlag.Left:
                     case SlopeTypeFlag.Right:
-                        Point point1;
-                        Point point2;
+                        Math.Point point1;
+                        Math.Point point2;
                         point2 = TopPoint;
                         if (((point2.ComponentsOfVector(Vector)) - point.ComponentsOfVector(Vector)) > 0)
                         {
@@ -2678,20 +2678,20 @@ namespace ValleLia.Primitives
             return res;
         }
 
-        private Point SlopeFrontComponent(Point point)
+        private Math.Point SlopeFrontComponent(Math.Point point)
         {
-            Point cs = new Point();
-            Point res;
+            Math.Point cs = new Math.Point();
+            Math.Point res;
             if ((SlopeNum != 0) && (SlopeDen != 0))
             {
                 double normalComponent;
-                Point point1;
+                Math.Point point1;
                 switch (SlopeType)
                 {
                     case SlopeTypeFlag.Front:
                     case SlopeTypeFlag.Back:
                         {
-                            var sum = new Point();
+                            var sum = new Math.Point();
                             if (SideGrooveType != GrooveTypeFlag.None)
                             {
                                 point1 = SideGrooveComponentTop(point);
@@ -2722,7 +2722,7 @@ namespace ValleLia.Primitives
         private void ArcDrawItem(IAddDrawItem showItem, IAddDrawItem hideItem, IDrawingSurface drawingSurface)
         {
             double angle;
-            Circle circle = new Circle();
+            Math.Circle circle = new Math.Circle();
             circle.Center = BasePoint;
             circle.Normal = YVector;
             circle.Vector = Vector;
@@ -2739,10 +2739,10 @@ namespace ValleLia.Primitives
             var vertical = circle.Normal.Vertical() * circle.Radius + circle.Center;
             angle = circle.GetAngle(vertical);
             angle = Angle.Revise360(angle);
-            Point d = YVector * Height;
+            Math.Point d = YVector * Height;
             if (EdgeType == EdgeTypeFlag.LeftR)
             {
-                Arc arc = GetArcEdgeLDraw(BasePoint);
+                Math.Arc arc = GetArcEdgeLDraw(BasePoint);
                 // At 0 or 180 the arc start is the silhouette point; at 90 or 270 the arc end;
                 // between, the tangent is found by trimming the sweep.
                 if (!Calc.IsNearValue(angle, 0.0) && !Calc.IsNearValue(angle, 180.0))
@@ -2760,11 +2760,11 @@ namespace ValleLia.Primitives
                     }
                     else
                     {
-                        Point top = arc.E + d;
-                        Point projected = Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
-                        Point slope = SlopeFrontComponent(projected);
+                        Math.Point top = arc.E + d;
+                        Math.Point projected = Math.Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
+                        Math.Point slope = SlopeFrontComponent(projected);
                         slope += SlopeComponent(projected);
-                        Point end = arc.E + d + slope;
+                        Math.Point end = arc.E + d + slope;
                         if (drawingSurface != null)
                         {
                             Matrix mat;
@@ -2780,11 +2780,11 @@ namespace ValleLia.Primitives
                 }
                 else
                 {
-                    Point top = arc.S + d;
-                    Point projected = Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
-                    Point slope = SlopeFrontComponent(projected);
+                    Math.Point top = arc.S + d;
+                    Math.Point projected = Math.Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
+                    Math.Point slope = SlopeFrontComponent(projected);
                     slope += SlopeComponent(projected);
-                    Point end = arc.S + d + slope;
+                    Math.Point end = arc.S + d + slope;
                     if (drawingSurface != null)
                     {
                         Matrix mat;
@@ -2800,7 +2800,7 @@ namespace ValleLia.Primitives
             }
             if (EdgeType == EdgeTypeFlag.RightR)
             {
-                Arc arc = GetArcEdgeRDraw(BasePoint);
+                Math.Arc arc = GetArcEdgeRDraw(BasePoint);
                 if (!Calc.IsNearValue(angle, 0.0) && !Calc.IsNearValue(angle, 180.0))
                 {
                     if (!Calc.IsNearValue(angle, 90.0) && !Calc.IsNearValue(angle, 270.0))
@@ -2816,11 +2816,11 @@ namespace ValleLia.Primitives
                     }
                     else
                     {
-                        Point top = arc.S + d;
-                        Point projected = Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
-                        Point slope = SlopeFrontComponent(projected);
+                        Math.Point top = arc.S + d;
+                        Math.Point projected = Math.Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
+                        Math.Point slope = SlopeFrontComponent(projected);
                         slope += SlopeComponent(projected);
-                        Point end = arc.S + d + slope;
+                        Math.Point end = arc.S + d + slope;
                         if (drawingSurface != null)
                         {
                             Matrix mat;
@@ -2836,11 +2836,11 @@ namespace ValleLia.Primitives
                 }
                 else
                 {
-                    Point top = arc.E + d;
-                    Point projected = Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
-                    Point slope = SlopeFrontComponent(projected);
+                    Math.Point top = arc.E + d;
+                    Math.Point projected = Math.Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
+                    Math.Point slope = SlopeFrontComponent(projected);
                     slope += SlopeComponent(projected);
-                    Point end = arc.E + d + slope;
+                    Math.Point end = arc.E + d + slope;
                     if (drawingSurface != null)
                     {
                         Matrix mat;
@@ -2856,7 +2856,7 @@ namespace ValleLia.Primitives
             }
         }
 
-        private void AddShowLine(IAddDrawItem showItem, Point s, Point e)
+        private void AddShowLine(IAddDrawItem showItem, Math.Point s, Math.Point e)
         {
             if (showItem != null)
             {
@@ -2864,7 +2864,7 @@ namespace ValleLia.Primitives
             }
         }
         
-        private void AddAngleRidgeLine(IAddDrawItem showItem, Arc arc, double angle, Point zv, bool reverse,
+        private void AddAngleRidgeLine(IAddDrawItem showItem, Math.Arc arc, double angle, Math.Point zv, bool reverse,
             IDrawingSurface drawingSurface)
         {
             if (!reverse)
@@ -2878,15 +2878,15 @@ namespace ValleLia.Primitives
             }
             // ridge refers to the same arc object, so moving its centre also moves arc before it
             // is transformed.
-            Arc ridge = arc;
+            Math.Arc ridge = arc;
             ridge.Center += zv;
             if (!reverse)
             {
-                Point top = ridge.E;
-                Point projected = Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
-                Point slope = SlopeFrontComponent(projected);
+                Math.Point top = ridge.E;
+                Math.Point projected = Math.Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
+                Math.Point slope = SlopeFrontComponent(projected);
                 slope += SlopeComponent(projected);
-                Point end = ridge.E + slope;
+                Math.Point end = ridge.E + slope;
                 if (drawingSurface != null)
                 {
                     Matrix mat;
@@ -2901,11 +2901,11 @@ namespace ValleLia.Primitives
             }
             else
             {
-                Point top = ridge.S;
-                Point projected = Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
-                Point slope = SlopeFrontComponent(projected);
+                Math.Point top = ridge.S;
+                Math.Point projected = Math.Line.Project(PlaneRightTopPoint, PlaneLeftTopPoint, top);
+                Math.Point slope = SlopeFrontComponent(projected);
                 slope += SlopeComponent(projected);
-                Point end = ridge.S + slope;
+                Math.Point end = ridge.S + slope;
                 if (drawingSurface != null)
                 {
                     Matrix mat;
@@ -2920,9 +2920,9 @@ namespace ValleLia.Primitives
             }
         }
 
-        private Arc GetArcEdgeRDraw(Point point)
+        private Math.Arc GetArcEdgeRDraw(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (EdgeType)
             {
                 case EdgeTypeFlag.RightR:
@@ -2944,9 +2944,9 @@ namespace ValleLia.Primitives
             return arc;
         }
 
-        private Arc GetArcEdgeLDraw(Point point)
+        private Math.Arc GetArcEdgeLDraw(Math.Point point)
         {
-            Arc arc = new Arc();
+            Math.Arc arc = new Math.Arc();
             switch (EdgeType)
             {
                 case EdgeTypeFlag.LeftR:
@@ -3163,15 +3163,15 @@ namespace ValleLia.Primitives
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
         {
             GdiItem showItem, hideItem;
-            PolygonMesh poly;
+            Math.PolygonMesh poly;
             PointArray pts;
             GdiItem hatch;
             FillItem fill;
             int i;
-            PolygonMesh.Vertex v;
+            Math.PolygonMesh.Vertex v;
             int j;
             bool depend = false;
-            Mesh mesh;
+            Math.Mesh mesh;
             Tools.HatchStyle hatchStyle;
 
             // drawingSurface is dereferenced here before its null check below, so it must not be
@@ -3219,7 +3219,7 @@ namespace ValleLia.Primitives
                             v = lastFace.Vertexs[j];
                             if (v != null)
                             {
-                                var p4 = new Point(v.Point.X, v.Point.Y, v.Point.Z);
+                                var p4 = new Math.Point(v.Point.X, v.Point.Y, v.Point.Z);
                                 bool exists = false;
                                 for (i = 0; i < pts.Count; i++)
                                 {
@@ -3329,17 +3329,17 @@ namespace ValleLia.Primitives
         public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
         {
             HiddenEntityItem hei;
-            Mesh mesh;
+            Math.Mesh mesh;
             HiddenLine hideLine;
             int j;
-            Mesh.Vertex[] vs;
+            Math.Mesh.Vertex[] vs;
             int q, m;
-            Mesh rme;
+            Math.Mesh rme;
             bool inRange;
             PointF[] pf;
             List<PointFArray> polyline;
             bool depend = false;
-            Mesh.Face f;
+            Math.Mesh.Face f;
             Matrix mtx;
 
             mtx = drawingSurface.TransformMatrix;
@@ -3391,7 +3391,7 @@ namespace ValleLia.Primitives
                     if (hiddenEntity.Gap > 0)
                     {
                         pf = new PointF[4];
-                        rme = new Mesh();
+                        rme = new Math.Mesh();
                         m = mesh.Faces.Count;
                         q = 0;
                         if (q < m)
@@ -3451,14 +3451,14 @@ namespace ValleLia.Primitives
                 ShadingItem shadingItem;
                 // The shading mesh combines the front surface with the reversed, offset copy so
                 // both sides of the sheet are shaded.
-                PolygonMesh poly = CreatePolyMesh(true, true);
-                PolygonMesh polyg = CreatePolyMeshForCG();
+                Math.PolygonMesh poly = CreatePolyMesh(true, true);
+                Math.PolygonMesh polyg = CreatePolyMeshForCG();
                 poly.Add(polyg.CreateMesh());
                 int j, l;
                 List<bool> flags;
                 List<IndexAndNormalForShading> normals;
                 IndexAndNormalForShading found;
-                PolygonMesh.Vertex vt;
+                Math.PolygonMesh.Vertex vt;
                 Dictionary<int, List<IndexAndNormalForShading>> dic;
                 int n;
                 IndexAndNormalForShading entry;
@@ -3470,7 +3470,7 @@ namespace ValleLia.Primitives
                 dic = new Dictionary<int, List<IndexAndNormalForShading>>();
                 indexs = new List<int>(4);
                 flags = new List<bool>(4);
-                foreach (PolygonMesh.Face fc in poly.Faces)
+                foreach (Math.PolygonMesh.Face fc in poly.Faces)
                 {
                     indexs.Clear();
                     flags.Clear();
@@ -3497,7 +3497,7 @@ namespace ValleLia.Primitives
                                 // Only Line and CrossLine edges count as hard edges; vertices
                                 // between two hard edges get their own vertex with no shared
                                 // normal.
-                                f = (edgeFlag == Mesh.FaceEdgeFlags.Line || edgeFlag == Mesh.FaceEdgeFlags.CrossLine) ? (byte)0x01 : (byte)0x00;
+                                f = (edgeFlag == Math.Mesh.FaceEdgeFlags.Line || edgeFlag == Math.Mesh.FaceEdgeFlags.CrossLine) ? (byte)0x01 : (byte)0x00;
                                 flags.Add(f != 0x00);
                             }
                         }
@@ -3527,8 +3527,8 @@ namespace ValleLia.Primitives
                         }
                         if (flags[j] && flags[l])
                         {
-                            var pnt = Point.Empty;
-                            Point pnt1 = poly.Vertexs[indexs[j]].Point;
+                            var pnt = Math.Point.Empty;
+                            Math.Point pnt1 = poly.Vertexs[indexs[j]].Point;
                             shadingItem.AddVertex(pnt1, pnt);
                             indexs[j] = shadingItem.VertexCount - 1;
                         }
@@ -3564,13 +3564,13 @@ namespace ValleLia.Primitives
                             }
                             if (n < 0)
                             {
-                                var pnt = Point.Empty;
-                                Point vertexPoint = poly.Vertexs[indexs[j]].Point;
+                                var pnt = Math.Point.Empty;
+                                Math.Point vertexPoint = poly.Vertexs[indexs[j]].Point;
                                 shadingItem.AddVertex(vertexPoint, pnt);
                                 n = shadingItem.VertexCount - 1;
                                 entry = new IndexAndNormalForShading();
                                 entry.Index = n;
-                                Point normalPoint = nor;
+                                Math.Point normalPoint = nor;
                                 entry.Normal = normalPoint;
                                 normals.Add(entry);
                             }
@@ -3629,7 +3629,7 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="divideSetting"><see cref="DivideSetting"/></param>
         /// <returns><see cref="Mesh"/></returns>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             return CreatePolyMesh(false,false).CreateMesh();
         }
@@ -3667,7 +3667,7 @@ namespace ValleLia.Primitives
                 var offsetF = (PointF)drawingSurface.TransformOffset;
                 mesh.Move(offsetF);
             }
-            if (con != Rectangle.ContainsRes.Out)
+            if (con != Math.Rectangle.ContainsRes.Out)
             {
                 if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly)
                 {
@@ -3703,7 +3703,7 @@ namespace ValleLia.Primitives
                                 do
                                 {
                                     mf = pts[ix];
-                                    Point fp = mf;
+                                    Math.Point fp = mf;
                                     poly.Points.Add(fp);
                                     ix++;
                                 }
@@ -3739,10 +3739,10 @@ namespace ValleLia.Primitives
         public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface)
         {
             searchPoints.AddPrimitivePoint(BasePoint, drawingSurface);
-            Point bottom, top;
-            Arc plateArc;
-            Line lastLine, lastLine1, lastLine2;
-            Point p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11, p12, p13, p14, p15, p16, p17, p18;
+            Math.Point bottom, top;
+            Math.Arc plateArc;
+            Math.Line lastLine, lastLine1, lastLine2;
+            Math.Point p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11, p12, p13, p14, p15, p16, p17, p18;
             p18 = TopPoint;
             searchPoints.AddPrimitivePoint(p18, drawingSurface);
             p17 = BasePoint;
@@ -3815,7 +3815,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 移動します。
         /// </summary>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             BasePoint += vector;
         }
@@ -3881,9 +3881,9 @@ namespace ValleLia.Primitives
         public override void Reverse(bool x, bool y, bool z)
         {
             double th;
-            Point pnt;
+            Math.Point pnt;
             double ang;
-            Point vec = Point.XVector;
+            Math.Point vec = Math.Point.XVector;
             ang = Vector.AngleXY(vec);
             BasePoint.Reverse(x, y, z);
             // A Vector 45 to 135 degrees from X counts as Y-facing, so an X mirror flips it;
@@ -3969,7 +3969,7 @@ namespace ValleLia.Primitives
         /// <returns>取得した境界ボックス。</returns>
         public override Box GetBoundingBox()
         {
-            Point qpoint;
+            Math.Point qpoint;
             Box box = new Box();
             box.Center = BasePoint;
             box.Normal = Normal;
@@ -4066,7 +4066,7 @@ namespace ValleLia.Primitives
         {
         }
 
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis,
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis,
             Primitive.ParameterAxis axis, string targetName, Tools.SettingsProvider parameter)
         {
         }
@@ -4135,7 +4135,7 @@ namespace ValleLia.Primitives
         /// このプリミティブの基点を返します。
         /// </summary>
         /// <returns>このプリミティブの基点。</returns>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             return BasePoint;
         }
@@ -4153,8 +4153,8 @@ namespace ValleLia.Primitives
             TankSide tKSD = primitive as TankSide;
             if (tKSD == null) return false;
             if (!BasePoint.IsNear(tKSD.BasePoint, epsilonPoint)) return false;
-            if (!Point.IsParallel(Normal, tKSD.Normal, epsilonAngle)) return false;
-            if (!Point.IsParallel(Vector, tKSD.Vector, epsilonAngle)) return false;
+            if (!Math.Point.IsParallel(Normal, tKSD.Normal, epsilonAngle)) return false;
+            if (!Math.Point.IsParallel(Vector, tKSD.Vector, epsilonAngle)) return false;
             if (!Calc.IsNearValue(Height, tKSD.Height, epsilonSize)) return false;
             if (!Calc.IsNearValue(RightWidth, tKSD.RightWidth, epsilonSize)) return false;
             if (!Calc.IsNearValue(LeftWidth, tKSD.LeftWidth, epsilonSize)) return false;

@@ -41,9 +41,9 @@ namespace ValleLia.Primitives
 			Front
 		}
 
-		public Point BasePoint;
-		public Point Normal;
-		public Point Vector;
+		public Math.Point BasePoint;
+		public Math.Point Normal;
+		public Math.Point Vector;
 		public short PenColor;
 		public short PenWidth;
 		public short PenPattern;
@@ -73,11 +73,11 @@ namespace ValleLia.Primitives
 		/// In-plane axis across the width, taken as Normal × Vector. Vector runs along the
 		/// left/right widths and Normal is the rise direction.
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
-				Point point = Point.Cross(this.Normal, this.Vector);
+				Math.Point point = Math.Point.Cross(this.Normal, this.Vector);
 				GC.KeepAlive(this);
 				return point;
 			}
@@ -120,19 +120,19 @@ namespace ValleLia.Primitives
 		/// Midpoint of the top edge, raised along Normal by Slope × Width/2. Example: Width 1000
 		/// with slope 0.1 lifts it by 50.
 		/// </summary>
-		public Point TopPoint
+		public Math.Point TopPoint
 		{
 			get
 			{
-				Point point = this.YVector * (this.Width * 0.5);
+				Math.Point point = this.YVector * (this.Width * 0.5);
 				if (this.SlopeNum != 0.0 && this.SlopeDen != 0.0)
 				{
 					double width = this.Width * 0.5;
 					double slope = this.Slope * width;
-					Point riseOffset = this.Normal * slope;
+					Math.Point riseOffset = this.Normal * slope;
 					point += riseOffset;
 				}
-				Point result = this.BasePoint + point;
+				Math.Point result = this.BasePoint + point;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -142,117 +142,117 @@ namespace ValleLia.Primitives
 		/// The rise is subtracted together with the half-width, so the bottom edge drops by the
 		/// same amount the top edge rises. The panel stays symmetric about BasePoint.
 		/// </summary>
-		public Point BottomPoint
+		public Math.Point BottomPoint
 		{
 			get
 			{
-				Point point = this.YVector * (this.Width * 0.5);
+				Math.Point point = this.YVector * (this.Width * 0.5);
 				if (this.SlopeNum != 0.0 && this.SlopeDen != 0.0)
 				{
 					double width = this.Width * 0.5;
 					double slope = this.Slope * width;
-					Point riseOffset = this.Normal * slope;
+					Math.Point riseOffset = this.Normal * slope;
 					point += riseOffset;
 				}
-				Point result = this.BasePoint - point;
+				Math.Point result = this.BasePoint - point;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point LeftPoint
+		public Math.Point LeftPoint
 		{
 			get
 			{
-				Point sideOffset = this.Vector * this.LeftWidth;
-				Point result = this.BasePoint - sideOffset;
+				Math.Point sideOffset = this.Vector * this.LeftWidth;
+				Math.Point result = this.BasePoint - sideOffset;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point RightPoint
+		public Math.Point RightPoint
 		{
 			get
 			{
-				Point sideOffset = this.Vector * this.RightWidth;
-				Point result = this.BasePoint + sideOffset;
+				Math.Point sideOffset = this.Vector * this.RightWidth;
+				Math.Point result = this.BasePoint + sideOffset;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point LeftBottomPoint
+		public Math.Point LeftBottomPoint
 		{
 			get
 			{
-				Point point = this.YVector * (this.Width * 0.5);
-				Point sideOffset = this.Vector * this.LeftWidth;
+				Math.Point point = this.YVector * (this.Width * 0.5);
+				Math.Point sideOffset = this.Vector * this.LeftWidth;
 				if (this.SlopeNum != 0.0 && this.SlopeDen != 0.0)
 				{
 					double width = this.Width * 0.5;
 					double slope = this.Slope * width;
-					Point riseOffset = this.Normal * slope;
+					Math.Point riseOffset = this.Normal * slope;
 					point += riseOffset;
 				}
-				Point result = this.BasePoint - sideOffset - point;
+				Math.Point result = this.BasePoint - sideOffset - point;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point LeftTopPoint
+		public Math.Point LeftTopPoint
 		{
 			get
 			{
-				Point point = this.YVector * (this.Width * 0.5);
-				Point sideOffset = this.Vector * this.LeftWidth;
+				Math.Point point = this.YVector * (this.Width * 0.5);
+				Math.Point sideOffset = this.Vector * this.LeftWidth;
 				if (this.SlopeNum != 0.0 && this.SlopeDen != 0.0)
 				{
 					double width = this.Width * 0.5;
 					double slope = this.Slope * width;
-					Point riseOffset = this.Normal * slope;
+					Math.Point riseOffset = this.Normal * slope;
 					point += riseOffset;
 				}
-				Point result = this.BasePoint - sideOffset + point;
+				Math.Point result = this.BasePoint - sideOffset + point;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point RightBottomPoint
+		public Math.Point RightBottomPoint
 		{
 			get
 			{
-				Point point = this.YVector * (this.Width * 0.5);
-				Point sideOffset = this.Vector * this.RightWidth;
+				Math.Point point = this.YVector * (this.Width * 0.5);
+				Math.Point sideOffset = this.Vector * this.RightWidth;
 				if (this.SlopeNum != 0.0 && this.SlopeDen != 0.0)
 				{
 					double width = this.Width * 0.5;
 					double slope = this.Slope * width;
-					Point riseOffset = this.Normal * slope;
+					Math.Point riseOffset = this.Normal * slope;
 					point += riseOffset;
 				}
-				Point result = this.BasePoint + sideOffset - point;
+				Math.Point result = this.BasePoint + sideOffset - point;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point RightTopPoint
+		public Math.Point RightTopPoint
 		{
 			get
 			{
-				Point point = this.YVector * (this.Width * 0.5);
-				Point sideOffset = this.Vector * this.RightWidth;
+				Math.Point point = this.YVector * (this.Width * 0.5);
+				Math.Point sideOffset = this.Vector * this.RightWidth;
 				if (this.SlopeNum != 0.0 && this.SlopeDen != 0.0)
 				{
 					double width = this.Width * 0.5;
 					double slope = this.Slope * width;
-					Point riseOffset = this.Normal * slope;
+					Math.Point riseOffset = this.Normal * slope;
 					point += riseOffset;
 				}
-				Point result = this.BasePoint + sideOffset + point;
+				Math.Point result = this.BasePoint + sideOffset + point;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -262,71 +262,71 @@ namespace ValleLia.Primitives
 		/// The Plane* points ignore the slope. They are the flat reference layout that the mesh
 		/// columns are projected onto before the offsets are added.
 		/// </summary>
-		public Point PlaneTopPoint
+		public Math.Point PlaneTopPoint
 		{
 			get
 			{
-				Point halfOffset = this.YVector * (this.Width * 0.5);
-				Point result = this.BasePoint + halfOffset;
+				Math.Point halfOffset = this.YVector * (this.Width * 0.5);
+				Math.Point result = this.BasePoint + halfOffset;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point PlaneBottomPoint
+		public Math.Point PlaneBottomPoint
 		{
 			get
 			{
-				Point halfOffset = this.YVector * (this.Width * 0.5);
-				Point result = this.BasePoint - halfOffset;
+				Math.Point halfOffset = this.YVector * (this.Width * 0.5);
+				Math.Point result = this.BasePoint - halfOffset;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point PlaneLeftBottomPoint
+		public Math.Point PlaneLeftBottomPoint
 		{
 			get
 			{
-				Point halfOffset = this.YVector * (this.Width * 0.5);
-				Point sideOffset = this.Vector * this.LeftWidth;
-				Point result = this.BasePoint - sideOffset - halfOffset;
+				Math.Point halfOffset = this.YVector * (this.Width * 0.5);
+				Math.Point sideOffset = this.Vector * this.LeftWidth;
+				Math.Point result = this.BasePoint - sideOffset - halfOffset;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point PlaneLeftTopPoint
+		public Math.Point PlaneLeftTopPoint
 		{
 			get
 			{
-				Point halfOffset = this.YVector * (this.Width * 0.5);
-				Point sideOffset = this.Vector * this.LeftWidth;
-				Point result = this.BasePoint - sideOffset + halfOffset;
+				Math.Point halfOffset = this.YVector * (this.Width * 0.5);
+				Math.Point sideOffset = this.Vector * this.LeftWidth;
+				Math.Point result = this.BasePoint - sideOffset + halfOffset;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point PlaneRightBottomPoint
+		public Math.Point PlaneRightBottomPoint
 		{
 			get
 			{
-				Point halfOffset = this.YVector * (this.Width * 0.5);
-				Point sideOffset = this.Vector * this.RightWidth;
-				Point result = this.BasePoint + sideOffset - halfOffset;
+				Math.Point halfOffset = this.YVector * (this.Width * 0.5);
+				Math.Point sideOffset = this.Vector * this.RightWidth;
+				Math.Point result = this.BasePoint + sideOffset - halfOffset;
 				GC.KeepAlive(this);
 				return result;
 			}
 		}
 
-		public Point PlaneRightTopPoint
+		public Math.Point PlaneRightTopPoint
 		{
 			get
 			{
-				Point halfOffset = this.YVector * (this.Width * 0.5);
-				Point sideOffset = this.Vector * this.RightWidth;
-				Point result = this.BasePoint + sideOffset + halfOffset;
+				Math.Point halfOffset = this.YVector * (this.Width * 0.5);
+				Math.Point sideOffset = this.Vector * this.RightWidth;
+				Math.Point result = this.BasePoint + sideOffset + halfOffset;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -342,32 +342,32 @@ namespace ValleLia.Primitives
 			get
 			{
 				PointArray pointArray = new PointArray();
-				Point topPoint = this.TopPoint;
+				Math.Point topPoint = this.TopPoint;
 				switch (this.Type)
 				{
 					case GrooveTypeFlag.W1:
 					{
 						double halfMaxWidth = TankTopside.W1MaxWidth * 0.5;
-						Point maxOffset = this.Vector * halfMaxWidth;
+						Math.Point maxOffset = this.Vector * halfMaxWidth;
 						double halfMinWidth = TankTopside.W1MinWidth * 0.5;
-						Point minOffset = this.Vector * halfMinWidth;
-						Point rightOuter = topPoint + maxOffset;
+						Math.Point minOffset = this.Vector * halfMinWidth;
+						Math.Point rightOuter = topPoint + maxOffset;
 						pointArray.Add(rightOuter);
-						Point leftOuter = topPoint - maxOffset;
+						Math.Point leftOuter = topPoint - maxOffset;
 						pointArray.Add(leftOuter);
-						Point rightInner = topPoint + minOffset;
+						Math.Point rightInner = topPoint + minOffset;
 						pointArray.Add(rightInner);
-						Point leftInner = topPoint - minOffset;
+						Math.Point leftInner = topPoint - minOffset;
 						pointArray.Add(leftInner);
 						break;
 					}
 					case GrooveTypeFlag.V3:
 					{
 						double halfRidge = TankTopside.V3Ridge * 0.5;
-						Point ridgeOffset = this.Vector * halfRidge;
-						Point rightRidge = topPoint + ridgeOffset;
+						Math.Point ridgeOffset = this.Vector * halfRidge;
+						Math.Point rightRidge = topPoint + ridgeOffset;
 						pointArray.Add(rightRidge);
-						Point leftRidge = topPoint - ridgeOffset;
+						Math.Point leftRidge = topPoint - ridgeOffset;
 						pointArray.Add(leftRidge);
 						break;
 					}
@@ -383,15 +383,15 @@ namespace ValleLia.Primitives
 		/// offsets. cg marks ridge columns as hard edges only when false; groove picks Groove or
 		/// Edge flags for the top and bottom sides of groove faces.
 		/// </summary>
-		private PolygonMesh CreatePolyMesh(bool cg, bool groove)
+		private Math.PolygonMesh CreatePolyMesh(bool cg, bool groove)
 		{
-			PolygonMesh polygonMesh = new PolygonMesh();
+			Math.PolygonMesh polygonMesh = new Math.PolygonMesh();
 			PointArray topPoints = new PointArray();
 			PointArray bottomPoints = new PointArray();
-			Mesh.FaceEdgeFlags topFlag = Mesh.FaceEdgeFlags.Edge;
-			Mesh.FaceEdgeFlags bottomFlag = Mesh.FaceEdgeFlags.Edge;
-			Mesh.FaceEdgeFlags leftFlag;
-			Mesh.FaceEdgeFlags rightFlag;
+			Math.Mesh.FaceEdgeFlags topFlag = Math.Mesh.FaceEdgeFlags.Edge;
+			Math.Mesh.FaceEdgeFlags bottomFlag = Math.Mesh.FaceEdgeFlags.Edge;
+			Math.Mesh.FaceEdgeFlags leftFlag;
+			Math.Mesh.FaceEdgeFlags rightFlag;
 			PointArray divisionPoints = new PointArray();
 			divisionPoints.Add(this.PlaneRightTopPoint);
 			divisionPoints.Add(this.PlaneLeftTopPoint);
@@ -425,19 +425,19 @@ namespace ValleLia.Primitives
 			PointArray ridgeProjections = new PointArray();
 			for (int i = 0; i < divisionPoints.Count; i++)
 			{
-				Point divisionPoint = divisionPoints[i];
-				Point leftTop = this.PlaneLeftTopPoint;
-				Point projected = ValleLia.Math.Line.Project(this.PlaneRightTopPoint, leftTop, divisionPoint);
-				Point leftTop2 = this.PlaneLeftTopPoint;
+				Math.Point divisionPoint = divisionPoints[i];
+				Math.Point leftTop = this.PlaneLeftTopPoint;
+				Math.Point projected = ValleLia.Math.Line.Project(this.PlaneRightTopPoint, leftTop, divisionPoint);
+				Math.Point leftTop2 = this.PlaneLeftTopPoint;
 				// Points whose projection falls outside the top edge are dropped, together with
 				// their bottom partner. An arc division beyond either side therefore adds no
 				// column.
 				if (ValleLia.Math.Line.IsOnLine(this.PlaneRightTopPoint, leftTop2, projected))
 				{
 					topPoints.Add(projected);
-					Point divisionPoint2 = divisionPoints[i];
-					Point leftBottom = this.PlaneLeftBottomPoint;
-					Point projectedBottom = ValleLia.Math.Line.Project(this.PlaneRightBottomPoint, leftBottom, divisionPoint2);
+					Math.Point divisionPoint2 = divisionPoints[i];
+					Math.Point leftBottom = this.PlaneLeftBottomPoint;
+					Math.Point projectedBottom = ValleLia.Math.Line.Project(this.PlaneRightBottomPoint, leftBottom, divisionPoint2);
 					bottomPoints.Add(projectedBottom);
 					// A division point that equals a ridge point records its projection, so the
 					// face boundary there can be forced to a hard edge.
@@ -446,7 +446,7 @@ namespace ValleLia.Primitives
 					{
 						do
 						{
-							Point divisionPoint3 = divisionPoints[i];
+							Math.Point divisionPoint3 = divisionPoints[i];
 							if (this.RidgePoints[j] == divisionPoint3)
 							{
 								ridgeProjections.Add(projected);
@@ -471,33 +471,33 @@ namespace ValleLia.Primitives
 				int k = 1;
 				do
 				{
-					Point topCurrent = topPoints[k];
-					Point topPrevious = topPoints[previous];
-					Point bottomPrevious = bottomPoints[previous];
-					Point bottomCurrent = bottomPoints[k];
+					Math.Point topCurrent = topPoints[k];
+					Math.Point topPrevious = topPoints[previous];
+					Math.Point bottomPrevious = bottomPoints[previous];
+					Math.Point bottomCurrent = bottomPoints[k];
 					if (GrooveTypeFlag.None != this.Type)
 					{
 						if (groove)
 						{
-							Point grooveTop = this.GrooveComponentTop(topPoints[k]);
+							Math.Point grooveTop = this.GrooveComponentTop(topPoints[k]);
 							// A top side counts as a groove side if either of its end columns has
 							// a nonzero groove offset. It is a plain edge only when both are flat.
 							if (grooveTop.IsEmpty() && this.GrooveComponentTop(topPoints[previous]).IsEmpty())
 							{
-								topFlag = Mesh.FaceEdgeFlags.Edge;
+								topFlag = Math.Mesh.FaceEdgeFlags.Edge;
 							}
 							else
 							{
-								topFlag = Mesh.FaceEdgeFlags.Groove;
+								topFlag = Math.Mesh.FaceEdgeFlags.Groove;
 							}
-							Point grooveBottom = this.GrooveComponentBottom(bottomPoints[previous]);
+							Math.Point grooveBottom = this.GrooveComponentBottom(bottomPoints[previous]);
 							if (grooveBottom.IsEmpty() && this.GrooveComponentBottom(bottomPoints[k]).IsEmpty())
 							{
-								bottomFlag = Mesh.FaceEdgeFlags.Edge;
+								bottomFlag = Math.Mesh.FaceEdgeFlags.Edge;
 							}
 							else
 							{
-								bottomFlag = Mesh.FaceEdgeFlags.Groove;
+								bottomFlag = Math.Mesh.FaceEdgeFlags.Groove;
 							}
 						}
 						// Offsets are summed in a fixed order: groove depth, rounded edge inset,
@@ -530,38 +530,38 @@ namespace ValleLia.Primitives
 					// Vertices are stored in single precision, and AddVertex is called with true
 					// on every add. Adjacent faces pass the same column values.
 					PointF point = (PointF)topCurrent;
-					PolygonMesh.Vertex topCurrentVertex = polygonMesh.AddVertex(point, true);
+					Math.PolygonMesh.Vertex topCurrentVertex = polygonMesh.AddVertex(point, true);
 					PointF point2 = (PointF)topPrevious;
-					PolygonMesh.Vertex topPreviousVertex = polygonMesh.AddVertex(point2, true);
+					Math.PolygonMesh.Vertex topPreviousVertex = polygonMesh.AddVertex(point2, true);
 					PointF point3 = (PointF)bottomPrevious;
-					PolygonMesh.Vertex bottomPreviousVertex = polygonMesh.AddVertex(point3, true);
+					Math.PolygonMesh.Vertex bottomPreviousVertex = polygonMesh.AddVertex(point3, true);
 					PointF point4 = (PointF)bottomCurrent;
-					PolygonMesh.Vertex bottomCurrentVertex = polygonMesh.AddVertex(point4, true);
+					Math.PolygonMesh.Vertex bottomCurrentVertex = polygonMesh.AddVertex(point4, true);
 
 					// The first face gets a hard left side when the left end is straight or
 					// rounded; inner boundaries default to Groove.
 					if (previous == 0 && (0 != (EdgeTypeFlag.LEdge & this.EdgeType) || 0 != (EdgeTypeFlag.LT & this.EdgeType) || 0 != (EdgeTypeFlag.LB & this.EdgeType)))
 					{
-						leftFlag = Mesh.FaceEdgeFlags.Edge;
+						leftFlag = Math.Mesh.FaceEdgeFlags.Edge;
 					}
 					else
 					{
-						leftFlag = Mesh.FaceEdgeFlags.Groove;
+						leftFlag = Math.Mesh.FaceEdgeFlags.Groove;
 					}
 					// previous + 2 == Count marks the last face. previous + 3 marks the
 					// second-to-last face, whose right side is the start of the right rounded edge
 					// when RT or RB is set.
 					if (previous + 2 == topPoints.Count && 0 != (EdgeTypeFlag.REdge & this.EdgeType))
 					{
-						rightFlag = Mesh.FaceEdgeFlags.Edge;
+						rightFlag = Math.Mesh.FaceEdgeFlags.Edge;
 					}
 					else if (previous + 3 == topPoints.Count && (0 != (EdgeTypeFlag.RT & this.EdgeType) || 0 != (EdgeTypeFlag.RB & this.EdgeType)))
 					{
-						rightFlag = Mesh.FaceEdgeFlags.Edge;
+						rightFlag = Math.Mesh.FaceEdgeFlags.Edge;
 					}
 					else
 					{
-						rightFlag = Mesh.FaceEdgeFlags.Groove;
+						rightFlag = Math.Mesh.FaceEdgeFlags.Groove;
 					}
 					// The ridge override runs only when cg is false. Ridge columns then become
 					// hard edges on whichever side of the face they sit.
@@ -569,10 +569,10 @@ namespace ValleLia.Primitives
 					{
 						for (int l = 0; l < ridgeProjections.Count; l++)
 						{
-							Point currentPoint = topPoints[k];
-							rightFlag = ((ridgeProjections[l] == currentPoint) ? Mesh.FaceEdgeFlags.Edge : rightFlag);
-							Point previousPoint = topPoints[previous];
-							leftFlag = ((ridgeProjections[l] == previousPoint) ? Mesh.FaceEdgeFlags.Edge : leftFlag);
+							Math.Point currentPoint = topPoints[k];
+							rightFlag = ((ridgeProjections[l] == currentPoint) ? Math.Mesh.FaceEdgeFlags.Edge : rightFlag);
+							Math.Point previousPoint = topPoints[previous];
+							leftFlag = ((ridgeProjections[l] == previousPoint) ? Math.Mesh.FaceEdgeFlags.Edge : leftFlag);
 						}
 					}
 					polygonMesh.AddFace(topCurrentVertex, topPreviousVertex, bottomPreviousVertex, bottomCurrentVertex, topFlag, leftFlag, bottomFlag, rightFlag);
@@ -588,12 +588,12 @@ namespace ValleLia.Primitives
 		/// build and moved back afterwards, so this object holds a shifted base point while
 		/// CreatePolyMesh runs. Every face is then reversed so the copy faces the opposite way.
 		/// </summary>
-		private PolygonMesh CreatePolyMeshForCG()
+		private Math.PolygonMesh CreatePolyMeshForCG()
 		{
-			Point offset = this.Normal * 1.0;
+			Math.Point offset = this.Normal * 1.0;
 			this.BasePoint -= offset;
-			PolygonMesh polygonMesh = this.CreatePolyMesh(true, false);
-			Point offset2 = this.Normal * 1.0;
+			Math.PolygonMesh polygonMesh = this.CreatePolyMesh(true, false);
+			Math.Point offset2 = this.Normal * 1.0;
 			this.BasePoint += offset2;
 			for (int i = 0; i < polygonMesh.FaceCount; i++)
 			{
@@ -607,15 +607,15 @@ namespace ValleLia.Primitives
 		/// are placed relative to the given edge midpoint: R and L are the outer shoulder arcs, CR
 		/// and CL the arcs at the groove bottom, mirrored across the centre.
 		/// </summary>
-		private Arc GetArcR(Point point)
+		private Math.Arc GetArcR(Math.Point point)
 		{
-			Arc arc = default(Arc);
+			Math.Arc arc = default(Math.Arc);
 			switch (this.Type)
 			{
 				case GrooveTypeFlag.W1:
 				{
-					Point rise = this.Normal * W1SideRadius;
-					Point sideOffset = this.Vector * (W1SideArc + W1MaxWidth * 0.5);
+					Math.Point rise = this.Normal * W1SideRadius;
+					Math.Point sideOffset = this.Vector * (W1SideArc + W1MaxWidth * 0.5);
 					arc.Radius = W1SideRadius;
 					arc.StartAngle = 90.0;
 					arc.SweepAngle = W1Angle;
@@ -626,8 +626,8 @@ namespace ValleLia.Primitives
 				}
 				case GrooveTypeFlag.V3:
 				{
-					Point rise = this.Normal * V3SideRadius;
-					Point sideOffset = this.Vector * (V3Width * 0.5);
+					Math.Point rise = this.Normal * V3SideRadius;
+					Math.Point sideOffset = this.Vector * (V3Width * 0.5);
 					arc.Radius = V3SideRadius;
 					arc.StartAngle = 90.0;
 					arc.SweepAngle = V3Angle;
@@ -640,15 +640,15 @@ namespace ValleLia.Primitives
 			return arc;
 		}
 
-		private Arc GetArcCR(Point point)
+		private Math.Arc GetArcCR(Math.Point point)
 		{
-			Arc arc = default(Arc);
+			Math.Arc arc = default(Math.Arc);
 			switch (this.Type)
 			{
 				case GrooveTypeFlag.W1:
 				{
-					Point rise = this.Normal * (W1Height - W1CenterRadius);
-					Point sideOffset = this.Vector * (W1MinWidth * 0.5 - W1CenterArc);
+					Math.Point rise = this.Normal * (W1Height - W1CenterRadius);
+					Math.Point sideOffset = this.Vector * (W1MinWidth * 0.5 - W1CenterArc);
 					arc.Radius = W1CenterRadius;
 					arc.StartAngle = 270.0;
 					arc.SweepAngle = W1Angle;
@@ -659,7 +659,7 @@ namespace ValleLia.Primitives
 				}
 				case GrooveTypeFlag.V3:
 				{
-					Point rise = this.Normal * (V3Height - V3CenterRadius);
+					Math.Point rise = this.Normal * (V3Height - V3CenterRadius);
 					arc.Radius = V3CenterRadius;
 					arc.StartAngle = 270.0;
 					arc.SweepAngle = V3Angle;
@@ -672,15 +672,15 @@ namespace ValleLia.Primitives
 			return arc;
 		}
 
-		private Arc GetArcL(Point point)
+		private Math.Arc GetArcL(Math.Point point)
 		{
-			Arc arc = default(Arc);
+			Math.Arc arc = default(Math.Arc);
 			switch (this.Type)
 			{
 				case GrooveTypeFlag.W1:
 				{
-					Point rise = this.Normal * W1SideRadius;
-					Point sideOffset = -this.Vector * (W1SideArc + W1MaxWidth * 0.5);
+					Math.Point rise = this.Normal * W1SideRadius;
+					Math.Point sideOffset = -this.Vector * (W1SideArc + W1MaxWidth * 0.5);
 					arc.Radius = W1SideRadius;
 					arc.StartAngle = 20.0;
 					arc.SweepAngle = W1Angle;
@@ -691,8 +691,8 @@ namespace ValleLia.Primitives
 				}
 				case GrooveTypeFlag.V3:
 				{
-					Point rise = this.Normal * V3SideRadius;
-					Point sideOffset = -this.Vector * (V3Width * 0.5);
+					Math.Point rise = this.Normal * V3SideRadius;
+					Math.Point sideOffset = -this.Vector * (V3Width * 0.5);
 					arc.Radius = V3SideRadius;
 					arc.StartAngle = 20.0;
 					arc.SweepAngle = V3Angle;
@@ -705,15 +705,15 @@ namespace ValleLia.Primitives
 			return arc;
 		}
 
-		private Arc GetArcCL(Point point)
+		private Math.Arc GetArcCL(Math.Point point)
 		{
-			Arc arc = default(Arc);
+			Math.Arc arc = default(Math.Arc);
 			switch (this.Type)
 			{
 				case GrooveTypeFlag.W1:
 				{
-					Point rise = this.Normal * (W1Height - W1CenterRadius);
-					Point sideOffset = -this.Vector * (W1MinWidth * 0.5 - W1CenterArc);
+					Math.Point rise = this.Normal * (W1Height - W1CenterRadius);
+					Math.Point sideOffset = -this.Vector * (W1MinWidth * 0.5 - W1CenterArc);
 					arc.Radius = W1CenterRadius;
 					arc.StartAngle = 200.0;
 					arc.SweepAngle = W1Angle;
@@ -724,7 +724,7 @@ namespace ValleLia.Primitives
 				}
 				case GrooveTypeFlag.V3:
 				{
-					Point rise = this.Normal * (V3Height - V3CenterRadius);
+					Math.Point rise = this.Normal * (V3Height - V3CenterRadius);
 					arc.Radius = V3CenterRadius;
 					arc.StartAngle = 200.0;
 					arc.SweepAngle = V3Angle;
@@ -742,14 +742,14 @@ namespace ValleLia.Primitives
 		/// from the side and from the edge. With neither flag of that side set, a default arc is
 		/// returned.
 		/// </summary>
-		private Arc GetArcEdgeTopR(Point point)
+		private Math.Arc GetArcEdgeTopR(Math.Point point)
 		{
-			Arc arc = default(Arc);
+			Math.Arc arc = default(Math.Arc);
 			if (0 != (EdgeTypeFlag.RT & this.EdgeType) || 0 != (EdgeTypeFlag.RB & this.EdgeType))
 			{
-				Point yOffset = this.YVector * this.Radius;
-				Point radiusOffset = -this.Vector * this.Radius;
-				Point sideOffset = this.Vector * this.RightWidth;
+				Math.Point yOffset = this.YVector * this.Radius;
+				Math.Point radiusOffset = -this.Vector * this.Radius;
+				Math.Point sideOffset = this.Vector * this.RightWidth;
 				arc.Radius = this.Radius;
 				arc.StartAngle = 270.0;
 				arc.SweepAngle = 90.0;
@@ -760,14 +760,14 @@ namespace ValleLia.Primitives
 			return arc;
 		}
 
-		private Arc GetArcEdgeTopL(Point point)
+		private Math.Arc GetArcEdgeTopL(Math.Point point)
 		{
-			Arc arc = default(Arc);
+			Math.Arc arc = default(Math.Arc);
 			if (0 != (EdgeTypeFlag.LT & this.EdgeType) || 0 != (EdgeTypeFlag.LB & this.EdgeType))
 			{
-				Point yOffset = this.YVector * this.Radius;
-				Point radiusOffset = this.Vector * this.Radius;
-				Point sideOffset = -this.Vector * this.LeftWidth;
+				Math.Point yOffset = this.YVector * this.Radius;
+				Math.Point radiusOffset = this.Vector * this.Radius;
+				Math.Point sideOffset = -this.Vector * this.LeftWidth;
 				arc.Radius = this.Radius;
 				arc.StartAngle = 180.0;
 				arc.SweepAngle = 90.0;
@@ -778,14 +778,14 @@ namespace ValleLia.Primitives
 			return arc;
 		}
 
-		private Arc GetArcEdgeBottomR(Point point)
+		private Math.Arc GetArcEdgeBottomR(Math.Point point)
 		{
-			Arc arc = default(Arc);
+			Math.Arc arc = default(Math.Arc);
 			if (0 != (EdgeTypeFlag.RT & this.EdgeType) || 0 != (EdgeTypeFlag.RB & this.EdgeType))
 			{
-				Point yOffset = -this.YVector * this.Radius;
-				Point radiusOffset = -this.Vector * this.Radius;
-				Point sideOffset = this.Vector * this.RightWidth;
+				Math.Point yOffset = -this.YVector * this.Radius;
+				Math.Point radiusOffset = -this.Vector * this.Radius;
+				Math.Point sideOffset = this.Vector * this.RightWidth;
 				arc.Radius = this.Radius;
 				arc.StartAngle = 0.0;
 				arc.SweepAngle = 90.0;
@@ -796,14 +796,14 @@ namespace ValleLia.Primitives
 			return arc;
 		}
 
-		private Arc GetArcEdgeBottomL(Point point)
+		private Math.Arc GetArcEdgeBottomL(Math.Point point)
 		{
-			Arc arc = default(Arc);
+			Math.Arc arc = default(Math.Arc);
 			if (0 != (EdgeTypeFlag.LT & this.EdgeType) || 0 != (EdgeTypeFlag.LB & this.EdgeType))
 			{
-				Point yOffset = -this.YVector * this.Radius;
-				Point radiusOffset = this.Vector * this.Radius;
-				Point sideOffset = -this.Vector * this.LeftWidth;
+				Math.Point yOffset = -this.YVector * this.Radius;
+				Math.Point radiusOffset = this.Vector * this.Radius;
+				Math.Point sideOffset = -this.Vector * this.LeftWidth;
 				arc.Radius = this.Radius;
 				arc.StartAngle = 90.0;
 				arc.SweepAngle = 90.0;
@@ -821,23 +821,23 @@ namespace ValleLia.Primitives
 		/// between the two arc ends, then shoulder arc. Which side a column is on comes from its
 		/// component along Vector compared with PlaneTopPoint.
 		/// </summary>
-		private Point GrooveComponentTop(Point point)
+		private Math.Point GrooveComponentTop(Math.Point point)
 		{
-			Point result = default(Point);
+			Math.Point result = default(Math.Point);
 			double depth = W1Height;
 			if (Type == GrooveTypeFlag.V3)
 			{
 				depth = V3Height;
 			}
-			Point depthOffset = -Normal * depth;
-			Point lowerPoint = this.PlaneTopPoint + depthOffset;
-			Point upperPoint = this.PlaneTopPoint;
+			Math.Point depthOffset = -Normal * depth;
+			Math.Point lowerPoint = this.PlaneTopPoint + depthOffset;
+			Math.Point upperPoint = this.PlaneTopPoint;
 			ValleLia.Math.Line line = new ValleLia.Math.Line(upperPoint, lowerPoint);
 			ValleLia.Math.Line centerLine = line;
-			Arc arcR = this.GetArcR(this.PlaneTopPoint);
-			Arc arcCR = this.GetArcCR(this.PlaneTopPoint);
-			Arc arcL = this.GetArcL(this.PlaneTopPoint);
-			Arc arcCL = this.GetArcCL(this.PlaneTopPoint);
+			Math.Arc arcR = this.GetArcR(this.PlaneTopPoint);
+			Math.Arc arcCR = this.GetArcCR(this.PlaneTopPoint);
+			Math.Arc arcL = this.GetArcL(this.PlaneTopPoint);
+			Math.Arc arcCL = this.GetArcCL(this.PlaneTopPoint);
 			Plane plane = default(Plane);
 			plane.Point = point;
 			plane.Normal = this.Vector;
@@ -923,23 +923,23 @@ namespace ValleLia.Primitives
 		/// uses PlaneTopPoint, which gives the same result because only the component along Vector
 		/// is compared.
 		/// </summary>
-		private Point GrooveComponentBottom(Point point)
+		private Math.Point GrooveComponentBottom(Math.Point point)
 		{
-			Point result = default(Point);
+			Math.Point result = default(Math.Point);
 			double depth = W1Height;
 			if (Type == GrooveTypeFlag.V3)
 			{
 				depth = V3Height;
 			}
-			Point depthOffset = -Normal * depth;
-			Point lowerPoint = this.PlaneBottomPoint + depthOffset;
-			Point upperPoint = this.PlaneBottomPoint;
+			Math.Point depthOffset = -Normal * depth;
+			Math.Point lowerPoint = this.PlaneBottomPoint + depthOffset;
+			Math.Point upperPoint = this.PlaneBottomPoint;
 			ValleLia.Math.Line line = new ValleLia.Math.Line(upperPoint, lowerPoint);
 			ValleLia.Math.Line centerLine = line;
-			Arc arcR = this.GetArcR(this.PlaneBottomPoint);
-			Arc arcCR = this.GetArcCR(this.PlaneBottomPoint);
-			Arc arcL = this.GetArcL(this.PlaneBottomPoint);
-			Arc arcCL = this.GetArcCL(this.PlaneBottomPoint);
+			Math.Arc arcR = this.GetArcR(this.PlaneBottomPoint);
+			Math.Arc arcCR = this.GetArcCR(this.PlaneBottomPoint);
+			Math.Arc arcL = this.GetArcL(this.PlaneBottomPoint);
+			Math.Arc arcCL = this.GetArcCL(this.PlaneBottomPoint);
 			Plane plane = default(Plane);
 			plane.Point = point;
 			plane.Normal = this.Vector;
@@ -1021,16 +1021,16 @@ namespace ValleLia.Primitives
 		/// left side, and the distance from the right side is the total width minus it. Corner
 		/// columns take the full Radius.
 		/// </summary>
-		private Point EdgeComponentTop(Point point)
+		private Math.Point EdgeComponentTop(Math.Point point)
 		{
-			Point result = default(Point);
-			Point depthOffset = -Normal * W1Height;
-			Point lowerPoint = this.PlaneLeftTopPoint + depthOffset;
-			Point upperPoint = this.PlaneLeftTopPoint;
+			Math.Point result = default(Math.Point);
+			Math.Point depthOffset = -Normal * W1Height;
+			Math.Point lowerPoint = this.PlaneLeftTopPoint + depthOffset;
+			Math.Point upperPoint = this.PlaneLeftTopPoint;
 			ValleLia.Math.Line line = new ValleLia.Math.Line(upperPoint, lowerPoint);
 			ValleLia.Math.Line sideLine = line;
-			Arc arcEdgeTopR = this.GetArcEdgeTopR(this.PlaneTopPoint);
-			Arc arcEdgeTopL = this.GetArcEdgeTopL(this.PlaneTopPoint);
+			Math.Arc arcEdgeTopR = this.GetArcEdgeTopR(this.PlaneTopPoint);
+			Math.Arc arcEdgeTopL = this.GetArcEdgeTopL(this.PlaneTopPoint);
 			Plane plane = default(Plane);
 			plane.Point = point;
 			plane.Normal = this.Vector;
@@ -1088,16 +1088,16 @@ namespace ValleLia.Primitives
 		/// Mirror of EdgeComponentTop for the bottom edge. The inset points along +YVector, toward
 		/// the centre.
 		/// </summary>
-		private Point EdgeComponentBottom(Point point)
+		private Math.Point EdgeComponentBottom(Math.Point point)
 		{
-			Point result = default(Point);
-			Point depthOffset = -Normal * W1Height;
-			Point lowerPoint = this.PlaneLeftBottomPoint + depthOffset;
-			Point upperPoint = this.PlaneLeftBottomPoint;
+			Math.Point result = default(Math.Point);
+			Math.Point depthOffset = -Normal * W1Height;
+			Math.Point lowerPoint = this.PlaneLeftBottomPoint + depthOffset;
+			Math.Point upperPoint = this.PlaneLeftBottomPoint;
 			ValleLia.Math.Line line = new ValleLia.Math.Line(upperPoint, lowerPoint);
 			ValleLia.Math.Line sideLine = line;
-			Arc arcEdgeBottomR = this.GetArcEdgeBottomR(this.PlaneBottomPoint);
-			Arc arcEdgeBottomL = this.GetArcEdgeBottomL(this.PlaneBottomPoint);
+			Math.Arc arcEdgeBottomR = this.GetArcEdgeBottomR(this.PlaneBottomPoint);
+			Math.Arc arcEdgeBottomL = this.GetArcEdgeBottomL(this.PlaneBottomPoint);
 			Plane plane = default(Plane);
 			plane.Point = point;
 			plane.Normal = this.Vector;
@@ -1157,21 +1157,21 @@ namespace ValleLia.Primitives
 		/// inset is taken off the distance first, so a trimmed corner column rises only by its
 		/// reduced distance.
 		/// </summary>
-		private Point SlopeComponent(Point point)
+		private Math.Point SlopeComponent(Math.Point point)
 		{
-			Point result = default(Point);
-			Point rightPoint = this.RightPoint;
-			Point leftPoint = this.LeftPoint;
+			Math.Point result = default(Math.Point);
+			Math.Point rightPoint = this.RightPoint;
+			Math.Point leftPoint = this.LeftPoint;
 			ValleLia.Math.Line line = new ValleLia.Math.Line(rightPoint, leftPoint);
 			ValleLia.Math.Line centerLine = line;
 			if (this.SlopeNum != 0.0 && this.SlopeDen != 0.0)
 			{
-				Point edgeOffset = default(Point);
+				Math.Point edgeOffset = default(Math.Point);
 				if (this.BasePoint.ComponentsOfVector(this.YVector) > point.ComponentsOfVector(this.YVector))
 				{
 					if (0 != (EdgeTypeFlag.RB & this.EdgeType) || 0 != (EdgeTypeFlag.LB & this.EdgeType))
 					{
-						Point edgeComponent = this.EdgeComponentBottom(point);
+						Math.Point edgeComponent = this.EdgeComponentBottom(point);
 						edgeOffset += edgeComponent;
 					}
 					double distance = edgeOffset.ComponentsOfVector(this.YVector);
@@ -1182,7 +1182,7 @@ namespace ValleLia.Primitives
 				{
 					if (0 != (EdgeTypeFlag.RT & this.EdgeType) || 0 != (EdgeTypeFlag.LT & this.EdgeType))
 					{
-						Point edgeComponent = this.EdgeComponentTop(point);
+						Math.Point edgeComponent = this.EdgeComponentTop(point);
 						edgeOffset += edgeComponent;
 					}
 					double distance = edgeOffset.ComponentsOfVector(this.YVector);
@@ -1361,7 +1361,7 @@ namespace ValleLia.Primitives
 		{
 			bool edgeOn = false;
 			Matrix transformMatrix = drawingSurface.TransformMatrix;
-			Point transformedNormal = Normal * transformMatrix;
+			Math.Point transformedNormal = Normal * transformMatrix;
 			// A view-space normal with Z near zero means the panel is seen edge-on; the mesh is
 			// then built with ridge columns left as grooves. Groove sides are marked only when
 			// Vector is also perpendicular to the view X axis.
@@ -1371,13 +1371,13 @@ namespace ValleLia.Primitives
 			}
 			bool grooveVisible = false;
 			Matrix transformMatrix2 = drawingSurface.TransformMatrix;
-			Point transformedVector = Vector * transformMatrix2;
+			Math.Point transformedVector = Vector * transformMatrix2;
 			if (Calc.IsNearZero(transformedNormal.Z) && Calc.IsNearZero(transformedVector.X))
 			{
 				grooveVisible = true;
 			}
-			PolygonMesh polygonMesh = CreatePolyMesh(edgeOn, grooveVisible);
-			Mesh mesh = polygonMesh.CreateMesh();
+			Math.PolygonMesh polygonMesh = CreatePolyMesh(edgeOn, grooveVisible);
+			Math.Mesh mesh = polygonMesh.CreateMesh();
 			if (drawingSurface != null)
 			{
 				Matrix transformMatrix3 = drawingSurface.TransformMatrix;
@@ -1401,15 +1401,15 @@ namespace ValleLia.Primitives
 				{
 					PointArray pointArray = new PointArray();
 					int faceCount = polygonMesh.FaceCount;
-					PolygonMesh.Face face = polygonMesh.Faces[faceCount - 1];
+					Math.PolygonMesh.Face face = polygonMesh.Faces[faceCount - 1];
 					for (int i = 0; i < 4; i++)
 					{
-						PolygonMesh.Vertex vertex = face.Vertexs[i];
+						Math.PolygonMesh.Vertex vertex = face.Vertexs[i];
 						if (vertex == null)
 						{
 							continue;
 						}
-						Point point = new Point(vertex.Point.X, vertex.Point.Y, vertex.Point.Z);
+						Math.Point point = new Math.Point(vertex.Point.X, vertex.Point.Y, vertex.Point.Z);
 						bool found = false;
 						for (int j = 0; j < pointArray.Count; j++)
 						{
@@ -1485,7 +1485,7 @@ namespace ValleLia.Primitives
 			HiddenEntityItem hiddenEntityItem = new HiddenEntityItem();
 			bool edgeOn = false;
 			Matrix transformMatrix = drawingSurface.TransformMatrix;
-			Point transformedNormal = Normal * transformMatrix;
+			Math.Point transformedNormal = Normal * transformMatrix;
 			double z = transformedNormal.Z;
 			if (Calc.IsNearZero(z))
 			{
@@ -1493,13 +1493,13 @@ namespace ValleLia.Primitives
 			}
 			bool grooveVisible = false;
 			Matrix transformMatrix2 = drawingSurface.TransformMatrix;
-			Point transformedVector = Vector * transformMatrix2;
+			Math.Point transformedVector = Vector * transformMatrix2;
 			if (Calc.IsNearZero(z) && Calc.IsNearZero(transformedVector.X))
 			{
 				grooveVisible = true;
 			}
-			PolygonMesh polygonMesh = CreatePolyMesh(edgeOn, grooveVisible);
-			Mesh mesh = polygonMesh.CreateMesh();
+			Math.PolygonMesh polygonMesh = CreatePolyMesh(edgeOn, grooveVisible);
+			Math.Mesh mesh = polygonMesh.CreateMesh();
 			if (drawingSurface != null)
 			{
 				Matrix transformMatrix3 = drawingSurface.TransformMatrix;
@@ -1533,14 +1533,14 @@ namespace ValleLia.Primitives
 					// For every quad side that GetGapRange accepts, a strip four points wide is
 					// added to the gap mesh, and the gap mesh goes in together with the main mesh.
 					PointF[] array = new PointF[4];
-					Mesh gapMesh = new Mesh();
+					Math.Mesh gapMesh = new Math.Mesh();
 					int faceCount = mesh.Faces.Count;
 					for (int i = 0; i < faceCount; i++)
 					{
-						Mesh.Face face = mesh.Faces[i];
+						Math.Mesh.Face face = mesh.Faces[i];
 						for (int j = 0; j < 4; j++)
 						{
-							Mesh.Vertex[] vertexs = face.Vertexs;
+							Math.Mesh.Vertex[] vertexs = face.Vertexs;
 							if (Line.GetGapRange(vertexs[j].Point, vertexs[(j + 1) % 4].Point, hiddenEntity.Gap, array))
 							{
 								gapMesh.AddVertexAndFace(array);
@@ -1570,8 +1570,8 @@ namespace ValleLia.Primitives
 		{
 			if (!NoneShowPart && !HideShowPart)
 			{
-				PolygonMesh polygonMesh = this.CreatePolyMesh(true, false);
-				PolygonMesh cgMesh = this.CreatePolyMeshForCG();
+				Math.PolygonMesh polygonMesh = this.CreatePolyMesh(true, false);
+				Math.PolygonMesh cgMesh = this.CreatePolyMeshForCG();
 				polygonMesh.Add(cgMesh.CreateMesh());
 				// cos 45° ≈ 0.7071. A face normal at least this close to a normal already stored
 				// at a vertex reuses that shading vertex; otherwise the vertex is split to keep a
@@ -1586,7 +1586,7 @@ namespace ValleLia.Primitives
 				List<int> indices = new List<int>(4);
 				List<bool> edgeFlags = new List<bool>(4);
 
-				foreach (PolygonMesh.Face face in polygonMesh.Faces)
+				foreach (Math.PolygonMesh.Face face in polygonMesh.Faces)
 				{
 					indices.Clear();
 					edgeFlags.Clear();
@@ -1604,8 +1604,8 @@ namespace ValleLia.Primitives
 							next = 0;
 						}
 
-						PolygonMesh.Vertex[] vertexs = face.Vertexs;
-						PolygonMesh.Vertex vertex = vertexs[i];
+						Math.PolygonMesh.Vertex[] vertexs = face.Vertexs;
+						Math.PolygonMesh.Vertex vertex = vertexs[i];
 
 						// Null slots and a slot equal to the next slot are skipped, so a collapsed
 						// quad becomes a triangle or is dropped when fewer than three corners
@@ -1613,11 +1613,11 @@ namespace ValleLia.Primitives
 						if (vertex != null && vertex != vertexs[next])
 						{
 							indices.Add(vertex.Index);
-							Mesh.FaceEdgeFlags faceEdgeFlags = face.Flags[i];
+							Math.Mesh.FaceEdgeFlags faceEdgeFlags = face.Flags[i];
 							byte item;
 							// Only Edge and Couple count as hard edges for shading. Groove
 							// boundaries are smoothed.
-							if (faceEdgeFlags != Mesh.FaceEdgeFlags.Edge && faceEdgeFlags != Mesh.FaceEdgeFlags.Couple)
+							if (faceEdgeFlags != Math.Mesh.FaceEdgeFlags.Edge && faceEdgeFlags != Math.Mesh.FaceEdgeFlags.Couple)
 							{
 								item = 0;
 							}
@@ -1656,8 +1656,8 @@ namespace ValleLia.Primitives
 							// so neither neighbouring face blends into it.
 							if (edgeFlags[k] && edgeFlags[previous])
 							{
-								Point emptyNormal = Point.Empty;
-								Point vertexPoint = polygonMesh.Vertexs[indices[k]].Point;
+								Math.Point emptyNormal = Math.Point.Empty;
+								Math.Point vertexPoint = polygonMesh.Vertexs[indices[k]].Point;
 								shadingItem.AddVertex(vertexPoint, emptyNormal);
 								indices[k] = shadingItem.VertexCount - 1;
 							}
@@ -1688,13 +1688,13 @@ namespace ValleLia.Primitives
 									continue;
 								}
 
-								Point emptyNormal2 = Point.Empty;
-								Point vertexPoint2 = polygonMesh.Vertexs[indices[k]].Point;
+								Math.Point emptyNormal2 = Math.Point.Empty;
+								Math.Point vertexPoint2 = polygonMesh.Vertexs[indices[k]].Point;
 								shadingItem.AddVertex(vertexPoint2, emptyNormal2);
 								int newIndex = shadingItem.VertexCount - 1;
 								IndexAndNormalForShading indexAndNormalForShading2 = new IndexAndNormalForShading();
 								indexAndNormalForShading2.Index = newIndex;
-								Point normal2 = normal;
+								Math.Point normal2 = normal;
 								indexAndNormalForShading2.Normal = normal2;
 								
 								normals.Add(indexAndNormalForShading2);
@@ -1757,9 +1757,9 @@ namespace ValleLia.Primitives
 			}
 		}
 
-		public override Mesh CreateMesh(DivideSetting divideSetting)
+		public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 		{
-			PolygonMesh polygonMesh = CreatePolyMesh(false, false);
+			Math.PolygonMesh polygonMesh = CreatePolyMesh(false, false);
 			return polygonMesh.CreateMesh();
 		}
 
@@ -1770,13 +1770,13 @@ namespace ValleLia.Primitives
 			Matrix transformMatrix = drawingSurface.TransformMatrix;
 			primitive.Rotate(transformMatrix);
 			primitive.Scale(drawingSurface.TransformScale);
-			Point transformOffset = drawingSurface.TransformOffset;
+			Math.Point transformOffset = drawingSurface.TransformOffset;
 			primitive.Move(transformOffset);
 			Box boundingBox = primitive.GetBoundingBox();
 			// The range test uses a transformed clone's bounding box, so this object is never
 			// moved; the mesh is transformed separately for output.
-			Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(boundingBox);
-			Mesh mesh = CreatePolyMesh(false, false).CreateMesh();
+			Math.Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(boundingBox);
+			Math.Mesh mesh = CreatePolyMesh(false, false).CreateMesh();
 			if (drawingSurface != null)
 			{
 				Matrix transformMatrix2 = drawingSurface.TransformMatrix;
@@ -1785,7 +1785,7 @@ namespace ValleLia.Primitives
 				PointF transformOffset2 = (PointF)drawingSurface.TransformOffset;
 				mesh.Move(transformOffset2);
 			}
-			if (containsRes != Rectangle.ContainsRes.Out)
+			if (containsRes != Math.Rectangle.ContainsRes.Out)
 			{
 				if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly && (!explode2DSettings.FinishedHiddenLine || HL_NoneHiddenLine))
 				{
@@ -1800,7 +1800,7 @@ namespace ValleLia.Primitives
 						for (int i = 0; i < item.Count; i++)
 						{
 							PointF pointF = item[i];
-							Point point = pointF;
+							Math.Point point = pointF;
 							polyline.Points.Add(point);
 						}
 						polyline.HL_NoneHiddenLine = HL_NoneHiddenLine;
@@ -1828,40 +1828,40 @@ namespace ValleLia.Primitives
 		public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface)
 		{
 			searchPoints.AddPrimitivePoint(BasePoint, drawingSurface);
-			Point topPoint = TopPoint;
+			Math.Point topPoint = TopPoint;
 			searchPoints.AddPrimitivePoint(topPoint, drawingSurface);
-			Point bottomPoint = BottomPoint;
+			Math.Point bottomPoint = BottomPoint;
 			searchPoints.AddPrimitivePoint(bottomPoint, drawingSurface);
-			Point leftPoint = LeftPoint;
+			Math.Point leftPoint = LeftPoint;
 			searchPoints.AddPrimitivePoint(leftPoint, drawingSurface);
-			Point rightPoint = RightPoint;
+			Math.Point rightPoint = RightPoint;
 			searchPoints.AddPrimitivePoint(rightPoint, drawingSurface);
-			Point rightTopPoint = RightTopPoint;
+			Math.Point rightTopPoint = RightTopPoint;
 			searchPoints.AddPrimitivePoint(rightTopPoint, drawingSurface);
-			Point leftTopPoint = LeftTopPoint;
+			Math.Point leftTopPoint = LeftTopPoint;
 			searchPoints.AddPrimitivePoint(leftTopPoint, drawingSurface);
-			Point leftBottomPoint = LeftBottomPoint;
+			Math.Point leftBottomPoint = LeftBottomPoint;
 			searchPoints.AddPrimitivePoint(leftBottomPoint, drawingSurface);
-			Point rightBottomPoint = RightBottomPoint;
+			Math.Point rightBottomPoint = RightBottomPoint;
 			searchPoints.AddPrimitivePoint(rightBottomPoint, drawingSurface);
-			Point topLineEnd = RightTopPoint;
-			Point topLineStart = LeftTopPoint;
+			Math.Point topLineEnd = RightTopPoint;
+			Math.Point topLineStart = LeftTopPoint;
 			searchPoints.AddPrimitiveLine(topLineStart, topLineEnd, drawingSurface);
-			Point leftLineEnd = LeftBottomPoint;
-			Point leftLineStart = LeftTopPoint;
+			Math.Point leftLineEnd = LeftBottomPoint;
+			Math.Point leftLineStart = LeftTopPoint;
 			searchPoints.AddPrimitiveLine(leftLineStart, leftLineEnd, drawingSurface);
-			Point rightLineEnd = RightBottomPoint;
-			Point rightLineStart = RightTopPoint;
+			Math.Point rightLineEnd = RightBottomPoint;
+			Math.Point rightLineStart = RightTopPoint;
 			searchPoints.AddPrimitiveLine(rightLineStart, rightLineEnd, drawingSurface);
-			Point centerLineEnd = BottomPoint;
-			Point centerLineStart = TopPoint;
+			Math.Point centerLineEnd = BottomPoint;
+			Math.Point centerLineStart = TopPoint;
 			searchPoints.AddPrimitiveLine(centerLineStart, centerLineEnd, drawingSurface);
-			Point bottomLineEnd = RightBottomPoint;
-			Point bottomLineStart = LeftBottomPoint;
+			Math.Point bottomLineEnd = RightBottomPoint;
+			Math.Point bottomLineStart = LeftBottomPoint;
 			searchPoints.AddPrimitiveLine(bottomLineStart, bottomLineEnd, drawingSurface);
 		}
 
-		public override void Move(Point vector)
+		public override void Move(Math.Point vector)
 		{
 			BasePoint += vector;
 		}
@@ -1925,13 +1925,13 @@ namespace ValleLia.Primitives
 			result.Center = BasePoint;
 			result.Normal = Normal;
 			result.Vector = Vector;
-			Point rightTopPoint = RightTopPoint;
+			Math.Point rightTopPoint = RightTopPoint;
 			result.ExpandArea(rightTopPoint);
-			Point rightBottomPoint = RightBottomPoint;
+			Math.Point rightBottomPoint = RightBottomPoint;
 			result.ExpandArea(rightBottomPoint);
-			Point leftTopPoint = LeftTopPoint;
+			Math.Point leftTopPoint = LeftTopPoint;
 			result.ExpandArea(leftTopPoint);
-			Point leftBottomPoint = LeftBottomPoint;
+			Math.Point leftBottomPoint = LeftBottomPoint;
 			result.ExpandArea(leftBottomPoint);
 			return result;
 		}
@@ -1993,7 +1993,7 @@ namespace ValleLia.Primitives
 		{
 		}
 
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 		}
 
@@ -2067,7 +2067,7 @@ namespace ValleLia.Primitives
 			CGColor = cgColor;
 		}
 
-		public override Point GetBasePoint()
+		public override Math.Point GetBasePoint()
 		{
 			return BasePoint;
 		}
@@ -2089,11 +2089,11 @@ namespace ValleLia.Primitives
 			{
 				return false;
 			}
-			if (!Point.IsParallel(Normal, tankTopside.Normal, epsilonAngle))
+			if (!Math.Point.IsParallel(Normal, tankTopside.Normal, epsilonAngle))
 			{
 				return false;
 			}
-			if (!Point.IsParallel(Vector, tankTopside.Vector, epsilonAngle))
+			if (!Math.Point.IsParallel(Vector, tankTopside.Vector, epsilonAngle))
 			{
 				return false;
 			}
@@ -2141,7 +2141,7 @@ namespace ValleLia.Primitives
 		public class IndexAndNormalForShading
 		{
 			public int Index;
-			public Point Normal;
+			public Math.Point Normal;
 		}
 
 		/// <summary>
@@ -2162,6 +2162,6 @@ namespace ValleLia.Primitives
 		private static double V3CenterRadius = 25.0;
 		private static double V3SideRadius = 31.0;
 		private static double V3Ridge = 85.0;
-		private static Mesh.FaceEdgeFlags rightFlag = Mesh.FaceEdgeFlags.Groove;
+		private static Math.Mesh.FaceEdgeFlags rightFlag = Math.Mesh.FaceEdgeFlags.Groove;
 	}
 }

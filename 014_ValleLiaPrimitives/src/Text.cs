@@ -36,11 +36,11 @@ namespace ValleLia.Primitives
 
 		public class ShadingRouteBillboardInfo
 		{
-			public Point BasePoint = new Point();
-			public Point Offset1 = new Point();
-			public Point Offset2 = new Point();
-			public Point Offset3 = new Point();
-			public Point Offset4 = new Point();
+			public ValleLia.Math.Point BasePoint = new ValleLia.Math.Point();
+			public ValleLia.Math.Point Offset1 = new ValleLia.Math.Point();
+			public ValleLia.Math.Point Offset2 = new ValleLia.Math.Point();
+			public ValleLia.Math.Point Offset3 = new ValleLia.Math.Point();
+			public ValleLia.Math.Point Offset4 = new ValleLia.Math.Point();
 		}
 
 		//==========
@@ -58,11 +58,11 @@ namespace ValleLia.Primitives
 		public uint CGColor;
 
 		public DrawingType TypeOfText;			// 図形表示のタイプ
-		public Point Point = new Point();		// 文字図形の基準位置
-		public Point Offset = new Point();		// 基準位置のオフセット
+		public ValleLia.Math.Point Point = new ValleLia.Math.Point();		// 文字図形の基準位置
+		public ValleLia.Math.Point Offset = new ValleLia.Math.Point();		// 基準位置のオフセット
 		public PointArray Offsets;
-		public Point Normal = new Point();		// 平面に置くときの法線ベクトル （平面Focus）
-		public Point Vector = new Point();		// 平面に置くときのX軸の取る方向（平面Focus）
+		public ValleLia.Math.Point Normal = new ValleLia.Math.Point();		// 平面に置くときの法線ベクトル （平面Focus）
+		public ValleLia.Math.Point Vector = new ValleLia.Math.Point();		// 平面に置くときのX軸の取る方向（平面Focus）
 		public DecorationType Decoration;
 		public bool HaveLine;
 		public bool EnableUnderlineAdjust;		// アンダーラインの調整の有効
@@ -82,7 +82,7 @@ namespace ValleLia.Primitives
 		public float AvoidOverliningWidth;
 		public bool AvoidFrontAndRearline;
 
-		public Point BasePoint
+		public ValleLia.Math.Point BasePoint
 		{
 			get
 			{
@@ -128,11 +128,11 @@ namespace ValleLia.Primitives
 			}
 		}
 
-		public Point YVector
+		public ValleLia.Math.Point YVector
 		{
 			get
 			{
-				Point point = Point.Cross(Normal, Vector);
+				ValleLia.Math.Point point = Point.Cross(Normal, Vector);
 				GC.KeepAlive(this);
 				return point;
 			}
@@ -152,19 +152,19 @@ namespace ValleLia.Primitives
 		/// plus the offset. Scaling text uses a linear factor with this precedence: shadingScale if
 		/// it is nonzero, else standardScale if it is nonzero, else 1 / TransformScale, else 1.
 		/// </summary>
-		public Point[] GetEdge(IDrawingSurface drawingSurface, double shadingScale)
+		public ValleLia.Math.Point[] GetEdge(IDrawingSurface drawingSurface, double shadingScale)
 		{
-			Point[] points;
+			ValleLia.Math.Point[] points;
 			int i;
 			double costCharacterWidthHalf;
-			Point topBottomMarginVector;
-			Point leftRightMarginVector;
+			ValleLia.Math.Point topBottomMarginVector;
+			ValleLia.Math.Point leftRightMarginVector;
 			double scale;
 			points = GetEdge(1.0);
 
-			Point vector = Vector;
-			Point yVector = YVector;
-			Point offset = Offset;
+			ValleLia.Math.Point vector = Vector;
+			ValleLia.Math.Point yVector = YVector;
+			ValleLia.Math.Point offset = Offset;
 
 			if (drawingSurface != null)
 			{
@@ -226,7 +226,7 @@ namespace ValleLia.Primitives
 			return points;
 		}
 
-		public Point[] GetEdge(IDrawingSurface drawingSurface)
+		public ValleLia.Math.Point[] GetEdge(IDrawingSurface drawingSurface)
 		{
 			return GetEdge(drawingSurface, 0.0);
 		}
@@ -236,9 +236,9 @@ namespace ValleLia.Primitives
 		/// bottom-left, 1 = bottom-right, 2 = top-right, 3 = top-left. DrawingData.Range is in
 		/// character units, where 1000 units equal one character width or height.
 		/// </summary>
-		public Point[] GetEdge(double viewScale)
+		public ValleLia.Math.Point[] GetEdge(double viewScale)
 		{
-			Point[] points;
+			ValleLia.Math.Point[] points;
 			double costCharacterWidthHalf, costCharacterHeightHalf, x, y;
 			RectangleF range = DrawingData.Range;
 			// CharacterWidth and CharacterHeight are in thousandths. For example, a width of 2500
@@ -253,7 +253,7 @@ namespace ValleLia.Primitives
 				costCharacterHeightHalf *= viewScale;
 			}
 
-			points = new Point[4];
+			points = new ValleLia.Math.Point[4];
 			x = range.X * costCharacterWidthHalf;
 			points[0].X = x;
 			// Range.Y is negated because the range is stored with Y growing downwards. The bottom
@@ -284,15 +284,15 @@ namespace ValleLia.Primitives
 		// 回転も含め、シェーディングの座標系で文字の４点取得。
 		// カーソルサイズから、文字図形の左右にマージンをつけて、
 		// それを含めたビルボードを作る。
-		public Point[] GetTextEdge(IDrawingSurface drawingSurface)
+		public ValleLia.Math.Point[] GetTextEdge(IDrawingSurface drawingSurface)
 		{
-			Point[] points;
+			ValleLia.Math.Point[] points;
 			int i;
 			double scale;
 			double topBottomMargin, leftRightMargin;
-			Point LeftRightMarginVector, TopBottomMarginVector;
-			Point temp;
-			Point vector, yVector, offset;
+			ValleLia.Math.Point LeftRightMarginVector, TopBottomMarginVector;
+			ValleLia.Math.Point temp;
+			ValleLia.Math.Point vector, yVector, offset;
 
 			points = GetEdge(1.0);
 			vector = Vector;
@@ -546,9 +546,9 @@ namespace ValleLia.Primitives
 		/// Returns the base point plus the offset, using the same surface handling as GetEdge but
 		/// without the character extents.
 		/// </summary>
-		public Point GetAlignmentPoint(IDrawingSurface drawingSurface)
+		public ValleLia.Math.Point GetAlignmentPoint(IDrawingSurface drawingSurface)
 		{
-			Point offset;
+			ValleLia.Math.Point offset;
 			offset = Offset;
 
 			if (drawingSurface != null)
@@ -563,7 +563,7 @@ namespace ValleLia.Primitives
 					offset /= drawingSurface.TransformScale;
 				}
 			}
-			Point point = this.Point + offset;
+			ValleLia.Math.Point point = this.Point + offset;
 			GC.KeepAlive(this);
 			return point;
 		}
@@ -571,18 +571,18 @@ namespace ValleLia.Primitives
 		/// Returns the world position of corner 0, the bottom-left of the text range, with the same
 		/// axis, offset and scaling rules as GetEdge.
 		/// </summary>
-		public Point GetAlignmentLeftBottomPoint(IDrawingSurface drawingSurface)
+		public ValleLia.Math.Point GetAlignmentLeftBottomPoint(IDrawingSurface drawingSurface)
 		{
 			DrawingData drawingData;
 			double scale;
 			double characterWidthHalf;
 			double characterHeightHalf;
 			double rightBottomY;
-			Point temp;
+			ValleLia.Math.Point temp;
 			double LineSpace;
 			RectangleF range;
-			Point point;
-			Point vector, yVector, offset;
+			ValleLia.Math.Point point;
+			ValleLia.Math.Point vector, yVector, offset;
 
 			drawingData = DrawingData;
 			range = drawingData.Range;
@@ -590,7 +590,7 @@ namespace ValleLia.Primitives
 			characterHeightHalf = (double)drawingData.CharacterHeight / 1000.0;
 			rightBottomY = -range.Y;
 			LineSpace = (rightBottomY - range.Height) * characterHeightHalf;
-			point = new Point(range.X * characterWidthHalf, LineSpace, 0.0);
+			point = new ValleLia.Math.Point(range.X * characterWidthHalf, LineSpace, 0.0);
 			vector = Vector;
 			yVector = YVector;
 			offset = Offset;
@@ -626,13 +626,13 @@ namespace ValleLia.Primitives
 				}
 
 				temp = (yVector * point.Y) * linearValue;
-				Point temp2 = (vector * point.X) * linearValue;
+				ValleLia.Math.Point temp2 = (vector * point.X) * linearValue;
 				point = Point + offset + temp2 + temp;
 			}
 			else
 			{
 				temp = yVector * point.Y;
-				Point temp2 = vector * point.X;
+				ValleLia.Math.Point temp2 = vector * point.X;
 				point = Point + offset + temp2 + temp;
 			}
 
@@ -641,15 +641,15 @@ namespace ValleLia.Primitives
 		}
 
 		// 左下座標を設定。
-		public void SetAlignmentLeftBottomPoint(IDrawingSurface drawingSurface, Point point)
+		public void SetAlignmentLeftBottomPoint(IDrawingSurface drawingSurface, ValleLia.Math.Point point)
 		{
-			Point shift;
+			ValleLia.Math.Point shift;
 			int endIndex;
 			PointArray offsets;
-			Point temp;
-			Point temp2;
+			ValleLia.Math.Point temp;
+			ValleLia.Math.Point temp2;
 			Matrix matrix;
-			Point currentAlignmentLeftBottomPoint = GetAlignmentLeftBottomPoint(drawingSurface);
+			ValleLia.Math.Point currentAlignmentLeftBottomPoint = GetAlignmentLeftBottomPoint(drawingSurface);
 			shift = point - currentAlignmentLeftBottomPoint;
 
 			if (HaveLine)
@@ -669,7 +669,7 @@ namespace ValleLia.Primitives
 					}
 				}
 
-				temp = new Point();
+				temp = new ValleLia.Math.Point();
 				offsets = Offsets;
 				if (offsets != null && offsets.Count > 0)
 				{
@@ -717,13 +717,13 @@ namespace ValleLia.Primitives
 		public void SetOffsets(PointArray offsets)
 		{
 			PointArray cloneOffsets;
-			Point point;
+			ValleLia.Math.Point point;
 			if (offsets != null && offsets.Count != 0)
 			{
 				if (offsets.Count == 1)
 				{
 					Offsets = null;
-					Point FirstOffset = offsets[0];
+					ValleLia.Math.Point FirstOffset = offsets[0];
 					Offset = FirstOffset;
 				}
 				else
@@ -737,7 +737,7 @@ namespace ValleLia.Primitives
 			else
 			{
 				Offsets = null;
-				Point EmptyOffset = Point.Empty;
+				ValleLia.Math.Point EmptyOffset = Point.Empty;
 				Offset = EmptyOffset;
 			}
 			GC.KeepAlive(this);
@@ -747,7 +747,7 @@ namespace ValleLia.Primitives
 			if (Offsets != null)
 			{
 				Offsets *= mat;
-				Point point = Offsets.GetTotalPoint();
+				ValleLia.Math.Point point = Offsets.GetTotalPoint();
 				Offset = point;
 			}
 			else
@@ -761,7 +761,7 @@ namespace ValleLia.Primitives
 			if (Offsets != null)
 			{
 				Offsets *= scale;
-				Point point = Offsets.GetTotalPoint();
+				ValleLia.Math.Point point = Offsets.GetTotalPoint();
 				Offset = point;
 			}
 			else
@@ -776,7 +776,7 @@ namespace ValleLia.Primitives
 			if (Offsets != null)
 			{
 				Offsets.ZClear();
-				Point point = Offsets.GetTotalPoint();
+				ValleLia.Math.Point point = Offsets.GetTotalPoint();
 				Offset = point;
 			}
 			else
@@ -789,7 +789,7 @@ namespace ValleLia.Primitives
 		/// Sets the total offset by adjusting only the last segment. The difference between the new
 		/// total and the current total is added to it.
 		/// </summary>
-		public void SetOffset(Point offset)
+		public void SetOffset(ValleLia.Math.Point offset)
 		{
 			PointArray offsets = Offsets;
 			if (offsets != null)
@@ -803,13 +803,13 @@ namespace ValleLia.Primitives
 				{
 					// Offset is re-totalled first so that the difference is taken from the real
 					// current total.
-					Point point = Offsets.GetTotalPoint();
+					ValleLia.Math.Point point = Offsets.GetTotalPoint();
 					Offset = point;
 					int endIndex = Offsets.Count - 1;
-					Point temp = offset - Offset;
-					Point temp2 = Offsets[endIndex] + temp;
+					ValleLia.Math.Point temp = offset - Offset;
+					ValleLia.Math.Point temp2 = Offsets[endIndex] + temp;
 					Offsets[endIndex] = temp2;
-					Point temp3 = Offsets.GetTotalPoint();
+					ValleLia.Math.Point temp3 = Offsets.GetTotalPoint();
 					Offset = temp3;
 				}
 			}
@@ -818,9 +818,9 @@ namespace ValleLia.Primitives
 				Offset = offset;
 			}
 		}
-		public Point GetLastOffset()
+		public ValleLia.Math.Point GetLastOffset()
 		{
-			Point point = new Point();
+			ValleLia.Math.Point point = new ValleLia.Math.Point();
 			PointArray offsets = Offsets;
 			if (offsets != null && offsets.Count > 0)
 			{
@@ -848,7 +848,7 @@ namespace ValleLia.Primitives
 				if (Offsets != null)
 				{
 					Offsets *= scale;
-					Point point = Offsets.GetTotalPoint();
+					ValleLia.Math.Point point = Offsets.GetTotalPoint();
 					Offset = point;
 				}
 				else
@@ -887,10 +887,10 @@ namespace ValleLia.Primitives
 		// 文字図形を反転する場合を扱う
 		public void ReversePosition([MarshalAs(UnmanagedType.U1)] bool x, [MarshalAs(UnmanagedType.U1)] bool y, [MarshalAs(UnmanagedType.U1)] bool z)
 		{
-			Point yVector;
-			Point normal;
-			Point vector;
-			Point crossVector;
+			ValleLia.Math.Point yVector;
+			ValleLia.Math.Point normal;
+			ValleLia.Math.Point vector;
+			ValleLia.Math.Point crossVector;
 			Matrix rotateMatrix = Matrix.Identity;
 			vector = Vector;
 			normal = Normal;
@@ -941,7 +941,7 @@ namespace ValleLia.Primitives
 
 		private PointArray CreateDecorationOfUnderline(IDrawingSurface drawingSurface, double lrMargin)
 		{
-			Point[] points = GetEdge(drawingSurface, 0);
+			ValleLia.Math.Point[] points = GetEdge(drawingSurface, 0);
 
 			if (drawingSurface != null)
 			{
@@ -955,21 +955,21 @@ namespace ValleLia.Primitives
 			}
 			if (EnableUnderlineAdjust)
 			{
-				Point lrDiff = points[1] - points[0];
-				Point lrMarginPoint = new Point();
+				ValleLia.Math.Point lrDiff = points[1] - points[0];
+				ValleLia.Math.Point lrMarginPoint = new ValleLia.Math.Point();
 				lrMarginPoint = lrDiff.UnitVector();
 				if (setting.Position == Alignment.TopLeft ||
 					setting.Position == Alignment.BottomLeft ||
 					setting.Position == Alignment.MiddleLeft)
 				{
-					Point workPoint = lrMarginPoint * lrMargin;
+					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[1] -= workPoint;
 				}
 				else if (setting.Position == Alignment.TopRight ||
 						 setting.Position == Alignment.BottomRight ||
 						 setting.Position == Alignment.MiddleRight)
 				{
-					Point workPoint = lrMarginPoint * lrMargin;
+					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[0] += workPoint;
 				}
 			}
@@ -981,7 +981,7 @@ namespace ValleLia.Primitives
 		}
 		private PointArray CreateDecorationOfBox(IDrawingSurface drawingSurface)
 		{
-			Point[] points = GetEdge(drawingSurface, 0.0);
+			ValleLia.Math.Point[] points = GetEdge(drawingSurface, 0.0);
 			if (drawingSurface != null)
 			{
 				for (int i = 0; i < points.Length; ++i)
@@ -1005,7 +1005,7 @@ namespace ValleLia.Primitives
 		{
 			int i, arcCount;
 			double divisionValue;
-			Point[] points;
+			ValleLia.Math.Point[] points;
 			int j;
 			ValleLia.Math.EllipseArc ellipseArc;
 			double baseRadius;
@@ -1016,8 +1016,8 @@ namespace ValleLia.Primitives
 			int modeValue;
 			double newAngle1;
 			double newAngle2;
-			Point hvVector;
-			Point vvVector;
+			ValleLia.Math.Point hvVector;
+			ValleLia.Math.Point vvVector;
 			List<ValleLia.Math.EllipseArc> ellipseArcList = new List<ValleLia.Math.EllipseArc>();
 			points = GetEdge(drawingSurface, 0.0);
 			if (drawingSurface != null)
@@ -1032,7 +1032,7 @@ namespace ValleLia.Primitives
 			vvVector = points[3] - points[0];
 			hvVector.Normalize();
 			vvVector.Normalize();
-			Point normal2 = Point.Cross(hvVector, vvVector);
+			ValleLia.Math.Point normal2 = Point.Cross(hvVector, vvVector);
 
 			double height = points[0].Distance(points[1]) * 0.5;
 			double width = points[0].Distance(points[3]) * 0.5;
@@ -1096,14 +1096,14 @@ namespace ValleLia.Primitives
 				arcCount = 2;
 			}
 
-			Point[] centers2 = new Point[arcCount];
-			Point[] centers = new Point[arcCount];
+			ValleLia.Math.Point[] centers2 = new ValleLia.Math.Point[arcCount];
+			ValleLia.Math.Point[] centers = new ValleLia.Math.Point[arcCount];
 			// Centres are spread evenly along each edge, from corner 0 forwards and from corner 2
 			// backwards.
 			for (j = 0; j < arcCount; j++)
 			{
 				double correctionValue = j * height * 2 / (double)arcCount;
-				Point workPoint;
+				ValleLia.Math.Point workPoint;
 				centers[j] = points[0] + (hvVector * correctionValue);
 				workPoint = hvVector * correctionValue;
 				centers2[j] = points[2] - workPoint;
@@ -1252,7 +1252,7 @@ namespace ValleLia.Primitives
 					ellipseArc.Normal = normal2;
 					// The top row is pushed outward by half the base Y radius. The bottom row
 					// below is pushed the other way.
-					Point workPoint = (vvVector.UnitVector() * baseRadiusY * 0.5);
+					ValleLia.Math.Point workPoint = (vvVector.UnitVector() * baseRadiusY * 0.5);
 					ellipseArc.Center = ellipseArc.Center + workPoint;
 					ellipseArcList.Add(ellipseArc);
 				}
@@ -1391,7 +1391,7 @@ namespace ValleLia.Primitives
 					}
 					ellipseArc.Vector = hvVector;
 					ellipseArc.Normal = normal2;
-					Point workPoint = (vvVector.UnitVector() * baseRadiusY * 0.5);
+					ValleLia.Math.Point workPoint = (vvVector.UnitVector() * baseRadiusY * 0.5);
 					ellipseArc.Center = ellipseArc.Center - workPoint;
 					ellipseArcList.Add(ellipseArc);
 				}
@@ -1401,7 +1401,7 @@ namespace ValleLia.Primitives
 			// and right side arcs at the middle of the vertical edges.
 			for (j = 0; j < 6; j++)
 			{
-				Point center;
+				ValleLia.Math.Point center;
 				ellipseArc = new ValleLia.Math.EllipseArc();
 				ellipseArc.Vector = hvVector;
 				ellipseArc.Normal = normal2;
@@ -1577,7 +1577,7 @@ namespace ValleLia.Primitives
 					if (j == 4)
 					{
 						center = hvVector.UnitVector() * baseRadius * 0.5;
-						Point workPoint = (points[0] + points[3]) * 0.5;
+						ValleLia.Math.Point workPoint = (points[0] + points[3]) * 0.5;
 						center = workPoint + center;
 						ellipseArc.Center = center;
 						ellipseArc.StartAngle = 130;
@@ -1586,7 +1586,7 @@ namespace ValleLia.Primitives
 					else if (j == 5)
 					{
 						center = hvVector.UnitVector() * baseRadius * 0.5;
-						Point workPoint = (points[1] + points[2]) * 0.5;
+						ValleLia.Math.Point workPoint = (points[1] + points[2]) * 0.5;
 						center = workPoint - center;
 						ellipseArc.Center = center;
 						ellipseArc.StartAngle = 310;
@@ -1610,7 +1610,7 @@ namespace ValleLia.Primitives
 			Polyline polyline;
 			PrimitiveList list = new PrimitiveList();
 			int index;
-			Point vector;
+			ValleLia.Math.Point vector;
 			Circle circle;
 			PointArray offsets;
 			double scale;
@@ -1631,7 +1631,7 @@ namespace ValleLia.Primitives
 			}
 			size.Scale((float)scale2);
 
-			vector = new Point();
+			vector = new ValleLia.Math.Point();
 			offsets = Offsets;
 			// The mark points back along the first offset segment, toward the base point.
 			if (offsets != null && offsets.Count > 0)
@@ -1652,7 +1652,7 @@ namespace ValleLia.Primitives
 			else
 			{
 				// Billboard marks are built at the origin, with the placement applied elsewhere.
-				Point point = new Point(0.0, 0.0, 0.0);
+				ValleLia.Math.Point point = new ValleLia.Math.Point(0.0, 0.0, 0.0);
 				list.AddRange(ExplodeEdgeMark(MarkType, ValleLia.Drawing.EdgeMark.Direction.Text, size,
 										 point, vector, Normal, PenColor, PenWidth, PenPattern));
 			}
@@ -1715,25 +1715,25 @@ namespace ValleLia.Primitives
 
 			if (EnableUnderlineAdjust)
 			{
-				Point lrDiff = points[1] - points[0];
-				Point lrMarginPoint = lrDiff.UnitVector();
+				ValleLia.Math.Point lrDiff = points[1] - points[0];
+				ValleLia.Math.Point lrMarginPoint = lrDiff.UnitVector();
 				if (setting.Position == Alignment.TopLeft ||
 					setting.Position == Alignment.BottomLeft ||
 					setting.Position == Alignment.MiddleLeft)
 				{
-					Point workPoint = lrMarginPoint * lrMargin;
+					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[1] -= workPoint;
 				}
 				else if (setting.Position == Alignment.TopRight ||
 						 setting.Position == Alignment.BottomRight ||
 						 setting.Position == Alignment.MiddleRight)
 				{
-					Point workPoint = lrMarginPoint * lrMargin;
+					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[0] += workPoint;
 				}
 			}
-			Point pointX = points[1];
-			Point pointY = points[0];
+			ValleLia.Math.Point pointX = points[1];
+			ValleLia.Math.Point pointY = points[0];
 
 			decorationItem.AddLine(pointY, pointX);
 			textItem.AddDecorationItem(decorationItem);
@@ -1756,7 +1756,7 @@ namespace ValleLia.Primitives
 		/// crossing of the circle with the line from the centre to that point. Billboard offsets
 		/// are kept flat.
 		/// </summary>
-		private void AddDecorationDrawItemsOfCircle(TextItem textItem, PointArray points, Point point, ref Point offset)
+		private void AddDecorationDrawItemsOfCircle(TextItem textItem, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset)
 		{
 			PointArray crossPoints;
 			GdiItem decorationItem = new GdiItem();
@@ -1777,10 +1777,10 @@ namespace ValleLia.Primitives
 
 			if (crossPoints != null && crossPoints.Count > 0)
 			{
-				Point shortPoint = crossPoints[0];
+				ValleLia.Math.Point shortPoint = crossPoints[0];
 				for (index = 1; index < crossPoints.Count; index++)
 				{
-					Point work2Point = crossPoints[index];
+					ValleLia.Math.Point work2Point = crossPoints[index];
 					if (point.Distance(shortPoint) > point.Distance(work2Point))
 					{
 						shortPoint = crossPoints[index];
@@ -1797,7 +1797,7 @@ namespace ValleLia.Primitives
 		/// A circle of fixed diameter DecorationSize, centred on the text. Sizes below 0.001 draw
 		/// nothing and leave offset unchanged.
 		/// </summary>
-		private void AddDecorationDrawItemsOfSizedCircle(TextItem textItem, IDrawingSurface drawingSurface, PointArray points, Point point, ref Point offset)
+		private void AddDecorationDrawItemsOfSizedCircle(TextItem textItem, IDrawingSurface drawingSurface, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset)
 		{
 			PointArray crossPoints;
 			GdiItem decorationItem = new GdiItem();
@@ -1845,10 +1845,10 @@ namespace ValleLia.Primitives
 				crossPoints = circle.GetCrossPoint(circle.Center, point);
 				if (crossPoints != null && crossPoints.Count > 0)
 				{
-					Point shortPoint = crossPoints[0];
+					ValleLia.Math.Point shortPoint = crossPoints[0];
 					for (index = 1; index < crossPoints.Count; index++)
 					{
-						Point work2Point = crossPoints[index];
+						ValleLia.Math.Point work2Point = crossPoints[index];
 						if (point.Distance(shortPoint) > point.Distance(work2Point))
 						{
 							shortPoint = crossPoints[index];
@@ -1867,7 +1867,7 @@ namespace ValleLia.Primitives
 		/// the left and right. Vertical text gets straight sides with half-circle ends on the top
 		/// and bottom. Offset snaps to an arc's midpoint only when the alignment is on that end.
 		/// </summary>
-		private void AddDecorationDrawItemsOfCapsule(TextItem textItem, PointArray points, Point point, ref Point offset)
+		private void AddDecorationDrawItemsOfCapsule(TextItem textItem, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset)
 		{
 			GdiItem decorationItem = new GdiItem();
 			decorationItem.Hide = HideShowPart;
@@ -1876,11 +1876,11 @@ namespace ValleLia.Primitives
 			decorationItem.PenPattern = PenPattern;
 			if (setting.Vertical == false)
 			{
-				Point pointX = points[1];
-				Point pointY = points[0];
+				ValleLia.Math.Point pointX = points[1];
+				ValleLia.Math.Point pointY = points[0];
 				decorationItem.AddLine(pointY, pointX);
-				Point pointX2 = points[3];
-				Point pointY2 = points[2];
+				ValleLia.Math.Point pointX2 = points[3];
+				ValleLia.Math.Point pointY2 = points[2];
 				decorationItem.AddLine(pointY2, pointX2);
 
 				ValleLia.Math.Arc arc = new ValleLia.Math.Arc();
@@ -1905,11 +1905,11 @@ namespace ValleLia.Primitives
 			}
 			else
 			{
-				Point pointX = points[2];
-				Point pointY = points[1];
+				ValleLia.Math.Point pointX = points[2];
+				ValleLia.Math.Point pointY = points[1];
 				decorationItem.AddLine(pointY, pointX);
-				Point pointX2 = points[0];
-				Point pointY2 = points[3];
+				ValleLia.Math.Point pointX2 = points[0];
+				ValleLia.Math.Point pointY2 = points[3];
 				decorationItem.AddLine(pointY2, pointX2);
 
 				ValleLia.Math.Arc arc = new ValleLia.Math.Arc();
@@ -1940,7 +1940,7 @@ namespace ValleLia.Primitives
 		/// corners. The first edge lies on the line through corners 0 and 1. Offset goes to the
 		/// nearest vertex or edge midpoint.
 		/// </summary>
-		private void AddDecorationDrawItemsOfTriangle(TextItem textItem, PointArray points, Point point, ref Point offset)
+		private void AddDecorationDrawItemsOfTriangle(TextItem textItem, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset)
 		{
 			GdiItem decorationItem = new GdiItem();
 			decorationItem.Hide = HideShowPart;
@@ -1950,12 +1950,12 @@ namespace ValleLia.Primitives
 			int index;
 			ValleLia.Math.Line topLine, rightRotateLine, leftRotateLine;
 			ValleLia.Math.Line apexLine, leftCrossLine, rightCrossLine;
-			Point firstPoint, thirdPoint;
-			Point hVector, vVector, normal, reverseVVector;
+			ValleLia.Math.Point firstPoint, thirdPoint;
+			ValleLia.Math.Point hVector, vVector, normal, reverseVVector;
 			Matrix matrix, symmetricMatrix;
-			Point newPoint;
-			Point tempPoint;
-			Point referencePoint;
+			ValleLia.Math.Point newPoint;
+			ValleLia.Math.Point tempPoint;
+			ValleLia.Math.Point referencePoint;
 
 			referencePoint = points[0];
 			hVector = points[1] - referencePoint;
@@ -2001,7 +2001,7 @@ namespace ValleLia.Primitives
 			firstPoint = points[0];
 			for (index = 1; index < points.Count; index++)
 			{
-				Point secondTempoint = points[index];
+				ValleLia.Math.Point secondTempoint = points[index];
 				if (point.Distance(firstPoint) > point.Distance(secondTempoint))
 				{
 					firstPoint = points[index];
@@ -2014,7 +2014,7 @@ namespace ValleLia.Primitives
 		/// The diamond's edges run at ±60 degrees through the four corners. Adjacent edges cross at
 		/// the four vertices. Offset goes to the nearest vertex or edge midpoint.
 		/// </summary>
-		private void AddDecorationDrawItemsOfDiamond(TextItem textItem, PointArray points, Point point, ref Point offset)
+		private void AddDecorationDrawItemsOfDiamond(TextItem textItem, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset)
 		{
 			GdiItem decorationItem = new GdiItem();
 			decorationItem.Hide = HideShowPart;
@@ -2023,22 +2023,22 @@ namespace ValleLia.Primitives
 			decorationItem.PenPattern = PenPattern;
 			int index;
 			ValleLia.Math.Line line0, line1, line2, line3, tempLine;
-			Point shortPoint;
+			ValleLia.Math.Point shortPoint;
 
-			Point referencePoint = points[0];
-			Point hVector = points[1] - referencePoint;
+			ValleLia.Math.Point referencePoint = points[0];
+			ValleLia.Math.Point hVector = points[1] - referencePoint;
 			hVector = hVector.UnitVector();
-			Point point2 = points[0];
-			Point vVector = points[3] - point2;
+			ValleLia.Math.Point point2 = points[0];
+			ValleLia.Math.Point vVector = points[3] - point2;
 			vVector = vVector.UnitVector();
-			Point normal = Point.Cross(hVector, vVector);
-			Point vVectorR = -vVector;
+			ValleLia.Math.Point normal = Point.Cross(hVector, vVector);
+			ValleLia.Math.Point vVectorR = -vVector;
 			line3 = new ValleLia.Math.Line(vVector, vVectorR);
-			Point vVectorL = -vVector;
+			ValleLia.Math.Point vVectorL = -vVector;
 			line2 = new ValleLia.Math.Line(vVector, vVectorL);
-			Point vVectorR2 = -vVector;
+			ValleLia.Math.Point vVectorR2 = -vVector;
 			line1 = new ValleLia.Math.Line(vVector, vVectorR2);
-			Point vVectorL2 = -vVector;
+			ValleLia.Math.Point vVectorL2 = -vVector;
 			line0 = new ValleLia.Math.Line(vVector, vVectorL2);
 
 			Matrix matrix3 = Matrix.RotationV(normal, 60);
@@ -2050,13 +2050,13 @@ namespace ValleLia.Primitives
 			Matrix matrix0 = Matrix.RotationV(normal, -60);
 			line0.Rotate(matrix0);
 
-			Point point3 = points[0];
+			ValleLia.Math.Point point3 = points[0];
 			line3.Move(point3);
-			Point point2b = points[1];
+			ValleLia.Math.Point point2b = points[1];
 			line2.Move(point2b);
-			Point point1 = points[2];
+			ValleLia.Math.Point point1 = points[2];
 			line1.Move(point1);
-			Point point0 = points[3];
+			ValleLia.Math.Point point0 = points[3];
 			line0.Move(point0);
 
 			points.Clear();
@@ -2073,8 +2073,8 @@ namespace ValleLia.Primitives
 			decorationItem.AddPolyline(points, true);
 			textItem.AddDecorationItem(decorationItem);
 
-			Point workPoint = points[1];
-			Point workPoint2 = (points[0] + workPoint) * 0.5;
+			ValleLia.Math.Point workPoint = points[1];
+			ValleLia.Math.Point workPoint2 = (points[0] + workPoint) * 0.5;
 			points.Add(workPoint2);
 			workPoint = points[2];
 			workPoint2 = (points[1] + workPoint) * 0.5;
@@ -2088,7 +2088,7 @@ namespace ValleLia.Primitives
 			shortPoint = points[0];
 			for (index = 1; index < points.Count; index++)
 			{
-				Point workPoint3 = points[index];
+				ValleLia.Math.Point workPoint3 = points[index];
 				if (point.Distance(shortPoint) > point.Distance(workPoint3))
 				{
 					shortPoint = points[index];
@@ -2122,25 +2122,25 @@ namespace ValleLia.Primitives
 
 			if (EnableUnderlineAdjust)
 			{
-				Point lrDiff = points[1] - points[0];
-				Point lrMarginPoint = lrDiff.UnitVector();
+				ValleLia.Math.Point lrDiff = points[1] - points[0];
+				ValleLia.Math.Point lrMarginPoint = lrDiff.UnitVector();
 				if (setting.Position == Alignment.TopLeft ||
 					setting.Position == Alignment.BottomLeft ||
 					setting.Position == Alignment.MiddleLeft)
 				{
-					Point workPoint = lrMarginPoint * lrMargin;
+					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[1] -= workPoint;
 				}
 				else if (setting.Position == Alignment.TopRight ||
 						 setting.Position == Alignment.BottomRight ||
 						 setting.Position == Alignment.MiddleRight)
 				{
-					Point workPoint = lrMarginPoint * lrMargin;
+					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[0] += workPoint;
 				}
 			}
 
-			Point point = points[0];
+			ValleLia.Math.Point point = points[0];
 			pl.Points.Add(point);
 
 			point = points[1];
@@ -2158,7 +2158,7 @@ namespace ValleLia.Primitives
 
 			// The first point is appended again so the exploded polyline closes itself.
 			pl.Points.Add(points);
-			Point point = points[0];
+			ValleLia.Math.Point point = points[0];
 			pl.Points.Add(point);
 			list.Add(pl);
 			GC.KeepAlive(this);
@@ -2167,7 +2167,7 @@ namespace ValleLia.Primitives
 		/// Same geometry as the drawn circle. The offset is converted back by the given scale and
 		/// matrix so it is stored in model space.
 		/// </summary>
-		private void AddDecorationExplodeOfCircle(PrimitiveList list, PointArray points, Point point, ref Point offset, double scale, Matrix matrix)
+		private void AddDecorationExplodeOfCircle(PrimitiveList list, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset, double scale, Matrix matrix)
 		{
 			PointArray crossPoints;
 			Circle circle = new Circle();
@@ -2189,10 +2189,10 @@ namespace ValleLia.Primitives
 			{
 				int index;
 
-				Point shortPoint = crossPoints[0];
+				ValleLia.Math.Point shortPoint = crossPoints[0];
 				for (index = 1; index < crossPoints.Count; index++)
 				{
-					Point work2Point = crossPoints[index];
+					ValleLia.Math.Point work2Point = crossPoints[index];
 					if (point.Distance(shortPoint) > point.Distance(work2Point))
 					{
 						shortPoint = crossPoints[index];
@@ -2204,7 +2204,7 @@ namespace ValleLia.Primitives
 			}
 			GC.KeepAlive(this);
 		}
-		private void AddDecorationExplodeOfCapsule(PrimitiveList list, PointArray points, Point point, ref Point offset, double scale, Matrix matrix)
+		private void AddDecorationExplodeOfCapsule(PrimitiveList list, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset, double scale, Matrix matrix)
 		{
 			if (setting.Vertical == false)
 			{
@@ -2213,9 +2213,9 @@ namespace ValleLia.Primitives
 				pl.PenColor = PenColor;
 				pl.PenWidth = PenWidth;
 				pl.PenPattern = PenPattern;
-				Point point0 = points[0];
+				ValleLia.Math.Point point0 = points[0];
 				pl.Points.Add(point0);
-				Point point1 = points[1];
+				ValleLia.Math.Point point1 = points[1];
 				pl.Points.Add(point1);
 				list.Add(pl);
 
@@ -2223,9 +2223,9 @@ namespace ValleLia.Primitives
 				// edge.
 				pl = (Polyline)pl.Clone();
 				pl.Points.Clear();
-				Point point2 = points[2];
+				ValleLia.Math.Point point2 = points[2];
 				pl.Points.Add(point2);
-				Point point3 = points[3];
+				ValleLia.Math.Point point3 = points[3];
 				pl.Points.Add(point3);
 				list.Add(pl);
 
@@ -2268,17 +2268,17 @@ namespace ValleLia.Primitives
 				pl.PenColor = PenColor;
 				pl.PenWidth = PenWidth;
 				pl.PenPattern = PenPattern;
-				Point point2 = points[1];
+				ValleLia.Math.Point point2 = points[1];
 				pl.Points.Add(point2);
-				Point point3 = points[2];
+				ValleLia.Math.Point point3 = points[2];
 				pl.Points.Add(point3);
 				list.Add(pl);
 
 				pl = (Polyline)pl.Clone();
 				pl.Points.Clear();
-				Point point0 = points[3];
+				ValleLia.Math.Point point0 = points[3];
 				pl.Points.Add(point0);
-				Point point1 = points[0];
+				ValleLia.Math.Point point1 = points[0];
 				pl.Points.Add(point1);
 				list.Add(pl);
 
@@ -2302,7 +2302,7 @@ namespace ValleLia.Primitives
 					offset *= scale;
 					offset *= matrix;
 				}
-				Point workPoint2 = ((points[2] + points[3]) * 0.5);
+				ValleLia.Math.Point workPoint2 = ((points[2] + points[3]) * 0.5);
 				arcShape.Center = workPoint2;
 				arcShape.StartAngle = 0;
 				arc.Shape = arcShape;
@@ -2316,24 +2316,24 @@ namespace ValleLia.Primitives
 			}
 			GC.KeepAlive(this);
 		}
-		private void AddDecorationExplodeOfTriangle(PrimitiveList list, PointArray points, Point point, ref Point offset, double scale, Matrix matrix)
+		private void AddDecorationExplodeOfTriangle(PrimitiveList list, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset, double scale, Matrix matrix)
 		{
 			int index;
-			Point referencePoint;
-			Point hVector;
+			ValleLia.Math.Point referencePoint;
+			ValleLia.Math.Point hVector;
 
 			Polyline pl;
 			pl = new Polyline();
 			pl.PenColor = PenColor;
 			pl.PenWidth = PenWidth;
 			pl.PenPattern = PenPattern;
-			Point point2;
+			ValleLia.Math.Point point2;
 			ValleLia.Math.Line line;
 			ValleLia.Math.Line right, left;
 			Matrix rotateMatrix, symmetricMatrix;
-			Point thirdPoint;
-			Point normal;
-			Point setPoint;
+			ValleLia.Math.Point thirdPoint;
+			ValleLia.Math.Point normal;
+			ValleLia.Math.Point setPoint;
 
 			referencePoint = points[0];
 			hVector = points[1] - referencePoint;
@@ -2342,9 +2342,9 @@ namespace ValleLia.Primitives
 			point2 = points[3] - thirdPoint;
 			point2 = point2.UnitVector();
 			normal = Point.Cross(hVector, point2);
-			Point point2R = -point2;
+			ValleLia.Math.Point point2R = -point2;
 			right = new ValleLia.Math.Line(point2, point2R);
-			Point point2L = -point2;
+			ValleLia.Math.Point point2L = -point2;
 			left = new ValleLia.Math.Line(point2, point2L);
 
 			rotateMatrix = Matrix.RotationV(normal, -30);
@@ -2352,19 +2352,19 @@ namespace ValleLia.Primitives
 			symmetricMatrix = Matrix.RotationV(normal, 30);
 			left.Rotate(symmetricMatrix);
 
-			Point point3 = points[3];
+			ValleLia.Math.Point point3 = points[3];
 			right.Move(point3);
-			Point point2N = points[2];
+			ValleLia.Math.Point point2N = points[2];
 			left.Move(point2N);
 
 			line = new ValleLia.Math.Line();
 			right.GetCrossPoint(left, ref line);
-			Point workPoint = points[2];
-			Point workPoint2 = workPoint - line.S;
-			Point farPoint2 = points[2] + workPoint2;
+			ValleLia.Math.Point workPoint = points[2];
+			ValleLia.Math.Point workPoint2 = workPoint - line.S;
+			ValleLia.Math.Point farPoint2 = points[2] + workPoint2;
 			// The base is extended past corners 2 and 3 by the distance to the apex. This gives
 			// the exploded triangle its outer edge.
-			Point farPoint3 = points[3] + (points[3] - line.S);
+			ValleLia.Math.Point farPoint3 = points[3] + (points[3] - line.S);
 			left = new ValleLia.Math.Line(farPoint3, farPoint2);
 			points.Clear();
 			points.Add(line.S);
@@ -2385,7 +2385,7 @@ namespace ValleLia.Primitives
 			setPoint = points[0];
 			for (index = 1; index < points.Count; index++)
 			{
-				Point work2Point = points[index];
+				ValleLia.Math.Point work2Point = points[index];
 				if (point.Distance(setPoint) > point.Distance(work2Point))
 				{
 					setPoint = points[index];
@@ -2396,7 +2396,7 @@ namespace ValleLia.Primitives
 			offset *= matrix;
 			GC.KeepAlive(this);
 		}
-		private void AddDecorationExplodeOfDiamond(PrimitiveList list, PointArray points, Point point, ref Point offset, double scale, Matrix matrix)
+		private void AddDecorationExplodeOfDiamond(PrimitiveList list, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset, double scale, Matrix matrix)
 		{
 			int index;
 
@@ -2405,20 +2405,20 @@ namespace ValleLia.Primitives
 			pl.PenColor = PenColor;
 			pl.PenWidth = PenWidth;
 			pl.PenPattern = PenPattern;
-			Point referencePoint = points[0];
-			Point hVector = points[1] - referencePoint;
+			ValleLia.Math.Point referencePoint = points[0];
+			ValleLia.Math.Point hVector = points[1] - referencePoint;
 			hVector = hVector.UnitVector();
-			Point point2 = points[0];
-			Point vVector2 = points[3] - point2;
-			Point vVector = vVector2.UnitVector();
-			Point normal = Point.Cross(hVector, vVector);
-			Point vVectorD = -vVector;
+			ValleLia.Math.Point point2 = points[0];
+			ValleLia.Math.Point vVector2 = points[3] - point2;
+			ValleLia.Math.Point vVector = vVector2.UnitVector();
+			ValleLia.Math.Point normal = Point.Cross(hVector, vVector);
+			ValleLia.Math.Point vVectorD = -vVector;
 			ValleLia.Math.Line line3 = new ValleLia.Math.Line(vVector, vVectorD);
-			Point vVectorR = -vVector;
+			ValleLia.Math.Point vVectorR = -vVector;
 			ValleLia.Math.Line line2 = new ValleLia.Math.Line(vVector, vVectorR);
-			Point vVectorRR = -vVector;
+			ValleLia.Math.Point vVectorRR = -vVector;
 			ValleLia.Math.Line line1 = new ValleLia.Math.Line(vVector, vVectorRR);
-			Point vVectorL = -vVector;
+			ValleLia.Math.Point vVectorL = -vVector;
 			ValleLia.Math.Line line0 = new ValleLia.Math.Line(vVector, vVectorL);
 
 			Matrix matrix3 = Matrix.RotationV(normal, 60);
@@ -2430,13 +2430,13 @@ namespace ValleLia.Primitives
 			Matrix matrix0 = Matrix.RotationV(normal, -60);
 			line0.Rotate(matrix0);
 
-			Point point3 = points[0];
+			ValleLia.Math.Point point3 = points[0];
 			line3.Move(point3);
-			Point point2b = points[1];
+			ValleLia.Math.Point point2b = points[1];
 			line2.Move(point2b);
-			Point point1 = points[2];
+			ValleLia.Math.Point point1 = points[2];
 			line1.Move(point1);
-			Point point0 = points[3];
+			ValleLia.Math.Point point0 = points[3];
 			line0.Move(point0);
 
 			points.Clear();
@@ -2450,13 +2450,13 @@ namespace ValleLia.Primitives
 			line0.GetCrossPoint(line3, ref tempLine);
 			points.Add(tempLine.S);
 
-			Point temp = points[0];
+			ValleLia.Math.Point temp = points[0];
 			points.Add(temp);
 			pl.Points.Add(points);
 			list.Add(pl);
 
-			Point workPoint = points[1];
-			Point workPoint2 = (points[0] + workPoint) * 0.5;
+			ValleLia.Math.Point workPoint = points[1];
+			ValleLia.Math.Point workPoint2 = (points[0] + workPoint) * 0.5;
 			points.Add(workPoint2);
 			workPoint = points[2];
 			workPoint2 = (points[1] + workPoint) * 0.5;
@@ -2467,10 +2467,10 @@ namespace ValleLia.Primitives
 			workPoint = points[0];
 			workPoint2 = (points[3] + workPoint) * 0.5;
 			points.Add(workPoint2);
-			Point shortPoint = points[0];
+			ValleLia.Math.Point shortPoint = points[0];
 			for (index = 1; index < points.Count; index++)
 			{
-				Point work2Point = points[index];
+				ValleLia.Math.Point work2Point = points[index];
 				if (point.Distance(shortPoint) > point.Distance(work2Point))
 				{
 					shortPoint = points[index];
@@ -2496,7 +2496,7 @@ namespace ValleLia.Primitives
 			GC.KeepAlive(this);
 		}
 
-		private void AddDecorationExplodeOfSizedCircle(PrimitiveList list, double drawingSurfaceScale, PointArray points, Point point, ref Point offset, double scale, Matrix matrix)
+		private void AddDecorationExplodeOfSizedCircle(PrimitiveList list, double drawingSurfaceScale, PointArray points, ValleLia.Math.Point point, ref ValleLia.Math.Point offset, double scale, Matrix matrix)
 		{
 			PointArray crossPoints;
 			Circle circle = new Circle();
@@ -2529,10 +2529,10 @@ namespace ValleLia.Primitives
 			{
 				int index;
 
-				Point shortPoint = crossPoints[0];
+				ValleLia.Math.Point shortPoint = crossPoints[0];
 				for (index = 1; index < crossPoints.Count; index++)
 				{
-					Point work2Point = crossPoints[index];
+					ValleLia.Math.Point work2Point = crossPoints[index];
 					if (point.Distance(shortPoint) > point.Distance(work2Point))
 					{
 						shortPoint = crossPoints[index];
@@ -2642,7 +2642,7 @@ namespace ValleLia.Primitives
 			bool Vertical;
 			bool Italic;
 			bool Bold;
-			Point point;
+			ValleLia.Math.Point point;
 
 			base.Read(reader, key);
 
@@ -2700,7 +2700,7 @@ namespace ValleLia.Primitives
 				pointArray = new PointArray();
 				Offsets = pointArray;
 				pointArray.Capacity = count;
-				point = new Point();
+				point = new ValleLia.Math.Point();
 				int index = 0;
 				for (; index < count; index++)
 				{
@@ -2756,7 +2756,7 @@ namespace ValleLia.Primitives
 			pl.CGColor = CGColor;
 			pl.Closed = true;
 
-			Point[] points;
+			ValleLia.Math.Point[] points;
 			PrimitiveList resultList;
 
 			points = GetEdge(null, 0.0);
@@ -2778,7 +2778,7 @@ namespace ValleLia.Primitives
 		/// </summary>
 		public override void AddSearchPoints(SearchPoints searchPoints, IDrawingSurface drawingSurface)
 		{
-			Point[] points;
+			ValleLia.Math.Point[] points;
 			searchPoints.AddPrimitivePoint(Point, drawingSurface);
 			points = GetEdge(drawingSurface, 0.0);
 			searchPoints.AddPrimitivePoint(points[0], drawingSurface);
@@ -2786,7 +2786,7 @@ namespace ValleLia.Primitives
 			searchPoints.AddPrimitivePoint(points[2], drawingSurface);
 			searchPoints.AddPrimitivePoint(points[3], drawingSurface);
 
-			Point center;
+			ValleLia.Math.Point center;
 			center = (points[2] + points[3]) * 0.5;
 			searchPoints.AddPrimitivePoint(center, drawingSurface);
 			center = (points[0] + points[1]) * 0.5;
@@ -2799,7 +2799,7 @@ namespace ValleLia.Primitives
 			searchPoints.AddPrimitivePoint(center, drawingSurface);
 			GC.KeepAlive(this);
 		}
-		public override void Move(Point vector)
+		public override void Move(ValleLia.Math.Point vector)
 		{
 			Point += vector;
 			GC.KeepAlive(this);
@@ -2813,7 +2813,7 @@ namespace ValleLia.Primitives
 			if (Offsets != null)
 			{
 				Offsets *= mat;
-				Point point = Offsets.GetTotalPoint();
+				ValleLia.Math.Point point = Offsets.GetTotalPoint();
 				Offset = point;
 			}
 			else
@@ -2838,7 +2838,7 @@ namespace ValleLia.Primitives
 			if (Offsets != null)
 			{
 				Offsets.Scale(scaleX, scaleY, scaleZ);
-				Point point = Offsets.GetTotalPoint();
+				ValleLia.Math.Point point = Offsets.GetTotalPoint();
 				Offset = point;
 			}
 			else
@@ -2855,7 +2855,7 @@ namespace ValleLia.Primitives
 			if (Offsets != null)
 			{
 				Offsets *= scale;
-				Point point = Offsets.GetTotalPoint();
+				ValleLia.Math.Point point = Offsets.GetTotalPoint();
 				Offset = point;
 			}
 			else
@@ -2870,7 +2870,7 @@ namespace ValleLia.Primitives
 			if (Offsets != null)
 			{
 				Offsets.Reverse(x, y, z);
-				Point point = Offsets.GetTotalPoint();
+				ValleLia.Math.Point point = Offsets.GetTotalPoint();
 				Offset = point;
 			}
 			else
@@ -2879,10 +2879,10 @@ namespace ValleLia.Primitives
 			}
 			if (TypeOfText == DrawingType.Plane)
 			{
-				Point yVector = YVector;
+				ValleLia.Math.Point yVector = YVector;
 				Vector.Reverse(x, y, z);
 				yVector.Reverse(x, y, z);
-				Point normal = Point.Cross(Vector, yVector);
+				ValleLia.Math.Point normal = Point.Cross(Vector, yVector);
 				Normal = normal;
 			}
 			GC.KeepAlive(this);
@@ -2890,9 +2890,9 @@ namespace ValleLia.Primitives
 
 		public Box GetBoundingBox(IDrawingSurface drawingSurface, double shadingScale)
 		{
-			Point[] points;
+			ValleLia.Math.Point[] points;
 			Box box;
-			Point center;
+			ValleLia.Math.Point center;
 			points = GetEdge(drawingSurface, shadingScale);
 
 			box = new Box();
@@ -2928,7 +2928,7 @@ namespace ValleLia.Primitives
 		/// </summary>
 		public override RectangleF GetDrawRange(IDrawingSurface drawingSurface)
 		{
-			Point[] points;
+			ValleLia.Math.Point[] points;
 			int index;
 			IEnumerator pointEnumerator;
 			double width, height;
@@ -2947,8 +2947,8 @@ namespace ValleLia.Primitives
 				} while (index < 4);
 			}
 
-			Point minimumPoint;
-			Point maximumPoint;
+			ValleLia.Math.Point minimumPoint;
+			ValleLia.Math.Point maximumPoint;
 			minimumPoint = points[0];
 			maximumPoint = points[0];
 			index = 1;
@@ -2964,7 +2964,7 @@ namespace ValleLia.Primitives
 			{
 				while (pointEnumerator.MoveNext())
 				{
-					Point workPoint = (Point)pointEnumerator.Current;
+					ValleLia.Math.Point workPoint = (ValleLia.Math.Point)pointEnumerator.Current;
 					// No null check on drawingSurface is made here, so any leader-line points need
 					// a surface.
 					workPoint *= drawingSurface.TransformMatrix;
@@ -3040,10 +3040,10 @@ namespace ValleLia.Primitives
 				int index;
 				string sourceString, destinationString;
 				int argsValue;
-				Point offset;
+				ValleLia.Math.Point offset;
 
 				index = 0;
-				offset = new Point();
+				offset = new ValleLia.Math.Point();
 				argsValue = 0;
 				destinationString = "Offsets";
 				if (parameter.GetValue(targetName + destinationString + argsValue.ToString(), ref offset))
@@ -3069,7 +3069,7 @@ namespace ValleLia.Primitives
 			parameter.SetValue(targetName + "Point", Point);
 			GC.KeepAlive(this);
 		}
-		public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+		public override void GetParametricAxisParameter(ValleLia.Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 		{
 		}
 
@@ -3126,7 +3126,7 @@ namespace ValleLia.Primitives
 		{
 			CGColor = cgColor;
 		}
-		public override Point GetBasePoint()
+		public override ValleLia.Math.Point GetBasePoint()
 		{
 			return Point;
 		}

@@ -23,17 +23,17 @@ public class TextMark : Primitive
     /// <summary>
     /// The base point.
     /// </summary>
-    public Point BasePoint;
+    public Math.Point BasePoint;
 
     /// <summary>
     /// The normal.
     /// </summary>
-    public Point Normal;
+    public Math.Point Normal;
 
     /// <summary>
     /// The vector.
     /// </summary>
-    public Point Vector;
+    public Math.Point Vector;
 
     /// <summary>
     /// The text.
@@ -43,7 +43,7 @@ public class TextMark : Primitive
     /// <summary>
     /// The lead line vector.
     /// </summary>
-    public Point LeadLineVector;
+    public Math.Point LeadLineVector;
 
     /// <summary>
     /// The length of the lead line.
@@ -116,12 +116,12 @@ public class TextMark : Primitive
     {
         // The base point goes through the surface's transform matrix first and its scale second.
         // Swapping these two steps would also scale the translation part of the matrix.
-        Point tempPoint = BasePoint;
+        Math.Point tempPoint = BasePoint;
         tempPoint *= drawingSurface.TransformMatrix;
         tempPoint *= drawingSurface.TransformScale;
         // Only the XY direction of the leader matters here, so a leader pointing purely along Z
         // counts as no leader at all.
-        Point tempVector = LeadLineVector.UnitVectorXY();
+        Math.Point tempVector = LeadLineVector.UnitVectorXY();
         TextMarkItem textMarkItem = new();
         // With a nonzero leader direction the label is drawn at the end of a leader line and
         // Length sets how long that line is. With no direction it falls back to placement by
@@ -181,7 +181,7 @@ public class TextMark : Primitive
     /// Moves the coordinates of primitive.
     /// </summary>
     /// <param name="vector">Moving vector.</param>
-    public override void Move(Point vector)
+    public override void Move(Math.Point vector)
     {
         // Only the base point is shifted, because Normal, Vector and LeadLineVector are directions
         // and a move must not change them.
@@ -277,7 +277,7 @@ public class TextMark : Primitive
     {
         // Only the base point is published as a parametric point, so this is the one location
         // parameters can drive.
-        parameter.SetValue<Point>($"{targetName}BasePoint", BasePoint);
+        parameter.SetValue<Math.Point>($"{targetName}BasePoint", BasePoint);
         GC.KeepAlive(this);
     }
 
@@ -288,7 +288,7 @@ public class TextMark : Primitive
     /// <param name="axis">Axis type.</param>
     /// <param name="targetName">Input name of the target to get.</param>
     /// <param name="parameter">Input settings provider.</param>
-    public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+    public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
     {
     }
 
@@ -417,7 +417,7 @@ public class TextMark : Primitive
     /// Gets parametric base point of primitive.
     /// </summary>
     /// <returns>Parametric base point of primitive.</returns>
-    public override Point GetBasePoint()
+    public override Math.Point GetBasePoint()
     {
         // The parametric base point is the label's anchor position.
         return BasePoint;

@@ -42,7 +42,7 @@ namespace ValleLia.Primitives
             {
                 // Subtracting BasePoint makes it the new origin before the surface transform, e.g.
                 // base (10,5,0) moves (12,7,0) to (2,2,0).
-                Point delta = -(Point)this.BasePoint;
+                Math.Point delta = -(Math.Point)this.BasePoint;
                 pointArray += delta;
             }
             // Transform precedes scaling, so the scale also applies to any matrix translation.
@@ -60,7 +60,7 @@ namespace ValleLia.Primitives
 
 
         public IDrawingSurface IDrawingSurface;
-        public Point? BasePoint;
+        public Math.Point? BasePoint;
 
     }
 }

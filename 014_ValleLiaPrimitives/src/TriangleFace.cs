@@ -77,7 +77,7 @@ namespace ValleLia.Primitives {
 			}
 		}
 
-		public override Mesh CreateMesh( DivideSetting divideSetting ) {
+		public override Math.Mesh CreateMesh( DivideSetting divideSetting ) {
 			return CreateMesh( Shape, 0.0 );
 		}
 
@@ -86,8 +86,8 @@ namespace ValleLia.Primitives {
 		/// from Line.GetGapRange, then a copy of the triangle at +gap along the normal and another
 		/// at -gap. This method moves shape.BasePoint as it works.
 		/// </summary>
-		public static Mesh CreateMesh( Triangle shape, double gap ) {
-			var mesh = new Mesh();
+		public static Math.Mesh CreateMesh( Triangle shape, double gap ) {
+			var mesh = new Math.Mesh();
 
 			// Each triangle is added in both windings (0,1,2 and 2,1,0). After DeleteBackFace, one
 			// of the pair still faces the viewer from either side.
@@ -513,7 +513,7 @@ namespace ValleLia.Primitives {
 
 				do {
 					var p1 = Shape.get_Edge( n );
-					var p2 = Point.Empty;
+					var p2 = Math.Point.Empty;
 					pointArray.AddVertex( p1, p2 );
 					n++;
 				} while ( n < 3 );
@@ -665,7 +665,7 @@ namespace ValleLia.Primitives {
 			} while ( n2 < 3 );
 		}
 
-		public override void Move( Point vector ) {
+		public override void Move( Math.Point vector ) {
 			Shape.Move( vector );
 		}
 
@@ -722,8 +722,8 @@ namespace ValleLia.Primitives {
 			}
 
 			var box = new Box();
-			box.Normal = Point.ZVector;
-			box.Vector = Point.XVector;
+			box.Normal = Math.Point.ZVector;
+			box.Vector = Math.Point.XVector;
 			box.Width = System.Math.Abs( pointArrayX[ 0 ].X - pointArrayX[ pointArrayX.Count - 1 ].X );
 			box.Height = System.Math.Abs( pointArrayY[ 0 ].Y - pointArrayY[ pointArrayY.Count - 1 ].Y );
 			box.Depth = System.Math.Abs( pointArrayZ[ 0 ].Z - pointArrayZ[ pointArrayZ.Count - 1 ].Z );
@@ -731,15 +731,15 @@ namespace ValleLia.Primitives {
 			// half the offset to the maximum, which lands on their midpoint. For example, vertex X
 			// 2, min 0 and max 10 gives 2 - 1 + 4 = 5.
 			box.Center = Shape[ 0 ];
-			var v = Point.XVector * ( ( pointArrayX[ 0 ].X - Shape[ 0 ].X ) * 0.5 );
+			var v = Math.Point.XVector * ( ( pointArrayX[ 0 ].X - Shape[ 0 ].X ) * 0.5 );
 			box.Center += v;
-			v = Point.XVector * ( ( pointArrayX[ pointArrayX.Count - 1 ].X - Shape[ 0 ].X ) * 0.5 );
+			v = Math.Point.XVector * ( ( pointArrayX[ pointArrayX.Count - 1 ].X - Shape[ 0 ].X ) * 0.5 );
 			box.Center += v;
-			v = Point.YVector * ( ( pointArrayY[ 0 ].Y - Shape[ 0 ].Y ) * 0.5 );
+			v = Math.Point.YVector * ( ( pointArrayY[ 0 ].Y - Shape[ 0 ].Y ) * 0.5 );
 			box.Center += v;
-			v = Point.YVector * ( ( pointArrayY[ pointArrayY.Count - 1 ].Y - Shape[ 0 ].Y ) * 0.5 );
+			v = Math.Point.YVector * ( ( pointArrayY[ pointArrayY.Count - 1 ].Y - Shape[ 0 ].Y ) * 0.5 );
 			box.Center += v;
-			v = Point.ZVector * ( pointArrayZ[ 0 ].Z - Shape[ 0 ].Z );
+			v = Math.Point.ZVector * ( pointArrayZ[ 0 ].Z - Shape[ 0 ].Z );
 			box.Center += v;
 			return box;
 		}
@@ -776,9 +776,9 @@ namespace ValleLia.Primitives {
 			parameter.SetValue<float>( targetName + "HatchPitch", HatchPitch );
 			parameter.SetValue<short>( targetName + "HatchWidth", HatchWidth );
 			parameter.SetValue<uint>( targetName + "CGColor", CGColor );
-			parameter.SetValue<Point>( targetName + "Normal", Shape.Normal );
-			parameter.SetValue<Point>( targetName + "Vector", Shape.Vector );
-			parameter.SetValue<Point>( targetName + "BasePoint", Shape.BasePoint );
+			parameter.SetValue<Math.Point>( targetName + "Normal", Shape.Normal );
+			parameter.SetValue<Math.Point>( targetName + "Vector", Shape.Vector );
+			parameter.SetValue<Math.Point>( targetName + "BasePoint", Shape.BasePoint );
 			parameter.SetValue<double>( targetName + "OffsetX2", Shape.OffsetX2 );
 			parameter.SetValue<double>( targetName + "OffsetY2", Shape.OffsetY2 );
 			parameter.SetValue<double>( targetName + "OffsetX3", Shape.OffsetX3 );
@@ -796,9 +796,9 @@ namespace ValleLia.Primitives {
 			parameter.GetValue<float>( targetName + "HatchPitch", ref HatchPitch );
 			parameter.GetValue<short>( targetName + "HatchWidth", ref HatchWidth );
 			parameter.GetValue<uint>( targetName + "CGColor", ref CGColor );
-			parameter.GetValue<Point>( targetName + "Normal", ref Shape.Normal );
-			parameter.GetValue<Point>( targetName + "Vector", ref Shape.Vector );
-			parameter.GetValue<Point>( targetName + "BasePoint", ref Shape.BasePoint );
+			parameter.GetValue<Math.Point>( targetName + "Normal", ref Shape.Normal );
+			parameter.GetValue<Math.Point>( targetName + "Vector", ref Shape.Vector );
+			parameter.GetValue<Math.Point>( targetName + "BasePoint", ref Shape.BasePoint );
 			parameter.GetValue<double>( targetName + "OffsetX2", ref Shape.OffsetX2 );
 			parameter.GetValue<double>( targetName + "OffsetY2", ref Shape.OffsetY2 );
 			parameter.GetValue<double>( targetName + "OffsetX3", ref Shape.OffsetX3 );
@@ -809,15 +809,15 @@ namespace ValleLia.Primitives {
 		}
 
 		public override void GetParametricPointParameter( string targetName, SettingsProvider parameter ) {
-			parameter.SetValue<Point>( targetName + "BasePoint", Shape.BasePoint );
+			parameter.SetValue<Math.Point>( targetName + "BasePoint", Shape.BasePoint );
 		}
 
 		/// <summary>
 		/// Only the offsets along the axis nearest the requested one are exposed. When the nearest
 		/// axis is the normal, nothing is set.
 		/// </summary>
-		public override void GetParametricAxisParameter( Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter ) {
-			var vectorList = new Point[] { Shape.Vector, Shape.YVector, Shape.Normal };
+		public override void GetParametricAxisParameter( Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter ) {
+			var vectorList = new Math.Point[] { Shape.Vector, Shape.YVector, Shape.Normal };
 			var nearAxis = GetNearAxis( axis, vectorBaseAxis, vectorList );
 
 			if ( nearAxis == ParameterAxis.X ) {
@@ -893,7 +893,7 @@ namespace ValleLia.Primitives {
 			return true;
 		}
 
-		public override Point GetBasePoint() {
+		public override Math.Point GetBasePoint() {
 			return Shape.BasePoint;
 		}
 

@@ -216,7 +216,7 @@ public class TrianglePrism : Primitive
 		{
 			b = 2;
 		}
-		Point point = new Point();
+		Math.Point point = new Math.Point();
 		point = points[1] - points[0];
 		point.Normalize();
 		// This is the Z of the cross product between the edge direction and the face normal, so it
@@ -252,7 +252,7 @@ public class TrianglePrism : Primitive
 	private PointArray GetPoints(Triangle shapeOfLower, double depth)
 	{
 		PointArray pointArray = new PointArray();
-		Point point = shapeOfLower.Normal * depth;
+		Math.Point point = shapeOfLower.Normal * depth;
 		pointArray.Add(shapeOfLower.get_Edge(0));
 		pointArray.Add(shapeOfLower.get_Edge(1));
 		pointArray.Add(shapeOfLower.get_Edge(2));
@@ -266,7 +266,7 @@ public class TrianglePrism : Primitive
 	/// The mesh for the plain solid ignores the hide flags and divideSetting, so every edge is
 	/// marked Drawing.
 	/// </summary>
-	public override Mesh CreateMesh(DivideSetting divideSetting)
+	public override Math.Mesh CreateMesh(DivideSetting divideSetting)
 	{
 		Triangle shapeOfUpper = ShapeOfUpper;
 		return CreateMesh(ShapeOfLower, shapeOfUpper, hideShapeOfLower: false, hideShapeOfUpper: false, hideShapeOfSide0: false, hideShapeOfSide1: false, hideShapeOfSide2: false);
@@ -278,54 +278,54 @@ public class TrianglePrism : Primitive
 	/// edge is hiding if either neighbour is hidden. Face winding follows Clockwise so normals
 	/// point outward in both cases.
 	/// </summary>
-	public static Mesh CreateMesh(Triangle shapeOfLower, Triangle shapeOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, bool hideShapeOfSide0, bool hideShapeOfSide1, bool hideShapeOfSide2)
+	public static Math.Mesh CreateMesh(Triangle shapeOfLower, Triangle shapeOfUpper, bool hideShapeOfLower, bool hideShapeOfUpper, bool hideShapeOfSide0, bool hideShapeOfSide1, bool hideShapeOfSide2)
 	{
 		bool clockwise = shapeOfLower.Clockwise;
-		Mesh mesh = new Mesh();
+		Math.Mesh mesh = new Math.Mesh();
 		// Edge flags map as follows. The first three are the upper edges 0-1, 1-2 and 2-0. The
 		// fourth, sixth and eighth are the lower edges. The seventh, ninth and fifth are the
 		// vertical edges at corners 0, 1 and 2.
-		Mesh.FaceEdgeFlags faceEdgeFlags = Mesh.FaceEdgeFlags.Drawing;
-		Mesh.FaceEdgeFlags faceEdgeFlags2 = Mesh.FaceEdgeFlags.Drawing;
-		Mesh.FaceEdgeFlags faceEdgeFlags3 = Mesh.FaceEdgeFlags.Drawing;
-		Mesh.FaceEdgeFlags faceEdgeFlags4 = Mesh.FaceEdgeFlags.Drawing;
-		Mesh.FaceEdgeFlags faceEdgeFlags5 = Mesh.FaceEdgeFlags.Drawing;
-		Mesh.FaceEdgeFlags faceEdgeFlags6 = Mesh.FaceEdgeFlags.Drawing;
-		Mesh.FaceEdgeFlags faceEdgeFlags7 = Mesh.FaceEdgeFlags.Drawing;
-		Mesh.FaceEdgeFlags faceEdgeFlags8 = Mesh.FaceEdgeFlags.Drawing;
-		Mesh.FaceEdgeFlags faceEdgeFlags9 = Mesh.FaceEdgeFlags.Drawing;
+		Math.Mesh.FaceEdgeFlags faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Drawing;
+		Math.Mesh.FaceEdgeFlags faceEdgeFlags2 = Math.Mesh.FaceEdgeFlags.Drawing;
+		Math.Mesh.FaceEdgeFlags faceEdgeFlags3 = Math.Mesh.FaceEdgeFlags.Drawing;
+		Math.Mesh.FaceEdgeFlags faceEdgeFlags4 = Math.Mesh.FaceEdgeFlags.Drawing;
+		Math.Mesh.FaceEdgeFlags faceEdgeFlags5 = Math.Mesh.FaceEdgeFlags.Drawing;
+		Math.Mesh.FaceEdgeFlags faceEdgeFlags6 = Math.Mesh.FaceEdgeFlags.Drawing;
+		Math.Mesh.FaceEdgeFlags faceEdgeFlags7 = Math.Mesh.FaceEdgeFlags.Drawing;
+		Math.Mesh.FaceEdgeFlags faceEdgeFlags8 = Math.Mesh.FaceEdgeFlags.Drawing;
+		Math.Mesh.FaceEdgeFlags faceEdgeFlags9 = Math.Mesh.FaceEdgeFlags.Drawing;
 		if (hideShapeOfLower)
 		{
-			faceEdgeFlags4 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags6 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags8 = Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags4 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags6 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags8 = Math.Mesh.FaceEdgeFlags.Hiding;
 		}
 		if (hideShapeOfUpper)
 		{
-			faceEdgeFlags = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags2 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags3 = Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags2 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags3 = Math.Mesh.FaceEdgeFlags.Hiding;
 		}
 		if (hideShapeOfSide0)
 		{
-			faceEdgeFlags = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags4 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags7 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags9 = Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags4 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags7 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags9 = Math.Mesh.FaceEdgeFlags.Hiding;
 		}
 		if (hideShapeOfSide1)
 		{
-			faceEdgeFlags2 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags6 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags9 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags5 = Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags2 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags6 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags9 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags5 = Math.Mesh.FaceEdgeFlags.Hiding;
 		}
 		if (hideShapeOfSide2)
 		{
-			faceEdgeFlags3 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags8 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags7 = Mesh.FaceEdgeFlags.Hiding;
-			faceEdgeFlags5 = Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags3 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags8 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags7 = Math.Mesh.FaceEdgeFlags.Hiding;
+			faceEdgeFlags5 = Math.Mesh.FaceEdgeFlags.Hiding;
 		}
 		// The fourth index repeats the first, which makes a triangle pass through the quad form of
 		// AddFace.
@@ -685,7 +685,7 @@ public class TrianglePrism : Primitive
 		// The mesh carries the hide flags, so edges next to hidden faces do not produce hidden
 		// lines. Back faces and unused vertices are removed before the same mesh instance is
 		// shared by every mesh list below.
-		Mesh mesh = CreateMesh(triangle, triangle2, HideShapeOfLower, HideShapeOfUpper, HideShapeOfSide0, HideShapeOfSide1, HideShapeOfSide2);
+		Math.Mesh mesh = CreateMesh(triangle, triangle2, HideShapeOfLower, HideShapeOfUpper, HideShapeOfSide0, HideShapeOfSide1, HideShapeOfSide2);
 		mesh.DeleteBackFace();
 		mesh.PurgeVertex();
 		if (!HL_NoneHideMesh)
@@ -696,14 +696,14 @@ public class TrianglePrism : Primitive
 			if (!HL_NoneGapHideMesh && hiddenEntity.Gap > 0f)
 			{
 				PointF[] array = new PointF[4];
-				Mesh mesh2 = new Mesh();
+				Math.Mesh mesh2 = new Math.Mesh();
 				int count = mesh.Faces.Count;
 				for (int i = 0; i < count; i++)
 				{
-					Mesh.Face face = mesh.Faces[i];
+					Math.Mesh.Face face = mesh.Faces[i];
 					for (int j = 0; j < 4; j++)
 					{
-						Mesh.Vertex[] vertexs = face.Vertexs;
+						Math.Mesh.Vertex[] vertexs = face.Vertexs;
 						if (Line.GetGapRange(vertexs[j].Point, vertexs[(j + 1) % 4].Point, hiddenEntity.Gap, array))
 						{
 							mesh2.AddVertexAndFace(array);
@@ -750,8 +750,8 @@ public class TrianglePrism : Primitive
 		{
 			// The lower cap normal points opposite the triangle normal because the solid extends
 			// along +Normal.
-			Point vertex = ShapeOfLower.Normal * -1.0;
-			Point vertex2 = ShapeOfLower[i];
+			Math.Point vertex = ShapeOfLower.Normal * -1.0;
+			Math.Point vertex2 = ShapeOfLower[i];
 			shadingItem.AddVertex(vertex2, vertex);
 		}
 		if (!HideShapeOfLower)
@@ -767,7 +767,7 @@ public class TrianglePrism : Primitive
 		}
 		for (int j = 0; j < 3; j++)
 		{
-			Point vertex3 = ShapeOfUpper[j];
+			Math.Point vertex3 = ShapeOfUpper[j];
 			shadingItem.AddVertex(vertex3, ShapeOfLower.Normal);
 		}
 		if (!HideShapeOfUpper)
@@ -783,23 +783,23 @@ public class TrianglePrism : Primitive
 		}
 		if (!HideShapeOfSide0)
 		{
-			Point point = new Point();
-			Point point2 = ShapeOfLower[0];
-			Point point3 = ShapeOfLower[1] - point2;
+			Math.Point point = new Math.Point();
+			Math.Point point2 = ShapeOfLower[0];
+			Math.Point point3 = ShapeOfLower[1] - point2;
 			// The side normal is the edge direction crossed with the cap normal, flipped for
 			// clockwise triangles so that it points outward.
-			point = Point.Cross(point3.UnitVector(), ShapeOfLower.Normal);
+			point = Math.Point.Cross(point3.UnitVector(), ShapeOfLower.Normal);
 			if (clockwise)
 			{
 				point *= -1.0;
 			}
-			Point vertex4 = ShapeOfLower[0];
+			Math.Point vertex4 = ShapeOfLower[0];
 			shadingItem.AddVertex(vertex4, point);
-			Point vertex5 = ShapeOfLower[1];
+			Math.Point vertex5 = ShapeOfLower[1];
 			shadingItem.AddVertex(vertex5, point);
-			Point vertex6 = ShapeOfUpper[1];
+			Math.Point vertex6 = ShapeOfUpper[1];
 			shadingItem.AddVertex(vertex6, point);
-			Point vertex7 = ShapeOfUpper[0];
+			Math.Point vertex7 = ShapeOfUpper[0];
 			shadingItem.AddVertex(vertex7, point);
 			if (!clockwise)
 			{
@@ -813,21 +813,21 @@ public class TrianglePrism : Primitive
 		}
 		if (!HideShapeOfSide1)
 		{
-			Point point4 = new Point();
-			Point point5 = ShapeOfLower[1];
-			Point point6 = ShapeOfLower[2] - point5;
-			point4 = Point.Cross(point6.UnitVector(), ShapeOfLower.Normal);
+			Math.Point point4 = new Math.Point();
+			Math.Point point5 = ShapeOfLower[1];
+			Math.Point point6 = ShapeOfLower[2] - point5;
+			point4 = Math.Point.Cross(point6.UnitVector(), ShapeOfLower.Normal);
 			if (clockwise)
 			{
 				point4 *= -1.0;
 			}
-			Point vertex8 = ShapeOfLower[1];
+			Math.Point vertex8 = ShapeOfLower[1];
 			shadingItem.AddVertex(vertex8, point4);
-			Point vertex9 = ShapeOfLower[2];
+			Math.Point vertex9 = ShapeOfLower[2];
 			shadingItem.AddVertex(vertex9, point4);
-			Point vertex10 = ShapeOfUpper[2];
+			Math.Point vertex10 = ShapeOfUpper[2];
 			shadingItem.AddVertex(vertex10, point4);
-			Point vertex11 = ShapeOfUpper[1];
+			Math.Point vertex11 = ShapeOfUpper[1];
 			shadingItem.AddVertex(vertex11, point4);
 			if (!clockwise)
 			{
@@ -841,21 +841,21 @@ public class TrianglePrism : Primitive
 		}
 		if (!HideShapeOfSide2)
 		{
-			Point point7 = new Point();
-			Point point8 = ShapeOfLower[2];
-			Point point9 = ShapeOfLower[0] - point8;
-			point7 = Point.Cross(point9.UnitVector(), ShapeOfLower.Normal);
+			Math.Point point7 = new Math.Point();
+			Math.Point point8 = ShapeOfLower[2];
+			Math.Point point9 = ShapeOfLower[0] - point8;
+			point7 = Math.Point.Cross(point9.UnitVector(), ShapeOfLower.Normal);
 			if (clockwise)
 			{
 				point7 *= -1.0;
 			}
-			Point vertex12 = ShapeOfLower[2];
+			Math.Point vertex12 = ShapeOfLower[2];
 			shadingItem.AddVertex(vertex12, point7);
-			Point vertex13 = ShapeOfLower[0];
+			Math.Point vertex13 = ShapeOfLower[0];
 			shadingItem.AddVertex(vertex13, point7);
-			Point vertex14 = ShapeOfUpper[0];
+			Math.Point vertex14 = ShapeOfUpper[0];
 			shadingItem.AddVertex(vertex14, point7);
-			Point vertex15 = ShapeOfUpper[2];
+			Math.Point vertex15 = ShapeOfUpper[2];
 			shadingItem.AddVertex(vertex15, point7);
 			if (!clockwise)
 			{
@@ -925,7 +925,7 @@ public class TrianglePrism : Primitive
 		Box boundingBox = GetBoundingBox();
 		// A primitive lying wholly outside the range yields an empty list without computing any
 		// geometry.
-		if (explode2DSettings.Range.Contains3D(boundingBox) == Rectangle.ContainsRes.No)
+		if (explode2DSettings.Range.Contains3D(boundingBox) == Math.Rectangle.ContainsRes.No)
 		{
 			return primitiveList;
 		}
@@ -1028,16 +1028,16 @@ public class TrianglePrism : Primitive
 	{
 		for (int i = 0; i < 3; i++)
 		{
-			Point point = ShapeOfLower.get_Edge(i);
+			Math.Point point = ShapeOfLower.get_Edge(i);
 			searchPoints.AddPrimitivePoint(point, drawingSurface);
-			Point point2 = ShapeOfLower.get_EdgeLine(i).Middle;
+			Math.Point point2 = ShapeOfLower.get_EdgeLine(i).Middle;
 			searchPoints.AddPrimitivePoint(point2, drawingSurface);
-			Point point3 = ShapeOfUpper.get_Edge(i);
+			Math.Point point3 = ShapeOfUpper.get_Edge(i);
 			searchPoints.AddPrimitivePoint(point3, drawingSurface);
-			Point point4 = ShapeOfUpper.get_EdgeLine(i).Middle;
+			Math.Point point4 = ShapeOfUpper.get_EdgeLine(i).Middle;
 			searchPoints.AddPrimitivePoint(point4, drawingSurface);
-			Point point5 = ShapeOfUpper.get_Edge(i);
-			Point point6 = (ShapeOfLower.get_Edge(i) + point5) * 0.5;
+			Math.Point point5 = ShapeOfUpper.get_Edge(i);
+			Math.Point point6 = (ShapeOfLower.get_Edge(i) + point5) * 0.5;
 			searchPoints.AddPrimitivePoint(point6, drawingSurface);
 		}
 		for (int j = 0; j < 3; j++)
@@ -1049,7 +1049,7 @@ public class TrianglePrism : Primitive
 		}
 	}
 
-	public override void Move(Point vector)
+	public override void Move(Math.Point vector)
 	{
 		ShapeOfLower.Move(vector);
 	}
@@ -1081,11 +1081,11 @@ public class TrianglePrism : Primitive
 		PointArray pointArray3 = new PointArray();
 		for (int i = 0; i < 3; i++)
 		{
-			Point vertex = ShapeOfLower[i];
+			Math.Point vertex = ShapeOfLower[i];
 			pointArray.AddXSort(vertex);
-			Point vertex2 = ShapeOfLower[i];
+			Math.Point vertex2 = ShapeOfLower[i];
 			pointArray2.AddYSort(vertex2);
-			Point vertex3 = ShapeOfLower[i];
+			Math.Point vertex3 = ShapeOfLower[i];
 			pointArray3.AddZSort(vertex3);
 			vertex = ShapeOfUpper[i];
 			pointArray.AddXSort(vertex);
@@ -1095,22 +1095,22 @@ public class TrianglePrism : Primitive
 			pointArray3.AddZSort(vertex3);
 		}
 		Box result = default(Box);
-		Point normal = (result.Normal = Point.ZVector);
-		Point vector = (result.Vector = Point.XVector);
+		Math.Point normal = (result.Normal = Math.Point.ZVector);
+		Math.Point vector = (result.Vector = Math.Point.XVector);
 		result.Width = System.Math.Abs(pointArray[0].X - pointArray[^1].X);
 		result.Height = System.Math.Abs(pointArray2[0].Y - pointArray2[^1].Y);
 		result.Depth = System.Math.Abs(pointArray3[0].Z - pointArray3[^1].Z);
 		// For X, the two half-offsets add to the midpoint. With corner 0 at x=2 and extremes 0 and
 		// 10, the centre gets 2 + (-1) + 4 = 5.
-		Point vector2 = Point.XVector * ((pointArray[0].X - ShapeOfLower[0].X) * 0.5);
+		Math.Point vector2 = Math.Point.XVector * ((pointArray[0].X - ShapeOfLower[0].X) * 0.5);
 		result.Center = ShapeOfLower[0] + vector2;
-		vector2 = Point.XVector * ((pointArray[^1].X - ShapeOfLower[0].X) * 0.5);
+		vector2 = Math.Point.XVector * ((pointArray[^1].X - ShapeOfLower[0].X) * 0.5);
 		result.Center += vector2;
-		vector2 = Point.YVector * ((pointArray2[0].Y - ShapeOfLower[0].Y) * 0.5);
+		vector2 = Math.Point.YVector * ((pointArray2[0].Y - ShapeOfLower[0].Y) * 0.5);
 		result.Center += vector2;
-		vector2 = Point.YVector * ((pointArray2[^1].Y - ShapeOfLower[0].Y) * 0.5);
+		vector2 = Math.Point.YVector * ((pointArray2[^1].Y - ShapeOfLower[0].Y) * 0.5);
 		result.Center += vector2;
-		vector2 = Point.ZVector * (pointArray3[0].Z - ShapeOfLower[0].Z);
+		vector2 = Math.Point.ZVector * (pointArray3[0].Z - ShapeOfLower[0].Z);
 		result.Center += vector2;
 		return result;
 	}
@@ -1189,9 +1189,9 @@ public class TrianglePrism : Primitive
 	/// The parametric axis chosen for editing decides which values are exposed. X gives the X
 	/// offsets of corners 2 and 3, Y gives the Y offsets, and Z gives the depth.
 	/// </summary>
-	public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+	public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
 	{
-		Point[] vectorAxis = new Point[3]
+		Math.Point[] vectorAxis = new Math.Point[3]
 		{
 			ShapeOfLower.Vector,
 			ShapeOfLower.YVector,
@@ -1294,7 +1294,7 @@ public class TrianglePrism : Primitive
 		CGColor = cgColor;
 	}
 
-	public override Point GetBasePoint()
+	public override Math.Point GetBasePoint()
 	{
 		return ShapeOfLower.BasePoint;
 	}

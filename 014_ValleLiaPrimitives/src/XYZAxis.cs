@@ -18,22 +18,22 @@ namespace ValleLia.Primitives
         /// <summary>
         /// This indicates the base point.
         /// </summary>
-        public Point BasePoint;
+        public ValleLia.Math.Point BasePoint;
 
         /// <summary>
         /// This indicates the direction of the X axis.
         /// </summary>
-        public Point XVector;
+        public ValleLia.Math.Point XVector;
 
         /// <summary>
         /// This indicates the direction of the Y axis.
         /// </summary>
-        public Point YVector;
+        public ValleLia.Math.Point YVector;
 
         /// <summary>
         /// This indicates the direction of the Z axis.
         /// </summary>
-        public Point ZVector;
+        public ValleLia.Math.Point ZVector;
 
         /// <summary>
         /// This indicates the length of an axis (unit:m)
@@ -165,15 +165,15 @@ namespace ValleLia.Primitives
             // drawingSurface is used without a null check, unlike Xline, so this method needs a
             // surface. The base point gets both the matrix and the scale, while the axis vectors
             // get only the matrix.
-            Point p1 = this.BasePoint;
+            ValleLia.Math.Point p1 = this.BasePoint;
             p1 *= drawingSurface.TransformMatrix;
             p1 *= drawingSurface.TransformScale;
             PointF basePoint = p1.op_Implicit();
             // An axis whose vector equals Point.Empty is not drawn, so one or more axes can be
             // switched off individually.
-            if (this.XVector != Point.Empty)
+            if (this.XVector != ValleLia.Math.Point.Empty)
             {
-                Point x1 = this.XVector;
+                ValleLia.Math.Point x1 = this.XVector;
                 x1 *= drawingSurface.TransformMatrix;
                 GdiAxisItem xAxis = new GdiAxisItem();
                 xAxis.Point = basePoint;
@@ -190,9 +190,9 @@ namespace ValleLia.Primitives
                 drawEntity.AddGdiItem(xAxis);
             }
 
-            if (this.YVector != Point.Empty)
+            if (this.YVector != ValleLia.Math.Point.Empty)
             {
-                Point y1 = this.YVector;
+                ValleLia.Math.Point y1 = this.YVector;
                 y1 *= drawingSurface.TransformMatrix;
                 GdiAxisItem yAxis = new GdiAxisItem();
                 yAxis.Point = basePoint;
@@ -207,9 +207,9 @@ namespace ValleLia.Primitives
                 drawEntity.AddGdiItem(yAxis);
             }
 
-            if (this.ZVector != Point.Empty)
+            if (this.ZVector != ValleLia.Math.Point.Empty)
             {
-                Point z1 = this.ZVector;
+                ValleLia.Math.Point z1 = this.ZVector;
                 z1 *= drawingSurface.TransformMatrix;
                 GdiAxisItem zAxis = new GdiAxisItem();
                 zAxis.Point = basePoint;
@@ -262,7 +262,7 @@ namespace ValleLia.Primitives
         /// This function moves the object by the specified amount.
         /// </summary>
         /// <param name="vector">Vector to move</param>
-        public override void Move(Point vector)
+        public override void Move(ValleLia.Math.Point vector)
         {
             // Only the base point moves. The axis directions stay the same under translation.
             this.BasePoint += vector;
@@ -375,7 +375,7 @@ namespace ValleLia.Primitives
         /// <param name="axis">axisX,axisY,axisZ</param>
         /// <param name="targetName">The name of the object to read</param>
         /// <param name="parameter">Objects that read and write parameters</param>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(ValleLia.Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
 
@@ -511,7 +511,7 @@ namespace ValleLia.Primitives
         /// Returns the start point of a line or the center point reference.
         /// </summary>
         /// <returns>Start point or Center point</returns>
-        public override Point GetBasePoint()
+        public override ValleLia.Math.Point GetBasePoint()
         {
             return this.BasePoint;
         }

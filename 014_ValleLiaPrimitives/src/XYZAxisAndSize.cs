@@ -20,7 +20,7 @@ namespace ValleLia.Primitives
     #endregion
 
     #region プロパティ
-    public Line LineX
+    public Math.Line LineX
     {
       get
       {
@@ -28,42 +28,42 @@ namespace ValleLia.Primitives
         // The line runs from BasePoint minus half the size to BasePoint plus half, so it is
         // centred on the base point; with XSize 10 and a unit XVector it spans from -5 to +5 along
         // X.
-        Point point  = this.XVector * this.XSize * 0.5;
-        Point point2 = this.BasePoint + point;
+        Math.Point point  = this.XVector * this.XSize * 0.5;
+        Math.Point point2 = this.BasePoint + point;
         point = this.XVector * this.XSize * 0.5;
-        Point point3 = this.BasePoint - point;
+        Math.Point point3 = this.BasePoint - point;
         result = new ValleLia.Math.Line(point3, point2);
-        Line result2 = result;
+        Math.Line result2 = result;
         GC.KeepAlive(this);
         return result2;
       }
     }
-    public Line LineY
+    public Math.Line LineY
     {
       get
       {
         ValleLia.Math.Line result;
-        Point point  = this.YVector * this.YSize * 0.5;
-        Point point2 = this.BasePoint + point;
+        Math.Point point  = this.YVector * this.YSize * 0.5;
+        Math.Point point2 = this.BasePoint + point;
         point = this.YVector * this.YSize * 0.5;
-        Point point3 =  this.BasePoint - point;
+        Math.Point point3 =  this.BasePoint - point;
         result = new ValleLia.Math.Line(point3, point2);
-        Line result2 = result;
+        Math.Line result2 = result;
         GC.KeepAlive(this);
         return result2;
       }
     }
-    public Line LineZ
+    public Math.Line LineZ
     {
       get
       {
         ValleLia.Math.Line result;
-        Point point  = this.ZVector * this.ZSize * 0.5;
-        Point point2 = this.BasePoint + point;
+        Math.Point point  = this.ZVector * this.ZSize * 0.5;
+        Math.Point point2 = this.BasePoint + point;
         point = this.ZVector * this.ZSize * 0.5;
-        Point point3 = this.BasePoint - point;
+        Math.Point point3 = this.BasePoint - point;
         result = new ValleLia.Math.Line(point3, point2);
-        Line result2 = result;
+        Math.Line result2 = result;
         GC.KeepAlive(this);
         return result2;
       }
@@ -130,7 +130,7 @@ namespace ValleLia.Primitives
       // or empty vector adds no item for that axis.
       if (this.XVector != ValleLia.Math.Point.Empty && this.XSize != 0.0)
       {
-        Line line = this.LineX;
+        Math.Line line = this.LineX;
         if (drawingSurface != null)
         {
           // The view matrix is applied first and the scale second; swapping them would change
@@ -153,7 +153,7 @@ namespace ValleLia.Primitives
       gdiItem = new ValleLia.Drawing.GdiItem();
       if (this.YVector != ValleLia.Math.Point.Empty && this.YSize != 0.0)
       {
-        Line line = this.LineY;
+        Math.Line line = this.LineY;
         if (drawingSurface != null)
         {
           line.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
@@ -174,7 +174,7 @@ namespace ValleLia.Primitives
       gdiItem = new ValleLia.Drawing.GdiItem();
       if (this.ZVector != ValleLia.Math.Point.Empty && this.ZSize != 0.0)
       {
-        Line line = this.LineZ;
+        Math.Line line = this.LineZ;
         if (drawingSurface != null)
         {
           line.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
@@ -243,12 +243,12 @@ namespace ValleLia.Primitives
       GC.KeepAlive(this);
     }
 
-    public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+    public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
     {
       // Writes the point parameters, not the axis parameters, before picking the single size
       // below; only the size of the axis nearest to the requested one is written.
       base.GetParametricPointParameter(targetName, parameter);
-      Point[] a3 = new Point[3];
+      Math.Point[] a3 = new Math.Point[3];
       a3[0] = this.XVector;
       a3[1] = this.YVector;
       a3[2] = this.ZVector;

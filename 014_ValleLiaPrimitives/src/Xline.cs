@@ -23,18 +23,18 @@ namespace ValleLia.Primitives
         /// <summary>
         /// This indicates the reference direction vector.
         /// </summary>
-        public Point Vector;
+        public ValleLia.Math.Point Vector;
 
         /// <summary>
         /// This indicates the vector to indicate the line in the perpendicular direction
         /// when the star point is assumed to be the origin.
         /// </summary>
-        public Point YVector;
+        public ValleLia.Math.Point YVector;
 
         /// <summary>
         /// This indicates the reference start point.
         /// </summary>
-        public Point StartPoint;
+        public ValleLia.Math.Point StartPoint;
 
         /// <summary>
         /// This indicates the pen color (1-255). Or 0 means custom color (GDI)
@@ -83,17 +83,17 @@ namespace ValleLia.Primitives
                 {
                     // The length is scaled by Vector as stored, so a Vector that is not unit
                     // length makes the segment longer or shorter than 1e6.
-                    Point forward = this.Vector * xlength;
-                    Point bothEndPoint = this.StartPoint + forward;
-                    Point backward = this.Vector * xlength;
-                    Point bothStartPoint = this.StartPoint - backward;
+                    ValleLia.Math.Point forward = this.Vector * xlength;
+                    ValleLia.Math.Point bothEndPoint = this.StartPoint + forward;
+                    ValleLia.Math.Point backward = this.Vector * xlength;
+                    ValleLia.Math.Point bothStartPoint = this.StartPoint - backward;
                     ValleLia.Math.Line bothLine = new ValleLia.Math.Line(bothStartPoint, bothEndPoint);
                     System.GC.KeepAlive(this);
                     return bothLine;
                 }
 
-                Point point = this.Vector * xlength;
-                Point endPoint = this.StartPoint + point;
+                ValleLia.Math.Point point = this.Vector * xlength;
+                ValleLia.Math.Point endPoint = this.StartPoint + point;
                 ValleLia.Math.Line line = new ValleLia.Math.Line(this.StartPoint, endPoint);
                 System.GC.KeepAlive(this);
                 return line;
@@ -112,17 +112,17 @@ namespace ValleLia.Primitives
                 const double xlength = Xline.XLength;
                 if (this.IsBoth)
                 {
-                    Point forward = this.YVector * xlength;
-                    Point bothEndPoint = this.StartPoint + forward;
-                    Point backward = this.YVector * xlength;
-                    Point bothStartPoint = this.StartPoint - backward;
+                    ValleLia.Math.Point forward = this.YVector * xlength;
+                    ValleLia.Math.Point bothEndPoint = this.StartPoint + forward;
+                    ValleLia.Math.Point backward = this.YVector * xlength;
+                    ValleLia.Math.Point bothStartPoint = this.StartPoint - backward;
                     ValleLia.Math.Line bothLine = new ValleLia.Math.Line(bothStartPoint, bothEndPoint);
                     System.GC.KeepAlive(this);
                     return bothLine;
                 }
 
-                Point point = this.YVector * xlength;
-                Point endPoint = this.StartPoint + point;
+                ValleLia.Math.Point point = this.YVector * xlength;
+                ValleLia.Math.Point endPoint = this.StartPoint + point;
                 ValleLia.Math.Line line = new ValleLia.Math.Line(this.StartPoint, endPoint);
                 System.GC.KeepAlive(this);
                 return line;
@@ -253,9 +253,9 @@ namespace ValleLia.Primitives
         {
             // StartPoint gets both the matrix and the scale, but the direction vectors get only
             // the matrix. Scaling a vector would change its length, not where the line is.
-            Point p1 = this.StartPoint;
-            Point v1 = this.Vector;
-            Point v2 = this.YVector;
+            ValleLia.Math.Point p1 = this.StartPoint;
+            ValleLia.Math.Point v1 = this.Vector;
+            ValleLia.Math.Point v2 = this.YVector;
             if (drawingSurface != null)
             {
                 p1 *= drawingSurface.TransformMatrix;
@@ -359,11 +359,11 @@ namespace ValleLia.Primitives
 
             ValleLia.Math.Line line1 = this.Line1;
             ValleLia.Math.Line line2 = this.Line2;
-            Rectangle range = explode2DSettings.Range;
+            ValleLia.Math.Rectangle range = explode2DSettings.Range;
             // Enlarges the range by 20% about its own centre, so the clipped segments reach past
             // the visible edge. For example, a 100 x 50 range becomes 120 x 60 with the same
             // centre.
-            Point c = range.Center;
+            ValleLia.Math.Point c = range.Center;
             range.Move(-c);
             range.Scale(1.2);
             range.Move(c);
@@ -372,10 +372,10 @@ namespace ValleLia.Primitives
             // are sorted along the direction so the first and last are the outermost.
             if (p1s.Count >= 2)
             {
-                Point vector = line1.Vector;
+                ValleLia.Math.Point vector = line1.Vector;
                 p1s.Sort(vector);
-                Point e = p1s.LastPoint;
-                Point s = p1s[0];
+                ValleLia.Math.Point e = p1s.LastPoint;
+                ValleLia.Math.Point s = p1s[0];
                 line1 = new ValleLia.Math.Line(s, e);
                 Line line = new Line();
                 line.PenColor = this.PenColor;
@@ -389,10 +389,10 @@ namespace ValleLia.Primitives
             }
             else if (p1s.Count == 1 && !this.IsBoth)
             {
-                Rectangle.ContainsRes ress1 = range.ContainsPlane(this.StartPoint);
-                if (ress1 == Rectangle.ContainsRes.Cross || ress1 == Rectangle.ContainsRes.In)
+                ValleLia.Math.Rectangle.ContainsRes ress1 = range.ContainsPlane(this.StartPoint);
+                if (ress1 == ValleLia.Math.Rectangle.ContainsRes.Cross || ress1 == ValleLia.Math.Rectangle.ContainsRes.In)
                 {
-                    Point p2 = p1s[0];
+                    ValleLia.Math.Point p2 = p1s[0];
                     line1 = new ValleLia.Math.Line(this.StartPoint, p2);
                     Line line = new Line();
                     line.PenColor = this.PenColor;
@@ -411,10 +411,10 @@ namespace ValleLia.Primitives
                 PointArray p2s = range.GetCrossPointOnSegmentXY(line2.S, line2.E);
                 if (p2s.Count >= 2)
                 {
-                    Point vector = line2.Vector;
+                    ValleLia.Math.Point vector = line2.Vector;
                     p2s.Sort(vector);
-                    Point e = p2s.LastPoint;
-                    Point s = p2s[0];
+                    ValleLia.Math.Point e = p2s.LastPoint;
+                    ValleLia.Math.Point s = p2s[0];
                     line2 = new ValleLia.Math.Line(s, e);
                     Line line = new Line();
                     line.PenColor = this.PenColor;
@@ -426,10 +426,10 @@ namespace ValleLia.Primitives
                 }
                 else if (p2s.Count == 1 && !this.IsBoth)
                 {
-                    Rectangle.ContainsRes ress2 = range.ContainsPlane(this.StartPoint);
-                    if (ress2 == Rectangle.ContainsRes.Cross || ress2 == Rectangle.ContainsRes.In)
+                    ValleLia.Math.Rectangle.ContainsRes ress2 = range.ContainsPlane(this.StartPoint);
+                    if (ress2 == ValleLia.Math.Rectangle.ContainsRes.Cross || ress2 == ValleLia.Math.Rectangle.ContainsRes.In)
                     {
-                        Point p2 = p2s[0];
+                        ValleLia.Math.Point p2 = p2s[0];
                         line2 = new ValleLia.Math.Line(this.StartPoint, p2);
                         Line line = new Line();
                         line.PenColor = this.PenColor;
@@ -456,14 +456,14 @@ namespace ValleLia.Primitives
             // A unit-length segment from StartPoint is used so that the interpolation parameter t
             // measures distance along the line. For example, t = 2.5 is 2.5 units from StartPoint,
             // and a negative t lies behind it.
-            Point extend1 = this.Vector.UnitVectorXY();
-            Point extend2 = this.StartPoint + extend1;
+            ValleLia.Math.Point extend1 = this.Vector.UnitVectorXY();
+            ValleLia.Math.Point extend2 = this.StartPoint + extend1;
             ValleLia.Math.Line line1 = new ValleLia.Math.Line(this.StartPoint, extend2);
             // Crossings are taken on the infinite extension of this unit segment, within a
             // tolerance of 0.001.
             PointArray p1s = rangePoints.GetCrossPointXY(true, line1.S, line1.E, 0.001, false);
             List<double> interpolaters = new List<double>();
-            foreach (Point p in p1s)
+            foreach (ValleLia.Math.Point p in p1s)
             {
                 interpolaters.Add(ValleLia.Math.Line.GetProjectInterpolaterXY(line1.S, line1.E, p));
             }
@@ -537,14 +537,14 @@ namespace ValleLia.Primitives
             if (interpolaters.Count != 0)
             {
                 double last = interpolaters[0];
-                Point lastPoint = line1.Lerp(last);
+                ValleLia.Math.Point lastPoint = line1.Lerp(last);
                 for (int i = 1; i < interpolaters.Count; i++)
                 {
                     double ip = interpolaters[i];
-                    Point ipPoint = line1.Lerp(ip);
+                    ValleLia.Math.Point ipPoint = line1.Lerp(ip);
 
                     // Range check with midpoints
-                    Point p = line1.Lerp((ip + last) * 0.5);
+                    ValleLia.Math.Point p = line1.Lerp((ip + last) * 0.5);
                     SpatialResult res = rangePoints.SpatialXY(p);
                     if ((res & SpatialResult.Error) != 0 ||
                         (inside && (res & SpatialResult.Outside) != 0) ||
@@ -583,7 +583,7 @@ namespace ValleLia.Primitives
         /// This function moves the object by the specified amount.
         /// </summary>
         /// <param name="vector">Vector to move</param>
-        public override void Move(Point vector)
+        public override void Move(ValleLia.Math.Point vector)
         {
             // Only StartPoint moves. The direction vectors stay the same under translation.
             this.StartPoint += vector;
@@ -642,7 +642,7 @@ namespace ValleLia.Primitives
             result.Height = 0;
             result.Depth = 0;
             result.Center = this.StartPoint;
-            Point normal = this.Vector.Vertical();
+            ValleLia.Math.Point normal = this.Vector.Vertical();
             result.Normal = normal;
             result.Vector = this.Vector;
             return result;
@@ -705,7 +705,7 @@ namespace ValleLia.Primitives
         /// <param name="axis">axisX,axisY,axisZ</param>
         /// <param name="targetName">The name of the object to read</param>
         /// <param name="parameter">Objects that read and write parameters</param>
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(ValleLia.Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
 
@@ -841,7 +841,7 @@ namespace ValleLia.Primitives
         /// Returns the start point of a line or the center point reference.
         /// </summary>
         /// <returns>Start point or Center point</returns>
-        public override Point GetBasePoint()
+        public override ValleLia.Math.Point GetBasePoint()
         {
             return this.StartPoint;
         }

@@ -42,7 +42,7 @@ namespace ValleLia.Primitives
         private Box GetBoundingBox(Polyface pf)
         {
             // 水平面であること
-            Rectangle rect = pf.GetRange();
+            Math.Rectangle rect = pf.GetRange();
             Box loBox = new Box();
             loBox.Normal = rect.Normal;
             loBox.Vector = rect.Vector;
@@ -56,29 +56,29 @@ namespace ValleLia.Primitives
             Plane lowerFace = new Plane();
             Plane upperFace = new Plane();
             lowerFace.Point = GetBasePoint();
-            lowerFace.Normal = Point.ZVector;
-            upperFace.Point = GetBasePoint() + (Point.ZVector * Depth);
-            upperFace.Normal = Point.ZVector;
+            lowerFace.Normal = Math.Point.ZVector;
+            upperFace.Point = GetBasePoint() + (Math.Point.ZVector * Depth);
+            upperFace.Normal = Math.Point.ZVector;
             for (int i = 0; i < 4; ++i)
             {
-                Point basePoint = rect.get_Edge(i);
-                Point lowerPoint = lowerFace.Project(basePoint, rect.Normal) * mat;
+                Math.Point basePoint = rect.get_Edge(i);
+                Math.Point lowerPoint = lowerFace.Project(basePoint, rect.Normal) * mat;
                 // AddZSort keeps the points ordered by Z, so the first entry is the lowest and the
                 // last entry is the highest.
                 pointArray.AddZSort(lowerPoint);
-                Point upperPoint = upperFace.Project(basePoint, rect.Normal) * mat;
+                Math.Point upperPoint = upperFace.Project(basePoint, rect.Normal) * mat;
                 pointArray.AddZSort(upperPoint);
             }
 
-            Point bottomCenter = loBox.Center * mat;
-            Point bottom = pointArray[0];
-            Point top = pointArray[pointArray.Count - 1];
+            Math.Point bottomCenter = loBox.Center * mat;
+            Math.Point bottom = pointArray[0];
+            Math.Point top = pointArray[pointArray.Count - 1];
             // Box depth is the Z spread between the lowest and the highest projected corner.
             loBox.Depth = System.Math.Abs(bottom.Z - top.Z);
-            Point start = pointArray[0];
+            Math.Point start = pointArray[0];
             // The centre is moved along the normal from the flat centre to the lowest point, so
             // the box starts at the bottom of the zone.
-            Point shitft = loBox.Normal * (start.Z - bottomCenter.Z);
+            Math.Point shitft = loBox.Normal * (start.Z - bottomCenter.Z);
             loBox.Center += shitft;
 
             return loBox;
@@ -106,8 +106,8 @@ namespace ValleLia.Primitives
 
             PointArray pointArray = GetPoints(null, null, divideSetting, -1);
             poly.Point = GetBasePoint();
-            poly.Normal = Point.ZVector;
-            poly.Vector = Point.XVector;
+            poly.Normal = Math.Point.ZVector;
+            poly.Vector = Math.Point.XVector;
             poly.SetPoints(pointArray);
             return poly;
         }
@@ -121,10 +121,10 @@ namespace ValleLia.Primitives
             Polyface poly = new Polyface();
             PointArray pointArray = GetEdgePoints(null);
             poly.Point = GetBasePoint();
-            poly.Normal = Point.ZVector;
+            poly.Normal = Math.Point.ZVector;
             if (isXVector)
             {
-                poly.Vector = Point.XVector;
+                poly.Vector = Math.Point.XVector;
             }
             else
             {
@@ -143,13 +143,13 @@ namespace ValleLia.Primitives
         {
             Polyface poly = new Polyface();
 
-            Point base_ = GetBasePoint();
+            Math.Point base_ = GetBasePoint();
             poly.Point = base_;
 
-            Point normal = Point.ZVector;
+            Math.Point normal = Math.Point.ZVector;
             poly.Normal = normal;
 
-            Point vector = Point.XVector;
+            Math.Point vector = Math.Point.XVector;
             poly.Vector = vector;
 
             // Only the orientation is transformed here. The points passed in are expected to be
@@ -338,15 +338,15 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="divideSetting"></param>
         /// <returns></returns>
-        public override Mesh CreateMesh(DivideSetting divideSetting)
+        public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
             // 分割設定を使用するするようになっていないので、divideSettingは引数で必要ない可能性
-            Point normal = Point.ZVector;
+            Math.Point normal = Math.Point.ZVector;
             PointArray pointsOfLower = null;
             PointArray pointsOfUpper = null;
             pointsOfLower = GetPoints(null, null, null, -1);
             pointsOfUpper = pointsOfLower.Clone();
-            Point vector = normal * Depth;
+            Math.Point vector = normal * Depth;
             pointsOfUpper.Move(vector);
             return CreateMesh(ref pointsOfLower, ref pointsOfUpper, normal, 0);
         }
@@ -356,9 +356,9 @@ namespace ValleLia.Primitives
         ///　左ねじで辺を繋げている前提のロジック
         /// </summary>
         /// <returns></returns>
-        private Mesh CreateMesh(PointArray pointsOfLower, PointArray pointsOfUpper, List<short> faceIndices)
+        private Math.Mesh CreateMesh(PointArray pointsOfLower, PointArray pointsOfUpper, List<short> faceIndices)
         {
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
 
             if (pointsOfLower != null && pointsOfUpper != null)
             {
@@ -377,29 +377,29 @@ namespace ValleLia.Primitives
                     // An edge flag is On only for an edge between outline neighbours, including
                     // the pair last/first. Diagonals created by triangulation stay Off, so they
                     // are not drawn.
-                    Mesh.FaceEdgeFlags flag = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index], faceIndices[index - 1]);
-                    Mesh.FaceEdgeFlags flag2 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 1], faceIndices[index - 2]);
-                    Mesh.FaceEdgeFlags flag3 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 2], faceIndices[index]);
+                    Math.Mesh.FaceEdgeFlags flag = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index], faceIndices[index - 1]);
+                    Math.Mesh.FaceEdgeFlags flag2 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 1], faceIndices[index - 2]);
+                    Math.Mesh.FaceEdgeFlags flag3 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 2], faceIndices[index]);
                     // The triangle is passed as a quad whose last index repeats. The bottom face
                     // uses reversed index order so that its normal points down.
                     mesh.AddFace(faceIndices[index], faceIndices[index - 1], faceIndices[index - 2],
-                                       faceIndices[index - 2], flag, flag2, Mesh.FaceEdgeFlags.Off, flag3);
+                                       faceIndices[index - 2], flag, flag2, Math.Mesh.FaceEdgeFlags.Off, flag3);
                 }
 
                 // 表向き
                 for (int index = 2; index < faceIndices.Count; index += 3)
                 {
                     int vertexCount = pointsOfLower.Count;
-                    Mesh.FaceEdgeFlags flag = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 2], faceIndices[index - 1]);
-                    Mesh.FaceEdgeFlags flag2 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 1], faceIndices[index]);
-                    Mesh.FaceEdgeFlags flag3 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index], faceIndices[index - 2]);
+                    Math.Mesh.FaceEdgeFlags flag = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 2], faceIndices[index - 1]);
+                    Math.Mesh.FaceEdgeFlags flag2 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 1], faceIndices[index]);
+                    Math.Mesh.FaceEdgeFlags flag3 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index], faceIndices[index - 2]);
 
                     // The top face uses the same triangulation shifted by the lower vertex count,
                     // because the upper vertices follow the lower ones in the mesh.
                     short index3 = (short)(faceIndices[index - 2] + pointOfLowerCount);
                     short index4 = (short)(faceIndices[index] + pointOfLowerCount);
                     short index5 = (short)(faceIndices[index - 1] + pointOfLowerCount);
-                    mesh.AddFace(index3, index5, index4, index4, flag, flag2, Mesh.FaceEdgeFlags.Off, flag3);
+                    mesh.AddFace(index3, index5, index4, index4, flag, flag2, Math.Mesh.FaceEdgeFlags.Off, flag3);
                 }
 
                 // 側面
@@ -417,7 +417,7 @@ namespace ValleLia.Primitives
                     }
 
                     mesh.AddFace(index3, index4, (short)(index4 + pointOfLowerCount), (short)(index3 + pointOfLowerCount),
-                                 Mesh.FaceEdgeFlags.On, Mesh.FaceEdgeFlags.On, Mesh.FaceEdgeFlags.On, Mesh.FaceEdgeFlags.On);
+                                 Math.Mesh.FaceEdgeFlags.On, Math.Mesh.FaceEdgeFlags.On, Math.Mesh.FaceEdgeFlags.On, Math.Mesh.FaceEdgeFlags.On);
                 }
 
 
@@ -431,7 +431,7 @@ namespace ValleLia.Primitives
         ///  メッシュ作成
         /// </summary>
         /// <returns></returns>
-        private Mesh CreateMesh(ref PointArray pointsOfLower, ref PointArray pointsOfUpper, Point entityNormal, double gap)
+        private Math.Mesh CreateMesh(ref PointArray pointsOfLower, ref PointArray pointsOfUpper, Math.Point entityNormal, double gap)
         {
             // A non-zero gap pushes the bottom down and the top up by gap along the normal, which
             // thickens the solid on both sides.
@@ -439,13 +439,13 @@ namespace ValleLia.Primitives
             {
                 for (int i = 0; i < pointsOfLower.Count; ++i)
                 {
-                    Point vector = -(entityNormal * gap);
+                    Math.Point vector = -(entityNormal * gap);
                     pointsOfLower[i] = pointsOfLower[i] + vector;
                 }
 
                 for (int i = 0; i < pointsOfUpper.Count; ++i)
                 {
-                    Point vector = entityNormal * gap;
+                    Math.Point vector = entityNormal * gap;
                     pointsOfUpper[i] = pointsOfUpper[i] + vector;
                 }
             }
@@ -465,7 +465,7 @@ namespace ValleLia.Primitives
             return CreateMesh(pointsOfLower, pointsOfUpper, faceIndices);
         }
 
-        private Mesh.FaceEdgeFlags CreateMesh_GetEdgeFlag(int vertexCount, int index1, int index2)
+        private Math.Mesh.FaceEdgeFlags CreateMesh_GetEdgeFlag(int vertexCount, int index1, int index2)
         {
             // Adjacency test for the edge flag. For example, with 6 vertices the pairs (0,5),
             // (5,0), (2,3) and (3,2) are edges, but (1,4) is not.
@@ -473,9 +473,9 @@ namespace ValleLia.Primitives
                 (index1 == vertexCount - 1 && index2 == 0) ||
                 (System.Math.Abs(index1 - index2) == 1))
             {
-                return Mesh.FaceEdgeFlags.On;
+                return Math.Mesh.FaceEdgeFlags.On;
             }
-            return Mesh.FaceEdgeFlags.Off;
+            return Math.Mesh.FaceEdgeFlags.Off;
         }
 
         /// <summary>
@@ -483,14 +483,14 @@ namespace ValleLia.Primitives
         /// 左ねじで辺を繋げている前提のロジック
         /// </summary>
         /// <returns></returns>
-        private Mesh CreateMeshSideFace(ref PointArray pointsOfLower, ref PointArray pointsOfUpper, List<short> endIndexes, Point entityNormal, List<bool> arcFlag)
+        private Math.Mesh CreateMeshSideFace(ref PointArray pointsOfLower, ref PointArray pointsOfUpper, List<short> endIndexes, Math.Point entityNormal, List<bool> arcFlag)
         {
-            Mesh mesh = new Mesh();
+            Math.Mesh mesh = new Math.Mesh();
             mesh.AddVertex(pointsOfLower);
             mesh.AddVertex(pointsOfUpper);
 
-            Mesh.FaceEdgeFlags flag2;
-            Mesh.FaceEdgeFlags flag;
+            Math.Mesh.FaceEdgeFlags flag2;
+            Math.Mesh.FaceEdgeFlags flag;
 
             // bools receives one ridge flag per lower point. A ridge point's side edge gets its
             // vertical line switched Off.
@@ -502,22 +502,22 @@ namespace ValleLia.Primitives
             double normalZ = entityNormal.Z;
             if (normalZ <= -0.001)
             {
-                flag = Mesh.FaceEdgeFlags.On_AllArcIsNotDrawPenPattern;
+                flag = Math.Mesh.FaceEdgeFlags.On_AllArcIsNotDrawPenPattern;
 
             }
             else
             {
-                flag = Mesh.FaceEdgeFlags.On;
+                flag = Math.Mesh.FaceEdgeFlags.On;
 
             }
 
             if (normalZ >= 0.001)
             {
-                flag2 = Mesh.FaceEdgeFlags.On_AllArcIsNotDrawPenPattern;
+                flag2 = Math.Mesh.FaceEdgeFlags.On_AllArcIsNotDrawPenPattern;
             }
             else
             {
-                flag2 = Mesh.FaceEdgeFlags.On;
+                flag2 = Math.Mesh.FaceEdgeFlags.On;
             }
 
             int vertexCount = pointsOfLower.Count;
@@ -532,21 +532,21 @@ namespace ValleLia.Primitives
                     // b：２つ目のポリフェイスを構成する頂点の index
                     if (!arcFlag[index4] && !arcFlag[index4b])
                     {
-                        Mesh.FaceEdgeFlags edgeFlag4 = bools[index4] ? Mesh.FaceEdgeFlags.Off : Mesh.FaceEdgeFlags.On;
-                        Mesh.FaceEdgeFlags edgeFlag3 = bools[index4b] ? Mesh.FaceEdgeFlags.Off : Mesh.FaceEdgeFlags.On;
+                        Math.Mesh.FaceEdgeFlags edgeFlag4 = bools[index4] ? Math.Mesh.FaceEdgeFlags.Off : Math.Mesh.FaceEdgeFlags.On;
+                        Math.Mesh.FaceEdgeFlags edgeFlag3 = bools[index4b] ? Math.Mesh.FaceEdgeFlags.Off : Math.Mesh.FaceEdgeFlags.On;
                         mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, edgeFlag3, flag2, edgeFlag4);
                     }
                     else if (!arcFlag[index4] && arcFlag[index4b])
                     {
-                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, Mesh.FaceEdgeFlags.Off, flag2, Mesh.FaceEdgeFlags.On);
+                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, Math.Mesh.FaceEdgeFlags.Off, flag2, Math.Mesh.FaceEdgeFlags.On);
                     }
                     else if (arcFlag[index4] && !arcFlag[index4b])
                     {
-                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, Mesh.FaceEdgeFlags.On, flag2, Mesh.FaceEdgeFlags.Off);
+                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, Math.Mesh.FaceEdgeFlags.On, flag2, Math.Mesh.FaceEdgeFlags.Off);
                     }
                     else if (arcFlag[index4] && arcFlag[index4b])
                     {
-                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, Mesh.FaceEdgeFlags.Off, flag2, Mesh.FaceEdgeFlags.Off);
+                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, Math.Mesh.FaceEdgeFlags.Off, flag2, Math.Mesh.FaceEdgeFlags.Off);
                     }
                 }
             }
@@ -565,8 +565,8 @@ namespace ValleLia.Primitives
             PointArray pointArray = new PointArray();
             for (int i = 0; i < vertexs.Count; ++i)
             {
-                Point vector = Point.ZVector * Height;
-                Point v = vertexs[i].op_Implicit() + vector;
+                Math.Point vector = Math.Point.ZVector * Height;
+                Math.Point v = vertexs[i].op_Implicit() + vector;
                 pointArray.Add(v);
             }
 
@@ -647,7 +647,7 @@ namespace ValleLia.Primitives
                     // 二重登録チェック
                     if (drawingPoints.Count != 0)
                     {
-                        Point point = pointArray[i];
+                        Math.Point point = pointArray[i];
                         if (drawingPoints[drawingPoints.Count - 1].IsNear(point))
                         {
                             // 同じだったらスルー
@@ -655,7 +655,7 @@ namespace ValleLia.Primitives
                         }
                     }
 
-                    Point pt = pointArray[i];
+                    Math.Point pt = pointArray[i];
                     drawingPoints.Add(pt);
                     arcFlag.Add(false);
                 }
@@ -672,14 +672,14 @@ namespace ValleLia.Primitives
                     }
 
                     double radius = maxradius[nextIndex];
-                    Arc arc = new Arc();
-                    Point pointNextNext = pointArray[nextnextIndex];
-                    Point pointNext = pointArray[nextIndex];
-                    Point point = pointArray[i];
+                    Math.Arc arc = new Math.Arc();
+                    Math.Point pointNextNext = pointArray[nextnextIndex];
+                    Math.Point pointNext = pointArray[nextIndex];
+                    Math.Point point = pointArray[i];
 
                     if (arc.SetArc(point, pointNext, pointNextNext, radius))
                     {
-                        Point pt = pointArray[i];
+                        Math.Point pt = pointArray[i];
                         drawingPoints.Add(pt);
                         arcFlag.Add(false);
                         PointArray arcPoints = null;
@@ -709,17 +709,17 @@ namespace ValleLia.Primitives
                     }
                     else
                     {
-                        Point pt = pointArray[i];
+                        Math.Point pt = pointArray[i];
                         drawingPoints.Add(pt);
                         arcFlag.Add(false);
-                        Point pt2 = pointArray[nextIndex];
+                        Math.Point pt2 = pointArray[nextIndex];
                         drawingPoints.Add(pt2);
                         arcFlag.Add(false);
                     }
                 }
                 else if (maxRadius[i] > 0 && maxRadius[nextIndex] == 0)
                 {
-                    Point pt2 = pointArray[nextIndex];
+                    Math.Point pt2 = pointArray[nextIndex];
                     drawingPoints.Add(pt2);
                     arcFlag.Add(false);
                 }
@@ -736,10 +736,10 @@ namespace ValleLia.Primitives
                     }
 
                     double radius = maxradius[nextIndex];
-                    Arc arc = new Arc();
-                    Point pointNextNext = pointArray[nextnextIndex];
-                    Point pointNext = pointArray[nextIndex];
-                    Point point = pointArray[i];
+                    Math.Arc arc = new Math.Arc();
+                    Math.Point pointNextNext = pointArray[nextnextIndex];
+                    Math.Point pointNext = pointArray[nextIndex];
+                    Math.Point point = pointArray[i];
 
                     if (arc.SetArc(point, pointNext, pointNextNext, radius))
                     {
@@ -766,7 +766,7 @@ namespace ValleLia.Primitives
                     }
                     else
                     {
-                        Point pt2 = pointArray[nextIndex];
+                        Math.Point pt2 = pointArray[nextIndex];
                         drawingPoints.Add(pt2);
                         arcFlag.Add(false);
                     }
@@ -825,8 +825,8 @@ namespace ValleLia.Primitives
         /// <returns></returns>
         public bool CanRotate(Matrix mat)
         {
-            Point changedNormal = Point.ZVector * mat;
-            Point normal = Point.ZVector;
+            Math.Point changedNormal = Math.Point.ZVector * mat;
+            Math.Point normal = Math.Point.ZVector;
 
             // 回転行列の処理前が上を向いていなかったら回転出来ない
             // 面積が定義されていないので
@@ -863,7 +863,7 @@ namespace ValleLia.Primitives
         /// <param name="point"></param>
         /// <param name="radius"></param>
         /// <returns></returns>
-        public bool InsertVertex(int index, Point point, double radius)
+        public bool InsertVertex(int index, Math.Point point, double radius)
         {
             // index == Count appends at the end. Any other index inside the range inserts, and the
             // radius goes to the same position.
@@ -901,7 +901,7 @@ namespace ValleLia.Primitives
             }
         }
 
-        public void SetPoint(int index, Point point)
+        public void SetPoint(int index, Math.Point point)
         {
             Point2D point2D = new Point2D(point.X, point.Y);
             SetPoint(index, point2D);
@@ -944,22 +944,22 @@ namespace ValleLia.Primitives
                         nextIndex = 0;
                     }
 
-                    Arc arc = new Arc();
+                    Math.Arc arc = new Math.Arc();
 
-                    Point point = edgePoints[nextIndex];
-                    Point currentPoint = edgePoints[i];
-                    Point prePoint = edgePoints[preIndex];
+                    Math.Point point = edgePoints[nextIndex];
+                    Math.Point currentPoint = edgePoints[i];
+                    Math.Point prePoint = edgePoints[preIndex];
                     // Here the arc is built at vertex i from its own neighbours, unlike GetPoints,
                     // which builds it one vertex ahead.
                     bool b = arc.SetArc(prePoint, currentPoint, point, radiusList[i]);
 
                     if (b)
                     {
-                        Point pt1 = arc.S;
+                        Math.Point pt1 = arc.S;
                         pointList.Add(pt1);
-                        Point pt2 = arc.Middle;
+                        Math.Point pt2 = arc.Middle;
                         pointList.Add(pt2);
-                        Point pt3 = arc.E;
+                        Math.Point pt3 = arc.E;
                         pointList.Add(pt3);
                         arcFlag.Add(false);
                         arcFlag.Add(true);
@@ -967,14 +967,14 @@ namespace ValleLia.Primitives
                     }
                     else
                     {
-                        Point pt = edgePoints[i];
+                        Math.Point pt = edgePoints[i];
                         pointList.Add(pt);
                         arcFlag.Add(false);
                     }
                 }
                 else
                 {
-                    Point pt = edgePoints[i];
+                    Math.Point pt = edgePoints[i];
                     pointList.Add(pt);
                     arcFlag.Add(false);
                 }
@@ -1002,7 +1002,7 @@ namespace ValleLia.Primitives
             }
 
             Point2D p1 = vertexs[0];
-            Point v = new Point(vertexs[0].X, p1.Y, Height);
+            Math.Point v = new Math.Point(vertexs[0].X, p1.Y, Height);
             ValleLia.Drawing.Zone.Range range = new ValleLia.Drawing.Zone.Range();
             // The range starts at the first vertex at Z = Height. All vertices are then included
             // at Z = Height + Depth, so the range spans the full extrusion.
@@ -1288,7 +1288,7 @@ namespace ValleLia.Primitives
         {
         }
 
-        public override void GetParametricAxisParameter(Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
+        public override void GetParametricAxisParameter(Math.Point[] vectorBaseAxis, ParameterAxis axis, string targetName, SettingsProvider parameter)
         {
         }
 
@@ -1357,12 +1357,12 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 図形自体が保持する原点を返します。
         /// </summary>
-        public override Point GetBasePoint()
+        public override Math.Point GetBasePoint()
         {
             // The base point is the centre of the outline lifted to Height.
-            Point normal = Point.ZVector * Height;
+            Math.Point normal = Math.Point.ZVector * Height;
             Point2D center = vertexs.CenterPoint;
-            Point basePoint = center.op_Implicit() + normal;
+            Math.Point basePoint = center.op_Implicit() + normal;
             return basePoint;
         }
         /// <summary>
@@ -1494,16 +1494,16 @@ namespace ValleLia.Primitives
         /// <param name="showItem"></param>
         /// <param name="hideItem"></param>		
         private bool AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem,
-                                   ref Mesh sideFaceMesh, ref PointArray pointsOfLower, ref PointArray pointsOfUpper,
-                                   List<short> endIndexes, Point entityNormal, List<bool> arcFlag)
+                                   ref Math.Mesh sideFaceMesh, ref PointArray pointsOfLower, ref PointArray pointsOfUpper,
+                                   List<short> endIndexes, Math.Point entityNormal, List<bool> arcFlag)
         {
             bool hasSideFace = false;
             // Side faces are drawn only when the zone has thickness and the view is not straight
             // along Z. Otherwise just the outline is drawn.
             if (!Calc.IsNearZero(Depth))
             {
-                Point zVector = Point.ZVector;
-                if (!Point.IsParallel(entityNormal, zVector))
+                Math.Point zVector = Math.Point.ZVector;
+                if (!Math.Point.IsParallel(entityNormal, zVector))
                 {
                     hasSideFace = true;
 
@@ -1522,8 +1522,8 @@ namespace ValleLia.Primitives
         }
 
         private void AddDrawItemToByMesh(IAddDrawItem showItem, IAddDrawItem hideItem,
-                                   ref Mesh sideFaceMesh, ref PointArray pointsOfLower, ref PointArray pointsOfUpper,
-                                   List<short> endIndexes, Point entityNormal, List<bool> arcFlag)
+                                   ref Math.Mesh sideFaceMesh, ref PointArray pointsOfLower, ref PointArray pointsOfUpper,
+                                   List<short> endIndexes, Math.Point entityNormal, List<bool> arcFlag)
         {
             if (sideFaceMesh == null)
             {
@@ -1587,7 +1587,7 @@ namespace ValleLia.Primitives
                         pointArray = new PointArray();
                         foreach (int x in list)
                         {
-                            Point point = pointsOfLower[x];
+                            Math.Point point = pointsOfLower[x];
                             pointArray.Add(point);
                         }
                         showItem.AddPolyline(pointArray, true);
@@ -1609,7 +1609,7 @@ namespace ValleLia.Primitives
             PointArray pointsOfUpper = null;
 
             FillItem showItemFill = null;
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
             List<short> endIndexes;
             HatchStyle drawingHatchStyle;
             // 描画対象の形状
@@ -1619,7 +1619,7 @@ namespace ValleLia.Primitives
             List<bool> arcFlag = new List<bool>();
             pointsOfLower = GetPoints(drawingSurface, arcFlag);
             // ------ zVector ---
-            Point zVector = Point.ZVector;
+            Math.Point zVector = Math.Point.ZVector;
 
             // ---- Depth ---
             double depth = Depth;
@@ -1643,7 +1643,7 @@ namespace ValleLia.Primitives
             pointsOfUpper = pointsOfLower.Clone();
             // The top outline is the bottom outline moved by the scaled depth along the
             // transformed Z.
-            Point vector = zVector * depth;
+            Math.Point vector = zVector * depth;
             pointsOfUpper.Move(vector);
 
             //線分の終了インデックスを取り出す
@@ -1678,7 +1678,7 @@ namespace ValleLia.Primitives
 
             if (showItem != null || hideItem != null)
             {
-                Point entityNormal = zVector;
+                Math.Point entityNormal = zVector;
                 AddDrawItemTo(showItem, hideItem, ref sideFaceMesh, ref pointsOfLower, ref pointsOfUpper, endIndexes, entityNormal, arcFlag);
 
                 if (showItem != null)
@@ -1716,10 +1716,10 @@ namespace ValleLia.Primitives
                             List<short> sortedIntVerts = new Point2DArray(pointsOfLower).DivideTriangle();
                             for (int index = 2; index < sortedIntVerts.Count; index += 3)
                             {
-                                Point point1 = pointsOfLower[sortedIntVerts[index]];
-                                Point point2 = pointsOfLower[sortedIntVerts[index]];
-                                Point point3 = pointsOfLower[sortedIntVerts[index - 1]];
-                                Point point4 = pointsOfLower[sortedIntVerts[index - 2]];
+                                Math.Point point1 = pointsOfLower[sortedIntVerts[index]];
+                                Math.Point point2 = pointsOfLower[sortedIntVerts[index]];
+                                Math.Point point3 = pointsOfLower[sortedIntVerts[index - 1]];
+                                Math.Point point4 = pointsOfLower[sortedIntVerts[index - 2]];
                                 showItemHatchStly.AddHatch(point4, point3, point2, point1, drawingHatchStyle);
                             }
                         }
@@ -1728,10 +1728,10 @@ namespace ValleLia.Primitives
                             List<short> sortedIntVerts = new Point2DArray(pointsOfUpper).DivideTriangle();
                             for (int index = 2; index < sortedIntVerts.Count; index += 3)
                             {
-                                Point point1 = pointsOfUpper[sortedIntVerts[index]];
-                                Point point2 = pointsOfUpper[sortedIntVerts[index]];
-                                Point point3 = pointsOfUpper[sortedIntVerts[index - 1]];
-                                Point point4 = pointsOfUpper[sortedIntVerts[index - 2]];
+                                Math.Point point1 = pointsOfUpper[sortedIntVerts[index]];
+                                Math.Point point2 = pointsOfUpper[sortedIntVerts[index]];
+                                Math.Point point3 = pointsOfUpper[sortedIntVerts[index - 1]];
+                                Math.Point point4 = pointsOfUpper[sortedIntVerts[index - 2]];
                                 showItemHatchStly.AddHatch(point4, point3, point2, point1, drawingHatchStyle);
                             }
                         }
@@ -1795,15 +1795,15 @@ namespace ValleLia.Primitives
                     }
                     PointArray pointsOfUpper = pointsOfLower.Clone();
 
-                    Point vector = Point.ZVector * Depth;
+                    Math.Point vector = Math.Point.ZVector * Depth;
                     pointsOfUpper.Move(vector);
 
                     // Layout of the shading vertices: 0..n-1 is the bottom, n..2n-1 is the top,
                     // and the side vertices start at 2n. All indices must fit in a short.
-                    Point normal = -Point.ZVector;
+                    Math.Point normal = -Math.Point.ZVector;
                     shadingItem.AddVertex(pointsOfLower, normal);
 
-                    normal = Point.ZVector;
+                    normal = Math.Point.ZVector;
                     shadingItem.AddVertex(pointsOfUpper, normal);
 
                     List<short> tris = new Point2DArray(pointsOfLower).DivideTriangle();
@@ -1823,7 +1823,7 @@ namespace ValleLia.Primitives
                     }
 
                     bool[] ridgeFlags = new bool[pointsOfLower.Count];
-                    Point[] directions = new Point[pointsOfLower.Count];
+                    Math.Point[] directions = new Math.Point[pointsOfLower.Count];
                     List<short> pointList = GetEndIndexOfLine(null, pointsOfLower);
                     PolyfaceSolid.GetRidgelineParameter(pointsOfLower, pointsOfLower, pointsOfUpper, pointList, null, true, ridgeFlags, directions);
 
@@ -1844,16 +1844,16 @@ namespace ValleLia.Primitives
                             // shade smoothly.
                             if (isFirst)
                             {
-                                Point point = pointsOfLower[i2];
+                                Math.Point point = pointsOfLower[i2];
                                 shadingItem.AddVertex(point, directions[i2]);
-                                Point point2 = pointsOfUpper[i2];
+                                Math.Point point2 = pointsOfUpper[i2];
                                 shadingItem.AddVertex(point2, directions[i2]);
                             }
                             if (!arcFlag[i2])
                             {
-                                Point point = pointsOfLower[i2];
+                                Math.Point point = pointsOfLower[i2];
                                 shadingItem.AddVertex(point, directions[i2]);
-                                Point point2 = pointsOfUpper[i2];
+                                Math.Point point2 = pointsOfUpper[i2];
                                 shadingItem.AddVertex(point2, directions[i2]);
                                 vertexIndex += 2;
                                 // A vertical edge line is added only at a non-arc point that is
@@ -1866,9 +1866,9 @@ namespace ValleLia.Primitives
                                     }
                                 }
                             }
-                            Point point3 = pointsOfLower[endIndex];
+                            Math.Point point3 = pointsOfLower[endIndex];
                             shadingItem.AddVertex(point3, directions[endIndex]);
-                            Point point4 = pointsOfUpper[endIndex];
+                            Math.Point point4 = pointsOfUpper[endIndex];
                             shadingItem.AddVertex(point4, directions[endIndex]);
                             short index = (short)(vertexIndex + 2);
                             shadingItem.AddTriangle((short)vertexIndex, index, (short)(vertexIndex + 3), (short)(vertexIndex + 1));
@@ -1908,7 +1908,7 @@ namespace ValleLia.Primitives
             PointArray pointArray = GetPoints(drawingSurface, arcFlag);
 
             // ------- zVector -------
-            Point zVector = Point.ZVector;
+            Math.Point zVector = Math.Point.ZVector;
             // Explode2D requires a drawing surface, because its transform is used directly.
             Matrix matrix = drawingSurface.TransformMatrix;
             zVector *= matrix;
@@ -1928,7 +1928,7 @@ namespace ValleLia.Primitives
             }
 
             pointsOfUpper = pointsOfLower.Clone();
-            Point vector = zVector * depth;
+            Math.Point vector = zVector * depth;
             pointsOfUpper.Move(vector);
 
             //線分の終了インデックスを取り出す	
@@ -1939,7 +1939,7 @@ namespace ValleLia.Primitives
             //-------------
             short penColor = Application.CustomColors.GetPenColor(ZoneColor);
             PrimitiveList primitives = new PrimitiveList();
-            Mesh sideFaceMesh = null;
+            Math.Mesh sideFaceMesh = null;
 
             // The box is transformed in the same order as the points: rotate, then scale, then
             // move. Zones completely outside the range produce nothing.
@@ -1949,8 +1949,8 @@ namespace ValleLia.Primitives
             box.Scale(drawingSurface.TransformScale);
             box.Move(drawingSurface.TransformOffset);
 
-            Rectangle.ContainsRes contains = explode2DSettings.Range.Contains3D(box);
-            if (contains != Rectangle.ContainsRes.Outside)
+            Math.Rectangle.ContainsRes contains = explode2DSettings.Range.Contains3D(box);
+            if (contains != Math.Rectangle.ContainsRes.Outside)
             {
                 sideFaceMesh = null;
                 if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly)
@@ -1993,10 +1993,10 @@ namespace ValleLia.Primitives
                                     {
                                         for (int i = 2; i < list.Count; i += 3)
                                         {
-                                            Point point3 = pointsOfLower[list[i]];
-                                            Point point4 = pointsOfLower[list[i]];
-                                            Point point5 = pointsOfLower[list[i - 1]];
-                                            Point point6 = pointsOfLower[list[i - 2]];
+                                            Math.Point point3 = pointsOfLower[list[i]];
+                                            Math.Point point4 = pointsOfLower[list[i]];
+                                            Math.Point point5 = pointsOfLower[list[i - 1]];
+                                            Math.Point point6 = pointsOfLower[list[i - 2]];
                                             hatchCreator.AddHatch(point6, point5, point4, point3, hatchStyle2);
                                         }
                                     }
@@ -2008,10 +2008,10 @@ namespace ValleLia.Primitives
                                     {
                                         for (int j = 2; j < list2.Count; j += 3)
                                         {
-                                            Point point7 = pointsOfUpper[list2[j]];
-                                            Point point8 = pointsOfUpper[list2[j]];
-                                            Point point9 = pointsOfUpper[list2[j - 1]];
-                                            Point point10 = pointsOfUpper[list2[j - 2]];
+                                            Math.Point point7 = pointsOfUpper[list2[j]];
+                                            Math.Point point8 = pointsOfUpper[list2[j]];
+                                            Math.Point point9 = pointsOfUpper[list2[j - 1]];
+                                            Math.Point point10 = pointsOfUpper[list2[j - 2]];
                                             hatchCreator.AddHatch(point10, point9, point8, point7, hatchStyle2);
                                         }
                                     }
@@ -2094,7 +2094,7 @@ namespace ValleLia.Primitives
         /// プリミティブを移動する
         /// </summary>
         /// <param name="vector"></param>
-        public override void Move(Point vector)
+        public override void Move(Math.Point vector)
         {
             // Moving goes through the 3D edge points, so Height picks up the Z part of the move
             // through the centre Z.
@@ -2103,7 +2103,7 @@ namespace ValleLia.Primitives
             Point2DArray vtx = new Point2DArray(edgePts);
             vertexs.Clear();
             vertexs.Add(vtx);
-            Point cPoint = edgePts.CenterPoint;
+            Math.Point cPoint = edgePts.CenterPoint;
             Height = cPoint.Z;
         }
 
@@ -2116,8 +2116,8 @@ namespace ValleLia.Primitives
             PointArray pointArray = GetEdgePoints(null);
 
             // 重力方向が高さ方向と一致しないものは回転処理を行わない
-            Point normalTarget = Point.ZVector * mat;
-            Point normal = Point.ZVector;
+            Math.Point normalTarget = Math.Point.ZVector * mat;
+            Math.Point normal = Math.Point.ZVector;
             if (normalTarget.IsNear(normal))
             {
                 pointArray *= mat;
