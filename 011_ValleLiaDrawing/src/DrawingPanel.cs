@@ -1,4 +1,4 @@
-using Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using System;
 using System.Collections.Generic;

@@ -20,7 +20,8 @@ namespace ValleLia.Drawing
             Rubber,
             Print,
             PrintPreview,
-            Blink
+            Blink,
+            Normal = Display
         }
 
         public enum FixColorFlags
@@ -36,7 +37,9 @@ namespace ValleLia.Drawing
             Monochrome,
             External,
             Entity,
-            ForceFixColor
+            ForceFixColor,
+            Normal = Entity,
+            NormalByForce = ForceFixColor
         }
 
         public enum HideEntityInCommandFlags

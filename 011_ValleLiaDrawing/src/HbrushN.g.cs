@@ -31,7 +31,13 @@ public enum CreateDrawEntityMode
 
     Rubber = 2,
 
-    Export = 3
+    Export = 3,
+
+    Construct = 4,
+
+    Trace = Construct,
+
+    ExportPDF = Export
 
 }
 public enum DrawingMode
@@ -391,7 +397,9 @@ public enum TrackerMode
 
     Front = 1,
 
-    Back = 2
+    Back = 2,
+
+    All = Both
 
 }
 public enum TrackerType
@@ -407,6 +415,8 @@ public enum ViewportNamePrintType
 
     ViewportNameAndScale = 0,
 
-    ViewportName = 1
+    ViewportName = 1,
+
+    ViewportNameRightScale = ViewportNameAndScale
 
 }

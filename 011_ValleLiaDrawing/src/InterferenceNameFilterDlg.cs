@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
-using Application;
+using static ValleLia.Application;
 
 namespace ValleLia.Drawing
 {

@@ -834,7 +834,7 @@ namespace ValleLia.Drawing
 		public Viewport FindViewportWithMarginTriangle(DrawingPanel drawingPanel, Point point)
 		{
 			Viewport viewport;
-			PointF pointF = new PointF(point.X, point.Y);
+			PointF pointF = new PointF(point.X, point.Y, 0);
 			// Margin triangles are tested in window coordinates before the paper-space lookup, so
 			// a triangle hit wins over whatever viewport lies under it.
 			viewport = FindMarginTriangleViewport(drawingPanel, pointF);
@@ -859,7 +859,7 @@ namespace ValleLia.Drawing
 			foreach (Viewport item in viewportList.List)
 			{
 				Viewport viewport = item;
-				if (viewport.ContainsMarginTriangles(drawingPanel, point))
+				if (viewport.ContainsMarginTriangles(drawingPanel, point) != 0)
 				{
 					GC.KeepAlive(this);
 					return viewport;
@@ -1798,8 +1798,8 @@ namespace ValleLia.Drawing
 				Pen pen;
 				SolidBrush brush;
 				Font font;
-				PointF xBeginPoint;
-				PointF xEndPoint;
+				System.Drawing.PointF xBeginPoint;
+				System.Drawing.PointF xEndPoint;
 				Point xBeginPointWindow;
 				Point xEndPointWindow;
 				ValleLia.Math.Point axisVector;
@@ -1887,8 +1887,8 @@ namespace ValleLia.Drawing
 				degreeFormat.LineAlignment = StringAlignment.Far;
 				degreeFormat.Alignment = StringAlignment.Center;
 
-				xBeginPoint = new PointF();
-				xEndPoint = new PointF();
+				xBeginPoint = new System.Drawing.PointF();
+				xEndPoint = new System.Drawing.PointF();
 
 				// X軸ベクトルに沿った線と、そのベクトルに直行する線の2回の処理を行います。
 				for (int lineVecIndoex = 2; lineVecIndoex > 0; lineVecIndoex--)

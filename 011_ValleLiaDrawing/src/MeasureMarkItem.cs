@@ -4,7 +4,7 @@ namespace ValleLia.Drawing
     using System.Drawing;
     using System.Drawing.Drawing2D;
 
-    using Application;
+    using static ValleLia.Application;
     using Math = ValleLia.Math;
     using Tools;
 

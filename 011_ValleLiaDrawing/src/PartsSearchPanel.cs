@@ -3,7 +3,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using Application;
+using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;

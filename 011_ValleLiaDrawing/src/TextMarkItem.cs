@@ -243,7 +243,7 @@ namespace ValleLia.Drawing {
 			System.Drawing.Font font  = new System.Drawing.Font( "Arial", (float)(textSize.Height / drawingResource.Scale), FontStyle.Bold );
 			// An exactly zero offset vector draws the text at the anchor with no leader. Any
 			// non-zero vector, however small, draws a leader.
-			if(offsetVector.IsEmpty) {
+			if(offsetVector.IsEmpty()) {
 				var exportingText = text;
 				drawingResource.Graphics.DrawString( exportingText, font, drawingResource.Brush, baseTextPoint, textAlignment );
 			}

@@ -74,11 +74,11 @@ namespace ValleLia.Drawing
             {
                 Viewport viewport = Viewport;
                 if (viewport == null)
-                    return Point;
+                    return (PointF)Point;
                 // Maps the logical point into paper space through the viewport; without a viewport
                 // the logical point is already treated as paper space.
                 Math.Point paperPoint = viewport.PointToPaper(Point);
-                PointF result = paperPoint;
+                PointF result = (PointF)paperPoint;
                 GC.KeepAlive(this);
                 return result;
             }
