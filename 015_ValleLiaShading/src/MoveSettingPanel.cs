@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Label = System.Windows.Forms.Label;
 using RadioButton = System.Windows.Forms.RadioButton;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Shading
 {

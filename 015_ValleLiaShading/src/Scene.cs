@@ -1637,7 +1637,7 @@ namespace ValleLia.Shading
 			//' 最終的に文字列を生成する。
 			var listDetailItems = listDetail.ThumbnailOrder;
 
-			ValueList bcfStatusValues = ValleLia.Shading.Application.ValueLists["BCFStatus"];
+			ValueList bcfStatusValues = ValleLia.Application.ValueLists["BCFStatus"];
 
 			foreach (ShadingSceneListDetailItem item in listDetailItems)
 			{

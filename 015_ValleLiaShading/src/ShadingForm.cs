@@ -15,6 +15,7 @@ namespace ValleLia.Shading
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
     using Rectangle = System.Drawing.Rectangle;
+    using Application = ValleLia.Application;
 
     #endregion
 

@@ -11,6 +11,7 @@ namespace ValleLia.Shading
    using SplitContainer = ValleLia.Forms.Controls.SplitContainer;
    using Label = System.Windows.Forms.Label;
    using ToolTip = System.Windows.Forms.ToolTip;
+   using Application = ValleLia.Application;
 
    /// <summary>
    /// The ShadingMarkupPanel class.

@@ -3,6 +3,7 @@ namespace ValleLia.Shading {
     using Math;
     using System;
     using System.Windows.Forms;
+    using Application = ValleLia.Application;
     public partial class ShadingMarkupSubCloudPanel : UserControl, IMarkupSubPanel {
         /// <summary>
         /// Change reports are raised only while this is true. It stays false in drawing mode, so

@@ -10,6 +10,7 @@ namespace ValleLia.Shading
 	using ValleLia.Math;
 	using ValleLia.Tools;
 	using Rectangle = System.Drawing.Rectangle;
+	using Application = ValleLia.Application;
 
 	/// <summary>
 	/// Shading パネルイベント定義部

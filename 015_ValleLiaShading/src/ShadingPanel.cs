@@ -26,6 +26,7 @@ using ValleLia.Forms.Controls;
 using System.Linq;
 using SpreadsheetGear;
 using Rectangle = System.Drawing.Rectangle;
+using ShadingSettings = ValleLia.Tools.ShadingSettings;
 #endregion
 namespace ValleLia.Shading
 {
