@@ -31,7 +31,9 @@ namespace ValleLia.Entities.Architecture
 			Haunch = 1,
 			Drop = 2,
 			LevelHaunch = 3,
-			LevelDrop = 4
+			LevelDrop = 4,
+			// Style whose ends take no end-point handles (ABeam.16's CreateTrackers skips them).
+			DirectMode = 5
 		}
 
 		/// <summary>

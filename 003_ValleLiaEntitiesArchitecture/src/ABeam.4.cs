@@ -360,7 +360,7 @@ namespace ValleLia.Entities.Architecture
             get
             {
                 string dmyStr = "";
-                if (Type == BeamType.NormalType)
+                if (Type == BeamType.Cube)
                 {
                     dmyStr = "梁";
                 }
@@ -624,7 +624,7 @@ namespace ValleLia.Entities.Architecture
                     // style's default pitch.
                     if (resistCoverSetting.HatchStyleType > 0 && resistCoverSetting.HatchPitch < 0.1f)
                     {
-                        this.resistCoverSetting.HatchPitch = HatchStyles.GetHatchPitch(resistCoverSetting.HatchStyleType);
+                        this.resistCoverSetting.HatchPitch = Application.HatchStyles.GetHatchPitch(resistCoverSetting.HatchStyleType);
                     }
                 }
             }
@@ -643,7 +643,7 @@ namespace ValleLia.Entities.Architecture
                 // setter also rejects values below 0.1.
                 if(pitch<0.1f)
                 {
-                    pitch = HatchStyles.GetHatchPitch(this.resistCoverSetting.HatchStyleType);
+                    pitch = Application.HatchStyles.GetHatchPitch(this.resistCoverSetting.HatchStyleType);
                 }
                 return pitch;
             }
@@ -913,7 +913,7 @@ namespace ValleLia.Entities.Architecture
         /// <returns>左側ハンチの場合 真、左側ハンチ以外の場合 偽</returns>
         public bool IsShapeLeftHaunch()
         {
-            if (this.Type == BeamType.NormalType || this.Type == BeamType.HType)
+            if (this.Type == BeamType.Cube || this.Type == BeamType.HType)
             {
                 // A haunch counts only when the beam has a sloped back or no end cut; an end cut
                 // takes precedence over the haunch setting.
@@ -942,7 +942,7 @@ namespace ValleLia.Entities.Architecture
         /// <returns>右側ハンチの場合 真、右側ハンチ以外の場合 偽</returns>
         public bool IsShapeRightHaunch()
         {
-            if (this.Type == BeamType.NormalType || this.Type == BeamType.HType)
+            if (this.Type == BeamType.Cube || this.Type == BeamType.HType)
             {
                 if (this.OffsetOfBack != 0.0 || Calc.IsNearZero(this.CutAngle2))
                 {

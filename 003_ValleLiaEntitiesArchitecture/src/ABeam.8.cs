@@ -469,7 +469,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			List<Polyface> list=new List<Polyface>();
 			List<Polyface> result;
-			if(this.Type!=BeamType.RectType)
+			if(this.Type!=BeamType.Cube)
 			{
 				result=list;
 			}

@@ -643,7 +643,7 @@ namespace ValleLia.Entities.Architecture
                 // are split into segments.
                 if (drawingSurface == null)
                 {
-                    divset = ShadingSettings.DivideSetting;
+                    divset = Application.ShadingSettings.DivideSetting;
                 }
                 else
                 {

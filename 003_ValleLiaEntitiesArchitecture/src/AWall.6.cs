@@ -178,7 +178,7 @@ namespace ValleLia.Entities.Architecture
 			if (openingList != null)
 			{
 				for (int index = 0; index < openingList.Count(); index++)
-					openingPointArrayList.Add(openingList.GetClockwisePoints(index, ShadingSettings.DivideSetting));
+					openingPointArrayList.Add(openingList.GetClockwisePoints(index, Application.ShadingSettings.DivideSetting));
 			}
 
 			return upperPolyface.Opening(openingPointArrayList, null);

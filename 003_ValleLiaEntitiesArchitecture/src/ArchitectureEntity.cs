@@ -351,6 +351,49 @@ namespace ValleLia.Entities.Architecture
 			return dic;
 		}
 
+		/// <summary>
+		/// PolyfaceSolids of a slab (floor, ceiling, roof): prim's outline is clipped by the
+		/// viewport and, with setOpening, each clipped piece is cut by the clip's openings and by
+		/// the slab's openings (2D outlines in the slab's own plane), as a wall cuts its openings.
+		/// Every piece is a copy of prim with that outline.
+		/// </summary>
+		protected PrimitiveList GetSlabPolyfaceSolids(IDrawingSurface drawingSurface, PolyfaceSolid prim, Point2DArrayArray openings,
+			bool setOpening, bool clipCheck, ref bool clipped, List<Line> envelopeLines)
+		{
+			PrimitiveList result = new PrimitiveList();
+			bool clippedOfExternalBaseViewport = false;
+			ViewportClipBox.ClipPolyfaceResultList clips = GetClipPolyfaceResult(ClipCutType, false, prim.GetPolyface(),
+				drawingSurface, clipCheck, ref clipped, ref clippedOfExternalBaseViewport);
+			foreach (ViewportClipBox.ClipPolyfaceResult clip in clips)
+			{
+				List<Polyface> pieces = new List<Polyface>();
+				if (setOpening)
+				{
+					Point2DArrayArray opList = new Point2DArrayArray();
+					opList.Add(clip.Openings);
+					opList.Add(openings);
+					Dictionary<Polyface, Point2DArrayArray> dic = DividePolyface(drawingSurface, clip.Polyface, opList,
+						prim.PlaneOfLower, prim.PlaneOfUpper, envelopeLines);
+					foreach (Polyface pf in dic.Keys)
+						pieces.AddRange(pf.Opening(dic[pf], null));
+				}
+				else
+				{
+					pieces.Add(clip.Polyface);
+				}
+				foreach (Polyface pf in pieces)
+				{
+					PolyfaceSolid ps = (PolyfaceSolid)prim.Clone();
+					ps.SetPolyface(pf);
+					ps.HL_NoneCrossLineMeshInEntity = true;
+					ps.HideRidgeline = setOpening;
+					result.Add(ps);
+				}
+			}
+			GC.KeepAlive(this);
+			return result;
+		}
+
 		// CEQファイルの保存用（IFCファイル読み込み時も動作する）
 		protected string GetCEQPoint(Point point, bool isIfcLoad)
 		{

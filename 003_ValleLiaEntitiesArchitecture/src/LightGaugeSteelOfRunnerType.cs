@@ -210,7 +210,7 @@ namespace ValleLia.Entities.Architecture
                 {
                     Backup();
                     primitive.HatchStyle = value;
-                    primitive.HatchPitch = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+                    primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
                     GC.KeepAlive(this);
                 }
             }
@@ -223,7 +223,7 @@ namespace ValleLia.Entities.Architecture
         {
             get
             {
-                short value = HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+                short value = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
                 GC.KeepAlive(this);
                 return value;
             }
@@ -231,7 +231,7 @@ namespace ValleLia.Entities.Architecture
             {
                 // The type is turned into a concrete style ID nearest the current pitch, so the
                 // same type can give different IDs at different pitches.
-                short nearID = HatchStyles.GetNearID(value, HatchPitch);
+                short nearID = Application.HatchStyles.GetNearID(value, HatchPitch);
                 if (primitive.HatchStyle != nearID)
                 {
                     Backup();
@@ -243,7 +243,7 @@ namespace ValleLia.Entities.Architecture
                     // is below 0.1. A pitch the user set earlier is kept.
                     if (hatchStyle > 0 && steelOfCType.HatchPitch < 0.1f)
                     {
-                        primitive.HatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+                        primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
                     }
                     GC.KeepAlive(this);
                 }
@@ -263,7 +263,7 @@ namespace ValleLia.Entities.Architecture
                 if (hatchPitch < 0.1f)
                 {
                     short hatchStyle = primitive.HatchStyle;
-                    hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+                    hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
                 }
                 GC.KeepAlive(this);
                 return hatchPitch;
@@ -278,7 +278,7 @@ namespace ValleLia.Entities.Architecture
                     primitive.HatchPitch = value;
                     // After the pitch changes, the style is re-picked so that the style ID stays
                     // consistent with the new pitch.
-                    primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                    primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
                     GC.KeepAlive(this);
                 }
             }
@@ -626,7 +626,7 @@ namespace ValleLia.Entities.Architecture
             {
                 // Each part goes through its own property setter, so each part is rounded and
                 // backed up on its own.
-                LightGaugeSteelSizeTable.Item item = LightGaugeSteelSizeTable.Item.Parse(value);
+                ValleLia.Tools.LightGaugeSteelSizeTable.Item item = ValleLia.Tools.LightGaugeSteelSizeTable.Item.Parse(value);
                 HeightA = item.H;
                 HeightB = item.B;
                 Thickness = item.T;

@@ -181,7 +181,7 @@ namespace ValleLia.Entities.Architecture
                 {
                     Backup();
                     primitive.HatchStyle = value;
-                    float pitch = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+                    float pitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
                     primitive.HatchPitch = pitch;
                     GC.KeepAlive(this);
                 }
@@ -191,7 +191,7 @@ namespace ValleLia.Entities.Architecture
         {
             get
             {
-                short ret = HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+                short ret = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -200,7 +200,7 @@ namespace ValleLia.Entities.Architecture
                 // The value is a style type, not a style id. GetNearID maps it, together with the
                 // current pitch, to the nearest concrete style id, and only that id is compared
                 // and stored.
-                short next = HatchStyles.GetNearID(value, HatchPitch);
+                short next = Application.HatchStyles.GetNearID(value, HatchPitch);
                 if (primitive.HatchStyle != next)
                 {
                     Backup();
@@ -212,7 +212,7 @@ namespace ValleLia.Entities.Architecture
                     // user set is kept.
                     if (styleID > 0 && prim.HatchPitch < 0.1f)
                     {
-                        float pitch = HatchStyles.GetHatchPitch(styleID);
+                        float pitch = Application.HatchStyles.GetHatchPitch(styleID);
                         primitive.HatchPitch = pitch;
                     }
                     GC.KeepAlive(this);
@@ -232,7 +232,7 @@ namespace ValleLia.Entities.Architecture
                 if (pitch < 0.1f)
                 {
                     short styleID = prim.HatchStyle;
-                    pitch = HatchStyles.GetHatchPitch(styleID);
+                    pitch = Application.HatchStyles.GetHatchPitch(styleID);
                 }
                 GC.KeepAlive(this);
                 return pitch;
@@ -248,7 +248,7 @@ namespace ValleLia.Entities.Architecture
                     primitive.HatchPitch = value;
                     // After the pitch changes, the style id is remapped to the nearest one for the
                     // new pitch. This reads HatchPitch, which is now the value just stored.
-                    primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                    primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
                     GC.KeepAlive(this);
                 }
             }
@@ -582,7 +582,7 @@ namespace ValleLia.Entities.Architecture
             {
                 // Each assignment goes through its own rounded setter, so one size change can
                 // record up to four separate undo steps.
-                LightGaugeSteelSizeTable.Item item = LightGaugeSteelSizeTable.Item.Parse(value);
+                ValleLia.Tools.LightGaugeSteelSizeTable.Item item = ValleLia.Tools.LightGaugeSteelSizeTable.Item.Parse(value);
                 HeightA = item.B;
                 HeightB = item.H;
                 HeightLip = item.Lip;

@@ -248,7 +248,7 @@ namespace ValleLia.Entities.Architecture
                 short id = this.primitive.HatchStyle;
                 // Changing the style always resets the pitch to that style's default pitch and
                 // discards any custom pitch.
-                pitch = HatchStyles.GetHatchPitch(id);
+                pitch = Application.HatchStyles.GetHatchPitch(id);
                 this.primitive.HatchPitch = pitch;
             }
         }
@@ -268,14 +268,14 @@ namespace ValleLia.Entities.Architecture
             get
             {
                 short id = this.primitive.HatchStyle;
-                short v = HatchStyles.GetHatchStyleType(id);
+                short v = Application.HatchStyles.GetHatchStyleType(id);
                 return v;
             }
             set
             {
                 // The type is turned into a concrete style ID by taking the nearest match at the
                 // current pitch.
-                short id = HatchStyles.GetNearID(value, this.HatchPitch);
+                short id = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 
                 if (this.primitive.HatchStyle == id)
                 {
@@ -291,7 +291,7 @@ namespace ValleLia.Entities.Architecture
                 // unset, below 0.1. A custom pitch is kept.
                 if (v > 0 && p.HatchPitch < 0.1f)
                 {
-                    float pitch = HatchStyles.GetHatchPitch(v);
+                    float pitch = Application.HatchStyles.GetHatchPitch(v);
                     this.primitive.HatchPitch = pitch;
                 }
             }
@@ -314,7 +314,7 @@ namespace ValleLia.Entities.Architecture
                 {
                     SteelOfOType p = this.primitive;
                     short id = p.HatchStyle;
-                    pitch = HatchStyles.GetHatchPitch(id);
+                    pitch = Application.HatchStyles.GetHatchPitch(id);
                 }
                 return pitch;
             }
@@ -332,7 +332,7 @@ namespace ValleLia.Entities.Architecture
 
                 // The style is chosen again to match the new pitch, so style and pitch stay
                 // consistent.
-                this.primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
             }
         }
 
@@ -687,7 +687,7 @@ namespace ValleLia.Entities.Architecture
             {
                 // The size string is parsed into H, B and T. Each goes through its own rounding
                 // setter, so one change can add up to three undo entries.
-                LightGaugeSteelSizeTable.Item i = LightGaugeSteelSizeTable.Item.Parse(value);
+                ValleLia.Tools.LightGaugeSteelSizeTable.Item i = ValleLia.Tools.LightGaugeSteelSizeTable.Item.Parse(value);
                 this.SizeA = i.H;
                 this.SizeB = i.B;
                 this.Thickness = i.T;

@@ -188,7 +188,7 @@ namespace ValleLia.Entities.Architecture
                     // A change of hatch style always resets the pitch to that style's default,
                     // discarding any custom pitch.
                     short hatchStyle = this.primitive.HatchStyle;
-                    float p = HatchStyles.GetHatchPitch(hatchStyle);
+                    float p = Application.HatchStyles.GetHatchPitch(hatchStyle);
                     this.primitive.HatchPitch = p;
                 }
             }
@@ -200,14 +200,14 @@ namespace ValleLia.Entities.Architecture
             get
             {
                 short hatchStyle = this.primitive.HatchStyle;
-                return HatchStyles.GetHatchStyleType(hatchStyle);
+                return Application.HatchStyles.GetHatchStyleType(hatchStyle);
             }
             set
             {
                 // The style ID is chosen from the standard type together with the current pitch.
                 // The default pitch is filled in only when the style is a real hatch (above 0) and
                 // the pitch is still unset.
-                short hatchStyle = HatchStyles.GetNearID(value, this.HatchPitch);
+                short hatchStyle = Application.HatchStyles.GetNearID(value, this.HatchPitch);
                 if (this.primitive.HatchStyle != hatchStyle)
                 {
                     this.Backup();
@@ -216,7 +216,7 @@ namespace ValleLia.Entities.Architecture
                     short h = p.HatchStyle;
                     if (h > 0 && p.HatchPitch < 0.1f)
                     {
-                        float pitch = HatchStyles.GetHatchPitch(h);
+                        float pitch = Application.HatchStyles.GetHatchPitch(h);
                         this.primitive.HatchPitch = pitch;
                     }
                 }
@@ -235,7 +235,7 @@ namespace ValleLia.Entities.Architecture
                 if (pitch < 0.1f)
                 {
                     short h = p.HatchStyle;
-                    pitch = HatchStyles.GetHatchPitch(h);
+                    pitch = Application.HatchStyles.GetHatchPitch(h);
                 }
                 return pitch;
             }
@@ -250,7 +250,7 @@ namespace ValleLia.Entities.Architecture
                     {
                         this.Backup();
                         this.primitive.HatchPitch = value;
-                        this.primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                        this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
                     }
                 }
             }
@@ -540,7 +540,7 @@ namespace ValleLia.Entities.Architecture
             {
                 // The table string sets H, A, C and t one after another. Each one goes through its
                 // own setter, so each change is rounded and backed up separately.
-                LightGaugeSteelSizeTable.Item item = LightGaugeSteelSizeTable.Item.Parse(value);
+                ValleLia.Tools.LightGaugeSteelSizeTable.Item item = ValleLia.Tools.LightGaugeSteelSizeTable.Item.Parse(value);
                 HeightA = item.H;
                 HeightB = item.B;
                 HeightLip = item.Lip;

@@ -87,17 +87,17 @@ namespace ValleLia.Entities.Architecture {
 					primitive.HatchStyle = value;
 					// A new hatch style resets the pitch to that style's default, so any custom
 					// pitch is dropped.
-					primitive.HatchPitch = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+					primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
 				}
 			}
 		}
 		/// <summary> ハッチングパターンのハッチングタイプを取得または設定します</summary>
 		public override short HatchStyleType {
-			get { return HatchStyles.GetHatchStyleType(primitive.HatchStyle); }
+			get { return Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle); }
 			set {
 				// The type is mapped to the nearest concrete style ID for the current pitch, so
 				// the stored style can differ from what was requested.
-				var hatchStyle = HatchStyles.GetNearID(value, this.HatchPitch);
+				var hatchStyle = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 				if (primitive.HatchStyle != hatchStyle) {
 					Backup();
 					primitive.HatchStyle = hatchStyle;
@@ -106,7 +106,7 @@ namespace ValleLia.Entities.Architecture {
 					// The pitch is refilled only when a hatch is active (style > 0) and no usable
 					// pitch (under 0.1) is stored yet.
 					if (priminativeHatchStyle > 0 && priminative.HatchPitch < 0.1f)
-						primitive.HatchPitch = HatchStyles.GetHatchPitch(priminativeHatchStyle);
+						primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(priminativeHatchStyle);
 				}
 			}
 		}
@@ -119,7 +119,7 @@ namespace ValleLia.Entities.Architecture {
 				// reported instead.
 				if (hatchPitch < 0.1f) {
 					short hatchStyle = result.HatchStyle;
-					hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+					hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 				return hatchPitch;
 			}
@@ -131,7 +131,7 @@ namespace ValleLia.Entities.Architecture {
 					primitive.HatchPitch = value;
 					// After the pitch changes, the style is reselected to the nearest ID that
 					// matches the new pitch.
-					primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
 				}
 			}
 		}
@@ -313,7 +313,7 @@ namespace ValleLia.Entities.Architecture {
 			set {
 				// Each assignment below rounds and takes its own Backup, so one size string can
 				// record several undo steps.
-				var _result = LightGaugeSteelSizeTable.Item.Parse(value);
+				var _result = ValleLia.Tools.LightGaugeSteelSizeTable.Item.Parse(value);
 				HeightA = _result.B;
 				HeightB = _result.H;
 				HeightLip = _result.Lip;

@@ -1,0 +1,215 @@
+using System;
+using ValleLia.Drawing;
+using ValleLia.Math;
+using ValleLia.Primitives;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+
+namespace ValleLia.Entities.Architecture
+{
+	public partial class ABeam
+	{
+		/// <summary>
+		/// Point at the ratio read from the first bracketed parameter of name, along the beam line
+		/// that prmName names, as text. A name the beam has no line for gives an empty string.
+		/// </summary>
+		private string GetParameterOfSerchOnLinePoint(string name, string prmName)
+		{
+			double ratio = StringConvert.GetParameterBracketToDouble(name, 0);
+			Point p;
+			switch (prmName)
+			{
+				case "OnLineRightOfLower": p = this.get_OnLineRightOfLowerPoint(ratio); break;
+				case "OnLineTopOfLower": p = this.get_OnLineTopOfLowerPoint(ratio); break;
+				case "OnLineLeftOfLower": p = this.get_OnLineLeftOfLowerPoint(ratio); break;
+				case "OnLineBottomOfLower": p = this.get_OnLineBottomOfLowerPoint(ratio); break;
+				case "OnLineRightOfUpper": p = this.get_OnLineRightOfUpperPoint(ratio); break;
+				case "OnLineTopOfUpper": p = this.get_OnLineTopOfUpperPoint(ratio); break;
+				case "OnLineLeftOfUpper": p = this.get_OnLineLeftOfUpperPoint(ratio); break;
+				case "OnLineBottomOfUpper": p = this.get_OnLineBottomOfUpperPoint(ratio); break;
+				case "OnLineRightOfBend": p = this.get_OnLineRightOfBendPoint(ratio); break;
+				case "OnLineTopOfBend": p = this.get_OnLineTopOfBendPoint(ratio); break;
+				case "OnLineLeftOfBend": p = this.get_OnLineLeftOfBendPoint(ratio); break;
+				case "OnLineBottomOfBend": p = this.get_OnLineBottomOfBendPoint(ratio); break;
+				case "OnLineTop1": p = this.get_OnLineTop1Point(ratio); break;
+				case "OnLineTop2": p = this.get_OnLineTop2Point(ratio); break;
+				case "OnLineBottom1": p = this.get_OnLineBottom1Point(ratio); break;
+				case "OnLineBottom2": p = this.get_OnLineBottom2Point(ratio); break;
+				case "OnLineTop1OfUpper": p = this.get_OnLineTop1OfUpperPoint(ratio); break;
+				case "OnLineTop2OfUpper": p = this.get_OnLineTop2OfUpperPoint(ratio); break;
+				case "OnLineBottom1OfUpper": p = this.get_OnLineBottom1OfUpperPoint(ratio); break;
+				case "OnLineBottom2OfUpper": p = this.get_OnLineBottom2OfUpperPoint(ratio); break;
+				case "OnLineRightBottom": p = this.get_OnLineRightBottomPoint(ratio); break;
+				case "OnLineRightTop": p = this.get_OnLineRightTopPoint(ratio); break;
+				case "OnLineLeftTop": p = this.get_OnLineLeftTopPoint(ratio); break;
+				case "OnLineLeftBottom": p = this.get_OnLineLeftBottomPoint(ratio); break;
+				case "OnLineCenterOfUpper": p = this.get_OnLineCenterOfUpperPoint(ratio); break;
+				case "OnLineCenterOfLower": p = this.get_OnLineCenterOfLowerPoint(ratio); break;
+				default:
+					// The H-steel inner and haunch level lines have no point helper on the beam.
+					GC.KeepAlive(this);
+					return "";
+			}
+			GC.KeepAlive(this);
+			return p.ToString();
+		}
+
+		/// <summary>
+		/// Point at a ratio along a vertical edge of the fire-resistant cover, as text: a name
+		/// "OnLineCover" + corner + "OfUpper"/"OfLower" (for example "OnLineCoverRightTopOfUpper")
+		/// runs from that corner of the cover at the upper face to the one at the lower face
+		/// (GetCoverPoint). Other cover lines give an empty string.
+		/// </summary>
+		private string GetParameterOfSerchOnLineMeshPoint(string name, string prmName)
+		{
+			const string prefix = "OnLineCover";
+			if (!prmName.StartsWith(prefix))
+				return "";
+			string corner = prmName.Substring(prefix.Length);
+			string s, e;
+			if (corner.EndsWith("OfUpper") || corner.EndsWith("OfLower"))
+			{
+				// A vertical cover edge at one corner: upper face to lower face.
+				string c = corner.Substring(0, corner.Length - 7);
+				s = "Cover" + c + "PointOfUpper";
+				e = "Cover" + c + "PointOfLower";
+			}
+			else
+			{
+				return "";
+			}
+			Point ps = new Point(), pe = new Point();
+			if (!this.GetCoverPoint(s, ref ps) || !this.GetCoverPoint(e, ref pe))
+				return "";
+			double ratio = StringConvert.GetParameterBracketToDouble(name, 0);
+			Point p = Line.Lerp(ps, pe, ratio);
+			GC.KeepAlive(this);
+			return p.ToString();
+		}
+
+		/// <summary>
+		/// Corner point of the fire-resistant cover named prmName ("Cover" + corner + "PointOf" +
+		/// Upper/Lower), as text; an empty string for any other name.
+		/// </summary>
+		private string GetParameterOfSerchMeshPoint(string prmName)
+		{
+			Point p = new Point();
+			if (!this.GetCoverPoint(prmName, ref p))
+				return "";
+			return p.ToString();
+		}
+
+		/// <summary>
+		/// The cover wraps the two sides and the underside of the beam, not its top, which lies
+		/// against the slab. A corner of the cover is the beam's own corner pushed out by the cover
+		/// thickness away from the opposite side and, on the lower face, downward too. Without a
+		/// cover the beam's own corner is given.
+		/// </summary>
+		private bool GetCoverPoint(string prmName, ref Point point)
+		{
+			bool right = prmName.StartsWith("CoverRight");
+			if (!right && !prmName.StartsWith("CoverLeft"))
+				return false;
+			string rest = prmName.Substring(right ? 10 : 9);
+			bool top = rest.StartsWith("Top");
+			if (!top && !rest.StartsWith("Bottom"))
+				return false;
+			rest = rest.Substring(top ? 3 : 6);
+			bool upper = rest == "PointOfUpper";
+			if (!upper && rest != "PointOfLower")
+				return false;
+
+			Point corner, other, upperPoint, lowerPoint;
+			if (right)
+			{
+				upperPoint = top ? this.RightTopPointOfUpper : this.RightBottomPointOfUpper;
+				lowerPoint = top ? this.RightTopPointOfLower : this.RightBottomPointOfLower;
+				other = upper ? (top ? this.RightBottomPointOfUpper : this.RightTopPointOfUpper)
+							  : (top ? this.RightBottomPointOfLower : this.RightTopPointOfLower);
+			}
+			else
+			{
+				upperPoint = top ? this.LeftTopPointOfUpper : this.LeftBottomPointOfUpper;
+				lowerPoint = top ? this.LeftTopPointOfLower : this.LeftBottomPointOfLower;
+				other = upper ? (top ? this.LeftBottomPointOfUpper : this.LeftTopPointOfUpper)
+							  : (top ? this.LeftBottomPointOfLower : this.LeftTopPointOfLower);
+			}
+			corner = upper ? upperPoint : lowerPoint;
+			if (this.IsResistCover)
+			{
+				double t = this.ResistCoverThickness;
+				corner = corner + (corner - other).UnitVector() * t;
+				if (!upper)
+					corner = corner + (lowerPoint - upperPoint).UnitVector() * t;
+			}
+			point = corner;
+			GC.KeepAlive(this);
+			return true;
+		}
+
+		/// <summary>
+		/// Adds the fire-resistant cover of one clipped piece of an H beam as a mesh: at each end
+		/// of the piece a ring of the steel section (breadth along YVector, depth along Normal
+		/// around the beam centre line) and a ring of the cover (the sides and the underside
+		/// pushed out by the cover thickness), joined end to end by the cover's side faces.
+		/// </summary>
+		protected void GetResistCoverPrimitive(PrimitiveList prims, IDrawingSurface drawingSurface, ViewportClipBox.ClipLineResult clipLineResult, bool isHideEntity)
+		{
+			if (!this.IsResistCover || this.Type != BeamType.HType)
+				return;
+
+			// The clip line follows the underside; the centre line lies half the depth above it,
+			// as GetPrimitives_HType takes it.
+			Line line = clipLineResult.Line;
+			Point up = this.Normal;
+			Point side = this.YVector;
+			Point s = line.S + up * (this.BackOfBeam * 0.5);
+			Point e = line.E + up * (this.BackOfBeam * 0.5);
+			double b = this.BreadthOfBeam * 0.5;
+			double h = this.BackOfBeam * 0.5;
+			double t = this.ResistCoverThickness;
+
+			PointArray meshEdges = new PointArray();
+			foreach (Point c in new Point[] { s, e })
+			{
+				PointArray steel = new PointArray();
+				steel.Add(c + side * b + up * h);
+				steel.Add(c - side * b + up * h);
+				steel.Add(c - side * b - up * h);
+				steel.Add(c + side * b - up * h);
+				steel.Add(c + side * b + up * h);
+				PointArray cover = new PointArray();
+				cover.Add(c + side * (b + t) + up * h);
+				cover.Add(c - side * (b + t) + up * h);
+				cover.Add(c - side * (b + t) - up * (h + t));
+				cover.Add(c + side * (b + t) - up * (h + t));
+				cover.Add(c + side * (b + t) + up * h);
+				meshEdges.Add(steel);
+				meshEdges.Add(cover);
+			}
+
+			ValleLia.Primitives.Mesh mesh = new ValleLia.Primitives.Mesh();
+			// A zero in a cover pen setting means the beam's own pen value.
+			mesh.SetPenColor(this.ResistCoverColor == 0 ? this.PenColor : this.ResistCoverColor);
+			mesh.SetPenWidth(this.ResistCoverWidth == 0 ? this.PenWidth : this.ResistCoverWidth);
+			mesh.SetPenPattern(this.ResistCoverPattern == 0 ? this.PenPattern : this.ResistCoverPattern);
+			mesh.SetHatchStyle(this.ResistCoverHatchStyleType);
+			mesh.SetHatchPitch(this.ResistCoverHatchPitch);
+			mesh.SetHatchWidth(this.ResistCoverHatchWidth);
+			mesh.SetCGColor(this.CGColor);
+			mesh.Paint = this.ResistCoverPaint;
+			mesh.ShadingAlphaType = ValleLia.Tools.ShadingSettings.AlphaTypes.Alpha1;
+			ValleLia.Math.Mesh shape = new ValleLia.Math.Mesh();
+			mesh.Shape = shape;
+			shape.AddVertex(meshEdges);
+			// Rings of 5 points: steel at the start 0-4, cover at the start 5-9, steel at the end
+			// 10-14, cover at the end 15-19. The end faces join steel to cover; the long faces
+			// join the two cover rings with hidden edges.
+			shape.AddStripFace(0, 5, 5, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible);
+			shape.AddStripFace(15, 10, 5, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible);
+			shape.AddStripFace(5, 15, 5, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible);
+			prims.Add(mesh);
+			GC.KeepAlive(this);
+		}
+	}
+}
