@@ -44,7 +44,7 @@ namespace ValleLia.Primitives
 		/// Side faces are centred halfway up the box and are built from the midpoints of the lower
 		/// edges. This relies on the corner order of get_Edge.
 		/// </summary>
-		public Rectangle ShapeOfLeft => new Rectangle
+		public Math.Rectangle ShapeOfLeft => new Math.Rectangle
 		{
 			Center = (ShapeOfLower.get_Edge(1) + ShapeOfLower.get_Edge(2)) / 2 + ShapeOfLower.Normal * (this.Depth * 0.5),
 			Normal = ShapeOfLower.Vector,
@@ -52,7 +52,7 @@ namespace ValleLia.Primitives
 			Width = ShapeOfLower.Height,
 			Height = this.Depth,
 		};
-		public Rectangle ShapeOfFront => new Rectangle
+		public Math.Rectangle ShapeOfFront => new Math.Rectangle
 		{
 			Center = (ShapeOfLower.get_Edge(2) + ShapeOfLower.get_Edge(3)) / 2 + ShapeOfLower.Normal * (this.Depth * 0.5),
 			Normal = ShapeOfLower.YVector,
@@ -60,7 +60,7 @@ namespace ValleLia.Primitives
 			Width = ShapeOfLower.Width,
 			Height = this.Depth,
 		};
-		public Rectangle ShapeOfBack => new Rectangle
+		public Math.Rectangle ShapeOfBack => new Math.Rectangle
 		{
 			Center = (ShapeOfLower.get_Edge(0) + ShapeOfLower.get_Edge(1)) / 2 + ShapeOfLower.Normal * (this.Depth * 0.5),
 			Normal = ShapeOfLower.YVector,
@@ -72,7 +72,7 @@ namespace ValleLia.Primitives
 		/// Ridge line i runs from lower corner i straight up by Depth along Normal.
 		/// </summary>
 		[IndexerName("RidgeLine")]
-		public Line this[int index] => new Line
+		public Math.Line this[int index] => new Math.Line
 		{
 			S = ShapeOfLower.get_Edge(index),
 			E = ShapeOfLower.get_Edge(index) + ShapeOfLower.Normal * this.Depth,

@@ -34,7 +34,7 @@ namespace ValleLia.Primitives {
 		/// rings.
 		/// </summary>
 		[System.Runtime.CompilerServices.IndexerName("RidgeLine")]
-		public Line this[int index] => new Line { S = this.ShapeOfLower.get_Edge(index), E = this.ShapeOfUpper.get_Edge(index) };
+		public Math.Line this[int index] => new Math.Line { S = this.ShapeOfLower.get_Edge(index), E = this.ShapeOfUpper.get_Edge(index) };
 
 		/// <summary>
 		/// The upper face is the lower face resized, shifted by the X and Y offsets within its

@@ -88,14 +88,14 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 下フランジの形状
         /// </summary>
-        public Rectangle ShapeOfLower
+        public Math.Rectangle ShapeOfLower
         {
             get
             {
                 // The rectangle shares the section's Normal and Vector frame, with HeightA as its
                 // height and HeightB as its width, so it matches the offsets used for
                 // CenterOfLower.
-                Rectangle r = new Rectangle
+                Math.Rectangle r = new Math.Rectangle
                 {
                     Normal = this.Normal,
                     Vector = this.Vector,
