@@ -1009,7 +1009,12 @@ namespace ValleLia.Math {
             InSide,
             ClipS,
             ClipE,
-            ClipBoth
+            ClipBoth,
+            // 他の呼び方
+            InsideIn    = InSide,
+            Outside     = OutSide,
+            InsideItOut = ClipS,
+            OutsideIn   = ClipE,
         }
         public enum FaceEdgeFlags: ushort {
             None        = 0x0000,
@@ -1026,6 +1031,11 @@ namespace ValleLia.Math {
             LineNone    = None,
             Front       = FrontOnly,
             Hide        = 0x0100,
+            FACE_EDGE_FLAG_STRAIGHT_EDGE_01 = Edge,
+            FACE_EDGE_FLAG_CURVED_EDGE_ON_C = None,
+            Default     = Edge,
+            Enabled     = Edge,
+            Excluded    = None,
         }
         /// <summary>
         /// Clips linePoints in place to the face's outline in XY, treating each edge as a

@@ -1446,7 +1446,7 @@ namespace ValleLia.Math
         /// </summary>
         /// <param name="closed">スプラインが閉じていたらTRUE</param> 
         /// <returns></returns>
-        public PointArray SplineToBezier([MarshalAs(UnmanagedType.U1)] bool closed)
+        public PointArray SplineToBezier([MarshalAs(UnmanagedType.U1)] bool autoClosed)
         {
             PointArray bezier = new PointArray();
             // Two points or fewer are copied unchanged, since no curve can be formed.
@@ -1464,7 +1464,7 @@ namespace ValleLia.Math
             // Each Bezier control point is its knot shifted by one sixth of the chord to the
             // neighbouring knot. Open ends use a zero tangent.
             Point previousTangent;
-            if (closed)
+            if (autoClosed)
             {
                 int last = this.points.Count - 1;
                 Point lastPoint = this.points[last];
@@ -1503,7 +1503,7 @@ namespace ValleLia.Math
             }
             int lastIndex = this.points.Count - 1;
             current = this.points[lastIndex];
-            if (closed)
+            if (autoClosed)
             {
                 int last = this.points.Count - 1;
                 Point lastPoint = this.points[last];
@@ -1523,7 +1523,7 @@ namespace ValleLia.Math
             System.GC.KeepAlive(bezier);
             // A closed spline adds two more control points toward the first point.
             // BezierToPolyline then closes the curve through its short-group branch.
-            if (closed)
+            if (autoClosed)
             {
                 previous = current;
                 previousTangent = tangent;

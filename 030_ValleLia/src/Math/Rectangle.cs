@@ -3253,6 +3253,12 @@ namespace ValleLia.Math
       IsInside = InSide,
       NotIncluded = OutSide,
       NonIntersect = OutSide,
+      ContainsIn = InSide,
+      BoundedIncluded = InSide,
+      Line = OnLine,
+      Clip = OnLine,
+      Border = OnLine,
+      CrossOver = OnLine,
     }
   }
 }

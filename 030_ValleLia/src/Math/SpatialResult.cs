@@ -26,6 +26,7 @@ namespace ValleLia.Math {
     Out = OutSide,
     Outer = OutSide,
     OUTSIDE = OutSide,
+    OutPosition = OutSide,
     Empty = None,
   }
 }

@@ -16,7 +16,7 @@ namespace ValleLia.Math
 
 		//------------------------------------------------------------------
 		// 数値
-		public static double ToDouble( string value )
+		public static double ToDouble( this string value )
 		{
 			double result;
 			if( value != null && double.TryParse( value.Trim(), NumberStyles.Float, Invariant, out result ) )
@@ -43,7 +43,7 @@ namespace ValleLia.Math
 			return ToDouble( value.Substring( start, end - start ) );
 		}
 
-		public static float ToSingle( string value )
+		public static float ToSingle( this string value )
 		{
 			return (float)ToDouble( value );
 		}
@@ -61,7 +61,7 @@ namespace ValleLia.Math
 		}
 
 		// 整数は整数の表記だけを読み、型の範囲を超える値も 0 にする
-		public static short ToInt16( string value )
+		public static short ToInt16( this string value )
 		{
 			long v;
 			return ( TryInteger( value, out v ) && v >= short.MinValue && v <= short.MaxValue ) ? (short)v : (short)0;
@@ -91,7 +91,7 @@ namespace ValleLia.Math
 			return ( TryUnsigned( value, out v ) && v <= ushort.MaxValue ) ? (ushort)v : (ushort)0;
 		}
 
-		public static uint ToUInt32( string value )
+		public static uint ToUInt32( this string value )
 		{
 			ulong v;
 			return ( TryUnsigned( value, out v ) && v <= uint.MaxValue ) ? (uint)v : 0u;
@@ -120,7 +120,7 @@ namespace ValleLia.Math
 		}
 
 		// "True"/"False" (大文字小文字を問わない) と数値 (0 以外が true)。それ以外は false
-		public static bool ToBoolean( string value )
+		public static bool ToBoolean( this string value )
 		{
 			if( value == null ) return false;
 			string s = value.Trim();
@@ -131,7 +131,7 @@ namespace ValleLia.Math
 		}
 
 		// 列挙子の名前 (大文字小文字を問わない、"A, B" の組み合わせや数値も可)。読めなければ既定値
-		public static T ToEnum<T>( string value )
+		public static T ToEnum<T>( this string value )
 		{
 			if( !string.IsNullOrWhiteSpace( value ) )
 			{
@@ -447,7 +447,7 @@ namespace ValleLia.Math
 		//------------------------------------------------------------------
 		// パラメータ付きの名前 "Name(p0)(p1)[b0][b1]"
 		// 名前の部分 (最初の '(' か '[' の前)
-		public static string GetParameterName( string value )
+		public static string GetParameterName( this string value )
 		{
 			if( value == null ) return null;
 			int i = value.IndexOfAny( new char[] { '(', '[' } );
@@ -510,7 +510,7 @@ namespace ValleLia.Math
 			return GetParameterBracketToInt( value, 0 );
 		}
 
-		public static double GetParameterBracketToDouble( string value, int index )
+		public static double GetParameterBracketToDouble( this string value, int index )
 		{
 			return ToDouble( GetParameterBracket( value, index ) );
 		}
