@@ -15,6 +15,12 @@ namespace ValleLia.Tools
         public bool IsUseNumberPrefix;      // 符号を使うかどうか(Prefix)
         public bool IsUseNumberSuffix;      // 符号を使うかどうか(suffix)
 
+        public bool CenterLineEnabled;      // 中心線を描くかどうか
+        public double CenterLineLength;     // 中心線の長さ
+        public short CenterLinePenColor;    // 中心線の色
+        public short CenterLinePenWidth;    // 中心線の線幅
+        public short CenterLinePenPattern;  // 中心線の線種
+
         public SleeveSettings()
         {
         }
@@ -52,6 +58,24 @@ namespace ValleLia.Tools
             bValue = true;
             settingsProvider.GetValue("SleeveSettings.IsUseNumberSuffix", ref bValue);
             IsUseNumberSuffix = bValue;
+
+            // The centre line is off by default; its pen falls back on the centre line pen of the
+            // facility settings (colour 8, width 1, pattern 5).
+            bValue = false;
+            settingsProvider.GetValue("SleeveSettings.CenterLineEnabled", ref bValue);
+            CenterLineEnabled = bValue;
+            dValue = 100;
+            settingsProvider.GetValue("SleeveSettings.CenterLineLength", ref dValue);
+            CenterLineLength = dValue;
+            short sValue = 8;
+            settingsProvider.GetValue("SleeveSettings.CenterLinePenColor", ref sValue);
+            CenterLinePenColor = sValue;
+            sValue = 1;
+            settingsProvider.GetValue("SleeveSettings.CenterLinePenWidth", ref sValue);
+            CenterLinePenWidth = sValue;
+            sValue = 5;
+            settingsProvider.GetValue("SleeveSettings.CenterLinePenPattern", ref sValue);
+            CenterLinePenPattern = sValue;
         }
 
         /// <summary>
@@ -68,6 +92,12 @@ namespace ValleLia.Tools
 
             settingsProvider.SetValue<bool>("SleeveSettings.IsUseNumberPrefix", IsUseNumberPrefix);
             settingsProvider.SetValue<bool>("SleeveSettings.IsUseNumberSuffix", IsUseNumberSuffix);
+
+            settingsProvider.SetValue<bool>("SleeveSettings.CenterLineEnabled", CenterLineEnabled);
+            settingsProvider.SetValue<double>("SleeveSettings.CenterLineLength", CenterLineLength);
+            settingsProvider.SetValue<short>("SleeveSettings.CenterLinePenColor", CenterLinePenColor);
+            settingsProvider.SetValue<short>("SleeveSettings.CenterLinePenWidth", CenterLinePenWidth);
+            settingsProvider.SetValue<short>("SleeveSettings.CenterLinePenPattern", CenterLinePenPattern);
 
         }
     }

@@ -58,6 +58,18 @@ namespace ValleLia.Tools {
         /// この防煙区画の面積が参照空間の面積と一致している場合はtrue、そうでない場合はfalseを取得する。
         /// </summary>
         public bool IsAutoAreaSize { get { return this.areaSize < 0.0; } }
+        /// <summary>
+        /// 基準平面の名称が設定されていない場合はtrueを取得する。
+        /// </summary>
+        public bool IsAutoBaseFloorName { get { return string.IsNullOrEmpty(this.baseFloorName); } }
+        /// <summary>
+        /// 設定されたままの名前を取得する(自動の場合は空)。
+        /// </summary>
+        public string OriginalName { get { return this.name; } }
+        /// <summary>
+        /// 設定されたままの面積を取得する(自動の場合は負)。
+        /// </summary>
+        public double OriginalAreaSize { get { return this.areaSize; } }
 
         /// <summary>
         /// The new compartment starts with an empty name and an area of -1.0, so IsAutoName and

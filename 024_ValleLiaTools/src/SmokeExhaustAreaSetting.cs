@@ -139,6 +139,21 @@ namespace ValleLia.Tools
 			return list;
 		}
 
+		public List<SmokeExhaustArea> GetAreasByBaseFloorName(string baseFloorName)
+		{
+			List<SmokeExhaustArea> list = new List<SmokeExhaustArea>();
+			foreach (uint key in this.areaOrder)
+			{
+				SmokeExhaustArea smokeExhaustArea = this.areas[key];
+				if (smokeExhaustArea.BaseFloorName == baseFloorName)
+				{
+					list.Add(smokeExhaustArea);
+				}
+			}
+			GC.KeepAlive(this);
+			return list;
+		}
+
 		public bool ContainsArea(uint smokeExhaustAreaId)
 		{
 			bool result = this.areas.ContainsKey(smokeExhaustAreaId);

@@ -395,5 +395,7 @@ namespace ValleLia.Tools {
 		Yellow = 242,
 		追加流量位置 = 243,
 		追加流量端子Tracker = 244,
+		LayerMaskLayout = 245,
+		LayerMaskViewport = 246,
 	}
 }

@@ -77,12 +77,17 @@ namespace ValleLia.Tools
         public Color ViewportClip { get { return this[SystemColorNo.ViewportClip].NormalColor; } }
         public Color ViewportFrame { get { return this[SystemColorNo.ViewportFrame].NormalColor; } }
         public Color ViewportGrid { get { return this[SystemColorNo.ViewportGrid].NormalColor; } }
+        public Color LayerMaskLayout { get { return this[SystemColorNo.LayerMaskLayout].NormalColor; } }
+        public Color LayerMaskViewport { get { return this[SystemColorNo.LayerMaskViewport].NormalColor; } }
 
         /// <summary>指定した番号の色（通常の背景の色）</summary>
         public Color get_Color(SystemColorNo no) { return this[no].NormalColor; }
 
         /// <summary>色の番号が表の範囲にあるかどうか</summary>
         public bool IsEnableIndex(int index) { return 0 <= index && index < this.items.Length; }
+
+        /// <summary>色の番号（IsEnableIndexで確かめた番号）の色（通常の背景の色）</summary>
+        public Color this[int index] { get { return this.items[index].NormalColor; } }
 
         public SystemColors.aa this[SystemColorNo no]
         {
