@@ -33,6 +33,7 @@ namespace ValleLia.Forms.Controls
       Far,
       // the names that callers write for Near, Center and Far
       Left = Near, Right = Far, far = Far, BottomRight = Far, MiddleCenter = Center,
+      Leading = Near, MiddleLeft = Near, MiddleRight = Far,
     }
 
     readonly PushButtonState buttonState;

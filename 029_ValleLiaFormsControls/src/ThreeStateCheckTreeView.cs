@@ -15,7 +15,9 @@ namespace ValleLia.Forms.Controls
             None,
             Unchecked,
             Checked,
-            Indeterminate
+            Indeterminate,
+            // the name that callers write for Indeterminate (some children checked)
+            Parent = Indeterminate
         }
 
         /// <summary>拡張スタイルを設定するメッセージ</summary>

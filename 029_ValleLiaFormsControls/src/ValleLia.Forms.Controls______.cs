@@ -60,7 +60,9 @@ namespace ValleLia.Forms.Controls
         Column = Row + 1,
         Both = Column + 1,
         // the names that callers write for Off
-        None = Off, Disabled = Off, Disable = Off
+        None = Off, Disabled = Off, Disable = Off,
+        // the name that callers write for Row (filling down the rows)
+        Vertical = Row,
     }
 }
 
@@ -276,6 +278,7 @@ namespace ValleLia.Forms.Controls
         // the names that callers write for ComboBox and ListComboBox
         DropDown = ComboBox, DropDownList = ListComboBox,
         Editable = ComboBox, UserEditable = ComboBox, DropdownList = ListComboBox, Select = ListComboBox, ReadOnly = ListComboBox, Label = ListComboBox, Normal = TextBox, TextChangable = TextBox,
+        UpDownNumeric = UpDownBox, Combo = ComboBox, Dropdown = ComboBox, ComboBoxList = ListComboBox, LabelList = ListComboBox, NumericTextEdit = TextBox, Search = TextBox,
 
     }
 }
@@ -305,6 +308,7 @@ namespace ValleLia.Forms.Controls
 
         // the names that callers write for Double and Integer
         Length = Double, Distance = Double, PositiveDouble = Double, Number = Double, Angle = Double, DoubleValue = Double, Float = Double, Int = Integer,
+        Single = Double, WorldXY = Double, Pressure = Double, String = Text, None = Text,
     };
 
 }

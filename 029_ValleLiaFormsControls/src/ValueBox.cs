@@ -57,7 +57,7 @@ namespace ValleLia.Forms.Controls
         private int upDownMinimum;
         private int upDownMaximum;
         private string helpTopic;
-        private ToolTip toolTip;
+        private System.Windows.Forms.ToolTip toolTip;
         private string toolTipText;
         private bool showToolTipWhenOverflow;
         private bool hotBox;
@@ -160,7 +160,7 @@ namespace ValleLia.Forms.Controls
             ContextMenuStrip = null;
             textBox.ContextMenuStrip = null;
 
-            ToolTip toolTip = this.toolTip;
+            System.Windows.Forms.ToolTip toolTip = this.toolTip;
             if (toolTip != null)
             {
                 toolTip.Dispose();
@@ -1616,7 +1616,7 @@ namespace ValleLia.Forms.Controls
                     GC.KeepAlive(this);
                     return;
                 }
-                toolTip = new ToolTip();
+                toolTip = new System.Windows.Forms.ToolTip();
             }
             // Comparing with the last text keeps repeated paint calls from resetting the tooltip.
             // No ToolTip is created until the first non-empty text; after that, null or empty

@@ -35,6 +35,7 @@ namespace ValleLia.Forms
 
         // the name that callers write for Pressed
         Pushed = Pressed,
+        Flat = Normal, OverFlat = Hot, Inactive = Disabled,
 
     }
 
