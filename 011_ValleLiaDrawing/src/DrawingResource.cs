@@ -21,7 +21,8 @@ namespace ValleLia.Drawing
             Print,
             PrintPreview,
             Blink,
-            Normal = Display
+            Normal = Display,
+            None = Display
         }
 
         public enum FixColorFlags

@@ -674,7 +674,7 @@ namespace ValleLia.Drawing
 		/// 点がクリップ範囲に含まれるかどうかを判断します。
 		/// </summary>
 		/// <param name="point">評価を行う点（用紙座標）</param>
-		public virtual bool ContainsClipRange(PointF point)
+		public virtual bool ContainsClipRange(System.Drawing.PointF point)
 		{
 			return true;
 		}

@@ -369,7 +369,7 @@ namespace ValleLia.Drawing
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public virtual bool ContainsClipRange(PointF point)
+		public virtual bool ContainsClipRange(System.Drawing.PointF point)
 		{
 			bool result = Range.Contains(point);
 			GC.KeepAlive(this);
@@ -1089,8 +1089,8 @@ namespace ValleLia.Drawing
 			{
 				Point p = PointToPaper(line.S);
 				Point p2 = PointToPaper(line.E);
-				PointF p4 = default(PointF);
-				PointF p5 = default(PointF);
+				System.Drawing.PointF p4 = default(System.Drawing.PointF);
+				System.Drawing.PointF p5 = default(System.Drawing.PointF);
 				PointF p3 = p2;
 				PointF start = p;
 				if (Calc.GetClipLine(MarginRange, start, p3, ref p4, ref p5))

@@ -1218,7 +1218,7 @@ namespace ValleLia.Drawing
             // Restores only when BeginExternalDraw saved a state. If the base point projects
             // exactly onto the origin, the offset is empty even though a state was saved, and that
             // state is not restored here.
-            if (externalDrawOffset != PointF.Empty)
+            if (!externalDrawOffset.IsEmpty())
             {
                 drawingResource.Graphics.Restore(externalGraphicsState);
                 drawingResource.RestoreMarginClipBounds();

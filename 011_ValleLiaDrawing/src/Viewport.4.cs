@@ -41,14 +41,14 @@ namespace ValleLia.Drawing
 			if (!this.IsViewportBar)
 			{
 				//クリッピング多角形を設定する。
-				PointF[] polygonClip = this.PolygonClip;
+				System.Drawing.PointF[] polygonClip = this.PolygonClip;
 				if (polygonClip != null)
 				{
 					int count = polygonClip.Length;
 					// Fewer than three points cannot form an area, so the polygon clip is skipped.
 					if (count >= 3)
 					{
-						PointF[] drawingPolygonClip = new PointF[count];
+						System.Drawing.PointF[] drawingPolygonClip = new System.Drawing.PointF[count];
 						for (int i = 0; i < count; ++i)
 						{
 							// PolygonClip is stored relative to Range: (0,0) is its top-left and
@@ -57,7 +57,7 @@ namespace ValleLia.Drawing
 							double y = (double)(this.PolygonClip[i].Y) * (double)this.Range.Height;
 							float paperY = (float)(this.Range.Y + y);
 							double x = (double)(this.PolygonClip[i].X) * (double)this.Range.Width;
-							PointF paper = new PointF((float)(this.Range.X + x), paperY);
+							System.Drawing.PointF paper = new System.Drawing.PointF((float)(this.Range.X + x), paperY);
 							drawingPolygonClip[i] = exportResource.PointToDrawing(paper);
 						}
 						exporter.IntersectClip(drawingPolygonClip);
@@ -814,7 +814,7 @@ namespace ValleLia.Drawing
 				GC.KeepAlive(this);
 				return HotButtonFlags.Back;
 			}
-			PointF point3 = point;
+			System.Drawing.PointF point3 = point;
 			HotButtonFlags result2 = this.ContainsMarginTriangles(drawingPanel, point3);
 			GC.KeepAlive(this);
 			return result2;

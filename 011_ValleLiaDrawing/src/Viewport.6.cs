@@ -358,6 +358,11 @@ namespace ValleLia.Drawing
 			MarginTopRight = 20,
 			MarginBottomLeft = 21,
 			MarginBottomRight = 22,
+			// Names the view button drawing uses: the first view button, the two turns and the position text.
+			OrgView = TopView,
+			ViewMoveDown = LeftTurn,
+			ViewMoveLeft = RightTurn,
+			FlowAdvance = ViewPosition,
 		}
 		public enum ShadingPositionStateFlags
 		{

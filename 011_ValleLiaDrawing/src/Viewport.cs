@@ -318,7 +318,7 @@ namespace ValleLia.Drawing
 		/// <summary>
 		/// Clipping範囲(Base)(Logical)
 		/// </summary>
-		public PointF[] PolygonClip;
+		public System.Drawing.PointF[] PolygonClip;
 
 		/// <summary>
 		/// 縮尺
