@@ -1163,7 +1163,7 @@ namespace ValleLia.Entities.Drawing
 		/// ビューポートクリップ矩形に補正する
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool UpdateForViewportClip(Viewport viewport)
+		public bool UpdateForViewportClip(IDrawingSurface viewport)
 		{
 			#region 再計算
 

@@ -239,7 +239,7 @@ namespace ValleLia.Entities.Drawing
             {
                 // The array is cloned, so later edits to this entity's polygon do not reach the
                 // database copy.
-                viewport.PolygonClip = Array.ConvertAll(this.polygonClip, p => (ValleLia.Math.PointF)p);
+                viewport.PolygonClip = (PointF[])this.polygonClip.Clone();
             }
             else
             {

@@ -579,7 +579,7 @@ public partial class Viewport : SystemEntity, ILinkExternalEntity
 			{
 				if(polygonClip != null && polygonClip.Length != 0)
 				{
-					viewport.PolygonClip = Array.ConvertAll(polygonClip, p => (ValleLia.Math.PointF)p); 
+					viewport.PolygonClip = (PointF[])polygonClip.Clone(); 
 				}
 				else
 				{
