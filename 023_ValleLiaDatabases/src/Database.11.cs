@@ -289,7 +289,7 @@ namespace ValleLia.Databases
             }
             else
             {
-                ExternalReferenceDatabases.c external = externalReferenceDatabases.Find(externalID);
+                ExternalReferenceDatabases.Item external = externalReferenceDatabases.Find(externalID);
                 if (external != null)
                 {
                     foreach (DbEntity entity in external.Database.entities.Values)
@@ -325,7 +325,7 @@ namespace ValleLia.Databases
 
         public void UpdateExternalFloorHeightSetting(uint externalID)
         {
-            ExternalReferenceDatabases.c external = externalReferenceDatabases.Find(externalID);
+            ExternalReferenceDatabases.Item external = externalReferenceDatabases.Find(externalID);
             if (external != null)
             {
                 // Copy replaces the whole setting, so ExternalOffset must be set afterwards or it
@@ -337,7 +337,7 @@ namespace ValleLia.Databases
 
         public void UpdateExternalFloorHeightSetting()
         {
-            foreach (ExternalReferenceDatabases.c external in externalReferenceDatabases)
+            foreach (ExternalReferenceDatabases.Item external in externalReferenceDatabases)
             {
                 FloorHeightSetting id = floorHeightSetting;
                 external.Database.floorHeightSetting.Copy(id);
@@ -484,7 +484,7 @@ namespace ValleLia.Databases
             Database[] databases = new Database[externalReferenceDatabases.Count + 1];
             databases[0] = this;
             int i = 1;
-            foreach (ExternalReferenceDatabases.c external in externalReferenceDatabases)
+            foreach (ExternalReferenceDatabases.Item external in externalReferenceDatabases)
             {
                 databases[i] = external.Database;
                 i = i + 1;
@@ -689,7 +689,7 @@ namespace ValleLia.Databases
             }
 
             // 外部参照
-            foreach (ExternalReferenceDatabases.c external in externalReferenceDatabases)
+            foreach (ExternalReferenceDatabases.Item external in externalReferenceDatabases)
             {
                 DrawEntities entities = external.Database.CreateExternalDrawEntities(CreateDrawEntityMode.Create, viewport, external.SettingItem, progress, null);
                 if (entities.Count > 0)
@@ -767,7 +767,7 @@ namespace ValleLia.Databases
             // already holds for it when recycling. An empty result removes the old set so that no
             // stale entities are kept, and a final sort restores the order of the reference
             // settings.
-            foreach (ExternalReferenceDatabases.c external in externalReferenceDatabases)
+            foreach (ExternalReferenceDatabases.Item external in externalReferenceDatabases)
             {
                 DrawEntities recycleEntities = null;
                 if (recycle)

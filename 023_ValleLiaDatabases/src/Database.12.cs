@@ -212,7 +212,7 @@ namespace ValleLia.Databases{
             else
             {
                 //外部参照の作図
-                ExternalReferenceDatabases.c item = this.externalReferenceDatabases.Find(externalID);
+                ExternalReferenceDatabases.Item item = this.externalReferenceDatabases.Find(externalID);
                 // An unknown external ID changes no draw entities, but the external lists are
                 // still re-sorted.
                 if (item != null)
@@ -414,7 +414,7 @@ namespace ValleLia.Databases{
             }
 
             //外部参照先データベース
-            foreach (ExternalReferenceDatabases.c erditem in this.externalReferenceDatabases)
+            foreach (ExternalReferenceDatabases.Item erditem in this.externalReferenceDatabases)
             {
                 foreach (var entity in erditem.Database.entities.Values)
                 {

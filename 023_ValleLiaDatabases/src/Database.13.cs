@@ -325,7 +325,7 @@ namespace ValleLia.Databases
 		/// </summary>
 		private void UpdateExternalPropertyForExternal()
 		{
-			foreach (ExternalReferenceDatabases.c ec in this.externalReferenceDatabases)
+			foreach (ExternalReferenceDatabases.Item ec in this.externalReferenceDatabases)
 			{
 				// Rebroファイルのドキュメントのみ処理する
 				if (ec.SettingItem.IsRebroFile == true)
@@ -617,7 +617,7 @@ namespace ValleLia.Databases
 							buffer1.Add(entity);
 						}
 					}
-					foreach (BackupDbEntities.Item item in backupEntities.BackupEntities.Values)
+					foreach (DbEntity item in backupEntities.BackupEntities.Values)
 					{
 						// バックアップされた要素の関連付け
 						DbEntity entity = item.backup;
@@ -698,13 +698,13 @@ namespace ValleLia.Databases
 			DbEntities oplist = new DbEntities();
 			// Only backed-up items get AfterNotifyLinkedEntity and their flag reset here. Added
 			// and removed entities are not reset in this loop.
-			foreach (BackupDbEntities.Item item in backupEntities.BackupEntities.Values)
+			foreach (DbEntity item in backupEntities.BackupEntities.Values)
 			{
 				oplist.Add(item);
 			}
 
 			// 展開フラグをリセットしている
-			foreach (BackupDbEntities.Item item in oplist.Values)
+			foreach (DbEntity item in oplist.Values)
 			{
 				DbEntity entity = item.backup;
 				entity.AfterNotifyLinkedEntity();
@@ -818,7 +818,7 @@ namespace ValleLia.Databases
 			}
 			else
 			{
-				ExternalReferenceDatabases.c ec = this.externalReferenceDatabases.Find(externalID);
+				ExternalReferenceDatabases.Item ec = this.externalReferenceDatabases.Find(externalID);
 				if (ec != null)
 				{
 					IncludeModuleEntity(ec.Database, ids);
@@ -879,7 +879,7 @@ namespace ValleLia.Databases
 				}
 				else
                 {
-					foreach (ExternalReferenceDatabases.c ec in this.externalReferenceDatabases)
+					foreach (ExternalReferenceDatabases.Item ec in this.externalReferenceDatabases)
 					{
 						var db = ec.Database;
 						if (db.externalID == externalID)
@@ -988,7 +988,7 @@ namespace ValleLia.Databases
 				}
 				else
 				{
-					foreach (ExternalReferenceDatabases.c ec in this.externalReferenceDatabases)
+					foreach (ExternalReferenceDatabases.Item ec in this.externalReferenceDatabases)
 					{
 						var db = ec.Database;
 						if (db.externalID == externalID)

@@ -953,7 +953,7 @@ namespace ValleLia.Databases
                     // touches the cache.
                     primitives.Add(drillInfo.Primitive.Clone());
                 }
-                foreach (ExternalReferenceDatabases.c dataItem in externalReferenceDatabases)
+                foreach (ExternalReferenceDatabases.Item dataItem in externalReferenceDatabases)
                 {
                     // For each referenced drawing the box is shifted by the negated base point
                     // into that drawing's coordinates, and the clones found there are shifted

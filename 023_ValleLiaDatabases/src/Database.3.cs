@@ -180,7 +180,7 @@ namespace ValleLia.Databases
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool IsReferenceViewportLayerDisplay(uint externalID, uint layerID)
 		{
-			ExternalReferenceDatabases.ExternalReferenceDatabase externalReferenceDatabase = externalReferenceDatabases.Find(externalID);
+			ExternalReferenceDatabases.Item externalReferenceDatabase = externalReferenceDatabases.Find(externalID);
 			if (externalReferenceDatabase != null)
 			{
 				ExternalReferenceSetting.Item settingItem = externalReferenceDatabase.SettingItem;
@@ -210,7 +210,7 @@ namespace ValleLia.Databases
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool IsReferenceViewportLayerSearch(uint externalID, uint layerID)
 		{
-			ExternalReferenceDatabases.ExternalReferenceDatabase externalReferenceDatabase = externalReferenceDatabases.Find(externalID);
+			ExternalReferenceDatabases.Item externalReferenceDatabase = externalReferenceDatabases.Find(externalID);
 			if (externalReferenceDatabase != null)
 			{
 				ExternalReferenceSetting.Item settingItem = externalReferenceDatabase.SettingItem;
@@ -843,7 +843,7 @@ namespace ValleLia.Databases
 		public void GetExternalPrintDesign(uint externalID, uint layerID, IDrawingSurface drawingSurface, PrintDesignEx pd)
 		{
 			pd.Clear();
-			ExternalReferenceDatabases.ExternalReferenceDatabase externalReferenceDatabase = externalReferenceDatabases.Find(externalID);
+			ExternalReferenceDatabases.Item externalReferenceDatabase = externalReferenceDatabases.Find(externalID);
 			if (externalReferenceDatabase != null)
 			{
 				ExternalReferenceSetting.Item settingItem = externalReferenceDatabase.SettingItem;
@@ -917,7 +917,7 @@ namespace ValleLia.Databases
 			{
 				drawLayer.SetLayer(layer, true);
 			}
-			ExternalReferenceDatabases.ExternalReferenceDatabase externalReferenceDatabase = externalReferenceDatabases.Find(externalID);
+			ExternalReferenceDatabases.Item externalReferenceDatabase = externalReferenceDatabases.Find(externalID);
 			if (externalReferenceDatabase != null)
 			{
 				ExternalReferenceSetting.Item settingItem = externalReferenceDatabase.SettingItem;

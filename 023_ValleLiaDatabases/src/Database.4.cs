@@ -242,7 +242,7 @@ namespace ValleLia.Databases
                 // used by the parallel builder. Counting every entity would make the bar's total
                 // disagree with its steps.
                 foreach (var entity in entities.Values) if ((entity.id & 0xFFu) == 1u) count++;
-                foreach (ExternalReferenceDatabases.c reference in externalReferenceDatabases)
+                foreach (ExternalReferenceDatabases.Item reference in externalReferenceDatabases)
                 {
                     foreach (var entity in reference.Database.entities.Values) if ((entity.id & 0xFFu) == 1u) count++;
                 }
@@ -346,7 +346,7 @@ namespace ValleLia.Databases
             // The sequential progress total counts every entity, local and external, once per
             // viewport. For example, 500 entities with 3 viewports give 1500 steps.
             int count = entities.Count;
-            foreach (ExternalReferenceDatabases.c item in externalReferenceDatabases) count += item.Database.entities.Count;
+            foreach (ExternalReferenceDatabases.Item item in externalReferenceDatabases) count += item.Database.entities.Count;
             count *= layout.ViewportList.Count;
 
             Application.ProgressBar.Start(false, "描画データの作成", 0, count, 1, Database.EntityPartitionSize);
@@ -426,7 +426,7 @@ namespace ValleLia.Databases
 
             int count = 0;
             foreach (var entity in entities.Values) if ((entity.id & 0xFFu) == 1u) count++;
-            foreach (ExternalReferenceDatabases.c reference in externalReferenceDatabases)
+            foreach (ExternalReferenceDatabases.Item reference in externalReferenceDatabases)
             {
                 foreach (var entity in reference.Database.entities.Values) if ((entity.id & 0xFFu) == 1u) count++;
             }
@@ -622,7 +622,7 @@ namespace ValleLia.Databases
                 }
             }
 
-            foreach (ExternalReferenceDatabases.c reference in externalReferenceDatabases)
+            foreach (ExternalReferenceDatabases.Item reference in externalReferenceDatabases)
             {
                 foreach (var entity in reference.Database.entities.Values)
                 {
@@ -690,7 +690,7 @@ namespace ValleLia.Databases
                     }
                 }
 
-                foreach (ExternalReferenceDatabases.c reference in externalReferenceDatabases)
+                foreach (ExternalReferenceDatabases.Item reference in externalReferenceDatabases)
                 {
                     uint externalID = reference.Database.externalID;
                     if (viewport.UpdateDrawEntityIDsForAutoHiddenLine.ContainsKey(externalID))

@@ -41,13 +41,13 @@ namespace ValleLia.Databases
             // 3 * (50 + 100) + 100 = 550.
             int c = entities.Count;
             int cc = 0;
-            ExternalReferenceDatabases.RefDb refDatabase;
+            ExternalReferenceDatabases.Item refDatabase;
             IEnumerator i = externalReferenceDatabases.GetEnumerator();
             try
             {
                 while (i.MoveNext())
                 {
-                    refDatabase = (ExternalReferenceDatabases.RefDb)i.Current;
+                    refDatabase = (ExternalReferenceDatabases.Item)i.Current;
                     cc += refDatabase.Database.entities.Count;
                 }
             }
@@ -106,7 +106,7 @@ namespace ValleLia.Databases
                         {
                             while (j.MoveNext())
                             {
-                                refDatabase = (ExternalReferenceDatabases.RefDb)j.Current;
+                                refDatabase = (ExternalReferenceDatabases.Item)j.Current;
                                 uint id = refDatabase.Database.externalID;
                                 DrawEntities externalCollection = vp.GetExternalDrawEntities(id);
                                 // The existing external collection is passed in so it can be
@@ -228,7 +228,7 @@ namespace ValleLia.Databases
             {
                 while (j.MoveNext())
                 {
-                    ExternalReferenceDatabases.RefDb refDatabase = (ExternalReferenceDatabases.RefDb)j.Current;
+                    ExternalReferenceDatabases.Item refDatabase = (ExternalReferenceDatabases.Item)j.Current;
                     foreach (DbEntity entity in refDatabase.Database.entities.Values)
                     {
                         if ((entity.id & 0xFFu) == 1)
@@ -513,14 +513,14 @@ namespace ValleLia.Databases
                 return;
 
             int c = entities.Count;
-            ExternalReferenceDatabases.RefDb refDatabase;
+            ExternalReferenceDatabases.Item refDatabase;
             int cc = 0;
             IEnumerator i = externalReferenceDatabases.GetEnumerator();
             try
             {
                 while (i.MoveNext())
                 {
-                    refDatabase = (ExternalReferenceDatabases.RefDb)i.Current;
+                    refDatabase = (ExternalReferenceDatabases.Item)i.Current;
                     cc += refDatabase.Database.entities.Count;
                 }
             }
@@ -566,7 +566,7 @@ namespace ValleLia.Databases
                     {
                         while (j.MoveNext())
                         {
-                            refDatabase = (ExternalReferenceDatabases.RefDb)j.Current;
+                            refDatabase = (ExternalReferenceDatabases.Item)j.Current;
                             uint id = refDatabase.Database.externalID;
 
                             DrawEntities externalCollection = vp.GetExternalDrawEntities(id);
@@ -685,7 +685,7 @@ namespace ValleLia.Databases
             {
                 while (i.MoveNext())
                 {
-                    var data = (ExternalReferenceDatabases.RefDb)i.Current;
+                    var data = (ExternalReferenceDatabases.Item)i.Current;
                     uint id = data.Database.externalID;
                     // The indexer returns null for an unknown external id, and an empty set is
                     // then registered, so later lookups for that reference find a collection.
@@ -804,7 +804,7 @@ namespace ValleLia.Databases
             {
                 while (i.MoveNext())
                 {
-                    var data = (ExternalReferenceDatabases.RefDb)i.Current;
+                    var data = (ExternalReferenceDatabases.Item)i.Current;
                     uint id = data.Database.externalID;
                     drawLayers = viewport.ExternalDrawLayers[id];
                     if (drawLayers == null)

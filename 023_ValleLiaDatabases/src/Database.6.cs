@@ -37,7 +37,7 @@ namespace ValleLia.Databases
                 mask2 = this.externalLayerMask.GetMask(externalID);
                 mask = layout.ExternalLayerMask.GetMask(externalID);
                 drawLayers2 = layout.ExternalDrawLayers[externalID];
-                ExternalReferenceDatabases.c c = this.externalReferenceDatabases.Find(externalID);
+                ExternalReferenceDatabases.Item c = this.externalReferenceDatabases.Find(externalID);
                 if (c != null)
                 {
                     ExternalReferenceSetting.Item settingItem = c.SettingItem;
@@ -127,7 +127,7 @@ namespace ValleLia.Databases
                 mask2 = this.externalLayerMask.GetMask(externalID);
                 mask = layout.ExternalLayerMask.GetMask(externalID);
                 drawLayers2 = layout.ExternalDrawLayers[externalID];
-                ExternalReferenceDatabases.c c = this.externalReferenceDatabases.Find(externalID);
+                ExternalReferenceDatabases.Item c = this.externalReferenceDatabases.Find(externalID);
                 if (c != null)
                 {
                     ExternalReferenceSetting.Item settingItem = c.SettingItem;
@@ -199,7 +199,7 @@ namespace ValleLia.Databases
                 mask2 = this.externalLayerMask.GetMask(externalID);
                 mask = layout.ExternalLayerMask.GetMask(externalID);
                 drawLayers2 = layout.ExternalDrawLayers[externalID];
-                ExternalReferenceDatabases.c c = this.externalReferenceDatabases.Find(externalID);
+                ExternalReferenceDatabases.Item c = this.externalReferenceDatabases.Find(externalID);
                 if (c != null)
                 {
                     ExternalReferenceSetting.Item settingItem = c.SettingItem;
@@ -280,7 +280,7 @@ namespace ValleLia.Databases
                 mask2 = this.externalLayerMask.GetMask(externalID);
                 mask = layout.ExternalLayerMask.GetMask(externalID);
                 drawLayers2 = layout.ExternalDrawLayers[externalID];
-                ExternalReferenceDatabases.c c = this.externalReferenceDatabases.Find(externalID);
+                ExternalReferenceDatabases.Item c = this.externalReferenceDatabases.Find(externalID);
                 if (c != null)
                 {
                     ExternalReferenceSetting.Item settingItem = c.SettingItem;
@@ -576,7 +576,7 @@ namespace ValleLia.Databases
                         // reference is therefore drawn later and lies on top.
                         for (int num3 = this.externalReferenceDatabases.Count - 1; num3 >= 0; num3--)
                         {
-                            ExternalReferenceDatabases.c c = this.externalReferenceDatabases[num3];
+                            ExternalReferenceDatabases.Item c = this.externalReferenceDatabases[num3];
                             viewport.SetDrawFlowDirection(drawingResource.DrawFlowDirection);
                             DrawEntities drawEntities2 = c.Database.CreateExternalDrawEntities(CreateDrawEntityMode.Matrix, viewport, c.SettingItem, false, null);
                             if (drawEntities2.Count > 0)

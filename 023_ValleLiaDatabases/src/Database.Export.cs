@@ -108,7 +108,7 @@ namespace ValleLia.Databases
 					// first.
 					for (int exdIndex = externalReferenceDatabases.Count - 1; exdIndex >= 0; exdIndex--)
 					{
-						ExternalReferenceDatabases.c exd = externalReferenceDatabases[exdIndex];
+						ExternalReferenceDatabases.Item exd = externalReferenceDatabases[exdIndex];
 
 						var EDID = exd.Database.externalID;
 						var VPID = viewport.ID;
@@ -352,7 +352,7 @@ namespace ValleLia.Databases
 
 					for (int exdIndex = this.externalReferenceDatabases.Count - 1; exdIndex >= 0; exdIndex--)
 					{
-						ExternalReferenceDatabases.c	exd		= this.externalReferenceDatabases[exdIndex];
+						ExternalReferenceDatabases.Item	exd		= this.externalReferenceDatabases[exdIndex];
 
 						if (progress)
 						{

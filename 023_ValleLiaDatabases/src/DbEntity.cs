@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Drawing;
-using ValleLia.Drawing.DrawingResource;
+using static ValleLia.Drawing.DrawingResource;
 using static ValleLia.Drawing.ViewportClip;
 using CutTypes = ValleLia.Drawing.ViewportClip.CutTypes;
 using ValleLia.Primitives;
