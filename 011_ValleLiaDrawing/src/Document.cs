@@ -132,8 +132,8 @@ namespace ValleLia.Drawing
         /// <summary>
         /// 외부 부품 정보
         /// </summary>
-        [System.Runtime.CompilerServices.IndexerName("ExternalLayers")]
-        public abstract Layers this[uint externalID] { get; }
+        // The indexer named ExternalLayers, as a get_ method: ValleLia.Tools.Document already has the uint indexer (ArchiBaseLineList).
+        public abstract Layers get_ExternalLayers(uint externalID);
 
         /// <summary>
         /// 레이어 불투명도

@@ -678,7 +678,7 @@ namespace ValleLia.Drawing
 			GC.KeepAlive(this);
 			return result;
 		}
-		public PointF[] GetViewButtonTriangle(int index)
+		public System.Drawing.PointF[] GetViewButtonTriangle(int index)
 		{
 			PointF[] triPaperPoints = new PointF[3];
 			Point[] triPoints = new Point[3];
@@ -747,7 +747,7 @@ namespace ValleLia.Drawing
 			float py = triPaperPoints[0].Y = -triPaperPoints[0].Y;
 			float py2 = triPaperPoints[1].Y = -triPaperPoints[1].Y;
 			float py3 = triPaperPoints[2].Y = -triPaperPoints[2].Y;
-			return triPaperPoints;
+			return Array.ConvertAll(triPaperPoints, p => (System.Drawing.PointF)p);
 		}
 		/// <summary>
 		/// マウスがあるボタンを取得する。
