@@ -601,7 +601,7 @@ namespace ValleLia.Entities.Architecture
 				if (ValleLia.Application.Colors.IsEnableIndex((int)num))
 				{
 					int num2 = (int)this.penColor;
-					this.cgColor = (uint)ValleLia.Application.Colors.get_Item(num2).Color.ToArgb();
+					this.cgColor = (uint)ValleLia.Application.Colors[num2].Color.ToArgb();
 				}
 				else
 				{

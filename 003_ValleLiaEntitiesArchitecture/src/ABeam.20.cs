@@ -148,44 +148,44 @@ namespace ValleLia.Entities.Architecture
 		}
 
 		/// <summary>
-		/// Adds the fire-resistant cover of one clipped piece of an H beam as a mesh: at each end
-		/// of the piece a ring of the steel section (breadth along YVector, depth along Normal
-		/// around the beam centre line) and a ring of the cover (the sides and the underside
-		/// pushed out by the cover thickness), joined end to end by the cover's side faces.
+		/// Adds the fire-resistant cover of one clipped piece of an H beam as a mesh, from the
+		/// section points GetHTypePoints gives: along the beam the right end, the right haunch's
+		/// straight and haunch points, the left haunch and straight points and the left end, each
+		/// a 12-point covered outline followed by the 12-point steel outline. The ends join steel
+		/// to cover; the cover's long faces join each covered outline to the next. A Rectangle
+		/// cover takes only the four outer corners of each outline.
 		/// </summary>
 		protected void GetResistCoverPrimitive(PrimitiveList prims, IDrawingSurface drawingSurface, ViewportClipBox.ClipLineResult clipLineResult, bool isHideEntity)
 		{
 			if (!this.IsResistCover || this.Type != BeamType.HType)
 				return;
 
-			// The clip line follows the underside; the centre line lies half the depth above it,
-			// as GetPrimitives_HType takes it.
-			Line line = clipLineResult.Line;
-			Point up = this.Normal;
-			Point side = this.YVector;
-			Point s = line.S + up * (this.BackOfBeam * 0.5);
-			Point e = line.E + up * (this.BackOfBeam * 0.5);
-			double b = this.BreadthOfBeam * 0.5;
-			double h = this.BackOfBeam * 0.5;
-			double t = this.ResistCoverThickness;
+			PointArray points;
+			bool containsLeftHaunch = false, containsRightHaunch = false;
+			unsafe
+			{
+				points = this.GetHTypePoints(clipLineResult, &containsLeftHaunch, &containsRightHaunch);
+			}
+			// Start of each 24-point section (covered then bare) in the order along the beam.
+			int[] sections = { 0, 48, 72, 120, 96, 24 };
+			// Corners of the outline kept by a Rectangle cover: top, top of lower, bottom of
+			// lower, bottom.
+			int[] corners = this.ResistCoverShape == ResistCoverSetting.Shape.HShape
+				? new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 }
+				: new int[] { 0, 5, 6, 11 };
+			short ring = (short)(corners.Length + 1);
 
 			PointArray meshEdges = new PointArray();
-			foreach (Point c in new Point[] { s, e })
+			foreach (int section in sections)
 			{
-				PointArray steel = new PointArray();
-				steel.Add(c + side * b + up * h);
-				steel.Add(c - side * b + up * h);
-				steel.Add(c - side * b - up * h);
-				steel.Add(c + side * b - up * h);
-				steel.Add(c + side * b + up * h);
-				PointArray cover = new PointArray();
-				cover.Add(c + side * (b + t) + up * h);
-				cover.Add(c - side * (b + t) + up * h);
-				cover.Add(c - side * (b + t) - up * (h + t));
-				cover.Add(c + side * (b + t) - up * (h + t));
-				cover.Add(c + side * (b + t) + up * h);
-				meshEdges.Add(steel);
-				meshEdges.Add(cover);
+				// Covered outline, then steel outline, each closed by repeating its first point.
+				for (int block = 0; block < 2; block++)
+				{
+					int first = section + block * 12;
+					foreach (int c in corners)
+						meshEdges.Add(points[first + c]);
+					meshEdges.Add(points[first + corners[0]]);
+				}
 			}
 
 			ValleLia.Primitives.Mesh mesh = new ValleLia.Primitives.Mesh();
@@ -202,12 +202,19 @@ namespace ValleLia.Entities.Architecture
 			ValleLia.Math.Mesh shape = new ValleLia.Math.Mesh();
 			mesh.Shape = shape;
 			shape.AddVertex(meshEdges);
-			// Rings of 5 points: steel at the start 0-4, cover at the start 5-9, steel at the end
-			// 10-14, cover at the end 15-19. The end faces join steel to cover; the long faces
-			// join the two cover rings with hidden edges.
-			shape.AddStripFace(0, 5, 5, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible);
-			shape.AddStripFace(15, 10, 5, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible);
-			shape.AddStripFace(5, 15, 5, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Visible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible, ValleLia.Math.Mesh.FaceEdgeFlags.Invisible);
+
+			ValleLia.Math.Mesh.FaceEdgeFlags visible = ValleLia.Math.Mesh.FaceEdgeFlags.Visible;
+			ValleLia.Math.Mesh.FaceEdgeFlags invisible = ValleLia.Math.Mesh.FaceEdgeFlags.Invisible;
+			short last = (short)((sections.Length - 1) * ring * 2);
+			// Right end: steel outline to covered outline; left end wound the other way so it
+			// faces outward.
+			shape.AddStripFace(ring, 0, ring, visible, invisible, visible, visible, visible);
+			shape.AddStripFace(last, (short)(last + ring), ring, invisible, visible, visible, visible, visible);
+			for (int i = 0; i < sections.Length - 1; i++)
+			{
+				short cover = (short)(i * ring * 2);
+				shape.AddStripFace(cover, (short)(cover + ring * 2), ring, invisible, invisible, invisible, invisible, invisible);
+			}
 			prims.Add(mesh);
 			GC.KeepAlive(this);
 		}

@@ -9,7 +9,6 @@ namespace ValleLia.Entities.Architecture
 	/// <summary>
 	/// 「梁」単体のクラス
 	/// </summary>
-	[Serializable()]
 	public partial class ABeam : ArchitectureEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList, IMeasure, IModifyOnAxis, IModifyAngle, IModifyTilt, IRoute, IRouteInfomation, IFrameRoute, IFrameArcRoute, IBaseFloorName, IBeamPenetrationAreaTarget, IBeamNumber, IBeamUnderDistance, IFireCompartmentArchitecture
 	{
 		/// <summary>

@@ -7,7 +7,6 @@ using System;
 
 namespace ValleLia.Entities.Architecture {
   /// <summary>梁を表すクラス</summary>
-  [Serializable]
   public partial class ABeam : ArchitectureEntity,
     IMove,
     IRotate,

@@ -2213,7 +2213,7 @@ namespace ValleLia.Entities.Architecture
 				if (ValleLia.Application.Colors.IsEnableIndex(index))
 				{
 					index = this.penColor;
-					this.cgColor = (uint)ValleLia.Application.Colors.get_Item(index).Color.ToArgb();
+					this.cgColor = (uint)ValleLia.Application.Colors[index].Color.ToArgb();
 				}
 				else
 				{

@@ -1838,7 +1838,7 @@ namespace ValleLia.Entities.Architecture
             {
                 if (Application.Colors.IsEnableIndex((int)this.penColor))
                 {
-                    this.cgColor = (uint)Application.Colors.get_Item(this.penColor).Color.ToArgb();
+                    this.cgColor = (uint)Application.Colors[this.penColor].Color.ToArgb();
                 }
                 else
                 {

@@ -168,7 +168,7 @@ namespace ValleLia.Entities.Architecture
 				// The edges come from the first primitive only. Each H-steel point below is tied
 				// to fixed positions in its Edges list, so a change to how SteelOfHType orders its
 				// edges silently moves every one of these spots.
-				var primitives = GetPrimitives();
+				var primitives = GetPrimitives(null);
 				if (primitives.Count > 0)
 				{
 
@@ -302,7 +302,7 @@ namespace ValleLia.Entities.Architecture
 
 				// For box steel, the first primitive's edges are read the same way. Points 4 to 7
 				// form the lower thickness loop and points 12 to 15 form the upper one.
-				var primitives = GetPrimitives();
+				var primitives = GetPrimitives(null);
 				if (primitives.Count > 0)
 				{
 					var edge = (primitives[0] as SteelOfOType).Edges;

@@ -607,7 +607,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				if (Colors.IsEnableIndex(penColor))
 				{
-					cgColor = (uint)Colors.get_Item(penColor).Color.ToArgb();
+					cgColor = (uint)Colors[penColor].Color.ToArgb();
 				}
 				else
 				{

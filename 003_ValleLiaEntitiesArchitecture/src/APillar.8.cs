@@ -19,7 +19,6 @@ namespace ValleLia.Entities.Architecture
     /// <summary>
     /// 柱図形を提供するクラスです。
     /// </summary>
-    [Serializable]
 #pragma warning disable CS0618, CA1724
     public partial class APillar : ArchitectureEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList, IMeasure, IModifyOnAxis, IModifyRadiusOfCircle, IModifyOnPlane, IModifyAngle, IRouteInfomation, IBaseFloorName, IBeamPenetrationAreaTarget
 #pragma warning restore CS0618, CA1724

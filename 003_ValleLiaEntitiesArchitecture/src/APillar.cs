@@ -17,25 +17,6 @@ namespace ValleLia.Entities.Architecture
     [Serializable]
     public partial class APillar : ArchitectureEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList, IMeasure, IModifyOnAxis, IModifyRadiusOfCircle, IModifyOnPlane, IModifyAngle, IRouteInfomation, IBaseFloorName, IBeamPenetrationAreaTarget
     {
-        /// <summary>
-        /// 謚倶ｻ倥＞迥ｶ迥ｶ諷具ｼ・-謗ｲ陦ｨ遉ｺ, 1-謷ｷ陦ｨ遉ｺ)
-        /// </summary>
-        public enum PillarType
-        {
-            /// <summary>
-            /// 謗ｲ陦ｨ遉ｺ
-            /// </summary>
-            SType = 0,
-            /// <summary>
-            /// 謷ｷ陦ｨ遉ｺ
-            /// </summary>
-            HType = 1,
-            /// <summary>
-            /// 邱俶ｻ倥＞陦ｨ遉ｺ
-            /// </summary>
-            OType = 2
-        }
-
         public APillar()
         {
         }

@@ -860,7 +860,7 @@ namespace ValleLia.Entities.Architecture
 
             if (Type == RoofType.Normal)
             {
-                Rectangle range = polyface.GetRange();
+                Rectangle range = this.polyface.GetRange();
                 proj = System.Math.Sin(Angle.ToRadian(radian)) * (range.Width * 0.5);
             }
             bool reverse = false;

@@ -185,6 +185,8 @@ namespace ValleLia.Entities.Architecture
 			: int {
 			Normal = 0,
 			ArcType = 1,
+			// The straight wall as AWall.9's offset checks name it.
+			StandardType = Normal,
 		}
 	}
 }

@@ -125,7 +125,7 @@ namespace ValleLia.Entities.Architecture
 									// Opening can return several pieces, for example the parts of
 									// the band on either side of a fixture, and each becomes its
 									// own PaintArea.
-									var polyface2 = polyface.Opening(paintAreaList);
+									var polyface2 = polyface.Opening(paintAreaList, null);
 									foreach (ValleLia.Math.Polyface polyface1 in polyface2)
 									{
 										PaintArea paintArea = new PaintArea();

@@ -337,7 +337,7 @@ namespace ValleLia.Entities.Architecture
 				//   ここで、cgColor は値は書き換えられていないが、色コードを登録してよいので、
 				//    そのままCG色として読み込む
 				if (Colors.IsEnableIndex(this.penColor))
-					this.cgColor = (UInt32)Colors.get_Item(this.penColor).Color.ToArgb();
+					this.cgColor = (UInt32)Colors[this.penColor].Color.ToArgb();
 				else
 					this.cgColor = 0;
 			}

@@ -726,18 +726,5 @@ namespace ValleLia.Entities.Architecture
         }
 
         #endregion
-
-        #region WallType
-
-        /// <summary>
-        /// 壁の形式
-        /// </summary>
-        public enum WallType
-        {
-            StandardType,                       //標準壁
-            OffsetType,                         //オフセット壁
-            ArcType                             //曲線壁
-        }
-        #endregion
     }
 }

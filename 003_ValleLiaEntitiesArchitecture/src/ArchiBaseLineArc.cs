@@ -4190,8 +4190,8 @@ namespace ValleLia.Entities.Architecture
 						}
 						//バルーンスタート地点　角度変更
 						{
-							Point p = get_StartBalloonCenterPoint(drawingSurface);
-							topBalloonOffsetTracker = CreateArchiBaseLineModifyAngleTracker(drawingSurface, "StartBalloonCenterPoint", p, arc.Center, arc.Normal, arc.Vector, sPow);
+							Point p2 = get_StartBalloonCenterPoint(drawingSurface);
+							topBalloonOffsetTracker = CreateArchiBaseLineModifyAngleTracker(drawingSurface, "StartBalloonCenterPoint", p2, arc.Center, arc.Normal, arc.Vector, sPow);
 							if (topBalloonOffsetTracker != null)
 							{
 								topBalloonOffsetTracker.Mode = TrackerMode.Angle;
@@ -4201,8 +4201,8 @@ namespace ValleLia.Entities.Architecture
 
 						//バルーンスタート地点　オフセット変更
 						{
-							Point p = get_StartBalloonCenterPoint(drawingSurface);
-							startBalloonAngleTracker = CreateArchiBaseLineModifyOffsetTracker(drawingSurface, "StartBalloonCenterPoint", p, arc.Center, arc.Normal, arc.Vector, sPow);
+							Point p2 = get_StartBalloonCenterPoint(drawingSurface);
+							startBalloonAngleTracker = CreateArchiBaseLineModifyOffsetTracker(drawingSurface, "StartBalloonCenterPoint", p2, arc.Center, arc.Normal, arc.Vector, sPow);
 							if (startBalloonAngleTracker != null)
 							{
 								startBalloonAngleTracker.Mode = TrackerMode.FixAngle;

@@ -9,6 +9,7 @@ using System.Collections.Specialized;
 using ValleLia.Shading;
 using System.Drawing;
 using System.Windows.Forms;
+using static ValleLia.Math.View;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using Line = ValleLia.Math.Line;

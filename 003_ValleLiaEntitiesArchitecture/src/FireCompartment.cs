@@ -1910,6 +1910,25 @@ namespace ValleLia.Entities.Architecture
         }
 
         /// <summary>
+        /// Registers this compartment in the database's fire compartment records, or refreshes the
+        /// record already there: its kind (the numbering of both FireRetardingType enums is the
+        /// same) and its bounding box.
+        /// </summary>
+        private void ReNewFireCompartmentData()
+        {
+            FireCompartments records = this.Database.FireCompartments;
+            ValleLia.Drawing.FireCompartment record = records[this.ExternalID, this.ID];
+            if (record == null)
+            {
+                record = new ValleLia.Drawing.FireCompartment();
+                record.EntityKey = this.EntityKey;
+                records.Add(record);
+            }
+            record.RetardingType = (ValleLia.Drawing.FireCompartment.FireRetardingType)this.Type;
+            this.ReNewFireCompartmentBoundingBox();
+        }
+
+        /// <summary>
         /// FireCompartmentのBoundingBoxを再設定
         /// </summary>
         ///<since>7.0.0.0</since>
@@ -2410,7 +2429,7 @@ namespace ValleLia.Entities.Architecture
                 if (Application.Colors.IsEnableIndex(color))
                 {
                     int colorIndex = this.penColor;
-                    this.cgColor = (uint)Application.Colors.get_Item(colorIndex).Color.ToArgb();
+                    this.cgColor = (uint)Application.Colors[colorIndex].Color.ToArgb();
                 }
                 else
                 {

@@ -2768,7 +2768,7 @@ namespace ValleLia.Entities.Architecture
             {
                 int val = this.penColor;
                 if (Application.Colors.IsEnableIndex(val))
-                    this.cgColor = (uint)Application.Colors.get_Item(this.penColor).Color.ToArgb();
+                    this.cgColor = (uint)Application.Colors[this.penColor].Color.ToArgb();
                 else
                     this.cgColor = 0;
             }

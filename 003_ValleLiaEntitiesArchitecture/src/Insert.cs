@@ -2544,7 +2544,7 @@ namespace ValleLia.Entities.Architecture
                 string insertName = linkageName.Substring(wnum + 1, wnum1 - wnum - 1);
 
                 // 支持連動
-                ISupport support = senderEntity as ValleLia.Entities.Architecture.ISupport;
+                ISupport support = senderEntity as ValleLia.Entities.ISupport;
                 if (support != null)
                 {
                     foreach (SupportInsertItem supportInsertItem in support.GetSupportInsertItems())
@@ -2611,7 +2611,7 @@ namespace ValleLia.Entities.Architecture
                 if (entity != null)
                 {
                     // インサートの取得
-                    ISupport support = entity as ValleLia.Entities.Architecture.ISupport;
+                    ISupport support = entity as ValleLia.Entities.ISupport;
                     if (support != null)
                     {
                         foreach (SupportInsertItem supportInsertItem in support.GetSupportInsertItems())

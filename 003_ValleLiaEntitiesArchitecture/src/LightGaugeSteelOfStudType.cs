@@ -1457,7 +1457,7 @@ namespace ValleLia.Entities.Architecture
             data.AssortGroup = this.GetAggregateGroupName("LightGaugeSteel",
                                                      "LightGaugeSteel_Wall.StudType");
 
-            Drawing.Layer layer = this.FindLayer(this.LayerID);
+            ValleLia.Drawing.Layer layer = this.FindLayer(this.LayerID);
             string layerName = "";
             if (layer != null)
             {

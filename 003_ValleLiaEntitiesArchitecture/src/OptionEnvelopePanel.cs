@@ -6,6 +6,7 @@ using System.Data;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using CheckBox = System.Windows.Forms.CheckBox;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Entities.Architecture
 {

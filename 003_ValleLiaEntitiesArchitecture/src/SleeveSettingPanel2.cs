@@ -7,6 +7,7 @@ using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using Label = System.Windows.Forms.Label;
 using CheckBox = System.Windows.Forms.CheckBox;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Entities.Architecture
 {
