@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using Point = System.Drawing.Point;
 using PointF = System.Drawing.PointF;
 using Rectangle = System.Drawing.Rectangle;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Drawing
 {

@@ -117,6 +117,11 @@ namespace ValleLia.Drawing
 
 		public class LayerItem : Item
 		{
+			public LayerItem(LayersPanelDatabase database)
+				: base(database)
+			{
+			}
+
 			public int PenColor;
 			public int EntityCount;
 
@@ -199,6 +204,15 @@ namespace ValleLia.Drawing
 		public class FolderItem : Item
 		{
 			private Items items;
+
+			/// <summary>
+			/// A folder starts with no items.
+			/// </summary>
+			public FolderItem(LayersPanelDatabase database)
+				: base(database)
+			{
+				items = new Items();
+			}
 			public bool Expand;
 
 			public Items Items

@@ -1,9 +1,9 @@
-using PointF = ValleLia.Math.PointF;
 namespace ValleLia.Drawing
 {
 	using ValleLia.Math;
 	using System;
 	using System.Drawing;
+	using PointF = System.Drawing.PointF;
 
 	/// <summary>
 	/// Draws a text label on a paper-coloured box, at a fixed point or at a model point seen

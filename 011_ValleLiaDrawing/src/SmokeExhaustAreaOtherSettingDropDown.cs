@@ -1,4 +1,3 @@
-using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Drawing
 {
   using global::System;
@@ -10,6 +9,7 @@ namespace ValleLia.Drawing
 
   using ValleLia.Forms;
   using ValleLia.Math;
+  using Rectangle = System.Drawing.Rectangle;
   
   /// <summary>
   /// Drop-down window holding one fit checkbox; it closes on Enter or Escape and raises

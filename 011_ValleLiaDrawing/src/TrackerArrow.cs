@@ -1,5 +1,3 @@
-using PointF = ValleLia.Math.PointF;
-using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Drawing
 {
 	using System;
@@ -8,6 +6,8 @@ namespace ValleLia.Drawing
 	using System.Drawing.Imaging;
 
 	using ValleLia.Math;
+	using PointF = System.Drawing.PointF;
+	using Rectangle = System.Drawing.Rectangle;
 
 	/// <summary>
 	/// Overlay that draws a set of direction arrows over the whole panel and reports the index of
@@ -222,7 +222,7 @@ namespace ValleLia.Drawing
 					point7.Y += num8;
 				}
 
-				PointF point5 = point3;
+				PointF point5 = (PointF)point3;
 				PointF point6 = drawingPanel.PointToWindowF(point5);
 				// DrawImage maps the image's top-left, top-right and bottom-left corners to these
 				// three points, which applies the rotation or mirroring.
@@ -369,7 +369,7 @@ namespace ValleLia.Drawing
 				var vector = point[i];
 				int num = samePointsBeforeCount[i];
 				int num3 = samePointsCount[i];
-				PointF location = point3;
+				PointF location = (PointF)point3;
 				PointF windowPoint = drawingPanel.PointToWindowF(location);
 				// The hit box is a 2*size square pushed size along the vector; window Y grows
 				// downward, hence the minus on vector.Y.

@@ -44,9 +44,9 @@ namespace ValleLia.Drawing
             {
                 Viewport viewport = Viewport;
                 if (viewport == null)
-                    return StartPoint;
+                    return (PointF)StartPoint;
                 Math.Point paperPoint = viewport.PointToPaper(StartPoint);
-                PointF result = paperPoint;
+                PointF result = (PointF)paperPoint;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -59,9 +59,9 @@ namespace ValleLia.Drawing
             {
                 Viewport viewport = Viewport;
                 if (viewport == null)
-                    return EndPoint;
+                    return (PointF)EndPoint;
                 Math.Point paperPoint = viewport.PointToPaper(EndPoint);
-                PointF result = paperPoint;
+                PointF result = (PointF)paperPoint;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -162,7 +162,7 @@ namespace ValleLia.Drawing
             {
                 location = viewport2.PointToPaper(location);
             }
-            PointF paperPoint = location;
+            PointF paperPoint = (PointF)location;
             Point result = drawingPanel.PointToWindow(paperPoint);
             GC.KeepAlive(this);
             return result;
@@ -187,7 +187,7 @@ namespace ValleLia.Drawing
             }
             PointF startWindowF = drawingPanel.PointToWindowF(LocationS);
             PointF endWindowF = drawingPanel.PointToWindowF(LocationE);
-            PointF lP = point;
+            PointF lP = (PointF)point;
             PointF oLP = drawingPanel.PointToWindowF(lP);
             // ライン上から離す
             if (OffsetStartPoint)
