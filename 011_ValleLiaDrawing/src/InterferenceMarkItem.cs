@@ -27,6 +27,35 @@ namespace ValleLia.Drawing {
 
 		private bool isLackOfSeparation;
 
+		/// <summary>
+		/// Size of the balloon: the triangle of the settings (Type1, drawing units), or the mark
+		/// image in pixels (Type0); a missing image counts as 16 square.
+		/// </summary>
+		private static SizeF ImageSize {
+			get {
+				if(Application.InterferenceSettings.MarkBalloonType == InterferenceSettings.MarkBalloonTypes.Type1) {
+					return new SizeF( (float)Application.InterferenceSettings.MarkArrowWidth, (float)Application.InterferenceSettings.MarkArrowHeight );
+				}
+				System.Drawing.Image image = Application.MarkImages.InterferenceMark;
+				return image != null ? (SizeF)image.Size : new SizeF( 16, 16 );
+			}
+		}
+
+		/// <summary>
+		/// Size of the number: the text size of the settings above the triangle (Type1), or the
+		/// upper half of the image (Type0).
+		/// </summary>
+		private static SizeF TextSize {
+			get {
+				if(Application.InterferenceSettings.MarkBalloonType == InterferenceSettings.MarkBalloonTypes.Type1) {
+					float height = (float)Application.InterferenceSettings.MarkTextSize;
+					return new SizeF( height, height );
+				}
+				SizeF imageSize = ImageSize;
+				return new SizeF( imageSize.Width, imageSize.Height * 0.5f );
+			}
+		}
+
 		public void Set(PointF point, Int32 number, short penColor, [MarshalAs(UnmanagedType.U1)] bool isSeparation) {
 			this.point.X = point.X;
 			// Y is negated on store, so all later geometry works in a Y-down space; callers pass
