@@ -2305,7 +2305,7 @@ namespace ValleLia.Entities.Architecture
             {
                 if (primitive.GetType() == typeof(ValleLia.Primitives.Line))
                 {
-                    if (!shadingDocument.Settings[result.MaterialType])
+                    if (!((ShadingCreateSettings)shadingDocument.Settings)[result.MaterialType])
                     {
                         continue;
                     }
