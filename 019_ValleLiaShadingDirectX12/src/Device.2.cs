@@ -1,7 +1,7 @@
-using ValleLia.Forms.Shading;
+using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Shading;
-using ValleLia.Tools.Shading;
+using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.InteropServices.ComTypes;
-using DirectX;
+using static ValleLia.Shading.DirectX;
 
 namespace ValleLia.Shading.DirectX12
 {

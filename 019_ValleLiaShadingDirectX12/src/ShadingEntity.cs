@@ -873,7 +873,7 @@ namespace ValleLia.Shading.DirectX12
                 ReleaseItems();
             }
         }
-        public sealed override void Dispose()
+        public void Dispose()
         {
             Dispose(true);
             GC.SuppressFinalize(this);

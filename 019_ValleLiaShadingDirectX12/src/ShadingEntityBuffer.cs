@@ -563,7 +563,7 @@ namespace ValleLia.Shading.DirectX12
         /// <summary>
         /// Disposes the object.
         /// </summary>
-        public sealed override void Dispose()
+        public void Dispose()
         {
             this.Dispose(true);
             GC.SuppressFinalize(this);

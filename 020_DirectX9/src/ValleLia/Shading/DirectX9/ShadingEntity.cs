@@ -742,7 +742,7 @@ namespace ValleLia.Shading.DirectX9
                 this.ReleaseResources();
         }
 
-        public sealed override void Dispose()
+        public void Dispose()
         {
             this.Dispose(true);
             // Releasing has already been done, so finalization is skipped.

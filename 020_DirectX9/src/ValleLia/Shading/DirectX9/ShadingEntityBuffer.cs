@@ -461,7 +461,7 @@ namespace ValleLia.Shading.DirectX9
         /// Sealed, so every disposal goes through Dispose(true). SuppressFinalize skips
         /// finalization once the buffers are released.
         /// </summary>
-        public sealed override void Dispose()
+        public void Dispose()
         {
             Dispose(true);
             GC.SuppressFinalize(this);
