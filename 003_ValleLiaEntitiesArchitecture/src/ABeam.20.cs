@@ -10,6 +10,79 @@ namespace ValleLia.Entities.Architecture
 	public partial class ABeam
 	{
 		/// <summary>
+		/// Snap points and lines of the beam: the named points its GetParameter reads back (the
+		/// centre and corners of the upper and lower faces and the bend corners), the cover
+		/// corners while the cover shows in that viewport, and on a straight beam the edge lines
+		/// whose points the get_OnLine*Point helpers give (from ratio 0 to 1).
+		/// </summary>
+		public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
+		{
+			SearchPoints result = new SearchPoints();
+			result.AddPoint("CenterPointOfLower", this.CenterPointOfLower, drawingSurface);
+			result.AddPoint("LeftPointOfLower", this.LeftPointOfLower, drawingSurface);
+			result.AddPoint("RightPointOfLower", this.RightPointOfLower, drawingSurface);
+			result.AddPoint("TopPointOfLower", this.TopPointOfLower, drawingSurface);
+			result.AddPoint("BottomPointOfLower", this.BottomPointOfLower, drawingSurface);
+			result.AddPoint("LeftTopPointOfLower", this.LeftTopPointOfLower, drawingSurface);
+			result.AddPoint("LeftBottomPointOfLower", this.LeftBottomPointOfLower, drawingSurface);
+			result.AddPoint("RightTopPointOfLower", this.RightTopPointOfLower, drawingSurface);
+			result.AddPoint("RightBottomPointOfLower", this.RightBottomPointOfLower, drawingSurface);
+			result.AddPoint("CenterPointOfUpper", this.CenterPointOfUpper, drawingSurface);
+			result.AddPoint("LeftPointOfUpper", this.LeftPointOfUpper, drawingSurface);
+			result.AddPoint("RightPointOfUpper", this.RightPointOfUpper, drawingSurface);
+			result.AddPoint("TopPointOfUpper", this.TopPointOfUpper, drawingSurface);
+			result.AddPoint("BottomPointOfUpper", this.BottomPointOfUpper, drawingSurface);
+			result.AddPoint("LeftTopPointOfUpper", this.LeftTopPointOfUpper, drawingSurface);
+			result.AddPoint("LeftBottomPointOfUpper", this.LeftBottomPointOfUpper, drawingSurface);
+			result.AddPoint("RightTopPointOfUpper", this.RightTopPointOfUpper, drawingSurface);
+			result.AddPoint("RightBottomPointOfUpper", this.RightBottomPointOfUpper, drawingSurface);
+			result.AddPoint("LeftTopPointOfBend", this.LeftTopPointOfBend, drawingSurface);
+			result.AddPoint("LeftBottomPointOfBend", this.LeftBottomPointOfBend, drawingSurface);
+			result.AddPoint("RightTopPointOfBend", this.RightTopPointOfBend, drawingSurface);
+			result.AddPoint("RightBottomPointOfBend", this.RightBottomPointOfBend, drawingSurface);
+			if (this.IsResistCover && (drawingSurface == null || !this[drawingSurface.ViewportID]))
+			{
+				Point cover = new Point();
+				foreach (string name in new string[] { "CoverRightTopPointOfUpper", "CoverRightTopPointOfLower", "CoverRightBottomPointOfLower", "CoverRightBottomPointOfUpper", "CoverLeftTopPointOfUpper", "CoverLeftTopPointOfLower", "CoverLeftBottomPointOfLower", "CoverLeftBottomPointOfUpper" })
+				{
+					if (this.GetCoverPoint(name, ref cover))
+						result.AddPoint(name, cover, drawingSurface);
+				}
+			}
+			if (!this.IsShapeArc())
+			{
+				result.AddOnLine("OnLineRightOfLower", new Line(this.get_OnLineRightOfLowerPoint(0.0), this.get_OnLineRightOfLowerPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineTopOfLower", new Line(this.get_OnLineTopOfLowerPoint(0.0), this.get_OnLineTopOfLowerPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineLeftOfLower", new Line(this.get_OnLineLeftOfLowerPoint(0.0), this.get_OnLineLeftOfLowerPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineBottomOfLower", new Line(this.get_OnLineBottomOfLowerPoint(0.0), this.get_OnLineBottomOfLowerPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineRightOfUpper", new Line(this.get_OnLineRightOfUpperPoint(0.0), this.get_OnLineRightOfUpperPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineTopOfUpper", new Line(this.get_OnLineTopOfUpperPoint(0.0), this.get_OnLineTopOfUpperPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineLeftOfUpper", new Line(this.get_OnLineLeftOfUpperPoint(0.0), this.get_OnLineLeftOfUpperPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineBottomOfUpper", new Line(this.get_OnLineBottomOfUpperPoint(0.0), this.get_OnLineBottomOfUpperPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineRightOfBend", new Line(this.get_OnLineRightOfBendPoint(0.0), this.get_OnLineRightOfBendPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineTopOfBend", new Line(this.get_OnLineTopOfBendPoint(0.0), this.get_OnLineTopOfBendPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineLeftOfBend", new Line(this.get_OnLineLeftOfBendPoint(0.0), this.get_OnLineLeftOfBendPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineBottomOfBend", new Line(this.get_OnLineBottomOfBendPoint(0.0), this.get_OnLineBottomOfBendPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineTop1", new Line(this.get_OnLineTop1Point(0.0), this.get_OnLineTop1Point(1.0)), drawingSurface);
+				result.AddOnLine("OnLineTop2", new Line(this.get_OnLineTop2Point(0.0), this.get_OnLineTop2Point(1.0)), drawingSurface);
+				result.AddOnLine("OnLineBottom1", new Line(this.get_OnLineBottom1Point(0.0), this.get_OnLineBottom1Point(1.0)), drawingSurface);
+				result.AddOnLine("OnLineBottom2", new Line(this.get_OnLineBottom2Point(0.0), this.get_OnLineBottom2Point(1.0)), drawingSurface);
+				result.AddOnLine("OnLineTop1OfUpper", new Line(this.get_OnLineTop1OfUpperPoint(0.0), this.get_OnLineTop1OfUpperPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineTop2OfUpper", new Line(this.get_OnLineTop2OfUpperPoint(0.0), this.get_OnLineTop2OfUpperPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineBottom1OfUpper", new Line(this.get_OnLineBottom1OfUpperPoint(0.0), this.get_OnLineBottom1OfUpperPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineBottom2OfUpper", new Line(this.get_OnLineBottom2OfUpperPoint(0.0), this.get_OnLineBottom2OfUpperPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineRightBottom", new Line(this.get_OnLineRightBottomPoint(0.0), this.get_OnLineRightBottomPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineRightTop", new Line(this.get_OnLineRightTopPoint(0.0), this.get_OnLineRightTopPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineLeftTop", new Line(this.get_OnLineLeftTopPoint(0.0), this.get_OnLineLeftTopPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineLeftBottom", new Line(this.get_OnLineLeftBottomPoint(0.0), this.get_OnLineLeftBottomPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineCenterOfUpper", new Line(this.get_OnLineCenterOfUpperPoint(0.0), this.get_OnLineCenterOfUpperPoint(1.0)), drawingSurface);
+				result.AddOnLine("OnLineCenterOfLower", new Line(this.get_OnLineCenterOfLowerPoint(0.0), this.get_OnLineCenterOfLowerPoint(1.0)), drawingSurface);
+			}
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		/// <summary>
 		/// Point at the ratio read from the first bracketed parameter of name, along the beam line
 		/// that prmName names, as text. A name the beam has no line for gives an empty string.
 		/// </summary>
