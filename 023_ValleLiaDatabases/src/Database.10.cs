@@ -9,6 +9,8 @@ using ValleLia.Drawing;
 using ValleLia.Web.CloudStorage;
 using Point = ValleLia.Math.Point;
 
+using PointF = System.Drawing.PointF;
+using StringCollection = ValleLia.Tools.StringCollection;
 namespace ValleLia.Databases
 {
   public partial class Database

@@ -8,6 +8,7 @@ using System.Windows;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
 
+using PointF = System.Drawing.PointF;
 namespace ValleLia.Databases{
 	public partial class Database
 	{

@@ -9,6 +9,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Web;
 
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Databases
 {
     public partial class Database

@@ -629,7 +629,7 @@ namespace ValleLia.Databases {
             settings = OptimizeSettings(settings, Application.Info.Version);
             GC.KeepAlive(this);
 
-            DatabaseFile file = Application.ProtectedClassManager.NewDatabaseFile();
+            DatabaseFile file = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
 
             file.DocumentInformation = CreateDocumentInformation(Application.Info.ProductName, Application.Info.Version);
             file.Entities = ents;
@@ -718,7 +718,7 @@ namespace ValleLia.Databases {
         /// after the write.
         /// </summary>
         public void SaveForExternal(string filename) {
-            DatabaseFile readFile = Application.ProtectedClassManager.NewDatabaseFile();
+            DatabaseFile readFile = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
             readFile.EmbbeddedFileFolderPath = Application.Temporary.CreateFolder();
 
             readFile.ReadSkipSectionForExternal(filename);

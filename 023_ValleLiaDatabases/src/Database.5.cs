@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
+using Cursors = System.Windows.Forms.Cursors;
 namespace ValleLia.Databases
 {
     public partial class Database

@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using Matrix = ValleLia.Math.Matrix;
 using Point = ValleLia.Math.Point;
 
+using PointF = System.Drawing.PointF;
 namespace ValleLia.Databases
 {
     public partial class Database

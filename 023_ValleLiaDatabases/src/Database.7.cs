@@ -9,7 +9,9 @@ using System.Drawing;
 using static ValleLia.Application;
 using Point = ValleLia.Math.Point;
 using PointF = System.Drawing.PointF;
+using ShadingSettings = ValleLia.Tools.ShadingSettings;
 
+using Rectangle = System.Drawing.Rectangle;
 namespace ValleLia.Databases
 {
     /// <summary>

@@ -1,6 +1,8 @@
 namespace ValleLia.Databases
 {
     using static ValleLia.Application;
+    using PointF = System.Drawing.PointF;
+    using Rectangle = System.Drawing.Rectangle;
     using ValleLia.Drawing;
     using ValleLia.Forms;
     using ValleLia.Math;

@@ -1,6 +1,7 @@
 using ValleLia.Math;
 using ValleLia.Primitives;
 
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Databases
 {
     /// <summary>

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using ValleLia.Math;
 using ValleLia.Primitives;
 
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Databases
 {
 	[Serializable]

@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using ValleLia.Math;
 using ValleLia.Tools;
 
+using StringCollection = System.Collections.Specialized.StringCollection;
 namespace ValleLia.Databases
 {
     /// <summary>

@@ -8,6 +8,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using Calc = ValleLia.Math.Calc;
 namespace ValleLia.Databases
 {
     using Primitives = ValleLia.Primitives.Primitives;

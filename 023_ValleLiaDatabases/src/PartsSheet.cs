@@ -5,6 +5,7 @@ using Microsoft.Win32.SafeHandles;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using SpotPartsTreeLanguage = ValleLia.Tools.SpotPartsTreeLanguage;
 
 namespace ValleLia.Databases
 {
@@ -1084,7 +1085,7 @@ namespace ValleLia.Databases
             // gives English, and anything else gives Japanese.
             if (string.IsNullOrEmpty(sheetID))
             {
-                return SpotPartsTreeLanguage.Japanese;
+                return SpotPartsTreeLanguage.JP;
             }
             if (isDefaultLanguage)
             {
@@ -1092,13 +1093,13 @@ namespace ValleLia.Databases
             }
             if (sheetID.StartsWith("CN-"))
             {
-                return SpotPartsTreeLanguage.Chinese;
+                return SpotPartsTreeLanguage.CN;
             }
             if (!sheetID.StartsWith("EN-"))
             {
-                return SpotPartsTreeLanguage.Japanese;
+                return SpotPartsTreeLanguage.JP;
             }
-            return SpotPartsTreeLanguage.English;
+            return SpotPartsTreeLanguage.EN;
         }
 
         /// <summary>

@@ -155,11 +155,11 @@ namespace ValleLia.Databases
 
 		public static PartsJointGroups GetPartsJointGroups(SpotPartsTreeLanguage language)
 		{
-			if (language == SpotPartsTreeLanguage.English)
+			if (language == SpotPartsTreeLanguage.EN)
 			{
 				return GetPartsJointGroups_EN();
 			}
-			if (language == SpotPartsTreeLanguage.Chinese)
+			if (language == SpotPartsTreeLanguage.CN)
 			{
 				return GetPartsJointGroups_CN();
 			}
@@ -184,7 +184,7 @@ namespace ValleLia.Databases
 				Monitor.Enter(Application.SpotPartsTreeLanguagePack.Items_JP);
 				if (partsJointGroups_JP == null)
 				{
-					List<string> pathList = Application.SpotPartsTreeLanguagePack.GetPathList(SpotPartsTreeLanguage.Japanese);
+					List<string> pathList = Application.SpotPartsTreeLanguagePack.GetPathList(SpotPartsTreeLanguage.JP);
 					pathList.Insert(0, Application.Directories.Parts.Program);
 					PartsJointGroups partsJointGroups = new PartsJointGroups();
 					foreach (string item in pathList)
@@ -206,7 +206,7 @@ namespace ValleLia.Databases
 				Monitor.Enter(Application.SpotPartsTreeLanguagePack.Items_CN);
 				if (partsJointGroups_CN == null)
 				{
-					List<string> pathList = Application.SpotPartsTreeLanguagePack.GetPathList(SpotPartsTreeLanguage.Chinese);
+					List<string> pathList = Application.SpotPartsTreeLanguagePack.GetPathList(SpotPartsTreeLanguage.CN);
 					PartsJointGroups partsJointGroups = new PartsJointGroups();
 					foreach (string item in pathList)
 					{
@@ -227,7 +227,7 @@ namespace ValleLia.Databases
 				Monitor.Enter(Application.SpotPartsTreeLanguagePack.Items_EN);
 				if (partsJointGroups_EN == null)
 				{
-					List<string> pathList = Application.SpotPartsTreeLanguagePack.GetPathList(SpotPartsTreeLanguage.English);
+					List<string> pathList = Application.SpotPartsTreeLanguagePack.GetPathList(SpotPartsTreeLanguage.EN);
 					PartsJointGroups partsJointGroups = new PartsJointGroups();
 					foreach (string item in pathList)
 					{
