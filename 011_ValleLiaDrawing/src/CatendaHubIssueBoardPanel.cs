@@ -737,8 +737,8 @@ namespace ValleLia.Drawing
             {
                 // The thumbnail is at most 160 device pixels wide and fits below the title, with 8
                 // pixels trimmed for the margins.
-                var maxWidth = Math.Min(th.Width, DpiHelper.ToDevice(160));
-                var maxHeight = Math.Min(th.Height, e.Bounds.Height - titleCIHeight) - DpiHelper.ToDevice(8);
+                var maxWidth = System.Math.Min(th.Width, DpiHelper.ToDevice(160));
+                var maxHeight = System.Math.Min(th.Height, e.Bounds.Height - titleCIHeight) - DpiHelper.ToDevice(8);
                 // Right-aligned against the row, leaving a 1-pixel gap to the edge.
                 var thumbnailX = e.Bounds.Width + (e.Bounds.X - maxWidth - margin);
                 var thumbnailY = e.Bounds.Y + DpiHelper.ToDevice(6) + titleCIHeight;

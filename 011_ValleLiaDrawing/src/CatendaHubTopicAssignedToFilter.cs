@@ -12,6 +12,15 @@ namespace ValleLia.Drawing
 	{
 		private CatendaHubUser assignedTo;
 
+		/// <summary>
+		/// assignedTo: a user or a team; null for the topics assigned to nobody.
+		/// </summary>
+		public CatendaHubTopicAssignedToFilter(CatendaHubUser assignedTo)
+		{
+			this.assignedTo = assignedTo;
+			TagText = assignedTo != null ? assignedTo.Name : "担当者なし";
+		}
+
 		public CatendaHubUser AssignedTo
 		{
 			get

@@ -10,6 +10,14 @@ namespace ValleLia.Drawing
 	{
 		private CatendaHubTopicFilter[][] filters;
 
+		/// <summary>
+		/// The filters are grouped by their GroupKey; see IsMatch.
+		/// </summary>
+		public CatendaHubTopicCombinedFilter(IEnumerable<CatendaHubTopicFilter> filters)
+		{
+			this.filters = filters.GroupBy<CatendaHubTopicFilter, string, CatendaHubTopicFilter[]>(GetGroupKey, ToArray).ToArray();
+		}
+
 		public override string GroupKey
 		{
 			get

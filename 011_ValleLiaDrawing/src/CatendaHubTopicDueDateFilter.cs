@@ -8,6 +8,12 @@ namespace ValleLia.Drawing
 	{
 		private CatendaHubTopicDueDateFilterType type;
 
+		public CatendaHubTopicDueDateFilter(CatendaHubTopicDueDateFilterType type)
+		{
+			this.type = type;
+			TagText = GetTagText(type);
+		}
+
 		public override string GroupKey
 		{
 			get

@@ -9,6 +9,13 @@ namespace ValleLia.Drawing
 	{
 		private CatendaHubLabel label;
 
+		public CatendaHubTopicLabelFilter(CatendaHubLabel label)
+		{
+			this.label = label;
+			TagText = label.Name;
+			TagIcon = new ValleLia.Forms.Controls.LabelTagIcon(System.Drawing.Color.FromArgb(label.Color));
+		}
+
 		public override string GroupKey
 		{
 			get

@@ -12,6 +12,15 @@ namespace ValleLia.Drawing
 	{
 		private CatendaHubUser requestedBy;
 
+		/// <summary>
+		/// requestedBy: a user or a team; null for the topics requested by nobody.
+		/// </summary>
+		public CatendaHubTopicRequestedByFilter(CatendaHubUser requestedBy)
+		{
+			this.requestedBy = requestedBy;
+			TagText = requestedBy != null ? requestedBy.Name : "依頼者なし";
+		}
+
 		public override string GroupKey
 		{
 			get

@@ -11,6 +11,13 @@ namespace ValleLia.Drawing
 	{
 		private CatendaHubIssueStatus status;
 
+		public CatendaHubTopicStatusFilter(CatendaHubIssueStatus status)
+		{
+			this.status = status;
+			TagText = status.Name;
+			TagIcon = new ValleLia.Forms.Controls.ColorTagIcon(System.Drawing.Color.FromArgb(status.Color));
+		}
+
 		public override string GroupKey
 		{
 			get

@@ -11,6 +11,12 @@ namespace ValleLia.Drawing
 	{
 		private string text;
 
+		public CatendaHubTopicTextFilter(string text)
+		{
+			this.text = text;
+			TagText = text;
+		}
+
 		public override string GroupKey
 		{
 			get

@@ -12,6 +12,13 @@ namespace ValleLia.Drawing
 	{
 		private CatendaHubIssueType type;
 
+		public CatendaHubTopicTypeFilter(CatendaHubIssueType type)
+		{
+			this.type = type;
+			TagText = type.Name;
+			TagIcon = new ValleLia.Forms.Controls.ColorTagIcon(System.Drawing.Color.FromArgb(type.Color));
+		}
+
 		public override string GroupKey
 		{
 			get

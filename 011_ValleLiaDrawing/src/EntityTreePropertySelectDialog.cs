@@ -51,7 +51,7 @@ namespace ValleLia.Drawing
                 this.loadedExternalPropertyNames = loadedExternalPropertyNames;
                 // Categories returned by GetExceptCategoryNames for the current options are left
                 // out of the category list.
-                System.Collections.Specialized.StringCollection exceptCategoryNames = PropertyExportPropertyInfo.GetExceptCategoryNames(Application.Info.AcademicOption, Application.Info.DordeNoAddin);
+                var exceptCategoryNames = PropertyExportPropertyInfo.GetExceptCategoryNames(Application.Info.AcademicOption, Application.Info.DordeNoAddin);
                 foreach (string category in Application.PropertyInfos.GetCategoryList(loadedExternalPropertyNames, customPropertySettings))
                 {
                     if (!exceptCategoryNames.Contains(category))

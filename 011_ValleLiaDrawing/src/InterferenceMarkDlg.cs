@@ -10,6 +10,8 @@ using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using InterferenceSettings = ValleLia.Tools.InterferenceSettings;
+using Message = System.Windows.Forms.Message;
 using CheckBox = System.Windows.Forms.CheckBox;
 using RadioButton = System.Windows.Forms.RadioButton;
 

@@ -4,6 +4,7 @@ namespace ValleLia.Drawing
 	using ValleLia.Forms;
 	using System;
 	using System.ComponentModel;
+	using dcApp = ValleLia.Application;
 
 	/// <summary>
 	/// Small tool window that hands the chosen clash-check output to the caller's

@@ -247,7 +247,7 @@ namespace ValleLia.Drawing
         /// </summary>
         private void Init()
         {
-            StringEnumerator it = Application.PropertyInfos.GetNameList("部材情報", true).GetEnumerator();
+            var it = Application.PropertyInfos.GetNameList("部材情報", true).GetEnumerator();
             try
             {
                 while (it.MoveNext())
@@ -306,7 +306,7 @@ namespace ValleLia.Drawing
             // null unless AcquireParameters ran first.
             this.propertyName = this.itemValueBox.Value;
 
-            StringCollection idStrings = Application.PropertyInfos.GetIDs(
+            var idStrings = Application.PropertyInfos.GetIDs(
                 "部材情報", PropertyName, true);
 
             if (idStrings.Count == 0)

@@ -1199,7 +1199,7 @@ namespace ValleLia.Drawing
             else if (type == RoomIfcInformation)
             {
                 ValueDialog dialog;
-                System.Collections.Specialized.StringCollection names;
+                ValleLia.Tools.StringCollection names;
 
                 dialog = new ValueDialog();
                 dialog.DisableWhenEmpty = true;
@@ -1220,7 +1220,7 @@ namespace ValleLia.Drawing
 
                 if (Application.ModalDialog.Show(dialog) == DialogResult.OK)
                 {
-                    System.Collections.Specialized.StringCollection propertyIds;
+                    ValleLia.Tools.StringCollection propertyIds;
                     PropertyInfo info;
 
                     // Only the first id for the chosen name is used; if none is found or it has no

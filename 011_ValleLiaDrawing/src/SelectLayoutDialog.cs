@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Security.Permissions;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using Resources = ValleLia.Forms.Properties.Resources;
 
 namespace ValleLia.Drawing
 {

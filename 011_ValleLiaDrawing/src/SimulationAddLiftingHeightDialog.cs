@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using ValleLia.Forms.Controls;
-using Resources = ValleLia.Forms.Properties.Resources;
 
 namespace ValleLia.Drawing
 {
