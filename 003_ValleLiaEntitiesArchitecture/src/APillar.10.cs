@@ -916,6 +916,9 @@ namespace ValleLia.Entities.Architecture
             Cylinder = 1,
             HType = 2,
             OType = 3,
+            // Other names the files give the square pillar.
+            NType = Cube,
+            OrthogonalType = Cube,
         }
 
         #endregion

@@ -185,8 +185,11 @@ namespace ValleLia.Entities.Architecture
 			: int {
 			Normal = 0,
 			ArcType = 1,
-			// The straight wall as AWall.9's offset checks name it.
+			// Other names the files give the straight wall.
 			StandardType = Normal,
+			FlatType = Normal,
+			LineType = Normal,
+			PlainWall = Normal,
 		}
 	}
 }
