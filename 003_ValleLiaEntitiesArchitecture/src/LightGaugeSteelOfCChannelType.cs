@@ -3335,7 +3335,7 @@ namespace ValleLia.Entities.Architecture
             Double moveLength;
             Boolean hasKbn = false;
 
-            SelectRange selectRange = arg.SelectRange;
+            Rectangle selectRange = arg.SelectRange;
             Point edgePoint = this.EndPoint;
             Point beginPoint = this.StartPoint;
 
