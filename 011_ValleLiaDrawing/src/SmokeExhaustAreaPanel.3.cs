@@ -235,10 +235,10 @@ namespace ValleLia.Drawing
             // read through the area-size display helper.
             double requiredApertureArea = (double)row.Cells[9].Value;
             bool isFormulaResult = false;
-            int estimateDiffuserCount = DiffuserCountCell_GetCellDisplayValue(row.Cells[colIndexDiffuserCount], ref isFormulaResult);
+            int estimateDiffuserCount = DiffuserCountCell_GetCellDisplayValue(row.Cells[colIndexDiffuserCount], out isFormulaResult);
             SmokeExhaustAreaDiffuserSelectionTable divisionTable = new SmokeExhaustAreaDiffuserSelectionTable(requiredApertureArea, estimateDiffuserCount);
             isFormulaResult = false;
-            double outletApertureArea = AreaSizeCell_GetCellDisplayValue(row.Cells[6], ref isFormulaResult);
+            double outletApertureArea = AreaSizeCell_GetCellDisplayValue(row.Cells[6], out isFormulaResult);
 
             string key = "Cmd.Facility.AutoSelectionRange";
             // The range comes from the application parameters and defaults to 0 when the key is
@@ -447,7 +447,7 @@ namespace ValleLia.Drawing
             if (cell.ColumnIndex == colIndexApertureRatio)
             {
                 bool isFormulaResult = false;
-                var values = ApertureRatioCell_GetCellDisplayValue(cell, ref isFormulaResult);
+                var values = ApertureRatioCell_GetCellDisplayValue(cell, out isFormulaResult);
                 // Values produced by a formula are not sent. Only a directly entered first value
                 // becomes a command.
                 if (!isFormulaResult && values.Count > 0)
@@ -461,7 +461,7 @@ namespace ValleLia.Drawing
             if (cell.ColumnIndex == colIndexDiffuserSize)
             {
                 bool isFormulaResult = false;
-                var values = DiffuserSizeCell_GetCellDisplayValue(cell, ref isFormulaResult);
+                var values = DiffuserSizeCell_GetCellDisplayValue(cell, out isFormulaResult);
                 if (!isFormulaResult && values.Count > 0)
                 {
                     double v0 = values[0].Item1;
@@ -475,7 +475,7 @@ namespace ValleLia.Drawing
             {
                 {
                     bool isFormulaResult = false;
-                    int count = DiffuserCountCell_GetCellDisplayValue(cell, ref isFormulaResult);
+                    int count = DiffuserCountCell_GetCellDisplayValue(cell, out isFormulaResult);
 
                     // The count is sent only when it is not a formula result. Size and ratio are
                     // read without checking their formula flags, so formula-derived values can be
@@ -485,11 +485,11 @@ namespace ValleLia.Drawing
                     {
                         {
                             bool isFormulaResult2 = false;
-                            var values = DiffuserSizeCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexDiffuserSize], ref isFormulaResult2);
+                            var values = DiffuserSizeCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexDiffuserSize], out isFormulaResult2);
                             if (values.Count > 0)
                             {
                                 bool isFormulaResult3 = false;
-                                var values1 = ApertureRatioCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexApertureRatio], ref isFormulaResult3);
+                                var values1 = ApertureRatioCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexApertureRatio], out isFormulaResult3);
                                 if (values1.Count > 0)
                                 {
                                     double v0 = values1[0];

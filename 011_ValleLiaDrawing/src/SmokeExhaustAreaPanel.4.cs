@@ -76,7 +76,7 @@ namespace ValleLia.Drawing
 				// 防煙垂れ壁の有無を取得する
 				bool isEmpty = false;
 				// Column 8 holds the barrier presence. isEmpty is not used for this check.
-				bool hasDiffusers = DiffuserCheckCell_GetCellDisplayValue(row.Cells[8], ref isEmpty);
+				bool hasDiffusers = DiffuserCheckCell_GetCellDisplayValue(row.Cells[8], out isEmpty);
 
 				// 防煙垂れ壁がある場合は出力対象にする
 				if (hasDiffusers)
@@ -111,7 +111,7 @@ namespace ValleLia.Drawing
 				bool isEmpty = false;
 				// Only the first size in the cell is returned. Rows whose cell is empty or holds
 				// no sizes are left out of the dictionary.
-				List<Tuple<double, double>> diffuserSize = DiffuserSizeCell_GetCellDisplayValue(row.Cells[colIndexDiffuserSize], ref isEmpty);
+				List<Tuple<double, double>> diffuserSize = DiffuserSizeCell_GetCellDisplayValue(row.Cells[colIndexDiffuserSize], out isEmpty);
 				if (isEmpty)
 				{
 					continue;
@@ -149,7 +149,7 @@ namespace ValleLia.Drawing
 				bool isEmpty = false;
 				// Only the first ratio is used. Empty cells are omitted so the caller only sees
 				// rows that have a value.
-				List<double> apertureRatio = ApertureRatioCell_GetCellDisplayValue(row.Cells[colIndexApertureRatio], ref isEmpty);
+				List<double> apertureRatio = ApertureRatioCell_GetCellDisplayValue(row.Cells[colIndexApertureRatio], out isEmpty);
 				if (isEmpty)
 				{
 					continue;
@@ -190,7 +190,7 @@ namespace ValleLia.Drawing
 				// セル値を取得する
 				bool isEmpty = false;
 				// Empty cells are omitted. Any other value, zero included, is returned.
-				int diffuserCount = DiffuserCountCell_GetCellDisplayValue(row.Cells[colIndexDiffuserCount], ref isEmpty);
+				int diffuserCount = DiffuserCountCell_GetCellDisplayValue(row.Cells[colIndexDiffuserCount], out isEmpty);
 				if (isEmpty)
 				{
 					continue;
@@ -646,8 +646,8 @@ namespace ValleLia.Drawing
 								bool isEmptyF = false;
 								// Both reads share one isEmpty flag, which the comparison below
 								// does not use.
-								bool orgHasDiffusers = DiffuserCheckCell_GetCellDisplayValue(areaDataGridView.Rows[rowIndex].Cells[8], ref isEmptyF);
-								bool toHasDiffusers = DiffuserCheckCell_GetCellDisplayValue(areaDataGridView.Rows[rowNo].Cells[8], ref isEmptyF);
+								bool orgHasDiffusers = DiffuserCheckCell_GetCellDisplayValue(areaDataGridView.Rows[rowIndex].Cells[8], out isEmptyF);
+								bool toHasDiffusers = DiffuserCheckCell_GetCellDisplayValue(areaDataGridView.Rows[rowNo].Cells[8], out isEmptyF);
 								if (toHasDiffusers == orgHasDiffusers)
 								{
 									break;
@@ -918,7 +918,7 @@ namespace ValleLia.Drawing
 		/// <summary>
 		/// 面積算定室セルに表示名称を取得する
 		/// </summary>
-		private string AreaNameCell_GetCellDisplayValue(DataGridViewCell cell, ref bool isAutoValue)
+		private string AreaNameCell_GetCellDisplayValue(DataGridViewCell cell, out bool isAutoValue)
 		{
 			// 初期化する
 			isAutoValue = false;

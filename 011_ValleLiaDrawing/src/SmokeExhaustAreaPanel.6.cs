@@ -32,11 +32,11 @@ namespace ValleLia.Drawing
 			double num = (double)dataGridViewCell.OwningRow.Cells[9].Value;
 			smokeExhaustAreaDiffuserSelectionDialog.PassingAirSpeed = num;
 			bool isAuto = false;
-			int num2 = DiffuserCountCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexDiffuserCount], ref isAuto);
+			int num2 = DiffuserCountCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexDiffuserCount], out isAuto);
 			smokeExhaustAreaDiffuserSelectionDialog.IsAutoDiffuserCount = isAuto;
 			smokeExhaustAreaDiffuserSelectionDialog.DiffuserCount = num2;
 			bool value = false;
-			List<Tuple<double, double>> list = DiffuserSizeCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexDiffuserSize], ref value);
+			List<Tuple<double, double>> list = DiffuserSizeCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexDiffuserSize], out value);
 			smokeExhaustAreaDiffuserSelectionDialog.IsAutoDiffuserWidth = value;
 			smokeExhaustAreaDiffuserSelectionDialog.IsAutoDiffuserHeight = value;
 			// -1 tells the dialog there is no single width: it stays -1 when the list is empty or
@@ -65,7 +65,7 @@ namespace ValleLia.Drawing
 			smokeExhaustAreaDiffuserSelectionDialog.DiffuserWidth = diffuserWidth;
 			smokeExhaustAreaDiffuserSelectionDialog.DiffuserHeight = diffuserHeight;
 			bool isAuto2 = false;
-			List<double> list2 = ApertureRatioCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexApertureRatio], ref isAuto2);
+			List<double> list2 = ApertureRatioCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexApertureRatio], out isAuto2);
 			smokeExhaustAreaDiffuserSelectionDialog.IsAutoApertureRatio = isAuto2;
 			// Several aperture ratios (or none) are passed as -1, matching the width and height
 			// convention above.
@@ -197,9 +197,9 @@ namespace ValleLia.Drawing
 		private double OutletApertureAreaCell_GetCellDisplayValue(DataGridViewCell cell)
 		{
 			bool isAutoSize = false;
-			List<Tuple<double, double>> list = DiffuserSizeCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexDiffuserSize], ref isAutoSize);
+			List<Tuple<double, double>> list = DiffuserSizeCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexDiffuserSize], out isAutoSize);
 			bool isAutoRatio = false;
-			List<double> list2 = ApertureRatioCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexApertureRatio], ref isAutoRatio);
+			List<double> list2 = ApertureRatioCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexApertureRatio], out isAutoRatio);
 			// With no size or no ratio there is nothing to multiply, so the area is 0.
 			if (list.Count == 0 || list2.Count == 0)
 			{
@@ -209,7 +209,7 @@ namespace ValleLia.Drawing
 			if (list.Count == 1 && list2.Count == 1)
 			{
 				bool isAutoCount = false;
-				int count = DiffuserCountCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexDiffuserCount], ref isAutoCount);
+				int count = DiffuserCountCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexDiffuserCount], out isAutoCount);
 				double item = list[0].Item1;
 				double item2 = list[0].Item2;
 				double num = item * item2 / 1000000.0;
@@ -371,7 +371,7 @@ namespace ValleLia.Drawing
 				return;
 			}
 			bool isAutoCount = false;
-			int num = DiffuserCountCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[colIndexDiffuserCount], ref isAutoCount);
+			int num = DiffuserCountCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[colIndexDiffuserCount], out isAutoCount);
 			if (e.ColumnIndex == 0)
 			{
 				e.Value = "";
@@ -397,7 +397,7 @@ namespace ValleLia.Drawing
 			else if (e.ColumnIndex == 2)
 			{
 				bool isAutoName = false;
-				string value2 = AreaNameCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[2], ref isAutoName);
+				string value2 = AreaNameCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[2], out isAutoName);
 				e.Value = value2;
 				e.FormattingApplied = true;
 			}
@@ -416,7 +416,7 @@ namespace ValleLia.Drawing
 			else if (e.ColumnIndex == 6)
 			{
 				bool isAutoSize = false;
-				double num3 = AreaSizeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[6], ref isAutoSize);
+				double num3 = AreaSizeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[6], out isAutoSize);
 				e.Value = num3.ToString("F2");
 				e.FormattingApplied = true;
 			}
@@ -448,10 +448,10 @@ namespace ValleLia.Drawing
 			else if (e.ColumnIndex == colIndexApertureRatio)
 			{
 				bool isAuto = false;
-				if (DiffuserCountCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[colIndexDiffuserCount], ref isAuto) != 0)
+				if (DiffuserCountCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[colIndexDiffuserCount], out isAuto) != 0)
 				{
 					bool isAuto2 = false;
-					List<double> list = ApertureRatioCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex], ref isAuto2);
+					List<double> list = ApertureRatioCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex], out isAuto2);
 					string text3 = "";
 					foreach (double item in list)
 					{
@@ -500,7 +500,7 @@ namespace ValleLia.Drawing
 				if (num != 0)
 				{
 					bool isAuto3 = false;
-					List<Tuple<double, double>> list2 = DiffuserSizeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex], ref isAuto3);
+					List<Tuple<double, double>> list2 = DiffuserSizeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex], out isAuto3);
 					string text4 = "";
 					foreach (Tuple<double, double> item2 in list2)
 					{

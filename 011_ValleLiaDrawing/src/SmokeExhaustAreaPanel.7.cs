@@ -459,7 +459,7 @@ namespace ValleLia.Drawing {
 	            // Automatic sizing applies only to rows whose diffuser check cell is on and whose
 	            // fixture type is Diffuser. The size and aperture-ratio updates are sent together
 	            // in one command.
-	            if(DiffuserCheckCell_GetCellDisplayValue(r.Cells[8], ref val)) {
+	            if(DiffuserCheckCell_GetCellDisplayValue(r.Cells[8], out val)) {
 	                SmokeExhaustArea area = r.Tag as SmokeExhaustArea;
 	                if(area != null) {
 	                    if(cacheDiffusersByAreas.GetFixtureType(area.ID) == SmokeExhaustAreaPanel.SmokeExhaustFixtureType.Diffuser) {
@@ -501,7 +501,7 @@ namespace ValleLia.Drawing {
 	                     fixtureType!=SmokeExhaustAreaPanel.SmokeExhaustFixtureType.Mixied) 
 	                    {
 	                        bool val = false;
-	                        if(!DiffuserCheckCell_GetCellDisplayValue(r.Cells[8], ref val)) {
+	                        if(!DiffuserCheckCell_GetCellDisplayValue(r.Cells[8], out val)) {
 	                            // The diffuser count is set to 1 before auto-selection, so sizing
 	                            // runs with one opening.
 	                            r.Cells[colIndexDiffuserCount].Value = 1;  
@@ -543,7 +543,7 @@ namespace ValleLia.Drawing {
 	                        // Only rows that currently have openings are cleared, by setting their
 	                        // count to 0. Rows that fail the eligibility check are skipped
 	                        // silently.
-	                        if(DiffuserCheckCell_GetCellDisplayValue(r.Cells[8], ref val)) {
+	                        if(DiffuserCheckCell_GetCellDisplayValue(r.Cells[8], out val)) {
 	                            r.Cells[colIndexDiffuserCount].Value = 0;  
 	                            command = "";
 	                            if(AddUpdateCommandLine(r.Cells[colIndexDiffuserCount], ref command)) {

@@ -516,6 +516,8 @@ namespace ValleLia.Drawing
             /// 複合
             /// </summary>
             Mixied = 3,
+
+            None = Empty,
         };
 
 		/// <summary>
@@ -792,7 +794,7 @@ namespace ValleLia.Drawing
 
                 {
                     bool isSuccess = false;
-                    isSmokeEvaluateTarget = DiffuserCheckCell_GetCellDisplayValue(rowOuter.Cells[8], ref isSuccess);
+                    isSmokeEvaluateTarget = DiffuserCheckCell_GetCellDisplayValue(rowOuter.Cells[8], out isSuccess);
                     // An area is a candidate when it has a reference room or is marked for smoke
                     // evaluation; it is dropped only when both are missing.
                     if (this.document.FindRoom(smokeExhaustArea.ReferenceSpaceEntityKey) == null && !isSmokeEvaluateTarget)
@@ -807,11 +809,11 @@ namespace ValleLia.Drawing
                 {
                     // 設置箇所数
                     bool isSuccess = false;
-                    dfuNum = DiffuserCountCell_GetCellDisplayValue(rowOuter.Cells[colIndexDiffuserCount], ref isSuccess);
+                    dfuNum = DiffuserCountCell_GetCellDisplayValue(rowOuter.Cells[colIndexDiffuserCount], out isSuccess);
 
                     // 面積
                     isSuccess = false;
-                    var valTuples = DiffuserSizeCell_GetCellDisplayValue(rowOuter.Cells[colIndexDiffuserSize], ref isSuccess);
+                    var valTuples = DiffuserSizeCell_GetCellDisplayValue(rowOuter.Cells[colIndexDiffuserSize], out isSuccess);
 
                     var tpl = new Tuple<double, double, int>(0, 0, dfuNum);
                     // When no size is shown yet, width and height default to 0 and only the count
@@ -877,7 +879,7 @@ namespace ValleLia.Drawing
 
                 // 設置箇所数
                 bool isSl = false;
-                int num = DiffuserCountCell_GetCellDisplayValue(rowInner.Cells[colIndexDiffuserCount], ref isSl);
+                int num = DiffuserCountCell_GetCellDisplayValue(rowInner.Cells[colIndexDiffuserCount], out isSl);
                 // A count of 0 is raised to 1 before auto selection, so the selection has at least
                 // one fixture to size.
                 if (num == 0)

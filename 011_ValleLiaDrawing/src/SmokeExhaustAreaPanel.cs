@@ -6,10 +6,7 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Function;
-using ValleLia.Graphics;
 using ValleLia.Math;
-using ValleLia.Resources.Properties;
 using ValleLia.Tools;
 using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 using Point = ValleLia.Math.Point;
@@ -87,9 +84,20 @@ namespace ValleLia.Drawing {
         private const int colIndexDiffuserSize = 12; // 天井吹出口_開口面積
         private const int colIndexDiffuserCount = 13; // 天井吹出口_個数
         private const int colIndexOutletApertureArea = 14; // 開口面積
+
+        /// <summary>
+        /// The same column indexes under the names the cell value helpers use.
+        /// </summary>
+        private enum ColumnID
+        {
+            BaseFloorName = colIndexFloor,
+            AreaSize = colIndexAreaSize,
+            RequiredAirVolume = colIndexRequiredAirVolume,
+            DiffuserAvailability = colIndexDiffuserCheck,
+            AirSpeed = colIndexAirSpeed,
+        }
         #endregion
         private const string settingEditCommand = "Cmd.Parts.SmokeExhaustAreaEdit";
-        private IContainer components;
         /// <summary>
         /// Floor name used for rows that act as group bars rather than belonging to a floor.
         /// </summary>
@@ -182,7 +190,7 @@ namespace ValleLia.Drawing {
         }
 
         /// <summary>クリーンアップ</summary>
-        private void ReleaseComponents() {
+        private void OnDisposing() {
             // Components is null when InitializeComponent did not create a container.
             if (components != null) { components.Dispose(); }
             // Keeps the instance reachable until the component container has been disposed.
