@@ -21,7 +21,7 @@ namespace ValleLia.Entities.Architecture
 		, IRouteInfomation
 		, ValleLia.Entities.IFrameRoute
 		, ValleLia.Entities.IFrameArcRoute
-		, ValleLia.Entities.Architecture.IBaseFloorName
+		, ValleLia.Entities.IBaseFloorName
 		, ValleLia.Entities.IOpeningEdit
 		, ValleLia.Entities.IFireCompartmentArchitecture
 	{

@@ -14,7 +14,7 @@ namespace ValleLia.Entities.Architecture
 	/// <summary>
 	/// 壁(AWall)の各パラメータを指定・設定
 	/// </summary>
-	public partial class AWall : ValleLia.Entities.Architecture.ArchitectureEntity, ValleLia.Entities.IMove, ValleLia.Entities.IRotate, ValleLia.Entities.IScale, ValleLia.Entities.IReverse, ValleLia.Primitives.ICreatePrimitiveList, ValleLia.Entities.IMeasure, ValleLia.Entities.IModifyOnAxis, ValleLia.Entities.IModifyAngle, ValleLia.Entities.IRoute, ValleLia.Entities.IRouteInfomation, ValleLia.Entities.IFrameRoute, ValleLia.Entities.IFrameArcRoute, ValleLia.Entities.IBaseFloorName, ValleLia.Entities.IOpeningEdit, ValleLia.Entities.IFireCompartmentArchitecture
+	public partial class AWall : ValleLia.Entities.Architecture.ArchitectureEntity, ValleLia.Entities.IMove, ValleLia.Entities.IRotate, ValleLia.Entities.IScale, ValleLia.Entities.IReverse, ValleLia.Entities.ICreatePrimitiveList, ValleLia.Entities.IMeasure, ValleLia.Entities.IModifyOnAxis, ValleLia.Entities.IModifyAngle, ValleLia.Entities.IRoute, ValleLia.Entities.IRouteInfomation, ValleLia.Entities.IFrameRoute, ValleLia.Entities.IFrameArcRoute, ValleLia.Entities.IBaseFloorName, ValleLia.Entities.IOpeningEdit, ValleLia.Entities.IFireCompartmentArchitecture
 	{
 		/// <summary>
 		/// パラメータの値を変更する

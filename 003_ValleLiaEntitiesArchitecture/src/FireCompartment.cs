@@ -2326,7 +2326,7 @@ namespace ValleLia.Entities.Architecture
         /// </summary> 
         /// <returns>プリミティブ配列</returns>
         /// <since>7.0.0.0</since>
-        public override PrimitiveList GetPrimitives(IDrawingSurface drawingSurface,
+        protected override PrimitiveList GetPrimitives(IDrawingSurface drawingSurface,
             bool clipCheck)
         {
             bool clipped = false;
@@ -2338,7 +2338,7 @@ namespace ValleLia.Entities.Architecture
         /// </summary> 
         /// <returns>プリミティブ配列</returns>
         /// <since>7.0.0.0</since>
-        public override PrimitiveList GetPrimitives(IDrawingSurface drawingSurface)
+        protected override PrimitiveList GetPrimitives(IDrawingSurface drawingSurface)
         {
             bool clipped = false;
             return GetPrimitives(drawingSurface, false, ref clipped);

@@ -1195,7 +1195,7 @@ namespace ValleLia.Entities.Architecture
         /// </summary>
         /// <param name="drawingSurface">描線面</param>
         /// <returns>プリミティブ</returns>
-        public override PrimitiveList GetPrimitives(IDrawingSurface drawingSurface)
+        protected override PrimitiveList GetPrimitives(IDrawingSurface drawingSurface)
         {
             var primitiveList = new PrimitiveList();
 
