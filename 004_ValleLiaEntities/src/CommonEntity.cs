@@ -14,6 +14,8 @@ namespace ValleLia.Entities
 
 	using Point = ValleLia.Math.Point;
 	using Rectangle = ValleLia.Math.Rectangle;
+	using Line = ValleLia.Math.Line;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 	/// <summary>
 	/// すべての図形の基底となる図面要素クラスです。

@@ -9,6 +9,7 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using Commons = ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Entities
 {
@@ -416,7 +417,7 @@ namespace ValleLia.Entities
                     if (!buffer.DisableEntityTypeDict.ContainsKey(tableID))
                     {
                         buffer.DisableEntityTypeDict[tableID] =
-                            this.Application.EntityInfos.GetIDsOfKey(setting.DisableEntities);
+                            Application.EntityInfos.GetIDsOfKey(setting.DisableEntities);
                         var commonDisableEntityTypes = buffer.CommonDisableEntityTypes;
                         buffer.DisableEntityTypeDict[tableID].AddRange(commonDisableEntityTypes);
                     }
@@ -439,7 +440,7 @@ namespace ValleLia.Entities
                             = new Dictionary<Commons.CategoryPropertyPair, string>();
 
                         Dictionary<Commons.CategoryPropertyPair, Commons.StringCollection> candList =
-                            allKeys.GetCandidatePropertyIDs(this.Application.PropertyInfos);
+                            allKeys.GetCandidatePropertyIDs(Application.PropertyInfos);
                         int keyCount = 0;
                         int usedKeyCount = 0;
                         foreach (Commons.CategoryPropertyPair primeKeyPair in candList.Keys)
@@ -794,12 +795,12 @@ namespace ValleLia.Entities
 
         public virtual string GetAggregateGroupKeyName(string bunruiKey, string groupKey)
         {
-            return this.Application.AggregateInfos.GetGroupName(bunruiKey, groupKey);
+            return Application.AggregateInfos.GetGroupName(bunruiKey, groupKey);
         }
 
         public virtual string GetAggregateGroupName(string bunruiKey, string groupKey)
         {
-            return this.Application.AggregateInfos.GetOnlyGroupName(bunruiKey, groupKey);
+            return Application.AggregateInfos.GetOnlyGroupName(bunruiKey, groupKey);
         }
         #region モジュール情報集計対象項目の配列を取得する
 
@@ -862,7 +863,7 @@ namespace ValleLia.Entities
                 aggregateData.Size = pipeModuleData.Number;
                 aggregateData.Value = 1;
                 string moduleType = "PipeModule";
-                aggregateData.Unit = this.Application.AggregateInfos.GetUnit(moduleType);
+                aggregateData.Unit = Application.AggregateInfos.GetUnit(moduleType);
 
                 return aggregateDataList.ToArray();
             }

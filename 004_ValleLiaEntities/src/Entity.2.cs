@@ -9,6 +9,8 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using static ValleLia.Application;
+using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Entities
 {
@@ -563,7 +565,7 @@ namespace ValleLia.Entities
                                     box *= transformMatrix;
                                     box *= drawingSurface.TransformScale;
                                     TextMarkItem markItem = new TextMarkItem();
-                                    System.Drawing.PointF location = box.Center.Cast();
+                                    System.Drawing.PointF location = box.Center.Cast;
                                     string str = "(";
                                     string str2 = ")";
                                     markItem.Set(location, str + ID + str2);
@@ -598,7 +600,7 @@ namespace ValleLia.Entities
                                     box *= transformMatrix;
                                     box *= drawingSurface.TransformScale;
                                     TextMarkItem markItem = new TextMarkItem();
-                                    System.Drawing.PointF location = box.Center.Cast();
+                                    System.Drawing.PointF location = box.Center.Cast;
                                     string str = "(";
                                     string str2 = ")";
                                     markItem.Set(location, str + GUID + str2);

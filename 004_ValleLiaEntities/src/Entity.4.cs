@@ -7,6 +7,7 @@ using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities
 {

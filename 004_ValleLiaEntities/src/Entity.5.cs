@@ -67,7 +67,7 @@ namespace ValleLia.Entities {
 				// カスタムプロパティの色を取得する
 				string category = CustomPropertySetting.ToCategoryKey(CheckModeSetting.CheckCustomProperty);
 				string name = CustomPropertySetting.ToPropertyName(CheckModeSetting.CheckCustomProperty);
-				string customValue = GetCustomProperty(category, name);
+				string customValue = get_CustomProperty(category, name);
 				if (String.IsNullOrEmpty(customValue)) {
 					checkModeCategoryColor = Application.SystemColors.CheckModeUnsetEntity;
 				} else {
@@ -85,7 +85,7 @@ namespace ValleLia.Entities {
 					// type leaves the value null and gives the unset colour.
 					if (setting.CategoryType == ExternalPropertyCategoryType.Normal) {
 						// 一般カテゴリの場合、BIMフォルダの物を優先的に取得する
-						bimValue = GetExternalProperty(CheckModeSetting.CheckExternalProperty);
+						bimValue = get_ExternalProperty(CheckModeSetting.CheckExternalProperty);
 					}
 				}
 				if (String.IsNullOrEmpty(bimValue)) {
@@ -97,7 +97,7 @@ namespace ValleLia.Entities {
 			} else if (EnableZoneProperty && CheckModeSetting.IsZoneCheckMode()) {
 				// プロパティ[Check]色を取得する
 				string category = CheckModeSetting.GetZoneCategory();
-				String checkZoneName = GetZoneProperty(category);
+				String checkZoneName = get_ZoneProperty(category);
 				if (String.IsNullOrEmpty(checkZoneName)) {
 					checkModeCategoryColor = Application.SystemColors.CheckModeUnsetEntity;
 				} else {
@@ -146,7 +146,7 @@ namespace ValleLia.Entities {
 				// 設計塗装の色を取得する
 				string colorKey = null;
 				string selectedPropertyName = CheckModeSetting.CheckCaltaNoBIMProperty;
-				CaltaNoBimProperty caltanoBIM = GetCaltaNoBimProperty(GUIDForProperty);
+				CaltaNoBimProperty caltanoBIM = get_CaltaNoBimProperty(GUIDForProperty);
 				if (caltanoBIM != null) {
 					// The property names are matched exactly. An unmatched name leaves colorKey
 					// null, which gives the unset colour.
@@ -194,7 +194,7 @@ namespace ValleLia.Entities {
 				// カスタムプロパティの色を取得する
 				string category = CustomPropertySetting.ToCategoryKey(CheckModeSetting.CheckCustomProperty);
 				string name = CustomPropertySetting.ToPropertyName(CheckModeSetting.CheckCustomProperty);
-				string customValue = GetCustomProperty(category, name);
+				string customValue = get_CustomProperty(category, name);
 				if (String.IsNullOrEmpty(customValue)) {
 					checkModeCategoryColor = Application.SystemColors.CheckModeUnsetEntity;
 				} else {
@@ -210,7 +210,7 @@ namespace ValleLia.Entities {
 				if (setting != null) {
 					if (setting.CategoryType == ExternalPropertyCategoryType.Normal) {
 						// 一般カテゴリの場合、BIMフォルダの物を優先的に取得する
-						bimValue = GetExternalProperty(CheckModeSetting.CheckExternalProperty);
+						bimValue = get_ExternalProperty(CheckModeSetting.CheckExternalProperty);
 					}
 				}
 				if (String.IsNullOrEmpty(bimValue)) {
@@ -225,7 +225,7 @@ namespace ValleLia.Entities {
 				// This overload differs from the one without a point only in the zone modes. With
 				// no zone property set, the zone holding the given point supplies the colour. With
 				// no zone there, the result is the unset colour.
-				String checkZoneName = GetZoneProperty(category);
+				String checkZoneName = get_ZoneProperty(category);
 				if (String.IsNullOrEmpty(checkZoneName)) {
 					ZoneData zoneData = GetZoneInnerPoint(category, point, true);
 					if (zoneData != null) {
@@ -280,7 +280,7 @@ namespace ValleLia.Entities {
 				// 設計塗装の色を取得する
 				string colorKey = null;
 				string selectedPropertyName = CheckModeSetting.CheckCaltaNoBIMProperty;
-				CaltaNoBimProperty caltanoBIM = GetCaltaNoBimProperty(GUIDForProperty);
+				CaltaNoBimProperty caltanoBIM = get_CaltaNoBimProperty(GUIDForProperty);
 				if (caltanoBIM != null) {
 					if (selectedPropertyName == "色") {
 						colorKey = caltanoBIM.ColorCode;

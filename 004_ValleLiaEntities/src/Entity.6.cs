@@ -717,7 +717,7 @@ namespace ValleLia.Entities
         {
             // The entity counts as fixed when it has a non-empty zone value in the check-mode
             // category.
-            var result = !string.IsNullOrEmpty(GetZoneProperty(CheckModeSetting.GetZoneCategory()));
+            var result = !string.IsNullOrEmpty(get_ZoneProperty(CheckModeSetting.GetZoneCategory()));
             GC.KeepAlive(this);
             return result;
         }
@@ -778,12 +778,12 @@ namespace ValleLia.Entities
             }
             var list = new ZoneLines();
             //属性されているなら
-            if (!string.IsNullOrEmpty(GetZoneProperty(categoryName)))
+            if (!string.IsNullOrEmpty(get_ZoneProperty(categoryName)))
             {
                 //自分であるならば属性されているゾーンで返却する。
                 var zoneLine = new ZoneLine();
                 zoneLine.CategoryName = categoryName;
-                zoneLine.ZoneName = GetZoneProperty(categoryName);
+                zoneLine.ZoneName = get_ZoneProperty(categoryName);
                 var zoneSetting = Database.ZoneSetting;
                 // The external-aware zone setting is used so that colours match the set of zones
                 // being searched.

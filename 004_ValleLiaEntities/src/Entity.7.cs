@@ -7,6 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Entities
 {
@@ -318,7 +319,7 @@ namespace ValleLia.Entities
       var floorAndRoomKeyPair = new FloorAndRoomKeyPair();
       // A room name set explicitly on the entity wins over any geometric lookup and keeps the
       // entity's own BaseFloor.
-      var zoneProperty = ZoneProperty["___ROOM___"];
+      var zoneProperty = get_ZoneProperty("___ROOM___");
       if (string.IsNullOrEmpty(zoneProperty) == false)
       {
         floorAndRoomKeyPair.Floor = BaseFloor;
@@ -613,7 +614,7 @@ namespace ValleLia.Entities
       // Null here means zone data is disabled, which differs from an empty result; existUnsetZone
       // stays false.
       if (EnableZoneProperty == false) return null;
-      var zoneProperty = ZoneProperty[categoryName];
+      var zoneProperty = get_ZoneProperty(categoryName);
       if (string.IsNullOrEmpty(zoneProperty) == false)
       {
         list.Add(zoneProperty);

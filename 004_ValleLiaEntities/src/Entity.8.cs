@@ -5,6 +5,9 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Entities
 {
@@ -95,7 +98,7 @@ namespace ValleLia.Entities
                 {
                     LayerName = Database.ParentDatabase.Document.GetLayerKubunName(ExternalID, LayerID);
                 }
-                string KubunDisplayName = ValleLia.Tools.Application.ValueLists["ChangeLayerDialog.Division"].get_NameOfValue(LayerName);
+                string KubunDisplayName = ValleLia.Application.ValueLists["ChangeLayerDialog.Division"].get_NameOfValue(LayerName);
                 // If the value list has no display name, the raw division name is shown instead.
                 if (string.IsNullOrEmpty(KubunDisplayName))
                 {
@@ -312,7 +315,7 @@ namespace ValleLia.Entities
             // info exists or the info has no entity class.
             IfcEntityClass entityClass = new IfcEntityClass(schemaVersion);
             entityClass.EntityClass = "IfcBuildingElementProxy";
-            EntityInfo entityInfo = ValleLia.Tools.Application.EntityInfos[entityType];
+            EntityInfo entityInfo = ValleLia.Application.EntityInfos[entityType];
             if (entityInfo != null)
             {
                 string newEntityClass = null;
@@ -779,7 +782,7 @@ namespace ValleLia.Entities
         /// </summary>
         public override string ModuleTypeName {
             get {
-                EntityInfo info = ValleLia.Tools.Application.EntityInfos[this.ModuleType];
+                EntityInfo info = ValleLia.Application.EntityInfos[this.ModuleType];
                 if (info == null)
                     return string.Empty;
                 else
@@ -794,7 +797,7 @@ namespace ValleLia.Entities
             get {
                 string ModuleTypeName = "";
                 string result;
-                EntityInfo info = ValleLia.Tools.Application.EntityInfos[this.ModuleType];
+                EntityInfo info = ValleLia.Application.EntityInfos[this.ModuleType];
                 if (info != null)
                     ModuleTypeName = info.Name;
 

@@ -8,6 +8,7 @@ using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using DMath = ValleLia.Math.Calc;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities
 {

@@ -9,6 +9,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Tools.NumericalExpressions;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Entities
 {
@@ -835,6 +838,14 @@ namespace ValleLia.Entities
 
 				return false;
 			}
+		}
+
+		//------ ElParentBoard ------
+		/// <summary>
+		/// 組み込み先の分電盤の回路番号情報。持たないエンティティは null
+		/// </summary>
+		public virtual ElectricCircuitNumberInfoEx GetElParentBoardInfo() {
+			return null;
 		}
 
 		//------ CaltaNoBimProperty ------

@@ -11,4 +11,13 @@ namespace ValleLia.Entities
         Floor,
         Beam,
     }
+
+    /// <summary>
+    /// 防火区画の貫通先の種類。値リスト FireCompartmentEntityType の値の名前
+    /// </summary>
+    public enum FireCompartmentEntityType
+    {
+        Wall,
+        Floor,
+    }
 }

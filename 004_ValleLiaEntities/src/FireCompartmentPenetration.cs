@@ -36,6 +36,11 @@ namespace ValleLia.Entities
         RangeMap<ArchitectureItem> architectureItems;
         RangeMap<RouteItem> routeItems;
 
+        /// <summary>
+        /// 用途種類の値リストの名前
+        /// </summary>
+        private const string PurposeKind = "PurposeKind";
+
         public FireCompartmentPenetrationArgs()
         {
             fireCompartmentItems = new RangeMap<FireCompartmentItem>();

@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using ValleLia.Primitives;
 using System.Runtime.InteropServices;
 using ValleLia.Math;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Mesh = ValleLia.Math.Mesh;
+using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Entities
 {
   /// <summary>

@@ -2,6 +2,8 @@ using ValleLia.Math;
 using System.Collections.Generic;
 using System;
 using ValleLia.Primitives;
+using Point = ValleLia.Math.Point;
+using Circle = ValleLia.Math.Circle;
 
 
 namespace ValleLia.Entities

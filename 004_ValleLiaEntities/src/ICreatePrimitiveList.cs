@@ -1,0 +1,12 @@
+using ValleLia.Primitives;
+
+namespace ValleLia.Entities
+{
+    /// <summary>
+    /// プリミティブのリストを作成できるエンティティ
+    /// </summary>
+    public interface ICreatePrimitiveList
+    {
+        PrimitiveList CreatePrimitiveList();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValleLia.Entities
+{
+    /// <summary>
+    /// 他のエンティティにリンクするエンティティ
+    /// </summary>
+    public interface ILink
+    {
+        void Link(LinkArg arg);
+    }
+}

@@ -1,0 +1,12 @@
+namespace ValleLia.Entities
+{
+    /// <summary>
+    /// マーカー
+    /// </summary>
+    public interface IMarker
+    {
+        bool IsMarkerShape { get; }
+        bool IsVisible { get; }
+        int MarkerNo { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValleLia.Entities
+{
+    /// <summary>
+    /// 移動できるエンティティ
+    /// </summary>
+    public interface IMove
+    {
+        void Move(MoveArg arg);
+    }
+}

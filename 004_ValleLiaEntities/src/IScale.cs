@@ -1,0 +1,10 @@
+namespace ValleLia.Entities
+{
+    /// <summary>
+    /// 拡大縮小できるエンティティ
+    /// </summary>
+    public interface IScale
+    {
+        void Scale(ScaleArg arg);
+    }
+}

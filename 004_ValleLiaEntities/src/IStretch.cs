@@ -1,0 +1,10 @@
+namespace ValleLia.Entities
+{
+    /// <summary>
+    /// ストレッチできるエンティティ
+    /// </summary>
+    public interface IStretch
+    {
+        void Stretch(StretchArg arg);
+    }
+}
