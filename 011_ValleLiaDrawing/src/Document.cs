@@ -761,6 +761,11 @@ namespace ValleLia.Drawing
         /// 현재 존재하는 제연구역 경계 엔티티 식별키를 구합니다
         /// </summary>
         public abstract EntityKeys GetSmokeExhaustEdgeEntityKeys();
+
+        /// <summary>
+        /// enabledOnly false: every smoke exhaust diffuser, also those whose smoke exhaust area is off (callers count them per area, area 0 included).
+        /// </summary>
+        public abstract EntityKeys GetSmokeExhaustEdgeEntityKeys(bool enabledOnly);
         #endregion
 
 

@@ -11,6 +11,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using Message = System.Windows.Forms.Message;
+using Debug = System.Diagnostics.Debug;
 
 namespace ValleLia.Drawing
 {
@@ -1044,7 +1045,7 @@ namespace ValleLia.Drawing
 				{
 					// LayoutID is always set to 0 above, so window mode is used here.
 					bool isWindowMode = searchItem.LayoutID == 0;
-					document.LookAt(searchItem.BasePoint, isWindowMode, redraw: true);
+					document.LookAt(searchItem.BasePoint, isWindowMode, true);
 				}
 			}
 		}

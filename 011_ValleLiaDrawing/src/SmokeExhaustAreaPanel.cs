@@ -9,7 +9,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
