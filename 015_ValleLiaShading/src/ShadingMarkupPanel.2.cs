@@ -7,10 +7,7 @@ using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Base;
 using ValleLia.Math;
-using ValleLia.CommonWindows;
-using ValleLia.Rendering;
 using ValleLia.Tools;
 
 namespace ValleLia.Shading

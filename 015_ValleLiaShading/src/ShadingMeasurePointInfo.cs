@@ -2,7 +2,6 @@ using System;
 
 using ValleLia.Math;
 using ValleLia.Drawing;
-using ValleLia.Forms.Services.Scene;
 
 
 namespace ValleLia.Shading

@@ -5,7 +5,6 @@ namespace ValleLia.Shading
 	using System.Windows.Forms;
 
 	using ValleLia.Drawing;
-	using ValleLia.Drawing.Entities;
 	using ValleLia.Forms;
 	using ValleLia.Math;
 	using ValleLia.Tools;
