@@ -33,7 +33,7 @@ namespace ValleLia.Databases {
             // untouched, so the drawing still counts as unsaved.
             if (temporary == false) {
                 string title = "保存";
-                df.Write(fileStream, title, 10, 90, Database.IsSaveAsAcademicStyle(filename));
+                df.Write(fileStream, title, 10, 90, this.IsSaveAsAcademicStyle(filename));
 
                 this.dirtyFlag = false;
                 // The current undo head is recorded as the clean point, so undoing back to it
@@ -43,7 +43,7 @@ namespace ValleLia.Databases {
                 this.temporaryIDs.Clear();
             } else {
                 string title = "仮登録";
-                df.Write(fileStream, title, 0, 100, Database.IsSaveAsAcademicStyle(filename));
+                df.Write(fileStream, title, 0, 100, this.IsSaveAsAcademicStyle(filename));
             }
 
             // The revision GUID is updated for both save kinds, so it always matches the most

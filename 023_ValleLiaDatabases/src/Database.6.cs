@@ -620,7 +620,7 @@ namespace ValleLia.Databases
                                 {
                                     Matrix toPaperMatrix = viewport.ToPaperMatrix;
                                     Point point = c.SettingItem.BasePoint * toPaperMatrix * viewport.Scale;
-                                    PointF pointF = point;
+                                    PointF pointF = (PointF)point;
                                     float y = -pointF.Y;
                                     drawingResource.Graphics.TranslateTransform(pointF.X, y);
                                     float dx = -pointF.X;

@@ -156,7 +156,7 @@ namespace ValleLia.Databases
 							{
 								ValleLia.Math.Matrix	matrix	= viewport.ToPaperMatrix;
 								Point				point	= exd.SettingItem.BasePoint * matrix * viewport.Scale;
-								System.Drawing.PointF	offset	= point;
+								System.Drawing.PointF	offset	= (System.Drawing.PointF)point;
 								// Y is negated here because paper space Y points up and GDI Y
 								// points down. The margin clip moves the opposite way so it stays
 								// fixed on the page.
@@ -406,7 +406,7 @@ namespace ValleLia.Databases
 								System.Drawing.RectangleF	mcBounds	= exportResource.MarginClipBounds;
 								ValleLia.Math.Matrix			matrix		= viewport.ToPaperMatrix;
 								Point						point		= exd.SettingItem.BasePoint * matrix * viewport.Scale;
-								System.Drawing.PointF		offset1		= point;
+								System.Drawing.PointF		offset1		= (System.Drawing.PointF)point;
 								System.Drawing.PointF		offset2		= exportResource.PointToDrawing(offset1);
 								exportResource.Exporter.TranslateTransform(offset2);
 								if (exportResource.EnableMarginClipBounds)

@@ -256,6 +256,16 @@ namespace ValleLia.Databases
         }
 
         /// <summary>
+        /// Rebuilds the store in its present order, so the places left by removed entities are
+        /// gone and entities added later come at the tail.
+        /// </summary>
+        public void Normalize()
+        {
+            this.dictionary = new Dictionary<uint, DbEntity>(this.dictionary);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// Lets every entity follow the ID replacement (links, linkage items, hidden lines).
         /// </summary>
         public void ReplacedEntityID(ReplacedInformation info)

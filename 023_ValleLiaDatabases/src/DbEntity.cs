@@ -2668,6 +2668,19 @@ namespace ValleLia.Databases
 		}
 
 		/// <summary>
+		/// The text of a property value as the CSV export writes it: the value in the property's
+		/// display format; the value itself for an unknown property.
+		/// </summary>
+		public virtual string GetPropertyTextForCSVExportFormat(string propertyID, string value)
+		{
+			PropertyInfo info = Application.PropertyInfos[propertyID];
+			if (info == null) { GC.KeepAlive(this); return value ?? string.Empty; }
+			string text = this.database.GetPropertyText(info, "a", value);
+			GC.KeepAlive(this);
+			return text ?? string.Empty;
+		}
+
+		/// <summary>
 		/// エンティティをCSVに出力した際のプロパティの文字列を返す機能
 		/// </summary>
 		/// <returns>文字列</returns>

@@ -153,6 +153,31 @@ namespace ValleLia.Databases
             return true;
         }
 
+        /// <summary>
+        /// Puts the references in the order of their setting items; references whose item the
+        /// setting no longer holds come last.
+        /// </summary>
+        public void Sort(ExternalReferenceSetting setting)
+        {
+            List<Item> sorted = new List<Item>();
+            foreach (ExternalReferenceSetting.Item settingItem in setting)
+            {
+                Item item = this.Find(settingItem.ID);
+                if (item != null && !sorted.Contains(item))
+                {
+                    sorted.Add(item);
+                }
+            }
+            foreach (Item item in this.items)
+            {
+                if (!sorted.Contains(item))
+                {
+                    sorted.Add(item);
+                }
+            }
+            this.items = sorted;
+        }
+
         public IEnumerator<Item> GetEnumerator()
         {
             return this.items.GetEnumerator();

@@ -76,5 +76,39 @@ namespace ValleLia.Databases
 
             End();
         }
+
+        /// <summary>
+        /// Writes one Parts body in the order PartsAssemblyReader reads it: angle, flag, data
+        /// pairs as index-table references, then the parts, each with a name, view mask, type
+        /// name ("nullptr" without a primitive) and the primitive's values.
+        /// </summary>
+        protected void Write(BinaryWriter writer, Parts parts)
+        {
+            writer.Write(parts.RangeAngle);
+            writer.Write(parts.OnlyOne);
+
+            writer.Write(parts.Data.Count);
+            foreach (var pair in parts.Data)
+            {
+                WriteIndex(writer, Value3ToIndex(pair.Key));
+                WriteIndex(writer, Value4ToIndex(pair.Value));
+            }
+
+            writer.Write(parts.Part.Count);
+            foreach (var pair in parts.Part)
+            {
+                WriteIndex(writer, Value2ToIndex(pair.Key));
+                writer.Write((uint)pair.Value.ViewMask);
+                Primitive primitive = pair.Value.Primitive;
+                WriteIndex(writer, Value1ToIndex(primitive != null ? primitive.GetType().Name : "nullptr"));
+                if (primitive != null)
+                {
+                    primitive.Write(this, "");
+                    WriteValues(writer);
+                }
+            }
+
+            GC.KeepAlive(this);
+        }
     }
 }

@@ -1347,6 +1347,49 @@ namespace ValleLia.Databases
         }
 
         /// <summary>
+        /// シートデータ(ファイル)を指定のパスへ保存: a leading offset to the index block, the sheet
+        /// block and each folder's blocks, then the index block (key to block offset) that
+        /// GetFileReader reads. With changeRevID the sheet gets a new revision ID first.
+        /// </summary>
+        public bool SaveFile(string path, bool changeRevID)
+        {
+            // Every folder is loaded before the file is opened for writing, since unloaded folders
+            // are read from the file that is about to be replaced.
+            foreach (string key in new List<string>(this.folders.Keys))
+            {
+                this.GetPartsFolder(key);
+            }
+            if (changeRevID)
+            {
+                this.SheetRevisionID = GUID.NewID;
+            }
+            string folder = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(folder))
+            {
+                Directory.CreateDirectory(folder);
+            }
+            using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite))
+            {
+                PartsSheetWriter head = new PartsSheetWriter(stream);
+                head.WriteSeek(0L);
+                Dictionary<string, long> seeks = new Dictionary<string, long>();
+                this.SaveFileSheet(stream, seeks);
+                long indexPosition = stream.Position;
+                PartsSheetWriter index = new PartsSheetWriter(stream);
+                index.Begin();
+                foreach (KeyValuePair<string, long> seek in seeks)
+                {
+                    index.WriteInt64(seek.Key, seek.Value);
+                }
+                index.WriteFlush();
+                index.End();
+                stream.Seek(0L, SeekOrigin.Begin);
+                head.WriteSeek(indexPosition);
+            }
+            return true;
+        }
+
+        /// <summary>
         /// シート情報を書き込み
         /// </summary>
         private void SaveFileSheet(FileStream stream, Dictionary<string, long> seeks)

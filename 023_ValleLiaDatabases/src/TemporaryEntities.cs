@@ -144,6 +144,64 @@ namespace ValleLia.Databases {
         }
 
         /// <summary>
+        /// 一時ファイルへ情報を書き出す (one record, in the layout Load reads: a zero byte, the
+        /// version, the mask of the parts present, then each present part in mask-bit order).
+        /// </summary>
+        public void Save(Stream stream) {
+            BinaryWriter writer = new BinaryWriter(stream);
+            UInt16 mask = 0;
+            if (this.entities.Count > 0) mask |= 1;
+            if (this.deleteIDs.Count > 0) mask |= 2;
+            if (this.ExternalReferenceSetting != null) mask |= 4;
+            if (this.Settings != null) mask |= 8;
+            if (this.PartsSheets != null) mask |= 16;
+            if (this.MovieScenes != null) mask |= 32;
+            if (this.Scenes != null) mask |= 64;
+            if (this.Calculations != null) mask |= 128;
+            if (this.containerIDs.Count > 0) mask |= 256;
+            if (this.UpdateFrameExternalReferenceSetting) mask |= 512;
+            if (this.ReloadFrameExternalReferenceDatabases) mask |= 1024;
+            if (this.PDFDocuments != null) mask |= 2048;
+            if (this.EmbeddedImagesInfo != null) mask |= 4096;
+            if (this.InfiPointsSetting != null) mask |= 8192;
+            writer.Write((byte)0);
+            writer.Write(Application.Info.Version);
+            writer.Write(mask);
+            writer.Write(this.NewEntityID);
+            writer.Write(this.CurrentLayoutID);
+            writer.Write(this.DocumentGUID ?? string.Empty);
+            writer.Write(this.DocumentRevisionGUID ?? string.Empty);
+            writer.Flush();
+            if ((mask & 16) == 16) this.PartsSheets.SaveCacheSheets(1, stream);
+            if ((mask & 8) == 8) this.Settings.Write(stream);
+            if ((mask & 4) == 4) this.ExternalReferenceSetting.Write(stream);
+            if ((mask & 8192) == 8192) this.InfiPointsSetting.Write(stream);
+            if ((mask & 32) == 32) {
+                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                formatter.Serialize(stream, this.MovieScenes);
+            }
+            if ((mask & 64) == 64) new ValleLia.Shading.ScenesWriter(stream).Write(this.Scenes);
+            if ((mask & 128) == 128) this.Calculations.Write(stream);
+            if ((mask & 2048) == 2048) this.PDFDocuments.TemporaryWrite(stream);
+            if ((mask & 4096) == 4096) this.EmbeddedImagesInfo.TemporaryWrite(stream);
+            if ((mask & 2) == 2) {
+                writer.Write(this.deleteIDs.Count);
+                foreach (uint id in this.deleteIDs) writer.Write(id);
+                writer.Flush();
+            }
+            if ((mask & 1) == 1) new EntityWriter(1, stream, null, null).Write(this.entities, false);
+            if ((mask & 256) == 256) {
+                writer.Write(this.containerIDs.Count);
+                foreach (KeyValuePair<uint, uint> pair in this.containerIDs) {
+                    writer.Write(pair.Key);
+                    writer.Write(pair.Value);
+                }
+            }
+            writer.Flush();
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// 一時ファイルから情報を取り込む
         /// </summary>
         public void Load(Stream stream) {
