@@ -1105,7 +1105,7 @@ namespace ValleLia.Primitives
             // entry, or 0 if that index is not enabled. This requires PenColor to be read first.
             if(!reader.ReadUInt32(key + "CGColor", ref this.CGColor))
             {
-                this.CGColor = Application.Colors.IsEnableIndex(this.PenColor) ? ((uint) Application.Colors.get_Item(this.PenColor).Color.ToArgb()) : ((uint) 0);
+                this.CGColor = Application.Colors.IsEnableIndex(this.PenColor) ? ((uint) Application.Colors[this.PenColor].Color.ToArgb()) : ((uint) 0);
             }
             reader.ReadByte(key + "HideShapeBits", ref arg);
             reader.ReadVector(key + "Normal", ref this.ShapeOfLower.Normal);

@@ -1409,7 +1409,7 @@ namespace ValleLia.Primitives {
         int penColor = this.PenColor;
         if (Application.Colors.IsEnableIndex (penColor)) {
           int penColor2 = this.PenColor;
-          this.CGColor = (uint)Application.Colors.get_Item (penColor2).Color.ToArgb ();
+          this.CGColor = (uint)Application.Colors[penColor2].Color.ToArgb ();
         } else {
           this.CGColor = 0u;
         }

@@ -4,6 +4,7 @@ using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Vertex = ValleLia.Math.Mesh.Vertex;
 
 //ダクトのプリミティブ作成
 namespace ValleLia.Primitives

@@ -3,6 +3,8 @@ using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Forms;
 using ValleLia.Tools;
+using Vertex = ValleLia.Math.Mesh.Vertex;
+using ShadingDivideSetting = ValleLia.Math.DivideSetting;
 
 namespace ValleLia.Primitives
 {

@@ -286,7 +286,7 @@ public class DuctTseparater : Primitive
 			if (Application.Colors.IsEnableIndex(penColor))
 			{
 				int index = (int)this.PenColor;
-				this.CGColor = (uint)Application.Colors.get_Item(index).Color.ToArgb();
+				this.CGColor = (uint)Application.Colors[index].Color.ToArgb();
 			}
 			else
 			{

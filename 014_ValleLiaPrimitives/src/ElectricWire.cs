@@ -2230,7 +2230,7 @@ namespace ValleLia.Primitives
                 if (Application.Colors.IsEnableIndex(i2))
                 {
                     i2 = PenColor;
-                    CGColor = (uint)Application.Colors.get_Item(i2).Color.ToArgb();
+                    CGColor = (uint)Application.Colors[i2].Color.ToArgb();
                 }
                 else
                 {

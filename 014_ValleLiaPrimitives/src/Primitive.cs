@@ -15,6 +15,11 @@ namespace ValleLia.Primitives
   public abstract class Primitive : IPrimitive
   {
     /// <summary>
+    /// Pen colour a new primitive starts with: zero, as the pen fields of the other primitives.
+    /// </summary>
+    public const short DefPen = 0;
+
+    /// <summary>
     /// フラグ
     /// 0 描画表示フラグ
     /// 1 表示属性消去部有効フラグ

@@ -328,7 +328,7 @@ namespace ValleLia.Primitives
 			{
 				if (Application.Colors.IsEnableIndex(this.PenColor))
 				{
-					this.CGColor = ((uint)Application.Colors.get_Item(this.PenColor).Color.ToArgb());
+					this.CGColor = ((uint)Application.Colors[this.PenColor].Color.ToArgb());
 				}
 				else
 				{

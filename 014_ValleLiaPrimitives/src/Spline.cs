@@ -4,6 +4,7 @@ using System.Data;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
+using ValleLia.Shading;
 
 namespace ValleLia.Primitives
 {
