@@ -3174,6 +3174,52 @@ namespace ValleLia.Entities.Architecture
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// Measure edit of the sleeve's length along its axis, as a box sleeve's depth measure: a
+		/// vertical sleeve follows a dragged upper-end point, a horizontal one a dragged lower-end
+		/// point, and the other end stays where it is.
+		/// </summary>
+		public virtual bool MeasureMove(MeasureArg arg)
+		{
+			if (arg.BasePointName == arg.MovePointName)
+			{
+				return false;
+			}
+			ClearCachePurposeData();
+			Backup();
+			string str = null;
+			if (!GetParameter(arg.BasePointName, ref str))
+			{
+				return false;
+			}
+			Point basePoint = Point.Parse(str);
+			str = null;
+			if (!GetParameter(arg.MovePointName, ref str))
+			{
+				return false;
+			}
+			Point movePoint = Point.Parse(str);
+			double length = 0;
+			if (!arg.MeasureMoveDepth(primitive.ShapeOfLower, ref length, basePoint, movePoint, false))
+			{
+				return false;
+			}
+			if (IsVertical)
+			{
+				if (arg.MovePointLabel.EndsWith("OfUpper"))
+				{
+					this.BasePoint = this.BasePoint + this.Normal * (length - this.Length);
+				}
+			}
+			else if (arg.MovePointLabel.EndsWith("OfLower"))
+			{
+				this.BasePoint = this.BasePoint + this.Normal * (this.Length - length);
+			}
+			this.Length = length;
+			GC.KeepAlive(this);
+			return true;
+		}
+
 		public virtual PrimitiveList CreatePrimitiveList()
 		{
 			PrimitiveList primitiveList = new PrimitiveList();
