@@ -495,6 +495,9 @@ namespace ValleLia.Math
       return true;
     }
 
+    public static bool operator ==(Box box1, Box box2) { return box1.Equals(box2); }
+    public static bool operator !=(Box box1, Box box2) { return !box1.Equals(box2); }
+
     /// <summary>同じ直方体か (誤差 0.001)</summary>
     public bool IsSameBox(Box box)
     {

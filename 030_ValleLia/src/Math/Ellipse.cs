@@ -19,6 +19,13 @@ namespace ValleLia.Math
         public double XRadius;
         public double YRadius;
 
+        /// <summary>中心・向き・半径が epsilon の誤差で同じか</summary>
+        public bool IsNear(Ellipse ellipse, double epsilon)
+        {
+            return Center.IsNear(ellipse.Center, epsilon) && Normal.IsNear(ellipse.Normal, epsilon) && Vector.IsNear(ellipse.Vector, epsilon)
+                && Calc.IsNearValue(XRadius, ellipse.XRadius, epsilon) && Calc.IsNearValue(YRadius, ellipse.YRadius, epsilon);
+        }
+
         /// <summary>
         /// Cross(Normal, Vector) is a unit vector only when Normal and Vector are unit length and
         /// perpendicular, and the edge points and circumference points rely on that.

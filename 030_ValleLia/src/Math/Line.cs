@@ -1630,6 +1630,7 @@ namespace ValleLia.Math
         // 演算子 (*=, += もこれで使える)
         public static Line operator *(Line l, double s) { l.op_MultiplicationAssignment(s); return l; }
         public static Line operator +(Line l, Point p) { l.op_AdditionAssignment(p); return l; }
+        public static Line operator -(Line l, Point p) { l.op_SubtractionAssignment(p); return l; }
         public void op_SubtractionAssignment(Point p)
         {
             Point n = -p;

@@ -425,6 +425,9 @@ namespace ValleLia.Math
         /// The inverse matrix of this matrix is created and returned.
         /// </summary>
         /// <returns>inverse matrix.</returns>
+        /// <summary>~m は m.Inverse()</summary>
+        public static Matrix operator ~(Matrix mat) { return mat.Inverse(); }
+
         public Matrix Inverse()
         {
             // The determinant is not checked. A singular matrix divides by zero, and the elements

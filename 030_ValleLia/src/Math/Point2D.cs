@@ -243,6 +243,11 @@ namespace ValleLia.Math
 			return new Point( X, Y, 0 );
 		}
 
+		public static explicit operator System.Drawing.PointF( Point2D p )
+		{
+			return new System.Drawing.PointF( (float)p.X, (float)p.Y );
+		}
+
 		public static implicit operator Point( Point2D p )
 		{
 			return p.op_Implicit();

@@ -71,6 +71,8 @@ namespace ValleLia.Math
     /// <param name="index">矩形の頂点の index。0:右上, 1:左上, 2:左下, 3:右下 で指定する。</param>
     /// <returns></returns>
     [System.Runtime.CompilerServices.SpecialName]
+    public Point Edge(int index) { return get_Edge(index); }
+
     public Point get_Edge(int index)
     {
       // Any index other than 1, 2 or 3 takes the default branches and yields the top-right corner.
@@ -3259,6 +3261,9 @@ namespace ValleLia.Math
       Clip = OnLine,
       Border = OnLine,
       CrossOver = OnLine,
+      All = InSide, Contain = InSide, INSIDE = InSide, EXIST = InSide,
+      AllOutSide = OutSide, OUT = OutSide, OUTSIDE = OutSide, No = OutSide, NoContaine = OutSide, Non = OutSide, Not = OutSide, Nothing = OutSide,
+      InEdge = OnLine, Intersection = OnLine, PARTIALY = OnLine, ChkCode2 = OnLine,
     }
   }
 }

@@ -27,6 +27,9 @@ namespace ValleLia.Math {
     Outer = OutSide,
     OUTSIDE = OutSide,
     OutPosition = OutSide,
+    OutsideCrossing = OnLine,
+    Overlapping = OnLine,
+    Error = None,
     Empty = None,
   }
 }
