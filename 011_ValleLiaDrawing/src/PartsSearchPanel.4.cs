@@ -159,7 +159,7 @@ namespace ValleLia.Drawing
                 // The dictionary is created on the first selected item even if no IDs get added,
                 // so a non-null, empty result still triggers a redraw.
                 entityIDs = ((entityIDs != null) ? entityIDs : (entityIDs = new UInt32CollectionDictionary()));
-                SetEntityFixColor(searchItem, fix: false);
+                SetEntityFixColor(searchItem, false);
                 if (!(searchItem is SearchItemOfDrawingsComparison searchItemOfDrawingsComparison)) {
                     continue;
                 }
@@ -401,7 +401,7 @@ namespace ValleLia.Drawing
             foreach (DataGridViewRow selectedRow in dataGridViewParts.SelectedRows) {
                 if (selectedRow.Cells[1].Value is SearchItemOfSleeveCheck searchItemOfSleeveCheck) {
                     selectedRow.Selected = false;
-                    SetEntityFixColor(searchItemOfSleeveCheck, fix: false);
+                    SetEntityFixColor(searchItemOfSleeveCheck, false);
                     selectedKeys.Add(searchItemOfSleeveCheck.ExternalID + "." + searchItemOfSleeveCheck.ID);
                 }
             }
@@ -505,7 +505,7 @@ namespace ValleLia.Drawing
             if (!isDisplayed && firstSelected >= 0 && this.dataGridViewParts.Height > 0) {
                 this.dataGridViewParts.FirstDisplayedScrollingRowIndex = firstSelected;
             }
-            PartsSearchPanelSelectionChanged(selectedTop: true);
+            PartsSearchPanelSelectionChanged(true);
         }
         public void SetFireCompartmentCheckSearchKey() {
             this.SearchKey = "[防火区画貫通部の確認]";
@@ -522,7 +522,7 @@ namespace ValleLia.Drawing
             foreach (DataGridViewRow selectedRow in dataGridViewParts.SelectedRows) {
                 if (selectedRow.Cells[1].Value is SearchItemOfFireCompartmentCheck searchItemOfFireCompartmentCheck) {
                     selectedRow.Selected = false;
-                    SetEntityFixColor(searchItemOfFireCompartmentCheck, fix: false);
+                    SetEntityFixColor(searchItemOfFireCompartmentCheck, false);
                     selectedKeys.Add(new Tuple<EntityKey, EntityKey>(searchItemOfFireCompartmentCheck.FireCompartmentID, searchItemOfFireCompartmentCheck.CrossEntityID));
                 }
             }

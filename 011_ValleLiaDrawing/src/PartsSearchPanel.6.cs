@@ -4,18 +4,9 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using ValleLia.Math;
-using ValleLia.Math.Drawing;
 using static ValleLia.Application;
-using ValleLia.Application.Drawing;
 using ValleLia.Forms;
-using ValleLia.Forms.BasicForms;
 using ValleLia.Forms.Controls;
-using ValleLia.Forms.Setting;
-using ValleLia.Model;
-using ValleLia.Model.Tools;
-using ValleLia.Model.Property;
-using ValleLia.Model.Parts;
-using ValleLia.Model.Drawing;
 using ValleLia.Tools;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
@@ -714,7 +705,7 @@ namespace ValleLia.Drawing
 													SearchItemOfDrawingsComparison.ComparisonTypes type = visibleComparisonType;
 													string key = "PartsSearchPanel.VisibleComparisonType";
 
-													ValleLia.Forms.Setting.Application.Parameters.SetValue<SearchItemOfDrawingsComparison.ComparisonTypes>(key, type);
+													Application.Parameters.SetValue<SearchItemOfDrawingsComparison.ComparisonTypes>(key, type);
 												}
 												GC.KeepAlive(this);
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using SpreadsheetGear;
 using ValleLia.Tools;
 using ValleLia.Math;
-using Clr = ValleLia.Application.Clr;
 using Ctl = ValleLia.Forms.Controls;
 
 namespace ValleLia.Drawing {

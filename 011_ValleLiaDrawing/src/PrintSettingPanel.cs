@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using static ValleLia.Application;
 using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Drawing;
