@@ -8,7 +8,6 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Tools.VectorImageData;
 
 namespace ValleLia.Databases
 {
@@ -210,7 +209,7 @@ namespace ValleLia.Databases
 				RectangleF box = default;
 				// Entities that report no draw range are skipped. If none report one, range stays
 				// empty (0×0) and is widened to minSize below.
-				if (drawEntity.GetDrawRange(0.0f, out box) == true)
+				if (drawEntity.GetDrawRange(0.0f, ref box) == true)
 				{
 					if (first == false)
 					{
@@ -1035,7 +1034,7 @@ namespace ValleLia.Databases
 					exchangeGUID = null;
 					// The exchange GUID is checked first, and the entity's own GUID is used when
 					// it does not match. Entities with EnableGUID off are never returned.
-					if (entity.TryGetExchangeGUID(out exchangeGUID) && exchangeGUID == guid)
+					if (entity.TryGetExchangeGUID(ref exchangeGUID) && exchangeGUID == guid)
 					{
 						list.Add(entity);
 					}

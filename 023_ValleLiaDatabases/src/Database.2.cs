@@ -1,4 +1,3 @@
-using ValleLia.Controls;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Math;

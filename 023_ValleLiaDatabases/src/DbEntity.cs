@@ -2972,7 +2972,7 @@ namespace ValleLia.Databases
 						if (range.Width >= 0 && range.Height >= 0) {
 							Matrix external = viewport.ToPaperMatrix;
 							Point basePointTemp = setting.BasePoint * external * viewport.Scale;
-							PointF offset = basePointTemp;
+							PointF offset = (PointF)basePointTemp;
 							// The range is measured relative to the external base point. Shifting
 							// it by that point converted to paper space puts it in the host
 							// viewport's coordinates.
@@ -4707,7 +4707,7 @@ namespace ValleLia.Databases
 									if (drawingEntityRange.Width >= 0 && drawingEntityRange.Height >= 0) {
 										Matrix external = viewport.ToPaperMatrix;
 										Point basePointTemp = item.BasePoint * external * viewport.Scale;
-										PointF offset = basePointTemp;
+										PointF offset = (PointF)basePointTemp;
 										drawingEntityRange.Offset(offset);
 										RectangleF viewportRange;
 										if (this.IsMarginClip(viewport)) viewportRange = viewport.MarginRange; else viewportRange = viewport.Range;

@@ -897,7 +897,7 @@ namespace ValleLia.Databases
 					continue;
 				}
 				// The cache flag is cleared on the source sheet itself, before extraction.
-				partsSheet.SetCacheData(state: false);
+				partsSheet.SetCacheData(setChild: false);
 				PartsSheet usePartsSheet = partsSheet.GetUsePartsSheet(ids);
 				if (usePartsSheet.Count > 0)
 				{
