@@ -1,9 +1,3 @@
-using CheckBox = System.Windows.Forms.CheckBox;
-using Label = System.Windows.Forms.Label;
-using Point = ValleLia.Math.Point;
-using SystemColors = System.Drawing.SystemColors;
-using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
-using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 namespace ValleLia.Drawing
 {
 	using System;
@@ -17,6 +11,13 @@ namespace ValleLia.Drawing
 	using ValleLia.Forms.Controls;
 	using ValleLia.Math;
 	using ValleLia.Tools;
+	using CheckBox = System.Windows.Forms.CheckBox;
+	using Label = System.Windows.Forms.Label;
+	using Point = System.Drawing.Point;
+	using SystemColors = System.Drawing.SystemColors;
+	using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+	using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
+	using Application = ValleLia.Application;
 
 	public class SimulationIntervalPanel : UserControl
 	{
