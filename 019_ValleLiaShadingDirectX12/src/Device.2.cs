@@ -626,7 +626,7 @@ namespace ValleLia.Shading.DirectX12
                     }
                     else if (ValleLia.Application.SystemColors.IsEnableIndex(index))
                     {
-                        d = ValleLia.Application.SystemColors.get_Color(index);
+                        d = ValleLia.Application.SystemColors[index];
                         color = (uint)d.ToArgb();
                     }
                     else if (ValleLia.Application.CustomColors.IsEnableIndex(index))
@@ -662,11 +662,11 @@ namespace ValleLia.Shading.DirectX12
             {
                 var document = shadingPanel.ShadingDocument;
                 GC.KeepAlive(this);
-                if (document.Settings.get_Material(shadingEntityBuffer.MaterialType).UseEdgeLineBrightness)
+                if (document.Settings[shadingEntityBuffer.MaterialType].UseEdgeLineBrightness)
                 {
                     document = shadingPanel.ShadingDocument;
                     GC.KeepAlive(this);
-                    var result = document.Settings.get_Material(shadingEntityBuffer.MaterialType).EdgeLineBrightness;
+                    var result = document.Settings[shadingEntityBuffer.MaterialType].EdgeLineBrightness;
                     GC.KeepAlive(this);
                     return result;
                 }
@@ -677,7 +677,7 @@ namespace ValleLia.Shading.DirectX12
             {
                 var document = shadingPanel.ShadingDocument;
                 GC.KeepAlive(this);
-                var result = document.Settings.get_Material(shadingEntityBuffer.MaterialType).LineBrightness;
+                var result = document.Settings[shadingEntityBuffer.MaterialType].LineBrightness;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -691,11 +691,11 @@ namespace ValleLia.Shading.DirectX12
             {
                 var document = shadingPanel.ShadingDocument;
                 GC.KeepAlive(this);
-                if (document.Settings.get_Material(shadingEntity.MaterialType).UseEdgeLineBrightness)
+                if (document.Settings[shadingEntity.MaterialType].UseEdgeLineBrightness)
                 {
                     document = shadingPanel.ShadingDocument;
                     GC.KeepAlive(this);
-                    var result = document.Settings.get_Material(shadingEntity.MaterialType).EdgeLineBrightness;
+                    var result = document.Settings[shadingEntity.MaterialType].EdgeLineBrightness;
                     GC.KeepAlive(this);
                     return result;
                 }
@@ -706,7 +706,7 @@ namespace ValleLia.Shading.DirectX12
             {
                 var document = shadingPanel.ShadingDocument;
                 GC.KeepAlive(this);
-                var result = document.Settings.get_Material(shadingEntity.MaterialType).LineBrightness;
+                var result = document.Settings[shadingEntity.MaterialType].LineBrightness;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -1018,11 +1018,11 @@ namespace ValleLia.Shading.DirectX12
                     ValleLia.Math.Point position = Position;
                     var document = shadingPanel.ShadingDocument;
                     GC.KeepAlive(this);
-                    strings.Add("位置" + string.Format(" X = {0} mm", ((ValleLia.Tools.Document)document.Document).get_ArchiBaseLineList(0u).GetXPositionText(position)));
+                    strings.Add("位置" + string.Format(" X = {0} mm", ((ValleLia.Tools.Document)document.Document)[0u].GetXPositionText(position)));
                     position = Position;
                     document = shadingPanel.ShadingDocument;
                     GC.KeepAlive(this);
-                    strings.Add("    " + string.Format(" Y = {0} mm", ((ValleLia.Tools.Document)document.Document).get_ArchiBaseLineList(0u).GetYPositionText(position)));
+                    strings.Add("    " + string.Format(" Y = {0} mm", ((ValleLia.Tools.Document)document.Document)[0u].GetYPositionText(position)));
                     position = Position;
                     document = shadingPanel.ShadingDocument;
                     GC.KeepAlive(this);

@@ -125,7 +125,7 @@ namespace ValleLia.Shading.DirectX12
 
             Point u = axisX;
             Matrix matrix = Matrix.FromPlane(axisZ, u);
-            GC.KeepAlive(this);
+            System.GC.KeepAlive(this);
 
             return matrix;
         }

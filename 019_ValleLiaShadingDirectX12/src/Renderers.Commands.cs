@@ -140,7 +140,7 @@ namespace ValleLia.Shading.DirectX12
 			Color shade = Color.FromArgb(255, System.Math.Min(255, color.R * gradationShade / 100), System.Math.Min(255, color.G * gradationShade / 100), System.Math.Min(255, color.B * gradationShade / 100));
 			float angle = ValleLia.Tools.ShadingSettings.GetShadingGradationAngle(gradationType);
 			using (Graphics g = Graphics.FromImage(bitmap))
-			using (var brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, 256, 256), shade, color, angle))
+			using (var brush = new System.Drawing.Drawing2D.LinearGradientBrush(new System.Drawing.Rectangle(0, 0, 256, 256), shade, color, angle))
 				g.FillRectangle(brush, 0, 0, 256, 256);
 			return bitmap;
 		}
