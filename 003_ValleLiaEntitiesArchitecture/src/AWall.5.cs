@@ -696,11 +696,11 @@ namespace ValleLia.Entities.Architecture
                     // DivideLevel is a global setting that is raised to 5 only for the circle
                     // division and restored right after. An exception in between would leave the
                     // global value changed.
-                    var divideLevel = DrawingSettings.DivideLevel;
-                    DrawingSettings.DivideLevel = 5;
+                    var divideLevel = Application.DrawingSettings.DivideLevel;
+                    Application.DrawingSettings.DivideLevel = 5;
                     var openingPoints = shaperPolyface.GetPolyface().CreateOpeningPoints(openingEditCircle.Divide(Calc.DefaultDivideSetting));
 
-                    DrawingSettings.DivideLevel = divideLevel;
+                    Application.DrawingSettings.DivideLevel = divideLevel;
 
                     // An opening is flagged only when neither polygon reports any Inside part
                     // against the other, meaning the opening and the wall outline do not overlap
@@ -801,12 +801,12 @@ namespace ValleLia.Entities.Architecture
 
                     openingEditCircle.Center = this.GetOpeningPoints(i)[0];
 
-                    var divideLevel = DrawingSettings.DivideLevel;
-                    DrawingSettings.DivideLevel = 5;
+                    var divideLevel = Application.DrawingSettings.DivideLevel;
+                    Application.DrawingSettings.DivideLevel = 5;
 
                     var openingPoints = shaperPolyface.GetPolyface().CreateOpeningPoints(openingEditCircle.Divide(Calc.DefaultDivideSetting));
 
-                    DrawingSettings.DivideLevel = divideLevel;
+                    Application.DrawingSettings.DivideLevel = divideLevel;
 
                     if ((shaperPolyface.GetVertexs().Spatial(openingPoints) & SpatialResult.Inside) == 0 &&
                         (openingPoints.Spatial(shaperPolyface.GetVertexs()) & SpatialResult.Inside) == 0)
@@ -842,14 +842,14 @@ namespace ValleLia.Entities.Architecture
 
                         openingEditCircle.Center = this.GetOpeningPoints(i)[0];
 
-                        var divideLevel = DrawingSettings.DivideLevel;
-                        DrawingSettings.DivideLevel = 5;
+                        var divideLevel = Application.DrawingSettings.DivideLevel;
+                        Application.DrawingSettings.DivideLevel = 5;
 
                         var openingPointsLeft = shaperPolyface.GetPolyface().CreateOpeningPoints(openingEditCircle.Divide(Calc.DefaultDivideSetting));
 
                         var openingPointsRight = shaperPolyface.GetPolyface().CreateOpeningPoints(openingEditCircle.Divide(Calc.DefaultDivideSetting));
 
-                        DrawingSettings.DivideLevel = divideLevel;
+                        Application.DrawingSettings.DivideLevel = divideLevel;
 
                         if ((openingPointsLeft.Spatial(openingPointsRight) & SpatialResult.Outside) == 0 &&
                             (openingPointsRight.Spatial(openingPointsLeft) & SpatialResult.Inside) == 0)

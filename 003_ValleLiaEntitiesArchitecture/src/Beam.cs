@@ -2975,7 +2975,7 @@ namespace ValleLia.Entities.Architecture
 			// skipped unless the material's settings ask for edge lines.
 			foreach (ValleLia.Primitives.Primitive primitive in this.GetPrimitives(null))
 			{
-				if (primitive.GetType() == typeof(ValleLia.Primitives.Line) && !((ShadingCreateSettings)shadingDocument.Settings)[shadingEntity.MaterialType])
+				if (primitive.GetType() == typeof(ValleLia.Primitives.Line) && !shadingDocument.Settings.get_CreateEdgeLine(shadingEntity.MaterialType))
 				{
 					continue;
 				}

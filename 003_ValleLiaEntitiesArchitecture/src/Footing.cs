@@ -2305,7 +2305,7 @@ namespace ValleLia.Entities.Architecture
             {
                 if (primitive.GetType() == typeof(ValleLia.Primitives.Line))
                 {
-                    if (!((ShadingCreateSettings)shadingDocument.Settings)[result.MaterialType])
+                    if (!shadingDocument.Settings.get_CreateEdgeLine(result.MaterialType))
                     {
                         continue;
                     }
