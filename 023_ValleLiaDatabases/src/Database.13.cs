@@ -340,6 +340,14 @@ namespace ValleLia.Databases
 		#region パブリックメソッド
 
 		/// <summary>
+		///  The entity enumerations of the indexers below under the name callers in other parts
+		///  give them (Entities with a type argument).
+		/// </summary>
+		public DbEntitiesExEnumerator get_Entities(Type[] types, Type[] exclusionTypes) { return this[types, exclusionTypes]; }
+		public DbEntitiesExEnumerator get_Entities(Type type, Type[] exclusionTypes) { return this[type, exclusionTypes]; }
+		public DbEntitiesExEnumerator get_Entities(Type type) { return this[type]; }
+
+		/// <summary>
 		///  指定タイプ以外のエンティティを列挙
 		///  ADbEntity.IsDerivedType( type )を参照するので注意
 		/// </summary>

@@ -334,6 +334,23 @@ namespace ValleLia.Databases
         }
 
         /// <summary>
+        /// A new collection with the entities of the entity type category.
+        /// </summary>
+        public DbEntities NarrowedDownWithEntityTypeCategory(string category)
+        {
+            DbEntities result = new DbEntities();
+            foreach (DbEntity entity in this.dictionary.Values)
+            {
+                if (entity.EntityCategory == category)
+                {
+                    result.Add(entity);
+                }
+            }
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
         /// The distinct group IDs of the entities, in drawing order. Entities in no group (ID 0)
         /// give 0 only with includeNoGroup.
         /// </summary>

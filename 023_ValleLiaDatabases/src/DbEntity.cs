@@ -4873,7 +4873,7 @@ namespace ValleLia.Databases
 		{
 			return this.CreateTrackers(drawingSurface);
 		}
-		protected virtual Trackers CreateTrackers(IDrawingSurface drawingSurface)
+		public virtual Trackers CreateTrackers(IDrawingSurface drawingSurface)
 		{
 			return null;
 		}
