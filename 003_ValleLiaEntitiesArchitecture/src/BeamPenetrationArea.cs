@@ -242,7 +242,7 @@ namespace ValleLia.Entities.Architecture
 				Backup();
 
 				primitive.HatchStyle = id;
-                Primitive newPrimitive = primitive;
+                Cube newPrimitive = primitive;
 				
 				short hatchStyle = newPrimitive.HatchStyle;
 				// The pitch is replaced by the style's default only when a style is set and the
@@ -262,7 +262,7 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-                Primitive newPrimitive = primitive;
+                Cube newPrimitive = primitive;
 				float hatchPitch = newPrimitive.HatchPitch;
 				// A stored pitch below 0.1 counts as unset, and the default pitch of the current
 				// style is returned instead.
