@@ -10,7 +10,6 @@ using Math = ValleLia.Math;
 using Matrix = ValleLia.Math.Matrix;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
-using ValleLia.Controls;
 using System.Runtime.InteropServices;
 
 namespace ValleLia.Entities

@@ -235,7 +235,7 @@ public abstract partial class Entity : DbEntity
             bool noneContinue5 = false;
             // The zone lookup may return null. In that case the entity matches only when
             // noneContinue5 marks it as unassigned.
-            List<string> list = GetDependOnZoneList("___ROOM___", searchPlaceAccessory: true, ref noneContinue5);
+            List<string> list = GetDependOnZoneList("___ROOM___", true, ref noneContinue5);
             if (list == null)
             {
                 if (!noneContinue5)
@@ -268,7 +268,7 @@ public abstract partial class Entity : DbEntity
             bool noneContinue4 = false;
             // Zones follow the same rule as rooms, with the zone type chosen by the caller instead
             // of the fixed room key.
-            List<string> list2 = GetDependOnZoneList(info.ZoneType, searchPlaceAccessory: true, ref noneContinue4);
+            List<string> list2 = GetDependOnZoneList(info.ZoneType, true, ref noneContinue4);
             if (list2 == null)
             {
                 if (!noneContinue4)

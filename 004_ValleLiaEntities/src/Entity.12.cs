@@ -182,7 +182,7 @@ namespace ValleLia.Entities
 				Point vector = Point.Cross(normal, baseVector);
 				// A copy is needed because point.X is overwritten before the Y and Z valvavan products,
 				// which must still use the original coordinates.
-				Point tmpPoint = new Point(point);
+				Point tmpPoint = point;
 				point.X = Point.Valvavan(baseVector, tmpPoint);
 				point.Y = Point.Valvavan(vector, tmpPoint);
 				point.Z = Point.Valvavan(normal, tmpPoint);
@@ -496,7 +496,7 @@ namespace ValleLia.Entities
                         if (properties != null)
                         {
                             //tableID以外のカテゴリを削除しておく
-                            Commons.StringCollection categorys = properties.GetCategories();
+                            var categorys = properties.GetCategories();
                             // Only the category named by tableID is kept, so each table adds just
                             // its own category to the merged result.
                             categorys.Remove(tableID);
@@ -675,12 +675,12 @@ namespace ValleLia.Entities
             {
                 // The key order is the hierarchy: the first key is the top level, followed by the
                 // lower levels.
-                case EntityCategoryType.PS:
+                case Commons.EntityInfo.CategoryTypes.PS:
                     keys.Add("ItemSteel");
                     keys.Add("SizeSteel");
                     keys.Add("LengthSteel");
                     break;
-                case EntityCategoryType.AR:
+                case Commons.EntityInfo.CategoryTypes.AR:
                     string path1 = "Architecture.LightGaugeSteel";
                     if (this.EntityType.StartsWith(path1))
                     {
@@ -697,16 +697,16 @@ namespace ValleLia.Entities
                     }
                     break;
                 // UT, PI and NU give an empty key list, as does any category that is not listed.
-                case EntityCategoryType.UT:
+                case Commons.EntityInfo.CategoryTypes.UT:
                     {
                     }
                     break;
-                case EntityCategoryType.EL:
+                case Commons.EntityInfo.CategoryTypes.EL:
                     keys.Add("Item");
                     keys.Add("Size");
                     break;
-                case EntityCategoryType.CA:
-                case EntityCategoryType.SH:
+                case Commons.EntityInfo.CategoryTypes.CA:
+                case Commons.EntityInfo.CategoryTypes.SH:
                     {
                         keys.Add("Item");
 
@@ -747,19 +747,19 @@ namespace ValleLia.Entities
                         keys.Add("Size");
                     }
                     break;
-                case EntityCategoryType.PI:
-                case EntityCategoryType.NU:
+                case Commons.EntityInfo.CategoryTypes.PI:
+                case Commons.EntityInfo.CategoryTypes.NU:
                     {
                     }
                     break;
-                case EntityCategoryType.EQ:
+                case Commons.EntityInfo.CategoryTypes.EQ:
                     keys.Add("Group1");
                     keys.Add("Group2");
                     keys.Add("Group3");
                     keys.Add("MachineName");
                     keys.Add("ModelNumber");
                     break;
-                case EntityCategoryType.TC:
+                case Commons.EntityInfo.CategoryTypes.TC:
                     keys.Add("ItemCategory");
                     keys.Add("SizeElectric");
                     break;

@@ -153,7 +153,7 @@ namespace ValleLia.Entities {
 
 					// This debug switch turns off all cutting, and the list is returned only
 					// sorted.
-					if (!(Application.Debug && Application.Debug["DXF/DWG/JWW保存時に背景をカットしない"])) {
+					if (!(Application.Debug && Application.get_Debug("DXF/DWG/JWW保存時に背景をカットしない"))) {
 						//返しリストのBoundingBoxを求める。
 						var minimum = new Point();
 						var maximum = new Point();
@@ -210,7 +210,7 @@ namespace ValleLia.Entities {
 						if (viewportID == 0) {
 							if (!FrontDraw) {
 								//遠景を描くエンティティが印刷面の場合（数量表などは遠景を描くが印刷面には置けないので、遠景を描くエンティティは除く）
-								var cuttingInfoStart = cuttingInfoLayout.GetCuttingInfoOrder(this.ID) + 1;
+								var cuttingInfoStart = cuttingInfoLayout.get_CuttingInfoOrder(this.ID) + 1;
 
 								// Walks from the frontmost entry back to the one just after this
 								// entity's order, so only labels in front of it cut it. An empty
@@ -237,7 +237,7 @@ namespace ValleLia.Entities {
 							}
 						}
 						else {
-							var viewportCuttingInfoStart = cuttingInfoLayout.GetCuttingViewportOrder(viewportID);
+							var viewportCuttingInfoStart = cuttingInfoLayout.get_CuttingViewportOrder(viewportID);
 							// An order outside the viewport list skips the parent viewport's
 							// hollow cutting.
 							if (viewportCuttingInfoStart >= 0 && viewportCuttingInfoStart < cuttingInfoLayout.CuttingViewportList.Count) {
@@ -248,7 +248,7 @@ namespace ValleLia.Entities {
 							}
 
 							//当該以下のビューポートに対して領域カット、当該ビューポートを除く
-							var cuttingViewportStart = cuttingInfoLayout.GetCuttingViewportOrder(viewportID) + 1;
+							var cuttingViewportStart = cuttingInfoLayout.get_CuttingViewportOrder(viewportID) + 1;
 							var cuttingViewportMax = cuttingInfoLayout.CuttingViewportList.Count - 1;
 							#region 領域カット(背景)
 							// First pass: background viewports only. Non-background ones are cut
@@ -304,7 +304,7 @@ namespace ValleLia.Entities {
 								var cuttingSpace = cuttingInfoLayout.CuttingViewportList[viewportCuttingInfoStart];
 								// Only labels after this entity's own order within its space cut
 								// it.
-								var startCutLabel = cuttingSpace.GetCuttingInfoOrder(ExternalID, ID) + 1;
+								var startCutLabel = cuttingSpace.get_CuttingInfoOrder(ExternalID, ID) + 1;
 
 								for (var i = cuttingSpace.CuttingInfoList.Count - 1; i >= startCutLabel; i--) {
 									if (returnList.Count == 0)

@@ -11,6 +11,7 @@ using ValleLia.Forms;
 using static ValleLia.Application;
 using Point = ValleLia.Math.Point;
 using PointF = System.Drawing.PointF;
+using ShadingSettings = ValleLia.Tools.ShadingSettings;
 
 namespace ValleLia.Entities
 {
@@ -113,7 +114,7 @@ namespace ValleLia.Entities
             get
             {
                 if (searchPanelConditionInfo != null)
-                    return searchPanelConditionInfo.get_FirePenetrationComfirmed(key, new EntityKey(ExternalID, ID));
+                    return searchPanelConditionInfo[key, new EntityKey(ExternalID, ID)];
                 else
                     return false;
             }
@@ -128,7 +129,7 @@ namespace ValleLia.Entities
                     if (searchPanelConditionInfo == null)
                         searchPanelConditionInfo = new SearchPanelConditionInfo();
 
-                    searchPanelConditionInfo.set_FirePenetrationComfirmed(key, new EntityKey(ExternalID, ID), value);
+                    searchPanelConditionInfo[key, new EntityKey(ExternalID, ID)] = value;
                 }
             }
         }

@@ -3,7 +3,6 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using System;
 using ValleLia.Forms.Controls;
-using ValleLia.CharSet;
 using ValleLia.Databases;
 using ValleLia.Forms;
 

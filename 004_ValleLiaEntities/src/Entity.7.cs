@@ -25,7 +25,7 @@ namespace ValleLia.Entities
       {
         var zoneLine = new ZoneLine();
         zoneLine.CategoryName = categoryName;
-        zoneLine.Color = SystemColors.CheckModeUnsetEntity;
+        zoneLine.Color = Application.SystemColors.CheckModeUnsetEntity;
         var line = new Line(startPoint, endPoint);
         zoneLine.Line = line;
         zoneLine.SetDistance(startPoint);
@@ -47,7 +47,7 @@ namespace ValleLia.Entities
           {
             var addLine = new ZoneLine();
             addLine.CategoryName = categoryName;
-            addLine.Color = SystemColors.CheckModeUnsetEntity;
+            addLine.Color = Application.SystemColors.CheckModeUnsetEntity;
             var line = new Line(point, outerLines[i].Line.S);
             addLine.Line = line;
             addLine.DistanceS = distance;
@@ -69,7 +69,7 @@ namespace ValleLia.Entities
         {
           var zoneLine = new ZoneLine();
           zoneLine.CategoryName = categoryName;
-          zoneLine.Color = SystemColors.CheckModeUnsetEntity;
+          zoneLine.Color = Application.SystemColors.CheckModeUnsetEntity;
           var line = new Line(point, endPoint);
           zoneLine.Line = line;
           zoneLine.SetDistance(startPoint);
@@ -212,7 +212,7 @@ namespace ValleLia.Entities
             else
             { prevZoneLine = outerLines[prevIndex]; }
 
-            var color = SystemColors.CheckModeUnsetEntity;
+            var color = Application.SystemColors.CheckModeUnsetEntity;
             var zoneLine = GetFloorLine(2, ref upperPoint, ref underPoint, colorJudgeFloorZ, colorJudgeFloorZ, string.Empty, color, plane, prevZoneLine, false);
             outerLines.Add(zoneLine);
           }
@@ -274,7 +274,7 @@ namespace ValleLia.Entities
             // true as the last argument, matching the other call in this branch.
             if (i == 0 && upperPoint.Z < colorJudgeFloorZ)
             {
-              var color = SystemColors.CheckModeUnsetEntity;
+              var color = Application.SystemColors.CheckModeUnsetEntity;
               var zoneLine = GetFloorLine(1, ref underPoint, ref upperPoint, colorJudgeFloorZ, colorJudgeFloorZ, string.Empty, color, plane, null, true);
               outerLines.Add(zoneLine);
               ++colorCount;

@@ -79,7 +79,7 @@ namespace ValleLia.Entities
                 foreach (ZoneCategory category in zs)
                 {
                     bool isContainExternal = arg.IsContainExternal;
-                    aggregateData.set_ZoneProperty(category.Name, GetDependOnZone(category.Name, isContainExternal));
+                    aggregateData[category.Name] = GetDependOnZone(category.Name, isContainExternal);
                 }
             }
         }

@@ -10,7 +10,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Tools.NumericalExpressions;
 using Point = ValleLia.Math.Point;
-using StringCollection = System.Collections.Specialized.StringCollection;
+using StringCollection = ValleLia.Tools.StringCollection;
 using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Entities
@@ -878,7 +878,7 @@ namespace ValleLia.Entities
 			CustomCombinationPropertySetting combinationSetting;
 			PropertyInfo info;
 			EntityInfo entityInfo;
-			StringEnumerator  id;
+			IEnumerator<string>  id;
 			string id2;
 			StringCollection ids;
 			CustomTextPropertySetting td;
@@ -1050,7 +1050,7 @@ namespace ValleLia.Entities
 								// CSVの数値フィールドのように小数点をつける
 								propertyValue	= this.GetPropertyTextForCSVExport(ids, false);
 
-								isMatch = expressionSetting.Expressions[j].get_MatchingExpression(i).IsMatch( propertyValue );
+								isMatch = expressionSetting.Expressions[j][i].IsMatch( propertyValue );
 
 								if( isMatch == true ) {
 									isFlag = true;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Color = ValleLia.Primitives.Color;
 using ValleLia.Tools;
 
 namespace ValleLia.Entities

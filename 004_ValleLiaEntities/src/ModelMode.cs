@@ -8,5 +8,11 @@ namespace ValleLia.Entities
         Common,
         CommonTopPlane,
         Private,
+        /// <summary>
+        /// ビューポートを指定しない
+        /// </summary>
+        None,
+        AllShow,
+        ShowCommonTopPlane,
     }
 }

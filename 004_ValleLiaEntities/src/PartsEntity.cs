@@ -1143,7 +1143,7 @@ public abstract class PartsEntity : Entity
 					// dropped.
 					if (!flag.HasValue && stringCollection.Count > 0)
 					{
-						StringCollection sameIDs = Application.PropertyInfos.FindSameIDs(names[i]);
+						var sameIDs = Application.PropertyInfos.FindSameIDs(names[i]);
 						if (sameIDs != null)
 						{
 							foreach (string sameID in sameIDs)
@@ -1250,7 +1250,7 @@ public abstract class PartsEntity : Entity
 			ValleLia.Tools.StringCollection sameKeys = new ValleLia.Tools.StringCollection();
 			sameKeys.Add(itemName);
 			string prefix = "Parts.";
-			StringCollection sameIDs = Application.PropertyInfos.FindSameIDs(prefix + itemName);
+			var sameIDs = Application.PropertyInfos.FindSameIDs(prefix + itemName);
 			if (sameIDs != null)
 			{
 				foreach (string sameID in sameIDs)
@@ -2669,7 +2669,7 @@ public abstract class PartsEntity : Entity
 				if (propertyInfo != null)
 				{
 					string name = propertyInfo.Name;
-					aggregateData.set_PartsInformation(name, GetPropertyText(text));
+					aggregateData[name] = GetPropertyText(text);
 				}
 			}
 		}

@@ -10,6 +10,10 @@ namespace ValleLia.Entities
         Auto,
         Beam,
         Wall,
-        Floor
+        Floor,
+        /// <summary>
+        /// キーが梁、壁、床のいずれも含まない
+        /// </summary>
+        Unknown
     }
 }
