@@ -6,6 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Tools;
 using System.Drawing.Drawing2D;
 using ValleLia.Shading;
+using Matrix = ValleLia.Math.Matrix;
 
 namespace ValleLia.Primitives
 {
@@ -101,7 +102,7 @@ namespace ValleLia.Primitives
                     markSize.Width = (float)(markSize.Width / scale);
                 PrimitiveList plist = new PrimitiveList();
 
-                Point vector = new Point();
+                Math.Point vector = new Math.Point();
                 Matrix maxtox;
 
                 // The tangent direction at the start is the negated Y axis rotated by the start
@@ -223,7 +224,7 @@ namespace ValleLia.Primitives
 
                 #region
               
-                Point vector = new Point();
+                Math.Point vector = new Math.Point();
 
                 Matrix maxtox = Matrix.RotationV(selfClone.Shape.Normal, selfClone.Shape.StartAngle);
                 vector = -selfClone.Shape.YVector * maxtox;
@@ -299,7 +300,7 @@ namespace ValleLia.Primitives
 
                 #region
 
-                Point vector = new Point();
+                Math.Point vector = new Math.Point();
 
                 Matrix maxtox = Matrix.RotationV(arc.Normal, arc.StartAngle);
                 vector = -arc.YVector * maxtox;

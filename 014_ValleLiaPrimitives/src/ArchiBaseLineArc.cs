@@ -8,6 +8,8 @@ using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
+using Calc = ValleLia.Math.Calc;
 
 namespace ValleLia.Primitives;
 

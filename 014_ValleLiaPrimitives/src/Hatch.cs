@@ -72,7 +72,7 @@ namespace ValleLia.Primitives
         {
             get
             {
-                Math.Point result = Point.Cross(Normal, Vector);
+                Math.Point result = Math.Point.Cross(Normal, Vector);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -349,13 +349,13 @@ namespace ValleLia.Primitives
                     toPrev = absolutePoints[prevIndex] - absolutePoints[i];
                     toNext = absolutePoints[nextIndex] - absolutePoints[i];
                     // For parallel edges there is no bisector, so the vertex is kept.
-                    if (!Point.IsParallel(toPrev, toNext))
+                    if (!Math.Point.IsParallel(toPrev, toNext))
                     {
                         Math.Point nextUnit = toNext.UnitVector();
                         Math.Point prevUnit = toPrev.UnitVector();
                         Math.Point bisectorSum = prevUnit + nextUnit;
                         bisector = bisectorSum.UnitVector();
-                        double cornerAngle = Point.Angle(toPrev, toNext);
+                        double cornerAngle = Math.Point.Angle(toPrev, toNext);
                         Math.Point toCenter = bisector * revisedRadiuses[i] / System.Math.Sin(Angle.ToRadian(cornerAngle * 0.5));
                         Math.Point center = absolutePoints[i] + toCenter;
                         Math.Point toArc = bisector * revisedRadiuses[i];
@@ -894,7 +894,7 @@ namespace ValleLia.Primitives
             Vector = vector;
             oldYVector.Reverse(x, y, z);
             Math.Point newYVector = YVector;
-            if (Point.Valvavan(oldYVector, newYVector) < 0.0)
+            if (Math.Point.Valvavan(oldYVector, newYVector) < 0.0)
             {
                 vertices.Reverse(false, true);
                 OpeningList.Reverse(false, true, false);
@@ -1510,9 +1510,9 @@ namespace ValleLia.Primitives
                         Point2D current2 = vertices[i];
                         Point2D toNext2D = vertices[nextIndex] - current2;
                         Math.Point toNext = toNext2D.op_Implicit();
-                        if (!Point.IsParallel(toPrev, toNext))
+                        if (!Math.Point.IsParallel(toPrev, toNext))
                         {
-                            angles[i] = Point.Angle(toPrev, toNext);
+                            angles[i] = Math.Point.Angle(toPrev, toNext);
                             double radius = radiuses[i];
                             double tangentLength = radius / System.Math.Tan(Angle.ToRadian(angles[i] * 0.5));
                             tangentLengths[i] = tangentLength;
@@ -1671,7 +1671,7 @@ namespace ValleLia.Primitives
                         // Line direction is the pattern angle plus the overall PatternAngle; the
                         // offset is turned only by PatternAngle because it is already stored in
                         // the pattern's own frame.
-                        Math.Point direction = Point.XVector;
+                        Math.Point direction = Math.Point.XVector;
                         direction.RotateZ(current.Angle);
                         direction.RotateZ(PatternAngle);
                         Math.Point offset = current.Offset.op_Implicit();
@@ -1702,7 +1702,7 @@ namespace ValleLia.Primitives
                                 Math.Point toCross = crossPoint - origin;
                                 // The sign of the valvavan product picks whether the cross point lies
                                 // behind or ahead of the origin along the offset.
-                                if (Point.Valvavan(offset, toCross) < 0.0)
+                                if (Math.Point.Valvavan(offset, toCross) < 0.0)
                                 {
                                     double count = toCross.LengthXY() / offset.LengthXY();
                                     Math.Point shift = offset * System.Math.Truncate(count);
@@ -2023,7 +2023,7 @@ namespace ValleLia.Primitives
                             vertexPoint = crossPoint;
                             Math.Point prevPoint = pointArray[prevIndex];
                             Math.Point edge = pointArray[index] - prevPoint;
-                            startSide = Point.Valvavan(sideVector, edge);
+                            startSide = Math.Point.Valvavan(sideVector, edge);
                         }
                         else
                         {
@@ -2035,7 +2035,7 @@ namespace ValleLia.Primitives
                                 if (onVertex)
                                 {
                                     Math.Point edge = pointArray[index] - prevPoint;
-                                    double endSide = Point.Valvavan(sideVector, edge);
+                                    double endSide = Math.Point.Valvavan(sideVector, edge);
                                     if (crossPoint.IsNearXY(vertexPoint))
                                     {
                                         // Both edges run the same way across the line, so this is
@@ -2048,7 +2048,7 @@ namespace ValleLia.Primitives
                                     else if (endSide > 0.0 && startSide > 0.0 || endSide < 0.0 && startSide < 0.0)
                                     {
                                         Math.Point between = crossPoint - vertexPoint;
-                                        if (Point.Valvavan(vector, between) < 0.0)
+                                        if (Math.Point.Valvavan(vector, between) < 0.0)
                                         {
                                             linePoints.Add(vertexPoint);
                                         }
@@ -2112,7 +2112,7 @@ namespace ValleLia.Primitives
                             if (crossPoint.IsNearXY(prevPoint))
                             {
                                 Math.Point edge = pointArray[next] - prevPoint;
-                                double endSide = Point.Valvavan(sideVector, edge);
+                                double endSide = Math.Point.Valvavan(sideVector, edge);
                                 if (crossPoint.IsNearXY(vertexPoint))
                                 {
                                     if (endSide > 0.0 && startSide > 0.0 || endSide < 0.0 && startSide < 0.0)
@@ -2123,7 +2123,7 @@ namespace ValleLia.Primitives
                                 else if (endSide > 0.0 && startSide > 0.0 || endSide < 0.0 && startSide < 0.0)
                                 {
                                     Math.Point between = crossPoint - vertexPoint;
-                                    if (Point.Valvavan(vector, between) < 0.0)
+                                    if (Math.Point.Valvavan(vector, between) < 0.0)
                                     {
                                         linePoints.Add(vertexPoint);
                                     }
@@ -2769,7 +2769,7 @@ namespace ValleLia.Primitives
                 return primitiveList;
             }
 
-            if (Normal.IsVertical(Point.ZVector))
+            if (Normal.IsVertical(Math.Point.ZVector))
             {
                 GC.KeepAlive(this);
                 return primitiveList;
@@ -2790,8 +2790,8 @@ namespace ValleLia.Primitives
             PointArray points = GetPoints(1.0, null);
             ValleLia.Math.Polyface polyface = new ValleLia.Math.Polyface();
             polyface.Point = this.Point;
-            polyface.Normal = Point.ZVector;
-            polyface.Vector = Point.XVector;
+            polyface.Normal = Math.Point.ZVector;
+            polyface.Vector = Math.Point.XVector;
             polyface.SetPoints(points);
             Dictionary<int, Point2DArrayArray> twistOpenings = new Dictionary<int, Point2DArrayArray>();
             // Twisted outlines are split into simple faces; openings that belong to a face come
@@ -2907,7 +2907,7 @@ namespace ValleLia.Primitives
                 if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly &&
                     (!explode2DSettings.FinishedHiddenLine || HL_NoneHiddenLine))
                 {
-                    if (Normal.IsNear(Point.ZVector))
+                    if (Normal.IsNear(Math.Point.ZVector))
                     {
                         int i = 0;
                         if (0 < resultFaces.Count)
@@ -2924,7 +2924,7 @@ namespace ValleLia.Primitives
                                     hatch = (Hatch)faceHatch.Clone();
                                 }
 
-                                hatch.Normal = Point.ZVector;
+                                hatch.Normal = Math.Point.ZVector;
                                 hatch.SetVertices(resultFaces[i].GetPoints());
                                 primitiveList.Add(hatch);
                                 i++;
@@ -2943,7 +2943,7 @@ namespace ValleLia.Primitives
                         foreach (Pattern pattern in patterns)
                         {
                             Matrix angleMatrix = Matrix.RotationZ(pattern.Angle);
-                            Math.Point direction = Point.XVector * angleMatrix * patternMatrix;
+                            Math.Point direction = Math.Point.XVector * angleMatrix * patternMatrix;
                             Math.Point basePoint = new Math.Point(pattern.BasePoint.X, pattern.BasePoint.Y, 0.0);
                             Math.Point projectedBasePoint = basePoint * patternMatrix;
                             Math.Point offset = new Math.Point(pattern.Offset.X, pattern.Offset.Y, 0.0);
@@ -2982,8 +2982,8 @@ namespace ValleLia.Primitives
                                     hatch = (Hatch)faceHatch.Clone();
                                 }
 
-                                hatch.Normal = Point.ZVector;
-                                hatch.Vector = Point.XVector;
+                                hatch.Normal = Math.Point.ZVector;
+                                hatch.Vector = Math.Point.XVector;
                                 hatch.PatternAngle = 0.0;
                                 // The base point is read from this hatch and converted into the
                                 // flat copy's frame, so the projected lines stay lined up.
@@ -3079,8 +3079,8 @@ namespace ValleLia.Primitives
             PointArray pointArray = GetPoints(1.0, null);
             ValleLia.Math.Polyface polyface = new ValleLia.Math.Polyface();
             polyface.Point = pointArray[0];
-            polyface.Normal = Point.ZVector;
-            polyface.Vector = Point.XVector;
+            polyface.Normal = Math.Point.ZVector;
+            polyface.Vector = Math.Point.XVector;
             polyface.SetPoints(pointArray);
             Point2DArrayArray point2DArrayArray = new Point2DArrayArray();
             point2DArrayArray.Add(polyface.CreateOpeningPoints(cuttingPoints));
@@ -3218,7 +3218,7 @@ namespace ValleLia.Primitives
             Vector = vector;
             oldYVector.Reverse(x, y, z);
             newYVector = YVector;
-            if (Point.Valvavan(oldYVector, newYVector) < 0.0)
+            if (Math.Point.Valvavan(oldYVector, newYVector) < 0.0)
             {
                 vertices.Reverse(false, true);
                 OpeningList.Reverse(false, true, false);

@@ -9,6 +9,7 @@ using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Primitives
 {

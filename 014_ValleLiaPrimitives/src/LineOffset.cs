@@ -8,6 +8,7 @@ namespace ValleLia.Primitives
 	using ValleLia.Tools;
 	using Matrix = ValleLia.Math.Matrix;
 	using Point = ValleLia.Math.Point;
+	using PointF = System.Drawing.PointF;
 
 	[Serializable]
 	public class LineOffset : Line

@@ -12,6 +12,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Shading;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
 
 //	Measure
 namespace ValleLia.Primitives

@@ -70,13 +70,13 @@ namespace ValleLia.Primitives
         /// <summary>
         /// In-plane axis perpendicular to Vector, computed as Normal × Vector.
         /// </summary>
-        public Point YVector
+        public ValleLia.Math.Point YVector
         {
             get
             {
                 Polyface face = this.polyface;
                 ValleLia.Math.Point vector = face.Vector;
-                Point yVector = Point.Cross(face.Normal, vector);
+                ValleLia.Math.Point yVector = ValleLia.Math.Point.Cross(face.Normal, vector);
                 GC.KeepAlive(this);
                 return yVector;
             }
@@ -182,7 +182,7 @@ namespace ValleLia.Primitives
             {
                 double depth;
                 ValleLia.Math.Point normal = this.polyface.Normal;
-                depth = Point.Valvavan(this.PlaneOfUpper.Point - this.PlaneOfLower.Point, normal);
+                depth = ValleLia.Math.Point.Valvavan(this.PlaneOfUpper.Point - this.PlaneOfLower.Point, normal);
                 GC.KeepAlive(this);
                 return depth;
             }
@@ -314,8 +314,8 @@ namespace ValleLia.Primitives
                         // used for arc corners, so hole and outline resolution match.
                         if (openingList.IsCircle(openingIndex))
                         {
-                            ValleLia.Math.Point y = Point.ZVector;
-                            ValleLia.Math.Point x = Point.XVector;
+                            ValleLia.Math.Point y = ValleLia.Math.Point.ZVector;
+                            ValleLia.Math.Point x = ValleLia.Math.Point.XVector;
                             ValleLia.Math.Circle circle = openingList.GetOpeningCircle(openingIndex, x, y);
                             openings.Add(new Point2DArray(circle.Divide(divideSetting2)));
                         }
@@ -1018,21 +1018,21 @@ namespace ValleLia.Primitives
             // Both planes must be parallel to the profile and the profile must face along Z. The
             // drawn face is the lower plane when the normal points along +Z and the upper plane
             // otherwise, so the face toward the viewer is used.
-            if (flag && Point.IsParallel(polyface.Normal, planeOfLower.Normal) && Point.IsParallel(polyface.Normal, planeOfUpper.Normal))
+            if (flag && ValleLia.Math.Point.IsParallel(polyface.Normal, planeOfLower.Normal) && ValleLia.Math.Point.IsParallel(polyface.Normal, planeOfUpper.Normal))
             {
-                ValleLia.Math.Point z = Point.ZVector;
+                ValleLia.Math.Point z = ValleLia.Math.Point.ZVector;
                 if (z.IsParallel(polyface.Normal, ref isSameDirection))
                 {
                     ValleLia.Math.Point planeBasePoint;
                     if (isSameDirection)
                     {
                         ValleLia.Math.Point left = planeOfLower.Point - polyface.Point;
-                        planeBasePoint = polyface.Normal * Point.Valvavan(left, polyface.Normal);
+                        planeBasePoint = polyface.Normal * ValleLia.Math.Point.Valvavan(left, polyface.Normal);
                     }
                     else
                     {
                         ValleLia.Math.Point right = planeOfUpper.Point - polyface.Point;
-                        planeBasePoint = polyface.Normal * Point.Valvavan(right, polyface.Normal);
+                        planeBasePoint = polyface.Normal * ValleLia.Math.Point.Valvavan(right, polyface.Normal);
                     }
                     List<PointArray> lines = new List<PointArray>();
                     List<ValleLia.Math.Arc> arcs = new List<ValleLia.Math.Arc>();
@@ -1137,7 +1137,7 @@ namespace ValleLia.Primitives
             }
             // A thickness under 0.002 along the normal counts as zero. Side faces would then be
             // degenerate, so only the two face outlines are drawn.
-            if (Point.IsParallel(polyface.Normal, planeOfLower.Normal) && Point.IsParallel(polyface.Normal, planeOfUpper.Normal) && Calc.IsNearZero(Point.Valvavan(planeOfLower.Point - planeOfUpper.Point, polyface.Normal), 0.002))
+            if (ValleLia.Math.Point.IsParallel(polyface.Normal, planeOfLower.Normal) && ValleLia.Math.Point.IsParallel(polyface.Normal, planeOfUpper.Normal) && Calc.IsNearZero(ValleLia.Math.Point.Valvavan(planeOfLower.Point - planeOfUpper.Point, polyface.Normal), 0.002))
             {
                 if (showItem != null)
                 {
@@ -1549,7 +1549,7 @@ namespace ValleLia.Primitives
         /// </summary>
         private static ValleLia.Math.Point GetLightSourceNormal(PointArray pointsOfLower, PointArray pointsOfUpper, List<short> endIndices, int index)
         {
-            ValleLia.Math.Point empty = Point.Empty;
+            ValleLia.Math.Point empty = ValleLia.Math.Point.Empty;
             short index2 = endIndices[index];
             if (index2 < 0)
             {
@@ -1562,10 +1562,10 @@ namespace ValleLia.Primitives
             }
             ValleLia.Math.Point edge = pointsOfLower[index2] - pointsOfLower[index];
             ValleLia.Math.Point height = pointsOfUpper[index] - pointsOfLower[index];
-            ValleLia.Math.Point normal = Point.Cross(edge, height);
+            ValleLia.Math.Point normal = ValleLia.Math.Point.Cross(edge, height);
             ValleLia.Math.Point nextEdge = pointsOfLower[index3] - pointsOfLower[index2];
             ValleLia.Math.Point nextHeight = pointsOfUpper[index2] - pointsOfLower[index2];
-            ValleLia.Math.Point nextNormal = Point.Cross(nextEdge, nextHeight);
+            ValleLia.Math.Point nextNormal = ValleLia.Math.Point.Cross(nextEdge, nextHeight);
             double edgeLength = edge.Length();
             double nextEdgeLength = nextEdge.Length();
             double totalLength = nextEdgeLength + edgeLength;
@@ -1933,7 +1933,7 @@ namespace ValleLia.Primitives
                 hideItem.PenPattern = this.PenPattern;
             }
             DivideSetting modelDivideSetting = Calc.GetModelDivideSetting(drawingSurface.TransformScale);
-            ValleLia.Math.Point offset = Point.Empty;
+            ValleLia.Math.Point offset = ValleLia.Math.Point.Empty;
             bool notHideConnection = this.NotHideConnection;
             bool hideRidgeline = this.HideRidgeline;
             AddDrawItemToByMesh(modelDivideSetting, showItem, hideItem, rotatedPolyface, vtxTypeList, this.openingList, planeOfLower, planeOfUpper, drawingSurface.TransformScale, offset, envelopeData, hideRidgeline, notHideConnection, ref dividedPolyfaces, ref mesh);
@@ -2094,7 +2094,7 @@ namespace ValleLia.Primitives
                 line.PenPattern = this.PenPattern;
                 Polyface[] dividedPolyfaces = null;
                 sideFaceMesh = null;
-                ValleLia.Math.Point offset = Point.Empty;
+                ValleLia.Math.Point offset = ValleLia.Math.Point.Empty;
                 bool notHideConnection = this.NotHideConnection;
                 bool hideRidgeline = this.HideRidgeline;
                 OpeningList openingList = this.openingList;
@@ -2652,7 +2652,7 @@ namespace ValleLia.Primitives
 
         public override void CheckEnvelopeData(IDrawingSurface drawingSurface, EnvelopeData envelopeData)
         {
-            ValleLia.Math.Point offset = Point.Empty;
+            ValleLia.Math.Point offset = ValleLia.Math.Point.Empty;
             Polyface[] dividedPolyfaces = null;
             ValleLia.Math.Mesh mesh = null;
             Plane planeOfLower = this.PlaneOfLower;
@@ -2765,7 +2765,7 @@ namespace ValleLia.Primitives
         {
             ValleLia.Math.Point zVector;
             Box range = this.GetBoundingBox();
-            zVector = Point.ZVector;
+            zVector = ValleLia.Math.Point.ZVector;
             Box box2 = range.GetSameBoxforBeamCase(zVector);
             GC.KeepAlive(this);
             return box2;
@@ -2947,7 +2947,7 @@ namespace ValleLia.Primitives
             {
                 if (!(range.Height < 0.1))
                 {
-                    if (!(Point.Valvavan(this.PlaneOfUpper.Point - this.PlaneOfLower.Point, this.polyface.Normal) < 0.1))
+                    if (!(ValleLia.Math.Point.Valvavan(this.PlaneOfUpper.Point - this.PlaneOfLower.Point, this.polyface.Normal) < 0.1))
                     {
                         return false;
                     }

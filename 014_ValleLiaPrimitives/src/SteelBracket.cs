@@ -9,6 +9,7 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Shading;
 using static ValleLia.Application;
+using Matrix = ValleLia.Math.Matrix;
 
 namespace ValleLia.Primitives
 {

@@ -6,6 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Primitives
 {

@@ -6,6 +6,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Specialized;
 using System.Linq;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Primitives
 {

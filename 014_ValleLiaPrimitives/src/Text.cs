@@ -11,6 +11,7 @@ namespace ValleLia.Primitives
 	using System.Drawing;
 	using System.Runtime.InteropServices;
 	using Point = ValleLia.Math.Point;
+	using Calc = ValleLia.Math.Calc;
 
 	[Serializable]
 	public partial class Text : Primitive
@@ -132,7 +133,7 @@ namespace ValleLia.Primitives
 		{
 			get
 			{
-				ValleLia.Math.Point point = Point.Cross(Normal, Vector);
+				ValleLia.Math.Point point = ValleLia.Math.Point.Cross(Normal, Vector);
 				GC.KeepAlive(this);
 				return point;
 			}
@@ -737,7 +738,7 @@ namespace ValleLia.Primitives
 			else
 			{
 				Offsets = null;
-				ValleLia.Math.Point EmptyOffset = Point.Empty;
+				ValleLia.Math.Point EmptyOffset = ValleLia.Math.Point.Empty;
 				Offset = EmptyOffset;
 			}
 			GC.KeepAlive(this);
@@ -901,7 +902,7 @@ namespace ValleLia.Primitives
 				yVector = YVector;
 				Vector.Reverse(x, y, z);
 				yVector.Reverse(x, y, z);
-				crossVector = Point.Cross(Vector, yVector);
+				crossVector = ValleLia.Math.Point.Cross(Vector, yVector);
 				Normal = crossVector;
 			}
 			else
@@ -1032,7 +1033,7 @@ namespace ValleLia.Primitives
 			vvVector = points[3] - points[0];
 			hvVector.Normalize();
 			vvVector.Normalize();
-			ValleLia.Math.Point normal2 = Point.Cross(hvVector, vvVector);
+			ValleLia.Math.Point normal2 = ValleLia.Math.Point.Cross(hvVector, vvVector);
 
 			double height = points[0].Distance(points[1]) * 0.5;
 			double width = points[0].Distance(points[3]) * 0.5;
@@ -1769,7 +1770,7 @@ namespace ValleLia.Primitives
 			circle = new ValleLia.Math.Circle();
 			circle.Center = (points[0] + points[2]) * 0.5;
 			circle.Vector = points[1] - points[0]; circle.Vector.Normalize();
-			circle.Normal = Point.Cross(circle.Vector, ((points[3] - points[0]).UnitVector()));
+			circle.Normal = ValleLia.Math.Point.Cross(circle.Vector, ((points[3] - points[0]).UnitVector()));
 			circle.Radius = (points[0] - points[2]).Length() * 0.5;
 			decorationItem.AddCircle(circle);
 			textItem.AddDecorationItem(decorationItem);
@@ -1827,7 +1828,7 @@ namespace ValleLia.Primitives
 				ValleLia.Math.Circle circle = new ValleLia.Math.Circle();
 				circle.Center = (points[0] + points[2]) * 0.5;
 				circle.Vector = points[1] - points[0]; circle.Vector.Normalize();
-				circle.Normal = Point.Cross(circle.Vector, ((points[3] - points[0]).UnitVector()));
+				circle.Normal = ValleLia.Math.Point.Cross(circle.Vector, ((points[3] - points[0]).UnitVector()));
 				if (drawingSurface != null)
 				{
 					scale *= DecorationSize * 0.5;
@@ -1886,7 +1887,7 @@ namespace ValleLia.Primitives
 				ValleLia.Math.Arc arc = new ValleLia.Math.Arc();
 				arc.Center = (points[0] + points[3]) * 0.5;
 				arc.Vector = points[1] - points[0]; arc.Vector.Normalize();
-				arc.Normal = Point.Cross(arc.Vector, ((points[3] - points[0]).UnitVector()));
+				arc.Normal = ValleLia.Math.Point.Cross(arc.Vector, ((points[3] - points[0]).UnitVector()));
 				arc.Radius = (points[0] - points[3]).Length() * 0.5;
 				arc.StartAngle = 90;
 				arc.SweepAngle = 180;
@@ -1915,7 +1916,7 @@ namespace ValleLia.Primitives
 				ValleLia.Math.Arc arc = new ValleLia.Math.Arc();
 				arc.Center = (points[0] + points[1]) * 0.5;
 				arc.Vector = points[1] - points[0]; arc.Vector.Normalize();
-				arc.Normal = Point.Cross(arc.Vector, ((points[3] - points[0]).UnitVector()));
+				arc.Normal = ValleLia.Math.Point.Cross(arc.Vector, ((points[3] - points[0]).UnitVector()));
 				arc.Radius = (points[0] - points[1]).Length() * 0.5;
 				arc.StartAngle = 180;
 				arc.SweepAngle = 180;
@@ -1963,7 +1964,7 @@ namespace ValleLia.Primitives
 			thirdPoint = points[0];
 			vVector = points[3] - thirdPoint;
 			vVector = vVector.UnitVector();
-			normal = Point.Cross(hVector, vVector);
+			normal = ValleLia.Math.Point.Cross(hVector, vVector);
 			topLine = new ValleLia.Math.Line(points[0], points[1]);
 			reverseVVector = -vVector;
 			rightRotateLine = new ValleLia.Math.Line(vVector, reverseVVector);
@@ -2031,7 +2032,7 @@ namespace ValleLia.Primitives
 			ValleLia.Math.Point point2 = points[0];
 			ValleLia.Math.Point vVector = points[3] - point2;
 			vVector = vVector.UnitVector();
-			ValleLia.Math.Point normal = Point.Cross(hVector, vVector);
+			ValleLia.Math.Point normal = ValleLia.Math.Point.Cross(hVector, vVector);
 			ValleLia.Math.Point vVectorR = -vVector;
 			line3 = new ValleLia.Math.Line(vVector, vVectorR);
 			ValleLia.Math.Point vVectorL = -vVector;
@@ -2178,7 +2179,7 @@ namespace ValleLia.Primitives
 
 			circleShape.Center = (points[0] + points[2]) * 0.5;
 			circleShape.Vector = points[1] - points[0]; circleShape.Vector.Normalize();
-			circleShape.Normal = Point.Cross(circleShape.Vector, ((points[3] - points[0]).UnitVector()));
+			circleShape.Normal = ValleLia.Math.Point.Cross(circleShape.Vector, ((points[3] - points[0]).UnitVector()));
 			circleShape.Radius = (points[0] - points[2]).Length() * 0.5;
 			circle.Shape = circleShape;
 			list.Add(circle);
@@ -2237,7 +2238,7 @@ namespace ValleLia.Primitives
 				ValleLia.Math.Arc arcShape = new ValleLia.Math.Arc();
 				arcShape.Center = (points[0] + points[3]) * 0.5;
 				arcShape.Vector = points[1] - points[0]; arcShape.Vector.Normalize();
-				arcShape.Normal = Point.Cross(arcShape.Vector, ((points[3] - points[0]).UnitVector()));
+				arcShape.Normal = ValleLia.Math.Point.Cross(arcShape.Vector, ((points[3] - points[0]).UnitVector()));
 				arcShape.Radius = (points[0] - points[3]).Length() * 0.5;
 				arcShape.StartAngle = 90;
 				arcShape.SweepAngle = 180;
@@ -2290,7 +2291,7 @@ namespace ValleLia.Primitives
 				ValleLia.Math.Arc arcShape = new ValleLia.Math.Arc();
 				arcShape.Center = (points[1] + points[0]) * 0.5;
 				arcShape.Vector = points[1] - points[0]; arcShape.Vector.Normalize();
-				arcShape.Normal = Point.Cross(arcShape.Vector, ((points[3] - points[0]).UnitVector()));
+				arcShape.Normal = ValleLia.Math.Point.Cross(arcShape.Vector, ((points[3] - points[0]).UnitVector()));
 				arcShape.Radius = (points[0] - points[1]).Length() * 0.5;
 				arcShape.StartAngle = 180;
 				arcShape.SweepAngle = 180;
@@ -2341,7 +2342,7 @@ namespace ValleLia.Primitives
 			thirdPoint = points[0];
 			point2 = points[3] - thirdPoint;
 			point2 = point2.UnitVector();
-			normal = Point.Cross(hVector, point2);
+			normal = ValleLia.Math.Point.Cross(hVector, point2);
 			ValleLia.Math.Point point2R = -point2;
 			right = new ValleLia.Math.Line(point2, point2R);
 			ValleLia.Math.Point point2L = -point2;
@@ -2411,7 +2412,7 @@ namespace ValleLia.Primitives
 			ValleLia.Math.Point point2 = points[0];
 			ValleLia.Math.Point vVector2 = points[3] - point2;
 			ValleLia.Math.Point vVector = vVector2.UnitVector();
-			ValleLia.Math.Point normal = Point.Cross(hVector, vVector);
+			ValleLia.Math.Point normal = ValleLia.Math.Point.Cross(hVector, vVector);
 			ValleLia.Math.Point vVectorD = -vVector;
 			ValleLia.Math.Line line3 = new ValleLia.Math.Line(vVector, vVectorD);
 			ValleLia.Math.Point vVectorR = -vVector;
@@ -2508,7 +2509,7 @@ namespace ValleLia.Primitives
 
 			circleShape.Center = (points[0] + points[2]) * 0.5;
 			circleShape.Vector = points[1] - points[0]; circleShape.Vector.Normalize();
-			circleShape.Normal = Point.Cross(circleShape.Vector, ((points[3] - points[0]).UnitVector()));
+			circleShape.Normal = ValleLia.Math.Point.Cross(circleShape.Vector, ((points[3] - points[0]).UnitVector()));
 			linearValue = standardScale;
 			if (linearValue != 0.0)
 			{
@@ -2882,7 +2883,7 @@ namespace ValleLia.Primitives
 				ValleLia.Math.Point yVector = YVector;
 				Vector.Reverse(x, y, z);
 				yVector.Reverse(x, y, z);
-				ValleLia.Math.Point normal = Point.Cross(Vector, yVector);
+				ValleLia.Math.Point normal = ValleLia.Math.Point.Cross(Vector, yVector);
 				Normal = normal;
 			}
 			GC.KeepAlive(this);
@@ -3150,12 +3151,12 @@ namespace ValleLia.Primitives
 				GC.KeepAlive(this);
 				return false;
 			}
-			if (!Point.IsParallel(Normal, text1.Normal, epsilonAngle))
+			if (!ValleLia.Math.Point.IsParallel(Normal, text1.Normal, epsilonAngle))
 			{
 				GC.KeepAlive(this);
 				return false;
 			}
-			if (!Point.IsParallel(Vector, text1.Vector, epsilonAngle))
+			if (!ValleLia.Math.Point.IsParallel(Vector, text1.Vector, epsilonAngle))
 			{
 				GC.KeepAlive(this);
 				return false;

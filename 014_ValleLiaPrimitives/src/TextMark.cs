@@ -6,6 +6,7 @@ using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Primitives;
 

@@ -8,6 +8,7 @@ namespace ValleLia.Primitives
     using ValleLia.Shading;
     using ValleLia.Tools;
     using Point = ValleLia.Math.Point;
+    using PointF = System.Drawing.PointF;
 
     /// <summary>
     /// Specifies a XYZ axis (2D).

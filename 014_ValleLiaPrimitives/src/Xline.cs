@@ -188,7 +188,7 @@ namespace ValleLia.Primitives
             {
                 if (Colors.IsEnableIndex(this.PenColor))
                 {
-                    this.CGColor = (uint)Colors[this.PenColor].Color.ToArgb();
+                    this.CGColor = (uint)Application.Colors[this.PenColor].Color.ToArgb();
                 }
                 else
                 {
