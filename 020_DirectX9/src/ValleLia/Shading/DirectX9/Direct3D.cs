@@ -6,7 +6,7 @@ namespace ValleLia.Shading.DirectX9
   /// Direct3D 9 implementation of DirectX.IDirect3D; the static properties expose the process-wide
   /// settings held in Module1 rather than per-device state.
   /// </summary>
-  public class Direct3D : DirectX.IDirect3D
+  public partial class Direct3D : DirectX.IDirect3D
   {
     #region Proprietes
 

@@ -6,9 +6,9 @@ using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
 
 using static ValleLia.Application;
-using ValleLia.Application.Xml;
+//using ValleLia.Application.Xml;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Utils;
+//using ValleLia.Drawing.Utils;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
