@@ -124,7 +124,7 @@ namespace ValleLia.Shading
         }
 
         /// <summary>As InvalidateAndRedraw, painting at once.</summary>
-        public void RefreshAndRedraw(bool notInterrupt)
+        public void RefreshAndRedraw(bool notInterrupt = false)
         {
             if (this.device != null)
             {
