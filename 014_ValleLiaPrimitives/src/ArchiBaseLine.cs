@@ -1119,7 +1119,7 @@ public partial class ArchiBaseLine : Primitive
                                 textItem.PenColor = textColor;
                             }
                             textItem.Background = false;
-                            System.Drawing.PointF centerS = circleS.Center;
+                            System.Drawing.PointF centerS = (System.Drawing.PointF)circleS.Center;
                             float drawingScaleRatio = (float)standardScale;
                             textItem.Set(DrawingData, centerS, drawVector, drawYVector, (float)scale, drawingScaleRatio);
                             drawEntity.AddTextItem(textItem);
@@ -1144,7 +1144,7 @@ public partial class ArchiBaseLine : Primitive
                                 textItem2.PenColor = textColor;
                             }
                             textItem2.Background = false;
-                            System.Drawing.PointF centerE = circleE.Center;
+                            System.Drawing.PointF centerE = (System.Drawing.PointF)circleE.Center;
                             float drawingScaleRatio2 = (float)standardScale;
                             textItem2.Set(DrawingData, centerE, drawVector, drawYVector, (float)scale, drawingScaleRatio2);
                             drawEntity.AddTextItem(textItem2);
@@ -1245,10 +1245,10 @@ public partial class ArchiBaseLine : Primitive
                     drawEndPoint *= scale;
                     GdiXlineItem gdiXlineItem = new GdiXlineItem();
                     gdiXlineItem.Hide = HideShowPart;
-                    System.Drawing.PointF startPointF = drawStartPoint;
+                    System.Drawing.PointF startPointF = (System.Drawing.PointF)drawStartPoint;
                     gdiXlineItem.Point = startPointF;
                     Math.Point reverseVector = -drawLineVector;
-                    System.Drawing.PointF reverseVectorF = reverseVector;
+                    System.Drawing.PointF reverseVectorF = (System.Drawing.PointF)reverseVector;
                     gdiXlineItem.Vector = reverseVectorF;
                     gdiXlineItem.IsBoth = false;
                     // The floating guides use fixed pen values instead of the element's own pen.
@@ -1258,9 +1258,9 @@ public partial class ArchiBaseLine : Primitive
                     drawEntity.AddGdiItem(gdiXlineItem);
                     GdiXlineItem gdiXlineItem2 = new GdiXlineItem();
                     gdiXlineItem2.Hide = HideShowPart;
-                    System.Drawing.PointF endPointF = drawEndPoint;
+                    System.Drawing.PointF endPointF = (System.Drawing.PointF)drawEndPoint;
                     gdiXlineItem2.Point = endPointF;
-                    System.Drawing.PointF lineVectorF = drawLineVector;
+                    System.Drawing.PointF lineVectorF = (System.Drawing.PointF)drawLineVector;
                     gdiXlineItem2.Vector = lineVectorF;
                     gdiXlineItem2.IsBoth = false;
                     gdiXlineItem2.PenColor = 1002;
@@ -1310,9 +1310,9 @@ public partial class ArchiBaseLine : Primitive
                     drawBasePoint *= scale;
                     GdiXlineItem gdiXlineItem3 = new GdiXlineItem();
                     gdiXlineItem3.Hide = HideShowPart;
-                    System.Drawing.PointF basePointF = drawBasePoint;
+                    System.Drawing.PointF basePointF = (System.Drawing.PointF)drawBasePoint;
                     gdiXlineItem3.Point = basePointF;
-                    System.Drawing.PointF lineVectorF2 = drawLineVector2;
+                    System.Drawing.PointF lineVectorF2 = (System.Drawing.PointF)drawLineVector2;
                     gdiXlineItem3.Vector = lineVectorF2;
                     gdiXlineItem3.IsBoth = true;
                     gdiXlineItem3.PenColor = 1002;

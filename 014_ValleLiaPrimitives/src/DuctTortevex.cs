@@ -1382,7 +1382,7 @@ namespace ValleLia.Primitives
         {
             // The box is aligned to the lower rectangle's axes. Along each axis it takes whichever
             // of the two rectangles reaches further.
-            var upper = Primitives.DuctPartsCreator.GetShapeOfUpper(
+            var upper = ValleLia.Primitives.DuctPartsCreator.GetShapeOfUpper(
                 ShapeOfLower,
                 CenterOfUpper,
                 WidthOfUpper,

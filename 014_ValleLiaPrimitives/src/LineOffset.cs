@@ -94,9 +94,9 @@ namespace ValleLia.Primitives
 
 				// The search range uses the adjusted ends, so hit-testing matches what is drawn
 				// rather than the stored shape.
-				point_foS = temp_line.S;
+				point_foS = (PointF)temp_line.S;
 				drawEntity.AddSearchRange(point_foS);
-				point_foE = temp_line.E;
+				point_foE = (PointF)temp_line.E;
 				drawEntity.AddSearchRange(point_foE);
 			}
 		}

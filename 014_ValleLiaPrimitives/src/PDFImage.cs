@@ -178,7 +178,7 @@ namespace ValleLia.Primitives
 				PDFImageItem imageItem = new PDFImageItem();
 				// Corners are passed as edge 1, 0, 2, 3; reordering them flips or skews the placed
 				// page.
-				imageItem.Set(PDFDocument, rect.get_Edge(1), rect.get_Edge(0), rect.get_Edge(2), rect.get_Edge(3));
+				imageItem.Set(PDFDocument, (System.Drawing.PointF)rect.get_Edge(1), (System.Drawing.PointF)rect.get_Edge(0), (System.Drawing.PointF)rect.get_Edge(2), (System.Drawing.PointF)rect.get_Edge(3));
 				drawEntity.AddImageItem(imageItem, Front);
 			}
 			else

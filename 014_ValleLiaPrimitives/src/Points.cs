@@ -122,9 +122,9 @@ namespace ValleLia.Primitives
 				GdiPointItem gdiPointItem = new GdiPointItem();
 				gdiPointItem.Hide = HideShowPart;
 				gdiPointItem.PenColor = PenColor;
-				// This relies on the implicit Point to PointF conversion, so only X and Y reach
+				// The Point to PointF conversion, so only X and Y reach
 				// the GDI item.
-				System.Drawing.PointF point3 = point2;
+				System.Drawing.PointF point3 = (System.Drawing.PointF)point2;
 				gdiPointItem.Point = point3;
 				gdiPointItem.Type = Type;
 				drawEntity.AddGdiItem(gdiPointItem);

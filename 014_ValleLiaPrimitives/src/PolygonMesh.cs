@@ -1162,7 +1162,7 @@ namespace ValleLia.Primitives
 
                 if (drawingSurface.SearchPointInfo != null)
                 {
-                    System.Drawing.PointF pointF3_1 = point3;
+                    System.Drawing.PointF pointF3_1 = (System.Drawing.PointF)point3;
                     // The search range test uses display coordinates. Only vertices inside it are
                     // offered, though every vertex is still stored for the edge pass.
                     if (!drawingSurface.SearchPointInfo.SearchRange.Contains(pointF3_1))

@@ -127,9 +127,9 @@ namespace ValleLia.Primitives
         /// <param name="line">line</param>
         public virtual void AddLine(Math.Line line)
         {
-            Primitives.Line p;
+            ValleLia.Primitives.Line p;
             
-            p = new Primitives.Line();
+            p = new ValleLia.Primitives.Line();
             p.PenColor = this.PenColor;
             p.PenWidth = this.PenWidth;
             p.PenPattern = this.PenPattern;
@@ -146,11 +146,11 @@ namespace ValleLia.Primitives
         /// <param name="e">end point</param>
         public virtual void AddLine(PointF s, PointF e)
         {
-            Primitives.Line v;
+            ValleLia.Primitives.Line v;
             Math.Point t;
             Math.Point u;
             
-            v = new Primitives.Line();
+            v = new ValleLia.Primitives.Line();
             v.PenColor = this.PenColor;
             v.PenWidth = this.PenWidth;
             v.PenPattern = this.PenPattern;
@@ -170,9 +170,9 @@ namespace ValleLia.Primitives
         /// <param name="e">end point</param>
         public virtual void AddLine(Point s, Point e)
         {
-            Primitives.Line v;
+            ValleLia.Primitives.Line v;
             
-            v = new Primitives.Line();
+            v = new ValleLia.Primitives.Line();
             v.PenColor = this.PenColor;
             v.PenWidth = this.PenWidth;
             v.PenPattern = this.PenPattern;
@@ -215,9 +215,9 @@ namespace ValleLia.Primitives
         /// <param name="circle">circle</param>
         public virtual void AddCircle(Math.Circle circle)
         {
-            Primitives.Circle v;
+            ValleLia.Primitives.Circle v;
             
-            v = new Primitives.Circle();
+            v = new ValleLia.Primitives.Circle();
             v.PenColor = this.PenColor;
             v.PenWidth = this.PenWidth;
             v.PenPattern = this.PenPattern;
@@ -259,9 +259,9 @@ namespace ValleLia.Primitives
         /// <param name="ellipse">ellipse</param>
         public virtual void AddEllipse(Math.Ellipse ellipse)
         {
-            Primitives.Ellipse v;
+            ValleLia.Primitives.Ellipse v;
             
-            v = new Primitives.Ellipse();
+            v = new ValleLia.Primitives.Ellipse();
             v.PenColor = this.PenColor;
             v.PenWidth = this.PenWidth;
             v.PenPattern = this.PenPattern;
@@ -324,9 +324,9 @@ namespace ValleLia.Primitives
         /// <param name="arc">arc</param>
         public virtual void AddArc(Math.Arc arc)
         {
-            Primitives.Arc v;
+            ValleLia.Primitives.Arc v;
             
-            v = new Primitives.Arc();
+            v = new ValleLia.Primitives.Arc();
             v.PenColor = this.PenColor;
             v.PenWidth = this.PenWidth;
             v.PenPattern = this.PenPattern;
@@ -366,9 +366,9 @@ namespace ValleLia.Primitives
         /// <param name="ellipseArc">elliptical arc</param>
         public virtual void AddEllipseArc(Math.EllipseArc ellipseArc)
         {
-            Primitives.EllipseArc a;
+            ValleLia.Primitives.EllipseArc a;
             
-            a = new Primitives.EllipseArc();
+            a = new ValleLia.Primitives.EllipseArc();
             a.PenColor = this.PenColor;
             a.PenWidth = this.PenWidth;
             a.PenPattern = this.PenPattern;
@@ -398,9 +398,9 @@ namespace ValleLia.Primitives
         /// <param name="rectangle">rectangle</param>
         public virtual void AddRectangle(Math.Rectangle rectangle)
         {
-            Primitives.Rectangle rect;
+            ValleLia.Primitives.Rectangle rect;
 
-            rect = new Primitives.Rectangle();
+            rect = new ValleLia.Primitives.Rectangle();
             rect.PenColor = this.PenColor;
             rect.PenWidth = this.PenWidth;
             rect.PenPattern = this.PenPattern;
@@ -695,7 +695,7 @@ namespace ValleLia.Primitives
 
         public virtual void AddPolyline(PointFArray points, [MarshalAs(UnmanagedType.U1)] bool closed)
         {
-            Primitives.Polyline pl;
+            ValleLia.Primitives.Polyline pl;
             int i;
             
             pl = new Polyline();
@@ -726,7 +726,7 @@ namespace ValleLia.Primitives
         
         public virtual void AddPolyline(PointArray points, [MarshalAs(UnmanagedType.U1)] bool closed)
         {
-            Primitives.Polyline pl;
+            ValleLia.Primitives.Polyline pl;
             
             pl = new Polyline();
             pl.PenColor = this.PenColor;
@@ -742,7 +742,7 @@ namespace ValleLia.Primitives
         
         public virtual void AddPolyline(Math.Point p0, Math.Point p1, Math.Point p2, Math.Point p3)
         {
-            Primitives.Polyline pl;
+            ValleLia.Primitives.Polyline pl;
             
             pl = new Polyline();
             pl.PenColor = this.PenColor;
@@ -761,7 +761,7 @@ namespace ValleLia.Primitives
 
         public virtual void AddSpline(PointArray points, [MarshalAs(UnmanagedType.U1)] bool closed)
         {
-            Primitives.Spline spline;
+            ValleLia.Primitives.Spline spline;
             
             spline = new Spline();
             spline.PenColor = this.PenColor;
@@ -776,7 +776,7 @@ namespace ValleLia.Primitives
         
         public virtual void AddBezier(PointArray points, [MarshalAs(UnmanagedType.U1)] bool closed)
         {
-            Primitives.Bezier bezier;
+            ValleLia.Primitives.Bezier bezier;
             
             bezier = new Bezier();
             bezier.PenColor = this.PenColor;

@@ -6,7 +6,7 @@ using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
-using PointF = System.Drawing.PointF;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Primitives;
 
