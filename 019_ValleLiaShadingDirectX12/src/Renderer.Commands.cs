@@ -55,9 +55,11 @@ namespace ValleLia.Shading.DirectX12
 		/// </summary>
 		public virtual void Release()
 		{
-			commandQueue.Wait();
 			if (d3dGraphicsCommandList != null)
+			{
+				commandQueue.Wait();
 				d3dGraphicsCommandList->Release();
+			}
 			if (d3dCommandAllocator != null)
 				d3dCommandAllocator->Release();
 			d3dGraphicsCommandList = null;

@@ -72,10 +72,10 @@ public static unsafe class D3D12
 		return New<ID3D12Device>();
 	}
 
-	/// <summary>A swap chain of one back buffer of the window's size, BGRA.</summary>
+	/// <summary>A swap chain of one back buffer of the given size (BGRA; empty for a size of 0).</summary>
 	public static IDXGISwapChain4* CreateSwapChain(HWND__* hwnd, int width, int height, ID3D12CommandQueue* queue)
 	{
-		if (hwnd == null || queue == null || width <= 0 || height <= 0)
+		if (hwnd == null || queue == null)
 			return null;
 		IDXGISwapChain4* swapChain = New<IDXGISwapChain4>();
 		swapChain->ResizeBuffers(width, height);
@@ -263,8 +263,8 @@ public unsafe struct IDXGISwapChain4
 		Width = width;
 		Height = height;
 		buffer = D3D12.New<ID3D12Resource>();
-		buffer->Width = (ulong)width;
-		buffer->Height = (uint)height;
+		buffer->Width = (ulong)System.Math.Max(0, width);
+		buffer->Height = (uint)System.Math.Max(0, height);
 		buffer->Format = DXGI_FORMAT.DXGI_FORMAT_B8G8R8A8_UNORM;
 	}
 	/// <summary>Shows nothing: there is no screen behind the stand-in.</summary>
