@@ -122,7 +122,7 @@ namespace ValleLia.Primitives
 				GdiPointItem gdiPointItem = new GdiPointItem();
 				gdiPointItem.Hide = HideShowPart;
 				gdiPointItem.PenColor = PenColor;
-				// The Point to PointF conversion, so only X and Y reach
+				// The Point to PointF conversion keeps only X and Y for
 				// the GDI item.
 				System.Drawing.PointF point3 = (System.Drawing.PointF)point2;
 				gdiPointItem.Point = point3;

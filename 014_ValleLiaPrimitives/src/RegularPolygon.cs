@@ -52,17 +52,17 @@ namespace ValleLia.Primitives
 					switch (shape.Corners)
 					{
 						case 3:
-							_ = shapeMesh.AddFace(0, 1, 2, 0);
+							shapeMesh.AddFace(0, 1, 2, 0);
 							break;
 						case 4:
-							_ = shapeMesh.AddFace(0, 1, 2, 3);
+							shapeMesh.AddFace(0, 1, 2, 3);
 							break;
 						// Five or more corners become a fan of quads around a center vertex at
 						// index Corners, two edges per quad. With 5 corners the loop runs pp = 2,
 						// 4, 6, and the last quad (4, 0, 0) folds the odd edge back onto vertex 0.
 						default:
 							var shapePointCenter = (PointF)shape.Center;
-							_ = shapeMesh.AddVertex(shapePointCenter);
+							shapeMesh.AddVertex(shapePointCenter);
 
 							var sc = (short)shape.Corners;
 							for (var pp = 2; pp - 2 < shape.Corners; pp += 2)
@@ -70,7 +70,7 @@ namespace ValleLia.Primitives
 								short pp0 = (short)(pp - 2);
 								short pp1 = (pp - 1) < shape.Corners ? (short)(pp - 1) : (short)0;
 								short pp2 = pp < shape.Corners ? (short)pp : (short)0;
-								_ = shapeMesh.AddFace(sc, pp0, pp1, pp2);
+								shapeMesh.AddFace(sc, pp0, pp1, pp2);
 							}
 							break;
 					}
@@ -96,22 +96,22 @@ namespace ValleLia.Primitives
 				for (var i = 0; i < shape.Corners; i++)
 				{
 					var shapePoint = (PointF)shape.get_Edge(i);
-					_ = shapeMesh.AddVertex(shapePoint);
+					shapeMesh.AddVertex(shapePoint);
 				}
 				for (var i = 0; i < shape.Corners; i++)
 				{
 					var shapePoint = shape.get_Edge(i) + (shape.Normal * gap * 2d);
 					var shapePointPointF = (PointF)shapePoint;
-					_ = shapeMesh.AddVertex(shapePointPointF);
+					shapeMesh.AddVertex(shapePointPointF);
 				}
 				{
 					var shapePoint = (PointF)shape.Center;
 
-					_ = shapeMesh.AddVertex(shapePoint);
+					shapeMesh.AddVertex(shapePoint);
 
 					var shapeCenter = shape.Center + (shape.Normal * gap * 2d);
 					var shapeCenterPoint = (PointF)shapeCenter;
-					_ = shapeMesh.AddVertex(shapeCenterPoint);
+					shapeMesh.AddVertex(shapeCenterPoint);
 				}
 
 				// One side quad for each edge; the last edge wraps back to vertex 0.
@@ -119,7 +119,7 @@ namespace ValleLia.Primitives
 				{
 					var ii = i + 1;
 					int iii = ii < shape.Corners ? ii : 0;
-					_ = shapeMesh.AddFace((short)i, (short)iii, (short)(shape.Corners + iii), (short)(shape.Corners + i));
+					shapeMesh.AddFace((short)i, (short)iii, (short)(shape.Corners + iii), (short)(shape.Corners + i));
 				}
 				var sc = (short)(shape.Corners * 2);
 
@@ -132,7 +132,7 @@ namespace ValleLia.Primitives
 						short pp0 = (short)(iii - 2);
 						short pp1 = iii - 1 < shape.Corners ? (short)(iii - 1) : (short)0;
 						short pp2 = iii < shape.Corners ? (short)iii : (short)0;
-						_ = shapeMesh.AddFace(pp1, pp0, sc, pp2);
+						shapeMesh.AddFace(pp1, pp0, sc, pp2);
 					}
 					sc = (short)(shape.Corners * 2 + 1);
 
@@ -141,20 +141,20 @@ namespace ValleLia.Primitives
 						short pp0 = (short)(shape.Corners + ii);
 						short pp1 = ii + 2 - 1 < shape.Corners ? (short)(shape.Corners + ii + 1) : (short)shape.Corners;
 						var pp2 = ii + 2 < shape.Corners ? (short)(shape.Corners + ii + 2) : (short)shape.Corners;
-						_ = shapeMesh.AddFace(sc, pp0, pp1, pp2);
+						shapeMesh.AddFace(sc, pp0, pp1, pp2);
 					}
 				}
 				else if (shape.Corners == 4)
 				{
-					_ = shapeMesh.AddFace(2, 1, 0, 3);
-					_ = shapeMesh.AddFace(4, 5, 6, 7);
+					shapeMesh.AddFace(2, 1, 0, 3);
+					shapeMesh.AddFace(4, 5, 6, 7);
 				}
 				else
 				{
 					// For triangles the fourth index repeats the third, so the quad call produces
 					// a triangle.
-					_ = shapeMesh.AddFace(2, 1, 0, 0);
-					_ = shapeMesh.AddFace(3, 4, 5, 5);
+					shapeMesh.AddFace(2, 1, 0, 0);
+					shapeMesh.AddFace(3, 4, 5, 5);
 				}
 			}
 			return shapeMesh;
@@ -368,7 +368,7 @@ namespace ValleLia.Primitives
 
 							if (Line.GetGapRange((PointF)shapeMatrix.get_Edge(i), ep, hiddenEntity.Gap, shapePoints))
 							{
-								_ = shapeGapMesh.AddVertexAndFace(shapePoints);
+								shapeGapMesh.AddVertexAndFace(shapePoints);
 							}
 						}
 						hiddenItem.GapHideMeshes.Add(shapeGapMesh);
@@ -421,7 +421,7 @@ namespace ValleLia.Primitives
 					{
 						if (!explode2DSettings.FinishedHiddenLine || HL_NoneHiddenLine)
 						{
-							_ = result.Add(this);
+							result.Add(this);
 							var hatchStyle = HatchStyle;
 							if (hatchStyle != 0)
 							{
@@ -436,7 +436,7 @@ namespace ValleLia.Primitives
 									hatchCreator.AddHatch(Shape, hatchStyleHandle);
 									foreach (Primitive primitive in hatchCreator.List)
 									{
-										_ = result.Add(primitive);
+										result.Add(primitive);
 									}
 								}
 							}
@@ -454,7 +454,7 @@ namespace ValleLia.Primitives
 					paintCreator.AddPaint(Shape);
 					foreach (Primitive primitive in paintCreator.List)
 					{
-						_ = result.Add(primitive);
+						result.Add(primitive);
 					}
 				}
 			}
@@ -478,7 +478,7 @@ namespace ValleLia.Primitives
 								line.Shape.S = shapeLine.S;
 								line.Shape.E = shapeLine.E;
 								line.HL_NoneHiddenLine = HL_NoneHiddenLine;
-								_ = result.AddRange(line.Explode2D(explode2DSettings, null));
+								result.AddRange(line.Explode2D(explode2DSettings, null));
 							}
 							var hatchStyle = HatchStyle;
 							if (hatchStyle != 0)
@@ -495,7 +495,7 @@ namespace ValleLia.Primitives
 									foreach (Primitive primitive in hatchCreator.List)
 									{
 										primitive.HL_NoneHiddenLine = HL_NoneHiddenLine;
-										_ = result.AddRange(primitive.Explode2D(explode2DSettings, null));
+										result.AddRange(primitive.Explode2D(explode2DSettings, null));
 									}
 								}
 							}
@@ -515,7 +515,7 @@ namespace ValleLia.Primitives
 							paintCreator.AddPaint(Shape);
 							foreach (Primitive primitive in paintCreator.List)
 							{
-								_ = result.AddRange(primitive.Explode2D(explode2DSettings, null));
+								result.AddRange(primitive.Explode2D(explode2DSettings, null));
 							}
 						}
 					}

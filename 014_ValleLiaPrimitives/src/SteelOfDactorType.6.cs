@@ -8,7 +8,6 @@ namespace ValleLia.Primitives
     public partial class SteelOfDactorType : Primitive
     {
         #region 寸法テーブル
-        public enum CutTypeFlag { None, Left, Right, Top, Bottom };
         #endregion
 
 

@@ -44,6 +44,11 @@ namespace ValleLia.Primitives
             Cut,
             Trim,
             Half,
+            // the cut sides that SteelOfDactorType.6 names, with its numbers
+            Left = 1,
+            Right = 2,
+            Top = 3,
+            Bottom = 4,
         };
         public CutTypeFlag CutTypeOfLower = 0;
         public Double CutAngleOfLower;

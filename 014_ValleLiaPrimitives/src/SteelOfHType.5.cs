@@ -5,7 +5,6 @@ using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Math;
-using ValleLia.Primitives.Controls;
 using ValleLia.Shading;
 using ValleLia.Tools;
 

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace ValleLia.Primitives
 {
-    public partial class SteelOfHType : Tools.Primitive
+    public partial class SteelOfHType : Primitive
     {
         /// <summary>
         /// Adds this beam's hidden-line drawing data to hiddenEntity. Outlines, broken lines and

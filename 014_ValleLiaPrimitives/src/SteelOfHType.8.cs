@@ -9,23 +9,6 @@ namespace ValleLia.Primitives
 {
     public partial class SteelOfHType : Primitive
     {
-        public enum CutTypeFlag
-        {
-            /// <summary>
-            /// None must stay 0: it is the enum's default, so a beam that never had a cut type set
-            /// reads as uncut.
-            /// </summary>
-            None = 0,
-            /// <summary>
-            /// Individual is the only cut type whose angle is left out of IsNear.
-            /// </summary>
-            Individual = 1,
-            Left = 2,
-            Right = 3,
-            Top = 4,
-            Bottom = 5,
-        };
-
         /// <summary>
         /// The key suffixes here must match the ones read back in SetParameter. A renamed or
         /// missing key breaks the round trip for that value.

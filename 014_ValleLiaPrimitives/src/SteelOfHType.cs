@@ -101,7 +101,18 @@ namespace ValleLia.Primitives
         {
             NotCut = 0,
             CutByFlange = 1,
-            CutByCenter = 2
+            CutByCenter = 2,
+            // the names and numbers of the cut types that SteelOfHType.3/.5/.6/.7/.8 use;
+            // None must stay 0, the enum's default, so a beam that never had a cut type set reads
+            // as uncut. Individual is the only cut type whose angle is left out of IsNear.
+            None = 0,
+            NoneCut = 0,
+            Normal = 0,
+            Individual = 1,
+            Left = 2,
+            Right = 3,
+            Top = 4,
+            Bottom = 5,
         }
 
         public CutTypeFlag CutTypeOfLower;
