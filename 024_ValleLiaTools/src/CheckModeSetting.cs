@@ -204,6 +204,39 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
+        /// Writes every field that Load reads, under the same keys.
+        /// </summary>
+        public void Save(SettingsProvider settings)
+        {
+            settings.SetValue("CheckModeSetting.CheckModeType", this.CheckModeType);
+            settings.SetValue("CheckModeSetting.CheckZoneCategory", this.CheckZoneCategory);
+            settings.SetValue("CheckModeSetting.CheckCustomProperty", this.CheckCustomProperty);
+            settings.SetValue("CheckModeSetting.CheckExternalProperty", this.CheckExternalProperty);
+            settings.SetValue("CheckModeSetting.CheckCaltaNoBIMProperty", this.CheckCaltaNoBIMProperty);
+            int index = 0;
+            if (this.PreviousCheckExternalPropertyNames != null)
+            {
+                foreach (KeyValuePair<string, string> pair in this.PreviousCheckExternalPropertyNames)
+                {
+                    settings.SetValue("CheckModeSetting.PreviousCheckExternalPropertyNames.Category" + index, pair.Key);
+                    settings.SetValue("CheckModeSetting.PreviousCheckExternalPropertyNames.Name" + index, pair.Value);
+                    index++;
+                }
+            }
+            settings.SetValue("CheckModeSetting.PreviousCheckExternalPropertyNames.Count", index);
+            this.CheckCustomPropertyColorSettings.Save("", settings);
+            this.CheckExternalPropertyColorSettings.Save("External.", settings);
+            this.CheckFloorColorSettings.Save(settings);
+            this.CheckProgressManagementColorSettings.Save(settings);
+            this.CheckCaltaNoBIMColorSettings.Save(settings);
+            for (int colorIndex = 0; colorIndex < 13; colorIndex++)
+            {
+                settings.SetValue("CheckModeSetting.FireCompartmentCheckModeTypes" + ((FireCompartmentCheckModeTypes) colorIndex), this.CheckFireCompartmentColors[colorIndex]);
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// Besides setting the current property, remembers its name under its category so returning
         /// to that category can restore it.
         /// </summary>

@@ -34,7 +34,9 @@ namespace ValleLia.Tools
 		///  Remarks:
 		///   辞書なので,同名登録されると同名のフラグ全てを更新する。未登録の場合,新規登録する
 		///   
-		[System.Runtime.CompilerServices.IndexerName("Flag")]
+		public bool get_Flag(string name) { return this[name]; }
+		public void set_Flag(string name, bool value) { this[name] = value; }
+
 		public bool this[string name]
 		{
 			get

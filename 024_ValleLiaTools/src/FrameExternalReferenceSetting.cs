@@ -211,6 +211,32 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
+        /// Writes what Load reads. Under the relative flag the file name is kept relative to
+        /// baseFolder, as Load resolves it against the folder it is given.
+        /// </summary>
+        public void Save(SettingsProvider setting, string baseFolder, string service)
+        {
+            string fileName = RelativePath ? StringConvert.MakeRelativePath(baseFolder, FileName) : FileName;
+            setting.SetValue("FrameExternalReferenceSetting.FileName", fileName);
+            setting.SetValue("FrameExternalReferenceSetting.CloudStorageService", CloudStorageService);
+            setting.SetValue("FrameExternalReferenceSetting.CloudStorageIdentifier", CloudStorageIdentifier);
+            setting.SetValue("FrameExternalReferenceSetting.RelativePath", RelativePath);
+            setting.SetValue("FrameExternalReferenceSetting.Relative", RelativePath);
+            setting.SetValue("FrameExternalReferenceSetting.Embed", Embed);
+            setting.SetValue("FrameExternalReferenceSetting.DeleteLayerEntity", DeleteLayerEntity);
+            int i = 0;
+            foreach (KeyValuePair<uint, ReferenceLayout> pair in referenceLayouts)
+            {
+                string item = "FrameExternalReferenceSetting.ReferenceLayout." + i.ToString();
+                setting.SetValue(item + ".LayoutID", pair.Key);
+                setting.SetValue(item + ".ID", pair.Value.ID);
+                setting.SetValue(item + ".FullName", pair.Value.FullName);
+                i++;
+            }
+            setting.SetValue("FrameExternalReferenceSetting.ReferenceLayout.Count", i);
+        }
+
+        /// <summary>
         /// DeleteLayerEntity is left unchanged here.
         /// </summary>
         public void Initialize()

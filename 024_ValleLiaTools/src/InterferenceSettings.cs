@@ -250,7 +250,9 @@ namespace ValleLia.Tools
 		/// <summary>
 		/// インデクサ
 		/// </summary>
-		[IndexerName("AvoidingMinimumLength")]
+		public double get_AvoidingMinimumLength(InterferenceSettings.AvoidingMinimumLengthRouteType type) { return this[type]; }
+		public void set_AvoidingMinimumLength(InterferenceSettings.AvoidingMinimumLengthRouteType type, double value) { this[type] = value; }
+
 		public double this[InterferenceSettings.AvoidingMinimumLengthRouteType type]
 		{
 			get

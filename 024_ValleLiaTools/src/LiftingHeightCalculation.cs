@@ -42,7 +42,8 @@ namespace ValleLia.Tools
 			}
 		}
 		public LiftingHeightSet CurrentSet => this[CurrentIndex];
-		[IndexerName("Set")]
+		public LiftingHeightSet get_Set(int index) { return this[index]; }
+
 		public LiftingHeightSet this[int index]
 		{
 			get

@@ -68,7 +68,8 @@ namespace ValleLia.Tools
         //施工機種設定数プロパティ
         public int MachineCount { get { return machineDatas.Count; } }
         //施工機種設定[no]プロパティ
-        [System.Runtime.CompilerServices.IndexerName("Machine")]
+        public CalcMachineData get_Machine(int no) { return this[no]; }
+
         public CalcMachineData this[int no]
         {
             get

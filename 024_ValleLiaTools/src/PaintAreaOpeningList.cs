@@ -149,6 +149,26 @@ namespace ValleLia.Tools
             GC.KeepAlive(this);
         }
 
+        /// <summary>
+        /// Adds the openings of list (already moved to this area's base point) as openings on
+        /// surface: circles keep their center and radius, polygons their vertices.
+        /// </summary>
+        public void Join(OpeningSurface surface, PaintAreaOpeningList list)
+        {
+            for (var i = 0; i < list.Count; ++i)
+            {
+                if (list[i] is PaintAreaOpeningCircle circle)
+                {
+                    Add(surface, circle.GetCenter(), circle.Radius);
+                }
+                else if (list[i] is PaintAreaOpeningPolygon)
+                {
+                    Add(surface, list.GetOpeningPoints2D(i));
+                }
+            }
+            GC.KeepAlive(this);
+        }
+
         public void RemoveAt(int index)
         {
             openingList.RemoveAt(index);

@@ -96,7 +96,9 @@ namespace ValleLia.Tools
 		/// <summary>
 		/// Indicates the arraylist of enable ascending sorting by key.
 		/// </summary>
-		[IndexerName("AscOrder")]
+		public bool get_AscOrder(int index) { return this[index]; }
+		public void set_AscOrder(int index, bool value) { this[index] = value; }
+
 		public bool this[int index]
 		{
 			get

@@ -501,7 +501,8 @@ namespace ValleLia.Tools
         /// </summary>
         /// <param name="index"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.IndexerName("MatchingExpression")]
+        public ValleLia.Tools.MatchingExpressions.MatchingExpression get_MatchingExpression(System.Int32 index) { return this[index]; }
+
         public ValleLia.Tools.MatchingExpressions.MatchingExpression this[System.Int32 index]
         {
             get

@@ -454,6 +454,8 @@ namespace ValleLia.Tools
       GC.KeepAlive(this);
       return directory;
     }
+    /// <summary>The default is in logical units, as the stored value.</summary>
+    public int GetDots(string key, int defaultValue) { return GetDots(key, defaultValue, true); }
     public int GetDots(string key, int defaultValue, bool defaultValueIsLogical)
     {
       return GetDots(key, deviceDPI, defaultValue, defaultValueIsLogical);

@@ -32,10 +32,11 @@ namespace ValleLia.Tools
         public double InsertDepth;
 
         /// <summary>
-        /// Exposed under the name CreateEdgeLine to other .NET languages; Architecture maps to the
+        /// get_CreateEdgeLine is the form callers write. Architecture maps to the
         /// architecture flag, every other type to the other flag.
         /// </summary>
-        [IndexerName("CreateEdgeLine")]
+        public bool get_CreateEdgeLine(ShadingMaterialTypes smt) { return this[smt]; }
+
         public bool this[ShadingMaterialTypes smt]
         {
             get

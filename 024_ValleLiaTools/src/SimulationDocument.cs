@@ -54,7 +54,8 @@ namespace ValleLia.Tools
             }
         }
 
-        [IndexerName("SystemGroup")]
+        public SimulationSystemGroup get_SystemGroup(uint id) { return this[id]; }
+
         public SimulationSystemGroup this[uint id]
         {
             get

@@ -33,7 +33,11 @@ namespace ValleLia.Tools {
         /// <summary>
         /// このSmokeExhaustAreaの名前を取得する。
         /// </summary>
-        public string Name { get { return name; } }
+        public string Name { get { return this.cacheSpaceNameWithIndex ?? this.NameWithoutIndex; } }
+        /// <summary>
+        /// 連番を付ける前の名前（自動の場合は参照空間の名前）を取得する。
+        /// </summary>
+        public string NameWithoutIndex { get { return this.IsAutoName ? (this.cacheSpaceName ?? string.Empty) : this.name; } }
         /// <summary>
         /// 所属する基準平面の名称を取得する。
         /// </summary>
@@ -135,6 +139,25 @@ namespace ValleLia.Tools {
         /// Sets the base floor name.
         /// </summary>
         /// <param name="newBaseFloorName"></param>
+        /// <summary>
+        /// 参照空間の名前を覚える（自動の名前に使う）。
+        /// </summary>
+        public void SetCacheSpaceName(string spaceName) {
+            this.cacheSpaceName = spaceName;
+        }
+        /// <summary>
+        /// 参照空間との関連を解除したときに、覚えた名前を消す。
+        /// </summary>
+        public void SetCacheSpaceNameUnlink() {
+            this.cacheSpaceName = null;
+            this.cacheSpaceNameWithIndex = null;
+        }
+        /// <summary>
+        /// 同じ名前の区画と区別するために連番を付けた名前を覚える。
+        /// </summary>
+        public void SetCacheSpaceNameAssignmentIndex(string nameWithIndex) {
+            this.cacheSpaceNameWithIndex = nameWithIndex;
+        }
         public void SetBaseFloorName(string newBaseFloorName) {
             // An unchanged floor keeps the current name, so an existing suffix is not worked out
             // again.
@@ -682,6 +705,8 @@ namespace ValleLia.Tools {
         private List<uint> adjacentAreaIds;
         private List<uint> synchronousAreaIds;
         private string name;
+        private string cacheSpaceName;
+        private string cacheSpaceNameWithIndex;
         private string baseFloorName;
         private EntityKey referenceSpaceEntityKey;
         private double areaSize;

@@ -55,7 +55,8 @@ namespace ValleLia.Tools
 			}
 		}
 
-		[IndexerName("AreaGroup")]
+		public SmokeExhaustAreaGroup get_AreaGroup(uint id) { return this[id]; }
+
 		public SmokeExhaustAreaGroup this[uint id]
 		{
 			get

@@ -41,7 +41,8 @@ namespace ValleLia.Tools
 			}
 		}
 		public StaticPressureSet CurrentSet => this[CurrentIndex];
-		[IndexerName("Set")]
+		public StaticPressureSet get_Set(int index) { return this[index]; }
+
 		public StaticPressureSet this[int index]
 		{
 			get

@@ -46,7 +46,8 @@ namespace ValleLia.Tools
         public CalcMachineData DiffuserIn { get => diffuserIn; set => diffuserIn = value; }
         public CalcMachineData DiffuserOut { get => diffuserOut; set => diffuserOut = value; }
         public int MachineCount => machineDatas.Count;
-        [System.Runtime.CompilerServices.IndexerName("Machine")]
+        public CalcMachineData get_Machine(int no) { return this[no]; }
+
         public CalcMachineData this[int no] => (no > -1 && no < machineDatas.Count) ? machineDatas[no] : null;    //read only!!
         public double Allowance { get => allowance; set => allowance = value; }
 
