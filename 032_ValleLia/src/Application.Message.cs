@@ -42,6 +42,18 @@ namespace ValleLia
                 if (Bar != null) { Bar.Normal(message); } else { Trace.WriteLine(message); }
             }
 
+            /// <summary>One message line for each line.</summary>
+            public static void Error(System.Collections.Specialized.StringCollection lines)
+            {
+                foreach (string line in lines) { Error(line); }
+            }
+
+            /// <summary>One message line for each line.</summary>
+            public static void Normal(System.Collections.Specialized.StringCollection lines)
+            {
+                foreach (string line in lines) { Normal(line); }
+            }
+
             public static void Normal(string format, params object[] args)
             {
                 Normal(string.Format(format, args));
@@ -231,6 +243,12 @@ namespace ValleLia
             {
                 Begin(min, max, stepValue);
                 if (Bar != null) { Bar.StartProgress(enableCancel, message, min, max, stepValue, dialogTitle, owner); }
+            }
+
+            /// <summary>A job inside startPosition..endPosition of the running bar, with no cancel and no message of its own.</summary>
+            public static void Start(int startPosition, int endPosition, int min, int max, int stepValue, int interval)
+            {
+                Start(false, string.Empty, startPosition, endPosition, min, max, stepValue, interval);
             }
 
             /// <summary>The job's range is drawn between startPosition and endPosition of the whole bar.</summary>

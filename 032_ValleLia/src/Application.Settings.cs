@@ -54,8 +54,8 @@ namespace ValleLia
             public static bool IsTrueIsometricView { get { return SettingKeys.Get(P + "IsTrueIsometricView", false); } set { SettingKeys.Set(P + "IsTrueIsometricView", value); } }
             public static bool IsUseNonSearchColor { get { return SettingKeys.Get(P + "IsNonSearchColor", true); } set { SettingKeys.Set(P + "IsNonSearchColor", value); } }
             public static bool IsUseNonSearchColorExternal { get { return SettingKeys.Get(P + "IsNonSearchColorExternal", true); } set { SettingKeys.Set(P + "IsNonSearchColorExternal", value); } }
-            public static int NonSearchColor { get { return SettingKeys.Get(P + "NonSearchColor", 8); } set { SettingKeys.Set(P + "NonSearchColor", value); } }
-            public static int NonSearchColorExternal { get { return SettingKeys.Get(P + "NonSearchColorExternal", 8); } set { SettingKeys.Set(P + "NonSearchColorExternal", value); } }
+            public static short NonSearchColor { get { return (short)SettingKeys.Get(P + "NonSearchColor", 8); } set { SettingKeys.Set(P + "NonSearchColor", value); } }
+            public static short NonSearchColorExternal { get { return (short)SettingKeys.Get(P + "NonSearchColorExternal", 8); } set { SettingKeys.Set(P + "NonSearchColorExternal", value); } }
             public static int KeepDrawEntityCount { get { return SettingKeys.Get(P + "KeepDrawEntityCount", 0); } set { SettingKeys.Set(P + "KeepDrawEntityCount", value); } }
             public static bool MeasureRubber { get { return SettingKeys.Get(P + "MeasureRubber", true); } set { SettingKeys.Set(P + "MeasureRubber", value); } }
             public static bool MoveMouseCursorOnContextForm { get { return SettingKeys.Get(P + "MoveMouseCursorOnContextForm", true); } set { SettingKeys.Set(P + "MoveMouseCursorOnContextForm", value); } }

@@ -158,6 +158,8 @@ namespace ValleLia
         private static ValueLists valueListsEN = new ValueLists();
 
         public static ValleLia.Tools.SystemColors SystemColors { get; } = new ValleLia.Tools.SystemColors();
+        /// <summary>The named views of the viewport bar and the shading form.</summary>
+        public static ValleLia.Tools.ViewSettings ViewSettings { get; } = new ValleLia.Tools.ViewSettings();
         public static Colors Colors { get; } = new Colors();
         public static Widths Widths { get; } = new Widths();
         public static Patterns Patterns { get; } = new Patterns();
@@ -182,7 +184,7 @@ namespace ValleLia
         private static CalculationTables calculationTables;
 
         /// <summary>Set by the database part, which implements the protected classes.</summary>
-        public static ProtectedClassManager ProtectedClassManager { get { return protectedClassManager; } }
+        public static ProtectedClassManager ProtectedClassManager { get { return protectedClassManager; } set { protectedClassManager = value; } }
         private static ProtectedClassManager protectedClassManager;
 
         public static FablicateDBSettings BendDBSettings { get { return LocalSettingsData.bendDBSettings; } }

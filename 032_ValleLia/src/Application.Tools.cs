@@ -52,6 +52,16 @@ namespace ValleLia
                 return (int)System.Math.Round(logical * (double)DeviceDpi / LogicalDpi);
             }
 
+            public static double ToDevice(double logical)
+            {
+                return logical * DeviceDpi / LogicalDpi;
+            }
+
+            public static float ToDevice(float logical)
+            {
+                return (float)(logical * (double)DeviceDpi / LogicalDpi);
+            }
+
             public static Size ToDevice(Size logical)
             {
                 return new Size(ToDevice(logical.Width), ToDevice(logical.Height));

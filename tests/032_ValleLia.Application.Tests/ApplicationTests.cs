@@ -41,7 +41,7 @@ namespace ValleLia.ApplicationTests
         [Theory]
         [InlineData(true, 3)]
         [InlineData(false, 12)]
-        public void SettingsGroupsWriteTheirValuesIntoSettingsAndReadThemBack(bool useNonSearchColor, int nonSearchColor)
+        public void SettingsGroupsWriteTheirValuesIntoSettingsAndReadThemBack(bool useNonSearchColor, short nonSearchColor)
         {
             ValleLia.Application.StaticSettings.IsUseNonSearchColor = useNonSearchColor;
             ValleLia.Application.StaticSettings.NonSearchColor = nonSearchColor;
