@@ -68,6 +68,28 @@ namespace ValleLia.Shading
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// Writes the plane under the keys that Load reads.
+		/// </summary>
+		public void Save(string key, SettingsProvider settings)
+		{
+			settings.SetValue(key + "Point", this.Point);
+			settings.SetValue(key + "Normal", this.Normal);
+			settings.SetValue(key + "NotCutInfiPoints", this.NotCutInfiPoints);
+			int count = 0;
+			foreach (var pair in this.layerMask)
+			{
+				foreach (uint layerID in pair.Value)
+				{
+					settings.SetValue(key + "LM." + (object)count + ".EID", pair.Key);
+					settings.SetValue(key + "LM." + (object)count + ".LID", layerID);
+					++count;
+				}
+			}
+			settings.SetValue(key + "LMCount", count);
+			GC.KeepAlive(this);
+		}
+
 		public void Load(string key, SettingsProvider settings)
 		{
 			// Values are read from keys that start with key; a key that is absent leaves the

@@ -198,14 +198,14 @@ namespace ValleLia.Shading
 			// Rotating also moves the rectangle about the given centre, so the cloud is turned
 			// around its own centre and around the pivot as well.
 			this.angle = info.Angle + this.angle;
-			this.rectangle = MarkupItem.RotateMoveRectangle(
+			this.rectangle = base.RotateMoveRectangle(
 				this.rectangle, info.CenterPoint, info.Angle);
 			this.points = null;
 		}
 
 		public override void Modify(MarkupModifyInfo info)
 		{
-			MarkupItem.ModifyOfRectangle(
+			base.ModifyOfRectangle(
 				info, ref this.angle, ref this.rectangle);
 			this.points = null;
 		}
@@ -299,17 +299,17 @@ namespace ValleLia.Shading
 
 		public override void DrawTrackers(MarkupGraphics markupGraphics)
 		{
-			MarkupItem.DrawTrackersOfRectangle(
+			base.DrawTrackersOfRectangle(
 				markupGraphics, this.rectangle, this.angle);
 
 			PointF center = MarkupItem.GetCenterPoint(this.rectangle);
-			MarkupItem.DrawTrackerForRotate(
+			base.DrawTrackerForRotate(
 				markupGraphics, center, this.angle);
 		}
 
 		public override string FindTracker(Point p, Size size, bool largeRange)
 		{
-			return MarkupItem.FindTrackerOfRectangle(
+			return base.FindTrackerOfRectangle(
 				p, size, this.rectangle, this.angle, largeRange);
 		}
 
@@ -336,7 +336,7 @@ namespace ValleLia.Shading
 				RectangleF r = new RectangleF(
 					(float)(this.rectangle.X - this.size), (float)(this.rectangle.Y - this.size),
 					(float)(this.rectangle.Width + this.size * 2), (float)(this.rectangle.Height + this.size * 2));
-				if (!MarkupItem.IntersectRotateRectangle(range, r, this.angle))
+				if (!base.IntersectRotateRectangle(range, r, this.angle))
 					return false;
 			}
 

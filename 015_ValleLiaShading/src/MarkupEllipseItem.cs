@@ -289,8 +289,8 @@ namespace ValleLia.Shading
 				{
 					i = 0;
 				}
-				p2 = pointArray[i];
-				p1 = pointArray[n];
+				p2 = (PointF)pointArray[i];
+				p1 = (PointF)pointArray[n];
 				if (ValleLia.Math.Calc.Intersects(range, p1, p2))
 				{
 					return true;

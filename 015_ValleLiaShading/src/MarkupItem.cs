@@ -641,7 +641,7 @@ namespace ValleLia.Shading
 				pp.Rotate(angle);
 				pp += ct;
 
-				return pp;
+				return (PointF)pp;
 			}
 			else
 				return p;
@@ -809,7 +809,7 @@ namespace ValleLia.Shading
 					// If s equals e, the direction has no length and the barbs collapse onto the
 					// tip.
 					v.Normalize();
-					Point2D vt = new Point2D(v);
+					Point2D vt = new Point2D((PointF)v);
 
 					// 垂直ベクトル
 					vt.Rotate(90);

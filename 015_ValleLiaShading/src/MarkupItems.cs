@@ -311,8 +311,8 @@ namespace ValleLia.Shading {
          string value = null;
          foreach (var item in items) {
             if (item.selected) {
-               string val;
-               if (item.GetParameter(name, out val)) {
+               string val = null;
+               if (item.GetParameter(name, ref val)) {
                   if (value == null) {
                      value = val;
                   }

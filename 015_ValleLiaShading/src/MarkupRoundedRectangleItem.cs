@@ -472,8 +472,8 @@ namespace ValleLia.Shading
                 var points = arc.Divide(16);
                 for (var i = 0; i < points.Count - 1; i++)
                 {
-                    PointF segmentEnd = points[i + 1];
-                    PointF segmentStart = points[i];
+                    PointF segmentEnd = (PointF)points[i + 1];
+                    PointF segmentStart = (PointF)points[i];
                     if (Calc.Intersects(range, segmentStart, segmentEnd))
                         return true;
                 }

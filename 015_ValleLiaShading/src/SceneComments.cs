@@ -165,6 +165,30 @@ namespace ValleLia.Shading
 		}
 
 
+		/// <summary>
+		/// Puts the image file (a BCF snapshot) on the newest comment as its picture. The image is
+		/// copied, so the file is not kept open.
+		/// </summary>
+		public void SetCaptureImage(string fileName)
+		{
+			if (sceneComments.Count == 0 || string.IsNullOrEmpty(fileName) || !System.IO.File.Exists(fileName))
+			{
+				return;
+			}
+			SceneComment newest = sceneComments[0];
+			foreach (SceneComment comment in sceneComments)
+			{
+				if (comment.Date > newest.Date)
+				{
+					newest = comment;
+				}
+			}
+			using (System.Drawing.Image image = System.Drawing.Image.FromFile(fileName))
+			{
+				newest.Thumbnail = new System.Drawing.Bitmap(image);
+			}
+		}
+
 		public void SortByDate(bool isNewToOld)
 		{
 			Comparison<SceneComment> f_CompareByDate = CompareByDate;

@@ -1445,5 +1445,74 @@ namespace ValleLia.Shading
 			return;
 		}
 
+
+		/// <summary>
+		/// Writes the viewpoint under the keys that Read reads.
+		/// </summary>
+		public void Write(DictionaryWriter writer, string key)
+		{
+			writer.WriteString(key + "vpGUID", Guid);
+
+			writer.WriteDouble(key + "Elevation", View.Elevation);
+			writer.WriteDouble(key + "Direction", View.Direction);
+			writer.WriteDouble(key + "Distance", View.Distance);
+			writer.WritePointF(key + "Position", View.Position);
+
+			writer.WriteInt32(key + "AlphaMode", (int)AlphaMode);
+			writer.WriteInt32(key + "AlphaOfResistCoverMode", (int)AlphaOfResistCoverMode);
+			writer.WriteInt32(key + "AlphaOfInsulationWrapMode", (int)AlphaOfInsulationWrapMode);
+			writer.WriteInt32(key + "AlphaOfCoverMode", (int)AlphaOfCoverMode);
+
+			// レイヤ別透明度表示値 (the layout Opacities.Read reads)
+			if (LayerOpacities != null)
+			{
+				string layerKey = key + "LayerOpacities.";
+				writer.WriteInt32(layerKey + "Count", LayerOpacities.Count);
+				int i = 0;
+				foreach (uint id in LayerOpacities.IDs)
+				{
+					string arg = layerKey + i.ToString() + ".";
+					writer.WriteID(arg + "ID", id);
+					writer.WriteInt16(arg + "Opacity", LayerOpacities[id]);
+					i++;
+				}
+			}
+			if (ExternalLayerOpacities != null)
+			{
+				ExternalLayerOpacities.Write(writer, key + "ExternalLayerOpacities.");
+			}
+
+			// マークアップ情報
+			if (MarkupItems != null)
+			{
+				MarkupItems.Write(writer, key + "MarkupItems.");
+			}
+
+			// 切断面情報
+			if (CutPlaneSettings != null)
+			{
+				CutPlaneSettings.Write(writer, key + "CutPlaneSettings.");
+			}
+
+			// 選択結果: no count stands for null, as Read expects.
+			if (SelectEntities != null)
+			{
+				writer.WriteInt32(key + "CountSelectEntities", SelectEntities.Count);
+				for (int index = 0; index < SelectEntities.Count; index++)
+				{
+					writer.WriteEntityKey(String.Format(key + "SelectEntities{0}.", index), SelectEntities[index]);
+				}
+			}
+			writer.WriteEntityKey(key + "TrackerParamEntity", TrackerParamEntity);
+
+			int countGuids = commentGuids == null ? 0 : commentGuids.Count;
+			writer.WriteInt32(key + "CommengGuidCount", countGuids);
+			for (int index = 0; index < countGuids; index++)
+			{
+				writer.WriteString(key + "CommengGuid" + index, commentGuids[index]);
+			}
+
+			TargetEntityIDs.Write(writer, key + "SceneCommentTarget.");
+		}
 	}
 }

@@ -1822,6 +1822,102 @@ namespace ValleLia.Shading
         /// and info items. A tie keeps the first one found. FarDist falls back to NearDist when the
         /// ray has no far hit.
         /// </summary>
+        /// <summary>
+        /// What the ray from the eye through a screen point hits: the move arrows first, then the
+        /// nearest of the measure items, the document's entities and the external references'
+        /// entities. With targets, only those entities are hit. Null when nothing is hit.
+        /// </summary>
+        /// <param name="location">スクリーン座標</param>
+        /// <param name="position">視点</param>
+        /// <param name="vector">視線方向</param>
+        /// <param name="moveEntityManager">図形移動中の管理 (null可)</param>
+        /// <param name="targets">対象エンティティ (null は全て)</param>
+        public SearchCrossPointInfo SearchCrossPoint(System.Drawing.Point location, PointF position, PointF vector, MoveEntityManager moveEntityManager, SceneCommentTargets targets)
+        {
+            const float zNear = 0f;
+            if (moveEntityManager != null)
+            {
+                ShadingEntities.FindInfo arrow = moveEntityManager.Find(position, vector, zNear);
+                if (arrow != null)
+                {
+                    return CreateSearchCrossPointInfo(arrow, 0, position, vector, new PointF());
+                }
+            }
+
+            ShadingEntities.FindInfo nearest = this.FindMeasureItem(position, vector, zNear);
+            uint nearestExternalID = 0;
+            PointF nearestOffset = new PointF();
+
+            ShadingEntities.FindInfo found = this.shadingEntities.Find(position, vector, zNear, this.cutPlanes, GetTargetEntityIDs(targets, 0));
+            if (found != null && (nearest == null || found.NearDist < nearest.NearDist))
+            {
+                nearest = found;
+            }
+            foreach (ExternalShadingEntities external in this.externalShadingEntitiesList)
+            {
+                if (external.ShadingEntities == null)
+                {
+                    continue;
+                }
+                uint externalID = external.SettingItem.ID;
+                if (targets != null && !targets.Exists(t => t.ExternalID == externalID))
+                {
+                    continue;
+                }
+                PointF offset = (PointF)external.SettingItem.BasePoint;
+                found = external.ShadingEntities.Find(position - offset, vector, zNear, this.cutPlanes, GetTargetEntityIDs(targets, externalID));
+                if (found != null && (nearest == null || found.NearDist < nearest.NearDist))
+                {
+                    nearest = found;
+                    nearestExternalID = externalID;
+                    nearestOffset = offset;
+                }
+            }
+            if (nearest == null)
+            {
+                return null;
+            }
+            return CreateSearchCrossPointInfo(nearest, nearestExternalID, position, vector, nearestOffset);
+        }
+
+        /// <summary>The entity IDs of one external reference (0: the document) among the targets; null for all.</summary>
+        private static UInt32Collection GetTargetEntityIDs(SceneCommentTargets targets, uint externalID)
+        {
+            if (targets == null)
+            {
+                return null;
+            }
+            UInt32Collection ids = new UInt32Collection();
+            foreach (SceneCommentTarget target in targets)
+            {
+                if (target.ExternalID == externalID && !ids.Contains(target.EntityID))
+                {
+                    ids.Add(target.EntityID);
+                }
+            }
+            return ids;
+        }
+
+        private static SearchCrossPointInfo CreateSearchCrossPointInfo(ShadingEntities.FindInfo found, uint externalID, PointF position, PointF vector, PointF offset)
+        {
+            SearchCrossPointInfo info = new SearchCrossPointInfo();
+            info.ExternalID = externalID;
+            info.EntityID = found.ShadingEntity.ID;
+            info.NearDistance = found.NearDist;
+            info.FarDistance = found.FarDist;
+            info.CrossPoint = position + vector * found.NearDist;
+            info.CrossFaceNormal = found.NearNormal;
+            if (found.NearFaces != null)
+            {
+                found.NearFaces.Move(offset);
+            }
+            info.CrossFaces = found.NearFaces;
+            info.MeasurePointInfo = found.MeasurePointInfo;
+            RangeF range = found.ShadingEntity.GetRange();
+            info.CenterPoint = range.Disabled ? info.CrossPoint : range.Center + offset;
+            return info;
+        }
+
         private ShadingEntities.FindInfo FindMeasureItem(PointF point, PointF vector, float zNear)
         {
             ShadingEntities.FindInfo findInfo = null;

@@ -2,6 +2,7 @@ using System;
 using ValleLia.Forms.Controls;
 using System.Windows.Forms;
 using CheckBox = System.Windows.Forms.CheckBox;
+using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace ValleLia.Shading 
 {

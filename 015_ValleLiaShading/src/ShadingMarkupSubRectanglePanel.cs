@@ -7,6 +7,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using Application = ValleLia.Application;
 using CheckBox = System.Windows.Forms.CheckBox;
+using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace ValleLia.Shading
 {
