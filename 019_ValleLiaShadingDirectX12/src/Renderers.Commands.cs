@@ -819,14 +819,14 @@ namespace ValleLia.Shading.DirectX12
 		public void Draw(List<MeasureItem> items)
 		{
 			SetViewport();
+			POSITION_ONLY* vertices = stackalloc POSITION_ONLY[3];
+			short* indices = stackalloc short[] { 0, 1, 1, 2 };
 			foreach (MeasureItem item in items)
 			{
 				SetPipelineState(d3dPipelineState);
-				POSITION_ONLY* vertices = stackalloc POSITION_ONLY[3];
 				vertices[0] = new POSITION_ONLY(item.S);
 				vertices[1] = new POSITION_ONLY(item.E);
 				vertices[2] = new POSITION_ONLY(item.Leader);
-				short* indices = stackalloc short[] { 0, 1, 1, 2 };
 				Draw(resourceAllocator, vertices, 3, (uint)sizeof(POSITION_ONLY), indices, 4);
 				if (!item.ShowFace)
 					continue;
@@ -894,6 +894,7 @@ namespace ValleLia.Shading.DirectX12
 			x.RotateX(elevation); x.RotateZ(-direction);
 			y.RotateX(elevation); y.RotateZ(-direction);
 			short* indices = stackalloc short[] { 0, 1, 2, 3 };
+			POSITION_ONLY* vertices = stackalloc POSITION_ONLY[4];
 			for (int i = 0; i < basePoints.Points.Length; i++)
 			{
 				bool current = i == basePoints.Current;
@@ -901,7 +902,6 @@ namespace ValleLia.Shading.DirectX12
 				SetGraphicsRoot32BitConstants(1, 4, &material);
 				SetPipelineState(current ? d3dLinePipelineState : d3dAlphaLinePipelineState);
 				PointF center = basePoints.Points[i].Point;
-				POSITION_ONLY* vertices = stackalloc POSITION_ONLY[4];
 				vertices[0] = new POSITION_ONLY(center - x);
 				vertices[1] = new POSITION_ONLY(center + x);
 				vertices[2] = new POSITION_ONLY(center - y);
