@@ -847,6 +847,45 @@ namespace ValleLia.Shading
 		}
 
 		/// <summary>
+		/// 設定エクスポート: the values of the controls go into the local settings, with the
+		/// chosen presets of facility and architecture.
+		/// </summary>
+		public virtual void ExportSettings(LocalSettingsData data, LocalSettingsStatus status)
+		{
+			ShadingSettings shadingSettings = new ShadingSettings();
+			shadingSettings.Load(data.LocalSettings);
+
+			shadingSettings.AntiAliasing = this.AntiAliasing;
+			shadingSettings.BackgroundType = this.BackgroundType;
+			shadingSettings.GradationColor = this.gradationPanel.Color;
+			shadingSettings.GradationShade = this.gradationPanel.Shade;
+			shadingSettings.GradationType = this.gradationPanel.Type;
+			shadingSettings.SkyTopColor = this.skyGroundColorPanel.SkyRightAbove;
+			shadingSettings.SkyButtomColor = this.skyGroundColorPanel.Sky;
+			shadingSettings.EarthFarColor = this.skyGroundColorPanel.Ground;
+			shadingSettings.EarthNearColor = this.skyGroundColorPanel.GroundRightUnder;
+			shadingSettings.ImageFileName = this.backgroundImagePanel.ImageFullPath;
+			shadingSettings.AlphaMode = this.AlphaMode;
+			shadingSettings.AlphaOfResistCoverMode = this.AlphaOfResistCoverMode;
+			shadingSettings.AlphaOfInsulationWrapMode = this.AlphaOfInsulationWrapMode;
+			shadingSettings.AlphaOfCoverMode = this.AlphaOfCoverMode;
+			// The check box is the opposite of UseExternalColor, as in ImportSettings.
+			shadingSettings.UseExternalColor = !checkBoxUseExternalColor.Checked;
+			shadingSettings.Alpha1 = alpha1TextBox.ValueInteger;
+			shadingSettings.Alpha2 = alpha2TextBox.ValueInteger;
+			shadingSettings.Alpha3 = alpha3TextBox.ValueInteger;
+			shadingSettings.AlphaOfResistCover = alphaOfResistCoverTextBox.ValueInteger;
+			shadingSettings.AlphaOfInsulationWrap = alphaOfInsulationWrapTextBox.ValueInteger;
+			shadingSettings.AlphaOfCover = alphaOfCoverTextBox.ValueInteger;
+			shadingSettings.AlphaSpecular = alphaSpecularCheckBox.Checked;
+			shadingSettings.Save(data.LocalSettings);
+
+			this.indicateSettings.Save(data.LocalSettings);
+			this.ExportIndicateSetting(data, this.IndicateCurrentOtherName, "Other");
+			this.ExportIndicateSetting(data, this.IndicateCurrentArchitectureName, "Architecture");
+		}
+
+		/// <summary>
 		/// 再描画が必要な時に呼ばれる
 		/// </summary>
 		/// <param name="dialog">パネルが表示されるダイアログ</param>
