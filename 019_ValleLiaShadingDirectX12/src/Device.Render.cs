@@ -283,6 +283,21 @@ namespace ValleLia.Shading.DirectX12
 		#region 図形の描画
 
 		/// <summary>
+		/// 0 でない時、図形をこの色 (ARGB) で描く
+		/// </summary>
+		private uint selectedColor;
+
+		/// <summary>
+		/// 図形の材質。選択の色で描いている時はその色
+		/// </summary>
+		private MATERIAL* GetEntityMaterial(MATERIAL* material, ShadingEntity shadingEntity, uint itemColor, uint externalColor, short alpha, int brightness)
+		{
+			if (selectedColor != 0)
+				return GetMaterial(material, selectedColor, alpha, brightness);
+			return GetMaterial(material, shadingEntity, itemColor, externalColor, alpha, brightness);
+		}
+
+		/// <summary>
 		/// 面の明るさ (材質のまま)
 		/// </summary>
 		private const int FaceBrightness = 50;
@@ -369,8 +384,8 @@ namespace ValleLia.Shading.DirectX12
 					short alpha = GetAlpha(shadingEntity, item.AlphaType);
 					if (!IsTarget(alpha, alphaRender))
 						continue;
-					renderer.Item.SetMaterial(GetMaterial(material, shadingEntity, item.Color, externalColor, alpha, FaceBrightness));
-					renderer.Item.SetLineMaterial(GetMaterial(material, shadingEntity, item.Color, externalColor, alpha, GetLineBrightness(shadingEntity, true)));
+					renderer.Item.SetMaterial(GetEntityMaterial(material, shadingEntity, item.Color, externalColor, alpha, FaceBrightness));
+					renderer.Item.SetLineMaterial(GetEntityMaterial(material, shadingEntity, item.Color, externalColor, alpha, GetLineBrightness(shadingEntity, true)));
 					renderer.Item.DrawItem(item);
 				}
 			if (shadingEntity.LineItems != null)
@@ -379,7 +394,7 @@ namespace ValleLia.Shading.DirectX12
 					short alpha = GetAlpha(shadingEntity, item.AlphaType);
 					if (!IsTarget(alpha, alphaRender))
 						continue;
-					renderer.LineItem.SetMaterial(GetMaterial(material, shadingEntity, item.Color, externalColor, alpha, GetLineBrightness(shadingEntity, false)));
+					renderer.LineItem.SetMaterial(GetEntityMaterial(material, shadingEntity, item.Color, externalColor, alpha, GetLineBrightness(shadingEntity, false)));
 					renderer.LineItem.DrawItem(item);
 				}
 			if (shadingEntity.FaceItems != null)
@@ -388,7 +403,7 @@ namespace ValleLia.Shading.DirectX12
 					short alpha = GetAlpha(shadingEntity, item.AlphaType);
 					if (!IsTarget(alpha, alphaRender))
 						continue;
-					renderer.FaceItem.SetMaterial(GetMaterial(material, shadingEntity, item.Color, externalColor, alpha, FaceBrightness));
+					renderer.FaceItem.SetMaterial(GetEntityMaterial(material, shadingEntity, item.Color, externalColor, alpha, FaceBrightness));
 					renderer.FaceItem.DrawItem(item);
 				}
 			if (shadingEntity.BillboardLineItems != null)
@@ -399,7 +414,7 @@ namespace ValleLia.Shading.DirectX12
 						continue;
 					GetWorldMatrixForBillboard(basePoint + item.Point, world);
 					renderer.BillboardLineItem.SetWorld(world);
-					renderer.BillboardLineItem.SetMaterial(GetMaterial(material, shadingEntity, item.Color, externalColor, alpha, GetLineBrightness(shadingEntity, false)));
+					renderer.BillboardLineItem.SetMaterial(GetEntityMaterial(material, shadingEntity, item.Color, externalColor, alpha, GetLineBrightness(shadingEntity, false)));
 					renderer.BillboardLineItem.DrawItem(item);
 				}
 			if (shadingEntity.BillboardFaceItems != null)
@@ -410,7 +425,7 @@ namespace ValleLia.Shading.DirectX12
 						continue;
 					GetWorldMatrixForBillboard(basePoint + item.Point, world);
 					renderer.BillboardFaceItem.SetWorld(world);
-					renderer.BillboardFaceItem.SetMaterial(GetMaterial(material, shadingEntity, item.Color, externalColor, alpha, FaceBrightness));
+					renderer.BillboardFaceItem.SetMaterial(GetEntityMaterial(material, shadingEntity, item.Color, externalColor, alpha, FaceBrightness));
 					renderer.BillboardFaceItem.DrawItem(item);
 				}
 		}
@@ -640,23 +655,40 @@ namespace ValleLia.Shading.DirectX12
 		}
 
 		/// <summary>
-		/// 選択中の図形: 頂点バッファで描いた時は選択の色が付かないので、選択の色で描き直す
+		/// 図形を選んでいる間、選んだ図形 (SelectEntityKeys) を選択の色で上から描く
 		/// </summary>
 		private void RenderEntityWithSelectedColor()
 		{
+			EntityKeys keys = shadingPanel.SelectEntityKeys;
+			if (keys == null || keys.Count == 0 || CanceledByInterrupt())
+				return;
 			ShadingDocument document = shadingPanel.ShadingDocument;
-			if (!document.EnableVertexBuffer || !shadingPanel.SelectMode || !shadingPanel.EnableSelectMode)
-				return;
-			ShadingEntities selected = new ShadingEntities(true);
-			foreach (Shading.ShadingEntity entity in document.Entities.Values)
-				if (!entity.Hide && entity.Entity != null && entity.Entity.Selected && !document.EntitiesBuffer.HighlightEntities.Contains(entity.ID))
-					selected.Add(entity);
-			if (selected.Count == 0 || CanceledByInterrupt())
-				return;
 			TargetEntitiesList list = new TargetEntitiesList();
-			list.Add(selected, Point.Empty, 0);
-			RenderEntities(list, false);
-			RenderEntities(list, true);
+			ShadingEntities main = new ShadingEntities(true);
+			foreach (EntityKey key in keys)
+				if (!key.IsExternal && document.Entities[key.EntityID] != null)
+					main.Add(document.Entities[key.EntityID]);
+			list.Add(main, Point.Empty, 0);
+			foreach (ExternalShadingEntities external in document.ExternalShadingEntitiesList)
+			{
+				ShadingEntities selected = new ShadingEntities(true);
+				foreach (EntityKey key in keys)
+					if (key.ExternalID == external.SettingItem.ID && external.ShadingEntities[key.EntityID] != null)
+						selected.Add(external.ShadingEntities[key.EntityID]);
+				list.Add(selected, external.SettingItem.BasePoint, 0);
+			}
+			if (list.Count == 0)
+				return;
+			selectedColor = (uint)ValleLia.Application.SystemColors.SelectedEntity.ToArgb();
+			try
+			{
+				RenderEntitiesForNormal(list, false);
+				RenderEntitiesForNormal(list, true);
+			}
+			finally
+			{
+				selectedColor = 0;
+			}
 		}
 
 		/// <summary>
