@@ -534,7 +534,7 @@ namespace ValleLia.Entities
             if ( this.groupID == 0 ) return null;
             DbEntities entities = new DbEntities();
             Type type = typeof(Entity);
-            foreach( Entity entity in this.Database.Entities[type] )
+            foreach( Entity entity in this.Database.get_Entities(type) )
             {
                 if ( entity.groupID == this.groupID && entity.ID != this.ID )
                 {
@@ -653,7 +653,7 @@ namespace ValleLia.Entities
             // there is no module or no other member, and leaves out this entity.
             if (this.moduleID == 0) return entities;
             Type type = typeof(Entity);
-            foreach (Entity entity in this.Database.Entities[type])
+            foreach (Entity entity in this.Database.get_Entities(type))
             {
                 if (entity.moduleID == this.moduleID && entity.ID != this.ID)
                 {

@@ -174,6 +174,136 @@ namespace ValleLia.Entities
         }
 
         /// <summary>
+        /// 交線に交差しているかのチェック。始点から終点への線分が交わる防火区画を searchedList に、
+        /// その交点を同じ順で resultPointArrayList に追加する
+        /// </summary>
+        /// <param name="startPoint"></param>
+        /// <param name="endPoint"></param>
+        /// <param name="isContainExternal">外部参照の防火区画も調べるならば真</param>
+        /// <param name="fireCompartments">調べる防火区画 (null ならばすべて)</param>
+        /// <param name="searchedList">交わる防火区画</param>
+        /// <param name="resultPointArrayList">防火区画ごとの交点</param>
+        /// <returns>交わる防火区画があれば真</returns>
+        public bool GetFireCompartmentCrossLines(Point startPoint, Point endPoint, bool isContainExternal, EntityKeys fireCompartments, List<DbEntity> searchedList, List<PointArray> resultPointArrayList)
+        {
+            List<Database> databases = new List<Database>();
+            databases.Add(this.Database);
+            if (isContainExternal)
+            {
+                foreach (ExternalReferenceDatabases.Item item in this.Database.ExternalReferenceDatabases)
+                {
+                    databases.Add(item.Database);
+                }
+            }
+
+            bool isCross = false;
+            foreach (Database database in databases)
+            {
+                foreach (DbEntity entity in database.get_Entities(typeof(IFireCompartment)))
+                {
+                    if (fireCompartments != null && !fireCompartments.Contains(new EntityKey(entity.ExternalID, entity.ID)))
+                    {
+                        continue;
+                    }
+
+                    FireCompartmentPenetrationArgs.FireCompartmentItem[] items = ((IFireCompartment)entity).GetFireCompartmentItems();
+                    if (items == null)
+                    {
+                        continue;
+                    }
+
+                    PointArray crossPoints = new PointArray();
+                    foreach (FireCompartmentPenetrationArgs.FireCompartmentItem item in items)
+                    {
+                        AddFireCompartmentCrossPoints(item, startPoint, endPoint, crossPoints);
+                    }
+
+                    if (crossPoints.Count > 0)
+                    {
+                        searchedList.Add(entity);
+                        resultPointArrayList.Add(crossPoints);
+                        isCross = true;
+                    }
+                }
+            }
+            return isCross;
+        }
+
+        /// <summary>
+        /// 線分と防火区画の面との交点を points に追加する
+        /// </summary>
+        private static void AddFireCompartmentCrossPoints(FireCompartmentPenetrationArgs.FireCompartmentItem item, Point startPoint, Point endPoint, PointArray points)
+        {
+            Point vector = endPoint - startPoint;
+            if (item is FireCompartmentPenetrationArgs.FireCompartmentArcPlaneItem arcItem)
+            {
+                // 円弧の面は円柱の一部なので、軸に垂直な成分で円との交点を求める
+                ValleLia.Math.Arc arc = arcItem.Arc;
+                Point normal = arc.Normal;
+                Point w = startPoint - arc.Center;
+                Point v2 = vector - normal * Point.Valvavan(vector, normal);
+                Point w2 = w - normal * Point.Valvavan(w, normal);
+                double a = Point.Valvavan(v2, v2);
+                if (Calc.IsNearZero(a))
+                {
+                    return;
+                }
+                double b = 2.0 * Point.Valvavan(w2, v2);
+                double c = Point.Valvavan(w2, w2) - arc.Radius * arc.Radius;
+                double discriminant = b * b - 4.0 * a * c;
+                if (discriminant < 0.0)
+                {
+                    return;
+                }
+                double root = System.Math.Sqrt(discriminant);
+                foreach (double t in new double[] { (-b - root) / (2.0 * a), (-b + root) / (2.0 * a) })
+                {
+                    AddFireCompartmentCrossPoint(item, startPoint, vector, t, points);
+                }
+                return;
+            }
+
+            Point basePoint;
+            Point planeNormal;
+            if (item is FireCompartmentPenetrationArgs.FireCompartmentPlaneItem planeItem)
+            {
+                basePoint = planeItem.Plane.Center;
+                planeNormal = planeItem.Plane.Normal;
+            }
+            else if (item is FireCompartmentPenetrationArgs.FireCompartmentPolyfaceItem polyfaceItem)
+            {
+                basePoint = polyfaceItem.Polyface.Point;
+                planeNormal = polyfaceItem.Polyface.Normal;
+            }
+            else
+            {
+                return;
+            }
+
+            // 面上を通る線分、面と平行な線分は交わらないものとする
+            double d0 = Point.Valvavan(startPoint - basePoint, planeNormal);
+            double d1 = Point.Valvavan(endPoint - basePoint, planeNormal);
+            if (Calc.IsNearValue(d0, d1))
+            {
+                return;
+            }
+            AddFireCompartmentCrossPoint(item, startPoint, vector, d0 / (d0 - d1), points);
+        }
+
+        private static void AddFireCompartmentCrossPoint(FireCompartmentPenetrationArgs.FireCompartmentItem item, Point startPoint, Point vector, double t, PointArray points)
+        {
+            if ((t < 0.0 && !Calc.IsNearZero(t)) || (t > 1.0 && !Calc.IsNearValue(t, 1.0)))
+            {
+                return;
+            }
+            Point crossPoint = startPoint + vector * t;
+            if (item.Contains(crossPoint))
+            {
+                points.Add(crossPoint);
+            }
+        }
+
+        /// <summary>
         /// プロパティパネル表示用のIFC情報の取得
         /// </summary>
         /// <param name="schemaVersion"></param>
