@@ -1081,6 +1081,156 @@ namespace ValleLia.Shading
         /// <param name="xmlElement">xmlElement</param>
         /// <param name="value">テキスト</param>
         /// <returns>取得できたときはtrue</returns>
+        /// <summary>
+        /// BCF用Viewpoints要素の内容取得: the .bcfv file (Viewpoint), the picture (Snapshot) and
+        /// the order (Index) of one Viewpoints element of a markup.bcf. A value the element
+        /// lacks leaves its argument as it was; a snapshot that cannot be read gives no picture.
+        /// </summary>
+        /// <param name="viewpoints">Viewpoints要素</param>
+        /// <param name="folder">トピックのフォルダ</param>
+        /// <param name="thumbnail">スナップショット画像</param>
+        /// <param name="bcfvfile">ビューポイントファイルのパス</param>
+        /// <param name="viewpointIndex">ビューポイントの順番</param>
+        private static void ParseBCFViewpointsContents(System.Xml.XmlElement viewpoints, string folder, ref Bitmap thumbnail, ref string bcfvfile, ref int viewpointIndex)
+        {
+            foreach (System.Xml.XmlNode childNode in viewpoints.ChildNodes)
+            {
+                System.Xml.XmlElement childElement = childNode as System.Xml.XmlElement;
+                string value = null;
+                if (childElement == null || !TryGetXmlElementText(childElement, ref value) || string.IsNullOrEmpty(value))
+                {
+                    continue;
+                }
+                value = value.Trim();
+                if (string.Compare(childElement.Name, "Viewpoint", true) == 0)
+                {
+                    bcfvfile = Path.Combine(folder, value);
+                }
+                else if (string.Compare(childElement.Name, "Snapshot", true) == 0)
+                {
+                    string snapshot = Path.Combine(folder, value);
+                    if (File.Exists(snapshot))
+                    {
+                        try
+                        {
+                            // Copied, so the file is not kept open.
+                            using (Image image = Image.FromFile(snapshot))
+                            {
+                                thumbnail = new Bitmap(image);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            thumbnail = null;
+                        }
+                    }
+                }
+                else if (string.Compare(childElement.Name, "Index", true) == 0)
+                {
+                    int index;
+                    if (int.TryParse(value, out index))
+                    {
+                        viewpointIndex = index;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// BCFマークアップ出力: writes markup.bcf (header, topic, comments and, from BCF 2.0, one
+        /// Viewpoints element a viewpoint) with the snapshots into the topic's folder, and lists
+        /// the .bcfv file each viewpoint is to be saved to. Null when the markup cannot be made.
+        /// </summary>
+        private SceneViewpoints SaveBCFMarkup(string folder, string docFilename, DateTime docDate, int order, BCFVersion bcfVer, BCFViewpointInfos bcfViewpointInfos)
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.AppendChild(doc.CreateXmlDeclaration("1.0", "UTF-8", "yes"));
+            System.Xml.XmlElement markup = doc.CreateElement("Markup");
+            doc.AppendChild(markup);
+
+            System.Xml.XmlElement header = CreateBCFMarkupHeaderXmlElement(doc, docFilename, docDate);
+            System.Xml.XmlElement topic = CreateBCFMarkupTopicXmlElement(doc, order, bcfVer);
+            if (header == null || topic == null)
+            {
+                return null;
+            }
+            markup.AppendChild(header);
+            markup.AppendChild(topic);
+
+            // The topic's own snapshot.
+            if (this.Thumbnail != null)
+            {
+                this.Thumbnail.Save(Path.Combine(folder, "snapshot.png"), System.Drawing.Imaging.ImageFormat.Png);
+            }
+
+            if (bcfVer.Ver1)
+            {
+                // BCF 1.x: one viewpoint.bcfv for the topic, every comment on it.
+                foreach (SceneComment comment in this.SceneComments)
+                {
+                    System.Xml.XmlElement commentElement = comment.CreateBCFMarkupCommentXmlElement(doc, this.Guid, null, bcfVer);
+                    if (commentElement == null)
+                    {
+                        return null;
+                    }
+                    markup.AppendChild(commentElement);
+                }
+                BCFViewpointInfo info = new BCFViewpointInfo();
+                info.Guid = this.Viewpoints.Default.Guid;
+                info.Path = "viewpoint.bcfv";
+                bcfViewpointInfos.Add(info);
+            }
+            else
+            {
+                foreach (SceneComment comment in this.SceneComments)
+                {
+                    SceneViewpoint viewpoint = this.Viewpoints.GetViewpoint(comment.Guid);
+                    System.Xml.XmlElement commentElement = comment.CreateBCFMarkupCommentXmlElement(doc, this.Guid, viewpoint == null ? null : viewpoint.Guid, bcfVer);
+                    if (commentElement == null)
+                    {
+                        return null;
+                    }
+                    markup.AppendChild(commentElement);
+                }
+                for (int index = 0; index < this.Viewpoints.Count; index++)
+                {
+                    SceneViewpoint viewpoint = this.Viewpoints[index];
+                    string bcfvName = index == 0 ? "viewpoint.bcfv" : "viewpoint" + index.ToString() + ".bcfv";
+                    System.Xml.XmlElement viewpointsElement = doc.CreateElement("Viewpoints");
+                    viewpointsElement.SetAttribute("Guid", viewpoint.Guid);
+                    viewpointsElement.AppendChild(Xml.CreateTextXmlElement(doc, "Viewpoint", bcfvName));
+
+                    // The picture of the first comment on the viewpoint, else the topic's.
+                    Bitmap snapshot = index == 0 ? this.Thumbnail : null;
+                    foreach (SceneComment comment in this.SceneComments)
+                    {
+                        if (comment.Thumbnail != null && this.Viewpoints.GetViewpointIndex(comment.Guid) == index)
+                        {
+                            snapshot = comment.Thumbnail;
+                            break;
+                        }
+                    }
+                    if (snapshot != null)
+                    {
+                        string snapshotName = index == 0 ? "snapshot.png" : "snapshot" + index.ToString() + ".png";
+                        snapshot.Save(Path.Combine(folder, snapshotName), System.Drawing.Imaging.ImageFormat.Png);
+                        viewpointsElement.AppendChild(Xml.CreateTextXmlElement(doc, "Snapshot", snapshotName));
+                    }
+                    viewpointsElement.AppendChild(Xml.CreateTextXmlElement(doc, "Index", index.ToString()));
+                    markup.AppendChild(viewpointsElement);
+
+                    BCFViewpointInfo info = new BCFViewpointInfo();
+                    info.Guid = viewpoint.Guid;
+                    info.Path = bcfvName;
+                    bcfViewpointInfos.Add(info);
+                }
+            }
+
+            doc.Save(Path.Combine(folder, "markup.bcf"));
+            GC.KeepAlive(this);
+            return this.Viewpoints;
+        }
+
         private static bool TryGetXmlElementText(System.Xml.XmlElement xmlElement, ref string value)
 		{
 			if (xmlElement == null)

@@ -1469,6 +1469,27 @@ namespace ValleLia.Shading
             return true;
         }
 
+        /// <summary>
+        /// Builds the tree in the category and group order, then puts the nodes in the order the
+        /// user set; when that order no longer fits the tree, the default order stays.
+        /// </summary>
+        private void CreateTreeViewByCustomOrder()
+        {
+            this.CreateTreeViewByAggregateGroupOrder(this.treeView);
+            if (this.partsOutlines == null || this.ShadingForm.ShadingPanel.ShadingDocument.Document == null)
+            {
+                return;
+            }
+            int index = 0;
+            this.treeView.BeginUpdate();
+            bool sorted = this.SortByCustomOrder(this.treeView.Nodes, 0, ref index);
+            this.treeView.EndUpdate();
+            if (!sorted)
+            {
+                this.CreateTreeViewByAggregateGroupOrder(this.treeView);
+            }
+        }
+
         private void CreateTreeViewByAggregateGroupOrder(TreeView treeView)
         {
             treeView.BeginUpdate();

@@ -871,12 +871,12 @@ namespace ValleLia.Shading
 			shadingSettings.AlphaOfCoverMode = this.AlphaOfCoverMode;
 			// The check box is the opposite of UseExternalColor, as in ImportSettings.
 			shadingSettings.UseExternalColor = !checkBoxUseExternalColor.Checked;
-			shadingSettings.Alpha1 = alpha1TextBox.ValueInteger;
-			shadingSettings.Alpha2 = alpha2TextBox.ValueInteger;
-			shadingSettings.Alpha3 = alpha3TextBox.ValueInteger;
-			shadingSettings.AlphaOfResistCover = alphaOfResistCoverTextBox.ValueInteger;
-			shadingSettings.AlphaOfInsulationWrap = alphaOfInsulationWrapTextBox.ValueInteger;
-			shadingSettings.AlphaOfCover = alphaOfCoverTextBox.ValueInteger;
+			shadingSettings.Alpha1 = (short)alpha1TextBox.ValueInteger;
+			shadingSettings.Alpha2 = (short)alpha2TextBox.ValueInteger;
+			shadingSettings.Alpha3 = (short)alpha3TextBox.ValueInteger;
+			shadingSettings.AlphaOfResistCover = (short)alphaOfResistCoverTextBox.ValueInteger;
+			shadingSettings.AlphaOfInsulationWrap = (short)alphaOfInsulationWrapTextBox.ValueInteger;
+			shadingSettings.AlphaOfCover = (short)alphaOfCoverTextBox.ValueInteger;
 			shadingSettings.AlphaSpecular = alphaSpecularCheckBox.Checked;
 			shadingSettings.Save(data.LocalSettings);
 
