@@ -969,12 +969,16 @@ namespace ValleLia.Entities
         /// </summary>
         public static string get_OnLineRidgesInsulation(double angle) => $"{OnLineRidgeInsulation}[{angle}]";
 
+#if PREFERENCE_ENGINE
+        // Left out of the build: it reads a preference engine (Preference.Engine.Setting.Actions) that
+        // this tree does not hold, and nothing calls it.
         /// <summary>
         /// The display name comes from the displayNameToPrmName mapping on
         /// Preference.Engine.Setting.Actions. The result therefore depends on that preference state
         /// at call time, not on anything in this class.
         /// </summary>
         public static string get_ToDisplayName ( string prmName ) => Preference.Engine.Setting.Actions.displayNameToPrmName.ToDisplayName ( prmName );
+#endif
         /// <summary>
         /// 1 gives "InterferenceTaget(1)", built from the base key spelled exactly as declared.
         /// </summary>
