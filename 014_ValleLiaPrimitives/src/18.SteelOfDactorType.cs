@@ -437,7 +437,7 @@ namespace ValleLia.Primitives
 					items.PenPattern = this.PenPattern;
 					List<PointFArray> lines = new List<PointFArray>();
 					Math.Mesh mesh = CreateMesh(basePoint, normal, vector, heightA, heightB, heightLip, thickness, depth, cutTypeOfLower, cutAngleOfLower, cutTypeOfUpper, cutAngleOfUpper);
-					mesh.GetDrawLine(lines);
+					mesh.GetDrawLine(lines, null);
 					items.AddPolyline(lines);
 					// Mesh-derived outlines always need hidden-line processing inside the item,
 					// whatever the direction.
@@ -706,7 +706,7 @@ namespace ValleLia.Primitives
 				{
 					List<PointFArray> lines = new List<PointFArray>();
 					Math.Mesh mesh = CreateMesh(BasePoint, Normal, Vector, HeightA, HeightB, HeightLip, Thickness, Depth, CutTypeOfLower, CutAngleOfLower, CutTypeOfUpper, CutAngleOfUpper);
-					mesh.GetDrawLine(lines);
+					mesh.GetDrawLine(lines, null);
 
 					//表示線
 					if (!NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly && (!explode2DSettings.FinishedHiddenLine || HL_NoneHiddenLine))

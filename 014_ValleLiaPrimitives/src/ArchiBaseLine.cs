@@ -573,7 +573,7 @@ public partial class ArchiBaseLine : Primitive
         }
         if (drawingSurface != null)
         {
-            if (drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.Plot && Viewport.IsViewportBarID(viewport2.ViewportID))
+            if (drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.Plot && Viewport.IsViewportBarID((int)viewport2.ViewportID))
             {
                 // For a viewport bar the line direction is mapped to paper, so floating balloons
                 // pick the side by the paper direction.

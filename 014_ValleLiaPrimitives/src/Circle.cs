@@ -362,7 +362,7 @@ namespace ValleLia.Primitives {
                     // segment from the last point back to the first is added here.
                     for (int i = 0; i < points.Count -1; i++) {
                         ValleLia.Math.PointF po=(ValleLia.Math.PointF)points[i+1];
-                        if(ValleLia.Math.Line.GetGapRange((ValleLia.Math.PointF)points[i],po,hiddenEntity.Gap, p)) {
+                        if(ValleLia.Primitives.Line.GetGapRange((ValleLia.Math.PointF)points[i],po,hiddenEntity.Gap, p)) {
                             gapHideMesh.AddVertexAndFace(p);
                         }
                     }

@@ -695,7 +695,7 @@ namespace ValleLia.Primitives
 
 			value = null;
 			reader.ReadObject( key + "Bitmap", ref value );
-			this.Bitmap = value as Image;
+			this.Bitmap = value as System.Drawing.Image;
 
 			Boolean lower = ((bits & 0x1) >> 0) != 0;
 			this.HideShapeOfLower = lower;
@@ -744,7 +744,7 @@ namespace ValleLia.Primitives
 			writer.WriteDouble( key + "Radius", radius );
 			double depth = this.Depth;
 			writer.WriteDouble( key + "Depth", depth );
-			Image img = this.Bitmap;
+			System.Drawing.Image img = this.Bitmap;
 			writer.WriteObject( key + "Bitmap", img );
 
 			GC.KeepAlive( this );

@@ -1519,9 +1519,9 @@ namespace ValleLia.Primitives
 			PointArray pts = new PointArray();
 			for(int i = 0; i < 4; i++)
 			{
-				pts.Add(this.ShapeOfLower.Edge[i]);
-				pts.Add(tmpRecUpperLeft.Edge[i]);
-				pts.Add(tempShapeOfUpperR.Edge[i]);
+				pts.Add(this.ShapeOfLower.Edge(i));
+				pts.Add(tmpRecUpperLeft.Edge(i));
+				pts.Add(tempShapeOfUpperR.Edge(i));
 			}
 
 			Math.Point maxX = pts[0],

@@ -207,7 +207,7 @@ namespace ValleLia.Primitives{
 			int num39 = num38 + num2;
 			int num40 = num39 + num2;
 			if (attachOfRight){
-				AddShadingItemsThopper(shadingEntity, createSettings, mesh, typeOfRight, right: true, baseVertexRightHopperBottomIndex, baseVertexRightHopperTopIndex, pointsRightHopperLeftCount, pointsRightHopperRightCount, num36, num37, num39, num40, item);
+				AddShadingItemsThopper(shadingEntity, createSettings, mesh, typeOfRight, rightBranch: true, baseVertexRightHopperBottomIndex, baseVertexRightHopperTopIndex, pointsRightHopperLeftCount, pointsRightHopperRightCount, num36, num37, num39, num40, item);
 				// When a top piece is attached, this line marks where the upper straight length
 				// meets it, because the side strip stopped short of the top there.
 				if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType) && !zeroLengthOfUpperRight && attachOfUpper){
@@ -215,7 +215,7 @@ namespace ValleLia.Primitives{
 				}
 			}
 			if (attachOfLeft){
-				AddShadingItemsThopper(shadingEntity, createSettings, mesh, typeOfLeft, right: false, baseVertexLeftHopperBottomIndex, baseVertexLeftHopperTopIndex, pointsLeftHopperLeftCount, pointsLeftHopperRightCount, num35, vertexStraightIndex3, vertexStraightIndex4, num38, item);
+				AddShadingItemsThopper(shadingEntity, createSettings, mesh, typeOfLeft, rightBranch: false, baseVertexLeftHopperBottomIndex, baseVertexLeftHopperTopIndex, pointsLeftHopperLeftCount, pointsLeftHopperRightCount, num35, vertexStraightIndex3, vertexStraightIndex4, num38, item);
 				if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType) && !zeroLengthOfUpperLeft && attachOfUpper){
 					item.AddLine((short)(num38 + 1), (short)(vertexStraightIndex4 + 1));
 				}

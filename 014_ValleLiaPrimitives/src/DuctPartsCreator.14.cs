@@ -7,7 +7,7 @@ using System;
 
 namespace ValleLia.Primitives
 {
-    public class DuctPartsCreator
+    public partial class DuctPartsCreator
     {
         /// <summary>
         /// Adds the duct surface to item in four passes: bottom row, top row, left wall, right
@@ -17,7 +17,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public static void AddShadingItemsTortevex(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, ValleLia.Math.Mesh mesh, ValleLia.Math.Point normal, ValleLia.Math.Point vector, int baseVertexBottomIndex, int baseVertexTopIndex, int pointsLeftCount, int pointsRightCount, bool edgeOfRightLower, bool edgeOfLeftLower, bool edgeOfRightUpper, bool edgeOfLeftUpper, ShadingItem item)
         {
-            int divideCount = Application.ShadingSettings.DivideSetting;
+            var divideCount = Application.ShadingSettings.DivideSetting;
             // Vertex indices in item are offsets from bottomStart, because earlier parts may
             // already be in item.
             int bottomStart = item.VertexCount;
@@ -317,7 +317,13 @@ namespace ValleLia.Primitives
         {
             Curve = 0,
             Straight = 1,
-            Corner = 2
+            Corner = 2,
+            // other names the callers use
+            Common = Curve,
+            Elbow = Curve,
+            ConstR = Curve,
+            WithoutElbow = Straight,
+            Squared = Corner,
         }
         /// <summary>
         /// Kinds of straight fitting.
@@ -325,7 +331,8 @@ namespace ValleLia.Primitives
         public enum StraightTypeFlag
         {
             Hopper,
-            Scurve
+            Scurve,
+            Straight
         }
     }
 }

@@ -814,7 +814,7 @@ namespace ValleLia.Primitives
             Math.Point point3 = Math.Point.Cross(line.Vector, point);
             Math.Point point5 = point3.UnitVector();
             plane.Normal = point5;
-            foreach (Point point6 in pointArray)
+            foreach (Math.Point point6 in pointArray)
             {
                 item = plane.Project(point6, v);
                 pointArray2.Add(item);

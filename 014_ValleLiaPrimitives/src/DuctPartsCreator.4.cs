@@ -302,19 +302,19 @@ namespace ValleLia.Primitives
             // Each diagonal is split at its middle. The *L_l lines run from the raised lower edge
             // to the middle and pair with the upper arc of that corner; lines 289-300 take the
             // other half.
-            Line cl_TRL = iltEdge.Middle;
+            Math.Point cl_TRL = iltEdge.Middle;
             Math.Line TRL_l = new Math.Line(iltEdge.S, cl_TRL);
 
 
-            Line cl_BRL = irtEdge.Middle;
+            Math.Point cl_BRL = irtEdge.Middle;
             Math.Line BRL_l = new Math.Line(irtEdge.S, cl_BRL);
 
-            Line cl_TLL = ilbEdge.Middle;
+            Math.Point cl_TLL = ilbEdge.Middle;
             Math.Line TLL_l = new Math.Line(ilbEdge.S, cl_TLL);
 
 
 
-            Line cl_BLL = irbEdge.Middle;
+            Math.Point cl_BLL = irbEdge.Middle;
             Math.Line BLL_l = new Math.Line(irbEdge.S, cl_BLL);
 
 
@@ -322,17 +322,17 @@ namespace ValleLia.Primitives
 
             // The second halves run from the middle to the pulled-back upper corner and pair with
             // the lower arc.
-            Line cl_TR = iltEdge.Middle;
+            Math.Point cl_TR = iltEdge.Middle;
             Math.Line TR_l = new Math.Line(cl_TR, iltEdge.E);
 
 
-            Line cl_BR = irtEdge.Middle;
+            Math.Point cl_BR = irtEdge.Middle;
             Math.Line BR_l = new Math.Line(cl_BR, irtEdge.E);
 
-            Line cl_TL = ilbEdge.Middle;
+            Math.Point cl_TL = ilbEdge.Middle;
             Math.Line TL_l = new Math.Line(cl_TL, ilbEdge.E);
 
-            Line cl_BL = irbEdge.Middle;
+            Math.Point cl_BL = irbEdge.Middle;
             Math.Line BL_l = new Math.Line(cl_BL, irbEdge.E);
 
 

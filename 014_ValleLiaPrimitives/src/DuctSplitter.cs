@@ -697,35 +697,35 @@ namespace ValleLia.Primitives
         {
             // The lower rectangle gets its Normal and Vector as Point values, and they are written
             // straight into ShapeOfLower.
-            parameter.GetValue<short>(targetName + "PenColor", ref this.PenColor);
-            parameter.GetValue<short>(targetName + "PenWidth", ref this.PenWidth);
-            parameter.GetValue<short>(targetName + "PenPattern", ref this.PenPattern);
-            parameter.GetValue<short>(targetName + "HatchStyle", ref this.HatchStyle);
-            parameter.GetValue<float>(targetName + "HatchPitch", ref this.HatchPitch);
-            parameter.GetValue<short>(targetName + "HatchWidth", ref this.HatchWidth);
-            parameter.GetValue<uint>(targetName + "CGColor", ref this.CGColor);
-            parameter.GetValue<ValleLia.Math.Point>(targetName + "Normal", ref this.ShapeOfLower.Normal);
-            parameter.GetValue<ValleLia.Math.Point>(targetName + "Vector", ref this.ShapeOfLower.Vector);
-            parameter.GetValue<ValleLia.Math.Point>(targetName + "CenterOfLower", ref this.ShapeOfLower.Center);
-            parameter.GetValue<double>(targetName + "WidthOfLower", ref this.ShapeOfLower.Width);
-            parameter.GetValue<double>(targetName + "HeightOfLower", ref this.ShapeOfLower.Height);
+            parameter.GetValue(targetName + "PenColor", ref this.PenColor);
+            parameter.GetValue(targetName + "PenWidth", ref this.PenWidth);
+            parameter.GetValue(targetName + "PenPattern", ref this.PenPattern);
+            parameter.GetValue(targetName + "HatchStyle", ref this.HatchStyle);
+            parameter.GetValue(targetName + "HatchPitch", ref this.HatchPitch);
+            parameter.GetValue(targetName + "HatchWidth", ref this.HatchWidth);
+            parameter.GetValue(targetName + "CGColor", ref this.CGColor);
+            parameter.GetValue(targetName + "Normal", ref this.ShapeOfLower.Normal);
+            parameter.GetValue(targetName + "Vector", ref this.ShapeOfLower.Vector);
+            parameter.GetValue(targetName + "CenterOfLower", ref this.ShapeOfLower.Center);
+            parameter.GetValue(targetName + "WidthOfLower", ref this.ShapeOfLower.Width);
+            parameter.GetValue(targetName + "HeightOfLower", ref this.ShapeOfLower.Height);
             parameter.GetValue<DuctPartsCreator.StraightTypeFlag>(targetName + "StraightType", ref this.StraightType);
-            parameter.GetValue<double>(targetName + "WidthOfLowerRight", ref this.WidthOfLowerRight);
-            parameter.GetValue<double>(targetName + "WidthOfLowerLeft", ref this.WidthOfLowerLeft);
-            parameter.GetValue<ValleLia.Math.Point>(targetName + "CenterOfUpper", ref this.CenterOfUpper);
-            parameter.GetValue<double>(targetName + "WidthOfUpper", ref this.WidthOfUpper);
-            parameter.GetValue<double>(targetName + "HeightOfUpper", ref this.HeightOfUpper);
-            parameter.GetValue<double>(targetName + "StraightOfUpper", ref this.StraightOfUpper);
-            parameter.GetValue<ValleLia.Math.Point>(targetName + "CenterOfRight", ref this.CenterOfRight);
-            parameter.GetValue<double>(targetName + "WidthOfRight", ref this.WidthOfRight);
-            parameter.GetValue<double>(targetName + "HeightOfRight", ref this.HeightOfRight);
-            parameter.GetValue<double>(targetName + "AngleOfRight", ref this.AngleOfRight);
-            parameter.GetValue<double>(targetName + "RadiusOfRight", ref this.RadiusOfRight);
-            parameter.GetValue<ValleLia.Math.Point>(targetName + "CenterOfLeft", ref this.CenterOfLeft);
-            parameter.GetValue<double>(targetName + "WidthOfLeft", ref this.WidthOfLeft);
-            parameter.GetValue<double>(targetName + "HeightOfLeft", ref this.HeightOfLeft);
-            parameter.GetValue<double>(targetName + "AngleOfLeft", ref this.AngleOfLeft);
-            parameter.GetValue<double>(targetName + "RadiusOfLeft", ref this.RadiusOfLeft);
+            parameter.GetValue(targetName + "WidthOfLowerRight", ref this.WidthOfLowerRight);
+            parameter.GetValue(targetName + "WidthOfLowerLeft", ref this.WidthOfLowerLeft);
+            parameter.GetValue(targetName + "CenterOfUpper", ref this.CenterOfUpper);
+            parameter.GetValue(targetName + "WidthOfUpper", ref this.WidthOfUpper);
+            parameter.GetValue(targetName + "HeightOfUpper", ref this.HeightOfUpper);
+            parameter.GetValue(targetName + "StraightOfUpper", ref this.StraightOfUpper);
+            parameter.GetValue(targetName + "CenterOfRight", ref this.CenterOfRight);
+            parameter.GetValue(targetName + "WidthOfRight", ref this.WidthOfRight);
+            parameter.GetValue(targetName + "HeightOfRight", ref this.HeightOfRight);
+            parameter.GetValue(targetName + "AngleOfRight", ref this.AngleOfRight);
+            parameter.GetValue(targetName + "RadiusOfRight", ref this.RadiusOfRight);
+            parameter.GetValue(targetName + "CenterOfLeft", ref this.CenterOfLeft);
+            parameter.GetValue(targetName + "WidthOfLeft", ref this.WidthOfLeft);
+            parameter.GetValue(targetName + "HeightOfLeft", ref this.HeightOfLeft);
+            parameter.GetValue(targetName + "AngleOfLeft", ref this.AngleOfLeft);
+            parameter.GetValue(targetName + "RadiusOfLeft", ref this.RadiusOfLeft);
         }
 
         // 図面エンティティに図面品物を登録する。

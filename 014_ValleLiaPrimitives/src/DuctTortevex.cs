@@ -54,7 +54,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 下の長方形
         /// </summary>
-        public Math.Rectangle ShapeOfLower = Rectangle.Parse("(1,0,0)(0,1,0)(0,0,0)400,300");
+        public Math.Rectangle ShapeOfLower = Math.Rectangle.Parse("(1,0,0)(0,1,0)(0,0,0)400,300");
 
         /// <summary>
         /// 上の長方形中心

@@ -24,7 +24,7 @@ namespace ValleLia.Primitives
 		/// Point1-Point2, bit 2 is Point2-Point3 and bit 3 is Point3-Point0. A set bit hides that
 		/// edge, and 15 hides all four.
 		/// </summary>
-		public Image Bitmap;
+		public System.Drawing.Image Bitmap;
 		public short PenColor;
 		public short PenWidth;
 		public short PenPattern;
@@ -313,7 +313,7 @@ namespace ValleLia.Primitives
 			// absent or holds something other than an Image.
 			result = null;
 			reader.ReadObject(key + "Bitmap", ref result);
-			Bitmap = result as Image;
+			Bitmap = result as System.Drawing.Image;
 		}
 
 		public override void Write(DictionaryWriter writer, string key)
@@ -339,7 +339,7 @@ namespace ValleLia.Primitives
 			writer.WritePoint(key + "Point3", Point3);
 			byte hideLine = HideLine;
 			writer.WriteByte(key + "HideLine", hideLine);
-			Image bitmap = Bitmap;
+			System.Drawing.Image bitmap = Bitmap;
 			writer.WriteObject(key + "Bitmap", bitmap);
 			GC.KeepAlive(this);
 		}

@@ -420,6 +420,133 @@ namespace ValleLia.Primitives
 		}
 		//------------------------------------------------------------------
 		/// <summary>
+		/// The line and its end marks as primitives in model space: a Line carrying this
+		/// primitive's display flags and pen, then the start mark (along the reversed vector, so it
+		/// points outward) and the end mark. markScale divides the mark sizes, as the shaded view
+		/// does with its scale.
+		/// </summary>
+		private PrimitiveList CreatePrimitiveLineArrowedPlane(double markScale)
+		{
+			PrimitiveList list = new PrimitiveList();
+
+			Line line = new Line();
+			line.Copy(this);
+			line.PenColor = PenColor;
+			line.PenWidth = PenWidth;
+			line.PenPattern = PenPattern;
+			line.CGColor = CGColor;
+			line.Shape.S = StartPoint;
+			line.Shape.E = EndPoint;
+			list.Add(line);
+
+			EdgeMark.Size markSize = MarkSize;
+			float scale = (float)markScale;
+			markSize.Diameter /= scale;
+			markSize.Length /= scale;
+			markSize.Width /= scale;
+
+			Math.Point vector = -Vector;
+			list.AddRange(ExplodeEdgeMark(MarkTypeS, EdgeMark.Direction.Upper, markSize, StartPoint, vector, Normal, PenColor, PenWidth, PenPattern));
+			list.AddRange(ExplodeEdgeMark(MarkTypeE, EdgeMark.Direction.Upper, markSize, EndPoint, Vector, Normal, PenColor, PenWidth, PenPattern));
+			return list;
+		}
+		//------------------------------------------------------------------
+		/// <summary>
+		/// 描画図形要素を追加
+		/// </summary>
+		/// <param name="drawEntity">描画図形要素</param>
+		/// <param name="drawingSurface">描画対象インスタンス</param>
+		public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
+		{
+			if (NoneShowPart)
+			{
+				return;
+			}
+			// Each part applies the surface transform itself when it adds its items.
+			PrimitiveList list = CreatePrimitiveLineArrowedPlane(1.0);
+			for (int i = 0; i < list.Count; i++)
+			{
+				list[i].AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
+			}
+		}
+		//------------------------------------------------------------------
+		/// <summary>
+		/// シェーディング図形要素を追加
+		/// </summary>
+		/// <param name="shadingEntity">シェーディング図形要素</param>
+		/// <param name="createSettings">作成設定</param>
+		public override void AddShadingItemsToShadingEntity(ShadingEntity shadingEntity, ShadingCreateSettings createSettings)
+		{
+			if (NoneShowPart || HideShowPart)
+			{
+				return;
+			}
+			ShadingLineItem shadingLineItem = new ShadingLineItem { Color = CGColor, AlphaType = ShadingAlphaType };
+			ShadingFaceItem shadingFaceItem = new ShadingFaceItem { Color = CGColor, AlphaType = ShadingAlphaType };
+
+			// As in LineArrowed, lines and open polylines become line items, filled triangles and
+			// filled circles become faces.
+			PrimitiveList list = CreatePrimitiveLineArrowedPlane(createSettings.Scale);
+			for (int i = 0; i < list.Count; i++)
+			{
+				Primitive primitive = list[i];
+				if (primitive.GetType() == typeof(Line))
+				{
+					shadingLineItem.AddPrimitive(((Line)primitive).Shape);
+				}
+				else if (primitive.GetType() == typeof(Polyline))
+				{
+					Polyline polyline = (Polyline)primitive;
+					if (polyline.ShowPaint && polyline.Points.Count == 3)
+					{
+						short p0 = (short)shadingFaceItem.VertexCount;
+						shadingFaceItem.AddTriangle(p0, (short)(p0 + 1), (short)(p0 + 2));
+						shadingFaceItem.AddVertex(polyline.Points);
+					}
+					else
+					{
+						shadingLineItem.AddPrimitive(polyline.Points, polyline.Closed);
+					}
+				}
+				else if (primitive.GetType() == typeof(Circle))
+				{
+					Circle circle = (Circle)primitive;
+					if (circle.ShowPaint)
+					{
+						shadingFaceItem.AddPrimitive(circle.Shape);
+					}
+					else
+					{
+						shadingLineItem.AddPrimitive(circle.Shape);
+					}
+				}
+			}
+			shadingEntity.Add(shadingFaceItem);
+			shadingEntity.Add(shadingLineItem);
+		}
+		//------------------------------------------------------------------
+		/// <summary>
+		/// 取得
+		/// </summary>
+		/// <param name="targetName">対象名</param>
+		/// <param name="parameter">パラメータ設定クラス</param>
+		public override void GetParameter(string targetName, SettingsProvider parameter)
+		{
+			// The same keys that SetParameter reads.
+			parameter.SetValue(targetName + "Point", Point);
+			parameter.SetValue(targetName + "Normal", Normal);
+			parameter.SetValue(targetName + "Vector", Vector);
+			parameter.SetValue(targetName + "Length", Length);
+			parameter.SetValue(targetName + "MarkTypeS", MarkTypeS);
+			parameter.SetValue(targetName + "MarkTypeE", MarkTypeE);
+			parameter.SetValue(targetName + "MarkSizeLength", MarkSize.Length);
+			parameter.SetValue(targetName + "MarkSizeWidth", MarkSize.Width);
+			parameter.SetValue(targetName + "MarkSizeDiameter", MarkSize.Diameter);
+			parameter.SetValue(targetName + "MarkDirectionS", MarkDirectionS);
+			parameter.SetValue(targetName + "MarkDirectionE", MarkDirectionE);
+		}
+		//------------------------------------------------------------------
+		/// <summary>
 		/// 線図作成 2次元
 		/// </summary>
 		/// <param name="explode2DSettings">2次元分解設定情報</param>

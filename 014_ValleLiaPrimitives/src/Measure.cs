@@ -407,7 +407,7 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</param>
 		/// </summary>
-		public void	set_GapPoint0( IDrawingSurface drawingSurface, Point point )
+		public void	set_GapPoint0( IDrawingSurface drawingSurface, Math.Point point )
 		{
 			double	scale = 1;
 			double	standardScale = this.standardScale;
@@ -510,7 +510,7 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</param>
 		/// </summary>
-		public void	set_OffsetPoint0( IDrawingSurface drawingSurface, Point point )
+		public void	set_OffsetPoint0( IDrawingSurface drawingSurface, Math.Point point )
 		{
 			double	scale = 1;
 			double	standardScale = this.standardScale;
@@ -601,7 +601,7 @@ namespace ValleLia.Primitives
 		///	座標
 		///	</param>
 		/// </summary>
-		public void	set_GapPoint1( IDrawingSurface drawingSurface, Point point )
+		public void	set_GapPoint1( IDrawingSurface drawingSurface, Math.Point point )
 		{
 			double	scale = 1;
 			double	standardScale = this.standardScale;

@@ -2031,44 +2031,44 @@ namespace ValleLia.Primitives
 
         public override void SetParameter(string targetName, SettingsProvider parameter)
         {
-            parameter.GetValue<short>(targetName + "PenColor", ref this.PenColor);
-            parameter.GetValue<short>(targetName + "PenWidth", ref this.PenWidth);
-            parameter.GetValue<short>(targetName + "PenPattern", ref this.PenPattern);
-            parameter.GetValue<short>(targetName + "HatchStyle", ref this.HatchStyle);
-            parameter.GetValue<float>(targetName + "HatchPitch", ref this.HatchPitch);
-            parameter.GetValue<short>(targetName + "HatchWidth", ref this.HatchWidth);
-            parameter.GetValue<uint>(targetName + "CGColor", ref this.CGColor);
-            parameter.GetValue<bool>(targetName + "HideShapeOfLower", ref this.HideShapeOfLower);
-            parameter.GetValue<bool>(targetName + "HideShapeOfUpper", ref this.HideShapeOfUpper);
-            parameter.GetValue<Math.Point>(targetName + "Center", ref this.ShapeOfLower.Center);
-            parameter.GetValue<Math.Point>(targetName + "Normal", ref this.ShapeOfLower.Normal);
-            parameter.GetValue<Math.Point>(targetName + "Vector", ref this.ShapeOfLower.Vector);
-            parameter.GetValue<double>(targetName + "Width", ref this.ShapeOfLower.Width);
-            parameter.GetValue<double>(targetName + "Height", ref this.ShapeOfLower.Height);
-            parameter.GetValue<Math.Point>(targetName + "CenterOfUpper", ref this.ShapeOfUpper.Center);
-            parameter.GetValue<Math.Point>(targetName + "NormalOfUpper", ref this.ShapeOfUpper.Normal);
-            parameter.GetValue<Math.Point>(targetName + "VectorOfUpper", ref this.ShapeOfUpper.Vector);
-            parameter.GetValue<double>(targetName + "WidthOfUpper", ref this.ShapeOfUpper.Width);
-            parameter.GetValue<double>(targetName + "HeightOfUpper", ref this.ShapeOfUpper.Height);
+            parameter.GetValue(targetName + "PenColor", ref this.PenColor);
+            parameter.GetValue(targetName + "PenWidth", ref this.PenWidth);
+            parameter.GetValue(targetName + "PenPattern", ref this.PenPattern);
+            parameter.GetValue(targetName + "HatchStyle", ref this.HatchStyle);
+            parameter.GetValue(targetName + "HatchPitch", ref this.HatchPitch);
+            parameter.GetValue(targetName + "HatchWidth", ref this.HatchWidth);
+            parameter.GetValue(targetName + "CGColor", ref this.CGColor);
+            parameter.GetValue(targetName + "HideShapeOfLower", ref this.HideShapeOfLower);
+            parameter.GetValue(targetName + "HideShapeOfUpper", ref this.HideShapeOfUpper);
+            parameter.GetValue(targetName + "Center", ref this.ShapeOfLower.Center);
+            parameter.GetValue(targetName + "Normal", ref this.ShapeOfLower.Normal);
+            parameter.GetValue(targetName + "Vector", ref this.ShapeOfLower.Vector);
+            parameter.GetValue(targetName + "Width", ref this.ShapeOfLower.Width);
+            parameter.GetValue(targetName + "Height", ref this.ShapeOfLower.Height);
+            parameter.GetValue(targetName + "CenterOfUpper", ref this.ShapeOfUpper.Center);
+            parameter.GetValue(targetName + "NormalOfUpper", ref this.ShapeOfUpper.Normal);
+            parameter.GetValue(targetName + "VectorOfUpper", ref this.ShapeOfUpper.Vector);
+            parameter.GetValue(targetName + "WidthOfUpper", ref this.ShapeOfUpper.Width);
+            parameter.GetValue(targetName + "HeightOfUpper", ref this.ShapeOfUpper.Height);
             // The radii go through the checked setters, so they are clamped against the widths and
             // heights read just above.
             double value = 0.0;
-            if (parameter.GetValue<double>(targetName + "RoundOfLower", ref value))
+            if (parameter.GetValue(targetName + "RoundOfLower", ref value))
                 this.RoundOfLowerOfChecked = value;
-            if (parameter.GetValue<double>(targetName + "RoundOfUpper", ref value))
+            if (parameter.GetValue(targetName + "RoundOfUpper", ref value))
                 this.RoundOfUpperOfChecked = value;
-            parameter.GetValue<double>(targetName + "StraightOfLower", ref this.StraightOfLower);
-            parameter.GetValue<double>(targetName + "StraightOfUpper", ref this.StraightOfUpper);
+            parameter.GetValue(targetName + "StraightOfLower", ref this.StraightOfLower);
+            parameter.GetValue(targetName + "StraightOfUpper", ref this.StraightOfUpper);
             parameter.GetValue<SolidTypeFlag>(targetName + "SolidType", ref this.SolidType);
             // Depth and the offsets are applied last because they move the upper center from the
             // values already read. Applying them earlier would let the plain CenterOfUpper read
             // override them.
-            if (parameter.GetValue<double>(targetName + "Depth", ref value))
+            if (parameter.GetValue(targetName + "Depth", ref value))
                 this.Depth = value;
-            if (parameter.GetValue<double>(targetName + "OffsetOfXVector", ref value))
+            if (parameter.GetValue(targetName + "OffsetOfXVector", ref value))
                 this.OffsetOfXVector = value;
 
-            if (!parameter.GetValue<double>(targetName + "OffsetOfYVector", ref value))
+            if (!parameter.GetValue(targetName + "OffsetOfYVector", ref value))
                 return;
             this.OffsetOfYVector = value;
         }

@@ -645,17 +645,17 @@ namespace ValleLia.Primitives
 		}
         public override void SetParameter(string targetName, Tools.SettingsProvider parameter)
         {
-			parameter.GetValue<Int16>(targetName + "PenColor",ref PenColor);
-			parameter.GetValue<Int16>(targetName + "PenWidth",ref PenWidth);
-			parameter.GetValue<Int16>(targetName + "PenPattern",ref PenPattern);
-			parameter.GetValue<Int16>(targetName + "HatchStyle",ref HatchStyle);
-			parameter.GetValue<Single>(targetName + "HatchPitch",ref HatchPitch);
-			parameter.GetValue<Int16>(targetName + "HatchWidth",ref HatchWidth);
-			parameter.GetValue<UInt32>(targetName + "CGColor",ref CGColor);
-			parameter.GetValue<Math.Point>(targetName + "Center",ref Shape.Center);
-			parameter.GetValue<Math.Point>(targetName + "Normal",ref Shape.Normal);
-			parameter.GetValue<Math.Point>(targetName + "Vector",ref Shape.Vector);
-			parameter.GetValue<double>(targetName + "Radius",ref Shape.Radius);
+			parameter.GetValue(targetName + "PenColor",ref PenColor);
+			parameter.GetValue(targetName + "PenWidth",ref PenWidth);
+			parameter.GetValue(targetName + "PenPattern",ref PenPattern);
+			parameter.GetValue(targetName + "HatchStyle",ref HatchStyle);
+			parameter.GetValue(targetName + "HatchPitch",ref HatchPitch);
+			parameter.GetValue(targetName + "HatchWidth",ref HatchWidth);
+			parameter.GetValue(targetName + "CGColor",ref CGColor);
+			parameter.GetValue(targetName + "Center",ref Shape.Center);
+			parameter.GetValue(targetName + "Normal",ref Shape.Normal);
+			parameter.GetValue(targetName + "Vector",ref Shape.Vector);
+			parameter.GetValue(targetName + "Radius",ref Shape.Radius);
 		}
         public override void GetParametricPointParameter(string targetName, Tools.SettingsProvider parameter)
         {

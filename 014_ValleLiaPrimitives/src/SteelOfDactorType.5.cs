@@ -138,7 +138,7 @@ namespace ValleLia.Primitives
             // as they are; divideSetting is not used.
             return CreateMesh(BasePoint, Normal, Vector, HeightA, HeightB, HeightLip, Thickness, Depth, CutTypeOfLower, CutAngleOfLower, CutTypeOfUpper, CutAngleOfUpper, 0);
         }
-        public static Math.Mesh CreateMesh(Math.Point basePoint, Math.Point normal, Math.Point vector, double heightA, double heightB, double heightLip, double thickness, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double gap)
+        public static Math.Mesh CreateMesh(Math.Point basePoint, Math.Point normal, Math.Point vector, double heightA, double heightB, double heightLip, double thickness, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double gap = 0)
         {
             Math.Mesh mesh;
             // A non-zero gap grows the section by gap on every side: the start point moves back by

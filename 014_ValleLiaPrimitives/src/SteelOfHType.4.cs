@@ -11,7 +11,7 @@ namespace ValleLia.Primitives
         /// ("Lower"/"Upper") and per flange side ("Top"/"Bottom"). The branch taken depends on how
         /// each end's top, centre and bottom cut values compare.
         /// </summary>
-        public static Math.Mesh CreateMesh(Math.Point basePoint, Math.Point normal, Math.Point vector, double heightA, double heightB, double thicknessA, double thicknessB, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, double cutTopOfLower, double cutCenterOfLower, double cutBottomOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double cutTopOfUpper, double cutCenterOfUpper, double cutBottomOfUpper, double gap)
+        public static Math.Mesh CreateMesh(Math.Point basePoint, Math.Point normal, Math.Point vector, double heightA, double heightB, double thicknessA, double thicknessB, double depth, CutTypeFlag cutTypeOfLower, double cutAngleOfLower, double cutTopOfLower, double cutCenterOfLower, double cutBottomOfLower, CutTypeFlag cutTypeOfUpper, double cutAngleOfUpper, double cutTopOfUpper, double cutCenterOfUpper, double cutBottomOfUpper, double gap = 0)
         {
             // A non-zero gap grows the whole section by the gap on every side. Each size gets
             // twice the gap added, and the base point moves by one gap along Cross(normal,

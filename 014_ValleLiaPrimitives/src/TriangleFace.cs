@@ -789,23 +789,23 @@ namespace ValleLia.Primitives {
 		}
 
 		public override void SetParameter( string targetName, SettingsProvider parameter ) {
-			parameter.GetValue<short>( targetName + "PenColor", ref PenColor );
-			parameter.GetValue<short>( targetName + "PenWidth", ref PenWidth );
-			parameter.GetValue<short>( targetName + "PenPattern", ref PenPattern );
-			parameter.GetValue<short>( targetName + "HatchStyle", ref HatchStyle );
-			parameter.GetValue<float>( targetName + "HatchPitch", ref HatchPitch );
-			parameter.GetValue<short>( targetName + "HatchWidth", ref HatchWidth );
-			parameter.GetValue<uint>( targetName + "CGColor", ref CGColor );
-			parameter.GetValue<Math.Point>( targetName + "Normal", ref Shape.Normal );
-			parameter.GetValue<Math.Point>( targetName + "Vector", ref Shape.Vector );
-			parameter.GetValue<Math.Point>( targetName + "BasePoint", ref Shape.BasePoint );
-			parameter.GetValue<double>( targetName + "OffsetX2", ref Shape.OffsetX2 );
-			parameter.GetValue<double>( targetName + "OffsetY2", ref Shape.OffsetY2 );
-			parameter.GetValue<double>( targetName + "OffsetX3", ref Shape.OffsetX3 );
-			parameter.GetValue<double>( targetName + "OffsetY3", ref Shape.OffsetY3 );
-			parameter.GetValue<bool>( targetName + "HideLine0", ref HideLine0 );
-			parameter.GetValue<bool>( targetName + "HideLine1", ref HideLine1 );
-			parameter.GetValue<bool>( targetName + "HideLine2", ref HideLine2 );
+			parameter.GetValue( targetName + "PenColor", ref PenColor );
+			parameter.GetValue( targetName + "PenWidth", ref PenWidth );
+			parameter.GetValue( targetName + "PenPattern", ref PenPattern );
+			parameter.GetValue( targetName + "HatchStyle", ref HatchStyle );
+			parameter.GetValue( targetName + "HatchPitch", ref HatchPitch );
+			parameter.GetValue( targetName + "HatchWidth", ref HatchWidth );
+			parameter.GetValue( targetName + "CGColor", ref CGColor );
+			parameter.GetValue( targetName + "Normal", ref Shape.Normal );
+			parameter.GetValue( targetName + "Vector", ref Shape.Vector );
+			parameter.GetValue( targetName + "BasePoint", ref Shape.BasePoint );
+			parameter.GetValue( targetName + "OffsetX2", ref Shape.OffsetX2 );
+			parameter.GetValue( targetName + "OffsetY2", ref Shape.OffsetY2 );
+			parameter.GetValue( targetName + "OffsetX3", ref Shape.OffsetX3 );
+			parameter.GetValue( targetName + "OffsetY3", ref Shape.OffsetY3 );
+			parameter.GetValue( targetName + "HideLine0", ref HideLine0 );
+			parameter.GetValue( targetName + "HideLine1", ref HideLine1 );
+			parameter.GetValue( targetName + "HideLine2", ref HideLine2 );
 		}
 
 		public override void GetParametricPointParameter( string targetName, SettingsProvider parameter ) {
