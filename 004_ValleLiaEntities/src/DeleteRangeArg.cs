@@ -6,10 +6,10 @@ namespace ValleLia.Entities
     {
         public enum MovementMode : short
         {
-            Delate,
+            Erase,
             Copy,
             Move,
-            Trim,
+            Revise,
         };
         public ValleLia.Drawing.IDrawingSurface DrawingSurface;
         public Rectangle SelectRange;

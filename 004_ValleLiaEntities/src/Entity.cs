@@ -848,6 +848,14 @@ namespace ValleLia.Entities
 			return null;
 		}
 
+		//------ DeleteRange ------
+		/// <summary>
+		/// 範囲の辺と交差するときに呼ばれる (IDeleteRange)。エンティティを切らない図形はそのまま残すので
+		/// arg.Target は偽のまま
+		/// </summary>
+		public virtual void DeleteRange(DeleteRangeArg arg) {
+		}
+
 		//------ CaltaNoBimProperty ------
 		public virtual CaltaNoBimProperty get_CaltaNoBimProperty( string guid ) {
 			// A null GUID or a missing property table gives null instead of throwing.

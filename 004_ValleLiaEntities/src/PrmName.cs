@@ -983,6 +983,7 @@ namespace ValleLia.Entities
         /// 1 gives "InterferenceTaget(1)", built from the base key spelled exactly as declared.
         /// </summary>
         public static string get_InterferenceTagets(int index) => $"{InterferenceTaget}({index})";
+        public static string InterferenceTagets(int index) => get_InterferenceTagets(index);
 
         /// <summary>
         /// 0 gives "PassLinkedPoint(0)".
