@@ -612,7 +612,7 @@ namespace ValleLia.Entities.Architecture
 				}
 				var item = new FireCompartmentPenetrationArgs.ArchitectureArcPlaneItem();
 				item.EntityKey = this.EntityKey;
-				item.ArchitectureType = FireCompartmentArchitectureType.BEAM;
+				item.ArchitectureType = FireCompartmentArchitectureType.Beam;
 				item.ArchitectureMaterial = this.Type == BeamType.HType ? "H鋼梁" : "RC梁";
 				item.FloorName = this.BaseFloorName;
 				item.MinimumPoint = points.Minimum();
@@ -684,7 +684,7 @@ namespace ValleLia.Entities.Architecture
 				// EntityKey
 				item2.EntityKey = this.EntityKey;
 				// ArchitectureType
-				item2.ArchitectureType = FireCompartmentArchitectureType.BEAM;
+				item2.ArchitectureType = FireCompartmentArchitectureType.Beam;
 				// ArchitectureMaterial
 				item2.ArchitectureMaterial = Type == BeamType.HType ? "H鋼梁" : "RC梁";
 				// FloorName
@@ -729,7 +729,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				var item = new FireCompartmentPenetrationArgs.ArchitecturePlaneItem();
 				item.EntityKey = this.EntityKey;
-				item.ArchitectureType = FireCompartmentArchitectureType.BEAM;
+				item.ArchitectureType = FireCompartmentArchitectureType.Beam;
 				item.ArchitectureMaterial = this.Type == BeamType.HType ? "H鋼梁" : "RC梁";
 				item.FloorName = this.BaseFloorName;
 				item.MinimumPoint = min;

@@ -95,7 +95,7 @@ namespace ValleLia.Entities.Architecture
 				}
 				ArchitectureArcPlaneItem retItem = new ArchitectureArcPlaneItem();
 				retItem.EntityKey = this.EntityKey;
-				retItem.ArchitectureType = FireCompartmentArchitectureType.ArcPlane;
+				retItem.ArchitectureType = FireCompartmentArchitectureType.ArcWall;
 				retItem.ArchitectureMaterial = this.WallMaterialName;
 				retItem.FloorName = this.BaseFloorName;
 				retItem.MinimumPoint = arr.Minimum();
@@ -145,7 +145,7 @@ namespace ValleLia.Entities.Architecture
 				}
 				ArchitecturePlaneItem item = new ArchitecturePlaneItem();
 				item.EntityKey = this.EntityKey;
-				item.ArchitectureType = FireCompartmentArchitectureType.Plane;
+				item.ArchitectureType = FireCompartmentArchitectureType.Wall;
 				item.ArchitectureMaterial = this.WallMaterialName;
 				item.FloorName = this.BaseFloorName;
 				item.MinimumPoint = minP;
@@ -168,7 +168,7 @@ namespace ValleLia.Entities.Architecture
 					ValleLia.Math.PointArray parr = polyFace.GetPoints();
 					ArchitecturePolyfaceItem item = new ArchitecturePolyfaceItem();
 					item.EntityKey = this.EntityKey;
-					item.ArchitectureType = FireCompartmentArchitectureType.Plane;
+					item.ArchitectureType = FireCompartmentArchitectureType.Wall;
 					item.ArchitectureMaterial = this.WallMaterialName;
 					item.FloorName = this.BaseFloorName;
 					item.MinimumPoint = parr.Minimum();

@@ -3721,7 +3721,7 @@ namespace ValleLia.Entities.Architecture
                 fci.DivisionType = this.DivisionTypeName;
                 fci.DivisionTypeName = this.GetParameter("DivisionType");
                 fci.DivisionName = this.GetParameter("DivisionTypeValueName");
-                fci.ArchitectureType = FireCompartmentArchitectureType.ArcType;
+                fci.ArchitectureType = FireCompartmentArchitectureType.ArcWall;
                 fci.FloorName = this.BaseFloorName;
                 Point minPoint = pa.Minimum();
                 fci.MinimumPoint = minPoint;
@@ -3749,7 +3749,7 @@ namespace ValleLia.Entities.Architecture
                 fci.DivisionType = this.DivisionTypeName;
                 fci.DivisionTypeName = this.GetParameter("DivisionType");
                 fci.DivisionName = this.GetParameter("DivisionTypeValueName");
-                fci.ArchitectureType = FireCompartmentArchitectureType.FloorType;
+                fci.ArchitectureType = FireCompartmentArchitectureType.Floor;
                 fci.FloorName = this.BaseFloorName;
                 Point minPoint = passPointArray.Minimum();
                 fci.MinimumPoint = minPoint;
