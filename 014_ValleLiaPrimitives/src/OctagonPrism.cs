@@ -702,7 +702,7 @@ namespace ValleLia.Primitives
         /// <summary>
         /// 上の線を追加
         /// </summary>
-        private void AddShowLine(IAddDrawItem showItem, Point s, Point e)
+        private void AddShowLine(IAddDrawItem showItem, Math.Point s, Math.Point e)
         {
             if (showItem != null)
             {
@@ -2199,7 +2199,7 @@ namespace ValleLia.Primitives
                     item.AddTriangleLoop((short)vertexCount, (short)(pointsOfLower2.Count + vertexCount), count2);
                 }
 
-                if (createSettings.get_CreateEdgeLine((short)shadingEntity.MaterialType))
+                if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType))
                 {
                     //底面
                     if (HideShapeOfLower == false)

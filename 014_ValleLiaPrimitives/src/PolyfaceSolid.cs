@@ -375,7 +375,7 @@ namespace ValleLia.Primitives
                     shrunk.RemoveContinueNearPoint(true, 0.1);
                     pointesssList.Add(shrunk);
                 }
-                Polyface[] collection2 = polyface5.Opening(pointesssList, null);
+                var collection2 = polyface5.Opening(pointesssList, null);
                 collection.AddRange(collection2);
                 foreach (int key in pointArrayIndexesAndOffsetResult.Keys)
                 {

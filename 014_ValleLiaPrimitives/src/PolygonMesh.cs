@@ -1614,9 +1614,9 @@ namespace ValleLia.Primitives
         /// <summary>
         /// Orders only by distance. Ties keep no defined order, because List.Sort is not stable.
         /// </summary>
-        private class DistancePointComparer : IComparer<Tuple<double, Point>>
+        private class DistancePointComparer : IComparer<Tuple<double, Math.Point>>
         {
-            public virtual int Compare(Tuple<double, Point> a, Tuple<double, Point> b)
+            public virtual int Compare(Tuple<double, Math.Point> a, Tuple<double, Math.Point> b)
             {
                 int result = a.Item1.CompareTo(b.Item1);
                 GC.KeepAlive(this);

@@ -168,7 +168,7 @@ namespace ValleLia.Primitives
         /// </summary>
         /// <param name="s">start point</param>
         /// <param name="e">end point</param>
-        public virtual void AddLine(Point s, Point e)
+        public virtual void AddLine(Math.Point s, Math.Point e)
         {
             ValleLia.Primitives.Line v;
             

@@ -1300,7 +1300,7 @@ namespace ValleLia.Primitives
                 HatchStyle hatchStyle1 = Application.HatchStyles.GetHatchStyle(hatchStyle, hatchPitch);
                 if (hatchStyle1 != null)
                 {
-                    gdiItem1.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle1, (int)this.HatchWidth);
+                    gdiItem1.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle1, this.HatchWidth);
                     gdiItem1.PenPattern = (short)1;
                     if (!this.HideShapeOfLower && shapeOfLower.Normal.Z <= -0.001)
                     {
@@ -1416,7 +1416,7 @@ namespace ValleLia.Primitives
                     {
                         HiddenLine hiddenLine2 = new HiddenLine();
                         hiddenLine2.PenColor = this.PenColor;
-                        hiddenLine2.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle1, (int)this.HatchWidth);
+                        hiddenLine2.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle1, this.HatchWidth);
                         hiddenLine2.PenPattern = (short)1;
                         double maxRound;
                         if (roundOfLower > roundOfUpper)
@@ -1764,7 +1764,7 @@ namespace ValleLia.Primitives
                     {
                         PrimitiveCreator primitives = new PrimitiveCreator();
                         primitives.PenColor = this.PenColor;
-                        primitives.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle1, (int)this.HatchWidth);
+                        primitives.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle1, this.HatchWidth);
                         primitives.PenPattern = (short)1;
                         if (!this.HideShapeOfLower && shapeOfLower.Normal.Z <= -0.001)
                         {

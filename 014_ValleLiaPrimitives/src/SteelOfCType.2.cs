@@ -637,7 +637,7 @@ namespace ValleLia.Primitives
         /// </summary>
         public override Math.Mesh CreateMesh(DivideSetting divideSetting)
         {
-            return this.CreateMesh(this.BasePoint, this.Normal, this.Vector, this.HeightA, this.HeightB, this.ThicknessA
+            return CreateMesh(this.BasePoint, this.Normal, this.Vector, this.HeightA, this.HeightB, this.ThicknessA
                 , this.ThicknessB, this.Depth
                 , this.CutTypeOfLower, this.CutAngleOfLower, this.CutTopOfLower, this.CutCenterOfLower, this.CutBottomOfLower
                 , this.CutTypeOfUpper, this.CutAngleOfUpper, this.CutTopOfUpper, this.CutCenterOfUpper, this.CutBottomOfUpper, 0);

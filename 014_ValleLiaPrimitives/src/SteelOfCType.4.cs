@@ -188,7 +188,7 @@ namespace ValleLia.Primitives
 			// The flag depends only on the transformed Normal and Vector. The bit tests below
 			// treat 4, 8 and 16 as which side the broken line runs on, and the listed values are
 			// those bits plus 0, 1 or 2.
-			byte directionFlag = Primitive.GetDirectionFlag(point2, point3);
+			byte directionFlag = GetDirectionFlag(point2, point3);
 			PointArray points = SteelOfCType.GetPoints(point, point2, point3, num4, num5, num2, num3, num, cutTypeFlag, num6, num7, num8, num9, cutTypeFlag2, num10, num11, num12, num13);
 			if (cutTypeFlag == SteelOfCType.CutTypeFlag.None && cutTypeFlag2 == SteelOfCType.CutTypeFlag.None)
 			{
@@ -261,7 +261,7 @@ namespace ValleLia.Primitives
 				{
 					float hatchPitch = this.HatchPitch;
 					short hatchStyle = this.HatchStyle;
-					HatchStyle hatchStyle2 = Application.HatchStyles.GetHatchStyle((int)hatchStyle, hatchPitch);
+					HatchStyle hatchStyle2 = Application.HatchStyles.GetHatchStyle(hatchStyle, hatchPitch);
 					if (hatchStyle2 != null)
 					{
 						GdiItem gdiItem4 = new GdiItem();
@@ -269,7 +269,7 @@ namespace ValleLia.Primitives
 						gdiItem4.PenColor = this.PenColor;
 						// The hatch pen width comes from the hatch style and HatchWidth, not from
 						// PenWidth. Pattern 1 is used for every hatch item.
-						gdiItem4.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle2, (int)this.HatchWidth);
+						gdiItem4.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle2, this.HatchWidth);
 						gdiItem4.PenPattern = 1;
 						this.AddHatchItemTo(gdiItem4, hatchStyle2, points, directionFlag);
 						drawEntity.AddGdiItem(gdiItem4);
@@ -291,7 +291,7 @@ namespace ValleLia.Primitives
 			List<PointFArray> list = new List<PointFArray>();
 			List<PointFArray> list2 = new List<PointFArray>();
 			// The trailing 0.0 is passed for every drawing call here.
-			Math.Mesh mesh = this.CreateMesh(point, point2, point3, num4, num5, num2, num3, num, cutTypeFlag, num6, num7, num8, num9, cutTypeFlag2, num10, num11, num12, num13, 0.0);
+			Math.Mesh mesh = CreateMesh(point, point2, point3, num4, num5, num2, num3, num, cutTypeFlag, num6, num7, num8, num9, cutTypeFlag2, num10, num11, num12, num13, 0.0);
 			mesh.GetDrawLine(list, list2);
 			// Holds every line already emitted, in XY. It is used to skip later edges that would
 			// draw over an earlier one.
@@ -485,13 +485,13 @@ namespace ValleLia.Primitives
 			{
 				float hatchPitch2 = this.HatchPitch;
 				short hatchStyle3 = this.HatchStyle;
-				HatchStyle hatchStyle4 = Application.HatchStyles.GetHatchStyle((int)hatchStyle3, hatchPitch2);
+				HatchStyle hatchStyle4 = Application.HatchStyles.GetHatchStyle(hatchStyle3, hatchPitch2);
 				if (hatchStyle4 != null)
 				{
 					GdiItem gdiItem8 = new GdiItem();
 					gdiItem8.Hide = this.HideShowPart;
 					gdiItem8.PenColor = this.PenColor;
-					gdiItem8.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle4, (int)this.HatchWidth);
+					gdiItem8.PenWidth = (short)Primitive.GetDrawingHatchPenWidth(hatchStyle4, this.HatchWidth);
 					gdiItem8.PenPattern = 1;
 					// With cuts, the hatch and fill follow the mesh, not the fixed outline points.
 					gdiItem8.AddHatch(mesh, hatchStyle4);

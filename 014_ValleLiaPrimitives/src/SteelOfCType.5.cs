@@ -140,7 +140,7 @@ namespace ValleLia.Primitives
 					short hatchStyle = HatchStyle;
 					if (hatchStyle != 0)
 					{
-						HatchStyle hatchStyle2 = Primitive.Application.HatchStyles.GetHatchStyle(hatchStyle, HatchPitch);
+						HatchStyle hatchStyle2 = Application.HatchStyles.GetHatchStyle(hatchStyle, HatchPitch);
 						if (hatchStyle2 != null)
 						{
 							HiddenLine hatchLine = new HiddenLine();
@@ -229,7 +229,7 @@ namespace ValleLia.Primitives
 					short hatchStyle3 = HatchStyle;
 					if (hatchStyle3 != 0)
 					{
-						HatchStyle hatchStyle4 = Primitive.Application.HatchStyles.GetHatchStyle(hatchStyle3, HatchPitch);
+						HatchStyle hatchStyle4 = Application.HatchStyles.GetHatchStyle(hatchStyle3, HatchPitch);
 						if (hatchStyle4 != null)
 						{
 							HiddenLine hatchLine = new HiddenLine();

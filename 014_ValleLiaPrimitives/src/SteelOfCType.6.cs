@@ -22,7 +22,7 @@ namespace ValleLia.Primitives
                 // 面頂点の方向方式の取得
                 byte wDirectionPlane = this.GetDirectionFlag(this.Normal, this.Vector);
                 // 面頂点の取得
-                PointArray wEdge = this.GetPoints(this.BasePoint, this.Normal, this.Vector, 
+                PointArray wEdge = GetPoints(this.BasePoint, this.Normal, this.Vector, 
                     this.HeightA, this.HeightB, this.ThicknessA, this.ThicknessB, this.Depth, 
                     this.CutTypeOfLower, this.CutAngleOfLower, this.CutTopOfLower, this.CutCenterOfLower, this.CutBottomOfLower, 
                     this.CutTypeOfUpper, this.CutAngleOfUpper, this.CutTopOfUpper, this.CutCenterOfUpper, this.CutBottomOfUpper);
@@ -451,7 +451,7 @@ namespace ValleLia.Primitives
             box.Height = height;
             box.Normal = this.Normal;
             box.Vector = this.Vector;
-            PointArray points = this.GetPoints(this.BasePoint, this.Normal, this.Vector, 
+            PointArray points = GetPoints(this.BasePoint, this.Normal, this.Vector, 
                 height, thickness, ThicknessA, ThicknessB, Depth, 
                     this.CutTypeOfLower, this.CutAngleOfLower, this.CutTopOfLower, this.CutCenterOfLower, this.CutBottomOfLower, 
                     this.CutTypeOfUpper, this.CutAngleOfUpper, this.CutTopOfUpper, this.CutCenterOfUpper, this.CutBottomOfUpper);

@@ -139,7 +139,7 @@ namespace ValleLia.Primitives
                 PointArray pts = this.Edges;
                 Plane pln = new Plane
                 {
-                    Point = new Point((pts[0] + pts[16]) * 0.5)
+                    Point = (pts[0] + pts[16]) * 0.5
                 };
                 // The operand order of the cross product fixes which side the normal faces.
                 // Swapping the operands flips the normal.
@@ -162,7 +162,7 @@ namespace ValleLia.Primitives
                 PointArray pts = this.Edges;
                 Plane pln = new Plane
                 {
-                    Point = new Point((pts[20] + pts[22]) * 0.5)
+                    Point = (pts[20] + pts[22]) * 0.5
                 };
                 // The operand order here fixes the side the web cut normal faces.
                 Math.Point p = Math.Point.Cross(pts[21] - pts[22], pts[20] - pts[21]);
@@ -182,7 +182,7 @@ namespace ValleLia.Primitives
                 PointArray pts = this.Edges;
                 Plane pln = new Plane
                 {
-                    Point = new Point((pts[2] + pts[4]) * 0.5)
+                    Point = (pts[2] + pts[4]) * 0.5
                 };
                 // The operand order here fixes the side the other flange's cut normal faces.
                 Math.Point p = Math.Point.Cross(pts[2] - pts[3], pts[4] - pts[3]);
@@ -202,7 +202,7 @@ namespace ValleLia.Primitives
                 PointArray pts = this.Edges;
                 Plane pln = new Plane
                 {
-                    Point = new Point((pts[8] + pts[18]) * 0.5)
+                    Point = (pts[8] + pts[18]) * 0.5
                 };
                 // The upper-end planes use their own point indices and operand order. They are not
                 // mirrors of the lower-end planes.
@@ -223,7 +223,7 @@ namespace ValleLia.Primitives
                 PointArray pts = this.Edges;
                 Plane pln = new Plane
                 {
-                    Point = new Point((pts[25] + pts[27]) * 0.5)
+                    Point = (pts[25] + pts[27]) * 0.5
                 };
                 Math.Point p = Math.Point.Cross(pts[26] - pts[25], pts[27] - pts[26]);
                 Math.Point n = p.UnitVector();
@@ -242,7 +242,7 @@ namespace ValleLia.Primitives
                 PointArray pts = this.Edges;
                 Plane pln = new Plane
                 {
-                    Point = new Point((pts[10] + pts[12]) * 0.5)
+                    Point = (pts[10] + pts[12]) * 0.5
                 };
                 Math.Point p = Math.Point.Cross(pts[11] - pts[10], pts[12] - pts[11]);
                 Math.Point n = p.UnitVector();

@@ -186,7 +186,7 @@ namespace ValleLia.Primitives
             // entry for PenColor. A PenColor that is not a valid index gives 0.
             if (!reader.ReadUInt32(key + "CGColor", ref this.CGColor))
             {
-                if (Colors.IsEnableIndex(this.PenColor))
+                if (Application.Colors.IsEnableIndex(this.PenColor))
                 {
                     this.CGColor = (uint)Application.Colors[this.PenColor].Color.ToArgb();
                 }
