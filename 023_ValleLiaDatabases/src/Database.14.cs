@@ -406,12 +406,12 @@ namespace ValleLia.Databases
                 {
                     // An entry marked Attach belongs to the step before it, so the whole chain is
                     // undone together and one count covers a command made of several backups.
-                    redo.Push(RestoreBackup(undo.Pop()));
+                    redo.Push(RestoreBackup(undo.Pop(), DbEntity.DatabaseEventArg.Undo));
                     if (redo.Head.Attach)
                     {
                         do
                         {
-                            redo.Push(RestoreBackup(undo.Pop()));
+                            redo.Push(RestoreBackup(undo.Pop(), DbEntity.DatabaseEventArg.Undo));
                         }
                         while (redo.Head.Attach);
                     }
@@ -466,14 +466,14 @@ namespace ValleLia.Databases
                 int num2 = count;
                 do
                 {
-                    undo.Push(RestoreBackup(redo.Pop()));
+                    undo.Push(RestoreBackup(redo.Pop(), DbEntity.DatabaseEventArg.Redo));
                     if (redo.Head != null)
                     {
                         // Unlike Undo, the redo stack may run empty mid-chain, so Head is checked
                         // for null before each Attach test.
                         while (redo.Head.Attach)
                         {
-                            undo.Push(RestoreBackup(redo.Pop()));
+                            undo.Push(RestoreBackup(redo.Pop(), DbEntity.DatabaseEventArg.Redo));
                             if (redo.Head == null)
                             {
                                 break;

@@ -629,7 +629,7 @@ namespace ValleLia.Databases {
             settings = OptimizeSettings(settings, Application.Info.Version);
             GC.KeepAlive(this);
 
-            DatabaseFile file = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
+            DatabaseFile file = ProtectedClassManager.CreateDatabaseFile();
 
             file.DocumentInformation = CreateDocumentInformation(Application.Info.ProductName, Application.Info.Version);
             file.Entities = ents;
@@ -718,7 +718,7 @@ namespace ValleLia.Databases {
         /// after the write.
         /// </summary>
         public void SaveForExternal(string filename) {
-            DatabaseFile readFile = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
+            DatabaseFile readFile = ProtectedClassManager.CreateDatabaseFile();
             readFile.EmbbeddedFileFolderPath = Application.Temporary.CreateFolder();
 
             readFile.ReadSkipSectionForExternal(filename);

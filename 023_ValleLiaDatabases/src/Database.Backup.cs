@@ -26,7 +26,7 @@ namespace ValleLia.Databases
             {
                 if (!backup.Empty)
                 {
-                    this.RestoreBackup(backup);
+                    this.RestoreBackup(backup, DbEntity.DatabaseEventArg.Restore);
                 }
                 this.backupEntities = null;
                 this.rubberEntities.Clear();
@@ -93,7 +93,7 @@ namespace ValleLia.Databases
             this.ClearDummyEditEntity();
             if (!backup.Empty)
             {
-                this.RestoreBackup(backup);
+                this.RestoreBackup(backup, DbEntity.DatabaseEventArg.Restore);
             }
             this.rubberEntities.Clear();
             this.SetRedrawRubber();
@@ -114,9 +114,10 @@ namespace ValleLia.Databases
         /// Puts the database back to the state before the step: its created entities leave the
         /// database, its edited entities take back their earlier state (in place, so references to
         /// them stay valid) and its removed entities return. Returns the opposite step, which puts
-        /// the database forward again (undo gives the redo step and the other way round).
+        /// the database forward again (undo gives the redo step and the other way round). The
+        /// entities' events get arg (Undo, Redo, or Restore when open edits are taken back).
         /// </summary>
-        private BackupDbEntities RestoreBackup(BackupDbEntities backup)
+        private BackupDbEntities RestoreBackup(BackupDbEntities backup, DbEntity.DatabaseEventArg arg)
         {
             BackupDbEntities inverse = new BackupDbEntities();
             inverse.Name = backup.Name;
@@ -168,9 +169,9 @@ namespace ValleLia.Databases
 
             this.newEntityID = backup.NewEntityID;
 
-            DbEntity.RemoveToDatabaseEventEntities(inverse.RemoveEntities, DbEntity.DatabaseEventArg.Restore);
-            DbEntity.RestoreToDatabaseEventEntities(inverse.BackupEntities, DbEntity.DatabaseEventArg.Restore, true);
-            DbEntity.AddToDatabaseEventEntities(inverse.AddEntities, DbEntity.DatabaseEventArg.Restore);
+            DbEntity.RemoveToDatabaseEventEntities(inverse.RemoveEntities, arg);
+            DbEntity.RestoreToDatabaseEventEntities(inverse.BackupEntities, arg, true);
+            DbEntity.AddToDatabaseEventEntities(inverse.AddEntities, arg);
 
             inverse.UpdateDrawEntities.Add(backup.UpdateDrawEntities);
             // Only a committed step (undo, redo) changes what the last save holds; taking back the

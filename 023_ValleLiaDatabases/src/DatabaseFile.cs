@@ -1352,7 +1352,7 @@ namespace ValleLia.Databases
         /// <param name="filename">判定する図面情報のファイル</param>
         static public bool IsLowerVersionFile(string filename)
         {
-            DatabaseFile db = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
+            DatabaseFile db = ProtectedClassManager.CreateDatabaseFile();
             if (!db.SettingsRead(filename))
             {
                 return false;

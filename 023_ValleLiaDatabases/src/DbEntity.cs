@@ -101,7 +101,17 @@ namespace ValleLia.Databases
 			/// <summary>
 			/// ファイルを閉じた。
 			/// </summary>
-			CloseFile
+			CloseFile,
+
+			/// <summary>
+			/// 元に戻すで復元した。
+			/// </summary>
+			Undo,
+
+			/// <summary>
+			/// やり直しで復元した。
+			/// </summary>
+			Redo
 
 		}
 
