@@ -1145,7 +1145,7 @@ namespace ValleLia.Entities.Architecture
         /// </returns>
         public virtual String[] GetDordeNoData(IDordeNoExport.DordeNoExportType type, ValleLia.Drawing.Layout exportCurrentLayout, ValleLia.Drawing.Viewport exportCurrentViewport)
         {
-            if (type != IDordeNoExport.DordeNoExportType.FireCompartment)
+            if (type != IDordeNoExport.DordeNoExportType.FirePenetration)
             {
                 return null;
             }

@@ -1784,7 +1784,7 @@ namespace ValleLia.Entities.Architecture
 		}
 		public virtual string[] GetDordeNoData(IDordeNoExport.DordeNoExportType type, Layout exportCurrentLayout, Viewport exportCurrentViewport)
 		{
-			if (type != IDordeNoExport.DordeNoExportType.DordeNoSleeveBox)
+			if (type != IDordeNoExport.DordeNoExportType.SleeveCheck)
 			{
 				return null;
 			}

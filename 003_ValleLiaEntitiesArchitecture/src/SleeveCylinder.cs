@@ -1617,12 +1617,12 @@ namespace ValleLia.Entities.Architecture
 		}
 
 		/// <summary>
-		/// Only the sleeve list type produces a row: 12 columns, with columns 7–10 left null. Other
+		/// Only the sleeve check type (what 026 asks sleeves for) produces a row: 12 columns, with columns 7–10 left null. Other
 		/// types return null.
 		/// </summary>
 		public virtual string[] GetDordeNoData(IDordeNoExport.DordeNoExportType type, Layout exportCurrentLayout, Viewport exportCurrentViewport)
 		{
-			if (type != IDordeNoExport.DordeNoExportType.SleeveList)
+			if (type != IDordeNoExport.DordeNoExportType.SleeveCheck)
 			{
 				return null;
 			}
