@@ -47,7 +47,15 @@ namespace ValleLia.Entities {
 			/// <summary>
 			/// OldFactIFC or OldCEQ
 			/// </summary>
-			OldFactIFCorCEQ
+			OldFactIFCorCEQ,
+			/// <summary>
+			/// IFC (点群)
+			/// </summary>
+			IfcInfiPoints,
+			/// <summary>
+			/// IFC (CEQ 以外)
+			/// </summary>
+			IfcNonCEQ
 		}
 		#endregion
 

@@ -11,7 +11,9 @@ namespace ValleLia.Entities {
             AllMove,
             Remove,
             Insert,
-            Rotate
+            Rotate,
+            VertexMove,
+            BorderMove
         }
 
         public class PointsDetail {

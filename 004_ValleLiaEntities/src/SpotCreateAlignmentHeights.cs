@@ -10,6 +10,22 @@ namespace ValleLia.Entities
         None,
         TopHeight,
         BottomHeight,
-        Height
+        Height,
+        // 作成の画面、各エンティティの合わせ位置
+        Unspecified,
+        Top,
+        Bottom,
+        Center,
+        Upper,
+        Lower,
+        _Upper,
+        _Lower,
+        Floor,
+        Root,
+        CeilHeight,
+        FloorHeight,
+        CenterHeight,
+        CenterMediam,
+        HeaderAndConnectAndInside
     }
 }

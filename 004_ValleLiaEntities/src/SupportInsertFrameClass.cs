@@ -14,6 +14,9 @@ namespace ValleLia.Entities
         /// <summary>
         /// キーが梁、壁、床のいずれも含まない
         /// </summary>
-        Unknown
+        Unknown,
+        Hanger,
+        Suspension,
+        Support
     }
 }
