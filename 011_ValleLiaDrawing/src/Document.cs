@@ -654,14 +654,6 @@ namespace ValleLia.Drawing
         public abstract void SetEntityFixColor(uint externalID, uint entityID, short color);
 
         /// <summary>
-        /// The simulation rubber colours.
-        /// </summary>
-        public void SetEntityFixColor(uint externalID, uint entityID, RubberFixColorEnum color)
-        {
-            SetEntityFixColor(externalID, entityID, (short)color);
-        }
-
-        /// <summary>
         /// 지정한 엔티티 ID의 색을 지정한 번호의 색으로 변경를 통지합니다.
         /// </summary>
         /// <remarks>

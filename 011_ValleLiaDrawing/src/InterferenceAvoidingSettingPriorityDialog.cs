@@ -170,6 +170,28 @@ namespace ValleLia.Drawing
                 GC.KeepAlive(this);
                 return purposesNoChecked;
             }
+            set
+            {
+                // Leaves named in the set are unchecked and every other leaf checked; the folders
+                // then follow their children.
+                SetUncheckedLeaves(purposeTreeView.Nodes, value ?? new System.Collections.Generic.HashSet<string>());
+            }
+        }
+
+        private void SetUncheckedLeaves(TreeNodeCollection nodes, System.Collections.Generic.HashSet<string> uncheckedNames)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                if (node.Nodes.Count != 0)
+                {
+                    SetUncheckedLeaves(node.Nodes, uncheckedNames);
+                    purposeTreeView.SetCheckBoxByChild(node);
+                }
+                else
+                {
+                    purposeTreeView.SetCheckBox(node, !uncheckedNames.Contains(node.Name));
+                }
+            }
         }
 
         #region -----------------------------------------------------------------> 現場展開追加分

@@ -4,6 +4,7 @@ namespace ValleLia.Drawing
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;
+    using Application = ValleLia.Application;
     #endregion
 
     /// <summary>

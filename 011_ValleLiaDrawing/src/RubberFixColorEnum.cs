@@ -1,13 +1,23 @@
 namespace ValleLia.Drawing
 {
 	/// <summary>
-	/// Fix colours of the simulation's interval rubber (colour numbers of the colour table, as
-	/// SetEntityFixColor takes them): red for the intervals shown, green for the others.
+	/// Fix colours of the simulation's interval rubber, colour numbers of the colour table as
+	/// SetEntityFixColor takes them: red for the intervals shown, green for the others.
 	/// </summary>
-	public enum RubberFixColorEnum : short
+	public struct RubberFixColorEnum
 	{
-		Red = 1,
-		Green = 3
+		private readonly short colorNo;
+
+		private RubberFixColorEnum(short colorNo)
+		{
+			this.colorNo = colorNo;
+		}
+
+		public static RubberFixColorEnum Red => new RubberFixColorEnum(1);
+
+		public static RubberFixColorEnum Green => new RubberFixColorEnum(3);
+
+		public static implicit operator short(RubberFixColorEnum color) => color.colorNo;
 	}
 
 	/// <summary>

@@ -1929,7 +1929,7 @@ namespace ValleLia.Drawing
 					// Rubbers are cleared while the deleted intervals are still in the set;
 					// otherwise their entities would stay coloured.
 					ClearRubbers();
-					IEnumerator enumerator = ((IEnumerable)list).GetEnumerator();
+					enumerator = ((IEnumerable)list).GetEnumerator();
 					while (enumerator.MoveNext())
 					{
 						LiftingHeightInterval liftingHeightInterval3 = (LiftingHeightInterval)enumerator.Current;
@@ -2040,7 +2040,7 @@ namespace ValleLia.Drawing
 					// The old colours are cleared before the overwrites are reset, then the panels
 					// and rubbers are rebuilt from the reset values.
 					ClearRubbers();
-					IEnumerator enumerator = ((IEnumerable)list).GetEnumerator();
+					enumerator = ((IEnumerable)list).GetEnumerator();
 					while (enumerator.MoveNext())
 					{
 						LiftingHeightInterval liftingHeightInterval3 = (LiftingHeightInterval)enumerator.Current;

@@ -304,12 +304,12 @@ namespace ValleLia.Drawing
       h -= itemCheckedListBox.Height;
       Height = h - selectAllButton.Height;
 
-      ZoneCategory category;
+      ValleLia.Tools.ZoneCategory category;
       if(setting != null)
       {
         foreach(object obj in setting)
         {
-          category = (ZoneCategory)obj;
+          category = (ValleLia.Tools.ZoneCategory)obj;
           // Room and board-territory categories are never offered.
           if(category.IsRoomCategory)				{ continue; }
           if(category.IsBoardTerritoryCategory)	{ continue; }
