@@ -77,6 +77,28 @@ namespace ValleLia.Databases
             return this.GetPrimitives(info, mask, valueParameter);
         }
 
+        /// <summary>
+        /// A copy that shares the item's data and figures: only the figure parts (their names and
+        /// view masks) are its own, so they can be taken out or masked differently while the
+        /// primitives stay shared, unlike Clone.
+        /// </summary>
+        public PartsItem SimpleClone()
+        {
+            PartsItem item = (PartsItem)this.MemberwiseClone();
+            Dictionary<string, Part> parts = this.Parts;
+            item.parts = null;
+            if (parts != null)
+            {
+                item.parts = new Dictionary<string, Part>();
+                foreach (KeyValuePair<string, Part> pair in parts)
+                {
+                    item.parts[pair.Key] = pair.Value.SimpleClone();
+                }
+            }
+            GC.KeepAlive(this);
+            return item;
+        }
+
         private static bool IsNamedPrimitive(string key, string[] names)
         {
             foreach (string name in names)
