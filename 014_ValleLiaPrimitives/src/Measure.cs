@@ -1445,6 +1445,38 @@ namespace ValleLia.Primitives
 		}
 
 		/// <summary>
+		///	端末記号による寸法線端点の補正
+		/// A circle end mark is drawn round its measure point, so the measure line stops at the
+		/// circle's edge, as the leader lines do in CreateDrawItemsDragLine; other marks leave the
+		/// ends where they are. The radius is the paper size brought to drawing units.
+		/// </summary>
+		private void ReviceOffsetOfEdgeMark(
+			ValleLia.Drawing.EdgeMark.Size		size,
+			Math.Point							normal,
+			double								scaleDraw,
+			double								scalePaper,
+			ref Math.Point						startPoint,
+			ref Math.Point						endPoint )
+		{
+			double radius = size.Diameter * 0.5;
+			if ( scaleDraw != 0 )
+			{
+				radius *= scalePaper / scaleDraw;
+			}
+			Math.Point s = startPoint;
+			Math.Point e = endPoint;
+			double length = ( e - s ).Length();
+			if ( MarkTypeS == ValleLia.Drawing.EdgeMark.Type.CIRCLE && length > radius )
+			{
+				startPoint = s + ( e - s ).UnitVector() * radius;
+			}
+			if ( MarkTypeE == ValleLia.Drawing.EdgeMark.Type.CIRCLE && length > radius )
+			{
+				endPoint = e + ( s - e ).UnitVector() * radius;
+			}
+		}
+
+		/// <summary>
 		///	寸法線とそれにおける引出線描画座標取得
 		///	<param name="drawingSurface">
 		///	ドローイング表面
@@ -2686,6 +2718,45 @@ namespace ValleLia.Primitives
 			TextReverse = ( ( bits3 & 0x01 ) != 0 );
 		}
 		/// <summary>
+		///	描画情報追加
+		///	<param name="drawEntity">
+		///	描画情報
+		///	</param>
+		///	<param name="drawingSurface">
+		///	ドローイング表面
+		///	</param>
+		/// </summary>
+		public override void AddDrawItemsToDrawEntity(
+			DrawEntity				drawEntity,
+			IDrawingSurface			drawingSurface )
+		{
+			if ( NoneShowPart )
+			{
+				return;
+			}
+			// CreatePrimitiveMeasure already gives the measure line, leaders, end marks and text in
+			// surface coordinates, so each part is drawn without the surface.
+			PrimitiveList primitives = CreatePrimitiveMeasure( drawingSurface );
+			for ( int i = 0; i < primitives.Count; i++ )
+			{
+				primitives[ i ].HideShowPart = HideShowPart;
+				primitives[ i ].AddDrawItemsToDrawEntity( drawEntity, null );
+			}
+			// The drag points serve as pick ranges, as in CreateDrawItemsDragLine.
+			Math.Point dragPoint0 = this.DragPoint0;
+			Math.Point dragPoint1 = this.DragPoint1;
+			if ( drawingSurface != null )
+			{
+				dragPoint0 *= drawingSurface.TransformMatrix;
+				dragPoint1 *= drawingSurface.TransformMatrix;
+				dragPoint0 *= drawingSurface.TransformScale;
+				dragPoint1 *= drawingSurface.TransformScale;
+			}
+			drawEntity.AddSearchRange( dragPoint0.op_Implicit() );
+			drawEntity.AddSearchRange( dragPoint1.op_Implicit() );
+		}
+
+		/// <summary>
 		///	隠線処理用描画情報追加
 		///	<param name="hiddenEntity">
 		///	描画情報
@@ -3117,6 +3188,66 @@ namespace ValleLia.Primitives
 			box.Normal = Normal;
 			box.Vector = Vector;
 			return box;
+		}
+		/// <summary>
+		///	パラメータ取得 (the keys that SetParameter reads)
+		///	<param name="targetName">
+		///	目的名称
+		///	</param>
+		///	<param name="parameter">
+		///	パラメータ
+		///	</param>
+		/// </summary>
+		public override void GetParameter(
+			String							targetName,
+			ValleLia.Tools.SettingsProvider	parameter )
+		{
+			parameter.SetValue( targetName + "PenColor", PenColor );
+			parameter.SetValue( targetName + "PenWidth", PenWidth );
+			parameter.SetValue( targetName + "PenPattern", PenPattern );
+			parameter.SetValue( targetName + "CGColor", CGColor );
+			parameter.SetValue( targetName + "Normal", Normal );
+			parameter.SetValue( targetName + "Vector", Vector );
+			parameter.SetValue( targetName + "Center", Center );
+			parameter.SetValue( targetName + "Length", length );
+			parameter.SetValue( targetName + "MarkTypeS", MarkTypeS );
+			parameter.SetValue( targetName + "MarkTypeE", MarkTypeE );
+			parameter.SetValue( targetName + "MarkSizeLength", MarkSize.Length );
+			parameter.SetValue( targetName + "MarkSizeWidth", MarkSize.Width );
+			parameter.SetValue( targetName + "MarkSizeDiameter", MarkSize.Diameter );
+			parameter.SetValue( targetName + "HideMeasure", HideMeasure );
+			parameter.SetValue( targetName + "DragLengthS", DragLengthS );
+			parameter.SetValue( targetName + "DragLengthE", DragLengthE );
+			parameter.SetValue( targetName + "DragGap", DragGap );
+			parameter.SetValue( targetName + "DragOffset", DragOffset );
+			parameter.SetValue( targetName + "HideDragS", HideDragS );
+			parameter.SetValue( targetName + "HideDragE", HideDragE );
+			parameter.SetValue( targetName + "TextDistanceX", textDistanceX );
+			parameter.SetValue( targetName + "TextDistanceY", textDistanceY );
+			parameter.SetValue( targetName + "TextLowerSide", textLowerSide );
+			parameter.SetValue( targetName + "TextDigitNumber", textDigitNumber );
+			parameter.SetValue( targetName + "TextShowZero", textShowZero );
+			parameter.SetValue( targetName + "TextCommaOff", textCommaOff );
+			parameter.SetValue( targetName + "TextFamilyName", textFamilyName );
+			parameter.SetValue( targetName + "TextBold", textBold );
+			parameter.SetValue( targetName + "TextItalic", textItalic );
+			parameter.SetValue( targetName + "TextColor", textColor );
+			parameter.SetValue( targetName + "TextSize", textSize );
+			parameter.SetValue( targetName + "TextMagnification", textMagnification );
+			parameter.SetValue( targetName + "TextSpace", textSpace );
+			parameter.SetValue( targetName + "TextLineSpace", textLineSpace );
+			parameter.SetValue( targetName + "TextLeftRightMargin", textLeftRightMargin );
+			parameter.SetValue( targetName + "TextTopBottomMargin", textTopBottomMargin );
+			parameter.SetValue( targetName + "TextPosition", textPosition );
+			parameter.SetValue( targetName + "TextFitting", textFitting );
+			parameter.SetValue( targetName + "TextString", textString );
+			parameter.SetValue( targetName + "HideText", HideText );
+			parameter.SetValue( targetName + "PrefixString", prefixString );
+			parameter.SetValue( targetName + "SuffixString", suffixString );
+			parameter.SetValue( targetName + "FixDragLengthS", FixDragLengthS );
+			parameter.SetValue( targetName + "FixDragLengthE", FixDragLengthE );
+			parameter.SetValue( targetName + "Manualed", manualed );
+			parameter.SetValue( targetName + "StandardScale", standardScale );
 		}
 		/// <summary>
 		///	パラメータ設定

@@ -268,6 +268,16 @@ namespace ValleLia.Primitives
 		/// <summary>
 		/// パラメータの設定
 		/// </summary>
+		public override void GetParameter(string targetName, SettingsProvider parameter)
+		{
+			// The same keys that SetParameter reads.
+			parameter.SetValue($"{targetName}PenColor", PenColor);
+			parameter.SetValue($"{targetName}PenWidth", PenWidth);
+			parameter.SetValue($"{targetName}PenPattern", PenPattern);
+			parameter.SetValue($"{targetName}Location", Location);
+			parameter.SetValue($"{targetName}Type", Type);
+		}
+
 		public override void SetParameter(string targetName, SettingsProvider parameter)
 		{
 			parameter.GetValue($"{targetName}PenColor", ref PenColor);

@@ -256,6 +256,17 @@ public class TextMark : Primitive
     /// </summary>
     /// <param name="targetName">Input name of the target to set.</param>
     /// <param name="parameter">Input settings provider.</param>
+    public override void GetParameter(string targetName, SettingsProvider parameter)
+    {
+        // The same keys that SetParameter reads.
+        parameter.SetValue($"{targetName}BasePoint", BasePoint);
+        parameter.SetValue($"{targetName}Normal", Normal);
+        parameter.SetValue($"{targetName}Vector", Vector);
+        parameter.SetValue($"{targetName}LeadLineVector", LeadLineVector);
+        parameter.SetValue($"{targetName}Length", Length);
+        parameter.SetValue($"{targetName}Alignment", Alignment);
+    }
+
     public override void SetParameter(string targetName, SettingsProvider parameter)
     {
         // Each value is looked up under the target name followed by the field name, the same
