@@ -814,8 +814,12 @@ namespace ValleLia.Databases
 		/// <value>
 		/// 基準線リスト。
 		/// </value>
-		[System.Runtime.CompilerServices.IndexerName("ArchiBaseLineList")]
 		public ArchiBaseLineList this[uint id] { get { ArchiBaseLineList value = this.database.get_ArchiBaseLineList(id); GC.KeepAlive(this); return value; } }
+
+		/// <summary>
+		/// The base line list of the viewport, under the name the entities' own code calls it by.
+		/// </summary>
+		public ArchiBaseLineList get_ArchiBaseLineList(uint id) { return this[id]; }
 
 		/// <summary>
 		/// プロジェクト設定の線描画設定の参照を取得します。
