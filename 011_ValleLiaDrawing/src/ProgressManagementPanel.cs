@@ -836,6 +836,45 @@ namespace ValleLia.Drawing
 		}
 		
 		/*!
+		 * 施工日管理の対象にできる属性（日付型の属性）のID、属性一覧の順
+		 */
+		StringCollection
+		GetPropertyIDs()
+		{
+			var infos = new System.Collections.Generic.List<PropertyInfo>();
+			foreach (string id in Application.PropertyInfos.Keys) {
+				PropertyInfo info = Application.PropertyInfos.GetInfo( id );
+				if (null != info && info.CellType == PropertyCellType.DateTime) {
+					infos.Add( info );
+				}
+			}
+			infos.Sort();
+			StringCollection ids = new StringCollection();
+			foreach (PropertyInfo info in infos) {
+				if (!ids.Contains( info.ID )) {
+					ids.Add( info.ID );
+				}
+			}
+			return ids;
+		}
+		
+		/*!
+		 * 施工日管理の対象にできる属性のパラメータ名
+		 */
+		StringCollection
+		GetParameterNames()
+		{
+			StringCollection names = new StringCollection();
+			foreach (string id in GetPropertyIDs()) {
+				string name = Application.PropertyInfos.GetInfo( id ).ParameterName;
+				if (!names.Contains( name )) {
+					names.Add( name );
+				}
+			}
+			return names;
+		}
+		
+		/*!
 		 * 既定値の施工日管理項目
 		 */
 		string

@@ -832,6 +832,118 @@ namespace ValleLia.Drawing
         }
 
         /// <summary>
+        /// The rows of the room items, the inverse of GetItemList: the key items (group, floor,
+        /// room name) are the fixed rows and only take their total flag; every other item gets a
+        /// row after them, its type cell carrying what GetItemList reads back (the parameter or
+        /// formula as a string Tag, a conditional expression item as the Tag). The row Tag is
+        /// the item, and a free text row's title cell keeps the title it started with.
+        /// </summary>
+        private void AddItemDataGridViewRows(RoomSpecificationSetting setting)
+        {
+            foreach (RoomSpecificationRoomItem item in setting.RoomItemList)
+            {
+                string total = item.AggregateType == RoomSpecificationAggregateType.Total ? "True" : "False";
+                var propertyItem = item as RoomSpecificationRoomPropertyItem;
+                int fixedRow = item is RoomSpecificationRoomGroupItem ? 0
+                    : propertyItem != null && propertyItem.PropertyType == RoomSpecificationRoomPropertyType.Floor ? 1
+                    : propertyItem != null && propertyItem.PropertyType == RoomSpecificationRoomPropertyType.RoomName ? 2
+                    : -1;
+                if (fixedRow >= 0)
+                {
+                    itemDataGridView[TotalColumnIndex, fixedRow].Value = total;
+                    continue;
+                }
+                string type;
+                object tag = null;
+                if (propertyItem != null)
+                {
+                    type = propertyItem.PropertyType == RoomSpecificationRoomPropertyType.RoomHeight ? RoomHeight
+                        : propertyItem.PropertyType == RoomSpecificationRoomPropertyType.RoomArea ? RoomArea
+                        : RoomVolume;
+                }
+                else if (item is RoomSpecificationRoomCustomPropertyItem)
+                {
+                    tag = item.Value;
+                    type = "(" + (item.Value.StartsWith(ExternalProperties.Prefix) ? RoomCustomExternal : RoomCustom) + ")" + ParameterDisplayName(item.Value);
+                }
+                else if (item is RoomSpecificationRoomIfcInformationItem)
+                {
+                    tag = item.Value;
+                    type = "(" + RoomIfcInformation + ")" + ParameterDisplayName(item.Value);
+                }
+                else if (item is RoomSpecificationFormulaItem)
+                {
+                    tag = item.Value;
+                    type = "(" + Formula + ")" + GetFormulaExpressionWithoutLinkParameter(item.Value);
+                }
+                else if (item is RoomSpecificationConditionalExpressionItem)
+                {
+                    tag = item;
+                    type = "(" + ConditionalExpression + ")" + item.Title;
+                }
+                else
+                {
+                    type = FreeText;
+                }
+                int index = itemDataGridView.Rows.Add(item.Title, type, total);
+                itemDataGridView.Rows[index].Tag = item;
+                itemDataGridView[ItemTypeColumnIndex, index].Tag = tag;
+                if (type == FreeText)
+                {
+                    itemDataGridView[TitleColumnIndex, index].Tag = item.Title;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The rows of the equipment items, the inverse of GetEquipmentItemList; the parts code
+        /// item is the fixed first row.
+        /// </summary>
+        private void AddEquipmentItemDataGridViewRows(RoomSpecificationSetting setting)
+        {
+            foreach (RoomSpecificationEquipmentItem item in setting.EquipmentItemList)
+            {
+                string total = item.AggregateType == RoomSpecificationAggregateType.Total ? "True" : "False";
+                var propertyItem = item as RoomSpecificationEquipmentPropertyItem;
+                if (propertyItem != null && propertyItem.PropertyType == RoomSpecificationEquipmentPropertyType.PartsCode)
+                {
+                    equipmentItemDataGridView[TotalColumnIndex, 0].Value = total;
+                    continue;
+                }
+                string type;
+                string tag = null;
+                if (propertyItem != null)
+                {
+                    type = propertyItem.PropertyType == RoomSpecificationEquipmentPropertyType.PartsNo ? PartsNo
+                        : propertyItem.PropertyType == RoomSpecificationEquipmentPropertyType.PartsName ? PartsName
+                        : propertyItem.PropertyType == RoomSpecificationEquipmentPropertyType.AirVolume ? AirVolume
+                        : PartsCount;
+                }
+                else if (item is RoomSpecificationEquipmentPartsInfoItem)
+                {
+                    tag = item.Value;
+                    type = "(" + PartsInfo + ")" + item.Value;
+                }
+                else
+                {
+                    tag = item.Value;
+                    type = "(" + (item.Value.StartsWith(ExternalProperties.Prefix) ? PartsCustomExternal : PartsCustom) + ")" + ParameterDisplayName(item.Value);
+                }
+                int index = equipmentItemDataGridView.Rows.Add(item.Title, type, total);
+                equipmentItemDataGridView[ItemTypeColumnIndex, index].Tag = tag;
+            }
+        }
+
+        /// <summary>
+        /// The name part of a property parameter ("prefix" + category + "." + name).
+        /// </summary>
+        private static string ParameterDisplayName(string parameter)
+        {
+            int separator = parameter.IndexOf('.');
+            return separator >= 0 ? parameter.Substring(separator + 1) : parameter;
+        }
+
+        /// <summary>
         /// Turns each room grid row into an item in grid order. A string Tag is a parameter name or
         /// a formula, told apart by prefix. Any other non-null Tag is a conditional expression
         /// item. With no Tag the displayed type text selects a built-in item.

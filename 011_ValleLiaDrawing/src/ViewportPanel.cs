@@ -397,6 +397,25 @@ namespace ValleLia.Drawing
         }
 
         /// <summary>
+        /// Refreshes the command buttons from their commands, and the opacity image when the
+        /// alpha mode changed since it was drawn (IDockingBarViewportChild).
+        /// </summary>
+        public void UpdateState()
+        {
+            this.orbitButton.UpdateState();
+            this.autoHiddenLineButton.UpdateState();
+            this.cgButton.UpdateState();
+            this.copyButton.UpdateState();
+            this.entityAddShowButton.UpdateState();
+            this.entityRemoveButton.UpdateState();
+            this.createViewportButton.UpdateState();
+            if (this.beforeAlphaMode != Application.StaticSettings.AlphaModeOfViewportBar)
+            {
+                this.UpdateAlphaImage();
+            }
+        }
+
+        /// <summary>
         /// Picks the opacity button image for the current alpha mode. Any mode other than 1 or 2
         /// falls back to the third image.
         /// </summary>
