@@ -50,23 +50,23 @@ partial class PartsFolder
             sheetFileType = partsSheetInfo.FileType;
             switch (sheetFileType)
             {
-                case PartsSheetFileTypes.UserLocalByName:
+                case PartsSheetFileTypes.UserLocal:
                     result = Application.SpotPartsTreeItemsUserLocal.FindParts(partsID.FolderFullID, "");
                     break;
-                case PartsSheetFileTypes.UserSharingByName:
+                case PartsSheetFileTypes.UserSharing:
                     result = Application.SpotPartsTreeItemsUserSharing.FindParts(partsID.FolderFullID, "");
                     break;
-                case PartsSheetFileTypes.MakerLocalByName:
+                case PartsSheetFileTypes.MakerLocal:
                     result = Application.SpotPartsTreeItemsMakerLocal.FindParts(partsID.FolderFullID, "");
                     break;
-                case PartsSheetFileTypes.MakerSharingByName:
+                case PartsSheetFileTypes.MakerSharing:
                     result = Application.SpotPartsTreeItemsMakerSharing.FindParts(partsID.FolderFullID, "");
                     break;
                 case PartsSheetFileTypes.UserDesignSymbolLocal:
                     result = Application.SpotPartsTreeItemsUserDesignSymbolLocal.FindParts(partsID.FolderFullID, "");
                     break;
-                case PartsSheetFileTypes.UserDesignSymbolLocalLegacy:
-                    // The legacy local design symbol type is looked up in the sharing tree.
+                case PartsSheetFileTypes.UserDesignSymbolSharing:
+                    // The shared design symbol type is looked up in the sharing tree.
                     result = Application.SpotPartsTreeItemsUserDesignSymbolSharing.FindParts(partsID.FolderFullID, "");
                     break;
                 default:

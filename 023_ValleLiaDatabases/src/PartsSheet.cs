@@ -105,7 +105,7 @@ namespace ValleLia.Databases
                                 switch (ParentSheets.FileType)
                                 {
                                     // 共有ユーザー部品
-                                    case PartsSheetFileTypes.UserPartsSharing:
+                                    case PartsSheetFileTypes.UserSharing:
                                         // A shared user sheet is looked up in the shared parts
                                         // folder first, then in the shared package folder. If it
                                         // is in neither, it falls back to the shared parts folder,
@@ -125,20 +125,20 @@ namespace ValleLia.Databases
                                         }
                                         break;
                                     // 共通メーカーパーツ
-                                    case PartsSheetFileTypes.MakerPartsCommon:
+                                    case PartsSheetFileTypes.MakerLocal:
                                         path = Application.Directories.Parts.CommonMakerParts;
                                         break;
-                                    case PartsSheetFileTypes.MakerPartsSharing:
+                                    case PartsSheetFileTypes.MakerSharing:
                                         path = Application.SharingSettings.FullPathMakerPartsSheet;
                                         break;
                                     // ライブラリパッケージの共通ユーザー部品
-                                    case PartsSheetFileTypes.LpLuminousUserPartsCommon:
+                                    case PartsSheetFileTypes.LpLuminousLocal:
                                         path = Application.Directories.Parts.CommonLpLuminousUserParts;
                                         break;
-                                    case PartsSheetFileTypes.LpMachineUserPartsCommon:
+                                    case PartsSheetFileTypes.LpMachineLocal:
                                         path = Application.Directories.Parts.CommonLpMachineUserParts;
                                         break;
-                                    case PartsSheetFileTypes.LpLuminousUserPartsSharing:
+                                    case PartsSheetFileTypes.LpLuminousSharing:
                                         path = Application.SharingSettings.FullPathLpLuminousUserParts;
                                         break;
                                     // デザインシンボル
@@ -182,25 +182,25 @@ namespace ValleLia.Databases
                             switch (ParentSheets.FileType)
                             {
                                 // 共有ユーザー部品
-                                case PartsSheetFileTypes.UserPartsSharing:
+                                case PartsSheetFileTypes.UserSharing:
                                     path = Application.SharingSettings.FullPathPartsSheet;
                                     break;
                                 // 共通メーカーパーツ
-                                case PartsSheetFileTypes.MakerPartsCommon:
+                                case PartsSheetFileTypes.MakerLocal:
                                     path = Application.Directories.Parts.CommonMakerParts;
                                     break;
                                 // 共有メーカーパーツ
-                                case PartsSheetFileTypes.MakerPartsSharing:
+                                case PartsSheetFileTypes.MakerSharing:
                                     path = Application.SharingSettings.FullPathMakerPartsSheet;
                                     break;
-                                case PartsSheetFileTypes.LpLuminousUserPartsCommon:
+                                case PartsSheetFileTypes.LpLuminousLocal:
                                     path = Application.Directories.Parts.CommonLpLuminousUserParts;
                                     break;
-                                case PartsSheetFileTypes.LpMachineUserPartsCommon:
+                                case PartsSheetFileTypes.LpMachineLocal:
                                     path = Application.Directories.Parts.CommonLpMachineUserParts;
                                     break;
                                 // ライブラリパッケージの共有ユーザー部品
-                                case PartsSheetFileTypes.LpLuminousUserPartsSharing:
+                                case PartsSheetFileTypes.LpLuminousSharing:
                                     path = Application.SharingSettings.FullPathLpLuminousUserParts;
                                     break;
                                 default:
@@ -710,45 +710,45 @@ namespace ValleLia.Databases
                     }
                     break;
                 // 共通ユーザー部品
-                case PartsSheetFileTypes.UserPartsCommon:
+                case PartsSheetFileTypes.UserLocal:
                     if (LongPathUtils.File.Exists(Application.Directories.Parts.CommonUserParts + fileName))
                     {
                         return null;
                     }
                     break;
-                case PartsSheetFileTypes.UserPartsSharing:
+                case PartsSheetFileTypes.UserSharing:
                     if (LongPathUtils.File.Exists(Application.SharingSettings.FullPathPartsSheet + fileName))
                     {
                         return null;
                     }
                     break;
                 // 共通メーカーパーツ
-                case PartsSheetFileTypes.MakerPartsCommon:
+                case PartsSheetFileTypes.MakerLocal:
                     if (LongPathUtils.File.Exists(Application.Directories.Parts.CommonMakerParts + fileName))
                     {
                         return null;
                     }
                     break;
-                case PartsSheetFileTypes.MakerPartsSharing:
+                case PartsSheetFileTypes.MakerSharing:
                     if (LongPathUtils.File.Exists(Application.SharingSettings.FullPathMakerPartsSheet + fileName))
                     {
                         return null;
                     }
                     break;
                 // ライブラリパッケージの共通ユーザー部品
-                case PartsSheetFileTypes.LpLuminousUserPartsCommon:
+                case PartsSheetFileTypes.LpLuminousLocal:
                     if (LongPathUtils.File.Exists(Application.Directories.Parts.CommonLpLuminousUserParts + fileName))
                     {
                         return null;
                     }
                     break;
-                case PartsSheetFileTypes.LpMachineUserPartsCommon:
+                case PartsSheetFileTypes.LpMachineLocal:
                     if (LongPathUtils.File.Exists(Application.Directories.Parts.CommonLpMachineUserParts + fileName))
                     {
                         return null;
                     }
                     break;
-                case PartsSheetFileTypes.LpLuminousUserPartsSharing:
+                case PartsSheetFileTypes.LpLuminousSharing:
                     if (LongPathUtils.File.Exists(Application.SharingSettings.FullPathLpLuminousUserParts + fileName))
                     {
                         return null;
@@ -974,7 +974,7 @@ namespace ValleLia.Databases
                 // fails or the file cannot be read.
                 switch (fileType)
                 {
-                    case PartsSheetFileTypes.UserPartsCommon:
+                    case PartsSheetFileTypes.UserLocal:
                         {
                             string value2 = "\\Folder";
                             if (Application.SpotPartsTreeItemsUserLocal.FindParts("GUID\\" + sheetID + value2) == null)
@@ -983,7 +983,7 @@ namespace ValleLia.Databases
                             }
                             break;
                         }
-                    case PartsSheetFileTypes.UserPartsSharing:
+                    case PartsSheetFileTypes.UserSharing:
                         if (!Application.SharingSettings.EnabledSharingParts)
                         {
                             return info;
@@ -1018,7 +1018,7 @@ namespace ValleLia.Databases
                             }
                             break;
                         }
-                    case PartsSheetFileTypes.MakerPartsCommon:
+                    case PartsSheetFileTypes.MakerLocal:
                         {
                             string value6 = "\\Folder";
                             if (Application.SpotPartsTreeItemsMakerLocal.FindParts("GUID\\" + sheetID + value6) == null)
@@ -1027,7 +1027,7 @@ namespace ValleLia.Databases
                             }
                             break;
                         }
-                    case PartsSheetFileTypes.MakerPartsSharing:
+                    case PartsSheetFileTypes.MakerSharing:
                         if (!Application.SharingSettings.EnabledSharingParts)
                         {
                             return info;

@@ -757,11 +757,11 @@ namespace ValleLia.Databases
 				return LongPathUtils.File.Exists(Application.Directories.Parts.CommonMakerParts + sheetID + ".PartsSheet");
 			case PartsSheetFileTypes.MakerSharing:
 				return LongPathUtils.File.Exists(Application.SharingSettings.FullPathMakerPartsSheet + sheetID + ".PartsSheet");
-			case PartsSheetFileTypes.LightningUserLocal:
+			case PartsSheetFileTypes.LpLuminousLocal:
 				return LongPathUtils.File.Exists(Application.Directories.Parts.CommonLpLuminousUserParts + sheetID + ".PartsSheet");
-			case PartsSheetFileTypes.LightningMachineLocal:
+			case PartsSheetFileTypes.LpMachineLocal:
 				return LongPathUtils.File.Exists(Application.Directories.Parts.CommonLpMachineUserParts + sheetID + ".PartsSheet");
-			case PartsSheetFileTypes.LightningUserSharing:
+			case PartsSheetFileTypes.LpLuminousSharing:
 				return LongPathUtils.File.Exists(Application.SharingSettings.FullPathLpLuminousUserParts + sheetID + ".PartsSheet");
 			case PartsSheetFileTypes.UserDesignSymbolLocal:
 				return LongPathUtils.File.Exists(Application.Directories.Parts.CommonUserDesignSymbol + sheetID + ".PartsSheet");
