@@ -2739,6 +2739,221 @@ namespace ValleLia.Primitives
 		{
 		}
 
+		/// <summary>
+		/// The leader line from the base point through each offset to the text, in model space
+		/// with the offset rules of GetEdge (billboard offsets are in screen axes, scaling offsets
+		/// in screen units). Empty when the text has no leader line.
+		/// </summary>
+		public PointArray GetLinePoints(IDrawingSurface drawingSurface)
+		{
+			PointArray points = new PointArray();
+			if (!HaveLine)
+			{
+				return points;
+			}
+			PointArray offsets = GetOffsets();
+			ValleLia.Math.Point point = this.Point;
+			points.Add(point);
+			for (int i = 0; i < offsets.Count; i++)
+			{
+				ValleLia.Math.Point offset = offsets[i];
+				if (drawingSurface != null)
+				{
+					if (TypeOfText == DrawingType.Billboard)
+					{
+						offset *= drawingSurface.TransformReverseMatrix;
+					}
+					if (OffsetIsScaling)
+					{
+						offset /= drawingSurface.TransformScale;
+					}
+				}
+				point += offset;
+				points.Add(point);
+			}
+			GC.KeepAlive(this);
+			return points;
+		}
+
+		/// <summary>
+		/// After a mirror, the text keeps its reading direction: Vector and Normal go back to the
+		/// given ones turned by rotateMatrix, while the position stays mirrored.
+		/// </summary>
+		private void TextLockRotate(Matrix rotateMatrix, ValleLia.Math.Point vector, ValleLia.Math.Point normal)
+		{
+			Vector = vector * rotateMatrix;
+			Normal = normal * rotateMatrix;
+			drawingData = null;
+		}
+
+		/// <summary>
+		/// The text, its decoration, its leader line and the mark at the leader's start, in
+		/// surface coordinates. A decoration round the text cuts the leader at its outline.
+		/// </summary>
+		public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
+		{
+			if (NoneShowPart)
+			{
+				return;
+			}
+			double viewScale = 1.0;
+			Matrix matrix = Matrix.Identity;
+			if (drawingSurface != null)
+			{
+				viewScale = drawingSurface.TransformScale;
+				matrix = drawingSurface.TransformMatrix;
+			}
+
+			TextItem textItem = new TextItem();
+			textItem.Hide = HideShowPart;
+			textItem.PenColor = PenColor;
+			textItem.Background = Background;
+			textItem.AvoidUnderline = AvoidUnderline;
+			textItem.AvoidUnderliningWidth = AvoidUnderliningWidth;
+			textItem.AvoidOverline = AvoidOverline;
+			textItem.AvoidOverliningWidth = AvoidOverliningWidth;
+			textItem.AvoidFrontAndRearline = AvoidFrontAndRearline;
+
+			// Billboard axes are already screen axes; plane axes turn with the view.
+			ValleLia.Math.Point point = GetAlignmentPoint(drawingSurface) * matrix * viewScale;
+			ValleLia.Math.Point xVector = Vector;
+			ValleLia.Math.Point yVector = YVector;
+			if (TypeOfText == DrawingType.Plane)
+			{
+				xVector *= matrix;
+				yVector *= matrix;
+			}
+			textItem.Set(DrawingData, (System.Drawing.PointF)point, xVector, yVector, (float)viewScale, (float)standardScale);
+
+			PointArray linePoints = GetLinePoints(drawingSurface);
+			for (int i = 0; i < linePoints.Count; i++)
+			{
+				linePoints[i] = linePoints[i] * matrix * viewScale;
+			}
+			// The leader's last segment runs from the point before the text; a decoration that
+			// encloses the text moves its end onto the outline.
+			int last = linePoints.Count - 1;
+			ValleLia.Math.Point from = last > 0 ? linePoints[last - 1] : point;
+			ValleLia.Math.Point offset = last > 0 ? linePoints[last] - from : ValleLia.Math.Point.Empty;
+			PointArray box = CreateDecorationOfBox(drawingSurface);
+			switch (Decoration)
+			{
+				case DecorationType.Underline:
+					AddDecorationDrawItemsOfUnderline(textItem, box, GetLeftRightMargin(drawingSurface));
+					break;
+				case DecorationType.Box:
+					AddDecorationDrawItemsOfBox(textItem, box);
+					break;
+				case DecorationType.Cloud:
+					AddDecorationDrawItemsOfCloud(textItem, drawingSurface);
+					break;
+				case DecorationType.Circle:
+					AddDecorationDrawItemsOfCircle(textItem, box, from, ref offset);
+					break;
+				case DecorationType.SizedCircle:
+					AddDecorationDrawItemsOfSizedCircle(textItem, drawingSurface, box, from, ref offset);
+					break;
+				case DecorationType.Capsule:
+					AddDecorationDrawItemsOfCapsule(textItem, box, from, ref offset);
+					break;
+				case DecorationType.Triangle:
+					AddDecorationDrawItemsOfTriangle(textItem, box, from, ref offset);
+					break;
+				case DecorationType.Diamond:
+					AddDecorationDrawItemsOfDiamond(textItem, box, from, ref offset);
+					break;
+			}
+			drawEntity.AddTextItem(textItem);
+
+			if (last > 0)
+			{
+				linePoints[last] = from + offset;
+				GdiItem lineItem = new GdiItem();
+				lineItem.Hide = HideShowPart;
+				lineItem.PenColor = PenColor;
+				lineItem.PenWidth = PenWidth;
+				lineItem.PenPattern = PenPattern;
+				lineItem.AddPolyline(linePoints, false);
+				drawEntity.AddGdiItem(lineItem);
+
+				// The mark sits on the base point and points back along the first segment; its
+				// size is on paper unless the text has a standard scale.
+				ValleLia.Drawing.EdgeMark.Size size = MarkSize;
+				if (standardScale != 0.0)
+				{
+					size.Scale((float)(viewScale * standardScale));
+				}
+				ValleLia.Math.Point markVector = (linePoints[0] - linePoints[1]).UnitVector();
+				ValleLia.Math.Point markNormal = TypeOfText == DrawingType.Plane ? Normal * matrix : ValleLia.Math.Point.ZVector;
+				PrimitiveList marks = ExplodeEdgeMark(MarkType, ValleLia.Drawing.EdgeMark.Direction.Text, size, linePoints[0], markVector, markNormal, PenColor, PenWidth, PenPattern);
+				for (int i = 0; i < marks.Count; i++)
+				{
+					marks[i].HideShowPart = HideShowPart;
+					marks[i].AddDrawItemsToDrawEntity(drawEntity, null);
+				}
+			}
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// The text as a shading text item, with its leader line and mark. Billboard text is built
+		/// round the origin and placed at the base point, so it keeps facing the viewer.
+		/// </summary>
+		public override void AddShadingItemsToShadingEntity(ShadingEntity shadingEntity, ShadingCreateSettings createSettings)
+		{
+			if (NoneShowPart || HideShowPart)
+			{
+				return;
+			}
+			ShadingTextItem textItem = new ShadingTextItem();
+			textItem.Color = CGColor;
+			textItem.AlphaType = ShadingAlphaType;
+			textItem.DrawingData = DrawingData;
+			textItem.XVector = Vector;
+			textItem.YVector = YVector;
+			textItem.Scale = (float)createSettings.Scale;
+			textItem.Vertical = setting.Vertical;
+
+			ShadingLineItem lineItem = new ShadingLineItem();
+			lineItem.Color = CGColor;
+			lineItem.AlphaType = ShadingAlphaType;
+			ShadingFaceItem faceItem = new ShadingFaceItem();
+			faceItem.Color = CGColor;
+			faceItem.AlphaType = ShadingAlphaType;
+
+			PointArray linePoints = GetLinePoints(null);
+			if (TypeOfText == DrawingType.Plane)
+			{
+				textItem.Point = GetAlignmentPoint(null);
+				shadingEntity.Add(textItem);
+				if (linePoints.Count > 1)
+				{
+					lineItem.AddPrimitive(linePoints, false);
+					SetEdgeMark(createSettings, faceItem, lineItem);
+				}
+				shadingEntity.Add(lineItem);
+				shadingEntity.Add(faceItem);
+			}
+			else
+			{
+				for (int i = 0; i < linePoints.Count; i++)
+				{
+					linePoints[i] = linePoints[i] - Point;
+				}
+				textItem.Point = Offset;
+				shadingEntity.AddBillboard(textItem, Point);
+				if (linePoints.Count > 1)
+				{
+					lineItem.AddPrimitive(linePoints, false);
+					SetEdgeMark(createSettings, faceItem, lineItem);
+					shadingEntity.AddBillboard(lineItem, Point);
+					shadingEntity.AddBillboard(faceItem, Point);
+				}
+			}
+			GC.KeepAlive(this);
+		}
+
+
 		public override PrimitiveList CuttingForExplode2D(Explode2DSettings explode2DSettings, PointArray cuttingPoints)
 		{
 			return DeleteRange(cuttingPoints, true);
@@ -2993,6 +3208,53 @@ namespace ValleLia.Primitives
 				(float)(maximumPoint.Y - height));
 			GC.KeepAlive(this);
 			return productRect;
+		}
+
+		public override void GetParameter(string targetName, SettingsProvider parameter)
+		{
+			// The keys that SetParameter reads, the offsets as "Offsets0", "Offsets1" and so on.
+			parameter.SetValue(targetName + "PenColor", PenColor);
+			parameter.SetValue(targetName + "PenWidth", PenWidth);
+			parameter.SetValue(targetName + "PenPattern", PenPattern);
+			parameter.SetValue(targetName + "CGColor", CGColor);
+			parameter.SetValue(targetName + "FamilyName", setting.FamilyName);
+			parameter.SetValue(targetName + "Bold", setting.Bold);
+			parameter.SetValue(targetName + "Italic", setting.Italic);
+			parameter.SetValue(targetName + "Vertical", setting.Vertical);
+			parameter.SetValue(targetName + "Scaling", setting.Scaling);
+			parameter.SetValue(targetName + "ScalingReviseNumber", setting.ScalingReviseNumber);
+			parameter.SetValue(targetName + "StandardScale", standardScale);
+			parameter.SetValue(targetName + "Size", setting.Size);
+			parameter.SetValue(targetName + "Magnification", setting.Magnification);
+			parameter.SetValue(targetName + "Space", setting.Space);
+			parameter.SetValue(targetName + "LineSpace", setting.LineSpace);
+			parameter.SetValue(targetName + "LeftRightMargin", setting.LeftRightMargin);
+			parameter.SetValue(targetName + "TopBottomMargin", setting.TopBottomMargin);
+			parameter.SetValue(targetName + "BasedOnFirstLine", setting.BasedOnFirstLine);
+			parameter.SetValue(targetName + "Position", setting.Position);
+			parameter.SetValue(targetName + "Fitting", setting.Fitting);
+			parameter.SetValue(targetName + "String", setting.String);
+			parameter.SetValue(targetName + "TypeOfText", TypeOfText);
+			parameter.SetValue(targetName + "Point", Point);
+			parameter.SetValue(targetName + "Offset", Offset);
+			parameter.SetValue(targetName + "Normal", Normal);
+			parameter.SetValue(targetName + "Vector", Vector);
+			parameter.SetValue(targetName + "Decoration", Decoration);
+			parameter.SetValue(targetName + "OffsetIsScaling", OffsetIsScaling);
+			parameter.SetValue(targetName + "Background", Background);
+			parameter.SetValue(targetName + "MarkType", MarkType);
+			parameter.SetValue(targetName + "MarkSizeLength", MarkSize.Length);
+			parameter.SetValue(targetName + "MarkSizeWidth", MarkSize.Width);
+			parameter.SetValue(targetName + "MarkSizeDiameter", MarkSize.Diameter);
+			parameter.SetValue(targetName + "DecorationSize", DecorationSize);
+			parameter.SetValue(targetName + "DecorationNoneIsBasedOnFirstLine", DecorationNoneIsBasedOnFirstLine);
+			if (Offsets != null)
+			{
+				for (int index = 0; index < Offsets.Count; index++)
+				{
+					parameter.SetValue(targetName + "Offsets" + index.ToString(), Offsets[index]);
+				}
+			}
 		}
 
 		public override void SetParameter(string targetName, SettingsProvider parameter)
