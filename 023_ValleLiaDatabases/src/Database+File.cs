@@ -69,7 +69,7 @@ namespace ValleLia.Databases {
         /// language check pass, so a failed load leaves the current state as it was.
         /// </summary>
         public bool Load(FileStream fileStream, string filename, string service, bool progress, BatchOpenType type, UpdateExternalReferenceDatabasesCallback callback) {
-            DatabaseFile df = ProtectedClassManager.CreateDatabaseFile();
+            DatabaseFile df = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
 
             // Relative paths stored in the file are resolved against this base path, so it must be
             // set before Read.
@@ -447,7 +447,7 @@ namespace ValleLia.Databases {
         public bool CompositeLoad(FileStream fileStream, string msg) {
             // Merge read. It passes true as the second argument to Read, unlike a normal Load, and
             // does not load external references.
-            DatabaseFile df = ProtectedClassManager.CreateDatabaseFile();
+            DatabaseFile df = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
 
             // The base path comes from the stream's own name, since no separate original path is
             // given.
@@ -577,7 +577,7 @@ namespace ValleLia.Databases {
 
             settings.set_String("Database.DownConvertHistory.1", System.DateTime.Now.ToString());
 
-            DatabaseFile df = ProtectedClassManager.CreateDatabaseFile();
+            DatabaseFile df = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
             df.Version = version;
             df.DocumentInformation = this.CreateDocumentInformation(Application.Info.ProductName + " (DownConvert)", uVersion);
             df.Entities = this.entities;

@@ -629,7 +629,7 @@ namespace ValleLia.Databases {
             settings = OptimizeSettings(settings, Application.Info.Version);
             GC.KeepAlive(this);
 
-            DatabaseFile file = ProtectedClassManager.CreateDatabaseFile();
+            DatabaseFile file = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
 
             file.DocumentInformation = CreateDocumentInformation(Application.Info.ProductName, Application.Info.Version);
             file.Entities = ents;
@@ -718,7 +718,7 @@ namespace ValleLia.Databases {
         /// after the write.
         /// </summary>
         public void SaveForExternal(string filename) {
-            DatabaseFile readFile = ProtectedClassManager.CreateDatabaseFile();
+            DatabaseFile readFile = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
             readFile.EmbbeddedFileFolderPath = Application.Temporary.CreateFolder();
 
             readFile.ReadSkipSectionForExternal(filename);

@@ -1352,7 +1352,7 @@ namespace ValleLia.Databases
         /// <param name="filename">判定する図面情報のファイル</param>
         static public bool IsLowerVersionFile(string filename)
         {
-            DatabaseFile db = ProtectedClassManager.CreateDatabaseFile();
+            DatabaseFile db = ((ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
             if (!db.SettingsRead(filename))
             {
                 return false;
