@@ -94,7 +94,12 @@ namespace ValleLia.Databases
 		{
 			File,
 			Clipboard,
-			Library
+			Library,
+			/// <summary>
+			/// A file the user chose in the open dialog (the program's file reader refuses some
+			/// older files only then).
+			/// </summary>
+			DialogOpen
 		}
 
     public enum UpdateAutoHiddenLinesMode
