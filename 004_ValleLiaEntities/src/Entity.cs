@@ -1233,18 +1233,18 @@ namespace ValleLia.Entities
 							info.CategoryKey.StartsWith("ダクト") == true ||
 							info.CategoryKey.StartsWith("電気") == true  ) {
 							GC.KeepAlive(this);
-							return InterferenceFilterCategory.Horizontal;
+							return InterferenceFilterCategory.Facility;
 						}
 					}
 
 					// Beams and columns count as vertical and ceiling coverings as ceiling. Other
-					// IFC classes, or none, give NULL.
+					// IFC classes, or none, give Otherwise.
 					ifcInf = this.GetIfcInformation();
 					if( ifcInf != null ) {
 						if( ifcInf.IsIfcBeam() == true ||
 							ifcInf.IsIfcColumn() == true ) {
 							GC.KeepAlive(this);
-							return InterferenceFilterCategory.Vertical;
+							return InterferenceFilterCategory.StructureFrame;
 						}else if(ifcInf.IsIfcCoveringCeiling() == true){
 							GC.KeepAlive(this);
 							return InterferenceFilterCategory.Ceiling;
@@ -1253,7 +1253,7 @@ namespace ValleLia.Entities
 				}
 				// This is also reached when the entity type has no EntityInfo, even if IFC
 				// information exists.
-				return InterferenceFilterCategory.NULL;
+				return InterferenceFilterCategory.Otherwise;
 			}
 		}
 		#endregion
