@@ -38,7 +38,9 @@ namespace ValleLia.Databases
         /// <summary>
         /// Copies of the item's figures: those shown in the view mask (all with None) and, when
         /// names are given, only those of the names (a group figure "Grp..._name" counts as the
-        /// name). The copies may be changed freely.
+        /// name). The copies may be changed freely. For a parametric item the values of the
+        /// parameter are worked into the figures: the folder's formulas give each figure's values
+        /// under "Prim.<figure name>.".
         /// </summary>
         public Primitives GetPrimitives(Part.ViewMaskFlags mask, string[] names, ValueParameter valueParameter)
         {
@@ -47,6 +49,16 @@ namespace ValleLia.Databases
             if (parts == null)
             {
                 return primitives;
+            }
+            Tools.SettingsProvider parametric = null;
+            if (valueParameter != null && valueParameter.Parameter != null && this.IsParametric && this.ParametricValues != null)
+            {
+                Tools.SettingsProvider parameter = new Tools.SettingsProvider();
+                foreach (string key in valueParameter.Parameter.Keys)
+                {
+                    parameter.set_String(key, valueParameter.Parameter[key]);
+                }
+                parametric = this.GetParametricParameter(parameter);
             }
             foreach (KeyValuePair<string, Part> pair in parts)
             {
@@ -63,7 +75,12 @@ namespace ValleLia.Databases
                 {
                     continue;
                 }
-                primitives.Add(pair.Key, part.Primitive.Clone());
+                Primitive primitive = part.Primitive.Clone();
+                if (parametric != null)
+                {
+                    primitive.SetParameter("Prim." + pair.Key + ".", parametric);
+                }
+                primitives.Add(pair.Key, primitive);
             }
             GC.KeepAlive(this);
             return primitives;
