@@ -261,6 +261,10 @@ namespace ValleLia.Shading
 			}
 			Scene last = this.SelectedScene;
 			Scene scene = this.ShadingForm.GetCurrentStatus();
+			// The markup shown now stays with its own scene; the new scene starts from a copy.
+			MarkupItems markupItems = scene.DefaultViewpoint.MarkupItems;
+			scene.DefaultViewpoint.MarkupItems = markupItems != null ? markupItems.Clone() : new MarkupItems();
+			scene.Thumbnail = this.ShadingForm.ShadingPanel.GetThumbnail(ThumbnailSize);
 			scene.Name = this.scenes.GetNewName();
 			scene.TabName = this.CurrentTabName ?? "";
 			scene.CreationAuthor = Application.Parameters.GetString("ShadingMarkup.CreationAuthor", "");
