@@ -779,7 +779,7 @@ namespace ValleLia.Entities {
 		public override void AddToDatabaseEvent(DatabaseEventArg arg) {
 			base.AddToDatabaseEvent(arg);
 			// The external property cache is reset only on Add, not on removal.
-			if (arg == DatabaseEventArg.Add) {
+			if (arg == DatabaseEventArg.Create) {
 				externalProperties = null;
 			}
 		}

@@ -964,7 +964,7 @@ namespace ValleLia.Entities
                                 // The loop only checks that at least one ID for the property is
                                 // non-NULL. The text is then read for the whole ID collection, not
                                 // for the ID that matched.
-                                if (this.GetPropertyState(id3) != PropertyState.NULL)
+                                if (this.GetPropertyState(id3) != PropertyState.None)
                                 {
                                     // CSVの数値フィールドのように小数点をつける
                                     rawValue = this.GetPropertyTextForCSVExport(ids, false);
@@ -1053,7 +1053,7 @@ namespace ValleLia.Entities
 	                    {
 	                        id2 = (string)id.Current;
 
-	                        if (this.GetPropertyState(id2) != PropertyState.NULL)
+	                        if (this.GetPropertyState(id2) != PropertyState.None)
 	                        {
 								// CSVの数値フィールドのように小数点をつける
 								propertyValue	= this.GetPropertyTextForCSVExport(ids, false);

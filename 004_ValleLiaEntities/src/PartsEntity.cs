@@ -3532,24 +3532,24 @@ public abstract class PartsEntity : Entity
 		bool showAllPartsProperties = Application.PartsOptionSettings.ShowAllPartsProperties;
 		// Only IDs the base class hides are given a state here. A state already set by the base
 		// class is kept.
-		if (result == DbEntity.PropertyState.Nonvisibility)
+		if (result == DbEntity.PropertyState.None)
 		{
 			if (propertyID == "Design.HatchStyleType")
 			{
-				result = DbEntity.PropertyState.Visibility;
+				result = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.HatchPitch")
 			{
 				// Pitch and width are only editable when a hatch type is set.
-				result = ((HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Visibility);
+				result = ((HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 			}
 			else if (propertyID == "Design.HatchWidth")
 			{
-				result = ((HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Visibility);
+				result = ((HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 			}
 			else if (propertyID == "Design.Paint")
 			{
-				result = DbEntity.PropertyState.Visibility;
+				result = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Geometry.BasePoint")
 			{
@@ -3575,7 +3575,7 @@ public abstract class PartsEntity : Entity
 						// ones are read-only.
 						if (propertyType == PartsDataTypes.StemCode)
 						{
-							result = DbEntity.PropertyState.Visibility;
+							result = DbEntity.PropertyState.Normal;
 						}
 						else if (propertyType == PartsDataTypes.DoubleType)
 						{
@@ -3599,7 +3599,7 @@ public abstract class PartsEntity : Entity
 					}
 					else if (TryGetPropertyStemInfoCode(text2, ignoreExternalProperty: true, ref code))
 					{
-						result = DbEntity.PropertyState.Visibility;
+						result = DbEntity.PropertyState.Normal;
 					}
 				}
 			}
@@ -3615,7 +3615,7 @@ public abstract class PartsEntity : Entity
 					}
 					else if (LookupKeysByPropertyStemInfoCode(code, ignoreExternalProperty: false).Count > 0)
 					{
-						result = DbEntity.PropertyState.Visibility;
+						result = DbEntity.PropertyState.Normal;
 					}
 				}
 			}
@@ -3635,7 +3635,7 @@ public abstract class PartsEntity : Entity
 						{
 							if (type == PartsDataTypes.StemCode)
 							{
-								result = DbEntity.PropertyState.Visibility;
+								result = DbEntity.PropertyState.Normal;
 							}
 							else if (type == PartsDataTypes.DoubleType)
 							{
@@ -3658,7 +3658,7 @@ public abstract class PartsEntity : Entity
 			}
 			if (propertyID.StartsWith("Aggregate.AggregateSubItem") && !NonAggregate && !NonAggregateOption)
 			{
-				result = DbEntity.PropertyState.Visibility;
+				result = DbEntity.PropertyState.Normal;
 			}
 		}
 		return result;
