@@ -168,28 +168,81 @@ namespace ValleLia.Shading
         }
 
         /// <summary>
-        /// Prints the view through the shading form's print dialog: mode 0 as it is on screen,
-        /// otherwise enlarged by ratio.
+        /// キャプチャ: the view (with its markup) drawn ratio times the panel's size, then saved to
+        /// a file (mode 0), printed (mode 1) or mailed (mode 2) as PrintScreenDialog chose.
         /// </summary>
-        public void PrintScreen(int mode, double ratio)
+        public void PrintScreen(int mode, int ratio)
         {
-            Size size = this.Size;
-            if (mode != 0 && ratio > 0)
-            {
-                size = new Size((int)(size.Width * ratio), (int)(size.Height * ratio));
-            }
+            int scale = System.Math.Max(1, ratio);
+            Size size = new Size(this.Width * scale, this.Height * scale);
             Bitmap image = this.CreateEntitiesImage(size, this.BackColor, true);
             if (image == null)
             {
+                Application.MessageBox.ShowError(ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Error01, ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Text01);
                 return;
             }
-            if (this.MarkupItems != null)
+            try
             {
-                using (Graphics graphics = Graphics.FromImage(image))
+                if (this.MarkupItems != null)
                 {
-                    this.DrawMarkupItem(graphics, size);
+                    using (Graphics graphics = Graphics.FromImage(image))
+                    {
+                        this.DrawMarkupItem(graphics, size);
+                    }
+                }
+                if (mode == 0)
+                {
+                    this.SaveCaptureImage(image);
+                }
+                else if (mode == 1)
+                {
+                    this.PrintCaptureImage(image);
+                }
+                else if (mode == 2)
+                {
+                    MailSenderSetting setting = new MailSenderSetting();
+                    setting.Load(Application.Parameters, "CaptureImage.");
+                    Application.MailSender.SendImage(this.ParentForm, setting, image);
                 }
             }
+            finally
+            {
+                image.Dispose();
+            }
+        }
+
+        private void SaveCaptureImage(Bitmap image)
+        {
+            using (SaveFileDialog dialog = new SaveFileDialog())
+            {
+                dialog.Title = ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Text07;
+                dialog.Filter = ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Text02 + ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Text03 + ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Text04 + ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Text05 + ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Text06;
+                dialog.FilterIndex = Application.Parameters.GetInt32("ShadingPanel.CaptureFilterIndex", 2);
+                if (Application.ModalDialog.Show(dialog, this) != DialogResult.OK)
+                {
+                    return;
+                }
+                Application.Parameters.set_Int32("ShadingPanel.CaptureFilterIndex", dialog.FilterIndex);
+                // The format follows the filter chosen, in the order of the filter list.
+                System.Drawing.Imaging.ImageFormat[] formats =
+                {
+                    System.Drawing.Imaging.ImageFormat.Bmp, System.Drawing.Imaging.ImageFormat.Jpeg, System.Drawing.Imaging.ImageFormat.Gif,
+                    System.Drawing.Imaging.ImageFormat.Tiff, System.Drawing.Imaging.ImageFormat.Png,
+                };
+                int index = System.Math.Max(0, System.Math.Min(formats.Length - 1, dialog.FilterIndex - 1));
+                try
+                {
+                    image.Save(dialog.FileName, formats[index]);
+                }
+                catch (Exception)
+                {
+                    Application.MessageBox.ShowError(ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Error02, ValleLia.LanguageText.Shading.ShadingPanel_DirectX.Text01);
+                }
+            }
+        }
+
+        private void PrintCaptureImage(Bitmap image)
+        {
             using (var document = new System.Drawing.Printing.PrintDocument())
             {
                 document.PrintPage += (sender, e) =>
@@ -203,13 +256,12 @@ namespace ValleLia.Shading
                 {
                     dialog.Document = document;
                     dialog.UseEXDialog = true;
-                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                    if (Application.ModalDialog.Show(dialog, this) == DialogResult.OK)
                     {
                         document.Print();
                     }
                 }
             }
-            image.Dispose();
         }
 
         /// <summary>
@@ -990,7 +1042,7 @@ namespace ValleLia.Shading
             }
         }
 
-        /// <summary>Turns the view to look straight at the chosen cut plane.</summary>
+        /// <summary>Makes the chosen cut plane the one being edited and shows the icons.</summary>
         protected void ContextMenu_SelectCutButtonClick(object sender, EventArgs e)
         {
             int index = this.ContextMenuCutPlaneIndex(sender);
