@@ -31,6 +31,16 @@ namespace ValleLia.Primitives
         public bool HideRidgeline;
         public bool NotHideConnection;
 
+        /// <summary>
+        /// A new solid starts with an empty outline and vertex type list, which Copy, SetPolyface
+        /// and Read then fill.
+        /// </summary>
+        public PolyfaceSolid()
+        {
+            this.polyface = new Polyface();
+            this.vertexTypeList = new List<PolyfaceSolidVertexType>();
+        }
+
         public ValleLia.Math.Point Point
         {
             get

@@ -20,6 +20,15 @@ namespace ValleLia.Primitives
     public const short DefPen = 0;
 
     /// <summary>
+    /// Paint values with a meaning of their own: a primitive without paint of its own (None)
+    /// takes the paint of the entity that holds it.
+    /// </summary>
+    public static class PaintKind
+    {
+      public const PaintFlags FromParent = PaintFlags.None;
+    }
+
+    /// <summary>
     /// フラグ
     /// 0 描画表示フラグ
     /// 1 表示属性消去部有効フラグ

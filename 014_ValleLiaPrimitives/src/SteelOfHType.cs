@@ -113,6 +113,15 @@ namespace ValleLia.Primitives
             Right = 3,
             Top = 4,
             Bottom = 5,
+            // the pillar lean cuts and beam end cuts that 003 sets
+            LeftBottom = 6,
+            RightBottom = 7,
+            LeftTop = 8,
+            RightTop = 9,
+            Upper = 10,
+            Lower = 11,
+            FaceVectorC = 12,
+            FaceVectorMC = 13,
         }
 
         public CutTypeFlag CutTypeOfLower;

@@ -16,6 +16,8 @@ namespace ValleLia.Primitives{
    Right,
    Top,
    Bottom,
+   // other names the callers use: an end redrawn square is uncut
+   Straight = None,
   };
 
   public short PenColor;

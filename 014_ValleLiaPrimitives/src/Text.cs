@@ -33,6 +33,10 @@ namespace ValleLia.Primitives
 		{
 			Billboard = 0,	// 図面を基にした平面
 			Plane,			// 設定した面に沿った平面
+			Linear,			// section view mark text along its line (no paragraph angle)
+			Vertical,		// section view mark text set upright (rotate trackers shown)
+			// other names the callers use
+			Viewport = Plane,	// axes set from the viewport in model space
 		}
 
 		public class ShadingRouteBillboardInfo
