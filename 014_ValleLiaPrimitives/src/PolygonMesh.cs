@@ -1071,6 +1071,83 @@ namespace ValleLia.Primitives
         }
 
         /// <summary>
+        /// Flat shading: each face gets its own copies of its corners carrying the face normal, so
+        /// no normal search across faces is needed. Corners are kept by the same rules as in the
+        /// smooth version, and edges flagged as lines become edge lines.
+        /// </summary>
+        public void AddShadingItemsToShadingEntityForFlat(ShadingEntity shadingEntity,
+            ShadingCreateSettings createSettings)
+        {
+            Math.PolygonMesh shape = GetShape();
+
+            ShadingItem shadingItem = new ShadingItem();
+            shadingItem.Color = this.CGColor;
+            shadingItem.AlphaType = ShadingAlphaType;
+            bool edgeLine = createSettings.get_CreateEdgeLine(shadingEntity.MaterialType);
+
+            List<int> faceVertex = new List<int>(4);
+            List<bool> isLines = new List<bool>(4);
+            foreach (Math.PolygonMesh.Face face in shape.Faces)
+            {
+                faceVertex.Clear();
+                isLines.Clear();
+                Math.PolygonMesh.Vertex[] vs = face.Vertexs;
+                for (int i = 0; i < 4; i++)
+                {
+                    Math.PolygonMesh.Vertex v = vs[i];
+                    if (v != null && v != vs[i == 3 ? 0 : i + 1])
+                    {
+                        faceVertex.Add(v.Index);
+                        Math.Mesh.FaceEdgeFlags flags = face.Flags[i];
+                        isLines.Add(flags == (Math.Mesh.FaceEdgeFlags)0x0001 || flags == (Math.Mesh.FaceEdgeFlags)0x10);
+                    }
+                }
+                if (faceVertex.Count < 3)
+                {
+                    continue;
+                }
+
+                PointF edge = shape.Vertexs[faceVertex[2]].Point - shape.Vertexs[faceVertex[1]].Point;
+                PointF surfaceNormal = PointF.Cross(
+                                             shape.Vertexs[faceVertex[1]].Point - shape.Vertexs[faceVertex[0]].Point,
+                                             edge
+                                         );
+                surfaceNormal.Normalize();
+                Math.Point normal = surfaceNormal.op_Implicit();
+
+                short first = (short)shadingItem.VertexCount;
+                for (int i = 0; i < faceVertex.Count; i++)
+                {
+                    Math.Point vertex = shape.Vertexs[faceVertex[i]].Point.op_Implicit();
+                    shadingItem.AddVertex(vertex, normal);
+                }
+                if (faceVertex.Count == 4)
+                {
+                    shadingItem.AddTriangle(first, (short)(first + 1), (short)(first + 2), (short)(first + 3));
+                }
+                else
+                {
+                    shadingItem.AddTriangle(first, (short)(first + 1), (short)(first + 2));
+                }
+
+                if (edgeLine)
+                {
+                    for (int i = 0; i < faceVertex.Count; i++)
+                    {
+                        if (isLines[i])
+                        {
+                            shadingItem.AddLine((short)(first + i), (short)(first + (i + 1) % faceVertex.Count));
+                        }
+                    }
+                }
+            }
+
+            shadingEntity.Add(shadingItem);
+
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// Nothing is produced unless the bounding box at least partly lies in the range. Lines and
         /// paint each go through their own primitives' Explode2D.
         /// </summary>
