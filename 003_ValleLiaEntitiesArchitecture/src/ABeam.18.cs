@@ -58,8 +58,8 @@ namespace ValleLia.Entities.Architecture
 
 			switch (arg.GetAxisType(Normal, Vector))
 			{
-				case MeasureArg.AxisTypes.X1:
-				case MeasureArg.AxisTypes.X2:
+				case MeasureArg.AxisTypes.AXIS_X:
+				case MeasureArg.AxisTypes.AXIS_Y:
 					// One point on the cover and the other on the bare beam would measure two
 					// different widths, so the pair is refused.
 					if (CheckMeasureResistCoverName(arg.BasePointName) != CheckMeasureResistCoverName(arg.MovePointName))
@@ -95,7 +95,7 @@ namespace ValleLia.Entities.Architecture
 					BasePoint = r.Center;
 					break;
 
-				case MeasureArg.AxisTypes.Y1:
+				case MeasureArg.AxisTypes.AXIS_Z:
 					MeasureMoveOption option2 = new MeasureMoveOption();
 					option2.MinDepth = GetModifyBackLimit();
 					if (this.resistCover == true)

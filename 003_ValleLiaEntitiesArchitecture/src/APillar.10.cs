@@ -182,8 +182,8 @@ namespace ValleLia.Entities.Architecture
             // and Z changes the length along Normal.
             switch (arg.GetAxisType(normal, vector))
             {
-                case MeasureArg.AxisTypes.X:
-                case MeasureArg.AxisTypes.Y:
+                case MeasureArg.AxisTypes.AXIS_X:
+                case MeasureArg.AxisTypes.AXIS_Y:
                     {
                         // A round pillar keeps its diameter in Width, so half of Width is used as
                         // the circle radius.
@@ -263,7 +263,7 @@ namespace ValleLia.Entities.Architecture
                     }
 
                     return true;
-                case MeasureArg.AxisTypes.Z:
+                case MeasureArg.AxisTypes.AXIS_Z:
                     {
                         double depth = default(double);
 

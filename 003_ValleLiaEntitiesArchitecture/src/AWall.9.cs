@@ -677,8 +677,8 @@ namespace ValleLia.Entities.Architecture
             // depth.
             switch (arg.GetAxisType(Normal, Vector))
             {
-                case MeasureArg.AxisTypes.HorizontalAxisType:
-                case MeasureArg.AxisTypes.VerticalAxisType:
+                case MeasureArg.AxisTypes.AXIS_X:
+                case MeasureArg.AxisTypes.AXIS_Y:
                     if (!arg.MeasureMoveRectangle(ref horizontalRectangle, basePoint, movePoint))
                     {
                         return false;
@@ -687,7 +687,7 @@ namespace ValleLia.Entities.Architecture
                     ThicknessOfWall = horizontalRectangle.Height;
                     BasePoint = horizontalRectangle.Center;
                     break;
-                case MeasureArg.AxisTypes.NormalAxisType:
+                case MeasureArg.AxisTypes.AXIS_Z:
                     Double depth = 0.0;
                     if (arg.MeasureMoveDepth(horizontalRectangle, ref depth, basePoint, movePoint, false))
                     {

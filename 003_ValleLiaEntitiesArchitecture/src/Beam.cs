@@ -3138,8 +3138,8 @@ namespace ValleLia.Entities.Architecture
 			ValleLia.Math.Point pt2 = ValleLia.Math.Point.Parse(text);
 			switch (arg.GetAxisType(this.Normal, this.Vector))
 			{
-			case MeasureArg.AxisTypes.Vector:
-			case MeasureArg.AxisTypes.Normal:
+			case MeasureArg.AxisTypes.AXIS_X:
+			case MeasureArg.AxisTypes.AXIS_Y:
 			{
 				// The measure runs on the upper face: the lower rectangle is raised by Depth along
 				// Normal, so its centre matches BasePoint.
@@ -3216,7 +3216,7 @@ namespace ValleLia.Entities.Architecture
 				}
 				break;
 			}
-			case MeasureArg.AxisTypes.Vector2:
+			case MeasureArg.AxisTypes.AXIS_Z:
 				switch (this.style)
 				{
 				case Beam.StyleFlags.Haunch:

@@ -3099,8 +3099,8 @@ namespace ValleLia.Entities.Architecture
 			switch (arg.GetAxisType(normal, vector))
 			{
 				// 厚み
-				case MeasureArg.AxisTypes.Zero:
-				case MeasureArg.AxisTypes.One:
+				case MeasureArg.AxisTypes.AXIS_X:
+				case MeasureArg.AxisTypes.AXIS_Y:
 					Rectangle lower = primitive.ShapeOfLower;
 					if (!(arg.MeasureMoveRectangle(ref lower, basePoint, movePoint)))
 					{
@@ -3116,7 +3116,7 @@ namespace ValleLia.Entities.Architecture
 
 					break;
 				// 縦
-				case MeasureArg.AxisTypes.Two:
+				case MeasureArg.AxisTypes.AXIS_Z:
 					Rectangle shape2 = primitive.ShapeOfLower;
 					if (arg.MeasureMoveDepth(shape2, ref depth, basePoint, movePoint, false))
 					{
@@ -3134,10 +3134,10 @@ namespace ValleLia.Entities.Architecture
 
 					break;
 				// 横
-				case MeasureArg.AxisTypes.Three:
-				case MeasureArg.AxisTypes.Four:
-				case MeasureArg.AxisTypes.Five:
-				case MeasureArg.AxisTypes.Six:
+				case MeasureArg.AxisTypes.AXIS_YZ:
+				case MeasureArg.AxisTypes.AXIS_XZ:
+				case MeasureArg.AxisTypes.AXIS_XY:
+				case MeasureArg.AxisTypes.AXIS_3D:
 				default:
 					// 横の寸法記入はなし（対象外）
                     System.GC.KeepAlive(this);

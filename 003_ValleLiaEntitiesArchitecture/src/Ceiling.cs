@@ -1924,8 +1924,8 @@ namespace ValleLia.Entities.Architecture
 			// type leaves the entity as it is and returns false.
 			switch (arg.GetAxisType(this.Normal, this.Vector))
 			{
-				case MeasureArg.AxisTypes.PlaneVector1:
-				case MeasureArg.AxisTypes.PlaneVector2:
+				case MeasureArg.AxisTypes.AXIS_X:
+				case MeasureArg.AxisTypes.AXIS_Y:
 					{
 						Rectangle rect = this.primitive.ShapeOfLower;
 
@@ -1943,7 +1943,7 @@ namespace ValleLia.Entities.Architecture
 						this.BasePoint = rect.Center;
 						break;
 					}
-				case MeasureArg.AxisTypes.Normal:
+				case MeasureArg.AxisTypes.AXIS_Z:
 					{
 						Rectangle rect = this.primitive.ShapeOfLower;
 						bool result = arg.MeasureMoveDepth(rect, ref tmp, basePoint, movePoint, false);
@@ -1977,10 +1977,10 @@ namespace ValleLia.Entities.Architecture
 						}
 						break;
 					}
-				case MeasureArg.AxisTypes.None:
-				case MeasureArg.AxisTypes.ParallelVector1:
-				case MeasureArg.AxisTypes.ParallelVector2:
-				case MeasureArg.AxisTypes.NonOrthogonalNormal:
+				case MeasureArg.AxisTypes.AXIS_YZ:
+				case MeasureArg.AxisTypes.AXIS_XZ:
+				case MeasureArg.AxisTypes.AXIS_XY:
+				case MeasureArg.AxisTypes.AXIS_3D:
 				default:
 					goto endOfFunc;
 			}

@@ -4453,7 +4453,7 @@ namespace ValleLia.Entities.Architecture
             MeasureArg.AxisTypes axisType = arg.GetAxisType(this.Normal, this.Vector); // 軸
             switch (axisType)
             {
-                case MeasureArg.AxisTypes.Vector: // 幅方向
+                case MeasureArg.AxisTypes.AXIS_X: // 幅方向
                     {
                         string baseLabel = arg.BasePointLabel;
                         string moveLabel = arg.MovePointLabel;
@@ -4603,7 +4603,7 @@ namespace ValleLia.Entities.Architecture
                     }
                     break;
 
-                case MeasureArg.AxisTypes.Normal: // 高さ方向
+                case MeasureArg.AxisTypes.AXIS_Z: // 高さ方向
                     {
                         Rectangle rect = new Rectangle();
                         rect.Center = this.CenterPointOfLower;

@@ -1713,8 +1713,8 @@ namespace ValleLia.Entities.Architecture
 			// 種類ごとに行う
 			switch (distance)
 			{
-				case MeasureArg.AxisTypes.NorthSouth:
-				case MeasureArg.AxisTypes.EastWest:
+				case MeasureArg.AxisTypes.AXIS_X:
+				case MeasureArg.AxisTypes.AXIS_Y:
 
 					// 下面図形を取得して、中心座標を上面の位置までずらす。
 					Cube primitive = this.primitive;
@@ -1734,7 +1734,7 @@ namespace ValleLia.Entities.Architecture
 					this.BasePoint = shape.Center;
 					break;
 
-				case MeasureArg.AxisTypes.TopBottom:
+				case MeasureArg.AxisTypes.AXIS_Z:
 
 					// 下面図形を取得する
 					Rectangle primitive1 = this.primitive.ShapeOfLower;
@@ -1764,10 +1764,10 @@ namespace ValleLia.Entities.Architecture
 					}
 					break;
 
-				case MeasureArg.AxisTypes.Angle:
-				case MeasureArg.AxisTypes.CornerBase:
-				case MeasureArg.AxisTypes.Distance:
-				case MeasureArg.AxisTypes.Intersection:
+				case MeasureArg.AxisTypes.AXIS_YZ:
+				case MeasureArg.AxisTypes.AXIS_XZ:
+				case MeasureArg.AxisTypes.AXIS_XY:
+				case MeasureArg.AxisTypes.AXIS_3D:
 				default:
 					return false;
 			}

@@ -2472,7 +2472,7 @@ namespace ValleLia.Entities.Architecture
             MeasureArg.AxisTypes axisType = arg.GetAxisType(this.Normal, this.Vector);
 
             // In-plane measurement resizes a rectangle. Vertical measurement changes depths.
-            if ((axisType == MeasureArg.AxisTypes.NormalX) || (axisType == MeasureArg.AxisTypes.NormalY))
+            if ((axisType == MeasureArg.AxisTypes.AXIS_X) || (axisType == MeasureArg.AxisTypes.AXIS_Y))
             {
                 // 図の方向
 
@@ -2540,7 +2540,7 @@ namespace ValleLia.Entities.Architecture
                 }
             }
 
-            else if (axisType == MeasureArg.AxisTypes.NormalZ)
+            else if (axisType == MeasureArg.AxisTypes.AXIS_Z)
             {
                 // 高さ方向
 

@@ -3493,7 +3493,8 @@ namespace ValleLia.Entities.Architecture
 
             // Only multi-axis measures are handled. Any other axis type leaves the entity
             // unchanged.
-            if (arg.GetAxisType(n, v) != MeasureArg.AxisTypes.Plural)
+            // Only a measure along the member's own X or Y axis (AXIS_X, AXIS_Y) resizes it.
+            if (arg.GetAxisType(n, v) > MeasureArg.AxisTypes.AXIS_Y)
             {
                 GC.KeepAlive(this);
                 return false;

@@ -3101,7 +3101,8 @@ namespace ValleLia.Entities.Architecture
             Point tempVector = this.Vector;
             // Only measures with no special axis type are handled here. Any other type returns
             // false after the backup.
-            if (arg.GetAxisType(normal, tempVector) != MeasureArg.AxisTypes.None)
+            // Only a measure along the member's own X or Y axis (AXIS_X, AXIS_Y) resizes it.
+            if (arg.GetAxisType(normal, tempVector) > MeasureArg.AxisTypes.AXIS_Y)
             {
                 return false;
             }

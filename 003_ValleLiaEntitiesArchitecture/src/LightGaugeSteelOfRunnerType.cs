@@ -3006,7 +3006,8 @@ namespace ValleLia.Entities.Architecture
             MeasureArg.AxisTypes axisType = arg.GetAxisType(normal, vector);
             // Only a measurement outside the section axes is handled; along-axis changes go
             // through ModifyOnAxis.
-            if (axisType != MeasureArg.AxisTypes.Out)
+            // Only a measure along the member's own X or Y axis (AXIS_X, AXIS_Y) resizes it.
+            if (axisType > MeasureArg.AxisTypes.AXIS_Y)
             {
                 GC.KeepAlive(this);
                 return false;

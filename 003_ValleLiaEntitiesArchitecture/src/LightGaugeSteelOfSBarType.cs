@@ -2970,7 +2970,8 @@ namespace ValleLia.Entities.Architecture
             movedNormal = Normal;
             // Only moves off the member's own axes are handled here. Any move along an axis is
             // rejected.
-            if (arg.GetAxisType(movedNormal, vector) != MeasureArg.AxisTypes.None)
+            // Only a measure along the member's own X or Y axis (AXIS_X, AXIS_Y) resizes it.
+            if (arg.GetAxisType(movedNormal, vector) > MeasureArg.AxisTypes.AXIS_Y)
             {
                 GC.KeepAlive(this);
                 return false;

@@ -3156,7 +3156,8 @@ namespace ValleLia.Entities.Architecture
 
             // Only measurements that are not along the stud's own axes are taken. Any recognised
             // axis type returns false.
-            if (arg.GetAxisType(normal, vector) != MeasureArg.AxisTypes.None)
+            // Only a measure along the member's own X or Y axis (AXIS_X, AXIS_Y) resizes it.
+            if (arg.GetAxisType(normal, vector) > MeasureArg.AxisTypes.AXIS_Y)
             {
                 return false;
             }

@@ -2766,7 +2766,8 @@ namespace ValleLia.Entities.Architecture
             Point n = this.Normal;
             // Only measurements that GetAxisType reports as None are handled here. Those along the
             // member's own axes are refused.
-            if (arg.GetAxisType(n, v) != MeasureArg.AxisTypes.None)
+            // Only a measure along the member's own X or Y axis (AXIS_X, AXIS_Y) resizes it.
+            if (arg.GetAxisType(n, v) > MeasureArg.AxisTypes.AXIS_Y)
             {
                 return false;
             }

@@ -2130,7 +2130,8 @@ namespace ValleLia.Entities.Architecture {
 			var normal = this.Normal;
 			// Only measures along an axis other than the member's own normal/vector pair are
 			// handled here.
-			if (arg.GetAxisType(normal, vector) != MeasureArg.AxisTypes.Other)
+			// Only a measure along the member's own X or Y axis (AXIS_X, AXIS_Y) resizes it.
+			if (arg.GetAxisType(normal, vector) > MeasureArg.AxisTypes.AXIS_Y)
 				return false;
 			// The rectangle is the side face, centered half of HeightB back along −YVector from
 			// the base, with width Depth and height HeightB.

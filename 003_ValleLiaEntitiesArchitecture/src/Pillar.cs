@@ -1820,8 +1820,8 @@ namespace ValleLia.Entities.Architecture
 			{
 				// X and Y both adjust the lower rectangle in plane; MeasureMoveRectangle decides
 				// which side changes.
-				case MeasureArg.AxisTypes.X: // fall down
-				case MeasureArg.AxisTypes.Y:
+				case MeasureArg.AxisTypes.AXIS_X: // fall down
+				case MeasureArg.AxisTypes.AXIS_Y:
 					{
 						Rectangle shp = primitive.ShapeOfLower;
 						if (arg.MeasureMoveRectangle(ref shp, bp, mp) == false) return false;
@@ -1831,7 +1831,7 @@ namespace ValleLia.Entities.Architecture
 						this.BasePoint = shp.Center;
 						break;
 					}
-				case MeasureArg.AxisTypes.Z:
+				case MeasureArg.AxisTypes.AXIS_Z:
 					{
 						double depth = 0;
 						Rectangle shp = primitive.ShapeOfLower;

@@ -3137,8 +3137,8 @@ namespace ValleLia.Entities.Architecture
 			Point movePoint = Point.Parse(str);
 			switch (arg.GetAxisType(this.Normal, this.Vector)){
 
-				case MeasureArg.AxisTypes.Vector:
-				case MeasureArg.AxisTypes.Normal:
+				case MeasureArg.AxisTypes.AXIS_X:
+				case MeasureArg.AxisTypes.AXIS_Y:
 					Rectangle shape = primitive.ShapeOfLower;
 					if (!arg.MeasureMoveRectangle(ref shape, basePoint, movePoint))
 					{
@@ -3159,7 +3159,7 @@ namespace ValleLia.Entities.Architecture
 					}
 					break;
 
-				case MeasureArg.AxisTypes.Depth:
+				case MeasureArg.AxisTypes.AXIS_Z:
 					Rectangle upper = this.primitive.ShapeOfLower;
 					if (arg.MeasureMoveDepth(upper, ref length, basePoint, movePoint, false))
 					{

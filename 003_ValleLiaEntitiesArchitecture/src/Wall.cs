@@ -1625,8 +1625,8 @@ namespace ValleLia.Entities.Architecture
 			// ç”¨é€”ã«å¿œã˜ã¦ä½œæˆã—ã¦ã„ãんだ
 			switch (arg.GetAxisType(this.Normal, this.Vector))
 			{
-			case MeasureArg.AxisTypes.XAxis:
-			case MeasureArg.AxisTypes.YAxis:
+			case MeasureArg.AxisTypes.AXIS_X:
+			case MeasureArg.AxisTypes.AXIS_Y:
 				Rectangle lower = this.primitive.ShapeOfLower ;
 				// MeasureMoveRectangle edits a copy of the lower rectangle. Width, height and
 				// center are then written back through the setters so each change is recorded for
@@ -1637,7 +1637,7 @@ namespace ValleLia.Entities.Architecture
 				this.BasePoint = lower.Center ;
 				return true ;
 			
-			case MeasureArg.AxisTypes.ZAxis:	
+			case MeasureArg.AxisTypes.AXIS_Z:	
 				Rectangle test = this.primitive.ShapeOfLower ;
 				if (arg.MeasureMoveDepth(test, ref dimension, basePoint, movePoint, false))
 				{
