@@ -1097,18 +1097,18 @@ public class TrianglePrism : Primitive
 		Box result = default(Box);
 		Math.Point normal = (result.Normal = Math.Point.ZVector);
 		Math.Point vector = (result.Vector = Math.Point.XVector);
-		result.Width = System.Math.Abs(pointArray[0].X - pointArray[^1].X);
-		result.Height = System.Math.Abs(pointArray2[0].Y - pointArray2[^1].Y);
-		result.Depth = System.Math.Abs(pointArray3[0].Z - pointArray3[^1].Z);
+		result.Width = System.Math.Abs(pointArray[0].X - pointArray[pointArray.Count - 1].X);
+		result.Height = System.Math.Abs(pointArray2[0].Y - pointArray2[pointArray2.Count - 1].Y);
+		result.Depth = System.Math.Abs(pointArray3[0].Z - pointArray3[pointArray3.Count - 1].Z);
 		// For X, the two half-offsets add to the midpoint. With corner 0 at x=2 and extremes 0 and
 		// 10, the centre gets 2 + (-1) + 4 = 5.
 		Math.Point vector2 = Math.Point.XVector * ((pointArray[0].X - ShapeOfLower[0].X) * 0.5);
 		result.Center = ShapeOfLower[0] + vector2;
-		vector2 = Math.Point.XVector * ((pointArray[^1].X - ShapeOfLower[0].X) * 0.5);
+		vector2 = Math.Point.XVector * ((pointArray[pointArray.Count - 1].X - ShapeOfLower[0].X) * 0.5);
 		result.Center += vector2;
 		vector2 = Math.Point.YVector * ((pointArray2[0].Y - ShapeOfLower[0].Y) * 0.5);
 		result.Center += vector2;
-		vector2 = Math.Point.YVector * ((pointArray2[^1].Y - ShapeOfLower[0].Y) * 0.5);
+		vector2 = Math.Point.YVector * ((pointArray2[pointArray2.Count - 1].Y - ShapeOfLower[0].Y) * 0.5);
 		result.Center += vector2;
 		vector2 = Math.Point.ZVector * (pointArray3[0].Z - ShapeOfLower[0].Z);
 		result.Center += vector2;
