@@ -466,6 +466,36 @@ namespace ValleLia.Math
       return points;
     }
 
+    /// <summary>線分が直方体に重なるか (接しているだけのものも重なりとする。誤差 0.001)</summary>
+    public bool IsOverlap(Line line)
+    {
+      // The segment is clipped against the three slabs of the box in its own axes.
+      Point s = ToLocal(line.S), e = ToLocal(line.E);
+      double[] start = { s.X, s.Y, s.Z }, delta = { e.X - s.X, e.Y - s.Y, e.Z - s.Z };
+      double[] min = { -Width * 0.5, -Height * 0.5, 0.0 }, max = { Width * 0.5, Height * 0.5, Depth };
+      double t0 = 0.0, t1 = 1.0;
+      for (int i = 0; i < 3; i++)
+      {
+        double lo = min[i] - 0.001, hi = max[i] + 0.001;
+        if (System.Math.Abs(delta[i]) < 1.0E-12)
+        {
+          if (start[i] < lo || start[i] > hi)
+          {
+            return false;
+          }
+          continue;
+        }
+        double ta = (lo - start[i]) / delta[i], tb = (hi - start[i]) / delta[i];
+        t0 = System.Math.Max(t0, System.Math.Min(ta, tb));
+        t1 = System.Math.Min(t1, System.Math.Max(ta, tb));
+        if (t0 > t1)
+        {
+          return false;
+        }
+      }
+      return true;
+    }
+
     /// <summary>重なり判定 (分離軸判定。接しているだけのものも重なりとする)</summary>
     public bool IsOverlap(Box box)
     {

@@ -73,6 +73,26 @@ namespace ValleLia.Math
     [System.Runtime.CompilerServices.SpecialName]
     public Point Edge(int index) { return get_Edge(index); }
 
+    /// <summary>"(法線)(X方向)(中心)幅,高さ" の文字列から読む。例 "(1,0,0)(0,1,0)(0,0,0)400,300"</summary>
+    public static Rectangle Parse(string text)
+    {
+      string[] parts = text.Split(new[] { '(', ')' }, StringSplitOptions.RemoveEmptyEntries);
+      Rectangle rectangle = new Rectangle();
+      rectangle.Normal = ParsePoint(parts[0]);
+      rectangle.Vector = ParsePoint(parts[1]);
+      rectangle.Center = ParsePoint(parts[2]);
+      string[] size = parts[3].Split(',');
+      rectangle.Width = StringConvert.ToDouble(size[0]);
+      rectangle.Height = StringConvert.ToDouble(size[1]);
+      return rectangle;
+    }
+
+    private static Point ParsePoint(string text)
+    {
+      string[] values = text.Split(',');
+      return new Point(StringConvert.ToDouble(values[0]), StringConvert.ToDouble(values[1]), StringConvert.ToDouble(values[2]));
+    }
+
     public Point get_Edge(int index)
     {
       // Any index other than 1, 2 or 3 takes the default branches and yields the top-right corner.

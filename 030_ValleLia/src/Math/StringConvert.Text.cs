@@ -343,5 +343,27 @@ namespace ValleLia.Math
 				|| string.Equals( family.GetName( 1033 ), name, StringComparison.OrdinalIgnoreCase )
 				|| string.Equals( family.GetName( 1041 ), name, StringComparison.OrdinalIgnoreCase );
 		}
+
+		/// <summary>
+		/// 名前の並べ替えに使う文字の順番: [0] カタカナのいろは順, [1] カタカナの五十音順,
+		/// [2] ひらがなのいろは順, [3] ひらがなの五十音順, [4] 全角英大文字, [5] 全角英小文字。
+		/// </summary>
+		public static Dictionary<int, List<string>> GetStringListBySpecificGroup()
+		{
+			const string irohaKatakana = "イロハニホヘトチリヌルヲワカヨタレソツネナラムウヰノオクヤマケフコエテアサキユメミシヱヒモセスン";
+			const string aiueoKatakana = "アイウエオカキクケコサシスセソタチツテトナニヌネノハヒフヘホマミムメモヤユヨラリルレロワヲン";
+			Func<string, List<string>> toList = text => text.Select( c => c.ToString() ).ToList();
+			// Hiragana stand 0x60 below the katakana of the same sound.
+			Func<string, string> toHiragana = text => new string( text.Select( c => (char)( c - 0x60 ) ).ToArray() );
+			return new Dictionary<int, List<string>>
+			{
+				{ 0, toList( irohaKatakana ) },
+				{ 1, toList( aiueoKatakana ) },
+				{ 2, toList( toHiragana( irohaKatakana ) ) },
+				{ 3, toList( toHiragana( aiueoKatakana ) ) },
+				{ 4, Enumerable.Range( 'Ａ', 26 ).Select( c => ( (char)c ).ToString() ).ToList() },
+				{ 5, Enumerable.Range( 'ａ', 26 ).Select( c => ( (char)c ).ToString() ).ToList() },
+			};
+		}
 	}
 }
