@@ -11,6 +11,12 @@ namespace ValleLia.Tools
             foreach (KeyValuePair<string, string> pair in source.properties) properties[pair.Key] = pair.Value;
         }
 
+        /// <summary>指定した外部プロパティの値を加える（同じ項目は指定した側の値になる）</summary>
+        public void Add(ExternalProperties other)
+        {
+            foreach (KeyValuePair<string, string> pair in other.properties) properties[pair.Key] = pair.Value;
+        }
+
         /// <summary>値を持つカテゴリー（重複なし、最初に現れた順）</summary>
         public List<string> GetCategories()
         {

@@ -29,6 +29,8 @@ namespace ValleLia.Tools
             Tones = 10,
             Valid = 11,
             VisibleOnly = 12,
+            HiddenLargeAndMiddle = 13,
+            DoNotDraw = Hide,
         }
 
         /// <summary>
