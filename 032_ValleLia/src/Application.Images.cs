@@ -71,6 +71,12 @@ namespace ValleLia
                 return Tinted("Folder", color);
             }
 
+            /// <summary>The same for a colour held as 0xRRGGBB.</summary>
+            public Image get_FolderIcon(uint rgb)
+            {
+                return get_FolderIcon(Color.FromArgb((int)(0xFF000000 | rgb)));
+            }
+
             private Image Tinted(string key, Color color)
             {
                 Image source = this[key];

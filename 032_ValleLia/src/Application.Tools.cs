@@ -67,6 +67,11 @@ namespace ValleLia
                 return new Size(ToDevice(logical.Width), ToDevice(logical.Height));
             }
 
+            public static Padding ToDevice(Padding logical)
+            {
+                return new Padding(ToDevice(logical.Left), ToDevice(logical.Top), ToDevice(logical.Right), ToDevice(logical.Bottom));
+            }
+
             public static Point ToDevice(Point logical)
             {
                 return new Point(ToDevice(logical.X), ToDevice(logical.Y));
