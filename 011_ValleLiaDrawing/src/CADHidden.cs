@@ -344,6 +344,49 @@ namespace ValleLia.Drawing
 		public void Remove(uint viewportID) { dictionary.Remove(viewportID); }
 		public void Clear() { dictionary.Clear(); }
 
+		/// <summary>
+		/// An independent copy (each viewport's hidden lines cloned).
+		/// </summary>
+		public HiddenLinesDictionary Clone()
+		{
+			var clone = new HiddenLinesDictionary();
+			foreach (KeyValuePair<uint, HiddenLines> item in dictionary)
+			{
+				clone.dictionary[item.Key] = item.Value.Clone();
+			}
+			return clone;
+		}
+
+		/// <summary>
+		/// Re-keys the viewport IDs by the table; IDs not in the table are kept.
+		/// </summary>
+		public void ReplaceIDs(Dictionary<uint, uint> oldToNew)
+		{
+			var replaced = new Dictionary<uint, HiddenLines>();
+			foreach (KeyValuePair<uint, HiddenLines> item in dictionary)
+			{
+				uint id;
+				replaced[oldToNew.TryGetValue(item.Key, out id) ? id : item.Key] = item.Value;
+			}
+			dictionary = replaced;
+		}
+
+		/// <summary>
+		/// The key layout Read reads: key + "Count", then per viewport key + i + "." + "ID" and its lines.
+		/// </summary>
+		public void Write(DictionaryWriter writer, string key)
+		{
+			writer.WriteInt32(key + "Count", dictionary.Count);
+			int i = 0;
+			foreach (KeyValuePair<uint, HiddenLines> item in dictionary)
+			{
+				string key2 = key + i + ".";
+				writer.WriteID(key2 + "ID", item.Key);
+				item.Value.Write(writer, key2);
+				i++;
+			}
+		}
+
 		public void Read(DictionaryReader reader, string key)
 		{
 			dictionary.Clear();

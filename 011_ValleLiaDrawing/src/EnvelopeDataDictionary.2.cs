@@ -88,6 +88,17 @@ namespace ValleLia.Drawing
             }
         }
 
+        public void Reverse(bool x, bool y, bool z)
+        {
+            if (this.dictionary != null)
+            {
+                foreach (var envelopeData in this.dictionary.Values)
+                {
+                    envelopeData.Reverse(x, y, z);
+                }
+            }
+        }
+
         public void Scale(double scale)
         {
             if (this.dictionary != null)

@@ -42,6 +42,34 @@ namespace ValleLia.Drawing
     /// </summary>
     public class FireCompartments : List<FireCompartment>
     {
+        /// <summary>
+        /// The record of the entity (its EntityKey), null when there is none.
+        /// </summary>
+        public FireCompartment this[uint externalID, uint id]
+        {
+            get
+            {
+                int index = IndexOf(externalID, id);
+                return index >= 0 ? this[index] : null;
+            }
+        }
+
+        /// <summary>
+        /// Removes the record of the entity, if there is one.
+        /// </summary>
+        public void RemoveFireCompartment(uint externalID, uint id)
+        {
+            int index = IndexOf(externalID, id);
+            if (index >= 0)
+            {
+                RemoveAt(index);
+            }
+        }
+
+        private int IndexOf(uint externalID, uint id)
+        {
+            return FindIndex(item => item.EntityKey is ValleLia.Tools.EntityKey key && key.ExternalID == externalID && key.EntityID == id);
+        }
     }
 
 }

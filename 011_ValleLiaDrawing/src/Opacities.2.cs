@@ -14,6 +14,20 @@ namespace ValleLia.Drawing
 		}
 
 		/// <summary>
+		/// Re-keys the layer IDs by the table (IDs not in the table are kept).
+		/// </summary>
+		public void ReplaceIDs(Dictionary<uint, uint> tableNewToMain)
+		{
+			var replaced = new Dictionary<uint, short>();
+			foreach (KeyValuePair<uint, short> item in this.dictionary)
+			{
+				uint id;
+				replaced[tableNewToMain.TryGetValue(item.Key, out id) ? id : item.Key] = item.Value;
+			}
+			this.dictionary = replaced;
+		}
+
+		/// <summary>
 		/// The key layout Read reads: key + "Count", then key + i + "." + "ID" / "Opacity".
 		/// </summary>
 		public void Write(DictionaryWriter writer, string key)

@@ -158,6 +158,15 @@ namespace ValleLia.Drawing
 		}
 
 		/// <summary>
+		/// A primitive point whose surface position is given already (not transformed again).
+		/// </summary>
+		public void AddPrimitivePoint(Point point, Point pointForSearch, IDrawingSurface drawingSurface)
+		{
+			var searchPoint = NewPoint(new SearchPoint(), OSnapType.PrimitivePoint, "PrimitivePoint", point, drawingSurface);
+			searchPoint.PointForSearch = pointForSearch;
+		}
+
+		/// <summary>
 		/// A connecting port: its purpose and whether it is a connecting end go with the point.
 		/// A symbol's port (symbol true) snaps as a base point of the symbol.
 		/// </summary>
@@ -184,6 +193,17 @@ namespace ValleLia.Drawing
 		public void AddArchiBaseLine(string name, string propertyName, Arc arc, IDrawingSurface drawingSurface)
 		{
 			AddOnLine(name, arc, drawingSurface).OSnapType = OSnapType.ArchLine;
+		}
+
+		/// <summary>
+		/// The base line itself: the endless line through point along vector, snapped as an
+		/// architecture line (the on-line names carry the position along the vector).
+		/// </summary>
+		public void AddArchiBaseLine(string name, string propertyName, Point point, Point vector, IDrawingSurface drawingSurface)
+		{
+			var searchPoint = AddOnLine(name, point, vector, true, drawingSurface);
+			searchPoint.OSnapType = OSnapType.ArchLine;
+			searchPoint.PropertyName = propertyName;
 		}
 
 		/// <summary>
@@ -335,6 +355,16 @@ namespace ValleLia.Drawing
 		public void AddPrimitiveLine(Line line, IDrawingSurface drawingSurface)
 		{
 			NewOnLine(OSnapType.PrimitiveLine, "PrimitiveLine", line, drawingSurface);
+		}
+
+		/// <summary>
+		/// A primitive line whose surface position is given already (not transformed again).
+		/// </summary>
+		public void AddPrimitiveLine(Line line, Line lineForSearch, IDrawingSurface drawingSurface)
+		{
+			var searchPoint = NewOnLine(OSnapType.PrimitiveLine, "PrimitiveLine", line, drawingSurface);
+			searchPoint.LineForSearch = lineForSearch;
+			searchPoint.PointForSearch = lineForSearch.S;
 		}
 
 		public void AddPrimitiveLine(Point s, Point e, IDrawingSurface drawingSurface)
