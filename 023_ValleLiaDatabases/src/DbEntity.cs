@@ -1860,6 +1860,14 @@ namespace ValleLia.Databases
 		}
 
 		/// <summary>
+		/// 連携を行う属性情報を追加します (no parameters to pass on).
+		/// </summary>
+		public void AddLinkageItem(string linkageName, DbEntity entity)
+		{
+			this.AddLinkageItem(linkageName, entity, null, null);
+		}
+
+		/// <summary>
 		/// 連携を行う属性情報を設定する値を追加する機能を実行します。
 		/// </summary>
 		/// <param name="linkageName">属性情報を連携する時に指定する名前。</param>
