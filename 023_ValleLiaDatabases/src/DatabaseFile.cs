@@ -303,7 +303,7 @@ namespace ValleLia.Databases
                         progressEndPos = progressEmbedStart;
                     }
 
-                    Application.ProgressBar.Start(progressCancel: false, progressMessage: progressMessage, currentPosition: progressStartPos, lastPosition: progressEndPos, minimum: 0, maximum: 100, step: 1, evetPitch: 5);
+                    Application.ProgressBar.Start(false, progressMessage, progressStartPos, progressEndPos, 0, 100, 1, 5);
                 }
                 databaseVersion = 0;
                 aesManaged = null;
@@ -528,7 +528,7 @@ namespace ValleLia.Databases
             {
                 if (progress)
                 {
-                    Application.ProgressBar.Start(progressCancel: progressCancel, progressMessage: progressMessage, currentPosition: progressStartPos, lastPosition: progressEndPos, minimum: 0, maximum: 100, step: 1, evetPitch: 5);
+                    Application.ProgressBar.Start(progressCancel, progressMessage, progressStartPos, progressEndPos, 0, 100, 1, 5);
                 }
                 AesManaged aesManaged = null;
                 Stream stm = BeginReadDatabase(stream, sourceType, ref isAsAcademicStyle, ref databaseVersion, ref aesManaged);
@@ -1855,7 +1855,7 @@ namespace ValleLia.Databases
             BinaryWriter writer = new BinaryWriter(stream);
             if (!string.IsNullOrEmpty(progressMsg))
             {
-                Application.ProgressBar.Start(progressCancel: false, progressMessage: progressMsg, currentPosition: startPos, lastPosition: endPos, minimum: 0, maximum: 100, step: step, evetPitch: evetPitch);
+                Application.ProgressBar.Start(false, progressMsg, startPos, endPos, 0, 100, step, evetPitch);
             }
             if (Directory.Exists(EmbbeddedFileFolderPath))
             {
@@ -1882,7 +1882,7 @@ namespace ValleLia.Databases
                     Application.Zip.Compress(EmbbeddedFileFolderPath, tempFileName, null, progressMsg, startPos, midposition, true, true);
                     if (!string.IsNullOrEmpty(progressMsg))
                     {
-                        Application.ProgressBar.Start(progressCancel: false, progressMessage: progressMsg, currentPosition: midposition, lastPosition: endPos, minimum: 0, maximum: 100, step: step, evetPitch: evetPitch);
+                        Application.ProgressBar.Start(false, progressMsg, midposition, endPos, 0, 100, step, evetPitch);
                     }
                     int bufLen = 32 * 1024;
                     ulong len = 0;
