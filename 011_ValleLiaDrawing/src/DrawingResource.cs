@@ -49,7 +49,10 @@ namespace ValleLia.Drawing
             Room,
             Wall,
             ArcWall,
-            Floor
+            Floor,
+            ArcPoint = 5,
+            EndPoint = 6,
+            ModifyOpeningEdit = 7,
         }
 
         public struct FixColorInfo

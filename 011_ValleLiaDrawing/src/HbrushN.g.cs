@@ -37,16 +37,34 @@ public enum CreateDrawEntityMode
 
     Trace = Construct,
 
-    ExportPDF = Export
-
+    ExportPDF = Export,
+    Normal = Display,
+    Draw = Display,
+    Rubberband = Rubber,
+    Plot = Print,
+    PrintOnly = Print,
+    DrawDraftArea = 5,
+    ForPanel = 6,
+    OcclusionCulling = 7,
+    Detail = 8,
+    None = 9,
+    Create = 10,
+    Execute = 11,
+    Matrix = 12,
+    ClipHideOnly = 13,
+    FacilityComponent = 14,
 }
 public enum DrawingMode
 {
 
     Paper = 0,
 
-    Model = 1
-
+    Model = 1,
+    Viewport = Model,
+    Plane = 2,
+    Select = 3,
+    Normal = 4,
+    Selected = 5,
 }
 public enum DrawingSurfaceType
 {
@@ -59,8 +77,26 @@ public enum DrawingSurfaceType
 
     Interference = 3,
 
-    Export3D = 4
-
+    Export3D = 4,
+    PaperLayout = Layout,
+    PaperSpace = Layout,
+    Base = 5,
+    Bitmap = 6,
+    MirrorPlane = 7,
+    Parent = 8,
+    Perspective = 9,
+    Print = 10,
+    PrintSurface = 11,
+    Selection = 12,
+    ThreeDimensionView = 13,
+    Check = 14,
+    ExportModelView = 15,
+    ExternalBaseViewport = 16,
+    Pick = 17,
+    Process = 18,
+    Revit = 19,
+    BossFix = 20,
+    Group = 21,
 }
 public enum ExternalDoubleSingleState
 {
@@ -315,8 +351,9 @@ public enum InterferenceFilterCategory
 
     Ceiling = 3,
 
-    Equipment = 4
-
+    Equipment = 4,
+    Beam = 5,
+    Pillar = 6,
 }
 public enum PaintFlags
 {
@@ -325,8 +362,35 @@ public enum PaintFlags
 
     Alpha = 1,
 
-    Solid = 2
-
+    Solid = 2,
+    Default = None,
+    Empty = None,
+    Nopaint = None,
+    Normal = None,
+    Paint = Solid,
+    Fill = Solid,
+    Filled = Solid,
+    Background = 4,
+    Display = 8,
+    Draw = 16,
+    Edge = 32,
+    Enable = 64,
+    Erase = 128,
+    Hidden = 256,
+    Invalid = 512,
+    Invisible = 1024,
+    NonHidden = 2048,
+    Row = 4096,
+    Valid = 8192,
+    WhiteBackground = 16384,
+    Cg = 32768,
+    OnlySymbol = 65536,
+    Self = 131072,
+    Sketch = 262144,
+    DrawingsComparison = 524288,
+    OutLine = 1048576,
+    ShapeAndArea = 2097152,
+    White = WhiteBackground,
 }
 public delegate void PartsSearchPanelKeyDropDownKeySelectChangeedEventHandler(string key);
 public class SearchConnectPoint : SearchPoint
@@ -399,16 +463,49 @@ public enum TrackerMode
 
     Back = 2,
 
-    All = Both
-
+    All = Both,
+    Analog = 3,
+    Angle = 4,
+    Base = 5,
+    CanEditTransform = 6,
+    Contact = 7,
+    Digital = 8,
+    Displacement = 9,
+    Eyebrow = 10,
+    First = 11,
+    FixAngle = 12,
+    Free = 13,
+    Mode1 = 14,
+    Mode2 = 15,
+    Move = 16,
+    Normal = 17,
+    OnAxis = 18,
+    OnlyOneAxis = 19,
+    Ortho = 20,
+    Rotate = 21,
+    Semicircle = 22,
+    SimpleGrip = 23,
+    Static = 24,
+    Tilt = 25,
+    OnObject = 26,
+    DrawingNear = 27,
+    Length = 28,
+    Point = 29,
 }
 public enum TrackerType
 {
 
     Rectangle = 0,
 
-    Circle = 1
-
+    Circle = 1,
+    Arrow = 2,
+    Axis = 3,
+    Hidden = 4,
+    Static = 5,
+    Tracker = 6,
+    Discrete = 7,
+    Non = 8,
+    Text = 9,
 }
 public enum ViewportNamePrintType
 {

@@ -86,7 +86,9 @@ namespace ValleLia.Drawing
             /// <summary>建築系</summary>
             Architecture = 1,
             /// <summary>附属施設系および設備関連</summary>
-            Facility = 2
+            Facility = 2,
+            None = 3,
+            DX = 4,
         };
 
         #region constructor

@@ -17,7 +17,24 @@ public class ViewportClip
         None,
         Route,
         Steel,
-        Frame
+        Frame,
+        AlwaysCut = 4,
+        Blade = 5,
+        BorderZoom = 6,
+        BOTH = 7,
+        BoundingBox = 8,
+        CutByLine = 9,
+        DirectZoom = 10,
+        FireCompartments = 11,
+        FullHidden = 12,
+        GridCut = 13,
+        Line = 14,
+        LineCut = 15,
+        PlanView = 16,
+        Top = 17,
+        CutTop = 18,
+        CutLeft = 19,
+        IgnoreCut = 20,
     }
 
     /// <summary>

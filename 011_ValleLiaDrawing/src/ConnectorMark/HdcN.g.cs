@@ -7,8 +7,8 @@ public enum Direction : short
 
     Normal = 1,
 
-    Reverse = 2
-
+    Reverse = 2,
+    Continue = 6,
 }
 public enum Type : short
 {
@@ -35,7 +35,17 @@ public enum Type : short
 
     SquareCap = 10,
 
-    FillCircle = 11
-
+    FillCircle = 11,
+    CircleMark = 12,
+    DashMark = 13,
+    ExtendMark = 14,
+    FillArrow = 15,
+    LengthMark = 16,
+    OpenArrow = 17,
+    ReversArrow = 18,
+    ReversDashMark = 19,
+    ReversSlashMark = 20,
+    SlashMark = 21,
+    SocketMark = 22,
 }
 }

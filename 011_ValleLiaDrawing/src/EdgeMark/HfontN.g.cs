@@ -7,8 +7,14 @@ public enum Direction : short
 
     Normal = 1,
 
-    Reverse = 2
-
+    Reverse = 2,
+    AlongVector = 3,
+    OUTSIDE = 4,
+    Text = 5,
+    ToEnd = 6,
+    ToStart = 7,
+    Upper = 8,
+    VertVectorNormal = 9,
 }
 public enum Type : short
 {
@@ -35,6 +41,13 @@ public enum Type : short
 
     HalfArrow = 10,
 
-    HalfTriangle = 11
+    HalfTriangle = 11,
+    CIRCLE = Circle,
+    Cross45 = 12,
+    Cumul = 13,
+    CumulMark = 14,
+    FillSquare = 15,
+    Hatch = 16,
+    Mix = 17,
 }
 }

@@ -29,6 +29,18 @@ public enum Type : short
 
     FillCircle = 12,
 
-    Nothing = 13
+    Nothing = 13,
+    Arc0 = 14,
+    Arc1 = 15,
+    Arc2 = 16,
+    Arc6 = 17,
+    FullArc = 18,
+    HalfArc = 19,
+    NoUse2 = 20,
+    Tmp3 = 21,
+    Tmp4 = 22,
+    Tmp5 = 23,
+    Tmp6 = 24,
+    Tmp10 = 25,
 }
 }

@@ -13,7 +13,7 @@ public enum Type
 
     Cross = 4,
 
-    Mark = 5
-
+    Mark = 5,
+    None = 6,
 }
 }
