@@ -10,6 +10,29 @@ namespace ValleLia.Drawing
 	/// </summary>
 	public class RoomSpecificationPanel : UserControl
 	{
+		/// <summary>
+		/// A classification as the document lists them (own settings and those of the external
+		/// references): its shown name, the external ID (0 for the document's own) and its index in
+		/// that document's settings.
+		/// </summary>
+		public class ClassificationData
+		{
+			public ClassificationData(string name, uint externalID, int index)
+			{
+				Name = name;
+				ExternalID = externalID;
+				Index = index;
+			}
+
+			public string Name { get; }
+
+			public uint ExternalID { get; }
+
+			public int Index { get; }
+
+			public override string ToString() => Name;
+		}
+
 		private readonly ComboBox classificationComboBox;
 		private readonly DataGridView roomGridView;
 
