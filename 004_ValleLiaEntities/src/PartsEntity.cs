@@ -79,7 +79,15 @@ public abstract class PartsEntity : Entity
 
 	public string OldPartsPath => partsPath;
 
-	public PartsAlignmentInfo PartsAlignmentInfo => partsAlignmentInfo;
+	public PartsAlignmentInfo PartsAlignmentInfo
+	{
+		get => partsAlignmentInfo;
+		set
+		{
+			Backup();
+			partsAlignmentInfo = value;
+		}
+	}
 
 	public PartsItem.ValueParameter ValueParameter
 	{
