@@ -1150,14 +1150,14 @@ namespace ValleLia.Entities.Drawing
 						name = propertyID.Substring(category.Length);
 
 						if (!this.extDocPropertyData.ContainsDocumentInfoProperty(name)) {
-							state = PropertyState.DisabledHide;
+							state = PropertyState.None;
 						}
 						else {
-							state = PropertyState.DisabledNormal;
+							state = PropertyState.ReadOnly;
 						}
 					}
 					else {
-						state = PropertyState.DisabledHide;
+						state = PropertyState.None;
 					}
 				}
 				else if (propertyID.StartsWith("DrawingInfo.")) {
@@ -1165,22 +1165,22 @@ namespace ValleLia.Entities.Drawing
 						string category = "DrawingInfo.DrawingInfoProperty_";
 						string name = propertyID.Substring(category.Length);
 						if (!this.extDocPropertyData.ContainsDrawingInfoProperty(name)) {
-							state = PropertyState.DisabledHide;
+							state = PropertyState.None;
 						}
 						else {
-							state = PropertyState.DisabledNormal;
+							state = PropertyState.ReadOnly;
 						}
 					}
 					else {
-						state = PropertyState.DisabledHide;
+						state = PropertyState.None;
 					}
 				}
 				else if (propertyID.StartsWith("DesignOutdoorCondition.")) {
 
-					state = PropertyState.DisabledNormal;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID.StartsWith("DocumentSystemInfo.")) {
-					state = PropertyState.DisabledNormal;
+					state = PropertyState.ReadOnly;
 				}
 			}
 

@@ -1126,9 +1126,9 @@ namespace ValleLia.Entities.Drawing
         /// <param name="arg"></param>
         public override void AddToDatabaseEvent(DatabaseEventArg arg)
         {
-            // The list panel is filled only when the entity is copied or restored, and never for
+            // The list panel is filled only when the entity is created (copied) or restored, and never for
             // external entities.
-            if (arg == DatabaseEventArg.Copy || arg == DatabaseEventArg.Restore)
+            if (arg == DatabaseEventArg.Create || arg == DatabaseEventArg.Restore)
             {
                 if (this.IsExternal == false)
                 {
@@ -1145,8 +1145,8 @@ namespace ValleLia.Entities.Drawing
         /// <param name="arg"></param>
         public override void RemoveToDatabaseEvent(DatabaseEventArg arg)
         {
-            // Clear skips the panel removal, presumably because the whole list is being reset.
-            if (arg != DatabaseEventArg.Clear)
+            // Closing the file skips the panel removal, because the whole list is being reset.
+            if (arg != DatabaseEventArg.CloseFile)
             {
                 if (this.IsExternal == false)
                 {
@@ -1659,13 +1659,13 @@ namespace ValleLia.Entities.Drawing
             {
                 // designParts
                 if (propertyID == "Design.PenColor")
-                    propertyState = PropertyState.Choices;
+                    propertyState = PropertyState.Normal;
                 else if (propertyID == "Design.PenWidth")
-                    propertyState = PropertyState.Choices;
+                    propertyState = PropertyState.Normal;
                 else if (propertyID == "Design.PenPattern")
-                    propertyState = PropertyState.Choices;
+                    propertyState = PropertyState.Normal;
                 else if (propertyID == "Design.CGColor")
-                    propertyState = PropertyState.Choices;
+                    propertyState = PropertyState.Normal;
 
                 // interference
                 else if (propertyID == "Interference.InterferenceNo")

@@ -588,8 +588,8 @@ namespace ValleLia.Entities.Drawing
         /// <param name="arg">Processing type for database events.</param>
         public override void AddToDatabaseEvent(DatabaseEventArg arg)
         {
-            // Only PushBack and Insert add a panel row; other add events leave the list untouched.
-            if (arg == DatabaseEventArg.PushBack || arg == DatabaseEventArg.Insert)
+            // Only a newly created entity adds a panel row; other add events leave the list untouched.
+            if (arg == DatabaseEventArg.Create)
             {
                 // Exclusions from external databases never get a panel row of their own.
                 if (!IsExternal)
@@ -607,9 +607,9 @@ namespace ValleLia.Entities.Drawing
         {
             if (!IsExternal)
             {
-                // A database reset does not remove rows one by one, so this call is skipped for
+                // Closing the file does not remove rows one by one, so this call is skipped for
                 // it.
-                if (arg != DatabaseEventArg.ResetDatabase)
+                if (arg != DatabaseEventArg.CloseFile)
                 {
                      InterferencePanel.RemoveExclude(Target1ExternalID, Target1EntityID, Target2ExternalID,Target2EntityID);
                 }

@@ -139,26 +139,26 @@ namespace ValleLia.Entities.Drawing
         /// Gets the state of the specified property ID.
         /// </summary>
         /// <param name="propertyID">The property ID.</param>
-        /// <returns>The state when the property ID exists; otherwise <see cref="PropertyState">Unknown</see>.</returns>
+        /// <returns>The state when the property ID exists; otherwise <see cref="PropertyState">None</see>.</returns>
         public override PropertyState GetPropertyState(string propertyID)
         {
             PropertyState state = base.GetPropertyState(propertyID);
 
             // The base result wins; the pen cases apply only when the base does not know the ID.
-            if (state == PropertyState.Unknown)
+            if (state == PropertyState.None)
             {
                 switch (propertyID)
                 {
                     case "Design.PenColor":
-                        state = PropertyState.Run;
+                        state = PropertyState.Normal;
                         break;
 
                     case "Design.PenWidth":
-                        state = PropertyState.Run;
+                        state = PropertyState.Normal;
                         break;
 
                     case "Design.PenPattern":
-                        state = PropertyState.Run;
+                        state = PropertyState.Normal;
                         break;
                 }
             }

@@ -1193,34 +1193,34 @@ namespace ValleLia.Entities.Drawing
         {
             DbEntity.PropertyState ret = base.GetPropertyState(propertyID);
             // A state already decided by the base class is returned unchanged.
-            if (ret != DbEntity.PropertyState.Unevaluated)
+            if (ret != DbEntity.PropertyState.None)
             {
                 return ret;
             }
 
             if (propertyID == "Marker.Classification")
             {
-                ret = DbEntity.PropertyState.ReadWrite;
+                ret = DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Marker.Tab")
             {
-                ret = DbEntity.PropertyState.ReadWrite;
+                ret = DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Marker.Type")
             {
-                ret = DbEntity.PropertyState.ReadWrite;
+                ret = DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Marker.Title")
             {
-                ret = DbEntity.PropertyState.ReadWrite;
+                ret = DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Marker.ContentText")
             {
-                ret = DbEntity.PropertyState.ReadWrite;
+                ret = DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Marker.Condition")
             {
-                ret = DbEntity.PropertyState.ReadWrite;
+                ret = DbEntity.PropertyState.Normal;
             }
 
             else if (propertyID == "Marker.MarkerGUID")
@@ -1309,7 +1309,7 @@ namespace ValleLia.Entities.Drawing
         {
             // The panel is refreshed only after undo or redo, and only for markers that are not
             // external. Other events change nothing.
-            if (arg == DbEntity.DatabaseEventArg.AfterUndoRedo)
+            if (arg == DbEntity.DatabaseEventArg.Undo || arg == DbEntity.DatabaseEventArg.Redo)
             {
                 if (this.IsExternal == false)
                 {
@@ -1401,7 +1401,7 @@ namespace ValleLia.Entities.Drawing
                 }
 
                 // 更新処理
-                if (status == ExternalReferenceStatus.Loaded)
+                if (status == ExternalReferenceStatus.Referring)
                 {
                     if (this.FindEntity(key.ExternalID, key.EntityID) == null)
                     {

@@ -1786,7 +1786,7 @@ namespace ValleLia.Entities.Drawing
 		{
 			base.CopyViewportInfo(sourceViewportID, copyViewportID);
 
-			this.Backup(BackupHiddenLinesMode.Off);
+			this.Backup(BackupHiddenLinesMode.Shared);
 
 			Dictionary<string, Dictionary<uint, Point2D>> pointsList = new Dictionary<string, Dictionary<uint, Point2D>>();
 			pointsList["MarkOffsetsL."] = this.markOffsetsL;

@@ -855,7 +855,7 @@ namespace ValleLia.Entities.Drawing
 		//データベースから参照されている事を記録する時
 		public override void AddToDatabaseEvent(ValleLia.Databases.DbEntity.DatabaseEventArg arg)
 		{
-			if( arg == ValleLia.Databases.DbEntity.DatabaseEventArg.Reference )
+			if( arg == ValleLia.Databases.DbEntity.DatabaseEventArg.OpenFile )
 			{
 				if (this.hideEntityIDs != null)
 				{

@@ -63,7 +63,7 @@ namespace ValleLia.Entities.Drawing
 
 					// A mounted drawing that no longer holds the entity loses the key. A key is
 					// kept only while its entity can still be found.
-					if ( pStatus == ExternalReferenceStatus.Mounted )
+					if ( pStatus == ExternalReferenceStatus.Referring )
 					{
 
 						if ( FindEntity(pKey.ExternalID, pKey.EntityID) == null )
@@ -76,7 +76,7 @@ namespace ValleLia.Entities.Drawing
 						}
 					}
 
-					else if ( pStatus == ExternalReferenceStatus.Unmount )
+					else if ( pStatus == ExternalReferenceStatus.None )
 					{
 						pKeySet.Remove(pKey);
 					}
@@ -111,7 +111,7 @@ namespace ValleLia.Entities.Drawing
 						statusTable[pKey.ExternalID] = pStatus;
 					}
 
-					if ( pStatus == ExternalReferenceStatus.Mounted )
+					if ( pStatus == ExternalReferenceStatus.Referring )
 					{
 
 						if ( FindEntity(pKey.ExternalID, pKey.EntityID) == null )
@@ -124,7 +124,7 @@ namespace ValleLia.Entities.Drawing
 						}
 					}
 
-					else if ( pStatus == ExternalReferenceStatus.Unmount )
+					else if ( pStatus == ExternalReferenceStatus.None )
 					{
 						pKeySet.Remove(pKey);
 					}
@@ -157,7 +157,7 @@ namespace ValleLia.Entities.Drawing
 						statusTable[pKey.ExternalID] = pStatus;
 					}
 
-					if ( pStatus == ExternalReferenceStatus.Mounted )
+					if ( pStatus == ExternalReferenceStatus.Referring )
 					{
 
 						if ( FindEntity(pKey.ExternalID, pKey.EntityID) == null )
@@ -170,7 +170,7 @@ namespace ValleLia.Entities.Drawing
 						}
 					}
 
-					else if ( pStatus == ExternalReferenceStatus.Unmount )
+					else if ( pStatus == ExternalReferenceStatus.None )
 					{
 						pStatuses.Remove(pKey);
 					}
@@ -203,7 +203,7 @@ namespace ValleLia.Entities.Drawing
 						statusTable[pKey.ExternalID] = pStatus;
 					}
 
-					if ( pStatus == ExternalReferenceStatus.Mounted )
+					if ( pStatus == ExternalReferenceStatus.Referring )
 					{
 
 						if ( FindEntity(pKey.ExternalID, pKey.EntityID) == null )
@@ -216,7 +216,7 @@ namespace ValleLia.Entities.Drawing
 						}
 					}
 
-					else if ( pStatus == ExternalReferenceStatus.Unmount )
+					else if ( pStatus == ExternalReferenceStatus.None )
 					{
 						pSettings.Remove(pKey);
 					}
