@@ -92,11 +92,11 @@ namespace ValleLia.Primitives {
 			// Each triangle is added in both windings (0,1,2 and 2,1,0). After DeleteBackFace, one
 			// of the pair still faces the viewer from either side.
 			if ( gap == 0.0 ) {
-				var sp = ( PointF )shape[ 0 ];
+				var sp = ( PointF )shape.get_Edge( 0 );
 				mesh.AddVertex( sp );
-				var ep = ( PointF )shape[ 1 ];
+				var ep = ( PointF )shape.get_Edge( 1 );
 				mesh.AddVertex( ep );
-				var mp = ( PointF )shape[ 2 ];
+				var mp = ( PointF )shape.get_Edge( 2 );
 				mesh.AddVertex( mp );
 				mesh.AddFace( 0, 1, 2, 2 );
 				mesh.AddFace( 2, 1, 0, 0 );
@@ -108,9 +108,9 @@ namespace ValleLia.Primitives {
 				for ( int i = 0, j; i < 3; i = j ) {
 					var pp = new PointF[ 4 ];
 					j = i + 1;
-					var ep = shape[ j ];
+					var ep = shape.get_Edge( j );
 					var mp = new PointF( ep );
-					var sp = shape[ i ];
+					var sp = shape.get_Edge( i );
 					var ep2 = new PointF( sp );
 
 					if ( Line.GetGapRange( ep2, mp, gapf, pp ) == true )
@@ -120,11 +120,11 @@ namespace ValleLia.Primitives {
 				// The top copy: BasePoint is pushed gap units along the normal.
 				var v = shape.Normal * gap;
 				shape.BasePoint += v;
-				var p0 = ( PointF )shape[ 0 ];
+				var p0 = ( PointF )shape.get_Edge( 0 );
 				mesh.AddVertex( p0 );
-				var p1 = ( PointF )shape[ 1 ];
+				var p1 = ( PointF )shape.get_Edge( 1 );
 				mesh.AddVertex( p1 );
-				var p2 = ( PointF )shape[ 2 ];
+				var p2 = ( PointF )shape.get_Edge( 2 );
 				mesh.AddVertex( p2 );
 				mesh.AddFace( 0, 1, 2, 2 );
 				mesh.AddFace( 2, 1, 0, 0 );
@@ -134,11 +134,11 @@ namespace ValleLia.Primitives {
 				// -0.5.
 				v = shape.Normal * ( gap * 2.0 );
 				shape.BasePoint -= v;
-				var p5 = ( PointF )shape[ 0 ];
+				var p5 = ( PointF )shape.get_Edge( 0 );
 				mesh.AddVertex( p5 );
-				var p4 = ( PointF )shape[ 1 ];
+				var p4 = ( PointF )shape.get_Edge( 1 );
 				mesh.AddVertex( p4 );
-				var p3 = ( PointF )shape[ 2 ];
+				var p3 = ( PointF )shape.get_Edge( 2 );
 				mesh.AddVertex( p3 );
 				mesh.AddFace( 3, 4, 5, 5 );
 				mesh.AddFace( 5, 4, 3, 3 );
@@ -715,7 +715,7 @@ namespace ValleLia.Primitives {
 			var pointArrayZ = new PointArray();
 
 			for ( int n = 0; n < 3; n++ ) {
-				var p = Shape[ n ];
+				var p = Shape.get_Edge( n );
 				pointArrayX.AddXSort( p );
 				pointArrayY.AddYSort( p );
 				pointArrayZ.AddZSort( p );
@@ -730,16 +730,16 @@ namespace ValleLia.Primitives {
 			// The centre starts at vertex 0 and is moved by half the offset to the minimum plus
 			// half the offset to the maximum, which lands on their midpoint. For example, vertex X
 			// 2, min 0 and max 10 gives 2 - 1 + 4 = 5.
-			box.Center = Shape[ 0 ];
-			var v = Math.Point.XVector * ( ( pointArrayX[ 0 ].X - Shape[ 0 ].X ) * 0.5 );
+			box.Center = Shape.get_Edge( 0 );
+			var v = Math.Point.XVector * ( ( pointArrayX[ 0 ].X - Shape.get_Edge( 0 ).X ) * 0.5 );
 			box.Center += v;
-			v = Math.Point.XVector * ( ( pointArrayX[ pointArrayX.Count - 1 ].X - Shape[ 0 ].X ) * 0.5 );
+			v = Math.Point.XVector * ( ( pointArrayX[ pointArrayX.Count - 1 ].X - Shape.get_Edge( 0 ).X ) * 0.5 );
 			box.Center += v;
-			v = Math.Point.YVector * ( ( pointArrayY[ 0 ].Y - Shape[ 0 ].Y ) * 0.5 );
+			v = Math.Point.YVector * ( ( pointArrayY[ 0 ].Y - Shape.get_Edge( 0 ).Y ) * 0.5 );
 			box.Center += v;
-			v = Math.Point.YVector * ( ( pointArrayY[ pointArrayY.Count - 1 ].Y - Shape[ 0 ].Y ) * 0.5 );
+			v = Math.Point.YVector * ( ( pointArrayY[ pointArrayY.Count - 1 ].Y - Shape.get_Edge( 0 ).Y ) * 0.5 );
 			box.Center += v;
-			v = Math.Point.ZVector * ( pointArrayZ[ 0 ].Z - Shape[ 0 ].Z );
+			v = Math.Point.ZVector * ( pointArrayZ[ 0 ].Z - Shape.get_Edge( 0 ).Z );
 			box.Center += v;
 			return box;
 		}
@@ -750,9 +750,9 @@ namespace ValleLia.Primitives {
 		/// </summary>
 		public override System.Drawing.RectangleF GetDrawRange( IDrawingSurface drawingSurface ) {
 			var pointArray = new PointArray();
-			pointArray.Add( Shape[ 0 ] );
-			pointArray.Add( Shape[ 1 ] );
-			pointArray.Add( Shape[ 2 ] );
+			pointArray.Add( Shape.get_Edge( 0 ) );
+			pointArray.Add( Shape.get_Edge( 1 ) );
+			pointArray.Add( Shape.get_Edge( 2 ) );
 
 			if ( drawingSurface != null ) {
 				var matrix = drawingSurface.TransformMatrix;

@@ -329,9 +329,9 @@ public class TrianglePrism : Primitive
 		}
 		// The fourth index repeats the first, which makes a triangle pass through the quad form of
 		// AddFace.
-		mesh.AddVertex(shapeOfUpper[0]);
-		mesh.AddVertex(shapeOfUpper[1]);
-		mesh.AddVertex(shapeOfUpper[2]);
+		mesh.AddVertex(shapeOfUpper.get_Edge(0));
+		mesh.AddVertex(shapeOfUpper.get_Edge(1));
+		mesh.AddVertex(shapeOfUpper.get_Edge(2));
 		if (!clockwise)
 		{
 			mesh.AddFace(0, 1, 2, 0, faceEdgeFlags, faceEdgeFlags2, faceEdgeFlags3);
@@ -340,9 +340,9 @@ public class TrianglePrism : Primitive
 		{
 			mesh.AddFace(0, 2, 1, 0, faceEdgeFlags3, faceEdgeFlags2, faceEdgeFlags);
 		}
-		mesh.AddVertex(shapeOfLower[0]);
-		mesh.AddVertex(shapeOfLower[1]);
-		mesh.AddVertex(shapeOfLower[2]);
+		mesh.AddVertex(shapeOfLower.get_Edge(0));
+		mesh.AddVertex(shapeOfLower.get_Edge(1));
+		mesh.AddVertex(shapeOfLower.get_Edge(2));
 		if (!clockwise)
 		{
 			mesh.AddFace(3, 5, 4, 3, faceEdgeFlags8, faceEdgeFlags6, faceEdgeFlags4);
@@ -751,7 +751,7 @@ public class TrianglePrism : Primitive
 			// The lower cap normal points opposite the triangle normal because the solid extends
 			// along +Normal.
 			Math.Point vertex = ShapeOfLower.Normal * -1.0;
-			Math.Point vertex2 = ShapeOfLower[i];
+			Math.Point vertex2 = ShapeOfLower.get_Edge(i);
 			shadingItem.AddVertex(vertex2, vertex);
 		}
 		if (!HideShapeOfLower)
@@ -767,7 +767,7 @@ public class TrianglePrism : Primitive
 		}
 		for (int j = 0; j < 3; j++)
 		{
-			Math.Point vertex3 = ShapeOfUpper[j];
+			Math.Point vertex3 = ShapeOfUpper.get_Edge(j);
 			shadingItem.AddVertex(vertex3, ShapeOfLower.Normal);
 		}
 		if (!HideShapeOfUpper)
@@ -784,8 +784,8 @@ public class TrianglePrism : Primitive
 		if (!HideShapeOfSide0)
 		{
 			Math.Point point = new Math.Point();
-			Math.Point point2 = ShapeOfLower[0];
-			Math.Point point3 = ShapeOfLower[1] - point2;
+			Math.Point point2 = ShapeOfLower.get_Edge(0);
+			Math.Point point3 = ShapeOfLower.get_Edge(1) - point2;
 			// The side normal is the edge direction crossed with the cap normal, flipped for
 			// clockwise triangles so that it points outward.
 			point = Math.Point.Cross(point3.UnitVector(), ShapeOfLower.Normal);
@@ -793,13 +793,13 @@ public class TrianglePrism : Primitive
 			{
 				point *= -1.0;
 			}
-			Math.Point vertex4 = ShapeOfLower[0];
+			Math.Point vertex4 = ShapeOfLower.get_Edge(0);
 			shadingItem.AddVertex(vertex4, point);
-			Math.Point vertex5 = ShapeOfLower[1];
+			Math.Point vertex5 = ShapeOfLower.get_Edge(1);
 			shadingItem.AddVertex(vertex5, point);
-			Math.Point vertex6 = ShapeOfUpper[1];
+			Math.Point vertex6 = ShapeOfUpper.get_Edge(1);
 			shadingItem.AddVertex(vertex6, point);
-			Math.Point vertex7 = ShapeOfUpper[0];
+			Math.Point vertex7 = ShapeOfUpper.get_Edge(0);
 			shadingItem.AddVertex(vertex7, point);
 			if (!clockwise)
 			{
@@ -814,20 +814,20 @@ public class TrianglePrism : Primitive
 		if (!HideShapeOfSide1)
 		{
 			Math.Point point4 = new Math.Point();
-			Math.Point point5 = ShapeOfLower[1];
-			Math.Point point6 = ShapeOfLower[2] - point5;
+			Math.Point point5 = ShapeOfLower.get_Edge(1);
+			Math.Point point6 = ShapeOfLower.get_Edge(2) - point5;
 			point4 = Math.Point.Cross(point6.UnitVector(), ShapeOfLower.Normal);
 			if (clockwise)
 			{
 				point4 *= -1.0;
 			}
-			Math.Point vertex8 = ShapeOfLower[1];
+			Math.Point vertex8 = ShapeOfLower.get_Edge(1);
 			shadingItem.AddVertex(vertex8, point4);
-			Math.Point vertex9 = ShapeOfLower[2];
+			Math.Point vertex9 = ShapeOfLower.get_Edge(2);
 			shadingItem.AddVertex(vertex9, point4);
-			Math.Point vertex10 = ShapeOfUpper[2];
+			Math.Point vertex10 = ShapeOfUpper.get_Edge(2);
 			shadingItem.AddVertex(vertex10, point4);
-			Math.Point vertex11 = ShapeOfUpper[1];
+			Math.Point vertex11 = ShapeOfUpper.get_Edge(1);
 			shadingItem.AddVertex(vertex11, point4);
 			if (!clockwise)
 			{
@@ -842,20 +842,20 @@ public class TrianglePrism : Primitive
 		if (!HideShapeOfSide2)
 		{
 			Math.Point point7 = new Math.Point();
-			Math.Point point8 = ShapeOfLower[2];
-			Math.Point point9 = ShapeOfLower[0] - point8;
+			Math.Point point8 = ShapeOfLower.get_Edge(2);
+			Math.Point point9 = ShapeOfLower.get_Edge(0) - point8;
 			point7 = Math.Point.Cross(point9.UnitVector(), ShapeOfLower.Normal);
 			if (clockwise)
 			{
 				point7 *= -1.0;
 			}
-			Math.Point vertex12 = ShapeOfLower[2];
+			Math.Point vertex12 = ShapeOfLower.get_Edge(2);
 			shadingItem.AddVertex(vertex12, point7);
-			Math.Point vertex13 = ShapeOfLower[0];
+			Math.Point vertex13 = ShapeOfLower.get_Edge(0);
 			shadingItem.AddVertex(vertex13, point7);
-			Math.Point vertex14 = ShapeOfUpper[0];
+			Math.Point vertex14 = ShapeOfUpper.get_Edge(0);
 			shadingItem.AddVertex(vertex14, point7);
-			Math.Point vertex15 = ShapeOfUpper[2];
+			Math.Point vertex15 = ShapeOfUpper.get_Edge(2);
 			shadingItem.AddVertex(vertex15, point7);
 			if (!clockwise)
 			{
@@ -1081,17 +1081,17 @@ public class TrianglePrism : Primitive
 		PointArray pointArray3 = new PointArray();
 		for (int i = 0; i < 3; i++)
 		{
-			Math.Point vertex = ShapeOfLower[i];
+			Math.Point vertex = ShapeOfLower.get_Edge(i);
 			pointArray.AddXSort(vertex);
-			Math.Point vertex2 = ShapeOfLower[i];
+			Math.Point vertex2 = ShapeOfLower.get_Edge(i);
 			pointArray2.AddYSort(vertex2);
-			Math.Point vertex3 = ShapeOfLower[i];
+			Math.Point vertex3 = ShapeOfLower.get_Edge(i);
 			pointArray3.AddZSort(vertex3);
-			vertex = ShapeOfUpper[i];
+			vertex = ShapeOfUpper.get_Edge(i);
 			pointArray.AddXSort(vertex);
-			vertex2 = ShapeOfUpper[i];
+			vertex2 = ShapeOfUpper.get_Edge(i);
 			pointArray2.AddYSort(vertex2);
-			vertex3 = ShapeOfUpper[i];
+			vertex3 = ShapeOfUpper.get_Edge(i);
 			pointArray3.AddZSort(vertex3);
 		}
 		Box result = default(Box);
@@ -1102,15 +1102,15 @@ public class TrianglePrism : Primitive
 		result.Depth = System.Math.Abs(pointArray3[0].Z - pointArray3[pointArray3.Count - 1].Z);
 		// For X, the two half-offsets add to the midpoint. With corner 0 at x=2 and extremes 0 and
 		// 10, the centre gets 2 + (-1) + 4 = 5.
-		Math.Point vector2 = Math.Point.XVector * ((pointArray[0].X - ShapeOfLower[0].X) * 0.5);
-		result.Center = ShapeOfLower[0] + vector2;
-		vector2 = Math.Point.XVector * ((pointArray[pointArray.Count - 1].X - ShapeOfLower[0].X) * 0.5);
+		Math.Point vector2 = Math.Point.XVector * ((pointArray[0].X - ShapeOfLower.get_Edge(0).X) * 0.5);
+		result.Center = ShapeOfLower.get_Edge(0) + vector2;
+		vector2 = Math.Point.XVector * ((pointArray[pointArray.Count - 1].X - ShapeOfLower.get_Edge(0).X) * 0.5);
 		result.Center += vector2;
-		vector2 = Math.Point.YVector * ((pointArray2[0].Y - ShapeOfLower[0].Y) * 0.5);
+		vector2 = Math.Point.YVector * ((pointArray2[0].Y - ShapeOfLower.get_Edge(0).Y) * 0.5);
 		result.Center += vector2;
-		vector2 = Math.Point.YVector * ((pointArray2[pointArray2.Count - 1].Y - ShapeOfLower[0].Y) * 0.5);
+		vector2 = Math.Point.YVector * ((pointArray2[pointArray2.Count - 1].Y - ShapeOfLower.get_Edge(0).Y) * 0.5);
 		result.Center += vector2;
-		vector2 = Math.Point.ZVector * (pointArray3[0].Z - ShapeOfLower[0].Z);
+		vector2 = Math.Point.ZVector * (pointArray3[0].Z - ShapeOfLower.get_Edge(0).Z);
 		result.Center += vector2;
 		return result;
 	}
