@@ -36,6 +36,35 @@ namespace ValleLia.Entities
         public const string FloorHeight = nameof(FloorHeight);
         public const string BaseFloorName = nameof(BaseFloorName);
         public const string BaseFloor = nameof(BaseFloor);
+
+        // 立て管作成 (005 VerticalPipingCreate) の既定値のキー
+        public const string BaseFloorName1 = nameof(BaseFloorName1);
+        public const string BaseFloorName1_Flow = nameof(BaseFloorName1_Flow);
+        public const string BaseFloorName2 = nameof(BaseFloorName2);
+        public const string BaseFloorName2_Flow = nameof(BaseFloorName2_Flow);
+        public const string Height1 = nameof(Height1);
+        public const string Height1_Flow = nameof(Height1_Flow);
+        public const string Height2 = nameof(Height2);
+        public const string Height2_Flow = nameof(Height2_Flow);
+        public const string LayerID = nameof(LayerID);
+        public const string PipeSize = nameof(PipeSize);
+        public const string Pipe_Gas = nameof(Pipe_Gas);
+        public const string Pipe_Liquid = nameof(Pipe_Liquid);
+        public const string Pipe_3Liquid = nameof(Pipe_3Liquid);
+        public const string Pipe_InGas = nameof(Pipe_InGas);
+        public const string Pipe_OutGas = nameof(Pipe_OutGas);
+        public const string Duct_W = nameof(Duct_W);
+        public const string Duct_H = nameof(Duct_H);
+        public const string ElDuct_W = nameof(ElDuct_W);
+        public const string ElDuct_H = nameof(ElDuct_H);
+        public const string ElLaceway_W = nameof(ElLaceway_W);
+        public const string ElLaceway_H = nameof(ElLaceway_H);
+        public const string ElRack_W = nameof(ElRack_W);
+        public const string ElRack_H = nameof(ElRack_H);
+        public const string ElRackW = nameof(ElRackW);
+        public const string ElRackH = nameof(ElRackH);
+        public const string RackW = nameof(RackW);
+        public const string RackH = nameof(RackH);
         public const string ConstructDivisionID = nameof(ConstructDivisionID);
         public const string FaceCount = nameof(FaceCount);
         public const string VertexCount = nameof(VertexCount);
