@@ -61,12 +61,12 @@ namespace ValleLia.Drawing
 
                 this.topicThumbnails = new Dictionary<string, Image>();
 
-                reloadIcon = Application.SmallImages.get_Item("Reload");
-                calendarIcon = Application.SmallImages.get_Item("Calendar");
-                clockIcon = Application.SmallImages.get_Item("Clock");
-                checkIcon = Application.SmallImages.get_Item("Check");
-                commentIcon = Application.SmallImages.get_Item("SpeechBubble");
-                documentIcon = Application.SmallImages.get_Item("DocumentSimple");
+                reloadIcon = Application.SmallImages["Reload"];
+                calendarIcon = Application.SmallImages["Calendar"];
+                clockIcon = Application.SmallImages["Clock"];
+                checkIcon = Application.SmallImages["Check"];
+                commentIcon = Application.SmallImages["SpeechBubble"];
+                documentIcon = Application.SmallImages["DocumentSimple"];
 
                 this.suppressUpdate = false;
             }

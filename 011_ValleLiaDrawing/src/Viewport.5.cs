@@ -132,7 +132,7 @@ namespace ValleLia.Drawing
                         keepArray.Add(point);
                     }
                 }
-                var pt = keepArray.ToPointFArray();
+                var pt = Array.ConvertAll(keepArray.ToPointFArray(), p => (System.Drawing.PointF)p);
                 // A polygon needs at least two points. Outlines shorter than that are skipped.
                 if (pt.Length >= 2)
                 {
