@@ -406,6 +406,10 @@ namespace ValleLia.Math {
         /// sides, produces no face. A non-planar or concave quad is split into two triangles. Edge
         /// flags are rotated to follow any reordering of the corners.
         /// </summary>
+        /// <summary>The triangle form: index3 repeats index0, and the fourth edge is none.</summary>
+        public void AddFace(short index0, short index1, short index2, short index3, FaceEdgeFlags edge0, FaceEdgeFlags edge1, FaceEdgeFlags edge2) {
+            AddFace(index0, index1, index2, index3, edge0, edge1, edge2, FaceEdgeFlags.None);
+        }
         public void AddFace(  short index0, short index1, short index2, short index3
                             , FaceEdgeFlags edge0, FaceEdgeFlags edge1, FaceEdgeFlags edge2, FaceEdgeFlags edge3) {
             if(0 <= index0 && index0 < vertexs.Count && 0 <= index1 && index1 < vertexs.Count &&  0 <= index2 && index2 < vertexs.Count && 0 <= index3 && index3 < vertexs.Count) {
@@ -1398,6 +1402,9 @@ namespace ValleLia.Math {
         /// <summary>
         /// Compound operator methods, exposed by name for languages that call them directly.
         /// </summary>
+        /// <summary>mesh *= m: the mesh itself is changed and returned.</summary>
+        public static Mesh operator *(Mesh mesh, Matrix mat) { mesh.op_MultiplicationAssignment(mat); return mesh; }
+        public static Mesh operator *(Mesh mesh, double s) { mesh.op_MultiplicationAssignment(s); return mesh; }
         [System.Runtime.CompilerServices.SpecialName]
         public void op_MultiplicationAssignment(double s) {
             Scale(s);

@@ -15,6 +15,12 @@ namespace ValleLia.Math
 			Y = y;
 		}
 
+		public Point2D( Point p )
+		{
+			X = p.X;
+			Y = p.Y;
+		}
+
 		public Point2D( System.Drawing.PointF p )
 		{
 			X = p.X;

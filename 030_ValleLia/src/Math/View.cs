@@ -31,6 +31,7 @@ namespace ValleLia.Math
 			Global,
 			Perspective,
 			ThreeDimensions,
+			ViewCoord,
 			NotSet = None,
 			Plane = Z,
 			Plan = Z,
