@@ -487,6 +487,9 @@ namespace ValleLia.Tools
                 }
             }
 
+            /// <summary>An entry stands for its normal colour where a Color is wanted.</summary>
+            public static implicit operator Color(SystemColors.aa item) { return item.NormalColor; }
+
             public void Copy(SystemColors.aa item)
             {
                 this.NormalColor = item.NormalColor;

@@ -216,6 +216,21 @@ namespace ValleLia.Tools
 			    this[id1].AddRange( ids2);
 	    }
 
+	    /// <summary>他の辞書の (キー, ID) をすべて加える</summary>
+	    public void AddRange( UInt32CollectionDictionary items)
+	    {
+		    foreach (KeyValuePair<UInt32, UInt32Collection> pair in items)
+			    AddRange( pair.Key, pair.Value);
+	    }
+
+	    /// <summary>他の辞書の (キー, ID) をすべて除く</summary>
+	    public void RemoveRange( UInt32CollectionDictionary items)
+	    {
+		    foreach (KeyValuePair<UInt32, UInt32Collection> pair in items)
+			    foreach (UInt32 id2 in pair.Value)
+				    Remove( pair.Key, id2);
+	    }
+
 	    public void Remove( UInt32 id1, UInt32 id2)
 	    {
 		    if (ContainsKey( id1))
