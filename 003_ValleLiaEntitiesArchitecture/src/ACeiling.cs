@@ -3897,7 +3897,7 @@ namespace ValleLia.Entities.Architecture
 				GC.KeepAlive(this);
 				return false;
 			}
-			if (!(ValleLia.Tools.OpeningList.IsNearShape(this.openingList, otherCeiling.openingList)))
+			if (!(OpeningList.IsNearShape(this.openingList, otherCeiling.openingList)))
 			{
 				GC.KeepAlive(this);
 				return false;

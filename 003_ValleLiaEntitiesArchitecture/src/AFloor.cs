@@ -3807,7 +3807,7 @@ namespace ValleLia.Entities.Architecture
                 return false;
             }
 
-            if (!ValleLia.Tools.OpeningList.IsNearShape(this.openingList, s.openingList))
+            if (!OpeningList.IsNearShape(this.openingList, s.openingList))
             {
                 GC.KeepAlive(this);
                 return false;

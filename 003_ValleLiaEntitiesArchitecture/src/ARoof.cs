@@ -43,14 +43,14 @@ namespace ValleLia.Entities.Architecture
         private short hatchWidth = 0;			//ハッチ・太さ
         private uint cgColor = 0;             //CGカラー
 
-        private ValleLia.Tools.OpeningList openingList;
+        private OpeningList openingList;
         #endregion
 
         #region Construct/Destruct
         public ARoof()
         {
             polyface = new Polyface();
-            openingList = new ValleLia.Tools.OpeningList();
+            openingList = new OpeningList();
         }
         #endregion
 
@@ -2734,7 +2734,7 @@ namespace ValleLia.Entities.Architecture
                     return false;
                 }
             }
-            if(ValleLia.Tools.OpeningList.IsNearShape(openingList, roof.openingList) == false)
+            if(OpeningList.IsNearShape(openingList, roof.openingList) == false)
             {
                 GC.KeepAlive(this);
                 return false;

@@ -674,7 +674,7 @@ namespace ValleLia.Entities.Architecture
 					GC.KeepAlive(this);
 					return false;
 				}
-				if (!ValleLia.Tools.OpeningList.IsNearShape(openingList, targetAWall.openingList)) {
+				if (!OpeningList.IsNearShape(openingList, targetAWall.openingList)) {
 					GC.KeepAlive(this);
 					return false;
 				}

@@ -656,7 +656,7 @@ namespace ValleLia.Entities.Architecture
                     // Openings left by clipping come first, then openings stored on the wall, then
                     // those from fixtures. A null point set from GetOpeningPoints2D is skipped.
                     opList.Add(clistTest[c].Openings);
-                    ValleLia.Tools.OpeningList ols = openingList;
+                    OpeningList ols = openingList;
                     if (ols != null)
                     {
                         for (int i = 0; i < ols.Count(); i++)

@@ -174,7 +174,7 @@ namespace ValleLia.Entities.Architecture
 
 			// Openings are added in clockwise order at the shading division setting. A null list
 			// leaves the face uncut.
-			ValleLia.Tools.OpeningList openingList = this.openingList;
+			OpeningList openingList = this.openingList;
 			if (openingList != null)
 			{
 				for (int index = 0; index < openingList.Count(); index++)

@@ -44,7 +44,7 @@ namespace ValleLia.Entities.Architecture
         private float hatchPitch;
         private short hatchWidth;
         private uint cgColor;
-        private ValleLia.Tools.OpeningList openingList;
+        private OpeningList openingList;
         private FireProofStructure fireProof;
         private string wallMaterialName;
         /// <summary>
@@ -71,7 +71,7 @@ namespace ValleLia.Entities.Architecture
             // The opening list is created here so that a new wall never has a null list.
             // Deserialization does not run this constructor, so the serialized field supplies the
             // list instead.
-            openingList = new ValleLia.Tools.OpeningList();
+            openingList = new OpeningList();
         }
 
         /// <summary>

@@ -481,16 +481,16 @@ namespace ValleLia.Entities.Architecture
 					// For an external sleeve the routes live in the parent database, so they are
 					// looked up there.
 					if (ExternalID == 0)
-						purposeRoute = FindEntity(routeItem.ExternalID, routeItem.ID);
+						purposeRoute = FindEntity((uint)routeItem.ExternalID, (uint)routeItem.ID);
 					else
 					{
 						var parentDb = Database.ParentDatabase;
 						if (null != parentDb)
-							purposeRoute = parentDb.FindEntity(routeItem.ExternalID, routeItem.ID);
+							purposeRoute = parentDb.FindEntity((uint)routeItem.ExternalID, (uint)routeItem.ID);
 					}
 
 					if (null != purposeRoute)
-						passedRouteEntities.Add(routeItem.ExternalID, purposeRoute);
+						passedRouteEntities.Add((uint)routeItem.ExternalID, purposeRoute);
 				}
 			}
 
