@@ -13,7 +13,6 @@ using ArrayList = System.Collections.ArrayList;
 using DateTime = System.DateTime;
 using Point = ValleLia.Math.Point;
 using Int32 = System.Int32;
-using LayerKey = ValleLia.Drawing.Layers.LayerKey;
 using String = System.String;
 
 namespace ValleLia.Databases
