@@ -12,7 +12,7 @@ using ValleLia.Math;
 
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Drawing
 {
