@@ -406,7 +406,6 @@ namespace ValleLia.Entities
 		/// <summary>
 		/// Returns -1 for an external with no recorded first order.
 		/// </summary>
-		[System.Runtime.CompilerServices.IndexerName("FirstCuttingInfoOrderInExternal")]
 		public int this[uint externalID]
 		{
 			get
@@ -424,6 +423,8 @@ namespace ValleLia.Entities
 				GC.KeepAlive(this);
 			}
 		}
+
+		public void set_FirstCuttingInfoOrderInExternal(uint externalID, int value) => this[externalID] = value;
 
 		public bool NonBackground;
 		/// <summary>

@@ -108,7 +108,6 @@ namespace ValleLia.Entities
       
         #region 各ユーザーコード
 
-        [System.Runtime.CompilerServices.IndexerName("SearchPanelFirePenetrationComfirmed")]
         public bool this[EntityKey key]
         {
             get
@@ -133,6 +132,10 @@ namespace ValleLia.Entities
                 }
             }
         }
+
+        public bool get_SearchPanelFirePenetrationComfirmed(EntityKey key) => this[key];
+
+        public void set_SearchPanelFirePenetrationComfirmed(EntityKey key, bool value) => this[key] = value;
 
         #endregion
 

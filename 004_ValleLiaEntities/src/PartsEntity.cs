@@ -736,7 +736,6 @@ public abstract class PartsEntity : Entity
 		SetPropertySystemValue(key, value);
 	}
 
-	[IndexerName("PartsSystemData")]
 	public string this[string key]
 	{
 		get
@@ -748,6 +747,10 @@ public abstract class PartsEntity : Entity
 			SetPropertySystemValue(key, value);
 		}
 	}
+
+	public string get_PartsSystemData(string key) => this[key];
+
+	public void set_PartsSystemData(string key, string value) => this[key] = value;
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public bool GetPartsSystemData(string key, ref string value)
