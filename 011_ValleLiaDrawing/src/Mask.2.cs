@@ -14,6 +14,30 @@ namespace ValleLia.Drawing
 		}
 
 		/// <summary>
+		/// Same flags for the same IDs (Equals(Mask) and ExternalMask.Equals compare through it);
+		/// a null mask counts as equal to an empty one, as ExternalMask.Equals has it.
+		/// </summary>
+		public static bool Equals(Mask mask1, Mask mask2)
+		{
+			if (mask1 == null || mask2 == null)
+			{
+				return (mask1 == null || mask1.IsEmpty) && (mask2 == null || mask2.IsEmpty);
+			}
+			if (mask1.m_dictionary.Count != mask2.m_dictionary.Count)
+			{
+				return false;
+			}
+			foreach (KeyValuePair<uint, Mask.Flags> item in mask1.m_dictionary)
+			{
+				if (!mask2.m_dictionary.TryGetValue(item.Key, out Mask.Flags flags) || flags != item.Value)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
 		/// The key layout Read(SettingsProvider, key) reads: key + "Count", then key + i + "." + "ID" / "Flag".
 		/// </summary>
 		public void Write(SettingsProvider settings, string key)

@@ -14,6 +14,30 @@ namespace ValleLia.Drawing
 		}
 
 		/// <summary>
+		/// Same opacity for the same IDs (Equals(Opacities) compares through it); a null set
+		/// counts as equal to an empty one.
+		/// </summary>
+		public static bool Equals(Opacities opacities1, Opacities opacities2)
+		{
+			if (opacities1 == null || opacities2 == null)
+			{
+				return (opacities1 == null || opacities1.IsEmpty) && (opacities2 == null || opacities2.IsEmpty);
+			}
+			if (opacities1.dictionary.Count != opacities2.dictionary.Count)
+			{
+				return false;
+			}
+			foreach (KeyValuePair<uint, short> item in opacities1.dictionary)
+			{
+				if (!opacities2.dictionary.TryGetValue(item.Key, out short opacity) || opacity != item.Value)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
 		/// Re-keys the layer IDs by the table (IDs not in the table are kept).
 		/// </summary>
 		public void ReplaceIDs(Dictionary<uint, uint> tableNewToMain)
