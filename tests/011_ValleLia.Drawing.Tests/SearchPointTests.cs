@@ -94,5 +94,33 @@ namespace ValleLia.Drawing.Tests
             Assert.True(cross.EnableIsParallel);
             Assert.True(cross.IsParallel(line));
         }
+
+        [Fact]
+        public void HollowEdgeGivesACornerPointAndAClosedRingOfSnapLinesInModelCoordinates()
+        {
+            // A 2 x 1 opening seen at scale 10 with the view's origin at (100, 50) on the window.
+            var outline = new Point2DArray();
+            outline.Add(new Point2D(100, 50), new Point2D(120, 50), new Point2D(120, 60));
+            var outlines = new Point2DArrayArray();
+            outlines.Add(outline);
+
+            SearchPoints points = Viewport.CreateSearchPointsForHollowEdge(null, outlines, new Point(100, 50, 0), 10.0, Matrix.Identity, "Hollow", "HollowEdge", true);
+
+            Assert.Equal(6, points.Count);
+            Assert.Equal(new[] { "Hollow[0]", "Hollow[1]", "HollowEdge[0]", "Hollow[2]", "HollowEdge[1]", "HollowEdge[2]" },
+                points.List.ConvertAll(p => p.Name).ToArray());
+            Assert.True(points.List[3].Point.IsNear(new Point(2, 1, 0)));
+
+            // The closing edge runs from the last corner back to the first.
+            var closing = (SearchOnLinePoint)points.List[5];
+            Assert.True(closing.GetLine().S.IsNear(new Point(2, 1, 0)));
+            Assert.True(closing.GetLine().E.IsNear(new Point(0, 0, 0)));
+
+            // A pick box at the middle of that edge finds it, and only it, among the lines.
+            var found = points.FindLine(new System.Drawing.RectangleF(0.9f, 0.4f, 0.2f, 0.2f));
+            Assert.Single(found);
+            Assert.Same(closing, found[0]);
+            Assert.True(closing.Point.IsNear(new Point(1, 0.5, 0)));
+        }
     }
 }
