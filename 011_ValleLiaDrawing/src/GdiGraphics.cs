@@ -163,6 +163,7 @@ namespace ValleLia.Drawing
 			}
 			hdc = drawingResource.Graphics.GetHdc().ToPointer();
 			hDC = hdc;
+			GdiNative.SetDeviceTransform((HDC__*)hdc, scale * dpiXScale, scale * dpiYScale, xOffset * dpiXScale, yOffset * dpiYScale);
 			// Selecting stock object 5 (the null brush) means closed shapes drawn with the pen are
 			// not filled until SetBrush is called. The previous brush is kept so it can be
 			// restored on release.
@@ -296,6 +297,7 @@ namespace ValleLia.Drawing
 			void* pen;
 			hdc = drawingResource.Graphics.GetHdc().ToPointer();
 			hDC = hdc;
+			GdiNative.SetDeviceTransform((HDC__*)hdc, scale * dpiXScale, scale * dpiYScale, xOffset * dpiXScale, yOffset * dpiYScale);
 			GdiNative.SetMiterLimit((HDC__*)hdc, 1.5f, null);
 			backupBkMode = GdiNative.SetBkMode((HDC__*) hDC, 1);
 			backupPolyFillMode = GdiNative.SetPolyFillMode((HDC__*) hDC, 2);
