@@ -5,6 +5,24 @@ namespace ValleLia.Drawing
 	public partial class CatendaHubTopicPanel
 	{
 		/// <summary>
+		/// user32 on Windows. Elsewhere (Mono) the one message sent here, LB_SETITEMHEIGHT (416),
+		/// is done by setting the item again, which has the list box measure it anew.
+		/// </summary>
+		private static IntPtr SendMessageW(IntPtr hWnd, uint msg, UIntPtr wParam, IntPtr lParam)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+			{
+				return NativeSendMessageW(hWnd, msg, wParam, lParam);
+			}
+			int index = (int)wParam.ToUInt32();
+			if (msg == 416u && System.Windows.Forms.Control.FromHandle(hWnd) is System.Windows.Forms.ListBox listBox && index < listBox.Items.Count)
+			{
+				listBox.Items[index] = listBox.Items[index];
+			}
+			return IntPtr.Zero;
+		}
+
+		/// <summary>
 		/// Posts the comment and the attached picture (as a viewpoint) to the topic, then shows the
 		/// comments again and clears the input.
 		/// </summary>

@@ -102,8 +102,8 @@ namespace ValleLia.Drawing
 		private Dictionary<ValleLia.Math.Point, ValleLia.Math.Point> clippingPlanesDic;
 		private CatendaHubImageDropDown catendaHubImageDropDown;
 		
-		[DllImport("user32.dll")]
-		private static extern IntPtr SendMessageW(IntPtr hWnd, uint msg, UIntPtr wParam, IntPtr lParam);
+		[DllImport("user32.dll", EntryPoint = "SendMessageW")]
+		private static extern IntPtr NativeSendMessageW(IntPtr hWnd, uint msg, UIntPtr wParam, IntPtr lParam);
 		
 		/// <summary>
 		/// Создает новый <see cref="CatendaHubTopicPanel"/>
