@@ -28,6 +28,48 @@ namespace ValleLia.Drawing
 
 
 		/// <summary>
+		/// Re-keys the layer IDs by the table (old ID -> new ID; IDs not in it are kept). Of layers
+		/// merged into one, the floors of the layer mapped onto it win.
+		/// </summary>
+		public void ReplaceIDs (Dictionary<uint, uint> table)
+		{
+			if (dictionary != null)
+				Convert ();
+			if (indexDictionary == null)
+				return;
+			var replaced = new Dictionary<uint, int> ();
+			foreach (KeyValuePair<uint, int> item in indexDictionary)
+			{
+				if (!table.ContainsKey (item.Key))
+					replaced[item.Key] = item.Value;
+			}
+			foreach (KeyValuePair<uint, int> item in indexDictionary)
+			{
+				if (table.TryGetValue (item.Key, out uint id))
+					replaced[id] = item.Value;
+			}
+			indexDictionary = replaced;
+		}
+
+
+		/// <summary>
+		/// Drops the layers that are not among ids (layers no longer in the drawing).
+		/// </summary>
+		public void RemoveNoExistenceID (UInt32Collection ids)
+		{
+			if (dictionary != null)
+				Convert ();
+			if (indexDictionary == null)
+				return;
+			foreach (uint id in new List<uint> (indexDictionary.Keys))
+			{
+				if (!ids.Contains (id))
+					indexDictionary.Remove (id);
+			}
+		}
+
+
+		/// <summary>
 		/// Replaces the target's contents by a copy of these (the pair of Clone).
 		/// </summary>
 		public void CopyTo (FloorMask mask)

@@ -14,6 +14,21 @@ namespace ValleLia.Drawing
 		}
 
 		/// <summary>
+		/// Re-keys the layer IDs by the table (old ID -> new ID; IDs not in it are kept). Layers
+		/// merged into one keep the flags of both.
+		/// </summary>
+		public void ReplaceIDs(Dictionary<uint, uint> table)
+		{
+			var replaced = new Dictionary<uint, Mask.Flags>();
+			foreach (KeyValuePair<uint, Mask.Flags> item in this.m_dictionary)
+			{
+				uint id = table.TryGetValue(item.Key, out uint newID) ? newID : item.Key;
+				replaced[id] = replaced.TryGetValue(id, out Mask.Flags flags) ? flags | item.Value : item.Value;
+			}
+			this.m_dictionary = replaced;
+		}
+
+		/// <summary>
 		/// Same flags for the same IDs (Equals(Mask) and ExternalMask.Equals compare through it);
 		/// a null mask counts as equal to an empty one, as ExternalMask.Equals has it.
 		/// </summary>

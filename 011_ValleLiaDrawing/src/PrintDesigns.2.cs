@@ -20,6 +20,34 @@ namespace ValleLia.Drawing
 		}
 
 		/// <summary>
+		/// Re-keys the layer IDs by the table (old ID -> new ID; IDs not in it are kept). Of layers
+		/// merged into one, the setting of the layer mapped onto it wins.
+		/// </summary>
+		public void ReplaceIDs(Dictionary<uint, uint> table)
+		{
+			var replaced = new Dictionary<uint, PrintDesign>();
+			foreach (KeyValuePair<uint, PrintDesign> item in this.printDesigns)
+			{
+				if (!table.ContainsKey(item.Key) && !replaced.ContainsKey(item.Key))
+				{
+					replaced[item.Key] = item.Value;
+				}
+			}
+			foreach (KeyValuePair<uint, PrintDesign> item in this.printDesigns)
+			{
+				if (table.TryGetValue(item.Key, out uint id))
+				{
+					replaced[id] = item.Value;
+				}
+			}
+			this.printDesigns.Clear();
+			foreach (KeyValuePair<uint, PrintDesign> item in replaced)
+			{
+				this.printDesigns[item.Key] = item.Value;
+			}
+		}
+
+		/// <summary>
 		/// The key layout Read reads: key + "Count", then key + i + ".ID" and the item under key + i + ".".
 		/// </summary>
 		public void Write(DictionaryWriter writer, string key)
