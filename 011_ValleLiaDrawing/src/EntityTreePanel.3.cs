@@ -140,7 +140,11 @@ namespace ValleLia.Drawing
 			set { document = value; }
 		}
 
-		public EntityTreeSettings Settings => settings;
+		public EntityTreeSettings Settings
+		{
+			get => settings;
+			set => settings = value;
+		}
 
 		public bool IsInitialized => isInitialized;
 
@@ -774,6 +778,194 @@ namespace ValleLia.Drawing
 		{
 			RemoveSelectedKeyFordataGridViewSelectedRows();
 			document.ClearBlinkEntities();
+		}
+		#endregion
+
+		#region 選択ノードの要素
+		/// <summary>
+		/// The elements picked: with rowsFirst the rows chosen in the list when there are any,
+		/// otherwise every element of the selected folder (each once).
+		/// </summary>
+		public List<EntityKey> GetSelectedIDs(bool rowsFirst)
+		{
+			// GetSingleKey reads the route-to-line table anew for each pick.
+			doubleToSingle = null;
+			var list = new List<EntityKey>();
+			if (rowsFirst && dataGridView.DataSource != null)
+			{
+				foreach (DataGridViewRow row in dataGridView.SelectedRows)
+				{
+					list.Add(GetEntityKeyFromDataGridView(row.Index));
+				}
+				if (list.Count != 0)
+				{
+					return list;
+				}
+			}
+			IDs ids = treeView.SelectedNode != null ? treeView.SelectedNode.Tag as IDs : null;
+			if (ids != null)
+			{
+				foreach (KeyValuePair<uint, List<uint>> item in ids)
+				{
+					foreach (uint entityID in item.Value)
+					{
+						var key = new EntityKey(item.Key, entityID);
+						if (!list.Contains(key))
+						{
+							list.Add(key);
+						}
+					}
+				}
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// The elements of the selected folder, by external ID.
+		/// </summary>
+		public UInt32CollectionDictionary GetSelectedNodeIDs() => GetSelectedNodeBlinkIDs();
+
+		/// <summary>
+		/// Whether the selected folder holds the element.
+		/// </summary>
+		public bool ContainsSelectedNodeIds(uint externalID, uint entityID)
+		{
+			return treeView.SelectedNode != null && IDsContains(treeView.SelectedNode.Tag as IDs, externalID, entityID);
+		}
+
+		/// <summary>
+		/// Puts the elements picked in the drawing into the selected folder of a manual tree (its
+		/// parents hold them too), or in the removing mode takes them out of it, its sub folders
+		/// and its parents; then counts and lists again.
+		/// </summary>
+		public void SetIDs(List<EntityKey> entities)
+		{
+			TreeNode selected = treeView.SelectedNode;
+			if (selected == null || entities == null)
+			{
+				return;
+			}
+			if (isRemoveEntityIDMode)
+			{
+				var nodes = new List<TreeNode>();
+				CreateNodeListWithUnderOfTargetNode(selected, entities, ref nodes);
+				for (TreeNode parent = selected.Parent; parent != null; parent = parent.Parent)
+				{
+					nodes.Add(parent);
+				}
+				foreach (TreeNode node in nodes)
+				{
+					foreach (EntityKey key in entities)
+					{
+						IDsRemove(node.Tag as IDs, key.ExternalID, key.EntityID);
+					}
+				}
+			}
+			else
+			{
+				for (TreeNode node = selected; node != null; node = node.Parent)
+				{
+					foreach (EntityKey key in entities)
+					{
+						if (node.Tag is IDs ids && !IDsContains(ids, key.ExternalID, key.EntityID))
+						{
+							IDsAdd(ids, key.ExternalID, key.EntityID);
+						}
+					}
+				}
+			}
+			ManualTreeReCount();
+			SetList();
+		}
+
+		/// <summary>
+		/// The key the tree knows a route element by: the single line drawn on it
+		/// (Document.GetDoubleToSingleDictionary, read once a pick), or an empty key when there is
+		/// none.
+		/// </summary>
+		public EntityKey GetSingleKey(EntityKey key)
+		{
+			if (doubleToSingle == null)
+			{
+				doubleToSingle = document.GetDoubleToSingleDictionary();
+			}
+			return doubleToSingle.TryGetValue(key, out EntityKey single) ? single : new EntityKey(0, 0);
+		}
+
+		private Dictionary<EntityKey, EntityKey> doubleToSingle;
+
+		/// <summary>
+		/// The external references changed: the tree is made again.
+		/// </summary>
+		public void UpdateExternalReference()
+		{
+			doubleToSingle = null;
+			UpdatePanel();
+		}
+		#endregion
+
+		#region 並べ替え
+		/// <summary>
+		/// Whether the property holds a number (its values are sorted as numbers).
+		/// </summary>
+		public static bool IsNumericProperty(string key)
+		{
+			PropertyInfo info = ValleLia.Application.PropertyInfos[key];
+			return info != null && (info.CellType == PropertyCellType.Integer || info.CellType == PropertyCellType.Real);
+		}
+
+		/// <summary>
+		/// A value sorted as text.
+		/// </summary>
+		public class StringSortItem : IComparable
+		{
+			public StringSortItem(string text)
+			{
+				Text = text ?? string.Empty;
+			}
+
+			public string Text { get; }
+
+			public int CompareTo(object obj) => string.Compare(Text, (obj as StringSortItem)?.Text, StringComparison.CurrentCulture);
+
+			public override string ToString() => Text;
+		}
+
+		/// <summary>
+		/// A value sorted as a number; values that are no number come after the numbers, as text.
+		/// </summary>
+		public class NumericSortItem : IComparable
+		{
+			private readonly double value;
+			private readonly bool isNumber;
+
+			public NumericSortItem(string text)
+			{
+				Text = text ?? string.Empty;
+				isNumber = double.TryParse(Text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
+			}
+
+			public string Text { get; }
+
+			public int CompareTo(object obj)
+			{
+				var other = obj as NumericSortItem;
+				if (other == null)
+				{
+					return 1;
+				}
+				if (isNumber && other.isNumber)
+				{
+					return value.CompareTo(other.value);
+				}
+				if (isNumber != other.isNumber)
+				{
+					return isNumber ? -1 : 1;
+				}
+				return string.Compare(Text, other.Text, StringComparison.CurrentCulture);
+			}
+
+			public override string ToString() => Text;
 		}
 		#endregion
 	}

@@ -288,6 +288,18 @@ namespace ValleLia.Drawing
 		}
 
 		/// <summary>
+		/// The classification was renamed: its filter goes with it.
+		/// </summary>
+		public void ChangeClassificationOfFilterSettings(string oldClassification, string newClassification)
+		{
+			if (filters.TryGetValue(oldClassification, out string filter))
+			{
+				filters.Remove(oldClassification);
+				filters[newClassification] = filter;
+			}
+		}
+
+		/// <summary>
 		/// Stores the column widths shown into the grid setting of the chosen classification.
 		/// </summary>
 		public void SaveDataGridViewColumnWidth()
