@@ -557,7 +557,7 @@ namespace ValleLia.Entities.Architecture
 			// lines runs first so the copy can be undone.
 			if (this.IsResistCover) // 耐熱被覆有りの時に処理実行
 			{
-				base.Backup(BackupHiddenLinesMode.CopyAllWhenNoBackup);
+				base.Backup(BackupHiddenLinesMode.Shared);
 				ResistCoverSetting resistCoverSetting = this.resistCoverSetting;
 				if (resistCoverSetting != null)
 				{

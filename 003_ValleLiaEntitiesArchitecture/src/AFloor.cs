@@ -2226,83 +2226,83 @@ namespace ValleLia.Entities.Architecture
 		{
 			DbEntity.PropertyState result = base.GetPropertyState(propertyID);
 
-			if (result == DbEntity.PropertyState.Visible)
+			if (result == DbEntity.PropertyState.None)
 			{
                 if (propertyID == "Design.PenColor")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
-                    result = ((this.HatchStyleType > 0) ? DbEntity.PropertyState.InputEnable : DbEntity.PropertyState.Disable);
+                    result = ((this.HatchStyleType > 0) ? DbEntity.PropertyState.Normal : DbEntity.PropertyState.ReadOnly);
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
-                    result = ((this.HatchStyleType > 0) ? DbEntity.PropertyState.InputEnable : DbEntity.PropertyState.Disable);
+                    result = ((this.HatchStyleType > 0) ? DbEntity.PropertyState.Normal : DbEntity.PropertyState.ReadOnly);
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
 				else if (propertyID == "Route.FloorType")
 				{
-					result = DbEntity.PropertyState.InputEnable;
+					result = DbEntity.PropertyState.Normal;
 				}
                 else if (propertyID == "Route.HeightSize")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Width")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Route.ThicknessOfSlab")
 				{
-					result = DbEntity.PropertyState.InputEnable;
+					result = DbEntity.PropertyState.Normal;
 				}
                 else if (propertyID == "Route.TopHeight")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BaseFloorName")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
 				else if (propertyID == "Route.Area")
 				{
-					result = DbEntity.PropertyState.Disable;
+					result = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Geometry.BasePoint")
 				{
-					result = DbEntity.PropertyState.InputEnable;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "FormatedString.FormatedSize")
 				{
-					result = DbEntity.PropertyState.Disable;
+					result = DbEntity.PropertyState.ReadOnly;
                 }
                 else if (propertyID == "ArchitectureInfo.FloorMaterialName")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "ArchitectureInfo.FireProofStructure")
                 {
-                    result = DbEntity.PropertyState.InputEnable;
+                    result = DbEntity.PropertyState.Normal;
                 }
 			}
 

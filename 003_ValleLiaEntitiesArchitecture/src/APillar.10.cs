@@ -884,10 +884,10 @@ namespace ValleLia.Entities.Architecture
             base.CopyViewportInfo(sourceViewportID, copyViewportID);
 
             // Cover view settings are kept apart from the base entity's, so they are copied too,
-            // and only when a cover exists. Hidden lines are left out of this backup.
+            // and only when a cover exists. The backup shares the hidden lines, which a viewport copy leaves as they are.
             if (IsResistCover == true)
             {
-                Backup(BackupHiddenLinesMode.Ignore);
+                Backup(BackupHiddenLinesMode.Shared);
 
                 var manage = resistCoverSetting;
 

@@ -1613,76 +1613,76 @@ namespace ValleLia.Entities.Architecture
         public override DbEntity.PropertyState GetPropertyState(string propertyID)
         {
             DbEntity.PropertyState state = base.GetPropertyState(propertyID);
-            if (state == DbEntity.PropertyState.Normal)
+            if (state == DbEntity.PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
-                    state = (HatchStyleType > 0) ? PropertyState.ReadWrite : PropertyState.Readonly;
+                    state = (HatchStyleType > 0) ? PropertyState.Normal : PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
-                    state = (HatchStyleType > 0) ? PropertyState.ReadWrite : PropertyState.Readonly;
+                    state = (HatchStyleType > 0) ? PropertyState.Normal : PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
 
                 else if (propertyID == "Route.RoofType")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.HeightSize")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Width")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Thickness")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BottomHeight")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BaseFloorName")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Area")
                 {
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    state = PropertyState.ReadWrite;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "FormatedString." + "FormatedSize")
                 {
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 }
             }
             GC.KeepAlive(this);

@@ -4618,7 +4618,7 @@ namespace ValleLia.Entities.Architecture
       base.CopyViewportInfo (sourceViewportID, copyViewportID);
       
       // One control backup is taken. The setters below also call Backup themselves.
-      Backup (BackupHiddenLinesMode.ControlBackup);
+      Backup (BackupHiddenLinesMode.Shared);
       
       // Only groups the source actually overrode are copied. Each setter also turns on the
       // matching manual bit on the target.

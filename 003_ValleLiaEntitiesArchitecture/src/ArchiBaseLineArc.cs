@@ -4437,7 +4437,7 @@ namespace ValleLia.Entities.Architecture
 			base.CopyViewportInfo(sourceViewportID, copyViewportID);
 			// Copying goes through the setters, so only the groups the source marks manual become
 			// manual in the target. The hide list is always replaced.
-			Backup(BackupHiddenLinesMode.None);
+			Backup(BackupHiddenLinesMode.Shared);
 			if (this.get_ManualedPoint(sourceViewportID))
 			{
 				set_StartAngle(copyViewportID, get_StartAngle(sourceViewportID));

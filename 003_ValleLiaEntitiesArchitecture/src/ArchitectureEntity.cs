@@ -1725,7 +1725,7 @@ namespace ValleLia.Entities.Architecture
 				this.manualEnvelopeDataDictionary.Contains(sourceViewportID))
 			{
                 // Undo記録ビューポートの影響あり
-                Backup(BackupHiddenLinesMode.BackupTargetRecoveryOnly);
+                Backup(BackupHiddenLinesMode.Shared);
 
                 // ビューポートIDをコピー
                 this.manualEnvelopeDataDictionary.Add(copyViewportID,

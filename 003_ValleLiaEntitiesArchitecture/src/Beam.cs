@@ -2556,73 +2556,73 @@ namespace ValleLia.Entities.Architecture
 			{
 				if (propertyID.Equals("Design.PenColor"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Design.PenWidth"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Design.PenPattern"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Design.HatchStyle"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Design.Paint"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Design.CGColor"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Route.BeamStyle"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Route.BreadthOfBeam"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Route.BackOfBeam"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Route.Length"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Route.TopHeight"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("Route.BottomHeightOfBeam"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID.Equals("FormatedString.FormatedSize"))
 				{
-					propertyState = DbEntity.PropertyState.View;
+					propertyState = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID.Equals("Route.Breadth1"))
 				{
 					// Breadths and offsets are editable only for LevelHaunch; otherwise they are
 					// shown read-only.
-					propertyState = ((this.style != Beam.StyleFlags.LevelHaunch) ? DbEntity.PropertyState.View : DbEntity.PropertyState.Enable);
+					propertyState = ((this.style != Beam.StyleFlags.LevelHaunch) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 				}
 				else if (propertyID.Equals("Route.Breadth2"))
 				{
-					propertyState = ((this.style != Beam.StyleFlags.LevelHaunch) ? DbEntity.PropertyState.View : DbEntity.PropertyState.Enable);
+					propertyState = ((this.style != Beam.StyleFlags.LevelHaunch) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 				}
 				else if (propertyID.Equals("Route.OffsetOfBreadth1"))
 				{
-					propertyState = ((this.style != Beam.StyleFlags.LevelHaunch) ? DbEntity.PropertyState.View : DbEntity.PropertyState.Enable);
+					propertyState = ((this.style != Beam.StyleFlags.LevelHaunch) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 				}
 				else if (propertyID.Equals("Route.OffsetOfBreadth2"))
 				{
-					propertyState = ((this.style != Beam.StyleFlags.LevelHaunch) ? DbEntity.PropertyState.View : DbEntity.PropertyState.Enable);
+					propertyState = ((this.style != Beam.StyleFlags.LevelHaunch) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 				}
 				else if (propertyID.Equals("Route.Back1"))
 				{
@@ -2631,10 +2631,10 @@ namespace ValleLia.Entities.Architecture
 					case Beam.StyleFlags.Haunch:
 					case Beam.StyleFlags.OneSideHaunch:
 					case Beam.StyleFlags.LevelHaunch:
-						propertyState = DbEntity.PropertyState.Enable;
+						propertyState = DbEntity.PropertyState.Normal;
 						break;
 					default:
-						propertyState = DbEntity.PropertyState.View;
+						propertyState = DbEntity.PropertyState.ReadOnly;
 						break;
 					}
 				}
@@ -2644,10 +2644,10 @@ namespace ValleLia.Entities.Architecture
 					{
 					case Beam.StyleFlags.Haunch:
 					case Beam.StyleFlags.LevelHaunch:
-						propertyState = DbEntity.PropertyState.Enable;
+						propertyState = DbEntity.PropertyState.Normal;
 						break;
 					default:
-						propertyState = DbEntity.PropertyState.View;
+						propertyState = DbEntity.PropertyState.ReadOnly;
 						break;
 					}
 				}
@@ -2658,10 +2658,10 @@ namespace ValleLia.Entities.Architecture
 					case Beam.StyleFlags.Haunch:
 					case Beam.StyleFlags.OneSideHaunch:
 					case Beam.StyleFlags.LevelHaunch:
-						propertyState = DbEntity.PropertyState.Enable;
+						propertyState = DbEntity.PropertyState.Normal;
 						break;
 					default:
-						propertyState = DbEntity.PropertyState.View;
+						propertyState = DbEntity.PropertyState.ReadOnly;
 						break;
 					}
 				}
@@ -2671,20 +2671,20 @@ namespace ValleLia.Entities.Architecture
 					{
 					case Beam.StyleFlags.Haunch:
 					case Beam.StyleFlags.LevelHaunch:
-						propertyState = DbEntity.PropertyState.Enable;
+						propertyState = DbEntity.PropertyState.Normal;
 						break;
 					default:
-						propertyState = DbEntity.PropertyState.View;
+						propertyState = DbEntity.PropertyState.ReadOnly;
 						break;
 					}
 				}
 				else if (propertyID.Equals("Route.BaseFloorName"))
 				{
-					propertyState = DbEntity.PropertyState.Enable;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else
 				{
-					propertyState = (propertyID.Equals("Geometry.BasePoint") ? DbEntity.PropertyState.Enable : propertyState);
+					propertyState = (propertyID.Equals("Geometry.BasePoint") ? DbEntity.PropertyState.Normal : propertyState);
 				}
 			}
 			GC.KeepAlive(this);

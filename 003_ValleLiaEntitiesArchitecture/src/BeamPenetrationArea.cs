@@ -2212,23 +2212,23 @@ namespace ValleLia.Entities.Architecture
 			{
 				if (propertyID == "Design.PenColor")
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenWidth")
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenPattern")
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.HatchStyleType")
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.HatchPitch")
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 					// Pitch and width only matter when a hatch type is set, so they are locked
 					// otherwise.
 					if (HatchStyleType <= 0)
@@ -2239,7 +2239,7 @@ namespace ValleLia.Entities.Architecture
 				}
 				else if (propertyID == "Design.HatchWidth")
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 					if (HatchStyleType <= 0)
 					{
 						// ハッチ種別無し
@@ -2248,47 +2248,47 @@ namespace ValleLia.Entities.Architecture
 				}
 				else if (propertyID == "Design.Paint")
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.CGColor")
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BeamPenetrationAreaType")
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BeamPenetrationAreaHeight")// 貫通エリアの寸法
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BeamPenetrationAreaWidth") // 貫通エリアの寸法
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BeamPenetrationAreaDepth") // 貫通エリアの寸法
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BaseFloorName") // 基準階名
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
                 else if (propertyID == "Route.Height_NoCommand") // 下階の床からの高さ（Option項目用：コマンドの実行なし）
                 {
-                    state = PropertyState.Modifiable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.TopHeight")// 上面中心の高さ
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BottomHeight")// 下面中心の高さ
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.BasePoint") //貫通エリアの基準座標
 				{
-					state = PropertyState.Modifiable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.StartPoint") // 始点（中央上位置）
 				{

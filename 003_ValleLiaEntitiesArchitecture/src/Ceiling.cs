@@ -1319,55 +1319,55 @@ namespace ValleLia.Entities.Architecture
 		{
 			DbEntity.PropertyState value = base.GetPropertyState(propertyID);
 
-			if (value == DbEntity.PropertyState.Normal)
+			if (value == DbEntity.PropertyState.None)
 			{
 				if (propertyID == "Design.PenColor")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenWidth")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenPattern")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.HatchStyle")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.Paint")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.CGColor")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.HeightSize")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.Width")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.Thickness")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BottomHeight")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BaseFloorName")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.BasePoint")
 				{
-					value = DbEntity.PropertyState.Visible;
+					value = DbEntity.PropertyState.Normal;
 				}
 			}
 

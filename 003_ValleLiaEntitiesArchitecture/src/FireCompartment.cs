@@ -2809,33 +2809,33 @@ namespace ValleLia.Entities.Architecture
         {
             PropertyState result = base.GetPropertyState(propertyID);
             if (propertyID == "Common.ViewportName")
-                result = PropertyState.Hidden;
-            else if (result == PropertyState.Hidden)
+                result = PropertyState.None;
+            else if (result == PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "Design.PenWidth")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "Design.PenPattern")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "Design.Paint")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "Design.CGColor")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "FloorAndHeight.BaseFloorName")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "FloorAndHeight.FloorTopHeight")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "FloorAndHeight.FloorBottomHeight")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "FloorAndHeight.FloorHeight")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "FireCompartment.Type")
                     result = PropertyState.ReadOnly;
                 else if (propertyID == "FireCompartment.DivisionType")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
                 else if (propertyID == "Geometry.BasePoint")
-                    result = PropertyState.ReadWrite;
+                    result = PropertyState.Normal;
             }
             GC.KeepAlive(this);
             return result;

@@ -1896,141 +1896,141 @@ namespace ValleLia.Entities.Architecture
         {
             PropertyState ret = base.GetPropertyState(propertyID);
 
-            if (ret == PropertyState.UnDefined)
+            if (ret == PropertyState.None)
             {
                 if (propertyID == "Common.PaperModel")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenColor")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
                     // The pitch and line width of a hatch can be edited only when a hatch style is
                     // set. With style 0 they are read-only.
-                    ret = (this.HatchStyleType > 0) ? PropertyState.Disable : PropertyState.ReadOny;
+                    ret = (this.HatchStyleType > 0) ? PropertyState.Normal : PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
-                    ret = (this.HatchStyleType > 0) ? PropertyState.Disable : PropertyState.ReadOny;
+                    ret = (this.HatchStyleType > 0) ? PropertyState.Normal : PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "FloorAndHeight.FloorTopHeight")
                 {
                     // Floor heights and width and height only apply to rectangles. For points the
-                    // state stays UnDefined.
-                    ret = (this.Shape != ShapeType.Rectangle) ? PropertyState.UnDefined : PropertyState.Disable;
+                    // state stays None.
+                    ret = (this.Shape != ShapeType.Rectangle) ? PropertyState.None : PropertyState.Normal;
                 }
                 else if (propertyID == "FloorAndHeight.FloorBottomHeight")
                 {
-                    ret = (this.Shape != ShapeType.Rectangle) ? PropertyState.UnDefined : PropertyState.Disable;
+                    ret = (this.Shape != ShapeType.Rectangle) ? PropertyState.None : PropertyState.Normal;
                 }
                 else if (propertyID == "FireCompartmentParts.Type")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "FireCompartmentParts.CertificationNumber")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "FireCompartmentParts.Shape")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "FireCompartmentParts.Width")
                 {
-                    ret = (this.Shape != ShapeType.Rectangle) ? PropertyState.UnDefined : PropertyState.Disable;
+                    ret = (this.Shape != ShapeType.Rectangle) ? PropertyState.None : PropertyState.Normal;
                 }
                 else if (propertyID == "FireCompartmentParts.Height")
                 {
-                    ret = (this.Shape != ShapeType.Rectangle) ? PropertyState.UnDefined : PropertyState.Disable;
+                    ret = (this.Shape != ShapeType.Rectangle) ? PropertyState.None : PropertyState.Normal;
                 }
                 else if (propertyID == "FireCompartmentParts.SymbolSize")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "FireCompartmentParts.DivisionName")
                 {
                     // The penetration lookup fields are shown only for point-shaped parts and only
                     // when the "FireCompartmentPenetration" debug flag is on.
                     ret = (this.Shape == ShapeType.Point && Application.get_Debug("FireCompartmentPenetration")) ?
-                        PropertyState.ReadOny : PropertyState.UnDefined;
+                        PropertyState.ReadOnly : PropertyState.None;
                 }
                 else if (propertyID == "FireCompartmentParts.ArchitectureName")
                 {
                     ret = (this.Shape == ShapeType.Point && Application.get_Debug("FireCompartmentPenetration")) ?
-                        PropertyState.ReadOny : PropertyState.UnDefined;
+                        PropertyState.ReadOnly : PropertyState.None;
                 }
                 else if (propertyID == "FireCompartmentParts.ArchitectureMaterial")
                 {
                     ret = (this.Shape == ShapeType.Point && Application.get_Debug("FireCompartmentPenetration")) ?
-                        PropertyState.ReadOny : PropertyState.UnDefined;
+                        PropertyState.ReadOnly : PropertyState.None;
                 }
                 else if (propertyID == "FireCompartmentParts.PurposeKindName")
                 {
                     ret = (this.Shape == ShapeType.Point && Application.get_Debug("FireCompartmentPenetration")) ?
-                        PropertyState.ReadOny : PropertyState.UnDefined;
+                        PropertyState.ReadOnly : PropertyState.None;
                 }
                 else if (propertyID == "FireCompartmentParts.PurposeGroupName")
                 {
                     ret = (this.Shape == ShapeType.Point && Application.get_Debug("FireCompartmentPenetration")) ?
-                        PropertyState.ReadOny : PropertyState.UnDefined;
+                        PropertyState.ReadOnly : PropertyState.None;
                 }
                 else if (propertyID == "FireCompartmentParts.PurposeName")
                 {
                     ret = (this.Shape == ShapeType.Point && Application.get_Debug("FireCompartmentPenetration")) ?
-                        PropertyState.ReadOny : PropertyState.UnDefined;
+                        PropertyState.ReadOnly : PropertyState.None;
                 }
                 else if (propertyID == "FireCompartmentParts.PartsSubSetFireCompartmentParts")
                 {
                     ret = (this.Shape == ShapeType.Point && Application.get_Debug("FireCompartmentPenetration")) ?
-                        PropertyState.ReadOny : PropertyState.UnDefined;
+                        PropertyState.ReadOnly : PropertyState.None;
                 }
                 else if (propertyID == "FireCompartmentParts.RouteSize")
                 {
                     ret = (this.Shape == ShapeType.Point && Application.get_Debug("FireCompartmentPenetration")) ?
-                        PropertyState.ReadOny : PropertyState.UnDefined;
+                        PropertyState.ReadOnly : PropertyState.None;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    ret = PropertyState.Disable;
+                    ret = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.StartPoint")
                 {
-                    ret = PropertyState.ReadOny;
+                    ret = PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Geometry.EndPoint")
                 {
-                    ret = PropertyState.ReadOny;
+                    ret = PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Geometry.Normal")
                 {
-                    ret = PropertyState.ReadOny;
+                    ret = PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Geometry.Vector")
                 {
-                    ret = PropertyState.ReadOny;
+                    ret = PropertyState.ReadOnly;
                 }
             }
 

@@ -1238,29 +1238,29 @@ namespace ValleLia.Entities.Architecture
 			if (result == 0)
 			{
 				if (propertyID == "Design.PenColor")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Design.PenWidth")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Design.PenPattern")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Design.HatchStyle")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Design.Paint")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Design.CGColor")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Route.HeightSize")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Route.Width")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Route.ThicknessOfSlab")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Route.TopHeight")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Route.BaseFloorName")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 				if (propertyID == "Geometry.BasePoint")
-					return PropertyState.Visible;
+					return PropertyState.Normal;
 			}
 			return result;
 		}

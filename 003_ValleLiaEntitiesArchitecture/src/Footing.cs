@@ -1893,63 +1893,63 @@ namespace ValleLia.Entities.Architecture
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyle")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.HeightSize1")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Width1")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Depth1")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.HeightSize2")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Width2")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Depth2")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.TopHeight")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BaseFloorName")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    result = PropertyState.AlterField;
+                    result = PropertyState.Normal;
                 }
                 else if (propertyID == "FormatedString.FormatedSize")
                 {

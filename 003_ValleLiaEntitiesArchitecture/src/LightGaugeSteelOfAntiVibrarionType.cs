@@ -2772,60 +2772,60 @@ namespace ValleLia.Entities.Architecture
                 switch (propertyID)
                 {
                     case "Design.PenColor":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Design.PenWidth":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Design.PenPattern":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Design.HatchStyleType":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Design.HatchPitch":
                         // Pitch and width can only be edited while a hatch style is set.
-                        state = (this.HatchStyleType > 0) ? DbEntity.PropertyState.Set : DbEntity.PropertyState.ReadOnly;
+                        state = (this.HatchStyleType > 0) ? DbEntity.PropertyState.Normal : DbEntity.PropertyState.ReadOnly;
                         break;
                     case "Design.HatchWidth":
-                        state = (this.HatchStyleType > 0) ? DbEntity.PropertyState.Set : DbEntity.PropertyState.ReadOnly;
+                        state = (this.HatchStyleType > 0) ? DbEntity.PropertyState.Normal : DbEntity.PropertyState.ReadOnly;
                         break;
                     case "Design.Paint":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Design.CGColor":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Route.LightGaugeSteelType":
                         state = DbEntity.PropertyState.ReadOnly;
                         break;
                     case "Route.Length":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Route.Height_NoCommand":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Route.TopHeight":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Route.BottomHeight":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Route.BaseFloorName":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Route.LightGaugeSteelSizeAntiVibrarion":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Display.HaveBrokenLine":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "FormatedString.FormatedSize":
                         state = DbEntity.PropertyState.ReadOnly;
                         break;
 
                     case "Geometry.BasePoint":
-                        state = DbEntity.PropertyState.Set;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                 }
             }

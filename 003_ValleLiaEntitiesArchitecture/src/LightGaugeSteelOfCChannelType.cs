@@ -2449,84 +2449,84 @@ namespace ValleLia.Entities.Architecture
         {
             PropertyState value = base.GetPropertyState(propertyID);
             // Only properties that the base class leaves unset get a state here.
-            if (value == PropertyState.NotSet)
+            if (value == PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
                     // Pitch and width get a different state when no hatch style type is selected
                     // (0 or below).
-                    value = this.HatchStyleType <= 0 ? PropertyState.WriteOnly : PropertyState.ReadOnly;
+                    value = this.HatchStyleType <= 0 ? PropertyState.ReadOnly : PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
-                    value = this.HatchStyleType <= 0 ? PropertyState.WriteOnly : PropertyState.ReadOnly;
+                    value = this.HatchStyleType <= 0 ? PropertyState.ReadOnly : PropertyState.Normal;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
 
                 else if (propertyID == "Route.LightGaugeSteelType")//LightGaugeSteelType
                 {
-                    value = PropertyState.WriteOnly;
+                    value = PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Route.Length")//Length
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Height_NoCommand")//Height
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.TopHeight")//HeightToTop
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BottomHeight")//HeightToBottom
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BaseFloorName")//BaseFloorName
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.LightGaugeSteelSizeCChannel")//鋼材サイズ
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HaveBrokenLine")//破線を表示するかしないか
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
 
                 else if (propertyID == "FormatedString.FormatedSize")//鋼材サイズ
                 {
-                    value = PropertyState.WriteOnly;
+                    value = PropertyState.ReadOnly;
                 }
 
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    value = PropertyState.ReadOnly;
+                    value = PropertyState.Normal;
                 }
             }
 

@@ -2366,23 +2366,23 @@ namespace ValleLia.Entities.Architecture
         {
             DbEntity.PropertyState propertyState = base.GetPropertyState(propertyID);
             // Only properties the base class leaves Unknown are decided here.
-            if (propertyState == DbEntity.PropertyState.Unknown)
+            if (propertyState == DbEntity.PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
@@ -2394,7 +2394,7 @@ namespace ValleLia.Entities.Architecture
                     }
                     else
                     {
-                        propertyState2 = DbEntity.PropertyState.Visible;
+                        propertyState2 = DbEntity.PropertyState.Normal;
                     }
                     propertyState = propertyState2;
                 }
@@ -2407,17 +2407,17 @@ namespace ValleLia.Entities.Architecture
                     }
                     else
                     {
-                        propertyState3 = DbEntity.PropertyState.Visible;
+                        propertyState3 = DbEntity.PropertyState.Normal;
                     }
                     propertyState = propertyState3;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Route.LightGaugeSteelType")
                 {
@@ -2425,31 +2425,31 @@ namespace ValleLia.Entities.Architecture
                 }
                 else if (propertyID == "Route.Length")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Height_NoCommand")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Route.TopHeight")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BottomHeight")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BaseFloorName")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Route.LightGaugeSteelSizeRunner")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HaveBrokenLine")
                 {
-                    propertyState = DbEntity.PropertyState.Visible;
+                    propertyState = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "FormatedString.FormatedSize")
                 {
@@ -2464,7 +2464,7 @@ namespace ValleLia.Entities.Architecture
                     }
                     else
                     {
-                        propertyState4 = DbEntity.PropertyState.Visible;
+                        propertyState4 = DbEntity.PropertyState.Normal;
                     }
                     propertyState = propertyState4;
                 }

@@ -2448,90 +2448,90 @@ namespace ValleLia.Entities.Architecture
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
                     // Pitch and width do not apply when no hatch style is active (type ≤ 0).
                     if (HatchStyleType <= 0)
                     {
-                        state = PropertyState.Needless;
+                        state = PropertyState.ReadOnly;
                     }
                     else
                     {
-                        state = PropertyState.Accessible;
+                        state = PropertyState.Normal;
                     }
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
                     if (HatchStyleType <= 0)
                     {
-                        state = PropertyState.Needless;
+                        state = PropertyState.ReadOnly;
                     }
                     else
                     {
-                        state = PropertyState.Accessible;
+                        state = PropertyState.Normal;
                     }
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.LightGaugeSteelType")
                 {
-                    state = PropertyState.Needless;
+                    state = PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Route.Length")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Height_NoCommand")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.TopHeight")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BottomHeight")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BaseFloorName")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.LightGaugeSteelSizeSBar")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HaveBrokenLine")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "FormatedString.FormatedSize")
                 {
-                    state = PropertyState.Needless;
+                    state = PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    state = PropertyState.Accessible;
+                    state = PropertyState.Normal;
                 }
             }
             GC.KeepAlive(this);

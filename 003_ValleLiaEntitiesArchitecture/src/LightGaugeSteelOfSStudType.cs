@@ -2578,40 +2578,40 @@ namespace ValleLia.Entities.Architecture
         {
             DbEntity.PropertyState v = base.GetPropertyState(propertyID);
 
-            if (v == PropertyState.Default)
+            if (v == PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
                     // Pitch and width are read-only when no hatch type is set.
-                    v = (this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.ReadWrite;
+                    v = (this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
-                    v = (this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.ReadWrite;
+                    v = (this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.Normal;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
 
                 else if (propertyID == "Route.LightGaugeSteelType")
@@ -2620,31 +2620,31 @@ namespace ValleLia.Entities.Architecture
                 }
                 else if (propertyID == "Route.Length")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Height_NoCommand")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.TopHeight")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BottomHeight")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BaseFloorName")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.LightGaugeSteelSizeSStud")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HaveBrokenLine")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
                 else if (propertyID == "FormatedString.FormatedSize")
                 {
@@ -2652,7 +2652,7 @@ namespace ValleLia.Entities.Architecture
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    v = PropertyState.ReadWrite;
+                    v = PropertyState.Normal;
                 }
             }
             return v;

@@ -2231,39 +2231,39 @@ namespace ValleLia.Entities.Architecture
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
                     // Pitch and width can be edited only when a real hatch is chosen (a type above
                     // 0).
                     state = this.HatchStyleType <= 0 ? PropertyState.ReadOnly :
-                                                       PropertyState.Runtime;
+                                                       PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
                     state = this.HatchStyleType <= 0 ? PropertyState.ReadOnly :
-                                                       PropertyState.Runtime;
+                                                       PropertyState.Normal;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.LightGaugeSteelType")
                 {
@@ -2271,31 +2271,31 @@ namespace ValleLia.Entities.Architecture
                 }
                 else if (propertyID == "Route.Length")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Height_NoCommand")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.TopHeight")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BottomHeight")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BaseFloorName")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.LightGaugeSteelSizeStud")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HaveBrokenLine")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "FormatedString.FormatedSize")
                 {
@@ -2303,7 +2303,7 @@ namespace ValleLia.Entities.Architecture
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    state = PropertyState.Runtime;
+                    state = PropertyState.Normal;
                 }
             }
             return state;

@@ -1718,58 +1718,58 @@ namespace ValleLia.Entities.Architecture {
 		/// <summary>指定名称のパラメータが有効となるかを求めます</summary>
 		public override PropertyState GetPropertyState(string propertyID) {
 			PropertyState result = base.GetPropertyState(propertyID);
-			// Only properties still AnyTime after the base check are refined, so a lock from the
+			// Only properties still None after the base check are refined, so a lock from the
 			// base class is never loosened.
-			if (result == PropertyState.AnyTime) {
+			if (result == PropertyState.None) {
 				switch (propertyID) {
 					case "Design.PenColor":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Design.PenWidth":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Design.PenPattern":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Design.HatchStyleType":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Design.HatchPitch":
 						// Hatch pitch and width are read-only while no hatch type is active (≤ 0).
-						result = ((this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.EntityUp);
+						result = ((this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.Normal);
 						break;
 					case "Design.HatchWidth":
-						result = ((this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.EntityUp);
+						result = ((this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.Normal);
 						break;
 					case "Design.Paint":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Design.CGColor":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Route.LightGaugeSteelType":
 						result = PropertyState.ReadOnly;
 						break;
 					case "Route.Length":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Route.Height_NoCommand":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Route.TopHeight":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Route.BottomHeight":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Route.BaseFloorName":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Route.LightGaugeSteelSizeWBar":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "Display.HaveBrokenLine":
-						result = PropertyState.EntityUp;
+						result = PropertyState.Normal;
 						break;
 					case "FormatedString.FormatedSize":
 						result = PropertyState.ReadOnly;
@@ -1779,7 +1779,7 @@ namespace ValleLia.Entities.Architecture {
 						if (!(propertyID == "Geometry.BasePoint")) {
 							result2 = result;
 						} else {
-							result2 = PropertyState.EntityUp;
+							result2 = PropertyState.Normal;
 						}
 						result = result2;
 						break;

@@ -1333,61 +1333,61 @@ namespace ValleLia.Entities.Architecture
 		public override DbEntity.PropertyState GetPropertyState(string propertyID)
 		{
 			DbEntity.PropertyState result = base.GetPropertyState(propertyID);
-			if (result == DbEntity.PropertyState.Unknown)
+			if (result == DbEntity.PropertyState.None)
 			{
 				if (propertyID == "Design.PenColor")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenWidth")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenPattern")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.HatchStyle")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.Paint")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.CGColor")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.HeightSize")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.Width")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.Depth")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BottomHeight")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.BaseFloorName")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.BasePoint")
 				{
-					result = DbEntity.PropertyState.Edit;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "FormatedString.FormatedSize")
 				{
 					// The formatted size is derived from Height and Width, so it is shown but not
 					// edited.
-					result = DbEntity.PropertyState.Unchanged;
+					result = DbEntity.PropertyState.ReadOnly;
 				}
 			}
 			return result;

@@ -1160,8 +1160,8 @@ namespace ValleLia.Entities.Architecture
 		{
 			PropertyState result = base.GetPropertyState (propertyID);
 
-			// Only properties the base marks Easy are raised to Normal. FormatedSize is made Lazy.
-			if (result == PropertyState.Easy)
+			// Only properties the base leaves at None are raised to Normal. FormatedSize is made ReadOnly.
+			if (result == PropertyState.None)
 			{
 				if (propertyID == "Design.PenColor")
 				{
@@ -1213,7 +1213,7 @@ namespace ValleLia.Entities.Architecture
 				}
 				else if (propertyID == "FormatedString.FormatedSize")
 				{
-					result = PropertyState.Lazy;
+					result = PropertyState.ReadOnly;
 				}
 			}
 			return result;
