@@ -33,6 +33,8 @@ namespace ValleLia.Drawing
 				return count;
 			}
 		}
+		public Dictionary<uint, Viewport>.KeyCollection Keys => this.dictionary.Keys;
+
 		public Dictionary<uint, Viewport>.ValueCollection Values
 		{
 			get
