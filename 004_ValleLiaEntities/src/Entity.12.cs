@@ -311,8 +311,8 @@ namespace ValleLia.Entities
 
         public void SetCustomProperties(Commons.CustomProperties properties)
         {
-            // Unlike the hyperlink and image setters, this backup uses the Modify mode.
-            this.Backup(BackupHiddenLinesMode.Modify);
+            // Unlike the hyperlink and image setters, this backup uses the Shared mode.
+            this.Backup(BackupHiddenLinesMode.Shared);
             this.customProperties = (properties != null) ? properties.Clone() : null;
         }
 
@@ -327,7 +327,7 @@ namespace ValleLia.Entities
             // undo step.
             if (this.customProperties != null && this.customProperties.Contains(categoryName, propertyName))
             {
-                this.Backup(BackupHiddenLinesMode.Modify);
+                this.Backup(BackupHiddenLinesMode.Shared);
                 this.customProperties.Remove(categoryName, propertyName);
             }
         }
@@ -362,7 +362,7 @@ namespace ValleLia.Entities
                 return false;
             }
             // The backup is taken before the field changes so the previous value can be restored.
-            this.Backup(BackupHiddenLinesMode.Modify);
+            this.Backup(BackupHiddenLinesMode.Shared);
             this.externalProperties = (properties != null) ? properties.Clone() : null;
 
             //セットした後はキャッシュをクリア

@@ -677,8 +677,8 @@ namespace ValleLia.Entities
         /// <param name="properties">ゾーンプロパティ情報。</param>
         public void SetZoneProperties(ZoneProperties properties)
         {
-            // Connected hidden lines are backed up together, since zone changes can affect them.
-            Backup(BackupHiddenLinesMode.OnlyBackupConnectedHiddenLines);
+            // The backup shares the hidden lines: a zone change leaves the shape as it is.
+            Backup(BackupHiddenLinesMode.Shared);
             if (properties != null)
             {
                 zoneProperties = properties.Clone();
@@ -702,7 +702,7 @@ namespace ValleLia.Entities
                 // no undo step.
                 if (zp.ContainsKey(propertyName))
                 {
-                    Backup(BackupHiddenLinesMode.OnlyBackupConnectedHiddenLines);
+                    Backup(BackupHiddenLinesMode.Shared);
                     zoneProperties.Remove(propertyName);
                 }
             }

@@ -1127,7 +1127,7 @@ namespace ValleLia.Entities
 
 			// The backup is taken before the property collection is created or changed, so undo
 			// restores the earlier state.
-			Backup(BackupHiddenLinesMode.Exclude);
+			Backup(BackupHiddenLinesMode.Shared);
 
 			// エンティティタイプが当てはまる
 			if ( this.CustomPropertySettings.ContainsEntityType( categoryName, propertyName, this.EntityType ) == true ) {
@@ -1191,7 +1191,7 @@ namespace ValleLia.Entities
 				return;
 			}
 
-			Backup(BackupHiddenLinesMode.Exclude);
+			Backup(BackupHiddenLinesMode.Shared);
 
 			if ( zoneProperties == null ) {
 				zoneProperties = new ZoneProperties();
