@@ -1006,14 +1006,14 @@ public class ArchiBaseLineArc : Primitive
         if (isShowShape)
         {
             ValleLia.Math.Arc arc = baseLine;
-            arc.op_MultiplicationAssignment(matrix);
-            arc.op_MultiplicationAssignment(scale);
+            arc *= matrix;
+            arc *= scale;
             List<ValleLia.Math.Arc> list2 = new List<ValleLia.Math.Arc>();
             foreach (ValleLia.Math.Arc item in list)
             {
                 ValleLia.Math.Arc transformedArc = item;
-                transformedArc.op_MultiplicationAssignment(matrix);
-                transformedArc.op_MultiplicationAssignment(scale);
+                transformedArc *= matrix;
+                transformedArc *= scale;
                 list2.Add(transformedArc);
             }
 
@@ -1191,7 +1191,7 @@ public class ArchiBaseLineArc : Primitive
                     arc2.Shape = item3;
                     // Exploded pieces are moved by the surface offset. Those pieces were already
                     // transformed by the matrix and scale above.
-                    arc2.Shape.op_AdditionAssignment(offset);
+                    arc2.Shape += offset;
                     primitiveList.Add(arc2);
                 }
 
@@ -1326,8 +1326,8 @@ public class ArchiBaseLineArc : Primitive
             if (isShowFloating)
             {
                 ValleLia.Math.Arc arc3 = baseLine;
-                arc3.op_MultiplicationAssignment(matrix);
-                arc3.op_MultiplicationAssignment(scale);
+                arc3 *= matrix;
+                arc3 *= scale;
                 // Degrees of arc per drawn unit at this scale. The arc length of one degree is
                 // 2πR·scale/360, so num28 is how many degrees give 10 units, the same value
                 // FloatingLength returns. Example: R = 100 and scale = 1 give 1.745 units per
@@ -1396,8 +1396,8 @@ public class ArchiBaseLineArc : Primitive
                 if (isShowShape)
                 {
                     ValleLia.Math.Arc arc6 = baseLine;
-                    arc6.op_MultiplicationAssignment(matrix);
-                    arc6.op_MultiplicationAssignment(scale);
+                    arc6 *= matrix;
+                    arc6 *= scale;
                     ValleLia.Math.Arc arc7 = arc6;
                     arc7.StartAngle = num33;
                     arc7.SweepAngle = num29;
@@ -1419,16 +1419,16 @@ public class ArchiBaseLineArc : Primitive
                         if (flag3)
                         {
                             ValleLia.Math.Arc arc9 = arc4;
-                            arc9.op_MultiplicationAssignment(matrix);
-                            arc9.op_MultiplicationAssignment(scale);
+                            arc9 *= matrix;
+                            arc9 *= scale;
                             drawItem3.AddArc(arc9);
                         }
 
                         if (flag4)
                         {
                             ValleLia.Math.Arc arc10 = arc5;
-                            arc10.op_MultiplicationAssignment(matrix);
-                            arc10.op_MultiplicationAssignment(scale);
+                            arc10 *= matrix;
+                            arc10 *= scale;
                             drawItem3.AddArc(arc10);
                         }
                     }
@@ -1443,8 +1443,8 @@ public class ArchiBaseLineArc : Primitive
                             if (hideArea.IsOverlapArc(baseLine, ref arc11))
                             {
                                 ValleLia.Math.Arc arc12 = arc11;
-                                arc12.op_MultiplicationAssignment(matrix);
-                                arc12.op_MultiplicationAssignment(scale);
+                                arc12 *= matrix;
+                                arc12 *= scale;
                                 drawItem3.AddArc(arc12);
                             }
                         }

@@ -1170,10 +1170,10 @@ namespace ValleLia.Primitives
             if(drawingSurface != null)
             {
                 ValleLia.Math.Matrix transformMatrix = drawingSurface.TransformMatrix;
-                shapeOfLower.op_MultiplicationAssignment(transformMatrix);
+                shapeOfLower *= transformMatrix;
                 // Scale is applied to the section, and also by hand to every length the section
                 // does not carry. Missing one would distort the bend.
-                shapeOfLower.op_MultiplicationAssignment(drawingSurface.TransformScale);
+                shapeOfLower *= drawingSurface.TransformScale;
                 straightOfLower = drawingSurface.TransformScale * straightOfLower;
                 straightOfUpper = drawingSurface.TransformScale * straightOfUpper;
                 deflection = drawingSurface.TransformScale * deflection;
@@ -1306,8 +1306,8 @@ namespace ValleLia.Primitives
             if(drawingSurface != null)
             {
                 ValleLia.Math.Matrix transformMatrix = drawingSurface.TransformMatrix;
-                shapeOfLower.op_MultiplicationAssignment(transformMatrix);
-                shapeOfLower.op_MultiplicationAssignment(drawingSurface.TransformScale);
+                shapeOfLower *= transformMatrix;
+                shapeOfLower *= drawingSurface.TransformScale;
                 straightOfLower = drawingSurface.TransformScale * straightOfLower;
                 straightOfUpper = drawingSurface.TransformScale * straightOfUpper;
                 deflection = drawingSurface.TransformScale * deflection;
@@ -1729,8 +1729,8 @@ namespace ValleLia.Primitives
             if(drawingSurface != null)
             {
                 ValleLia.Math.Matrix transformMatrix = drawingSurface.TransformMatrix;
-                shapeOfLower.op_MultiplicationAssignment(transformMatrix);
-                shapeOfLower.op_MultiplicationAssignment(drawingSurface.TransformScale);
+                shapeOfLower *= transformMatrix;
+                shapeOfLower *= drawingSurface.TransformScale;
                 straightOfLower = drawingSurface.TransformScale * straightOfLower;
                 straightOfUpper = drawingSurface.TransformScale * straightOfUpper;
                 deflection = drawingSurface.TransformScale * deflection;

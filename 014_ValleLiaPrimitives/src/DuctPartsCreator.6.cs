@@ -84,7 +84,7 @@ namespace ValleLia.Primitives
 						// to the left ridge circle can be found as a 2D problem.
 						mat2 = ValleLia.Math.Matrix.ToPlane(-shapeOfLower.YVector, shapeOfLower.Normal);
 						Math.Arc arcOfLeft = ridgeArcOutSideLeft;
-						arcOfLeft.op_MultiplicationAssignment(mat2);
+						arcOfLeft *= mat2;
 						Math.Point vector6 = shapeOfLower.Vector * z * 0.5;
 						item24 = point - vector6;
 						item24.op_MultiplicationAssignment(mat2);
@@ -174,7 +174,7 @@ namespace ValleLia.Primitives
 			Math.Circle circle3 = circle;
 			line.op_MultiplicationAssignment(mat3);
 			line2.op_MultiplicationAssignment(mat3);
-			arc.op_MultiplicationAssignment(mat3);
+			arc *= mat3;
 			circle3.op_MultiplicationAssignment(mat3);
 			// Any crossing between the left edge and the right ridge arc that lies on both the arc
 			// and the edge makes the outline invalid.

@@ -179,8 +179,8 @@ namespace ValleLia.Primitives
 			Math.Rectangle rectangle = Shape;
 			if(drawingSurface != null) {
 				Matrix matrix = drawingSurface.TransformMatrix;
-				rectangle.op_MultiplicationAssignment(matrix);
-				rectangle.op_MultiplicationAssignment(drawingSurface.TransformScale);
+				rectangle *= matrix;
+				rectangle *= drawingSurface.TransformScale;
 			}
 
 			// 輪郭線
@@ -229,8 +229,8 @@ namespace ValleLia.Primitives
 			Math.Rectangle rectangle = Shape;
 			if(drawingSurface != null) {
 				Matrix matrix = drawingSurface.TransformMatrix;
-				rectangle.op_MultiplicationAssignment(matrix);
-				rectangle.op_MultiplicationAssignment(drawingSurface.TransformScale);
+				rectangle *= matrix;
+				rectangle *= drawingSurface.TransformScale;
 			}
 
 			// 交線エンティティアイテムの作成

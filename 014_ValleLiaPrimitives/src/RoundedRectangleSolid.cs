@@ -1232,10 +1232,10 @@ namespace ValleLia.Primitives
                 // The rectangles pass through the surface's matrix and scale. The radii and
                 // straight lengths are scalars, so they are multiplied by the scale alone to stay
                 // in proportion.
-                shapeOfLower.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
-                shapeOfLower.op_MultiplicationAssignment(drawingSurface.TransformScale);
-                shapeOfUpper.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
-                shapeOfUpper.op_MultiplicationAssignment(drawingSurface.TransformScale);
+                shapeOfLower *= drawingSurface.TransformMatrix;
+                shapeOfLower *= drawingSurface.TransformScale;
+                shapeOfUpper *= drawingSurface.TransformMatrix;
+                shapeOfUpper *= drawingSurface.TransformScale;
                 roundOfLower = (double)drawingSurface.TransformScale * roundOfLower;
                 roundOfUpper = (double)drawingSurface.TransformScale * roundOfUpper;
                 straightOfLower = (double)drawingSurface.TransformScale * straightOfLower;
@@ -1378,10 +1378,10 @@ namespace ValleLia.Primitives
             double straightOfUpper = (double)this.StraightOfUpper;
             if (drawingSurface != null)
             {
-                shapeOfLower.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
-                shapeOfLower.op_MultiplicationAssignment(drawingSurface.TransformScale);
-                shapeOfUpper.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
-                shapeOfUpper.op_MultiplicationAssignment(drawingSurface.TransformScale);
+                shapeOfLower *= drawingSurface.TransformMatrix;
+                shapeOfLower *= drawingSurface.TransformScale;
+                shapeOfUpper *= drawingSurface.TransformMatrix;
+                shapeOfUpper *= drawingSurface.TransformScale;
                 roundOfLower = (double)drawingSurface.TransformScale * roundOfLower;
                 roundOfUpper = (double)drawingSurface.TransformScale * roundOfUpper;
                 straightOfLower = (double)drawingSurface.TransformScale * straightOfLower;

@@ -1884,8 +1884,8 @@ namespace ValleLia.Primitives
 			//
 			if(drawingSurface != null)
 			{
-				mesh.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
-				mesh.op_MultiplicationAssignment(drawingSurface.TransformScale);
+				mesh *= drawingSurface.TransformMatrix;
+				mesh *= drawingSurface.TransformScale;
 			}
 
 			//
@@ -2054,8 +2054,8 @@ namespace ValleLia.Primitives
 			//
 			if(drawingSurface != null)
 			{
-				mesh.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
-				mesh.op_MultiplicationAssignment(drawingSurface.TransformScale);
+				mesh *= drawingSurface.TransformMatrix;
+				mesh *= drawingSurface.TransformScale;
 			}
 
 			HiddenEntityItem hiddenEntityItem = new HiddenEntityItem();

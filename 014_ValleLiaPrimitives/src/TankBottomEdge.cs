@@ -2336,8 +2336,8 @@ namespace ValleLia.Primitives
 
                 if (drawingSurface != null)
                 {
-                    mesh.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
-                    mesh.op_MultiplicationAssignment(drawingSurface.TransformScale);
+                    mesh *= drawingSurface.TransformMatrix;
+                    mesh *= drawingSurface.TransformScale;
                 }
 
                 if (!NoneShowPart)
@@ -2509,8 +2509,8 @@ namespace ValleLia.Primitives
 
             if (drawingSurface != null)
             {
-                mesh.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
-                mesh.op_MultiplicationAssignment(drawingSurface.TransformScale);
+                mesh *= drawingSurface.TransformMatrix;
+                mesh *= drawingSurface.TransformScale;
             }
 
             HiddenEntityItem drawItem = new HiddenEntityItem();
