@@ -840,6 +840,17 @@ namespace ValleLia.Entities
 			}
 		}
 
+		/// <summary>
+		/// PropertyInfos の ID の集まりを GetPropertyTextForCSVExport の受け取る形にする
+		/// </summary>
+		private static System.Collections.Specialized.StringCollection ToStringCollection(IEnumerable<string> ids) {
+			var result = new System.Collections.Specialized.StringCollection();
+			foreach (string id in ids) {
+				result.Add(id);
+			}
+			return result;
+		}
+
 		//------ ElParentBoard ------
 		/// <summary>
 		/// 組み込み先の分電盤の回路番号情報。持たないエンティティは null
@@ -967,7 +978,7 @@ namespace ValleLia.Entities
                                 if (this.GetPropertyState(id3) != PropertyState.None)
                                 {
                                     // CSVの数値フィールドのように小数点をつける
-                                    rawValue = this.GetPropertyTextForCSVExport(ids, false);
+                                    rawValue = this.GetPropertyTextForCSVExport(ToStringCollection(ids), false);
                                     if (string.IsNullOrEmpty(rawValue))
                                     {
                                         GC.KeepAlive(this);
@@ -1056,7 +1067,7 @@ namespace ValleLia.Entities
 	                        if (this.GetPropertyState(id2) != PropertyState.None)
 	                        {
 								// CSVの数値フィールドのように小数点をつける
-								propertyValue	= this.GetPropertyTextForCSVExport(ids, false);
+								propertyValue	= this.GetPropertyTextForCSVExport(ToStringCollection(ids), false);
 
 								isMatch = expressionSetting.Expressions[j][i].IsMatch( propertyValue );
 
