@@ -181,6 +181,42 @@ namespace ValleLia.Primitives.Tests
 		}
 
 		[Fact]
+		public void TextLeaderRunsFromTheBasePointThroughEachOffset()
+		{
+			Text text = new Text();
+			text.Point = P(1, 1, 0);
+			PointArray offsets = new PointArray();
+			offsets.Add(P(10, 0, 0));
+			offsets.Add(P(0, 5, 0));
+			text.SetOffsets(offsets);
+
+			Assert.Equal(0, text.GetLinePoints(null).Count);
+
+			text.HaveLine = true;
+			PointArray leader = text.GetLinePoints(null);
+			Assert.Equal(3, leader.Count);
+			Near(P(1, 1, 0), leader[0]);
+			Near(P(11, 1, 0), leader[1]);
+			Near(P(11, 6, 0), leader[2]);
+		}
+
+		[Fact]
+		public void MirroredTextKeepsItsReadingDirection()
+		{
+			Text text = new Text();
+			text.TypeOfText = Text.DrawingType.Plane;
+			text.Point = P(3, 2, 0);
+			text.Normal = MathPoint.ZVector;
+			text.Vector = MathPoint.XVector;
+
+			text.ReversePosition(true, false, false);
+
+			Near(P(-3, 2, 0), text.Point);
+			Near(MathPoint.XVector, text.Vector);
+			Near(MathPoint.ZVector, text.Normal);
+		}
+
+		[Fact]
 		public void NewPolyfaceSolidCanBeCopied()
 		{
 			PolyfaceSolid solid = new PolyfaceSolid();
