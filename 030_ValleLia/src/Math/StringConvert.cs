@@ -333,7 +333,7 @@ namespace ValleLia.Math
 			return result;
 		}
 
-		// 数字の部分を小数点を含めて decimal にする。"L1.5m" → "L", 1.5m, "m"
+		// 数字の部分を小数点を含めて double にする。"L1.5m" → "L", 1.5, "m"
 		public static List<object> DivideStringToDecimal( string value )
 		{
 			List<object> result = new List<object>();
@@ -345,8 +345,8 @@ namespace ValleLia.Math
 				bool digit = char.IsDigit( s[i] );
 				while( i < s.Length && ( char.IsDigit( s[i] ) || ( digit && s[i] == '.' && i + 1 < s.Length && char.IsDigit( s[i + 1] ) ) ) == digit ) i++;
 				string piece = s.Substring( start, i - start );
-				decimal number;
-				if( digit && decimal.TryParse( piece, NumberStyles.AllowDecimalPoint, Invariant, out number ) ) result.Add( number );
+				double number;
+				if( digit && double.TryParse( piece, NumberStyles.AllowDecimalPoint, Invariant, out number ) ) result.Add( number );
 				else result.Add( piece );
 			}
 			return result;
