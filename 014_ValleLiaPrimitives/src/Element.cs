@@ -4,7 +4,7 @@ namespace ValleLia.Primitives
 	/// Pen, hatch and colour values a new primitive starts with: zero, as the fields of the
 	/// primitives that set no initial value.
 	/// </summary>
-	public static class Element
+	internal static class Element
 	{
 		public const short DefPenWidth = 0;
 		public const short DefPenPatrn = 0;
