@@ -33,7 +33,7 @@ namespace ValleLia.Entities.General
 			primitiveDragLine0,
 			primitiveDragLine1;
 
-		private Arc
+		private Math.Arc
 			primitiveAdditionalArc;
 
 		private short
@@ -79,7 +79,7 @@ namespace ValleLia.Entities.General
 			primitiveText = new Text();
 			primitiveDragLine0 = new LineOffset();
 			primitiveDragLine1 = new LineOffset();
-			primitiveAdditionalArc = new Arc();
+			primitiveAdditionalArc = new Math.Arc();
 
 			primitiveText.TypeOfText = Text.DrawingType.BillboardSurface;
 			TextSetting setting = primitiveText.Setting;
@@ -209,7 +209,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point Normal
+		public Math.Point Normal
 		{
 			get { return primitiveArc.Shape.Normal; }
 
@@ -228,7 +228,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point Vector
+		public Math.Point Vector
 		{
 			get { return primitiveArc.Shape.Vector; }
 
@@ -247,7 +247,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point YVector
+		public Math.Point YVector
 		{
 			get { return primitiveArc.Shape.YVector; }
 		}
@@ -1008,27 +1008,27 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point DragVector0
+		public Math.Point DragVector0
 		{
 			get
 			{
-				Point point1 = MeasurePoint0;
-				Point point2 = CenterPoint - point1;
+				Math.Point point1 = MeasurePoint0;
+				Math.Point point2 = CenterPoint - point1;
 				return point2.UnitVector();
 			}
 		}
 
-		public Point DragVector1
+		public Math.Point DragVector1
 		{
 			get
 			{
-				Point point1 = MeasurePoint1;
-				Point point2 = CenterPoint - point1;
+				Math.Point point1 = MeasurePoint1;
+				Math.Point point2 = CenterPoint - point1;
 				return point2.UnitVector();
 			}
 		}
 
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get { return primitiveArc.Shape.S; }
 
@@ -1037,12 +1037,12 @@ namespace ValleLia.Entities.General
 				if (BasePoint == value)
 					return;
 
-				Point vector = value - BasePoint;
+				Math.Point vector = value - BasePoint;
 				Move(vector);
 			}
 		}
 
-		public Point CenterPoint
+		public Math.Point CenterPoint
 		{
 			get { return primitiveArc.Shape.Center; }
 
@@ -1060,12 +1060,12 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point MeasurePoint0
+		public Math.Point MeasurePoint0
 		{
 			get { return primitiveArc.Shape.S; }
 		}
 
-		public Point MeasurePoint1
+		public Math.Point MeasurePoint1
 		{
 			get { return primitiveArc.Shape.E; }
 		}
@@ -1075,20 +1075,20 @@ namespace ValleLia.Entities.General
 		/// DragLength0 pulls the line end inward, and a negative one pushes it outward past the
 		/// arc.
 		/// </summary>
-		public Point DragPoint0
+		public Math.Point DragPoint0
 		{
 			get
 			{
-				Point point = DragVector0 * DragLength0;
+				Math.Point point = DragVector0 * DragLength0;
 				return (primitiveArc.Shape.S + point);
 			}
 		}
 
-		public Point DragPoint1
+		public Math.Point DragPoint1
 		{
 			get
 			{
-				Point point = DragVector1 * DragLength1;
+				Math.Point point = DragVector1 * DragLength1;
 				return (primitiveArc.Shape.E + point);
 			}
 		}
@@ -1100,9 +1100,9 @@ namespace ValleLia.Entities.General
 		/// TransformScale in paper-scale mode, so the marker keeps a fixed size. With no surface or
 		/// a zero scale, the raw Offset is used.
 		/// </summary>
-		public Point get_OffsetPoint0(IDrawingSurface drawingSurface)
+		public Math.Point get_OffsetPoint0(IDrawingSurface drawingSurface)
 		{
-			Point point;
+			Math.Point point;
 			if (dragLength0 < 0)
 				point = DragVector0;
 			else
@@ -1111,15 +1111,15 @@ namespace ValleLia.Entities.General
 			{
 				if (StandardScale != 0)
 				{
-					Point point2 = point * Offset * StandardScale;
+					Math.Point point2 = point * Offset * StandardScale;
 					return (DragPoint0 + point2);
 				}
 
-				Point point1 = point * Offset / drawingSurface.TransformScale;
+				Math.Point point1 = point * Offset / drawingSurface.TransformScale;
 				return (DragPoint0 + point1);
 			}
 
-			Point point3 = point * Offset;
+			Math.Point point3 = point * Offset;
 			return (DragPoint0 + point3);
 		}
 
@@ -1129,11 +1129,11 @@ namespace ValleLia.Entities.General
 		/// this[drawingSurface].
 		/// </summary>
 		[IndexerName("OffsetPoint1")]
-		public Point this[IDrawingSurface drawingSurface]
+		public Math.Point this[IDrawingSurface drawingSurface]
 		{
 			get
 			{
-				Point point1;
+				Math.Point point1;
 				if (dragLength1 < 0.0)
 					point1 = DragVector1;
 				else
@@ -1143,26 +1143,26 @@ namespace ValleLia.Entities.General
 				{
 					if (StandardScale != 0.0)
 					{
-						Point point3 = point1 * Offset * StandardScale;
+						Math.Point point3 = point1 * Offset * StandardScale;
 						
 						return (DragPoint1 + point3);
 					}
 
-					Point point11 = point1 * Offset / drawingSurface.TransformScale;
+					Math.Point point11 = point1 * Offset / drawingSurface.TransformScale;
 
 					return (DragPoint1 + point11);
 				}
 
-				Point point2 = point1 * Offset;
+				Math.Point point2 = point1 * Offset;
 				return (DragPoint1 + point2);
 			}
 		}
 
-		public Point TextPoint
+		public Math.Point TextPoint
 		{
 			get
 			{
-				Point middle = primitiveArc.Shape.Middle;
+				Math.Point middle = primitiveArc.Shape.Middle;
 				middle += Vector * textDistanceX;
 				middle += YVector * textDistanceY;
 				return middle;
@@ -1178,15 +1178,15 @@ namespace ValleLia.Entities.General
 				// The offset is stored in plane coordinates relative to the arc middle. This lets
 				// the label follow the arc when it is moved, rotated or resized.
 				Matrix matrix = Matrix.ToPlane(Normal, Vector);
-				Point middle = primitiveArc.Shape.Middle;
-				Point point = (value - middle) * matrix;
+				Math.Point middle = primitiveArc.Shape.Middle;
+				Math.Point point = (value - middle) * matrix;
 				TextDistanceX = point.X;
 				TextDistanceY = point.Y;
 				SetText();
 			}
 		}
 
-		public Point MeasureMiddlePoint
+		public Math.Point MeasureMiddlePoint
 		{
 			get { return primitiveArc.Shape.Middle; }
 		}
@@ -1548,27 +1548,27 @@ namespace ValleLia.Entities.General
 				HideText = StringConvert.ToBoolean(value);
 			else if (name == "TextPoint")
 			{
-				Point point = Point.Parse(value);
+				Math.Point point = Math.Point.Parse(value);
 				TextPoint = point;
 			}
 			else if (name == "Normal")
 			{
-				Point point = Point.Parse(value);
+				Math.Point point = Math.Point.Parse(value);
 				Normal = point;
 			}
 			else if (name == "Vector")
 			{
-				Point point = Point.Parse(value);
+				Math.Point point = Math.Point.Parse(value);
 				Vector = point;
 			}
 			else if (name == "BasePoint")
 			{
-				Point point = Point.Parse(value);
+				Math.Point point = Math.Point.Parse(value);
 				BasePoint = point;
 			}
 			else if (name == "CenterPoint")
 			{
-				Point point = Point.Parse(value);
+				Math.Point point = Math.Point.Parse(value);
 				CenterPoint = point;
 			}
 			else if (name == "Radius")
@@ -1852,11 +1852,11 @@ namespace ValleLia.Entities.General
 				// When the arc plane is edge-on to the view (normal Z near zero), the arc would be
 				// a line. A point marker is drawn at the base point instead. Search points and
 				// trackers are skipped in this case too.
-				Point point1 = primitiveArc.Shape.Normal * transformMatrix;
+				Math.Point point1 = primitiveArc.Shape.Normal * transformMatrix;
 				if (Calc.IsNearZero(point1.Z) == true)
 				{
 					DummyPoint dummyPoint = new DummyPoint();
-					Point  point2 = BasePoint;
+					Math.Point  point2 = BasePoint;
 					dummyPoint.Location = point2;
 					dummyPoint.AddDrawItemsToDummyPoint(drawEntity, drawingSurface);
 					return drawEntity;
@@ -1904,9 +1904,9 @@ namespace ValleLia.Entities.General
 				else if (Billboard == true)
 				{
 					Text text2 = (primitiveText.Clone() as Text);
-					Point   point1 = Point.XVector;
+					Math.Point   point1 = Math.Point.XVector;
 					text2.Vector = point1;
-					Point   point2 = Point.ZVector;
+					Math.Point   point2 = Math.Point.ZVector;
 					text2.Normal = point2;
 					if (CheckMode == true)
 						text2.SetPenColor(checkColor);
@@ -1960,25 +1960,25 @@ namespace ValleLia.Entities.General
 			if (drawingSurface != null)
 			{
 				Matrix transformMatrix = drawingSurface.TransformMatrix;
-				Point point = primitiveArc.Shape.Normal * transformMatrix;
+				Math.Point point = primitiveArc.Shape.Normal * transformMatrix;
 				if (Calc.IsNearZero(point.Z))
 					return points;
 			}
 
-			Point baseP = CenterPoint;
+			Math.Point baseP = CenterPoint;
 			points.AddPoint("BasePoint", baseP, drawingSurface);
-			Point p = MeasurePoint0;
+			Math.Point p = MeasurePoint0;
 			points.AddPoint("MeasurePoint0", p, drawingSurface);
-			Point point1 = MeasurePoint1;
+			Math.Point point1 = MeasurePoint1;
 			points.AddPoint("MeasurePoint1", point1, drawingSurface);
 			if (HideDrag0 == false)
 			{
-				Point point2 = MeasurePoint0;
+				Math.Point point2 = MeasurePoint0;
 				points.AddPoint("DragPoint0", point2, drawingSurface);
 			}
 			if (HideDrag1 == false)
 			{
-				Point point2 = MeasurePoint1;
+				Math.Point point2 = MeasurePoint1;
 				points.AddPoint("DragPoint1", point2, drawingSurface);
 			}
 
@@ -1992,20 +1992,20 @@ namespace ValleLia.Entities.General
 			if (drawingSurface != null)
 			{
 				Matrix transformMatrix = drawingSurface.TransformMatrix;
-				Point point = primitiveArc.Shape.Normal * transformMatrix;
+				Math.Point point = primitiveArc.Shape.Normal * transformMatrix;
 				if (Calc.IsNearZero(point.Z))
 					return retTrackers;
 			}
 
 			if (HideText == false)
 			{
-				Point[] point;
+				Math.Point[] point;
 				if (Billboard == true)
 				{
 					Text text1 = (primitiveText.Clone() as Text);
-					Point   point2 = Point.XVector;
+					Math.Point   point2 = Math.Point.XVector;
 					text1.Vector = point2;
-					Point   point3 = Point.ZVector;
+					Math.Point   point3 = Math.Point.ZVector;
 					text1.Normal = point3;
 					point = text1.GetEdge(drawingSurface);
 				}
@@ -2022,8 +2022,8 @@ namespace ValleLia.Entities.General
 				retTrackers.Add(tracker);
 			}
 
-			Point baseP = MeasureMiddlePoint;
-			Point moveV = (MeasureMiddlePoint - CenterPoint).UnitVector();
+			Math.Point baseP = MeasureMiddlePoint;
+			Math.Point moveV = (MeasureMiddlePoint - CenterPoint).UnitVector();
 			Tracker tracker1 = CreateModifyNoMenuOnAxisTracker(drawingSurface, "MeasureMiddlePoint",
 				baseP, baseP, moveV);
 			retTrackers.Add(tracker1);
@@ -2150,7 +2150,7 @@ namespace ValleLia.Entities.General
 			lineOffset.AddShadingItemsToShadingEntity(shadingEntity,
 				shadingDocument.Settings);
 
-			Arc arc = primitiveAdditionalArc;
+			Math.Arc arc = primitiveAdditionalArc;
 			if (CheckMode == true)
 			{
 				arc = primitiveAdditionalArc;
@@ -2169,21 +2169,21 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		public override Box GetBoundingBox()
 		{
-			Point p;
+			Math.Point p;
 			Matrix matrix;
 			int angle;
 			double value, angle2, angle3, angle4;
-			Point  point1, point2, point3, point4, point5, point6, point7, point8;
+			Math.Point  point1, point2, point3, point4, point5, point6, point7, point8;
 			Box box = new Box();
 
 			// ベクトルの方向になるように面を立てる
-			Point v = Vector;
+			Math.Point v = Vector;
 			matrix = Matrix.ToPlane(Normal, v);
 
 			// 図形の座標を二次元方向に格上げ
 			PointArray yPoints = new PointArray();
 			PointArray xPoints = new PointArray();
-			p = new Point();
+			p = new Math.Point();
 
 			p = primitiveArc.Shape.S * matrix;
 			yPoints.AddXSort(p);
@@ -2255,7 +2255,7 @@ namespace ValleLia.Entities.General
 
 			// The center starts at DragPoint0 and is shifted by half the distance to each extreme
 			// along X and along Y, which lands on the midpoint of the extents.
-			Point o = DragPoint0 * matrix;
+			Math.Point o = DragPoint0 * matrix;
 
 			box.Center = DragPoint0;
 			point1 = yPoints[0];
@@ -2272,7 +2272,7 @@ namespace ValleLia.Entities.General
 			value = o.Y;
 			point6 = point8 * ((point7.Y - value) * 0.5);
 			box.Center += point6;
-			Point point9 = xPoints[xPoints.Count - 1];
+			Math.Point point9 = xPoints[xPoints.Count - 1];
 			point8 = YVector;
 			point3 = point8 * ((point9.Y - value) * 0.5);
 			box.Center += point3;
@@ -2330,9 +2330,9 @@ namespace ValleLia.Entities.General
 			if (Billboard == true &&
 				drawingSurface.Type != DrawingSurfaceType.PaperLayout)
 			{
-				Point   point1 = Point.XVector;
+				Math.Point   point1 = Math.Point.XVector;
 				text.Vector = point1;
-				Point   point2 = Point.ZVector;
+				Math.Point   point2 = Math.Point.ZVector;
 				text.Normal = point2;
 			}
 			primitives.Add(text);
@@ -2391,17 +2391,17 @@ namespace ValleLia.Entities.General
 				return null;
 
 			CuttingSpacesForExport2D cuttingSpaces = new CuttingSpacesForExport2D();
-			Point[] buf = primitiveText.GetEdge(drawingSurface);
+			Math.Point[] buf = primitiveText.GetEdge(drawingSurface);
 			PointArray points = new PointArray();
 			for (int i = 0; i < buf.Length; i++)
 			{
-				Point   point = buf[i] + export2DSettings.ExternalBasePoint;
+				Math.Point   point = buf[i] + export2DSettings.ExternalBasePoint;
 				if (drawingSurface != null)
 				{
 					Matrix matrix = drawingSurface.TransformMatrix;
 					point *= matrix;
 					point *= drawingSurface.TransformScale;
-					Point point2 = drawingSurface.TransformOffset;
+					Math.Point point2 = drawingSurface.TransformOffset;
 					point += point2;
 				}
 				points.Add(point);
@@ -2411,7 +2411,7 @@ namespace ValleLia.Entities.General
 			return cuttingSpaces;
 		}
 
-		private void Move(Point moveVector)
+		private void Move(Math.Point moveVector)
 		{
 			Backup();
 
@@ -2436,7 +2436,7 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point movePoint = -arg.BasePoint;
+			Math.Point movePoint = -arg.BasePoint;
 			Move(movePoint);
 			primitiveArc.Rotate(arg.RotateMatrix);
 			primitiveAdditionalArc.Rotate(arg.RotateMatrix);
@@ -2450,7 +2450,7 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point movePoint = -arg.BasePoint;
+			Math.Point movePoint = -arg.BasePoint;
 			Move(movePoint);
 			primitiveArc.Scale(arg.Scale);
 			primitiveAdditionalArc.Scale(arg.Scale);
@@ -2464,7 +2464,7 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point movePoint = -arg.BasePoint;
+			Math.Point movePoint = -arg.BasePoint;
 			Move(movePoint);
 			primitiveArc.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			primitiveAdditionalArc.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
@@ -2499,8 +2499,8 @@ namespace ValleLia.Entities.General
 
 			if (arg.Name == "MeasureTextPoint")
 			{
-				Point point1 = Vector * arg.XValue;
-				Point point2 = TextPoint + point1;
+				Math.Point point1 = Vector * arg.XValue;
+				Math.Point point2 = TextPoint + point1;
 				TextPoint = point2;
 				point1 = YVector * arg.YValue;
 				point2 = TextPoint + point1;
@@ -2611,10 +2611,10 @@ namespace ValleLia.Entities.General
 			double viewScale = 1.0;
 			if (OwnerDrawingSurface != null)
 				viewScale = 1.0 / OwnerDrawingSurface.TransformScale;
-			Point   point1 = CenterPoint;
-			Point point2 = TextPoint - point1;
-			Point point3 = (point2.UnitVector() * viewScale);
-			Point  point4 = TextPoint + point3;
+			Math.Point   point1 = CenterPoint;
+			Math.Point point2 = TextPoint - point1;
+			Math.Point point3 = (point2.UnitVector() * viewScale);
+			Math.Point  point4 = TextPoint + point3;
 
 			primitiveText.Point = point4;
 
@@ -2668,11 +2668,11 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point   point1 = DragPoint0;
+			Math.Point   point1 = DragPoint0;
 			primitiveDragLine0.Shape.S = (point1);
 			point1 = DragPoint1;
 			primitiveDragLine1.Shape.S = (point1);
-			Point   point2 = primitiveArc.Shape.S;
+			Math.Point   point2 = primitiveArc.Shape.S;
 			primitiveDragLine0.Shape.E = (point2);
 			point2 = primitiveArc.Shape.E;
 			primitiveDragLine1.Shape.E = point2;
@@ -2685,7 +2685,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		private void SetAdditionalArc(double viewScale)
 		{
-			Point[] points = GetTextEdge(viewScale);
+			Math.Point[] points = GetTextEdge(viewScale);
 			primitiveAdditionalArc.Shape.SweepAngle = 0.0;
 			double startAngle = 0.0;
 			double sweepAngle = 0.0;
@@ -2696,7 +2696,7 @@ namespace ValleLia.Entities.General
 				if (GetAdditionalArc(angle, ref startAngle, ref sweepAngle) == false)
 					continue;
 
-				Arc arc = primitiveAdditionalArc;
+				Math.Arc arc = primitiveAdditionalArc;
 				// Only the widest of the four candidate extensions is kept.
 				if (arc.Shape.SweepAngle < sweepAngle)
 				{
@@ -2711,16 +2711,16 @@ namespace ValleLia.Entities.General
 		/// This turns the text outline from text-local units into world points around the text
 		/// point. The axes are divided by viewScale to match the display scale.
 		/// </summary>
-		private Point[] GetTextEdge(double viewScale)
+		private Math.Point[] GetTextEdge(double viewScale)
 		{
-			Point[] buf = primitiveText.GetEdge(viewScale);
-			Point   point1 = primitiveText.Vector / viewScale;
-			Point   point2 = primitiveText.YVector / viewScale;
+			Math.Point[] buf = primitiveText.GetEdge(viewScale);
+			Math.Point   point1 = primitiveText.Vector / viewScale;
+			Math.Point   point2 = primitiveText.YVector / viewScale;
 			for (int i = 0; i < 4; i++)
 			{
-				Point  point3 = point2 * buf[i].Y;
-				Point  point4 = point1 * buf[i].X;
-				Point  point5 = primitiveText.Point + point4 + point3;
+				Math.Point  point3 = point2 * buf[i].Y;
+				Math.Point  point4 = point1 * buf[i].X;
+				Math.Point  point5 = primitiveText.Point + point4 + point3;
 				buf[i] = point5;
 			}
 

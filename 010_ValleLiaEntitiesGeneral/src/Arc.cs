@@ -65,7 +65,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point Normal
+		public Math.Point Normal
 		{
 			get
 			{
@@ -81,7 +81,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point Vector
+		public Math.Point Vector
 		{
 			get
 			{
@@ -97,7 +97,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
@@ -287,7 +287,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point StartPoint
+		public Math.Point StartPoint
 		{
 			get
 			{
@@ -295,7 +295,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point EndPoint
+		public Math.Point EndPoint
 		{
 			get
 			{
@@ -303,7 +303,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get
 			{
@@ -319,7 +319,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point CenterPoint
+		public Math.Point CenterPoint
 		{
 			get
 			{
@@ -335,7 +335,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point MiddlePoint
+		public Math.Point MiddlePoint
 		{
 			get
 			{
@@ -343,7 +343,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point RightPoint
+		public Math.Point RightPoint
 		{
 			get
 			{
@@ -351,7 +351,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point TopPoint
+		public Math.Point TopPoint
 		{
 			get
 			{
@@ -359,7 +359,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point LeftPoint
+		public Math.Point LeftPoint
 		{
 			get
 			{
@@ -367,7 +367,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point BottomPoint
+		public Math.Point BottomPoint
 		{
 			get
 			{
@@ -376,7 +376,7 @@ namespace ValleLia.Entities.General
 		}
 
 		[System.Runtime.CompilerServices.IndexerName("OnLineCircumPoint")]
-		public Point this[double angle]
+		public Math.Point this[double angle]
 		{
 			get
 			{
@@ -407,7 +407,7 @@ namespace ValleLia.Entities.General
 				{
 					continue;
 				}
-				Point linkedPoint = Point.Parse(value);
+				Math.Point linkedPoint = Math.Point.Parse(value);
 				for (int entityIndex = 0; entityIndex < entities.Count; entityIndex++)
 				{
 					bool changed = false;
@@ -455,7 +455,7 @@ namespace ValleLia.Entities.General
 						{
 							continue;
 						}
-						if (linkedPoint.IsNear(Point.Parse(value), 0.0001))
+						if (linkedPoint.IsNear(Math.Point.Parse(value), 0.0001))
 						{
 							base.ChangeLinkedItem(linkedName, entity.ID, candidate);
 							changed = true;
@@ -491,10 +491,10 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		private bool DeleteRangeCutEntity(Rectangle range, bool inside)
+		private bool DeleteRangeCutEntity(Math.Rectangle range, bool inside)
 		{
 			PointArray crossPoints = new PointArray();
-			if (range.Intersect3D(primitive.Shape, crossPoints) != Rectangle.ContainsRes.Intersects)
+			if (range.Intersect3D(primitive.Shape, crossPoints) != Math.Rectangle.ContainsRes.Intersects)
 			{
 				return false;
 			}
@@ -512,9 +512,9 @@ namespace ValleLia.Entities.General
 			ValleLia.Math.Arc shape = primitive.Shape;
 			for (int index = 0; index < crossPoints.Count; index++)
 			{
-				Point crossPoint = crossPoints[index];
-				Point rightVector = RightPoint - BasePoint;
-				double angle = Point.Angle(crossPoint - BasePoint, rightVector);
+				Math.Point crossPoint = crossPoints[index];
+				Math.Point rightVector = RightPoint - BasePoint;
+				double angle = Math.Point.Angle(crossPoint - BasePoint, rightVector);
 				double crossAngle;
 				// Point.Angle gives an unsigned angle, so the mirrored value 360 - angle is used
 				// when the direct one does not land on the crossing point.
@@ -555,9 +555,9 @@ namespace ValleLia.Entities.General
 					continue;
 				}
 				Matrix toPlane = Matrix.ToPlane(range.Normal, range.Vector);
-				Point middle = Plane.Project(range.Center, range.Normal, shape.Middle) * toPlane;
-				Point upperEdge = range.get_Edge(0) * toPlane;
-				Point lowerEdge = range.get_Edge(2) * toPlane;
+				Math.Point middle = Plane.Project(range.Center, range.Normal, shape.Middle) * toPlane;
+				Math.Point upperEdge = range.get_Edge(0) * toPlane;
+				Math.Point lowerEdge = range.get_Edge(2) * toPlane;
 				// The piece counts as in range when its midpoint, projected onto the rectangle's
 				// plane, lies strictly between the two opposite corners.
 				bool isInRange = upperEdge.X > middle.X && upperEdge.Y > middle.Y && lowerEdge.X < middle.X && lowerEdge.Y < middle.Y;
@@ -593,7 +593,7 @@ namespace ValleLia.Entities.General
 			return primitive.IsRangeAngle(angle);
 		}
 
-		public PointArray GetCrossPoint(Point sp, Point ep)
+		public PointArray GetCrossPoint(Math.Point sp, Math.Point ep)
 		{
 			return primitive.Shape.GetCrossPoint(sp, ep);
 		}
@@ -758,7 +758,7 @@ namespace ValleLia.Entities.General
 					PaperModel = StringConvert.ToBoolean(value);
 					return true;
 				case "Normal":
-					Normal = Point.Parse(value);
+					Normal = Math.Point.Parse(value);
 					return true;
 				case "PenColor":
 					PenColor = StringConvert.ToInt16(value);
@@ -785,10 +785,10 @@ namespace ValleLia.Entities.General
 					Radius = StringConvert.ToDouble(value);
 					return true;
 				case "BasePoint":
-					BasePoint = Point.Parse(value);
+					BasePoint = Math.Point.Parse(value);
 					return true;
 				case "CenterPoint":
-					CenterPoint = Point.Parse(value);
+					CenterPoint = Math.Point.Parse(value);
 					return true;
 				default:
 					return false;
@@ -906,7 +906,7 @@ namespace ValleLia.Entities.General
 			{
 				primitive.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
 			}
-			Point center = CenterPoint;
+			Math.Point center = CenterPoint;
 			if (drawingSurface != null)
 			{
 				center *= drawingSurface.TransformMatrix;
@@ -930,20 +930,20 @@ namespace ValleLia.Entities.General
 		public override Trackers CreateTrackers(IDrawingSurface drawingSurface)
 		{
 			Trackers trackers = new Trackers();
-			Point viewNormal = Normal * drawingSurface.TransformMatrix;
+			Math.Point viewNormal = Normal * drawingSurface.TransformMatrix;
 			// When the arc is seen edge-on, its middle point cannot be dragged in view, so radius
 			// handles are placed on both sides along the in-view perpendicular.
 			if (Calc.IsNearZero(viewNormal.Z))
 			{
-				Point direction = viewNormal.Vertical() * drawingSurface.TransformReverseMatrix;
-				Point leftPoint = CenterPoint - direction * Radius;
-				Point rightPoint = CenterPoint + direction * Radius;
+				Math.Point direction = viewNormal.Vertical() * drawingSurface.TransformReverseMatrix;
+				Math.Point leftPoint = CenterPoint - direction * Radius;
+				Math.Point rightPoint = CenterPoint + direction * Radius;
 				trackers.Add(base.CreateModifyRadiusOfCircleTracker(drawingSurface, "LeftPoint", leftPoint, CenterPoint, Normal, -direction, Radius, true, false));
 				trackers.Add(base.CreateModifyRadiusOfCircleTracker(drawingSurface, "RightPoint", rightPoint, CenterPoint, Normal, direction, Radius, true, false));
 			}
 			else
 			{
-				Point direction = (MiddlePoint - BasePoint).UnitVector();
+				Math.Point direction = (MiddlePoint - BasePoint).UnitVector();
 				trackers.Add(base.CreateModifyRadiusOfCircleTracker(drawingSurface, "MiddlePoint", MiddlePoint, BasePoint, Normal, direction, Radius));
 			}
 			trackers.Add(base.CreateModifyAngleTracker(drawingSurface, "StartPoint", StartPoint, BasePoint, Normal, (StartPoint - BasePoint).UnitVector(), 0.0));
@@ -1078,12 +1078,12 @@ namespace ValleLia.Entities.General
 			{
 				return false;
 			}
-			Point basePoint = Point.Parse(value);
+			Math.Point basePoint = Math.Point.Parse(value);
 			if (!GetParameter(arg.MovePointName, ref value))
 			{
 				return false;
 			}
-			Point movePoint = Point.Parse(value);
+			Math.Point movePoint = Math.Point.Parse(value);
 			ValleLia.Math.Arc shape = primitive.Shape;
 			if (!arg.MeasureMoveArc(ref shape, basePoint, movePoint))
 			{
@@ -1111,8 +1111,8 @@ namespace ValleLia.Entities.General
 				// along the drag direction, kept within the arc's plane.
 				if (arg.IsBaseOppositePoint)
 				{
-					Point offset = arg.Vector * (radius - primitive.Shape.Radius);
-					offset -= primitive.Shape.Normal * Point.Valvavan(primitive.Shape.Normal, offset);
+					Math.Point offset = arg.Vector * (radius - primitive.Shape.Radius);
+					offset -= primitive.Shape.Normal * Math.Point.Valvavan(primitive.Shape.Normal, offset);
 					primitive.Shape.Center += offset;
 				}
 				primitive.Shape.Radius = radius;

@@ -801,7 +801,7 @@ namespace ValleLia.Entities.General
           continue;
         }
 
-        Rectangle rSuanren = chartForm[i + 1, 0].GetRectangle(drawingSurface);
+        Math.Rectangle rSuanren = chartForm[i + 1, 0].GetRectangle(drawingSurface);
         if (tempConstructDivisionInfo.LinesFlag == false) {
           ValleLia.Primitives.Line lin1 = new ValleLia.Primitives.Line();
           lin1.Shape.S = rSuanren.Left + (Vector * scale);

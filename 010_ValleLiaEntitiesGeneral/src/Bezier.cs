@@ -436,18 +436,18 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// <summary>
 	/// 始点座標
 	/// </summary>
-	public Point StartPoint
+	public Math.Point StartPoint
 	{
 		get
 		{
-			Point res;
+			Math.Point res;
 			if (primitive.Points.Count > 0)
 			{
 				res = primitive.Points[0];
 			}
 			else
 			{
-				res = Point.Empty;
+				res = Math.Point.Empty;
 			}
 
 			GC.KeepAlive(this);
@@ -477,11 +477,11 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// <summary>
 	/// 終点座標
 	/// </summary>
-	public Point EndPoint
+	public Math.Point EndPoint
 	{
 		get
 		{
-			Point res;
+			Math.Point res;
 			if (primitive.Points.Count > 0)
 			{
 				int lastIndex = primitive.Points.Count - 1;
@@ -489,7 +489,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 			}
 			else
 			{
-				res = Point.Empty;
+				res = Math.Point.Empty;
 			}
 
 			GC.KeepAlive(this);
@@ -522,11 +522,11 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// <summary>
 	/// 基点座標取得
 	/// </summary>
-	public override Point BasePoint
+	public override Math.Point BasePoint
 	{
 		get
 		{
-			Point res = primitive.CenterPoint;
+			Math.Point res = primitive.CenterPoint;
 			GC.KeepAlive(this);
 			return res;
 		}
@@ -554,19 +554,19 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// <param name="index">インデックス</param>
 	/// <returns>ポイント</returns>
 	[System.Runtime.CompilerServices.IndexerName("PassPoint")]
-	public Point this[int index]
+	public Math.Point this[int index]
 	{
 		get
 		{
 			// An index out of range reads as Point.Empty, and writing to one is ignored.
 			if (primitive.Points.Count > index && index >= 0)
 			{
-				Point res = primitive.Points[index];
+				Math.Point res = primitive.Points[index];
 				GC.KeepAlive(this);
 				return res;
 			}
 
-			Point a = Point.Empty;
+			Math.Point a = Math.Point.Empty;
 			GC.KeepAlive(this);
 			return a;
 		}
@@ -696,9 +696,9 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// 計測線長変更
 	/// </summary>
 	/// <param name="arg">引数</param>
-	private void MeasureMove(MeasureArg arg, Point basePoint, int startCount, int maxCount)
+	private void MeasureMove(MeasureArg arg, Math.Point basePoint, int startCount, int maxCount)
 	{
-		Point crossPoint = new();
+		Math.Point crossPoint = new();
 
 		// Both bounds are inclusive. The base point itself is left out by the callers passing
 		// base+1 or base-1.
@@ -726,7 +726,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 			var defPoint = this[i] + arg.Vector;
 			// The point moves only along arg.Vector. It lands where that line meets the
 			// perpendicular through the cross point, so it does not go straight toward the base.
-			var pp = Line.Project(this[i], defPoint, crossPoint);
+			var pp = Math.Line.Project(this[i], defPoint, crossPoint);
 			this[i] = pp;
 		}
 
@@ -754,7 +754,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 				text = null;
 				if (GetParameter(prmName, ref text))
 				{
-					Point basepoint = Point.Parse(text);
+					Math.Point basepoint = Math.Point.Parse(text);
 
 					int c = entities.Count;
 					for (int i = 0; i < c; i++)
@@ -780,7 +780,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 								continue;
 							}
 
-							Point entbase = Point.Parse(text);
+							Math.Point entbase = Math.Point.Parse(text);
 							{
 								if (basepoint.IsNear(entbase, 0.0001) == true)
 								{
@@ -805,24 +805,24 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// </summary>
 	/// <param name="range">矩形</param>
 	/// <param name="inside">矩形の内側</param>
-	private bool DeleteRangeCutEntity(Rectangle range, bool inside)
+	private bool DeleteRangeCutEntity(Math.Rectangle range, bool inside)
 	{
 		Bezier? bezier = null;
 		Box box = GetBoundingBox();
-		Rectangle.ContainsRes flag4 = range.Contains3D(box);
+		Math.Rectangle.ContainsRes flag4 = range.Contains3D(box);
 		PointArray points = Points.Clone();
 		// For a closed curve, the first point is appended again so that the closing segment is cut
 		// as well. This affects only the local copy.
 		if (Closed)
 		{
-			Point closePoint = points[0];
+			Math.Point closePoint = points[0];
 			points.Add(closePoint);
 		}
-		if (flag4 == Rectangle.ContainsRes.allin)
+		if (flag4 == Math.Rectangle.ContainsRes.allin)
 		{
 			PointArray intersectArry = new();
-			Rectangle.ContainsRes flag3 = range.Intersect3D(points, intersectArry);
-			if (flag3 == Rectangle.ContainsRes.allin)
+			Math.Rectangle.ContainsRes flag3 = range.Intersect3D(points, intersectArry);
+			if (flag3 == Math.Rectangle.ContainsRes.allin)
 			{
 				// 切断分離する
 				List<Bezier> entities = new();
@@ -834,13 +834,13 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 				// dropped by testing its midpoint against the rectangle.
 				for (int j = 1; j < intersectArry.Count; j++)
 				{
-					Point point1 = intersectArry[j - 1];
-					Point point2 = intersectArry[j];
+					Math.Point point1 = intersectArry[j - 1];
+					Math.Point point2 = intersectArry[j];
 					Matrix matrixPlane = Matrix.ToPlane(range.Normal, range.Vector);
-					Point pp = (point1 + point2) * 0.5f;
-					Point centerPoint2Plane = Plane.Project(range.Center, range.Normal, pp) * matrixPlane;
-					Point minPoint = range.get_Edge(0) * matrixPlane;
-					Point maxPoint = range.get_Edge(2) * matrixPlane;
+					Math.Point pp = (point1 + point2) * 0.5f;
+					Math.Point centerPoint2Plane = Plane.Project(range.Center, range.Normal, pp) * matrixPlane;
+					Math.Point minPoint = range.get_Edge(0) * matrixPlane;
+					Math.Point maxPoint = range.get_Edge(2) * matrixPlane;
 					double minPointX = minPoint.X;
 					double minPointY = minPoint.Y;
 					double maxPointX = maxPoint.X;
@@ -915,7 +915,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// ポイント追加
 	/// </summary>
 	/// <param name="point">ポイント</param>
-	public void Add(Point point)
+	public void Add(Math.Point point)
 	{
 		Backup();
 
@@ -1160,22 +1160,22 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		}
 		else if (name == "CenterPoint")
 		{
-			Point point = Point.Parse(value);
+			Math.Point point = Math.Point.Parse(value);
 			this.BasePoint = point;
 		}
 		else if (name == "BasePoint")
 		{
-			Point point = Point.Parse(value);
+			Math.Point point = Math.Point.Parse(value);
 			this.BasePoint = point;
 		}
 		else if (name == "StartPoint")
 		{
-			Point point = Point.Parse(value);
+			Math.Point point = Math.Point.Parse(value);
 			this.StartPoint = point;
 		}
 		else if (name == "EndPoint")
 		{
-			Point point = Point.Parse(value);
+			Math.Point point = Math.Point.Parse(value);
 			this.EndPoint = point;
 		}
 		else
@@ -1310,21 +1310,21 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 
 		if (this.Count > 0)
 		{
-			Point defPoint45 = StartPoint;
+			Math.Point defPoint45 = StartPoint;
 			array.AddPoint(@"StartPoint", defPoint45, drawingSurface);
 			// Every third point, starting from 0, is an anchor that the curve passes through. Only
 			// anchors and the end become snap points, and points 1 and 2 of each segment are
 			// control handles.
 			for (int k = 3; k < Count - 1; k += 3)
 			{
-				Point defPoint46 = this[k];
+				Math.Point defPoint46 = this[k];
 				array.AddPoint(PrmName.get_PassPoints(k), defPoint46, drawingSurface);
 			}
 			// For a closed curve whose count is not 3n+1, the last point is a control handle and
 			// not an anchor, so it is not offered for snapping.
 			if ((Closed == false) || (Count - 1) % 3 == 0)
 			{
-				Point endPoint = EndPoint;
+				Math.Point endPoint = EndPoint;
 				array.AddPoint(@"EndPoint", endPoint, drawingSurface);
 			}
 
@@ -1348,9 +1348,9 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	{
 		Trackers array = new();
 
-		Point startPoint = StartPoint;
+		Math.Point startPoint = StartPoint;
 		{
-			Point defPoint35 = StartPoint;
+			Math.Point defPoint35 = StartPoint;
 
 			var pp2 = CreateModifyPointTracker(drawingSurface, @"StartPoint", defPoint35, startPoint);
 			array.Add(pp2);
@@ -1359,8 +1359,8 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		// shown in red as offset trackers.
 		for (int index = 1; index < Count - 1; index += 3)
 		{
-			Point defPoint36 = this[index];
-			Point pointArray2 = this[index];
+			Math.Point defPoint36 = this[index];
+			Math.Point pointArray2 = this[index];
 
 			string displayName = @"制御点({0})";
 			Tracker tracker2 = CreateModifyOffsetTracker(drawingSurface, PrmName.get_PassPoints(index),
@@ -1374,8 +1374,8 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		// Indices 2, 5, 8 and so on are the second control point of each segment.
 		for (int index = 2; index < Count - 1; index += 3)
 		{
-			Point defPoint37 = this[index];
-			Point point = this[index];
+			Math.Point defPoint37 = this[index];
+			Math.Point point = this[index];
 			string text2 = @"制御点({0})";
 			Tracker tracker2 = CreateModifyOffsetTracker(drawingSurface, PrmName.get_PassPoints(index),
 				point, defPoint37, string.Format(text2, index), SystemColorNo.Red);
@@ -1388,8 +1388,8 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		// Indices 3, 6 and so on are interior anchors. They get ordinary offset trackers.
 		for (int index = 3; index < Count - 1; index += 3)
 		{
-			Point defPoint38 = this[index];
-			Point point2 = this[index];
+			Math.Point defPoint38 = this[index];
+			Math.Point point2 = this[index];
 
 			var tracker = CreateModifyOffsetTracker(drawingSurface, PrmName.get_PassPoints(index), point2, defPoint38);
 			array.Add(tracker);
@@ -1400,14 +1400,14 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		if (Closed && (Count - 1) % 3 != 0)
 		{
 			var defPoint39 = EndPoint;
-			Point defPoint40 = EndPoint;
+			Math.Point defPoint40 = EndPoint;
 
 			var pp2 = CreateModifyPointTracker(drawingSurface, @"EndPoint", defPoint40, defPoint39, SystemColorNo.Red);
 			array.Add(pp2);
 		}
 		else
 		{
-			Point defPoint41 = EndPoint;
+			Math.Point defPoint41 = EndPoint;
 			var defPoint42 = EndPoint;
 
 			var pp2 = CreateModifyPointTracker(drawingSurface, @"EndPoint", defPoint42, defPoint41);
@@ -1591,7 +1591,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	{
 		Backup();
 		// Scaling is done about the base point by the same move, transform and move back sequence.
-		Point point = -arg.BasePoint;
+		Math.Point point = -arg.BasePoint;
 		primitive.Move(point);
 
 		primitive.Scale(arg.Scale);
@@ -1610,7 +1610,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 
 		// Mirroring is done about the base point by the same move, transform and move back
 		// sequence.
-		Point point = -arg.BasePoint;
+		Math.Point point = -arg.BasePoint;
 		primitive.Move(point);
 
 		primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
@@ -1641,18 +1641,18 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		string prmName = StringConvert.GetParameterName(arg.Name);
 		if (prmName == "StartPoint")
 		{
-			Point startPoint = StartPoint + arg.Vector;
+			Math.Point startPoint = StartPoint + arg.Vector;
 			StartPoint = startPoint;
 		}
 		else if (prmName == "PassPoint")
 		{
 			int index = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
-			Point passPoint = this[index] + arg.Vector;
+			Math.Point passPoint = this[index] + arg.Vector;
 			this[index] = passPoint;
 		}
 		else if (prmName == "EndPoint")
 		{
-			Point endPoint = EndPoint + arg.Vector;
+			Math.Point endPoint = EndPoint + arg.Vector;
 			EndPoint = endPoint;
 		}
 

@@ -45,10 +45,10 @@ namespace ValleLia.Entities.General
 		}
 
 		private BracketType type;
-		private Point basePoint;
+		private Math.Point basePoint;
 		private string baseFloorName;
-		private Point vector;
-		private Point normal;
+		private Math.Point vector;
+		private Math.Point normal;
 		#region 追加用
 		/// <summary>
 		/// 鋼材の種類。"L"[山形鋼] or "C"[溝形鋼]
@@ -104,7 +104,7 @@ namespace ValleLia.Entities.General
 		}
 
 		#region 必ず含むもの
-		public Point Normal
+		public Math.Point Normal
 		{
 			get
 			{
@@ -124,7 +124,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point Vector
+		public Math.Point Vector
 		{
 			get
 			{
@@ -150,13 +150,13 @@ namespace ValleLia.Entities.General
 		/// it, so a Normal parallel to Vector gives a zero cross product and the geometry falls
 		/// apart.
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
-				Point v0 = this.Vector;
-				Point v1 = Point.Cross(this.Normal, v0);
-				Point retVal = v1.UnitVector();
+				Math.Point v0 = this.Vector;
+				Math.Point v1 = Math.Point.Cross(this.Normal, v0);
+				Math.Point retVal = v1.UnitVector();
 				return retVal;
 			}
 		}
@@ -393,7 +393,7 @@ namespace ValleLia.Entities.General
 					// written back after. For ArrangeBaseID 1 or 2 the arranged point depends on
 					// the steel sizes, so without this the visible anchor would shift and the
 					// stored basePoint would stay put.
-					Point basePoint = this.BasePoint;
+					Math.Point basePoint = this.BasePoint;
 					this.steelHeightA = value;
 					this.BasePoint = basePoint;
 				}
@@ -414,7 +414,7 @@ namespace ValleLia.Entities.General
 				if (this.steelHeightB != value)
 				{
 					this.Backup();
-					Point basePoint = this.BasePoint;
+					Math.Point basePoint = this.BasePoint;
 					this.steelHeightB = value;
 					this.BasePoint = basePoint;
 				}
@@ -439,7 +439,7 @@ namespace ValleLia.Entities.General
 				{
 					this.Backup();
 
-					Point basePoint = this.BasePoint;
+					Math.Point basePoint = this.BasePoint;
 					this.steelThicknessB = value;
 					this.BasePoint = basePoint;
 				}
@@ -460,7 +460,7 @@ namespace ValleLia.Entities.General
 				if (this.steelThicknessA != value)
 				{
 					this.Backup();
-					Point basePoint = this.BasePoint;
+					Math.Point basePoint = this.BasePoint;
 					this.steelThicknessA = value;
 					this.BasePoint = basePoint;
 				}
@@ -510,7 +510,7 @@ namespace ValleLia.Entities.General
 					// The anchor is held the same way as for the steel sizes. Width places the
 					// Counter and hanging-hardware anchors, so the stored point is moved instead
 					// of the anchor.
-					Point basePoint = this.BasePoint;
+					Math.Point basePoint = this.BasePoint;
 					this.width = value;
 					this.BasePoint = basePoint;
 				}
@@ -531,7 +531,7 @@ namespace ValleLia.Entities.General
 				if (this.height != value)
 				{
 					this.Backup();
-					Point basePoint = this.BasePoint;
+					Math.Point basePoint = this.BasePoint;
 
 					this.height = value;
 					this.BasePoint = basePoint;
@@ -556,7 +556,7 @@ namespace ValleLia.Entities.General
 				if (this.length != value)
 				{
 					this.Backup();
-					Point basePoint = this.BasePoint;
+					Math.Point basePoint = this.BasePoint;
 
 					this.length = value;
 					this.BasePoint = basePoint;
@@ -791,8 +791,8 @@ namespace ValleLia.Entities.General
 			get
 			{
 				double az = 0;
-				Point normalz = Point.ZVector;
-				az = Point.Angle(this.Vector, normalz);
+				Math.Point normalz = Math.Point.ZVector;
+				az = Math.Point.Angle(this.Vector, normalz);
 
 				if (!Calc.IsNearZero(az) && !Calc.IsNearValue(az, 180))
 				{
@@ -806,8 +806,8 @@ namespace ValleLia.Entities.General
 			{
 				this.Backup();
 				double az = 0;
-				Point normalz = Point.ZVector;
-				az = Point.Angle(this.Vector, normalz);
+				Math.Point normalz = Math.Point.ZVector;
+				az = Math.Point.Angle(this.Vector, normalz);
 
 				if (!Calc.IsNearZero(az) && !Calc.IsNearValue(az, 180))
 				{
@@ -833,8 +833,8 @@ namespace ValleLia.Entities.General
 			{
 				// The outline's highest vertex is used. PointArray always holds 12 points, so
 				// index 0 always exists.
-				Point boundBoxTopCenterPoint = this.PointArray[0];
-				foreach (Point v in this.PointArray)
+				Math.Point boundBoxTopCenterPoint = this.PointArray[0];
+				foreach (Math.Point v in this.PointArray)
 				{
 					if (boundBoxTopCenterPoint.Z < v.Z)
 					{
@@ -857,8 +857,8 @@ namespace ValleLia.Entities.General
 			get
 			{
 				// The variable name says top, but this picks the lowest Z vertex.
-				Point boundBoxTopCenterPoint = this.PointArray[0];
-				foreach (Point v in this.PointArray)
+				Math.Point boundBoxTopCenterPoint = this.PointArray[0];
+				foreach (Math.Point v in this.PointArray)
 				{
 					if (boundBoxTopCenterPoint.Z > v.Z)
 					{
@@ -997,7 +997,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 基本点を示す
 		/// </summary>
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get
 			{
@@ -1074,12 +1074,12 @@ namespace ValleLia.Entities.General
 								case 0:
 									this.basePoint = value; break;
 								case 1:
-									Point v1;
+									Math.Point v1;
 									v1 = this.YVector * this.SteelHeightB * 0.5;
 									this.basePoint = value - v1;
 									break;
 								case 2:
-									Point v2 = this.YVector * this.SteelHeightB * 0.5;
+									Math.Point v2 = this.YVector * this.SteelHeightB * 0.5;
 									this.basePoint = value + v2;
 									break;
 								// An ArrangeBaseID outside 0 to 2 is backed up but leaves
@@ -1094,11 +1094,11 @@ namespace ValleLia.Entities.General
 								case 0:
 									this.basePoint = value; break;
 								case 1:
-									Point v1 = this.YVector * this.Length * 0.5;
+									Math.Point v1 = this.YVector * this.Length * 0.5;
 									this.basePoint = value - v1;
 									break;
 								case 2:
-									Point v2 = this.YVector * this.Length * 0.5;
+									Math.Point v2 = this.YVector * this.Length * 0.5;
 									this.basePoint = value + v2;
 									break;
 								default:
@@ -1111,11 +1111,11 @@ namespace ValleLia.Entities.General
 								case 0:
 									this.basePoint = value; break;
 								case 1:
-									Point v1 = this.Vector * this.Width * 0.5;
+									Math.Point v1 = this.Vector * this.Width * 0.5;
 									this.basePoint = value + v1;
 									break;
 								case 2:
-									Point v2 = this.Vector * this.Width * 0.5;
+									Math.Point v2 = this.Vector * this.Width * 0.5;
 									this.basePoint = value - v2;
 									break;
 								default:
@@ -1128,11 +1128,11 @@ namespace ValleLia.Entities.General
 								case 0:
 									this.basePoint = value; break;
 								case 1:
-									Point v1 = this.Vector * this.Width * 0.5;
+									Math.Point v1 = this.Vector * this.Width * 0.5;
 									this.basePoint = value + v1;
 									break;
 								case 2:
-									Point v2 = this.Vector * this.Width * 0.5;
+									Math.Point v2 = this.Vector * this.Width * 0.5;
 									this.basePoint = value - v2;
 									break;
 								default:
@@ -1153,7 +1153,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				Point point;
+				Math.Point point;
 				PointArray retVal = new PointArray();
 
 				point = this.LeftTopPointOfUpper;
@@ -1195,39 +1195,39 @@ namespace ValleLia.Entities.General
 				return retVal;
 			}
 		}
-		public Point LeftBottomPointOfLower
+		public Math.Point LeftBottomPointOfLower
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal = this.basePoint - v0;
-						Point v1 = this.Normal * this.Height;
+						Math.Point retVal = this.basePoint - v0;
+						Math.Point v1 = this.Normal * this.Height;
 						retVal = retVal - v1;
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v2;
+						Math.Point v2;
 						v2 = this.Normal * this.Height;
-						Point v3 = this.YVector * (this.Length / 2);
-						Point retVal2 = this.basePoint - v3 - v2;
+						Math.Point v3 = this.YVector * (this.Length / 2);
+						Math.Point retVal2 = this.basePoint - v3 - v2;
 
 						return retVal2;
 					case BracketType.Counter:
-						Point v4;
+						Math.Point v4;
 						v4 = this.YVector * (this.SteelHeightB / 2);
-						Point v5 = this.Vector * (this.Width / 2);
-						Point retVal3 = this.basePoint - v5 - v4;
+						Math.Point v5 = this.Vector * (this.Width / 2);
+						Math.Point retVal3 = this.basePoint - v5 - v4;
 
 						return retVal3;
 					case BracketType.HandingHardware:
-						Point v8;
-						Point v9 = this.Normal * (this.Height + this.SteelHeightA);
+						Math.Point v8;
+						Math.Point v9 = this.Normal * (this.Height + this.SteelHeightA);
 						v8 = this.YVector * (this.SteelHeightB / 2);
-						Point v10 = this.Vector * (this.Width / 2);
-						Point retVal4 = this.basePoint - v10 - v8 - v9;
+						Math.Point v10 = this.Vector * (this.Width / 2);
+						Math.Point retVal4 = this.basePoint - v10 - v8 - v9;
 
 						return retVal4;
 					default:
@@ -1235,39 +1235,39 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point LeftTopPointOfLower
+		public Math.Point LeftTopPointOfLower
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal = this.basePoint + v0;
-						Point v1 = this.Normal * this.Height;
+						Math.Point retVal = this.basePoint + v0;
+						Math.Point v1 = this.Normal * this.Height;
 						retVal = retVal - v1;
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v2;
+						Math.Point v2;
 						v2 = this.Normal * this.Height;
-						Point v3 = this.YVector * (this.Length / 2);
-						Point retVal2 = this.basePoint + v3 - v2;
+						Math.Point v3 = this.YVector * (this.Length / 2);
+						Math.Point retVal2 = this.basePoint + v3 - v2;
 
 						return retVal2;
 					case BracketType.Counter:
-						Point v4;
+						Math.Point v4;
 						v4 = this.YVector * (this.SteelHeightB / 2);
-						Point v5 = this.Vector * (this.Width / 2);
-						Point retVal3 = this.basePoint - v5 + v4;
+						Math.Point v5 = this.Vector * (this.Width / 2);
+						Math.Point retVal3 = this.basePoint - v5 + v4;
 
 						return retVal3;
 					case BracketType.HandingHardware:
-						Point v8;
-						Point v9 = this.Normal * (this.Height + this.SteelHeightA);
+						Math.Point v8;
+						Math.Point v9 = this.Normal * (this.Height + this.SteelHeightA);
 						v8 = this.YVector * (this.SteelHeightB / 2);
-						Point v10 = this.Vector * (this.Width / 2);
-						Point retVal4 = this.basePoint - v10 + v8 - v9;
+						Math.Point v10 = this.Vector * (this.Width / 2);
+						Math.Point retVal4 = this.basePoint - v10 + v8 - v9;
 
 						return retVal4;
 					default:
@@ -1275,7 +1275,7 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point RightBottomPointOfLower
+		public Math.Point RightBottomPointOfLower
 		{
 			get
 			{
@@ -1285,18 +1285,18 @@ namespace ValleLia.Entities.General
 					case BracketType.WallVerticalBracket:
 						return this.LeftBottomPointOfPassLower;
 					case BracketType.Counter:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
-						Point v1 = this.Vector * (this.Width / 2);
-						Point retVal = this.basePoint + v1 - v0;
+						Math.Point v1 = this.Vector * (this.Width / 2);
+						Math.Point retVal = this.basePoint + v1 - v0;
 
 						return retVal;
 					case BracketType.HandingHardware:
-						Point v2;
-						Point v3 = this.Normal * (this.Height + this.SteelHeightA);
+						Math.Point v2;
+						Math.Point v3 = this.Normal * (this.Height + this.SteelHeightA);
 						v2 = this.YVector * (this.SteelHeightB / 2);
-						Point v4 = this.Vector * (this.Width / 2);
-						Point retVal2 = this.basePoint + v4 - v2 - v3;
+						Math.Point v4 = this.Vector * (this.Width / 2);
+						Math.Point retVal2 = this.basePoint + v4 - v2 - v3;
 
 						return retVal2;
 					default:
@@ -1304,7 +1304,7 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point RightTopPointOfLower
+		public Math.Point RightTopPointOfLower
 		{
 			get
 			{
@@ -1314,18 +1314,18 @@ namespace ValleLia.Entities.General
 					case BracketType.WallVerticalBracket:
 						return this.LeftTopPointOfPassLower;
 					case BracketType.Counter:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
-						Point v1 = this.Vector * (this.Width / 2);
-						Point retVal = this.basePoint + v1 + v0;
+						Math.Point v1 = this.Vector * (this.Width / 2);
+						Math.Point retVal = this.basePoint + v1 + v0;
 
 						return retVal;
 					case BracketType.HandingHardware:
-						Point v2;
-						Point v3 = this.Normal * (this.Height + this.SteelHeightA);
+						Math.Point v2;
+						Math.Point v3 = this.Normal * (this.Height + this.SteelHeightA);
 						v2 = this.YVector * (this.SteelHeightB / 2);
-						Point v4 = this.Vector * (this.Width / 2);
-						Point retVal2 = this.basePoint + v4 + v2 - v3;
+						Math.Point v4 = this.Vector * (this.Width / 2);
+						Math.Point retVal2 = this.basePoint + v4 + v2 - v3;
 
 						return retVal2;
 					default:
@@ -1333,35 +1333,35 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point LeftBottomPointOfUpper
+		public Math.Point LeftBottomPointOfUpper
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal = this.basePoint - v0;
+						Math.Point v0 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal = this.basePoint - v0;
 
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v1 = this.YVector * (this.Length / 2);
-						Point retVal2 = this.basePoint - v1;
+						Math.Point v1 = this.YVector * (this.Length / 2);
+						Math.Point retVal2 = this.basePoint - v1;
 
 						return retVal2;
 					case BracketType.Counter:
-						Point v2;
+						Math.Point v2;
 						v2 = this.Vector * (this.Width / 2);
-						Point v3 = this.YVector * (this.SteelHeightB / 2);
-						Point v7 = this.Normal * this.Height;
-						Point retVal3 = this.basePoint - v2 - v3 + v7;
+						Math.Point v3 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v7 = this.Normal * this.Height;
+						Math.Point retVal3 = this.basePoint - v2 - v3 + v7;
 
 						return retVal3;
 					case BracketType.HandingHardware:
-						Point v4;
+						Math.Point v4;
 						v4 = this.Vector * (this.Width / 2);
-						Point v5 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal4 = this.basePoint - v4 - v5;
+						Math.Point v5 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal4 = this.basePoint - v4 - v5;
 
 						return retVal4;
 					default:
@@ -1369,35 +1369,35 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point LeftTopPointOfUpper
+		public Math.Point LeftTopPointOfUpper
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal = this.basePoint + v0;
+						Math.Point v0 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal = this.basePoint + v0;
 
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v1 = this.YVector * (this.Length / 2);
-						Point retVal2 = this.basePoint + v1;
+						Math.Point v1 = this.YVector * (this.Length / 2);
+						Math.Point retVal2 = this.basePoint + v1;
 
 						return retVal2;
 					case BracketType.Counter:
-						Point v2;
+						Math.Point v2;
 						v2 = this.Vector * (this.Width / 2);
-						Point v3 = this.YVector * (this.SteelHeightB / 2);
-						Point v7 = this.Normal * this.Height;
-						Point retVal3 = this.basePoint - v2 + v3 + v7;
+						Math.Point v3 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v7 = this.Normal * this.Height;
+						Math.Point retVal3 = this.basePoint - v2 + v3 + v7;
 
 						return retVal3;
 					case BracketType.HandingHardware:
-						Point v4;
+						Math.Point v4;
 						v4 = this.Vector * (this.Width / 2);
-						Point v5 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal4 = this.basePoint - v4 + v5;
+						Math.Point v5 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal4 = this.basePoint - v4 + v5;
 
 						return retVal4;
 					default:
@@ -1405,37 +1405,37 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point RightBottomPointOfUpper
+		public Math.Point RightBottomPointOfUpper
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0 = this.YVector * (this.SteelHeightB / 2);
-						Point v1 = this.Vector * (this.Width);
-						Point retVal = this.basePoint + v1 - v0;
+						Math.Point v0 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v1 = this.Vector * (this.Width);
+						Math.Point retVal = this.basePoint + v1 - v0;
 
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v2 = this.YVector * (this.Length / 2);
-						Point v3 = this.Vector * (this.Width);
-						Point retVal2 = this.basePoint + v3 - v2;
+						Math.Point v2 = this.YVector * (this.Length / 2);
+						Math.Point v3 = this.Vector * (this.Width);
+						Math.Point retVal2 = this.basePoint + v3 - v2;
 
 						return retVal2;
 					case BracketType.Counter:
-						Point v4 = this.YVector * (this.SteelHeightB / 2);
-						Point v5 = this.Vector * (this.Width / 2);
-						Point v9 = this.Normal * this.Height;
-						Point retVal3 = this.basePoint + v5 - v4 + v9;
+						Math.Point v4 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v5 = this.Vector * (this.Width / 2);
+						Math.Point v9 = this.Normal * this.Height;
+						Math.Point retVal3 = this.basePoint + v5 - v4 + v9;
 
 						return retVal3;
 					case BracketType.HandingHardware:
 
-						Point v6;
+						Math.Point v6;
 						v6 = this.Vector * (this.Width / 2);
-						Point v7 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal4 = this.basePoint + v6 - v7;
+						Math.Point v7 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal4 = this.basePoint + v6 - v7;
 
 						return retVal4;
 					default:
@@ -1443,36 +1443,36 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point RightTopPointOfUpper
+		public Math.Point RightTopPointOfUpper
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0 = this.YVector * (this.SteelHeightB / 2);
-						Point v1 = this.Vector * (this.Width);
-						Point retVal = this.basePoint + v1 + v0;
+						Math.Point v0 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v1 = this.Vector * (this.Width);
+						Math.Point retVal = this.basePoint + v1 + v0;
 
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v2 = this.YVector * (this.Length / 2);
-						Point v3 = this.Vector * (this.Width);
-						Point retVal2 = this.basePoint + v3 + v2;
+						Math.Point v2 = this.YVector * (this.Length / 2);
+						Math.Point v3 = this.Vector * (this.Width);
+						Math.Point retVal2 = this.basePoint + v3 + v2;
 
 						return retVal2;
 					case BracketType.Counter:
-						Point v4 = this.YVector * (this.SteelHeightB / 2);
-						Point v5 = this.Vector * (this.Width / 2);
-						Point v9 = this.Normal * this.Height;
-						Point retVal3 = this.basePoint + v5 + v4 + v9;
+						Math.Point v4 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v5 = this.Vector * (this.Width / 2);
+						Math.Point v9 = this.Normal * this.Height;
+						Math.Point retVal3 = this.basePoint + v5 + v4 + v9;
 
 						return retVal3;
 					case BracketType.HandingHardware:
-						Point v6;
+						Math.Point v6;
 						v6 = this.Vector * (this.Width / 2);
-						Point v7 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal4 = this.basePoint + v6 + v7;
+						Math.Point v7 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal4 = this.basePoint + v6 + v7;
 
 						return retVal4;
 					default:
@@ -1480,27 +1480,27 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point LeftTopPointOfPassLower
+		public Math.Point LeftTopPointOfPassLower
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
-						Point v1;
+						Math.Point v1;
 						v1 = this.Vector * this.SteelHeightA;
-						Point v2 = this.Normal * this.Height;
-						Point retVal = this.basePoint + v1 + v0 - v2;
+						Math.Point v2 = this.Normal * this.Height;
+						Math.Point retVal = this.basePoint + v1 + v0 - v2;
 
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v3;
+						Math.Point v3;
 						v3 = this.Normal * this.Height;
-						Point v4 = this.YVector * (this.Length / 2);
-						Point v5 = this.Vector * this.SteelHeightA;
-						Point retVal2 = this.basePoint + v5 + v4 - v3;
+						Math.Point v4 = this.YVector * (this.Length / 2);
+						Math.Point v5 = this.Vector * this.SteelHeightA;
+						Math.Point retVal2 = this.basePoint + v5 + v4 - v3;
 
 						return retVal2;
 					default:
@@ -1508,27 +1508,27 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point LeftBottomPointOfPassLower
+		public Math.Point LeftBottomPointOfPassLower
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
-						Point v1;
+						Math.Point v1;
 						v1 = this.Vector * this.SteelHeightA;
-						Point v2 = this.Normal * this.Height;
-						Point retVal = this.basePoint + v1 - v0 - v2;
+						Math.Point v2 = this.Normal * this.Height;
+						Math.Point retVal = this.basePoint + v1 - v0 - v2;
 
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v3;
+						Math.Point v3;
 						v3 = this.Normal * this.Height;
-						Point v4 = this.YVector * (this.Length / 2);
-						Point v5 = this.Vector * this.SteelHeightA;
-						Point retVal2 = this.basePoint + v5 - v4 - v3;
+						Math.Point v4 = this.YVector * (this.Length / 2);
+						Math.Point v5 = this.Vector * this.SteelHeightA;
+						Math.Point retVal2 = this.basePoint + v5 - v4 - v3;
 
 						return retVal2;
 					default:
@@ -1536,49 +1536,49 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point LeftTopPointOfPassUpper
+		public Math.Point LeftTopPointOfPassUpper
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.HandingHardware:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
 						double v1 = this.Width / 2;
-						Point v2;
+						Math.Point v2;
 						v2 = this.Vector * (v1 - this.Width2);
-						Point retVal = this.basePoint - v2 + v0;
+						Math.Point retVal = this.basePoint - v2 + v0;
 						return retVal;
 					default:
 						return this.LeftTopPointOfUpper;
 				}
 			}
 		}
-		public Point LeftBottomPointOfPassUpper
+		public Math.Point LeftBottomPointOfPassUpper
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.HandingHardware:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
 						double v1 = this.Width / 2;
-						Point v2;
+						Math.Point v2;
 						v2 = this.Vector * (v1 - this.Width2);
-						Point retVal = this.basePoint - v2 - v0;
+						Math.Point retVal = this.basePoint - v2 - v0;
 						return retVal;
 					default:
 						return this.LeftBottomPointOfUpper;
 				}
 			}
 		}
-		public Point RightTopPointOfPassUpper
+		public Math.Point RightTopPointOfPassUpper
 		{
 			get
 			{
-				Point retVal;
+				Math.Point retVal;
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
@@ -1589,24 +1589,24 @@ namespace ValleLia.Entities.General
 						retVal = this.basePoint - this.Normal * this.SteelHeightA + this.Vector * this.Width + this.YVector * (this.Length / 2);
 						return retVal;
 					case BracketType.HandingHardware:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
-						Point v1 = this.Vector;
+						Math.Point v1 = this.Vector;
 						double v2 = this.Width / 2;
-						Point v3;
+						Math.Point v3;
 						v3 = v1 * (v2 - this.Width2);
-						Point retVal2 = this.basePoint + v3 + v0;
+						Math.Point retVal2 = this.basePoint + v3 + v0;
 						return retVal2;
 					default:
 						return this.RightTopPointOfUpper;
 				}
 			}
 		}
-		public Point RightBottomPointOfPassUpper
+		public Math.Point RightBottomPointOfPassUpper
 		{
 			get
 			{
-				Point retVal;
+				Math.Point retVal;
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
@@ -1617,13 +1617,13 @@ namespace ValleLia.Entities.General
 						retVal = this.basePoint - this.Normal * this.SteelHeightA + this.Vector * this.Width - this.YVector * (this.Length / 2);
 						return retVal;
 					case BracketType.HandingHardware:
-						Point v0;
+						Math.Point v0;
 						v0 = this.YVector * (this.SteelHeightB / 2);
-						Point v1 = this.Vector;
+						Math.Point v1 = this.Vector;
 						double v2 = this.Width / 2;
-						Point v3;
+						Math.Point v3;
 						v3 = v1 * (v2 - this.Width2);
-						Point retVal2 = this.basePoint + v3 - v0;
+						Math.Point retVal2 = this.basePoint + v3 - v0;
 						return retVal2;
 					default:
 						return this.RightBottomPointOfUpper;
@@ -1634,36 +1634,36 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅の左側中央
 		/// </summary>
-		public Point CenterPoint
+		public Math.Point CenterPoint
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0;
+						Math.Point v0;
 						v0 = this.Normal * (this.Height / 2);
-						Point v1;
+						Math.Point v1;
 						v1 = this.Vector * (this.Width / 2);
 
-						Point retVal = this.basePoint + v1 - v0;
+						Math.Point retVal = this.basePoint + v1 - v0;
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v2;
+						Math.Point v2;
 						v2 = this.Normal * this.Height / 2;
-						Point v3;
+						Math.Point v3;
 						v3 = this.Vector * (this.Width / 2);
-						Point retVal2 = this.basePoint + v3 - v2;
+						Math.Point retVal2 = this.basePoint + v3 - v2;
 						return retVal2;
 					case BracketType.Counter:
-						Point v4;
+						Math.Point v4;
 						v4 = this.Normal * this.Height / 2;
-						Point retVal3 = this.basePoint + v4;
+						Math.Point retVal3 = this.basePoint + v4;
 						return retVal3;
 					case BracketType.HandingHardware:
-						Point v5;
+						Math.Point v5;
 						v5 = this.Normal * (this.Height + this.SteelHeightA) * 0.5;
-						Point retVal4 = this.basePoint - v5;
+						Math.Point retVal4 = this.basePoint - v5;
 						return retVal4;
 					default:
 						return this.basePoint;
@@ -1674,29 +1674,29 @@ namespace ValleLia.Entities.General
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0;
+						Math.Point v0;
 						v0 = this.Normal * this.Height / 2;
-						Point v1;
+						Math.Point v1;
 						v1 = this.Vector * this.Width / 2;
-						Point v2 = value - v1 + v0;
+						Math.Point v2 = value - v1 + v0;
 						this.basePoint = v2;
 						break;
 					case BracketType.WallVerticalBracket:
-						Point v3;
+						Math.Point v3;
 						v3 = this.Normal * this.Height / 2;
-						Point v4;
+						Math.Point v4;
 						v4 = this.Vector * (this.Width / 2);
-						Point v5 = value - v4 + v3;
+						Math.Point v5 = value - v4 + v3;
 						this.basePoint = v5;
 						break;
 					case BracketType.Counter:
-						Point v6 = this.Normal * (this.Height / 2);
-						Point v8 = value - v6;
+						Math.Point v6 = this.Normal * (this.Height / 2);
+						Math.Point v8 = value - v6;
 						this.basePoint = v8;
 						break;
 					case BracketType.HandingHardware:
-						Point v9 = this.Normal * (this.Height + this.SteelHeightA) * 0.5;
-						Point v10 = value + v9;
+						Math.Point v9 = this.Normal * (this.Height + this.SteelHeightA) * 0.5;
+						Math.Point v10 = value + v9;
 						this.basePoint = v10;
 						break;
 					default:
@@ -1708,37 +1708,37 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Upperの上面入隅の左側中央
 		/// </summary>
-		public Point TopCenterPoint
+		public Math.Point TopCenterPoint
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0 = this.Normal * (this.Height / 2);
-						Point v1 = this.YVector * (this.SteelHeightB / 2);
-						Point v10 = this.Vector * (this.Width / 2);
-						Point retVal = this.basePoint + v10 + v1 - v0;
+						Math.Point v0 = this.Normal * (this.Height / 2);
+						Math.Point v1 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v10 = this.Vector * (this.Width / 2);
+						Math.Point retVal = this.basePoint + v10 + v1 - v0;
 
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v2 = this.Normal * (this.Height / 2);
-						Point v3 = this.YVector * (this.Length / 2);
-						Point v4 = this.Vector * (this.Width / 2);
-						Point retVal2 = this.basePoint + v4 + v3 - v2;
+						Math.Point v2 = this.Normal * (this.Height / 2);
+						Math.Point v3 = this.YVector * (this.Length / 2);
+						Math.Point v4 = this.Vector * (this.Width / 2);
+						Math.Point retVal2 = this.basePoint + v4 + v3 - v2;
 
 						return retVal2;
 					case BracketType.Counter:
-						Point v5 = this.Normal * (this.Height / 2);
-						Point v6 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal3 = this.basePoint + v6 + v5;
+						Math.Point v5 = this.Normal * (this.Height / 2);
+						Math.Point v6 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal3 = this.basePoint + v6 + v5;
 
 						return retVal3;
 					case BracketType.HandingHardware:
-						Point v7;
+						Math.Point v7;
 						v7 = this.Normal * (this.Height + this.SteelHeightA) * 0.5;
-						Point v8 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal4 = this.basePoint + v8 - v7;
+						Math.Point v8 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal4 = this.basePoint + v8 - v7;
 
 						return retVal4;
 					default:
@@ -1750,31 +1750,31 @@ namespace ValleLia.Entities.General
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0;
+						Math.Point v0;
 						v0 = this.Normal * (this.Height / 2);
-						Point v1;
+						Math.Point v1;
 						v1 = this.YVector * (this.SteelHeightB / 2);
-						Point v10 = this.Vector * (this.Width / 2);
-						Point v2 = value - v10 - v1 + v0;
+						Math.Point v10 = this.Vector * (this.Width / 2);
+						Math.Point v2 = value - v10 - v1 + v0;
 						this.basePoint = v2;
 						break;
 					case BracketType.WallVerticalBracket:
-						Point v3 = this.Normal * (this.Height / 2);
-						Point v4 = this.YVector * (this.Length / 2);
-						Point v5 = this.Vector * (this.Width / 2);
-						Point v6 = value - v5 - v4 + v3;
+						Math.Point v3 = this.Normal * (this.Height / 2);
+						Math.Point v4 = this.YVector * (this.Length / 2);
+						Math.Point v5 = this.Vector * (this.Width / 2);
+						Math.Point v6 = value - v5 - v4 + v3;
 						this.basePoint = v6;
 						break;
 					case BracketType.Counter:
-						Point v7 = this.Normal * (this.Height / 2);
-						Point v8 = this.YVector * (this.SteelHeightB / 2);
-						Point v9 = value - v8 - v7;
+						Math.Point v7 = this.Normal * (this.Height / 2);
+						Math.Point v8 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v9 = value - v8 - v7;
 						this.basePoint = v9;
 						break;
 					case BracketType.HandingHardware:
-						Point v11 = this.Normal * (this.Height + this.SteelHeightA) * 0.5;
-						Point v12 = this.YVector * (this.SteelHeightB / 2);
-						Point v13 = value - v12 + v11;
+						Math.Point v11 = this.Normal * (this.Height + this.SteelHeightA) * 0.5;
+						Math.Point v12 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v13 = value - v12 + v11;
 						this.basePoint = v13;
 						break;
 					default:
@@ -1786,37 +1786,37 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Upperの下面入隅の左側中央
 		/// </summary>
-		public Point BottomCenterPoint
+		public Math.Point BottomCenterPoint
 		{
 			get
 			{
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0 = this.Normal * (this.Height / 2);
-						Point v1 = this.YVector * (this.SteelHeightB / 2);
-						Point v10 = this.Vector * (this.Width / 2);
-						Point retVal = this.basePoint + v10 - v1 - v0;
+						Math.Point v0 = this.Normal * (this.Height / 2);
+						Math.Point v1 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v10 = this.Vector * (this.Width / 2);
+						Math.Point retVal = this.basePoint + v10 - v1 - v0;
 
 						return retVal;
 					case BracketType.WallVerticalBracket:
-						Point v2 = this.Normal * (this.Height / 2);
-						Point v3 = this.YVector * (this.Length / 2);
-						Point v4 = this.Vector * (this.Width / 2);
-						Point retVal2 = this.basePoint + v4 - v3 - v2;
+						Math.Point v2 = this.Normal * (this.Height / 2);
+						Math.Point v3 = this.YVector * (this.Length / 2);
+						Math.Point v4 = this.Vector * (this.Width / 2);
+						Math.Point retVal2 = this.basePoint + v4 - v3 - v2;
 
 						return retVal2;
 					case BracketType.Counter:
-						Point v5 = this.Normal * (this.Height / 2);
-						Point v6 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal3 = this.basePoint - v6 + v5;
+						Math.Point v5 = this.Normal * (this.Height / 2);
+						Math.Point v6 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal3 = this.basePoint - v6 + v5;
 
 						return retVal3;
 					case BracketType.HandingHardware:
-						Point v7;
+						Math.Point v7;
 						v7 = this.Normal * (this.Height + this.SteelHeightA) * 0.5;
-						Point v8 = this.YVector * (this.SteelHeightB / 2);
-						Point retVal4 = this.basePoint - v8 - v7;
+						Math.Point v8 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point retVal4 = this.basePoint - v8 - v7;
 
 						return retVal4;
 					default:
@@ -1828,31 +1828,31 @@ namespace ValleLia.Entities.General
 				switch (this.Type)
 				{
 					case BracketType.WallHorizonBracket:
-						Point v0;
+						Math.Point v0;
 						v0 = this.Normal * (this.Height / 2);
-						Point v1;
+						Math.Point v1;
 						v1 = this.YVector * (this.SteelHeightB / 2);
-						Point v10 = this.Vector * (this.Width / 2);
-						Point v2 = value - v10 + v1 + v0;
+						Math.Point v10 = this.Vector * (this.Width / 2);
+						Math.Point v2 = value - v10 + v1 + v0;
 						this.basePoint = v2;
 						break;
 					case BracketType.WallVerticalBracket:
-						Point v3 = this.Normal * (this.Height / 2);
-						Point v4 = this.YVector * (this.Length / 2);
-						Point v5 = this.Vector * (this.Width / 2);
-						Point v6 = value - v5 + v4 + v3;
+						Math.Point v3 = this.Normal * (this.Height / 2);
+						Math.Point v4 = this.YVector * (this.Length / 2);
+						Math.Point v5 = this.Vector * (this.Width / 2);
+						Math.Point v6 = value - v5 + v4 + v3;
 						this.basePoint = v6;
 						break;
 					case BracketType.Counter:
-						Point v7 = this.Normal * (this.Height / 2);
-						Point v8 = this.YVector * (this.SteelHeightB / 2);
-						Point v9 = value + v8 - v7;
+						Math.Point v7 = this.Normal * (this.Height / 2);
+						Math.Point v8 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v9 = value + v8 - v7;
 						this.basePoint = v9;
 						break;
 					case BracketType.HandingHardware:
-						Point v11 = this.Normal * (this.Height + this.SteelHeightA) * 0.5;
-						Point v12 = this.YVector * (this.SteelHeightB / 2);
-						Point v13 = value + v12 + v11;
+						Math.Point v11 = this.Normal * (this.Height + this.SteelHeightA) * 0.5;
+						Math.Point v12 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v13 = value + v12 + v11;
 						this.basePoint = v13;
 						break;
 					default:
@@ -1864,11 +1864,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Lowerの中心線の拡張線上の中央
 		/// </summary>
-		public Point CenterPointOfLower
+		public Math.Point CenterPointOfLower
 		{
 			get
 			{
-				Point retVal = this.LeftPointOfLower + this.RightPointOfLower;
+				Math.Point retVal = this.LeftPointOfLower + this.RightPointOfLower;
 				retVal = retVal * 0.5;
 
 				return retVal;
@@ -1877,11 +1877,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Upperの中心線の拡張線上の中央
 		/// </summary>
-		public Point CenterPointOfUpper
+		public Math.Point CenterPointOfUpper
 		{
 			get
 			{
-				Point retVal = this.LeftPointOfUpper + this.RightPointOfUpper;
+				Math.Point retVal = this.LeftPointOfUpper + this.RightPointOfUpper;
 				retVal = retVal * 0.5;
 
 				return retVal;
@@ -1890,7 +1890,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Lowerの左の中央を示す
 		/// </summary>
-		public Point LeftPointOfLower
+		public Math.Point LeftPointOfLower
 		{
 			get
 			{
@@ -1900,7 +1900,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Lowerの右の中央を示す
 		/// </summary>
-		public Point RightPointOfLower
+		public Math.Point RightPointOfLower
 		{
 			get
 			{
@@ -1910,7 +1910,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Lowerの上の中央を示す
 		/// </summary>
-		public Point TopPointOfLower
+		public Math.Point TopPointOfLower
 		{
 			get
 			{
@@ -1920,7 +1920,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Lowerの下の中央を示す
 		/// </summary>
-		public Point BottomPointOfLower
+		public Math.Point BottomPointOfLower
 		{
 			get
 			{
@@ -1930,7 +1930,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Upperの左の中央を示す
 		/// </summary>
-		public Point LeftPointOfUpper
+		public Math.Point LeftPointOfUpper
 		{
 			get
 			{
@@ -1940,7 +1940,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Upperの右の中央を示す
 		/// </summary>
-		public Point RightPointOfUpper
+		public Math.Point RightPointOfUpper
 		{
 			get
 			{
@@ -1950,7 +1950,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Upperの上の中央を示す
 		/// </summary>
-		public Point TopPointOfUpper
+		public Math.Point TopPointOfUpper
 		{
 			get
 			{
@@ -1960,7 +1960,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Upperの下の中央を示す
 		/// </summary>
-		public Point BottomPointOfUpper
+		public Math.Point BottomPointOfUpper
 		{
 			get
 			{
@@ -1972,36 +1972,36 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 入隅Inの左側の最下点を求める
 		/// </summary>
-		public Point LeftBottomPointOfUpperIn
+		public Math.Point LeftBottomPointOfUpperIn
 		{
 			get
 			{
-				Point v0 = this.Normal * this.SteelHeightA;
-				Point v1 = this.Vector * this.SteelHeightA;
-				Point retVal = this.LeftBottomPointOfUpper + v1 - v0;
+				Math.Point v0 = this.Normal * this.SteelHeightA;
+				Math.Point v1 = this.Vector * this.SteelHeightA;
+				Math.Point retVal = this.LeftBottomPointOfUpper + v1 - v0;
 				return retVal;
 			}
 		}
-		public Point LeftTopPointOfUpperIn
+		public Math.Point LeftTopPointOfUpperIn
 		{
 			get
 			{
-				Point v0 = this.Normal * this.SteelHeightA;
-				Point v1 = this.Vector * this.SteelHeightA;
-				Point retVal = this.LeftTopPointOfUpper + v1 - v0;
+				Math.Point v0 = this.Normal * this.SteelHeightA;
+				Math.Point v1 = this.Vector * this.SteelHeightA;
+				Math.Point retVal = this.LeftTopPointOfUpper + v1 - v0;
 				return retVal;
 			}
 		}
-		public Point RightBottomPointOfUpperIn
+		public Math.Point RightBottomPointOfUpperIn
 		{
 			get
 			{
-				Point retVal;
+				Math.Point retVal;
 				if (this.Type != BracketType.WallHorizonBracket
 					&& this.Type != BracketType.WallVerticalBracket)
 				{
-					Point v1;
-					Point v0 = this.Normal * (this.SteelHeightA);
+					Math.Point v1;
+					Math.Point v0 = this.Normal * (this.SteelHeightA);
 					v1 = this.Vector * (this.SteelHeightA);
 					retVal = this.RightBottomPointOfUpper - v1 - v0;
 
@@ -2009,7 +2009,7 @@ namespace ValleLia.Entities.General
 				}
 				else
 				{
-					Point v0;
+					Math.Point v0;
 					double width = this.Width - this.SteelHeightA;
 					double height = this.Height - this.SteelHeightA;
 					// For wall brackets the inner corner moves along Vector by SteelHeightA /
@@ -2017,7 +2017,7 @@ namespace ValleLia.Entities.General
 					// example, with W = H, atan2 is 45°, so the shift is a × 1.414.
 					double length = this.SteelHeightA / System.Math.Cos((System.Math.Atan2(width, height)));
 					v0 = this.Normal * (this.SteelHeightA);
-					Point v1;
+					Math.Point v1;
 					v1 = this.Vector * (length);
 					retVal = this.RightBottomPointOfUpper - v1 - v0;
 
@@ -2025,28 +2025,28 @@ namespace ValleLia.Entities.General
 				}
 			}
 		}
-		public Point RightTopPointOfUpperIn
+		public Math.Point RightTopPointOfUpperIn
 		{
 			get
 			{
-				Point retVal;
+				Math.Point retVal;
 				if (this.Type != BracketType.WallHorizonBracket
 					&& this.Type != BracketType.WallVerticalBracket)
 				{
-					Point v1;
-					Point v0 = this.Normal * (this.SteelHeightA);
+					Math.Point v1;
+					Math.Point v0 = this.Normal * (this.SteelHeightA);
 					v1 = this.Vector * (this.SteelHeightA);
 					retVal = this.RightTopPointOfUpper - v1 - v0;
 					return retVal;
 				}
 				else
 				{
-					Point v0;
+					Math.Point v0;
 					double width = this.Width - this.SteelHeightA;
 					double height = this.Height - this.SteelHeightA;
 					double length = this.SteelHeightA / System.Math.Cos((System.Math.Atan2(width, height)));
 					v0 = this.Normal * (this.SteelHeightA);
-					Point v1;
+					Math.Point v1;
 					v1 = this.Vector * (length);
 					retVal = this.RightTopPointOfUpper - v1 - v0;
 					return retVal;
@@ -2055,22 +2055,22 @@ namespace ValleLia.Entities.General
 		}
 		#endregion
 		#region Lowerのin
-		public Point LeftBottomPointOfLowerIn
+		public Math.Point LeftBottomPointOfLowerIn
 		{
 			get
 			{
-				Point retVal;
+				Math.Point retVal;
 				if (this.Type == BracketType.Counter)
 				{
-					Point v0;
+					Math.Point v0;
 					v0 = this.Vector * (this.SteelHeightA);
 					retVal = this.LeftBottomPointOfLower + v0;
 					return retVal;
 				}
 				else if (this.Type == BracketType.HandingHardware)
 				{
-					Point v1;
-					Point v0 = this.Normal * (this.SteelHeightA);
+					Math.Point v1;
+					Math.Point v0 = this.Normal * (this.SteelHeightA);
 					v1 = this.Vector * (this.SteelHeightA);
 					retVal = this.LeftBottomPointOfLower + v1 + v0;
 					return retVal;
@@ -2083,29 +2083,29 @@ namespace ValleLia.Entities.General
 					// This is the matching shift along Normal, SteelHeightA / sin of the same
 					// angle. Width equal to SteelHeightA gives sin 0 and a division by zero.
 					double length = this.SteelHeightA / (System.Math.Sin(cal));
-					Point v1;
+					Math.Point v1;
 					v1 = this.Normal * (length);
 					retVal = this.LeftBottomPointOfPassLower + v1;
 					return retVal;
 				}
 			}
 		}
-		public Point LeftTopPointOfLowerIn
+		public Math.Point LeftTopPointOfLowerIn
 		{
 			get
 			{
-				Point retVal;
+				Math.Point retVal;
 				if (this.Type == BracketType.Counter)
 				{
-					Point v0;
+					Math.Point v0;
 					v0 = this.Vector * (this.SteelHeightA);
 					retVal = this.LeftTopPointOfLower + v0;
 					return retVal;
 				}
 				else if (this.Type == BracketType.HandingHardware)
 				{
-					Point v1;
-					Point v0 = this.Normal * (this.SteelHeightA);
+					Math.Point v1;
+					Math.Point v0 = this.Normal * (this.SteelHeightA);
 					v1 = this.Vector * (this.SteelHeightA);
 					retVal = this.LeftTopPointOfLower + v1 + v0;
 					return retVal;
@@ -2116,29 +2116,29 @@ namespace ValleLia.Entities.General
 					double height = this.Height - this.SteelHeightA;
 					double cal = System.Math.Atan2(width, height);
 					double length = this.SteelHeightA / (System.Math.Sin(cal));
-					Point v1;
+					Math.Point v1;
 					v1 = this.Normal * (length);
 					retVal = this.LeftTopPointOfPassLower + v1;
 					return retVal;
 				}
 			}
 		}
-		public Point RightBottomPointOfLowerIn
+		public Math.Point RightBottomPointOfLowerIn
 		{
 			get
 			{
-				Point retVal;
+				Math.Point retVal;
 				if (this.Type == BracketType.Counter)
 				{
-					Point v0;
+					Math.Point v0;
 					v0 = this.Vector * (this.SteelHeightA);
 					retVal = this.RightBottomPointOfLower - v0;
 					return retVal;
 				}
 				else if (this.Type == BracketType.HandingHardware)
 				{
-					Point v1;
-					Point v0 = this.Normal * (this.SteelHeightA);
+					Math.Point v1;
+					Math.Point v0 = this.Normal * (this.SteelHeightA);
 					v1 = this.Vector * (this.SteelHeightA);
 					retVal = this.RightBottomPointOfLower - v1 + v0;
 
@@ -2146,46 +2146,46 @@ namespace ValleLia.Entities.General
 				}
 				else
 				{
-					Point v0;
+					Math.Point v0;
 					double width = this.Width - this.SteelHeightA;
 					double height = this.Height - this.SteelHeightA;
 					double length = this.SteelHeightA / System.Math.Cos((System.Math.Atan2(width, height)));
 					v0 = this.Normal * (this.SteelHeightA);
-					Point v1;
+					Math.Point v1;
 					v1 = this.Vector * (length);
 					retVal = this.RightBottomPointOfLower - v1 - v0;
 					return retVal;
 				}
 			}
 		}
-		public Point RightTopPointOfLowerIn
+		public Math.Point RightTopPointOfLowerIn
 		{
 			get
 			{
-				Point retVal;
+				Math.Point retVal;
 				if (this.Type == BracketType.Counter)
 				{
-					Point v0;
+					Math.Point v0;
 					v0 = this.Vector * (this.SteelHeightA);
 					retVal = this.RightTopPointOfLower - v0;
 					return retVal;
 				}
 				else if (this.Type == BracketType.HandingHardware)
 				{
-					Point v1;
-					Point v0 = this.Normal * (this.SteelHeightA);
+					Math.Point v1;
+					Math.Point v0 = this.Normal * (this.SteelHeightA);
 					v1 = this.Vector * (this.SteelHeightA);
 					retVal = this.RightTopPointOfLower - v1 + v0;
 					return retVal;
 				}
 				else
 				{
-					Point v0;
+					Math.Point v0;
 					double width = this.Width - this.SteelHeightA;
 					double height = this.Height - this.SteelHeightA;
 					double length = this.SteelHeightA / System.Math.Cos((System.Math.Atan2(width, height)));
 					v0 = this.Normal * (this.SteelHeightA);
-					Point v1;
+					Math.Point v1;
 					v1 = this.Vector * (length);
 					retVal = this.RightTopPointOfLower - v1 - v0;
 					return retVal;
@@ -2198,130 +2198,130 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// Inの左側で手前右側にはみ出てる部分を示す
 		/// </summary>
-		public Point LeftInBottomInPointOfUpperIn
+		public Math.Point LeftInBottomInPointOfUpperIn
 		{
 			get
 			{
-				Point v0 = this.YVector * this.SteelHeightB;
-				Point retVal = this.LeftBottomPointOfUpperIn + v0;
+				Math.Point v0 = this.YVector * this.SteelHeightB;
+				Math.Point retVal = this.LeftBottomPointOfUpperIn + v0;
 				return retVal;
 			}
 		}
-		public Point LeftInTopInPointOfUpperIn
+		public Math.Point LeftInTopInPointOfUpperIn
 		{
 			get
 			{
-				Point v0 = this.YVector * this.SteelHeightB;
-				Point retVal = this.LeftTopPointOfUpperIn - v0;
+				Math.Point v0 = this.YVector * this.SteelHeightB;
+				Math.Point retVal = this.LeftTopPointOfUpperIn - v0;
 				return retVal;
 			}
 		}
-		public Point RightInBottomInPointOfUpperIn
+		public Math.Point RightInBottomInPointOfUpperIn
 		{
 			get
 			{
-				Point v0 = this.YVector * this.SteelHeightB;
-				Point retVal = this.RightBottomPointOfUpperIn + v0;
+				Math.Point v0 = this.YVector * this.SteelHeightB;
+				Math.Point retVal = this.RightBottomPointOfUpperIn + v0;
 				return retVal;
 			}
 		}
-		public Point RightInTopInPointOfUpperIn
+		public Math.Point RightInTopInPointOfUpperIn
 		{
 			get
 			{
-				Point v0 = this.YVector * this.SteelHeightB;
-				Point retVal = this.RightTopPointOfUpperIn - v0;
+				Math.Point v0 = this.YVector * this.SteelHeightB;
+				Math.Point retVal = this.RightTopPointOfUpperIn - v0;
 				return retVal;
 			}
 		}
-		public Point LeftInBottomInPointOfLowerIn
+		public Math.Point LeftInBottomInPointOfLowerIn
 		{
 			get
 			{
-				Point v0 = this.YVector * this.SteelHeightB;
-				Point retVal = this.LeftBottomPointOfLowerIn + v0;
+				Math.Point v0 = this.YVector * this.SteelHeightB;
+				Math.Point retVal = this.LeftBottomPointOfLowerIn + v0;
 				return retVal;
 			}
 		}
-		public Point LeftInTopInPointOfLowerIn
+		public Math.Point LeftInTopInPointOfLowerIn
 		{
 			get
 			{
-				Point v0 = this.YVector * this.SteelHeightB;
-				Point retVal = this.LeftTopPointOfLowerIn - v0;
+				Math.Point v0 = this.YVector * this.SteelHeightB;
+				Math.Point retVal = this.LeftTopPointOfLowerIn - v0;
 				return retVal;
 			}
 		}
 
-		public Point LeftInBottomInPointOfUpperIn2
+		public Math.Point LeftInBottomInPointOfUpperIn2
 		{
 			get
 			{
-				Point v0;
-				Point v1 = this.YVector * this.SteelHeightB;
+				Math.Point v0;
+				Math.Point v1 = this.YVector * this.SteelHeightB;
 				v0 = this.Vector * this.SteelHeightB;
-				Point v2 = this.Normal * this.SteelHeightA;
-				Point retVal = this.LeftBottomPointOfUpper + v1 + v0 - v2;
+				Math.Point v2 = this.Normal * this.SteelHeightA;
+				Math.Point retVal = this.LeftBottomPointOfUpper + v1 + v0 - v2;
 				return retVal;
 			}
 		}
-		public Point LeftInTopInPointOfUpperIn2
+		public Math.Point LeftInTopInPointOfUpperIn2
 		{
 			get
 			{
-				Point v0;
-				Point v1 = this.YVector * this.SteelHeightB;
+				Math.Point v0;
+				Math.Point v1 = this.YVector * this.SteelHeightB;
 				v0 = this.Vector * this.SteelHeightB;
-				Point v2 = this.Normal * this.SteelHeightA;
-				Point retVal = this.LeftTopPointOfUpper - v1 + v0 - v2;
+				Math.Point v2 = this.Normal * this.SteelHeightA;
+				Math.Point retVal = this.LeftTopPointOfUpper - v1 + v0 - v2;
 				return retVal;
 			}
 		}
-		public Point RightInBottomInPointOfUpperIn2
+		public Math.Point RightInBottomInPointOfUpperIn2
 		{
 			get
 			{
-				Point v0;
-				Point v1 = this.YVector * this.SteelHeightB;
+				Math.Point v0;
+				Math.Point v1 = this.YVector * this.SteelHeightB;
 				v0 = this.Vector * this.SteelHeightB;
-				Point v2 = this.Normal * this.SteelHeightA;
-				Point retVal = this.RightBottomPointOfUpper + v1 - v0 - v2;
+				Math.Point v2 = this.Normal * this.SteelHeightA;
+				Math.Point retVal = this.RightBottomPointOfUpper + v1 - v0 - v2;
 				return retVal;
 			}
 		}
-		public Point RightInTopInPointOfUpperIn2
+		public Math.Point RightInTopInPointOfUpperIn2
 		{
 			get
 			{
-				Point v0;
-				Point v1 = this.YVector * this.SteelHeightB;
+				Math.Point v0;
+				Math.Point v1 = this.YVector * this.SteelHeightB;
 				v0 = this.Vector * this.SteelHeightB;
-				Point v2 = this.Normal * this.SteelHeightA;
-				Point retVal = this.RightTopPointOfUpper - v1 - v0 - v2;
+				Math.Point v2 = this.Normal * this.SteelHeightA;
+				Math.Point retVal = this.RightTopPointOfUpper - v1 - v0 - v2;
 				return retVal;
 			}
 		}
-		public Point LeftInBottomInPointOfLowerIn2
+		public Math.Point LeftInBottomInPointOfLowerIn2
 		{
 			get
 			{
-				Point v0;
-				Point v1 = this.YVector * this.SteelHeightB;
+				Math.Point v0;
+				Math.Point v1 = this.YVector * this.SteelHeightB;
 				v0 = this.Vector * this.SteelHeightA;
-				Point v2 = this.Normal * this.SteelHeightB;
-				Point retVal = this.LeftBottomPointOfLower + v1 + v0 + v2;
+				Math.Point v2 = this.Normal * this.SteelHeightB;
+				Math.Point retVal = this.LeftBottomPointOfLower + v1 + v0 + v2;
 				return retVal;
 			}
 		}
-		public Point LeftInTopInPointOfLowerIn2
+		public Math.Point LeftInTopInPointOfLowerIn2
 		{
 			get
 			{
-				Point v0;
-				Point v1 = this.YVector * this.SteelHeightB;
+				Math.Point v0;
+				Math.Point v1 = this.YVector * this.SteelHeightB;
 				v0 = this.Vector * this.SteelHeightA;
-				Point v2 = this.Normal * this.SteelHeightB;
-				Point retVal = this.LeftTopPointOfLower - v1 + v0 + v2;
+				Math.Point v2 = this.Normal * this.SteelHeightB;
+				Math.Point retVal = this.LeftTopPointOfLower - v1 + v0 + v2;
 				return retVal;
 			}
 		}
@@ -2330,13 +2330,13 @@ namespace ValleLia.Entities.General
 		/// 下駄置き用の板の角の点を取得する。下駄置き用以外は基準点を返す。
 		/// </summary>
 		[System.Runtime.CompilerServices.IndexerName("PassPointsOfLower")]
-		public Point this[int index]
+		public Math.Point this[int index]
 		{
 			get
 			{
 				if (this.Type == BracketType.Counter)
 				{
-					Point centerPoint = new Point();
+					Math.Point centerPoint = new Math.Point();
 					// Indexes 0 to 3 are the plate corners on the left side of the Counter, and 4
 					// and up are on the right. Any index above 7 falls into the corner of case 3
 					// on the right side.
@@ -2344,12 +2344,12 @@ namespace ValleLia.Entities.General
 					{
 						// Each plate centre sits (Width - SteelHeightA)/2 from the lower centre,
 						// on the centre line of the upright member.
-						Point v0 = this.Vector * (this.Width - this.SteelHeightA) * 0.5;
+						Math.Point v0 = this.Vector * (this.Width - this.SteelHeightA) * 0.5;
 						centerPoint = this.CenterPointOfLower - v0;
 					}
 					else
 					{
-						Point v0 = this.Vector * (this.Width - this.SteelHeightA) * 0.5;
+						Math.Point v0 = this.Vector * (this.Width - this.SteelHeightA) * 0.5;
 						centerPoint = this.CenterPointOfLower + v0;
 					}
 					switch (index)
@@ -2357,34 +2357,34 @@ namespace ValleLia.Entities.General
 						case 0:
 						case 4:
 							{
-								Point v1 = this.YVector * (this.PlateHeight / 2);
-								Point v2 = this.Vector * (this.PlateWidth / 2);
-								Point retVal = centerPoint + v2 + v1;
+								Math.Point v1 = this.YVector * (this.PlateHeight / 2);
+								Math.Point v2 = this.Vector * (this.PlateWidth / 2);
+								Math.Point retVal = centerPoint + v2 + v1;
 								return retVal;
 							}
 						case 1:
 						case 5:
 							{
-								Point v1 = this.YVector * (this.PlateHeight / 2);
-								Point v2 = this.Vector * (this.PlateWidth / 2);
-								Point retVal = centerPoint + v2 - v1;
+								Math.Point v1 = this.YVector * (this.PlateHeight / 2);
+								Math.Point v2 = this.Vector * (this.PlateWidth / 2);
+								Math.Point retVal = centerPoint + v2 - v1;
 								return retVal;
 							}
 						case 2:
 						case 6:
 							{
-								Point v1 = this.YVector * (this.PlateHeight / 2);
-								Point v2 = this.Vector * (this.PlateWidth / 2);
-								Point retVal = centerPoint - v2 - v1;
+								Math.Point v1 = this.YVector * (this.PlateHeight / 2);
+								Math.Point v2 = this.Vector * (this.PlateWidth / 2);
+								Math.Point retVal = centerPoint - v2 - v1;
 								return retVal;
 							}
 						case 3:
 						case 7:
 						default:
 							{
-								Point v1 = this.YVector * (this.PlateHeight / 2);
-								Point v2 = this.Vector * (this.PlateWidth / 2);
-								Point retVal = centerPoint - v2 + v1;
+								Math.Point v1 = this.YVector * (this.PlateHeight / 2);
+								Math.Point v2 = this.Vector * (this.PlateWidth / 2);
+								Math.Point retVal = centerPoint - v2 + v1;
 								return retVal;
 							}
 					}
@@ -2548,9 +2548,9 @@ namespace ValleLia.Entities.General
 					p.Normal = this.Vector;
 					p.Vector = this.YVector;
 					p.Depth = this.Width;
-					Point v2;
+					Math.Point v2;
 					v2 = this.YVector * (this.SteelHeightB / 2);
-					Point v3;
+					Math.Point v3;
 					v3 = this.Vector * (this.Width / 2);
 					p.BasePoint = this.basePoint + v3 - v2;
 					p.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
@@ -2560,39 +2560,39 @@ namespace ValleLia.Entities.General
 					p.Normal = this.Normal;
 					p.Vector = this.YVector;
 					p.Depth = this.Height;
-					Point v4;
+					Math.Point v4;
 					v4 = this.Normal * (this.Height / 2);
-					Point v5;
+					Math.Point v5;
 					v5 = this.YVector * (this.SteelHeightB / 2);
 					p.BasePoint = this.basePoint - v5 - v4;
 					p.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfUpper = 45d;
 
-					Point v6 = this.basePoint;
+					Math.Point v6 = this.basePoint;
 
-					Point v7 = this.YVector * (this.SteelHeightB / 2);
-					Point v8 = this.Normal * (this.SteelHeightA);
-					Point v9 = this.Vector * (this.Width);
+					Math.Point v7 = this.YVector * (this.SteelHeightB / 2);
+					Math.Point v8 = this.Normal * (this.SteelHeightA);
+					Math.Point v9 = this.Vector * (this.Width);
 
-					Point point1 = v6 + v9 - v8 - v7;
+					Math.Point point1 = v6 + v9 - v8 - v7;
 
-					Point v10 = this.YVector * (this.SteelHeightB / 2);
-					Point v11 = this.Vector * (this.SteelHeightA);
-					Point v12;
+					Math.Point v10 = this.YVector * (this.SteelHeightB / 2);
+					Math.Point v11 = this.Vector * (this.SteelHeightA);
+					Math.Point v12;
 					v12 = this.Normal * (this.Height);
 
-					Point point2 = v6 - v12 + v11 - v10;
+					Math.Point point2 = v6 - v12 + v11 - v10;
 
-					Point pointSub = point1 - point2;
-					double widthH = Point.Valvavan(pointSub, this.Vector);
-					double heightH = Point.Valvavan(pointSub, this.Normal);
+					Math.Point pointSub = point1 - point2;
+					double widthH = Math.Point.Valvavan(pointSub, this.Vector);
+					double heightH = Math.Point.Valvavan(pointSub, this.Normal);
 
 					p2 = primitive[2] as SteelOfLType;
-					Line lineH = new Line(point1, point2);
+					Math.Line lineH = new Math.Line(point1, point2);
 					p2.Normal = lineH.Vector;
-					p2.Vector = Point.Cross(this.Vector, p2.Normal).UnitVector();
+					p2.Vector = Math.Point.Cross(this.Vector, p2.Normal).UnitVector();
 					p2.Depth = point1.Distance(point2);
-					Point v13 = (point2 + point1) * 0.5;
+					Math.Point v13 = (point2 + point1) * 0.5;
 					p2.BasePoint = v13;
 					p2.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 					// Each end of the diagonal is cut at the angle of its run. For a run of 400
@@ -2651,8 +2651,8 @@ namespace ValleLia.Entities.General
 					p.Normal = this.Vector;
 					p.Vector = this.YVector;
 					p.Depth = this.Width;
-					Point v14;
-					Point v15;
+					Math.Point v14;
+					Math.Point v15;
 					v15 = this.YVector * (this.Length / 2);
 					v14 = this.Vector * (this.Width / 2);
 					p.BasePoint = this.basePoint + v14 - v15;
@@ -2663,8 +2663,8 @@ namespace ValleLia.Entities.General
 					p.Normal = -this.Vector;
 					p.Vector = -this.YVector;
 					p.Depth = this.Width;
-					Point v16;
-					Point v17;
+					Math.Point v16;
+					Math.Point v17;
 					v17 = this.YVector * (this.Length / 2);
 					v16 = this.Vector * (this.Width / 2);
 					p.BasePoint = this.basePoint + v16 + v17;
@@ -2675,9 +2675,9 @@ namespace ValleLia.Entities.General
 					p.Normal = this.Normal;
 					p.Vector = this.YVector;
 					p.Depth = this.Height;
-					Point v18;
+					Math.Point v18;
 					v18 = this.YVector * (this.Length / 2);
-					Point v19 = this.Normal * (this.Height / 2);
+					Math.Point v19 = this.Normal * (this.Height / 2);
 					p.BasePoint = this.basePoint - v19 - v18;
 					p.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfUpper = 45d;
@@ -2686,37 +2686,37 @@ namespace ValleLia.Entities.General
 					p.Normal = -this.Normal;
 					p.Vector = -this.YVector;
 					p.Depth = this.Height;
-					Point v20;
+					Math.Point v20;
 					v20 = this.YVector * (this.Length / 2);
-					Point v21 = this.Normal * (this.Height / 2);
+					Math.Point v21 = this.Normal * (this.Height / 2);
 					p.BasePoint = this.basePoint - v21 + v20;
 					p.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfLower = 45d;
 
 					//	近似値計算用
-					Point v22 = this.basePoint;
+					Math.Point v22 = this.basePoint;
 
-					Point v23 = this.Normal * (this.SteelHeightA);
-					Point v24 = this.Vector * (this.Width);
+					Math.Point v23 = this.Normal * (this.SteelHeightA);
+					Math.Point v24 = this.Vector * (this.Width);
 
-					Point point3 = v22 + v24 - v23;
+					Math.Point point3 = v22 + v24 - v23;
 
-					Point v25 = this.Vector * (this.SteelHeightA);
-					Point v26 = this.Normal * (this.Height);
+					Math.Point v25 = this.Vector * (this.SteelHeightA);
+					Math.Point v26 = this.Normal * (this.Height);
 
-					Point point4 = v22 - v26 + v25;
+					Math.Point point4 = v22 - v26 + v25;
 
-					Point pointSub2 = point3 - point4;
-					double widthH2 = Point.Valvavan(pointSub2, this.Vector);
-					double heightH2 = Point.Valvavan(pointSub2, this.Normal);
+					Math.Point pointSub2 = point3 - point4;
+					double widthH2 = Math.Point.Valvavan(pointSub2, this.Vector);
+					double heightH2 = Math.Point.Valvavan(pointSub2, this.Normal);
 
 					p3 = primitive[2] as SteelOfLType;
-					Line lineH2 = new Line(point3, point4);
+					Math.Line lineH2 = new Math.Line(point3, point4);
 					p3.Normal = lineH2.Vector;
-					p3.Vector = Point.Cross(this.Vector, p3.Normal).UnitVector();
+					p3.Vector = Math.Point.Cross(this.Vector, p3.Normal).UnitVector();
 					p3.Depth = point3.Distance(point4);
-					Point v27 = this.YVector * (this.Length / 2);
-					Point v28 = (point4 + point3) * 0.5 - v27;
+					Math.Point v27 = this.YVector * (this.Length / 2);
+					Math.Point v28 = (point4 + point3) * 0.5 - v27;
 					p3.BasePoint = v28;
 					p3.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 					p3.CutAngleOfUpper = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(heightH2, widthH2)));
@@ -2724,12 +2724,12 @@ namespace ValleLia.Entities.General
 					p3.CutAngleOfLower = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(widthH2, heightH2)));
 
 					p4 = primitive[5] as SteelOfLType;
-					Line lineH4 = new Line(point3, point4);
+					Math.Line lineH4 = new Math.Line(point3, point4);
 					p4.Normal = -lineH4.Vector;
-					p4.Vector = Point.Cross(this.Vector, p4.Normal).UnitVector();
+					p4.Vector = Math.Point.Cross(this.Vector, p4.Normal).UnitVector();
 					p4.Depth = point3.Distance(point4);
-					Point v29 = this.YVector * (this.Length / 2);
-					Point v30 = (point4 + point3) * 0.5 + v29;
+					Math.Point v29 = this.YVector * (this.Length / 2);
+					Math.Point v30 = (point4 + point3) * 0.5 + v29;
 					p4.BasePoint = v30;
 					p4.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 					p4.CutAngleOfUpper = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(widthH2, heightH2)));
@@ -2830,8 +2830,8 @@ namespace ValleLia.Entities.General
 						p4.Normal = this.Vector;
 						p4.Vector = this.YVector;
 						p4.Depth = this.Width;
-						Point v31;
-						Point v32;
+						Math.Point v31;
+						Math.Point v32;
 						v32 = this.YVector * (this.SteelHeightB / 2);
 						v31 = this.Normal * this.Height;
 						p4.BasePoint = this.basePoint - v32 + v31;
@@ -2852,9 +2852,9 @@ namespace ValleLia.Entities.General
 						p5.Normal = this.Normal;
 						p5.Vector = this.YVector;
 						p5.Depth = this.Height - thickness;
-						Point v33 = this.Vector * (this.Width / 2);
-						Point v34 = this.Normal * (this.Height + thickness) * 0.5;
-						Point v35 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v33 = this.Vector * (this.Width / 2);
+						Math.Point v34 = this.Normal * (this.Height + thickness) * 0.5;
+						Math.Point v35 = this.YVector * (this.SteelHeightB / 2);
 						p5.BasePoint = this.basePoint - v35 + v34 - v33;
 						p5.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 						p5.CutAngleOfUpper = 45d;
@@ -2863,9 +2863,9 @@ namespace ValleLia.Entities.General
 						p5.Normal = -this.Normal;
 						p5.Vector = this.YVector;
 						p5.Depth = this.Height - thickness;
-						Point v36 = this.Vector * (this.Width / 2);
-						Point v37 = this.Normal * (this.Height + thickness) * 0.5;
-						Point v38 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v36 = this.Vector * (this.Width / 2);
+						Math.Point v37 = this.Normal * (this.Height + thickness) * 0.5;
+						Math.Point v38 = this.YVector * (this.SteelHeightB / 2);
 						p5.BasePoint = this.basePoint - v38 + v37 + v36;
 						p5.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 						p5.CutAngleOfLower = 45d;
@@ -2899,8 +2899,8 @@ namespace ValleLia.Entities.General
 							c2.Normal = this.Vector;
 							c2.Vector = this.YVector;
 							c2.Depth = this.Width;
-							Point v39 = this.Normal * (this.Height);
-							Point v40 = this.YVector * (this.SteelHeightB / 2);
+							Math.Point v39 = this.Normal * (this.Height);
+							Math.Point v40 = this.YVector * (this.SteelHeightB / 2);
 							c2.BasePoint = this.basePoint - v40 + v39;
 
 							double thickness = this.PlateThickness;
@@ -2915,18 +2915,18 @@ namespace ValleLia.Entities.General
 							// Channel uprights also leave out the top member's depth SteelHeightA,
 							// which the angle version does not do.
 							c2.Depth = this.Height - (this.SteelHeightA) - thickness;
-							Point v41 = this.Vector * (this.Width / 2);
-							Point v42 = this.Normal * (this.Height - (this.SteelHeightA) + thickness) * 0.5;
-							Point v43 = this.YVector * (this.SteelHeightB / 2);
+							Math.Point v41 = this.Vector * (this.Width / 2);
+							Math.Point v42 = this.Normal * (this.Height - (this.SteelHeightA) + thickness) * 0.5;
+							Math.Point v43 = this.YVector * (this.SteelHeightB / 2);
 							c2.BasePoint = this.basePoint - v43 + v42 - v41;
 
 							c2 = primitive[2] as SteelOfCType;
 							c2.Normal = -this.Normal;
 							c2.Vector = this.YVector;
 							c2.Depth = this.Height - (this.SteelHeightA) - thickness;
-							Point v44 = this.Vector * (this.Width / 2);
-							Point v45 = this.Normal * (this.Height - (this.SteelHeightA) + thickness) * 0.5;
-							Point v46 = this.YVector * (this.SteelHeightB / 2);
+							Math.Point v44 = this.Vector * (this.Width / 2);
+							Math.Point v45 = this.Normal * (this.Height - (this.SteelHeightA) + thickness) * 0.5;
+							Math.Point v46 = this.YVector * (this.SteelHeightB / 2);
 							c2.BasePoint = this.basePoint - v46 + v45 + v44;
 
 							if (!this.ReverseAxis)
@@ -2986,8 +2986,8 @@ namespace ValleLia.Entities.General
 						// The top is two pieces, each Width2 long, set in from both ends. Width2
 						// larger than Width/2 makes them overlap.
 						p9.Depth = this.Width2;
-						Point v47 = this.Vector * (this.Width2 - this.Width) * 0.5;
-						Point v48 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v47 = this.Vector * (this.Width2 - this.Width) * 0.5;
+						Math.Point v48 = this.YVector * (this.SteelHeightB / 2);
 						p9.BasePoint = this.basePoint - v48 + v47;
 						p9.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfLower = 45d;
@@ -2996,8 +2996,8 @@ namespace ValleLia.Entities.General
 						p9.Normal = this.Vector;
 						p9.Vector = this.YVector;
 						p9.Depth = this.Width2;
-						Point v49 = this.Vector * (this.Width - this.Width2) * 0.5;
-						Point v50 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v49 = this.Vector * (this.Width - this.Width2) * 0.5;
+						Math.Point v50 = this.YVector * (this.SteelHeightB / 2);
 						p9.BasePoint = this.basePoint - v50 + v49;
 						p9.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfUpper = 45d;
@@ -3006,9 +3006,9 @@ namespace ValleLia.Entities.General
 						p9.Normal = this.Normal;
 						p9.Vector = this.YVector;
 						p9.Depth = this.Height;
-						Point v51 = this.Vector * (this.Width / 2);
-						Point v52 = this.Normal * (this.Height / 2);
-						Point v53 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v51 = this.Vector * (this.Width / 2);
+						Math.Point v52 = this.Normal * (this.Height / 2);
+						Math.Point v53 = this.YVector * (this.SteelHeightB / 2);
 						p9.BasePoint = this.basePoint - v53 - v52 - v51;
 						p9.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfUpper = 45d;
@@ -3017,9 +3017,9 @@ namespace ValleLia.Entities.General
 						p9.Normal = -this.Normal;
 						p9.Vector = this.YVector;
 						p9.Depth = this.Height;
-						Point v54 = this.Vector * (this.Width / 2);
-						Point v55 = this.Normal * (this.Height / 2);
-						Point v56 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v54 = this.Vector * (this.Width / 2);
+						Math.Point v55 = this.Normal * (this.Height / 2);
+						Math.Point v56 = this.YVector * (this.SteelHeightB / 2);
 						p9.BasePoint = this.basePoint - v56 - v55 + v54;
 						p9.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfLower = 45d;
@@ -3028,8 +3028,8 @@ namespace ValleLia.Entities.General
 						p9.Normal = this.Vector;
 						p9.Vector = this.YVector;
 						p9.Depth = this.Width;
-						Point v57 = this.Normal * (this.Height);
-						Point v58 = this.YVector * (this.SteelHeightB / 2);
+						Math.Point v57 = this.Normal * (this.Height);
+						Math.Point v58 = this.YVector * (this.SteelHeightB / 2);
 						p9.BasePoint = this.basePoint - v58 - v57;
 
 						if (!this.ReverseAxis)
@@ -3061,42 +3061,42 @@ namespace ValleLia.Entities.General
 							c.Normal = this.Vector;
 							c.Vector = this.YVector;
 							c.Depth = this.Width2;
-							Point v59 = this.Vector * (this.Width2 - this.Width) * 0.5;
-							Point v60 = this.YVector * (this.SteelHeightB / 2);
+							Math.Point v59 = this.Vector * (this.Width2 - this.Width) * 0.5;
+							Math.Point v60 = this.YVector * (this.SteelHeightB / 2);
 							c.BasePoint = this.basePoint - v60 + v59;
 
 							c = primitive[1] as SteelOfCType;
 							c.Normal = this.Vector;
 							c.Vector = this.YVector;
 							c.Depth = this.Width2;
-							Point v61 = this.Vector * (this.Width - this.Width2) * 0.5;
-							Point v62 = this.YVector * (this.SteelHeightB / 2);
+							Math.Point v61 = this.Vector * (this.Width - this.Width2) * 0.5;
+							Math.Point v62 = this.YVector * (this.SteelHeightB / 2);
 							c.BasePoint = this.basePoint - v62 + v61;
 
 							c = primitive[2] as SteelOfCType;
 							c.Normal = this.Normal;
 							c.Vector = this.YVector;
 							c.Depth = this.Height - (this.SteelHeightA);
-							Point v63 = this.Vector * (this.Width / 2);
-							Point v64 = this.Normal * (this.Height + (this.SteelHeightA)) * 0.5;
-							Point v65 = this.YVector * (this.SteelHeightB / 2);
+							Math.Point v63 = this.Vector * (this.Width / 2);
+							Math.Point v64 = this.Normal * (this.Height + (this.SteelHeightA)) * 0.5;
+							Math.Point v65 = this.YVector * (this.SteelHeightB / 2);
 							c.BasePoint = this.basePoint - v65 - v64 - v63;
 
 							c = primitive[3] as SteelOfCType;
 							c.Normal = -this.Normal;
 							c.Vector = this.YVector;
 							c.Depth = this.Height - (this.SteelHeightA);
-							Point v66 = this.Vector * (this.Width / 2);
-							Point v67 = this.Normal * (this.Height + (this.SteelHeightA)) * 0.5;
-							Point v68 = this.YVector * (this.SteelHeightB / 2);
+							Math.Point v66 = this.Vector * (this.Width / 2);
+							Math.Point v67 = this.Normal * (this.Height + (this.SteelHeightA)) * 0.5;
+							Math.Point v68 = this.YVector * (this.SteelHeightB / 2);
 							c.BasePoint = this.basePoint - v68 - v67 + v66;
 
 							c = primitive[4] as SteelOfCType;
 							c.Normal = this.Vector;
 							c.Vector = this.YVector;
 							c.Depth = this.Width;
-							Point v69 = this.Normal * (this.Height);
-							Point v70 = this.YVector * (this.SteelHeightB / 2);
+							Math.Point v69 = this.Normal * (this.Height);
+							Math.Point v70 = this.YVector * (this.SteelHeightB / 2);
 							c.BasePoint = this.basePoint - v70 - v69;
 
 							if (!this.ReverseAxis)
@@ -3710,223 +3710,223 @@ namespace ValleLia.Entities.General
 			double ps = Math.StringConvert.GetParameterBracketToDouble(name, 0);
 			if (p == "CenterPoint")
 			{
-				Point v = this.CenterPoint;
+				Math.Point v = this.CenterPoint;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "CenterPointOfLower")
 			{
-				Point v = this.CenterPointOfLower;
+				Math.Point v = this.CenterPointOfLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "CenterPointOfUpper")
 			{
-				Point v = this.CenterPointOfUpper;
+				Math.Point v = this.CenterPointOfUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftTopPointOfUpper")
 			{
-				Point v = this.LeftTopPointOfUpper;
+				Math.Point v = this.LeftTopPointOfUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftBottomPointOfUpper")
 			{
-				Point v = this.LeftBottomPointOfUpper;
+				Math.Point v = this.LeftBottomPointOfUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "RightTopPointOfUpper")
 			{
-				Point v = this.RightTopPointOfUpper;
+				Math.Point v = this.RightTopPointOfUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "RightBottomPointOfUpper")
 			{
-				Point v = this.RightBottomPointOfUpper;
+				Math.Point v = this.RightBottomPointOfUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftTopPointOfLower")
 			{
-				Point v = this.LeftTopPointOfLower;
+				Math.Point v = this.LeftTopPointOfLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftBottomPointOfLower")
 			{
-				Point v = this.LeftBottomPointOfLower;
+				Math.Point v = this.LeftBottomPointOfLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftTopPointOfPassLower")
 			{
-				Point v = this.LeftTopPointOfPassLower;
+				Math.Point v = this.LeftTopPointOfPassLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftBottomPointOfPassLower")
 			{
-				Point v = this.LeftBottomPointOfPassLower;
+				Math.Point v = this.LeftBottomPointOfPassLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftTopPointOfPassUpper")
 			{
-				Point v = this.LeftTopPointOfPassUpper;
+				Math.Point v = this.LeftTopPointOfPassUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftBottomPointOfPassUpper")
 			{
-				Point v = this.LeftBottomPointOfPassUpper;
+				Math.Point v = this.LeftBottomPointOfPassUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "RightTopPointOfPassUpper")
 			{
-				Point v = this.RightTopPointOfPassUpper;
+				Math.Point v = this.RightTopPointOfPassUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "RightBottomPointOfPassUpper")
 			{
-				Point v = this.RightBottomPointOfPassUpper;
+				Math.Point v = this.RightBottomPointOfPassUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "RightTopPointOfLower")
 			{
-				Point v = this.RightTopPointOfLower;
+				Math.Point v = this.RightTopPointOfLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "RightBottomPointOfLower")
 			{
-				Point v = this.RightBottomPointOfLower;
+				Math.Point v = this.RightBottomPointOfLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftPointOfUpper")
 			{
-				Point v = this.LeftPointOfUpper;
+				Math.Point v = this.LeftPointOfUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "RightPointOfUpper")
 			{
-				Point v = this.RightPointOfUpper;
+				Math.Point v = this.RightPointOfUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "TopPointOfUpper")
 			{
-				Point v = this.TopPointOfUpper;
+				Math.Point v = this.TopPointOfUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "BottomPointOfUpper")
 			{
-				Point v = this.BottomPointOfUpper;
+				Math.Point v = this.BottomPointOfUpper;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "LeftPointOfLower")
 			{
-				Point v = this.LeftPointOfLower;
+				Math.Point v = this.LeftPointOfLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "RightPointOfLower")
 			{
-				Point v = this.RightPointOfLower;
+				Math.Point v = this.RightPointOfLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "TopPointOfLower")
 			{
-				Point v = this.TopPointOfLower;
+				Math.Point v = this.TopPointOfLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "BottomPointOfLower")
 			{
-				Point v = this.BottomPointOfLower;
+				Math.Point v = this.BottomPointOfLower;
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineTopOfUpper")
 			{
-				Point v = Line.Lerp(this.RightTopPointOfUpper, this.LeftTopPointOfUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.RightTopPointOfUpper, this.LeftTopPointOfUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftOfUpper")
 			{
-				Point v = Line.Lerp(this.LeftTopPointOfUpper, this.LeftBottomPointOfUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftTopPointOfUpper, this.LeftBottomPointOfUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineBottomOfUpper")
 			{
-				Point v = Line.Lerp(this.LeftBottomPointOfUpper, this.RightBottomPointOfUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfUpper, this.RightBottomPointOfUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineRightOfUpper")
 			{
-				Point v = Line.Lerp(this.RightBottomPointOfUpper, this.RightTopPointOfUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.RightBottomPointOfUpper, this.RightTopPointOfUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftOfLower")
 			{
-				Point v = Line.Lerp(this.LeftTopPointOfLower, this.LeftBottomPointOfLower, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftTopPointOfLower, this.LeftBottomPointOfLower, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftTop")
 			{
-				Point v = Line.Lerp(this.LeftTopPointOfLower, this.LeftTopPointOfUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftTopPointOfLower, this.LeftTopPointOfUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftBottom")
 			{
-				Point v = Line.Lerp(this.LeftBottomPointOfLower, this.LeftBottomPointOfUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfLower, this.LeftBottomPointOfUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineCenterOfUpper")
 			{
-				Point v = Line.Lerp(this.LeftPointOfUpper, this.RightPointOfUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftPointOfUpper, this.RightPointOfUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineTopOfUpperIn")
 			{
-				Point v = Line.Lerp(this.RightTopPointOfUpperIn, this.LeftTopPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.RightTopPointOfUpperIn, this.LeftTopPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineBottomOfUpperIn")
 			{
-				Point v = Line.Lerp(this.LeftBottomPointOfUpperIn, this.RightBottomPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfUpperIn, this.RightBottomPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftTopIn")
 			{
-				Point v = Line.Lerp(this.LeftTopPointOfLowerIn, this.LeftTopPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftTopPointOfLowerIn, this.LeftTopPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftBottomIn")
 			{
-				Point v = Line.Lerp(this.LeftBottomPointOfLowerIn, this.LeftBottomPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfLowerIn, this.LeftBottomPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
@@ -3937,25 +3937,25 @@ namespace ValleLia.Entities.General
 					case BracketType.WallHorizonBracket:
 					case BracketType.Counter:
 						{
-							Point v = Line.Lerp(this.LeftPointOfUpper, this.RightPointOfUpper, ps);
+							Math.Point v = Math.Line.Lerp(this.LeftPointOfUpper, this.RightPointOfUpper, ps);
 							value = v.ToString();
 						}
 						break;
 					case BracketType.WallVerticalBracket:
 						{
-							Point v1 = (this.RightTopPointOfUpper + this.RightTopPointOfPassUpper) * 0.5;
-							Point v2 = (this.RightBottomPointOfUpper + this.RightBottomPointOfPassUpper) * 0.5;
-							Point v3;
-							v3 = Line.Lerp(v2, v1, ps);
+							Math.Point v1 = (this.RightTopPointOfUpper + this.RightTopPointOfPassUpper) * 0.5;
+							Math.Point v2 = (this.RightBottomPointOfUpper + this.RightBottomPointOfPassUpper) * 0.5;
+							Math.Point v3;
+							v3 = Math.Line.Lerp(v2, v1, ps);
 							value = v3.ToString();
 						}
 						break;
 					case BracketType.HandingHardware:
 						{
-							Point v4 = (this.RightTopPointOfLowerIn + this.RightBottomPointOfLowerIn) * 0.5;
-							Point v5 = (this.LeftTopPointOfLowerIn + this.LeftBottomPointOfLowerIn) * 0.5;
-							Point v6;
-							v6 = Line.Lerp(v5, v4, ps);
+							Math.Point v4 = (this.RightTopPointOfLowerIn + this.RightBottomPointOfLowerIn) * 0.5;
+							Math.Point v5 = (this.LeftTopPointOfLowerIn + this.LeftBottomPointOfLowerIn) * 0.5;
+							Math.Point v6;
+							v6 = Math.Line.Lerp(v5, v4, ps);
 							value = v6.ToString();
 						}
 						break;
@@ -3972,43 +3972,43 @@ namespace ValleLia.Entities.General
 			{
 				if (p == "OnLineRightTop")
 				{
-					Point v = Line.Lerp(this.RightTopPointOfLower, this.RightTopPointOfUpper, ps);
+					Math.Point v = Math.Line.Lerp(this.RightTopPointOfLower, this.RightTopPointOfUpper, ps);
 					value = v.ToString();
 					return true;
 				}
 				if (p == "OnLineRightBottom")
 				{
-					Point v = Line.Lerp(this.RightBottomPointOfLower, this.RightBottomPointOfUpper, ps);
+					Math.Point v = Math.Line.Lerp(this.RightBottomPointOfLower, this.RightBottomPointOfUpper, ps);
 					value = v.ToString();
 					return true;
 				}
 				if (p == "OnLineTopOfLower")
 				{
-					Point v = Line.Lerp(this.RightTopPointOfLower, this.LeftTopPointOfLower, ps);
+					Math.Point v = Math.Line.Lerp(this.RightTopPointOfLower, this.LeftTopPointOfLower, ps);
 					value = v.ToString();
 					return true;
 				}
 				if (p == "OnLineBottomOfLower")
 				{
-					Point v = Line.Lerp(this.LeftBottomPointOfLower, this.RightBottomPointOfLower, ps);
+					Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfLower, this.RightBottomPointOfLower, ps);
 					value = v.ToString();
 					return true;
 				}
 				if (p == "OnLineRightOfLower")
 				{
-					Point v = Line.Lerp(this.RightBottomPointOfLower, this.RightTopPointOfLower, ps);
+					Math.Point v = Math.Line.Lerp(this.RightBottomPointOfLower, this.RightTopPointOfLower, ps);
 					value = v.ToString();
 					return true;
 				}
 				if (p == "OnLineRightTopIn")
 				{
-					Point v = Line.Lerp(this.RightTopPointOfLowerIn, this.RightTopPointOfUpperIn, ps);
+					Math.Point v = Math.Line.Lerp(this.RightTopPointOfLowerIn, this.RightTopPointOfUpperIn, ps);
 					value = v.ToString();
 					return true;
 				}
 				if (p == "OnLineRightBottomIn")
 				{
-					Point v = Line.Lerp(this.RightBottomPointOfLowerIn, this.RightBottomPointOfUpperIn, ps);
+					Math.Point v = Math.Line.Lerp(this.RightBottomPointOfLowerIn, this.RightBottomPointOfUpperIn, ps);
 					value = v.ToString();
 					return true;
 				}
@@ -4016,13 +4016,13 @@ namespace ValleLia.Entities.General
 				{
 					if (p == "OnLineTopOfLowerIn")
 					{
-						Point v = Line.Lerp(this.RightTopPointOfLowerIn, this.LeftTopPointOfLowerIn, ps);
+						Math.Point v = Math.Line.Lerp(this.RightTopPointOfLowerIn, this.LeftTopPointOfLowerIn, ps);
 						value = v.ToString();
 						return true;
 					}
 					if (p == "OnLineBottomOfLowerIn")
 					{
-						Point v = Line.Lerp(this.LeftBottomPointOfLowerIn, this.RightBottomPointOfLowerIn, ps);
+						Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfLowerIn, this.RightBottomPointOfLowerIn, ps);
 						value = v.ToString();
 						return true;
 					}
@@ -4032,7 +4032,7 @@ namespace ValleLia.Entities.General
 				int i = Math.StringConvert.GetParameterParenthesisToInt(name, 0);
 				if (p == "PassPointOfLower")
 				{
-					Point v = this[i];
+					Math.Point v = this[i];
 					value = v.ToString();
 					return true;
 				}
@@ -4053,7 +4053,7 @@ namespace ValleLia.Entities.General
 							j = i + 1;
 							break;
 					}
-					Point v = Line.Lerp(this[i], this[j], ps);
+					Math.Point v = Math.Line.Lerp(this[i], this[j], ps);
 					value = v.ToString();
 					return true;
 				}
@@ -4062,61 +4062,61 @@ namespace ValleLia.Entities.General
 
 			if (p == "OnLineRightTop")
 			{
-				Point v = Line.Lerp(this.RightTopPointOfPassUpper, this.RightTopPointOfUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.RightTopPointOfPassUpper, this.RightTopPointOfUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineRightBottom")
 			{
-				Point v = Line.Lerp(this.RightBottomPointOfPassUpper, this.RightBottomPointOfUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.RightBottomPointOfPassUpper, this.RightBottomPointOfUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineTopOfLower")
 			{
-				Point v = Line.Lerp(this.LeftTopPointOfPassLower, this.LeftTopPointOfLower, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftTopPointOfPassLower, this.LeftTopPointOfLower, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineBottomOfLower")
 			{
-				Point v = Line.Lerp(this.LeftBottomPointOfLower, this.LeftBottomPointOfPassLower, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfLower, this.LeftBottomPointOfPassLower, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftOfLowerIn")
 			{
-				Point v = Line.Lerp(this.LeftTopPointOfPassLower, this.LeftBottomPointOfPassLower, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftTopPointOfPassLower, this.LeftBottomPointOfPassLower, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineRightOfUpperIn")
 			{
-				Point v = Line.Lerp(this.RightBottomPointOfPassUpper, this.RightTopPointOfPassUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.RightBottomPointOfPassUpper, this.RightTopPointOfPassUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineTopCenter")
 			{
-				Point v = Line.Lerp(this.LeftTopPointOfPassLower, this.RightTopPointOfPassUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftTopPointOfPassLower, this.RightTopPointOfPassUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineBottomCenter")
 			{
-				Point v = Line.Lerp(this.LeftBottomPointOfPassLower, this.RightBottomPointOfPassUpper, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfPassLower, this.RightBottomPointOfPassUpper, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineTopCenterIn")
 			{
-				Point v = Line.Lerp(this.LeftTopPointOfLowerIn, this.RightTopPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftTopPointOfLowerIn, this.RightTopPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineBottomCenterIn")
 			{
-				Point v = Line.Lerp(this.LeftBottomPointOfLowerIn, this.RightBottomPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfLowerIn, this.RightBottomPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
@@ -4129,55 +4129,55 @@ namespace ValleLia.Entities.General
 
 			if (p == "OnLineTopInCenterIn")
 			{
-				Point v = Line.Lerp(this.LeftInTopInPointOfLowerIn, this.RightInTopInPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftInTopInPointOfLowerIn, this.RightInTopInPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineBottomInCenterIn")
 			{
-				Point v = Line.Lerp(this.LeftInBottomInPointOfLowerIn, this.RightInBottomInPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftInBottomInPointOfLowerIn, this.RightInBottomInPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineTopInUpperIn")
 			{
-				Point v = Line.Lerp(this.RightInTopInPointOfUpperIn, this.LeftInTopInPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.RightInTopInPointOfUpperIn, this.LeftInTopInPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineBottomInUpperIn")
 			{
-				Point v = Line.Lerp(this.LeftInBottomInPointOfUpperIn, this.RightInBottomInPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftInBottomInPointOfUpperIn, this.RightInBottomInPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftInTopIn")
 			{
-				Point v = Line.Lerp(this.LeftInTopInPointOfLowerIn, this.LeftInTopInPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftInTopInPointOfLowerIn, this.LeftInTopInPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftInBottomIn")
 			{
-				Point v = Line.Lerp(this.LeftInBottomInPointOfLowerIn, this.LeftInBottomInPointOfUpperIn, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftInBottomInPointOfLowerIn, this.LeftInBottomInPointOfUpperIn, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftInOfUpperIn")
 			{
-				Point v = Line.Lerp(this.LeftInTopInPointOfUpperIn2, this.LeftInBottomInPointOfUpperIn2, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftInTopInPointOfUpperIn2, this.LeftInBottomInPointOfUpperIn2, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineRightInOfUpperIn")
 			{
-				Point v = Line.Lerp(this.RightInBottomInPointOfUpperIn2, this.RightInTopInPointOfUpperIn2, ps);
+				Math.Point v = Math.Line.Lerp(this.RightInBottomInPointOfUpperIn2, this.RightInTopInPointOfUpperIn2, ps);
 				value = v.ToString();
 				return true;
 			}
 			if (p == "OnLineLeftInOfLowerIn")
 			{
-				Point v = Line.Lerp(this.LeftInTopInPointOfLowerIn2, this.LeftInBottomInPointOfLowerIn2, ps);
+				Math.Point v = Math.Line.Lerp(this.LeftInTopInPointOfLowerIn2, this.LeftInBottomInPointOfLowerIn2, ps);
 				value = v.ToString();
 				return true;
 			}
@@ -4204,12 +4204,12 @@ namespace ValleLia.Entities.General
 			// does.
 			if (name == "Vector")
 			{
-				this.Vector = Point.Parse(value);
+				this.Vector = Math.Point.Parse(value);
 				return true;
 			}
 			if (name == "Normal")
 			{
-				this.Normal = Point.Parse(value);
+				this.Normal = Math.Point.Parse(value);
 				return true;
 			}
 			if (name == "PenColor")
@@ -4365,7 +4365,7 @@ namespace ValleLia.Entities.General
 			}
 			if (name == "BasePoint")
 			{
-				Point v = Point.Parse(value);
+				Math.Point v = Math.Point.Parse(value);
 				this.BasePoint = v;
 				return true;
 			}
@@ -4533,7 +4533,7 @@ namespace ValleLia.Entities.General
 			System.Drawing.Color checkColor = new System.Drawing.Color();
 			if (this.CheckMode)
 			{
-				Point position = this.BasePoint;
+				Math.Point position = this.BasePoint;
 				checkColor = this.GetDisplayCheckColor(position);
 			}
 			#endregion
@@ -4570,75 +4570,75 @@ namespace ValleLia.Entities.General
 			SearchPoints retVal = new SearchPoints();
 
 			#region 特殊スナップポイント
-			Point v0 = this.LeftTopPointOfUpper;
+			Math.Point v0 = this.LeftTopPointOfUpper;
 			retVal.AddPoint("LeftTopPointOfUpper", v0, drawingSurface);
 
-			Point v2 = this.LeftBottomPointOfUpper;
+			Math.Point v2 = this.LeftBottomPointOfUpper;
 			retVal.AddPoint("LeftBottomPointOfUpper", v2, drawingSurface);
 
-			Point v4 = this.RightTopPointOfUpper;
+			Math.Point v4 = this.RightTopPointOfUpper;
 			retVal.AddPoint("RightTopPointOfUpper", v4, drawingSurface);
 
-			Point v6 = this.RightBottomPointOfUpper;
+			Math.Point v6 = this.RightBottomPointOfUpper;
 			retVal.AddPoint("RightBottomPointOfUpper", v6, drawingSurface);
 
-			Point v8 = this.LeftPointOfUpper;
+			Math.Point v8 = this.LeftPointOfUpper;
 			retVal.AddPoint("LeftPointOfUpper", v8, drawingSurface);
 
-			Point v10 = this.RightPointOfUpper;
+			Math.Point v10 = this.RightPointOfUpper;
 			retVal.AddPoint("RightPointOfUpper", v10, drawingSurface);
 
-			Point v12 = this.TopPointOfUpper;
+			Math.Point v12 = this.TopPointOfUpper;
 			retVal.AddPoint("TopPointOfUpper", v12, drawingSurface);
 
-			Point v14 = this.BottomPointOfUpper;
+			Math.Point v14 = this.BottomPointOfUpper;
 			retVal.AddPoint("BottomPointOfUpper", v14, drawingSurface);
 
-			Point v16 = this.LeftTopPointOfLower;
+			Math.Point v16 = this.LeftTopPointOfLower;
 			retVal.AddPoint("LeftTopPointOfLower", v16, drawingSurface);
 
-			Point v18 = this.LeftBottomPointOfLower;
+			Math.Point v18 = this.LeftBottomPointOfLower;
 			retVal.AddPoint("LeftBottomPointOfLower", v18, drawingSurface);
 			// Snap names must match the names GetParameter resolves, because MeasureMove reads
 			// points back by these names.
 			if (this.Type == BracketType.WallHorizonBracket || this.Type == BracketType.WallVerticalBracket)
 			{
-				Point v20;
+				Math.Point v20;
 				v20 = this.LeftTopPointOfPassLower;
 				retVal.AddPoint("LeftTopPointOfPassLower", v20, drawingSurface);
 
-				Point v22;
+				Math.Point v22;
 				v22 = this.LeftBottomPointOfPassLower;
 				retVal.AddPoint("LeftBottomPointOfPassLower", v22, drawingSurface);
 
-				Point v24;
+				Math.Point v24;
 				v24 = this.RightTopPointOfPassUpper;
 				retVal.AddPoint("RightTopPointOfPassUpper", v24, drawingSurface);
 
-				Point v26;
+				Math.Point v26;
 				v26 = this.RightBottomPointOfPassUpper;
 				retVal.AddPoint("RightBottomPointOfPassUpper", v26, drawingSurface);
 			}
 			else if (this.Type == BracketType.Counter || this.Type == BracketType.HandingHardware)
 			{
-				Point v28 = this.RightTopPointOfLower;
+				Math.Point v28 = this.RightTopPointOfLower;
 				retVal.AddPoint("RightTopPointOfLower", v28, drawingSurface);
 
-				Point v30 = this.RightBottomPointOfLower;
+				Math.Point v30 = this.RightBottomPointOfLower;
 				retVal.AddPoint("RightBottomPointOfLower", v30, drawingSurface);
 
 				if (this.Type == Bracket.BracketType.HandingHardware)
 				{
-					Point v32 = this.LeftTopPointOfPassUpper;
+					Math.Point v32 = this.LeftTopPointOfPassUpper;
 					retVal.AddPoint("LeftTopPointOfPassUpper", v32, drawingSurface);
 
-					Point v34 = this.LeftBottomPointOfPassUpper;
+					Math.Point v34 = this.LeftBottomPointOfPassUpper;
 					retVal.AddPoint("LeftBottomPointOfPassUpper", v34, drawingSurface);
 
-					Point v36 = this.RightTopPointOfPassUpper;
+					Math.Point v36 = this.RightTopPointOfPassUpper;
 					retVal.AddPoint("RightTopPointOfPassUpper", v36, drawingSurface);
 
-					Point v38 = this.RightBottomPointOfPassUpper;
+					Math.Point v38 = this.RightBottomPointOfPassUpper;
 					retVal.AddPoint("RightBottomPointOfPassUpper", v38, drawingSurface);
 				}
 				else
@@ -4646,7 +4646,7 @@ namespace ValleLia.Entities.General
 					// 接続可能な子要素を追加する
 					for (int i = 0; i < 8; i++)
 					{
-						Point v40 = this[i];
+						Math.Point v40 = this[i];
 						retVal.AddPoint(PrmName.get_PassPointsOfLower(i), v40, drawingSurface);
 					}
 				}
@@ -4658,26 +4658,26 @@ namespace ValleLia.Entities.General
 			{
 				case BracketType.WallVerticalBracket:
 					{
-						Point v170 = (this.RightTopPointOfUpper + this.RightTopPointOfPassUpper) * 0.5;
-						Point v172 = (this.RightBottomPointOfUpper + this.RightBottomPointOfPassUpper) * 0.5;
-						Line line = new Line(v172, v170);
+						Math.Point v170 = (this.RightTopPointOfUpper + this.RightTopPointOfPassUpper) * 0.5;
+						Math.Point v172 = (this.RightBottomPointOfUpper + this.RightBottomPointOfPassUpper) * 0.5;
+						Math.Line line = new Math.Line(v172, v170);
 						retVal.AddOnLine("OnXline", line, drawingSurface);
 					}
 					break;
 				case BracketType.HandingHardware:
 					{
-						Point v174 = (this.RightTopPointOfLowerIn + this.RightBottomPointOfLowerIn) * 0.5;
-						Point v176 = (this.LeftTopPointOfLowerIn + this.LeftBottomPointOfLowerIn) * 0.5;
-						Line line = new Line(v176, v174);
+						Math.Point v174 = (this.RightTopPointOfLowerIn + this.RightBottomPointOfLowerIn) * 0.5;
+						Math.Point v176 = (this.LeftTopPointOfLowerIn + this.LeftBottomPointOfLowerIn) * 0.5;
+						Math.Line line = new Math.Line(v176, v174);
 						retVal.AddOnLine("OnXline", line, drawingSurface);
 					}
 					break;
 				case BracketType.WallHorizonBracket:
 				case BracketType.Counter:
 					{
-						Point v178 = this.RightPointOfUpper;
-						Point v180 = this.LeftPointOfUpper;
-						Line line = new Line(v180, v178);
+						Math.Point v178 = this.RightPointOfUpper;
+						Math.Point v180 = this.LeftPointOfUpper;
+						Math.Line line = new Math.Line(v180, v178);
 						retVal.AddOnLine("OnXline", line, drawingSurface);
 					}
 					break;
@@ -4685,163 +4685,163 @@ namespace ValleLia.Entities.General
 					break;
 			}
 			#region UpperNomalの線分
-			Point v42 = this.LeftTopPointOfUpper;
-			Point v44 = this.RightTopPointOfUpper;
-			Line lineSSTopUpper = new Line(v44, v42);
+			Math.Point v42 = this.LeftTopPointOfUpper;
+			Math.Point v44 = this.RightTopPointOfUpper;
+			Math.Line lineSSTopUpper = new Math.Line(v44, v42);
 			retVal.AddOnLine("OnLineTopOfUpper", lineSSTopUpper, drawingSurface);
 
-			Point v46_4 = this.RightBottomPointOfUpper;
-			Point v48 = this.LeftBottomPointOfUpper;
-			Line lineSEBottomUpper = new Line(v48, v46_4);
+			Math.Point v46_4 = this.RightBottomPointOfUpper;
+			Math.Point v48 = this.LeftBottomPointOfUpper;
+			Math.Line lineSEBottomUpper = new Math.Line(v48, v46_4);
 			retVal.AddOnLine("OnLineBottomOfUpper", lineSEBottomUpper, drawingSurface);
 
-			Point v50_4 = this.LeftBottomPointOfUpper;
-			Point v52_3 = this.LeftTopPointOfUpper;
-			Line lineSSLeftUpper = new Line(v52_3, v50_4);
+			Math.Point v50_4 = this.LeftBottomPointOfUpper;
+			Math.Point v52_3 = this.LeftTopPointOfUpper;
+			Math.Line lineSSLeftUpper = new Math.Line(v52_3, v50_4);
 			retVal.AddOnLine("OnLineLeftOfUpper", lineSSLeftUpper, drawingSurface);
 
-			Point v54 = this.RightTopPointOfUpper;
-			Point v56 = this.RightBottomPointOfUpper;
-			Line lineSERightUpper = new Line(v56, v54);
+			Math.Point v54 = this.RightTopPointOfUpper;
+			Math.Point v56 = this.RightBottomPointOfUpper;
+			Math.Line lineSERightUpper = new Math.Line(v56, v54);
 			retVal.AddOnLine("OnLineRightOfUpper", lineSERightUpper, drawingSurface);
 			#endregion
 
 			#region Lowerのnomalの線分
-			Point v58 = this.LeftBottomPointOfLower;
-			Point v60 = this.LeftTopPointOfLower;
-			Line lineSSLeftLower = new Line(v60, v58);
+			Math.Point v58 = this.LeftBottomPointOfLower;
+			Math.Point v60 = this.LeftTopPointOfLower;
+			Math.Line lineSSLeftLower = new Math.Line(v60, v58);
 			retVal.AddOnLine("OnLineLeftOfLower", lineSSLeftLower, drawingSurface);
 
-			Point v62 = this.LeftTopPointOfUpper;
-			Point v64 = this.LeftTopPointOfLower;
-			Line lineSSLeftTop = new Line(v64, v62);
+			Math.Point v62 = this.LeftTopPointOfUpper;
+			Math.Point v64 = this.LeftTopPointOfLower;
+			Math.Line lineSSLeftTop = new Math.Line(v64, v62);
 			retVal.AddOnLine("OnLineLeftTop", lineSSLeftTop, drawingSurface);
 
-			Point v66 = this.LeftBottomPointOfUpper;
-			Point v68 = this.LeftBottomPointOfLower;
-			Line lineSSLeftBottom = new Line(v68, v66);
+			Math.Point v66 = this.LeftBottomPointOfUpper;
+			Math.Point v68 = this.LeftBottomPointOfLower;
+			Math.Line lineSSLeftBottom = new Math.Line(v68, v66);
 			retVal.AddOnLine("OnLineLeftBottom", lineSSLeftBottom, drawingSurface);
 
 			if (this.Type == BracketType.WallHorizonBracket
 				|| this.Type == BracketType.WallVerticalBracket)
 			{
-				Point v70 = this.RightTopPointOfUpper;
-				Point v72 = this.RightTopPointOfPassUpper;
-				Line lineSSRightTop = new Line(v72, v70);
+				Math.Point v70 = this.RightTopPointOfUpper;
+				Math.Point v72 = this.RightTopPointOfPassUpper;
+				Math.Line lineSSRightTop = new Math.Line(v72, v70);
 				retVal.AddOnLine("OnLineRightTop", lineSSRightTop, drawingSurface);
 
-				Point v74 = this.RightBottomPointOfUpper;
-				Point v76 = this.RightBottomPointOfPassUpper;
-				Line lineSSRightBottom = new Line(v76, v74);
+				Math.Point v74 = this.RightBottomPointOfUpper;
+				Math.Point v76 = this.RightBottomPointOfPassUpper;
+				Math.Line lineSSRightBottom = new Math.Line(v76, v74);
 				retVal.AddOnLine("OnLineRightBottom", lineSSRightBottom, drawingSurface);
 
-				Point v78 = this.LeftTopPointOfPassLower;
-				Point v80 = this.LeftTopPointOfLower;
-				Line lineSSTopLower = new Line(v78, v80);
+				Math.Point v78 = this.LeftTopPointOfPassLower;
+				Math.Point v80 = this.LeftTopPointOfLower;
+				Math.Line lineSSTopLower = new Math.Line(v78, v80);
 				retVal.AddOnLine("OnLineTopOfLower", lineSSTopLower, drawingSurface);
 
-				Point v82 = this.LeftBottomPointOfPassLower;
-				Point v84 = this.LeftBottomPointOfLower;
-				Line lineSSBottomLower = new Line(v84, v82);
+				Math.Point v82 = this.LeftBottomPointOfPassLower;
+				Math.Point v84 = this.LeftBottomPointOfLower;
+				Math.Line lineSSBottomLower = new Math.Line(v84, v82);
 				retVal.AddOnLine("OnLineBottomOfLower", lineSSBottomLower, drawingSurface);
 
-				Point v86 = this.LeftBottomPointOfPassLower;
-				Point v88 = this.LeftTopPointOfPassLower;
-				Line lineSSLeftLowerIn = new Line(v88, v86);
+				Math.Point v86 = this.LeftBottomPointOfPassLower;
+				Math.Point v88 = this.LeftTopPointOfPassLower;
+				Math.Line lineSSLeftLowerIn = new Math.Line(v88, v86);
 				retVal.AddOnLine("OnLineLeftOfLowerIn", lineSSLeftLowerIn, drawingSurface);
 
-				Point v90 = this.RightTopPointOfPassUpper;
-				Point v92 = this.RightBottomPointOfPassUpper;
-				Line lineSSRightUpperIn = new Line(v92, v90);
+				Math.Point v90 = this.RightTopPointOfPassUpper;
+				Math.Point v92 = this.RightBottomPointOfPassUpper;
+				Math.Line lineSSRightUpperIn = new Math.Line(v92, v90);
 				retVal.AddOnLine("OnLineRightOfUpperIn", lineSSRightUpperIn, drawingSurface);
 
-				Point v94 = this.RightTopPointOfPassUpper;
-				Point v96 = this.LeftTopPointOfPassLower;
-				Line lineSSTopCenter = new Line(v96, v94);
+				Math.Point v94 = this.RightTopPointOfPassUpper;
+				Math.Point v96 = this.LeftTopPointOfPassLower;
+				Math.Line lineSSTopCenter = new Math.Line(v96, v94);
 				retVal.AddOnLine("OnLineTopCenter", lineSSTopCenter, drawingSurface);
 
-				Point v98 = this.RightBottomPointOfPassUpper;
-				Point v100 = this.LeftBottomPointOfPassLower;
-				Line lineSSBottomCenter = new Line(v100, v98);
+				Math.Point v98 = this.RightBottomPointOfPassUpper;
+				Math.Point v100 = this.LeftBottomPointOfPassLower;
+				Math.Line lineSSBottomCenter = new Math.Line(v100, v98);
 				retVal.AddOnLine("OnLineBottomCenter", lineSSBottomCenter, drawingSurface);
 			}
 			else
 			{
-				Point v70 = this.RightTopPointOfUpper;
-				Point v72 = this.RightTopPointOfLower;
-				Line lineSSRightTop = new Line(v72, v70);
+				Math.Point v70 = this.RightTopPointOfUpper;
+				Math.Point v72 = this.RightTopPointOfLower;
+				Math.Line lineSSRightTop = new Math.Line(v72, v70);
 				retVal.AddOnLine("OnLineRightTop", lineSSRightTop, drawingSurface);
 
-				Point v74 = this.RightBottomPointOfUpper;
-				Point v76 = this.RightBottomPointOfLower;
-				Line lineSSRightBottom = new Line(v76, v74);
+				Math.Point v74 = this.RightBottomPointOfUpper;
+				Math.Point v76 = this.RightBottomPointOfLower;
+				Math.Line lineSSRightBottom = new Math.Line(v76, v74);
 				retVal.AddOnLine("OnLineRightBottom", lineSSRightBottom, drawingSurface);
 
 				// 接続可能な子要素を追加する
 				if (this.Type == Bracket.BracketType.HandingHardware)
 				{
-					Point v78 = this.LeftTopPointOfLower;
-					Point v80 = this.RightTopPointOfLower;
-					Line lineSSTopLower = new Line(v80, v78);
+					Math.Point v78 = this.LeftTopPointOfLower;
+					Math.Point v80 = this.RightTopPointOfLower;
+					Math.Line lineSSTopLower = new Math.Line(v80, v78);
 					retVal.AddOnLine("OnLineTopOfLower", lineSSTopLower, drawingSurface);
 
-					Point v82 = this.RightBottomPointOfLower;
-					Point v84 = this.LeftBottomPointOfLower;
-					Line lineSSBottomLower = new Line(v84, v82);
+					Math.Point v82 = this.RightBottomPointOfLower;
+					Math.Point v84 = this.LeftBottomPointOfLower;
+					Math.Line lineSSBottomLower = new Math.Line(v84, v82);
 					retVal.AddOnLine("OnLineBottomOfLower", lineSSBottomLower, drawingSurface);
 				}
 
-				Point v102 = this.RightTopPointOfLower;
-				Point v104 = this.RightBottomPointOfLower;
-				Line lineSSRightLower = new Line(v104, v102);
+				Math.Point v102 = this.RightTopPointOfLower;
+				Math.Point v104 = this.RightBottomPointOfLower;
+				Math.Line lineSSRightLower = new Math.Line(v104, v102);
 				retVal.AddOnLine("OnLineRightOfLower", lineSSRightLower, drawingSurface);
 			}
 			#endregion
 
 			#region In
-			Point v106 = this.LeftTopPointOfUpperIn;
-			Point v108 = this.RightTopPointOfUpperIn;
-			Line lineSSTopIn = new Line(v108, v106);
+			Math.Point v106 = this.LeftTopPointOfUpperIn;
+			Math.Point v108 = this.RightTopPointOfUpperIn;
+			Math.Line lineSSTopIn = new Math.Line(v108, v106);
 			retVal.AddOnLine("OnLineTopOfUpperIn", lineSSTopIn, drawingSurface);
 
-			Point v110 = this.RightBottomPointOfUpperIn;
-			Point v112 = this.LeftBottomPointOfUpperIn;
-			Line lineSSBottomIn = new Line(v112, v110);
+			Math.Point v110 = this.RightBottomPointOfUpperIn;
+			Math.Point v112 = this.LeftBottomPointOfUpperIn;
+			Math.Line lineSSBottomIn = new Math.Line(v112, v110);
 			retVal.AddOnLine("OnLineBottomOfUpperIn", lineSSBottomIn, drawingSurface);
 
-			Point v114 = this.LeftTopPointOfUpperIn;
-			Point v116 = this.LeftTopPointOfLowerIn;
-			Line lineSSLeftTopIn = new Line(v116, v114);
+			Math.Point v114 = this.LeftTopPointOfUpperIn;
+			Math.Point v116 = this.LeftTopPointOfLowerIn;
+			Math.Line lineSSLeftTopIn = new Math.Line(v116, v114);
 			retVal.AddOnLine("OnLineLeftTopIn", lineSSLeftTopIn, drawingSurface);
 
-			Point v118 = this.LeftBottomPointOfUpperIn;
-			Point v120 = this.LeftBottomPointOfLowerIn;
-			Line lineSSLeftBottomIn = new Line(v120, v118);
+			Math.Point v118 = this.LeftBottomPointOfUpperIn;
+			Math.Point v120 = this.LeftBottomPointOfLowerIn;
+			Math.Line lineSSLeftBottomIn = new Math.Line(v120, v118);
 			retVal.AddOnLine("OnLineLeftBottomIn", lineSSLeftBottomIn, drawingSurface);
 			if (this.Type != BracketType.WallHorizonBracket
 				&& this.Type != BracketType.WallVerticalBracket)
 			{
-				Point v122 = this.RightTopPointOfUpperIn;
-				Point v124 = this.RightTopPointOfLowerIn;
-				Line lineSSRightTopIn = new Line(v124, v122);
+				Math.Point v122 = this.RightTopPointOfUpperIn;
+				Math.Point v124 = this.RightTopPointOfLowerIn;
+				Math.Line lineSSRightTopIn = new Math.Line(v124, v122);
 				retVal.AddOnLine("OnLineRightTopIn", lineSSRightTopIn, drawingSurface);
 
-				Point v126 = this.RightBottomPointOfUpperIn;
-				Point v128 = this.RightBottomPointOfLowerIn;
-				Line lineSSRightBottomIn = new Line(v128, v126);
+				Math.Point v126 = this.RightBottomPointOfUpperIn;
+				Math.Point v128 = this.RightBottomPointOfLowerIn;
+				Math.Line lineSSRightBottomIn = new Math.Line(v128, v126);
 				retVal.AddOnLine("OnLineRightBottomIn", lineSSRightBottomIn, drawingSurface);
 
 				// 接続可能な子要素を追加する
 				if (this.Type == Bracket.BracketType.HandingHardware)
 				{
-					Point v130 = this.LeftTopPointOfLowerIn;
-					Point v132 = this.RightTopPointOfLowerIn;
-					Line lineSSTopLowerIn = new Line(v132, v130);
+					Math.Point v130 = this.LeftTopPointOfLowerIn;
+					Math.Point v132 = this.RightTopPointOfLowerIn;
+					Math.Line lineSSTopLowerIn = new Math.Line(v132, v130);
 					retVal.AddOnLine("OnLineTopOfLowerIn", lineSSTopLowerIn, drawingSurface);
 
-					Point v134 = this.RightBottomPointOfLowerIn;
-					Point v136 = this.LeftBottomPointOfLowerIn;
-					Line lineSSBottomLowerIn = new Line(v136, v134);
+					Math.Point v134 = this.RightBottomPointOfLowerIn;
+					Math.Point v136 = this.LeftBottomPointOfLowerIn;
+					Math.Line lineSSBottomLowerIn = new Math.Line(v136, v134);
 					retVal.AddOnLine("OnLineBottomOfLowerIn", lineSSBottomLowerIn, drawingSurface);
 				}
 				else
@@ -4858,71 +4858,71 @@ namespace ValleLia.Entities.General
 							ii = i + 1;
 						}
 
-						Point v138 = this[ii];
-						Point v140 = this[i];
-						Line lineSS = new Line(v140, v138);
+						Math.Point v138 = this[ii];
+						Math.Point v140 = this[i];
+						Math.Line lineSS = new Math.Line(v140, v138);
 						retVal.AddOnLine(PrmName.get_OnLinesOfLower(i), lineSS, drawingSurface);
 					}
 				}
 			}
 			else
 			{
-				Point v122 = this.RightTopPointOfUpperIn;
-				Point v124 = this.LeftTopPointOfLowerIn;
-				Line lineSSRightTopIn = new Line(v124, v122);
+				Math.Point v122 = this.RightTopPointOfUpperIn;
+				Math.Point v124 = this.LeftTopPointOfLowerIn;
+				Math.Line lineSSRightTopIn = new Math.Line(v124, v122);
 				retVal.AddOnLine("OnLineTopCenterIn", lineSSRightTopIn, drawingSurface);
 
-				Point v126 = this.RightBottomPointOfUpperIn;
-				Point v128 = this.LeftBottomPointOfLowerIn;
-				Line lineSSRightBottomIn = new Line(v128, v126);
+				Math.Point v126 = this.RightBottomPointOfUpperIn;
+				Math.Point v128 = this.LeftBottomPointOfLowerIn;
+				Math.Line lineSSRightBottomIn = new Math.Line(v128, v126);
 				retVal.AddOnLine("OnLineBottomCenterIn", lineSSRightBottomIn, drawingSurface);
 
 				// 接続可能な子要素を追加する
 				if (this.Type == Bracket.BracketType.WallVerticalBracket)
 				{
-					Point v130 = this.RightInTopInPointOfUpperIn;
-					Point v132 = this.LeftInTopInPointOfLowerIn;
-					Line lineSSTopLowerIn = new Line(v132, v130);
+					Math.Point v130 = this.RightInTopInPointOfUpperIn;
+					Math.Point v132 = this.LeftInTopInPointOfLowerIn;
+					Math.Line lineSSTopLowerIn = new Math.Line(v132, v130);
 					retVal.AddOnLine("OnLineTopInCenterIn", lineSSTopLowerIn, drawingSurface);
 
-					Point v134 = this.RightInBottomInPointOfUpperIn;
-					Point v136 = this.LeftInBottomInPointOfLowerIn;
-					Line lineSSBottomLowerIn = new Line(v136, v134);
+					Math.Point v134 = this.RightInBottomInPointOfUpperIn;
+					Math.Point v136 = this.LeftInBottomInPointOfLowerIn;
+					Math.Line lineSSBottomLowerIn = new Math.Line(v136, v134);
 					retVal.AddOnLine("OnLineBottomInCenterIn", lineSSBottomLowerIn, drawingSurface);
 
-					Point v131 = this.LeftInTopInPointOfUpperIn;
-					Point v133 = this.RightInTopInPointOfUpperIn;
-					Line lineSSTopUpperIn = new Line(v133, v131);
+					Math.Point v131 = this.LeftInTopInPointOfUpperIn;
+					Math.Point v133 = this.RightInTopInPointOfUpperIn;
+					Math.Line lineSSTopUpperIn = new Math.Line(v133, v131);
 					retVal.AddOnLine("OnLineTopInUpperIn", lineSSTopUpperIn, drawingSurface);
 
-					Point v135 = this.RightInBottomInPointOfUpperIn;
-					Point v137 = this.LeftInBottomInPointOfUpperIn;
-					Line lineSSBottomUpperIn = new Line(v137, v135);
+					Math.Point v135 = this.RightInBottomInPointOfUpperIn;
+					Math.Point v137 = this.LeftInBottomInPointOfUpperIn;
+					Math.Line lineSSBottomUpperIn = new Math.Line(v137, v135);
 					retVal.AddOnLine("OnLineBottomInUpperIn", lineSSBottomUpperIn, drawingSurface);
 
-					Point v139 = this.LeftInTopInPointOfUpperIn;
-					Point v141 = this.LeftInTopInPointOfLowerIn;
-					Line lineSSLeftTopUpperIn = new Line(v141, v139);
+					Math.Point v139 = this.LeftInTopInPointOfUpperIn;
+					Math.Point v141 = this.LeftInTopInPointOfLowerIn;
+					Math.Line lineSSLeftTopUpperIn = new Math.Line(v141, v139);
 					retVal.AddOnLine("OnLineLeftInTopIn", lineSSLeftTopUpperIn, drawingSurface);
 
-					Point v143 = this.LeftInBottomInPointOfUpperIn;
-					Point v145 = this.LeftInBottomInPointOfLowerIn;
-					Line lineSSLeftBottomUpperIn = new Line(v145, v143);
+					Math.Point v143 = this.LeftInBottomInPointOfUpperIn;
+					Math.Point v145 = this.LeftInBottomInPointOfLowerIn;
+					Math.Line lineSSLeftBottomUpperIn = new Math.Line(v145, v143);
 					retVal.AddOnLine("OnLineLeftInBottomIn", lineSSLeftBottomUpperIn, drawingSurface);
 
-					Point v147 = this.LeftInBottomInPointOfUpperIn2;
-					Point v149 = this.LeftInTopInPointOfUpperIn2;
-					Line lineSSLeftUpperIn = new Line(v149, v147);
+					Math.Point v147 = this.LeftInBottomInPointOfUpperIn2;
+					Math.Point v149 = this.LeftInTopInPointOfUpperIn2;
+					Math.Line lineSSLeftUpperIn = new Math.Line(v149, v147);
 					retVal.AddOnLine("OnLineLeftInOfUpperIn", lineSSLeftUpperIn, drawingSurface);
 
-					Point v151 = this.RightInTopInPointOfUpperIn2;
-					Point v153 = this.RightInBottomInPointOfUpperIn2;
-					Line lineSSRightUpperIn = new Line(v153, v151);
+					Math.Point v151 = this.RightInTopInPointOfUpperIn2;
+					Math.Point v153 = this.RightInBottomInPointOfUpperIn2;
+					Math.Line lineSSRightUpperIn = new Math.Line(v153, v151);
 					retVal.AddOnLine("OnLineRightInOfUpperIn", lineSSRightUpperIn, drawingSurface);
 
-					Point v155 = this.LeftInBottomInPointOfLowerIn2;
-					Point v157 = this.LeftInTopInPointOfLowerIn2;
-					Line lineSSLeftLowerIn = new Line(v157, v155);
+					Math.Point v155 = this.LeftInBottomInPointOfLowerIn2;
+					Math.Point v157 = this.LeftInTopInPointOfLowerIn2;
+					Math.Line lineSSLeftLowerIn = new Math.Line(v157, v155);
 					retVal.AddOnLine("OnLineLeftInOfLowerIn", lineSSLeftLowerIn, drawingSurface);
 				}
 
@@ -4949,9 +4949,9 @@ namespace ValleLia.Entities.General
 			Tracker trackerSSLeft = null;
 			// Width trackers run outward along ∓Vector. ModifyOnAxis decides how basePoint moves
 			// for each type.
-			Point sSAxisLeft = -Vector;
-			Point sSPtLeft = this.LeftPointOfUpper;
-			Point sSP1Left = this.LeftPointOfUpper;
+			Math.Point sSAxisLeft = -Vector;
+			Math.Point sSPtLeft = this.LeftPointOfUpper;
+			Math.Point sSP1Left = this.LeftPointOfUpper;
 			trackerSSLeft = base.CreateModifyOnAxisTracker(drawingSurface,
 				"LeftPointOfUpper", sSP1Left, sSPtLeft, sSAxisLeft);
 			if (trackerSSLeft != null)
@@ -4960,9 +4960,9 @@ namespace ValleLia.Entities.General
 			}
 
 			Tracker trackerSERight = null;
-			Point sSAxisRight = Vector;
-			Point sSPtRight = this.RightPointOfUpper;
-			Point sSP1Right = this.RightPointOfUpper;
+			Math.Point sSAxisRight = Vector;
+			Math.Point sSPtRight = this.RightPointOfUpper;
+			Math.Point sSP1Right = this.RightPointOfUpper;
 			trackerSERight = base.CreateModifyOnAxisTracker(drawingSurface,
 				"RightPointOfUpper", sSP1Right, sSPtRight, sSAxisRight);
 			if (trackerSERight != null)
@@ -4972,9 +4972,9 @@ namespace ValleLia.Entities.General
 			if (this.Type == BracketType.WallVerticalBracket)
 			{
 				Tracker trackerBottom = null;
-				Point sSAxisBottom = -YVector;
-				Point sSPtBottom = this.BottomPointOfUpper;
-				Point sSP1Bottom = this.BottomPointOfUpper;
+				Math.Point sSAxisBottom = -YVector;
+				Math.Point sSPtBottom = this.BottomPointOfUpper;
+				Math.Point sSP1Bottom = this.BottomPointOfUpper;
 				trackerBottom = base.CreateModifyOnAxisTracker(drawingSurface,
 					"BottomPointOfUpper", sSP1Bottom, sSPtBottom, sSAxisBottom);
 				if (trackerBottom != null)
@@ -4983,9 +4983,9 @@ namespace ValleLia.Entities.General
 				}
 
 				Tracker trackerTop = null;
-				Point sSAxisTop = YVector;
-				Point sSPtTop = this.TopPointOfUpper;
-				Point sSP1Top = this.TopPointOfUpper;
+				Math.Point sSAxisTop = YVector;
+				Math.Point sSPtTop = this.TopPointOfUpper;
+				Math.Point sSP1Top = this.TopPointOfUpper;
 				trackerTop = base.CreateModifyOnAxisTracker(drawingSurface,
 					"TopPointOfUpper", sSP1Top, sSPtTop, sSAxisTop);
 				if (trackerTop != null)
@@ -4997,9 +4997,9 @@ namespace ValleLia.Entities.General
 			// 移動トラッカを作る
 			Tracker moveTracker;
 			{
-				Point sp0 = (this.LeftPointOfUpper + this.RightPointOfUpper) * 0.5;
-				Point sp1 = sp0;
-				Point sp2 = this.Normal;
+				Math.Point sp0 = (this.LeftPointOfUpper + this.RightPointOfUpper) * 0.5;
+				Math.Point sp1 = sp0;
+				Math.Point sp2 = this.Normal;
 				moveTracker = base.CreateModifyOnAxisTracker(drawingSurface,
 					"CenterPointOfUpper", sp0, sp1, sp2);
 				if (moveTracker != null)
@@ -5008,23 +5008,23 @@ namespace ValleLia.Entities.General
 				}
 			}
 
-			Point axis = new Point();
+			Math.Point axis = new Math.Point();
 			if (this.Type != BracketType.WallHorizonBracket && this.Type != BracketType.WallVerticalBracket)
 			{
-				Point v0 = (this.LeftPointOfLower + this.RightPointOfLower) * 0.5;
+				Math.Point v0 = (this.LeftPointOfLower + this.RightPointOfLower) * 0.5;
 				axis = v0;
 			}
 			else
 			{
-				Point v2 = (this.LeftBottomPointOfPassLower + this.LeftTopPointOfPassLower) * 0.5;
-				Point v4 = (this.LeftPointOfLower + v2) * 0.5;
+				Math.Point v2 = (this.LeftBottomPointOfPassLower + this.LeftTopPointOfPassLower) * 0.5;
+				Math.Point v4 = (this.LeftPointOfLower + v2) * 0.5;
 				axis = v4;
 			}
 			Tracker moveTracker2;
 			{
-				Point sp0 = axis;
-				Point sp1 = axis;
-				Point sp2 = -this.Normal;
+				Math.Point sp0 = axis;
+				Math.Point sp1 = axis;
+				Math.Point sp2 = -this.Normal;
 				moveTracker2 = base.CreateModifyOnAxisTracker(drawingSurface,
 					"CenterPointOfLower", sp0, sp1, sp2);
 				if (moveTracker2 != null)
@@ -5036,9 +5036,9 @@ namespace ValleLia.Entities.General
 			// 回転トラッカを作る
 			Tracker rotateTracker;
 			{
-				Point p0;
-				Point p1;
-				Point p2;
+				Math.Point p0;
+				Math.Point p1;
+				Math.Point p2;
 				p0 = this.BasePoint;
 				p1 = this.Normal;
 				p2 = this.Vector;
@@ -5054,7 +5054,7 @@ namespace ValleLia.Entities.General
 			// 基準高さ変更トラッカを構築する
 			Tracker tracker;
 			{
-				Point sp0 = this.BasePoint;
+				Math.Point sp0 = this.BasePoint;
 				tracker = base.CreateMoveTracker(drawingSurface, sp0);
 				if (tracker != null)
 				{
@@ -5114,7 +5114,7 @@ namespace ValleLia.Entities.General
 			System.Drawing.Color checkColor = new System.Drawing.Color();
 			if (this.CheckMode)
 			{
-				Point position = this.BasePoint;
+				Math.Point position = this.BasePoint;
 				checkColor = this.GetDisplayCheckColor(position);
 			}
 			#endregion
@@ -5148,10 +5148,10 @@ namespace ValleLia.Entities.General
 			Box retVal = new Box();
 
 			#region 中心位置を決める
-			Point normal;
-			Point vector;
+			Math.Point normal;
+			Math.Point vector;
 
-			Point v0 = this.Normal * this.Height;
+			Math.Point v0 = this.Normal * this.Height;
 			// The box centre is the upper centre moved down by Height. For hanging hardware it
 			// also moves by SteelHeightA below.
 			retVal.Center = this.CenterPointOfUpper - v0;
@@ -5184,7 +5184,7 @@ namespace ValleLia.Entities.General
 				retVal.Width = this.Width;
 				retVal.Height = this.SteelHeightB;
 				retVal.Depth = this.Height + this.SteelHeightA;
-				Point v1 = -this.Normal * this.SteelHeightA;
+				Math.Point v1 = -this.Normal * this.SteelHeightA;
 				retVal.Center += v1;
 			}
 			#endregion
@@ -5209,7 +5209,7 @@ namespace ValleLia.Entities.General
 		{
 			bool retVal;
 
-			Rectangle rectangle = new Rectangle();
+			Math.Rectangle rectangle = new Math.Rectangle();
 			rectangle.Center = this.CenterPoint;
 			rectangle.Normal = this.YVector;
 			rectangle.Vector = this.Vector;
@@ -5227,7 +5227,7 @@ namespace ValleLia.Entities.General
 		/// フレーム干渉管理用法線ベクトルを取得する
 		/// </summary>
 		/// <returns></returns>
-		public override Point GetInterferenceNormal()
+		public override Math.Point GetInterferenceNormal()
 		{
 			return this.Normal;
 		}
@@ -5278,7 +5278,7 @@ namespace ValleLia.Entities.General
 
 			// The mirror goes through CenterPoint so the shape, not basePoint, is reflected. The
 			// CenterPoint setter then gets basePoint back using the reflected axes.
-			Point centerPoint = this.CenterPoint;
+			Math.Point centerPoint = this.CenterPoint;
 			centerPoint -= arg.BasePoint;
 			centerPoint.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			this.normal.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
@@ -5321,25 +5321,25 @@ namespace ValleLia.Entities.General
 			{
 				return false;
 			}
-			Point basePoint = Point.Parse(value);
+			Math.Point basePoint = Math.Point.Parse(value);
 
 			if(!this.GetParameter(arg.MovePointName, ref value))
 			{
 				return false;
 			}
-			Point movePoint = Point.Parse(value);
+			Math.Point movePoint = Math.Point.Parse(value);
 			#endregion
 
 			#region 対象になる要素の幅高さ寸法ベクトルなど
-			Rectangle rect = new Rectangle();
+			Math.Rectangle rect = new Math.Rectangle();
 			rect.Center = this.BottomCenterPoint;
 			rect.Width = this.Width;
 			rect.Height = this.Height;
 			rect.Normal = this.YVector;
 			rect.Vector = this.Vector;
 
-			Point normal = this.Normal;
-			Point vec = this.Vector;
+			Math.Point normal = this.Normal;
+			Math.Point vec = this.Vector;
 			#endregion
 
 			#region 衝突方向を決定
@@ -5383,12 +5383,12 @@ namespace ValleLia.Entities.General
 							// Only the moved face shifts: the centre moves half the length change
 							// toward the fixed face. For example, Length 600 measured to 500 moves
 							// it by 50.
-							Point v0 = this.YVector * (this.Length - depth) * 0.5;
+							Math.Point v0 = this.YVector * (this.Length - depth) * 0.5;
 							this.basePoint += v0;
 						}
 						else
 						{
-							Point v1 = this.YVector * (this.Length - depth) * 0.5;
+							Math.Point v1 = this.YVector * (this.Length - depth) * 0.5;
 							this.basePoint -= v1;
 						}
 						this.length = Calc.RoundEntity(depth);
@@ -5439,7 +5439,7 @@ namespace ValleLia.Entities.General
 						if (this.Type == BracketType.WallHorizonBracket ||
 							this.Type == BracketType.WallVerticalBracket)
 						{
-							Point v0 = this.Vector * (this.Width - calcWidth) * 0.5;
+							Math.Point v0 = this.Vector * (this.Width - calcWidth) * 0.5;
 							this.basePoint += v0;
 						}
 						this.width = calcWidth;
@@ -5455,18 +5455,18 @@ namespace ValleLia.Entities.General
 						{
 							if (this.Type == BracketType.Counter || this.Type == BracketType.HandingHardware)
 							{
-								Point v0 = this.Vector * (this.Width - calcWidth) * 0.5;
+								Math.Point v0 = this.Vector * (this.Width - calcWidth) * 0.5;
 								this.basePoint += v0;
 							}
 							else
 							{
-								Point v0 = this.Vector * (this.Width - calcWidth);
+								Math.Point v0 = this.Vector * (this.Width - calcWidth);
 								this.basePoint += v0;
 							}
 						}
 						else if (this.Type == BracketType.Counter || this.Type == BracketType.HandingHardware)
 						{
-							Point v0 = -this.Vector * (this.Width - calcWidth) * 0.5;
+							Math.Point v0 = -this.Vector * (this.Width - calcWidth) * 0.5;
 							this.basePoint += v0;
 						}
 
@@ -5482,7 +5482,7 @@ namespace ValleLia.Entities.General
 						if (this.Type == BracketType.WallHorizonBracket ||
 							this.Type == BracketType.WallVerticalBracket)
 						{
-							Point v0 = this.Vector * (this.Width - calcWidth) * 0.5;
+							Math.Point v0 = this.Vector * (this.Width - calcWidth) * 0.5;
 							this.basePoint += v0;
 						}
 						this.width = calcWidth;
@@ -5499,18 +5499,18 @@ namespace ValleLia.Entities.General
 						{
 							if (this.Type == BracketType.Counter || this.Type == BracketType.HandingHardware)
 							{
-								Point v0 = this.Vector * (this.Width - calcWidth) * 0.5;
+								Math.Point v0 = this.Vector * (this.Width - calcWidth) * 0.5;
 								this.basePoint += v0;
 							}
 							else
 							{
-								Point v0 = this.Vector * (this.Width - calcWidth);
+								Math.Point v0 = this.Vector * (this.Width - calcWidth);
 								this.basePoint += v0;
 							}
 						}
 						else if (this.Type == BracketType.Counter || this.Type == BracketType.HandingHardware)
 						{
-							Point v0 = -this.Vector * (this.Width - calcWidth) * 0.5;
+							Math.Point v0 = -this.Vector * (this.Width - calcWidth) * 0.5;
 							this.basePoint += v0;
 						}
 
@@ -5528,12 +5528,12 @@ namespace ValleLia.Entities.General
 						// so the fixed side is opposite.
 						if (this.Type == BracketType.Counter)
 						{
-							Point v0 = this.Normal * (this.Height - calcHeight) * 0.5;
+							Math.Point v0 = this.Normal * (this.Height - calcHeight) * 0.5;
 							this.basePoint += v0;
 						}
 						else
 						{
-							Point v0 = -this.Normal * (this.Height - calcHeight) * 0.5;
+							Math.Point v0 = -this.Normal * (this.Height - calcHeight) * 0.5;
 							this.basePoint += v0;
 						}
 						this.height = calcHeight;
@@ -5547,7 +5547,7 @@ namespace ValleLia.Entities.General
 						{
 							if (this.Type != BracketType.Counter)
 							{
-								Point v0 = -this.Normal * (this.Height - calcHeight);
+								Math.Point v0 = -this.Normal * (this.Height - calcHeight);
 								this.basePoint += v0;
 							}
 						}
@@ -5555,7 +5555,7 @@ namespace ValleLia.Entities.General
 						{
 							if (this.Type == BracketType.Counter)
 							{
-								Point v0 = this.Normal * (this.Height - calcHeight);
+								Math.Point v0 = this.Normal * (this.Height - calcHeight);
 								this.basePoint += v0;
 							}
 						}
@@ -5578,12 +5578,12 @@ namespace ValleLia.Entities.General
 						calcLength = Calc.RoundEntity(calcLength);
 						if (arg.Name == "TopPointOfUpper")
 						{
-							Point v0 = -this.YVector * (this.Length - calcLength) * 0.5;
+							Math.Point v0 = -this.YVector * (this.Length - calcLength) * 0.5;
 							this.basePoint += v0;
 						}
 						else
 						{
-							Point v0 = this.YVector * (this.Length - calcLength) * 0.5;
+							Math.Point v0 = this.YVector * (this.Length - calcLength) * 0.5;
 							this.basePoint += v0;
 						}
 
@@ -5671,8 +5671,8 @@ namespace ValleLia.Entities.General
 			}
 
 			// 基準値があってるか調べる
-			Point p1 = basePoint;
-			Point p2 = br.basePoint;
+			Math.Point p1 = basePoint;
+			Math.Point p2 = br.basePoint;
 			if (this.IsExternal == true)
 			{
 				p1 += this.ExternalBasePoint;
@@ -5687,14 +5687,14 @@ namespace ValleLia.Entities.General
 			}
 
 			// 方向が合ってるか調べる
-			Point sp1 = br.Vector;
-			Point sp2 = this.Vector;
+			Math.Point sp1 = br.Vector;
+			Math.Point sp2 = this.Vector;
 			if (sp2.IsNear(sp1) == false)
 			{
 				return false;
 			}
-			Point np1 = br.Normal;
-			Point np2 = this.Normal;
+			Math.Point np1 = br.Normal;
+			Math.Point np2 = this.Normal;
 			if (np2.IsNear(np1) == false)
 			{
 				return false;

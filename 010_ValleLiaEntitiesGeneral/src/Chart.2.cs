@@ -18,7 +18,7 @@ namespace ValleLia.Entities.General
                        ICopyToClipboard, IChart
   {
     #region Methods
-    public Int32 GetDeleteRowIndex(Point point, IDrawingSurface drawingSurface)
+    public Int32 GetDeleteRowIndex(Math.Point point, IDrawingSurface drawingSurface)
     {
       Int32 result;
       Double yPoint;
@@ -48,7 +48,7 @@ namespace ValleLia.Entities.General
       System.GC.KeepAlive(this);
       return result;
     }
-    public Int32 GetDeleteColumnIndex(Point point, IDrawingSurface drawingSurface)
+    public Int32 GetDeleteColumnIndex(Math.Point point, IDrawingSurface drawingSurface)
     {
       Int32 result;
       Double xPoint;
@@ -761,7 +761,7 @@ namespace ValleLia.Entities.General
     /// </summary>
     /// <param name="drawingSurface">Drawing surface.</param>
     /// <param name="pointsList">Points list.</param>
-    public void GetRubberOfCellLine(IDrawingSurface drawingSurface, ref List<Point[]> pointsList)
+    public void GetRubberOfCellLine(IDrawingSurface drawingSurface, ref List<Math.Point[]> pointsList)
     {
       chartForm.GetRubberOfCellLine(drawingSurface, ref pointsList);
       System.GC.KeepAlive(this);

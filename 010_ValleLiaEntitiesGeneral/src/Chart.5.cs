@@ -174,14 +174,14 @@ namespace ValleLia.Entities.General
 						scale = 1.0 / this.CurrentViewport.TransformScale;
 					}
 				}
-				Dictionary<uint, Point> centers = new Dictionary<uint, Point>();
+				Dictionary<uint, Math.Point> centers = new Dictionary<uint, Math.Point>();
 				DbEntities groupEntities = this.GetGroupEntities();
 				if (groupEntities != null) {
 					foreach (object obj in groupEntities) {
 						Entity entity = ((DbEntity)obj) as Entity;
 						if (entity != null && entity.FrontDraw) {
 							Box boundingBox = entity.GetBoundingBox();
-							Point center = boundingBox.Center * transformMatrix;
+							Math.Point center = boundingBox.Center * transformMatrix;
 							centers[entity.ID] = center;
 						}
 					}
@@ -191,10 +191,10 @@ namespace ValleLia.Entities.General
 				if (centers.Count == 0) {
 					return symbolListEditCellDataList;
 				}
-				Point xAxis = this.Vector * transformMatrix;
+				Math.Point xAxis = this.Vector * transformMatrix;
 				// YVector is negated so rows advance downward from the base point.
-				Point yAxis = -this.YVector * transformMatrix;
-				Point origin = this.BasePoint * transformMatrix;
+				Math.Point yAxis = -this.YVector * transformMatrix;
+				Math.Point origin = this.BasePoint * transformMatrix;
 				double rowOffset = 0.0;
 				int i = 0;
 				while (i < this.chartForm.Rows.Count) {
@@ -203,12 +203,12 @@ namespace ValleLia.Entities.General
 					int j = 0;
 					while (j < this.chartForm.Columns.Count) {
 						double columnWidth = this.chartForm.Columns.get_Width(j) * scale;
-						Point rowStart = yAxis * rowOffset;
-						Point columnStart = xAxis * columnOffset;
-						Point cellStart = origin + columnStart + rowStart;
-						Point rowEnd = yAxis * (rowHeight + rowOffset);
-						Point columnEnd = xAxis * (columnWidth + columnOffset);
-						Point cellEnd = origin + columnEnd + rowEnd;
+						Math.Point rowStart = yAxis * rowOffset;
+						Math.Point columnStart = xAxis * columnOffset;
+						Math.Point cellStart = origin + columnStart + rowStart;
+						Math.Point rowEnd = yAxis * (rowHeight + rowOffset);
+						Math.Point columnEnd = xAxis * (columnWidth + columnOffset);
+						Math.Point cellEnd = origin + columnEnd + rowEnd;
 						double endY = cellEnd.Y;
 						double startY = cellStart.Y;
 						// Cell bounds are widened by 0.001 on every side so a symbol centred
@@ -243,7 +243,7 @@ namespace ValleLia.Entities.General
 							// The cell centre is worked out in transformed space and mapped back
 							// with the reverse matrix, so BaseCenterPoint is in the same space as
 							// the entity.
-							Point baseCenterPoint = (cellStart + cellEnd) * 0.5 * reverseMatrix;
+							Math.Point baseCenterPoint = (cellStart + cellEnd) * 0.5 * reverseMatrix;
 							symbolListEditCellData.BaseCenterPoint = baseCenterPoint;
 							symbolListEditCellDataList.Add(symbolListEditCellData);
 						}
@@ -262,9 +262,9 @@ namespace ValleLia.Entities.General
 		{
 			DbEntities groupEntities = this.GetGroupEntities();
 			MoveArg moveArg = new MoveArg();
-			Point xAxis = this.Vector;
-			Point yAxis = this.YVector;
-			Point normal = this.Normal;
+			Math.Point xAxis = this.Vector;
+			Math.Point yAxis = this.YVector;
+			Math.Point normal = this.Normal;
 			if (groupEntities != null) {
 				foreach (object obj in groupEntities) {
 					Entity entity = ((DbEntity)obj) as Entity;
@@ -273,17 +273,17 @@ namespace ValleLia.Entities.General
 						// front-drawn symbols move.
 						if (!this.chartForm.ShapeManager.ContainsPicture(entity.ID)) {
 							Box boundingBox = entity.GetBoundingBox();
-							Point center = boundingBox.Center;
-							Point basePoint = this.BasePoint;
-							Point offset = center - basePoint;
+							Math.Point center = boundingBox.Center;
+							Math.Point basePoint = this.BasePoint;
+							Math.Point offset = center - basePoint;
 							// The offset from the base point is split into the table's x, y and
 							// normal components; only x and y are scaled, so scaleX = 2 turns an
 							// offset of (3, 1, 0) into (6, 1, 0) with scaleY = 1 and a move vector
 							// of (3, 0, 0).
-							Point xPart = xAxis * (offset.ComponentsOfVector(xAxis) * scaleX);
-							Point yPart = yAxis * (offset.ComponentsOfVector(yAxis) * scaleY);
-							Point normalPart = normal * offset.ComponentsOfVector(normal);
-							Point moveVector = xPart + yPart + normalPart - offset;
+							Math.Point xPart = xAxis * (offset.ComponentsOfVector(xAxis) * scaleX);
+							Math.Point yPart = yAxis * (offset.ComponentsOfVector(yAxis) * scaleY);
+							Math.Point normalPart = normal * offset.ComponentsOfVector(normal);
+							Math.Point moveVector = xPart + yPart + normalPart - offset;
 							moveArg.MoveVector = moveVector;
 							IMove move = entity as IMove;
 							if (move != null) {
@@ -295,7 +295,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public void MoveGroupEntityByVector(Point vector)
+		public void MoveGroupEntityByVector(Math.Point vector)
 		{
 			DbEntities groupEntities = this.GetGroupEntities();
 			MoveArg moveArg = new MoveArg();
@@ -334,9 +334,9 @@ namespace ValleLia.Entities.General
 				// The first primitive's centre seeds the box before its corners expand it, so the
 				// result is not stretched toward the default origin.
 				bool first = true;
-				Point normal = this.chartForm.Normal;
+				Math.Point normal = this.chartForm.Normal;
 				box.Normal = normal;
-				Point vector = this.chartForm.Vector;
+				Math.Point vector = this.chartForm.Vector;
 				box.Vector = vector;
 				foreach (Primitive primitive in primitives.Values) {
 					Box boundingBox = primitive.GetBoundingBox();
@@ -347,7 +347,7 @@ namespace ValleLia.Entities.General
 					// All eight corners of each primitive box are added so rotated boxes are fully
 					// enclosed.
 					for (int i = 0; i < 8; i++) {
-						Point edge = boundingBox.get_Edge(i);
+						Math.Point edge = boundingBox.get_Edge(i);
 						box.ExpandArea(edge);
 					}
 				}
@@ -355,7 +355,7 @@ namespace ValleLia.Entities.General
 			return box;
 		}
 
-		private Tracker CreateLineMoveTracker(IDrawingSurface drawingSurface, Point point, int rowIndex, int columnIndex, LineMoveMode lineMoveMode)
+		private Tracker CreateLineMoveTracker(IDrawingSurface drawingSurface, Math.Point point, int rowIndex, int columnIndex, LineMoveMode lineMoveMode)
 		{
 			// The tracker name encodes layout, viewport, point, row, column and mode; the command
 			// behind these trackers reads these fields back in this order.
@@ -494,11 +494,11 @@ namespace ValleLia.Entities.General
 			return result;
 		}
 
-		private Tracker CreateModifyOnAxisCustomTracker(IDrawingSurface drawingSurface, string name, Point point, Point basePoint, Point vector)
+		private Tracker CreateModifyOnAxisCustomTracker(IDrawingSurface drawingSurface, string name, Math.Point point, Math.Point basePoint, Math.Point vector)
 		{
 			Tracker tracker;
 			if (this.HaveWorkBook()) {
-				Point screenVector = vector;
+				Math.Point screenVector = vector;
 				Matrix transformMatrix = drawingSurface.TransformMatrix;
 				screenVector.op_MultiplicationAssignment(transformMatrix);
 				// No tracker is offered when the axis lies nearly in the screen XY plane's
@@ -627,10 +627,10 @@ namespace ValleLia.Entities.General
 				bool paperModel = this.PaperModel;
 				value = paperModel.ToString();
 			} else if (name == "Normal") {
-				Point normal = this.Normal;
+				Math.Point normal = this.Normal;
 				value = normal.ToString();
 			} else if (name == "Vector") {
-				Point vector = this.Vector;
+				Math.Point vector = this.Vector;
 				value = vector.ToString();
 			} else if (name == "PenColor") {
 				short penColor = this.PenColor;
@@ -645,7 +645,7 @@ namespace ValleLia.Entities.General
 				uint cgcolor = this.CGColor;
 				value = cgcolor.ToString();
 			} else if (name == "BasePoint") {
-				Point basePoint = this.BasePoint;
+				Math.Point basePoint = this.BasePoint;
 				value = basePoint.ToString();
 			} else if (name == "FontName") {
 				value = this.FontName;
@@ -698,7 +698,7 @@ namespace ValleLia.Entities.General
 					// vertical line.
 					int firstIndex = StringConvert.GetParameterParenthesisToInt(name, 0);
 					int secondIndex = StringConvert.GetParameterParenthesisToInt(name, 1);
-					Point passPoint = this.get_PassPoint(firstIndex, secondIndex);
+					Math.Point passPoint = this.get_PassPoint(firstIndex, secondIndex);
 					value = passPoint.ToString();
 				} else {
 					if (!(parameterName == "OnLine")) {
@@ -708,10 +708,10 @@ namespace ValleLia.Entities.General
 					int lineIndex = StringConvert.GetParameterParenthesisToInt(name, 1);
 					double position = StringConvert.GetParameterBracketToDouble(name, 0);
 					if (direction == 1) {
-						Point onLinePointV = this.get_OnLinePointV(lineIndex, position);
+						Math.Point onLinePointV = this.get_OnLinePointV(lineIndex, position);
 						value = onLinePointV.ToString();
 					} else {
-						Point onLinePointH = this.get_OnLinePointH(lineIndex, position);
+						Math.Point onLinePointH = this.get_OnLinePointH(lineIndex, position);
 						value = onLinePointH.ToString();
 					}
 				}

@@ -357,16 +357,16 @@ namespace ValleLia.Entities.General
             // bottom-right. The bottom-right corner is built from the bottom-left corner at index
             // 2, so this order must be kept.
             vertexes = new PointArray();
-            Point bp = this.BasePoint;
+            Math.Point bp = this.BasePoint;
             vertexes.Add(bp);
-            Point vxy = this.Vector * width * pScale;
-            Point p0=this.BasePoint + vxy;
+            Math.Point vxy = this.Vector * width * pScale;
+            Math.Point p0=this.BasePoint + vxy;
             vertexes.Add(p0);
-            Point yxz = this.YVector * depth* pScale;
-            Point p1=this.BasePoint - yxz;
+            Math.Point yxz = this.YVector * depth* pScale;
+            Math.Point p1=this.BasePoint - yxz;
             vertexes.Add(p1);
-            Point vxy_2 = this.Vector * width*pScale;
-            Point p2=vertexes[2] + vxy_2;
+            Math.Point vxy_2 = this.Vector * width*pScale;
+            Math.Point p2=vertexes[2] + vxy_2;
             vertexes.Add(p2);
             for (i = 0; i < vertexes.Count; i++)
             {
@@ -374,12 +374,12 @@ namespace ValleLia.Entities.General
                 // range is in surface coordinates.
                 Matrix tMatrix = drawingSurface.TransformMatrix;
 
-                Point p_0=vertexes[i] * tMatrix;
+                Math.Point p_0=vertexes[i] * tMatrix;
                 vertexes[i] = p_0;
-                Point p_5=vertexes[i] * drawingSurface.TransformScale;
+                Math.Point p_5=vertexes[i] * drawingSurface.TransformScale;
                 vertexes[i] = p_5;
-                Point offset = drawingSurface.TransformOffset;
-                Point p_3=vertexes[i] + offset;
+                Math.Point offset = drawingSurface.TransformOffset;
+                Math.Point p_3=vertexes[i] + offset;
                 vertexes[i] = p_3;
 
             }
@@ -423,15 +423,15 @@ namespace ValleLia.Entities.General
                 w = this.Width / drawingSurface.TransformScale;
                 h = this.Height / drawingSurface.TransformScale;
                 rect = new Rectangle();
-                Point unitVector = this.YVector * h * 0.5;
-                Point unitVector2 = this.Vector * w * 0.5;
-                Point basePoint = this.BasePoint + unitVector2 - unitVector;
+                Math.Point unitVector = this.YVector * h * 0.5;
+                Math.Point unitVector2 = this.Vector * w * 0.5;
+                Math.Point basePoint = this.BasePoint + unitVector2 - unitVector;
                 rect.Shape.Center = basePoint;
                 rect.Shape.Width = w;
                 rect.Shape.Height = h;
-                Point vector = this.Vector;
+                Math.Point vector = this.Vector;
                 rect.Shape.Vector = vector;
-                Point normal = this.Normal;
+                Math.Point normal = this.Normal;
                 rect.Shape.Normal = normal;
                 rect.PenWidth = 1;
                 rect.HideShowPart = true;
@@ -490,69 +490,69 @@ namespace ValleLia.Entities.General
 
             SearchPoints passPoints = new SearchPoints();
             SearchPoints passCenterPoints = new SearchPoints();
-            Point unitVector = YVector;
+            Math.Point unitVector = YVector;
             int j;
             int k;
-            Point columnStart = this.BasePoint;
+            Math.Point columnStart = this.BasePoint;
             // The loops run to Count inclusive to visit every grid line intersection. For example,
             // 3 rows and 2 columns give 4×3 pass points but only 6 cell centres.
             for (k = 0; k <= chartForm.Columns.Count; k++)
             {
-                Point start = columnStart;
+                Math.Point start = columnStart;
                 for (j = 0; j <= chartForm.Rows.Count; j++)
                 {
                     // Centres exist only for real cells, never on the last boundary row or column.
                     if (k < chartForm.Columns.Count && j < chartForm.Rows.Count)
                     {
-                        Point halfRow = unitVector * (chartForm.Rows.get_Height(j) * 0.5 * pScale);
-                        Point halfColumn = this.Vector * (chartForm.Columns.get_Width(k) * 0.5 * pScale);
-                        Point center = start + halfColumn - halfRow;
+                        Math.Point halfRow = unitVector * (chartForm.Rows.get_Height(j) * 0.5 * pScale);
+                        Math.Point halfColumn = this.Vector * (chartForm.Columns.get_Width(k) * 0.5 * pScale);
+                        Math.Point center = start + halfColumn - halfRow;
                         searchPoints.AddPoint(PrmName.get_CenterPoints(j, k), center, drawingSurface);
                     }
                     passPoints.AddPoint(PrmName.get_PassPoints(j, k), start, drawingSurface);
                     if (k < chartForm.Columns.Count)
                     {
-                        Point halfColumn = this.Vector * (chartForm.Columns.get_Width(k) * 0.5 * pScale);
-                        Point columnCenter = start + halfColumn;
+                        Math.Point halfColumn = this.Vector * (chartForm.Columns.get_Width(k) * 0.5 * pScale);
+                        Math.Point columnCenter = start + halfColumn;
                         passCenterPoints.AddPoint(PrmName.get_PassCenterPoints(j, k), columnCenter, drawingSurface);
                     }
                     // Midpoints along a column edge are added under the same key as the row
                     // midpoints, using the same (j, k).
                     if (j < chartForm.Rows.Count)
                     {
-                        Point halfRow = unitVector * (chartForm.Rows.get_Height(j) * 0.5 * pScale);
-                        Point rowCenter = start - halfRow;
+                        Math.Point halfRow = unitVector * (chartForm.Rows.get_Height(j) * 0.5 * pScale);
+                        Math.Point rowCenter = start - halfRow;
                         passCenterPoints.AddPoint(PrmName.get_PassCenterPoints(j, k), rowCenter, drawingSurface);
                     }
                     // The row step is applied after the points are added, so the first row of
                     // points sits on the top edge.
                     if (j < chartForm.Rows.Count)
                     {
-                        Point rowStep = unitVector * (chartForm.Rows.get_Height(j) * pScale);
+                        Math.Point rowStep = unitVector * (chartForm.Rows.get_Height(j) * pScale);
                         start.op_SubtractionAssignment(rowStep);
                     }
                 }
                 if (k < chartForm.Columns.Count)
                 {
-                    Point columnStep = this.Vector * (chartForm.Columns.get_Width(k) * pScale);
+                    Math.Point columnStep = this.Vector * (chartForm.Columns.get_Width(k) * pScale);
                     columnStart.op_AdditionAssignment(columnStep);
                 }
             }
             searchPoints.Add(passPoints);
             searchPoints.Add(passCenterPoints);
-            Point rowLine = this.Vector * (chartForm.Width * pScale);
-            Point columnLine = -unitVector * (chartForm.Height * pScale);
-            Point lineStart = this.BasePoint;
+            Math.Point rowLine = this.Vector * (chartForm.Width * pScale);
+            Math.Point columnLine = -unitVector * (chartForm.Height * pScale);
+            Math.Point lineStart = this.BasePoint;
             // Kind 0 is horizontal lines, one per row boundary, each spanning the full table
             // width.
             for (j = 0; j <= chartForm.Rows.Count; j++)
             {
-                Point lineEnd = lineStart + rowLine;
-                Line line = new Line(lineStart, lineEnd);
+                Math.Point lineEnd = lineStart + rowLine;
+                Math.Line line = new Math.Line(lineStart, lineEnd);
                 searchPoints.AddOnLine(PrmName.get_OnLines(0, j), line, drawingSurface);
                 if (j < chartForm.Rows.Count)
                 {
-                    Point rowStep = unitVector * (chartForm.Rows.get_Height(j) * pScale);
+                    Math.Point rowStep = unitVector * (chartForm.Rows.get_Height(j) * pScale);
                     lineStart.op_SubtractionAssignment(rowStep);
                 }
             }
@@ -561,12 +561,12 @@ namespace ValleLia.Entities.General
             // height.
             for (k = 0; k <= chartForm.Columns.Count; k++)
             {
-                Point lineEnd = columnStart + columnLine;
-                Line line = new Line(columnStart, lineEnd);
+                Math.Point lineEnd = columnStart + columnLine;
+                Math.Line line = new Math.Line(columnStart, lineEnd);
                 searchPoints.AddOnLine(PrmName.get_OnLines(1, k), line, drawingSurface);
                 if (k < chartForm.Columns.Count)
                 {
-                    Point columnStep = this.Vector * (chartForm.Columns.get_Width(k) * pScale);
+                    Math.Point columnStep = this.Vector * (chartForm.Columns.get_Width(k) * pScale);
                     columnStart.op_AdditionAssignment(columnStep);
                 }
             }
@@ -587,15 +587,15 @@ namespace ValleLia.Entities.General
                 }
             }
             // vy points down the table, opposite YVector.
-            Point vy = -YVector;
+            Math.Point vy = -YVector;
             double width = this.chartForm.Width * pScale;
             double height = this.chartForm.Height * pScale;
 
             // The side handles sit at the midpoints of the edges. Left and right slide along
             // ∓Vector; top and bottom slide along ±YVector.
-            Point halfHeight = this.YVector * (height * 0.5);
-            Point leftPoint = BasePoint - halfHeight;
-            Point rightPoint = leftPoint + (Vector * width);
+            Math.Point halfHeight = this.YVector * (height * 0.5);
+            Math.Point leftPoint = BasePoint - halfHeight;
+            Math.Point rightPoint = leftPoint + (Vector * width);
 
             Tracker leftTracker = CreateModifyOnAxisCustomTracker(drawingSurface, "LeftPoint", leftPoint,
                 leftPoint, Vector * -1.0);
@@ -610,10 +610,10 @@ namespace ValleLia.Entities.General
                 rightTracker.Mode = TrackerMode.Cursor;
             }
             trackers.Add(rightTracker);
-            Point halfWidth = this.Vector * (width * 0.5);
-            Point topPoint = BasePoint + halfWidth;
-            Point fullHeight = YVector * height;
-            Point bottomPoint = topPoint - fullHeight;
+            Math.Point halfWidth = this.Vector * (width * 0.5);
+            Math.Point topPoint = BasePoint + halfWidth;
+            Math.Point fullHeight = YVector * height;
+            Math.Point bottomPoint = topPoint - fullHeight;
             Tracker topTracker = CreateModifyOnAxisCustomTracker(drawingSurface, "TopPoint", topPoint, topPoint, YVector);
             if (topTracker != null)
             {
@@ -627,9 +627,9 @@ namespace ValleLia.Entities.General
             }
             trackers.Add(bottomTracker);
             // Each corner handle moves along the diagonal pointing away from the opposite corner.
-            Point rightBottomPoint = BasePoint + Vector * width - YVector * height;
-            Point leftTopDirection = (BasePoint - rightBottomPoint).UnitVector();
-            Point leftTopPoint = BasePoint;
+            Math.Point rightBottomPoint = BasePoint + Vector * width - YVector * height;
+            Math.Point leftTopDirection = (BasePoint - rightBottomPoint).UnitVector();
+            Math.Point leftTopPoint = BasePoint;
 
             Tracker leftTopTracker = base.CreateModifyRectangleVertexTracker(drawingSurface, "LeftTopPoint", leftTopPoint, leftTopDirection);
             if (leftTopTracker != null)
@@ -637,31 +637,31 @@ namespace ValleLia.Entities.General
                 leftTopTracker.Mode = TrackerMode.Cursor;
             }
             trackers.Add(leftTopTracker);
-            Point rightBottomDirection = (rightBottomPoint - BasePoint).UnitVector();
+            Math.Point rightBottomDirection = (rightBottomPoint - BasePoint).UnitVector();
             Tracker rightBottomTracker = base.CreateModifyRectangleVertexTracker(drawingSurface, "RightBottomPoint", rightBottomPoint, rightBottomDirection);
             if (rightBottomTracker != null)
             {
                 rightBottomTracker.Mode = TrackerMode.Cursor;
             }
             trackers.Add(rightBottomTracker);
-            Point leftBottomPoint = BasePoint - YVector * height;
-            Point rightTopPoint = BasePoint + Vector * width;
-            Point leftBottomDirection = (leftBottomPoint - rightTopPoint).UnitVector();
+            Math.Point leftBottomPoint = BasePoint - YVector * height;
+            Math.Point rightTopPoint = BasePoint + Vector * width;
+            Math.Point leftBottomDirection = (leftBottomPoint - rightTopPoint).UnitVector();
             Tracker leftBottomTracker = base.CreateModifyRectangleVertexTracker(drawingSurface, "LeftBottomPoint", leftBottomPoint, leftBottomDirection);
             if (leftBottomTracker != null)
             {
                 leftBottomTracker.Mode = TrackerMode.Cursor;
             }
             trackers.Add(leftBottomTracker);
-            Point rightTopDirection = (rightTopPoint - leftBottomPoint).UnitVector();
+            Math.Point rightTopDirection = (rightTopPoint - leftBottomPoint).UnitVector();
             Tracker rightTopTracker = base.CreateModifyRectangleVertexTracker(drawingSurface, "RightTopPoint", rightTopPoint, rightTopDirection);
             if (rightTopTracker != null)
             {
                 rightTopTracker.Mode = TrackerMode.Cursor;
             }
             trackers.Add(rightTopTracker);
-            Point formVector = chartForm.Vector;
-            Point rotateVector = formVector.Vertical();
+            Math.Point formVector = chartForm.Vector;
+            Math.Point rotateVector = formVector.Vertical();
             // The rotate handle's angle is taken from the form's vector turned perpendicular.
             Tracker rotateTracker = base.CreateRotateTracker(drawingSurface, BasePoint, rotateVector.AngleXY());
             trackers.Add(rotateTracker);
@@ -669,22 +669,22 @@ namespace ValleLia.Entities.General
             // radian is the on-screen angle of the table's downward direction. The pixel offsets
             // below are rotated by it, so the handles stay beside the table whatever its
             // orientation.
-            Point screenDown = -this.YVector * matrix;
-            Point screenDirection = screenDown.UnitVectorXY();
+            Math.Point screenDown = -this.YVector * matrix;
+            Math.Point screenDirection = screenDown.UnitVectorXY();
             double radian = screenDirection.AngleXY();
             Tracker moveTracker = base.CreateMoveTracker(drawingSurface, BasePoint);
             // The move handle is shown 24 pixels from the base point. The offset is rounded to
             // whole pixels, and Y is negated because screen Y grows downward.
-            Point vertex = new Point(-24.0, 0.0, 0.0);
+            Math.Point vertex = new Math.Point(-24.0, 0.0, 0.0);
             vertex.RotateZ(radian);
             vertex.Round(0);
             moveTracker.Offset.Width = (int)vertex.X;
             moveTracker.Offset.Height = (int)-vertex.Y;
             trackers.Add(moveTracker);
-            Point rowOffset = new Point(0.0, 12.0, 0.0);
+            Math.Point rowOffset = new Math.Point(0.0, 12.0, 0.0);
             rowOffset.RotateZ(radian);
             rowOffset.Round(0);
-            Point linePoint = BasePoint;
+            Math.Point linePoint = BasePoint;
             // Row handles are made on both the left edge (side 0) and the right edge (side 1), and
             // the sign pushes each set outward. There are RowCount+1 handles per side, one per row
             // boundary.
@@ -693,7 +693,7 @@ namespace ValleLia.Entities.General
                 double rowTop = 0.0;
                 for (int row = 0; row <= this.RowCount; row++)
                 {
-                    Point rowPoint = linePoint + vy * rowTop;
+                    Math.Point rowPoint = linePoint + vy * rowTop;
                     Tracker rowTracker = this.CreateLineMoveTracker(drawingSurface, rowPoint, row, 0, LineMoveMode.Row);
                     // rowTop is advanced after the handle is made, so the handle for row 0 sits on
                     // the top edge.
@@ -703,10 +703,10 @@ namespace ValleLia.Entities.General
                     rowTracker.Offset.Height = (int)(-rowOffset.Y * sign);
                     trackers.Add(rowTracker);
                 }
-                Point step = this.Vector * width;
+                Math.Point step = this.Vector * width;
                 linePoint.op_AdditionAssignment(step);
             }
-            Point columnOffset = new Point(-12.0, 0.0, 0.0);
+            Math.Point columnOffset = new Math.Point(-12.0, 0.0, 0.0);
             columnOffset.RotateZ(radian);
             columnOffset.Round(0);
             linePoint = BasePoint;
@@ -717,7 +717,7 @@ namespace ValleLia.Entities.General
                 double columnLeft = 0.0;
                 for (int column = 0; column <= this.ColumnCount; column++)
                 {
-                    Point columnPoint = linePoint + this.Vector * columnLeft;
+                    Math.Point columnPoint = linePoint + this.Vector * columnLeft;
                     Tracker columnTracker = this.CreateLineMoveTracker(drawingSurface, columnPoint, 0, column, LineMoveMode.Column);
                     columnLeft = this.get_ColumnWidth(column) * pScale + columnLeft;
                     int sign = side == 0 ? 1 : -1;
@@ -725,7 +725,7 @@ namespace ValleLia.Entities.General
                     columnTracker.Offset.Height = (int)(-columnOffset.Y * sign);
                     trackers.Add(columnTracker);
                 }
-                Point step = vy * height;
+                Math.Point step = vy * height;
                 linePoint.op_AdditionAssignment(step);
             }
             GC.KeepAlive(this);
@@ -834,7 +834,7 @@ namespace ValleLia.Entities.General
             bool flag;
             // Only the base point is tested, so a table whose corner lies outside the clip box
             // counts as not intersecting even if part of it lies inside.
-            Point point=BasePoint;
+            Math.Point point=BasePoint;
             flag = clipBox.Intersects(point);
 
             GC.KeepAlive(this);

@@ -136,23 +136,23 @@ namespace ValleLia.Entities.General
 				width = width / drawingSurface.TransformScale;
 			}
 
-			Point externalBasePoint = this.BasePoint + export2DSettings.ExternalBasePoint;
+			Math.Point externalBasePoint = this.BasePoint + export2DSettings.ExternalBasePoint;
 
 			inPoints.Add(externalBasePoint);
 
-			Point point;
+			Math.Point point;
 			// The four corners are listed in order: base (top-left), bottom-left, bottom-right,
 			// top-right, with the table extending down along -YVector.
-			Point downLeftPoint = externalBasePoint - YVector * depth;
+			Math.Point downLeftPoint = externalBasePoint - YVector * depth;
 			inPoints.Add(downLeftPoint);
 
-			Point vector = Vector * width;
-			Point upVector = YVector * depth;
-			Point upLeftPoint = externalBasePoint - upVector + vector;
+			Math.Point vector = Vector * width;
+			Math.Point upVector = YVector * depth;
+			Math.Point upLeftPoint = externalBasePoint - upVector + vector;
 			inPoints.Add(upLeftPoint);
 
-			Point right = Vector * width;
-			Point upRightPoint = externalBasePoint + right;
+			Math.Point right = Vector * width;
+			Math.Point upRightPoint = externalBasePoint + right;
 			inPoints.Add(upRightPoint);
 
 			PointArray outPoints = new PointArray();
@@ -164,7 +164,7 @@ namespace ValleLia.Entities.General
 					Matrix matrix = drawingSurface.TransformMatrix;
 					point *= matrix;
 					point *= drawingSurface.TransformScale;
-					Point offset = drawingSurface.TransformOffset;
+					Math.Point offset = drawingSurface.TransformOffset;
 					point += offset;
 				}
 				outPoints.Add(point);
@@ -232,13 +232,13 @@ namespace ValleLia.Entities.General
 				if (this.IsExternal == true)
 				{
 					primitives = primitives.Clone();
-					Point externalBasePoint = this.ExternalBasePoint;
+					Math.Point externalBasePoint = this.ExternalBasePoint;
 					primitives.Move(externalBasePoint);
 				}
 				if (chart.IsExternal == true)
 				{
 					chartPrimitives = chartPrimitives.Clone();
-					Point externalBasePoint = chart.ExternalBasePoint;
+					Math.Point externalBasePoint = chart.ExternalBasePoint;
 					chartPrimitives.Move(externalBasePoint);
 				}
 
@@ -285,7 +285,7 @@ namespace ValleLia.Entities.General
 			this.Backup();
 
 			// 基準点を移動します
-			Point newPoint = this.BasePoint + arg.MoveVector;
+			Math.Point newPoint = this.BasePoint + arg.MoveVector;
 			this.BasePoint = newPoint;
 
 			System.GC.KeepAlive(this);
@@ -348,7 +348,7 @@ namespace ValleLia.Entities.General
 			this.Backup();
 
 			this.BasePoint= this.BasePoint-arg.BasePoint;
-			Point p = this.BasePoint;
+			Math.Point p = this.BasePoint;
 			p.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			this.BasePoint= this.BasePoint+arg.BasePoint;
 
@@ -409,11 +409,11 @@ namespace ValleLia.Entities.General
 						this.MoveGroupEntityByScale(1,inScaleY);
 						this.ChartForm.SetDisplayScaleY(inScaleY);
 
-						Point vector = YVector * arg.Value;
+						Math.Point vector = YVector * arg.Value;
 						this.MoveGroupEntityByVector(vector);
 
-						Point offset	= YVector * arg.Value;
-						Point point = BasePoint + offset;
+						Math.Point offset	= YVector * arg.Value;
+						Math.Point point = BasePoint + offset;
 						BasePoint		= point;
 					}
 					else
@@ -426,10 +426,10 @@ namespace ValleLia.Entities.General
 						if (arg.Name == "TopPoint")
 						{
 							//上を移動する場合
-							Point vector = YVector * (originalHeight - newHeight) / magnification;
-							Point negativeVector = -vector;
+							Math.Point vector = YVector * (originalHeight - newHeight) / magnification;
+							Math.Point negativeVector = -vector;
 							this.MoveGroupEntityByVector(negativeVector);
-							Point point		= BasePoint - vector;
+							Math.Point point		= BasePoint - vector;
 							BasePoint		= point;
 						}
 
@@ -450,11 +450,11 @@ namespace ValleLia.Entities.General
 						double beforeWidth = arg.Value * magnification * 2;
 						double newWidth = Calc.GetAboveMinimumValue(false, chartForm.Width, beforeWidth);
 
-						Point negativeVector = -Vector * arg.Value;
+						Math.Point negativeVector = -Vector * arg.Value;
 						this.MoveGroupEntityByVector(negativeVector);
 
-						Point offset	= Vector * arg.Value;
-						Point point 	= BasePoint - offset;
+						Math.Point offset	= Vector * arg.Value;
+						Math.Point point 	= BasePoint - offset;
 						BasePoint		= point;
 
 						double inScaleX = this.ChartForm.GetDisplayScaleX()*newWidth/originalWidth;
@@ -471,10 +471,10 @@ namespace ValleLia.Entities.General
 						if (arg.Name != "RightPoint")
 						{
 							//左を移動する場合
-							Point vector = Vector * (originalWidth - newWidth) / magnification;
+							Math.Point vector = Vector * (originalWidth - newWidth) / magnification;
 							this.MoveGroupEntityByVector(vector);
-							Point offset	= vector;
-							Point point = BasePoint + offset;
+							Math.Point offset	= vector;
+							Math.Point point = BasePoint + offset;
 							BasePoint		= point;
 						}
 
@@ -494,8 +494,8 @@ namespace ValleLia.Entities.General
 						double beforeHeight = arg.Value * magnification * 2;
 						double newHeight = Calc.GetAboveMinimumValue(false, chartForm.Height, beforeHeight);
 
-						Point offset	= YVector * arg.Value;
-						Point point 	= BasePoint + offset;
+						Math.Point offset	= YVector * arg.Value;
+						Math.Point point 	= BasePoint + offset;
 						BasePoint		= point;
 						chartForm.ChangeHeight(newHeight, false);
 					}
@@ -509,8 +509,8 @@ namespace ValleLia.Entities.General
 						{
 							// This uses the height before ChangeHeight, so the base point must
 							// move before the size changes.
-							Point offset = YVector * (chartForm.Height - newHeight) / magnification;
-							Point point = BasePoint - offset;
+							Math.Point offset = YVector * (chartForm.Height - newHeight) / magnification;
+							Math.Point point = BasePoint - offset;
 							BasePoint = point;
 						}
 
@@ -526,8 +526,8 @@ namespace ValleLia.Entities.General
 						double beforeWidth = arg.Value * magnification * 2;
 						double newWidth = Calc.GetAboveMinimumValue(false, chartForm.Width, beforeWidth);
 
-						Point offset	= Vector * arg.Value;
-						Point point 	= BasePoint - offset;
+						Math.Point offset	= Vector * arg.Value;
+						Math.Point point 	= BasePoint - offset;
 						BasePoint		= point;
 						chartForm.ChangeWidth(newWidth, false);
 					}
@@ -539,8 +539,8 @@ namespace ValleLia.Entities.General
 
 						if (arg.Name != "RightPoint")
 						{
-							Point offset = Vector * (chartForm.Width - newWidth) / magnification;
-							Point point = BasePoint + offset;
+							Math.Point offset = Vector * (chartForm.Width - newWidth) / magnification;
+							Math.Point point = BasePoint + offset;
 							BasePoint = point;
 						}
 
@@ -616,7 +616,7 @@ namespace ValleLia.Entities.General
 					// A top-left drag moves the base point by the full drag vector, and the
 					// opposite corner stays fixed.
 					this.MoveGroupEntityByVector(arg.Vector);
-					Point newPoint = BasePoint + arg.Vector;
+					Math.Point newPoint = BasePoint + arg.Vector;
 					BasePoint = newPoint;
 
 					double inScaleX = this.ChartForm.GetDisplayScaleX()*((originalWidth-moveDistanceX)/originalWidth);
@@ -629,10 +629,10 @@ namespace ValleLia.Entities.General
 				{
 					// Only the Y component moves the base point for the top-right grip; the X part
 					// only changes the width.
-					Point vectorComponents = this.YVector * arg.Vector.ComponentsOfVector(this.YVector);
+					Math.Point vectorComponents = this.YVector * arg.Vector.ComponentsOfVector(this.YVector);
 					this.MoveGroupEntityByVector(vectorComponents);
-					Point offset	= this.YVector * arg.Vector.ComponentsOfVector(this.YVector);
-					Point point 	= BasePoint + offset;
+					Math.Point offset	= this.YVector * arg.Vector.ComponentsOfVector(this.YVector);
+					Math.Point point 	= BasePoint + offset;
 					BasePoint		= point;
 
 					double inScaleX = this.ChartForm.GetDisplayScaleX()*((originalWidth+moveDistanceX)/originalWidth);
@@ -645,10 +645,10 @@ namespace ValleLia.Entities.General
 				{
 					// Only the X component moves the base point for the bottom-left grip; the Y
 					// part only changes the height.
-					Point vectorComponents = this.Vector * arg.Vector.ComponentsOfVector(this.Vector);
+					Math.Point vectorComponents = this.Vector * arg.Vector.ComponentsOfVector(this.Vector);
 					this.MoveGroupEntityByVector(vectorComponents);
-					Point offset	= this.Vector * arg.Vector.ComponentsOfVector(this.Vector);
-					Point point 	= BasePoint + offset;
+					Math.Point offset	= this.Vector * arg.Vector.ComponentsOfVector(this.Vector);
+					Math.Point point 	= BasePoint + offset;
 					BasePoint		= point;
 
 					double inScaleX = this.ChartForm.GetDisplayScaleX()*((originalWidth-moveDistanceX)/originalWidth);
@@ -672,7 +672,7 @@ namespace ValleLia.Entities.General
 				}
 				else if (arg.Name == "LeftTopPoint")
 				{
-					Point point 	= BasePoint + arg.Vector;
+					Math.Point point 	= BasePoint + arg.Vector;
 					BasePoint		= point;
 					double newWidth = this.Width - moveDistanceX;
 					this.chartForm.ChangeWidth(newWidth, false);
@@ -682,8 +682,8 @@ namespace ValleLia.Entities.General
 				}
 				else if (arg.Name == "RightTopPoint")
 				{
-					Point offset	= this.YVector * arg.Vector.ComponentsOfVector(this.YVector);
-					Point point 	= BasePoint + offset;
+					Math.Point offset	= this.YVector * arg.Vector.ComponentsOfVector(this.YVector);
+					Math.Point point 	= BasePoint + offset;
 					BasePoint		= point;
 					double newWidth = this.Width + moveDistanceX;
 					this.chartForm.ChangeWidth(newWidth, false);
@@ -693,8 +693,8 @@ namespace ValleLia.Entities.General
 				}
 				else if (arg.Name == "LeftBottomPoint")
 				{
-					Point offset	= this.Vector * arg.Vector.ComponentsOfVector(this.Vector);
-					Point point 	= BasePoint + offset;
+					Math.Point offset	= this.Vector * arg.Vector.ComponentsOfVector(this.Vector);
+					Math.Point point 	= BasePoint + offset;
 					BasePoint		= point;
 					double newWidth = this.Width - moveDistanceX;
 					this.chartForm.ChangeWidth(newWidth, false);

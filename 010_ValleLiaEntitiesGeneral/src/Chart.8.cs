@@ -616,11 +616,11 @@ namespace ValleLia.Entities.General
             // orientation.
             Box bb = new Box();
 
-            Point normal = this.Normal;
-            Point vector = this.Vector;
+            Math.Point normal = this.Normal;
+            Math.Point vector = this.Vector;
             bb.Normal = normal;
             bb.Vector = vector;
-            Point center = this.BasePoint;
+            Math.Point center = this.BasePoint;
             bb.Center = center;
 
             ValleLia.Primitives.Primitives prims = this.GetPrimitives(drawingSurface);
@@ -642,7 +642,7 @@ namespace ValleLia.Entities.General
                     // vector frame, are added to the area.
                     for (int i = 0; i < 8; i++)
                     {
-                        Point p = bb2.get_Edge(i);
+                        Math.Point p = bb2.get_Edge(i);
                         bb.ExpandArea(p);
                     }
                 }

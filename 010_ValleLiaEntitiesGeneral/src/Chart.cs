@@ -115,7 +115,7 @@ namespace ValleLia.Entities.General
                             chartForm.Normal      = this.chartForm.Normal * transformMatrix;
                             chartForm.BasePoint   = this.chartForm.BasePoint * transformMatrix;
                             chartForm.BasePoint   = this.chartForm.BasePoint * drawingSurface.TransformScale;
-                            Point transformOffset = drawingSurface.TransformOffset;
+                            Math.Point transformOffset = drawingSurface.TransformOffset;
                             chartForm.BasePoint   = this.chartForm.BasePoint + transformOffset;
                         }
                         this.LayoutID = this.CurrentLayoutID;
@@ -127,7 +127,7 @@ namespace ValleLia.Entities.General
                         Viewport currentViewport = this.CurrentViewport;
                         if (currentViewport != null)
                         {
-                            Point transformOffset = currentViewport.TransformOffset;
+                            Math.Point transformOffset = currentViewport.TransformOffset;
                             chartForm.BasePoint   = this.chartForm.BasePoint - transformOffset;
                             Matrix transformReverseMatrix = currentViewport.TransformReverseMatrix;
                             chartForm.Vector      = this.chartForm.Vector * transformReverseMatrix;
@@ -202,9 +202,9 @@ namespace ValleLia.Entities.General
             get {return (this.IsModel);}
         }
 
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
-            get {Point sendValue = chartForm.BasePoint; GC.KeepAlive(this); return sendValue;}
+            get {Math.Point sendValue = chartForm.BasePoint; GC.KeepAlive(this); return sendValue;}
             set 
             {
                 if (BasePoint == value)
@@ -218,9 +218,9 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point Normal
+        public Math.Point Normal
         {
-            get {Point sendValue = chartForm.Normal; GC.KeepAlive(this); return sendValue;}
+            get {Math.Point sendValue = chartForm.Normal; GC.KeepAlive(this); return sendValue;}
             set 
             {
                 if (Normal == value)
@@ -234,9 +234,9 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point Vector
+        public Math.Point Vector
         {
-            get {Point sendValue = chartForm.Vector; GC.KeepAlive(this); return sendValue;}
+            get {Math.Point sendValue = chartForm.Vector; GC.KeepAlive(this); return sendValue;}
             set 
             {
                 if (Vector == value)
@@ -250,16 +250,16 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point YVector
+        public Math.Point YVector
         {
-            get {Point sendValue = chartForm.YVector; GC.KeepAlive(this); return sendValue;}
+            get {Math.Point sendValue = chartForm.YVector; GC.KeepAlive(this); return sendValue;}
         }
 
         /// <summary>
         /// Returns the grid corner at the top-left of cell (row, col). Widths of the columns before
         /// col and heights of the rows before row are summed.
         /// </summary>
-        public Point get_PassPoint(int row, int col)
+        public Math.Point get_PassPoint(int row, int col)
         {
             int     i;
             int     j;
@@ -276,9 +276,9 @@ namespace ValleLia.Entities.General
                     scale   = 1.0 / workSurface.TransformScale;
                 }
             }
-            Point yVector = this.YVector;
-            Point passPoint;
-            Point vector;
+            Math.Point yVector = this.YVector;
+            Math.Point passPoint;
+            Math.Point vector;
             height = 0.0;
             width  = 0.0;
             j      = 0;
@@ -322,7 +322,7 @@ namespace ValleLia.Entities.General
         /// Returns a point on the horizontal grid line above the given row. inp 0 is the left edge
         /// and inp 1 the right edge, as given to Line.Lerp.
         /// </summary>
-        public Point get_OnLinePointH(int row, double inp)
+        public Math.Point get_OnLinePointH(int row, double inp)
         {
             int     i;
             double  height, scale;
@@ -336,11 +336,11 @@ namespace ValleLia.Entities.General
                     scale   = 1.0 / workSurface.TransformScale;
                 }
             }
-            Point basePoint = this.BasePoint;
-            Point yVector   = this.YVector;
-            Point vector;
-            Point start;
-            Point endpoint;
+            Math.Point basePoint = this.BasePoint;
+            Math.Point yVector   = this.YVector;
+            Math.Point vector;
+            Math.Point start;
+            Math.Point endpoint;
             height = 0.0;
             i      = 0;
             if (0 < chartForm.Rows.Count)
@@ -359,7 +359,7 @@ namespace ValleLia.Entities.General
             start    = this.BasePoint - yVector;
             vector   = this.Vector * (chartForm.Width * scale);
             endpoint = start + vector;
-            vector   = Line.Lerp(start, endpoint, inp);
+            vector   = Math.Line.Lerp(start, endpoint, inp);
             GC.KeepAlive(this);
             return vector;
         }
@@ -368,7 +368,7 @@ namespace ValleLia.Entities.General
         /// Returns a point on the vertical grid line left of the given column. inp 0 is the top
         /// edge and inp 1 the bottom edge.
         /// </summary>
-        public Point get_OnLinePointV(int col, double inp)
+        public Math.Point get_OnLinePointV(int col, double inp)
         {
             int     i;
             double  width, scale;
@@ -382,10 +382,10 @@ namespace ValleLia.Entities.General
                     scale   = 1.0 / workSurface.TransformScale;
                 }
             }
-            Point basePoint = this.BasePoint;
-            Point vector;
-            Point start;
-            Point endpoint;
+            Math.Point basePoint = this.BasePoint;
+            Math.Point vector;
+            Math.Point start;
+            Math.Point endpoint;
             width  =  0.0;
             i      =  0;
             if (0 < chartForm.Columns.Count)
@@ -405,7 +405,7 @@ namespace ValleLia.Entities.General
             // The line spans the full table height, going downward from the top.
             vector   = this.YVector * (chartForm.Height * scale);
             endpoint = start - vector;
-            vector   = Line.Lerp(start, endpoint, inp);
+            vector   = Math.Line.Lerp(start, endpoint, inp);
             GC.KeepAlive(this);
             return vector;
         }
@@ -939,7 +939,7 @@ namespace ValleLia.Entities.General
         /// Maps a point to a cell address and reports where the point lies relative to the table
         /// outline.
         /// </summary>
-        public ChartCellAddress GetCellAddress(Point point, IDrawingSurface drawingSurface, ref CellSide cellSide)
+        public ChartCellAddress GetCellAddress(Math.Point point, IDrawingSurface drawingSurface, ref CellSide cellSide)
         {
             int i;
             int j;
@@ -955,9 +955,9 @@ namespace ValleLia.Entities.General
                     scale = drawingSurface.TransformScale;
                 }
             }
-            Point vector = this.Vector;
-            Point basePoint = this.BasePoint;
-            Point yVector;
+            Math.Point vector = this.Vector;
+            Math.Point basePoint = this.BasePoint;
+            Math.Point yVector;
             localX      = (point - basePoint).ComponentsOfVector(vector) * scale;
             // Rows grow downward, so the local Y axis is the negated YVector. A point below the
             // top edge then gives a positive localY.
@@ -1056,7 +1056,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Same lookup as the overload above, without the side classification.
         /// </summary>
-        public ChartCellAddress GetCellAddress(Point point, IDrawingSurface drawingSurface)
+        public ChartCellAddress GetCellAddress(Math.Point point, IDrawingSurface drawingSurface)
         {
             int i;
             int j;
@@ -1070,9 +1070,9 @@ namespace ValleLia.Entities.General
                     scale = drawingSurface.TransformScale;
                 }
             }
-            Point vector = this.Vector;
-            Point basePoint = this.BasePoint;
-            Point yVector;
+            Math.Point vector = this.Vector;
+            Math.Point basePoint = this.BasePoint;
+            Math.Point yVector;
             localX     = (point - basePoint).ComponentsOfVector(vector) * scale;
             yVector    = -YVector; basePoint = this.BasePoint;
             localY     = (point - basePoint).ComponentsOfVector(yVector) * scale;
@@ -1119,11 +1119,11 @@ namespace ValleLia.Entities.General
         /// Returns the merged-cell rectangle in drawing units. A missing cell gives an empty
         /// rectangle.
         /// </summary>
-        public Rectangle GetCellArea(ChartCellAddress address, IDrawingSurface drawingSurface)
+        public Math.Rectangle GetCellArea(ChartCellAddress address, IDrawingSurface drawingSurface)
         {
             int    i, j;
             double height, width, posX, posY, scale;
-            Rectangle rectangle;
+            Math.Rectangle rectangle;
             scale = 1.0;
             if (chartForm.Scaling == true && drawingSurface != null)
             {
@@ -1132,7 +1132,7 @@ namespace ValleLia.Entities.General
                     scale = 1.0 / drawingSurface.TransformScale;
                 }
             }
-            rectangle = new Rectangle();
+            rectangle = new Math.Rectangle();
             if (chartForm[address] == null)
             {
                 GC.KeepAlive(this);
@@ -1144,9 +1144,9 @@ namespace ValleLia.Entities.General
             {
                 address = chartForm[address].Joint.Address;
             }
-            Point normal = this.Normal;
+            Math.Point normal = this.Normal;
             rectangle.Normal = normal;
-            Point vector = this.Vector;
+            Math.Point vector = this.Vector;
             rectangle.Vector = vector;
             rectangle.Width  = chartForm[address].JointedWidth * scale;
             height           = chartForm[address].JointedHeight * scale;
@@ -1171,12 +1171,12 @@ namespace ValleLia.Entities.General
                     i++;
                 } while (i < address.RowIndex);
             }
-            Point yVector = this.YVector;
+            Math.Point yVector = this.YVector;
             // The center sits half a width to the right of the cell's left edge and half a height
             // below its top edge.
             yVector = yVector * (posY * scale + height * 0.5);
             vector  = this.Vector * (rectangle.Width * 0.5 + posX * scale);
-            Point bp    = this.BasePoint;
+            Math.Point bp    = this.BasePoint;
             normal = bp + vector - yVector;
             rectangle.Center = normal;
             GC.KeepAlive(this);
@@ -1186,7 +1186,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Returns the row boundary nearest the point, as an insert index from 0 to Rows.Count.
         /// </summary>
-        public int GetInsertRowIndex(Point point, IDrawingSurface drawingSurface)
+        public int GetInsertRowIndex(Math.Point point, IDrawingSurface drawingSurface)
         {
             int i;
             int rowIndex;
@@ -1197,8 +1197,8 @@ namespace ValleLia.Entities.General
                 if (drawingSurface.TransformScale != 0.0)
                     {scale = drawingSurface.TransformScale;}
             }
-            Point yVector = -YVector;
-            Point bp      = this.BasePoint;
+            Math.Point yVector = -YVector;
+            Math.Point bp      = this.BasePoint;
             localY        = (point - bp).ComponentsOfVector(yVector) * scale;
             // A point below the last row inserts at the end.
             rowIndex      = chartForm.Rows.Count;
@@ -1235,7 +1235,7 @@ namespace ValleLia.Entities.General
         /// Returns the column boundary nearest the point, from 0 to Columns.Count. Ties go to the
         /// right-hand boundary.
         /// </summary>
-        public int GetInsertColumnIndex(Point point, IDrawingSurface drawingSurface)
+        public int GetInsertColumnIndex(Math.Point point, IDrawingSurface drawingSurface)
         {
             int i;
             int columnIndex;
@@ -1248,8 +1248,8 @@ namespace ValleLia.Entities.General
                     scale = drawingSurface.TransformScale;
                 }
             }
-            Point vector = this.Vector;
-            Point bp     = this.BasePoint;
+            Math.Point vector = this.Vector;
+            Math.Point bp     = this.BasePoint;
             localX       = (point - bp).ComponentsOfVector(vector) * scale;
             columnIndex  = chartForm.Columns.Count;
             width        = 0.0;

@@ -1199,7 +1199,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="drawingSurface">ビュー</param>
 		/// <returns>矩形</returns>
-		public Rectangle GetRectangle( IDrawingSurface drawingSurface )
+		public Math.Rectangle GetRectangle( IDrawingSurface drawingSurface )
 		{
 			double zoomDiff = 1.0;
 
@@ -1224,43 +1224,43 @@ namespace ValleLia.Entities.General
 				}
 			}
 
-			Point point = this.parent.BasePoint;
+			Math.Point point = this.parent.BasePoint;
 
 			// The top-left corner is found by stepping down past every earlier row and right past
 			// every earlier column from the sheet's base point.
 			for ( int i = 0 ; i < address.RowIndex ; i++ ) {
 				double height = parent.Rows.get_Height( i ) * zoomDiff;
-				Point vector = parent.YVector * height;
+				Math.Point vector = parent.YVector * height;
 				point -= vector;
 			}
 
 			for ( int i = 0 ; i < address.ColumnIndex ; i++ ) {
 				double width = parent.Columns.get_Width( i ) * zoomDiff;
-				Point vector = parent.Vector * width;
+				Math.Point vector = parent.Vector * width;
 
 				point += vector;
 			}
 
 			double w = this.JointedWidth * zoomDiff;
 			double h = this.JointedHeight * zoomDiff;
-			Rectangle rectangle = new Rectangle();
-			Point v = parent.Vector;
+			Math.Rectangle rectangle = new Math.Rectangle();
+			Math.Point v = parent.Vector;
 
 			rectangle.Vector = v;
 
-			Point n = parent.Normal;
+			Math.Point n = parent.Normal;
 
 			rectangle.Normal = n;
 
 			rectangle.Width = w;
 			rectangle.Height = h;
 
-			Point hv = rectangle.YVector * h * 0.5;
-			Point vv = rectangle.Vector * w * 0.5;
+			Math.Point hv = rectangle.YVector * h * 0.5;
+			Math.Point vv = rectangle.Vector * w * 0.5;
 
 			// The center is half the width along Vector and half the height against YVector,
 			// starting from the top-left corner.
-			Point cc = point + vv - hv;
+			Math.Point cc = point + vv - hv;
 			rectangle.Center = cc;
 			return rectangle;
 		}

@@ -558,7 +558,7 @@ public void ChangeWidth(double newWidth, bool textChange)
 /// </summary>
 public void GetRubberOfCellLine(IDrawingSurface drawingSurface,
     int cellIndex1, int cellIndex2, bool rowFlag, bool boxFlag,
-    ref List<Point[]> pointsList)
+    ref List<Math.Point[]> pointsList)
 {
     if (this.rows.Count == 0 || this.columns.Count == 0)
         return;
@@ -584,7 +584,7 @@ public void GetRubberOfCellLine(IDrawingSurface drawingSurface,
     }
 
     // Rows run along the negative Y vector, starting from the base point.
-    Point bP = -this.YVector;
+    Math.Point bP = -this.YVector;
     double length = 0, hight = 0;
     if (rowFlag)
     {
@@ -593,17 +593,17 @@ public void GetRubberOfCellLine(IDrawingSurface drawingSurface,
         {
             if (i == cellIndex1)
             {
-                Point rubberPoint = bP * hight;
-                Point basePointA = this.basePoint + rubberPoint;
+                Math.Point rubberPoint = bP * hight;
+                Math.Point basePointA = this.basePoint + rubberPoint;
 
                 for (int j = 0; j < this.columns.Count; j++)
                 { length = this.columns.get_Width(j) * lengthLine + length; }
 
-                Point xL = this.vector * length;
-                Point yL = bP * hight;
-                Point rubberPointA = (this.basePoint + xL) + yL;
+                Math.Point xL = this.vector * length;
+                Math.Point yL = bP * hight;
+                Math.Point rubberPointA = (this.basePoint + xL) + yL;
 
-                Point[] points = new Point[2];
+                Math.Point[] points = new Math.Point[2];
                 points[0] = basePointA;
                 points[1] = rubberPointA;
                 pointsList.Add(points);
@@ -616,21 +616,21 @@ public void GetRubberOfCellLine(IDrawingSurface drawingSurface,
                         if (j < this.rows.Count)
                             hight = this.rows.get_Height(j) * lengthLine + hight;
                     }
-                    Point yLb = bP * hight;
-                    Point basePointB = this.basePoint + yLb;
-                    Point yLa = bP * hight;
-                    Point xLa = this.vector * length;
-                    Point rubberPointB = (this.basePoint + xLa) + yLa;
+                    Math.Point yLb = bP * hight;
+                    Math.Point basePointB = this.basePoint + yLb;
+                    Math.Point yLa = bP * hight;
+                    Math.Point xLa = this.vector * length;
+                    Math.Point rubberPointB = (this.basePoint + xLa) + yLa;
 
-                    Point[] pointsBL = new Point[2];
+                    Math.Point[] pointsBL = new Math.Point[2];
                     pointsBL[0] = basePointA;
                     pointsBL[1] = basePointB;
                     pointsList.Add(pointsBL);
-                    Point[] pointsBR = new Point[2];
+                    Math.Point[] pointsBR = new Math.Point[2];
                     pointsBR[0] = rubberPointA;
                     pointsBR[1] = rubberPointB;
                     pointsList.Add(pointsBR);
-                    Point[] pointsBT = new Point[2];
+                    Math.Point[] pointsBT = new Math.Point[2];
                     pointsBT[0] = basePointB;
                     pointsBT[1] = rubberPointB;
                     pointsList.Add(pointsBT);
@@ -649,17 +649,17 @@ public void GetRubberOfCellLine(IDrawingSurface drawingSurface,
         {
             if (i == cellIndex1)
             {
-                Point xL = this.vector * length;
-                Point basePointA = this.basePoint + xL;
+                Math.Point xL = this.vector * length;
+                Math.Point basePointA = this.basePoint + xL;
 
                 for (int j = 0; j < this.rows.Count; j++)
                 { hight = this.rows.get_Height(j) * lengthLine + hight; }
 
-                Point yL = this.vector * length;
-                Point xLa = bP * hight;
-                Point rubberPointA = (this.basePoint + xLa) + yL;
+                Math.Point yL = this.vector * length;
+                Math.Point xLa = bP * hight;
+                Math.Point rubberPointA = (this.basePoint + xLa) + yL;
 
-                Point[] points = new Point[2];
+                Math.Point[] points = new Math.Point[2];
                 points[0] = basePointA;
                 points[1] = rubberPointA;
                 pointsList.Add(points);
@@ -670,21 +670,21 @@ public void GetRubberOfCellLine(IDrawingSurface drawingSurface,
                         if (j < this.columns.Count)
                             length = this.columns.get_Width(j) * lengthLine + length;
                     }
-                    Point xLb = this.vector * length;
-                    Point basePointB = this.basePoint + xLb;
-                    Point yLa = this.vector * length;
-                    Point xLaa = bP * hight;
-                    Point rubberPointB = (this.basePoint + xLaa) + yLa;
+                    Math.Point xLb = this.vector * length;
+                    Math.Point basePointB = this.basePoint + xLb;
+                    Math.Point yLa = this.vector * length;
+                    Math.Point xLaa = bP * hight;
+                    Math.Point rubberPointB = (this.basePoint + xLaa) + yLa;
 
-                    Point[] pointsBL = new Point[2];
+                    Math.Point[] pointsBL = new Math.Point[2];
                     pointsBL[0] = basePointA;
                     pointsBL[1] = basePointB;
                     pointsList.Add(pointsBL);
-                    Point[] pointsBR = new Point[2];
+                    Math.Point[] pointsBR = new Math.Point[2];
                     pointsBR[0] = rubberPointA;
                     pointsBR[1] = rubberPointB;
                     pointsList.Add(pointsBR);
-                    Point[] pointsBT = new Point[2];
+                    Math.Point[] pointsBT = new Math.Point[2];
                     pointsBT[0] = basePointB;
                     pointsBT[1] = rubberPointB;
                     pointsList.Add(pointsBT);

@@ -16,7 +16,7 @@ namespace ValleLia.Entities.General
     /// boundary edges. Horizontal edges are added first, then vertical ones. Each segment is a
     /// two-point array appended to pointsList, and existing entries are kept.
     /// </summary>
-    public void GetRubberOfCellLine(IDrawingSurface drawingSurface, ref List<Point[]> pointsList)
+    public void GetRubberOfCellLine(IDrawingSurface drawingSurface, ref List<Math.Point[]> pointsList)
     {
       if (rows.Count == 0 || columns.Count == 0)
       {
@@ -40,16 +40,16 @@ namespace ValleLia.Entities.General
       }
       bool flag = false;
       // Rows advance against YVector, so each further row lies lower from basePoint.
-      Point value = -YVector;
+      Math.Point value = -YVector;
       // num2 is the running x offset and num3 the running y offset of the current grid line. Both
       // are scaled by num.
       double num2 = 0.0;
       double num3 = 0.0;
       int row = 0;
-      Point[] array;
-      Point[] array2;
-      Point startPoint = default(Point);
-      Point endPoint = default(Point);
+      Math.Point[] array;
+      Math.Point[] array2;
+      Math.Point startPoint = default(Math.Point);
+      Math.Point endPoint = default(Math.Point);
       while (true)
       {
         // Loops over rows.Count + 1 horizontal grid lines. Line 0 is the top edge and checks only
@@ -68,7 +68,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                  Point[] points = new Point[2] { startPoint, endPoint };
+                  Math.Point[] points = new Math.Point[2] { startPoint, endPoint };
                   pointsList.Add(points);
                   flag = false;
                 }
@@ -90,7 +90,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                  array2 = new Point[2] { startPoint, endPoint };
+                  array2 = new Math.Point[2] { startPoint, endPoint };
                   pointsList.Add(array2);
                   flag = false;
                 }
@@ -113,7 +113,7 @@ namespace ValleLia.Entities.General
               }
               else
               {
-                array = new Point[2] { startPoint, endPoint };
+                array = new Math.Point[2] { startPoint, endPoint };
                 pointsList.Add(array);
                 flag = false;
               }
@@ -139,7 +139,7 @@ namespace ValleLia.Entities.General
           // here. Otherwise it would merge into the next grid line.
           if (flag)
           {
-            array = new Point[2] { startPoint, endPoint };
+            array = new Math.Point[2] { startPoint, endPoint };
             pointsList.Add(array);
             flag = false;
           }
@@ -173,7 +173,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                  Point[] points = new Point[2] { startPoint, endPoint };
+                  Math.Point[] points = new Math.Point[2] { startPoint, endPoint };
                   pointsList.Add(points);
                   flag = false;
                 }
@@ -195,7 +195,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                  array2 = new Point[2] { startPoint, endPoint };
+                  array2 = new Math.Point[2] { startPoint, endPoint };
                   pointsList.Add(array2);
                   flag = false;
                 }
@@ -215,7 +215,7 @@ namespace ValleLia.Entities.General
               }
               else
               {
-                array = new Point[2] { startPoint, endPoint };
+                array = new Math.Point[2] { startPoint, endPoint };
                 pointsList.Add(array);
                 flag = false;
               }
@@ -240,7 +240,7 @@ namespace ValleLia.Entities.General
           // Same flush for a run that reaches the last row.
           if (flag)
           {
-            array = new Point[2] { startPoint, endPoint };
+            array = new Math.Point[2] { startPoint, endPoint };
             pointsList.Add(array);
             flag = false;
           }

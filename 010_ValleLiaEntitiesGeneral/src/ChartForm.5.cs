@@ -260,11 +260,11 @@ namespace ValleLia.Entities.General
 						// 結合セル
 						if (this[i, j].IsJointMainCell())
 						{
-							Point yvector = this.YVector * basey;
-							Point xbector = vector * basex;
+							Math.Point yvector = this.YVector * basey;
+							Math.Point xbector = vector * basex;
 							// x runs along vector and y runs downward, because YVector times basey
 							// is subtracted.
-							Point point = basePoint + xbector - yvector;
+							Math.Point point = basePoint + xbector - yvector;
 							double height = this[i, j].JointedHeight * scale;
 							var parea = CreatePaintAreaPrimitive(point, this[i, j].JointedWidth * scale, height, colorNo, background);
 							if (parea != null)
@@ -275,9 +275,9 @@ namespace ValleLia.Entities.General
 						}
 						else
 						{
-							Point yvector = this.YVector * basey;
-							Point xbector = vector * basex;
-							Point point = basePoint + xbector - yvector;
+							Math.Point yvector = this.YVector * basey;
+							Math.Point xbector = vector * basex;
+							Math.Point point = basePoint + xbector - yvector;
 							double height = rows.get_Height(i) * scale;
 							var parea = CreatePaintAreaPrimitive(point, columns.get_Width(j) * scale, height, colorNo, background);
 							if (parea != null)
@@ -352,9 +352,9 @@ namespace ValleLia.Entities.General
 									else cell = this[i, j];
 								}
 								else cell = this[i, j];
-								Point yvector = this.YVector * basey;
-								Point xvector = vector * basex;
-								Point point = basePoint + xvector - yvector;
+								Math.Point yvector = this.YVector * basey;
+								Math.Point xvector = vector * basex;
+								Math.Point point = basePoint + xvector - yvector;
 								var text = CreateTextPrimitive(point, cell, scale);
 								if (text != null)
 								{
@@ -441,7 +441,7 @@ namespace ValleLia.Entities.General
 				ChartLineStyle pstyle = null;
 
 				// 横線
-				Point yvector = -YVector;
+				Math.Point yvector = -YVector;
 				double basex = 0;
 				double basey = 0;
 				// Runs of adjacent segments with equal style are merged into one line. The open
@@ -471,12 +471,12 @@ namespace ValleLia.Entities.General
 							{
 								if (setRows[i][j] != null)
 								{
-									Point p1 = yvector * basey;
-									Point p2 = vector * (columns.get_Width(j) * scale + basex);
-									Point s = basePoint + p2 + p1;
-									Point p3 = yvector * basey;
-									Point p4 = vector * basex;
-									Point e = basePoint + p4 + p3;
+									Math.Point p1 = yvector * basey;
+									Math.Point p2 = vector * (columns.get_Width(j) * scale + basex);
+									Math.Point s = basePoint + p2 + p1;
+									Math.Point p3 = yvector * basey;
+									Math.Point p4 = vector * basex;
+									Math.Point e = basePoint + p4 + p3;
 									// The arguments are passed so that the line starts at the left
 									// end (basex) and ends at the right. That direction is what
 									// the E extension above relies on.
@@ -545,12 +545,12 @@ namespace ValleLia.Entities.General
 							{
 								if (setColumns[i][j] != null)
 								{
-									Point p1 = vector * basex;
-									Point p2 = yvector * (rows.get_Height(j) * scale + basey);
-									Point s = basePoint + p2 + p1;
-									Point p3 = vector * basex;
-									Point p4 = yvector * basey;
-									Point e = basePoint + p4 + p3;
+									Math.Point p1 = vector * basex;
+									Math.Point p2 = yvector * (rows.get_Height(j) * scale + basey);
+									Math.Point s = basePoint + p2 + p1;
+									Math.Point p3 = vector * basex;
+									Math.Point p4 = yvector * basey;
+									Math.Point e = basePoint + p4 + p3;
 									pline = CreateLinePrimitive(e, s, setColumns[i][j]);
 								}
 							}
@@ -599,12 +599,12 @@ namespace ValleLia.Entities.General
 								double width = this[i, j].JointedWidth * scale;
 								// A slash runs from the bottom-left to the top-right of the merged
 								// cell area.
-								Point p1 = vector * (width + basex);
-								Point p2 = yvector * basey;
-								Point s = basePoint + p2 + p1;
-								Point p3 = vector * basex;
-								Point p4 = yvector * (height + basey);
-								Point e = basePoint + p4 + p3;
+								Math.Point p1 = vector * (width + basex);
+								Math.Point p2 = yvector * basey;
+								Math.Point s = basePoint + p2 + p1;
+								Math.Point p3 = vector * basex;
+								Math.Point p4 = yvector * (height + basey);
+								Math.Point e = basePoint + p4 + p3;
 								Primitives.Line line = CreateLinePrimitive(e, s, style);
 								if (line != null)
 								{
@@ -617,12 +617,12 @@ namespace ValleLia.Entities.General
 								double height = this[i, j].JointedHeight * scale;
 								double width = this[i, j].JointedWidth * scale;
 								// A backslash runs from the top-left to the bottom-right.
-								Point p1 = vector * (width + basex);
-								Point p2 = yvector * (height + basey);
-								Point s = basePoint + p2 + p1;
-								Point p3 = vector * basex;
-								Point p4 = yvector * basey;
-								Point e = basePoint + p4 + p3;
+								Math.Point p1 = vector * (width + basex);
+								Math.Point p2 = yvector * (height + basey);
+								Math.Point s = basePoint + p2 + p1;
+								Math.Point p3 = vector * basex;
+								Math.Point p4 = yvector * basey;
+								Math.Point e = basePoint + p4 + p3;
 								Primitives.Line line = CreateLinePrimitive(e, s, style);
 								if (line != null)
 								{
@@ -642,7 +642,7 @@ namespace ValleLia.Entities.General
 		}
 
 		// 線作成
-		protected Primitives.Line CreateLinePrimitive(Point s, Point e, ChartLineStyle style)
+		protected Primitives.Line CreateLinePrimitive(Math.Point s, Math.Point e, ChartLineStyle style)
 		{
 			if (style == null) return null;
 			Primitives.Line line = new Primitives.Line();
@@ -656,7 +656,7 @@ namespace ValleLia.Entities.General
 		}
 
 		// ビット図形作成
-		protected Primitives.PaintArea CreatePaintAreaPrimitive(Point point, double width, double height, short colorNo, bool background)
+		protected Primitives.PaintArea CreatePaintAreaPrimitive(Math.Point point, double width, double height, short colorNo, bool background)
 		{
 			// A negative colour draws nothing unless a background is requested. In that case the
 			// area is painted with pen 0 instead of filled.
@@ -687,12 +687,12 @@ namespace ValleLia.Entities.General
 		}
 
 		// 文字作成
-		protected Primitives.Text CreateTextPrimitive(Point point, ChartCell cell, double scale)
+		protected Primitives.Text CreateTextPrimitive(Math.Point point, ChartCell cell, double scale)
 		{
 			if (cell != null && scale != 0 && !cell.IsHide() && !string.IsNullOrEmpty(cell.DisplayText))
 			{
 				// 座標計算
-				Point mpoint = YVector * (cell.Style.MarginTop * scale);
+				Math.Point mpoint = YVector * (cell.Style.MarginTop * scale);
 				// The start point moves right by the left margin and down by the top margin.
 				point += (this.vector * (cell.Style.MarginLeft * scale)) - mpoint;
 				// サイズ計算

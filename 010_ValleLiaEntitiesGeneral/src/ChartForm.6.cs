@@ -181,8 +181,8 @@ namespace ValleLia.Entities.General {
             // it turns about its own center. Skipping the move would also swing it around the
             // origin.
             if(!ValleLia.Math.Calc.IsNearZero(angle)) {
-                Point center = rect.Center;
-                Point v = -center;
+                ValleLia.Math.Point center = rect.Center;
+                ValleLia.Math.Point v = -center;
                 rect.Move(v);
                 Matrix xfrom = Matrix.RotationV(rect.Normal, angle);
                 rect.Rotate(xfrom);
@@ -257,14 +257,14 @@ namespace ValleLia.Entities.General {
         }
 
         protected ValleLia.Primitives.Polyline CreateDiamondSymbolPrimitive(ValleLia.Math.Rectangle rect) {
-            Point left;
-            Point bottom;
-            Point right;
+            ValleLia.Math.Point left;
+            ValleLia.Math.Point bottom;
+            ValleLia.Math.Point right;
             ValleLia.Primitives.Polyline primitive = new ValleLia.Primitives.Polyline();
             // The four corners are the midpoints of the box edges, taken clockwise from the top,
             // so the diamond fits the box.
             primitive.Closed = true;
-            Point top = rect.Top;
+            ValleLia.Math.Point top = rect.Top;
             primitive.Points.Add(top);
             right = rect.Right;
             primitive.Points.Add(right);
@@ -306,10 +306,10 @@ namespace ValleLia.Entities.General {
             // moved down from the box top by that radius, so the apex stays at the original top
             // edge.
             radius = rect.Height * 2 / 3;
-            Point yVector = rect.YVector;
+            ValleLia.Math.Point yVector = rect.YVector;
             yVector.Normalize();
-            Point t = yVector * radius;
-            Point top = rect.Top - t;
+            ValleLia.Math.Point t = yVector * radius;
+            ValleLia.Math.Point top = rect.Top - t;
             rect.Center = top;
             rect.Height = radius * 2;
             System.GC.KeepAlive(this);
@@ -321,7 +321,7 @@ namespace ValleLia.Entities.General {
             ValleLia.Math.Polygon shape = new ValleLia.Math.Polygon();
             shape.Center = rect.Center;
             shape.Normal = rect.Normal;
-            Point yVector = rect.YVector;
+            ValleLia.Math.Point yVector = rect.YVector;
             yVector.Normalize();
             shape.Vector = yVector;
             // The polygon's radius is half the box height. This is why the caller sets the height
@@ -347,12 +347,12 @@ namespace ValleLia.Entities.General {
             // interval 1 removes 3 from the height.
             double reduction = (interval / System.Math.Sin(Angle.ToRadian(30))) + interval;
             double innerHeight = rect.Height - reduction;
-            Point yVector = rect.YVector;
+            ValleLia.Math.Point yVector = rect.YVector;
             yVector.Normalize();
             // The inner triangle's center is placed one interval above the outer base plus half
             // its own height, so its base sits one interval above the outer base.
-            Point t = yVector * ((innerHeight * 0.5) + interval);
-            Point bottom = rect.Bottom + t;
+            ValleLia.Math.Point t = yVector * ((innerHeight * 0.5) + interval);
+            ValleLia.Math.Point bottom = rect.Bottom + t;
             rect.Center = bottom;
             rect.Height = innerHeight;
             string innerKey = "innerTriangle";

@@ -25,11 +25,11 @@ namespace ValleLia.Entities.General
 
         private const double SymbolRatio = 1.5;
 
-        private Point basePoint;
+        private Math.Point basePoint;
 
-        private Point vector;
+        private Math.Point vector;
 
-        private Point normal;
+        private Math.Point normal;
 
         private bool scaling;
 
@@ -81,7 +81,7 @@ namespace ValleLia.Entities.General
         [NonSerialized]
         private bool isUpdateDisplayTextInSuspend = false;
 
-        public Point BasePoint
+        public Math.Point BasePoint
         {
             get { return this.basePoint; }
             set
@@ -95,7 +95,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point Vector
+        public Math.Point Vector
         {
             get { return this.vector; }
             set
@@ -109,7 +109,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point Normal
+        public Math.Point Normal
         {
             get { return this.normal; }
             set
@@ -127,9 +127,9 @@ namespace ValleLia.Entities.General
         /// The cross product of normal and vector gives the table's Y direction in the drawing
         /// plane.
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
-            get { return Point.Cross(this.normal, this.vector); }
+            get { return Math.Point.Cross(this.normal, this.vector); }
         }
 
         public bool Scaling

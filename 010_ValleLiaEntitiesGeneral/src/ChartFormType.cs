@@ -541,7 +541,7 @@ namespace ValleLia.Entities.General
 	public class SymbolListEditCellData
 	{
 		public ChartCellAddress Address;
-		public Point BaseCenterPoint;
+		public Math.Point BaseCenterPoint;
 		public DbEntities SymbolEntities;
 		public bool Deleted;
 	}
@@ -657,7 +657,7 @@ namespace ValleLia.Entities.General
 	public class DataLinkCellData
 	{
 		public DataLinkCellAddress Address;
-		public Point Center;
+		public Math.Point Center;
 	}
 
 	public class DataLinkCellDataList : List<DataLinkCellData>
@@ -700,9 +700,9 @@ namespace ValleLia.Entities.General
 		public virtual int Compare(MarkerPinPropertyItem itemA, MarkerPinPropertyItem itemB)
 		{
 			bool res;
-			Point pointA = new Point();
+			Math.Point pointA = new Math.Point();
 			res = itemA.TryParsePoint(ref pointA);
-			Point pointB = new Point();
+			Math.Point pointB = new Math.Point();
 			// Pins whose point parses sort before pins whose point does not. Two unparsable pins
 			// compare equal.
 			if (res != itemB.TryParsePoint(ref pointB))
@@ -733,7 +733,7 @@ namespace ValleLia.Entities.General
 		/// 縦方向の時の判定。Y座標を優先し、次にX座標で比較する。
 		/// </summary>
 		/// <returns></returns>
-		private int CompareYtoX(Point pointA, Point pointB)
+		private int CompareYtoX(Math.Point pointA, Math.Point pointB)
 		{
 			if (Calc.IsNearValue(pointA.Y, pointB.Y))
 			{
@@ -763,7 +763,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 横方向の時の判定。X座標を優先し、次にY座標で比較する。
 		/// </summary>
-		private int CompareXtoY(Point pointA, Point pointB)
+		private int CompareXtoY(Math.Point pointA, Math.Point pointB)
 		{
 			if (Calc.IsNearValue(pointA.X, pointB.X))
 			{
@@ -790,7 +790,7 @@ namespace ValleLia.Entities.General
 		}
 
 		// 子機と親機の上下
-		private int CompareHeightOrder(Point pointA, Point pointB)
+		private int CompareHeightOrder(Math.Point pointA, Math.Point pointB)
 		{
 			if (Calc.IsNearValue(pointA.Z, pointB.Z))
 			{

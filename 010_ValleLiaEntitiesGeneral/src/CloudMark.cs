@@ -41,11 +41,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 法線ベクトル
 		/// </summary>
-		private Point normal;
+		private Math.Point normal;
 		/// <summary>
 		/// 向きの方向ベクトル
 		/// </summary>
-		private Point vector;
+		private Math.Point vector;
 		/// <summary>
 		/// 大きさ
 		/// </summary>
@@ -104,7 +104,7 @@ namespace ValleLia.Entities.General
 						int count = points.Count;
 						for (int i = 0; i < count; i++)
 						{
-							Point p;
+							Math.Point p;
 
 							p = points[i];
 							points[i] = p * drawingSurface.TransformMatrix;
@@ -133,7 +133,7 @@ namespace ValleLia.Entities.General
 						int count = points.Count;
 						for (int i = 0; i < count; i++)
 						{
-							Point p;
+							Math.Point p;
 
 							p = points[i];
 							points[i] = p - viewport.TransformOffset;
@@ -404,7 +404,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 法線ベクトルを取得、設定する
 		/// </summary>
-		public Point Normal
+		public Math.Point Normal
 		{
 			get => normal;
 			set
@@ -424,7 +424,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 向きの方向ベクトルを取得、設定する
 		/// </summary>
-		public Point Vector
+		public Math.Point Vector
 		{
 			get => vector;
 			set
@@ -484,11 +484,11 @@ namespace ValleLia.Entities.General
 
 		#region CloudMarkの共通イメージ
 
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get
 			{
-				Point ret = points.CenterPoint;
+				Math.Point ret = points.CenterPoint;
 				GC.KeepAlive(this);
 				return ret;
 			}
@@ -504,7 +504,7 @@ namespace ValleLia.Entities.General
 
 				// The base point is the centre of the outline points. Setting it moves all points
 				// by the difference.
-				Point move = value - points.CenterPoint;
+				Math.Point move = value - points.CenterPoint;
 				points.Move(move);
 				UpdateBezier();
 			}
@@ -614,7 +614,7 @@ namespace ValleLia.Entities.General
 
 				//座標	
 				Matrix matrix = drawingSurface.TransformMatrix;
-				Point point = BasePoint * matrix;
+				Math.Point point = BasePoint * matrix;
 				point *= drawingSurface.TransformScale;
 				System.Drawing.PointF textPoint = point.op_Implicit();
 				//サイズ
@@ -655,7 +655,7 @@ namespace ValleLia.Entities.General
 				// 下位互換
 				for (int i = 0; i < pointCount; i++)
 				{
-					Point p = points[i];
+					Math.Point p = points[i];
 					pa0.Add(p);
 				}
 			}
@@ -665,25 +665,25 @@ namespace ValleLia.Entities.General
 				double size = Size / ScaleOfSize / 0.7 * 2.22;
 
 				// 雲の数を計算（表面距離主体）
-				Point[] vectors = new Point[pointCount];
-				Point[] crosses = new Point[pointCount];
+				Math.Point[] vectors = new Math.Point[pointCount];
+				Math.Point[] crosses = new Math.Point[pointCount];
 				List<int> cloudCounts = new List<int>();
 				for (int i = 0; i < pointCount; i++)
 				{
 					int n = (i + 1) == pointCount ? 0 : (i + 1);
 
-					Point p0 = points[i];
-					Point p1 = points[n];
+					Math.Point p0 = points[i];
+					Math.Point p1 = points[n];
 
-					Point l = p1 - p0;
+					Math.Point l = p1 - p0;
 					vectors[i] = l.UnitVector();
 
-					Point n0 = Normal;
-					Point c0 = Point.Cross(vectors[i], n0); // 法線ベクトルと直行する外積
+					Math.Point n0 = Normal;
+					Math.Point c0 = Math.Point.Cross(vectors[i], n0); // 法線ベクトルと直行する外積
 					crosses[i] = c0;
 
-					Point p5 = points[n];
-					Point p4 = points[i];
+					Math.Point p5 = points[n];
+					Math.Point p4 = points[i];
 					// Fixed arcs per edge are computed as distance / spacing * 1.7 and truncated.
 					// For example, an edge of 100 with spacing 31.7 gives 5. The while loop below
 					// then keeps stepping until the end vertex is within one spacing.
@@ -708,7 +708,7 @@ namespace ValleLia.Entities.General
 				// 雲の座標を計算
 				for (int i = 0; i < pointCount; i++)
 				{
-					Point p1 = points[i];
+					Math.Point p1 = points[i];
 
 					int cusp = 0;
 
@@ -725,7 +725,7 @@ namespace ValleLia.Entities.General
 					}
 
 					int n = ((i + 1) < pointCount) ? (i + 1) : 0;
-					Point p2 = points[n];
+					Math.Point p2 = points[n];
 					// Steps continue along this edge's direction until within one spacing of the
 					// next vertex. Each step is at least 0.3 of the spacing, so the loop ends. The
 					// final partial gap is left to the next edge's start vertex.
@@ -765,14 +765,14 @@ namespace ValleLia.Entities.General
 				int ic = ((_i + 1) == count0) ? 0 : (_i + 1);
 				int _id = ((ic + 1) == count0) ? 0 : (ic + 1);
 
-				Point p1 = pa0[i0];
-				Point p2 = pa0[_i];
-				Point p3 = pa0[ic];
-				Point p4 = pa0[_id];
+				Math.Point p1 = pa0[i0];
+				Math.Point p2 = pa0[_i];
+				Math.Point p3 = pa0[ic];
+				Math.Point p4 = pa0[_id];
 				// The normal is negated so that the +90 degree rotation in CreateBezier pushes the
 				// handles outward. This makes the arcs bulge away from the outline instead of
 				// inward.
-				Point normal = -this.normal;
+				Math.Point normal = -this.normal;
 				bezier = CreateBezier(normal, vector, true, p1, p2, p3, p4);
 
 				pa.Add(bezier.S);
@@ -800,7 +800,7 @@ namespace ValleLia.Entities.General
 		/// <param name="p3">始点</param>
 		/// <param name="p4">終点</param>
 		/// <returns>ベジェ(3)</returns>
-		protected ValleLia.Math.Bezier CreateBezier(Point normal, Point vector, bool direction, Point p1, Point p2, Point p3, Point p4)
+		protected ValleLia.Math.Bezier CreateBezier(Math.Point normal, Math.Point vector, bool direction, Math.Point p1, Math.Point p2, Math.Point p3, Math.Point p4)
 		{
 			ValleLia.Math.Bezier bezier = new ValleLia.Math.Bezier();
 			bezier.S = p2;
@@ -815,12 +815,12 @@ namespace ValleLia.Entities.General
 			p3 *= matrix;
 			p4 *= matrix;
 
-			Point vpre = p2 - p1;
-			Point vafter = p3 - p2;
-			Point vafter_mae = p4 - p3;
-			Point vpreXY = vpre;
-			Point vafterXY = vafter;
-			Point vafter_maeXY = vafter_mae;
+			Math.Point vpre = p2 - p1;
+			Math.Point vafter = p3 - p2;
+			Math.Point vafter_mae = p4 - p3;
+			Math.Point vpreXY = vpre;
+			Math.Point vafterXY = vafter;
+			Math.Point vafter_maeXY = vafter_mae;
 			vpreXY.Z = 0;
 			vafterXY.Z = 0;
 			vafter_maeXY.Z = 0;
@@ -829,10 +829,10 @@ namespace ValleLia.Entities.General
 			// which makes it a straight line. This avoids normalising a zero vector.
 			if (vafterXY.IsNearXY() == false)
 			{
-				Point afterV, preV, afterOppV;
-				preV = new Point();
-				afterV = new Point();
-				afterOppV = new Point();
+				Math.Point afterV, preV, afterOppV;
+				preV = new Math.Point();
+				afterV = new Math.Point();
+				afterOppV = new Math.Point();
 
 				vafterXY.Normalize();
 				preV = vafterXY; // 後ベクトル
@@ -845,7 +845,7 @@ namespace ValleLia.Entities.General
 					preV.RotateZ(-90);
 				}
 
-				Point direct1, direct2;
+				Math.Point direct1, direct2;
 				direct1 = preV;
 				direct2 = preV;
 
@@ -866,7 +866,7 @@ namespace ValleLia.Entities.General
 					// At the start point, the handle is averaged with the previous segment's
 					// perpendicular only when that perpendicular leans forward along this segment.
 					// Otherwise it stays perpendicular to this segment.
-					if (Point.Valvavan(vafterXY, afterOppV) > 0)
+					if (Math.Point.Valvavan(vafterXY, afterOppV) > 0)
 					{
 						direct1 = (afterOppV + preV) / 2;
 					}
@@ -886,7 +886,7 @@ namespace ValleLia.Entities.General
 						afterV.RotateZ(-90);
 					}
 
-					if (Point.Valvavan(vafterXY, afterV) < 0)
+					if (Math.Point.Valvavan(vafterXY, afterV) < 0)
 					{
 						direct2 = (afterV + preV) / 2;
 					}
@@ -897,12 +897,12 @@ namespace ValleLia.Entities.General
 				// chord of 10 puts each control point 6 units out.
 				double length = dis * 0.6;
 
-				Point vector1 = (direct1) * length;
-				Point attachPoint1 = p2 + vector1;
+				Math.Point vector1 = (direct1) * length;
+				Math.Point attachPoint1 = p2 + vector1;
 				bezier.C1 = attachPoint1;
 
-				Point vector2 = (direct2) * length;
-				Point attachPoint2 = p3 + vector2;
+				Math.Point vector2 = (direct2) * length;
+				Math.Point attachPoint2 = p3 + vector2;
 				bezier.C2 = attachPoint2;
 
 				bezier.C1 *= matrix1;
@@ -927,7 +927,7 @@ namespace ValleLia.Entities.General
 		/// <param name="size">大きさ</param>
 		/// <param name="scale">縮小率</param>
 		/// <param name="points">座標配列</param>
-		public void Set(Point normal, Point vector, double size, double scale, PointArray points)
+		public void Set(Math.Point normal, Math.Point vector, double size, double scale, PointArray points)
 		{
 			Backup();
 
@@ -967,7 +967,7 @@ namespace ValleLia.Entities.General
 		/// 座標を追加する
 		/// </summary>
 		/// <param name="point">座標</param>
-		public void Add(Point point)
+		public void Add(Math.Point point)
 		{
 			Backup();
 
@@ -979,7 +979,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="index">挿入位置</param>
 		/// <param name="point">座標</param>
-		public void Insert(int index, Point point)
+		public void Insert(int index, Math.Point point)
 		{
 			Backup();
 
@@ -991,7 +991,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="index">編集する座標のインデックス</param>
 		/// <param name="point">編集後の座標</param>
-		public void Edit(int index, Point point)
+		public void Edit(int index, Math.Point point)
 		{
 			Backup();
 
@@ -1066,7 +1066,7 @@ namespace ValleLia.Entities.General
 				points.Clear();
 				int count = 0;
 				reader.ReadInt32(secHeader + "Count", ref count);
-				Point point = new Point();
+				Math.Point point = new Math.Point();
 				for (int i = 0; i < count; i++)
 				{
 					reader.ReadPoint(secHeader + i, ref point);
@@ -1095,7 +1095,7 @@ namespace ValleLia.Entities.General
 				writer.WriteInt32(secHeader + "Count", points.Count);
 				for (int i = 0; i < points.Count; i++)
 				{
-					Point point = points[i];
+					Math.Point point = points[i];
 					writer.WritePoint(secHeader + i, point);
 				}
 			}
@@ -1168,18 +1168,18 @@ namespace ValleLia.Entities.General
 			}
 			else if (filterName == "Normal")
 			{
-				Point p = Normal;
+				Math.Point p = Normal;
 				value = p.ToString();
 			}
 			else if (filterName == "Vector")
 			{
-				Point p = Vector;
+				Math.Point p = Vector;
 				value = p.ToString();
 			}
 			else if (filterName == "PassPoint")
 			{
 				int index = StringConvert.GetParameterParenthesisToInt(name, 0);
-				Point p = Points[index];
+				Math.Point p = Points[index];
 				value = p.ToString();
 			}
 			else if (filterName == "SizeOfCloud")
@@ -1207,7 +1207,7 @@ namespace ValleLia.Entities.General
 			}
 			else if (filterName == "BasePoint")
 			{
-				Point p = BasePoint;
+				Math.Point p = BasePoint;
 				value = p.ToString();
 			}
 			else
@@ -1270,12 +1270,12 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "Normal")
 			{
-				Point p = Point.Parse(value);
+				Math.Point p = Math.Point.Parse(value);
 				Normal = p;
 			}
 			else if (name == "Vector")
 			{
-				Point p = Point.Parse(value);
+				Math.Point p = Math.Point.Parse(value);
 				Vector = p;
 			}
 			else if (name == "SizeOfCloud")
@@ -1288,7 +1288,7 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "BasePoint")
 			{
-				Point p = Point.Parse(value);
+				Math.Point p = Math.Point.Parse(value);
 				BasePoint = p;
 			}
 			else
@@ -1527,8 +1527,8 @@ namespace ValleLia.Entities.General
 			int count = points.Count;
 			for (int i = 0; i < count; i++)
 			{
-				Point p0 = points[i];
-				Point p1 = points[i];
+				Math.Point p0 = points[i];
+				Math.Point p1 = points[i];
 				Tracker tracker = CreateModifyPointTracker(drawingSurface, PrmName.get_PassPoints(i), p1, p0);
 				if (tracker != null)
 				{
@@ -1536,8 +1536,8 @@ namespace ValleLia.Entities.General
 				}
 				trackers.Add(tracker);
 
-				Point p2 = points[i];
-				Point p3 = points[i];
+				Math.Point p2 = points[i];
+				Math.Point p3 = points[i];
 				tracker = CreateDeletePointTracker(drawingSurface, PrmName.get_PassPoints(i), p3, p2);
 				if (tracker != null)
 				{
@@ -1550,14 +1550,14 @@ namespace ValleLia.Entities.General
 			{
 				int j = i + 1;
 				j = ((j == count) ? 0 : j);
-				Point p3 = points[j];
-				Point center = (points[i] + p3) / 2;
+				Math.Point p3 = points[j];
+				Math.Point center = (points[i] + p3) / 2;
 
-				Point n0 = normal;
-				Point p4 = points[i];
-				Point p5 = points[j];
-				Point v0 = (p5 - p4).UnitVector();
-				Point cv = Point.Cross(v0, n0);
+				Math.Point n0 = normal;
+				Math.Point p4 = points[i];
+				Math.Point p5 = points[j];
+				Math.Point v0 = (p5 - p4).UnitVector();
+				Math.Point cv = Math.Point.Cross(v0, n0);
 
 				Tracker tracker = CreateModifyNoMenuOnAxisTracker(drawingSurface, PrmName.get_PassCenterPoints(i), center, center, cv);
 				if (tracker != null)
@@ -1566,7 +1566,7 @@ namespace ValleLia.Entities.General
 				}
 				trackers.Add(tracker);
 
-				Point p6 = points[i];
+				Math.Point p6 = points[i];
 				tracker = CreateAddPointTracker(drawingSurface, PrmName.get_PassCenterPoints(i), center, p6);
 				if (tracker != null)
 				{
@@ -1575,11 +1575,11 @@ namespace ValleLia.Entities.General
 				trackers.Add(tracker);
 			}
 
-			Point p = BasePoint;
+			Math.Point p = BasePoint;
 			Tracker rotateTracker = CreateRotateTracker(drawingSurface, p, 90);
 			trackers.Add(rotateTracker);
 
-			Point bp = BasePoint;
+			Math.Point bp = BasePoint;
 			Tracker mt = CreateMoveTracker(drawingSurface, bp);
 			trackers.Add(mt);
 			GC.KeepAlive(this);
@@ -1760,13 +1760,13 @@ namespace ValleLia.Entities.General
 			if (IsExternal == true)
 			{
 				p = p.Clone();
-				Point p2 = ExternalBasePoint;
+				Math.Point p2 = ExternalBasePoint;
 				p.Move(p2);
 			}
 			if (entity.IsExternal == true)
 			{
 				p1 = p1.Clone();
-				Point p2 = entity.ExternalBasePoint;
+				Math.Point p2 = entity.ExternalBasePoint;
 				p1.Move(p2);
 			}
 			if (p.IsNear(p1) == false)
@@ -1780,13 +1780,13 @@ namespace ValleLia.Entities.General
 			if (IsExternal == true)
 			{
 				bezier0 = (Primitives.Bezier)bezier0.Clone();
-				Point p2 = ExternalBasePoint;
+				Math.Point p2 = ExternalBasePoint;
 				bezier0.Move(p2);
 			}
 			if (entity.primitive != null)
 			{
 				bezier1 = (Primitives.Bezier)bezier1.Clone();
-				Point p2 = entity.ExternalBasePoint;
+				Math.Point p2 = entity.ExternalBasePoint;
 				bezier1.Move(p2);
 			}
 			if (bezier0.IsNearPrimitiveForOverlapEntity(bezier1) == false)
@@ -1819,7 +1819,7 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point move = -arg.BasePoint;
+			Math.Point move = -arg.BasePoint;
 			points.Move(move);
 			points.Rotate(arg.RotateMatrix);
 			points.Move(arg.BasePoint);
@@ -1838,7 +1838,7 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point move = -arg.BasePoint;
+			Math.Point move = -arg.BasePoint;
 			points.Move(move);
 			points.Scale(arg.Scale);
 			points.Move(arg.BasePoint);
@@ -1857,7 +1857,7 @@ namespace ValleLia.Entities.General
 
 			bool needRev = false;
 
-			Point move = -arg.BasePoint;
+			Math.Point move = -arg.BasePoint;
 			Points.Move(move);
 			Points.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			Points.Move(arg.BasePoint);
@@ -1929,7 +1929,7 @@ namespace ValleLia.Entities.General
 				int index = StringConvert.GetParameterParenthesisToInt(name, 0);
 				if (index < points.Count && index >= 0)
 				{
-					Point p = points[index];
+					Math.Point p = points[index];
 					p += arg.Vector;
 					points[index] = p;
 					UpdateBezier();
@@ -1961,17 +1961,17 @@ namespace ValleLia.Entities.General
 					// in the plane. The last edge wraps around to point 0.
 					int index2 = index1 + 1;
 					index2 = (index2 == points.Count) ? 0 : index2;
-					Point n0 = Normal;
-					Point p4 = points[index1];
-					Point p5 = points[index2];
-					Point v0 = (p5 - p4).UnitVector();
-					Point cv = Point.Cross(v0, n0);
+					Math.Point n0 = Normal;
+					Math.Point p4 = points[index1];
+					Math.Point p5 = points[index2];
+					Math.Point v0 = (p5 - p4).UnitVector();
+					Math.Point cv = Math.Point.Cross(v0, n0);
 
-					Point tmp1 = cv * arg.Value;
-					Point s1 = points[index1] + tmp1;
+					Math.Point tmp1 = cv * arg.Value;
+					Math.Point s1 = points[index1] + tmp1;
 					points[index1] = s1;
-					Point tmp2 = cv * arg.Value;
-					Point s2 = points[index2] + tmp2;
+					Math.Point tmp2 = cv * arg.Value;
+					Math.Point s2 = points[index2] + tmp2;
 					points[index2] = s2;
 					UpdateBezier();
 				}

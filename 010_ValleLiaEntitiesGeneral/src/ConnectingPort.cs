@@ -67,7 +67,7 @@ namespace ValleLia.Entities.General
             this.lineArrowed.MarkSize.Length = 2.0f;
             this.lineArrowed.MarkSize.Width = 1.0f;
             this.lineArrowed.MarkSize.Diameter = 1.0f;
-            this.lineArrowed.Normal = Point.ZVector;
+            this.lineArrowed.Normal = Math.Point.ZVector;
 
             // The Y-axis arrow is created with the same mark settings as the main one, so
             // lineArrowedY is never null after construction; Copy can still set it to null.
@@ -77,7 +77,7 @@ namespace ValleLia.Entities.General
             this.lineArrowedY.MarkSize.Length = 2.0f;
             this.lineArrowedY.MarkSize.Width = 1.0f;
             this.lineArrowedY.MarkSize.Diameter = 1.0f;
-            this.lineArrowedY.Normal = Point.ZVector;
+            this.lineArrowedY.Normal = Math.Point.ZVector;
 
             GC.KeepAlive(this);
         }
@@ -106,13 +106,13 @@ namespace ValleLia.Entities.General
                         if (this.lineArrowedY == null || Calc.IsNearZero(this.lineArrowedY.Vector.Length()))
                         {
                             // Y軸ベクトル再設定
-                            if (this.Vector.IsNear(Point.ZVector))
-                                this.YVector = Point.XVector;
+                            if (this.Vector.IsNear(Math.Point.ZVector))
+                                this.YVector = Math.Point.XVector;
                             else
                                 this.YVector = this.Vector.Vertical();
 
                             // 基準点設定
-                            Point p = this.Point;
+                            Math.Point p = this.Point;
                             // The Y arrow gets the current base point directly, without going
                             // through the Point setter, so no second Backup is taken.
                             this.lineArrowedY.Point = p;
@@ -210,7 +210,7 @@ namespace ValleLia.Entities.General
         }
 
         /// <summary>ベクトル</summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get { return this.lineArrowed.Vector; }
             set
@@ -228,7 +228,7 @@ namespace ValleLia.Entities.General
         }
 
         /// <summary>Y軸ベクトル</summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
@@ -237,7 +237,7 @@ namespace ValleLia.Entities.General
                 if (this.lineArrowedY != null && this.DuctMode)
                     return this.lineArrowedY.Vector;
 
-                Point rc = Point.Empty;
+                Math.Point rc = Math.Point.Empty;
                 GC.KeepAlive(this);
                 return rc;
             }
@@ -264,7 +264,7 @@ namespace ValleLia.Entities.General
                     this.lineArrowedY.MarkSize.Length = 2.0f;
                     this.lineArrowedY.MarkSize.Width = 1.0f;
                     this.lineArrowedY.MarkSize.Diameter = 1.0f;
-                    this.lineArrowedY.Normal = Point.ZVector;
+                    this.lineArrowedY.Normal = Math.Point.ZVector;
                     this.lineArrowedY.PenColor = this.PenColor;
                     this.lineArrowedY.PenWidth = this.PenWidth;
                     this.lineArrowedY.PenPattern = this.PenPattern;
@@ -275,7 +275,7 @@ namespace ValleLia.Entities.General
         }
 
         /// <summary>点</summary>
-        public Point Point
+        public Math.Point Point
         {
             get { return this.point.Location; }
             set
@@ -302,7 +302,7 @@ namespace ValleLia.Entities.General
         }
 
         /// <summary>基準点を返す。</summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             // BasePoint and Point read and write the same location.
             get { return this.point.Location; }
@@ -389,7 +389,7 @@ namespace ValleLia.Entities.General
             SearchPoints rc = new SearchPoints();
 
             // 基準点
-            Point p = this.Point;
+            Math.Point p = this.Point;
             rc.AddPoint("Point", p, viewport);
 
             GC.KeepAlive(this);

@@ -22,7 +22,7 @@ namespace ValleLia.Entities.General
             primitive = new ValleLia.Primitives.CubeBend();
         }
 
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
@@ -41,16 +41,16 @@ namespace ValleLia.Entities.General
         /// The cross direction of the lower rectangle, Normal × Vector. Trackers and edge moves use
         /// it as the height direction.
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                Point vector = Vector;
-                Point yvector = Point.Cross(Normal, vector);
+                Math.Point vector = Vector;
+                Math.Point yvector = Math.Point.Cross(Normal, vector);
                 return yvector;
             }
         }
-        public Point Normal
+        public Math.Point Normal
         {
             get
             {
@@ -283,7 +283,7 @@ namespace ValleLia.Entities.General
                 // read first and written back afterwards, so that anchor stays fixed while the
                 // rest of the shape moves. The other shape setters that end with BasePoint =
                 // base_point follow the same pattern.
-                Point basepoint = BasePoint;
+                Math.Point basepoint = BasePoint;
                 primitive.Deflection = value;
                 BasePoint = basepoint;
             }
@@ -350,7 +350,7 @@ namespace ValleLia.Entities.General
                     return;
 
                 Backup();
-                Point base_point = BasePoint;
+                Math.Point base_point = BasePoint;
 
                 double theta = Theta * 0.5;
                 double dep = System.Math.Tan(Angle.ToRadian(theta)) * Deflection;
@@ -376,7 +376,7 @@ namespace ValleLia.Entities.General
                     return;
 
                 Backup();
-                Point base_point = BasePoint;
+                Math.Point base_point = BasePoint;
 
                 double theta = Theta * 0.5;
                 double dep = System.Math.Tan(Angle.ToRadian(theta)) * Deflection;
@@ -398,7 +398,7 @@ namespace ValleLia.Entities.General
                     return;
 
                 Backup();
-                Point base_point = BasePoint;
+                Math.Point base_point = BasePoint;
                 primitive.StraightOfLower = value;
                 BasePoint = base_point;
             }
@@ -416,7 +416,7 @@ namespace ValleLia.Entities.General
                     return;
 
                 Backup();
-                Point base_point = BasePoint;
+                Math.Point base_point = BasePoint;
                 primitive.StraightOfUpper = value;
                 BasePoint = base_point;
             }
@@ -433,7 +433,7 @@ namespace ValleLia.Entities.General
                     return;
 
                 Backup();
-                Point base_point = BasePoint;
+                Math.Point base_point = BasePoint;
                 primitive.HideShapeOfUpper = value;
                 BasePoint = base_point;
             }
@@ -450,7 +450,7 @@ namespace ValleLia.Entities.General
                     return;
 
                 Backup();
-                Point base_point = BasePoint;
+                Math.Point base_point = BasePoint;
                 primitive.HideShapeOfLower = value;
                 BasePoint = base_point;
             }
@@ -470,12 +470,12 @@ namespace ValleLia.Entities.General
                 arrangeBaseID = value;
             }
         }
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
-                Rectangle upper = primitive.ShapeOfUpper;
-                Point center = upper.Center;
+                Math.Rectangle upper = primitive.ShapeOfUpper;
+                Math.Point center = upper.Center;
                 return center;
             }
             set
@@ -485,13 +485,13 @@ namespace ValleLia.Entities.General
                 Backup();
                 // Moves the whole shape so that this point reaches the value, by shifting
                 // BasePoint by the same delta. Size and angle do not change.
-                Point mpoint = CenterPointOfUpper;
-                Point move = value - mpoint;
-                Point basep = BasePoint + move;
+                Math.Point mpoint = CenterPointOfUpper;
+                Math.Point move = value - mpoint;
+                Math.Point basep = BasePoint + move;
                 BasePoint = basep;
             }
         }
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get
             {
@@ -502,27 +502,27 @@ namespace ValleLia.Entities.General
                 if (CenterPointOfLower.IsNear(value))
                     return;
                 Backup();
-                Point mpoint = CenterPointOfLower;
-                Point move = value - mpoint;
-                Point basep = BasePoint + move;
+                Math.Point mpoint = CenterPointOfLower;
+                Math.Point move = value - mpoint;
+                Math.Point basep = BasePoint + move;
                 BasePoint = basep;
             }
         }
-        public Point CenterPointOfPassUpper
+        public Math.Point CenterPointOfPassUpper
         {
             get
             {
-                Rectangle rectangle = primitive.ShapeOfPassUpper;
-                Point center = rectangle.Center;
+                Math.Rectangle rectangle = primitive.ShapeOfPassUpper;
+                Math.Point center = rectangle.Center;
                 return center;
             }
         }
-        public Point CenterPointOfPassLower
+        public Math.Point CenterPointOfPassLower
         {
             get
             {
-                Rectangle rectangle = primitive.ShapeOfPassLower;
-                Point center = rectangle.Center;
+                Math.Rectangle rectangle = primitive.ShapeOfPassLower;
+                Math.Point center = rectangle.Center;
                 return center;
             }
         }
@@ -530,7 +530,7 @@ namespace ValleLia.Entities.General
         /// ArrangeBaseID picks the anchor: 0 is the lower center, 1 the upper center and 2 the bend
         /// center. Any other value reads as the lower center.
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -566,17 +566,17 @@ namespace ValleLia.Entities.General
                         break;
                     case 1:
                         {
-                            Point mpoint = CenterPointOfLower;
-                            Point move = CenterPointOfUpper - mpoint;
-                            Point basep = value - move;
+                            Math.Point mpoint = CenterPointOfLower;
+                            Math.Point move = CenterPointOfUpper - mpoint;
+                            Math.Point basep = value - move;
                             primitive.ShapeOfLower.Center = basep;
                         }
                         break;
                     case 2:
                         {
-                            Point mpoint = CenterPointOfLower;
-                            Point move = FocusPoint - mpoint;
-                            Point basep = value - move;
+                            Math.Point mpoint = CenterPointOfLower;
+                            Math.Point move = FocusPoint - mpoint;
+                            Math.Point basep = value - move;
                             primitive.ShapeOfLower.Center = basep;
                         }
                         break;
@@ -586,11 +586,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// FocusPoint and CenterPoint both return the bend center from the primitive.
         /// </summary>
-        public Point FocusPoint
+        public Math.Point FocusPoint
         {
             get
             {
-                Point focus_point = primitive.GetBendCenterPoint();
+                Math.Point focus_point = primitive.GetBendCenterPoint();
                 return focus_point;
             }
             set
@@ -598,17 +598,17 @@ namespace ValleLia.Entities.General
                 if (FocusPoint.IsNear(value))
                     return;
                 Backup();
-                Point mpoint = FocusPoint;
-                Point move = value - mpoint;
-                Point basep = BasePoint + move;
+                Math.Point mpoint = FocusPoint;
+                Math.Point move = value - mpoint;
+                Math.Point basep = BasePoint + move;
                 BasePoint = basep;
             }
         }
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
-                Point center = primitive.GetBendCenterPoint();
+                Math.Point center = primitive.GetBendCenterPoint();
                 return center;
             }
             set
@@ -616,9 +616,9 @@ namespace ValleLia.Entities.General
                 if (CenterPoint.IsNear(value))
                     return;
                 Backup();
-                Point mpoint = CenterPoint;
-                Point move = value - mpoint;
-                Point basep = BasePoint + move;
+                Math.Point mpoint = CenterPoint;
+                Math.Point move = value - mpoint;
+                Math.Point basep = BasePoint + move;
                 BasePoint = basep;
             }
         }
@@ -627,14 +627,14 @@ namespace ValleLia.Entities.General
         /// DepthOfLower. For larger angles it falls back to the lower center, and it is neither
         /// reported by GetParameter nor offered as a snap point.
         /// </summary>
-        public Point DeflectionPoint
+        public Math.Point DeflectionPoint
         {
             get
             {
                 if (primitive.Theta <= 90)
                 {
-                    Point depth = primitive.ShapeOfLower.Normal * DepthOfLower;
-                    Point deflect = primitive.ShapeOfLower.Center + depth;
+                    Math.Point depth = primitive.ShapeOfLower.Normal * DepthOfLower;
+                    Math.Point deflect = primitive.ShapeOfLower.Center + depth;
                     return deflect;
                 }
                 return primitive.ShapeOfLower.Center;
@@ -644,294 +644,294 @@ namespace ValleLia.Entities.General
                 if (DeflectionPoint.IsNear(value))
                     return;
                 Backup();
-                Point mpoint = DeflectionPoint;
-                Point move = value - mpoint;
-                Point basep = BasePoint + move;
+                Math.Point mpoint = DeflectionPoint;
+                Math.Point move = value - mpoint;
+                Math.Point basep = BasePoint + move;
                 BasePoint = basep;
             }
         }
-        public Point RightTopPointOfLower
+        public Math.Point RightTopPointOfLower
         {
             get
             {
                 // Corner indexes are 0 right top, 1 left top, 2 left bottom and 3 right bottom.
                 // Edge lines are 0 top, 1 left, 2 bottom and 3 right.
-                Point rt_lower = primitive.ShapeOfLower.get_Edge(0);
+                Math.Point rt_lower = primitive.ShapeOfLower.get_Edge(0);
                 return rt_lower;
             }
         }
-        public Point LeftTopPointOfLower
+        public Math.Point LeftTopPointOfLower
         {
             get
             {
-                Point lt_lower = primitive.ShapeOfLower.get_Edge(1);
+                Math.Point lt_lower = primitive.ShapeOfLower.get_Edge(1);
                 return lt_lower;
             }
         }
-        public Point RightBottomPointOfLower
+        public Math.Point RightBottomPointOfLower
         {
             get
             {
-                Point rb_lower = primitive.ShapeOfLower.get_Edge(3);
+                Math.Point rb_lower = primitive.ShapeOfLower.get_Edge(3);
                 return rb_lower;
             }
         }
-        public Point LeftBottomPointOfLower
+        public Math.Point LeftBottomPointOfLower
         {
             get
             {
-                Point lb_lower = primitive.ShapeOfLower.get_Edge(2);
+                Math.Point lb_lower = primitive.ShapeOfLower.get_Edge(2);
                 return lb_lower;
             }
         }
-        public Point RightTopPointOfUpper
+        public Math.Point RightTopPointOfUpper
         {
             get
             {
-                Rectangle upper = primitive.ShapeOfUpper;
-                Point rt_upper = upper.get_Edge(0);
+                Math.Rectangle upper = primitive.ShapeOfUpper;
+                Math.Point rt_upper = upper.get_Edge(0);
                 return rt_upper;
             }
         }
-        public Point LeftTopPointOfUpper
+        public Math.Point LeftTopPointOfUpper
         {
             get
             {
-                Rectangle upper = primitive.ShapeOfUpper;
-                Point lt_upper = upper.get_Edge(1);
+                Math.Rectangle upper = primitive.ShapeOfUpper;
+                Math.Point lt_upper = upper.get_Edge(1);
                 return lt_upper;
             }
         }
-        public Point RightBottomPointOfUpper
+        public Math.Point RightBottomPointOfUpper
         {
             get
             {
-                Rectangle upper = primitive.ShapeOfUpper;
-                Point rb_upper = upper.get_Edge(3);
+                Math.Rectangle upper = primitive.ShapeOfUpper;
+                Math.Point rb_upper = upper.get_Edge(3);
                 return rb_upper;
             }
         }
-        public Point LeftBottomPointOfUpper
+        public Math.Point LeftBottomPointOfUpper
         {
             get
             {
-                Rectangle upper = primitive.ShapeOfUpper;
-                Point lb_upper = upper.get_Edge(2);
+                Math.Rectangle upper = primitive.ShapeOfUpper;
+                Math.Point lb_upper = upper.get_Edge(2);
                 return lb_upper;
             }
         }
-        public Point RightTopPointOfPassLower
+        public Math.Point RightTopPointOfPassLower
         {
             get
             {
-                Rectangle pass = primitive.ShapeOfPassLower;
-                Point rt_pass = pass.get_Edge(0);
+                Math.Rectangle pass = primitive.ShapeOfPassLower;
+                Math.Point rt_pass = pass.get_Edge(0);
                 return rt_pass;
             }
         }
-        public Point LeftTopPointOfPassLower
+        public Math.Point LeftTopPointOfPassLower
         {
             get
             {
-                Rectangle pass = primitive.ShapeOfPassLower;
-                Point lt_pass = pass.get_Edge(1);
+                Math.Rectangle pass = primitive.ShapeOfPassLower;
+                Math.Point lt_pass = pass.get_Edge(1);
                 return lt_pass;
             }
         }
-        public Point RightBottomPointOfPassLower
+        public Math.Point RightBottomPointOfPassLower
         {
             get
             {
-                Rectangle pass = primitive.ShapeOfPassLower;
-                Point rb_pass = pass.get_Edge(3);
+                Math.Rectangle pass = primitive.ShapeOfPassLower;
+                Math.Point rb_pass = pass.get_Edge(3);
                 return rb_pass;
             }
         }
-        public Point LeftBottomPointOfPassLower
+        public Math.Point LeftBottomPointOfPassLower
         {
             get
             {
-                Rectangle pass = primitive.ShapeOfPassLower;
-                Point lb_pass = pass.get_Edge(2);
+                Math.Rectangle pass = primitive.ShapeOfPassLower;
+                Math.Point lb_pass = pass.get_Edge(2);
                 return lb_pass;
             }
         }
-        public Point RightTopPointOfPassUpper
+        public Math.Point RightTopPointOfPassUpper
         {
             get
             {
-                Rectangle pass = primitive.ShapeOfPassUpper;
-                Point rt_pass = pass.get_Edge(0);
+                Math.Rectangle pass = primitive.ShapeOfPassUpper;
+                Math.Point rt_pass = pass.get_Edge(0);
                 return rt_pass;
             }
         }
-        public Point LeftTopPointOfPassUpper
+        public Math.Point LeftTopPointOfPassUpper
         {
             get
             {
-                Rectangle pass = primitive.ShapeOfPassUpper;
-                Point lt_pass = pass.get_Edge(1);
+                Math.Rectangle pass = primitive.ShapeOfPassUpper;
+                Math.Point lt_pass = pass.get_Edge(1);
                 return lt_pass;
             }
         }
-        public Point RightBottomPointOfPassUpper
+        public Math.Point RightBottomPointOfPassUpper
         {
             get
             {
-                Rectangle pass = primitive.ShapeOfPassUpper;
-                Point rb_pass = pass.get_Edge(3);
+                Math.Rectangle pass = primitive.ShapeOfPassUpper;
+                Math.Point rb_pass = pass.get_Edge(3);
                 return rb_pass;
             }
         }
-        public Point LeftBottomPointOfPassUpper
+        public Math.Point LeftBottomPointOfPassUpper
         {
             get
             {
-                Rectangle pass = primitive.ShapeOfPassUpper;
-                Point lb_pass = pass.get_Edge(2);
+                Math.Rectangle pass = primitive.ShapeOfPassUpper;
+                Math.Point lb_pass = pass.get_Edge(2);
                 return lb_pass;
             }
         }
-        public Point TopPointOfLower
+        public Math.Point TopPointOfLower
         {
             get
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(0);
-                Point middle = line.Middle;
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(0);
+                Math.Point middle = line.Middle;
                 return middle;
             }
         }
-        public Point LeftPointOfLower
+        public Math.Point LeftPointOfLower
         {
             get
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(1);
-                Point middle = line.Middle;
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(1);
+                Math.Point middle = line.Middle;
                 return middle;
             }
         }
-        public Point BottomPointOfLower
+        public Math.Point BottomPointOfLower
         {
             get
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(2);
-                Point middle = line.Middle;
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(2);
+                Math.Point middle = line.Middle;
                 return middle;
             }
         }
-        public Point RightPointOfLower
+        public Math.Point RightPointOfLower
         {
             get
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(3);
-                Point middle = line.Middle;
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(3);
+                Math.Point middle = line.Middle;
                 return middle;
             }
         }
-        public Point TopPointOfUpper
+        public Math.Point TopPointOfUpper
         {
             get
             {
-                Line line;
+                Math.Line line;
                 {
-                    Rectangle upper = primitive.ShapeOfUpper;
+                    Math.Rectangle upper = primitive.ShapeOfUpper;
                     line = upper.get_EdgeLine(0);
                 }
-                Point middle = line.Middle;
+                Math.Point middle = line.Middle;
                 return middle;
             }
         }
-        public Point LeftPointOfUpper
+        public Math.Point LeftPointOfUpper
         {
             get
             {
-                Line line;
+                Math.Line line;
                 {
-                    Rectangle upper = primitive.ShapeOfUpper;
+                    Math.Rectangle upper = primitive.ShapeOfUpper;
                     line = upper.get_EdgeLine(1);
                 }
-                Point middle = line.Middle;
+                Math.Point middle = line.Middle;
                 return middle;
             }
         }
-        public Point BottomPointOfUpper
+        public Math.Point BottomPointOfUpper
         {
             get
             {
-                Line line;
+                Math.Line line;
                 {
-                    Rectangle upper = primitive.ShapeOfUpper;
+                    Math.Rectangle upper = primitive.ShapeOfUpper;
                     line = upper.get_EdgeLine(2);
                 }
-                Point middle = line.Middle;
+                Math.Point middle = line.Middle;
                 return middle;
             }
         }
-        public Point RightPointOfUpper
+        public Math.Point RightPointOfUpper
         {
             get
             {
-                Line line;
+                Math.Line line;
                 {
-                    Rectangle upper = primitive.ShapeOfUpper;
+                    Math.Rectangle upper = primitive.ShapeOfUpper;
                     line = upper.get_EdgeLine(3);
                 }
-                Point middle = line.Middle;
+                Math.Point middle = line.Middle;
                 return middle;
             }
         }
-        public Point get_OnLineTopOfLower(double interpolater)
+        public Math.Point get_OnLineTopOfLower(double interpolater)
         {
-            Line line = primitive.ShapeOfLower.get_EdgeLine(0);
-            Point point = line.Lerp(interpolater);
+            Math.Line line = primitive.ShapeOfLower.get_EdgeLine(0);
+            Math.Point point = line.Lerp(interpolater);
             return point;
         }
-        public Point get_OnLineTopOfUpper(double interpolater)
+        public Math.Point get_OnLineTopOfUpper(double interpolater)
         {
-            Line line;
+            Math.Line line;
             {
-                Rectangle upper = primitive.ShapeOfUpper;
+                Math.Rectangle upper = primitive.ShapeOfUpper;
                 line = upper.get_EdgeLine(0);
             }
-            Point point = line.Lerp(interpolater);
+            Math.Point point = line.Lerp(interpolater);
             return point;
         }
-        public Point get_OnLineLeftOfLower(double interpolater)
+        public Math.Point get_OnLineLeftOfLower(double interpolater)
         {
-            Line line = primitive.ShapeOfLower.get_EdgeLine(1);
-            Point point = line.Lerp(interpolater);
+            Math.Line line = primitive.ShapeOfLower.get_EdgeLine(1);
+            Math.Point point = line.Lerp(interpolater);
             return point;
         }
-        public Point get_OnLineLeftOfUpper(double interpolater)
+        public Math.Point get_OnLineLeftOfUpper(double interpolater)
         {
-            Line line;
+            Math.Line line;
             {
-                Rectangle upper = primitive.ShapeOfUpper;
+                Math.Rectangle upper = primitive.ShapeOfUpper;
                 line = upper.get_EdgeLine(1);
             }
-            Point point = line.Lerp(interpolater);
+            Math.Point point = line.Lerp(interpolater);
             return point;
         }
-        public Point get_OnLineBottomOfLower(double interpolater)
+        public Math.Point get_OnLineBottomOfLower(double interpolater)
         {
-            Line line = primitive.ShapeOfLower.get_EdgeLine(2);
-            Point point = line.Lerp(interpolater);
+            Math.Line line = primitive.ShapeOfLower.get_EdgeLine(2);
+            Math.Point point = line.Lerp(interpolater);
             return point;
         }
-        public Point get_OnLineBottomOfUpper(double interpolater)
+        public Math.Point get_OnLineBottomOfUpper(double interpolater)
         {
-            Line line;
+            Math.Line line;
             {
-                Rectangle upper = primitive.ShapeOfUpper;
+                Math.Rectangle upper = primitive.ShapeOfUpper;
                 line = upper.get_EdgeLine(2);
             }
-            Point point = line.Lerp(interpolater);
+            Math.Point point = line.Lerp(interpolater);
             return point;
         }
-        public Point get_OnLineRightOfLower(double interpolater)
+        public Math.Point get_OnLineRightOfLower(double interpolater)
         {
-            Line line = primitive.ShapeOfLower.get_EdgeLine(3);
-            Point point = line.Lerp(interpolater);
+            Math.Line line = primitive.ShapeOfLower.get_EdgeLine(3);
+            Math.Point point = line.Lerp(interpolater);
             return point;
         }
         /// <summary>
@@ -939,16 +939,16 @@ namespace ValleLia.Entities.General
         /// along the upper rectangle's right edge.
         /// </summary>
         [System.Runtime.CompilerServices.IndexerName("OnLineRightOfUpper")]
-        public Point this[double interpolater]
+        public Math.Point this[double interpolater]
         {
             get
             {
-                Line line;
+                Math.Line line;
                 {
-                    Rectangle upper = primitive.ShapeOfUpper;
+                    Math.Rectangle upper = primitive.ShapeOfUpper;
                     line = upper.get_EdgeLine(3);
                 }
-                Point point = line.Lerp(interpolater);
+                Math.Point point = line.Lerp(interpolater);
                 return point;
             }
         }
@@ -961,13 +961,13 @@ namespace ValleLia.Entities.General
             PointArray solid = new PointArray();
             for (int i = 0; i < 4; i++)
             {
-                Point point = primitive.ShapeOfLower.get_Edge(i);
+                Math.Point point = primitive.ShapeOfLower.get_Edge(i);
                 solid.Add(point);
             }
             for (int i = 0; i < 4; i++)
             {
-                Rectangle upper = primitive.ShapeOfUpper;
-                Point point = upper.get_Edge(i);
+                Math.Rectangle upper = primitive.ShapeOfUpper;
+                Math.Point point = upper.get_Edge(i);
                 solid.Add(point);
             }
             return solid;
@@ -1058,14 +1058,14 @@ namespace ValleLia.Entities.General
                 {
                     if (stretchTypes.Contains(6) || stretchTypes.Contains(7))
                     {
-                        Point yvector = new Point();
+                        Math.Point yvector = new Math.Point();
                         if (stretchTypes.Contains(6))
                         {
                             yvector = primitive.ShapeOfLower.YVector;
                         }
                         else
                         {
-                            Rectangle upper = primitive.ShapeOfUpper;
+                            Math.Rectangle upper = primitive.ShapeOfUpper;
                             yvector = -upper.YVector;
                         }
                         // Height grows by the stretch amount and the center moves by half of it,
@@ -1083,7 +1083,7 @@ namespace ValleLia.Entities.General
                         else
                         {
                             {
-                                Point support = yvector * (width * 0.5);
+                                Math.Point support = yvector * (width * 0.5);
                                 support.Round();
                                 primitive.ShapeOfLower.Center += support;
                             }
@@ -1094,33 +1094,33 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    Point support;
+                    Math.Point support;
                     {
-                        Point rt_lower = solid[3];
-                        Point lt_lower = solid[0];
-                        Point rb_lower = solid[2];
-                        Point lb_lower = solid[1];
+                        Math.Point rt_lower = solid[3];
+                        Math.Point lt_lower = solid[0];
+                        Math.Point rb_lower = solid[2];
+                        Math.Point lb_lower = solid[1];
                         // Unit direction across the lower rectangle, from the midpoint of corners
                         // 0 and 3 to the midpoint of corners 1 and 2. The stretch amount is
                         // measured along this direction.
-                        Point u_middle = (lb_lower + rb_lower) / 2 - (lt_lower + rt_lower) / 2;
+                        Math.Point u_middle = (lb_lower + rb_lower) / 2 - (lt_lower + rt_lower) / 2;
                         support = u_middle.UnitVector();
                     }
-                    Point yvector = support;
+                    Math.Point yvector = support;
                     double width;
                     // When sides on both rectangles move together, the amount is measured along
                     // the average of the two cross directions. This keeps the result consistent
                     // when the upper rectangle is turned by Theta.
                     if (stretchTypes.Contains(0) && stretchTypes.Contains(2) || stretchTypes.Contains(1) && stretchTypes.Contains(3))
                     {
-                        Point rt_upper = solid[7];
-                        Point lt_upper = solid[4];
-                        Point rb_upper = solid[6];
-                        Point lb_upper = solid[5];
-                        Point u_middle = (lb_upper + rb_upper) / 2 - (lt_upper + rt_upper) / 2;
-                        Point support2 = u_middle.UnitVector();
-                        Point support3 = support + support2;
-                        Point support4 = support3.UnitVector();
+                        Math.Point rt_upper = solid[7];
+                        Math.Point lt_upper = solid[4];
+                        Math.Point rb_upper = solid[6];
+                        Math.Point lb_upper = solid[5];
+                        Math.Point u_middle = (lb_upper + rb_upper) / 2 - (lt_upper + rt_upper) / 2;
+                        Math.Point support2 = u_middle.UnitVector();
+                        Math.Point support3 = support + support2;
+                        Math.Point support4 = support3.UnitVector();
                         width = arg.GetStretchValue(support4);
                         if (stretchTypes.Contains(1) && stretchTypes.Contains(3))
                         {
@@ -1129,14 +1129,14 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point support5 = support;
+                        Math.Point support5 = support;
                         if (stretchTypes.Contains(2) || stretchTypes.Contains(3))
                         {
-                            Point rt_upper = solid[7];
-                            Point lt_upper = solid[4];
-                            Point rb_upper = solid[6];
-                            Point lb_upper = solid[5];
-                            Point u_middle = (lb_upper + rb_upper) / 2 - (lt_upper + rt_upper) / 2;
+                            Math.Point rt_upper = solid[7];
+                            Math.Point lt_upper = solid[4];
+                            Math.Point rb_upper = solid[6];
+                            Math.Point lb_upper = solid[5];
+                            Math.Point u_middle = (lb_upper + rb_upper) / 2 - (lt_upper + rt_upper) / 2;
                             support5 = u_middle.UnitVector();
                         }
                         width = arg.GetStretchValue(support5);
@@ -1171,14 +1171,14 @@ namespace ValleLia.Entities.General
                             {
                                 height = deflect + support4;
                                 deflect = height * 0.5;
-                                Point support5 = yvector * ((Width - height) / 2.0);
+                                Math.Point support5 = yvector * ((Width - height) / 2.0);
                                 support5.Round();
                                 primitive.ShapeOfLower.Center -= support5;
                             }
                             else
                             {
                                 double support6 = support3;
-                                Point support7 = yvector * (result / 2.0);
+                                Math.Point support7 = yvector * (result / 2.0);
                                 support6 = Calc.Round(support6);
                                 support7.Round();
                                 deflect = Deflection + support6;
@@ -1192,7 +1192,7 @@ namespace ValleLia.Entities.General
                             // its old radius.
                             double support3 = primitive.ShapeOfLower.Width - height;
                             double result = support3 * 0.5;
-                            Point support5 = yvector * (support3 / 2.0);
+                            Math.Point support5 = yvector * (support3 / 2.0);
                             result = Calc.Round(result);
                             support5.Round();
                             deflect = deflect - result;
@@ -1213,14 +1213,14 @@ namespace ValleLia.Entities.General
                     double height;
                     if (type == 4 || type == 5)
                     {
-                        Point vector = new Point();
+                        Math.Point vector = new Math.Point();
                         if (type == 4)
                         {
                             vector = -primitive.ShapeOfLower.Normal;
                         }
                         else
                         {
-                            Rectangle upper = primitive.ShapeOfUpper;
+                            Math.Rectangle upper = primitive.ShapeOfUpper;
                             vector = upper.Normal;
                         }
                         double straight = arg.GetStretchValue(vector);
@@ -1239,7 +1239,7 @@ namespace ValleLia.Entities.General
                             height = Calc.Round(height);
                             // The lower center shifts by the change in the lower straight run, so
                             // the bend and the upper end stay in place while the lower face moves.
-                            Point support6 = Normal * (height - StraightOfLower);
+                            Math.Point support6 = Normal * (height - StraightOfLower);
                             primitive.ShapeOfLower.Center -= support6;
                             primitive.StraightOfLower = height;
                         }
@@ -1258,24 +1258,24 @@ namespace ValleLia.Entities.General
                     else if (type <= 3)
                     {
                         double width;
-                        Point support;
+                        Math.Point support;
                         {
-                            Point rt_lower = solid[3];
-                            Point lt_lower = solid[0];
-                            Point rb_lower = solid[2];
-                            Point lb_lower = solid[1];
-                            Point u_middle = (lb_lower + rb_lower) / 2 - (lt_lower + rt_lower) / 2;
+                            Math.Point rt_lower = solid[3];
+                            Math.Point lt_lower = solid[0];
+                            Math.Point rb_lower = solid[2];
+                            Math.Point lb_lower = solid[1];
+                            Math.Point u_middle = (lb_lower + rb_lower) / 2 - (lt_lower + rt_lower) / 2;
                             support = u_middle.UnitVector();
                         }
-                        Point support2 = support;
+                        Math.Point support2 = support;
 
                         if (type == 2 || type == 3)
                         {
-                            Point rt_upper = solid[7];
-                            Point lt_upper = solid[4];
-                            Point rb_upper = solid[6];
-                            Point lb_upper = solid[5];
-                            Point u_middle = (lb_upper + rb_upper) / 2 - (lt_upper + rt_upper) / 2;
+                            Math.Point rt_upper = solid[7];
+                            Math.Point lt_upper = solid[4];
+                            Math.Point rb_upper = solid[6];
+                            Math.Point lb_upper = solid[5];
+                            Math.Point u_middle = (lb_upper + rb_upper) / 2 - (lt_upper + rt_upper) / 2;
                             support2 = u_middle.UnitVector();
                         }
                         width = arg.GetStretchValue(support2);
@@ -1298,14 +1298,14 @@ namespace ValleLia.Entities.General
                             {
                                 deflect = old_width * 0.5;
                                 double support4 = primitive.ShapeOfLower.Width * 0.5;
-                                Point support5 = support * (Deflection - support4);
+                                Math.Point support5 = support * (Deflection - support4);
                                 support5.Round();
                                 primitive.ShapeOfLower.Center += support5;
                             }
                             else
                             {
                                 double support6 = result;
-                                Point support7 = support * result;
+                                Math.Point support7 = support * result;
                                 support6 = Calc.Round(support6);
                                 support7.Round();
                                 deflect = Deflection + support6;
@@ -1385,19 +1385,19 @@ namespace ValleLia.Entities.General
             string el_name = StringConvert.GetParameterName(name);
             if (el_name == "Normal")
             {
-                Point normal = Normal;
+                Math.Point normal = Normal;
                 value = normal.ToString();
                 return true;
             }
             if (el_name == "Vector")
             {
-                Point vector = Vector;
+                Math.Point vector = Vector;
                 value = vector.ToString();
                 return true;
             }
             if (el_name == "YVector")
             {
-                Point vector = YVector;
+                Math.Point vector = YVector;
                 value = vector.ToString();
                 return true;
             }
@@ -1523,19 +1523,19 @@ namespace ValleLia.Entities.General
             }
             if (el_name == "BasePoint")
             {
-                Point point = BasePoint;
+                Math.Point point = BasePoint;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "FocusPoint")
             {
-                Point point = FocusPoint;
+                Math.Point point = FocusPoint;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "CenterPoint")
             {
-                Point point = CenterPoint;
+                Math.Point point = CenterPoint;
                 value = point.ToString();
                 return true;
             }
@@ -1545,128 +1545,128 @@ namespace ValleLia.Entities.General
                 // so the method returns false.
                 if (Theta <= 90)
                 {
-                    Point point = DeflectionPoint;
+                    Math.Point point = DeflectionPoint;
                     value = point.ToString();
                     return true;
                 }
             }
             if (el_name == "CenterPointOfLower")
             {
-                Point point = CenterPointOfLower;
+                Math.Point point = CenterPointOfLower;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "RightTopPointOfLower")
             {
-                Point point = RightTopPointOfLower;
+                Math.Point point = RightTopPointOfLower;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "RightBottomPointOfLower")
             {
-                Point point = RightBottomPointOfLower;
+                Math.Point point = RightBottomPointOfLower;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "LeftBottomPointOfLower")
             {
-                Point point = LeftBottomPointOfLower;
+                Math.Point point = LeftBottomPointOfLower;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "LeftTopPointOfLower")
             {
-                Point point = LeftTopPointOfLower;
+                Math.Point point = LeftTopPointOfLower;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "CenterPointOfUpper")
             {
-                Point point = CenterPointOfUpper;
+                Math.Point point = CenterPointOfUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "RightTopPointOfUpper")
             {
-                Point point = RightTopPointOfUpper;
+                Math.Point point = RightTopPointOfUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "RightBottomPointOfUpper")
             {
-                Point point = RightBottomPointOfUpper;
+                Math.Point point = RightBottomPointOfUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "LeftBottomPointOfUpper")
             {
-                Point point = LeftBottomPointOfUpper;
+                Math.Point point = LeftBottomPointOfUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "LeftTopPointOfUpper")
             {
-                Point point = LeftTopPointOfUpper;
+                Math.Point point = LeftTopPointOfUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "CenterPointOfPassUpper")
             {
-                Point point = CenterPointOfPassUpper;
+                Math.Point point = CenterPointOfPassUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "RightTopPointOfPassUpper")
             {
-                Point point = RightTopPointOfPassUpper;
+                Math.Point point = RightTopPointOfPassUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "RightBottomPointOfPassUpper")
             {
-                Point point = RightBottomPointOfPassUpper;
+                Math.Point point = RightBottomPointOfPassUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "LeftBottomPointOfPassUpper")
             {
-                Point point = LeftBottomPointOfPassUpper;
+                Math.Point point = LeftBottomPointOfPassUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "LeftTopPointOfPassUpper")
             {
-                Point point = LeftTopPointOfPassUpper;
+                Math.Point point = LeftTopPointOfPassUpper;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "CenterPointOfPassLower")
             {
-                Point point = CenterPointOfPassLower;
+                Math.Point point = CenterPointOfPassLower;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "RightTopPointOfPassLower")
             {
-                Point point = RightTopPointOfPassLower;
+                Math.Point point = RightTopPointOfPassLower;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "RightBottomPointOfPassLower")
             {
-                Point point = RightBottomPointOfPassLower;
+                Math.Point point = RightBottomPointOfPassLower;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "LeftBottomPointOfPassLower")
             {
-                Point point = LeftBottomPointOfPassLower;
+                Math.Point point = LeftBottomPointOfPassLower;
                 value = point.ToString();
                 return true;
             }
             if (el_name == "LeftTopPointOfPassLower")
             {
-                Point point = LeftTopPointOfPassLower;
+                Math.Point point = LeftTopPointOfPassLower;
                 value = point.ToString();
                 return true;
             }
@@ -1675,49 +1675,49 @@ namespace ValleLia.Entities.General
             double t = StringConvert.GetParameterBracketToDouble(name, 0);
             if (el_name == "OnLineTopOfLower")
             {
-                Point point = get_OnLineTopOfLower(t);
+                Math.Point point = get_OnLineTopOfLower(t);
                 value = point.ToString();
                 return true;
             }
             if (el_name == "OnLineLeftOfLower")
             {
-                Point point = get_OnLineLeftOfLower(t);
+                Math.Point point = get_OnLineLeftOfLower(t);
                 value = point.ToString();
                 return true;
             }
             if (el_name == "OnLineBottomOfLower")
             {
-                Point point = get_OnLineBottomOfLower(t);
+                Math.Point point = get_OnLineBottomOfLower(t);
                 value = point.ToString();
                 return true;
             }
             if (el_name == "OnLineRightOfLower")
             {
-                Point point = get_OnLineRightOfLower(t);
+                Math.Point point = get_OnLineRightOfLower(t);
                 value = point.ToString();
                 return true;
             }
             if (el_name == "OnLineTopOfUpper")
             {
-                Point point = get_OnLineTopOfUpper(t);
+                Math.Point point = get_OnLineTopOfUpper(t);
                 value = point.ToString();
                 return true;
             }
             if (el_name == "OnLineLeftOfUpper")
             {
-                Point point = get_OnLineLeftOfUpper(t);
+                Math.Point point = get_OnLineLeftOfUpper(t);
                 value = point.ToString();
                 return true;
             }
             if (el_name == "OnLineBottomOfUpper")
             {
-                Point point = get_OnLineBottomOfUpper(t);
+                Math.Point point = get_OnLineBottomOfUpper(t);
                 value = point.ToString();
                 return true;
             }
             if (el_name == "OnLineRightOfUpper")
             {
-                Point point = this[t];
+                Math.Point point = this[t];
                 value = point.ToString();
                 return true;
             }
@@ -1826,49 +1826,49 @@ namespace ValleLia.Entities.General
             }
             if (name == "BasePoint")
             {
-                Point new_val = Point.Parse(value);
+                Math.Point new_val = Math.Point.Parse(value);
                 BasePoint = new_val;
                 return true;
             }
             if (name == "CenterPointOfLower")
             {
-                Point new_val = Point.Parse(value);
+                Math.Point new_val = Math.Point.Parse(value);
                 CenterPointOfLower = new_val;
                 return true;
             }
             if (name == "CenterPointOfUpper")
             {
-                Point new_val = Point.Parse(value);
+                Math.Point new_val = Math.Point.Parse(value);
                 CenterPointOfUpper = new_val;
                 return true;
             }
             if (name == "FocusPoint")
             {
-                Point new_val = Point.Parse(value);
+                Math.Point new_val = Math.Point.Parse(value);
                 FocusPoint = new_val;
                 return true;
             }
             if (name == "CenterPoint")
             {
-                Point new_val = Point.Parse(value);
+                Math.Point new_val = Math.Point.Parse(value);
                 CenterPoint = new_val;
                 return true;
             }
             if (name == "DeflectionPoint")
             {
-                Point new_val = Point.Parse(value);
+                Math.Point new_val = Math.Point.Parse(value);
                 DeflectionPoint = new_val;
                 return true;
             }
             if (name == "Normal")
             {
-                Point new_val = Point.Parse(value);
+                Math.Point new_val = Math.Point.Parse(value);
                 Normal = new_val;
                 return true;
             }
             if (name == "Vector")
             {
-                Point new_val = Point.Parse(value);
+                Math.Point new_val = Math.Point.Parse(value);
                 Vector = new_val;
                 return true;
             }
@@ -2155,7 +2155,7 @@ namespace ValleLia.Entities.General
 
             // The search point is the bend center in surface coordinates: transform matrix first,
             // then scale.
-            Point center = CenterPoint;
+            Math.Point center = CenterPoint;
             if (drawingSurface != null)
             {
                 Matrix mat = drawingSurface.TransformMatrix;
@@ -2171,140 +2171,140 @@ namespace ValleLia.Entities.General
             SearchPoints points = new SearchPoints();
 
             {
-                Point center_lower = CenterPointOfLower;
+                Math.Point center_lower = CenterPointOfLower;
                 points.AddPoint("CenterPointOfLower", center_lower, drawingSurface);
             }
             {
-                Point rt_lower = RightTopPointOfLower;
+                Math.Point rt_lower = RightTopPointOfLower;
                 points.AddPoint("RightTopPointOfLower", rt_lower, drawingSurface);
             }
             {
-                Point rb_lower = RightBottomPointOfLower;
+                Math.Point rb_lower = RightBottomPointOfLower;
                 points.AddPoint("RightBottomPointOfLower", rb_lower, drawingSurface);
             }
             {
-                Point lt_lower = LeftTopPointOfLower;
+                Math.Point lt_lower = LeftTopPointOfLower;
                 points.AddPoint("LeftTopPointOfLower", lt_lower, drawingSurface);
             }
             {
-                Point lb_lower = LeftBottomPointOfLower;
+                Math.Point lb_lower = LeftBottomPointOfLower;
                 points.AddPoint("LeftBottomPointOfLower", lb_lower, drawingSurface);
             }
             {
-                Point center_upper = CenterPointOfUpper;
+                Math.Point center_upper = CenterPointOfUpper;
                 points.AddPoint("CenterPointOfUpper", center_upper, drawingSurface);
             }
             {
-                Point rt_upper = RightTopPointOfUpper;
+                Math.Point rt_upper = RightTopPointOfUpper;
                 points.AddPoint("RightTopPointOfUpper", rt_upper, drawingSurface);
             }
             {
-                Point rb_upper = RightBottomPointOfUpper;
+                Math.Point rb_upper = RightBottomPointOfUpper;
                 points.AddPoint("RightBottomPointOfUpper", rb_upper, drawingSurface);
             }
             {
-                Point lt_upper = LeftTopPointOfUpper;
+                Math.Point lt_upper = LeftTopPointOfUpper;
                 points.AddPoint("LeftTopPointOfUpper", lt_upper, drawingSurface);
             }
             {
-                Point lb_upper = LeftBottomPointOfUpper;
+                Math.Point lb_upper = LeftBottomPointOfUpper;
                 points.AddPoint("LeftBottomPointOfUpper", lb_upper, drawingSurface);
             }
             {
-                Point center_pass = CenterPointOfPassLower;
+                Math.Point center_pass = CenterPointOfPassLower;
                 points.AddPoint("CenterPointOfPassLower", center_pass, drawingSurface);
             }
             {
-                Point rt_pass = RightTopPointOfPassLower;
+                Math.Point rt_pass = RightTopPointOfPassLower;
                 points.AddPoint("RightTopPointOfPassLower", rt_pass, drawingSurface);
             }
             {
-                Point rb_pass = RightBottomPointOfPassLower;
+                Math.Point rb_pass = RightBottomPointOfPassLower;
                 points.AddPoint("RightBottomPointOfPassLower", rb_pass, drawingSurface);
             }
             {
-                Point lt_pass = LeftTopPointOfPassLower;
+                Math.Point lt_pass = LeftTopPointOfPassLower;
                 points.AddPoint("LeftTopPointOfPassLower", lt_pass, drawingSurface);
             }
             {
-                Point lb_pass = LeftBottomPointOfPassLower;
+                Math.Point lb_pass = LeftBottomPointOfPassLower;
                 points.AddPoint("LeftBottomPointOfPassLower", lb_pass, drawingSurface);
             }
             {
-                Point center_pass = CenterPointOfPassUpper;
+                Math.Point center_pass = CenterPointOfPassUpper;
                 points.AddPoint("CenterPointOfPassUpper", center_pass, drawingSurface);
             }
             {
-                Point rt_pass = RightTopPointOfPassUpper;
+                Math.Point rt_pass = RightTopPointOfPassUpper;
                 points.AddPoint("RightTopPointOfPassUpper", rt_pass, drawingSurface);
             }
             {
-                Point rb_pass = RightBottomPointOfPassUpper;
+                Math.Point rb_pass = RightBottomPointOfPassUpper;
                 points.AddPoint("RightBottomPointOfPassUpper", rb_pass, drawingSurface);
             }
             {
-                Point lt_pass = LeftTopPointOfPassUpper;
+                Math.Point lt_pass = LeftTopPointOfPassUpper;
                 points.AddPoint("LeftTopPointOfPassUpper", lt_pass, drawingSurface);
             }
             {
-                Point lb_pass = LeftBottomPointOfPassUpper;
+                Math.Point lb_pass = LeftBottomPointOfPassUpper;
                 points.AddPoint("LeftBottomPointOfPassUpper", lb_pass, drawingSurface);
             }
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(3);
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(3);
                 points.AddOnLine("OnLineRightOfLower", line, drawingSurface);
             }
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(1);
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(1);
                 points.AddOnLine("OnLineLeftOfLower", line, drawingSurface);
             }
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(0);
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(0);
                 points.AddOnLine("OnLineTopOfLower", line, drawingSurface);
             }
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(2);
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(2);
                 points.AddOnLine("OnLineBottomOfLower", line, drawingSurface);
             }
             {
-                Line line;
+                Math.Line line;
                 {
-                    Rectangle upper = primitive.ShapeOfUpper;
+                    Math.Rectangle upper = primitive.ShapeOfUpper;
                     line = upper.get_EdgeLine(3);
                 }
                 points.AddOnLine("OnLineRightOfUpper", line, drawingSurface);
             }
             {
-                Line line;
+                Math.Line line;
                 {
-                    Rectangle upper = primitive.ShapeOfUpper;
+                    Math.Rectangle upper = primitive.ShapeOfUpper;
                     line = upper.get_EdgeLine(1);
                 }
                 points.AddOnLine("OnLineLeftOfUpper", line, drawingSurface);
             }
             {
-                Line line;
+                Math.Line line;
                 {
-                    Rectangle upper = primitive.ShapeOfUpper;
+                    Math.Rectangle upper = primitive.ShapeOfUpper;
                     line = upper.get_EdgeLine(0);
                 }
                 points.AddOnLine("OnLineTopOfUpper", line, drawingSurface);
             }
             {
-                Line line;
+                Math.Line line;
                 {
-                    Rectangle upper = primitive.ShapeOfUpper;
+                    Math.Rectangle upper = primitive.ShapeOfUpper;
                     line = upper.get_EdgeLine(2);
                 }
                 points.AddOnLine("OnLineBottomOfUpper", line, drawingSurface);
             }
             {
-                Point center = CenterPoint;
+                Math.Point center = CenterPoint;
                 points.AddPoint("CenterPoint", center, drawingSurface);
             }
             if (Theta <= 90)
             {
-                Point deflect = DeflectionPoint;
+                Math.Point deflect = DeflectionPoint;
                 points.AddPoint("DeflectionPoint", deflect, drawingSurface);
             }
             return points;
@@ -2313,37 +2313,37 @@ namespace ValleLia.Entities.General
         {
             Trackers trackers = new Trackers();
             {
-                Point op_point = TopPointOfLower;
-                Point inline_point = TopPointOfLower;
-                Point direction = YVector;
+                Math.Point op_point = TopPointOfLower;
+                Math.Point inline_point = TopPointOfLower;
+                Math.Point direction = YVector;
                 Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "TopPointOfLower", inline_point, op_point, direction);
                 trackers.Add(tracker);
             }
             {
-                Point op_point = BottomPointOfLower;
-                Point inline_point = BottomPointOfLower;
-                Point direction = YVector * -1;
+                Math.Point op_point = BottomPointOfLower;
+                Math.Point inline_point = BottomPointOfLower;
+                Math.Point direction = YVector * -1;
                 Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "BottomPointOfLower", inline_point, op_point, direction);
                 trackers.Add(tracker);
             }
             {
-                Point op_point = LeftPointOfLower;
-                Point inline_point = LeftPointOfLower;
-                Point direction = Vector * -1;
+                Math.Point op_point = LeftPointOfLower;
+                Math.Point inline_point = LeftPointOfLower;
+                Math.Point direction = Vector * -1;
                 Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "LeftPointOfLower", inline_point, op_point, direction);
                 trackers.Add(tracker);
             }
             {
-                Point op_point = RightPointOfLower;
-                Point inline_point = RightPointOfLower;
-                Point direction = Vector;
+                Math.Point op_point = RightPointOfLower;
+                Math.Point inline_point = RightPointOfLower;
+                Math.Point direction = Vector;
                 Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "RightPointOfLower", inline_point, op_point, direction);
                 trackers.Add(tracker);
             }
             {
-                Point op_point = CenterPointOfUpper;
-                Point inline_point = CenterPointOfUpper;
-                Point direction = primitive.ShapeOfUpper.Normal;
+                Math.Point op_point = CenterPointOfUpper;
+                Math.Point inline_point = CenterPointOfUpper;
+                Math.Point direction = primitive.ShapeOfUpper.Normal;
                 Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", inline_point, op_point, direction);
                 trackers.Add(tracker);
                 // When the primitive forms a loop, the upper-end grip would sit on other grips. It
@@ -2353,13 +2353,13 @@ namespace ValleLia.Entities.General
                 {
                     if (primitive.IsLoop())
                     {
-                        Point vector = Vector;
-                        Point normal = Normal;
+                        Math.Point vector = Vector;
+                        Math.Point normal = Normal;
                         double angle = GetRotateTrackerAngle(normal, vector, null);
                         if (Double.IsInfinity(angle) || Double.IsNaN(angle))
                             angle = 0;
 
-                        Point loopsupport = new Point(24, 0, 0);
+                        Math.Point loopsupport = new Math.Point(24, 0, 0);
                         loopsupport.RotateZ(angle + 180);
                         loopsupport.Round(0);
                         tracker.Offset.Width = (int)loopsupport.X;
@@ -2368,9 +2368,9 @@ namespace ValleLia.Entities.General
                 }
             }
             {
-                Point op_point = CenterPointOfLower;
-                Point inline_point = CenterPointOfLower;
-                Point direction = Normal * -1;
+                Math.Point op_point = CenterPointOfLower;
+                Math.Point inline_point = CenterPointOfLower;
+                Math.Point direction = Normal * -1;
                 Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", inline_point, op_point, direction);
                 trackers.Add(tracker);
             }
@@ -2378,16 +2378,16 @@ namespace ValleLia.Entities.General
                 // The pass-lower center rotated by Theta/2 about -YVector around the bend center
                 // gives the mid-arc point. The Deflection grip slides along the line from there
                 // toward the bend center.
-                Point supportnormal = CenterPoint;
-                Point support = (CenterPointOfPassLower - supportnormal);
+                Math.Point supportnormal = CenterPoint;
+                Math.Point support = (CenterPointOfPassLower - supportnormal);
                 Matrix mat = Matrix.RotationV(-YVector, Theta * 0.5);
                 support *= mat;
-                Point supportpoint = CenterPoint;
+                Math.Point supportpoint = CenterPoint;
                 support += supportpoint;
-                Point mpoint = support;
-                Point support2 = CenterPoint - support;
-                Point direction = support2.UnitVector();
-                Point inline_point = CenterPoint;
+                Math.Point mpoint = support;
+                Math.Point support2 = CenterPoint - support;
+                Math.Point direction = support2.UnitVector();
+                Math.Point inline_point = CenterPoint;
                 Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "Deflection", inline_point, mpoint, direction);
                 trackers.Add(tracker);
             }
@@ -2395,9 +2395,9 @@ namespace ValleLia.Entities.General
                 // The angle grip sits on edge 4 of the ShapeOfTheta circle and turns about that
                 // circle's center.
                 ValleLia.Math.Circle upper = primitive.ShapeOfTheta;
-                Point op_point = upper.get_Edge(4);
+                Math.Point op_point = upper.get_Edge(4);
                 ValleLia.Math.Circle lower = primitive.ShapeOfTheta;
-                Point inline_point = lower.Center;
+                Math.Point inline_point = lower.Center;
                 ValleLia.Math.Circle circle_normal = primitive.ShapeOfTheta;
                 ValleLia.Math.Circle circle_vector = primitive.ShapeOfTheta;
                 Tracker tracker = CreateModifyAngleTracker(drawingSurface, "CenterPointOfPassUpper", op_point, inline_point, circle_normal.Normal, circle_vector.Vector, 0);
@@ -2405,13 +2405,13 @@ namespace ValleLia.Entities.General
                 {
                     if (primitive.IsLoop())
                     {
-                        Point vector = Vector;
-                        Point normal = Normal;
+                        Math.Point vector = Vector;
+                        Math.Point normal = Normal;
                         double angle = GetRotateTrackerAngle(normal, vector, null);
                         if (Double.IsInfinity(angle) || Double.IsNaN(angle))
                             angle = 0;
 
-                        Point loopsupport = new Point(24, 0, 0);
+                        Math.Point loopsupport = new Math.Point(24, 0, 0);
                         loopsupport.RotateZ(angle + 180);
                         loopsupport.Round(0);
                         tracker.Offset.Width = (int)loopsupport.X;
@@ -2422,14 +2422,14 @@ namespace ValleLia.Entities.General
                 trackers.Add(tracker);
             }
             {
-                Point vector = Vector;
-                Point normal = Normal;
-                Point basePoint = BasePoint;
+                Math.Point vector = Vector;
+                Math.Point normal = Normal;
+                Math.Point basePoint = BasePoint;
                 Tracker tracker = CreateRotateTracker(drawingSurface, basePoint, GetRotateTrackerAngle(normal, vector, null));
                 trackers.Add(tracker);
             }
             {
-                Point base_point = BasePoint;
+                Math.Point base_point = BasePoint;
                 Tracker tracker = CreateMoveTracker(drawingSurface, base_point);
                 trackers.Add(tracker);
             }
@@ -2477,7 +2477,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
         {
-            Point position = BasePoint;
+            Math.Point position = BasePoint;
             bool check = clipBox.Intersects(position);
             return check;
         }
@@ -2496,13 +2496,13 @@ namespace ValleLia.Entities.General
             if (IsExternal)
             {
                 p1 = (ValleLia.Primitives.CubeBend)p1.Clone();
-                Point deltaP = ExternalBasePoint;
+                Math.Point deltaP = ExternalBasePoint;
                 p1.Move(deltaP);
             }
             if (ent.IsExternal)
             {
                 p2 = (ValleLia.Primitives.CubeBend)p2.Clone();
-                Point deltaP = ent.ExternalBasePoint;
+                Math.Point deltaP = ent.ExternalBasePoint;
                 p2.Move(deltaP);
             }
             if (!p1.IsNear(p2, 0.001))
@@ -2511,14 +2511,14 @@ namespace ValleLia.Entities.General
             }
             return true;
         }
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
         {
-            Point normal = Normal;
+            Math.Point normal = Normal;
             return normal;
         }
-        public override Point GetInterferenceVector()
+        public override Math.Point GetInterferenceVector()
         {
-            Point normal = Vector;
+            Math.Point normal = Vector;
             return normal;
         }
         public virtual void Move(MoveArg arg)
@@ -2533,7 +2533,7 @@ namespace ValleLia.Entities.General
         public virtual void Rotate(RotateArg arg)
         {
             Backup();
-            Point move = -arg.BasePoint;
+            Math.Point move = -arg.BasePoint;
             primitive.Move(move);
             primitive.Rotate(arg.RotateMatrix);
             primitive.Move(arg.BasePoint);
@@ -2541,7 +2541,7 @@ namespace ValleLia.Entities.General
         public virtual void Scale(ScaleArg arg)
         {
             Backup();
-            Point move = -arg.BasePoint;
+            Math.Point move = -arg.BasePoint;
             primitive.Move(move);
             primitive.Scale(arg.Scale);
             primitive.Move(arg.BasePoint);
@@ -2549,7 +2549,7 @@ namespace ValleLia.Entities.General
         public virtual void Reverse(ReverseArg arg)
         {
             Backup();
-            Point move = -arg.BasePoint;
+            Math.Point move = -arg.BasePoint;
             primitive.Move(move);
             primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             primitive.Move(arg.BasePoint);
@@ -2564,8 +2564,8 @@ namespace ValleLia.Entities.General
             double length = 0;
             double depth = 0;
             double straight = 0;
-            Point p1;
-            Point p2;
+            Math.Point p1;
+            Math.Point p2;
             string str = null;
 
             if (arg.BasePointName == arg.MovePointName)
@@ -2577,15 +2577,15 @@ namespace ValleLia.Entities.General
             {
                 return false;
             }
-            p1 = Point.Parse(str);
+            p1 = Math.Point.Parse(str);
             if (!GetParameter(arg.MovePointName, ref str))
             {
                 return false;
             }
-            p2 = Point.Parse(str);
+            p2 = Math.Point.Parse(str);
             if (arg.BasePointLabel.EndsWith("OfLower") && arg.MovePointLabel.EndsWith("OfLower"))
             {
-                Rectangle lower = primitive.ShapeOfLower;
+                Math.Rectangle lower = primitive.ShapeOfLower;
                 var option = new MeasureMoveOption();
                 // The lower width is capped at 2·Deflection, so Deflection ≥ Width/2 still holds.
                 option.MaxWidth = Deflection * 2.0;
@@ -2599,7 +2599,7 @@ namespace ValleLia.Entities.General
             }
             else if (arg.BasePointLabel.EndsWith("OfUpper") && arg.MovePointLabel.EndsWith("OfUpper"))
             {
-                Rectangle upper = primitive.ShapeOfUpper;
+                Math.Rectangle upper = primitive.ShapeOfUpper;
                 if (!arg.MeasureMoveRectangle(ref upper, p1, p2))
                 {
                     return false;
@@ -2608,13 +2608,13 @@ namespace ValleLia.Entities.General
                 // the lower center shifts by how far the upper center moved.
                 primitive.ShapeOfLower.Width = upper.Width;
                 primitive.ShapeOfLower.Height = upper.Height;
-                Rectangle upper2 = primitive.ShapeOfUpper;
-                Point mpoint = upper.Center - upper2.Center;
+                Math.Rectangle upper2 = primitive.ShapeOfUpper;
+                Math.Point mpoint = upper.Center - upper2.Center;
                 primitive.ShapeOfLower.Center += mpoint;
             }
             else if (arg.BasePointLabel.EndsWith("OfLower") && arg.MovePointLabel.EndsWith("OfPassLower") || (arg.BasePointLabel.EndsWith("OfPassLower") && arg.MovePointLabel.EndsWith("OfLower")))
             {
-                Rectangle lower = primitive.ShapeOfLower;
+                Math.Rectangle lower = primitive.ShapeOfLower;
                 if (!arg.MeasureMoveDepth(lower, ref depth, p1, p2, false))
                 {
                     return false;
@@ -2623,30 +2623,30 @@ namespace ValleLia.Entities.General
                 {
                     // When the moved point is on the lower face, the lower center shifts by the
                     // change in the straight run, so the pass point stays fixed.
-                    Point support = Normal * (primitive.StraightOfLower - depth);
+                    Math.Point support = Normal * (primitive.StraightOfLower - depth);
                     primitive.ShapeOfLower.Center += support;
                 }
                 primitive.StraightOfLower = depth;
             }
             else if (arg.BasePointLabel.EndsWith("OfUpper") && arg.MovePointLabel.EndsWith("OfPassUpper") || (arg.BasePointLabel.EndsWith("OfPassUpper") && arg.MovePointLabel.EndsWith("OfUpper")))
             {
-                Rectangle upper = primitive.ShapeOfUpper;
+                Math.Rectangle upper = primitive.ShapeOfUpper;
                 if (!arg.MeasureMoveDepth(upper, ref straight, p1, p2, true))
                 {
                     return false;
                 }
                 if (arg.MovePointLabel.EndsWith("OfPassUpper"))
                 {
-                    Point support2 = upper.Normal * (primitive.StraightOfUpper - straight);
+                    Math.Point support2 = upper.Normal * (primitive.StraightOfUpper - straight);
                     primitive.ShapeOfLower.Center += support2;
                 }
                 primitive.StraightOfUpper = straight;
             }
             else if (Calc.IsNearValue(Theta, 90) && ((arg.BasePointLabel.EndsWith("OfLower") && arg.MovePointLabel.EndsWith("OfUpper")) || (arg.BasePointLabel.EndsWith("OfUpper") && arg.MovePointLabel.EndsWith("OfLower"))))
             {
-                if (Point.IsParallel(Vector, arg.Vector))
+                if (Math.Point.IsParallel(Vector, arg.Vector))
                 {
-                    Rectangle upper2 = primitive.ShapeOfUpper;
+                    Math.Rectangle upper2 = primitive.ShapeOfUpper;
                     if (!arg.MeasureMoveDepth(upper2, ref length, p1, p2, true))
                     {
                         return false;
@@ -2656,14 +2656,14 @@ namespace ValleLia.Entities.General
                     length -= 1.0 / arg.AfterRate * length;
                     if (arg.MovePointLabel.EndsWith("OfLower"))
                     {
-                        Point dimension = Vector * length;
+                        Math.Point dimension = Vector * length;
                         primitive.ShapeOfLower.Center += dimension;
                     }
                     primitive.StraightOfUpper += length;
                 }
-                else if (Point.IsParallel(Normal, arg.Vector))
+                else if (Math.Point.IsParallel(Normal, arg.Vector))
                 {
-                    Rectangle lower2 = primitive.ShapeOfLower;
+                    Math.Rectangle lower2 = primitive.ShapeOfLower;
                     if (!arg.MeasureMoveDepth(lower2, ref length, p1, p2, true))
                     {
                         return false;
@@ -2671,7 +2671,7 @@ namespace ValleLia.Entities.General
                     length -= 1.0 / arg.AfterRate * length;
                     if (arg.MovePointLabel.EndsWith("OfLower"))
                     {
-                        Point vector = Normal * length;
+                        Math.Point vector = Normal * length;
                         primitive.ShapeOfLower.Center -= vector;
                     }
                     primitive.StraightOfLower += length;
@@ -2711,12 +2711,12 @@ namespace ValleLia.Entities.General
                         // A one-sided drag moves the center by half the size change, so the
                         // opposite edge stays put. For example, Height 10 to 14 moves the center
                         // 2.
-                        Point support = YVector * ((Height - height) * 0.5);
+                        Math.Point support = YVector * ((Height - height) * 0.5);
                         primitive.ShapeOfLower.Center -= support;
                     }
                     else
                     {
-                        Point support2 = YVector * ((Height - height) * 0.5);
+                        Math.Point support2 = YVector * ((Height - height) * 0.5);
                         primitive.ShapeOfLower.Center += support2;
                     }
                     primitive.ShapeOfLower.Height = height;
@@ -2746,7 +2746,7 @@ namespace ValleLia.Entities.General
                         // Dragging the right side changes Deflection by half the width change,
                         // matching the center shift.
                         deflect -= (Width - width) * 0.5;
-                        Point support = Vector * ((Width - width) * 0.5);
+                        Math.Point support = Vector * ((Width - width) * 0.5);
                         primitive.ShapeOfLower.Center -= support;
                     }
                     else
@@ -2760,7 +2760,7 @@ namespace ValleLia.Entities.General
                             width = support2 + deflect;
                             deflect = width * 0.5;
                         }
-                        Point support3 = Vector * ((Width - width) * 0.5);
+                        Math.Point support3 = Vector * ((Width - width) * 0.5);
                         primitive.ShapeOfLower.Center += support3;
                     }
                     primitive.Deflection = deflect;
@@ -2773,7 +2773,7 @@ namespace ValleLia.Entities.General
                 double straight = Calc.GetAboveMinimumValue(true, StraightOfLower, value);
                 // The lower center moves by the change in the straight run, so the bend stays
                 // fixed.
-                Point support = Normal * (straight - StraightOfLower);
+                Math.Point support = Normal * (straight - StraightOfLower);
                 primitive.ShapeOfLower.Center -= support;
                 primitive.StraightOfLower = straight;
             }
@@ -2786,11 +2786,11 @@ namespace ValleLia.Entities.General
             else if (arg.Name == "Deflection")
             {
                 // Mid-arc point, computed as in the Deflection tracker, before Deflection changes.
-                Point supportcenter1 = CenterPoint;
-                Point supportcenter2 = (CenterPointOfPassLower - supportcenter1);
+                Math.Point supportcenter1 = CenterPoint;
+                Math.Point supportcenter2 = (CenterPointOfPassLower - supportcenter1);
                 Matrix mat = Matrix.RotationV(-YVector, Theta * 0.5);
                 supportcenter2 *= mat;
-                Point support = CenterPoint;
+                Math.Point support = CenterPoint;
                 supportcenter2 += support;
                 // The new radius is kept at or above Width/2.
                 double deflect_value = Calc.GetAboveMinimumValue(false, 0, arg.Value);
@@ -2798,16 +2798,16 @@ namespace ValleLia.Entities.General
                 {
                     deflect_value = Width * 0.5;
                 }
-                Point supportnormalpoint = CenterPoint;
+                Math.Point supportnormalpoint = CenterPoint;
                 double value_ = deflect_value - Deflection;
                 primitive.Deflection = deflect_value;
-                Point supportpoint = CenterPoint;
+                Math.Point supportpoint = CenterPoint;
                 // The bend center is pulled back to where it was, then moved by the radius change
                 // toward the old mid-arc point. The grip then follows the drag.
-                Point supportpoint2 = supportnormalpoint - supportpoint;
+                Math.Point supportpoint2 = supportnormalpoint - supportpoint;
                 primitive.ShapeOfLower.Center += supportpoint2;
-                Point supportnormal2 = supportnormalpoint - supportcenter2;
-                Point move = supportnormal2.UnitVector() * value_;
+                Math.Point supportnormal2 = supportnormalpoint - supportcenter2;
+                Math.Point move = supportnormal2.UnitVector() * value_;
                 primitive.ShapeOfLower.Center += move;
             }
         }

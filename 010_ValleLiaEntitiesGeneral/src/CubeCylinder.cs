@@ -53,7 +53,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 正面または法線に垂直なベクトル
         /// </summary>
-        public Point Vector
+        public ValleLia.Math.Point Vector
         {
             get
             {
@@ -74,12 +74,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Z軸と正面が成す面から垂直に伸びる軸
         /// </summary>
-        public Point YVector
+        public ValleLia.Math.Point YVector
         {
             get
             {
-                Point vector = this.Vector;
-                Point yvector = Point.Cross(this.Normal, vector);
+                ValleLia.Math.Point vector = this.Vector;
+                ValleLia.Math.Point yvector = ValleLia.Math.Point.Cross(this.Normal, vector);
                 GC.KeepAlive(this);
                 return yvector;
             }
@@ -88,7 +88,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 厚さ方向を向く単位ベクトル
         /// </summary>
-        public Point Normal
+        public ValleLia.Math.Point Normal
         {
             get
             {
@@ -364,7 +364,7 @@ namespace ValleLia.Entities.General
                     // Each size change keeps BasePoint fixed: the base point is captured, the size
                     // is changed, then the point is restored, so the solid grows about its chosen
                     // anchor and not about the lower center.
-                    Point baseP = this.BasePoint;
+                    ValleLia.Math.Point baseP = this.BasePoint;
                     this.primitive.RadiusOfUpper = value * 0.5;
                     this.BasePoint = baseP;
                 }
@@ -386,7 +386,7 @@ namespace ValleLia.Entities.General
                 if (this.RadiusOfUpper != value)
                 {
                     this.Backup();
-                    Point baseP = this.BasePoint;
+                    ValleLia.Math.Point baseP = this.BasePoint;
                     this.primitive.RadiusOfUpper = value;
                     this.BasePoint = baseP;
                 }
@@ -408,7 +408,7 @@ namespace ValleLia.Entities.General
                 if (this.HeightOfLower != value)
                 {
                     this.Backup();
-                    Point baseP = this.BasePoint;
+                    ValleLia.Math.Point baseP = this.BasePoint;
                     this.primitive.ShapeOfLower.Height = value;
                     this.BasePoint = baseP;
                 }
@@ -430,7 +430,7 @@ namespace ValleLia.Entities.General
                 if (this.WidthOfLower != value)
                 {
                     this.Backup();
-                    Point baseP = this.BasePoint;
+                    ValleLia.Math.Point baseP = this.BasePoint;
                     this.primitive.ShapeOfLower.Width = value;
                     this.BasePoint = baseP;
                 }
@@ -452,7 +452,7 @@ namespace ValleLia.Entities.General
                 if (this.Depth != value)
                 {
                     this.Backup();
-                    Point baseP = this.BasePoint;
+                    ValleLia.Math.Point baseP = this.BasePoint;
                     this.primitive.Depth = value;
                     this.BasePoint = baseP;
                 }
@@ -496,7 +496,7 @@ namespace ValleLia.Entities.General
                 if (this.OffsetOfYVector != value)
                 {
                     this.Backup();
-                    Point baseP = this.BasePoint;
+                    ValleLia.Math.Point baseP = this.BasePoint;
                     this.primitive.OffsetOfYVector = value;
                     this.BasePoint = baseP;
                 }
@@ -585,7 +585,7 @@ namespace ValleLia.Entities.General
         /// 基点の配置IDにより、下面の中心点、上面の中心点、
         /// またはその中間点となる。
         /// </summary>
-        public override Point BasePoint
+        public override ValleLia.Math.Point BasePoint
         {
             get
             {
@@ -601,8 +601,8 @@ namespace ValleLia.Entities.General
                 }
                 else if (arrangeBaseID == 2)
                 {
-                    Point centerPointOfUpper = this.CenterPointOfUpper;
-                    Point p = (this.CenterPointOfLower + centerPointOfUpper) / 2.0;
+                    ValleLia.Math.Point centerPointOfUpper = this.CenterPointOfUpper;
+                    ValleLia.Math.Point p = (this.CenterPointOfLower + centerPointOfUpper) / 2.0;
                     GC.KeepAlive(this);
                     return p;
                 }
@@ -626,16 +626,16 @@ namespace ValleLia.Entities.General
                 {
                     // Solves for the lower center that puts the upper center at the value: lower =
                     // value − (upper − lower).
-                    Point p1 = this.CenterPointOfLower;
-                    Point c13 = this.CenterPointOfUpper - p1;
-                    Point c14 = value - c13;
+                    ValleLia.Math.Point p1 = this.CenterPointOfLower;
+                    ValleLia.Math.Point c13 = this.CenterPointOfUpper - p1;
+                    ValleLia.Math.Point c14 = value - c13;
                     this.primitive.ShapeOfLower.Center = c14;
                 }
                 else if (arrangeBaseID == 2)
                 {
-                    Point p2 = this.CenterPointOfLower;
-                    Point c15 = (this.CenterPointOfUpper - p2) / 2.0;
-                    Point c16 = value - c15;
+                    ValleLia.Math.Point p2 = this.CenterPointOfLower;
+                    ValleLia.Math.Point c15 = (this.CenterPointOfUpper - p2) / 2.0;
+                    ValleLia.Math.Point c16 = value - c15;
                     this.primitive.ShapeOfLower.Center = c16;
                 }
                 GC.KeepAlive(this);
@@ -645,12 +645,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// CubeCylinder の中心点を取得する
         /// </summary>
-        public Point CenterPoint
+        public ValleLia.Math.Point CenterPoint
         {
             get
             {
-                Circle upper = this.primitive.ShapeOfUpper;
-                Point p = (this.primitive.ShapeOfLower.Center + upper.Center) / 2.0;
+                ValleLia.Math.Circle upper = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = (this.primitive.ShapeOfLower.Center + upper.Center) / 2.0;
                 GC.KeepAlive(this);
                 return p;
             }
@@ -659,7 +659,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底面矩形の中心点
         /// </summary>
-        public Point CenterPointOfLower
+        public ValleLia.Math.Point CenterPointOfLower
         {
             get
             {
@@ -667,7 +667,7 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point c = this.CenterPointOfLower;
+                ValleLia.Math.Point c = this.CenterPointOfLower;
                 // IsNear is used here instead of exact equality, so very small moves are ignored.
                 if (c.IsNear(value))
                 {
@@ -677,9 +677,9 @@ namespace ValleLia.Entities.General
                 this.Backup();
                 // The delta is applied through BasePoint so the solid moves as a whole, whichever
                 // anchor is chosen.
-                Point p1 = this.CenterPointOfLower;
-                Point delta = value - p1;
-                Point basePoint = this.BasePoint + delta;
+                ValleLia.Math.Point p1 = this.CenterPointOfLower;
+                ValleLia.Math.Point delta = value - p1;
+                ValleLia.Math.Point basePoint = this.BasePoint + delta;
                 this.BasePoint = basePoint;
                 GC.KeepAlive(this);
             }
@@ -688,27 +688,27 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面円の中心点
         /// </summary>
-        public Point CenterPointOfUpper
+        public ValleLia.Math.Point CenterPointOfUpper
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.Center;
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.Center;
                 GC.KeepAlive(this);
                 return p;
             }
             set
             {
-                Point cp = this.CenterPointOfUpper;
+                ValleLia.Math.Point cp = this.CenterPointOfUpper;
                 if (cp.IsNear(value))
                 {
                     GC.KeepAlive(this);
                     return;
                 }
                 this.Backup();
-                Point pt = this.CenterPointOfUpper;
-                Point delta = value - pt;
-                Point basePoint = this.BasePoint + delta;
+                ValleLia.Math.Point pt = this.CenterPointOfUpper;
+                ValleLia.Math.Point delta = value - pt;
+                ValleLia.Math.Point basePoint = this.BasePoint + delta;
                 this.BasePoint = basePoint;
                 GC.KeepAlive(this);
             }
@@ -717,12 +717,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底面矩形の中央下辺
         /// </summary>
-        public Point BottomPointOfLower
+        public ValleLia.Math.Point BottomPointOfLower
         {
             get
             {
                 ValleLia.Math.Line el = this.primitive.ShapeOfLower.get_EdgeLine(2);
-                Point p = el.Lerp(0.5);
+                ValleLia.Math.Point p = el.Lerp(0.5);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -731,12 +731,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底面矩形の中央上辺
         /// </summary>
-        public Point TopPointOfLower
+        public ValleLia.Math.Point TopPointOfLower
         {
             get
             {
                 ValleLia.Math.Line el = this.primitive.ShapeOfLower.get_EdgeLine(0);
-                Point p = el.Lerp(0.5);
+                ValleLia.Math.Point p = el.Lerp(0.5);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -745,12 +745,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底面矩形の中央右辺
         /// </summary>
-        public Point RightPointOfLower
+        public ValleLia.Math.Point RightPointOfLower
         {
             get
             {
                 ValleLia.Math.Line el = this.primitive.ShapeOfLower.get_EdgeLine(3);
-                Point p = el.Lerp(0.5);
+                ValleLia.Math.Point p = el.Lerp(0.5);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -759,12 +759,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底面矩形の中央左辺
         /// </summary>
-        public Point LeftPointOfLower
+        public ValleLia.Math.Point LeftPointOfLower
         {
             get
             {
                 ValleLia.Math.Line el = this.primitive.ShapeOfLower.get_EdgeLine(1);
-                Point p = el.Lerp(0.5);
+                ValleLia.Math.Point p = el.Lerp(0.5);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -773,11 +773,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底面矩形の左下の点
         /// </summary>
-        public Point LeftBottomPointOfLower
+        public ValleLia.Math.Point LeftBottomPointOfLower
         {
             get
             {
-                Point p = this.primitive.ShapeOfLower.get_Edge(2);
+                ValleLia.Math.Point p = this.primitive.ShapeOfLower.get_Edge(2);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -786,11 +786,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底面矩形の左上の点
         /// </summary>
-        public Point LeftTopPointOfLower
+        public ValleLia.Math.Point LeftTopPointOfLower
         {
             get
             {
-                Point p = this.primitive.ShapeOfLower.get_Edge(1);
+                ValleLia.Math.Point p = this.primitive.ShapeOfLower.get_Edge(1);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -799,11 +799,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底面矩形の右下の点
         /// </summary>
-        public Point RightBottomPointOfLower
+        public ValleLia.Math.Point RightBottomPointOfLower
         {
             get
             {
-                Point p = this.primitive.ShapeOfLower.get_Edge(3);
+                ValleLia.Math.Point p = this.primitive.ShapeOfLower.get_Edge(3);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -812,11 +812,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底面矩形の右上の点
         /// </summary>
-        public Point RightTopPointOfLower
+        public ValleLia.Math.Point RightTopPointOfLower
         {
             get
             {
-                Point p = this.primitive.ShapeOfLower.get_Edge(0);
+                ValleLia.Math.Point p = this.primitive.ShapeOfLower.get_Edge(0);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -825,12 +825,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の円周の下辺
         /// </summary>
-        public Point BottomPointOfUpper
+        public ValleLia.Math.Point BottomPointOfUpper
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.get_Edge(3);
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.get_Edge(3);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -839,12 +839,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の円周の上辺
         /// </summary>
-        public Point TopPointOfUpper
+        public ValleLia.Math.Point TopPointOfUpper
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.get_Edge(1);
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.get_Edge(1);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -853,12 +853,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の円周の右辺
         /// </summary>
-        public Point RightPointOfUpper
+        public ValleLia.Math.Point RightPointOfUpper
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.get_Edge(0);
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.get_Edge(0);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -867,12 +867,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の円周の左辺
         /// </summary>
-        public Point LeftPointOfUpper
+        public ValleLia.Math.Point LeftPointOfUpper
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.get_Edge(2);
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.get_Edge(2);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -881,12 +881,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の円周の右上の点
         /// </summary>
-        public Point RightTopPointOfUpper
+        public ValleLia.Math.Point RightTopPointOfUpper
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.GetPointInCircumference(45.0);
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.GetPointInCircumference(45.0);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -895,12 +895,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の円周の左上の点
         /// </summary>
-        public Point LeftTopPointOfUpper
+        public ValleLia.Math.Point LeftTopPointOfUpper
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.GetPointInCircumference(90.0 + 45.0);
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.GetPointInCircumference(90.0 + 45.0);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -909,12 +909,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の円周の左下の点
         /// </summary>
-        public Point LeftBottomPointOfUpper
+        public ValleLia.Math.Point LeftBottomPointOfUpper
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.GetPointInCircumference(180.0 + 45.0);
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.GetPointInCircumference(180.0 + 45.0);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -923,12 +923,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の円周の右下の点
         /// </summary>
-        public Point RightBottomPointOfUpper
+        public ValleLia.Math.Point RightBottomPointOfUpper
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.GetPointInCircumference(270.0 + 45.0);
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.GetPointInCircumference(270.0 + 45.0);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -939,10 +939,10 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater">補完値</param>
         /// <returns>点</returns>
-        public Point get_OnLineTopOfLower(double interpolater)
+        public ValleLia.Math.Point get_OnLineTopOfLower(double interpolater)
         {
             ValleLia.Math.Line el = this.primitive.ShapeOfLower.get_EdgeLine(0);
-            Point p = el.Lerp(interpolater);
+            ValleLia.Math.Point p = el.Lerp(interpolater);
             GC.KeepAlive(this);
             return p;
         }
@@ -952,10 +952,10 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater">補完値</param>
         /// <returns>点</returns>
-        public Point get_OnLineLeftOfLower(double interpolater)
+        public ValleLia.Math.Point get_OnLineLeftOfLower(double interpolater)
         {
             ValleLia.Math.Line el = this.primitive.ShapeOfLower.get_EdgeLine(1);
-            Point p = el.Lerp(interpolater);
+            ValleLia.Math.Point p = el.Lerp(interpolater);
             GC.KeepAlive(this);
             return p;
         }
@@ -965,10 +965,10 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater">補完値</param>
         /// <returns>点</returns>
-        public Point get_OnLineBottomOfLower(double interpolater)
+        public ValleLia.Math.Point get_OnLineBottomOfLower(double interpolater)
         {
             ValleLia.Math.Line el = this.primitive.ShapeOfLower.get_EdgeLine(2);
-            Point p = el.Lerp(interpolater);
+            ValleLia.Math.Point p = el.Lerp(interpolater);
             GC.KeepAlive(this);
             return p;
         }
@@ -978,10 +978,10 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater">補完値</param>
         /// <returns>点</returns>
-        public Point get_OnLineRightOfLower(double interpolater)
+        public ValleLia.Math.Point get_OnLineRightOfLower(double interpolater)
         {
             ValleLia.Math.Line el = this.primitive.ShapeOfLower.get_EdgeLine(3);
-            Point p = el.Lerp(interpolater);
+            ValleLia.Math.Point p = el.Lerp(interpolater);
             GC.KeepAlive(this);
             return p;
         }
@@ -992,12 +992,12 @@ namespace ValleLia.Entities.General
         /// <param name="angle">角度</param>
         /// <returns>点</returns>
         [System.Runtime.CompilerServices.IndexerName("OnLineCircumOfUpper")]
-        public Point this[double angle]
+        public ValleLia.Math.Point this[double angle]
         {
             get
             {
-                Circle c = this.primitive.ShapeOfUpper;
-                Point p = c.GetPointInCircumference(angle);
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point p = c.GetPointInCircumference(angle);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -1019,14 +1019,14 @@ namespace ValleLia.Entities.General
                 // Corners 0–3 must come first and in this order, because GetStretchType reads
                 // cornerFlag[0..3] as the rectangle corners and pairs neighbours (0,1), (1,2),
                 // (2,3), (3,0) as edges.
-                Point q1 = this.primitive.ShapeOfLower.get_Edge(id);
+                ValleLia.Math.Point q1 = this.primitive.ShapeOfLower.get_Edge(id);
                 edgePoints.Add(q1);
                 id++;
             }
-            Point topPoint = this.TopPointOfUpper;
-            Point leftPoint = this.LeftPointOfUpper;
-            Point BottomPoint = this.BottomPointOfUpper;
-            Point rightPoint = this.RightPointOfUpper;
+            ValleLia.Math.Point topPoint = this.TopPointOfUpper;
+            ValleLia.Math.Point leftPoint = this.LeftPointOfUpper;
+            ValleLia.Math.Point BottomPoint = this.BottomPointOfUpper;
+            ValleLia.Math.Point rightPoint = this.RightPointOfUpper;
             // 円の左右点
             edgePoints.Add(topPoint);
             edgePoints.Add(leftPoint);
@@ -1037,18 +1037,18 @@ namespace ValleLia.Entities.General
 
             // Projects the lower normal into view space and turns it perpendicular, then maps it
             // back, giving a world direction that lies across the circle as seen on screen.
-            Point normal =
+            ValleLia.Math.Point normal =
                 this.primitive.ShapeOfLower.Normal * transformMatrix;
             normal = normal.Vertical();
             Matrix transformReverseMatrix =
                 viewport.TransformReverseMatrix;
             normal *= transformReverseMatrix;
 
-            Point vNormal =
+            ValleLia.Math.Point vNormal =
                 normal *
                 this.primitive.RadiusOfUpper;
-            Point p1 = this.primitive.ShapeOfUpper.Center - vNormal;
-            Point p2 = this.primitive.ShapeOfUpper.Center + vNormal;
+            ValleLia.Math.Point p1 = this.primitive.ShapeOfUpper.Center - vNormal;
+            ValleLia.Math.Point p2 = this.primitive.ShapeOfUpper.Center + vNormal;
             // 円中心の上下点
             edgePoints.Add(p1);
             edgePoints.Add(p2);
@@ -1144,8 +1144,8 @@ namespace ValleLia.Entities.General
                     }
                 }
 
-                Point normal = this.Normal;
-                Point vNormal = viewport.Normal;
+                ValleLia.Math.Point normal = this.Normal;
+                ValleLia.Math.Point vNormal = viewport.Normal;
                 // Angle between the view direction and the entity's plane; the silhouette points 8
                 // and 9 are only used when the entity is seen within 45 degrees of edge-on, where
                 // they mark the depth outline.
@@ -1210,7 +1210,7 @@ namespace ValleLia.Entities.General
             Matrix transformMatrix = viewport.TransformMatrix;
             // Same screen-perpendicular direction as in GetCubeCylinderEdgePoints, used for the
             // depth-outline types 8 and 9.
-            Point viewNormal =
+            ValleLia.Math.Point viewNormal =
                 this.primitive.ShapeOfLower.Normal * transformMatrix;
             viewNormal = viewNormal.Vertical();
             Matrix transformReverseMatrix =
@@ -1219,13 +1219,13 @@ namespace ValleLia.Entities.General
             // Slot 0 accumulates the rectangle stretch direction, slot 1 the circle stretch
             // direction, slot 2 the face move direction; each is turned into a unit vector before
             // use.
-            Point[] planeNormals = new Point[3];
-            planeNormals[0] = Point.Empty;
+            ValleLia.Math.Point[] planeNormals = new ValleLia.Math.Point[3];
+            planeNormals[0] = ValleLia.Math.Point.Empty;
             if (
                 stretchTypes.Contains(0)      // 左底面アウトラインを伸縮する
                )
             {
-                Point lyv = this.primitive.ShapeOfLower.YVector;
+                ValleLia.Math.Point lyv = this.primitive.ShapeOfLower.YVector;
                 planeNormals[0] += lyv;          // 上方向
             }
             if (stretchTypes.Contains(1))      // 下底面アウトラインを伸縮する
@@ -1235,7 +1235,7 @@ namespace ValleLia.Entities.General
             }
             if (stretchTypes.Contains(2))      // 右底面アウトラインを伸縮する
             {
-                Point lyv = this.primitive.ShapeOfLower.YVector;
+                ValleLia.Math.Point lyv = this.primitive.ShapeOfLower.YVector;
                 planeNormals[0] -= lyv;          // 下方向
             }
             if (stretchTypes.Contains(3))      // 上底面アウトラインを伸縮する
@@ -1244,30 +1244,30 @@ namespace ValleLia.Entities.General
                     this.primitive.ShapeOfLower.Vector; // 左方向
             }
             // 上側アウトラインを伸縮する（4, 5, 6, 7）
-            planeNormals[1] = Point.Empty;
+            planeNormals[1] = ValleLia.Math.Point.Empty;
             if (
                 stretchTypes.Contains(4)      // 左面アウトラインを伸縮する
                )
             {
-                Circle s = this.primitive.ShapeOfUpper;
-                Point uyv = s.YVector;
+                ValleLia.Math.Circle s = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point uyv = s.YVector;
                 planeNormals[1] += uyv;           // 上方向
             }
             if (stretchTypes.Contains(5))      // 下面アウトラインを伸縮する
             {
-                Circle s = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Circle s = this.primitive.ShapeOfUpper;
                 planeNormals[1] -=
                     s.Vector;  // 右方向
             }
             if (stretchTypes.Contains(6))      // 右面アウトラインを伸縮する
             {
-                Circle s = this.primitive.ShapeOfUpper;
-                Point uyv = s.YVector;
+                ValleLia.Math.Circle s = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Point uyv = s.YVector;
                 planeNormals[1] -= uyv;           // 下方向
             }
             if (stretchTypes.Contains(7))      // 上面アウトラインを伸縮する
             {
-                Circle s = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Circle s = this.primitive.ShapeOfUpper;
                 planeNormals[1] +=
                     s.Vector; // 左方向
             }
@@ -1292,7 +1292,7 @@ namespace ValleLia.Entities.General
             if (
                 stretchTypes.Contains(11))     // 上面中心伸縮する
             {
-                Circle s = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Circle s = this.primitive.ShapeOfUpper;
                 planeNormals[2] +=
                     s.Normal; // 法線方向
             }
@@ -1306,7 +1306,7 @@ namespace ValleLia.Entities.General
                 stretchTypes.Contains(3)       // 上底面アウトラインを伸縮する
                )
             {
-                Point moveVector = planeNormals[0].UnitVector();
+                ValleLia.Math.Point moveVector = planeNormals[0].UnitVector();
                 // A false result means the entity was deleted for becoming too small, and later
                 // steps must not touch it.
                 rv =
@@ -1327,7 +1327,7 @@ namespace ValleLia.Entities.General
                 stretchTypes.Contains(9)        // 脚面伸縮する
                )
             {
-                Point moveVector = planeNormals[1].UnitVector();
+                ValleLia.Math.Point moveVector = planeNormals[1].UnitVector();
                 rv =
                     this.CircleStretch(arg, axisStretch, moveVector);
             }
@@ -1339,7 +1339,7 @@ namespace ValleLia.Entities.General
                     stretchTypes.Contains(11)    // 上面中心伸縮する
                    )
                 {
-                    Point moveVector = planeNormals[2].UnitVector();
+                    ValleLia.Math.Point moveVector = planeNormals[2].UnitVector();
                     this.CenterStretch(arg, axisStretch, moveVector, radius);
                 }
             }
@@ -1354,7 +1354,7 @@ namespace ValleLia.Entities.General
         /// <param name="axisStretch">軸の伸縮座標空間の平面、CubeCylinder の位置によって下底面か上底面のいずれか</param>
         /// <param name="moveVector">ベクトル</param>
         bool RectangleStretch(StretchArg arg, AxisStretch axisStretch,
-                              Point moveVector)
+                              ValleLia.Math.Point moveVector)
         {
             // Stretch distance along the move direction, split into components along the base's
             // Vector and YVector axes. Example: moveVector (1,0,0), distance 4, Vector (1,0,0)
@@ -1363,12 +1363,12 @@ namespace ValleLia.Entities.General
             double ox =
                 moveVector.ComponentsOfVector(this.primitive.ShapeOfLower.Vector)
                 * by;
-            Point ly = this.primitive.ShapeOfLower.YVector;
+            ValleLia.Math.Point ly = this.primitive.ShapeOfLower.YVector;
             double oy =
                 moveVector.ComponentsOfVector(ly) * by;
-            double d1 = Point.Valvavan(moveVector, this.primitive.ShapeOfLower.Vector);
-            Point ly2 = this.primitive.ShapeOfLower.YVector;
-            double d2 = Point.Valvavan(moveVector, ly2);
+            double d1 = ValleLia.Math.Point.Valvavan(moveVector, this.primitive.ShapeOfLower.Vector);
+            ValleLia.Math.Point ly2 = this.primitive.ShapeOfLower.YVector;
+            double d2 = ValleLia.Math.Point.Valvavan(moveVector, ly2);
             // The components are made signed by the direction, so stretching toward −Vector
             // shrinks or grows the width by the same rule as toward +Vector.
             if (d1 < 0.0)
@@ -1420,7 +1420,7 @@ namespace ValleLia.Entities.General
                 p.ShapeOfLower.Width = width;
                 this.primitive.ShapeOfLower.Height = height;
             }
-            Point v = Point.Empty;
+            ValleLia.Math.Point v = ValleLia.Math.Point.Empty;
             if (d1 < 0.0)
             {
                 offsetOfXVector = -offsetOfXVector;
@@ -1429,12 +1429,12 @@ namespace ValleLia.Entities.General
             {
                 offsetOfYVector = -offsetOfYVector;
             }
-            Circle up = this.primitive.ShapeOfUpper;
-            Point d3 =
+            ValleLia.Math.Circle up = this.primitive.ShapeOfUpper;
+            ValleLia.Math.Point d3 =
                 up.Vector * offsetOfXVector;
             v += d3;
-            Circle up2 = this.primitive.ShapeOfUpper;
-            Point d4 =
+            ValleLia.Math.Circle up2 = this.primitive.ShapeOfUpper;
+            ValleLia.Math.Point d4 =
                 up2.YVector * offsetOfYVector;
             v += d4;
             // The center shifts against the stretch direction, so only the dragged side moves.
@@ -1457,21 +1457,21 @@ namespace ValleLia.Entities.General
         /// <param name="axisStretch">軸の伸縮座標空間の平面、CubeCylinder の位置によって下底面か上底面のいずれか</param>
         /// <param name="moveVector">移動ベクトル</param>
         bool CircleStretch(StretchArg arg, AxisStretch axisStretch,
-                           Point moveVector)
+                           ValleLia.Math.Point moveVector)
         {
             // Half the stretch distance is used because dragging one side of a circle changes its
             // diameter, so the radius changes by half.
             double by = arg.GetStretchValue(moveVector) * 0.5;
-            Circle up = this.primitive.ShapeOfUpper;
+            ValleLia.Math.Circle up = this.primitive.ShapeOfUpper;
             double d5 = moveVector.ComponentsOfVector(up.Vector);
-            Circle up2 = this.primitive.ShapeOfUpper;
-            Point uyv = up2.YVector;
+            ValleLia.Math.Circle up2 = this.primitive.ShapeOfUpper;
+            ValleLia.Math.Point uyv = up2.YVector;
             double d6 = moveVector.ComponentsOfVector(uyv);
-            Circle up3 = this.primitive.ShapeOfUpper;
-            double d1 = Point.Valvavan(moveVector, up3.Vector);
-            Circle up4 = this.primitive.ShapeOfUpper;
-            Point uyv2 = up4.YVector;
-            double d2 = Point.Valvavan(moveVector, uyv2);
+            ValleLia.Math.Circle up3 = this.primitive.ShapeOfUpper;
+            double d1 = ValleLia.Math.Point.Valvavan(moveVector, up3.Vector);
+            ValleLia.Math.Circle up4 = this.primitive.ShapeOfUpper;
+            ValleLia.Math.Point uyv2 = up4.YVector;
+            double d2 = ValleLia.Math.Point.Valvavan(moveVector, uyv2);
             double radius =
                 Calc.GetAboveMinimumValue(
                     false, this.RadiusOfUpper, by
@@ -1523,7 +1523,7 @@ namespace ValleLia.Entities.General
         /// <param name="moveVector">移動ベクトル</param>
         /// <param name="radius">半径</param>
         bool CenterStretch(StretchArg arg, AxisStretch axisStretch,
-                           Point moveVector, double radius)
+                           ValleLia.Math.Point moveVector, double radius)
         {
             // The move component along the face direction changes the depth; a depth below 0.01
             // deletes the entity.
@@ -1540,7 +1540,7 @@ namespace ValleLia.Entities.General
                 arg.MoveVector.ComponentsOfVector(
                     this.primitive.ShapeOfLower.Vector
                 );
-            Point lyv = this.primitive.ShapeOfLower.YVector;
+            ValleLia.Math.Point lyv = this.primitive.ShapeOfLower.YVector;
             double oy =
                 arg.MoveVector.ComponentsOfVector(lyv);
             ox = Calc.Round(ox);
@@ -1567,15 +1567,15 @@ namespace ValleLia.Entities.General
                         arg.MoveVector.ComponentsOfVector(
                             this.primitive.ShapeOfLower.Normal
                         );
-                    Point normalProj =
+                    ValleLia.Math.Point normalProj =
                         this.primitive.ShapeOfLower.Normal * oz;
-                    Point v = arg.MoveVector - normalProj;
+                    ValleLia.Math.Point v = arg.MoveVector - normalProj;
                     double dx =
-                        Point.Valvavan(v.UnitVector(), this.primitive.ShapeOfLower.Vector);
+                        ValleLia.Math.Point.Valvavan(v.UnitVector(), this.primitive.ShapeOfLower.Vector);
                     ox = dx * radius - ox;
-                    Point lyv2 = this.primitive.ShapeOfLower.YVector;
+                    ValleLia.Math.Point lyv2 = this.primitive.ShapeOfLower.YVector;
                     double dy =
-                        Point.Valvavan(v.UnitVector(), lyv2) * radius;
+                        ValleLia.Math.Point.Valvavan(v.UnitVector(), lyv2) * radius;
                     oy = dy - oy;
                     ox = Calc.Round(ox);
                     oy = Calc.Round(oy);
@@ -1851,25 +1851,25 @@ namespace ValleLia.Entities.General
             else if (parameterName == "OnLineTopOfLower")
             {
                 double v = StringConvert.GetParameterBracketToDouble(name, 0);
-                Point v1 = this.get_OnLineTopOfLower(v);
+                ValleLia.Math.Point v1 = this.get_OnLineTopOfLower(v);
                 value = v1.ToString();
             }
             else if (parameterName == "OnLineLeftOfLower")
             {
                 double v = StringConvert.GetParameterBracketToDouble(name, 0);
-                Point v1 = this.get_OnLineLeftOfLower(v);
+                ValleLia.Math.Point v1 = this.get_OnLineLeftOfLower(v);
                 value = v1.ToString();
             }
             else if (parameterName == "OnLineBottomOfLower")
             {
                 double v = StringConvert.GetParameterBracketToDouble(name, 0);
-                Point v1 = this.get_OnLineBottomOfLower(v);
+                ValleLia.Math.Point v1 = this.get_OnLineBottomOfLower(v);
                 value = v1.ToString();
             }
             else if (parameterName == "OnLineRightOfLower")
             {
                 double v = StringConvert.GetParameterBracketToDouble(name, 0);
-                Point v1 = this.get_OnLineRightOfLower(v);
+                ValleLia.Math.Point v1 = this.get_OnLineRightOfLower(v);
                 value = v1.ToString();
             }
             else if (parameterName == "CenterPointOfUpper")
@@ -1911,7 +1911,7 @@ namespace ValleLia.Entities.General
             else if (parameterName == "OnLineOfUpper")   // 円錐の上の円周線上の点
             {
                 double index = StringConvert.GetParameterBracketToDouble(name, 0);
-                Point v1 = this[index];
+                ValleLia.Math.Point v1 = this[index];
                 value = v1.ToString();
             }
             else
@@ -1999,27 +1999,27 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                var p = Point.Parse(value);
+                var p = ValleLia.Math.Point.Parse(value);
                 this.BasePoint = p;
             }
             else if (name == "CenterPointOfLower")
             {
-                var p = Point.Parse(value);
+                var p = ValleLia.Math.Point.Parse(value);
                 this.CenterPointOfLower = p;
             }
             else if (name == "CenterPointOfUpper")
             {
-                var p = Point.Parse(value);
+                var p = ValleLia.Math.Point.Parse(value);
                 this.CenterPointOfUpper = p;
             }
             else if (name == "Normal")
             {
-                var p = Point.Parse(value);
+                var p = ValleLia.Math.Point.Parse(value);
                 this.Normal = p;
             }
             else if (name == "Vector")
             {
-                var p = Point.Parse(value);
+                var p = ValleLia.Math.Point.Parse(value);
                 this.Vector = p;
             }
             else
@@ -2290,83 +2290,83 @@ namespace ValleLia.Entities.General
         {
             SearchPoints rv = new SearchPoints();
             {
-                Point p1 = this.CenterPointOfLower;
+                ValleLia.Math.Point p1 = this.CenterPointOfLower;
                 rv.AddPoint("CenterPointOfLower", p1, drawingSurface);
             }
             {
-                Point p1 = this.RightTopPointOfLower;
+                ValleLia.Math.Point p1 = this.RightTopPointOfLower;
                 rv.AddPoint("RightTopPointOfLower", p1, drawingSurface);
             }
             {
-                Point p1 = this.RightBottomPointOfLower;
+                ValleLia.Math.Point p1 = this.RightBottomPointOfLower;
                 rv.AddPoint("RightBottomPointOfLower", p1, drawingSurface);
             }
             {
-                Point p1 = this.LeftTopPointOfLower;
+                ValleLia.Math.Point p1 = this.LeftTopPointOfLower;
                 rv.AddPoint("LeftTopPointOfLower", p1, drawingSurface);
             }
             {
-                Point p1 = this.LeftBottomPointOfLower;
+                ValleLia.Math.Point p1 = this.LeftBottomPointOfLower;
                 rv.AddPoint("LeftBottomPointOfLower", p1, drawingSurface);
             }
             {
-                Point p1 = this.RightPointOfLower;
+                ValleLia.Math.Point p1 = this.RightPointOfLower;
                 rv.AddPoint("RightPointOfLower", p1, drawingSurface);
             }
             {
-                Point p1 = this.LeftPointOfLower;
+                ValleLia.Math.Point p1 = this.LeftPointOfLower;
                 rv.AddPoint("LeftPointOfLower", p1, drawingSurface);
             }
             {
-                Point p1 = this.TopPointOfLower;
+                ValleLia.Math.Point p1 = this.TopPointOfLower;
                 rv.AddPoint("TopPointOfLower", p1, drawingSurface);
             }
             {
-                Point p1 = this.BottomPointOfLower;
+                ValleLia.Math.Point p1 = this.BottomPointOfLower;
                 rv.AddPoint("BottomPointOfLower", p1, drawingSurface);
             }
             {
-                Point p1 = this.CenterPointOfUpper;
+                ValleLia.Math.Point p1 = this.CenterPointOfUpper;
                 rv.AddPoint("CenterPointOfUpper", p1, drawingSurface);
             }
             {
-                Point p1 = this.RightPointOfUpper;
+                ValleLia.Math.Point p1 = this.RightPointOfUpper;
                 rv.AddPoint("RightPointOfUpper", p1, drawingSurface);
             }
             {
-                Point p1 = this.LeftPointOfUpper;
+                ValleLia.Math.Point p1 = this.LeftPointOfUpper;
                 rv.AddPoint("LeftPointOfUpper", p1, drawingSurface);
             }
             {
-                Point p1 = this.TopPointOfUpper;
+                ValleLia.Math.Point p1 = this.TopPointOfUpper;
                 rv.AddPoint("TopPointOfUpper", p1, drawingSurface);
             }
             {
-                Point p1 = this.BottomPointOfUpper;
+                ValleLia.Math.Point p1 = this.BottomPointOfUpper;
                 rv.AddPoint("BottomPointOfUpper", p1, drawingSurface);
             }
             {
-                Point p1 = this.RightTopPointOfUpper;
+                ValleLia.Math.Point p1 = this.RightTopPointOfUpper;
                 rv.AddPoint("RightTopPointOfUpper", p1, drawingSurface);
             }
             {
-                Point p1 = this.LeftTopPointOfUpper;
+                ValleLia.Math.Point p1 = this.LeftTopPointOfUpper;
                 rv.AddPoint("LeftTopPointOfUpper", p1, drawingSurface);
             }
             {
-                Point p1 = this.LeftBottomPointOfUpper;
+                ValleLia.Math.Point p1 = this.LeftBottomPointOfUpper;
                 rv.AddPoint("LeftBottomPointOfUpper", p1, drawingSurface);
             }
             {
-                Point p1 = this.RightBottomPointOfUpper;
+                ValleLia.Math.Point p1 = this.RightBottomPointOfUpper;
                 rv.AddPoint("RightBottomPointOfUpper", p1, drawingSurface);
             }
             {
-                Point p1 = this.CenterPoint;
+                ValleLia.Math.Point p1 = this.CenterPoint;
                 rv.AddPoint("CenterPoint", p1, drawingSurface);
             }
             {
-                Circle c = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Circle c = this.primitive.ShapeOfUpper;
                 rv.AddOnLine("OnLineOfUpper", c, drawingSurface);
             }
             {
@@ -2399,10 +2399,10 @@ namespace ValleLia.Entities.General
             Trackers trackers = new Trackers();
             Tracker tracker;
             {
-                Point p1 = this.CenterPointOfUpper;
-                Point p2 = this.CenterPointOfUpper;
-                Point yVector = this.Vector;
-                Point normal = this.Normal;
+                ValleLia.Math.Point p1 = this.CenterPointOfUpper;
+                ValleLia.Math.Point p2 = this.CenterPointOfUpper;
+                ValleLia.Math.Point yVector = this.Vector;
+                ValleLia.Math.Point normal = this.Normal;
                 tracker =
                     this.CreateModifyOnPlaneTracker(
                         drawingSurface,               // ドローイングサーフェース
@@ -2416,7 +2416,7 @@ namespace ValleLia.Entities.General
             }
             {
                 Matrix t = drawingSurface.TransformMatrix;
-                Point v = this.Normal * t;
+                ValleLia.Math.Point v = this.Normal * t;
                 // When the normal has no Z component in view space, the entity is seen edge-on:
                 // only two radius handles are shown, on the silhouette across the screen.
                 // Otherwise four handles are placed on the circle's own axes.
@@ -2424,17 +2424,17 @@ namespace ValleLia.Entities.General
                 if (b)
                 {
                     Matrix tr = drawingSurface.TransformReverseMatrix;
-                    Point n = v.Vertical();
+                    ValleLia.Math.Point n = v.Vertical();
                     n *= tr;
                     double r = this.RadiusOfUpper;
-                    Point v1 = n * r;
-                    Point p1 = this.CenterPointOfUpper - v1;
-                    Point v2 = n * r;
-                    Point p2 = this.CenterPointOfUpper + v2;
-                    Point vl = -n;
+                    ValleLia.Math.Point v1 = n * r;
+                    ValleLia.Math.Point p1 = this.CenterPointOfUpper - v1;
+                    ValleLia.Math.Point v2 = n * r;
+                    ValleLia.Math.Point p2 = this.CenterPointOfUpper + v2;
+                    ValleLia.Math.Point vl = -n;
                     {
-                        Point nm = this.Normal;
-                        Point cp = this.CenterPointOfUpper;
+                        ValleLia.Math.Point nm = this.Normal;
+                        ValleLia.Math.Point cp = this.CenterPointOfUpper;
                         string nm1 = "LeftPointOfUpper";
                         tracker =
                             this.CreateModifyRadiusOfCircleTracker(
@@ -2451,8 +2451,8 @@ namespace ValleLia.Entities.General
                         trackers.Add(tracker);
                     }
                     {
-                        Point nm = this.Normal;
-                        Point cp = this.CenterPointOfUpper;
+                        ValleLia.Math.Point nm = this.Normal;
+                        ValleLia.Math.Point cp = this.CenterPointOfUpper;
                         string nm1 = "RightPointOfUpper";
                         tracker =
                             this.CreateModifyRadiusOfCircleTracker(
@@ -2472,10 +2472,10 @@ namespace ValleLia.Entities.General
                 else
                 {
                     {
-                        Point yv = this.YVector;
-                        Point nm = this.Normal;
-                        Point cp = this.CenterPointOfUpper;
-                        Point tp = this.TopPointOfUpper;
+                        ValleLia.Math.Point yv = this.YVector;
+                        ValleLia.Math.Point nm = this.Normal;
+                        ValleLia.Math.Point cp = this.CenterPointOfUpper;
+                        ValleLia.Math.Point tp = this.TopPointOfUpper;
                         string g = "TopPointOfUpper";
                         tracker =
                             this.CreateModifyRadiusOfCircleTracker(
@@ -2490,10 +2490,10 @@ namespace ValleLia.Entities.General
                         trackers.Add(tracker);
                     }
                     {
-                        Point ym = this.YVector * -1.0;
-                        Point nm = this.Normal;
-                        Point cp = this.CenterPointOfUpper;
-                        Point bm = this.BottomPointOfUpper;
+                        ValleLia.Math.Point ym = this.YVector * -1.0;
+                        ValleLia.Math.Point nm = this.Normal;
+                        ValleLia.Math.Point cp = this.CenterPointOfUpper;
+                        ValleLia.Math.Point bm = this.BottomPointOfUpper;
                         string g = "BottomPointOfUpper";
                         tracker =
                             this.CreateModifyRadiusOfCircleTracker(
@@ -2508,10 +2508,10 @@ namespace ValleLia.Entities.General
                         trackers.Add(tracker);
                     }
                     {
-                        Point vm = this.Vector * -1.0;
-                        Point nm = this.Normal;
-                        Point cp = this.CenterPointOfUpper;
-                        Point lm = this.LeftPointOfUpper;
+                        ValleLia.Math.Point vm = this.Vector * -1.0;
+                        ValleLia.Math.Point nm = this.Normal;
+                        ValleLia.Math.Point cp = this.CenterPointOfUpper;
+                        ValleLia.Math.Point lm = this.LeftPointOfUpper;
                         string g = "LeftPointOfUpper";
                         tracker =
                             this.CreateModifyRadiusOfCircleTracker(
@@ -2526,10 +2526,10 @@ namespace ValleLia.Entities.General
                         trackers.Add(tracker);
                     }
                     {
-                        Point v = this.Vector;
-                        Point nm = this.Normal;
-                        Point cp = this.CenterPointOfUpper;
-                        Point rp = this.RightPointOfUpper;
+                        ValleLia.Math.Point v = this.Vector;
+                        ValleLia.Math.Point nm = this.Normal;
+                        ValleLia.Math.Point cp = this.CenterPointOfUpper;
+                        ValleLia.Math.Point rp = this.RightPointOfUpper;
                         string g = "RightPointOfUpper";
                         tracker =
                             this.CreateModifyRadiusOfCircleTracker(
@@ -2546,41 +2546,41 @@ namespace ValleLia.Entities.General
                 }
             }
             {
-                Point yv = this.YVector;
-                Point tp = this.TopPointOfLower;
-                Point tp1 = this.TopPointOfLower;
+                ValleLia.Math.Point yv = this.YVector;
+                ValleLia.Math.Point tp = this.TopPointOfLower;
+                ValleLia.Math.Point tp1 = this.TopPointOfLower;
                 tracker = this.CreateModifyOnAxisTracker(
                     drawingSurface, "TopPointOfLower", tp1, tp, yv);
                 trackers.Add(tracker);
             }
             {
-                Point ym = this.YVector * -1.0;
-                Point bm = this.BottomPointOfLower;
-                Point bm1 = this.BottomPointOfLower;
+                ValleLia.Math.Point ym = this.YVector * -1.0;
+                ValleLia.Math.Point bm = this.BottomPointOfLower;
+                ValleLia.Math.Point bm1 = this.BottomPointOfLower;
                 tracker = this.CreateModifyOnAxisTracker(
                     drawingSurface, "BottomPointOfLower", bm1, bm, ym);
                 trackers.Add(tracker);
             }
             {
-                Point vm = this.Vector * -1.0;
-                Point lm = this.LeftPointOfLower;
-                Point lm1 = this.LeftPointOfLower;
+                ValleLia.Math.Point vm = this.Vector * -1.0;
+                ValleLia.Math.Point lm = this.LeftPointOfLower;
+                ValleLia.Math.Point lm1 = this.LeftPointOfLower;
                 tracker = this.CreateModifyOnAxisTracker(
                     drawingSurface, "LeftPointOfLower", lm1, lm, vm);
                 trackers.Add(tracker);
             }
             {
-                Point v = this.Vector;
-                Point rp = this.RightPointOfLower;
-                Point rp1 = this.RightPointOfLower;
+                ValleLia.Math.Point v = this.Vector;
+                ValleLia.Math.Point rp = this.RightPointOfLower;
+                ValleLia.Math.Point rp1 = this.RightPointOfLower;
                 tracker = this.CreateModifyOnAxisTracker(
                     drawingSurface, "RightPointOfLower", rp1, rp, v);
                 trackers.Add(tracker);
             }
             {
-                Point nm = this.Normal;
-                Point cp = this.CenterPointOfUpper;
-                Point cp1 = this.CenterPointOfUpper;
+                ValleLia.Math.Point nm = this.Normal;
+                ValleLia.Math.Point cp = this.CenterPointOfUpper;
+                ValleLia.Math.Point cp1 = this.CenterPointOfUpper;
                 tracker =
                     this.CreateModifyOnAxisTracker(   // ドラッガー型追加
                     drawingSurface,                // ドローイングサーフェース
@@ -2598,9 +2598,9 @@ namespace ValleLia.Entities.General
                 trackers.Add(tracker);
             }
             {
-                Point nm = this.Normal * -1.0;
-                Point cp = this.CenterPointOfLower;
-                Point cp1 = this.CenterPointOfLower;
+                ValleLia.Math.Point nm = this.Normal * -1.0;
+                ValleLia.Math.Point cp = this.CenterPointOfLower;
+                ValleLia.Math.Point cp1 = this.CenterPointOfLower;
                 tracker =
                     this.CreateModifyOnAxisTracker(   // ドラッガー型追加
                     drawingSurface,                // ドローイングサーフェース
@@ -2612,9 +2612,9 @@ namespace ValleLia.Entities.General
                 trackers.Add(tracker);
             }
             {
-                Point bp1 = this.BasePoint;
-                Point n = this.Normal;
-                Point v = this.Vector;
+                ValleLia.Math.Point bp1 = this.BasePoint;
+                ValleLia.Math.Point n = this.Normal;
+                ValleLia.Math.Point v = this.Vector;
                 tracker =
                     this.CreateRotateTracker(    // ドラッガー型追加
                         drawingSurface,                // ドローイングサーフェース
@@ -2628,7 +2628,7 @@ namespace ValleLia.Entities.General
                 trackers.Add(tracker);
             }
             {
-                Point bp1 = this.BasePoint;
+                ValleLia.Math.Point bp1 = this.BasePoint;
                 tracker =
                     this.CreateMoveTracker(      // ドラッガー型追加
                         drawingSurface,                // ドローイングサーフェース
@@ -2713,7 +2713,7 @@ namespace ValleLia.Entities.General
         {
             // Only the base point is tested, so an entity whose body crosses the clip box but
             // whose base point lies outside is treated as not intersecting.
-            Point p = this.BasePoint;
+            ValleLia.Math.Point p = this.BasePoint;
             bool b = clipBox.Intersects(p);
             GC.KeepAlive(this);
             return b;
@@ -2737,13 +2737,13 @@ namespace ValleLia.Entities.General
             if (this.IsExternal)
             {
                 prim = (ValleLia.Primitives.CubeCylinder)prim.Clone();
-                Point d = this.ExternalBasePoint;
+                ValleLia.Math.Point d = this.ExternalBasePoint;
                 prim.Move(d);
             }
             if (e.IsExternal)
             {
                 prim1 = (ValleLia.Primitives.CubeCylinder)prim1.Clone();
-                Point d = e.ExternalBasePoint;
+                ValleLia.Math.Point d = e.ExternalBasePoint;
                 prim1.Move(d);
             }
             if (!(prim.IsNear(prim1, 0.001)))
@@ -2758,9 +2758,9 @@ namespace ValleLia.Entities.General
         /// TG の形状法線ベクトルを取得する
         /// </summary>
         /// <returns>法線ベクトル</returns>
-        public override Point GetInterferenceNormal()
+        public override ValleLia.Math.Point GetInterferenceNormal()
         {
-            Point rv = this.Normal;
+            ValleLia.Math.Point rv = this.Normal;
             return rv;
         }
 
@@ -2768,9 +2768,9 @@ namespace ValleLia.Entities.General
         /// TG の正面ベクトルを取得する
         /// </summary>
         /// <returns>正面ベクトル</returns>
-        public override Point GetInterferenceVector()
+        public override ValleLia.Math.Point GetInterferenceVector()
         {
-            Point rv = this.Vector;
+            ValleLia.Math.Point rv = this.Vector;
             return rv;
         }
 
@@ -2804,7 +2804,7 @@ namespace ValleLia.Entities.General
             // Rotation, scale and reverse first move the base point to the origin, apply the
             // operation, then move back, so that the operation happens about arg.BasePoint.
             this.Backup();
-            Point v = -arg.BasePoint;
+            ValleLia.Math.Point v = -arg.BasePoint;
             this.primitive.Move(v);
             this.primitive.Rotate(arg.RotateMatrix);
             this.primitive.Move(arg.BasePoint);
@@ -2821,7 +2821,7 @@ namespace ValleLia.Entities.General
         public virtual void Scale(ScaleArg arg)
         {
             this.Backup();
-            Point v = -arg.BasePoint;
+            ValleLia.Math.Point v = -arg.BasePoint;
             this.primitive.Move(v);
             this.primitive.Scale(arg.Scale);
             this.primitive.Move(arg.BasePoint);
@@ -2838,7 +2838,7 @@ namespace ValleLia.Entities.General
         public virtual void Reverse(ReverseArg arg)
         {
             this.Backup();
-            Point v = -arg.BasePoint;
+            ValleLia.Math.Point v = -arg.BasePoint;
             this.primitive.Move(v);
             this.primitive.Reverse(
                 arg.ReverseX, arg.ReverseY, arg.ReverseZ);
@@ -2874,13 +2874,13 @@ namespace ValleLia.Entities.General
                 GC.KeepAlive(this);
                 return false;
             }
-            Point basePoint = Point.Parse(t);
+            ValleLia.Math.Point basePoint = ValleLia.Math.Point.Parse(t);
             if (!this.GetParameter(arg.MovePointName, ref t))
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            Point movePoint = Point.Parse(t);
+            ValleLia.Math.Point movePoint = ValleLia.Math.Point.Parse(t);
             // Label suffixes choose what is measured: both on the base resizes the rectangle, both
             // on the top resizes the circle, one on each changes the depth, and center points
             // change the depth symmetrically.
@@ -2902,7 +2902,7 @@ namespace ValleLia.Entities.General
                      (arg.MovePointLabel.EndsWith("OfUpper"))
                     )
             {
-                Circle circle = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Circle circle = this.primitive.ShapeOfUpper;
                 if (!arg.MeasureMoveCircle(ref circle, basePoint, movePoint))
                 {
                     GC.KeepAlive(this);
@@ -2910,10 +2910,10 @@ namespace ValleLia.Entities.General
                 }
                 this.primitive.RadiusOfUpper = circle.Radius;
                 ValleLia.Primitives.CubeCylinder p = this.primitive;
-                Circle up = p.ShapeOfUpper;
+                ValleLia.Math.Circle up = p.ShapeOfUpper;
                 // MeasureMoveCircle may move the circle center; the base is shifted by the same
                 // amount so the offsets are kept.
-                Point detal = circle.Center - up.Center;
+                ValleLia.Math.Point detal = circle.Center - up.Center;
                 this.primitive.ShapeOfLower.Center += detal;
             }
             else if ((arg.BasePointLabel.EndsWith("OfLower") &&
@@ -2933,7 +2933,7 @@ namespace ValleLia.Entities.General
                 // depth change so the top stays fixed.
                 if (arg.MovePointLabel.EndsWith("OfLower"))
                 {
-                    Point detal = this.Normal * (this.Depth - d);
+                    ValleLia.Math.Point detal = this.Normal * (this.Depth - d);
                     this.primitive.ShapeOfLower.Center += detal;
                 }
                 this.primitive.Depth = d;
@@ -2956,12 +2956,12 @@ namespace ValleLia.Entities.General
                     // Measured from the overall center, r is half the depth, so the new depth is
                     // 2r and the base shifts by half the change. Example: depth 10, r 6 gives
                     // depth 12 and shift −1 along the normal.
-                    Point detal = this.Normal * (this.Depth - (r * 2.0)) / 2.0;
+                    ValleLia.Math.Point detal = this.Normal * (this.Depth - (r * 2.0)) / 2.0;
                     this.primitive.ShapeOfLower.Center += detal;
                 }
                 else if (arg.BasePointLabel.EndsWith("OfUpper"))
                 {
-                    Point detal = this.Normal * (this.Depth - (r * 2.0));
+                    ValleLia.Math.Point detal = this.Normal * (this.Depth - (r * 2.0));
                     this.primitive.ShapeOfLower.Center += detal;
                 }
                 this.primitive.Depth = r * 2.0;
@@ -3028,7 +3028,7 @@ namespace ValleLia.Entities.General
                         // change in opposite senses, so the opposite edge and the top circle stay
                         // put. Example: height 10 to 14 at the top edge gives center +2 along
                         // YVector and offset −2.
-                        Point h =
+                        ValleLia.Math.Point h =
                             this.YVector *
                             ((this.HeightOfLower - ry) * 0.5);
                         this.primitive.ShapeOfLower.Center -= h;
@@ -3039,7 +3039,7 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point h =
+                        ValleLia.Math.Point h =
                             this.YVector *
                             ((this.HeightOfLower - ry) * 0.5);
                         this.primitive.ShapeOfLower.Center += h;
@@ -3072,7 +3072,7 @@ namespace ValleLia.Entities.General
                         );
                     if (arg.Name == "RightPointOfLower")
                     {
-                        Point w =
+                        ValleLia.Math.Point w =
                             this.Vector *
                             ((this.WidthOfLower - rx) * 0.5);
                         this.primitive.ShapeOfLower.Center -= w;
@@ -3083,7 +3083,7 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point w =
+                        ValleLia.Math.Point w =
                             this.Vector *
                             ((this.WidthOfLower - rx) * 0.5);
                         this.primitive.ShapeOfLower.Center += w;
@@ -3110,7 +3110,7 @@ namespace ValleLia.Entities.General
                     // fixed; dragging the upper center only changes the depth.
                     if (arg.Name == "CenterPointOfLower")
                     {
-                        Point w = this.Normal * (this.Depth - rd);
+                        ValleLia.Math.Point w = this.Normal * (this.Depth - rd);
                         this.primitive.ShapeOfLower.Center += w;
                     }
                     this.primitive.Depth = rd;
@@ -3124,7 +3124,7 @@ namespace ValleLia.Entities.General
                         );
                     // Symmetric depth change about the middle: the base shifts by half the change.
                     // Example: depth 10 to 16 gives a shift of −3 along the normal.
-                    Point w =
+                    ValleLia.Math.Point w =
                         this.Normal * ((this.Depth - rd) * 0.5);
                     this.primitive.ShapeOfLower.Center += w;
                     this.primitive.Depth = rd;
@@ -3144,7 +3144,7 @@ namespace ValleLia.Entities.General
         {
             this.Backup();
             ValleLia.Primitives.CubeCylinder prim;
-            Point moveVc;
+            ValleLia.Math.Point moveVc;
             double r = Calc.RoundEntity(arg.Radius);
             if (arg.Name.EndsWith("Upper"))
             {
@@ -3160,14 +3160,14 @@ namespace ValleLia.Entities.General
                     double v1;
                     {
                         double oxv = prim.OffsetOfXVector;
-                        Point lv = this.primitive.ShapeOfLower.Vector;
-                        v = Point.Valvavan(lv, moveVc) + oxv;
+                        ValleLia.Math.Point lv = this.primitive.ShapeOfLower.Vector;
+                        v = ValleLia.Math.Point.Valvavan(lv, moveVc) + oxv;
                         prim.OffsetOfXVector = v;
                     }
                     {
-                        Point ly = this.primitive.ShapeOfLower.YVector;
+                        ValleLia.Math.Point ly = this.primitive.ShapeOfLower.YVector;
                         double oyv = this.primitive.OffsetOfYVector;
-                        v1 = Point.Valvavan(ly, moveVc) + oyv;
+                        v1 = ValleLia.Math.Point.Valvavan(ly, moveVc) + oyv;
                         this.primitive.OffsetOfYVector = v1;
                     }
                 }

@@ -60,7 +60,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point Normal
+        public Math.Point Normal
         {
             get
             {
@@ -80,7 +80,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
@@ -100,11 +100,11 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                Point yVector = primitive.ShapeOfLower.YVector;
+                Math.Point yVector = primitive.ShapeOfLower.YVector;
                 GC.KeepAlive(this);
                 return yVector;
             }
@@ -479,7 +479,7 @@ namespace ValleLia.Entities.General
                 if (primitive.Depth != value)
                 {
                     Backup();
-                    Point basePoint = BasePoint;
+                    Math.Point basePoint = BasePoint;
                     primitive.Depth = value;
                     BasePoint = basePoint;
                 }
@@ -532,7 +532,7 @@ namespace ValleLia.Entities.General
         /// ArrangeBaseID chooses the reference point: 0 is the lower center, 1 the upper center,
         /// and 2 the midpoint. Any other value falls back to the lower center.
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -544,8 +544,8 @@ namespace ValleLia.Entities.General
                         return CenterPointOfUpper;
                     case 2:
                         {
-                            Point centerPointOfUpper = CenterPointOfUpper;
-                            Point result = (CenterPointOfLower + centerPointOfUpper) / 2.0;
+                            Math.Point centerPointOfUpper = CenterPointOfUpper;
+                            Math.Point result = (CenterPointOfLower + centerPointOfUpper) / 2.0;
                             GC.KeepAlive(this);
                             return result;
                         }
@@ -571,17 +571,17 @@ namespace ValleLia.Entities.General
                         break;
                     case 1:
                         {
-                            Point point = CenterPointOfLower;
-                            Point point2 = CenterPointOfUpper - point;
-                            Point center = value - point2;
+                            Math.Point point = CenterPointOfLower;
+                            Math.Point point2 = CenterPointOfUpper - point;
+                            Math.Point center = value - point2;
                             primitive.ShapeOfLower.Center = center;
                             break;
                         }
                     case 2:
                         {
-                            Point point = CenterPointOfLower;
-                            Point point3 = (CenterPointOfUpper - point) / 2.0;
-                            Point center2 = value - point3;
+                            Math.Point point = CenterPointOfLower;
+                            Math.Point point3 = (CenterPointOfUpper - point) / 2.0;
+                            Math.Point center2 = value - point3;
                             primitive.ShapeOfLower.Center = center2;
                             break;
                         }
@@ -590,18 +590,18 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point result = (primitive.ShapeOfLower.Center + shapeOfUpper.Center) / 2.0;
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point result = (primitive.ShapeOfLower.Center + shapeOfUpper.Center) / 2.0;
                 GC.KeepAlive(this);
                 return result;
             }
         }
 
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get
             {
@@ -612,107 +612,107 @@ namespace ValleLia.Entities.General
             // tiny changes without taking a Backup.
             set
             {
-                Point centerPointOfLower = CenterPointOfLower;
+                Math.Point centerPointOfLower = CenterPointOfLower;
                 if (centerPointOfLower.IsNear(value))
                 {
                     GC.KeepAlive(this);
                     return;
                 }
                 Backup();
-                Point centerPointOfLower2 = CenterPointOfLower;
-                Point value2 = value - centerPointOfLower2;
-                Point basePoint = BasePoint + value2;
+                Math.Point centerPointOfLower2 = CenterPointOfLower;
+                Math.Point value2 = value - centerPointOfLower2;
+                Math.Point basePoint = BasePoint + value2;
                 BasePoint = basePoint;
                 GC.KeepAlive(this);
             }
         }
 
-        public Point RightPointOfLower
+        public Math.Point RightPointOfLower
         {
             get
             {
-                Point safe = primitive.ShapeOfLower.get_Edge(0);
+                Math.Point safe = primitive.ShapeOfLower.get_Edge(0);
                 GC.KeepAlive(this);
                 return safe;
             }
         }
 
-        public Point TopPointOfLower
+        public Math.Point TopPointOfLower
         {
             get
             {
-                Point safe = primitive.ShapeOfLower.get_Edge(1);
+                Math.Point safe = primitive.ShapeOfLower.get_Edge(1);
                 GC.KeepAlive(this);
                 return safe;
             }
         }
 
-        public Point LeftPointOfLower
+        public Math.Point LeftPointOfLower
         {
             get
             {
-                Point safe = primitive.ShapeOfLower.get_Edge(2);
+                Math.Point safe = primitive.ShapeOfLower.get_Edge(2);
                 GC.KeepAlive(this);
                 return safe;
             }
         }
 
-        public Point BottomPointOfLower
+        public Math.Point BottomPointOfLower
         {
             get
             {
-                Point safe = primitive.ShapeOfLower.get_Edge(3);
+                Math.Point safe = primitive.ShapeOfLower.get_Edge(3);
                 GC.KeepAlive(this);
                 return safe;
             }
         }
 
-        public Point RightTopPointOfLower
+        public Math.Point RightTopPointOfLower
         {
             get
             {
-                Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(45.0);
+                Math.Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(45.0);
                 GC.KeepAlive(this);
                 return pointInCircumference;
             }
         }
 
-        public Point LeftTopPointOfLower
+        public Math.Point LeftTopPointOfLower
         {
             get
             {
-                Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(135.0);
+                Math.Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(135.0);
                 GC.KeepAlive(this);
                 return pointInCircumference;
             }
         }
 
-        public Point LeftBottomPointOfLower
+        public Math.Point LeftBottomPointOfLower
         {
             get
             {
-                Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(225.0);
+                Math.Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(225.0);
                 GC.KeepAlive(this);
                 return pointInCircumference;
             }
         }
 
-        public Point RightBottomPointOfLower
+        public Math.Point RightBottomPointOfLower
         {
             get
             {
-                Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(315.0);
+                Math.Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(315.0);
                 GC.KeepAlive(this);
                 return pointInCircumference;
             }
         }
 
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point center = shapeOfUpper.Center;
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point center = shapeOfUpper.Center;
                 GC.KeepAlive(this);
                 return center;
             }
@@ -720,132 +720,132 @@ namespace ValleLia.Entities.General
             // center and does not change the depth.
             set
             {
-                Point centerPointOfUpper = CenterPointOfUpper;
+                Math.Point centerPointOfUpper = CenterPointOfUpper;
                 if (centerPointOfUpper.IsNear(value))
                 {
                     GC.KeepAlive(this);
                     return;
                 }
                 Backup();
-                Point centerPointOfUpper2 = CenterPointOfUpper;
-                Point value2 = value - centerPointOfUpper2;
-                Point basePoint = BasePoint + value2;
+                Math.Point centerPointOfUpper2 = CenterPointOfUpper;
+                Math.Point value2 = value - centerPointOfUpper2;
+                Math.Point basePoint = BasePoint + value2;
                 BasePoint = basePoint;
                 GC.KeepAlive(this);
             }
         }
 
-        public Point RightPointOfUpper
+        public Math.Point RightPointOfUpper
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point safe = shapeOfUpper.get_Edge(0);
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point safe = shapeOfUpper.get_Edge(0);
                 GC.KeepAlive(this);
                 return safe;
             }
         }
 
-        public Point TopPointOfUpper
+        public Math.Point TopPointOfUpper
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point safe = shapeOfUpper.get_Edge(1);
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point safe = shapeOfUpper.get_Edge(1);
                 GC.KeepAlive(this);
                 return safe;
             }
         }
 
-        public Point LeftPointOfUpper
+        public Math.Point LeftPointOfUpper
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point safe = shapeOfUpper.get_Edge(2);
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point safe = shapeOfUpper.get_Edge(2);
                 GC.KeepAlive(this);
                 return safe;
             }
         }
 
-        public Point BottomPointOfUpper
+        public Math.Point BottomPointOfUpper
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point safe = shapeOfUpper.get_Edge(3);
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point safe = shapeOfUpper.get_Edge(3);
                 GC.KeepAlive(this);
                 return safe;
             }
         }
 
-        public Point RightTopPointOfUpper
+        public Math.Point RightTopPointOfUpper
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point pointInCircumference = shapeOfUpper.GetPointInCircumference(45.0);
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point pointInCircumference = shapeOfUpper.GetPointInCircumference(45.0);
                 GC.KeepAlive(this);
                 return pointInCircumference;
             }
         }
 
-        public Point LeftTopPointOfUpper
+        public Math.Point LeftTopPointOfUpper
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point pointInCircumference = shapeOfUpper.GetPointInCircumference(135.0);
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point pointInCircumference = shapeOfUpper.GetPointInCircumference(135.0);
                 GC.KeepAlive(this);
                 return pointInCircumference;
             }
         }
 
-        public Point LeftBottomPointOfUpper
+        public Math.Point LeftBottomPointOfUpper
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point pointInCircumference = shapeOfUpper.GetPointInCircumference(225.0);
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point pointInCircumference = shapeOfUpper.GetPointInCircumference(225.0);
                 GC.KeepAlive(this);
                 return pointInCircumference;
             }
         }
 
-        public Point RightBottomPointOfUpper
+        public Math.Point RightBottomPointOfUpper
         {
             get
             {
-                Circle shapeOfUpper = primitive.ShapeOfUpper;
-                Point pointInCircumference = shapeOfUpper.GetPointInCircumference(315.0);
+                Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+                Math.Point pointInCircumference = shapeOfUpper.GetPointInCircumference(315.0);
                 GC.KeepAlive(this);
                 return pointInCircumference;
             }
         }
 
-        public Point get_OnLineCircumOfLower(double angle)
+        public Math.Point get_OnLineCircumOfLower(double angle)
         {
-            Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(angle);
+            Math.Point pointInCircumference = primitive.ShapeOfLower.GetPointInCircumference(angle);
             GC.KeepAlive(this);
             return pointInCircumference;
         }
 
-        public Point get_OnLineCircumOfUpper(double angle)
+        public Math.Point get_OnLineCircumOfUpper(double angle)
         {
-            Circle shapeOfUpper = primitive.ShapeOfUpper;
-            Point pointInCircumference = shapeOfUpper.GetPointInCircumference(angle);
+            Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
+            Math.Point pointInCircumference = shapeOfUpper.GetPointInCircumference(angle);
             GC.KeepAlive(this);
             return pointInCircumference;
         }
 
         [System.Runtime.CompilerServices.IndexerName("OnLineRidge")]
-        public Point this[double angle, double interpolater]
+        public Math.Point this[double angle, double interpolater]
         {
             get
             {
-                Point onLineCircumOfLower = get_OnLineCircumOfLower(angle);
-                Point onLineCircumOfUpper = get_OnLineCircumOfUpper(angle);
-                Point result = Line.Lerp(onLineCircumOfLower, onLineCircumOfUpper, interpolater);
+                Math.Point onLineCircumOfLower = get_OnLineCircumOfLower(angle);
+                Math.Point onLineCircumOfUpper = get_OnLineCircumOfUpper(angle);
+                Math.Point result = Math.Line.Lerp(onLineCircumOfLower, onLineCircumOfUpper, interpolater);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -865,23 +865,23 @@ namespace ValleLia.Entities.General
             // actually box-select. The reverse matrix then brings that direction back to model
             // space.
             Matrix transformMatrix = viewport.TransformMatrix;
-            Point point = primitive.ShapeOfLower.Normal * transformMatrix;
+            Math.Point point = primitive.ShapeOfLower.Normal * transformMatrix;
             point = point.Vertical();
             Matrix transformReverseMatrix2 = viewport.TransformReverseMatrix;
             point *= transformReverseMatrix2;
-            Point point2 = primitive.ShapeOfLower.Center - point * primitive.ShapeOfLower.Radius;
-            Point point3 = primitive.ShapeOfLower.Center + point * primitive.ShapeOfLower.Radius;
-            Point point4 = point3 + primitive.ShapeOfLower.Normal * Depth;
-            Point point5 = point2 + primitive.ShapeOfLower.Normal * Depth;
+            Math.Point point2 = primitive.ShapeOfLower.Center - point * primitive.ShapeOfLower.Radius;
+            Math.Point point3 = primitive.ShapeOfLower.Center + point * primitive.ShapeOfLower.Radius;
+            Math.Point point4 = point3 + primitive.ShapeOfLower.Normal * Depth;
+            Math.Point point5 = point2 + primitive.ShapeOfLower.Normal * Depth;
             // Point is used here as a copied value and RotateV is applied to that copy, so
             // rotating it about the normal by 90 degrees leaves the cross direction in place and
             // yields the second diameter for points 0 and 2.
-            Point point6 = point;
+            Math.Point point6 = point;
             point6.RotateV(primitive.ShapeOfLower.Normal, 90.0);
-            Point point7 = primitive.ShapeOfLower.Center + point6 * primitive.ShapeOfLower.Radius;
-            Point point8 = point7 + primitive.ShapeOfLower.Normal * Depth;
-            Point point9 = primitive.ShapeOfLower.Center - point6 * primitive.ShapeOfLower.Radius;
-            Point point10 = point9 + primitive.ShapeOfLower.Normal * Depth;
+            Math.Point point7 = primitive.ShapeOfLower.Center + point6 * primitive.ShapeOfLower.Radius;
+            Math.Point point8 = point7 + primitive.ShapeOfLower.Normal * Depth;
+            Math.Point point9 = primitive.ShapeOfLower.Center - point6 * primitive.ShapeOfLower.Radius;
+            Math.Point point10 = point9 + primitive.ShapeOfLower.Normal * Depth;
             // The add order fixes the indices: 0 is +90 deg, 1 is the -cross side, 2 is the
             // opposite of 0, and 3 is the +cross side, followed by the same four on the upper
             // circle. Changing this order breaks the index checks in GetStretchType and the
@@ -922,8 +922,8 @@ namespace ValleLia.Entities.General
                 // Radius stretching is considered only when no face was fully enclosed.
                 if (int32Collection.Count == 0)
                 {
-                    Point point = Normal;
-                    Point normal = viewport.Normal;
+                    Math.Point point = Normal;
+                    Math.Point normal = viewport.Normal;
                     // The angle between the view normal and the cylinder normal is taken from 90,
                     // so a value near 0 means the axis lies in the screen plane and the silhouette
                     // sides can be seen. A cylinder viewed end-on, with a value beyond plus or
@@ -975,9 +975,9 @@ namespace ValleLia.Entities.General
                                 // of the stretch along it changes the radius because the opposite
                                 // side stays fixed. For example, a 100 drag on radius 500 gives
                                 // radius 550 with the center shifted by 50.
-                                Point point = solid[3];
-                                Point point2 = solid[1] - point;
-                                Point unitVector = point2.UnitVector();
+                                Math.Point point = solid[3];
+                                Math.Point point2 = solid[1] - point;
+                                Math.Point unitVector = point2.UnitVector();
                                 double num = arg.GetStretchValue(unitVector) * 0.5;
                                 if (current == 1)
                                 {
@@ -996,7 +996,7 @@ namespace ValleLia.Entities.General
                                 // The center moves by the change in radius so that the unselected
                                 // side of the rim keeps its position. Its sign depends on which
                                 // side was dragged.
-                                Point point3 = unitVector * (Radius - radius);
+                                Math.Point point3 = unitVector * (Radius - radius);
                                 point3.Round();
                                 if (current == 0)
                                 {
@@ -1010,7 +1010,7 @@ namespace ValleLia.Entities.General
                         case 2:
                         case 3:
                             {
-                                Point normal = primitive.ShapeOfLower.Normal;
+                                Math.Point normal = primitive.ShapeOfLower.Normal;
                                 // The lower-face stretch is negated because dragging the lower
                                 // face along the normal shortens the cylinder. For example, depth
                                 // 3000 with a 200 pull on the lower face against the normal gives
@@ -1034,7 +1034,7 @@ namespace ValleLia.Entities.General
                                 // setting the depth alone moves it.
                                 if (current == 2)
                                 {
-                                    Point point4 = Normal * (Depth - num2);
+                                    Math.Point point4 = Normal * (Depth - num2);
                                     point4.Round();
                                     primitive.ShapeOfLower.Center += point4;
                                 }
@@ -1053,7 +1053,7 @@ namespace ValleLia.Entities.General
             Box beamBox = primitive.GetBeamBox();
             if (IsExternal)
             {
-                Point externalBasePoint = ExternalBasePoint;
+                Math.Point externalBasePoint = ExternalBasePoint;
                 beamBox += externalBasePoint;
             }
             GC.KeepAlive(this);
@@ -1333,12 +1333,12 @@ namespace ValleLia.Entities.General
             }
             if (name == "Normal")
             {
-                Point normal = Point.Parse(value);
+                Math.Point normal = Math.Point.Parse(value);
                 Normal = normal;
             }
             else if (name == "Vector")
             {
-                Point vector = Point.Parse(value);
+                Math.Point vector = Math.Point.Parse(value);
                 Vector = vector;
             }
             else if (name == "PenColor")
@@ -1407,17 +1407,17 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point basePoint = Point.Parse(value);
+                Math.Point basePoint = Math.Point.Parse(value);
                 BasePoint = basePoint;
             }
             else if (name == "CenterPointOfLower")
             {
-                Point center = Point.Parse(value);
+                Math.Point center = Math.Point.Parse(value);
                 CenterPointOfLower = center;
             }
             else if (name == "CenterPointOfUpper")
             {
-                Point center2 = Point.Parse(value);
+                Math.Point center2 = Math.Point.Parse(value);
                 CenterPointOfUpper = center2;
             }
             else
@@ -1551,60 +1551,60 @@ namespace ValleLia.Entities.General
         public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
         {
             SearchPoints searchPoints = new SearchPoints();
-            Point center = CenterPointOfLower;
+            Math.Point center = CenterPointOfLower;
             searchPoints.AddPoint("CenterPointOfLower", center, drawingSurface);
-            Point rightPointOfLower = RightPointOfLower;
+            Math.Point rightPointOfLower = RightPointOfLower;
             searchPoints.AddPoint("RightPointOfLower", rightPointOfLower, drawingSurface);
-            Point leftPointOfLower = LeftPointOfLower;
+            Math.Point leftPointOfLower = LeftPointOfLower;
             searchPoints.AddPoint("LeftPointOfLower", leftPointOfLower, drawingSurface);
-            Point topPointOfLower = TopPointOfLower;
+            Math.Point topPointOfLower = TopPointOfLower;
             searchPoints.AddPoint("TopPointOfLower", topPointOfLower, drawingSurface);
-            Point bottomPointOfLower = BottomPointOfLower;
+            Math.Point bottomPointOfLower = BottomPointOfLower;
             searchPoints.AddPoint("BottomPointOfLower", bottomPointOfLower, drawingSurface);
-            Point rightTopPointOfLower = RightTopPointOfLower;
+            Math.Point rightTopPointOfLower = RightTopPointOfLower;
             searchPoints.AddPoint("RightTopPointOfLower", rightTopPointOfLower, drawingSurface);
-            Point leftTopPointOfLower = LeftTopPointOfLower;
+            Math.Point leftTopPointOfLower = LeftTopPointOfLower;
             searchPoints.AddPoint("LeftTopPointOfLower", leftTopPointOfLower, drawingSurface);
-            Point leftBottomPointOfLower = LeftBottomPointOfLower;
+            Math.Point leftBottomPointOfLower = LeftBottomPointOfLower;
             searchPoints.AddPoint("LeftBottomPointOfLower", leftBottomPointOfLower, drawingSurface);
-            Point rightBottomPointOfLower = RightBottomPointOfLower;
+            Math.Point rightBottomPointOfLower = RightBottomPointOfLower;
             searchPoints.AddPoint("RightBottomPointOfLower", rightBottomPointOfLower, drawingSurface);
-            Point centerPointOfUpper = CenterPointOfUpper;
+            Math.Point centerPointOfUpper = CenterPointOfUpper;
             searchPoints.AddPoint("CenterPointOfUpper", centerPointOfUpper, drawingSurface);
-            Point rightPointOfUpper = RightPointOfUpper;
+            Math.Point rightPointOfUpper = RightPointOfUpper;
             searchPoints.AddPoint("RightPointOfUpper", rightPointOfUpper, drawingSurface);
-            Point leftPointOfUpper = LeftPointOfUpper;
+            Math.Point leftPointOfUpper = LeftPointOfUpper;
             searchPoints.AddPoint("LeftPointOfUpper", leftPointOfUpper, drawingSurface);
-            Point topPointOfUpper = TopPointOfUpper;
+            Math.Point topPointOfUpper = TopPointOfUpper;
             searchPoints.AddPoint("TopPointOfUpper", topPointOfUpper, drawingSurface);
-            Point bottomPointOfUpper = BottomPointOfUpper;
+            Math.Point bottomPointOfUpper = BottomPointOfUpper;
             searchPoints.AddPoint("BottomPointOfUpper", bottomPointOfUpper, drawingSurface);
-            Point rightTopPointOfUpper = RightTopPointOfUpper;
+            Math.Point rightTopPointOfUpper = RightTopPointOfUpper;
             searchPoints.AddPoint("RightTopPointOfUpper", rightTopPointOfUpper, drawingSurface);
-            Point leftTopPointOfUpper = LeftTopPointOfUpper;
+            Math.Point leftTopPointOfUpper = LeftTopPointOfUpper;
             searchPoints.AddPoint("LeftTopPointOfUpper", leftTopPointOfUpper, drawingSurface);
-            Point leftBottomPointOfUpper = LeftBottomPointOfUpper;
+            Math.Point leftBottomPointOfUpper = LeftBottomPointOfUpper;
             searchPoints.AddPoint("LeftBottomPointOfUpper", leftBottomPointOfUpper, drawingSurface);
-            Point rightBottomPointOfUpper = RightBottomPointOfUpper;
+            Math.Point rightBottomPointOfUpper = RightBottomPointOfUpper;
             searchPoints.AddPoint("RightBottomPointOfUpper", rightBottomPointOfUpper, drawingSurface);
-            Point centerPoint = CenterPoint;
+            Math.Point centerPoint = CenterPoint;
             searchPoints.AddPoint("CenterPoint", centerPoint, drawingSurface);
             searchPoints.AddOnLine("OnLineOfLower", primitive.ShapeOfLower, drawingSurface);
-            Circle shapeOfUpper = primitive.ShapeOfUpper;
+            Math.Circle shapeOfUpper = primitive.ShapeOfUpper;
             searchPoints.AddOnLine("OnLineOfUpper", shapeOfUpper, drawingSurface);
             // With no drawing surface the ridge snaps lie along Vector. With a surface they follow
             // the silhouette direction as seen in the view.
-            Point point = Vector;
+            Math.Point point = Vector;
             if (drawingSurface != null)
             {
-                Point point2 = Normal;
+                Math.Point point2 = Normal;
                 Matrix transformMatrix = drawingSurface.TransformMatrix;
                 point2 = (point2 * transformMatrix);
                 point = point2.Vertical();
                 Matrix transformReverseMatrix = drawingSurface.TransformReverseMatrix;
                 point = (point * transformReverseMatrix);
             }
-            Point point3 = point + primitive.ShapeOfLower.Center;
+            Math.Point point3 = point + primitive.ShapeOfLower.Center;
             // The two ridge angles are 180 degrees apart and are rounded so that the generated
             // OnLineRidge names are stable. For example, 30 gives 30 and 210.
             double num = primitive.ShapeOfLower.GetAngle(point3);
@@ -1612,13 +1612,13 @@ namespace ValleLia.Entities.General
             double num2 = Angle.Revise360(num + 180.0);
             num = Calc.Round(num);
             num2 = Calc.Round(num2);
-            Point onLineCircumOfUpper = get_OnLineCircumOfUpper(num);
-            Point onLineCircumOfLower = get_OnLineCircumOfLower(num);
-            Line line = new Line(onLineCircumOfLower, onLineCircumOfUpper);
+            Math.Point onLineCircumOfUpper = get_OnLineCircumOfUpper(num);
+            Math.Point onLineCircumOfLower = get_OnLineCircumOfLower(num);
+            Math.Line line = new Math.Line(onLineCircumOfLower, onLineCircumOfUpper);
             searchPoints.AddOnLine(PrmName.get_OnLineRidges(num), line, drawingSurface);
-            Point onLineCircumOfUpper2 = get_OnLineCircumOfUpper(num2);
-            Point onLineCircumOfLower2 = get_OnLineCircumOfLower(num2);
-            Line line2 = new Line(onLineCircumOfLower2, onLineCircumOfUpper2);
+            Math.Point onLineCircumOfUpper2 = get_OnLineCircumOfUpper(num2);
+            Math.Point onLineCircumOfLower2 = get_OnLineCircumOfLower(num2);
+            Math.Line line2 = new Math.Line(onLineCircumOfLower2, onLineCircumOfUpper2);
             searchPoints.AddOnLine(PrmName.get_OnLineRidges(num2), line2, drawingSurface);
             GC.KeepAlive(this);
             return searchPoints;
@@ -1627,80 +1627,80 @@ namespace ValleLia.Entities.General
         public override Trackers CreateTrackers(IDrawingSurface drawingSurface)
         {
             Trackers trackers = new Trackers();
-            Point normal = Normal;
+            Math.Point normal = Normal;
             Matrix transformMatrix = drawingSurface.TransformMatrix;
-            Point point = normal * transformMatrix;
+            Math.Point point = normal * transformMatrix;
             // When the axis lies in the screen plane, only the two silhouette rim points can be
             // seen, so only those get radius handles, each moving the center so the opposite side
             // stays fixed. Otherwise the four edge points get one-way handles.
             if (Calc.IsNearZero(point.Z))
             {
                 Matrix transformReverseMatrix = drawingSurface.TransformReverseMatrix;
-                Point vector = point.Vertical() * transformReverseMatrix;
+                Math.Point vector = point.Vertical() * transformReverseMatrix;
                 double radius = Radius;
-                Point left;
-                Point centerPointOfLower = CenterPointOfLower;
+                Math.Point left;
+                Math.Point centerPointOfLower = CenterPointOfLower;
                 left = centerPointOfLower - vector * radius;
                 double radius2 = Radius;
-                Point right;
-                Point centerPointOfLower2 = CenterPointOfLower;
+                Math.Point right;
+                Math.Point centerPointOfLower2 = CenterPointOfLower;
                 right = centerPointOfLower2 + vector * radius2;
-                Point reverseVector = -vector;
-                Point normal2 = Normal;
-                Point centerPointOfLower3 = CenterPointOfLower;
+                Math.Point reverseVector = -vector;
+                Math.Point normal2 = Normal;
+                Math.Point centerPointOfLower3 = CenterPointOfLower;
                 string name3 = "LeftPointOfLower";
                 Tracker tracker5 = CreateModifyRadiusOfCircleTracker(drawingSurface, name3, left, centerPointOfLower3, normal2, reverseVector, Radius, isBaseOppositePoint: true, oneWay: false);
                 trackers.Add(tracker5);
-                Point vector2 = vector;
-                Point normal3 = Normal;
-                Point centerPointOfLower4 = CenterPointOfLower;
+                Math.Point vector2 = vector;
+                Math.Point normal3 = Normal;
+                Math.Point centerPointOfLower4 = CenterPointOfLower;
                 string name4 = "RightPointOfLower";
                 Tracker tracker6 = CreateModifyRadiusOfCircleTracker(drawingSurface, name4, right, centerPointOfLower4, normal3, vector2, Radius, isBaseOppositePoint: true, oneWay: false);
                 trackers.Add(tracker6);
             }
             else
             {
-                Point yVector = YVector;
-                Point normal4 = Normal;
-                Point centerPointOfLower5 = CenterPointOfLower;
-                Point topPointOfLower = TopPointOfLower;
+                Math.Point yVector = YVector;
+                Math.Point normal4 = Normal;
+                Math.Point centerPointOfLower5 = CenterPointOfLower;
+                Math.Point topPointOfLower = TopPointOfLower;
                 string name5 = "TopPointOfLower";
                 Tracker tracker7 = CreateModifyRadiusOfCircleTracker(drawingSurface, name5, topPointOfLower, centerPointOfLower5, normal4, yVector, Radius);
                 trackers.Add(tracker7);
-                Point reverseVector2 = -YVector;
-                Point normal5 = Normal;
-                Point centerPointOfLower6 = CenterPointOfLower;
-                Point bottomPointOfLower = BottomPointOfLower;
+                Math.Point reverseVector2 = -YVector;
+                Math.Point normal5 = Normal;
+                Math.Point centerPointOfLower6 = CenterPointOfLower;
+                Math.Point bottomPointOfLower = BottomPointOfLower;
                 string name6 = "BottomPointOfLower";
                 Tracker tracker8 = CreateModifyRadiusOfCircleTracker(drawingSurface, name6, bottomPointOfLower, centerPointOfLower6, normal5, reverseVector2, Radius);
                 trackers.Add(tracker8);
-                Point reverseVector3 = -Vector;
-                Point normal6 = Normal;
-                Point centerPointOfLower7 = CenterPointOfLower;
-                Point leftPointOfLower = LeftPointOfLower;
+                Math.Point reverseVector3 = -Vector;
+                Math.Point normal6 = Normal;
+                Math.Point centerPointOfLower7 = CenterPointOfLower;
+                Math.Point leftPointOfLower = LeftPointOfLower;
                 string name7 = "LeftPointOfLower";
                 Tracker tracker9 = CreateModifyRadiusOfCircleTracker(drawingSurface, name7, leftPointOfLower, centerPointOfLower7, normal6, reverseVector3, Radius);
                 trackers.Add(tracker9);
-                Point vector3 = Vector;
-                Point normal7 = Normal;
-                Point centerPointOfLower8 = CenterPointOfLower;
-                Point rightPointOfLower = RightPointOfLower;
+                Math.Point vector3 = Vector;
+                Math.Point normal7 = Normal;
+                Math.Point centerPointOfLower8 = CenterPointOfLower;
+                Math.Point rightPointOfLower = RightPointOfLower;
                 string name8 = "RightPointOfLower";
                 Tracker tracker10 = CreateModifyRadiusOfCircleTracker(drawingSurface, name8, rightPointOfLower, centerPointOfLower8, normal7, vector3, Radius);
                 trackers.Add(tracker10);
             }
-            Point normal8 = Normal;
-            Point centerPointOfUpper = CenterPointOfUpper;
+            Math.Point normal8 = Normal;
+            Math.Point centerPointOfUpper = CenterPointOfUpper;
             Tracker tracker4 = CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", CenterPointOfUpper, centerPointOfUpper, normal8);
             trackers.Add(tracker4);
-            Point reverseNormal = Normal * -1.0;
-            Point centerPointOfLower9 = CenterPointOfLower;
+            Math.Point reverseNormal = Normal * -1.0;
+            Math.Point centerPointOfLower9 = CenterPointOfLower;
             Tracker tracker3 = CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", CenterPointOfLower, centerPointOfLower9, reverseNormal);
             trackers.Add(tracker3);
-            Point basePoint2 = BasePoint;
+            Math.Point basePoint2 = BasePoint;
             Tracker tracker2 = CreateRotateTracker(drawingSurface, basePoint2, GetRotateTrackerAngle(Normal, Vector, null));
             trackers.Add(tracker2);
-            Point basePoint = BasePoint;
+            Math.Point basePoint = BasePoint;
             Tracker tracker = CreateMoveTracker(drawingSurface, basePoint);
             trackers.Add(tracker);
             GC.KeepAlive(this);
@@ -1757,7 +1757,7 @@ namespace ValleLia.Entities.General
         {
             if (clipBox.IsCheckClipByBasePoint)
             {
-                Point basePoint = BasePoint;
+                Math.Point basePoint = BasePoint;
                 bool result = clipBox.Intersects(basePoint);
                 GC.KeepAlive(this);
                 return result;
@@ -1767,7 +1767,7 @@ namespace ValleLia.Entities.General
             {
                 return somePoint;
             }
-            Point basePoint2 = BasePoint;
+            Math.Point basePoint2 = BasePoint;
             bool result2 = clipBox.Intersects(basePoint2);
             GC.KeepAlive(this);
             return result2;
@@ -1778,15 +1778,15 @@ namespace ValleLia.Entities.General
         /// route direction projected onto the box plane. The factor of 10 only sets a test point
         /// along the route.
         /// </summary>
-        public override Box GetSleeveBoundingBox(Point routeVector, Point routePoint, bool isMaxBox)
+        public override Box GetSleeveBoundingBox(Math.Point routeVector, Math.Point routePoint, bool isMaxBox)
         {
             Box boundingBox = primitive.GetBoundingBox();
             if (!boundingBox.Normal.IsParallel(routeVector))
             {
-                Point normal = routeVector * 10.0;
-                Point point = boundingBox.Center + normal;
-                Point point2 = Plane.Project(boundingBox.Center, boundingBox.Normal, point) - boundingBox.Center;
-                Point vector = point2.UnitVector();
+                Math.Point normal = routeVector * 10.0;
+                Math.Point point = boundingBox.Center + normal;
+                Math.Point point2 = Plane.Project(boundingBox.Center, boundingBox.Normal, point) - boundingBox.Center;
+                Math.Point vector = point2.UnitVector();
                 boundingBox.Vector = vector;
             }
             GC.KeepAlive(this);
@@ -1809,13 +1809,13 @@ namespace ValleLia.Entities.General
             if (IsExternal)
             {
                 cylinder = (Primitives.Cylinder)cylinder.Clone();
-                Point externalBasePoint = ExternalBasePoint;
+                Math.Point externalBasePoint = ExternalBasePoint;
                 cylinder.Move(externalBasePoint);
             }
             if (cylinder2.IsExternal)
             {
                 cylinder3 = (Primitives.Cylinder)cylinder3.Clone();
-                Point externalBasePoint2 = cylinder2.ExternalBasePoint;
+                Math.Point externalBasePoint2 = cylinder2.ExternalBasePoint;
                 cylinder3.Move(externalBasePoint2);
             }
             if (!cylinder.IsNear(cylinder3, 0.001))
@@ -1826,17 +1826,17 @@ namespace ValleLia.Entities.General
             return true;
         }
 
-        public virtual Point GetRouteInfomationBasePoint(bool connectCenter)
+        public virtual Math.Point GetRouteInfomationBasePoint(bool connectCenter)
         {
             return BasePoint;
         }
 
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
         {
             return Normal;
         }
 
-        public override Point GetInterferenceVector()
+        public override Math.Point GetInterferenceVector()
         {
             return Vector;
         }
@@ -1855,7 +1855,7 @@ namespace ValleLia.Entities.General
         public virtual void Rotate(RotateArg arg)
         {
             Backup();
-            Point basePoint = -arg.BasePoint;
+            Math.Point basePoint = -arg.BasePoint;
             primitive.Move(basePoint);
             primitive.Rotate(arg.RotateMatrix);
             primitive.Move(arg.BasePoint);
@@ -1865,7 +1865,7 @@ namespace ValleLia.Entities.General
         public virtual void Scale(ScaleArg arg)
         {
             Backup();
-            Point basePoint = -arg.BasePoint;
+            Math.Point basePoint = -arg.BasePoint;
             primitive.Move(basePoint);
             primitive.Scale(arg.Scale);
             primitive.Move(arg.BasePoint);
@@ -1875,7 +1875,7 @@ namespace ValleLia.Entities.General
         public virtual void Reverse(ReverseArg arg)
         {
             Backup();
-            Point basePoint = -arg.BasePoint;
+            Math.Point basePoint = -arg.BasePoint;
             primitive.Move(basePoint);
             primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             primitive.Move(arg.BasePoint);
@@ -1912,7 +1912,7 @@ namespace ValleLia.Entities.General
                     num = System.Math.Max(num, 0.01);
                     if (arg.Name == "CenterPointOfLower")
                     {
-                        Point normal = Normal * (Depth - num);
+                        Math.Point normal = Normal * (Depth - num);
                         primitive.ShapeOfLower.Center += normal;
                     }
                 }
@@ -1921,12 +1921,12 @@ namespace ValleLia.Entities.General
                     num = System.Math.Max(System.Math.Abs(num), 0.01);
                     if (arg.Name == "CenterPointOfLower")
                     {
-                        Point normal2 = Normal * Depth;
+                        Math.Point normal2 = Normal * Depth;
                         primitive.ShapeOfLower.Center += normal2;
                     }
                     else if (arg.Name == "CenterPointOfUpper")
                     {
-                        Point normal3 = Normal * num;
+                        Math.Point normal3 = Normal * num;
                         primitive.ShapeOfLower.Center -= normal3;
                     }
                 }
@@ -1938,7 +1938,7 @@ namespace ValleLia.Entities.General
             // place. GetAboveMinimumValue is applied here instead of the 0.01 clamp used above.
             double value = arg.Value * 2.0;
             double aboveMinimumValue = Calc.GetAboveMinimumValue(false, Depth, value);
-            Point normal4 = Normal * ((Depth - aboveMinimumValue) * 0.5);
+            Math.Point normal4 = Normal * ((Depth - aboveMinimumValue) * 0.5);
             primitive.ShapeOfLower.Center += normal4;
             primitive.Depth = aboveMinimumValue;
         }
@@ -1956,11 +1956,11 @@ namespace ValleLia.Entities.General
             {
                 if (arg.IsBaseOppositePoint)
                 {
-                    Point vector2 = arg.Vector * (num - primitive.ShapeOfLower.Radius);
+                    Math.Point vector2 = arg.Vector * (num - primitive.ShapeOfLower.Radius);
                     // Removes the part of the shift that runs along the normal, so the center
                     // stays in the circle's plane even when the handle vector is not perpendicular
                     // to the axis.
-                    Point point = primitive.ShapeOfLower.Normal * Point.Valvavan(primitive.ShapeOfLower.Normal, vector2);
+                    Math.Point point = primitive.ShapeOfLower.Normal * Math.Point.Valvavan(primitive.ShapeOfLower.Normal, vector2);
                     vector2 -= point;
                     primitive.ShapeOfLower.Center += vector2;
                 }

@@ -54,7 +54,7 @@ public class CylinderBarrel : CommonEntity,
         /// <summary>
         /// ベクトル
         /// </summary>
-        public Point Vector {
+        public Math.Point Vector {
 
             get {
 
@@ -78,15 +78,15 @@ public class CylinderBarrel : CommonEntity,
         /// <summary>
         /// YVector
         /// </summary>
-        public Point YVector {
+        public Math.Point YVector {
 
             get {
 
                 // 底面を使う
-                Point r = this.Vector;
+                Math.Point r = this.Vector;
                 // Normal × Vector gives the in-plane axis at right angles to Vector. It is used as
                 // the up/down direction for trackers when the face is not seen edge-on.
-                Point result = Point.Cross(this.Normal, r);
+                Math.Point result = Math.Point.Cross(this.Normal, r);
                 
                 GC.KeepAlive(this);    
                 return result;
@@ -96,7 +96,7 @@ public class CylinderBarrel : CommonEntity,
         /// <summary>
         /// 法線ベクトル
         /// </summary>
-        public Point Normal {
+        public Math.Point Normal {
 
             get {
 
@@ -534,7 +534,7 @@ public class CylinderBarrel : CommonEntity,
                     this.Backup();
 
                     // basePointの位置保護
-                    Point r = this.BasePoint;
+                    Math.Point r = this.BasePoint;
                     
                     this.primitive.Depth = value;
                     
@@ -595,7 +595,7 @@ public class CylinderBarrel : CommonEntity,
         /// <summary>
         /// BasePoint
         /// </summary>
-        public override Point BasePoint {
+        public override Math.Point BasePoint {
 
             get {
 
@@ -615,10 +615,10 @@ public class CylinderBarrel : CommonEntity,
                     // 中心
                     case 2: {
 
-                        Point p1 = this.CenterPointOfLower;
-                        Point p2 = this.CenterPointOfUpper;
+                        Math.Point p1 = this.CenterPointOfLower;
+                        Math.Point p2 = this.CenterPointOfUpper;
 
-                        Point result = (p1 + p2) / 2d;
+                        Math.Point result = (p1 + p2) / 2d;
 
                         GC.KeepAlive(this);
                         return result;
@@ -647,12 +647,12 @@ public class CylinderBarrel : CommonEntity,
                         
                         // 上の底面の中心点
                         case 1: {
-                            Point r1;
+                            Math.Point r1;
 
-                            Point p1 = this.CenterPointOfLower;
+                            Math.Point p1 = this.CenterPointOfLower;
                             // The lower centre is placed so that the upper centre lands on the
                             // value. The axis offset between the two faces stays unchanged.
-                            Point r2 = (this.CenterPointOfUpper - p1);      // 円筒体の重心点の差分
+                            Math.Point r2 = (this.CenterPointOfUpper - p1);      // 円筒体の重心点の差分
                             
                             r1 = value - r2;
 
@@ -664,12 +664,12 @@ public class CylinderBarrel : CommonEntity,
                         // 中心
                         case 2: {
 
-                            Point r2;
+                            Math.Point r2;
 
-                            Point p1 = this.CenterPointOfLower;
+                            Math.Point p1 = this.CenterPointOfLower;
                             // Half the lower-to-upper offset, so the midpoint lands on the value.
                             // Example: depth 100 along +Z, value (0,0,50) → lower centre (0,0,0).
-                            Point r3 = (this.CenterPointOfUpper - p1) / 2d;      // 円筒体の重心点の差分
+                            Math.Point r3 = (this.CenterPointOfUpper - p1) / 2d;      // 円筒体の重心点の差分
                             
                             r2 = value - r3;
 
@@ -690,14 +690,14 @@ public class CylinderBarrel : CommonEntity,
         /// 楕円体が上から移動してきたときの貫通を防ぐために使用する
         /// （最下点を底面の一番下の点にしてしまうので、CenterPointで代替する）
         /// </summary>
-        public Point CenterPoint {
+        public Math.Point CenterPoint {
 
             get {
 
                 // The pass circle's centre stands in for the body's position. The comment above
                 // gives the reason.
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.Center;
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.Center;
 
                 GC.KeepAlive(this);    
                 return result;
@@ -707,7 +707,7 @@ public class CylinderBarrel : CommonEntity,
         /// <summary>
         /// 中心点
         /// </summary>
-        public Point CenterPointOfLower {    // やわらか物体
+        public Math.Point CenterPointOfLower {    // やわらか物体
 
             get {
 
@@ -722,13 +722,13 @@ public class CylinderBarrel : CommonEntity,
                 } else {
                     this.Backup();
                     
-                    Point r;
+                    Math.Point r;
 
                     // Centerの差分
                     r = value - this.CenterPointOfLower;
                     
                     // 座標移動
-                    Point result = this.BasePoint + r;
+                    Math.Point result = this.BasePoint + r;
                     
                     this.BasePoint = result;
 
@@ -742,13 +742,13 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point RightPointOfLower {    // やわらか物体
+        public Math.Point RightPointOfLower {    // やわらか物体
 
             get {
 
                 // Edge indices 0–3 are right, top, left, bottom. They match the angles
                 // 0/90/180/270 used for the diagonal points (45/135/225/315).
-                Point result = this.primitive.ShapeOfLower.get_Edge(0); 
+                Math.Point result = this.primitive.ShapeOfLower.get_Edge(0); 
 
                 GC.KeepAlive(this);    
                 return result;
@@ -760,11 +760,11 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point TopPointOfLower {    // やわらか物体
+        public Math.Point TopPointOfLower {    // やわらか物体
 
             get {
 
-                Point result = this.primitive.ShapeOfLower.get_Edge(1); 
+                Math.Point result = this.primitive.ShapeOfLower.get_Edge(1); 
 
                 GC.KeepAlive(this);    
                 return result;
@@ -776,11 +776,11 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point LeftPointOfLower {    // やわらか物体
+        public Math.Point LeftPointOfLower {    // やわらか物体
 
             get {
 
-                Point result = this.primitive.ShapeOfLower.get_Edge(2); 
+                Math.Point result = this.primitive.ShapeOfLower.get_Edge(2); 
 
                 GC.KeepAlive(this);    
                 return result;
@@ -792,11 +792,11 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point BottomPointOfLower {   // やわらか物体
+        public Math.Point BottomPointOfLower {   // やわらか物体
 
             get {
 
-                Point result = this.primitive.ShapeOfLower.get_Edge(3); 
+                Math.Point result = this.primitive.ShapeOfLower.get_Edge(3); 
 
                 GC.KeepAlive(this);    
                 return result;
@@ -808,11 +808,11 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point RightTopPointOfLower {    // やわらか物体
+        public Math.Point RightTopPointOfLower {    // やわらか物体
 
             get {
                 
-                Point result = this.primitive.ShapeOfLower.GetPointInCircumference(45d);
+                Math.Point result = this.primitive.ShapeOfLower.GetPointInCircumference(45d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -824,11 +824,11 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point LeftTopPointOfLower {    // やわらか物体
+        public Math.Point LeftTopPointOfLower {    // やわらか物体
 
             get {
                 
-                Point result = this.primitive.ShapeOfLower.GetPointInCircumference(135d);
+                Math.Point result = this.primitive.ShapeOfLower.GetPointInCircumference(135d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -840,11 +840,11 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point LeftBottomPointOfLower {    // やわらか物体
+        public Math.Point LeftBottomPointOfLower {    // やわらか物体
 
             get {
                 
-                Point result = this.primitive.ShapeOfLower.GetPointInCircumference(225d);
+                Math.Point result = this.primitive.ShapeOfLower.GetPointInCircumference(225d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -856,11 +856,11 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point RightBottomPointOfLower {    // やわらか物体
+        public Math.Point RightBottomPointOfLower {    // やわらか物体
 
             get {
                 
-                Point result = this.primitive.ShapeOfLower.GetPointInCircumference(315d);
+                Math.Point result = this.primitive.ShapeOfLower.GetPointInCircumference(315d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -872,9 +872,9 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point get_OnLineCircumOfLower(double angle) {
+        public Math.Point get_OnLineCircumOfLower(double angle) {
 
-            Point result = this.primitive.ShapeOfLower.GetPointInCircumference(angle);
+            Math.Point result = this.primitive.ShapeOfLower.GetPointInCircumference(angle);
             
             GC.KeepAlive(this);    
             return result;
@@ -883,12 +883,12 @@ public class CylinderBarrel : CommonEntity,
         /// <summary>
         /// 中心点
         /// </summary>
-        public Point CenterPointOfUpper {
+        public Math.Point CenterPointOfUpper {
 
             get {
 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.Center;
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.Center;
 
                 GC.KeepAlive(this);    
                 return result;
@@ -902,13 +902,13 @@ public class CylinderBarrel : CommonEntity,
                 } else {
                     this.Backup();
                     
-                    Point r;
+                    Math.Point r;
 
                     // Centerの差分
                     r = value - this.CenterPointOfUpper;
                     
                     // 座標移動
-                    Point result = this.BasePoint + r;
+                    Math.Point result = this.BasePoint + r;
                     
                     this.BasePoint = result;
 
@@ -922,12 +922,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point RightPointOfUpper {
+        public Math.Point RightPointOfUpper {
 
             get {
 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.get_Edge(0);
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.get_Edge(0);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -939,12 +939,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point TopPointOfUpper {
+        public Math.Point TopPointOfUpper {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.get_Edge(1);
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.get_Edge(1);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -956,12 +956,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point LeftPointOfUpper {
+        public Math.Point LeftPointOfUpper {
 
             get {
 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.get_Edge(2);
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.get_Edge(2);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -973,12 +973,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point BottomPointOfUpper {
+        public Math.Point BottomPointOfUpper {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.get_Edge(3);
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.get_Edge(3);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -990,12 +990,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point RightTopPointOfUpper {
+        public Math.Point RightTopPointOfUpper {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.GetPointInCircumference(45d);
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.GetPointInCircumference(45d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1007,12 +1007,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point LeftTopPointOfUpper {
+        public Math.Point LeftTopPointOfUpper {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.GetPointInCircumference(135d);
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.GetPointInCircumference(135d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1024,12 +1024,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point LeftBottomPointOfUpper {
+        public Math.Point LeftBottomPointOfUpper {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.GetPointInCircumference(225d);
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.GetPointInCircumference(225d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1041,12 +1041,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point RightBottomPointOfUpper {
+        public Math.Point RightBottomPointOfUpper {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.GetPointInCircumference(315d);
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.GetPointInCircumference(315d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1059,12 +1059,12 @@ public class CylinderBarrel : CommonEntity,
         /// LADS用
         /// </summary>
         [System.Runtime.CompilerServices.IndexerName("OnLineCircumOfUpper")]
-        public Point this[double angle] {
+        public Math.Point this[double angle] {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point result = c.GetPointInCircumference(angle);
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point result = c.GetPointInCircumference(angle);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1074,12 +1074,12 @@ public class CylinderBarrel : CommonEntity,
         /// <summary>
         /// 中心点
         /// </summary>
-        public Point CenterPointOfPass {    // やわらか物体
+        public Math.Point CenterPointOfPass {    // やわらか物体
 
             get {
                 
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.Center;
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.Center;
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1091,12 +1091,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point RightPointOfPass {
+        public Math.Point RightPointOfPass {
 
             get {
 
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.get_Edge(0);
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.get_Edge(0);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1108,12 +1108,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point TopPointOfPass {
+        public Math.Point TopPointOfPass {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.get_Edge(1);
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.get_Edge(1);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1125,12 +1125,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point LeftPointOfPass {
+        public Math.Point LeftPointOfPass {
 
             get {
 
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.get_Edge(2);
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.get_Edge(2);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1142,12 +1142,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point BottomPointOfPass {
+        public Math.Point BottomPointOfPass {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.get_Edge(3);
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.get_Edge(3);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1159,12 +1159,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point RightTopPointOfPass {
+        public Math.Point RightTopPointOfPass {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.GetPointInCircumference(45d);
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.GetPointInCircumference(45d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1176,12 +1176,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point LeftTopPointOfPass {
+        public Math.Point LeftTopPointOfPass {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.GetPointInCircumference(135d);
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.GetPointInCircumference(135d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1193,12 +1193,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point LeftBottomPointOfPass {
+        public Math.Point LeftBottomPointOfPass {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.GetPointInCircumference(225d);
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.GetPointInCircumference(225d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1210,12 +1210,12 @@ public class CylinderBarrel : CommonEntity,
         /// 
         /// LADS用
         /// </summary>
-        public Point RightBottomPointOfPass {
+        public Math.Point RightBottomPointOfPass {
 
             get {
                 
-                Circle c = this.primitive.ShapeOfPass;
-                Point result = c.GetPointInCircumference(315d);
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point result = c.GetPointInCircumference(315d);
 
                 GC.KeepAlive(this);    
                 return result;
@@ -1233,16 +1233,16 @@ public class CylinderBarrel : CommonEntity,
             PointArray result = new PointArray();
 
             // X方向
-            Point m1;
+            Math.Point m1;
 
             // Y方向
-            Point m2;
-            Point m3;
-            Point m4;
-            Point m5;
-            Point m6;
-            Point m7;
-            Point m8;
+            Math.Point m2;
+            Math.Point m3;
+            Math.Point m4;
+            Math.Point m5;
+            Math.Point m6;
+            Math.Point m7;
+            Math.Point m8;
 
             Matrix r1 = viewport.TransformMatrix;
 
@@ -1256,41 +1256,41 @@ public class CylinderBarrel : CommonEntity,
             m1 *= r2;
 
             // X下側
-            Point r3 = m1 * this.primitive.ShapeOfLower.Radius;
+            Math.Point r3 = m1 * this.primitive.ShapeOfLower.Radius;
             m3 = this.primitive.ShapeOfLower.Center - r3;
 
             // X上側
-            Point r4 = m1 * this.primitive.ShapeOfLower.Radius;
+            Math.Point r4 = m1 * this.primitive.ShapeOfLower.Radius;
             m7 = this.primitive.ShapeOfLower.Center + r4;
 
             // Ｙ座標
-            Point r5 = this.primitive.ShapeOfLower.Normal * this.Depth;
+            Math.Point r5 = this.primitive.ShapeOfLower.Normal * this.Depth;
             m4 = m7 + r5;
 
             // Ｙ座標
-            Point r6 = this.primitive.ShapeOfLower.Normal * this.Depth;
+            Math.Point r6 = this.primitive.ShapeOfLower.Normal * this.Depth;
             m8 = m3 + r6;
 
             // ローカル座標
-            Point m9 = m1;
+            Math.Point m9 = m1;
             // The second in-plane direction is m1 turned 90° about the normal. It gives the two
             // edge points away from the screen-sideways axis.
             m9.RotateV(this.primitive.ShapeOfLower.Normal, 90d);
 
-            Point r9 = m9 * this.primitive.ShapeOfLower.Radius;
+            Math.Point r9 = m9 * this.primitive.ShapeOfLower.Radius;
             m2 = this.primitive.ShapeOfLower.Center + r9;
 
             // 高さ付き4点返却
 
             // 上
-            Point r7 = this.primitive.ShapeOfLower.Normal * this.Depth;
+            Math.Point r7 = this.primitive.ShapeOfLower.Normal * this.Depth;
             m5 = m2 + r7;
 
             m6 = this.primitive.ShapeOfLower.Center - r9;
 
             // 下
-            Point r8 = this.primitive.ShapeOfLower.Normal * this.Depth;
-            Point m10 = m6 + r8;
+            Math.Point r8 = this.primitive.ShapeOfLower.Normal * this.Depth;
+            Math.Point m10 = m6 + r8;
 
             result.Add(m2);
             result.Add(m3);
@@ -1334,8 +1334,8 @@ public class CylinderBarrel : CommonEntity,
                     Double r;
 
                     // 円筒体の法線の角度を計算
-                    Point v1 = this.Normal;                 // 法線
-                    Point v2 = viewport.Normal;             // 視線方向
+                    Math.Point v1 = this.Normal;                 // 法線
+                    Math.Point v2 = viewport.Normal;             // 視線方向
 
                     // The result is the elevation of the axis out of the view plane. Example: axis
                     // at right angles to the line of sight gives 0. A side stretch is allowed only
@@ -1391,9 +1391,9 @@ public class CylinderBarrel : CommonEntity,
 
                         // The direction runs from the +m1 edge (index 3) to the −m1 edge (index 1)
                         // across the diameter.
-                        Point minusPoint = solid[3];
-                        Point spacePoint = solid[1] - minusPoint;
-                        Point localVec = spacePoint.UnitVector();
+                        Math.Point minusPoint = solid[3];
+                        Math.Point spacePoint = solid[1] - minusPoint;
+                        Math.Point localVec = spacePoint.UnitVector();
 
                         // The stretch is halved because only one edge moves. Example: a drag of 10
                         // across the width adds 5 to the radius.
@@ -1414,7 +1414,7 @@ public class CylinderBarrel : CommonEntity,
                         }
 
                         // 新件の半径を基に座標移動をさせる
-                        Point moveVec = (localVec * (nVal - Radius));
+                        Math.Point moveVec = (localVec * (nVal - Radius));
 
                         moveVec.Round();
 
@@ -1442,14 +1442,14 @@ public class CylinderBarrel : CommonEntity,
                         // 高さを変更する
 
                         Double nVal;
-                        Point offset;
+                        Math.Point offset;
 
-                        Point p1 = this.CenterPointOfUpper;             // 上点 
-                        Point p2 = this.CenterPointOfLower;             // 下点
+                        Math.Point p1 = this.CenterPointOfUpper;             // 上点 
+                        Math.Point p2 = this.CenterPointOfLower;             // 下点
                         // The vector from upper to lower gives the stretch axis. It points
                         // opposite to the normal.
-                        Point r1 = p2 - p1;                             // 上点から下点へのベクトル
-                        Point localVec = r1.UnitVector();               // ローカル座標
+                        Math.Point r1 = p2 - p1;                             // 上点から下点へのベクトル
+                        Math.Point localVec = r1.UnitVector();               // ローカル座標
 
                         Double keyLen = arg.GetStretchValue(localVec);
                         if (type == 3) {
@@ -1720,11 +1720,11 @@ public class CylinderBarrel : CommonEntity,
                 Double index = StringConvert.GetParameterBracketToDouble(name, 0);
                 if (key == "OnLineOfLower") {
                     
-                    Point location = this.get_OnLineCircumOfLower(index);
+                    Math.Point location = this.get_OnLineCircumOfLower(index);
                     value = location.ToString();
                 } else if (key == "OnLineOfUpper") {
                     
-                    Point location = this[index];
+                    Math.Point location = this[index];
                     value = location.ToString();
                 } else {
                     GC.KeepAlive(this);    
@@ -1747,7 +1747,7 @@ public class CylinderBarrel : CommonEntity,
 
             if (name == "Normal") {
                 // 設計
-                Point normal = Point.Parse(value);
+                Math.Point normal = Math.Point.Parse(value);
                 this.Normal = normal;
             } else if (name == "PenColor") {
                 this.PenColor = StringConvert.ToInt16(value);
@@ -1793,13 +1793,13 @@ public class CylinderBarrel : CommonEntity,
                 this.ArrangeBaseID = StringConvert.ToInt32(value);
             } else if(name == "BasePoint") {
                 // 参照
-                Point r3 = Point.Parse(value);
+                Math.Point r3 = Math.Point.Parse(value);
                 this.BasePoint = r3;
             } else if(name == "CenterPointOfLower") {
-                Point r3 = Point.Parse(value);
+                Math.Point r3 = Math.Point.Parse(value);
                 this.CenterPointOfLower = r3;
             } else if(name == "CenterPointOfUpper") {
-                Point r3 = Point.Parse(value);
+                Math.Point r3 = Math.Point.Parse(value);
                 this.CenterPointOfUpper = r3;
             } else {
                 GC.KeepAlive(this);    
@@ -2041,7 +2041,7 @@ public class CylinderBarrel : CommonEntity,
             SearchPoints result = new SearchPoints();
 
             // 底面１
-            Point p1 = this.CenterPointOfLower; 
+            Math.Point p1 = this.CenterPointOfLower; 
             result.AddPoint("CenterPointOfLower", p1, drawingSurface);
 
             result.AddPoint("RightPointOfLower", this.RightPointOfLower, drawingSurface);
@@ -2055,7 +2055,7 @@ public class CylinderBarrel : CommonEntity,
             result.AddPoint("RightBottomPointOfLower", this.RightBottomPointOfLower, drawingSurface);
 
             // 底面２
-            Point p2 = this.CenterPointOfUpper;  
+            Math.Point p2 = this.CenterPointOfUpper;  
             result.AddPoint("CenterPointOfUpper", p2, drawingSurface);
 
             result.AddPoint("RightPointOfUpper", this.RightPointOfUpper, drawingSurface);
@@ -2079,14 +2079,14 @@ public class CylinderBarrel : CommonEntity,
             result.AddPoint("LeftBottomPointOfPass", this.LeftBottomPointOfPass, drawingSurface);
             result.AddPoint("RightBottomPointOfPass", this.RightBottomPointOfPass, drawingSurface);
 
-            Point p3 = this.CenterPoint;
+            Math.Point p3 = this.CenterPoint;
             result.AddPoint("CenterPoint", p3, drawingSurface);
 
             // 線上位置
             result.AddOnLine("OnLineOfLower", this.primitive.ShapeOfLower, drawingSurface);
 
             // 線上位置
-            Circle c = this.primitive.ShapeOfUpper;
+            Math.Circle c = this.primitive.ShapeOfUpper;
             result.AddOnLine("OnLineOfUpper", c, drawingSurface);
 
             GC.KeepAlive(this);
@@ -2099,7 +2099,7 @@ public class CylinderBarrel : CommonEntity,
         public override Trackers CreateTrackers(IDrawingSurface drawingSurface) {
 
             Matrix matrix = drawingSurface.TransformMatrix;
-            Point planeCheck = this.Normal * matrix;
+            Math.Point planeCheck = this.Normal * matrix;
 
             Trackers result = new Trackers();
 
@@ -2112,9 +2112,9 @@ public class CylinderBarrel : CommonEntity,
                 for(int i = 0; i < 2; ++i) {
 
                     Double r1;
-                    Point normal;
-                    Point centerPoint;
-                    Point targetPoint;
+                    Math.Point normal;
+                    Math.Point centerPoint;
+                    Math.Point targetPoint;
                     String identifier;
 
                     // 垂直投影
@@ -2130,17 +2130,17 @@ public class CylinderBarrel : CommonEntity,
                     // Perpendicular to the projected axis in screen space, then mapped back to
                     // model space. Handles end up on the visible left and right of the edge-on
                     // face.
-                    Point localVector = planeCheck.Vertical();
+                    Math.Point localVector = planeCheck.Vertical();
                     
                     // 変換座標系により、中心点の方向を算出
                     Matrix trsForm = drawingSurface.TransformReverseMatrix;
                     localVector *= trsForm;
 
-                    Point write = localVector * r1;
-                    Point point1 = targetPoint - write;
+                    Math.Point write = localVector * r1;
+                    Math.Point point1 = targetPoint - write;
 
                     write = localVector * r1;
-                    Point point2 = targetPoint + write;
+                    Math.Point point2 = targetPoint + write;
 
                     write = localVector;
                     write = -write;
@@ -2174,11 +2174,11 @@ public class CylinderBarrel : CommonEntity,
                 for(int i = 0; i < 2; ++i) {
 
                     Double r1;
-                    Point normal;
-                    Point centerPoint;
-                    Point write;
-                    Point targetPoint;
-                    Point edgePoint;
+                    Math.Point normal;
+                    Math.Point centerPoint;
+                    Math.Point write;
+                    Math.Point targetPoint;
+                    Math.Point edgePoint;
                     String identifier;
 
                     if (i == 0) {
@@ -2251,9 +2251,9 @@ public class CylinderBarrel : CommonEntity,
                 }
             }
 
-            Point normal3 = this.Normal;
-            Point centerPoint3 = this.CenterPointOfUpper;
-            Point targetPoint3 = this.CenterPointOfUpper;
+            Math.Point normal3 = this.Normal;
+            Math.Point centerPoint3 = this.CenterPointOfUpper;
+            Math.Point targetPoint3 = this.CenterPointOfUpper;
 
             Tracker trackerofAfter2 = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", targetPoint3, centerPoint3, normal3);
             result.Add(trackerofAfter2);
@@ -2261,22 +2261,22 @@ public class CylinderBarrel : CommonEntity,
             // 底面トラッカは、新設する。
             centerPoint3 = this.Normal * -1d;
 
-            Point targetPoint5 = this.CenterPointOfLower;
-            Point targetPoint6 = this.CenterPointOfLower;
+            Math.Point targetPoint5 = this.CenterPointOfLower;
+            Math.Point targetPoint6 = this.CenterPointOfLower;
 
             Tracker trackerofAfter3 = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", targetPoint6, targetPoint5, centerPoint3);
             result.Add(trackerofAfter3);
 
-            Point v = this.Vector;
-            Point n = this.Normal;
-            Point basePoint = this.BasePoint;
+            Math.Point v = this.Vector;
+            Math.Point n = this.Normal;
+            Math.Point basePoint = this.BasePoint;
 
             // 回転トラッカ
             Tracker tracker7 = base.CreateRotateTracker(drawingSurface, basePoint, base.GetRotateTrackerAngle(n, v, null));
             result.Add(tracker7);
 
             // 移動トラッカ
-            Point point3 = this.BasePoint;
+            Math.Point point3 = this.BasePoint;
             Tracker tracker8 = base.CreateMoveTracker(drawingSurface, point3);
             result.Add(tracker8);
 
@@ -2345,7 +2345,7 @@ public class CylinderBarrel : CommonEntity,
 
             Boolean result;
 
-            Point p = this.BasePoint;
+            Math.Point p = this.BasePoint;
             result = clipBox.Intersects(p);
 
             GC.KeepAlive(this);
@@ -2371,12 +2371,12 @@ public class CylinderBarrel : CommonEntity,
                 // External references are compared at their placed position. A clone is moved so
                 // the stored primitive is unchanged.
                 v1 = (ValleLia.Primitives.CylinderBarrel)v1.Clone();  
-                Point movPoint1 = this.ExternalBasePoint;
+                Math.Point movPoint1 = this.ExternalBasePoint;
                 v1.Move(movPoint1);
             }
             if (entity1.IsExternal) {
                 v2 = (ValleLia.Primitives.CylinderBarrel)v2.Clone();  
-                Point movPoint2 = entity1.ExternalBasePoint;
+                Math.Point movPoint2 = entity1.ExternalBasePoint;
                 v2.Move(movPoint2);
             }
 
@@ -2392,7 +2392,7 @@ public class CylinderBarrel : CommonEntity,
         /// <summary>
         /// 法線ベクトルを返します
         /// </summary>
-        public override Point GetInterferenceNormal() {
+        public override Math.Point GetInterferenceNormal() {
             
             return this.Normal;
         }
@@ -2400,7 +2400,7 @@ public class CylinderBarrel : CommonEntity,
         /// <summary>
         /// ベクトルを返します
         /// </summary>
-        public override Point GetInterferenceVector() {
+        public override Math.Point GetInterferenceVector() {
             
             return this.Vector;
         }
@@ -2433,7 +2433,7 @@ public class CylinderBarrel : CommonEntity,
 
             // Move to the origin, transform, then move back, so the transform is about
             // arg.BasePoint. Scale and Reverse follow the same pattern.
-            Point pt1 = -arg.BasePoint;
+            Math.Point pt1 = -arg.BasePoint;
 
             this.primitive.Move(pt1);
             
@@ -2455,7 +2455,7 @@ public class CylinderBarrel : CommonEntity,
 
             this.Backup();
 
-            Point pt1 = -arg.BasePoint;
+            Math.Point pt1 = -arg.BasePoint;
 
             this.primitive.Move(pt1);
 
@@ -2477,7 +2477,7 @@ public class CylinderBarrel : CommonEntity,
 
             this.Backup();
 
-            Point pt1 = -arg.BasePoint;
+            Math.Point pt1 = -arg.BasePoint;
 
             this.primitive.Move(pt1);
 
@@ -2513,8 +2513,8 @@ public class CylinderBarrel : CommonEntity,
 
             this.Backup();
             
-            Point p1;
-            Point p2;
+            Math.Point p1;
+            Math.Point p2;
 
             stringValue = null;
 
@@ -2524,13 +2524,13 @@ public class CylinderBarrel : CommonEntity,
                 GC.KeepAlive(this);
                 return false;
             }
-            p2 = Point.Parse(stringValue);
+            p2 = Math.Point.Parse(stringValue);
 
             if(!this.GetParameter(arg.MovePointName, ref stringValue)) {
                 GC.KeepAlive(this);
                 return false;
             }
-            p1 = Point.Parse(stringValue);
+            p1 = Math.Point.Parse(stringValue);
 
             // OfLower、OfUpper、OfPassいずれかのみ
 
@@ -2540,7 +2540,7 @@ public class CylinderBarrel : CommonEntity,
 
                 // Both points on the lower face: the lower circle is refit and the pass radius
                 // shifts by the same delta, so Swell is kept.
-                Circle circle = this.primitive.ShapeOfLower;
+                Math.Circle circle = this.primitive.ShapeOfLower;
 
                 if (!arg.MeasureMoveCircle(ref circle, p2, p1)) {
                     GC.KeepAlive(this);        
@@ -2559,7 +2559,7 @@ public class CylinderBarrel : CommonEntity,
             } else if (arg.BasePointLabel.EndsWith("OfUpper") &&
                         arg.MovePointLabel.EndsWith("OfUpper")) {
 
-                Circle circle = this.primitive.ShapeOfUpper;
+                Math.Circle circle = this.primitive.ShapeOfUpper;
 
                 if (!arg.MeasureMoveCircle(ref circle, p2, p1)) {
                     GC.KeepAlive(this);        
@@ -2576,15 +2576,15 @@ public class CylinderBarrel : CommonEntity,
                 // offset.
                 this.primitive.ShapeOfLower.Radius = circle.Radius;
 
-                Circle c = this.primitive.ShapeOfUpper;
-                Point offset = circle.Center - c.Center;
+                Math.Circle c = this.primitive.ShapeOfUpper;
+                Math.Point offset = circle.Center - c.Center;
                 
                 this.primitive.ShapeOfLower.Center += offset;
 
             } else if (arg.BasePointLabel.EndsWith("OfPass") &&
                         arg.MovePointLabel.EndsWith("OfPass")) {
 
-                Circle circle = this.primitive.ShapeOfPass;
+                Math.Circle circle = this.primitive.ShapeOfPass;
                 MeasureMoveOption option = new MeasureMoveOption();
 
                 // The pass radius is limited to lower radius ± Depth/2. This is the same |Swell| ×
@@ -2599,8 +2599,8 @@ public class CylinderBarrel : CommonEntity,
 
                 this.primitive.RadiusOfPass = circle.Radius;
 
-                Circle c = this.primitive.ShapeOfPass;
-                Point offset = circle.Center - c.Center;
+                Math.Circle c = this.primitive.ShapeOfPass;
+                Math.Point offset = circle.Center - c.Center;
                 
                 this.primitive.ShapeOfLower.Center += offset;
 
@@ -2608,7 +2608,7 @@ public class CylinderBarrel : CommonEntity,
                         arg.MovePointLabel.EndsWith("OfUpper")) || 
                 (arg.BasePointLabel.EndsWith("OfUpper") && arg.MovePointLabel.EndsWith("OfLower"))) {
 
-                Circle c = this.primitive.ShapeOfLower;
+                Math.Circle c = this.primitive.ShapeOfLower;
 
                 // Lower-to-upper measure sets the height. When the moved point is on the lower
                 // face, the lower centre moves so the upper face stays.
@@ -2618,7 +2618,7 @@ public class CylinderBarrel : CommonEntity,
                 }
 
                 if (arg.MovePointLabel.EndsWith("OfLower")) {
-                    Point offset = this.Normal * (this.Depth - r2);
+                    Math.Point offset = this.Normal * (this.Depth - r2);
                     this.primitive.ShapeOfLower.Center += offset;
                 }
                 this.primitive.Depth = r2;
@@ -2628,7 +2628,7 @@ public class CylinderBarrel : CommonEntity,
                 arg.MovePointLabel.EndsWith("CenterPoint"))) {
                     
                 // 底面と上面から中心点のため、底面を使用する
-                Circle c = this.primitive.ShapeOfLower;
+                Math.Circle c = this.primitive.ShapeOfLower;
 
                 // The measure runs from the mid-body point to an end face, so it gives half the
                 // height. Depth becomes r1 × 2.
@@ -2641,14 +2641,14 @@ public class CylinderBarrel : CommonEntity,
 
                     // 底面の移動調整を行う
 
-                    Point offset = this.Normal * ((this.Depth - (r1 * 2)) / 2);
+                    Math.Point offset = this.Normal * ((this.Depth - (r1 * 2)) / 2);
                     this.primitive.ShapeOfLower.Center += offset;
 
                 } else if(arg.BasePointLabel.EndsWith("OfUpper")) {
 
                     // 上面にくっついているような場合、底面を調整する
 
-                    Point offset = this.Normal * (this.Depth - (r1 * 2));
+                    Math.Point offset = this.Normal * (this.Depth - (r1 * 2));
                     this.primitive.ShapeOfLower.Center += offset;
                 }
 
@@ -2727,7 +2727,7 @@ public class CylinderBarrel : CommonEntity,
     
                     if (arg.Name == "CenterPointOfLower") { 
 
-                        Point offset = this.Normal * (this.Depth - r);
+                        Math.Point offset = this.Normal * (this.Depth - r);
                         this.primitive.ShapeOfLower.Center += offset;
                     }
 
@@ -2743,7 +2743,7 @@ public class CylinderBarrel : CommonEntity,
                         r = System.Math.Abs(this.Swell) * 2d;
                     }
 
-                    Point offset = this.Normal * ((this.Depth - r) * 0.5);
+                    Math.Point offset = this.Normal * ((this.Depth - r) * 0.5);
                     this.primitive.ShapeOfLower.Center += offset;
                 }
 
@@ -2782,9 +2782,9 @@ public class CylinderBarrel : CommonEntity,
                 // Only the in-plane part of the move is applied, so the opposite edge stays fixed
                 // and the body does not slide along its axis.
                 if (arg.IsBaseOppositePoint) {
-                    Point moveV1 = arg.Vector * (r1 - this.primitive.ShapeOfLower.Radius);
-                    Point moveV2 = this.primitive.ShapeOfLower.Normal * 
-                               (Point.Valvavan(this.primitive.ShapeOfLower.Normal, moveV1));
+                    Math.Point moveV1 = arg.Vector * (r1 - this.primitive.ShapeOfLower.Radius);
+                    Math.Point moveV2 = this.primitive.ShapeOfLower.Normal * 
+                               (Math.Point.Valvavan(this.primitive.ShapeOfLower.Normal, moveV1));
 
                     moveV1 -= moveV2;
 
@@ -2801,8 +2801,8 @@ public class CylinderBarrel : CommonEntity,
 
             } else if (arg.Name.EndsWith("Pass")) {
 
-                Point moveV1;
-                Point moveV2;
+                Math.Point moveV1;
+                Math.Point moveV2;
 
                 Double f = System.Math.Abs(r1 - this.primitive.ShapeOfLower.Radius) * 2d;
 
@@ -2832,7 +2832,7 @@ public class CylinderBarrel : CommonEntity,
 
                     // 法線ベクトルと逆（側面回転中心移動）法線ベクトルに平行して移動する
                     moveV2 = this.primitive.ShapeOfLower.Normal * 
-                            Point.Valvavan(this.primitive.ShapeOfLower.Normal, moveV1);
+                            Math.Point.Valvavan(this.primitive.ShapeOfLower.Normal, moveV1);
 
                     moveV1 -= moveV2;
 

@@ -54,7 +54,7 @@ public class CylinderBend : CommonEntity
         primitive = new Primitives.CylinderBend();
     }
 
-    public Point Normal
+    public Math.Point Normal
     {
         get => primitive.ShapeOfLower.Normal;
         // An unchanged value returns early, so no undo snapshot is taken.
@@ -73,7 +73,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point Vector
+    public Math.Point Vector
     {
         get => primitive.ShapeOfLower.Vector;
         set
@@ -89,7 +89,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point YVector
+    public Math.Point YVector
     {
         get
         {
@@ -474,7 +474,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public override Point BasePoint
+    public override Math.Point BasePoint
     {
         get
         {
@@ -534,7 +534,7 @@ public class CylinderBend : CommonEntity
     /// <summary>
     /// The getter is identical to CenterPoint's; both name the bend centre.
     /// </summary>
-    public Point FocusPoint
+    public Math.Point FocusPoint
     {
         get
         {
@@ -562,7 +562,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point CenterPoint
+    public Math.Point CenterPoint
     {
         get
         {
@@ -587,7 +587,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point DeflectionPoint
+    public Math.Point DeflectionPoint
     {
         get
         {
@@ -623,7 +623,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point CenterPointOfLower
+    public Math.Point CenterPointOfLower
     {
         get => primitive.ShapeOfLower.Center;
         set
@@ -643,7 +643,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point RightPointOfLower
+    public Math.Point RightPointOfLower
     {
         get
         {
@@ -655,7 +655,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point TopPointOfLower
+    public Math.Point TopPointOfLower
     {
         get
         {
@@ -665,7 +665,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point LeftPointOfLower
+    public Math.Point LeftPointOfLower
     {
         get
         {
@@ -675,7 +675,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point BottomPointOfLower
+    public Math.Point BottomPointOfLower
     {
         get
         {
@@ -685,7 +685,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point CenterPointOfUpper
+    public Math.Point CenterPointOfUpper
     {
         get
         {
@@ -711,7 +711,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point RightPointOfUpper
+    public Math.Point RightPointOfUpper
     {
         get
         {
@@ -722,7 +722,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point TopPointOfUpper
+    public Math.Point TopPointOfUpper
     {
         get
         {
@@ -733,7 +733,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point LeftPointOfUpper
+    public Math.Point LeftPointOfUpper
     {
         get
         {
@@ -744,7 +744,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point BottomPointOfUpper
+    public Math.Point BottomPointOfUpper
     {
         get
         {
@@ -755,7 +755,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point CenterPointOfPassLower
+    public Math.Point CenterPointOfPassLower
     {
         get
         {
@@ -766,7 +766,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point RightPointOfPassLower
+    public Math.Point RightPointOfPassLower
     {
         get
         {
@@ -777,7 +777,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point TopPointOfPassLower
+    public Math.Point TopPointOfPassLower
     {
         get
         {
@@ -788,7 +788,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point LeftPointOfPassLower
+    public Math.Point LeftPointOfPassLower
     {
         get
         {
@@ -799,7 +799,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point BottomPointOfPassLower
+    public Math.Point BottomPointOfPassLower
     {
         get
         {
@@ -810,7 +810,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point CenterPointOfPassUpper
+    public Math.Point CenterPointOfPassUpper
     {
         get
         {
@@ -821,7 +821,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point RightPointOfPassUpper
+    public Math.Point RightPointOfPassUpper
     {
         get
         {
@@ -832,7 +832,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point TopPointOfPassUpper
+    public Math.Point TopPointOfPassUpper
     {
         get
         {
@@ -843,7 +843,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point LeftPointOfPassUpper
+    public Math.Point LeftPointOfPassUpper
     {
         get
         {
@@ -854,7 +854,7 @@ public class CylinderBend : CommonEntity
         }
     }
 
-    public Point BottomPointOfPassUpper
+    public Math.Point BottomPointOfPassUpper
     {
         get
         {
@@ -870,7 +870,7 @@ public class CylinderBend : CommonEntity
     /// circumference.
     /// </summary>
     [System.Runtime.CompilerServices.IndexerName("OnLineCircumOfUpper")]
-    public Point this[double angle]
+    public Math.Point this[double angle]
     {
         get
         {
@@ -886,7 +886,7 @@ public class CylinderBend : CommonEntity
     /// counterpart.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    public Point get_OnLineCircumOfLower(double angle)
+    public Math.Point get_OnLineCircumOfLower(double angle)
     {
         var ret = primitive.ShapeOfLower.GetPointInCircumference(angle);
         GC.KeepAlive(this);
@@ -1082,7 +1082,7 @@ public class CylinderBend : CommonEntity
                 }
                 else if (stretchType == 4 || stretchType == 5)
                 {
-                    Point stretchV;
+                    Math.Point stretchV;
                     if (stretchType == 4)
                         stretchV = -primitive.ShapeOfLower.Normal;
                     else
@@ -1649,32 +1649,32 @@ public class CylinderBend : CommonEntity
         }
         else if (name == "BasePoint")
         {
-            var v = Point.Parse(value);
+            var v = Math.Point.Parse(value);
             BasePoint = v;
         }
         else if (name == "CenterPointOfLower")
         {
-            var v = Point.Parse(value);
+            var v = Math.Point.Parse(value);
             CenterPointOfLower = v;
         }
         else if (name == "CenterPointOfUpper")
         {
-            var v = Point.Parse(value);
+            var v = Math.Point.Parse(value);
             CenterPointOfUpper = v;
         }
         else if (name == "FocusPoint")
         {
-            var v = Point.Parse(value);
+            var v = Math.Point.Parse(value);
             FocusPoint = v;
         }
         else if (name == "CenterPoint")
         {
-            var v = Point.Parse(value);
+            var v = Math.Point.Parse(value);
             CenterPoint = v;
         }
         else if (name == "DeflectionPoint")
         {
-            var v = Point.Parse(value);
+            var v = Math.Point.Parse(value);
             DeflectionPoint = v;
         }
         else
@@ -2058,7 +2058,7 @@ public class CylinderBend : CommonEntity
                 if (double.IsInfinity(angle) || double.IsNaN(angle))
                     angle = 0;
 
-                var wPt = new Point(24.0, 0.0, 0.0);
+                var wPt = new Math.Point(24.0, 0.0, 0.0);
                 wPt.RotateZ(angle + 180);
                 wPt.Round(0);
                 tracker.Offset.Width = (int)wPt.X;
@@ -2110,7 +2110,7 @@ public class CylinderBend : CommonEntity
                     if (double.IsInfinity(angle) || double.IsNaN(angle))
                         angle = 0;
 
-                    var wPt = new Point(24.0, 0.0, 0.0);
+                    var wPt = new Math.Point(24.0, 0.0, 0.0);
                     wPt.RotateZ(angle + 180);
                     wPt.Round(0);
                     tracker.Offset.Width = (int)wPt.X;
@@ -2218,12 +2218,12 @@ public class CylinderBend : CommonEntity
         return true;
     }
 
-    public override Point GetInterferenceNormal()
+    public override Math.Point GetInterferenceNormal()
     {
         return Normal;
     }
 
-    public override Point GetInterferenceVector()
+    public override Math.Point GetInterferenceVector()
     {
         return Vector;
     }
@@ -2289,14 +2289,14 @@ public class CylinderBend : CommonEntity
             return false;
         }
 
-        var basePt = Point.Parse(valStr);
+        var basePt = Math.Point.Parse(valStr);
         if (!GetParameter(arg.MovePointName, ref valStr))
         {
             GC.KeepAlive(this);
             return false;
         }
 
-        var movePt = Point.Parse(valStr);
+        var movePt = Math.Point.Parse(valStr);
         if (arg.BasePointLabel.EndsWith(@"OfLower") &&
             arg.MovePointLabel.EndsWith(@"OfLower"))
         {
@@ -2378,7 +2378,7 @@ public class CylinderBend : CommonEntity
         {
             // These cases apply only at a 90-degree bend, where the two end axes are
             // perpendicular, so a measurement along Vector or Normal maps onto a single straight.
-            if (Point.IsParallel(Vector, arg.Vector))
+            if (Math.Point.IsParallel(Vector, arg.Vector))
             {
                 var uC = primitive.ShapeOfUpper;
                 if (!arg.MeasureMoveDepth(uC, ref val, basePt, movePt, false))
@@ -2398,7 +2398,7 @@ public class CylinderBend : CommonEntity
 
                 primitive.StraightOfUpper += val;
             }
-            else if (Point.IsParallel(Normal, arg.Vector))
+            else if (Math.Point.IsParallel(Normal, arg.Vector))
             {
                 var lC = primitive.ShapeOfLower;
                 if (!arg.MeasureMoveDepth(lC, ref val, basePt, movePt, false))

@@ -46,7 +46,7 @@ namespace ValleLia.Entities.General
 		}
 
 
-		public Point Vector
+		public Math.Point Vector
 		{
 			get
 			{
@@ -68,18 +68,18 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// Y軸の単位ベクトルを返します。
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
-				Point vec = Vector;
+				Math.Point vec = Vector;
 				// YVector is derived as Normal × Vector and is not stored, so it always follows
 				// changes to either one.
-				return Point.Cross(Normal,vec);
+				return Math.Point.Cross(Normal,vec);
 			}
 		}
 		
-		public Point Normal
+		public Math.Point Normal
 		{
 			get
 			{
@@ -413,7 +413,7 @@ namespace ValleLia.Entities.General
 					// The base point is saved and put back after Depth changes. That keeps the
 					// chosen anchor (lower, upper or middle) fixed: with ArrangeBaseID 1 the top
 					// stays put and the lower center moves.
-					Point basePoint = BasePoint;
+					Math.Point basePoint = BasePoint;
 					primitive.Depth = value;
 					BasePoint = basePoint;
 				}
@@ -447,7 +447,7 @@ namespace ValleLia.Entities.General
 		/// 実在オブジェクトの配置を基点を求め、基点を変更するための種別によって下面の中心、
 		/// もしくは上面の中心、もしくは当該実在オブジェクトの高さの半分に位置する中心座標取得、設定を行います。
 		/// </summary>
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get
 			{
@@ -459,8 +459,8 @@ namespace ValleLia.Entities.General
 				    case 0: return CenterPointOfLower;
 					case 1: return CenterPointOfUpper;
 					case 2: {
-						Point vector = CenterPointOfUpper;
-						Point basePoint = (CenterPointOfLower + vector) * 0.5D;
+						Math.Point vector = CenterPointOfUpper;
+						Math.Point basePoint = (CenterPointOfLower + vector) * 0.5D;
 						return basePoint;
 					}
 			     }
@@ -483,19 +483,19 @@ namespace ValleLia.Entities.General
 					    primitive.ShapeOfLower.Center = value;
 						break;
 					case 1: {
-						Point vector = CenterPointOfLower;
-						Point point = CenterPointOfUpper - vector;
+						Math.Point vector = CenterPointOfLower;
+						Math.Point point = CenterPointOfUpper - vector;
 						// The new lower center is the wanted upper point minus the lower-to-upper
 						// offset. For example, with upper equal to lower plus (0,0,10), setting
 						// (5,5,20) puts the lower center at (5,5,10).
-						Point newCenter = value - point;
+						Math.Point newCenter = value - point;
 						primitive.ShapeOfLower.Center = newCenter;
 						break;
 					}
 					case 2: {
-						Point point = CenterPointOfLower;
-						Point point2 = (CenterPointOfUpper - point) * 0.5D;
-						Point newCenter2 = value - point2;
+						Math.Point point = CenterPointOfLower;
+						Math.Point point2 = (CenterPointOfUpper - point) * 0.5D;
+						Math.Point newCenter2 = value - point2;
 						primitive.ShapeOfLower.Center = newCenter2;
 						break;
 					}
@@ -510,11 +510,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 下面の中心座標及び上面の中心座標から中点を求め、取得を行います。
 		/// </summary>
-		public Point CenterPoint
+		public Math.Point CenterPoint
 		{
 			get
 			{
-				Arc shapeOfUpper = primitive.ShapeOfUpper;
+				Math.Arc shapeOfUpper = primitive.ShapeOfUpper;
 				return (primitive.ShapeOfLower.Center + shapeOfUpper.Center) * 0.5D;
 			}
 		}
@@ -522,7 +522,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 実在オブジェクトの下面中心の座標を取得、設定します。
 		/// </summary>
-		public Point CenterPointOfLower
+		public Math.Point CenterPointOfLower
 		{
 			get
 			{
@@ -530,17 +530,17 @@ namespace ValleLia.Entities.General
 			}
 			set
 			{
-				Point centerPointOfLower = CenterPointOfLower;
+				Math.Point centerPointOfLower = CenterPointOfLower;
 				if (centerPointOfLower.IsNear(value))
 				{
 					return;
 				}
 				Backup();
-				Point centerPointOfLower2 = CenterPointOfLower;
+				Math.Point centerPointOfLower2 = CenterPointOfLower;
 				// The delta is applied to BasePoint rather than to the center directly, so the
 				// setter works with any ArrangeBaseID. The result is always a pure translation.
-				Point point = value - centerPointOfLower2;
-				Point newBasePoint = BasePoint + point;
+				Math.Point point = value - centerPointOfLower2;
+				Math.Point newBasePoint = BasePoint + point;
 				BasePoint = newBasePoint;
 			}
 		}
@@ -548,7 +548,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の下面の最上端の座標を取得します。
 		/// </summary>
-		public Point TopPointOfLower
+		public Math.Point TopPointOfLower
 		{
 			get
 			{
@@ -559,7 +559,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の下面の右端の座標を取得します。
 		/// </summary>
-		public Point RightPointOfLower
+		public Math.Point RightPointOfLower
 		{
 			get
 			{
@@ -570,7 +570,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の下面の左端の座標を取得します。
 		/// </summary>
-		public Point LeftPointOfLower
+		public Math.Point LeftPointOfLower
 		{
 			get
 			{
@@ -581,7 +581,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の下面の右上の座標を取得します。
 		/// </summary>
-		public Point RightTopPointOfLower
+		public Math.Point RightTopPointOfLower
 		{
 			get
 			{
@@ -592,7 +592,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の下面の左上の座標を取得します。
 		/// </summary>
-		public Point LeftTopPointOfLower
+		public Math.Point LeftTopPointOfLower
 		{
 			get
 			{
@@ -603,24 +603,24 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の上面の中心の座標を取得、設定します。
 		/// </summary>
-		public Point CenterPointOfUpper
+		public Math.Point CenterPointOfUpper
 		{
 			get
 			{
-				Arc shapeOfUpper = primitive.ShapeOfUpper;
+				Math.Arc shapeOfUpper = primitive.ShapeOfUpper;
 				return shapeOfUpper.Center;
 			}
 			set
 			{
-				Point centerPointOfUpper = CenterPointOfUpper;
+				Math.Point centerPointOfUpper = CenterPointOfUpper;
 				if (centerPointOfUpper.IsNear(value))
 				{
 					return;
 				}
 				Backup();
-				Point centerPointOfUpper2 = CenterPointOfUpper;
-				Point point = value - centerPointOfUpper2;
-				Point newBasePoint = BasePoint + point;
+				Math.Point centerPointOfUpper2 = CenterPointOfUpper;
+				Math.Point point = value - centerPointOfUpper2;
+				Math.Point newBasePoint = BasePoint + point;
 				BasePoint = newBasePoint;
 			}
 		}
@@ -628,11 +628,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の上面の最上端の座標を取得します。
 		/// </summary>
-		public Point TopPointOfUpper
+		public Math.Point TopPointOfUpper
 		{
 			get
 			{
-				Arc shapeOfUpper = primitive.ShapeOfUpper;
+				Math.Arc shapeOfUpper = primitive.ShapeOfUpper;
 				return shapeOfUpper.get_Edge(1);
 			}
 		}
@@ -640,11 +640,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の上面の右端の座標を取得します。
 		/// </summary>
-		public Point RightPointOfUpper
+		public Math.Point RightPointOfUpper
 		{
 			get
 			{
-				Arc shapeOfUpper = primitive.ShapeOfUpper;
+				Math.Arc shapeOfUpper = primitive.ShapeOfUpper;
 				return shapeOfUpper.get_Edge(0);
 			}
 		}
@@ -652,11 +652,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の上面の左端の座標を取得します。
 		/// </summary>
-		public Point LeftPointOfUpper
+		public Math.Point LeftPointOfUpper
 		{
 			get
 			{
-				Arc shapeOfUpper = primitive.ShapeOfUpper;
+				Math.Arc shapeOfUpper = primitive.ShapeOfUpper;
 				return shapeOfUpper.get_Edge(2);
 			}
 		}
@@ -664,11 +664,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の上面の右上の座標を取得します。
 		/// </summary>
-		public Point RightTopPointOfUpper
+		public Math.Point RightTopPointOfUpper
 		{
 			get
 			{
-				Arc shapeOfUpper = primitive.ShapeOfUpper;
+				Math.Arc shapeOfUpper = primitive.ShapeOfUpper;
 				return shapeOfUpper.GetPointInCircumference(45d);
 			}
 		}
@@ -676,11 +676,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の上面の左上の座標を取得します。
 		/// </summary>
-		public Point LeftTopPointOfUpper
+		public Math.Point LeftTopPointOfUpper
 		{
 			get
 			{
-				Arc shapeOfUpper = primitive.ShapeOfUpper;
+				Math.Arc shapeOfUpper = primitive.ShapeOfUpper;
 				return shapeOfUpper.GetPointInCircumference(135d);
 			}
 		}
@@ -688,25 +688,25 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の下面の中心軸線上の指定した補間値にある点の座標を取得します。
 		/// </summary>
-		public Point get_OnLineCenterOfLower(double interpolater)
+		public Math.Point get_OnLineCenterOfLower(double interpolater)
 		{
-			Line line = primitive.CenterLineOfLower;
+			Math.Line line = primitive.CenterLineOfLower;
 			return line.Lerp(interpolater);
 		}
 
 		/// <summary>
 		/// 円筒の上面の中心軸線上の指定した補間値にある点の座標を取得します。
 		/// </summary>
-		public Point get_OnLineCenterOfUpper(double interpolater)
+		public Math.Point get_OnLineCenterOfUpper(double interpolater)
 		{
-			Line line = primitive.CenterLineOfUpper;
+			Math.Line line = primitive.CenterLineOfUpper;
 			return line.Lerp(interpolater);
 		}
 
 		/// <summary>
 		///  円筒の下面の指定した角度にある円周上の点の座標を取得します。
 		/// </summary>
-		public Point get_OnLineCircumOfLower(double angle)
+		public Math.Point get_OnLineCircumOfLower(double angle)
 		{
 			return primitive.ShapeOfLower.GetPointInCircumference(angle);
 		}
@@ -714,9 +714,9 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 円筒の上面の指定した角度にある円周上の点の座標を取得します。
 		/// </summary>
-		public Point get_OnLineCircumOfUpper(double angle)
+		public Math.Point get_OnLineCircumOfUpper(double angle)
 		{
-			Arc shapeOfUpper = primitive.ShapeOfUpper; 
+			Math.Arc shapeOfUpper = primitive.ShapeOfUpper; 
 			return shapeOfUpper.GetPointInCircumference(angle);
 		}
 
@@ -725,13 +725,13 @@ namespace ValleLia.Entities.General
 		/// 結ぶ直線上の指定した補間値にある点の座標を取得します。
 		/// </summary>
 		[IndexerName("OnLineRidge")]
-		public Point this[double angle, double interpolater]
+		public Math.Point this[double angle, double interpolater]
 		{
 			get
 			{
-				Point point = get_OnLineCircumOfLower(angle);
-				Point point2 = get_OnLineCircumOfUpper(angle);
-				Point result = Line.Lerp(point, point2, interpolater);
+				Math.Point point = get_OnLineCircumOfLower(angle);
+				Math.Point point2 = get_OnLineCircumOfUpper(angle);
+				Math.Point result = Math.Line.Lerp(point, point2, interpolater);
 				return result;
 			}
 		}
@@ -754,15 +754,15 @@ namespace ValleLia.Entities.General
 			// The view direction is made perpendicular to the normal in view space, then taken
 			// back to world space. The result is the in-plane direction that faces the viewer,
 			// which picks which half of the rim is the visible edge.
-			Point vVec = (primitive.ShapeOfLower.Normal * trans).Vertical();
+			Math.Point vVec = (primitive.ShapeOfLower.Normal * trans).Vertical();
 			vVec *= viewport.TransformReverseMatrix;
 
 			// 左か右
-			Point leftOrRightVec = (vVec * primitive.ShapeOfLower.Radius);
-			Point yVector = primitive.ShapeOfLower.YVector;
-			double valvavan = Point.Valvavan(vVec, yVector);
+			Math.Point leftOrRightVec = (vVec * primitive.ShapeOfLower.Radius);
+			Math.Point yVector = primitive.ShapeOfLower.YVector;
+			double valvavan = Math.Point.Valvavan(vVec, yVector);
 			
-			Point top = Point.Empty;
+			Math.Point top = Math.Point.Empty;
 			// When the view direction is almost perpendicular to YVector, neither side is
 			// preferred. The arc's own top edge is used instead of a point offset from the center.
 			if ( Calc.IsNearZero(valvavan))
@@ -781,21 +781,21 @@ namespace ValleLia.Entities.General
 			// The fourth point is the first point pushed along the normal by Depth. It is the
 			// matching edge on the upper face, so flags 0 and 3 together mean the whole ridge line
 			// was selected.
-			Point depth =  primitive.ShapeOfLower.Normal * Depth;
-			Point bottom = top + depth;
+			Math.Point depth =  primitive.ShapeOfLower.Normal * Depth;
+			Math.Point bottom = top + depth;
 
 			// 底面
 			edgePoints.Add(top);
-			Point left = LeftPointOfLower;
+			Math.Point left = LeftPointOfLower;
 			edgePoints.Add(left);
-			Point right = RightPointOfLower;
+			Math.Point right = RightPointOfLower;
 			edgePoints.Add(right);
 			edgePoints.Add(bottom);
 
 			// 天面
-			Point upperLeft = LeftPointOfUpper;
+			Math.Point upperLeft = LeftPointOfUpper;
 			edgePoints.Add(upperLeft);
-			Point upperRight = RightPointOfUpper;
+			Math.Point upperRight = RightPointOfUpper;
 			edgePoints.Add(upperRight);
 
 			return edgePoints;
@@ -833,8 +833,8 @@ namespace ValleLia.Entities.General
 		    // Radius-type stretches are only considered when no face is wholly selected.
 		    if (stretchTypes.Count == 0)
 			{
-				Point thisNormal = Normal;
-				Point trgNormal = viewport.Normal;
+				Math.Point thisNormal = Normal;
+				Math.Point trgNormal = viewport.Normal;
 				// This is the tilt of the axis out of the view plane. For example, an axis lying
 				// in the view plane is 90 degrees from the view normal, which gives 0. Radius
 				// stretching is only allowed within 45 degrees of that, so a nearly end-on view
@@ -874,14 +874,14 @@ namespace ValleLia.Entities.General
 		/// <param name="stretchTypes"> 伸縮タイプ。 0 : 直径移動 1 : Y移動　2 : X移動　3: 底面移動　4: 天面移動</param>
 		private void CylinderHalfStretch(StretchArg arg, PointArray solid, Int32Collection stretchTypes)
 		{
-			Point valueVec = Point.Empty;
-			Point distanceVec = Point.Empty;
+			Math.Point valueVec = Math.Point.Empty;
+			Math.Point distanceVec = Math.Point.Empty;
 
 			if (stretchTypes.Contains(0))
 			{   // 直径
 				// solid[0] のものはどれにしても上段
-				Point vecTemp	= solid[0] - primitive.ShapeOfLower.Center;
-				Point vec = vecTemp.UnitVector();
+				Math.Point vecTemp	= solid[0] - primitive.ShapeOfLower.Center;
+				Math.Point vec = vecTemp.UnitVector();
 				valueVec += vec;
 			}
 
@@ -933,7 +933,7 @@ namespace ValleLia.Entities.General
 					// offset is negative when growing, so subtracting offsetVec moves the center
 					// toward the stretch direction.
 					double offset = Radius - newRadius;
-					Point offsetVec = valueVec * offset;
+					Math.Point offsetVec = valueVec * offset;
 					offsetVec.Round();
 					primitive.ShapeOfLower.Center -= offsetVec;
 					newRadius = Calc.Round(newRadius);
@@ -961,7 +961,7 @@ namespace ValleLia.Entities.General
 					// moves the center +3 along Normal. A top-face move only changes Depth.
 					if (stretchTypes.Contains(3))
 					{
-						Point centerVec = Normal * (Depth - newDepth);
+						Math.Point centerVec = Normal * (Depth - newDepth);
 						centerVec.Round();
 						primitive.ShapeOfLower.Center += centerVec;
 					}
@@ -1064,21 +1064,21 @@ namespace ValleLia.Entities.General
 			string parameterName = StringConvert.GetParameterName(name);
 			if (parameterName == "Normal")
 			{
-				Point result = Normal;
+				Math.Point result = Normal;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "Vector")
 			{
-				Point result = Vector;
+				Math.Point result = Vector;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "YVector")
 			{
-				Point result = YVector;
+				Math.Point result = YVector;
 				value = result.ToString();
 				return true;
 			}
@@ -1192,98 +1192,98 @@ namespace ValleLia.Entities.General
 			
 			if (parameterName == "BasePoint")
 			{
-				Point result = BasePoint;
+				Math.Point result = BasePoint;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "CenterPoint")
 			{
-				Point result = CenterPoint;
+				Math.Point result = CenterPoint;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "CenterPointOfLower")
 			{
-				Point result = CenterPointOfLower;
+				Math.Point result = CenterPointOfLower;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "RightPointOfLower")
 			{
-				Point result = RightPointOfLower;
+				Math.Point result = RightPointOfLower;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "TopPointOfLower")
 			{
-				Point result = TopPointOfLower;
+				Math.Point result = TopPointOfLower;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "LeftPointOfLower")
 			{
-				Point result = LeftPointOfLower;
+				Math.Point result = LeftPointOfLower;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "RightTopPointOfLower")
 			{
-				Point result = RightTopPointOfLower;
+				Math.Point result = RightTopPointOfLower;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "LeftTopPointOfLower")
 			{
-				Point result = LeftTopPointOfLower;
+				Math.Point result = LeftTopPointOfLower;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "CenterPointOfUpper")
 			{
-				Point result = CenterPointOfUpper;
+				Math.Point result = CenterPointOfUpper;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "RightPointOfUpper")
 			{
-				Point result = RightPointOfUpper;
+				Math.Point result = RightPointOfUpper;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "TopPointOfUpper")
 			{
-				Point result = TopPointOfUpper;
+				Math.Point result = TopPointOfUpper;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "LeftPointOfUpper")
 			{
-				Point result = LeftPointOfUpper;
+				Math.Point result = LeftPointOfUpper;
 				value = result.ToString();
 				return true;
 			}
 
 			if (parameterName == "RightTopPointOfUpper")
 			{
-				Point result = RightTopPointOfUpper;
+				Math.Point result = RightTopPointOfUpper;
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "LeftTopPointOfUpper")
 			{
-				Point result = LeftTopPointOfUpper;
+				Math.Point result = LeftTopPointOfUpper;
 				value = result.ToString();
 				return true;
 			}
@@ -1295,35 +1295,35 @@ namespace ValleLia.Entities.General
 			
 			if (parameterName == "OnLineCenterOfUpper")
 			{
-				Point result = get_OnLineCenterOfUpper(parameterBracketToDouble);
+				Math.Point result = get_OnLineCenterOfUpper(parameterBracketToDouble);
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "OnLineCenterOfLower")
 			{
-				Point result = get_OnLineCenterOfLower(parameterBracketToDouble);
+				Math.Point result = get_OnLineCenterOfLower(parameterBracketToDouble);
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "OnLineOfUpper")
 			{
-				Point result = get_OnLineCircumOfUpper(parameterBracketToDouble);
+				Math.Point result = get_OnLineCircumOfUpper(parameterBracketToDouble);
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "OnLineOfLower")
 			{
-				Point result = get_OnLineCircumOfLower(parameterBracketToDouble);
+				Math.Point result = get_OnLineCircumOfLower(parameterBracketToDouble);
 				value = result.ToString();
 				return true;
 			}
 			
 			if (parameterName == "OnLineRidge")
 			{
-				Point result = this[parameterBracketToDouble, parameterBracketToDouble2];
+				Math.Point result = this[parameterBracketToDouble, parameterBracketToDouble2];
 				value = result.ToString();
 				return true;
 			}
@@ -1346,14 +1346,14 @@ namespace ValleLia.Entities.General
 		
 			if (name == "Normal")
 			{
-				Point normal = Point.Parse(value);
+				Math.Point normal = Math.Point.Parse(value);
 				Normal = normal;
 				return true;
 			}
 			
 			if (name == "Vector")
 			{
-				Point vector = Point.Parse(value);
+				Math.Point vector = Math.Point.Parse(value);
 				Vector = vector;
 				return true;
 			}
@@ -1465,21 +1465,21 @@ namespace ValleLia.Entities.General
 			
 			if (name == "BasePoint")
 			{
-				Point basePoint = Point.Parse(value);
+				Math.Point basePoint = Math.Point.Parse(value);
 				BasePoint = basePoint;
 				return true;
 			}
 			
 			if (name == "CenterPointOfLower")
 			{
-				Point centerPointOfLower = Point.Parse(value);
+				Math.Point centerPointOfLower = Math.Point.Parse(value);
 				CenterPointOfLower = centerPointOfLower;
 				return true;
 			}
 			
 			if (name == "CenterPointOfUpper")
 			{
-				Point centerPointOfUpper = Point.Parse(value);
+				Math.Point centerPointOfUpper = Math.Point.Parse(value);
 				CenterPointOfUpper = centerPointOfUpper;
 				return true;
 			}
@@ -1803,7 +1803,7 @@ namespace ValleLia.Entities.General
 			searchPoints.AddOnLine("OnLineOfLower", primitive.ShapeOfLower, drawingSurface);
 			searchPoints.AddOnLine("OnLineOfUpper", primitive.ShapeOfUpper, drawingSurface);
 
-			Point vector = Vector;
+			Math.Point vector = Vector;
 			if (drawingSurface != null)
 			{
 				// Without a drawing surface, the ridge direction falls back to Vector. Otherwise
@@ -1812,7 +1812,7 @@ namespace ValleLia.Entities.General
 				vector = (Normal * drawingSurface.TransformMatrix).Vertical();
 				vector *= drawingSurface.TransformReverseMatrix;
 			}
-			Point point = vector + primitive.ShapeOfLower.Center;
+			Math.Point point = vector + primitive.ShapeOfLower.Center;
 			double angle3 = primitive.ShapeOfLower.GetAngle(point);
 			angle3 = Angle.Revise360(angle3);
 			double angle2 = Angle.Revise360(angle3 + 180D);
@@ -1823,29 +1823,29 @@ namespace ValleLia.Entities.General
 			// opposite angle, 180 degrees away, is used when the first is past 180.
 			if (angle3 <= 180d)
 			{
-				Point point2 = get_OnLineCircumOfUpper(angle3);
-				Point p = get_OnLineCircumOfLower(angle3);
-				Line line = new Line(p, point2);
+				Math.Point point2 = get_OnLineCircumOfUpper(angle3);
+				Math.Point p = get_OnLineCircumOfLower(angle3);
+				Math.Line line = new Math.Line(p, point2);
 				searchPoints.AddOnLine(PrmName.get_OnLineRidges(angle3), line, drawingSurface);
 			}
 			else
 			{
-				Point point2 = get_OnLineCircumOfUpper(angle2);
-				Point p = get_OnLineCircumOfLower(angle2);
-				Line line = new Line(p, point2);
+				Math.Point point2 = get_OnLineCircumOfUpper(angle2);
+				Math.Point p = get_OnLineCircumOfLower(angle2);
+				Math.Line line = new Math.Line(p, point2);
 				searchPoints.AddOnLine(PrmName.get_OnLineRidges(angle2), line, drawingSurface);
 			}
 			
 			// The two flat-side ridges at 0 and 180 degrees are always added as snap lines, on top
 			// of the view-dependent ridge.
-			Point point4 = get_OnLineCircumOfUpper(0d);
-			Point point3 = get_OnLineCircumOfLower(0d);
-			Line line2 = new Line(point3, point4);
+			Math.Point point4 = get_OnLineCircumOfUpper(0d);
+			Math.Point point3 = get_OnLineCircumOfLower(0d);
+			Math.Line line2 = new Math.Line(point3, point4);
 			searchPoints.AddOnLine(PrmName.get_OnLineRidges(0d), line2, drawingSurface);
 			
-			Point point5 = get_OnLineCircumOfUpper(180d);
-			Point point6 = get_OnLineCircumOfLower(180d);
-			Line line3 = new Line(point6, point5);
+			Math.Point point5 = get_OnLineCircumOfUpper(180d);
+			Math.Point point6 = get_OnLineCircumOfLower(180d);
+			Math.Line line3 = new Math.Line(point6, point5);
 			searchPoints.AddOnLine(PrmName.get_OnLineRidges(180d), line3, drawingSurface);
 			return searchPoints;
 		}
@@ -1858,75 +1858,75 @@ namespace ValleLia.Entities.General
 		public override Trackers CreateTrackers(IDrawingSurface drawingSurface)
 		{
 			Trackers trackers = new Trackers();
-			Point transformedNormal = Normal * drawingSurface.TransformMatrix;
+			Math.Point transformedNormal = Normal * drawingSurface.TransformMatrix;
 			// A normal with no view-Z component means the axis lies in the screen plane. Radius
 			// handles then sit on the silhouette either side of the axis instead of at the arc's
 			// own top, left and right points.
 			if ( Calc.IsNearZero(transformedNormal.Z))
 			{
-				Point v = transformedNormal.Vertical() * drawingSurface.TransformReverseMatrix;
+				Math.Point v = transformedNormal.Vertical() * drawingSurface.TransformReverseMatrix;
 
-				Point vectorTemp1 = v * Radius;
-				Point point0 = CenterPointOfLower - vectorTemp1;
+				Math.Point vectorTemp1 = v * Radius;
+				Math.Point point0 = CenterPointOfLower - vectorTemp1;
 
-				Point vectorTemp2 = v * Radius;
-				Point point1 = CenterPointOfLower + vectorTemp2;
+				Math.Point vectorTemp2 = v * Radius;
+				Math.Point point1 = CenterPointOfLower + vectorTemp2;
 
-				Point trgPoint = -v;
-				Point fromPoint = Normal;
-				Point trgPoint2 = CenterPointOfLower;
+				Math.Point trgPoint = -v;
+				Math.Point fromPoint = Normal;
+				Math.Point trgPoint2 = CenterPointOfLower;
 				string prmName = "LeftPointOfLower";
 				Tracker tracker3 = base.CreateModifyRadiusOfCircleTracker(drawingSurface, prmName, point0, trgPoint2, fromPoint, trgPoint, Radius, true, false);
 				trackers.Add(tracker3);
-				Point trgPoint3 = v;
-				Point fromPoint2 = Normal;
-				Point trgPoint4 = CenterPointOfLower;
+				Math.Point trgPoint3 = v;
+				Math.Point fromPoint2 = Normal;
+				Math.Point trgPoint4 = CenterPointOfLower;
 				string prmName2 = "RightPointOfLower";
 				Tracker tracker4 = base.CreateModifyRadiusOfCircleTracker(drawingSurface, prmName2, point1, trgPoint4, fromPoint2, trgPoint3, Radius, true, false);
 				trackers.Add(tracker4);
 			}
 			else
 			{
-				Point fromPoint3 = YVector;
-				Point fromPoint4 = Normal;
-				Point trgPoint5 = CenterPointOfLower;
-				Point trgPoint6 = TopPointOfLower;
+				Math.Point fromPoint3 = YVector;
+				Math.Point fromPoint4 = Normal;
+				Math.Point trgPoint5 = CenterPointOfLower;
+				Math.Point trgPoint6 = TopPointOfLower;
 				string prmName3 = "TopPointOfLower";
 				Tracker tracker5 = base.CreateModifyRadiusOfCircleTracker(drawingSurface, prmName3, trgPoint6, trgPoint5, fromPoint4, fromPoint3, Radius, true, true);
 				trackers.Add(tracker5);
-				Point trgPoint7 = Vector * -1.0;
-				Point fromPoint5 = Normal;
-				Point trgPoint8 = CenterPointOfLower;
-				Point trgPoint9 = LeftPointOfLower;
+				Math.Point trgPoint7 = Vector * -1.0;
+				Math.Point fromPoint5 = Normal;
+				Math.Point trgPoint8 = CenterPointOfLower;
+				Math.Point trgPoint9 = LeftPointOfLower;
 				string prmName4 = "LeftPointOfLower";
 				Tracker tracker6 = base.CreateModifyRadiusOfCircleTracker(drawingSurface, prmName4, trgPoint9, trgPoint8, fromPoint5, trgPoint7, Radius);
 				trackers.Add(tracker6);
-				Point trgPoint10 = Vector;
-				Point fromPoint6 = Normal;
-				Point trgPoint11 = CenterPointOfLower;
-				Point trgPoint12 = RightPointOfLower;
+				Math.Point trgPoint10 = Vector;
+				Math.Point fromPoint6 = Normal;
+				Math.Point trgPoint11 = CenterPointOfLower;
+				Math.Point trgPoint12 = RightPointOfLower;
 				string prmName5 = "RightPointOfLower";
 				Tracker tracker7 = base.CreateModifyRadiusOfCircleTracker(drawingSurface, prmName5, trgPoint12, trgPoint11, fromPoint6, trgPoint10, Radius);
 				trackers.Add(tracker7);
 			}
 			
-			Point fromAxis = Normal;
-			Point baseLine = CenterPointOfUpper;
-			Point point3 = CenterPointOfUpper;
+			Math.Point fromAxis = Normal;
+			Math.Point baseLine = CenterPointOfUpper;
+			Math.Point point3 = CenterPointOfUpper;
 
 			Tracker tracker8 = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", point3, baseLine, fromAxis);
 			trackers.Add(tracker8);
-			Point baseLine2 = Normal * -1.0;
-			Point baseLine3 = CenterPointOfLower;
-			Point point4 = CenterPointOfLower;
+			Math.Point baseLine2 = Normal * -1.0;
+			Math.Point baseLine3 = CenterPointOfLower;
+			Math.Point point4 = CenterPointOfLower;
 			Tracker tracker9 = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", point4, baseLine3, baseLine2);
 			trackers.Add(tracker9);
-			Point vector = Vector;
-			Point normal = Normal;
-			Point basePoint = BasePoint;
+			Math.Point vector = Vector;
+			Math.Point normal = Normal;
+			Math.Point basePoint = BasePoint;
 			Tracker tracker10 = base.CreateRotateTracker(drawingSurface, basePoint, base.GetRotateTrackerAngle(normal, vector, null));
 			trackers.Add(tracker10);
-			Point basePoint2 = BasePoint;
+			Math.Point basePoint2 = BasePoint;
 			Tracker tracker11 = base.CreateMoveTracker(drawingSurface, basePoint2);
 			trackers.Add(tracker11);
 
@@ -1998,7 +1998,7 @@ namespace ValleLia.Entities.General
 		/// <param name="clipBox">判定するクリップボックス。</param>
 		public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
 		{
-			Point basePoint = BasePoint;
+			Math.Point basePoint = BasePoint;
 			bool result = clipBox.Intersects(basePoint);
 			return result;
 		}
@@ -2027,13 +2027,13 @@ namespace ValleLia.Entities.General
 				// External entities are compared after moving a copy by ExternalBasePoint. Both
 				// sides are cloned, so neither stored primitive moves.
 				primitive = (ValleLia.Primitives.CylinderHalf)primitive.Clone();
-				Point naibuCenter = ExternalBasePoint;
+				Math.Point naibuCenter = ExternalBasePoint;
 				primitive.Move(naibuCenter);
 			}
 			if (typedEntity.IsExternal)
 			{
 				typedPrimitive = (ValleLia.Primitives.CylinderHalf)typedPrimitive.Clone();
-				Point naibuCenter = typedEntity.ExternalBasePoint;
+				Math.Point naibuCenter = typedEntity.ExternalBasePoint;
 				typedPrimitive.Move(naibuCenter);
 			}
 
@@ -2048,7 +2048,7 @@ namespace ValleLia.Entities.General
 		/// 実在オブジェクトの法線ベクトル（単位ベクトル）を取得します。
 		/// </summary>
 		/// <returns>法線ベクトル(単位ベクトル)。</returns>
-		public override Point GetInterferenceNormal()
+		public override Math.Point GetInterferenceNormal()
 		{
 			return Normal;
 		}
@@ -2057,7 +2057,7 @@ namespace ValleLia.Entities.General
 		/// 実在オブジェクトの方向ベクトル（単位ベクトル）を取得します。
 		/// </summary>
 		/// <returns>方向ベクトル(単位ベクトル)。</returns>
-		public override Point GetInterferenceVector()
+		public override Math.Point GetInterferenceVector()
 		{
 			return Vector;
 		}
@@ -2090,7 +2090,7 @@ namespace ValleLia.Entities.General
 			// Rotation, scaling and mirroring are done about arg.BasePoint. The shape is moved to
 			// the origin first, transformed, then moved back, and the order of these three steps
 			// matters.
-			Point basePoint = -arg.BasePoint;
+			Math.Point basePoint = -arg.BasePoint;
 			primitive.Move(basePoint);
 			primitive.Rotate(arg.RotateMatrix);
 			primitive.Move(arg.BasePoint);
@@ -2107,7 +2107,7 @@ namespace ValleLia.Entities.General
 		public virtual void Scale(ScaleArg arg)
 		{
 			Backup();
-			Point basePoint = -arg.BasePoint;
+			Math.Point basePoint = -arg.BasePoint;
 			primitive.Move(basePoint);
 			primitive.Scale(arg.Scale);
 			primitive.Move(arg.BasePoint);
@@ -2124,7 +2124,7 @@ namespace ValleLia.Entities.General
 		public virtual void Reverse(ReverseArg arg)
 		{
 			Backup();
-			Point basePoint = -arg.BasePoint;
+			Math.Point basePoint = -arg.BasePoint;
 			primitive.Move(basePoint);
 			primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			primitive.Move(arg.BasePoint);
@@ -2155,15 +2155,15 @@ namespace ValleLia.Entities.General
 			{
 				return false;
 			}
-			Point basePoint = Point.Parse(parameter);
+			Math.Point basePoint = Math.Point.Parse(parameter);
 			if (!GetParameter(arg.MovePointName, ref parameter))
 			{
 				return false;
 			}
-			Point movePoint = Point.Parse(parameter);
+			Math.Point movePoint = Math.Point.Parse(parameter);
 			if (arg.BasePointLabel.EndsWith("OfLower") && arg.MovePointLabel.EndsWith("OfLower"))
 			{
-				Arc shapeOfLower = primitive.ShapeOfLower;
+				Math.Arc shapeOfLower = primitive.ShapeOfLower;
 				if (!arg.MeasureMoveArc(ref shapeOfLower, basePoint, movePoint))
 				{
 					return false;
@@ -2175,7 +2175,7 @@ namespace ValleLia.Entities.General
 			{
 				if (arg.BasePointLabel.EndsWith("OfUpper") && arg.MovePointLabel.EndsWith("OfUpper"))
 				{
-					Arc shapeOfUpper = primitive.ShapeOfUpper;
+					Math.Arc shapeOfUpper = primitive.ShapeOfUpper;
 					if (!arg.MeasureMoveArc(ref shapeOfUpper, basePoint, movePoint))
 					{
 						return false;
@@ -2184,8 +2184,8 @@ namespace ValleLia.Entities.General
 					// through ShapeOfLower. The lower center is moved by however far the upper
 					// center moved.
 					primitive.ShapeOfLower.Radius = shapeOfUpper.Radius;
-					Arc shapeOfUpper2 = primitive.ShapeOfUpper;
-					Point centerOffset = shapeOfUpper.Center - shapeOfUpper2.Center;
+					Math.Arc shapeOfUpper2 = primitive.ShapeOfUpper;
+					Math.Point centerOffset = shapeOfUpper.Center - shapeOfUpper2.Center;
 					primitive.ShapeOfLower.Center += centerOffset;
 				}
 				else
@@ -2194,7 +2194,7 @@ namespace ValleLia.Entities.General
 						(arg.BasePointLabel.StartsWith("OnLineR") && arg.MovePointLabel.StartsWith("CenterPointO"))||
 						(arg.BasePointLabel.StartsWith("OnLineR") && arg.MovePointLabel.StartsWith("OnLineR"))  )
 					{
-						Arc shapeOfLower = primitive.ShapeOfLower;
+						Math.Arc shapeOfLower = primitive.ShapeOfLower;
 						if (!arg.MeasureMoveArc(ref shapeOfLower, basePoint, movePoint))
 						{
 							return false;
@@ -2207,7 +2207,7 @@ namespace ValleLia.Entities.General
 						if ((arg.BasePointLabel.EndsWith("OfLower") && arg.MovePointLabel.EndsWith("OfUpper")) ||
 							(arg.BasePointLabel.EndsWith("OfUpper") && arg.MovePointLabel.EndsWith("OfLower")))
 						{
-							Arc shapeOfLower = primitive.ShapeOfLower;
+							Math.Arc shapeOfLower = primitive.ShapeOfLower;
 							if (!arg.MeasureMoveDepth(shapeOfLower, ref newDepth, basePoint, movePoint, false))
 							{
 								return false;
@@ -2216,7 +2216,7 @@ namespace ValleLia.Entities.General
 							// by the depth change so the upper face stays put.
 							if (arg.MovePointLabel.EndsWith("OfLower"))
 							{
-								Point offset = Normal * (Depth - newDepth);
+								Math.Point offset = Normal * (Depth - newDepth);
 								primitive.ShapeOfLower.Center += offset;
 							}
 							primitive.Depth = newDepth;
@@ -2226,7 +2226,7 @@ namespace ValleLia.Entities.General
 							if ((arg.BasePointLabel.EndsWith("CenterPoint") && arg.MovePointLabel.StartsWith("CenterPointO")) ||
 								(arg.BasePointLabel.StartsWith("CenterPointO") && arg.MovePointLabel.EndsWith("CenterPoint")))
 							{
-								Arc shapeOfLower = primitive.ShapeOfLower;
+								Math.Arc shapeOfLower = primitive.ShapeOfLower;
 								if (!arg.MeasureMoveDepth(shapeOfLower, ref halfDepth, basePoint, movePoint, false))
 								{
 									return false;
@@ -2236,14 +2236,14 @@ namespace ValleLia.Entities.General
 									// With the midpoint as the base, half the depth change goes to
 									// each end. For example, a depth of 10 measured to half 4
 									// becomes 8, and the lower center moves +1.
-									Point offset = Normal * (Depth - halfDepth * 2D) / 2D;
+									Math.Point offset = Normal * (Depth - halfDepth * 2D) / 2D;
 									primitive.ShapeOfLower.Center += offset;
 								}
 								else
 								{
 									if (arg.BasePointLabel.EndsWith("OfUpper"))
 									{
-										Point offset = Normal * (Depth - halfDepth * 2D);
+										Math.Point offset = Normal * (Depth - halfDepth * 2D);
 										primitive.ShapeOfLower.Center += offset;
 									}
 								}
@@ -2301,7 +2301,7 @@ namespace ValleLia.Entities.General
 					value = Calc.GetAboveMinimumValue(false, Depth, z);
 					if (arg.Name == "CenterPointOfLower")
 					{
-						Point vector = Normal * (Depth - value);
+						Math.Point vector = Normal * (Depth - value);
 						primitive.ShapeOfLower.Center += vector;
 					}
 					primitive.Depth = value;
@@ -2312,7 +2312,7 @@ namespace ValleLia.Entities.General
 					// ends move by half the change, which keeps the midpoint fixed.
 					double z = arg.Value * 2.0;
 					value = Calc.GetAboveMinimumValue(false, Depth, z);
-					Point vector = Normal * ((Depth - value) * 0.5);
+					Math.Point vector = Normal * ((Depth - value) * 0.5);
 					primitive.ShapeOfLower.Center += vector;
 
 					primitive.Depth = value;
@@ -2337,11 +2337,11 @@ namespace ValleLia.Entities.General
 			{
 				if (arg.IsBaseOppositePoint)
 				{
-					Point vecTemp1 = arg.Vector * (value - primitive.ShapeOfLower.Radius);
+					Math.Point vecTemp1 = arg.Vector * (value - primitive.ShapeOfLower.Radius);
 					// The normal component of the drag direction is removed, so the center only
 					// moves within the face plane. Moving by the radius change along the drag
 					// keeps the opposite rim point fixed.
-					Point vecTemp2 = primitive.ShapeOfLower.Normal * Point.Valvavan(primitive.ShapeOfLower.Normal, vecTemp1);
+					Math.Point vecTemp2 = primitive.ShapeOfLower.Normal * Math.Point.Valvavan(primitive.ShapeOfLower.Normal, vecTemp1);
 					vecTemp1 -= vecTemp2;
 					primitive.ShapeOfLower.Center += vecTemp1;
 				}

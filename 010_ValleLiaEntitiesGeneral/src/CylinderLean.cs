@@ -68,7 +68,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 配置のX方向ベクトルを取得・設定する
 	/// </summary>
-	public Point Vector {
+	public Math.Point Vector {
 		get {
 			return this.primitive.ShapeOfLower.Vector;
 		}
@@ -85,12 +85,12 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 配置のX方向ベクトルに垂直となるベクトルを取得する
 	/// </summary>
-	public Point YVector {
+	public Math.Point YVector {
 		get {
-			Point vector = this.Vector;
+			Math.Point vector = this.Vector;
 			// The Y axis is normal × vector, taken in that order, so swapping the operands flips
 			// it.
-			Point ret = Point.Cross(this.Normal, vector);
+			Math.Point ret = Math.Point.Cross(this.Normal, vector);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -99,7 +99,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 法線ベクトルを取得・設定する
 	/// </summary>
-	public Point Normal {
+	public Math.Point Normal {
 		get {
 			return this.primitive.ShapeOfLower.Normal;
 		}
@@ -530,7 +530,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			// Depth and offsets change where the upper centre lies. The base point is saved and
 			// restored so that with base 1 or 2 the entity stays anchored at its chosen reference
 			// point.
-			Point position = this.BasePoint;
+			Math.Point position = this.BasePoint;
 			this.primitive.Depth = value;
 			this.BasePoint = position;
 		}
@@ -585,7 +585,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			this.Backup();
 			// The same reasoning as for depth: the offset moves the upper centre, so the base
 			// point is restored afterwards.
-			Point position = this.BasePoint;
+			Math.Point position = this.BasePoint;
 			this.primitive.OffsetOfXVector = value;
 			this.BasePoint = position;
 		}
@@ -604,7 +604,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 				return;
 			}
 			this.Backup();
-			Point position = this.BasePoint;
+			Math.Point position = this.BasePoint;
 			this.primitive.OffsetOfYVector = value;
 			this.BasePoint = position;
 		}
@@ -654,7 +654,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 基準位置を取得・設定する
 	/// </summary>
-	public override Point BasePoint {
+	public override Math.Point BasePoint {
 		get {
 			// 0 is the lower centre, 1 the upper centre, and 2 their midpoint. Any other value
 			// falls back to the lower centre.
@@ -666,8 +666,8 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			case 1:
 				return this.CenterPointOfUpper;
 			case 2:
-				Point centerOfUpper = this.CenterPointOfUpper;
-				Point center = (this.CenterPointOfLower + centerOfUpper) / 2;
+				Math.Point centerOfUpper = this.CenterPointOfUpper;
+				Math.Point center = (this.CenterPointOfLower + centerOfUpper) / 2;
 				GC.KeepAlive(this);
 				return center;
 			}
@@ -691,17 +691,17 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 				this.primitive.ShapeOfLower.Center = value;
 				break;
 			case 1: {     //  上面の円中心
-				Point centerOfLower = this.CenterPointOfLower;
-				Point moveVector = this.CenterPointOfUpper - centerOfLower;
-				Point moveToPosition = value - moveVector;
+				Math.Point centerOfLower = this.CenterPointOfLower;
+				Math.Point moveVector = this.CenterPointOfUpper - centerOfLower;
+				Math.Point moveToPosition = value - moveVector;
 				this.primitive.ShapeOfLower.Center = moveToPosition;
 				break;
 			}
 			case 2: { //  上面の円中心-下面の円中心
-				Point centerOfLower = this.CenterPointOfLower;
-				Point moveVector = 
+				Math.Point centerOfLower = this.CenterPointOfLower;
+				Math.Point moveVector = 
 					(this.CenterPointOfUpper - centerOfLower) * 0.5;
-				Point moveToPosition = value - moveVector;
+				Math.Point moveToPosition = value - moveVector;
 				this.primitive.ShapeOfLower.Center = moveToPosition;
 				break;
 			}
@@ -715,10 +715,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 円の中心点を取得する
 	/// </summary>
-	public Point CenterPoint {
+	public Math.Point CenterPoint {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = (this.primitive.ShapeOfLower.Center + c.Center) * 0.5;
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = (this.primitive.ShapeOfLower.Center + c.Center) * 0.5;
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -727,12 +727,12 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の円の中心点を取得・設定する
 	/// </summary>
-	public Point CenterPointOfLower {
+	public Math.Point CenterPointOfLower {
 		get {
 			return this.primitive.ShapeOfLower.Center;
 		}
 		set {
-			Point p = this.CenterPointOfLower;
+			Math.Point p = this.CenterPointOfLower;
 			// A near-equal target is treated as no change, so tiny float differences do not create
 			// undo entries.
 			if (p.IsNear(value)) {
@@ -742,8 +742,8 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			this.Backup();
 			// The same move is applied to the base point, so it works whatever the arrangement
 			// mode is.
-			Point moveVector = value - this.CenterPointOfLower;
-			Point newBasePoint = this.BasePoint + moveVector;
+			Math.Point moveVector = value - this.CenterPointOfLower;
+			Math.Point newBasePoint = this.BasePoint + moveVector;
 			this.BasePoint = newBasePoint;
 			GC.KeepAlive(this);
 		}
@@ -752,22 +752,22 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の円の中心点を取得・設定する
 	/// </summary>
-	public Point CenterPointOfUpper {
+	public Math.Point CenterPointOfUpper {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = c.Center;
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = c.Center;
 			GC.KeepAlive(this);
 			return ret;
 		}
 		set {
-			Point p = this.CenterPointOfUpper;
+			Math.Point p = this.CenterPointOfUpper;
 			if (p.IsNear(value)) {
 				GC.KeepAlive(this);
 				return;
 			}
 			this.Backup();
-			Point moveVector = value - this.CenterPointOfUpper;
-			Point newBasePoint = this.BasePoint + moveVector;
+			Math.Point moveVector = value - this.CenterPointOfUpper;
+			Math.Point newBasePoint = this.BasePoint + moveVector;
 			this.BasePoint = newBasePoint;
 			GC.KeepAlive(this);
 			return;
@@ -777,10 +777,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下部直部の円の中心点を取得する
 	/// </summary>
-	public Point CenterPointOfPassLower {
+	public Math.Point CenterPointOfPassLower {
 		get {
-			Circle c = this.primitive.ShapeOfPassLower;
-			Point ret = c.Center;
+			Math.Circle c = this.primitive.ShapeOfPassLower;
+			Math.Point ret = c.Center;
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -789,10 +789,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上部直部の円の中心点を取得する
 	/// </summary>
-	public Point CenterPointOfPassUpper {
+	public Math.Point CenterPointOfPassUpper {
 		get {
-			Circle c = this.primitive.ShapeOfPassUpper;
-			Point ret = c.Center;
+			Math.Circle c = this.primitive.ShapeOfPassUpper;
+			Math.Point ret = c.Center;
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -801,9 +801,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の円の右側の点を取得する
 	/// </summary>
-	public Point RightPointOfLower {
+	public Math.Point RightPointOfLower {
 		get {
-			Point ret = this.primitive.ShapeOfLower[0];
+			Math.Point ret = this.primitive.ShapeOfLower[0];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -812,9 +812,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の円の上部の点を取得する
 	/// </summary>
-	public Point TopPointOfLower {
+	public Math.Point TopPointOfLower {
 		get {
-			Point ret = this.primitive.ShapeOfLower[1];
+			Math.Point ret = this.primitive.ShapeOfLower[1];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -823,9 +823,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の円の左側の点を取得する
 	/// </summary>
-	public Point LeftPointOfLower {
+	public Math.Point LeftPointOfLower {
 		get {
-			Point ret = this.primitive.ShapeOfLower[2];
+			Math.Point ret = this.primitive.ShapeOfLower[2];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -834,9 +834,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の円の下部の点を取得する
 	/// </summary>
-	public Point BottomPointOfLower {
+	public Math.Point BottomPointOfLower {
 		get {
-			Point ret = this.primitive.ShapeOfLower[3];
+			Math.Point ret = this.primitive.ShapeOfLower[3];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -845,9 +845,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の円の右上の点を取得する
 	/// </summary>
-	public Point RightTopPointOfLower {
+	public Math.Point RightTopPointOfLower {
 		get {
-			Point ret = 
+			Math.Point ret = 
 				this.primitive.ShapeOfLower.GetPointInCircumference(45);
 			GC.KeepAlive(this);
 			return ret;
@@ -857,9 +857,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の円の左上の点を取得する
 	/// </summary>
-	public Point LeftTopPointOfLower {
+	public Math.Point LeftTopPointOfLower {
 		get {
-			Point ret = 
+			Math.Point ret = 
 				this.primitive.ShapeOfLower.GetPointInCircumference(135);
 			GC.KeepAlive(this);
 			return ret;
@@ -869,9 +869,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の円の左下の点を取得する
 	/// </summary>
-	public Point LeftBottomPointOfLower {
+	public Math.Point LeftBottomPointOfLower {
 		get {
-			Point ret = 
+			Math.Point ret = 
 				this.primitive.ShapeOfLower.GetPointInCircumference(225);
 			GC.KeepAlive(this);
 			return ret;
@@ -881,9 +881,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の円の右下の点を取得する
 	/// </summary>
-	public Point RightBottomPointOfLower {
+	public Math.Point RightBottomPointOfLower {
 		get {
-			Point ret = 
+			Math.Point ret = 
 				this.primitive.ShapeOfLower.GetPointInCircumference(315);
 			GC.KeepAlive(this);
 			return ret;
@@ -893,10 +893,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の円の右側の点を取得する
 	/// </summary>
-	public Point RightPointOfUpper {
+	public Math.Point RightPointOfUpper {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = c[0];
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = c[0];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -905,10 +905,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の円の上部の点を取得する
 	/// </summary>
-	public Point TopPointOfUpper {
+	public Math.Point TopPointOfUpper {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = c[1];
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = c[1];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -917,10 +917,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の円の左側の点を取得する
 	/// </summary>
-	public Point LeftPointOfUpper {
+	public Math.Point LeftPointOfUpper {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = c[2];
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = c[2];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -929,10 +929,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の円の下部の点を取得する
 	/// </summary>
-	public Point BottomPointOfUpper {
+	public Math.Point BottomPointOfUpper {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = c[3];
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = c[3];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -941,10 +941,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の円の右上の点を取得する
 	/// </summary>
-	public Point RightTopPointOfUpper {
+	public Math.Point RightTopPointOfUpper {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = c.GetPointInCircumference(45);
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = c.GetPointInCircumference(45);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -953,10 +953,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の円の左上の点を取得する
 	/// </summary>
-	public Point LeftTopPointOfUpper {
+	public Math.Point LeftTopPointOfUpper {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = c.GetPointInCircumference(135);
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = c.GetPointInCircumference(135);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -965,10 +965,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の円の左下の点を取得する
 	/// </summary>
-	public Point LeftBottomPointOfUpper {
+	public Math.Point LeftBottomPointOfUpper {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = c.GetPointInCircumference(225);
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = c.GetPointInCircumference(225);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -977,10 +977,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の円の右下の点を取得する
 	/// </summary>
-	public Point RightBottomPointOfUpper {
+	public Math.Point RightBottomPointOfUpper {
 		get {
-			Circle c = this.primitive.ShapeOfUpper;
-			Point ret = c.GetPointInCircumference(315);
+			Math.Circle c = this.primitive.ShapeOfUpper;
+			Math.Point ret = c.GetPointInCircumference(315);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -989,10 +989,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の直部の円の右側の点を取得する
 	/// </summary>
-	public Point RightPointOfPassLower {
+	public Math.Point RightPointOfPassLower {
 		get {
-			Circle c = this.primitive.ShapeOfPassLower;
-			Point ret = c[0];
+			Math.Circle c = this.primitive.ShapeOfPassLower;
+			Math.Point ret = c[0];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -1001,10 +1001,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の直部の円の上部の点を取得する
 	/// </summary>
-	public Point TopPointOfPassLower {
+	public Math.Point TopPointOfPassLower {
 		get {
-			Circle c = this.primitive.ShapeOfPassLower;
-			Point ret = c[1];
+			Math.Circle c = this.primitive.ShapeOfPassLower;
+			Math.Point ret = c[1];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -1013,10 +1013,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の直部の円の左側の点を取得する
 	/// </summary>
-	public Point LeftPointOfPassLower {
+	public Math.Point LeftPointOfPassLower {
 		get {
-			Circle c = this.primitive.ShapeOfPassLower;
-			Point ret = c[2];
+			Math.Circle c = this.primitive.ShapeOfPassLower;
+			Math.Point ret = c[2];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -1025,10 +1025,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 下面の直部の円の下部の点を取得する
 	/// </summary>
-	public Point BottomPointOfPassLower {
+	public Math.Point BottomPointOfPassLower {
 		get {
-			Circle c = this.primitive.ShapeOfPassLower;
-			Point ret = c[3];
+			Math.Circle c = this.primitive.ShapeOfPassLower;
+			Math.Point ret = c[3];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -1037,10 +1037,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の直部の円の右側の点を取得する
 	/// </summary>
-	public Point RightPointOfPassUpper {
+	public Math.Point RightPointOfPassUpper {
 		get {
-			Circle c = this.primitive.ShapeOfPassUpper;
-			Point ret = c[0];
+			Math.Circle c = this.primitive.ShapeOfPassUpper;
+			Math.Point ret = c[0];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -1049,10 +1049,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の直部の円の上部の点を取得する
 	/// </summary>
-	public Point TopPointOfPassUpper {
+	public Math.Point TopPointOfPassUpper {
 		get {
-			Circle c = this.primitive.ShapeOfPassUpper;
-			Point ret = c[1];
+			Math.Circle c = this.primitive.ShapeOfPassUpper;
+			Math.Point ret = c[1];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -1061,10 +1061,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の直部の円の左側の点を取得する
 	/// </summary>
-	public Point LeftPointOfPassUpper {
+	public Math.Point LeftPointOfPassUpper {
 		get {
-			Circle c = this.primitive.ShapeOfPassUpper;
-			Point ret = c[2];
+			Math.Circle c = this.primitive.ShapeOfPassUpper;
+			Math.Point ret = c[2];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -1073,10 +1073,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <summary>
 	/// 上面の直部の円の下部の点を取得する
 	/// </summary>
-	public Point BottomPointOfPassUpper {
+	public Math.Point BottomPointOfPassUpper {
 		get {
-			Circle c = this.primitive.ShapeOfPassUpper;
-			Point ret = c[3];
+			Math.Circle c = this.primitive.ShapeOfPassUpper;
+			Math.Point ret = c[3];
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -1087,8 +1087,8 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// </summary>
 	/// <param name="angle">角度 0-360度</param>
 	/// <return>角度に応じた円周上の座標点</return>
-	public Point get_OnLineCircumOfLower(double angle) {
-		Point ret = 
+	public Math.Point get_OnLineCircumOfLower(double angle) {
+		Math.Point ret = 
 			this.primitive.ShapeOfLower.GetPointInCircumference(angle);
 		GC.KeepAlive(this);
 		return ret;
@@ -1099,9 +1099,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// </summary>
 	/// <param name="angle">角度 0-360度</param>
 	/// <return>角度に応じた円周上の座標点</return>
-	public Point get_OnLineCircumOfUpper(double angle) {
-		Circle c = this.primitive.ShapeOfUpper;
-		Point ret = c.GetPointInCircumference(angle);
+	public Math.Point get_OnLineCircumOfUpper(double angle) {
+		Math.Circle c = this.primitive.ShapeOfUpper;
+		Math.Point ret = c.GetPointInCircumference(angle);
 		GC.KeepAlive(this);
 		return ret;
 	}
@@ -1111,9 +1111,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// </summary>
 	/// <param name="angle">角度 0-360度</param>
 	/// <return>角度に応じた円周上の座標点</return>
-	public Point get_OnLineCircumOfPassLower(double angle) {
-		Circle c = this.primitive.ShapeOfPassLower;
-		Point ret = c.GetPointInCircumference(angle);
+	public Math.Point get_OnLineCircumOfPassLower(double angle) {
+		Math.Circle c = this.primitive.ShapeOfPassLower;
+		Math.Point ret = c.GetPointInCircumference(angle);
 		GC.KeepAlive(this);
 		return ret;
 	}
@@ -1124,10 +1124,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <param name="angle">角度 0-360度</param>
 	/// <return>角度に応じた円周上の座標点</return>
 	[System.Runtime.CompilerServices.IndexerName("OnLineCircumOfPassUpper")]
-	public Point this[double angle] {
+	public Math.Point this[double angle] {
 		get {
-			Circle c = this.primitive.ShapeOfPassUpper;
-			Point ret = c.GetPointInCircumference(angle);
+			Math.Circle c = this.primitive.ShapeOfPassUpper;
+			Math.Point ret = c.GetPointInCircumference(angle);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -1168,13 +1168,13 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <returns>傾斜円柱エッジ座標の配列</returns>
 	public PointArray GetCylinderLeanEdgePoints(Viewport viewport) {
 		PointArray points = new PointArray();
-		Point crossNormalY;
-		Point crossVectorX;
-		Point dwPoint1;
-		Point dwPoint3;
-		Point dwPoint4;
-		Point midAxis1;
-		Point midAxis2;
+		Math.Point crossNormalY;
+		Math.Point crossVectorX;
+		Math.Point dwPoint1;
+		Math.Point dwPoint3;
+		Math.Point dwPoint4;
+		Math.Point midAxis1;
+		Math.Point midAxis2;
 		
 		Matrix m = viewport.TransformMatrix;
 		// The edge points are the silhouette seen in this viewport. The perpendicular of the
@@ -1195,11 +1195,11 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 		// each circle.
 		crossVectorX.RotateV(this.primitive.ShapeOfLower.Normal, 90);
 		dwPoint1 = crossVectorX * this.primitive.ShapeOfLower.Radius;
-		Point part2Point3 = this.primitive.ShapeOfLower.Center - dwPoint1;
-		Point part2Point4 = this.primitive.ShapeOfLower.Center + dwPoint1;
+		Math.Point part2Point3 = this.primitive.ShapeOfLower.Center - dwPoint1;
+		Math.Point part2Point4 = this.primitive.ShapeOfLower.Center + dwPoint1;
 		dwPoint1 = crossVectorX * this.primitive.RadiusOfUpper;
-		Point part2Point1 = this.primitive.ShapeOfUpper.Center - dwPoint1;
-		Point part2Point2 = this.primitive.ShapeOfUpper.Center + dwPoint1;
+		Math.Point part2Point1 = this.primitive.ShapeOfUpper.Center - dwPoint1;
+		Math.Point part2Point2 = this.primitive.ShapeOfUpper.Center + dwPoint1;
 
 		// The order matters: GetStretchType reads the flags by index. Even indices are the rotated
 		// pair and odd indices are the silhouette pair, lower face first, then upper face.
@@ -1243,8 +1243,8 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			}
 
 			double degree;
-			Point normal2 = this.Normal;
-			Point normal1 = viewport.Normal;
+			Math.Point normal2 = this.Normal;
+			Math.Point normal1 = viewport.Normal;
 			// Degree is the angle between the axis and the view plane. Side stretching only
 			// applies when the axis lies within 45 degrees of the screen, where the outline edges
 			// are visible.
@@ -1297,9 +1297,9 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <param name="stretchTypes">ストレッチの位置の条件の配列</param>
 	public void CylinderLeanStretch(StretchArg arg, Viewport viewport,
 						AxisStretch axisStretch, Int32Collection stretchTypes) {
-		Point vector1;
-		Point deltaMatrix;
-		Point[] offsetPoints;
+		Math.Point vector1;
+		Math.Point deltaMatrix;
+		Math.Point[] offsetPoints;
 
 		// Build a screen-perpendicular direction: transform the normal to view space, take its
 		// perpendicular there, and transform it back to model space.
@@ -1310,12 +1310,12 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 		vector1 *= m2;
 
 		Matrix m3 = viewport.TransformMatrix;
-		Point vector2 = this.primitive.ShapeOfUpper.Normal * m3;
+		Math.Point vector2 = this.primitive.ShapeOfUpper.Normal * m3;
 		vector2 = vector2.Vertical();
 		Matrix m4 = viewport.TransformReverseMatrix;
 		vector2 *= m4;
-		offsetPoints = new Point[3];
-		deltaMatrix = Point.Empty;
+		offsetPoints = new Math.Point[3];
+		deltaMatrix = Math.Point.Empty;
 
 		offsetPoints[0] = deltaMatrix;
 		// Types 0 and 1 pull opposite ways on the lower face, and 2 and 3 on the upper face. If
@@ -1342,7 +1342,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 		}
 
 		bool funcSuccess = true;
-		Point offsetPoint;
+		Math.Point offsetPoint;
 		// The lower side runs first. If it deleted the entity, nothing else may touch the data.
 		if (stretchTypes.Contains(0) || stretchTypes.Contains(1)) {
 			offsetPoint = offsetPoints[0].UnitVector();
@@ -1382,17 +1382,17 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <param name="moveVector">移動方向</param>
 	/// <return>有効かどうか</return>
 	public bool LowerSideStretch(StretchArg arg,
-								AxisStretch axisStretch, Point moveVector) {
+								AxisStretch axisStretch, Math.Point moveVector) {
 		// The stretch distance is halved because a side grip changes the radius, and the diameter
 		// moves by twice that.
 		double distance = arg.GetStretchValue(moveVector) * 0.5;
 	
 		moveVector.ComponentsOfVector(this.primitive.ShapeOfLower.Vector);
-		Point yVector = this.primitive.ShapeOfLower.YVector;
+		Math.Point yVector = this.primitive.ShapeOfLower.YVector;
 		moveVector.ComponentsOfVector(yVector);
-		double xComponent = Point.Valvavan(moveVector, this.primitive.ShapeOfLower.Vector);
-		Point yComponents = this.primitive.ShapeOfLower.YVector;
-		double vPitch = Point.Valvavan(moveVector, yComponents);
+		double xComponent = Math.Point.Valvavan(moveVector, this.primitive.ShapeOfLower.Vector);
+		Math.Point yComponents = this.primitive.ShapeOfLower.YVector;
+		double vPitch = Math.Point.Valvavan(moveVector, yComponents);
 		// The new radius is the current radius plus the distance, with the lower limit applied by
 		// the helper.
 		double radius = Calc.GetAboveMinimumValue(true,
@@ -1424,10 +1424,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 		// a whole-upper-face stretch with a lower edge selected, only the offsets change.
 		if (axisStretch == AxisStretch.None ||
 				axisStretch == AxisStretch.Upper_LwEdge) {
-			Point position = Point.Empty;
-			Point offset1 = this.primitive.ShapeOfUpper.Vector * moveX;
+			Math.Point position = Math.Point.Empty;
+			Math.Point offset1 = this.primitive.ShapeOfUpper.Vector * moveX;
 			position += offset1;
-			Point offset2 = this.primitive.ShapeOfUpper.YVector * moveY;
+			Math.Point offset2 = this.primitive.ShapeOfUpper.YVector * moveY;
 			position += offset2;
 			position.Round();
 			// The centre moves by the projected change so the side opposite the dragged edge stays
@@ -1446,16 +1446,16 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <param name="moveVector">移動方向ベクトル</param>
 	/// <return>有効かどうか</return>
 	public bool UpperSideStretch(StretchArg arg,
-			AxisStretch axisStretch, Point moveVector) {
+			AxisStretch axisStretch, Math.Point moveVector) {
 		double distance = arg.GetStretchValue(moveVector) * 0.5;
 
 		moveVector.ComponentsOfVector(this.primitive.ShapeOfUpper.Vector);
-		Point yVector = this.primitive.ShapeOfUpper.YVector;
+		Math.Point yVector = this.primitive.ShapeOfUpper.YVector;
 		moveVector.ComponentsOfVector(yVector);
 
-		double xComponent = Point.Valvavan(moveVector, this.primitive.ShapeOfUpper.Vector);
-		Point yComponents = this.primitive.ShapeOfUpper.YVector;
-		double vPitch = Point.Valvavan(moveVector, yComponents);
+		double xComponent = Math.Point.Valvavan(moveVector, this.primitive.ShapeOfUpper.Vector);
+		Math.Point yComponents = this.primitive.ShapeOfUpper.YVector;
+		double vPitch = Math.Point.Valvavan(moveVector, yComponents);
 		double radius = Calc.GetAboveMinimumValue(true,
 						this.RadiusOfUpper, distance);
 		if (axisStretch == AxisStretch.None &&
@@ -1493,14 +1493,14 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <param name="moveVector">移動方向ベクトル</param>
 	/// <return>有効かどうか</return>
 	public bool CenterStretch(StretchArg arg,
-					AxisStretch axisStretch, Point moveVector) {
+					AxisStretch axisStretch, Math.Point moveVector) {
 		CylinderLeanPrimitive p;
 		// The depth change is the drag projected on the stretch axis. The in-plane parts of the
 		// drag feed the offsets so the other face stays put.
 		double depth = arg.MoveVector.ComponentsOfVector(moveVector);
 		double xComponent = arg.MoveVector.ComponentsOfVector(
 											this.primitive.ShapeOfLower.Vector);
-		Point yVector = this.primitive.ShapeOfLower.YVector;
+		Math.Point yVector = this.primitive.ShapeOfLower.YVector;
 		double vPitch = arg.MoveVector.ComponentsOfVector(yVector);
 
 		depth += this.Depth;
@@ -1547,7 +1547,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// </summary>
 	/// <return>干渉対象梁BOX</return>
 	public virtual Box GetBeamPenetrationAreaBaseBox() {
-		Point position;
+		Math.Point position;
 
 		Box ret = this.primitive.GetBeamBox();
 		// External entities are stored relative to their external base point, so the box is
@@ -1925,23 +1925,23 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			this.ArrangeBaseID = StringConvert.ToInt32(value);
 		}
 		else if (string.Equals(name, "BasePoint")) {
-			Point position = Point.Parse(value);
+			Math.Point position = Math.Point.Parse(value);
 			this.BasePoint = position;
 		}
 		else if (string.Equals(name, "CenterPointOfLower")) {
-			Point position = Point.Parse(value);
+			Math.Point position = Math.Point.Parse(value);
 			this.CenterPointOfLower = position;
 		}
 		else if (string.Equals(name, "CenterPointOfUpper")) {
-			Point position = Point.Parse(value);
+			Math.Point position = Math.Point.Parse(value);
 			this.CenterPointOfUpper = position;
 		}
 		else if (string.Equals(name, "Normal")) {
-			Point normal = Point.Parse(value);
+			Math.Point normal = Math.Point.Parse(value);
 			this.Normal = normal;
 		}
 		else if (string.Equals(name, "Vector")) {
-			Point vector = Point.Parse(value);
+			Math.Point vector = Math.Point.Parse(value);
 			this.Vector = vector;
 		}
 		else {
@@ -2149,100 +2149,100 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface) {
 		SearchPoints ret = new SearchPoints();
 
-		Point cLower = this.CenterPointOfLower;
+		Math.Point cLower = this.CenterPointOfLower;
 		ret.AddPoint("CenterPointOfLower", cLower, drawingSurface);
 
-		Point rLower = this.RightPointOfLower;
+		Math.Point rLower = this.RightPointOfLower;
 		ret.AddPoint("RightPointOfLower", rLower, drawingSurface);
 		
-		Point lLower = this.LeftPointOfLower;
+		Math.Point lLower = this.LeftPointOfLower;
 		ret.AddPoint("LeftPointOfLower", lLower, drawingSurface);
 		
-		Point tLower = this.TopPointOfLower;
+		Math.Point tLower = this.TopPointOfLower;
 		ret.AddPoint("TopPointOfLower", tLower, drawingSurface);
 		
-		Point bLower = this.BottomPointOfLower;
+		Math.Point bLower = this.BottomPointOfLower;
 		ret.AddPoint("BottomPointOfLower", bLower, drawingSurface);
 		
-		Point rtLower = this.RightTopPointOfLower;
+		Math.Point rtLower = this.RightTopPointOfLower;
 		ret.AddPoint("RightTopPointOfLower", rtLower, drawingSurface);
 		
-		Point ltLower = this.LeftTopPointOfLower;
+		Math.Point ltLower = this.LeftTopPointOfLower;
 		ret.AddPoint("LeftTopPointOfLower", ltLower, drawingSurface);
 		
-		Point lbLower = this.LeftBottomPointOfLower;
+		Math.Point lbLower = this.LeftBottomPointOfLower;
 		ret.AddPoint("LeftBottomPointOfLower", lbLower, drawingSurface);
 		
-		Point rbLower = this.RightBottomPointOfLower;
+		Math.Point rbLower = this.RightBottomPointOfLower;
 		ret.AddPoint("RightBottomPointOfLower", rbLower, drawingSurface);
 
-		Point cUpper = this.CenterPointOfUpper;
+		Math.Point cUpper = this.CenterPointOfUpper;
 		ret.AddPoint("CenterPointOfUpper", cUpper, drawingSurface);
 
-		Point rUpper = this.RightPointOfUpper;
+		Math.Point rUpper = this.RightPointOfUpper;
 		ret.AddPoint("RightPointOfUpper", rUpper, drawingSurface);
 		
-		Point lUpper = this.LeftPointOfUpper;
+		Math.Point lUpper = this.LeftPointOfUpper;
 		ret.AddPoint("LeftPointOfUpper", lUpper, drawingSurface);
 		
-		Point tUpper = this.TopPointOfUpper;
+		Math.Point tUpper = this.TopPointOfUpper;
 		ret.AddPoint("TopPointOfUpper", tUpper, drawingSurface);
 		
-		Point bUpper = this.BottomPointOfUpper;
+		Math.Point bUpper = this.BottomPointOfUpper;
 		ret.AddPoint("BottomPointOfUpper", bUpper, drawingSurface);
 		
-		Point rtUpper = this.RightTopPointOfUpper;
+		Math.Point rtUpper = this.RightTopPointOfUpper;
 		ret.AddPoint("RightTopPointOfUpper", rtUpper, drawingSurface);
 		
-		Point ltUpper = this.LeftTopPointOfUpper;
+		Math.Point ltUpper = this.LeftTopPointOfUpper;
 		ret.AddPoint("LeftTopPointOfUpper", ltUpper, drawingSurface);
 		
-		Point lbUpper = this.LeftBottomPointOfUpper;
+		Math.Point lbUpper = this.LeftBottomPointOfUpper;
 		ret.AddPoint("LeftBottomPointOfUpper", lbUpper, drawingSurface);
 		
-		Point rbUpper = this.RightBottomPointOfUpper;
+		Math.Point rbUpper = this.RightBottomPointOfUpper;
 		ret.AddPoint("RightBottomPointOfUpper", rbUpper, drawingSurface);
 
 		// Straight-part snap points only exist when that part has length.
 		if (this.StraightOfLower != 0) {
-		    Point cPassLower = this.CenterPointOfPassLower;
+		    Math.Point cPassLower = this.CenterPointOfPassLower;
 			ret.AddPoint("CenterPointOfPassLower", cPassLower, drawingSurface);
 
-			Point rPassLower = this.RightPointOfPassLower;
+			Math.Point rPassLower = this.RightPointOfPassLower;
 			ret.AddPoint("RightPointOfPassLower", rPassLower, drawingSurface);
 			
-			Point lPassLower = this.LeftPointOfPassLower;
+			Math.Point lPassLower = this.LeftPointOfPassLower;
 			ret.AddPoint("LeftPointOfPassLower", lPassLower, drawingSurface);
 			
-			Point tPassLower = this.TopPointOfPassLower;
+			Math.Point tPassLower = this.TopPointOfPassLower;
 			ret.AddPoint("TopPointOfPassLower", tPassLower, drawingSurface);
 			
-			Point bPassLower = this.BottomPointOfPassLower;
+			Math.Point bPassLower = this.BottomPointOfPassLower;
 			ret.AddPoint("BottomPointOfPassLower", bPassLower, drawingSurface);
 		}
 		if (this.StraightOfUpper != 0) {
-		    Point cPassUpper = this.CenterPointOfPassUpper;
+		    Math.Point cPassUpper = this.CenterPointOfPassUpper;
 			ret.AddPoint("CenterPointOfPassUpper", cPassUpper, drawingSurface);
 
-			Point rPassUpper = this.RightPointOfPassUpper;
+			Math.Point rPassUpper = this.RightPointOfPassUpper;
 			ret.AddPoint("RightPointOfPassUpper", rPassUpper, drawingSurface);
 			
-			Point lPassUpper = this.LeftPointOfPassUpper;
+			Math.Point lPassUpper = this.LeftPointOfPassUpper;
 			ret.AddPoint("LeftPointOfPassUpper", lPassUpper, drawingSurface);
 			
-			Point tPassUpper = this.TopPointOfPassUpper;
+			Math.Point tPassUpper = this.TopPointOfPassUpper;
 			ret.AddPoint("TopPointOfPassUpper", tPassUpper, drawingSurface);
 			
-			Point bPassUpper = this.BottomPointOfPassUpper;
+			Math.Point bPassUpper = this.BottomPointOfPassUpper;
 			ret.AddPoint("BottomPointOfPassUpper", bPassUpper, drawingSurface);
 		}
 
 
-		Point center = this.CenterPoint;
+		Math.Point center = this.CenterPoint;
 		ret.AddPoint("CenterPoint", center, drawingSurface);
 
 		ret.AddOnLine("OnLineOfLower", this.primitive.ShapeOfLower, drawingSurface);
-		Circle c = this.primitive.ShapeOfUpper;
+		Math.Circle c = this.primitive.ShapeOfUpper;
 		ret.AddOnLine("OnLineOfUpper", c, drawingSurface);
 		
 		if (this.StraightOfUpper != 0) {
@@ -2266,12 +2266,12 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	public override Trackers CreateTrackers(IDrawingSurface drawingSurface) {
 		Trackers ret = new Trackers();
 
-		Point basePoint;
+		Math.Point basePoint;
 		Tracker tracker;
 		Matrix m;
-		Point vector;
-		Point vector1;
-		Point vector2;
+		Math.Point vector;
+		Math.Point vector1;
+		Math.Point vector2;
 		string name;
 
 		// 上面の平面移動トラッカー作成
@@ -2285,16 +2285,16 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 		ret.Add(tracker);
 	
 		m = drawingSurface.TransformMatrix;
-		Point normal = this.Normal * m;
+		Math.Point normal = this.Normal * m;
 		// When the axis lies in the screen plane, only the silhouette edges can be grabbed, so two
 		// radius grips per face are made along the on-screen perpendicular. Otherwise four grips
 		// are made on the face axes.
 		if (Calc.IsNearZero(normal.Z)) {
-			Point vector5;
-			Point vector6;
-			Point vector7;
-			Point vector8;
-			Point vector9;
+			Math.Point vector5;
+			Math.Point vector6;
+			Math.Point vector7;
+			Math.Point vector8;
+			Math.Point vector9;
 
 			Matrix rm = drawingSurface.TransformReverseMatrix;
 			vector = normal.Vertical() * rm;
@@ -2307,7 +2307,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			vector5 = vector * this.RadiusOfUpper;
 			vector9 = this.CenterPointOfUpper + vector5;
 
-			Point newVector = this.Normal;
+			Math.Point newVector = this.Normal;
 			vector1 = -vector;
 			basePoint = this.CenterPointOfLower;
 			name = "LeftPointOfLower";
@@ -2342,10 +2342,10 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			ret.Add(tracker);
 		}
 		else {
-			Point upVector;
-			Point newVector = this.Normal;
-			Point basePoint4 = this.CenterPointOfLower;
-			Point vector4 = this.TopPointOfLower;
+			Math.Point upVector;
+			Math.Point newVector = this.Normal;
+			Math.Point basePoint4 = this.CenterPointOfLower;
+			Math.Point vector4 = this.TopPointOfLower;
 			string name4 = "TopPointOfLower";
 			tracker = base.CreateModifyRadiusOfCircleTracker(drawingSurface,
 							name4, vector4, basePoint4,
@@ -2439,7 +2439,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 					basePoint, this.Normal * -1);
 		ret.Add(tracker);
 
-		Point base1 = this.BasePoint;
+		Math.Point base1 = this.BasePoint;
 		vector = this.Normal;
 		vector1 = this.Vector;
 		double defaultAngle = base.GetRotateTrackerAngle(vector,
@@ -2543,7 +2543,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			return unDecided;
 		}
 
-		Point position = this.BasePoint;
+		Math.Point position = this.BasePoint;
 		bool ret = clipBox.Intersects(position);
 		GC.KeepAlive(this);
 		return ret;
@@ -2567,12 +2567,12 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 		// External entities are compared on moved clones, so neither stored primitive is changed.
 		if (this.IsExternal) {
 			pA = pA.Clone() as CylinderLeanPrimitive;
-			Point position = this.ExternalBasePoint;
+			Math.Point position = this.ExternalBasePoint;
 			pA.Move(position);
 		}
 		if (c.IsExternal) {
 			pB = pB.Clone() as CylinderLeanPrimitive;
-			Point position = c.ExternalBasePoint;
+			Math.Point position = c.ExternalBasePoint;
 			pB.Move(position);
 		}
 		// Shapes count as the same within a tolerance of 0.001.
@@ -2588,7 +2588,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// </summary>
 	/// <param name="connectCenter">引出し線基準が軸芯中心の場合はtrue、引力線基準がエッジ中心の場合はfalse</param>
 	/// <returns>経路情報の基準点</returns>
-	public virtual Point GetRouteInfomationBasePoint(bool connectCenter) {
+	public virtual Math.Point GetRouteInfomationBasePoint(bool connectCenter) {
 		return this.BasePoint;
 	}
 	
@@ -2596,7 +2596,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// 干渉検査時の法線方向を取得する
 	/// </summary>
 	/// <returns>干渉検査時の法線方向</returns>
-	public override Point GetInterferenceNormal() {
+	public override Math.Point GetInterferenceNormal() {
 		return this.Normal;
 	}
 	
@@ -2604,7 +2604,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// 干渉検査時の配置ベクトルを取得する
 	/// </summary>
 	/// <returns>干渉検査時の配置ベクトル</returns>
-	public override Point GetInterferenceVector() {
+	public override Math.Point GetInterferenceVector() {
 		return this.Vector;
 	}
 
@@ -2627,7 +2627,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 		this.Backup();
 		// Move to the origin, transform, then move back, so the operation pivots on the argument's
 		// base point.
-		Point p = -arg.BasePoint;
+		Math.Point p = -arg.BasePoint;
 		this.primitive.Move(p);
 		this.primitive.Rotate(arg.RotateMatrix);
 		this.primitive.Move(arg.BasePoint);
@@ -2641,7 +2641,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <param name="arg">拡大の引数</param>
 	public virtual void Scale(ScaleArg arg) {
 		this.Backup();
-		Point p = -arg.BasePoint;
+		Math.Point p = -arg.BasePoint;
 		this.primitive.Move(p);
 		this.primitive.Scale(arg.Scale);
 		this.primitive.Move(arg.BasePoint);
@@ -2655,7 +2655,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <param name="arg">反転の引数</param>
 	public virtual void Reverse(ReverseArg arg) {
 		this.Backup();
-		Point p = -arg.BasePoint;
+		Math.Point p = -arg.BasePoint;
 		this.primitive.Move(p);
 		this.primitive.Reverse(arg.ReverseX, arg.ReverseY, 
 												arg.ReverseZ);
@@ -2671,8 +2671,8 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	/// <return>計測点を移動できたかを返す</return>
 	public virtual bool MeasureMove(MeasureArg arg) {
 		double dep = 0;
-		Point basePoint;
-		Point movePoint;
+		Math.Point basePoint;
+		Math.Point movePoint;
 		double radius = 0;
 
 		//同じ点は移動しない
@@ -2686,18 +2686,18 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			GC.KeepAlive(this);
 			return false;
 		}
-		basePoint = Point.Parse(value);
+		basePoint = Math.Point.Parse(value);
 		if (!this.GetParameter(arg.MovePointName, ref value)) {
 			GC.KeepAlive(this);
 			return false;
 		}
-		movePoint = Point.Parse(value);
+		movePoint = Math.Point.Parse(value);
 
 		// Both points on one face change that circle only. Points on different faces change the
 		// depth.
 		if (arg.BasePointLabel.EndsWith("OfLower")) {
 			if (arg.MovePointLabel.EndsWith("OfLower")) {
-				Circle c = this.primitive.ShapeOfLower;
+				Math.Circle c = this.primitive.ShapeOfLower;
 				if (!arg.MeasureMoveCircle(ref c, basePoint,
 									movePoint)) {
 					GC.KeepAlive(this);
@@ -2710,7 +2710,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 		}
 		if (arg.BasePointLabel.EndsWith("OfUpper")) {
 			if (arg.MovePointLabel.EndsWith("OfUpper")) {
-				Circle c = this.primitive.ShapeOfUpper;
+				Math.Circle c = this.primitive.ShapeOfUpper;
 				if (!arg.MeasureMoveCircle(ref c, basePoint,
 									movePoint)) {
 					GC.KeepAlive(this);
@@ -2720,7 +2720,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 				// Take the shift of the measured upper circle's centre and apply it to the lower
 				// centre. The upper circle is derived from the lower circle plus the offsets and
 				// depth, so moving the lower centre carries the upper circle with it.
-				Point inspectPoint4 = c.Center - this.primitive.ShapeOfUpper.Center;
+				Math.Point inspectPoint4 = c.Center - this.primitive.ShapeOfUpper.Center;
 				this.primitive.ShapeOfLower.Center += inspectPoint4;
 				return true;
 			}
@@ -2729,7 +2729,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			 arg.MovePointLabel.EndsWith("OfUpper")) ||
 				(arg.BasePointLabel.EndsWith("OfUpper") &&
 				 arg.MovePointLabel.EndsWith("OfLower"))) {
-			Circle c = this.primitive.ShapeOfLower;
+			Math.Circle c = this.primitive.ShapeOfLower;
 			if (!arg.MeasureMoveDepth(c, ref dep, basePoint,
 								movePoint, false)) {
 				GC.KeepAlive(this);
@@ -2739,7 +2739,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 				// Moving a lower point keeps the upper face fixed. The lower centre slides along
 				// the normal by the change in depth. For example, depth 100 measured to 80 moves
 				// the lower centre 20 along the normal.
-				Point moveVector = this.Normal * (this.Depth - dep);
+				Math.Point moveVector = this.Normal * (this.Depth - dep);
 				this.primitive.ShapeOfLower.Center += moveVector;
 			}
 			this.primitive.Depth = dep;
@@ -2748,21 +2748,21 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 					arg.MovePointLabel.StartsWith("CenterPointO")) ||
 				(arg.BasePointLabel.StartsWith("CenterPointO") &&
 				 arg.MovePointLabel.EndsWith("CenterPoint"))) {
-			Circle c = this.primitive.ShapeOfLower;
+			Math.Circle c = this.primitive.ShapeOfLower;
 			if (!arg.MeasureMoveDepth(c, ref radius, basePoint,
 								movePoint, false)) {
 				GC.KeepAlive(this);
 				return false;
 			}
 			if (arg.BasePointLabel.EndsWith("CenterPoint")) {
-				Point moveVector = 
+				Math.Point moveVector = 
 								this.Normal * (this.Depth - radius * 2) / 2;
 				this.primitive.ShapeOfLower.Center += moveVector;
 			}
 			else if (arg.BasePointLabel.EndsWith("OfUpper")) {
 				// With an upper point as base, the upper face stays fixed and the lower centre
 				// takes the whole change in depth.
-				Point moveVector = this.Normal * (this.Depth - radius * 2);
+				Math.Point moveVector = this.Normal * (this.Depth - radius * 2);
 				this.primitive.ShapeOfLower.Center += moveVector;
 			}
 			// The measured value is a half depth, so it is doubled.
@@ -2807,7 +2807,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 					// Dragging the lower centre keeps the upper face in place by moving the lower
 					// centre by the change in depth along the normal. Dragging the upper centre
 					// only changes depth.
-					Point position = this.Normal * (this.Depth - dep);
+					Math.Point position = this.Normal * (this.Depth - dep);
 					this.primitive.ShapeOfLower.Center += position;
 				}
 				this.primitive.Depth = dep;
@@ -2822,7 +2822,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 				}
 				// Move the lower centre by half the change in depth, so both faces move
 				// symmetrically about the middle.
-				Point position = this.Normal * ((this.Depth - dep) * 0.5);
+				Math.Point position = this.Normal * ((this.Depth - dep) * 0.5);
 				this.primitive.ShapeOfLower.Center += position;
 				this.primitive.Depth = dep;
 				GC.KeepAlive(this);
@@ -2845,24 +2845,24 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 					// The opposite point stays fixed, so the centre must move by the radius change
 					// along the grip direction. For example, growing the radius 50 to 60 with grip
 					// vector +X moves the centre 10 along X.
-					Point moveVector = arg.Vector *
+					Math.Point moveVector = arg.Vector *
 									(newRadius - this.primitive.ShapeOfLower.Radius);
 					// Drop the component along the normal so the centre only moves within the face
 					// plane.
 					moveVector -=
 						this.primitive.ShapeOfLower.Normal *
-						Point.Valvavan(this.primitive.ShapeOfLower.Normal, moveVector);
+						Math.Point.Valvavan(this.primitive.ShapeOfLower.Normal, moveVector);
 					this.primitive.ShapeOfLower.Center += moveVector;
 					CylinderLeanPrimitive p = this.primitive;
 					// The upper centre is lower centre plus offsets, so the offsets are reduced by
 					// the same in-plane shift to keep the upper circle where it was.
 					double value = p.OffsetOfXVector;
 					p.OffsetOfXVector =
-						value - Point.Valvavan(p.ShapeOfLower.Vector, moveVector);
+						value - Math.Point.Valvavan(p.ShapeOfLower.Vector, moveVector);
 					p = this.primitive;
 					value = p.OffsetOfYVector;
 					p.OffsetOfYVector =
-						value - Point.Valvavan(p.ShapeOfLower.YVector, moveVector);
+						value - Math.Point.Valvavan(p.ShapeOfLower.YVector, moveVector);
 				}
 				this.primitive.ShapeOfLower.Radius = newRadius;
 			}
@@ -2872,15 +2872,15 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 					// For the upper circle, the lower circle stays put and the upper centre moves
 					// only through the offsets. The shift is therefore added to the offsets in the
 					// lower circle's X/Y frame.
-					Point moveVector = arg.Vector * (newRadius - this.primitive.RadiusOfUpper);
+					Math.Point moveVector = arg.Vector * (newRadius - this.primitive.RadiusOfUpper);
 					CylinderLeanPrimitive p = this.primitive;
 					double value = p.OffsetOfXVector;
 					p.OffsetOfXVector =
-						Point.Valvavan(this.primitive.ShapeOfLower.Vector, moveVector) + value;
+						Math.Point.Valvavan(this.primitive.ShapeOfLower.Vector, moveVector) + value;
 					p = this.primitive;
 					value = p.OffsetOfYVector;
 									p.OffsetOfYVector =
-										Point.Valvavan(this.primitive.ShapeOfLower.YVector, moveVector) + value;
+										Math.Point.Valvavan(this.primitive.ShapeOfLower.YVector, moveVector) + value;
 				}
 				this.primitive.RadiusOfUpper = newRadius;
 			}

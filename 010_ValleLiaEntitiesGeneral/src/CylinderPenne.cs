@@ -62,20 +62,20 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point YVector
+        public ValleLia.Math.Point YVector
         {
             get
             {
-                Point vector = this.Vector;
+                ValleLia.Math.Point vector = this.Vector;
                 // The local Y axis is Normal × Vector. It is computed each time from the lower
                 // circle's axes, so it follows any change to either of them.
-                Point point = Point.Cross(this.Normal, vector);
+                ValleLia.Math.Point point = ValleLia.Math.Point.Cross(this.Normal, vector);
                 GC.KeepAlive(this);
                 return point;
             }
         }
 
-        public Point Normal
+        public ValleLia.Math.Point Normal
         {
             get
             {
@@ -393,7 +393,7 @@ namespace ValleLia.Entities.General
                     // moves the upper face, and reassigning the saved base point moves the lower
                     // center back. This way the point chosen by ArrangeBaseID stays still: with ID
                     // 1 the upper face stays in place and the lower face moves.
-                    Point basePoint = this.BasePoint;
+                    ValleLia.Math.Point basePoint = this.BasePoint;
                     this.primitive.Depth = value;
                     this.BasePoint = basePoint;
                 }
@@ -450,7 +450,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public override Point BasePoint
+        public override ValleLia.Math.Point BasePoint
         {
             get
             {
@@ -467,8 +467,8 @@ namespace ValleLia.Entities.General
 
                     case 2:
                         {
-                            Point centerPointOfUpper = this.CenterPointOfUpper;
-                            Point point = (this.CenterPointOfLower + centerPointOfUpper) / 2.0;
+                            ValleLia.Math.Point centerPointOfUpper = this.CenterPointOfUpper;
+                            ValleLia.Math.Point point = (this.CenterPointOfLower + centerPointOfUpper) / 2.0;
                             GC.KeepAlive(this);
                             return point;
                         }
@@ -497,17 +497,17 @@ namespace ValleLia.Entities.General
 
                         case 1:
                             {
-                                Point point2 = this.CenterPointOfLower;
-                                Point point3 = this.CenterPointOfUpper - point2;
-                                Point point4 = value - point3;
+                                ValleLia.Math.Point point2 = this.CenterPointOfLower;
+                                ValleLia.Math.Point point3 = this.CenterPointOfUpper - point2;
+                                ValleLia.Math.Point point4 = value - point3;
                                 this.primitive.ShapeOfLower.Center = point4;
                                 break;
                             }
                         case 2:
                             {
-                                Point centerPointOfLower = this.CenterPointOfLower;
-                                Point point6 = (this.CenterPointOfUpper - centerPointOfLower) / 2.0;
-                                Point point7 = value - point6;
+                                ValleLia.Math.Point centerPointOfLower = this.CenterPointOfLower;
+                                ValleLia.Math.Point point6 = (this.CenterPointOfUpper - centerPointOfLower) / 2.0;
+                                ValleLia.Math.Point point7 = value - point6;
                                 this.primitive.ShapeOfLower.Center = point7;
                                 break;
                             }
@@ -623,7 +623,7 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point point2;
+                ValleLia.Math.Point point2;
                 ValleLia.Math.Point point3;
                 ValleLia.Math.Point point = this.CenterPointOfLower;
                 // The comparison uses IsNear instead of exact equality, so a tiny drag does not
@@ -640,7 +640,7 @@ namespace ValleLia.Entities.General
                     // size stays the same. The nested BasePoint setter records a second backup
                     // after the one above.
                     point3 = value - point2;
-                    Point basePoint = this.BasePoint + point3;
+                    ValleLia.Math.Point basePoint = this.BasePoint + point3;
                     this.BasePoint = basePoint;
                     GC.KeepAlive(this);
                 }
@@ -746,7 +746,7 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point point2;
+                ValleLia.Math.Point point2;
                 ValleLia.Math.Point point3;
                 ValleLia.Math.Point point = this.CenterPointOfUpper;
                 if (point.IsNear(value))
@@ -760,7 +760,7 @@ namespace ValleLia.Entities.General
                     // change the depth; ModifyOnAxis handles that.
                     point2 = this.CenterPointOfUpper;
                     point3 = value - point2;
-                    Point basePoint = this.BasePoint + point3;
+                    ValleLia.Math.Point basePoint = this.BasePoint + point3;
                     this.BasePoint = basePoint;
                     GC.KeepAlive(this);
                 }
@@ -955,8 +955,8 @@ namespace ValleLia.Entities.General
             // tell them apart.
             if (0 == type.Count)
             {
-                Point normal = this.Normal;
-                Point dir = viewport.Normal;
+                ValleLia.Math.Point normal = this.Normal;
+                ValleLia.Math.Point dir = viewport.Normal;
                 double num = 90.0 - dir.Angle(normal);
                 double num2 = ValleLia.Math.Point.Valvavan(this.Normal, viewport.Normal);
                 if ((num > -45.0) && (num < 45.0))
@@ -997,16 +997,16 @@ namespace ValleLia.Entities.General
             double num4;
             double num5;
             double num6;
-            Point point6;
-            Point vector = Point.Empty;
-            Point normal = Point.Empty;
+            ValleLia.Math.Point point6;
+            ValleLia.Math.Point vector = ValleLia.Math.Point.Empty;
+            ValleLia.Math.Point normal = ValleLia.Math.Point.Empty;
             foreach (int num7 in stretchTypes)
             {
                 switch (num7)
                 {
                     case 0:
                         {
-                            Point yVector = this.primitive.ShapeOfLower.YVector;
+                            ValleLia.Math.Point yVector = this.primitive.ShapeOfLower.YVector;
                             vector += yVector;
                             break;
                         }
@@ -1016,7 +1016,7 @@ namespace ValleLia.Entities.General
 
                     case 2:
                         {
-                            Point point4 = this.primitive.ShapeOfLower.YVector;
+                            ValleLia.Math.Point point4 = this.primitive.ShapeOfLower.YVector;
                             vector -= point4;
                             break;
                         }
@@ -1035,7 +1035,7 @@ namespace ValleLia.Entities.General
             }
             if ((((stretchTypes.Contains(0) || stretchTypes.Contains(1)) || stretchTypes.Contains(2)) || stretchTypes.Contains(3)))
             {
-                Point point5 = vector.UnitVector();
+                ValleLia.Math.Point point5 = vector.UnitVector();
                 // The drag distance is halved because only the selected side moves. The center
                 // shifts by the same amount as the radius changes, so the opposite side stays in
                 // place. Example: dragging 4 grows the radius by 2 and moves the center 2 toward
@@ -1066,10 +1066,10 @@ namespace ValleLia.Entities.General
                 {
                     num3 = num8;
                 }
-                Point right = point5 * (num3 - this.primitive.ShapeOfLower.Radius);
+                ValleLia.Math.Point right = point5 * (num3 - this.primitive.ShapeOfLower.Radius);
                 // Only the part of the shift that lies in the face plane is kept. A drag direction
                 // that leans along the axis would otherwise tilt the body along it.
-                Point point7 = this.primitive.ShapeOfLower.Normal * ValleLia.Math.Point.Valvavan(this.primitive.ShapeOfLower.Normal, right);
+                ValleLia.Math.Point point7 = this.primitive.ShapeOfLower.Normal * ValleLia.Math.Point.Valvavan(this.primitive.ShapeOfLower.Normal, right);
                 right -= point7;
                 // The shift is rounded before it is added, so drag noise does not build up in the
                 // stored coordinates.
@@ -1110,7 +1110,7 @@ namespace ValleLia.Entities.General
                 // place.
                 if (stretchTypes.Contains(4))
                 {
-                    Point point10 = this.Normal * (this.Depth - num2);
+                    ValleLia.Math.Point point10 = this.Normal * (this.Depth - num2);
                     point10.Round();
                     this.primitive.ShapeOfLower.Center += point10;
                 }
@@ -1463,12 +1463,12 @@ namespace ValleLia.Entities.General
                 num2 = ValleLia.Math.StringConvert.GetParameterBracketToDouble(name, 1);
                 if (parameterName == "OnLineOfLower")
                 {
-                    Point point36 = this.get_OnLineCircumOfLower(num);
+                    ValleLia.Math.Point point36 = this.get_OnLineCircumOfLower(num);
                     value = point36.ToString();
                 }
                 else if (parameterName == "OnLineOfUpper")
                 {
-                    Point point34 = this.get_OnLineCircumOfUpper(num);
+                    ValleLia.Math.Point point34 = this.get_OnLineCircumOfUpper(num);
                     value = point34.ToString();
                 }
                 else
@@ -1478,7 +1478,7 @@ namespace ValleLia.Entities.General
                         GC.KeepAlive(this);
                         return false;
                     }
-                    Point point33 = this[num, num2];
+                    ValleLia.Math.Point point33 = this[num, num2];
                     value = point33.ToString();
                 }
             }
@@ -1890,7 +1890,7 @@ namespace ValleLia.Entities.General
             ValleLia.Math.Point reflectVector = this.Vector;
             if (drawingSurface != null)
             {
-                Point normal = this.Normal;
+                ValleLia.Math.Point normal = this.Normal;
                 // The normal is taken to screen space and turned perpendicular there, then taken
                 // back to model space. The result points across the body as it appears on screen.
                 normal *= drawingSurface.TransformMatrix;
@@ -2112,13 +2112,13 @@ namespace ValleLia.Entities.General
             if (this.IsExternal)
             {
                 primitive = (ValleLia.Primitives.CylinderPenne)primitive.Clone();
-                Point externalBasePoint = base.ExternalBasePoint;
+                ValleLia.Math.Point externalBasePoint = base.ExternalBasePoint;
                 primitive.Move(externalBasePoint);
             }
             if (penne2.IsExternal)
             {
                 objectPrimitive = (ValleLia.Primitives.CylinderPenne)objectPrimitive.Clone();
-                Point point = penne2.ExternalBasePoint;
+                ValleLia.Math.Point point = penne2.ExternalBasePoint;
                 objectPrimitive.Move(point);
             }
             if (!primitive.IsNear(objectPrimitive, 0.001))
@@ -2152,7 +2152,7 @@ namespace ValleLia.Entities.General
             // Rotation, scaling and mirroring are done about the origin. The primitive is moved so
             // that the pivot lies at the origin, transformed, and moved back. Without this the
             // body would turn or scale around the origin.
-            Point vector = -arg.BasePoint;
+            ValleLia.Math.Point vector = -arg.BasePoint;
             this.primitive.Move(vector);
             this.primitive.Rotate(arg.RotateMatrix);
             this.primitive.Move(arg.BasePoint);
@@ -2162,7 +2162,7 @@ namespace ValleLia.Entities.General
         public virtual void Scale(ScaleArg arg)
         {
             this.Backup();
-            Point vector = -arg.BasePoint;
+            ValleLia.Math.Point vector = -arg.BasePoint;
             this.primitive.Move(vector);
             this.primitive.Scale(arg.Scale);
             this.primitive.Move(arg.BasePoint);
@@ -2172,7 +2172,7 @@ namespace ValleLia.Entities.General
         public virtual void Reverse(ReverseArg arg)
         {
             this.Backup();
-            Point vector = -arg.BasePoint;
+            ValleLia.Math.Point vector = -arg.BasePoint;
             this.primitive.Move(vector);
             this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             this.primitive.Move(arg.BasePoint);
@@ -2226,7 +2226,7 @@ namespace ValleLia.Entities.General
                 // upper face stays in place. Dragging the upper handle only changes the depth.
                 if (arg.Name == "CenterPointOfLower")
                 {
-                    Point center = this.Normal * (this.Depth - num5);
+                    ValleLia.Math.Point center = this.Normal * (this.Depth - num5);
                     this.primitive.ShapeOfLower.Center += center;
                 }
                 this.primitive.Depth = num5;

@@ -49,7 +49,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// ベクトルを指します
         /// </summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
@@ -69,15 +69,15 @@ namespace ValleLia.Entities.General
         }
 
 
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                Point vector = this.Vector;
+                Math.Point vector = this.Vector;
                 // The Y vector is the cross product of normal and vector, so it depends on their
                 // order. Swapping them flips its sign, and with it every Y-direction stretch and
                 // radius handle.
-                Point yvector = Point.Cross(this.Normal, vector);
+                Math.Point yvector = Math.Point.Cross(this.Normal, vector);
 
                 GC.KeepAlive(this);
                 return yvector;
@@ -85,7 +85,7 @@ namespace ValleLia.Entities.General
         }
 
 
-        public Point Normal
+        public Math.Point Normal
         {
             get
             {
@@ -351,7 +351,7 @@ namespace ValleLia.Entities.General
                 // keeps the end chosen by ArrangeBaseID in place while the rest of the piece
                 // follows the new parameter. Without the restore, arrange base 1 would see the
                 // upper end jump.
-                Point BasePoint = this.BasePoint;
+                Math.Point BasePoint = this.BasePoint;
 
                 this.primitive.XRadiusOfUpper = value;
                 this.primitive.YRadiusOfUpper = value;
@@ -380,7 +380,7 @@ namespace ValleLia.Entities.General
                 }
                 this.Backup();
 
-                Point BasePoint = this.BasePoint;
+                Math.Point BasePoint = this.BasePoint;
 
                 this.primitive.ShapeOfLower.XRadius = value;
                 this.primitive.ShapeOfLower.YRadius = value;
@@ -409,7 +409,7 @@ namespace ValleLia.Entities.General
                 }
                 this.Backup();
 
-                Point BasePoint = this.BasePoint;
+                Math.Point BasePoint = this.BasePoint;
                 this.primitive.DeflectionOfUpper = value;
                 this.BasePoint = BasePoint;
             }
@@ -435,7 +435,7 @@ namespace ValleLia.Entities.General
                 }
                 this.Backup();
 
-                Point BasePoint = this.BasePoint;
+                Math.Point BasePoint = this.BasePoint;
 
                 this.primitive.DeflectionOfLower = value;
                 this.BasePoint = BasePoint;
@@ -460,7 +460,7 @@ namespace ValleLia.Entities.General
                     return;
                 }
                 this.Backup();
-                Point BasePoint = this.BasePoint;
+                Math.Point BasePoint = this.BasePoint;
                 this.primitive.OffsetOfYVector = value;
                 this.BasePoint = BasePoint;
             }
@@ -486,7 +486,7 @@ namespace ValleLia.Entities.General
                 }
                 this.Backup();
 
-                Point BasePoint = this.BasePoint;
+                Math.Point BasePoint = this.BasePoint;
 
                 this.primitive.StraightOfUpper = value;
                 this.BasePoint = BasePoint;
@@ -513,7 +513,7 @@ namespace ValleLia.Entities.General
                 }
                 this.Backup();
 
-                Point BasePoint = this.BasePoint;
+                Math.Point BasePoint = this.BasePoint;
 
                 this.primitive.StraightOfLower = value;
                 this.BasePoint = BasePoint;
@@ -615,7 +615,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配置基準点をﾜｰﾙﾄﾞ座標系の座標圏内で指します
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -649,8 +649,8 @@ namespace ValleLia.Entities.General
                             // current shape. The lower centre is therefore placed at value minus
                             // the current lower-to-upper offset, which puts the upper centre at
                             // value. The offset must be taken before the centre is written.
-                            Point difference = this.CenterPointOfUpper - this.CenterPointOfLower;
-                            Point temp = value - difference;
+                            Math.Point difference = this.CenterPointOfUpper - this.CenterPointOfLower;
+                            Math.Point temp = value - difference;
                             this.primitive.ShapeOfLower.Center = temp;
                         }
                         break;
@@ -663,15 +663,15 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 焦点位置
         /// </summary>
-        public Point FocusPoint
+        public Math.Point FocusPoint
         {
             get
             {
                 // The focus lies back from the upper centre along the upper normal by
                 // DeflectionOfUpper. For example, with the centre at (0,0,500), normal (0,0,1) and
                 // deflection 100, the focus is (0,0,400).
-                Point Evector = this.primitive.ShapeOfUpper.Normal * this.primitive.DeflectionOfUpper;
-                Point I = this.primitive.ShapeOfUpper.Center - Evector;
+                Math.Point Evector = this.primitive.ShapeOfUpper.Normal * this.primitive.DeflectionOfUpper;
+                Math.Point I = this.primitive.ShapeOfUpper.Center - Evector;
 
                 GC.KeepAlive(this);
 
@@ -679,7 +679,7 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point range = this.FocusPoint;
+                Math.Point range = this.FocusPoint;
                 if (range.IsNear(value))
                 {
                     GC.KeepAlive(this);
@@ -690,9 +690,9 @@ namespace ValleLia.Entities.General
                 // Derived points (focus, centre, deflection point, both end centres) are moved by
                 // shifting BasePoint by the same offset. This translates the whole piece and never
                 // reshapes it.
-                Point s = this.FocusPoint;
-                Point ofset = value - s;
-                Point newBasePoint = this.BasePoint + ofset;
+                Math.Point s = this.FocusPoint;
+                Math.Point ofset = value - s;
+                Math.Point newBasePoint = this.BasePoint + ofset;
                 this.BasePoint = newBasePoint;
 
                 GC.KeepAlive(this);
@@ -704,26 +704,26 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 中心点位置
         /// </summary>
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
-                Point point = new Point();
+                Math.Point point = new Math.Point();
                 // The bend centre only exists for a tilt of at least 5 degrees. Below that,
                 // tan(Theta/2) tends to zero and the distance would blow up, so the lower centre
                 // is returned instead. GetParameter, SetParameter and CreateSearchPoints use the
                 // same 5 degree gate.
                 if (System.Math.Abs(this.primitive.Theta) >= 5.0)
                 {
-                    Point centerOfPassLower = this.primitive.ShapeOfPassLower.Center;
+                    Math.Point centerOfPassLower = this.primitive.ShapeOfPassLower.Center;
                     ValleLia.Primitives.CylinderVarious cylinderVarious = this.primitive;
                     double deflectionOfLower = cylinderVarious.DeflectionOfLower;
                     // This is the distance back along the lower vector from the lower pass centre
                     // to the bend centre. For example, a deflection of 100 at Theta 90 gives 100 /
                     // tan 45° = 100. At Theta 30 it gives 100 / tan 15° ≈ 373.2.
                     double num3 = deflectionOfLower / System.Math.Tan(Angle.ToRadian(cylinderVarious.Theta * 0.5));
-                    Point vector = this.primitive.ShapeOfLower.Vector;
-                    Point vector2 = vector * num3;
+                    Math.Point vector = this.primitive.ShapeOfLower.Vector;
+                    Math.Point vector2 = vector * num3;
                     point = centerOfPassLower - vector2;
                 }
                 else
@@ -734,7 +734,7 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point centerPoint = this.CenterPoint;
+                Math.Point centerPoint = this.CenterPoint;
                 if (centerPoint.IsNear(value))
                 {
                     GC.KeepAlive(this);
@@ -742,9 +742,9 @@ namespace ValleLia.Entities.General
                 }
                 this.Backup();
 
-                Point point = this.CenterPoint;
-                Point ofset = value - point;
-                Point newBasePoint = this.BasePoint + ofset;
+                Math.Point point = this.CenterPoint;
+                Math.Point ofset = value - point;
+                Math.Point newBasePoint = this.BasePoint + ofset;
                 this.BasePoint = newBasePoint;
                 GC.KeepAlive(this);
             }
@@ -754,7 +754,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の偏差位置
         /// </summary>
-        public Point DeflectionPoint
+        public Math.Point DeflectionPoint
         {
             get
             {
@@ -763,16 +763,16 @@ namespace ValleLia.Entities.General
                 // DeflectionOfLower, plus half of OffsetOfYVector along the lower Y vector. For
                 // example, straight 50, deflection 100 and offset 40 give 150 along the normal and
                 // 20 sideways.
-                Point BasePoint = cylinderVarious.ShapeOfLower.Normal * (cylinderVarious.StraightOfLower + cylinderVarious.DeflectionOfLower);
-                Point yvector = this.primitive.ShapeOfLower.YVector * (this.primitive.OffsetOfYVector * 0.5);
-                Point I = this.primitive.ShapeOfLower.Center + BasePoint + yvector;
+                Math.Point BasePoint = cylinderVarious.ShapeOfLower.Normal * (cylinderVarious.StraightOfLower + cylinderVarious.DeflectionOfLower);
+                Math.Point yvector = this.primitive.ShapeOfLower.YVector * (this.primitive.OffsetOfYVector * 0.5);
+                Math.Point I = this.primitive.ShapeOfLower.Center + BasePoint + yvector;
 
                 GC.KeepAlive(this);
                 return I;
             }
             set
             {
-                Point deflectionPoint = this.DeflectionPoint;
+                Math.Point deflectionPoint = this.DeflectionPoint;
                 if (deflectionPoint.IsNear(value))
                 {
                     GC.KeepAlive(this);
@@ -780,9 +780,9 @@ namespace ValleLia.Entities.General
                 }
                 this.Backup();
 
-                Point point = this.DeflectionPoint;
-                Point ofset = value - point;
-                Point newBasePoint = this.BasePoint + ofset;
+                Math.Point point = this.DeflectionPoint;
+                Math.Point ofset = value - point;
+                Math.Point newBasePoint = this.BasePoint + ofset;
                 this.BasePoint = newBasePoint;
                 GC.KeepAlive(this);
             }
@@ -792,18 +792,18 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面側の断面の中心位置
         /// </summary>
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfUpper.Center;
+                Math.Point I = this.primitive.ShapeOfUpper.Center;
 
                 GC.KeepAlive(this);
                 return I;
             }
             set
             {
-                Point centerPointOfUpper = this.CenterPointOfUpper;
+                Math.Point centerPointOfUpper = this.CenterPointOfUpper;
                 if (centerPointOfUpper.IsNear(value))
                 {
                     GC.KeepAlive(this);
@@ -811,9 +811,9 @@ namespace ValleLia.Entities.General
                 }
                 this.Backup();
 
-                Point point = this.CenterPointOfUpper;
-                Point ofset = value - point;
-                Point newBasePoint = this.BasePoint + ofset;
+                Math.Point point = this.CenterPointOfUpper;
+                Math.Point ofset = value - point;
+                Math.Point newBasePoint = this.BasePoint + ofset;
                 this.BasePoint = newBasePoint;
                 GC.KeepAlive(this);
             }
@@ -823,7 +823,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面側の円中心位置
         /// </summary>
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get
             {
@@ -831,7 +831,7 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point centerPointOfLower = this.CenterPointOfLower;
+                Math.Point centerPointOfLower = this.CenterPointOfLower;
                 if (centerPointOfLower.IsNear(value))
                 {
                     GC.KeepAlive(this);
@@ -839,9 +839,9 @@ namespace ValleLia.Entities.General
                 }
                 this.Backup();
 
-                Point point = this.CenterPointOfLower;
-                Point ofset = value - point;
-                Point newBasePoint = this.BasePoint + ofset;
+                Math.Point point = this.CenterPointOfLower;
+                Math.Point ofset = value - point;
+                Math.Point newBasePoint = this.BasePoint + ofset;
                 this.BasePoint = newBasePoint;
                 GC.KeepAlive(this);
             }
@@ -851,11 +851,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の軌跡楕円の円中心位置
         /// </summary>
-        public Point CenterPointOfPassUpper
+        public Math.Point CenterPointOfPassUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassUpper.Center;
+                Math.Point I = this.primitive.ShapeOfPassUpper.Center;
 
                 GC.KeepAlive(this);
                 return I;
@@ -866,11 +866,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の軌跡楕円の円中心位置
         /// </summary>
-        public Point CenterPointOfPassLower
+        public Math.Point CenterPointOfPassLower
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassLower.Center;
+                Math.Point I = this.primitive.ShapeOfPassLower.Center;
 
                 GC.KeepAlive(this);
                 return I;
@@ -881,11 +881,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の右側端位置
         /// </summary>
-        public Point RightPointOfLower
+        public Math.Point RightPointOfLower
         {
             get
             {
-                Point I = this.primitive.ShapeOfLower.get_Edge(0);
+                Math.Point I = this.primitive.ShapeOfLower.get_Edge(0);
 
                 GC.KeepAlive(this);
                 return I;
@@ -896,11 +896,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の上部側端位置
         /// </summary>
-        public Point TopPointOfLower
+        public Math.Point TopPointOfLower
         {
             get
             {
-                Point I = this.primitive.ShapeOfLower.get_Edge(1);
+                Math.Point I = this.primitive.ShapeOfLower.get_Edge(1);
 
                 GC.KeepAlive(this);
                 return I;
@@ -911,11 +911,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の左側端位置
         /// </summary>
-        public Point LeftPointOfLower
+        public Math.Point LeftPointOfLower
         {
             get
             {
-                Point I = this.primitive.ShapeOfLower.get_Edge(2);
+                Math.Point I = this.primitive.ShapeOfLower.get_Edge(2);
 
                 GC.KeepAlive(this);
                 return I;
@@ -926,11 +926,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の下部側端位置
         /// </summary>
-        public Point BottomPointOfLower
+        public Math.Point BottomPointOfLower
         {
             get
             {
-                Point I = this.primitive.ShapeOfLower.get_Edge(3);
+                Math.Point I = this.primitive.ShapeOfLower.get_Edge(3);
 
                 GC.KeepAlive(this);
                 return I;
@@ -941,11 +941,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の右側端位置
         /// </summary>
-        public Point RightPointOfUpper
+        public Math.Point RightPointOfUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfUpper.get_Edge(0);
+                Math.Point I = this.primitive.ShapeOfUpper.get_Edge(0);
 
                 GC.KeepAlive(this);
                 return I;
@@ -956,11 +956,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         ///  上面の上部側端位置
         /// </summary>
-        public Point TopPointOfUpper
+        public Math.Point TopPointOfUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfUpper.get_Edge(1);
+                Math.Point I = this.primitive.ShapeOfUpper.get_Edge(1);
 
                 GC.KeepAlive(this);
                 return I;
@@ -971,11 +971,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の左側端位置
         /// </summary>
-        public Point LeftPointOfUpper
+        public Math.Point LeftPointOfUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfUpper.get_Edge(2);
+                Math.Point I = this.primitive.ShapeOfUpper.get_Edge(2);
 
                 GC.KeepAlive(this);
                 return I;
@@ -986,11 +986,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の下部側端位置
         /// </summary>
-        public Point BottomPointOfUpper
+        public Math.Point BottomPointOfUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfUpper.get_Edge(3);
+                Math.Point I = this.primitive.ShapeOfUpper.get_Edge(3);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1001,11 +1001,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の軌跡楕円の右側端位置
         /// </summary>
-        public Point RightPointOfPassLower
+        public Math.Point RightPointOfPassLower
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassLower.get_Edge(0);
+                Math.Point I = this.primitive.ShapeOfPassLower.get_Edge(0);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1016,11 +1016,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の軌跡楕円の上部側端位置
         /// </summary>
-        public Point TopPointOfPassLower
+        public Math.Point TopPointOfPassLower
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassLower.get_Edge(1);
+                Math.Point I = this.primitive.ShapeOfPassLower.get_Edge(1);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1031,11 +1031,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の軌跡楕円の左側端位置
         /// </summary>
-        public Point LeftPointOfPassLower
+        public Math.Point LeftPointOfPassLower
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassLower.get_Edge(2);
+                Math.Point I = this.primitive.ShapeOfPassLower.get_Edge(2);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1046,11 +1046,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 下面の軌跡楕円の下部側端位置
         /// </summary>
-        public Point BottomPointOfPassLower
+        public Math.Point BottomPointOfPassLower
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassLower.get_Edge(3);
+                Math.Point I = this.primitive.ShapeOfPassLower.get_Edge(3);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1061,11 +1061,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の軌跡楕円の右側端位置
         /// </summary>
-        public Point RightPointOfPassUpper
+        public Math.Point RightPointOfPassUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassUpper.get_Edge(0);
+                Math.Point I = this.primitive.ShapeOfPassUpper.get_Edge(0);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1076,11 +1076,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の軌跡楕円の上部側端位置
         /// </summary>
-        public Point TopPointOfPassUpper
+        public Math.Point TopPointOfPassUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassUpper.get_Edge(1);
+                Math.Point I = this.primitive.ShapeOfPassUpper.get_Edge(1);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1091,11 +1091,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の軌跡楕円の左側端位置
         /// </summary>
-        public Point LeftPointOfPassUpper
+        public Math.Point LeftPointOfPassUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassUpper.get_Edge(2);
+                Math.Point I = this.primitive.ShapeOfPassUpper.get_Edge(2);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1106,11 +1106,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 上面の軌跡楕円の下部側端位置
         /// </summary>
-        public Point BottomPointOfPassUpper
+        public Math.Point BottomPointOfPassUpper
         {
             get
             {
-                Point I = this.primitive.ShapeOfPassUpper.get_Edge(3);
+                Math.Point I = this.primitive.ShapeOfPassUpper.get_Edge(3);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1122,9 +1122,9 @@ namespace ValleLia.Entities.General
         /// 基準点から指定度数所の下面の円周点を指す
         /// </summary>
         /// <param name="angle"></param>
-        public Point OnLineCircumOfLower(double angle)
+        public Math.Point OnLineCircumOfLower(double angle)
         {
-            Point I = this.primitive.ShapeOfLower.GetPointInCircumference(angle);
+            Math.Point I = this.primitive.ShapeOfLower.GetPointInCircumference(angle);
 
             GC.KeepAlive(this);
             return I;
@@ -1136,11 +1136,11 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="angle"></param>
         [System.Runtime.CompilerServices.IndexerName("OnLineCircumOfUpper")]
-        public Point this[double angle]
+        public Math.Point this[double angle]
         {
             get
             {
-                Point I = this.primitive.ShapeOfUpper.GetPointInCircumference(angle);
+                Math.Point I = this.primitive.ShapeOfUpper.GetPointInCircumference(angle);
 
                 GC.KeepAlive(this);
                 return I;
@@ -1158,12 +1158,12 @@ namespace ValleLia.Entities.General
 
             for (int i = 0; i < 4; i++)
             {
-                Point Buf = this.primitive.ShapeOfLower.get_Edge(i);
+                Math.Point Buf = this.primitive.ShapeOfLower.get_Edge(i);
                 temp.Add(Buf);
             }
             for (int i = 0; i < 4; i++)
             {
-                Point Buf = this.primitive.ShapeOfUpper.get_Edge(i);
+                Math.Point Buf = this.primitive.ShapeOfUpper.get_Edge(i);
                 temp.Add(Buf);
             }
 
@@ -1291,7 +1291,7 @@ namespace ValleLia.Entities.General
                     case 0:
                     case 1:
                         {
-                            Point vector = this.primitive.ShapeOfLower.Vector;
+                            Math.Point vector = this.primitive.ShapeOfLower.Vector;
                             // The stretch distance is halved because dragging one edge of a circle
                             // changes its radius by half the move, with the opposite edge held.
                             // Left-side codes negate it so that dragging outward still grows the
@@ -1314,7 +1314,7 @@ namespace ValleLia.Entities.General
                     case 2:
                     case 3:
                         {
-                            Point vector2 = this.primitive.ShapeOfUpper.Vector;
+                            Math.Point vector2 = this.primitive.ShapeOfUpper.Vector;
                             double stretchValue2 = arg.GetStretchValue(vector2) * 0.5;
                             if (stretchType == 2)
                             {
@@ -1331,7 +1331,7 @@ namespace ValleLia.Entities.General
                     case 4:
                     case 5:
                         {
-                            Point planeNormal = default(Point);
+                            Math.Point planeNormal = default(Math.Point);
                             if (stretchType == 4)
                             {
                                 // The lower straight part grows against the lower normal and the
@@ -1364,7 +1364,7 @@ namespace ValleLia.Entities.General
             }
             if (stretchTypes.Contains(6) || stretchTypes.Contains(7) || stretchTypes.Contains(8) || stretchTypes.Contains(9))
             {
-                Point point2 = default(Point);
+                Math.Point point2 = default(Math.Point);
                 // The upper Y vector is used only when neither lower code (6, 7) is present.
                 if (!stretchTypes.Contains(6) && !stretchTypes.Contains(7))
                 {
@@ -1408,7 +1408,7 @@ namespace ValleLia.Entities.General
         /// <param name="moveVector"></param>
         /// <param name="movement"></param>
         /// <param name="planeFlag"></param>
-        private bool LowerVectorStretch(int stretchType, Point moveVector, double movement, bool planeFlag)
+        private bool LowerVectorStretch(int stretchType, Math.Point moveVector, double movement, bool planeFlag)
         {
             double radiusOfLower = this.RadiusOfLower + movement;
             if (planeFlag)
@@ -1476,12 +1476,12 @@ namespace ValleLia.Entities.General
                 {
                     // Moving the lower centre by the radius change keeps the opposite edge in
                     // place.
-                    Point point = moveVector * (this.RadiusOfLower - radiusOfLower);
+                    Math.Point point = moveVector * (this.RadiusOfLower - radiusOfLower);
                     this.primitive.ShapeOfLower.Center -= point;
                 }
                 else
                 {
-                    Point point2 = moveVector * (this.RadiusOfLower - radiusOfLower);
+                    Math.Point point2 = moveVector * (this.RadiusOfLower - radiusOfLower);
                     this.primitive.ShapeOfLower.Center += point2;
                 }
                 num5 = Calc.Round(num5);
@@ -1509,12 +1509,12 @@ namespace ValleLia.Entities.General
                 }
                 if (stretchType == 1)
                 {
-                    Point point3 = moveVector * num10;
+                    Math.Point point3 = moveVector * num10;
                     this.primitive.ShapeOfLower.Center -= point3;
                 }
                 else
                 {
-                    Point point4 = moveVector * num10;
+                    Math.Point point4 = moveVector * num10;
                     this.primitive.ShapeOfLower.Center += point4;
                 }
                 num5 = Calc.Round(num5);
@@ -1531,7 +1531,7 @@ namespace ValleLia.Entities.General
         /// <param name="moveVector"></param>
         /// <param name="movement"></param>
         /// <param name="planeFlag"></param>
-        private bool UpperVectorStretch(int stretchType, Point moveVector, double movement, bool planeFlag)
+        private bool UpperVectorStretch(int stretchType, Math.Point moveVector, double movement, bool planeFlag)
         {
             double radiusOfUpper = this.RadiusOfUpper + movement;
             if (planeFlag)
@@ -1588,16 +1588,16 @@ namespace ValleLia.Entities.General
                 }
                 if (stretchType == 3)
                 {
-                    Point point = moveVector * (this.RadiusOfUpper - radiusOfUpper);
+                    Math.Point point = moveVector * (this.RadiusOfUpper - radiusOfUpper);
                     this.primitive.ShapeOfLower.Center -= point;
-                    Point point2 = this.Normal * (this.RadiusOfUpper - radiusOfUpper) * System.Math.Sin(num2);
+                    Math.Point point2 = this.Normal * (this.RadiusOfUpper - radiusOfUpper) * System.Math.Sin(num2);
                     this.primitive.ShapeOfLower.Center += point2;
                 }
                 else
                 {
-                    Point point3 = moveVector * (this.RadiusOfUpper - radiusOfUpper);
+                    Math.Point point3 = moveVector * (this.RadiusOfUpper - radiusOfUpper);
                     this.primitive.ShapeOfLower.Center += point3;
-                    Point point4 = this.Normal * (this.RadiusOfUpper - radiusOfUpper) * System.Math.Sin(num2);
+                    Math.Point point4 = this.Normal * (this.RadiusOfUpper - radiusOfUpper) * System.Math.Sin(num2);
                     this.primitive.ShapeOfLower.Center -= point4;
                 }
                 num5 = Calc.Round(num5);
@@ -1621,19 +1621,19 @@ namespace ValleLia.Entities.General
                     }
                     num5 = this.RadiusOfUpper;
                 }
-                Point point5 = Point.Empty;
+                Math.Point point5 = Math.Point.Empty;
                 if (stretchType == 3)
                 {
-                    Point other = moveVector * num10;
+                    Math.Point other = moveVector * num10;
                     point5 -= other;
-                    Point other2 = this.Normal * num10 * System.Math.Sin(num2);
+                    Math.Point other2 = this.Normal * num10 * System.Math.Sin(num2);
                     point5 += other2;
                 }
                 else
                 {
-                    Point other3 = moveVector * num10;
+                    Math.Point other3 = moveVector * num10;
                     point5 += other3;
-                    Point other4 = this.Normal * num10 * System.Math.Sin(num2);
+                    Math.Point other4 = this.Normal * num10 * System.Math.Sin(num2);
                     point5 -= other4;
                 }
                 // The shift is rounded before it is applied, so repeated stretches do not gather
@@ -1653,7 +1653,7 @@ namespace ValleLia.Entities.General
         /// <param name="stretchType"></param>
         /// <param name="moveVector"></param>
         /// <param name="movement"></param>
-        private bool StraightStretch(int stretchType, Point moveVector, double movement)
+        private bool StraightStretch(int stretchType, Math.Point moveVector, double movement)
         {
             // Lengthening the lower straight part moves the lower centre so the upper end stays
             // put. The upper straight part needs no shift because the upper end is derived from
@@ -1661,7 +1661,7 @@ namespace ValleLia.Entities.General
             if (stretchType == 4)
             {
                 double aboveMinimumValue = Calc.GetAboveMinimumValue(true, this.StraightOfLower, movement);
-                Point point = moveVector * (aboveMinimumValue - this.StraightOfLower);
+                Math.Point point = moveVector * (aboveMinimumValue - this.StraightOfLower);
                 point.Round();
                 this.primitive.ShapeOfLower.Center += point;
                 aboveMinimumValue = Calc.Round(aboveMinimumValue);
@@ -1683,7 +1683,7 @@ namespace ValleLia.Entities.General
         /// <param name="stretchType"></param>
         /// <param name="moveVector"></param>
         /// <param name="movement"></param>
-        private bool HeightYVectorStretch(int stretchType, Point moveVector, double movement)
+        private bool HeightYVectorStretch(int stretchType, Math.Point moveVector, double movement)
         {
             // Codes 6 and 7 resize the lower circle, and 8 and 9 resize the upper one, from the
             // top or bottom edge with the opposite edge held.
@@ -1723,7 +1723,7 @@ namespace ValleLia.Entities.General
             {
                 // The shift equals the radius change along Y. Its sign depends on which edge is
                 // dragged, so the edge that was not selected stays fixed.
-                Point point = this.YVector * (this.RadiusOfLower - radius);
+                Math.Point point = this.YVector * (this.RadiusOfLower - radius);
                 point.Round();
                 if (stretchType == 6)
                 {
@@ -1739,7 +1739,7 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                Point point2 = this.YVector * (this.RadiusOfUpper - radius);
+                Math.Point point2 = this.YVector * (this.RadiusOfUpper - radius);
                 point2.Round();
                 if (stretchType == 8)
                 {
@@ -1764,7 +1764,7 @@ namespace ValleLia.Entities.General
         /// <param name="direct"></param>
         private bool PlaneYVectorStretch(StretchArg arg, bool direct)
         {
-            Point yvector = this.primitive.ShapeOfLower.YVector;
+            Math.Point yvector = this.primitive.ShapeOfLower.YVector;
             if (!direct)
             {
                 yvector = -yvector;
@@ -1787,13 +1787,13 @@ namespace ValleLia.Entities.General
             {
                 num3 = this.DeflectionOfLower;
             }
-            Point point = yvector * (num2 - this.RadiusOfLower);
-            Point point2 = yvector * (num3 - this.RadiusOfUpper);
+            Math.Point point = yvector * (num2 - this.RadiusOfLower);
+            Math.Point point2 = yvector * (num3 - this.RadiusOfUpper);
             // Each radius change is halved in the centre shift. The centre moves by half the sum,
             // which keeps the piece centred between the dragged and the fixed sides.
-            Point other = point / 2.0;
+            Math.Point other = point / 2.0;
             this.primitive.ShapeOfLower.Center += other;
-            Point other2 = point2 / 2.0;
+            Math.Point other2 = point2 / 2.0;
             this.primitive.ShapeOfLower.Center += other2;
             this.primitive.ShapeOfLower.Center.Round();
             this.primitive.ShapeOfLower.XRadius = num2;
@@ -1916,17 +1916,17 @@ namespace ValleLia.Entities.General
             String vname = StringConvert.GetParameterName(name);
             if (vname == "Normal")
             {
-                Point normal = this.Normal;
+                Math.Point normal = this.Normal;
                 value = normal.ToString();
             }
             else if (vname == "Vector")
             {
-                Point vector = this.Vector;
+                Math.Point vector = this.Vector;
                 value = vector.ToString();
             }
             else if (vname == "YVector")
             {
-                Point yvector = this.YVector;
+                Math.Point yvector = this.YVector;
                 value = yvector.ToString();
             }
             else if (vname == "RadiusOfLower")
@@ -2031,122 +2031,122 @@ namespace ValleLia.Entities.General
             }
             else if (vname == "BasePoint")
             {
-                Point point = this.BasePoint;
+                Math.Point point = this.BasePoint;
                 value = point.ToString();
             }
             else if (vname == "FocusPoint")
             {
-                Point point = this.FocusPoint;
+                Math.Point point = this.FocusPoint;
                 value = point.ToString();
             }
             else if (vname == "CenterPoint" && System.Math.Abs(this.Theta) >= 5.0)
             {
-                Point point = this.CenterPoint;
+                Math.Point point = this.CenterPoint;
                 value = point.ToString();
             }
             else if (vname == "DeflectionPoint" && System.Math.Abs(this.Theta) <= 90.0)
             {
-                Point point = this.DeflectionPoint;
+                Math.Point point = this.DeflectionPoint;
                 value = point.ToString();
             }
             else if (vname == "CenterPointOfLower")
             {
-                Point point = this.CenterPointOfLower;
+                Math.Point point = this.CenterPointOfLower;
                 value = point.ToString();
             }
             else if (vname == "RightPointOfLower")
             {
-                Point point = this.RightPointOfLower;
+                Math.Point point = this.RightPointOfLower;
                 value = point.ToString();
             }
             else if (vname == "TopPointOfLower")
             {
-                Point point = this.TopPointOfLower;
+                Math.Point point = this.TopPointOfLower;
                 value = point.ToString();
             }
             else if (vname == "LeftPointOfLower")
             {
-                Point point = this.LeftPointOfLower;
+                Math.Point point = this.LeftPointOfLower;
                 value = point.ToString();
             }
             else if (vname == "BottomPointOfLower")
             {
-                Point point = this.BottomPointOfLower;
+                Math.Point point = this.BottomPointOfLower;
                 value = point.ToString();
             }
             else if (vname == "CenterPointOfUpper")
             {
-                Point point = this.CenterPointOfUpper;
+                Math.Point point = this.CenterPointOfUpper;
                 value = point.ToString();
             }
             else if (vname == "RightPointOfUpper")
             {
-                Point point = this.RightPointOfUpper;
+                Math.Point point = this.RightPointOfUpper;
                 value = point.ToString();
             }
             else if (vname == "TopPointOfUpper")
             {
-                Point point = this.TopPointOfUpper;
+                Math.Point point = this.TopPointOfUpper;
                 value = point.ToString();
             }
             else if (vname == "LeftPointOfUpper")
             {
-                Point point = this.LeftPointOfUpper;
+                Math.Point point = this.LeftPointOfUpper;
                 value = point.ToString();
             }
             else if (vname == "BottomPointOfUpper")
             {
-                Point point = this.BottomPointOfUpper;
+                Math.Point point = this.BottomPointOfUpper;
                 value = point.ToString();
             }
             else if (vname == "CenterPointOfPassLower")
             {
-                Point point = this.CenterPointOfPassLower;
+                Math.Point point = this.CenterPointOfPassLower;
                 value = point.ToString();
             }
             else if (vname == "RightPointOfPassLower")
             {
-                Point point = this.RightPointOfPassLower;
+                Math.Point point = this.RightPointOfPassLower;
                 value = point.ToString();
             }
             else if (vname == "TopPointOfPassLower")
             {
-                Point point = this.TopPointOfPassLower;
+                Math.Point point = this.TopPointOfPassLower;
                 value = point.ToString();
             }
             else if (vname == "LeftPointOfPassLower")
             {
-                Point point = this.LeftPointOfPassLower;
+                Math.Point point = this.LeftPointOfPassLower;
                 value = point.ToString();
             }
             else if (vname == "BottomPointOfPassLower")
             {
-                Point point = this.BottomPointOfPassLower;
+                Math.Point point = this.BottomPointOfPassLower;
                 value = point.ToString();
             }
             else if (vname == "CenterPointOfPassUpper")
             {
-                Point point = this.CenterPointOfPassUpper;
+                Math.Point point = this.CenterPointOfPassUpper;
                 value = point.ToString();
             }
             else if (vname == "RightPointOfPassUpper")
             {
-                Point point = this.RightPointOfPassUpper;
+                Math.Point point = this.RightPointOfPassUpper;
                 value = point.ToString();
             }
             else if (vname == "TopPointOfPassUpper")
             {
-                Point point = this.TopPointOfPassUpper;
+                Math.Point point = this.TopPointOfPassUpper;
                 value = point.ToString();
             }
             else if (vname == "LeftPointOfPassUpper")
             {
-                Point point = this.LeftPointOfPassUpper;
+                Math.Point point = this.LeftPointOfPassUpper;
                 value = point.ToString();
             }
             else if (vname == "BottomPointOfPassUpper")
             {
-                Point point = this.BottomPointOfPassUpper;
+                Math.Point point = this.BottomPointOfPassUpper;
                 value = point.ToString();
             }
             else
@@ -2156,12 +2156,12 @@ namespace ValleLia.Entities.General
                 double count = Math.StringConvert.GetParameterBracketToDouble(name, 0);
                 if (vname == "OnLineOfUpper")
                 {
-                    Point point = this[count];
+                    Math.Point point = this[count];
                     value = point.ToString();
                 }
                 else if (vname == "OnLineOfLower")
                 {
-                    Point point = this.OnLineCircumOfLower(count);
+                    Math.Point point = this.OnLineCircumOfLower(count);
                     value = point.ToString();
                 }
                 else
@@ -2271,42 +2271,42 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point newValue = Point.Parse(value);
+                Math.Point newValue = Math.Point.Parse(value);
                 this.BasePoint = newValue;
             }
             else if (name == "CenterPoint" && System.Math.Abs(this.Theta) >= 5.0)
             {
-                Point newValue = Point.Parse(value);
+                Math.Point newValue = Math.Point.Parse(value);
                 this.CenterPoint = newValue;
             }
             else if (name == "DeflectionPoint" && System.Math.Abs(this.Theta) <= 90.0)
             {
-                Point newValue = Point.Parse(value);
+                Math.Point newValue = Math.Point.Parse(value);
                 this.DeflectionPoint = newValue;
             }
             else if (name == "CenterPointOfLower")
             {
-                Point newValue = Point.Parse(value);
+                Math.Point newValue = Math.Point.Parse(value);
                 this.CenterPointOfLower = newValue;
             }
             else if (name == "CenterPointOfUpper")
             {
-                Point newValue = Point.Parse(value);
+                Math.Point newValue = Math.Point.Parse(value);
                 this.CenterPointOfUpper = newValue;
             }
             else if (name == "FocusPoint")
             {
-                Point newValue = Point.Parse(value);
+                Math.Point newValue = Math.Point.Parse(value);
                 this.FocusPoint = newValue;
             }
             else if (name == "Normal")
             {
-                Point newValue = Point.Parse(value);
+                Math.Point newValue = Math.Point.Parse(value);
                 this.Normal = newValue;
             }
             else if (name == "Vector")
             {
-                Point newValue = Point.Parse(value);
+                Math.Point newValue = Math.Point.Parse(value);
                 this.Vector = newValue;
             }
             else
@@ -2705,7 +2705,7 @@ namespace ValleLia.Entities.General
 
             // 検索点の登録
 
-            Point position = this.CenterPoint;
+            Math.Point position = this.CenterPoint;
             if (drawingSurface != null)
             {
                 // マトリクスに変換
@@ -2729,74 +2729,74 @@ namespace ValleLia.Entities.General
         {
             SearchPoints retSearchPoints = new SearchPoints();
 
-            Point CenterPointOfLower = this.CenterPointOfLower;
+            Math.Point CenterPointOfLower = this.CenterPointOfLower;
             retSearchPoints.AddPoint("CenterPointOfLower", CenterPointOfLower, drawingSurface);
 
-            Point RightPointOfLower = this.RightPointOfLower;
+            Math.Point RightPointOfLower = this.RightPointOfLower;
             retSearchPoints.AddPoint("RightPointOfLower", RightPointOfLower, drawingSurface);
 
-            Point LeftPointOfLower = this.LeftPointOfLower;
+            Math.Point LeftPointOfLower = this.LeftPointOfLower;
             retSearchPoints.AddPoint("LeftPointOfLower", LeftPointOfLower, drawingSurface);
 
-            Point TopPointOfLower = this.TopPointOfLower;
+            Math.Point TopPointOfLower = this.TopPointOfLower;
             retSearchPoints.AddPoint("TopPointOfLower", TopPointOfLower, drawingSurface);
 
-            Point BottomPointOfLower = this.BottomPointOfLower;
+            Math.Point BottomPointOfLower = this.BottomPointOfLower;
             retSearchPoints.AddPoint("BottomPointOfLower", BottomPointOfLower, drawingSurface);
 
-            Point CenterPointOfUpper = this.CenterPointOfUpper;
+            Math.Point CenterPointOfUpper = this.CenterPointOfUpper;
             retSearchPoints.AddPoint("CenterPointOfUpper", CenterPointOfUpper, drawingSurface);
 
-            Point RightPointOfUpper = this.RightPointOfUpper;
+            Math.Point RightPointOfUpper = this.RightPointOfUpper;
             retSearchPoints.AddPoint("RightPointOfUpper", RightPointOfUpper, drawingSurface);
 
-            Point LeftPointOfUpper = this.LeftPointOfUpper;
+            Math.Point LeftPointOfUpper = this.LeftPointOfUpper;
             retSearchPoints.AddPoint("LeftPointOfUpper", LeftPointOfUpper, drawingSurface);
 
-            Point TopPointOfUpper = this.TopPointOfUpper;
+            Math.Point TopPointOfUpper = this.TopPointOfUpper;
             retSearchPoints.AddPoint("TopPointOfUpper", TopPointOfUpper, drawingSurface);
 
-            Point BottomPointOfUpper = this.BottomPointOfUpper;
+            Math.Point BottomPointOfUpper = this.BottomPointOfUpper;
             retSearchPoints.AddPoint("BottomPointOfUpper", BottomPointOfUpper, drawingSurface);
 
-            Point CenterPointOfPassLower = this.CenterPointOfPassLower;
+            Math.Point CenterPointOfPassLower = this.CenterPointOfPassLower;
             retSearchPoints.AddPoint("CenterPointOfPassLower", CenterPointOfPassLower, drawingSurface);
 
-            Point RightPointOfPassLower = this.RightPointOfPassLower;
+            Math.Point RightPointOfPassLower = this.RightPointOfPassLower;
             retSearchPoints.AddPoint("RightPointOfPassLower", RightPointOfPassLower, drawingSurface);
 
-            Point LeftPointOfPassLower = this.LeftPointOfPassLower;
+            Math.Point LeftPointOfPassLower = this.LeftPointOfPassLower;
             retSearchPoints.AddPoint("LeftPointOfPassLower", LeftPointOfPassLower, drawingSurface);
 
-            Point TopPointOfPassLower = this.TopPointOfPassLower;
+            Math.Point TopPointOfPassLower = this.TopPointOfPassLower;
             retSearchPoints.AddPoint("TopPointOfPassLower", TopPointOfPassLower, drawingSurface);
 
-            Point BottomPointOfPassLower = this.BottomPointOfPassLower;
+            Math.Point BottomPointOfPassLower = this.BottomPointOfPassLower;
             retSearchPoints.AddPoint("BottomPointOfPassLower", BottomPointOfPassLower, drawingSurface);
 
-            Point CenterPointOfPassUpper = this.CenterPointOfPassUpper;
+            Math.Point CenterPointOfPassUpper = this.CenterPointOfPassUpper;
             retSearchPoints.AddPoint("CenterPointOfPassUpper", CenterPointOfPassUpper, drawingSurface);
 
-            Point RightPointOfPassUpper = this.RightPointOfPassUpper;
+            Math.Point RightPointOfPassUpper = this.RightPointOfPassUpper;
             retSearchPoints.AddPoint("RightPointOfPassUpper", RightPointOfPassUpper, drawingSurface);
 
-            Point LeftPointOfPassUpper = this.LeftPointOfPassUpper;
+            Math.Point LeftPointOfPassUpper = this.LeftPointOfPassUpper;
             retSearchPoints.AddPoint("LeftPointOfPassUpper", LeftPointOfPassUpper, drawingSurface);
 
-            Point TopPointOfPassUpper = this.TopPointOfPassUpper;
+            Math.Point TopPointOfPassUpper = this.TopPointOfPassUpper;
             retSearchPoints.AddPoint("TopPointOfPassUpper", TopPointOfPassUpper, drawingSurface);
 
-            Point BottomPointOfPassUpper = this.BottomPointOfPassUpper;
+            Math.Point BottomPointOfPassUpper = this.BottomPointOfPassUpper;
             retSearchPoints.AddPoint("BottomPointOfPassUpper", BottomPointOfPassUpper, drawingSurface);
 
             if (System.Math.Abs(this.Theta) >= 5.0)
             {
-                Point I = this.CenterPoint;
+                Math.Point I = this.CenterPoint;
                 retSearchPoints.AddPoint("CenterPoint", I, drawingSurface);
             }
             if (System.Math.Abs(this.Theta) <= 90.0)
             {
-                Point deflectionPoint = this.DeflectionPoint;
+                Math.Point deflectionPoint = this.DeflectionPoint;
                 retSearchPoints.AddPoint("DeflectionPoint", deflectionPoint, drawingSurface);
             }
 
@@ -2823,10 +2823,10 @@ namespace ValleLia.Entities.General
             {
                 Tracker temp;
                 string name = "TopPointOfLower";
-                Point BasePoint = this.TopPointOfLower;
-                Point CenterPoint = this.CenterPointOfLower;
-                Point normal = this.Normal;
-                Point movePoint = this.YVector;
+                Math.Point BasePoint = this.TopPointOfLower;
+                Math.Point CenterPoint = this.CenterPointOfLower;
+                Math.Point normal = this.Normal;
+                Math.Point movePoint = this.YVector;
                 // Lower radius handles drag along the lower Y vector or vector. Upper handles use
                 // the upper ellipse's own axes, since that end is tilted by Theta.
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, movePoint, this.RadiusOfLower, true, false);
@@ -2835,30 +2835,30 @@ namespace ValleLia.Entities.General
             {
                 Tracker temp;
                 string name = "BottomPointOfLower";
-                Point BasePoint = this.BottomPointOfLower;
-                Point CenterPoint = this.CenterPointOfLower;
-                Point normal = this.Normal;
-                Point movePoint = this.YVector * -1.0;
+                Math.Point BasePoint = this.BottomPointOfLower;
+                Math.Point CenterPoint = this.CenterPointOfLower;
+                Math.Point normal = this.Normal;
+                Math.Point movePoint = this.YVector * -1.0;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, movePoint, this.RadiusOfLower, true, false);
                 retTrackers.Add(temp);
             }
             {
                 Tracker temp;
                 string name = "LeftPointOfLower";
-                Point BasePoint = this.LeftPointOfLower;
-                Point CenterPoint = this.CenterPointOfLower;
-                Point normal = this.Normal;
-                Point movePoint = this.Vector * -1.0;
+                Math.Point BasePoint = this.LeftPointOfLower;
+                Math.Point CenterPoint = this.CenterPointOfLower;
+                Math.Point normal = this.Normal;
+                Math.Point movePoint = this.Vector * -1.0;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, movePoint, this.RadiusOfLower, true, false);
                 retTrackers.Add(temp);
             }
             {
                 Tracker temp;
                 string name = "RightPointOfLower";
-                Point BasePoint = this.RightPointOfLower;
-                Point CenterPoint = this.CenterPointOfLower;
-                Point normal = this.Normal;
-                Point vector = this.Vector;
+                Math.Point BasePoint = this.RightPointOfLower;
+                Math.Point CenterPoint = this.CenterPointOfLower;
+                Math.Point normal = this.Normal;
+                Math.Point vector = this.Vector;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, vector, this.RadiusOfLower, true, false);
                 retTrackers.Add(temp);
             }
@@ -2867,48 +2867,48 @@ namespace ValleLia.Entities.General
             {
                 Tracker temp;
                 string name = "TopPointOfUpper";
-                Point BasePoint = this.TopPointOfUpper;
-                Point CenterPoint = this.CenterPointOfUpper;
+                Math.Point BasePoint = this.TopPointOfUpper;
+                Math.Point CenterPoint = this.CenterPointOfUpper;
                 Ellipse temp2 = this.primitive.ShapeOfUpper;
-                Point normal = temp2.Normal;
+                Math.Point normal = temp2.Normal;
                 Ellipse temp3 = this.primitive.ShapeOfUpper;
-                Point yvector = temp3.YVector;
+                Math.Point yvector = temp3.YVector;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, yvector, this.RadiusOfUpper, true, false);
                 retTrackers.Add(temp);
             }
             {
                 Tracker temp;
                 string name = "BottomPointOfUpper";
-                Point BasePoint = this.BottomPointOfUpper;
-                Point CenterPoint = this.CenterPointOfUpper;
+                Math.Point BasePoint = this.BottomPointOfUpper;
+                Math.Point CenterPoint = this.CenterPointOfUpper;
                 Ellipse temp2 = this.primitive.ShapeOfUpper;
-                Point normal = temp2.Normal;
+                Math.Point normal = temp2.Normal;
                 Ellipse temp3 = this.primitive.ShapeOfUpper;
-                Point movePoint = temp3.YVector * -1.0;
+                Math.Point movePoint = temp3.YVector * -1.0;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, movePoint, this.RadiusOfUpper, true, false);
                 retTrackers.Add(temp);
             }
             {
                 Tracker temp;
                 string name = "LeftPointOfUpper";
-                Point BasePoint = this.LeftPointOfUpper;
-                Point CenterPoint = this.CenterPointOfUpper;
+                Math.Point BasePoint = this.LeftPointOfUpper;
+                Math.Point CenterPoint = this.CenterPointOfUpper;
                 Ellipse temp2 = this.primitive.ShapeOfUpper;
-                Point normal = temp2.Normal;
+                Math.Point normal = temp2.Normal;
                 Ellipse temp3 = this.primitive.ShapeOfUpper;
-                Point movePoint = temp3.Vector * -1.0;
+                Math.Point movePoint = temp3.Vector * -1.0;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, movePoint, this.RadiusOfUpper, true, false);
                 retTrackers.Add(temp);
             }
             {
                 Tracker temp;
                 string name = "RightPointOfUpper";
-                Point BasePoint = this.RightPointOfUpper;
-                Point CenterPoint = this.CenterPointOfUpper;
+                Math.Point BasePoint = this.RightPointOfUpper;
+                Math.Point CenterPoint = this.CenterPointOfUpper;
                 Ellipse temp2 = this.primitive.ShapeOfUpper;
-                Point normal = temp2.Normal;
+                Math.Point normal = temp2.Normal;
                 Ellipse temp3 = this.primitive.ShapeOfUpper;
-                Point vector = temp3.Vector;
+                Math.Point vector = temp3.Vector;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, vector, this.RadiusOfUpper, true, false);
                 retTrackers.Add(temp);
             }
@@ -2917,21 +2917,21 @@ namespace ValleLia.Entities.General
             {
                 Tracker temp;
                 string name = "CenterPointOfUpper";
-                Point BasePoint = this.CenterPointOfUpper;
-                Point CenterPoint = this.CenterPointOfUpper;
+                Math.Point BasePoint = this.CenterPointOfUpper;
+                Math.Point CenterPoint = this.CenterPointOfUpper;
                 Ellipse temp2 = this.primitive.ShapeOfUpper;
-                Point normal = temp2.Normal;
+                Math.Point normal = temp2.Normal;
                 temp = this.CreateModifyOnAxisTracker(drawingSurface, name, BasePoint, CenterPoint, normal);
                 retTrackers.Add(temp);
             }
             {
                 Tracker temp;
                 string name = "CenterPointOfLower";
-                Point BasePoint = this.CenterPointOfLower;
-                Point CenterPoint = this.CenterPointOfLower;
+                Math.Point BasePoint = this.CenterPointOfLower;
+                Math.Point CenterPoint = this.CenterPointOfLower;
                 // The lower centre handle points against the lower normal, so dragging outward
                 // lengthens the lower straight part, as in ModifyOnAxis.
-                Point normal = this.Normal * -1.0;
+                Math.Point normal = this.Normal * -1.0;
                 temp = this.CreateModifyOnAxisTracker(drawingSurface, name, BasePoint, CenterPoint, normal);
                 retTrackers.Add(temp);
             }
@@ -2940,13 +2940,13 @@ namespace ValleLia.Entities.General
             {
                 Tracker temp;
                 string name = "Deflection";
-                Point BasePoint = this.DeflectionPoint;
-                Point CenterPoint = this.DeflectionPoint;
+                Math.Point BasePoint = this.DeflectionPoint;
+                Math.Point CenterPoint = this.DeflectionPoint;
                 // The deflection handle moves in the plane whose normal is -YVector, spanned by
                 // Vector and Normal. ModifyOnPlane maps X onto DeflectionOfUpper and Y onto
                 // DeflectionOfLower.
-                Point normal = -this.YVector;
-                Point movePoint = this.Vector;
+                Math.Point normal = -this.YVector;
+                Math.Point movePoint = this.Vector;
                 temp = this.CreateModifyOnPlaneTracker(drawingSurface, name, BasePoint, CenterPoint, normal, movePoint);
                 retTrackers.Add(temp);
             }
@@ -2955,16 +2955,16 @@ namespace ValleLia.Entities.General
             {
                 Tracker temp;
                 string name = "CenterPointOfPassUpper";
-                Circle temp2 = this.primitive.ShapeOfTheta;
+                Math.Circle temp2 = this.primitive.ShapeOfTheta;
                 // The tilt handle sits on ShapeOfTheta. Its name matches the branch in
                 // ModifyAngle.
-                Point BasePoint = temp2.get_Edge(4);
-                Circle temp3 = this.primitive.ShapeOfTheta;
-                Point CenterPoint = temp3.Center;
-                Circle temp4 = this.primitive.ShapeOfTheta;
-                Point normal = temp4.Normal;
-                Circle temp5 = this.primitive.ShapeOfTheta;
-                Point vector = temp5.Vector;
+                Math.Point BasePoint = temp2.get_Edge(4);
+                Math.Circle temp3 = this.primitive.ShapeOfTheta;
+                Math.Point CenterPoint = temp3.Center;
+                Math.Circle temp4 = this.primitive.ShapeOfTheta;
+                Math.Point normal = temp4.Normal;
+                Math.Circle temp5 = this.primitive.ShapeOfTheta;
+                Math.Point vector = temp5.Vector;
                 temp = this.CreateModifyAngleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, vector, 0.0);
                 if (temp != null)
                 {
@@ -2975,16 +2975,16 @@ namespace ValleLia.Entities.General
 
             // 回転操作点の追加
             {
-                Point basePoint = this.Vector;
-                Point normal = this.Normal;
-                Point center = this.BasePoint;
+                Math.Point basePoint = this.Vector;
+                Math.Point normal = this.Normal;
+                Math.Point center = this.BasePoint;
                 Tracker temp = this.CreateRotateTracker(drawingSurface, center, this.GetRotateTrackerAngle(normal, basePoint, null));
                 retTrackers.Add(temp);
             }
 
             // 移動操作点の追加
             {
-                Point position = this.BasePoint;
+                Math.Point position = this.BasePoint;
                 Tracker temp = this.CreateMoveTracker(drawingSurface, position);
                 retTrackers.Add(temp);
             }
@@ -3066,7 +3066,7 @@ namespace ValleLia.Entities.General
         {
             bool jud;
 
-            Point basePoint = this.BasePoint;
+            Math.Point basePoint = this.BasePoint;
             jud = clipBox.Intersects(basePoint);
 
             GC.KeepAlive(this);
@@ -3094,7 +3094,7 @@ namespace ValleLia.Entities.General
                 // the stored primitives are never moved.
                 myPrimitive = (ValleLia.Primitives.CylinderVarious)myPrimitive.Clone();
 
-                Point mo = this.ExternalBasePoint;
+                Math.Point mo = this.ExternalBasePoint;
                 myPrimitive.Move(mo);
             }
 
@@ -3102,7 +3102,7 @@ namespace ValleLia.Entities.General
             {
                 taPrimitive = (ValleLia.Primitives.CylinderVarious)taPrimitive.Clone();
 
-                Point mo = o.ExternalBasePoint;
+                Math.Point mo = o.ExternalBasePoint;
                 taPrimitive.Move(mo);
             }
 
@@ -3119,7 +3119,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 干渉検査時に基本的にどっちの方向に垂直であるべきか方向ベクトルを返す。
         /// </summary>
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
         {
             return this.Normal;
         }
@@ -3128,7 +3128,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 干渉検査時に基本的にどっちの方向であるべきか方向ベクトルを返す。
         /// </summary>
-        public override Point GetInterferenceVector()
+        public override Math.Point GetInterferenceVector()
         {
             return this.Vector;
         }
@@ -3164,7 +3164,7 @@ namespace ValleLia.Entities.General
             this.Backup();
 
             // 基準点を原点に移す行列を作り、移動する
-            Point negative = -arg.BasePoint;
+            Math.Point negative = -arg.BasePoint;
             this.primitive.Move(negative);
 
             // 回転する
@@ -3188,7 +3188,7 @@ namespace ValleLia.Entities.General
             this.Backup();
 
             // 基準点を原点に移す行列を作り、移動する
-            Point negative = -arg.BasePoint;
+            Math.Point negative = -arg.BasePoint;
             this.primitive.Move(negative);
 
             // 拡大する
@@ -3213,7 +3213,7 @@ namespace ValleLia.Entities.General
             this.Backup();
 
             // 基準点を原点に移す行列を作り、移動する
-            Point negative = -arg.BasePoint;
+            Math.Point negative = -arg.BasePoint;
             this.primitive.Move(negative);
 
             // 反転する
@@ -3248,7 +3248,7 @@ namespace ValleLia.Entities.General
 
             this.Backup();
 
-            Point basePoint;
+            Math.Point basePoint;
             newValue = null;
             // Point positions are fetched as strings through GetParameter, so any name it accepts,
             // including the angle-gated ones, can be used.
@@ -3257,15 +3257,15 @@ namespace ValleLia.Entities.General
                 GC.KeepAlive(this);
                 return false;
             }
-            basePoint = Point.Parse(newValue);
+            basePoint = Math.Point.Parse(newValue);
 
-            Point movePoint;
+            Math.Point movePoint;
             if (!this.GetParameter(arg.MovePointName, ref newValue))
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            movePoint = Point.Parse(newValue);
+            movePoint = Math.Point.Parse(newValue);
 
             // The labels decide which dimension is changed. Two lower points resize or move the
             // lower circle. Two upper points do the same for the upper circle. A circle point with
@@ -3273,7 +3273,7 @@ namespace ValleLia.Entities.General
             // 90.
             if (((arg.BasePointLabel.EndsWith("OfLower") && (arg.MovePointLabel.EndsWith("OfLower")))))
             {
-                Circle temp = new Circle();
+                Math.Circle temp = new Math.Circle();
                 temp.Center = primitive.ShapeOfLower.Center;
                 temp.Normal = primitive.ShapeOfLower.Normal;
                 temp.Vector = primitive.ShapeOfLower.Vector;
@@ -3290,7 +3290,7 @@ namespace ValleLia.Entities.General
             }
             else if ((arg.BasePointLabel.EndsWith("OfUpper") && (arg.MovePointLabel.EndsWith("OfUpper"))))
             {
-                Circle temp = new Circle();
+                Math.Circle temp = new Math.Circle();
                 temp.Center = primitive.ShapeOfUpper.Center;
                 temp.Normal = primitive.ShapeOfUpper.Normal;
                 temp.Vector = primitive.ShapeOfUpper.Vector;
@@ -3303,7 +3303,7 @@ namespace ValleLia.Entities.General
 
                 this.primitive.XRadiusOfUpper = temp.Radius;
                 this.primitive.YRadiusOfUpper = temp.Radius;
-                Point difference = temp.Center - this.primitive.ShapeOfUpper.Center;
+                Math.Point difference = temp.Center - this.primitive.ShapeOfUpper.Center;
                 // The upper circle can only be moved through the lower centre, by the difference
                 // of the upper centres.
                 this.primitive.ShapeOfLower.Center += difference;
@@ -3320,7 +3320,7 @@ namespace ValleLia.Entities.General
                     // When the lower circle point is the one being moved, the centre shifts along
                     // the normal by the change in length. Otherwise the pass point side moves and
                     // the centre stays.
-                    Point newShift = this.Normal * (this.StraightOfLower - newStraightLower);
+                    Math.Point newShift = this.Normal * (this.StraightOfLower - newStraightLower);
                     this.primitive.ShapeOfLower.Center += newShift;
                 }
                 this.primitive.StraightOfLower = newStraightLower;
@@ -3335,14 +3335,14 @@ namespace ValleLia.Entities.General
                 if (arg.MovePointLabel.EndsWith("OfPassUpper"))
                 {
                     double f = this.StraightOfUpper - newStraightUpper;
-                    Point vector = primitive.ShapeOfUpper.Normal * f;
+                    Math.Point vector = primitive.ShapeOfUpper.Normal * f;
                     this.primitive.ShapeOfLower.Center += vector;
                 }
                 this.primitive.StraightOfUpper = newStraightUpper;
             }
             else if (ValleLia.Math.Calc.IsNearValue(this.Theta, 90) && ((arg.BasePointLabel.EndsWith("OfLower") && (arg.MovePointLabel.EndsWith("OfUpper"))) || (arg.BasePointLabel.EndsWith("OfUpper") && (arg.MovePointLabel.EndsWith("OfLower")))))
             {
-                if (Point.IsParallel(this.Vector, arg.Vector))
+                if (Math.Point.IsParallel(this.Vector, arg.Vector))
                 {
                     double newDepth = 0;
                     if (!arg.MeasureMoveDepth(primitive.ShapeOfUpper, ref newDepth, basePoint, movePoint, true))
@@ -3356,12 +3356,12 @@ namespace ValleLia.Entities.General
                     newDepth = newDepth - (1.0 / arg.AfterRate * newDepth);
                     if (arg.MovePointLabel.EndsWith("OfLower"))
                     {
-                        Point newShift = this.Vector * newDepth;
+                        Math.Point newShift = this.Vector * newDepth;
                         this.primitive.ShapeOfLower.Center += newShift;
                     }
                     this.primitive.StraightOfUpper += newDepth;
                 }
-                else if (Point.IsParallel(this.Normal, arg.Vector))
+                else if (Math.Point.IsParallel(this.Normal, arg.Vector))
                 {
                     double newDepth = 0;
                     if (!arg.MeasureMoveDepth(primitive.ShapeOfLower, ref newDepth, basePoint, movePoint, true))
@@ -3372,7 +3372,7 @@ namespace ValleLia.Entities.General
                     newDepth = newDepth - (1.0 / arg.AfterRate * newDepth);
                     if (arg.MovePointLabel.EndsWith("OfLower"))
                     {
-                        Point newShift = this.Normal * newDepth;
+                        Math.Point newShift = this.Normal * newDepth;
                         this.primitive.ShapeOfLower.Center -= newShift;
                     }
                     this.primitive.StraightOfLower += newDepth;
@@ -3417,7 +3417,7 @@ namespace ValleLia.Entities.General
                 // The lower centre moves against the normal by the clamped change in length. The
                 // upper end stays because it is derived from the lower centre.
                 double aboveMinimumValue = Calc.GetAboveMinimumValue(true, this.StraightOfLower, arg_value);
-                Point moveVector = this.Normal * (aboveMinimumValue - this.StraightOfLower);
+                Math.Point moveVector = this.Normal * (aboveMinimumValue - this.StraightOfLower);
                 this.primitive.ShapeOfLower.Center -= moveVector;
                 this.primitive.StraightOfLower = aboveMinimumValue;
             }
@@ -3450,12 +3450,12 @@ namespace ValleLia.Entities.General
                 {
                     if (arg.Name == "TopPointOfLower")
                     {
-                        Point shift = this.YVector * (this.RadiusOfLower - radius);
+                        Math.Point shift = this.YVector * (this.RadiusOfLower - radius);
                         this.primitive.ShapeOfLower.Center -= shift;
                     }
                     else
                     {
-                        Point shift = this.YVector * (this.RadiusOfLower - radius);
+                        Math.Point shift = this.YVector * (this.RadiusOfLower - radius);
                         this.primitive.ShapeOfLower.Center += shift;
                     }
                 }
@@ -3509,12 +3509,12 @@ namespace ValleLia.Entities.General
                     }
                     if (arg.Name == "RightPointOfLower")
                     {
-                        Point shift = this.Vector * (this.RadiusOfLower - radius);
+                        Math.Point shift = this.Vector * (this.RadiusOfLower - radius);
                         this.primitive.ShapeOfLower.Center -= shift;
                     }
                     else
                     {
-                        Point shift = this.Vector * (this.RadiusOfLower - radius);
+                        Math.Point shift = this.Vector * (this.RadiusOfLower - radius);
                         this.primitive.ShapeOfLower.Center += shift;
                     }
                 }
@@ -3533,12 +3533,12 @@ namespace ValleLia.Entities.General
                 {
                     if (arg.Name == "TopPointOfUpper")
                     {
-                        Point shift = this.YVector * (this.RadiusOfUpper - radius);
+                        Math.Point shift = this.YVector * (this.RadiusOfUpper - radius);
                         this.primitive.ShapeOfLower.Center -= shift;
                     }
                     else
                     {
-                        Point shift = this.YVector * (this.RadiusOfUpper - radius);
+                        Math.Point shift = this.YVector * (this.RadiusOfUpper - radius);
                         this.primitive.ShapeOfLower.Center += shift;
                     }
                 }
@@ -3591,20 +3591,20 @@ namespace ValleLia.Entities.General
                     {
                         Ellipse temp = this.primitive.ShapeOfUpper;
                         double difference = this.RadiusOfUpper - radius;
-                        Point vector = temp.Vector * difference;
+                        Math.Point vector = temp.Vector * difference;
                         this.primitive.ShapeOfLower.Center -= vector;
                         // Shifting the upper end also needs the component along the lower normal,
                         // scaled by sin(Theta), because the upper vector is tilted.
-                        Point shift = this.Normal * (this.RadiusOfUpper - radius) * System.Math.Sin(d);
+                        Math.Point shift = this.Normal * (this.RadiusOfUpper - radius) * System.Math.Sin(d);
                         this.primitive.ShapeOfLower.Center += shift;
                     }
                     else
                     {
                         Ellipse temp = this.primitive.ShapeOfUpper;
                         double difference = this.RadiusOfUpper - radius;
-                        Point vector = temp.Vector * difference;
+                        Math.Point vector = temp.Vector * difference;
                         this.primitive.ShapeOfLower.Center += vector;
-                        Point shift = this.Normal * (this.RadiusOfUpper - radius) * System.Math.Sin(d);
+                        Math.Point shift = this.Normal * (this.RadiusOfUpper - radius) * System.Math.Sin(d);
                         this.primitive.ShapeOfLower.Center -= shift;
                     }
                 }

@@ -102,10 +102,10 @@ namespace ValleLia.Entities.General
         {
             get 
             {
-                Point vector = Vector;
+                Math.Point vector = Vector;
                 // YVector is derived from Normal crossed with Vector and is never stored. Changing
                 // either of those changes it.
-                Point yVector = Point.Cross(Normal, vector);
+                Math.Point yVector = Math.Point.Cross(Normal, vector);
                 GC.KeepAlive(this);
                 return yVector;
             }
@@ -431,7 +431,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				Point point = primitive.Shape.GetPointInCircumference(angle);
+				Math.Point point = primitive.Shape.GetPointInCircumference(angle);
 
 				GC.KeepAlive(this);
 				return point;
@@ -478,9 +478,9 @@ namespace ValleLia.Entities.General
 				{
 					base.Backup();
 
-					Point offsetPnt = value - this.CenterPoint;
+					Math.Point offsetPnt = value - this.CenterPoint;
 
-					Point basePnt = this.BasePoint + offsetPnt;
+					Math.Point basePnt = this.BasePoint + offsetPnt;
 
 					this.BasePoint = basePnt;
 
@@ -494,7 +494,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{ 
-				Point topPoint = this.primitive.Shape[Shape.EdgeKind.Top];
+				Math.Point topPoint = this.primitive.Shape[Shape.EdgeKind.Top];
 				GC.KeepAlive(this);
 				return topPoint;
 			}
@@ -506,7 +506,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{ 
-				Point bottomPoint = this.primitive.Shape[Shape.EdgeKind.Bottom];
+				Math.Point bottomPoint = this.primitive.Shape[Shape.EdgeKind.Bottom];
 				GC.KeepAlive(this);
 				return bottomPoint;
 			}
@@ -518,7 +518,7 @@ namespace ValleLia.Entities.General
 		{
 			get 
 			{
-				Point leftPoint = this.primitive.Shape[Shape.EdgeKind.Left];
+				Math.Point leftPoint = this.primitive.Shape[Shape.EdgeKind.Left];
 				GC.KeepAlive(this);
 				return leftPoint;
 			}
@@ -530,7 +530,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{ 
-				Point rightPoint = this.primitive.Shape[Shape.EdgeKind.Right];
+				Math.Point rightPoint = this.primitive.Shape[Shape.EdgeKind.Right];
 				GC.KeepAlive(this);
 				return rightPoint;
 			}
@@ -544,7 +544,7 @@ namespace ValleLia.Entities.General
 			{ 
 				// The corner snap points lie at fixed angles of 45, 135, 225 and 315 degrees on
 				// the lower-face circle.
-				Point rightTopPoint = this.primitive.Shape.GetPointInCircumference(45);
+				Math.Point rightTopPoint = this.primitive.Shape.GetPointInCircumference(45);
 				GC.KeepAlive(this);
 				return rightTopPoint;
 			}
@@ -556,7 +556,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				Point leftTopPoint = this.primitive.Shape.GetPointInCircumference(135);
+				Math.Point leftTopPoint = this.primitive.Shape.GetPointInCircumference(135);
 				GC.KeepAlive(this);
 				return leftTopPoint;
 			}
@@ -568,7 +568,7 @@ namespace ValleLia.Entities.General
 		{
 			get 
 			{
-				Point leftBottomPoint = this.primitive.Shape.GetPointInCircumference(225);
+				Math.Point leftBottomPoint = this.primitive.Shape.GetPointInCircumference(225);
 				GC.KeepAlive(this);
 				return leftBottomPoint;
 			}
@@ -580,7 +580,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				Point rightBottomPoint = this.primitive.Shape.GetPointInCircumference(315);
+				Math.Point rightBottomPoint = this.primitive.Shape.GetPointInCircumference(315);
 				GC.KeepAlive(this);
 				return rightBottomPoint;
 			}
@@ -593,8 +593,8 @@ namespace ValleLia.Entities.General
 			get
 			{
 				// The upper-face centre is the base point plus the normal scaled by Depth.
-				Point heightOffset = this.Normal * this.Depth;
-				Point vector = this.BasePoint + heightOffset;
+				Math.Point heightOffset = this.Normal * this.Depth;
+				Math.Point vector = this.BasePoint + heightOffset;
 				GC.KeepAlive(this);
 				return vector;
 			}
@@ -609,9 +609,9 @@ namespace ValleLia.Entities.General
 				{
 					base.Backup();
 
-					Point offsetPnt = value - this.CenterPointOfUpper;
+					Math.Point offsetPnt = value - this.CenterPointOfUpper;
 
-					Point basePnt = this.BasePoint + offsetPnt;
+					Math.Point basePnt = this.BasePoint + offsetPnt;
 
 					this.BasePoint = basePnt;
 
@@ -631,7 +631,7 @@ namespace ValleLia.Entities.General
 			PointArray solid = new PointArray();
 
 			Matrix vp = viewport.TransformMatrix;
-			Point normal2 = this.Normal * vp;
+			Math.Point normal2 = this.Normal * vp;
 
 			normal2 = normal2.Vertical();
 
@@ -639,26 +639,26 @@ namespace ValleLia.Entities.General
 
 			normal2 *= vpReverse;
 
-			Point normalSmall = normal2 * this.Radius;
-			Point botPnt = this.CenterPoint - normalSmall;
+			Math.Point normalSmall = normal2 * this.Radius;
+			Math.Point botPnt = this.CenterPoint - normalSmall;
 
-			Point normalLarge = normal2 * this.Radius;
-			Point topPnt = this.CenterPoint + normalLarge;
+			Math.Point normalLarge = normal2 * this.Radius;
+			Math.Point topPnt = this.CenterPoint + normalLarge;
 
-			Point nrmHori = normal2;
-			Point axis = this.Normal;
+			Math.Point nrmHori = normal2;
+			Math.Point axis = this.Normal;
 			nrmHori.RotateV(axis, 90.0);
-			Point normalW = nrmHori * this.Radius;
+			Math.Point normalW = nrmHori * this.Radius;
 
-			Point rightPnt = this.CenterPoint + normalW;
-			Point leftPnt = this.CenterPoint - normalW;
+			Math.Point rightPnt = this.CenterPoint + normalW;
+			Math.Point leftPnt = this.CenterPoint - normalW;
 
 			solid.Add(rightPnt);      //0（回頂位置）
 			solid.Add(botPnt);        //1（底中央位置）
 			solid.Add(leftPnt);       //2（回底位置）
 			solid.Add(topPnt);            //3（頂中央位置）
 
-			Point topCenter = this.CenterPointOfUpper;
+			Math.Point topCenter = this.CenterPointOfUpper;
 			solid.Add(topCenter);           //4（上部底面中心位置）
 
 			GC.KeepAlive(this);
@@ -690,8 +690,8 @@ namespace ValleLia.Entities.General
 				// Radius stretching is skipped when the lower face is being stretched.
 				if (!types.Contains(STRETCH_BASE_POINT))
 				{
-					Point nrm = this.Normal;
-					Point vpNormal = viewport.Normal;
+					Math.Point nrm = this.Normal;
+					Math.Point vpNormal = viewport.Normal;
 					// The right and left radius stretches are offered only when the axis is within
 					// 45 degrees of the view plane. For example, an axis at 90 degrees to the view
 					// normal gives angle90 = 0 and passes; an axis along the view normal gives 90
@@ -739,13 +739,13 @@ namespace ValleLia.Entities.General
 					case STRETCH_RIGHT_POINT:
 					case STRETCH_LEFT_POINT:
 					{
-						Point topPnt = solid[3];        //3（頂中央位置）
-						Point bottomPnt = solid[1];     //1（底中央位置）
+						Math.Point topPnt = solid[3];        //3（頂中央位置）
+						Math.Point bottomPnt = solid[1];     //1（底中央位置）
 						// The direction runs from the top centre to the bottom centre in view
 						// terms, and this is the direction along which the stretch distance is
 						// measured.
-						Point di = bottomPnt - topPnt;
-						Point vectorHori = di.UnitVector();
+						Math.Point di = bottomPnt - topPnt;
+						Math.Point vectorHori = di.UnitVector();
 
 						// Only one side of the rim moves, so half the stretch distance goes to the
 						// radius and the centre takes the other half. For example, radius 10 and a
@@ -769,7 +769,7 @@ namespace ValleLia.Entities.General
 						// The centre shift equals the change in radius, with its sign flipped for
 						// the right side, so that the edge that was not selected keeps its
 						// position.
-						Point moveHori = vectorHori * (this.Radius - stretchRadius);
+						Math.Point moveHori = vectorHori * (this.Radius - stretchRadius);
 						moveHori.Round();
 
 						if (stretchType == STRETCH_RIGHT_POINT)
@@ -789,9 +789,9 @@ namespace ValleLia.Entities.General
 					{
 						// The depth is measured along the axis from the upper-face centre down to
 						// the lower centre.
-						Point upperCenterPnt = this.CenterPointOfUpper;
-						Point vectorDep = this.CenterPoint - upperCenterPnt;
-						Point vectorUnit = vectorDep.UnitVector();
+						Math.Point upperCenterPnt = this.CenterPointOfUpper;
+						Math.Point vectorDep = this.CenterPoint - upperCenterPnt;
+						Math.Point vectorUnit = vectorDep.UnitVector();
 
 						double offsetVetical = arg.GetStretchValue(vectorUnit);
 						if (stretchType == STRETCH_CENTER_POINT_OF_UPPER)
@@ -813,7 +813,7 @@ namespace ValleLia.Entities.General
 						// stays fixed.
 						if (stretchType == STRETCH_BASE_POINT)
 						{
-							Point moveVertical = this.Normal * (this.Depth - stretchDepth);
+							Math.Point moveVertical = this.Normal * (this.Depth - stretchDepth);
 							moveVertical.Round();
 							primitive.Shape.Center.op_AdditionAssignment(moveVertical);
 						}
@@ -914,17 +914,17 @@ namespace ValleLia.Entities.General
 
 			if (compName == "Normal")							//Normal
 			{ 
-				Point normal = this.Normal;
+				Math.Point normal = this.Normal;
 				value = normal.ToString();
 			}
 			else if (compName == "Vector")							//Vector
 			{ 
-				Point vector = this.Vector;
+				Math.Point vector = this.Vector;
 				value = vector.ToString();
 			}
 			else if (compName == "YVector")							//YVector
 			{ 
-				Point yVector = this.YVector;
+				Math.Point yVector = this.YVector;
 				value = yVector.ToString();
 			}
 			else if (compName == "PenColor")							//PenColor
@@ -998,63 +998,63 @@ namespace ValleLia.Entities.General
 			else if (compName == "OnLine")									//OnLine
 			{ 
 				double angle = StringConvert.GetParameterBracketToDouble(name, 0);
-				Point pnt = this[angle];
+				Math.Point pnt = this[angle];
 
 				value = pnt.ToString();
 			}
 			else if (compName == "BasePoint")						//BasePoint
 			{ 
-				Point basePnt = this.BasePoint;
+				Math.Point basePnt = this.BasePoint;
 				value = basePnt.ToString();
 			}
 			else if (compName == "CenterPoint")						//CenterPoint
 			{ 
-				Point centerPnt = this.CenterPoint;
+				Math.Point centerPnt = this.CenterPoint;
 				value = centerPnt.ToString();
 			}
 			else if (compName == "TopPoint")						//TopPoint
 			{
-				Point topPnt = this.TopPoint;
+				Math.Point topPnt = this.TopPoint;
 				value = topPnt.ToString();
 			}
 			else if (compName == "BottomPoint")						//BottomPoint
 			{
-				Point bottomPnt = this.BottomPoint;
+				Math.Point bottomPnt = this.BottomPoint;
 				value = bottomPnt.ToString();
 			}
 			else if (compName == "LeftPoint")						//LeftPoint
 			{
-				Point leftPnt = this.LeftPoint;
+				Math.Point leftPnt = this.LeftPoint;
 				value = leftPnt.ToString();
 			}
 			else if (compName == "RightPoint")						//RightPoint
 			{
-				Point rightPnt = this.RightPoint;
+				Math.Point rightPnt = this.RightPoint;
 				value = rightPnt.ToString();
 			}
 			else if (compName == "RightTopPoint")					//RightTopPoint
 			{
-				Point rightTopPnt = this.RightTopPoint;
+				Math.Point rightTopPnt = this.RightTopPoint;
 				value = rightTopPnt.ToString();
 			}
 			else if (compName == "LeftTopPoint")					//LeftTopPoint
 			{
-				Point leftTopPnt = this.LeftTopPoint;
+				Math.Point leftTopPnt = this.LeftTopPoint;
 				value = leftTopPnt.ToString();
 			}
 			else if (compName == "LeftBottomPoint")					//LeftBottomPoint
 			{
-				Point leftBottomPnt = this.LeftBottomPoint;
+				Math.Point leftBottomPnt = this.LeftBottomPoint;
 				value = leftBottomPnt.ToString();
 			}
 			else if (compName == "RightBottomPoint")				//RightBottomPoint
 			{
-				Point rightBottomPnt = this.RightBottomPoint;
+				Math.Point rightBottomPnt = this.RightBottomPoint;
 				value = rightBottomPnt.ToString();
 			}
 			else if (compName == "CenterPointOfUpper")				//CenterPointOfUpper
 			{
-				Point centerOfUp = this.CenterPointOfUpper;
+				Math.Point centerOfUp = this.CenterPointOfUpper;
 				value = centerOfUp.ToString();
 			}
 			else
@@ -1081,12 +1081,12 @@ namespace ValleLia.Entities.General
 
 			if (compName == "Normal")							//Normal
 			{
-				Point normal = Point.Parse(value);
+				Math.Point normal = Math.Point.Parse(value);
 				this.Normal = normal;
 			}
 			else if (compName == "Vector")							//Vector
 			{ 
-				Point vector = Point.Parse(value);
+				Math.Point vector = Math.Point.Parse(value);
 				this.Vector = vector;
 			}
 			else if (compName == "PenColor")							//PenColor
@@ -1156,17 +1156,17 @@ namespace ValleLia.Entities.General
 			}
 			else if (compName == "BasePoint")						//BasePoint
 			{ 
-				Point basePnt = Point.Parse(value);
+				Math.Point basePnt = Math.Point.Parse(value);
 				this.BasePoint = basePnt;
 			}
 			else if (compName == "CenterPoint")						//CenterPoint
 			{ 
-				Point centerPnt = Point.Parse(value);
+				Math.Point centerPnt = Math.Point.Parse(value);
 				this.CenterPoint = centerPnt;
 			}
 			else if (compName == "CenterPointOfUpper")				//CenterPointOfUpper
 			{ 
-				Point centerOfUp = Point.Parse(value);
+				Math.Point centerOfUp = Math.Point.Parse(value);
 				this.CenterPointOfUpper = centerOfUp;
 			}
 
@@ -1424,34 +1424,34 @@ namespace ValleLia.Entities.General
 		{
 			SearchPoints points = new SearchPoints();
 
-			Point topCenter = this.CenterPointOfUpper;
+			Math.Point topCenter = this.CenterPointOfUpper;
 			points.AddPoint("CenterPointOfUpper", topCenter, drawingSurface);
 
-			Point rightPnt = this.RightPoint;
+			Math.Point rightPnt = this.RightPoint;
 			points.AddPoint("RightPoint", rightPnt, drawingSurface);
 
-			Point leftPnt = this.LeftPoint;
+			Math.Point leftPnt = this.LeftPoint;
 			points.AddPoint("LeftPoint", leftPnt, drawingSurface);
 
-			Point topPnt = this.TopPoint;
+			Math.Point topPnt = this.TopPoint;
 			points.AddPoint("TopPoint", topPnt, drawingSurface);
 
-			Point bottomPnt = this.BottomPoint;
+			Math.Point bottomPnt = this.BottomPoint;
 			points.AddPoint("BottomPoint", bottomPnt, drawingSurface);
 
-			Point center = this.CenterPoint;
+			Math.Point center = this.CenterPoint;
 			points.AddPoint("CenterPoint", center, drawingSurface);
 
-			Point rightTopPnt = this.RightTopPoint;
+			Math.Point rightTopPnt = this.RightTopPoint;
 			points.AddPoint("RightTopPoint", rightTopPnt, drawingSurface);
 
-			Point leftTopPnt = this.LeftTopPoint;
+			Math.Point leftTopPnt = this.LeftTopPoint;
 			points.AddPoint("LeftTopPoint", leftTopPnt, drawingSurface);
 
-			Point leftBottomPnt = this.LeftBottomPoint;
+			Math.Point leftBottomPnt = this.LeftBottomPoint;
 			points.AddPoint("LeftBottomPoint", leftBottomPnt, drawingSurface);
 
-			Point rightBottomPnt = this.RightBottomPoint;
+			Math.Point rightBottomPnt = this.RightBottomPoint;
 			points.AddPoint("RightBottomPoint", rightBottomPnt, drawingSurface);
 
 			// The OnLine snap lets a point be picked anywhere on the circle. GetParameter reads it
@@ -1473,7 +1473,7 @@ namespace ValleLia.Entities.General
 			//DrawingSurfaceの垂直または平行ベクトル、Normal,Vectorで三平面を作り、
 			//そのXY平面で垂直・平行方向を確認する
 			Matrix matrixToWorld = drawingSurface.TransformMatrix;
-			Point normal2 = this.Normal * matrixToWorld;
+			Math.Point normal2 = this.Normal * matrixToWorld;
 
 			// When the normal has no Z in view space, the axis lies in the view plane and the
 			// circle is seen edge-on, so only two radius trackers are made, along the
@@ -1482,22 +1482,22 @@ namespace ValleLia.Entities.General
 			{//XY平面が法線にたいして垂直
 				Matrix matrixToView = drawingSurface.TransformReverseMatrix;
 
-				Point vertical = normal2.Vertical() * matrixToView;
+				Math.Point vertical = normal2.Vertical() * matrixToView;
 
-				Point normalCenter = vertical * this.Radius;
-				Point nearPnt = this.CenterPoint - normalCenter;
+				Math.Point normalCenter = vertical * this.Radius;
+				Math.Point nearPnt = this.CenterPoint - normalCenter;
 
-				Point normalNear = vertical * this.Radius;
-				Point farPnt = this.CenterPoint + normalNear;
+				Math.Point normalNear = vertical * this.Radius;
+				Math.Point farPnt = this.CenterPoint + normalNear;
 
-				Point verticalNg = -vertical;
-				Point nrm = this.Normal;
-				Point center = this.CenterPoint;
+				Math.Point verticalNg = -vertical;
+				Math.Point nrm = this.Normal;
+				Math.Point center = this.CenterPoint;
 				Tracker nearTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "LeftPoint", nearPnt, center, nrm, verticalNg, this.Radius, true, false);
 				trackers.Add(nearTracker);
 
-				Point nrm2 = this.Normal;
-				Point center2 = this.CenterPoint;
+				Math.Point nrm2 = this.Normal;
+				Math.Point center2 = this.CenterPoint;
 				Tracker farTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "RightPoint", farPnt, center2, nrm2, vertical, this.Radius, true, false);
 				trackers.Add(farTracker);
 			}
@@ -1505,35 +1505,35 @@ namespace ValleLia.Entities.General
 			{
 				// Otherwise the four rim trackers use Vector and YVector, and their negatives, as
 				// drag directions.
-				Point yVector = this.YVector;
+				Math.Point yVector = this.YVector;
 
-				Point nrm = this.Normal;
-				Point center = this.CenterPoint;
-				Point topPnt = this.TopPoint;
+				Math.Point nrm = this.Normal;
+				Math.Point center = this.CenterPoint;
+				Math.Point topPnt = this.TopPoint;
 				Tracker topTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "TopPoint", topPnt, center, nrm, yVector, this.Radius);
 				trackers.Add(topTracker);
 
-				Point negYVector = - this.YVector;
+				Math.Point negYVector = - this.YVector;
 
-				Point nrm2 = this.Normal;
-				Point center2 = this.CenterPoint;
-				Point bottomPnt = this.BottomPoint;
+				Math.Point nrm2 = this.Normal;
+				Math.Point center2 = this.CenterPoint;
+				Math.Point bottomPnt = this.BottomPoint;
 				Tracker bottomTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "BottomPoint", bottomPnt, center2, nrm2, negYVector, this.Radius);
 				trackers.Add(bottomTracker);
 
-				Point negVector = -this.Vector;
+				Math.Point negVector = -this.Vector;
 
-				Point nrm3 = this.Normal;
-				Point center3 = this.CenterPoint;
-				Point leftPnt = this.LeftPoint;
+				Math.Point nrm3 = this.Normal;
+				Math.Point center3 = this.CenterPoint;
+				Math.Point leftPnt = this.LeftPoint;
 				Tracker farTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "LeftPoint", leftPnt, center3, nrm3, negVector, this.Radius);
 				trackers.Add(farTracker);
 
-				Point vector = this.Vector;
+				Math.Point vector = this.Vector;
 
-				Point nrm4 = this.Normal;
-				Point center4 = this.CenterPoint;
-				Point rightPnt = this.RightPoint;
+				Math.Point nrm4 = this.Normal;
+				Math.Point center4 = this.CenterPoint;
+				Math.Point rightPnt = this.RightPoint;
 				Tracker nearTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "RightPoint", rightPnt, center4, nrm4, vector, this.Radius);
 				trackers.Add(nearTracker);
 
@@ -1541,21 +1541,21 @@ namespace ValleLia.Entities.General
 
 			// The upper-centre tracker moves only along the normal, and ModifyOnAxis turns that
 			// movement into a change in depth.
-			Point nrmA = this.Normal;
-			Point topCenter = this.CenterPointOfUpper;
-			Point onAxisBase = this.CenterPointOfUpper;
+			Math.Point nrmA = this.Normal;
+			Math.Point topCenter = this.CenterPointOfUpper;
+			Math.Point onAxisBase = this.CenterPointOfUpper;
 			Tracker topCenterTracker =
 				this.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", onAxisBase, topCenter, nrmA);
 			trackers.Add(topCenterTracker);
 
-			Point zero = this.Vector;
-			Point rotateNormal = this.Normal;
-			Point basePnt = this.BasePoint;
+			Math.Point zero = this.Vector;
+			Math.Point rotateNormal = this.Normal;
+			Math.Point basePnt = this.BasePoint;
 			Tracker rotateTracker =
 				this.CreateRotateTracker(drawingSurface, basePnt, this.GetRotateTrackerAngle(rotateNormal, zero, null));
 			trackers.Add(rotateTracker);
 
-			Point basePoint = this.BasePoint;
+			Math.Point basePoint = this.BasePoint;
 			Tracker moveTracker =
 				this.CreateMoveTracker(drawingSurface, basePoint);
 			trackers.Add(moveTracker);
@@ -1626,7 +1626,7 @@ namespace ValleLia.Entities.General
 			bool boxIntersects;
 
 			// Only the centre point is tested against the clip box, not the whole solid.
-			Point pnt = this.primitive.Shape.Center;
+			Math.Point pnt = this.primitive.Shape.Center;
             boxIntersects = clipBox.Intersects(pnt);
 
             GC.KeepAlive(this);
@@ -1654,7 +1654,7 @@ namespace ValleLia.Entities.General
 			if (this.IsExternal)
 			{
 				sourceShape = (ValleLia.Primitives.EllipsoidHalf)sourceShape.Clone();
-				Point move = this.ExternalBasePoint;
+				Math.Point move = this.ExternalBasePoint;
 
 				sourceShape.Move(move);
             }
@@ -1662,7 +1662,7 @@ namespace ValleLia.Entities.General
 			if (ellipsoidHalfEntity.IsExternal)
 			{
 				otherShape = (ValleLia.Primitives.EllipsoidHalf)otherShape.Clone();
-				Point move = ellipsoidHalfEntity.ExternalBasePoint;
+				Math.Point move = ellipsoidHalfEntity.ExternalBasePoint;
 				otherShape.Move(move);
             }
 
@@ -1678,7 +1678,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 干渉検知の法線ベクトルを返します
         /// </summary>
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
 		{
 			return this.Normal;
 		}
@@ -1686,7 +1686,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 干渉検知のベクトルを返します
 		/// </summary>
-		public override Point GetInterferenceVector()
+		public override Math.Point GetInterferenceVector()
 		{
 			return this.Vector;
 		}
@@ -1721,7 +1721,7 @@ namespace ValleLia.Entities.General
 
 			// The primitive is moved so the base point is at the origin, rotated, and then moved
 			// back, so it turns about arg.BasePoint rather than the origin.
-			Point reverseBasePoint = - arg.BasePoint;
+			Math.Point reverseBasePoint = - arg.BasePoint;
 			this.primitive.Move(reverseBasePoint);
 			this.primitive.Rotate(arg.RotateMatrix);
 			this.primitive.Move(arg.BasePoint);
@@ -1742,7 +1742,7 @@ namespace ValleLia.Entities.General
             base.Backup();
 
 			// The same origin shift makes arg.BasePoint the fixed point of the scaling.
-			Point reverseBasePoint = - arg.BasePoint;
+			Math.Point reverseBasePoint = - arg.BasePoint;
 			this.primitive.Move(reverseBasePoint);
 			this.primitive.Scale(arg.Scale);
 			this.primitive.Move(arg.BasePoint);
@@ -1764,7 +1764,7 @@ namespace ValleLia.Entities.General
             base.Backup();
 
 			// The same origin shift makes the mirror pass through arg.BasePoint.
-			Point reverseBasePoint = - arg.BasePoint;
+			Math.Point reverseBasePoint = - arg.BasePoint;
 			this.primitive.Move(reverseBasePoint);
 			this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			this.primitive.Move(arg.BasePoint);
@@ -1821,7 +1821,7 @@ namespace ValleLia.Entities.General
         {
             base.Backup();
 
-			Point pntVector;
+			Math.Point pntVector;
             // The radius is rounded before use, so both the centre shift and the stored radius use
             // the same rounded value.
             double radius = Calc.RoundEntity(arg.Radius);
@@ -1838,7 +1838,7 @@ namespace ValleLia.Entities.General
                 {
 					pntVector = arg.Vector * (radius - this.primitive.Shape.Radius);
 
-					Point nrmPntVService = this.primitive.Shape.Normal * Point.Valvavan(this.primitive.Shape.Normal, pntVector);
+					Math.Point nrmPntVService = this.primitive.Shape.Normal * Math.Point.Valvavan(this.primitive.Shape.Normal, pntVector);
 					pntVector.op_SubtractionAssignment(nrmPntVService);
 					this.primitive.Shape.Center.op_AdditionAssignment(pntVector);
                 }

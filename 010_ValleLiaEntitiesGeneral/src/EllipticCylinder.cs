@@ -49,7 +49,7 @@ namespace ValleLia.Entities.General
     //================================================================================
     // public properties
     //================================================================================
-    public Point Normal
+    public Math.Point Normal
     {
       get { return primitive.ShapeOfLower.Normal; }
       set
@@ -59,7 +59,7 @@ namespace ValleLia.Entities.General
         primitive.ShapeOfLower.Normal = value;
       }
     }
-    public Point Vector
+    public Math.Point Vector
     {
       get { return primitive.ShapeOfLower.Vector; }
       set
@@ -69,11 +69,11 @@ namespace ValleLia.Entities.General
         primitive.ShapeOfLower.Vector = value;
       }
     }
-    public Point YVector
+    public Math.Point YVector
     {
       get
       {
-        Point ret = primitive.ShapeOfLower.YVector;
+        Math.Point ret = primitive.ShapeOfLower.YVector;
         GC.KeepAlive(this);
         return ret;
       }
@@ -338,7 +338,7 @@ namespace ValleLia.Entities.General
             Backup();
           // The base point is captured before the depth changes and then restored, so the chosen
           // anchor (lower, upper or mid face) stays put and the rest of the solid moves around it.
-          Point basePoint = BasePoint;
+          Math.Point basePoint = BasePoint;
     			primitive.Depth = value;
           BasePoint = basePoint;
         }
@@ -358,7 +358,7 @@ namespace ValleLia.Entities.General
     }
 
     // 基本ジオメトリプロパティ
-    public override Point BasePoint
+    public override Math.Point BasePoint
     {
       get
       {
@@ -371,8 +371,8 @@ namespace ValleLia.Entities.General
         case 1:
           return CenterPointOfUpper;
         case 2:
-          Point p = CenterPointOfUpper;
-          Point ret = (CenterPointOfLower + p) / 2.0;
+          Math.Point p = CenterPointOfUpper;
+          Math.Point ret = (CenterPointOfLower + p) / 2.0;
           GC.KeepAlive(this);
           return ret;
         default:
@@ -393,7 +393,7 @@ namespace ValleLia.Entities.General
           break;
         case 1:
           {
-            Point d = CenterPointOfLower;
+            Math.Point d = CenterPointOfLower;
             d = CenterPointOfUpper - d;
             d = value - d;
             primitive.ShapeOfLower.Center = d;
@@ -401,7 +401,7 @@ namespace ValleLia.Entities.General
           break;
         case 2:
           {
-            Point d = CenterPointOfLower;
+            Math.Point d = CenterPointOfLower;
             d = (CenterPointOfUpper - d) / 2.0;
             d = value - d;
             primitive.ShapeOfLower.Center = d;
@@ -415,18 +415,18 @@ namespace ValleLia.Entities.General
       }
     }
 
-    public Point CenterPoint
+    public Math.Point CenterPoint
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = (primitive.ShapeOfLower.Center + ellipseUpper.Center) / 2.0;
+        Math.Point ret = (primitive.ShapeOfLower.Center + ellipseUpper.Center) / 2.0;
         GC.KeepAlive(this);
         return ret;
       }
     }
 
-    public Point CenterPointOfLower
+    public Math.Point CenterPointOfLower
     {
       get { return primitive.ShapeOfLower.Center; }
       set
@@ -436,91 +436,91 @@ namespace ValleLia.Entities.General
         Backup();
 				// The change is applied as a translation of the base point, so it moves the whole
 				// solid whatever anchor is chosen.
-				Point vector = CenterPointOfLower;
+				Math.Point vector = CenterPointOfLower;
         vector = value - vector;
-        Point basePoint = BasePoint + vector;
+        Math.Point basePoint = BasePoint + vector;
         BasePoint = basePoint;
         GC.KeepAlive(this);
       }
     }
-    public Point RightPointOfLower
+    public Math.Point RightPointOfLower
     {
       get
       {
-        Point ret = primitive.ShapeOfLower.get_Edge(0);
+        Math.Point ret = primitive.ShapeOfLower.get_Edge(0);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point TopPointOfLower
+    public Math.Point TopPointOfLower
     {
       get
       {
-        Point ret = primitive.ShapeOfLower.get_Edge(1);
+        Math.Point ret = primitive.ShapeOfLower.get_Edge(1);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point LeftPointOfLower
+    public Math.Point LeftPointOfLower
     {
       get
       {
-        Point ret = primitive.ShapeOfLower.get_Edge(2);
+        Math.Point ret = primitive.ShapeOfLower.get_Edge(2);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point BottomPointOfLower
+    public Math.Point BottomPointOfLower
     {
       get
       {
-        Point ret = primitive.ShapeOfLower.get_Edge(3);
+        Math.Point ret = primitive.ShapeOfLower.get_Edge(3);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point RightTopPointOfLower
+    public Math.Point RightTopPointOfLower
     {
       get
       {
-        Point ret = primitive.ShapeOfLower.GetPointInCircumference(45.0);
+        Math.Point ret = primitive.ShapeOfLower.GetPointInCircumference(45.0);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point LeftTopPointOfLower
+    public Math.Point LeftTopPointOfLower
     {
       get
       {
-        Point ret = primitive.ShapeOfLower.GetPointInCircumference(135.0);
+        Math.Point ret = primitive.ShapeOfLower.GetPointInCircumference(135.0);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point LeftBottomPointOfLower
+    public Math.Point LeftBottomPointOfLower
     {
       get
       {
-        Point ret = primitive.ShapeOfLower.GetPointInCircumference(225.0);
+        Math.Point ret = primitive.ShapeOfLower.GetPointInCircumference(225.0);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point RightBottomPointOfLower
+    public Math.Point RightBottomPointOfLower
     {
       get
       {
-        Point ret = primitive.ShapeOfLower.GetPointInCircumference(315.0);
+        Math.Point ret = primitive.ShapeOfLower.GetPointInCircumference(315.0);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point CenterPointOfUpper
+    public Math.Point CenterPointOfUpper
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = ellipseUpper.Center;
+        Math.Point ret = ellipseUpper.Center;
         GC.KeepAlive(this);
         return ret;
       }
@@ -528,115 +528,115 @@ namespace ValleLia.Entities.General
       {
         if (CenterPointOfUpper.IsNear(value)) { GC.KeepAlive(this); return; }
         Backup();
-        Point vector = CenterPointOfUpper;
+        Math.Point vector = CenterPointOfUpper;
         vector = value - vector;
-        Point basePoint = BasePoint + vector;
+        Math.Point basePoint = BasePoint + vector;
         BasePoint = basePoint;
         GC.KeepAlive(this);
       }
     }
-    public Point RightPointOfUpper
+    public Math.Point RightPointOfUpper
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = ellipseUpper.get_Edge(0);
+        Math.Point ret = ellipseUpper.get_Edge(0);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point TopPointOfUpper
+    public Math.Point TopPointOfUpper
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = ellipseUpper.get_Edge(1);
+        Math.Point ret = ellipseUpper.get_Edge(1);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point LeftPointOfUpper
+    public Math.Point LeftPointOfUpper
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = ellipseUpper.get_Edge(2);
+        Math.Point ret = ellipseUpper.get_Edge(2);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point BottomPointOfUpper
+    public Math.Point BottomPointOfUpper
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = ellipseUpper.get_Edge(3);
+        Math.Point ret = ellipseUpper.get_Edge(3);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point RightTopPointOfUpper
+    public Math.Point RightTopPointOfUpper
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = ellipseUpper.GetPointInCircumference(45.0);
+        Math.Point ret = ellipseUpper.GetPointInCircumference(45.0);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point LeftTopPointOfUpper
+    public Math.Point LeftTopPointOfUpper
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = ellipseUpper.GetPointInCircumference(135.0);
+        Math.Point ret = ellipseUpper.GetPointInCircumference(135.0);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point LeftBottomPointOfUpper
+    public Math.Point LeftBottomPointOfUpper
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = ellipseUpper.GetPointInCircumference(225.0);
+        Math.Point ret = ellipseUpper.GetPointInCircumference(225.0);
         GC.KeepAlive(this);
         return ret;
       }
     }
-    public Point RightBottomPointOfUpper
+    public Math.Point RightBottomPointOfUpper
     {
       get
       {
         Ellipse ellipseUpper = primitive.ShapeOfUpper;
-        Point ret = ellipseUpper.GetPointInCircumference(315.0);
+        Math.Point ret = ellipseUpper.GetPointInCircumference(315.0);
         GC.KeepAlive(this);
         return ret;
       }
     }
 
-    public Point get_OnLineCircumOfLower(double angle)
+    public Math.Point get_OnLineCircumOfLower(double angle)
     {
-      Point ret = primitive.ShapeOfLower.GetPointInCircumference(angle);
+      Math.Point ret = primitive.ShapeOfLower.GetPointInCircumference(angle);
       GC.KeepAlive(this);
       return ret;
     }
-    public Point get_OnLineCircumOfUpper(double angle)
+    public Math.Point get_OnLineCircumOfUpper(double angle)
     {
       Ellipse ellipseUpper = primitive.ShapeOfUpper;
-      Point ret = ellipseUpper.GetPointInCircumference(angle);
+      Math.Point ret = ellipseUpper.GetPointInCircumference(angle);
       GC.KeepAlive(this);
       return ret;
     }
     [System.Runtime.CompilerServices.IndexerName("OnLineRidge")]
-    public Point this[double angle, double interpolater]
+    public Math.Point this[double angle, double interpolater]
     {
       get
       {
-        Point pl = get_OnLineCircumOfLower(angle);
-        Point pu = get_OnLineCircumOfUpper(angle);
-        Point ret = Line.Lerp(pl, pu, interpolater);
+        Math.Point pl = get_OnLineCircumOfLower(angle);
+        Math.Point pu = get_OnLineCircumOfUpper(angle);
+        Math.Point ret = Math.Line.Lerp(pl, pu, interpolater);
         GC.KeepAlive(this);
         return ret;
       }
@@ -648,7 +648,7 @@ namespace ValleLia.Entities.General
     PointArray GetEllipticCylinderEdgePoints(Viewport viewport)
     {
       PointArray solid = new PointArray();
-      Point p;
+      Math.Point p;
       p = primitive.ShapeOfLower.get_Edge(0); // 右辺下
       solid.Add(p);
       p = primitive.ShapeOfLower.get_Edge(1); // 上辺下
@@ -707,8 +707,8 @@ namespace ValleLia.Entities.General
         // 辺で選択
         if (stretchTypes.Count == 0)
         {
-          Point normal = Normal;
-          Point viewNormal = viewport.Normal;
+          Math.Point normal = Normal;
+          Math.Point viewNormal = viewport.Normal;
           // Side stretches are only offered when the view looks at the cylinder side-on, with the
           // axis within 45 degrees of the view plane.
           double rotateAngle = 90.0 - viewNormal.Angle(normal);
@@ -743,12 +743,12 @@ namespace ValleLia.Entities.General
     void EllipticCylinderStretch(StretchArg arg, PointArray solid, Int32Collection stretchTypes)
     {
       double ry, rx, depth;
-      Point v0 = Point.Empty;
-      Point v1;
+      Math.Point v0 = Math.Point.Empty;
+      Math.Point v1;
       double a0, a1, dp;
       double dx, dy;
-      Point v2 = Point.Empty;
-      Point v3;
+      Math.Point v2 = Math.Point.Empty;
+      Math.Point v3;
       double dn;
       // 横移動点算出
       if (stretchTypes.Contains(0))
@@ -787,8 +787,8 @@ namespace ValleLia.Entities.General
         dp = arg.GetStretchValue(v0);
         dx = v0.ComponentsOfVector(primitive.ShapeOfLower.Vector) * dp;
         dy = v0.ComponentsOfVector(primitive.ShapeOfLower.YVector) * dp;
-        a0 = Point.Valvavan(v0, primitive.ShapeOfLower.Vector);
-        a1 = Point.Valvavan(v0, primitive.ShapeOfLower.YVector);
+        a0 = Math.Point.Valvavan(v0, primitive.ShapeOfLower.Vector);
+        a1 = Math.Point.Valvavan(v0, primitive.ShapeOfLower.YVector);
         // The sign of the change follows whether the drag direction runs with or against the axis,
         // so pulling an edge outward on either side grows the radius.
         if (a0 < 0)
@@ -929,17 +929,17 @@ namespace ValleLia.Entities.General
       string prmName = StringConvert.GetParameterName(name);
       if (prmName == "Normal")
       {
-        Point npoint = Normal;
+        Math.Point npoint = Normal;
         value = npoint.ToString();
       }
       else if (prmName == "Vector")
       {
-        Point vpoint = Vector;
+        Math.Point vpoint = Vector;
         value = vpoint.ToString();
       }
       else if (prmName == "YVector")
       {
-        Point vpoint = YVector;
+        Math.Point vpoint = YVector;
         value = vpoint.ToString();
       }
       else if (prmName == "PenColor")
@@ -1026,102 +1026,102 @@ namespace ValleLia.Entities.General
       }
       else if (prmName == "BasePoint")
       {
-        Point base_ = BasePoint;
+        Math.Point base_ = BasePoint;
         value = base_.ToString();
       }
       else if (prmName == "CenterPoint")
       {
-        Point center = CenterPoint;
+        Math.Point center = CenterPoint;
         value = center.ToString();
       }
       else if (prmName == "CenterPointOfLower")
       {
-        Point center = CenterPointOfLower;
+        Math.Point center = CenterPointOfLower;
         value = center.ToString();
       }
       else if (prmName == "RightPointOfLower")
       {
-        Point point = RightPointOfLower;
+        Math.Point point = RightPointOfLower;
         value = point.ToString();
       }
       else if (prmName == "TopPointOfLower")
       {
-        Point point = TopPointOfLower;
+        Math.Point point = TopPointOfLower;
         value = point.ToString();
       }
       else if (prmName == "LeftPointOfLower")
       {
-        Point point = LeftPointOfLower;
+        Math.Point point = LeftPointOfLower;
         value = point.ToString();
       }
       else if (prmName == "BottomPointOfLower")
       {
-        Point point = BottomPointOfLower;
+        Math.Point point = BottomPointOfLower;
         value = point.ToString();
       }
       else if (prmName == "RightTopPointOfLower")
       {
-        Point point = RightTopPointOfLower;
+        Math.Point point = RightTopPointOfLower;
         value = point.ToString();
       }
       else if (prmName == "LeftTopPointOfLower")
       {
-        Point point = LeftTopPointOfLower;
+        Math.Point point = LeftTopPointOfLower;
         value = point.ToString();
       }
       else if (prmName == "LeftBottomPointOfLower")
       {
-        Point point = LeftBottomPointOfLower;
+        Math.Point point = LeftBottomPointOfLower;
         value = point.ToString();
       }
       else if (prmName == "RightBottomPointOfLower")
       {
-        Point point = RightBottomPointOfLower;
+        Math.Point point = RightBottomPointOfLower;
         value = point.ToString();
       }
       else if (prmName == "CenterPointOfUpper")
       {
-        Point center = CenterPointOfUpper;
+        Math.Point center = CenterPointOfUpper;
         value = center.ToString();
       }
       else if (prmName == "RightPointOfUpper")
       {
-        Point point = RightPointOfUpper;
+        Math.Point point = RightPointOfUpper;
         value = point.ToString();
       }
       else if (prmName == "TopPointOfUpper")
       {
-        Point point = TopPointOfUpper;
+        Math.Point point = TopPointOfUpper;
         value = point.ToString();
       }
       else if (prmName == "LeftPointOfUpper")
       {
-        Point point = LeftPointOfUpper;
+        Math.Point point = LeftPointOfUpper;
         value = point.ToString();
       }
       else if (prmName == "BottomPointOfUpper")
       {
-        Point point = BottomPointOfUpper;
+        Math.Point point = BottomPointOfUpper;
         value = point.ToString();
       }
       else if (prmName == "RightTopPointOfUpper")
       {
-        Point point = RightTopPointOfUpper;
+        Math.Point point = RightTopPointOfUpper;
         value = point.ToString();
       }
       else if (prmName == "LeftTopPointOfUpper")
       {
-        Point point = LeftTopPointOfUpper;
+        Math.Point point = LeftTopPointOfUpper;
         value = point.ToString();
       }
       else if (prmName == "LeftBottomPointOfUpper")
       {
-        Point point = LeftBottomPointOfUpper;
+        Math.Point point = LeftBottomPointOfUpper;
         value = point.ToString();
       }
       else if (prmName == "RightBottomPointOfUpper")
       {
-        Point point = RightBottomPointOfUpper;
+        Math.Point point = RightBottomPointOfUpper;
         value = point.ToString();
       }
       else
@@ -1132,17 +1132,17 @@ namespace ValleLia.Entities.General
         double ipr = StringConvert.GetParameterBracketToDouble(name, 1);
         if (prmName == "OnLineOfLower")
         {
-          Point point = get_OnLineCircumOfLower(angle);
+          Math.Point point = get_OnLineCircumOfLower(angle);
           value = point.ToString();
         }
         else if (prmName == "OnLineOfUpper")
         {
-          Point point = get_OnLineCircumOfUpper(angle);
+          Math.Point point = get_OnLineCircumOfUpper(angle);
           value = point.ToString();
         }
         else if (prmName == "OnLineRidge")
         {
-          Point point = this[angle, ipr];
+          Math.Point point = this[angle, ipr];
           value = point.ToString();
         }
         else
@@ -1160,12 +1160,12 @@ namespace ValleLia.Entities.General
       // StringConvert.GetParameterName.
       if (name == "Normal")
       {
-        Point normal = Point.Parse(value);
+        Math.Point normal = Math.Point.Parse(value);
         Normal = normal;
       }
       else if (name == "Vector")
       {
-        Point vector = Point.Parse(value);
+        Math.Point vector = Math.Point.Parse(value);
         Vector = vector;
       }
       else if (name == "PenColor")
@@ -1234,17 +1234,17 @@ namespace ValleLia.Entities.General
       }
       else if (name == "BasePoint")
       {
-        Point value2 = Point.Parse(value);
+        Math.Point value2 = Math.Point.Parse(value);
         BasePoint = value2;
       }
       else if (name == "CenterPointOfLower")
       {
-        Point center = Point.Parse(value);
+        Math.Point center = Math.Point.Parse(value);
         CenterPointOfLower = center;
       }
       else if (name == "CenterPointOfUpper")
       {
-        Point center = Point.Parse(value);
+        Math.Point center = Math.Point.Parse(value);
         CenterPointOfUpper = center;
       }
       else
@@ -1487,7 +1487,7 @@ namespace ValleLia.Entities.General
       SearchPoints sps = new SearchPoints();
 
       // 下面
-      Point p;
+      Math.Point p;
       p = CenterPointOfLower;
       sps.AddPoint("CenterPointOfLower", p, drawingSurface);
       p = RightPointOfLower;
@@ -1538,10 +1538,10 @@ namespace ValleLia.Entities.General
 
       // The silhouette direction runs perpendicular to the axis as seen on screen; without a
       // surface the entity's own X axis is used.
-      Point vector = this.Vector;
+      Math.Point vector = this.Vector;
       if (drawingSurface != null)
       {
-        Point normal = Normal;
+        Math.Point normal = Normal;
         normal *= drawingSurface.TransformMatrix;
         vector = normal.Vertical();
         vector *= drawingSurface.TransformReverseMatrix;
@@ -1553,13 +1553,13 @@ namespace ValleLia.Entities.General
       double a2 = Angle.Revise360(a1 + 180.0);
       a1 = Calc.Round(a1);
       a2 = Calc.Round(a2);
-      Point p2u = get_OnLineCircumOfUpper(a1);
-      Point p2d = get_OnLineCircumOfLower(a1);
-      Line line1 = new Line(p2d, p2u);
+      Math.Point p2u = get_OnLineCircumOfUpper(a1);
+      Math.Point p2d = get_OnLineCircumOfLower(a1);
+      Math.Line line1 = new Math.Line(p2d, p2u);
       sps.AddOnLine(PrmName.get_OnLineRidges(a1), line1, drawingSurface);
       p2u = get_OnLineCircumOfUpper(a2);
       p2d = get_OnLineCircumOfLower(a2);
-      Line line2 = new Line(p2d, p2u);
+      Math.Line line2 = new Math.Line(p2d, p2u);
       sps.AddOnLine(PrmName.get_OnLineRidges(a2), line2, drawingSurface);
 
       GC.KeepAlive(this);
@@ -1573,8 +1573,8 @@ namespace ValleLia.Entities.General
     {
       Trackers trackers = new Trackers();
 
-      Point npoint = YVector;
-      Point p = Normal;
+      Math.Point npoint = YVector;
+      Math.Point p = Normal;
       Tracker tracker =
         CreateModifyRadiusOfCircleTracker(
           drawingSurface,
@@ -1630,8 +1630,8 @@ namespace ValleLia.Entities.General
       trackers.Add(tracker);
 
       p = Normal;
-      Point p2 = CenterPointOfUpper;
-      Point p3 = CenterPointOfUpper;
+      Math.Point p2 = CenterPointOfUpper;
+      Math.Point p3 = CenterPointOfUpper;
       tracker =
         CreateModifyOnAxisTracker(
           drawingSurface,
@@ -1730,7 +1730,7 @@ namespace ValleLia.Entities.General
       bool ret;
       // Only the base point is tested, so a cylinder whose base lies outside the clip box is
       // excluded even if its body crosses it.
-      Point point = BasePoint;
+      Math.Point point = BasePoint;
       ret = clipBox.Intersects(point);
       GC.KeepAlive(this);
       return ret;
@@ -1739,15 +1739,15 @@ namespace ValleLia.Entities.General
     //================================================================================
     // GetSleeveBoundingBox
     //================================================================================
-    public override Box GetSleeveBoundingBox(Point routeVector, Point routePoint, bool isMaxBox)
+    public override Box GetSleeveBoundingBox(Math.Point routeVector, Math.Point routePoint, bool isMaxBox)
     {
       Box box = primitive.GetBoundingBox();
       // The box is turned so its X axis follows the route direction projected onto the box plane;
       // a route parallel to the box normal leaves it as it is.
       if (!box.Normal.IsParallel(routeVector))
       {
-        Point p;
-        Point p2;
+        Math.Point p;
+        Math.Point p2;
         p = routeVector * 10.0;
         p2 = box.Center + p;
         p = Plane.Project(box.Center, box.Normal, p2) - box.Center;
@@ -1772,13 +1772,13 @@ namespace ValleLia.Entities.General
       if (IsExternal)
       {
         thisPrimitive = (ValleLia.Primitives.EllipticCylinder)thisPrimitive.Clone();
-        Point vector = ExternalBasePoint;
+        Math.Point vector = ExternalBasePoint;
         thisPrimitive.Move(vector);
       }
       if (entity2.IsExternal)
       {
         primitive = (ValleLia.Primitives.EllipticCylinder)primitive.Clone();
-        Point vector = entity2.ExternalBasePoint;
+        Math.Point vector = entity2.ExternalBasePoint;
         primitive.Move(vector);
       }
       if (!thisPrimitive.IsNear(primitive, 0.001))
@@ -1792,7 +1792,7 @@ namespace ValleLia.Entities.General
     //================================================================================
     // GetInterferenceNormal
     //================================================================================
-    public override Point GetInterferenceNormal()
+    public override Math.Point GetInterferenceNormal()
     {
       return Normal;
     }
@@ -1800,7 +1800,7 @@ namespace ValleLia.Entities.General
     //================================================================================
     // GetInterferenceVector
     //================================================================================
-    public override Point GetInterferenceVector()
+    public override Math.Point GetInterferenceVector()
     {
       return Vector;
     }
@@ -1821,7 +1821,7 @@ namespace ValleLia.Entities.General
     public virtual void Rotate(RotateArg arg)
     {
       Backup();
-      Point v;
+      Math.Point v;
       // Rotation, scale and mirror act about the given base point: the shape is moved to the
       // origin, transformed, then moved back.
       v = -arg.BasePoint; primitive.Move(v);
@@ -1836,7 +1836,7 @@ namespace ValleLia.Entities.General
     public virtual void Scale(ScaleArg arg)
     {
       Backup();
-      Point v;
+      Math.Point v;
       v = -arg.BasePoint; primitive.Move(v);
       primitive.Scale(arg.Scale);
       primitive.Move(arg.BasePoint);
@@ -1849,7 +1849,7 @@ namespace ValleLia.Entities.General
     public virtual void Reverse(ReverseArg arg)
     {
       Backup();
-      Point v;
+      Math.Point v;
       v = -arg.BasePoint; primitive.Move(v);
       primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
       primitive.Move(arg.BasePoint);
@@ -1890,7 +1890,7 @@ namespace ValleLia.Entities.General
               // Moving the lower face keeps the upper face fixed: the lower center shifts by the
               // old depth minus the new one along the normal. For example, depth 10 becoming 12
               // moves it by -2 along the normal.
-              Point v3 = Normal * (Depth - depth);
+              Math.Point v3 = Normal * (Depth - depth);
               primitive.ShapeOfLower.Center += v3;
             }
             primitive.Depth = depth;
@@ -1902,12 +1902,12 @@ namespace ValleLia.Entities.General
             {
               // Dragging the lower face past the upper one moves the lower center to the old upper
               // center, so the old upper face becomes the new lower face.
-              Point v3 = Normal * Depth;
+              Math.Point v3 = Normal * Depth;
               primitive.ShapeOfLower.Center += v3;
             }
             else if (arg.Name == "CenterPointOfUpper")
             {
-              Point v3 = Normal * depth;
+              Math.Point v3 = Normal * depth;
               primitive.ShapeOfLower.Center -= v3;
             }
             primitive.Depth = depth;
@@ -1920,7 +1920,7 @@ namespace ValleLia.Entities.General
           // give depth 12, with the lower center moved back by 1 along the normal.
           double d = arg.Value * 2.0;
           double depth = Calc.GetAboveMinimumValue(false, Depth, d);
-          Point v3;
+          Math.Point v3;
           v3 = Normal * ((Depth - depth) * 0.5);
           primitive.ShapeOfLower.Center += v3;
           primitive.Depth = depth;
@@ -1940,7 +1940,7 @@ namespace ValleLia.Entities.General
         if (arg.IsBaseOppositePoint)
         {
           double r = Calc.RoundEntity(arg.Radius);
-          Point v;
+          Math.Point v;
           if (arg.Name == "TopPointOfLower")
           {
             v = YVector * (RadiusY - r);
@@ -1964,7 +1964,7 @@ namespace ValleLia.Entities.General
         if (arg.IsBaseOppositePoint)
         {
           double r = Calc.RoundEntity(arg.Radius);
-          Point v;
+          Math.Point v;
           if (arg.Name == "RightPointOfLower")
           {
             v = Vector * (RadiusX - r);

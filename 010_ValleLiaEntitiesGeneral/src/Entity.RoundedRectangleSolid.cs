@@ -22,7 +22,7 @@ namespace ValleLia.Entities.General
 			this.primitive = new ValleLia.Primitives.RoundedRectangleSolid();
 		}
 
-		public Point Normal
+		public Math.Point Normal
 		{
 			get
 			{
@@ -41,7 +41,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point Vector
+		public Math.Point Vector
 		{
 			get
 			{
@@ -57,7 +57,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
@@ -65,7 +65,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point NormalOfUpper
+		public Math.Point NormalOfUpper
 		{
 			get
 			{
@@ -81,7 +81,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point VectorOfUpper
+		public Math.Point VectorOfUpper
 		{
 			get
 			{
@@ -97,7 +97,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point YVectorOfUpper
+		public Math.Point YVectorOfUpper
 		{
 			get
 			{
@@ -488,7 +488,7 @@ namespace ValleLia.Entities.General
 					{
 						value = floorLevel + value;
 					}
-					this.BasePoint = new Point(this.BasePoint.X, this.BasePoint.Y, value);
+					this.BasePoint = new Math.Point(this.BasePoint.X, this.BasePoint.Y, value);
 				}
 			}
 		}
@@ -531,7 +531,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point ArrangeBasePoint
+		public Math.Point ArrangeBasePoint
 		{
 			// Only ID 1 selects the upper center; 0 and every other value fall back to the lower
 			// center.
@@ -559,8 +559,8 @@ namespace ValleLia.Entities.General
 					base.Backup();
 					if (this.ArrangeBaseID == 1)
 					{
-						Point point = this.CenterPointOfLower;
-						Point point2 = this.CenterPointOfUpper - point;
+						Math.Point point = this.CenterPointOfLower;
+						Math.Point point2 = this.CenterPointOfUpper - point;
 						this.primitive.ShapeOfLower.Center = value - point2;
 						return;
 					}
@@ -573,7 +573,7 @@ namespace ValleLia.Entities.General
 		/// BasePoint is the arrange base point, so moving it follows the ArrangeBaseID rule below;
 		/// the base setter and ArrangeBasePoint's setter each save state before the change.
 		/// </summary>
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get
 			{
@@ -589,7 +589,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point CenterPointOfLower
+		public Math.Point CenterPointOfLower
 		{
 			get
 			{
@@ -605,7 +605,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point CenterPointOfUpper
+		public Math.Point CenterPointOfUpper
 		{
 			get
 			{
@@ -916,7 +916,7 @@ namespace ValleLia.Entities.General
 					}
 					// The text must be in a form that Point.Parse accepts, as produced by
 					// Point.ToString in GetParameter.
-					Point basePoint = Point.Parse(value);
+					Math.Point basePoint = Math.Point.Parse(value);
 					this.BasePoint = basePoint;
 				}
 			}
@@ -1116,7 +1116,7 @@ namespace ValleLia.Entities.General
 		public virtual void Rotate(RotateArg arg)
 		{
 			base.Backup();
-			Point point = -arg.BasePoint;
+			Math.Point point = -arg.BasePoint;
 			this.primitive.Move(point);
 			this.primitive.Rotate(arg.RotateMatrix);
 			this.primitive.Move(arg.BasePoint);
@@ -1125,7 +1125,7 @@ namespace ValleLia.Entities.General
 		public virtual void Scale(ScaleArg arg)
 		{
 			base.Backup();
-			Point point = -arg.BasePoint;
+			Math.Point point = -arg.BasePoint;
 			this.primitive.Move(point);
 			this.primitive.Scale(arg.Scale);
 			this.primitive.Move(arg.BasePoint);
@@ -1134,7 +1134,7 @@ namespace ValleLia.Entities.General
 		public virtual void Reverse(ReverseArg arg)
 		{
 			base.Backup();
-			Point point = -arg.BasePoint;
+			Math.Point point = -arg.BasePoint;
 			this.primitive.Move(point);
 			this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			this.primitive.Move(arg.BasePoint);
@@ -1164,7 +1164,7 @@ namespace ValleLia.Entities.General
 		{
 			if (arg.ModifyOnLineMode)
 			{
-				Point point = this.Normal * arg.Value;
+				Math.Point point = this.Normal * arg.Value;
 				this.CenterPointOfLower = this.CenterPointOfLower + point;
 				return;
 			}

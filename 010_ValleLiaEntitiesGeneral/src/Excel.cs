@@ -47,7 +47,7 @@ namespace ValleLia.Entities.General
 
 		#region "Normal"
 
-		public Point Normal
+		public ValleLia.Math.Point Normal
 		{
 			get
 			{
@@ -67,7 +67,7 @@ namespace ValleLia.Entities.General
 
 		#region "Vector"
 
-		public Point Vector
+		public ValleLia.Math.Point Vector
 		{
 			get
 			{
@@ -87,7 +87,7 @@ namespace ValleLia.Entities.General
 
 		#region "YVector"
 
-		public Point YVector
+		public ValleLia.Math.Point YVector
 		{
 			get
 			{
@@ -146,7 +146,7 @@ namespace ValleLia.Entities.General
 						Matrix transformMatrix = drawingSurface.TransformMatrix;
 						primitive.Shape *= transformMatrix;
 						primitive.Shape *= drawingSurface.TransformScale;
-						Point transformOffset = drawingSurface.TransformOffset;
+						ValleLia.Math.Point transformOffset = drawingSurface.TransformOffset;
 						primitive.Shape.Move(transformOffset);
 					}
 					LayoutID = CurrentLayoutID;
@@ -155,7 +155,7 @@ namespace ValleLia.Entities.General
 					// With no current viewport, the switch back to model space changes nothing
 					// except the backup.
 					if (viewport != null) {
-						Point invOffset = -viewport.TransformOffset;
+						ValleLia.Math.Point invOffset = -viewport.TransformOffset;
 						primitive.Shape.Move(invOffset);
 						Matrix transformReverseMatrix = viewport.TransformReverseMatrix;
 						primitive.Shape *= transformReverseMatrix;
@@ -360,7 +360,7 @@ namespace ValleLia.Entities.General
 
 		#region "BasePoint"
 
-		public override Point BasePoint
+		public override ValleLia.Math.Point BasePoint
 		{
 			get
 			{
@@ -381,7 +381,7 @@ namespace ValleLia.Entities.General
 
 		#region "CenterPoint"
 
-		public Point CenterPoint
+		public ValleLia.Math.Point CenterPoint
 		{
 			get
 			{
@@ -393,12 +393,12 @@ namespace ValleLia.Entities.General
 
 		#region "RightPoint"
 
-		public Point RightPoint
+		public ValleLia.Math.Point RightPoint
 		{
 			get
 			{
-				Line rightLine = primitive.Shape.get_EdgeLine(RightEdgeIndex);
-				Point result = rightLine.Middle;
+				ValleLia.Math.Line rightLine = primitive.Shape.get_EdgeLine(RightEdgeIndex);
+				ValleLia.Math.Point result = rightLine.Middle;
 				return result;
 			}
 		}
@@ -406,12 +406,12 @@ namespace ValleLia.Entities.General
 
 		#region "TopPoint"
 
-		public Point TopPoint
+		public ValleLia.Math.Point TopPoint
 		{
 			get
 			{
-				Line rightLine = primitive.Shape.get_EdgeLine(TopEdgeIndex);
-				Point result = rightLine.Middle;
+				ValleLia.Math.Line rightLine = primitive.Shape.get_EdgeLine(TopEdgeIndex);
+				ValleLia.Math.Point result = rightLine.Middle;
 				return result;
 			}
 		}
@@ -419,12 +419,12 @@ namespace ValleLia.Entities.General
 
 		#region "LeftPoint"
 
-		public Point LeftPoint
+		public ValleLia.Math.Point LeftPoint
 		{
 			get
 			{
-				Line rightLine = primitive.Shape.get_EdgeLine(LeftEdgeIndex);
-				Point result = rightLine.Middle;
+				ValleLia.Math.Line rightLine = primitive.Shape.get_EdgeLine(LeftEdgeIndex);
+				ValleLia.Math.Point result = rightLine.Middle;
 				return result;
 			}
 		}
@@ -432,12 +432,12 @@ namespace ValleLia.Entities.General
 
 		#region "BottomPoint"
 
-		public Point BottomPoint
+		public ValleLia.Math.Point BottomPoint
 		{
 			get
 			{
-				Line rightLine = primitive.Shape.get_EdgeLine(BottomEdgeIndex);
-				Point result = rightLine.Middle;
+				ValleLia.Math.Line rightLine = primitive.Shape.get_EdgeLine(BottomEdgeIndex);
+				ValleLia.Math.Point result = rightLine.Middle;
 				return result;
 			}
 		}
@@ -445,11 +445,11 @@ namespace ValleLia.Entities.General
 
 		#region "LeftBottomPoint"
 
-		public Point LeftBottomPoint
+		public ValleLia.Math.Point LeftBottomPoint
 		{
 			get
 			{
-				Point result = primitive.Shape.get_Edge(LeftBottomCornerIndex);
+				ValleLia.Math.Point result = primitive.Shape.get_Edge(LeftBottomCornerIndex);
 				return result;
 			}
 		}
@@ -457,11 +457,11 @@ namespace ValleLia.Entities.General
 
 		#region "LeftTopPoint"
 
-		public Point LeftTopPoint
+		public ValleLia.Math.Point LeftTopPoint
 		{
 			get
 			{
-				Point result = primitive.Shape.get_Edge(LeftTopCornerIndex);
+				ValleLia.Math.Point result = primitive.Shape.get_Edge(LeftTopCornerIndex);
 				return result;
 			}
 		}
@@ -469,11 +469,11 @@ namespace ValleLia.Entities.General
 
 		#region "RightBottomPoint"
 
-		public Point RightBottomPoint
+		public ValleLia.Math.Point RightBottomPoint
 		{
 			get
 			{
-				Point result = primitive.Shape.get_Edge(RightBottomCornerIndex);
+				ValleLia.Math.Point result = primitive.Shape.get_Edge(RightBottomCornerIndex);
 				return result;
 			}
 		}
@@ -481,11 +481,11 @@ namespace ValleLia.Entities.General
 
 		#region "RightTopPoint"
 
-		public Point RightTopPoint
+		public ValleLia.Math.Point RightTopPoint
 		{
 			get
 			{
-				Point result = primitive.Shape.get_Edge(RightTopCornerIndex);
+				ValleLia.Math.Point result = primitive.Shape.get_Edge(RightTopCornerIndex);
 				return result;
 			}
 		}
@@ -493,30 +493,30 @@ namespace ValleLia.Entities.General
 
 		#region "OnLineTopPoint"
 
-		public Point get_OnLineTopPoint(double interpolater)
+		public ValleLia.Math.Point get_OnLineTopPoint(double interpolater)
 		{
-			Line topLine = primitive.Shape.get_EdgeLine(TopEdgeIndex);
-			Point result = topLine.Lerp(interpolater);
+			ValleLia.Math.Line topLine = primitive.Shape.get_EdgeLine(TopEdgeIndex);
+			ValleLia.Math.Point result = topLine.Lerp(interpolater);
 			return result;
 		}
 		#endregion
 
 		#region "OnLineLeftPoint"
 
-		public Point get_OnLineLeftPoint(double interpolater)
+		public ValleLia.Math.Point get_OnLineLeftPoint(double interpolater)
 		{
-			Line leftLine = primitive.Shape.get_EdgeLine(LeftEdgeIndex);
-			Point result = leftLine.Lerp(interpolater);
+			ValleLia.Math.Line leftLine = primitive.Shape.get_EdgeLine(LeftEdgeIndex);
+			ValleLia.Math.Point result = leftLine.Lerp(interpolater);
 			return result;
 		}
 		#endregion
 
 		#region "OnLineBottomPoint"
 
-		public Point get_OnLineBottomPoint(double interpolater)
+		public ValleLia.Math.Point get_OnLineBottomPoint(double interpolater)
 		{
-			Line bottomLine = primitive.Shape.get_EdgeLine(BottomEdgeIndex);
-			Point result = bottomLine.Lerp(interpolater);
+			ValleLia.Math.Line bottomLine = primitive.Shape.get_EdgeLine(BottomEdgeIndex);
+			ValleLia.Math.Point result = bottomLine.Lerp(interpolater);
 			return result;
 		}
 		#endregion
@@ -524,12 +524,12 @@ namespace ValleLia.Entities.General
 		#region "OnLineRightPoint"
 
 		[System.Runtime.CompilerServices.IndexerName("OnLineRightPoint")]
-		public Point this[double interpolater]
+		public ValleLia.Math.Point this[double interpolater]
 		{
 			get
 			{
-				Line rightLine = primitive.Shape.get_EdgeLine(RightEdgeIndex);
-				Point result = rightLine.Lerp(interpolater);
+				ValleLia.Math.Line rightLine = primitive.Shape.get_EdgeLine(RightEdgeIndex);
+				ValleLia.Math.Point result = rightLine.Lerp(interpolater);
 				return result;
 			}
 		}
@@ -786,11 +786,11 @@ namespace ValleLia.Entities.General
 			} else if (name == "Width") {
 				Width = StringConvert.ToDouble(value);
 			} else if (name == "BasePoint") {
-				Point rvValue = Point.Parse(value);
+				ValleLia.Math.Point rvValue = ValleLia.Math.Point.Parse(value);
 				BasePoint = rvValue;
 			} else if (name == "CenterPoint") {
 				// CenterPoint is written through BasePoint, since both are the shape's center.
-				Point rvValue2 = Point.Parse(value);
+				ValleLia.Math.Point rvValue2 = ValleLia.Math.Point.Parse(value);
 				BasePoint = rvValue2;
 			} else {
 				return false;
@@ -919,23 +919,23 @@ namespace ValleLia.Entities.General
 		public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
 		{
 			SearchPoints searchPoints = new SearchPoints();
-			Point value = CenterPoint;
+			ValleLia.Math.Point value = CenterPoint;
 			searchPoints.AddPoint("CenterPoint", value, drawingSurface);
-			Point value2 = RightTopPoint;
+			ValleLia.Math.Point value2 = RightTopPoint;
 			searchPoints.AddPoint("RightTopPoint", value2, drawingSurface);
-			Point value3 = LeftTopPoint;
+			ValleLia.Math.Point value3 = LeftTopPoint;
 			searchPoints.AddPoint("LeftTopPoint", value3, drawingSurface);
-			Point value4 = LeftBottomPoint;
+			ValleLia.Math.Point value4 = LeftBottomPoint;
 			searchPoints.AddPoint("LeftBottomPoint", value4, drawingSurface);
-			Point value5 = RightBottomPoint;
+			ValleLia.Math.Point value5 = RightBottomPoint;
 			searchPoints.AddPoint("RightBottomPoint", value5, drawingSurface);
-			Line topLine = primitive.Shape.get_EdgeLine(TopEdgeIndex);
+			ValleLia.Math.Line topLine = primitive.Shape.get_EdgeLine(TopEdgeIndex);
 			searchPoints.AddOnLine("OnLineTop", topLine, drawingSurface);
-			Line leftLine = primitive.Shape.get_EdgeLine(LeftEdgeIndex);
+			ValleLia.Math.Line leftLine = primitive.Shape.get_EdgeLine(LeftEdgeIndex);
 			searchPoints.AddOnLine("OnLineLeft", leftLine, drawingSurface);
-			Line bottomLine = primitive.Shape.get_EdgeLine(BottomEdgeIndex);
+			ValleLia.Math.Line bottomLine = primitive.Shape.get_EdgeLine(BottomEdgeIndex);
 			searchPoints.AddOnLine("OnLineBottom", bottomLine, drawingSurface);
-			Line rightLine = primitive.Shape.get_EdgeLine(RightEdgeIndex);
+			ValleLia.Math.Line rightLine = primitive.Shape.get_EdgeLine(RightEdgeIndex);
 			searchPoints.AddOnLine("OnLineRight", rightLine, drawingSurface);
 			return searchPoints;
 		}
@@ -947,7 +947,7 @@ namespace ValleLia.Entities.General
 		public override Trackers CreateTrackers(IDrawingSurface drawingSurface)
 		{
 			Trackers trackers = new Trackers();
-			Point point = Normal;
+			ValleLia.Math.Point point = Normal;
 			if (drawingSurface != null) {
 				Matrix modMatrix = drawingSurface.TransformMatrix;
 				point *= modMatrix;
@@ -955,97 +955,97 @@ namespace ValleLia.Entities.General
 			// The corner trackers are added only when the normal has a Z component in the
 			// surface's view. The edge, rotate and move trackers are always added.
 			if (Calc.IsNearZero(point.Z) == false) {
-				Point vector;
+				ValleLia.Math.Point vector;
 				Tracker leftTopTracker;
 				vector = Vector;
-				Point normal;
+				ValleLia.Math.Point normal;
 				normal = Normal;
-				Point toPoint;
+				ValleLia.Math.Point toPoint;
 				toPoint = RightBottomPoint;
-				Point fromPoint;
+				ValleLia.Math.Point fromPoint;
 				fromPoint = LeftTopPoint;
 				leftTopTracker = CreateModifyRectangleEdgeTracker(drawingSurface, "LeftTopPoint", fromPoint, toPoint, normal, vector);
 				trackers.Add(leftTopTracker);
-				Point vector2;
+				ValleLia.Math.Point vector2;
 				Tracker leftBottomTracker;
 				vector2 = Vector;
-				Point normal2;
+				ValleLia.Math.Point normal2;
 				normal2 = Normal;
-				Point toPoint2;
+				ValleLia.Math.Point toPoint2;
 				toPoint2 = RightTopPoint;
-				Point fromPoint2;
+				ValleLia.Math.Point fromPoint2;
 				fromPoint2 = LeftBottomPoint;
 				leftBottomTracker = CreateModifyRectangleEdgeTracker(drawingSurface, "LeftBottomPoint", fromPoint2, toPoint2, normal2, vector2);
 				trackers.Add(leftBottomTracker);
-				Point vector3;
+				ValleLia.Math.Point vector3;
 				Tracker rightTopTracker;
 				vector3 = Vector;
-				Point normal3;
+				ValleLia.Math.Point normal3;
 				normal3 = Normal;
-				Point toPoint3;
+				ValleLia.Math.Point toPoint3;
 				toPoint3 = LeftBottomPoint;
-				Point fromPoint3;
+				ValleLia.Math.Point fromPoint3;
 				fromPoint3 = RightTopPoint;
 				rightTopTracker = CreateModifyRectangleEdgeTracker(drawingSurface, "RightTopPoint", fromPoint3, toPoint3, normal3, vector3);
 				trackers.Add(rightTopTracker);
-				Point vector4;
+				ValleLia.Math.Point vector4;
 				Tracker rightBottomTracker;
 				vector4 = Vector;
-				Point normal4;
+				ValleLia.Math.Point normal4;
 				normal4 = Normal;
-				Point toPoint4;
+				ValleLia.Math.Point toPoint4;
 				toPoint4 = LeftTopPoint;
-				Point fromPoint4;
+				ValleLia.Math.Point fromPoint4;
 				fromPoint4 = RightBottomPoint;
 				rightBottomTracker = CreateModifyRectangleEdgeTracker(drawingSurface, "RightBottomPoint", fromPoint4, toPoint4, normal4, vector4);
 				trackers.Add(rightBottomTracker);
 			}
 			Tracker topTracker;
-			Point vector5;
+			ValleLia.Math.Point vector5;
 			vector5 = YVector;
-			Point fromPoint5;
+			ValleLia.Math.Point fromPoint5;
 			fromPoint5 = TopPoint;
-			Point toPoint5;
+			ValleLia.Math.Point toPoint5;
 			toPoint5 = TopPoint;
 			topTracker = CreateModifyOnAxisTracker(drawingSurface, "TopPoint", toPoint5, fromPoint5, vector5);
 			trackers.Add(topTracker);
 			Tracker bottomTracker;
-			Point vector6;
+			ValleLia.Math.Point vector6;
 			vector6 = YVector * -1;
-			Point fromPoint6;
+			ValleLia.Math.Point fromPoint6;
 			fromPoint6 = BottomPoint;
-			Point toPoint6;
+			ValleLia.Math.Point toPoint6;
 			toPoint6 = BottomPoint;
 			bottomTracker = CreateModifyOnAxisTracker(drawingSurface, "BottomPoint", toPoint6, fromPoint6, vector6);
 			trackers.Add(bottomTracker);
 			Tracker leftTracker;
-			Point vector7;
+			ValleLia.Math.Point vector7;
 			vector7 = Vector * -1;
-			Point fromPoint7;
+			ValleLia.Math.Point fromPoint7;
 			fromPoint7 = LeftPoint;
-			Point toPoint7;
+			ValleLia.Math.Point toPoint7;
 			toPoint7 = LeftPoint;
 			leftTracker = CreateModifyOnAxisTracker(drawingSurface, "LeftPoint", toPoint7, fromPoint7, vector7);
 			trackers.Add(leftTracker);
 			Tracker rightTracker;
-			Point vector8;
+			ValleLia.Math.Point vector8;
 			vector8 = Vector;
-			Point fromPoint8;
+			ValleLia.Math.Point fromPoint8;
 			fromPoint8 = RightPoint;
-			Point toPoint8;
+			ValleLia.Math.Point toPoint8;
 			toPoint8 = RightPoint;
 			rightTracker = CreateModifyOnAxisTracker(drawingSurface, "RightPoint", toPoint8, fromPoint8, vector8);
 			trackers.Add(rightTracker);
-			Point vector9;
+			ValleLia.Math.Point vector9;
 			vector9 = Vector;
-			Point normal5;
+			ValleLia.Math.Point normal5;
 			normal5 = Normal;
-			Point basePoint;
+			ValleLia.Math.Point basePoint;
 			basePoint = BasePoint;
 			Tracker rotateTracker;
 			rotateTracker = CreateRotateTracker(drawingSurface, basePoint, GetRotateTrackerAngle(normal5, vector9, drawingSurface));
 			trackers.Add(rotateTracker);
-			Point basePoint2;
+			ValleLia.Math.Point basePoint2;
 			Tracker moveTracker;
 			basePoint2 = BasePoint;
 			moveTracker = CreateMoveTracker(drawingSurface, basePoint2);
@@ -1135,7 +1135,7 @@ namespace ValleLia.Entities.General
 		public virtual void Rotate(RotateArg arg)
 		{
 			Backup();
-			Point point1 = -arg.BasePoint;
+			ValleLia.Math.Point point1 = -arg.BasePoint;
 			primitive.Move(point1);
 			Matrix rotateMatrix = arg.RotateMatrix;
 			primitive.Rotate(rotateMatrix);
@@ -1148,7 +1148,7 @@ namespace ValleLia.Entities.General
 		public virtual void Scale(ScaleArg arg)
 		{
 			Backup();
-			Point point1 = -arg.BasePoint;
+			ValleLia.Math.Point point1 = -arg.BasePoint;
 			primitive.Move(point1);
 			double value = arg.Scale;
 			primitive.Scale(value);
@@ -1161,7 +1161,7 @@ namespace ValleLia.Entities.General
 		public virtual void Reverse(ReverseArg arg)
 		{
 			Backup();
-			Point point1 = -arg.BasePoint;
+			ValleLia.Math.Point point1 = -arg.BasePoint;
 			primitive.Move(point1);
 			primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			primitive.Move(arg.BasePoint);
@@ -1185,12 +1185,12 @@ namespace ValleLia.Entities.General
 			}
 			// The base point's string is parsed before basePoint is reused to receive the move
 			// point.
-			Point toPoint = Point.Parse(basePoint);
+			ValleLia.Math.Point toPoint = ValleLia.Math.Point.Parse(basePoint);
 			if (GetParameter(arg.MovePointName, ref basePoint) == false) {
 				return false;
 			}
-			Point fromPoint = Point.Parse(basePoint);
-			Rectangle measuredShape = primitive.Shape;
+			ValleLia.Math.Point fromPoint = ValleLia.Math.Point.Parse(basePoint);
+			ValleLia.Math.Rectangle measuredShape = primitive.Shape;
 			if (arg.MeasureMoveRectangle(ref measuredShape, toPoint, fromPoint) == false) {
 				return false;
 			}
@@ -1238,18 +1238,18 @@ namespace ValleLia.Entities.General
 						double value2 = arg.Value;
 						double strValue = Calc.GetAboveMinimumValue(false, Width, value2);
 						if (arg.Name == "RightPoint") {
-							Point fromPoint = BasePoint;
+							ValleLia.Math.Point fromPoint = BasePoint;
 							// Subtracting the shift moves the center toward the dragged right edge
 							// when the width grows. For a width change from 100 to 120 the shift
 							// is -10 along Vector, so the center moves +10 and the left edge stays
 							// where it was.
-							Point vector = Vector * ((Width - strValue) * 0.5);
-							Point toPoint = fromPoint - vector;
+							ValleLia.Math.Point vector = Vector * ((Width - strValue) * 0.5);
+							ValleLia.Math.Point toPoint = fromPoint - vector;
 							BasePoint = toPoint;
 						} else {
-							Point fromPoint2 = BasePoint;
-							Point vector2 = Vector * ((Width - strValue) * 0.5);
-							Point toPoint2 = fromPoint2 + vector2;
+							ValleLia.Math.Point fromPoint2 = BasePoint;
+							ValleLia.Math.Point vector2 = Vector * ((Width - strValue) * 0.5);
+							ValleLia.Math.Point toPoint2 = fromPoint2 + vector2;
 							BasePoint = toPoint2;
 						}
 						// Width is set after the center moves, because this setter resizes about
@@ -1265,14 +1265,14 @@ namespace ValleLia.Entities.General
 				double value4 = arg.Value;
 				double strValue2 = Calc.GetAboveMinimumValue(false, Height, value4);
 				if (arg.Name == "TopPoint") {
-					Point fromPoint3 = BasePoint;
-					Point vector3 = YVector * ((Height - strValue2) * 0.5);
-					Point toPoint3 = fromPoint3 - vector3;
+					ValleLia.Math.Point fromPoint3 = BasePoint;
+					ValleLia.Math.Point vector3 = YVector * ((Height - strValue2) * 0.5);
+					ValleLia.Math.Point toPoint3 = fromPoint3 - vector3;
 					BasePoint = toPoint3;
 				} else {
-					Point fromPoint4 = BasePoint;
-					Point vector4 = YVector * ((Height - strValue2) * 0.5);
-					Point toPoint4 = fromPoint4 + vector4;
+					ValleLia.Math.Point fromPoint4 = BasePoint;
+					ValleLia.Math.Point vector4 = YVector * ((Height - strValue2) * 0.5);
+					ValleLia.Math.Point toPoint4 = fromPoint4 + vector4;
 					BasePoint = toPoint4;
 				}
 				Height = strValue2;
@@ -1339,10 +1339,10 @@ namespace ValleLia.Entities.General
 			// The center moves by half of each size change toward the dragged corner, so the
 			// opposite corner stays put. For a right-top drag from width 100 to 140, the center
 			// moves 20 along Vector.
-			Point yvector = YVector * ((width - Height) * 0.5) * aspect2;
-			Point vector = Vector * ((height - Width) * 0.5) * aspect + yvector;
-			Point toPoint = BasePoint + vector;
-			Point fromPoint = toPoint;
+			ValleLia.Math.Point yvector = YVector * ((width - Height) * 0.5) * aspect2;
+			ValleLia.Math.Point vector = Vector * ((height - Width) * 0.5) * aspect + yvector;
+			ValleLia.Math.Point toPoint = BasePoint + vector;
+			ValleLia.Math.Point fromPoint = toPoint;
 			// BasePoint has to be set before Width and Height, because those setters resize about
 			// the center. With Lock on, the Width setter also recomputes Height from the base
 			// size, and the Height line that follows overwrites it.

@@ -66,7 +66,7 @@ namespace ValleLia.Entities.General
 					// Scale 2 a corner 10 units from the viewport origin ends up 5 units away.
 					if (currentViewport != null)
 					{
-						Point offset = - currentViewport.TransformOffset;
+						Math.Point offset = - currentViewport.TransformOffset;
 						this.primitive.Move(offset);
 
 						Matrix matrix = currentViewport.TransformReverseMatrix;
@@ -470,14 +470,14 @@ namespace ValleLia.Entities.General
 				// The edge grows or shrinks by the same amount at both ends, so its midpoint stays
 				// fixed. For example, changing a length of 10 to 14 gives distance 2: Point0 moves
 				// 2 back along the edge and Point1 moves 2 forward.
-				Point p = new Point();
+				Math.Point p = new Math.Point();
 				ValleLia.Primitives.Face primitive = this.primitive;
 				// This setter has no equality check, so Backup runs even when the value is
 				// unchanged.
 				double distance = (value - primitive.Length0) * 0.5;
-				Point p0 = primitive.Point0;
-				Point p1 = primitive.Point1;
-				Point unit = p1 - p0;
+				Math.Point p0 = primitive.Point0;
+				Math.Point p1 = primitive.Point1;
+				Math.Point unit = p1 - p0;
 				p = unit.UnitVector() * distance;
 				Backup();
 				this.primitive.Point0 -= (p);
@@ -501,12 +501,12 @@ namespace ValleLia.Entities.General
 			{
 				// This works like Length0 for the edge from Point1 to Point2, with the midpoint
 				// kept fixed.
-				Point p = new Point();
+				Math.Point p = new Math.Point();
 				ValleLia.Primitives.Face primitive = this.primitive;
 				double distance = (value - primitive.Length1) * 0.5;
-				Point p0 = primitive.Point1;
-				Point p1 = primitive.Point2;
-				Point unit = p1 - p0;
+				Math.Point p0 = primitive.Point1;
+				Math.Point p1 = primitive.Point2;
+				Math.Point unit = p1 - p0;
 				p = unit.UnitVector() * distance;
 				Backup();
 				this.primitive.Point1 -= (p);
@@ -530,12 +530,12 @@ namespace ValleLia.Entities.General
 			{
 				// This works like Length0 for the edge from Point2 to Point3, with the midpoint
 				// kept fixed.
-				Point p = new Point();
+				Math.Point p = new Math.Point();
 				ValleLia.Primitives.Face primitive = this.primitive;
 				double distance = (value - primitive.Length2) * 0.5;
-				Point p0 = primitive.Point2;
-				Point p1 = primitive.Point3;
-				Point unit = p1 - p0;
+				Math.Point p0 = primitive.Point2;
+				Math.Point p1 = primitive.Point3;
+				Math.Point unit = p1 - p0;
 				p = unit.UnitVector() * distance;
 				Backup();
 				this.primitive.Point2 -= (p);
@@ -559,12 +559,12 @@ namespace ValleLia.Entities.General
 			{
 				// Edge 3 runs from Point3 to Point0, so the direction is p0 - p1. Point3 moves
 				// back along that direction and Point0 moves forward along it.
-				Point p = new Point();
+				Math.Point p = new Math.Point();
 				ValleLia.Primitives.Face primitive = this.primitive;
 				double distance = (value - primitive.Length3) * 0.5;
-				Point p0 = primitive.Point0;
-				Point p1 = primitive.Point3;
-				Point unit = p0 - p1;
+				Math.Point p0 = primitive.Point0;
+				Math.Point p1 = primitive.Point3;
+				Math.Point unit = p0 - p1;
 				p = unit.UnitVector() * distance;
 				Backup();
 				this.primitive.Point3 -= (p);
@@ -576,7 +576,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 点０を得たり、設定したりします。
 		/// </summary>
-		public Point Point0
+		public Math.Point Point0
 		{
 			get
 			{
@@ -602,7 +602,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 点１を得たり、設定したりします。
 		/// </summary>
-		public Point Point1
+		public Math.Point Point1
 		{
 			get
 			{
@@ -626,7 +626,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 点２を得たり、設定したりします。
 		/// </summary>
-		public Point Point2
+		public Math.Point Point2
 		{
 			get
 			{
@@ -650,7 +650,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 点３を得たり、設定したりします。
 		/// </summary>
-		public Point Point3
+		public Math.Point Point3
 		{
 			get
 			{
@@ -674,11 +674,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 編集基準点を得たり、設定したりします。
 		/// </summary>
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get
 			{
-				Point p = this.primitive.BasePoint;
+				Math.Point p = this.primitive.BasePoint;
 				GC.KeepAlive(this);
 				return p;
 			}
@@ -694,8 +694,8 @@ namespace ValleLia.Entities.General
 				else
 				{
 					Backup();
-					Point old = this.primitive.BasePoint;
-					Point Vector = value - old;
+					Math.Point old = this.primitive.BasePoint;
+					Math.Point Vector = value - old;
 					this.primitive.Move(Vector);
 					GC.KeepAlive(this);
 				}
@@ -707,7 +707,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="index">0 or 1 or 2 or 3 = 部分点0 / 部分点1 / 部分点2 / 部分点3 / それ以外 = 部分点0</param>
 		/// <returns>部分点</returns>
-		public Point get_PassPoint(int index)
+		public Math.Point get_PassPoint(int index)
 		{
 			// Any index other than 1, 2 or 3, including negative ones, returns Point0.
 			if (index == 1) return this.primitive.Point1;
@@ -721,34 +721,34 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="index">0 or 1 or 2 or 3 = 部分中央点0 / 部分中央点1 / 部分中央点2 / 部分中央点3 / それ以外 = 部分中央点0</param>
 		/// <returns>部分中央点</returns>
-		public Point get_PassCenterPoint(int index)
+		public Math.Point get_PassCenterPoint(int index)
 		{
 			// Edge i runs from corner i to corner i+1, and edge 3 wraps around to Point0. Other
 			// indexes give the midpoint of edge 0.
 			if (index == 1)
 			{
 				ValleLia.Primitives.Face primitive = this.primitive;
-				Point centerPoint = (primitive.Point1 + primitive.Point2) * 0.5;
+				Math.Point centerPoint = (primitive.Point1 + primitive.Point2) * 0.5;
 				GC.KeepAlive(this);
 				return centerPoint;
 			}
 			if (index == 2)
 			{
 				ValleLia.Primitives.Face primitive = this.primitive;
-				Point centerPoint = (primitive.Point2 + primitive.Point3) * 0.5;
+				Math.Point centerPoint = (primitive.Point2 + primitive.Point3) * 0.5;
 				GC.KeepAlive(this);
 				return centerPoint;
 			}
 			if (index == 3)
 			{
 				ValleLia.Primitives.Face primitive = this.primitive;
-				Point centerPoint = (primitive.Point3 + primitive.Point0) * 0.5;
+				Math.Point centerPoint = (primitive.Point3 + primitive.Point0) * 0.5;
 				GC.KeepAlive(this);
 				return centerPoint;
 			}
 			{
 				ValleLia.Primitives.Face primitive = this.primitive;
-				Point centerPoint = (primitive.Point0 + primitive.Point1) * 0.5;
+				Math.Point centerPoint = (primitive.Point0 + primitive.Point1) * 0.5;
 				GC.KeepAlive(this);
 				return centerPoint;
 			}
@@ -764,7 +764,7 @@ namespace ValleLia.Entities.General
 		/// 面の辺は4つあります。
 		/// </remarks>
 		[System.Runtime.CompilerServices.IndexerName("OnLinePoint")]
-		public Point this[int index, double interpolater]
+		public Math.Point this[int index, double interpolater]
 		{
 			get
 			{
@@ -773,27 +773,27 @@ namespace ValleLia.Entities.General
 				if (index == 1)
 				{
 					ValleLia.Primitives.Face primitive = this.primitive;
-					Point onLinePoint = Line.Lerp(primitive.Point1, primitive.Point2, interpolater);
+					Math.Point onLinePoint = Math.Line.Lerp(primitive.Point1, primitive.Point2, interpolater);
 					GC.KeepAlive(this);
 					return onLinePoint;
 				}
 				if (index == 2)
 				{
 					ValleLia.Primitives.Face primitive = this.primitive;
-					Point onLinePoint = Line.Lerp(primitive.Point2, primitive.Point3, interpolater);
+					Math.Point onLinePoint = Math.Line.Lerp(primitive.Point2, primitive.Point3, interpolater);
 					GC.KeepAlive(this);
 					return onLinePoint;
 				}
 				if (index == 3)
 				{
 					ValleLia.Primitives.Face primitive = this.primitive;
-					Point onLinePoint = Line.Lerp( primitive.Point3, primitive.Point0, interpolater);
+					Math.Point onLinePoint = Math.Line.Lerp( primitive.Point3, primitive.Point0, interpolater);
 					GC.KeepAlive(this);
 					return onLinePoint;
 				}
 				{
 					ValleLia.Primitives.Face primitive = this.primitive;
-					Point onLinePoint = Line.Lerp(primitive.Point0, primitive.Point1, interpolater);
+					Math.Point onLinePoint = Math.Line.Lerp(primitive.Point0, primitive.Point1, interpolater);
 					GC.KeepAlive(this);
 					return onLinePoint;
 				}
@@ -812,7 +812,7 @@ namespace ValleLia.Entities.General
 			int index = 0;
 			do
 			{
-				Point p = this.get_PassPoint(index);
+				Math.Point p = this.get_PassPoint(index);
 				pointArray.Add(p);
 
 				index ++;
@@ -903,7 +903,7 @@ namespace ValleLia.Entities.General
 		/// <param name="p1">点１</param>
 		/// <param name="p2">点２</param>
 		/// <param name="p3">点３</param>
-		public void SetPoint(Point p0, Point p1, Point p2, Point p3)
+		public void SetPoint(Math.Point p0, Math.Point p1, Math.Point p2, Math.Point p3)
 		{
 			Backup();
 			this.primitive.Point0 = p0;
@@ -1076,20 +1076,20 @@ namespace ValleLia.Entities.General
 			{
 				// An index outside 0 to 3 falls back to corner 0, as get_PassPoint does.
 				int index = StringConvert.GetParameterParenthesisToInt(name, 0);
-				Point p = this.get_PassPoint(index);
+				Math.Point p = this.get_PassPoint(index);
 				value = p.ToString();
 			}
 			else if (fieldName == "PassCenterPoint")
 			{
 				int index = StringConvert.GetParameterParenthesisToInt(name, 0);
-				Point p = this.get_PassCenterPoint(index);
+				Math.Point p = this.get_PassCenterPoint(index);
 				value = p.ToString();
 			}
 			else if (fieldName == "OnLine")
 			{
 				int index = StringConvert.GetParameterParenthesisToInt(name, 0);
 				double interpolater = StringConvert.GetParameterBracketToDouble(name, 0);
-				Point p = this[index, interpolater];
+				Math.Point p = this[index, interpolater];
 				value = p.ToString();
 			}
 			else
@@ -1183,7 +1183,7 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "BasePoint")
 			{
-				Point basePoint = Point.Parse(value);
+				Math.Point basePoint = Math.Point.Parse(value);
 				this.BasePoint = basePoint;
 			}
 			else
@@ -1441,10 +1441,10 @@ namespace ValleLia.Entities.General
 			int index = 0;
 			do
 			{
-				Point p = this.get_PassPoint(index);
+				Math.Point p = this.get_PassPoint(index);
 				searchPoints.AddPoint(PrmName.get_PassPoints(index), p, drawingSurface);
 
-				Point centerPoint = this.get_PassCenterPoint(index);
+				Math.Point centerPoint = this.get_PassCenterPoint(index);
 				searchPoints.AddPoint(PrmName.get_PassCenterPoints(index), centerPoint, drawingSurface);
 
 				index ++;
@@ -1485,10 +1485,10 @@ namespace ValleLia.Entities.General
 			int index = 0;
 			do
 			{
-				Point p = this.get_PassPoint(index);
+				Math.Point p = this.get_PassPoint(index);
 				// The same corner is passed twice, as both the tracker's part point and its
 				// position.
-				Point partPoint = this.get_PassPoint(index);
+				Math.Point partPoint = this.get_PassPoint(index);
 				Tracker partPointTracker = this.CreateModifyPointTracker(drawingSurface, PrmName.get_PassPoints(index), partPoint, p);
 				trackers.Add(partPointTracker);
 
@@ -1498,7 +1498,7 @@ namespace ValleLia.Entities.General
 
 			// 回転
 			{
-				Point p = this.BasePoint;
+				Math.Point p = this.BasePoint;
 				// The rotate handle sits at the base point with an initial angle of 90.
 				Tracker rotateTracker = this.CreateRotateTracker(drawingSurface, p, 90);
 				trackers.Add(rotateTracker);
@@ -1506,7 +1506,7 @@ namespace ValleLia.Entities.General
 
 			// 移動
 			{
-				Point p = this.BasePoint;
+				Math.Point p = this.BasePoint;
 				Tracker moveTracker = this.CreateMoveTracker(drawingSurface, p);
 				trackers.Add(moveTracker);
 			}
@@ -1603,14 +1603,14 @@ namespace ValleLia.Entities.General
 			if (this.IsExternal)
 			{
 				ValleLia.Primitives.Primitive copyPrimitive = (ValleLia.Primitives.Primitive)thisPrimitive.Clone();
-				Point offset = this.ExternalBasePoint;
+				Math.Point offset = this.ExternalBasePoint;
 				copyPrimitive.Move(offset);
 				thisPrimitive = (ValleLia.Primitives.Face)copyPrimitive;
 			}
 			if (other.IsExternal)
 			{
 				ValleLia.Primitives.Primitive copyPrimitive = (ValleLia.Primitives.Primitive)otherPrimitive.Clone();
-				Point offset = other.ExternalBasePoint;
+				Math.Point offset = other.ExternalBasePoint;
 				copyPrimitive.Move(offset);
 				otherPrimitive = (ValleLia.Primitives.Face)copyPrimitive;
 			}
@@ -1647,7 +1647,7 @@ namespace ValleLia.Entities.General
 			// The primitive is moved so the base point sits at the origin, rotated about the
 			// origin, then moved back. This makes the rotation happen about arg.BasePoint.
 			// Changing the order would rotate about the origin instead.
-			Point offset = -arg.BasePoint;
+			Math.Point offset = -arg.BasePoint;
 			this.primitive.Move(offset);
 			this.primitive.Rotate(arg.RotateMatrix);
 			this.primitive.Move(arg.BasePoint);
@@ -1664,7 +1664,7 @@ namespace ValleLia.Entities.General
 			Backup();
 
 			// 基準点を原点に持ってきてから拡大縮小する
-			Point offset = -arg.BasePoint;
+			Math.Point offset = -arg.BasePoint;
 			this.primitive.Move(offset);
 			this.primitive.Scale(arg.Scale);
 			this.primitive.Move(arg.BasePoint);
@@ -1681,7 +1681,7 @@ namespace ValleLia.Entities.General
 			// The same origin round trip as in Rotate, so the mirror is taken about arg.BasePoint.
 			Backup();
 
-			Point offset = -arg.BasePoint;
+			Math.Point offset = -arg.BasePoint;
 			this.primitive.Move(offset);
 			this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			this.primitive.Move(arg.BasePoint);
@@ -1716,7 +1716,7 @@ namespace ValleLia.Entities.General
 						return false;
 					}
 
-					Point basePoint = Point.Parse(parameter);
+					Math.Point basePoint = Math.Point.Parse(parameter);
 
 					// パラメータリンク先点を得る
 					if (! this.GetParameter(arg.MovePointName, ref parameter))
@@ -1725,15 +1725,15 @@ namespace ValleLia.Entities.General
 						return false;
 					}
 
-					Point movePoint = Point.Parse(parameter);
+					Math.Point movePoint = Math.Point.Parse(parameter);
 
-					Point globalBasePoint = basePoint;
-					Point globalMovePoint = movePoint;
-					Point normal;
-					Point globalMoveEndPoint;
+					Math.Point globalBasePoint = basePoint;
+					Math.Point globalMovePoint = movePoint;
+					Math.Point normal;
+					Math.Point globalMoveEndPoint;
 
 					// 長さがゼロならば、何もしない
-					Point diff = movePoint - basePoint;
+					Math.Point diff = movePoint - basePoint;
 					// When both points coincide, nothing moves, but the method still returns true.
 					double length = diff.Length();
 					if (! Calc.IsNearZero(length))
@@ -1751,7 +1751,7 @@ namespace ValleLia.Entities.General
 						globalMoveEndPoint = movePoint + (arg.Vector);
 
 						// globalMovePoint を移動元平面に移動先点情報から平行に移動する
-						movePoint = Line.Project(globalMovePoint, globalMoveEndPoint, normal);
+						movePoint = Math.Line.Project(globalMovePoint, globalMoveEndPoint, normal);
 
 						// 移動すべき面の部分点を移動する
 						int moveIndex = StringConvert.GetParameterParenthesisToInt(arg.MovePointName, 0);

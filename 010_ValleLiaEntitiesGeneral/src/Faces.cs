@@ -207,7 +207,7 @@ namespace ValleLia.Entities.General
 
     #region virtual methods
     #region property methods
-    public override Point BasePoint
+    public override Math.Point BasePoint
     {
       get { return primitive.BasePoint; }
       set
@@ -218,18 +218,18 @@ namespace ValleLia.Entities.General
         //backup
         this.Backup();
         //moveする-----------
-        Point movePoint = new Point();
-        Point toBase = primitive.BasePoint;
+        Math.Point movePoint = new Math.Point();
+        Math.Point toBase = primitive.BasePoint;
         // BasePoint is moved by translating all faces by the difference, e.g. from (1,1,0) to
         // (4,2,0) moves everything by (3,1,0).
         movePoint = value - toBase;//移動量
         primitive.Move(movePoint);
       }
     }
-    public Point get_PassPoint(int index)
+    public Math.Point get_PassPoint(int index)
     {
       //errcheck
-      Point point = new Point();
+      Math.Point point = new Math.Point();
       // Each face contributes four pass points, so valid indices run from 0 to Count*4-1; anything
       // at or past that returns a default Point instead of throwing. Negative indices are not
       // rejected here.
@@ -252,17 +252,17 @@ namespace ValleLia.Entities.General
       return point; 
     }
     [System.Runtime.CompilerServices.IndexerName("OnLinePoint")]
-    public Point this[int index, double per]
+    public Math.Point this[int index, double per]
     {
       get
       {
         //errcheck
-        Point point0 = new Point();
+        Math.Point point0 = new Math.Point();
         // Uses the same Count*4 bound as the pass points, so line index n is assumed to be the
         // edge starting at pass point n; per is passed to Lerp as is, without clamping.
         if (index >= this.Count * 4)//error
           return point0;
-        Line line = primitive.GetLine(index);
+        Math.Line line = primitive.GetLine(index);
         point0 = line.Lerp(per);
         return point0; 
       }
@@ -319,11 +319,11 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 範囲内にあるものを削除に尽きるフラグを立てる
     /// </summary>
-    private bool DeleteRangeCutEntity(Rectangle range, bool inside)
+    private bool DeleteRangeCutEntity(Math.Rectangle range, bool inside)
     {
       // Only a partial overlap splits the entity; fully inside or fully outside returns false and
       // leaves the caller to handle the whole entity.
-      if (this.ContainRange(range) == Rectangle.ContainsRes.Part)
+      if (this.ContainRange(range) == Math.Rectangle.ContainsRes.Part)
       {
         int j;
         List<Face> primitives = new List<Face>();
@@ -333,11 +333,11 @@ namespace ValleLia.Entities.General
         for (j = this.Count - 1; j >= 0; j--)
         {
           Box boundingBox = primitive.GetFacePrimitive(j).GetBoundingBox();
-          Rectangle.ContainsRes res = range.Contains3D(boundingBox);
+          Math.Rectangle.ContainsRes res = range.Contains3D(boundingBox);
           // With inside false, faces wholly inside the range are kept; with inside true, every
           // face not wholly inside is kept. Faces that are not kept set flag.
-          if ((!inside && res == Rectangle.ContainsRes.Inside) ||
-            (inside && res != Rectangle.ContainsRes.Inside))
+          if ((!inside && res == Math.Rectangle.ContainsRes.Inside) ||
+            (inside && res != Math.Rectangle.ContainsRes.Inside))
           {
             Face item = primitive.GetFacePrimitive(j).Clone() as Face;
             if (item != null)
@@ -370,23 +370,23 @@ namespace ValleLia.Entities.General
       }
       return false;
     }
-    private Rectangle.ContainsRes ContainRange(Rectangle rect)
+    private Math.Rectangle.ContainsRes ContainRange(Math.Rectangle rect)
     {
-      Rectangle.ContainsRes res = Rectangle.ContainsRes.Outside;
+      Math.Rectangle.ContainsRes res = Math.Rectangle.ContainsRes.Outside;
       int num = 0;
       int num3 = 0;
       int index = 0;
       while (index < this.Count)
       {
-        Rectangle.ContainsRes res2;
+        Math.Rectangle.ContainsRes res2;
         Box boundingBox = primitive.GetFacePrimitive(index).GetBoundingBox();
         
         res2 = rect.Contains3D(boundingBox);
-        if (res2 == Rectangle.ContainsRes.Part)
+        if (res2 == Math.Rectangle.ContainsRes.Part)
         {
           num3++;
         }
-        else if (res2 == Rectangle.ContainsRes.Inside)
+        else if (res2 == Math.Rectangle.ContainsRes.Inside)
         {
           num++;
         }
@@ -396,16 +396,16 @@ namespace ValleLia.Entities.General
       // Inside. Any face inside or partly inside without all being inside gives Part; no hits at
       // all gives Outside.
       if ((this.Count > 0) && (num == this.Count))
-        res = Rectangle.ContainsRes.Inside;
+        res = Math.Rectangle.ContainsRes.Inside;
 
       else if ((num3 <= 0) && (num <= 0))
       {
         if ((num == 0) && (num3 == 0))
-          res = Rectangle.ContainsRes.Outside;
+          res = Math.Rectangle.ContainsRes.Outside;
       }
       else
       {
-        res = Rectangle.ContainsRes.Part;
+        res = Math.Rectangle.ContainsRes.Part;
       }
       return res;
     }
@@ -428,7 +428,7 @@ namespace ValleLia.Entities.General
           // The viewport transform is undone in reverse order: first the offset, then the
           // rotation, then 1/Scale, so a face at paper scale 2 ends up half size in model space. A
           // zero viewport Scale would give an infinite factor.
-          Point transformOffset = -currentViewport.TransformOffset;
+          Math.Point transformOffset = -currentViewport.TransformOffset;
           primitive.Move(transformOffset);
           Matrix transformReverseMatrix = currentViewport.TransformReverseMatrix;
           primitive.Rotate(transformReverseMatrix);
@@ -531,14 +531,14 @@ namespace ValleLia.Entities.General
         if (param == "PassPoint")
         {
           int index = StringConvert.GetParameterParenthesisToInt(name, 0);
-          Point point = get_PassPoint(index);
+          Math.Point point = get_PassPoint(index);
           value = point.ToString();
         }
         else if (param == "OnLine")
         {
           int index = StringConvert.GetParameterParenthesisToInt(name, 0);
           double per = StringConvert.GetParameterBracketToDouble(name, 0);
-          Point point = this[index, per];
+          Math.Point point = this[index, per];
           value = point.ToString();
         }
         else
@@ -576,7 +576,7 @@ namespace ValleLia.Entities.General
         CGColor = StringConvert.ToUInt32(value);
       else if (name == "BasePoint")
       {
-        Point point = Point.Parse(value);
+        Math.Point point = Math.Point.Parse(value);
         this.BasePoint = point;
       }
       else
@@ -697,10 +697,10 @@ namespace ValleLia.Entities.General
       int nCount = this.Count * 4;
       for (int index = 0; index < nCount; index++)
       {
-        Point point = this.get_PassPoint(index);
+        Math.Point point = this.get_PassPoint(index);
         searchPoints.AddPoint(PrmName.get_PassPoints(index), point, drawingSurface); 
 
-        Line line = this.primitive.GetLine(index);
+        Math.Line line = this.primitive.GetLine(index);
         searchPoints.AddOnLine(PrmName.get_OnLines(index), line, drawingSurface); 
       }
       return searchPoints;
@@ -713,12 +713,12 @@ namespace ValleLia.Entities.General
     {
       Trackers trackers = new Trackers();
 
-      Point position = this.BasePoint;
+      Math.Point position = this.BasePoint;
       Tracker tracker2 = this.CreateRotateTracker(drawingSurface, position, 90);
       trackers.Add(tracker2);
 
       //toBasePointを移動させるトラッカー
-      Point point1 = this.BasePoint;
+      Math.Point point1 = this.BasePoint;
       Tracker tracker1 = this.CreateMoveTracker(drawingSurface, point1);
       trackers.Add(tracker1);
 
@@ -794,14 +794,14 @@ namespace ValleLia.Entities.General
       {
         tryingInsPoly = tryingInsPoly.Clone() as ValleLia.Primitives.Faces;
 
-        Point externalOffset = this.ExternalBasePoint;
+        Math.Point externalOffset = this.ExternalBasePoint;
         tryingInsPoly.Move(externalOffset);
       }
       if (typeCheckEntity.IsExternal)
       {
         tryToInsPoly = tryToInsPoly.Clone() as ValleLia.Primitives.Faces;
 
-        Point tempCadPoint = typeCheckEntity.ExternalBasePoint;
+        Math.Point tempCadPoint = typeCheckEntity.ExternalBasePoint;
         tryToInsPoly.Move(tempCadPoint);
       }
       return tryingInsPoly.IsNear(tryToInsPoly, 0.001);
@@ -814,7 +814,7 @@ namespace ValleLia.Entities.General
       basePoints.Add(boundingBox.Center);
       if (this.IsExternal)
       {
-        Point externalOffset = this.ExternalBasePoint;
+        Math.Point externalOffset = this.ExternalBasePoint;
         basePoints.Move(externalOffset);
       }
       return basePoints;
@@ -841,7 +841,7 @@ namespace ValleLia.Entities.General
       this.Backup();
 
       // arg.BasePointを原点に移動する
-      Point toOrigin = -arg.BasePoint;
+      Math.Point toOrigin = -arg.BasePoint;
       // Rotation, scaling and mirroring are done about the origin, so the faces are shifted so
       // BasePoint sits at the origin, transformed, then shifted back.
       primitive.Move(toOrigin);
@@ -860,7 +860,7 @@ namespace ValleLia.Entities.General
       this.Backup();
 
       // arg.BasePointを原点に移動する
-      Point toOrigin = -arg.BasePoint;
+      Math.Point toOrigin = -arg.BasePoint;
       primitive.Move(toOrigin);
       // 原点で拡大縮小
       primitive.Scale(arg.Scale);
@@ -877,7 +877,7 @@ namespace ValleLia.Entities.General
       this.Backup();
 
       // arg.BasePointを原点に移動する
-      Point toOrigin = -arg.BasePoint;
+      Math.Point toOrigin = -arg.BasePoint;
       primitive.Move(toOrigin);
       // 原点で反転
       primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);

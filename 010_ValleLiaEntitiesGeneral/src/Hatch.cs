@@ -88,7 +88,7 @@ namespace ValleLia.Entities.General
 
                             this.primitive.Rotate(inverseRotate);
                             this.primitive.Scale(drawingSurface.TransformScale);
-                            Point offset = drawingSurface.TransformOffset;
+                            Math.Point offset = drawingSurface.TransformOffset;
                             this.primitive.Move(offset);
                         }
                         // The layout ID is assigned even when there is no owner surface. In that
@@ -102,7 +102,7 @@ namespace ValleLia.Entities.General
                         Viewport viewport = base.CurrentViewport;
                         if (viewport != null)
                         {
-                            Point offset = -viewport.TransformOffset;
+                            Math.Point offset = -viewport.TransformOffset;
                             this.primitive.Move(offset);
                             // The inverse of the viewport scale. For example, a viewport scale of
                             // 0.01 gives a factor of 100.
@@ -121,7 +121,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 法線ベクトルを取得/設定します。
         /// </summary>
-        public Point Normal
+        public Math.Point Normal
         {
             get { return this.primitive.Normal; }
             
@@ -138,7 +138,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 方向ベクトルを取得/設定します。
         /// </summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get { return this.primitive.Vector; }
             
@@ -155,7 +155,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Y方向ベクトルを取得します。
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get { return this.primitive.YVector; }
         }
@@ -377,7 +377,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// パターンの基点位置を取得/設定します。
         /// </summary>
-        public Point PatternBasePoint
+        public Math.Point PatternBasePoint
         {
             get { return this.primitive.PatternBasePoint; }
             set
@@ -587,7 +587,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="i">取得する頂点の添え字。</param>
         /// <returns>頂点の座標。</returns>
-        public Point get_Vertex(int i)
+        public Math.Point get_Vertex(int i)
         {
             return this.primitive.get_Vertex(i);
         }
@@ -597,7 +597,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="i">設定する頂点の添え字。</param>
         /// <param name="point">設定する頂点の座標。</param>
-        public void set_Vertex(int i, Point point)
+        public void set_Vertex(int i, Math.Point point)
         {
             // The backup is taken only when the point actually changes, so setting an identical
             // vertex leaves no undo entry.
@@ -629,7 +629,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 図形の基準点を取得/設定します。
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get { return this.primitive.GetBasePoint(); }
             set
@@ -637,7 +637,7 @@ namespace ValleLia.Entities.General
                 if (this.BasePoint != value)
                 {
                     base.Backup();
-                    Point difference = value - this.BasePoint;
+                    Math.Point difference = value - this.BasePoint;
                     // With FixedPattern on, only the outline moves and the pattern base point
                     // stays put. With it off, the pattern moves along with the outline.
                     if (this.FixedPattern == true)
@@ -655,7 +655,7 @@ namespace ValleLia.Entities.General
          /// <summary>
         /// 開口図形を対象とした編集における基準点座標を取得します。
         /// </summary>
-        public virtual Point OpeningEditBasePoint
+        public virtual Math.Point OpeningEditBasePoint
         {
             get { return this.BasePoint; }
         }
@@ -666,7 +666,7 @@ namespace ValleLia.Entities.General
         /// <param name="index">設定する頂点の添え字。</param>
         /// <param name="vertex">設定する頂点の座標。</param>
         /// <param name="radius">設定する頂点の丸み半径。</param>
-        public void SetVertex(int index, Point vertex, double radius)
+        public void SetVertex(int index, Math.Point vertex, double radius)
         {
             base.Backup();
             this.primitive.SetVertex(index, vertex, radius);
@@ -677,7 +677,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="index">設定する頂点の添え字。</param>
         /// <param name="vertex">設定する頂点の座標。</param>
-        public void SetVertex(int index, Point vertex)
+        public void SetVertex(int index, Math.Point vertex)
         {
             base.Backup();
             this.primitive.SetVertex(index, vertex);
@@ -688,7 +688,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="vertex">追加する頂点の座標。</param>
         /// <param name="radius">追加する頂点の丸み半径。</param>
-        public void AddVertex(Point vertex, double radius)
+        public void AddVertex(Math.Point vertex, double radius)
         {
             base.Backup();
             this.primitive.AddVertex(vertex, radius);
@@ -698,7 +698,7 @@ namespace ValleLia.Entities.General
         /// ハッチ図形に頂点を追加します。
         /// </summary>
         /// <param name="vertex">追加する頂点の座標。</param>
-        public void AddVertex(Point vertex)
+        public void AddVertex(Math.Point vertex)
         {
             base.Backup();
             this.primitive.AddVertex(vertex);
@@ -710,7 +710,7 @@ namespace ValleLia.Entities.General
         /// <param name="index">挿入する頂点の添え字。</param>
         /// <param name="vertex">挿入する頂点の座標。</param>
         /// <param name="radius">挿入する頂点の丸み半径。</param>
-        public void InsertVertex(int index, Point vertex, double radius)
+        public void InsertVertex(int index, Math.Point vertex, double radius)
         {
             base.Backup();
             this.primitive.InsertVertex(index, vertex, radius);
@@ -721,7 +721,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="index">挿入する頂点の添え字。</param>
         /// <param name="vertex">挿入する頂点の座標。</param>
-        public void InsertVertex(int index, Point vertex)
+        public void InsertVertex(int index, Math.Point vertex)
         {
             base.Backup();
             this.primitive.InsertVertex(index, vertex);
@@ -783,10 +783,10 @@ namespace ValleLia.Entities.General
                 return;
             }
 
-            Point basePoint = this.BasePoint;
-            Point adjustPoint = this.PatternBasePoint;
-            Point normal = this.Normal;
-            Point vector = this.Vector;
+            Math.Point basePoint = this.BasePoint;
+            Math.Point adjustPoint = this.PatternBasePoint;
+            Math.Point normal = this.Normal;
+            Math.Point vector = this.Vector;
             Matrix planeMatrix;
             
             // Every comparison below is made in the hatch's own plane. Vertices, base point and
@@ -1037,7 +1037,7 @@ namespace ValleLia.Entities.General
             }
             // Z is kept from adjustPoint so the point stays on the hatch plane before it is
             // converted back.
-            Point result = new Point(adjustPoint.X + xDistance, adjustPoint.Y + yDistance, adjustPoint.Z);
+            Math.Point result = new Math.Point(adjustPoint.X + xDistance, adjustPoint.Y + yDistance, adjustPoint.Z);
             result *= Matrix.FromPlane(normal, vector);
             this.primitive.PatternBasePoint = result;
         }
@@ -1112,7 +1112,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="lines">直線図形のリスト。</param>
         /// <param name="points">点図形のリスト。</param>
-        public void GetHatchLinesAndPoints(List<Line> lines, List<Point> points)
+        public void GetHatchLinesAndPoints(List<Math.Line> lines, List<Math.Point> points)
         {
             this.primitive.GetHatchLinesAndPoints(lines, points);
         }
@@ -1477,7 +1477,7 @@ namespace ValleLia.Entities.General
             }
             else if (name == "PatternBasePoint")  //パターン基点
             {
-                Point point = Point.Parse(value);
+                Math.Point point = Math.Point.Parse(value);
                 this.PatternBasePoint = point;
             }
             else if (name == "PatternAngle")     //パターン回転角度
@@ -1510,12 +1510,12 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")    //ベース点
             {
-                Point point = Point.Parse(value);
+                Math.Point point = Math.Point.Parse(value);
                 this.BasePoint = point;
             }
             else if (name == "CenterPoint")     //中心点
             {
-                Point point = Point.Parse(value);
+                Math.Point point = Math.Point.Parse(value);
                 this.BasePoint = point;
             }
             else
@@ -1805,7 +1805,7 @@ namespace ValleLia.Entities.General
         {
 			SearchPoints searchPoints = new SearchPoints();
 
-            List<Line> borderLines = new List<Line>();
+            List<Math.Line> borderLines = new List<Math.Line>();
             List<ValueType> borders = new List<ValueType>();
             List<ValueType[]> openings = new List<ValueType[]>();
             this.primitive.GetBorderLines(borderLines, borders, openings);
@@ -1818,7 +1818,7 @@ namespace ValleLia.Entities.General
                     // center point. A line gives an edge snap and both of its end points.
                     if (typeof(Circle).IsInstanceOfType(openings[i][j]))
                     {
-                        Circle circle = (Circle)openings[i][j];
+                        Math.Circle circle = (Circle)openings[i][j];
                         if (this.FrameDisplay == true)
                         {
 				            searchPoints.AddOnLine(string.Format(CultureInfo.InvariantCulture.NumberFormat, "{0}({1})", "OnLineOpening", i), circle, drawingSurface);
@@ -1827,7 +1827,7 @@ namespace ValleLia.Entities.General
                     }
                     else if (typeof(Line).IsInstanceOfType(openings[i][j]))
                     {
-                        Line segment = (Line)openings[i][j];
+                        Math.Line segment = (Line)openings[i][j];
                         if (this.FrameDisplay == true)
                         {
 				            searchPoints.AddOnLine(string.Format(CultureInfo.InvariantCulture.NumberFormat, "{0}({1})", "OnLineOpening", i), segment, drawingSurface);
@@ -1858,7 +1858,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    foreach (Line border in borderLines)
+                    foreach (Math.Line border in borderLines)
                     {
 				        searchPoints.AddOnLine("OnLine", border, drawingSurface);
                     }
@@ -1876,19 +1876,19 @@ namespace ValleLia.Entities.General
             {
                 divideSetting = Calc.GetModelDivideSetting(drawingSurface.TransformScale);
             }
-            foreach (Point point in this.primitive.GetOpeningCrossedPoints(divideSetting))
+            foreach (Math.Point point in this.primitive.GetOpeningCrossedPoints(divideSetting))
             {
 				searchPoints.AddPoint("OpeningPassPoint", point, drawingSurface);
             }
 
 			for (int i = 0; i < this.primitive.VertexCount; ++i)
 			{
-				Point point = this.primitive.get_Vertex(i);
+				Math.Point point = this.primitive.get_Vertex(i);
 				searchPoints.AddPoint(PrmName.get_PassPoints(i), point, drawingSurface);
 			}
 			
-            List<Line> lines = new List<Line>();
-            List<Point> points = new List<Point>();
+            List<Math.Line> lines = new List<Math.Line>();
+            List<Math.Point> points = new List<Math.Point>();
             this.primitive.GetHatchLinesAndPoints(lines, points);
             
             for (int i = 0; i < lines.Count; ++i)
@@ -1919,9 +1919,9 @@ namespace ValleLia.Entities.General
 			// drawingSurface is dereferenced here with no null check, unlike CreateSearchPoints.
 			Matrix excludeRotateZOfDrawingSurface = drawingSurface.TransformMatrix;
 
-			Point toZVector = Point.ZVector * excludeRotateZOfDrawingSurface;
+			Math.Point toZVector = Math.Point.ZVector * excludeRotateZOfDrawingSurface;
             
-            Point normal = this.Normal;
+            Math.Point normal = this.Normal;
 
             // Vertex, edge and corner handles are made only when the hatch plane faces the view.
             // The pattern-point, rotate and move handles are always added.
@@ -1945,9 +1945,9 @@ namespace ValleLia.Entities.General
                     {
                         next = i + 1;
                     }
-                    Point nextVertex = vertices[next];
+                    Math.Point nextVertex = vertices[next];
                     
-                    Point point = (vertices[i] + nextVertex) / 2;
+                    Math.Point point = (vertices[i] + nextVertex) / 2;
 
                     string strAttachment = string.Format(CultureInfo.InvariantCulture.NumberFormat, "{0}|{1}", "TrackerInfo", i);
 
@@ -1969,10 +1969,10 @@ namespace ValleLia.Entities.General
                     {
                         next = i + 1;
                     }
-                    Point nextVertex = vertices[next];
+                    Math.Point nextVertex = vertices[next];
                     
                     //カラートラッカーを作成
-                    Point point = (vertices[i] + nextVertex) / 2;
+                    Math.Point point = (vertices[i] + nextVertex) / 2;
                     
 				    string strAttachment = string.Format(CultureInfo.InvariantCulture.NumberFormat, "{0}|{1}", "TrackerInfo", i);
 				    Tracker divLineTracker = this.CreateBasicTracker(drawingSurface, point, "Cmd.General.HatchEdit.DivideLine", strAttachment);
@@ -2011,10 +2011,10 @@ namespace ValleLia.Entities.General
 				}
             }
                 
-            Point directionVector = this.Vector;
-            Point normalVector = this.Normal;
-            Point basePointOfPattern = this.PatternBasePoint;
-            Point patternBasePoint = this.PatternBasePoint;
+            Math.Point directionVector = this.Vector;
+            Math.Point normalVector = this.Normal;
+            Math.Point basePointOfPattern = this.PatternBasePoint;
+            Math.Point patternBasePoint = this.PatternBasePoint;
                 
             Tracker patternBasePointTracker = this.CreateModifyOnPlaneTracker(drawingSurface, "BasePointOfPattern", patternBasePoint, basePointOfPattern, normalVector, directionVector);
             patternBasePointTracker.ClientColorNo = SystemColorNo.VertexAndCenterAndMiddle;
@@ -2022,14 +2022,14 @@ namespace ValleLia.Entities.General
             patternBasePointTracker.Mode = TrackerMode.Persistent;
             trackers.Add(patternBasePointTracker);
             
-            Point directionVectorOfPattern = this.Vector;
-            Point normalVectorOfPattern = this.Normal;
-            Point basePointOfPatternLine = this.BasePoint;
+            Math.Point directionVectorOfPattern = this.Vector;
+            Math.Point normalVectorOfPattern = this.Normal;
+            Math.Point basePointOfPatternLine = this.BasePoint;
 
             Tracker rotate = this.CreateRotateTracker(drawingSurface, basePointOfPatternLine, this.GetRotateTrackerAngle(normalVectorOfPattern, directionVectorOfPattern, drawingSurface));
             trackers.Add(rotate);
 
-            Point basePointOfCirclePattern = this.BasePoint;
+            Math.Point basePointOfCirclePattern = this.BasePoint;
             Tracker moveTrackerOfCirclePattern = this.CreateMoveTracker(drawingSurface, basePointOfCirclePattern);
             trackers.Add(moveTrackerOfCirclePattern);
             
@@ -2139,7 +2139,7 @@ namespace ValleLia.Entities.General
             {
                 thisPrimitive = (ValleLia.Primitives.Hatch)thisPrimitive.Clone();
 
-                Point externalBasePoint = this.ExternalBasePoint;
+                Math.Point externalBasePoint = this.ExternalBasePoint;
                 
                 thisPrimitive.Move(externalBasePoint);
             }
@@ -2148,7 +2148,7 @@ namespace ValleLia.Entities.General
             {
                 otherPrimitive = (ValleLia.Primitives.Hatch)otherPrimitive.Clone();
                 
-                Point externalBasePoint = hatch.ExternalBasePoint;
+                Math.Point externalBasePoint = hatch.ExternalBasePoint;
 
                 otherPrimitive.Move(externalBasePoint);
             }
@@ -2201,14 +2201,14 @@ namespace ValleLia.Entities.General
             // the same translation.
             if (this.FixedPattern == true)
             {
-                Point moveOffset = -arg.BasePoint;
+                Math.Point moveOffset = -arg.BasePoint;
                 this.primitive.Move(moveOffset);
                 this.primitive.RotateWithoutPattern(arg.RotateMatrix);
                 this.primitive.Move(arg.BasePoint);
             }
             else
             {
-                Point moveOffset = -arg.BasePoint;
+                Math.Point moveOffset = -arg.BasePoint;
                 this.primitive.Move(moveOffset);
                 this.primitive.Rotate(arg.RotateMatrix);
                 this.primitive.Move(arg.BasePoint);
@@ -2230,14 +2230,14 @@ namespace ValleLia.Entities.General
             {
                 // In the fixed branch, the moves here use MoveWithoutPattern. Only the outline is
                 // scaled about the base point.
-                Point moveOffset = -arg.BasePoint;
+                Math.Point moveOffset = -arg.BasePoint;
                 this.primitive.MoveWithoutPattern(moveOffset);
                 this.primitive.ScaleWithoutPattern(arg.Scale);
                 this.primitive.MoveWithoutPattern(arg.BasePoint);
             }
             else
             {
-                Point moveOffset = -arg.BasePoint;
+                Math.Point moveOffset = -arg.BasePoint;
                 this.primitive.Move(moveOffset);
                 this.primitive.Scale(arg.Scale);
                 this.primitive.Move(arg.BasePoint);
@@ -2259,14 +2259,14 @@ namespace ValleLia.Entities.General
             base.Backup();
             if (this.FixedPattern == true)
             {
-                Point moveOffset = -arg.BasePoint;
+                Math.Point moveOffset = -arg.BasePoint;
                 this.primitive.MoveWithoutPattern(moveOffset);
                 this.primitive.ReverseWithoutPattern(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
                 this.primitive.MoveWithoutPattern(arg.BasePoint);
             }
             else
             {
-                Point moveOffset = -arg.BasePoint;
+                Math.Point moveOffset = -arg.BasePoint;
                 this.primitive.Move(moveOffset);
                 this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
                 this.primitive.Move(arg.BasePoint);
@@ -2300,16 +2300,16 @@ namespace ValleLia.Entities.General
         {
             if (arg.Name == "BasePointOfPattern")
             {
-                Point vector = this.Vector;
+                Math.Point vector = this.Vector;
                 Matrix planeMatrix = Matrix.ToPlane(this.Normal, vector);
                 
                 // The handle reports a delta in plane coordinates. It is mapped through ToPlane
                 // and added to the current pattern point, then goes through the PatternBasePoint
                 // setter, which takes a backup and snaps the point.
-                Point basePointAfter = new Point(arg.XValue, arg.YValue, 0);
-                Point basePointAfterOfZ0 = basePointAfter * planeMatrix;
+                Math.Point basePointAfter = new Math.Point(arg.XValue, arg.YValue, 0);
+                Math.Point basePointAfterOfZ0 = basePointAfter * planeMatrix;
                     
-                Point basePoint = this.PatternBasePoint + basePointAfterOfZ0;
+                Math.Point basePoint = this.PatternBasePoint + basePointAfterOfZ0;
 
                 this.PatternBasePoint = basePoint;
             }
@@ -2371,7 +2371,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <returns>編集方向ベクトル</returns>
         /// <param name="drawingSurface">開口の編集対象の描画面</param>
-        public virtual Point GetOpeningEditVector(IDrawingSurface drawingSurface)
+        public virtual Math.Point GetOpeningEditVector(IDrawingSurface drawingSurface)
         {
             return this.Vector;
         }
@@ -2381,7 +2381,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="drawingSurface">開口の編集対象の描画面</param>
         /// <returns>編集法線ベクトル</returns>
-        public virtual Point GetOpeningEditNormal(IDrawingSurface drawingSurface)
+        public virtual Math.Point GetOpeningEditNormal(IDrawingSurface drawingSurface)
         {
             return this.Normal;
         }
@@ -2399,8 +2399,8 @@ namespace ValleLia.Entities.General
 
             if (viewport != null)
             {
-                Point normal = this.Normal;
-                Point viewportNormal = viewport.Normal;
+                Math.Point normal = this.Normal;
+                Math.Point viewportNormal = viewport.Normal;
                 if (viewportNormal.IsParallel(normal) == true)
                 {
                     return true;
@@ -2418,9 +2418,9 @@ namespace ValleLia.Entities.General
         {
             Plane[] planes = new Plane[1];
             
-            Point normal = this.Normal;
+            Math.Point normal = this.Normal;
 
-            Point basePoint = this.OpeningEditBasePoint;
+            Math.Point basePoint = this.OpeningEditBasePoint;
 
             Plane plane = new Plane(basePoint, normal);
             planes [0] = plane;
@@ -2451,7 +2451,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="index">取得する対象となる開口図形の添え字。</param>
         /// <returns>目的の円形。</returns>
-        public virtual Circle GetOpeningEditCircle(int index)
+        public virtual Math.Circle GetOpeningEditCircle(int index)
         {
             return this.primitive.GetOpeningCircle(index);
         }
@@ -2491,7 +2491,7 @@ namespace ValleLia.Entities.General
         /// <param name="index">設定する対象となる開口図形の添え字。</param>
         /// <param name="center">開口の中心点座標。</param>
         /// <param name="radius">開口の半径。</param>
-        public virtual void SetOpeningEditCircle(IDrawingSurface drawingSurface, int index, Point center, double radius)
+        public virtual void SetOpeningEditCircle(IDrawingSurface drawingSurface, int index, Math.Point center, double radius)
         {
             // A radius that is not valid for an opening removes that opening instead of resizing
             // it.
@@ -2516,7 +2516,7 @@ namespace ValleLia.Entities.General
         /// <param name="drawingSurface">開口を編集するビューポート。</param>
         /// <param name="center">開口の中心点座標</param>
         /// <param name="radius">開口の半径</param>
-        public virtual void AddOpeningEdit(IDrawingSurface drawingSurface, Point center, double radius)
+        public virtual void AddOpeningEdit(IDrawingSurface drawingSurface, Math.Point center, double radius)
         {
             if (this.primitive.IsValidOpeningRadius(radius) == true)
             {

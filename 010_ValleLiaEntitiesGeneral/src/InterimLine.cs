@@ -26,9 +26,9 @@ namespace ValleLia.Entities.General
         /// <summary>線分</summary>
         private Xline primitive;
         /// <summary>線分</summary>
-        private Line line;
+        private Math.Line line;
         /// <summary>線分2</summary>
-        private Line line2;
+        private Math.Line line2;
         /// <summary>画法</summary>
         private StyleFlags style;
 
@@ -57,8 +57,8 @@ namespace ValleLia.Entities.General
         public InterimLine()
         {
             primitive = new Xline();
-            line = new Line();
-            line2 = new Line();
+            line = new Math.Line();
+            line2 = new Math.Line();
         }
 
         #endregion
@@ -159,7 +159,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// ベクトル
         /// </summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
@@ -181,7 +181,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Ｙベクトル
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
@@ -352,11 +352,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 始点
         /// </summary>
-        public Point StartPoint
+        public Math.Point StartPoint
         {
             get
             {
-                Point startPoint = primitive.StartPoint;
+                Math.Point startPoint = primitive.StartPoint;
                 if (Style == StyleFlags.Line)
                 {
                     startPoint = line.Shape.S;
@@ -379,7 +379,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 終点
         /// </summary>
-        public Point EndPoint
+        public Math.Point EndPoint
         {
             get 
             {
@@ -400,7 +400,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 始点2
         /// </summary>
-        public Point StartPoint2
+        public Math.Point StartPoint2
         {
             get 
             {
@@ -410,7 +410,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    return Point.Empty;
+                    return Math.Point.Empty;
                 }
             }
 
@@ -429,7 +429,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 終点2
         /// </summary>
-        public Point EndPoint2
+        public Math.Point EndPoint2
         {
             get
             {
@@ -439,7 +439,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    return Point.Empty;
+                    return Math.Point.Empty;
                 }
 
             }
@@ -460,14 +460,14 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基準点
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
-                Point basePoint = StartPoint;
+                Math.Point basePoint = StartPoint;
                 if (Style == StyleFlags.Line)
                 {
-                    Point endPoint = EndPoint;
+                    Math.Point endPoint = EndPoint;
                     // In Line style the base point is the midpoint. Example: S(0,0) and E(4,2)
                     // give (2,1).
                     basePoint = (StartPoint + endPoint) / 2;
@@ -478,7 +478,7 @@ namespace ValleLia.Entities.General
 
             set
             {
-                Point v = value - BasePoint;
+                Math.Point v = value - BasePoint;
                 if (Style == StyleFlags.Line)
                 {
                     // Both ends move by the same delta so the segment is translated, not
@@ -499,21 +499,21 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基準点2
         /// </summary>
-        public Point BasePoint2
+        public Math.Point BasePoint2
         {
             get
             {
-                Point endPoint2 = EndPoint2;
+                Math.Point endPoint2 = EndPoint2;
                 // When line2 is null, StartPoint2 and EndPoint2 both return Point.Empty, so this
                 // midpoint is Point.Empty too.
-                Point basePoint2 = (StartPoint2 + endPoint2) / 2;
+                Math.Point basePoint2 = (StartPoint2 + endPoint2) / 2;
 
                 return basePoint2;
             }
 
             set
             {
-                Point v = value - BasePoint2;
+                Math.Point v = value - BasePoint2;
 
                 StartPoint2 = StartPoint2 + v;
 
@@ -526,18 +526,18 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater"></param>
         /// <returns></returns>
-        public Point get_OnLinePoint(double interpolater)
+        public Math.Point get_OnLinePoint(double interpolater)
         {
             if (Style == StyleFlags.Line)
             {
                 // In Line style t runs from 0 at S to 1 at E.
-                Point p = line.Shape.Lerp(interpolater);
+                Math.Point p = line.Shape.Lerp(interpolater);
                 return p;
             }
             // In XLine style t is a multiple of Vector and is not limited to 0..1. Example: start
             // (1,1), Vector (2,0), t 1.5 gives (4,1).
-            Point endPoint = primitive.Vector * interpolater;
-            Point p2 = primitive.StartPoint + endPoint;
+            Math.Point endPoint = primitive.Vector * interpolater;
+            Math.Point p2 = primitive.StartPoint + endPoint;
 
             return p2;
         }
@@ -547,12 +547,12 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater"></param>
         /// <returns></returns>
-        public Point get_OnLinePoint2(double interpolater)
+        public Math.Point get_OnLinePoint2(double interpolater)
         {
             // This is the second direction of an XLine cross line, measured from the shared start
             // point.
-            Point endPoint = primitive.YVector * interpolater;
-            Point p = primitive.StartPoint + endPoint;
+            Math.Point endPoint = primitive.YVector * interpolater;
+            Math.Point p = primitive.StartPoint + endPoint;
 
             return p;
         }
@@ -563,7 +563,7 @@ namespace ValleLia.Entities.General
         /// <param name="interpolater"></param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.IndexerName("OnLinePoint3")]
-        public Point this[double interpolater]
+        public Math.Point this[double interpolater]
         {
             get
             {
@@ -575,7 +575,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    return Point.Empty;
+                    return Math.Point.Empty;
                 }
             }
         }
@@ -752,11 +752,11 @@ namespace ValleLia.Entities.General
             }
             if (line == null)
             {
-                line = new Line();
+                line = new Math.Line();
             }
             if (line2 == null)
             {
-                line2 = new Line();
+                line2 = new Math.Line();
             }
             // An empty prefix puts the Xline fields at the top level. The "Line." and "Line2."
             // prefixes keep the three sets of keys apart.
@@ -784,7 +784,7 @@ namespace ValleLia.Entities.General
 
             if (prmName == "Vector")
             {
-                Point v = Vector;
+                Math.Point v = Vector;
                 value = v.ToString();
             }
             else if (prmName == "PenColor")
@@ -819,35 +819,35 @@ namespace ValleLia.Entities.General
             }
             else if (prmName == "BasePoint")
             {
-                Point v = BasePoint;
+                Math.Point v = BasePoint;
                 value = v.ToString();
             }
             else if (prmName == "CenterPoint")
             {
                 // CenterPoint and CrossPoint are the snap names from CreateSearchPoints. All of
                 // them resolve to BasePoint.
-                Point v = BasePoint;
+                Math.Point v = BasePoint;
                 value = v.ToString();
             }
             else if (prmName == "CrossPoint")
             {
-                Point v = BasePoint;
+                Math.Point v = BasePoint;
                 value = v.ToString();
             }
             else if (prmName == "StartPoint")
             {
-                Point v = StartPoint;
+                Math.Point v = StartPoint;
                 value = v.ToString();
             }
             else if (prmName == "EndPoint")
             {
-                Point v = EndPoint;
+                Math.Point v = EndPoint;
                 value = v.ToString();
             }
             else if (prmName == "OnLine")
             {
                 double interpolater = StringConvert.GetParameterBracketToDouble(name, 0);
-                Point v = get_OnLinePoint(interpolater);
+                Math.Point v = get_OnLinePoint(interpolater);
                 value = v.ToString();
             }
             else if (prmName == "OnXline")
@@ -858,12 +858,12 @@ namespace ValleLia.Entities.General
                 double interpolater = StringConvert.GetParameterBracketToDouble(name, 0);
                 if (index == 0)
                 {
-                    Point v = get_OnLinePoint(interpolater);
+                    Math.Point v = get_OnLinePoint(interpolater);
                     value = v.ToString();
                 }
                 else
                 {
-                    Point v = get_OnLinePoint2(interpolater);
+                    Math.Point v = get_OnLinePoint2(interpolater);
                     value = v.ToString();
                 }
             }
@@ -914,27 +914,27 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point p = Point.Parse(value);
+                Math.Point p = Math.Point.Parse(value);
                 BasePoint = p;
             }
             else if (name == "CenterPoint")
             {
-                Point p = Point.Parse(value);
+                Math.Point p = Math.Point.Parse(value);
                 BasePoint = p;
             }
             else if (name == "CrossPoint")
             {
-                Point p = Point.Parse(value);
+                Math.Point p = Math.Point.Parse(value);
                 BasePoint = p;
             }
             else if (name == "StartPoint")
             {
-                Point p = Point.Parse(value);
+                Math.Point p = Math.Point.Parse(value);
                 StartPoint = p;
             }
             else if (name == "EndPoint")
             {
-                Point p = Point.Parse(value);
+                Math.Point p = Math.Point.Parse(value);
                 EndPoint = p;
             }
             else
@@ -1156,7 +1156,7 @@ namespace ValleLia.Entities.General
                 {
                     // In a segment cross line the crossing is taken to be the midpoint of the
                     // first segment.
-                    Point crossPoint = (StartPoint + EndPoint) / 2;
+                    Math.Point crossPoint = (StartPoint + EndPoint) / 2;
                     searchPoints.AddPoint("CrossPoint", crossPoint, drawingSurface);
 
                     // 十字線の2本目の線分
@@ -1164,7 +1164,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    Point centerPoint = (StartPoint + EndPoint) / 2;
+                    Math.Point centerPoint = (StartPoint + EndPoint) / 2;
                     searchPoints.AddPoint("CenterPoint", centerPoint, drawingSurface);
                     searchPoints.AddPoint("StartPoint", StartPoint, drawingSurface);
                     searchPoints.AddPoint("EndPoint", EndPoint, drawingSurface);
@@ -1177,22 +1177,22 @@ namespace ValleLia.Entities.General
             {
                 if (IsCrossLine)
                 {
-                    Point crossPoint = StartPoint;
+                    Math.Point crossPoint = StartPoint;
                     searchPoints.AddPoint("CrossPoint", crossPoint, drawingSurface);
                 }
 
-                Point vector = Vector;
-                Point startPoint = StartPoint;
+                Math.Point vector = Vector;
+                Math.Point startPoint = StartPoint;
                 // The Xline snap follows IsBoth, so a one-way line offers no snap points behind
                 // its start.
                 searchPoints.AddOnLine(PrmName.get_OnXlines(0), startPoint, vector, IsBoth, drawingSurface);
 
                 if (IsCrossLine)
                 {
-                    Point yVector = YVector;
+                    Math.Point yVector = YVector;
                     // Both XLine strokes start from the same point, and only their directions
                     // differ.
-                    Point startPoint2 = StartPoint;
+                    Math.Point startPoint2 = StartPoint;
                     searchPoints.AddOnLine(PrmName.get_OnXlines(1), startPoint2, yVector, IsBoth, drawingSurface);
                 }
             }
@@ -1206,20 +1206,20 @@ namespace ValleLia.Entities.General
         /// <param name="drawingSurface">トラッカを作成した図面面</param>
         /// <param name="point">ワールド座標系</param>
         /// <returns>トラッカリスト</returns>
-        public override Trackers CreateTrackers(IDrawingSurface drawingSurface, Point point)
+        public override Trackers CreateTrackers(IDrawingSurface drawingSurface, Math.Point point)
         {
             Trackers trackers = new Trackers();
 
             if (Style == StyleFlags.Line)
             {
-                Point basePoint = new Point();
+                Math.Point basePoint = new Math.Point();
                 Tracker tracker;
 
                 if (IsCrossLine == false)
                 {
-                    Point sp = line.Shape.S;
-                    Point ep = line.Shape.E;
-                    Point p = point;
+                    Math.Point sp = line.Shape.S;
+                    Math.Point ep = line.Shape.E;
+                    Math.Point p = point;
                     if (drawingSurface != null)
                     {
                         // The projection is done in surface coordinates so the grip lands where
@@ -1283,7 +1283,7 @@ namespace ValleLia.Entities.General
 
                 {
                     // The rotate handle is oriented perpendicular to the segment.
-                    Point vector = (line.Shape.E - line.Shape.S).Vertical();
+                    Math.Point vector = (line.Shape.E - line.Shape.S).Vertical();
                     tracker = CreateRotateTracker(drawingSurface, basePoint, vector.AngleXY());
                     trackers.Add(tracker);
                 }
@@ -1293,14 +1293,14 @@ namespace ValleLia.Entities.General
             }
             else // if (Style == StyleFlags.XLine)
             {
-                Point basePoint = new Point();
+                Math.Point basePoint = new Math.Point();
                 Tracker tracker;
 
                 if (!IsCrossLine)
                 {
-                    Point sp = BasePoint;
-                    Point ep = BasePoint + Vector;
-                    Point p = point;
+                    Math.Point sp = BasePoint;
+                    Math.Point ep = BasePoint + Vector;
+                    Math.Point p = point;
 
                     if (drawingSurface != null)
                     {
@@ -1344,7 +1344,7 @@ namespace ValleLia.Entities.General
                 }
 
                 {
-                    Point vector = Vector.Vertical();
+                    Math.Point vector = Vector.Vertical();
                     tracker = CreateRotateTracker(drawingSurface, basePoint, vector.AngleXY());
                     trackers.Add(tracker);
                 }
@@ -1402,13 +1402,13 @@ namespace ValleLia.Entities.General
         /// <param name="viewport">図面面</param>
         /// <param name="point">確定点（図面系）</param>
         /// <returns>境界矩形（寸法補助線、寸法点を作成する情報）</returns>
-        public override Box GetBoundingBoxForMeasureTracker(Viewport viewport, Point point)
+        public override Box GetBoundingBoxForMeasureTracker(Viewport viewport, Math.Point point)
         {
             Box boundingBox = GetBoundingBox();
             // Projecting onto the box axis through the centre gives the measure point on the line
             // nearest the picked point. The box is then shrunk to that single point.
-            Point v = boundingBox.Center + boundingBox.Vector;
-            Point boundingBoxPoint = ValleLia.Math.Line.Project(viewport.ToPaperMatrix, boundingBox.Center, v, point);
+            Math.Point v = boundingBox.Center + boundingBox.Vector;
+            Math.Point boundingBoxPoint = ValleLia.Math.Line.Project(viewport.ToPaperMatrix, boundingBox.Center, v, point);
 
             boundingBox.Center = boundingBoxPoint;
             boundingBox.Width = 0;
@@ -1476,7 +1476,7 @@ namespace ValleLia.Entities.General
 
             // Every interim line reports the same single base point, Point.Empty, so overlap
             // grouping does not depend on position. The shape test below decides.
-            Point basePoint = Point.Empty;
+            Math.Point basePoint = Math.Point.Empty;
             basePoints.Add(basePoint);
 
             return basePoints;
@@ -1499,8 +1499,8 @@ namespace ValleLia.Entities.General
 
             if (Style == StyleFlags.Line)
             {
-                Point basePoint1 = BasePoint;
-                Point basePoint2 = source.BasePoint;
+                Math.Point basePoint1 = BasePoint;
+                Math.Point basePoint2 = source.BasePoint;
                 if (IsExternal)
                 {
                     basePoint1 += ExternalBasePoint;
@@ -1513,7 +1513,7 @@ namespace ValleLia.Entities.General
                 // parallel to Vector, meaning they lie on the same carrier line.
                 if (!basePoint1.IsNear(basePoint2)) // 基準点が違う
                 {
-                    Point unitV = (basePoint2 - basePoint1).UnitVector();
+                    Math.Point unitV = (basePoint2 - basePoint1).UnitVector();
                     if (!Vector.IsParallel(unitV)) // ベクトルが平行でない。
                     {
                         return false;
@@ -1524,8 +1524,8 @@ namespace ValleLia.Entities.General
             }
             else // if (Style == StyleFlags.XLine)
             {
-                Point startPoint1 = StartPoint;
-                Point startPoint2 = source.StartPoint;
+                Math.Point startPoint1 = StartPoint;
+                Math.Point startPoint2 = source.StartPoint;
                 if (IsExternal)
                 {
                     startPoint1 += ExternalBasePoint;
@@ -1540,8 +1540,8 @@ namespace ValleLia.Entities.General
                 }
 
                 // In XLine style EndPoint reads the segment, which a pure XLine does not draw.
-                Point endPoint1 = EndPoint;
-                Point endPoint2 = source.EndPoint;
+                Math.Point endPoint1 = EndPoint;
+                Math.Point endPoint2 = source.EndPoint;
                 if (IsExternal)
                 {
                     endPoint1 += ExternalBasePoint;
@@ -1558,8 +1558,8 @@ namespace ValleLia.Entities.General
 
             // External entities are compared after shifting by their external base point. Clones
             // are moved so the stored lines are not changed.
-            Line line1 = line;
-            Line line2 = source.line;
+            Math.Line line1 = line;
+            Math.Line line2 = source.line;
             if (IsExternal)
             {
                 line1 = (Line)line1.Clone();
@@ -1583,8 +1583,8 @@ namespace ValleLia.Entities.General
             }
             if (this.line2 != null && !this.line2.Shape.IsEmpty)
             {
-                Line line3 = this.line2;
-                Line line4 = source.line2;
+                Math.Line line3 = this.line2;
+                Math.Line line4 = source.line2;
                 if (IsExternal)
                 {
                     line3 = (Line)line3.Clone();
@@ -1672,12 +1672,12 @@ namespace ValleLia.Entities.General
             {
                 // Rotation is about the origin, so the geometry is shifted to put BasePoint at the
                 // origin, rotated, then shifted back.
-                Point v = -arg.BasePoint;
+                Math.Point v = -arg.BasePoint;
                 line.Move(v);
             }
             if (line2 != null && !line2.Shape.IsEmpty)
             {
-                Point v = -arg.BasePoint;
+                Math.Point v = -arg.BasePoint;
                 line2.Move(v);
             }
 
@@ -1694,7 +1694,7 @@ namespace ValleLia.Entities.General
             }
 
             {
-                Point v = -arg.BasePoint;
+                Math.Point v = -arg.BasePoint;
                 primitive.Move(v);
             }
             primitive.Rotate(arg.RotateMatrix);
@@ -1712,7 +1712,7 @@ namespace ValleLia.Entities.General
             {
                 // Mirroring is also about the origin and uses the same shift-apply-unshift
                 // sequence around BasePoint.
-                Point v = -arg.BasePoint;
+                Math.Point v = -arg.BasePoint;
                 line.Move(v);
             }
             line.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
@@ -1720,14 +1720,14 @@ namespace ValleLia.Entities.General
 
             if (line2 != null && !line2.Shape.IsEmpty)
             {
-                Point v = -arg.BasePoint;
+                Math.Point v = -arg.BasePoint;
                 line2.Move(v);
                 line2.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
                 line2.Move(arg.BasePoint);
             }
 
             {
-                Point v = -arg.BasePoint;
+                Math.Point v = -arg.BasePoint;
                 primitive.Move(v);
             }
             primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
@@ -1743,7 +1743,7 @@ namespace ValleLia.Entities.General
             Backup();
 
             {
-                Point v = -arg.BasePoint;
+                Math.Point v = -arg.BasePoint;
                 line.Move(v);
             }
             // Scaling about BasePoint: a point 2 units from the base with Scale 3 ends up 6 units
@@ -1753,14 +1753,14 @@ namespace ValleLia.Entities.General
 
             if (line2 != null && !line2.Shape.IsEmpty)
             {
-                Point v = -arg.BasePoint;
+                Math.Point v = -arg.BasePoint;
                 line2.Move(v);
                 line2.Scale(arg.Scale);
                 line2.Move(arg.BasePoint);
             }
 
             {
-                Point v = -arg.BasePoint;
+                Math.Point v = -arg.BasePoint;
                 primitive.Move(v);
             }
             // The Xline is scaled too. Whether Vector changes length depends on Xline.Scale.
@@ -1803,12 +1803,12 @@ namespace ValleLia.Entities.General
 
             double angle;
 
-            Line line = this.line;
+            Math.Line line = this.line;
             // The direction from E to S decides which end to extend. An old vector within 90° of
             // it extends S, beyond 90° extends E, and exactly 90° changes nothing.
-            Point v = line.Shape.S - line.Shape.E;
-            Point unitV = v.UnitVector();
-            angle = Point.Angle(arg.OldVector, unitV);
+            Math.Point v = line.Shape.S - line.Shape.E;
+            Math.Point unitV = v.UnitVector();
+            angle = Math.Point.Angle(arg.OldVector, unitV);
             // Only the absolute size of the normalised angle matters, so it falls in the range 0
             // to 180.
             angle = System.Math.Abs(Angle.Revise(angle));
@@ -1864,7 +1864,7 @@ namespace ValleLia.Entities.General
                 bool stretch = false;
 
                 {
-                    Line line = this.line;
+                    Math.Line line = this.line;
                     if (line != null && !line.Shape.IsEmpty)
                     {
                         ValleLia.Math.Line shape = this.line.Shape;
@@ -1884,7 +1884,7 @@ namespace ValleLia.Entities.General
                 }
 
                 {
-                    Line line2 = this.line2;
+                    Math.Line line2 = this.line2;
                     if (line2 != null && !line2.Shape.IsEmpty)
                     {
                         ValleLia.Math.Line shape = line2.Shape;
@@ -1944,7 +1944,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        private bool DeleteRangeCutEntity(Rectangle range, bool inside)
+        private bool DeleteRangeCutEntity(Math.Rectangle range, bool inside)
         {
             // A cross line cannot be partly deleted. The user gets an error and the operation
             // fails.
@@ -1958,14 +1958,14 @@ namespace ValleLia.Entities.General
 
             // エンティティを矩形の平面の座標系に変換
             Matrix matrix = Matrix.ToPlane(range.Normal, range.Vector);
-            Point linePoint1 = StartPoint * matrix;
+            Math.Point linePoint1 = StartPoint * matrix;
             bool isXLine = (Style == StyleFlags.XLine);
-            Point linePoint2;
+            Math.Point linePoint2;
             if (isXLine)
             {
-                Point v;
+                Math.Point v;
                 {
-                    Point v1 = Vector;
+                    Math.Point v1 = Vector;
                     // For an XLine one Vector length past the start stands in as a second point,
                     // giving the carrier direction.
                     v = StartPoint + v1;
@@ -1978,28 +1978,28 @@ namespace ValleLia.Entities.General
             }
 
             // 矩形のすべての辺の外接点を計算
-            Point uv = (linePoint2 - linePoint1).UnitVectorXY();
+            Math.Point uv = (linePoint2 - linePoint1).UnitVectorXY();
             for (int i = 0; i < 4; ++i)
             {
-                Point pt = new Point();
+                Math.Point pt = new Math.Point();
                 ValleLia.Math.Line line2 = range.get_EdgeLine(i);
-                Point ep2;
+                Math.Point ep2;
                 {
-                    Point ep = line2.E * matrix;
+                    Math.Point ep = line2.E * matrix;
                     ep2 = ep;
                 }
-                Point sp2;
+                Math.Point sp2;
                 {
-                    Point sp = line2.S * matrix;
+                    Math.Point sp = line2.S * matrix;
                     sp2 = sp;
                 }
                 ValleLia.Math.Line line = new ValleLia.Math.Line(sp2, ep2);
                 if (line.GetCrossPointXY(linePoint1, linePoint2,ref pt))
                 {
                     double ip = line.GetProjectInterpolaterXY(pt);
-                    Point uv2;
+                    Math.Point uv2;
                     {
-                        Point v1 = pt - linePoint1;
+                        Math.Point v1 = pt - linePoint1;
                         uv2 = v1.UnitVectorXY();
                     }
                     // Only crossings strictly inside an edge count. Hits exactly on a corner are
@@ -2011,7 +2011,7 @@ namespace ValleLia.Entities.General
                         {
                             if (IsBoth)
                             {
-                                Point minusUV = -uv;
+                                Math.Point minusUV = -uv;
                                 if (!uv2.IsNearXY(minusUV)) continue;
                             }
                             else
@@ -2020,8 +2020,8 @@ namespace ValleLia.Entities.General
 
                         if (!isXLine)
                         {
-                            Point v1 = pt - linePoint2;
-                            Point uv3 = v1.UnitVectorXY();
+                            Math.Point v1 = pt - linePoint2;
+                            Math.Point uv3 = v1.UnitVectorXY();
                             // For a segment, a crossing beyond the end point is discarded.
                             if (uv2.IsNearXY(uv3)) continue; // 終点より外側
                         }
@@ -2046,10 +2046,10 @@ namespace ValleLia.Entities.General
             {
                 if (pointArray.Count == 0)
                 {
-                    Point p1 = StartPoint;
+                    Math.Point p1 = StartPoint;
                     // If nothing crosses and the start is outside, the whole line is outside.
                     // Nothing is kept and the call still succeeds.
-                    if (range.Intersect3D(p1, null) != Rectangle.ContainsRes.Inside)
+                    if (range.Intersect3D(p1, null) != Math.Rectangle.ContainsRes.Inside)
                     {
                         return true;
                     }
@@ -2060,12 +2060,12 @@ namespace ValleLia.Entities.General
                     InterimLine entity = (InterimLine)CreateEntity(typeof(InterimLine));
                     entity.Copy(this);
 
-                    Point p1 = StartPoint;
+                    Math.Point p1 = StartPoint;
                     // With one crossing and the start inside, the kept piece runs from the start
                     // to the crossing.
-                    if (range.Intersect3D(p1, null) == Rectangle.ContainsRes.Inside)
+                    if (range.Intersect3D(p1, null) == Math.Rectangle.ContainsRes.Inside)
                     {
-                        Point v;
+                        Math.Point v;
                         {
                             Matrix inverse = matrix.Inverse();
                             v = pointArray[0] * inverse;
@@ -2074,7 +2074,7 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point v;
+                        Math.Point v;
                         {
                             Matrix inverse = matrix.Inverse();
                             v = pointArray[0] * inverse;
@@ -2093,7 +2093,7 @@ namespace ValleLia.Entities.General
                     InterimLine interimLine = (InterimLine)CreateEntity(typeof(InterimLine));
                     interimLine.Copy(this);
 
-                    Point v4;
+                    Math.Point v4;
                     {
                         Matrix inverse2 = matrix.Inverse();
                         v4 = pointArray[0] * inverse2;
@@ -2102,7 +2102,7 @@ namespace ValleLia.Entities.General
                     // the edges were found.
                     interimLine.StartPoint = v4;
 
-                    Point v3;
+                    Math.Point v3;
                     {
                         Matrix inverse = matrix.Inverse();
                         v3 = pointArray[1] * inverse;
@@ -2121,8 +2121,8 @@ namespace ValleLia.Entities.General
             {
                 if (pointArray.Count == 0)
                 {
-                    Point p1 = StartPoint;
-                    if (range.Intersect3D(p1, null) == Rectangle.ContainsRes.Inside)
+                    Math.Point p1 = StartPoint;
+                    if (range.Intersect3D(p1, null) == Math.Rectangle.ContainsRes.Inside)
                     {
                         // A line wholly inside with no crossings cannot be cut this way, so the
                         // call fails.
@@ -2135,10 +2135,10 @@ namespace ValleLia.Entities.General
                     InterimLine entity = (InterimLine)CreateEntity(typeof(InterimLine));
                     entity.Copy(this);
 
-                    Point p1 = StartPoint;
-                    if (range.Intersect3D(p1, null) == Rectangle.ContainsRes.Inside)
+                    Math.Point p1 = StartPoint;
+                    if (range.Intersect3D(p1, null) == Math.Rectangle.ContainsRes.Inside)
                     {
-                        Point v;
+                        Math.Point v;
                         {
                             Matrix inverse = matrix.Inverse();
                             v = pointArray[0] * inverse;
@@ -2149,7 +2149,7 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point v;
+                        Math.Point v;
                         {
                             Matrix inverse = matrix.Inverse();
                             v = pointArray[0] * inverse;
@@ -2161,14 +2161,14 @@ namespace ValleLia.Entities.General
                 }
                 else if (pointArray.Count == 2)
                 {
-                    Point[] p = new Point[2];
+                    Math.Point[] p = new Math.Point[2];
 
-                    Point p1 = StartPoint;
-                    if (range.Intersect3D(p1, null) == Rectangle.ContainsRes.Inside)
+                    Math.Point p1 = StartPoint;
+                    if (range.Intersect3D(p1, null) == Math.Rectangle.ContainsRes.Inside)
                     {
-                        Point uv1;
+                        Math.Point uv1;
                         {
-                            Point v2 = pointArray[0] - linePoint1;
+                            Math.Point v2 = pointArray[0] - linePoint1;
                             uv1 = v2.UnitVectorXY();
                         }
 
@@ -2187,16 +2187,16 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point uv1;
+                        Math.Point uv1;
                         {
-                            Point v2 = pointArray[0] - linePoint1;
+                            Math.Point v2 = pointArray[0] - linePoint1;
                             uv1 = v2.UnitVectorXY();
                         }
 
                         if (uv1.IsNearXY(uv))
                         {
-                            Point v3 = pointArray[1] - linePoint1;
-                            Point v4 = pointArray[0] - linePoint1;
+                            Math.Point v3 = pointArray[1] - linePoint1;
+                            Math.Point v4 = pointArray[0] - linePoint1;
                             // With both crossings on the same side of the start, the nearer one
                             // becomes p[1], ending the near piece. The farther one becomes p[0],
                             // starting the far piece.
@@ -2213,8 +2213,8 @@ namespace ValleLia.Entities.General
                         }
                         else
                         {
-                            Point v3 = pointArray[0] - linePoint1;
-                            Point v4 = pointArray[1] - linePoint1;
+                            Math.Point v3 = pointArray[0] - linePoint1;
+                            Math.Point v4 = pointArray[1] - linePoint1;
                             if (v3.LengthXY() < v4.LengthXY())
                             {
                                 p[0] = pointArray[0] * matrix.Inverse();

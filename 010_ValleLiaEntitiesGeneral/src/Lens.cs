@@ -69,7 +69,7 @@ namespace ValleLia.Entities.General
 				Math.Point refVector = this.Vector;
 				// Normal × Vector gives the third axis. It is a unit vector only if both inputs
 				// are unit and perpendicular.
-				Math.Point yVector = Point.Cross(this.Normal, refVector);
+				Math.Point yVector = Math.Point.Cross(this.Normal, refVector);
 
 				return yVector;
 			}
@@ -1553,7 +1553,7 @@ namespace ValleLia.Entities.General
 
 					Math.Point axis = -vectReverse90;
 					Math.Point nml = this.Normal;
-					Point centerPoint = this.CenterPoint;
+					Math.Point centerPoint = this.CenterPoint;
 
 					Tracker modifyRadiusOfCircleTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "LeftPoint", left, centerPoint, nml, axis, this.Radius, true, false);
 
@@ -1566,7 +1566,7 @@ namespace ValleLia.Entities.General
 					Math.Point right = this.CenterPoint + vectWidth;
 					Math.Point axis = vectReverse90;
 					Math.Point nml = this.Normal;
-					Point centerPoint = this.CenterPoint;
+					Math.Point centerPoint = this.CenterPoint;
 
 					Tracker modifyRadiusOfCircleTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "RightPoint", right, centerPoint, nml, axis, this.Radius, true, false);
 
@@ -1581,7 +1581,7 @@ namespace ValleLia.Entities.General
 				{
 					Math.Point vectHeight = this.YVector;
 					Math.Point axis = this.Normal;
-					Point centerPoint = this.CenterPoint;
+					Math.Point centerPoint = this.CenterPoint;
 					Math.Point top = this.TopPoint;
 
 					Tracker modifyRadiusOfCircleTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "TopPoint", top, centerPoint, axis, vectHeight, this.Radius);
@@ -1593,7 +1593,7 @@ namespace ValleLia.Entities.General
 				{
 					Math.Point vectHeight = -this.YVector;
 					Math.Point axis = this.Normal;
-					Point centerPoint = this.CenterPoint;
+					Math.Point centerPoint = this.CenterPoint;
 					Math.Point bottom = this.BottomPoint;
 
 					Tracker modifyRadiusOfCircleTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "BottomPoint", bottom, centerPoint, axis, vectHeight, this.Radius);
@@ -1605,7 +1605,7 @@ namespace ValleLia.Entities.General
 				{
 					Math.Point vectWidth = -this.Vector;
 					Math.Point axis = this.Normal;
-					Point centerPoint = this.CenterPoint;
+					Math.Point centerPoint = this.CenterPoint;
 					Math.Point left = this.LeftPoint;
 
 					Tracker modifyRadiusOfCircleTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "LeftPoint", left, centerPoint, axis, vectWidth, this.Radius);
@@ -1617,7 +1617,7 @@ namespace ValleLia.Entities.General
 				{
 					Math.Point vectWidth = this.Vector;
 					Math.Point axis = this.Normal;
-					Point centerPoint = this.CenterPoint;
+					Math.Point centerPoint = this.CenterPoint;
 					Math.Point right = this.RightPoint;
 
 					Tracker modifyRadiusOfCircleTracker = this.CreateModifyRadiusOfCircleTracker(drawingSurface, "RightPoint", right, centerPoint, axis, vectWidth, this.Radius);
@@ -1629,8 +1629,8 @@ namespace ValleLia.Entities.General
 			// 上部の中心
 			{
 				Math.Point axis = this.Normal;
-				Point center = this.CenterPointOfUpper;
-				Point p0 = this.CenterPointOfUpper;
+				Math.Point center = this.CenterPointOfUpper;
+				Math.Point p0 = this.CenterPointOfUpper;
 
 				Tracker modifyOnAxisTracker = this.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", p0, center, axis);
 

@@ -69,7 +69,7 @@ namespace ValleLia.Entities.General
                         Matrix trans = drawingSurface.TransformMatrix;
                         primitive.Shape *= trans;
                         primitive.Shape *= drawingSurface.TransformScale;
-                        Point offset = drawingSurface.TransformOffset;
+                        Math.Point offset = drawingSurface.TransformOffset;
                         primitive.Shape.Move(offset);
                     }
                     // Paper-space entities belong to the current layout; with no drawing surface
@@ -81,7 +81,7 @@ namespace ValleLia.Entities.General
                     // With no current viewport the points and layout stay as they are, yet an undo
                     // entry has already been recorded by Backup.
                     if (viewport != null) {
-                        Point offset = -viewport.TransformOffset;
+                        Math.Point offset = -viewport.TransformOffset;
                         primitive.Shape.Move(offset);
                         Matrix trans = viewport.TransformReverseMatrix;
                         primitive.Shape *= trans;
@@ -101,10 +101,10 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 単位方向ベクトル
         /// </summary>
-        public virtual Point Vector
+        public virtual Math.Point Vector
         {
             get { 
-                Point val = primitive.Shape.Vector;
+                Math.Point val = primitive.Shape.Vector;
                 // KeepAlive keeps this entity reachable until the primitive's result has been
                 // read; the same pattern appears throughout the class.
                 GC.KeepAlive(this);
@@ -199,7 +199,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 始点
         /// </summary>
-        public virtual Point StartPoint
+        public virtual Math.Point StartPoint
         {
             get { return primitive.Shape.S; }
             set
@@ -218,7 +218,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 終点
         /// </summary>
-        public virtual Point EndPoint
+        public virtual Math.Point EndPoint
         {
             get { return primitive.Shape.E; }
             set
@@ -237,10 +237,10 @@ namespace ValleLia.Entities.General
         /// point, 1 the end point, 0.5 the middle point.
         /// </summary>
         [IndexerName("OnLinePoint")]
-        public virtual Point this[double interpolater]
+        public virtual Math.Point this[double interpolater]
         {
             get { 
-                Point val = primitive.Shape.Lerp(interpolater);
+                Math.Point val = primitive.Shape.Lerp(interpolater);
                 GC.KeepAlive(this);
                 return val; 
             }
@@ -249,11 +249,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 中点
         /// </summary>
-        public virtual Point MiddlePoint
+        public virtual Math.Point MiddlePoint
         {
             get
             {
-                Point val = primitive.Shape.Middle;
+                Math.Point val = primitive.Shape.Middle;
                 GC.KeepAlive(this);
                 return val;
             }
@@ -262,7 +262,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基準点(中点設定)
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get { return MiddlePoint; }
             set
@@ -274,7 +274,7 @@ namespace ValleLia.Entities.General
                     return;
                 }
                 Backup();
-                Point v = value - BasePoint;
+                Math.Point v = value - BasePoint;
                 primitive.Move(v);
                 GC.KeepAlive(this);
             }
@@ -302,7 +302,7 @@ namespace ValleLia.Entities.General
                 if (!string.IsNullOrEmpty(key)) {
                     value = null;
                     if (GetParameter(key, ref value)) {
-                        Point point = Point.Parse(value);
+                        Math.Point point = Math.Point.Parse(value);
                         int entitiesCount = entities.Count;
                         for (int j = 0; j < entitiesCount; j++) {
                             entity = entities[j];
@@ -317,8 +317,8 @@ namespace ValleLia.Entities.General
                                 // The second candidate measures the same ratio from the other end,
                                 // which covers a piece whose direction is reversed.
                                 double oldInterpolator = 1.0 - newInterpolator;
-                                Point point1 = entity.Vector;
-                                Point point2 = Vector;
+                                Math.Point point1 = entity.Vector;
+                                Math.Point point2 = Vector;
                                 // When the piece lies parallel to this line but has a different
                                 // length, the ratio is rescaled to the piece; for example, length
                                 // 10, ratio 0.3 and a piece of length 4 give 3/4 = 0.75 from one
@@ -338,7 +338,7 @@ namespace ValleLia.Entities.General
                                 if (entity.GetParameter(entityKey, ref value) == false) {
                                     continue;
                                 }
-                                Point v = Point.Parse(value);
+                                Math.Point v = Math.Point.Parse(value);
                                 if (point.IsNear(v, 0.0001)) {
                                     // Only the first matching key of each piece relinks the item;
                                     // break stops further keys on that piece.
@@ -357,7 +357,7 @@ namespace ValleLia.Entities.General
         /// Returns true when the range intersects this line and either every piece was removed or
         /// the line was cut; returns false when there is no intersection or nothing was cut.
         /// </summary>
-        protected bool DeleteRangeCutEntity(Rectangle range, bool inside)
+        protected bool DeleteRangeCutEntity(Math.Rectangle range, bool inside)
         {
             List<ValleLia.Math.Line> newGeometryList;
             int i;
@@ -365,20 +365,20 @@ namespace ValleLia.Entities.General
             PointArray points = new PointArray();
             // The points list holds the segment's crossings with the range in order, so each
             // neighbouring pair is one sub-segment.
-            if (range.Intersect3D(primitive.Shape, points) == Rectangle.ContainsRes.intersect) {
+            if (range.Intersect3D(primitive.Shape, points) == Math.Rectangle.ContainsRes.intersect) {
                 // Projecting onto the range's plane lets the inside test be a plain 2D box
                 // comparison between corners 0 and 2.
                 Matrix matrix1 = Matrix.ToPlane(range.Normal, range.Vector);
-                Point point1 = range.get_Edge(0) * matrix1;
-                Point point2 = range.get_Edge(2) * matrix1;
+                Math.Point point1 = range.get_Edge(0) * matrix1;
+                Math.Point point2 = range.get_Edge(2) * matrix1;
                 //切断線を得る
                 newGeometryList = new List<ValleLia.Math.Line>();
                 bool aboleConstructor = false;
                 for (i = 1; i < points.Count; i++) {
-                    Point s = points[i - 1];
-                    Point e = points[i];
-                    Point middle = (s + e) * 0.5;
-                    Point p = Plane.Project(range.Center, range.Normal, middle) * matrix1;
+                    Math.Point s = points[i - 1];
+                    Math.Point e = points[i];
+                    Math.Point middle = (s + e) * 0.5;
+                    Math.Point p = Plane.Project(range.Center, range.Normal, middle) * matrix1;
                     double left = point1.X;
                     double right = p.X;
                     // A sub-segment counts as inside when its middle point lies strictly between
@@ -495,7 +495,7 @@ namespace ValleLia.Entities.General
             switch (subKey) {
                 #region
                 case "Vector": {
-                        Point v = Vector;
+                        Math.Point v = Vector;
                         value = v.ToString();
                     }
                     return true;
@@ -531,34 +531,34 @@ namespace ValleLia.Entities.General
                     }
                     return true;
                 case "StartPoint": {
-                        Point v = StartPoint;
+                        Math.Point v = StartPoint;
                         value = v.ToString();
                     }
                     return true;
                 case "MiddlePoint": {
-                        Point v = MiddlePoint;
+                        Math.Point v = MiddlePoint;
                         value = v.ToString();
                     }
                     return true;
                 case "EndPoint": {
-                        Point v = EndPoint;
+                        Math.Point v = EndPoint;
                         value = v.ToString();
                     }
                     return true;
                 case "OnLine": {
                         double interpolater = StringConvert.GetParameterBracketToDouble(name, 0);
-                        Point point = this[interpolater];
+                        Math.Point point = this[interpolater];
                         value = point.ToString();
                     }
                     return true;
                 case "BasePoint": {
-                        Point p = BasePoint;
+                        Math.Point p = BasePoint;
                         value = p.ToString();
                     }
                     return true;
                 // CenterPoint is an alias of BasePoint, which is the middle point.
                 case "CenterPoint": {
-                        Point p = BasePoint;
+                        Math.Point p = BasePoint;
                         value = p.ToString();
                     }
                     return true;
@@ -606,22 +606,22 @@ namespace ValleLia.Entities.General
                     }
                     return true;
                 case "BasePoint": {
-                        Point p = Point.Parse(value);
+                        Math.Point p = Math.Point.Parse(value);
                         this.BasePoint = p;
                     }
                     return true;
                 case "CenterPoint": {
-                        Point p = Point.Parse(value);
+                        Math.Point p = Math.Point.Parse(value);
                         this.BasePoint = p;
                     }
                     return true;
                 case "StartPoint": {
-                        Point p = Point.Parse(value);
+                        Math.Point p = Math.Point.Parse(value);
                         this.StartPoint = p;
                     }
                     return true;
                 case "EndPoint": {
-                        Point p = Point.Parse(value);
+                        Math.Point p = Math.Point.Parse(value);
                         this.EndPoint = p;
                     }
                     return true;
@@ -637,8 +637,8 @@ namespace ValleLia.Entities.General
         {
             bool val = true;
 
-            Point point1 = EndPoint;
-            Point point2 = StartPoint;
+            Math.Point point1 = EndPoint;
+            Math.Point point2 = StartPoint;
             double length = point2.Distance(point1);
             // A zero-length segment fails validation; with a null error list the result is
             // returned without a message.
@@ -759,14 +759,14 @@ namespace ValleLia.Entities.General
         public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
         {
             SearchPoints searchPoints = new SearchPoints();
-            Point p = MiddlePoint;
+            Math.Point p = MiddlePoint;
             searchPoints.AddPoint("MiddlePoint", p, drawingSurface);
-            Point point1 = StartPoint;
+            Math.Point point1 = StartPoint;
             searchPoints.AddPoint("StartPoint", point1, drawingSurface);
-            Point point2 = EndPoint;
+            Math.Point point2 = EndPoint;
             searchPoints.AddPoint("EndPoint", point2, drawingSurface);
-            Point point3 = point2;
-            Point point4 = point1;
+            Math.Point point3 = point2;
+            Math.Point point4 = point1;
             // The OnLine snap line runs from the start point to the end point, matching the ratios
             // used by the indexer.
             ValleLia.Math.Line line = new ValleLia.Math.Line(point4, point3);
@@ -781,23 +781,23 @@ namespace ValleLia.Entities.General
             Tracker tracker;
             // The start-point tracker points backwards along the line and the end-point tracker
             // forwards, so dragging outward lengthens the segment.
-            Point point = Vector * -1.0;
-            Point p = StartPoint;
-            Point basePoint = StartPoint;
+            Math.Point point = Vector * -1.0;
+            Math.Point p = StartPoint;
+            Math.Point basePoint = StartPoint;
             tracker = CreateModifyNearPointTracker(drawingSurface, "StartPoint", basePoint, p, point);
             trackers.Add(tracker);
-            Point v = Vector;
-            Point point2 = EndPoint;
-            Point point3 = EndPoint;
+            Math.Point v = Vector;
+            Math.Point point2 = EndPoint;
+            Math.Point point3 = EndPoint;
             tracker = CreateModifyNearPointTracker(drawingSurface, "EndPoint", point3, point2, v);
             trackers.Add(tracker);
-            Point vector = primitive.Shape.Vector;
+            Math.Point vector = primitive.Shape.Vector;
             // The rotate handle is set perpendicular to the line direction at the middle point.
-            Point point4 = vector.Vertical();
-            Point point5 = BasePoint;
+            Math.Point point4 = vector.Vertical();
+            Math.Point point5 = BasePoint;
             tracker = CreateRotateTracker(drawingSurface, point5, point4.AngleXY());
             trackers.Add(tracker);
-            Point point6 = BasePoint;
+            Math.Point point6 = BasePoint;
             tracker = CreateMoveTracker(drawingSurface, point6);
             trackers.Add(tracker);
             GC.KeepAlive(this);
@@ -870,8 +870,8 @@ namespace ValleLia.Entities.General
                 return false;
             }
 
-            Point p11 = this.StartPoint;
-            Point p12 = this.EndPoint;
+            Math.Point p11 = this.StartPoint;
+            Math.Point p12 = this.EndPoint;
             // External entities are compared in shared coordinates by adding their external base
             // point.
             if (this.IsExternal)
@@ -879,8 +879,8 @@ namespace ValleLia.Entities.General
                 p11 += this.ExternalBasePoint;
                 p12 += this.ExternalBasePoint;
             }
-            Point p21 = entity.StartPoint;
-            Point p22 = entity.EndPoint;
+            Math.Point p21 = entity.StartPoint;
+            Math.Point p22 = entity.EndPoint;
             if (entity.IsExternal)
             {
                 p21 += entity.ExternalBasePoint;
@@ -925,7 +925,7 @@ namespace ValleLia.Entities.General
             Backup();
             // Rotation, scaling and mirroring all move the base point to the origin, apply the
             // change, then move it back; without this the change would pivot around the origin.
-            Point v1 = -arg.BasePoint;
+            Math.Point v1 = -arg.BasePoint;
             primitive.Move(v1);
             primitive.Rotate(arg.RotateMatrix);
             primitive.Move(arg.BasePoint);
@@ -943,7 +943,7 @@ namespace ValleLia.Entities.General
         public virtual void Scale(ScaleArg arg)
         {
             Backup();
-            Point v1 = -arg.BasePoint;
+            Math.Point v1 = -arg.BasePoint;
             primitive.Move(v1);
             primitive.Scale(arg.Scale);
             primitive.Move(arg.BasePoint);
@@ -961,7 +961,7 @@ namespace ValleLia.Entities.General
         public virtual void Reverse(ReverseArg arg)
         {
             Backup();
-            Point v1 = -arg.BasePoint;
+            Math.Point v1 = -arg.BasePoint;
             primitive.Move(v1);
             primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             primitive.Move(arg.BasePoint);
@@ -981,28 +981,28 @@ namespace ValleLia.Entities.General
                 return false;
             }
             Backup();
-            Point v = Vector;
+            Math.Point v = Vector;
             if ((arg.BasePointName == "StartPoint" && arg.MovePointName == "EndPoint")
                 || (arg.BasePointName == "EndPoint" && arg.MovePointName == "StartPoint")) {
                 if (arg.MovePointName == "StartPoint") {
-                    Point v1 = -Vector;
+                    Math.Point v1 = -Vector;
                     // AfterRate scales the length by moving only the named end; for example,
                     // length 10 and a rate of 1.5 move that end outward by 5.
-                    Point a = v1 * (Length * (arg.AfterRate - 1.0));
-                    Point sp = StartPoint + a;
+                    Math.Point a = v1 * (Length * (arg.AfterRate - 1.0));
+                    Math.Point sp = StartPoint + a;
                     StartPoint = sp;
                 } else {
-                    Point v1 = Vector;
-                    Point a = v1 * (Length * (arg.AfterRate - 1.0));
-                    Point ep = EndPoint + a;
+                    Math.Point v1 = Vector;
+                    Math.Point a = v1 * (Length * (arg.AfterRate - 1.0));
+                    Math.Point ep = EndPoint + a;
                     EndPoint = ep;
                 }
                 // When the result is 0.01 or shorter, the end point is pushed 0.01 along the
                 // original direction so that the segment never collapses. Backup has already run
                 // even if neither end name matches.
                 if (0.01 >= Length) {
-                    Point a = v * 0.01;
-                    Point ep = EndPoint + a;
+                    Math.Point a = v * 0.01;
+                    Math.Point ep = EndPoint + a;
                     EndPoint = ep;
                 }
                 GC.KeepAlive(this);
@@ -1036,34 +1036,34 @@ namespace ValleLia.Entities.General
         public virtual void ModifyNearPoint(ModifyNearPointArg arg)
         {
             Backup();
-            Point point1 = EndPoint;
-            Point point2 = StartPoint - point1;
-            Point point3 = point2.UnitVector();
+            Math.Point point1 = EndPoint;
+            Math.Point point2 = StartPoint - point1;
+            Math.Point point3 = point2.UnitVector();
             // The angle between the drag direction and the end-to-start vector picks the end to
             // change: under 90 degrees the start, over 90 the end, and nearly 90 changes nothing.
-            double angle = Point.Angle(arg.OldVector, point3);
+            double angle = Math.Point.Angle(arg.OldVector, point3);
             angle = System.Math.Abs(Angle.Revise(angle));
             // In on-line mode the end slides along the line by arg.Value; otherwise it moves by
             // the free vector arg.Vector.
             if (arg.ModifyOnLineMode) {
                 if (!Calc.IsNearValue(angle, 90.0)) {
                     if (angle < 90.0) {
-                        Point v = Vector * -1.0 * arg.Value;
-                        Point sp = StartPoint + v;
+                        Math.Point v = Vector * -1.0 * arg.Value;
+                        Math.Point sp = StartPoint + v;
                         StartPoint = sp;
                     } else {
-                        Point v = Vector * arg.Value;
-                        Point ep = EndPoint + v;
+                        Math.Point v = Vector * arg.Value;
+                        Math.Point ep = EndPoint + v;
                         EndPoint = ep;
                     }
                 }
             } else {
                 if (!Calc.IsNearValue(angle, 90.0)) {
                     if (angle < 90.0) {
-                        Point v = StartPoint + arg.Vector;
+                        Math.Point v = StartPoint + arg.Vector;
                         StartPoint = v;
                     } else {
-                        Point v = EndPoint + arg.Vector;
+                        Math.Point v = EndPoint + arg.Vector;
                         EndPoint = v;
                     }
                 }

@@ -55,7 +55,7 @@ namespace ValleLia.Entities.General
                         this.primitive.Scale(os.TransformScale);
                         Matrix ma = os.TransformMatrix;
                         this.primitive.Rotate(ma);
-                        Point p = os.TransformOffset;
+                        Math.Point p = os.TransformOffset;
                         this.primitive.Move(p);
                         // With a paper-fixed size, the later geometric scale must not enlarge the
                         // arrow. Dividing by the surface scale cancels it. Example: a surface
@@ -79,7 +79,7 @@ namespace ValleLia.Entities.General
                     Viewport viewport = base.CurrentViewport;
                     if (viewport != null)
                     {
-                        Point vector = (-viewport.TransformOffset);
+                        Math.Point vector = (-viewport.TransformOffset);
                         this.primitive.Move(vector);
                         Matrix matrix = viewport.TransformReverseMatrix;
                         this.primitive.Rotate(matrix);
@@ -98,11 +98,11 @@ namespace ValleLia.Entities.General
                 return;
             }
         }
-        public override Point Vector
+        public override Math.Point Vector
         {
             get
             {
-                Point result = this.primitive.Shape.Vector;
+                Math.Point result = this.primitive.Shape.Vector;
                 GC.KeepAlive(this);
                 return (result);
             }
@@ -367,7 +367,7 @@ namespace ValleLia.Entities.General
                 return;
             }
         }
-        public override Point StartPoint
+        public override Math.Point StartPoint
         {
             get
             {
@@ -385,7 +385,7 @@ namespace ValleLia.Entities.General
                 return;
             }
         }
-        public override Point EndPoint
+        public override Math.Point EndPoint
         {
             get
             {
@@ -404,25 +404,25 @@ namespace ValleLia.Entities.General
             }
         }
         [IndexerName("OnLinePoint")]
-        public override Point this[double interpolater]
+        public override Math.Point this[double interpolater]
         {
             get
             {
-                Point result = this.primitive.Shape.Lerp(interpolater);
+                Math.Point result = this.primitive.Shape.Lerp(interpolater);
                 GC.KeepAlive(this);
                 return (result);
             }
         }
-        public override Point MiddlePoint
+        public override Math.Point MiddlePoint
         {
             get
             {
-                Point result = this.primitive.Shape.Middle;
+                Math.Point result = this.primitive.Shape.Middle;
                 GC.KeepAlive(this);
                 return (result);
             }
         }
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -438,8 +438,8 @@ namespace ValleLia.Entities.General
                     return;
                 }
                 this.Backup();
-                Point pnt = this.BasePoint;
-                Point v1 = (value - pnt);
+                Math.Point pnt = this.BasePoint;
+                Math.Point v1 = (value - pnt);
                 this.primitive.Move(v1);
                 GC.KeepAlive(this);
                 return;
@@ -502,27 +502,27 @@ namespace ValleLia.Entities.General
                 return (result);
             }
         }
-        protected bool DeleteRangeCutEntity(Rectangle range, [MarshalAs(UnmanagedType.U1)] bool inside)
+        protected bool DeleteRangeCutEntity(Math.Rectangle range, [MarshalAs(UnmanagedType.U1)] bool inside)
         {
             // Cutting happens only when the range crosses the line at both its start and end
             // results. Any other intersection result returns false and leaves the line untouched.
             PointArray dstPoints = new PointArray();
-            if (range.Intersect3D(this.primitive.Shape, dstPoints) == (Rectangle.ContainsRes.Start | Rectangle.ContainsRes.End))
+            if (range.Intersect3D(this.primitive.Shape, dstPoints) == (Math.Rectangle.ContainsRes.Start | Math.Rectangle.ContainsRes.End))
             {
                 // The range corners and each segment midpoint are taken into the range's plane, so
                 // the inside test is a 2D box check.
                 Matrix mp = Matrix.ToPlane(range.Normal, range.Vector);
-                Point sr_rectPoint = range.get_Edge(0) * mp;
-                Point er_rectPoint = range.get_Edge(2) * mp;
+                Math.Point sr_rectPoint = range.get_Edge(0) * mp;
+                Math.Point er_rectPoint = range.get_Edge(2) * mp;
 
                 var list = new List<ValleLia.Math.Line>();
                 bool error = false;
                 for (int i = 1; i < dstPoints.Count; i++)
                 {
-                    Point spt = dstPoints[i - 1];
-                    Point ept = dstPoints[i];
-                    Point medpt = (spt + ept) * 0.5;
-                    Point pt = Plane.Project(range.Center, range.Normal, medpt) * mp;
+                    Math.Point spt = dstPoints[i - 1];
+                    Math.Point ept = dstPoints[i];
+                    Math.Point medpt = (spt + ept) * 0.5;
+                    Math.Point pt = Plane.Project(range.Center, range.Normal, medpt) * mp;
 
                     int res;
                     // The strict comparisons treat a midpoint lying on the range border as
@@ -566,7 +566,7 @@ namespace ValleLia.Entities.General
                         entity.StartPoint = line.S;
                         ValleLia.Math.Line line2 = list[n];
                         entity.EndPoint = line2.E;
-                        Point point = this.StartPoint;
+                        Math.Point point = this.StartPoint;
                         ValleLia.Math.Line line3 = list[n];
                         // An arrowhead survives only on a piece whose end still matches the
                         // original line end. Ends made by the cut get no mark.
@@ -578,7 +578,7 @@ namespace ValleLia.Entities.General
                         {
                             entity.ArrowTypeS = EdgeMark.Type.NotMark;
                         }
-                        Point point2 = this.EndPoint;
+                        Math.Point point2 = this.EndPoint;
                         ValleLia.Math.Line line4 = list[n];
                         if (line4.E == point2)
                         {
@@ -680,7 +680,7 @@ namespace ValleLia.Entities.General
             var parameter_name = StringConvert.GetParameterName(name);
             if (parameter_name == "Vector")
             {
-                Point vector = this.Vector;
+                Math.Point vector = this.Vector;
                 value = vector.ToString();
             }
             else if (parameter_name == "PaperModel")
@@ -764,17 +764,17 @@ namespace ValleLia.Entities.General
             }
             else if (parameter_name == "StartPoint")
             {
-                Point var = this.StartPoint;
+                Math.Point var = this.StartPoint;
                 value = var.ToString();
             }
             else if (parameter_name == "MiddlePoint")
             {
-                Point var = this.MiddlePoint;
+                Math.Point var = this.MiddlePoint;
                 value = var.ToString();
             }
             else if (parameter_name == "EndPoint")
             {
-                Point var = this.EndPoint;
+                Math.Point var = this.EndPoint;
                 value = var.ToString();
             }
             else if (parameter_name == "OnLine")
@@ -782,18 +782,18 @@ namespace ValleLia.Entities.General
                 // "OnLine" carries an interpolation value in brackets, and that point on the line
                 // is returned.
                 double interpolater = StringConvert.GetParameterBracketToDouble(name, 0);
-                Point var = this[interpolater];
+                Math.Point var = this[interpolater];
                 value = var.ToString();
             }
             else if (parameter_name == "BasePoint")
             {
-                Point var = this.BasePoint;
+                Math.Point var = this.BasePoint;
                 value = var.ToString();
             }
             else if (parameter_name == "CenterPoint")
             {
                 // CenterPoint is an alias of BasePoint, which is the midpoint.
-                Point var = this.BasePoint;
+                Math.Point var = this.BasePoint;
                 value = var.ToString();
             }
             else
@@ -866,22 +866,22 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point pnt = Point.Parse(value);
+                Math.Point pnt = Math.Point.Parse(value);
                 this.BasePoint = pnt;
             }
             else if (name == "CenterPoint")
             {
-                Point pnt = Point.Parse(value);
+                Math.Point pnt = Math.Point.Parse(value);
                 this.BasePoint = pnt;
             }
             else if (name == "StartPoint")
             {
-                Point pnt = Point.Parse(value);
+                Math.Point pnt = Math.Point.Parse(value);
                 this.StartPoint = pnt;
             }
             else if (name == "EndPoint")
             {
-                Point pnt = Point.Parse(value);
+                Math.Point pnt = Math.Point.Parse(value);
                 this.EndPoint = pnt;
             }
             else
@@ -895,8 +895,8 @@ namespace ValleLia.Entities.General
         public override bool CheckParameters(StringCollection errs)
         {
             bool result = true;
-            Point ept = this.EndPoint;
-            Point spt = this.StartPoint;
+            Math.Point ept = this.EndPoint;
+            Math.Point spt = this.StartPoint;
             // A zero-length line fails the check. A null errs collection only suppresses the
             // message.
             if (spt.Distance(ept) <= 0)
@@ -1044,14 +1044,14 @@ namespace ValleLia.Entities.General
         public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
         {
             SearchPoints searchPoints = new SearchPoints();
-            Point middle = this.MiddlePoint;
+            Math.Point middle = this.MiddlePoint;
             searchPoints.AddPoint("MiddlePoint", middle, drawingSurface);
-            Point point = this.StartPoint;
+            Math.Point point = this.StartPoint;
             searchPoints.AddPoint("StartPoint", point, drawingSurface);
-            Point point2 = this.EndPoint;
+            Math.Point point2 = this.EndPoint;
             searchPoints.AddPoint("EndPoint", point2, drawingSurface);
-            Point p1 = this.EndPoint;
-            Point p0 = this.StartPoint;
+            Math.Point p1 = this.EndPoint;
+            Math.Point p0 = this.StartPoint;
             ValleLia.Math.Line line = new ValleLia.Math.Line(p0, p1);
             searchPoints.AddOnLine("OnLine", line, drawingSurface);
             GC.KeepAlive(this);
@@ -1062,23 +1062,23 @@ namespace ValleLia.Entities.General
             Trackers trackers = new Trackers();
             // The start handle's drag direction points backward along the line, and the end
             // handle's points forward.
-            Point vector = this.Vector * -1;
-            Point point = this.StartPoint;
-            Point point2 = this.StartPoint;
+            Math.Point vector = this.Vector * -1;
+            Math.Point point = this.StartPoint;
+            Math.Point point2 = this.StartPoint;
             Tracker tracker4 = base.CreateModifyNearPointTracker(drawingSurface, "StartPoint", point2, point, vector);
             trackers.Add(tracker4);
-            Point vector2 = this.Vector;
-            Point point3 = this.EndPoint;
-            Point point4 = this.EndPoint;
+            Math.Point vector2 = this.Vector;
+            Math.Point point3 = this.EndPoint;
+            Math.Point point4 = this.EndPoint;
             Tracker tracker3 = base.CreateModifyNearPointTracker(drawingSurface, "EndPoint", point4, point3, vector2);
             trackers.Add(tracker3);
-            Point vector3 = this.primitive.Shape.Vector;
-            Point vector4 = vector3.Vertical();
-            Point point5 = this.BasePoint;
+            Math.Point vector3 = this.primitive.Shape.Vector;
+            Math.Point vector4 = vector3.Vertical();
+            Math.Point point5 = this.BasePoint;
             // The rotate handle sits at the midpoint, oriented perpendicular to the line.
             Tracker tracker2 = base.CreateRotateTracker(drawingSurface, point5, vector4.AngleXY());
             trackers.Add(tracker2);
-            Point point6 = this.BasePoint;
+            Math.Point point6 = this.BasePoint;
             Tracker tracker = base.CreateMoveTracker(drawingSurface, point6);
             trackers.Add(tracker);
             GC.KeepAlive(this);
@@ -1259,13 +1259,13 @@ namespace ValleLia.Entities.General
             if (this.IsExternal)
             {
                 primitive1 = (LineArrowedPrimitive)primitive1.Clone();
-                Point basePoint = this.ExternalBasePoint;
+                Math.Point basePoint = this.ExternalBasePoint;
                 primitive1.Move(basePoint);
             }
             if (entity.IsExternal)
             {
                 primitive2 = (LineArrowedPrimitive)primitive2.Clone();
-                Point basePoint = entity.ExternalBasePoint;
+                Math.Point basePoint = entity.ExternalBasePoint;
                 primitive2.Move(basePoint);
             }
             if (primitive1.IsNearPrimitiveForOverlapEntity(primitive2) == false)
@@ -1286,7 +1286,7 @@ namespace ValleLia.Entities.General
             this.Backup();
             // Rotate, scale and reverse act about the base point: move to the origin, transform,
             // then move back.
-            Point p = (-arg.BasePoint);
+            Math.Point p = (-arg.BasePoint);
             this.primitive.Move(p);
             this.primitive.Rotate(arg.RotateMatrix);
             this.primitive.Move(arg.BasePoint);
@@ -1295,7 +1295,7 @@ namespace ValleLia.Entities.General
         public override void Scale(ScaleArg arg)
         {
             this.Backup();
-            Point p = (-arg.BasePoint);
+            Math.Point p = (-arg.BasePoint);
             this.primitive.Move(p);
             this.primitive.Scale(arg.Scale);
             this.primitive.Move(arg.BasePoint);
@@ -1304,7 +1304,7 @@ namespace ValleLia.Entities.General
         public override void Reverse(ReverseArg arg)
         {
             this.Backup();
-            Point p = (-arg.BasePoint);
+            Math.Point p = (-arg.BasePoint);
             this.primitive.Move(p);
             this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             this.primitive.Move(arg.BasePoint);
@@ -1321,29 +1321,29 @@ namespace ValleLia.Entities.General
                 return (false);
             }
             this.Backup();
-            Point lineVector = this.Vector;
+            Math.Point lineVector = this.Vector;
             if ((arg.BasePointName == "StartPoint" && arg.MovePointName == "EndPoint") || (arg.BasePointName == "EndPoint" && arg.MovePointName == "StartPoint"))
             {
                 if (arg.MovePointName == "StartPoint")
                 {
                     // AfterRate is relative to the current length. Example: length 10 with rate
                     // 1.5 moves the chosen end 5 units outward along the line.
-                    Point cp = (-this.Vector) * (this.Length * (arg.AfterRate - 1));
-                    Point p = this.StartPoint + cp;
+                    Math.Point cp = (-this.Vector) * (this.Length * (arg.AfterRate - 1));
+                    Math.Point p = this.StartPoint + cp;
                     this.StartPoint = p;
                 }
                 else
                 {
-                    Point cp = this.Vector * (this.Length * (arg.AfterRate - 1));
-                    Point p = this.EndPoint + cp;
+                    Math.Point cp = this.Vector * (this.Length * (arg.AfterRate - 1));
+                    Math.Point p = this.EndPoint + cp;
                     this.EndPoint = p;
                 }
                 // If the result is 0.01 or shorter, the end is pushed 0.01 along the original
                 // direction to avoid a degenerate line.
                 if (0.01 >= this.Length)
                 {
-                    Point point = lineVector * 0.01;
-                    Point point2 = this.EndPoint + point;
+                    Math.Point point = lineVector * 0.01;
+                    Math.Point point2 = this.EndPoint + point;
                     this.EndPoint = point2;
                 }
                 GC.KeepAlive(this);
@@ -1364,7 +1364,7 @@ namespace ValleLia.Entities.General
             // The angle between the grab direction and the end-to-start direction decides which
             // end moves. Under 90 degrees the start moves, over 90 the end moves, and nearly 90
             // moves neither.
-            double angle = Point.Angle(arg.OldVector, ((this.StartPoint - this.EndPoint)).UnitVector());
+            double angle = Math.Point.Angle(arg.OldVector, ((this.StartPoint - this.EndPoint)).UnitVector());
             angle = System.Math.Abs(Angle.Revise(angle));
             if (arg.ModifyOnLineMode)
             {
@@ -1374,14 +1374,14 @@ namespace ValleLia.Entities.General
                     {
                         // In on-line mode, the end is extended along the line by arg.Value.
                         // Otherwise it is moved by the free vector.
-                        Point p = (this.Vector * -1) * arg.Value;
-                        Point p2 = this.StartPoint + p;
+                        Math.Point p = (this.Vector * -1) * arg.Value;
+                        Math.Point p2 = this.StartPoint + p;
                         this.StartPoint = p2;
                     }
                     else
                     {
-                        Point p = this.Vector * arg.Value;
-                        Point p2 = this.EndPoint + p;
+                        Math.Point p = this.Vector * arg.Value;
+                        Math.Point p2 = this.EndPoint + p;
                         this.EndPoint = p2;
                     }
                 }
@@ -1392,12 +1392,12 @@ namespace ValleLia.Entities.General
                 {
                     if (angle < 90)
                     {
-                        Point p2 = this.StartPoint + arg.Vector;
+                        Math.Point p2 = this.StartPoint + arg.Vector;
                         this.StartPoint = p2;
                     }
                     else
                     {
-                        Point p2 = this.EndPoint + arg.Vector;
+                        Math.Point p2 = this.EndPoint + arg.Vector;
                         this.EndPoint = p2;
                     }
                 }

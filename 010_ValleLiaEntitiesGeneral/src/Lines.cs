@@ -77,7 +77,7 @@ namespace ValleLia.Entities.General {
 		}
 
 		public Int32 Count { get { return primitive.Count; } }
-		public override Point BasePoint {
+		public override Math.Point BasePoint {
 			get { return primitive.BasePoint; }
 			set {
 				if (BasePoint == value)
@@ -94,8 +94,8 @@ namespace ValleLia.Entities.General {
 		// --------------------------------------------------------------------------
 		// 点
 		// --------------------------------------------------------------------------
-		public Point get_PassPoint(int index) {
-			var pt = new Point();
+		public Math.Point get_PassPoint(int index) {
+			var pt = new Math.Point();
 
 			// Pass points are numbered three per segment: index 3k is the start of segment k, 3k+1
 			// its middle, 3k+2 its end. For example, index 7 is the middle of segment 2. A
@@ -117,9 +117,9 @@ namespace ValleLia.Entities.General {
 		}
 
 		[System.Runtime.CompilerServices.IndexerName("OnLinePoint")]
-		public Point this[int index, double per] {
+		public Math.Point this[int index, double per] {
 			get {
-				var pt = new Point();
+				var pt = new Math.Point();
 				if (index < Count) { 
 					var l = primitive.GetLine(index);
 					pt = l.Lerp(per);
@@ -170,9 +170,9 @@ namespace ValleLia.Entities.General {
 			}
 		}
 
-		private bool DeleteRangeCutEntity(Rectangle range, bool inside) {
+		private bool DeleteRangeCutEntity(Math.Rectangle range, bool inside) {
 			bool bRes = false;
-			if (ContainRange(range) == Rectangle.ContainsRes.Intersects) {
+			if (ContainRange(range) == Math.Rectangle.ContainsRes.Intersects) {
 				var list = new List<ValleLia.Math.Line>();
 				bool bFlag = false;
 				// Segments are walked from last to first, so the kept pieces are collected in
@@ -228,8 +228,8 @@ namespace ValleLia.Entities.General {
 		}
 
 		// 範囲に対して線がどのような関係にあるか
-		private Rectangle.ContainsRes ContainRange(Rectangle rect) {
-			Rectangle.ContainsRes Res = 0;
+		private Math.Rectangle.ContainsRes ContainRange(Math.Rectangle rect) {
+			Math.Rectangle.ContainsRes Res = 0;
 
 			int inCnt = 0;
 			int intersectsCnt = 0;
@@ -238,9 +238,9 @@ namespace ValleLia.Entities.General {
 				var l = primitive.GetLine(i);
 				var pts = new PointArray();
 				var r = rect.Intersect3D(l, pts);
-				if (r == Rectangle.ContainsRes.Intersects)
+				if (r == Math.Rectangle.ContainsRes.Intersects)
 					++intersectsCnt;
-				else if (r == Rectangle.ContainsRes.Inside)
+				else if (r == Math.Rectangle.ContainsRes.Inside)
 					++inCnt;
 			}
 
@@ -248,11 +248,11 @@ namespace ValleLia.Entities.General {
 			// single inside or crossing segment makes the result Intersects. With no segments, the
 			// result is Outside.
 			if (Count > 0 && inCnt == Count)
-				Res = Rectangle.ContainsRes.Inside;
+				Res = Math.Rectangle.ContainsRes.Inside;
 			else if (intersectsCnt > 0 || inCnt > 0)
-				Res = Rectangle.ContainsRes.Intersects;
+				Res = Math.Rectangle.ContainsRes.Intersects;
 			else if (inCnt == 0 && intersectsCnt == 0)
-				Res = Rectangle.ContainsRes.Outside;
+				Res = Math.Rectangle.ContainsRes.Outside;
 
 			return Res;
 		}
@@ -435,7 +435,7 @@ namespace ValleLia.Entities.General {
 				CGColor = c;
 			}
 			else if (name == "BasePoint") {
-				var pt = Point.Parse(value);
+				var pt = Math.Point.Parse(value);
 				BasePoint = pt;
 			}
 

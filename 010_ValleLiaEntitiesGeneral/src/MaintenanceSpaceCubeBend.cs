@@ -16,9 +16,9 @@ namespace ValleLia.Entities.General
         private double theta;
         private double thickness;
         private double radius;
-        private Point basePoint;
-        private Point vector;
-        private Point normal;
+        private Math.Point basePoint;
+        private Math.Point vector;
+        private Math.Point normal;
         private bool isReverse;
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Entityの基点を取得／設定します
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get { return basePoint; }
             set
@@ -100,7 +100,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の始点から終点のベクトルを取得／設定します
         /// </summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get { return vector; }
             set
@@ -117,13 +117,13 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の右方向を示すベクトル取得
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
                 // The negated cross product of the stored vector and normal gives the sideways
                 // direction; it ignores IsReverse.
-                Point ret = -Point.Cross(vector, normal);
+                Math.Point ret = -Math.Point.Cross(vector, normal);
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -131,7 +131,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の法線ベクトルを取得／設定します
         /// </summary>
-        public Point Normal
+        public Math.Point Normal
         {
             get { return normal; }
             set
@@ -153,7 +153,7 @@ namespace ValleLia.Entities.General
             get
             {
                 double dist;
-                Point bp = this.BasePoint;
+                Math.Point bp = this.BasePoint;
                 dist = this.FloorHeightSetting.GetReviceHeightFromFloor(bp.Z, this.BaseFloorName);
                 GC.KeepAlive(this);
                 return dist;
@@ -164,8 +164,8 @@ namespace ValleLia.Entities.General
                 // an absolute Z.
                 double floorZ = 0;
                 this.FloorHeightSetting.GetFloorLevel(this.BaseFloorName, ref floorZ);
-                Point bp = this.BasePoint;
-                this.BasePoint = new Point(BasePoint.X, bp.Y, floorZ + value);
+                Math.Point bp = this.BasePoint;
+                this.BasePoint = new Math.Point(BasePoint.X, bp.Y, floorZ + value);
                 GC.KeepAlive(this);
             }
         }
@@ -177,7 +177,7 @@ namespace ValleLia.Entities.General
             get
             {
                 double ret;
-                Point bp = this.BasePoint;
+                Math.Point bp = this.BasePoint;
                 ret = FloorHeightSetting.GetReviceHeightFromFloor(this.Thickness + bp.Z, this.BaseFloorName);
                 GC.KeepAlive(this);
                 return ret;
@@ -189,7 +189,7 @@ namespace ValleLia.Entities.General
                 // Moves the base point along the normal by the difference between the requested
                 // top height and the current one, which keeps the thickness. For example top 2500
                 // to 2700 raises the base point by 200.
-                Point v = this.normal * (value - this.IntervalFromTop);
+                Math.Point v = this.normal * (value - this.IntervalFromTop);
                 basePoint += v;
                 GC.KeepAlive(this);
             }
@@ -202,7 +202,7 @@ namespace ValleLia.Entities.General
             get
             {
                 double ret;
-                Point bp = this.BasePoint;
+                Math.Point bp = this.BasePoint;
                 ret = this.FloorHeightSetting.GetReviceHeightFromFloor(bp.Z, this.BaseFloorName);
                 GC.KeepAlive(this);
                 return ret;
@@ -213,7 +213,7 @@ namespace ValleLia.Entities.General
                 // IntervalFromTop.
                 value = Calc.Round(value, 2);
                 this.Backup();
-                Point v = this.normal * (value - this.IntervalFromBottom);
+                Math.Point v = this.normal * (value - this.IntervalFromBottom);
                 basePoint += v;
                 GC.KeepAlive(this);
             }
@@ -236,19 +236,19 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の底側中心座標を取得します
         /// </summary>
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get { return this.basePoint; }
         }
         /// <summary>
         /// 配管の底側右下座標を取得します
         /// </summary>
-        public Point RightBottomPointOfLower
+        public Math.Point RightBottomPointOfLower
         {
             get
             {
-                Point v = this.GetVector() * this.radius;
-                Point ret = this.basePoint + v;
+                Math.Point v = this.GetVector() * this.radius;
+                Math.Point ret = this.basePoint + v;
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -256,12 +256,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の底側右上座標を取得します
         /// </summary>
-        public Point RightTopPointOfLower
+        public Math.Point RightTopPointOfLower
         {
             get
             {
-                Point v = this.GetEndVector() * this.radius;
-                Point ret = this.basePoint + v;
+                Math.Point v = this.GetEndVector() * this.radius;
+                Math.Point ret = this.basePoint + v;
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -269,12 +269,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の天井側中心座標を取得します
         /// </summary>
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
-                Point v = this.normal * this.thickness;
-                Point ret = this.CenterPointOfLower + v;
+                Math.Point v = this.normal * this.thickness;
+                Math.Point ret = this.CenterPointOfLower + v;
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -282,12 +282,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の天井側右下座標を取得します
         /// </summary>
-        public Point RightBottomPointOfUpper
+        public Math.Point RightBottomPointOfUpper
         {
             get
             {
-                Point v = this.normal * this.thickness;
-                Point ret = this.RightBottomPointOfLower + v;
+                Math.Point v = this.normal * this.thickness;
+                Math.Point ret = this.RightBottomPointOfLower + v;
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -295,12 +295,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の天井側右上座標を取得します
         /// </summary>
-        public Point RightTopPointOfUpper
+        public Math.Point RightTopPointOfUpper
         {
             get
             {
-                Point v = this.normal * this.thickness;
-                Point ret = this.RightTopPointOfLower + v;
+                Math.Point v = this.normal * this.thickness;
+                Math.Point ret = this.RightTopPointOfLower + v;
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -308,12 +308,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の底上側中心座標を取得します
         /// </summary>
-        public Point BottomPointOfPassLower
+        public Math.Point BottomPointOfPassLower
         {
             get
             {
-                Point v = this.GetVector() * this.radius * 0.5;
-                Point ret = this.CenterPointOfLower + v;
+                Math.Point v = this.GetVector() * this.radius * 0.5;
+                Math.Point ret = this.CenterPointOfLower + v;
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -321,12 +321,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の上側上中心座標を取得します
         /// </summary>
-        public Point TopPointOfPassLower
+        public Math.Point TopPointOfPassLower
         {
             get
             {
-                Point v = this.GetEndVector() * this.radius * 0.5;
-                Point ret = this.CenterPointOfLower + v;
+                Math.Point v = this.GetEndVector() * this.radius * 0.5;
+                Math.Point ret = this.CenterPointOfLower + v;
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -334,12 +334,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の底側上中心座標を取得します
         /// </summary>
-        public Point BottomPointOfPassUpper
+        public Math.Point BottomPointOfPassUpper
         {
             get
             {
-                Point v = this.normal * this.thickness;
-                Point ret = this.BottomPointOfPassLower + v;
+                Math.Point v = this.normal * this.thickness;
+                Math.Point ret = this.BottomPointOfPassLower + v;
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -347,12 +347,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 配管の上側上中心座標を取得します
         /// </summary>
-        public Point TopPointOfPassUpper
+        public Math.Point TopPointOfPassUpper
         {
             get
             {
-                Point v = this.normal * this.thickness;
-                Point ret = this.TopPointOfPassLower + v;
+                Math.Point v = this.normal * this.thickness;
+                Math.Point ret = this.TopPointOfPassLower + v;
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -360,11 +360,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底側の配管を直線的に考え、そのがわをを向く線分を取得します
         /// </summary>
-        public Line OnLineBottomOfLower
+        public Math.Line OnLineBottomOfLower
         {
             get
             {
-                Line ret = new Line(this.CenterPointOfLower, this.RightBottomPointOfLower);
+                Math.Line ret = new Math.Line(this.CenterPointOfLower, this.RightBottomPointOfLower);
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -372,7 +372,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底側の配管を曲線的に考え、そのがわをを向く円弧を取得します
         /// </summary>
-        public Arc OnLineOfLower
+        public Math.Arc OnLineOfLower
         {
             get
             {
@@ -382,11 +382,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 底側の配管を直線的に考え、底上をを向く線分を取得します
         /// </summary>
-        public Line OnLineTopOfLower
+        public Math.Line OnLineTopOfLower
         {
             get
             {
-                Line ret = new Line(this.CenterPointOfLower, this.RightTopPointOfLower);
+                Math.Line ret = new Math.Line(this.CenterPointOfLower, this.RightTopPointOfLower);
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -394,11 +394,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 天井側の配管を直線的に考え、そのがわをを向く線分を取得します
         /// </summary>
-        public Line OnLineBottomOfUpper
+        public Math.Line OnLineBottomOfUpper
         {
             get
             {
-                Line ret = new Line(this.CenterPointOfUpper, this.RightBottomPointOfUpper);
+                Math.Line ret = new Math.Line(this.CenterPointOfUpper, this.RightBottomPointOfUpper);
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -406,11 +406,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 天井側の配管を曲線的に考え、そのがわをを向く円弧を取得します
         /// </summary>
-        public Arc OnLineOfUpper
+        public Math.Arc OnLineOfUpper
         {
             get
             {
-                Arc a = GetArc();
+                Math.Arc a = GetArc();
                 a.Center += normal * this.Thickness;
                 GC.KeepAlive(this);
                 return a;
@@ -419,11 +419,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 天井側の配管を直線的に考え、天上をを向く線分を取得します
         /// </summary>
-        public Line OnLineTopOfUpper
+        public Math.Line OnLineTopOfUpper
         {
             get
             {
-                Line ret = new Line(this.CenterPointOfUpper, this.RightTopPointOfUpper);
+                Math.Line ret = new Math.Line(this.CenterPointOfUpper, this.RightTopPointOfUpper);
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -431,11 +431,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 天井、底側の配管を直線的に考え、それらの中心点線分を取得します
         /// </summary>
-        public Line OnLineCenter
+        public Math.Line OnLineCenter
         {
             get
             {
-                Line ret = new Line(this.CenterPointOfLower, this.CenterPointOfUpper);
+                Math.Line ret = new Math.Line(this.CenterPointOfLower, this.CenterPointOfUpper);
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -443,11 +443,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 天井、底側の配管を直線的に考え、天底側の中の線分を取得します
         /// </summary>
-        public Line OnLineBottom
+        public Math.Line OnLineBottom
         {
             get
             {
-                Line ret = new Line(this.RightBottomPointOfLower, this.RightBottomPointOfUpper);
+                Math.Line ret = new Math.Line(this.RightBottomPointOfLower, this.RightBottomPointOfUpper);
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -455,11 +455,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 天井、底側の配管を直線的に考え、天上内側の線分を取得します
         /// </summary>
-        public Line OnLineTop
+        public Math.Line OnLineTop
         {
             get
             {
-                Line ret = new Line(this.RightTopPointOfLower, this.RightTopPointOfUpper);
+                Math.Line ret = new Math.Line(this.RightTopPointOfLower, this.RightTopPointOfUpper);
                 GC.KeepAlive(this);
                 return ret;
             }
@@ -586,17 +586,17 @@ namespace ValleLia.Entities.General
             string param = StringConvert.GetParameterName(name);
             if (param == "Normal")
             {
-                Point v = this.Normal;
+                Math.Point v = this.Normal;
                 value = v.ToString();
             }
             else if (param == "Vector")
             {
-                Point v = this.Vector;
+                Math.Point v = this.Vector;
                 value = v.ToString();
             }
             else if (param == "YVector")
             {
-                Point v = this.YVector;
+                Math.Point v = this.YVector;
                 value = v.ToString();
             }
             else if (param == "Height")
@@ -631,7 +631,7 @@ namespace ValleLia.Entities.General
             }
             else if (param == "BasePoint")
             {
-                Point v = this.BasePoint;
+                Math.Point v = this.BasePoint;
                 value = v.ToString();
             }
             else if (param == "PartsReverse")
@@ -646,106 +646,106 @@ namespace ValleLia.Entities.General
                 double t = StringConvert.GetParameterBracketToDouble(name, 0);
                 if (param == "CenterPointOfLower")
                 {
-                    Point v = this.CenterPointOfLower;
+                    Math.Point v = this.CenterPointOfLower;
                     value = v.ToString();
                 }
                 else if (param == "RightBottomPointOfLower")
                 {
-                    Point v = this.RightBottomPointOfLower;
+                    Math.Point v = this.RightBottomPointOfLower;
                     value = v.ToString();
                 }
                 else if (param == "RightTopPointOfLower")
                 {
-                    Point v = this.RightTopPointOfLower;
+                    Math.Point v = this.RightTopPointOfLower;
                     value = v.ToString();
                 }
                 else if (param == "CenterPointOfUpper")
                 {
-                    Point v = this.CenterPointOfUpper;
+                    Math.Point v = this.CenterPointOfUpper;
                     value = v.ToString();
                 }
                 else if (param == "RightBottomPointOfUpper")
                 {
-                    Point v = this.RightBottomPointOfUpper;
+                    Math.Point v = this.RightBottomPointOfUpper;
                     value = v.ToString();
                 }
                 else if (param == "RightTopPointOfUpper")
                 {
-                    Point v = this.RightTopPointOfUpper;
+                    Math.Point v = this.RightTopPointOfUpper;
                     value = v.ToString();
                 }
                 else if (param == "BottomPointOfPassLower")
                 {
-                    Point v = this.BottomPointOfPassLower;
+                    Math.Point v = this.BottomPointOfPassLower;
                     value = v.ToString();
                 }
                 else if (param == "TopPointOfPassLower")
                 {
-                    Point v = this.TopPointOfPassLower;
+                    Math.Point v = this.TopPointOfPassLower;
                     value = v.ToString();
                 }
                 else if (param == "BottomPointOfPassUpper")
                 {
-                    Point v = this.BottomPointOfPassUpper;
+                    Math.Point v = this.BottomPointOfPassUpper;
                     value = v.ToString();
                 }
                 else if (param == "TopPointOfPassUpper")
                 {
-                    Point v = this.TopPointOfPassUpper;
+                    Math.Point v = this.TopPointOfPassUpper;
                     value = v.ToString();
                 }
                 else if (param == "OnLineBottomOfLower")
                 {
-                    Line l = this.OnLineBottomOfLower;
-                    Point p = l.Lerp(t);
+                    Math.Line l = this.OnLineBottomOfLower;
+                    Math.Point p = l.Lerp(t);
                     value = p.ToString();
                 }
                 else if (param == "OnLineOfLower")
                 {
-                    Arc a = this.OnLineOfLower;
-                    Point p = a.GetPointInCircumference(t);
+                    Math.Arc a = this.OnLineOfLower;
+                    Math.Point p = a.GetPointInCircumference(t);
                     value = p.ToString();
                 }
                 else if (param == "OnLineTopOfLower")
                 {
-                    Line l = this.OnLineTopOfLower;
-                    Point p = l.Lerp(t);
+                    Math.Line l = this.OnLineTopOfLower;
+                    Math.Point p = l.Lerp(t);
                     value = p.ToString();
                 }
                 else if (param == "OnLineBottomOfUpper")
                 {
-                    Line l = this.OnLineBottomOfUpper;
-                    Point p = l.Lerp(t);
+                    Math.Line l = this.OnLineBottomOfUpper;
+                    Math.Point p = l.Lerp(t);
                     value = p.ToString();
                 }
                 else if (param == "OnLineOfUpper")
                 {
-                    Arc a = this.OnLineOfUpper;
-                    Point p = a.GetPointInCircumference(t);
+                    Math.Arc a = this.OnLineOfUpper;
+                    Math.Point p = a.GetPointInCircumference(t);
                     value = p.ToString();
                 }
                 else if (param == "OnLineTopOfUpper")
                 {
-                    Line l = this.OnLineTopOfUpper;
-                    Point p = l.Lerp(t);
+                    Math.Line l = this.OnLineTopOfUpper;
+                    Math.Point p = l.Lerp(t);
                     value = p.ToString();
                 }
                 else if (param == "OnLineCenter")
                 {
-                    Line l = this.OnLineCenter;
-                    Point p = l.Lerp(t);
+                    Math.Line l = this.OnLineCenter;
+                    Math.Point p = l.Lerp(t);
                     value = p.ToString();
                 }
                 else if (param == "OnLineBottom")
                 {
-                    Line l = this.OnLineBottom;
-                    Point p = l.Lerp(t);
+                    Math.Line l = this.OnLineBottom;
+                    Math.Point p = l.Lerp(t);
                     value = p.ToString();
                 }
                 else if (param == "OnLineTop")
                 {
-                    Line l = this.OnLineTop;
-                    Point p = l.Lerp(t);
+                    Math.Line l = this.OnLineTop;
+                    Math.Point p = l.Lerp(t);
                     value = p.ToString();
                 }
                 else
@@ -794,7 +794,7 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point s = Point.Parse(value);
+                Math.Point s = Math.Point.Parse(value);
                 this.BasePoint = s;
             }
             else if (name == "PartsReverse")
@@ -803,12 +803,12 @@ namespace ValleLia.Entities.General
             }
             else if (name == "Normal")
             {
-                Point s = Point.Parse(value);
+                Math.Point s = Math.Point.Parse(value);
                 Normal = s;
             }
             else if (name == "Vector")
             {
-                Point s = Point.Parse(value);
+                Math.Point s = Math.Point.Parse(value);
                 Vector = s;
             }
             else
@@ -951,12 +951,12 @@ namespace ValleLia.Entities.General
             }
             if (this.CheckMode)
             {
-                Point p = this.BasePoint;
+                Math.Point p = this.BasePoint;
                 var col = GetDisplayCheckColor(p);
                 pr.SetPenColor(col);
             }
             pr.AddDrawItemsToDrawEntity(e, drawingSurface);
-            Point bp = this.BasePoint;
+            Math.Point bp = this.BasePoint;
             // The search anchor is the base point converted to surface coordinates; without a
             // surface it stays in world coordinates.
             if (drawingSurface != null)
@@ -979,7 +979,7 @@ namespace ValleLia.Entities.General
         {
             SearchPoints ret = new SearchPoints();
             string name;
-            Point p;
+            Math.Point p;
             name = "CenterPointOfLower";
             p = this.CenterPointOfLower;
             ret.AddPoint(name, p, drawingSurface);
@@ -1011,10 +1011,10 @@ namespace ValleLia.Entities.General
             p = this.TopPointOfPassUpper;
             ret.AddPoint(name, p, drawingSurface);
             name = "OnLineBottomOfLower";
-            Line l = this.OnLineBottomOfLower;
+            Math.Line l = this.OnLineBottomOfLower;
             ret.AddOnLine(name, l, drawingSurface);
             name = "OnLineOfLower";
-            Arc a = this.OnLineOfLower;
+            Math.Arc a = this.OnLineOfLower;
             ret.AddOnLine(name, a, drawingSurface);
             name = "OnLineTopOfLower";
             l = this.OnLineTopOfLower;
@@ -1049,7 +1049,7 @@ namespace ValleLia.Entities.General
         {
             Trackers ret = new Trackers();
             Tracker t;
-            Point p;
+            Math.Point p;
             t = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", this.CenterPointOfUpper, this.CenterPointOfUpper, this.Normal, false);
             ret.Add(t);
             // The lower handle drags along the reversed normal so that pulling it downward adds
@@ -1058,7 +1058,7 @@ namespace ValleLia.Entities.General
             t = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", this.CenterPointOfLower, this.CenterPointOfLower, p, false);
             ret.Add(t);
             Matrix mx = drawingSurface.TransformMatrix;
-            Point n = GetNormal() * mx;
+            Math.Point n = GetNormal() * mx;
             // For a full ring seen edge-on to the view (effective normal has no depth component
             // after the view transform), the radius handle goes on a direction perpendicular to
             // the view-space normal, brought back to world space; the start-direction point would
@@ -1066,38 +1066,38 @@ namespace ValleLia.Entities.General
             if (Calc.IsNearValue(this.theta, 360.0, 0.1) && Calc.IsNearZero(n.Z))
             {
                 Matrix mrx = drawingSurface.TransformReverseMatrix;
-                Point v = n.Vertical() * mrx;
-                Point bv = v * this.Radius;
-                Point bp = this.BasePoint+bv;
-                Point dir = this.GetNormal();
-                Point h = this.BasePoint;
+                Math.Point v = n.Vertical() * mrx;
+                Math.Point bv = v * this.Radius;
+                Math.Point bp = this.BasePoint+bv;
+                Math.Point dir = this.GetNormal();
+                Math.Point h = this.BasePoint;
                 string code = "RightBottomPointOfLower";
                 t = base.CreateModifyRadiusOfCircleTracker(drawingSurface, code, bp, h, dir, v, this.Radius);
             }
             else
             {
-                Point vc = this.GetVector();
-                Point hh = this.GetNormal();
-                Point bp = this.BasePoint;
-                Point p0 = this.RightBottomPointOfLower;
+                Math.Point vc = this.GetVector();
+                Math.Point hh = this.GetNormal();
+                Math.Point bp = this.BasePoint;
+                Math.Point p0 = this.RightBottomPointOfLower;
                 string code = "RightBottomPointOfLower";
                 t = base.CreateModifyRadiusOfCircleTracker(drawingSurface, code, p0, bp, hh, vc, this.Radius);
             }
             ret.Add(t);
             Tracker tc;
-            Point vh = this.GetEndVector();
-            Point nh = this.GetNormal();
-            Point cc = this.CenterPointOfLower;
-            Point p1 = this.TopPointOfPassLower;
+            Math.Point vh = this.GetEndVector();
+            Math.Point nh = this.GetNormal();
+            Math.Point cc = this.CenterPointOfLower;
+            Math.Point p1 = this.TopPointOfPassLower;
             // The angle handle sits halfway along the end direction and changes Theta through
             // ModifyAngle.
             tc = base.CreateModifyAngleTracker(drawingSurface, "TopPointOfPassLower", p1, cc, nh, vh, 0);
             ret.Add(tc);
-            Point nr = this.Normal;
-            Point br = this.BasePoint;
+            Math.Point nr = this.Normal;
+            Math.Point br = this.BasePoint;
             Tracker tr = base.CreateRotateTracker(drawingSurface, br, GetRotateTrackerAngle(nr, this.vector, null));
             ret.Add(tr);
-            Point mp = this.BasePoint;
+            Math.Point mp = this.BasePoint;
             Tracker tm = base.CreateMoveTracker(drawingSurface, mp);
             ret.Add(tm);
             GC.KeepAlive(this);
@@ -1118,7 +1118,7 @@ namespace ValleLia.Entities.General
             Primitive pr = GetPrimitive();
             if (this.CheckMode)
             {
-                Point p = this.BasePoint;
+                Math.Point p = this.BasePoint;
                 var col = GetDisplayCheckColor(p);
                 pr.SetCGColor(col);
                 pr.AddShadingItemsToShadingEntity(ret, (ShadingCreateSettings)shadingDocument.Settings);
@@ -1163,8 +1163,8 @@ namespace ValleLia.Entities.General
             {
                 return false;
             }
-            Point bp = this.BasePoint;
-            Point b = m.BasePoint;
+            Math.Point bp = this.BasePoint;
+            Math.Point b = m.BasePoint;
             // External references are compared at their placed positions by adding each one's
             // external base point.
             if (this.IsExternal)
@@ -1180,15 +1180,15 @@ namespace ValleLia.Entities.General
                 GC.KeepAlive(this);
                 return false;
             }
-            Point a = m.Vector;
-            Point a2 = this.Vector;
+            Math.Point a = m.Vector;
+            Math.Point a2 = this.Vector;
             if (!a2.IsNear(a))
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            Point n = m.Normal;
-            Point n2 = this.Normal;
+            Math.Point n = m.Normal;
+            Math.Point n2 = this.Normal;
             if (!n2.IsNear(n))
             {
                 GC.KeepAlive(this);
@@ -1214,13 +1214,13 @@ namespace ValleLia.Entities.General
             if (this.IsExternal)
             {
                 primitive = primitive.Clone();
-                Point v = this.ExternalBasePoint;
+                Math.Point v = this.ExternalBasePoint;
                 primitive.Move(v);
             }
             if (m.IsExternal)
             {
                 p = p.Clone();
-                Point v2 = m.ExternalBasePoint;
+                Math.Point v2 = m.ExternalBasePoint;
                 p.Move(v2);
             }
             if (!primitive.IsNear(p, 0.001))
@@ -1234,7 +1234,7 @@ namespace ValleLia.Entities.General
         /// 干渉チェックの法線情報を返す
         /// </summary>
         /// <returns>干渉チェックの法線情報</returns>
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
         {
             return this.Normal;
         }
@@ -1242,7 +1242,7 @@ namespace ValleLia.Entities.General
         /// 干渉チェックの方向情報を返す
         /// </summary>
         /// <returns>干渉チェックの方向情報</returns>
-        public override Point GetInterferenceVector()
+        public override Math.Point GetInterferenceVector()
         {
             return this.Vector;
         }
@@ -1274,18 +1274,18 @@ namespace ValleLia.Entities.General
             // normal, and the flag records whether this entity's IsReverse differed from the
             // machine's PartsReverse when the link was made.
             string[] linkage1 = parameter1.Split('|');
-            Point pt = Point.Parse(linkage1[0]);
+            Math.Point pt = Math.Point.Parse(linkage1[0]);
             string val = string.Empty;
-            Point v;
+            Math.Point v;
             if (machine.GetParameter("Vector", ref val))
             {
-                v = Point.Parse(val);
+                v = Math.Point.Parse(val);
             }
             else
             {
-                v = Point.XVector;
+                v = Math.Point.XVector;
             }
-            Point baseVector = v;
+            Math.Point baseVector = v;
             string rev = null;
             if (!machine.GetParameter("PartsReverse", ref rev))
             {
@@ -1303,35 +1303,35 @@ namespace ValleLia.Entities.General
                 v.Reverse();
             }
             val = string.Empty;
-            Point y;
+            Math.Point y;
             if (machine.GetParameter("YVector", ref val))
             {
-                y = Point.Parse(val);
+                y = Math.Point.Parse(val);
             }
             else
             {
-                y = Point.YVector;
+                y = Math.Point.YVector;
             }
-            Point n;
+            Math.Point n;
             if (machine.GetParameter("Normal", ref val))
             {
-                n = Point.Parse(val);
+                n = Math.Point.Parse(val);
             }
             else
             {
-                n = Point.ZVector;
+                n = Math.Point.ZVector;
             }
             // The offset is rebuilt in world space: machine base point plus X along the possibly
             // flipped vector, Y along the machine's YVector and Z along its normal. For example an
             // offset of (100, 0, 50) places the base point 100 along the vector and 50 up the
             // normal from the machine.
-            Point p5;
+            Math.Point p5;
             p5 = v * pt.X;
             p5 += machine.BasePoint;
             p5 += y * pt.Y;
             p5 += n * pt.Z;
-            Point px;
-            Point pv;
+            Math.Point px;
+            Math.Point pv;
             string[] str1 = parameter2.Split(new char[]
             {
                 '|'
@@ -1341,23 +1341,23 @@ namespace ValleLia.Entities.General
             // instead.
             if (str1 != null && str1[0] != null && str1[1] != null)
             {
-                px = Point.Parse(str1[0]);
-                pv = Point.Parse(str1[1]);
+                px = Math.Point.Parse(str1[0]);
+                pv = Math.Point.Parse(str1[1]);
             }
             else
             {
-                px = Point.ZVector;
-                pv = Point.XVector;
+                px = Math.Point.ZVector;
+                pv = Math.Point.XVector;
             }
-            Point pn = new Point();
+            Math.Point pn = new Math.Point();
             val = string.Empty;
             if (machine.GetParameter("Normal", ref val))
             {
-                pn = Point.Parse(val);
+                pn = Math.Point.Parse(val);
             }
             else
             {
-                pn = Point.ZVector;
+                pn = Math.Point.ZVector;
             }
             // The frame is built from the unflipped machine vector, the same one
             // GetLinkageItemParameter2 used with Matrix.ToPlane, so orientation round-trips even
@@ -1544,13 +1544,13 @@ namespace ValleLia.Entities.General
                 GC.KeepAlive(this);
                 return false;
             }
-            Point bp = Point.Parse(val);
+            Math.Point bp = Math.Point.Parse(val);
             if (!this.GetParameter(arg.MovePointName, ref val))
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            Point mp = Point.Parse(val);
+            Math.Point mp = Math.Point.Parse(val);
             this.Backup();
             // A centre point paired with a rim point or an arc point is measured as a change of
             // the arc: the new radius and centre come from the measured arc.
@@ -1558,7 +1558,7 @@ namespace ValleLia.Entities.General
                 (arg.BasePointLabel.StartsWith("Right") || arg.MovePointLabel.StartsWith("Right") ||
                 arg.BasePointLabel.StartsWith("OnLineOf") || arg.MovePointLabel.StartsWith("OnLineOf")))
             {
-                Arc arc = this.GetArc();
+                Math.Arc arc = this.GetArc();
                 if (!arg.MeasureMoveArc(ref arc, bp, mp))
                 {
                     GC.KeepAlive(this);
@@ -1571,7 +1571,7 @@ namespace ValleLia.Entities.General
             // A lower point paired with an upper point is measured as a change of thickness.
             if ((arg.BasePointLabel.EndsWith("OfLower") && arg.MovePointLabel.EndsWith("OfUpper")) || (arg.BasePointLabel.EndsWith("OfUpper") && arg.MovePointLabel.EndsWith("OfLower")))
             {
-                Rectangle rect = new Rectangle();
+                Math.Rectangle rect = new Math.Rectangle();
                 rect.Center = this.basePoint;
                 rect.Normal = this.normal;
                 rect.Vector = this.vector;
@@ -1586,7 +1586,7 @@ namespace ValleLia.Entities.General
                 // normal by the increase in thickness so that the top face stays in place.
                 if (arg.MovePointLabel.EndsWith("OfLower"))
                 {
-                    Point v = -this.normal * (meas - this.Thickness);
+                    Math.Point v = -this.normal * (meas - this.Thickness);
                     this.basePoint += v;
                     this.Thickness = meas;
                 }
@@ -1651,7 +1651,7 @@ namespace ValleLia.Entities.General
                     double v = Calc.GetAboveMinimumValue(false, this.Thickness, val);
                     // Dragging the lower face moves the base point down the normal by the gained
                     // thickness so that the top face stays fixed.
-                    Point p = -this.normal * (v - this.Thickness);
+                    Math.Point p = -this.normal * (v - this.Thickness);
                     this.basePoint += p;
                     this.thickness = v;
                 }
@@ -1702,7 +1702,7 @@ namespace ValleLia.Entities.General
                 GC.KeepAlive(this);
                 return;
             }
-            Point v;
+            Math.Point v;
             // The radius is rounded like the Radius setter does, so dist is measured against the
             // value that will actually be stored.
             double setValue = Calc.RoundEntity(arg.Radius);
@@ -1713,10 +1713,10 @@ namespace ValleLia.Entities.General
             {
                 double dist = setValue - this.Radius;
                 v = arg.Vector * dist;
-                Point h = this.GetNormal();
-                Point vh = h * Point.Valvavan(h, v);
+                Math.Point h = this.GetNormal();
+                Math.Point vh = h * Math.Point.Valvavan(h, v);
                 v -= vh;
-                Point bp = this.BasePoint + v;
+                Math.Point bp = this.BasePoint + v;
                 this.BasePoint = bp;
             }
             this.Radius = setValue;
@@ -1729,7 +1729,7 @@ namespace ValleLia.Entities.General
             Cylinder cy = new Cylinder();
             cy.Depth = thickness;
             cy.ShapeOfLower.Center = basePoint;
-            Point v = GetVector();
+            Math.Point v = GetVector();
             cy.ShapeOfLower.Vector = v;
             cy.ShapeOfLower.Normal = normal;
             cy.ShapeOfLower.Radius = radius;
@@ -1754,13 +1754,13 @@ namespace ValleLia.Entities.General
             CubeBend de = new CubeBend();
             de.Theta = theta;
             de.Deflection = radius * 0.5;
-            Point sv = GetVector() * (radius * 0.5);
-            Point th = normal * (thickness * 0.5);
-            Point bp = basePoint + th + sv;
+            Math.Point sv = GetVector() * (radius * 0.5);
+            Math.Point th = normal * (thickness * 0.5);
+            Math.Point bp = basePoint + th + sv;
             de.ShapeOfLower.Center = bp;
-            Point v = GetVector();
+            Math.Point v = GetVector();
             de.ShapeOfLower.Vector = v;
-            Point n = YVector;
+            Math.Point n = YVector;
             de.ShapeOfLower.Normal = n;
             de.ShapeOfLower.Height = thickness;
             de.ShapeOfLower.Width = radius;
@@ -1793,11 +1793,11 @@ namespace ValleLia.Entities.General
         /// point and arc goes through this method, so the stored vector itself is never changed by
         /// the flag.
         /// </summary>
-        private Point GetVector()
+        private Math.Point GetVector()
         {
             if (isReverse)
             {
-                Point v = -vector;
+                Math.Point v = -vector;
                 GC.KeepAlive(this);
                 return v;
             }
@@ -1809,10 +1809,10 @@ namespace ValleLia.Entities.General
         /// The end direction is the start direction turned by Theta about the effective normal; for
         /// Theta 90 it lies at a right angle to the start direction.
         /// </summary>
-        private Point GetEndVector()
+        private Math.Point GetEndVector()
         {
             Matrix my = Matrix.RotationV(GetNormal(), theta);
-            Point vc = GetVector() * my;
+            Math.Point vc = GetVector() * my;
             GC.KeepAlive(this);
             return vc;
         }
@@ -1821,11 +1821,11 @@ namespace ValleLia.Entities.General
         /// The effective normal is also negated under IsReverse, which turns the sweep the other
         /// way about the base point.
         /// </summary>
-        private Point GetNormal()
+        private Math.Point GetNormal()
         {
             if (isReverse)
             {
-                Point v = -normal;
+                Math.Point v = -normal;
                 GC.KeepAlive(this);
                 return v;
             }
@@ -1837,13 +1837,13 @@ namespace ValleLia.Entities.General
         /// normal and vector, so its start and end match RightBottomPointOfLower and
         /// RightTopPointOfLower.
         /// </summary>
-        private Arc GetArc()
+        private Math.Arc GetArc()
         {
-            Arc a = new Arc();
+            Math.Arc a = new Math.Arc();
             a.Center = this.BasePoint;
-            Point nr = this.GetNormal();
+            Math.Point nr = this.GetNormal();
             a.Normal = nr;
-            Point vc = this.GetVector();
+            Math.Point vc = this.GetVector();
             a.Vector = vc;
             a.Radius = this.Radius;
             a.StartAngle = 0;
@@ -1858,14 +1858,14 @@ namespace ValleLia.Entities.General
         private string GetLinkageItemParameter1(Entity machine, bool inversionDifference)
         {
             string tk = null;
-            Point v = new Point();
+            Math.Point v = new Math.Point();
             if (machine.GetParameter("Vector", ref tk))
             {
-                v = Point.Parse(tk);
+                v = Math.Point.Parse(tk);
             }
             else
             {
-                v = Point.XVector;
+                v = Math.Point.XVector;
             }
             string rev = null;
             if (!machine.GetParameter("PartsReverse", ref rev))
@@ -1878,29 +1878,29 @@ namespace ValleLia.Entities.General
             {
                 v.Reverse();
             }
-            Point y = new Point();
+            Math.Point y = new Math.Point();
             if (machine.GetParameter("YVector", ref tk))
             {
-                y = Point.Parse(tk);
+                y = Math.Point.Parse(tk);
             }
             else
             {
-                y = Point.YVector;
+                y = Math.Point.YVector;
             }
-            Point n = new Point();
+            Math.Point n = new Math.Point();
             if (machine.GetParameter("Normal", ref tk))
             {
-                n = Point.Parse(tk);
+                n = Math.Point.Parse(tk);
             }
             else
             {
-                n = Point.ZVector;
+                n = Math.Point.ZVector;
             }
-            Point a = this.BasePoint - machine.BasePoint;
-            double dx = Point.Valvavan(a, v);
-            double dy = Point.Valvavan(a, y);
-            double dz = Point.Valvavan(a, n);
-            Point local = new Point(dx, dy, dz);
+            Math.Point a = this.BasePoint - machine.BasePoint;
+            double dx = Math.Point.Valvavan(a, v);
+            double dy = Math.Point.Valvavan(a, y);
+            double dz = Math.Point.Valvavan(a, n);
+            Math.Point local = new Math.Point(dx, dy, dz);
             string str = local.ToString();
             GC.KeepAlive(this);
             return str;
@@ -1912,29 +1912,29 @@ namespace ValleLia.Entities.General
         private string GetLinkageItemParameter2(Entity machine)
         {
             string tk = null;
-            Point n = new Point();
+            Math.Point n = new Math.Point();
             tk = string.Empty;
             if (machine.GetParameter("Normal", ref tk))
             {
-                n = Point.Parse(tk);
+                n = Math.Point.Parse(tk);
             }
             else
             {
-                n = Point.ZVector;
+                n = Math.Point.ZVector;
             }
-            Point v = new Point();
+            Math.Point v = new Math.Point();
             tk = string.Empty;
             if (machine.GetParameter("Vector", ref tk))
             {
-                v = Point.Parse(tk);
+                v = Math.Point.Parse(tk);
             }
             else
             {
-                v = Point.XVector;
+                v = Math.Point.XVector;
             }
             Matrix mt = Matrix.ToPlane(n, v);
-            Point nn = this.Normal * mt;
-            Point vn = this.Vector * mt;
+            Math.Point nn = this.Normal * mt;
+            Math.Point vn = this.Vector * mt;
             string str = nn.ToString() + '|' + vn.ToString();
             GC.KeepAlive(this);
             return str;

@@ -30,9 +30,9 @@ namespace ValleLia.Entities.General
 		#region フィールド変数
 		private Point2DArray points = null;
 		private double thickness = 0.0d;
-		private Point basePoint = Point.Empty;
-		private Point vector = Point.Empty;
-		private Point normal = Point.Empty;
+		private Math.Point basePoint = Math.Point.Empty;
+		private Math.Point vector = Math.Point.Empty;
+		private Math.Point normal = Math.Point.Empty;
 		#endregion
 
 		#region プロパティ
@@ -123,7 +123,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// メンテナンススペースの下面の左下あるいは底面図形の指定ポイントを、取得または設定します。
 		/// </summary>
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get
 			{
@@ -147,7 +147,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// メンテナンススペースの下面の左右方向を示すベクトルを、取得または設定します。
 		/// </summary>
-		public Point Vector
+		public Math.Point Vector
 		{
 			get
 			{
@@ -172,7 +172,7 @@ namespace ValleLia.Entities.General
 		/// メンテナンススペースの下面の法線ベクトル、底面図形が存在する平面を示すベクトルを、取得または設定します。
 		/// (厚みの方向のベクトルです。)
 		/// </summary>
-		public Point Normal
+		public Math.Point Normal
 		{
 			get
 			{
@@ -196,19 +196,19 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// Y方向ベクトルを、取得します。
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
-				Point retVector;
-				Point xVector;
-				Point normal;
+				Math.Point retVector;
+				Math.Point xVector;
+				Math.Point normal;
 
 				xVector = this.Vector;
 
 				//YVector = NormalVector X XVector
 				normal = this.Normal;
-				retVector = Point.Cross(normal, xVector);
+				retVector = Math.Point.Cross(normal, xVector);
 
 				GC.KeepAlive(this);
 				return retVector;
@@ -222,7 +222,7 @@ namespace ValleLia.Entities.General
 			get
 			{
 				double dist;
-				Point basePoint;
+				Math.Point basePoint;
 
 				basePoint = this.BasePoint;
 				dist = base.FloorHeightSetting.GetReviceHeightFromFloor(basePoint.Z, this.BaseFloorName);
@@ -232,15 +232,15 @@ namespace ValleLia.Entities.General
 			}
 			set
 			{
-				Point basePoint;
+				Math.Point basePoint;
 				double floorLevel = 0.0d;
 
 				base.FloorHeightSetting.GetFloorLevel(this.BaseFloorName, ref floorLevel);
 				basePoint = this.BasePoint;
-				Point temp = this.BasePoint;
+				Math.Point temp = this.BasePoint;
 				// Only Z is replaced, with the floor level of the base floor plus the value. X and
 				// Y stay as they are.
-				basePoint = new Point(temp.X, basePoint.Y, floorLevel + value);
+				basePoint = new Math.Point(temp.X, basePoint.Y, floorLevel + value);
 				this.BasePoint = basePoint;
 				GC.KeepAlive(this);
 			}
@@ -264,7 +264,7 @@ namespace ValleLia.Entities.General
 				this.Backup();
 
 				// 平行移動量を求める
-				Point moveVector;
+				Math.Point moveVector;
 				double dist = value - this.IntervalFromTop;
 				moveVector = this.normal * dist;
 
@@ -292,7 +292,7 @@ namespace ValleLia.Entities.General
 				this.Backup();
 
 				// 平行移動量を求める
-				Point iPoint;
+				Math.Point iPoint;
 				double tmp = value - this.IntervalFromBottom;
 				iPoint = this.normal * tmp;
 
@@ -346,7 +346,7 @@ namespace ValleLia.Entities.General
 				}
 				// The scale divides by the current range height. The value is clamped to at least
 				// 1 first, so an input of 0 becomes 1.
-				Rectangle rectangle = GetPolyface().GetRange();
+				Math.Rectangle rectangle = GetPolyface().GetRange();
 				this.SetHeightSize(value, rectangle.Height);
 			}
 		}
@@ -391,7 +391,7 @@ namespace ValleLia.Entities.General
 				{
 					value = 1.0d;
 				}
-				Rectangle rectangle = GetPolyface().GetRange();
+				Math.Rectangle rectangle = GetPolyface().GetRange();
 				this.SetWeightSize(value, rectangle.Width);
 			}
 		}
@@ -510,7 +510,7 @@ namespace ValleLia.Entities.General
 			int n;
 			int count = 0;
 			string itemName;
-			Point iPoint;
+			Math.Point iPoint;
 
 			// When PointsCount is missing, no points are read and the outline stays as it was.
 			// Points are appended, so Read expects an empty list.
@@ -519,7 +519,7 @@ namespace ValleLia.Entities.General
 				for (n = 0; n < count; n++)
 				{
 					itemName = "Points" + n;
-					iPoint = new Point();
+					iPoint = new Math.Point();
 					reader.ReadPoint(itemName, ref iPoint);
 					System.Drawing.PointF p2 = iPoint.op_Implicit();
 					this.points.Add(p2);
@@ -542,7 +542,7 @@ namespace ValleLia.Entities.General
 			writer.WritePoint("Vector", this.vector);
 
 			int n;
-			Point iPoint;
+			Math.Point iPoint;
 			string itemName;
 			writer.WriteInt32("PointsCount", this.points.Count);
 			for (n = 0; n < this.points.Count; n++)
@@ -632,35 +632,35 @@ namespace ValleLia.Entities.General
 			// 法線ベクトル
 			if (parameterName == "Normal")
 			{
-				Point normal = this.Normal;
+				Math.Point normal = this.Normal;
 				value = normal.ToString();
 				return true;
 			}
 			// XVector
 			if (parameterName == "Vector")
 			{
-				Point vector = this.Vector;
+				Math.Point vector = this.Vector;
 				value = vector.ToString();
 				return true;
 			}
 			// YVector
 			if (parameterName == "YVector")
 			{
-				Point vector = this.YVector;
+				Math.Point vector = this.YVector;
 				value = vector.ToString();
 				return true;
 			}
 			//BasePoint
 			if (parameterName == "BasePoint")
 			{
-				Point basePoint = this.BasePoint;
+				Math.Point basePoint = this.BasePoint;
 				value = basePoint.ToString();
 				return true;
 			}
 
 			PolyfaceSolid primitive = this.GetPolyfaceSolid();
-			Rectangle lrct;
-			Rectangle urct;
+			Math.Rectangle lrct;
+			Math.Rectangle urct;
 
 			lrct = primitive.GetPolyface().GetRange();
 			urct = primitive.GetPolyface().GetRange();
@@ -687,7 +687,7 @@ namespace ValleLia.Entities.General
 			// 底面右。
 			if (parameterName == "RightPointOfLower")
 			{
-				Point p;				// 指定点
+				Math.Point p;				// 指定点
 
 				p = lower.Project(lrct.Right, this.Normal);
 				value = p.ToString();
@@ -696,7 +696,7 @@ namespace ValleLia.Entities.General
 			// 底面上部。
 			if (parameterName == "TopPointOfLower")
 			{
-				Point p;				// 指定点
+				Math.Point p;				// 指定点
 
 				p = lower.Project(lrct.Top, this.Normal);
 				value = p.ToString();
@@ -705,7 +705,7 @@ namespace ValleLia.Entities.General
 			// 底面左側。
 			if (parameterName == "LeftPointOfLower")
 			{
-				Point p;				// 指定点
+				Math.Point p;				// 指定点
 
 				p = lower.Project(lrct.Left, this.Normal);
 				value = p.ToString();
@@ -714,7 +714,7 @@ namespace ValleLia.Entities.General
 			// 底面下側。
 			if (parameterName == "BottomPointOfLower")
 			{
-				Point p;				// 指定点
+				Math.Point p;				// 指定点
 
 				p = lower.Project(lrct.Bottom, this.Normal);
 				value = p.ToString();
@@ -730,7 +730,7 @@ namespace ValleLia.Entities.General
 			// 上面右。
 			if (parameterName == "RightPointOfUpper")
 			{
-				Point p;				// 指定点
+				Math.Point p;				// 指定点
 
 				p = upper.Project(urct.Right, this.Normal);
 				value = p.ToString();
@@ -739,7 +739,7 @@ namespace ValleLia.Entities.General
 			// 上面上部。
 			if (parameterName == "TopPointOfUpper")
 			{
-				Point p;				// 指定点
+				Math.Point p;				// 指定点
 
 				p = upper.Project(urct.Top, this.Normal);
 				value = p.ToString();
@@ -748,7 +748,7 @@ namespace ValleLia.Entities.General
 			// 上面左側。
 			if (parameterName == "LeftPointOfUpper")
 			{
-				Point p;				// 指定点
+				Math.Point p;				// 指定点
 
 				p = upper.Project(urct.Left, this.Normal);
 				value = p.ToString();
@@ -757,7 +757,7 @@ namespace ValleLia.Entities.General
 			// 上面下側。
 			if (parameterName == "BottomPointOfUpper")
 			{
-				Point p;				// 指定点
+				Math.Point p;				// 指定点
 
 				p = upper.Project(urct.Bottom, this.Normal);
 				value = p.ToString();
@@ -790,7 +790,7 @@ namespace ValleLia.Entities.General
 			{
 				if (numericalParameter >= 0 && numericalParameter < pointLower.Count)
 				{
-					Point p;				// 指定点
+					Math.Point p;				// 指定点
 
 					p = pointLower[numericalParameter];
 					value = p.ToString();
@@ -802,7 +802,7 @@ namespace ValleLia.Entities.General
 			{
 				if (numericalParameter >= 0 && numericalParameter < pointLower.Count)
 				{
-					Point p;				// 指定点
+					Math.Point p;				// 指定点
 
 					p = pointUpper[numericalParameter];
 					value = p.ToString();
@@ -814,9 +814,9 @@ namespace ValleLia.Entities.General
 			{
 				if (numericalParameter >= 0 && numericalParameter < pointLower.Count)
 				{
-					Point p;				// 指定点
+					Math.Point p;				// 指定点
 
-					p = Line.Lerp(pointLower[numericalParameter], pointLower[plus], rate);
+					p = Math.Line.Lerp(pointLower[numericalParameter], pointLower[plus], rate);
 					value = p.ToString();
 					return true;
 				}
@@ -826,9 +826,9 @@ namespace ValleLia.Entities.General
 			{
 				if (numericalParameter >= 0 && numericalParameter < pointLower.Count)
 				{
-					Point p;				// 指定点
+					Math.Point p;				// 指定点
 
-					p = Line.Lerp(pointUpper[numericalParameter], pointUpper[plus], rate);
+					p = Math.Line.Lerp(pointUpper[numericalParameter], pointUpper[plus], rate);
 					value = p.ToString();
 					return true;
 				}
@@ -839,9 +839,9 @@ namespace ValleLia.Entities.General
 			{
 				if (numericalParameter >= 0 && numericalParameter < pointLower.Count)
 				{
-					Point p;				// 指定点
+					Math.Point p;				// 指定点
 
-					p = Line.Lerp(pointLower[numericalParameter], pointUpper[numericalParameter], rate);
+					p = Math.Line.Lerp(pointLower[numericalParameter], pointUpper[numericalParameter], rate);
 					value = p.ToString();
 					return true;
 				}
@@ -901,9 +901,9 @@ namespace ValleLia.Entities.General
 			// 基準点
 			if (name == "BasePoint")
 			{
-				Point p;				// 指定点
+				Math.Point p;				// 指定点
 
-				p = Point.Parse(value);
+				p = Math.Point.Parse(value);
 				this.BasePoint = p;
 				return true;
 			}
@@ -1098,21 +1098,21 @@ namespace ValleLia.Entities.General
 				}
 
 				spts.AddPoint(PrmName.get_PassPointsOfUpper(n), pointUpper[n], drawingSurface);
-				Line lin_temp;
-				lin_temp = new Line(pointUpper[n], pointUpper[plus]);
+				Math.Line lin_temp;
+				lin_temp = new Math.Line(pointUpper[n], pointUpper[plus]);
 				spts.AddOnLine(PrmName.get_OnLinesOfUpper(n), lin_temp, drawingSurface);
 
 				spts.AddPoint(PrmName.get_PassPointsOfLower(n), pointLower[n], drawingSurface);
-				Line lin_temp2;
-				lin_temp2 = new Line(pointLower[n], pointLower[plus]);
+				Math.Line lin_temp2;
+				lin_temp2 = new Math.Line(pointLower[n], pointLower[plus]);
 				spts.AddOnLine(PrmName.get_OnLinesOfLower(n), lin_temp2, drawingSurface);
 
-				Line lin_temp3;
-				lin_temp3 = new Line(pointLower[n], pointUpper[n]);
+				Math.Line lin_temp3;
+				lin_temp3 = new Math.Line(pointLower[n], pointUpper[n]);
 				spts.AddOnLine(PrmName.get_OnLines(n), lin_temp3, drawingSurface);
 			}
 
-			Point basePoint = this.BasePoint;
+			Math.Point basePoint = this.BasePoint;
 			spts.AddPoint("BasePoint", basePoint, drawingSurface);
 			GC.KeepAlive(this);
 			return spts;
@@ -1129,28 +1129,28 @@ namespace ValleLia.Entities.General
 
 			value = null;
 			this.GetParameter("RightPointOfLower", ref value);
-			Point RightPointOfLower = Point.Parse(value);
+			Math.Point RightPointOfLower = Math.Point.Parse(value);
 			this.GetParameter("TopPointOfLower", ref value);
-			Point TopPointOfLower = Point.Parse(value);
+			Math.Point TopPointOfLower = Math.Point.Parse(value);
 			this.GetParameter("LeftPointOfLower", ref value);
-			Point LeftPointOfLower = Point.Parse(value);
+			Math.Point LeftPointOfLower = Math.Point.Parse(value);
 			this.GetParameter("BottomPointOfLower", ref value);
-			Point BottomPointOfLower = Point.Parse(value);
+			Math.Point BottomPointOfLower = Math.Point.Parse(value);
 			this.GetParameter("CenterPointOfLower", ref value);
-			Point CenterPointOfLower = Point.Parse(value);
+			Math.Point CenterPointOfLower = Math.Point.Parse(value);
 
 			this.GetParameter("RightPointOfUpper", ref value);
-			Point RightPointOfUpper = Point.Parse(value);
+			Math.Point RightPointOfUpper = Math.Point.Parse(value);
 			this.GetParameter("TopPointOfUpper", ref value);
-			Point TopPointOfUpper = Point.Parse(value);
+			Math.Point TopPointOfUpper = Math.Point.Parse(value);
 			this.GetParameter("LeftPointOfUpper", ref value);
-			Point LeftPointOfUpper = Point.Parse(value);
+			Math.Point LeftPointOfUpper = Math.Point.Parse(value);
 			this.GetParameter("BottomPointOfUpper", ref value);
-			Point BottomPointOfUpper = Point.Parse(value);
+			Math.Point BottomPointOfUpper = Math.Point.Parse(value);
 			this.GetParameter("CenterPointOfUpper", ref value);
-			Point CenterPointOfUpper = Point.Parse(value);
+			Math.Point CenterPointOfUpper = Math.Point.Parse(value);
 
-			Point dir;
+			Math.Point dir;
 			Tracker tracker;
 
 			// 現在の向きからベクトルを求める
@@ -1205,7 +1205,7 @@ namespace ValleLia.Entities.General
 			}
 
 			// 移動。
-			Point temp = BasePoint;
+			Math.Point temp = BasePoint;
 			tracker = base.CreateMoveTracker(drawingSurface, temp);
 			if (tracker != null)
 			{
@@ -1214,9 +1214,9 @@ namespace ValleLia.Entities.General
 			}
 
 			// 回転。
-			Point esVector;
-			Point esNormal;
-			Point esPoint;
+			Math.Point esVector;
+			Math.Point esNormal;
+			Math.Point esPoint;
 
 			esVector = this.Vector;
 			esNormal = this.Normal;
@@ -1300,18 +1300,18 @@ namespace ValleLia.Entities.General
 			}
 
 			// 外部参照の場合は、外部参照の挿入点を足し込む。
-			Point basePoint1 = this.BasePoint;
-			Point basePoint2 = iEntity.BasePoint;
+			Math.Point basePoint1 = this.BasePoint;
+			Math.Point basePoint2 = iEntity.BasePoint;
 			// An external reference's base point is offset by its insertion point, so shapes
 			// compare in the same space.
 			if (this.IsExternal == true)
 			{
-				Point eBP = this.ExternalBasePoint;
+				Math.Point eBP = this.ExternalBasePoint;
 				basePoint1 += eBP;
 			}
 			if (iEntity.IsExternal == true)
 			{
-				Point extBP = iEntity.ExternalBasePoint;
+				Math.Point extBP = iEntity.ExternalBasePoint;
 				basePoint2 += extBP;
 			}
 
@@ -1323,15 +1323,15 @@ namespace ValleLia.Entities.General
 
 			// ベクトルの向きがほ同じかどうかを確認する。
 			// XVectorとNormalとYVectorで左手座標系を形成するので、YVectorは判定不要。
-			Point v2 = iEntity.Vector;
-			Point esVector = this.Vector;
+			Math.Point v2 = iEntity.Vector;
+			Math.Point esVector = this.Vector;
 			if (esVector.IsNear(v2) == false)
 			{
 				GC.KeepAlive(this);
 				return false;
 			}
-			Point normal2 = iEntity.Normal;
-			Point esNormal = this.Normal;
+			Math.Point normal2 = iEntity.Normal;
+			Math.Point esNormal = this.Normal;
 			if (esNormal.IsNear(normal2) == false)
 			{
 				GC.KeepAlive(this);
@@ -1356,8 +1356,8 @@ namespace ValleLia.Entities.General
 			// 生成されるポリフェイスの違いを確認する。
 			// もし外部参照なら、外部参照の簡易BPを足し込んだものを比較する必要があるため。
 			Primitive pf1, pf2;
-			Point otherPoint;
-			Point thisPoint;
+			Math.Point otherPoint;
+			Math.Point thisPoint;
 			pf1 = this.GetPolyfaceSolid();
 			pf2 = iEntity.GetPolyfaceSolid();
 			if (this.IsExternal == true)
@@ -1386,7 +1386,7 @@ namespace ValleLia.Entities.General
 		/// 干渉チェックする法線を返す
 		/// </summary>
 		/// <returns>法線</returns>
-		public override Point GetInterferenceNormal()
+		public override Math.Point GetInterferenceNormal()
 		{
 			return this.Normal;
 		}
@@ -1394,7 +1394,7 @@ namespace ValleLia.Entities.General
 		/// 干渉チェックするベクトルを返す
 		/// </summary>
 		/// <returns>ベクトル</returns>
-		public override Point GetInterferenceVector()
+		public override Math.Point GetInterferenceVector()
 		{
 			return this.Vector;
 		}
@@ -1430,21 +1430,21 @@ namespace ValleLia.Entities.General
 			// The second field is the machine's mirror state when the link was made. Both are
 			// built by AddLinkForMaintenanceSpace.
 			string[] tmp = parameter1.Split('|');
-			Point trk = Point.Parse(tmp[0]);
+			Math.Point trk = Math.Point.Parse(tmp[0]);
 
 			// 当メンテナンススペースを設置するエンティティのベクトル
-			Point aVector;
+			Math.Point aVector;
 			string value = string.Empty;
 			if (esEntity.GetParameter("Vector", ref value))
 			{
-				aVector = Point.Parse(value);
+				aVector = Math.Point.Parse(value);
 			}
 			else
 			{
-				aVector = Point.XVector;
+				aVector = Math.Point.XVector;
 			}
 			// 反転前のベクトル
-			Point machineVector = aVector;
+			Math.Point machineVector = aVector;
 
 			string reverse;
 			// リンケージ対象マシンの左右反転状態
@@ -1489,49 +1489,49 @@ namespace ValleLia.Entities.General
 			}
 
 			// 当メンテナンススペースを設置するエンティティのyベクトル
-			Point yVector;
+			Math.Point yVector;
 			value = null;
 
 			if (esEntity.GetParameter("YVector", ref value))
 			{
-				yVector = Point.Parse(value);
+				yVector = Math.Point.Parse(value);
 			}
 			else
 			{
-				yVector = Point.YVector;
+				yVector = Math.Point.YVector;
 			}
 
 			// 当メンテナンススペースを設置するエンティティの垂直ベクトル
-			Point aNormal;
+			Math.Point aNormal;
 			value = null;
 			if (esEntity.GetParameter("Normal", ref value))
 			{
-				aNormal = Point.Parse(value);
+				aNormal = Math.Point.Parse(value);
 			}
 			else
 			{
-				aNormal = Point.ZVector;
+				aNormal = Math.Point.ZVector;
 			}
 			// 当mspが設置されているマシンの
 			// 新しい左右反転状態のための、
 			// 基準点
-			Point baseAddPoint;
+			Math.Point baseAddPoint;
 			// マシンの基準点に、三軸のベクトルごとの移動量を足し込んで
 			// 基準点を作る。
 			baseAddPoint = esEntity.BasePoint;
 			baseAddPoint += aVector * trk.X;
 			baseAddPoint += yVector * trk.Y;
 			baseAddPoint += aNormal * trk.Z;
-			Point baP;
+			Math.Point baP;
 			baP = baseAddPoint;
 
-			Point mntNormal;
-			Point mntVector;
-			Point planeNormal;
+			Math.Point mntNormal;
+			Math.Point mntVector;
+			Math.Point planeNormal;
 
-			mntNormal = Point.Empty;
-			mntVector = Point.Empty;
-			planeNormal = Point.Empty;
+			mntNormal = Math.Point.Empty;
+			mntVector = Math.Point.Empty;
+			planeNormal = Math.Point.Empty;
 
 			// parameter2 is "normal|vector" for this space, stored in the machine's plane
 			// coordinates by GetLinkageItemParameter2. Here it is brought back to world
@@ -1539,23 +1539,23 @@ namespace ValleLia.Entities.General
 			tmp = parameter2.Split('|');
 			if (tmp != null && tmp[0] != null && tmp[1] != null)
 			{
-				mntNormal = Point.Parse(tmp[0]);
-				mntVector = Point.Parse(tmp[1]);
+				mntNormal = Math.Point.Parse(tmp[0]);
+				mntVector = Math.Point.Parse(tmp[1]);
 			}
 			else
 			{
-				mntNormal = Point.ZVector;	// 法線
-				mntVector = Point.XVector;	// ベクトル
+				mntNormal = Math.Point.ZVector;	// 法線
+				mntVector = Math.Point.XVector;	// ベクトル
 			}
 
 			value = string.Empty;
 			if (esEntity.GetParameter("Normal", ref value))
 			{
-				planeNormal = Point.Parse(value);
+				planeNormal = Math.Point.Parse(value);
 			}
 			else
 			{
-				planeNormal = Point.ZVector;
+				planeNormal = Math.Point.ZVector;
 			}
 
 			// machineVector is the vector before the reversal, so the inverse of the ToPlane
@@ -1583,10 +1583,10 @@ namespace ValleLia.Entities.General
 			// 左右反転する。
 			foreach (Point2D pArray in this.points)
 			{
-				Point temp3 = Point.Empty;
-				Point tVector = this.Vector * pArray.X;
+				Math.Point temp3 = Math.Point.Empty;
+				Math.Point tVector = this.Vector * pArray.X;
 				temp3 += tVector;
-				Point tYVector = this.YVector * pArray.Y;
+				Math.Point tYVector = this.YVector * pArray.Y;
 				temp3 += tYVector;
 				vertex.Add(temp3);
 			}
@@ -1597,10 +1597,10 @@ namespace ValleLia.Entities.General
 			int n;
 			for (n = 0; n < vertex.Count; n++)
 			{
-				Point temp5 = vertex[n];
-				Point bTemp5 = vertex[n];
-				Point cTemp5 = vertex[n];
-				Point temp6 = new Point(-cTemp5.X, bTemp5.Y, temp5.Z);
+				Math.Point temp5 = vertex[n];
+				Math.Point bTemp5 = vertex[n];
+				Math.Point cTemp5 = vertex[n];
+				Math.Point temp6 = new Math.Point(-cTemp5.X, bTemp5.Y, temp5.Z);
 				vertex[n] = temp6;
 			}
 
@@ -1614,12 +1614,12 @@ namespace ValleLia.Entities.General
 			double e1X;
 			double yValvavan;
 
-			foreach (Point temp7 in vertex)
+			foreach (Math.Point temp7 in vertex)
 			{
-				Point temp8 = this.Vector;
-				e1X = Point.Valvavan(temp7, temp8);
-				Point temp9 = this.YVector;
-				yValvavan = Point.Valvavan(temp7, temp9);
+				Math.Point temp8 = this.Vector;
+				e1X = Math.Point.Valvavan(temp7, temp8);
+				Math.Point temp9 = this.YVector;
+				yValvavan = Math.Point.Valvavan(temp7, temp9);
 				Point2D temp10 = new Point2D(e1X, yValvavan);
 				this.points.Add(temp10);
 			}
@@ -1717,9 +1717,9 @@ namespace ValleLia.Entities.General
 						// 線上点が見つかり、
 						if (this.GetParameter(onLineLabel, ref value) == true)
 						{
-							Point pointFromLabel;
+							Math.Point pointFromLabel;
 							// それが等しければ、
-							pointFromLabel = Point.Parse(value);
+							pointFromLabel = Math.Point.Parse(value);
 							if (item.Point.IsNear(pointFromLabel, 0.0001d) == true)
 							{
 								// その線上点名を返す
@@ -1749,9 +1749,9 @@ namespace ValleLia.Entities.General
 					// 頂点が見つかり、
 					if (this.GetParameter(passPointLabel, ref value) == true)
 					{
-						Point pointFromLabel;
+						Math.Point pointFromLabel;
 						// それが等しければ、
-						pointFromLabel = Point.Parse(value);
+						pointFromLabel = Math.Point.Parse(value);
 						{
 							if (item.Point.IsNear(pointFromLabel, 0.0001d) == true)
 							{
@@ -1841,7 +1841,7 @@ namespace ValleLia.Entities.General
 			// Undo情報のバックアップ
 			this.Backup();
 
-			Point esPoint;
+			Math.Point esPoint;
 			this.basePoint -= arg.BasePoint;
 			esPoint = this.YVector;
 			this.basePoint.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
@@ -1855,12 +1855,12 @@ namespace ValleLia.Entities.General
 				// 直前のY方向ベクトルが、軸変形後のY方向ベクトルの逆になったら、
 				// 頂点リストの整合性を再び合わせるため頂点リストを反転し、
 				// さらに頂点リストを並び替える。
-				Point esPoint2;
+				Math.Point esPoint2;
 				esPoint2 = this.YVector;
 				// After a mirror, if the new YVector points against the old one, local Y is
 				// negated to keep the same world shape. The order is then reversed so the outline
 				// keeps its winding.
-				if (Point.Valvavan(esPoint, esPoint2) < 0.0d)
+				if (Math.Point.Valvavan(esPoint, esPoint2) < 0.0d)
 				{
 					this.points.Reverse(false, true);
 					this.points.Reverse();				// 並びかた
@@ -1896,14 +1896,14 @@ namespace ValleLia.Entities.General
 				GC.KeepAlive(this);
 				return false;
 			}
-			Point basePoint = Point.Parse(value);
+			Math.Point basePoint = Math.Point.Parse(value);
 
 			if (this.GetParameter(arg.MovePointName, ref value) == false)
 			{
 				GC.KeepAlive(this);
 				return false;
 			}
-			Point movePoint = Point.Parse(value);
+			Math.Point movePoint = Math.Point.Parse(value);
 
 			// Undo情報のバックアップ
 			this.Backup();
@@ -1912,7 +1912,7 @@ namespace ValleLia.Entities.General
 			if ((arg.BasePointLabel.EndsWith("OfLower") && arg.MovePointLabel.EndsWith("OfUpper")) ||
 				(arg.BasePointLabel.EndsWith("OfUpper") && arg.MovePointLabel.EndsWith("OfLower")))
 			{
-				Rectangle rectangle = GetPolyface().GetRange();
+				Math.Rectangle rectangle = GetPolyface().GetRange();
 				// 測定が成功したら。
 				if (arg.MeasureMoveDepth(rectangle, ref depth, basePoint, movePoint, false) == false)
 				{
@@ -1922,7 +1922,7 @@ namespace ValleLia.Entities.General
 
 				if (arg.MovePointLabel.EndsWith("OfLower"))
 				{
-					Point tempPoint;
+					Math.Point tempPoint;
 					// When the lower face is the moving one, the base point moves along -Normal by
 					// the change in thickness, so the upper face stays fixed. Example: thickness
 					// 100 measured to depth 150 moves the base point 50 along -Normal.
@@ -1975,10 +1975,10 @@ namespace ValleLia.Entities.General
 			// グリップ編集のYのトラッカーへの対応。
 			if( arg.Name == "TopPointOfLower" )
 			{
-				Rectangle frameRectangle;
+				Math.Rectangle frameRectangle;
 				double newheight;
 				double diffheight;
-				Point moveVector;
+				Math.Point moveVector;
 				if ( arg.basePointIsCenter == true )
 				{
 					frameRectangle = polyface.GetRange();
@@ -2011,10 +2011,10 @@ namespace ValleLia.Entities.General
 			}
 			else if( arg.Name == "BottomPointOfLower" )
 			{
-				Rectangle frameRectangle;
+				Math.Rectangle frameRectangle;
 				double newheight;
 				double diffheight;
-				Point moveVector;
+				Math.Point moveVector;
 				if ( arg.basePointIsCenter == true )
 				{
 					frameRectangle = polyface.GetRange();
@@ -2047,7 +2047,7 @@ namespace ValleLia.Entities.General
 			{
 				if ( arg.basePointIsCenter == true )
 				{
-					Rectangle r = polyface.GetRange();
+					Math.Rectangle r = polyface.GetRange();
 					double newWidth;
 					double width;
 					width = Calc.Round( r.Width , 2 );
@@ -2060,10 +2060,10 @@ namespace ValleLia.Entities.General
 				}
 				else
 				{
-					Rectangle frameRectangle;
+					Math.Rectangle frameRectangle;
 					double newWidth;
 					double diffWidth;
-					Point moveVector;
+					Math.Point moveVector;
 					frameRectangle = polyface.GetRange();
 					diffWidth = Calc.Round( frameRectangle.Width , 2 );
 					newWidth = Calc.GetAboveMinimumValue( false , diffWidth , arg.Value );
@@ -2083,7 +2083,7 @@ namespace ValleLia.Entities.General
 			{
 				if ( arg.basePointIsCenter == true )
 				{
-					Rectangle r = polyface.GetRange();
+					Math.Rectangle r = polyface.GetRange();
 					double newWidth;
 					double width;
 					width = Calc.Round( r.Width , 2 );
@@ -2096,10 +2096,10 @@ namespace ValleLia.Entities.General
 				}
 				else
 				{
-					Rectangle frameRectangle;
+					Math.Rectangle frameRectangle;
 					double newWidth;
 					double diffWidth;
-					Point moveVector;
+					Math.Point moveVector;
 					frameRectangle = polyface.GetRange();
 					diffWidth = Calc.Round( frameRectangle.Width , 2 );
 					newWidth = Calc.GetAboveMinimumValue( false , diffWidth , arg.Value );
@@ -2120,7 +2120,7 @@ namespace ValleLia.Entities.General
 				{
 					double target;
 					double newvalue;
-					Point moveVector;
+					Math.Point moveVector;
 					target = arg.Value * 2.0d;
 					newvalue = Calc.GetAboveMinimumValue( false , this.Thickness , target );
 					moveVector = this.Normal;
@@ -2140,7 +2140,7 @@ namespace ValleLia.Entities.General
 					{
 						// Only the lower-face grip moves the base point, so the upper face stays
 						// fixed. For the upper grip only the thickness changes.
-						Point moveVector = -this.Normal * ( newvalue2 - this.Thickness );
+						Math.Point moveVector = -this.Normal * ( newvalue2 - this.Thickness );
 						this.basePoint += moveVector;
 					}
 					this.Thickness = newvalue2;
@@ -2167,9 +2167,9 @@ namespace ValleLia.Entities.General
 			// This method replaces the whole outline. Each world point is projected onto Vector
 			// and YVector relative to the base point.
 			this.points.Capacity = points.Count;
-			Point vector;
-			Point normal;
-			Point iPoint;
+			Math.Point vector;
+			Math.Point normal;
+			Math.Point iPoint;
 			Point2D p2 = new Point2D();
 
 			vector = this.Vector;
@@ -2180,8 +2180,8 @@ namespace ValleLia.Entities.General
 				iPoint = this.BasePoint;
 				iPoint = points[n] - iPoint;
 
-				p2.X = Point.Valvavan(vector, iPoint);
-				p2.Y = Point.Valvavan(normal, iPoint);
+				p2.X = Math.Point.Valvavan(vector, iPoint);
+				p2.Y = Math.Point.Valvavan(normal, iPoint);
 				this.points.Add(p2);
 			}
 
@@ -2229,26 +2229,26 @@ namespace ValleLia.Entities.General
 			// Undo情報のバックアップ
 			this.Backup();
 			Point2DArray newArray = new Point2DArray();
-			Point iPoint;
+			Math.Point iPoint;
 			double zDist;
 			double xDist;
-			Point yVector;
-			Rectangle rect;
+			Math.Point yVector;
+			Math.Rectangle rect;
 
 			rect = this.GetPolyface().GetRange();
 			iPoint = this.BasePoint;
 
-			Point center = rect.Center;
+			Math.Point center = rect.Center;
 			iPoint = center - iPoint;
 
 			// Local offset of the face centre from the base point. Example: centre 300 along
 			// Vector and 200 along YVector shifts every vertex by (-300, -200), so the world shape
 			// stays the same while the base point moves to the centre.
-			xDist = Point.Valvavan(iPoint, this.vector);
+			xDist = Math.Point.Valvavan(iPoint, this.vector);
 			yVector = this.YVector;
-			zDist = Point.Valvavan(iPoint, yVector);
+			zDist = Math.Point.Valvavan(iPoint, yVector);
 
-			Point result;
+			Math.Point result;
 			System.Drawing.PointF pf;
 
 			foreach (Point2D p2 in this.points)
@@ -2291,7 +2291,7 @@ namespace ValleLia.Entities.General
 
 			// The upper plane is the lower plane moved by thickness along Normal. plane is
 			// assigned first for the lower face, then shifted for the upper face.
-			Point iPoint = this.Normal * this.thickness;
+			Math.Point iPoint = this.Normal * this.thickness;
 			plane.Point += iPoint;
 
 			solid.PlaneOfUpper = plane;
@@ -2412,20 +2412,20 @@ namespace ValleLia.Entities.General
 						end2 = 0;
 					}
 
-					Point crossPoint;
-					crossPoint = new Point();
+					Math.Point crossPoint;
+					crossPoint = new Math.Point();
 
-					Point fromPoint1;
+					Math.Point fromPoint1;
 					fromPoint1 = vertexs[index1].op_Implicit();
-					Point toPoint1;
+					Math.Point toPoint1;
 					toPoint1 = vertexs[end1].op_Implicit();
 
-					Point fromPoint2;
+					Math.Point fromPoint2;
 					fromPoint2 = vertexs[index2].op_Implicit();
-					Point toPoint2;
+					Math.Point toPoint2;
 					toPoint2 = vertexs[end2].op_Implicit();
 
-					if (Line.GetCrossPointXY(fromPoint1, toPoint1, fromPoint2, toPoint2, ref crossPoint) == true)
+					if (Math.Line.GetCrossPointXY(fromPoint1, toPoint1, fromPoint2, toPoint2, ref crossPoint) == true)
 					{
 						// A cross point at an endpoint of the first segment is where edges meet,
 						// not a crossing, so it is skipped.
@@ -2439,9 +2439,9 @@ namespace ValleLia.Entities.General
 							continue;
 						}
 
-						if (Line.IsOnLineXY(vertexs[index1].op_Implicit(), vertexs[end1].op_Implicit(), crossPoint) == true)
+						if (Math.Line.IsOnLineXY(vertexs[index1].op_Implicit(), vertexs[end1].op_Implicit(), crossPoint) == true)
 						{
-							if (Line.IsOnLineXY(vertexs[index2].op_Implicit(), vertexs[end2].op_Implicit(), crossPoint) == true)
+							if (Math.Line.IsOnLineXY(vertexs[index2].op_Implicit(), vertexs[end2].op_Implicit(), crossPoint) == true)
 							{
 								return true;
 							}
@@ -2483,8 +2483,8 @@ namespace ValleLia.Entities.General
 
 				int index2;					// 番地
 				Point2D tp;
-				Line nextLine;
-				Point nnp;
+				Math.Line nextLine;
+				Math.Point nnp;
 				bool intr;					// 交差フラグ
 				tp = vertexs[index1];
 
@@ -2507,9 +2507,9 @@ namespace ValleLia.Entities.General
 					last = this.CorrectIndex(index2 - 1 + 2, vertexs.Count);
 					if (nnp.IsParallel((vertexs[last] - vertexs[index2]).op_Implicit()) == true)
 					{
-						nextLine = new Line(vertexs[index2].op_Implicit(), vertexs[last].op_Implicit());
+						nextLine = new Math.Line(vertexs[index2].op_Implicit(), vertexs[last].op_Implicit());
 
-						if (new Line(vertexs[index1].op_Implicit(), vertexs[next].op_Implicit()).IsCrossOverLine(nextLine) == true)
+						if (new Math.Line(vertexs[index1].op_Implicit(), vertexs[next].op_Implicit()).IsCrossOverLine(nextLine) == true)
 						{
 							if (index1 != index2 - 1)
 							{
@@ -2533,10 +2533,10 @@ namespace ValleLia.Entities.General
 
 									// 単位長さのベクトルを作成
 									Point2D p0 = vertexs[index2];
-									Point v0 = (vertexs[before] - p0).UnitVector().op_Implicit();
+									Math.Point v0 = (vertexs[before] - p0).UnitVector().op_Implicit();
 
 									Point2D p1 = vertexs[last];
-									Point v1 = (vertexs[after] - p1).UnitVector().op_Implicit();
+									Math.Point v1 = (vertexs[after] - p1).UnitVector().op_Implicit();
 
 									// Parallel overlapping edges that share endpoints count as a
 									// fold when their neighbouring edges point opposite ways.
@@ -3141,52 +3141,52 @@ namespace ValleLia.Entities.General
 		/// <returns>リンケージに登録する文字列</returns>
 		private string GetLinkageItemParameter1(Entity machine, bool beforeMachineReverse)
 		{
-			Point xVector;
-			Point yVector;
-			Point zVector;
+			Math.Point xVector;
+			Math.Point yVector;
+			Math.Point zVector;
 			string value = null;
 
 			if (machine.GetParameter("Vector", ref value) == true)
 			{
-				xVector = Point.Parse(value);
+				xVector = Math.Point.Parse(value);
 			}
 			else
 			{
-				xVector = Point.XVector;
+				xVector = Math.Point.XVector;
 			}
 
 			if (machine.GetParameter("YVector", ref value) == true)
 			{
-				yVector = Point.Parse(value);
+				yVector = Math.Point.Parse(value);
 			}
 			else
 			{
-				yVector = Point.YVector;
+				yVector = Math.Point.YVector;
 			}
 
 			if (machine.GetParameter("Normal", ref value) == true)
 			{
-				zVector = Point.Parse(value);
+				zVector = Math.Point.Parse(value);
 			}
 			else
 			{
-				zVector = Point.ZVector;
+				zVector = Math.Point.ZVector;
 			}
 
 			double temp3;
 			double temp2;
 			double temp1;
-			Point firstValue = machine.BasePoint;
-			Point aVector;
+			Math.Point firstValue = machine.BasePoint;
+			Math.Point aVector;
 
 			// The offset is projected onto the machine's X, Y and normal axes. NotifyLinkage
 			// rebuilds the base point from these three numbers.
 			aVector = this.BasePoint - firstValue;
-			temp1 = Point.Valvavan(aVector, xVector);
-			temp2 = Point.Valvavan(aVector, yVector);
-			temp3 = Point.Valvavan(aVector, zVector);
+			temp1 = Math.Point.Valvavan(aVector, xVector);
+			temp2 = Math.Point.Valvavan(aVector, yVector);
+			temp3 = Math.Point.Valvavan(aVector, zVector);
 
-			Point temp = new Point(temp1, temp2, temp3);
+			Math.Point temp = new Math.Point(temp1, temp2, temp3);
 
 			string parameter1;
 			parameter1 = temp.ToString();
@@ -3206,35 +3206,35 @@ namespace ValleLia.Entities.General
 
 			// 法線取得
 			string value = null;
-			Point machineNormal;
-			Point machineVector;
+			Math.Point machineNormal;
+			Math.Point machineVector;
 
-			machineNormal = Point.Empty;
+			machineNormal = Math.Point.Empty;
 			value = string.Empty;
 			if (machine.GetParameter("Normal", ref value))
 			{
-				machineNormal = Point.Parse(value);
+				machineNormal = Math.Point.Parse(value);
 			}
 			else
 			{
-				machineNormal = Point.ZVector;
+				machineNormal = Math.Point.ZVector;
 			}
 
 			// ベクトル取得
-			machineVector = Point.Empty;
+			machineVector = Math.Point.Empty;
 			value = string.Empty;
 			if (machine.GetParameter("Vector", ref value))
 			{
-				machineVector = Point.Parse(value);
+				machineVector = Math.Point.Parse(value);
 			}
 			else
 			{
-				machineVector = Point.XVector;
+				machineVector = Math.Point.XVector;
 			}
 
-			Point tPoint;
-			Point machNormal;
-			Point machVector;
+			Math.Point tPoint;
+			Math.Point machNormal;
+			Math.Point machVector;
 			machNormal = this.Normal;			// 法線
 			machVector = this.Vector;			// ベクトル
 			// The normal and vector are stored in the machine's plane coordinates. NotifyLinkage

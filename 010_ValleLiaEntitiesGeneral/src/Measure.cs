@@ -90,7 +90,7 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 法線ベクトルを取得または設定
     /// </summary>
-    public Point Normal
+    public Math.Point Normal
     {
       get
       {
@@ -114,7 +114,7 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// ベクトルを取得または設定
     /// </summary>
-    public Point Vector
+    public Math.Point Vector
     {
       get
       {
@@ -138,11 +138,11 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// Y軸ベクトルを取得
     /// </summary>
-    public Point YVector
+    public Math.Point YVector
     {
       get
       {
-        Point result = this.primitive.YVector;
+        Math.Point result = this.primitive.YVector;
         GC.KeepAlive(this);
         return result;
       }
@@ -381,7 +381,7 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 中央点を取得または設定
     /// </summary>
-    public Point Center
+    public Math.Point Center
     {
       get
       {
@@ -1238,11 +1238,11 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 寸法測定の始点座標を取得または設定
     /// </summary>
-    public override Point BasePoint
+    public override Math.Point BasePoint
     {
       get
       {
-        Point result = this.primitive.StartPoint;
+        Math.Point result = this.primitive.StartPoint;
         GC.KeepAlive(this);
         return result;
       }
@@ -1256,7 +1256,7 @@ namespace ValleLia.Entities.General
         else
         {
           this.Backup();
-          Point move = value - this.BasePoint;
+          Math.Point move = value - this.BasePoint;
 
           // プリミティブ
           this.primitive.Move(move);
@@ -1269,11 +1269,11 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 文字配置座標を取得または設定
     /// </summary>
-    public Point TextPoint
+    public Math.Point TextPoint
     {
       get
       {
-        Point result = this.primitive.TextPoint;
+        Math.Point result = this.primitive.TextPoint;
         GC.KeepAlive(this);
         return result;
       }
@@ -1296,11 +1296,11 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 始点側引出端点を取得または設定
     /// </summary>
-    public Point DragPoint0
+    public Math.Point DragPoint0
     {
       get
       {
-        Point result = this.primitive.DragPoint0;
+        Math.Point result = this.primitive.DragPoint0;
         GC.KeepAlive(this);
         return result;
       }
@@ -1340,11 +1340,11 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 終点側引出端点を取得または設定
     /// </summary>
-    public Point DragPoint1
+    public Math.Point DragPoint1
     {
       get
       {
-        Point result = this.primitive.DragPoint1;
+        Math.Point result = this.primitive.DragPoint1;
         GC.KeepAlive(this);
         return result;
       }
@@ -1382,11 +1382,11 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 始点側測定点を取得または設定
     /// </summary>
-    public Point MeasurePoint0
+    public Math.Point MeasurePoint0
     {
       get
       {
-        Point result = this.primitive.StartPoint;
+        Math.Point result = this.primitive.StartPoint;
         GC.KeepAlive(this);
         return result;
       }
@@ -1408,11 +1408,11 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 終点側測定点を取得または設定
     /// </summary>
-    public Point MeasurePoint1
+    public Math.Point MeasurePoint1
     {
       get
       {
-        Point result = this.primitive.EndPoint;
+        Math.Point result = this.primitive.EndPoint;
         GC.KeepAlive(this);
         return result;
       }
@@ -1436,10 +1436,10 @@ namespace ValleLia.Entities.General
     /// 始点側引出線上の座標を取得します
     /// </summary>
     /// <param name="interpolater">補間値</param>
-    public Point get_OnLineLeft(double interpolater)
+    public Math.Point get_OnLineLeft(double interpolater)
     {
-      Point lineRight = this.DragPoint0;
-      Point result = Line.Lerp(this.MeasurePoint0, lineRight, interpolater);
+      Math.Point lineRight = this.DragPoint0;
+      Math.Point result = Math.Line.Lerp(this.MeasurePoint0, lineRight, interpolater);
       GC.KeepAlive(this);
       return result;
     }
@@ -1448,12 +1448,12 @@ namespace ValleLia.Entities.General
     /// 終点側引出線上の座標を取得します
     /// </summary>
     [System.Runtime.CompilerServices.IndexerName("OnLineRight")]
-    public Point this[double interpolater]
+    public Math.Point this[double interpolater]
     {
       get
       {
-        Point lineRight = this.DragPoint1;
-        Point result = Line.Lerp(this.MeasurePoint1, lineRight, interpolater);
+        Math.Point lineRight = this.DragPoint1;
+        Math.Point result = Math.Line.Lerp(this.MeasurePoint1, lineRight, interpolater);
         GC.KeepAlive(this);
         return result;
       }
@@ -2003,7 +2003,7 @@ namespace ValleLia.Entities.General
         if (dragLineNo >= 0)
         {
           LinkageItem linkBaseDrag, linkMoveDrag;
-          Line line = default(Line);
+          Math.Line line = default(Math.Line);
 
           if (dragLineNo == 1)
           {
@@ -2037,7 +2037,7 @@ namespace ValleLia.Entities.General
           }
 
           // 移動ベクトル取得
-          Point move;
+          Math.Point move;
           // Coincident measure points give the measure line no direction. The move is then taken
           // from Vector, with its sign chosen by which side stays fixed.
           if (line.E.IsNear(line.S))
@@ -2056,7 +2056,7 @@ namespace ValleLia.Entities.General
             // The move is scaled by the ratio of the new length to the current one, taken along
             // the measure line. For example, 1500 over a current 1000 gives a rate of 1.5.
             double rate = newLength / line.Length();
-            move = Line.Lerp(line.E, line.S, rate) - line.S;
+            move = Math.Line.Lerp(line.E, line.S, rate) - line.S;
           }
 
           // The backup is taken only after the early return above, so an edit that changes nothing
@@ -2152,13 +2152,13 @@ namespace ValleLia.Entities.General
                         var vec = mea.Vector;
                         // The left handle counts positive in the opposite direction to Vector, so
                         // the projected move is negated here.
-                        arg.Value = -Point.Valvavan(vec, move);
+                        arg.Value = -Math.Point.Valvavan(vec, move);
                       }
                       else
                       {
                         arg.Name = "MeasureRightPoint";
                         var vec = mea.Vector;
-                        arg.Value = Point.Valvavan(vec, move);
+                        arg.Value = Math.Point.Valvavan(vec, move);
                       }
 
                       mea.ModifyOnAxis(arg);
@@ -2434,13 +2434,13 @@ namespace ValleLia.Entities.General
     /// リンク情報とリンク点を取得
     /// </summary>
     /// <remarks>引出線リンク情報は壊さないように注意</remarks>
-    public void GetLinkagePoint(int dragLineNo, ref uint linkID, ref string parameterName, ref Point point)
+    public void GetLinkagePoint(int dragLineNo, ref uint linkID, ref string parameterName, ref Math.Point point)
     {
       // The outputs are reset first, so callers always receive 0, an empty name and an empty point
       // for an unlinked side. For a side other than 0 or 1, the point also stays empty.
       linkID = 0;
       parameterName = string.Empty;
-      point = Point.Empty;
+      point = Math.Point.Empty;
 
       var baseLink = this.GetDragPointLinkageItem(dragLineNo);
       if (dragLineNo == 0)
@@ -2463,7 +2463,7 @@ namespace ValleLia.Entities.General
     /// リンク情報とリンク点を取得
     /// </summary>
     /// <remarks>引出線リンク情報は壊さないように注意</remarks>
-    public bool GetLinkagePoint(int dragLineNo, ref Point point)
+    public bool GetLinkagePoint(int dragLineNo, ref Math.Point point)
     {
       // Returns the live position of the linked parameter, not the stored drag point. It is false
       // when the side is unlinked, the target is missing or the parameter is unknown.
@@ -2483,7 +2483,7 @@ namespace ValleLia.Entities.General
 
       if (baseEntity.GetParameter(baseLink.Parameter1, ref value))
       {
-        point = Point.Parse(value);
+        point = Math.Point.Parse(value);
         GC.KeepAlive(this);
         return true;
       }
@@ -2613,7 +2613,7 @@ namespace ValleLia.Entities.General
       List<Measure> linkMeasures = new List<Measure>();
       uint linkId = 0;
       string parameterName = null;
-      Point point = default(Point);
+      Math.Point point = default(Math.Point);
 
       // Boundary items are built so that n chained measures produce n + 1 boundary points. Shared
       // boundaries are merged through MargeLast.
@@ -2692,7 +2692,7 @@ namespace ValleLia.Entities.General
 
           linkMeasures.Insert(0, measure);
 
-          Point end = measureLinkageItems[measureLinkageItems.Count - 1].Point;
+          Math.Point end = measureLinkageItems[measureLinkageItems.Count - 1].Point;
 
           // 始点側から取得するか
           bool startFirst;
@@ -2796,7 +2796,7 @@ namespace ValleLia.Entities.General
 
           linkMeasures.Add(pivotMeasure);
 
-          Point end = measureLinkageItems[measureLinkageItems.Count - 1].Point;
+          Math.Point end = measureLinkageItems[measureLinkageItems.Count - 1].Point;
 
           // 終点側から取得するか
           bool endFirst;
@@ -3021,17 +3021,17 @@ namespace ValleLia.Entities.General
           return false;
         }
 
-        Point measureVector = measure.Vector;
-        Point vector = this.Vector;
+        Math.Point measureVector = measure.Vector;
+        Math.Point vector = this.Vector;
         if (!vector.IsParallel(measureVector))
         {
           GC.KeepAlive(this);
           return false;
         }
 
-        Point yVector = this.YVector;
-        Point measureCenter = measure.Center;
-        Point f_MesureCenter = this.Center - measureCenter;
+        Math.Point yVector = this.YVector;
+        Math.Point measureCenter = measure.Center;
+        Math.Point f_MesureCenter = this.Center - measureCenter;
         if (!Calc.IsNearZero(f_MesureCenter.ComponentsOfVector(yVector)))
         {
           GC.KeepAlive(this);
@@ -3227,10 +3227,10 @@ namespace ValleLia.Entities.General
 
         Measure measure = (Measure)entity;
 
-        Point normal = this.Normal;
+        Math.Point normal = this.Normal;
         if (measure.Normal.IsParallel(normal))
         {
-          Point vector = this.Vector;
+          Math.Point vector = this.Vector;
 
           if (measure.Vector.IsParallel(vector))
           {
@@ -3261,8 +3261,8 @@ namespace ValleLia.Entities.General
               }
             }
 
-            Point basePoint = default(Point);
-            Point movePoint = default(Point);
+            Math.Point basePoint = default(Math.Point);
+            Math.Point movePoint = default(Math.Point);
 
             if (moveDragNo == 0)
             {
@@ -3531,13 +3531,13 @@ namespace ValleLia.Entities.General
 
       if (measure1 != null && measure2 != null)
       {
-        Point measureVector1 = measure1.Vector;
-        Point vector = this.Vector;
+        Math.Point measureVector1 = measure1.Vector;
+        Math.Point vector = this.Vector;
 
         if (vector.IsParallel(measureVector1))
         {
-          Point measureVector2 = measure2.Vector;
-          Point vector2 = this.Vector;
+          Math.Point measureVector2 = measure2.Vector;
+          Math.Point vector2 = this.Vector;
 
           if (vector2.IsParallel(measureVector2))
           {
@@ -3681,15 +3681,15 @@ namespace ValleLia.Entities.General
     /// </summary>
     /// <param name="point">座標</param>
     /// <returns>パラメータ名、一致しない場合はnull</returns>
-    public string GetLinkageParameterName(Point point)
+    public string GetLinkageParameterName(Math.Point point)
     {
-      Point vector = this.Vector;
+      Math.Point vector = this.Vector;
       Matrix matrix = Matrix.ToPlane(this.Normal, vector);
-      Point dragPoint0 = this.DragPoint0 * matrix;
-      Point dragPoint1 = this.DragPoint1 * matrix;
-      Point measurePoint0 = this.MeasurePoint0 * matrix;
-      Point measurePoint1 = this.MeasurePoint1 * matrix;
-      Point target = point * matrix;
+      Math.Point dragPoint0 = this.DragPoint0 * matrix;
+      Math.Point dragPoint1 = this.DragPoint1 * matrix;
+      Math.Point measurePoint0 = this.MeasurePoint0 * matrix;
+      Math.Point measurePoint1 = this.MeasurePoint1 * matrix;
+      Math.Point target = point * matrix;
 
       // Endpoints are tested before the drag lines, so a point on an endpoint always gets the
       // endpoint name, not an on-line name. The test is done in the measure's own plane, so depth
@@ -3718,9 +3718,9 @@ namespace ValleLia.Entities.General
         return "MeasurePoint1";
       }
 
-      if (Line.IsOnLineXY(measurePoint0, dragPoint0, target))
+      if (Math.Line.IsOnLineXY(measurePoint0, dragPoint0, target))
       {
-        double interpolater = Line.GetProjectInterpolaterXY(measurePoint0, dragPoint0, target);
+        double interpolater = Math.Line.GetProjectInterpolaterXY(measurePoint0, dragPoint0, target);
         // The interpolater is embedded in the name, for example "OnLineLeft[0.25]". GetParameter
         // parses it back out.
         string result = string.Format("OnLineLeft[{0}]", interpolater);
@@ -3728,9 +3728,9 @@ namespace ValleLia.Entities.General
         return result;
       }
 
-      if (Line.IsOnLineXY(measurePoint1, dragPoint1, target))
+      if (Math.Line.IsOnLineXY(measurePoint1, dragPoint1, target))
       {
-        double interpolater = Line.GetProjectInterpolaterXY(measurePoint1, dragPoint1, target);
+        double interpolater = Math.Line.GetProjectInterpolaterXY(measurePoint1, dragPoint1, target);
         string result = string.Format("OnLineRight[{0}]", interpolater);
         GC.KeepAlive(this);
         return result;
@@ -3754,9 +3754,9 @@ namespace ValleLia.Entities.General
       Measure neighbor0 = this.FindEntity(this.NeighborId0) as Measure;
       if (neighbor0 != null)
       {
-        Point yVector = this.YVector;
-        Point center = this.Center;
-        Point diff = neighbor0.Center - center;
+        Math.Point yVector = this.YVector;
+        Math.Point center = this.Center;
+        Math.Point diff = neighbor0.Center - center;
         // When a neighbour is on the same line, exactly one of the coinciding drag lines is shown.
         // When it has moved off the line, both are shown, and the neighbour's total-dimension
         // links to it are dropped.
@@ -3791,9 +3791,9 @@ namespace ValleLia.Entities.General
       Measure neighbor1 = this.FindEntity(this.NeighborId1) as Measure;
       if (neighbor1 != null)
       {
-        Point yVector = this.YVector;
-        Point center = this.Center;
-        Point diff = neighbor1.Center - center;
+        Math.Point yVector = this.YVector;
+        Math.Point center = this.Center;
+        Math.Point diff = neighbor1.Center - center;
         if (Calc.IsNearZero(diff.ComponentsOfVector(yVector)))
         {
           if (neighbor1.NeighborId0 == this.ID && (!this.HideDrag1 || !neighbor1.HideDrag0))
@@ -3935,7 +3935,7 @@ namespace ValleLia.Entities.General
           if (whNotationEntity != null && whNotationEntity.IsEnableWHNotation)
           {
             double width = 0.0, height = 0.0;
-            Point vector = this.Vector;
+            Math.Point vector = this.Vector;
 
             if (!whNotationEntity.GetWHLength(baseLink.Parameter1, moveLink.Parameter1, vector, ref width, ref height))
             {
@@ -4312,8 +4312,8 @@ namespace ValleLia.Entities.General
             double length = dragLength;
             Measure measure = (Measure)neighborMeasureEntity;
 
-            Point measureYVector = measure.YVector;
-            Point c_MesureYVector = this.YVector;
+            Math.Point measureYVector = measure.YVector;
+            Math.Point c_MesureYVector = this.YVector;
             if (!c_MesureYVector.IsNear(measureYVector))
             {
               // When the neighbour faces the other way across the line, the same drag length is
@@ -4405,8 +4405,8 @@ namespace ValleLia.Entities.General
               continue;
             }
 
-            Point measureVector4 = measure4.Vector;
-            Point measure3Vector = measure3.Vector;
+            Math.Point measureVector4 = measure4.Vector;
+            Math.Point measure3Vector = measure3.Vector;
             if (!measure3Vector.IsParallel(measureVector4))
             {
               continue;
@@ -4495,7 +4495,7 @@ namespace ValleLia.Entities.General
           if (target.Contains(mi.ID))
           {
             int dragLineNoOwen = this.PointNameToDragLineNoWithOnLine(mi.Name);
-            Point dragPoint;
+            Math.Point dragPoint;
             if (dragLineNoOwen == -1)
             {
               continue;
@@ -4573,7 +4573,7 @@ namespace ValleLia.Entities.General
               if (all.ID == mid)
               {
                 int dragLineNoOwen = this.PointNameToDragLineNoWithOnLine(mi.Name);
-                Point dragPoint;
+                Math.Point dragPoint;
                 if (dragLineNoOwen == -1)
                 {
                   continue;
@@ -4696,7 +4696,7 @@ namespace ValleLia.Entities.General
       Measure checkMeasure;
       foreach (Measure measure in allMeasures)
       {
-        Point vector = measure.Vector;
+        Math.Point vector = measure.Vector;
         uint neighborId0 = measure.NeighborId0;
         uint neighborId1 = measure.NeighborId1;
 
@@ -4704,7 +4704,7 @@ namespace ValleLia.Entities.General
         // the same position along Vector wins; offsets across Vector are ignored.
         if (neighborId0 == 0)
         {
-          Point measure0Point = measure.MeasurePoint0;
+          Math.Point measure0Point = measure.MeasurePoint0;
 
           foreach (Measure tempMeasure in allMeasures)
           {
@@ -4713,7 +4713,7 @@ namespace ValleLia.Entities.General
             {
               if (checkMeasure.NeighborId0 == 0 || checkMeasure.NeighborId0 == measure.ID)
               {
-                Point checkMeasure0Point = checkMeasure.MeasurePoint0 - measure0Point;
+                Math.Point checkMeasure0Point = checkMeasure.MeasurePoint0 - measure0Point;
                 if (Calc.IsNearZero(checkMeasure0Point.ComponentsOfVector(vector)))
                 {
                   measure.AddLink_NeighborMeasure0(checkMeasure, "MeasurePoint0");
@@ -4723,7 +4723,7 @@ namespace ValleLia.Entities.General
 
               if (checkMeasure.NeighborId1 == 0 || checkMeasure.NeighborId1 == measure.ID)
               {
-                Point checkMeasure1Point = checkMeasure.MeasurePoint1 - measure0Point;
+                Math.Point checkMeasure1Point = checkMeasure.MeasurePoint1 - measure0Point;
                 if (Calc.IsNearZero(checkMeasure1Point.ComponentsOfVector(vector)))
                 {
                   measure.AddLink_NeighborMeasure0(checkMeasure, "MeasurePoint1");
@@ -4736,7 +4736,7 @@ namespace ValleLia.Entities.General
 
         if (neighborId1 == 0)
         {
-          Point measure1Point = measure.MeasurePoint1;
+          Math.Point measure1Point = measure.MeasurePoint1;
 
           foreach (Measure tempMeasure in allMeasures)
           {
@@ -4745,7 +4745,7 @@ namespace ValleLia.Entities.General
             {
               if (checkMeasure.NeighborId0 == 0 || checkMeasure.NeighborId0 == measure.ID)
               {
-                Point measure0Point = checkMeasure.MeasurePoint0 - measure1Point;
+                Math.Point measure0Point = checkMeasure.MeasurePoint0 - measure1Point;
                 if (Calc.IsNearZero(measure0Point.ComponentsOfVector(vector)))
                 {
                   measure.AddLink_NeighborMeasure1(checkMeasure, "MeasurePoint0");
@@ -4755,7 +4755,7 @@ namespace ValleLia.Entities.General
 
               if (checkMeasure.NeighborId1 == 0 || checkMeasure.NeighborId1 == measure.ID)
               {
-                Point measure1Point2 = checkMeasure.MeasurePoint1 - measure1Point;
+                Math.Point measure1Point2 = checkMeasure.MeasurePoint1 - measure1Point;
                 if (Calc.IsNearZero(measure1Point2.ComponentsOfVector(vector)))
                 {
                   measure.AddLink_NeighborMeasure1(checkMeasure, "MeasurePoint1");
@@ -4994,11 +4994,11 @@ namespace ValleLia.Entities.General
     private Tracker CreateModifyMeasureOnAxisTracker(
       IDrawingSurface drawingSurface,
       string name,
-      Point point,
-      Point basePoint,
-      Point vector)
+      Math.Point point,
+      Math.Point basePoint,
+      Math.Point vector)
     {
-      Point trackerVector = vector;
+      Math.Point trackerVector = vector;
       Matrix m = drawingSurface.TransformMatrix;
       trackerVector *= m;
 
@@ -5252,17 +5252,17 @@ namespace ValleLia.Entities.General
       }
       else if (name == "Normal")
       {
-        Point normal = this.Normal;
+        Math.Point normal = this.Normal;
         value = normal.ToString();
       }
       else if (name == "Vector")
       {
-        Point vector = this.Vector;
+        Math.Point vector = this.Vector;
         value = vector.ToString();
       }
       else if (name == "YVector")
       {
-        Point yVector = this.YVector;
+        Math.Point yVector = this.YVector;
         value = yVector.ToString();
       }
       else if (name == "PenColor")
@@ -5346,7 +5346,7 @@ namespace ValleLia.Entities.General
       }
       else if (name == "TextPoint")
       {
-        Point textPoint = this.TextPoint;
+        Math.Point textPoint = this.TextPoint;
         value = textPoint.ToString();
       }
       else if (name == "HideDrag0")
@@ -5366,32 +5366,32 @@ namespace ValleLia.Entities.General
       }
       else if (name == "Center")
       {
-        Point center = this.Center;
+        Math.Point center = this.Center;
         value = center.ToString();
       }
       else if (name == "DragPoint0")
       {
-        Point dragPoint = this.DragPoint0;
+        Math.Point dragPoint = this.DragPoint0;
         value = dragPoint.ToString();
       }
       else if (name == "DragPoint1")
       {
-        Point dragPoint = this.DragPoint1;
+        Math.Point dragPoint = this.DragPoint1;
         value = dragPoint.ToString();
       }
       else if (name == "MeasurePoint0")
       {
-        Point measurePoint0 = this.MeasurePoint0;
+        Math.Point measurePoint0 = this.MeasurePoint0;
         value = measurePoint0.ToString();
       }
       else if (name == "MeasurePoint1")
       {
-        Point measurePoint1 = this.MeasurePoint1;
+        Math.Point measurePoint1 = this.MeasurePoint1;
         value = measurePoint1.ToString();
       }
       else if (name == "BasePoint")
       {
-        Point basePoint = this.BasePoint;
+        Math.Point basePoint = this.BasePoint;
         value = basePoint.ToString();
       }
       else if (name == "ArrowTypeS")
@@ -5555,12 +5555,12 @@ namespace ValleLia.Entities.General
 
         if (parameterName == "OnLineLeft")
         {
-          Point onLine = this.get_OnLineLeft(interpolater);
+          Math.Point onLine = this.get_OnLineLeft(interpolater);
           value = onLine.ToString();
         }
         else if (parameterName == "OnLineRight")
         {
-          Point onLine = this[interpolater];
+          Math.Point onLine = this[interpolater];
           value = onLine.ToString();
         }
         else
@@ -5588,12 +5588,12 @@ namespace ValleLia.Entities.General
       {
         if (name == "Normal")
         {
-          var normal = Point.Parse(value);
+          var normal = Math.Point.Parse(value);
           this.Normal = normal;
         }
         else if (name == "Vector")
         {
-          var vector = Point.Parse(value);
+          var vector = Math.Point.Parse(value);
           this.Vector = vector;
         }
         else if (name == "PaperModel")
@@ -5669,7 +5669,7 @@ namespace ValleLia.Entities.General
         }
         else if (name == "TextPoint")
         {
-          var textPoint = Point.Parse(value);
+          var textPoint = Math.Point.Parse(value);
           this.TextPoint = textPoint;
         }
         else if (name == "HideDrag0")
@@ -5686,32 +5686,32 @@ namespace ValleLia.Entities.General
         }
         else if (name == "Center")
         {
-          var center = Point.Parse(value);
+          var center = Math.Point.Parse(value);
           this.Center = center;
         }
         else if (name == "BasePoint")
         {
-          var basePoint = Point.Parse(value);
+          var basePoint = Math.Point.Parse(value);
           this.BasePoint = basePoint;
         }
         else if (name == "DragPoint0")
         {
-          var dragPoint = Point.Parse(value);
+          var dragPoint = Math.Point.Parse(value);
           this.DragPoint0 = dragPoint;
         }
         else if (name == "DragPoint1")
         {
-          var dragPoint = Point.Parse(value);
+          var dragPoint = Math.Point.Parse(value);
           this.DragPoint1 = dragPoint;
         }
         else if (name == "MeasurePoint0")
         {
-          var measurePoint = Point.Parse(value);
+          var measurePoint = Math.Point.Parse(value);
           this.MeasurePoint0 = measurePoint;
         }
         else if (name == "MeasurePoint1")
         {
-          var measurePoint = Point.Parse(value);
+          var measurePoint = Math.Point.Parse(value);
           this.MeasurePoint1 = measurePoint;
         }
         else if (name == "ArrowTypeS")
@@ -6140,7 +6140,7 @@ namespace ValleLia.Entities.General
       if (drawingSurface != null)
       {
         Matrix m = drawingSurface.TransformMatrix;
-        Point nor = this.primitive.Normal * m;
+        Math.Point nor = this.primitive.Normal * m;
 
         // A measure seen edge-on is drawn only as a dummy point at the average of the two measure
         // points and the two offset points.
@@ -6148,9 +6148,9 @@ namespace ValleLia.Entities.General
         {
           // 描画面に垂直な場合はダミー点のみ描画
           var dummyPoint = new Primitives.Point();
-          Point offsetPoint1 = this.primitive.get_OffsetPoint1(drawingSurface);
-          Point offsetPoint0 = this.primitive.get_OffsetPoint0(drawingSurface);
-          Point measurePoint1 = this.MeasurePoint1;
+          Math.Point offsetPoint1 = this.primitive.get_OffsetPoint1(drawingSurface);
+          Math.Point offsetPoint0 = this.primitive.get_OffsetPoint0(drawingSurface);
+          Math.Point measurePoint1 = this.MeasurePoint1;
           dummyPoint.Location = (this.MeasurePoint0 + measurePoint1 + offsetPoint0 + offsetPoint1) / 4;
           dummyPoint.AddDrawItemsToDummyPoint(drawEntity, drawingSurface);
           GC.KeepAlive(this);
@@ -6199,7 +6199,7 @@ namespace ValleLia.Entities.General
       if (drawingSurface != null)
       {
         Matrix m = drawingSurface.TransformMatrix;
-        Point nor = this.primitive.Normal * m;
+        Math.Point nor = this.primitive.Normal * m;
         if (Calc.IsNearZero(nor.Z))
         {
           GC.KeepAlive(this);
@@ -6209,30 +6209,30 @@ namespace ValleLia.Entities.General
 
       if (!this.HideDrag0)
       {
-        Point destPoint = this.DragPoint0;
+        Math.Point destPoint = this.DragPoint0;
         searchPoints.AddPoint("DragPoint0", destPoint, drawingSurface);
       }
 
       if (!this.HideDrag1)
       {
-        Point destPoint = this.DragPoint1;
+        Math.Point destPoint = this.DragPoint1;
         searchPoints.AddPoint("DragPoint1", destPoint, drawingSurface);
       }
 
-      Point srcPoint = this.MeasurePoint0;
+      Math.Point srcPoint = this.MeasurePoint0;
       searchPoints.AddPoint("MeasurePoint0", srcPoint, drawingSurface);
 
-      Point srcPoint2 = this.MeasurePoint1;
+      Math.Point srcPoint2 = this.MeasurePoint1;
       searchPoints.AddPoint("MeasurePoint1", srcPoint2, drawingSurface);
 
-      Point destPoint0 = this.DragPoint0;
-      Point srcPoint0 = this.MeasurePoint0;
-      Line textDistance = new Line(srcPoint0, destPoint0);
+      Math.Point destPoint0 = this.DragPoint0;
+      Math.Point srcPoint0 = this.MeasurePoint0;
+      Math.Line textDistance = new Math.Line(srcPoint0, destPoint0);
       searchPoints.AddOnLine("OnLineLeft", textDistance, drawingSurface);
 
-      Point destPoint1 = this.DragPoint1;
-      Point srcPoint1 = this.MeasurePoint1;
-      Line textDistance1 = new Line(srcPoint1, destPoint1);
+      Math.Point destPoint1 = this.DragPoint1;
+      Math.Point srcPoint1 = this.MeasurePoint1;
+      Math.Line textDistance1 = new Math.Line(srcPoint1, destPoint1);
       searchPoints.AddOnLine("OnLineRight", textDistance1, drawingSurface);
 
       GC.KeepAlive(this);
@@ -6252,7 +6252,7 @@ namespace ValleLia.Entities.General
       if (drawingSurface != null)
       {
         Matrix matrix = drawingSurface.TransformMatrix;
-        Point nor = this.primitive.Normal * matrix;
+        Math.Point nor = this.primitive.Normal * matrix;
         if (Calc.IsNearZero(nor.Z))
         {
           GC.KeepAlive(this);
@@ -6260,14 +6260,14 @@ namespace ValleLia.Entities.General
         }
       }
 
-      Point destPoint = default(Point);
+      Math.Point destPoint = default(Math.Point);
 
       // 寸法値
       if (!this.HideText)
       {
         Primitives.Measure whPrimitive = this.CreateWHNotationPrimitive();
 
-        Point[] points;
+        Math.Point[] points;
         if (whPrimitive != null)
         {
           points = whPrimitive.GetTextEdge(drawingSurface);
@@ -6278,21 +6278,21 @@ namespace ValleLia.Entities.General
         }
 
         // 文字列の辺の中点
-        Point normal = this.Normal;
-        Point vector = this.Vector;
+        Math.Point normal = this.Normal;
+        Math.Point vector = this.Vector;
         tracker = this.CreateModifyOnPlaneTracker(drawingSurface, "MeasureTextPoint", (points[0] + points[3]) / 2d, (points[0] + points[3]) / 2d, normal, vector, true);
         trackers.Add(tracker);
 
         // 文字列の反対側の辺の中点
-        Point normal1 = this.Normal;
-        Point vector1 = this.Vector;
+        Math.Point normal1 = this.Normal;
+        Math.Point vector1 = this.Vector;
         tracker = this.CreateModifyOnPlaneTracker(drawingSurface, "MeasureTextPoint", (points[1] + points[2]) / 2d, (points[1] + points[2]) / 2d, normal1, vector1, true);
         trackers.Add(tracker);
       }
 
       // 始点側引出長
       destPoint = this.primitive.get_OffsetPoint0(drawingSurface);
-      Point vector2 = this.YVector * -1;
+      Math.Point vector2 = this.YVector * -1;
 
       tracker = this.CreateModifyNoMenuOnAxisTracker(drawingSurface, PrmName.get_OffsetPoints(0), destPoint, destPoint, vector2, SystemColorNo.ModifyTracker3);
 
@@ -6307,7 +6307,7 @@ namespace ValleLia.Entities.General
 
       // 終点側引出長
       destPoint = this.primitive.get_OffsetPoint1(drawingSurface);
-      Point vector3 = this.YVector * -1;
+      Math.Point vector3 = this.YVector * -1;
 
       tracker = this.CreateModifyNoMenuOnAxisTracker(drawingSurface, PrmName.get_OffsetPoints(1), destPoint, destPoint, vector3, SystemColorNo.ModifyTracker3);
 
@@ -6320,27 +6320,27 @@ namespace ValleLia.Entities.General
       trackers.Add(tracker);
 
       // 両側の引出長
-      Point dragPoint0 = this.primitive.get_OffsetPoint0(drawingSurface);
-      Point dragPoint1 = this.primitive.get_OffsetPoint1(drawingSurface);
+      Math.Point dragPoint0 = this.primitive.get_OffsetPoint0(drawingSurface);
+      Math.Point dragPoint1 = this.primitive.get_OffsetPoint1(drawingSurface);
 
-      Point center = (dragPoint0 + dragPoint1) / 2;
+      Math.Point center = (dragPoint0 + dragPoint1) / 2;
       double dragLength = (this.DragLengthS + this.DragLengthE) / 2;
-      Point vector4 = this.YVector * -1;
+      Math.Point vector4 = this.YVector * -1;
 
       tracker = this.CreateModifyLeadCenterPointOnAxisTracker(drawingSurface, "OffsetPoint", center, center, vector4, dragLength);
       trackers.Add(tracker);
 
       // 中央点
-      Point tPoint, tVector;
+      Math.Point tPoint, tVector;
       tPoint = this.Center;
       tVector = this.YVector;
       tracker = this.CreateModifyPointOfMeasureTracker(drawingSurface, "MeasureTopPoint", tPoint, tPoint, tVector);
       trackers.Add(tracker);
 
       // 始点側測定点
-      Point midCenter = this.MeasurePoint0;
+      Math.Point midCenter = this.MeasurePoint0;
       destPoint = (this.primitive.get_OffsetPoint0(drawingSurface) + midCenter) / 2;
-      Point vector5 = this.Vector * -1;
+      Math.Point vector5 = this.Vector * -1;
 
       tracker = this.CreateModifyMeasureOnAxisTracker(drawingSurface, "MeasureLeftPoint", destPoint, destPoint, vector5);
 
@@ -6354,8 +6354,8 @@ namespace ValleLia.Entities.General
 
       // 終点側測定点
       midCenter = this.MeasurePoint1;
-      Point point = (this.primitive.get_OffsetPoint1(drawingSurface) + midCenter) / 2;
-      Point cutVector = this.Vector;
+      Math.Point point = (this.primitive.get_OffsetPoint1(drawingSurface) + midCenter) / 2;
+      Math.Point cutVector = this.Vector;
 
       tracker = this.CreateModifyMeasureOnAxisTracker(drawingSurface, "MeasureRightPoint", point, point, cutVector);
 
@@ -6374,7 +6374,7 @@ namespace ValleLia.Entities.General
       }
       else
       {
-        Point dragPoint = this.DragPoint0;
+        Math.Point dragPoint = this.DragPoint0;
         tracker = this.CreateLinkTracker(drawingSurface, "DragPoint0", dragPoint);
       }
 
@@ -6387,7 +6387,7 @@ namespace ValleLia.Entities.General
       }
       else
       {
-        Point dragPoint = this.DragPoint1;
+        Math.Point dragPoint = this.DragPoint1;
         tracker = this.CreateLinkTracker(drawingSurface, "DragPoint1", dragPoint);
       }
 
@@ -6396,13 +6396,13 @@ namespace ValleLia.Entities.General
       // 引出線の回転トラッカ
       tracker = null;
       Matrix m = drawingSurface.TransformMatrix;
-      Point vector6 = this.Vector * m;
+      Math.Point vector6 = this.Vector * m;
 
       // The drag-line rotate handles appear only when Vector has a depth component on this
       // surface.
       if (!Calc.IsNearZero(vector6.Z))
       {
-        Point vector7 = this.YVector;
+        Math.Point vector7 = this.YVector;
         if (drawingSurface != null)
         {
           Matrix m_0 = drawingSurface.TransformMatrix;
@@ -6411,7 +6411,7 @@ namespace ValleLia.Entities.General
 
         double angle = vector7.AngleXY();
 
-        Point vector8 = this.YVector;
+        Math.Point vector8 = this.YVector;
         // The handle base direction follows the side of the measure point that the drag line is
         // on. The opposite side uses an angle offset by 180.
         if (((this.DragPoint0 - this.MeasurePoint0).ComponentsOfVector(vector8)) < 0)
@@ -6425,7 +6425,7 @@ namespace ValleLia.Entities.General
 
         trackers.Add(tracker);
 
-        Point vector9 = this.YVector;
+        Math.Point vector9 = this.YVector;
         if (((this.DragPoint1 - this.MeasurePoint1).ComponentsOfVector(vector9)) < 0)
         {
           tracker = this.CreateAxisRotateTracker(drawingSurface, "DragPoint1", this.MeasurePoint1, this.DragPoint1, this.YVector, angle);
@@ -6441,9 +6441,9 @@ namespace ValleLia.Entities.General
       // 引出線がない場合、またはリンクがない場合は回転と移動トラッカを作成
       if ((Calc.IsNearZero(this.DragLengthS) || this.HideDrag0) && (Calc.IsNearZero(this.DragLengthE) || this.HideDrag1) || (base.CountLinkageItem() == 0))
       {
-        Point center1 = (this.MeasurePoint0 + this.MeasurePoint1 + this.primitive.get_OffsetPoint0(drawingSurface) + this.primitive.get_OffsetPoint1(drawingSurface)) / 4;
-        Point vector = -this.Vector;
-        Point normal = this.Normal;
+        Math.Point center1 = (this.MeasurePoint0 + this.MeasurePoint1 + this.primitive.get_OffsetPoint0(drawingSurface) + this.primitive.get_OffsetPoint1(drawingSurface)) / 4;
+        Math.Point vector = -this.Vector;
+        Math.Point normal = this.Normal;
         tracker = this.CreateRotateTracker(drawingSurface, center1, base.GetRotateTrackerAngle(normal, vector, drawingSurface));
         trackers.Add(tracker);
         tracker = this.CreateMoveTracker(drawingSurface, center1);
@@ -6525,24 +6525,24 @@ namespace ValleLia.Entities.General
     /// </summary>
     public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
     {
-      Point destPoint = this.primitive.EndPoint;
-      Point srcPoint = this.primitive.StartPoint;
+      Math.Point destPoint = this.primitive.EndPoint;
+      Math.Point srcPoint = this.primitive.StartPoint;
       if (clipBox.Intersects(srcPoint, destPoint))
       {
         GC.KeepAlive(this);
         return true;
       }
 
-      Point dragPoint = this.primitive.DragPoint0;
-      Point point = this.primitive.StartPoint;
+      Math.Point dragPoint = this.primitive.DragPoint0;
+      Math.Point point = this.primitive.StartPoint;
       if (clipBox.Intersects(point, dragPoint))
       {
         GC.KeepAlive(this);
         return true;
       }
 
-      Point dragPoint1 = this.primitive.DragPoint1;
-      Point pre1Point1 = this.primitive.EndPoint;
+      Math.Point dragPoint1 = this.primitive.DragPoint1;
+      Math.Point pre1Point1 = this.primitive.EndPoint;
       if (clipBox.Intersects(pre1Point1, dragPoint1))
       {
         GC.KeepAlive(this);
@@ -6758,14 +6758,14 @@ namespace ValleLia.Entities.General
       {
         // Text corners are moved by the external base point, then transformed, scaled and offset
         // into surface coordinates, in that order.
-        Point p = tPoint[i] + export2DSettings.ExternalBasePoint;
+        Math.Point p = tPoint[i] + export2DSettings.ExternalBasePoint;
 
         if (drawingSurface != null)
         {
           Matrix m = drawingSurface.TransformMatrix;
           p *= m;
           p *= drawingSurface.TransformScale;
-          Point offset = drawingSurface.TransformOffset;
+          Math.Point offset = drawingSurface.TransformOffset;
           p += offset;
         }
 
@@ -6784,9 +6784,9 @@ namespace ValleLia.Entities.General
     public Tracker CreateAxisRotateTracker(
         IDrawingSurface drawingSurface,
         string name,
-        Point point,
-        Point basePoint,
-        Point baseVector,
+        Math.Point point,
+        Math.Point basePoint,
+        Math.Point baseVector,
         double angle)
     {
       var trackerInfo = string.Format(
@@ -6810,7 +6810,7 @@ namespace ValleLia.Entities.General
       // The icon offset is 24 along the angle. For example, 90 degrees gives X 0 and Y 24, stored
       // as Width 0 and Height -24.
       const double radius = 24.0;
-      var offset = new Point(radius, 0, 0);
+      var offset = new Math.Point(radius, 0, 0);
       offset.RotateZ(angle);
       offset.Round(0);
 
@@ -7034,20 +7034,20 @@ namespace ValleLia.Entities.General
         return false;
       }
 
-      Point srcBase = this.BasePoint;
-      Point destBase = srcEntitiy.BasePoint;
+      Math.Point srcBase = this.BasePoint;
+      Math.Point destBase = srcEntitiy.BasePoint;
 
       // Positions are compared after adding each measure's external base point, so externally
       // placed copies still match.
       if (this.IsExternal)
       {
-        Point exBasePoint = this.ExternalBasePoint;
+        Math.Point exBasePoint = this.ExternalBasePoint;
         srcBase += exBasePoint;
       }
 
       if (srcEntitiy.IsExternal)
       {
-        Point exBasePoint = srcEntitiy.ExternalBasePoint;
+        Math.Point exBasePoint = srcEntitiy.ExternalBasePoint;
         destBase += exBasePoint;
       }
 
@@ -7057,18 +7057,18 @@ namespace ValleLia.Entities.General
         return false;
       }
 
-      Point srcTextPoint = this.TextPoint;
-      Point destTextPoint = srcEntitiy.TextPoint;
+      Math.Point srcTextPoint = this.TextPoint;
+      Math.Point destTextPoint = srcEntitiy.TextPoint;
 
       if (this.IsExternal)
       {
-        Point exBasePoint = this.ExternalBasePoint;
+        Math.Point exBasePoint = this.ExternalBasePoint;
         srcTextPoint += exBasePoint;
       }
 
       if (srcEntitiy.IsExternal)
       {
-        Point exBasePoint = srcEntitiy.ExternalBasePoint;
+        Math.Point exBasePoint = srcEntitiy.ExternalBasePoint;
         destTextPoint += exBasePoint;
       }
 
@@ -7078,18 +7078,18 @@ namespace ValleLia.Entities.General
         return false;
       }
 
-      Point srcDragPoint0 = this.DragPoint0;
-      Point destDragPoint0 = srcEntitiy.DragPoint0;
+      Math.Point srcDragPoint0 = this.DragPoint0;
+      Math.Point destDragPoint0 = srcEntitiy.DragPoint0;
 
       if (this.IsExternal)
       {
-        Point exBasePoint = this.ExternalBasePoint;
+        Math.Point exBasePoint = this.ExternalBasePoint;
         srcDragPoint0 += exBasePoint;
       }
 
       if (srcEntitiy.IsExternal)
       {
-        Point exBasePoint = srcEntitiy.ExternalBasePoint;
+        Math.Point exBasePoint = srcEntitiy.ExternalBasePoint;
         destDragPoint0 += exBasePoint;
       }
 
@@ -7099,18 +7099,18 @@ namespace ValleLia.Entities.General
         return false;
       }
 
-      Point srcDragPoint1 = this.DragPoint1;
-      Point destDragPoint1 = srcEntitiy.DragPoint1;
+      Math.Point srcDragPoint1 = this.DragPoint1;
+      Math.Point destDragPoint1 = srcEntitiy.DragPoint1;
 
       if (this.IsExternal)
       {
-        Point exBasePoint = this.ExternalBasePoint;
+        Math.Point exBasePoint = this.ExternalBasePoint;
         srcDragPoint1 += exBasePoint;
       }
 
       if (srcEntitiy.IsExternal)
       {
-        Point exBasePoint = srcEntitiy.ExternalBasePoint;
+        Math.Point exBasePoint = srcEntitiy.ExternalBasePoint;
         destDragPoint1 += exBasePoint;
       }
 
@@ -7120,18 +7120,18 @@ namespace ValleLia.Entities.General
         return false;
       }
 
-      Point srcMeasurePoint0 = this.MeasurePoint0;
-      Point destMeasurePoint0 = srcEntitiy.MeasurePoint0;
+      Math.Point srcMeasurePoint0 = this.MeasurePoint0;
+      Math.Point destMeasurePoint0 = srcEntitiy.MeasurePoint0;
 
       if (this.IsExternal)
       {
-        Point exBasePoint = this.ExternalBasePoint;
+        Math.Point exBasePoint = this.ExternalBasePoint;
         srcMeasurePoint0 += exBasePoint;
       }
 
       if (srcEntitiy.IsExternal)
       {
-        Point exBasePoint = srcEntitiy.ExternalBasePoint;
+        Math.Point exBasePoint = srcEntitiy.ExternalBasePoint;
         destMeasurePoint0 += exBasePoint;
       }
 
@@ -7141,18 +7141,18 @@ namespace ValleLia.Entities.General
         return false;
       }
 
-      Point srcMeasurePoint1 = this.MeasurePoint1;
-      Point destMeasurePoint1 = srcEntitiy.MeasurePoint1;
+      Math.Point srcMeasurePoint1 = this.MeasurePoint1;
+      Math.Point destMeasurePoint1 = srcEntitiy.MeasurePoint1;
 
       if (this.IsExternal)
       {
-        Point exBasePoint = this.ExternalBasePoint;
+        Math.Point exBasePoint = this.ExternalBasePoint;
         srcMeasurePoint1 += exBasePoint;
       }
 
       if (srcEntitiy.IsExternal)
       {
-        Point exBasePoint = srcEntitiy.ExternalBasePoint;
+        Math.Point exBasePoint = srcEntitiy.ExternalBasePoint;
         destMeasurePoint1 += exBasePoint;
       }
 
@@ -7277,7 +7277,7 @@ namespace ValleLia.Entities.General
 
       // The primitive is moved so the base point is at the origin, transformed, and moved back.
       // Rotating first would turn it about the origin instead.
-      Point pre1Point = -arg.BasePoint;
+      Math.Point pre1Point = -arg.BasePoint;
       this.primitive.Move(pre1Point);
       this.primitive.Rotate(arg.RotateMatrix);
       this.primitive.Move(arg.BasePoint);
@@ -7293,7 +7293,7 @@ namespace ValleLia.Entities.General
     {
       this.Backup();
 
-      Point pre1Point = -arg.BasePoint;
+      Math.Point pre1Point = -arg.BasePoint;
       this.primitive.Move(pre1Point);
       this.primitive.Scale(arg.Scale, arg.MeasureTextScaling);
       this.primitive.Move(arg.BasePoint);
@@ -7309,7 +7309,7 @@ namespace ValleLia.Entities.General
     {
       this.Backup();
 
-      Point pre1Point = -arg.BasePoint;
+      Math.Point pre1Point = -arg.BasePoint;
       this.primitive.Move(pre1Point);
       this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
       this.primitive.Move(arg.BasePoint);
@@ -7384,12 +7384,12 @@ namespace ValleLia.Entities.General
 
       if (arg.Name == "MeasureTextPoint")
       {
-        Point pre1Point = this.Vector * arg.XValue;
-        Point dragPoint = this.TextPoint + pre1Point;
+        Math.Point pre1Point = this.Vector * arg.XValue;
+        Math.Point dragPoint = this.TextPoint + pre1Point;
         this.TextPoint = dragPoint;
 
-        Point cutPoint = this.YVector * arg.YValue;
-        Point onLine = this.TextPoint + cutPoint;
+        Math.Point cutPoint = this.YVector * arg.YValue;
+        Math.Point onLine = this.TextPoint + cutPoint;
         this.TextPoint = onLine;
       }
 
@@ -7423,7 +7423,7 @@ namespace ValleLia.Entities.General
       }
       else if (arg.Name == "OffsetPoint(0)")
       {
-        Point offsetVector0;
+        Math.Point offsetVector0;
         double onLineLeft = arg.Value;
 
         offsetVector0 = this.YVector;
@@ -7440,7 +7440,7 @@ namespace ValleLia.Entities.General
       }
       else if (arg.Name == "OffsetPoint(1)")
       {
-        Point offsetVector1;
+        Math.Point offsetVector1;
         double onLineRight = arg.Value;
 
         offsetVector1 = this.YVector;
@@ -7455,7 +7455,7 @@ namespace ValleLia.Entities.General
       }
       else if (arg.Name == "OffsetPoint")
       {
-        Point offsetVector0;
+        Math.Point offsetVector0;
         double onLineLeft = arg.Value;
 
         offsetVector0 = this.YVector;
@@ -7496,7 +7496,7 @@ namespace ValleLia.Entities.General
             offset *= -1;
           }
 
-          Point move = this.YVector * offset;
+          Math.Point move = this.YVector * offset;
 
           this.Center = this.Center + move;
 
@@ -7568,7 +7568,7 @@ namespace ValleLia.Entities.General
       /// <summary>
       /// 座標
       /// </summary>
-      public Point Point;
+      public Math.Point Point;
 
       /// <summary>
       /// リンク先が寸法かどうか
@@ -7597,7 +7597,7 @@ namespace ValleLia.Entities.General
       public MeasureLinkageItem(
         uint id,
         string parameterName,
-        Point point,
+        Math.Point point,
         bool measure,
         bool hideDrag,
         bool fixDragLength)
@@ -7619,13 +7619,13 @@ namespace ValleLia.Entities.General
       /// <summary>
       /// 並べる方向のベクトル
       /// </summary>
-      private Point vector;
+      private Math.Point vector;
 
       /// <summary>
       /// MeasureLinkageItemComparerクラスの新しいインスタンスを初期化
       /// </summary>
       /// <param name="vector">並べる方向のベクトル</param>
-      public MeasureLinkageItemComparer(Point vector)
+      public MeasureLinkageItemComparer(Math.Point vector)
       {
         this.vector = vector;
       }
@@ -7676,13 +7676,13 @@ namespace ValleLia.Entities.General
       /// <summary>
       /// 並べる方向のベクトル
       /// </summary>
-      private Point vector;
+      private Math.Point vector;
 
       /// <summary>
       /// MeasureComparerクラスの新しいインスタンスを初期化
       /// </summary>
       /// <param name="vector">並べる方向のベクトル</param>
-      public MeasureComparer(Point vector)
+      public MeasureComparer(Math.Point vector)
       {
         this.vector = vector;
       }
@@ -7713,9 +7713,9 @@ namespace ValleLia.Entities.General
 
         double c_Mesure1, c_Mesure2;
 
-        Point mesureCenter1 = x.Center;
+        Math.Point mesureCenter1 = x.Center;
         c_Mesure1 = mesureCenter1.ComponentsOfVector(this.vector);
-        Point mesureCenter2 = y.Center;
+        Math.Point mesureCenter2 = y.Center;
         c_Mesure2 = mesureCenter2.ComponentsOfVector(this.vector);
         double d_Mesure1 = c_Mesure1;
 
@@ -7772,7 +7772,7 @@ namespace ValleLia.Entities.General
       /// <summary>
       /// 座標リンク情報の追加
       /// </summary>
-      public void Add(uint id, string parameterName, Point point, bool measure, bool hideDrag, bool fixDragLength)
+      public void Add(uint id, string parameterName, Math.Point point, bool measure, bool hideDrag, bool fixDragLength)
       {
         this.measureLinkageItems.Add(new MeasureLinkageItem(id, parameterName, point, measure, hideDrag, fixDragLength));
         GC.KeepAlive(this);
@@ -7816,7 +7816,7 @@ namespace ValleLia.Entities.General
       /// <summary>
       /// 座標リンク情報をベクトル方向に並べ替えます。
       /// </summary>
-      public void Sort(Point vector)
+      public void Sort(Math.Point vector)
       {
         this.measureLinkageItems.Sort(new MeasureLinkageItemComparer(vector));
         GC.KeepAlive(this);
@@ -7831,7 +7831,7 @@ namespace ValleLia.Entities.General
       /// <param name="measure">リンク先が寸法かどうか</param>
       /// <param name="hideDrag">引出線を消すかどうかのデータ</param>
       /// <param name="fixDragLength">引出線の長さを固定するかどうかのデータ</param>
-      public void MargeLast(uint id, string parameterName, Point point, bool measure, bool hideDrag, bool fixDragLength)
+      public void MargeLast(uint id, string parameterName, Math.Point point, bool measure, bool hideDrag, bool fixDragLength)
       {
         if (this.measureLinkageItems.Count == 0)
         {

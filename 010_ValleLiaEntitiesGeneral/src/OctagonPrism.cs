@@ -31,7 +31,7 @@ namespace ValleLia.Entities.General
 		}
 
 		//プロパティ
-		public Point Normal
+		public Math.Point Normal
 		{
 			get
 			{
@@ -49,7 +49,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point Vector
+		public Math.Point Vector
 		{
 			get
 			{
@@ -65,7 +65,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
@@ -337,7 +337,7 @@ namespace ValleLia.Entities.General
 				//変更前の状態を保存
 				this.Backup();
 				//図形設定前の図形の基点を取得
-				Point basePoint = this.BasePoint;
+				Math.Point basePoint = this.BasePoint;
 				this.primitive.ShapeOfLower.Width = value;
 				//図形設定前の図形の基点を図形設定後の図形の基点に反映
 				this.BasePoint = basePoint;
@@ -359,7 +359,7 @@ namespace ValleLia.Entities.General
 				//変更前の状態を保存
 				this.Backup();
 				//図形設定前の図形の基点を取得
-				Point basePoint = this.BasePoint;
+				Math.Point basePoint = this.BasePoint;
 				this.primitive.ShapeOfLower.Height = value;
 				//図形設定前の図形の基点を図形設定後の図形の基点に反映
 				this.BasePoint = basePoint;
@@ -417,7 +417,7 @@ namespace ValleLia.Entities.General
 				//変更前の状態を保存
 				this.Backup();
 				//図形設定前の図形の基点を取得
-				Point basePoint = this.BasePoint;
+				Math.Point basePoint = this.BasePoint;
 				this.primitive.Depth = value;
 				this.BasePoint = basePoint;
 			}
@@ -441,7 +441,7 @@ namespace ValleLia.Entities.General
 		}
 
 		//BasePointプロパティをオーバーライド
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get
 			{
@@ -453,9 +453,9 @@ namespace ValleLia.Entities.General
 						return this.CenterPointOfUpper;
 					case 2:
 						{
-							Point pt0 = this.CenterPointOfUpper;
+							Math.Point pt0 = this.CenterPointOfUpper;
 							// Midpoint of the two face centers, the center of the prism.
-							Point pt1 = (this.CenterPointOfLower + pt0) / 2.0;
+							Math.Point pt1 = (this.CenterPointOfLower + pt0) / 2.0;
 							GC.KeepAlive(this);
 							return (pt1);
 						}
@@ -537,140 +537,140 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point CenterPoint
+		public Math.Point CenterPoint
 		{
 			get
 			{
-				Rectangle upper = this.primitive.ShapeOfUpper;
-				Point basePoint = (this.primitive.ShapeOfLower.Center + upper.Center) / 2.0;
+				Math.Rectangle upper = this.primitive.ShapeOfUpper;
+				Math.Point basePoint = (this.primitive.ShapeOfLower.Center + upper.Center) / 2.0;
 				GC.KeepAlive(this);
 				return (basePoint);
 			}
 		}
 
-		public Point LeftBottomPointOfLower
+		public Math.Point LeftBottomPointOfLower
 		{
 			get
 			{
 				// Edge index 2 is the left-bottom corner of the rectangle. 0, 1 and 3 are
 				// right-top, left-top and right-bottom, as the other corner properties use them.
-				Point tmp = (this.primitive.ShapeOfLower).get_Edge(2);
+				Math.Point tmp = (this.primitive.ShapeOfLower).get_Edge(2);
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftBottomPointOfLower0
+		public Math.Point LeftBottomPointOfLower0
 		{
 			get
 			{
-				Point tmp = this.primitive.LeftBottomPointOfLower0;
+				Math.Point tmp = this.primitive.LeftBottomPointOfLower0;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftBottomPointOfLower1
+		public Math.Point LeftBottomPointOfLower1
 		{
 			get
 			{
-				Point tmp = this.primitive.LeftBottomPointOfLower1;
+				Math.Point tmp = this.primitive.LeftBottomPointOfLower1;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftTopPointOfLower
+		public Math.Point LeftTopPointOfLower
 		{
 			get
 			{
-				Point tmp = (this.primitive.ShapeOfLower).get_Edge(1);
+				Math.Point tmp = (this.primitive.ShapeOfLower).get_Edge(1);
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftTopPointOfLower0
+		public Math.Point LeftTopPointOfLower0
 		{
 			get
 			{
-				Point tmp = this.primitive.LeftTopPointOfLower0;
+				Math.Point tmp = this.primitive.LeftTopPointOfLower0;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftTopPointOfLower1
+		public Math.Point LeftTopPointOfLower1
 		{
 			get
 			{
-				Point tmp = this.primitive.LeftTopPointOfLower1;
+				Math.Point tmp = this.primitive.LeftTopPointOfLower1;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightBottomPointOfLower
+		public Math.Point RightBottomPointOfLower
 		{
 			get
 			{
-				Point tmp = (this.primitive.ShapeOfLower).get_Edge(3);
+				Math.Point tmp = (this.primitive.ShapeOfLower).get_Edge(3);
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightBottomPointOfLower0
+		public Math.Point RightBottomPointOfLower0
 		{
 			get
 			{
-				Point tmp = this.primitive.RightBottomPointOfLower0;
+				Math.Point tmp = this.primitive.RightBottomPointOfLower0;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightBottomPointOfLower1
+		public Math.Point RightBottomPointOfLower1
 		{
 			get
 			{
-				Point tmp = this.primitive.RightBottomPointOfLower1;
+				Math.Point tmp = this.primitive.RightBottomPointOfLower1;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightTopPointOfLower
+		public Math.Point RightTopPointOfLower
 		{
 			get
 			{
-				Point tmp = (this.primitive.ShapeOfLower).get_Edge(0);
+				Math.Point tmp = (this.primitive.ShapeOfLower).get_Edge(0);
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightTopPointOfLower0
+		public Math.Point RightTopPointOfLower0
 		{
 			get
 			{
-				Point tmp = this.primitive.RightTopPointOfLower0;
+				Math.Point tmp = this.primitive.RightTopPointOfLower0;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightTopPointOfLower1
+		public Math.Point RightTopPointOfLower1
 		{
 			get
 			{
-				Point tmp = this.primitive.RightTopPointOfLower1;
+				Math.Point tmp = this.primitive.RightTopPointOfLower1;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point CenterPointOfLower
+		public Math.Point CenterPointOfLower
 		{
 			get
 			{
@@ -689,143 +689,143 @@ namespace ValleLia.Entities.General
 				}
 				//変更前の状態を保存
 				this.Backup();
-				Point vector = (value - this.CenterPointOfLower);
-				Point basePoint = (this.BasePoint + vector);
+				Math.Point vector = (value - this.CenterPointOfLower);
+				Math.Point basePoint = (this.BasePoint + vector);
 				this.BasePoint = basePoint;
 				GC.KeepAlive(this);
 			}
 		}
 
-		public Point LeftBottomPointOfUpper
+		public Math.Point LeftBottomPointOfUpper
 		{
 			get
 			{
-				Rectangle upper = this.primitive.ShapeOfUpper;
-				Point tmp = upper.get_Edge(2);
+				Math.Rectangle upper = this.primitive.ShapeOfUpper;
+				Math.Point tmp = upper.get_Edge(2);
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftBottomPointOfUpper0
+		public Math.Point LeftBottomPointOfUpper0
 		{
 			get
 			{
-				Point tmp = this.primitive.LeftBottomPointOfUpper0;
+				Math.Point tmp = this.primitive.LeftBottomPointOfUpper0;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftBottomPointOfUpper1
+		public Math.Point LeftBottomPointOfUpper1
 		{
 			get
 			{
-				Point tmp = this.primitive.LeftBottomPointOfUpper1;
+				Math.Point tmp = this.primitive.LeftBottomPointOfUpper1;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftTopPointOfUpper
+		public Math.Point LeftTopPointOfUpper
 		{
 			get
 			{
-				Rectangle upper = this.primitive.ShapeOfUpper;
-				Point tmp = upper.get_Edge(1);
+				Math.Rectangle upper = this.primitive.ShapeOfUpper;
+				Math.Point tmp = upper.get_Edge(1);
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftTopPointOfUpper0
+		public Math.Point LeftTopPointOfUpper0
 		{
 			get
 			{
-				Point tmp = this.primitive.LeftTopPointOfUpper0;
+				Math.Point tmp = this.primitive.LeftTopPointOfUpper0;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftTopPointOfUpper1
+		public Math.Point LeftTopPointOfUpper1
 		{
 			get
 			{
-				Point tmp = this.primitive.LeftTopPointOfUpper1;
+				Math.Point tmp = this.primitive.LeftTopPointOfUpper1;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightBottomPointOfUpper
+		public Math.Point RightBottomPointOfUpper
 		{
 			get
 			{
-				Rectangle upper = this.primitive.ShapeOfUpper;
-				Point tmp = upper.get_Edge(3);
+				Math.Rectangle upper = this.primitive.ShapeOfUpper;
+				Math.Point tmp = upper.get_Edge(3);
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightBottomPointOfUpper0
+		public Math.Point RightBottomPointOfUpper0
 		{
 			get
 			{
-				Point tmp = this.primitive.RightBottomPointOfUpper0;
+				Math.Point tmp = this.primitive.RightBottomPointOfUpper0;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightBottomPointOfUpper1
+		public Math.Point RightBottomPointOfUpper1
 		{
 			get
 			{
-				Point tmp = this.primitive.RightBottomPointOfUpper1;
+				Math.Point tmp = this.primitive.RightBottomPointOfUpper1;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightTopPointOfUpper
+		public Math.Point RightTopPointOfUpper
 		{
 			get
 			{
-				Rectangle upper = this.primitive.ShapeOfUpper;
-				Point tmp = upper.get_Edge(0);
+				Math.Rectangle upper = this.primitive.ShapeOfUpper;
+				Math.Point tmp = upper.get_Edge(0);
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightTopPointOfUpper0
+		public Math.Point RightTopPointOfUpper0
 		{
 			get
 			{
-				Point tmp = this.primitive.RightTopPointOfUpper0;
+				Math.Point tmp = this.primitive.RightTopPointOfUpper0;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightTopPointOfUpper1
+		public Math.Point RightTopPointOfUpper1
 		{
 			get
 			{
-				Point tmp = this.primitive.RightTopPointOfUpper1;
+				Math.Point tmp = this.primitive.RightTopPointOfUpper1;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point CenterPointOfUpper
+		public Math.Point CenterPointOfUpper
 		{
 			get
 			{
-				Rectangle upper = this.primitive.ShapeOfUpper;
-				Point tmp = upper.Center;
+				Math.Rectangle upper = this.primitive.ShapeOfUpper;
+				Math.Point tmp = upper.Center;
 				GC.KeepAlive(this);
 				return tmp;
 			}
@@ -841,102 +841,102 @@ namespace ValleLia.Entities.General
 				}
 				//変更前の状態を保存
 				this.Backup();
-				Point vector = (value - this.CenterPointOfUpper);
-				Point basePoint = (this.BasePoint + vector);
+				Math.Point vector = (value - this.CenterPointOfUpper);
+				Math.Point basePoint = (this.BasePoint + vector);
 				this.BasePoint = basePoint;
 				GC.KeepAlive(this);
 			}
 		}
 
-		public Point RightPointOfLower
+		public Math.Point RightPointOfLower
 		{
 			get
 			{
 				// Edge line 3 is the right side, and 0, 1 and 2 are top, left and bottom. These
 				// properties return each side's midpoint.
-				Line line = this.primitive.ShapeOfLower.get_EdgeLine(3);
-				Point tmp = line.Middle;
+				Math.Line line = this.primitive.ShapeOfLower.get_EdgeLine(3);
+				Math.Point tmp = line.Middle;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point TopPointOfLower
+		public Math.Point TopPointOfLower
 		{
 			get
 			{
-				Line line = this.primitive.ShapeOfLower.get_EdgeLine(0);
-				Point tmp = line.Middle;
+				Math.Line line = this.primitive.ShapeOfLower.get_EdgeLine(0);
+				Math.Point tmp = line.Middle;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftPointOfLower
+		public Math.Point LeftPointOfLower
 		{
 			get
 			{
-				Line line = this.primitive.ShapeOfLower.get_EdgeLine(1);
-				Point tmp = line.Middle;
+				Math.Line line = this.primitive.ShapeOfLower.get_EdgeLine(1);
+				Math.Point tmp = line.Middle;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point BottomPointOfLower
+		public Math.Point BottomPointOfLower
 		{
 			get
 			{
-				Line line = this.primitive.ShapeOfLower.get_EdgeLine(2);
-				Point tmp = line.Middle;
+				Math.Line line = this.primitive.ShapeOfLower.get_EdgeLine(2);
+				Math.Point tmp = line.Middle;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point RightPointOfUpper
+		public Math.Point RightPointOfUpper
 		{
 			get
 			{
-				Rectangle rectangle = this.primitive.ShapeOfUpper;
-				Line line = rectangle.get_EdgeLine(3);
-				Point tmp = line.Middle;
+				Math.Rectangle rectangle = this.primitive.ShapeOfUpper;
+				Math.Line line = rectangle.get_EdgeLine(3);
+				Math.Point tmp = line.Middle;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point TopPointOfUpper
+		public Math.Point TopPointOfUpper
 		{
 			get
 			{
-				Rectangle rectangle = this.primitive.ShapeOfUpper;
-				Line line = rectangle.get_EdgeLine(0);
-				Point tmp = line.Middle;
+				Math.Rectangle rectangle = this.primitive.ShapeOfUpper;
+				Math.Line line = rectangle.get_EdgeLine(0);
+				Math.Point tmp = line.Middle;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point LeftPointOfUpper
+		public Math.Point LeftPointOfUpper
 		{
 			get
 			{
-				Rectangle rectangle = this.primitive.ShapeOfUpper;
-				Line line = rectangle.get_EdgeLine(1);
-				Point tmp = line.Middle;
+				Math.Rectangle rectangle = this.primitive.ShapeOfUpper;
+				Math.Line line = rectangle.get_EdgeLine(1);
+				Math.Point tmp = line.Middle;
 				GC.KeepAlive(this);
 				return tmp;
 			}
 		}
 
-		public Point BottomPointOfUpper
+		public Math.Point BottomPointOfUpper
 		{
 			get
 			{
-				Rectangle rectangle = this.primitive.ShapeOfUpper;
-				Line line = rectangle.get_EdgeLine(2);
-				Point tmp = line.Middle;
+				Math.Rectangle rectangle = this.primitive.ShapeOfUpper;
+				Math.Line line = rectangle.get_EdgeLine(2);
+				Math.Point tmp = line.Middle;
 				GC.KeepAlive(this);
 				return tmp;
 			}
@@ -946,11 +946,11 @@ namespace ValleLia.Entities.General
 		/// index follows get_Edge, so 0 to 3 give the midpoint of that vertical edge of the
 		/// rectangle between the two faces.
 		/// </summary>
-		public Point get_MiddlePoint(Int32 index)
+		public Math.Point get_MiddlePoint(Int32 index)
 		{
-			Point point0 = (this.primitive.ShapeOfLower).get_Edge(index);
-			Rectangle rectangle = this.primitive.ShapeOfUpper;
-			Point basePoint = ( (rectangle.get_Edge(index) + point0) / 2.0);
+			Math.Point point0 = (this.primitive.ShapeOfLower).get_Edge(index);
+			Math.Rectangle rectangle = this.primitive.ShapeOfUpper;
+			Math.Point basePoint = ( (rectangle.get_Edge(index) + point0) / 2.0);
 			GC.KeepAlive(this);
 			return (basePoint);
 		}
@@ -959,250 +959,250 @@ namespace ValleLia.Entities.General
 		/// interpolater 0 gives the first point passed to Lerp and 1 the second. For example, 0.5
 		/// is the middle of the straight top side between its chamfers.
 		/// </summary>
-		public Point get_OnLineTopOfLowerPoint(double interpolater)
+		public Math.Point get_OnLineTopOfLowerPoint(double interpolater)
 		{
-			Point pt = this.LeftTopPointOfLower1;
-			Point tmp = Line.Lerp(this.RightTopPointOfLower1, pt, (interpolater));
+			Math.Point pt = this.LeftTopPointOfLower1;
+			Math.Point tmp = Math.Line.Lerp(this.RightTopPointOfLower1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftTopOfLowerPoint(double interpolater)
+		public Math.Point get_OnLineLeftTopOfLowerPoint(double interpolater)
 		{
-			Point pt = this.LeftTopPointOfLower0;
-			Point tmp = Line.Lerp(this.LeftTopPointOfLower1, pt, (interpolater));
+			Math.Point pt = this.LeftTopPointOfLower0;
+			Math.Point tmp = Math.Line.Lerp(this.LeftTopPointOfLower1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftOfLowerPoint(double interpolater)
+		public Math.Point get_OnLineLeftOfLowerPoint(double interpolater)
 		{
-			Point pt = this.LeftBottomPointOfLower0;
-			Point tmp = Line.Lerp(this.LeftTopPointOfLower0, pt, (interpolater));
+			Math.Point pt = this.LeftBottomPointOfLower0;
+			Math.Point tmp = Math.Line.Lerp(this.LeftTopPointOfLower0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftBottomOfLowerPoint(double interpolater)
+		public Math.Point get_OnLineLeftBottomOfLowerPoint(double interpolater)
 		{
-			Point pt = this.LeftBottomPointOfLower1;
-			Point tmp = Line.Lerp(this.LeftBottomPointOfLower0, pt, (interpolater));
+			Math.Point pt = this.LeftBottomPointOfLower1;
+			Math.Point tmp = Math.Line.Lerp(this.LeftBottomPointOfLower0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineBottomOfLowerPoint(double interpolater)
+		public Math.Point get_OnLineBottomOfLowerPoint(double interpolater)
 		{
-			Point pt = this.RightBottomPointOfLower1;
-			Point tmp = Line.Lerp(this.LeftBottomPointOfLower1, pt, (interpolater));
+			Math.Point pt = this.RightBottomPointOfLower1;
+			Math.Point tmp = Math.Line.Lerp(this.LeftBottomPointOfLower1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightBottomOfLowerPoint(double interpolater)
+		public Math.Point get_OnLineRightBottomOfLowerPoint(double interpolater)
 		{
-			Point pt = this.RightBottomPointOfLower0;
-			Point tmp = Line.Lerp(this.RightBottomPointOfLower1, pt, (interpolater));
+			Math.Point pt = this.RightBottomPointOfLower0;
+			Math.Point tmp = Math.Line.Lerp(this.RightBottomPointOfLower1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightOfLowerPoint(double interpolater)
+		public Math.Point get_OnLineRightOfLowerPoint(double interpolater)
 		{
-			Point pt = this.RightTopPointOfLower0;
-			Point tmp = Line.Lerp(this.RightBottomPointOfLower0, pt, (interpolater));
+			Math.Point pt = this.RightTopPointOfLower0;
+			Math.Point tmp = Math.Line.Lerp(this.RightBottomPointOfLower0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightTopOfLowerPoint(double interpolater)
+		public Math.Point get_OnLineRightTopOfLowerPoint(double interpolater)
 		{
-			Point pt = this.RightTopPointOfLower1;
-			Point tmp = Line.Lerp(this.RightTopPointOfLower0, pt, (interpolater));
+			Math.Point pt = this.RightTopPointOfLower1;
+			Math.Point tmp = Math.Line.Lerp(this.RightTopPointOfLower0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineTopOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineTopOfUpperPoint(double interpolater)
 		{
-			Point pt = this.LeftTopPointOfUpper1;
-			Point tmp = Line.Lerp(this.RightTopPointOfUpper1, pt, (interpolater));
+			Math.Point pt = this.LeftTopPointOfUpper1;
+			Math.Point tmp = Math.Line.Lerp(this.RightTopPointOfUpper1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftTopOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineLeftTopOfUpperPoint(double interpolater)
 		{
-			Point pt = this.LeftTopPointOfUpper0;
-			Point tmp = Line.Lerp(this.LeftTopPointOfUpper1, pt, (interpolater));
+			Math.Point pt = this.LeftTopPointOfUpper0;
+			Math.Point tmp = Math.Line.Lerp(this.LeftTopPointOfUpper1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineLeftOfUpperPoint(double interpolater)
 		{
-			Point pt = this.LeftBottomPointOfUpper0;
-			Point tmp = Line.Lerp(this.LeftTopPointOfUpper0, pt, (interpolater));
+			Math.Point pt = this.LeftBottomPointOfUpper0;
+			Math.Point tmp = Math.Line.Lerp(this.LeftTopPointOfUpper0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftBottomOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineLeftBottomOfUpperPoint(double interpolater)
 		{
-			Point pt = this.LeftBottomPointOfUpper1;
-			Point tmp = Line.Lerp(this.LeftBottomPointOfUpper0, pt, (interpolater));
+			Math.Point pt = this.LeftBottomPointOfUpper1;
+			Math.Point tmp = Math.Line.Lerp(this.LeftBottomPointOfUpper0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineBottomOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineBottomOfUpperPoint(double interpolater)
 		{
-			Point pt = this.RightBottomPointOfUpper1;
-			Point tmp = Line.Lerp(this.LeftBottomPointOfUpper1, pt, (interpolater));
+			Math.Point pt = this.RightBottomPointOfUpper1;
+			Math.Point tmp = Math.Line.Lerp(this.LeftBottomPointOfUpper1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightBottomOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineRightBottomOfUpperPoint(double interpolater)
 		{
-			Point pt = this.RightBottomPointOfUpper0;
-			Point tmp = Line.Lerp(this.RightBottomPointOfUpper1, pt, (interpolater));
+			Math.Point pt = this.RightBottomPointOfUpper0;
+			Math.Point tmp = Math.Line.Lerp(this.RightBottomPointOfUpper1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineRightOfUpperPoint(double interpolater)
 		{
-			Point pt = this.RightTopPointOfUpper0;
-			Point tmp = Line.Lerp(this.RightBottomPointOfUpper0, pt, (interpolater));
+			Math.Point pt = this.RightTopPointOfUpper0;
+			Math.Point tmp = Math.Line.Lerp(this.RightBottomPointOfUpper0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightTopOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineRightTopOfUpperPoint(double interpolater)
 		{
-			Point pt = this.RightTopPointOfUpper1;
-			Point tmp = Line.Lerp(this.RightTopPointOfUpper0, pt, (interpolater));
+			Math.Point pt = this.RightTopPointOfUpper1;
+			Math.Point tmp = Math.Line.Lerp(this.RightTopPointOfUpper0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftBottomPoint0(double interpolater)
+		public Math.Point get_OnLineLeftBottomPoint0(double interpolater)
 		{
-			Point pt = this.LeftBottomPointOfUpper0;
-			Point tmp = Line.Lerp(this.LeftBottomPointOfLower0, pt, (interpolater));
+			Math.Point pt = this.LeftBottomPointOfUpper0;
+			Math.Point tmp = Math.Line.Lerp(this.LeftBottomPointOfLower0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftBottomPoint1(double interpolater)
+		public Math.Point get_OnLineLeftBottomPoint1(double interpolater)
 		{
-			Point pt = this.LeftBottomPointOfUpper1;
-			Point tmp = Line.Lerp(this.LeftBottomPointOfLower1, pt, (interpolater));
+			Math.Point pt = this.LeftBottomPointOfUpper1;
+			Math.Point tmp = Math.Line.Lerp(this.LeftBottomPointOfLower1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftTopPoint0(double interpolater)
+		public Math.Point get_OnLineLeftTopPoint0(double interpolater)
 		{
-			Point pt = this.LeftTopPointOfUpper0;
-			Point tmp = Line.Lerp(this.LeftTopPointOfLower0, pt, (interpolater));
+			Math.Point pt = this.LeftTopPointOfUpper0;
+			Math.Point tmp = Math.Line.Lerp(this.LeftTopPointOfLower0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftTopPoint1(double interpolater)
+		public Math.Point get_OnLineLeftTopPoint1(double interpolater)
 		{
-			Point pt = this.LeftTopPointOfUpper1;
-			Point tmp = Line.Lerp(this.LeftTopPointOfLower1, pt, (interpolater));
+			Math.Point pt = this.LeftTopPointOfUpper1;
+			Math.Point tmp = Math.Line.Lerp(this.LeftTopPointOfLower1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightBottomPoint0(double interpolater)
+		public Math.Point get_OnLineRightBottomPoint0(double interpolater)
 		{
-			Point pt = this.RightBottomPointOfUpper0;
-			Point tmp = Line.Lerp(this.RightBottomPointOfLower0, pt, (interpolater));
+			Math.Point pt = this.RightBottomPointOfUpper0;
+			Math.Point tmp = Math.Line.Lerp(this.RightBottomPointOfLower0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightBottomPoint1(double interpolater)
+		public Math.Point get_OnLineRightBottomPoint1(double interpolater)
 		{
-			Point pt = this.RightBottomPointOfUpper1;
-			Point tmp = Line.Lerp(this.RightBottomPointOfLower1, pt, (interpolater));
+			Math.Point pt = this.RightBottomPointOfUpper1;
+			Math.Point tmp = Math.Line.Lerp(this.RightBottomPointOfLower1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightTopPoint0(double interpolater)
+		public Math.Point get_OnLineRightTopPoint0(double interpolater)
 		{
-			Point pt = this.RightTopPointOfUpper0;
-			Point tmp = Line.Lerp(this.RightTopPointOfLower0, pt, (interpolater));
+			Math.Point pt = this.RightTopPointOfUpper0;
+			Math.Point tmp = Math.Line.Lerp(this.RightTopPointOfLower0, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightTopPoint1(double interpolater)
+		public Math.Point get_OnLineRightTopPoint1(double interpolater)
 		{
-			Point pt = this.RightTopPointOfUpper1;
-			Point tmp = Line.Lerp(this.RightTopPointOfLower1, pt, (interpolater));
+			Math.Point pt = this.RightTopPointOfUpper1;
+			Math.Point tmp = Math.Line.Lerp(this.RightTopPointOfLower1, pt, (interpolater));
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftTopOfLowerArc(double angle)
+		public Math.Point get_OnLineLeftTopOfLowerArc(double angle)
 		{
-			Arc arc = this.primitive.LeftTopArcOfLower;
-			Point tmp = arc.GetPointInCircumference(angle);
+			Math.Arc arc = this.primitive.LeftTopArcOfLower;
+			Math.Point tmp = arc.GetPointInCircumference(angle);
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftBottomOfLowerArc(double angle)
+		public Math.Point get_OnLineLeftBottomOfLowerArc(double angle)
 		{
-			Arc arc = this.primitive.LeftBottomArcOfLower;
-			Point tmp = arc.GetPointInCircumference(angle);
+			Math.Arc arc = this.primitive.LeftBottomArcOfLower;
+			Math.Point tmp = arc.GetPointInCircumference(angle);
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightTopOfLowerArc(double angle)
+		public Math.Point get_OnLineRightTopOfLowerArc(double angle)
 		{
-			Arc arc = this.primitive.RightTopArcOfLower;
-			Point tmp = arc.GetPointInCircumference(angle);
+			Math.Arc arc = this.primitive.RightTopArcOfLower;
+			Math.Point tmp = arc.GetPointInCircumference(angle);
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightBottomOfLowerArc(double angle)
+		public Math.Point get_OnLineRightBottomOfLowerArc(double angle)
 		{
-			Arc arc = this.primitive.RightBottomArcOfLower;
-			Point tmp = arc.GetPointInCircumference(angle);
+			Math.Arc arc = this.primitive.RightBottomArcOfLower;
+			Math.Point tmp = arc.GetPointInCircumference(angle);
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftTopOfUpperArc(double angle)
+		public Math.Point get_OnLineLeftTopOfUpperArc(double angle)
 		{
-			Arc arc = this.primitive.LeftTopArcOfUpper;
-			Point tmp = arc.GetPointInCircumference(angle);
+			Math.Arc arc = this.primitive.LeftTopArcOfUpper;
+			Math.Point tmp = arc.GetPointInCircumference(angle);
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineLeftBottomOfUpperArc(double angle)
+		public Math.Point get_OnLineLeftBottomOfUpperArc(double angle)
 		{
-			Arc arc = this.primitive.LeftBottomArcOfUpper;
-			Point tmp = arc.GetPointInCircumference(angle);
+			Math.Arc arc = this.primitive.LeftBottomArcOfUpper;
+			Math.Point tmp = arc.GetPointInCircumference(angle);
 			GC.KeepAlive(this);
 			return tmp;
 		}
 
-		public Point get_OnLineRightTopOfUpperArc(double angle)
+		public Math.Point get_OnLineRightTopOfUpperArc(double angle)
 		{
-			Arc arc = this.primitive.RightTopArcOfUpper;
-			Point tmp = arc.GetPointInCircumference(angle);
+			Math.Arc arc = this.primitive.RightTopArcOfUpper;
+			Math.Point tmp = arc.GetPointInCircumference(angle);
 			GC.KeepAlive(this);
 			return tmp;
 		}
@@ -1212,12 +1212,12 @@ namespace ValleLia.Entities.General
 		/// GetParameter calls this[owner] for it.
 		/// </summary>
 		[System.Runtime.CompilerServices.IndexerName("OnLineRightBottomOfUpperArc")]
-		public Point this[double angle]
+		public Math.Point this[double angle]
 		{
 			get
 			{
-				Arc arc = this.primitive.RightBottomArcOfUpper;
-				Point tmp = arc.GetPointInCircumference(angle);
+				Math.Arc arc = this.primitive.RightBottomArcOfUpper;
+				Math.Point tmp = arc.GetPointInCircumference(angle);
 				GC.KeepAlive(this);
 				return tmp;
 			}
@@ -1244,7 +1244,7 @@ namespace ValleLia.Entities.General
 		private PointArray GetOctagonPrismEdgePoints()
 		{
 			PointArray list = new PointArray();
-			Point p;
+			Math.Point p;
 			p = this.RightTopPointOfLower0;
 			list.Add(p);
 			p = this.RightTopPointOfLower1;
@@ -1540,14 +1540,14 @@ namespace ValleLia.Entities.General
 		private void OctagonPrismStretch(StretchArg arg, Int32Collection stretchTypes)
 		{
 			double vl, wl, dl;
-			Point movevl;
+			Math.Point movevl;
 			// movevl is the sum of the side and face directions. With codes 0 and 3 it is YVector
 			// plus Vector, a diagonal, and its components split the one stretch value across both
 			// axes.
 			if (stretchTypes.Contains(0))
 				movevl = this.primitive.ShapeOfLower.YVector;
 			else
-				movevl = new Point();
+				movevl = new Math.Point();
 
 			if (stretchTypes.Contains(1))
 				movevl -= this.primitive.ShapeOfLower.Vector;
@@ -1568,9 +1568,9 @@ namespace ValleLia.Entities.General
 			double vx = movevl.ComponentsOfVector(this.primitive.ShapeOfLower.Vector) * vl;
 			double vy = movevl.ComponentsOfVector(this.primitive.ShapeOfLower.YVector) * vl;
 			double vz = movevl.ComponentsOfVector(this.primitive.ShapeOfLower.Normal) * vl;
-			double vxp = Point.Valvavan(movevl, this.primitive.ShapeOfLower.Vector);
-			double vyp = Point.Valvavan(movevl, this.primitive.ShapeOfLower.YVector);
-			double vzp = Point.Valvavan(movevl, this.primitive.ShapeOfLower.Normal);
+			double vxp = Math.Point.Valvavan(movevl, this.primitive.ShapeOfLower.Vector);
+			double vyp = Math.Point.Valvavan(movevl, this.primitive.ShapeOfLower.YVector);
+			double vzp = Math.Point.Valvavan(movevl, this.primitive.ShapeOfLower.Normal);
 			if (vxp < 0)
 				vx = -vx;
 			if (vyp < 0)
@@ -1606,14 +1606,14 @@ namespace ValleLia.Entities.General
 				if (vzp < 0)
 					Vz = -Vz;
 
-				Point wv = this.YVector * Vy;
-				Point vv = this.Vector * Vx;
+				Math.Point wv = this.YVector * Vy;
+				Math.Point vv = this.Vector * Vx;
 				wv += vv;
 				// The depth shift is applied only for the lower face (code 4). For the upper face
 				// (code 5) the lower center stays and only Depth changes.
 				if (stretchTypes.Contains(4))
 				{
-					Point zv = this.Normal * Vz;
+					Math.Point zv = this.Normal * Vz;
 					wv += zv;
 				}
 				this.primitive.ShapeOfLower.Center -= wv;
@@ -1734,17 +1734,17 @@ namespace ValleLia.Entities.General
 			}
 			if (baseName == "Normal")
 			{
-				Point pt = this.Normal;
+				Math.Point pt = this.Normal;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "Vector")
 			{
-				Point pt = this.Vector;
+				Math.Point pt = this.Vector;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "YVector")
 			{
-				Point pt = this.YVector;
+				Math.Point pt = this.YVector;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "PenColor")
@@ -1830,188 +1830,188 @@ namespace ValleLia.Entities.General
 			}
 			else if (baseName == "BasePoint")
 			{
-				Point pt = this.BasePoint;
+				Math.Point pt = this.BasePoint;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "CenterPoint")
 			{
-				Point pt = this.CenterPoint;
+				Math.Point pt = this.CenterPoint;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "CenterPointOfLower")
 			{
-				Point pt = this.CenterPointOfLower;
+				Math.Point pt = this.CenterPointOfLower;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftBottomPointOfLower")
 			{
-				Point pt = this.LeftBottomPointOfLower;
+				Math.Point pt = this.LeftBottomPointOfLower;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftBottomPointOfLower" + "(0)")
 			{
-				Point pt = this.LeftBottomPointOfLower0;
+				Math.Point pt = this.LeftBottomPointOfLower0;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftBottomPointOfLower" + "(1)")
 			{
-				Point pt = this.LeftBottomPointOfLower1;
+				Math.Point pt = this.LeftBottomPointOfLower1;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftTopPointOfLower")
 			{
-				Point pt = this.LeftTopPointOfLower;
+				Math.Point pt = this.LeftTopPointOfLower;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftTopPointOfLower" + "(0)")
 			{
-				Point pt = this.LeftTopPointOfLower0;
+				Math.Point pt = this.LeftTopPointOfLower0;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftTopPointOfLower" + "(1)")
 			{
-				Point pt = this.LeftTopPointOfLower1;
+				Math.Point pt = this.LeftTopPointOfLower1;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightBottomPointOfLower")
 			{
-				Point pt = this.RightBottomPointOfLower;
+				Math.Point pt = this.RightBottomPointOfLower;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightBottomPointOfLower" + "(0)")
 			{
-				Point pt = this.RightBottomPointOfLower0;
+				Math.Point pt = this.RightBottomPointOfLower0;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightBottomPointOfLower" + "(1)")
 			{
-				Point pt = this.RightBottomPointOfLower1;
+				Math.Point pt = this.RightBottomPointOfLower1;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightTopPointOfLower")
 			{
-				Point pt = this.RightTopPointOfLower;
+				Math.Point pt = this.RightTopPointOfLower;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightTopPointOfLower" + "(0)")
 			{
-				Point pt = this.RightTopPointOfLower0;
+				Math.Point pt = this.RightTopPointOfLower0;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightTopPointOfLower" + "(1)")
 			{
-				Point pt = this.RightTopPointOfLower1;
+				Math.Point pt = this.RightTopPointOfLower1;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "CenterPointOfUpper")
 			{
-				Point pt = this.CenterPointOfUpper;
+				Math.Point pt = this.CenterPointOfUpper;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftBottomPointOfUpper")
 			{
-				Point pt = this.LeftBottomPointOfUpper;
+				Math.Point pt = this.LeftBottomPointOfUpper;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftBottomPointOfUpper" + "(0)")
 			{
-				Point pt = this.LeftBottomPointOfUpper0;
+				Math.Point pt = this.LeftBottomPointOfUpper0;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftBottomPointOfUpper" + "(1)")
 			{
-				Point pt = this.LeftBottomPointOfUpper1;
+				Math.Point pt = this.LeftBottomPointOfUpper1;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftTopPointOfUpper")
 			{
-				Point pt = this.LeftTopPointOfUpper;
+				Math.Point pt = this.LeftTopPointOfUpper;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftTopPointOfUpper" + "(0)")
 			{
-				Point pt = this.LeftTopPointOfUpper0;
+				Math.Point pt = this.LeftTopPointOfUpper0;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "LeftTopPointOfUpper" + "(1)")
 			{
-				Point pt = this.LeftTopPointOfUpper1;
+				Math.Point pt = this.LeftTopPointOfUpper1;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightBottomPointOfUpper")
 			{
-				Point pt = this.RightBottomPointOfUpper;
+				Math.Point pt = this.RightBottomPointOfUpper;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightBottomPointOfUpper" + "(0)")
 			{
-				Point pt = this.RightBottomPointOfUpper0;
+				Math.Point pt = this.RightBottomPointOfUpper0;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightBottomPointOfUpper" + "(1)")
 			{
-				Point pt = this.RightBottomPointOfUpper1;
+				Math.Point pt = this.RightBottomPointOfUpper1;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightTopPointOfUpper")
 			{
-				Point pt = this.RightTopPointOfUpper;
+				Math.Point pt = this.RightTopPointOfUpper;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightTopPointOfUpper" + "(0)")
 			{
-				Point pt = this.RightTopPointOfUpper0;
+				Math.Point pt = this.RightTopPointOfUpper0;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (name == "RightTopPointOfUpper" + "(1)")
 			{
-				Point pt = this.RightTopPointOfUpper1;
+				Math.Point pt = this.RightTopPointOfUpper1;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "RightPointOfLower")
 			{
-				Point pt = this.RightPointOfLower;
+				Math.Point pt = this.RightPointOfLower;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "TopPointOfLower")
 			{
-				Point pt = this.TopPointOfLower;
+				Math.Point pt = this.TopPointOfLower;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "LeftPointOfLower")
 			{
-				Point pt = this.LeftPointOfLower;
+				Math.Point pt = this.LeftPointOfLower;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "BottomPointOfLower")
 			{
-				Point pt = this.BottomPointOfLower;
+				Math.Point pt = this.BottomPointOfLower;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "RightPointOfUpper")
 			{
-				Point pt = this.RightPointOfUpper;
+				Math.Point pt = this.RightPointOfUpper;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "TopPointOfUpper")
 			{
-				Point pt = this.TopPointOfUpper;
+				Math.Point pt = this.TopPointOfUpper;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "LeftPointOfUpper")
 			{
-				Point pt = this.LeftPointOfUpper;
+				Math.Point pt = this.LeftPointOfUpper;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "BottomPointOfUpper")
 			{
-				Point pt = this.BottomPointOfUpper;
+				Math.Point pt = this.BottomPointOfUpper;
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else if (baseName == "MiddlePoint")
 			{
 				index = StringConvert.GetParameterParenthesisToInt(name, 0);
-				Point pt = this.get_MiddlePoint(index);
+				Math.Point pt = this.get_MiddlePoint(index);
 				value = pt.ToString(); //座標は","区切りの数値で保存する
 			}
 			else
@@ -2020,162 +2020,162 @@ namespace ValleLia.Entities.General
 
 				if (baseName == "OnLineTopOfLower")
 				{
-					Point pt = this.get_OnLineTopOfLowerPoint(owner);
+					Math.Point pt = this.get_OnLineTopOfLowerPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftTop" + "OfLower")
 				{
-					Point pt = this.get_OnLineLeftTopOfLowerPoint(owner);
+					Math.Point pt = this.get_OnLineLeftTopOfLowerPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftOfLower")
 				{
-					Point pt = this.get_OnLineLeftOfLowerPoint(owner);
+					Math.Point pt = this.get_OnLineLeftOfLowerPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftBottom" + "OfLower")
 				{
-					Point pt = this.get_OnLineLeftBottomOfLowerPoint(owner);
+					Math.Point pt = this.get_OnLineLeftBottomOfLowerPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineBottomOfLower")
 				{
-					Point pt = this.get_OnLineBottomOfLowerPoint(owner);
+					Math.Point pt = this.get_OnLineBottomOfLowerPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightBottom" + "OfLower")
 				{
-					Point pt = this.get_OnLineRightBottomOfLowerPoint(owner);
+					Math.Point pt = this.get_OnLineRightBottomOfLowerPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightOfLower")
 				{
-					Point pt = this.get_OnLineRightOfLowerPoint(owner);
+					Math.Point pt = this.get_OnLineRightOfLowerPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightTop" + "OfLower")
 				{
-					Point pt = this.get_OnLineRightTopOfLowerPoint(owner);
+					Math.Point pt = this.get_OnLineRightTopOfLowerPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineTopOfUpper")
 				{
-					Point pt = this.get_OnLineTopOfUpperPoint(owner);
+					Math.Point pt = this.get_OnLineTopOfUpperPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftTop" + "OfUpper")
 				{
-					Point pt = this.get_OnLineLeftTopOfUpperPoint(owner);
+					Math.Point pt = this.get_OnLineLeftTopOfUpperPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftOfUpper")
 				{
-					Point pt = this.get_OnLineLeftOfUpperPoint(owner);
+					Math.Point pt = this.get_OnLineLeftOfUpperPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftBottom" + "OfUpper")
 				{
-					Point pt = this.get_OnLineLeftBottomOfUpperPoint(owner);
+					Math.Point pt = this.get_OnLineLeftBottomOfUpperPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineBottomOfUpper")
 				{
-					Point pt = this.get_OnLineBottomOfUpperPoint(owner);
+					Math.Point pt = this.get_OnLineBottomOfUpperPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightBottom" + "OfUpper")
 				{
-					Point pt = this.get_OnLineRightBottomOfUpperPoint(owner);
+					Math.Point pt = this.get_OnLineRightBottomOfUpperPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightOfUpper")
 				{
-					Point pt = this.get_OnLineRightOfUpperPoint(owner);
+					Math.Point pt = this.get_OnLineRightOfUpperPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightTop" + "OfUpper")
 				{
-					Point pt = this.get_OnLineRightTopOfUpperPoint(owner);
+					Math.Point pt = this.get_OnLineRightTopOfUpperPoint(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (enumName == "OnLineLeftBottom" + "(0)")
 				{
-					Point pt = this.get_OnLineLeftBottomPoint0(owner);
+					Math.Point pt = this.get_OnLineLeftBottomPoint0(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (enumName == "OnLineLeftBottom" + "(1)")
 				{
-					Point pt = this.get_OnLineLeftBottomPoint1(owner);
+					Math.Point pt = this.get_OnLineLeftBottomPoint1(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (enumName == "OnLineLeftTop" + "(0)")
 				{
-					Point pt = this.get_OnLineLeftTopPoint0(owner);
+					Math.Point pt = this.get_OnLineLeftTopPoint0(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (enumName == "OnLineLeftTop" + "(1)")
 				{
-					Point pt = this.get_OnLineLeftTopPoint1(owner);
+					Math.Point pt = this.get_OnLineLeftTopPoint1(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (enumName == "OnLineRightBottom" + "(0)")
 				{
-					Point pt = this.get_OnLineRightBottomPoint0(owner);
+					Math.Point pt = this.get_OnLineRightBottomPoint0(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (enumName == "OnLineRightBottom" + "(1)")
 				{
-					Point pt = this.get_OnLineRightBottomPoint1(owner);
+					Math.Point pt = this.get_OnLineRightBottomPoint1(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (enumName == "OnLineRightTop" + "(0)")
 				{
-					Point pt = this.get_OnLineRightTopPoint0(owner);
+					Math.Point pt = this.get_OnLineRightTopPoint0(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (enumName == "OnLineRightTop" + "(1)")
 				{
-					Point pt = this.get_OnLineRightTopPoint1(owner);
+					Math.Point pt = this.get_OnLineRightTopPoint1(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftTop" + "OfLowerArc")
 				{
-					Point pt = this.get_OnLineLeftTopOfLowerArc(owner);
+					Math.Point pt = this.get_OnLineLeftTopOfLowerArc(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftBottom" + "OfLowerArc")
 				{
-					Point pt = this.get_OnLineLeftBottomOfLowerArc(owner);
+					Math.Point pt = this.get_OnLineLeftBottomOfLowerArc(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightTop" + "OfLowerArc")
 				{
-					Point pt = this.get_OnLineRightTopOfLowerArc(owner);
+					Math.Point pt = this.get_OnLineRightTopOfLowerArc(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightBottom" + "OfLowerArc")
 				{
-					Point pt = this.get_OnLineRightBottomOfLowerArc(owner);
+					Math.Point pt = this.get_OnLineRightBottomOfLowerArc(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftTop" + "OfUpperArc")
 				{
-					Point pt = this.get_OnLineLeftTopOfUpperArc(owner);
+					Math.Point pt = this.get_OnLineLeftTopOfUpperArc(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineLeftBottom" + "OfUpperArc")
 				{
-					Point pt = this.get_OnLineLeftBottomOfUpperArc(owner);
+					Math.Point pt = this.get_OnLineLeftBottomOfUpperArc(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightTop" + "OfUpperArc")
 				{
-					Point pt = this.get_OnLineRightTopOfUpperArc(owner);
+					Math.Point pt = this.get_OnLineRightTopOfUpperArc(owner);
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else if (baseName == "OnLineRightBottom" + "OfUpperArc")
 				{
-					Point pt = this[owner];
+					Math.Point pt = this[owner];
 					value = pt.ToString(); //座標は","区切りの数値で保存する
 				}
 				else
@@ -2200,12 +2200,12 @@ namespace ValleLia.Entities.General
 
 			if (name == "Normal")
 			{
-				Point pt = Point.Parse(value); //座標は","区切りの数値で保存する
+				Math.Point pt = Math.Point.Parse(value); //座標は","区切りの数値で保存する
 				this.Normal = pt;
 			}
 			else if (name == "Vector")
 			{
-				Point pt = Point.Parse(value); //座標は","区切りの数値で保存する
+				Math.Point pt = Math.Point.Parse(value); //座標は","区切りの数値で保存する
 				this.Vector = pt;
 			}
 			else if (name == "PenColor")
@@ -2290,7 +2290,7 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "BasePoint")
 			{
-				Point pt = Point.Parse(value); //座標は","区切りの数値で保存する
+				Math.Point pt = Math.Point.Parse(value); //座標は","区切りの数値で保存する
 				this.BasePoint = pt;
 			}
 			else
@@ -2476,8 +2476,8 @@ namespace ValleLia.Entities.General
 		{
 			SearchPoints result = new SearchPoints();
 
-			Point pt;
-			Line ln;
+			Math.Point pt;
+			Math.Line ln;
 			pt = this.CenterPointOfLower;
 			result.AddPoint("CenterPointOfLower", pt, drawingSurface);
 			pt = this.RightTopPointOfLower0;
@@ -2533,59 +2533,59 @@ namespace ValleLia.Entities.General
 			pt = this.CenterPoint;
 			result.AddPoint("CenterPoint", pt, drawingSurface);
 			pt = this.RightTopPointOfUpper0;
-			Point pt1 = this.RightTopPointOfLower0;
-			ln = new Line(pt1, pt);
+			Math.Point pt1 = this.RightTopPointOfLower0;
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineRightTop" + "(0)", ln, drawingSurface);
 			pt = this.RightTopPointOfUpper1;
 			pt1 = this.RightTopPointOfLower1;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineRightTop" + "(1)", ln, drawingSurface);
 			pt = this.RightBottomPointOfUpper0;
 			pt1 = this.RightBottomPointOfLower0;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineRightBottom" + "(0)", ln, drawingSurface);
 			pt = this.RightBottomPointOfUpper1;
 			pt1 = this.RightBottomPointOfLower1;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineRightBottom" + "(1)", ln, drawingSurface);
 			pt = this.LeftTopPointOfUpper0;
 			pt1 = this.LeftTopPointOfLower0;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineLeftTop" + "(0)", ln, drawingSurface);
 			pt = this.LeftTopPointOfUpper1;
 			pt1 = this.LeftTopPointOfLower1;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineLeftTop" + "(1)", ln, drawingSurface);
 			pt = this.LeftBottomPointOfUpper0;
 			pt1 = this.LeftBottomPointOfLower0;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineLeftBottom" + "(0)", ln, drawingSurface);
 			pt = this.LeftBottomPointOfUpper1;
 			pt1 = this.LeftBottomPointOfLower1;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineLeftBottom" + "(1)", ln, drawingSurface);
 			pt = this.RightTopPointOfLower0;
 			pt1 = this.RightBottomPointOfLower0;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineRightOfLower", ln, drawingSurface);
 			pt = this.LeftBottomPointOfLower0;
 			pt1 = this.LeftTopPointOfLower0;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineLeftOfLower", ln, drawingSurface);
 			pt = this.LeftTopPointOfLower1;
 			pt1 = this.RightTopPointOfLower1;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineTopOfLower", ln, drawingSurface);
 			pt = this.RightBottomPointOfLower1;
 			pt1 = this.LeftBottomPointOfLower1;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineBottomOfLower", ln, drawingSurface);
 
 			// Rounded corners snap on arcs and chamfered corners on straight lines, and the snap
 			// names differ (Arc suffix). GetParameter must resolve whichever was offered.
 			if (this.TrimRadiusType)
 			{
-				Arc arc = this.primitive.LeftTopArcOfLower;
+				Math.Arc arc = this.primitive.LeftTopArcOfLower;
 				result.AddOnLine("OnLineLeftTop" + "OfLowerArc", arc, drawingSurface);
 				arc = this.primitive.LeftBottomArcOfLower;
 				result.AddOnLine("OnLineLeftBottom" + "OfLowerArc", arc, drawingSurface);
@@ -2598,42 +2598,42 @@ namespace ValleLia.Entities.General
 			{
 				pt = this.LeftTopPointOfLower0;
 				pt1 = this.LeftTopPointOfLower1;
-				ln = new Line(pt1, pt);
+				ln = new Math.Line(pt1, pt);
 				result.AddOnLine("OnLineLeftTop" + "OfLower", ln, drawingSurface);
 				pt = this.LeftBottomPointOfLower1;
 				pt1 = this.LeftBottomPointOfLower0;
-				ln = new Line(pt1, pt);
+				ln = new Math.Line(pt1, pt);
 				result.AddOnLine("OnLineLeftBottom" + "OfLower", ln, drawingSurface);
 				pt = this.RightTopPointOfLower1;
 				pt1 = this.RightTopPointOfLower0;
-				ln = new Line(pt1, pt);
+				ln = new Math.Line(pt1, pt);
 				result.AddOnLine("OnLineRightTop" + "OfLower", ln, drawingSurface);
 				pt = this.RightBottomPointOfLower0;
 				pt1 = this.RightBottomPointOfLower1;
-				ln = new Line(pt1, pt);
+				ln = new Math.Line(pt1, pt);
 				result.AddOnLine("OnLineRightBottom" + "OfLower", ln, drawingSurface);
 			}
 
 			pt = this.RightTopPointOfUpper0;
 			pt1 = this.RightBottomPointOfUpper0;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineRightOfUpper", ln, drawingSurface);
 			pt = this.LeftBottomPointOfUpper0;
 			pt1 = this.LeftTopPointOfUpper0;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineLeftOfUpper", ln, drawingSurface);
 			pt = this.LeftTopPointOfUpper1;
 			pt1 = this.RightTopPointOfUpper1;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineTopOfUpper", ln, drawingSurface);
 			pt = this.RightBottomPointOfUpper1;
 			pt1 = this.LeftBottomPointOfUpper1;
-			ln = new Line(pt1, pt);
+			ln = new Math.Line(pt1, pt);
 			result.AddOnLine("OnLineBottomOfUpper", ln, drawingSurface);
 
 			if (this.TrimRadiusType)
 			{
-				Arc arc = this.primitive.LeftTopArcOfUpper;
+				Math.Arc arc = this.primitive.LeftTopArcOfUpper;
 				result.AddOnLine("OnLineLeftTop" + "OfUpperArc", arc, drawingSurface);
 				arc = this.primitive.LeftBottomArcOfUpper;
 				result.AddOnLine("OnLineLeftBottom" + "OfUpperArc", arc, drawingSurface);
@@ -2646,19 +2646,19 @@ namespace ValleLia.Entities.General
 			{
 				pt = this.LeftTopPointOfUpper0;
 				pt1 = this.LeftTopPointOfUpper1;
-				ln = new Line(pt1, pt);
+				ln = new Math.Line(pt1, pt);
 				result.AddOnLine("OnLineLeftTop" + "OfUpper", ln, drawingSurface);
 				pt = this.LeftBottomPointOfUpper1;
 				pt1 = this.LeftBottomPointOfUpper0;
-				ln = new Line(pt1, pt);
+				ln = new Math.Line(pt1, pt);
 				result.AddOnLine("OnLineLeftBottom" + "OfUpper", ln, drawingSurface);
 				pt = this.RightTopPointOfUpper1;
 				pt1 = this.RightTopPointOfUpper0;
-				ln = new Line(pt1, pt);
+				ln = new Math.Line(pt1, pt);
 				result.AddOnLine("OnLineRightTop" + "OfUpper", ln, drawingSurface);
 				pt = this.RightBottomPointOfUpper0;
 				pt1 = this.RightBottomPointOfUpper1;
-				ln = new Line(pt1, pt);
+				ln = new Math.Line(pt1, pt);
 				result.AddOnLine("OnLineRightBottom" + "OfUpper", ln, drawingSurface);
 			}
 
@@ -2685,7 +2685,7 @@ namespace ValleLia.Entities.General
 			Tracker rbtracker0;     //rightTrimPointOfLower
 			Tracker rttracker1;     //rightTopTrimPointOfLower
 			Tracker rttracker0;     //topTrimPointOfLower
-			Point pt_Normal = this.Normal;
+			Math.Point pt_Normal = this.Normal;
 			if (drawingSurface != null)
 			{
 				Matrix matrix = (drawingSurface.TransformMatrix);
@@ -2699,10 +2699,10 @@ namespace ValleLia.Entities.General
 				Tracker ringTracker;
 				//左上
 				{
-					Point pt = this.LeftTopPointOfLower;
-					Point oppositePt = this.RightBottomPointOfLower;
-					Point nrv = this.Normal;
-					Point vrv = this.Vector;
+					Math.Point pt = this.LeftTopPointOfLower;
+					Math.Point oppositePt = this.RightBottomPointOfLower;
+					Math.Point nrv = this.Normal;
+					Math.Point vrv = this.Vector;
 					ringTracker = this.CreateModifyRectangleEdgeTracker(drawingSurface,
 						"LeftTopPointOfLower", pt, oppositePt, nrv, vrv);
 					if (ringTracker != null)
@@ -2712,10 +2712,10 @@ namespace ValleLia.Entities.General
 
 				//左下
 				{
-					Point pt = this.LeftBottomPointOfLower;
-					Point oppositePt = this.RightTopPointOfLower;
-					Point nrv = this.Normal;
-					Point vrv = this.Vector;
+					Math.Point pt = this.LeftBottomPointOfLower;
+					Math.Point oppositePt = this.RightTopPointOfLower;
+					Math.Point nrv = this.Normal;
+					Math.Point vrv = this.Vector;
 					ringTracker = this.CreateModifyRectangleEdgeTracker(drawingSurface,
 						"LeftBottomPointOfLower", pt, oppositePt, nrv, vrv);
 					if (ringTracker != null)
@@ -2725,10 +2725,10 @@ namespace ValleLia.Entities.General
 
 				//右上
 				{
-					Point pt = this.RightTopPointOfLower;
-					Point oppositePt = this.LeftBottomPointOfLower;
-					Point nrv = this.Normal;
-					Point vrv = this.Vector;
+					Math.Point pt = this.RightTopPointOfLower;
+					Math.Point oppositePt = this.LeftBottomPointOfLower;
+					Math.Point nrv = this.Normal;
+					Math.Point vrv = this.Vector;
 					ringTracker = this.CreateModifyRectangleEdgeTracker(drawingSurface,
 						"RightTopPointOfLower", pt, oppositePt, nrv, vrv);
 					if (ringTracker != null)
@@ -2738,10 +2738,10 @@ namespace ValleLia.Entities.General
 
 				//右下
 				{
-					Point pt = this.RightBottomPointOfLower;
-					Point oppositePt = this.LeftTopPointOfLower;
-					Point nrv = this.Normal;
-					Point vrv = this.Vector;
+					Math.Point pt = this.RightBottomPointOfLower;
+					Math.Point oppositePt = this.LeftTopPointOfLower;
+					Math.Point nrv = this.Normal;
+					Math.Point vrv = this.Vector;
 					ringTracker = this.CreateModifyRectangleEdgeTracker(drawingSurface,
 						"RightBottomPointOfLower", pt, oppositePt, nrv, vrv);
 					if (ringTracker != null)
@@ -2752,8 +2752,8 @@ namespace ValleLia.Entities.General
 
 			//辺の中心
 			{
-				Point dir = this.YVector;
-				Point pt = this.TopPointOfLower;
+				Math.Point dir = this.YVector;
+				Math.Point pt = this.TopPointOfLower;
 				// The handle's direction is the outward direction of that side. ModifyOnAxis reads
 				// the drag value along it.
 				ttracker = this.CreateModifyOnAxisTracker(drawingSurface, "TopPointOfLower", pt, pt, dir);
@@ -2762,24 +2762,24 @@ namespace ValleLia.Entities.General
 				trackers.Add(ttracker);
 			}
 			{
-				Point dir = this.YVector * -1;
-				Point pt = this.BottomPointOfLower;
+				Math.Point dir = this.YVector * -1;
+				Math.Point pt = this.BottomPointOfLower;
 				btracker = this.CreateModifyOnAxisTracker(drawingSurface, "BottomPointOfLower", pt, pt, dir);
 				if (btracker != null)
 					btracker.Mode = TrackerMode.Modify;
 				trackers.Add(btracker);
 			}
 			{
-				Point dir = this.Vector * -1;
-				Point pt = this.LeftPointOfLower;
+				Math.Point dir = this.Vector * -1;
+				Math.Point pt = this.LeftPointOfLower;
 				ltracker2 = this.CreateModifyOnAxisTracker(drawingSurface, "LeftPointOfLower", pt, pt, dir);
 				if (ltracker2 != null)
 					ltracker2.Mode = TrackerMode.Modify;
 				trackers.Add(ltracker2);
 			}
 			{
-				Point dir = this.Vector;
-				Point pt = this.RightPointOfLower;
+				Math.Point dir = this.Vector;
+				Math.Point pt = this.RightPointOfLower;
 				rtracker = this.CreateModifyOnAxisTracker(drawingSurface, "RightPointOfLower", pt, pt, dir);
 				if (rtracker != null)
 					rtracker.Mode = TrackerMode.Modify;
@@ -2788,14 +2788,14 @@ namespace ValleLia.Entities.General
 
 			//配置の基点
 			{
-				Point dir = this.Normal;
-				Point pt = this.CenterPointOfUpper;
+				Math.Point dir = this.Normal;
+				Math.Point pt = this.CenterPointOfUpper;
 				ctracker1 = this.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", pt, pt, dir);
 				trackers.Add(ctracker1);
 			}
 			{
-				Point dir = this.Normal * -1;
-				Point pt = this.CenterPointOfLower;
+				Math.Point dir = this.Normal * -1;
+				Math.Point pt = this.CenterPointOfLower;
 				ctracker0 = this.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", pt, pt, dir);
 				trackers.Add(ctracker0);
 			}
@@ -2805,9 +2805,9 @@ namespace ValleLia.Entities.General
 			{
 				// Chamfer handles point from the chamfer end toward the other end of the side, the
 				// way the chamfer grows.
-				Point dir = (this.Vector * -1);
-				Point triPt = this.RightTopPointOfLower;
-				Point pt = this.RightTopPointOfLower1;
+				Math.Point dir = (this.Vector * -1);
+				Math.Point triPt = this.RightTopPointOfLower;
+				Math.Point pt = this.RightTopPointOfLower1;
 				rttracker1 = this.CreateModifyTrimLengthTracker(drawingSurface, "RightTopPointOfLower" + "(1)", pt, triPt, dir);
 				if (rttracker1 != null)
 					rttracker1.Mode = TrackerMode.Trim;
@@ -2815,18 +2815,18 @@ namespace ValleLia.Entities.General
 			}
 			//左上
 			{
-				Point dir = this.Vector;
-				Point triPt = this.LeftTopPointOfLower;
-				Point pt = this.LeftTopPointOfLower1;
+				Math.Point dir = this.Vector;
+				Math.Point triPt = this.LeftTopPointOfLower;
+				Math.Point pt = this.LeftTopPointOfLower1;
 				ltracker1 = this.CreateModifyTrimLengthTracker(drawingSurface, "LeftTopPointOfLower" + "(1)", pt, triPt, dir);
 				if (ltracker1 != null)
 					ltracker1.Mode = TrackerMode.Trim;
 				trackers.Add(ltracker1);
 			}
 			{
-				Point dir = this.YVector * -1;
-				Point triPt = this.LeftTopPointOfLower;
-				Point pt = this.LeftTopPointOfLower0;
+				Math.Point dir = this.YVector * -1;
+				Math.Point triPt = this.LeftTopPointOfLower;
+				Math.Point pt = this.LeftTopPointOfLower0;
 				ttracker0 = this.CreateModifyTrimLengthTracker(drawingSurface, "LeftTopPointOfLower" + "(0)", pt, triPt, dir);
 				if (ttracker0 != null)
 					ttracker0.Mode = TrackerMode.Trim;
@@ -2834,18 +2834,18 @@ namespace ValleLia.Entities.General
 			}
 			//左下
 			{
-				Point dir = this.YVector;
-				Point triPt = this.LeftBottomPointOfLower;
-				Point pt = this.LeftBottomPointOfLower0;
+				Math.Point dir = this.YVector;
+				Math.Point triPt = this.LeftBottomPointOfLower;
+				Math.Point pt = this.LeftBottomPointOfLower0;
 				lbtracker0 = this.CreateModifyTrimLengthTracker(drawingSurface, "LeftBottomPointOfLower" + "(0)", pt, triPt, dir);
 				if (lbtracker0 != null)
 					lbtracker0.Mode = TrackerMode.Trim;
 				trackers.Add(lbtracker0);
 			}
 			{
-				Point dir = this.Vector;
-				Point triPt = this.LeftBottomPointOfLower;
-				Point pt = this.LeftBottomPointOfLower1;
+				Math.Point dir = this.Vector;
+				Math.Point triPt = this.LeftBottomPointOfLower;
+				Math.Point pt = this.LeftBottomPointOfLower1;
 				lbtracker1 = this.CreateModifyTrimLengthTracker(drawingSurface, "LeftBottomPointOfLower" + "(1)", pt, triPt, dir);
 				if (lbtracker1 != null)
 					lbtracker1.Mode = TrackerMode.Trim;
@@ -2853,27 +2853,27 @@ namespace ValleLia.Entities.General
 			}
 			//右下
 			{
-				Point dir = (this.Vector * -1);
-				Point triPt = this.RightBottomPointOfLower;
-				Point pt = this.RightBottomPointOfLower1;
+				Math.Point dir = (this.Vector * -1);
+				Math.Point triPt = this.RightBottomPointOfLower;
+				Math.Point pt = this.RightBottomPointOfLower1;
 				rbtracker1 = this.CreateModifyTrimLengthTracker(drawingSurface, "RightBottomPointOfLower" + "(1)", pt, triPt, dir);
 				if (rbtracker1 != null)
 					rbtracker1.Mode = TrackerMode.Trim;
 				trackers.Add(rbtracker1);
 			}
 			{
-				Point dir = this.YVector;
-				Point triPt = this.RightBottomPointOfLower;
-				Point pt = this.RightBottomPointOfLower0;
+				Math.Point dir = this.YVector;
+				Math.Point triPt = this.RightBottomPointOfLower;
+				Math.Point pt = this.RightBottomPointOfLower0;
 				rbtracker0 = this.CreateModifyTrimLengthTracker(drawingSurface, "RightBottomPointOfLower" + "(0)", pt, triPt, dir);
 				if (rbtracker0 != null)
 					rbtracker0.Mode = TrackerMode.Trim;
 				trackers.Add(rbtracker0);
 			}
 			{
-				Point dir = this.YVector * -1;
-				Point triPt = this.RightTopPointOfLower;
-				Point pt = this.RightTopPointOfLower0;
+				Math.Point dir = this.YVector * -1;
+				Math.Point triPt = this.RightTopPointOfLower;
+				Math.Point pt = this.RightTopPointOfLower0;
 				rttracker0 = this.CreateModifyTrimLengthTracker(drawingSurface, "RightTopPointOfLower" + "(0)", pt, triPt, dir);
 				if (rttracker0 != null)
 					rttracker0.Mode = TrackerMode.Trim;
@@ -2881,14 +2881,14 @@ namespace ValleLia.Entities.General
 			}
 
 			{
-				Point rvt = this.Vector;
-				Point rvn = this.Normal;
-				Point angleTrackerBasePoint = this.BasePoint;
+				Math.Point rvt = this.Vector;
+				Math.Point rvn = this.Normal;
+				Math.Point angleTrackerBasePoint = this.BasePoint;
 				Tracker rt = this.CreateRotateTracker(drawingSurface,
 					angleTrackerBasePoint, this.GetRotateTrackerAngle(rvn, rvt, null));
 				trackers.Add(rt);
 
-				Point moveTrackerBasePoint = this.BasePoint;
+				Math.Point moveTrackerBasePoint = this.BasePoint;
 				Tracker mt = this.CreateMoveTracker(drawingSurface, moveTrackerBasePoint);
 				trackers.Add(mt);
 			}
@@ -2961,14 +2961,14 @@ namespace ValleLia.Entities.General
 			if (this.IsExternal)
 			{
 				thisPrimitive = this.primitive.Clone() as ValleLia.Primitives.OctagonPrism;
-				Point movept = this.ExternalBasePoint;
+				Math.Point movept = this.ExternalBasePoint;
 				//外部参照配置のベースで移動
 				thisPrimitive.Move(movept);
 			}
 			if (otherEntity.IsExternal)
 			{
 				otherPrimitive = otherEntity.primitive.Clone() as ValleLia.Primitives.OctagonPrism;
-				Point movept = otherEntity.ExternalBasePoint;
+				Math.Point movept = otherEntity.ExternalBasePoint;
 				//外部参照配置のベースで移動
 				otherPrimitive.Move(movept);
 			}
@@ -2981,12 +2981,12 @@ namespace ValleLia.Entities.General
 			return (true);
 		}
 
-		public override Point GetInterferenceNormal()
+		public override Math.Point GetInterferenceNormal()
 		{
 			return (this.Normal);
 		}
 
-		public override Point GetInterferenceVector()
+		public override Math.Point GetInterferenceVector()
 		{
 			return (this.Vector);
 		}
@@ -3005,7 +3005,7 @@ namespace ValleLia.Entities.General
 			this.Backup();
 			// Move to the origin, transform, then move back, so the rotation is about
 			// arg.BasePoint. Scale and Reverse below follow the same order.
-			Point movept = -arg.BasePoint;
+			Math.Point movept = -arg.BasePoint;
 			this.primitive.Move(movept);
 			this.primitive.Rotate(arg.RotateMatrix);
 			this.primitive.Move(arg.BasePoint);
@@ -3016,7 +3016,7 @@ namespace ValleLia.Entities.General
 		{
 			//変更前の状態を保存
 			this.Backup();
-			Point movept = -arg.BasePoint;
+			Math.Point movept = -arg.BasePoint;
 			this.primitive.Move(movept);
 			this.primitive.Scale(arg.Scale);
 			this.primitive.Move(arg.BasePoint);
@@ -3027,7 +3027,7 @@ namespace ValleLia.Entities.General
 		{
 			//変更前の状態を保存
 			this.Backup();
-			Point movept = -arg.BasePoint;
+			Math.Point movept = -arg.BasePoint;
 			this.primitive.Move(movept);
 			this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			this.primitive.Move(arg.BasePoint);
@@ -3062,14 +3062,14 @@ namespace ValleLia.Entities.General
 				GC.KeepAlive(this);
 				return (false);
 			}
-			Point basePt = Point.Parse(parameter); //座標は","区切りの数値で保存する
+			Math.Point basePt = Math.Point.Parse(parameter); //座標は","区切りの数値で保存する
 
 			if (!this.GetParameter(arg.MovePointName, ref parameter))
 			{
 				GC.KeepAlive(this);
 				return (false);
 			}
-			Point movePt = Point.Parse(parameter); //座標は","区切りの数値で保存する
+			Math.Point movePt = Math.Point.Parse(parameter); //座標は","区切りの数値で保存する
 
 			String ownArgBasePointName = StringConvert.GetParameterName(arg.BasePointName);
 			String ownArgMovePointName = StringConvert.GetParameterName(arg.MovePointName);
@@ -3079,8 +3079,8 @@ namespace ValleLia.Entities.General
 
 				Boolean result = false;
 				Boolean isTrimPoint = true;
-				Point normalVector = this.Normal;
-				Point directionVector = this.Vector;
+				Math.Point normalVector = this.Normal;
+				Math.Point directionVector = this.Vector;
 				MeasureArg.AxisTypes axisType = arg.GetAxisType(normalVector, directionVector);
 				ValleLia.Primitives.OctagonPrism ownPrimitive = this.primitive;
 				Double ownWidth = ownPrimitive.ShapeOfLower.Width;
@@ -3201,15 +3201,15 @@ namespace ValleLia.Entities.General
 					return (result);
 			}
 
-			Point dirVector = this.Vector;
-			Point nrVector = this.Normal;
+			Math.Point dirVector = this.Vector;
+			Math.Point nrVector = this.Normal;
 			MeasureArg.AxisTypes type = arg.GetAxisType(nrVector, dirVector);
 			switch (type)
 			{
 				case MeasureArg.AxisTypes.X:
 				case MeasureArg.AxisTypes.Y:
 					{
-						Rectangle rectangle = this.primitive.ShapeOfLower;
+						Math.Rectangle rectangle = this.primitive.ShapeOfLower;
 						if (!arg.MeasureMoveRectangle(ref rectangle, basePt, movePt))
 							return (false);
 						// Width, Height and Center are copied separately instead of replacing
@@ -3221,7 +3221,7 @@ namespace ValleLia.Entities.General
 					break;
 				case MeasureArg.AxisTypes.Z:
 					{
-						Rectangle rectangle = this.primitive.ShapeOfLower;
+						Math.Rectangle rectangle = this.primitive.ShapeOfLower;
 						Double z0 = 0;
 						if (arg.MeasureMoveDepth(rectangle, ref z0, basePt, movePt, false))
 						{
@@ -3232,7 +3232,7 @@ namespace ValleLia.Entities.General
 							if (arg.MovePointLabel.EndsWith(strLower))
 							{
 								//移動の差分だけ配置基点を移動（下面と上面で頂点を測るので、上面選択時は移動しない）
-								Point tmp = (this.Normal * (this.Depth - z0));
+								Math.Point tmp = (this.Normal * (this.Depth - z0));
 								this.primitive.ShapeOfLower.Center += tmp;
 							}
 							//寸法値を反映する
@@ -3296,12 +3296,12 @@ namespace ValleLia.Entities.General
 						// Keeps the bottom side fixed while the top moves. For example, Height 100
 						// dragged to 80 gives (100 - 80) * 0.5 = 10, and the center moves 10
 						// against YVector.
-						Point tmp = (this.YVector * ((this.Height - height) * 0.5));
+						Math.Point tmp = (this.YVector * ((this.Height - height) * 0.5));
 						this.primitive.ShapeOfLower.Center -= tmp;
 					}
 					else
 					{
-						Point tmp = (this.YVector * ((this.Height - height) * 0.5));
+						Math.Point tmp = (this.YVector * ((this.Height - height) * 0.5));
 						this.primitive.ShapeOfLower.Center += tmp;
 					}
 					this.primitive.ShapeOfLower.Height = height;
@@ -3330,12 +3330,12 @@ namespace ValleLia.Entities.General
 						width = shortLength;
 					if (arg.Name == "RightPointOfLower")
 					{
-						Point tmp = (this.Vector * ((this.Width - width) * 0.5));
+						Math.Point tmp = (this.Vector * ((this.Width - width) * 0.5));
 						this.primitive.ShapeOfLower.Center -= tmp;
 					}
 					else
 					{
-						Point tmp = (this.Vector * ((this.Width - width) * 0.5));
+						Math.Point tmp = (this.Vector * ((this.Width - width) * 0.5));
 						this.primitive.ShapeOfLower.Center += tmp;
 					}
 					this.primitive.ShapeOfLower.Width = width;
@@ -3353,7 +3353,7 @@ namespace ValleLia.Entities.General
 					// where it was.
 					if (arg.Name == "CenterPointOfLower")
 					{
-						Point tmp = (this.Normal * (this.Depth - depth));
+						Math.Point tmp = (this.Normal * (this.Depth - depth));
 						this.primitive.ShapeOfLower.Center += tmp;
 					}
 					this.primitive.Depth = depth;
@@ -3364,7 +3364,7 @@ namespace ValleLia.Entities.General
 					// faces move equally.
 					Double inDepth = arg.Value * 2;
 					depth = Calc.GetAboveMinimumValue(false, this.Depth, inDepth);
-					Point tmp = (this.Normal * ((this.Depth - depth) * 0.5));
+					Math.Point tmp = (this.Normal * ((this.Depth - depth) * 0.5));
 					this.primitive.ShapeOfLower.Center += tmp;
 					this.primitive.Depth = depth;
 				}
@@ -3520,9 +3520,9 @@ namespace ValleLia.Entities.General
 
 			// For example, with Height 100 and a new height of 120 at a top corner (correctY 1),
 			// the center moves +10 along YVector.
-			Point newSecondCenterPoint = this.YVector * ((newHeight - this.Height) * 0.5) * correctY;
-			Point newFirstCenterPoint = (this.Vector * ((newWidht - this.Width) * 0.5) * correctX) + newSecondCenterPoint;
-			Point newCenterPoint = this.CenterPointOfLower + newFirstCenterPoint;
+			Math.Point newSecondCenterPoint = this.YVector * ((newHeight - this.Height) * 0.5) * correctY;
+			Math.Point newFirstCenterPoint = (this.Vector * ((newWidht - this.Width) * 0.5) * correctX) + newSecondCenterPoint;
+			Math.Point newCenterPoint = this.CenterPointOfLower + newFirstCenterPoint;
 
 			//センター座標更新
 			this.CenterPointOfLower = newCenterPoint;

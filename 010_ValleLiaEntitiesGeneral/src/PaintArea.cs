@@ -97,7 +97,7 @@ namespace ValleLia.Entities.General
                                 // scale second. The openings below follow the same order, so both
                                 // stay consistent.
                                 Matrix shapeMatrix = drawingSurface.TransformMatrix;
-                                Point point = primitive.Points[index];
+                                Math.Point point = primitive.Points[index];
                                 primitive.Points[index] = point * shapeMatrix;
 
                                 point = primitive.Points[index];
@@ -121,7 +121,7 @@ namespace ValleLia.Entities.General
                             primitive.OpeningMove(tmpPointArray.CenterPoint);
 
                             // 移動
-                            Point moveVector = drawingSurface.TransformOffset;
+                            Math.Point moveVector = drawingSurface.TransformOffset;
                             // The offset is applied last, once the points and the openings share
                             // the transformed frame. Move shifts the whole primitive by that
                             // vector.
@@ -142,7 +142,7 @@ namespace ValleLia.Entities.General
                         if (viewport != null)
                         {
                             // 移動を取り消す
-                            Point moveVector = -viewport.TransformOffset;
+                            Math.Point moveVector = -viewport.TransformOffset;
                             // The offset was the last forward step, so it is removed first.
                             // Otherwise the inverse matrix and scale would act on a shifted
                             // position.
@@ -155,7 +155,7 @@ namespace ValleLia.Entities.General
                             for (int index = 0; index < primitive.Points.Count; ++index)
                             {
                                 Matrix shapeMatrix = viewport.TransformReverseMatrix;
-                                Point point = primitive.Points[index];
+                                Math.Point point = primitive.Points[index];
                                 primitive.Points[index] = point * shapeMatrix;
 
                                 point = primitive.Points[index];
@@ -616,13 +616,13 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基点を取得または設定します。
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
                 // The base point is the primitive's center point, so it moves whenever the
                 // boundary points change and is not stored separately.
-                Point result = primitive.CenterPoint;
+                Math.Point result = primitive.CenterPoint;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -635,7 +635,7 @@ namespace ValleLia.Entities.General
                     // Setting the base point translates the whole area by the difference. For
                     // example, moving the center from (10,0,0) to (15,0,0) shifts every point and
                     // opening by (5,0,0).
-                    Point vector = value - BasePoint;
+                    Math.Point vector = value - BasePoint;
                     primitive.Move(vector);
                     GC.KeepAlive(this);
                 }
@@ -650,19 +650,19 @@ namespace ValleLia.Entities.General
         /// 指定した通過点の位置を取得します。
         /// </summary>
         /// <param name="index">インデックス</param>
-        public Point get_PassPoint(int index)
+        public Math.Point get_PassPoint(int index)
         {
             // An index out of range returns Point.Empty instead of throwing, so callers cannot
             // tell a miss from a real point at the origin.
             if (primitive.Points.Count > index && 0 <= index)
             {
-                Point value = primitive.Points[index];
+                Math.Point value = primitive.Points[index];
                 GC.KeepAlive(this);
                 return value;
             }
             else
             {
-                Point value = Point.Empty;
+                Math.Point value = Math.Point.Empty;
                 GC.KeepAlive(this);
                 return value;
             }
@@ -673,7 +673,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="index">インデックス</param>
         /// <param name="value">位置</param>
-        public void set_PassPoint(int index, Point value)
+        public void set_PassPoint(int index, Math.Point value)
         {
             if (primitive.Points.Count > index && 0 <= index &&
                 primitive.Points[index] != value)
@@ -723,7 +723,7 @@ namespace ValleLia.Entities.General
         }
 
         // 開口を編集するときに基準点として認識する点
-        public virtual Point OpeningEditBasePoint
+        public virtual Math.Point OpeningEditBasePoint
         {
             get
             {
@@ -765,7 +765,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="point"></param>
         /// <param name="isSpline"></param>
-        public void AddPoint(Point point,
+        public void AddPoint(Math.Point point,
             [MarshalAs(UnmanagedType.U1)] bool isSpline)
         {
             Backup();
@@ -781,7 +781,7 @@ namespace ValleLia.Entities.General
         /// <param name="index"></param>
         /// <param name="point"></param>
         /// <param name="isSpline"></param>
-        public void InsertPoint(int index, Point point,
+        public void InsertPoint(int index, Math.Point point,
             [MarshalAs(UnmanagedType.U1)] bool isSpline)
         {
             Backup();
@@ -944,7 +944,7 @@ namespace ValleLia.Entities.General
                     }
 
                     // 切り分け面でポリフェイスをクリッピングして、切り口の線分リストを取得
-                    List<Line> intersectsLines = new List<Line>();
+                    List<Math.Line> intersectsLines = new List<Math.Line>();
                     List<Polyface> polyfaces = clipPolyface.Cliping(clipPlane, intersectsLines);
 
                     // 切り分け面の法線ベクトルを反転してクリッピング
@@ -1253,20 +1253,20 @@ namespace ValleLia.Entities.General
             }
             else if (parameterName == "BasePoint")
             {
-                Point entryValue = BasePoint;
+                Math.Point entryValue = BasePoint;
                 value = entryValue.ToString();
             }
             else if (parameterName == "CenterPoint")
             {
                 // CenterPoint is an alias of BasePoint, both here and in SetParameter.
-                Point entryValue = BasePoint;
+                Math.Point entryValue = BasePoint;
                 value = entryValue.ToString();
             }
             else if (parameterName == "PassPoint")
             {
                 int itemNumber =
                     StringConvert.GetParameterParenthesisToInt(name, 0);
-                Point entryValue = get_PassPoint(itemNumber);
+                Math.Point entryValue = get_PassPoint(itemNumber);
                 value = entryValue.ToString();
             }
             else
@@ -1345,12 +1345,12 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point point = Point.Parse(value);
+                Math.Point point = Math.Point.Parse(value);
                 BasePoint = point;
             }
             else if (name == "CenterPoint")
             {
-                Point point = Point.Parse(value);
+                Math.Point point = Math.Point.Parse(value);
                 BasePoint = point;
             }
             else
@@ -1626,14 +1626,14 @@ namespace ValleLia.Entities.General
                 // ペイント領域の通過点を取得する
                 for (int index = 0; index < Count; ++index)
                 {
-                    Point point = get_PassPoint(index);
+                    Math.Point point = get_PassPoint(index);
                     passPointList.Add(point);
                 }
 
                 // 開口の通過点の変換に使用するポリフェイスを作成する
                 Polyface basePolyface = new Polyface();
-                basePolyface.Vector = Point.XVector;
-                basePolyface.Normal = Point.ZVector;
+                basePolyface.Vector = Math.Point.XVector;
+                basePolyface.Normal = Math.Point.ZVector;
                 basePolyface.Point = BasePoint;
                 basePolyface.SetPoints(passPointList);
 
@@ -1680,8 +1680,8 @@ namespace ValleLia.Entities.General
 
                 // 開口無しのペイント領域のポリフェイスを作成する
                 Polyface polyface = new Polyface();
-                polyface.Vector = Point.XVector;
-                polyface.Normal = Point.ZVector;
+                polyface.Vector = Math.Point.XVector;
+                polyface.Normal = Math.Point.ZVector;
                 polyface.Point = BasePoint;
                 polyface.SetPoints(passPointList);
 
@@ -1705,7 +1705,7 @@ namespace ValleLia.Entities.General
                             prim.Copy(primitive);
                             prim.Points.Clear();
                             prim.IsSplines.Clear();
-                            foreach (Point cursor in polygon2.GetPoints())
+                            foreach (Math.Point cursor in polygon2.GetPoints())
                             {
                                 prim.Points.Add(cursor);
                                 prim.IsSplines.Add(false);
@@ -1714,7 +1714,7 @@ namespace ValleLia.Entities.General
                                 drawingSurface);
 
                             // ペイントの頂点座標にはポイントマークを描画
-                            foreach (Point cursor in prim.Points)
+                            foreach (Math.Point cursor in prim.Points)
                             {
                                 ValleLia.Primitives.Point point = new ValleLia.Primitives.Point();
                                 point.Copy(primitive);
@@ -1732,7 +1732,7 @@ namespace ValleLia.Entities.General
                     // ペイント領域の通過点を取得する
                     for (int index = 0; index < Count; ++index)
                     {
-                        Point point = get_PassPoint(index);
+                        Math.Point point = get_PassPoint(index);
                         polyline.Points.Add(point);
                     }
                     // 折線の線の太さを1にして、線のパターンを25に、
@@ -1799,7 +1799,7 @@ namespace ValleLia.Entities.General
                 if (primitive.IsOpeningCircle(index))
                 {
                     // 円からサーチ頂点リストを作成
-                    Circle circle =
+                    Math.Circle circle =
                         primitive.GetOpeningCircle(index);
                     if (FrameDisplay)
                     {
@@ -1814,11 +1814,11 @@ namespace ValleLia.Entities.General
                 else
                 {
                     // 折線からサーチ頂点リストを作成
-                    Line[] lines = primitive.GetOpeningPoints(index).ToLines(true);
+                    Math.Line[] lines = primitive.GetOpeningPoints(index).ToLines(true);
                     for (int lineIdx = 0; lineIdx < lines.Length; ++lineIdx)
                     {
-                        Line line = lines[lineIdx];
-                        Line cursor = line;
+                        Math.Line line = lines[lineIdx];
+                        Math.Line cursor = line;
                         if (FrameDisplay)
                         {
                             result.AddOnLine(
@@ -1862,7 +1862,7 @@ namespace ValleLia.Entities.General
                 (drawingSurface == null
                 ? Application.ShadingSettings.DivideSetting
                 : Calc.GetModelDivideSetting(drawingSurface.TransformScale)));
-            foreach (Point openingPoint in openingPointList)
+            foreach (Math.Point openingPoint in openingPointList)
             {
                 result.AddPoint("OpeningPassPoint", openingPoint, drawingSurface);
             }
@@ -1870,7 +1870,7 @@ namespace ValleLia.Entities.General
             // ペイント領域の通過点リストを作成
             for (int index = 0; index < primitive.Points.Count; ++index)
             {
-                Point point = get_PassPoint(index);
+                Math.Point point = get_PassPoint(index);
                 result.AddPoint(
                     PrmName.get_PassPoints(index),
                     point, drawingSurface);
@@ -1890,7 +1890,7 @@ namespace ValleLia.Entities.General
             Trackers result = new Trackers();
             // 指定された点を中心に90度回転というトラッカを追加
             // 移動というトラッカを追加
-            Point basePoint = BasePoint;
+            Math.Point basePoint = BasePoint;
             result.Add(CreateRotateTracker(
                 drawingSurface, basePoint, 90));
             result.Add(CreateMoveTracker(
@@ -2005,14 +2005,14 @@ namespace ValleLia.Entities.General
             {
                 // 外部参照であれば外部参照基点で移動する
                 prm1 = (ValleLia.Primitives.PaintArea)prm1.Clone();
-                Point moveVector = ExternalBasePoint;
+                Math.Point moveVector = ExternalBasePoint;
                 prm1.Move(moveVector);
             }
             if (entity.IsExternal)
             {
                 // 外部参照であれば外部参照基点で移動する
                 prm2 = (ValleLia.Primitives.PaintArea)prm2.Clone();
-                Point moveVector = entity.ExternalBasePoint;
+                Math.Point moveVector = entity.ExternalBasePoint;
                 prm2.Move(moveVector);
             }
 
@@ -2221,7 +2221,7 @@ namespace ValleLia.Entities.General
                 }
 
                 // 頂点座標を作成
-                Point passPoint = Point.Parse(result);
+                Math.Point passPoint = Math.Point.Parse(result);
 
                 if (item.Point.IsNear(passPoint, 0.0001))
                 {
@@ -2247,24 +2247,24 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="drawingSurface">図面面</param>
         /// <returns>作成された追加ベクトル、ビューポートでない場合は <see cref="Point.XVector"/> が返されます</returns>
-        public virtual Point GetOpeningEditVector(IDrawingSurface drawingSurface)
+        public virtual Math.Point GetOpeningEditVector(IDrawingSurface drawingSurface)
         {
             Viewport viewport = drawingSurface as Viewport;
             if (viewport != null)
             {
-                Point normal = viewport.Normal;
-                Point drawingPlaneVector = viewport.DrawingPlaneVector;
+                Math.Point normal = viewport.Normal;
+                Math.Point drawingPlaneVector = viewport.DrawingPlaneVector;
                 // The drawing plane vector is projected onto the plane through the origin with the
                 // viewport normal, then normalized, which gives an in-plane direction for the
                 // opening edit.
-                Point newVector = Plane.Project(Point.Empty, normal, drawingPlaneVector);
-                Point unit = newVector.UnitVector();
+                Math.Point newVector = Plane.Project(Math.Point.Empty, normal, drawingPlaneVector);
+                Math.Point unit = newVector.UnitVector();
                 GC.KeepAlive(this);
                 return unit;
             }
             else
             {
-                Point entry = Point.XVector;
+                Math.Point entry = Math.Point.XVector;
                 GC.KeepAlive(this);
                 return entry;
             }
@@ -2275,18 +2275,18 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="drawingSurface">図面面</param>
         /// <returns>作成された追加法線、ビューポートでない場合は <see cref="Point.ZVector"/> が返されます</returns>
-        public virtual Point GetOpeningEditNormal(IDrawingSurface drawingSurface)
+        public virtual Math.Point GetOpeningEditNormal(IDrawingSurface drawingSurface)
         {
             Viewport viewport = drawingSurface as Viewport;
             if (viewport != null)
             {
-                Point normal = viewport.Normal;
+                Math.Point normal = viewport.Normal;
                 GC.KeepAlive(this);
                 return normal;
             }
             else
             {
-                Point entry = Point.ZVector;
+                Math.Point entry = Math.Point.ZVector;
                 GC.KeepAlive(this);
                 return entry;
             }

@@ -35,7 +35,7 @@ namespace ValleLia.Entities.General
 
         //============================================================================================
         //パブリックプロパティ
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get { return primitive.Location; }
             set
@@ -55,7 +55,7 @@ namespace ValleLia.Entities.General
         /// Location and BasePoint read and write the same primitive location, so setting either one
         /// moves the mark.
         /// </summary>
-        public Point Location
+        public Math.Point Location
         {
             get { return primitive.Location; }
             set
@@ -126,7 +126,7 @@ namespace ValleLia.Entities.General
         {
             SearchPoints searchPoints = new SearchPoints();
 
-            Point p = this.BasePoint;
+            Math.Point p = this.BasePoint;
 
             searchPoints.AddPoint(SearchPointType.CenterPoint.ToString(), p, viewport);
 
@@ -185,7 +185,7 @@ namespace ValleLia.Entities.General
 
                 if (Application.Debug == true)
                 {
-                    Point basePoint = this.BasePoint;
+                    Math.Point basePoint = this.BasePoint;
 
                     msg = string.Format("基準点( {0} )", basePoint.ToString());
                 }
@@ -271,14 +271,14 @@ namespace ValleLia.Entities.General
             // branch here. Both names return the same unrounded BasePoint text.
             if (alName == "BasePoint" || name == "BasePointNoRound")
             {
-                Point point = this.BasePoint;
+                Math.Point point = this.BasePoint;
               
                 value = point.ToString();
                 return true;
             }
             if (alName == "CenterPoint")
             {
-                Point point = this.BasePoint;
+                Math.Point point = this.BasePoint;
 
                 value = point.ToString();
                 return true;
@@ -321,14 +321,14 @@ namespace ValleLia.Entities.General
 
             if (name == "BasePoint" || name == "BasePointNoRound")
             {
-                Point point = Point.Parse(value);
+                Math.Point point = Math.Point.Parse(value);
 
                 this.BasePoint = point;
                 return true;
             }
             if (name == "CenterPoint")
             {
-                Point point = Point.Parse(value);
+                Math.Point point = Math.Point.Parse(value);
 
                 this.BasePoint = point;
                 return true;
@@ -445,7 +445,7 @@ namespace ValleLia.Entities.General
 
             {
                 XYZAxis sizeArrow = new XYZAxis();
-                Point loc = this.Location;
+                Math.Point loc = this.Location;
 
                 sizeArrow.BasePoint = loc;
                 sizeArrow.XVector = ValleLia.Math.Point.XVector; 
@@ -469,7 +469,7 @@ namespace ValleLia.Entities.General
         {
             SearchPoints searchPoints = new SearchPoints();
             
-            Point searchPoint=this.BasePoint;
+            Math.Point searchPoint=this.BasePoint;
 
             searchPoints.AddPoint(SearchPointType.PartsCenterPoint.ToString(), searchPoint, drawingSurface);
 
@@ -530,7 +530,7 @@ namespace ValleLia.Entities.General
             // Rotation is about arg.BasePoint, so the point is shifted to put that pivot at the
             // origin, rotated, then shifted back. Reordering or dropping either move would rotate
             // about the origin instead.
-            Point p = -arg.BasePoint;
+            Math.Point p = -arg.BasePoint;
 
             this.primitive.Move(p);
             this.primitive.Rotate(arg.RotateMatrix);
@@ -544,7 +544,7 @@ namespace ValleLia.Entities.General
             // Same shift-to-origin pattern as Rotate: scaling about arg.BasePoint. For example, a
             // location of (10,0,0) with pivot (5,0,0) and scale 2 becomes (5,0,0) after the shift,
             // (10,0,0) after scaling, and (15,0,0) after moving back.
-            Point p = -arg.BasePoint;
+            Math.Point p = -arg.BasePoint;
             this.primitive.Move(p);
             this.primitive.Scale(arg.Scale);
             this.primitive.Move(arg.BasePoint);
@@ -556,7 +556,7 @@ namespace ValleLia.Entities.General
 
             // Mirroring is about arg.BasePoint, not the origin, so the same shift, reverse and
             // shift back order is required here.
-            Point p = -arg.BasePoint;
+            Math.Point p = -arg.BasePoint;
 
             this.primitive.Move(p);
             this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);

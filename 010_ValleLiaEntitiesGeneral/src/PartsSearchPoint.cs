@@ -30,7 +30,7 @@ namespace ValleLia.Entities.General
         }
 
         //基準点
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -56,7 +56,7 @@ namespace ValleLia.Entities.General
         /// This reads and writes the same primitive location as BasePoint, with the same
         /// backup-on-change rule.
         /// </summary>
-        public Point Location
+        public Math.Point Location
         {
             get
             {
@@ -169,7 +169,7 @@ namespace ValleLia.Entities.General
         protected SearchPoints GetSearchPoints(Viewport viewport)
         {
             SearchPoints t_result = new SearchPoints();
-            Point t_point = this.BasePoint;
+            Math.Point t_point = this.BasePoint;
             t_result.AddPoint("CenterPoint", t_point, viewport);
             GC.KeepAlive(this);
             return t_result;
@@ -190,7 +190,7 @@ namespace ValleLia.Entities.General
                 // The tooltip text is empty unless the application runs in debug mode.
                 if (Application.Debug == true)
                 {
-                    Point basePoint = this.BasePoint;
+                    Math.Point basePoint = this.BasePoint;
                     t_result = string.Format("基準点( {0} )", basePoint.ToString());
                 }
                 GC.KeepAlive(this);
@@ -268,12 +268,12 @@ namespace ValleLia.Entities.General
             else if (t_parameterName == "BasePoint"
                 || name == "BasePointNoRound")
             {
-                Point basePoint = this.BasePoint;
+                Math.Point basePoint = this.BasePoint;
                 value = basePoint.ToString();
             }
             else if (t_parameterName == "CenterPoint")
             {
-                Point centerPoint = this.BasePoint;
+                Math.Point centerPoint = this.BasePoint;
                 value = centerPoint.ToString();
             }
             else
@@ -304,12 +304,12 @@ namespace ValleLia.Entities.General
             else if (name == "BasePoint"
                 || name == "BasePointNoRound")
             {
-                Point basePoint = Point.Parse(value);
+                Math.Point basePoint = Math.Point.Parse(value);
                 this.BasePoint = basePoint;
             }
             else if (name == "CenterPoint")
             {
-                Point centerPoint = Point.Parse(value);
+                Math.Point centerPoint = Math.Point.Parse(value);
                 this.BasePoint = centerPoint;
             }
             else
@@ -410,7 +410,7 @@ namespace ValleLia.Entities.General
         public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
         {
             SearchPoints t_result = new SearchPoints();
-            Point t_point = this.BasePoint;
+            Math.Point t_point = this.BasePoint;
             t_result.AddPoint("CenterPoint", t_point, drawingSurface);
             GC.KeepAlive(this);
             return t_result;
@@ -471,7 +471,7 @@ namespace ValleLia.Entities.General
             this.Backup();
             // Rotation is about arg.BasePoint: shift it to the origin, rotate, then shift back.
             // Skipping either shift would rotate about the world origin instead.
-            Point t_move = -arg.BasePoint;
+            Math.Point t_move = -arg.BasePoint;
             this.primitive.Move(t_move);
             this.primitive.Rotate(arg.RotateMatrix);
             this.primitive.Move(arg.BasePoint);
@@ -484,7 +484,7 @@ namespace ValleLia.Entities.General
             this.Backup();
             // Scaling is centered on arg.BasePoint. For example, base (10,0) with the point at
             // (20,0) and scale 2 gives (10,0) → (20,0) → (30,0).
-            Point t_move = -arg.BasePoint;
+            Math.Point t_move = -arg.BasePoint;
             this.primitive.Move(t_move);
             this.primitive.Scale(arg.Scale);
             this.primitive.Move(arg.BasePoint);
@@ -497,7 +497,7 @@ namespace ValleLia.Entities.General
             this.Backup();
             // Mirroring is performed across planes through arg.BasePoint, using the same
             // shift-transform-shift sequence.
-            Point t_move = -arg.BasePoint;
+            Math.Point t_move = -arg.BasePoint;
             this.primitive.Move(t_move);
             this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             this.primitive.Move(arg.BasePoint);

@@ -42,7 +42,7 @@ namespace ValleLia.Entities.General
         }
 
         //基準点
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -60,7 +60,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point XVector
+        public Math.Point XVector
         {
             get
             {
@@ -80,7 +80,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
@@ -98,7 +98,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point ZVector
+        public Math.Point ZVector
         {
             get
             {
@@ -156,7 +156,7 @@ namespace ValleLia.Entities.General
         protected SearchPoints GetSearchPoints(Viewport viewport)
         {
             SearchPoints t_result = new SearchPoints();
-            Point t_point = this.BasePoint;
+            Math.Point t_point = this.BasePoint;
             t_result.AddPoint("CenterPoint", t_point, viewport);
             GC.KeepAlive(this);
             return t_result;
@@ -237,12 +237,12 @@ namespace ValleLia.Entities.General
             else if (t_parameterName == "BasePoint"
                 || name == "BasePointNoRound")
             {
-                Point basePoint = this.BasePoint;
+                Math.Point basePoint = this.BasePoint;
                 value = basePoint.ToString();
             }
             else if (t_parameterName == "CenterPoint")
             {
-                Point centerPoint = this.BasePoint;
+                Math.Point centerPoint = this.BasePoint;
                 value = centerPoint.ToString();
             }
             else
@@ -273,12 +273,12 @@ namespace ValleLia.Entities.General
             else if (name == "BasePoint"
                 || name == "BasePointNoRound")
             {
-                Point basePoint = Point.Parse(value);
+                Math.Point basePoint = Math.Point.Parse(value);
                 this.BasePoint = basePoint;
             }
             else if (name == "CenterPoint")
             {
-                Point centerPoint = Point.Parse(value);
+                Math.Point centerPoint = Math.Point.Parse(value);
                 this.BasePoint = centerPoint;
             }
             else
@@ -376,7 +376,7 @@ namespace ValleLia.Entities.General
         public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
         {
             SearchPoints t_result = new SearchPoints();
-            Point t_point = this.BasePoint;
+            Math.Point t_point = this.BasePoint;
             t_result.AddPoint("CenterPoint", t_point, drawingSurface);
             GC.KeepAlive(this);
             return t_result;
@@ -390,11 +390,11 @@ namespace ValleLia.Entities.General
         public override Trackers CreateTrackers(IDrawingSurface drawingSurface)
         {
             Trackers t_result = new Trackers();
-            Point t_point = this.BasePoint;
+            Math.Point t_point = this.BasePoint;
             Tracker t_moveTracker = this.CreateMoveTracker(drawingSurface, t_point);
             t_result.Add(t_moveTracker);
-            Point t_xVector = this.XVector;
-            Point t_zVector = this.ZVector;
+            Math.Point t_xVector = this.XVector;
+            Math.Point t_zVector = this.ZVector;
             XYZAxis t_primitiveAxis = this.primitiveAxis;
             // The rotate handle's angle is derived from the current Z and X axis vectors.
             Tracker t_tracker2 = this.CreateRotateTracker(drawingSurface, t_primitiveAxis.BasePoint, this.GetRotateTrackerAngle(t_zVector, t_xVector, null));
@@ -445,7 +445,7 @@ namespace ValleLia.Entities.General
             this.Backup();
             // Rotation is about arg.BasePoint. The shifts before and after the rotation keep that
             // point fixed, and the axis vectors turn with the matrix.
-            Point t_move = -arg.BasePoint;
+            Math.Point t_move = -arg.BasePoint;
             this.primitiveAxis.Move(t_move);
             this.primitiveAxis.Rotate(arg.RotateMatrix);
             this.primitiveAxis.Move(arg.BasePoint);
@@ -458,7 +458,7 @@ namespace ValleLia.Entities.General
             this.Backup();
             // Scaling is centered on arg.BasePoint. For example, base (0,0) with the axis at (5,5)
             // and scale 2 moves the axis to (10,10).
-            Point t_move = -arg.BasePoint;
+            Math.Point t_move = -arg.BasePoint;
             this.primitiveAxis.Move(t_move);
             this.primitiveAxis.Scale(arg.Scale);
             this.primitiveAxis.Move(arg.BasePoint);
@@ -471,7 +471,7 @@ namespace ValleLia.Entities.General
             this.Backup();
             // Mirroring is performed across planes through arg.BasePoint, using the
             // shift-transform-shift sequence.
-            Point t_move = -arg.BasePoint;
+            Math.Point t_move = -arg.BasePoint;
             this.primitiveAxis.Move(t_move);
             this.primitiveAxis.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             this.primitiveAxis.Move(arg.BasePoint);

@@ -39,7 +39,7 @@ namespace ValleLia.Entities.General
 
 		//-------------------------------------------------------------------------------------
 		// Member Acccess Properties (xAxis -> XYZAxisAndSize primitive)
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get { return primitiveAxis.BasePoint; }
 			set
@@ -50,7 +50,7 @@ namespace ValleLia.Entities.General
 				primitiveAxis.BasePoint = value;
 			}
 		}
-		public Point XVector
+		public Math.Point XVector
 		{
 			get { return primitiveAxis.XVector; }
 			set
@@ -60,7 +60,7 @@ namespace ValleLia.Entities.General
 				primitiveAxis.XVector = value;
 			}
 		}
-		public Point YVector
+		public Math.Point YVector
 		{
 			get { return primitiveAxis.YVector; }
 			set
@@ -70,7 +70,7 @@ namespace ValleLia.Entities.General
 				primitiveAxis.YVector = value;
 			}
 		}
-		public Point ZVector
+		public Math.Point ZVector
 		{
 			get { return primitiveAxis.ZVector; }
 			set
@@ -122,7 +122,7 @@ namespace ValleLia.Entities.General
 			// This gives the same single "CenterPoint" snap as CreateSearchPoints, but measured
 			// against a viewport.
 			SearchPoints searchPoints = new SearchPoints();
-			Point pt = this.BasePoint;
+			Math.Point pt = this.BasePoint;
 			searchPoints.AddPoint("CenterPoint", pt, viewport);
 			return (searchPoints);
 		}
@@ -237,8 +237,8 @@ namespace ValleLia.Entities.General
 
 			else if (name == "SupportAlignmentType") this.AlignmentType = StringConvert.ToEnum<SupportAlignmentType>(value);
 			else if (name == "Length") this.Length = StringConvert.ToDouble(value);
-			else if ((name == "BasePoint") || (name == "BasePointNoRound")) { Point pt = Point.Parse(value); this.BasePoint = pt; }
-			else if (name == "CenterPoint") { Point pt = Point.Parse(value); this.BasePoint = pt; }
+			else if ((name == "BasePoint") || (name == "BasePointNoRound")) { Math.Point pt = Math.Point.Parse(value); this.BasePoint = pt; }
+			else if (name == "CenterPoint") { Math.Point pt = Math.Point.Parse(value); this.BasePoint = pt; }
 
 			else return (false);
 
@@ -346,7 +346,7 @@ namespace ValleLia.Entities.General
 			SearchPoints searchPoints = new SearchPoints();
 
 			// Add search point.
-			Point pt = this.BasePoint;
+			Math.Point pt = this.BasePoint;
 			// Only one snap point is offered, at the base point, whatever the length or alignment
 			// is.
 			searchPoints.AddPoint("CenterPoint", pt, drawingSurface);
@@ -364,13 +364,13 @@ namespace ValleLia.Entities.General
 			Tracker tracker = null;
 
 			// Create Move Tracker at center
-			Point basePoint = this.BasePoint;
+			Math.Point basePoint = this.BasePoint;
 			tracker = base.CreateMoveTracker(drawingSurface, basePoint);
 			trackers.Add(tracker);
 
 			// Create Rotate Tracker at the base point, angled by the axis vectors
-			Point xVector = this.XVector;
-			Point zVector = this.ZVector;
+			Math.Point xVector = this.XVector;
+			Math.Point zVector = this.ZVector;
 			XYZAxisAndSize xyAxisAndSize = this.primitiveAxis;
 			// The rotate handle's angle is taken from the Z and X vectors, so it follows the
 			// entity's current orientation rather than a fixed direction.
@@ -405,7 +405,7 @@ namespace ValleLia.Entities.General
 		public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
 		{
 			bool validity;
-			Point pt = this.BasePoint;
+			Math.Point pt = this.BasePoint;
 			// Visibility is tested against the base point only, so an entity whose base point is
 			// outside the clip box counts as not intersecting even if part of its length is
 			// inside.
@@ -433,7 +433,7 @@ namespace ValleLia.Entities.General
 			this.Backup();   
 
 			//  Move the base point to the origin.
-			Point backMovePoint = -arg.BasePoint;
+			Math.Point backMovePoint = -arg.BasePoint;
 			// Rotation, scaling and mirroring all work about arg.BasePoint: the primitive is moved
 			// so that point sits at the origin, transformed, then moved back. For example, with
 			// base point (10,0,0) and a 90° turn about Z, a point at (20,0,0) goes to (10,0,0),
@@ -454,7 +454,7 @@ namespace ValleLia.Entities.General
 			this.Backup();   
 
 			//  Move the base point to the origin.
-			Point backMovePoint = -arg.BasePoint;
+			Math.Point backMovePoint = -arg.BasePoint;
 			// Scaling about the origin after the shift keeps arg.BasePoint fixed; with base
 			// (10,0,0) and scale 2, a point at (15,0,0) ends at (20,0,0).
 			primitiveAxis.Move(backMovePoint);      //  Move the XYZ axis and size to the origin.
@@ -473,7 +473,7 @@ namespace ValleLia.Entities.General
 			this.Backup();   
 
 			//  Move the base point to the origin.
-			Point backMovePoint = -arg.BasePoint;
+			Math.Point backMovePoint = -arg.BasePoint;
 			// The mirror flags apply in the shifted frame, so each mirror plane passes through
 			// arg.BasePoint rather than the drawing origin.
 			primitiveAxis.Move(backMovePoint);      //  Move the XYZ axis and size to the origin.

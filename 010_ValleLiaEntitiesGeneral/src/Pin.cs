@@ -17,7 +17,7 @@ namespace ValleLia.Entities.General
     [Serializable]
     public class Pin : CommonEntity, IMove, IRotate, IReverse, IDeleteRange, IMarker
     {
-        private Point basePoint;
+        private Math.Point basePoint;
         private short penColor;
         private short penWidth;
         private short penPattern;
@@ -115,7 +115,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Equal points return early without a backup.
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get { return this.basePoint; }
             set
@@ -256,20 +256,20 @@ namespace ValleLia.Entities.General
             // the reverse transform keeps the flag the same on-screen size and upright whatever
             // the zoom or view rotation. For example, at scale 2 the defaults give a vector of (5,
             // 12.5) before the transform.
-            Point xv = new Point();
+            Math.Point xv = new Math.Point();
             xv.X = this.Width / scale;
             xv.Y = this.Height / scale;
             // The reverse matrix maps the screen-space offset back into drawing coordinates, so
             // BasePoint plus this vector lands on the flag's right corner.
             xv *= drawingSurface.TransformReverseMatrix;
 
-            Point yv = new Point();
+            Math.Point yv = new Math.Point();
             yv.X = 0;
             yv.Y = this.Height / scale;
             yv *= drawingSurface.TransformReverseMatrix;
 
             PaintArea sp1 = new PaintArea();
-            Point p1 = this.BasePoint;
+            Math.Point p1 = this.BasePoint;
             sp1.Points.Add(p1);
             p1 = this.BasePoint + xv;
             sp1.Points.Add(p1);
@@ -289,14 +289,14 @@ namespace ValleLia.Entities.General
 
             double width = this.Width;
             double offset = 1.0 / scale;
-            Point xv2 = new Point();
+            Math.Point xv2 = new Math.Point();
             // The frame triangle is pushed outward from the filled one. With the default width 10,
             // height 25 and scale 2, X is (10/25 + 1) / 2 = 0.7 and Y is 1 / 2 = 0.5 in screen
             // units, before it is mapped back to drawing space.
             xv2.X = (width / this.Height + 1) / scale;
             xv2.Y = offset;
             xv2 *= drawingSurface.TransformReverseMatrix;
-            Point yv2 = new Point();
+            Math.Point yv2 = new Math.Point();
             // The top corner is pushed one screen unit left and one up, so the outline sits just
             // outside the filled area at every zoom.
             yv2.X = -1.0 / scale;
@@ -304,7 +304,7 @@ namespace ValleLia.Entities.General
             yv2 *= drawingSurface.TransformReverseMatrix;
 
             PaintArea sp2 = new PaintArea();
-            Point p2 = this.BasePoint;
+            Math.Point p2 = this.BasePoint;
             sp2.Points.Add(p2);
             p2 = this.BasePoint + xv + xv2;
             sp2.Points.Add(p2);
@@ -340,9 +340,9 @@ namespace ValleLia.Entities.General
                 text.PenPattern = this.PenPattern;
                 text.PenWidth = this.PenWidth;
 
-                Point vector = Point.XVector;
+                Math.Point vector = Math.Point.XVector;
                 text.Vector = vector;
-                Point normal = Point.ZVector;
+                Math.Point normal = Math.Point.ZVector;
                 text.Normal = normal;
 
                 Matrix matrix = drawingSurface.TransformReverseMatrix;
@@ -352,7 +352,7 @@ namespace ValleLia.Entities.General
 
                 // The label is anchored at its top-left on the flag's outer top corner, the same
                 // point the frame uses.
-                Point point = this.BasePoint + yv + yv2;
+                Math.Point point = this.BasePoint + yv + yv2;
                 text.Point = point;
                 primitives.Add(text);
             }
@@ -498,7 +498,7 @@ namespace ValleLia.Entities.General
             }
             else if (pName == "BasePoint")
             {
-                Point z = this.BasePoint;
+                Math.Point z = this.BasePoint;
                 value = z.ToString();
             }
             else
@@ -540,7 +540,7 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point z = Point.Parse(value);
+                Math.Point z = Math.Point.Parse(value);
                 this.BasePoint = z;
             }
             else
@@ -714,7 +714,7 @@ namespace ValleLia.Entities.General
         public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
         {
             SearchPoints searchPoints = new SearchPoints();
-            Point p1 = this.BasePoint;
+            Math.Point p1 = this.BasePoint;
             searchPoints.AddPoint("BasePoint", p1, drawingSurface);
             GC.KeepAlive(this);
             return searchPoints;
@@ -740,18 +740,18 @@ namespace ValleLia.Entities.General
                 return null;
             }
 
-            Point pa;
-            Point sv;
-            Point yv;
-            Point p;
-            Point basePoint;
+            Math.Point pa;
+            Math.Point sv;
+            Math.Point yv;
+            Math.Point p;
+            Math.Point basePoint;
 
             // The shading triangle is built at the origin and placed as a billboard at BasePoint,
             // so it keeps facing the viewer. Its vertices are (0,0), (w,h) and (0,h), matching the
             // 2D flag shape.
-            Point xyz = new Point();
-            Point rect = new Point();
-            Point notation = new Point();
+            Math.Point xyz = new Math.Point();
+            Math.Point rect = new Math.Point();
+            Math.Point notation = new Math.Point();
 
             double w = ShadingSettings.PinSizeW;
             double h = ShadingSettings.PinSizeH;
@@ -764,19 +764,19 @@ namespace ValleLia.Entities.General
             notation.X = 0;
             notation.Y = h;
 
-            pa = Point.Empty + (xyz);
+            pa = Math.Point.Empty + (xyz);
             shadingFaceItem.AddVertex(pa);
 
-            p = Point.Empty + (rect);
+            p = Math.Point.Empty + (rect);
             shadingFaceItem.AddVertex(p);
 
-            basePoint = Point.Empty + (notation);
+            basePoint = Math.Point.Empty + (notation);
             shadingFaceItem.AddVertex(basePoint);
 
             // Indices follow the order of AddVertex: 0 is the origin, 1 is (w,h) and 2 is (0,h).
             shadingFaceItem.AddTriangle(0, 1, 2);
 
-            Point point = this.BasePoint;
+            Math.Point point = this.BasePoint;
             shadingEntity.AddBillboard(shadingFaceItem, point);
             if (this.MarkerNo != -1 && this.IsVisibleMarkerNo)
             {
@@ -796,16 +796,16 @@ namespace ValleLia.Entities.General
 
                 // The text is anchored at the triangle's top vertex, in billboard-local
                 // coordinates.
-                Point point2 = Point.Empty + (notation);
+                Math.Point point2 = Math.Point.Empty + (notation);
                 shadingTextItem.Point = point2;
-                yv = Point.XVector;
+                yv = Math.Point.XVector;
                 shadingTextItem.XVector = yv;
-                sv = Point.YVector;
+                sv = Math.Point.YVector;
                 shadingTextItem.YVector = sv;
                 shadingTextItem.Scale = 1.0f;
                 shadingTextItem.Vertical = false;
 
-                Point point3 = this.BasePoint;
+                Math.Point point3 = this.BasePoint;
                 shadingEntity.AddBillboard(shadingTextItem, point3);
             }
 
@@ -847,11 +847,11 @@ namespace ValleLia.Entities.General
             box.Width = 0.001;
             box.Height = 0.001;
             box.Depth = 0;
-            Point point = this.BasePoint;
+            Math.Point point = this.BasePoint;
             box.Center = point;
-            Point point1 = Point.ZVector;
+            Math.Point point1 = Math.Point.ZVector;
             box.Normal = point1;
-            Point point2 = Point.XVector;
+            Math.Point point2 = Math.Point.XVector;
             box.Vector = point2;
             GC.KeepAlive(this);
             return box;
@@ -860,7 +860,7 @@ namespace ValleLia.Entities.General
         public virtual void Move(MoveArg arg)
         {
             Backup();
-            Point basePoint = this.BasePoint + arg.MoveVector;
+            Math.Point basePoint = this.BasePoint + arg.MoveVector;
             this.BasePoint = basePoint;
             GC.KeepAlive(this);
         }
@@ -872,12 +872,12 @@ namespace ValleLia.Entities.General
         public virtual void Rotate(RotateArg arg)
         {
             Backup();
-            Point a = -arg.BasePoint;
-            Point point = this.BasePoint + a;
+            Math.Point a = -arg.BasePoint;
+            Math.Point point = this.BasePoint + a;
             this.BasePoint = point;
-            Point point1 = this.BasePoint * arg.RotateMatrix;
+            Math.Point point1 = this.BasePoint * arg.RotateMatrix;
             this.BasePoint = point1;
-            Point point2 = this.BasePoint + arg.BasePoint;
+            Math.Point point2 = this.BasePoint + arg.BasePoint;
             this.BasePoint = point2;
             GC.KeepAlive(this);
         }
@@ -889,7 +889,7 @@ namespace ValleLia.Entities.General
         public virtual void Reverse(ReverseArg arg)
         {
             Backup();
-            Point point1 = this.BasePoint;
+            Math.Point point1 = this.BasePoint;
             point1 -= arg.BasePoint;
             point1.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             point1 += arg.BasePoint;

@@ -44,7 +44,7 @@ namespace ValleLia.Entities.General
 		/// 下面を基準にした基本位置
 		/// </summary>
 		/// <remarks>[New_114]新規作成(2006/10/20)</remarks>
-		private Point basePoint;
+		private Math.Point basePoint;
 		/// <summary>
 		/// 板が属する基準の階の名前
 		/// </summary>
@@ -55,12 +55,12 @@ namespace ValleLia.Entities.General
 		/// 基準線のベクトル
 		/// </summary>
 		/// <remarks>[New_114]新規作成(2006/10/20)</remarks>
-		private Point vector;
+		private Math.Point vector;
 		/// <summary>
 		/// 法線ベクトル
 		/// </summary>
 		/// <remarks>[New_114]新規作成(2006/10/20)</remarks>
-		private Point normal;
+		private Math.Point normal;
 		/// <summary>
 		/// 横方向１の幅
 		/// </summary>
@@ -159,11 +159,11 @@ namespace ValleLia.Entities.General
         /// 板の面の法線ベクトル
         /// </summary>
         /// <remarks>[New_114]新規作成(2006/10/20)</remarks>
-        public Point Normal
+        public Math.Point Normal
 		{
 			get
 			{
-				Point result = normal;
+				Math.Point result = normal;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -182,11 +182,11 @@ namespace ValleLia.Entities.General
 		/// 基準線のベクトル
 		/// </summary>
 		/// <remarks>[New_114]新規作成(2006/10/20)</remarks>
-		public Point Vector
+		public Math.Point Vector
 		{
 			get
 			{
-				Point result = vector;
+				Math.Point result = vector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -205,13 +205,13 @@ namespace ValleLia.Entities.General
 		/// Y軸ベクトル
 		/// </summary>
 		/// <remarks>[New_114]新規作成(2006/10/20)</remarks>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
-				Point Vector = this.Vector;
-				Point crossProduct = Point.Cross(Normal, Vector);
-				Point result = crossProduct.UnitVector();
+				Math.Point Vector = this.Vector;
+				Math.Point crossProduct = Math.Point.Cross(Normal, Vector);
+				Math.Point result = crossProduct.UnitVector();
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -462,7 +462,7 @@ namespace ValleLia.Entities.General
 					// The placement point is read before the size changes and written back
 					// afterwards. This keeps the chosen arrange corner fixed, and the plate grows
 					// or shrinks away from that corner instead of about its centre.
-					Point basePoint = BasePoint;
+					Math.Point basePoint = BasePoint;
 					width1 = value;
 					BasePoint = basePoint;
 					GC.KeepAlive(this);
@@ -487,7 +487,7 @@ namespace ValleLia.Entities.General
 				value = Calc.RoundEntity(value);
 				if (height1 != value) {
 					Backup();
-					Point basePoint = BasePoint;
+					Math.Point basePoint = BasePoint;
 					height1 = value;
 					BasePoint = basePoint;
 					GC.KeepAlive(this);
@@ -512,7 +512,7 @@ namespace ValleLia.Entities.General
 				value = Calc.RoundEntity(value);
 				if (width2 != value) {
 					Backup();
-					Point basePoint = BasePoint;
+					Math.Point basePoint = BasePoint;
 					width2 = value;
 					BasePoint = basePoint;
 					GC.KeepAlive(this);
@@ -537,7 +537,7 @@ namespace ValleLia.Entities.General
 				value = Calc.RoundEntity(value);
 				if (height2 != value) {
 					Backup();
-					Point basePoint = BasePoint;
+					Math.Point basePoint = BasePoint;
 					height2 = value;
 					BasePoint = basePoint;
 					GC.KeepAlive(this);
@@ -564,7 +564,7 @@ namespace ValleLia.Entities.General
 					Backup();
 					// Thickness moves the upper-face corners, so re-applying BasePoint keeps an
 					// upper-face arrange point in place when the thickness changes.
-					Point basePoint = BasePoint;
+					Math.Point basePoint = BasePoint;
 					thickness = value;
 					BasePoint = basePoint;
 					GC.KeepAlive(this);
@@ -651,8 +651,8 @@ namespace ValleLia.Entities.General
 			get
 			{
 				double result;
-				Point vertical = Point.ZVector;
-				double angle = Point.Angle(Vector, vertical);
+				Math.Point vertical = Math.Point.ZVector;
+				double angle = Math.Point.Angle(Vector, vertical);
 				// When the base line is not vertical (not at 0 or 180 degrees to Z), the height is
 				// measured at the highest corner. When it is vertical, the height is measured at
 				// basePoint.Z.
@@ -671,8 +671,8 @@ namespace ValleLia.Entities.General
 				// The backup is taken before either branch, so the IntervalFromTop route also
 				// records the old state.
 				Backup();
-				Point vertical = Point.ZVector;
-				double angle = Point.Angle(Vector, vertical);
+				Math.Point vertical = Math.Point.ZVector;
+				double angle = Math.Point.Angle(Vector, vertical);
 				if (!Calc.IsNearZero(angle) && !Calc.IsNearValue(angle, 180d)) {
 					IntervalFromTop = value;
 					return;
@@ -694,8 +694,8 @@ namespace ValleLia.Entities.General
 			{
 				// Point 0 of PointArray always exists for every type, so starting the search from
 				// it is always valid.
-				Point topPoint = PointArray[0];
-				foreach (Point point in PointArray) {
+				Math.Point topPoint = PointArray[0];
+				foreach (Math.Point point in PointArray) {
 					if (topPoint.Z < point.Z) {
 						topPoint = point;
 					}
@@ -723,8 +723,8 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				Point bottomPoint = PointArray[0];
-				foreach (Point point in PointArray) {
+				Math.Point bottomPoint = PointArray[0];
+				foreach (Math.Point point in PointArray) {
 					if (bottomPoint.Z > point.Z) {
 						bottomPoint = point;
 					}
@@ -755,7 +755,7 @@ namespace ValleLia.Entities.General
 				// With no stored floor name, the floor is derived from the Z of the placement
 				// point. It is not stored, so it follows the plate when the plate moves.
 				if (string.IsNullOrEmpty(result)) {
-					Point basePoint = BasePoint;
+					Math.Point basePoint = BasePoint;
 					double reviceHeight = 0;
 					FloorHeightSetting.GetReviceHeight(basePoint.Z, ref result, ref reviceHeight);
 				}
@@ -796,7 +796,7 @@ namespace ValleLia.Entities.General
 		/// 部材の作図上の配置上の基準位置を取得・設定します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get
 			{
@@ -947,20 +947,20 @@ namespace ValleLia.Entities.General
 		/// 中心の位置を取得・設定します。
 		/// </summary>
 		/// <remarks>[New_114]新規作成(2006/10/20)</remarks>
-		public Point CenterPoint
+		public Math.Point CenterPoint
 		{
 			get
 			{
 				// CenterPoint is mid-thickness: the lower-face centre moved half the thickness
 				// along Normal. The setter inverts this exactly.
-				Point offsetPoint = Normal * (Thickness / 2);
-				Point result = basePoint + offsetPoint;
+				Math.Point offsetPoint = Normal * (Thickness / 2);
+				Math.Point result = basePoint + offsetPoint;
 				GC.KeepAlive(this);
 				return result;
 			}
 			set
 			{
-				Point offsetPoint = Normal * (Thickness / 2);
+				Math.Point offsetPoint = Normal * (Thickness / 2);
 				basePoint = value - offsetPoint;
 				GC.KeepAlive(this);
 			}
@@ -970,7 +970,7 @@ namespace ValleLia.Entities.General
 		/// [下]中心の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point CenterPointOfLower
+		public Math.Point CenterPointOfLower
 		{
 			get
 			{
@@ -982,12 +982,12 @@ namespace ValleLia.Entities.General
 		/// [下]左の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point LeftPointOfLower
+		public Math.Point LeftPointOfLower
 		{
 			get
 			{
-				Point widthVector = Vector * (Width1 / 2);
-				Point result = basePoint - widthVector;
+				Math.Point widthVector = Vector * (Width1 / 2);
+				Math.Point result = basePoint - widthVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -997,12 +997,12 @@ namespace ValleLia.Entities.General
 		/// [下]右の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point RightPointOfLower
+		public Math.Point RightPointOfLower
 		{
 			get
 			{
-				Point widthVector = Vector * (Width1 / 2);
-				Point result = basePoint + widthVector;
+				Math.Point widthVector = Vector * (Width1 / 2);
+				Math.Point result = basePoint + widthVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1012,12 +1012,12 @@ namespace ValleLia.Entities.General
 		/// [下]上の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point TopPointOfLower
+		public Math.Point TopPointOfLower
 		{
 			get
 			{
-				Point heightVector = YVector * (Height1 / 2);
-				Point result = basePoint + heightVector;
+				Math.Point heightVector = YVector * (Height1 / 2);
+				Math.Point result = basePoint + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1027,12 +1027,12 @@ namespace ValleLia.Entities.General
 		/// [下]下の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point BottomPointOfLower
+		public Math.Point BottomPointOfLower
 		{
 			get
 			{
-				Point heightVector = YVector * (Height1 / 2);
-				Point result = basePoint - heightVector;
+				Math.Point heightVector = YVector * (Height1 / 2);
+				Math.Point result = basePoint - heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1042,16 +1042,16 @@ namespace ValleLia.Entities.General
 		/// [下]左上の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point LeftTopPointOfLower
+		public Math.Point LeftTopPointOfLower
 		{
 			get
 			{
 				// Corners are laid out in the plate plane, with Vector as the width axis and
 				// YVector (Normal × Vector, unit length) as the height axis. Vector itself is not
 				// normalised here, so the corner distances assume Vector is already unit length.
-				Point heightVector = YVector * (Height1 / 2);
-				Point widthVector = Vector * (Width1 / 2);
-				Point result = basePoint - widthVector + heightVector;
+				Math.Point heightVector = YVector * (Height1 / 2);
+				Math.Point widthVector = Vector * (Width1 / 2);
+				Math.Point result = basePoint - widthVector + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1061,13 +1061,13 @@ namespace ValleLia.Entities.General
 		/// [下]左下の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point LeftBottomPointOfLower
+		public Math.Point LeftBottomPointOfLower
 		{
 			get
 			{
-				Point heightVector = YVector * (Height1 / 2);
-				Point widthVector = Vector * (Width1 / 2);
-				Point result = basePoint - widthVector - heightVector;
+				Math.Point heightVector = YVector * (Height1 / 2);
+				Math.Point widthVector = Vector * (Width1 / 2);
+				Math.Point result = basePoint - widthVector - heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1077,13 +1077,13 @@ namespace ValleLia.Entities.General
 		/// [下]右上の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point RightTopPointOfLower
+		public Math.Point RightTopPointOfLower
 		{
 			get
 			{
-				Point heightVector = YVector * (Height1 / 2);
-				Point widthVector = Vector * (Width1 / 2);
-				Point result = basePoint + widthVector + heightVector;
+				Math.Point heightVector = YVector * (Height1 / 2);
+				Math.Point widthVector = Vector * (Width1 / 2);
+				Math.Point result = basePoint + widthVector + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1093,13 +1093,13 @@ namespace ValleLia.Entities.General
 		/// [下]右下の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point RightBottomPointOfLower
+		public Math.Point RightBottomPointOfLower
 		{
 			get
 			{
-				Point heightVector = YVector * (Height1 / 2);
-				Point widthVector = Vector * (Width1 / 2);
-				Point result = basePoint + widthVector - heightVector;
+				Math.Point heightVector = YVector * (Height1 / 2);
+				Math.Point widthVector = Vector * (Width1 / 2);
+				Math.Point result = basePoint + widthVector - heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1109,7 +1109,7 @@ namespace ValleLia.Entities.General
 		/// [下]角の上の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point TopPointOfPassLower
+		public Math.Point TopPointOfPassLower
 		{
 			get
 			{
@@ -1118,8 +1118,8 @@ namespace ValleLia.Entities.General
 				if (Type != PlateType.RibTriangle) {
 					return RightTopPointOfLower;
 				}
-				Point widthVector = Vector * Width2;
-				Point result = RightTopPointOfLower - widthVector;
+				Math.Point widthVector = Vector * Width2;
+				Math.Point result = RightTopPointOfLower - widthVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1129,15 +1129,15 @@ namespace ValleLia.Entities.General
 		/// [下]角の右の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point RightPointOfPassLower
+		public Math.Point RightPointOfPassLower
 		{
 			get
 			{
 				if (Type != PlateType.RibTriangle) {
 					return RightTopPointOfLower;
 				}
-				Point heightVector = YVector * Height2;
-				Point result = RightTopPointOfLower - heightVector;
+				Math.Point heightVector = YVector * Height2;
+				Math.Point result = RightTopPointOfLower - heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1147,7 +1147,7 @@ namespace ValleLia.Entities.General
 		/// [下]角の左の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point LeftPointOfPassLower
+		public Math.Point LeftPointOfPassLower
 		{
 			get
 			{
@@ -1156,8 +1156,8 @@ namespace ValleLia.Entities.General
 				if (Type != PlateType.Gusset) {
 					return LeftBottomPointOfLower;
 				}
-				Point heightVector = YVector * Height2;
-				Point result = LeftTopPointOfLower - heightVector;
+				Math.Point heightVector = YVector * Height2;
+				Math.Point result = LeftTopPointOfLower - heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1167,7 +1167,7 @@ namespace ValleLia.Entities.General
 		/// [下]角の下の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point BottomPointOfPassLower
+		public Math.Point BottomPointOfPassLower
 		{
 			get
 			{
@@ -1176,8 +1176,8 @@ namespace ValleLia.Entities.General
 				if (Type != PlateType.Gusset) {
 					return LeftBottomPointOfLower;
 				}
-				Point widthVector = Vector * Width2;
-				Point result = RightBottomPointOfLower - widthVector;
+				Math.Point widthVector = Vector * Width2;
+				Math.Point result = RightBottomPointOfLower - widthVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1187,14 +1187,14 @@ namespace ValleLia.Entities.General
 		/// [上]中心の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point CenterPointOfUpper
+		public Math.Point CenterPointOfUpper
 		{
 			get
 			{
 				// Every upper-face point is its lower-face point shifted by Thickness along
 				// Normal, so the upper face always mirrors the lower one.
-				Point heightVector = Normal * Thickness;
-				Point result = CenterPointOfLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = CenterPointOfLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1204,12 +1204,12 @@ namespace ValleLia.Entities.General
 		/// [上]左の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point LeftPointOfUpper
+		public Math.Point LeftPointOfUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = LeftPointOfLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = LeftPointOfLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1219,12 +1219,12 @@ namespace ValleLia.Entities.General
 		/// [上]右の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point RightPointOfUpper
+		public Math.Point RightPointOfUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = RightPointOfLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = RightPointOfLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1234,12 +1234,12 @@ namespace ValleLia.Entities.General
 		/// [上]上の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point TopPointOfUpper
+		public Math.Point TopPointOfUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = TopPointOfLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = TopPointOfLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1249,12 +1249,12 @@ namespace ValleLia.Entities.General
 		/// [上]下の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point BottomPointOfUpper
+		public Math.Point BottomPointOfUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = BottomPointOfLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = BottomPointOfLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1264,12 +1264,12 @@ namespace ValleLia.Entities.General
 		/// [上]左上の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point LeftTopPointOfUpper
+		public Math.Point LeftTopPointOfUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = LeftTopPointOfLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = LeftTopPointOfLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1279,12 +1279,12 @@ namespace ValleLia.Entities.General
 		/// [上]左下の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point LeftBottomPointOfUpper
+		public Math.Point LeftBottomPointOfUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = LeftBottomPointOfLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = LeftBottomPointOfLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1294,12 +1294,12 @@ namespace ValleLia.Entities.General
 		/// [上]右上の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point RightTopPointOfUpper
+		public Math.Point RightTopPointOfUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = RightTopPointOfLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = RightTopPointOfLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1309,12 +1309,12 @@ namespace ValleLia.Entities.General
 		/// [上]右下の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point RightBottomPointOfUpper
+		public Math.Point RightBottomPointOfUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = RightBottomPointOfLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = RightBottomPointOfLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1324,12 +1324,12 @@ namespace ValleLia.Entities.General
 		/// [上]角の上の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point TopPointOfPassUpper
+		public Math.Point TopPointOfPassUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = TopPointOfPassLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = TopPointOfPassLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1339,12 +1339,12 @@ namespace ValleLia.Entities.General
 		/// [上]角の右の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point RightPointOfPassUpper
+		public Math.Point RightPointOfPassUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = RightPointOfPassLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = RightPointOfPassLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1354,12 +1354,12 @@ namespace ValleLia.Entities.General
 		/// [上]角の下の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point BottomPointOfPassUpper
+		public Math.Point BottomPointOfPassUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = BottomPointOfPassLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = BottomPointOfPassLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1369,12 +1369,12 @@ namespace ValleLia.Entities.General
 		/// [上]角の左の位置を取得します。
 		/// </summary>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public Point LeftPointOfPassUpper
+		public Math.Point LeftPointOfPassUpper
 		{
 			get
 			{
-				Point heightVector = Normal * Thickness;
-				Point result = LeftPointOfPassLower + heightVector;
+				Math.Point heightVector = Normal * Thickness;
+				Math.Point result = LeftPointOfPassLower + heightVector;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -1911,10 +1911,10 @@ namespace ValleLia.Entities.General
 							value = this.RightBottomPointOfUpper.ToString();
 							break;
 						case "OnLineLeftTop":
-							value = Line.Lerp(this.LeftTopPointOfLower, this.LeftTopPointOfUpper, distanceRate).ToString();
+							value = Math.Line.Lerp(this.LeftTopPointOfLower, this.LeftTopPointOfUpper, distanceRate).ToString();
 							break;
 						case "OnLineRightBottom":
-							value = Line.Lerp(this.RightBottomPointOfLower, this.RightBottomPointOfUpper, distanceRate).ToString();
+							value = Math.Line.Lerp(this.RightBottomPointOfLower, this.RightBottomPointOfUpper, distanceRate).ToString();
 							break;
 						default:
 							// The corner and edge names valid here depend on Type. A name that
@@ -1929,19 +1929,19 @@ namespace ValleLia.Entities.General
 										value = this.RightTopPointOfUpper.ToString();
 										break;
 									case "OnLineRightOfLower":
-										value = Line.Lerp(this.RightBottomPointOfLower, this.RightTopPointOfLower, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightBottomPointOfLower, this.RightTopPointOfLower, distanceRate).ToString();
 										break;
 									case "OnLineTopOfLower":
-										value = Line.Lerp(this.RightTopPointOfLower, this.LeftTopPointOfLower, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightTopPointOfLower, this.LeftTopPointOfLower, distanceRate).ToString();
 										break;
 									case "OnLineRightOfUpper":
-										value = Line.Lerp(this.RightBottomPointOfUpper, this.RightTopPointOfUpper, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightBottomPointOfUpper, this.RightTopPointOfUpper, distanceRate).ToString();
 										break;
 									case "OnLineTopOfUpper":
-										value = Line.Lerp(this.RightTopPointOfUpper, this.LeftTopPointOfUpper, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightTopPointOfUpper, this.LeftTopPointOfUpper, distanceRate).ToString();
 										break;
 									case "OnLineRightTop":
-										value = Line.Lerp(this.RightTopPointOfLower, this.RightTopPointOfUpper, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightTopPointOfLower, this.RightTopPointOfUpper, distanceRate).ToString();
 										break;
 									default:
 										if (Type == PlateType.Gusset) {
@@ -1963,28 +1963,28 @@ namespace ValleLia.Entities.General
 												// edge between the two pass points of the lower
 												// face.
 												case "OnLineLeft":
-													value = Line.Lerp(this.LeftPointOfPassLower, this.LeftPointOfPassUpper, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftPointOfPassLower, this.LeftPointOfPassUpper, distanceRate).ToString();
 													break;
 												case "OnLineBottom":
-													value = Line.Lerp(this.BottomPointOfPassLower, this.BottomPointOfPassUpper, distanceRate).ToString();
+													value = Math.Line.Lerp(this.BottomPointOfPassLower, this.BottomPointOfPassUpper, distanceRate).ToString();
 													break;
 												case "OnLineOfLower":
-													value = Line.Lerp(this.LeftPointOfPassLower, this.BottomPointOfPassLower, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftPointOfPassLower, this.BottomPointOfPassLower, distanceRate).ToString();
 													break;
 												case "OnLineOfUpper":
-													value = Line.Lerp(this.LeftPointOfPassUpper, this.BottomPointOfPassUpper, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftPointOfPassUpper, this.BottomPointOfPassUpper, distanceRate).ToString();
 													break;
 												case "OnLineLeftOfLower":
-													value = Line.Lerp(this.LeftTopPointOfLower, this.LeftPointOfPassLower, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftTopPointOfLower, this.LeftPointOfPassLower, distanceRate).ToString();
 													break;
 												case "OnLineBottomOfLower":
-													value = Line.Lerp(this.BottomPointOfPassLower, this.RightBottomPointOfLower, distanceRate).ToString();
+													value = Math.Line.Lerp(this.BottomPointOfPassLower, this.RightBottomPointOfLower, distanceRate).ToString();
 													break;
 												case "OnLineLeftOfUpper":
-													value = Line.Lerp(this.LeftTopPointOfUpper, this.LeftPointOfPassUpper, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftTopPointOfUpper, this.LeftPointOfPassUpper, distanceRate).ToString();
 													break;
 												case "OnLineBottomOfUpper":
-													value = Line.Lerp(this.BottomPointOfPassUpper, this.RightBottomPointOfUpper, distanceRate).ToString();
+													value = Math.Line.Lerp(this.BottomPointOfPassUpper, this.RightBottomPointOfUpper, distanceRate).ToString();
 													break;
 												default:
 													GC.KeepAlive(this);
@@ -2000,19 +2000,19 @@ namespace ValleLia.Entities.General
 													value = this.LeftBottomPointOfUpper.ToString();
 													break;
 												case "OnLineLeftBottom":
-													value = Line.Lerp(this.LeftBottomPointOfLower, this.LeftBottomPointOfUpper, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftBottomPointOfLower, this.LeftBottomPointOfUpper, distanceRate).ToString();
 													break;
 												case "OnLineLeftOfLower":
-													value = Line.Lerp(this.LeftTopPointOfLower, this.LeftBottomPointOfLower, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftTopPointOfLower, this.LeftBottomPointOfLower, distanceRate).ToString();
 													break;
 												case "OnLineBottomOfLower":
-													value = Line.Lerp(this.LeftBottomPointOfLower, this.RightBottomPointOfLower, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftBottomPointOfLower, this.RightBottomPointOfLower, distanceRate).ToString();
 													break;
 												case "OnLineLeftOfUpper":
-													value = Line.Lerp(this.LeftTopPointOfUpper, this.LeftBottomPointOfUpper, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftTopPointOfUpper, this.LeftBottomPointOfUpper, distanceRate).ToString();
 													break;
 												case "OnLineBottomOfUpper":
-													value = Line.Lerp(this.LeftBottomPointOfUpper, this.RightBottomPointOfUpper, distanceRate).ToString();
+													value = Math.Line.Lerp(this.LeftBottomPointOfUpper, this.RightBottomPointOfUpper, distanceRate).ToString();
 													break;
 												default:
 													GC.KeepAlive(this);
@@ -2043,37 +2043,37 @@ namespace ValleLia.Entities.General
 										value = this.RightPointOfPassUpper.ToString();
 										break;
 									case "OnLineRightOfLower":
-										value = Line.Lerp(this.RightBottomPointOfLower, this.RightPointOfPassLower, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightBottomPointOfLower, this.RightPointOfPassLower, distanceRate).ToString();
 										break;
 									case "OnLineTopOfLower":
-										value = Line.Lerp(this.TopPointOfPassLower, this.LeftTopPointOfLower, distanceRate).ToString();
+										value = Math.Line.Lerp(this.TopPointOfPassLower, this.LeftTopPointOfLower, distanceRate).ToString();
 										break;
 									case "OnLineRightOfUpper":
-										value = Line.Lerp(this.RightBottomPointOfUpper, this.RightPointOfPassUpper, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightBottomPointOfUpper, this.RightPointOfPassUpper, distanceRate).ToString();
 										break;
 									case "OnLineTopOfUpper":
-										value = Line.Lerp(this.TopPointOfPassUpper, this.LeftTopPointOfUpper, distanceRate).ToString();
+										value = Math.Line.Lerp(this.TopPointOfPassUpper, this.LeftTopPointOfUpper, distanceRate).ToString();
 										break;
 									case "OnLineTop":
-										value = Line.Lerp(this.TopPointOfPassLower, this.TopPointOfPassUpper, distanceRate).ToString();
+										value = Math.Line.Lerp(this.TopPointOfPassLower, this.TopPointOfPassUpper, distanceRate).ToString();
 										break;
 									case "OnLineRight":
-										value = Line.Lerp(this.RightPointOfPassLower, this.RightPointOfPassUpper, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightPointOfPassLower, this.RightPointOfPassUpper, distanceRate).ToString();
 										break;
 									case "OnLineOfLower":
-										value = Line.Lerp(this.RightPointOfPassLower, this.TopPointOfPassLower, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightPointOfPassLower, this.TopPointOfPassLower, distanceRate).ToString();
 										break;
 									case "OnLineOfUpper":
-										value = Line.Lerp(this.RightPointOfPassUpper, this.TopPointOfPassUpper, distanceRate).ToString();
+										value = Math.Line.Lerp(this.RightPointOfPassUpper, this.TopPointOfPassUpper, distanceRate).ToString();
 										break;
 									// On a triangular rib, the centre line joins the top-left and
 									// bottom-right corners of the lower face. The
 									// CenterPointOfLower tracker moves perpendicular to this line.
 									case "OnLineCenterOfLower":
-										value = Line.Lerp(this.LeftTopPointOfLower, this.RightBottomPointOfLower, distanceRate).ToString();
+										value = Math.Line.Lerp(this.LeftTopPointOfLower, this.RightBottomPointOfLower, distanceRate).ToString();
 										break;
 									case "OnLineCenterOfUpper":
-										value = Line.Lerp(this.LeftTopPointOfUpper, this.RightBottomPointOfUpper, distanceRate).ToString();
+										value = Math.Line.Lerp(this.LeftTopPointOfUpper, this.RightBottomPointOfUpper, distanceRate).ToString();
 										break;
 									default:
 										GC.KeepAlive(this);
@@ -2104,10 +2104,10 @@ namespace ValleLia.Entities.General
 
 			// Point型
 			if (name == "Vector") {
-				Point vector = Point.Parse(value);
+				Math.Point vector = Math.Point.Parse(value);
 				Vector = vector;
 			} else if (name == "Normal") {
-				Point normal = Point.Parse(value);
+				Math.Point normal = Math.Point.Parse(value);
 				Normal = normal;
 			} else if (name == "PenColor") {
 				PenColor = StringConvert.ToInt16(value);
@@ -2152,7 +2152,7 @@ namespace ValleLia.Entities.General
 			} else if (name == "BaseFloorName") {
 				BaseFloorName = value;
 			} else if (name == "BasePoint") {
-				Point basePoint = Point.Parse(value);
+				Math.Point basePoint = Math.Point.Parse(value);
 				BasePoint = basePoint;
 			} else if (name == "ArrangeBaseOfGussetPlate") {
 				ArrangeBaseID = StringConvert.ToInt32(value);
@@ -2324,7 +2324,7 @@ namespace ValleLia.Entities.General
 			// The check colour is taken at the placement point and overrides every primitive's
 			// pen.
 			if (CheckMode) {
-				Point point = BasePoint;
+				Math.Point point = BasePoint;
 				penColor = GetDisplayCheckColor(point);
 			}
 			foreach (Primitive primitive in GetPrimitives(drawingSurface)) {
@@ -2375,41 +2375,41 @@ namespace ValleLia.Entities.General
 				searchPoints.AddPoint("TopPointOfPassUpper", TopPointOfPassUpper, drawingSurface);
 				searchPoints.AddPoint("RightPointOfPassUpper", RightPointOfPassUpper, drawingSurface);
 			}
-			searchPoints.AddOnLine("OnLineLeftTop", new Line(LeftTopPointOfLower, LeftTopPointOfUpper), drawingSurface);
-			searchPoints.AddOnLine("OnLineRightBottom", new Line(RightBottomPointOfLower, RightBottomPointOfUpper), drawingSurface);
+			searchPoints.AddOnLine("OnLineLeftTop", new Math.Line(LeftTopPointOfLower, LeftTopPointOfUpper), drawingSurface);
+			searchPoints.AddOnLine("OnLineRightBottom", new Math.Line(RightBottomPointOfLower, RightBottomPointOfUpper), drawingSurface);
 			if (Type == PlateType.Gusset || Type == PlateType.RibRectangle) {
-				searchPoints.AddOnLine("OnLineRightTop", new Line(RightTopPointOfLower, RightTopPointOfUpper), drawingSurface);
-				searchPoints.AddOnLine("OnLineRightOfLower", new Line(RightBottomPointOfLower, RightTopPointOfLower), drawingSurface);
-				searchPoints.AddOnLine("OnLineTopOfLower", new Line(RightTopPointOfLower, LeftTopPointOfLower), drawingSurface);
-				searchPoints.AddOnLine("OnLineRightOfUpper", new Line(RightBottomPointOfUpper, RightTopPointOfUpper), drawingSurface);
-				searchPoints.AddOnLine("OnLineTopOfUpper", new Line(RightTopPointOfUpper, LeftTopPointOfUpper), drawingSurface);
+				searchPoints.AddOnLine("OnLineRightTop", new Math.Line(RightTopPointOfLower, RightTopPointOfUpper), drawingSurface);
+				searchPoints.AddOnLine("OnLineRightOfLower", new Math.Line(RightBottomPointOfLower, RightTopPointOfLower), drawingSurface);
+				searchPoints.AddOnLine("OnLineTopOfLower", new Math.Line(RightTopPointOfLower, LeftTopPointOfLower), drawingSurface);
+				searchPoints.AddOnLine("OnLineRightOfUpper", new Math.Line(RightBottomPointOfUpper, RightTopPointOfUpper), drawingSurface);
+				searchPoints.AddOnLine("OnLineTopOfUpper", new Math.Line(RightTopPointOfUpper, LeftTopPointOfUpper), drawingSurface);
 				if (Type == PlateType.Gusset) {
-					searchPoints.AddOnLine("OnLineLeft", new Line(LeftPointOfPassLower, LeftPointOfPassUpper), drawingSurface);
-					searchPoints.AddOnLine("OnLineBottom", new Line(BottomPointOfPassLower, BottomPointOfPassUpper), drawingSurface);
-					searchPoints.AddOnLine("OnLineOfLower", new Line(LeftPointOfPassLower, BottomPointOfPassLower), drawingSurface);
-					searchPoints.AddOnLine("OnLineOfUpper", new Line(LeftPointOfPassUpper, BottomPointOfPassUpper), drawingSurface);
-					searchPoints.AddOnLine("OnLineLeftOfLower", new Line(LeftTopPointOfLower, LeftPointOfPassLower), drawingSurface);
-					searchPoints.AddOnLine("OnLineBottomOfLower", new Line(BottomPointOfPassLower, RightBottomPointOfLower), drawingSurface);
-					searchPoints.AddOnLine("OnLineLeftOfUpper", new Line(LeftTopPointOfUpper, LeftPointOfPassUpper), drawingSurface);
-					searchPoints.AddOnLine("OnLineBottomOfUpper", new Line(BottomPointOfPassUpper, RightBottomPointOfUpper), drawingSurface);
+					searchPoints.AddOnLine("OnLineLeft", new Math.Line(LeftPointOfPassLower, LeftPointOfPassUpper), drawingSurface);
+					searchPoints.AddOnLine("OnLineBottom", new Math.Line(BottomPointOfPassLower, BottomPointOfPassUpper), drawingSurface);
+					searchPoints.AddOnLine("OnLineOfLower", new Math.Line(LeftPointOfPassLower, BottomPointOfPassLower), drawingSurface);
+					searchPoints.AddOnLine("OnLineOfUpper", new Math.Line(LeftPointOfPassUpper, BottomPointOfPassUpper), drawingSurface);
+					searchPoints.AddOnLine("OnLineLeftOfLower", new Math.Line(LeftTopPointOfLower, LeftPointOfPassLower), drawingSurface);
+					searchPoints.AddOnLine("OnLineBottomOfLower", new Math.Line(BottomPointOfPassLower, RightBottomPointOfLower), drawingSurface);
+					searchPoints.AddOnLine("OnLineLeftOfUpper", new Math.Line(LeftTopPointOfUpper, LeftPointOfPassUpper), drawingSurface);
+					searchPoints.AddOnLine("OnLineBottomOfUpper", new Math.Line(BottomPointOfPassUpper, RightBottomPointOfUpper), drawingSurface);
 				} else {
-					searchPoints.AddOnLine("OnLineLeftBottom", new Line(LeftBottomPointOfLower, LeftBottomPointOfUpper), drawingSurface);
-					searchPoints.AddOnLine("OnLineLeftOfLower", new Line(LeftTopPointOfLower, LeftBottomPointOfLower), drawingSurface);
-					searchPoints.AddOnLine("OnLineBottomOfLower", new Line(LeftBottomPointOfLower, RightBottomPointOfLower), drawingSurface);
-					searchPoints.AddOnLine("OnLineLeftOfUpper", new Line(LeftTopPointOfUpper, LeftBottomPointOfUpper), drawingSurface);
-					searchPoints.AddOnLine("OnLineBottomOfUpper", new Line(LeftBottomPointOfUpper, RightBottomPointOfUpper), drawingSurface);
+					searchPoints.AddOnLine("OnLineLeftBottom", new Math.Line(LeftBottomPointOfLower, LeftBottomPointOfUpper), drawingSurface);
+					searchPoints.AddOnLine("OnLineLeftOfLower", new Math.Line(LeftTopPointOfLower, LeftBottomPointOfLower), drawingSurface);
+					searchPoints.AddOnLine("OnLineBottomOfLower", new Math.Line(LeftBottomPointOfLower, RightBottomPointOfLower), drawingSurface);
+					searchPoints.AddOnLine("OnLineLeftOfUpper", new Math.Line(LeftTopPointOfUpper, LeftBottomPointOfUpper), drawingSurface);
+					searchPoints.AddOnLine("OnLineBottomOfUpper", new Math.Line(LeftBottomPointOfUpper, RightBottomPointOfUpper), drawingSurface);
 				}
 			} else if (Type == PlateType.RibTriangle) {
-				searchPoints.AddOnLine("OnLineRightOfLower", new Line(RightBottomPointOfLower, RightPointOfPassLower), drawingSurface);
-				searchPoints.AddOnLine("OnLineTopOfLower", new Line(TopPointOfPassLower, LeftTopPointOfLower), drawingSurface);
-				searchPoints.AddOnLine("OnLineRightOfUpper", new Line(RightBottomPointOfUpper, RightPointOfPassUpper), drawingSurface);
-				searchPoints.AddOnLine("OnLineTopOfUpper", new Line(TopPointOfPassUpper, LeftTopPointOfUpper), drawingSurface);
-				searchPoints.AddOnLine("OnLineTop", new Line(TopPointOfPassLower, TopPointOfPassUpper), drawingSurface);
-				searchPoints.AddOnLine("OnLineRight", new Line(RightPointOfPassLower, RightPointOfPassUpper), drawingSurface);
-				searchPoints.AddOnLine("OnLineOfLower", new Line(RightPointOfPassLower, TopPointOfPassLower), drawingSurface);
-				searchPoints.AddOnLine("OnLineOfUpper", new Line(RightPointOfPassUpper, TopPointOfPassUpper), drawingSurface);
-				searchPoints.AddOnLine("OnLineCenterOfLower", new Line(LeftTopPointOfLower, RightBottomPointOfLower), drawingSurface);
-				searchPoints.AddOnLine("OnLineCenterOfUpper", new Line(LeftTopPointOfUpper, RightBottomPointOfUpper), drawingSurface);
+				searchPoints.AddOnLine("OnLineRightOfLower", new Math.Line(RightBottomPointOfLower, RightPointOfPassLower), drawingSurface);
+				searchPoints.AddOnLine("OnLineTopOfLower", new Math.Line(TopPointOfPassLower, LeftTopPointOfLower), drawingSurface);
+				searchPoints.AddOnLine("OnLineRightOfUpper", new Math.Line(RightBottomPointOfUpper, RightPointOfPassUpper), drawingSurface);
+				searchPoints.AddOnLine("OnLineTopOfUpper", new Math.Line(TopPointOfPassUpper, LeftTopPointOfUpper), drawingSurface);
+				searchPoints.AddOnLine("OnLineTop", new Math.Line(TopPointOfPassLower, TopPointOfPassUpper), drawingSurface);
+				searchPoints.AddOnLine("OnLineRight", new Math.Line(RightPointOfPassLower, RightPointOfPassUpper), drawingSurface);
+				searchPoints.AddOnLine("OnLineOfLower", new Math.Line(RightPointOfPassLower, TopPointOfPassLower), drawingSurface);
+				searchPoints.AddOnLine("OnLineOfUpper", new Math.Line(RightPointOfPassUpper, TopPointOfPassUpper), drawingSurface);
+				searchPoints.AddOnLine("OnLineCenterOfLower", new Math.Line(LeftTopPointOfLower, RightBottomPointOfLower), drawingSurface);
+				searchPoints.AddOnLine("OnLineCenterOfUpper", new Math.Line(LeftTopPointOfUpper, RightBottomPointOfUpper), drawingSurface);
 			}
 			GC.KeepAlive(this);
 			return searchPoints;
@@ -2427,20 +2427,20 @@ namespace ValleLia.Entities.General
 			if (Type == PlateType.Gusset) {
 				// The gusset's diagonal handle sits at the midpoint of the cut edge and moves
 				// perpendicular to that edge, in the plate plane.
-				Point passCenterPoint = (LeftPointOfPassLower + BottomPointOfPassLower) * 0.5;
-				Point passCenterPointVector = new Line(BottomPointOfPassLower, LeftPointOfPassLower).Vector;
+				Math.Point passCenterPoint = (LeftPointOfPassLower + BottomPointOfPassLower) * 0.5;
+				Math.Point passCenterPointVector = new Math.Line(BottomPointOfPassLower, LeftPointOfPassLower).Vector;
 				passCenterPointVector.RotateV(Normal, 90);
 				Tracker passCenterPointOfLower = CreateModifyNoMenuOnAxisTracker(drawingSurface, "PassCenterPointOfLower", passCenterPoint, passCenterPoint, passCenterPointVector);
 				trackers.Add(passCenterPointOfLower);
 			} else if (Type == PlateType.RibTriangle) {
-				Point passCenterPoint = (RightPointOfPassLower + TopPointOfPassLower) * 0.5;
-				Point passCenterPointVector = new Line(TopPointOfPassLower, RightPointOfPassLower).Vector;
+				Math.Point passCenterPoint = (RightPointOfPassLower + TopPointOfPassLower) * 0.5;
+				Math.Point passCenterPointVector = new Math.Line(TopPointOfPassLower, RightPointOfPassLower).Vector;
 				passCenterPointVector.RotateV(Normal, 90);
 				Tracker passCenterPointOfLower = CreateModifyNoMenuOnAxisTracker(drawingSurface, "PassCenterPointOfLower", passCenterPoint, passCenterPoint, passCenterPointVector);
 				trackers.Add(passCenterPointOfLower);
 
-				Point centerPoint = CenterPointOfLower;
-				Point centerPointVector = new Line(RightBottomPointOfLower, LeftTopPointOfLower).Vector;
+				Math.Point centerPoint = CenterPointOfLower;
+				Math.Point centerPointVector = new Math.Line(RightBottomPointOfLower, LeftTopPointOfLower).Vector;
 				centerPointVector.RotateV(Normal, 90);
 				Tracker centerPointOfLower = CreateModifyNoMenuOnAxisTracker(drawingSurface, "CenterPointOfLower", centerPoint, centerPoint, centerPointVector);
 				trackers.Add(centerPointOfLower);
@@ -2448,37 +2448,37 @@ namespace ValleLia.Entities.General
 			// For a gusset and a square rib, RightPointOfPassLower equals the top-right corner, so
 			// this handle sits at the midpoint of the right edge. For a triangular rib it sits
 			// below the cut.
-			Point rightCenterPoint = (RightPointOfPassLower + RightBottomPointOfLower) * 0.5;
-			Point rightCenterPointVector = Vector;
+			Math.Point rightCenterPoint = (RightPointOfPassLower + RightBottomPointOfLower) * 0.5;
+			Math.Point rightCenterPointVector = Vector;
 			Tracker rightPointOfLower = CreateModifyNoMenuOnAxisTracker(drawingSurface, "RightPointOfLower", rightCenterPoint, rightCenterPoint, rightCenterPointVector);
 			trackers.Add(rightPointOfLower);
-			Point topCenterPoint = (LeftTopPointOfLower + TopPointOfPassLower) * 0.5;
-			Point topCenterPointVector = YVector;
+			Math.Point topCenterPoint = (LeftTopPointOfLower + TopPointOfPassLower) * 0.5;
+			Math.Point topCenterPointVector = YVector;
 			Tracker topPointOfLower = CreateModifyNoMenuOnAxisTracker(drawingSurface, "TopPointOfLower", topCenterPoint, topCenterPoint, topCenterPointVector);
 			trackers.Add(topPointOfLower);
 			// The triangular rib gets no left or bottom handles. Its left and bottom edges are
 			// changed through the centre-line handle instead.
 			if (Type != PlateType.RibTriangle) {
-				Point leftCenterPoint = (LeftTopPointOfLower + LeftPointOfPassLower) * 0.5;
-				Point leftCenterPointVecotr = -Vector;
+				Math.Point leftCenterPoint = (LeftTopPointOfLower + LeftPointOfPassLower) * 0.5;
+				Math.Point leftCenterPointVecotr = -Vector;
 				Tracker leftPointOfLower = CreateModifyNoMenuOnAxisTracker(drawingSurface, "LeftPointOfLower", leftCenterPoint, leftCenterPoint, leftCenterPointVecotr);
 				trackers.Add(leftPointOfLower);
-				Point bottomCenterPoint = (RightBottomPointOfLower + BottomPointOfPassLower) * 0.5;
-				Point bottomCenterPointVector = -YVector;
+				Math.Point bottomCenterPoint = (RightBottomPointOfLower + BottomPointOfPassLower) * 0.5;
+				Math.Point bottomCenterPointVector = -YVector;
 				Tracker bottomPointOfLower = CreateModifyNoMenuOnAxisTracker(drawingSurface, "BottomPointOfLower", bottomCenterPoint, bottomCenterPoint, bottomCenterPointVector);
 				trackers.Add(bottomPointOfLower);
 			}
 			// Rotate and move handles are anchored at the arrange point, not the geometric centre,
 			// and act as secondary operations.
-			Point angleVecotr = Vector;
-			Point angleNormal = Normal;
-			Point angleOrigin = BasePoint;
+			Math.Point angleVecotr = Vector;
+			Math.Point angleNormal = Normal;
+			Math.Point angleOrigin = BasePoint;
 			Tracker rotateTracker = CreateRotateTracker(drawingSurface, angleOrigin, GetRotateTrackerAngle(angleNormal, angleVecotr, null));
 			if (rotateTracker != null) {
 				rotateTracker.Mode = TrackerMode.SecondaryOperation;
 				trackers.Add(rotateTracker);
 			}
-			Point basePoint = BasePoint;
+			Math.Point basePoint = BasePoint;
 			Tracker moveTracker = CreateMoveTracker(drawingSurface, basePoint);
 			if (moveTracker != null) {
 				moveTracker.Mode = TrackerMode.SecondaryOperation;
@@ -2522,7 +2522,7 @@ namespace ValleLia.Entities.General
 			}
 			System.Drawing.Color penColor = new System.Drawing.Color(); // 確認モードで使うチェック色
 			if (CheckMode) {
-				Point point = BasePoint;
+				Math.Point point = BasePoint;
 				penColor = GetDisplayCheckColor(point);
 			}
 			// Shading uses no drawing surface, so primitives are built with null.
@@ -2572,7 +2572,7 @@ namespace ValleLia.Entities.General
 			// Visibility is tested against the full Width1 × Height1 rectangle of the lower face.
 			// This is a superset of the cut shapes and ignores thickness.
 			bool isIntersects;
-			Rectangle rect = new Rectangle();
+			Math.Rectangle rect = new Math.Rectangle();
 			rect.Center = CenterPointOfLower;
 			rect.Width = Width1;
 			rect.Height = Height1;
@@ -2634,7 +2634,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <returns>法線ベクトル</returns>
 		/// <remarks>[New_114]新規作成(2006/10/20)</remarks>
-		public override Point GetInterferenceNormal()
+		public override Math.Point GetInterferenceNormal()
 		{
 			return Normal;
 		}
@@ -2644,7 +2644,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <returns>基準線のベクトル</returns>
 		/// <remarks>[New_114]新規作成(2006/10/20)</remarks>
-		public override Point GetInterferenceVector()
+		public override Math.Point GetInterferenceVector()
 		{
 			return Vector;
 		}
@@ -2707,7 +2707,7 @@ namespace ValleLia.Entities.General
 			Backup();
 			// Mirroring works on the mid-thickness centre, so the plate keeps its place across the
 			// mirror plane even after Normal flips.
-			Point point = CenterPoint;
+			Math.Point point = CenterPoint;
 			point -= arg.BasePoint;
 			point.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			// Normal is turned round before mirroring, so the plate faces the other way after the
@@ -2746,14 +2746,14 @@ namespace ValleLia.Entities.General
 				GC.KeepAlive(this);
 				return false;
 			}
-			Point measureBasePoint = Point.Parse(value);
+			Math.Point measureBasePoint = Math.Point.Parse(value);
 			// 移動先点のパラメータ値を取得
 			if (!GetParameter(arg.MovePointName, ref value)) {
 				GC.KeepAlive(this);
 				return false;
 			}
-			Point movePoint = Point.Parse(value);
-			Rectangle rect = new Rectangle(); // 拘束を記入するための四角
+			Math.Point movePoint = Math.Point.Parse(value);
+			Math.Rectangle rect = new Math.Rectangle(); // 拘束を記入するための四角
 			// 板を含む四角を作成
 			rect.Center = CenterPointOfLower;
 			rect.Width = Width1;
@@ -2815,7 +2815,7 @@ namespace ValleLia.Entities.General
 						} else {
 							// 二点間の長さを横方向の長さに代入し、それに合うように長方形をキャラクタライズを行う。
 							if (arg.MeasureMoveRectangle(ref rect, measureBasePoint, movePoint)) {
-								Point countedCenterPoint = rect.Center;
+								Math.Point countedCenterPoint = rect.Center;
 								double countedWidth = Calc.RoundEntity(rect.Width);
 								double minWidth1Size = surfaceWidthSize + 0.01;
 								// When the measured width would leave no room for the cut, it is
@@ -2871,7 +2871,7 @@ namespace ValleLia.Entities.General
 						} else {
 							// 二点間の長さを縦方向の長さに代入し、それに合うように長方形をキャラクタライズを行う。
 							if (arg.MeasureMoveRectangle(ref rect, measureBasePoint, movePoint)) {
-								Point countedCenterPoint = rect.Center;
+								Math.Point countedCenterPoint = rect.Center;
 								double countedHeight = Calc.RoundEntity(rect.Height);
 								double minHeight1Size = surfaceHeightSize + 0.01;
 								if (countedHeight < minHeight1Size) {
@@ -2900,7 +2900,7 @@ namespace ValleLia.Entities.General
 					}
 					// 下面の点を動かしたときは上面を固定する
 					if (arg.MovePointLabel.EndsWith("OfLower")) {
-						Point calcPoint = Normal * (Thickness - size);
+						Math.Point calcPoint = Normal * (Thickness - size);
 						basePoint += calcPoint;
 					}
 					thickness = Calc.RoundEntity(size);
@@ -2952,10 +2952,10 @@ namespace ValleLia.Entities.General
 					height = minHeight1Size + 0.01;
 				}
 				if (arg.Name == "TopPointOfLower") {
-					Point heightVector = YVector * (Height1 - height) * 0.5;
+					Math.Point heightVector = YVector * (Height1 - height) * 0.5;
 					basePoint -= heightVector;
 				} else {
-					Point heightVector = YVector * (Height1 - height) * 0.5;
+					Math.Point heightVector = YVector * (Height1 - height) * 0.5;
 					basePoint += heightVector;
 				}
 				height1 = height;
@@ -2972,20 +2972,20 @@ namespace ValleLia.Entities.General
 					width = minWidth1Size + 0.01;
 				}
 				if (arg.Name == "RightPointOfLower") {
-					Point widthVector = Vector * (Width1 - width) * 0.5;
+					Math.Point widthVector = Vector * (Width1 - width) * 0.5;
 					basePoint -= widthVector;
 				} else {
-					Point widthVector = Vector * (Width1 - width) * 0.5;
+					Math.Point widthVector = Vector * (Width1 - width) * 0.5;
 					basePoint += widthVector;
 				}
 				width1 = width;
 			} else if (arg.Name == "CenterPointOfLower") {
-				Point moveLine = (new Line(RightBottomPointOfLower, LeftTopPointOfLower)).Vector;
+				Math.Point moveLine = (new Math.Line(RightBottomPointOfLower, LeftTopPointOfLower)).Vector;
 				moveLine.RotateV(Normal, 90);
 				// The drag distance along the diagonal handle is split into height and width by
 				// projecting onto -YVector and -Vector. A handle axis perpendicular to either of
 				// those would divide by zero.
-				double modifyCalc = arg.Value / Point.Valvavan(moveLine, -YVector);
+				double modifyCalc = arg.Value / Math.Point.Valvavan(moveLine, -YVector);
 				double height = Calc.GetAboveMinimumValue(false, this.Height1, modifyCalc);
 				double minHeight1Size = 0;
 				if (Type == PlateType.RibRectangle) {
@@ -2993,7 +2993,7 @@ namespace ValleLia.Entities.General
 				} else {
 					minHeight1Size = this.Height2;
 				}
-				modifyCalc = arg.Value / Point.Valvavan(moveLine, -Vector);
+				modifyCalc = arg.Value / Math.Point.Valvavan(moveLine, -Vector);
 				double width = Calc.GetAboveMinimumValue(false, this.Width1, modifyCalc);
 				double minWidth1Size = 0;
 				if (Type == PlateType.RibRectangle) {
@@ -3011,16 +3011,16 @@ namespace ValleLia.Entities.General
 				}
 				// The centre shifts by half of each size change, so the bottom-right corner stays
 				// fixed while the top-left corner follows the handle.
-				Point moveVector = Vector * (Width1 - width) * 0.5;
+				Math.Point moveVector = Vector * (Width1 - width) * 0.5;
 				moveVector += YVector * (Height1 - height) * 0.5;
 				basePoint += moveVector;
 				height1 = height;
 				width1 = width;
 			} else if (arg.Name == "PassCenterPointOfLower") {
 				if (Type == PlateType.Gusset) {
-					Point moveLine = (new Line(BottomPointOfPassLower, LeftPointOfPassLower)).Vector;
+					Math.Point moveLine = (new Math.Line(BottomPointOfPassLower, LeftPointOfPassLower)).Vector;
 					moveLine.RotateV(Normal, 90);
-					double modifyCalc = arg.Value / Point.Valvavan(moveLine, -YVector);
+					double modifyCalc = arg.Value / Math.Point.Valvavan(moveLine, -YVector);
 					double height = Calc.GetAboveMinimumValue(false, this.Height1, modifyCalc);
 					double minHeight1Size = 0;
 					if (Type == PlateType.RibRectangle) {
@@ -3028,7 +3028,7 @@ namespace ValleLia.Entities.General
 					} else {
 						minHeight1Size = this.Height2;
 					}
-					modifyCalc = arg.Value / Point.Valvavan(moveLine, -Vector);
+					modifyCalc = arg.Value / Math.Point.Valvavan(moveLine, -Vector);
 					double width = Calc.GetAboveMinimumValue(false, this.Width1, modifyCalc);
 					double minWidth1Size = 0;
 					if (Type == PlateType.RibRectangle) {
@@ -3044,17 +3044,17 @@ namespace ValleLia.Entities.General
 					if (width < minWidth1Size + 0.01) {
 						width = minWidth1Size + 0.01;
 					}
-					Point moveVector = Vector * (Width1 - width) * 0.5;
+					Math.Point moveVector = Vector * (Width1 - width) * 0.5;
 					moveVector += YVector * (Height1 - height) * 0.5;
 					basePoint += moveVector;
 					height1 = height;
 					width1 = width;
 				} else {
-					Point moveLine = (new Line(TopPointOfPassLower, RightPointOfPassLower)).Vector;
+					Math.Point moveLine = (new Math.Line(TopPointOfPassLower, RightPointOfPassLower)).Vector;
 					moveLine.RotateV(Normal, 90);
-					double modifyCalc = arg.Value / Point.Valvavan(moveLine, -YVector);
+					double modifyCalc = arg.Value / Math.Point.Valvavan(moveLine, -YVector);
 					double height = Calc.GetAboveMinimumValue(false, this.Height2, modifyCalc);
-					modifyCalc = arg.Value / Point.Valvavan(moveLine, -Vector);
+					modifyCalc = arg.Value / Math.Point.Valvavan(moveLine, -Vector);
 					double width = Calc.GetAboveMinimumValue(false, this.Width2, modifyCalc);
 					height = Calc.RoundEntity(height);
 					if (height + 0.01 > Height1) {
@@ -3078,7 +3078,7 @@ namespace ValleLia.Entities.General
 		/// <param name="connectCenter">中心の位置を返答するとき true/配置の位置を返答するとき false</param>
 		/// <returns>基準となる位置</returns>
 		/// <remarks>[New_151]新規作成(2002/11/9)</remarks>
-		public virtual Point GetRouteInfomationBasePoint(bool connectCenter)
+		public virtual Math.Point GetRouteInfomationBasePoint(bool connectCenter)
 		{
 			return CenterPoint;
 		}
@@ -3101,28 +3101,28 @@ namespace ValleLia.Entities.General
 			double comparValue;	// 比較対象の高さ
 			double floorLevel;	// 階の高さ
 			// 起点同士が等しいかどうか
-			Point thisBasePoint = this.basePoint;
-			Point comparBasePoint = plate.basePoint;
+			Math.Point thisBasePoint = this.basePoint;
+			Math.Point comparBasePoint = plate.basePoint;
 			if (this.IsExternal) {
-				Point outsideBasePoint = this.ExternalBasePoint;
+				Math.Point outsideBasePoint = this.ExternalBasePoint;
 				thisBasePoint += outsideBasePoint;
 			}
 			if (plate.IsExternal) {
-				Point comparOusideBasePont = plate.ExternalBasePoint;
+				Math.Point comparOusideBasePont = plate.ExternalBasePoint;
 				comparBasePoint += comparOusideBasePont;
 			}
 			if (!thisBasePoint.IsNear(comparBasePoint)) {
 				GC.KeepAlive(this);
 				return false;
 			}
-			Point comparVector = plate.Vector;
-			Point thisVector = Vector;
+			Math.Point comparVector = plate.Vector;
+			Math.Point thisVector = Vector;
 			if (!thisVector.IsNear(comparVector)) {
 				GC.KeepAlive(this);
 				return false;
 			}
-			Point comparNormal = plate.Normal;
-			Point thisNormal = Normal;
+			Math.Point comparNormal = plate.Normal;
+			Math.Point thisNormal = Normal;
 			if (!thisNormal.IsNear(comparNormal)) {
 				GC.KeepAlive(this);
 				return false;

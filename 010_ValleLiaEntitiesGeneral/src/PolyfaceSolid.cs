@@ -55,11 +55,11 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point Normal
+        public Math.Point Normal
         {
             get
             {
-                Point wkposition = this.primitive.Normal;
+                Math.Point wkposition = this.primitive.Normal;
                 System.GC.KeepAlive(this);
                 return wkposition;
             }
@@ -77,11 +77,11 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
-                Point wkposition = this.primitive.Vector;
+                Math.Point wkposition = this.primitive.Vector;
                 System.GC.KeepAlive(this);
                 return wkposition;
             }
@@ -99,11 +99,11 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                Point wkposition = this.primitive.YVector;
+                Math.Point wkposition = this.primitive.YVector;
                 System.GC.KeepAlive(this);
                 return wkposition;
             }
@@ -558,7 +558,7 @@ namespace ValleLia.Entities.General
         /// midpoint between them. Any other value behaves as 0. Depth edits keep this reference
         /// fixed, and BasePoint reads and writes through it.
         /// </summary>
-        public Point ArrangeBasePoint
+        public Math.Point ArrangeBasePoint
         {
             get
             {
@@ -576,8 +576,8 @@ namespace ValleLia.Entities.General
 
                     case 2:
                         {
-                            Point basePointOfUpper = this.BasePointOfUpper;
-                            Point wkposition3 = (this.BasePointOfLower + basePointOfUpper) / 2.0;
+                            Math.Point basePointOfUpper = this.BasePointOfUpper;
+                            Math.Point wkposition3 = (this.BasePointOfLower + basePointOfUpper) / 2.0;
                             System.GC.KeepAlive(this);
                             return wkposition3;
                         }
@@ -608,9 +608,9 @@ namespace ValleLia.Entities.General
                     // lower face at z = 700.
                     case 2:
                         {
-                            Point basePointOfLower = this.BasePointOfLower;
-                            Point wkposition3 = (this.BasePointOfUpper - basePointOfLower) / 2.0;
-                            Point point = value - wkposition3;
+                            Math.Point basePointOfLower = this.BasePointOfLower;
+                            Math.Point wkposition3 = (this.BasePointOfUpper - basePointOfLower) / 2.0;
+                            Math.Point point = value - wkposition3;
                             this.BasePointOfLower = point;
                             break;
                         }
@@ -623,7 +623,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Equal points are skipped before the backup, so a no-op move makes no undo step.
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -647,13 +647,13 @@ namespace ValleLia.Entities.General
         /// Because the planes need not be perpendicular to Normal, this can differ from a
         /// perpendicular projection.
         /// </summary>
-        public Point BasePointOfLower
+        public Math.Point BasePointOfLower
         {
             get
             {
-                Point normal = this.primitive.Normal;
-                Point point = this.primitive.Point;
-                Point wkposition3 = this.primitive.PlaneOfLower.Project(point, normal);
+                Math.Point normal = this.primitive.Normal;
+                Math.Point point = this.primitive.Point;
+                Math.Point wkposition3 = this.primitive.PlaneOfLower.Project(point, normal);
                 System.GC.KeepAlive(this);
                 return wkposition3;
             }
@@ -666,22 +666,22 @@ namespace ValleLia.Entities.General
                 }
 
                 this.Backup();
-                Point basePointOfLower = this.BasePointOfLower;
+                Math.Point basePointOfLower = this.BasePointOfLower;
                 // The setter moves the whole solid, both planes and the profile, by the
                 // difference. It does not change depth or shape.
-                Point wkposition3 = value - basePointOfLower;
+                Math.Point wkposition3 = value - basePointOfLower;
                 this.primitive.Move(wkposition3);
                 System.GC.KeepAlive(this);
             }
         }
 
-        public Point BasePointOfUpper
+        public Math.Point BasePointOfUpper
         {
             get
             {
-                Point normal = this.primitive.Normal;
-                Point point = this.primitive.Point;
-                Point wkposition3 = this.primitive.PlaneOfUpper.Project(point, normal);
+                Math.Point normal = this.primitive.Normal;
+                Math.Point point = this.primitive.Point;
+                Math.Point wkposition3 = this.primitive.PlaneOfUpper.Project(point, normal);
                 System.GC.KeepAlive(this);
                 return wkposition3;
             }
@@ -694,8 +694,8 @@ namespace ValleLia.Entities.General
                 }
 
                 this.Backup();
-                Point basePointOfUpper = this.BasePointOfUpper;
-                Point wkposition3 = value - basePointOfUpper;
+                Math.Point basePointOfUpper = this.BasePointOfUpper;
+                Math.Point wkposition3 = value - basePointOfUpper;
                 this.primitive.Move(wkposition3);
                 System.GC.KeepAlive(this);
             }
@@ -746,11 +746,11 @@ namespace ValleLia.Entities.General
                             // Midpoint case: both planes are pushed out by half the depth from the
                             // current centre. For example, a centre at 500 with Depth 200 gives
                             // faces at 400 and 600.
-                            Point basePointOfUpper = this.BasePointOfUpper;
-                            Point wkposition3 = (this.BasePointOfLower + basePointOfUpper) / 2.0;
-                            Point point = this.primitive.PlaneOfLower.Normal * value / 2.0;
+                            Math.Point basePointOfUpper = this.BasePointOfUpper;
+                            Math.Point wkposition3 = (this.BasePointOfLower + basePointOfUpper) / 2.0;
+                            Math.Point point = this.primitive.PlaneOfLower.Normal * value / 2.0;
                             this.primitive.PlaneOfUpper.Point = wkposition3 + point;
-                            Point point2 = this.primitive.PlaneOfLower.Normal * value / 2.0;
+                            Math.Point point2 = this.primitive.PlaneOfLower.Normal * value / 2.0;
                             this.primitive.PlaneOfLower.Point = wkposition3 - point2;
                             break;
                         }
@@ -805,18 +805,18 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
-                Point basePointOfUpper = this.BasePointOfUpper;
-                Point wkposition3 = (this.BasePointOfLower + basePointOfUpper) / 2.0;
+                Math.Point basePointOfUpper = this.BasePointOfUpper;
+                Math.Point wkposition3 = (this.BasePointOfLower + basePointOfUpper) / 2.0;
                 System.GC.KeepAlive(this);
                 return wkposition3;
             }
         }
 
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get
             {
@@ -824,7 +824,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
@@ -836,9 +836,9 @@ namespace ValleLia.Entities.General
         /// An out-of-range index falls back to vertex 0, and an empty outline gives Point.Empty.
         /// This is unlike the setter, which ignores bad indices.
         /// </summary>
-        public Point get_PassPoint(int index)
+        public Math.Point get_PassPoint(int index)
         {
-            Point empty = Point.Empty;
+            Math.Point empty = Math.Point.Empty;
             if (index >= 0 && index < this.primitive.VertexCount)
             {
                 empty = this.primitive.GetPoint(index);
@@ -852,7 +852,7 @@ namespace ValleLia.Entities.General
             return empty;
         }
 
-        public void set_PassPoint(int index, Point value)
+        public void set_PassPoint(int index, Math.Point value)
         {
             if (index >= this.primitive.VertexCount || index < 0)
             {
@@ -874,21 +874,21 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// No range check is made here, so callers must pass an index below VertexCount.
         /// </summary>
-        public Point get_PassPointOfLower(int index)
+        public Math.Point get_PassPointOfLower(int index)
         {
-            Point wkposition = this.primitive.GetPointsOfLower()[index];
+            Math.Point wkposition = this.primitive.GetPointsOfLower()[index];
             System.GC.KeepAlive(this);
             return wkposition;
         }
 
-        public Point get_PassPointOfUpper(int index)
+        public Math.Point get_PassPointOfUpper(int index)
         {
-            Point wkposition = this.primitive.GetPointsOfUpper()[index];
+            Math.Point wkposition = this.primitive.GetPointsOfUpper()[index];
             System.GC.KeepAlive(this);
             return wkposition;
         }
 
-        public Point get_ArrangePassPoint(int index)
+        public Math.Point get_ArrangePassPoint(int index)
         {
             switch (this.ArrangeBaseID)
             {
@@ -904,8 +904,8 @@ namespace ValleLia.Entities.General
 
                 case 2:
                     {
-                        Point wkposition_PassPointOfUpper = this.get_PassPointOfUpper(index);
-                        Point wkposition3 = (this.get_PassPointOfLower(index) + wkposition_PassPointOfUpper) / 2.0;
+                        Math.Point wkposition_PassPointOfUpper = this.get_PassPointOfUpper(index);
+                        Math.Point wkposition3 = (this.get_PassPointOfLower(index) + wkposition_PassPointOfUpper) / 2.0;
                         System.GC.KeepAlive(this);
                         return wkposition3;
                     }
@@ -914,22 +914,22 @@ namespace ValleLia.Entities.General
             return this.get_PassPointOfLower(index);
         }
 
-        public Point get_OnLinePointOfLower(int index, double interpolater)
+        public Math.Point get_OnLinePointOfLower(int index, double interpolater)
         {
-            Point wkposition = this.get_OnLinePointOfBase(index, interpolater);
-            Point normal = this.Normal;
+            Math.Point wkposition = this.get_OnLinePointOfBase(index, interpolater);
+            Math.Point normal = this.Normal;
             Plane wkposition3 = this.PlaneOfLower;
-            Point wkposition5 = wkposition3.Project(wkposition, normal);
+            Math.Point wkposition5 = wkposition3.Project(wkposition, normal);
             System.GC.KeepAlive(this);
             return wkposition5;
         }
 
-        public Point get_OnLinePointOfUpper(int index, double interpolater)
+        public Math.Point get_OnLinePointOfUpper(int index, double interpolater)
         {
-            Point wkposition = this.get_OnLinePointOfBase(index, interpolater);
-            Point normal = this.Normal;
+            Math.Point wkposition = this.get_OnLinePointOfBase(index, interpolater);
+            Math.Point normal = this.Normal;
             Plane wkposition3 = this.PlaneOfUpper;
-            Point wkposition5 = wkposition3.Project(wkposition, normal);
+            Math.Point wkposition5 = wkposition3.Project(wkposition, normal);
             System.GC.KeepAlive(this);
             return wkposition5;
         }
@@ -938,34 +938,34 @@ namespace ValleLia.Entities.General
         /// A point at ratio interpolater along edge index. An arc edge uses its circumference. A
         /// straight edge uses the segment to the next vertex, and the last index wraps to vertex 0.
         /// </summary>
-        public Point get_OnLinePointOfBase(int index, double interpolater)
+        public Math.Point get_OnLinePointOfBase(int index, double interpolater)
         {
-            Arc obj = default(Arc);
+            Math.Arc obj = default(Math.Arc);
             if (this.primitive.TryGetArc(index, ref obj))
             {
-                Point wkposition = obj.GetPointInCircumference(interpolater);
+                Math.Point wkposition = obj.GetPointInCircumference(interpolater);
                 System.GC.KeepAlive(this);
                 return wkposition;
             }
 
             PointArray points = this.primitive.GetPoints();
-            Line obj2;
+            Math.Line obj2;
             if (index < points.Count - 1)
             {
-                Point wkposition2 = points[index + 1];
-                Point wkposition3 = points[index];
-                Line item = new Line(wkposition3, wkposition2);
+                Math.Point wkposition2 = points[index + 1];
+                Math.Point wkposition3 = points[index];
+                Math.Line item = new Math.Line(wkposition3, wkposition2);
                 obj2 = item;
             }
             else
             {
-                Point wkposition4 = points[0];
-                Point wkposition5 = points[points.Count - 1];
-                Line closingLine = new Line(wkposition5, wkposition4);
+                Math.Point wkposition4 = points[0];
+                Math.Point wkposition5 = points[points.Count - 1];
+                Math.Line closingLine = new Math.Line(wkposition5, wkposition4);
                 obj2 = closingLine;
             }
 
-            Point wkposition6 = obj2.Lerp(interpolater);
+            Math.Point wkposition6 = obj2.Lerp(interpolater);
             System.GC.KeepAlive(this);
             return wkposition6;
         }
@@ -974,14 +974,14 @@ namespace ValleLia.Entities.General
         /// A point on the vertical edge at vertex index, from the lower corner (0) to the upper
         /// corner (1).
         /// </summary>
-        public Point get_OnLinePoint(int index, double interpolater)
+        public Math.Point get_OnLinePoint(int index, double interpolater)
         {
             PointArray pointsOfLower = this.primitive.GetPointsOfLower();
-            Point wkposition = this.primitive.GetPointsOfUpper()[index];
-            Point lowerPoint = pointsOfLower[index];
-            Line obj = new Line(lowerPoint, wkposition);
-            Line item = obj;
-            Point wkposition4 = item.Lerp(interpolater);
+            Math.Point wkposition = this.primitive.GetPointsOfUpper()[index];
+            Math.Point lowerPoint = pointsOfLower[index];
+            Math.Line obj = new Math.Line(lowerPoint, wkposition);
+            Math.Line item = obj;
+            Math.Point wkposition4 = item.Lerp(interpolater);
             System.GC.KeepAlive(this);
             return wkposition4;
         }
@@ -990,28 +990,28 @@ namespace ValleLia.Entities.General
         /// Edge from index to the next vertex, measured at the arrangement base height. The last
         /// index closes back to vertex 0.
         /// </summary>
-        public Line get_EdgeLine(int index)
+        public Math.Line get_EdgeLine(int index)
         {
-            Line obj = default(Line);
+            Math.Line obj = default(Math.Line);
             if (index == this.primitive.VertexCount - 1)
             {
-                Point wkposition = this.get_ArrangePassPoint(index);
+                Math.Point wkposition = this.get_ArrangePassPoint(index);
                 obj.S = wkposition;
-                Point wkposition2 = this.get_ArrangePassPoint(0);
+                Math.Point wkposition2 = this.get_ArrangePassPoint(0);
                 obj.E = wkposition2;
             }
             else
             {
-                Point wkposition3 = this.get_ArrangePassPoint(index);
+                Math.Point wkposition3 = this.get_ArrangePassPoint(index);
                 obj.S = wkposition3;
-                Point wkposition4 = this.get_ArrangePassPoint(index + 1);
+                Math.Point wkposition4 = this.get_ArrangePassPoint(index + 1);
                 obj.E = wkposition4;
             }
 
             return obj;
         }
 
-        public virtual Point OpeningEditBasePoint
+        public virtual Math.Point OpeningEditBasePoint
         {
             get
             {
@@ -1113,7 +1113,7 @@ namespace ValleLia.Entities.General
         public PointArray GetOpeningPoints(int index)
         {
             Plane planeOfUpper = this.PlaneOfUpper;
-            Point wkposition = this.BasePoint;
+            Math.Point wkposition = this.BasePoint;
             return this.GetOpeningPoints(index, wkposition, planeOfUpper.Normal);
         }
 
@@ -1122,7 +1122,7 @@ namespace ValleLia.Entities.General
         /// point + X·x + Y·y, then slid along the solid's Normal until it lies on the plane through
         /// point with the given normal. For a circle only the centre is returned.
         /// </summary>
-        public PointArray GetOpeningPoints(int index, Point point, Point normal)
+        public PointArray GetOpeningPoints(int index, Math.Point point, Math.Point normal)
         {
             if (this.IsOpeningSet() == false)
             {
@@ -1131,14 +1131,14 @@ namespace ValleLia.Entities.General
 
             Point2DArray opening = this.primitive.OpeningList.GetOpeningPoints2D(index);
             PointArray pointArray = new PointArray(opening.Count);
-            Point xvector = this.Vector;
-            Point yvector = this.YVector;
-            Point wkposition3 = default(Point);
-            Point wkposition4 = this.Normal;
+            Math.Point xvector = this.Vector;
+            Math.Point yvector = this.YVector;
+            Math.Point wkposition3 = default(Math.Point);
+            Math.Point wkposition4 = this.Normal;
             // num is the cosine between the target plane normal and the extrusion direction. Near
             // zero, the extrusion runs parallel to the plane and has no intersection, so an empty
             // array is returned rather than dividing by zero.
-            double num = Point.Valvavan(normal, wkposition4);
+            double num = Math.Point.Valvavan(normal, wkposition4);
             if (Calc.IsNearZero(num))
             {
                 System.GC.KeepAlive(this);
@@ -1147,15 +1147,15 @@ namespace ValleLia.Entities.General
 
             if (this.primitive.OpeningList.IsCircle(index))
             {
-                Circle openingEditCircle = this.GetOpeningEditCircle(index);
-                Point wkposition = yvector * openingEditCircle.Center.Y;
-                Point wkposition7 = xvector * openingEditCircle.Center.X;
+                Math.Circle openingEditCircle = this.GetOpeningEditCircle(index);
+                Math.Point wkposition = yvector * openingEditCircle.Center.Y;
+                Math.Point wkposition7 = xvector * openingEditCircle.Center.X;
                 wkposition3 = point + wkposition7 + wkposition;
-                Point offset = point - wkposition3;
-                double distance = Point.Valvavan(normal, offset);
+                Math.Point offset = point - wkposition3;
+                double distance = Math.Point.Valvavan(normal, offset);
                 // The slide along Normal is distance / num. For a plane tilted so that num = 0.5
                 // and a perpendicular offset of 100, the point moves 200 along the extrusion.
-                Point wkposition8 = this.Normal * (distance / num) + wkposition3;
+                Math.Point wkposition8 = this.Normal * (distance / num) + wkposition3;
                 pointArray.Add(wkposition8);
             }
             else
@@ -1163,12 +1163,12 @@ namespace ValleLia.Entities.General
                 for (int i = 0; i < opening.Count; i++)
                 {
                     Point2D openingPoint = opening[i];
-                    Point wkposition5 = yvector * openingPoint.Y;
-                    Point wkposition6 = xvector * openingPoint.X;
+                    Math.Point wkposition5 = yvector * openingPoint.Y;
+                    Math.Point wkposition6 = xvector * openingPoint.X;
                     wkposition3 = point + wkposition6 + wkposition5;
-                    Point offset = point - wkposition3;
-                    double distance = Point.Valvavan(normal, offset);
-                    Point wkposition9 = this.Normal * (distance / num) + wkposition3;
+                    Math.Point offset = point - wkposition3;
+                    double distance = Math.Point.Valvavan(normal, offset);
+                    Math.Point wkposition9 = this.Normal * (distance / num) + wkposition3;
                     pointArray.Add(wkposition9);
                 }
             }
@@ -1186,13 +1186,13 @@ namespace ValleLia.Entities.General
 
             Point2DArray opening = this.primitive.OpeningList.GetOpeningPoints2D(index);
             PointArray pointArray = new PointArray(opening.Count);
-            Point xvector = this.Vector;
-            Point yvector = this.YVector;
-            Point wkposition3 = default(Point);
-            Point wkposition4 = this.Normal;
+            Math.Point xvector = this.Vector;
+            Math.Point yvector = this.YVector;
+            Math.Point wkposition3 = default(Math.Point);
+            Math.Point wkposition4 = this.Normal;
             // Same projection as GetOpeningPoints, but it starts from the lower base point and
             // lands on the lower plane. The result is the opening outline on the bottom face.
-            double num = Point.Valvavan(this.primitive.PlaneOfLower.Normal, wkposition4);
+            double num = Math.Point.Valvavan(this.primitive.PlaneOfLower.Normal, wkposition4);
             if (Calc.IsNearZero(num))
             {
                 System.GC.KeepAlive(this);
@@ -1201,13 +1201,13 @@ namespace ValleLia.Entities.General
 
             if (this.primitive.OpeningList.IsCircle(index))
             {
-                Circle openingEditCircle = this.GetOpeningEditCircle(index);
-                Point wkposition = yvector * openingEditCircle.Center.Y;
-                Point wkposition7 = xvector * openingEditCircle.Center.X;
+                Math.Circle openingEditCircle = this.GetOpeningEditCircle(index);
+                Math.Point wkposition = yvector * openingEditCircle.Center.Y;
+                Math.Point wkposition7 = xvector * openingEditCircle.Center.X;
                 wkposition3 = this.BasePointOfLower + wkposition7 + wkposition;
-                Point offset = this.BasePointOfLower - wkposition3;
-                double distance = Point.Valvavan(this.primitive.PlaneOfLower.Normal, offset);
-                Point wkposition8 = this.Normal * (distance / num) + wkposition3;
+                Math.Point offset = this.BasePointOfLower - wkposition3;
+                double distance = Math.Point.Valvavan(this.primitive.PlaneOfLower.Normal, offset);
+                Math.Point wkposition8 = this.Normal * (distance / num) + wkposition3;
                 pointArray.Add(wkposition8);
             }
             else
@@ -1215,12 +1215,12 @@ namespace ValleLia.Entities.General
                 for (int i = 0; i < opening.Count; i++)
                 {
                     Point2D openingPoint = opening[i];
-                    Point wkposition5 = yvector * openingPoint.Y;
-                    Point wkposition6 = xvector * openingPoint.X;
+                    Math.Point wkposition5 = yvector * openingPoint.Y;
+                    Math.Point wkposition6 = xvector * openingPoint.X;
                     wkposition3 = this.BasePointOfLower + wkposition6 + wkposition5;
-                    Point offset = this.BasePointOfLower - wkposition3;
-                    double distance = Point.Valvavan(this.primitive.PlaneOfLower.Normal, offset);
-                    Point wkposition9 = this.Normal * (distance / num) + wkposition3;
+                    Math.Point offset = this.BasePointOfLower - wkposition3;
+                    double distance = Math.Point.Valvavan(this.primitive.PlaneOfLower.Normal, offset);
+                    Math.Point wkposition9 = this.Normal * (distance / num) + wkposition3;
                     pointArray.Add(wkposition9);
                 }
             }
@@ -1238,12 +1238,12 @@ namespace ValleLia.Entities.General
 
             Point2DArray opening = this.primitive.OpeningList.GetOpeningPoints2D(index);
             PointArray pointArray = new PointArray(opening.Count);
-            Point xvector = this.Vector;
-            Point yvector = this.YVector;
-            Point wkposition3 = default(Point);
-            Point wkposition4 = this.Normal;
+            Math.Point xvector = this.Vector;
+            Math.Point yvector = this.YVector;
+            Math.Point wkposition3 = default(Math.Point);
+            Math.Point wkposition4 = this.Normal;
             // Same projection onto the upper face, starting from the upper base point.
-            double num = Point.Valvavan(this.primitive.PlaneOfUpper.Normal, wkposition4);
+            double num = Math.Point.Valvavan(this.primitive.PlaneOfUpper.Normal, wkposition4);
             if (Calc.IsNearZero(num))
             {
                 System.GC.KeepAlive(this);
@@ -1252,13 +1252,13 @@ namespace ValleLia.Entities.General
 
             if (this.primitive.OpeningList.IsCircle(index))
             {
-                Circle openingEditCircle = this.GetOpeningEditCircle(index);
-                Point wkposition = yvector * openingEditCircle.Center.Y;
-                Point wkposition7 = xvector * openingEditCircle.Center.X;
+                Math.Circle openingEditCircle = this.GetOpeningEditCircle(index);
+                Math.Point wkposition = yvector * openingEditCircle.Center.Y;
+                Math.Point wkposition7 = xvector * openingEditCircle.Center.X;
                 wkposition3 = this.BasePointOfUpper + wkposition7 + wkposition;
-                Point offset = this.BasePointOfUpper - wkposition3;
-                double distance = Point.Valvavan(this.primitive.PlaneOfUpper.Normal, offset);
-                Point wkposition8 = this.Normal * (distance / num) + wkposition3;
+                Math.Point offset = this.BasePointOfUpper - wkposition3;
+                double distance = Math.Point.Valvavan(this.primitive.PlaneOfUpper.Normal, offset);
+                Math.Point wkposition8 = this.Normal * (distance / num) + wkposition3;
                 pointArray.Add(wkposition8);
             }
             else
@@ -1266,12 +1266,12 @@ namespace ValleLia.Entities.General
                 for (int i = 0; i < opening.Count; i++)
                 {
                     Point2D openingPoint = opening[i];
-                    Point wkposition5 = yvector * openingPoint.Y;
-                    Point wkposition6 = xvector * openingPoint.X;
+                    Math.Point wkposition5 = yvector * openingPoint.Y;
+                    Math.Point wkposition6 = xvector * openingPoint.X;
                     wkposition3 = this.BasePointOfUpper + wkposition6 + wkposition5;
-                    Point offset = this.BasePointOfUpper - wkposition3;
-                    double distance = Point.Valvavan(this.primitive.PlaneOfUpper.Normal, offset);
-                    Point wkposition9 = this.Normal * (distance / num) + wkposition3;
+                    Math.Point offset = this.BasePointOfUpper - wkposition3;
+                    double distance = Math.Point.Valvavan(this.primitive.PlaneOfUpper.Normal, offset);
+                    Math.Point wkposition9 = this.Normal * (distance / num) + wkposition3;
                     pointArray.Add(wkposition9);
                 }
             }
@@ -1326,8 +1326,8 @@ namespace ValleLia.Entities.General
             {
                 if (this.primitive.OpeningList.IsCircle(i))
                 {
-                    Circle openingEditCircle = this.GetOpeningEditCircle(i);
-                    Point wkposition3 = this.GetOpeningPoints(i)[0];
+                    Math.Circle openingEditCircle = this.GetOpeningEditCircle(i);
+                    Math.Point wkposition3 = this.GetOpeningPoints(i)[0];
                     openingEditCircle.Center = wkposition3;
                     Int32 divideLevel = Application.DrawingSettings.DivideLevel;
                     // Circles are split at a fixed division level of 5 here. This makes the
@@ -1400,8 +1400,8 @@ namespace ValleLia.Entities.General
             {
                 if (this.primitive.OpeningList.IsCircle(i))
                 {
-                    Circle openingEditCircle = this.GetOpeningEditCircle(i);
-                    Point wkposition3 = this.GetOpeningPoints(i)[0];
+                    Math.Circle openingEditCircle = this.GetOpeningEditCircle(i);
+                    Math.Point wkposition3 = this.GetOpeningPoints(i)[0];
                     openingEditCircle.Center = wkposition3;
                     Int32 divideLevel = Application.DrawingSettings.DivideLevel;
                     Application.DrawingSettings.DivideLevel = 5;
@@ -1575,7 +1575,7 @@ namespace ValleLia.Entities.General
             {
                 for (int i = 0; i < polyface.Vertexs.Count; i++)
                 {
-                    Point wkposition = this.get_PassPointOfUpper(i);
+                    Math.Point wkposition = this.get_PassPointOfUpper(i);
                     pointArray.Add(wkposition);
                 }
             }
@@ -1583,7 +1583,7 @@ namespace ValleLia.Entities.General
             {
                 for (int i = 0; i < polyface.Vertexs.Count; i++)
                 {
-                    Point wkposition = this.get_PassPointOfLower(i);
+                    Math.Point wkposition = this.get_PassPointOfLower(i);
                     pointArray.Add(wkposition);
                 }
             }
@@ -1668,25 +1668,25 @@ namespace ValleLia.Entities.General
                     // (Vector) and Y (YVector) axes. Any movement along Normal is ignored, so the
                     // vertex stays in the profile plane.
                     int num = stretchType - 2;
-                    Point vector3 = this.primitive.Vector;
-                    Point wkposition = this.primitive.Vector * (double)arg.GetStretchValue(vector3);
-                    Point item = points[num] + wkposition;
+                    Math.Point vector3 = this.primitive.Vector;
+                    Math.Point wkposition = this.primitive.Vector * (double)arg.GetStretchValue(vector3);
+                    Math.Point item = points[num] + wkposition;
                     points[num] = item;
-                    Point yvector = this.primitive.YVector;
-                    Point wkposition2 = this.primitive.YVector * (double)arg.GetStretchValue(yvector);
-                    Point item2 = points[num] + wkposition2;
+                    Math.Point yvector = this.primitive.YVector;
+                    Math.Point wkposition2 = this.primitive.YVector * (double)arg.GetStretchValue(yvector);
+                    Math.Point item2 = points[num] + wkposition2;
                     points[num] = item2;
-                    Point orgpoints = points[num];
+                    Math.Point orgpoints = points[num];
                     orgpoints.Round();
                 }
                 else if (stretchType == 0 || stretchType == 1)
                 {
-                    Point centerPointOfUpper = this.CenterPointOfUpper;
+                    Math.Point centerPointOfUpper = this.CenterPointOfUpper;
                     // The axis runs from the upper centre toward the lower centre. A positive drag
                     // along it extends a lower-face stretch, and its sign is flipped for an
                     // upper-face stretch so that dragging outward always lengthens the solid.
-                    Point wkposition3 = this.CenterPointOfLower - centerPointOfUpper;
-                    Point wkposition = wkposition3.UnitVector();
+                    Math.Point wkposition3 = this.CenterPointOfLower - centerPointOfUpper;
+                    Math.Point wkposition = wkposition3.UnitVector();
                     double stretchValue = (double)arg.GetStretchValue(wkposition);
                     if (stretchType == 1)
                     {
@@ -1740,7 +1740,7 @@ namespace ValleLia.Entities.General
                     nextIndex = i + 1;
                 }
 
-                Point nextPoint = points[nextIndex];
+                Math.Point nextPoint = points[nextIndex];
                 if (points[i].IsNear(nextPoint) == false)
                 {
                     flag = false;
@@ -1754,9 +1754,9 @@ namespace ValleLia.Entities.General
                 // outline. For example, x from 0 to 400 and y from 0 to 200 gives (200,100,z).
                 // SetPoints is called after Point so the stored vertices are taken relative to
                 // this new origin.
-                Point wkposition3 = points.Minimum();
-                Point wkposition = points.Maximum();
-                Point wkposition4 = new Point((wkposition.X + wkposition3.X) * 0.5, (wkposition.Y + wkposition3.Y) * 0.5, (wkposition.Z + wkposition3.Z) * 0.5);
+                Math.Point wkposition3 = points.Minimum();
+                Math.Point wkposition = points.Maximum();
+                Math.Point wkposition4 = new Math.Point((wkposition.X + wkposition3.X) * 0.5, (wkposition.Y + wkposition3.Y) * 0.5, (wkposition.Z + wkposition3.Z) * 0.5);
                 this.primitive.Point = wkposition4;
                 this.primitive.SetPoints(points, false);
                 System.GC.KeepAlive(this);
@@ -1773,10 +1773,10 @@ namespace ValleLia.Entities.General
         /// </summary>
         private Tracker CreateMoveLineOfPolyfaceSolidTracker(IDrawingSurface drawingSurface, int lineIndex)
         {
-            Line edgeLine = this.get_EdgeLine(lineIndex);
-            Point wkposition = (edgeLine.S + edgeLine.E) / 2.0;
-            Point vector = edgeLine.Vector;
-            vector = Point.Cross(this.Normal, vector);
+            Math.Line edgeLine = this.get_EdgeLine(lineIndex);
+            Math.Point wkposition = (edgeLine.S + edgeLine.E) / 2.0;
+            Math.Point vector = edgeLine.Vector;
+            vector = Math.Point.Cross(this.Normal, vector);
             vector.Normalize();
             string userData = string.Format("TrackerInfo|{0}|{1}|{2}", lineIndex, wkposition, vector);
             Tracker tracker = base.CreateBasicTracker(drawingSurface, wkposition, "Cmd.General.MoveLine", userData);
@@ -1799,7 +1799,7 @@ namespace ValleLia.Entities.General
             Box boundingBox = this.primitive.GetBeamBox();
             if (this.IsExternal)
             {
-                Point externalBasePoint = this.ExternalBasePoint;
+                Math.Point externalBasePoint = this.ExternalBasePoint;
                 boundingBox.op_AdditionAssignment(externalBasePoint);
             }
 
@@ -1821,7 +1821,7 @@ namespace ValleLia.Entities.General
             System.GC.KeepAlive(this);
         }
 
-        public void Add(Point point)
+        public void Add(Math.Point point)
         {
             this.Backup();
             this.primitive.AddPoint(point);
@@ -1841,7 +1841,7 @@ namespace ValleLia.Entities.General
             System.GC.KeepAlive(this);
         }
 
-        public void InsertPoint(int index, Point point)
+        public void InsertPoint(int index, Math.Point point)
         {
             if (this.primitive.VertexCount < index || 0 > index)
             {
@@ -1867,7 +1867,7 @@ namespace ValleLia.Entities.General
             System.GC.KeepAlive(this);
         }
 
-        public void MovePoint(List<int> moveIndex, Point moveVector)
+        public void MovePoint(List<int> moveIndex, Math.Point moveVector)
         {
             this.Backup();
             this.primitive.MovePoint(moveIndex, moveVector);
@@ -1902,8 +1902,8 @@ namespace ValleLia.Entities.General
                     // circle.
                     if (this.primitive.OpeningList.IsCircle(i))
                     {
-                        Circle openingEditCircle = this.GetOpeningEditCircle(i);
-                        Point wkposition3 = list[i][0];
+                        Math.Circle openingEditCircle = this.GetOpeningEditCircle(i);
+                        Math.Point wkposition3 = list[i][0];
                         this.SetOpeningEditCircle(null, i, wkposition3, openingEditCircle.Radius);
                     }
                     else
@@ -2013,18 +2013,18 @@ namespace ValleLia.Entities.General
                 }
 
                 Box baseBox = this.GetBeamPenetrationAreaBaseBox();
-                Point zvector = Point.ZVector;
+                Math.Point zvector = Math.Point.ZVector;
                 if (baseBox.Normal.IsParallel(zvector))
                 {
-                    Point edge1 = baseBox.get_Edge(1);
-                    Point edge0 = baseBox.get_Edge(0);
+                    Math.Point edge1 = baseBox.get_Edge(1);
+                    Math.Point edge0 = baseBox.get_Edge(0);
                     if (Calc.IsNearValue(edge0.Z, edge1.Z))
                     {
-                        Point edge2 = baseBox.get_Edge(2);
+                        Math.Point edge2 = baseBox.get_Edge(2);
                         edge0 = baseBox.get_Edge(0);
                         if (Calc.IsNearValue(edge0.Z, edge2.Z))
                         {
-                            Point edge3 = baseBox.get_Edge(3);
+                            Math.Point edge3 = baseBox.get_Edge(3);
                             edge0 = baseBox.get_Edge(0);
                             if (Calc.IsNearValue(edge0.Z, edge3.Z))
                             {
@@ -2036,12 +2036,12 @@ namespace ValleLia.Entities.General
                                 // floor's height is used.
                                 if (string.IsNullOrEmpty(this.SearchFloorName))
                                 {
-                                    Rectangle lowerPlane = baseBox.get_Plane(1);
+                                    Math.Rectangle lowerPlane = baseBox.get_Plane(1);
                                     floorHeightSetting.GetReviceHeight(true, lowerPlane.Center.Z, ref text, ref height);
                                 }
                                 else
                                 {
-                                    Rectangle lowerPlane = baseBox.get_Plane(1);
+                                    Math.Rectangle lowerPlane = baseBox.get_Plane(1);
                                     height = floorHeightSetting.GetReviceHeightFromFloor(lowerPlane.Center.Z, this.SearchFloorName);
                                 }
 
@@ -2051,12 +2051,12 @@ namespace ValleLia.Entities.General
                                     return searchBox;
                                 }
 
-                                Point offset = baseBox.Normal * height;
-                                Rectangle plane = baseBox.get_Plane(1);
+                                Math.Point offset = baseBox.Normal * height;
+                                Math.Rectangle plane = baseBox.get_Plane(1);
                                 // The centre is moved down by the full depth from the bottom face
                                 // centre. The box therefore fills the space between the bottom
                                 // face and the floor height below it.
-                                Point center = plane.Center - offset;
+                                Math.Point center = plane.Center - offset;
                                 searchBox.Center = center;
                                 searchBox.Vector = baseBox.Vector;
                                 searchBox.Normal = baseBox.Normal;
@@ -2151,21 +2151,21 @@ namespace ValleLia.Entities.General
             string parameterName = StringConvert.GetParameterName(name);
             if (parameterName == "Normal")
             {
-                Point wkposition = this.Normal;
+                Math.Point wkposition = this.Normal;
                 value = wkposition.ToString();
                 return true;
             }
 
             if (parameterName == "Vector")
             {
-                Point wkposition = this.Vector;
+                Math.Point wkposition = this.Vector;
                 value = wkposition.ToString();
                 return true;
             }
 
             if (parameterName == "YVector")
             {
-                Point wkposition = this.YVector;
+                Math.Point wkposition = this.YVector;
                 value = wkposition.ToString();
                 return true;
             }
@@ -2315,28 +2315,28 @@ namespace ValleLia.Entities.General
 
             if (parameterName == "BasePoint")
             {
-                Point wkposition = this.BasePoint;
+                Math.Point wkposition = this.BasePoint;
                 value = wkposition.ToString();
                 return true;
             }
 
             if (parameterName == "CenterPointOfLower")
             {
-                Point wkposition = this.CenterPointOfLower;
+                Math.Point wkposition = this.CenterPointOfLower;
                 value = wkposition.ToString();
                 return true;
             }
 
             if (parameterName == "CenterPointOfUpper")
             {
-                Point wkposition = this.CenterPointOfUpper;
+                Math.Point wkposition = this.CenterPointOfUpper;
                 value = wkposition.ToString();
                 return true;
             }
 
             if (parameterName == "CenterPoint")
             {
-                Point wkposition = this.CenterPoint;
+                Math.Point wkposition = this.CenterPoint;
                 value = wkposition.ToString();
                 return true;
             }
@@ -2346,7 +2346,7 @@ namespace ValleLia.Entities.General
                 int parameterParenthesisToInt = StringConvert.GetParameterParenthesisToInt(name, 0);
                 if (parameterParenthesisToInt >= 0 && parameterParenthesisToInt < this.primitive.VertexCount)
                 {
-                    Point wkposition = this.get_PassPointOfLower(parameterParenthesisToInt);
+                    Math.Point wkposition = this.get_PassPointOfLower(parameterParenthesisToInt);
                     value = wkposition.ToString();
                     return true;
                 }
@@ -2360,7 +2360,7 @@ namespace ValleLia.Entities.General
                 int parameterParenthesisToInt = StringConvert.GetParameterParenthesisToInt(name, 0);
                 if (parameterParenthesisToInt >= 0 && parameterParenthesisToInt < this.primitive.VertexCount)
                 {
-                    Point wkposition = this.get_PassPointOfUpper(parameterParenthesisToInt);
+                    Math.Point wkposition = this.get_PassPointOfUpper(parameterParenthesisToInt);
                     value = wkposition.ToString();
                     return true;
                 }
@@ -2375,7 +2375,7 @@ namespace ValleLia.Entities.General
                 if (parameterParenthesisToInt >= 0 && parameterParenthesisToInt < this.primitive.VertexCount)
                 {
                     double parameterBracketToDouble = StringConvert.GetParameterBracketToDouble(name, 0);
-                    Point wkposition = this.get_OnLinePointOfLower(parameterParenthesisToInt, parameterBracketToDouble);
+                    Math.Point wkposition = this.get_OnLinePointOfLower(parameterParenthesisToInt, parameterBracketToDouble);
                     value = wkposition.ToString();
                     return true;
                 }
@@ -2390,7 +2390,7 @@ namespace ValleLia.Entities.General
                 if (parameterParenthesisToInt >= 0 && parameterParenthesisToInt < this.primitive.VertexCount)
                 {
                     double parameterBracketToDouble = StringConvert.GetParameterBracketToDouble(name, 0);
-                    Point wkposition = this.get_OnLinePointOfUpper(parameterParenthesisToInt, parameterBracketToDouble);
+                    Math.Point wkposition = this.get_OnLinePointOfUpper(parameterParenthesisToInt, parameterBracketToDouble);
                     value = wkposition.ToString();
                     return true;
                 }
@@ -2405,7 +2405,7 @@ namespace ValleLia.Entities.General
                 if (parameterParenthesisToInt >= 0 && parameterParenthesisToInt < this.primitive.VertexCount)
                 {
                     double parameterBracketToDouble = StringConvert.GetParameterBracketToDouble(name, 0);
-                    Point wkposition = this.get_OnLinePoint(parameterParenthesisToInt, parameterBracketToDouble);
+                    Math.Point wkposition = this.get_OnLinePoint(parameterParenthesisToInt, parameterBracketToDouble);
                     value = wkposition.ToString();
                     return true;
                 }
@@ -2453,10 +2453,10 @@ namespace ValleLia.Entities.General
             int num = (parameterParenthesisToInt3 >= array[parameterParenthesisToInt2].Count - 1) ? 0 : (parameterParenthesisToInt3 + 1);
             if (this.primitive.OpeningList.IsCircle(parameterParenthesisToInt2))
             {
-                Circle lowerCircle = this.GetOpeningEditCircle(parameterParenthesisToInt2);
+                Math.Circle lowerCircle = this.GetOpeningEditCircle(parameterParenthesisToInt2);
                 // Circle is a value type, so the upper copy is independent of the lower one. Each
                 // gets its own centre below.
-                Circle upperCircle = lowerCircle;
+                Math.Circle upperCircle = lowerCircle;
                 lowerCircle.Center = array[parameterParenthesisToInt2][0];
                 upperCircle.Center = array2[parameterParenthesisToInt2][0];
                 // Circles expose exactly four edge points, so point indices 0 to 3 are the only
@@ -2487,14 +2487,14 @@ namespace ValleLia.Entities.General
 
                 if (parameterName == "OpeningCenterOfLower")
                 {
-                    Point wkposition3 = array[parameterParenthesisToInt2][0];
+                    Math.Point wkposition3 = array[parameterParenthesisToInt2][0];
                     value = wkposition3.ToString();
                     return true;
                 }
 
                 if (parameterName == "OpeningCenterOfUpper")
                 {
-                    Point wkposition3 = array2[parameterParenthesisToInt2][0];
+                    Math.Point wkposition3 = array2[parameterParenthesisToInt2][0];
                     value = wkposition3.ToString();
                     return true;
                 }
@@ -2505,24 +2505,24 @@ namespace ValleLia.Entities.General
 
             if (parameterName == "OpeningPassPointOfLower" && parameterParenthesisToInt3 < array[parameterParenthesisToInt2].Count)
             {
-                Point wkposition3 = array[parameterParenthesisToInt2][parameterParenthesisToInt3];
+                Math.Point wkposition3 = array[parameterParenthesisToInt2][parameterParenthesisToInt3];
                 value = wkposition3.ToString();
             }
             else if (parameterName == "OpeningPassPointOfUpper" && parameterParenthesisToInt3 < array2[parameterParenthesisToInt2].Count)
             {
-                Point wkposition3 = array2[parameterParenthesisToInt2][parameterParenthesisToInt3];
+                Math.Point wkposition3 = array2[parameterParenthesisToInt2][parameterParenthesisToInt3];
                 value = wkposition3.ToString();
             }
             else if (parameterName == "OnLineOpeningOfLower" && parameterParenthesisToInt3 < array[parameterParenthesisToInt2].Count)
             {
-                Point wkposition = array[parameterParenthesisToInt2][num];
-                Point wkposition4 = Line.Lerp(array[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
+                Math.Point wkposition = array[parameterParenthesisToInt2][num];
+                Math.Point wkposition4 = Math.Line.Lerp(array[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
                 value = wkposition4.ToString();
             }
             else if (parameterName == "OnLineOpeningOfUpper" && parameterParenthesisToInt3 < array2[parameterParenthesisToInt2].Count)
             {
-                Point wkposition = array2[parameterParenthesisToInt2][num];
-                Point wkposition5 = Line.Lerp(array2[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
+                Math.Point wkposition = array2[parameterParenthesisToInt2][num];
+                Math.Point wkposition5 = Math.Line.Lerp(array2[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
                 value = wkposition5.ToString();
             }
             else
@@ -2535,8 +2535,8 @@ namespace ValleLia.Entities.General
                     return false;
                 }
 
-                Point wkposition = array2[parameterParenthesisToInt2][parameterParenthesisToInt3];
-                Point wkposition6 = Line.Lerp(array[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
+                Math.Point wkposition = array2[parameterParenthesisToInt2][parameterParenthesisToInt3];
+                Math.Point wkposition6 = Math.Line.Lerp(array[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
                 value = wkposition6.ToString();
             }
 
@@ -2667,7 +2667,7 @@ namespace ValleLia.Entities.General
 
             if (name == "BasePoint")
             {
-                Point wkposition = Point.Parse(value);
+                Math.Point wkposition = Math.Point.Parse(value);
                 this.BasePoint = wkposition;
                 return true;
             }
@@ -2819,20 +2819,20 @@ namespace ValleLia.Entities.General
         public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
         {
             SearchPoints searchPoints = new SearchPoints();
-            Point centerPointOfLower = this.CenterPointOfLower;
+            Math.Point centerPointOfLower = this.CenterPointOfLower;
             searchPoints.AddPoint("CenterPointOfLower", centerPointOfLower, drawingSurface);
-            Point centerPointOfUpper = this.CenterPointOfUpper;
+            Math.Point centerPointOfUpper = this.CenterPointOfUpper;
             searchPoints.AddPoint("CenterPointOfUpper", centerPointOfUpper, drawingSurface);
-            Point centerPoint = this.CenterPoint;
+            Math.Point centerPoint = this.CenterPoint;
             searchPoints.AddPoint("CenterPoint", centerPoint, drawingSurface);
             for (int i = 0; i < this.primitive.VertexCount; i++)
             {
-                Point point = this.primitive.GetPoint(i);
+                Math.Point point = this.primitive.GetPoint(i);
                 Plane planeOfLower = this.PlaneOfLower;
-                Point wkposition8 = planeOfLower.Project(point);
+                Math.Point wkposition8 = planeOfLower.Project(point);
                 searchPoints.AddPoint(PrmName.get_PassPointsOfLower(i), wkposition8, drawingSurface);
                 Plane planeOfUpper = this.PlaneOfUpper;
-                Point wkposition9 = planeOfUpper.Project(point);
+                Math.Point wkposition9 = planeOfUpper.Project(point);
                 searchPoints.AddPoint(PrmName.get_PassPointsOfUpper(i), wkposition9, drawingSurface);
             }
 
@@ -2841,17 +2841,17 @@ namespace ValleLia.Entities.General
             // vertex starts an arc, so no segment duplicates an arc.
             for (int i = 0; i < this.primitive.VertexCount; i++)
             {
-                Arc arc = default(Arc);
+                Math.Arc arc = default(Math.Arc);
                 if (this.primitive.TryGetArc(i, ref arc))
                 {
-                    Arc wkposition7 = arc;
+                    Math.Arc wkposition7 = arc;
                     Plane planeOfLower = this.PlaneOfLower;
-                    Point wkposition8 = planeOfLower.Project(arc.Center);
+                    Math.Point wkposition8 = planeOfLower.Project(arc.Center);
                     wkposition7.Center = wkposition8;
                     searchPoints.AddOnLine(PrmName.get_OnLinesOfLower(i), wkposition7, drawingSurface);
-                    Arc wkposition10 = arc;
+                    Math.Arc wkposition10 = arc;
                     Plane planeOfUpper = this.PlaneOfUpper;
-                    Point wkposition11 = planeOfUpper.Project(arc.Center);
+                    Math.Point wkposition11 = planeOfUpper.Project(arc.Center);
                     wkposition10.Center = wkposition11;
                     searchPoints.AddOnLine(PrmName.get_OnLinesOfUpper(i), wkposition10, drawingSurface);
                 }
@@ -2864,25 +2864,25 @@ namespace ValleLia.Entities.General
                         index = this.primitive.VertexCount - 1;
                     }
 
-                    Arc previousArc = default(Arc);
+                    Math.Arc previousArc = default(Math.Arc);
                     if (this.primitive.TryGetArc(index, ref previousArc))
                     {
                         continue;
                     }
 
-                    Point wkposition12 = this.primitive.GetPoint(i);
-                    Point wkposition13 = this.primitive.GetPoint(index);
+                    Math.Point wkposition12 = this.primitive.GetPoint(i);
+                    Math.Point wkposition13 = this.primitive.GetPoint(index);
                     Plane planeOfLower = this.PlaneOfLower;
-                    Point wkposition15 = planeOfLower.Project(wkposition12);
+                    Math.Point wkposition15 = planeOfLower.Project(wkposition12);
                     Plane planeOfUpper = this.PlaneOfUpper;
-                    Point wkposition16 = planeOfUpper.Project(wkposition12);
+                    Math.Point wkposition16 = planeOfUpper.Project(wkposition12);
                     Plane wkposition17 = this.PlaneOfLower;
-                    Point wkposition18 = wkposition17.Project(wkposition13);
+                    Math.Point wkposition18 = wkposition17.Project(wkposition13);
                     Plane item2 = this.PlaneOfUpper;
-                    Point wkposition19 = item2.Project(wkposition13);
+                    Math.Point wkposition19 = item2.Project(wkposition13);
                     searchPoints.AddOnLine(PrmName.get_OnLinesOfLower(index), wkposition18, wkposition15, drawingSurface);
                     searchPoints.AddOnLine(PrmName.get_OnLinesOfUpper(index), wkposition19, wkposition16, drawingSurface);
-                    Line item = new Line(wkposition18, wkposition19);
+                    Math.Line item = new Math.Line(wkposition18, wkposition19);
                     searchPoints.AddOnLine(PrmName.get_OnLines(index), item, drawingSurface);
                 }
             }
@@ -2895,16 +2895,16 @@ namespace ValleLia.Entities.General
                     array[j] = this.GetOpeningLowerPoints(j);
                     if (this.primitive.OpeningList.IsCircle(j))
                     {
-                        Circle openingEditCircle = this.GetOpeningEditCircle(j);
+                        Math.Circle openingEditCircle = this.GetOpeningEditCircle(j);
                         openingEditCircle.Center = array[j][0];
                         searchPoints.AddOnLine(PrmName.get_OnLinesOpeningOfLower(j, 0), openingEditCircle, drawingSurface);
-                        Point wkposition21 = openingEditCircle.Edges[0];
+                        Math.Point wkposition21 = openingEditCircle.Edges[0];
                         searchPoints.AddPoint(PrmName.get_OpeningCenterPointsOfLower(j, 0), wkposition21, drawingSurface);
-                        Point wkposition22 = openingEditCircle.Edges[1];
+                        Math.Point wkposition22 = openingEditCircle.Edges[1];
                         searchPoints.AddPoint(PrmName.get_OpeningCenterPointsOfLower(j, 1), wkposition22, drawingSurface);
-                        Point wkposition23 = openingEditCircle.Edges[2];
+                        Math.Point wkposition23 = openingEditCircle.Edges[2];
                         searchPoints.AddPoint(PrmName.get_OpeningCenterPointsOfLower(j, 2), wkposition23, drawingSurface);
-                        Point wkposition24 = openingEditCircle.Edges[3];
+                        Math.Point wkposition24 = openingEditCircle.Edges[3];
                         searchPoints.AddPoint(PrmName.get_OpeningCenterPointsOfLower(j, 3), wkposition24, drawingSurface);
                         searchPoints.AddPoint(PrmName.get_OpeningCentersOfLower(j), openingEditCircle.Center, drawingSurface);
                     }
@@ -2912,7 +2912,7 @@ namespace ValleLia.Entities.General
                     {
                         for (int i = 0; i < array[j].Count; i++)
                         {
-                            Point wkposition25 = array[j][i];
+                            Math.Point wkposition25 = array[j][i];
                             searchPoints.AddPoint(PrmName.get_OpeningPassPointsOfLower(j, i), wkposition25, drawingSurface);
                             int num92;
                             if (i == array[j].Count - 1)
@@ -2924,9 +2924,9 @@ namespace ValleLia.Entities.General
                                 num92 = i + 1;
                             }
 
-                            Point wkposition26 = array[j][num92];
-                            Point wkposition27 = array[j][i];
-                            Line item3 = new Line(wkposition27, wkposition26);
+                            Math.Point wkposition26 = array[j][num92];
+                            Math.Point wkposition27 = array[j][i];
+                            Math.Line item3 = new Math.Line(wkposition27, wkposition26);
                             searchPoints.AddOnLine(PrmName.get_OnLinesOpeningOfLower(j, i), item3, drawingSurface);
                         }
                     }
@@ -2938,16 +2938,16 @@ namespace ValleLia.Entities.General
                     array2[j] = this.GetOpeningUpperPoints(j);
                     if (this.primitive.OpeningList.IsCircle(j))
                     {
-                        Circle openingEditCircle2 = this.GetOpeningEditCircle(j);
+                        Math.Circle openingEditCircle2 = this.GetOpeningEditCircle(j);
                         openingEditCircle2.Center = array2[j][0];
                         searchPoints.AddOnLine(PrmName.get_OnLinesOpeningOfUpper(j, 0), openingEditCircle2, drawingSurface);
-                        Point wkposition28 = openingEditCircle2.Edges[0];
+                        Math.Point wkposition28 = openingEditCircle2.Edges[0];
                         searchPoints.AddPoint(PrmName.get_OpeningCenterPointsOfUpper(j, 0), wkposition28, drawingSurface);
-                        Point wkposition29 = openingEditCircle2.Edges[1];
+                        Math.Point wkposition29 = openingEditCircle2.Edges[1];
                         searchPoints.AddPoint(PrmName.get_OpeningCenterPointsOfUpper(j, 1), wkposition29, drawingSurface);
-                        Point wkposition30 = openingEditCircle2.Edges[2];
+                        Math.Point wkposition30 = openingEditCircle2.Edges[2];
                         searchPoints.AddPoint(PrmName.get_OpeningCenterPointsOfUpper(j, 2), wkposition30, drawingSurface);
-                        Point wkposition31 = openingEditCircle2.Edges[3];
+                        Math.Point wkposition31 = openingEditCircle2.Edges[3];
                         searchPoints.AddPoint(PrmName.get_OpeningCenterPointsOfUpper(j, 3), wkposition31, drawingSurface);
                         searchPoints.AddPoint(PrmName.get_OpeningCentersOfUpper(j), openingEditCircle2.Center, drawingSurface);
                     }
@@ -2955,7 +2955,7 @@ namespace ValleLia.Entities.General
                     {
                         for (int i = 0; i < array2[j].Count; i++)
                         {
-                            Point wkposition32 = array2[j][i];
+                            Math.Point wkposition32 = array2[j][i];
                             searchPoints.AddPoint(PrmName.get_OpeningPassPointsOfUpper(j, i), wkposition32, drawingSurface);
                             int num93;
                             if (i == array2[j].Count - 1)
@@ -2967,16 +2967,16 @@ namespace ValleLia.Entities.General
                                 num93 = i + 1;
                             }
 
-                            Point wkposition33 = array2[j][num93];
-                            Point wkposition34 = array2[j][i];
-                            Line item4 = new Line(wkposition34, wkposition33);
+                            Math.Point wkposition33 = array2[j][num93];
+                            Math.Point wkposition34 = array2[j][i];
+                            Math.Line item4 = new Math.Line(wkposition34, wkposition33);
                             searchPoints.AddOnLine(PrmName.get_OnLinesOpeningOfUpper(j, i), item4, drawingSurface);
                             // The vertical on-line segments are built from the lower outlines
                             // gathered in the first loop. Both loops must therefore have run for
                             // every opening.
-                            Point wkposition35 = array2[j][i];
-                            Point wkposition36 = array[j][i];
-                            Line item5 = new Line(wkposition36, wkposition35);
+                            Math.Point wkposition35 = array2[j][i];
+                            Math.Point wkposition36 = array[j][i];
+                            Math.Line item5 = new Math.Line(wkposition36, wkposition35);
                             searchPoints.AddOnLine(PrmName.get_OnLinesOpening(j, i), item5, drawingSurface);
                         }
                     }
@@ -2995,10 +2995,10 @@ namespace ValleLia.Entities.General
             {
                 if (this.primitive.get_VertexType(i) == PolyfaceSolidVertexType.Normal)
                 {
-                    Point vector = this.Vector;
-                    Point wkposition2 = this.Normal;
-                    Point wkposition = pointsOfLower[i];
-                    Point wkposition3 = pointsOfLower[i];
+                    Math.Point vector = this.Vector;
+                    Math.Point wkposition2 = this.Normal;
+                    Math.Point wkposition = pointsOfLower[i];
+                    Math.Point wkposition3 = pointsOfLower[i];
                     Tracker tracker = base.CreateModifyOnPlaneTracker(drawingSurface, PrmName.get_PassPointsOfLower(i), wkposition3, wkposition, wkposition2, vector);
                     if (tracker != null)
                     {
@@ -3024,11 +3024,11 @@ namespace ValleLia.Entities.General
                     // Arc vertices are dragged only along the direction perpendicular to the chord
                     // from previous to next vertex. This changes the bulge without sliding the arc
                     // sideways.
-                    Point wkposition4 = pointsOfLower[nextIndex] - pointsOfLower[previousIndex];
-                    Point wkposition5 = wkposition4.UnitVector();
-                    Point wkposition6 = Point.Cross(this.primitive.Normal, wkposition5);
-                    Point wkposition2 = pointsOfLower[i];
-                    Point wkposition3 = pointsOfLower[i];
+                    Math.Point wkposition4 = pointsOfLower[nextIndex] - pointsOfLower[previousIndex];
+                    Math.Point wkposition5 = wkposition4.UnitVector();
+                    Math.Point wkposition6 = Math.Point.Cross(this.primitive.Normal, wkposition5);
+                    Math.Point wkposition2 = pointsOfLower[i];
+                    Math.Point wkposition3 = pointsOfLower[i];
                     Tracker tracker = base.CreateModifyOnAxisTracker(drawingSurface, PrmName.get_PassPointsOfLower(i), wkposition3, wkposition2, wkposition6, false);
                     if (tracker != null)
                     {
@@ -3040,11 +3040,11 @@ namespace ValleLia.Entities.General
             }
 
             Box boundingBox = this.primitive.GetBoundingBox();
-            Point yvector = this.YVector;
-            Line item = boundingBox.get_EdgeLine(0);
-            Point wkposition7 = item.Middle;
-            Line wkposition8 = boundingBox.get_EdgeLine(0);
-            Point wkposition9 = wkposition8.Middle;
+            Math.Point yvector = this.YVector;
+            Math.Line item = boundingBox.get_EdgeLine(0);
+            Math.Point wkposition7 = item.Middle;
+            Math.Line wkposition8 = boundingBox.get_EdgeLine(0);
+            Math.Point wkposition9 = wkposition8.Middle;
             Tracker item2 = base.CreateModifyOnAxisTracker(drawingSurface, "TopPointOfLower", wkposition9, wkposition7, yvector);
             if (item2 != null)
             {
@@ -3052,11 +3052,11 @@ namespace ValleLia.Entities.General
             }
 
             trackers.Add(item2);
-            Point wkposition10 = this.YVector * -1.0;
-            Line wkposition11 = boundingBox.get_EdgeLine(2);
-            Point wkposition12 = wkposition11.Middle;
-            Line wkposition13 = boundingBox.get_EdgeLine(2);
-            Point wkposition14 = wkposition13.Middle;
+            Math.Point wkposition10 = this.YVector * -1.0;
+            Math.Line wkposition11 = boundingBox.get_EdgeLine(2);
+            Math.Point wkposition12 = wkposition11.Middle;
+            Math.Line wkposition13 = boundingBox.get_EdgeLine(2);
+            Math.Point wkposition14 = wkposition13.Middle;
             Tracker bottomTracker = base.CreateModifyOnAxisTracker(drawingSurface, "BottomPointOfLower", wkposition14, wkposition12, wkposition10);
             if (bottomTracker != null)
             {
@@ -3064,11 +3064,11 @@ namespace ValleLia.Entities.General
             }
 
             trackers.Add(bottomTracker);
-            Point wkposition16 = this.Vector * -1.0;
-            Line item3 = boundingBox.get_EdgeLine(1);
-            Point wkposition17 = item3.Middle;
-            Line wkposition18 = boundingBox.get_EdgeLine(1);
-            Point wkposition19 = wkposition18.Middle;
+            Math.Point wkposition16 = this.Vector * -1.0;
+            Math.Line item3 = boundingBox.get_EdgeLine(1);
+            Math.Point wkposition17 = item3.Middle;
+            Math.Line wkposition18 = boundingBox.get_EdgeLine(1);
+            Math.Point wkposition19 = wkposition18.Middle;
             Tracker leftTracker = base.CreateModifyOnAxisTracker(drawingSurface, "LeftPointOfLower", wkposition19, wkposition17, wkposition16);
             if (leftTracker != null)
             {
@@ -3076,11 +3076,11 @@ namespace ValleLia.Entities.General
             }
 
             trackers.Add(leftTracker);
-            Point vector2 = this.Vector;
-            Line item4 = boundingBox.get_EdgeLine(3);
-            Point wkposition21 = item4.Middle;
-            Line wkposition22 = boundingBox.get_EdgeLine(3);
-            Point item5 = wkposition22.Middle;
+            Math.Point vector2 = this.Vector;
+            Math.Line item4 = boundingBox.get_EdgeLine(3);
+            Math.Point wkposition21 = item4.Middle;
+            Math.Line wkposition22 = boundingBox.get_EdgeLine(3);
+            Math.Point item5 = wkposition22.Middle;
             Tracker rightTracker = base.CreateModifyOnAxisTracker(drawingSurface, "RightPointOfLower", item5, wkposition21, vector2);
             if (rightTracker != null)
             {
@@ -3088,19 +3088,19 @@ namespace ValleLia.Entities.General
             }
 
             trackers.Add(rightTracker);
-            Point normal = this.Normal;
-            Point centerPointOfUpper = this.CenterPointOfUpper;
-            Point upperTrackerPoint = this.CenterPointOfUpper;
+            Math.Point normal = this.Normal;
+            Math.Point centerPointOfUpper = this.CenterPointOfUpper;
+            Math.Point upperTrackerPoint = this.CenterPointOfUpper;
             Tracker upperTracker = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", upperTrackerPoint, centerPointOfUpper, normal);
             trackers.Add(upperTracker);
-            Point wkposition25 = this.Normal * -1.0;
-            Point centerPointOfLower = this.CenterPointOfLower;
-            Point wkposition26 = this.CenterPointOfLower;
+            Math.Point wkposition25 = this.Normal * -1.0;
+            Math.Point centerPointOfLower = this.CenterPointOfLower;
+            Math.Point wkposition26 = this.CenterPointOfLower;
             Tracker lowerTracker = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", wkposition26, centerPointOfLower, wkposition25);
             trackers.Add(lowerTracker);
-            Point wkposition28 = this.Vector;
-            Point wkposition29 = this.Normal;
-            Point basePoint = this.BasePoint;
+            Math.Point wkposition28 = this.Vector;
+            Math.Point wkposition29 = this.Normal;
+            Math.Point basePoint = this.BasePoint;
             Tracker wkposition30 = base.CreateRotateTracker(drawingSurface, basePoint, base.GetRotateTrackerAngle(wkposition29, wkposition28, null));
             trackers.Add(wkposition30);
             Int32 vertexCount = this.primitive.VertexCount;
@@ -3129,7 +3129,7 @@ namespace ValleLia.Entities.General
                 }
             }
 
-            Point basePoint2 = this.BasePoint;
+            Math.Point basePoint2 = this.BasePoint;
             Tracker item6 = base.CreateMoveTracker(drawingSurface, basePoint2);
             trackers.Add(item6);
             System.GC.KeepAlive(this);
@@ -3203,11 +3203,11 @@ namespace ValleLia.Entities.General
         /// the lower plane, flattened into the profile plane to find that edge, and a box spanning
         /// the lower and upper corners is then built in that edge's frame.
         /// </summary>
-        public override Box GetSleeveBoundingBox(Point routeVector, Point routePoint, bool isMaxBox)
+        public override Box GetSleeveBoundingBox(Math.Point routeVector, Math.Point routePoint, bool isMaxBox)
         {
             double num18 = 0.0;
-            Point normal = this.Normal;
-            Point vector = this.Vector;
+            Math.Point normal = this.Normal;
+            Math.Point vector = this.Vector;
             PointArray wkposition2 = this.primitive.GetPolyface().GetPoints(new Plane
             {
                 Point = this.PlaneOfLower.Point,
@@ -3215,7 +3215,7 @@ namespace ValleLia.Entities.General
             });
             Matrix wkposition3 = Matrix.ToPlane(this.Normal, vector);
             wkposition2.op_MultiplicationAssignment(wkposition3);
-            Line wkposition4 = new Line();
+            Math.Line wkposition4 = new Math.Line();
             for (int i = 0; i < wkposition2.Count; i++)
             {
                 Int32 nextIndex;
@@ -3229,13 +3229,13 @@ namespace ValleLia.Entities.General
                 }
 
                 int num2 = nextIndex;
-                Point item = wkposition2[i];
-                Point item2 = wkposition2[num2];
+                Math.Point item = wkposition2[i];
+                Math.Point item2 = wkposition2[num2];
                 double num = item.DistanceXY(item2);
                 if (num18 < num)
                 {
                     num18 = num;
-                    Line wkposition5 = new Line(item, item2);
+                    Math.Line wkposition5 = new Math.Line(item, item2);
                     wkposition4 = wkposition5;
                 }
             }
@@ -3244,27 +3244,27 @@ namespace ValleLia.Entities.General
             // used instead.
             if (num18 != 0.0)
             {
-                Point vector2 = this.Vector;
+                Math.Point vector2 = this.Vector;
                 Matrix wkposition6 = Matrix.FromPlane(this.Normal, vector2);
                 wkposition4.op_MultiplicationAssignment(wkposition6);
-                Point vector3 = wkposition4.Vector;
-                Point normal2 = this.Normal;
+                Math.Point vector3 = wkposition4.Vector;
+                Math.Point normal2 = this.Normal;
                 PointArray pointsOfLower = this.primitive.GetPointsOfLower();
                 PointArray pointsOfUpper = this.primitive.GetPointsOfUpper();
                 Matrix wkposition7 = Matrix.ToPlane(normal2, vector3);
                 pointsOfLower.op_MultiplicationAssignment(wkposition7);
                 pointsOfUpper.op_MultiplicationAssignment(wkposition7);
-                Point item4 = pointsOfLower.Minimum();
-                Point wkposition8 = pointsOfUpper.Maximum();
+                Math.Point item4 = pointsOfLower.Minimum();
+                Math.Point wkposition8 = pointsOfUpper.Maximum();
                 double x = item4.X;
                 double x2 = wkposition8.X;
                 double y = item4.Y;
                 double y2 = wkposition8.Y;
                 double z = item4.Z;
                 Box wkposition9 = default(Box);
-                Point xvector = Point.XVector;
+                Math.Point xvector = Math.Point.XVector;
                 wkposition9.Vector = xvector;
-                Point zvector = Point.ZVector;
+                Math.Point zvector = Math.Point.ZVector;
                 wkposition9.Normal = zvector;
                 wkposition9.Width = x2 - x;
                 wkposition9.Height = y2 - y;
@@ -3331,14 +3331,14 @@ namespace ValleLia.Entities.General
             if (this.IsExternal)
             {
                 polyfaceSolid3 = (polyfaceSolid3.Clone() as ValleLia.Primitives.PolyfaceSolid);
-                Point externalBasePoint = this.ExternalBasePoint;
+                Math.Point externalBasePoint = this.ExternalBasePoint;
                 polyfaceSolid3.Move(externalBasePoint);
             }
 
             if (solid.IsExternal)
             {
                 polyfaceSolid4 = (polyfaceSolid4.Clone() as ValleLia.Primitives.PolyfaceSolid);
-                Point externalBasePoint2 = solid.ExternalBasePoint;
+                Math.Point externalBasePoint2 = solid.ExternalBasePoint;
                 polyfaceSolid4.Move(externalBasePoint2);
             }
 
@@ -3354,7 +3354,7 @@ namespace ValleLia.Entities.General
             return true;
         }
 
-        public virtual Point GetRouteInfomationBasePoint(bool connectCenter)
+        public virtual Math.Point GetRouteInfomationBasePoint(bool connectCenter)
         {
             return this.BasePoint;
         }
@@ -3402,7 +3402,7 @@ namespace ValleLia.Entities.General
                         value = null;
                         if (this.GetParameter(name, ref value))
                         {
-                            Point parsedPoint = Point.Parse(value);
+                            Math.Point parsedPoint = Math.Point.Parse(value);
                             // The match tolerance is 0.0001 in model units. It is looser than
                             // exact equality but tight enough to tell apart adjacent vertices.
                             if (item.Point.IsNear(parsedPoint, 0.0001))
@@ -3434,7 +3434,7 @@ namespace ValleLia.Entities.General
                     value = null;
                     if (this.GetParameter(passPointName, ref value))
                     {
-                        Point parsedPoint = Point.Parse(value);
+                        Math.Point parsedPoint = Math.Point.Parse(value);
                         if (item.Point.IsNear(parsedPoint, 0.0001))
                         {
                             System.GC.KeepAlive(this);
@@ -3447,12 +3447,12 @@ namespace ValleLia.Entities.General
             return null;
         }
 
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
         {
             return this.Normal;
         }
 
-        public override Point GetInterferenceVector()
+        public override Math.Point GetInterferenceVector()
         {
             return this.Vector;
         }
@@ -3484,7 +3484,7 @@ namespace ValleLia.Entities.General
         public virtual void Rotate(RotateArg arg)
         {
             this.Backup();
-            Point wkposition = -arg.BasePoint;
+            Math.Point wkposition = -arg.BasePoint;
             this.primitive.Move(wkposition);
             this.primitive.Rotate(arg.RotateMatrix);
             this.primitive.Move(arg.BasePoint);
@@ -3494,7 +3494,7 @@ namespace ValleLia.Entities.General
         public virtual void Scale(ScaleArg arg)
         {
             this.Backup();
-            Point wkposition = -arg.BasePoint;
+            Math.Point wkposition = -arg.BasePoint;
             this.primitive.Move(wkposition);
             this.primitive.Scale(arg.Scale);
             this.primitive.Move(arg.BasePoint);
@@ -3512,7 +3512,7 @@ namespace ValleLia.Entities.General
         public virtual void Reverse(ReverseArg arg)
         {
             this.Backup();
-            Point wkposition = -arg.BasePoint;
+            Math.Point wkposition = -arg.BasePoint;
             this.primitive.Move(wkposition);
             List<PointArray> list = new List<PointArray>();
             if (this.IsOpeningSet())
@@ -3522,7 +3522,7 @@ namespace ValleLia.Entities.General
                     PointArray openingPoints = this.GetOpeningPoints(i);
                     for (int j = 0; j < openingPoints.Count; j++)
                     {
-                        Point item = openingPoints[j];
+                        Math.Point item = openingPoints[j];
                         item.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
                         openingPoints[j] = item;
                     }
@@ -3538,8 +3538,8 @@ namespace ValleLia.Entities.General
                 {
                     if (this.primitive.OpeningList.IsCircle(i))
                     {
-                        Circle openingEditCircle = this.GetOpeningEditCircle(i);
-                        Point wkposition3 = list[i][0];
+                        Math.Circle openingEditCircle = this.GetOpeningEditCircle(i);
+                        Math.Point wkposition3 = list[i][0];
                         this.SetOpeningEditCircle(null, i, wkposition3, openingEditCircle.Radius);
                     }
                     else
@@ -3569,14 +3569,14 @@ namespace ValleLia.Entities.General
                 return false;
             }
 
-            Point point = Point.Parse(value);
+            Math.Point point = Math.Point.Parse(value);
             if (this.GetParameter(arg.MovePointName, ref value) == false)
             {
                 System.GC.KeepAlive(this);
                 return false;
             }
 
-            Point wkposition = Point.Parse(value);
+            Math.Point wkposition = Math.Point.Parse(value);
             this.Backup();
             // A depth measurement must join a point on one face to a point on the other face.
             // Pairs from the same face are refused, although the undo snapshot has already been
@@ -3588,7 +3588,7 @@ namespace ValleLia.Entities.General
                 return false;
             }
 
-            Rectangle range = this.primitive.GetPolyface().GetRange();
+            Math.Rectangle range = this.primitive.GetPolyface().GetRange();
             if (!arg.MeasureMoveDepth(range, ref depth, point, wkposition, false))
             {
                 System.GC.KeepAlive(this);
@@ -3656,15 +3656,15 @@ namespace ValleLia.Entities.General
             // The in-plane drag is applied along the profile axes. The origin is then re-centred
             // on the new extent in the same way as a vertex stretch, and openings are re-applied
             // from their captured world positions.
-            Point wkposition5 = this.primitive.Vector * (double)arg.XValue;
-            Point item = orgpoints[parameterParenthesisToInt] + wkposition5;
+            Math.Point wkposition5 = this.primitive.Vector * (double)arg.XValue;
+            Math.Point item = orgpoints[parameterParenthesisToInt] + wkposition5;
             orgpoints[parameterParenthesisToInt] = item;
-            Point wkposition7 = this.primitive.YVector * (double)arg.YValue;
-            Point item2 = orgpoints[parameterParenthesisToInt] + wkposition7;
+            Math.Point wkposition7 = this.primitive.YVector * (double)arg.YValue;
+            Math.Point item2 = orgpoints[parameterParenthesisToInt] + wkposition7;
             orgpoints[parameterParenthesisToInt] = item2;
-            Point wkposition8 = orgpoints.Minimum();
-            Point maximum = orgpoints.Maximum();
-            Point wkposition10 = new Point((maximum.X + wkposition8.X) * 0.5, (maximum.Y + wkposition8.Y) * 0.5, (maximum.Z + wkposition8.Z) * 0.5);
+            Math.Point wkposition8 = orgpoints.Minimum();
+            Math.Point maximum = orgpoints.Maximum();
+            Math.Point wkposition10 = new Math.Point((maximum.X + wkposition8.X) * 0.5, (maximum.Y + wkposition8.Y) * 0.5, (maximum.Z + wkposition8.Z) * 0.5);
             this.primitive.Point = wkposition10;
             this.primitive.SetPoints(orgpoints, false);
             if (this.IsOpeningSet())
@@ -3673,8 +3673,8 @@ namespace ValleLia.Entities.General
                 {
                     if (this.primitive.OpeningList.IsCircle(i))
                     {
-                        Circle openingEditCircle = this.GetOpeningEditCircle(i);
-                        Point wkposition13 = list[i][0];
+                        Math.Circle openingEditCircle = this.GetOpeningEditCircle(i);
+                        Math.Point wkposition13 = list[i][0];
                         this.SetOpeningEditCircle(null, i, wkposition13, openingEditCircle.Radius);
                     }
                     else
@@ -3700,12 +3700,12 @@ namespace ValleLia.Entities.General
                 {
                     if (this.IsOpeningSet())
                     {
-                        Point yvector = this.YVector;
+                        Math.Point yvector = this.YVector;
                         // Top and bottom handles keep the opposite edge fixed by shifting the
                         // centre by half the size change. For example, a height of 600 dragged to
                         // 400 moves the centre 100 toward the edge that stays.
-                        Point wkposition = yvector * ((this.Height - y) / 2.0);
-                        Point wkposition2 = this.BasePoint - wkposition;
+                        Math.Point wkposition = yvector * ((this.Height - y) / 2.0);
+                        Math.Point wkposition2 = this.BasePoint - wkposition;
                         this.BasePoint = wkposition2;
                         for (int i = 0; i < this.primitive.OpeningList.Count(); i++)
                         {
@@ -3720,17 +3720,17 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point yvector2 = this.primitive.YVector;
-                        Point wkposition3 = yvector2 * ((this.Height - y) / 2.0);
-                        Point wkposition4 = this.primitive.Point - wkposition3;
+                        Math.Point yvector2 = this.primitive.YVector;
+                        Math.Point wkposition3 = yvector2 * ((this.Height - y) / 2.0);
+                        Math.Point wkposition4 = this.primitive.Point - wkposition3;
                         this.primitive.Point = wkposition4;
                     }
                 }
                 else if (this.IsOpeningSet())
                 {
-                    Point yvector3 = this.YVector;
-                    Point wkposition5 = yvector3 * ((this.Height - y) / 2.0);
-                    Point wkposition6 = this.BasePoint + wkposition5;
+                    Math.Point yvector3 = this.YVector;
+                    Math.Point wkposition5 = yvector3 * ((this.Height - y) / 2.0);
+                    Math.Point wkposition6 = this.BasePoint + wkposition5;
                     this.BasePoint = wkposition6;
                     for (int i = 0; i < this.primitive.OpeningList.Count(); i++)
                     {
@@ -3742,9 +3742,9 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    Point yvector4 = this.primitive.YVector;
-                    Point wkposition7 = yvector4 * ((this.Height - y) / 2.0);
-                    Point wkposition8 = this.primitive.Point + wkposition7;
+                    Math.Point yvector4 = this.primitive.YVector;
+                    Math.Point wkposition7 = yvector4 * ((this.Height - y) / 2.0);
+                    Math.Point wkposition8 = this.primitive.Point + wkposition7;
                     this.primitive.Point = wkposition8;
                 }
 
@@ -3761,11 +3761,11 @@ namespace ValleLia.Entities.General
                 {
                     if (this.IsOpeningSet())
                     {
-                        Point vector = this.Vector;
+                        Math.Point vector = this.Vector;
                         // Same half-change rule for width. The right handle moves the centre back
                         // along Vector and the left handle moves it forward.
-                        Point wkposition = vector * ((this.Width - x) / 2.0);
-                        Point wkposition2 = this.BasePoint - wkposition;
+                        Math.Point wkposition = vector * ((this.Width - x) / 2.0);
+                        Math.Point wkposition2 = this.BasePoint - wkposition;
                         this.BasePoint = wkposition2;
                         for (int i = 0; i < this.primitive.OpeningList.Count(); i++)
                         {
@@ -3777,17 +3777,17 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point vector2 = this.primitive.Vector;
-                        Point wkposition3 = vector2 * ((this.Width - x) / 2.0);
-                        Point wkposition4 = this.primitive.Point - wkposition3;
+                        Math.Point vector2 = this.primitive.Vector;
+                        Math.Point wkposition3 = vector2 * ((this.Width - x) / 2.0);
+                        Math.Point wkposition4 = this.primitive.Point - wkposition3;
                         this.primitive.Point = wkposition4;
                     }
                 }
                 else if (this.IsOpeningSet())
                 {
-                    Point vector3 = this.Vector;
-                    Point wkposition5 = vector3 * ((this.Width - x) / 2.0);
-                    Point wkposition6 = this.BasePoint + wkposition5;
+                    Math.Point vector3 = this.Vector;
+                    Math.Point wkposition5 = vector3 * ((this.Width - x) / 2.0);
+                    Math.Point wkposition6 = this.BasePoint + wkposition5;
                     this.BasePoint = wkposition6;
                     for (int i = 0; i < this.primitive.OpeningList.Count(); i++)
                     {
@@ -3799,9 +3799,9 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    Point vector4 = this.primitive.Vector;
-                    Point wkposition7 = vector4 * ((this.Width - x) / 2.0);
-                    Point wkposition8 = this.primitive.Point + wkposition7;
+                    Math.Point vector4 = this.primitive.Vector;
+                    Math.Point wkposition7 = vector4 * ((this.Width - x) / 2.0);
+                    Math.Point wkposition8 = this.primitive.Point + wkposition7;
                     this.primitive.Point = wkposition8;
                 }
 
@@ -3837,17 +3837,17 @@ namespace ValleLia.Entities.General
                     if (arg.Name == "CenterPointOfLower")
                     {
                         this.arrangeBaseID = 0;
-                        Point normal = this.Normal;
-                        Point wkposition = normal * this.Depth;
-                        Point wkposition2 = this.BasePoint + wkposition;
+                        Math.Point normal = this.Normal;
+                        Math.Point wkposition = normal * this.Depth;
+                        Math.Point wkposition2 = this.BasePoint + wkposition;
                         this.BasePoint = wkposition2;
                     }
                     else if (arg.Name == "CenterPointOfUpper")
                     {
                         this.arrangeBaseID = 1;
-                        Point normal2 = this.Normal;
-                        Point wkposition3 = normal2 * this.Depth;
-                        Point wkposition4 = this.BasePoint - wkposition3;
+                        Math.Point normal2 = this.Normal;
+                        Math.Point wkposition3 = normal2 * this.Depth;
+                        Math.Point wkposition4 = this.BasePoint - wkposition3;
                         this.BasePoint = wkposition4;
                     }
                 }
@@ -3863,8 +3863,8 @@ namespace ValleLia.Entities.General
                 // become collinear in XY, the vertex is turned back into an ordinary corner,
                 // because a zero-bulge arc is undefined.
                 int index = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
-                Point point = this.primitive.GetPoint(index);
-                Point offset = arg.Vector * arg.Value;
+                Math.Point point = this.primitive.GetPoint(index);
+                Math.Point offset = arg.Vector * arg.Value;
                 point.op_AdditionAssignment(offset);
                 this.primitive.SetPoint(index, point);
                 if (this.primitive.get_VertexType(index) == PolyfaceSolidVertexType.Arc)
@@ -3884,10 +3884,10 @@ namespace ValleLia.Entities.General
                     Point2D previousVertex = this.primitive.GetPolyface().Vertexs[previousIndex];
                     Point2D vertex = this.primitive.GetPolyface().Vertexs[index];
                     Point2D nextVertex = this.primitive.GetPolyface().Vertexs[nextIndex];
-                    Point middlePoint = vertex.op_Implicit();
-                    Point endPoint = nextVertex.op_Implicit();
-                    Point startPoint = previousVertex.op_Implicit();
-                    Line chord = new Line(startPoint, endPoint);
+                    Math.Point middlePoint = vertex.op_Implicit();
+                    Math.Point endPoint = nextVertex.op_Implicit();
+                    Math.Point startPoint = previousVertex.op_Implicit();
+                    Math.Line chord = new Math.Line(startPoint, endPoint);
                     if (Calc.IsNearZero(chord.DistanceXY(middlePoint)))
                     {
                         this.primitive.set_VertexType(index, PolyfaceSolidVertexType.Normal);
@@ -3982,8 +3982,8 @@ namespace ValleLia.Entities.General
                 {
                     if (this.primitive.OpeningList.IsCircle(i))
                     {
-                        Circle openingEditCircle = this.GetOpeningEditCircle(i);
-                        Point wkposition2 = list[i][0];
+                        Math.Circle openingEditCircle = this.GetOpeningEditCircle(i);
+                        Math.Point wkposition2 = list[i][0];
                         this.SetOpeningEditCircle(null, i, wkposition2, openingEditCircle.Radius);
                     }
                     else
@@ -3996,12 +3996,12 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public virtual Point GetOpeningEditVector(IDrawingSurface drawingSurface)
+        public virtual Math.Point GetOpeningEditVector(IDrawingSurface drawingSurface)
         {
             return this.Vector;
         }
 
-        public virtual Point GetOpeningEditNormal(IDrawingSurface drawingSurface)
+        public virtual Math.Point GetOpeningEditNormal(IDrawingSurface drawingSurface)
         {
             return this.Normal;
         }
@@ -4018,8 +4018,8 @@ namespace ValleLia.Entities.General
                 return false;
             }
 
-            Point normal = viewport.Normal;
-            double num25 = Point.Valvavan(this.Normal, normal);
+            Math.Point normal = viewport.Normal;
+            double num25 = Math.Point.Valvavan(this.Normal, normal);
             if (Calc.IsNearZero(num25) == false)
             {
                 System.GC.KeepAlive(this);
@@ -4033,7 +4033,7 @@ namespace ValleLia.Entities.General
         {
             // The two faces are ordered by position along Normal, so callers get them in a
             // consistent order whichever face is lower.
-            SortedList<Point, Plane> sortedList = new SortedList<Point, Plane>(new PointComparer(this.Normal));
+            SortedList<Math.Point, Plane> sortedList = new SortedList<Point, Plane>(new PointComparer(this.Normal));
             ValleLia.Primitives.PolyfaceSolid primitive = this.primitive;
             sortedList.Add(primitive.PlaneOfUpper.Point, primitive.PlaneOfUpper);
             ValleLia.Primitives.PolyfaceSolid polyfaceSolid2 = this.primitive;
@@ -4052,11 +4052,11 @@ namespace ValleLia.Entities.General
             return this.GetOpeningPoints(index);
         }
 
-        public virtual Circle GetOpeningEditCircle(int index)
+        public virtual Math.Circle GetOpeningEditCircle(int index)
         {
-            Point wkposition = this.Normal;
-            Point wkposition6 = this.Vector;
-            Circle openingCircle = this.primitive.OpeningList.GetOpeningCircle(index, wkposition6, wkposition);
+            Math.Point wkposition = this.Normal;
+            Math.Point wkposition6 = this.Vector;
+            Math.Circle openingCircle = this.primitive.OpeningList.GetOpeningCircle(index, wkposition6, wkposition);
             System.GC.KeepAlive(this);
             return openingCircle;
         }
@@ -4070,7 +4070,7 @@ namespace ValleLia.Entities.General
         /// Only an existing index can be overwritten. The centre is converted into the local 2D
         /// frame before being stored with the radius.
         /// </summary>
-        public virtual void SetOpeningEditCircle(IDrawingSurface drawingSurface, int index, Point center, double radius)
+        public virtual void SetOpeningEditCircle(IDrawingSurface drawingSurface, int index, Math.Point center, double radius)
         {
             if (this.primitive.OpeningList == null)
             {
@@ -4092,7 +4092,7 @@ namespace ValleLia.Entities.General
             System.GC.KeepAlive(this);
         }
 
-        public virtual void AddOpeningEdit(IDrawingSurface drawingSurface, Point center, double radius)
+        public virtual void AddOpeningEdit(IDrawingSurface drawingSurface, Math.Point center, double radius)
         {
             this.Backup();
             PointArray points = new PointArray();
@@ -4147,8 +4147,8 @@ namespace ValleLia.Entities.General
                 {
                     if (this.primitive.OpeningList.IsCircle(i))
                     {
-                        Circle openingEditCircle = this.GetOpeningEditCircle(i);
-                        Point wkposition2 = this.GetOpeningPoints(i)[0];
+                        Math.Circle openingEditCircle = this.GetOpeningEditCircle(i);
+                        Math.Point wkposition2 = this.GetOpeningPoints(i)[0];
                         openingEditCircle.Center = wkposition2;
                         Point2DArray item = this.primitive.GetPolyface().CreateOpeningPoints(openingEditCircle.Divide(Calc.DefaultDivideSetting));
                         this.primitive.OpeningList.SetOpeningPoints(i, item);

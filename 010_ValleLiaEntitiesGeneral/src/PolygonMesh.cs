@@ -276,16 +276,16 @@ namespace ValleLia.Entities.General {
 		/// <remarks>
 		/// 図形の中心を基点として扱います。頂点が無い場合は空の座標を返します。
 		/// </remarks>
-		public override Point BasePoint {
+		public override Math.Point BasePoint {
 			get {
 				// An empty mesh has no centre, so Point.Empty is returned.
 				if(this.VertexCount == 0) {
-					Point empty = Point.Empty;
+					Math.Point empty = Math.Point.Empty;
 					GC.KeepAlive(this);
 					return empty;
 				} else {
 					PointF centerPoint = (PointF)this.primitive.CenterPoint;
-					Point point = new Point(centerPoint.X, centerPoint.Y, centerPoint.Z);
+					Math.Point point = new Math.Point(centerPoint.X, centerPoint.Y, centerPoint.Z);
 					GC.KeepAlive(this);
 					return point;
 				}
@@ -299,7 +299,7 @@ namespace ValleLia.Entities.General {
 					// Moving the base point moves the whole mesh by the difference from its
 					// current centre, for example from (10,0,0) to (15,0,0) shifts every vertex by
 					// 5 in X.
-					Point move = value - this.BasePoint;
+					Math.Point move = value - this.BasePoint;
 					this.primitive.Move(move);
 					GC.KeepAlive(this);
 				}
@@ -533,7 +533,7 @@ namespace ValleLia.Entities.General {
 			// For an external entity, the beam box is moved by ExternalBasePoint so it is in
 			// placed coordinates.
 			if( this.IsExternal ) {
-				Point externalBasePoint = this.ExternalBasePoint;
+				Math.Point externalBasePoint = this.ExternalBasePoint;
 				baseBox += externalBasePoint;
 			}
 
@@ -553,27 +553,27 @@ namespace ValleLia.Entities.General {
 
 			// A Z-up, X-aligned box is used for every sticker face. Plane indices 0 to 5 choose
 			// the face, and each sticker is moved into placed coordinates by ExternalBasePoint.
-			Box box = this.GetBoundingBox(Point.ZVector, Point.XVector);
+			Box box = this.GetBoundingBox(Math.Point.ZVector, Math.Point.XVector);
 
 			//IfcSlab用
 			if(this.IsIfcSlab()) {
 				//上面
 				{
 					Polyface polyface = new Polyface();
-					Rectangle plane = box.get_Plane(0);
+					Math.Rectangle plane = box.get_Plane(0);
 
-					Point vector = -box.Vector;
+					Math.Point vector = -box.Vector;
 					polyface.Vector = vector;
 					polyface.Normal = box.Normal;
 					polyface.Point = plane.Center;
 
-					Point[] edges = plane.Edges;
+					Math.Point[] edges = plane.Edges;
 					for(int i = 0 ; i < edges.Length ; i++) {
-						Point edge = edges[i];
+						Math.Point edge = edges[i];
 						polyface.AddPoint(edge);
 					}
 					polyface.Normalize();
-					Point externalBasePoint = this.ExternalBasePoint;
+					Math.Point externalBasePoint = this.ExternalBasePoint;
 					polyface.Move(externalBasePoint);
 
 					polyfaces.Add(polyface);
@@ -585,19 +585,19 @@ namespace ValleLia.Entities.General {
 				//下面
 				{
 					Polyface polyface = new Polyface();
-					Rectangle plane = box.get_Plane(1);
+					Math.Rectangle plane = box.get_Plane(1);
 
 					polyface.Vector = box.Vector;
 					polyface.Normal = box.Normal;
 					polyface.Point = plane.Center;
 
-					Point[] edges = plane.Edges;
+					Math.Point[] edges = plane.Edges;
 					for(int i = 0 ; i < edges.Length ; i++) {
-						Point edge = edges[i];
+						Math.Point edge = edges[i];
 						polyface.AddPoint(edge);
 					}
 					polyface.Normalize();
-					Point externalBasePoint = this.ExternalBasePoint;
+					Math.Point externalBasePoint = this.ExternalBasePoint;
 					polyface.Move(externalBasePoint);
 
 					polyfaces.Add(polyface);
@@ -609,21 +609,21 @@ namespace ValleLia.Entities.General {
 				//正面
 				{
 					Polyface polyface = new Polyface();
-					Rectangle plane = box.get_Plane(5);
+					Math.Rectangle plane = box.get_Plane(5);
 
-					Point vector = box.YVector;
+					Math.Point vector = box.YVector;
 					polyface.Vector = vector;
-					Point normal = -box.Vector;
+					Math.Point normal = -box.Vector;
 					polyface.Normal = normal;
 					polyface.Point = plane.Center;
 
-					Point[] edges = plane.Edges;
+					Math.Point[] edges = plane.Edges;
 					for(int i = 0 ; i < edges.Length ; i++) {
-						Point edge = edges[i];
+						Math.Point edge = edges[i];
 						polyface.AddPoint(edge);
 					}
 					polyface.Normalize();
-					Point externalBasePoint = this.ExternalBasePoint;
+					Math.Point externalBasePoint = this.ExternalBasePoint;
 					polyface.Move(externalBasePoint);
 
 					polyfaces.Add(polyface);
@@ -632,20 +632,20 @@ namespace ValleLia.Entities.General {
 				//背面
 				{
 					Polyface polyface = new Polyface();
-					Rectangle plane = box.get_Plane(3);
+					Math.Rectangle plane = box.get_Plane(3);
 
-					Point vector = -box.YVector;
+					Math.Point vector = -box.YVector;
 					polyface.Vector = vector;
 					polyface.Normal = box.Vector;
 					polyface.Point = plane.Center;
 
-					Point[] edges = plane.Edges;
+					Math.Point[] edges = plane.Edges;
 					for(int i = 0 ; i < edges.Length ; i++) {
-						Point edge = edges[i];
+						Math.Point edge = edges[i];
 						polyface.AddPoint(edge);
 					}
 					polyface.Normalize();
-					Point externalBasePoint = this.ExternalBasePoint;
+					Math.Point externalBasePoint = this.ExternalBasePoint;
 					polyface.Move(externalBasePoint);
 
 					polyfaces.Add(polyface);
@@ -657,21 +657,21 @@ namespace ValleLia.Entities.General {
 				//左側面
 				{
 					Polyface polyface = new Polyface();
-					Rectangle plane = box.get_Plane(2);
+					Math.Rectangle plane = box.get_Plane(2);
 
-					Point vector = -box.Vector;
+					Math.Point vector = -box.Vector;
 					polyface.Vector = vector;
-					Point normal = -box.YVector;
+					Math.Point normal = -box.YVector;
 					polyface.Normal = normal;
 					polyface.Point = plane.Center;
 
-					Point[] edges = plane.Edges;
+					Math.Point[] edges = plane.Edges;
 					for(int i = 0 ; i < edges.Length ; i++) {
-						Point edge = edges[i];
+						Math.Point edge = edges[i];
 						polyface.AddPoint(edge);
 					}
 					polyface.Normalize();
-					Point externalBasePoint = this.ExternalBasePoint;
+					Math.Point externalBasePoint = this.ExternalBasePoint;
 					polyface.Move(externalBasePoint);
 
 					polyfaces.Add(polyface);
@@ -683,21 +683,21 @@ namespace ValleLia.Entities.General {
 				//右側面
 				{
 					Polyface polyface = new Polyface();
-					Rectangle plane = box.get_Plane(4);
+					Math.Rectangle plane = box.get_Plane(4);
 
-					Point vector = box.Vector;
+					Math.Point vector = box.Vector;
 					polyface.Vector = vector;
-					Point normal = box.YVector;
+					Math.Point normal = box.YVector;
 					polyface.Normal = normal;
 					polyface.Point = plane.Center;
 
-					Point[] edges = plane.Edges;
+					Math.Point[] edges = plane.Edges;
 					for(int i = 0 ; i < edges.Length ; i++) {
-						Point edge = edges[i];
+						Math.Point edge = edges[i];
 						polyface.AddPoint(edge);
 					}
 					polyface.Normalize();
-					Point externalBasePoint = this.ExternalBasePoint;
+					Math.Point externalBasePoint = this.ExternalBasePoint;
 					polyface.Move(externalBasePoint);
 
 					polyfaces.Add(polyface);
@@ -820,20 +820,20 @@ namespace ValleLia.Entities.General {
 				Box targetBox = this.GetBeamPenetrationAreaBaseBox();
 
 				//法線のベクトルがZ軸と平行ならば、
-				Point zVector = Point.ZVector;
+				Math.Point zVector = Math.Point.ZVector;
 				// A floor search is done only for a beam box whose normal is along Z and whose
 				// bottom edges all share one Z value, so the beam is level.
 				if(targetBox.Normal.IsParallel(zVector)) {
 					//上下面間の全ての座標が等しいならば、
-					Point baseEdge = targetBox.get_Edge(0);
-					Point hightEdge = targetBox.get_Edge(1);
+					Math.Point baseEdge = targetBox.get_Edge(0);
+					Math.Point hightEdge = targetBox.get_Edge(1);
 					if(Calc.IsNearValue(baseEdge.Z, hightEdge.Z)) {
 						//縦辺2本の全ての座標が等しいならば、
-						Point baseEdge2 = targetBox.get_Edge(0);
-						Point hightEdge2 = targetBox.get_Edge(2);
+						Math.Point baseEdge2 = targetBox.get_Edge(0);
+						Math.Point hightEdge2 = targetBox.get_Edge(2);
 						if(Calc.IsNearValue(baseEdge2.Z, hightEdge2.Z)) {
-							Point baseEdge3 = targetBox.get_Edge(0);
-							Point hightEdge3 = targetBox.get_Edge(3);
+							Math.Point baseEdge3 = targetBox.get_Edge(0);
+							Math.Point hightEdge3 = targetBox.get_Edge(3);
 							if(Calc.IsNearValue(baseEdge3.Z, hightEdge3.Z)) {
 								FloorHeightSetting setting = this.FloorHeightSetting;
 								string targetFloorName = "";
@@ -842,10 +842,10 @@ namespace ValleLia.Entities.General {
 								// box's lower face. With a name, the height is taken from that
 								// floor.
 								if(string.IsNullOrEmpty(this.SearchFloorName)) {
-									Rectangle downRectangle = targetBox.get_Plane(1);
+									Math.Rectangle downRectangle = targetBox.get_Plane(1);
 									setting.GetReviceHeight(true, downRectangle.Center.Z, ref targetFloorName, ref targetRequest);
 								} else {
-									Rectangle downRectangle = targetBox.get_Plane(1);
+									Math.Rectangle downRectangle = targetBox.get_Plane(1);
 									targetRequest = setting.GetReviceHeightFromFloor(downRectangle.Center.Z, this.SearchFloorName);
 								}
 
@@ -859,9 +859,9 @@ namespace ValleLia.Entities.General {
 								// The search box hangs below the beam's lower face to a depth of
 								// targetRequest. Its centre is the lower face's centre moved down
 								// by the normal times that depth.
-								Point direction = targetBox.Normal * targetRequest;
-								Rectangle baseSpace = targetBox.get_Plane(1);
-								Point newBasePoint = baseSpace.Center - direction;
+								Math.Point direction = targetBox.Normal * targetRequest;
+								Math.Rectangle baseSpace = targetBox.get_Plane(1);
+								Math.Point newBasePoint = baseSpace.Center - direction;
 
 								retBox.Center = newBasePoint;
 								retBox.Vector = targetBox.Vector;
@@ -1070,9 +1070,9 @@ namespace ValleLia.Entities.General {
 					this.IsUserInput = false;
 				}
 			} else if(name == "BasePoint") {
-				this.BasePoint = Point.Parse(value);
+				this.BasePoint = Math.Point.Parse(value);
 			} else if(name == "CenterPoint") {
-				this.BasePoint = Point.Parse(value);
+				this.BasePoint = Math.Point.Parse(value);
 			} else {
 				GC.KeepAlive(this);
 				return false;
@@ -1161,8 +1161,8 @@ namespace ValleLia.Entities.General {
 			// The X and Z axes are turned back through the inverse view matrix, so the box lines
 			// up with the screen before it is projected with the forward transform. This call uses
 			// drawingSurface before the null check below.
-			Point vector = Point.XVector * drawingSurface.TransformReverseMatrix;
-			Point normal = Point.ZVector * drawingSurface.TransformReverseMatrix;
+			Math.Point vector = Math.Point.XVector * drawingSurface.TransformReverseMatrix;
+			Math.Point normal = Math.Point.ZVector * drawingSurface.TransformReverseMatrix;
 			Box box = this.primitive.GetBoundingBox(normal, vector);
 			if(drawingSurface != null) {
 				box *= drawingSurface.TransformMatrix;
@@ -1215,8 +1215,8 @@ namespace ValleLia.Entities.General {
 			PointArray drawPoints = new PointArray(shape.VertexCount);
 
 			foreach(ValleLia.Math.PolygonMesh.Vertex vertex in shape.Vertexs) {
-				Point point = vertex.Point;
-				Point drawPoint = point;
+				Math.Point point = vertex.Point;
+				Math.Point drawPoint = point;
 				drawPoint *= drawingSurface.TransformMatrix;
 				drawPoint *= drawingSurface.TransformScale;
 				points.Add(point);
@@ -1253,8 +1253,8 @@ namespace ValleLia.Entities.General {
 						continue;
 					}
 
-					Line line = new Line(points[startIndex], points[endIndex]);
-					Line drawLine = new Line(drawPoints[startIndex], drawPoints[endIndex]);
+					Math.Line line = new Math.Line(points[startIndex], points[endIndex]);
+					Math.Line drawLine = new Math.Line(drawPoints[startIndex], drawPoints[endIndex]);
 					if(drawingSurface.SearchPointInfo != null) {
 						System.Drawing.RectangleF range = drawingSurface.SearchPointInfo.SearchRange;
 						// An edge is rejected only when both of its ends lie beyond the same side
@@ -1340,7 +1340,7 @@ namespace ValleLia.Entities.General {
 		/// <summary>
 		/// 指定した向きの外接直方体を取得します。
 		/// </summary>
-		public Box GetBoundingBox(Point normal, Point vector) {
+		public Box GetBoundingBox(Math.Point normal, Math.Point vector) {
 			Box box = this.primitive.GetBoundingBox(normal, vector);
 			GC.KeepAlive(this);
 			return box;
@@ -1407,12 +1407,12 @@ namespace ValleLia.Entities.General {
 		/// <summary>
 		/// スリーブ用の直方体を取得します。
 		/// </summary>
-		public override Box GetSleeveBoundingBox(Point routeVector, Point routePoint, bool isMaxBox) {
+		public override Box GetSleeveBoundingBox(Math.Point routeVector, Math.Point routePoint, bool isMaxBox) {
 			double maxDistance = 0.0;
 			Mesh.Face baseFace = null;
-			Point baseCrossPoint = default(Point);
-			Point startPoint = default(Point);
-			Point endPoint = default(Point);
+			Math.Point baseCrossPoint = default(Math.Point);
+			Math.Point startPoint = default(Math.Point);
+			Math.Point endPoint = default(Math.Point);
 			Mesh mesh = this.primitive.GetMesh();
 			int faceCount = mesh.Faces.Count;
 
@@ -1426,19 +1426,19 @@ namespace ValleLia.Entities.General {
 						baseCrossPoint = crossPoint;
 						isFirst = true;
 					}
-					Point cross = crossPoint;
+					Math.Point cross = crossPoint;
 					// Every hit is projected onto the line through the first hit along the first
 					// face's normal, so distances are measured along that one axis. The factor 10
 					// only sets a second point on the line; its length does not affect the
 					// projection.
 					PointF normalOffset = baseFace.Normal * 10f;
-					Point normalEnd = baseCrossPoint + normalOffset;
-					crossPoint = (PointF)Line.Project(baseCrossPoint, normalEnd, cross);
+					Math.Point normalEnd = baseCrossPoint + normalOffset;
+					crossPoint = (PointF)Math.Line.Project(baseCrossPoint, normalEnd, cross);
 					if(isFirst) {
 						startPoint = crossPoint;
 						endPoint = crossPoint;
 					} else {
-						Point projected = crossPoint;
+						Math.Point projected = crossPoint;
 						double startDistance = startPoint.Distance(projected);
 						double endDistance = endPoint.Distance(projected);
 						// startPoint and endPoint are widened so that they span the two farthest
@@ -1460,24 +1460,24 @@ namespace ValleLia.Entities.General {
 			// If no face is hit by the route, the default Box is returned.
 			Box box = default(Box);
 			if(baseFace != null) {
-				Point normal = baseFace.Normal;
-				Point origin = baseFace.Vertexs[0].Point;
-				Point projectedPoint = default(Point);
+				Math.Point normal = baseFace.Normal;
+				Math.Point origin = baseFace.Vertexs[0].Point;
+				Math.Point projectedPoint = default(Math.Point);
 				// The loop looks for a face vertex whose projection differs from vertex 0, to get
 				// an in-plane direction for the box axes. If every vertex projects onto vertex 0,
 				// the last projection is used.
 				for(int i = 1 ; i < 4 ; i++) {
-					Point vertexPoint = baseFace.Vertexs[i].Point;
+					Math.Point vertexPoint = baseFace.Vertexs[i].Point;
 					projectedPoint = Plane.Project(origin, normal, vertexPoint);
 					if(!origin.IsNear(projectedPoint)) {
 						break;
 					}
 				}
-				Point direction = (origin - projectedPoint).UnitVector();
+				Math.Point direction = (origin - projectedPoint).UnitVector();
 
 				PointArray meshPoints = new PointArray();
 				for(int i = 0 ; i < mesh.Vertexs.Count ; i++) {
-					Point meshPoint = mesh.Vertexs[i].Point;
+					Math.Point meshPoint = mesh.Vertexs[i].Point;
 					meshPoints.Add(meshPoint);
 				}
 				meshPoints.Rotate(Matrix.ToPlane(normal, direction));
@@ -1488,7 +1488,7 @@ namespace ValleLia.Entities.General {
 				// start-to-end distance, and its centre is moved onto the plane at the end chosen
 				// by the normal direction.
 				if(!isMaxBox) {
-					Point routeDirection = (endPoint - startPoint).UnitVector();
+					Math.Point routeDirection = (endPoint - startPoint).UnitVector();
 					if(box.Normal.IsNear(routeDirection)) {
 						box.Center = Plane.Project(startPoint, box.Normal, box.Center);
 					} else {
@@ -1510,8 +1510,8 @@ namespace ValleLia.Entities.General {
 				return false;
 			}
 
-			Point basePoint = this.BasePoint;
-			Point targetBasePoint = target.BasePoint;
+			Math.Point basePoint = this.BasePoint;
+			Math.Point targetBasePoint = target.BasePoint;
 			// External entities are compared in their placed position, with ExternalBasePoint
 			// added to both the base point and the mesh. Clones are used so the stored meshes are
 			// not moved.
@@ -1564,7 +1564,7 @@ namespace ValleLia.Entities.General {
 		/// <summary>
 		/// ルート情報の基点を取得します。
 		/// </summary>
-		public virtual Point GetRouteInfomationBasePoint(bool connectCenter) {
+		public virtual Math.Point GetRouteInfomationBasePoint(bool connectCenter) {
 			return this.BasePoint;
 		}
 
@@ -1647,10 +1647,10 @@ namespace ValleLia.Entities.General {
 			if(this.EnableEntityFireCompartment) {
 				//IfcWallならば
 				if(this.IsIfcWall()) {
-					Point unitVector = Point.ZVector;
+					Math.Point unitVector = Math.Point.ZVector;
 					Box bounds = this.GetBoundingBox();
 					Box targetBounds = bounds.GetSameBox(unitVector);
-					Rectangle xyPlane;
+					Math.Rectangle xyPlane;
 					// The central plane is laid along the longer horizontal side of the wall. The
 					// minimum and maximum of its corners give the corner points.
 					if(targetBounds.Width >= targetBounds.Height) {
@@ -1659,10 +1659,10 @@ namespace ValleLia.Entities.General {
 						xyPlane = targetBounds.CentralPlaneByYVectorVector;
 					}
 
-					Point startPoint = xyPlane.Center;
-					Point endPoint = xyPlane.Center;
+					Math.Point startPoint = xyPlane.Center;
+					Math.Point endPoint = xyPlane.Center;
 					for(int i = 0 ; i < 4 ; i++) {
-						Point point = xyPlane.get_Edge(i);
+						Math.Point point = xyPlane.get_Edge(i);
 						startPoint.Minimize(point);
 						endPoint.Maximize(point);
 					}
@@ -1680,16 +1680,16 @@ namespace ValleLia.Entities.General {
 
 				//IfcSlabならば
 				if(this.IsIfcSlab()) {
-					Point unitVector = Point.ZVector;
+					Math.Point unitVector = Math.Point.ZVector;
 					Box bounds = this.GetBoundingBox();
 					Box targetBounds = bounds.GetSameBox(unitVector);
 					// Plane 0 of the Z-aligned box is used as the slab's plane.
-					Rectangle negativeZPlane = targetBounds.get_Plane(0);
+					Math.Rectangle negativeZPlane = targetBounds.get_Plane(0);
 
-					Point startPoint = negativeZPlane.Center;
-					Point endPoint = negativeZPlane.Center;
+					Math.Point startPoint = negativeZPlane.Center;
+					Math.Point endPoint = negativeZPlane.Center;
 					for(int i = 0 ; i < 4 ; i++) {
-						Point point = negativeZPlane.get_Edge(i);
+						Math.Point point = negativeZPlane.get_Edge(i);
 						startPoint.Minimize(point);
 						endPoint.Maximize(point);
 					}

@@ -434,7 +434,7 @@ namespace ValleLia.Entities.General
         if(this.Closed &&
         this.primitive.Points.Count >= 3)
         {
-          Point plane = Point.Empty;
+          Math.Point plane = Math.Point.Empty;
           bool is_plane = false;
           if(this.primitive.Points.IsCoplanar(
           ref is_plane, ref plane))
@@ -452,7 +452,7 @@ namespace ValleLia.Entities.General
             }
             // The points are mapped onto their own plane so that the XY area formula also works
             // for tilted outlines.
-            Point v = plane.Vertical();
+            Math.Point v = plane.Vertical();
             Matrix matrix =
             Matrix.ToPlane(plane, v);
             PointArray points = new PointArray();
@@ -460,7 +460,7 @@ namespace ValleLia.Entities.General
             i < this.primitive.Points.Count;
             i++)
             {
-              Point point =
+              Math.Point point =
               this.primitive.Points[i];
               point *= matrix;
               points.Add(point);
@@ -482,18 +482,18 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// ポリラインの始点位置のプロパティ
     /// </summary>
-    public Point StartPoint
+    public Math.Point StartPoint
     {
       get
       {
         if(this.primitive.Points.Count > 0)
         {
-          Point result =
+          Math.Point result =
           this.primitive.Points[0];
           GC.KeepAlive(this);
           return result;
         }
-        Point baseResult = Point.Empty;
+        Math.Point baseResult = Math.Point.Empty;
         GC.KeepAlive(this);
         return baseResult;
       }
@@ -517,7 +517,7 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// ポリラインの終点位置のプロパティ
     /// </summary>
-    public Point EndPoint
+    public Math.Point EndPoint
     {
       get
       {
@@ -525,12 +525,12 @@ namespace ValleLia.Entities.General
         {
           int end_index =
           this.primitive.Points.Count - 1;
-          Point result = 
+          Math.Point result = 
           this.primitive.Points[end_index];
           GC.KeepAlive(this);
           return result;
         }
-        Point baseResult = Point.Empty;
+        Math.Point baseResult = Math.Point.Empty;
         GC.KeepAlive(this);
         return baseResult;
       }
@@ -557,11 +557,11 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 基準位置のプロパティ
     /// </summary>
-    public override Point BasePoint
+    public override Math.Point BasePoint
     {
       get
       {
-        Point result = this.primitive.CenterPoint;
+        Math.Point result = this.primitive.CenterPoint;
         GC.KeepAlive(this);
         return result;
       }
@@ -575,7 +575,7 @@ namespace ValleLia.Entities.General
           return;
         }
         this.Backup();
-        Point difference =
+        Math.Point difference =
         value - this.BasePoint;
         this.primitive.Move(difference);
         GC.KeepAlive(this);
@@ -589,9 +589,9 @@ namespace ValleLia.Entities.General
     /// エディタでの編集以外は）リンク図形の状態
     /// は変わらない
     /// </summary>
-    public Point get_PassPoint(int index)
+    public Math.Point get_PassPoint(int index)
     {
-      Point result;
+      Math.Point result;
       // Indexes outside the range are clamped. On an empty polyline the result is Empty. On an
       // open polyline an index past the end gives the last point. A negative index, or any
       // out-of-range index on a closed polyline, gives the first point.
@@ -602,7 +602,7 @@ namespace ValleLia.Entities.General
       }
       else if(this.primitive.Points.Count <= 0)
       {
-        result = Point.Empty;
+        result = Math.Point.Empty;
       }
       else if(index >= 0 &&
       !this.primitive.Closed)
@@ -620,7 +620,7 @@ namespace ValleLia.Entities.General
       return result;
     }
     public void set_PassPoint(
-    int index, Point value)
+    int index, Math.Point value)
     {
       // Out-of-range indexes are ignored here, unlike the getter, which clamps them.
       if(this.primitive.Points.Count > index &&
@@ -639,14 +639,14 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// OnLine（線分）上位置を取得・設定するプロパティ
     /// </summary>
-    public Point get_OnLinePoint(
+    public Math.Point get_OnLinePoint(
     int index,
     double interpolater)
     {
       // The interpolater is used as a fraction along the edge: 0 gives S and 1 gives E, so 0.5
       // gives the midpoint.
-      Line line = this[index];
-      Point result =
+      Math.Line line = this[index];
+      Math.Point result =
       line.Lerp(interpolater);
       GC.KeepAlive(this);
       return result;
@@ -656,11 +656,11 @@ namespace ValleLia.Entities.General
     /// EdgeLine（線分）を取得するプロパティ
     /// </summary>
     [IndexerName("EdgeLine")]
-    public Line this[int index]
+    public Math.Line this[int index]
     {
       get
       {
-        Line edgeLine = new Line();
+        Math.Line edgeLine = new Math.Line();
         // When GetLine has no edge at this index, a zero-length line is returned, placed at the
         // point the PassPoint getter would choose for the same index.
         if(this.primitive.GetLine(
@@ -668,20 +668,20 @@ namespace ValleLia.Entities.General
         {
           if(this.primitive.Points.Count < 1)
           {
-            edgeLine.S = Point.Empty;
+            edgeLine.S = Math.Point.Empty;
           }
           else if(index >= 0 &&
           !this.primitive.Closed)
           {
             int end_index =
             this.primitive.Points.Count - 1;
-            Point endPoint =
+            Math.Point endPoint =
             this.primitive.Points[end_index];
             edgeLine.S = endPoint;
           }
           else
           {
-            Point startPoint =
+            Math.Point startPoint =
             this.primitive.Points[0];
             edgeLine.S = startPoint;
           }
@@ -699,13 +699,13 @@ namespace ValleLia.Entities.General
     IDrawingSurface drawingSurface,
     int lineIndex)
     {
-      Line edgeLine =
+      Math.Line edgeLine =
       this[lineIndex];
       // The tracker sits at the edge midpoint, and its axis is perpendicular to the edge as seen
       // on screen.
-      Point center =
+      Math.Point center =
       (edgeLine.S + edgeLine.E) / 2.0;
-      Point xdir = edgeLine.Vector;
+      Math.Point xdir = edgeLine.Vector;
       if(drawingSurface != null)
       {
         Matrix transformMatrix =
@@ -715,7 +715,7 @@ namespace ValleLia.Entities.General
         xdir *= transformMatrix;
       }
       xdir = xdir.UnitVectorXY();
-      Point ydir = xdir.Vertical();
+      Math.Point ydir = xdir.Vertical();
       if(drawingSurface != null)
       {
         Matrix transformReverseMatrix =
@@ -749,9 +749,9 @@ namespace ValleLia.Entities.General
     /// </summary>
     private Tracker CreateConvertTo3DTracker(
     IDrawingSurface drawingSurface,
-    Point basePoint)
+    Math.Point basePoint)
     {
-      Point plane = Point.Empty;
+      Math.Point plane = Math.Point.Empty;
       // This tracker is offered only for a closed model outline that passes the coplanar test and
       // whose is_plane result is false.
       if(!this.IsModel)
@@ -773,7 +773,7 @@ namespace ValleLia.Entities.General
       {
         return null;
       }
-      Point c = plane;
+      Math.Point c = plane;
       if(drawingSurface != null)
       {
         Matrix transformMatrix =
@@ -817,7 +817,7 @@ namespace ValleLia.Entities.General
       // negated because screen Y grows downward.
       if(Calc.IsNearZero(c.Z))
       {
-        Point v = c * 24.0;
+        Math.Point v = c * 24.0;
         v.Round(0);
         tracker.Offset.Width = (int)v.X;
         tracker.Offset.Height = (int)(- v.Y);
@@ -854,7 +854,7 @@ namespace ValleLia.Entities.General
       }
       if(index0 >= 0)
       {
-        Point basePoint =
+        Math.Point basePoint =
         this.get_PassPoint(index0);
         int index;
         const string c1 = "EndPoint";
@@ -920,7 +920,7 @@ namespace ValleLia.Entities.General
           // A missing index on the moved name means everything after the start point is rescaled.
           index0 = this.Count - 1;
         }
-        Point startPoint =
+        Math.Point startPoint =
         this.StartPoint;
         this.DoMeasureMove(arg,
         startPoint, 1, index0);
@@ -934,7 +934,7 @@ namespace ValleLia.Entities.General
         int startCount =
         index0 >= 0 ? index0 : 0;
         index0 = startCount;
-        Point endPoint = this.EndPoint;
+        Math.Point endPoint = this.EndPoint;
         // With EndPoint as base, the range stops at Count-2 so that the end point itself stays
         // fixed.
         this.DoMeasureMove(arg,
@@ -944,7 +944,7 @@ namespace ValleLia.Entities.General
       const string c7 = "BasePoint";
       if(arg.BasePointName == c7)
       {
-        Point basePoint =
+        Math.Point basePoint =
         this.BasePoint;
         this.DoMeasureMove(arg, basePoint,
         0, this.Count - 1);
@@ -961,12 +961,12 @@ namespace ValleLia.Entities.General
     /// </summary>
     private void DoMeasureMove(
     MeasureArg arg,
-    Point basePoint,
+    Math.Point basePoint,
     int startCount,
     int maxCount)
     {
       double length;
-      Point point;
+      Math.Point point;
       int i = startCount;
       int maxIndex = maxCount + 1;
       // An empty or inverted range does nothing; the do-while needs at least one index.
@@ -974,7 +974,7 @@ namespace ValleLia.Entities.General
       {
         do
         {
-          Point p =
+          Math.Point p =
           this.get_PassPoint(i) - basePoint;
           length = p.Length();
           // A point that lies on the base has no direction and is left unchanged.
@@ -988,8 +988,8 @@ namespace ValleLia.Entities.General
             point = this.get_PassPoint(i) - point;
             p =
             this.get_PassPoint(i) + arg.Vector;
-            Point target =
-            Line.Project(
+            Math.Point target =
+            Math.Line.Project(
             this.get_PassPoint(i), p, point);
             this.set_PassPoint(i, target);
           }
@@ -1019,9 +1019,9 @@ namespace ValleLia.Entities.General
           if(!found)
           {
             j = k + 1;
-            Point point =
+            Math.Point point =
             this.get_PassPoint(j);
-            Point point0 =
+            Math.Point point0 =
             this.get_PassPoint(k);
             if(!point0.IsNear(point))
             {
@@ -1102,8 +1102,8 @@ namespace ValleLia.Entities.General
           if(this.GetParameter(
           prm, ref prmValue))
           {
-            Point refPoint =
-            Point.Parse(prmValue);
+            Math.Point refPoint =
+            Math.Point.Parse(prmValue);
             int entitiesCount =
             entities.Count;
             for(int k = 0;
@@ -1130,14 +1130,14 @@ namespace ValleLia.Entities.General
                 this.Closed ? this.Count : this.Count - 1;
                 for(int num = 0; num < lineCount; num++)
                 {
-                  Line line1 = this[num];
+                  Math.Line line1 = this[num];
                   int plineCount =
                   pline.Closed ? pline.Count : pline.Count - 1;
                   for(int l0 = 0; l0 < plineCount; l0++)
                   {
-                    Line item0 = pline[l0];
-                    Point vector1 = item0.Vector;
-                    Point v = line1.Vector;
+                    Math.Line item0 = pline[l0];
+                    Math.Point vector1 = item0.Vector;
+                    Math.Point v = line1.Vector;
                     // For an OnLine link, each parallel edge of the piece that shares an end with
                     // an edge here is tried. Both the fraction and its complement are tried,
                     // because the piece's edge may run in the opposite direction.
@@ -1191,8 +1191,8 @@ namespace ValleLia.Entities.General
                 {
                   continue;
                 }
-                Point point =
-                Point.Parse(prmValue);
+                Math.Point point =
+                Math.Point.Parse(prmValue);
                 // The first candidate within 0.0001 of the linked point wins.
                 if(refPoint.IsNear(point, 0.0001))
                 {
@@ -1211,12 +1211,12 @@ namespace ValleLia.Entities.General
     /// 指定範囲でポリラインを分割する
     /// </summary>
     private bool DeleteRangeCutEntity(
-    Rectangle range,
+    Math.Rectangle range,
     bool inside)
     {
       Box boundingBox =
       this.GetBoundingBox();
-      Rectangle.ContainsRes contains0 =
+      Math.Rectangle.ContainsRes contains0 =
       range.Contains3D(boundingBox);
       PointArray pts =
       this.Points.Clone();
@@ -1224,20 +1224,20 @@ namespace ValleLia.Entities.General
       // against the range.
       if(this.Closed)
       {
-        Point firstPoint = pts[0];
+        Math.Point firstPoint = pts[0];
         pts.Add(firstPoint);
       }
       // A cut happens only when the range straddles the bounding box and also straddles the point
       // path itself.
       if(contains0 ==
-      Rectangle.ContainsRes.Straddle)
+      Math.Rectangle.ContainsRes.Straddle)
       {
         PointArray crosses =
         new PointArray();
-        Rectangle.ContainsRes contains =
+        Math.Rectangle.ContainsRes contains =
         range.Intersect3D(pts, crosses);
         if(contains ==
-        Rectangle.ContainsRes.Straddle)
+        Math.Rectangle.ContainsRes.Straddle)
         {
           List<Polyline> newLines =
           new List<Polyline>();
@@ -1246,9 +1246,9 @@ namespace ValleLia.Entities.General
           point_Index < crosses.Count;
           point_Index++)
           {
-            Point csPoint0 =
+            Math.Point csPoint0 =
             crosses[point_Index - 1];
-            Point csPoint =
+            Math.Point csPoint =
             crosses[point_Index];
             Matrix matrix =
             Matrix.ToPlane(
@@ -1256,14 +1256,14 @@ namespace ValleLia.Entities.General
             // The midpoint of each piece between crossings is tested against the range in the
             // range's own plane. The piece is kept when its inside state equals !inside, so
             // inside=true keeps the parts outside the range.
-            Point middle =
+            Math.Point middle =
             (csPoint0 + csPoint) * 0.5;
-            Point planePt =
+            Math.Point planePt =
             Plane.Project(range.Center,
             range.Normal, middle) * matrix;
-            Point m1 =
+            Math.Point m1 =
             range.get_Edge(0) * matrix;
-            Point m2 =
+            Math.Point m2 =
             range.get_Edge(2) * matrix;
             bool cutInside = ! inside;
             if((m1.X > planePt.X &&
@@ -1331,7 +1331,7 @@ namespace ValleLia.Entities.General
     /// <summary>
     /// 通過点を追加するメソッド（単一点バージョン）
     /// </summary>
-    public void Add(Point point)
+    public void Add(Math.Point point)
     {
       this.Backup();
       this.primitive.Points.Add(point);
@@ -1341,7 +1341,7 @@ namespace ValleLia.Entities.General
     /// 通過点を挿入するメソッド（単一点バージョン）
     /// </summary>
     public void InsertPoint(
-    int index, Point point)
+    int index, Math.Point point)
     {
       this.Backup();
       this.primitive.Points.Insert(
@@ -1594,23 +1594,23 @@ namespace ValleLia.Entities.General
       }
       else if(name == "BasePoint")
       {
-        Point result = this.BasePoint;
+        Math.Point result = this.BasePoint;
         value = result.ToString();
       }
       else if(name == "CenterPoint")
       {
         // CenterPoint is another name for BasePoint.
-        Point result = this.BasePoint;
+        Math.Point result = this.BasePoint;
         value = result.ToString();
       }
       else if(name == "StartPoint")
       {
-        Point result = this.StartPoint;
+        Math.Point result = this.StartPoint;
         value = result.ToString();
       }
       else if(name == "EndPoint")
       {
-        Point result = this.EndPoint;
+        Math.Point result = this.EndPoint;
         value = result.ToString();
       }
       else
@@ -1623,7 +1623,7 @@ namespace ValleLia.Entities.General
           var result =
           StringConvert.GetParameterParenthesisToInt(
           name, 0);
-          Point point =
+          Math.Point point =
           this.get_PassPoint(result);
           value = point.ToString();
         }
@@ -1709,22 +1709,22 @@ namespace ValleLia.Entities.General
       }
       else if(name == "BasePoint")
       {
-        Point point = Point.Parse(value);
+        Math.Point point = Math.Point.Parse(value);
         this.BasePoint = point;
       }
       else if(name == "CenterPoint")
       {
-        Point point = Point.Parse(value);
+        Math.Point point = Math.Point.Parse(value);
         this.BasePoint = point;
       }
       else if(name == "StartPoint")
       {
-        Point point = Point.Parse(value);
+        Math.Point point = Math.Point.Parse(value);
         this.StartPoint = point;
       }
       else if(name == "EndPoint")
       {
-        Point point = Point.Parse(value);
+        Math.Point point = Math.Point.Parse(value);
         this.EndPoint = point;
       }
       else
@@ -1863,23 +1863,23 @@ namespace ValleLia.Entities.General
       // points, so with one point both names refer to the same spot.
       if(this.Count > 0)
       {
-        Point startPoint = this.StartPoint;
+        Math.Point startPoint = this.StartPoint;
         points.AddPoint("StartPoint",
         startPoint, drawingSurface);
-        Point endPoint = this.EndPoint;
+        Math.Point endPoint = this.EndPoint;
         points.AddPoint("EndPoint",
         endPoint, drawingSurface);
         for(int i = 1;
         i < this.Count - 1; i++)
         {
-          Point passPoint =
+          Math.Point passPoint =
           this.get_PassPoint(i);
           points.AddPoint(
           PrmName.get_PassPoints(i),
           passPoint, drawingSurface);
         }
         int num = 0;
-        Line edgeLine = new Line();
+        Math.Line edgeLine = new Math.Line();
         // Edges are listed until GetLine fails, so a closed polyline also gets its closing edge.
         if(this.primitive.GetLine(0, ref edgeLine))
         {
@@ -1904,7 +1904,7 @@ namespace ValleLia.Entities.General
     )
     {
       Trackers trackers = new Trackers();
-      Point basePoint = this.BasePoint;
+      Math.Point basePoint = this.BasePoint;
       Tracker tracker =
       this.CreateConvertTo3DTracker(
       drawingSurface, basePoint);
@@ -1931,8 +1931,8 @@ namespace ValleLia.Entities.General
         drawingSurface, i);
         trackers.Add(moveLine);
       }
-      Point startPoint0 = this.StartPoint;
-      Point startPoint = this.StartPoint;
+      Math.Point startPoint0 = this.StartPoint;
+      Math.Point startPoint = this.StartPoint;
       Tracker passTracker =
       this.CreateModifyPointTracker(
       drawingSurface, "StartPoint",
@@ -1940,8 +1940,8 @@ namespace ValleLia.Entities.General
       trackers.Add(passTracker);
       for(int i = 1; i < this.Count - 1; i++)
       {
-        Point passPoint = this.get_PassPoint(i);
-        Point passPoint0 =
+        Math.Point passPoint = this.get_PassPoint(i);
+        Math.Point passPoint0 =
         this.get_PassPoint(i);
         Tracker passPointTracker =
         this.CreateModifyPointTracker(
@@ -1951,19 +1951,19 @@ namespace ValleLia.Entities.General
         passPoint);
         trackers.Add(passPointTracker);
       }
-      Point endPoint0 = this.EndPoint;
-      Point endPoint = this.EndPoint;
+      Math.Point endPoint0 = this.EndPoint;
+      Math.Point endPoint = this.EndPoint;
       Tracker ptTracker =
       this.CreateModifyPointTracker(
       drawingSurface, "EndPoint",
       endPoint, endPoint0);
       trackers.Add(ptTracker);
-      Point point0 = this.BasePoint;
+      Math.Point point0 = this.BasePoint;
       Tracker rotateTracker =
       this.CreateRotateTracker(
       drawingSurface, point0, 90.0);
       trackers.Add(rotateTracker);
-      Point point = this.BasePoint;
+      Math.Point point = this.BasePoint;
       Tracker moveTracker =
       this.CreateMoveTracker(
       drawingSurface, point);
@@ -2090,8 +2090,8 @@ namespace ValleLia.Entities.General
             if(this.GetParameter(
             onLine, ref name))
             {
-              Point point =
-              Point.Parse(name);
+              Math.Point point =
+              Math.Point.Parse(name);
               if(item.Point.IsNear(point, 0.0001))
               {
                 GC.KeepAlive(this);
@@ -2114,8 +2114,8 @@ namespace ValleLia.Entities.General
         if(this.GetParameter(
         name, ref text))
         {
-          Point point =
-          Point.Parse(text);
+          Math.Point point =
+          Math.Point.Parse(text);
           if(item.Point.IsNear(point, 0.0001) == true)
           {
             return name;
@@ -2151,14 +2151,14 @@ namespace ValleLia.Entities.General
       {
         p0 = p0.Clone()
         as ValleLia.Primitives.Polyline;
-        Point ebp = this.ExternalBasePoint;
+        Math.Point ebp = this.ExternalBasePoint;
         p0.Move(ebp);
       }
       if(src.IsExternal)
       {
         pl = pl.Clone()
         as ValleLia.Primitives.Polyline;
-        Point ebp = src.ExternalBasePoint;
+        Math.Point ebp = src.ExternalBasePoint;
         pl.Move(ebp);
       }
       // The shapes count as overlapping when the primitives match within 0.001.
@@ -2188,7 +2188,7 @@ namespace ValleLia.Entities.General
       this.Backup();
       // Rotate, scale and mirror all move the base point to the origin, transform, and move back.
       // Without this the transform would pivot about the origin.
-      Point negativeValue =
+      Math.Point negativeValue =
       - arg.BasePoint;
       this.primitive.Move(negativeValue);
       this.primitive.Rotate(
@@ -2204,7 +2204,7 @@ namespace ValleLia.Entities.General
     public virtual void Scale(ScaleArg arg)
     {
       this.Backup();
-      Point negativeBase =
+      Math.Point negativeBase =
       - arg.BasePoint;
       this.primitive.Move(negativeBase);
       this.primitive.Scale(arg.Scale);
@@ -2220,7 +2220,7 @@ namespace ValleLia.Entities.General
     ReverseArg arg)
     {
       this.Backup();
-      Point negativeBase =
+      Math.Point negativeBase =
       - arg.BasePoint;
       this.primitive.Move(negativeBase);
       this.primitive.Reverse(
@@ -2257,7 +2257,7 @@ namespace ValleLia.Entities.General
       StringConvert.GetParameterName(arg.Name);
       if(name == "StartPoint")
       {
-        Point point =
+        Math.Point point =
         this.StartPoint + arg.Vector;
         this.StartPoint = point;
       }
@@ -2266,13 +2266,13 @@ namespace ValleLia.Entities.General
         var index = 
         StringConvert.GetParameterParenthesisToInt(
         arg.Name, 0);
-        Point point =
+        Math.Point point =
         this.get_PassPoint(index) + arg.Vector;
         this.set_PassPoint(index, point);
       }
       else if(name == "EndPoint")
       {
-        Point point =
+        Math.Point point =
         this.EndPoint + arg.Vector;
         this.EndPoint = point;
       }

@@ -80,7 +80,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 					{
 						primitive.Shape.op_MultiplicationAssignment(drawing.TransformMatrix);
 						primitive.Shape.op_MultiplicationAssignment(drawing.TransformScale);
-						Point offset = drawing.TransformOffset;
+						Math.Point offset = drawing.TransformOffset;
 						primitive.Shape.Move(offset);
 					}
 					LayoutID = CurrentLayoutID;
@@ -92,7 +92,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 					Viewport viewport = CurrentViewport;
 					if (viewport != null)
 					{
-						Point offset2 = -viewport.TransformOffset;
+						Math.Point offset2 = -viewport.TransformOffset;
 						primitive.Shape.Move(offset2);
 						Matrix matrix = viewport.TransformReverseMatrix;
 						primitive.Shape.op_MultiplicationAssignment(matrix);
@@ -110,7 +110,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 長方形の法線ベクトルを取得または設定します。
 	/// </summary>
-	public Point Normal
+	public Math.Point Normal
 	{
 		get
 		{
@@ -131,7 +131,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 長方形の長辺ベクトルを取得または設定します。
 	/// </summary>
-	public Point Vector
+	public Math.Point Vector
 	{
 		get
 		{
@@ -152,11 +152,11 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 長方形の短辺ベクトルを取得します。
 	/// </summary>
-	public Point YVector
+	public Math.Point YVector
 	{
 		get
 		{
-			Point result = primitive.Shape.YVector;
+			Math.Point result = primitive.Shape.YVector;
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -482,7 +482,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// プロパティBasePointは、<see cref="P:ValleLia.Entities.General.Rectangle.CenterPoint">CenterPoint</see>と等価です。
 	/// </para>
 	/// </summary>
-	public override Point BasePoint
+	public override Math.Point BasePoint
 	{
 		get
 		{
@@ -503,7 +503,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 基準位置へのショートカットプロパティです。
 	/// </summary>
-	public Point CenterPoint
+	public Math.Point CenterPoint
 	{
 		get
 		{
@@ -514,12 +514,12 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 矩形の右辺中点を取得します。
 	/// </summary>
-	public Point RightPoint
+	public Math.Point RightPoint
 	{
 		get
 		{
 			ValleLia.Math.Line line = primitive.Shape.get_EdgeLine(3);
-			Point middle = line.Middle;
+			Math.Point middle = line.Middle;
 			GC.KeepAlive(this);
 			return middle;
 		}
@@ -528,12 +528,12 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 矩形の上辺中点を取得します。
 	/// </summary>
-	public Point TopPoint
+	public Math.Point TopPoint
 	{
 		get
 		{
 			ValleLia.Math.Line line = primitive.Shape.get_EdgeLine(0);
-			Point middle = line.Middle;
+			Math.Point middle = line.Middle;
 			GC.KeepAlive(this);
 			return middle;
 		}
@@ -542,12 +542,12 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 矩形の左辺中点を取得します。
 	/// </summary>
-	public Point LeftPoint
+	public Math.Point LeftPoint
 	{
 		get
 		{
 			ValleLia.Math.Line line = primitive.Shape.get_EdgeLine(1);
-			Point middle = line.Middle;
+			Math.Point middle = line.Middle;
 			GC.KeepAlive(this);
 			return middle;
 		}
@@ -556,12 +556,12 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 矩形の下辺中点を取得します。
 	/// </summary>
-	public Point BottomPoint
+	public Math.Point BottomPoint
 	{
 		get
 		{
 			ValleLia.Math.Line line = primitive.Shape.get_EdgeLine(2);
-			Point middle = line.Middle;
+			Math.Point middle = line.Middle;
 			GC.KeepAlive(this);
 			return middle;
 		}
@@ -570,11 +570,11 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 矩形の左下の頂点を取得します。
 	/// </summary>
-	public Point LeftBottomPoint
+	public Math.Point LeftBottomPoint
 	{
 		get
 		{
-			Point result = primitive.Shape.get_Edge(2);
+			Math.Point result = primitive.Shape.get_Edge(2);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -583,11 +583,11 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 矩形の左上の頂点を取得します。
 	/// </summary>
-	public Point LeftTopPoint
+	public Math.Point LeftTopPoint
 	{
 		get
 		{
-			Point result = primitive.Shape.get_Edge(1);
+			Math.Point result = primitive.Shape.get_Edge(1);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -596,11 +596,11 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 矩形の右下の頂点を取得します。
 	/// </summary>
-	public Point RightBottomPoint
+	public Math.Point RightBottomPoint
 	{
 		get
 		{
-			Point result = primitive.Shape.get_Edge(3);
+			Math.Point result = primitive.Shape.get_Edge(3);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -609,11 +609,11 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// 矩形の右上の頂点を取得します。
 	/// </summary>
-	public Point RightTopPoint
+	public Math.Point RightTopPoint
 	{
 		get
 		{
-			Point result = primitive.Shape.get_Edge(0);
+			Math.Point result = primitive.Shape.get_Edge(0);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -625,10 +625,10 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <param name="interpolater">媒介変数</param>
 	/// <returns>上辺上の点</returns>
 	[System.Runtime.CompilerServices.SpecialName]
-	public Point get_OnLineTopPoint(double interpolater)
+	public Math.Point get_OnLineTopPoint(double interpolater)
 	{
 		ValleLia.Math.Line line = primitive.Shape.get_EdgeLine(0);
-		Point result = line.Lerp(interpolater);
+		Math.Point result = line.Lerp(interpolater);
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -639,10 +639,10 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <param name="interpolater">媒介変数</param>
 	/// <returns>左辺上の点</returns>
 	[System.Runtime.CompilerServices.SpecialName]
-	public Point get_OnLineLeftPoint(double interpolater)
+	public Math.Point get_OnLineLeftPoint(double interpolater)
 	{
 		ValleLia.Math.Line line = primitive.Shape.get_EdgeLine(1);
-		Point result = line.Lerp(interpolater);
+		Math.Point result = line.Lerp(interpolater);
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -653,10 +653,10 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <param name="interpolater">媒介変数</param>
 	/// <returns>下辺上の点</returns>
 	[System.Runtime.CompilerServices.SpecialName]
-	public Point get_OnLineBottomPoint(double interpolater)
+	public Math.Point get_OnLineBottomPoint(double interpolater)
 	{
 		ValleLia.Math.Line line = primitive.Shape.get_EdgeLine(2);
-		Point result = line.Lerp(interpolater);
+		Math.Point result = line.Lerp(interpolater);
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -667,12 +667,12 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <param name="interpolater">媒介変数</param>
 	/// <returns>右辺上の点</returns>
 	[System.Runtime.CompilerServices.IndexerName("OnLineRightPoint")]
-	public Point this[double interpolater]
+	public Math.Point this[double interpolater]
 	{
 		get
 		{
 			ValleLia.Math.Line line = primitive.Shape.get_EdgeLine(3);
-			Point result = line.Lerp(interpolater);
+			Math.Point result = line.Lerp(interpolater);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -681,7 +681,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <summary>
 	/// Tracker作成——3D表示化Tracker
 	/// </summary>
-	private Tracker CreateConvertTo3DTracker(IDrawingSurface drawingSurface, Point basePoint, Point vector)
+	private Tracker CreateConvertTo3DTracker(IDrawingSurface drawingSurface, Math.Point basePoint, Math.Point vector)
 	{
 		// Only model-space rectangles get a 3D conversion handle. A null tracker is added to the
 		// list as is.
@@ -689,7 +689,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		{
 			return null;
 		}
-		Point vector2 = vector;
+		Math.Point vector2 = vector;
 		if (drawingSurface != null)
 		{
 			Matrix transformMatrix = drawingSurface.TransformMatrix;
@@ -741,7 +741,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			{
 				continue;
 			}
-			Point linkedPoint = Point.Parse(parameterValue);
+			Math.Point linkedPoint = Math.Point.Parse(parameterValue);
 			int count2 = entities.Count;
 			for (int j = 0; j < count2; j++)
 			{
@@ -757,8 +757,8 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				{
 					num = StringConvert.GetParameterBracketToDouble(text, 0);
 					num2 = 1.0 - num;
-					Point vector = line.Vector;
-					Point vector3 = Vector;
+					Math.Point vector = line.Vector;
+					Math.Point vector3 = Vector;
 					// When the piece is shorter than the edge, t is rescaled for the two ends the
 					// piece could sit at. Example: Width 100, piece length 60, t 0.5 gives num3 =
 					// 50, so num = 50/60 ≈ 0.833 if the piece starts at the edge start. num4 = 50
@@ -777,8 +777,8 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				{
 					num = StringConvert.GetParameterBracketToDouble(text, 0);
 					num2 = 1.0 - num;
-					Point vector2 = line.Vector;
-					Point yVector = YVector;
+					Math.Point vector2 = line.Vector;
+					Math.Point yVector = YVector;
 					// The same remapping as above, done against the short side (YVector and
 					// Height) for the left and right edges.
 					if (yVector.IsParallel(vector2) && !Calc.IsNearValue(Height, line.Length, 0.0001))
@@ -797,7 +797,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 					{
 						continue;
 					}
-					Point linePoint = Point.Parse(parameterValue);
+					Math.Point linePoint = Math.Point.Parse(parameterValue);
 					if (linkedPoint.IsNear(linePoint, 0.0001))
 					{
 						ChangeLinkedItem(text, line.ID, item);
@@ -827,16 +827,16 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			{
 				do
 				{
-					Point point = pointArray[i - 1];
-					Point point2 = pointArray[i];
+					Math.Point point = pointArray[i - 1];
+					Math.Point point2 = pointArray[i];
 					Matrix matrix = Matrix.ToPlane(range.Normal, range.Vector);
 					// Each segment between consecutive crossing points is classified by its
 					// midpoint. The midpoint is projected onto the range plane and tested strictly
 					// between corners 0 and 2 in that plane's coordinates.
-					Point point3 = (point + point2) / 2.0;
-					Point point4 = Plane.Project(range.Center, range.Normal, point3) * matrix;
-					Point point5 = range.get_Edge(0) * matrix;
-					Point point6 = range.get_Edge(2) * matrix;
+					Math.Point point3 = (point + point2) / 2.0;
+					Math.Point point4 = Plane.Project(range.Center, range.Normal, point3) * matrix;
+					Math.Point point5 = range.get_Edge(0) * matrix;
+					Math.Point point6 = range.get_Edge(2) * matrix;
 					// A segment is kept when its inside test differs from the inside flag. So with
 					// inside = true, only the pieces outside the range survive, and with inside =
 					// false only those inside survive.
@@ -968,17 +968,17 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		string parameterName = StringConvert.GetParameterName(name);
 		if (parameterName == "Normal")
 		{
-			Point normal = Normal;
+			Math.Point normal = Normal;
 			value = normal.ToString();
 		}
 		else if (parameterName == "Vector")
 		{
-			Point vector = Vector;
+			Math.Point vector = Vector;
 			value = vector.ToString();
 		}
 		else if (parameterName == "YVector")
 		{
-			Point yVector = YVector;
+			Math.Point yVector = YVector;
 			value = yVector.ToString();
 		}
 		else if (parameterName == "PaperModel")
@@ -1045,52 +1045,52 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		}
 		else if (parameterName == "BasePoint")
 		{
-			Point basePoint = BasePoint;
+			Math.Point basePoint = BasePoint;
 			value = basePoint.ToString();
 		}
 		else if (parameterName == "CenterPoint")
 		{
-			Point centerPoint = CenterPoint;
+			Math.Point centerPoint = CenterPoint;
 			value = centerPoint.ToString();
 		}
 		else if (parameterName == "RightTopPoint")
 		{
-			Point rightTopPoint = RightTopPoint;
+			Math.Point rightTopPoint = RightTopPoint;
 			value = rightTopPoint.ToString();
 		}
 		else if (parameterName == "LeftTopPoint")
 		{
-			Point leftTopPoint = LeftTopPoint;
+			Math.Point leftTopPoint = LeftTopPoint;
 			value = leftTopPoint.ToString();
 		}
 		else if (parameterName == "LeftBottomPoint")
 		{
-			Point leftBottomPoint = LeftBottomPoint;
+			Math.Point leftBottomPoint = LeftBottomPoint;
 			value = leftBottomPoint.ToString();
 		}
 		else if (parameterName == "RightBottomPoint")
 		{
-			Point rightBottomPoint = RightBottomPoint;
+			Math.Point rightBottomPoint = RightBottomPoint;
 			value = rightBottomPoint.ToString();
 		}
 		else if (parameterName == "TopPoint")
 		{
-			Point topPoint = TopPoint;
+			Math.Point topPoint = TopPoint;
 			value = topPoint.ToString();
 		}
 		else if (parameterName == "LeftPoint")
 		{
-			Point leftPoint = LeftPoint;
+			Math.Point leftPoint = LeftPoint;
 			value = leftPoint.ToString();
 		}
 		else if (parameterName == "BottomPoint")
 		{
-			Point bottomPoint = BottomPoint;
+			Math.Point bottomPoint = BottomPoint;
 			value = bottomPoint.ToString();
 		}
 		else if (parameterName == "RightPoint")
 		{
-			Point rightPoint = RightPoint;
+			Math.Point rightPoint = RightPoint;
 			value = rightPoint.ToString();
 		}
 		else
@@ -1101,22 +1101,22 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			double interpolater = StringConvert.GetParameterBracketToDouble(name, 0);
 			if (parameterName == "OnLineTop")
 			{
-				Point pt = get_OnLineTopPoint(interpolater);
+				Math.Point pt = get_OnLineTopPoint(interpolater);
 				value = pt.ToString();
 			}
 			else if (parameterName == "OnLineLeft")
 			{
-				Point pt = get_OnLineLeftPoint(interpolater);
+				Math.Point pt = get_OnLineLeftPoint(interpolater);
 				value = pt.ToString();
 			}
 			else if (parameterName == "OnLineBottom")
 			{
-				Point pt = get_OnLineBottomPoint(interpolater);
+				Math.Point pt = get_OnLineBottomPoint(interpolater);
 				value = pt.ToString();
 			}
 			else if (parameterName == "OnLineRight")
 			{
-				Point pt = this[interpolater];
+				Math.Point pt = this[interpolater];
 				value = pt.ToString();
 			}
 			else
@@ -1190,13 +1190,13 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		}
 		else if (name == "BasePoint")
 		{
-			Point pt = Point.Parse(value);
+			Math.Point pt = Math.Point.Parse(value);
 			BasePoint = pt;
 		}
 		else if (name == "CenterPoint")
 		{
 			// CenterPoint is an alias, so setting it writes BasePoint.
-			Point pt2 = Point.Parse(value);
+			Math.Point pt2 = Math.Point.Parse(value);
 			BasePoint = pt2;
 		}
 		else
@@ -1394,7 +1394,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		ValleLia.Math.Line line = primitive.Shape.get_EdgeLine(2);
 		ValleLia.Math.Line line2 = primitive.Shape.get_EdgeLine(0);
 		ValleLia.Math.Line line3 = primitive.Shape.get_EdgeLine(1);
-		Point point = CenterPoint;
+		Math.Point point = CenterPoint;
 		searchPoints.AddPoint("CenterPoint", point, drawingSurface);
 		point = RightTopPoint;
 		searchPoints.AddPoint("RightTopPoint", point, drawingSurface);
@@ -1428,14 +1428,14 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		Trackers trackers = new Trackers();
 		// This normal, transformed into view space, decides whether corner handles are useful. The
 		// untransformed normal is what is passed to the 3D tracker.
-		Point normal = Normal;
+		Math.Point normal = Normal;
 		if (drawingSurface != null)
 		{
 			Matrix transformMatrix = drawingSurface.TransformMatrix;
 			normal.op_MultiplicationAssignment(transformMatrix);
 		}
-		Point normal2 = Normal;
-		Point basePoint = BasePoint;
+		Math.Point normal2 = Normal;
+		Math.Point basePoint = BasePoint;
 		Tracker tracker = CreateConvertTo3DTracker(drawingSurface, basePoint, normal2);
 		trackers.Add(tracker);
 		// Corner handles are added only when the rectangle is not seen edge-on, meaning its view
@@ -1443,59 +1443,59 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		// corner, which stays fixed.
 		if (!Calc.IsNearZero(normal.Z))
 		{
-			Point vector = Vector;
-			Point normal3 = Normal;
-			Point rightBottomPoint = RightBottomPoint;
-			Point leftTopPoint = LeftTopPoint;
+			Math.Point vector = Vector;
+			Math.Point normal3 = Normal;
+			Math.Point rightBottomPoint = RightBottomPoint;
+			Math.Point leftTopPoint = LeftTopPoint;
 			Tracker tracker2 = CreateModifyRectangleEdgeTracker(drawingSurface, "LeftTopPoint", leftTopPoint, rightBottomPoint, normal3, vector);
 			trackers.Add(tracker2);
-			Point vector2 = Vector;
-			Point normal4 = Normal;
-			Point rightTopPoint = RightTopPoint;
-			Point leftBottomPoint = LeftBottomPoint;
+			Math.Point vector2 = Vector;
+			Math.Point normal4 = Normal;
+			Math.Point rightTopPoint = RightTopPoint;
+			Math.Point leftBottomPoint = LeftBottomPoint;
 			Tracker tracker3 = CreateModifyRectangleEdgeTracker(drawingSurface, "LeftBottomPoint", leftBottomPoint, rightTopPoint, normal4, vector2);
 			trackers.Add(tracker3);
-			Point vector3 = Vector;
-			Point normal5 = Normal;
-			Point leftBottomPoint2 = LeftBottomPoint;
-			Point rightTopPoint2 = RightTopPoint;
+			Math.Point vector3 = Vector;
+			Math.Point normal5 = Normal;
+			Math.Point leftBottomPoint2 = LeftBottomPoint;
+			Math.Point rightTopPoint2 = RightTopPoint;
 			Tracker tracker4 = CreateModifyRectangleEdgeTracker(drawingSurface, "RightTopPoint", rightTopPoint2, leftBottomPoint2, normal5, vector3);
 			trackers.Add(tracker4);
-			Point vector4 = Vector;
-			Point normal6 = Normal;
-			Point leftTopPoint2 = LeftTopPoint;
-			Point rightBottomPoint2 = RightBottomPoint;
+			Math.Point vector4 = Vector;
+			Math.Point normal6 = Normal;
+			Math.Point leftTopPoint2 = LeftTopPoint;
+			Math.Point rightBottomPoint2 = RightBottomPoint;
 			Tracker tracker5 = CreateModifyRectangleEdgeTracker(drawingSurface, "RightBottomPoint", rightBottomPoint2, leftTopPoint2, normal6, vector4);
 			trackers.Add(tracker5);
 		}
-		Point yVector = YVector;
-		Point topPoint = TopPoint;
-		Point topPoint2 = TopPoint;
+		Math.Point yVector = YVector;
+		Math.Point topPoint = TopPoint;
+		Math.Point topPoint2 = TopPoint;
 		// The same midpoint is passed as both points. Bottom and left use negated axes so every
 		// edge handle points outward from the centre.
 		Tracker tracker6 = CreateModifyOnAxisTracker(drawingSurface, "TopPoint", topPoint2, topPoint, yVector);
 		trackers.Add(tracker6);
-		Point yVector2 = YVector;
-		Point bottomPoint = BottomPoint;
-		Point bottomPoint2 = BottomPoint;
+		Math.Point yVector2 = YVector;
+		Math.Point bottomPoint = BottomPoint;
+		Math.Point bottomPoint2 = BottomPoint;
 		Tracker tracker7 = CreateModifyOnAxisTracker(drawingSurface, "BottomPoint", bottomPoint2, bottomPoint, yVector2 * -1.0);
 		trackers.Add(tracker7);
-		Point vector5 = Vector;
-		Point leftPoint = LeftPoint;
-		Point leftPoint2 = LeftPoint;
+		Math.Point vector5 = Vector;
+		Math.Point leftPoint = LeftPoint;
+		Math.Point leftPoint2 = LeftPoint;
 		Tracker tracker8 = CreateModifyOnAxisTracker(drawingSurface, "LeftPoint", leftPoint2, leftPoint, vector5 * -1.0);
 		trackers.Add(tracker8);
-		Point vector6 = Vector;
-		Point rightPoint = RightPoint;
-		Point rightPoint2 = RightPoint;
+		Math.Point vector6 = Vector;
+		Math.Point rightPoint = RightPoint;
+		Math.Point rightPoint2 = RightPoint;
 		Tracker tracker9 = CreateModifyOnAxisTracker(drawingSurface, "RightPoint", rightPoint2, rightPoint, vector6);
 		trackers.Add(tracker9);
-		Point vector7 = Vector;
-		Point normal7 = Normal;
-		Point basePoint2 = BasePoint;
+		Math.Point vector7 = Vector;
+		Math.Point normal7 = Normal;
+		Math.Point basePoint2 = BasePoint;
 		Tracker tracker10 = CreateRotateTracker(drawingSurface, basePoint2, GetRotateTrackerAngle(normal7, vector7, drawingSurface));
 		trackers.Add(tracker10);
-		Point basePoint3 = BasePoint;
+		Math.Point basePoint3 = BasePoint;
 		Tracker tracker11 = CreateMoveTracker(drawingSurface, basePoint3);
 		trackers.Add(tracker11);
 		GC.KeepAlive(this);
@@ -1595,13 +1595,13 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			// External entities are compared at their external base point. Cloning first keeps
 			// this entity's own primitive from being moved.
 			shape = (ValleLia.Primitives.Rectangle)shape.Clone();
-			Point externalBasePoint = base.ExternalBasePoint;
+			Math.Point externalBasePoint = base.ExternalBasePoint;
 			shape.Move(externalBasePoint);
 		}
 		if (rectangle.IsExternal)
 		{
 			shape2 = (ValleLia.Primitives.Rectangle)shape2.Clone();
-			Point externalBasePoint = rectangle.ExternalBasePoint;
+			Math.Point externalBasePoint = rectangle.ExternalBasePoint;
 			shape2.Move(externalBasePoint);
 		}
 		// The overlap tolerance is 0.001.
@@ -1632,7 +1632,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		// Rotate, Scale and Reverse each shift the shape so the base point sits at the origin,
 		// transform it, then shift it back. Leaving out either shift would turn the operation
 		// about the world origin instead.
-		Point vector = -arg.BasePoint;
+		Math.Point vector = -arg.BasePoint;
 		primitive.Move(vector);
 		primitive.Rotate(arg.RotateMatrix);
 		primitive.Move(arg.BasePoint);
@@ -1647,7 +1647,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	public virtual void Scale(ScaleArg arg)
 	{
 		Backup();
-		Point vector = -arg.BasePoint;
+		Math.Point vector = -arg.BasePoint;
 		primitive.Move(vector);
 		primitive.Scale(arg.Scale);
 		primitive.Move(arg.BasePoint);
@@ -1662,7 +1662,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	public virtual void Reverse(ReverseArg arg)
 	{
 		Backup();
-		Point vector = -arg.BasePoint;
+		Math.Point vector = -arg.BasePoint;
 		primitive.Move(vector);
 		primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 		primitive.Move(arg.BasePoint);
@@ -1692,13 +1692,13 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			GC.KeepAlive(this);
 			return false;
 		}
-		Point pt = Point.Parse(parameterValue);
+		Math.Point pt = Math.Point.Parse(parameterValue);
 		if (!GetParameter(arg.MovePointName, ref parameterValue))
 		{
 			GC.KeepAlive(this);
 			return false;
 		}
-		Point pt2 = Point.Parse(parameterValue);
+		Math.Point pt2 = Math.Point.Parse(parameterValue);
 		ValleLia.Math.Rectangle shape = primitive.Shape;
 		if (!arg.MeasureMoveRectangle(ref shape, pt, pt2))
 		{
@@ -1752,14 +1752,14 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				double num = Calc.GetAboveMinimumValue(false, Height, value2);
 				if (arg.Name == "TopPoint")
 				{
-					Point vector3 = YVector * ((Height - num) * 0.5);
-					Point pt3 = BasePoint - vector3;
+					Math.Point vector3 = YVector * ((Height - num) * 0.5);
+					Math.Point pt3 = BasePoint - vector3;
 					BasePoint = pt3;
 				}
 				else
 				{
-					Point vector4 = YVector * ((Height - num) * 0.5);
-					Point pt4 = BasePoint + vector4;
+					Math.Point vector4 = YVector * ((Height - num) * 0.5);
+					Math.Point pt4 = BasePoint + vector4;
 					BasePoint = pt4;
 				}
 				Height = num;
@@ -1785,14 +1785,14 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				double aboveMinimumValue = Calc.GetAboveMinimumValue(false, Width, value4);
 				if (arg.Name == "RightPoint")
 				{
-					Point vector = Vector * ((Width - aboveMinimumValue) * 0.5);
-					Point pt = BasePoint - vector;
+					Math.Point vector = Vector * ((Width - aboveMinimumValue) * 0.5);
+					Math.Point pt = BasePoint - vector;
 					BasePoint = pt;
 				}
 				else
 				{
-					Point vector2 = Vector * ((Width - aboveMinimumValue) * 0.5);
-					Point pt2 = BasePoint + vector2;
+					Math.Point vector2 = Vector * ((Width - aboveMinimumValue) * 0.5);
+					Math.Point pt2 = BasePoint + vector2;
 					BasePoint = pt2;
 				}
 				Width = aboveMinimumValue;
@@ -1872,8 +1872,8 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		// -120, value becomes 120 and num3 = -10, so the right edge stays put.
 		double num3 = (value - Width) * 0.5 * num2;
 		double num4 = (value2 - Height) * 0.5 * num;
-		Point pt = YVector * num4 + Vector * num3;
-		Point pt2 = BasePoint + pt;
+		Math.Point pt = YVector * num4 + Vector * num3;
+		Math.Point pt2 = BasePoint + pt;
 		// The centre must be moved before Width and Height are set, because num3 and num4 were
 		// computed from the old sizes.
 		BasePoint = pt2;

@@ -105,7 +105,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 法線ベクトルを設定・取得するプロパティ
 		/// </summary>
-		public Point Normal
+		public Math.Point Normal
 		{
 			set
 			{
@@ -129,7 +129,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// ベクトルを設定・取得するプロパティ
 		/// </summary>
-		public Point Vector
+		public Math.Point Vector
 		{
 			set
 			{
@@ -153,12 +153,12 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 法線ベクトルとベクトルの外積（Y軸方向）を取得する
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
-				Point vector = this.Vector;
-				Point ret = Point.Cross(this.Normal, vector);
+				Math.Point vector = this.Vector;
+				Math.Point ret = Math.Point.Cross(this.Normal, vector);
 
 				GC.KeepAlive(this);
 				return ret;
@@ -581,7 +581,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 中央点を設定・取得するプロパティ
 		/// </summary>
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			set
 			{
@@ -605,7 +605,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 中央点を設定・取得するプロパティ
 		/// </summary>
-		public Point CenterPoint
+		public Math.Point CenterPoint
 		{
 			set
 			{
@@ -631,7 +631,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="index">角No</param>
 		/// <returns>通過点／NGの場合NullPointを返します</returns>
-		public Point get_PassPoint(int index)
+		public Math.Point get_PassPoint(int index)
 		{
 			var p = this.primitive;
 			// Indices outside 0 to Corners-1 return Point.Empty rather than throwing.
@@ -643,7 +643,7 @@ namespace ValleLia.Entities.General
 				return point;
 			}
 
-			var ret = Point.Empty;
+			var ret = Math.Point.Empty;
 
 			GC.KeepAlive(this);
 			return ret;
@@ -656,7 +656,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="index">角No</param>
 		/// <returns>中間点／NGの場合NullPointを返します</returns>
-		public Point get_MiddlePoint(int index)
+		public Math.Point get_MiddlePoint(int index)
 		{
 			var p = this.primitive;
 			if (index < p.Shape.Corners && 0 <= index)
@@ -668,7 +668,7 @@ namespace ValleLia.Entities.General
 				return point;
 			}
 
-			var ret = Point.Empty;
+			var ret = Math.Point.Empty;
 
 			GC.KeepAlive(this);
 			return ret;
@@ -681,13 +681,13 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="index">角No</param>
 		/// <returns>通過センター点／NGの場合NullPointを返します</returns>
-		public Point get_PassCenterPoint(int index)
+		public Math.Point get_PassCenterPoint(int index)
 		{
 			var p = this.primitive;
 			var corner = p.Shape.Corners;
 			if (corner >index && 0 <= index)
 			{
-				Point ret = default(Point);
+				Math.Point ret = default(Math.Point);
 				// The last corner pairs with corner 0, so the returned point is the midpoint of
 				// the closing side.
 				if (index == corner - 1)
@@ -705,7 +705,7 @@ namespace ValleLia.Entities.General
 				return ret;
 			}
 
-			var ret_1 = Point.Empty;
+			var ret_1 = Math.Point.Empty;
 
 			GC.KeepAlive(this);
 			return ret_1;
@@ -720,7 +720,7 @@ namespace ValleLia.Entities.General
 		/// <param name="per">割合</param>
 		/// <returns>指定割合上の座標を返す</returns>
 		[IndexerName("OnLine")]
-		public Point this[int index, double per]
+		public Math.Point this[int index, double per]
 		{
 			get
 			{
@@ -735,7 +735,7 @@ namespace ValleLia.Entities.General
 					return point;
 				}
 
-				var ret = Point.Empty;
+				var ret = Math.Point.Empty;
 
 				GC.KeepAlive(this);
 				return ret;
@@ -751,7 +751,7 @@ namespace ValleLia.Entities.General
 		/// <param name="basePoint">基準点</param>
 		/// <param name="vector">軸ベクトル</param>
 		/// <returns>トラッカー</returns>
-		private Tracker CreateConvertTo3DTracker(IDrawingSurface drawingSurface, Point basePoint, Point vector)
+		private Tracker CreateConvertTo3DTracker(IDrawingSurface drawingSurface, Math.Point basePoint, Math.Point vector)
 		{
 			if (!base.IsModel)
 			{
@@ -820,7 +820,7 @@ namespace ValleLia.Entities.General
 					continue;
 				}
 
-				var basePoint = Point.Parse(parameter);
+				var basePoint = Math.Point.Parse(parameter);
 				// Each linked parameter is rebound to the first cut line whose matching point
 				// coincides within 0.0001. The break below stops at the first key hit, but the
 				// loop still tests later lines.
@@ -872,7 +872,7 @@ namespace ValleLia.Entities.General
 							continue;
 						}
 
-						var temp = Point.Parse(parameter);
+						var temp = Math.Point.Parse(parameter);
 						if (basePoint.IsNear(temp, 0.0001))
 						{
 							this.ChangeLinkedItem(parameterName, line.ID, key);
@@ -893,18 +893,18 @@ namespace ValleLia.Entities.General
 		/// <param name="range">対象となる矩形</param>
 		/// <param name="inside">内部選択のとき真</param>
 		/// <returns>成功したら真</returns>
-		private bool DeleteRangeCutEntity(Rectangle range, bool inside)
+		private bool DeleteRangeCutEntity(Math.Rectangle range, bool inside)
 		{
 			var bound = this.GetBoundingBox();
 			// Cutting is only attempted when the whole bounding box counts as inside the range.
 			// Otherwise the entity is left untouched.
-			if (range.Contains3D(bound) != Rectangle.ContainsRes.Inside)
+			if (range.Contains3D(bound) != Math.Rectangle.ContainsRes.Inside)
 			{
 				return false;
 			}
 
 			PointArray containPoints = new PointArray();
-			if (range.Intersect3D(this.primitive.Shape, containPoints) == Rectangle.ContainsRes.Inside)
+			if (range.Intersect3D(this.primitive.Shape, containPoints) == Math.Rectangle.ContainsRes.Inside)
 			{
 				var lines = new List<Line>();
 				int index;
@@ -1039,17 +1039,17 @@ namespace ValleLia.Entities.General
 			var parameterName = StringConvert.GetParameterName(name);
 			if (parameterName == "Normal")
 			{
-				Point point = this.Normal;
+				Math.Point point = this.Normal;
 				value = point.ToString();
 			}
 			else if (parameterName == "Vector")
 			{
-				Point point= this.Vector;
+				Math.Point point= this.Vector;
 				value = point.ToString();
 			}
 			else if (parameterName == "YVector")
 			{
-				Point point= this.YVector;
+				Math.Point point= this.YVector;
 				value = point.ToString();
 			}
 			else if (parameterName == "PaperModel")
@@ -1119,25 +1119,25 @@ namespace ValleLia.Entities.General
 			}
 			else if (parameterName == "BasePoint")
 			{
-				Point point = this.BasePoint;
+				Math.Point point = this.BasePoint;
 				value = point.ToString();
 			}
 			else if (parameterName == "CenterPoint")
 			{
-				Point point = this.CenterPoint;
+				Math.Point point = this.CenterPoint;
 				value = point.ToString();
 			}
 			else if (parameterName == "PassPoint")
 			{
 				int i = StringConvert.GetParameterParenthesisToInt(name, 0);
 				// Indices out of range come back as the text form of Point.Empty.
-				Point ret = this.get_PassPoint(i);
+				Math.Point ret = this.get_PassPoint(i);
 				value = ret.ToString();
 			}
 			else if (parameterName == "MiddlePoint")
 			{
 				int i = StringConvert.GetParameterParenthesisToInt(name, 0);
-				Point ret = this.get_MiddlePoint(i);
+				Math.Point ret = this.get_MiddlePoint(i);
 				value = ret.ToString();
 			}
 			else if (parameterName == "OnLine")
@@ -1147,7 +1147,7 @@ namespace ValleLia.Entities.General
 				var index = StringConvert.GetParameterParenthesisToInt(name, 0);
 				var ratio = StringConvert.GetParameterBracketToDouble(name, 0);
 
-				Point ret = this[index, ratio];
+				Math.Point ret = this[index, ratio];
 				value = ret.ToString();
 			}
 			else
@@ -1228,24 +1228,24 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "BasePoint")
 			{
-				var point = Point.Parse(value);
+				var point = Math.Point.Parse(value);
 				this.BasePoint = point;
 			}
 			else if (name == "CenterPoint")
 			{
-				var point = Point.Parse(value);
+				var point = Math.Point.Parse(value);
 				// CenterPoint and BasePoint both write the shape centre, so either name sets the
 				// same value.
 				this.BasePoint = point;
 			}
 			else if (name == "Normal")
 			{
-				var point = Point.Parse(value);
+				var point = Math.Point.Parse(value);
 				this.Normal = point;
 			}
 			else if (name == "Vector")
 			{
-				var point = Point.Parse(value);
+				var point = Math.Point.Parse(value);
 				this.Vector = point;
 			}
 			else
@@ -1849,7 +1849,7 @@ namespace ValleLia.Entities.General
 				return false;
 			}
 
-			var basePoint = Point.Parse(parameter);
+			var basePoint = Math.Point.Parse(parameter);
 
 			// The parameter variable is reused. GetParameter overwrites it on success.
 			if (!this.GetParameter(arg.MovePointName, ref parameter))
@@ -1858,7 +1858,7 @@ namespace ValleLia.Entities.General
 				return false;
 			}
 
-			var movePoint = Point.Parse(parameter);
+			var movePoint = Math.Point.Parse(parameter);
 			var polygon = this.primitive.Shape;
 			if (!arg.MeasureMovePolygon(ref polygon, basePoint, movePoint))
 			{

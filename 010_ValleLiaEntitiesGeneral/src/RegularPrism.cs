@@ -19,7 +19,7 @@ namespace ValleLia.Entities.General
             this.primitive = new ValleLia.Primitives.RegularPrism();
         }
 
-        public Point Vector
+        public Math.Point Vector
         {
             get { return this.primitive.ShapeOfLower.Vector; }
             set
@@ -34,17 +34,17 @@ namespace ValleLia.Entities.General
         /// This is perpendicular to both Normal and Vector, taken as Normal × Vector. Its length
         /// and sign follow that cross product.
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                Point vec = this.Vector;
-                Point yVec = Point.Cross(this.Normal, vec);
+                Math.Point vec = this.Vector;
+                Math.Point yVec = Math.Point.Cross(this.Normal, vec);
                 return yVec;
             }
         }
 
-        public Point Normal
+        public Math.Point Normal
         {
             get { return this.primitive.ShapeOfLower.Normal; }
             set {
@@ -329,7 +329,7 @@ namespace ValleLia.Entities.General
         /// ArrangeBaseID picks the reference point: 0 (and any unknown value) is the lower center,
         /// 1 is the upper center, 2 is the point halfway between them.
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -377,7 +377,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
@@ -386,7 +386,7 @@ namespace ValleLia.Entities.General
                 return cpt;
             }
         }
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
@@ -408,7 +408,7 @@ namespace ValleLia.Entities.General
                 this.BasePoint = cptPrm;
             }
         }
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get
             {
@@ -433,11 +433,11 @@ namespace ValleLia.Entities.General
         /// This returns the midpoint of edge index, where the last edge wraps back to corner 0.
         /// Out-of-range indices give Point.Empty, not an exception.
         /// </summary>
-        public Point get_PassCenterPoint(int index)
+        public Math.Point get_PassCenterPoint(int index)
         {
             if (0 <= index && this.primitive.ShapeOfLower.Corners > index)
             {
-                Point cpt;
+                Math.Point cpt;
                 if (index == this.primitive.ShapeOfLower.Corners - 1)
                 {
                     var pc = this.primitive.ShapeOfLower.get_Edge(0);
@@ -452,10 +452,10 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                return Point.Empty;
+                return Math.Point.Empty;
             }
         }
-        public Point get_PassPointOfLower(int index)
+        public Math.Point get_PassPointOfLower(int index)
         {
             var poly = this.primitive.ShapeOfLower;
             if (poly.Corners > index && 0 <= index)
@@ -465,10 +465,10 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                return Point.Empty;
+                return Math.Point.Empty;
             }
         }
-        public Point get_PassCenterPointOfLower(int index)
+        public Math.Point get_PassCenterPointOfLower(int index)
         {
             var poly = this.primitive.ShapeOfLower;
             if (poly.Corners > index && 0 <= index)
@@ -479,7 +479,7 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                return Point.Empty;
+                return Math.Point.Empty;
             }
         }
 
@@ -487,7 +487,7 @@ namespace ValleLia.Entities.General
         /// The index is checked against the lower corner count, since both faces share the same
         /// number of corners.
         /// </summary>
-        public Point get_PassPointOfUpper(int index)
+        public Math.Point get_PassPointOfUpper(int index)
         {
             var prm = this.primitive;
             if (prm.ShapeOfLower.Corners > index && 0 <= index)
@@ -498,10 +498,10 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                return Point.Empty;
+                return Math.Point.Empty;
             }
         }
-        public Point get_PassCenterPointOfUpper(int index)
+        public Math.Point get_PassCenterPointOfUpper(int index)
         {
             var prm = this.primitive;
             if (prm.ShapeOfLower.Corners > index && 0 <= index)
@@ -513,7 +513,7 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                return Point.Empty;
+                return Math.Point.Empty;
             }
         }
 
@@ -521,7 +521,7 @@ namespace ValleLia.Entities.General
         /// Unlike the other point getters, this one does not check the range before calling
         /// get_Edge. Callers pass indices in 0..Corners-1.
         /// </summary>
-        public Point get_MiddlePoint(int index)
+        public Math.Point get_MiddlePoint(int index)
         {
             var cptL = this.primitive.ShapeOfLower.get_Edge(index);
             var poly = this.primitive.ShapeOfUpper;
@@ -530,7 +530,7 @@ namespace ValleLia.Entities.General
             return cpt;
         }
 
-        public Point get_OnLineOfUpper(int index, double per)
+        public Math.Point get_OnLineOfUpper(int index, double per)
         {
             var prm = this.primitive;
             if (prm.ShapeOfLower.Corners > index && 0 <= index)
@@ -542,11 +542,11 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                return Point.Empty;
+                return Math.Point.Empty;
             }
         }
 
-        public Point get_OnLineOfLower(int index, double per)
+        public Math.Point get_OnLineOfLower(int index, double per)
         {
             var prm = this.primitive;
             if (prm.ShapeOfLower.Corners > index && 0 <= index)
@@ -557,7 +557,7 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                return Point.Empty;
+                return Math.Point.Empty;
             }
         }
         /// <summary>
@@ -565,7 +565,7 @@ namespace ValleLia.Entities.General
         /// upper corner (0) to the lower corner (1) as taken by Line.Lerp.
         /// </summary>
         [System.Runtime.CompilerServices.IndexerName("OnLineRidge")]
-        public Point this[int index, double interpolater]
+        public Math.Point this[int index, double interpolater]
         {
             get
             {
@@ -573,12 +573,12 @@ namespace ValleLia.Entities.General
                 {
                     var upper = this.get_PassPointOfUpper(index);
                     var lower = this.get_PassPointOfLower(index);
-                    var cpt = Line.Lerp(upper, lower, interpolater);
+                    var cpt = Math.Line.Lerp(upper, lower, interpolater);
                     return cpt;
                 }
                 else
                 {
-                    return Point.Empty;
+                    return Math.Point.Empty;
                 }
             }
         }
@@ -669,7 +669,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         void RegularPrismStretch(StretchArg arg, Int32Collection stretchTypes)
         {
-            var vecs = new Point[2];
+            var vecs = new Math.Point[2];
             var cnts = new int[2];
             foreach (var type in stretchTypes)
             {
@@ -724,7 +724,7 @@ namespace ValleLia.Entities.General
                         var obj0 = primitive.ShapeOfLower.Radius + dif / angle;
                         if (obj0 >= 0.01)
                         {
-                            Point vct = Point.Zero;
+                            Math.Point vct = Math.Point.Zero;
                             if (cnts[0] % 2 == 0)
                             {
                                 if (Corners % 2 == 1)
@@ -762,7 +762,7 @@ namespace ValleLia.Entities.General
                             // so the side facing away from the selection stays in place. Example:
                             // n = 6, Radius 10, dif 4 gives a new radius of 12 and moves the
                             // center 2 toward the selection.
-                            Point vct = vecs[0] * ((Radius - obj0) * angle);
+                            Math.Point vct = vecs[0] * ((Radius - obj0) * angle);
                             vct.Round();
                             this.primitive.ShapeOfLower.Center -= vct;
                             obj0 = ValleLia.Math.Calc.Round(obj0);
@@ -791,7 +791,7 @@ namespace ValleLia.Entities.General
                         // change along Normal. This keeps the upper face where it was.
                         if (stretchTypes.Contains(0))
                         {
-                            Point vt0 = this.Normal * (Depth - obj0);
+                            Math.Point vt0 = this.Normal * (Depth - obj0);
                             vt0.Round();
                             this.primitive.ShapeOfLower.Center += vt0;
                         }
@@ -1127,27 +1127,27 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                var p = Point.Parse(value);
+                var p = Math.Point.Parse(value);
                 this.BasePoint = p;
             }
             else if (name == "CenterPointOfLower")
             {
-                var n = Point.Parse(value);
+                var n = Math.Point.Parse(value);
                 this.CenterPointOfLower = n;
             }
             else if (name == "CenterPointOfUpper")
             {
-                var n = Point.Parse(value);
+                var n = Math.Point.Parse(value);
                 this.CenterPointOfUpper = n;
             }
             else if (name == "Normal")
             {
-                var n = Point.Parse(value);
+                var n = Math.Point.Parse(value);
                 this.Normal = n;
             }
             else if (name == "Vector")
             {
-                var n = Point.Parse(value);
+                var n = Math.Point.Parse(value);
                 this.Vector = n;
             }
             else
@@ -1399,7 +1399,7 @@ namespace ValleLia.Entities.General
                     var radian = (360.0 / (double)this.Corners) * i;
                     var ptLower = this.get_PassPointOfLower(i);
                     var ptUpper = this.get_PassPointOfUpper(i);
-                    var line = new Line(ptUpper, ptLower);
+                    var line = new Math.Line(ptUpper, ptLower);
                     searchPoints.AddOnLine(PrmName.get_OnLineRidges(radian), line, drawingSurface);
                 }
             }
@@ -1546,11 +1546,11 @@ namespace ValleLia.Entities.General
             return true;
         }
 
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
         {
             return this.Normal;
         }
-        public override Point GetInterferenceVector()
+        public override Math.Point GetInterferenceVector()
         {
             return this.Vector;
         }
@@ -1617,12 +1617,12 @@ namespace ValleLia.Entities.General
             {
                 return false;
             }
-            var cptBase = Point.Parse(value);
+            var cptBase = Math.Point.Parse(value);
             if (!this.GetParameter(arg.MovePointName, ref value))
             {
                 return false;
             }
-            var cptMove = Point.Parse(value);
+            var cptMove = Math.Point.Parse(value);
             // The suffixes of the point labels pick the measurement. Two points on one face change
             // Radius and Center, points on opposite faces change Depth, and a center-to-face pair
             // changes half of Depth.

@@ -245,15 +245,15 @@ namespace ValleLia.Entities.General {
 				return result;
 			}
 		}
-		public		Point StartPoint {
+		public		Math.Point StartPoint {
 			get {
 				// With no points, the getter returns Point.Empty and the setter does nothing.
 				if (this.primitive.Points.Count <= 0) {
-					Point result = Point.Empty;
+					Math.Point result = Math.Point.Empty;
 					GC.KeepAlive(this);
 					return result;
 				}
-				Point pt = this.primitive.Points[0];
+				Math.Point pt = this.primitive.Points[0];
 				GC.KeepAlive(this);
 				return pt;
 			}
@@ -271,15 +271,15 @@ namespace ValleLia.Entities.General {
 				GC.KeepAlive(this);
 			}
 		}
-		public		Point EndPoint {
+		public		Math.Point EndPoint {
 			get {
 				if (this.primitive.Points.Count <= 0) {
-					Point result = Point.Empty;
+					Math.Point result = Math.Point.Empty;
 					GC.KeepAlive(this);
 					return result;
 				}
 				int index = this.primitive.Points.Count - 1;
-				Point pt = this.primitive.Points[index];
+				Math.Point pt = this.primitive.Points[index];
 				GC.KeepAlive(this);
 				return pt;
 			}
@@ -303,9 +303,9 @@ namespace ValleLia.Entities.General {
 		/// The base point is the primitive's center. Setting it moves the whole curve by the
 		/// difference instead of storing a point.
 		/// </summary>
-		public override		Point BasePoint {
+		public override		Math.Point BasePoint {
 			get {
-				Point result = this.primitive.CenterPoint;
+				Math.Point result = this.primitive.CenterPoint;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -315,22 +315,22 @@ namespace ValleLia.Entities.General {
 					return;
 				}
 				this.Backup();
-				Point vector = value - this.BasePoint;
+				Math.Point vector = value - this.BasePoint;
 				this.primitive.Move(vector);
 				GC.KeepAlive(this);
 			}
 		}
 		[System.Runtime.CompilerServices.IndexerName("PassPoint")]
-		public		Point this[int index] {
+		public		Math.Point this[int index] {
 			get {
 				// An index out of range reads as Point.Empty, and writing to it is silently
 				// ignored.
 				if (this.primitive.Points.Count > index && index >= 0) {
-					Point result = this.primitive.Points[index];
+					Math.Point result = this.primitive.Points[index];
 					GC.KeepAlive(this);
 					return result;
 				}
-				Point res = Point.Empty;
+				Math.Point res = Math.Point.Empty;
 				GC.KeepAlive(this);
 				return res;
 			}
@@ -363,7 +363,7 @@ namespace ValleLia.Entities.General {
 			}
 
 			if (iKeyBase >= 0) {
-				Point basePoint = this[iKeyBase];	// 基準座標
+				Math.Point basePoint = this[iKeyBase];	// 基準座標
 				
 				int	iKeyMove = StringConvert.GetParameterParenthesisToInt(arg.MovePointName, 0);
 				if (arg.MovePointName == "EndPoint") {
@@ -418,10 +418,10 @@ namespace ValleLia.Entities.General {
 		/// along arg.Vector, so the point moves only along that direction. For example, at distance
 		/// 10 and AfterRate 0.5, the target lies 5 units from the point, toward the base.
 		/// </summary>
-		private void MeasureMove(MeasureArg arg, Point basePoint, int startCount, int maxCount) {
-			Point rotate = new Point();
+		private void MeasureMove(MeasureArg arg, Math.Point basePoint, int startCount, int maxCount) {
+			Math.Point rotate = new Math.Point();
 			for (int i = startCount; i <= maxCount; ++i) {
-				Point vxy = this[i] - basePoint;
+				Math.Point vxy = this[i] - basePoint;
 				double length = vxy.Length();
 				// A point that sits on the base point has no direction and is left alone.
 				if (! Calc.IsNearZero(length)) {
@@ -430,8 +430,8 @@ namespace ValleLia.Entities.General {
 					rotate = rotate.UnitVector();
 					rotate *= length;									// 縮尺
 					rotate = this[i] - rotate;
-					Point end = this[i] + arg.Vector;
-					Point pt = Line.Project(this[i], end, rotate);
+					Math.Point end = this[i] + arg.Vector;
+					Math.Point pt = Math.Line.Project(this[i], end, rotate);
 					this[i] = pt;
 				}
 			}
@@ -453,8 +453,8 @@ namespace ValleLia.Entities.General {
 				// index i+1 to index i, because those points move down one slot.
 				for (int i = start; i < this.Count - 1; ++i) {
 					if (! found) {
-						Point next = this[i + 1];
-						Point current = this[i];
+						Math.Point next = this[i + 1];
+						Math.Point current = this[i];
 						if (! current.IsNear(next)) {
 							continue;
 						}
@@ -510,7 +510,7 @@ namespace ValleLia.Entities.General {
 				if (! GetParameter(linkItem, ref srcAcos)) {
 					continue;
 				}
-				Point srcPoint = Point.Parse(srcAcos);
+				Math.Point srcPoint = Math.Point.Parse(srcAcos);
 				int count = entities.Count;
 				for (int j = 0; j < count; ++j) {
 					Spline targetEntity = entities[j];
@@ -526,7 +526,7 @@ namespace ValleLia.Entities.General {
 						if (! targetEntity.GetParameter(targetLinkItem, ref srcAcos)) {
 							continue;
 						}
-						Point 	targetPoint = Point.Parse(srcAcos);
+						Math.Point 	targetPoint = Math.Point.Parse(srcAcos);
 						
 						if (! srcPoint.IsNear(targetPoint, 0.0001)) {
 							continue;
@@ -543,33 +543,33 @@ namespace ValleLia.Entities.General {
 		/// piece becomes a new open Spline. It returns false when the bounding box test or the
 		/// intersection test is not AllInner.
 		/// </summary>
-		private bool DeleteRangeCutEntity(Rectangle range, bool inside) {
+		private bool DeleteRangeCutEntity(Math.Rectangle range, bool inside) {
 			Box box = this.GetBoundingBox();
-			Rectangle.ContainsRes contained = range.Contains3D(box);
+			Math.Rectangle.ContainsRes contained = range.Contains3D(box);
 			PointArray points = this.Points.Clone();
 			// A closed spline repeats its first point at the end, so the closing segment also gets
 			// cut.
 			if (this.Closed) {
-				Point pt = points[0];
+				Math.Point pt = points[0];
 				points.Add(pt);
 			}
 
-			if (contained == Rectangle.ContainsRes.AllInner) {
+			if (contained == Math.Rectangle.ContainsRes.AllInner) {
 				PointArray intersectPoints = new PointArray();
-				Rectangle.ContainsRes intersect = range.Intersect3D(points, intersectPoints);
-				if (intersect == Rectangle.ContainsRes.AllInner) {
+				Math.Rectangle.ContainsRes intersect = range.Intersect3D(points, intersectPoints);
+				if (intersect == Math.Rectangle.ContainsRes.AllInner) {
 					List<Spline> newSplines = new List<Spline>();
 					Spline newSpline = null;
 					for (int i = 1; i < intersectPoints.Count; ++i) {
-						Point prev = intersectPoints[i - 1];
-						Point current = intersectPoints[i];
+						Math.Point prev = intersectPoints[i - 1];
+						Math.Point current = intersectPoints[i];
 						Matrix matrix = Matrix.ToPlane(range.Normal, range.Vector);
 						// Each sub-segment is classified by its midpoint, projected into the
 						// range's plane and tested against corners 0 and 2.
-						Point mid = (prev + current) * 0.5;
-						Point midTF = (Plane.Project(range.Center, range.Normal, mid)) * matrix;
-						Point topLeft = range.get_Edge(0) * matrix;
-						Point bottmRight = range.get_Edge(2) * matrix;
+						Math.Point mid = (prev + current) * 0.5;
+						Math.Point midTF = (Plane.Project(range.Center, range.Normal, mid)) * matrix;
+						Math.Point topLeft = range.get_Edge(0) * matrix;
+						Math.Point bottmRight = range.get_Edge(2) * matrix;
 						if ((! inside) == (topLeft.X > midTF.X && topLeft.Y > midTF.Y && bottmRight.X < midTF.X && bottmRight.Y < midTF.Y)) {
 							// A new piece starts whenever the kept segment does not continue from
 							// the previous piece's last point.
@@ -600,7 +600,7 @@ namespace ValleLia.Entities.General {
 			this.primitive.Points.Clear();
 			GC.KeepAlive(this);
 		}
-		public void		Add(Point point) {
+		public void		Add(Math.Point point) {
 			this.Backup();
 			this.primitive.Points.Add(point);
 			GC.KeepAlive(this);
@@ -706,16 +706,16 @@ namespace ValleLia.Entities.General {
 			} else if (name == "Closed") {
 				this.Closed = StringConvert.ToBoolean(value);
 			} else if (name == "CenterPoint") {
-				Point pt = Point.Parse(value);
+				Math.Point pt = Math.Point.Parse(value);
 				this.BasePoint = pt;
 			} else if (name == "BasePoint") {
-				Point pt = Point.Parse(value);
+				Math.Point pt = Math.Point.Parse(value);
 				this.BasePoint = pt;
 			} else if (name == "StartPoint") {
-				Point pt = Point.Parse(value);
+				Math.Point pt = Math.Point.Parse(value);
 				this.StartPoint = pt;
 			} else if (name == "EndPoint") {
-				Point pt = Point.Parse(value);
+				Math.Point pt = Math.Point.Parse(value);
 				this.EndPoint = pt;
 			} else {
 				GC.KeepAlive(this);
@@ -803,20 +803,20 @@ namespace ValleLia.Entities.General {
 		public override SearchPoints 	CreateSearchPoints(IDrawingSurface drawingSurface) {
 			SearchPoints searchPoints = new SearchPoints();
 			if (this.Count > 0) {
-				Point point = this.StartPoint;
+				Math.Point point = this.StartPoint;
 				searchPoints.AddPoint("StartPoint", point, drawingSurface);
 				// Only interior points get indexed PassPoint names; the ends are StartPoint and
 				// EndPoint.
 				for (int i = 1; i < this.Count - 1; ++i) {
-					Point passPoint = this[i];
+					Math.Point passPoint = this[i];
 					searchPoints.AddPoint(PrmName.get_PassPoints(i), passPoint, drawingSurface);
 				}
 				point = this.EndPoint;
 				searchPoints.AddPoint("EndPoint", point, drawingSurface);
 				// Each Bezier segment gets its own on-line snap name, indexed by segment.
-				List<Bezier> beziers = this.primitive.GetBezierList();
+				List<Math.Bezier> beziers = this.primitive.GetBezierList();
 				for (int i = 0; i < beziers.Count; ++i) {
-					Bezier bezier = beziers[i];
+					Math.Bezier bezier = beziers[i];
 					searchPoints.AddOnLine(PrmName.get_OnLines(i), bezier, drawingSurface);
 				}
 			}
@@ -829,8 +829,8 @@ namespace ValleLia.Entities.General {
 		/// </summary>
 		public override Trackers 		CreateTrackers(IDrawingSurface drawingSurface) {
 			Trackers trackers = new Trackers();
-			Point basePoint;
-			Point referencePoint;
+			Math.Point basePoint;
+			Math.Point referencePoint;
 			var point = this.StartPoint;
 			var referencePoint2 = this.StartPoint;
 			var tracker = CreateModifyPointTracker(drawingSurface, "StartPoint", referencePoint2, point);
@@ -908,12 +908,12 @@ namespace ValleLia.Entities.General {
 			// the stored shape is not changed.
 			if (this.IsExternal) {
 				prim = (global::ValleLia.Primitives.Spline) prim.Clone();
-				Point ext = base.ExternalBasePoint;
+				Math.Point ext = base.ExternalBasePoint;
 				prim.Move(ext);
 			}
 			if (entity.IsExternal) {
 				tarPrim = (global::ValleLia.Primitives.Spline) tarPrim.Clone();
-				Point ext = entity.ExternalBasePoint;
+				Math.Point ext = entity.ExternalBasePoint;
 				tarPrim.Move(ext);
 			}
 			bool result = prim.IsNearPrimitiveForOverlapEntity(tarPrim);
@@ -931,7 +931,7 @@ namespace ValleLia.Entities.General {
 			// Rotating, scaling and mirroring all work about arg.BasePoint. The curve is moved so
 			// that point sits at the origin, transformed, then moved back.
 			this.Backup();
-			Point mvec = -arg.BasePoint;
+			Math.Point mvec = -arg.BasePoint;
 			this.primitive.Move(mvec);
 			this.primitive.Rotate(arg.RotateMatrix);
 			this.primitive.Move(arg.BasePoint);
@@ -939,7 +939,7 @@ namespace ValleLia.Entities.General {
 		}
 		public virtual void 	Scale(ScaleArg arg) {
 			this.Backup();
-			Point mvec = -arg.BasePoint;
+			Math.Point mvec = -arg.BasePoint;
 			this.primitive.Move(mvec);
 			this.primitive.Scale(arg.Scale);
 			this.primitive.Move(arg.BasePoint);
@@ -947,7 +947,7 @@ namespace ValleLia.Entities.General {
 		}
 		public virtual void 	Reverse(ReverseArg arg) {
 			this.Backup();
-			Point mvec = -arg.BasePoint;
+			Math.Point mvec = -arg.BasePoint;
 			this.primitive.Move(mvec);
 			this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			this.primitive.Move(arg.BasePoint);
@@ -963,14 +963,14 @@ namespace ValleLia.Entities.General {
 			this.Backup();
 			string keyWord = StringConvert.GetParameterName(arg.Name);
 			if (keyWord == "StartPoint") {
-				Point pt = this.StartPoint + arg.Vector;
+				Math.Point pt = this.StartPoint + arg.Vector;
 				this.StartPoint = pt;
 			} else if (keyWord == "PassPoint") {
 				int index = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
-				Point pt = this[index] + arg.Vector;
+				Math.Point pt = this[index] + arg.Vector;
 				this[index] = pt;
 			} else if (keyWord == "EndPoint") {
-				Point pt = this.EndPoint + arg.Vector;
+				Math.Point pt = this.EndPoint + arg.Vector;
 				this.EndPoint = pt;
 			}
 			// Editing a point can place it on a neighbour, so duplicates are merged after every

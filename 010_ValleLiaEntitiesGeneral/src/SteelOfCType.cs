@@ -59,7 +59,7 @@ namespace ValleLia.Entities.General
 
 		#region Normal,Vector,YVector
 
-		public Point Normal
+		public Math.Point Normal
 		{
 			get
 			{
@@ -74,7 +74,7 @@ namespace ValleLia.Entities.General
 			}
 		}
 
-		public Point Vector
+		public Math.Point Vector
 		{
 			get
 			{
@@ -94,14 +94,14 @@ namespace ValleLia.Entities.General
 				Backup();
 				// The sign is flipped back into the primitive's convention. Reading Vector after
 				// setting it returns the same value.
-				Point v=-value;
+				Math.Point v=-value;
 				primitive.Normal=v;
 
 				GC.KeepAlive(this); 
 			}
 		}
 
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
@@ -119,7 +119,7 @@ namespace ValleLia.Entities.General
 				}
 
 				Backup();
-				Point v=-value;
+				Math.Point v=-value;
 				primitive.Vector=v;
 
 				GC.KeepAlive(this); 
@@ -598,8 +598,8 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				Point e=Point.ZVector;
-				Double angle=Point.Angle(Vector,e);
+				Math.Point e=Math.Point.ZVector;
+				Double angle=Math.Point.Angle(Vector,e);
 
 				// The angle is tested near 0 and near 180 so that a member pointing up and one
 				// pointing down are treated the same.
@@ -612,7 +612,7 @@ namespace ValleLia.Entities.General
 				}
 				else
 				{
-					Point basePoint=BasePoint;
+					Math.Point basePoint=BasePoint;
 					var result=FloorHeightSetting.GetReviceHeightFromFloor(
 						basePoint.Z,BaseFloorName);
 
@@ -624,8 +624,8 @@ namespace ValleLia.Entities.General
 			{
 				Backup();
 
-				Point n=Point.ZVector;
-				Double angle=Point.Angle(Vector,n);
+				Math.Point n=Math.Point.ZVector;
+				Double angle=Math.Point.Angle(Vector,n);
 
 				if(!Calc.IsNearZero(angle)&&!Calc.IsNearValue(angle,180))
 				{
@@ -650,11 +650,11 @@ namespace ValleLia.Entities.General
 			{
 				// PointArray always holds the eight outer corners, so the loop scans indices 1 to
 				// 7 against the first.
-				Point hp=PointArray[0];
+				Math.Point hp=PointArray[0];
 
 				for(Int32 i=1;i<8;i=i+1)
 				{
-					Point p=PointArray[i];
+					Math.Point p=PointArray[i];
 					if(hp.Z<p.Z)
 					{
 						hp=PointArray[i];
@@ -688,11 +688,11 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				Point lp=PointArray[0];
+				Math.Point lp=PointArray[0];
 
 				for(Int32 i=1;i<8;i=i+1)
 				{
-					Point p=PointArray[i];
+					Math.Point p=PointArray[i];
 
 					if(lp.Z>p.Z)
 					{
@@ -735,7 +735,7 @@ namespace ValleLia.Entities.General
 				// reports.
 				if(String.IsNullOrEmpty(floorName))
 				{
-					Point p=BasePoint;
+					Math.Point p=BasePoint;
 					Double revisedHeight=0;
 
 					FloorHeightSetting.GetReviceHeight(
@@ -1203,7 +1203,7 @@ namespace ValleLia.Entities.General
 
 		#endregion
 
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
 			get 
 			{
@@ -1232,22 +1232,22 @@ namespace ValleLia.Entities.General
 			{
 				PointArray result=new PointArray();
 
-				Point lt=LeftTopPointOfLower;
+				Math.Point lt=LeftTopPointOfLower;
 				result.Add(lt);
-				Point lb=LeftBottomPointOfLower;
+				Math.Point lb=LeftBottomPointOfLower;
 				result.Add(lb);
-				Point rt=RightTopPointOfLower;
+				Math.Point rt=RightTopPointOfLower;
 				result.Add(rt);
-				Point rb=RightBottomPointOfLower;
+				Math.Point rb=RightBottomPointOfLower;
 				result.Add(rb);
 
-				Point lut=LeftTopPointOfUpper;
+				Math.Point lut=LeftTopPointOfUpper;
 				result.Add(lut);
-				Point lub=LeftBottomPointOfUpper;
+				Math.Point lub=LeftBottomPointOfUpper;
 				result.Add(lub);
-				Point rut=RightTopPointOfUpper;
+				Math.Point rut=RightTopPointOfUpper;
 				result.Add(rut);
-				Point rub=RightBottomPointOfUpper;
+				Math.Point rub=RightBottomPointOfUpper;
 				result.Add(rub);
 
 				GC.KeepAlive(this); 
@@ -1262,11 +1262,11 @@ namespace ValleLia.Entities.General
 		/// match the primitive's edge layout, and they also appear in GetParameter,
 		/// CreateSearchPoints, the trackers and the clipping tables.
 		/// </summary>
-		public Point LeftTopPointOfLower
+		public Math.Point LeftTopPointOfLower
 		{
 			get
 			{
-				Point result=primitive.Edges[10];
+				Math.Point result=primitive.Edges[10];
 
 				GC.KeepAlive(this); 
 				return result;
@@ -1274,11 +1274,11 @@ namespace ValleLia.Entities.General
 		}
 
 
-		public Point LeftBottomPointOfLower
+		public Math.Point LeftBottomPointOfLower
 		{
 			get
 			{
-				Point result=primitive.Edges[11];
+				Math.Point result=primitive.Edges[11];
 
 				GC.KeepAlive(this); 
 				return result;
@@ -1286,11 +1286,11 @@ namespace ValleLia.Entities.General
 		}
 
 
-		public Point RightTopPointOfLower
+		public Math.Point RightTopPointOfLower
 		{
 			get
 			{
-				Point result=primitive.Edges[2];
+				Math.Point result=primitive.Edges[2];
 
 				GC.KeepAlive(this); 
 				return result;
@@ -1298,11 +1298,11 @@ namespace ValleLia.Entities.General
 		}
 
 
-		public Point RightBottomPointOfLower
+		public Math.Point RightBottomPointOfLower
 		{
 			get
 			{
-				Point result=primitive.Edges[3];
+				Math.Point result=primitive.Edges[3];
 
 				GC.KeepAlive(this); 
 				return result;
@@ -1310,34 +1310,22 @@ namespace ValleLia.Entities.General
 		}
 
 
-		public Point LeftTopPointOfUpper
+		public Math.Point LeftTopPointOfUpper
 		{
 			get
 			{
-				Point result=primitive.Edges[9];
+				Math.Point result=primitive.Edges[9];
 
 				GC.KeepAlive(this); 
 				return result;
 			}
 		}
 
-		public Point LeftBottomPointOfUpper
+		public Math.Point LeftBottomPointOfUpper
 		{
 			get
 			{
-				Point result=primitive.Edges[8];
-
-				GC.KeepAlive(this); 
-				return result;
-			}
-		}
-
-
-		public Point RightTopPointOfUpper
-		{
-			get
-			{
-				Point result=primitive.Edges[1];
+				Math.Point result=primitive.Edges[8];
 
 				GC.KeepAlive(this); 
 				return result;
@@ -1345,74 +1333,86 @@ namespace ValleLia.Entities.General
 		}
 
 
-		public Point RightBottomPointOfUpper
+		public Math.Point RightTopPointOfUpper
 		{
 			get
 			{
-				Point result=primitive.Edges[0];
+				Math.Point result=primitive.Edges[1];
 
 				GC.KeepAlive(this); 
 				return result;
 			}
 		}
 
-		public Point BottomPointOfUpper
+
+		public Math.Point RightBottomPointOfUpper
 		{
 			get
 			{
-				Point p1=RightBottomPointOfUpper;
-				Point result=(LeftBottomPointOfUpper+p1)/2;
-
-				return result;
-			}
-		}
-
-		public Point TopPointOfLower
-		{
-			get
-			{
-				Point p1=RightTopPointOfLower;
-				Point result=(LeftTopPointOfLower+p1)/2;
+				Math.Point result=primitive.Edges[0];
 
 				GC.KeepAlive(this); 
 				return result;
 			}
 		}
 
-		public Point BottomPointOfLower
+		public Math.Point BottomPointOfUpper
 		{
 			get
 			{
-				Point p1=RightBottomPointOfLower;
-				Point result=(LeftBottomPointOfLower+p1)/2;
+				Math.Point p1=RightBottomPointOfUpper;
+				Math.Point result=(LeftBottomPointOfUpper+p1)/2;
+
+				return result;
+			}
+		}
+
+		public Math.Point TopPointOfLower
+		{
+			get
+			{
+				Math.Point p1=RightTopPointOfLower;
+				Math.Point result=(LeftTopPointOfLower+p1)/2;
 
 				GC.KeepAlive(this); 
 				return result;
 			}
 		}
 
-		public Point LeftPoint
+		public Math.Point BottomPointOfLower
+		{
+			get
+			{
+				Math.Point p1=RightBottomPointOfLower;
+				Math.Point result=(LeftBottomPointOfLower+p1)/2;
+
+				GC.KeepAlive(this); 
+				return result;
+			}
+		}
+
+		public Math.Point LeftPoint
 		{
 			get
 			{
 				PointArray e=primitive.Edges;
-				Point p0=e[10];
+				Math.Point p0=e[10];
 				// LeftPoint and RightPoint are the midpoints of the outer edge at each end. The
 				// length trackers snap to them.
-				Point result=(e[8]+p0)*0.5;
+				Math.Point result=(e[8]+p0)*0.5;
 
 				GC.KeepAlive(this); 
 				return result;
 			}
 		}
 
-		public Point RightPoint
+		public Math.Point RightPoint
 		{
 			get
 			{
 				PointArray e=primitive.Edges;
-				Point p1=e[2];
-				Point result=(e[0]+p1)*0.5;
+				Math.Point p1=e[2];
+				Math.Point result=(e[0]+p1)*0.5;
 
 				GC.KeepAlive(this); 
 				return result;
@@ -1420,90 +1420,90 @@ namespace ValleLia.Entities.General
 		}
 
 
-		public Point get_OnLineTopOfLowerPoint(Double interpolater)
+		public Math.Point get_OnLineTopOfLowerPoint(Double interpolater)
 		{
-			Point right=RightTopPointOfLower;
-			Point result=Line.Lerp(LeftTopPointOfLower,right,interpolater);
+			Math.Point right=RightTopPointOfLower;
+			Math.Point result=Math.Line.Lerp(LeftTopPointOfLower,right,interpolater);
 
 			GC.KeepAlive(this); 
 			return result;
 		}
 
 
-		public Point get_OnLineBottomOfLowerPoint(Double interpolater)
+		public Math.Point get_OnLineBottomOfLowerPoint(Double interpolater)
 		{
-			Point right=RightBottomPointOfLower;
-			Point result=Line.Lerp(LeftBottomPointOfLower,right,interpolater);
+			Math.Point right=RightBottomPointOfLower;
+			Math.Point result=Math.Line.Lerp(LeftBottomPointOfLower,right,interpolater);
 
 			GC.KeepAlive(this); 
 			return result;
 		}
 
 
-		public Point get_OnLineLeftOfLowerPoint(Double interpolater)
+		public Math.Point get_OnLineLeftOfLowerPoint(Double interpolater)
 		{
-			Point bottom=LeftBottomPointOfLower;
-			Point result=Line.Lerp(LeftTopPointOfLower,bottom,interpolater);
+			Math.Point bottom=LeftBottomPointOfLower;
+			Math.Point result=Math.Line.Lerp(LeftTopPointOfLower,bottom,interpolater);
 
 			GC.KeepAlive(this); 
 			return result;
 		}
 
 
-		public Point get_OnLineRightOfLowerPoint(Double interpolater)
+		public Math.Point get_OnLineRightOfLowerPoint(Double interpolater)
 		{
-			Point bottom=RightBottomPointOfLower;
-			Point result=Line.Lerp(RightTopPointOfLower,bottom,interpolater);
+			Math.Point bottom=RightBottomPointOfLower;
+			Math.Point result=Math.Line.Lerp(RightTopPointOfLower,bottom,interpolater);
 
 			GC.KeepAlive(this); 
 			return result;
 		}
 
 
-		public Point get_OnLineTopOfUpperPoint(Double interpolater)
+		public Math.Point get_OnLineTopOfUpperPoint(Double interpolater)
 		{
-			Point right=RightTopPointOfUpper;
-			Point result=Line.Lerp(LeftTopPointOfUpper,right,interpolater);
+			Math.Point right=RightTopPointOfUpper;
+			Math.Point result=Math.Line.Lerp(LeftTopPointOfUpper,right,interpolater);
 
 			GC.KeepAlive(this); 
 			return result;
 		}
 
 
-		public Point get_OnLineBottomOfUpperPoint(Double interpolater)
+		public Math.Point get_OnLineBottomOfUpperPoint(Double interpolater)
 		{
-			Point right=RightBottomPointOfUpper;
-			Point result=Line.Lerp(LeftBottomPointOfUpper,right,interpolater);
+			Math.Point right=RightBottomPointOfUpper;
+			Math.Point result=Math.Line.Lerp(LeftBottomPointOfUpper,right,interpolater);
 
 			GC.KeepAlive(this); 
 			return result;
 		}
 
 
-		public Point get_OnLineLeftOfUpperPoint(Double interpolater)
+		public Math.Point get_OnLineLeftOfUpperPoint(Double interpolater)
 		{
-			Point bottom=LeftBottomPointOfUpper;
-			Point result=Line.Lerp(LeftTopPointOfUpper,bottom,interpolater);
+			Math.Point bottom=LeftBottomPointOfUpper;
+			Math.Point result=Math.Line.Lerp(LeftTopPointOfUpper,bottom,interpolater);
 
 			GC.KeepAlive(this); 
 			return result;
 		}
 
 
-		public Point get_OnLineRightOfUpperPoint(Double interpolater)
+		public Math.Point get_OnLineRightOfUpperPoint(Double interpolater)
 		{
-			Point bottom=RightBottomPointOfUpper;
-			Point result=Line.Lerp(RightTopPointOfUpper,bottom,interpolater);
+			Math.Point bottom=RightBottomPointOfUpper;
+			Math.Point result=Math.Line.Lerp(RightTopPointOfUpper,bottom,interpolater);
 
 			GC.KeepAlive(this); 
 			return result;
 		}
 
 
-		public Point get_OnLineLeftTopPoint(Double interpolater)
+		public Math.Point get_OnLineLeftTopPoint(Double interpolater)
 		{
-			Point bottom=LeftTopPointOfLower;
-			Point result=Line.Lerp(LeftTopPointOfUpper,bottom,interpolater);
+			Math.Point bottom=LeftTopPointOfLower;
+			Math.Point result=Math.Line.Lerp(LeftTopPointOfUpper,bottom,interpolater);
 
 			GC.KeepAlive(this); 
 			return result;
@@ -1515,12 +1515,12 @@ namespace ValleLia.Entities.General
 		/// from the upper corner to the lower one.
 		/// </summary>
 		[System.Runtime.CompilerServices.IndexerName("OnLineRightTopPoint")]
-		public Point this[Double interpolater]
+		public Math.Point this[Double interpolater]
 		{
 			get
 			{
-				Point bottom=RightTopPointOfLower;
-				Point result=Line.Lerp(RightTopPointOfUpper,bottom,interpolater);
+				Math.Point bottom=RightTopPointOfLower;
+				Math.Point result=Math.Line.Lerp(RightTopPointOfUpper,bottom,interpolater);
 
 				GC.KeepAlive(this); 
 				return result;
@@ -1529,15 +1529,15 @@ namespace ValleLia.Entities.General
 
 		#region 始点;StartPoint
 
-		public virtual Point StartPoint
+		public virtual Math.Point StartPoint
 		{
 			get
 			{
 				// Start and End are the ends of the corner line at -YVector, -Normal, half a size
 				// from the centre. They are not on the axis.
-				Point normal=Normal*HeightA*0.5;
-				Point yVector=YVector*HeightB*0.5;
-				Point vector=Vector*Depth*0.5;
+				Math.Point normal=Normal*HeightA*0.5;
+				Math.Point yVector=YVector*HeightB*0.5;
+				Math.Point vector=Vector*Depth*0.5;
 
 				var result=BasePoint-vector-yVector-normal;
 
@@ -1553,13 +1553,13 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 終点を取得します。
 		/// </summary>
-		public virtual Point EndPoint
+		public virtual Math.Point EndPoint
 		{
 			get
 			{
-				Point normal=Normal*HeightA*0.5;
-				Point yVector=YVector*HeightB*0.5;
-				Point vector=Vector*Depth*0.5;
+				Math.Point normal=Normal*HeightA*0.5;
+				Math.Point yVector=YVector*HeightB*0.5;
+				Math.Point vector=Vector*Depth*0.5;
 
 				var result=BasePoint+vector-yVector-normal;
 
@@ -1598,7 +1598,7 @@ namespace ValleLia.Entities.General
 				p.CutCenterOfUpper=p.CutCenterOfUpper-t;
 				p.CutBottomOfUpper=p.CutBottomOfUpper-p.CutTopOfUpper;
 				p.Depth=p.Depth-p.CutTopOfUpper;
-				Point baseP=BasePoint+Vector*primitive.CutTopOfUpper/2;
+				Math.Point baseP=BasePoint+Vector*primitive.CutTopOfUpper/2;
 				BasePoint=baseP;
 				primitive.CutTopOfUpper=0;
 			}
@@ -1609,7 +1609,7 @@ namespace ValleLia.Entities.General
 				p.CutTopOfUpper=p.CutTopOfUpper-c;
 				p.CutBottomOfUpper=p.CutBottomOfUpper-p.CutCenterOfUpper;
 				p.Depth=p.Depth-p.CutCenterOfUpper;
-				Point baseP=BasePoint+Vector*primitive.CutCenterOfUpper/2;
+				Math.Point baseP=BasePoint+Vector*primitive.CutCenterOfUpper/2;
 				BasePoint=baseP;
 				primitive.CutCenterOfUpper=0;
 			}
@@ -1620,7 +1620,7 @@ namespace ValleLia.Entities.General
 				p.CutTopOfUpper=p.CutTopOfUpper-b;
 				p.CutCenterOfUpper=p.CutCenterOfUpper-p.CutBottomOfUpper;
 				p.Depth=p.Depth-p.CutBottomOfUpper;
-				Point baseP=BasePoint+Vector*primitive.CutBottomOfUpper/2;
+				Math.Point baseP=BasePoint+Vector*primitive.CutBottomOfUpper/2;
 				BasePoint=baseP;
 				primitive.CutBottomOfUpper=0;
 			}
@@ -1642,7 +1642,7 @@ namespace ValleLia.Entities.General
 							p.Depth=p.Depth-t2;
 							p.CutCenterOfUpper=p.CutCenterOfUpper-p.CutTopOfUpper;
 							p.CutBottomOfUpper=p.CutBottomOfUpper-p.CutTopOfUpper;
-							Point baseP=BasePoint+Vector*primitive.CutTopOfUpper/2;
+							Math.Point baseP=BasePoint+Vector*primitive.CutTopOfUpper/2;
 							BasePoint=baseP;
 							primitive.CutTopOfUpper=0;
 						}
@@ -1651,7 +1651,7 @@ namespace ValleLia.Entities.General
 							p.Depth=p.Depth-c2;
 							p.CutTopOfUpper=p.CutTopOfUpper-p.CutCenterOfUpper;
 							p.CutBottomOfUpper=p.CutBottomOfUpper-p.CutCenterOfUpper;
-							Point baseP=BasePoint+Vector*primitive.CutCenterOfUpper/2;
+							Math.Point baseP=BasePoint+Vector*primitive.CutCenterOfUpper/2;
 							BasePoint=baseP;
 							primitive.CutCenterOfUpper=0;
 						}
@@ -1660,7 +1660,7 @@ namespace ValleLia.Entities.General
 							p.Depth=p.Depth-b2;
 							p.CutTopOfUpper=p.CutTopOfUpper-p.CutBottomOfUpper;
 							p.CutCenterOfUpper=p.CutCenterOfUpper-p.CutBottomOfUpper;
-							Point baseP=BasePoint+Vector*primitive.CutBottomOfUpper/2;
+							Math.Point baseP=BasePoint+Vector*primitive.CutBottomOfUpper/2;
 							BasePoint=baseP;
 							primitive.CutBottomOfUpper=0;
 						}
@@ -1686,7 +1686,7 @@ namespace ValleLia.Entities.General
 				p.CutCenterOfLower=p.CutCenterOfLower-t;
 				p.CutBottomOfLower=p.CutBottomOfLower-p.CutTopOfLower;
 				p.Depth=p.Depth-p.CutTopOfLower;
-				Point baseP=BasePoint-Vector*primitive.CutTopOfLower/2;
+				Math.Point baseP=BasePoint-Vector*primitive.CutTopOfLower/2;
 				BasePoint=baseP;
 				primitive.CutTopOfLower=0;
 			}
@@ -1697,7 +1697,7 @@ namespace ValleLia.Entities.General
 				p.CutTopOfLower=p.CutTopOfLower-c;
 				p.CutBottomOfLower=p.CutBottomOfLower-p.CutCenterOfLower;
 				p.Depth=p.Depth-p.CutCenterOfLower;
-				Point baseP=BasePoint-Vector*primitive.CutCenterOfLower/2;
+				Math.Point baseP=BasePoint-Vector*primitive.CutCenterOfLower/2;
 				BasePoint=baseP;
 				primitive.CutCenterOfLower=0;
 			}
@@ -1708,7 +1708,7 @@ namespace ValleLia.Entities.General
 				p.CutTopOfLower=p.CutTopOfLower-b;
 				p.CutCenterOfLower=p.CutCenterOfLower-p.CutBottomOfLower;
 				p.Depth=p.Depth-p.CutBottomOfLower;
-				Point baseP=BasePoint-Vector*primitive.CutBottomOfLower/2;
+				Math.Point baseP=BasePoint-Vector*primitive.CutBottomOfLower/2;
 				BasePoint=baseP;
 				primitive.CutBottomOfLower=0;
 			}
@@ -1727,7 +1727,7 @@ namespace ValleLia.Entities.General
 							p.Depth=p.Depth-t2;
 							p.CutCenterOfLower=p.CutCenterOfLower-p.CutTopOfLower;
 							p.CutBottomOfLower=p.CutBottomOfLower-p.CutTopOfLower;
-							Point baseP=BasePoint-Vector*primitive.CutTopOfLower/2;
+							Math.Point baseP=BasePoint-Vector*primitive.CutTopOfLower/2;
 							BasePoint=baseP;
 							primitive.CutTopOfLower=0;
 						}
@@ -1736,7 +1736,7 @@ namespace ValleLia.Entities.General
 							p.Depth=p.Depth-c2;
 							p.CutTopOfLower=p.CutTopOfLower-p.CutCenterOfLower;
 							p.CutBottomOfLower=p.CutBottomOfLower-p.CutCenterOfLower;
-							Point baseP=BasePoint-Vector*primitive.CutCenterOfLower/2;
+							Math.Point baseP=BasePoint-Vector*primitive.CutCenterOfLower/2;
 							BasePoint=baseP;
 							primitive.CutCenterOfLower=0;
 						}
@@ -1745,7 +1745,7 @@ namespace ValleLia.Entities.General
 							p.Depth=p.Depth-b2;
 							p.CutTopOfLower=p.CutTopOfLower-p.CutBottomOfLower;
 							p.CutCenterOfLower=p.CutCenterOfLower-p.CutBottomOfLower;
-							Point baseP=BasePoint-Vector*primitive.CutBottomOfLower/2;
+							Math.Point baseP=BasePoint-Vector*primitive.CutBottomOfLower/2;
 							BasePoint=baseP;
 							primitive.CutBottomOfLower=0;
 						}
@@ -1783,8 +1783,8 @@ namespace ValleLia.Entities.General
 
 				Type p=primitive;
 				p.Depth=p.Depth+diffLength;
-				Point move=-Vector*diffLength/2;
-				Point basePoint=BasePoint+move;
+				Math.Point move=-Vector*diffLength/2;
+				Math.Point basePoint=BasePoint+move;
 				BasePoint=basePoint;
 
 				// Flipping the cut type keeps the same physical end shape once the angle's sign is
@@ -1835,8 +1835,8 @@ namespace ValleLia.Entities.General
 
 				Type p=primitive;
 				p.Depth=p.Depth+diffLength;
-				Point move=Vector*diffLength/2;
-				Point basePoint=BasePoint+move;
+				Math.Point move=Vector*diffLength/2;
+				Math.Point basePoint=BasePoint+move;
 				BasePoint=basePoint;
 
 				if(CutTypeRight==CutTypeFlag.Lower)
@@ -1878,16 +1878,16 @@ namespace ValleLia.Entities.General
 			// empty, so Double.MaxValue is never returned.
 			Double mlength=Double.MaxValue;
 			PointArray pl=primitive.Edges;
-			Line l=new Line();
+			Math.Line l=new Math.Line();
 
 			for(Int32 i=0;i<lineLIDM0.Length;i=i+1)
 			{
-				Point sp=pl[lineLIDM0[i]];
+				Math.Point sp=pl[lineLIDM0[i]];
 				l.S=sp;
-				Point ep=pl[lineLIDM1[i]];
+				Math.Point ep=pl[lineLIDM1[i]];
 				l.E=ep;
-				Point lVector=l.Vector;
-				Point yVector=this.Vector;
+				Math.Point lVector=l.Vector;
+				Math.Point yVector=this.Vector;
 
 				// An edge that points against Vector counts as negative length. So a negative
 				// result means the cuts at the two ends have crossed and some edge now runs
@@ -1936,19 +1936,19 @@ namespace ValleLia.Entities.General
 		/// 部材の中心線を対象とした選択線を取得するメソッドです。
 		/// </summary>
 		/// <returns>部材の中心線を対象とした選択線</returns>
-		private Line GetClipBaseLine()
+		private Math.Line GetClipBaseLine()
 		{
 			Type p=primitive;
 			// The primitive's Normal is the member's axis, pointing to the left end, so this line
 			// runs the full length through the base point.
-			Point pv1=p.Normal*(p.Depth*0.5);
-			Point baseP1=primitive.BasePoint+pv1;
+			Math.Point pv1=p.Normal*(p.Depth*0.5);
+			Math.Point baseP1=primitive.BasePoint+pv1;
 
 			Type p2=primitive;
-			Point pv2=p2.Normal*(p2.Depth*0.5);
-			Point baseP2=primitive.BasePoint-pv2;
+			Math.Point pv2=p2.Normal*(p2.Depth*0.5);
+			Math.Point baseP2=primitive.BasePoint-pv2;
 
-			Line result=new Line(baseP2,baseP1);
+			Math.Line result=new Math.Line(baseP2,baseP1);
 
 			GC.KeepAlive(this); 
 			return result;
@@ -1971,7 +1971,7 @@ namespace ValleLia.Entities.General
 			clipped=false;
 			PrimitiveList pl=new PrimitiveList();
 
-			Line clipBaseLine=GetClipBaseLine();
+			Math.Line clipBaseLine=GetClipBaseLine();
 
 			ViewportClipBox.ClipLineResultList clipLineResult
 				=GetClipLineResult(ClipCutType,IsPrivateViewport,clipBaseLine,drawingSurface,clipCheck,ref clipped);
@@ -1992,7 +1992,7 @@ namespace ValleLia.Entities.General
 				for(Int32 i=0;i<clipLineResult.Count;i=i+1)
 				{
 					ViewportClipBox.ClipLineResult clpr=clipLineResult[i];
-					Line ln=clpr.Line;
+					Math.Line ln=clpr.Line;
 
 					Type p=(Type)primitive.Clone();
 
@@ -2011,9 +2011,9 @@ namespace ValleLia.Entities.General
 							// Indices beyond the edge count are skipped, so a short edge list does
 							// not throw.
 							if(pno>=pa.Count)	{ continue; }
-							Point sp=pa[pno];
+							Math.Point sp=pa[pno];
 
-							Point cp=ln.Project(sp);
+							Math.Point cp=ln.Project(sp);
 							Double bl=-primitive.Normal.ComponentsOfVector(cp-ln.S);
 
 							// If any right-end point lies before the clip start, the end is kept
@@ -2021,7 +2021,7 @@ namespace ValleLia.Entities.General
 							if(bl<0)
 							{
 								se=false;
-								Point ps=primitive.Normal*(primitive.Depth*0.5);
+								Math.Point ps=primitive.Normal*(primitive.Depth*0.5);
 								ln.S=(primitive.BasePoint-ps);
 							}
 						}
@@ -2042,9 +2042,9 @@ namespace ValleLia.Entities.General
 								if(LIDP[j]<0)	{ continue; }
 								Int32 pno=LIDP[j];
 								if(pno>=pa.Count)	{ continue; }
-								Point sp=pa[pno];
-								Point cp=ln.Project(sp);
-								Point vector=cp-ln.S;
+								Math.Point sp=pa[pno];
+								Math.Point cp=ln.Project(sp);
+								Math.Point vector=cp-ln.S;
 								Double bl=primitive.Normal.ComponentsOfVector(vector);
 
 								if(bl<0)
@@ -2068,15 +2068,15 @@ namespace ValleLia.Entities.General
 							if(LIDM[j]<0)	{ continue; }
 							Int32 pno=LIDM[j];
 							if(pno>=pa.Count)	{ continue; }
-							Point sp=pa[pno];
+							Math.Point sp=pa[pno];
 
-							Point cp=ln.Project(sp);
+							Math.Point cp=ln.Project(sp);
 							Double bl=primitive.Normal.ComponentsOfVector(cp-ln.E);
 
 							if(bl<0)
 							{
 								se=false;
-								Point ps=primitive.Normal*(primitive.Depth*0.5);
+								Math.Point ps=primitive.Normal*(primitive.Depth*0.5);
 								ln.E=(primitive.BasePoint+ps);
 							}
 						}
@@ -2095,9 +2095,9 @@ namespace ValleLia.Entities.General
 								if(LIDP[j]<0)	{ continue; }
 								Int32 pno=LIDP[j];
 								if(pno>=pa.Count)	{ continue; }
-								Point sp=pa[pno];
-								Point cp=ln.Project(sp);
-								Point vector=cp-ln.E;
+								Math.Point sp=pa[pno];
+								Math.Point cp=ln.Project(sp);
+								Math.Point vector=cp-ln.E;
 								Double bl=-primitive.Normal.ComponentsOfVector(vector);
 
 								if(bl<0)
@@ -2111,8 +2111,8 @@ namespace ValleLia.Entities.General
 					// The clone is rebuilt from the trimmed line. Its length becomes the line
 					// length and its centre is projected onto the axis.
 					p.Depth=ln.Length();
-					Point mp=ln.Middle;
-					Point basePoint=Line.Project(primitive.BasePoint,primitive.BasePoint+primitive.Normal,mp);
+					Math.Point mp=ln.Middle;
+					Math.Point basePoint=Math.Line.Project(primitive.BasePoint,primitive.BasePoint+primitive.Normal,mp);
 					p.BasePoint=basePoint;
 
 					pl.Add(p);
@@ -2142,14 +2142,14 @@ namespace ValleLia.Entities.General
 		/// Gives the angle between a drag direction and the member's axis toward the left end,
 		/// folded into 0 to 180. A value under 90 means the drag points left.
 		/// </summary>
-		private Double GetAnglePositive180(Point vector)
+		private Double GetAnglePositive180(Math.Point vector)
 		{
-			Point n,r;
+			Math.Point n,r;
 			Double angle;
 
 			r=EndPoint;
 			n=(StartPoint-r).UnitVector(); 
-			angle=Point.Angle(vector, n);
+			angle=Math.Point.Angle(vector, n);
 
 			Double result=System.Math.Abs(Angle.Revise(angle));
 
@@ -2380,17 +2380,17 @@ namespace ValleLia.Entities.General
 
 			if(parameterName=="Normal")
 			{
-				Point a=Normal;
+				Math.Point a=Normal;
 				value=a.ToString();
 			}
 			else if(parameterName=="Vector")
 			{
-				Point a=Vector;
+				Math.Point a=Vector;
 				value=a.ToString();
 			}
 			else if(parameterName=="YVector")
 			{
-				Point a=YVector;
+				Math.Point a=YVector;
 				value=a.ToString();
 			}
 			else if(parameterName=="PenColor")
@@ -2585,72 +2585,72 @@ namespace ValleLia.Entities.General
 			}
 			else if(parameterName=="BasePoint")
 			{
-				Point p=BasePoint;
+				Math.Point p=BasePoint;
 				value=p.ToString();
 			}
 			else if(parameterName=="LeftTopPointOfLower")
 			{
-				Point p=LeftTopPointOfLower;
+				Math.Point p=LeftTopPointOfLower;
 				value=p.ToString();
 			}
 			else if(parameterName=="LeftBottomPointOfLower")
 			{
-				Point p=LeftBottomPointOfLower;
+				Math.Point p=LeftBottomPointOfLower;
 				value=p.ToString();
 			}
 			else if(parameterName=="RightTopPointOfLower")
 			{
-				Point p=RightTopPointOfLower;
+				Math.Point p=RightTopPointOfLower;
 				value=p.ToString();
 			}
 			else if(parameterName=="RightBottomPointOfLower")
 			{
-				Point p=RightBottomPointOfLower;
+				Math.Point p=RightBottomPointOfLower;
 				value=p.ToString();
 			}
 			else if(parameterName=="LeftTopPointOfUpper")
 			{
-				Point p=LeftTopPointOfUpper;
+				Math.Point p=LeftTopPointOfUpper;
 				value=p.ToString();
 			}
 			else if(parameterName=="LeftBottomPointOfUpper")
 			{
-				Point p=LeftBottomPointOfUpper;
+				Math.Point p=LeftBottomPointOfUpper;
 				value=p.ToString();
 			}
 			else if(parameterName=="RightTopPointOfUpper")
 			{
-				Point p=RightTopPointOfUpper;
+				Math.Point p=RightTopPointOfUpper;
 				value=p.ToString();
 			}
 			else if(parameterName=="RightBottomPointOfUpper")
 			{
-				Point p=RightBottomPointOfUpper;
+				Math.Point p=RightBottomPointOfUpper;
 				value=p.ToString();
 			}
 			else if(parameterName=="BottomPointOfUpper")
 			{
-				Point p=BottomPointOfUpper;
+				Math.Point p=BottomPointOfUpper;
 				value=p.ToString();
 			}
 			else if(parameterName=="TopPointOfLower")
 			{
-				Point p=TopPointOfLower;
+				Math.Point p=TopPointOfLower;
 				value=p.ToString();
 			}
 			else if(parameterName=="BottomPointOfLower")
 			{
-				Point p=BottomPointOfLower;
+				Math.Point p=BottomPointOfLower;
 				value=p.ToString();
 			}
 			else if(parameterName=="LeftPoint")
 			{
-				Point p=LeftPoint;
+				Math.Point p=LeftPoint;
 				value=p.ToString();
 			}
 			else if(parameterName=="RightPoint")
 			{
-				Point p=RightPoint;
+				Math.Point p=RightPoint;
 				value=p.ToString();
 			}
 			else
@@ -2662,170 +2662,170 @@ namespace ValleLia.Entities.General
 
 				if(parameterName=="OnLineLeftOfUpper")
 				{
-					Point right=ed[8];
-					Point p=Line.Lerp(ed[9],right,ix);
+					Math.Point right=ed[8];
+					Math.Point p=Math.Line.Lerp(ed[9],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineLeftOfUpperIn")
 				{
-					Point right=ed[15];
-					Point p=Line.Lerp(ed[18],right,ix);
+					Math.Point right=ed[15];
+					Math.Point p=Math.Line.Lerp(ed[18],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineLeftOfLower")
 				{
-					Point right=ed[11];
-					Point p=Line.Lerp(ed[10],right,ix);
+					Math.Point right=ed[11];
+					Math.Point p=Math.Line.Lerp(ed[10],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineLeftOfLowerIn")
 				{
-					Point right=ed[12];
-					Point p=Line.Lerp(ed[19],right,ix);
+					Math.Point right=ed[12];
+					Math.Point p=Math.Line.Lerp(ed[19],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineRightOfUpper")
 				{
-					Point right=ed[0];
-					Point p=Line.Lerp(ed[1],right,ix);
+					Math.Point right=ed[0];
+					Math.Point p=Math.Line.Lerp(ed[1],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineRightOfUpperIn")
 				{
-					Point right=ed[7];
-					Point p=Line.Lerp(ed[16],right,ix);
+					Math.Point right=ed[7];
+					Math.Point p=Math.Line.Lerp(ed[16],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineRightOfLower")
 				{
-					Point right=ed[3];
-					Point p=Line.Lerp(ed[2],right,ix);
+					Math.Point right=ed[3];
+					Math.Point p=Math.Line.Lerp(ed[2],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineRightOfLowerIn")
 				{
-					Point right=ed[4];
-					Point p=Line.Lerp(ed[17],right,ix);
+					Math.Point right=ed[4];
+					Math.Point p=Math.Line.Lerp(ed[17],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineRightOfMiddleBottom")
 				{
-					Point right=ed[3];
-					Point p=Line.Lerp(ed[0],right,ix);
+					Math.Point right=ed[3];
+					Math.Point p=Math.Line.Lerp(ed[0],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineRightOfMiddleCenterB")
 				{
-					Point right=ed[22];
-					Point p=Line.Lerp(ed[23],right,ix);
+					Math.Point right=ed[22];
+					Math.Point p=Math.Line.Lerp(ed[23],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineRightOfMiddleCenterT")
 				{
-					Point right=ed[21];
-					Point p=Line.Lerp(ed[20],right,ix);
+					Math.Point right=ed[21];
+					Math.Point p=Math.Line.Lerp(ed[20],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineRightOfMiddleTop")
 				{
-					Point right=ed[2];
-					Point p=Line.Lerp(ed[1],right,ix);
+					Math.Point right=ed[2];
+					Math.Point p=Math.Line.Lerp(ed[1],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineLeftOfMiddleBottom")
 				{
-					Point right=ed[11];
-					Point p=Line.Lerp(ed[8],right,ix);
+					Math.Point right=ed[11];
+					Math.Point p=Math.Line.Lerp(ed[8],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineLeftOfMiddleCenterB")
 				{
-					Point right=ed[26];
-					Point p=Line.Lerp(ed[27],right,ix);
+					Math.Point right=ed[26];
+					Math.Point p=Math.Line.Lerp(ed[27],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineLeftOfMiddleCenterT")
 				{
-					Point right=ed[25];
-					Point p=Line.Lerp(ed[24],right,ix);
+					Math.Point right=ed[25];
+					Math.Point p=Math.Line.Lerp(ed[24],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineLeftOfMiddleTop")
 				{
-					Point right=ed[10];
-					Point p=Line.Lerp(ed[9],right,ix);
+					Math.Point right=ed[10];
+					Math.Point p=Math.Line.Lerp(ed[9],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineCenterOfUpperB")
 				{
-					Point right=ed[23];
-					Point p=Line.Lerp(ed[27],right,ix);
+					Math.Point right=ed[23];
+					Math.Point p=Math.Line.Lerp(ed[27],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineCenterOfUpperT")
 				{
-					Point right=ed[20];
-					Point p=Line.Lerp(ed[24],right,ix);
+					Math.Point right=ed[20];
+					Math.Point p=Math.Line.Lerp(ed[24],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineCenterOfLowerB")
 				{
-					Point right=ed[22];
-					Point p=Line.Lerp(ed[26],right,ix);
+					Math.Point right=ed[22];
+					Math.Point p=Math.Line.Lerp(ed[26],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineCenterOfLowerT")
 				{
-					Point right=ed[21];
-					Point p=Line.Lerp(ed[25],right,ix);
+					Math.Point right=ed[21];
+					Math.Point p=Math.Line.Lerp(ed[25],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineBottomOfLower")
 				{
-					Point right=ed[3];
-					Point p=Line.Lerp(ed[11],right,ix);
+					Math.Point right=ed[3];
+					Math.Point p=Math.Line.Lerp(ed[11],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineBottomOfLowerIn")
 				{
-					Point right=ed[4];
-					Point p=Line.Lerp(ed[12],right,ix);
+					Math.Point right=ed[4];
+					Math.Point p=Math.Line.Lerp(ed[12],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineTopOfLower")
 				{
-					Point right=ed[2];
-					Point p=Line.Lerp(ed[10],right,ix);
+					Math.Point right=ed[2];
+					Math.Point p=Math.Line.Lerp(ed[10],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineTopOfLowerIn")
 				{
-					Point right=ed[17];
-					Point p=Line.Lerp(ed[19],right,ix);
+					Math.Point right=ed[17];
+					Math.Point p=Math.Line.Lerp(ed[19],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineBottomOfUpper")
 				{
-					Point right=ed[0];
-					Point p=Line.Lerp(ed[8],right,ix);
+					Math.Point right=ed[0];
+					Math.Point p=Math.Line.Lerp(ed[8],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineBottomOfUpperIn")
 				{
-					Point right=ed[7];
-					Point p=Line.Lerp(ed[15],right,ix);
+					Math.Point right=ed[7];
+					Math.Point p=Math.Line.Lerp(ed[15],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineTopOfUpper")
 				{
-					Point right=ed[1];
-					Point p=Line.Lerp(ed[9],right,ix);
+					Math.Point right=ed[1];
+					Math.Point p=Math.Line.Lerp(ed[9],right,ix);
 					value=p.ToString();
 				}
 				else if(parameterName=="OnLineTopOfUpperIn")
 				{
-					Point right=ed[16];
-					Point p=Line.Lerp(ed[18],right,ix);
+					Math.Point right=ed[16];
+					Math.Point p=Math.Line.Lerp(ed[18],right,ix);
 					value=p.ToString();
 				}
 				else
@@ -2860,12 +2860,12 @@ namespace ValleLia.Entities.General
 			// written.
 			if(name=="Vector")
 			{
-				Point v=Point.Parse(value);
+				Math.Point v=Math.Point.Parse(value);
 				Vector=v;
 			}
 			else if(name=="YVector")
 			{
-				Point v=Point.Parse(value);
+				Math.Point v=Math.Point.Parse(value);
 				YVector=v;
 			}
 			else if(name=="PenColor")
@@ -2990,7 +2990,7 @@ namespace ValleLia.Entities.General
 			}
 			else if(name=="BasePoint")
 			{
-				Point p=Point.Parse(value);
+				Math.Point p=Math.Point.Parse(value);
 				BasePoint=p;
 			}
 			else
@@ -3240,7 +3240,7 @@ namespace ValleLia.Entities.General
 
 			if(CheckMode)
 			{
-				Point bp=BasePoint;
+				Math.Point bp=BasePoint;
 				penColor=GetDisplayCheckColor(bp);
 			}
 
@@ -3306,7 +3306,7 @@ namespace ValleLia.Entities.General
 
 			if(CheckMode)
 			{
-				Point bp=BasePoint;
+				Math.Point bp=BasePoint;
 				penColor=GetDisplayCheckColor(bp);
 			}
 
@@ -3365,68 +3365,68 @@ namespace ValleLia.Entities.General
 				PointArray ps=primitive.Edges;
 
 				searchPoints.AddOnLine("OnLineRightOfLower",
-					new Line(ps[2],ps[3]),drawingSurface);
+					new Math.Line(ps[2],ps[3]),drawingSurface);
 				searchPoints.AddOnLine("OnLineTopOfLower",
-					new Line(ps[10],ps[2]),drawingSurface);
+					new Math.Line(ps[10],ps[2]),drawingSurface);
 				searchPoints.AddOnLine("OnLineLeftOfLower",
-					new Line(ps[10],ps[11]),drawingSurface);
+					new Math.Line(ps[10],ps[11]),drawingSurface);
 				searchPoints.AddOnLine("OnLineBottomOfLower",
-					new Line(ps[11],ps[3]),drawingSurface);
+					new Math.Line(ps[11],ps[3]),drawingSurface);
 
 				searchPoints.AddOnLine("OnLineRightOfUpper",
-					new Line(ps[1],ps[0]),drawingSurface);
+					new Math.Line(ps[1],ps[0]),drawingSurface);
 				searchPoints.AddOnLine("OnLineTopOfUpper",
-					new Line(ps[9],ps[1]),drawingSurface);
+					new Math.Line(ps[9],ps[1]),drawingSurface);
 				searchPoints.AddOnLine("OnLineLeftOfUpper",
-					new Line(ps[9],ps[8]),drawingSurface);
+					new Math.Line(ps[9],ps[8]),drawingSurface);
 				searchPoints.AddOnLine("OnLineBottomOfUpper",
-					new Line(ps[8],ps[0]),drawingSurface);
+					new Math.Line(ps[8],ps[0]),drawingSurface);
 
 				searchPoints.AddOnLine("OnLineRightOfMiddleBottom",
-					new Line(ps[0],ps[3]),drawingSurface);
+					new Math.Line(ps[0],ps[3]),drawingSurface);
 				searchPoints.AddOnLine("OnLineRightOfMiddleTop",
-					new Line(ps[1],ps[2]),drawingSurface);
+					new Math.Line(ps[1],ps[2]),drawingSurface);
 				searchPoints.AddOnLine("OnLineLeftOfMiddleTop",
-					new Line(ps[9],ps[10]),drawingSurface);
+					new Math.Line(ps[9],ps[10]),drawingSurface);
 				searchPoints.AddOnLine("OnLineLeftOfMiddleBottom",
-					new Line(ps[8],ps[11]),drawingSurface);
+					new Math.Line(ps[8],ps[11]),drawingSurface);
 
 				searchPoints.AddOnLine("OnLineRightOfLowerIn",
-					new Line(ps[17],ps[4]),drawingSurface);
+					new Math.Line(ps[17],ps[4]),drawingSurface);
 				searchPoints.AddOnLine("OnLineTopOfLowerIn",
-					new Line(ps[19],ps[17]),drawingSurface);
+					new Math.Line(ps[19],ps[17]),drawingSurface);
 				searchPoints.AddOnLine("OnLineLeftOfLowerIn",
-					new Line(ps[19],ps[12]),drawingSurface);
+					new Math.Line(ps[19],ps[12]),drawingSurface);
 				searchPoints.AddOnLine("OnLineBottomOfLowerIn",
-					new Line(ps[12],ps[4]),drawingSurface);
+					new Math.Line(ps[12],ps[4]),drawingSurface);
 
 				searchPoints.AddOnLine("OnLineRightOfUpperIn",
-					new Line(ps[16],ps[7]),drawingSurface);
+					new Math.Line(ps[16],ps[7]),drawingSurface);
 				searchPoints.AddOnLine("OnLineTopOfUpperIn",
-					new Line(ps[18],ps[16]),drawingSurface);
+					new Math.Line(ps[18],ps[16]),drawingSurface);
 				searchPoints.AddOnLine("OnLineLeftOfUpperIn",
-					new Line(ps[18],ps[15]),drawingSurface);
+					new Math.Line(ps[18],ps[15]),drawingSurface);
 				searchPoints.AddOnLine("OnLineBottomOfUpperIn",
-					new Line(ps[15],ps[7]),drawingSurface);
+					new Math.Line(ps[15],ps[7]),drawingSurface);
 
 
 				searchPoints.AddOnLine("OnLineCenterOfUpperB",
-					new Line(ps[27],ps[23]),drawingSurface);
+					new Math.Line(ps[27],ps[23]),drawingSurface);
 				searchPoints.AddOnLine("OnLineCenterOfUpperT",
-					new Line(ps[24],ps[20]),drawingSurface);
+					new Math.Line(ps[24],ps[20]),drawingSurface);
 				searchPoints.AddOnLine("OnLineCenterOfLowerB",
-					new Line(ps[26],ps[22]),drawingSurface);
+					new Math.Line(ps[26],ps[22]),drawingSurface);
 				searchPoints.AddOnLine("OnLineCenterOfLowerT",
-					new Line(ps[25],ps[21]),drawingSurface);
+					new Math.Line(ps[25],ps[21]),drawingSurface);
 
 				searchPoints.AddOnLine("OnLineRightOfMiddleCenterB",
-					new Line(ps[23],ps[22]),drawingSurface);
+					new Math.Line(ps[23],ps[22]),drawingSurface);
 				searchPoints.AddOnLine("OnLineRightOfMiddleCenterT",
-					new Line(ps[20],ps[21]),drawingSurface);
+					new Math.Line(ps[20],ps[21]),drawingSurface);
 				searchPoints.AddOnLine("OnLineLeftOfMiddleCenterB",
-					new Line(ps[27],ps[26]),drawingSurface);
+					new Math.Line(ps[27],ps[26]),drawingSurface);
 				searchPoints.AddOnLine("OnLineLeftOfMiddleCenterT",
-					new Line(ps[24],ps[25]),drawingSurface);
+					new Math.Line(ps[24],ps[25]),drawingSurface);
 			}
 
 			GC.KeepAlive(this); 
@@ -3449,7 +3449,7 @@ namespace ValleLia.Entities.General
 			String angleToolTip="端部の角度を変更します。";
 
 			//■長さ変更
-			Point leftVector=Vector*-1;
+			Math.Point leftVector=Vector*-1;
 			trackers.Add(CreateModifyOnAxisTracker(
 				drawingSurface,"LeftPoint",LeftPoint,LeftPoint,leftVector));
 			trackers.Add(CreateModifyOnAxisTracker(
@@ -3462,7 +3462,7 @@ namespace ValleLia.Entities.General
 
 			//■端部切断長さ
 			PointArray pa=primitive.Edges;
-			Point cutPoint;
+			Math.Point cutPoint;
 			Tracker cutTracker;
 
 			cutPoint=(pa[12]+pa[10])/2;
@@ -3523,7 +3523,7 @@ namespace ValleLia.Entities.General
 			if(CutAngleLeft==0 || (CutTypeLeft!=CutTypeFlag.Top && CutTypeLeft!=CutTypeFlag.Bottom))
 			{
 				Double offset=HeightA*0.25;
-				Point direction;
+				Math.Point direction;
 				// The handle follows the current slope. Lower cuts lean toward +Vector at the left
 				// end and toward -Vector at the right end.
 				if(CutTypeLeft==CutTypeFlag.Lower)
@@ -3536,8 +3536,8 @@ namespace ValleLia.Entities.General
 				}
 				Double tan=System.Math.Tan(Angle.ToRadian(CutAngleLeft));
 
-				Point lowerPoint=(pa[26]+pa[25])/2-Normal*ThicknessB+direction*ThicknessB*tan;
-				Point upperPoint=(pa[27]+pa[24])/2+Normal*ThicknessB-direction*ThicknessB*tan;
+				Math.Point lowerPoint=(pa[26]+pa[25])/2-Normal*ThicknessB+direction*ThicknessB*tan;
+				Math.Point upperPoint=(pa[27]+pa[24])/2+Normal*ThicknessB-direction*ThicknessB*tan;
 
 				Tracker lowerTracker=CreateModifyAngleTracker(drawingSurface,"CutAngleLeftLower",
 					lowerPoint-Normal*offset+direction*offset*tan,upperPoint,-YVector,-Normal,0);
@@ -3562,7 +3562,7 @@ namespace ValleLia.Entities.General
 			if(CutAngleLeft==0 || (CutTypeLeft!=CutTypeFlag.Lower && CutTypeLeft!=CutTypeFlag.Upper))
 			{
 				Double offset=HeightB*0.25;
-				Point direction;
+				Math.Point direction;
 				if(CutTypeLeft==CutTypeFlag.Bottom)
 				{
 					direction=Vector;
@@ -3573,8 +3573,8 @@ namespace ValleLia.Entities.General
 				}
 				Double tan=System.Math.Tan(Angle.ToRadian(CutAngleLeft));
 
-				Point bottomPoint;
-				Point topPoint;
+				Math.Point bottomPoint;
+				Math.Point topPoint;
 				// The width-direction handles sit on whichever flange has less cut removed.
 				if(CutLeftOfUpper>CutLeftOfLower)
 				{
@@ -3610,7 +3610,7 @@ namespace ValleLia.Entities.General
 			if(CutAngleRight==0 || (CutTypeRight!=CutTypeFlag.Top && CutTypeRight!=CutTypeFlag.Bottom))
 			{
 				Double offset=HeightA*0.25;
-				Point direction;
+				Math.Point direction;
 				if(CutTypeRight==CutTypeFlag.Lower)
 				{
 					direction=-Vector;
@@ -3621,8 +3621,8 @@ namespace ValleLia.Entities.General
 				}
 				Double tan=System.Math.Tan(Angle.ToRadian(CutAngleRight));
 
-				Point lowerPoint=(pa[22]+pa[21])/2-Normal*ThicknessB+direction*ThicknessB*tan;
-				Point upperPoint=(pa[23]+pa[20])/2+Normal*ThicknessB-direction*ThicknessB*tan;
+				Math.Point lowerPoint=(pa[22]+pa[21])/2-Normal*ThicknessB+direction*ThicknessB*tan;
+				Math.Point upperPoint=(pa[23]+pa[20])/2+Normal*ThicknessB-direction*ThicknessB*tan;
 
 				Tracker lowerTracker=CreateModifyAngleTracker(drawingSurface,"CutAngleRightLower",
 					lowerPoint-Normal*offset+direction*offset*tan,upperPoint,YVector,-Normal,0);
@@ -3647,7 +3647,7 @@ namespace ValleLia.Entities.General
 			if(CutAngleRight==0 || (CutTypeRight!=CutTypeFlag.Lower && CutTypeRight!=CutTypeFlag.Upper))
 			{
 				Double offset=HeightB*0.25;
-				Point direction;
+				Math.Point direction;
 				if(CutTypeRight==CutTypeFlag.Bottom)
 				{
 					direction=-Vector;
@@ -3658,8 +3658,8 @@ namespace ValleLia.Entities.General
 				}
 				Double tan=System.Math.Tan(Angle.ToRadian(CutAngleRight));
 
-				Point bottomPoint;
-				Point topPoint;
+				Math.Point bottomPoint;
+				Math.Point topPoint;
 				if(CutRightOfUpper>CutRightOfLower)
 				{
 					bottomPoint=pa[3]+Normal*HeightA/2;
@@ -3736,7 +3736,7 @@ namespace ValleLia.Entities.General
 			{
 				Primitive p=primitive.Clone();
 
-				Point bp=BasePoint;
+				Math.Point bp=BasePoint;
 				System.Drawing.Color penColor=GetDisplayCheckColor(bp);
 
 				p.SetCGColor(penColor);
@@ -3757,7 +3757,7 @@ namespace ValleLia.Entities.General
 		{
 			Box boundingBox=new Box();
 
-			Point center=(RightTopPointOfUpper+LeftBottomPointOfUpper)*0.5;
+			Math.Point center=(RightTopPointOfUpper+LeftBottomPointOfUpper)*0.5;
 			// Only the centre is set. The size of this box is left at its default.
 			boundingBox.Center=center;
 
@@ -3778,7 +3778,7 @@ namespace ValleLia.Entities.General
 		[return:MarshalAs(UnmanagedType.U1)]
 		public override Boolean IntersectsViewportClipBox(ViewportClipBox clipBox)
 		{
-			Line ln=GetClipBaseLine();
+			Math.Line ln=GetClipBaseLine();
 			Boolean result=clipBox.Intersects(ln);
 
 			GC.KeepAlive(this); 
@@ -3848,7 +3848,7 @@ namespace ValleLia.Entities.General
 		/// 干渉チェック用の法線ベクトルを取得します。
 		/// </summary>
 		/// <returns>干渉チェック用の法線ベクトル</returns>
-		public override Point GetInterferenceNormal()
+		public override Math.Point GetInterferenceNormal()
 		{
 			return Normal;
 		}
@@ -3860,7 +3860,7 @@ namespace ValleLia.Entities.General
 		/// 干渉チェック用のベクトルを取得します。
 		/// </summary>
 		/// <returns>干渉チェック用のベクトル</returns>
-		public override Point GetInterferenceVector()
+		public override Math.Point GetInterferenceVector()
 		{
 			return Vector;
 		}
@@ -3895,7 +3895,7 @@ namespace ValleLia.Entities.General
 
 			// Rotate, scale and mirror act about the origin. The primitive is moved so that
 			// arg.BasePoint is at the origin, changed, and moved back.
-			Point pv=-arg.BasePoint;
+			Math.Point pv=-arg.BasePoint;
 			primitive.Move(pv);
 			primitive.Rotate(arg.RotateMatrix);
 			primitive.Move(arg.BasePoint);
@@ -3914,7 +3914,7 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point pv=-arg.BasePoint;
+			Math.Point pv=-arg.BasePoint;
 			primitive.Move(pv);
 			primitive.Scale(arg.Scale);
 			primitive.Move(arg.BasePoint);
@@ -3933,7 +3933,7 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point pv=-arg.BasePoint;
+			Math.Point pv=-arg.BasePoint;
 			primitive.Move(pv);
 			primitive.Reverse(arg.ReverseX,arg.ReverseY,arg.ReverseZ);
 			primitive.Move(arg.BasePoint);
@@ -3970,36 +3970,36 @@ namespace ValleLia.Entities.General
 				GC.KeepAlive(this); 
 				return false;
 			}
-			Point bp=Point.Parse(value);
+			Math.Point bp=Math.Point.Parse(value);
 
 			if(!GetParameter(arg.MovePointName,ref value))
 			{
 				GC.KeepAlive(this); 
 				return false;
 			}
-			Point mp=Point.Parse(value);
+			Math.Point mp=Math.Point.Parse(value);
 
-			Point vector=Vector;
-			Point normal=Normal;
+			Math.Point vector=Vector;
+			Math.Point normal=Normal;
 
 			switch(arg.GetAxisType(normal,vector))
 			{
 				case MeasureArg.AxisTypes.FreeOrNone:
 				case MeasureArg.AxisTypes.VectorLength:
 				{
-					Rectangle rect=new Rectangle();
+					Math.Rectangle rect=new Math.Rectangle();
 
 					// A length or free move edits a rectangle of Depth by HeightB lying in the
 					// flange plane. Its height is kept no smaller than t1 so that CheckParameters
 					// still passes.
-					Point move=-YVector*(HeightB*0.5);
-					Point c=BasePoint+move;
+					Math.Point move=-YVector*(HeightB*0.5);
+					Math.Point c=BasePoint+move;
 					rect.Center=c;
 					rect.Width=Depth;
 					rect.Height=HeightB;
-					Point n=Normal;
+					Math.Point n=Normal;
 					rect.Normal=n;
-					Point v=Vector;
+					Math.Point v=Vector;
 					rect.Vector=v;
 
 					if(!(arg.MeasureMoveRectangle(ref rect,bp,mp)))
@@ -4016,23 +4016,23 @@ namespace ValleLia.Entities.General
 
 					Depth=rect.Width;
 					HeightB=rect.Height;
-					Point right=rect.get_Edge(1);
-					Point center=(rect.get_Edge(0)+right)/2;
+					Math.Point right=rect.get_Edge(1);
+					Math.Point center=(rect.get_Edge(0)+right)/2;
 					BasePoint=center;
 				}
 					break;
 				case MeasureArg.AxisTypes.NormalLength:
 				{
-					Rectangle rect=new Rectangle();
+					Math.Rectangle rect=new Math.Rectangle();
 
-					Point move=-Normal*(HeightA*0.5);
-					Point c=BasePoint+move;
+					Math.Point move=-Normal*(HeightA*0.5);
+					Math.Point c=BasePoint+move;
 					rect.Center=c;
 					rect.Width=Depth;
 					rect.Height=HeightA;
-					Point n=YVector;
+					Math.Point n=YVector;
 					rect.Normal=n;
-					Point v=Vector;
+					Math.Point v=Vector;
 					rect.Vector=v;
 
 					if(!(arg.MeasureMoveRectangle(ref rect,bp,mp)))
@@ -4052,8 +4052,8 @@ namespace ValleLia.Entities.General
 					String ofUpper="OfUpper";
 					if(arg.MovePointLabel.EndsWith(ofUpper))
 					{
-						Point shift=Normal*(HeightA-hp);
-						Point basePoint=BasePoint-shift;
+						Math.Point shift=Normal*(HeightA-hp);
+						Math.Point basePoint=BasePoint-shift;
 						BasePoint=basePoint;
 					}
 
@@ -4153,14 +4153,14 @@ namespace ValleLia.Entities.General
 						Double diff=(dep-depth)*0.5;
 						if(angle<90)
 						{
-							Point d=Vector*diff;
-							Point basePoint=BasePoint+d;
+							Math.Point d=Vector*diff;
+							Math.Point basePoint=BasePoint+d;
 							BasePoint=basePoint;
 						}
 						else
 						{
-							Point d=Vector*diff;
-							Point basePoint=BasePoint-d;
+							Math.Point d=Vector*diff;
+							Math.Point basePoint=BasePoint-d;
 							BasePoint=basePoint;
 						}
 
@@ -4492,8 +4492,8 @@ namespace ValleLia.Entities.General
 					Double diff=System.Math.Tan(Angle.ToRadian(CutAngleLeft))*HeightA;
 					Type p=primitive;
 					p.Depth=p.Depth-diff;
-					Point move=-Vector*diff/2;
-					Point basePoint=BasePoint-move;
+					Math.Point move=-Vector*diff/2;
+					Math.Point basePoint=BasePoint-move;
 					BasePoint=basePoint;
 				}
 
@@ -4530,8 +4530,8 @@ namespace ValleLia.Entities.General
 					Double diff=System.Math.Tan(Angle.ToRadian(CutAngleLeft))*HeightA;
 					Type p=primitive;
 					p.Depth=p.Depth-diff;
-					Point move=-Vector*diff/2;
-					Point basePoint=BasePoint-move;
+					Math.Point move=-Vector*diff/2;
+					Math.Point basePoint=BasePoint-move;
 					BasePoint=basePoint;
 				}
 
@@ -4571,8 +4571,8 @@ namespace ValleLia.Entities.General
 					Double diff=System.Math.Tan(Angle.ToRadian(CutAngleLeft))*HeightB;
 					Type p=primitive;
 					p.Depth=p.Depth-diff;
-					Point move=-Vector*diff/2;
-					Point basePoint=BasePoint-move;
+					Math.Point move=-Vector*diff/2;
+					Math.Point basePoint=BasePoint-move;
 					BasePoint=basePoint;
 
 					// Switching from Bottom reverses the old slope, so its offset counts with the
@@ -4620,8 +4620,8 @@ namespace ValleLia.Entities.General
 					Double diff=System.Math.Tan(Angle.ToRadian(CutAngleLeft))*HeightB;
 					Type p=primitive;
 					p.Depth=p.Depth-diff;
-					Point move=-Vector*diff/2;
-					Point basePoint=BasePoint-move;
+					Math.Point move=-Vector*diff/2;
+					Math.Point basePoint=BasePoint-move;
 					BasePoint=basePoint;
 
 					diffOfAngleHeight=-diffOfAngleHeight;
@@ -4664,8 +4664,8 @@ namespace ValleLia.Entities.General
 					Double diff=System.Math.Tan(Angle.ToRadian(CutAngleRight))*HeightA;
 					Type p=primitive;
 					p.Depth=p.Depth-diff;
-					Point move=Vector*diff/2;
-					Point basePoint=BasePoint-move;
+					Math.Point move=Vector*diff/2;
+					Math.Point basePoint=BasePoint-move;
 					BasePoint=basePoint;
 				}
 
@@ -4699,8 +4699,8 @@ namespace ValleLia.Entities.General
 					Double diff=System.Math.Tan(Angle.ToRadian(CutAngleRight))*HeightA;
 					Type p=primitive;
 					p.Depth=p.Depth-diff;
-					Point move=Vector*diff/2;
-					Point basePoint=BasePoint-move;
+					Math.Point move=Vector*diff/2;
+					Math.Point basePoint=BasePoint-move;
 					BasePoint=basePoint;
 				}
 
@@ -4737,8 +4737,8 @@ namespace ValleLia.Entities.General
 					Double diff=System.Math.Tan(Angle.ToRadian(CutAngleRight))*HeightB;
 					Type p=primitive;
 					p.Depth=p.Depth-diff;
-					Point move=Vector*diff/2;
-					Point basePoint=BasePoint-move;
+					Math.Point move=Vector*diff/2;
+					Math.Point basePoint=BasePoint-move;
 					BasePoint=basePoint;
 
 					diffOfAngleHeight=-diffOfAngleHeight;
@@ -4784,8 +4784,8 @@ namespace ValleLia.Entities.General
 					Double diff=System.Math.Tan(Angle.ToRadian(CutAngleRight))*HeightB;
 					Type p=primitive;
 					p.Depth=p.Depth-diff;
-					Point move=Vector*diff/2;
-					Point basePoint=BasePoint-move;
+					Math.Point move=Vector*diff/2;
+					Math.Point basePoint=BasePoint-move;
 					BasePoint=basePoint;
 
 					diffOfAngleHeight=-diffOfAngleHeight;
@@ -4822,9 +4822,9 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="connectCenter">引出線の引出基準点を中心にするかどうか</param>
 		/// <returns>引出先の基準点</returns>
-		public virtual Point GetRouteInfomationBasePoint([MarshalAs(UnmanagedType.U1)]Boolean connectCenter)
+		public virtual Math.Point GetRouteInfomationBasePoint([MarshalAs(UnmanagedType.U1)]Boolean connectCenter)
 		{
-			Point e=EndPoint;
+			Math.Point e=EndPoint;
 			var result=(StartPoint+e)*0.5;
 
 			GC.KeepAlive(this); 
@@ -4838,7 +4838,7 @@ namespace ValleLia.Entities.General
 		/// 枠線用のベクトルを取得する
 		/// </summary>
 		/// <returns>枠線用のベクトル</returns>
-		public virtual Point GetFrameRouteVector()
+		public virtual Math.Point GetFrameRouteVector()
 		{
 			var result=Vector;
 
@@ -4852,7 +4852,7 @@ namespace ValleLia.Entities.General
 		/// 枠線用の法線を取得する
 		/// </summary>
 		/// <returns>枠線用の法線</returns>
-		public virtual Point GetFrameRouteNormal()
+		public virtual Math.Point GetFrameRouteNormal()
 		{
 			var result=Normal;
 
@@ -4912,18 +4912,18 @@ namespace ValleLia.Entities.General
 		public virtual void Stretch(StretchArg arg)
 		{
 			Double value;
-			Point v;
+			Math.Point v;
 			Double baseValue;
 			Boolean start=false;
-			Point bv,sbp;
-			Point ep=EndPoint;
-			Point sp=StartPoint;
+			Math.Point bv,sbp;
+			Math.Point ep=EndPoint;
+			Math.Point sp=StartPoint;
 
 			if(arg.SelectRange.StretchDirection(sp,ep,ref start))
 			{
 				sbp=StartPoint;
 				bv=(EndPoint-sbp).UnitVector();
-				Point mv=arg.MoveVector;
+				Math.Point mv=arg.MoveVector;
 
 				baseValue=mv.ComponentsOfVector(bv);
 
@@ -4956,7 +4956,7 @@ namespace ValleLia.Entities.General
 				{
 					// Half the length change moves the base point, so the end that was not
 					// selected stays fixed.
-					Point move=Vector*((Depth-depth)*0.5);
+					Math.Point move=Vector*((Depth-depth)*0.5);
 					if(start)
 					{
 						v=move;
@@ -4965,7 +4965,7 @@ namespace ValleLia.Entities.General
 					{
 						v=-move;
 					}
-					Point bp=BasePoint+v;
+					Math.Point bp=BasePoint+v;
 					BasePoint=bp;
 					Depth=depth;
 				}
@@ -5006,14 +5006,14 @@ namespace ValleLia.Entities.General
 				// Clones are moved so that the stored primitives are never changed by the
 				// comparison.
 				p=(Type)p.Clone();
-				Point ebp=ExternalBasePoint;
+				Math.Point ebp=ExternalBasePoint;
 				p.Move(ebp);
 			}
 
 			if(ht.IsExternal)
 			{
 				po=(Type)po.Clone();
-				Point ebp=ht.ExternalBasePoint;
+				Math.Point ebp=ht.ExternalBasePoint;
 				po.Move(ebp);
 			}
 
@@ -5031,7 +5031,7 @@ namespace ValleLia.Entities.General
 
 		#region GetNormalメソッド
 		
-		public Point GetNormal()
+		public Math.Point GetNormal()
 		{
 			return(Normal);
 		}
@@ -5039,7 +5039,7 @@ namespace ValleLia.Entities.General
 		#endregion
 		#region GetVectorメソッド
 
-		public Point GetVector()
+		public Math.Point GetVector()
 		{
 			return(Vector);
 		}
@@ -5047,12 +5047,12 @@ namespace ValleLia.Entities.General
 		#endregion
 		#region SetNormalAndVectorメソッド
 
-		public void SetNormalAndVector(Point normal,Point vector)
+		public void SetNormalAndVector(Math.Point normal,Math.Point vector)
 		{
 			Vector=vector;
 			// Normal is not stored. It follows from the other two axes, so YVector is set to
 			// normal × vector.
-			Point yVector=Point.Cross(normal,vector);
+			Math.Point yVector=Math.Point.Cross(normal,vector);
 			YVector=yVector;
 
 			GC.KeepAlive(this); 
@@ -5063,7 +5063,7 @@ namespace ValleLia.Entities.General
 
 		#region GetBasePointメソッド
 		
-		public Point GetBasePoint()
+		public Math.Point GetBasePoint()
 		{
 			return(BasePoint);
 		}
@@ -5071,7 +5071,7 @@ namespace ValleLia.Entities.General
 		#endregion
 		#region SetBasePointメソッド
 
-		public void SetBasePoint(Point value)
+		public void SetBasePoint(Math.Point value)
 		{
 			BasePoint=value;
 		}

@@ -46,7 +46,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 鉛直線の基準法線
         /// </summary>
-        public Point Normal
+        public Math.Point Normal
         {
             get
             {
@@ -64,7 +64,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// XZ平面上のベクトルです。
         /// </summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
@@ -82,7 +82,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// YZ平面上のベクトルです。
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
@@ -298,7 +298,7 @@ namespace ValleLia.Entities.General
                     // keeps BasePoint (the midpoint of the length) fixed, so the bar grows or
                     // shrinks equally at both ends. For example, going from a length of 1000 to
                     // 1200 shifts the center by Normal × (1000 − 1200) / 2 = −100.
-                    Point n = Normal * (primitive.Depth - value) / 2.0;
+                    Math.Point n = Normal * (primitive.Depth - value) / 2.0;
                     primitive.ShapeOfLower.Center += n;
                     primitive.Depth = value;
                 }
@@ -396,7 +396,7 @@ namespace ValleLia.Entities.General
                 // The angle between the normal and +Z decides the reference. A vertical bar (0° or
                 // 180°) is measured at its base point, and any other orientation is measured at
                 // its highest corner.
-                double valvavan = Point.Angle(this.Normal, Point.ZVector);
+                double valvavan = Math.Point.Angle(this.Normal, Math.Point.ZVector);
                 if (Calc.IsNearZero(valvavan) || Calc.IsNearValue(valvavan, 180))
                 {
                     double v = FloorHeightSetting.GetReviceHeightFromFloor(this.BasePoint.Z, this.BaseFloorName);
@@ -407,10 +407,10 @@ namespace ValleLia.Entities.General
             set
             {
                 this.Backup();
-                double valvavan = Point.Angle(this.Normal, Point.ZVector);
+                double valvavan = Math.Point.Angle(this.Normal, Math.Point.ZVector);
                 if (Calc.IsNearZero(valvavan) || Calc.IsNearValue(valvavan, 180))
                 {
-                    Point o = primitive.ShapeOfLower.Center;
+                    Math.Point o = primitive.ShapeOfLower.Center;
                     // The shift is (target − current height) added to Z, which moves the solid
                     // without changing its shape. Interval is read before the center is
                     // reassigned, so the difference is taken against the old position.
@@ -434,10 +434,10 @@ namespace ValleLia.Entities.General
             {
                 // All eight corners are scanned because the bar may be tilted. The highest Z is
                 // then the true top, whichever face holds it.
-                Point p = this.PointArray[0];
+                Math.Point p = this.PointArray[0];
                 for (int i = 1; i < 8; i++)
                 {
-                    Point o = this.PointArray[i];
+                    Math.Point o = this.PointArray[i];
                     if (p.Z < o.Z)
                     {
                         p = this.PointArray[i];
@@ -450,7 +450,7 @@ namespace ValleLia.Entities.General
             {
                 value = Math.Calc.RoundEntity(value);
                 this.Backup();
-                Point o = primitive.ShapeOfLower.Center;
+                Math.Point o = primitive.ShapeOfLower.Center;
                 // The top is re-measured before the move, and only Z changes, so setting the top
                 // to its current value leaves the bar in place.
                 o.Z = value - this.IntervalFromTop + o.Z;
@@ -466,10 +466,10 @@ namespace ValleLia.Entities.General
             {
                 // This mirrors IntervalFromTop but keeps the lowest corner, so tilted bars report
                 // their true bottom.
-                Point p = this.PointArray[0];
+                Math.Point p = this.PointArray[0];
                 for (int i = 1; i < 8; i++)
                 {
-                    Point o = this.PointArray[i];
+                    Math.Point o = this.PointArray[i];
                     if (p.Z > o.Z)
                     {
                         p = this.PointArray[i];
@@ -482,7 +482,7 @@ namespace ValleLia.Entities.General
             {
                 value = Math.Calc.RoundEntity(value);
                 this.Backup();
-                Point o = primitive.ShapeOfLower.Center;
+                Math.Point o = primitive.ShapeOfLower.Center;
                 o.Z = value - this.IntervalFromBottom + o.Z;
                 primitive.ShapeOfLower.Center = o;
             }
@@ -500,7 +500,7 @@ namespace ValleLia.Entities.General
                 // if the bar moves.
                 if (string.IsNullOrEmpty(ret))
                 {
-                    Point pt = this.BasePoint;
+                    Math.Point pt = this.BasePoint;
                     double reviceH = 0;
                     FloorHeightSetting.GetReviceHeight(pt.Z, ref ret, ref reviceH);
                 }
@@ -571,13 +571,13 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 図形要素の基準点です。
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
                 // The base point lies half a length along the normal from the lower face's center.
                 // This makes it the solid's midpoint along its length, not a face point.
-                Point nor = Normal * (Depth * 0.5);
+                Math.Point nor = Normal * (Depth * 0.5);
                 return primitive.ShapeOfLower.Center + nor;
             }
             set
@@ -586,7 +586,7 @@ namespace ValleLia.Entities.General
                 if (primitive.ShapeOfLower.Center + (this.Normal * (Depth * 0.5)) != value)
                 {
                     this.Backup();
-                    Point nor = Normal * (Depth * 0.5);
+                    Math.Point nor = Normal * (Depth * 0.5);
                     primitive.ShapeOfLower.Center = value - nor;
                 }
             }
@@ -617,7 +617,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの左上の頂点座標
         /// </summary>
-        public Point LeftTopPointOfLower
+        public Math.Point LeftTopPointOfLower
         {
             get
             {
@@ -627,7 +627,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの左下の頂点座標
         /// </summary>
-        public Point LeftBottomPointOfLower
+        public Math.Point LeftBottomPointOfLower
         {
             get
             {
@@ -637,7 +637,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの右上の頂点座標
         /// </summary>
-        public Point RightTopPointOfLower
+        public Math.Point RightTopPointOfLower
         {
             get
             {
@@ -647,7 +647,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの右下の頂点座標
         /// </summary>
-        public Point RightBottomPointOfLower
+        public Math.Point RightBottomPointOfLower
         {
             get
             {
@@ -657,7 +657,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 側面長方形の中心座標
         /// </summary>
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get
             {
@@ -667,147 +667,147 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの左上の頂点座標
         /// </summary>
-        public Point LeftTopPointOfUpper
+        public Math.Point LeftTopPointOfUpper
         {
             get
             {
-                Rectangle r = primitive.ShapeOfUpper;
+                Math.Rectangle r = primitive.ShapeOfUpper;
                 return r.get_Edge(1);
             }
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの左下の頂点座標
         /// </summary>
-        public Point LeftBottomPointOfUpper
+        public Math.Point LeftBottomPointOfUpper
         {
             get
             {
-                Rectangle r = primitive.ShapeOfUpper;
+                Math.Rectangle r = primitive.ShapeOfUpper;
                 return r.get_Edge(2);
             }
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの右上の頂点座標
         /// </summary>
-        public Point RightTopPointOfUpper
+        public Math.Point RightTopPointOfUpper
         {
             get
             {
-                Rectangle r = primitive.ShapeOfUpper;
+                Math.Rectangle r = primitive.ShapeOfUpper;
                 return r.get_Edge(0);
             }
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの右下の頂点座標
         /// </summary>
-        public Point RightBottomPointOfUpper
+        public Math.Point RightBottomPointOfUpper
         {
             get
             {
-                Rectangle r = primitive.ShapeOfUpper;
+                Math.Rectangle r = primitive.ShapeOfUpper;
                 return r.get_Edge(3);
             }
         }
         /// <summary>
         /// 側面長方形の中心座標
         /// </summary>
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
-                Rectangle r = primitive.ShapeOfUpper;
+                Math.Rectangle r = primitive.ShapeOfUpper;
                 return r.Center;
             }
         }
         /// <summary>
         /// 側面右線の中間座標
         /// </summary>
-        public Point RightPointOfLower
+        public Math.Point RightPointOfLower
         {
             get
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(3);
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(3);
                 return line.Middle;
             }
         }
         /// <summary>
         /// 側面上線の中間座標
         /// </summary>
-        public Point TopPointOfLower
+        public Math.Point TopPointOfLower
         {
             get
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(0);
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(0);
                 return line.Middle;
             }
         }
         /// <summary>
         /// 側面左線の中間座標
         /// </summary>
-        public Point LeftPointOfLower
+        public Math.Point LeftPointOfLower
         {
             get
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(1);
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(1);
                 return line.Middle;
             }
         }
         /// <summary>
         /// 側面底線の中間座標
         /// </summary>
-        public Point BottomPointOfLower
+        public Math.Point BottomPointOfLower
         {
             get
             {
-                Line line = primitive.ShapeOfLower.get_EdgeLine(2);
+                Math.Line line = primitive.ShapeOfLower.get_EdgeLine(2);
                 return line.Middle;
             }
         }
         /// <summary>
         /// 裏側面右線の中間座標
         /// </summary>
-        public Point RightPointOfUpper
+        public Math.Point RightPointOfUpper
         {
             get
             {
-                Rectangle r = primitive.ShapeOfUpper;
-                Line line = r.get_EdgeLine(3);
+                Math.Rectangle r = primitive.ShapeOfUpper;
+                Math.Line line = r.get_EdgeLine(3);
                 return line.Middle;
             }
         }
         /// <summary>
         /// 裏側面上線の中間座標
         /// </summary>
-        public Point TopPointOfUpper
+        public Math.Point TopPointOfUpper
         {
             get
             {
-                Rectangle r = primitive.ShapeOfUpper;
-                Line line = r.get_EdgeLine(0);
+                Math.Rectangle r = primitive.ShapeOfUpper;
+                Math.Line line = r.get_EdgeLine(0);
                 return line.Middle;
             }
         }
         /// <summary>
         /// 裏側面左線の中間座標
         /// </summary>
-        public Point LeftPointOfUpper
+        public Math.Point LeftPointOfUpper
         {
             get
             {
-                Rectangle r = primitive.ShapeOfUpper;
-                Line line = r.get_EdgeLine(1);
+                Math.Rectangle r = primitive.ShapeOfUpper;
+                Math.Line line = r.get_EdgeLine(1);
                 return line.Middle;
             }
         }
         /// <summary>
         /// 裏側面底線の中間座標
         /// </summary>
-        public Point BottomPointOfUpper
+        public Math.Point BottomPointOfUpper
         {
             get
             {
-                Rectangle r = primitive.ShapeOfUpper;
-                Line line = r.get_EdgeLine(2);
+                Math.Rectangle r = primitive.ShapeOfUpper;
+                Math.Line line = r.get_EdgeLine(2);
                 return line.Middle;
             }
         }
@@ -815,115 +815,115 @@ namespace ValleLia.Entities.General
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの上線上にある座標
         /// </summary>
         /// <param name="interpolater">頂点 LeftTopPointOfLowerを0、頂点 RightTopPointOfLowerを1とする線形補間値。</param>
-        public Point get_OnLineTopOfLowerPoint(double interpolater)
+        public Math.Point get_OnLineTopOfLowerPoint(double interpolater)
         {
-            Point p1 = this.LeftTopPointOfLower;
+            Math.Point p1 = this.LeftTopPointOfLower;
             // Lerp takes the end point first and the start point second. This call therefore gives
             // LeftTop at 0 and RightTop at 1, matching the parameter doc. The argument order must
             // be kept when editing these helpers.
-            Point v = Line.Lerp(this.RightTopPointOfLower, p1, interpolater);
+            Math.Point v = Math.Line.Lerp(this.RightTopPointOfLower, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの左線上にある座標
         /// </summary>
         /// <param name="interpolater">頂点 LeftTopPointOfLowerを0、頂点 LeftBottomPointOfLowerを1とする線形補間値。</param>
-        public Point get_OnLineLeftOfLowerPoint(double interpolater)
+        public Math.Point get_OnLineLeftOfLowerPoint(double interpolater)
         {
-            Point p1 = this.LeftBottomPointOfLower;
-            Point v = Line.Lerp(this.LeftTopPointOfLower, p1, interpolater);
+            Math.Point p1 = this.LeftBottomPointOfLower;
+            Math.Point v = Math.Line.Lerp(this.LeftTopPointOfLower, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの底線上にある座標
         /// </summary>
         /// <param name="interpolater">頂点 LeftBottomPointOfLowerを0、頂点 RightBottomPointOfLowerを1とする線形補間値。</param>
-        public Point get_OnLineBottomOfLowerPoint(double interpolater)
+        public Math.Point get_OnLineBottomOfLowerPoint(double interpolater)
         {
-            Point p1 = this.RightBottomPointOfLower;
-            Point v = Line.Lerp(this.LeftBottomPointOfLower, p1, interpolater);
+            Math.Point p1 = this.RightBottomPointOfLower;
+            Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfLower, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの右線上にある座標
         /// </summary>
         /// <param name="interpolater">頂点 RightTopPointOfLowerを0、頂点 RightBottomPointOfLowerを1とする線形補間値。</param>
-        public Point get_OnLineRightOfLowerPoint(double interpolater)
+        public Math.Point get_OnLineRightOfLowerPoint(double interpolater)
         {
-            Point p1 = this.RightTopPointOfLower;
-            Point v = Line.Lerp(this.RightBottomPointOfLower, p1, interpolater);
+            Math.Point p1 = this.RightTopPointOfLower;
+            Math.Point v = Math.Line.Lerp(this.RightBottomPointOfLower, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの上線上にある座標
         /// </summary>
         /// <param name="interpolater">頂点 LeftTopPointOfUpperを0、頂点 RightTopPointOfUpperを1とする線形補間値。</param>
-        public Point get_OnLineTopOfUpperPoint(double interpolater)
+        public Math.Point get_OnLineTopOfUpperPoint(double interpolater)
         {
-            Point p1 = this.LeftTopPointOfUpper;
-            Point v = Line.Lerp(this.RightTopPointOfUpper, p1, interpolater);
+            Math.Point p1 = this.LeftTopPointOfUpper;
+            Math.Point v = Math.Line.Lerp(this.RightTopPointOfUpper, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの左線上にある座標
         /// </summary>
         /// <param name="interpolater">頂点 LeftTopPointOfUpperを0、頂点 LeftBottomPointOfUpperを1とする線形補間値。</param>
-        public Point get_OnLineLeftOfUpperPoint(double interpolater)
+        public Math.Point get_OnLineLeftOfUpperPoint(double interpolater)
         {
-            Point p1 = this.LeftBottomPointOfUpper;
-            Point v = Line.Lerp(this.LeftTopPointOfUpper, p1, interpolater);
+            Math.Point p1 = this.LeftBottomPointOfUpper;
+            Math.Point v = Math.Line.Lerp(this.LeftTopPointOfUpper, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの底線上にある座標
         /// </summary>
         /// <param name="interpolater">頂点 LeftBottomPointOfUpperを0、頂点 RightBottomPointOfUpperを1とする線形補間値。</param>
-        public Point get_OnLineBottomOfUpperPoint(double interpolater)
+        public Math.Point get_OnLineBottomOfUpperPoint(double interpolater)
         {
-            Point p1 = this.RightBottomPointOfUpper;
-            Point v = Line.Lerp(this.LeftBottomPointOfUpper, p1, interpolater);
+            Math.Point p1 = this.RightBottomPointOfUpper;
+            Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfUpper, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 鉛直線法線を上（Z軸の負方向を見たとき）から見たときの右線上にある座標
         /// </summary>
         /// <param name="interpolater">頂点 RightTopPointOfUpperを0、頂点 RightBottomPointOfUpperを1とする線形補間値。</param>
-        public Point get_OnLineRightOfUpperPoint(double interpolater)
+        public Math.Point get_OnLineRightOfUpperPoint(double interpolater)
         {
-            Point p1 = this.RightTopPointOfUpper;
-            Point v = Line.Lerp(this.RightBottomPointOfUpper, p1, interpolater);
+            Math.Point p1 = this.RightTopPointOfUpper;
+            Math.Point v = Math.Line.Lerp(this.RightBottomPointOfUpper, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 左交点の配筋計算で用いる座標です。
         /// </summary>
         /// <param name="interpolater">補間値。底辺頂点を0、上辺頂点を1</param>
-        public Point get_OnLineLeftBottomPoint(double interpolater)
+        public Math.Point get_OnLineLeftBottomPoint(double interpolater)
         {
-            Point p1 = this.LeftBottomPointOfUpper;
+            Math.Point p1 = this.LeftBottomPointOfUpper;
             // Points run from the lower face (0) to the upper face (1) along one long edge. These
             // are the four edges that GetMeasureIDs offers for dimensioning.
-            Point v = Line.Lerp(this.LeftBottomPointOfLower, p1, interpolater);
+            Math.Point v = Math.Line.Lerp(this.LeftBottomPointOfLower, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 左交点の配筋計算で用いる座標です。
         /// </summary>
         /// <param name="interpolater">補間値。上辺頂点を0、底辺頂点を1</param>
-        public Point get_OnLineLeftTopPoint(double interpolater)
+        public Math.Point get_OnLineLeftTopPoint(double interpolater)
         {
-            Point p1 = this.LeftTopPointOfUpper;
-            Point v = Line.Lerp(this.LeftTopPointOfLower, p1, interpolater);
+            Math.Point p1 = this.LeftTopPointOfUpper;
+            Math.Point v = Math.Line.Lerp(this.LeftTopPointOfLower, p1, interpolater);
             return v;
         }
         /// <summary>
         /// 左交点の配筋計算で用いる座標です。
         /// </summary>
         /// <param name="interpolater">補間値。上辺頂点を0、底辺頂点を1</param>
-        public Point get_OnLineRightBottomPoint(double interpolater)
+        public Math.Point get_OnLineRightBottomPoint(double interpolater)
         {
-            Point p1 = this.RightBottomPointOfUpper;
-            Point v = Line.Lerp(this.RightBottomPointOfLower, p1, interpolater);
+            Math.Point p1 = this.RightBottomPointOfUpper;
+            Math.Point v = Math.Line.Lerp(this.RightBottomPointOfLower, p1, interpolater);
             return v;
         }
         /// <summary>
@@ -931,12 +931,12 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater">補間値。底辺頂点を0、上辺頂点を1</param>
         [System.Runtime.CompilerServices.IndexerName("OnLineRightTopPoint")]
-        public Point this[double interpolater]
+        public Math.Point this[double interpolater]
         {
             get
             {
-                Point p1 = this.RightTopPointOfUpper;
-                Point v = Line.Lerp(this.RightTopPointOfLower, p1, interpolater);
+                Math.Point p1 = this.RightTopPointOfUpper;
+                Math.Point v = Math.Line.Lerp(this.RightTopPointOfLower, p1, interpolater);
                 return v;
             }
         }
@@ -974,15 +974,15 @@ namespace ValleLia.Entities.General
         /// <summary>
         ///  線のクリッピング判定に使用する線を返します。
         /// </summary>
-        Line GetClipBaseLine()
+        Math.Line GetClipBaseLine()
         {
             ValleLia.Primitives.Cube p = primitive;
             // The clip line is the bar's axis, from the lower face center out along the normal for
             // the full length. Clipping is therefore decided by the centerline, not by the bar's
             // full width.
-            Point offset = p.ShapeOfLower.Normal * p.Depth;
-            Point ed = primitive.ShapeOfLower.Center + offset;
-            Line ret = new Line(primitive.ShapeOfLower.Center, ed);
+            Math.Point offset = p.ShapeOfLower.Normal * p.Depth;
+            Math.Point ed = primitive.ShapeOfLower.Center + offset;
+            Math.Line ret = new Math.Line(primitive.ShapeOfLower.Center, ed);
             return ret;
         }
         /// <summary>
@@ -993,7 +993,7 @@ namespace ValleLia.Entities.General
         {
             clipped = false;
             ValleLia.Primitives.PrimitiveList pl = new ValleLia.Primitives.PrimitiveList();
-            Line clipLine = GetClipBaseLine();
+            Math.Line clipLine = GetClipBaseLine();
             ValleLia.Drawing.ViewportClipBox.ClipLineResultList results = this.GetClipLineResult(this.ClipCutType, base.IsPrivateViewport, clipLine, drawingSurface, clipCheck, ref clipped);
             // When no result comes back, the bar is fully outside the clip, and an empty list
             // draws nothing.
@@ -1010,15 +1010,15 @@ namespace ValleLia.Entities.General
             }
             for (int i = 0; i < results.Count; i++)
             {
-                Line clippedLine = results[i].Line;
+                Math.Line clippedLine = results[i].Line;
                 // Each clipped segment becomes its own cube copy. The copy keeps the cross-section
                 // and orientation, takes the segment's length, and has its lower center projected
                 // onto the segment start.
                 ValleLia.Primitives.Cube cube = (ValleLia.Primitives.Cube)primitive.Clone();
                 cube.Depth = clippedLine.Length();
 
-                Point offset = cube.ShapeOfLower.Center + primitive.ShapeOfLower.Normal;
-                Point ed = Line.Project(cube.ShapeOfLower.Center, offset, clippedLine.S);
+                Math.Point offset = cube.ShapeOfLower.Center + primitive.ShapeOfLower.Normal;
+                Math.Point ed = Math.Line.Project(cube.ShapeOfLower.Center, offset, clippedLine.S);
                 cube.ShapeOfLower.Center = ed;
                 pl.Add(cube);
             }
@@ -1495,12 +1495,12 @@ namespace ValleLia.Entities.General
             // GetParameterName.
             if (name == "Vector")
             {
-                Point v = ValleLia.Math.Point.Parse(value);
+                Math.Point v = ValleLia.Math.Point.Parse(value);
                 this.Vector = v;
             }
             else if (name == "Normal")
             {
-                Point n = ValleLia.Math.Point.Parse(value);
+                Math.Point n = ValleLia.Math.Point.Parse(value);
                 this.Normal = n;
             }
             else if (name == "PenColor")
@@ -1576,7 +1576,7 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point p = ValleLia.Math.Point.Parse(value);
+                Math.Point p = ValleLia.Math.Point.Parse(value);
                 this.BasePoint = p;
             }
             else
@@ -1787,7 +1787,7 @@ namespace ValleLia.Entities.General
             System.Drawing.Color checkColor = new System.Drawing.Color();
             if (this.CheckMode)
             {
-                Point pt = this.BasePoint;
+                Math.Point pt = this.BasePoint;
                 checkColor = this.GetDisplayCheckColor(pt);
             }
             byte checkClipZoomMode = 0;
@@ -1828,7 +1828,7 @@ namespace ValleLia.Entities.General
             System.Drawing.Color checkColor = new System.Drawing.Color();
             if (this.CheckMode)
             {
-                Point pt = this.BasePoint;
+                Math.Point pt = this.BasePoint;
                 checkColor = this.GetDisplayCheckColor(pt);
             }
             foreach (ValleLia.Primitives.Primitive item in this.GetPrimitives(drawingSurface, true))
@@ -1862,53 +1862,53 @@ namespace ValleLia.Entities.General
             sp.AddPoint("RightBottomPointOfUpper", this.RightBottomPointOfUpper, drawingSurface);
             sp.AddPoint("LeftTopPointOfUpper", this.LeftTopPointOfUpper, drawingSurface);
             sp.AddPoint("LeftBottomPointOfUpper", this.LeftBottomPointOfUpper, drawingSurface);
-            Point rightTopEnd = this.RightTopPointOfUpper;
-            Point rightTopStart = this.RightTopPointOfLower;
-            Line rightTopLine = new Line(rightTopStart, rightTopEnd);
+            Math.Point rightTopEnd = this.RightTopPointOfUpper;
+            Math.Point rightTopStart = this.RightTopPointOfLower;
+            Math.Line rightTopLine = new Math.Line(rightTopStart, rightTopEnd);
             sp.AddOnLine("OnLineRightTop", rightTopLine, drawingSurface);
-            Point rightBottomEnd = this.RightBottomPointOfUpper;
-            Point rightBottomStart = this.RightBottomPointOfLower;
-            Line rightBottomLine = new Line(rightBottomStart, rightBottomEnd);
+            Math.Point rightBottomEnd = this.RightBottomPointOfUpper;
+            Math.Point rightBottomStart = this.RightBottomPointOfLower;
+            Math.Line rightBottomLine = new Math.Line(rightBottomStart, rightBottomEnd);
             sp.AddOnLine("OnLineRightBottom", rightBottomLine, drawingSurface);
-            Point leftTopEnd = this.LeftTopPointOfUpper;
-            Point leftTopStart = this.LeftTopPointOfLower;
-            Line leftTopLine = new Line(leftTopStart, leftTopEnd);
+            Math.Point leftTopEnd = this.LeftTopPointOfUpper;
+            Math.Point leftTopStart = this.LeftTopPointOfLower;
+            Math.Line leftTopLine = new Math.Line(leftTopStart, leftTopEnd);
             sp.AddOnLine("OnLineLeftTop", leftTopLine, drawingSurface);
-            Point leftBottomEnd = this.LeftBottomPointOfUpper;
-            Point leftBottomStart = this.LeftBottomPointOfLower;
-            Line leftBottomLine = new Line(leftBottomStart, leftBottomEnd);
+            Math.Point leftBottomEnd = this.LeftBottomPointOfUpper;
+            Math.Point leftBottomStart = this.LeftBottomPointOfLower;
+            Math.Line leftBottomLine = new Math.Line(leftBottomStart, leftBottomEnd);
             sp.AddOnLine("OnLineLeftBottom", leftBottomLine, drawingSurface);
-            Point rightOfLowerEnd = this.RightTopPointOfLower;
-            Point rightOfLowerStart = this.RightBottomPointOfLower;
-            Line rightOfLowerLine = new Line(rightOfLowerStart, rightOfLowerEnd);
+            Math.Point rightOfLowerEnd = this.RightTopPointOfLower;
+            Math.Point rightOfLowerStart = this.RightBottomPointOfLower;
+            Math.Line rightOfLowerLine = new Math.Line(rightOfLowerStart, rightOfLowerEnd);
             sp.AddOnLine("OnLineRightOfLower", rightOfLowerLine, drawingSurface);
-            Point leftOfLowerEnd = this.LeftBottomPointOfLower;
-            Point leftOfLowerStart = this.LeftTopPointOfLower;
-            Line leftOfLowerLine = new Line(leftOfLowerStart, leftOfLowerEnd);
+            Math.Point leftOfLowerEnd = this.LeftBottomPointOfLower;
+            Math.Point leftOfLowerStart = this.LeftTopPointOfLower;
+            Math.Line leftOfLowerLine = new Math.Line(leftOfLowerStart, leftOfLowerEnd);
             sp.AddOnLine("OnLineLeftOfLower", leftOfLowerLine, drawingSurface);
-            Point topOfLowerEnd = this.LeftTopPointOfLower;
-            Point topOfLowerStart = this.RightTopPointOfLower;
-            Line topOfLowerLine = new Line(topOfLowerStart, topOfLowerEnd);
+            Math.Point topOfLowerEnd = this.LeftTopPointOfLower;
+            Math.Point topOfLowerStart = this.RightTopPointOfLower;
+            Math.Line topOfLowerLine = new Math.Line(topOfLowerStart, topOfLowerEnd);
             sp.AddOnLine("OnLineTopOfLower", topOfLowerLine, drawingSurface);
-            Point bottomOfLowerEnd = this.RightBottomPointOfLower;
-            Point bottomOfLowerStart = this.LeftBottomPointOfLower;
-            Line bottomOfLowerLine = new Line(bottomOfLowerStart, bottomOfLowerEnd);
+            Math.Point bottomOfLowerEnd = this.RightBottomPointOfLower;
+            Math.Point bottomOfLowerStart = this.LeftBottomPointOfLower;
+            Math.Line bottomOfLowerLine = new Math.Line(bottomOfLowerStart, bottomOfLowerEnd);
             sp.AddOnLine("OnLineBottomOfLower", bottomOfLowerLine, drawingSurface);
-            Point rightOfUpperEnd = this.RightTopPointOfUpper;
-            Point rightOfUpperStart = this.RightBottomPointOfUpper;
-            Line rightOfUpperLine = new Line(rightOfUpperStart, rightOfUpperEnd);
+            Math.Point rightOfUpperEnd = this.RightTopPointOfUpper;
+            Math.Point rightOfUpperStart = this.RightBottomPointOfUpper;
+            Math.Line rightOfUpperLine = new Math.Line(rightOfUpperStart, rightOfUpperEnd);
             sp.AddOnLine("OnLineRightOfUpper", rightOfUpperLine, drawingSurface);
-            Point leftOfUpperEnd = this.LeftBottomPointOfUpper;
-            Point leftOfUpperStart = this.LeftTopPointOfUpper;
-            Line leftOfUpperLine = new Line(leftOfUpperStart, leftOfUpperEnd);
+            Math.Point leftOfUpperEnd = this.LeftBottomPointOfUpper;
+            Math.Point leftOfUpperStart = this.LeftTopPointOfUpper;
+            Math.Line leftOfUpperLine = new Math.Line(leftOfUpperStart, leftOfUpperEnd);
             sp.AddOnLine("OnLineLeftOfUpper", leftOfUpperLine, drawingSurface);
-            Point topOfUpperEnd = this.LeftTopPointOfUpper;
-            Point topOfUpperStart = this.RightTopPointOfUpper;
-            Line topOfUpperLine = new Line(topOfUpperStart, topOfUpperEnd);
+            Math.Point topOfUpperEnd = this.LeftTopPointOfUpper;
+            Math.Point topOfUpperStart = this.RightTopPointOfUpper;
+            Math.Line topOfUpperLine = new Math.Line(topOfUpperStart, topOfUpperEnd);
             sp.AddOnLine("OnLineTopOfUpper", topOfUpperLine, drawingSurface);
-            Point bottomOfUpperEnd = this.RightBottomPointOfUpper;
-            Point bottomOfUpperStart = this.LeftBottomPointOfUpper;
-            Line bottomOfUpperLine = new Line(bottomOfUpperStart, bottomOfUpperEnd);
+            Math.Point bottomOfUpperEnd = this.RightBottomPointOfUpper;
+            Math.Point bottomOfUpperStart = this.LeftBottomPointOfUpper;
+            Math.Line bottomOfUpperLine = new Math.Line(bottomOfUpperStart, bottomOfUpperEnd);
             sp.AddOnLine("OnLineBottomOfUpper", bottomOfUpperLine, drawingSurface);
 
             return sp;
@@ -1923,23 +1923,23 @@ namespace ValleLia.Entities.General
 
             // The two length trackers sit at the two face centers and point outward along the
             // normal, one in each direction.
-            Point leftVector = this.Normal * -1;
-            Point leftBase = this.CenterPointOfLower;
-            Point leftPoint = this.CenterPointOfLower;
+            Math.Point leftVector = this.Normal * -1;
+            Math.Point leftBase = this.CenterPointOfLower;
+            Math.Point leftPoint = this.CenterPointOfLower;
             ValleLia.Drawing.Tracker leftTracker = CreateModifyOnAxisTracker(drawingSurface, "LeftPoint", leftPoint, leftBase, leftVector);
             pts.Add(leftTracker);
-            Point rightVector = this.Normal;
-            Point rightBase = this.CenterPointOfUpper;
-            Point rightPoint = this.CenterPointOfUpper;
+            Math.Point rightVector = this.Normal;
+            Math.Point rightBase = this.CenterPointOfUpper;
+            Math.Point rightPoint = this.CenterPointOfUpper;
             ValleLia.Drawing.Tracker rightTracker = CreateModifyOnAxisTracker(drawingSurface, "RightPoint", rightPoint, rightBase, rightVector);
             pts.Add(rightTracker);
-            Point v = this.Vector;
-            Point n = this.Normal;
-            Point basePoint = this.BasePoint;
+            Math.Point v = this.Vector;
+            Math.Point n = this.Normal;
+            Math.Point basePoint = this.BasePoint;
             double angle = GetRotateTrackerAngle(n, v, null);
             ValleLia.Drawing.Tracker rotateTracker = CreateRotateTracker(drawingSurface, basePoint, angle);
             pts.Add(rotateTracker);
-            Point movePoint = this.BasePoint;
+            Math.Point movePoint = this.BasePoint;
             ValleLia.Drawing.Tracker moveTracker = CreateMoveTracker(drawingSurface, movePoint);
             pts.Add(moveTracker);
 
@@ -1975,7 +1975,7 @@ namespace ValleLia.Entities.General
             if (this.CheckMode)
             {
                 var val = primitive.Clone();
-                Point pt = this.BasePoint;
+                Math.Point pt = this.BasePoint;
                 var color = this.GetDisplayCheckColor(pt);
                 val.SetCGColor(color);
                 val.AddShadingItemsToShadingEntity(se, shadingDocument.Settings);
@@ -1995,7 +1995,7 @@ namespace ValleLia.Entities.General
         public virtual Box GetBoundingBox(IDrawingSurface drawingSurface)
         {
             Box bbx = new Box();
-            Point center;
+            Math.Point center;
             center = this.BasePoint;
             bbx.Center = center;
 
@@ -2015,7 +2015,7 @@ namespace ValleLia.Entities.General
         public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
         {
             bool r;
-            Line s = this.GetClipBaseLine();
+            Math.Line s = this.GetClipBaseLine();
             r = clipBox.Intersects(s);
             return r;
         }
@@ -2023,14 +2023,14 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 干渉面の法線を取得（つらいち検出用）
         /// </summary>
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
         {
             return this.Normal;
         }
         /// <summary>
         /// 干渉面のベクトルを取得（つらいち検出用）
         /// </summary>
-        public override Point GetInterferenceVector()
+        public override Math.Point GetInterferenceVector()
         {
             return this.Vector;
         }
@@ -2097,12 +2097,12 @@ namespace ValleLia.Entities.General
             {
                 return false;
             }
-            Point bP = Point.Parse(value);
+            Math.Point bP = Math.Point.Parse(value);
             if (GetParameter(arg.MovePointName, ref value) == false)
             {
                 return false;
             }
-            Point mP = Point.Parse(value);
+            Math.Point mP = Math.Point.Parse(value);
 
             var nor = this.Vector;
             var axis = this.Normal;
@@ -2118,8 +2118,8 @@ namespace ValleLia.Entities.General
                     // the bar grows from it.
                     if (arg.MovePointLabel.EndsWith(s1))
                     {
-                        Point offset = this.Normal * (d - this.Depth);
-                        Point newBase = this.BasePoint - offset;
+                        Math.Point offset = this.Normal * (d - this.Depth);
+                        Math.Point newBase = this.BasePoint - offset;
                         this.BasePoint = newBase;
                     }
                     // Depth is written on the primitive directly, which bypasses the Depth
@@ -2160,9 +2160,9 @@ namespace ValleLia.Entities.General
                 {
                     double moveValue = arg.Value;
                     depth = Math.Calc.GetAboveMinimumValue(false, this.Depth, moveValue);
-                    Point direction = this.StartPoint - this.EndPoint;
-                    Point vector = direction.UnitVector();
-                    double d = Point.Angle(arg.Vector, vector);
+                    Math.Point direction = this.StartPoint - this.EndPoint;
+                    Math.Point vector = direction.UnitVector();
+                    double d = Math.Point.Angle(arg.Vector, vector);
                     d = System.Math.Abs(Math.Angle.Revise(d));
                     // A drag perpendicular to the bar (about 90°) leaves the length unchanged. A
                     // drag within 90° of the start direction shifts the base so the opposite end
@@ -2171,8 +2171,8 @@ namespace ValleLia.Entities.General
                     {
                         if (d < 90)
                         {
-                            Point offset = this.Normal * (depth - this.Depth);
-                            Point newBase = this.BasePoint - offset;
+                            Math.Point offset = this.Normal * (depth - this.Depth);
+                            Math.Point newBase = this.BasePoint - offset;
                             this.BasePoint = newBase;
                         }
                         // The primitive is written directly, without rounding. The base was
@@ -2186,7 +2186,7 @@ namespace ValleLia.Entities.General
         ///  配筋解析のルートの基準点を取得します。
         /// </summary>
         /// <param name="connectCenter">中心に接続するか</param>
-        public virtual Point GetRouteInfomationBasePoint(bool connectCenter)
+        public virtual Math.Point GetRouteInfomationBasePoint(bool connectCenter)
         {
             var mdlP = this.EndPoint;
             var pt = (this.StartPoint + mdlP) * 0.5;
@@ -2197,14 +2197,14 @@ namespace ValleLia.Entities.General
         /// <summary>
         ///  配筋図で使用するベクトルを取得します。
         /// </summary>
-        public virtual Point GetFrameRouteVector()
+        public virtual Math.Point GetFrameRouteVector()
         {
             return Normal;
         }
         /// <summary>
         /// 配筋図で使用する法線を取得します。
         /// </summary>
-        public virtual Point GetFrameRouteNormal()
+        public virtual Math.Point GetFrameRouteNormal()
         {
             return YVector;
         }
@@ -2294,8 +2294,8 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                Point shift;
-                Point newBase;
+                Math.Point shift;
+                Math.Point newBase;
                 // The base shifts by half the length change toward the stretched end. Combined
                 // with the Depth setter's own half shift, this keeps the far end fixed. For
                 // example, lengthening from 1000 to 1200 moves the base by 100 and the lower
@@ -2354,40 +2354,40 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 角柱の法線を取得
         /// </summary>
-        public Point GetNormal()
+        public Math.Point GetNormal()
         {
-            Point ret = -this.YVector;
+            Math.Point ret = -this.YVector;
             return ret;
         }
         /// <summary>
         /// 角柱のベクトルを取得
         /// </summary>
-        public Point GetVector()
+        public Math.Point GetVector()
         {
             return this.Normal;
         }
         /// <summary>
         /// 角柱の法線、ベクトルを設定
         /// </summary>
-        public void SetNormalAndVector(Point normal, Point vector)
+        public void SetNormalAndVector(Math.Point normal, Math.Point vector)
         {
             // The bar's axis is taken from the given vector, and the lateral direction is the
             // cross product of normal × vector.
             this.Normal = vector;
-            Point v = Point.Cross(normal, vector);
+            Math.Point v = Math.Point.Cross(normal, vector);
             this.Vector = v;
         }
         /// <summary>
         /// 角柱の基準点を取得
         /// </summary>
-        public Point GetBasePoint()
+        public Math.Point GetBasePoint()
         {
             return this.BasePoint;
         }
         /// <summary>
         /// 角柱の基準点を設定
         /// </summary>
-        public void SetBasePoint(Point value)
+        public void SetBasePoint(Math.Point value)
         {
             this.BasePoint = value;
         }

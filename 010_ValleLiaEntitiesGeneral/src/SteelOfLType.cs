@@ -82,28 +82,28 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 法線ベクトル
 		/// </summary>
-		public Point Normal
+		public Math.Point Normal
 		{
 			get { return primitive.YVector; }
 		}
 		/// <summary>
 		/// 線分ベクトル
 		/// </summary>
-		public Point Vector
+		public Math.Point Vector
 		{
 			get { return -primitive.Normal; }
 			set 
 			{ 
 				if (Vector == value) return;
 				Backup();
-				Point vector = -value;
+				Math.Point vector = -value;
 				primitive.Normal = vector;
 			}
 		}
 		/// <summary>
 		/// 線分Yベクトル
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			// YVector is the primitive's Vector negated, and Normal (above) is the primitive's
 			// YVector. The entity's axes are a relabelled view of the primitive's axes, so compare
@@ -113,7 +113,7 @@ namespace ValleLia.Entities.General
 			{
 				if (YVector == value) return;
 				Backup();
-				Point vector = -value;
+				Math.Point vector = -value;
 				primitive.Vector = vector;
 			}
 		}
@@ -454,8 +454,8 @@ namespace ValleLia.Entities.General
 			get
 			{
 				double angle, height;
-				Point vector = Point.ZVector;
-				angle = Point.Angle(Vector, vector);
+				Math.Point vector = Math.Point.ZVector;
+				angle = Math.Point.Angle(Vector, vector);
 
 				// When the member is not vertical (Vector not parallel to Z), the height is taken
 				// from its highest corner. When it is vertical, it is taken from the base point's
@@ -466,7 +466,7 @@ namespace ValleLia.Entities.General
 				}
 				else
 				{
-					Point bpnt = BasePoint;
+					Math.Point bpnt = BasePoint;
 					height = FloorHeightSetting.GetReviceHeightFromFloor(bpnt.Z, BaseFloorName);
 				}
 
@@ -478,8 +478,8 @@ namespace ValleLia.Entities.General
                 Backup();
 
                 double angle;
-				Point vector = Point.ZVector;
-				angle = Point.Angle(Vector, vector);
+				Math.Point vector = Math.Point.ZVector;
+				angle = Math.Point.Angle(Vector, vector);
 
 				if(!Calc.IsNearZero(angle) && !Calc.IsNearValue(angle, 180.0))
 				{
@@ -501,12 +501,12 @@ namespace ValleLia.Entities.General
 			get
 			{
 				//基準点を一番高いところにする
-				Point maxPnt = PointArray[0];
+				Math.Point maxPnt = PointArray[0];
 				// Scans all six corners returned by PointArray. Index 0 seeds the maximum, so the
 				// loop starts at 1.
 				for(int i = 1 ; i < 6 ; i++)
 				{
-					Point targetPnt = PointArray[i];
+					Math.Point targetPnt = PointArray[i];
 					if(maxPnt.Z < targetPnt.Z)	maxPnt = PointArray[i];
 				}
 				double height = FloorHeightSetting.GetReviceHeightFromFloor(maxPnt.Z, BaseFloorName);
@@ -531,10 +531,10 @@ namespace ValleLia.Entities.General
 			get
 			{
 				//基準点を一番低いところにする
-				Point minPnt = PointArray[0];
+				Math.Point minPnt = PointArray[0];
 				for(int i = 1 ; i < 6 ; i++)
 				{
-					Point targetPnt = PointArray[i];
+					Math.Point targetPnt = PointArray[i];
 					if(minPnt.Z > targetPnt.Z)	minPnt = PointArray[i];
 				}
 				double height = FloorHeightSetting.GetReviceHeightFromFloor(minPnt.Z, BaseFloorName);
@@ -562,7 +562,7 @@ namespace ValleLia.Entities.General
 				// the reported floor.
 				if (String.IsNullOrEmpty(floorName))
 				{
-					Point basePoint = BasePoint;
+					Math.Point basePoint = BasePoint;
 
 					double height = 0.0;	
 					FloorHeightSetting.GetReviceHeight(basePoint.Z, ref floorName, ref height);
@@ -858,7 +858,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 基準点
 		/// </summary>
-		public override Point BasePoint
+		public override Math.Point BasePoint
 		{
             get { return primitive.BasePoint; }
 
@@ -894,31 +894,31 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 右エッジの中点
 		/// </summary>
-		public Point RightPoint
+		public Math.Point RightPoint
 		{
 			get
 			{
 				PointArray pa = primitive.Edges;
-				Point p = pa[2];
+				Math.Point p = pa[2];
 				return (pa[0] + p) * 0.5;
 			}
 		}
 		/// <summary>
 		/// 左エッジの中点
 		/// </summary>
-		public Point LeftPoint
+		public Math.Point LeftPoint
 		{
 			get
 			{
 				PointArray pa = primitive.Edges;
-				Point p = pa[8];
+				Math.Point p = pa[8];
 				return (pa[6] + p) * 0.5;
 			}
 		}
 		/// <summary>
 		/// 右端の左上隅
 		/// </summary>
-		public Point RightTopPointOfLower
+		public Math.Point RightTopPointOfLower
 		{
 			get
 			{
@@ -928,12 +928,12 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 下部左端の上端
 		/// </summary>
-		public Point TopPointOfLower
+		public Math.Point TopPointOfLower
 		{
 			get
 			{
-				Point normal = this.Normal * HeightA;
-				Point yVector = this.YVector * HeightB * 0.5;
+				Math.Point normal = this.Normal * HeightA;
+				Math.Point yVector = this.YVector * HeightB * 0.5;
 
 				return this.BasePoint + yVector - normal;
 			}
@@ -941,7 +941,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 下部左端の左上隅
 		/// </summary>
-		public Point LeftTopPointOfLower
+		public Math.Point LeftTopPointOfLower
 		{
 			get
 			{
@@ -951,7 +951,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 上部右端の右上隅
 		/// </summary>
-		public Point RightTopPointOfUpper
+		public Math.Point RightTopPointOfUpper
 		{
 			get
 			{
@@ -961,11 +961,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 上部左端の上端
 		/// </summary>
-		public Point TopPointOfUpper
+		public Math.Point TopPointOfUpper
 		{
 			get
 			{
-				Point yVector = this.YVector * HeightB * 0.5;
+				Math.Point yVector = this.YVector * HeightB * 0.5;
 
 				return this.BasePoint + yVector;
 			}
@@ -973,7 +973,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 上部左端の左上隅
 		/// </summary>
-		public Point LeftTopPointOfUpper
+		public Math.Point LeftTopPointOfUpper
 		{
 			get
 			{
@@ -983,7 +983,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 上部左端の左下隅
 		/// </summary>
-		public Point LeftBottomPointOfUpper
+		public Math.Point LeftBottomPointOfUpper
 		{
 			get
 			{
@@ -993,11 +993,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 上部左端の下端
 		/// </summary>
-		public Point BottomPointOfUpper
+		public Math.Point BottomPointOfUpper
 		{
 			get
 			{
-				Point yVector = this.YVector * HeightB * 0.5;
+				Math.Point yVector = this.YVector * HeightB * 0.5;
 
 				return this.BasePoint - yVector;
 			}
@@ -1005,7 +1005,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 上部右端の右下隅
 		/// </summary>
-		public Point RightBottomPointOfUpper
+		public Math.Point RightBottomPointOfUpper
 		{
 			get
 			{
@@ -1019,13 +1019,13 @@ namespace ValleLia.Entities.General
 		/// <param name="interpolater"> 線分上の位置を0から1の範囲で指定する変数。</param>
 		/// <returns> 上部右端の右上隅。</returns>
 		[System.Runtime.CompilerServices.IndexerName("OnLineRightTopPoint")]
-		public Point this[double interpolater]
+		public Math.Point this[double interpolater]
 		{
 			get
 			{
-				Point p1 = this.RightTopPointOfUpper;
-				Point p2 = this.RightTopPointOfUpper;
-				return Line.Lerp(p2, p1, interpolater);
+				Math.Point p1 = this.RightTopPointOfUpper;
+				Math.Point p2 = this.RightTopPointOfUpper;
+				return Math.Line.Lerp(p2, p1, interpolater);
 			}
 		}
 		/// <summary>
@@ -1033,77 +1033,77 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="interpolater">線分上の位置を0から1の範囲で指定する変数。</param>
 		/// <returns>下部左端の左上隅と下部右端の左上隅を結ぶ線分上の点。</returns>
-		public Point get_OnLineTopOfLowerPoint(double interpolater)
+		public Math.Point get_OnLineTopOfLowerPoint(double interpolater)
 		{
-			Point p1 = this.RightTopPointOfLower;
-			Point p2 = this.LeftTopPointOfLower;
-			return Line.Lerp(p2, p1, interpolater);
+			Math.Point p1 = this.RightTopPointOfLower;
+			Math.Point p2 = this.LeftTopPointOfLower;
+			return Math.Line.Lerp(p2, p1, interpolater);
 		}
 		/// <summary>
 		/// 上部左端の左上隅と下部左端の左上隅を結ぶ線分上の点を返します。
 		/// </summary>
 		/// <param name="interpolater">線分上の位置を0から1の範囲で指定する変数。</param>
 		/// <returns>上部左端の左上隅と下部左端の左上隅を結ぶ線分上の点。</returns>
-		public Point get_OnLineLeftTopPoint(double interpolater)
+		public Math.Point get_OnLineLeftTopPoint(double interpolater)
 		{
-			Point p1 = this.LeftTopPointOfLower;
-			Point p2 = this.LeftTopPointOfUpper;
-			return Line.Lerp(p2, p1, interpolater);
+			Math.Point p1 = this.LeftTopPointOfLower;
+			Math.Point p2 = this.LeftTopPointOfUpper;
+			return Math.Line.Lerp(p2, p1, interpolater);
 		}
 		/// <summary>
 		/// 上部右端の右上隅と上部右端の右下隅を結ぶ線分上の点を返します。
 		/// </summary>
 		/// <param name="interpolater">線分上の位置を0から1の範囲で指定する変数。</param>
 		/// <returns>上部右端の右上隅と上部右端の右下隅を結ぶ線分上の点。</returns>
-		public Point get_OnLineRightOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineRightOfUpperPoint(double interpolater)
 		{
-			Point p1 = this.RightBottomPointOfUpper;
-			Point p2 = this.RightTopPointOfUpper;
-			return Line.Lerp(p2, p1, interpolater);
+			Math.Point p1 = this.RightBottomPointOfUpper;
+			Math.Point p2 = this.RightTopPointOfUpper;
+			return Math.Line.Lerp(p2, p1, interpolater);
 		}
 		/// <summary>
 		/// 上部左端の左上隅と上部左端の左下隅を結ぶ線分上の点を返します。
 		/// </summary>
 		/// <param name="interpolater">線分上の位置を0から1の範囲で指定する変数。</param>
 		/// <returns>上部左端の左上隅と上部左端の左下隅を結ぶ線分上の点。</returns>
-		public Point get_OnLineLeftOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineLeftOfUpperPoint(double interpolater)
 		{
-			Point p1 = this.LeftBottomPointOfUpper;
-			Point p2 = this.LeftTopPointOfUpper;
-			return Line.Lerp(p2, p1, interpolater);
+			Math.Point p1 = this.LeftBottomPointOfUpper;
+			Math.Point p2 = this.LeftTopPointOfUpper;
+			return Math.Line.Lerp(p2, p1, interpolater);
 		}
 		/// <summary>
 		/// 上部左端の左下隅と上部右端の右下隅を結ぶ線分上の点を返します。
 		/// </summary>
 		/// <param name="interpolater">線分上の位置を0から1の範囲で指定する変数。</param>
 		/// <returns>上部左端の左下隅と上部右端の右下隅を結ぶ線分上の点。</returns>
-		public Point get_OnLineBottomOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineBottomOfUpperPoint(double interpolater)
 		{
-			Point p1 = this.RightBottomPointOfUpper;
-			Point p2 = this.LeftBottomPointOfUpper;
-			return Line.Lerp(p2, p1, interpolater);
+			Math.Point p1 = this.RightBottomPointOfUpper;
+			Math.Point p2 = this.LeftBottomPointOfUpper;
+			return Math.Line.Lerp(p2, p1, interpolater);
 		}
 		/// <summary>
 		/// 上部左端の左上隅と上部右端の右上隅を結ぶ線分上の点を返します。
 		/// </summary>
 		/// <param name="interpolater">線分上の位置を0から1の範囲で指定する変数。</param>
 		/// <returns>上部左端の左上隅と上部右端の右上隅を結ぶ線分上の点。</returns>
-		public Point get_OnLineTopOfUpperPoint(double interpolater)
+		public Math.Point get_OnLineTopOfUpperPoint(double interpolater)
 		{
-			Point p1 = this.RightTopPointOfUpper;
-			Point p2 = this.LeftTopPointOfUpper;
-			return Line.Lerp(p2, p1, interpolater);
+			Math.Point p1 = this.RightTopPointOfUpper;
+			Math.Point p2 = this.LeftTopPointOfUpper;
+			return Math.Line.Lerp(p2, p1, interpolater);
 		}
 		/// <summary>
 		/// 始点
 		/// </summary>
-		public virtual Point StartPoint
+		public virtual Math.Point StartPoint
 		{
 			get
 			{
-				Point normal = Normal * HeightA * 0.5;
-				Point yVector = YVector * HeightB * 0.5;
-				Point vector = Vector * Depth * 0.5;
+				Math.Point normal = Normal * HeightA * 0.5;
+				Math.Point yVector = YVector * HeightB * 0.5;
+				Math.Point vector = Vector * Depth * 0.5;
 
 				return BasePoint - vector - yVector - normal;
 			}
@@ -1111,13 +1111,13 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 終点
 		/// </summary>
-		public virtual Point EndPoint
+		public virtual Math.Point EndPoint
 		{
 			get
 			{
-				Point normal = Normal * HeightA * 0.5;
-				Point yVector = YVector * HeightB * 0.5;
-				Point vector = Vector * Depth * 0.5;
+				Math.Point normal = Normal * HeightA * 0.5;
+				Math.Point yVector = YVector * HeightB * 0.5;
+				Math.Point vector = Vector * Depth * 0.5;
 
 				return BasePoint + vector - yVector - normal;
 			}
@@ -1352,13 +1352,13 @@ namespace ValleLia.Entities.General
 			PointArray pa = primitive.Edges;
 			for(int i = 0 ; i < vecEdges.Length ; i++)
 			{
-				Point bPnt = pa[vecEdges[i]];
-				Line vecLi = new Line();
+				Math.Point bPnt = pa[vecEdges[i]];
+				Math.Line vecLi = new Math.Line();
 				vecLi.S = bPnt;
-				Point edgePnt = pa[baseIndeces[i]];
+				Math.Point edgePnt = pa[baseIndeces[i]];
 				vecLi.E = edgePnt;
-				Point v = vecLi.Vector;
-				Point vc = Vector;
+				Math.Point v = vecLi.Vector;
+				Math.Point vc = Vector;
 
 				// A segment that points against Vector counts as negative length, so a crossed
 				// pair shows up as a value below zero.
@@ -1390,15 +1390,15 @@ namespace ValleLia.Entities.General
 		/// クリップベースラインの取得
 		/// </summary>
 		/// <returns>クリップベースライン</returns>
-		private Line GetClipBaseLine()
+		private Math.Line GetClipBaseLine()
 		{
 			// The clip base line runs through the base point along the primitive's Normal (the
 			// member's length axis), Depth long and centred on the base point.
-			Point ep = primitive.Normal * (primitive.Depth * 0.5);
-			Point spnt = primitive.BasePoint + ep;
-			Point vec = (-primitive.Normal) * (primitive.Depth * 0.5);
-			Point spn = primitive.BasePoint + vec;
-			Line baseLine = new Line(spn, spnt);
+			Math.Point ep = primitive.Normal * (primitive.Depth * 0.5);
+			Math.Point spnt = primitive.BasePoint + ep;
+			Math.Point vec = (-primitive.Normal) * (primitive.Depth * 0.5);
+			Math.Point spn = primitive.BasePoint + vec;
+			Math.Line baseLine = new Math.Line(spn, spnt);
 
 			return baseLine;
 		}
@@ -1417,7 +1417,7 @@ namespace ValleLia.Entities.General
 			PrimitiveList primitives = new PrimitiveList();
 
 			//クリップリストの作成
-			Line baseLine = GetClipBaseLine();
+			Math.Line baseLine = GetClipBaseLine();
 			Drawing.ViewportClipBox.ClipLineResultList clipResults = GetClipLineResult(ClipCutType, IsPrivateViewport, baseLine, drawingSurface, clipCheck, ref clipped);
 
 			// When no clip results come back, the list is empty and nothing is drawn.
@@ -1439,7 +1439,7 @@ namespace ValleLia.Entities.General
 				for(int i = 0 ; i < clipResults.Count ; i++)
 				{													
 					Drawing.ViewportClipBox.ClipLineResult res = clipResults[i];
-					Line li = res.Line;
+					Math.Line li = res.Line;
 
 					// Each clip piece is built from its own clone, so trimming one piece does not
 					// change the stored primitive or the other pieces.
@@ -1467,14 +1467,14 @@ namespace ValleLia.Entities.General
 									int edgeIndex = vecEdges[j];
 									if(edgeIndex < primitiveEdges.Count)
 									{
-										Point fPnt = primitiveEdges[edgeIndex];
+										Math.Point fPnt = primitiveEdges[edgeIndex];
 
-										Point pp = li.Project(fPnt);
-										Point vec = pp - li.S;
+										Math.Point pp = li.Project(fPnt);
+										Math.Point vec = pp - li.S;
 										if(-primitive.Normal.ComponentsOfVector(vec) < 0)
 										{
-											Point ep = primitive.Normal * (primitive.Depth * 0.5);
-											Point spnt = primitive.BasePoint - ep;
+											Math.Point ep = primitive.Normal * (primitive.Depth * 0.5);
+											Math.Point spnt = primitive.BasePoint - ep;
 											li.S = spnt;
 											allFlag = false;
 										}
@@ -1499,9 +1499,9 @@ namespace ValleLia.Entities.General
 									int edgeIndex = eVecEdges[j];
 									if(edgeIndex < primitiveEdges.Count)
 									{
-										Point fPnt = primitiveEdges[edgeIndex];
-										Point pp  = li.Project(fPnt);
-										Point vec = pp - li.S;
+										Math.Point fPnt = primitiveEdges[edgeIndex];
+										Math.Point pp  = li.Project(fPnt);
+										Math.Point vec = pp - li.S;
 										if(primitive.Normal.ComponentsOfVector(vec) < 0)
 										{
 											li.S = pp;
@@ -1532,14 +1532,14 @@ namespace ValleLia.Entities.General
 									int edgeIndex = vecEdges[j];
 									if(edgeIndex < primitiveEdges.Count)
 									{
-										Point fPnt = primitiveEdges[edgeIndex];
+										Math.Point fPnt = primitiveEdges[edgeIndex];
 
-										Point pp = li.Project(fPnt);
-										Point vec = pp - li.E;
+										Math.Point pp = li.Project(fPnt);
+										Math.Point vec = pp - li.E;
 										if(primitive.Normal.ComponentsOfVector(vec) < 0)
 										{
-											Point ep = primitive.Normal * (primitive.Depth * 0.5);
-											Point spnt = primitive.BasePoint + ep;
+											Math.Point ep = primitive.Normal * (primitive.Depth * 0.5);
+											Math.Point spnt = primitive.BasePoint + ep;
 											li.E = spnt;
 											allFlag = false;
 										}
@@ -1564,10 +1564,10 @@ namespace ValleLia.Entities.General
 									int edgeIndex = eVecEdges[j];
 									if(edgeIndex < primitiveEdges.Count)
 									{
-										Point fPnt = primitiveEdges[edgeIndex];
+										Math.Point fPnt = primitiveEdges[edgeIndex];
 
-										Point pp  = li.Project(fPnt);
-										Point vec = pp - li.E;
+										Math.Point pp  = li.Project(fPnt);
+										Math.Point vec = pp - li.E;
 										if(-primitive.Normal.ComponentsOfVector(vec) < 0)
 										{
 											li.E = pp;
@@ -1582,9 +1582,9 @@ namespace ValleLia.Entities.General
 					// base is the line's middle projected onto the member's axis, so the piece
 					// stays on the original centre line.
 					primi.Depth = li.Length();	
-					Point i1 = li.Middle;
-					Point yLine = primitive.BasePoint + primitive.Normal;
-					Point bsPnt = Line.Project(primitive.BasePoint, yLine, i1);					
+					Math.Point i1 = li.Middle;
+					Math.Point yLine = primitive.BasePoint + primitive.Normal;
+					Math.Point bsPnt = Math.Line.Project(primitive.BasePoint, yLine, i1);					
 					primi.BasePoint = bsPnt;
 						
 					primitives.Add(primi);
@@ -1615,15 +1615,15 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="vector">方向ベクトル</param>
 		/// <returns>指定した方向ベクトルから逆向きのL形鋼線分ベクトルとのなす角</returns>
-		private double GetAnglePositive180(Point vector)
+		private double GetAnglePositive180(Math.Point vector)
 		{
 			double angle;
-			Point v = StartPoint - EndPoint;
+			Math.Point v = StartPoint - EndPoint;
 			// Angle between the given direction and the end-to-start direction, folded by
 			// Angle.Revise and made positive. Callers treat values below 90 as pointing at one
 			// end, values above 90 as the other end, and values near 90 as perpendicular.
-			Point startEndVector = v.UnitVector();
-			angle = Point.Angle(vector, startEndVector);
+			Math.Point startEndVector = v.UnitVector();
+			angle = Math.Point.Angle(vector, startEndVector);
 
 			double angle1 = System.Math.Abs(Angle.Revise(angle));
 
@@ -1878,25 +1878,25 @@ namespace ValleLia.Entities.General
 				double val = StringConvert.GetParameterBracketToDouble(name, 0);
 				PointArray ps = primitive.Edges;
 
-				if (pName == "OnLineLeftOfUpper")				value = Line.Lerp(ps[7], ps[6], val).ToString();
-				else if (pName == "OnLineLeftOfUpperIn")		value = Line.Lerp(ps[13], ps[11], val).ToString();
-				else if (pName == "OnLineLeftOfLower")			value = Line.Lerp(ps[17], ps[8], val).ToString();
-				else if (pName == "OnLineLeftOfLowerIn")		value = Line.Lerp(ps[16], ps[9], val).ToString();
-				else if (pName == "OnLineRightOfUpper")			value = Line.Lerp(ps[1], ps[0], val).ToString();
-				else if (pName == "OnLineRightOfUpperIn")		value = Line.Lerp(ps[12], ps[5], val).ToString();
-				else if (pName == "OnLineRightOfLower")			value = Line.Lerp(ps[15], ps[2], val).ToString();
-				else if (pName == "OnLineRightOfLowerIn")		value = Line.Lerp(ps[14], ps[3], val).ToString();
+				if (pName == "OnLineLeftOfUpper")				value = Math.Line.Lerp(ps[7], ps[6], val).ToString();
+				else if (pName == "OnLineLeftOfUpperIn")		value = Math.Line.Lerp(ps[13], ps[11], val).ToString();
+				else if (pName == "OnLineLeftOfLower")			value = Math.Line.Lerp(ps[17], ps[8], val).ToString();
+				else if (pName == "OnLineLeftOfLowerIn")		value = Math.Line.Lerp(ps[16], ps[9], val).ToString();
+				else if (pName == "OnLineRightOfUpper")			value = Math.Line.Lerp(ps[1], ps[0], val).ToString();
+				else if (pName == "OnLineRightOfUpperIn")		value = Math.Line.Lerp(ps[12], ps[5], val).ToString();
+				else if (pName == "OnLineRightOfLower")			value = Math.Line.Lerp(ps[15], ps[2], val).ToString();
+				else if (pName == "OnLineRightOfLowerIn")		value = Math.Line.Lerp(ps[14], ps[3], val).ToString();
 				
 
-				else if (pName == "OnLineCenterOfLowerB")		value = Line.Lerp(ps[9], ps[3], val).ToString();
-				else if (pName == "OnLineCenterOfLowerT")		value = Line.Lerp(ps[8], ps[2], val).ToString();
-				else if (pName == "OnLineCenterOfUpperB")		value = Line.Lerp(ps[16], ps[14], val).ToString();
-				else if (pName == "OnLineCenterOfUpperT")		value = Line.Lerp(ps[17], ps[15], val).ToString();
+				else if (pName == "OnLineCenterOfLowerB")		value = Math.Line.Lerp(ps[9], ps[3], val).ToString();
+				else if (pName == "OnLineCenterOfLowerT")		value = Math.Line.Lerp(ps[8], ps[2], val).ToString();
+				else if (pName == "OnLineCenterOfUpperB")		value = Math.Line.Lerp(ps[16], ps[14], val).ToString();
+				else if (pName == "OnLineCenterOfUpperT")		value = Math.Line.Lerp(ps[17], ps[15], val).ToString();
 				
-				else if (pName == "OnLineBottomOfUpper")		value = Line.Lerp(ps[6], ps[0], val).ToString();
-				else if (pName == "OnLineTopOfUpper")			value = Line.Lerp(ps[7], ps[1], val).ToString();
-				else if (pName == "OnLineBottomOfUpperIn")		value = Line.Lerp(ps[11], ps[5], val).ToString();
-				else if (pName == "OnLineTopOfUpperIn")			value = Line.Lerp(ps[13], ps[12], val).ToString();
+				else if (pName == "OnLineBottomOfUpper")		value = Math.Line.Lerp(ps[6], ps[0], val).ToString();
+				else if (pName == "OnLineTopOfUpper")			value = Math.Line.Lerp(ps[7], ps[1], val).ToString();
+				else if (pName == "OnLineBottomOfUpperIn")		value = Math.Line.Lerp(ps[11], ps[5], val).ToString();
+				else if (pName == "OnLineTopOfUpperIn")			value = Math.Line.Lerp(ps[13], ps[12], val).ToString();
 				else return false;
 			}
 
@@ -1914,8 +1914,8 @@ namespace ValleLia.Entities.General
 
 			// Names here are matched as given, without reduction. Each assignment goes through the
 			// property setter, so rounding, backup and size-table lookups apply.
-			if (name == "Vector")								Vector				= Point.Parse(value);
-			else if (name == "YVector")							YVector				= Point.Parse(value);
+			if (name == "Vector")								Vector				= Math.Point.Parse(value);
+			else if (name == "YVector")							YVector				= Math.Point.Parse(value);
 			else if (name == "PenColor")						PenColor			= StringConvert.ToInt16(value);
 			else if (name == "PenWidth")						PenWidth			= StringConvert.ToInt16(value);
 			else if (name == "PenPattern")						PenPattern			= StringConvert.ToInt16(value);
@@ -1944,7 +1944,7 @@ namespace ValleLia.Entities.General
 			else if (name == "CutLeftOfPlateA")					CutLeftOfLower		= StringConvert.ToDouble(value);
 			else if (name == "CutLeftOfPlateB")					CutLeftOfUpper		= StringConvert.ToDouble(value);
 			else if (name == "HaveBrokenLine")					HaveBrokenLine		= StringConvert.ToBoolean(value);
-			else if (name == "BasePoint")						BasePoint			= Point.Parse(value);
+			else if (name == "BasePoint")						BasePoint			= Math.Point.Parse(value);
 			else return false;
 
 			return true;
@@ -2121,7 +2121,7 @@ namespace ValleLia.Entities.General
 			System.Drawing.Color checkColor	= new System.Drawing.Color();
 			if (CheckMode)
 			{
-				Point basePnt = BasePoint;
+				Math.Point basePnt = BasePoint;
 				checkColor		= GetDisplayCheckColor(basePnt);
 			}
 
@@ -2166,7 +2166,7 @@ namespace ValleLia.Entities.General
 			System.Drawing.Color checkColor = new System.Drawing.Color();
 			if (CheckMode)
 			{
-				Point basePnt = BasePoint;
+				Math.Point basePnt = BasePoint;
 				checkColor = GetDisplayCheckColor(basePnt);
 			}
 
@@ -2202,38 +2202,38 @@ namespace ValleLia.Entities.General
 			sps.AddPoint("LeftTopPointOfUpper", LeftTopPointOfUpper, drawingSurface);	
 			sps.AddPoint("LeftBottomPointOfUpper", LeftBottomPointOfUpper, drawingSurface);			
 			
-			Line li;
-			li = new Line(pnts[7], pnts[6]);
+			Math.Line li;
+			li = new Math.Line(pnts[7], pnts[6]);
 			sps.AddOnLine("OnLineLeftOfUpper", li, drawingSurface);
-			li = new Line(pnts[1], pnts[0]);
+			li = new Math.Line(pnts[1], pnts[0]);
 			sps.AddOnLine("OnLineRightOfUpper", li, drawingSurface);
-			li = new Line(pnts[6], pnts[0]);
+			li = new Math.Line(pnts[6], pnts[0]);
 			sps.AddOnLine("OnLineBottomOfUpper", li, drawingSurface);
-			li = new Line(pnts[7], pnts[1]);
+			li = new Math.Line(pnts[7], pnts[1]);
 			sps.AddOnLine("OnLineTopOfUpper", li, drawingSurface);
-			li = new Line(pnts[17], pnts[8]);
+			li = new Math.Line(pnts[17], pnts[8]);
 			sps.AddOnLine("OnLineLeftOfLower", li, drawingSurface);
-			li = new Line(pnts[15], pnts[2]);
+			li = new Math.Line(pnts[15], pnts[2]);
 			sps.AddOnLine("OnLineRightOfLower", li, drawingSurface);
-			li = new Line(pnts[16], pnts[9]);
+			li = new Math.Line(pnts[16], pnts[9]);
 			sps.AddOnLine("OnLineLeftOfLowerIn", li, drawingSurface);
-			li = new Line(pnts[13], pnts[11]);
+			li = new Math.Line(pnts[13], pnts[11]);
 			sps.AddOnLine("OnLineLeftOfUpperIn", li, drawingSurface);			
-			li = new Line(pnts[12], pnts[5]);
+			li = new Math.Line(pnts[12], pnts[5]);
 			sps.AddOnLine("OnLineRightOfUpperIn", li, drawingSurface);
-			li = new Line(pnts[14], pnts[3]);
+			li = new Math.Line(pnts[14], pnts[3]);
 			sps.AddOnLine("OnLineRightOfLowerIn", li, drawingSurface);
-			li = new Line(pnts[9], pnts[3]);
+			li = new Math.Line(pnts[9], pnts[3]);
 			sps.AddOnLine("OnLineCenterOfLowerB", li, drawingSurface);
-			li = new Line(pnts[8], pnts[2]);
+			li = new Math.Line(pnts[8], pnts[2]);
 			sps.AddOnLine("OnLineCenterOfLowerT", li, drawingSurface);
-			li = new Line(pnts[16], pnts[14]);
+			li = new Math.Line(pnts[16], pnts[14]);
 			sps.AddOnLine("OnLineCenterOfUpperB", li, drawingSurface);
-			li = new Line(pnts[17], pnts[15]);
+			li = new Math.Line(pnts[17], pnts[15]);
 			sps.AddOnLine("OnLineCenterOfUpperT", li, drawingSurface);
-			li = new Line(pnts[11], pnts[5]);
+			li = new Math.Line(pnts[11], pnts[5]);
 			sps.AddOnLine("OnLineBottomOfUpperIn", li, drawingSurface);
-			li = new Line(pnts[13], pnts[12]);
+			li = new Math.Line(pnts[13], pnts[12]);
 			sps.AddOnLine("OnLineTopOfUpperIn", li, drawingSurface);
 			
 			return sps;
@@ -2254,7 +2254,7 @@ namespace ValleLia.Entities.General
 
 			{
 				PointArray pnts = primitive.Edges;
-				Point pnt = new Point();
+				Math.Point pnt = new Math.Point();
 				// Each cut handle sits midway between two edge points at its end and moves along
 				// the axis. Left-end handles point along Vector and right-end handles along
 				// −Vector.
@@ -2304,7 +2304,7 @@ namespace ValleLia.Entities.General
 				// distance × tan(angle), so the handle sits on the cut line.
 				double cutVal = HeightA * 0.25;
 
-				Point dirVector;
+				Math.Point dirVector;
 				if(CutTypeLeft == CutTypeFlag.Lower)
 				{
 					dirVector = Vector;
@@ -2315,21 +2315,21 @@ namespace ValleLia.Entities.General
 				}
 				
 				//下ハンドル
-				Point pvt, sVal, eVal;
+				Math.Point pvt, sVal, eVal;
 				{
 					PointArray psArray = primitive.Edges;
 					
                     pvt = (psArray[8] + psArray[9]) / 2;
-					Point so = dirVector * ThicknessB * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
-					Point eo = Normal * ThicknessB;
-					Point to = psArray[17];
+					Math.Point so = dirVector * ThicknessB * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
+					Math.Point eo = Normal * ThicknessB;
+					Math.Point to = psArray[17];
 					eVal = ((psArray[16] + to) / 2) + eo - so;
 					
-					Point v = -Normal;
-					Point ev = -this.YVector;
+					Math.Point v = -Normal;
+					Math.Point ev = -this.YVector;
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
-					Point vs = Normal * cutVal;
-					Point pp = pvt - vs + sVal;
+					Math.Point vs = Normal * cutVal;
+					Math.Point pp = pvt - vs + sVal;
 					Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 												"CutAngleLeftLower", 
@@ -2349,11 +2349,11 @@ namespace ValleLia.Entities.General
 	
 				//上ハンドル
 				{	
-					Point n = Normal;
-					Point evt = this.YVector;
-					Point so = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
-					Point eo = Normal * cutVal;
-					Point pp = eVal + eo - so;
+					Math.Point n = Normal;
+					Math.Point evt = this.YVector;
+					Math.Point so = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
+					Math.Point eo = Normal * cutVal;
+					Math.Point pp = eVal + eo - so;
                     Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleLeftUpper", 
@@ -2378,7 +2378,7 @@ namespace ValleLia.Entities.General
 			{
 				double cutVal = HeightB * 0.25;
 
-				Point dirVector;
+				Math.Point dirVector;
 				if(CutTypeLeft == CutTypeFlag.Bottom)
 				{
 					dirVector = Vector;
@@ -2389,16 +2389,16 @@ namespace ValleLia.Entities.General
 				}
 				
 				//下ハンドル
-				Point pvt, sVal;
+				Math.Point pvt, sVal;
 				{
 					PointArray psArray = primitive.Edges;
 					pvt = psArray[6] - Normal * HeightA / 2;
 					
-					Point v = -this.YVector;
-					Point n = Normal;
+					Math.Point v = -this.YVector;
+					Math.Point n = Normal;
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
-					Point vs = YVector * cutVal;
-					Point pp = pvt - vs + sVal;
+					Math.Point vs = YVector * cutVal;
+					Math.Point pp = pvt - vs + sVal;
 					Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleLeftBottom", 
@@ -2419,11 +2419,11 @@ namespace ValleLia.Entities.General
 				//上ハンドル
 				{	
 					pvt = primitive.Edges[7] - Normal * HeightA / 2;
-					Point n = this.YVector;
-					Point v = -Normal;
+					Math.Point n = this.YVector;
+					Math.Point v = -Normal;
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
-					Point vs = YVector * cutVal;
-					Point pp = pvt + vs - sVal;
+					Math.Point vs = YVector * cutVal;
+					Math.Point pp = pvt + vs - sVal;
 					Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleLeftTop", 
@@ -2450,7 +2450,7 @@ namespace ValleLia.Entities.General
 				
 				double cutVal = HeightA * 0.25;
 
-				Point dirVector;
+				Math.Point dirVector;
 				if(CutTypeRight == CutTypeFlag.Lower)
 				{
 					dirVector = -Vector;
@@ -2461,21 +2461,21 @@ namespace ValleLia.Entities.General
 				}
 				
                 //下ハンドル
-				Point pvt, sVal, eVal;
+				Math.Point pvt, sVal, eVal;
 				{
 					PointArray psArray = primitive.Edges;
 					
                     pvt = (psArray[2] + psArray[3]) / 2;
-					Point so = dirVector * ThicknessB * System.Math.Tan(Angle.ToRadian(CutAngleRight));
-					Point eo = Normal * ThicknessB;
-					Point to = psArray[15];
+					Math.Point so = dirVector * ThicknessB * System.Math.Tan(Angle.ToRadian(CutAngleRight));
+					Math.Point eo = Normal * ThicknessB;
+					Math.Point to = psArray[15];
 					eVal = ((psArray[14] + to) / 2) + eo - so;
 					
-					Point v = -Normal;
-					Point ev = YVector;
+					Math.Point v = -Normal;
+					Math.Point ev = YVector;
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleRight));
-					Point vs = Normal * cutVal;
-					Point pp = pvt - vs + sVal;
+					Math.Point vs = Normal * cutVal;
+					Math.Point pp = pvt - vs + sVal;
 					Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleRightLower", 
@@ -2495,11 +2495,11 @@ namespace ValleLia.Entities.General
 
 				//上ハンドル
 				{	
-					Point n = Normal;
-					Point evt = -this.YVector;
-					Point so = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleRight));
-					Point eo = Normal * cutVal;
-					Point pp = eVal + eo - so;
+					Math.Point n = Normal;
+					Math.Point evt = -this.YVector;
+					Math.Point so = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleRight));
+					Math.Point eo = Normal * cutVal;
+					Math.Point pp = eVal + eo - so;
                     Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleRightUpper", 
@@ -2524,7 +2524,7 @@ namespace ValleLia.Entities.General
 			{
 				double cutVal = HeightB * 0.25;
 
-				Point dirVector;
+				Math.Point dirVector;
 				if(CutTypeRight == CutTypeFlag.Bottom)
 				{
 					dirVector = -Vector;
@@ -2537,15 +2537,15 @@ namespace ValleLia.Entities.General
                 PointArray psArray = primitive.Edges;
 
 				//下ハンドル
-				Point pvt, sVal;
+				Math.Point pvt, sVal;
 				{
 					pvt = psArray[0] - Normal * HeightA / 2;
 					
-					Point v = -this.YVector;
-					Point n = -Normal;
+					Math.Point v = -this.YVector;
+					Math.Point n = -Normal;
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleRight));
-					Point vs = YVector * cutVal;
-					Point pp = pvt - vs + sVal;
+					Math.Point vs = YVector * cutVal;
+					Math.Point pp = pvt - vs + sVal;
                     Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleRightBottom", 
@@ -2568,11 +2568,11 @@ namespace ValleLia.Entities.General
                 {	
 					pvt = psArray[1] - Normal * HeightA / 2;
 
-					Point n = this.YVector;
-					Point v = Normal;
+					Math.Point n = this.YVector;
+					Math.Point v = Normal;
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleRight));
-					Point vs = YVector * cutVal;
-					Point pp = pvt + vs - sVal;
+					Math.Point vs = YVector * cutVal;
+					Math.Point pp = pvt + vs - sVal;
 					t2 = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleRightTop", 
 						pp, 
@@ -2624,7 +2624,7 @@ namespace ValleLia.Entities.General
 			{
 				Primitive primiClone = primitive.Clone();
 				System.Drawing.Color checkColor;
-				Point basePnt = BasePoint;
+				Math.Point basePnt = BasePoint;
 				checkColor = GetDisplayCheckColor(basePnt);
 				
 				primiClone.SetCGColor(checkColor);
@@ -2646,7 +2646,7 @@ namespace ValleLia.Entities.General
 		{
 			Box box = new Box();
 
-			Point pnt = BasePoint;
+			Math.Point pnt = BasePoint;
 			box.Center = pnt;
 
 			return box;
@@ -2667,7 +2667,7 @@ namespace ValleLia.Entities.General
 		/// <returns>交差しているかどうか。</returns>
 		public override bool IntersectsViewportClipBox(Drawing.ViewportClipBox clipBox)
 		{
-			Line baseLine = GetClipBaseLine();
+			Math.Line baseLine = GetClipBaseLine();
 			bool intersects = clipBox.Intersects(baseLine);
 
 			return intersects;
@@ -2676,7 +2676,7 @@ namespace ValleLia.Entities.General
 		/// 干渉チェック用の法線を返す。
 		/// </summary>
 		/// <returns>干渉チェック用の法線。</returns>
-		public override Point GetInterferenceNormal()
+		public override Math.Point GetInterferenceNormal()
 		{
 			return this.Normal;
 		}
@@ -2684,7 +2684,7 @@ namespace ValleLia.Entities.General
 		/// 干渉チェック用の線分ベクトルを返す。
 		/// </summary>
 		/// <returns>干渉チェック用の線分ベクトル。</returns>
-		public override Point GetInterferenceVector()
+		public override Math.Point GetInterferenceVector()
 		{
 			return Vector;
 		}
@@ -2714,7 +2714,7 @@ namespace ValleLia.Entities.General
 
 			// Rotation is about arg.BasePoint: move the member to the origin, rotate, then move
 			// back. Scale and Reverse follow the same pattern.
-			Point moveBase = -arg.BasePoint;
+			Math.Point moveBase = -arg.BasePoint;
 			this.primitive.Move(moveBase);			
 			this.primitive.Rotate(arg.RotateMatrix);
 			this.primitive.Move(arg.BasePoint);
@@ -2730,7 +2730,7 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point moveBase = -arg.BasePoint;
+			Math.Point moveBase = -arg.BasePoint;
 			this.primitive.Move(moveBase);
 			this.primitive.Scale(arg.Scale);
 			this.primitive.Move(arg.BasePoint);
@@ -2746,7 +2746,7 @@ namespace ValleLia.Entities.General
 		{
 			Backup();
 
-			Point moveBase = -arg.BasePoint;
+			Math.Point moveBase = -arg.BasePoint;
 			this.primitive.Move(moveBase);
 			this.primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 			this.primitive.Move(arg.BasePoint);
@@ -2774,20 +2774,20 @@ namespace ValleLia.Entities.General
 
 			if (!GetParameter(arg.BasePointName, ref keyValue)) return false;
 
-			Point bp		= Point.Parse(keyValue);
+			Math.Point bp		= Math.Point.Parse(keyValue);
 
 			if (!GetParameter(arg.MovePointName, ref keyValue)) return false;
 
-			Point mp = Point.Parse(keyValue);
+			Math.Point mp = Math.Point.Parse(keyValue);
 
-            Point yVector = Vector;
-			Point xyVector = this.Normal;
+            Math.Point yVector = Vector;
+			Math.Point xyVector = this.Normal;
 
 			switch (arg.GetAxisType(xyVector, yVector))
 			{
 			case MeasureArg.AxisTypes.XY:
 			case MeasureArg.AxisTypes.YX:
-				Rectangle rectA = new Rectangle();
+				Math.Rectangle rectA = new Math.Rectangle();
 				// The rectangle covers the HeightB leg along the length, centred half a leg width
 				// back from the base point.
 				rectA.Center = BasePoint - this.YVector * (HeightB * 0.5);
@@ -2808,14 +2808,14 @@ namespace ValleLia.Entities.General
 				this.Depth = rectA.Width;
 				this.HeightB = rectA.Height;
 
-				Point p2 = rectA.get_Edge(1);
+				Math.Point p2 = rectA.get_Edge(1);
                 BasePoint = (rectA.get_Edge(0) + p2) * 0.5;	
 			
 				return true;
 			
 			case MeasureArg.AxisTypes.XZ:
 			{
-				Rectangle rectB = new Rectangle();
+				Math.Rectangle rectB = new Math.Rectangle();
 				rectB.Center = BasePoint - Normal * (HeightA * 0.5);
 				rectB.Width = Depth;
 				rectB.Height = HeightA;
@@ -2832,7 +2832,7 @@ namespace ValleLia.Entities.General
 				string lowValue = "OfUpper";
 				if (arg.MovePointLabel.EndsWith(lowValue))
 				{
-					Point aaa = Normal * (HeightA - v);
+					Math.Point aaa = Normal * (HeightA - v);
 					BasePoint = BasePoint - aaa;
 				}
 
@@ -3317,11 +3317,11 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="connectCenter">連結先が芯かどうか</param>
 		/// <returns>位置ベクトル</returns>
-		public virtual Point GetRouteInfomationBasePoint(bool connectCenter)
+		public virtual Math.Point GetRouteInfomationBasePoint(bool connectCenter)
 		{
-            Point ep = this.EndPoint;
-            Point sp = this.StartPoint;
-            Point ret = (sp + ep) * 0.5;
+            Math.Point ep = this.EndPoint;
+            Math.Point sp = this.StartPoint;
+            Math.Point ret = (sp + ep) * 0.5;
 			
 			return ret;
 		}
@@ -3329,7 +3329,7 @@ namespace ValleLia.Entities.General
 		/// ルート情報テキストの線分方向
 		/// </summary>
 		/// <returns>方向ベクトル</returns>
-		public virtual Point GetFrameRouteVector()
+		public virtual Math.Point GetFrameRouteVector()
 		{
 			return this.Vector;
 		}
@@ -3337,7 +3337,7 @@ namespace ValleLia.Entities.General
 		/// ルート情報テキストの法線方向
 		/// </summary>
 		/// <returns>方向ベクトル</returns>
-		public virtual Point GetFrameRouteNormal()
+		public virtual Math.Point GetFrameRouteNormal()
 		{
 			return this.Normal;
 		}
@@ -3420,14 +3420,14 @@ namespace ValleLia.Entities.General
         public virtual void Stretch(StretchArg arg)
         {
             bool nearStart = false;
-            Point mvec;
-            Point endPoint = this.EndPoint;
-            Point startPoint = this.StartPoint;
+            Math.Point mvec;
+            Math.Point endPoint = this.EndPoint;
+            Math.Point startPoint = this.StartPoint;
             if (arg.SelectRange.StretchDirection(startPoint, endPoint, ref nearStart))
             {
-                Point sPoint = StartPoint;
-                Point v = EndPoint - sPoint;
-                Point uvec = v.UnitVector();
+                Math.Point sPoint = StartPoint;
+                Math.Point v = EndPoint - sPoint;
+                Math.Point uvec = v.UnitVector();
                 double vec = arg.MoveVector.ComponentsOfVector(uvec);
 
                 double val;
@@ -3458,7 +3458,7 @@ namespace ValleLia.Entities.General
                 {
                     // The base point moves half the length change toward the stretched end, so the
                     // other end stays in place.
-                    Point vec2 = Vector * ((Depth - val2) * 0.5);
+                    Math.Point vec2 = Vector * ((Depth - val2) * 0.5);
 
                     if (nearStart)
                     {
@@ -3469,7 +3469,7 @@ namespace ValleLia.Entities.General
                         mvec = -vec2;
                     }
 
-                    Point bp = BasePoint + mvec;
+                    Math.Point bp = BasePoint + mvec;
                     BasePoint = bp;
 
                     Depth = val2;
@@ -3499,14 +3499,14 @@ namespace ValleLia.Entities.General
 			if (this.IsExternal)
 			{
 				primiA = (Primitives.SteelOfLType)primiA.Clone();
-				Point bp = ExternalBasePoint;
+				Math.Point bp = ExternalBasePoint;
 				primiA.Move(bp);
 			}
 
 			if (steelOfLTypeA.IsExternal)
 			{
 				primiB = (Primitives.SteelOfLType)primiB.Clone();
-				Point bp2 = steelOfLTypeA.ExternalBasePoint;
+				Math.Point bp2 = steelOfLTypeA.ExternalBasePoint;
 				primiB.Move(bp2);
 			}
 
@@ -3526,7 +3526,7 @@ namespace ValleLia.Entities.General
         /// Gets the normal vector of the element.
         /// </summary>
         /// <returns> The normal vector of the element. </returns>
-        public Point GetNormal()
+        public Math.Point GetNormal()
         {
             return this.Normal;
         }
@@ -3535,7 +3535,7 @@ namespace ValleLia.Entities.General
         /// Gets the direction vector of the element.
         /// </summary>
         /// <returns> The direction vector of the element. </returns>
-        public Point GetVector()
+        public Math.Point GetVector()
         {
             return this.Vector;
         }
@@ -3545,13 +3545,13 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="normal"> The normal vector to set. </param>
         /// <param name="vector"> The direction vector to set. </param>
-        public void SetNormalAndVector(Point normal, Point vector)
+        public void SetNormalAndVector(Math.Point normal, Math.Point vector)
         {
             Vector = vector;
 
             // YVector is derived as normal × vector after Vector is set, so its direction follows
             // the order of the cross product.
-            Point yVector = Point.Cross(normal, vector);
+            Math.Point yVector = Math.Point.Cross(normal, vector);
             YVector = yVector;
         }
 
@@ -3559,7 +3559,7 @@ namespace ValleLia.Entities.General
         /// Gets the base point of the shape.
         /// </summary>
         /// <returns> The base point of the shape. </returns>
-        public Point GetBasePoint()
+        public Math.Point GetBasePoint()
         {
             return this.BasePoint;
         }
@@ -3568,7 +3568,7 @@ namespace ValleLia.Entities.General
         /// Sets the base point of the shape.
         /// </summary>
         /// <param name="value"> The new base point. </param>
-        public void SetBasePoint(Point value)
+        public void SetBasePoint(Math.Point value)
         {
             this.BasePoint = value;
         }

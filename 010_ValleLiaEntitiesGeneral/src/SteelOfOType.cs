@@ -49,7 +49,7 @@ namespace ValleLia.Entities.General {
         #region 生成以外のプロパティ
         /// <summary>法線ベクトルのプロパティ</summary>
         /// <returns>記号付きO型鋼の法線ベクトル</returns>
-        public Point Normal {
+        public Math.Point Normal {
             get {
                 // The entity's Normal is the primitive's YVector. The three entity axes are a
                 // relabelling of the primitive's axes, so keep Normal, Vector and YVector
@@ -60,7 +60,7 @@ namespace ValleLia.Entities.General {
 
         /// <summary>配置方向ベクトルのプロパティ</summary>
         /// <returns>記号付きO型鋼の配置方向ベクトル</returns>
-        public Point Vector {
+        public Math.Point Vector {
             get {
                 // Vector is the negated primitive Normal, and the setter negates again before
                 // storing. A round trip therefore returns the value that was set.
@@ -74,14 +74,14 @@ namespace ValleLia.Entities.General {
                 // an undo step.
                 base.Backup();
 
-                Point v = -value;
+                Math.Point v = -value;
                 this.primitive.Normal = v;
             }
         }
 
         /// <summary>Y軸ベクトルのプロパティ</summary>
         /// <returns>記号付きO型鋼のY軸ベクトル</returns>
-        public Point YVector {
+        public Math.Point YVector {
             get {
                 // YVector is the negated primitive Vector. The setter stores the negation,
                 // mirroring the Vector property.
@@ -93,7 +93,7 @@ namespace ValleLia.Entities.General {
                 }
                 base.Backup();
 
-                Point v = -value;
+                Math.Point v = -value;
                 this.primitive.Vector = v;
             }
         }
@@ -361,7 +361,7 @@ namespace ValleLia.Entities.General {
         public double Interval {
             get {
                 // Z軸が配置方向
-                if (!(Calc.IsNearZero(Point.Angle(this.Vector, Point.ZVector)) || Calc.IsNearValue(Point.Angle(this.Vector, Point.ZVector), 180.0))) {
+                if (!(Calc.IsNearZero(Math.Point.Angle(this.Vector, Math.Point.ZVector)) || Calc.IsNearValue(Math.Point.Angle(this.Vector, Math.Point.ZVector), 180.0))) {
                     return this.IntervalFromTop;
                 }
                 // The height is relative to the floor named by BaseFloorName, so changing the
@@ -371,7 +371,7 @@ namespace ValleLia.Entities.General {
             set {
                 base.Backup();
                 // Z軸が配置方向
-                if (Calc.IsNearZero(Point.Angle(this.Vector, Point.ZVector)) || Calc.IsNearValue(Point.Angle(this.Vector, Point.ZVector), 180.0)) {
+                if (Calc.IsNearZero(Math.Point.Angle(this.Vector, Math.Point.ZVector)) || Calc.IsNearValue(Math.Point.Angle(this.Vector, Math.Point.ZVector), 180.0)) {
                     // For a vertical member only BasePoint.Z is shifted, by the difference between
                     // the requested and current height. For example, a current height of 300 set
                     // to 500 raises the base point by 200.
@@ -392,11 +392,11 @@ namespace ValleLia.Entities.General {
         public double IntervalFromTop {
             get {
                 PointArray array = this.PointArray;
-                Point point = array[0];
+                Math.Point point = array[0];
                 // Scans the 8 outer corners from PointArray for the largest Z. The loop bound 8
                 // depends on PointArray always holding exactly 8 points.
                 for (int i = 1; i < 8; i++) {
-                    Point point2 = array[i];
+                    Math.Point point2 = array[i];
                     if (point.Z < point2.Z) {
                         point = array[i];
                     }
@@ -419,10 +419,10 @@ namespace ValleLia.Entities.General {
         public double IntervalFromBottom {
             get {
                 PointArray array = this.PointArray;
-                Point point = array[0];
+                Math.Point point = array[0];
                 // Scans the same 8 corners for the lowest Z.
                 for (int i = 1; i < 8; i++) {
-                    Point point2 = array[i];
+                    Math.Point point2 = array[i];
                     if (point.Z > point2.Z) {
                         point = array[i];
                     }
@@ -627,7 +627,7 @@ namespace ValleLia.Entities.General {
         #region Geometry(ジオメトリ)
         /// <summary>基準点のプロパティ</summary>
         /// <returns>記号付きO型鋼の基準点</returns>
-        public override Point BasePoint {
+        public override Math.Point BasePoint {
             get {
                 return this.primitive.BasePoint;
             }
@@ -659,15 +659,15 @@ namespace ValleLia.Entities.General {
             get {
                 PointArray vertexes = new PointArray();
 
-                Point onLift;
-                Point onLb;
-                Point onRt;
-                Point onRb;
+                Math.Point onLift;
+                Math.Point onLb;
+                Math.Point onRt;
+                Math.Point onRb;
 
-                Point ilt;
-                Point ilb;
-                Point irt;
-                Point irb;
+                Math.Point ilt;
+                Math.Point ilb;
+                Math.Point irt;
+                Math.Point irb;
 
                 onLift = this.LeftTopPointOfLower;
                 vertexes.Add(onLift);
@@ -699,7 +699,7 @@ namespace ValleLia.Entities.General {
 
         /// <summary>Lower側の左上点のプロパティ</summary>
         /// <returns>記号付きO型鋼のLower側の左上点</returns>
-        public Point LeftTopPointOfLower {
+        public Math.Point LeftTopPointOfLower {
             get {
                 // Edges layout in the primitive as used in this class: 0 to 3 are the Lower/right
                 // outer corners and 8 to 11 the Upper/left outer corners. 4 to 7 and 12 to 15 are
@@ -710,7 +710,7 @@ namespace ValleLia.Entities.General {
 
         /// <summary>Lower側の左下点のプロパティ</summary>
         /// <returns>記号付きO型鋼のLower側の左下点</returns>
-        public Point LeftBottomPointOfLower {
+        public Math.Point LeftBottomPointOfLower {
             get {
                 return this.primitive.Edges[11];
             }
@@ -718,7 +718,7 @@ namespace ValleLia.Entities.General {
 
         /// <summary>Lower側の右上点のプロパティ</summary>
         /// <returns>記号付きO型鋼のLower側の右上点</returns>
-        public Point RightTopPointOfLower {
+        public Math.Point RightTopPointOfLower {
             get {
                 return this.primitive.Edges[2];
             }
@@ -726,7 +726,7 @@ namespace ValleLia.Entities.General {
 
         /// <summary>Lower側の右下点のプロパティ</summary>
         /// <returns>記号付きO型鋼のLower側の右下点</returns>
-        public Point RightBottomPointOfLower {
+        public Math.Point RightBottomPointOfLower {
             get {
                 return this.primitive.Edges[3];
             }
@@ -734,7 +734,7 @@ namespace ValleLia.Entities.General {
 
         /// <summary>Upper側の左上点のプロパティ</summary>
         /// <returns>記号付きO型鋼のUpper側の左上点</returns>
-        public Point LeftTopPointOfUpper {
+        public Math.Point LeftTopPointOfUpper {
             get {
                 return this.primitive.Edges[9];
             }
@@ -742,7 +742,7 @@ namespace ValleLia.Entities.General {
 
         /// <summary>Upper側の左下点のプロパティ</summary>
         /// <returns>記号付きO型鋼のUpper側の左下点</returns>
-        public Point LeftBottomPointOfUpper {
+        public Math.Point LeftBottomPointOfUpper {
             get {
                 return this.primitive.Edges[8];
             }
@@ -750,7 +750,7 @@ namespace ValleLia.Entities.General {
 
         /// <summary>Upper側の右上点のプロパティ</summary>
         /// <returns>記号付きO型鋼のUpper側の右上点</returns>
-        public Point RightTopPointOfUpper {
+        public Math.Point RightTopPointOfUpper {
             get {
                 return this.primitive.Edges[1];
             }
@@ -758,7 +758,7 @@ namespace ValleLia.Entities.General {
 
         /// <summary>Upper側の右下点のプロパティ</summary>
         /// <returns>記号付きO型鋼のUpper側の右下点</returns>
-        public Point RightBottomPointOfUpper {
+        public Math.Point RightBottomPointOfUpper {
             get {
                 return this.primitive.Edges[0];
             }
@@ -766,191 +766,191 @@ namespace ValleLia.Entities.General {
 
         /// <summary>上点のプロパティ</summary>
         /// <returns>記号付きO型鋼の上点</returns>
-        public Point TopPointOfUpper {
+        public Math.Point TopPointOfUpper {
             get {
-                Point rt = this.RightTopPointOfUpper;
+                Math.Point rt = this.RightTopPointOfUpper;
                 // Midpoint of the top edge at the Upper end.
-                Point Top = (this.LeftTopPointOfUpper + rt) / 2;
+                Math.Point Top = (this.LeftTopPointOfUpper + rt) / 2;
                 return Top;
             }
         }
 
         /// <summary>下点のプロパティ</summary>
         /// <returns>記号付きO型鋼の下点</returns>
-        public Point BottomPointOfUpper {
+        public Math.Point BottomPointOfUpper {
             get {
-                Point rb = this.RightBottomPointOfUpper;
-                Point Bottom = (this.LeftBottomPointOfUpper + rb) / 2;
+                Math.Point rb = this.RightBottomPointOfUpper;
+                Math.Point Bottom = (this.LeftBottomPointOfUpper + rb) / 2;
                 return Bottom;
             }
         }
 
         /// <summary>上点のプロパティ</summary>
         /// <returns>記号付きO型鋼の上点</returns>
-        public Point TopPointOfLower {
+        public Math.Point TopPointOfLower {
             get {
-                Point rt = this.RightTopPointOfLower;
-                Point Top = (this.LeftTopPointOfLower + rt) / 2;
+                Math.Point rt = this.RightTopPointOfLower;
+                Math.Point Top = (this.LeftTopPointOfLower + rt) / 2;
                 return Top;
             }
         }
 
         /// <summary>下点のプロパティ</summary>
         /// <returns>記号付きO型鋼の下点</returns>
-        public Point BottomPointOfLower {
+        public Math.Point BottomPointOfLower {
             get {
-                Point rb = this.RightBottomPointOfLower;
-                Point bottom = (this.LeftBottomPointOfLower + rb) / 2;
+                Math.Point rb = this.RightBottomPointOfLower;
+                Math.Point bottom = (this.LeftBottomPointOfLower + rb) / 2;
                 return bottom;
             }
         }
 
         /// <summary>中心点のプロパティ</summary>
         /// <returns>記号付きO型鋼の中心点</returns>
-        public Point CenterPointOfLower {
+        public Math.Point CenterPointOfLower {
             get {
                 // The base point is the centre of the face at the Upper/top side. Moving SizeB
                 // along -Normal gives the opposite face, the Lower side.
-                Point p1 = this.Normal * this.SizeB;
-                Point center = this.BasePoint - p1;
+                Math.Point p1 = this.Normal * this.SizeB;
+                Math.Point center = this.BasePoint - p1;
                 return center;
             }
         }
 
         /// <summary>左点のプロパティ</summary>
         /// <returns>記号付きO型鋼の左点</returns>
-        public Point LeftPoint {
+        public Math.Point LeftPoint {
             get {
-                Point lt = this.LeftTopPointOfLower;
+                Math.Point lt = this.LeftTopPointOfLower;
                 // Midpoint between a bottom and a top corner on the left end. This is the left
                 // end's centre and is used as the length tracker handle.
-                Point left = (this.LeftBottomPointOfUpper + lt) / 2;
+                Math.Point left = (this.LeftBottomPointOfUpper + lt) / 2;
                 return left;
             }
         }
 
         /// <summary>右点のプロパティ</summary>
         /// <returns>記号付きO型鋼の右点</returns>
-        public Point RightPoint {
+        public Math.Point RightPoint {
             get {
-                Point rt = this.RightTopPointOfLower;
-                Point right = (this.RightBottomPointOfUpper + rt) / 2;
+                Math.Point rt = this.RightTopPointOfLower;
+                Math.Point right = (this.RightBottomPointOfUpper + rt) / 2;
                 return right;
             }
         }
 
         /// <summary>線分の道のり計算済み点【右Lower上(0)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineTopOfLowerPoint(double interpolater) {
+        public Math.Point get_OnLineTopOfLowerPoint(double interpolater) {
             // interpolater 0 gives the first point and 1 the second. Values outside 0 to 1
             // extrapolate along the same line.
-            Point rt = this.RightTopPointOfLower;
-            Point p = Line.Lerp(this.LeftTopPointOfLower, rt, interpolater);
+            Math.Point rt = this.RightTopPointOfLower;
+            Math.Point p = Math.Line.Lerp(this.LeftTopPointOfLower, rt, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【右Lower下(3)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineBottomOfLowerPoint(double interpolater) {
-            Point rb = this.RightBottomPointOfLower;
-            Point p = Line.Lerp(this.LeftBottomPointOfLower, rb, interpolater);
+        public Math.Point get_OnLineBottomOfLowerPoint(double interpolater) {
+            Math.Point rb = this.RightBottomPointOfLower;
+            Math.Point p = Math.Line.Lerp(this.LeftBottomPointOfLower, rb, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【左Lower左(2)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineLeftOfLowerPoint(double interpolater) {
-            Point lb = this.LeftBottomPointOfLower;
-            Point p = Line.Lerp(this.LeftTopPointOfLower, lb, interpolater);
+        public Math.Point get_OnLineLeftOfLowerPoint(double interpolater) {
+            Math.Point lb = this.LeftBottomPointOfLower;
+            Math.Point p = Math.Line.Lerp(this.LeftTopPointOfLower, lb, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【右Lower右(1)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineRightOfLowerPoint(double interpolater) {
-            Point rb = this.RightBottomPointOfLower;
-            Point p = Line.Lerp(this.RightTopPointOfLower, rb, interpolater);
+        public Math.Point get_OnLineRightOfLowerPoint(double interpolater) {
+            Math.Point rb = this.RightBottomPointOfLower;
+            Math.Point p = Math.Line.Lerp(this.RightTopPointOfLower, rb, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【右Upper上(0)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineTopOfUpperPoint(double interpolater) {
-            Point rt = this.RightTopPointOfUpper;
-            Point p = Line.Lerp(this.LeftTopPointOfUpper, rt, interpolater);
+        public Math.Point get_OnLineTopOfUpperPoint(double interpolater) {
+            Math.Point rt = this.RightTopPointOfUpper;
+            Math.Point p = Math.Line.Lerp(this.LeftTopPointOfUpper, rt, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【右Upper下(3)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineBottomOfUpperPoint(double interpolater) {
-            Point rb = this.RightBottomPointOfUpper;
-            Point p = Line.Lerp(this.LeftBottomPointOfUpper, rb, interpolater);
+        public Math.Point get_OnLineBottomOfUpperPoint(double interpolater) {
+            Math.Point rb = this.RightBottomPointOfUpper;
+            Math.Point p = Math.Line.Lerp(this.LeftBottomPointOfUpper, rb, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【左Upper左(2)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineLeftOfUpperPoint(double interpolater) {
-            Point lb = this.LeftBottomPointOfUpper;
-            Point p = Line.Lerp(this.LeftTopPointOfUpper, lb, interpolater);
+        public Math.Point get_OnLineLeftOfUpperPoint(double interpolater) {
+            Math.Point lb = this.LeftBottomPointOfUpper;
+            Math.Point p = Math.Line.Lerp(this.LeftTopPointOfUpper, lb, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【右Upper右(1)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineRightOfUpperPoint(double interpolater) {
-            Point rb = this.RightBottomPointOfUpper;
-            Point p = Line.Lerp(this.RightTopPointOfUpper, rb, interpolater);
+        public Math.Point get_OnLineRightOfUpperPoint(double interpolater) {
+            Math.Point rb = this.RightBottomPointOfUpper;
+            Math.Point p = Math.Line.Lerp(this.RightTopPointOfUpper, rb, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【左上(0)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineLeftTopPoint(double interpolater) {
-            Point lad = this.LeftTopPointOfLower;
-            Point p = Line.Lerp(this.LeftTopPointOfUpper, lad, interpolater);
+        public Math.Point get_OnLineLeftTopPoint(double interpolater) {
+            Math.Point lad = this.LeftTopPointOfLower;
+            Math.Point p = Math.Line.Lerp(this.LeftTopPointOfUpper, lad, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【右上(1)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineRightTopPoint(double interpolater) {
-            Point rat = this.RightTopPointOfLower;
-            Point p = Line.Lerp(this.RightTopPointOfUpper, rat, interpolater);
+        public Math.Point get_OnLineRightTopPoint(double interpolater) {
+            Math.Point rat = this.RightTopPointOfLower;
+            Math.Point p = Math.Line.Lerp(this.RightTopPointOfUpper, rat, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【左下(2)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
-        public Point get_OnLineLeftBottomPoint(double interpolater) {
-            Point lab = this.LeftBottomPointOfLower;
-            Point p = Line.Lerp(this.LeftBottomPointOfUpper, lab, interpolater);
+        public Math.Point get_OnLineLeftBottomPoint(double interpolater) {
+            Math.Point lab = this.LeftBottomPointOfLower;
+            Math.Point p = Math.Line.Lerp(this.LeftBottomPointOfUpper, lab, interpolater);
             return p;
         }
 
         /// <summary>線分の道のり計算済み点【右下(3)】のプロパティ</summary>
         /// <returns>記号付き鋼の道のり計算済み点</returns>
         [System.Runtime.CompilerServices.IndexerName("OnLineRightBottomPoint")]
-        public Point this[double interpolater] {
+        public Math.Point this[double interpolater] {
             get {
-                Point rad = this.RightBottomPointOfLower;
-                Point p = Line.Lerp(this.RightBottomPointOfUpper, rad, interpolater);
+                Math.Point rad = this.RightBottomPointOfLower;
+                Math.Point p = Math.Line.Lerp(this.RightBottomPointOfUpper, rad, interpolater);
                 return p;
             }
         }
         #endregion
         /// <summary>配置方向側の間隔始点のプロパティ</summary>
         /// <returns>記号付きO型鋼の配置方向側の間隔始点</returns>
-        public virtual Point StartPoint {
+        public virtual Math.Point StartPoint {
             get {
                 // The start and end points lie on the member's centre line half a SizeB below the
                 // base point, at -Depth/2 and +Depth/2 along Vector. For example, Depth 1000 puts
                 // them 500 either side.
-                Point p1 = this.Normal * this.SizeB * 0.5;
-                Point p2 = this.Vector * this.Depth * 0.5;
+                Math.Point p1 = this.Normal * this.SizeB * 0.5;
+                Math.Point p2 = this.Vector * this.Depth * 0.5;
 
-                Point startPoint = this.BasePoint - p2 - p1;
+                Math.Point startPoint = this.BasePoint - p2 - p1;
 
                 return startPoint;
             }
@@ -958,12 +958,12 @@ namespace ValleLia.Entities.General {
 
         /// <summary>配置方向側の間隔終点のプロパティ</summary>
         /// <returns>記号付きO型鋼の配置方向側の間隔終点</returns>
-        public virtual Point EndPoint {
+        public virtual Math.Point EndPoint {
             get {
-                Point p1 = this.Normal * this.SizeB * 0.5;
-                Point p2 = this.Vector * this.Depth * 0.5;
+                Math.Point p1 = this.Normal * this.SizeB * 0.5;
+                Math.Point p2 = this.Vector * this.Depth * 0.5;
 
-                Point endPoint = this.BasePoint + p2 - p1;
+                Math.Point endPoint = this.BasePoint + p2 - p1;
 
                 return endPoint;
             }
@@ -1053,9 +1053,9 @@ namespace ValleLia.Entities.General {
             // always runs.
             double minimumLength = double.MaxValue;
             for (int i = 0; i < p1du.Length; i++) {
-                Line line = new Line(this.primitive.Edges[p1du[i]], this.primitive.Edges[p2du[i]]);
-                Point selfDirection = line.Vector;
-                Point routeDirection = this.Vector;
+                Math.Line line = new Math.Line(this.primitive.Edges[p1du[i]], this.primitive.Edges[p2du[i]]);
+                Math.Point selfDirection = line.Vector;
+                Math.Point routeDirection = this.Vector;
                 if (routeDirection.Angle(selfDirection) > 90.0) {
                     if (minimumLength > -line.Length()) {
                         minimumLength = -line.Length();
@@ -1079,8 +1079,8 @@ namespace ValleLia.Entities.General {
         /// 長さを求める基準線を取得する
         /// </summary>
         /// <returns>長さを求める基準線</returns>
-        private Line GetClipBaseLine() {
-            Point p1, p2;
+        private Math.Line GetClipBaseLine() {
+            Math.Point p1, p2;
 
             // The primitive's Normal is the member's length axis, the negated entity Vector. The
             // line runs from -Depth/2 to +Depth/2 about the base point.
@@ -1089,7 +1089,7 @@ namespace ValleLia.Entities.General {
             p1 += this.primitive.BasePoint;
             p2 += this.primitive.BasePoint;
 
-            Line baseLine = new Line(p2, p1);
+            Math.Line baseLine = new Math.Line(p2, p1);
 
             return baseLine;
         }
@@ -1108,7 +1108,7 @@ namespace ValleLia.Entities.General {
             PointArray vertexes;
 
             // クリップ領域で求める
-            Line baseLine = this.GetClipBaseLine();
+            Math.Line baseLine = this.GetClipBaseLine();
             ViewportClipBox.ClipLineResultList clipLineResultList = this.GetClipLineResult(ClipCutType, this.IsPrivateViewport, baseLine, drawingSurface, clipCheck, ref clipped);
             if (clipLineResultList.Count == 0) {
                 // An empty result means the member lies entirely outside the clip region, so
@@ -1127,7 +1127,7 @@ namespace ValleLia.Entities.General {
             for (int i = 0; i < clipLineResultList.Count; i++) {
                 ViewportClipBox.ClipLineResult clipResult = clipLineResultList[i];
 
-                Line line = clipResult.Line;
+                Math.Line line = clipResult.Line;
 
                 // Each piece starts from a full clone, so the cut settings of untouched ends carry
                 // over.
@@ -1150,14 +1150,14 @@ namespace ValleLia.Entities.General {
                         int vci = v[a];
                         if (vci < vertexes.Count) {
 
-                            Point pv = vertexes[vci];
-                            Point dif = line.Project(pv) - line.S;
+                            Math.Point pv = vertexes[vci];
+                            Math.Point dif = line.Project(pv) - line.S;
                             // If any corner projects before the clip start, the cut end still
                             // shows. The start is then reset to the true end of the member's axis,
                             // and the cut is kept.
                             if (-this.primitive.Normal.ComponentsOfVector(dif) < 0) {
-                                Point p1 = this.primitive.Normal * this.primitive.Depth / 2;
-                                Point p2 = this.primitive.BasePoint - p1;
+                                Math.Point p1 = this.primitive.Normal * this.primitive.Depth / 2;
+                                Math.Point p2 = this.primitive.BasePoint - p1;
 
                                 line.S = p2;
                                 exists_UpperPoint = false;
@@ -1178,9 +1178,9 @@ namespace ValleLia.Entities.General {
                                 continue;
                             }
                             if (b[i2] < vertexes.Count) {
-                                Point p = vertexes[b[i2]];
-                                Point np = line.Project(p);
-                                Point dif = np - line.S;
+                                Math.Point p = vertexes[b[i2]];
+                                Math.Point np = line.Project(p);
+                                Math.Point dif = np - line.S;
                                 if (this.primitive.Normal.ComponentsOfVector(dif) < 0) {
                                     line.S = np;
                                 }
@@ -1205,11 +1205,11 @@ namespace ValleLia.Entities.General {
                         }
                         int vci = v2[a];
                         if (vci < vertexes.Count) {
-                            Point pv = vertexes[vci];
-                            Point dif = line.Project(pv) - line.E;
+                            Math.Point pv = vertexes[vci];
+                            Math.Point dif = line.Project(pv) - line.E;
                             if (this.primitive.Normal.ComponentsOfVector(dif) < 0) {
-                                Point p1 = this.primitive.Normal * this.primitive.Depth / 2;
-                                Point p2 = this.primitive.BasePoint + p1;
+                                Math.Point p1 = this.primitive.Normal * this.primitive.Depth / 2;
+                                Math.Point p2 = this.primitive.BasePoint + p1;
 
                                 line.E = p2;
                                 exists_LowerPoint = false;
@@ -1228,9 +1228,9 @@ namespace ValleLia.Entities.General {
                             }
                             int vci = v3[i3];
                             if (vci < vertexes.Count) {
-                                Point p = vertexes[vci];
-                                Point np = line.Project(p);
-                                Point dif = np - line.E;
+                                Math.Point p = vertexes[vci];
+                                Math.Point np = line.Project(p);
+                                Math.Point dif = np - line.E;
                                 if (-this.primitive.Normal.ComponentsOfVector(dif) < 0) {
                                     line.E = np;
                                 }
@@ -1243,11 +1243,11 @@ namespace ValleLia.Entities.General {
                 steelOfOLineUp.Depth = line.Length();
 
                 // 線分の中点
-                Point lp = line.Middle;
+                Math.Point lp = line.Middle;
 
                 // 中点を基点の軸上に投影
-                Point intervalBaseLinePoint = this.primitive.BasePoint + this.primitive.Normal;
-                Point intervalBasePoint = Line.Project(this.primitive.BasePoint, intervalBaseLinePoint, lp);
+                Math.Point intervalBaseLinePoint = this.primitive.BasePoint + this.primitive.Normal;
+                Math.Point intervalBasePoint = Math.Line.Project(this.primitive.BasePoint, intervalBaseLinePoint, lp);
 
                 // 描画位置を適用
                 steelOfOLineUp.BasePoint = intervalBasePoint;
@@ -1639,103 +1639,103 @@ namespace ValleLia.Entities.General {
                 // layout rather than the named corner properties.
                 if (pn == "OnLineRightOfUpper") {
                     // 記号付きO型鋼の線分の道のり計算済み点(右線分側)上
-                    value = Line.Lerp(p[1], p[0], interpolater).ToString();
+                    value = Math.Line.Lerp(p[1], p[0], interpolater).ToString();
                 }
                 else if (pn == "OnLineRightOfUpperIn") {
                     // 記号付きO型鋼の線分の道のり計算済み点(右線分側)上(内側)
-                    value = Line.Lerp(p[5], p[4], interpolater).ToString();
+                    value = Math.Line.Lerp(p[5], p[4], interpolater).ToString();
                 }
                 else if (pn == "OnLineRightOfLower") {
                     // 記号付きO型鋼の線分の道のり計算済み点(基準線側)右
-                    value = Line.Lerp(p[2], p[3], interpolater).ToString();
+                    value = Math.Line.Lerp(p[2], p[3], interpolater).ToString();
                 }
                 else if (pn == "OnLineRightOfLowerIn") {
                     // 記号付きO型鋼の線分の道のり計算済み点(基準線側)右(内側)
-                    value = Line.Lerp(p[6], p[7], interpolater).ToString();
+                    value = Math.Line.Lerp(p[6], p[7], interpolater).ToString();
                 }
                 else if (pn == "OnLineRightOfMiddleBottom") {
                     // 記号付きO型鋼の右下寄り線分道のり計算済み点
-                    value = Line.Lerp(p[0], p[3], interpolater).ToString();
+                    value = Math.Line.Lerp(p[0], p[3], interpolater).ToString();
                 }
                 else if (pn == "OnLineRightOfMiddleBottomIn") {
                     // 記号付きO型鋼の右下寄り内側線分道のり計算済み点
-                    value = Line.Lerp(p[4], p[7], interpolater).ToString();
+                    value = Math.Line.Lerp(p[4], p[7], interpolater).ToString();
                 }
                 else if (pn == "OnLineRightOfMiddleTop") {
                     // 記号付きO型鋼の右上寄り線分道のり計算済み点
-                    value = Line.Lerp(p[1], p[2], interpolater).ToString();
+                    value = Math.Line.Lerp(p[1], p[2], interpolater).ToString();
                 }
                 else if (pn == "OnLineRightOfMiddleTopIn") {
                     // 記号付きO型鋼の右上寄り内側線分道のり計算済み点
-                    value = Line.Lerp(p[5], p[6], interpolater).ToString();
+                    value = Math.Line.Lerp(p[5], p[6], interpolater).ToString();
                 }
                 else if (pn == "OnLineLeftOfUpper") {
                     // 記号付きO型鋼の線分の道のり計算済み点(左線分側)左
-                    value = Line.Lerp(p[9], p[8], interpolater).ToString();
+                    value = Math.Line.Lerp(p[9], p[8], interpolater).ToString();
                 }
                 else if (pn == "OnLineLeftOfUpperIn") {
                     // 記号付きO型鋼の線分の道のり計算済み点(左線分側)左(内側)
-                    value = Line.Lerp(p[13], p[12], interpolater).ToString();
+                    value = Math.Line.Lerp(p[13], p[12], interpolater).ToString();
                 }
                 else if (pn == "OnLineLeftOfLower") {
                     // 記号付きO型鋼の線分の道のり計算済み点(基準線側)左
-                    value = Line.Lerp(p[10], p[11], interpolater).ToString();
+                    value = Math.Line.Lerp(p[10], p[11], interpolater).ToString();
                 }
                 else if (pn == "OnLineLeftOfLowerIn") {
                     // 記号付きO型鋼の線分の道のり計算済み点(基準線側)左(内側)
-                    value = Line.Lerp(p[14], p[15], interpolater).ToString();
+                    value = Math.Line.Lerp(p[14], p[15], interpolater).ToString();
                 }
                 else if (pn == "OnLineLeftOfMiddleBottom") {
                     // 記号付きO型鋼の左下寄り線分道のり計算済み点
-                    value = Line.Lerp(p[8], p[11], interpolater).ToString();
+                    value = Math.Line.Lerp(p[8], p[11], interpolater).ToString();
                 }
                 else if (pn == "OnLineLeftOfMiddleBottomIn") {
                     // 記号付きO型鋼の左下寄り内側線分道のり計算済み点
-                    value = Line.Lerp(p[12], p[15], interpolater).ToString();
+                    value = Math.Line.Lerp(p[12], p[15], interpolater).ToString();
                 }
                 else if (pn == "OnLineLeftOfMiddleTop") {
                     // 記号付きO型鋼の左上寄り線分道のり計算済み点
-                    value = Line.Lerp(p[9], p[10], interpolater).ToString();
+                    value = Math.Line.Lerp(p[9], p[10], interpolater).ToString();
                 }
                 else if (pn == "OnLineLeftOfMiddleTopIn") {
                     // 記号付きO型鋼の左上寄り内側線分道のり計算済み点
-                    value = Line.Lerp(p[13], p[14], interpolater).ToString();
+                    value = Math.Line.Lerp(p[13], p[14], interpolater).ToString();
                 }
                 else if (pn == "OnLineBottomOfUpper") {
                     // 記号付きO型鋼の線分の道のり計算済み点(左右線分間の鉛直線分)下
-                    value = Line.Lerp(p[8], p[0], interpolater).ToString();
+                    value = Math.Line.Lerp(p[8], p[0], interpolater).ToString();
                 }
                 else if (pn == "OnLineBottomOfUpperIn") {
                     // 記号付きO型鋼の線分の道のり計算済み点(左右線分間の鉛直線分)下(内側)
-                    value = Line.Lerp(p[12], p[4], interpolater).ToString();
+                    value = Math.Line.Lerp(p[12], p[4], interpolater).ToString();
                 }
                 else if (pn == "OnLineBottomOfLower") {
                     // 記号付きO型鋼の線点の道のり計算済み点(基準線)下
-                    value = Line.Lerp(p[11], p[3], interpolater).ToString();
+                    value = Math.Line.Lerp(p[11], p[3], interpolater).ToString();
                 }
                 else if (pn == "OnLineBottomOfLowerIn") {
                     // 記号付きO型鋼の線点の道のり計算済み点(基準線)下(内側)
-                    value = Line.Lerp(p[15], p[7], interpolater).ToString();
+                    value = Math.Line.Lerp(p[15], p[7], interpolater).ToString();
                 }
                 else if (pn == "OnLineTopOfUpper") {
                     // 記号付きO型鋼の線分の道のり計算済み点(左右線分間の鉛直線分)上
-                    value = Line.Lerp(p[9], p[1], interpolater).ToString();
+                    value = Math.Line.Lerp(p[9], p[1], interpolater).ToString();
                 }
                 else if (pn == "OnLineTopOfUpperIn") {
                     // 記号付きO型鋼の線分の道のり計算済み点(左右線分間の鉛直線分)上(内側)
-                    value = Line.Lerp(p[13], p[5], interpolater).ToString();
+                    value = Math.Line.Lerp(p[13], p[5], interpolater).ToString();
                 }
                 else if (pn == "OnLineTopOfLower") {
                     // 記号付きO型鋼の線点の道のり計算済み点(基準線)上
-                    value = Line.Lerp(p[10], p[2], interpolater).ToString();
+                    value = Math.Line.Lerp(p[10], p[2], interpolater).ToString();
                 }
                 else if (pn == "OnLineTopOfLowerIn") {
                     // 記号付きO型鋼の線点の道のり計算済み点(基準線)上(内側)
-                    value = Line.Lerp(p[14], p[6], interpolater).ToString();
+                    value = Math.Line.Lerp(p[14], p[6], interpolater).ToString();
                 }
                 else if (pn == "OnLineCenter") {
                     // 記号付きO型鋼の線点の道のり計算済み点(配置方向中心線)
-                    value = Line.Lerp(this.LeftPoint, this.RightPoint, interpolater).ToString();
+                    value = Math.Line.Lerp(this.LeftPoint, this.RightPoint, interpolater).ToString();
                 }
                 else {
                     return false;
@@ -1761,12 +1761,12 @@ namespace ValleLia.Entities.General {
             // Unlike GetParameter, this compares the full name without stripping any bracket.
             if (name == "Vector") {
                 // 配置方向ベクトル
-                Point p = Point.Parse(value);
+                Math.Point p = Math.Point.Parse(value);
                 this.Vector = p;
             }
             else if (name == "YVector") {
                 // Y軸ベクトル
-                Point p = Point.Parse(value);
+                Math.Point p = Math.Point.Parse(value);
                 this.YVector = p;
             }
             else if (name == "PenColor") {
@@ -1864,7 +1864,7 @@ namespace ValleLia.Entities.General {
             else {
                 if (name == "BasePoint") {
                     // 基点
-                    Point p = Point.Parse(value);
+                    Math.Point p = Math.Point.Parse(value);
                     this.BasePoint = p;
                 }
                 else {
@@ -2115,170 +2115,170 @@ namespace ValleLia.Entities.General {
             // GetParameter cases so that snapped points can be resolved again.
             PointArray vertexes = this.primitive.Edges;
 
-            Point lowerRt = this.RightTopPointOfLower;
-            Point p = lowerRt;
+            Math.Point lowerRt = this.RightTopPointOfLower;
+            Math.Point p = lowerRt;
             searchPoints.AddPoint("RightTopPointOfLower", p, drawingSurface);
 
-            Point lowerRb = this.RightBottomPointOfLower;
+            Math.Point lowerRb = this.RightBottomPointOfLower;
             p = lowerRb;
             searchPoints.AddPoint("RightBottomPointOfLower", p, drawingSurface);
 
-            Point lowerLt = this.LeftTopPointOfLower;
+            Math.Point lowerLt = this.LeftTopPointOfLower;
             p = lowerLt;
             searchPoints.AddPoint("LeftTopPointOfLower", p, drawingSurface);
 
-            Point lowerLb = this.LeftBottomPointOfLower;
+            Math.Point lowerLb = this.LeftBottomPointOfLower;
             p = lowerLb;
             searchPoints.AddPoint("LeftBottomPointOfLower", p, drawingSurface);
 
-            Point upperRt = this.RightTopPointOfUpper;
+            Math.Point upperRt = this.RightTopPointOfUpper;
             p = upperRt;
             searchPoints.AddPoint("RightTopPointOfUpper", p, drawingSurface);
 
-            Point upperRb = this.RightBottomPointOfUpper;
+            Math.Point upperRb = this.RightBottomPointOfUpper;
             p = upperRb;
             searchPoints.AddPoint("RightBottomPointOfUpper", p, drawingSurface);
 
-            Point upperLt = this.LeftTopPointOfUpper;
+            Math.Point upperLt = this.LeftTopPointOfUpper;
             p = upperLt;
             searchPoints.AddPoint("LeftTopPointOfUpper", p, drawingSurface);
 
-            Point upperLb = this.LeftBottomPointOfUpper;
+            Math.Point upperLb = this.LeftBottomPointOfUpper;
             p = upperLb;
             searchPoints.AddPoint("LeftBottomPointOfUpper", p, drawingSurface);
 
-            Point upperLeft = this.LeftPoint;
+            Math.Point upperLeft = this.LeftPoint;
             p = upperLeft;
             searchPoints.AddPoint("LeftPoint", p, drawingSurface);
 
-            Point upperRight = this.RightPoint;
+            Math.Point upperRight = this.RightPoint;
             p = upperRight;
             searchPoints.AddPoint("RightPoint", p, drawingSurface);
 
-            Point rb_p2 = vertexes[3];
-            Point rb_p1 = vertexes[2];
-            Line rb_Line = new Line(rb_p1, rb_p2);
+            Math.Point rb_p2 = vertexes[3];
+            Math.Point rb_p1 = vertexes[2];
+            Math.Line rb_Line = new Math.Line(rb_p1, rb_p2);
             searchPoints.AddOnLine("OnLineRightOfLower", rb_Line, drawingSurface);
 
-            Point rb_p4 = vertexes[2];
-            Point rb_p3 = vertexes[10];
-            Line rt_Line = new Line(rb_p3, rb_p4);
+            Math.Point rb_p4 = vertexes[2];
+            Math.Point rb_p3 = vertexes[10];
+            Math.Line rt_Line = new Math.Line(rb_p3, rb_p4);
             searchPoints.AddOnLine("OnLineTopOfLower", rt_Line, drawingSurface);
 
-            Point lb_p2 = vertexes[11];
-            Point lb_p1 = vertexes[10];
-            Line lb_Line = new Line(lb_p1, lb_p2);
+            Math.Point lb_p2 = vertexes[11];
+            Math.Point lb_p1 = vertexes[10];
+            Math.Line lb_Line = new Math.Line(lb_p1, lb_p2);
             searchPoints.AddOnLine("OnLineLeftOfLower", lb_Line, drawingSurface);
 
-            Point lt_p4 = vertexes[3];
-            Point lt_p3 = vertexes[11];
-            Line lt_Line = new Line(lt_p3, lt_p4);
+            Math.Point lt_p4 = vertexes[3];
+            Math.Point lt_p3 = vertexes[11];
+            Math.Line lt_Line = new Math.Line(lt_p3, lt_p4);
             searchPoints.AddOnLine("OnLineBottomOfLower", lt_Line, drawingSurface);
 
-            Point ru_p2 = vertexes[0];
-            Point ru_p1 = vertexes[1];
-            Line ru_Line = new Line(ru_p1, ru_p2);
+            Math.Point ru_p2 = vertexes[0];
+            Math.Point ru_p1 = vertexes[1];
+            Math.Line ru_Line = new Math.Line(ru_p1, ru_p2);
             searchPoints.AddOnLine("OnLineRightOfUpper", ru_Line, drawingSurface);
 
-            Point ru_p4 = vertexes[1];
-            Point ru_p3 = vertexes[9];
-            Line lu_Line2 = new Line(ru_p3, ru_p4);
+            Math.Point ru_p4 = vertexes[1];
+            Math.Point ru_p3 = vertexes[9];
+            Math.Line lu_Line2 = new Math.Line(ru_p3, ru_p4);
             searchPoints.AddOnLine("OnLineTopOfUpper", lu_Line2, drawingSurface);
 
-            Point ld_p2 = vertexes[8];
-            Point ld_p1 = vertexes[9];
-            Line lu_Line1 = new Line(ld_p1, ld_p2);
+            Math.Point ld_p2 = vertexes[8];
+            Math.Point ld_p1 = vertexes[9];
+            Math.Line lu_Line1 = new Math.Line(ld_p1, ld_p2);
             searchPoints.AddOnLine("OnLineLeftOfUpper", lu_Line1, drawingSurface);
 
-            Point rd_p4 = vertexes[0];
-            Point rd_p3 = vertexes[8];
-            Line ld_Line = new Line(rd_p3, rd_p4);
+            Math.Point rd_p4 = vertexes[0];
+            Math.Point rd_p3 = vertexes[8];
+            Math.Line ld_Line = new Math.Line(rd_p3, rd_p4);
             searchPoints.AddOnLine("OnLineBottomOfUpper", ld_Line, drawingSurface);
 
-            Point rb_in_p2 = vertexes[7];
-            Point rb_in_p1 = vertexes[6];
-            Line rb_in_Line = new Line(rb_in_p1, rb_in_p2);
+            Math.Point rb_in_p2 = vertexes[7];
+            Math.Point rb_in_p1 = vertexes[6];
+            Math.Line rb_in_Line = new Math.Line(rb_in_p1, rb_in_p2);
             searchPoints.AddOnLine("OnLineRightOfLowerIn", rb_in_Line, drawingSurface);
 
-            Point rb_in_p4 = vertexes[6];
-            Point rb_in_p3 = vertexes[14];
-            Line rt_in_Line = new Line(rb_in_p3, rb_in_p4);
+            Math.Point rb_in_p4 = vertexes[6];
+            Math.Point rb_in_p3 = vertexes[14];
+            Math.Line rt_in_Line = new Math.Line(rb_in_p3, rb_in_p4);
             searchPoints.AddOnLine("OnLineTopOfLowerIn", rt_in_Line, drawingSurface);
 
-            Point lb_in_p2 = vertexes[15];
-            Point lb_in_p1 = vertexes[14];
-            Line lb_in_Line = new Line(lb_in_p1, lb_in_p2);
+            Math.Point lb_in_p2 = vertexes[15];
+            Math.Point lb_in_p1 = vertexes[14];
+            Math.Line lb_in_Line = new Math.Line(lb_in_p1, lb_in_p2);
             searchPoints.AddOnLine("OnLineLeftOfLowerIn", lb_in_Line, drawingSurface);
 
-            Point lt_in_p4 = vertexes[7];
-            Point lt_in_p3 = vertexes[15];
-            Line lt_in_Line = new Line(lt_in_p3, lt_in_p4);
+            Math.Point lt_in_p4 = vertexes[7];
+            Math.Point lt_in_p3 = vertexes[15];
+            Math.Line lt_in_Line = new Math.Line(lt_in_p3, lt_in_p4);
             searchPoints.AddOnLine("OnLineBottomOfLowerIn", lt_in_Line, drawingSurface);
 
-            Point ru_in_p2 = vertexes[4];
-            Point ru_in_p1 = vertexes[5];
-            Line ru_in_Line = new Line(ru_in_p1, ru_in_p2);
+            Math.Point ru_in_p2 = vertexes[4];
+            Math.Point ru_in_p1 = vertexes[5];
+            Math.Line ru_in_Line = new Math.Line(ru_in_p1, ru_in_p2);
             searchPoints.AddOnLine("OnLineRightOfUpperIn", ru_in_Line, drawingSurface);
 
-            Point ru_in_p4 = vertexes[5];
-            Point ru_in_p3 = vertexes[13];
-            Line lu_in_Line2 = new Line(ru_in_p3, ru_in_p4);
+            Math.Point ru_in_p4 = vertexes[5];
+            Math.Point ru_in_p3 = vertexes[13];
+            Math.Line lu_in_Line2 = new Math.Line(ru_in_p3, ru_in_p4);
             searchPoints.AddOnLine("OnLineTopOfUpperIn", lu_in_Line2, drawingSurface);
 
-            Point ld_in_p2 = vertexes[12];
-            Point ld_in_p1 = vertexes[13];
-            Line lu_in_Line1 = new Line(ld_in_p1, ld_in_p2);
+            Math.Point ld_in_p2 = vertexes[12];
+            Math.Point ld_in_p1 = vertexes[13];
+            Math.Line lu_in_Line1 = new Math.Line(ld_in_p1, ld_in_p2);
             searchPoints.AddOnLine("OnLineLeftOfUpperIn", lu_in_Line1, drawingSurface);
 
-            Point rd_in_p4 = vertexes[4];
-            Point rd_in_p3 = vertexes[12];
-            Line ld_in_Line = new Line(rd_in_p3, rd_in_p4);
+            Math.Point rd_in_p4 = vertexes[4];
+            Math.Point rd_in_p3 = vertexes[12];
+            Math.Line ld_in_Line = new Math.Line(rd_in_p3, rd_in_p4);
             searchPoints.AddOnLine("OnLineBottomOfUpperIn", ld_in_Line, drawingSurface);
 
-            Point rbm_p2 = vertexes[3];
-            Point rbm_p1 = vertexes[0];
-            Line rbm_Line = new Line(rbm_p1, rbm_p2);
+            Math.Point rbm_p2 = vertexes[3];
+            Math.Point rbm_p1 = vertexes[0];
+            Math.Line rbm_Line = new Math.Line(rbm_p1, rbm_p2);
             searchPoints.AddOnLine("OnLineRightOfMiddleBottom", rbm_Line, drawingSurface);
 
-            Point rtm_p2 = vertexes[2];
-            Point rtm_p1 = vertexes[1];
-            Line rtm_Line = new Line(rtm_p1, rtm_p2);
+            Math.Point rtm_p2 = vertexes[2];
+            Math.Point rtm_p1 = vertexes[1];
+            Math.Line rtm_Line = new Math.Line(rtm_p1, rtm_p2);
             searchPoints.AddOnLine("OnLineRightOfMiddleTop", rtm_Line, drawingSurface);
 
-            Point ltm_p2 = vertexes[10];
-            Point ltm_p1 = vertexes[9];
-            Line ltm_Line = new Line(ltm_p1, ltm_p2);
+            Math.Point ltm_p2 = vertexes[10];
+            Math.Point ltm_p1 = vertexes[9];
+            Math.Line ltm_Line = new Math.Line(ltm_p1, ltm_p2);
             searchPoints.AddOnLine("OnLineLeftOfMiddleTop", ltm_Line, drawingSurface);
 
-            Point lbm_p2 = vertexes[11];
-            Point lbm_p1 = vertexes[8];
-            Line lbm_Line = new Line(lbm_p1, lbm_p2);
+            Math.Point lbm_p2 = vertexes[11];
+            Math.Point lbm_p1 = vertexes[8];
+            Math.Line lbm_Line = new Math.Line(lbm_p1, lbm_p2);
             searchPoints.AddOnLine("OnLineLeftOfMiddleBottom", lbm_Line, drawingSurface);
 
-            Point rbm_in_p2 = vertexes[7];
-            Point rbm_in_p1 = vertexes[4];
-            Line rbm_in_Line = new Line(rbm_in_p1, rbm_in_p2);
+            Math.Point rbm_in_p2 = vertexes[7];
+            Math.Point rbm_in_p1 = vertexes[4];
+            Math.Line rbm_in_Line = new Math.Line(rbm_in_p1, rbm_in_p2);
             searchPoints.AddOnLine("OnLineRightOfMiddleBottomIn", rbm_in_Line, drawingSurface);
 
-            Point rtm_in_p2 = vertexes[6];
-            Point rtm_in_p1 = vertexes[5];
-            Line rtm_in_Line = new Line(rtm_in_p1, rtm_in_p2);
+            Math.Point rtm_in_p2 = vertexes[6];
+            Math.Point rtm_in_p1 = vertexes[5];
+            Math.Line rtm_in_Line = new Math.Line(rtm_in_p1, rtm_in_p2);
             searchPoints.AddOnLine("OnLineRightOfMiddleTopIn", rtm_in_Line, drawingSurface);
 
-            Point ltm_in_p2 = vertexes[14];
-            Point ltm_in_p1 = vertexes[13];
-            Line ltm_in_Line = new Line(ltm_in_p1, ltm_in_p2);
+            Math.Point ltm_in_p2 = vertexes[14];
+            Math.Point ltm_in_p1 = vertexes[13];
+            Math.Line ltm_in_Line = new Math.Line(ltm_in_p1, ltm_in_p2);
             searchPoints.AddOnLine("OnLineLeftOfMiddleTopIn", ltm_in_Line, drawingSurface);
 
-            Point lbm_in_p2 = vertexes[15];
-            Point lbm_in_p1 = vertexes[12];
-            Line lbm_in_Line = new Line(lbm_in_p1, lbm_in_p2);
+            Math.Point lbm_in_p2 = vertexes[15];
+            Math.Point lbm_in_p1 = vertexes[12];
+            Math.Line lbm_in_Line = new Math.Line(lbm_in_p1, lbm_in_p2);
             searchPoints.AddOnLine("OnLineLeftOfMiddleBottomIn", lbm_in_Line, drawingSurface);
 
             p = this.RightPoint;
-            Point onBasisRightPoint = p;
+            Math.Point onBasisRightPoint = p;
             p = this.LeftPoint;
-            Line cl_L = new Line(p, onBasisRightPoint);
+            Math.Line cl_L = new Math.Line(p, onBasisRightPoint);
             searchPoints.AddOnLine("OnLineCenter", cl_L, drawingSurface);
 
             return searchPoints;
@@ -2295,7 +2295,7 @@ namespace ValleLia.Entities.General {
             Tracker tracker;
 
             // 長さの変更
-            Point leftVector = this.Vector * -1d;
+            Math.Point leftVector = this.Vector * -1d;
             tracker = this.CreateModifyOnAxisTracker(drawingSurface, "LeftPoint", this.LeftPoint, this.LeftPoint, leftVector);
             trackers.Add(tracker);
 
@@ -2316,7 +2316,7 @@ namespace ValleLia.Entities.General {
             // non-zero Top or Bottom cut. Only one cut family can be edited while an angle is set.
             if (this.CutAngleLeft == 0 || (this.CutTypeLeft != SteelOfOType.CutTypeFlag.Top && this.CutTypeLeft != SteelOfOType.CutTypeFlag.Bottom)) {
                 double factorLength = this.SizeB * 0.25;
-                Point direction;
+                Math.Point direction;
 
                 // 配置方向の変更
                 if (this.CutTypeLeft == SteelOfOType.CutTypeFlag.Lower) {
@@ -2326,13 +2326,13 @@ namespace ValleLia.Entities.General {
                     direction = -this.Vector;
                 }
 
-                Point lowerMiddlePoint = (vertexes[11] + vertexes[10]) / 2;
-                Point upperMiddlePoint = (vertexes[8] + vertexes[9]) / 2;
+                Math.Point lowerMiddlePoint = (vertexes[11] + vertexes[10]) / 2;
+                Math.Point upperMiddlePoint = (vertexes[8] + vertexes[9]) / 2;
 
                 // The handle is placed a quarter of SizeB from the end, offset along the length by
                 // tan(angle) times that distance. It therefore sits on the current cut face.
-                Point normalOfSpaceAngle = direction * factorLength * System.Math.Tan(Angle.ToRadian(this.CutAngleLeft));
-                Point opposite = this.Normal * factorLength;
+                Math.Point normalOfSpaceAngle = direction * factorLength * System.Math.Tan(Angle.ToRadian(this.CutAngleLeft));
+                Math.Point opposite = this.Normal * factorLength;
 
                 tracker = this.CreateModifyAngleTracker(drawingSurface, "CutAngleLeftLower", lowerMiddlePoint - opposite + normalOfSpaceAngle, upperMiddlePoint, -this.YVector, -this.Normal, 0.0);
                 if (tracker != null) {
@@ -2352,7 +2352,7 @@ namespace ValleLia.Entities.General {
             // active.
             if (this.CutAngleLeft == 0 || (this.CutTypeLeft != SteelOfOType.CutTypeFlag.Lower && this.CutTypeLeft != SteelOfOType.CutTypeFlag.Upper)) {
                 double factorLength = this.SizeA * 0.25;
-                Point direction;
+                Math.Point direction;
 
                 // 配置方向の変更
                 if (this.CutTypeLeft == SteelOfOType.CutTypeFlag.Bottom) {
@@ -2362,11 +2362,11 @@ namespace ValleLia.Entities.General {
                     direction = -this.Vector;
                 }
 
-                Point bottomMiddlePoint = (vertexes[8] + vertexes[11]) / 2;
-                Point topMiddlePoint = (vertexes[9] + vertexes[10]) / 2;
+                Math.Point bottomMiddlePoint = (vertexes[8] + vertexes[11]) / 2;
+                Math.Point topMiddlePoint = (vertexes[9] + vertexes[10]) / 2;
 
-                Point normalOfSpaceAngle = direction * factorLength * System.Math.Tan(Angle.ToRadian(this.CutAngleLeft));
-                Point opposite = this.YVector * factorLength;
+                Math.Point normalOfSpaceAngle = direction * factorLength * System.Math.Tan(Angle.ToRadian(this.CutAngleLeft));
+                Math.Point opposite = this.YVector * factorLength;
 
                 tracker = this.CreateModifyAngleTracker(drawingSurface, "CutAngleLeftBottom", bottomMiddlePoint - opposite + normalOfSpaceAngle, topMiddlePoint, this.Normal, -this.YVector, 0.0);
                 if (tracker != null) {
@@ -2385,7 +2385,7 @@ namespace ValleLia.Entities.General {
             // Right-end handles mirror the left end, with the direction along the length reversed.
             if (this.CutAngleRight == 0 || (this.CutTypeRight != SteelOfOType.CutTypeFlag.Top && this.CutTypeRight != SteelOfOType.CutTypeFlag.Bottom)) {
                 double factorLength = this.SizeB * 0.25;
-                Point direction;
+                Math.Point direction;
 
                 // 配置方向の変更
                 if (this.CutTypeRight == SteelOfOType.CutTypeFlag.Lower) {
@@ -2395,11 +2395,11 @@ namespace ValleLia.Entities.General {
                     direction = this.Vector;
                 }
 
-                Point lowerMiddlePoint = (vertexes[3] + vertexes[2]) / 2;
-                Point upperMiddlePoint = (vertexes[0] + vertexes[1]) / 2;
+                Math.Point lowerMiddlePoint = (vertexes[3] + vertexes[2]) / 2;
+                Math.Point upperMiddlePoint = (vertexes[0] + vertexes[1]) / 2;
 
-                Point normalOfSpaceAngle = direction * factorLength * System.Math.Tan(Angle.ToRadian(this.CutAngleRight));
-                Point opposite = this.Normal * factorLength;
+                Math.Point normalOfSpaceAngle = direction * factorLength * System.Math.Tan(Angle.ToRadian(this.CutAngleRight));
+                Math.Point opposite = this.Normal * factorLength;
 
                 tracker = this.CreateModifyAngleTracker(drawingSurface, "CutAngleRightLower", lowerMiddlePoint - opposite + normalOfSpaceAngle, upperMiddlePoint, this.YVector, -this.Normal, 0.0);
                 if (tracker != null) {
@@ -2417,7 +2417,7 @@ namespace ValleLia.Entities.General {
             }
             if (this.CutAngleRight == 0 || (this.CutTypeRight != SteelOfOType.CutTypeFlag.Lower && this.CutTypeRight != SteelOfOType.CutTypeFlag.Upper)) {
                 double factorLength = this.SizeA * 0.25;
-                Point direction;
+                Math.Point direction;
 
                 // 配置方向の変更
                 if (this.CutTypeRight == SteelOfOType.CutTypeFlag.Bottom) {
@@ -2427,11 +2427,11 @@ namespace ValleLia.Entities.General {
                     direction = this.Vector;
                 }
 
-                Point bottomMiddlePoint = (vertexes[0] + vertexes[3]) / 2;
-                Point topMiddlePoint = (vertexes[1] + vertexes[2]) / 2;
+                Math.Point bottomMiddlePoint = (vertexes[0] + vertexes[3]) / 2;
+                Math.Point topMiddlePoint = (vertexes[1] + vertexes[2]) / 2;
 
-                Point normalOfSpaceAngle = direction * factorLength * System.Math.Tan(Angle.ToRadian(this.CutAngleRight));
-                Point opposite = this.YVector * factorLength;
+                Math.Point normalOfSpaceAngle = direction * factorLength * System.Math.Tan(Angle.ToRadian(this.CutAngleRight));
+                Math.Point opposite = this.YVector * factorLength;
 
                 tracker = this.CreateModifyAngleTracker(drawingSurface, "CutAngleRightBottom", bottomMiddlePoint - opposite + normalOfSpaceAngle, topMiddlePoint, -this.Normal, -this.YVector, 0.0);
                 if (tracker != null) {
@@ -2494,7 +2494,7 @@ namespace ValleLia.Entities.General {
         public virtual Box GetBoundingBox(IDrawingSurface drawingSurface) {
             Box boundingBox = new Box();
 
-            Point point = this.BasePoint;
+            Math.Point point = this.BasePoint;
             boundingBox.Center = point;
             return boundingBox;
         }
@@ -2515,17 +2515,17 @@ namespace ValleLia.Entities.General {
 
             // Intersection is tested against the centre axis line only, so a clip box touching
             // only the outer faces does not count.
-            Line baseLine = this.GetClipBaseLine();
+            Math.Line baseLine = this.GetClipBaseLine();
 
             intersects = clipBox.Intersects(baseLine);
             return intersects;
         }
 
-        public override Point GetInterferenceNormal() {
+        public override Math.Point GetInterferenceNormal() {
             return this.Normal;
         }
 
-        public override Point GetInterferenceVector() {
+        public override Math.Point GetInterferenceVector() {
             return this.Vector;
         }
 
@@ -2575,20 +2575,20 @@ namespace ValleLia.Entities.General {
             if (!this.GetParameter(arg.BasePointName, ref valueString)) {
                 return false;
             }
-            Point bp = Point.Parse(valueString);
+            Math.Point bp = Math.Point.Parse(valueString);
 
             if (!this.GetParameter(arg.MovePointName, ref valueString)) {
                 return false;
             }
-            Point mp = Point.Parse(valueString);
+            Math.Point mp = Math.Point.Parse(valueString);
 
-            Point vector = this.Vector;
-            Point normal = this.Normal;
+            Math.Point vector = this.Vector;
+            Math.Point normal = this.Normal;
             // Only the XY plane (A across) and the XZ plane (B across) can be resized by
             // measurement. Other planes return false.
             switch (arg.GetAxisType(normal, vector)) {
                 case MeasureArg.AxisTypes.XY: {
-                        Rectangle rect = new Rectangle();
+                        Math.Rectangle rect = new Math.Rectangle();
                         rect.Center = this.BasePoint;
                         rect.Width = this.Depth;
                         rect.Height = this.SizeA;
@@ -2605,21 +2605,21 @@ namespace ValleLia.Entities.General {
                         // The base point is reset to the midpoint of rectangle edges 0 and 2.
                         this.Depth = rect.Width;
                         this.SizeA = rect.Height;
-                        Point p1 = (rect.get_Edge(0) + rect.get_Edge(2)) / 2;
+                        Math.Point p1 = (rect.get_Edge(0) + rect.get_Edge(2)) / 2;
                         this.BasePoint = p1;
                     }
                     return true;
 
                 case MeasureArg.AxisTypes.XZ: {
-                        Rectangle rect = new Rectangle();
+                        Math.Rectangle rect = new Math.Rectangle();
                         // The rectangle is centred half of SizeB below the base point, which is
                         // the section's centre.
-                        Point p1 = -this.Normal * (this.SizeB * 0.5);
-                        Point center = this.BasePoint + p1;
+                        Math.Point p1 = -this.Normal * (this.SizeB * 0.5);
+                        Math.Point center = this.BasePoint + p1;
                         rect.Center = center;
                         rect.Width = this.Depth;
                         rect.Height = this.SizeB;
-                        Point yv = this.YVector;
+                        Math.Point yv = this.YVector;
                         rect.Normal = yv;
                         rect.Vector = vector;
                         if (!arg.MeasureMoveRectangle(ref rect, bp, mp)) {
@@ -2633,8 +2633,8 @@ namespace ValleLia.Entities.General {
                         // in B so that the opposite face stays put. For example, B 100 becoming 80
                         // moves the base 20 along Normal.
                         if (arg.MovePointLabel.EndsWith("OfUpper")) {
-                            Point dp = this.Normal * (this.SizeB - rh);
-                            Point newBasePoint = this.BasePoint - dp;
+                            Math.Point dp = this.Normal * (this.SizeB - rh);
+                            Math.Point newBasePoint = this.BasePoint - dp;
                             this.BasePoint = newBasePoint;
                         }
                         this.SizeB = rh;
@@ -2692,9 +2692,9 @@ namespace ValleLia.Entities.General {
                         depth = depth - minLength;
                     }
 
-                    Point dp = this.StartPoint - this.EndPoint;
-                    Point dd = dp.UnitVector();// 配置方向の逆向き
-                    double curAngle = Point.Angle(arg.Vector, dd);
+                    Math.Point dp = this.StartPoint - this.EndPoint;
+                    Math.Point dd = dp.UnitVector();// 配置方向の逆向き
+                    double curAngle = Math.Point.Angle(arg.Vector, dd);
                     curAngle = System.Math.Abs(Angle.Revise(curAngle));
                     // A drag at right angles to the member is ignored. Otherwise the base point
                     // shifts by half the change so that the opposite end stays fixed.
@@ -2702,13 +2702,13 @@ namespace ValleLia.Entities.General {
                         // 長さの変化量の半分だけ基点を配置方向に動かし長さを設定
                         var value = ((beforeDepth - depth) * 0.5);
                         if (curAngle < 90) {
-                            Point p1 = this.Vector * value;
-                            Point newPoint = this.BasePoint + p1;
+                            Math.Point p1 = this.Vector * value;
+                            Math.Point newPoint = this.BasePoint + p1;
                             this.BasePoint = newPoint;
                         }
                         else {
-                            Point p1 = this.Vector * value;
-                            Point newPoint = this.BasePoint - p1;
+                            Math.Point p1 = this.Vector * value;
+                            Math.Point newPoint = this.BasePoint - p1;
                             this.BasePoint = newPoint;
                         }
 
@@ -2980,20 +2980,20 @@ namespace ValleLia.Entities.General {
         }
         #endregion
         #region IRouteInfomation メンバ
-        public virtual Point GetRouteInfomationBasePoint([MarshalAs(UnmanagedType.U1)] bool connectCenter) {
+        public virtual Math.Point GetRouteInfomationBasePoint([MarshalAs(UnmanagedType.U1)] bool connectCenter) {
             // The label anchor is the centre of the axis between the start and end points.
             // connectCenter has no effect.
-            Point bp = this.EndPoint;
-            Point m1 = (this.StartPoint + bp) * 0.5;
+            Math.Point bp = this.EndPoint;
+            Math.Point m1 = (this.StartPoint + bp) * 0.5;
             return m1;
         }
         #endregion IRouteInfomation メンバ
         #region IFrameRoute メンバ
-        public virtual Point GetFrameRouteVector() {
+        public virtual Math.Point GetFrameRouteVector() {
             return this.Vector;
         }
 
-        public virtual Point GetFrameRouteNormal() {
+        public virtual Math.Point GetFrameRouteNormal() {
             return this.Normal;
         }
 
@@ -3043,8 +3043,8 @@ namespace ValleLia.Entities.General {
                 return;
             }
 
-            Point p0 = this.StartPoint;
-            Point p = this.EndPoint;
+            Math.Point p0 = this.StartPoint;
+            Math.Point p = this.EndPoint;
 
             var ev = p - p0;
             var uv = ev.UnitVector();
@@ -3075,9 +3075,9 @@ namespace ValleLia.Entities.General {
             else {
                 // The base point moves half the change toward the fixed end, so only the stretched
                 // end moves.
-                Point p1 = this.Vector * ((this.Depth - depth) * 0.5);
+                Math.Point p1 = this.Vector * ((this.Depth - depth) * 0.5);
 
-                Point vp;
+                Math.Point vp;
                 if (b) {
                     vp = p1;
                 }
@@ -3109,12 +3109,12 @@ namespace ValleLia.Entities.General {
             // the stored primitives stay unchanged.
             if (this.IsExternal) {
                 p1 = p1.Clone() as ValleLia.Primitives.SteelOfOType;
-                Point basePoint = this.ExternalBasePoint;
+                Math.Point basePoint = this.ExternalBasePoint;
                 p1.Move(basePoint);
             }
             if (steel.IsExternal) {
                 p2 = p2.Clone() as ValleLia.Primitives.SteelOfOType;
-                Point basePoint = steel.ExternalBasePoint;
+                Math.Point basePoint = steel.ExternalBasePoint;
                 p2.Move(basePoint);
             }
             if (!p1.IsNear(p2, 0.001)) {
@@ -3123,27 +3123,27 @@ namespace ValleLia.Entities.General {
 
             return true;
         }
-        public Point GetNormal() {
+        public Math.Point GetNormal() {
             return this.Normal;
         }
 
-        public Point GetVector() {
+        public Math.Point GetVector() {
             return this.Vector;
         }
 
-        public void SetNormalAndVector(Point normal, Point vector) {
+        public void SetNormalAndVector(Math.Point normal, Math.Point vector) {
             // Vector must be set first. The Y axis is then computed as normal × vector and stored
             // through the YVector setter.
             this.Vector = vector;
-            var yv = Point.Cross(normal, vector);
+            var yv = Math.Point.Cross(normal, vector);
             this.YVector = yv;
         }
 
-        public Point GetBasePoint() {
+        public Math.Point GetBasePoint() {
             return this.BasePoint;
         }
 
-        public void SetBasePoint(Point value) {
+        public void SetBasePoint(Math.Point value) {
             this.BasePoint = value;
         }
 

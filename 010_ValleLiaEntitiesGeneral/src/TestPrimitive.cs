@@ -42,13 +42,13 @@ namespace ValleLia.Entities.General
         /// Gets or sets the base point.
         /// </summary>
         /// <value>The base point.</value>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
                 // The getter always reports Point.Empty, and the setter discards any value
                 // assigned.
-                var returnValue = Point.Empty;
+                var returnValue = Math.Point.Empty;
 
                 // Keeps this entity reachable until the value has been produced.
                 GC.KeepAlive(this);

@@ -300,11 +300,11 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// 方向を示すベクトルをこの文字図形の向きを考慮して取得します。
 		/// </summary>
-		public Point YVector
+		public Math.Point YVector
 		{
 			get
 			{
-				Point ret = primitive.YVector;
+				Math.Point ret = primitive.YVector;
 				GC.KeepAlive(this);
 				return ret;
 			}
@@ -1394,7 +1394,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				Point ret = primitive.BasePoint;
+				Math.Point ret = primitive.BasePoint;
 				GC.KeepAlive(this);
 				return ret;
 			}
@@ -1440,7 +1440,7 @@ namespace ValleLia.Entities.General
 				}
 				primitive.SetOffset(value);
 				// A non-zero offset turns the leader on.
-				if (!value.IsNear(Point.Empty)
+				if (!value.IsNear(Math.Point.Empty)
 					&& !HaveLine)
 				{
 					HaveLine = true;
@@ -2114,7 +2114,7 @@ namespace ValleLia.Entities.General
 		public bool GetBaseAlignment(ValleLia.Math.Point offSet, bool planeOnly, ref ValleLia.Drawing.Text.Alignment alignment)
 		{
 			ValleLia.Math.Matrix matrix;
-			Point point = this.Vector;
+			Math.Point point = this.Vector;
 
 			ValleLia.Drawing.IDrawingSurface surface = OwnerDrawingSurface;
 			if (surface != null)
@@ -2698,17 +2698,17 @@ namespace ValleLia.Entities.General
 
 			if (name == "Normal")
 			{
-				Point normal = this.Normal;
+				Math.Point normal = this.Normal;
 				value = normal.ToString();
 			}
 			else if (name == "Vector")
 			{
-				Point vector = this.Vector;
+				Math.Point vector = this.Vector;
 				value = vector.ToString();
 			}
 			else if (name == "YVector")
 			{
-				Point vector = this.YVector;
+				Math.Point vector = this.YVector;
 				value = vector.ToString();
 			}
 			else if (name == "PaperModel")
@@ -2873,12 +2873,12 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "BasePoint")
 			{
-				Point basePoint = this.BasePoint;
+				Math.Point basePoint = this.BasePoint;
 				value = basePoint.ToString();
 			}
 			else if (name == "Offset")
 			{
-				Point basePoint = this.RealOffset;
+				Math.Point basePoint = this.RealOffset;
 				value = basePoint.ToString();
 			}
 			else if (name == "AutoResizeOfOffset")
@@ -3037,12 +3037,12 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "BasePoint")
 			{
-				Point basePoint = Point.Parse(value);
+				Math.Point basePoint = Math.Point.Parse(value);
 				BasePoint = basePoint;
 			}
 			else if (name == "Offset")
 			{
-				Point offset = Point.Parse(value);
+				Math.Point offset = Math.Point.Parse(value);
 				RealOffset = offset;
 			}
 			else if (name == "AutoResizeOfOffset")
@@ -4431,9 +4431,9 @@ namespace ValleLia.Entities.General
 			Backup();
 			// ■変数宣言
 			ValleLia.Math.Matrix matrix;
-			Point point;
-			Point point1;
-			Point point4;
+			Math.Point point;
+			Math.Point point1;
+			Math.Point point4;
 			// ■原点へ移して計算
 			point4 = -arg.BasePoint;
 			primitive.Move(point4);
@@ -4444,8 +4444,8 @@ namespace ValleLia.Entities.General
 				// 移動したい回転を行い、最後に元の面に戻す。
 
 				matrix = new ValleLia.Math.Matrix();
-				point = new Point();
-				point1 = new Point();
+				point = new Math.Point();
+				point1 = new Math.Point();
 
 
 				// A flat text is rotated in the surface frame. An elevation text is rotated
@@ -4467,8 +4467,8 @@ namespace ValleLia.Entities.General
 					{
 						// 先に文字固定の行列が設定されている場合
 						matrix = arg.TextLockMatrix;
-						point = Point.XVector;
-						point1 = Point.ZVector;
+						point = Math.Point.XVector;
+						point1 = Math.Point.ZVector;
 					}
 					else
 					{
@@ -4537,19 +4537,19 @@ namespace ValleLia.Entities.General
 			{
 				if (primitive.Normal.Z >= 0)
 				{
-					primitive.Normal = Point.ZVector;
+					primitive.Normal = Math.Point.ZVector;
 				}
 				else
 				{
-					primitive.Normal = (-Point.ZVector);
+					primitive.Normal = (-Math.Point.ZVector);
 				}
 				if (primitive.Vector.IsNearXY() == true)
 				{
-					primitive.Vector = Point.XVector;
+					primitive.Vector = Math.Point.XVector;
 				}
 				else
 				{
-					Point vector = primitive.Vector;
+					Math.Point vector = primitive.Vector;
 					vector.Z = 0;
 					var unitVec = vector.UnitVector();
 					primitive.Vector = unitVec;
@@ -4586,12 +4586,12 @@ namespace ValleLia.Entities.General
 			Backup();
 
 			// ■変数宣言
-			Point point;
-			Point point1;
-			Point point2;
+			Math.Point point;
+			Math.Point point1;
+			Math.Point point2;
 			ValleLia.Math.Matrix matrix;
-			Point point3;
-			Point point4;
+			Math.Point point3;
+			Math.Point point4;
 
 			// ■原点に座標の移動
 			point4 = -arg.BasePoint;
@@ -4618,7 +4618,7 @@ namespace ValleLia.Entities.General
 
 					// For flat text the normal is rebuilt as the cross product of the mirrored X
 					// and Y vectors, so a mirror turns the face over correctly.
-					point3 = Point.Cross(primitive.Vector, point);
+					point3 = Math.Point.Cross(primitive.Vector, point);
 
 					primitive.Normal = point3;
 				}
@@ -4641,7 +4641,7 @@ namespace ValleLia.Entities.General
 
 					point.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
 
-					point2 = Point.Cross(primitive.Vector, point);
+					point2 = Math.Point.Cross(primitive.Vector, point);
 
 					primitive.Normal = point2;
 				}
@@ -4920,7 +4920,7 @@ namespace ValleLia.Entities.General
 					offset.op_MultiplicationAssignment(matrix);
 				}
 
-				Point orgPoint = BasePoint + offset;
+				Math.Point orgPoint = BasePoint + offset;
 				// The last line point is replaced by the recomputed text position, so edits work
 				// on absolute points. ChangeOffsets then turns them back into differences.
 				theOffsets[theOffsets.Count - 1] = orgPoint;
@@ -4942,27 +4942,27 @@ namespace ValleLia.Entities.General
 					// keeps that segment parallel to its old direction.
 					if (theOffsets.Count != 2 && count != 0)
 					{
-						Point aPoint = theOffsets[theOffsets.Count - 2];
-						Point vector = theOffsets[theOffsets.Count - 1] - aPoint;
+						Math.Point aPoint = theOffsets[theOffsets.Count - 2];
+						Math.Point vector = theOffsets[theOffsets.Count - 1] - aPoint;
 						ValleLia.Math.Matrix transform = drawingSurface.TransformMatrix;
 						vector.op_MultiplicationAssignment(transform);
 						vector = vector.UnitVectorXY();
 						ValleLia.Math.Matrix inverse = drawingSurface.TransformReverseMatrix;
-						Point normalVec = Point.ZVector;
-						Point position = Point.Cross(vector, normalVec) * inverse;
+						Math.Point normalVec = Math.Point.ZVector;
+						Math.Point position = Math.Point.Cross(vector, normalVec) * inverse;
 						int index = theOffsets.Count - 1;
-						Point point = theOffsets[index] + moveVector;
+						Math.Point point = theOffsets[index] + moveVector;
 						theOffsets[index] = point;
 						int num2 = theOffsets.Count - 2;
-						Point d = position * moveVector.ComponentsOfVector(position);
-						Point point3 = theOffsets[num2] + d;
+						Math.Point d = position * moveVector.ComponentsOfVector(position);
+						Math.Point point3 = theOffsets[num2] + d;
 						theOffsets[num2] = point3;
 					}
 					else
 					{
 						// For a single straight leader, or a name without an index, the end is set
 						// to the previous point plus moveVector.
-						Point endPoint = theOffsets[theOffsets.Count - 2] + moveVector;
+						Math.Point endPoint = theOffsets[theOffsets.Count - 2] + moveVector;
 						theOffsets[theOffsets.Count - 1] = endPoint;
 					}
 
@@ -4975,10 +4975,10 @@ namespace ValleLia.Entities.General
 					// is taken as the wanted segment, not as a shift.
 					if (num4 >= 1 && num4 < theOffsets.Count)
 					{
-						Point point4 = theOffsets[num4 - 1];
-						Point point5 = theOffsets[num4] - point4;
-						Point point6 = moveVector - point5;
-						Point point7 = theOffsets[num4] + point6;
+						Math.Point point4 = theOffsets[num4 - 1];
+						Math.Point point5 = theOffsets[num4] - point4;
+						Math.Point point6 = moveVector - point5;
+						Math.Point point7 = theOffsets[num4] + point6;
 						theOffsets[num4] = point7;
 					}
 				}
@@ -4990,19 +4990,19 @@ namespace ValleLia.Entities.General
 					// exists and the lines meet, so the joints stay on the adjacent lines.
 					if (num3 < theOffsets.Count && num3 > 0)
 					{
-						Point point8 = theOffsets[num3];
+						Math.Point point8 = theOffsets[num3];
 						int num2 = num3 - 1;
-						Point point3 = theOffsets[num2];
-						Point point9 = theOffsets[num3] + moveVector;
+						Math.Point point3 = theOffsets[num2];
+						Math.Point point9 = theOffsets[num3] + moveVector;
 						theOffsets[num3] = point9;
-						Point point10 = theOffsets[num2] + moveVector;
+						Math.Point point10 = theOffsets[num2] + moveVector;
 						theOffsets[num2] = point10;
-						Point point11 = theOffsets[num3];
-						Point point12 = theOffsets[num2];
+						Math.Point point11 = theOffsets[num3];
+						Math.Point point12 = theOffsets[num2];
 						ValleLia.Math.Line line = new ValleLia.Math.Line(point12, point11);
 						if (num3 > 1)
 						{
-							Point point13 = theOffsets[num3 - 2];
+							Math.Point point13 = theOffsets[num3 - 2];
 							ValleLia.Math.Line line3 = new ValleLia.Math.Line();
 							if (line.GetCrossPoint(point13, point3, ref line3))
 							{
@@ -5012,7 +5012,7 @@ namespace ValleLia.Entities.General
 						if (num3 < theOffsets.Count - 1)
 						{
 							ValleLia.Math.Line line2 = new ValleLia.Math.Line();
-							Point point14 = theOffsets[num3 + 1];
+							Math.Point point14 = theOffsets[num3 + 1];
 							if (line.GetCrossPoint(point8, point14, ref line2))
 							{
 								theOffsets[num3] = line2.S;
@@ -5154,7 +5154,7 @@ namespace ValleLia.Entities.General
 
 				ChangeOffsets(theOffsets);
 
-				Point point = Offset;
+				Math.Point point = Offset;
 
 				// After a point is deleted, the leader is turned off when the offset is now empty.
 				if (!point.IsEmpty())

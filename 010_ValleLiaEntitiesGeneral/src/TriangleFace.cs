@@ -35,7 +35,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Normal(Normal Vector)
         /// </summary>
-        public Point Normal
+        public Math.Point Normal
         {
             get
             {
@@ -54,7 +54,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Vector(Vector from Point0 to Point1)
         /// </summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
@@ -73,11 +73,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// YVector
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                Point v = primitive.Shape.YVector;
+                Math.Point v = primitive.Shape.YVector;
                 return v;
             }
         }
@@ -382,27 +382,27 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point vv = new Point();
+                Math.Point vv = new Math.Point();
 
                 // The edge from corner 0 to corner 1 grows or shrinks by the same amount at both
                 // ends, so its midpoint stays put. Example: going from length 10 to 14 gives n =
                 // 2, so corner 0 moves 2 back along the edge and corner 1 moves 2 forward. A
                 // negative difference pulls both corners inward.
                 Double n = (value - primitive.Length0) * 0.5;
-                Point p1 = primitive.Shape.get_Edge(0);
+                Math.Point p1 = primitive.Shape.get_Edge(0);
                 // The direction is taken before any corner moves. Corner 1 is then moved from its
                 // current position, and corner 0 has not been changed by then, so both corners
                 // move along the same unit vector.
-                Point v = primitive.Shape.get_Edge(1) - p1;
+                Math.Point v = primitive.Shape.get_Edge(1) - p1;
                 vv = v.UnitVector() * n;	// 移動ベクトル
 
                 // Backup runs before SetPoint, so any undo snapshot holds the old corners. Unlike
                 // the other setters, this one has no equality check, so a value equal to the
                 // current length still calls Backup.
                 Backup();
-                Point p0 = primitive.Shape.get_Edge(0) - vv;
+                Math.Point p0 = primitive.Shape.get_Edge(0) - vv;
                 primitive.Shape.SetPoint(0, p0);
-                Point p2 = primitive.Shape.get_Edge(1) + vv;
+                Math.Point p2 = primitive.Shape.get_Edge(1) + vv;
                 primitive.Shape.SetPoint(1, p2);
             }
         }
@@ -419,19 +419,19 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point vv = new Point();
+                Math.Point vv = new Math.Point();
 
                 // This works like Length0, but on the edge from corner 1 to corner 2. Half the
                 // change is applied at each end, so the midpoint of that edge does not move.
                 Double n = (value - primitive.Length1) * 0.5;
-                Point p0 = primitive.Shape.get_Edge(1);
-                Point v = primitive.Shape.get_Edge(2) - p0;
+                Math.Point p0 = primitive.Shape.get_Edge(1);
+                Math.Point v = primitive.Shape.get_Edge(2) - p0;
                 vv = v.UnitVector() * n;	// 移動ベクトル
 
                 Backup();
-                Point p1 = primitive.Shape.get_Edge(1) - vv;
+                Math.Point p1 = primitive.Shape.get_Edge(1) - vv;
                 primitive.Shape.SetPoint(1, p1);
-                Point p2 = primitive.Shape.get_Edge(2) + vv;
+                Math.Point p2 = primitive.Shape.get_Edge(2) + vv;
                 primitive.Shape.SetPoint(2, p2);
             }
         }
@@ -448,20 +448,20 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point vv = new Point();
+                Math.Point vv = new Math.Point();
 
                 // This works like Length0, but on the closing edge from corner 2 back to corner 0.
                 // Half the change is applied at each end, so the midpoint of that edge does not
                 // move.
                 Double n = (value - primitive.Length2) * 0.5;
-                Point p2 = primitive.Shape.get_Edge(2);
-                Point v = primitive.Shape.get_Edge(0) - p2;
+                Math.Point p2 = primitive.Shape.get_Edge(2);
+                Math.Point v = primitive.Shape.get_Edge(0) - p2;
                 vv = v.UnitVector() * n;	// 移動ベクトル
 
                 Backup();
-                Point p0 = primitive.Shape.get_Edge(2) - vv;
+                Math.Point p0 = primitive.Shape.get_Edge(2) - vv;
                 primitive.Shape.SetPoint(2, p0);
-                Point p1 = primitive.Shape.get_Edge(0) + vv;
+                Math.Point p1 = primitive.Shape.get_Edge(0) + vv;
                 primitive.Shape.SetPoint(0, p1);
             }
         }
@@ -469,7 +469,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// BasePoint
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -488,16 +488,16 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// CenterPoint
         /// </summary>
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
-                Point p0 = primitive.Shape[0];
-                Point p1 = primitive.Shape[1];
-                Point p2 = primitive.Shape[2];
+                Math.Point p0 = primitive.Shape[0];
+                Math.Point p1 = primitive.Shape[1];
+                Math.Point p2 = primitive.Shape[2];
                 // This is the centroid, the average of the three corners. For example, corners
                 // (0,0), (3,0) and (0,3) give (1,1).
-                Point v = (p0 + p1 + p2) / 3.0;
+                Math.Point v = (p0 + p1 + p2) / 3.0;
                 return v;
             }
             set
@@ -507,8 +507,8 @@ namespace ValleLia.Entities.General
                     Backup();
                     // CenterPoint is read again after Backup. The setter moves the whole face by
                     // the difference, so the shape stays the same and only its position changes.
-                    Point c0 = CenterPoint;
-                    Point v = value - c0;
+                    Math.Point c0 = CenterPoint;
+                    Math.Point v = value - c0;
                     primitive.Move(v);
                 }
             }
@@ -518,9 +518,9 @@ namespace ValleLia.Entities.General
         /// Point for index＜3
         /// </summary>
         [SpecialName]
-        public Point get_PassPoint(Int32 index)
+        public Math.Point get_PassPoint(Int32 index)
         {
-            Point p = primitive.Shape.get_Edge(index);
+            Math.Point p = primitive.Shape.get_Edge(index);
             return p;
         }
 
@@ -528,10 +528,10 @@ namespace ValleLia.Entities.General
         /// Middle point of edge for index＜3
         /// </summary>
         [SpecialName]
-        public Point get_PassCenterPoint(Int32 index)
+        public Math.Point get_PassCenterPoint(Int32 index)
         {
-            Line line = primitive.Shape.get_EdgeLine(index);
-            Point p = line.Middle;
+            Math.Line line = primitive.Shape.get_EdgeLine(index);
+            Math.Point p = line.Middle;
             return p;
         }
 
@@ -539,12 +539,12 @@ namespace ValleLia.Entities.General
         /// Point on edge for index＜3
         /// </summary>
         [IndexerName("OnLinePoint")]
-        public Point this[Int32 index, Double interpolater]
+        public Math.Point this[Int32 index, Double interpolater]
         {
             get
             {
-                Line line = primitive.Shape.get_EdgeLine(index);
-                Point p = line.Lerp(interpolater);
+                Math.Line line = primitive.Shape.get_EdgeLine(index);
+                Math.Point p = line.Lerp(interpolater);
                 return p;
             }
         }
@@ -560,7 +560,7 @@ namespace ValleLia.Entities.General
             // because the flags returned for this array are read by the same index.
             for (Int32 n = 0; n <= 2; ++n)
             {
-                Point p = get_PassPoint(n);
+                Math.Point p = get_PassPoint(n);
                 edgePoints.Add(p);
             }
             return edgePoints;
@@ -597,23 +597,23 @@ namespace ValleLia.Entities.General
             PointArray p = new PointArray();
             for (Int32 n = 0; n <= 2; ++n)
             {
-                Point p1 = primitive.Shape.get_Edge(n);
+                Math.Point p1 = primitive.Shape.get_Edge(n);
                 p.Add(p1);
             }
 
             if (stretchTypes.Contains(0))
             {
-                Point p1 = primitive.Shape.get_Edge(0) + arg.MoveVector;
+                Math.Point p1 = primitive.Shape.get_Edge(0) + arg.MoveVector;
                 p[0] = p1;
             }
             if (stretchTypes.Contains(1))
             {
-                Point p2 = primitive.Shape.get_Edge(1) + arg.MoveVector;
+                Math.Point p2 = primitive.Shape.get_Edge(1) + arg.MoveVector;
                 p[1] = p2;
             }
             if (stretchTypes.Contains(2))
             {
-                Point p3 = primitive.Shape.get_Edge(2) + arg.MoveVector;
+                Math.Point p3 = primitive.Shape.get_Edge(2) + arg.MoveVector;
                 p[2] = p3;
             }
 
@@ -637,7 +637,7 @@ namespace ValleLia.Entities.General
         // <summary>
         // Set three points
         // </summary>
-        public void SetPoint(Point vector, Point normal, Point point1, Point point2, Point point3)
+        public void SetPoint(Math.Point vector, Math.Point normal, Math.Point point1, Math.Point point2, Math.Point point3)
         {
             // All five values are passed through together, so the shape's vector, normal and
             // corners are replaced in one call.
@@ -723,17 +723,17 @@ namespace ValleLia.Entities.General
                 String pName = StringConvert.GetParameterName(name);
                 if (pName == "Normal")
                 {
-                    Point n = Normal;
+                    Math.Point n = Normal;
                     value = n.ToString();
                 }
                 else if (pName == "Vector")
                 {
-                    Point v = Vector;
+                    Math.Point v = Vector;
                     value = v.ToString();
                 }
                 else if (pName == "YVector")
                 {
-                    Point yvector = YVector;
+                    Math.Point yvector = YVector;
                     value = yvector.ToString();
                 }
                 else if (pName == "PenColor")
@@ -811,26 +811,26 @@ namespace ValleLia.Entities.General
                     // The BasePoint parameter reports and sets the centroid, not the shape's
                     // BasePoint property. Both GetParameter and SetParameter follow this, so the
                     // two stay consistent.
-                    Point basePoint = CenterPoint;
+                    Math.Point basePoint = CenterPoint;
                     value = basePoint.ToString();
                 }
                 else if (pName == "PassPoint")
                 {
                     Int32 index = StringConvert.GetParameterParenthesisToInt(name, 0);
-                    Point p = get_PassPoint(index);
+                    Math.Point p = get_PassPoint(index);
                     value = p.ToString();
                 }
                 else if (pName == "PassCenterPoint")
                 {
                     Int32 index = StringConvert.GetParameterParenthesisToInt(name, 0);
-                    Point p = get_PassCenterPoint(index);
+                    Math.Point p = get_PassCenterPoint(index);
                     value = p.ToString();
                 }
                 else if (pName == "OnLine")
                 {
                     Int32 index = StringConvert.GetParameterParenthesisToInt(name, 0);
                     Double distance = StringConvert.GetParameterBracketToDouble(name, 0);
-                    Point p = this[index, distance];
+                    Math.Point p = this[index, distance];
                     value = p.ToString();
                 }
                 else
@@ -857,7 +857,7 @@ namespace ValleLia.Entities.General
                 // false.
                 if (name == "Normal")
                 {
-                    Point normal = Point.Parse(value);
+                    Math.Point normal = Math.Point.Parse(value);
                     Normal = normal;
                 }
                 else if (name == "PenColor")
@@ -932,7 +932,7 @@ namespace ValleLia.Entities.General
                 }
                 else if (name == "BasePoint")
                 {
-                    Point basePoint = Point.Parse(value);
+                    Math.Point basePoint = Math.Point.Parse(value);
                     CenterPoint = basePoint;
                 }
                 else
@@ -1138,14 +1138,14 @@ namespace ValleLia.Entities.General
             SearchPoints searchPoints = new SearchPoints();
             for (Int32 n = 0; n <= 2; ++n)
             {
-                Point p0 = get_PassPoint(n);
+                Math.Point p0 = get_PassPoint(n);
                 searchPoints.AddPoint(PrmName.get_PassPoints(n), p0, drawingSurface);
-                Point p5 = get_PassCenterPoint(n);
+                Math.Point p5 = get_PassCenterPoint(n);
                 searchPoints.AddPoint(PrmName.get_PassCenterPoints(n), p5, drawingSurface);
             }
             for (Int32 n = 0; n <= 2; ++n)
             {
-                Line line = primitive.Shape.get_EdgeLine(n);
+                Math.Line line = primitive.Shape.get_EdgeLine(n);
                 searchPoints.AddOnLine(PrmName.get_OnLines(n), line, drawingSurface);
             }
             return searchPoints;
@@ -1159,24 +1159,24 @@ namespace ValleLia.Entities.General
             Trackers trackers = new Trackers();
             for (Int32 n = 0; n <= 2; ++n)
             {
-                Point p1 = get_PassPoint(n);
+                Math.Point p1 = get_PassPoint(n);
                 // The tracker's two points are the same corner, meaning the drag starts from the
                 // corner itself.
-                Point p0 = get_PassPoint(n);
+                Math.Point p0 = get_PassPoint(n);
                 Tracker tracker = CreateModifyPointTracker(drawingSurface,
                     PrmName.get_PassPoints(n), p0, p1);
                 trackers.Add(tracker);
             }
             {
-                Point normal = Normal;
-                Point vector = Vector;
-                Point basePoint = CenterPoint;
+                Math.Point normal = Normal;
+                Math.Point vector = Vector;
+                Math.Point basePoint = CenterPoint;
                 Tracker tracker = CreateRotateTracker(drawingSurface, basePoint,
                                 GetRotateTrackerAngle(normal, vector, null));
                 trackers.Add(tracker);
             }
             {
-                Point basePoint = CenterPoint;
+                Math.Point basePoint = CenterPoint;
                 Tracker tracker = CreateMoveTracker(drawingSurface, basePoint);
                 trackers.Add(tracker);
             }
@@ -1236,20 +1236,20 @@ namespace ValleLia.Entities.General
         {
             // Each of the three edges is tested in turn, and the method returns true at the first
             // edge that touches the clip box.
-            Point p0 = primitive.Shape.get_Edge(0);
-            Point p1 = primitive.Shape.get_Edge(1);
+            Math.Point p0 = primitive.Shape.get_Edge(0);
+            Math.Point p1 = primitive.Shape.get_Edge(1);
             if (clipBox.Intersects(p0, p1))
             {
                 return true;
             }
-            Point p2 = primitive.Shape.get_Edge(1);
-            Point p3 = primitive.Shape.get_Edge(2);
+            Math.Point p2 = primitive.Shape.get_Edge(1);
+            Math.Point p3 = primitive.Shape.get_Edge(2);
             if (clipBox.Intersects(p2, p3))
             {
                 return true;
             }
-            Point p4 = primitive.Shape.get_Edge(2);
-            Point p5 = primitive.Shape.get_Edge(0);
+            Math.Point p4 = primitive.Shape.get_Edge(2);
+            Math.Point p5 = primitive.Shape.get_Edge(0);
             if (clipBox.Intersects(p4, p5))
             {
                 return true;
@@ -1272,13 +1272,13 @@ namespace ValleLia.Entities.General
             if (IsExternal)
             {
                 primitive1 = (ValleLia.Primitives.TriangleFace)primitive1.Clone();
-                Point basePoint1 = base.ExternalBasePoint;
+                Math.Point basePoint1 = base.ExternalBasePoint;
                 primitive1.Move(basePoint1);
             }
             if (entity2.IsExternal)
             {
                 primitive2 = (ValleLia.Primitives.TriangleFace)primitive2.Clone();
-                Point basePoint2 = entity2.ExternalBasePoint;
+                Math.Point basePoint2 = entity2.ExternalBasePoint;
                 primitive2.Move(basePoint2);
             }
             // The shapes count as near with a tolerance of 0.001. Only another TriangleFace can
@@ -1293,7 +1293,7 @@ namespace ValleLia.Entities.General
         // <summary>
         // Get interference normal
         // </summary>
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
         {
             return Normal;
         }
@@ -1301,7 +1301,7 @@ namespace ValleLia.Entities.General
         // <summary>
         // Get interference vector
         // </summary>
-        public override Point GetInterferenceVector()
+        public override Math.Point GetInterferenceVector()
         {
             return Vector;
         }
@@ -1324,7 +1324,7 @@ namespace ValleLia.Entities.General
             // Moving the base point to the origin, applying the transform, then moving back makes
             // the transform happen around the base point. Reversing that order would transform the
             // face around the origin instead.
-            Point vector = -arg.BasePoint;
+            Math.Point vector = -arg.BasePoint;
             primitive.Move(vector);
             primitive.Rotate(arg.RotateMatrix);
             primitive.Move(arg.BasePoint);
@@ -1336,7 +1336,7 @@ namespace ValleLia.Entities.General
         public virtual void Scale(ScaleArg arg)
         {
             Backup();
-            Point vector = -arg.BasePoint;
+            Math.Point vector = -arg.BasePoint;
             primitive.Move(vector);
             primitive.Scale(arg.Scale);
             primitive.Move(arg.BasePoint);
@@ -1348,7 +1348,7 @@ namespace ValleLia.Entities.General
         public virtual void Reverse(ReverseArg arg)
         {
             Backup();
-            Point vector = -arg.BasePoint;
+            Math.Point vector = -arg.BasePoint;
             primitive.Move(vector);
             primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             primitive.Move(arg.BasePoint);
@@ -1372,12 +1372,12 @@ namespace ValleLia.Entities.General
 
                         s = null;
                         if (GetParameter(arg.BasePointName, ref s) == false) { return false; }
-                        Point point0 = Point.Parse(s);
+                        Math.Point point0 = Math.Point.Parse(s);
 
                         if (GetParameter(arg.MovePointName, ref s) == false) { return false; }
-                        Point point1 = Point.Parse(s);
+                        Math.Point point1 = Math.Point.Parse(s);
 
-                        Point point2 = new Point();
+                        Math.Point point2 = new Math.Point();
 
                         Double distance = (point1 - point0).Length();
                         // If the two points are the same, nothing is moved but the method still
@@ -1390,8 +1390,8 @@ namespace ValleLia.Entities.General
                             point2 = point1 - point2;
 
                             // 移動後の対象点を算出
-                            Point etop = point1 + arg.Vector;
-                            point1 = Line.Project(point1, etop, point2);    // 2次元線の座標
+                            Math.Point etop = point1 + arg.Vector;
+                            point1 = Math.Line.Project(point1, etop, point2);    // 2次元線の座標
 
                             // The index inside the parentheses of the move-point name chooses
                             // which corner is replaced.
@@ -1431,22 +1431,22 @@ namespace ValleLia.Entities.General
                         PointArray points = new PointArray();
                         for (Int32 n2 = 0; n2 <= 2; ++n2)
                         {
-                            Point point = primitive.Shape.get_Edge(n2);
+                            Math.Point point = primitive.Shape.get_Edge(n2);
                             points.Add(point);
                         }
                         if (n == 0)
                         {
-                            Point p2 = points[0] + arg.Vector;
+                            Math.Point p2 = points[0] + arg.Vector;
                             points[0] = p2;
                         }
                         else if (n == 1)
                         {
-                            Point p2 = points[1] + arg.Vector;
+                            Math.Point p2 = points[1] + arg.Vector;
                             points[1] = p2;
                         }
                         else if (n == 2)
                         {
-                            Point p2 = points[2] + arg.Vector;
+                            Math.Point p2 = points[2] + arg.Vector;
                             points[2] = p2;
                         }
                         primitive.Shape.SetPoint(points);

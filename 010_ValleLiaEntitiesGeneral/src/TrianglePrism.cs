@@ -39,7 +39,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Gets or set upper direction.
         /// </summary>
-        public Point Normal
+        public Math.Point Normal
         {
             get { return primitive.ShapeOfLower.Normal; }
             set
@@ -54,7 +54,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Gets or set vector direction.
         /// </summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get { return primitive.ShapeOfLower.Vector; }
             set
@@ -67,11 +67,11 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Gets y vector direction.
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                Point p = primitive.ShapeOfLower.YVector;
+                Math.Point p = primitive.ShapeOfLower.YVector;
                 // Keeps this entity reachable until the primitive call has returned. The same
                 // pattern recurs throughout the class.
                 GC.KeepAlive(this);
@@ -370,7 +370,7 @@ namespace ValleLia.Entities.General
                     // so the chosen base stays put. For example, with ArrangeBaseID 1 (upper
                     // centre), changing depth from 10 to 20 moves the lower face by -10 along
                     // Normal and leaves the upper face where it was.
-                    Point pnt= this.BasePoint;
+                    Math.Point pnt= this.BasePoint;
                     primitive.Depth= value;
                     this.BasePoint= pnt;
                 }
@@ -389,23 +389,23 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point v= new Point();
+                Math.Point v= new Math.Point();
                 // s is half the change in length, and each end of edge 0 moves by s along the
                 // edge. For example, going from length 10 to 14 gives s = 2: vertex 0 moves 2 back
                 // and vertex 1 moves 2 forward, so the edge midpoint and the centroid stay fixed.
                 double s = (value - primitive.Length0) * 0.5;
-                Point p0= primitive.ShapeOfLower.get_Edge(0);
-                Point p1= primitive.ShapeOfLower.get_Edge(1);
-                Point g0= p1- p0;
+                Math.Point p0= primitive.ShapeOfLower.get_Edge(0);
+                Math.Point p1= primitive.ShapeOfLower.get_Edge(1);
+                Math.Point g0= p1- p0;
                 v= g0.UnitVector()*s;
                 // Backup is taken after the offset is computed but before any vertex is written.
                 Backup();
                 // Restoring BasePoint afterwards keeps vertex-based bases (IDs 3 to 8) in place;
                 // the centroid-based ones already stay fixed.
-                Point pnt= this.BasePoint;
-                Point lp0= primitive.ShapeOfLower.get_Edge(0)- v;
+                Math.Point pnt= this.BasePoint;
+                Math.Point lp0= primitive.ShapeOfLower.get_Edge(0)- v;
                 primitive.ShapeOfLower.SetPoint(0, lp0);
-                Point lp1= primitive.ShapeOfLower.get_Edge(1)+ v;
+                Math.Point lp1= primitive.ShapeOfLower.get_Edge(1)+ v;
                 primitive.ShapeOfLower.SetPoint(1, lp1);
                 this.BasePoint= pnt;
             }
@@ -423,18 +423,18 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point v= new Point();
+                Math.Point v= new Math.Point();
                 // Same scheme as Length0, applied to edge 1 (vertex 1 to vertex 2).
                 double s = (value - primitive.Length1) * 0.5;
-                Point p0= primitive.ShapeOfLower.get_Edge(1);
-                Point p1= primitive.ShapeOfLower.get_Edge(2);
-                Point g0= p1- p0;
+                Math.Point p0= primitive.ShapeOfLower.get_Edge(1);
+                Math.Point p1= primitive.ShapeOfLower.get_Edge(2);
+                Math.Point g0= p1- p0;
                 v= g0.UnitVector()*s;
                 Backup();
-                Point pnt= this.BasePoint;
-                Point lp0= primitive.ShapeOfLower.get_Edge(1)- v;
+                Math.Point pnt= this.BasePoint;
+                Math.Point lp0= primitive.ShapeOfLower.get_Edge(1)- v;
                 primitive.ShapeOfLower.SetPoint(1, lp0);
-                Point lp1= primitive.ShapeOfLower.get_Edge(2)+ v;
+                Math.Point lp1= primitive.ShapeOfLower.get_Edge(2)+ v;
                 primitive.ShapeOfLower.SetPoint(2, lp1);
                 this.BasePoint = pnt;
             }
@@ -452,19 +452,19 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                Point v= new Point();
+                Math.Point v= new Math.Point();
                 // Same scheme as Length0, applied to edge 2, which wraps from vertex 2 back to
                 // vertex 0.
                 double s = (value - primitive.Length2) * 0.5;
-                Point p0= primitive.ShapeOfLower.get_Edge(2);
-                Point p1= primitive.ShapeOfLower.get_Edge(0);
-                Point g0= p1- p0;
+                Math.Point p0= primitive.ShapeOfLower.get_Edge(2);
+                Math.Point p1= primitive.ShapeOfLower.get_Edge(0);
+                Math.Point g0= p1- p0;
                 v= g0.UnitVector()*s;
                 Backup();
-                Point pnt= this.BasePoint;
-                Point lp0= primitive.ShapeOfLower.get_Edge(2)- v;
+                Math.Point pnt= this.BasePoint;
+                Math.Point lp0= primitive.ShapeOfLower.get_Edge(2)- v;
                 primitive.ShapeOfLower.SetPoint(2, lp0);
-                Point lp1= primitive.ShapeOfLower.get_Edge(0)+ v;
+                Math.Point lp1= primitive.ShapeOfLower.get_Edge(0)+ v;
                 primitive.ShapeOfLower.SetPoint(0, lp1);
                 this.BasePoint = pnt;
             }
@@ -487,7 +487,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Gets or sets the position of base point.
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get {
                 // The upper-face cases read ShapeOfUpper, which is derived from the lower
@@ -499,40 +499,40 @@ namespace ValleLia.Entities.General
                     case 2: return (this.CenterPointOfLower+ this.CenterPointOfUpper) / 2.0;
                     case 3: 
                     {
-                        Point p= primitive.ShapeOfLower.get_Edge(0);
+                        Math.Point p= primitive.ShapeOfLower.get_Edge(0);
                         GC.KeepAlive(this);
                         return p;
                     }
                     case 4: 
                     {
-                        Point p= primitive.ShapeOfLower.get_Edge(1);
+                        Math.Point p= primitive.ShapeOfLower.get_Edge(1);
                         GC.KeepAlive(this);
                         return p;
                     }
                     case 5: 
                     {
-                        Point p= primitive.ShapeOfLower.get_Edge(2);
+                        Math.Point p= primitive.ShapeOfLower.get_Edge(2);
                         GC.KeepAlive(this);
                         return p;
                     }
                     case 6:
                     {
                         Triangle tri= primitive.ShapeOfUpper;
-                        Point p= tri.get_Edge(0);
+                        Math.Point p= tri.get_Edge(0);
                         GC.KeepAlive(this);
                         return p;
                     }
                     case 7: 
                     {
                         Triangle tri= primitive.ShapeOfUpper;
-                        Point p= tri.get_Edge(1);
+                        Math.Point p= tri.get_Edge(1);
                         GC.KeepAlive(this);
                         return p;
                     }
                     case 8:
                     {
                         Triangle tri= primitive.ShapeOfUpper;
-                        Point p= tri.get_Edge(2);
+                        Math.Point p= tri.get_Edge(2);
                         GC.KeepAlive(this);
                         return p;
                     }
@@ -552,25 +552,25 @@ namespace ValleLia.Entities.General
                 Backup();
                 // Only the lower triangle is rebuilt. The upper face follows it through Normal and
                 // Depth, so Vector and Normal are passed through unchanged.
-                Point[] sourcePnts= new Point[3];
+                Math.Point[] sourcePnts= new Math.Point[3];
                 for (int i= 0; i< 3; i++)
                 {
                     sourcePnts[i]= primitive.ShapeOfLower.get_Edge(i);
                 }
                 // Centroid of the lower triangle. Cases 0 to 2 keep each vertex's offset from it,
                 // so the shape moves without distortion.
-                Point basePoint= (sourcePnts[0]+ sourcePnts[1]+ sourcePnts[2])/3.0;
-                Point pnt0= new Point();
+                Math.Point basePoint= (sourcePnts[0]+ sourcePnts[1]+ sourcePnts[2])/3.0;
+                Math.Point pnt0= new Math.Point();
                 switch (this.ArrangeBaseID)
                 {
                     case 0: //下底面の中心を基点にする
                     {
-                        Point pnt1= sourcePnts[0]- basePoint;
-                        Point tp0= value+ pnt1;
-                        Point pnt2= sourcePnts[1]- basePoint;
-                        Point tp1= value+ pnt2;
-                        Point pnt3= sourcePnts[2]- basePoint;
-                        Point tp2= value+ pnt3;
+                        Math.Point pnt1= sourcePnts[0]- basePoint;
+                        Math.Point tp0= value+ pnt1;
+                        Math.Point pnt2= sourcePnts[1]- basePoint;
+                        Math.Point tp1= value+ pnt2;
+                        Math.Point pnt3= sourcePnts[2]- basePoint;
+                        Math.Point tp2= value+ pnt3;
                         SetPoint(this.Vector, this.Normal, tp0, tp1, tp2);
                         break;
                     }
@@ -578,14 +578,14 @@ namespace ValleLia.Entities.General
                     {
                         // The upper centre sits Normal*Depth above the lower centre. Subtracting
                         // that offset turns the requested upper position into a lower position.
-                        Point p1= this.Normal*this.Depth;
+                        Math.Point p1= this.Normal*this.Depth;
                         pnt0= value- p1;
-                        Point pnt1= sourcePnts[0]- basePoint;
-                        Point tp0= pnt0+ pnt1;
-                        Point pnt2= sourcePnts[1]- basePoint;
-                        Point tp1= pnt0+ pnt2;
-                        Point pnt3= sourcePnts[2]- basePoint;
-                        Point tp2= pnt0+ pnt3;
+                        Math.Point pnt1= sourcePnts[0]- basePoint;
+                        Math.Point tp0= pnt0+ pnt1;
+                        Math.Point pnt2= sourcePnts[1]- basePoint;
+                        Math.Point tp1= pnt0+ pnt2;
+                        Math.Point pnt3= sourcePnts[2]- basePoint;
+                        Math.Point tp2= pnt0+ pnt3;
                         SetPoint(this.Vector, this.Normal, tp0, tp1, tp2);
                         break;
                     }
@@ -593,14 +593,14 @@ namespace ValleLia.Entities.General
                     {
                         // Halving the offset targets mid-height. For example, with depth 8 the
                         // lower centroid goes 4 below value along Normal.
-                        Point p1= this.Normal*this.Depth/2.0;
+                        Math.Point p1= this.Normal*this.Depth/2.0;
                         pnt0= value- p1;
-                        Point pnt1= sourcePnts[0]- basePoint;
-                        Point tp0= pnt0+ pnt1;
-                        Point pnt2= sourcePnts[1]- basePoint;
-                        Point tp1= pnt0+ pnt2;
-                        Point pnt3= sourcePnts[2]- basePoint;
-                        Point tp2= pnt0+ pnt3;
+                        Math.Point pnt1= sourcePnts[0]- basePoint;
+                        Math.Point tp0= pnt0+ pnt1;
+                        Math.Point pnt2= sourcePnts[1]- basePoint;
+                        Math.Point tp1= pnt0+ pnt2;
+                        Math.Point pnt3= sourcePnts[2]- basePoint;
+                        Math.Point tp2= pnt0+ pnt3;
                         SetPoint(this.Vector, this.Normal, tp0, tp1, tp2);
                         break;
                     }
@@ -608,28 +608,28 @@ namespace ValleLia.Entities.General
                     {
                         // The vertex-based cases place the chosen vertex at value and keep the
                         // other two at their original offsets from it.
-                        Point pnt1= sourcePnts[1]- sourcePnts[0];
-                        Point tp0= value+ pnt1;
-                        Point pnt2= sourcePnts[2]- sourcePnts[0];
-                        Point tp1= value+ pnt2;
+                        Math.Point pnt1= sourcePnts[1]- sourcePnts[0];
+                        Math.Point tp0= value+ pnt1;
+                        Math.Point pnt2= sourcePnts[2]- sourcePnts[0];
+                        Math.Point tp1= value+ pnt2;
                         SetPoint(this.Vector, this.Normal, value, tp0, tp1);
                         break;
                     }
                     case 4: //下底面の点1を基点にする
                     {
-                        Point pnt1= sourcePnts[0]- sourcePnts[1];
-                        Point tp0= value+ pnt1;
-                        Point pnt2= sourcePnts[2]- sourcePnts[1];
-                        Point tp1= value+ pnt2;
+                        Math.Point pnt1= sourcePnts[0]- sourcePnts[1];
+                        Math.Point tp0= value+ pnt1;
+                        Math.Point pnt2= sourcePnts[2]- sourcePnts[1];
+                        Math.Point tp1= value+ pnt2;
                         SetPoint(this.Vector, this.Normal, tp0, value, tp1);
                         break;
                     }
                     case 5: //下底面の点2を基点にする
                     {
-                        Point pnt1= sourcePnts[0]- sourcePnts[2];
-                        Point tp0= value+ pnt1;
-                        Point pnt2= sourcePnts[1]- sourcePnts[2];
-                        Point tp1= value+ pnt2;
+                        Math.Point pnt1= sourcePnts[0]- sourcePnts[2];
+                        Math.Point tp0= value+ pnt1;
+                        Math.Point pnt2= sourcePnts[1]- sourcePnts[2];
+                        Math.Point tp1= value+ pnt2;
                         SetPoint(this.Vector, this.Normal, tp0, tp1, value);
                         break;
                     }
@@ -637,34 +637,34 @@ namespace ValleLia.Entities.General
                     {
                         // For the upper vertices, the lower counterpart is Normal*Depth below
                         // value, and the other lower vertices keep their offsets from that point.
-                        Point p1= this.Normal*this.Depth;
+                        Math.Point p1= this.Normal*this.Depth;
                         pnt0= value- p1;
-                        Point pnt1= sourcePnts[1]- sourcePnts[0];
-                        Point tp0= pnt0+ pnt1;
-                        Point pnt2= sourcePnts[2]- sourcePnts[0];
-                        Point tp1= pnt0+ pnt2;
+                        Math.Point pnt1= sourcePnts[1]- sourcePnts[0];
+                        Math.Point tp0= pnt0+ pnt1;
+                        Math.Point pnt2= sourcePnts[2]- sourcePnts[0];
+                        Math.Point tp1= pnt0+ pnt2;
                         SetPoint(this.Vector, this.Normal, pnt0, tp0, tp1);
                         break;
                     }
                     case 7: //上底面の点1を基点にする
                     {
-                        Point p1= this.Normal*this.Depth;
+                        Math.Point p1= this.Normal*this.Depth;
                         pnt0= value- p1;
-                        Point pnt1= sourcePnts[0]- sourcePnts[1];
-                        Point tp0= pnt0+ pnt1;
-                        Point pnt2= sourcePnts[2]- sourcePnts[1];
-                        Point tp1= pnt0+ pnt2;
+                        Math.Point pnt1= sourcePnts[0]- sourcePnts[1];
+                        Math.Point tp0= pnt0+ pnt1;
+                        Math.Point pnt2= sourcePnts[2]- sourcePnts[1];
+                        Math.Point tp1= pnt0+ pnt2;
                         SetPoint(this.Vector, this.Normal, tp0, pnt0, tp1);
                         break;
                     }
                     case 8: //上底面の点2を基点にする
                     {
-                        Point p1= this.Normal*this.Depth;
+                        Math.Point p1= this.Normal*this.Depth;
                         pnt0= value- p1;
-                        Point pnt1= sourcePnts[0]- sourcePnts[2];
-                        Point tp0= pnt0+ pnt1;
-                        Point pnt2= sourcePnts[1]- sourcePnts[2];
-                        Point tp1= pnt0+ pnt2;
+                        Math.Point pnt1= sourcePnts[0]- sourcePnts[2];
+                        Math.Point tp0= pnt0+ pnt1;
+                        Math.Point pnt2= sourcePnts[1]- sourcePnts[2];
+                        Math.Point tp1= pnt0+ pnt2;
                         SetPoint(this.Vector, this.Normal, tp0, tp1, pnt0);
                         break;
                     }
@@ -675,14 +675,14 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Gets or sets the position of under center point.
         /// </summary>
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get {
-              Point p0= primitive.ShapeOfLower[2];
-              Point p1= primitive.ShapeOfLower[1];
+              Math.Point p0= primitive.ShapeOfLower[2];
+              Math.Point p1= primitive.ShapeOfLower[1];
               // Centroid of the lower triangle, (v0 + v1 + v2) / 3. For example, (0,0,0), (3,0,0)
               // and (0,3,0) give (1,1,0).
-              Point basePnt= (primitive.ShapeOfLower[0]+ p1+ p0)/3.0;
+              Math.Point basePnt= (primitive.ShapeOfLower[0]+ p1+ p0)/3.0;
               GC.KeepAlive(this);
               return basePnt;
             }
@@ -694,10 +694,10 @@ namespace ValleLia.Entities.General
                     return;
                 }
                 Backup();
-                Point oldPnt=this.CenterPointOfLower;
+                Math.Point oldPnt=this.CenterPointOfLower;
                 // The whole prism is translated by the difference, so shape, depth and orientation
                 // are kept.
-                Point movePnt= value- oldPnt;
+                Math.Point movePnt= value- oldPnt;
                 primitive.Move(movePnt);
                 GC.KeepAlive(this);
             }
@@ -705,16 +705,16 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Gets or sets the position of upper center point.
         /// </summary>
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
                 Triangle tri0= primitive.ShapeOfUpper;
-                Point p0= tri0[2];
+                Math.Point p0= tri0[2];
                 Triangle tri1= primitive.ShapeOfUpper;
-                Point p1= tri1[1];
+                Math.Point p1= tri1[1];
                 Triangle tri2= primitive.ShapeOfUpper;
-                Point basePnt= (tri2[0]+ p1+ p0)/3.0;
+                Math.Point basePnt= (tri2[0]+ p1+ p0)/3.0;
                 GC.KeepAlive(this);
                 return basePnt;
             }
@@ -726,8 +726,8 @@ namespace ValleLia.Entities.General
                     return;
                 }
                 Backup();
-                Point oldPnt= this.CenterPointOfUpper;
-                Point movePnt= value- oldPnt;
+                Math.Point oldPnt= this.CenterPointOfUpper;
+                Math.Point movePnt= value- oldPnt;
                 primitive.Move(movePnt);
                 GC.KeepAlive(this);
             }
@@ -735,13 +735,13 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Gets or sets the position of the center point.
         /// </summary>
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
-                Point bp= this.CenterPointOfLower;
+                Math.Point bp= this.CenterPointOfLower;
                 // Mid-height point, halfway between the two face centroids.
-                Point basePnt= (this.CenterPointOfUpper+ bp)/2.0;
+                Math.Point basePnt= (this.CenterPointOfUpper+ bp)/2.0;
                 GC.KeepAlive(this);
                 return basePnt;
             }
@@ -753,8 +753,8 @@ namespace ValleLia.Entities.General
                     return;
                 }
                 Backup();
-                Point oldPnt= this.CenterPoint;
-                Point movePnt= value- oldPnt;
+                Math.Point oldPnt= this.CenterPoint;
+                Math.Point movePnt= value- oldPnt;
                 primitive.Move(movePnt);
                 GC.KeepAlive(this);
             }
@@ -763,9 +763,9 @@ namespace ValleLia.Entities.General
         /// Gets the position of under point by name.
         /// </summary>
         /// <param name="index">the index of apex</param>
-        public Point get_PassPointOfLower(int index)
+        public Math.Point get_PassPointOfLower(int index)
         {
-            Point p= primitive.ShapeOfLower.get_Edge(index);
+            Math.Point p= primitive.ShapeOfLower.get_Edge(index);
             GC.KeepAlive(this);
             return p;
         }
@@ -773,11 +773,11 @@ namespace ValleLia.Entities.General
         /// Gets the position of under middle point by name.
         /// </summary>
         /// <param name="index">the index of apex</param>
-        public Point get_PassCenterPointOfLower(int index)
+        public Math.Point get_PassCenterPointOfLower(int index)
         {
             // Midpoint of lower edge index.
-            Line line = primitive.ShapeOfLower.get_EdgeLine(index);
-            Point p= line.Middle;
+            Math.Line line = primitive.ShapeOfLower.get_EdgeLine(index);
+            Math.Point p= line.Middle;
             GC.KeepAlive(this);
             return p;
         }
@@ -786,11 +786,11 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="index">the index of apex</param>
         /// <param name="interpolater">the interpolater</param>
-        public Point get_OnLinePointOfLower(int index, double interpolater)
+        public Math.Point get_OnLinePointOfLower(int index, double interpolater)
         {
-            Line line = primitive.ShapeOfLower.get_EdgeLine(index);
+            Math.Line line = primitive.ShapeOfLower.get_EdgeLine(index);
             // Point on lower edge index at the given interpolation factor.
-            Point p= line.Lerp(interpolater);
+            Math.Point p= line.Lerp(interpolater);
             GC.KeepAlive(this);
             return p;
         }
@@ -798,10 +798,10 @@ namespace ValleLia.Entities.General
         /// Gets the position of upper point by name.
         /// </summary>
         /// <param name="index">the index of apex</param>
-        public Point get_PassPointOfUpper(int index)
+        public Math.Point get_PassPointOfUpper(int index)
         {
             Triangle tri= primitive.ShapeOfUpper;
-            Point p= tri.get_Edge(index);
+            Math.Point p= tri.get_Edge(index);
             GC.KeepAlive(this);
             return p;
         }
@@ -809,11 +809,11 @@ namespace ValleLia.Entities.General
         /// Gets the position of upper middle point by name.
         /// </summary>
         /// <param name="index">the index of apex</param>
-        public Point get_PassCenterPointOfUpper(int index)
+        public Math.Point get_PassCenterPointOfUpper(int index)
         {
             Triangle tri= primitive.ShapeOfUpper;
-            Line line= tri.get_EdgeLine(index);
-            Point p= line.Middle;
+            Math.Line line= tri.get_EdgeLine(index);
+            Math.Point p= line.Middle;
             GC.KeepAlive(this);
             return p;
         }
@@ -821,13 +821,13 @@ namespace ValleLia.Entities.General
         /// Gets the position of middle point by name.
         /// </summary>
         /// <param name="index">the index of apex</param>
-        public Point get_MiddlePoint(int index)
+        public Math.Point get_MiddlePoint(int index)
         {
             // Midpoint of the vertical edge joining lower and upper vertex index.
-            Point p0= primitive.ShapeOfLower.get_Edge(index);
+            Math.Point p0= primitive.ShapeOfLower.get_Edge(index);
             Triangle tri= primitive.ShapeOfUpper;
-            Point p1= tri.get_Edge(index);
-            Point p= (p1+ p0)/2.0;
+            Math.Point p1= tri.get_Edge(index);
+            Math.Point p= (p1+ p0)/2.0;
             GC.KeepAlive(this);
             return p;
         }
@@ -837,13 +837,13 @@ namespace ValleLia.Entities.General
         /// <param name="index">the index of apex</param>
         /// <param name="interpolater">the interpolater</param>
         [System.Runtime.CompilerServices.IndexerName("OnLinePointOfUpper")]
-        public Point this[int index, double interpolater]
+        public Math.Point this[int index, double interpolater]
         {
             get
             {
                 Triangle tri= primitive.ShapeOfUpper;
-                Line line= tri.get_EdgeLine(index);
-                Point p= line.Lerp(interpolater);
+                Math.Line line= tri.get_EdgeLine(index);
+                Math.Point p= line.Lerp(interpolater);
                 GC.KeepAlive(this);
                 return p;
             }
@@ -858,12 +858,12 @@ namespace ValleLia.Entities.General
             PointArray ptArray= new PointArray();
             for (int vertexID= 0; vertexID< 3; vertexID++)
             {
-                Point p= this.get_PassPointOfLower(vertexID);
+                Math.Point p= this.get_PassPointOfLower(vertexID);
                 ptArray.Add(p);
             }
             for (int vertexID= 0; vertexID< 3; vertexID++)
             {
-                Point p= this.get_PassPointOfUpper(vertexID);
+                Math.Point p= this.get_PassPointOfUpper(vertexID);
                 ptArray.Add(p);
             }
             GC.KeepAlive(this);
@@ -915,7 +915,7 @@ namespace ValleLia.Entities.General
                         // The selected vertical edge moves in the lower plane. The stretch is
                         // split into components along Vector and YVector.
                         double linearValue= arg.GetStretchValue(primitive.ShapeOfLower.Vector);
-                        Point ver= primitive.ShapeOfLower.YVector;
+                        Math.Point ver= primitive.ShapeOfLower.YVector;
                         double heightValue= arg.GetStretchValue(ver);
                         primitive.ShapeOfLower.MovePoint(type, linearValue, heightValue);
                         // When all three edges have collapsed below 0.01, the entity is deleted.
@@ -927,12 +927,12 @@ namespace ValleLia.Entities.General
                     case 3: //upper side
                     case 4: //lower side
                     {
-                        Point tp= this.CenterPointOfUpper;
+                        Math.Point tp= this.CenterPointOfUpper;
                         // The direction runs from the upper centre toward the lower centre (minus
                         // Normal). Type 4 flips the sign, so the two types measure the stretch in
                         // opposite senses.
-                        Point p0= (this.CenterPointOfLower- tp);
-                        Point normalVec= p0.UnitVector();
+                        Math.Point p0= (this.CenterPointOfLower- tp);
+                        Math.Point normalVec= p0.UnitVector();
                         double linearValue= arg.GetStretchValue(normalVec);
                         if (type == 4)
                             linearValue =- linearValue;
@@ -945,7 +945,7 @@ namespace ValleLia.Entities.General
                         {
                             // For type 3 the lower face is shifted by the depth change, so the
                             // opposite face stays where it was.
-                            Point pnt= this.Normal*(this.Depth-depth);
+                            Math.Point pnt= this.Normal*(this.Depth-depth);
                             pnt.Round();
                             primitive.ShapeOfLower.BasePoint+= pnt;
                         }
@@ -966,7 +966,7 @@ namespace ValleLia.Entities.General
         /// <param name="point1">point1</param>
         /// <param name="point2">point2</param>
         /// <param name="point3">point3</param>
-        public void SetPoint(Point vector, Point normal, Point point1, Point point2, Point point3)
+        public void SetPoint(Math.Point vector, Math.Point normal, Math.Point point1, Math.Point point2, Math.Point point3)
         {
             // Records an undo step even when called from the BasePoint setter, which has already
             // recorded one.
@@ -1059,17 +1059,17 @@ namespace ValleLia.Entities.General
             string parameterName= StringConvert.GetParameterName(name);
             if (parameterName == "Normal")
             {
-                Point val= this.Normal;
+                Math.Point val= this.Normal;
                 value = val.ToString();
             }
             else if (parameterName ==  "Vector")
             {
-                Point val= this.Vector;
+                Math.Point val= this.Vector;
                 value = val.ToString();
             }
             else if (parameterName ==  "YVector")
             {
-                Point val= this.YVector;
+                Math.Point val= this.YVector;
                 value = val.ToString();
             }
             else if (parameterName ==  "PenColor")
@@ -1165,66 +1165,66 @@ namespace ValleLia.Entities.General
             }
             else if (parameterName ==  "BasePoint")
             {
-                Point val= this.BasePoint;
+                Math.Point val= this.BasePoint;
                 value = val.ToString();
             }
             else if (parameterName ==  "CenterPointOfLower")
             {
-                Point val= this.CenterPointOfLower;
+                Math.Point val= this.CenterPointOfLower;
                 value = val.ToString();
             }
             else if (parameterName ==  "CenterPointOfUpper")
             {
-                Point val= this.CenterPointOfUpper;
+                Math.Point val= this.CenterPointOfUpper;
                 value = val.ToString();
             }
             else if (parameterName ==  "CenterPoint")
             {
-                Point val= this.CenterPoint;
+                Math.Point val= this.CenterPoint;
                 value = val.ToString();
             }
             else if (parameterName ==  "PassPointOfLower")
             {
                 int index= StringConvert.GetParameterParenthesisToInt(name, 0);
-                Point val= this.get_PassPointOfLower(index);
+                Math.Point val= this.get_PassPointOfLower(index);
                 value = val.ToString();
             }
             else if (parameterName ==  "PassCenterPointOfLower")
             {
                 int index= StringConvert.GetParameterParenthesisToInt(name, 0);
-                Point val= this.get_PassCenterPointOfLower(index);
+                Math.Point val= this.get_PassCenterPointOfLower(index);
                 value = val.ToString();
             }
             else if (parameterName ==  "MiddlePoint")
             {
                 int index= StringConvert.GetParameterParenthesisToInt(name, 0);
-                Point val= this.get_MiddlePoint(index);
+                Math.Point val= this.get_MiddlePoint(index);
                 value = val.ToString();
             }
             else if (parameterName ==  "OnLineOfLower")
             {
                 int index= StringConvert.GetParameterParenthesisToInt(name, 0);
                 double interpolater= StringConvert.GetParameterBracketToDouble(name, 0);
-                    Point val= this.get_OnLinePointOfLower(index, interpolater);
+                    Math.Point val= this.get_OnLinePointOfLower(index, interpolater);
                 value = val.ToString();
             }
             else if (parameterName ==  "PassPointOfUpper")
             {
                 int index= StringConvert.GetParameterParenthesisToInt(name, 0);
-                Point val= this.get_PassPointOfUpper(index);
+                Math.Point val= this.get_PassPointOfUpper(index);
                 value = val.ToString();
             }
             else if (parameterName ==  "PassCenterPointOfUpper")
             {
                 int index= StringConvert.GetParameterParenthesisToInt(name, 0);
-                Point val= this.get_PassCenterPointOfUpper(index);
+                Math.Point val= this.get_PassCenterPointOfUpper(index);
                 value = val.ToString();
             }
             else if (parameterName ==  "OnLineOfUpper")
             {
                 int index= StringConvert.GetParameterParenthesisToInt(name, 0);
                 double interpolater= StringConvert.GetParameterBracketToDouble(name, 0);
-                Point val= this[index, interpolater];
+                Math.Point val= this[index, interpolater];
                 value = val.ToString();
             }
             else
@@ -1247,7 +1247,7 @@ namespace ValleLia.Entities.General
 
             if (name ==  "Normal")
             {
-                Point val= Point.Parse(value);
+                Math.Point val= Math.Point.Parse(value);
                 this.Normal = val;
             }
             else if (name ==  "PenColor")
@@ -1288,22 +1288,22 @@ namespace ValleLia.Entities.General
                 this.ArrangeBaseID = StringConvert.ToInt32(value);
             else if (name ==  "BasePoint")
             {
-                Point val= Point.Parse(value);
+                Math.Point val= Math.Point.Parse(value);
                 this.CenterPointOfLower= val;
             }
             else if (name ==  "CenterPointOfLower")
             {
-                Point val= Point.Parse(value);
+                Math.Point val= Math.Point.Parse(value);
                 this.CenterPointOfLower = val;
             }
             else if (name ==  "CenterPointOfUpper")
             {
-                Point val= Point.Parse(value);
+                Math.Point val= Math.Point.Parse(value);
                 this.CenterPointOfUpper = val;
             }
             else if (name ==  "CenterPoint")
             {
-                Point val= Point.Parse(value);
+                Math.Point val= Math.Point.Parse(value);
                 this.CenterPoint = val;
             }
             else
@@ -1491,7 +1491,7 @@ namespace ValleLia.Entities.General
             // for on-line snapping.
             for (int i= 0; i< 3; i ++)
             {
-                Point pnt1= this.get_PassPointOfLower(i);
+                Math.Point pnt1= this.get_PassPointOfLower(i);
                 sps.AddPoint(PrmName.get_PassPointsOfLower(i), pnt1, drawingSurface);
                 pnt1= this.get_PassCenterPointOfLower(i);
                 sps.AddPoint(PrmName.get_PassCenterPointsOfLower(i), pnt1, drawingSurface);
@@ -1504,7 +1504,7 @@ namespace ValleLia.Entities.General
             }
             for (int i= 0; i< 3; i ++)
             {
-                Line line= primitive.ShapeOfLower.get_EdgeLine(i);
+                Math.Line line= primitive.ShapeOfLower.get_EdgeLine(i);
                 sps.AddOnLine(PrmName.get_OnLinesOfLower(i), line, drawingSurface);
                 Triangle tri= primitive.ShapeOfUpper;
                 line= tri.get_EdgeLine(i);
@@ -1524,10 +1524,10 @@ namespace ValleLia.Entities.General
             // parses.
             for (int i= 0; i< 3; i++)
             {
-                Point axes= this.Vector;
-                Point planeNormal= this.Normal;
-                Point trkPnt1= this.get_PassPointOfLower(i);
-                Point trkPnt0= this.get_PassPointOfLower(i);
+                Math.Point axes= this.Vector;
+                Math.Point planeNormal= this.Normal;
+                Math.Point trkPnt1= this.get_PassPointOfLower(i);
+                Math.Point trkPnt0= this.get_PassPointOfLower(i);
 
                 Tracker tracker = base.CreateModifyOnPlaneTracker(drawingSurface, PrmName.get_PassPointsOfLower(i), trkPnt0, trkPnt1, planeNormal, axes);
                 trackers.Add(tracker);
@@ -1535,29 +1535,29 @@ namespace ValleLia.Entities.General
             {
                 // The upper handle moves along Normal and the lower handle along minus Normal.
                 // Their names must match ModifyOnAxis.
-                Point axes= this.Normal;
-                Point trkPnt1= this.CenterPointOfUpper;
-                Point trkPnt0= this.CenterPointOfUpper;
+                Math.Point axes= this.Normal;
+                Math.Point trkPnt1= this.CenterPointOfUpper;
+                Math.Point trkPnt0= this.CenterPointOfUpper;
                 Tracker tracker = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", trkPnt0, trkPnt1, axes);
                 trackers.Add(tracker);
             }
             {
-                Point axes= this.Normal*-1.0;
-                Point trkPnt1= this.CenterPointOfLower;
-                Point trkPnt0= this.CenterPointOfLower;
+                Math.Point axes= this.Normal*-1.0;
+                Math.Point trkPnt1= this.CenterPointOfLower;
+                Math.Point trkPnt0= this.CenterPointOfLower;
                 Tracker tracker = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", trkPnt0, trkPnt1, axes);
                 trackers.Add(tracker);
             }
             {
-                Point pl= this.Vector;
-                Point n= this.Normal;
+                Math.Point pl= this.Vector;
+                Math.Point n= this.Normal;
                 // Rotate and move handles sit at BasePoint, so they follow ArrangeBaseID.
-                Point rotBase= this.BasePoint;
+                Math.Point rotBase= this.BasePoint;
                 Tracker tracker= base.CreateRotateTracker(drawingSurface, rotBase, base.GetRotateTrackerAngle(n, pl, null));
                 trackers.Add(tracker);
             }
             {
-                Point mvBase= this.BasePoint;
+                Math.Point mvBase= this.BasePoint;
                 Tracker tracker= base.CreateMoveTracker(drawingSurface, mvBase);
                 trackers.Add(tracker);
             }
@@ -1623,7 +1623,7 @@ namespace ValleLia.Entities.General
         public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
         {
             // Only the base point is tested, not the full bounding box.
-            Point p= this.BasePoint;
+            Math.Point p= this.BasePoint;
             bool sw= clipBox.Intersects(p);
             GC.KeepAlive(this);
             return sw;
@@ -1648,13 +1648,13 @@ namespace ValleLia.Entities.General
             if (this.IsExternal)
             {
                 p0= (Primitives.TrianglePrism)p0.Clone();
-                Point vec= this.ExternalBasePoint;
+                Math.Point vec= this.ExternalBasePoint;
                 p0.Move(vec);
             }
             if (destEntity.IsExternal)
             {
                 p1= (Primitives.TrianglePrism)p1.Clone();
-                Point vec= destEntity.ExternalBasePoint;
+                Math.Point vec= destEntity.ExternalBasePoint;
                 p1.Move(vec);
             }
             // The shapes count as near when they match within 0.001.
@@ -1668,7 +1668,7 @@ namespace ValleLia.Entities.General
         /// Gets the interference normal.
         /// </summary>
         /// <returns>Representative drawing direction normal</returns>
-        public override Point GetInterferenceNormal()
+        public override Math.Point GetInterferenceNormal()
         {
             return this.Normal;
         }
@@ -1676,7 +1676,7 @@ namespace ValleLia.Entities.General
         /// Gets the interference axis.
         /// </summary>
         /// <returns>Representative drawing direction vector</returns>
-        public override Point GetInterferenceVector()
+        public override Math.Point GetInterferenceVector()
         {
             return this.Vector;
         }
@@ -1709,7 +1709,7 @@ namespace ValleLia.Entities.General
             Backup();
             // Rotation is about arg.BasePoint: translate it to the origin, apply the matrix, then
             // translate back. For example, rotating (2,0,0) by 90° about (1,0,0) gives (1,1,0).
-            Point pnt= -arg.BasePoint;
+            Math.Point pnt= -arg.BasePoint;
             primitive.Move(pnt);
             primitive.Rotate(arg.RotateMatrix);
             primitive.Move(arg.BasePoint);
@@ -1729,7 +1729,7 @@ namespace ValleLia.Entities.General
             Backup();
             // Scaling about arg.BasePoint uses the same translate, transform, translate-back
             // pattern as Rotate.
-            Point pnt= -arg.BasePoint;
+            Math.Point pnt= -arg.BasePoint;
             primitive.Move(pnt);
             primitive.Scale(arg.Scale);
             primitive.Move(arg.BasePoint);
@@ -1749,7 +1749,7 @@ namespace ValleLia.Entities.General
             Backup();
             // Mirroring is about arg.BasePoint, with the same translate, transform, translate-back
             // pattern.
-            Point pnt= -arg.BasePoint;
+            Math.Point pnt= -arg.BasePoint;
             primitive.Move(pnt);
             primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             primitive.Move(arg.BasePoint);
@@ -1770,7 +1770,7 @@ namespace ValleLia.Entities.General
         public virtual bool MeasureMove(MeasureArg arg)
         {
             double value = 0.0;
-            Point p1, p0;
+            Math.Point p1, p0;
 
             // Measuring a point against itself performs nothing.
             if (arg.BasePointName == arg.MovePointName)
@@ -1782,10 +1782,10 @@ namespace ValleLia.Entities.General
             string val= null;
             if (GetParameter(arg.BasePointName, ref val) == false)
                 { GC.KeepAlive(this); return false; }
-            p0= Point.Parse(val);
+            p0= Math.Point.Parse(val);
             if (GetParameter(arg.MovePointName, ref val) == false)
                 { GC.KeepAlive(this); return false; }
-            p1= Point.Parse(val);
+            p1= Math.Point.Parse(val);
 
             // When one point is on the lower face and the other on the upper face, the measure
             // changes depth.
@@ -1798,7 +1798,7 @@ namespace ValleLia.Entities.General
                 // upper face stays fixed.
                 if (arg.MovePointLabel.EndsWith("OfLower"))
                 {
-                    Point vec= this.Normal*(this.Depth-value);
+                    Math.Point vec= this.Normal*(this.Depth-value);
                     primitive.ShapeOfLower.BasePoint+= vec;
                 }
                 primitive.Depth= value;
@@ -1806,7 +1806,7 @@ namespace ValleLia.Entities.General
             else if (arg.BasePointName.StartsWith("PassPoint") &&
                         arg.MovePointName.StartsWith("PassPoint"))
             {
-                Point v= new Point();
+                Math.Point v= new Math.Point();
                 double len= (p1-p0).Length();
                 // Coincident points give no direction, so nothing moves, yet the method still
                 // returns true.
@@ -1819,8 +1819,8 @@ namespace ValleLia.Entities.General
                     v= (p1-p0).UnitVector();
                     v*= len;
                     v= p1- v;
-                    Point q1= p1+ arg.Vector;
-                    p1= Line.Project(p1, q1, v);
+                    Math.Point q1= p1+ arg.Vector;
+                    p1= Math.Line.Project(p1, q1, v);
                   
                     int index= StringConvert.GetParameterParenthesisToInt(arg.MovePointName, 0);
                     // The index comes from the moved point's name, and only a lower vertex is
@@ -1878,7 +1878,7 @@ namespace ValleLia.Entities.General
                     {
                         // Dragging the lower handle shifts the lower face by the depth change, so
                         // the upper face stays fixed.
-                        Point pnt= this.Normal*(this.Depth-depth);
+                        Math.Point pnt= this.Normal*(this.Depth-depth);
                         primitive.ShapeOfLower.BasePoint+= pnt;
                     }
                     primitive.Depth = depth;
@@ -1890,7 +1890,7 @@ namespace ValleLia.Entities.General
                     // upper face 3 along it.
                     value= arg.Value*2.0;
                     depth= Calc.GetAboveMinimumValue(false, this.Depth, value);
-                    Point pnt= this.Normal*((this.Depth-depth)*0.5);
+                    Math.Point pnt= this.Normal*((this.Depth-depth)*0.5);
                     primitive.ShapeOfLower.BasePoint+= pnt;
                     primitive.Depth = depth;
                 }

@@ -38,12 +38,12 @@ namespace ValleLia.Entities.General
                 // The tooltip holds text only in debug mode and is empty otherwise.
                 if (Application.Debug)
                 {
-                    Point p = this.Point;
+                    Math.Point p = this.Point;
                     rc = string.Format("基準点( {0} )", p.ToString());
 
                     if (!this.Vector.IsEmpty())
                     {
-                        Point v = this.Vector;
+                        Math.Point v = this.Vector;
                         rc += "\n" + string.Format("ベクトル( {0} )", v.ToString());
                     }
                 }
@@ -183,7 +183,7 @@ namespace ValleLia.Entities.General
             else if (name == "Point")
             {
                 rc = true;
-                Point v = this.Point;
+                Math.Point v = this.Point;
                 value = v.ToString();
             }
             // Geometry.CenterPoint(中心点)
@@ -191,14 +191,14 @@ namespace ValleLia.Entities.General
             {
                 // The center, base and no-round names all return the same point.
                 rc = true;
-                Point v = this.Point;
+                Math.Point v = this.Point;
                 value = v.ToString();
             }
             // Geometry.BasePoint(基点)
             else if (name == "BasePoint" || name == "BasePointNoRound")
             {
                 rc = true;
-                Point v = this.Point;
+                Math.Point v = this.Point;
                 value = v.ToString();
             }
             // Parts.ConnectingPortNo(接続口No)
@@ -269,14 +269,14 @@ namespace ValleLia.Entities.General
             {
                 // CenterPoint and BasePoint both move the whole port through the Point setter.
                 rc = true;
-                Point v = Point.Parse(value);
+                Math.Point v = Math.Point.Parse(value);
                 this.Point = v;
             }
             // Geometry.BasePoint(基点)
             else if (name == "BasePoint" || name == "BasePointNoRound")
             {
                 rc = true;
-                Point v = Point.Parse(value);
+                Math.Point v = Math.Point.Parse(value);
                 this.Point = v;
             }
             // Parts.ConnectingPortNo(接続口No)
@@ -469,7 +469,7 @@ namespace ValleLia.Entities.General
                 Matrix tr = drawingSurface.TransformReverseMatrix;
                 // ZVector times the reverse matrix gives the view direction in model coordinates;
                 // an arrow parallel to it would be seen end-on and is skipped.
-                Point vz = Point.ZVector * tr;
+                Math.Point vz = Math.Point.ZVector * tr;
 
                 {
                     if (vz.IsParallel(this.lineArrowed.Vector) == false)
@@ -486,8 +486,8 @@ namespace ValleLia.Entities.General
                             // Rotating the arrow by 90 degrees about the cross product of view and
                             // arrow turns its normal toward the viewer, so the arrowhead lies flat
                             // in the view plane.
-                            Matrix m = Matrix.RotationV(Point.Cross(vz, ep.Vector), 90);
-                            Point v = ep.Vector * m;
+                            Matrix m = Matrix.RotationV(Math.Point.Cross(vz, ep.Vector), 90);
+                            Math.Point v = ep.Vector * m;
                             ep.Normal = v;
 
                             // The stored arrow itself is recolored here, so its pen color is
@@ -512,8 +512,8 @@ namespace ValleLia.Entities.General
                             // The Y arrow is drawn at half the screen length of the main arrow.
                             ep.Length = this.length / drawingSurface.TransformScale * 0.5;
 
-                            Matrix m = Matrix.RotationV(Point.Cross(vz, ep.Vector), 90);
-                            Point v = ep.Vector * m;
+                            Matrix m = Matrix.RotationV(Math.Point.Cross(vz, ep.Vector), 90);
+                            Math.Point v = ep.Vector * m;
                             ep.Normal = v;
 
                             if (this.CheckMode == true)
@@ -556,7 +556,7 @@ namespace ValleLia.Entities.General
                 Matrix m = drawingSurface.TransformMatrix;
                 // The point is taken to screen units the same way as the tracker vector, so the
                 // label follows pan and zoom.
-                Point p = this.Point * m * drawingSurface.TransformScale;
+                Math.Point p = this.Point * m * drawingSurface.TransformScale;
                 PointF pf = p;
                 elem.Set(ts.CreateDrawingData(), pf, 0, (float)drawingSurface.TransformScale);
                 rc.AddTextItem(elem);
@@ -574,7 +574,7 @@ namespace ValleLia.Entities.General
             SearchPoints rc = new SearchPoints();
 
             // 基準点
-            Point bp = this.Point;
+            Math.Point bp = this.Point;
             rc.AddPoint("BasePoint", bp, drawingSurface);
 
             GC.KeepAlive(this);
@@ -592,23 +592,23 @@ namespace ValleLia.Entities.General
 
             // 回転トラッカ
             {
-                Point v = this.Vector * m * drawingSurface.TransformScale;
-                Point v2 = Point.ZVector;
+                Math.Point v = this.Vector * m * drawingSurface.TransformScale;
+                Math.Point v2 = Math.Point.ZVector;
                 // The rotate tracker follows the main vector; if that is end-on to the view, it
                 // uses the Y vector, and if both are end-on there is no rotate tracker.
                 if (v.IsParallel(v2) == false)
                 {
-                    Point p = this.Point;
+                    Math.Point p = this.Point;
                     Tracker t = CreateRotateTracker(drawingSurface, p, v.AngleXY());
                     rc.Add(t);
                 }
                 else
                 {
-                    Point v3 = this.YVector * m * drawingSurface.TransformScale;
-                    Point v4 = Point.ZVector;
+                    Math.Point v3 = this.YVector * m * drawingSurface.TransformScale;
+                    Math.Point v4 = Math.Point.ZVector;
                     if (v3.IsParallel(v4) == false)
                     {
-                        Point p = this.Point;
+                        Math.Point p = this.Point;
                         Tracker t = CreateRotateTracker(drawingSurface, p, v3.AngleXY());
                         rc.Add(t);
                     }
@@ -618,7 +618,7 @@ namespace ValleLia.Entities.General
 
             // 移動トラッカ
             {
-                Point p = this.Point;
+                Math.Point p = this.Point;
                 Tracker t = CreateMoveTracker(drawingSurface, p);
                 rc.Add(t);
             }
@@ -683,7 +683,7 @@ namespace ValleLia.Entities.General
             {
                 // Each part is moved to the origin, rotated, then moved back, so the rotation is
                 // about arg.BasePoint instead of the origin.
-                Point p = -arg.BasePoint;
+                Math.Point p = -arg.BasePoint;
                 this.lineArrowed.Move(p);
                 this.lineArrowed.Rotate(arg.RotateMatrix);
                 this.lineArrowed.Move(arg.BasePoint);
@@ -691,14 +691,14 @@ namespace ValleLia.Entities.General
 
             if (this.lineArrowedY != null)
             {
-                Point p = -arg.BasePoint;
+                Math.Point p = -arg.BasePoint;
                 this.lineArrowedY.Move(p);
                 this.lineArrowedY.Rotate(arg.RotateMatrix);
                 this.lineArrowedY.Move(arg.BasePoint);
             }
 
             {
-                Point p = -arg.BasePoint;
+                Math.Point p = -arg.BasePoint;
                 this.point.Move(p);
                 this.point.Rotate(arg.RotateMatrix);
                 this.point.Move(arg.BasePoint);
@@ -715,7 +715,7 @@ namespace ValleLia.Entities.General
             {
                 // Mirroring also works around the base point; the order of move, reverse, move
                 // back must stay the same.
-                Point p = -arg.BasePoint;
+                Math.Point p = -arg.BasePoint;
                 this.lineArrowed.Move(p);
                 this.lineArrowed.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
                 this.lineArrowed.Move(arg.BasePoint);
@@ -723,14 +723,14 @@ namespace ValleLia.Entities.General
 
             if (this.lineArrowedY != null)
             {
-                Point p = -arg.BasePoint;
+                Math.Point p = -arg.BasePoint;
                 this.lineArrowedY.Move(p);
                 this.lineArrowedY.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
                 this.lineArrowedY.Move(arg.BasePoint);
             }
 
             {
-                Point p = -arg.BasePoint;
+                Math.Point p = -arg.BasePoint;
                 this.point.Move(p);
                 this.point.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
                 this.point.Move(arg.BasePoint);

@@ -94,7 +94,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// ベクトル。
         /// </summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
@@ -224,7 +224,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 始点。
         /// </summary>
-        public Point StartPoint
+        public Math.Point StartPoint
         {
             get
             {
@@ -247,7 +247,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基準点を得る。
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -268,14 +268,14 @@ namespace ValleLia.Entities.General
         /// 始点からベクトル方向への倍率で、始点は0。
         /// </param>
         [System.Runtime.CompilerServices.IndexerName("OnLinePoint")]
-        public Point this[double interpolater]
+        public Math.Point this[double interpolater]
         {
             get
             {
                 // Example: start (1,1), Vector (2,0), interpolater 1.5 gives (4,1); negative
                 // values give points behind the start even on a one-sided line.
-                Point v = this.Vector * interpolater;
-                Point p = this.StartPoint + v;
+                Math.Point v = this.Vector * interpolater;
+                Math.Point p = this.StartPoint + v;
                 GC.KeepAlive(this);
                 return p;
             }
@@ -330,20 +330,20 @@ namespace ValleLia.Entities.General
             // unit vector, length) can be used; results are taken back to world space with
             // plane.Inverse() before being assigned.
             Matrix plane = Matrix.ToPlane(range.Normal, range.Vector);
-            Point p0 = this.StartPoint * plane; //範囲の行列で表す。
+            Math.Point p0 = this.StartPoint * plane; //範囲の行列で表す。
             // A second point one Vector along the line gives the direction in plane coordinates;
             // p0 and pt define the infinite line that is tested against each edge.
-            Point pt = (this.StartPoint + this.Vector) * plane; //範囲の行列で表す。
+            Math.Point pt = (this.StartPoint + this.Vector) * plane; //範囲の行列で表す。
             PointArray crosspoints = new PointArray();
-            Point xn = pt - p0;
-            Point unitv = xn.UnitVectorXY();//Xlineの向いている方。
+            Math.Point xn = pt - p0;
+            Math.Point unitv = xn.UnitVectorXY();//Xlineの向いている方。
 
             for (int i = 0; i < 4; i++)
             {
-                Point crosspoint = default(Point);
+                Math.Point crosspoint = default(Math.Point);
                 ValleLia.Math.Line e = range.get_EdgeLine(i);
-                Point s = e.S * plane;
-                Point ee = e.E * plane;
+                Math.Point s = e.S * plane;
+                Math.Point ee = e.E * plane;
                 ValleLia.Math.Line l = new ValleLia.Math.Line(s, ee);
 
                 // The cross test is against the infinite line through p0 and pt, so a hit can lie
@@ -352,8 +352,8 @@ namespace ValleLia.Entities.General
                 if (l.GetCrossPointXY(p0, pt, ref crosspoint))
                 {
                     double ip = l.GetProjectInterpolaterXY(crosspoint);
-                    Point v = crosspoint - p0;
-                    Point vn = v.UnitVectorXY();
+                    Math.Point v = crosspoint - p0;
+                    Math.Point vn = v.UnitVectorXY();
 
                     // Only hits strictly inside an edge count. A hit exactly on a corner (ip of 0
                     // or 1) is dropped, so a line through a corner does not add the same point
@@ -404,7 +404,7 @@ namespace ValleLia.Entities.General
                 if (crosspoints.Count == 1)
                 {//Xlineが始点側から入っていて、始点側に残る
 
-                    Point newpoint = this.StartPoint;
+                    Math.Point newpoint = this.StartPoint;
 
                     l1.StartPoint = newpoint;
                 }
@@ -413,14 +413,14 @@ namespace ValleLia.Entities.General
                     // With two crossings the segment runs from the second crossing to the first;
                     // crosspoints keeps the order of the edges, not distance along the line.
                     Matrix m2 = plane.Inverse();
-                    Point point2 = crosspoints[1] * m2;
+                    Math.Point point2 = crosspoints[1] * m2;
 
                     l1.StartPoint = point2;
                 }
 
                 {//始点側で閉じる。
                     Matrix m = plane.Inverse();
-                    Point newpoint = crosspoints[0] * m;
+                    Math.Point newpoint = crosspoints[0] * m;
 
                     l1.EndPoint = newpoint;
                 }
@@ -435,24 +435,24 @@ namespace ValleLia.Entities.General
                     x.Copy(this);
 
                     Matrix m = plane.Inverse();
-                    Point newpoint = crosspoints[0] * m;
+                    Math.Point newpoint = crosspoints[0] * m;
 
                     x.StartPoint = newpoint;
                     list.Add(x);
                 }
                 else if (crosspoints.Count == 2)
                 {
-                    Point start = default(Point);
-                    Point end = default(Point);
-                    Point p1 = this.StartPoint;
+                    Math.Point start = default(Math.Point);
+                    Math.Point end = default(Math.Point);
+                    Math.Point p1 = this.StartPoint;
 
                     // Intersect3D tells whether the original start point lies inside the range.
                     // That decides which crossing is nearer to the start along the direction, so
                     // start and end are chosen from which side of the range the line comes in.
                     if (range.Intersect3D(p1, null) == ValleLia.Math.Rectangle.ContainsRes.Inside)
                     {
-                        Point vp = crosspoints[0] - p0;
-                        Point vn = vp.UnitVectorXY();
+                        Math.Point vp = crosspoints[0] - p0;
+                        Math.Point vn = vp.UnitVectorXY();
 
                         // Start inside: the crossing that lies ahead along Vector becomes start
                         // and the one behind becomes end.
@@ -473,16 +473,16 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point vp = crosspoints[0] - p0;
-                        Point vn = vp.UnitVectorXY();
+                        Math.Point vp = crosspoints[0] - p0;
+                        Math.Point vn = vp.UnitVectorXY();
 
                         // Start outside and the first crossing is ahead: the crossing nearer to p0
                         // is compared by length; the v1/v2 naming is swapped against the branch
                         // below, so the order of the comparison matters.
                         if (vn.IsNearXY(unitv))
                         {
-                            Point v1 = crosspoints[1] - p0;
-                            Point v2 = crosspoints[0] - p0;
+                            Math.Point v1 = crosspoints[1] - p0;
+                            Math.Point v2 = crosspoints[0] - p0;
 
                             // Example: p0 at (0,0), crossings at (5,0) and (2,0); v1 is the
                             // crossing at index 1 and v2 the one at index 0, and which is shorter
@@ -504,8 +504,8 @@ namespace ValleLia.Entities.General
                         }
                         else
                         {
-                            Point v1 = crosspoints[0] - p0;
-                            Point v2 = crosspoints[1] - p0;
+                            Math.Point v1 = crosspoints[0] - p0;
+                            Math.Point v2 = crosspoints[1] - p0;
 
                             if (v1.LengthXY() < v2.LengthXY())
                             {
@@ -536,7 +536,7 @@ namespace ValleLia.Entities.General
                         l1.StartPoint = end;
                         // The first piece must run backwards from end, so its Vector is negated
                         // and IsBoth is cleared to make it one-sided.
-                        Point v1 = -this.Vector;
+                        Math.Point v1 = -this.Vector;
                         l1.Vector = v1;
                         l1.IsBoth = false;
                         list.Add(l1);
@@ -558,7 +558,7 @@ namespace ValleLia.Entities.General
                         GC.KeepAlive(this);
                         l1.Copy(this);
                         l1.StartPoint = end;
-                        Point e1 = this.StartPoint;
+                        Math.Point e1 = this.StartPoint;
                         l1.EndPoint = e1;
                         GC.KeepAlive(this);
 
@@ -716,7 +716,7 @@ namespace ValleLia.Entities.General
             else if (parameter == "OnXline")
             {
                 Double d = StringConvert.GetParameterBracketToDouble(name, 0);
-                Point p = this[d];
+                Math.Point p = this[d];
                 value = p.ToString();
             }
             else
@@ -771,13 +771,13 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point p = Point.Parse(value);
+                Math.Point p = Math.Point.Parse(value);
 
                 this.BasePoint = p;
             }
             else if (name == "StartPoint")
             {
-                Point p = Point.Parse(value);
+                Math.Point p = Math.Point.Parse(value);
 
                 this.StartPoint = p;
             }
@@ -936,13 +936,13 @@ namespace ValleLia.Entities.General
             SearchPoints searchPoints = new SearchPoints();
 
             {
-                Point p = this.StartPoint;
+                Math.Point p = this.StartPoint;
                 searchPoints.AddPoint("StartPoint", p, drawingSurface);
             }
 
             {
-                Point v = this.Vector;
-                Point p = this.StartPoint;
+                Math.Point v = this.Vector;
+                Math.Point p = this.StartPoint;
                 string name = "OnXline";
                 searchPoints.AddOnLine(name, p, v, this.IsBoth, drawingSurface);
             }
@@ -964,9 +964,9 @@ namespace ValleLia.Entities.General
                 Tracker tracker;
 
                 {
-                    Point v = this.Vector;
-                    Point v1 = v.Vertical();
-                    Point bp = this.BasePoint;
+                    Math.Point v = this.Vector;
+                    Math.Point v1 = v.Vertical();
+                    Math.Point bp = this.BasePoint;
                     // The rotate handle sits at the base point, and its angle comes from the
                     // perpendicular of the direction rather than the direction itself.
                     tracker = base.CreateRotateTracker(drawingSurface, bp, v1.AngleXY());
@@ -979,7 +979,7 @@ namespace ValleLia.Entities.General
                 Tracker tracker;
 
                 {
-                    Point bp = this.BasePoint;
+                    Math.Point bp = this.BasePoint;
 
                     tracker = base.CreateMoveTracker(drawingSurface, bp);
                 }
@@ -1097,7 +1097,7 @@ namespace ValleLia.Entities.General
             PointArray pts = new PointArray();
             // The overlap check gets one fixed point rather than one taken from the geometry,
             // since an infinite line has no finite extent to sample.
-            Point point = Point.Empty;
+            Math.Point point = Math.Point.Empty;
 
             pts.Add(point);
 
@@ -1136,8 +1136,8 @@ namespace ValleLia.Entities.General
             // Opposite directions still count.
             if (this.IsBoth)
             {
-                Point v2 = entity.Vector;
-                Point v1 = this.Vector;
+                Math.Point v2 = entity.Vector;
+                Math.Point v1 = this.Vector;
 
                 if (!v1.IsParallel(v2))
                 {
@@ -1145,25 +1145,25 @@ namespace ValleLia.Entities.General
                     return false;
                 }
 
-                Point p1 = this.BasePoint;
-                Point p2 = entity.BasePoint;
+                Math.Point p1 = this.BasePoint;
+                Math.Point p2 = entity.BasePoint;
                 // External entities are compared after adding their external base point, so
                 // references placed at different offsets are judged in shared coordinates.
                 if (this.IsExternal)
                 {
-                    Point p = base.ExternalBasePoint;
+                    Math.Point p = base.ExternalBasePoint;
                     p1 += p;
                 }
                 if (entity.IsExternal)
                 {
-                    Point p = entity.ExternalBasePoint;
+                    Math.Point p = entity.ExternalBasePoint;
                     p2 += p;
                 }
 
                 if (!p1.IsNear(p2))
                 {
-                    Point uv1 = p2 - p1;
-                    Point uv2 = uv1.UnitVector();
+                    Math.Point uv1 = p2 - p1;
+                    Math.Point uv2 = uv1.UnitVector();
 
                     if (!v1.IsParallel(uv2))
                     {
@@ -1174,8 +1174,8 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                Point v2 = entity.Vector;
-                Point v1 = this.Vector;
+                Math.Point v2 = entity.Vector;
+                Math.Point v1 = this.Vector;
 
                 // One-sided lines must have the same direction and the same start point; a
                 // reversed direction is a different shape.
@@ -1185,18 +1185,18 @@ namespace ValleLia.Entities.General
                     return false;
                 }
 
-                Point p1 = this.StartPoint;
-                Point p2 = entity.StartPoint;
+                Math.Point p1 = this.StartPoint;
+                Math.Point p2 = entity.StartPoint;
 
                 if (this.IsExternal)
                 {
-                    Point p = base.ExternalBasePoint;
+                    Math.Point p = base.ExternalBasePoint;
                     p1 += p;
                 }
 
                 if (entity.IsExternal)
                 {
-                    Point p = entity.ExternalBasePoint;
+                    Math.Point p = entity.ExternalBasePoint;
                     p2 += p;
                 }
 
@@ -1228,18 +1228,18 @@ namespace ValleLia.Entities.General
             box.Depth = 0;
 
             {//中心は始点。
-                Point bp = this.StartPoint;
+                Math.Point bp = this.StartPoint;
                 box.Center = bp;
             }
 
             {//法線方向はベクトルに垂直な方向。
-                Point v = this.Vector;
-                Point vn = v.Vertical();
+                Math.Point v = this.Vector;
+                Math.Point vn = v.Vertical();
                 box.Normal = vn;
             }
 
             {//向きはベクトルと同じ。
-                Point v = this.Vector;
+                Math.Point v = this.Vector;
                 box.Vector = v;
             }
 

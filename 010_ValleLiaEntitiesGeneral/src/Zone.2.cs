@@ -29,7 +29,7 @@ namespace ValleLia.Entities.General {
 		/// <param name="vector">移動ベクトル</param>
 		/// <returns>移動できた場合は<see langword="true"/>を返します。</returns>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool MoveLineByPoint(ref int index, Point vector) {
+		public bool MoveLineByPoint(ref int index, Math.Point vector) {
 			int index1, index2, index3, index4;
 			Point2D direction, direction1, prevDirection, nextDirection;
 			// Neighbours two steps each way around the closed outline: index1/index2 before the
@@ -98,11 +98,11 @@ namespace ValleLia.Entities.General {
 
 			// Each neighbour vertex is moved to where its own edge line meets the moved vertex's
 			// edge line, keeping the neighbouring edges on their original lines.
-			Point moveNode = new Point();
-			if (Line.GetCrossPointXY(Vertex[index1], Vertex[index1] + prevDirection, Vertex[index], Vertex[index] + direction, ref moveNode)) {
+			Math.Point moveNode = new Math.Point();
+			if (Math.Line.GetCrossPointXY(Vertex[index1], Vertex[index1] + prevDirection, Vertex[index], Vertex[index] + direction, ref moveNode)) {
 				primitive.SetPoint(index1, moveNode);
 			}
-			if (Line.GetCrossPointXY(Vertex[index3], Vertex[index3] + nextDirection, Vertex[index], Vertex[index] + direction1,
+			if (Math.Line.GetCrossPointXY(Vertex[index3], Vertex[index3] + nextDirection, Vertex[index], Vertex[index] + direction1,
 				ref moveNode)) {
 				primitive.SetPoint(index3, moveNode);
 			}
@@ -140,7 +140,7 @@ namespace ValleLia.Entities.General {
 					}
 
 					/*link point to preceding point*/
-					if (Line.GetCrossPointXY(Vertex[index2], Vertex[index2] + preDirection, Vertex[index], Vertex[index] + prevDirection,
+					if (Math.Line.GetCrossPointXY(Vertex[index2], Vertex[index2] + preDirection, Vertex[index], Vertex[index] + prevDirection,
 						ref moveNode)) {
 						primitive.Vertexs[index2] = new Point2D(moveNode.X, moveNode.Y);
 						deleteIndex.Add(index1);
@@ -159,7 +159,7 @@ namespace ValleLia.Entities.General {
 					}
 
 					/*link point to following point*/
-					if (Line.GetCrossPointXY(Vertex[index4], Vertex[index4] + followDirection, Vertex[index], Vertex[index] + nextDirection, ref moveNode)) {
+					if (Math.Line.GetCrossPointXY(Vertex[index4], Vertex[index4] + followDirection, Vertex[index], Vertex[index] + nextDirection, ref moveNode)) {
 						primitive.Vertexs[index4] = new Point2D(moveNode.X, moveNode.Y);
 						deleteIndex.Add(index3);
 					}
@@ -202,9 +202,9 @@ namespace ValleLia.Entities.General {
 
 			/*register vertex as first point*/
 			foreach (Point2D vertice2D in primitive.Vertexs) {
-				Point arcCenter = vertice2D;
+				Math.Point arcCenter = vertice2D;
 				arcCenters.Add(arcCenter);
-				Point point = vertice2D;
+				Math.Point point = vertice2D;
 				trackerPoints.Add(point);
 			}
 			List<double> radiusList = primitive.GetDisplayRadiusList();
@@ -234,10 +234,10 @@ namespace ValleLia.Entities.General {
 						if (!Calc.IsNearZero(angle)) {
 							double distance = radius / System.Math.Sin(Angle.ToRadian(angle * 0.5));
 							Point2D bissectLength = bissect * distance;
-							Point arcCenter = Vertex[index] + bissectLength;
+							Math.Point arcCenter = Vertex[index] + bissectLength;
 							Point2D displayVector = bissect * radius;
-							Point displayPoint = displayVector;
-							Point point = arcCenter - displayPoint;
+							Math.Point displayPoint = displayVector;
+							Math.Point point = arcCenter - displayPoint;
 							arcCenters[index] = arcCenter;
 							trackerPoints[index] = point;
 						}
@@ -304,7 +304,7 @@ namespace ValleLia.Entities.General {
 		/// <param name="point">移動開始点を指定します。</param>
 		/// <param name="index">移動ポイントインデックス値</param>
 		/// <returns>トラッカーを返します。</returns>
-		public Tracker CreateZoneMoveTracker(IDrawingSurface drawingSurface, string name, Point point, int index) {
+		public Tracker CreateZoneMoveTracker(IDrawingSurface drawingSurface, string name, Math.Point point, int index) {
 			// The trailing true in the command line marks a point-type move; the line tracker
 			// below passes false for the same command.
 			string commandLine = string.Format("TrackerInfo|{0}|{1}|{2}", name, index, true);
@@ -334,15 +334,15 @@ namespace ValleLia.Entities.General {
 		/// <param name="pointE">線分終点を指定します。</param>
 		/// <param name="index">移動ポイントインデックス値</param>
 		/// <returns>トラッカー</returns>
-		public Tracker CreateZoneDivideMoveTracker(IDrawingSurface drawingSurface, string name, Point pointS,
-			Point pointE, int index) {
+		public Tracker CreateZoneDivideMoveTracker(IDrawingSurface drawingSurface, string name, Math.Point pointS,
+			Math.Point pointE, int index) {
 			TrackerOnLine tracker = new TrackerOnLine();
 			tracker.StartPoint = pointS;
 			tracker.EndPoint = pointE;
 			tracker.LayoutID = drawingSurface.LayoutID;
 			tracker.Viewport = drawingSurface as Viewport;
 			// The handle is placed at the segment's midpoint.
-			Point pos = (pointS + pointE) / 2;
+			Math.Point pos = (pointS + pointE) / 2;
 			tracker.Point = pos;
 			string commandLine = string.Format("TrackerInfo|{0}|{1}", name, index);
 			tracker.SetCommand("Cmd.General.ZoneEdit.ZoneDivideSideMove", commandLine);
@@ -367,7 +367,7 @@ namespace ValleLia.Entities.General {
 		/// <param name="point">移動開始点を指定します。</param>
 		/// <param name="index">移動ポイントのインデックス</param>
 		/// <returns>トラッカー返します。</returns>
-		public Tracker CreateZoneBendTracker(IDrawingSurface drawingSurface, string name, Point point, int index) {
+		public Tracker CreateZoneBendTracker(IDrawingSurface drawingSurface, string name, Math.Point point, int index) {
 			string commandLine = string.Format("TrackerInfo|{0}|{1}", name, index);
 			Tracker tracker =
 				CreateBasicTracker(drawingSurface, point, "Cmd.General.ZoneEdit.ZoneBend",
@@ -395,14 +395,14 @@ namespace ValleLia.Entities.General {
 		/// <param name="pointE">線分終点を指定します。</param>
 		/// <param name="index">移動ポイントインデックス値</param>
 		/// <returns>トラッカー</returns>
-		public Tracker CreateZoneMoveLineTracker(IDrawingSurface drawingSurface, string name, Point pointS,
-			Point pointE, int index) {
+		public Tracker CreateZoneMoveLineTracker(IDrawingSurface drawingSurface, string name, Math.Point pointS,
+			Math.Point pointE, int index) {
 			TrackerOnLine tracker = new TrackerOnLine();
 			tracker.StartPoint = pointS;
 			tracker.EndPoint = pointE;
 			tracker.LayoutID = drawingSurface.LayoutID;
 			tracker.Viewport = drawingSurface as Viewport;
-			Point pos = (pointS + pointE) / 2;
+			Math.Point pos = (pointS + pointE) / 2;
 			tracker.Point = pos;
 			string commandLine = string.Format("TrackerInfo|{0}|{1}|{2}", name, index, false);
 			tracker.SetCommand("Cmd.General.ZoneEdit.ZoneMoveSide", commandLine);
@@ -427,7 +427,7 @@ namespace ValleLia.Entities.General {
 		/// <param name="point">移動開始点を指定します。</param>
 		/// <param name="index">指定したインデックスの端部を変更する端部を指示します。</param>
 		/// <returns>トラッカーを返します。</returns>
-		public Tracker CreateZoneModifyEdgeTracker(IDrawingSurface drawingSurface, string name, Point point, int index) {
+		public Tracker CreateZoneModifyEdgeTracker(IDrawingSurface drawingSurface, string name, Math.Point point, int index) {
 			string commandLine = string.Format("TrackerInfo|{0}|{1}|{2}", name, index, true);
 			Tracker tracker =
 				CreateBasicTracker(drawingSurface, point, "Cmd.General.ZoneEdit.ZoneModifyEdge",
@@ -451,9 +451,9 @@ namespace ValleLia.Entities.General {
 		/// <param name="moveVector">移動方向</param>
 		/// <param name="moveValue">移動量</param>
 		/// <param name="keepAngleFlag">角度保持を行うかどうか</param>
-		public void MoveLineEntity(ref int moveIndex, Point moveVector, double moveValue, [MarshalAs(UnmanagedType.U1)] bool keepAngleFlag) {
+		public void MoveLineEntity(ref int moveIndex, Math.Point moveVector, double moveValue, [MarshalAs(UnmanagedType.U1)] bool keepAngleFlag) {
 			int index0, index1, index2;
-			Point dir0, dir1, point, moveTem;
+			Math.Point dir0, dir1, point, moveTem;
 			int nextIndex;
 
 			var openingsStatus = BackupOpeningsStatus();
@@ -466,7 +466,7 @@ namespace ValleLia.Entities.General {
 
 			bool insert = false;
 			if (Calc.IsNearValue(angle, 0) || Calc.IsNearValue(angle, 180)) {
-				Point p = Vertex[moveIndex1];
+				Math.Point p = Vertex[moveIndex1];
 				InsertPoint(moveIndex1, p, 0);
 				moveIndex1 = moveIndex1 + 1;
 				insert = true;
@@ -479,7 +479,7 @@ namespace ValleLia.Entities.General {
 			double angle1 = this[nextIndex];
 			// The same insertion is done at the far end of the moved edge.
 			if (Calc.IsNearValue(angle1, 0) || Calc.IsNearValue(angle1, 180)) {
-				Point point1 = Vertex[nextIndex];
+				Math.Point point1 = Vertex[nextIndex];
 				InsertPoint(nextIndex, point1, 0);
 			}
 			index0 = moveIndex;
@@ -500,31 +500,31 @@ namespace ValleLia.Entities.General {
 				nextIndex1 = 0;
 			else nextIndex1 = index2 + 1;
 
-			Point direction = (Vertex[index0] - Vertex[index1]).UnitVector();
+			Math.Point direction = (Vertex[index0] - Vertex[index1]).UnitVector();
 			dir0 = direction;
-			Point direction1 = (Vertex[index2] - Vertex[nextIndex1]).UnitVector();
+			Math.Point direction1 = (Vertex[index2] - Vertex[nextIndex1]).UnitVector();
 			dir1 = direction1;
 			// With the angle kept, each end slides along its adjacent edge. Dividing by the valvavan
 			// product scales the step so that the perpendicular move equals moveValue. A near-zero
 			// valvavan product (adjacent edge perpendicular to the move) falls back to a plain
 			// translation.
-			double multiplier = Point.Valvavan(moveVector, dir0);
-			double multiplier1 = Point.Valvavan(moveVector, dir1);
+			double multiplier = Math.Point.Valvavan(moveVector, dir0);
+			double multiplier1 = Math.Point.Valvavan(moveVector, dir1);
 			if (!Calc.IsNearZero(multiplier) && !Calc.IsNearZero(multiplier1) && keepAngleFlag) {
-				Point movingVector1 = dir0 * moveValue / multiplier;
+				Math.Point movingVector1 = dir0 * moveValue / multiplier;
 				point = Vertex[index0] + movingVector1;
-				Point movingVector2 = dir1 * moveValue / multiplier1;
+				Math.Point movingVector2 = dir1 * moveValue / multiplier1;
 				moveTem = Vertex[index2] + movingVector2;
-				Point crossPoint = default(Point);
-				Point position = Vertex[nextIndex1];
+				Math.Point crossPoint = default(Math.Point);
+				Math.Point position = Vertex[nextIndex1];
 				// When the adjacent edges cross within the moved span, the edge has collapsed into
 				// a triangle. One end is snapped to the crossing and the other is deleted.
 				// Outlines of three vertices or fewer are never reduced this way.
-				if (Line.GetCrossPointXY(Vertex[index1], point, moveTem, position, ref crossPoint) && VertexCount > 3) {
+				if (Math.Line.GetCrossPointXY(Vertex[index1], point, moveTem, position, ref crossPoint) && VertexCount > 3) {
 					bool isOnLine;
 					bool isOnLine1;
-					isOnLine = Line.IsOnLineXY(Vertex[index0], point, crossPoint);
-					isOnLine1 = Line.IsOnLineXY(Vertex[index2], moveTem, crossPoint);
+					isOnLine = Math.Line.IsOnLineXY(Vertex[index0], point, crossPoint);
+					isOnLine1 = Math.Line.IsOnLineXY(Vertex[index2], moveTem, crossPoint);
 					if (!isOnLine && !isOnLine1) {
 						SetPoint(index0, point);
 						SetPoint(index2, moveTem);
@@ -543,9 +543,9 @@ namespace ValleLia.Entities.General {
 				} else {
 					index1 = index0 + 1;
 				}
-				Point pointM = moveVector * moveValue;
-				Point setPoint0 = Vertex[index0] + pointM;
-				Point setPoint1 = Vertex[index1] + pointM;
+				Math.Point pointM = moveVector * moveValue;
+				Math.Point setPoint0 = Vertex[index0] + pointM;
+				Math.Point setPoint1 = Vertex[index1] + pointM;
 				SetPoint(index0, setPoint0);
 				if (index0 == VertexCount - 1)
 					index2 = 0;
@@ -570,13 +570,13 @@ namespace ValleLia.Entities.General {
 			if (GetArcTrackerData(arcCenters, trackerPoints)) {
 				double sinHalf, radius;
 				double bendAngle = this[moveIndex];
-				Point vector = trackerPoints[moveIndex] - arcCenters[moveIndex];
-				Point moveVector = vector.UnitVector() * moveValue;
-				Point movedPoint = trackerPoints[moveIndex] + moveVector;
+				Math.Point vector = trackerPoints[moveIndex] - arcCenters[moveIndex];
+				Math.Point moveVector = vector.UnitVector() * moveValue;
+				Math.Point movedPoint = trackerPoints[moveIndex] + moveVector;
 				// Movement toward the arc centre, or a non-negative move that stays off the
 				// centre-to-vertex line, gives a radius of 0. Otherwise the radius is solved from
 				// the vertex-to-handle distance d: r = d*s/(1-s), where s = sin(angle/2).
-				if (!Line.IsOnLineXY(arcCenters[moveIndex], Vertex[moveIndex], movedPoint) &&
+				if (!Math.Line.IsOnLineXY(arcCenters[moveIndex], Vertex[moveIndex], movedPoint) &&
 					(!(moveValue < 0.0))) {
 					sinHalf = System.Math.Sin(Angle.ToRadian((bendAngle * 0.5)));
 					radius = (sinHalf * -(0.0) / (sinHalf - 1.0));
@@ -599,11 +599,11 @@ namespace ValleLia.Entities.General {
 		/// <param name="endPoint">演算線分の終点座標を指定します。</param>
 		/// <param name="ceilingSpace">検索の範囲が、天井の有り／無し</param>
 		/// <returns>検索した線分を返します。該当する線分が無い場合は空のリストを返します。</returns>
-		public List<Line> GetInsideEntity(Point startPoint, Point endPoint,
+		public List<Math.Line> GetInsideEntity(Math.Point startPoint, Math.Point endPoint,
 			[MarshalAs(UnmanagedType.U1)] bool ceilingSpace) {
-			Point point11 = default(Point);
-			Point point1 = default(Point);
-			List<Line> entityLine = new List<Line>();
+			Math.Point point11 = default(Math.Point);
+			Math.Point point1 = default(Math.Point);
+			List<Math.Line> entityLine = new List<Math.Line>();
 			if (!GetZoneHeightCrossPoint(startPoint, endPoint,
 				ceilingSpace, ref point11, ref point1)) {
 				return entityLine;
@@ -613,7 +613,7 @@ namespace ValleLia.Entities.General {
 			// inside.
 			if (point11.IsNearXY(point1)) {
 				if (IsInSidePoint(point11)) {
-					Line line = new Line(point11, point1);
+					Math.Line line = new Math.Line(point11, point1);
 					entityLine.Add(line);
 				}
 				GC.KeepAlive(this);
@@ -630,13 +630,13 @@ namespace ValleLia.Entities.General {
 			// the span.
 			for (int index = 0; index < vertex2D.Count; index++) {
 				int nextIndex = CorrectIndex(index + 1, vertex2D.Count);
-				Point crossPoint = new Point();
-				if (Line.GetCrossPointXY(point11, point1,
+				Math.Point crossPoint = new Math.Point();
+				if (Math.Line.GetCrossPointXY(point11, point1,
 					vertex2D[index], vertex2D[nextIndex], ref crossPoint)) {
 					bool isOnLine, isOnLine1;
-					isOnLine = Line.IsOnLineXY(point11, point1, crossPoint);
+					isOnLine = Math.Line.IsOnLineXY(point11, point1, crossPoint);
 
-					isOnLine1 = Line.IsOnLineXY(vertex2D[index], vertex2D[nextIndex], crossPoint);
+					isOnLine1 = Math.Line.IsOnLineXY(vertex2D[index], vertex2D[nextIndex], crossPoint);
 
 					if (isOnLine1) {
 						allPoint.Add(crossPoint);
@@ -654,7 +654,7 @@ namespace ValleLia.Entities.General {
 				entityLine = ProjectInterpolaterList(startPoint, endPoint, point,
 					entityLine);
 			} else if (InsideIn && IsInSidePoint(point11) && IsInSidePoint(point1)) {
-				Line line = new Line(point11, point1);
+				Math.Line line = new Math.Line(point11, point1);
 				entityLine.Add(line);
 			}
 			GC.KeepAlive(this);
@@ -668,12 +668,12 @@ namespace ValleLia.Entities.General {
 		/// <param name="viewport">投影に使用するビューポート</param>
 		/// <returns>内側にある場合は<see langword="true"/>を返します。</returns>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool IsInSidePoint(Point point, Viewport viewport) {
+		public bool IsInSidePoint(Math.Point point, Viewport viewport) {
 			Point2D pointXY = new Point2D(point.X, point.Y);
 			PointArray vertexPoint = GetZoneLinePoint();
 			var polygon1 = new Point2DArray();
 			for (int i = 0; i < vertexPoint.Count; i++) {
-				Point paperP = viewport.PointToPaper(vertexPoint[i]);
+				Math.Point paperP = viewport.PointToPaper(vertexPoint[i]);
 				Point2D paperPoint = new Point2D(paperP.X, paperP.Y);
 				polygon1.Add(paperPoint);
 			}
@@ -688,11 +688,11 @@ namespace ValleLia.Entities.General {
 				GC.KeepAlive(this);
 				return false;
 			}
-			Point multiplier = Normal * Depth;
+			Math.Point multiplier = Normal * Depth;
 			var polygon2 = new Point2DArray();
 			for (int i = 0; i < vertexPoint.Count; i++) {
-				Point zoneP = vertexPoint[i] + multiplier;
-				Point viewportP = viewport.PointToPaper(zoneP);
+				Math.Point zoneP = vertexPoint[i] + multiplier;
+				Math.Point viewportP = viewport.PointToPaper(zoneP);
 				Point2D viewportPoint = new Point2D(viewportP.X, viewportP.Y);
 				polygon2.Add(viewportPoint);
 			}
@@ -731,7 +731,7 @@ namespace ValleLia.Entities.General {
 		/// <param name="point">判定する点</param>
 		/// <returns>内側にある場合は<see langword="true"/>を返します。</returns>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool IsInSidePoint(Point point) {
+		public bool IsInSidePoint(Math.Point point) {
 			bool result = IsInSidePointXY(new Point2DArray(GetZoneLinePoint()), point);
 			GC.KeepAlive(this);
 			return result;

@@ -64,7 +64,7 @@ namespace ValleLia.Entities.General
             return res;
         }
 
-        public bool ModifyEdgeEntity(ref int index, Point vector, bool keepAngleFlag, int editType)
+        public bool ModifyEdgeEntity(ref int index, Math.Point vector, bool keepAngleFlag, int editType)
         {
             int indexPrev = CorrectIndex(index - 1);
             int indexPrev2 = CorrectIndex(indexPrev - 1);
@@ -158,24 +158,24 @@ namespace ValleLia.Entities.General
 
             Point2D movePoint = Vertex[index] + vector2D;
 
-            Point connectPrevEdge1 = (Vertex[index] + vectorEdge1).op_Implicit();
-            Point connectPrevEdge2 = Vertex[index].op_Implicit();
-            Point connectPrevEdge3 = (Vertex[indexPrev] + vectorPrevEdge).op_Implicit();
-            Point connectPrevEdge4 = Vertex[indexPrev].op_Implicit();
+            Math.Point connectPrevEdge1 = (Vertex[index] + vectorEdge1).op_Implicit();
+            Math.Point connectPrevEdge2 = Vertex[index].op_Implicit();
+            Math.Point connectPrevEdge3 = (Vertex[indexPrev] + vectorPrevEdge).op_Implicit();
+            Math.Point connectPrevEdge4 = Vertex[indexPrev].op_Implicit();
 
-            Point crossPrevEdge1 = default(Point);
+            Math.Point crossPrevEdge1 = default(Math.Point);
             // This checks whether the line through indexPrev along its neighbour direction meets
             // the line of the edge from index. Without a crossing, the edge cannot move with that
             // side.
-            bool existsCrossPrevEdge = Line.GetCrossPointXY(connectPrevEdge4, connectPrevEdge3, connectPrevEdge2, connectPrevEdge1, ref crossPrevEdge1);
+            bool existsCrossPrevEdge = Math.Line.GetCrossPointXY(connectPrevEdge4, connectPrevEdge3, connectPrevEdge2, connectPrevEdge1, ref crossPrevEdge1);
 
-            Point connectNextEdge1 = (Vertex[index] + vectorEdge2).op_Implicit();
-            Point connectNextEdge2 = Vertex[index].op_Implicit();
-            Point connectNextEdge3 = (Vertex[indexNext] + vectorNextEdge).op_Implicit();
-            Point connectNextEdge4 = Vertex[indexNext].op_Implicit();
+            Math.Point connectNextEdge1 = (Vertex[index] + vectorEdge2).op_Implicit();
+            Math.Point connectNextEdge2 = Vertex[index].op_Implicit();
+            Math.Point connectNextEdge3 = (Vertex[indexNext] + vectorNextEdge).op_Implicit();
+            Math.Point connectNextEdge4 = Vertex[indexNext].op_Implicit();
 
-            Point crossNextEdge1 = default(Point);
-            bool existsCrossNextEdge = Line.GetCrossPointXY(connectNextEdge4, connectNextEdge3, connectNextEdge2, connectNextEdge1, ref crossNextEdge1);
+            Math.Point crossNextEdge1 = default(Math.Point);
+            bool existsCrossNextEdge = Math.Line.GetCrossPointXY(connectNextEdge4, connectNextEdge3, connectNextEdge2, connectNextEdge1, ref crossNextEdge1);
 
             // The shape-specific procedures run only when both side lines cross the edge lines. If
             // only one side crosses, just that neighbour vertex is snapped to its crossing point.
@@ -242,34 +242,34 @@ namespace ValleLia.Entities.General
             int indexNext2 = CorrectIndex(indexNext + 1);
 
             bool existsPrevCrossPoint = false;
-            Point prevCrossPoint = default(Point);
+            Math.Point prevCrossPoint = default(Math.Point);
 
             Point2D vectorBeforeEdge = (Vertex[indexNext] - Vertex[index]).UnitVector();
-            Point edge = (movePoint + vectorBeforeEdge).op_Implicit();
-            Point move = movePoint.op_Implicit();
-            Point connect = Vertex[index].op_Implicit();
+            Math.Point edge = (movePoint + vectorBeforeEdge).op_Implicit();
+            Math.Point move = movePoint.op_Implicit();
+            Math.Point connect = Vertex[index].op_Implicit();
 
-            if (Line.GetCrossPointXY(Vertex[indexPrev].op_Implicit(), connect, move, edge, ref prevCrossPoint))
+            if (Math.Line.GetCrossPointXY(Vertex[indexPrev].op_Implicit(), connect, move, edge, ref prevCrossPoint))
             {
-                Point indexPoint = Vertex[index].op_Implicit();
-                if (Line.IsOnLineXY(Vertex[indexPrev].op_Implicit(), indexPoint, prevCrossPoint))
+                Math.Point indexPoint = Vertex[index].op_Implicit();
+                if (Math.Line.IsOnLineXY(Vertex[indexPrev].op_Implicit(), indexPoint, prevCrossPoint))
                 {
                     existsPrevCrossPoint = true;
                 }
             }
 
             bool existsNextCrossPoint = false;
-            Point nextCrossPoint = default(Point);
+            Math.Point nextCrossPoint = default(Math.Point);
 
             Point2D vectorAfterEdge = (Vertex[index] - Vertex[indexPrev]).UnitVector();
-            Point edge2 = (movePoint + vectorAfterEdge).op_Implicit();
-            Point move2 = movePoint.op_Implicit();
-            Point connect2 = Vertex[indexNext].op_Implicit();
+            Math.Point edge2 = (movePoint + vectorAfterEdge).op_Implicit();
+            Math.Point move2 = movePoint.op_Implicit();
+            Math.Point connect2 = Vertex[indexNext].op_Implicit();
 
-            if (Line.GetCrossPointXY(Vertex[index].op_Implicit(), connect2, move2, edge2, ref nextCrossPoint))
+            if (Math.Line.GetCrossPointXY(Vertex[index].op_Implicit(), connect2, move2, edge2, ref nextCrossPoint))
             {
-                Point nextPoint = Vertex[indexNext].op_Implicit();
-                if (Line.IsOnLineXY(Vertex[index].op_Implicit(), nextPoint, nextCrossPoint))
+                Math.Point nextPoint = Vertex[indexNext].op_Implicit();
+                if (Math.Line.IsOnLineXY(Vertex[index].op_Implicit(), nextPoint, nextCrossPoint))
                 {
                     existsNextCrossPoint = true;
                 }
@@ -287,14 +287,14 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                Point move3 = movePoint.op_Implicit();
-                Point point = Line.ProjectXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), move3);
+                Math.Point move3 = movePoint.op_Implicit();
+                Math.Point point = Math.Line.ProjectXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), move3);
 
-                bool onPrevEdge = Line.IsOnLineXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), point);
-                Point move4 = movePoint.op_Implicit();
-                Point point2 = Line.ProjectXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), move4);
+                bool onPrevEdge = Math.Line.IsOnLineXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), point);
+                Math.Point move4 = movePoint.op_Implicit();
+                Math.Point point2 = Math.Line.ProjectXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), move4);
 
-                bool onNextEdge = Line.IsOnLineXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), point2);
+                bool onNextEdge = Math.Line.IsOnLineXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), point2);
 
                 // The neighbours are moved onto their outer edges only if both projections stay
                 // within those segments. Otherwise the outline would leave the segment ends.
@@ -306,7 +306,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    Point move5 = movePoint.op_Implicit();
+                    Math.Point move5 = movePoint.op_Implicit();
                     // As a last resort, for an inward target, the vertex collapses onto the point
                     // where the outer edges meet. This happens only if that point lies in the
                     // direction of the move, where the valvavan product is greater than 0.
@@ -314,15 +314,15 @@ namespace ValleLia.Entities.General
 
                     if (isInside)
                     {
-                        Point crossPoint = default(Point);
+                        Math.Point crossPoint = default(Math.Point);
 
-                        if (Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref crossPoint))
+                        if (Math.Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref crossPoint))
                         {
-                            Point vector = (movePoint - Vertex[index]).op_Implicit();
+                            Math.Point vector = (movePoint - Vertex[index]).op_Implicit();
 
                             // A non-positive valvavan product means the crossing lies behind the move,
                             // and the vertex is left unchanged.
-                            if (Point.Valvavan(crossPoint - Vertex[index].op_Implicit(), vector) > 0)
+                            if (Math.Point.Valvavan(crossPoint - Vertex[index].op_Implicit(), vector) > 0)
                             {
                                 primitive.SetPoint(index, crossPoint);
                             }
@@ -342,24 +342,24 @@ namespace ValleLia.Entities.General
             int indexNext2 = CorrectIndex(indexNext + 1);
 
             bool exitsPrevCross = false;
-            Point prevCross = default(Point);
+            Math.Point prevCross = default(Math.Point);
             Point2D vectorBeforeEdge = (Vertex[indexNext] - Vertex[index]).UnitVector();
-            Point edge = (movePoint + vectorBeforeEdge).op_Implicit();
-            Point move = movePoint.op_Implicit();
-            Point connect = Vertex[index].op_Implicit();
-            Point temp = default(Point);
+            Math.Point edge = (movePoint + vectorBeforeEdge).op_Implicit();
+            Math.Point move = movePoint.op_Implicit();
+            Math.Point connect = Vertex[index].op_Implicit();
+            Math.Point temp = default(Math.Point);
 
-            if (Line.GetCrossPointXY(Vertex[indexPrev].op_Implicit(), connect, move, edge, ref temp))
+            if (Math.Line.GetCrossPointXY(Vertex[indexPrev].op_Implicit(), connect, move, edge, ref temp))
             {
-                Point indexPoint = Vertex[index].op_Implicit();
-                if (Line.IsOnLineXY(Vertex[indexPrev].op_Implicit(), indexPoint, temp))
+                Math.Point indexPoint = Vertex[index].op_Implicit();
+                if (Math.Line.IsOnLineXY(Vertex[indexPrev].op_Implicit(), indexPoint, temp))
                 {
                     prevCross = temp;
                     exitsPrevCross = true;
                 }
             }
-            Point move2 = movePoint.op_Implicit();
-            Point point = Line.ProjectXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move2);
+            Math.Point move2 = movePoint.op_Implicit();
+            Math.Point point = Math.Line.ProjectXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move2);
 
             if (exitsPrevCross)
             {
@@ -373,19 +373,19 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                Point move3 = movePoint.op_Implicit();
+                Math.Point move3 = movePoint.op_Implicit();
                 // This is the same inward fallback used by the other procedures.
                 bool isInside = IsInSidePoint(move3);
 
                 if (isInside)
                 {
-                    temp = default(Point);
+                    temp = default(Math.Point);
 
-                    if (Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref temp))
+                    if (Math.Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref temp))
                     {
-                        Point vector = (movePoint - Vertex[index]).op_Implicit();
+                        Math.Point vector = (movePoint - Vertex[index]).op_Implicit();
 
-                        if (Point.Valvavan(temp - Vertex[index].op_Implicit(), vector) > 0)
+                        if (Math.Point.Valvavan(temp - Vertex[index].op_Implicit(), vector) > 0)
                         {
                             primitive.SetPoint(index, temp);
                         }
@@ -404,20 +404,20 @@ namespace ValleLia.Entities.General
             int indexPrev2 = CorrectIndex(indexPrev - 1);
             int indexNext2 = CorrectIndex(indexNext + 1);
 
-            Point move1 = movePoint.op_Implicit();
+            Math.Point move1 = movePoint.op_Implicit();
 
-            Point connect = Line.ProjectXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), move1);
+            Math.Point connect = Math.Line.ProjectXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), move1);
 
-            Point crossPoint = default(Point);
+            Math.Point crossPoint = default(Math.Point);
 
             Point2D vectorEdge = (Vertex[indexPrev] - Vertex[index]).UnitVector();
 
-            Point pointA = (movePoint + vectorEdge).op_Implicit();
-            Point move2 = movePoint.op_Implicit();
+            Math.Point pointA = (movePoint + vectorEdge).op_Implicit();
+            Math.Point move2 = movePoint.op_Implicit();
 
-            if (Line.GetCrossPointXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move2, pointA, ref crossPoint))
+            if (Math.Line.GetCrossPointXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move2, pointA, ref crossPoint))
             {
-                if (Line.IsOnLineXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), crossPoint))
+                if (Math.Line.IsOnLineXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), crossPoint))
                 {
                     primitive.SetPoint(index, movePoint);
 
@@ -431,7 +431,7 @@ namespace ValleLia.Entities.General
                     return;
                 }
             }
-            Point move3 = movePoint.op_Implicit();
+            Math.Point move3 = movePoint.op_Implicit();
 
             // This point is reached only when the crossing on the next edge fell outside that
             // segment.
@@ -439,13 +439,13 @@ namespace ValleLia.Entities.General
 
             if (isInside)
             {
-                Point nextCorrect = default(Point);
+                Math.Point nextCorrect = default(Math.Point);
 
-                if (Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref nextCorrect))
+                if (Math.Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref nextCorrect))
                 {
-                    Point vector = (movePoint - Vertex[index]).op_Implicit();
+                    Math.Point vector = (movePoint - Vertex[index]).op_Implicit();
 
-                    if (Point.Valvavan(nextCorrect - Vertex[index].op_Implicit(), vector) > 0)
+                    if (Math.Point.Valvavan(nextCorrect - Vertex[index].op_Implicit(), vector) > 0)
                     {
                         primitive.SetPoint(index, nextCorrect);
                     }
@@ -463,15 +463,15 @@ namespace ValleLia.Entities.General
             int indexPrev2 = CorrectIndex(indexPrev - 1);
             int indexNext2 = CorrectIndex(indexNext + 1);
 
-            Point move1 = movePoint.op_Implicit();
+            Math.Point move1 = movePoint.op_Implicit();
 
-            Point prevMove = Line.ProjectXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), move1);
-            bool existsPrevMovePoint = Line.IsOnLineXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), prevMove);
+            Math.Point prevMove = Math.Line.ProjectXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), move1);
+            bool existsPrevMovePoint = Math.Line.IsOnLineXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), prevMove);
 
-            Point move2 = movePoint.op_Implicit();
+            Math.Point move2 = movePoint.op_Implicit();
 
-            Point nextMove = Line.ProjectXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move2);
-            bool existsNextMovePoint = Line.IsOnLineXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), nextMove);
+            Math.Point nextMove = Math.Line.ProjectXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move2);
+            bool existsNextMovePoint = Math.Line.IsOnLineXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), nextMove);
 
             if (existsPrevMovePoint && existsNextMovePoint)
             {
@@ -484,18 +484,18 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                Point move3 = movePoint.op_Implicit();
-                Point currentPrev = Line.ProjectXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), move3);
+                Math.Point move3 = movePoint.op_Implicit();
+                Math.Point currentPrev = Math.Line.ProjectXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), move3);
 
-                Point move4 = movePoint.op_Implicit();
+                Math.Point move4 = movePoint.op_Implicit();
 
-                Point currentNext = Line.ProjectXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), move4);
+                Math.Point currentNext = Math.Line.ProjectXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), move4);
 
-                Point move5 = movePoint.op_Implicit();
+                Math.Point move5 = movePoint.op_Implicit();
 
                 bool counterClockPrev = IsCounterclockwise(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), move5);
 
-                Point move6 = movePoint.op_Implicit();
+                Math.Point move6 = movePoint.op_Implicit();
 
                 bool counterClockNext = IsCounterclockwise(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move6);
 
@@ -509,9 +509,9 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    bool existsPrevMove = Line.IsOnLineXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), currentPrev);
+                    bool existsPrevMove = Math.Line.IsOnLineXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), currentPrev);
 
-                    bool existsNextMove = Line.IsOnLineXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), currentNext);
+                    bool existsNextMove = Math.Line.IsOnLineXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), currentNext);
 
                     // If the target is not counterclockwise of both edges, the neighbours slide
                     // only when both projections stay within their outer segments.
@@ -523,19 +523,19 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Point move7 = movePoint.op_Implicit();
+                        Math.Point move7 = movePoint.op_Implicit();
 
                         bool isInside = IsInSidePoint(move7);
 
                         if (isInside)
                         {
-                            Point crossPoint = default(Point);
+                            Math.Point crossPoint = default(Math.Point);
 
-                            if (Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref crossPoint))
+                            if (Math.Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref crossPoint))
                             {
-                                Point vector = (movePoint - Vertex[index]).op_Implicit();
+                                Math.Point vector = (movePoint - Vertex[index]).op_Implicit();
 
-                                if (Point.Valvavan(crossPoint - Vertex[index].op_Implicit(), vector) > 0)
+                                if (Math.Point.Valvavan(crossPoint - Vertex[index].op_Implicit(), vector) > 0)
                                 {
                                     primitive.SetPoint(index, crossPoint);
                                 }
@@ -556,9 +556,9 @@ namespace ValleLia.Entities.General
             int indexNext = CorrectIndex(index + 1);
             int indexNext2 = CorrectIndex(indexNext + 1);
 
-            Point crossPoint = default(Point);
+            Math.Point crossPoint = default(Math.Point);
 
-            if (Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref crossPoint))
+            if (Math.Line.GetCrossPointXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), ref crossPoint))
             {
                 // A correction is needed only when the two outer edges, extended, meet outside the
                 // zone. If they meet inside it, movePoint is returned unchanged.
@@ -574,7 +574,7 @@ namespace ValleLia.Entities.General
                     intersectionList.Add(crossPoint);
                     Box boundingBox = intersectionList.GetBoundingBox();
 
-                    Point move1 = movePoint.op_Implicit();
+                    Math.Point move1 = movePoint.op_Implicit();
 
                     // A target inside the box spanned by the five neighbouring vertices and the
                     // crossing point is accepted as it is.
@@ -584,10 +584,10 @@ namespace ValleLia.Entities.General
                         return true;
                     }
 
-                    Point move2 = movePoint.op_Implicit();
+                    Math.Point move2 = movePoint.op_Implicit();
                     bool counterClock1 = IsCounterclockwise(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), move2);
 
-                    Point move3 = movePoint.op_Implicit();
+                    Math.Point move3 = movePoint.op_Implicit();
 
                     bool counterClock2 = IsCounterclockwise(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move3);
 
@@ -602,34 +602,34 @@ namespace ValleLia.Entities.General
                     // Otherwise the target is snapped onto one of the four nearby edges. Only
                     // projections that fall on a segment are candidates.
                     PointArray pointArray = new PointArray();
-                    Point move4 = movePoint.op_Implicit();
-                    Point vector1 = Line.ProjectXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), move4);
+                    Math.Point move4 = movePoint.op_Implicit();
+                    Math.Point vector1 = Math.Line.ProjectXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), move4);
 
-                    if (Line.IsOnLineXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), vector1))
+                    if (Math.Line.IsOnLineXY(Vertex[indexPrev].op_Implicit(), Vertex[index].op_Implicit(), vector1))
                     {
                         pointArray.Add(vector1);
                     }
 
-                    Point move5 = movePoint.op_Implicit();
-                    Point vector2 = Line.ProjectXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move5);
+                    Math.Point move5 = movePoint.op_Implicit();
+                    Math.Point vector2 = Math.Line.ProjectXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), move5);
 
-                    if (Line.IsOnLineXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), vector2))
+                    if (Math.Line.IsOnLineXY(Vertex[index].op_Implicit(), Vertex[indexNext].op_Implicit(), vector2))
                     {
                         pointArray.Add(vector2);
                     }
 
-                    Point move6 = movePoint.op_Implicit();
-                    Point vector3 = Line.ProjectXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), move6);
+                    Math.Point move6 = movePoint.op_Implicit();
+                    Math.Point vector3 = Math.Line.ProjectXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), move6);
 
-                    if (Line.IsOnLineXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), vector3))
+                    if (Math.Line.IsOnLineXY(Vertex[indexPrev2].op_Implicit(), Vertex[indexPrev].op_Implicit(), vector3))
                     {
                         pointArray.Add(vector3);
                     }
 
-                    Point move7 = movePoint.op_Implicit();
-                    Point vector4 = Line.ProjectXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), move7);
+                    Math.Point move7 = movePoint.op_Implicit();
+                    Math.Point vector4 = Math.Line.ProjectXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), move7);
 
-                    if (Line.IsOnLineXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), vector4))
+                    if (Math.Line.IsOnLineXY(Vertex[indexNext].op_Implicit(), Vertex[indexNext2].op_Implicit(), vector4))
                     {
                         pointArray.Add(vector4);
                     }
@@ -641,14 +641,14 @@ namespace ValleLia.Entities.General
                     // qualifies, movePoint becomes default(Point2D).
                     for (int i = 0; pointArray.Count > i; i++)
                     {
-                        Point subPoint = pointArray[i];
-                        Point move8 = movePoint.op_Implicit();
-                        Point vectorLength = subPoint - move8;
+                        Math.Point subPoint = pointArray[i];
+                        Math.Point move8 = movePoint.op_Implicit();
+                        Math.Point vectorLength = subPoint - move8;
                         vectorLength.Length();
 
-                        Point pointY = pointArray[i];
+                        Math.Point pointY = pointArray[i];
 
-                        Point pointX = pointArray[i];
+                        Math.Point pointX = pointArray[i];
                         Point2D vector = new Point2D(pointX.X, pointY.Y);
 
                         point2D = vector;

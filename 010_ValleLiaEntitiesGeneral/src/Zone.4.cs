@@ -127,7 +127,7 @@ namespace ValleLia.Entities.General {
             // view settings.
             if(this.IsRoom && this.Vertex != null) {
                 this.Backup();
-                Point ptMax = this.Vertex[0].Implicit();
+                ValleLia.Math.Point ptMax = this.Vertex[0].Implicit();
                 // Picks the vertex with the smallest X, breaking near-equal X by the smallest Y,
                 // despite the name ptMax.
                 for(int i = 1;i < this.VertexCount;i += 1) {
@@ -148,19 +148,19 @@ namespace ValleLia.Entities.General {
                 ptMax.Z = Calc.RoundEntity(this.BasePoint.Z) + 1500;
 
                 this.CGPointOfView = ptMax;
-                Point ptpold = this.Vertex[0].Implicit();
+                ValleLia.Math.Point ptpold = this.Vertex[0].Implicit();
                 double d = -1;
                 // Finds the vertex farthest from the eye in plan so the view direction looks
                 // across the whole room.
                 for(int i = 0; i < this.VertexCount; i += 1) {
-                    Point pt = this.Vertex[i].Implicit();
+                    ValleLia.Math.Point pt = this.Vertex[i].Implicit();
                     double dd = this.CGPointOfView.DistanceXY(pt);
                     if(d < dd) {
                         ptpold = this.Vertex[i].Implicit();
                         d = dd;
                     }
                 }
-                Point pts = ptpold - this.CGPointOfView;
+                ValleLia.Math.Point pts = ptpold - this.CGPointOfView;
                 // Converts the plan angle toward the farthest vertex to the view's direction
                 // convention (90 minus the angle, normalised by Angle.Revise); elevation is fixed
                 // at 90.
@@ -198,7 +198,7 @@ namespace ValleLia.Entities.General {
             // External zones store their range shifted by the external base point so it lines up
             // with the parent drawing's coordinates.
             if(this.IsExternal) {
-                Point pnt = this.ExternalBasePoint;
+                ValleLia.Math.Point pnt = this.ExternalBasePoint;
                 zd.SimpleRange.Move(pnt);
             }
             // Linked smoke-exhaust areas are refreshed before the sort order and zone cache are
@@ -218,13 +218,13 @@ namespace ValleLia.Entities.General {
                 this.Backup();
                 for(int i = 0;i < zone.openingList.Count();i += 1) {
                     if(zone.openingList.IsCircle(i)) {
-                        Circle circle = new Circle();
-                        Point pntBse = zone.BasePoint;
+                        ValleLia.Math.Circle circle = new ValleLia.Math.Circle();
+                        ValleLia.Math.Point pntBse = zone.BasePoint;
                         zone.TryGetOpeningCircle(i,pntBse,ref circle);
                         this.AddOpening(circle.Center,circle.Radius);
                     }
                     else {
-                        Point pntBse = zone.BasePoint;
+                        ValleLia.Math.Point pntBse = zone.BasePoint;
                         PointArray arry3 = zone.GetOpeningEdgePoints(i,pntBse);
                         this.AddOpening(arry3);
                     }
@@ -288,9 +288,9 @@ namespace ValleLia.Entities.General {
                 var points = zone.GetPoints(divideSetting);
                 // Vector and Normal are deliberately passed swapped into CreateOpeningPoints'
                 // vector and normal parameters, the same in both branches below.
-                Point normal = Vector;
-                Point vector = Normal;
-                Point point = BasePoint;
+                ValleLia.Math.Point normal = Vector;
+                ValleLia.Math.Point vector = Normal;
+                ValleLia.Math.Point point = BasePoint;
                 Point2DArray array2 = Polyface.CreateOpeningPoints(points,point,vector,normal);
 
                 // Spikes are removed and the outline forced counter-clockwise before openings are
@@ -339,9 +339,9 @@ namespace ValleLia.Entities.General {
                     divideSetting = this.GetDivideSetting(drawingSurface);
                 }
                 var points2 = zone.GetPoints(divideSetting);
-                Point normal2 = this.Vector;
-                Point vector2 = this.Normal;
-                Point point2 = this.BasePoint;
+                ValleLia.Math.Point normal2 = this.Vector;
+                ValleLia.Math.Point vector2 = this.Normal;
+                ValleLia.Math.Point point2 = this.BasePoint;
                 Point2DArray array2 = Polyface.CreateOpeningPoints(points2,point2,vector2,normal2);
                 array2.RemovePricklePoint(true);
                 if(array2.IsClockwise()) {
@@ -391,12 +391,12 @@ namespace ValleLia.Entities.General {
             }
         }
         //* 自身の内部にある直線を抽出してくる。
-        private List<Line> GetInsideLineXY(PointArray points,Point s,Point e,Point2DArray points2D) {
-            List<Line> result = new List<Line>();
+        private List<ValleLia.Math.Line> GetInsideLineXY(PointArray points,ValleLia.Math.Point s,ValleLia.Math.Point e,Point2DArray points2D) {
+            List<ValleLia.Math.Line> result = new List<ValleLia.Math.Line>();
             // Works on copies so the caller's crossing points and outline are not reordered or
             // cleaned.
             points = points.Clone();
-            Point v = (e - s).UnitVector();
+            ValleLia.Math.Point v = (e - s).UnitVector();
             // Crossing points are sorted along the direction s→e and bracketed by s and e, so
             // consecutive pairs form the segments of the line in order.
             points.Sort(v);
@@ -410,7 +410,7 @@ namespace ValleLia.Entities.General {
             for(int i = 0;i < points.Count - 1;i += 1) {
                 var point = points[i + 1];
                 var pointBef = points[i];
-                ValleLia.Math.Line line = new Line(pointBef,point);
+                ValleLia.Math.Line line = new ValleLia.Math.Line(pointBef,point);
                 var pointMidle = line.Middle;
                 // A segment counts as inside when its midpoint is inside, on an edge or on a
                 // vertex of the outline.
@@ -435,7 +435,7 @@ namespace ValleLia.Entities.General {
             }
             return result;
         }
-        private bool IsCounterclockwise(Point point1,Point point2,Point point3) {
+        private bool IsCounterclockwise(ValleLia.Math.Point point1,ValleLia.Math.Point point2,ValleLia.Math.Point point3) {
             var v12 = point2 - point1;
             var v23 = point3 - point1;
             // Returns true for near-zero cross products too, so collinear points (and anything
@@ -445,7 +445,7 @@ namespace ValleLia.Entities.General {
             }
             return false;
         }
-        private static bool IsInSidePointXY(Point2DArray points2D,Point point) {
+        private static bool IsInSidePointXY(Point2DArray points2D,ValleLia.Math.Point point) {
             var result = points2D.Spatial(new Point2D(point.X,point.Y));
             if(result.HasFlag(SpatialResult.Inner)) {
                 return true;
@@ -458,11 +458,11 @@ namespace ValleLia.Entities.General {
             }
             return false;
         }
-        private List<Line> ProjectInterpolaterList(Point startPoint,Point endPoint,PointArray crossPoints,List<Line> lineList) {
-            List<Line> result = new List<Line>();
-            var basicLine = new Line(startPoint,endPoint);
+        private List<ValleLia.Math.Line> ProjectInterpolaterList(ValleLia.Math.Point startPoint,ValleLia.Math.Point endPoint,PointArray crossPoints,List<ValleLia.Math.Line> lineList) {
+            List<ValleLia.Math.Line> result = new List<ValleLia.Math.Line>();
+            var basicLine = new ValleLia.Math.Line(startPoint,endPoint);
             foreach(var projectLine in lineList) {
-                Line line2 = new Line();
+                ValleLia.Math.Line line2 = new ValleLia.Math.Line();
                 // Ends not near the base line's endpoints in 3D are projected onto the line in
                 // plan, taking their Z from the line; an end matching only in plan snaps to the
                 // base endpoint.
@@ -496,7 +496,7 @@ namespace ValleLia.Entities.General {
             }
             return result;
         }
-        private bool GetZoneHeightCrossPoint(Point input1,Point input2,bool ceilingSpace,ref Point output1,ref Point output2) {
+        private bool GetZoneHeightCrossPoint(ValleLia.Math.Point input1,ValleLia.Math.Point input2,bool ceilingSpace,ref ValleLia.Math.Point output1,ref ValleLia.Math.Point output2) {
 
             // The normal band runs from Height up to Height+Depth; for the ceiling space it runs
             // from Height+Depth up to the ceiling-space height from the floor settings.
@@ -527,13 +527,13 @@ namespace ValleLia.Entities.General {
                 if(input1.Z < zoneHeight && !Calc.IsNearValue(input1.Z,zoneHeight)) {
                     double vZ = (v.Z);
                     double diffHeight = zoneHeight - input1.Z;
-                    Point outputPoint1 = new Point(v.X / vZ * diffHeight + input1.X,v.Y / vZ * diffHeight + input1.Y,zoneHeight);
+                    ValleLia.Math.Point outputPoint1 = new ValleLia.Math.Point(v.X / vZ * diffHeight + input1.X,v.Y / vZ * diffHeight + input1.Y,zoneHeight);
                     output1 = outputPoint1;
                 }
                 else if(input1.Z > baseHeight && !(Calc.IsNearValue(input1.Z,baseHeight))) {
                     double vZ = (v.Z);
                     double diffHeight = baseHeight - input1.Z;
-                    Point outputPoint1 = new Point(v.X / vZ * diffHeight + input1.X,v.Y / vZ * diffHeight + input1.Y,baseHeight);
+                    ValleLia.Math.Point outputPoint1 = new ValleLia.Math.Point(v.X / vZ * diffHeight + input1.X,v.Y / vZ * diffHeight + input1.Y,baseHeight);
                     output1 = outputPoint1;
                 }
                 else {
@@ -542,13 +542,13 @@ namespace ValleLia.Entities.General {
                 if(input2.Z < zoneHeight && !Calc.IsNearValue(input2.Z,zoneHeight)) {
                     double vZ = (v.Z);
                     double diffHeight = zoneHeight - input2.Z;
-                    Point outputPoint2 = new Point(v.X / vZ * diffHeight + input2.X,v.Y / vZ * diffHeight + input2.Y,zoneHeight);
+                    ValleLia.Math.Point outputPoint2 = new ValleLia.Math.Point(v.X / vZ * diffHeight + input2.X,v.Y / vZ * diffHeight + input2.Y,zoneHeight);
                     output2 = outputPoint2;
                 }
                 else if(input2.Z > baseHeight && !(Calc.IsNearValue(input2.Z,baseHeight))) {
                     double vZ = (v.Z);
                     double diffHeight = baseHeight - input2.Z;
-                    Point outputPoint2 = new Point(v.X / vZ * diffHeight + input2.X,v.Y / vZ * diffHeight + input2.Y,baseHeight);
+                    ValleLia.Math.Point outputPoint2 = new ValleLia.Math.Point(v.X / vZ * diffHeight + input2.X,v.Y / vZ * diffHeight + input2.Y,baseHeight);
                     output2 = outputPoint2;
                 }
                 else {
@@ -569,7 +569,7 @@ namespace ValleLia.Entities.General {
             return true;
         }
         //* 各頂点の線上にあるか判定する。(辺上も入りとして判定する)
-        private bool IsOnLineZone(Point point) {
+        private bool IsOnLineZone(ValleLia.Math.Point point) {
             Point2DArray points2d = new Point2DArray(primitive.GetPoints());
             for(int i = 0;i < points2d.Count;i += 1) {
                 // Tests every edge including the closing edge from the last vertex back to the
@@ -577,7 +577,7 @@ namespace ValleLia.Entities.General {
                 int j = this.CorrectIndex(i + 1,points2d.Count);
                 var spt = points2d[j].Implicit();
                 var ept = points2d[i];
-                if(Line.IsOnLineXY(ept.Implicit(),spt,point)) {
+                if(ValleLia.Math.Line.IsOnLineXY(ept.Implicit(),spt,point)) {
                     return true;
                 }
             }
@@ -590,7 +590,7 @@ namespace ValleLia.Entities.General {
                 ValleLia.Drawing.Zone.Range rng = this.primitive.GetRange();
                 zd.SimpleRange = rng;
                 if(this.IsExternal) {
-                    Point pnt = this.ExternalBasePoint;
+                    ValleLia.Math.Point pnt = this.ExternalBasePoint;
                     zd.SimpleRange.Move(pnt);
                 }
                 zd.AreaSize = this.SpaceArea;

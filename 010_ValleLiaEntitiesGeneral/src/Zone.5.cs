@@ -75,12 +75,12 @@ namespace ValleLia.Entities.General
             // Takes the local X axis after the rotation and projects it onto the zone plane
             // through the origin. The angle is then measured from the zone Vector within that
             // plane.
-            Point n = Point.XVector * mat;
-            Point n2 = Normal;
-            Point zero = Point.Empty;
+            Math.Point n = Math.Point.XVector * mat;
+            Math.Point n2 = Normal;
+            Math.Point zero = Math.Point.Empty;
             Plane p = new Plane(zero, n2);
-            Point m = p.Project(n);
-            Point n3 = Vector;
+            Math.Point m = p.Project(n);
+            Math.Point n3 = Vector;
             double l = p.GetAngle(n3, m);
             // The plane angle may come back negative or past one turn, so it is folded into 0 to
             // 360. For example, -90 becomes 270.
@@ -128,7 +128,7 @@ namespace ValleLia.Entities.General
                 if (primitive.HasArc)
                 {
                     // 辺の曲線分を加味して面積を補正する
-                    List<Arc> arcList = GetEdgeArcList();
+                    List<Math.Arc> arcList = GetEdgeArcList();
                     CalcAreaReviseEdgeArc calcAreaReviseEdgeArc = new CalcAreaReviseEdgeArc(calcArea);
                     calcAreaReviseEdgeArc.ArcList.AddRange(arcList);
                     calcArea = calcAreaReviseEdgeArc;
@@ -271,7 +271,7 @@ namespace ValleLia.Entities.General
         /// 辺の曲線分を加味して面積を補正する為の EdgeArc リストを取得します。
         /// </summary>
         /// <returns>EdgeArcリスト</returns>
-        List<Arc> GetEdgeArcList()
+        List<Math.Arc> GetEdgeArcList()
         {
             #region 面積算出用のポリフェースを生成する
             PointArray parray = primitive.GetEdgePoints();
@@ -293,7 +293,7 @@ namespace ValleLia.Entities.General
             }
             #endregion
 
-            List<Arc> result = new List<Arc>();
+            List<Math.Arc> result = new List<Math.Arc>();
             for (int i = 0; i < polyface.Vertexs.Count; i++)
             {
                 // A non-zero radius marks vertex i as the middle node of a curve. Its neighbours
@@ -306,10 +306,10 @@ namespace ValleLia.Entities.General
                     if (i != polyface.Vertexs.Count - 1) ei = i + 1; else ei = 0;
 
                     // ３点と半径から、曲線の中心角を求める
-                    Arc arc = new Arc();
-                    Point ep = polyface.Vertexs[ei].op_Implicit();
-                    Point ap = polyface.Vertexs[i].op_Implicit();
-                    Point sp = polyface.Vertexs[si].op_Implicit();
+                    Math.Arc arc = new Math.Arc();
+                    Math.Point ep = polyface.Vertexs[ei].op_Implicit();
+                    Math.Point ap = polyface.Vertexs[i].op_Implicit();
+                    Math.Point sp = polyface.Vertexs[si].op_Implicit();
                     // Arcs that cannot be built from the three points and the radius are skipped,
                     // so they add no correction.
                     if (arc.SetArc(sp, ap, ep, displayRadiusList[i]))
@@ -365,7 +365,7 @@ namespace ValleLia.Entities.General
         /// <param name="index">開口のインデックス</param>
         /// <param name="basePoint">ゾーンベースの基点</param>
         /// <returns>開口の辺を構成する点列</returns>
-        PointArray GetOpeningEdgePoints(int index, Point basePoint)
+        PointArray GetOpeningEdgePoints(int index, Math.Point basePoint)
         {
             if (IsOpeningIndexInRange(index))
             {
@@ -395,14 +395,14 @@ namespace ValleLia.Entities.General
         /// <param name="basePoint">ゾーンベースの基点</param>
         /// <param name="circle">戻り値： 開口の円データ</param>
         /// <returns>戻り値； 開口は円ならば true、さもなければ false</returns>
-        bool TryGetOpeningCircle(int index, Point basePoint, ref Circle circle)
+        bool TryGetOpeningCircle(int index, Math.Point basePoint, ref Math.Circle circle)
         {
             if (openingList != null && openingList.IsCircle(index))
             {
                 circle = openingList.GetOpeningCircle(index, this.Vector, this.Normal);
                 // The first edge point is used as the circle centre after the 2D-to-3D conversion
                 // from the given base point.
-                Point center = GetOpeningEdgePoints(index, basePoint)[0];
+                Math.Point center = GetOpeningEdgePoints(index, basePoint)[0];
                 circle.Center = center;
                 GC.KeepAlive(this);
                 return true;
@@ -415,7 +415,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="center">開口の円の中心</param>
         /// <param name="radius">開口の円の半径</param>
-        void AddOpening(Point center, double radius)
+        void AddOpening(Math.Point center, double radius)
         {
             Backup();
             if (openingList == null)
@@ -451,7 +451,7 @@ namespace ValleLia.Entities.General
         /// <param name="index">開口のインデックス</param>
         /// <param name="center">円の中心ベクトル</param>
         /// <param name="radius">円の半径</param>
-        void UpdateOpeningPoints(int index, Point center, double radius)
+        void UpdateOpeningPoints(int index, Math.Point center, double radius)
         {
             if (IsOpeningIndexInRange(index))
             {
@@ -532,7 +532,7 @@ namespace ValleLia.Entities.General
                 {
                     if (openingList.IsCircle(i))
                     {
-                        Circle circle = new Circle();
+                        Math.Circle circle = new Math.Circle();
                         TryGetOpeningCircle(i, status.BasePoint, ref circle);
                         UpdateOpeningPoints(i, circle.Center, circle.Radius);
                     }
@@ -579,7 +579,7 @@ namespace ValleLia.Entities.General
                 {
                     if (openingList.IsCircle(i))
                     {
-                        Circle circle = GetOpeningEditCircle(i);
+                        Math.Circle circle = GetOpeningEditCircle(i);
                         Point2DArray a = polyface.CreateOpeningPoints(circle.Divide(Calc.DefaultDivideSetting));
                         openingList.SetOpeningPoints(i, a);
                     }
@@ -609,7 +609,7 @@ namespace ValleLia.Entities.General
                     Point2DArray point2DArray;
                     if (openingList.IsCircle(i))
                     {
-                        Circle circle = GetOpeningEditCircle(i);
+                        Math.Circle circle = GetOpeningEditCircle(i);
                         point2DArray = polyface.CreateOpeningPoints(circle.Divide(divideSetting));
                     }
                     else
@@ -687,9 +687,9 @@ namespace ValleLia.Entities.General
             // world Z axis, the view looks straight down, so vertical edges would collapse to
             // points and are not offered as snap lines.
             Matrix mat = drawingSurface.TransformReverseMatrix;
-            Point n = Point.ZVector * mat;
+            Math.Point n = Math.Point.ZVector * mat;
             bool pjY;
-            if (Point.ZVector.IsParallel(n)) pjY = true; else pjY = false;
+            if (Math.Point.ZVector.IsParallel(n)) pjY = true; else pjY = false;
 
             for (int i = 0; i < GetOpeningCount(); i++)
             {
@@ -698,23 +698,23 @@ namespace ValleLia.Entities.General
                     #region 開口円の処理
 
                     #region "OnLinesOpening?[Low,Up]"
-                    Circle circle = GetOpeningEditCircle(i);
+                    Math.Circle circle = GetOpeningEditCircle(i);
                     result.AddOnLine(
                         PrmName.get_OnLinesOpeningOfLower(i), circle, drawingSurface);
                     // Four edge points of the lower circle are registered as snap points.
                     for (int e = 0; e < 4; e++)
                     {
-                        Point p = circle.get_Edge(e);
+                        Math.Point p = circle.get_Edge(e);
                         result.AddPoint(PrmName.get_OpeningCenterPointsOfLower(i, e), p, drawingSurface);
                     }
                     result.AddPoint(PrmName.get_OpeningCentersOfLower(i), circle.Center, drawingSurface);
-                    Circle circle1 = circle;
+                    Math.Circle circle1 = circle;
                     // The upper face is the lower one moved by Depth along Normal.
                     circle1.Move(Normal * Depth);
                     result.AddOnLine(PrmName.get_OnLinesOpeningOfUpper(i), circle1, drawingSurface);
                     for (int e = 0; e < 4; e++)
                     {
-                        Point p = circle1.Edges[e];
+                        Math.Point p = circle1.Edges[e];
                         result.AddPoint(
                             PrmName.get_OpeningCenterPointsOfUpper(i, e), p, drawingSurface);
                     }
@@ -724,21 +724,21 @@ namespace ValleLia.Entities.General
                     #region 円中心、上下面を垂直方向に切った断片を、OnLineO* に登録する
                     if (pjY == false)
                     {
-                        Line onMaxLower = circle.GetOnCenterMaximalLine(n);
-                        Line onMaxUpper = circle1.GetOnCenterMaximalLine(n);
+                        Math.Line onMaxLower = circle.GetOnCenterMaximalLine(n);
+                        Math.Line onMaxUpper = circle1.GetOnCenterMaximalLine(n);
                         if (CanOutputSearchRidgeline(i, onMaxLower.S))
                         {
                             // The ridge key carries the angle of the point around the circle, so
                             // the two silhouette lines of one circle get distinct keys.
                             double angle = Plane.GetAngle(circle.Center, circle.Normal, circle.Vector, onMaxLower.S);
-                            Line ridgeline1 = new Line(onMaxLower.S, onMaxUpper.S);
+                            Math.Line ridgeline1 = new Math.Line(onMaxLower.S, onMaxUpper.S);
                             string key1 = string.Format("{0}[{1}]", PrmName.get_OnLinesOpening(i), angle);
                             result.AddOnLine(key1, ridgeline1, drawingSurface);
                         }
                         if (CanOutputSearchRidgeline(i, onMaxLower.E))
                         {
                             double angle = Plane.GetAngle(circle.Center, circle.Normal, circle.Vector, onMaxLower.E);
-                            Line ridgeline2 = new Line(onMaxLower.E, onMaxUpper.E);
+                            Math.Line ridgeline2 = new Math.Line(onMaxLower.E, onMaxUpper.E);
                             string key2 = string.Format("{0}[{1}]", PrmName.get_OnLinesOpening(i), angle);
                             result.AddOnLine(key2, ridgeline2, drawingSurface);
                         }
@@ -754,26 +754,26 @@ namespace ValleLia.Entities.General
                     #region "OnLinesOpening?[Low,Up]"
                     PointArray lowerPoints = GetOpeningEditPoints(i);
                     // The lines are closed, so the last point connects back to the first.
-                    Line[] lowerLines = lowerPoints.ToLines(true);
+                    Math.Line[] lowerLines = lowerPoints.ToLines(true);
                     for (int j = 0; j < lowerLines.Length; j++)
                     {
                         result.AddOnLine(PrmName.get_OnLinesOpeningOfLower(i, j), lowerLines[j], drawingSurface);
                     }
                     for (int j = 0; j < lowerPoints.Count; j++)
                     {
-                        Point pickupPoint = lowerPoints[j];
+                        Math.Point pickupPoint = lowerPoints[j];
                         result.AddPoint(PrmName.get_OpeningPassPointsOfLower(i, j), pickupPoint, drawingSurface);
                     }
                     PointArray upperPoints = lowerPoints.Clone();
                     upperPoints.Move(this.Normal * this.Depth);
-                    Line[] upperLines = upperPoints.ToLines(true);
+                    Math.Line[] upperLines = upperPoints.ToLines(true);
                     for (int j = 0; j < upperLines.Length; j++)
                     {
                         result.AddOnLine(PrmName.get_OnLinesOpeningOfUpper(i, j), upperLines[j], drawingSurface);
                     }
                     for (int j = 0; j < upperPoints.Count; j++)
                     {
-                        Point pickupPoint = upperPoints[j];
+                        Math.Point pickupPoint = upperPoints[j];
                         result.AddPoint(PrmName.get_OpeningPassPointsOfUpper(i, j), pickupPoint, drawingSurface);
                     }
                     #endregion
@@ -783,14 +783,14 @@ namespace ValleLia.Entities.General
                     {
                         for (int j = 0; j < lowerPoints.Count; j++)
                         {
-                            Point lowerPoint = lowerPoints[j];
+                            Math.Point lowerPoint = lowerPoints[j];
                             // A vertical edge is offered only if its lower point is inside the
                             // zone and not covered by another opening.
                             if (CanOutputSearchRidgeline(i, lowerPoint))
                             {
-                                Point upperPoint = upperPoints[j];
-                                Point lowerPoint1 = lowerPoints[j];
-                                Line ridgeline = new Line(lowerPoint1, upperPoint);
+                                Math.Point upperPoint = upperPoints[j];
+                                Math.Point lowerPoint1 = lowerPoints[j];
+                                Math.Line ridgeline = new Math.Line(lowerPoint1, upperPoint);
                                 result.AddOnLine(PrmName.get_OnLinesOpening(i, j), ridgeline, drawingSurface);
                             }
                         }
@@ -816,9 +816,9 @@ namespace ValleLia.Entities.General
             // ビューポートからの反転行列
             Matrix mat = drawingSurface.TransformReverseMatrix;
             // ビューポートからのZ軸の単位ベクトル
-            Point viewNormal = Point.ZVector * mat;
+            Math.Point viewNormal = Math.Point.ZVector * mat;
             // 垂直視認しているかを検査
-            if (Point.ZVector.IsParallel(viewNormal))
+            if (Math.Point.ZVector.IsParallel(viewNormal))
             {
                 // 垂直視認の場合；離隔稜線は探査不要
                 GC.KeepAlive(this);
@@ -860,21 +860,21 @@ namespace ValleLia.Entities.General
                     pointArray = polyface1.GetPoints();
                     if (openingList.IsCircle(key))
                     {
-                        Circle circle = GetOpeningEditCircle(key);
-                        foreach (Point center in pointArray)
+                        Math.Circle circle = GetOpeningEditCircle(key);
+                        foreach (Math.Point center in pointArray)
                         {
                             double ude = Plane.GetAngle(circle.Center, circle.Normal, circle.Vector, center);
 
-                            Point pickpoint2 = center + Normal * Depth;
-                            Line onLinesOpening = new Line(center, pickpoint2);
+                            Math.Point pickpoint2 = center + Normal * Depth;
+                            Math.Line onLinesOpening = new Math.Line(center, pickpoint2);
                             string key1 = string.Format("{0}[{1}]", PrmName.get_OnLinesOpening(key), ude);
                             result.AddOnLine(key1, onLinesOpening, drawingSurface);
                         }
                     }
                     else
                     {
-                        Line[] lines0 = GetOpeningEditPoints(key).ToLines(true);
-                        foreach (Point pickupPoint0 in pointArray)
+                        Math.Line[] lines0 = GetOpeningEditPoints(key).ToLines(true);
+                        foreach (Math.Point pickupPoint0 in pointArray)
                         {
                             for (int i = 0; i < lines0.Length; i++)
                             {
@@ -884,8 +884,8 @@ namespace ValleLia.Entities.General
                                     // several crossings on one edge stay distinct. Only the first
                                     // edge that holds the point is used.
                                     double p0 = lines0[i].GetProjectInterpolater(pickupPoint0);
-                                    Point pickpoint2 = pickupPoint0 + Normal * Depth;
-                                    Line onLinesOpening = new Line(pickupPoint0, pickpoint2);
+                                    Math.Point pickpoint2 = pickupPoint0 + Normal * Depth;
+                                    Math.Line onLinesOpening = new Math.Line(pickupPoint0, pickpoint2);
                                     string key0 = string.Format("{0}[{1}]", PrmName.get_OnLinesOpening(key, i), p0);
                                     result.AddOnLine(key0, onLinesOpening, drawingSurface);
                                     break;
@@ -906,7 +906,7 @@ namespace ValleLia.Entities.General
         /// <param name="openingIndex">開口の<see cref="OpeningItem"/>インデックス</param>
         /// <param name="p">基点上の座標</param>
         /// <returns>交差が発生する離隔稜線が出力できる場合は<c>true</c>、さもなければ<c>false</c></returns>
-        bool CanOutputSearchRidgeline(int openingIndex, Point p)
+        bool CanOutputSearchRidgeline(int openingIndex, Math.Point p)
         {
             if (ExistsOpening)
             {

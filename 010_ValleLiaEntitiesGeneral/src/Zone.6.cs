@@ -29,14 +29,14 @@ namespace ValleLia.Entities.General
 				{
 					int index = StringConvert.GetParameterParenthesisToInt(name, 0);
 					double rate = StringConvert.GetParameterBracketToDouble(name, 0);
-					Point point = new Point();
+					Math.Point point = new Math.Point();
 					if (TryGetOpeningCirclePoint(index, rate, ref point))
 					{
 						if (prmName == "OnLineOpeningOfUpper")
 						{
 							// Upper lies one Depth along the normal. For example, Depth 300 with
 							// normal (0,0,1) lifts the point by 300 in Z.
-							Point revalue = this.Normal * Depth;
+							Math.Point revalue = this.Normal * Depth;
 							point.op_AdditionAssignment(revalue);
 						}
 						value = point.ToString();
@@ -55,12 +55,12 @@ namespace ValleLia.Entities.General
 					//単円開口の0°-180°通過点の取得メソッド
 					int index = StringConvert.GetParameterParenthesisToInt(name, 0);
 					int pointindex = StringConvert.GetParameterParenthesisToInt(name, 1);
-					Point point = new Point();
+					Math.Point point = new Math.Point();
 					if (TryGetOpeningCirclePoint(index, pointindex, ref point))
 					{
 						if (prmName == "OpeningCenterPointOfUpper")
 						{
-							Point revalue = this.Normal * Depth;
+							Math.Point revalue = this.Normal * Depth;
 							point.op_AdditionAssignment(revalue);
 						}
 						value = point.ToString();
@@ -75,11 +75,11 @@ namespace ValleLia.Entities.General
 					int index = StringConvert.GetParameterParenthesisToInt(name, 0);
 					if (IsOpeningEditCircle(index))
 					{
-						Circle circle = GetOpeningEditCircle(index);
-						Point point = circle.Center;
+						Math.Circle circle = GetOpeningEditCircle(index);
+						Math.Point point = circle.Center;
 						if (prmName == "OpeningCenterOfUpper")
 						{
-							Point revalue = this.Normal * Depth;
+							Math.Point revalue = this.Normal * Depth;
 							point.op_AdditionAssignment(revalue);
 						}
 
@@ -110,12 +110,12 @@ namespace ValleLia.Entities.General
 					int index = StringConvert.GetParameterParenthesisToInt(name, 0);
 					int lineIndex = StringConvert.GetParameterParenthesisToInt(name, 1);
 					double rate = StringConvert.GetParameterBracketToDouble(name, 0);
-					Point point = new Point();
+					Math.Point point = new Math.Point();
 					if (TryGetOpeningRectLine(index, lineIndex, rate, ref point))
 					{
 						if (prmName == "OnLineOpeningOfUpper")
 						{
-							Point revalue = this.Normal * Depth;
+							Math.Point revalue = this.Normal * Depth;
 							point.op_AdditionAssignment(revalue);
 						}
 						value = point.ToString();
@@ -133,12 +133,12 @@ namespace ValleLia.Entities.General
 					{
 						int index = StringConvert.GetParameterParenthesisToInt(name, 0);
 						int pointindex = StringConvert.GetParameterParenthesisToInt(name, 1);
-						Point point = new Point();
+						Math.Point point = new Math.Point();
 						if (TryGetOpeningRectPoint(index, pointindex, ref point))
 						{
 							if (prmName == "OpeningPassPointOfUpper")
 							{
-								Point revalue = this.Normal * Depth;
+								Math.Point revalue = this.Normal * Depth;
 								point.op_AdditionAssignment(revalue);
 							}
 							value = point.ToString();
@@ -157,12 +157,12 @@ namespace ValleLia.Entities.General
 		/// Only the four edge points 0 to 3 of an opening circle are valid here. Any other edge
 		/// index, or an index that is not a circle opening, gives false.
 		/// </summary>
-		private bool TryGetOpeningCirclePoint(int index, int edgeIndex, ref Point point)
+		private bool TryGetOpeningCirclePoint(int index, int edgeIndex, ref Math.Point point)
 		{
 			if (IsOpeningEditCircle(index) && edgeIndex >= 0 && edgeIndex <= 3)
 			{
-				Circle circle = GetOpeningEditCircle(index);
-				Point result = circle.get_Edge(edgeIndex);
+				Math.Circle circle = GetOpeningEditCircle(index);
+				Math.Point result = circle.get_Edge(edgeIndex);
 				point = result;
 				GC.KeepAlive(this);
 				return true;
@@ -176,12 +176,12 @@ namespace ValleLia.Entities.General
 		/// Circle overload: the double argument selects this one rather than the edge-index
 		/// overload, so call sites must pass a double for the angle.
 		/// </summary>
-		private bool TryGetOpeningCirclePoint(int index,double angle180, ref Point point)
+		private bool TryGetOpeningCirclePoint(int index,double angle180, ref Math.Point point)
 		{
 			if (IsOpeningEditCircle(index))
 			{
-				Circle circle = GetOpeningEditCircle(index);
-				Point result = circle.GetPointInCircumference(angle180);
+				Math.Circle circle = GetOpeningEditCircle(index);
+				Math.Point result = circle.GetPointInCircumference(angle180);
 				point = result;
 				GC.KeepAlive(this);
 				return true;
@@ -196,16 +196,16 @@ namespace ValleLia.Entities.General
 		/// n-1 runs from the last vertex back to the first. Ratio must be within 0 to 1. For
 		/// example, 0.5 on line 2 gives the midpoint of vertices 2 and 3.
 		/// </summary>
-		private bool TryGetOpeningRectLine(int index, int lineIndex, double ratio,ref Point point)
+		private bool TryGetOpeningRectLine(int index, int lineIndex, double ratio,ref Math.Point point)
 		{
 			// Circle openings are excluded so that a circle index never reaches the point-array
 			// path.
 			if (IsOpeningIndexInRange(index) && this.IsOpeningEditCircle(index) == false)
 			{
-				Line[] lines = GetOpeningEditPoints(index).ToLines(loop: true);
+				Math.Line[] lines = GetOpeningEditPoints(index).ToLines(loop: true);
 				if (lineIndex >= 0 && lineIndex < lines.Length && ratio >= 0 && ratio <= 1.0)
 				{
-					Point result = lines[lineIndex].Lerp(ratio);
+					Math.Point result = lines[lineIndex].Lerp(ratio);
 					point = result;
 					GC.KeepAlive(this);
 					return true;
@@ -215,14 +215,14 @@ namespace ValleLia.Entities.General
 			return false;
 		}
 
-		private bool TryGetOpeningRectPoint(int index, int pointindex , ref Point point)
+		private bool TryGetOpeningRectPoint(int index, int pointindex , ref Math.Point point)
 		{
 			if (IsOpeningIndexInRange(index) && this.IsOpeningEditCircle(index) == false)
 			{
 				PointArray pointArray = GetOpeningEditPoints(index);
 				if (pointindex >=0 && pointindex < pointArray.Count)
 				{
-					Point result = pointArray[pointindex];
+					Math.Point result = pointArray[pointindex];
 					point = result;
 					GC.KeepAlive(this);
 					return true;
@@ -557,7 +557,7 @@ namespace ValleLia.Entities.General
         #endregion //オーバーライドプロパティ
 
         #region オーバーライドメソッド
-		public virtual Point OpeningEditBasePoint
+		public virtual Math.Point OpeningEditBasePoint
 		{
 			get { return this.BasePoint; }
 		}

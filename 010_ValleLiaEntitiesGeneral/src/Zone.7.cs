@@ -151,7 +151,7 @@ namespace ValleLia.Entities.General
             }
             else if (name == "CGPointOfView")
             {
-                Point point = Point.Parse(value);
+                Math.Point point = Math.Point.Parse(value);
                 CGPointOfView = point;
             }
             else if (name == "CGDirection")
@@ -164,7 +164,7 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                Point point = Point.Parse(value);
+                Math.Point point = Math.Point.Parse(value);
                 BasePoint = point;
             }
             else if (name.StartsWith("RoomSpecification_"))
@@ -580,7 +580,7 @@ namespace ValleLia.Entities.General
             // Index i in both arrays refers to the same corner.
             PointArray points = primitive.GetEdgePoints(null);
             PointArray points2 = points.Clone();
-            Point zvector = Normal * Depth;
+            Math.Point zvector = Normal * Depth;
             points2.Move(zvector);
             SearchPoints searchPoints = new SearchPoints();
             if (points.Count > 1)
@@ -596,17 +596,17 @@ namespace ValleLia.Entities.General
 
                 for (int i = 0; i < points.Count - 1; i++)
                 {
-                    Point point2 = points[i + 1];
-                    Point point = points[i];
-                    Line line = new Line(point, point2);
+                    Math.Point point2 = points[i + 1];
+                    Math.Point point = points[i];
+                    Math.Line line = new Math.Line(point, point2);
                     searchPoints.AddOnLine(PrmName.get_OnLinesOfLower(i), line, drawingSurface);
-                    Point point5 = points2[i + 1];
-                    Point point4 = points2[i];
-                    Line line2 = new Line(point4, point5);
+                    Math.Point point5 = points2[i + 1];
+                    Math.Point point4 = points2[i];
+                    Math.Line line2 = new Math.Line(point4, point5);
                     searchPoints.AddOnLine(PrmName.get_OnLinesOfUpper(i), line2, drawingSurface);
-                    Point point7 = points2[i];
-                    Point point6 = points[i];
-                    Line line3 = new Line(point6, point7);
+                    Math.Point point7 = points2[i];
+                    Math.Point point6 = points[i];
+                    Math.Line line3 = new Math.Line(point6, point7);
                     searchPoints.AddOnLine(PrmName.get_OnLines(i), line3, drawingSurface);
                 }
                 // The closing edge from the last point back to the first is added only for three
@@ -614,17 +614,17 @@ namespace ValleLia.Entities.General
                 if (points.Count > 2)
                 {
                     int index = points.Count - 1;
-                    Point point4 = points[0];
-                    Point point3 = points[index];
-                    Line line4 = new Line(point3, point4);
+                    Math.Point point4 = points[0];
+                    Math.Point point3 = points[index];
+                    Math.Line line4 = new Math.Line(point3, point4);
                     searchPoints.AddOnLine(PrmName.get_OnLinesOfLower(index), line4, drawingSurface);
-                    Point point6 = points2[0];
-                    Point point5 = points2[index];
-                    Line line5 = new Line(point5, point6);
+                    Math.Point point6 = points2[0];
+                    Math.Point point5 = points2[index];
+                    Math.Line line5 = new Math.Line(point5, point6);
                     searchPoints.AddOnLine(PrmName.get_OnLinesOfUpper(index), line5, drawingSurface);
-                    Point point8 = points2[index];
-                    Point point7 = points[index];
-                    Line line6 = new Line(point7, point8);
+                    Math.Point point8 = points2[index];
+                    Math.Point point7 = points[index];
+                    Math.Line line6 = new Math.Line(point7, point8);
                     searchPoints.AddOnLine(PrmName.get_OnLines(index), line6, drawingSurface);
                 }
             }
@@ -641,8 +641,8 @@ namespace ValleLia.Entities.General
         {
             Trackers trackers = new Trackers();
             Matrix matrix = drawingSurface.TransformMatrix;
-            Point point = Point.ZVector * matrix;
-            Point vector = Point.ZVector;
+            Math.Point point = Math.Point.ZVector * matrix;
+            Math.Point vector = Math.Point.ZVector;
             // Plan-editing handles are offered only when the view's Z axis stays parallel to world
             // Z. In a side view (transformed Z near zero) there are only top and bottom height
             // handles. Any other view gets only the move handle.
@@ -656,7 +656,7 @@ namespace ValleLia.Entities.General
                     double angle = this[i];
                     if (!Calc.IsNearValue(angle, 0) && !Calc.IsNearValue(angle, 180))
                     {
-                        Point point10 = points[i];
+                        Math.Point point10 = points[i];
                         Tracker tracker9 = CreateZoneMoveTracker(drawingSurface, PrmName.get_PassPointsOfLower(i), point10, i);
                         trackers.Add(tracker9);
                     }
@@ -673,8 +673,8 @@ namespace ValleLia.Entities.General
                     {
                         num = i + 1;
                     }
-                    Point point7 = points[num];
-                    Point point6 = points[i];
+                    Math.Point point7 = points[num];
+                    Math.Point point6 = points[i];
                     Tracker tracker7 = CreateZoneMoveLineTracker(drawingSurface, PrmName.get_PassCenterPoints(i), point6, point7, i);
                     trackers.Add(tracker7);
                 }
@@ -689,8 +689,8 @@ namespace ValleLia.Entities.General
                     {
                         num = i + 1;
                     }
-                    Point point5 = points[num];
-                    Point point4 = points[i];
+                    Math.Point point5 = points[num];
+                    Math.Point point4 = points[i];
                     string str = ")";
                     Tracker tracker6 = CreateZoneDivideMoveTracker(drawingSurface, "OnSideLine(" + i + str, point4, point5, i);
                     trackers.Add(tracker6);
@@ -704,7 +704,7 @@ namespace ValleLia.Entities.General
                         double angle = this[i];
                         if (!Calc.IsNearValue(angle, 0) && !Calc.IsNearValue(angle, 180))
                         {
-                            Point point7 = points[i];
+                            Math.Point point7 = points[i];
                             Tracker tracker4 = CreateZoneModifyEdgeTracker(drawingSurface, PrmName.get_PassPointsOfLower(i), point7, i);
                             trackers.Add(tracker4);
                         }
@@ -719,33 +719,33 @@ namespace ValleLia.Entities.General
                         PointArray points2 = new PointArray();
                         PointArray points3 = new PointArray();
                         GetArcTrackerData(points2, points3);
-                        Point point2 = points3[i];
+                        Math.Point point2 = points3[i];
                         Tracker tracker2 = CreateZoneBendTracker(drawingSurface, PrmName.get_PassPointsOfLower(i), point2, i);
                         trackers.Add(tracker2);
                     }
                 }
-                Point vector2 = this.Vector;
-                Point normal = this.Normal;
-                Point basePoint = this.BasePoint;
+                Math.Point vector2 = this.Vector;
+                Math.Point normal = this.Normal;
+                Math.Point basePoint = this.BasePoint;
                 Tracker trackerRotate = CreateRotateTracker(drawingSurface, basePoint, GetRotateTrackerAngle(normal, vector2, null));
                 trackers.Add(trackerRotate);
             }
             else if (Calc.IsNearZero(point.Z))
             {
-                Point normal = this.Normal;
-                Point point9 = this.CenterPointOfUpper;
-                Point point8 = this.CenterPointOfUpper;
+                Math.Point normal = this.Normal;
+                Math.Point point9 = this.CenterPointOfUpper;
+                Math.Point point8 = this.CenterPointOfUpper;
                 Tracker tracker2 = CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", point8, point9, normal);
                 trackers.Add(tracker2);
                 // The lower handle's axis is the reversed normal, so dragging it moves the bottom
                 // face away from the top.
-                Point point6 = normal * -1.0;
-                Point point5 = this.CenterPointOfLower;
-                Point point4 = this.CenterPointOfLower;
+                Math.Point point6 = normal * -1.0;
+                Math.Point point5 = this.CenterPointOfLower;
+                Math.Point point4 = this.CenterPointOfLower;
                 Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", point4, point5, point6);
                 trackers.Add(tracker);
             }
-            Point basePoint2 = this.BasePoint;
+            Math.Point basePoint2 = this.BasePoint;
             Tracker trackerMove = CreateMoveTracker(drawingSurface, basePoint2);
             trackers.Add(trackerMove);
             return trackers;
@@ -827,7 +827,7 @@ namespace ValleLia.Entities.General
         public virtual Box GetBoundingBox(IDrawingSurface drawingSurface)
         {
             Box range = new Box();
-            Point basePoint = BasePoint;
+            Math.Point basePoint = BasePoint;
             range.Center = basePoint;
             return range;
         }
@@ -859,7 +859,7 @@ namespace ValleLia.Entities.General
                 {
                     double low = box.LowerHeight;
                     double upp = box.UpperHeight;
-                    Point point = primPolyface.Point;
+                    Math.Point point = primPolyface.Point;
                     if (low < lowHeight - 0.001)
                     {
                         point.Z = lowHeight;
@@ -884,7 +884,7 @@ namespace ValleLia.Entities.General
             // Duplicate test positions are removed so that the same clip is not run twice.
             extraPoints.RemoveSamePoint();
 
-            foreach (Point point in extraPoints)
+            foreach (Math.Point point in extraPoints)
             {
                 primPolyface.Point = point;
                 var polyfaceRange = primPolyface.GetRange();

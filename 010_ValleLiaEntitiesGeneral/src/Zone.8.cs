@@ -40,16 +40,16 @@ namespace ValleLia.Entities.General
             // Base points are compared in drawing space. An externally referenced zone stores its
             // point relative to ExternalBasePoint, so that offset is added before comparing. For
             // example, a local (1,0,0) with an external base of (10,0,0) is compared as (11,0,0).
-            Point srcBasePoint = this.BasePoint;    // 立体図形情報．座標
-			Point destBasePoint = zone.BasePoint;   // 立体図形情報．座標
+            ValleLia.Math.Point srcBasePoint = this.BasePoint;    // 立体図形情報．座標
+			ValleLia.Math.Point destBasePoint = zone.BasePoint;   // 立体図形情報．座標
             if (this.IsExternal == true)
             {
-                Point externalBasePoint = base.ExternalBasePoint;
+                ValleLia.Math.Point externalBasePoint = base.ExternalBasePoint;
                 srcBasePoint += externalBasePoint;
             }
             if (zone.IsExternal == true)
             {
-                Point externalBasePoint = zone.ExternalBasePoint;
+                ValleLia.Math.Point externalBasePoint = zone.ExternalBasePoint;
                 destBasePoint += externalBasePoint;
             }
             if (srcBasePoint.IsNear(destBasePoint) == false)
@@ -57,15 +57,15 @@ namespace ValleLia.Entities.General
                 return false;
             }
 
-            Point destVector = zone.Vector;
-            Point srcVector = this.Vector;
+            ValleLia.Math.Point destVector = zone.Vector;
+            ValleLia.Math.Point srcVector = this.Vector;
             if (srcVector.IsNear(destVector) == false)
             {
                 return false;
             }
 
-            Point destNormal = zone.Normal;
-            Point srcNormal = this.Normal;
+            ValleLia.Math.Point destNormal = zone.Normal;
+            ValleLia.Math.Point srcNormal = this.Normal;
             if (srcNormal.IsNear(destNormal) == false)
             {
                 return false;
@@ -90,13 +90,13 @@ namespace ValleLia.Entities.General
             if (this.IsExternal == true)
             {
                 srcPrimitive = (ValleLia.Primitives.Primitive)srcPrimitive.Clone();
-                Point externalBasePoint = base.ExternalBasePoint;
+                ValleLia.Math.Point externalBasePoint = base.ExternalBasePoint;
                 srcPrimitive.Move(externalBasePoint);
             }
             if (zone.IsExternal == true)
             {
                 destPrimitive = (ValleLia.Primitives.Primitive)destPrimitive.Clone();
-                Point externalBasePoint = zone.ExternalBasePoint;
+                ValleLia.Math.Point externalBasePoint = zone.ExternalBasePoint;
                 destPrimitive.Move(externalBasePoint);
             }
             // Shapes are compared with a fixed 0.001 tolerance, separate from the default
@@ -114,7 +114,7 @@ namespace ValleLia.Entities.General
         private class OpeningStatus
         {
             public OpeningList OpeningList;
-            public Point BasePoint;
+            public ValleLia.Math.Point BasePoint;
 
             public OpeningStatus()
             { }
@@ -243,7 +243,7 @@ namespace ValleLia.Entities.General
                         value = null;
                         if (this.GetParameter(parameter, ref value))
                         {
-                            Point point = Point.Parse(value);
+                            ValleLia.Math.Point point = ValleLia.Math.Point.Parse(value);
                             // The first parameter whose point lies within 0.0001 of the item's
                             // point is returned. Null means no vertex matched.
                             if (item.Point.IsNear(point, 0.0001))
@@ -279,7 +279,7 @@ namespace ValleLia.Entities.General
                     value = null;
                     if (this.GetParameter(parameter, ref value))
                     {
-                        Point point = Point.Parse(value);
+                        ValleLia.Math.Point point = ValleLia.Math.Point.Parse(value);
                         if (item.Point.IsNear(point, 0.0001))
                         {
                             GC.KeepAlive(this);
@@ -514,7 +514,7 @@ namespace ValleLia.Entities.General
 
             // Point.Empty acts as a zero offset, so non-external zones use the argument points
             // unchanged.
-            Point basePoint = Point.Empty;
+            ValleLia.Math.Point basePoint = ValleLia.Math.Point.Empty;
             if (this.IsExternal == true)
             {
                 basePoint = base.ExternalBasePoint;
@@ -526,9 +526,9 @@ namespace ValleLia.Entities.General
 
             // The search segment is shifted into the zone's local frame. Each found line is then
             // moved back by the same offset, so the results are in drawing space.
-            Point endPoint = arg.EndPoint - basePoint;
-            Point startPoint = arg.StartPoint - basePoint;
-            foreach (Line line in this.GetInsideEntity(startPoint, endPoint, false))
+            ValleLia.Math.Point endPoint = arg.EndPoint - basePoint;
+            ValleLia.Math.Point startPoint = arg.StartPoint - basePoint;
+            foreach (ValleLia.Math.Line line in this.GetInsideEntity(startPoint, endPoint, false))
             {
                 ZoneLine zoneLine = new ZoneLine();
                 zoneLine.CategoryName = this.ZoneCategory;
@@ -536,7 +536,7 @@ namespace ValleLia.Entities.General
                 zoneLine.Color = this.ZoneColor;
                 zoneLine.Line = line;
 
-                Point basePoint2 = arg.StartPoint - basePoint;
+                ValleLia.Math.Point basePoint2 = arg.StartPoint - basePoint;
                 zoneLine.SetDistance(basePoint2);
                 zoneLine.Line.Move(basePoint);
 
@@ -560,11 +560,11 @@ namespace ValleLia.Entities.General
                 string key = "RoomSetting.SeachCeilingSpaceOfRoom";
                 if (this.Database.Settings.GetBoolean(key, true))
                 {
-                    Point basePoint2 = arg.EndPoint - basePoint; 
-                    Point point = arg.StartPoint - basePoint;
+                    ValleLia.Math.Point basePoint2 = arg.EndPoint - basePoint; 
+                    ValleLia.Math.Point point = arg.StartPoint - basePoint;
                     // The same search is repeated with the ceiling-space flag set. It is
                     // controlled by a database setting that defaults to true.
-                    foreach (Line line in this.GetInsideEntity(point, basePoint2, true))
+                    foreach (ValleLia.Math.Line line in this.GetInsideEntity(point, basePoint2, true))
                     {
                         ZoneLine zoneLine = new ZoneLine();
                         zoneLine.CategoryName = this.ZoneCategory;
@@ -572,7 +572,7 @@ namespace ValleLia.Entities.General
                         zoneLine.Color = this.ZoneColor;
                         zoneLine.Line = line;
 
-                        Point point2 = arg.StartPoint - basePoint;
+                        ValleLia.Math.Point point2 = arg.StartPoint - basePoint;
                         zoneLine.SetDistance(point2);
                         zoneLine.Line.Move(basePoint);
 
@@ -613,7 +613,7 @@ namespace ValleLia.Entities.General
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool GetInnerPoint(ZoneInnerPointArg arg)
         {
-            Point basePoint = Point.Empty;
+            ValleLia.Math.Point basePoint = ValleLia.Math.Point.Empty;
             if (this.IsExternal == true)
             {
                 basePoint = base.ExternalBasePoint;
@@ -621,7 +621,7 @@ namespace ValleLia.Entities.General
             // The room name, not the category, is written into arg.CategoryName.
             arg.CategoryName = this.ZoneName;
             bool flag;
-            Point point = arg.Point - basePoint;
+            ValleLia.Math.Point point = arg.Point - basePoint;
             flag = this.IsInSidePoint(point);
             GC.KeepAlive(this);
             return flag;
@@ -632,7 +632,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 開口編集ベクトルを返す。
         /// </summary>
-        public virtual Point GetOpeningEditVector(IDrawingSurface drawingSurface)
+        public virtual ValleLia.Math.Point GetOpeningEditVector(IDrawingSurface drawingSurface)
         {
             return this.Vector;
         }
@@ -640,7 +640,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 開口編集法線を返す。
         /// </summary>
-        public virtual Point GetOpeningEditNormal(IDrawingSurface drawingSurface)
+        public virtual ValleLia.Math.Point GetOpeningEditNormal(IDrawingSurface drawingSurface)
         {
             return this.Normal;
         }
@@ -654,10 +654,10 @@ namespace ValleLia.Entities.General
             Viewport vp = drawingSurface as Viewport;
             if (vp != null)
             {
-                Point normal = vp.Normal;
+                ValleLia.Math.Point normal = vp.Normal;
                 // Openings can be edited only in a Viewport whose view normal is not perpendicular
                 // to the zone normal. Every other drawing surface returns false.
-                if (Point.IsVertical(this.Normal, normal) == false)
+                if (ValleLia.Math.Point.IsVertical(this.Normal, normal) == false)
                 {
                     GC.KeepAlive(this);
                     return true;
@@ -673,8 +673,8 @@ namespace ValleLia.Entities.General
         {
             Plane[] planes;
 
-            Point point1 = this.BasePointOfUpper;
-            Point point2 = this.BasePointOfLower;
+            ValleLia.Math.Point point1 = this.BasePointOfUpper;
+            ValleLia.Math.Point point2 = this.BasePointOfLower;
             // A zone whose upper and lower base points coincide is flat, so it has one edit plane.
             // Otherwise it has a lower plane and an upper plane, in that order.
             if (point2.IsNear(point1))
@@ -682,7 +682,7 @@ namespace ValleLia.Entities.General
                 planes = new Plane[1];
 
 
-                Point normal = this.Normal;
+                ValleLia.Math.Point normal = this.Normal;
                 ValleLia.Math.Point basePoint = this.BasePoint;
                 ValleLia.Math.Plane plane = new ValleLia.Math.Plane(basePoint, normal);
 
@@ -692,8 +692,8 @@ namespace ValleLia.Entities.General
             {
                 planes = new Plane[2];
 
-                Point normal = this.Normal;
-                Point basePoint = this.BasePointOfLower;
+                ValleLia.Math.Point normal = this.Normal;
+                ValleLia.Math.Point basePoint = this.BasePointOfLower;
                 ValleLia.Math.Plane plane1 = new ValleLia.Math.Plane(basePoint, normal);
 
                 normal = this.Normal;
@@ -714,17 +714,17 @@ namespace ValleLia.Entities.General
         /// </summary>
         public virtual PointArray GetOpeningEditPoints(int index)
         {
-            Point basePoint = this.BasePoint;
+            ValleLia.Math.Point basePoint = this.BasePoint;
             return this.GetOpeningEdgePoints(index, basePoint);
         }
 
         /// <summary>
         /// 開口の円情報を返す。
         /// </summary>
-        public virtual Circle GetOpeningEditCircle(int index)
+        public virtual ValleLia.Math.Circle GetOpeningEditCircle(int index)
         {
-            Point basePoint = this.BasePoint;
-            Circle circle = default(Circle);
+            ValleLia.Math.Point basePoint = this.BasePoint;
+            ValleLia.Math.Circle circle = default(ValleLia.Math.Circle);
             this.TryGetOpeningCircle(index, basePoint, ref circle);
             return circle;
         }
@@ -769,7 +769,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 開口円を設定する
         /// </summary>
-        public virtual void SetOpeningEditCircle(IDrawingSurface drawingSurface, int index, Point center, double radius)
+        public virtual void SetOpeningEditCircle(IDrawingSurface drawingSurface, int index, ValleLia.Math.Point center, double radius)
         {
             this.UpdateOpeningPoints(index, center, radius);
         }
@@ -777,7 +777,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 開口（円）を設定する
         /// </summary>
-        public virtual void AddOpeningEdit(IDrawingSurface drawingSurface, Point center, double radius)
+        public virtual void AddOpeningEdit(IDrawingSurface drawingSurface, ValleLia.Math.Point center, double radius)
         {
             this.AddOpening(center, radius);
         }
@@ -843,7 +843,7 @@ namespace ValleLia.Entities.General
         /// 風道情報クリック時の基点を返す
         /// </summary>
         /// <param name="connectCenter">芯を返す</param>
-        public virtual Point GetRouteInfomationBasePoint([MarshalAs(UnmanagedType.U1)] bool connectCenter)
+        public virtual ValleLia.Math.Point GetRouteInfomationBasePoint([MarshalAs(UnmanagedType.U1)] bool connectCenter)
         {
             return this.BasePoint;
         }
@@ -963,9 +963,9 @@ namespace ValleLia.Entities.General
             private List<Polyface> list;
             private Point2DArray shape;
             private List<double> maxRadius;
-            private Point basePoint;
-            private Point normal;
-            private Point vector;
+            private ValleLia.Math.Point basePoint;
+            private ValleLia.Math.Point normal;
+            private ValleLia.Math.Point vector;
             private OpeningList openingList;
             private int divideCount;
             private DivideSetting divideSetting;

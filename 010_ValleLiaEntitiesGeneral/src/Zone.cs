@@ -24,7 +24,7 @@ namespace ValleLia.Entities.General
         string zoneCategory;
         string zoneName;
 
-        Point cgPointOfView;
+        Math.Point cgPointOfView;
         float cgDirection=0;
 
         float cgElevation = 0;
@@ -49,29 +49,29 @@ namespace ValleLia.Entities.General
             primitive = new Primitives.Zone();
         }
         #region メソッド
-        public Point Normal
+        public Math.Point Normal
         {
             get
             {
-                var R = Point.ZVector;
+                var R = Math.Point.ZVector;
                 GC.KeepAlive(this);
                 return R;
             }
         }
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
-                var R = Point.XVector;
+                var R = Math.Point.XVector;
                 GC.KeepAlive(this);
                 return R;
             }
         }
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
-                var R = Point.YVector;
+                var R = Math.Point.YVector;
                 GC.KeepAlive(this);
                 return R;
             }
@@ -470,7 +470,7 @@ namespace ValleLia.Entities.General
                     {
                         value = vv + value;
                     }
-                    this.BasePoint = new Point(
+                    this.BasePoint = new Math.Point(
                         this.BasePoint.X,
                         this.BasePoint.Y,
                         value);
@@ -526,20 +526,20 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 視点位置 row['CGPointOfView']
         /// </summary>
-        public Point CGPointOfView
+        public Math.Point CGPointOfView
         {
             get
             {
-                Point offset = this.BasePoint;
-                Point result = cgPointOfView + offset;
+                Math.Point offset = this.BasePoint;
+                Math.Point result = cgPointOfView + offset;
                 GC.KeepAlive(this);
                 return result;
             }
             set
             {
                 // The viewpoint is stored relative to BasePoint, so it moves with the zone.
-                Point offset = BasePoint;
-                Point newValue = value - offset;
+                Math.Point offset = BasePoint;
+                Math.Point newValue = value - offset;
                 if (cgPointOfView != newValue)
                 {
                     Backup();
@@ -595,7 +595,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基準点
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -621,7 +621,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基準点(下面)
         /// </summary>
-        public Point BasePointOfLower
+        public Math.Point BasePointOfLower
         {
             get
             {
@@ -647,12 +647,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基準点(上面)
         /// </summary>
-        public Point BasePointOfUpper
+        public Math.Point BasePointOfUpper
         {
             get
             {
                 var result = primitive.GetBasePoint()
-                    + Point.ZVector * primitive.Depth;
+                    + Math.Point.ZVector * primitive.Depth;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -661,7 +661,7 @@ namespace ValleLia.Entities.General
                 if (this.BasePointOfUpper != value)
                 {
                     Backup();
-                    Point v = value - BasePointOfUpper;
+                    Math.Point v = value - BasePointOfUpper;
                     primitive.Move(v);
                     UpdateSimpleRange();
                 }
@@ -687,11 +687,11 @@ namespace ValleLia.Entities.General
 
             }
         }
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
-                Point point = this.BasePointOfUpper;
+                Math.Point point = this.BasePointOfUpper;
 
                 var result = (this.BasePointOfLower + point) / 2;
                 GC.KeepAlive(this);
@@ -701,7 +701,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基準点(下面)
         /// </summary>
-        public Point CenterPointOfLower
+        public Math.Point CenterPointOfLower
         {
             get
             {
@@ -711,7 +711,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 基準点(上面)
         /// </summary>
-        public Point CenterPointOfUpper
+        public Math.Point CenterPointOfUpper
         {
             get
             {
@@ -722,7 +722,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 通過点(下面)を取得します。
         /// </summary>
-        public Point get_PassPointOfLower(int index)
+        public Math.Point get_PassPointOfLower(int index)
         {
             var result = this.primitive.GetEdgePoints(null)[index];
             GC.KeepAlive(this);
@@ -732,7 +732,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 通過点(上面)を取得します。
         /// </summary>
-        public Point get_PassPointOfUpper(int index)
+        public Math.Point get_PassPointOfUpper(int index)
         {
             var v = Normal * Depth;
             var ss = primitive.GetEdgePoints(null).Clone();
@@ -745,22 +745,22 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 差込点(下面)を取得します。
         /// </summary>
-        public Point get_OnLinePointOfLower(int index, double interpolater)
+        public Math.Point get_OnLinePointOfLower(int index, double interpolater)
         {
             var p = primitive.GetPoints(null);
-            var L = new Line();
+            var L = new Math.Line();
             // The last index, or any index past it, selects the closing edge. That edge runs from
             // the last point back to point 0.
             if (index < p.Count - 1)
             {
-                var l0 = new Line(p[index], p[index + 1]);
+                var l0 = new Math.Line(p[index], p[index + 1]);
                 L = l0;
             }
             else
             {
                 var p0 = p[0];
                 var p1 = p[p.Count - 1];
-                var l0 = new Line(p1, p0);
+                var l0 = new Math.Line(p1, p0);
                 L = l0;
             }
             var result = L.Lerp(interpolater);
@@ -771,21 +771,21 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 差込点(上面)を取得します。
         /// </summary>
-        public Point get_OnLinePointOfUpper(int index, double interpolater)
+        public Math.Point get_OnLinePointOfUpper(int index, double interpolater)
         {
             var p = primitive.GetPoints(null).Clone();
             p.Move(Normal * Depth);
-            Line lll;
+            Math.Line lll;
             if (index < p.Count - 1)
             {
-                var l = new Line(p[index], p[index + 1]);
+                var l = new Math.Line(p[index], p[index + 1]);
                 lll = l;
             }
             else
             {
                 var p0 = p[0];
                 var p1 = p[p.Count - 1];
-                var l = new Line(p1, p0);
+                var l = new Math.Line(p1, p0);
                 lll = l;
             }
             var result = lll.Lerp(interpolater);
@@ -796,12 +796,12 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 差込点を取得します。
         /// </summary>
-        public Point get_OnLinePoint(int index, double interpolater)
+        public Math.Point get_OnLinePoint(int index, double interpolater)
         {
             var p0 = primitive.GetPoints(null);
             var p = p0.Clone();
             p.Move(Normal * Depth);
-            var L = new Line(p0[index], p[index]);
+            var L = new Math.Line(p0[index], p[index]);
             var result = L.Lerp(interpolater);
             GC.KeepAlive(this);
             return result;
@@ -965,7 +965,7 @@ namespace ValleLia.Entities.General
         }
 
 
-        public void SetPoint(int index, Point point)
+        public void SetPoint(int index, Math.Point point)
         {
             Backup();
 
@@ -1015,16 +1015,16 @@ namespace ValleLia.Entities.General
                         int j1 = j + 1;
                         if (j1 >= p.Count)
                             j1 = 0;
-                        Point cp = new Point();
+                        Math.Point cp = new Math.Point();
                         // Each edge is tested against every other edge, adjacent ones included. An
                         // adjacent edge shares an end point with edge i, so the IsNearXY checks on
                         // p[i] and p[i1] drop that shared corner from the result.
-                        if (Line.GetCrossPointXY(p[i], p[i1], p[j], p[j1], ref cp))
+                        if (Math.Line.GetCrossPointXY(p[i], p[i1], p[j], p[j1], ref cp))
                         {
                             if (!cp.IsNearXY(p[i])
                                 && !cp.IsNearXY(p[i1])
-                                && Line.IsOnLineXY(p[i], p[i1], cp)
-                                && Line.IsOnLineXY(p[j], p[j1], cp))
+                                && Math.Line.IsOnLineXY(p[i], p[i1], cp)
+                                && Math.Line.IsOnLineXY(p[j], p[j1], cp))
                                 return true;
                         }
                     }
@@ -1058,10 +1058,10 @@ namespace ValleLia.Entities.General
             {
                 int i1 = this.CorrectIndex(i + 1, points.Count);
 
-                Point p0 = points[i];
-                Point p1 = points[i1];
+                Math.Point p0 = points[i];
+                Math.Point p1 = points[i1];
 
-                Point v1 = p1 - p0;
+                Math.Point v1 = p1 - p0;
 
                 // 選択した点(i)から出発した直線と交差する線分と出発した線分が平行かを調べる
                 for (int j = 0; j < points.Count; ++j)
@@ -1071,18 +1071,18 @@ namespace ValleLia.Entities.General
                         // 選択した線分を取得
                         int j12 = this.CorrectIndex(j - 1 + 2, points.Count);
 
-                        Point p12 = points[j];
-                        Point p13 = points[j12];
+                        Math.Point p12 = points[j];
+                        Math.Point p13 = points[j12];
 
-                        Point v2 = p13 - p12;
+                        Math.Point v2 = p13 - p12;
 
                         // 平行なら
                         bool isParallel = v1.IsParallel(v2);
 
                         if (isParallel)
                         {
-                            Line l1 = new Line(points[j], points[j12]);
-                            Line l0 = new Line(points[i], points[i1]);
+                            Math.Line l1 = new Math.Line(points[j], points[j12]);
+                            Math.Line l0 = new Math.Line(points[i], points[i1]);
 
                             // 出発線分と選択した線分は平行でなお且つ交差するんで
                             bool b = l0.IsCrossOverLine(l1);
@@ -1119,11 +1119,11 @@ namespace ValleLia.Entities.General
                                     int index0 = CorrectIndex(j - 1, points.Count);
                                     int index1 = CorrectIndex(j12 + 1, points.Count);
 
-                                    Point backVectorI = points[j] - points[index0];
-                                    Point unitVector0 = backVectorI.UnitVector();
+                                    Math.Point backVectorI = points[j] - points[index0];
+                                    Math.Point unitVector0 = backVectorI.UnitVector();
 
-                                    Point backVectorJ = points[j12] - points[index1];
-                                    Point unitVector1 = backVectorJ.UnitVector();
+                                    Math.Point backVectorJ = points[j12] - points[index1];
+                                    Math.Point unitVector1 = backVectorJ.UnitVector();
 
                                     // 単位ベクトル同士で内積を計算する
                                     // ０より大きければ、
@@ -1277,7 +1277,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// 指定した位置にポイントを挿入します。
         /// </summary>
-        public bool InsertPoint(int index, Point point, double radius)
+        public bool InsertPoint(int index, Math.Point point, double radius)
         {
             // index may equal VertexCount, which appends the point at the end. Every vertex from
             // index onward moves up by one in relation.

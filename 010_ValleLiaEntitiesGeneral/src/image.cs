@@ -50,7 +50,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Normal vector.
         /// </summary>
-        public Point Normal
+        public Math.Point Normal
         {
             get
             {
@@ -75,7 +75,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// X vector.
         /// </summary>
-        public Point Vector
+        public Math.Point Vector
         {
             get
             {
@@ -98,7 +98,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Get Y vector.
         /// </summary>
-        public Point YVector
+        public Math.Point YVector
         {
             get
             {
@@ -202,7 +202,7 @@ namespace ValleLia.Entities.General
                         Matrix tm = drawingSurface.TransformMatrix;
                         primitive.Shape.op_MultiplicationAssignment(tm);
                         primitive.Shape.op_MultiplicationAssignment(drawingSurface.TransformScale);
-                        Point p = drawingSurface.TransformOffset;
+                        Math.Point p = drawingSurface.TransformOffset;
                         primitive.Shape.Move(p);
                     }
 
@@ -219,7 +219,7 @@ namespace ValleLia.Entities.General
                     var viewport = CurrentViewport;
                     if (viewport != null)
                     {
-                        Point p = -viewport.TransformOffset;
+                        Math.Point p = -viewport.TransformOffset;
                         primitive.Shape.Move(p);
                         Matrix tm = viewport.TransformReverseMatrix;
                         primitive.Shape.op_MultiplicationAssignment(tm);
@@ -512,7 +512,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Base point.
         /// </summary>
-        public override Point BasePoint
+        public override Math.Point BasePoint
         {
             get
             {
@@ -535,7 +535,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Center point.
         /// </summary>
-        public Point CenterPoint
+        public Math.Point CenterPoint
         {
             get
             {
@@ -547,7 +547,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Center of the right edge
         /// </summary>
-        public Point RightPoint
+        public Math.Point RightPoint
         {
             get
             {
@@ -562,7 +562,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Center of the top edge
         /// </summary>
-        public Point TopPoint
+        public Math.Point TopPoint
         {
             get
             {
@@ -576,7 +576,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Center of the left edge
         /// </summary>
-        public Point LeftPoint
+        public Math.Point LeftPoint
         {
             get
             {
@@ -590,7 +590,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Center of the bottom edge.
         /// </summary>
-        public Point BottomPoint
+        public Math.Point BottomPoint
         {
             get
             {
@@ -606,7 +606,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Bottom-left edge
         /// </summary>
-        public Point LeftBottomPoint
+        public Math.Point LeftBottomPoint
         {
             get
             {
@@ -620,7 +620,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Top-left edge
         /// </summary>
-        public Point LeftTopPoint
+        public Math.Point LeftTopPoint
         {
             get
             {
@@ -633,7 +633,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Bottom-right edge
         /// </summary>
-        public Point RightBottomPoint
+        public Math.Point RightBottomPoint
         {
             get
             {
@@ -646,7 +646,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// Top-right edge
         /// </summary>
-        public Point RightTopPoint
+        public Math.Point RightTopPoint
         {
             get
             {
@@ -664,7 +664,7 @@ namespace ValleLia.Entities.General
 		/// <param name="interpolater">Interpolater.</param>
 		/// <returns>Point.</returns>
         [System.Runtime.CompilerServices.IndexerName("OnLineRightPoint")]
-        public Point this[double interpolater]
+        public Math.Point this[double interpolater]
         {
             get
             {
@@ -680,7 +680,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater">Interpolater.</param>
         /// <returns>Point.</returns>
-        public Point get_OnLineTopPoint(double interpolater)
+        public Math.Point get_OnLineTopPoint(double interpolater)
         {
             var line = primitive.Shape.get_EdgeLine(0);
             var result = line.Lerp(interpolater);
@@ -693,7 +693,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater">Interpolater.</param>
         /// <returns>Point.</returns>
-        public Point get_OnLineLeftPoint(double interpolater)
+        public Math.Point get_OnLineLeftPoint(double interpolater)
         {
             var line = primitive.Shape.get_EdgeLine(1);
             var result = line.Lerp(interpolater);
@@ -706,7 +706,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         /// <param name="interpolater">Interpolater.</param>
         /// <returns>Point.</returns>
-        public Point get_OnLineBottomPoint(double interpolater)
+        public Math.Point get_OnLineBottomPoint(double interpolater)
         {
             var line = primitive.Shape.get_EdgeLine(2);
             var result = line.Lerp(interpolater);
@@ -1062,13 +1062,13 @@ namespace ValleLia.Entities.General
             }
             else if (name == "BasePoint")
             {
-                var p = Point.Parse(value);
+                var p = Math.Point.Parse(value);
                 BasePoint = p;
             }
             else if (name == "CenterPoint")
             {
                 // There is no separate center setter; BasePoint is the shape center.
-                var p = Point.Parse(value);
+                var p = Math.Point.Parse(value);
                 BasePoint = p;
             }
             else
@@ -1483,14 +1483,14 @@ namespace ValleLia.Entities.General
                         if (imagerect.Width != 0.0f &&
                             imagerect.Height != 0.0f)
                         {
-                            newprimitive.Shape.Vector = Point.XVector;
-                            newprimitive.Shape.Normal = Point.ZVector;
+                            newprimitive.Shape.Vector = Math.Point.XVector;
+                            newprimitive.Shape.Normal = Math.Point.ZVector;
                             newprimitive.Shape.Width = imagerect.Width;
                             newprimitive.Shape.Height = imagerect.Height;
                             var imagecenterz = newprimitive.Shape.Center.Z;
                             var imagecentery = imagerect.Top + (imagerect.Height * 0.5);
                             var imagecenterx = imagerect.Left + (imagerect.Width * 0.5);
-                            var imagecenterpoint = new Point(imagecenterx, imagecentery, imagecenterz);
+                            var imagecenterpoint = new Math.Point(imagecenterx, imagecentery, imagecenterz);
                             newprimitive.Shape.Center = imagecenterpoint;
                             // Undoes the surface scale and transform in the reverse order they
                             // were applied above, bringing the clipped rectangle back to entity
@@ -1604,7 +1604,7 @@ namespace ValleLia.Entities.General
 
             // Moves to the origin, transforms there, then moves back, so the base point stays
             // fixed. Scale and Reverse use the same order.
-            Point invmove = -arg.BasePoint;
+            Math.Point invmove = -arg.BasePoint;
             primitive.Move(invmove);
             primitive.Rotate(arg.RotateMatrix);
             primitive.Move(arg.BasePoint);
@@ -1623,7 +1623,7 @@ namespace ValleLia.Entities.General
         {
             Backup();
 
-            Point invmove = -arg.BasePoint;
+            Math.Point invmove = -arg.BasePoint;
             primitive.Move(invmove);
             primitive.Scale(arg.Scale);
             primitive.Move(arg.BasePoint);
@@ -1642,7 +1642,7 @@ namespace ValleLia.Entities.General
         {
             Backup();
 
-            Point invmove = -arg.BasePoint;
+            Math.Point invmove = -arg.BasePoint;
             primitive.Move(invmove);
             primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             primitive.Move(arg.BasePoint);
@@ -1661,8 +1661,8 @@ namespace ValleLia.Entities.General
         public virtual bool MeasureMove(MeasureArg arg)
         {
             string value;
-            Point basep;
-            Point p;
+            Math.Point basep;
+            Math.Point p;
 
             // A point measured against itself gives no distance, so nothing is changed.
             if (arg.BasePointName == arg.MovePointName)
@@ -1681,14 +1681,14 @@ namespace ValleLia.Entities.General
                 GC.KeepAlive(this);
                 return false;
             }
-            basep = Point.Parse(value);
+            basep = Math.Point.Parse(value);
 
             if (GetParameter(arg.MovePointName, ref value) == false)
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            p = Point.Parse(value);
+            p = Math.Point.Parse(value);
 
             var rect = primitive.Shape;
             if (arg.MeasureMoveRectangle(ref rect, basep, p) == false)
