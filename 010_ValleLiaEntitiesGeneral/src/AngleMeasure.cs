@@ -1738,43 +1738,43 @@ namespace ValleLia.Entities.General
 			if (retPropertyState == PropertyState.None)
 			{
 				if (propertyID == "Common.PaperModel")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Design.PenColor")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Design.PenWidth")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Design.PenPattern")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Design.CGColor")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Basic.Value")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Basic.Manualed")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Shape.Gap")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Shape.Offset")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Arrow.ArrowTypeS")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Arrow.ArrowTypeE")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Arrow.ArrowW")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Arrow.ArrowL")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Arrow.ArrowD")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.FontName")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.Bold")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.Italic")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.TextColor")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.FontRatio")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.ScaleModePaper")
 				{
 					// Paper entities cannot leave paper-scale mode, so the switch is read-only for
@@ -1782,43 +1782,43 @@ namespace ValleLia.Entities.General
 					if (IsModel == false)
 						retPropertyState = PropertyState.ReadOnly;
 					else
-						retPropertyState = PropertyState.Read;
+						retPropertyState = PropertyState.Normal;
 				}
 				else if (propertyID == "MeasureValue.StandardScale")
 				{
 					if (ScaleModePaper == false)
-						retPropertyState = PropertyState.Read;
+						retPropertyState = PropertyState.Normal;
 					else
 						retPropertyState = PropertyState.None;
 				}
 				else if (propertyID == "MeasureValue.FontSize")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.DigitNumber")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.CharVacancy")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.VerticalMargin")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.Background")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.Billboard")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.PrefixString")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "MeasureValue.SuffixString")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Geometry.BasePoint")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Geometry.Normal")
 					retPropertyState = PropertyState.ReadOnly;
 				else if (propertyID == "Geometry.Vector")
 					retPropertyState = PropertyState.ReadOnly;
 				else if (propertyID == "Display.HideDrag0")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Display.HideDrag1")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 				else if (propertyID == "Display.HideText")
-					retPropertyState = PropertyState.Read;
+					retPropertyState = PropertyState.Normal;
 			}
 
 			return retPropertyState;

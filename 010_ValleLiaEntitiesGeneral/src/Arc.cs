@@ -858,7 +858,7 @@ namespace ValleLia.Entities.General
 		public override DbEntity.PropertyState GetPropertyState(string propertyID)
 		{
 			DbEntity.PropertyState state = base.GetPropertyState(propertyID);
-			if (state == DbEntity.PropertyState.Unknown)
+			if (state == DbEntity.PropertyState.None)
 			{
 				switch (propertyID)
 				{
@@ -872,7 +872,7 @@ namespace ValleLia.Entities.General
 					case "Shape.StartAngle":
 					case "Shape.EndAngle":
 					case "Geometry.BasePoint":
-						state = DbEntity.PropertyState.Enabled;
+						state = DbEntity.PropertyState.Normal;
 						break;
 					case "Geometry.Normal":
 					case "Geometry.Vector":

@@ -1025,21 +1025,21 @@ namespace ValleLia.Entities.General
 		{
 			DbEntity.PropertyState ps = base.GetPropertyState(propertyID);
 
-			if(ps==DbEntity.PropertyState.Unregistered){
+			if(ps==DbEntity.PropertyState.None){
 				if(propertyID=="Chart.CellListHeightUnit"){
-					ps = DbEntity.PropertyState.Editable;
+					ps = DbEntity.PropertyState.Normal;
 				}
 				else if(propertyID=="Chart.CellListPipeHeightUnit"){
-					ps = DbEntity.PropertyState.Editable;
+					ps = DbEntity.PropertyState.Normal;
 				}
 				else if(propertyID=="Chart.CellListCellDepthUnit"){
-					ps = DbEntity.PropertyState.Editable;
+					ps = DbEntity.PropertyState.Normal;
 				}
 				else if(propertyID=="Chart.CellListCellBottomHeightUnit"){
-					ps = DbEntity.PropertyState.Editable;
+					ps = DbEntity.PropertyState.Normal;
 				}
 				else if(propertyID=="Chart.PipeLengthUnit"){
-					ps = DbEntity.PropertyState.Editable;
+					ps = DbEntity.PropertyState.Normal;
 				}
 			}
 

@@ -54,7 +54,7 @@ namespace ValleLia.Entities.General
 					if (ent != null)
 					{
 						//配管幹線
-						if (excelSetting.ElBoardLink != null && ent.GetPropertyState("ElParentBoard.ConnectMainLine") != DbEntity.PropertyState.Unavailable)
+						if (excelSetting.ElBoardLink != null && ent.GetPropertyState("ElParentBoard.ConnectMainLine") != DbEntity.PropertyState.None)
 						{
 							// Reset before each read so a value left from the previous entity is
 							// not reused when GetParameter leaves it unchanged.

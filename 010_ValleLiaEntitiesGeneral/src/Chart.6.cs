@@ -213,33 +213,33 @@ namespace ValleLia.Entities.General
             // Only a property the base reports as Write is narrowed here. Anything the base
             // already restricts keeps the base state.
             DbEntity.PropertyState readState = base.GetPropertyState(propertyID);
-            if (readState == PropertyState.Write)
+            if (readState == PropertyState.None)
             {
                 // for CommonEntity
-                readState = propertyID == "Common.PaperModel" ? PropertyState.Read : readState;
+                readState = propertyID == "Common.PaperModel" ? PropertyState.ReadOnly : readState;
                 // for EntityDesign
-                readState = propertyID == "Design.PenColor" ? PropertyState.Read : readState;
-                readState = propertyID == "Design.PenWidth" ? PropertyState.Read : readState;
-                readState = propertyID == "Design.PenPattern" ? PropertyState.Read : readState;
-                readState = propertyID == "Design.CGColor" ? PropertyState.Read : readState;
+                readState = propertyID == "Design.PenColor" ? PropertyState.ReadOnly : readState;
+                readState = propertyID == "Design.PenWidth" ? PropertyState.ReadOnly : readState;
+                readState = propertyID == "Design.PenPattern" ? PropertyState.ReadOnly : readState;
+                readState = propertyID == "Design.CGColor" ? PropertyState.ReadOnly : readState;
                 // for EntityText
-                readState = propertyID == "Text.FontName" ? PropertyState.Read : readState;
-                readState = propertyID == "Text.Size" ? PropertyState.Read : readState;
-                readState = propertyID == "Chart.RowHeight" ? PropertyState.Read : readState;
-                readState = propertyID == "Chart.ColumnWidth" ? PropertyState.Read : readState;
-                readState = propertyID == "Chart.Background" ? PropertyState.Read : readState;
-                readState = propertyID == "Chart.RowHeightFixed" ? PropertyState.Read : readState;
+                readState = propertyID == "Text.FontName" ? PropertyState.ReadOnly : readState;
+                readState = propertyID == "Text.Size" ? PropertyState.ReadOnly : readState;
+                readState = propertyID == "Chart.RowHeight" ? PropertyState.ReadOnly : readState;
+                readState = propertyID == "Chart.ColumnWidth" ? PropertyState.ReadOnly : readState;
+                readState = propertyID == "Chart.Background" ? PropertyState.ReadOnly : readState;
+                readState = propertyID == "Chart.RowHeightFixed" ? PropertyState.ReadOnly : readState;
                 // With a workbook, the overwrite mode becomes an invisible write and the page
                 // number becomes read-only. Without one, both stay writable.
-                readState = propertyID == "Chart.DataLinkOverwriteMode" ? (HaveWorkBook() ? PropertyState.InvisibleWrite : PropertyState.Write) : readState;
-                readState = propertyID == "Chart.DataLinkPageNo" ? (HaveWorkBook() ? PropertyState.Read : PropertyState.Write) : readState;
+                readState = propertyID == "Chart.DataLinkOverwriteMode" ? (HaveWorkBook() ? PropertyState.Normal : PropertyState.None) : readState;
+                readState = propertyID == "Chart.DataLinkPageNo" ? (HaveWorkBook() ? PropertyState.ReadOnly : PropertyState.None) : readState;
                 // for EntityGeometry
-                readState = propertyID == "Geometry.ScaleX" ? PropertyState.Read : readState;
-                readState = propertyID == "Geometry.ScaleY" ? PropertyState.Read : readState;
+                readState = propertyID == "Geometry.ScaleX" ? PropertyState.ReadOnly : readState;
+                readState = propertyID == "Geometry.ScaleY" ? PropertyState.ReadOnly : readState;
                 // The geometry placement stays writable but hidden from the property list.
-                readState = propertyID == "Geometry.BasePoint" ? PropertyState.InvisibleWrite : readState;
-                readState = propertyID == "Geometry.Normal" ? PropertyState.InvisibleWrite : readState;
-                readState = propertyID == "Geometry.Vector" ? PropertyState.InvisibleWrite : readState;
+                readState = propertyID == "Geometry.BasePoint" ? PropertyState.Normal : readState;
+                readState = propertyID == "Geometry.Normal" ? PropertyState.Normal : readState;
+                readState = propertyID == "Geometry.Vector" ? PropertyState.Normal : readState;
             }
             GC.KeepAlive(this);
             return readState;

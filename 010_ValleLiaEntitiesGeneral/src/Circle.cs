@@ -1117,11 +1117,11 @@ namespace ValleLia.Entities.General
 				else if(propertyID == "Design.HatchPitch")
 				{
 					// Pitch and width are hidden when no hatch style is set (type 0 or less).
-					state = (this.HatchStyleType <= 0 ? DbEntity.PropertyState.Invisible : DbEntity.PropertyState.ReadOnly);
+					state = (this.HatchStyleType <= 0 ? DbEntity.PropertyState.None : DbEntity.PropertyState.ReadOnly);
 				}
 				else if(propertyID == "Design.HatchWidth")
 				{
-					state = (this.HatchStyleType <= 0 ? DbEntity.PropertyState.Invisible : DbEntity.PropertyState.ReadOnly);
+					state = (this.HatchStyleType <= 0 ? DbEntity.PropertyState.None : DbEntity.PropertyState.ReadOnly);
 				}
 				else if(propertyID == "Design.Paint")
 				{
@@ -1145,11 +1145,11 @@ namespace ValleLia.Entities.General
 				}
 				else if(propertyID == "Geometry.Normal")
 				{
-					state = DbEntity.PropertyState.Invisible;
+					state = DbEntity.PropertyState.None;
 				}
 				else if(propertyID == "Geometry.Vector")
 				{
-					state = DbEntity.PropertyState.Invisible;
+					state = DbEntity.PropertyState.None;
 				}
 			}
 			return state;

@@ -1374,55 +1374,55 @@ namespace ValleLia.Entities.General
 			}
 			if (propertyID == "Common.PaperModel")
 			{
-				ret = PropertyState.ViewOnly;
+				ret = PropertyState.Normal;
 			}
 			else if (propertyID == "Design.PenColor")
 			{
-				ret = PropertyState.ViewOnly;
+				ret = PropertyState.Normal;
 			}
 			else if (propertyID == "Design.PenWidth")
 			{
-				ret = PropertyState.ViewOnly;
+				ret = PropertyState.Normal;
 			}
 			else if (propertyID == "Design.PenPattern")
 			{
-				ret = PropertyState.ViewOnly;
+				ret = PropertyState.Normal;
 			}
 			else if (propertyID == "Design.Paint")
 			{
-				ret = PropertyState.ViewOnly;
+				ret = PropertyState.Normal;
 			}
 			else if (propertyID == "Design.HatchStyleType")
 			{
-				ret = PropertyState.ViewOnly;
+				ret = PropertyState.Normal;
 			}
 			else if (propertyID == "Design.HatchPitch")
 			{
-				ret = (HatchStyleType > 0 ? PropertyState.ViewOnly : PropertyState.Disable);
+				ret = (HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly);
 			}
 			else if (propertyID == "Design.HatchWidth")
 			{
-				ret = (HatchStyleType > 0 ? PropertyState.ViewOnly : PropertyState.Disable);
+				ret = (HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly);
 			}
 			else if (propertyID == "Design.CGColor")
 			{
-				ret = PropertyState.ViewOnly;
+				ret = PropertyState.Normal;
 			}
 			else if (propertyID == "Shape.SizeOfCloud")
 			{
-				ret = PropertyState.ViewOnly;
+				ret = PropertyState.Normal;
 			}
 			else if (propertyID == "Marker.MarkerNo")
 			{
-				ret = (IsMarkerShape == false ? PropertyState.None : PropertyState.Disable);
+				ret = (IsMarkerShape == false ? PropertyState.None : PropertyState.ReadOnly);
 			}
 			else if (propertyID == "Marker.IsVisibleMarkerNo")
 			{
-				ret = (IsMarkerShape == false ? PropertyState.None : PropertyState.ViewOnly);
+				ret = (IsMarkerShape == false ? PropertyState.None : PropertyState.Normal);
 			}
 			else if (propertyID == "Geometry.BasePoint")
 			{
-				ret = PropertyState.ViewOnly; // 移動、回転、縮小時に必要
+				ret = PropertyState.Normal; // 移動、回転、縮小時に必要
 			}
 
 			GC.KeepAlive(this);

@@ -2368,49 +2368,49 @@ namespace ValleLia.Entities.General
 			{
 				if(propertyID == "Design.PenColor")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Design.PenWidth")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Design.PenPattern")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Design.HatchStyleType")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Design.HatchPitch")
 				{
 					// Pitch and hatch line width only matter when a hatch style is set, so they
 					// are read-only otherwise.
-					ret = this.HatchStyleType <= 0 ? PropertyState.ReadOnly : PropertyState.Edit;
+					ret = this.HatchStyleType <= 0 ? PropertyState.ReadOnly : PropertyState.Normal;
 				}
 				else if(propertyID == "Design.HatchWidth")
 				{
-					ret = this.HatchStyleType <= 0 ? PropertyState.ReadOnly : PropertyState.Edit;
+					ret = this.HatchStyleType <= 0 ? PropertyState.ReadOnly : PropertyState.Normal;
 				}
 				else if(propertyID == "Design.Paint")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Design.CGColor")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Shape.Height")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Shape.Width")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Shape.Depth")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Shape.Area")
 				{
@@ -2422,35 +2422,35 @@ namespace ValleLia.Entities.General
 				}
 				else if(propertyID == "Display.HideShapeOfLower")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Display.HideShapeOfUpper")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Display.HideShapeOfFront")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Display.HideShapeOfBack")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Display.HideShapeOfLeft")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Display.HideShapeOfRight")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Geometry.ArrangeBaseOfCube")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Geometry.BasePoint")
 				{
-					ret = PropertyState.Edit;
+					ret = PropertyState.Normal;
 				}
 				else if(propertyID == "Geometry.Normal")
 				{

@@ -2025,63 +2025,63 @@ namespace ValleLia.Entities.General
             // Only properties the base class marks editable are narrowed here. Hatch pitch and
             // width become editable only when a hatch style is set. Length, Normal and Vector are
             // read-only.
-            if (state == PropertyState.Edit)
+            if (state == PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
-                    state = HatchStyleType > 0 ? PropertyState.Browse : PropertyState.ReadOnly;
+                    state = HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
-                    state = HatchStyleType > 0 ? PropertyState.Browse : PropertyState.ReadOnly;
+                    state = HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Height")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Width")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.DepthOfLower")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.DepthOfUpper")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.StraightOfLower")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.StraightOfUpper")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Length")
                 {
@@ -2089,27 +2089,27 @@ namespace ValleLia.Entities.General
                 }
                 else if (propertyID == "Shape.Theta")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Deflection")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideShapeOfUpper")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideShapeOfLower")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.ArrangeBaseOfBend")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    state = PropertyState.Browse;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.Normal")
                 {

@@ -2147,64 +2147,64 @@ namespace ValleLia.Entities.General
                string propertyID)
         {
             DbEntity.PropertyState rv = base.GetPropertyState(propertyID);
-            if (rv == DbEntity.PropertyState.NotSupported)
+            if (rv == DbEntity.PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
                     // Pitch and hatch width are editable only when a hatch style type is chosen.
                     rv = (this.HatchStyleType > 0) ?
-                        DbEntity.PropertyState.ReadWrite :
+                        DbEntity.PropertyState.Normal :
                         DbEntity.PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
                     rv = (this.HatchStyleType > 0) ?
-                        DbEntity.PropertyState.ReadWrite :
+                        DbEntity.PropertyState.Normal :
                         DbEntity.PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.DiameterOfUpper")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.RadiusOfUpper")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.HeightOfLower")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.WidthOfLower")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Depth")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.LeanAngle")
                 {
@@ -2212,19 +2212,19 @@ namespace ValleLia.Entities.General
                 }
                 else if (propertyID == "Display.HideShapeOfUpper")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideShapeOfLower")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.ArrangeBaseOfCylinder")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    rv = DbEntity.PropertyState.ReadWrite;
+                    rv = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.Normal")
                 {

@@ -2526,66 +2526,66 @@ namespace ValleLia.Entities.General
             PropertyState rc = base.GetPropertyState(propertyID);
             // Properties are reported only when the base class hides them, so a state set by the
             // base class always takes precedence here.
-            if (rc == PropertyState.Invisible)
+            if (rc == PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Design.PenWidth")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Design.PenPattern")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Design.HatchStyleType")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Design.HatchPitch")
-                    rc = HatchStyleType > 0 ? PropertyState.ReadWrite : PropertyState.ReadOnly;
+                    rc = HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly;
                 else if (propertyID == "Design.HatchWidth")
-                    rc = HatchStyleType > 0 ? PropertyState.ReadWrite : PropertyState.ReadOnly;
+                    rc = HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly;
                 else if (propertyID == "Design.Paint")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Design.CGColor")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.WidthOfLower")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.HeightOfLower")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.WidthOfUpper")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.HeightOfUpper")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.Theta")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.DeflectionOfUpper")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.DeflectionOfLower")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.StraightOfUpper")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.StraightOfLower")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.VariousType")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.OffsetOfYVector")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Shape.CurveRadiusOfInside")
                 {
                     // Each bend radius is editable only when that side of the bend is a single
                     // curve.
                     rc = (primitive.TypeIn != Primitives.CubeVarious.TypeFlag.SingleCurve)
-                        ? PropertyState.ReadOnly : PropertyState.ReadWrite;
+                        ? PropertyState.ReadOnly : PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.CurveRadiusOfOutside")
                 {
                     rc = (primitive.TypeOut != Primitives.CubeVarious.TypeFlag.SingleCurve)
-                        ? PropertyState.ReadOnly : PropertyState.ReadWrite;
+                        ? PropertyState.ReadOnly : PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideShapeOfUpper")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Display.HideShapeOfLower")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Geometry.ArrangeBaseOfVarious")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Geometry.BasePoint")
-                    rc = PropertyState.ReadWrite;
+                    rc = PropertyState.Normal;
                 else if (propertyID == "Geometry.Normal")
                     rc = PropertyState.ReadOnly;
                 else if (propertyID == "Geometry.Vector")

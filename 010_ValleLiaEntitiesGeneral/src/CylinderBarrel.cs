@@ -1949,45 +1949,45 @@ public class CylinderBarrel : CommonEntity,
                     
                 // 本エンティティ固有のプロパティ
                 if (propertyID == "Design.PenColor") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Design.PenWidth") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Design.PenPattern") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Design.HatchStyleType") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Design.HatchPitch") {
-                    result = this.HatchStyleType > 0 ? PropertyState.Enabled : PropertyState.Disabled;
+                    result = this.HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly;
                 } else if (propertyID == "Design.HatchWidth") {
-                    result = this.HatchStyleType > 0 ? PropertyState.Enabled : PropertyState.Disabled;
+                    result = this.HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly;
                 } else if (propertyID == "Design.Paint") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Design.CGColor") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } 
                 else if (propertyID == "Shape.Diameter") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Shape.Radius") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Shape.Depth") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Shape.Swell") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } 
                 else if (propertyID == "Display.HideShapeOfLower") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Display.HideShapeOfUpper") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } 
                 else if (propertyID == "Geometry.ArrangeBaseOfCylinder") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Geometry.BasePoint") {
-                    result = PropertyState.Enabled;
+                    result = PropertyState.Normal;
                 } else if (propertyID == "Geometry.Normal") {
                     // Normal and Vector are listed but shown read-only.
-                    result = PropertyState.Disabled;
+                    result = PropertyState.ReadOnly;
                 } else if (propertyID == "Geometry.Vector") {
-                    result = PropertyState.Disabled;
+                    result = PropertyState.ReadOnly;
                 }
             }
 

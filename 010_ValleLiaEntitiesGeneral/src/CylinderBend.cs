@@ -1825,72 +1825,72 @@ public class CylinderBend : CommonEntity
     public override PropertyState GetPropertyState(string propertyID)
     {
         var ret = base.GetPropertyState(propertyID);
-        if (ret == PropertyState.UseDefault)
+        if (ret == PropertyState.None)
             switch (propertyID)
             {
                 case "Design.PenColor":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Design.PenWidth":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Design.PenPattern":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Design.HatchStyleType":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Design.HatchPitch":
                     // Pitch and width are only editable when a hatch style is set.
-                    ret = HatchStyleType > 0 ? PropertyState.ReadWrite : PropertyState.ReadOnly;
+                    ret = HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly;
                     break;
                 case "Design.HatchWidth":
-                    ret = HatchStyleType > 0 ? PropertyState.ReadWrite : PropertyState.ReadOnly;
+                    ret = HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly;
                     break;
                 case "Design.Paint":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Design.CGColor":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Shape.Diameter":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Shape.Radius":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Shape.DepthOfLower":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Shape.DepthOfUpper":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Shape.StraightOfLower":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Shape.StraightOfUpper":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Shape.Length":
                     ret = PropertyState.ReadOnly;
                     break;
                 case "Shape.Theta":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Shape.Deflection":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Display.HideShapeOfUpper":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Display.HideShapeOfLower":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Geometry.ArrangeBaseOfBend":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Geometry.BasePoint":
-                    ret = PropertyState.ReadWrite;
+                    ret = PropertyState.Normal;
                     break;
                 case "Geometry.Normal":
                     ret = PropertyState.ReadOnly;

@@ -1583,25 +1583,25 @@ namespace ValleLia.Entities.General
 			{
 				if (propertyID == "Design.PenColor")
 				{
-					result = DbEntity.PropertyState.Default;
+					result = DbEntity.PropertyState.Normal;
 				}
 				else
 				{
 					if (propertyID == "Design.PenWidth")
 					{
-						result = DbEntity.PropertyState.Default;
+						result = DbEntity.PropertyState.Normal;
 					}
 					else
 					{
 						if (propertyID == "Design.PenPattern")
 						{
-							result = DbEntity.PropertyState.Default;
+							result = DbEntity.PropertyState.Normal;
 						}
 						else
 						{
 							if (propertyID == "Design.HatchStyleType")
 							{
-								result = DbEntity.PropertyState.Default;
+								result = DbEntity.PropertyState.Normal;
 							}
 							else
 							{
@@ -1612,11 +1612,11 @@ namespace ValleLia.Entities.General
 									// hatch type is 0 or less, meaning no hatch.
 									if (HatchStyleType <= 0)
 									{
-										pitchState = DbEntity.PropertyState.ViewOnly;
+										pitchState = DbEntity.PropertyState.ReadOnly;
 									}
 									else
 									{
-										pitchState = DbEntity.PropertyState.Default;
+										pitchState = DbEntity.PropertyState.Normal;
 									}
 									result = pitchState;
 								}
@@ -1627,11 +1627,11 @@ namespace ValleLia.Entities.General
 										DbEntity.PropertyState widthState;
 										if (HatchStyleType <= 0)
 										{
-											widthState = DbEntity.PropertyState.ViewOnly;
+											widthState = DbEntity.PropertyState.ReadOnly;
 										}
 										else
 										{
-											widthState = DbEntity.PropertyState.Default;
+											widthState = DbEntity.PropertyState.Normal;
 										}
 										result = widthState;
 									}
@@ -1639,61 +1639,61 @@ namespace ValleLia.Entities.General
 									{
 										if (propertyID == "Design.Paint")
 										{
-											result = DbEntity.PropertyState.Default;
+											result = DbEntity.PropertyState.Normal;
 										}
 										else
 										{
 											if (propertyID == "Design.CGColor")
 											{
-												result = DbEntity.PropertyState.Default;
+												result = DbEntity.PropertyState.Normal;
 											}
 											else
 											{
 												if (propertyID == "Shape.Diameter")
 												{
-													result = DbEntity.PropertyState.Default;
+													result = DbEntity.PropertyState.Normal;
 												}
 												else
 												{
 													if (propertyID == "Shape.Radius")
 													{
-														result = DbEntity.PropertyState.Default;
+														result = DbEntity.PropertyState.Normal;
 													}
 													else
 													{
 														if (propertyID == "Shape.Depth")
 														{
-															result = DbEntity.PropertyState.Default;
+															result = DbEntity.PropertyState.Normal;
 														}
 														else
 														{
 															if (propertyID == "Display.HideShapeOfLower")
 															{
-																result = DbEntity.PropertyState.Default;
+																result = DbEntity.PropertyState.Normal;
 															}
 															else
 															{
 																if (propertyID == "Display.HideShapeOfUpper")
 																{
-																	result = DbEntity.PropertyState.Default;
+																	result = DbEntity.PropertyState.Normal;
 																}
 																else
 																{
 																	if (propertyID == "Display.HideShapeOfSide")
 																	{
-																		result = DbEntity.PropertyState.Default;
+																		result = DbEntity.PropertyState.Normal;
 																	}
 																	else
 																	{
 																		if (propertyID == "Geometry.ArrangeBaseOfCylinder")
 																		{
-																			result = DbEntity.PropertyState.Default;
+																			result = DbEntity.PropertyState.Normal;
 																		}
 																		else
 																		{
 																			if (propertyID == "Geometry.BasePoint")
 																			{
-																				result = DbEntity.PropertyState.Default;
+																				result = DbEntity.PropertyState.Normal;
 																			}
 																			else
 																			{
@@ -1701,7 +1701,7 @@ namespace ValleLia.Entities.General
 																				{
 																					// Normal and Vector are always view-only, even
 																					// though SetParameter accepts them by name.
-																					result = DbEntity.PropertyState.ViewOnly;
+																					result = DbEntity.PropertyState.ReadOnly;
 																				}
 																				else
 																				{
@@ -1712,7 +1712,7 @@ namespace ValleLia.Entities.General
 																					}
 																					else
 																					{
-																						vectorState = DbEntity.PropertyState.ViewOnly;
+																						vectorState = DbEntity.PropertyState.ReadOnly;
 																					}
 																						
 																					result = vectorState;

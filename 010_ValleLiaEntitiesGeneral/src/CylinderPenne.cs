@@ -1739,7 +1739,7 @@ namespace ValleLia.Entities.General
                     ValleLia.Databases.DbEntity.PropertyState state2;
                     if (this.HatchStyleType <= 0)
                     {
-                        state2 = ValleLia.Databases.DbEntity.PropertyState.Unuse;
+                        state2 = ValleLia.Databases.DbEntity.PropertyState.None;
                     }
                     else
                     {
@@ -1752,7 +1752,7 @@ namespace ValleLia.Entities.General
                     ValleLia.Databases.DbEntity.PropertyState state3;
                     if (this.HatchStyleType <= 0)
                     {
-                        state3 = ValleLia.Databases.DbEntity.PropertyState.Unuse;
+                        state3 = ValleLia.Databases.DbEntity.PropertyState.None;
                     }
                     else
                     {
@@ -1806,11 +1806,11 @@ namespace ValleLia.Entities.General
                 }
                 else if (propertyID == "Geometry.Normal")
                 {
-                    state = ValleLia.Databases.DbEntity.PropertyState.Unuse;
+                    state = ValleLia.Databases.DbEntity.PropertyState.None;
                 }
                 else if (propertyID == "Geometry.Vector")
                 {
-                    state = ValleLia.Databases.DbEntity.PropertyState.Unuse;
+                    state = ValleLia.Databases.DbEntity.PropertyState.None;
                 }
             }
             GC.KeepAlive(this);

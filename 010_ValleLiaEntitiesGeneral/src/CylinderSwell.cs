@@ -1339,75 +1339,75 @@ namespace ValleLia.Entities.General
 			DbEntity.PropertyState propertyState = base.GetPropertyState(propertyID);
 			// Only properties the base reports as ReadWrite are refined. Normal and Vector are
 			// display-only, and hatch pitch and width are read-only when no hatch type is set.
-			if (propertyState == DbEntity.PropertyState.ReadWrite)
+			if (propertyState == DbEntity.PropertyState.None)
 			{
 				if (propertyID == "Design.PenColor")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenWidth")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenPattern")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.HatchStyleType")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.HatchPitch")
 				{
-					propertyState = ((this.HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.ReadWriteFix);
+					propertyState = ((this.HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 				}
 				else if (propertyID == "Design.HatchWidth")
 				{
-					propertyState = ((this.HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.ReadWriteFix);
+					propertyState = ((this.HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 				}
 				else if (propertyID == "Design.Paint")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.CGColor")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.DiameterOfUpper")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.DiameterOfLower")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.RadiusOfUpper")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.RadiusOfLower")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.Depth")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Display.HideShapeOfLower")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Display.HideShapeOfUpper")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.ArrangeBaseOfCylinder")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.BasePoint")
 				{
-					propertyState = DbEntity.PropertyState.ReadWriteFix;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.Normal")
 				{

@@ -2546,30 +2546,30 @@ namespace ValleLia.Entities.General
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
                     PropertyState n = PropertyState.None;
                     if (this.HatchStyleType <= 0)
                     {
-                        n = PropertyState.Browsable;
+                        n = PropertyState.ReadOnly;
                     }
                     else
                     {
-                        n = PropertyState.Editable;
+                        n = PropertyState.Normal;
                     }
                     state = n;
                 }
@@ -2578,81 +2578,81 @@ namespace ValleLia.Entities.General
                     PropertyState n = PropertyState.None;
                     if (this.HatchStyleType <= 0)
                     {
-                        n = PropertyState.Browsable;
+                        n = PropertyState.ReadOnly;
                     }
                     else
                     {
-                        n = PropertyState.Editable;
+                        n = PropertyState.Normal;
                     }
                     state = n;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.RadiusOfLower")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.RadiusOfUpper")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Theta")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.DeflectionOfUpper")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.DeflectionOfLower")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.StraightOfUpper")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.StraightOfLower")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.VariousType")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.OffsetOfYVector")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideShapeOfUpper")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideShapeOfLower")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.ArrangeBaseOfVarious")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.Normal")
                 {
-                    state = PropertyState.Browsable;
+                    state = PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Geometry.Vector")
                 {
-                    state = PropertyState.Browsable;
+                    state = PropertyState.ReadOnly;
                 }
             }
 

@@ -1357,11 +1357,11 @@ namespace ValleLia.Entities.General
         public override DbEntity.PropertyState GetPropertyState(string propertyID)
         {
             var ret = base.GetPropertyState(propertyID);
-            if (ret == PropertyState.Default)
+            if (ret == PropertyState.None)
             {
                 // This property is reported as unavailable whenever the base class leaves it in
                 // its default state.
-                ret = (propertyID == "Chart.AutoInputOfRoomName") ? PropertyState.Unable : ret;
+                ret = (propertyID == "Chart.AutoInputOfRoomName") ? PropertyState.ReadOnly : ret;
             }
             return ret;
         }

@@ -954,59 +954,59 @@ namespace ValleLia.Entities.General
 			{
 				if (propertyID == "Common.PaperModel")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenColor")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenWidth")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenPattern")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Design.CGColor")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.Diameter")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.FlatRatio")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.RadiusY")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.RadiusX")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.StartAngle")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.EndAngle")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.BasePoint")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Show;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.Normal")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Expand;
+					state = ValleLia.Databases.DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Geometry.Vector")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.Expand;
+					state = ValleLia.Databases.DbEntity.PropertyState.ReadOnly;
 				}
 			}
 			return state;

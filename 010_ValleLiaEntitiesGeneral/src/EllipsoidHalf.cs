@@ -1294,88 +1294,88 @@ namespace ValleLia.Entities.General
 		{
 			DbEntity.PropertyState state = base.GetPropertyState(propertyID);
 
-			if (state != DbEntity.PropertyState.Undefined)
+			if (state != DbEntity.PropertyState.None)
 			{
 				return state;
 			}
 
 			if (propertyID == "Design.PenColor")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.PenWidth")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.PenPattern")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.HatchStyleType")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.HatchPitch")
 			{
 				// The hatch pitch and width are editable only when a hatch style type above 0 is
 				// set; otherwise they are output only.
 				return ((this.HatchStyleType > 0)
-					? DbEntity.PropertyState.InInput 
-					: DbEntity.PropertyState.InOutput);
+					? DbEntity.PropertyState.Normal 
+					: DbEntity.PropertyState.ReadOnly);
 
 			}
 			else if (propertyID == "Design.HatchWidth")
 			{
 				return ((this.HatchStyleType > 0)
-					? DbEntity.PropertyState.InInput 
-					: DbEntity.PropertyState.InOutput);
+					? DbEntity.PropertyState.Normal 
+					: DbEntity.PropertyState.ReadOnly);
 			}
 			else if (propertyID == "Design.Paint")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.CGColor")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 
 			else if (propertyID == "Shape.Diameter")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Shape.Radius")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Shape.Depth")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Shape.Straight")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Display.HideShapeOfLower")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Geometry.BasePoint")
 			{
-				return DbEntity.PropertyState.InInput;
+				return DbEntity.PropertyState.Normal;
 			}
 
 			else if (propertyID == "Geometry.Normal")
 			{
-				return DbEntity.PropertyState.InOutput;
+				return DbEntity.PropertyState.ReadOnly;
 			}
 			else if (propertyID == "Geometry.Vector")
 			{
-				return DbEntity.PropertyState.InOutput;
+				return DbEntity.PropertyState.ReadOnly;
 			}
 
 			GC.KeepAlive(this);
 
-			return DbEntity.PropertyState.Undefined;
+			return DbEntity.PropertyState.None;
 		}
 
         /// <summary>

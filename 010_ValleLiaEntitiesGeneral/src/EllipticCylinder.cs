@@ -1361,85 +1361,85 @@ namespace ValleLia.Entities.General
     public override PropertyState GetPropertyState(string propertyID)
     {
       PropertyState ret = base.GetPropertyState(propertyID);
-      if (ret == PropertyState.Unknown)
+      if (ret == PropertyState.None)
       {
         if (propertyID == "Design.PenColor")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Design.PenWidth")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Design.PenPattern")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Design.HatchStyleType")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Design.HatchPitch")
         {
           // Pitch and width only apply when a hatch style is set.
-          ret = HatchStyleType <= 0 ? PropertyState.Disabled : PropertyState.Enabled;
+          ret = HatchStyleType <= 0 ? PropertyState.ReadOnly : PropertyState.Normal;
         }
         else if (propertyID == "Design.HatchWidth")
         {
-          ret = HatchStyleType <= 0 ? PropertyState.Disabled : PropertyState.Enabled;
+          ret = HatchStyleType <= 0 ? PropertyState.ReadOnly : PropertyState.Normal;
         }
         else if (propertyID == "Design.Paint")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Design.CGColor")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Shape.Diameter")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Shape.FlatRatio")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Shape.RadiusX")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Shape.RadiusY")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Shape.Depth")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Display.HideShapeOfUpper")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Display.HideShapeOfLower")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Geometry.ArrangeBaseOfCylinder")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Geometry.BasePoint")
         {
-          ret = PropertyState.Enabled;
+          ret = PropertyState.Normal;
         }
         else if (propertyID == "Geometry.Normal")
         {
           // The axis directions are shown but cannot be edited here.
-          ret = PropertyState.Disabled;
+          ret = PropertyState.ReadOnly;
         }
         else if (propertyID == "Geometry.Vector")
         {
-          ret = PropertyState.Disabled;
+          ret = PropertyState.ReadOnly;
         }
       }
       GC.KeepAlive(this);

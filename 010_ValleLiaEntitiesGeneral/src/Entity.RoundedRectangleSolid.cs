@@ -963,25 +963,25 @@ namespace ValleLia.Entities.General
 		public override DbEntity.PropertyState GetPropertyState(string propertyID)
 		{
 			DbEntity.PropertyState propertyState = base.GetPropertyState(propertyID);
-			if (propertyState != DbEntity.PropertyState.Visible)
+			if (propertyState != DbEntity.PropertyState.None)
 			{
 				return propertyState;
 			}
 			if (propertyID == "Design.PenColor")
 			{
-				return DbEntity.PropertyState.Enabled;
+				return DbEntity.PropertyState.Normal;
 			}
 			if (propertyID == "Design.PenWidth")
 			{
-				return DbEntity.PropertyState.Enabled;
+				return DbEntity.PropertyState.Normal;
 			}
 			if (propertyID == "Design.PenPattern")
 			{
-				return DbEntity.PropertyState.Enabled;
+				return DbEntity.PropertyState.Normal;
 			}
 			if (propertyID == "Design.HatchStyleType")
 			{
-				return DbEntity.PropertyState.Enabled;
+				return DbEntity.PropertyState.Normal;
 			}
 			// Pitch and width are only editable when a hatch type is set (type > 0); with no hatch
 			// they are shown read-only.
@@ -989,9 +989,9 @@ namespace ValleLia.Entities.General
 			{
 				if (this.HatchStyleType <= 0)
 				{
-					return DbEntity.PropertyState.Readonly;
+					return DbEntity.PropertyState.ReadOnly;
 				}
-				return DbEntity.PropertyState.Enabled;
+				return DbEntity.PropertyState.Normal;
 			}
 			else
 			{
@@ -999,19 +999,19 @@ namespace ValleLia.Entities.General
 				{
 					if (this.HatchStyleType <= 0)
 					{
-						return DbEntity.PropertyState.Readonly;
+						return DbEntity.PropertyState.ReadOnly;
 					}
-					return DbEntity.PropertyState.Enabled;
+					return DbEntity.PropertyState.Normal;
 				}
 				if (propertyID == "Design.Paint")
 				{
-					return DbEntity.PropertyState.Enabled;
+					return DbEntity.PropertyState.Normal;
 				}
 				if (!(propertyID == "Design.CGColor"))
 				{
 					return propertyState;
 				}
-				return DbEntity.PropertyState.Enabled;
+				return DbEntity.PropertyState.Normal;
 			}
 		}
 

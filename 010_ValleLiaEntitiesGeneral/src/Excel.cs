@@ -870,21 +870,21 @@ namespace ValleLia.Entities.General
 			// listed but are read-only.
 			if (value == 0) {
 				if (propertyID == "Common.PaperModel") {
-					value = DbEntity.PropertyState.ReadWrite;
+					value = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "Excel.Front") {
-					value = DbEntity.PropertyState.ReadWrite;
+					value = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "Excel.Lock") {
-					value = DbEntity.PropertyState.ReadWrite;
+					value = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "Excel.PrintColorDepth") {
-					value = DbEntity.PropertyState.ReadWrite;
+					value = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "Excel.HideBack") {
-					value = DbEntity.PropertyState.ReadWrite;
+					value = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "Shape.Height") {
-					value = DbEntity.PropertyState.ReadWrite;
+					value = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "Shape.Width") {
-					value = DbEntity.PropertyState.ReadWrite;
+					value = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "Geometry.BasePoint") {
-					value = DbEntity.PropertyState.ReadWrite;
+					value = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "Geometry.Normal") {
 					value = DbEntity.PropertyState.ReadOnly;
 				} else {

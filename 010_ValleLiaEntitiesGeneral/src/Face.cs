@@ -1279,7 +1279,7 @@ namespace ValleLia.Entities.General
 		{
 			DbEntity.PropertyState state = base.GetPropertyState(propertyID);
 
-			if (state == PropertyState.EditOK)
+			if (state == PropertyState.None)
 			{
 				// PaperModel appears in the list only while it is true (see GetPropertyIDs), and
 				// in that state it cannot be edited.
@@ -1287,24 +1287,24 @@ namespace ValleLia.Entities.General
 				{
 					if (this.PaperModel)
 					{
-						state = PropertyState.EditDisabled;
+						state = PropertyState.Normal;
 					}
 				}
 				else if (propertyID == "Design.PenColor")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenWidth")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenPattern")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.HatchStyleType")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.HatchPitch")
 				{
@@ -1312,67 +1312,67 @@ namespace ValleLia.Entities.General
 					// (type 0) they are ViewOnly.
 					if (this.HatchStyleType > 0)
 					{
-						state = PropertyState.EditDisabled;
+						state = PropertyState.Normal;
 					}
 					else
 					{
-						state = PropertyState.ViewOnly;
+						state = PropertyState.ReadOnly;
 					}
 				}
 				else if (propertyID == "Design.HatchWidth")
 				{
 					if (this.HatchStyleType > 0)
 					{
-						state = PropertyState.EditDisabled;
+						state = PropertyState.Normal;
 					}
 					else
 					{
-						state = PropertyState.ViewOnly;
+						state = PropertyState.ReadOnly;
 					}
 				}
 				else if (propertyID == "Design.Paint")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.CGColor")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.Length0")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.Length1")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.Length2")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Shape.Length3")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Display.HideLine0")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Display.HideLine1")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Display.HideLine2")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Display.HideLine3")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.BasePoint")
 				{
-					state = PropertyState.EditDisabled;
+					state = PropertyState.Normal;
 				}
 			}
 

@@ -617,33 +617,33 @@ namespace ValleLia.Entities.General
     public override PropertyState GetPropertyState(string propertyID)
     {
       PropertyState ret = base.GetPropertyState(propertyID);
-      if (ret == PropertyState.Unknown)
+      if (ret == PropertyState.None)
       {
         if (propertyID == "Common.PaperModel")
         {
           if (PaperModel)
-            ret = PropertyState.Free;
+            ret = PropertyState.Normal;
         }
         else if (propertyID == "Design.PenColor")
-          ret = PropertyState.Free;
+          ret = PropertyState.Normal;
         else if (propertyID == "Design.PenWidth")
-          ret = PropertyState.Free;
+          ret = PropertyState.Normal;
         else if (propertyID == "Design.PenPattern")
-          ret = PropertyState.Free;
+          ret = PropertyState.Normal;
         else if (propertyID == "Design.HatchStyleType")
-          ret = PropertyState.Free;
+          ret = PropertyState.Normal;
         else if (propertyID == "Design.HatchPitch")
-          ret = (HatchStyleType <= 0) ? PropertyState.Required : PropertyState.Free;
+          ret = (HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.Normal;
         else if (propertyID == "Design.HatchWidth")
-          ret = (HatchStyleType <= 0) ? PropertyState.Required : PropertyState.Free;
+          ret = (HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.Normal;
         else if (propertyID == "Design.Paint")
-          ret = PropertyState.Free;
+          ret = PropertyState.Normal;
         else if (propertyID == "Design.CGColor")
-          ret = PropertyState.Free;
+          ret = PropertyState.Normal;
         else if (propertyID == "Geometry.BasePoint")
-          ret = PropertyState.Free;
+          ret = PropertyState.Normal;
         else if (propertyID == "Geometry.PrimitiveCount")
-          ret = PropertyState.Required;
+          ret = PropertyState.ReadOnly;
       }
       return ret;
     }

@@ -1700,12 +1700,12 @@ namespace ValleLia.Entities.General
                 else if (propertyID == "Shape.PatternName")
                 {
                     //パターン名称
-                    propertyState = PropertyState.Unvisualized;
+                    propertyState = PropertyState.None;
                 }
                 else if (propertyID == "Shape.HatchName")
                 {
                     //ハッチパターン名
-                    propertyState = PropertyState.Unvisualized;
+                    propertyState = PropertyState.None;
                 }
                 else if (propertyID == "Shape.PatternBasePoint")
                 {
@@ -1755,12 +1755,12 @@ namespace ValleLia.Entities.General
                 else if (propertyID == "Geometry.Normal")
                 {
                     //法線ベクトル
-                    propertyState = PropertyState.Unvisualized;
+                    propertyState = PropertyState.None;
                 }
                 else if (propertyID == "Geometry.Vector")
                 {
                     //方向ベクトル
-                    propertyState = PropertyState.Unvisualized;
+                    propertyState = PropertyState.None;
                 }
             }
             return propertyState;

@@ -1003,7 +1003,7 @@ namespace ValleLia.Entities.General
         {
             PropertyState state = base.GetPropertyState(propertyID);
 
-            if (state == PropertyState.Default)
+            if (state == PropertyState.None)
             {
                 if (propertyID == "Common.PaperModel")
                 {
@@ -1030,7 +1030,7 @@ namespace ValleLia.Entities.General
                 else if (propertyID == "Geometry.Vector")
                 {
                     // Vector is shown greyed out rather than read-only.
-                    state = PropertyState.GrayOut;
+                    state = PropertyState.None;
                 }
             }
 

@@ -1375,38 +1375,38 @@ namespace ValleLia.Entities.General
 		{
 			DbEntity.PropertyState state = base.GetPropertyState(propertyID);
 
-			if (state == DbEntity.PropertyState.NoMatch)
+			if (state == DbEntity.PropertyState.None)
 			{
 				if (propertyID == "Design.PenColor")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Design.PenWidth")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Design.PenPattern")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Design.HatchStyleType")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Design.HatchPitch")
-					state = (HatchStyleType > 0) ? PropertyState.CANPUT_EDITLINK : PropertyState.READ_ONLY;
+					state = (HatchStyleType > 0) ? PropertyState.Normal : PropertyState.ReadOnly;
 				else if (propertyID == "Design.HatchWidth")
-					state = (HatchStyleType > 0) ? PropertyState.CANPUT_EDITLINK : PropertyState.READ_ONLY;
+					state = (HatchStyleType > 0) ? PropertyState.Normal : PropertyState.ReadOnly;
 				else if (propertyID == "Design.Paint")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Design.CGColor")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Shape.Diameter")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Shape.Radius")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Shape.Depth")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Display.HideShapeOfLower")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Geometry.BasePoint")
-					state = PropertyState.CANPUT_EDITLINK;
+					state = PropertyState.Normal;
 				else if (propertyID == "Geometry.Normal")
-					state = PropertyState.READ_ONLY;
+					state = PropertyState.ReadOnly;
 				else if (propertyID == "Geometry.Vector")
-					state = PropertyState.READ_ONLY;
+					state = PropertyState.ReadOnly;
 			}
 
 			return state;

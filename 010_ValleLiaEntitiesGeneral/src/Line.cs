@@ -688,34 +688,34 @@ namespace ValleLia.Entities.General
             DbEntity.PropertyState status = base.GetPropertyState(propertyID);
             // These states apply only when the base class leaves the property as Invalid; the
             // direction vector stays read-only because it is derived from the end points.
-            if (status == DbEntity.PropertyState.Invalid) {
+            if (status == DbEntity.PropertyState.None) {
                 switch (propertyID) {
                     case "Common.PaperModel":
-                        status = PropertyState.Unchangeable;
+                        status = PropertyState.Normal;
                         break;
                     case "Design.PenColor":
-                        status = PropertyState.Unchangeable;
+                        status = PropertyState.Normal;
                         break;
                     case "Design.PenWidth":
-                        status = PropertyState.Unchangeable;
+                        status = PropertyState.Normal;
                         break;
                     case "Design.PenPattern":
-                        status = PropertyState.Unchangeable;
+                        status = PropertyState.Normal;
                         break;
                     case "Design.CGColor":
-                        status = PropertyState.Unchangeable;
+                        status = PropertyState.Normal;
                         break;
                     case "Shape.Length":
-                        status = PropertyState.Unchangeable;
+                        status = PropertyState.Normal;
                         break;
                     case "Geometry.BasePoint":
-                        status = PropertyState.Unchangeable;
+                        status = PropertyState.Normal;
                         break;
                     case "Geometry.StartPoint":
-                        status = PropertyState.Unchangeable;
+                        status = PropertyState.Normal;
                         break;
                     case "Geometry.EndPoint":
-                        status = PropertyState.Unchangeable;
+                        status = PropertyState.Normal;
                         break;
                     case "Geometry.Vector":
                         status = PropertyState.ReadOnly;

@@ -472,17 +472,17 @@ namespace ValleLia.Entities.General {
 			var res = base.GetPropertyState(propertyID);
 			if (res == DbEntity.PropertyState.None) {
 				if (propertyID == "Common.PaperModel")
-					res = DbEntity.PropertyState.ReadWrite;
+					res = DbEntity.PropertyState.Normal;
 				else if (propertyID == "Design.PenColor")
-					res = DbEntity.PropertyState.ReadWrite;
+					res = DbEntity.PropertyState.Normal;
 				else if (propertyID == "Design.PenWidth")
-					res = DbEntity.PropertyState.ReadWrite;
+					res = DbEntity.PropertyState.Normal;
 				else if (propertyID == "Design.PenPattern")
-					res = DbEntity.PropertyState.ReadWrite;
+					res = DbEntity.PropertyState.Normal;
 				else if (propertyID == "Design.CGColor")
-					res = DbEntity.PropertyState.ReadWrite;
+					res = DbEntity.PropertyState.Normal;
 				else if (propertyID == "Geometry.BasePoint")
-					res = DbEntity.PropertyState.ReadWrite;
+					res = DbEntity.PropertyState.Normal;
 				else if (propertyID == "Geometry.PrimitiveCount")
 					res = DbEntity.PropertyState.ReadOnly;
 			}

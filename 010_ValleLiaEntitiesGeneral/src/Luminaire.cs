@@ -1203,7 +1203,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
         // Only properties the base class reports as Valid are adjusted. A base ReadOnly or Invalid
         // state is kept.
         var state = base.GetPropertyState(propertyID);
-        if (state == DbEntity.PropertyState.Valid)
+        if (state == DbEntity.PropertyState.None)
         {
             if (propertyID == "Design.PenColor")
             {
@@ -1225,11 +1225,11 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
             {
                 // Pitch and width are meaningful only while a hatch is active (type above 0).
                 // Otherwise they are shown as invalid.
-                state = (HatchStyleType > 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Invalid;
+                state = (HatchStyleType > 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.None;
             }
             else if (propertyID == "Design.HatchWidth")
             {
-                state = (HatchStyleType > 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Invalid;
+                state = (HatchStyleType > 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.None;
             }
             else if (propertyID == "Design.CGColor")
             {
@@ -1274,11 +1274,11 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
             else if (propertyID == "Geometry.Normal")
             {
                 // Normal and Vector are listed as property IDs but are always reported invalid.
-                state = DbEntity.PropertyState.Invalid;
+                state = DbEntity.PropertyState.None;
             }
             else if (propertyID == "Geometry.Vector")
             {
-                state = DbEntity.PropertyState.Invalid;
+                state = DbEntity.PropertyState.None;
             }
         }
         return state;

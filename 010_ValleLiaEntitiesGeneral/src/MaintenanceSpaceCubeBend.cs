@@ -879,11 +879,11 @@ namespace ValleLia.Entities.General
                 }
                 else if (propertyID == "Geometry.Normal")
                 {
-                    ret = PropertyState.Hidden;
+                    ret = PropertyState.None;
                 }
                 else if (propertyID == "Geometry.Vector")
                 {
-                    ret = PropertyState.Hidden;
+                    ret = PropertyState.None;
                 }
                 else if (propertyID == "Geometry.PartsReverse")
                 {

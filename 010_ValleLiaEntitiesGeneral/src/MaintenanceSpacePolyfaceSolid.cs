@@ -946,39 +946,39 @@ namespace ValleLia.Entities.General
 			{
 				if (propertyID == "Route.TopHeight")
 				{
-					result = PropertyState.GrayOut;
+					result = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.BottomHeight")
 				{
-					result = PropertyState.GrayOut;
+					result = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.Height")
 				{
-					result = PropertyState.GrayOut;
+					result = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.Thickness_Machine")
 				{
-					result = PropertyState.GrayOut;
+					result = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.Width_Machine")
 				{
-					result = PropertyState.GrayOut;
+					result = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.HeightSize_Machine")
 				{
-					result = PropertyState.GrayOut;
+					result = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Geometry.BasePoint")
 				{
-					result = PropertyState.GrayOut;
+					result = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Geometry.Normal")
 				{
-					result = PropertyState.RuleControl;
+					result = PropertyState.None;
 				}
 				else if (propertyID == "Geometry.Vector")
 				{
-					result = PropertyState.RuleControl;
+					result = PropertyState.None;
 				}
 			}
 			GC.KeepAlive(this);

@@ -2408,28 +2408,28 @@ namespace ValleLia.Entities.General
 		public override PropertyState GetPropertyState(String propertyID)
 		{
 			PropertyState tmp = base.GetPropertyState(propertyID);
-			if (tmp == PropertyState.Unknown)
+			if (tmp == PropertyState.None)
 			{
-				tmp = PropertyState.Unknown;
-				if (propertyID == "Design.PenColor") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Design.PenWidth") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Design.PenPattern") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Design.HatchStyleType") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Design.HatchPitch") { tmp = this.HatchStyleType > 0 ? PropertyState.Enable : PropertyState.Disable; }
-				else if (propertyID == "Design.HatchWidth") { tmp = this.HatchStyleType > 0 ? PropertyState.Enable : PropertyState.Disable; }
-				else if (propertyID == "Design.Paint") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Design.CGColor") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Shape.Height") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Shape.Width") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Shape.TrimType") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Shape.TrimLength") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Shape.Depth") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Display.HideShapeOfLower") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Display.HideShapeOfUpper") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Geometry.ArrangeBaseOfCube") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Geometry.BasePoint") { tmp = PropertyState.Enable; }
-				else if (propertyID == "Geometry.Normal") { tmp = PropertyState.Disable; }
-				else if (propertyID == "Geometry.Vector") { tmp = PropertyState.Disable; }
+				tmp = PropertyState.None;
+				if (propertyID == "Design.PenColor") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Design.PenWidth") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Design.PenPattern") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Design.HatchStyleType") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Design.HatchPitch") { tmp = this.HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly; }
+				else if (propertyID == "Design.HatchWidth") { tmp = this.HatchStyleType > 0 ? PropertyState.Normal : PropertyState.ReadOnly; }
+				else if (propertyID == "Design.Paint") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Design.CGColor") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Shape.Height") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Shape.Width") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Shape.TrimType") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Shape.TrimLength") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Shape.Depth") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Display.HideShapeOfLower") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Display.HideShapeOfUpper") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Geometry.ArrangeBaseOfCube") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Geometry.BasePoint") { tmp = PropertyState.Normal; }
+				else if (propertyID == "Geometry.Normal") { tmp = PropertyState.ReadOnly; }
+				else if (propertyID == "Geometry.Vector") { tmp = PropertyState.ReadOnly; }
 			}
 			GC.KeepAlive(this);
 			return (tmp);

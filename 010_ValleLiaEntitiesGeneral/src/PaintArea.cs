@@ -1483,32 +1483,32 @@ namespace ValleLia.Entities.General
             {
                 if (propertyID == "Common.PaperModel")
                 {
-                    entry = PropertyState.Enabled;
+                    entry = PropertyState.Normal;
                 }
                 else
                     if (propertyID == "Design.PenColor")
                     {
-                        entry = PropertyState.Enabled;
+                        entry = PropertyState.Normal;
                     }
                     else
                         if (propertyID == "Design.PenWidth")
                         {
-                            entry = PropertyState.Enabled;
+                            entry = PropertyState.Normal;
                         }
                         else
                             if (propertyID == "Design.PenPattern")
                             {
-                                entry = PropertyState.Enabled;
+                                entry = PropertyState.Normal;
                             }
                             else
                                 if (propertyID == "Design.Paint")
                                 {
-                                    entry = PropertyState.Enabled;
+                                    entry = PropertyState.Normal;
                                 }
                                 else
                                     if (propertyID == "Design.HatchStyleType")
                                     {
-                                        entry = PropertyState.Enabled;
+                                        entry = PropertyState.Normal;
                                     }
                                     else
                                         if (propertyID == "Design.HatchPitch")
@@ -1517,55 +1517,55 @@ namespace ValleLia.Entities.General
                                             // so they are disabled when the hatch style type is 0
                                             // or lower.
                                             entry = HatchStyleType > 0
-                                                ? PropertyState.Enabled
-                                                : PropertyState.Disabled;
+                                                ? PropertyState.Normal
+                                                : PropertyState.ReadOnly;
                                         }
                                         else
                                             if (propertyID == "Design.HatchWidth")
                                             {
                                                 entry = HatchStyleType > 0
-                                                    ? PropertyState.Enabled
-                                                    : PropertyState.Disabled;
+                                                    ? PropertyState.Normal
+                                                    : PropertyState.ReadOnly;
                                             }
                                             else
                                                 if (propertyID == "Shape.Length")
                                                 {
-                                                    entry = PropertyState.Disabled;
+                                                    entry = PropertyState.ReadOnly;
                                                 }
                                                 else
                                                     if (propertyID == "Shape.Count")
                                                     {
-                                                        entry = PropertyState.Disabled;
+                                                        entry = PropertyState.ReadOnly;
                                                     }
                                                     else
                                                         if (propertyID == "Shape.FrameDisplay")
                                                         {
-                                                            entry = PropertyState.Enabled;
+                                                            entry = PropertyState.Normal;
                                                         }
                                                         else
                                                             if (propertyID == "Shape.FrameColor")
                                                             {
                                                                 entry = FrameDisplay
-                                                                    ? PropertyState.Enabled
-                                                                    : PropertyState.Hidden;
+                                                                    ? PropertyState.Normal
+                                                                    : PropertyState.None;
                                                             }
                                                             else
                                                                 if (propertyID == "Shape.FrameWidth")
                                                                 {
                                                                     entry = FrameDisplay
-                                                                        ? PropertyState.Enabled
-                                                                        : PropertyState.Hidden;
+                                                                        ? PropertyState.Normal
+                                                                        : PropertyState.None;
                                                                 }
                                                                 else
                                                                     if (propertyID == "Shape.FramePattern")
                                                                     {
                                                                         entry = FrameDisplay
-                                                                            ? PropertyState.Enabled
-                                                                            : PropertyState.Hidden;
+                                                                            ? PropertyState.Normal
+                                                                            : PropertyState.None;
                                                                     }
                                                                     else if (propertyID == "Geometry.BasePoint")
                                                                     {
-                                                                        entry = PropertyState.Enabled;
+                                                                        entry = PropertyState.Normal;
                                                                     }
             }
 

@@ -381,7 +381,7 @@ namespace ValleLia.Entities.General
 
             // Only IDs the base class does not support are set here, and every ID this entity adds
             // is reported as read-only.
-            if (result == PropertyState.NotSupported)
+            if (result == PropertyState.None)
             {
                 //WriteProtect はじめ
                 if (propertyID == "Design.PenColor")

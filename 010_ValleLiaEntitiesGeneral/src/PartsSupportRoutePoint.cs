@@ -298,14 +298,14 @@ namespace ValleLia.Entities.General
 			{
 				// These IDs are read-write only when the base class returned None; any state the
 				// base class sets is kept as is.
-				if (propertyID == "Design.PenColor") returnState = DbEntity.PropertyState.ReadWrite;
-				else if (propertyID == "Design.PenWidth") returnState = DbEntity.PropertyState.ReadWrite;
-				else if (propertyID == "Design.PenPattern") returnState = DbEntity.PropertyState.ReadWrite;
+				if (propertyID == "Design.PenColor") returnState = DbEntity.PropertyState.Normal;
+				else if (propertyID == "Design.PenWidth") returnState = DbEntity.PropertyState.Normal;
+				else if (propertyID == "Design.PenPattern") returnState = DbEntity.PropertyState.Normal;
 
-				else if (propertyID == "Shape.SupportAlignmentType") returnState = DbEntity.PropertyState.ReadWrite;
-				else if (propertyID == "Shape.Length") returnState = DbEntity.PropertyState.ReadWrite;
-				else if (propertyID == "Geometry.BasePoint") returnState = DbEntity.PropertyState.ReadWrite;
-				else if (propertyID == "Geometry.BasePointNoRound") returnState = DbEntity.PropertyState.ReadWrite;
+				else if (propertyID == "Shape.SupportAlignmentType") returnState = DbEntity.PropertyState.Normal;
+				else if (propertyID == "Shape.Length") returnState = DbEntity.PropertyState.Normal;
+				else if (propertyID == "Geometry.BasePoint") returnState = DbEntity.PropertyState.Normal;
+				else if (propertyID == "Geometry.BasePointNoRound") returnState = DbEntity.PropertyState.Normal;
 			}
 			// Returns the acquired status
 			return (returnState);

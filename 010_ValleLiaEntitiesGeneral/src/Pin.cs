@@ -583,9 +583,9 @@ namespace ValleLia.Entities.General
             // The viewport name is always hidden, whatever the base class reports.
             if (propertyID == "Common.ViewportName")
             {
-                state = DbEntity.PropertyState.Invisible;
+                state = DbEntity.PropertyState.None;
             }
-            else if (state != DbEntity.PropertyState.Invisible)
+            else if (state != DbEntity.PropertyState.None)
             {
             }
             else if (propertyID == "Design.PenColor") { state = DbEntity.PropertyState.ReadOnly; }
@@ -595,11 +595,11 @@ namespace ValleLia.Entities.General
             else if (propertyID == "Marker.MarkerNo")
             {
                 // The number comes from the linked marker, so it can only be read here.
-                state = (this.IsMarkerShape == false) ? DbEntity.PropertyState.Invisible : DbEntity.PropertyState.ReadOnly;
+                state = (this.IsMarkerShape == false) ? DbEntity.PropertyState.None : DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Marker.IsVisibleMarkerNo")
             {
-                state = (this.IsMarkerShape == false) ? DbEntity.PropertyState.Invisible : DbEntity.PropertyState.Normal;
+                state = (this.IsMarkerShape == false) ? DbEntity.PropertyState.None : DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Geometry.BasePoint") { state = DbEntity.PropertyState.Normal; }
 

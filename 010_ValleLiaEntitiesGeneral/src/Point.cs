@@ -474,7 +474,7 @@ namespace ValleLia.Entities.General
 		public override ValleLia.Databases.DbEntity.PropertyState GetPropertyState(string propertyID)
 		{
 			ValleLia.Databases.DbEntity.PropertyState state = base.GetPropertyState(propertyID);
-			if (state == ValleLia.Databases.DbEntity.PropertyState.NotDefine)
+			if (state == ValleLia.Databases.DbEntity.PropertyState.None)
 			{
 				// Each line may override the previous result. Only IDs that the base class reports
 				// as NotDefine and that this class lists become ReadOnly; any other ID stays

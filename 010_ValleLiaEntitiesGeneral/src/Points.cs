@@ -609,7 +609,7 @@ namespace ValleLia.Entities.General
 		public override DbEntity.PropertyState GetPropertyState(string propertyID)
 		{
 			DbEntity.PropertyState propertyState = base.GetPropertyState(propertyID);
-			if (propertyState == DbEntity.PropertyState.Default)
+			if (propertyState == DbEntity.PropertyState.None)
 			{
 				if (!(propertyID == "Common.PaperModel"))
 				{
@@ -632,37 +632,37 @@ namespace ValleLia.Entities.General
 										}
 										else
 										{
-											propertyState = DbEntity.PropertyState.Enabled;
+											propertyState = DbEntity.PropertyState.Normal;
 										}
 									}
 									else
 									{
-										propertyState = DbEntity.PropertyState.Enabled;
+										propertyState = DbEntity.PropertyState.Normal;
 									}
 								}
 								else
 								{
-									propertyState = DbEntity.PropertyState.Enabled;
+									propertyState = DbEntity.PropertyState.Normal;
 								}
 							}
 							else
 							{
-								propertyState = DbEntity.PropertyState.Enabled;
+								propertyState = DbEntity.PropertyState.Normal;
 							}
 						}
 						else
 						{
-							propertyState = DbEntity.PropertyState.Enabled;
+							propertyState = DbEntity.PropertyState.Normal;
 						}
 					}
 					else
 					{
-						propertyState = DbEntity.PropertyState.Enabled;
+						propertyState = DbEntity.PropertyState.Normal;
 					}
 				}
 				else
 				{
-					propertyState = DbEntity.PropertyState.Enabled;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 			}
 			GC.KeepAlive(this);

@@ -1292,52 +1292,52 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	public override DbEntity.PropertyState GetPropertyState(string propertyID)
 	{
 		DbEntity.PropertyState propertyState = base.GetPropertyState(propertyID);
-		if (propertyState == DbEntity.PropertyState.Default)
+		if (propertyState == DbEntity.PropertyState.None)
 		{
 			if (propertyID == "Common.PaperModel")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.PenColor")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.PenWidth")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.PenPattern")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.HatchStyleType")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.HatchPitch")
 			{
 				// Pitch and hatch width are read-only while no hatch type is set (type 0 or less).
-				propertyState = ((HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.ReadWrite);
+				propertyState = ((HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 			}
 			else if (propertyID == "Design.HatchWidth")
 			{
-				propertyState = ((HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.ReadWrite);
+				propertyState = ((HatchStyleType <= 0) ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 			}
 			else if (propertyID == "Design.Paint")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Design.CGColor")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Shape.Height")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Shape.Width")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else if (propertyID == "Shape.Area")
 			{
@@ -1345,7 +1345,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			}
 			else if (propertyID == "Geometry.BasePoint")
 			{
-				propertyState = DbEntity.PropertyState.ReadWrite;
+				propertyState = DbEntity.PropertyState.Normal;
 			}
 			else
 			{

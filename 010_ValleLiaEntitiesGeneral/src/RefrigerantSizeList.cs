@@ -1008,17 +1008,17 @@ namespace ValleLia.Entities.General
 		{
 			DbEntity.PropertyState ret = base.GetPropertyState(propertyID);
 
-			if (ret == DbEntity.PropertyState.Ok)
+			if (ret == DbEntity.PropertyState.None)
 			{
 				if (propertyID == "Chart.MarkColumnWidth")
 				{
 					// Both width properties are listed, but they are reported as disabled whenever
 					// the base class reports them as Ok.
-					ret = DbEntity.PropertyState.Ok | DbEntity.PropertyState.Disabled;
+					ret = DbEntity.PropertyState.None | DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Chart.SizeColumnWidth")
 				{
-					ret = DbEntity.PropertyState.Ok | DbEntity.PropertyState.Disabled;
+					ret = DbEntity.PropertyState.None | DbEntity.PropertyState.ReadOnly;
 				}
 			}
 

@@ -1404,11 +1404,11 @@ namespace ValleLia.Entities.General
 				else if (propertyID == "Design.HatchPitch")
 				{
 					// Pitch and width are read-only when the hatch style type is 0 or less.
-					status = (this.HatchStyleType <= 0) ? PropertyState.DenyWrite : PropertyState.None;
+					status = (this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.None;
 				}
 				else if (propertyID == "Design.HatchWidth")
 				{
-					status = (this.HatchStyleType <= 0) ? PropertyState.DenyWrite : PropertyState.None;
+					status = (this.HatchStyleType <= 0) ? PropertyState.ReadOnly : PropertyState.None;
 				}
 				else if (propertyID == "Design.Paint")
 				{
@@ -1442,11 +1442,11 @@ namespace ValleLia.Entities.General
 				{
 					// Normal and Vector are read-only here and change only through rotate and
 					// mirror operations.
-					status = PropertyState.DenyWrite;
+					status = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Geometry.Vector")
 				{
-					status = PropertyState.DenyWrite;
+					status = PropertyState.ReadOnly;
 				}
 			}
 

@@ -1237,23 +1237,23 @@ namespace ValleLia.Entities.General
         public override PropertyState GetPropertyState(string propertyID)
         {
             var state = base.GetPropertyState(propertyID);
-            if (state == PropertyState.NoMatter)
+            if (state == PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
@@ -1261,69 +1261,69 @@ namespace ValleLia.Entities.General
                     // less turns them off.
                     state =
                         ((this.HatchStyleType <= 0)
-                        ? PropertyState.NotHandleable
-                        : PropertyState.Independent);
+                        ? PropertyState.ReadOnly
+                        : PropertyState.Normal);
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
                     state =
                         ((this.HatchStyleType <= 0)
-                        ? PropertyState.NotHandleable
-                        : PropertyState.Independent);
+                        ? PropertyState.ReadOnly
+                        : PropertyState.Normal);
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Diameter")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Radius")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Depth")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Corners")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.IncircleDiameter")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideShapeOfUpper")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideShapeOfLower")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.ArrangeBaseOfCylinder")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    state = PropertyState.Independent;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.Normal")
                 {
                     // Normal and Vector are listed as properties but cannot be edited there. They
                     // change only through the geometry operations.
-                    state = PropertyState.NotHandleable;
+                    state = PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Geometry.Vector")
                 {
-                    state = PropertyState.NotHandleable;
+                    state = PropertyState.ReadOnly;
                 }
             }
             return state;

@@ -842,19 +842,19 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
         {
             if (propertyID == "Design.PenColor")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Design.PenWidth")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Design.PenPattern")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Design.HatchStyleType")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Design.HatchPitch")
             {
@@ -863,11 +863,11 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
                 // negative.
                 if (HatchStyleType <= 0)
                 {
-                    propertyState2 = global::ValleLia.Databases.DbEntity.PropertyState.Disabled;
+                    propertyState2 = global::ValleLia.Databases.DbEntity.PropertyState.ReadOnly;
                 }
                 else
                 {
-                    propertyState2 = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                    propertyState2 = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
 
                 propertyState = propertyState2;
@@ -877,44 +877,44 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
                 global::ValleLia.Databases.DbEntity.PropertyState propertyState4;
                 if (HatchStyleType <= 0)
                 {
-                    propertyState4 = global::ValleLia.Databases.DbEntity.PropertyState.Disabled;
+                    propertyState4 = global::ValleLia.Databases.DbEntity.PropertyState.ReadOnly;
                 }
                 else
                 {
-                    propertyState4 = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                    propertyState4 = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
 
                 propertyState = propertyState4;
             }
             else if (propertyID == "Design.Paint")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Design.CGColor")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Shape.Diameter")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Shape.Radius")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Geometry.BasePoint")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Enabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Normal;
             }
             else if (propertyID == "Geometry.Normal")
             {
                 // Orientation is shown but cannot be edited from the property panel; it changes
                 // through rotation instead.
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Disabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Geometry.Vector")
             {
-                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.Disabled;
+                propertyState = global::ValleLia.Databases.DbEntity.PropertyState.ReadOnly;
             }
         }
 

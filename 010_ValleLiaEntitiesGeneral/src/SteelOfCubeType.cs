@@ -1682,77 +1682,77 @@ namespace ValleLia.Entities.General
         public override PropertyState GetPropertyState(string propertyID)
         {
             var state = base.GetPropertyState(propertyID);
-            if (state == PropertyState.NotFound)
+            if (state == PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
                     // Hatch pitch and width are editable only when a hatch style is active.
                     // Otherwise they are shown as read only.
-                    state = ((HatchStyleType > 0) ? (PropertyState.GeometryParameter | PropertyState.ManualEditEnabled) : (PropertyState.GeometryParameter | PropertyState.ReadOnly));
+                    state = ((HatchStyleType > 0) ? (PropertyState.Normal | PropertyState.Normal) : (PropertyState.Normal | PropertyState.ReadOnly));
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
-                    state = ((HatchStyleType > 0) ? (PropertyState.GeometryParameter | PropertyState.ManualEditEnabled) : (PropertyState.GeometryParameter | PropertyState.ReadOnly));
+                    state = ((HatchStyleType > 0) ? (PropertyState.Normal | PropertyState.Normal) : (PropertyState.Normal | PropertyState.ReadOnly));
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Length")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Height_NoCommand")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Route.TopHeight")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BottomHeight")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BaseFloorName")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "Route.Weight")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ReadOnly;
+                    state = PropertyState.Normal | PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Route.SteelSizeCube")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
                 else if (propertyID == "FormatedString.FormatedSize")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ReadOnly;
+                    state = PropertyState.Normal | PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    state = PropertyState.GeometryParameter | PropertyState.ManualEditEnabled;
+                    state = PropertyState.Normal | PropertyState.Normal;
                 }
             }
             return state;

@@ -2078,7 +2078,7 @@ namespace ValleLia.Entities.General
 			
 			// The base class state takes priority. The entity's own rules apply only while the
 			// state is still Init.
-			if ( state != DbEntity.PropertyState.Init )
+			if ( state != DbEntity.PropertyState.None )
 			{
 				//最初に見つかった状態を返す
 				GC.KeepAlive(this);
@@ -2087,57 +2087,57 @@ namespace ValleLia.Entities.General
 
 			if ( propertyID == "Design.PenColor" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Design.PenWidth" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Design.PenPattern" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Design.HatchStyleType" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Design.HatchPitch" )
 			{
 				// Pitch and width do not apply when the hatch type is 0 or less, so they become
 				// read-only.
-				state = (this.HatchStyleType <= 0 ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Standard);
+				state = (this.HatchStyleType <= 0 ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 			}
 			else if ( propertyID == "Design.HatchWidth" )
 			{
-				state = (this.HatchStyleType <= 0 ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Standard);
+				state = (this.HatchStyleType <= 0 ? DbEntity.PropertyState.ReadOnly : DbEntity.PropertyState.Normal);
 			}
 			else if ( propertyID == "Design.Paint" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Design.CGColor" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Route.Length" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Route.Height_NoCommand" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Route.TopHeight" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Route.BottomHeight" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Route.BaseFloorName" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Route.Weight" )
 			{
@@ -2145,11 +2145,11 @@ namespace ValleLia.Entities.General
 			}
 			else if ( propertyID == "Route.SteelSizeT" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "Display.HaveBrokenLine" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			else if ( propertyID == "FormatedString.FormatedSize" )
 			{
@@ -2157,7 +2157,7 @@ namespace ValleLia.Entities.General
 			}
 			else if ( propertyID == "Geometry.BasePoint" )
 			{
-				state = DbEntity.PropertyState.Standard;
+				state = DbEntity.PropertyState.Normal;
 			}
 			GC.KeepAlive(this);
 			return state;

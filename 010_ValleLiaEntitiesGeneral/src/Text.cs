@@ -2327,7 +2327,7 @@ namespace ValleLia.Entities.General
 				// turns the piece into plain text, which keeps its last value.
 				if (entityIDs[i] != entityID) continue;
 
-				if (newEntity != null && newEntity.GetPropertyState(propertyIDs[i]) != ValleLia.Databases.DbEntity.PropertyState.NotExist)
+				if (newEntity != null && newEntity.GetPropertyState(propertyIDs[i]) != ValleLia.Databases.DbEntity.PropertyState.None)
 				{
 					var item = GetLinkageItem(linkNames[i]);
 					DeleteLinkageItem(item.Name);

@@ -1009,69 +1009,69 @@ namespace ValleLia.Entities.General
         public override PropertyState GetPropertyState(String propertyID)
         {
             PropertyState state = base.GetPropertyState(propertyID);
-            if (state == PropertyState.Default)
+            if (state == PropertyState.None)
             {
                 if (propertyID == "Design.PenColor")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchStyleType")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.HatchPitch")
                 {
                     // The pitch and width settings can only be edited when a hatch style is
                     // chosen; a style type of 0 makes them read-only.
-                    state = (HatchStyleType > 0) ? PropertyState.InActive : PropertyState.ReadOnly;
+                    state = (HatchStyleType > 0) ? PropertyState.Normal : PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.HatchWidth")
                 {
-                    state = (HatchStyleType > 0) ? PropertyState.InActive : PropertyState.ReadOnly;
+                    state = (HatchStyleType > 0) ? PropertyState.Normal : PropertyState.ReadOnly;
                 }
                 else if (propertyID == "Design.Paint")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Length0")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Length1")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.Length2")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideLine0")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideLine1")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Display.HideLine2")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    state = PropertyState.InActive;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.Normal")
                 {

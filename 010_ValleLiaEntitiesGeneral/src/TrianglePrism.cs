@@ -1402,47 +1402,47 @@ namespace ValleLia.Entities.General
             if (state == PropertyState.Normal)
             {
                 if (propertyID ==  "Design.PenColor")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Design.PenWidth")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Design.PenPattern")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Design.HatchStyleType")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Design.HatchPitch")
-                    state = (this.HatchStyleType <= 0) ? PropertyState.Hidden: PropertyState.Readonly;
+                    state = (this.HatchStyleType <= 0) ? PropertyState.None: PropertyState.ReadOnly;
                 else if (propertyID ==  "Design.HatchWidth")
-                    state = (this.HatchStyleType <= 0) ? PropertyState.Hidden: PropertyState.Readonly;
+                    state = (this.HatchStyleType <= 0) ? PropertyState.None: PropertyState.ReadOnly;
                 else if (propertyID ==  "Design.Paint")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Design.CGColor")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Shape.Depth")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Shape.Length0")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Shape.Length1")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Shape.Length2")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Display.HideShapeOfLower")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Display.HideShapeOfUpper")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Display.HideShapeOfSide0")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Display.HideShapeOfSide1")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Display.HideShapeOfSide2")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Geometry.ArrangeBaseOfTrianglePrism")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Geometry.BasePoint")
-                    state = PropertyState.Readonly;
+                    state = PropertyState.ReadOnly;
                 else if (propertyID ==  "Geometry.Normal")
-                    state = PropertyState.Hidden;
+                    state = PropertyState.None;
                 else if (propertyID ==  "Geometry.Vector")
-                    state = PropertyState.Hidden;
+                    state = PropertyState.None;
             }
             GC.KeepAlive(this);
             return state;

@@ -395,40 +395,40 @@ namespace ValleLia.Entities.General
         public override PropertyState GetPropertyState(string propertyID)
         {
             PropertyState rc = base.GetPropertyState(propertyID);
-            if (rc != PropertyState.UNDEFINED)
+            if (rc != PropertyState.None)
                 return rc;
 
             // ◆ [Design] 分類
             if (propertyID == "Design.PenColor")            // 色
-                rc = PropertyState.READABLE_WRITABLE;
+                rc = PropertyState.Normal;
 
             else if (propertyID == "Design.PenWidth")       // 線幅
-                rc = PropertyState.READABLE_WRITABLE;
+                rc = PropertyState.Normal;
 
             else if (propertyID == "Design.PenPattern")     // 線種
-                rc = PropertyState.READABLE_WRITABLE;
+                rc = PropertyState.Normal;
 
             // ◆ [Geometry] 分類
             else if (propertyID == "Geometry.BasePoint")    // 基点
-                rc = PropertyState.READABLE_WRITABLE;
+                rc = PropertyState.Normal;
 
             else if (propertyID == "Geometry.BasePointNoRound")   // 基点(非丸め)
-                rc = PropertyState.READABLE_WRITABLE;
+                rc = PropertyState.Normal;
 
             // ◆ [部材] 分類
             else if (propertyID == "Parts.ConnectingPortNo")  // 接続口No
-                rc = PropertyState.READABLE_WRITABLE;
+                rc = PropertyState.Normal;
 
             // ◆ [Shape] 分類
             else if (propertyID == "Shape.Length")            // 長さ
-                rc = PropertyState.READABLE_WRITABLE;
+                rc = PropertyState.Normal;
 
             // ◆ [部材] 分類
             else if (propertyID == "Parts.DuctMode")        // ダクトモード
-                rc = PropertyState.READABLE_WRITABLE;
+                rc = PropertyState.Normal;
 
             else if (propertyID == "Parts.SingleMode")      // 一方向モード
-                rc = PropertyState.READABLE_WRITABLE;
+                rc = PropertyState.Normal;
 
             GC.KeepAlive(this);
             return rc;

@@ -855,37 +855,37 @@ namespace ValleLia.Entities.General
             {
                 if (propertyID == "Common.PaperModel")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenColor")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenWidth")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.PenPattern")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Design.CGColor")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Shape.IsBoth")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.BasePoint")
                 {
-                    state = PropertyState.Editable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Geometry.Vector")
                 {
                     // Vector is shown in the property list but does not get the Editable state the
                     // other properties have.
-                    state = PropertyState.Initial;
+                    state = PropertyState.ReadOnly;
                 }
             }
 

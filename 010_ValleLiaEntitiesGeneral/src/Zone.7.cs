@@ -335,15 +335,15 @@ namespace ValleLia.Entities.General
             }
             else if (propertyID == "Design.PenWidth")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Design.PenPattern")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Design.HatchStyleType")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Design.Paint")
             {
@@ -351,11 +351,11 @@ namespace ValleLia.Entities.General
                 // area.
                 if (VertexCount <= 2)
                 {
-                    state = DbEntity.PropertyState.Disable;
+                    state = DbEntity.PropertyState.None;
                 }
                 else
                 {
-                    state = DbEntity.PropertyState.Inquire;
+                    state = DbEntity.PropertyState.ReadOnly;
                 }
             }
             else if (propertyID == "Design.HatchPitch")
@@ -364,87 +364,87 @@ namespace ValleLia.Entities.General
                 // below disables them.
                 if (HatchStyleType <= 0)
                 {
-                    state = DbEntity.PropertyState.Disable;
+                    state = DbEntity.PropertyState.None;
                 }
                 else
                 {
-                    state = DbEntity.PropertyState.Inquire;
+                    state = DbEntity.PropertyState.ReadOnly;
                 }
             }
             else if (propertyID == "Design.HatchWidth")
             {
                 if (HatchStyleType <= 0)
                 {
-                    state = DbEntity.PropertyState.Disable;
+                    state = DbEntity.PropertyState.None;
                 }
                 else
                 {
-                    state = DbEntity.PropertyState.Inquire;
+                    state = DbEntity.PropertyState.ReadOnly;
                 }
             }
             else if (propertyID == "FloorAndHeight.BaseFloorName")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "FloorAndHeight.FloorTopHeight")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "FloorAndHeight.FloorBottomHeight")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Zone.ZoneCategory")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Zone.ZoneCategorySubParameter")
             {
-                state = DbEntity.PropertyState.Disable;
+                state = DbEntity.PropertyState.None;
             }
             else if (propertyID == "Zone.ZoneName")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Zone.RoomName")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Zone.BoardTerritoryName")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Zone.SpaceHeight")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Zone.RoomHeight")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Zone.SpaceArea")
             {
-                state = DbEntity.PropertyState.Disable;
+                state = DbEntity.PropertyState.None;
             }
             else if (propertyID == "Zone.SpaceVolume")
             {
-                state = DbEntity.PropertyState.Disable;
+                state = DbEntity.PropertyState.None;
             }
             else if (propertyID == "CGViewport.CGPointOfView")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "CGViewport.CGDirection")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "CGViewport.CGElevation")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID == "Geometry.BasePoint")
             {
-                state = DbEntity.PropertyState.Inquire;
+                state = DbEntity.PropertyState.ReadOnly;
             }
             else if (propertyID.StartsWith("RoomSpecification"))
             {
@@ -460,7 +460,7 @@ namespace ValleLia.Entities.General
                         // disabled.
                         if (!string.IsNullOrEmpty(setting.ReferenceFileName))
                         {
-                            state = DbEntity.PropertyState.Disable;
+                            state = DbEntity.PropertyState.None;
                         }
                         else
                         {
@@ -471,7 +471,7 @@ namespace ValleLia.Entities.General
                                 // editable only when a matching text setting exists for this
                                 // entity type. Other items become editable only when they are not
                                 // read-only, and equipment items always stay disabled.
-                                state = DbEntity.PropertyState.Disable;
+                                state = DbEntity.PropertyState.None;
                                 if (item is RoomSpecificationRoomCustomPropertyItem && CustomPropertySettings != null)
                                 {
                                     string categoryName = CustomPropertySetting.ToCategoryName(item.Value);
@@ -479,16 +479,16 @@ namespace ValleLia.Entities.General
                                     var customPropertySetting = CustomPropertySettings.Find(categoryName, name) as CustomTextPropertySetting;
                                     if (customPropertySetting != null && customPropertySetting.ContainsEntityType(this.EntityType))
                                     {
-                                        state = DbEntity.PropertyState.Inquire;
+                                        state = DbEntity.PropertyState.ReadOnly;
                                     }
                                 }
                                 else if (item is RoomSpecificationEquipmentPropertyItem)
                                 {
-                                    state = DbEntity.PropertyState.Disable;
+                                    state = DbEntity.PropertyState.None;
                                 }
                                 else if (!item.IsReadOnly)
                                 {
-                                    state = DbEntity.PropertyState.Inquire;
+                                    state = DbEntity.PropertyState.ReadOnly;
                                 }
                             }
                         }
