@@ -73,9 +73,9 @@ namespace ValleLia.Tools
 
         public bool Ortho;
 
-        private ShadingMaterial otherMaterial;
+        private ShadingMaterial otherMaterial = new ShadingMaterial();
 
-        private ShadingMaterial architectureMaterial;
+        private ShadingMaterial architectureMaterial = new ShadingMaterial();
 
         public bool AntiAliasing;
 
