@@ -33,7 +33,7 @@ namespace ValleLia.Entities.General
 			primitiveDragLine0,
 			primitiveDragLine1;
 
-		private Math.Arc
+		private Primitives.Arc
 			primitiveAdditionalArc;
 
 		private short
@@ -79,7 +79,7 @@ namespace ValleLia.Entities.General
 			primitiveText = new Text();
 			primitiveDragLine0 = new LineOffset();
 			primitiveDragLine1 = new LineOffset();
-			primitiveAdditionalArc = new Math.Arc();
+			primitiveAdditionalArc = new Primitives.Arc();
 
 			primitiveText.TypeOfText = Text.DrawingType.BillboardSurface;
 			TextSetting setting = primitiveText.Setting;
@@ -2150,7 +2150,7 @@ namespace ValleLia.Entities.General
 			lineOffset.AddShadingItemsToShadingEntity(shadingEntity,
 				shadingDocument.Settings);
 
-			Math.Arc arc = primitiveAdditionalArc;
+			Primitives.Arc arc = primitiveAdditionalArc;
 			if (CheckMode == true)
 			{
 				arc = primitiveAdditionalArc;
@@ -2696,7 +2696,7 @@ namespace ValleLia.Entities.General
 				if (GetAdditionalArc(angle, ref startAngle, ref sweepAngle) == false)
 					continue;
 
-				Math.Arc arc = primitiveAdditionalArc;
+				Primitives.Arc arc = primitiveAdditionalArc;
 				// Only the widest of the four candidate extensions is kept.
 				if (arc.Shape.SweepAngle < sweepAngle)
 				{

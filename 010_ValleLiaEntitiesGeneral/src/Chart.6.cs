@@ -406,7 +406,7 @@ namespace ValleLia.Entities.General
                 drawEntity.SymbolDraw = false;
             }
             Primitive primitive;
-            Rectangle rect;
+            Primitives.Rectangle rect;
             double h;
             double w;
             Color color = new Color();
@@ -422,7 +422,7 @@ namespace ValleLia.Entities.General
                 // YVector from the base point, which is the table's top-left corner.
                 w = this.Width / drawingSurface.TransformScale;
                 h = this.Height / drawingSurface.TransformScale;
-                rect = new Rectangle();
+                rect = new Primitives.Rectangle();
                 Math.Point unitVector = this.YVector * h * 0.5;
                 Math.Point unitVector2 = this.Vector * w * 0.5;
                 Math.Point basePoint = this.BasePoint + unitVector2 - unitVector;

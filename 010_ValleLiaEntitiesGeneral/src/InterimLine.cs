@@ -26,9 +26,9 @@ namespace ValleLia.Entities.General
         /// <summary>線分</summary>
         private Xline primitive;
         /// <summary>線分</summary>
-        private Math.Line line;
+        private Primitives.Line line;
         /// <summary>線分2</summary>
-        private Math.Line line2;
+        private Primitives.Line line2;
         /// <summary>画法</summary>
         private StyleFlags style;
 
@@ -57,8 +57,8 @@ namespace ValleLia.Entities.General
         public InterimLine()
         {
             primitive = new Xline();
-            line = new Math.Line();
-            line2 = new Math.Line();
+            line = new Primitives.Line();
+            line2 = new Primitives.Line();
         }
 
         #endregion
@@ -752,11 +752,11 @@ namespace ValleLia.Entities.General
             }
             if (line == null)
             {
-                line = new Math.Line();
+                line = new Primitives.Line();
             }
             if (line2 == null)
             {
-                line2 = new Math.Line();
+                line2 = new Primitives.Line();
             }
             // An empty prefix puts the Xline fields at the top level. The "Line." and "Line2."
             // prefixes keep the three sets of keys apart.
@@ -1558,8 +1558,8 @@ namespace ValleLia.Entities.General
 
             // External entities are compared after shifting by their external base point. Clones
             // are moved so the stored lines are not changed.
-            Math.Line line1 = line;
-            Math.Line line2 = source.line;
+            Primitives.Line line1 = line;
+            Primitives.Line line2 = source.line;
             if (IsExternal)
             {
                 line1 = (Line)line1.Clone();
@@ -1583,8 +1583,8 @@ namespace ValleLia.Entities.General
             }
             if (this.line2 != null && !this.line2.Shape.IsEmpty)
             {
-                Math.Line line3 = this.line2;
-                Math.Line line4 = source.line2;
+                Primitives.Line line3 = this.line2;
+                Primitives.Line line4 = source.line2;
                 if (IsExternal)
                 {
                     line3 = (Line)line3.Clone();
@@ -1803,7 +1803,7 @@ namespace ValleLia.Entities.General
 
             double angle;
 
-            Math.Line line = this.line;
+            Primitives.Line line = this.line;
             // The direction from E to S decides which end to extend. An old vector within 90° of
             // it extends S, beyond 90° extends E, and exactly 90° changes nothing.
             Math.Point v = line.Shape.S - line.Shape.E;
@@ -1864,7 +1864,7 @@ namespace ValleLia.Entities.General
                 bool stretch = false;
 
                 {
-                    Math.Line line = this.line;
+                    Primitives.Line line = this.line;
                     if (line != null && !line.Shape.IsEmpty)
                     {
                         ValleLia.Math.Line shape = this.line.Shape;
@@ -1884,7 +1884,7 @@ namespace ValleLia.Entities.General
                 }
 
                 {
-                    Math.Line line2 = this.line2;
+                    Primitives.Line line2 = this.line2;
                     if (line2 != null && !line2.Shape.IsEmpty)
                     {
                         ValleLia.Math.Line shape = line2.Shape;
