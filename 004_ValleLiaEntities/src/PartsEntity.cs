@@ -973,7 +973,7 @@ public abstract class PartsEntity : Entity
 		}
 		else
 		{
-			propertyDatas.SetData(key, value, "", PartsDataTypes.StemCode);
+			propertyDatas.SetData(key, value, "", PartsDataTypes.ReadWrite);
 		}
 		GC.KeepAlive(this);
 	}
@@ -1331,8 +1331,8 @@ public abstract class PartsEntity : Entity
 	}
 
 	/// <summary>
-	/// Type lookup order: external column (always DoubleType), then fixed rules per folder class,
-	/// then the item's own type. When no item resolves, the result is always NoDataType.
+	/// Type lookup order: external column (always ReadOnly), then fixed rules per folder class,
+	/// then the item's own type. When no item resolves, the result is always None.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	public bool TryGetPropertyType(string key, [MarshalAs(UnmanagedType.U1)] bool ignoreExternalProperty, ref PartsDataTypes type)
@@ -1346,7 +1346,7 @@ public abstract class PartsEntity : Entity
 			}
 			if (key == "PartsCode" || key == "PartsSubCode")
 			{
-				type = PartsDataTypes.StemCode;
+				type = PartsDataTypes.ReadWrite;
 				GC.KeepAlive(this);
 				return true;
 			}
@@ -1357,7 +1357,7 @@ public abstract class PartsEntity : Entity
 			{
 				if (key == "名称" || key == "型番")
 				{
-					type = PartsDataTypes.StemCode;
+					type = PartsDataTypes.ReadWrite;
 					GC.KeepAlive(this);
 					return true;
 				}
@@ -1366,7 +1366,7 @@ public abstract class PartsEntity : Entity
 					GC.KeepAlive(this);
 					return true;
 				}
-				type = PartsDataTypes.NoDataType;
+				type = PartsDataTypes.None;
 				return false;
 			}
 			if (partsItem.ParentFolder.ClassName == "Stem" || partsItem.ParentFolder.ClassName == "Header" || partsItem.ParentFolder.ClassName == "AirVolume" || partsItem.ParentFolder.ClassName == "Separator" || partsItem.ParentFolder.IsRefrigerantHeader || partsItem.ParentFolder.IsSplitController || partsItem.ParentFolder.IsBsUnit)
@@ -1381,7 +1381,7 @@ public abstract class PartsEntity : Entity
 			{
 				if (key == "名称")
 				{
-					type = PartsDataTypes.StemCode;
+					type = PartsDataTypes.ReadWrite;
 					GC.KeepAlive(this);
 					return true;
 				}
@@ -1389,7 +1389,7 @@ public abstract class PartsEntity : Entity
 				// other classes.
 				if (key == "型番")
 				{
-					type = PartsDataTypes.DoubleType;
+					type = PartsDataTypes.ReadOnly;
 					GC.KeepAlive(this);
 					return true;
 				}
@@ -1403,7 +1403,7 @@ public abstract class PartsEntity : Entity
 			{
 				if (key == "名称" || key == "型番")
 				{
-					type = PartsDataTypes.StemCode;
+					type = PartsDataTypes.ReadWrite;
 					GC.KeepAlive(this);
 					return true;
 				}
@@ -1419,7 +1419,7 @@ public abstract class PartsEntity : Entity
 				return true;
 			}
 		}
-		type = PartsDataTypes.NoDataType;
+		type = PartsDataTypes.None;
 		return false;
 	}
 
@@ -1431,11 +1431,11 @@ public abstract class PartsEntity : Entity
 
 	public PartsDataTypes GetPropertyType(string key, [MarshalAs(UnmanagedType.U1)] bool ignoreExternalProperty)
 	{
-		PartsDataTypes type = PartsDataTypes.NoDataType;
+		PartsDataTypes type = PartsDataTypes.None;
 		PartsDataTypes result;
 		if (!TryGetPropertyType(key, ignoreExternalProperty, ref type))
 		{
-			result = PartsDataTypes.NoDataType;
+			result = PartsDataTypes.None;
 		}
 		else
 		{
@@ -1459,7 +1459,7 @@ public abstract class PartsEntity : Entity
 			if (GetValueExistsExternalPropertySetting(externalPartsProperties, key, ref newItemName) != null)
 			{
 				// Every external column reports DoubleType, whatever its content.
-				type = PartsDataTypes.DoubleType;
+				type = PartsDataTypes.ReadOnly;
 				return true;
 			}
 		}
@@ -1592,7 +1592,7 @@ public abstract class PartsEntity : Entity
 				{
 					propertyDatas = new PartsDatas();
 				}
-				propertyDatas.SetData(key, propertyValue, text5, PartsDataTypes.StemCode, code);
+				propertyDatas.SetData(key, propertyValue, text5, PartsDataTypes.ReadWrite, code);
 			}
 			GC.KeepAlive(this);
 		}
@@ -1771,7 +1771,7 @@ public abstract class PartsEntity : Entity
 	[return: MarshalAs(UnmanagedType.U1)]
 	public bool ContainsExternalProperty(string key)
 	{
-		PartsDataTypes type = PartsDataTypes.NoDataType;
+		PartsDataTypes type = PartsDataTypes.None;
 		return TryGetExternalPropertyType(key, ref type);
 	}
 
@@ -2455,7 +2455,7 @@ public abstract class PartsEntity : Entity
 		foreach (string propertyKey in propertyKeys)
 		{
 			PartsDataTypes propertyType = GetPropertyType(propertyKey);
-			if (propertyType != PartsDataTypes.DoubleType && propertyType != PartsDataTypes.StemCode)
+			if (propertyType != PartsDataTypes.ReadOnly && propertyType != PartsDataTypes.ReadWrite)
 			{
 				if (debug)
 				{
@@ -2865,7 +2865,7 @@ public abstract class PartsEntity : Entity
 					string parameterKey = partsFolder.ParametricDatas.GetValue(key);
 					// Includes folder parameters of StemCode type, plus any whose mapped name
 					// appears in addKeys.
-					if (type != PartsDataTypes.StemCode && (addKeys == null || !addKeys.Contains(parameterKey)))
+					if (type != PartsDataTypes.ReadWrite && (addKeys == null || !addKeys.Contains(parameterKey)))
 					{
 						continue;
 					}
@@ -3370,7 +3370,7 @@ public abstract class PartsEntity : Entity
 			}
 			if (!string.IsNullOrEmpty(text))
 			{
-				SetPropertyValue("AggregateGroupKey", text, "", PartsDataTypes.CodeType);
+				SetPropertyValue("AggregateGroupKey", text, "", PartsDataTypes.SystemOnly);
 			}
 		}
 		else if (name.StartsWith("StemValue_"))
@@ -3462,7 +3462,7 @@ public abstract class PartsEntity : Entity
 			foreach (string key in partsFolder.ParametricDatas.Keys)
 			{
 				PartsDataTypes type = partsFolder.ParametricDatas.GetType(key);
-				if (type == PartsDataTypes.DoubleType || type == PartsDataTypes.StemCode)
+				if (type == PartsDataTypes.ReadOnly || type == PartsDataTypes.ReadWrite)
 				{
 					propertyIDs.Add("Parametric." + key);
 				}
@@ -3489,7 +3489,7 @@ public abstract class PartsEntity : Entity
 				List<string> list = new List<string>();
 				foreach (string current4 in stringCollection)
 				{
-					if (GetPropertyType(current4, ignoreExternalProperty: true) != PartsDataTypes.StemCode || current4 == "PartsCode" || current4 == "PartsSubCode" || current4 == "PartsStemCode" || current4 == "名称" || current4 == "型番")
+					if (GetPropertyType(current4, ignoreExternalProperty: true) != PartsDataTypes.ReadWrite || current4 == "PartsCode" || current4 == "PartsSubCode" || current4 == "PartsStemCode" || current4 == "名称" || current4 == "型番")
 					{
 						continue;
 					}
@@ -3579,16 +3579,16 @@ public abstract class PartsEntity : Entity
 				if (GetPartsItem() != null)
 				{
 					string parameterNameWithoutUnit = GetParameterNameWithoutUnit(propertyID.Substring("Parts.".Length));
-					PartsDataTypes propertyType = PartsDataTypes.NoDataType;
+					PartsDataTypes propertyType = PartsDataTypes.None;
 					if (TryGetPropertyType(parameterNameWithoutUnit, ref propertyType))
 					{
-						// Editable stem-code properties are shown as Visibility, while numeric
+						// Editable stem-code properties are shown as Normal, while numeric
 						// ones are read-only.
-						if (propertyType == PartsDataTypes.StemCode)
+						if (propertyType == PartsDataTypes.ReadWrite)
 						{
 							result = DbEntity.PropertyState.Normal;
 						}
-						else if (propertyType == PartsDataTypes.DoubleType)
+						else if (propertyType == PartsDataTypes.ReadOnly)
 						{
 							result = DbEntity.PropertyState.ReadOnly;
 						}
@@ -3640,15 +3640,15 @@ public abstract class PartsEntity : Entity
 					PartsFolder parentFolder = partsItem.ParentFolder;
 					if (parentFolder != null)
 					{
-						PartsDataTypes type = PartsDataTypes.NoDataType;
+						PartsDataTypes type = PartsDataTypes.None;
 						string item = array[1];
 						if (parentFolder.ParametricDatas.TryGetType(item, ref type))
 						{
-							if (type == PartsDataTypes.StemCode)
+							if (type == PartsDataTypes.ReadWrite)
 							{
 								result = DbEntity.PropertyState.Normal;
 							}
-							else if (type == PartsDataTypes.DoubleType)
+							else if (type == PartsDataTypes.ReadOnly)
 							{
 								result = DbEntity.PropertyState.ReadOnly;
 							}
@@ -4115,7 +4115,7 @@ public abstract class PartsEntity : Entity
 					if (!partsDatas.Contains(key) && !(key == "IsAggregate") && !(key == "AggregateGroupKey"))
 					{
 						string unit = "";
-						partsDatas.SetData(key, partsDatas.GetValue(key), unit, PartsDataTypes.StemCode);
+						partsDatas.SetData(key, partsDatas.GetValue(key), unit, PartsDataTypes.ReadWrite);
 					}
 					else
 					{
