@@ -26,7 +26,7 @@ namespace ValleLia.Entities.General
 		private ArcArrowedPlane
 			primitiveArc;
 
-		private Text
+		private Primitives.Text
 			primitiveText;
 
 		private LineOffset
@@ -76,12 +76,12 @@ namespace ValleLia.Entities.General
 		public AngleMeasure()
 		{
 			primitiveArc = new ArcArrowedPlane();
-			primitiveText = new Text();
+			primitiveText = new Primitives.Text();
 			primitiveDragLine0 = new LineOffset();
 			primitiveDragLine1 = new LineOffset();
 			primitiveAdditionalArc = new Primitives.Arc();
 
-			primitiveText.TypeOfText = Text.DrawingType.BillboardSurface;
+			primitiveText.TypeOfText = Primitives.Text.DrawingType.BillboardSurface;
 			TextSetting setting = primitiveText.Setting;
 			setting.Vertical = false;
 			setting.Scaling = true;
@@ -753,7 +753,7 @@ namespace ValleLia.Entities.General
 		public bool Billboard
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
-			get { return (primitiveText.TypeOfText == Text.DrawingType.BillboardPaper); }
+			get { return (primitiveText.TypeOfText == Primitives.Text.DrawingType.BillboardPaper); }
 
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -762,11 +762,11 @@ namespace ValleLia.Entities.General
 				{
 					Backup();
 
-					Text.DrawingType type;
+					Primitives.Text.DrawingType type;
 					if (value == false)
-						type = Text.DrawingType.BillboardSurface;
+						type = Primitives.Text.DrawingType.BillboardSurface;
 					else
-						type = Text.DrawingType.BillboardPaper;
+						type = Primitives.Text.DrawingType.BillboardPaper;
 					primitiveText.TypeOfText = type;
 					SetText();
 				}
@@ -1895,15 +1895,15 @@ namespace ValleLia.Entities.General
 				// billboard text is laid on the XY plane.
 				if (Billboard == true && drawingSurface.Type == DrawingSurfaceType.PaperLayout)
 				{
-					Text text1 = (primitiveText.Clone() as Text);
-					text1.TypeOfText = Text.DrawingType.BillboardSurface;
+					Primitives.Text text1 = (primitiveText.Clone() as Text);
+					text1.TypeOfText = Primitives.Text.DrawingType.BillboardSurface;
 					if (CheckMode == true)
 						text1.SetPenColor(checkColor);
 					text1.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
 				}
 				else if (Billboard == true)
 				{
-					Text text2 = (primitiveText.Clone() as Text);
+					Primitives.Text text2 = (primitiveText.Clone() as Text);
 					Math.Point   point1 = Math.Point.XVector;
 					text2.Vector = point1;
 					Math.Point   point2 = Math.Point.ZVector;
@@ -1914,7 +1914,7 @@ namespace ValleLia.Entities.General
 				}
 				else
 				{
-					Text text2 = primitiveText;
+					Primitives.Text text2 = primitiveText;
 					if (CheckMode == true)
 					{
 						text2 = (primitiveText.Clone() as Text);
@@ -2101,8 +2101,8 @@ namespace ValleLia.Entities.General
 
 			if (Billboard == true)
 			{
-				Text text = (primitiveText.Clone() as Text);
-				text.TypeOfText = Text.DrawingType.BillboardSurface;
+				Primitives.Text text = (primitiveText.Clone() as Text);
+				text.TypeOfText = Primitives.Text.DrawingType.BillboardSurface;
 				if (CheckMode == true)
 					text.SetCGColor(checkColor);
 				text.AddShadingItemsToShadingEntity(shadingEntity,
@@ -2110,7 +2110,7 @@ namespace ValleLia.Entities.General
 			}
 			else
 			{
-				Text text = primitiveText;
+				Primitives.Text text = primitiveText;
 				if (CheckMode == true)
 				{
 					text = (primitiveText.Clone() as Text);

@@ -2410,19 +2410,19 @@ namespace ValleLia.Entities.General
 		/// <returns></returns>
 		public PrimitiveList GetPrimitives(ValleLia.Drawing.IDrawingSurface drawingSurface)
 		{
-			SteelOfLType p;
-			SteelOfCType c;
-			SteelOfLType p2;
-			SteelOfLType p3;
+			Primitives.SteelOfLType p;
+			Primitives.SteelOfCType c;
+			Primitives.SteelOfLType p2;
+			Primitives.SteelOfLType p3;
 			SteelOfFlatType[] pF;
 			SteelOfCType c2;
-			SteelOfLType p4;
-			SteelOfLType p5;
-			SteelOfCType c3;
+			Primitives.SteelOfLType p4;
+			Primitives.SteelOfLType p5;
+			Primitives.SteelOfCType c3;
 			SteelOfLType p6;
 			SteelOfLType p7;
-			SteelOfLType p8;
-			SteelOfLType p9;
+			Primitives.SteelOfLType p8;
+			Primitives.SteelOfLType p9;
 
 			// The member count per type must match the fixed array indexes used below: 3, 9, 3 and
 			// 5. A Type outside the enum gives an empty array.
@@ -2627,7 +2627,7 @@ namespace ValleLia.Entities.General
 							p3.Normal = -p3.Normal;
 							p3.Vector = -p3.Vector;
 							p3.BasePoint += this.YVector * this.SteelHeightB;
-							SteelOfLType.CutTypeFlag temp;
+							Primitives.SteelOfLType.CutTypeFlag temp;
 							temp = p3.CutTypeOfLower;
 							p3.CutTypeOfLower = p3.CutTypeOfUpper;
 							p3.CutTypeOfUpper = temp;
@@ -2804,7 +2804,7 @@ namespace ValleLia.Entities.General
 								p8.BasePoint += -this.YVector * this.SteelHeightB;
 							}
 
-							SteelOfLType.CutTypeFlag temp;
+							Primitives.SteelOfLType.CutTypeFlag temp;
 							temp = p8.CutTypeOfLower;
 							p8.CutTypeOfLower = p8.CutTypeOfUpper;
 							p8.CutTypeOfUpper = temp;
@@ -2878,7 +2878,7 @@ namespace ValleLia.Entities.General
 								p2.Normal = -p2.Normal;
 								p2.Vector = -p2.Vector;
 								p2.BasePoint += this.YVector * this.SteelHeightB;
-								SteelOfLType.CutTypeFlag temp;
+								Primitives.SteelOfLType.CutTypeFlag temp;
 								temp = p2.CutTypeOfLower;
 								p2.CutTypeOfLower = p2.CutTypeOfUpper;
 								p2.CutTypeOfUpper = temp;
@@ -2937,7 +2937,7 @@ namespace ValleLia.Entities.General
 									c3.Normal = -c3.Normal;
 									c3.Vector = -c3.Vector;
 									c3.BasePoint += this.YVector * this.SteelHeightB;
-									SteelOfCType.CutTypeFlag temp;
+									Primitives.SteelOfCType.CutTypeFlag temp;
 									temp = c3.CutTypeOfLower;
 									c3.CutTypeOfLower = c3.CutTypeOfUpper;
 									c3.CutTypeOfUpper = temp;
@@ -3040,7 +3040,7 @@ namespace ValleLia.Entities.General
 								p9.Normal = -p9.Normal;
 								p9.Vector = -p9.Vector;
 								p9.BasePoint += this.YVector * this.SteelHeightB;
-								SteelOfLType.CutTypeFlag temp;
+								Primitives.SteelOfLType.CutTypeFlag temp;
 								temp = p9.CutTypeOfLower;
 								p9.CutTypeOfLower = p9.CutTypeOfUpper;
 								p9.CutTypeOfUpper = temp;
@@ -3107,7 +3107,7 @@ namespace ValleLia.Entities.General
 									c.Normal = -c.Normal;
 									c.Vector = -c.Vector;
 									c.BasePoint += this.YVector * this.SteelHeightB;
-									SteelOfCType.CutTypeFlag temp;
+									Primitives.SteelOfCType.CutTypeFlag temp;
 									temp = c.CutTypeOfLower;
 									c.CutTypeOfLower = c.CutTypeOfUpper;
 									c.CutTypeOfUpper = temp;

@@ -18,7 +18,7 @@ namespace ValleLia.Entities.General {
         /// <summary>
         /// 電気回路記号作成
         /// </summary>
-        protected Primitives CreateCurcuitTypeSymbolPrimitive(Text text, ChartCell cell, double scale) {
+        protected Primitives CreateCurcuitTypeSymbolPrimitive(Primitives.Text text, ChartCell cell, double scale) {
             // A null cell yields an empty collection rather than null, so callers can always
             // enumerate the result.
             if (cell == null) return new Primitives();
@@ -317,7 +317,7 @@ namespace ValleLia.Entities.General {
         }
 
         protected RegularPolygon CreateTriangleSymbolPrimitive(ValleLia.Math.Rectangle rect) {
-            RegularPolygon primitive;
+            Primitives.RegularPolygon primitive;
             ValleLia.Math.Polygon shape = new ValleLia.Math.Polygon();
             shape.Center = rect.Center;
             shape.Normal = rect.Normal;

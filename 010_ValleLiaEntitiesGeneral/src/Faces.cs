@@ -236,7 +236,7 @@ namespace ValleLia.Entities.General
       if (index >= this.Count * 4)//error
         return point;
 
-      Face polyline;
+      Primitives.Face polyline;
       // The low two bits of the index pick the corner and index/4 picks the face, e.g. index 9 is
       // face 2, corner 1 (Point1).
       int num = index % 4;
@@ -326,7 +326,7 @@ namespace ValleLia.Entities.General
       if (this.ContainRange(range) == Math.Rectangle.ContainsRes.Part)
       {
         int j;
-        List<Face> primitives = new List<Face>();
+        List<Primitives.Face> primitives = new List<Primitives.Face>();
         bool flag = false;
         // Faces are walked from the last to the first, so the kept list ends up in reverse order
         // and the new entity's faces are reversed relative to this one.
@@ -339,7 +339,7 @@ namespace ValleLia.Entities.General
           if ((!inside && res == Math.Rectangle.ContainsRes.Inside) ||
             (inside && res != Math.Rectangle.ContainsRes.Inside))
           {
-            Face item = primitive.GetFacePrimitive(j).Clone() as Face;
+            Primitives.Face item = primitive.GetFacePrimitive(j).Clone() as Face;
             if (item != null)
               primitives.Add(item);
           }
@@ -767,7 +767,7 @@ namespace ValleLia.Entities.General
     {
       for (int num = 0; num < Count; num++)
       {
-        Face faceAtIndex = primitive.GetFacePrimitive(num);
+        Primitives.Face faceAtIndex = primitive.GetFacePrimitive(num);
         if (clipBox.Intersects(faceAtIndex.Point0, faceAtIndex.Point1, faceAtIndex.Point2, faceAtIndex.Point3))
         {
           return true;
@@ -937,14 +937,14 @@ namespace ValleLia.Entities.General
 
         for (int i = 0; i < list.Count; i++)
         {
-          Face polyline = list[i] as Face;
+          Primitives.Face polyline = list[i] as Face;
           if (polyline != null)
             primitive.Add(polyline);
         }
       }
     }
 
-    public Face GetFacePrimitive(int index)
+    public Primitives.Face GetFacePrimitive(int index)
     {
       return primitive.GetFacePrimitive(index);
     }

@@ -24,7 +24,7 @@ namespace ValleLia.Entities.General
         #region 変数
 
         /// <summary>線分</summary>
-        private Xline primitive;
+        private Primitives.Xline primitive;
         /// <summary>線分</summary>
         private Primitives.Line line;
         /// <summary>線分2</summary>
@@ -56,7 +56,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         public InterimLine()
         {
-            primitive = new Xline();
+            primitive = new Primitives.Xline();
             line = new Primitives.Line();
             line2 = new Primitives.Line();
         }
@@ -748,7 +748,7 @@ namespace ValleLia.Entities.General
             // 通常起こらないが念のための措置
             if (primitive == null)
             {
-                primitive = new Xline();
+                primitive = new Primitives.Xline();
             }
             if (line == null)
             {
@@ -1441,7 +1441,7 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                Xline xline = primitive;
+                Primitives.Xline xline = primitive;
                 // The clip test follows IsBoth, so a one-way line only counts if its forward ray
                 // enters the box.
                 if (clipBox.Intersects(xline.StartPoint, xline.Vector, IsBoth))

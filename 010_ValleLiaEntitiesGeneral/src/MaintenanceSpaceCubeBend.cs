@@ -1724,9 +1724,9 @@ namespace ValleLia.Entities.General
         #endregion
 
         #region プライベート関数
-        private Cylinder GetCylinderBase()
+        private Primitives.Cylinder GetCylinderBase()
         {
-            Cylinder cy = new Cylinder();
+            Primitives.Cylinder cy = new Primitives.Cylinder();
             cy.Depth = thickness;
             cy.ShapeOfLower.Center = basePoint;
             Math.Point v = GetVector();
@@ -1749,9 +1749,9 @@ namespace ValleLia.Entities.General
         /// to the radius. For example radius 600 and thickness 200 put the centre 300 out and 100
         /// up, with deflection 300.
         /// </summary>
-        private CubeBend GetCubeBendBase()
+        private Primitives.CubeBend GetCubeBendBase()
         {
-            CubeBend de = new CubeBend();
+            Primitives.CubeBend de = new Primitives.CubeBend();
             de.Theta = theta;
             de.Deflection = radius * 0.5;
             Math.Point sv = GetVector() * (radius * 0.5);

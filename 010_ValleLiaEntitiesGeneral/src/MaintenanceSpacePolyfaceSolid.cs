@@ -658,7 +658,7 @@ namespace ValleLia.Entities.General
 				return true;
 			}
 
-			PolyfaceSolid primitive = this.GetPolyfaceSolid();
+			Primitives.PolyfaceSolid primitive = this.GetPolyfaceSolid();
 			Math.Rectangle lrct;
 			Math.Rectangle urct;
 
@@ -1075,7 +1075,7 @@ namespace ValleLia.Entities.General
 			SearchPoints spts;
 			int plus;
 
-			PolyfaceSolid primitive = this.GetPolyfaceSolid();
+			Primitives.PolyfaceSolid primitive = this.GetPolyfaceSolid();
 			spts = new SearchPoints();
 
 			Polyface polyface = this.GetPolyface();
@@ -1243,7 +1243,7 @@ namespace ValleLia.Entities.General
 				return null;
 			}
 
-			PolyfaceSolid entity = this.GetPolyfaceSolid();
+			Primitives.PolyfaceSolid entity = this.GetPolyfaceSolid();
 
 			if (this.CheckMode == true)
 			{
@@ -2275,9 +2275,9 @@ namespace ValleLia.Entities.General
 		/// PolyfaceSolidを取得する
 		/// </summary>
 		/// <returns>PolyfaceSolid</returns>
-		public PolyfaceSolid GetPolyfaceSolid()
+		public Primitives.PolyfaceSolid GetPolyfaceSolid()
 		{
-			PolyfaceSolid solid = new PolyfaceSolid();
+			Primitives.PolyfaceSolid solid = new Primitives.PolyfaceSolid();
 
 			solid.SetPolyface(GetPolyface());
 

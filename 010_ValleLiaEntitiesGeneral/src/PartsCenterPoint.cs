@@ -22,9 +22,9 @@ namespace ValleLia.Entities.General
         /// null after loading until CreateArrow runs.
         /// </summary>
         private Primitives.Point primitive;
-        [NonSerialized] private LineArrowed axisX;
-        [NonSerialized] private LineArrowed axisY;
-        [NonSerialized] private LineArrowed axisZ;
+        [NonSerialized] private Primitives.LineArrowed axisX;
+        [NonSerialized] private Primitives.LineArrowed axisY;
+        [NonSerialized] private Primitives.LineArrowed axisZ;
 
         //============================================================================================
         public PartsCenterPoint()
@@ -139,9 +139,9 @@ namespace ValleLia.Entities.General
         /// </summary>
         protected void CreateArrow()
         {
-            axisX = new LineArrowed();
-            axisY = new LineArrowed();
-            axisZ = new LineArrowed();
+            axisX = new Primitives.LineArrowed();
+            axisY = new Primitives.LineArrowed();
+            axisZ = new Primitives.LineArrowed();
 
             axisX.PenColor = (short)6;
             axisY.PenColor = (short)4;

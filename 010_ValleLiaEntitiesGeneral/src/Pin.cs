@@ -268,7 +268,7 @@ namespace ValleLia.Entities.General
             yv.Y = this.Height / scale;
             yv *= drawingSurface.TransformReverseMatrix;
 
-            PaintArea sp1 = new PaintArea();
+            Primitives.PaintArea sp1 = new Primitives.PaintArea();
             Math.Point p1 = this.BasePoint;
             sp1.Points.Add(p1);
             p1 = this.BasePoint + xv;
@@ -303,7 +303,7 @@ namespace ValleLia.Entities.General
             yv2.Y = offset;
             yv2 *= drawingSurface.TransformReverseMatrix;
 
-            PaintArea sp2 = new PaintArea();
+            Primitives.PaintArea sp2 = new Primitives.PaintArea();
             Math.Point p2 = this.BasePoint;
             sp2.Points.Add(p2);
             p2 = this.BasePoint + xv + xv2;

@@ -1431,7 +1431,7 @@ namespace ValleLia.Entities.General
 			PrimitiveList list = new PrimitiveList();
 			switch (type) {
 				case PlateType.Gusset:
-					PolyfaceSolid gussetPlate = new PolyfaceSolid();
+					Primitives.PolyfaceSolid gussetPlate = new Primitives.PolyfaceSolid();
 					gussetPlate.PenColor = PenColor;
 					gussetPlate.PenWidth = PenWidth;
 					gussetPlate.PenPattern = PenPattern;
@@ -1461,7 +1461,7 @@ namespace ValleLia.Entities.General
 					list.Add(gussetPlate);
 					break;
 				case PlateType.RibRectangle:
-					Cube ribRectanglePlate = new Cube();
+					Primitives.Cube ribRectanglePlate = new Primitives.Cube();
 					ribRectanglePlate.PenColor = PenColor;
 					ribRectanglePlate.PenWidth = PenWidth;
 					ribRectanglePlate.PenPattern = PenPattern;
@@ -1481,7 +1481,7 @@ namespace ValleLia.Entities.General
 					list.Add(ribRectanglePlate);
 					break;
 				case PlateType.RibTriangle:
-					PolyfaceSolid ribTrianglePlate = new PolyfaceSolid();
+					Primitives.PolyfaceSolid ribTrianglePlate = new Primitives.PolyfaceSolid();
 					ribTrianglePlate.PenColor = PenColor;
 					ribTrianglePlate.PenWidth = PenWidth;
 					ribTrianglePlate.PenPattern = PenPattern;

@@ -527,7 +527,7 @@ namespace ValleLia.Entities.General
             // 文字列
             if (this.ConnectingPortNo > 0 && this.ConnectingPortNo <= 20)
             {
-                Text.Setting ts = new Text.Setting();
+                Primitives.Text.Setting ts = new Primitives.Text.Setting();
                 // The label has a fixed font, left-aligned at the port point.
                 ts.FamilyName = "ＭＳ Ｐゴシック";
                 ts.Scaling = true;
