@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

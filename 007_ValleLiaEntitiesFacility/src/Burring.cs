@@ -6,6 +6,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,8 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility {
   /// <summary>

@@ -7,6 +7,8 @@ using ValleLia.Databases;
 using ValleLia.Primitives;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

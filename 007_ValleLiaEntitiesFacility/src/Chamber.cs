@@ -9,6 +9,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

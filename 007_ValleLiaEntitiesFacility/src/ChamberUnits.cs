@@ -9,6 +9,8 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

@@ -11,6 +11,8 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility {
     #region Container

@@ -9,6 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.InteropServices;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,9 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

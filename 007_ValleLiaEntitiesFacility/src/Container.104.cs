@@ -13,6 +13,7 @@ using ValleLia.Entities;
 using ValleLia.Primitives;
 using ValleLia.Entities.FacilityItems;
 using System.Collections.Generic;
+using Point = ValleLia.Math.Point;
 
 #endregion
 

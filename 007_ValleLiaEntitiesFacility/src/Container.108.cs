@@ -10,6 +10,9 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

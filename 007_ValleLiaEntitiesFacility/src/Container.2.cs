@@ -16,6 +16,7 @@ using ValleLia.Databases;
 using ValleLia.Primitives;
 
 using Functions = ValleLia.Drawing.Functions;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Data;
 using ValleLia.Entities.FacilityItems;
 using static ValleLia.Application;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -14,6 +14,7 @@ using static ValleLia.Application;
 using FE = ValleLia.Entities.Facility;
 using SC = System.Collections;
 using SD = System.Drawing;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

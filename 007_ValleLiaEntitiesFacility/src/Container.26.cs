@@ -12,6 +12,8 @@ using ValleLia.Entities.FacilityItems;
 using Application = ValleLia.Application;
 using Size = ValleLia.Entities.FacilityItems.Size;
 using ValleLia.Forms;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

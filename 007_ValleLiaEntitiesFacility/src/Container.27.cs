@@ -9,6 +9,8 @@ using ValleLia.Entities;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

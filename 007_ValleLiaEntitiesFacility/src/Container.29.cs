@@ -9,6 +9,8 @@ using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -8,6 +8,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Entities.FacilityItems;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Entities.Facility

@@ -18,6 +18,8 @@ using ValleLia.Entities.MachineParts.Pipe;
 using ValleLia.Entities.MachineParts.Duct;
 using ValleLia.Entities.Inpre;
 using ValleLia.Entities.FacilityItems;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 #endregion
 

@@ -14,6 +14,8 @@ using ValleLia.Forms.Detail;
 using ValleLia.Forms;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -12,6 +12,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Primitives.Texts;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Entities.Facility

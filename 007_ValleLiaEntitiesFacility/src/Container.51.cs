@@ -13,6 +13,7 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -15,6 +15,8 @@ namespace ValleLia.Entities.Facility
   using static ValleLia.Entities.Facility.FacilityEntity;
   using static ValleLia.Application;
   using static IDrawingDevice;
+  using Line = ValleLia.Math.Line;
+  using Point = ValleLia.Math.Point;
   public partial class Container : SystemEntity,IMove,IFireCompartmentRoute
 	{
     private Size GetOutSize(ContainerNode node)

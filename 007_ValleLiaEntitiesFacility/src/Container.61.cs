@@ -7,6 +7,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

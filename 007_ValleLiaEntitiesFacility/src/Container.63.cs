@@ -12,6 +12,9 @@ namespace ValleLia.Entities.Facility
     using ValleLia.Tools;
     using System;
     using System.Collections.Generic;
+    using Line = ValleLia.Math.Line;
+    using Point = ValleLia.Math.Point;
+    using Rectangle = ValleLia.Math.Rectangle;
 
     public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
     {

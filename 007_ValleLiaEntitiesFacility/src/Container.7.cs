@@ -9,6 +9,8 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

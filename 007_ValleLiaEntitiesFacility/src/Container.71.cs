@@ -4,6 +4,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Databases;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -22,6 +22,7 @@ using ValleLia.Tools.FireProof.RouteElements;
 using ValleLia.Tools.FireProof.RouteElements.SpaceElements;
 using ValleLia.Tools.FireProof.RouteElements.SpaceElements.DistanceElements;
 using ValleLia.Tools.FireProof.RouteElements.SpaceElements.SectionElements;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

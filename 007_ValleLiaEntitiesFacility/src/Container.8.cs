@@ -6,6 +6,8 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

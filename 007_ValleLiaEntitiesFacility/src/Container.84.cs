@@ -16,6 +16,7 @@ namespace ValleLia.Entities.Facility
     using System;
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
+    using Point = ValleLia.Math.Point;
 
 
     public partial class Container : SystemEntity, IMove, IFireCompartmentRoute

@@ -11,6 +11,7 @@ using ValleLia.Entities.Images;
 using ValleLia.Shading;
 using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,7 @@ namespace ValleLia.Entities.Facility
 	using ValleLia.Tools;
 	using System;
 	using System.Collections.Generic;
+	using Point = ValleLia.Math.Point;
 
 	/// <summary>
 	/// 配管エンティティです。

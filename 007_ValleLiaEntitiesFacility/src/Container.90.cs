@@ -20,6 +20,8 @@ using ValleLia.UI.Regeneration;
 using ValleLia.Primitives;
 using ValleLia.Indirectx.View3D;
 using ValleLia.Indirectx.SlimDX;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -12,6 +12,7 @@ using ValleLia.Tools;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms;
 using ValleLia.Math;
+using Point = ValleLia.Math.Point;
 
 
 

@@ -8,6 +8,8 @@ using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

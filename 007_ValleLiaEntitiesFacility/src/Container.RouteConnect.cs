@@ -7,6 +7,8 @@ using ValleLia.Entities.Util;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Entities.Facility.Util;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -5,6 +5,7 @@ using ValleLia.Math;
 using ValleLia.Math.Utility;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility {
 	public partial class Container {

@@ -19,6 +19,8 @@ using ValleLia.Entities.Facility.LinkageItem;
 using ValleLia.Entities.FacilityItems;
 using static ValleLia.Application;
 using ValleLia.Database;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -13,6 +13,8 @@ using ValleLia.Tools;
 
 using ValleLia.Entities.GeneralContainer;
 using ValleLia.Entities.FacilityItems;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -8,6 +8,8 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

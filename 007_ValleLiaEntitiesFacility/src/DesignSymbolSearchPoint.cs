@@ -10,6 +10,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

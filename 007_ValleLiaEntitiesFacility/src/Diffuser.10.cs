@@ -8,6 +8,9 @@ using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Entities.Facility {
 	public partial class Diffuser : DuctParts, IMeasure, IUseSymbolRatioByViewScale, IDordeNoExport, ISmokeExhaustDiffuser {
 		//////////////////////////////////////////////////////////////////////

@@ -3,6 +3,8 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using System;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

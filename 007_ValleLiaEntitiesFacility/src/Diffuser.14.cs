@@ -4,6 +4,7 @@ namespace ValleLia.Entities.Facility
     using ValleLia.Drawing;
     using ValleLia.Math;
     using ValleLia.Primitives;
+    using Point = ValleLia.Math.Point;
 
     public partial class Diffuser : DuctParts, IMeasure, IUseSymbolRatioByViewScale, IDordeNoExport, ISmokeExhaustDiffuser
     {

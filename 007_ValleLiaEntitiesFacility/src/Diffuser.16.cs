@@ -5,6 +5,7 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using System;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

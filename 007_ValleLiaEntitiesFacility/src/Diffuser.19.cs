@@ -10,6 +10,10 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Circle = ValleLia.Math.Circle;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility;
 /// <summary>

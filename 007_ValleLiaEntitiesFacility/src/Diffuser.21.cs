@@ -12,6 +12,9 @@ using ValleLia.Shading;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using System.Runtime.Serialization.Formatters.Binary;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

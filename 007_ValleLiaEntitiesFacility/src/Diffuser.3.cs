@@ -7,6 +7,7 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using System;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

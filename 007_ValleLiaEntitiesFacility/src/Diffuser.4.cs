@@ -8,6 +8,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
+using Calc = ValleLia.Math.Calc;
+using Point = ValleLia.Math.Point;
 
 public partial class Diffuser : DuctParts, IMeasure, IUseSymbolRatioByViewScale, IDordeNoExport, ISmokeExhaustDiffuser
 {

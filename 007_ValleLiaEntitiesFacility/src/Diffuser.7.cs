@@ -6,6 +6,9 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using System;
 using System.Runtime.InteropServices;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 
 namespace ValleLia.Entities.Facility

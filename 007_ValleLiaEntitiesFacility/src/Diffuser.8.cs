@@ -12,6 +12,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia;
 using ValleLia.Forms;
 using ValleLia.Primitives;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -5,6 +5,8 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using StringConvert = ValleLia.Math.StringConvert;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

@@ -13,6 +13,9 @@ using ValleLia.Settings;
 using ValleLia.Shading;
 using ValleLia.Structure;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -11,6 +11,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -12,6 +12,8 @@ using ValleLia.Tools;
 using ValleLia.Entities.ForAssembly;
 using ValleLia.Primitives;
 using ValleLia.Entities.FacilityItems;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,7 @@ using ValleLia.Databases;
 using System.Linq;
 using ValleLia.Tools;
 using System.Runtime.CompilerServices;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

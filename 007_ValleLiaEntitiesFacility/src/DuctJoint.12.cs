@@ -11,6 +11,9 @@ using ValleLia.Entities.FacilityItems.Data;
 using System.Resources;
 using ValleLia.Graphics.Colors;
 using ValleLia.Entities.FacilityItems.Materialize;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

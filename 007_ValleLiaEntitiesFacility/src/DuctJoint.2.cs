@@ -9,6 +9,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -12,6 +12,7 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Forms;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -10,6 +10,8 @@ using ValleLia.Primitives;
 using ValleLia.Primitives.DuctPartsCreator;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

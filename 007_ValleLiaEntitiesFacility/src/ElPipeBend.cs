@@ -10,6 +10,8 @@ using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
 using System.Linq;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -14,6 +14,9 @@ using ValleLia.Forms;
 using ValleLia.Entities.Facility.Research;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.FacilityItems.GraphicProperties;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility {
   public partial class ElRack : ElRackParts,

@@ -10,6 +10,9 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.FacilityDetail;
 using ValleLia.Shading;
 using static ValleLia.Application;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

@@ -8,6 +8,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using SystemColors = ValleLia.Application.SystemColors;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Facility
 {

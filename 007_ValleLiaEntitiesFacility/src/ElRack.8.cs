@@ -8,6 +8,9 @@ using ValleLia.Tools;
 using ValleLia.Entities.Facility.Shadding;
 using ValleLia.Entities.FacilityItems;
 using System.Security.Policy;
+using Line = ValleLia.Math.Line;
+using Mesh = ValleLia.Math.Mesh;
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Entities.Facility
 {
     /// <summary>

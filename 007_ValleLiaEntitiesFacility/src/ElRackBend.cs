@@ -15,6 +15,7 @@ namespace ValleLia.Entities.Facility
     using Mesh = ValleLia.Math.Mesh;
     using Point = ValleLia.Math.Point;
     using PolygonMesh = ValleLia.Math.PolygonMesh;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     [Serializable]
     public partial class ElRackBend : ElRackParts, IDordeNoExport

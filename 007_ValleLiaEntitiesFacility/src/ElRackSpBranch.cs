@@ -9,6 +9,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using System.Collections.Specialized;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

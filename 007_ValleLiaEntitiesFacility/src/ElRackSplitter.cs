@@ -7,6 +7,7 @@ using ValleLia.Tools;
 using System;
 using System.Linq;
 using System.Text;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

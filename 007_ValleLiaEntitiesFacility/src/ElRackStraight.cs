@@ -8,6 +8,10 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Entities.FacilityItems;
 using System.Collections.Specialized;
+using Calc = ValleLia.Math.Calc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

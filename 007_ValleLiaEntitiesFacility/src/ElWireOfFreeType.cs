@@ -12,6 +12,7 @@ using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
 using Box = ValleLia.Math.Box;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

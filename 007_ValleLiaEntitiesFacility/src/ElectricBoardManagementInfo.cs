@@ -6,6 +6,7 @@ using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

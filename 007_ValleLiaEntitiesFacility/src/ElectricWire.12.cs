@@ -31,6 +31,8 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Tools.Extensions;
 using ValleLia.Tools.Mouses;
+using Bezier = ValleLia.Math.Bezier;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -13,6 +13,8 @@ using ValleLia.Drawing.Text;
 using ValleLia.Shading;
 
 using System.Windows.Forms;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

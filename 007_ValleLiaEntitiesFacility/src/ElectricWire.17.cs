@@ -9,6 +9,8 @@ using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

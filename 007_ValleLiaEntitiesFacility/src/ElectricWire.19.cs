@@ -6,6 +6,8 @@ using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Calc = ValleLia.Math.Calc;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

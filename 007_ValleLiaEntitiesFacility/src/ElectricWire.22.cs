@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
+using Calc = ValleLia.Math.Calc;
 
 namespace ValleLia.Entities.Facility
 {

@@ -10,6 +10,11 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Arc = ValleLia.Math.Arc;
+using Bezier = ValleLia.Math.Bezier;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility {
 	public partial class ElectricWire : CommonEntity, IMove, IRotate, IScale, IReverse, IModifyPoint, IBaseFloorName, IDeleteRange, IRouteInfomation {

@@ -12,6 +12,10 @@ namespace ValleLia.Entities.Facility
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
     using PrimitivesElectricWire = ValleLia.Primitives.ElectricWire;
+    using Arc = ValleLia.Math.Arc;
+    using Bezier = ValleLia.Math.Bezier;
+    using Line = ValleLia.Math.Line;
+    using Point = ValleLia.Math.Point;
 
     public partial class ElectricWire : CommonEntity, IMove, IRotate, IScale, IReverse, IModifyPoint, IBaseFloorName, IDeleteRange, IRouteInfomation
     {

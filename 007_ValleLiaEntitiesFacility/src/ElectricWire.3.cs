@@ -6,6 +6,9 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Primitives;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

@@ -21,6 +21,10 @@ using System;
 using System.Collections.Generic;
 
 using System.Runtime.InteropServices;
+using Bezier = ValleLia.Math.Bezier;
+using Calc = ValleLia.Math.Calc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

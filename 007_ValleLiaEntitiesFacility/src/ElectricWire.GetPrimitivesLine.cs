@@ -12,6 +12,7 @@ using Application = ValleLia.Application;
 using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;
 using Polyline = ValleLia.Primitives.Polyline;
+using Bezier = ValleLia.Math.Bezier;
 
 namespace ValleLia.Entities.Facility
 {

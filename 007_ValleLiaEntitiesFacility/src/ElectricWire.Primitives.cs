@@ -4,6 +4,9 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using DC = ValleLia.Drawing;
+using Bezier = ValleLia.Math.Bezier;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

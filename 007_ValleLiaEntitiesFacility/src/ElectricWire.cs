@@ -11,6 +11,8 @@ using ValleLia.Drawing.Text;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Calc = ValleLia.Math.Calc;
+using Point = ValleLia.Math.Point;
 
 #endregion
 

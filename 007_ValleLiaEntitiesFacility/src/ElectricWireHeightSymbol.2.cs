@@ -14,6 +14,9 @@ using Color = System.Drawing.Color;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
+using Arc = ValleLia.Math.Arc;
+using Circle = ValleLia.Math.Circle;
+using EllipseArc = ValleLia.Math.EllipseArc;
 
 namespace ValleLia.Entities.Facility
 {

@@ -3,6 +3,8 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using Circle = ValleLia.Math.Circle;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

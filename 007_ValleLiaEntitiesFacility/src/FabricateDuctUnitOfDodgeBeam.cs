@@ -3,6 +3,8 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using Vt = ValleLia.Entities.FacilityPointArray.ValueIndex;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

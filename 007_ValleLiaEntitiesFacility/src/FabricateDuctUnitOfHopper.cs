@@ -6,6 +6,8 @@ using ValleLia.Primitives;
 using ValleLia.Forms;
 using ValleLia.Drawing;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Databases;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,8 @@ using ValleLia.Databases;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using ValleLia.Primitives;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {
@@ -25,7 +27,8 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         /// <param name="no">インデックス番号です。</param>
         /// <returns>チェーン図形です。</returns>
-        [System.Runtime.CompilerServices.IndexerName("ChainedItem")]
+        public ChainedItem get_ChainedItem(short no) { return this[no]; }
+
         public virtual ChainedItem this[short no]
         {
             get

@@ -15,6 +15,8 @@ using ValleLia.Primitives;
 using ValleLia.Primitives.Tools;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility {
   /// <summary>

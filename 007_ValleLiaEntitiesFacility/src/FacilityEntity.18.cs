@@ -8,6 +8,7 @@ using ValleLia.Entities;
 using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Forms.Controls;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -10,6 +10,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Calc = ValleLia.Math.Calc;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Entities.Facility

@@ -8,6 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

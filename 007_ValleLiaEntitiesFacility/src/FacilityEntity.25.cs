@@ -11,6 +11,9 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Primitives;
+using Arc = ValleLia.Math.Arc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

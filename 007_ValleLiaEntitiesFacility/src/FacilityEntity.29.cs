@@ -11,6 +11,7 @@ using ValleLia.Shading;
 using ValleLia.Forms;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

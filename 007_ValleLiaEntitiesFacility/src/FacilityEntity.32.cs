@@ -10,6 +10,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using Microsoft.Win32;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 #endregion
 

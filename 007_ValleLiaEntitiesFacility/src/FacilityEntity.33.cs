@@ -13,6 +13,7 @@ using System;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Facility
 {

@@ -7,6 +7,9 @@ using ValleLia.Primitives;
 using System;
 using System.Windows.Forms;
 using static ValleLia.Primitives.DuctPartsCreator;
+using Arc = ValleLia.Math.Arc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,10 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Forms;
+using Arc = ValleLia.Math.Arc;
+using Circle = ValleLia.Math.Circle;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

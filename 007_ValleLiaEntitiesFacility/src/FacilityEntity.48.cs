@@ -5,6 +5,7 @@ using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -13,6 +13,7 @@ using ValleLia.Primitives;
 using ValleLia.Primitives.Extend;
 using ValleLia.Tools;
 using ValleLia.Tools.BinarySave;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -7,6 +7,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

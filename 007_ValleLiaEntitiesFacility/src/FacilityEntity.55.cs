@@ -12,6 +12,7 @@ using ValleLia.Entities.ElementItem;
 using ValleLia.Databases;
 using static ValleLia.Application;
 using ValleLia.Entities.ElectricalItems;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -5,6 +5,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using System;
 using System.Collections.Generic;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -10,6 +10,7 @@ using ValleLia.Tools.Extensions;
 using ValleLia.Primitives;
 using ValleLia.Drawing;
 using ValleLia.Entities.Custom;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

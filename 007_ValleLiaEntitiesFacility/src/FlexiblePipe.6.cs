@@ -7,6 +7,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using Calc = ValleLia.Math.Calc;
 
 namespace ValleLia.Entities.Facility
 {

@@ -7,6 +7,8 @@ namespace ValleLia.Entities.Facility
 	using ValleLia.Math;
 	using ValleLia.Primitives;
 	using System.Runtime.InteropServices;
+	using Line = ValleLia.Math.Line;
+	using Point = ValleLia.Math.Point;
 
 	// 可とう配管
 	public partial class FlexiblePipe : FacilityEntity, IModifyPoint, IRoute

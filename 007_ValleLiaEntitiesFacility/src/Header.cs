@@ -10,6 +10,12 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
+using Circle = ValleLia.Math.Circle;
+using EllipseArc = ValleLia.Math.EllipseArc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -16,6 +16,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Arc = ValleLia.Math.Arc;
+using Circle = ValleLia.Math.Circle;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -7,6 +7,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Math.Extensions;
+using EllipseArc = ValleLia.Math.EllipseArc;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -14,6 +14,9 @@ using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.ExternalFileHandler;
 using ValleLia.Entities.FacilityItems;
+using Arc = ValleLia.Math.Arc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 #endregion
 

@@ -16,6 +16,8 @@ namespace ValleLia.Entities.Facility
     using ValleLia.Tools;
     using ValleLia.Primitives;
     using ValleLia.Entities;
+    using Point = ValleLia.Math.Point;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     /// <summary>
     /// サポートのジョイントのクラスです。

@@ -3,6 +3,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using System;
 using System.Collections.Generic;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,8 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Primitives;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -6,6 +6,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Entities.FacilityItems;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,10 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Entities.FacilityItems;
 using ViewMaskFlags = ValleLia.Databases.Part.ViewMaskFlags;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -18,6 +18,9 @@ namespace ValleLia.Entities.Facility
 	using Rectangle = ValleLia.Primitives.Rectangle;
 	using Text = ValleLia.Primitives.Text;
 	using Color = System.Drawing.Color;
+	using Calc = ValleLia.Math.Calc;
+	using Point = ValleLia.Math.Point;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 	/// <summary>機器番号を表すクラス。このクラスによりマークで囲まれた符号を記載します。</summary>
 	[Serializable]

@@ -13,6 +13,7 @@ using static ValleLia.Application;
 using ValleLia.Forms;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Tools;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

@@ -13,6 +13,10 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
+using Circle = ValleLia.Math.Circle;
+using Ellipse = ValleLia.Math.Ellipse;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -6,6 +6,8 @@ using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -14,6 +14,8 @@ namespace ValleLia.Entities.Facility
   using ValleLia.Math;
   using ValleLia.Primitives;
   using ValleLia.Tools;
+  using Line = ValleLia.Math.Line;
+  using Point = ValleLia.Math.Point;
 
   public partial class Pipe : FacilityEntity, IModifyOnAxis, IRoute, IRotate, IReverse, IShowSectionMark, IDordeNoExport, IIFCExportInsulationThickness
   {

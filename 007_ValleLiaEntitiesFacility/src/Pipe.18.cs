@@ -13,6 +13,7 @@ using static ValleLia.Application;
 using System.Windows.Forms;
 using ValleLia.Entities.Parts;
 using ValleLia.Forms.Controls;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Facility
 {

@@ -17,6 +17,8 @@ using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Block;
 using ValleLia.Forms;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

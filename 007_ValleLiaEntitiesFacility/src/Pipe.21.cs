@@ -13,6 +13,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 
 using ValleLia.Entities.FacilityItems;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 #endregion
 

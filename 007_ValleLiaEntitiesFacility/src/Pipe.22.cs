@@ -93,6 +93,7 @@ using ValleLia.Entities.FacilityItems.UnitPiping.Option;
 using ValleLia.DataTypes.Numbering;
 using System.Security.Cryptography;
 using ValleLia.Entities.ExchangeEntity.Old.FacilityItems;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -16,6 +16,8 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

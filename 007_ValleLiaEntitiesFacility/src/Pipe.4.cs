@@ -8,6 +8,9 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Arc = ValleLia.Math.Arc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -11,6 +11,7 @@ using ValleLia.Entities.Controls;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
 using ValleLia.Entities.Facility.Forms;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

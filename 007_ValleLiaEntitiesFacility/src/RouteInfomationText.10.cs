@@ -16,6 +16,7 @@ using ValleLia.Tools;
 using ValleLia.Forms;
 
 using StringCollection = System.Collections.Specialized.StringCollection;
+using Calc = ValleLia.Math.Calc;
 
 
 namespace ValleLia.Entities.Facility

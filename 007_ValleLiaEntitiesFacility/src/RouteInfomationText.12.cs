@@ -7,6 +7,7 @@ using ValleLia.Primitives;
 using ValleLia.Math;
 using Text = ValleLia.Primitives.Text;
 using Alignment = ValleLia.Drawing.Text.Alignment;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -7,6 +7,9 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using Calc = ValleLia.Math.Calc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -7,6 +7,7 @@ using ValleLia.Drawing.Visualization;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

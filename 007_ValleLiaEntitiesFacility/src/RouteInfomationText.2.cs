@@ -8,6 +8,9 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

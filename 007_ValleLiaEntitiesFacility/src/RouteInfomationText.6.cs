@@ -4,6 +4,10 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using Arc = ValleLia.Math.Arc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,11 @@ using System;
 using System.Collections.Specialized;
 using System.Runtime.InteropServices;
 using Alignment = ValleLia.Drawing.Text.Alignment;
+using Arc = ValleLia.Math.Arc;
+using Circle = ValleLia.Math.Circle;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -8,6 +8,7 @@ using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
 using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

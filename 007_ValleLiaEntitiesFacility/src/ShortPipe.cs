@@ -9,6 +9,10 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using static ValleLia.Application;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 
 namespace ValleLia.Entities.Facility {

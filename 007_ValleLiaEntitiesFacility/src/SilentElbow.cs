@@ -11,6 +11,9 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using App = ValleLia.Application;
 using System.Collections.Specialized;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 /// <summary>
 /// 消音エルボ

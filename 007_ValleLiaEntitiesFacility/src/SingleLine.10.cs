@@ -9,6 +9,8 @@ using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using static ValleLia.Application;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

@@ -7,6 +7,9 @@ using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using Arc = ValleLia.Math.Arc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

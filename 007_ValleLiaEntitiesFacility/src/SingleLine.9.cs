@@ -13,6 +13,7 @@ using ValleLia.Shading;
 using System.Drawing;
 using Point = ValleLia.Math.Point;
 using SystemColors = ValleLia.Application.SystemColors;
+using Calc = ValleLia.Math.Calc;
 
 namespace ValleLia.Entities.Facility
 {

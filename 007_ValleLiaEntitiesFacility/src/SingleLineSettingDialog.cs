@@ -10,6 +10,7 @@ using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Entities.Facility {

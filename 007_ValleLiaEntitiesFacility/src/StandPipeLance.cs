@@ -11,6 +11,7 @@ using ValleLia.Primitives;
 using ValleLia.Drawing;
 using ValleLia.Shading;
 using ValleLia.Forms;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Specialized;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

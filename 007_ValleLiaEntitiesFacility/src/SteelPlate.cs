@@ -12,6 +12,10 @@ using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,6 +9,7 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

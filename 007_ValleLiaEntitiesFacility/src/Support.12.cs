@@ -12,6 +12,9 @@ using ValleLia.Tools;
 using Property = ValleLia.Tools.Property;
 using static ValleLia.Math.Calc;
 using static ValleLia.Tools.SteelSizeTable;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -7,6 +7,8 @@ using System;
 using System.Collections.Generic;
 using Color = System.Drawing.Color;
 using System.Linq;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

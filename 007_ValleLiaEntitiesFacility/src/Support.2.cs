@@ -13,6 +13,7 @@ using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using SteelSizeTable = ValleLia.Tools.SteelSizeTable;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

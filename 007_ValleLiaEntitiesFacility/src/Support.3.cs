@@ -5,6 +5,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Primitives;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

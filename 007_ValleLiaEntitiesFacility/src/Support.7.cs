@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using PT = ValleLia.Entities.PlanParameter;
 using UT = ValleLia.Entities.Utility;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {

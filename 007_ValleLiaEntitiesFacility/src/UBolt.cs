@@ -7,6 +7,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using static ValleLia.Databases.DbEntity;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
 {

@@ -13,6 +13,8 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
+using PolygonMesh = ValleLia.Math.PolygonMesh;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 #nullable disable
 

@@ -11,6 +11,7 @@ namespace ValleLia.Entities.Facility
 	using Math;
 	using Primitives;
 	using Tools;
+	using Point = ValleLia.Math.Point;
 
 	/// <summary>
 	/// 弁類エンティティのクラスです。

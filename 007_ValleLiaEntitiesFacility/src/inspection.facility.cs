@@ -9,6 +9,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using Bezier = ValleLia.Math.Bezier;
+using Line = ValleLia.Math.Line;
 
 public partial class ElectricWire : CommonEntity, IMove, IRotate, IScale, IReverse, IModifyPoint, IBaseFloorName, IRouteInfomation, IDeleteRange
 {

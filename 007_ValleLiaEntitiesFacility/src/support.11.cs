@@ -5,6 +5,7 @@ namespace ValleLia.Entities.Facility {
 	using ValleLia.Tools;
 	using ValleLia.Drawing;
 	using ValleLia.Drawing.Text;
+	using Calc = ValleLia.Math.Calc;
 
 	/// <summary>
 	/// サポート

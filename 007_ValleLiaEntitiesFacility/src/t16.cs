@@ -11,6 +11,10 @@ namespace ValleLia.Entities.Facility
 	using System.Collections.Generic;
 	using System.Collections.Specialized;
 	using System.Text;
+	using Line = ValleLia.Math.Line;
+	using Point = ValleLia.Math.Point;
+	using Rectangle = ValleLia.Math.Rectangle;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 	/// <summary>短管</summary>
 	[Serializable]

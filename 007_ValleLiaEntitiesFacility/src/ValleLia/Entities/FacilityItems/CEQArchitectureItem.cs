@@ -3,6 +3,7 @@ using ValleLia.Primitives;
 using ValleLia.Databases;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.FacilityItems
 {

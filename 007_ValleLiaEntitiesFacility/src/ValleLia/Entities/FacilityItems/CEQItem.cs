@@ -9,6 +9,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Entities.FacilityItems
 {

@@ -4,6 +4,7 @@ namespace ValleLia.Entities.FacilityItems
     using System.Reflection;
     using Tools;
     using Facility;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     [DefaultMember("Item")]
     public class CEQItems : System.Collections.Generic.Dictionary<string, CEQItem>

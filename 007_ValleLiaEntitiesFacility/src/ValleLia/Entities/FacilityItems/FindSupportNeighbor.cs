@@ -12,6 +12,7 @@ using ResEntities = ValleLia.Application.Properties.Resources;
 using Point = ValleLia.Math.Point;
 using Attribute = ValleLia.Databases.Attribute;
 using ValleLia.Drawing;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.FacilityItems {
 

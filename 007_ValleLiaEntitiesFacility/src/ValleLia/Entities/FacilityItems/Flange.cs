@@ -9,6 +9,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Primitives;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.FacilityItems
 {
