@@ -1895,7 +1895,7 @@ namespace ValleLia.Entities.General
 				// billboard text is laid on the XY plane.
 				if (Billboard == true && drawingSurface.Type == DrawingSurfaceType.PaperLayout)
 				{
-					Primitives.Text text1 = (primitiveText.Clone() as Text);
+					Primitives.Text text1 = (primitiveText.Clone() as Primitives.Text);
 					text1.TypeOfText = Primitives.Text.DrawingType.BillboardSurface;
 					if (CheckMode == true)
 						text1.SetPenColor(checkColor);
@@ -1903,7 +1903,7 @@ namespace ValleLia.Entities.General
 				}
 				else if (Billboard == true)
 				{
-					Primitives.Text text2 = (primitiveText.Clone() as Text);
+					Primitives.Text text2 = (primitiveText.Clone() as Primitives.Text);
 					Math.Point   point1 = Math.Point.XVector;
 					text2.Vector = point1;
 					Math.Point   point2 = Math.Point.ZVector;
@@ -1917,7 +1917,7 @@ namespace ValleLia.Entities.General
 					Primitives.Text text2 = primitiveText;
 					if (CheckMode == true)
 					{
-						text2 = (primitiveText.Clone() as Text);
+						text2 = (primitiveText.Clone() as Primitives.Text);
 						text2.SetPenColor(checkColor);
 					}
 					text2.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
@@ -2002,7 +2002,7 @@ namespace ValleLia.Entities.General
 				Math.Point[] point;
 				if (Billboard == true)
 				{
-					Text text1 = (primitiveText.Clone() as Text);
+					Primitives.Text text1 = (primitiveText.Clone() as Primitives.Text);
 					Math.Point   point2 = Math.Point.XVector;
 					text1.Vector = point2;
 					Math.Point   point3 = Math.Point.ZVector;
@@ -2101,7 +2101,7 @@ namespace ValleLia.Entities.General
 
 			if (Billboard == true)
 			{
-				Primitives.Text text = (primitiveText.Clone() as Text);
+				Primitives.Text text = (primitiveText.Clone() as Primitives.Text);
 				text.TypeOfText = Primitives.Text.DrawingType.BillboardSurface;
 				if (CheckMode == true)
 					text.SetCGColor(checkColor);
@@ -2113,7 +2113,7 @@ namespace ValleLia.Entities.General
 				Primitives.Text text = primitiveText;
 				if (CheckMode == true)
 				{
-					text = (primitiveText.Clone() as Text);
+					text = (primitiveText.Clone() as Primitives.Text);
 					if (CheckMode == true)
 						text.SetCGColor(checkColor);
 				}
@@ -2326,7 +2326,7 @@ namespace ValleLia.Entities.General
 			Arc additionalArc = (primitiveAdditionalArc.Clone() as Arc);
 			primitives.Add(additionalArc);
 
-			Text text = (primitiveText.Clone() as Text);
+			Primitives.Text text = (primitiveText.Clone() as Primitives.Text);
 			if (Billboard == true &&
 				drawingSurface.Type != DrawingSurfaceType.PaperLayout)
 			{

@@ -708,8 +708,8 @@ namespace ValleLia.Entities.General
 
 				foreach (ValleLia.Primitives.Primitive primitive in primitives)
 				{
-					SteelOfLType l = primitive as SteelOfLType;
-					SteelOfCType c = primitive as SteelOfCType;
+					Primitives.SteelOfLType l = primitive as Primitives.SteelOfLType;
+					Primitives.SteelOfCType c = primitive as Primitives.SteelOfCType;
 					SteelOfFlatType f = primitive as SteelOfFlatType;
 
 					if (l != null)
@@ -2415,12 +2415,12 @@ namespace ValleLia.Entities.General
 			Primitives.SteelOfLType p2;
 			Primitives.SteelOfLType p3;
 			SteelOfFlatType[] pF;
-			SteelOfCType c2;
+			Primitives.SteelOfCType c2;
 			Primitives.SteelOfLType p4;
 			Primitives.SteelOfLType p5;
 			Primitives.SteelOfCType c3;
-			SteelOfLType p6;
-			SteelOfLType p7;
+			Primitives.SteelOfLType p6;
+			Primitives.SteelOfLType p7;
 			Primitives.SteelOfLType p8;
 			Primitives.SteelOfLType p9;
 
@@ -2454,8 +2454,8 @@ namespace ValleLia.Entities.General
 			{
 				for (int i = 0; i < count; i++)
 				{
-					primitive[i] = new SteelOfLType();
-					p = primitive[i] as SteelOfLType;
+					primitive[i] = new Primitives.SteelOfLType();
+					p = primitive[i] as Primitives.SteelOfLType;
 					p.PenColor = this.PenColor;
 					p.PenPattern = this.PenPattern;
 					p.PenWidth = this.PenWidth;
@@ -2481,8 +2481,8 @@ namespace ValleLia.Entities.General
 				{
 					for (int i = 0; i < count; i++)
 					{
-						primitive[i] = new SteelOfCType();
-						c = primitive[i] as SteelOfCType;
+						primitive[i] = new Primitives.SteelOfCType();
+						c = primitive[i] as Primitives.SteelOfCType;
 						c.PenColor = this.PenColor;
 						c.PenPattern = this.PenPattern;
 						c.PenWidth = this.PenWidth;
@@ -2544,7 +2544,7 @@ namespace ValleLia.Entities.General
 				case BracketType.WallHorizonBracket:
 					// In a wall horizontal bracket this path always casts to SteelOfLType, so the
 					// "C" steel type gives null members here.
-					p = primitive[0] as SteelOfLType;	//	横方向
+					p = primitive[0] as Primitives.SteelOfLType;	//	横方向
 					p.Normal = this.Vector;
 					p.Vector = this.YVector;
 					p.Depth = this.Width;
@@ -2556,7 +2556,7 @@ namespace ValleLia.Entities.General
 					p.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfLower = 45d;
 
-					p = primitive[1] as SteelOfLType;	//	縦方向
+					p = primitive[1] as Primitives.SteelOfLType;	//	縦方向
 					p.Normal = this.Normal;
 					p.Vector = this.YVector;
 					p.Depth = this.Height;
@@ -2587,7 +2587,7 @@ namespace ValleLia.Entities.General
 					double widthH = Math.Point.Valvavan(pointSub, this.Vector);
 					double heightH = Math.Point.Valvavan(pointSub, this.Normal);
 
-					p2 = primitive[2] as SteelOfLType;
+					p2 = primitive[2] as Primitives.SteelOfLType;
 					Math.Line lineH = new Math.Line(point1, point2);
 					p2.Normal = lineH.Vector;
 					p2.Vector = Math.Point.Cross(this.Vector, p2.Normal).UnitVector();
@@ -2623,7 +2623,7 @@ namespace ValleLia.Entities.General
 					{
 						for (int i = 0; i < primitive.Length; i++)
 						{
-							p3 = (SteelOfLType)primitive[i];
+							p3 = (Primitives.SteelOfLType)primitive[i];
 							p3.Normal = -p3.Normal;
 							p3.Vector = -p3.Vector;
 							p3.BasePoint += this.YVector * this.SteelHeightB;
@@ -2647,7 +2647,7 @@ namespace ValleLia.Entities.General
 					}
 					break;
 				case BracketType.WallVerticalBracket:
-					p = primitive[0] as SteelOfLType;					//	横方向
+					p = primitive[0] as Primitives.SteelOfLType;					//	横方向
 					p.Normal = this.Vector;
 					p.Vector = this.YVector;
 					p.Depth = this.Width;
@@ -2659,7 +2659,7 @@ namespace ValleLia.Entities.General
 					p.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfLower = 45d;
 
-					p = primitive[3] as SteelOfLType;					//	横方向
+					p = primitive[3] as Primitives.SteelOfLType;					//	横方向
 					p.Normal = -this.Vector;
 					p.Vector = -this.YVector;
 					p.Depth = this.Width;
@@ -2671,7 +2671,7 @@ namespace ValleLia.Entities.General
 					p.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfUpper = 45d;
 
-					p = primitive[1] as SteelOfLType;
+					p = primitive[1] as Primitives.SteelOfLType;
 					p.Normal = this.Normal;
 					p.Vector = this.YVector;
 					p.Depth = this.Height;
@@ -2682,7 +2682,7 @@ namespace ValleLia.Entities.General
 					p.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfUpper = 45d;
 
-					p = primitive[4] as SteelOfLType;
+					p = primitive[4] as Primitives.SteelOfLType;
 					p.Normal = -this.Normal;
 					p.Vector = -this.YVector;
 					p.Depth = this.Height;
@@ -2710,7 +2710,7 @@ namespace ValleLia.Entities.General
 					double widthH2 = Math.Point.Valvavan(pointSub2, this.Vector);
 					double heightH2 = Math.Point.Valvavan(pointSub2, this.Normal);
 
-					p3 = primitive[2] as SteelOfLType;
+					p3 = primitive[2] as Primitives.SteelOfLType;
 					Math.Line lineH2 = new Math.Line(point3, point4);
 					p3.Normal = lineH2.Vector;
 					p3.Vector = Math.Point.Cross(this.Vector, p3.Normal).UnitVector();
@@ -2723,7 +2723,7 @@ namespace ValleLia.Entities.General
 					p3.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 					p3.CutAngleOfLower = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(widthH2, heightH2)));
 
-					p4 = primitive[5] as SteelOfLType;
+					p4 = primitive[5] as Primitives.SteelOfLType;
 					Math.Line lineH4 = new Math.Line(point3, point4);
 					p4.Normal = -lineH4.Vector;
 					p4.Vector = Math.Point.Cross(this.Vector, p4.Normal).UnitVector();
@@ -2736,7 +2736,7 @@ namespace ValleLia.Entities.General
 					p4.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 					p4.CutAngleOfLower = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(heightH2, widthH2)));
 
-					p5 = primitive[6] as SteelOfLType;					//	横方向
+					p5 = primitive[6] as Primitives.SteelOfLType;					//	横方向
 					p5.Normal = -this.YVector;
 					p5.Vector = this.Vector;
 					// The three tie members span the depth between the two faces, without the two
@@ -2744,13 +2744,13 @@ namespace ValleLia.Entities.General
 					p5.Depth = (this.Length - this.SteelHeightB * 2);
 					p5.BasePoint = this.basePoint;
 
-					p6 = primitive[7] as SteelOfLType;					//	上の面
+					p6 = primitive[7] as Primitives.SteelOfLType;					//	上の面
 					p6.Normal = -this.YVector;
 					p6.Vector = this.Normal;
 					p6.Depth = (this.Length - this.SteelHeightB * 2);
 					p6.BasePoint = this.basePoint - this.Normal * this.Height;
 
-					p7 = primitive[8] as SteelOfLType;					//	下の面
+					p7 = primitive[8] as Primitives.SteelOfLType;					//	下の面
 					p7.Normal = this.YVector;
 					p7.Vector = -this.Vector;
 					p7.Depth = (this.Length - this.SteelHeightB * 2);
@@ -2791,7 +2791,7 @@ namespace ValleLia.Entities.General
 						// they are.
 						for (int i = 0; i < 6; i++)
 						{
-							p8 = primitive[i] as SteelOfLType;
+							p8 = primitive[i] as Primitives.SteelOfLType;
 							p8.Normal = -p8.Normal;
 							p8.Vector = -p8.Vector;
 
@@ -2826,7 +2826,7 @@ namespace ValleLia.Entities.General
 					string l1 = "L";
 					if (this.SteelTypeOfBracket == l1)
 					{
-						p4 = primitive[0] as SteelOfLType;
+						p4 = primitive[0] as Primitives.SteelOfLType;
 						p4.Normal = this.Vector;
 						p4.Vector = this.YVector;
 						p4.Depth = this.Width;
@@ -2848,7 +2848,7 @@ namespace ValleLia.Entities.General
 							thickness = 0;
 						}
 
-						p5 = primitive[1] as SteelOfLType;
+						p5 = primitive[1] as Primitives.SteelOfLType;
 						p5.Normal = this.Normal;
 						p5.Vector = this.YVector;
 						p5.Depth = this.Height - thickness;
@@ -2859,7 +2859,7 @@ namespace ValleLia.Entities.General
 						p5.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 						p5.CutAngleOfUpper = 45d;
 
-						p5 = primitive[2] as SteelOfLType;
+						p5 = primitive[2] as Primitives.SteelOfLType;
 						p5.Normal = -this.Normal;
 						p5.Vector = this.YVector;
 						p5.Depth = this.Height - thickness;
@@ -2874,7 +2874,7 @@ namespace ValleLia.Entities.General
 						{
 							for (int i = 0; i < primitive.Length; i++)
 							{
-								p2 = (SteelOfLType)primitive[i];
+								p2 = (Primitives.SteelOfLType)primitive[i];
 								p2.Normal = -p2.Normal;
 								p2.Vector = -p2.Vector;
 								p2.BasePoint += this.YVector * this.SteelHeightB;
@@ -2895,7 +2895,7 @@ namespace ValleLia.Entities.General
 						string c1 = "C";
 						if (this.SteelTypeOfBracket == c1)
 						{
-							c2 = primitive[0] as SteelOfCType;
+							c2 = primitive[0] as Primitives.SteelOfCType;
 							c2.Normal = this.Vector;
 							c2.Vector = this.YVector;
 							c2.Depth = this.Width;
@@ -2909,7 +2909,7 @@ namespace ValleLia.Entities.General
 								thickness = 0;
 							}
 
-							c2 = primitive[1] as SteelOfCType;
+							c2 = primitive[1] as Primitives.SteelOfCType;
 							c2.Normal = this.Normal;
 							c2.Vector = this.YVector;
 							// Channel uprights also leave out the top member's depth SteelHeightA,
@@ -2920,7 +2920,7 @@ namespace ValleLia.Entities.General
 							Math.Point v43 = this.YVector * (this.SteelHeightB / 2);
 							c2.BasePoint = this.basePoint - v43 + v42 - v41;
 
-							c2 = primitive[2] as SteelOfCType;
+							c2 = primitive[2] as Primitives.SteelOfCType;
 							c2.Normal = -this.Normal;
 							c2.Vector = this.YVector;
 							c2.Depth = this.Height - (this.SteelHeightA) - thickness;
@@ -2933,7 +2933,7 @@ namespace ValleLia.Entities.General
 							{
 								for (int i = 0; i < primitive.Length; i++)
 								{
-									c3 = (SteelOfCType)primitive[i];
+									c3 = (Primitives.SteelOfCType)primitive[i];
 									c3.Normal = -c3.Normal;
 									c3.Vector = -c3.Vector;
 									c3.BasePoint += this.YVector * this.SteelHeightB;
@@ -2980,7 +2980,7 @@ namespace ValleLia.Entities.General
 					string l2 = "L";
 					if (this.SteelTypeOfBracket == l2)
 					{
-						p9 = primitive[0] as SteelOfLType;
+						p9 = primitive[0] as Primitives.SteelOfLType;
 						p9.Normal = this.Vector;
 						p9.Vector = this.YVector;
 						// The top is two pieces, each Width2 long, set in from both ends. Width2
@@ -2992,7 +2992,7 @@ namespace ValleLia.Entities.General
 						p9.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfLower = 45d;
 
-						p9 = primitive[1] as SteelOfLType;
+						p9 = primitive[1] as Primitives.SteelOfLType;
 						p9.Normal = this.Vector;
 						p9.Vector = this.YVector;
 						p9.Depth = this.Width2;
@@ -3002,7 +3002,7 @@ namespace ValleLia.Entities.General
 						p9.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfUpper = 45d;
 
-						p9 = primitive[2] as SteelOfLType;
+						p9 = primitive[2] as Primitives.SteelOfLType;
 						p9.Normal = this.Normal;
 						p9.Vector = this.YVector;
 						p9.Depth = this.Height;
@@ -3013,7 +3013,7 @@ namespace ValleLia.Entities.General
 						p9.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfUpper = 45d;
 
-						p9 = primitive[3] as SteelOfLType;
+						p9 = primitive[3] as Primitives.SteelOfLType;
 						p9.Normal = -this.Normal;
 						p9.Vector = this.YVector;
 						p9.Depth = this.Height;
@@ -3024,7 +3024,7 @@ namespace ValleLia.Entities.General
 						p9.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfLower = 45d;
 
-						p9 = primitive[4] as SteelOfLType;
+						p9 = primitive[4] as Primitives.SteelOfLType;
 						p9.Normal = this.Vector;
 						p9.Vector = this.YVector;
 						p9.Depth = this.Width;
@@ -3036,7 +3036,7 @@ namespace ValleLia.Entities.General
 						{
 							for (int i = 0; i < primitive.Length; i++)
 							{
-								p9 = (SteelOfLType)primitive[i];
+								p9 = (Primitives.SteelOfLType)primitive[i];
 								p9.Normal = -p9.Normal;
 								p9.Vector = -p9.Vector;
 								p9.BasePoint += this.YVector * this.SteelHeightB;
@@ -3057,7 +3057,7 @@ namespace ValleLia.Entities.General
 						string c1 = "C";
 						if (this.SteelTypeOfBracket == c1)
 						{
-							c = primitive[0] as SteelOfCType;
+							c = primitive[0] as Primitives.SteelOfCType;
 							c.Normal = this.Vector;
 							c.Vector = this.YVector;
 							c.Depth = this.Width2;
@@ -3065,7 +3065,7 @@ namespace ValleLia.Entities.General
 							Math.Point v60 = this.YVector * (this.SteelHeightB / 2);
 							c.BasePoint = this.basePoint - v60 + v59;
 
-							c = primitive[1] as SteelOfCType;
+							c = primitive[1] as Primitives.SteelOfCType;
 							c.Normal = this.Vector;
 							c.Vector = this.YVector;
 							c.Depth = this.Width2;
@@ -3073,7 +3073,7 @@ namespace ValleLia.Entities.General
 							Math.Point v62 = this.YVector * (this.SteelHeightB / 2);
 							c.BasePoint = this.basePoint - v62 + v61;
 
-							c = primitive[2] as SteelOfCType;
+							c = primitive[2] as Primitives.SteelOfCType;
 							c.Normal = this.Normal;
 							c.Vector = this.YVector;
 							c.Depth = this.Height - (this.SteelHeightA);
@@ -3082,7 +3082,7 @@ namespace ValleLia.Entities.General
 							Math.Point v65 = this.YVector * (this.SteelHeightB / 2);
 							c.BasePoint = this.basePoint - v65 - v64 - v63;
 
-							c = primitive[3] as SteelOfCType;
+							c = primitive[3] as Primitives.SteelOfCType;
 							c.Normal = -this.Normal;
 							c.Vector = this.YVector;
 							c.Depth = this.Height - (this.SteelHeightA);
@@ -3091,7 +3091,7 @@ namespace ValleLia.Entities.General
 							Math.Point v68 = this.YVector * (this.SteelHeightB / 2);
 							c.BasePoint = this.basePoint - v68 - v67 + v66;
 
-							c = primitive[4] as SteelOfCType;
+							c = primitive[4] as Primitives.SteelOfCType;
 							c.Normal = this.Vector;
 							c.Vector = this.YVector;
 							c.Depth = this.Width;
@@ -3103,7 +3103,7 @@ namespace ValleLia.Entities.General
 							{
 								for (int i = 0; i < primitive.Length; i++)
 								{
-									c = (SteelOfCType)primitive[i];
+									c = (Primitives.SteelOfCType)primitive[i];
 									c.Normal = -c.Normal;
 									c.Vector = -c.Vector;
 									c.BasePoint += this.YVector * this.SteelHeightB;
@@ -3246,7 +3246,7 @@ namespace ValleLia.Entities.General
 			for (int i = 0; i < primitives.Count; i++)
 			{
 				AggregateDataSteel data = new AggregateDataSteel();
-				SteelOfLType lType = primitives[i] as SteelOfLType;
+				Primitives.SteelOfLType lType = primitives[i] as Primitives.SteelOfLType;
 
 				Layer layer = this.FindLayer(this.LayerID);
 				string layerName = "";
@@ -3265,7 +3265,7 @@ namespace ValleLia.Entities.General
 					data.Length = Calc.Round(lType.Depth, 2);
 					data.Value = this.SteelUnitWeight * lType.Depth / 1000d;
 				}
-				SteelOfCType cType = primitives[i] as SteelOfCType;
+				Primitives.SteelOfCType cType = primitives[i] as Primitives.SteelOfCType;
 				if (cType != null)
 				{
 					data.GroupKey = "Steel.CType";

@@ -294,7 +294,7 @@ namespace ValleLia.Entities.General {
             return primitives;
         }
 
-        protected RegularPolygon CreateTriangleSymbolPrimitive(ValleLia.Math.Rectangle rect, bool heightAsBase) {
+        protected Primitives.RegularPolygon CreateTriangleSymbolPrimitive(ValleLia.Math.Rectangle rect, bool heightAsBase) {
             double radius;
             // Without heightAsBase the height is set to that of an equilateral triangle on the box
             // width: √3 × half-width. Example: width 10 gives a height of about 8.66.
@@ -316,7 +316,7 @@ namespace ValleLia.Entities.General {
             return this.CreateTriangleSymbolPrimitive(rect);
         }
 
-        protected RegularPolygon CreateTriangleSymbolPrimitive(ValleLia.Math.Rectangle rect) {
+        protected Primitives.RegularPolygon CreateTriangleSymbolPrimitive(ValleLia.Math.Rectangle rect) {
             Primitives.RegularPolygon primitive;
             ValleLia.Math.Polygon shape = new ValleLia.Math.Polygon();
             shape.Center = rect.Center;

@@ -339,7 +339,7 @@ namespace ValleLia.Entities.General
           if ((!inside && res == Math.Rectangle.ContainsRes.Inside) ||
             (inside && res != Math.Rectangle.ContainsRes.Inside))
           {
-            Primitives.Face item = primitive.GetFacePrimitive(j).Clone() as Face;
+            Primitives.Face item = primitive.GetFacePrimitive(j).Clone() as Primitives.Face;
             if (item != null)
               primitives.Add(item);
           }
@@ -937,7 +937,7 @@ namespace ValleLia.Entities.General
 
         for (int i = 0; i < list.Count; i++)
         {
-          Primitives.Face polyline = list[i] as Face;
+          Primitives.Face polyline = list[i] as Primitives.Face;
           if (polyline != null)
             primitive.Add(polyline);
         }

@@ -2334,13 +2334,13 @@ namespace ValleLia.Entities.General
             // stored primitive is never moved.
             if (IsExternal)
             {
-                p1 = (Cube)p1.Clone();
+                p1 = (Primitives.Cube)p1.Clone();
                 var o1 = ExternalBasePoint;
                 p1.Move(o1);
             }
             if (ds.IsExternal)
             {
-                p2 = (Cube)p2.Clone();
+                p2 = (Primitives.Cube)p2.Clone();
                 var o2 = ds.ExternalBasePoint;
                 p2.Move(o2);
             }
