@@ -225,7 +225,7 @@ namespace ValleLia.Entities.General
 					this.Backup();
 
 					this.hatchStyle = value;
-					this.hatchPitch = HatchStyles.GetHatchPitch(value);
+					this.hatchPitch = Application.HatchStyles.GetHatchPitch(value);
 				}
 			}
 		}
@@ -234,13 +234,13 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				short retVal = HatchStyles.GetHatchStyleType(this.hatchStyle);
+				short retVal = Application.HatchStyles.GetHatchStyleType(this.hatchStyle);
 
 				return retVal;
 			}
 			set
 			{
-				short newID = HatchStyles.GetNearID(value, this.HatchPitch);
+				short newID = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 				if (this.hatchStyle != newID)
 				{
 					this.Backup();
@@ -248,7 +248,7 @@ namespace ValleLia.Entities.General
 					this.hatchStyle = newID;
 					if (newID > 0 && this.hatchPitch < 0.1f)
 					{
-						this.hatchPitch = HatchStyles.GetHatchPitch(newID);
+						this.hatchPitch = Application.HatchStyles.GetHatchPitch(newID);
 					}
 				}
 			}
@@ -261,7 +261,7 @@ namespace ValleLia.Entities.General
 				float retVal = this.hatchPitch;
 				if (retVal < 0.1f)
 				{
-					retVal = HatchStyles.GetHatchPitch(this.hatchStyle);
+					retVal = Application.HatchStyles.GetHatchPitch(this.hatchStyle);
 				}
 
 				return retVal;
@@ -273,7 +273,7 @@ namespace ValleLia.Entities.General
 					this.Backup();
 					this.hatchPitch = value;
 
-					this.hatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
 				}
 			}
 		}
@@ -927,7 +927,7 @@ namespace ValleLia.Entities.General
 			{
 				// Each component goes through its own setter, so one SteelSize assignment can make
 				// up to five undo backups, and each setter keeps the arranged base point fixed.
-				SteelSizeTable.Item item = SteelSizeTable.Item.Parse(value);
+				Application.SteelSizeTable.Item item = Application.SteelSizeTable.Item.Parse(value);
 				this.SteelHeightA = item.H;
 				this.SteelHeightB = item.B;
 				this.SteelThicknessA = item.T1;

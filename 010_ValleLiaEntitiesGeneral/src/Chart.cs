@@ -6,7 +6,7 @@ using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
-using ValleLia.Shading.DirectX;
+using static ValleLia.Shading.DirectX;
 using ValleLia.Shading.DirectX.DrawContext;
 using ValleLia.Primitives;
 using ValleLia.Tools;

@@ -897,7 +897,7 @@ namespace ValleLia.Entities.General
 			if ( this.Style.AutoBreak == false && !this.Style.IsDistributed() ) {
 				// 縮小して全体表示を行わず、デコレーションで幅に合わせない場合
 				if ( this.Style.ShrinkToFit == false
-				 && !( this.Style.DecorationToFit == true && this.Style.Decoration == ChartDecoration.Empty ) ) {
+				 && !( this.Style.DecorationToFit == true && this.Style.Decoration == Primitives.Text.DecorationType.None ) ) {
 					// プロパティ値のデコレーションに合わせない場合は何もしない
 					if ( this.Style.DecorationToFit == false ) {
 						return;

@@ -1,12 +1,13 @@
 using ValleLia.Drawing.Text;
 using ValleLia.Drawing;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using DecorationType = ValleLia.Primitives.Text.DecorationType;
 
 namespace ValleLia.Entities.General;
 

@@ -286,7 +286,7 @@ namespace ValleLia.Entities.General
 			}
 
 			// 図面プロパティからDotCADの設定値を引く
-			StringCollection sameIDs = PropertyInfos.GetSameIDs(propertyID);
+			StringCollection sameIDs = Application.PropertyInfos.GetSameIDs(propertyID);
 			if (sameIDs != null)
 			{
 				// 図面プロパティが存在する場合

@@ -1,6 +1,6 @@
 using ValleLia.Drawing;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using System;
 using System.Collections.Generic;
 namespace ValleLia.Entities.General {

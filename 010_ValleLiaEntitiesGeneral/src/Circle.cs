@@ -178,7 +178,7 @@ namespace ValleLia.Entities.General
 
 					// Choosing a style directly always resets the pitch to that style's default.
 					short hatchStyle = this.primitive.HatchStyle;
-					float hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+					float hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 					this.primitive.HatchPitch = hatchPitch;
 				}
 			}
@@ -189,12 +189,12 @@ namespace ValleLia.Entities.General
 			get
 			{
 				short hatchStyle = this.primitive.HatchStyle;
-				short hatchStyleType = HatchStyles.GetHatchStyleType(hatchStyle);
+				short hatchStyleType = Application.HatchStyles.GetHatchStyleType(hatchStyle);
 				return hatchStyleType;
 			}
 			set
 			{
-				short nearID = HatchStyles.GetNearID(value, this.HatchPitch);
+				short nearID = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 				if(this.primitive.HatchStyle != nearID)
 				{
 					this.Backup();
@@ -206,7 +206,7 @@ namespace ValleLia.Entities.General
 					// refilled from the style's default.
 					if(hatchStyle > 0 && circle.HatchPitch < 0.1f)
 					{
-						float hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+						float hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 						this.primitive.HatchPitch = hatchPitch;
 					}
 				}
@@ -225,7 +225,7 @@ namespace ValleLia.Entities.General
 				if(hatchPitch < 0.1f)
 				{
 					short hatchStyle = circle.HatchStyle;
-					hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+					hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 				return hatchPitch;
 			}
@@ -239,7 +239,7 @@ namespace ValleLia.Entities.General
 					{
 						this.Backup();
 						this.primitive.HatchPitch = value;
-						this.primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+						this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
 					}
 				}
 			}

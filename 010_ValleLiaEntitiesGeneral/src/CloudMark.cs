@@ -227,7 +227,7 @@ namespace ValleLia.Entities.General
 					Backup();
 					primitive.HatchStyle = value;
 					//ハッチ線の幅をアップデート
-					var pitch = HatchStyles.GetHatchPitch(primitive.HatchStyle); 
+					var pitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle); 
 					primitive.HatchPitch = pitch;
 
 					GC.KeepAlive(this);
@@ -243,7 +243,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				short ret = HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+				short ret = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
 				GC.KeepAlive(this);
 				return ret;
 			}
@@ -252,7 +252,7 @@ namespace ValleLia.Entities.General
 				// Changing the type selects the nearest style ID for the current pitch. The pitch
 				// is reset from the style table only when the stored pitch is below the 0.1
 				// minimum.
-				short newHatchStyle = HatchStyles.GetNearID(value, HatchPitch);
+				short newHatchStyle = Application.HatchStyles.GetNearID(value, HatchPitch);
 				if (primitive.HatchStyle != newHatchStyle)
 				{
 					Backup();
@@ -265,7 +265,7 @@ namespace ValleLia.Entities.General
 					short style = tempPrimitive.HatchStyle;
 					if (style > 0 && tempPrimitive.HatchPitch < 0.1f)
 					{
-						pitch = HatchStyles.GetHatchPitch(style);
+						pitch = Application.HatchStyles.GetHatchPitch(style);
 						primitive.HatchPitch = pitch;
 					}
 
@@ -290,7 +290,7 @@ namespace ValleLia.Entities.General
 				if (ret < 0.1f)
 				{
 					short hatchStyle = tempPrimitive.HatchStyle;
-					ret = HatchStyles.GetHatchPitch(hatchStyle);
+					ret = Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 				GC.KeepAlive(this);
 				return ret;
@@ -306,7 +306,7 @@ namespace ValleLia.Entities.General
 						Backup();
 						primitive.HatchPitch = value;
 
-						primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+						primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
 						GC.KeepAlive(this);
 					}
 				}

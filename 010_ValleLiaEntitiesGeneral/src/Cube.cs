@@ -166,7 +166,7 @@ namespace ValleLia.Entities.General
 					this.Backup();
 					this.primitive.HatchStyle = value;
 					// Changing the style resets the pitch to that style's standard value.
-					this.primitive.HatchPitch = HatchStyles.GetHatchPitch(
+					this.primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(
 						this.primitive.HatchStyle);
 					GC.KeepAlive(this);
 				}
@@ -178,7 +178,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				short ret = HatchStyles.GetHatchStyleType(
+				short ret = Application.HatchStyles.GetHatchStyleType(
 					this.primitive.HatchStyle);
 				GC.KeepAlive(this);
 				return ret;
@@ -188,7 +188,7 @@ namespace ValleLia.Entities.General
 				// Picks the style ID nearest to the requested type at the current pitch. When a
 				// real style results but the stored pitch is unset (below 0.1), the standard pitch
 				// for that style is filled in.
-				short pitch = HatchStyles.GetNearID((short) value, this.HatchPitch);
+				short pitch = Application.HatchStyles.GetNearID((short) value, this.HatchPitch);
 				if(this.primitive.HatchStyle != pitch)
 				{
 					this.Backup();
@@ -198,7 +198,7 @@ namespace ValleLia.Entities.General
 					short s = c.HatchStyle;
 					if(s > 0 && c.HatchPitch < 0.1F)
 					{
-						float f = HatchStyles.GetHatchPitch(s);
+						float f = Application.HatchStyles.GetHatchPitch(s);
 						this.primitive.HatchPitch = f;		// 有効値がセットされていない場合、標準の間隔
 					}
 					GC.KeepAlive(this);
@@ -218,7 +218,7 @@ namespace ValleLia.Entities.General
 				if(f < 0.1F)
 				{
 					short s = c.HatchStyle;
-					f = HatchStyles.GetHatchPitch(s);
+					f = Application.HatchStyles.GetHatchPitch(s);
 				}
 				GC.KeepAlive(this);
 				return f;
@@ -231,7 +231,7 @@ namespace ValleLia.Entities.General
 				{
 					this.Backup();
 					this.primitive.HatchPitch = value;
-					this.primitive.HatchStyle = HatchStyles.GetNearID(
+					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(
 						this.HatchStyle, this.HatchPitch);
 					GC.KeepAlive(this);
 				}
@@ -1451,7 +1451,7 @@ namespace ValleLia.Entities.General
 		{
 			// Display setup for cut-out ranges: a fixed alpha type and all hidden-line and mesh
 			// outputs turned off.
-			this.primitive.ShadingAlphaType = ShadingSettings.AlphaTypes.琥珀;
+			this.primitive.ShadingAlphaType = Application.ShadingSettings.AlphaTypes.琥珀;
 			this.primitive.HL_NoneHiddenLine = true;
 			this.primitive.HL_NoneHideMesh = true;
 			this.primitive.HL_NoneGapHideMesh = true;

@@ -156,7 +156,7 @@ namespace ValleLia.Entities.General
                     primitive.HatchStyle = value;
                     // Changing the style resets the pitch to that style's default, which discards
                     // any custom pitch.
-                    primitive.HatchPitch = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+                    primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
                 }
             }
         }
@@ -167,12 +167,12 @@ namespace ValleLia.Entities.General
         /// </summary>
         public override short HatchStyleType
         {
-            get => HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+            get => Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
             set
             {
                 // The requested type is mapped to the nearest defined style ID that keeps the
                 // current pitch.
-                short hatchStyleWork = HatchStyles.GetNearID(value, HatchPitch);
+                short hatchStyleWork = Application.HatchStyles.GetNearID(value, HatchPitch);
                 if (primitive.HatchStyle != hatchStyleWork)
                 {
                     Backup();
@@ -183,7 +183,7 @@ namespace ValleLia.Entities.General
                     // (below 0.1) and a real style (ID above 0) is chosen.
                     if (id > 0 && hsPrimitive.HatchPitch < 0.1f)
                     {
-                        primitive.HatchPitch = HatchStyles.GetHatchPitch(id);
+                        primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(id);
                     }
                 }
             }
@@ -204,7 +204,7 @@ namespace ValleLia.Entities.General
                 if (rc < 0.1f)
                 {
                     short id = hsPrimitive.HatchStyle;
-                    rc = HatchStyles.GetHatchPitch(id);
+                    rc = Application.HatchStyles.GetHatchPitch(id);
                 }
                 return rc;
             }
@@ -220,7 +220,7 @@ namespace ValleLia.Entities.General
                         primitive.HatchPitch = value;
                         // The style is re-matched to the new pitch, so HatchStyle can change as a
                         // side effect of setting HatchPitch.
-                        primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                        primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
                     }
                 }
             }

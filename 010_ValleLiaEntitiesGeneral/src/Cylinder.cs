@@ -188,7 +188,7 @@ namespace ValleLia.Entities.General
                 {
                     Backup();
                     primitive.HatchStyle = value;
-                    float num = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+                    float num = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
                     primitive.HatchPitch = num;
                     GC.KeepAlive(this);
                 }
@@ -199,7 +199,7 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                short num = HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+                short num = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
                 GC.KeepAlive(this);
                 return num;
             }
@@ -208,7 +208,7 @@ namespace ValleLia.Entities.General
             // below the 0.1 minimum.
             set
             {
-                short num = HatchStyles.GetNearID(value, HatchPitch);
+                short num = Application.HatchStyles.GetNearID(value, HatchPitch);
                 if (primitive.HatchStyle != num)
                 {
                     Backup();
@@ -217,7 +217,7 @@ namespace ValleLia.Entities.General
                     short hatchStyle = obj.HatchStyle;
                     if ((hatchStyle > 0) && (obj.HatchPitch < 0.1f))
                     {
-                        float hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+                        float hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
                         primitive.HatchPitch = hatchPitch;
                     }
                     GC.KeepAlive(this);
@@ -236,7 +236,7 @@ namespace ValleLia.Entities.General
                 if (hatchPitch < 0.1f)
                 {
                     short hatchStyle = cylinder.HatchStyle;
-                    hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+                    hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
                 }
                 GC.KeepAlive(this);
                 return hatchPitch;
@@ -249,7 +249,7 @@ namespace ValleLia.Entities.General
                 {
                     Backup();
                     primitive.HatchPitch = value;
-                    primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                    primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
                     GC.KeepAlive(this);
                 }
             }
@@ -1062,7 +1062,7 @@ namespace ValleLia.Entities.General
 
         public void SetShadingPreviewMode()
         {
-            primitive.ShadingAlphaType = ShadingSettings.AlphaTypes.Animation;
+            primitive.ShadingAlphaType = Application.ShadingSettings.AlphaTypes.Animation;
             primitive.HL_NoneHiddenLine = true;
             primitive.HL_NoneHideMesh = true;
             primitive.HL_NoneGapHideMesh = true;

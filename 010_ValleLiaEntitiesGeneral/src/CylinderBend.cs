@@ -150,7 +150,7 @@ public class CylinderBend : CommonEntity
                 primitive.HatchStyle = value;
                 // A new style always resets the pitch to that style's default, unlike the
                 // HatchStyleType setter, which keeps an existing pitch.
-                var p = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+                var p = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
                 primitive.HatchPitch = p;
 
                 GC.KeepAlive(this);
@@ -162,7 +162,7 @@ public class CylinderBend : CommonEntity
     {
         get
         {
-            var ret = HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+            var ret = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
             GC.KeepAlive(this);
             return ret;
         }
@@ -170,7 +170,7 @@ public class CylinderBend : CommonEntity
         {
             // The incoming type is first mapped to a concrete style ID using the current pitch, so
             // the equality check compares IDs rather than raw types.
-            value = HatchStyles.GetNearID(value, HatchPitch);
+            value = Application.HatchStyles.GetNearID(value, HatchPitch);
             if (primitive.HatchStyle == value)
                 return;
 
@@ -182,7 +182,7 @@ public class CylinderBend : CommonEntity
             // for a real style (ID above zero).
             if (id > 0 && P.HatchPitch < 0.1f)
             {
-                var p = HatchStyles.GetHatchPitch(id);
+                var p = Application.HatchStyles.GetHatchPitch(id);
                 primitive.HatchPitch = p;
             }
 
@@ -201,7 +201,7 @@ public class CylinderBend : CommonEntity
             if (ret < 0.1f)
             {
                 var id = p.HatchStyle;
-                ret = HatchStyles.GetHatchPitch(id);
+                ret = Application.HatchStyles.GetHatchPitch(id);
             }
 
             GC.KeepAlive(this);
@@ -217,7 +217,7 @@ public class CylinderBend : CommonEntity
             primitive.HatchPitch = value;
             // The style is re-snapped to the ID nearest the new pitch; HatchPitch is read back
             // through the getter here, after the assignment.
-            primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+            primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
 
             GC.KeepAlive(this);
         }

@@ -160,7 +160,7 @@ namespace ValleLia.Entities.General
 				{
 					Backup();
 					primitive.HatchStyle = value;
-					primitive.HatchPitch = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+					primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
 				}
 			}
 		}
@@ -169,7 +169,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				short hatchStyleType = HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+				short hatchStyleType = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
 				return hatchStyleType;
 			}
 			set
@@ -177,7 +177,7 @@ namespace ValleLia.Entities.General
 				// The new style is chosen from the requested type together with the current pitch.
 				// The pitch is only refilled from the style table when it is below 0.1, meaning
 				// unset.
-				short newHatchStyle = HatchStyles.GetNearID(value, HatchPitch);
+				short newHatchStyle = Application.HatchStyles.GetNearID(value, HatchPitch);
 				if (primitive.HatchStyle != newHatchStyle)
 				{
 					Backup();
@@ -186,7 +186,7 @@ namespace ValleLia.Entities.General
 					short hatchStyle = cylinder.HatchStyle;
 					if (hatchStyle > 0 && cylinder.HatchPitch < 0.1f)
 					{
-						float pitch = HatchStyles.GetHatchPitch(hatchStyle);
+						float pitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 						primitive.HatchPitch = pitch;
 					}
 				}
@@ -205,7 +205,7 @@ namespace ValleLia.Entities.General
 				if (pitch < 0.1f)
 				{
 					short hatchStyle = cylinder.HatchStyle;
-					pitch = HatchStyles.GetHatchPitch(hatchStyle);
+					pitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 				return pitch;
 			}
@@ -218,7 +218,7 @@ namespace ValleLia.Entities.General
 				{
 					Backup();
 					primitive.HatchPitch = value;
-					primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+					primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
 				}
 			}
 		}

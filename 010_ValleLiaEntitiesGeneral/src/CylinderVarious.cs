@@ -174,7 +174,7 @@ namespace ValleLia.Entities.General
                 this.Backup();
                 this.primitive.HatchStyle = value;
                 // A new hatch style resets the pitch to that style's default pitch.
-                this.primitive.HatchPitch = HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
+                this.primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
                 GC.KeepAlive(this);
             }
         }
@@ -184,7 +184,7 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                short hatchStyleType = HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
+                short hatchStyleType = Application.HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
                 GC.KeepAlive(this);
                 return hatchStyleType;
             }
@@ -193,7 +193,7 @@ namespace ValleLia.Entities.General
                 // The type is mapped to the nearest style ID using the current pitch. The pitch is
                 // only replaced by the style default when it is below 0.1, which this class treats
                 // as unset.
-                short hatchStyle = HatchStyles.GetNearID(value, this.HatchPitch);
+                short hatchStyle = Application.HatchStyles.GetNearID(value, this.HatchPitch);
                 if (this.primitive.HatchStyle == hatchStyle)
                 {
                     return;
@@ -206,7 +206,7 @@ namespace ValleLia.Entities.General
                 {
                     if (cylinderVarious.HatchPitch < 0.1f)
                     {
-                        this.primitive.HatchPitch = HatchStyles.GetHatchPitch(hatchStyle2);
+                        this.primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle2);
                     }
                 }
                 GC.KeepAlive(this);
@@ -226,7 +226,7 @@ namespace ValleLia.Entities.General
                 if (hatchPitch < 0.1f)
                 {
                     short hatchStyle = cylinderVarious.HatchStyle;
-                    hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+                    hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
                 }
                 GC.KeepAlive(this);
                 return hatchPitch;
@@ -239,7 +239,7 @@ namespace ValleLia.Entities.General
                 {
                     this.Backup();
                     this.primitive.HatchPitch = value;
-                    this.primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
                     GC.KeepAlive(this);
                 }
             }

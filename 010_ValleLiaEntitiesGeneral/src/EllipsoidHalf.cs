@@ -183,7 +183,7 @@ namespace ValleLia.Entities.General
                     base.Backup();
                     this.primitive.HatchStyle = value;
                     // Changing the style resets the pitch to that style's default.
-                    this.primitive.HatchPitch = HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
+                    this.primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
 					GC.KeepAlive(this);
                 }
             }
@@ -195,7 +195,7 @@ namespace ValleLia.Entities.General
 		{
             get
             {
-                short hatchStyleType = HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
+                short hatchStyleType = Application.HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
                 GC.KeepAlive(this);
                 return hatchStyleType;
             }
@@ -204,7 +204,7 @@ namespace ValleLia.Entities.General
             // the style is greater than 0.
             set
             {
-                short nearID = HatchStyles.GetNearID(value, HatchPitch);
+                short nearID = Application.HatchStyles.GetNearID(value, HatchPitch);
                 if (this.primitive.HatchStyle != nearID)
                 {
                     base.Backup();
@@ -213,7 +213,7 @@ namespace ValleLia.Entities.General
                     short hatchStyle = primitive.HatchStyle;
                     if ((hatchStyle > 0) && (primitive.HatchPitch < 0.1f))
                     {
-                        primitive.HatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+                        primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
                     }
                     GC.KeepAlive(this);
                 }
@@ -231,7 +231,7 @@ namespace ValleLia.Entities.General
                 float hatchPitch = this.primitive.HatchPitch;
                 if (hatchPitch < 0.1f)
 				{
-                    hatchPitch = HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
+                    hatchPitch = Application.HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
                 }
                 GC.KeepAlive(this);
                 return hatchPitch;
@@ -246,7 +246,7 @@ namespace ValleLia.Entities.General
 					{
                         base.Backup();
                         this.primitive.HatchPitch = value;
-                        this.primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                        this.primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
 						GC.KeepAlive(this);
                     }
                 }

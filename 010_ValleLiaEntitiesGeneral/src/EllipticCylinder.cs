@@ -123,7 +123,7 @@ namespace ValleLia.Entities.General
         {
           Backup();
     			primitive.HatchStyle = value;
-		      primitive.HatchPitch = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+		      primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
           GC.KeepAlive(this);
         }
 			}
@@ -132,7 +132,7 @@ namespace ValleLia.Entities.General
 		{
 			get
       {
-        short ret = HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+        short ret = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
         GC.KeepAlive(this);
         return ret;
       }
@@ -153,7 +153,7 @@ namespace ValleLia.Entities.General
           {
             if (primitive2.HatchPitch < 0.1f)
             {
-              float hatchPitch = HatchStyles.GetHatchPitch(hs);
+              float hatchPitch = Application.HatchStyles.GetHatchPitch(hs);
     				  primitive.HatchPitch = hatchPitch;
             }
           }
@@ -172,7 +172,7 @@ namespace ValleLia.Entities.General
         // pitch instead.
         if (ret < 0.1f)
         {
-          ret = HatchStyles.GetHatchPitch(primitive2.HatchStyle);
+          ret = Application.HatchStyles.GetHatchPitch(primitive2.HatchStyle);
         }
         GC.KeepAlive(this);
         return ret;
@@ -187,7 +187,7 @@ namespace ValleLia.Entities.General
   		      Backup();
   				primitive.HatchPitch = value;
   				// The style ID is matched again so that style and pitch stay a consistent pair.
-  				primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+  				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
 	          GC.KeepAlive(this);
            }
         }

@@ -166,7 +166,7 @@ namespace ValleLia.Entities.General
 				{
 					base.Backup();
 					this.primitive.HatchStyle = value;
-					this.primitive.HatchPitch = HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
+					this.primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
 				}
 			}
 		}
@@ -176,7 +176,7 @@ namespace ValleLia.Entities.General
 			get
 			{
 				short hatchStyle = this.primitive.HatchStyle;
-				return HatchStyles.GetHatchStyleType(hatchStyle);
+				return Application.HatchStyles.GetHatchStyleType(hatchStyle);
 			}
 			// A style type is turned into a concrete style ID by taking the ID nearest to this
 			// type at the current pitch. The default pitch for the style is filled in only when a
@@ -184,7 +184,7 @@ namespace ValleLia.Entities.General
 			// the user chose survives a type change.
 			set
 			{
-				short nearID = HatchStyles.GetNearID(value, this.HatchPitch);
+				short nearID = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 				if (this.primitive.HatchStyle != nearID)
 				{
 					base.Backup();
@@ -192,7 +192,7 @@ namespace ValleLia.Entities.General
 					short hatchStyle = this.primitive.HatchStyle;
 					if (hatchStyle > 0 && this.primitive.HatchPitch < 0.1f)
 					{
-						this.primitive.HatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+						this.primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 					}
 				}
 			}
@@ -208,7 +208,7 @@ namespace ValleLia.Entities.General
 				if (hatchPitch < 0.1f)
 				{
 					short hatchStyle = this.primitive.HatchStyle;
-					hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+					hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 				return hatchPitch;
 			}
@@ -220,7 +220,7 @@ namespace ValleLia.Entities.General
 				{
 					base.Backup();
 					this.primitive.HatchPitch = value;
-					this.primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
 				}
 			}
 		}

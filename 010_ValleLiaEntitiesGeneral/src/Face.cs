@@ -179,7 +179,7 @@ namespace ValleLia.Entities.General
 
 					// ハッチパターンを変更したならば、ハッチ線間隔も変更する
 					short hatchStyle = this.primitive.HatchStyle;
-					float HatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+					float HatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 					this.primitive.HatchPitch = HatchPitch;
 
 					// GC.KeepAlive keeps this entity reachable until this point and does nothing
@@ -197,7 +197,7 @@ namespace ValleLia.Entities.General
 			get
 			{
 				short id = this.primitive.HatchStyle;
-				short hatchStyleType = HatchStyles.GetHatchStyleType(id);
+				short hatchStyleType = Application.HatchStyles.GetHatchStyleType(id);
 
 				GC.KeepAlive(this);
 				return hatchStyleType;
@@ -206,7 +206,7 @@ namespace ValleLia.Entities.General
 			{
                 // The nearest style ID is looked up from the requested type and the current pitch,
                 // so the same type can map to different IDs for different pitches.
-                short id = HatchStyles.GetNearID(value, this.HatchPitch);
+                short id = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 
                 if (this.primitive.HatchStyle != id)
                 {
@@ -222,7 +222,7 @@ namespace ValleLia.Entities.General
 					{
 						if (primitive.HatchPitch < 0.1f)
 						{
-							float HatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+							float HatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 							this.primitive.HatchPitch = HatchPitch;
 						}
 					}
@@ -248,7 +248,7 @@ namespace ValleLia.Entities.General
 				if (hatchPitch < 0.1f)
 				{
 					short hatchStyle = primitive.HatchStyle;
-					hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+					hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 
 				GC.KeepAlive(this);
@@ -265,7 +265,7 @@ namespace ValleLia.Entities.General
 					this.primitive.HatchPitch = value;
 
 					// 指定されたハッチ線間隔から最も近いハッチ線間隔となるハッチパターンに変更する
-					this.primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
 
 					GC.KeepAlive(this);
 				}

@@ -86,7 +86,7 @@ namespace ValleLia.Entities.General
           primitive.HatchStyle = value;
           // Changing the style directly resets the pitch to that style's default, discarding any
           // custom pitch.
-          primitive.HatchPitch = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+          primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
         }
 			}
     }
@@ -94,14 +94,14 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        return HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+        return Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
       }
       set
       {
         // The style type is mapped to a concrete style ID through the current pitch. The pitch is
         // only refilled from the style's default when the stored pitch is unset (below 0.1) and
         // the style is a real hatch (ID > 0).
-        short nearID = HatchStyles.GetNearID(value, this.HatchPitch);
+        short nearID = Application.HatchStyles.GetNearID(value, this.HatchPitch);
         if (primitive.HatchStyle != nearID)
         {
           this.Backup();
@@ -109,7 +109,7 @@ namespace ValleLia.Entities.General
           short hatchID = primitive.HatchStyle;
           if (hatchID > 0 && primitive.HatchPitch < 0.1f)
           {
-            float pitch = HatchStyles.GetHatchPitch(hatchID);
+            float pitch = Application.HatchStyles.GetHatchPitch(hatchID);
             primitive.HatchPitch = pitch;
           }
         }
@@ -124,7 +124,7 @@ namespace ValleLia.Entities.General
         if (primitive.HatchPitch < 0.1f)
         {
           short patternID = primitive.HatchStyle; 
-          return HatchStyles.GetHatchPitch(patternID);
+          return Application.HatchStyles.GetHatchPitch(patternID);
         }
         else
         {
@@ -141,7 +141,7 @@ namespace ValleLia.Entities.General
           primitive.HatchPitch = value;
           // Both arguments read through the getters, so HatchStyle is the current style and
           // HatchPitch is the value just stored.
-          primitive.HatchStyle =  HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+          primitive.HatchStyle =  Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
         }
 			}
     }

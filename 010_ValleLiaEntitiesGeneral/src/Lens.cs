@@ -178,7 +178,7 @@ namespace ValleLia.Entities.General
 					primitive.HatchStyle = value;
 
 					// ハッチピッチを合わせる必要がある
-					primitive.HatchPitch = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+					primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
 				}
 			}
 		}
@@ -190,13 +190,13 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				return HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+				return Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
 			}
 			set
 			{
 				// The style chosen is the closest one for the requested type at the current pitch,
 				// so setting the same type can still change the style.
-				short hatchStyle = HatchStyles.GetNearID(value, HatchPitch);
+				short hatchStyle = Application.HatchStyles.GetNearID(value, HatchPitch);
 
 				if (primitive.HatchStyle != hatchStyle)
 				{
@@ -215,7 +215,7 @@ namespace ValleLia.Entities.General
 					{
 						// ハッチングスタイルのデフォルト設定を
 						// プリミティブの属性へ設定する
-						float pitch = HatchStyles.GetHatchPitch(style);
+						float pitch = Application.HatchStyles.GetHatchPitch(style);
 
 						// 属性設定
 						primitive.HatchPitch = pitch;
@@ -238,7 +238,7 @@ namespace ValleLia.Entities.General
 				if (pitch < 0.1f)
 				{
 					short style = prim.HatchStyle;
-					pitch = HatchStyles.GetHatchPitch(style);
+					pitch = Application.HatchStyles.GetHatchPitch(style);
 				}
 
 				return pitch;
@@ -255,7 +255,7 @@ namespace ValleLia.Entities.General
 					primitive.HatchPitch = value;
 
 					// 近似値取得後、ハッチング属性を更新
-					primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+					primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
 				}
 			}
 		}

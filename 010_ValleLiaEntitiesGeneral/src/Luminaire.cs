@@ -220,7 +220,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
                 // 単位寸法も変更
                 float pitch;
                 var style = primitive.HatchStyle;
-                pitch = HatchStyles.GetHatchPitch(style);
+                pitch = Application.HatchStyles.GetHatchPitch(style);
                 primitive.HatchPitch = pitch;
             }
         }
@@ -230,7 +230,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
             // takes.
             short style;
             var argprimitive = primitive;
-            style = HatchStyles.GetHatchStyleType(argprimitive.HatchStyle);
+            style = Application.HatchStyles.GetHatchStyleType(argprimitive.HatchStyle);
             return style;
         }
     }
@@ -240,7 +240,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
         {
             // The stored ID is chosen from the requested type together with the current pitch, so
             // equal types can map to different IDs at different pitches.
-            var id = HatchStyles.GetNearID(value, HatchPitch);
+            var id = Application.HatchStyles.GetNearID(value, HatchPitch);
             if (primitive.HatchStyle != id)
             {
                 Backup();
@@ -253,7 +253,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
                 // pitch is unusable (below 0.1). A valid custom pitch is kept.
                 if (0 < style && pitch < 0.1f)
                 {
-                    pitch = HatchStyles.GetHatchPitch(style);
+                    pitch = Application.HatchStyles.GetHatchPitch(style);
                     primitive.HatchPitch = pitch;
                 }
             }
@@ -263,7 +263,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
             short style, id;
             var argprimitive = primitive;
             id = argprimitive.HatchStyle;
-            style = HatchStyles.GetHatchStyleType(id);
+            style = Application.HatchStyles.GetHatchStyleType(id);
             return style;
         }
     }
@@ -278,7 +278,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
                 // The pitch must be stored before the next line, because the HatchPitch getter
                 // there has to return the new value when the nearest ID is chosen.
                 primitive.HatchPitch = value;
-                primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
             }
         }
         get
@@ -290,7 +290,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
             if ((double)pitch < 0.1f)
             {
                 var id = argprimitive.HatchStyle;
-                pitch = HatchStyles.GetHatchPitch(id);
+                pitch = Application.HatchStyles.GetHatchPitch(id);
             }
 
             return pitch;

@@ -139,7 +139,7 @@ namespace ValleLia.Entities.General
 				{
 					ValleLia.Primitives.OctagonPrism prism = this.primitive;
 					//ハッチングパターン間隔を取得
-					float f = HatchStyles.GetHatchPitch(prism.HatchStyle);
+					float f = Application.HatchStyles.GetHatchPitch(prism.HatchStyle);
 					//ハッチングパターン間隔を保存
 					prism.HatchPitch = f;
 				}
@@ -150,7 +150,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				short tmp = HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
+				short tmp = Application.HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
 				return tmp;
 			}
 			set
@@ -158,7 +158,7 @@ namespace ValleLia.Entities.General
 				// The type is mapped to the nearest concrete style for the current pitch. The
 				// default pitch is filled in only when a hatch style is set and the stored pitch
 				// is unset (under 0.1).
-				short val = HatchStyles.GetNearID(value, this.HatchPitch);
+				short val = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 				if (this.primitive.HatchStyle == val)
 					return;
 				//変更前の状態を保存
@@ -171,7 +171,7 @@ namespace ValleLia.Entities.General
 					if (prism.HatchStyle > 0 && prism.HatchPitch < 0.1f)
 					{
 						//ハッチングパターン間隔を取得
-						float f = HatchStyles.GetHatchPitch(prism.HatchStyle);
+						float f = Application.HatchStyles.GetHatchPitch(prism.HatchStyle);
 						//ハッチングパターン間隔を保存
 						prism.HatchPitch = f;
 					}
@@ -191,7 +191,7 @@ namespace ValleLia.Entities.General
 				float f = prism.HatchPitch;
 				if (f < 0.1f)
 				{
-					f = HatchStyles.GetHatchPitch(prism.HatchStyle);
+					f = Application.HatchStyles.GetHatchPitch(prism.HatchStyle);
 				}
 				return f;
 			}
@@ -211,7 +211,7 @@ namespace ValleLia.Entities.General
 				//ハッチングパターンの間隔を保存
 				this.primitive.HatchPitch = value;
 				//ハッチングスタイルを保存
-				this.primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+				this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
 			}
 		}
 

@@ -753,9 +753,9 @@ namespace ValleLia.Entities.General
             Math.Point rect = new Math.Point();
             Math.Point notation = new Math.Point();
 
-            double w = ShadingSettings.PinSizeW;
-            double h = ShadingSettings.PinSizeH;
-            double size = ShadingSettings.PinTextSize;
+            double w = Application.ShadingSettings.PinSizeW;
+            double h = Application.ShadingSettings.PinSizeH;
+            double size = Application.ShadingSettings.PinTextSize;
 
             ShadingFaceItem shadingFaceItem = new ShadingFaceItem();
             shadingFaceItem.Color = this.CGColor;

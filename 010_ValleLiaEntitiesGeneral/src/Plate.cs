@@ -297,7 +297,7 @@ namespace ValleLia.Entities.General
 				if (hatchStyle != value) {
 					Backup();
 					hatchStyle = value;
-					hatchPitch = HatchStyles.GetHatchPitch(value);
+					hatchPitch = Application.HatchStyles.GetHatchPitch(value);
 					GC.KeepAlive(this);
 				}
 			}
@@ -311,18 +311,18 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{
-				short result = HatchStyles.GetHatchStyleType(hatchStyle);
+				short result = Application.HatchStyles.GetHatchStyleType(hatchStyle);
 				GC.KeepAlive(this);
 				return result;
 			}
 			set
 			{
-				short id = HatchStyles.GetNearID(value, HatchPitch);
+				short id = Application.HatchStyles.GetNearID(value, HatchPitch);
 				if (hatchStyle != id) {
 					Backup();
 					hatchStyle = id;
 					if (id > 0 && (double)hatchPitch < 0.1) {
-						hatchPitch = HatchStyles.GetHatchPitch(id);
+						hatchPitch = Application.HatchStyles.GetHatchPitch(id);
 					}
 					GC.KeepAlive(this);
 				}
@@ -339,7 +339,7 @@ namespace ValleLia.Entities.General
 			{
 				float result = hatchPitch;
 				if (result < 0.1) {
-					result = HatchStyles.GetHatchPitch(hatchStyle);
+					result = Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 				GC.KeepAlive(this);
 				return result;
@@ -349,7 +349,7 @@ namespace ValleLia.Entities.General
 				if (hatchPitch != value && !(value < 0.1)) {
 					Backup();
 					hatchPitch = value;
-					hatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+					hatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
 					GC.KeepAlive(this);
 				}
 			}

@@ -1547,7 +1547,7 @@ namespace ValleLia.Entities.General {
 
 			// The debug setting switches to the strict test with tolerance 2.0. The normal test
 			// uses 0.001.
-			if(PartsSearchSettings.DebugCompareForIfcEngine) {
+			if(Application.PartsSearchSettings.DebugCompareForIfcEngine) {
 				if(!sourcePrimitive.IsNearStrict(targetPrimitive, 2.0)) {
 					GC.KeepAlive(this);
 					return false;

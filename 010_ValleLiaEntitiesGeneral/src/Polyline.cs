@@ -181,7 +181,7 @@ namespace ValleLia.Entities.General
           // A new style also resets the pitch to that style's own pitch, so any pitch the user set
           // earlier is discarded.
           this.primitive.HatchPitch = 
-          HatchStyles.GetHatchPitch(value);
+          Application.HatchStyles.GetHatchPitch(value);
           GC.KeepAlive(this);
         }
       }
@@ -194,7 +194,7 @@ namespace ValleLia.Entities.General
       get
       {
         short result = 
-        HatchStyles.GetHatchStyleType(
+        Application.HatchStyles.GetHatchStyleType(
         this.primitive.HatchStyle);
         GC.KeepAlive(this);
         return result;
@@ -204,7 +204,7 @@ namespace ValleLia.Entities.General
         // The type is turned into the nearest style ID for the current pitch, so the stored style
         // can differ from the one the caller asked for.
         short newStyle =
-        HatchStyles.GetNearID(
+        Application.HatchStyles.GetNearID(
         value, this.HatchPitch);
         if(this.primitive.HatchStyle != newStyle)
         {
@@ -217,7 +217,7 @@ namespace ValleLia.Entities.General
           if(style > 0 && prim.HatchPitch < 0.1f)
           {
             this.primitive.HatchPitch =
-            HatchStyles.GetHatchPitch(style);
+            Application.HatchStyles.GetHatchPitch(style);
           }
           GC.KeepAlive(this);
         }
@@ -239,7 +239,7 @@ namespace ValleLia.Entities.General
           var item = this.primitive;
           var style = item.HatchStyle;
           result =
-          HatchStyles.GetHatchPitch(style);
+          Application.HatchStyles.GetHatchPitch(style);
         }
         GC.KeepAlive(this);
         return result;
@@ -256,7 +256,7 @@ namespace ValleLia.Entities.General
           // After the pitch changes, the style is re-picked as the ID nearest to the current type
           // and the new pitch.
           this.primitive.HatchStyle =
-          HatchStyles.GetNearID(
+          Application.HatchStyles.GetNearID(
           this.HatchStyle, this.HatchPitch);
           GC.KeepAlive(this);
         }

@@ -236,7 +236,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				primitive.HatchStyle = value;
 				// Choosing a new style resets the pitch to that style's own pitch, discarding any
 				// custom pitch.
-				float num = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+				float num = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
 				primitive.HatchPitch = num;
 				GC.KeepAlive(this);
 			}
@@ -250,7 +250,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	{
 		get
 		{
-			short hatchStyleType = HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+			short hatchStyleType = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
 			GC.KeepAlive(this);
 			return hatchStyleType;
 		}
@@ -258,7 +258,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		{
 			// The stored style is chosen as the nearest ID for the requested type at the current
 			// pitch. A pitch below 0.1 is treated as unset and replaced by the style's default.
-			short nearID = HatchStyles.GetNearID(value, HatchPitch);
+			short nearID = Application.HatchStyles.GetNearID(value, HatchPitch);
 			if (primitive.HatchStyle != nearID)
 			{
 				Backup();
@@ -267,7 +267,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				short hatchStyle = shapePrimitive.HatchStyle;
 				if (hatchStyle > 0 && shapePrimitive.HatchPitch < 0.1f)
 				{
-					shapePrimitive.HatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+					shapePrimitive.HatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 				GC.KeepAlive(this);
 			}
@@ -287,7 +287,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			if (hatchPitch < 0.1f)
 			{
 				short hatchStyle = primitive.HatchStyle;
-				hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+				hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 			}
 			GC.KeepAlive(this);
 			return hatchPitch;
@@ -300,7 +300,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			{
 				Backup();
 				primitive.HatchPitch = value;
-				primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
 				GC.KeepAlive(this);
 			}
 		}

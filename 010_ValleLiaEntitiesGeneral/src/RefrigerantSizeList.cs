@@ -1,7 +1,7 @@
 using ValleLia.Databases;
 using ValleLia.Drawing.Text;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using System;

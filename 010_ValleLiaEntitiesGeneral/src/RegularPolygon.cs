@@ -253,7 +253,7 @@ namespace ValleLia.Entities.General
 				// A style change always resets the pitch to that style's default, so a custom
 				// pitch is lost.
 				var n = this.primitive.HatchStyle;
-				var x = HatchStyles.GetHatchPitch(n);
+				var x = Application.HatchStyles.GetHatchPitch(n);
 				this.primitive.HatchPitch = x;
 
 				GC.KeepAlive(this);
@@ -275,7 +275,7 @@ namespace ValleLia.Entities.General
 			{
 				// The requested type is mapped to the nearest style ID for the current pitch, so
 				// an unchanged style result leaves the entity untouched.
-				var n = HatchStyles.GetNearID(value, this.HatchPitch);
+				var n = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 
 				if (this.primitive.HatchStyle == n)
 				{
@@ -291,7 +291,7 @@ namespace ValleLia.Entities.General
 				// style's default pitch. Otherwise any pitch the user set explicitly is kept.
 				if (index > 0 && p.HatchPitch < 0.1f)
 				{
-					var x = HatchStyles.GetHatchPitch(index);
+					var x = Application.HatchStyles.GetHatchPitch(index);
 					this.primitive.HatchPitch = x;
 				}
 
@@ -300,7 +300,7 @@ namespace ValleLia.Entities.General
 			get
 			{
 				var n = this.primitive.HatchStyle;
-				var ret = HatchStyles.GetHatchStyleType(n);
+				var ret = Application.HatchStyles.GetHatchStyleType(n);
 
 				GC.KeepAlive(this);
 				return ret;
@@ -329,7 +329,7 @@ namespace ValleLia.Entities.General
 				this.primitive.HatchPitch = value;
 
 				// Changing the pitch can move the entity to the style ID nearest that pitch.
-				this.primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+				this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
 
 				GC.KeepAlive(this);
 			}
@@ -341,7 +341,7 @@ namespace ValleLia.Entities.General
 				if (f < 0.1f)
 				{
 					var n = this.primitive.HatchStyle;
-					f = HatchStyles.GetHatchPitch(n);
+					f = Application.HatchStyles.GetHatchPitch(n);
 				}
 
 				GC.KeepAlive(this);

@@ -152,7 +152,7 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
             primitive.HatchStyle = value;
             // Changing the style always resets the pitch to that style's default, discarding any
             // custom pitch.
-            float hatchPitch = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+            float hatchPitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
             primitive.HatchPitch = hatchPitch;
         }
     }
@@ -161,14 +161,14 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
     {
         get
         {
-            return HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+            return Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
         }
 
         set
         {
             // The requested type is mapped to a concrete style ID using the current pitch, so
             // several IDs can share one type and differ only by pitch.
-            short stID = HatchStyles.GetNearID(value, HatchPitch);
+            short stID = Application.HatchStyles.GetNearID(value, HatchPitch);
             if (primitive.HatchStyle == stID)
             {
                 return;
@@ -182,7 +182,7 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
             // style; a valid custom pitch is kept.
             if (hatchStyle > 0 && current.HatchPitch < 0.1f)
             {
-                float hatchPitch = HatchStyles.GetHatchPitch(hatchStyle);
+                float hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
                 primitive.HatchPitch = hatchPitch;
             }
         }
@@ -200,7 +200,7 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
                 return hatchPitch;
             }
             short hatchStyle = primitive.HatchStyle;
-            return HatchStyles.GetHatchPitch(hatchStyle);
+            return Application.HatchStyles.GetHatchPitch(hatchStyle);
         }
 
         set
@@ -216,7 +216,7 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
             primitive.HatchPitch = value;
             // After storing the new pitch, the style ID is re-resolved so that style and pitch
             // stay consistent; this depends on the pitch being written first.
-            primitive.HatchStyle = HatchStyles.GetNearID(HatchStyle, HatchPitch);
+            primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
         }
     }
 
@@ -505,7 +505,7 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
     /// </summary>
     public void SetShadingPreviewMode()
     {
-        primitive.ShadingAlphaType = ShadingSettings.AlphaTypes.Preview;
+        primitive.ShadingAlphaType = Application.ShadingSettings.AlphaTypes.Preview;
         primitive.HL_NoneHiddenLine = true;
         primitive.HL_NoneHideMesh = true;
         primitive.HL_NoneGapHideMesh = true;

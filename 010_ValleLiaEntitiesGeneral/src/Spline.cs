@@ -97,20 +97,20 @@ namespace ValleLia.Entities.General {
 					this.Backup();
 					this.primitive.HatchStyle = value;
 					// Changing the style resets the pitch to that style's default.
-					this.primitive.HatchPitch = HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
+					this.primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
 					GC.KeepAlive(this);
 				}
 			}
 		}
 		public override		short HatchStyleType {
 			get {
-				short ret = HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
+				short ret = Application.HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
 				GC.KeepAlive(this);
 				return ret;
 			}
 			set {
 				// The requested type is mapped to the nearest style ID, using the current pitch.
-				short ret = HatchStyles.GetNearID(value, this.HatchPitch);
+				short ret = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 				if (this.primitive.HatchStyle != ret) {
 					this.Backup();
 					this.primitive.HatchStyle = ret;
@@ -118,7 +118,7 @@ namespace ValleLia.Entities.General {
 					// A stored pitch below 0.1 counts as unset, so the style's default pitch is
 					// filled in.
 					if (sp.HatchStyle > 0 && sp.HatchPitch < 0.1f) {
-						float pitch = HatchStyles.GetHatchPitch(sp.HatchStyle);
+						float pitch = Application.HatchStyles.GetHatchPitch(sp.HatchStyle);
 						this.primitive.HatchPitch = pitch;
 					}
 					GC.KeepAlive(this);
@@ -130,7 +130,7 @@ namespace ValleLia.Entities.General {
 				float ret = this.primitive.HatchPitch;
 				// A stored pitch below 0.1 is reported as the style's default pitch.
 				if (ret < 0.1f) {
-					ret = HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
+					ret = Application.HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
 				}
 				GC.KeepAlive(this);
 				return ret;
@@ -141,7 +141,7 @@ namespace ValleLia.Entities.General {
 				&& value >= 0.1f) {
 					this.Backup();
 					this.primitive.HatchPitch = value;
-					this.primitive.HatchStyle = HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
 					GC.KeepAlive(this);
 				}
 			}

@@ -209,7 +209,7 @@ namespace ValleLia.Entities.General
 				{
 					Backup();
 					primitive.HatchStyle=value;
-					primitive.HatchPitch=HatchStyles.GetHatchPitch(primitive.HatchStyle);
+					primitive.HatchPitch=Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
 
 					GC.KeepAlive(this); 
 				}
@@ -223,7 +223,7 @@ namespace ValleLia.Entities.General
 		{
 			get 
 			{
-				var result=HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+				var result=Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
 
 				GC.KeepAlive(this); 
 				return result;
@@ -232,7 +232,7 @@ namespace ValleLia.Entities.General
 			{
 				// The requested type is matched to the nearest style ID for the current pitch. No
 				// change is recorded when this gives the same style.
-				Int16 newHatchStyle=HatchStyles.GetNearID(value,HatchPitch);
+				Int16 newHatchStyle=Application.HatchStyles.GetNearID(value,HatchPitch);
 
 				if(primitive.HatchStyle!=newHatchStyle)
 				{
@@ -244,7 +244,7 @@ namespace ValleLia.Entities.General
 					// hatch, one greater than 0.
 					if(t>0 && p.HatchPitch<0.1f)
 					{
-						Single s=HatchStyles.GetHatchPitch(t);
+						Single s=Application.HatchStyles.GetHatchPitch(t);
 						primitive.HatchPitch=s;
 					}
 
@@ -269,7 +269,7 @@ namespace ValleLia.Entities.General
 				if(hatchPitch<0.1f)
 				{
 					Int16 hatchStyle=p.HatchStyle;
-					hatchPitch=HatchStyles.GetHatchPitch(hatchStyle);
+					hatchPitch=Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 
 				GC.KeepAlive(this); 
@@ -283,7 +283,7 @@ namespace ValleLia.Entities.General
 					primitive.HatchPitch=value;
 					// After a pitch change, the style is snapped to the nearest ID for the new
 					// pitch. Style and pitch are kept consistent.
-					primitive.HatchStyle=HatchStyles.GetNearID(HatchStyle,HatchPitch);
+					primitive.HatchStyle=Application.HatchStyles.GetNearID(HatchStyle,HatchPitch);
 
 					GC.KeepAlive(this); 
 				}

@@ -137,7 +137,7 @@ namespace ValleLia.Entities.General
                     primitive.HatchStyle= value;
                     // A new style always resets the pitch to that style's default, so any custom
                     // pitch is dropped.
-                    primitive.HatchPitch= HatchStyles.GetHatchPitch(primitive.HatchStyle);
+                    primitive.HatchPitch= Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
                     GC.KeepAlive(this);
                 }
             }
@@ -149,7 +149,7 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                short style= HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+                short style= Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
                 GC.KeepAlive(this);
                 return style;
             }
@@ -157,7 +157,7 @@ namespace ValleLia.Entities.General
             {
                 // The type is mapped to a concrete style ID using the current pitch, so the same
                 // type can give different IDs at different pitches.
-                short styleID= HatchStyles.GetNearID(value, this.HatchPitch);
+                short styleID= Application.HatchStyles.GetNearID(value, this.HatchPitch);
                 if (primitive.HatchStyle!= styleID)
                 {
                     Backup();
@@ -167,7 +167,7 @@ namespace ValleLia.Entities.General
                     // pitch is filled with that style's default.
                     if (p.HatchStyle> 0 && p.HatchPitch < 0.1f)
                     {
-                        float pitch= HatchStyles.GetHatchPitch(p.HatchStyle);
+                        float pitch= Application.HatchStyles.GetHatchPitch(p.HatchStyle);
                         primitive.HatchPitch= pitch;
                     }
                     GC.KeepAlive(this);
@@ -189,7 +189,7 @@ namespace ValleLia.Entities.General
                 if (pitch < 0.1f)
                 {
                     short style= p.HatchStyle;
-                    pitch = HatchStyles.GetHatchPitch(style);
+                    pitch = Application.HatchStyles.GetHatchPitch(style);
                 }
                 GC.KeepAlive(this);
                 return pitch;
@@ -203,7 +203,7 @@ namespace ValleLia.Entities.General
                     primitive.HatchPitch= value;
                     // The style ID is re-picked to match the same style type at the new pitch, so
                     // the style may change along with the pitch.
-                    primitive.HatchStyle= HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    primitive.HatchStyle= Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
                     GC.KeepAlive(this);
                 }
             }

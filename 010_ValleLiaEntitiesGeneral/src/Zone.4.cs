@@ -264,7 +264,7 @@ namespace ValleLia.Entities.General {
 
             DivideSetting result;
             if(drawingSurface == null) {
-                result = ShadingSettings.DivideSetting;
+                result = Application.ShadingSettings.DivideSetting;
             }
             else if(drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.CreateFileMode) {
                 result = Calc.DefaultDivideSetting.Clone();
@@ -381,7 +381,7 @@ namespace ValleLia.Entities.General {
                 // In check modes, zones whose category differs from the one checked are greyed
                 // out; otherwise the normal check colour applies.
                 if(this.ZoneCategory != this.CheckModeSetting.GetZoneCategory()) {
-                    System.Drawing.Color clr = SystemColors.CheckModeUnsetEntity;
+                    System.Drawing.Color clr = Application.SystemColors.CheckModeUnsetEntity;
                     zone.ZoneColor = clr;
                 }
             }

@@ -167,7 +167,7 @@ namespace ValleLia.Entities.General
             {
                 // With no drawing surface, the shading division setting replaces the adjusted copy
                 // completely.
-                divideSetting = ShadingSettings.DivideSetting;
+                divideSetting = Application.ShadingSettings.DivideSetting;
             }
             GC.KeepAlive(this);
             return GetAreaExceptOpening(divideSetting);
@@ -838,7 +838,7 @@ namespace ValleLia.Entities.General
                 }
                 else
                 {
-                    divideSetting = ShadingSettings.DivideSetting;
+                    divideSetting = Application.ShadingSettings.DivideSetting;
                 }
 
                 Point2DArrayArray openingArray = new Point2DArrayArray();

@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using System.Collections.Generic;
 using ValleLia.Math;
 using ValleLia.Drawing;
-using ValleLia.Drawing.DrawingResource;
+using static ValleLia.Drawing.DrawingResource;
 using ValleLia.Databases;
 using ValleLia.Primitives;
 using ValleLia.Shading;

@@ -256,7 +256,7 @@ namespace ValleLia.Entities.General
                 {
                     Backup();
                     primitive.HatchStyle = value;
-                    var p = HatchStyles.GetHatchPitch(primitive.HatchStyle);
+                    var p = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
                     primitive.HatchPitch = p;
                     GC.KeepAlive(this);
                 }
@@ -280,13 +280,13 @@ namespace ValleLia.Entities.General
             get
             {
                 short result;
-                result = HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+                result = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
                 GC.KeepAlive(this);
                 return result;
             }
             set
             {
-                var R = HatchStyles.GetNearID(value, HatchPitch);
+                var R = Application.HatchStyles.GetNearID(value, HatchPitch);
                 if (primitive.HatchStyle != R)
                 {
                     Backup();
@@ -296,7 +296,7 @@ namespace ValleLia.Entities.General
                     // is unset, meaning below 0.1, is it filled in from the style's default.
                     if (z > 0 && primitive.HatchPitch < 0.1f)
                     {
-                        var p = HatchStyles.GetHatchPitch(z);
+                        var p = Application.HatchStyles.GetHatchPitch(z);
                         primitive.HatchPitch = p;
                     }
                     GC.KeepAlive(this);
@@ -320,7 +320,7 @@ namespace ValleLia.Entities.General
                 // is returned in its place.
                 if ((result = this.primitive.HatchPitch) < 0.1f)
                 {
-                    result = HatchStyles.GetHatchPitch(
+                    result = Application.HatchStyles.GetHatchPitch(
                         this.primitive.HatchStyle);
                 }
                 GC.KeepAlive(this);
@@ -336,7 +336,7 @@ namespace ValleLia.Entities.General
                     Backup();
                     this.primitive.HatchPitch = value;
                     this.primitive.HatchStyle =
-                        HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                        Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
                     GC.KeepAlive(this);
                 }
             }
