@@ -14,7 +14,7 @@ using Point = ValleLia.Math.Point;
 namespace ValleLia.Entities.Facility
 {
 	[Serializable]
-	public class Container : SystemEntity, IMove, IFireCompartmentRoute
+	public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
 	{
 		//---------------------------------------------------------------
 		// メンバ変数

@@ -4210,14 +4210,14 @@ namespace ValleLia.Entities.Facility
                     case "Duct.AirVolumeWidth":
                     case "Duct.AirVolumeThickness":
                         // The body size is read-only while it follows the duct.
-                        state = IsAdjustAirVolumeSize ? PropertyState.ReadOnly : PropertyState.Enable;
+                        state = IsAdjustAirVolumeSize ? PropertyState.ReadOnly : PropertyState.Normal;
                         break;
 
                     case "Duct.ControlDevice_CW":
                     case "Duct.ControlDevice_CH":
                     case "Duct.ControlDevice_CL":
                     case "Duct.ControlDeviceAngle":
-                        state = IsControlDeviceSize ? PropertyState.Enable : PropertyState.None;
+                        state = IsControlDeviceSize ? PropertyState.Normal : PropertyState.None;
                         break;
 
                     case "Duct.AirVolumeLength":
@@ -4242,13 +4242,13 @@ namespace ValleLia.Entities.Facility
                     case "Route.TopHeight2WithInsulation_Flow":
                     case "Route.BottomHeight1WithInsulation_Flow":
                     case "Route.BottomHeight2WithInsulation_Flow":
-                        state = PropertyState.Enable;
+                        state = PropertyState.Normal;
                         break;
 
                     case "Parts.ParameterWithUnit_差込み代①[mm]":
                     case "Parts.ParameterWithUnit_差込み代②[mm]":
                         if (get_ChainedItem(1) != null && get_ChainedItem(1).InsertTypeName == "オス")
-                            state = PropertyState.Enable;
+                            state = PropertyState.Normal;
                         else
                             state = PropertyState.None;
                         break;
@@ -4266,9 +4266,9 @@ namespace ValleLia.Entities.Facility
                 }
             }
 
-            if (state == PropertyState.Enable && propertyID.StartsWith("Parts."))
+            if (state == PropertyState.Normal && propertyID.StartsWith("Parts."))
             {
-                state = GetExternalPartsPropertyState(propertyID, PropertyState.Enable);
+                state = GetExternalPartsPropertyState(propertyID, PropertyState.Normal);
             }
             return state;
         }

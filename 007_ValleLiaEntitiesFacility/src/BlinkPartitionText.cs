@@ -11,7 +11,7 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Calc = ValleLia.Math.Calc;
-using Circle = ValleLia.Math.Circle;
+using Circle = ValleLia.Primitives.Circle;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using StringCollection = System.Collections.Specialized.StringCollection;

@@ -715,19 +715,19 @@ namespace ValleLia.Entities.Facility
 		public override PropertyState GetPropertyState(string propertyID)
 		{
 			var state = base.GetPropertyState(propertyID);
-			if (state == PropertyState.NoApply)
+			if (state == PropertyState.None)
 			{
 				if (propertyID == "Route.BurringHeight")
 				{
 					// Height is offered as read-only even though SetParameter can still change it.
-					state = PropertyState.RefReadOnly;
+					state = PropertyState.ReadOnly;
 				}
 				else
 				{
                     return state;
 				}
 			}
-			else if (state != PropertyState.RefReadOnly)
+			else if (state != PropertyState.ReadOnly)
 			{
 				return state;
 			}
@@ -735,7 +735,7 @@ namespace ValleLia.Entities.Facility
 			{
 				// Parts-prefixed IDs are resolved by the external parts data, with read-only as
 				// the default.
-				state = GetExternalPartsPropertyState(propertyID, PropertyState.RefReadOnly);
+				state = GetExternalPartsPropertyState(propertyID, PropertyState.ReadOnly);
 			}
     		return state;
 		}

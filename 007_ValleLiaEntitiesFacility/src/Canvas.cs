@@ -1976,7 +1976,7 @@ namespace ValleLia.Entities.Facility
 				{
 					case "Duct.Length":
 					case "Duct.Length_L":
-						state=DbEntity.PropertyState.ReadWrite;
+						state=DbEntity.PropertyState.Normal;
 						break;
 					case "Route.Duct_W":
 					case "Route.Duct_W_W1":
@@ -1987,7 +1987,7 @@ namespace ValleLia.Entities.Facility
 					case "Route.Duct_W2":
 					case "Route.Duct_H2":
 					{
-						state=DbEntity.PropertyState.ReadWrite;
+						state=DbEntity.PropertyState.Normal;
 						break;
 					}
 
@@ -1998,67 +1998,67 @@ namespace ValleLia.Entities.Facility
 					case "Route.Duct_Phi2":
 					case "Route.Duct_Phi2_D2":
 					{
-						state=DbEntity.PropertyState.ReadWrite;
+						state=DbEntity.PropertyState.Normal;
 						break;
 					}
 
 					case "Route.TopHeight":
-					    state = DbEntity.PropertyState.ReadWrite;
+					    state = DbEntity.PropertyState.Normal;
 					    break;
 
 					case "Route.BottomHeight":
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 
                     case "Route.Height1_Flow": //高始
-						state=DbEntity.PropertyState.ReadWrite;
+						state=DbEntity.PropertyState.Normal;
 						break;
 
 					case "Route.Height2_Flow": //高終
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 
 					case "Route.VerticalHeight1_Flow": //高始
-						state=DbEntity.PropertyState.ReadWrite;
+						state=DbEntity.PropertyState.Normal;
 						break;
 
 					case "Route.VerticalHeight2_Flow": //高終
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 
 					case "Route.TopHeight1_Flow": //上始
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 					case "Route.TopHeight2_Flow": //上終
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
  
 					case "Route.BottomHeight1_Flow": //下始
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 					case "Route.BottomHeight2_Flow": //下終
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 
 					case "Route.TopHeightWithInsulation":
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
                     case "Route.BottomHeightWithInsulation":
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 
                     case "Route.TopHeight1WithInsulation_Flow": //上始
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 					case "Route.TopHeight2WithInsulation_Flow": //上終
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
  
 					case "Route.BottomHeight1WithInsulation_Flow": //下始
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 					case "Route.BottomHeight2WithInsulation_Flow": //下終
-                        state = DbEntity.PropertyState.ReadWrite;
+                        state = DbEntity.PropertyState.Normal;
                         break;
 
 					case "Route.BaseFloorName1_Flow":
@@ -2071,13 +2071,13 @@ namespace ValleLia.Entities.Facility
 					case "Fabricate.NumberingPrefabNumber":
 						// Floor names and numbering values are read-only and returned immediately,
 						// skipping the external parts check.
-						state=DbEntity.PropertyState.Read;
+						state=DbEntity.PropertyState.ReadOnly;
 						return state;
 					default:
 						return state;
 				}//switch
 			}
-			else if(state!=DbEntity.PropertyState.ReadWrite)
+			else if(state!=DbEntity.PropertyState.Normal)
 			{
 				return state;
 			}
@@ -2086,7 +2086,7 @@ namespace ValleLia.Entities.Facility
 			// definition.
 			if(propertyID.StartsWith("Parts."))
 			{
-				state=this.GetExternalPartsPropertyState(propertyID,DbEntity.PropertyState.ReadWrite);
+				state=this.GetExternalPartsPropertyState(propertyID,DbEntity.PropertyState.Normal);
 			}
 
 			return state;

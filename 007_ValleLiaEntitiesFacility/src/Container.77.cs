@@ -8,10 +8,8 @@ namespace ValleLia.Entities.Facility
 	using System.Collections.Generic;
 
 	[Serializable()]
-	public class Container : SystemEntity, IMove, IFireCompartmentRoute
+	public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
 	{
-		[NonSerialized()]
-		public Dictionary<uint, List<uint>> keepMarkHideDic;
 
 		private void RemakeSingleLine(ContainerNodeCollection allNodes, Dictionary<uint, List<uint>> keepMarkHideDic)
 		{

@@ -29,13 +29,8 @@ namespace ValleLia.Entities.Facility
     /// 「空中配管方式」配管,配管ダクト,電気配管等
     /// </summary>
     [Serializable]
-    public class Container:SystemEntity, IMove, IFireCompartmentRoute
+    public partial class Container:SystemEntity, IMove, IFireCompartmentRoute
     {
-        /// <summary>
-        /// 続けて作図する場合の属性情報
-        /// </summary>
-        [NonSerialized]
-        public FacilityCommonAttribute CommonAttribute = null;
         #region 再生成
         /// <summary>
         /// 配管位置調整

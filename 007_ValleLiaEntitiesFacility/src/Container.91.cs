@@ -28,13 +28,9 @@ namespace ValleLia.Entities.Facility
     /// Container Class
     /// </summary>
     [Serializable]
-    public class Container : SystemEntity, IMove, IFireCompartmentRoute
+    public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
     {
         #region Variables
-        /// <summary>
-        /// Node collection
-        /// </summary>
-        private ContainerNode nodes;
 
 
         #endregion

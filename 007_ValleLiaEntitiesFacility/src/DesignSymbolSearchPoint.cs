@@ -373,23 +373,23 @@ namespace ValleLia.Entities.Facility
 			{
 				if(propertyID == "Design.PenColor")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.ReadWrite;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if(propertyID == "Design.PenWidth")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.ReadWrite;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if(propertyID == "Design.PenPattern")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.ReadWrite;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if(propertyID == "Shape.PointType")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.ReadWrite;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 				else if(propertyID == "Geometry.BasePoint")
 				{
-					state = ValleLia.Databases.DbEntity.PropertyState.ReadWrite;
+					state = ValleLia.Databases.DbEntity.PropertyState.Normal;
 				}
 			}
 			GC.KeepAlive(this);

@@ -7,7 +7,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Runtime.InteropServices;
-using Circle = ValleLia.Math.Circle;
+using Circle = ValleLia.Primitives.Circle;
 
 namespace ValleLia.Entities.Facility
 {

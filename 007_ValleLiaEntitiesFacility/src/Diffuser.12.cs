@@ -3,7 +3,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using System;
-using Line = ValleLia.Math.Line;
+using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

@@ -10,7 +10,7 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using Circle = ValleLia.Math.Circle;
+using Circle = ValleLia.Primitives.Circle;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;

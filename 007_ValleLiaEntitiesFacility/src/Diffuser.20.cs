@@ -3,7 +3,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using System;
-using Circle = ValleLia.Math.Circle;
+using Circle = ValleLia.Primitives.Circle;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;

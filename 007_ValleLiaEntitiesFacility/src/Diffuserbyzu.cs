@@ -6,7 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using StringConvert = ValleLia.Math.StringConvert;
 using Point = ValleLia.Math.Point;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = ValleLia.Primitives.Rectangle;
 
 namespace ValleLia.Entities.Facility
 {

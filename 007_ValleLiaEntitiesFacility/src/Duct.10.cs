@@ -13,7 +13,7 @@ using ValleLia.Settings;
 using ValleLia.Shading;
 using ValleLia.Structure;
 using ValleLia.Tools;
-using Line = ValleLia.Math.Line;
+using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
@@ -561,17 +561,17 @@ namespace ValleLia.Entities.Facility
             if (!IsFlatRoute() && (propertyID == "Route.Height"))
             {
                 GC.KeepAlive(this);
-                return PropertyState.Show;
+                return PropertyState.Normal;
             }
             if (propertyID == "Parts.ParameterWithUnit_単位重量[kg/m]")
             {
                 GC.KeepAlive(this);
-                return PropertyState.Show;
+                return PropertyState.Normal;
             }
             PropertyState propertyState = base.GetPropertyState(propertyID);
             // The overrides apply only to properties the base would show. Read-only "Parts."
             // properties go to the external parts handler instead.
-            if (propertyState == PropertyState.Show)
+            if (propertyState == PropertyState.Normal)
             {
                 if (propertyID == "Route.Duct_W")
                 {
@@ -583,27 +583,27 @@ namespace ValleLia.Entities.Facility
                 }
                 else if (propertyID == "PartsSubSet.PipeName")
                 {
-                    propertyState = PropertyState.Hide;
+                    propertyState = PropertyState.None;
                 }
                 else if (propertyID == "FormatedString.FormatedSize")
                 {
-                    propertyState = PropertyState.Hide;
+                    propertyState = PropertyState.None;
                 }
                 else if (propertyID == "Route.LengthRealLines")
                 {
-                    propertyState = PropertyState.Hide;
+                    propertyState = PropertyState.None;
                 }
                 else if (propertyID == "Route.SurfaceAreaReal")
                 {
-                    propertyState = PropertyState.Hide;
+                    propertyState = PropertyState.None;
                 }
                 else if (propertyID == "Route.SurfaceAreaCenter")
                 {
-                    propertyState = PropertyState.Hide;
+                    propertyState = PropertyState.None;
                 }
                 else if (propertyID == "Route.LengthCenterLines")
                 {
-                    propertyState = PropertyState.Hide;
+                    propertyState = PropertyState.None;
                 }
                 else if (propertyID == "Route.Slope_Duct")
                 {
@@ -644,7 +644,7 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            propertyState = PropertyState.Hide;
+                            propertyState = PropertyState.None;
                         }
                     }
                     else if (propertyID == "Route.Height2_Flow")
@@ -660,7 +660,7 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            propertyState = PropertyState.Hide;
+                            propertyState = PropertyState.None;
                         }
                     }
                     // For sloped (non-vertical) routes this block runs after the one above, so
@@ -669,70 +669,70 @@ namespace ValleLia.Entities.Facility
                     {
                         if (propertyID == "Route.TopHeight1_Flow")
                         {
-                            propertyState = PropertyState.Hide;
+                            propertyState = PropertyState.None;
                         }
                         else if (propertyID == "Route.TopHeight2_Flow")
                         {
-                            propertyState = PropertyState.Hide;
+                            propertyState = PropertyState.None;
                         }
                         else if (propertyID == "Route.BottomHeight1_Flow")
                         {
-                            propertyState = PropertyState.Hide;
+                            propertyState = PropertyState.None;
                         }
                         else if (propertyID == "Route.BottomHeight2_Flow")
                         {
-                            propertyState = PropertyState.Hide;
+                            propertyState = PropertyState.None;
                         }
                         else if (propertyID == "Route.Height1_Flow")
                         {
-                            propertyState = PropertyState.Hide;
+                            propertyState = PropertyState.None;
                         }
                         else
                         {
-                            propertyState = ((!(propertyID == "Route.Height2_Flow")) ? propertyState : PropertyState.Hide);
+                            propertyState = ((!(propertyID == "Route.Height2_Flow")) ? propertyState : PropertyState.None);
                         }
                         if (!Calc.IsNearZero(InsulationThickness))
                         {
                             if (propertyID == "Route.TopHeight1WithInsulation_Flow")
                             {
-                                propertyState = PropertyState.Hide;
+                                propertyState = PropertyState.None;
                             }
                             else if (propertyID == "Route.TopHeight2WithInsulation_Flow")
                             {
-                                propertyState = PropertyState.Hide;
+                                propertyState = PropertyState.None;
                             }
                             else if (propertyID == "Route.BottomHeight1WithInsulation_Flow")
                             {
-                                propertyState = PropertyState.Hide;
+                                propertyState = PropertyState.None;
                             }
                             else
                             {
-                                propertyState = ((!(propertyID == "Route.BottomHeight2WithInsulation_Flow")) ? propertyState : PropertyState.Hide);
+                                propertyState = ((!(propertyID == "Route.BottomHeight2WithInsulation_Flow")) ? propertyState : PropertyState.None);
                             }
                         }
                     }
                 }
                 // These overrides run for every shown ID after the route-specific checks, so they
                 // take precedence over them.
-                propertyState = ((!(propertyID == "Calculation.AirVolume")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Calculation.AirVelocity")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Calculation.AirCircleVelocity")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Calculation.ReynoldsNumber")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Calculation.FrictionCoefficient")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Calculation.RoughnessDegreeRevice")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Calculation.PressureLossUnit")) ? propertyState : PropertyState.Hide);
+                propertyState = ((!(propertyID == "Calculation.AirVolume")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Calculation.AirVelocity")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Calculation.AirCircleVelocity")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Calculation.ReynoldsNumber")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Calculation.FrictionCoefficient")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Calculation.RoughnessDegreeRevice")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Calculation.PressureLossUnit")) ? propertyState : PropertyState.None);
                 propertyState = ((!(propertyID == "Calculation.FlowVolumeDistribution")) ? propertyState : PropertyState.ReadOnly);
                 propertyState = ((!(propertyID == "Route.ShowSectionMark")) ? propertyState : PropertyState.ReadOnly);
-                propertyState = ((!(propertyID == "Identification.ParentDiffuserID")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Fabricate.NumberingIndividualName")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Fabricate.NumberingIndividualNumber")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Fabricate.NumberingFabricateName")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Fabricate.NumberingFabricateNumber")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Fabricate.NumberingPrefabName")) ? propertyState : PropertyState.Hide);
-                propertyState = ((!(propertyID == "Fabricate.NumberingPrefabNumber")) ? propertyState : PropertyState.Hide);
+                propertyState = ((!(propertyID == "Identification.ParentDiffuserID")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Fabricate.NumberingIndividualName")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Fabricate.NumberingIndividualNumber")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Fabricate.NumberingFabricateName")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Fabricate.NumberingFabricateNumber")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Fabricate.NumberingPrefabName")) ? propertyState : PropertyState.None);
+                propertyState = ((!(propertyID == "Fabricate.NumberingPrefabNumber")) ? propertyState : PropertyState.None);
                 if (propertyID == "Fabricate.NumberingPrefabSubNumber")
                 {
-                    propertyState = PropertyState.Hide;
+                    propertyState = PropertyState.None;
                 }
             }
             else if ((propertyState == PropertyState.ReadOnly) && propertyID.StartsWith("Parts."))

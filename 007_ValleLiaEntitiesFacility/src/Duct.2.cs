@@ -15,48 +15,8 @@ using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Entities.Facility
 {
 	[Serializable]
-	public class Duct : FacilityEntity, IMeasure, IMeasureWHNotation, IRoute, IReverse, IModifyOnAxis, IShowSectionMark, IDordeNoExport, IIFCExportInsulationThickness
+	public partial class Duct : FacilityEntity, IMeasure, IMeasureWHNotation, IRoute, IReverse, IModifyOnAxis, IShowSectionMark, IDordeNoExport, IIFCExportInsulationThickness
     {
-        #region プロパティ
-        /// <summary>
-        /// 基点
-        /// </summary>
-        public override Point BasePoint
-        {
-            get;
-        }
-        /// <summary>
-        /// ダクトの平面の長さ
-        /// </summary>
-        public double LengthRealLines
-        {
-            get;
-        }
-        /// <summary>
-        /// 面積流速
-        /// </summary>
-        /// <returns></returns>
-		public double AirVelocity
-        {
-            get;
-        }
-        /// <summary>
-        /// 円形換算流速
-        /// </summary>
-        /// <returns></returns>
-        public double AirCircleVelocity
-        {
-            get;
-        }
-		/// <summary>
-		/// 集計用サイズのアイテムを取得（費用集計で使用）
-		/// </summary>
-		/// <returns></returns>
-		public override Size Size
-		{
-			get;
-		}
-		#endregion
 
 		#region ダクトルートチェック系
 		/// <summary>

@@ -708,13 +708,6 @@ namespace ValleLia.Entities.Facility
 			return false;
 		}
 
-		public override Size Size
-		{
-			get
-			{
-				return this.size;
-			}
-		}
 
 		public override bool EnableSetCheckModeColor
 		{

@@ -1102,7 +1102,6 @@ namespace ValleLia.Entities.Facility
         /// showSectionMark. Example: showSectionMark = true and the list holds view 5, so view 5
         /// hides the mark and every other view shows it.
         /// </summary>
-        [System.Runtime.CompilerServices.IndexerName("ShowSectionMark")]
         public virtual bool this[uint viewID]
         {
             get
@@ -3665,10 +3664,10 @@ namespace ValleLia.Entities.Facility
             if (propertyID == "Parts.ParameterWithUnit_単位重量[kg/m]")
             {
                 GC.KeepAlive(this);
-                return PropertyState.Hide;
+                return PropertyState.None;
             }
             PropertyState hide = base.GetPropertyState(propertyID);
-            if (hide == PropertyState.Hide)
+            if (hide == PropertyState.None)
             {
                 if (propertyID == "FormatedString.FormatedSize")
                 {
@@ -3679,21 +3678,21 @@ namespace ValleLia.Entities.Facility
                     PropertyState state;
                     if (!this.EnablePropertyShowSectionMark)
                     {
-                        state = PropertyState.Hide;
+                        state = PropertyState.None;
                     }
                     else
                     {
-                        state = PropertyState.Show;
+                        state = PropertyState.Normal;
                     }
                     hide = state;
                 }
                 hide = (propertyID == "Calculation.AirVolume") ? PropertyState.ReadOnly : hide;
                 hide = (propertyID == "Calculation.FlowVolume") ? PropertyState.ReadOnly : hide;
-                hide = (propertyID == "Calculation.FlowVolumeDistribution") ? PropertyState.Show : hide;
+                hide = (propertyID == "Calculation.FlowVolumeDistribution") ? PropertyState.Normal : hide;
             }
-            if ((hide == PropertyState.Show) && propertyID.StartsWith("Parts."))
+            if ((hide == PropertyState.Normal) && propertyID.StartsWith("Parts."))
             {
-                hide = this.GetExternalPartsPropertyState(propertyID, PropertyState.Show);
+                hide = this.GetExternalPartsPropertyState(propertyID, PropertyState.Normal);
             }
             return hide;
         }

@@ -1268,12 +1268,12 @@ namespace ValleLia.Entities.Facility
 
             if (propertyID == "Route.BendPartLengthRealLines")
             {
-                state = PropertyState.ReadOnlyNoChange;
+                state = PropertyState.ReadOnly;
             }
 
             if (propertyID == "Route.BendPartLengthCenterLines")
             {
-                state = PropertyState.ReadOnlyNoChange;
+                state = PropertyState.ReadOnly;
             }
 
             if (propertyID == "Route.BendRadius")
@@ -1285,7 +1285,7 @@ namespace ValleLia.Entities.Facility
             // part fields may be opened up by the external part rules.
             if (propertyID == "Route.BendAngle")
             {
-                state = PropertyState.ReadOnlyNoChange;
+                state = PropertyState.ReadOnly;
             }
             else if (state == PropertyState.ReadOnly && propertyID.StartsWith("Parts."))
             {

@@ -37,7 +37,7 @@ namespace ValleLia.Entities.Facility
             {
                 if (IsFlatRoute() == true)
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Hide;
+                    result = ValleLia.Databases.DbEntity.PropertyState.None;
                 }
                 else
                 {
@@ -55,12 +55,12 @@ namespace ValleLia.Entities.Facility
                     if (propertyID == "Route.Height1_Flow"
                         && this.items[1].ConnectEnd == true)
                     {
-                        result = ValleLia.Databases.DbEntity.PropertyState.Hide;
+                        result = ValleLia.Databases.DbEntity.PropertyState.None;
                     }
                     else if (propertyID == "Route.Height2_Flow"
                              && this.items[2].ConnectEnd == true)
                     {
-                        result = ValleLia.Databases.DbEntity.PropertyState.Hide;
+                        result = ValleLia.Databases.DbEntity.PropertyState.None;
                     }
 
                 }
@@ -74,17 +74,17 @@ namespace ValleLia.Entities.Facility
                          || propertyID == "Route.BusductSideCoverWidth"
                          || propertyID == "Route.BusductDuctCaseWidth"))
             {
-                result = ValleLia.Databases.DbEntity.PropertyState.Hide;
+                result = ValleLia.Databases.DbEntity.PropertyState.None;
             }
             else if (EntityType == "Facility.ElRack.Busduct"
                      && (propertyID == "Fabricate.BusductIsTerminalFlange"))
             {
-                result = ValleLia.Databases.DbEntity.PropertyState.Hide;
+                result = ValleLia.Databases.DbEntity.PropertyState.None;
             }
             else if (EntityType == "Facility.ElRack.Rack"
                      && (propertyID == "Route.BothSidesRack"))
             {
-                result = ValleLia.Databases.DbEntity.PropertyState.Hide;
+                result = ValleLia.Databases.DbEntity.PropertyState.None;
             }
             else if (propertyID == "Aggregate.AggregateWiringMaterial")
             {
@@ -104,11 +104,11 @@ namespace ValleLia.Entities.Facility
                 // hidden there gets a second chance through the external-parts state, with Hide
                 // passed as the default.
                 result = base.GetPropertyState(propertyID);
-                if (result == ValleLia.Databases.DbEntity.PropertyState.Hide)
+                if (result == ValleLia.Databases.DbEntity.PropertyState.None)
                 {
                     if (propertyID.StartsWith("Parts.") == true)
                     {
-                        result = base.GetExternalPartsPropertyState(propertyID, ValleLia.Databases.DbEntity.PropertyState.Hide);
+                        result = base.GetExternalPartsPropertyState(propertyID, ValleLia.Databases.DbEntity.PropertyState.None);
                     }
                 }
             }

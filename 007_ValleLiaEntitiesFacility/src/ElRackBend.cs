@@ -801,7 +801,7 @@ namespace ValleLia.Entities.Facility
 
             // These branches only ever set ReadWrite on a property that is already ReadWrite, so
             // they leave the state unchanged.
-            if (state == PropertyState.ReadWrite)
+            if (state == PropertyState.Normal)
             {
                 if (this.ShowType == ShowTypes.Rack)
                 {
@@ -809,7 +809,7 @@ namespace ValleLia.Entities.Facility
                     {
                         if (this.CurveShape == CurveShapes.LL)
                         {
-                            state = PropertyState.ReadWrite;
+                            state = PropertyState.Normal;
                         }
                     }
 
@@ -822,7 +822,7 @@ namespace ValleLia.Entities.Facility
                         {
                             if (this.ShowVector == ShowVectors.Horizontal)
                             {
-                                state = PropertyState.ReadWrite;
+                                state = PropertyState.Normal;
                             }
                         }
                     }
@@ -831,17 +831,17 @@ namespace ValleLia.Entities.Facility
                 {
                     if (propertyID == "Parts.半径" || propertyID == "Parts.直部長さ" || propertyID == "Parts.分岐形状")
                     {
-                        state = PropertyState.ReadWrite;
+                        state = PropertyState.Normal;
                     }
                 }
             }
-            else if (state == PropertyState.ReadonlyModifyValue)
+            else if (state == PropertyState.ReadOnly)
             {
                 // Read-only part properties may still be editable through an external part
                 // definition.
                 if (propertyID.StartsWith("Parts."))
                 {
-                    state = this.GetExternalPartsPropertyState(propertyID, PropertyState.ReadonlyModifyValue);
+                    state = this.GetExternalPartsPropertyState(propertyID, PropertyState.ReadOnly);
                 }
             }
 

@@ -933,7 +933,7 @@ namespace ValleLia.Entities.Facility
         public override PropertyState GetPropertyState(string propertyID)
         {
             var state = base.GetPropertyState(propertyID);
-            if (state == PropertyState.CurrentState && this.GetType() != typeof(ElPipeBend))
+            if (state == PropertyState.None && this.GetType() != typeof(ElPipeBend))
             {
                 // Any size name shown in GetPropertyIDs is switched to Enable when the base leaves
                 // it in its current state.
@@ -947,41 +947,41 @@ namespace ValleLia.Entities.Facility
                 }
                 if (propertyID == "Route." + widthName)
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route." + heightName)
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route." + (widthName + 1))
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route." + (heightName + 1))
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route." + (widthName + 2))
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == ("Route." + (heightName + 2)))
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
             }
             if (this.IsElFixSizeBusduct())
             {
                 if (propertyID == "Route." + "ElBusductSize")
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
             }
             if (this.EnablePropertyRackCoverType)
             {
                 if (propertyID == "Route." + "RackCoverType")
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
             }
             // Unlike GetPropertyIDs, pipe parts are also excluded here.
@@ -989,19 +989,19 @@ namespace ValleLia.Entities.Facility
             {
                 if (propertyID == "Route.TopHeight")
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Route.BottomHeight")
                 {
-                    state = PropertyState.Enable;
+                    state = PropertyState.Normal;
                 }
             }
-            if (state == PropertyState.Enable)
+            if (state == PropertyState.Normal)
             {
                 // Parts-side properties can still be narrowed by the external parts settings.
                 if (propertyID.StartsWith("Parts."))
                 {
-                    state = GetExternalPartsPropertyState(propertyID, PropertyState.Enable);
+                    state = GetExternalPartsPropertyState(propertyID, PropertyState.Normal);
                 }
             }
             return state;

@@ -548,12 +548,12 @@ namespace ValleLia.Entities.Facility
 		public override PropertyState GetPropertyState(string propertyID)
 		{
 			PropertyState propertyState = base.GetPropertyState(propertyID);
-			if (propertyState == PropertyState.Available)            {
+			if (propertyState == PropertyState.Normal)            {
                 // This keeps the radius Available in clamp mode, so it stays unchanged from what
                 // the base class returned.
                 if (this.ShowType == ShowTypes.Clamp && propertyID == "Parts.半径")
 				{
-					propertyState = PropertyState.Available;
+					propertyState = PropertyState.Normal;
 				}
 			}
 			else if (propertyState == PropertyState.ReadOnly && propertyID.StartsWith("Parts."))

@@ -810,16 +810,16 @@ namespace ValleLia.Entities.Facility
                     case "Parts.ボックス長さ":
                     case "Parts.ボックス厚み":
                     {
-                        state = PropertyState.Editable;
+                        state = PropertyState.Normal;
                         break;
                     }
                 }
             }
-            if (state == PropertyState.Editable)
+            if (state == PropertyState.Normal)
             {
                 if (propertyID.StartsWith("Parts.") == true)
                 {
-                    state = this.GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.Editable);
+                    state = this.GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.Normal);
                 }
             }
 

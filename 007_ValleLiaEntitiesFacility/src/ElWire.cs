@@ -1940,31 +1940,31 @@ namespace ValleLia.Entities.Facility
             DbEntity.PropertyState rce = base.GetPropertyState(propertyID);
             // Only properties the base reports as Receiver are promoted, so a state the base
             // decided otherwise is kept.
-            if ((rce == DbEntity.PropertyState.Receiver))
+            if ((rce == DbEntity.PropertyState.None))
             {
                 if ((propertyID == "ElWire.ConstructDivisionID"))
                 {
-                    rce = DbEntity.PropertyState.Sender;
+                    rce = DbEntity.PropertyState.Normal;
                 }
                 else if ((propertyID == "ElWire.HiddenLineMarkDistance"))
                 {
-                    rce = DbEntity.PropertyState.Sender;
+                    rce = DbEntity.PropertyState.Normal;
                 }
                 else if ((propertyID == "ElWire.HiddenLineMarkSize"))
                 {
-                    rce = DbEntity.PropertyState.Sender;
+                    rce = DbEntity.PropertyState.Normal;
                 }
                 else if ((propertyID == "ElArticle.ArticleMarkInfoID"))
                 {
-                    rce = DbEntity.PropertyState.Sender;
+                    rce = DbEntity.PropertyState.Normal;
                 }
                 else if ((propertyID == "ElArticle.ArticleMarkReverse"))
                 {
-                    rce = DbEntity.PropertyState.Sender;
+                    rce = DbEntity.PropertyState.Normal;
                 }
                 else if ((propertyID == "ElArticle.ArticleMarkSubscriptAlignment"))
                 {
-                    rce = DbEntity.PropertyState.Sender;
+                    rce = DbEntity.PropertyState.Normal;
                 }
             }
             System.GC.KeepAlive(this);

@@ -14,9 +14,9 @@ using Color = System.Drawing.Color;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
-using Arc = ValleLia.Math.Arc;
-using Circle = ValleLia.Math.Circle;
-using EllipseArc = ValleLia.Math.EllipseArc;
+using Arc = ValleLia.Primitives.Arc;
+using Circle = ValleLia.Primitives.Circle;
+using EllipseArc = ValleLia.Primitives.EllipseArc;
 
 namespace ValleLia.Entities.Facility
 {
@@ -1915,73 +1915,73 @@ namespace ValleLia.Entities.Facility
 			PropertyState retval = base.GetPropertyState(propertyID);
 			// Only properties the base left disabled are enabled here. A state the base already
 			// set is never overridden.
-			if (retval == PropertyState.Disable) {
+			if (retval == PropertyState.ReadOnly) {
 				if (propertyID == "Design.PenColor") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.PenWidth") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "Design.CGColor") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "FloorAndHeight.BaseFloorName") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				} else if (propertyID == "Route.ElectricWireSymbolUpperHeight") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				} else if (propertyID == "Route.ElectricWireSymbolLowerHeight") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "ElParentBoard.BoardName") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "ElParentBoard.CircuitType") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "ElParentBoard.CircuitNumberName") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "ElParentBoard.CircuitNumberSubScript") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "ElParentBoard.CircuitNumberSubScript2") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "ElParentBoard.CircuitNumberSubScript3") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.BasePoint") {
-					retval = PropertyState.DoubleCont;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "SingleMark.SingleElectricWireSymbolBaseTypeHeightChange") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "SingleMark.SingleScale") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				} else if (propertyID == "ElWire.ArticleMarkInfoID") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				} else if (propertyID == "ElWire.ConstructDivisionID") {
-					retval = PropertyState.IntContAsChar;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "Aggregate.StraightLineLength") {
-					retval = PropertyState.DoubleCont;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "Aggregate.RightAngleLength") {
-					retval = PropertyState.DoubleCont;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "Aggregate.ShortestLength") {
-					retval = PropertyState.DoubleCont;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "Aggregate.StartSectionDistance") {
-					retval = PropertyState.DoubleCont;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "Aggregate.EndSectionDistance") {
-					retval = PropertyState.DoubleCont;
+					retval = PropertyState.Normal;
 				}
 				else if (propertyID == "Aggregate.StartExtraLength") {
-					retval = PropertyState.DoubleCont;
+					retval = PropertyState.Normal;
 				} else if (propertyID == "Aggregate.EndExtraLength") {
-					retval = PropertyState.DoubleCont;
+					retval = PropertyState.Normal;
 				}
 			}
 			GC.KeepAlive(this);

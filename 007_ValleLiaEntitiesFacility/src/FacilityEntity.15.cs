@@ -477,86 +477,86 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
         // falls through to Normal.
         if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaColor")
         {
-            state = PropertyState.Editable;
+            state = PropertyState.Normal;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaPenWidth")
         {
-            state = PropertyState.Editable;
+            state = PropertyState.Normal;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaManualed")
         {
-            state = PropertyState.Editable;
+            state = PropertyState.Normal;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaHeight")
         {
             // Height and every band text slot are editable only in manual mode; otherwise they are
             // shown disabled. Colour, pen width, the manual switch and paint stay editable
             // regardless.
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea200A1" && !EmergencyLighting1LuxMode)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea200Ad1" && !EmergencyLighting1LuxMode && EmergencyLightingAd1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea200B1" && !EmergencyLighting1LuxMode && EmergencyLightingB1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea200Bd1" && !EmergencyLighting1LuxMode && EmergencyLightingBd1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea100A1")
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea100Ad1" && EmergencyLightingAd1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea100B1" && EmergencyLightingB1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea100Bd1" && EmergencyLightingBd1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea050A1")
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea050Ad1" && EmergencyLightingAd1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea050B1" && EmergencyLightingB1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea050Bd1" && EmergencyLightingBd1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea025A1" && EmergencyLighting1LuxMode)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea025Ad1" && EmergencyLighting1LuxMode && EmergencyLightingAd1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea025B1" && EmergencyLighting1LuxMode && EmergencyLightingB1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceArea025Bd1" && EmergencyLighting1LuxMode && EmergencyLightingBd1Visible)
         {
-            state = EmergencyLightingManualed ? PropertyState.Editable : PropertyState.Disable;
+            state = EmergencyLightingManualed ? PropertyState.Normal : PropertyState.ReadOnly;
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaVisible200" && !EmergencyLighting1LuxMode)
         {
@@ -567,11 +567,11 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
             GetParameter("IlluminanceArea200", ref value);
             if (string.IsNullOrEmpty(value) && !EmergencyLightingManualed)
             {
-                state = PropertyState.Disable;
+                state = PropertyState.ReadOnly;
             }
             else
             {
-                state = PropertyState.Editable;
+                state = PropertyState.Normal;
             }
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaPattern200" && !EmergencyLighting1LuxMode)
@@ -580,11 +580,11 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
             GetParameter("IlluminanceArea200", ref value);
             if (string.IsNullOrEmpty(value) && !EmergencyLightingManualed)
             {
-                state = PropertyState.Disable;
+                state = PropertyState.ReadOnly;
             }
             else
             {
-                state = PropertyState.Editable;
+                state = PropertyState.Normal;
             }
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaVisible100")
@@ -593,11 +593,11 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
             GetParameter("IlluminanceArea100", ref value);
             if (string.IsNullOrEmpty(value) && !EmergencyLightingManualed)
             {
-                state = PropertyState.Disable;
+                state = PropertyState.ReadOnly;
             }
             else
             {
-                state = PropertyState.Editable;
+                state = PropertyState.Normal;
             }
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaPattern100")
@@ -606,11 +606,11 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
             GetParameter("IlluminanceArea100", ref value);
             if (string.IsNullOrEmpty(value) && !EmergencyLightingManualed)
             {
-                state = PropertyState.Disable;
+                state = PropertyState.ReadOnly;
             }
             else
             {
-                state = PropertyState.Editable;
+                state = PropertyState.Normal;
             }
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaVisible050")
@@ -619,11 +619,11 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
             GetParameter("IlluminanceArea050", ref value);
             if (string.IsNullOrEmpty(value) && !EmergencyLightingManualed)
             {
-                state = PropertyState.Disable;
+                state = PropertyState.ReadOnly;
             }
             else
             {
-                state = PropertyState.Editable;
+                state = PropertyState.Normal;
             }
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaPattern050")
@@ -632,11 +632,11 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
             GetParameter("IlluminanceArea050", ref value);
             if (string.IsNullOrEmpty(value) && !EmergencyLightingManualed)
             {
-                state = PropertyState.Disable;
+                state = PropertyState.ReadOnly;
             }
             else
             {
-                state = PropertyState.Editable;
+                state = PropertyState.Normal;
             }
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaVisible025" && EmergencyLighting1LuxMode)
@@ -645,11 +645,11 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
             GetParameter("IlluminanceArea025", ref value);
             if (string.IsNullOrEmpty(value) && !EmergencyLightingManualed)
             {
-                state = PropertyState.Disable;
+                state = PropertyState.ReadOnly;
             }
             else
             {
-                state = PropertyState.Editable;
+                state = PropertyState.Normal;
             }
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaPattern025" && EmergencyLighting1LuxMode)
@@ -658,16 +658,16 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
             GetParameter("IlluminanceArea025", ref value);
             if (string.IsNullOrEmpty(value) && !EmergencyLightingManualed)
             {
-                state = PropertyState.Disable;
+                state = PropertyState.ReadOnly;
             }
             else
             {
-                state = PropertyState.Editable;
+                state = PropertyState.Normal;
             }
         }
         else if (IsEmergencyLighting && propertyID == "EmergencyLighting.IlluminanceAreaPaint")
         {
-            state = PropertyState.Editable;
+            state = PropertyState.Normal;
         }
         else if ( propertyID == "LightDistributionData.Lp_H_Name" || propertyID == "LightDistributionData.Lp_Name1" ||
                     propertyID == "LightDistributionData.Lp_All_Lmp_Flux1" || propertyID == "LightDistributionData.Lp_All_Lmp_N1" ||
@@ -689,12 +689,12 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
                 // disabled whatever the protection state.
                 if (string.IsNullOrEmpty(GetLpKey()))
                 {
-                    state = PropertyState.Disable;
+                    state = PropertyState.ReadOnly;
                 }
                 else
                 {
                     // Protected data is shown but never editable.
-                    state = Lp_ProtectData ? PropertyState.Disable : PropertyState.Editable;
+                    state = Lp_ProtectData ? PropertyState.ReadOnly : PropertyState.Normal;
                 }
             }
         }

@@ -75,7 +75,7 @@ namespace ValleLia.Entities.Facility {
 			string connectString = null;
 			// The parameter is read only when the ElParentBoard.ConnectMainLine property exists in
 			// some state; otherwise connected is left untouched and false is returned.
-			if(GetPropertyState("ElParentBoard.ConnectMainLine") != PropertyState.NONE) {
+			if(GetPropertyState("ElParentBoard.ConnectMainLine") != PropertyState.None) {
 				// Seeded with an empty string so that a GetParameter call that leaves it unchanged
 				// falls through the empty check below instead of parsing null.
 				connectString = "";

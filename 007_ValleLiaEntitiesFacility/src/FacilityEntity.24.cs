@@ -720,7 +720,7 @@ namespace ValleLia.Entities.Facility
 				hashSet.IntersectWith(subSetIDs.OfType<string>());
 				foreach (string item in hashSet)
 				{
-					if (GetPropertyState(item) != DbEntity.PropertyState.HasNoValue)
+					if (GetPropertyState(item) != DbEntity.PropertyState.None)
 					{
 						return GetPropertyText(item);
 					}

@@ -9,9 +9,9 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Forms;
-using Arc = ValleLia.Math.Arc;
-using Circle = ValleLia.Math.Circle;
-using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Primitives.Arc;
+using Circle = ValleLia.Primitives.Circle;
+using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

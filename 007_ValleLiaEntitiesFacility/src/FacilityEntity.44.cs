@@ -7,7 +7,7 @@ using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using Line = ValleLia.Math.Line;
+using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

@@ -1207,11 +1207,8 @@ namespace ValleLia.Entities.Facility
         /// This is a property.
         /// 設備の中心線延長接続口の座標を返す。
         /// </summary>
-        [IndexerName("CenterLineExtendPoint")]
-        public Point this[short chainNo]
+        public Point get_CenterLineExtendPoint(short chainNo)
         {
-            get
-            {
                 if (items != null && items.ContainsKey(chainNo))
                 {
                     if (IsPipeBend())
@@ -1244,7 +1241,6 @@ namespace ValleLia.Entities.Facility
                 }
 
                 return BasePoint;
-            }
         }
 
         public virtual Point CenterLinePoint

@@ -412,7 +412,7 @@ namespace ValleLia.Entities.Facility
         return;
       }
       foreach (string propertyID in GetPropertyIDs()) {
-        if (propertyID.Contains("Parts.") && GetPropertyState(propertyID) == PropertyState.Changed) {
+        if (propertyID.Contains("Parts.") && GetPropertyState(propertyID) == PropertyState.Normal) {
           // The property IDs carry a "Parts." prefix and may carry a unit. Both are removed so the
           // key matches the plain parameter names used by SetBendRouteParameter.
           string text = propertyID.Replace("Parts.", "");
@@ -463,7 +463,7 @@ namespace ValleLia.Entities.Facility
         return;
       }
       foreach (string propertyID in GetPropertyIDs()) {
-        if (propertyID.Contains("Parts.") && GetPropertyState(propertyID) == PropertyState.Changed) {
+        if (propertyID.Contains("Parts.") && GetPropertyState(propertyID) == PropertyState.Normal) {
           string text = propertyID.Replace("Parts.", "");
           text = PartsEntity.GetParameterNameWithoutUnit(text);
           if (@params.ContainsKey(text)) {

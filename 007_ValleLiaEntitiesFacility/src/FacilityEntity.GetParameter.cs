@@ -334,7 +334,7 @@ namespace ValleLia.Entities.Facility
             else if (parameterName == "CenterLineExtendPoint")
             {
                 ItemNo iItemNo = StringConvert.ToInt16(StringConvert.GetParameterParenthesis(name, 0));
-                value = this[iItemNo].ToString();
+                value = this.get_CenterLineExtendPoint(iItemNo).ToString();
             }
             else if (parameterName == "AutoInsulation") {
                 value = this.IsAutoInsulation.ToString();

@@ -25,8 +25,6 @@ namespace ValleLia.Entities.Facility
          * プライベート変数 
          *  
          */
-        private Dictionary<string, YFabricateData> yFabricateDatas;
-        private MethodDB methodDB;
 
 
 

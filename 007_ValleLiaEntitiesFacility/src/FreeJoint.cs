@@ -1291,7 +1291,7 @@ namespace ValleLia.Entities.Facility
 		public override PropertyState GetPropertyState(string propertyID)
 		{
 			PropertyState state = base.GetPropertyState(propertyID);
-			if (state == PropertyState.default_value)
+			if (state == PropertyState.None)
 			{
 				string sizeName;
 				string cat = this.GetSizeCategory();
@@ -1312,45 +1312,45 @@ namespace ValleLia.Entities.Facility
 				// changed through SetParameter.
 				if (propertyID == sizeName)
 				{
-					state = PropertyState.read_only;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "FormatedString.FormatedSize")
 				{
-					state = PropertyState.hidden;
+					state = PropertyState.None;
 				}
 				else if (propertyID == "PartsSubSet.Joint")
 				{
-					state = PropertyState.read_only;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Insulation.InsulationThickness" && this.InsulationFlag && this.IsNewhope())
 				{
-					state = PropertyState.read_only;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Calculation.FlowVolume")
 				{
-					state = PropertyState.hidden;
+					state = PropertyState.None;
 				}
 				else if (propertyID == "Calculation.AirVolume")
 				{
-					state = PropertyState.hidden;
+					state = PropertyState.None;
 				}
 				else if (propertyID == "Calculation.FlowVolumeDistribution")
 				{
-					state = PropertyState.read_only;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.PipeDefaultDiameter")
 				{
-					state = PropertyState.read_only;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.Pipe_1Diameter")
 				{
-					state = PropertyState.read_only;
+					state = PropertyState.ReadOnly;
 				}
 			}
 			// Read-only "Parts." properties can be overridden by the external part's own state.
-			if (state == PropertyState.read_only && propertyID.StartsWith("Parts."))
+			if (state == PropertyState.ReadOnly && propertyID.StartsWith("Parts."))
 			{
-				state = this.GetExternalPartsPropertyState(propertyID, PropertyState.read_only);
+				state = this.GetExternalPartsPropertyState(propertyID, PropertyState.ReadOnly);
 			}
 			return state;
 		}

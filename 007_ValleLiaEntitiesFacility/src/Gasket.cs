@@ -419,40 +419,40 @@ namespace ValleLia.Entities.Facility
             PropertyState ret = base.GetPropertyState(propertyID);
             // Only properties the base class excluded are opened up here. Length and duct sizes
             // become visible but read-only, and the numbering fields are shown.
-            if(ret == PropertyState.Excluded)
+            if(ret == PropertyState.None)
             {
                 if(propertyID == "Facility.Length")
                 {
-                    return PropertyState.CantEdit;
+                    return PropertyState.ReadOnly;
                 }
                 if(propertyID == "Route.Duct_W")
                 {
-                    return PropertyState.CantEdit;
+                    return PropertyState.ReadOnly;
                 }
                 if(propertyID == "Route.Duct_H")
                 {
-                    return PropertyState.CantEdit;
+                    return PropertyState.ReadOnly;
                 }
                 if(propertyID == "Route.Duct_Phi")
                 {
-                    return PropertyState.CantEdit;
+                    return PropertyState.ReadOnly;
                 }
                 if(propertyID == "Fabricate.NumberingFabricateName")
                 {
-                    return PropertyState.Show;
+                    return PropertyState.Normal;
                 }
                 if(propertyID == "Fabricate.NumberingFabricateNumber")
                 {
-                    return PropertyState.Show;
+                    return PropertyState.Normal;
                 }
             }
-            else if(ret == PropertyState.CantEdit)
+            else if(ret == PropertyState.ReadOnly)
             {
                 // When the base class reports a "Parts." property as read-only, the external parts
                 // settings get the final say.
                 if(propertyID.StartsWith("Parts.") == true)
                 {
-                    ret = base.GetExternalPartsPropertyState(propertyID,PropertyState.CantEdit);
+                    ret = base.GetExternalPartsPropertyState(propertyID,PropertyState.ReadOnly);
                 }
             }
             return ret;

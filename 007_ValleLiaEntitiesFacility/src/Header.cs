@@ -10,11 +10,11 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
-using Circle = ValleLia.Math.Circle;
-using EllipseArc = ValleLia.Math.EllipseArc;
-using Line = ValleLia.Math.Line;
+using Circle = ValleLia.Primitives.Circle;
+using EllipseArc = ValleLia.Primitives.EllipseArc;
+using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = ValleLia.Primitives.Rectangle;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility

@@ -16,8 +16,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using Arc = ValleLia.Math.Arc;
-using Circle = ValleLia.Math.Circle;
+using Arc = ValleLia.Primitives.Arc;
+using Circle = ValleLia.Primitives.Circle;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

@@ -7,7 +7,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Math.Extensions;
-using EllipseArc = ValleLia.Math.EllipseArc;
+using EllipseArc = ValleLia.Primitives.EllipseArc;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

@@ -14,7 +14,7 @@ using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.ExternalFileHandler;
 using ValleLia.Entities.FacilityItems;
-using Arc = ValleLia.Math.Arc;
+using Arc = ValleLia.Primitives.Arc;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 
@@ -28,7 +28,7 @@ namespace ValleLia.Entities.Facility
     /// or returns null when a required port has no connected item.
     /// </summary>
     [Serializable]
-	public class Joint : FacilityEntity, IDordeNoExport , IYFabricateListUpForValveJoint
+	public partial class Joint : FacilityEntity, IDordeNoExport , IYFabricateListUpForValveJoint
 	{
 
 

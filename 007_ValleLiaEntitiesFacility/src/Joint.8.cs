@@ -328,7 +328,7 @@ namespace ValleLia.Entities.Facility
             DbEntity.PropertyState returnState =
                 base.GetPropertyState(propertyID);
 
-            if (returnState == DbEntity.PropertyState.Rejected)
+            if (returnState == DbEntity.PropertyState.ReadOnly)
             {
                 // The size property ID is worked out the same way as in GetPropertyIDs, so the
                 // size property that is shown is also the one made editable.
@@ -353,58 +353,58 @@ namespace ValleLia.Entities.Facility
                         size_propertyId = "Route.PipeSize";
                 }
                 if (propertyID == size_propertyId)
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "PartsSubSet.PartsSubSetCode")
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "Route.PipeSize")
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "PartsSubSet.Joint")
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "FormatedString.FormatedSize")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Aggregate.NonAggregateOption")
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "Aggregate.OptionNames")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Aggregate.Options")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Calculation.FlowVolume")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Calculation.AirVolume")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Calculation.FlowVolumeDistribution")
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "Route.PipeDefaultDiameter")
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "Route.Pipe_1Diameter")
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "Parts.DrawingNote")
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "Parts.MutationLength")
-                    returnState = DbEntity.PropertyState.Editable;
+                    returnState = DbEntity.PropertyState.Normal;
                 else if (propertyID == "Parts.LooseFlangeTubeThickness")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Parts.ParameterWithUnit_板厚[mm]")
                 {
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 }
                 // 体系化情報
                 else if (propertyID == "Fabricate.NumberingIndividualName")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingIndividualNumber")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingFabricateName")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingFabricateNumber")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingUnitName")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingUnitNumber")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingPrefabName")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingPrefabNumber")
-                    returnState = DbEntity.PropertyState.Uneditable;
+                    returnState = DbEntity.PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.SystematicNumberingTypeName" 
                     || propertyID == "Fabricate.SystematicName" 
                     || propertyID == "Fabricate.SystematicNumber")
@@ -413,21 +413,21 @@ namespace ValleLia.Entities.Facility
                     // which matches their absence from the property list.
                     if (!string.IsNullOrEmpty(systematicNameValveJoint) && systematicNumValveJoint > 0)
                     {
-                        returnState = DbEntity.PropertyState.Uneditable;
+                        returnState = DbEntity.PropertyState.ReadOnly;
                     }
                     else
                     {
-                        returnState = DbEntity.PropertyState.Rejected;
+                        returnState = DbEntity.PropertyState.ReadOnly;
                     }
                 }
             }
             // Anything editable under "Parts." is checked again against the external parts state,
             // so external parts can lock these fields.
-            if (returnState == DbEntity.PropertyState.Editable)
+            if (returnState == DbEntity.PropertyState.Normal)
             {
                 if (propertyID.StartsWith("Parts."))
                     returnState = this.GetExternalPartsPropertyState(
-                        propertyID, (DbEntity.PropertyState.Editable));
+                        propertyID, (DbEntity.PropertyState.Normal));
             }
             return returnState;
         }

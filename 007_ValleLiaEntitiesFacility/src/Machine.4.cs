@@ -652,7 +652,7 @@ namespace ValleLia.Entities.Facility
                 propertyID == "Parts.AggregateGroup3")
             {
                 GC.KeepAlive(this);
-                return DbEntity.PropertyState.Hidden;
+                return DbEntity.PropertyState.None;
             }
             else if (propertyID == "Geometry.BasePoint")
             {
@@ -665,7 +665,7 @@ namespace ValleLia.Entities.Facility
                 // properties this symbol adds. The insulation and symbol overrides below are
                 // applied after that and take precedence.
                 DbEntity.PropertyState pstate = base.GetPropertyState(propertyID);
-                if (pstate == DbEntity.PropertyState.Hidden)
+                if (pstate == DbEntity.PropertyState.None)
                 {
                     if (propertyID == "Geometry.PartsReverse")
                     {
@@ -673,25 +673,25 @@ namespace ValleLia.Entities.Facility
                     }
                     else if (propertyID == "FormatedString.FormatedSize")
                     {
-                        pstate = DbEntity.PropertyState.VisibleReadOnly;
+                        pstate = DbEntity.PropertyState.ReadOnly;
                     }
                 }
 
                 if (propertyID == "Insulation.AutoInsulation")    // 自動付加
                 {
-                    pstate = DbEntity.PropertyState.Hidden;
+                    pstate = DbEntity.PropertyState.None;
                 }
                 else if (propertyID == "Insulation.Insulation")   // 付加
                 {
-                    pstate = DbEntity.PropertyState.Hidden;
+                    pstate = DbEntity.PropertyState.None;
                 }
                 else if (propertyID == "Insulation.InsulationThickness")  // 厚さ項目
                 {
-                    pstate = DbEntity.PropertyState.Hidden;
+                    pstate = DbEntity.PropertyState.None;
                 }
                 else if (propertyID == "Insulation.InsulationDisp")    // 表示
                 {
-                    pstate = DbEntity.PropertyState.Hidden;
+                    pstate = DbEntity.PropertyState.None;
                 }
                 else if (propertyID == "SingleMark.SingleEndOfUseType")  // 末端記号
                 {

@@ -1734,42 +1734,42 @@ namespace ValleLia.Entities.Facility
 		public override PropertyState GetPropertyState(string propertyID) {
 			// The aggregate groups are always shown, whatever the base class decides.
 			if (propertyID == "Parts.AggregateGroup1" || propertyID == "Parts.AggregateGroup2" || propertyID == "Parts.AggregateGroup3") {
-				return PropertyState.VisibleState;
+				return PropertyState.Normal;
 			}
 			
 			PropertyState rc = base.GetPropertyState(propertyID);
 			
-			if (rc == PropertyState.VisibleState) {
+			if (rc == PropertyState.Normal) {
 				if (propertyID == "Route.TopHeight") {
-					rc = PropertyState.ReadOnlyState;
+					rc = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.BottomHeight") {
-					rc = PropertyState.ReadOnlyState;
+					rc = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.HeightSize_Machine") {
-					rc = PropertyState.ReadOnlyState;
+					rc = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.Width_Machine") {
-					rc = PropertyState.ReadOnlyState;
+					rc = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.Thickness_Machine") {
-					rc = PropertyState.ReadOnlyState;
+					rc = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.Volume") {
-					rc = PropertyState.UnEditableState;
+					rc = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.SurfaceArea") {
-					rc = PropertyState.UnEditableState;
+					rc = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "FormatedString.FormatedSize") {
-					rc = PropertyState.UnEditableState;
+					rc = PropertyState.ReadOnly;
 				}
 			}
 
 			// Read-only part properties are passed to the external-parts rule, which decides their
 			// final state.
-			if (rc == PropertyState.ReadOnlyState && propertyID.StartsWith("Parts.")) {
-				rc = GetExternalPartsPropertyState(propertyID, PropertyState.ReadOnlyState);
+			if (rc == PropertyState.ReadOnly && propertyID.StartsWith("Parts.")) {
+				rc = GetExternalPartsPropertyState(propertyID, PropertyState.ReadOnly);
 			}
 
 			return rc;

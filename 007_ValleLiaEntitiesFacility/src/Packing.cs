@@ -11,7 +11,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using Line = ValleLia.Math.Line;
+using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
@@ -1055,58 +1055,58 @@ namespace ValleLia.Entities.Facility
             PropertyState state = base.GetPropertyState(propertyID);
 
             // 基本プロパティ以外は、状態の判定を行って返す
-            if (state == PropertyState.NotCommon)
+            if (state == PropertyState.None)
             {
                 //口径
                 if (propertyID == "Route.PipeSize")
                 {
-                    state = PropertyState.Display;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Facility.PackingWidth")
                 {
-                    state = PropertyState.Display;
+                    state = PropertyState.Normal;
                 }
                 else if (propertyID == "Facility.WeldWidth")
                 {
-                    state = PropertyState.Display;
+                    state = PropertyState.Normal;
                 }
                 //製品用ナンバリング名称
                 else if (propertyID == "Fabricate.NumberingUnitName")
                 {
-                    state = PropertyState.Assign;
+                    state = PropertyState.Normal;
                 }
                 //製品用ナンバリング番号
                 else if (propertyID == "Fabricate.NumberingUnitNumber")
                 {
-                    state = PropertyState.Assign;
+                    state = PropertyState.Normal;
                 }
                 //製品用ナンバリングの一連名称
                 else if (propertyID == "Fabricate.NumberingFabricateName")
                 {
-                    state = PropertyState.Assign;
+                    state = PropertyState.Normal;
                 }
                 //製品用ナンバリングの一連番号
                 else if (propertyID == "Fabricate.NumberingFabricateNumber")
                 {
-                    state = PropertyState.Assign;
+                    state = PropertyState.Normal;
                 }
                 //部材用ナンバリング名称
                 else if (propertyID == "Fabricate.NumberingIndividualName")
                 {
-                    state = PropertyState.Assign;
+                    state = PropertyState.Normal;
                 }
                 //部材用ナンバリング番号
                 else if (propertyID == "Fabricate.NumberingIndividualNumber")
                 {
-                    state = PropertyState.Assign;
+                    state = PropertyState.Normal;
                 }
             }
 
             // 外部部材の場合
-            if ((state == PropertyState.Display) && propertyID.StartsWith("Parts."))
+            if ((state == PropertyState.Normal) && propertyID.StartsWith("Parts."))
             {
                 // 外部部材プロパティの状態を取得
-                state = GetExternalPartsPropertyState(propertyID, PropertyState.Display);
+                state = GetExternalPartsPropertyState(propertyID, PropertyState.Normal);
             }
 
             return state;

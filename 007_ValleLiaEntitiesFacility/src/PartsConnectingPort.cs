@@ -13,9 +13,9 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
-using Circle = ValleLia.Math.Circle;
-using Ellipse = ValleLia.Math.Ellipse;
-using Rectangle = ValleLia.Math.Rectangle;
+using Circle = ValleLia.Primitives.Circle;
+using Ellipse = ValleLia.Primitives.Ellipse;
+using Rectangle = ValleLia.Primitives.Rectangle;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility
@@ -1457,11 +1457,11 @@ namespace ValleLia.Entities.Facility
 				}
 				else if (propertyID == "Geometry.Normal")
 				{
-					result = PropertyState.Hidden;
+					result = PropertyState.None;
 				}
 				else if (propertyID == "Geometry.Vector")
 				{
-					result = PropertyState.Hidden;
+					result = PropertyState.None;
 				}
 				else if (propertyID == "Chained.PipeTypeName." + connectTypeName)
 				{
@@ -1473,7 +1473,7 @@ namespace ValleLia.Entities.Facility
 				}
 				else if (propertyID == "Chained.PurposeName")
 				{
-					result = PropertyState.Hidden;
+					result = PropertyState.None;
 				}
 				else if (propertyID == "Chained.SizeCategory." + connectTypeName)
 				{

@@ -269,27 +269,27 @@ namespace ValleLia.Entities.Facility
 			DbEntity.PropertyState p = base.GetPropertyState(propertyID);
 			// Only properties the base class left Undefined are decided here. Each of this
 			// entity's own properties is read-only but can take a parameter link.
-			if (p == DbEntity.PropertyState.Undefined)
+			if (p == DbEntity.PropertyState.None)
 			{
 				if (propertyID == "Design.PenColor")
 				{
-					p = DbEntity.PropertyState.ReadOnlyEnableParameterLink;
+					p = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Design.PenWidth")
 				{
-					p = DbEntity.PropertyState.ReadOnlyEnableParameterLink;
+					p = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Design.PenPattern")
 				{
-					p = DbEntity.PropertyState.ReadOnlyEnableParameterLink;
+					p = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Shape.PointType")
 				{
-					p = DbEntity.PropertyState.ReadOnlyEnableParameterLink;
+					p = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Geometry.BasePoint")
 				{
-					p = DbEntity.PropertyState.ReadOnlyEnableParameterLink;
+					p = DbEntity.PropertyState.ReadOnly;
 				}
 			}
 			GC.KeepAlive(this);

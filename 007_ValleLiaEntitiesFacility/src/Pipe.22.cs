@@ -121,11 +121,11 @@ namespace ValleLia.Entities.Facility
             if (!IsFlatRoute() && propertyID == "Route.Height")
             {
                 GC.KeepAlive(this);
-                return PropertyState.Default; 
+                return PropertyState.Normal; 
             }
             // For unit-chart or plain pipes, total weight is read-only and unit weight is derived.
             PropertyState ret = IsUnitChart() || IsPipe() ? (propertyID == "Parts.重量[kg]" ? PropertyState.ReadOnly :
-                          propertyID == "Parts.ParameterWithUnit_単位重量[kg/m]" ? PropertyState.AutoCalc : base.GetPropertyState(propertyID)) : base.GetPropertyState(propertyID);
+                          propertyID == "Parts.ParameterWithUnit_単位重量[kg/m]" ? PropertyState.ReadOnly : base.GetPropertyState(propertyID)) : base.GetPropertyState(propertyID);
             // This runs after that assignment, so duct and electrical pipe kinds get an editable
             // unit weight even when they also pass the IsUnitChart/IsPipe test.
             if(propertyID == "Parts.ParameterWithUnit_単位重量[kg/m]"
@@ -133,11 +133,11 @@ namespace ValleLia.Entities.Facility
                 || IsElPipe()
                 || IsElCablePipe()))
             {
-                ret = PropertyState.Default;
+                ret = PropertyState.Normal;
             }
             // The remaining rules apply only while the state is still Default. A ReadOnly or
             // AutoCalc set above is kept as is, including for the fixed IDs below.
-            if (ret == PropertyState.Default)
+            if (ret == PropertyState.Normal)
             {
 				string sizeCategory = "サイズ種類";
                 Tools.SizeList sl = SizeTable.get_SizeLists(this.GetPropertyValue(sizeCategory));
@@ -149,7 +149,7 @@ namespace ValleLia.Entities.Facility
                 {
 					if (propertyID == "Route.RefrigerantSize")
 					{
-						ret = IsRefrigerantPipe() ? PropertyState.AutoCalc : PropertyState.Default;
+						ret = IsRefrigerantPipe() ? PropertyState.ReadOnly : PropertyState.Normal;
 					}
 					// The standard size property comes from the size list, so which ID is AutoCalc
 					// depends on the table. "Route.PipeSize" is used only when no list is found.
@@ -161,30 +161,30 @@ namespace ValleLia.Entities.Facility
 						Size.IsRefrigerantPipe3Category(sl.Name))
 					{
 						defaultWH = this.Size.RefrigerantDefaultWH;
-						ret = propertyID == "Route.PipeDefaultWH" ? PropertyState.AutoCalc : ret;
+						ret = propertyID == "Route.PipeDefaultWH" ? PropertyState.ReadOnly : ret;
 					}
                 }
 
                 // This chain is first-match, so the size-table property names take priority over
                 // every fixed ID below. A table naming one of those IDs would hide its fixed rule.
                 if (propertyID == stdSizeStr)
-                    ret = PropertyState.AutoCalc;
+                    ret = PropertyState.ReadOnly;
                 else if (sl != null && !string.IsNullOrEmpty(sl.PropertyName2) && propertyID == "Route." + sl.PropertyName2)
-                    ret = PropertyState.AutoCalc;
+                    ret = PropertyState.ReadOnly;
                 else if (sl != null && !string.IsNullOrEmpty(sl.PropertyName3) && propertyID == "Route." + sl.PropertyName3)
-                    ret = (defaultWH && String.IsNullOrEmpty(sl.PropertyName5) ? PropertyState.ReadOnly : PropertyState.AutoCalc);
+                    ret = (defaultWH && String.IsNullOrEmpty(sl.PropertyName5) ? PropertyState.ReadOnly : PropertyState.ReadOnly);
                 else if (sl != null && !string.IsNullOrEmpty(sl.PropertyName4) && propertyID == "Route." + sl.PropertyName4)
-                    ret = (defaultWH ? PropertyState.ReadOnly : PropertyState.AutoCalc);
+                    ret = (defaultWH ? PropertyState.ReadOnly : PropertyState.ReadOnly);
                 else if (sl != null && !string.IsNullOrEmpty(sl.PropertyName5) && propertyID == "Route." + sl.PropertyName5)
-                    ret = (defaultWH ? PropertyState.ReadOnly : PropertyState.AutoCalc);
+                    ret = (defaultWH ? PropertyState.ReadOnly : PropertyState.ReadOnly);
                 else if (propertyID == "Route.Slope")
-                    ret = PropertyState.AutoCalc;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Route.Slope_Duct")
-                    ret = PropertyState.AutoCalc;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "PartsSubSet.PipeName")
                     ret = PropertyState.ReadOnly;
                 else if (propertyID == "PartsSubSet.PartsSubSetCode")
-                    ret = PropertyState.AutoCalc;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Parts.CableOutSize")
                     ret = PropertyState.ReadOnly;
                 else if (propertyID == "FormatedString.FormatedSize")
@@ -202,7 +202,7 @@ namespace ValleLia.Entities.Facility
                 else if (propertyID == "Route.ModuleBendPartLengthCenterLines")
                     ret = PropertyState.ReadOnly;
                 else if (propertyID == "Route.FakedLengthRealLines")
-                    ret = PropertyState.AutoCalc;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Insulation.InsulationThickness" && InsulationFlag)
                 {
                     // With insulation on, the thickness becomes AutoCalc only when IsNewhope
@@ -210,17 +210,17 @@ namespace ValleLia.Entities.Facility
                     // further down.
                     if ((this).IsNewhope())
                     {
-                        ret = PropertyState.AutoCalc;
+                        ret = PropertyState.ReadOnly;
                     }
                 }
                 else if (propertyID == "Aggregate.NonAggregateOption")
-                    ret = PropertyState.AutoCalc;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Aggregate.OptionNames")
                     ret = PropertyState.ReadOnly;
                 else if (propertyID == "Aggregate.Options")
                     ret = PropertyState.ReadOnly;
                 else if (propertyID == "Parts.DrawingNote")
-                    ret = PropertyState.AutoCalc;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingIndividualName")
                     ret = PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingIndividualNumber")
@@ -237,7 +237,7 @@ namespace ValleLia.Entities.Facility
                     ret = PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingPrefabNumber")
                     ret = PropertyState.ReadOnly;
-                else if (ret == PropertyState.Default)
+                else if (ret == PropertyState.Normal)
                 {
                     // Top and bottom heights are derived only on a flat route whose chained items
                     // 1 and 2 are each absent or not cell-connect types. A cell-connect neighbour
@@ -246,14 +246,14 @@ namespace ValleLia.Entities.Facility
                         && (get_ChainedItem(1) == null || !get_ChainedItem(1).IsCellConnectType())
                         && (get_ChainedItem(2) == null || !get_ChainedItem(2).IsCellConnectType()))
                     {
-                        ret = propertyID == "Route.TopHeight" ? PropertyState.AutoCalc :
-                              propertyID == "Route.BottomHeight" ? PropertyState.AutoCalc : ret;
+                        ret = propertyID == "Route.TopHeight" ? PropertyState.ReadOnly :
+                              propertyID == "Route.BottomHeight" ? PropertyState.ReadOnly : ret;
                         // The heights with insulation are derived only when there is a non-zero
                         // thickness. With zero thickness they match the bare heights.
                         if (!Calc.IsNearZero(this.InsulationThickness))
                         {
-                            ret = propertyID == "Route.TopHeightWithInsulation" ? PropertyState.AutoCalc :
-                                  propertyID == "Route.BottomHeightWithInsulation" ? PropertyState.AutoCalc : ret;
+                            ret = propertyID == "Route.TopHeightWithInsulation" ? PropertyState.ReadOnly :
+                                  propertyID == "Route.BottomHeightWithInsulation" ? PropertyState.ReadOnly : ret;
                         }
                     }
                     else
@@ -267,7 +267,7 @@ namespace ValleLia.Entities.Facility
                             {
                                 if (get_ChainedItem(1) != null && get_ChainedItem(1).ConnectEnd)
                                 {
-                                    ret = PropertyState.AutoCalc;
+                                    ret = PropertyState.ReadOnly;
                                 }
                                 else
                                 {
@@ -278,7 +278,7 @@ namespace ValleLia.Entities.Facility
                             {
                                 if (get_ChainedItem(2) != null && get_ChainedItem(2).ConnectEnd)
                                 {
-                                    ret = PropertyState.AutoCalc;
+                                    ret = PropertyState.ReadOnly;
                                 }
                                 else
                                 {
@@ -292,7 +292,7 @@ namespace ValleLia.Entities.Facility
                             {
                                 if (get_ChainedItem(2) != null && get_ChainedItem(2).ConnectEnd)
                                 {
-                                    ret = PropertyState.AutoCalc;
+                                    ret = PropertyState.ReadOnly;
                                 }
                                 else
                                 {
@@ -303,7 +303,7 @@ namespace ValleLia.Entities.Facility
                             {
                                 if (get_ChainedItem(1) != null && get_ChainedItem(1).ConnectEnd)
                                 {
-                                    ret = PropertyState.AutoCalc;
+                                    ret = PropertyState.ReadOnly;
                                 }
                                 else
                                 {
@@ -322,11 +322,11 @@ namespace ValleLia.Entities.Facility
                             PropertyState shiftPropState1 = PropertyState.ReadOnly;
                             if (IsRouteEdgeMove(1))
                             {
-                                shiftPropState2 = PropertyState.AutoCalc;
+                                shiftPropState2 = PropertyState.ReadOnly;
                             }
                             if (IsRouteEdgeMove(2))
                             {
-                                shiftPropState1 = PropertyState.AutoCalc;
+                                shiftPropState1 = PropertyState.ReadOnly;
                             }
 
                             if (!IsReverseFlowDirection())
@@ -388,12 +388,12 @@ namespace ValleLia.Entities.Facility
                 }
 
                 // These assignments run last and overwrite any state set above for their IDs.
-                ret = propertyID == "Route.ShowSectionMark" ? PropertyState.AutoCalc : ret;
+                ret = propertyID == "Route.ShowSectionMark" ? PropertyState.ReadOnly : ret;
                 ret = propertyID == "Calculation.FlowVolume" ? PropertyState.ReadOnly : ret;
                 ret = propertyID == "Calculation.FlowVelocity" ? PropertyState.ReadOnly : ret;
                 ret = propertyID == "Calculation.AirVolume" ? PropertyState.ReadOnly : ret;
                 ret = propertyID == "Calculation.AirVelocity" ? PropertyState.ReadOnly : ret;
-                ret = propertyID == "Calculation.FlowVolumeDistribution" ? PropertyState.AutoCalc : ret;
+                ret = propertyID == "Calculation.FlowVolumeDistribution" ? PropertyState.ReadOnly : ret;
 
                 ret = propertyID == "Calculation.ReynoldsNumber" ? PropertyState.ReadOnly : ret;
                 ret = propertyID == "Calculation.FrictionCoefficient" ? PropertyState.ReadOnly : ret;
@@ -410,9 +410,9 @@ namespace ValleLia.Entities.Facility
             }
             // Runs for every state, including those set above, so any AutoCalc on a "Parts."
             // property is passed to the base class, which may replace it.
-            if (ret == PropertyState.AutoCalc && propertyID.StartsWith("Parts."))
+            if (ret == PropertyState.ReadOnly && propertyID.StartsWith("Parts."))
 			{
-                ret = base.GetExternalPartsPropertyState(propertyID, PropertyState.AutoCalc);
+                ret = base.GetExternalPartsPropertyState(propertyID, PropertyState.ReadOnly);
             }
 				
             return ret;

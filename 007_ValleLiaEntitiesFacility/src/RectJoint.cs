@@ -978,7 +978,7 @@ namespace ValleLia.Entities.Facility
             DbEntity.PropertyState state = base.GetPropertyState(propertyID);
             // The size and height properties are shown read-only even when the base class allows
             // editing.
-            if( state == DbEntity.PropertyState.Nomal )
+            if( state == DbEntity.PropertyState.Normal )
             {
                 if( propertyID == "Route.ElBusductSize" )
                 {

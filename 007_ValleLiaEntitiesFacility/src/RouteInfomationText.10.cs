@@ -34,7 +34,7 @@ namespace ValleLia.Entities.Facility
 			Tools.StringCollection availables = new Tools.StringCollection();
 			// Hidden properties are never offered as replacements, and each ID is added only once.
 			foreach (string propertyID in dbEntity.GetPropertyIDs()) {
-				if (dbEntity.GetPropertyState(propertyID) != DbEntity.PropertyState.PropPackHided) {
+				if (dbEntity.GetPropertyState(propertyID) != DbEntity.PropertyState.None) {
 					if(!availables.Contains(propertyID)) {
 						availables.Add(propertyID);
 					}

@@ -745,7 +745,7 @@ namespace ValleLia.Entities.Facility
 		{
 			DbEntity.PropertyState ret = base.GetPropertyState(propertyID);
 			// Only properties that the base class hides are reconsidered here.
-			if (ret == DbEntity.PropertyState.Hide) {
+			if (ret == DbEntity.PropertyState.None) {
 				string propertyName1 = null;
 				string propertyName2 = null;
 				string propertyName3 = null;
@@ -760,9 +760,9 @@ namespace ValleLia.Entities.Facility
 					if (propertyID == "Route.RefrigerantSize") {
 						string listName = sizeList.Name;
 						if (FacilityItems.Size.IsRefrigerantPipe2Category(listName) || FacilityItems.Size.IsRefrigerantPipe3Category(listName)) {
-							ret = DbEntity.PropertyState.Enable;
+							ret = DbEntity.PropertyState.Normal;
 						} else {
-							ret = DbEntity.PropertyState.Hide;
+							ret = DbEntity.PropertyState.None;
 						}
 					}
 					propertyName1 = "Route." + sizeList.PropertyName1;
@@ -780,13 +780,13 @@ namespace ValleLia.Entities.Facility
 				if (propertyID == propertyName1 || propertyID == propertyName2 || propertyID == propertyName3
 				    || propertyID == propertyName4 || propertyID == propertyName5
 				    || propertyID == "PartsSubSet.Joint") {
-					ret = DbEntity.PropertyState.Enable;
+					ret = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "FormatedString.FormatedSize") {
 					return DbEntity.PropertyState.ReadOnly;
 				} else if (propertyID == "SingleMark.MainLength"
 				           || propertyID == "Route.PipeDefaultWH"
 				           || propertyID == "Route.PipeDefaultDiameter") {
-					ret = DbEntity.PropertyState.Enable;
+					ret = DbEntity.PropertyState.Normal;
 				} else if (propertyID == "Route.RefrigerantSizeOrder") {
 					return DbEntity.PropertyState.ReadOnly;
 				} else if (propertyID == "Fabricate.SystematicNumberingTypeName"
@@ -795,11 +795,11 @@ namespace ValleLia.Entities.Facility
 					if (!string.IsNullOrEmpty(this.systematicNameValveJoint) && this.systematicNumValveJoint > 0) {
 						return DbEntity.PropertyState.ReadOnly;
 					}
-					return DbEntity.PropertyState.Hide;
+					return DbEntity.PropertyState.None;
 				}
 			}
-			if (ret == DbEntity.PropertyState.Enable && propertyID.StartsWith("Parts.")) {
-				ret = this.GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.Enable);
+			if (ret == DbEntity.PropertyState.Normal && propertyID.StartsWith("Parts.")) {
+				ret = this.GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.Normal);
 			}
 			return ret;
 		}

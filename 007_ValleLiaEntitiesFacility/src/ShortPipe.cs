@@ -2766,9 +2766,9 @@ namespace ValleLia.Entities.Facility {
             DbEntity.PropertyState rt = base.GetPropertyState(propertyID);
             // For properties the base marks as Default, this class decides Visible or ReadOnly.
             // Those not listed keep Default and return early.
-            if (rt == DbEntity.PropertyState.Default) {
+            if (rt == DbEntity.PropertyState.Normal) {
                 if (propertyID == "Duct.Length" || propertyID == "Duct.Length_L") {
-                    rt = DbEntity.PropertyState.Visible;
+                    rt = DbEntity.PropertyState.Normal;
                 }
                 else if (propertyID == "Duct.InnerFlange" ||
                     propertyID == "Route.Duct_W" ||
@@ -2794,7 +2794,7 @@ namespace ValleLia.Entities.Facility {
                     propertyID == "Route.TopHeight2WithInsulation_Flow" ||
                     propertyID == "Route.BottomHeight1WithInsulation_Flow" ||
                     propertyID == "Route.BottomHeight2WithInsulation_Flow") {
-                    rt = DbEntity.PropertyState.Visible;
+                    rt = DbEntity.PropertyState.Normal;
                 }
                 else {
                     if (propertyID == "Route.BaseFloorName1_Flow" ||
@@ -2811,7 +2811,7 @@ namespace ValleLia.Entities.Facility {
                     return rt;
                 }
             }
-            else if (rt != DbEntity.PropertyState.Visible) {
+            else if (rt != DbEntity.PropertyState.Normal) {
                 //変更できない
                 GC.KeepAlive(this);
                 return rt;
@@ -2820,7 +2820,7 @@ namespace ValleLia.Entities.Facility {
             // "Parts." properties that reach this point take their state from external part data,
             // starting from Visible.
             if (propertyID.StartsWith("Parts.")) {
-                rt = GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.Visible);
+                rt = GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.Normal);
             }
             GC.KeepAlive(this);
             return rt;

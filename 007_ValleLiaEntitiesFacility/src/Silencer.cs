@@ -1289,7 +1289,7 @@ namespace ValleLia.Entities.Facility
 
             // Only properties the base made editable are narrowed; size, length and height are
             // read-only and fabrication numbering is hidden.
-            if (ret == PropertyState.ReadWrite)
+            if (ret == PropertyState.Normal)
             {
                 if (propertyID == "Duct.SilencerLength")
                     ret = PropertyState.ReadOnly;
@@ -1327,9 +1327,9 @@ namespace ValleLia.Entities.Facility
                 else if (propertyID == "Route.BottomHeight2_Flow")
                     ret = PropertyState.ReadOnly;
                 else if (propertyID == "Route.BaseFloorName1_Flow")
-                    ret = PropertyState.Deny;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Route.BaseFloorName2_Flow")
-                    ret = PropertyState.Deny;
+                    ret = PropertyState.ReadOnly;
 
                 else if (propertyID == "Parts.ParameterWithUnit_差込み代①[mm]" ||
                     propertyID == "Parts.ParameterWithUnit_差込み代②[mm]")
@@ -1338,21 +1338,21 @@ namespace ValleLia.Entities.Facility
                     if (get_ChainedItem(1).InsertTypeName == item)
                         ret = PropertyState.ReadOnly;
                     else
-                        ret = PropertyState.ReadWrite;
+                        ret = PropertyState.Normal;
                 }
 
                 else if (propertyID == "Fabricate.NumberingIndividualName")
-                    ret = PropertyState.Deny;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingIndividualNumber")
-                    ret = PropertyState.Deny;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingFabricateName")
-                    ret = PropertyState.Deny;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingFabricateNumber")
-                    ret = PropertyState.Deny;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingPrefabName")
-                    ret = PropertyState.Deny;
+                    ret = PropertyState.ReadOnly;
                 else if (propertyID == "Fabricate.NumberingPrefabNumber")
-                    ret = PropertyState.Deny;
+                    ret = PropertyState.ReadOnly;
             }
 
             // Read-only part properties may be reopened by the external parts settings.

@@ -2460,7 +2460,7 @@ public class SilentElbow : DuctParts, IDordeNoExport
 
         // Only states the base left as Permission are upgraded here. ReadOnly and other states
         // from the base are kept.
-        if (propertyState == PropertyState.Permission)
+        if (propertyState == PropertyState.Normal)
         {
             if (propertyID == "Duct." + "SilentElbowType" || propertyID == "Duct." + "SilentElbowType_M")
             {
@@ -2556,7 +2556,7 @@ public class SilentElbow : DuctParts, IDordeNoExport
                 }
                 else
                 {
-                    propertyState = PropertyState.Permission;
+                    propertyState = PropertyState.Normal;
                 }
             }
             else if (propertyID == "Fabricate.NumberingIndividualName" || propertyID == "Fabricate.NumberingIndividualNumber" ||

@@ -1384,26 +1384,26 @@ namespace ValleLia.Entities.Facility
 			{
 				if (propertyID == "Route.Weight")
 				{
-					state = PropertyState.Hide;
+					state = PropertyState.None;
 				}
 				else if (propertyID == "Aggregate.AggregateItemSteel")
 				{
-					state = PropertyState.Hide;
+					state = PropertyState.None;
 				}
 				else if (propertyID == "Aggregate.AggregateSizeSteel")
 				{
-					state = PropertyState.Hide;
+					state = PropertyState.None;
 				}
 				else if (propertyID == "Aggregate.AggregateLengthSteel")
 				{
-					state = PropertyState.Hide;
+					state = PropertyState.None;
 				}
 			}
 			else if (propertyID == "Parts.名称")
 			{
-				state = PropertyState.Hide;
+				state = PropertyState.None;
 			}
-			else if (state == PropertyState.ReadWrite && propertyID.StartsWith("Parts."))
+			else if (state == PropertyState.Normal && propertyID.StartsWith("Parts."))
 			{
 				state = GetExternalPartsPropertyState(propertyID, state);
 			}

@@ -1172,45 +1172,45 @@ namespace ValleLia.Entities.Facility {
 
 		public override DbEntity.PropertyState GetPropertyState(string propertyID) {
 			DbEntity.PropertyState propertyState = base.GetPropertyState(propertyID);
-			if (propertyState == DbEntity.PropertyState.Undefined) {
+			if (propertyState == DbEntity.PropertyState.None) {
 				if (propertyID == "Route.StemOutline") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.StemDetail") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.StemBasis") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.StemSize") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.StemNote") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.StemArrange") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.StemFix") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.StemServicespace") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.StemEtc") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Route.StemElec") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.BasePoint") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.PartsReverse") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.PartsScale") {
-					propertyState = DbEntity.PropertyState.Available;
+					propertyState = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == "FormatedString.FormatedSize") {
 					propertyState = DbEntity.PropertyState.ReadOnly;
@@ -1218,9 +1218,9 @@ namespace ValleLia.Entities.Facility {
 			}
 			// Properties of external parts ("Parts." prefix) that would be available are narrowed
 			// by the external parts state.
-			if (propertyState == DbEntity.PropertyState.Available) {
+			if (propertyState == DbEntity.PropertyState.Normal) {
 				if (propertyID.StartsWith("Parts.")) {
-					propertyState = GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.Available);
+					propertyState = GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.Normal);
 				}
 			}
 			return propertyState;

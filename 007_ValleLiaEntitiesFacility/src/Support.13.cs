@@ -16,48 +16,8 @@ namespace ValleLia.Entities.Facility
     /// 支持
     /// </summary>
     [Serializable]
-    public class Support : SteelParts, IModifyOnAxis, IModifyOnPlane, IModifyRectangleEdge, IMeasure, ISupport
+    public partial class Support : SteelParts, IModifyOnAxis, IModifyOnPlane, IModifyRectangleEdge, IMeasure, ISupport
     {
-        #region -- IsHangingBand etc --
-        public double PartsScale => 1.0;
-        public bool IsHangingBand => PartsID == SupportParts.PartsID_HangingBand;
-        public bool IsHangingBandWithSteadyRest => PartsID == SupportParts.PartsID_HangingBandWithSteadyRest;
-        public bool IsHangingBandTwoPointHanger => PartsID == SupportParts.PartsID_HangingBandTwoPointHanger;
-        public bool IsStandingBand => PartsID == SupportParts.PartsID_StandingBand;
-        public bool IsFloorBand => PartsID == SupportParts.PartsID_FloorBand;
-        public bool IsAllScrewBolt => PartsID == SupportParts.PartsID_AllScrewBolt;
-        public bool IsRollerHangingBand => PartsID == SupportParts.PartsID_RollerHangingBand;
-        public bool IsHanger => PartsID == SupportParts.PartsID_Hanger;
-        public bool IsHangerWithSteadyRest => PartsID == SupportParts.PartsID_HangerWithSteadyRest;
-        public bool IsSteadyRestForAirConditioningEquipment => PartsID == SupportParts.PartsID_SteadyRestForAirConditioningEquipment;
-        public bool IsSupportSteelBracket => PartsID == SupportParts.PartsID_SupportSteelBracket;
-        public bool IsSupportSteelCounter => PartsID == SupportParts.PartsID_SupportSteelCounter;
-        public bool IsSupportSteelSteel => PartsID == SupportParts.PartsID_SupportSteelSteel;
-        public bool IsSupportSteelHangingBracket => PartsID == SupportParts.PartsID_SupportSteelHangingBracket;
-        public bool IsSupportSteelHangingBracketToBeam => PartsID == SupportParts.PartsID_SupportSteelHangingBracketToBeam;
-        public bool IsSupportSteelVerticalBracket => PartsID == SupportParts.PartsID_SupportSteelVerticalBracket;
-        public bool IsSupportSteelVerticalSteelToSlab1 => PartsID == SupportParts.PartsID_SupportSteelVerticalSteelToSlab1;
-        public bool IsSupportSteelVerticalSteelToSlab2 => PartsID == SupportParts.PartsID_SupportSteelVerticalSteelToSlab2;
-        public bool IsSupportSteelVerticalSteelForDuctToSlab => PartsID == SupportParts.PartsID_SupportSteelVerticalSteelForDuctToSlab;
-        public bool IsSupportSteelVerticalBracketForDuct => PartsID == SupportParts.PartsID_SupportSteelVerticalBracketForDuct;
-        public bool IsSupportSteelHangingBracket_Duct1 => PartsID == SupportParts.PartsID_SupportSteelHangingBracket_Duct1;
-        public bool IsSupportSteelHangingBracket1 => PartsID == SupportParts.PartsID_SupportSteelHangingBracket1;
-        public bool IsSupportSteelHangingBracketToBeam_Duct1 => PartsID == SupportParts.PartsID_SupportSteelHangingBracketToBeam_Duct1;
-        public bool IsSupportSteelHangingBracketToBeam1 => PartsID == SupportParts.PartsID_SupportSteelHangingBracketToBeam1;
-        public bool IsSupportSteelHangingBracket_Duct2 => PartsID == SupportParts.PartsID_SupportSteelHangingBracket_Duct2;
-        public bool IsSupportSteelHangingBracket2 => PartsID == SupportParts.PartsID_SupportSteelHangingBracket2;
-        public bool IsSupportSteelHangingBracketToBeam_Duct2 => PartsID == SupportParts.PartsID_SupportSteelHangingBracketToBeam_Duct2;
-        public bool IsSupportSteelHangingBracketToBeam2 => PartsID == SupportParts.PartsID_SupportSteelHangingBracketToBeam2;
-        public bool IsSupportSteelOneVerticalMember => PartsID == SupportParts.PartsID_SupportSteelOneVerticalMember;
-        public bool IsSupportSteelOneVerticalMemberToBeam => PartsID == SupportParts.PartsID_SupportSteelOneVerticalMemberToBeam;
-        public bool IsSupportSteel => IsSupportSteelBracket || IsSupportSteelCounter || IsSupportSteelSteel || IsSupportSteelHangingBracket || IsSupportSteelHangingBracketToBeam
-            || IsSupportSteelVerticalBracket || IsSupportSteelVerticalSteelToSlab1 || IsSupportSteelVerticalSteelToSlab2 || IsSupportSteelVerticalSteelForDuctToSlab 
-            || IsSupportSteelVerticalBracketForDuct
-            || IsSupportSteelHangingBracket_Duct1 || IsSupportSteelHangingBracket1 || IsSupportSteelHangingBracketToBeam_Duct1 || IsSupportSteelHangingBracketToBeam1
-            || IsSupportSteelHangingBracket_Duct2 || IsSupportSteelHangingBracket2 || IsSupportSteelHangingBracketToBeam_Duct2 || IsSupportSteelHangingBracketToBeam2
-            || IsSupportSteelOneVerticalMember || IsSupportSteelOneVerticalMemberToBeam;
-        public bool IsSupportForVerticalRoute => IsSupportSteelVerticalSteelToSlab1 || IsSupportSteelVerticalSteelToSlab2 || IsSupportSteelVerticalSteelForDuctToSlab || IsSupportSteelVerticalBracketForDuct;
-        #endregion
         /// <summary>
         /// オーバーラップするのかを調べる
         /// </summary>

@@ -545,8 +545,8 @@ namespace ValleLia.Entities.Facility
             else if (propertyID == "Parts.名称")
                 state = PropertyState.ReadOnly;
             else
-                if (state == PropertyState.Inside && propertyID.StartsWith("Parts."))
-                state = GetExternalPartsPropertyState(propertyID, PropertyState.Inside);
+                if (state == PropertyState.None && propertyID.StartsWith("Parts."))
+                state = GetExternalPartsPropertyState(propertyID, PropertyState.None);
             return state;
         }
 

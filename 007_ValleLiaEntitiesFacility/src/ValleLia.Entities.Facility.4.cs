@@ -2566,7 +2566,7 @@ namespace ValleLia.Entities.Facility
                     // that have no fifth property.
                     if((dwh == true) && (string.IsNullOrEmpty(SrLst.PropertyName5) == true))
                     {
-                        result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                        result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                     }
                     else
                     {
@@ -2577,7 +2577,7 @@ namespace ValleLia.Entities.Facility
                 {
                     if(dwh == true)
                     {
-                        result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                        result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                     }
                     else
                     {
@@ -2588,7 +2588,7 @@ namespace ValleLia.Entities.Facility
                 {
                     if(dwh == true)
                     {
-                        result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                        result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                     }
                     else
                     {
@@ -2601,15 +2601,15 @@ namespace ValleLia.Entities.Facility
                 }
                 else if(propertyID == "FormatedString.FormatedSize")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Route.BendPartLengthRealLines")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Route.BendPartLengthCenterLines")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Route.PropertyBendRadius")
                 {
@@ -2621,7 +2621,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else if(propertyID == "Route.BendAngle")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Route.SingleRadiusMode")
                 {
@@ -2633,7 +2633,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else if(propertyID == "Parts.CableOutSize")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if((propertyID == "Insulation.InsulationThickness") && (InsulationFlag == true) && (IsNewhope() == true))
                 {
@@ -2641,11 +2641,11 @@ namespace ValleLia.Entities.Facility
                 }
                 else if(propertyID == "Calculation.FlowVolume")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Calculation.AirVolume")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Calculation.FlowVolumeDistribution")
                 {
@@ -2661,47 +2661,47 @@ namespace ValleLia.Entities.Facility
                 }
                 else if(propertyID == "Aggregate.OptionNames")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Aggregate.Options")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Route.RefrigerantSizeOrder")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Fabricate.NumberingIndividualName")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Fabricate.NumberingIndividualNumber")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Fabricate.NumberingFabricateName")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Fabricate.NumberingFabricateNumber")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Fabricate.NumberingUnitName")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Fabricate.NumberingUnitNumber")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Fabricate.NumberingPrefabName")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
                 else if(propertyID == "Fabricate.NumberingPrefabNumber")
                 {
-                    result = ValleLia.Databases.DbEntity.PropertyState.Enable;
+                    result = ValleLia.Databases.DbEntity.PropertyState.Normal;
                 }
             }
             // ReadOnly parts properties may be relaxed again by the external parts rules.

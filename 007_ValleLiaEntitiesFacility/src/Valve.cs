@@ -3341,7 +3341,7 @@ namespace ValleLia.Entities.Facility
 		{
 			PropertyState state = base.GetPropertyState(propertyID);
 
-			if (state == PropertyState.Default)
+			if (state == PropertyState.Normal)
 			{
 				SizeList? slist = null;
 				string categoryName = this.GetSizeCategory();
@@ -3364,106 +3364,106 @@ namespace ValleLia.Entities.Facility
 				// way as in GetPropertyIDs.
 				if (propertyID == routeSizeId)
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Geometry.PartsReverse")
 				{
 					if (this.ContainerID == 0)
 					{
-						state = PropertyState.Enable;
+						state = PropertyState.Normal;
 					}
 					else
 					{
-						state = PropertyState.Default;
+						state = PropertyState.Normal;
 					}
 				}
 				else if (propertyID == "PartsSubSet.Valve")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "FormatedString.FormatedSize")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Route.AngleOfValve")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Aggregate.NonAggregateOption")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Aggregate.OptionNames")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Aggregate.Options")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (this.IsPipe_Sprinkler() && propertyID == "Calculation.FlowVolume")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Calculation.FlowVolume")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Calculation.AirVolume")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Calculation.FlowVolumeDistribution")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "SprayWaterCircle.SprayWaterCircleRadius")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "SprayWaterCircle.ShowSprayWaterCircle")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "SprayWaterCircle.SprayWaterCircleColor")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "SprayWaterCircle.SprayWaterCircleWidth")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "SprayWaterCircle.SprayWaterCirclePattern")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "SprayWaterCircle.SprayWaterCirclePaint")
 				{
-					state = PropertyState.Enable;
+					state = PropertyState.Normal;
 				}
 				else if (propertyID == "Fabricate.NumberingIndividualName")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Fabricate.NumberingIndividualNumber")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Fabricate.NumberingFabricateName")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Fabricate.NumberingFabricateNumber")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Fabricate.NumberingUnitName")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Fabricate.NumberingUnitNumber")
 				{
-					state = PropertyState.Disable;
+					state = PropertyState.ReadOnly;
 				}
 				else if (propertyID == "Fabricate.SystematicNumberingTypeName" ||
 					propertyID == "Fabricate.SystematicName" ||
@@ -3471,18 +3471,18 @@ namespace ValleLia.Entities.Facility
 				{
 					if (!string.IsNullOrEmpty(this.systematicNameValveJoint) && this.systematicNumValveJoint > 0)
 					{
-						state = PropertyState.Disable;
+						state = PropertyState.ReadOnly;
 					}
 					else
 					{
-						state = PropertyState.Default;
+						state = PropertyState.Normal;
 					}
 				}
 
 			}
-			if (state == PropertyState.Enable && propertyID.StartsWith("Parts."))
+			if (state == PropertyState.Normal && propertyID.StartsWith("Parts."))
 			{
-				state = this.GetExternalPartsPropertyState(propertyID, PropertyState.Enable);
+				state = this.GetExternalPartsPropertyState(propertyID, PropertyState.Normal);
 			}
 			
 			GC.KeepAlive(this);

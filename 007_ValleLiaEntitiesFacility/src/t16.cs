@@ -2260,131 +2260,131 @@ namespace ValleLia.Entities.Facility
 
 			// Only properties the base class does not know are classified here. Base-level floor
 			// names and fabrication numbering are shown as read-only.
-			if (ret == DbEntity.PropertyState.Unknown)
+			if (ret == DbEntity.PropertyState.None)
 			{
 				if (propertyID == PrmTitle.GetDuctLength())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetDuctInnerFlange())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteDuct_W())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteDuct_H())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteDuct_Phi())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteDuct_W1())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteDuct_H1())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteDuct_W2())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteDuct_H2())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteTopHeight())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteBottomHeight())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteHeight1_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteHeight2_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteTopHeight1_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteTopHeight2_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteBottomHeight1_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteBottomHeight2_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteTopHeight1WithInsulation_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteTopHeight2WithInsulation_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteBottomHeight1WithInsulation_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteBottomHeight2WithInsulation_Flow())
 				{
-					ret = DbEntity.PropertyState.InputOk;
+					ret = DbEntity.PropertyState.Normal;
 				}
 				else if (propertyID == PrmTitle.GetRouteBaseFloorName1_Flow())
 				{
-					ret = DbEntity.PropertyState.CannotInput;
+					ret = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == PrmTitle.GetRouteBaseFloorName2_Flow())
 				{
-					ret = DbEntity.PropertyState.CannotInput;
+					ret = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == PrmTitle.GetFabricateNumberingIndividualName())
 				{
-					ret = DbEntity.PropertyState.CannotInput;
+					ret = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == PrmTitle.GetFabricateNumberingIndividualNumber())
 				{
-					ret = DbEntity.PropertyState.CannotInput;
+					ret = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == PrmTitle.GetFabricateNumberingFabricateName())
 				{
-					ret = DbEntity.PropertyState.CannotInput;
+					ret = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == PrmTitle.GetFabricateNumberingFabricateNumber())
 				{
-					ret = DbEntity.PropertyState.CannotInput;
+					ret = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == PrmTitle.GetFabricateNumberingPrefabName())
 				{
-					ret = DbEntity.PropertyState.CannotInput;
+					ret = DbEntity.PropertyState.ReadOnly;
 				}
 				else if (propertyID == PrmTitle.GetFabricateNumberingPrefabNumber())
 				{
-					ret = DbEntity.PropertyState.CannotInput;
+					ret = DbEntity.PropertyState.ReadOnly;
 				}
 			}
-			else if (ret == DbEntity.PropertyState.InputOk)
+			else if (ret == DbEntity.PropertyState.Normal)
 			{
 				// External part properties that the base class allows can still be restricted by
 				// the external part definition.
 				if (propertyID.StartsWith("Parts."))
-					ret = GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.InputOk);
+					ret = GetExternalPartsPropertyState(propertyID, DbEntity.PropertyState.Normal);
 			}
 
 			return ret;
