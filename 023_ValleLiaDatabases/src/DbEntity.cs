@@ -3363,6 +3363,10 @@ namespace ValleLia.Databases
 			{
 				return 0;
 			}
+			// An entity without a layer keeps none; Entity overrides both accessors.
+			set
+			{
+			}
 		}
 
 		public virtual string LayerName
