@@ -1102,6 +1102,8 @@ namespace ValleLia.Entities.Facility
         /// showSectionMark. Example: showSectionMark = true and the list holds view 5, so view 5
         /// hides the mark and every other view shows it.
         /// </summary>
+        public bool get_ShowSectionMark(uint viewID) { return this[viewID]; }
+
         public virtual bool this[uint viewID]
         {
             get

@@ -530,6 +530,8 @@ namespace ValleLia.Entities.Facility
             return null;
         }
 
+        public ChainedItem GetChainedItem(PortNumber no) { return GetChainedItem((short)no); }
+
         public virtual ChainedItem GetChainedItem(short no)
         {
             ChainedItem chainedItem = get_ChainedItem(no);
