@@ -16,17 +16,8 @@ namespace ValleLia.Commands
 {
 	//ＣＡＤ機能共通クラス
 	//このクラスは、ＣＡＤによるＰＤＦ出力などで継承する。
-	public abstract class Command
+	public abstract partial class Command
 	{
-		//ＣＡＤデータベース
-		private Database database = null;
-
-		//プロパティ
-        public Database Database { get { return this.database; } }
-	
-		public string ID { get; set; }
-
-		public System.Collections.Generic.Dictionary<uint, DbEntity>.ValueCollection Entities { get { return this.Database.Entities.Values; } }
 
 		#region Calculation methods in document editing terminals
 

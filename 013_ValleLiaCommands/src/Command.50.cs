@@ -16,14 +16,6 @@ namespace ValleLia.Commands
     public abstract partial class Command
     {
         /// <summary>
-        /// Exposes the live value collection of the document's entity dictionary, so enumerating it
-        /// while entities are added or removed throws.
-        /// </summary>
-        public Dictionary<uint, DbEntity>.ValueCollection Entities
-        {
-            get { return Document.Entities.Values; }
-        }
-        /// <summary>
         /// 設備延伸移動情報の変換
         /// </summary>
         private void ConvertSymbolExtendChainedItems07010000(DbEntities entities)
