@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
-using ValleLia.Entities.Core;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Shading;

@@ -7,16 +7,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ValleLia.Tools;
-using ValleLia.Entities.ParamItems;
 using System.Runtime.InteropServices;
-using static ValleLia.Entities.EntityData;
-using static ValleLia.Entities.ProductionPlan;
 using System.IO;
 using static ValleLia.Application;
 using ValleLia.Entities;
-using static ValleLia.Entities.FacilityItems.CEQRevitLoad;
 using System.Windows.Forms;
-using ValleLia.Entities.Util;
 using ValleLia.Shading;
 using ValleLia.Forms;
 

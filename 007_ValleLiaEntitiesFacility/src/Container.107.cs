@@ -1,14 +1,9 @@
 using System;
-using ValleLia.Context;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.EntityData;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.MasterFiles;
-using ValleLia.Exceptions;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Tools.Enumerables;
 
 namespace ValleLia.Entities.Facility
 {

@@ -9,7 +9,6 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Drawing;
 using Size = ValleLia.Entities.FacilityItems.Size;
 using Component = ValleLia.Entities.FacilityItems.Component;
-using ValleLia.Databases.Dbx;
 
 namespace ValleLia.Entities.Facility
 {

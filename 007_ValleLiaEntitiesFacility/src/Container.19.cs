@@ -1,9 +1,5 @@
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Entities.Attributes;
-using ValleLia.Entities.Delegates;
-using ValleLia.Entities.Facility.Attributes;
-using ValleLia.Entities.Facility.Interface;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Primitives;

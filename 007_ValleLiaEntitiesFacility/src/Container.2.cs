@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using Drawing = System.Drawing;
 using Settings = System.Configuration;
 
-using ValleLia.Sys;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;

@@ -277,8 +277,8 @@ namespace ValleLia.Entities.Facility {
 			}
 			// A single line is replaced by its double route before the lookup; one with no double
 			// route gives an empty result.
-			if (routeFacilityEntity as ValleLia.Entities.FacilityItems.SingleLine != null) {
-				var entity = (routeFacilityEntity as ValleLia.Entities.FacilityItems.SingleLine).GetDoubleRoute();
+			if (routeFacilityEntity as ValleLia.Entities.Facility.SingleLine != null) {
+				var entity = (routeFacilityEntity as ValleLia.Entities.Facility.SingleLine).GetDoubleRoute();
 				if (entity == null) {
 					GC.KeepAlive(this);
 					return new Db.DbEntities();

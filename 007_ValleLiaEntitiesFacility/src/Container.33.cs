@@ -2,7 +2,6 @@ using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Utility;
 using ValleLia.Math;
 using ValleLia.Tools;
 using System;

@@ -4,8 +4,6 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using static ValleLia.Math.Constant;
-using static ValleLia.Tools.Utility;
 
 namespace ValleLia.Entities.Facility
 {

@@ -20,7 +20,7 @@ namespace ValleLia.Entities.Facility
         private static void ReplaceStandPipeLancePurposeMark(ValleLia.Databases.DbEntities purposeEnts, ValleLia.Databases.DbEntity ent, System.Collections.Generic.List<uint> list)
         {
             ValleLia.Databases.LinkageItem dbEnt;
-            ValleLia.Entities.Purpose useEnt;
+            ValleLia.Entities.Facility.Purpose useEnt;
             StandPipeLance spL;
             spL = ent as StandPipeLance;
             if (spL != null) {
@@ -34,7 +34,7 @@ namespace ValleLia.Entities.Facility
                     fEnt = ent.Database.FindEntity(useId) as FacilityEntity;
                     if (fEnt != null) {
                         //追加用途標記ｺｰﾄﾞ反映
-                        useEnt = (ValleLia.Entities.Purpose)purposeEnts.Find(fEnt.PurposeID);
+                        useEnt = (ValleLia.Entities.Facility.Purpose)purposeEnts.Find(fEnt.PurposeID);
                         if (useEnt != null) {
                             //引数listで、リストにあるかどうかを判定(null は対象外)
                             if (list == null || list.Contains(fEnt.PurposeID)) {

@@ -11,7 +11,6 @@ using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Primitives.Texts;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 
-using ValleLia.Prototype;
 using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Drawing;

@@ -662,7 +662,7 @@ namespace ValleLia.Entities.Facility
         /// <param name="item">取得アイテム</param>
         /// <param name="routenode">ルートノード</param>
         /// <returns>移動量</returns>
-        private Point GetBetweenMoveVector(ChainedItem item, FacilityItems.ContainerNode routenode)
+        private Point GetBetweenMoveVector(ChainedItem item, ValleLia.Entities.Facility.ContainerNode routenode)
         {
             if (item != null && routenode != null)
             {

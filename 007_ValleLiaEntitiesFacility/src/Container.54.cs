@@ -11,10 +11,8 @@ namespace ValleLia.Entities.Facility
   using ValleLia.Shading;
   using ValleLia.Tools;
   using FacilityItems;
-  using static ValleLia.Databases.HeaderSection;
   using static ValleLia.Entities.Facility.FacilityEntity;
   using static ValleLia.Application;
-  using static IDrawingDevice;
   using Line = ValleLia.Math.Line;
   using Point = ValleLia.Math.Point;
   public partial class Container : SystemEntity,IMove,IFireCompartmentRoute

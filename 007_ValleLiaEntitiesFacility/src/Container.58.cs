@@ -12,7 +12,6 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityLayers;
 
 namespace ValleLia.Entities.Facility
 {

@@ -6,7 +6,6 @@ namespace ValleLia.Entities.Facility
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Entities.FacilityItems;
-    using ValleLia.Entities.FacilityItems.Collections;
     using ValleLia.Math;
     using ValleLia.Primitives;
     using ValleLia.Tools;

@@ -9,7 +9,7 @@ using ValleLia.Math;
 
 namespace ValleLia.Entities.Facility
 {
-   public partial class Container : SystemEntity, ValleLia.Entities.Facility.IMove, ValleLia.Entities.Facility.IFireCompartmentRoute
+   public partial class Container : SystemEntity, ValleLia.Entities.IMove, ValleLia.Entities.IFireCompartmentRoute
    {
       #region プライベートメソッド
 

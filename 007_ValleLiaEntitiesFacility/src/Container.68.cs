@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Entities.Enums;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 

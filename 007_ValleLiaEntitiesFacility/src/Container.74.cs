@@ -3,30 +3,19 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
 using static ValleLia.Application;
-using ValleLia.Applications;
 using ValleLia.Databases;
-using ValleLia.Entities.Common;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Route;
 using ValleLia.Math;
-using ValleLia.Math.Utilities;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Xml;
 
 using RectangleF = ValleLia.Math.Geometry.RectangleF;
 
-using ValleLia.Tools.FireProof;
-using ValleLia.Tools.FireProof.RouteElements;
-using ValleLia.Tools.FireProof.RouteElements.SpaceElements;
-using ValleLia.Tools.FireProof.RouteElements.SpaceElements.DistanceElements;
-using ValleLia.Tools.FireProof.RouteElements.SpaceElements.SectionElements;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {
-	using Descendents.Facility;
 
 	public partial class Container : SystemEntity, IMove, IFireCompartmentRoute 
     {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Entities.MetalDuct;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Tools;

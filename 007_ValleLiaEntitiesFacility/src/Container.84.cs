@@ -1,18 +1,13 @@
 namespace ValleLia.Entities.Facility
 {
     using ValleLia.Databases;
-    using ValleLia.Documents;
     using ValleLia.Drawing;
-    using ValleLia.Entities.Facility.Faucets;
     using ValleLia.Entities.FacilityItems;
-    using ValleLia.FigureStructs;
     using ValleLia.Forms;
     using ValleLia.Math;
     using ValleLia.Primitives;
     using ValleLia.Shading;
     using ValleLia.Tools;
-    using ValleLia.Tools.Entities.Facility;
-    using ValleLia.Tools.Entities.Facility.Classification;
     using System;
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;

@@ -15,7 +15,7 @@ namespace ValleLia.Entities.Facility
 	/// 配管エンティティです。
 	/// </summary>
 	public partial class Container : SystemEntity, ValleLia.Entities.IMove
-		, ValleLia.Entities.Facility.IFireCompartmentRoute
+		, ValleLia.Entities.IFireCompartmentRoute
 	{
 		#region [method] RecoverEndNode
 

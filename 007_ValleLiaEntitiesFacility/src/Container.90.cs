@@ -7,19 +7,10 @@ using System.ComponentModel.Design;
 
 using static ValleLia.Application;
 using ValleLia.Databases;
-using ValleLia.Databases.ToSave;
-using ValleLia.Forms.UI;
 using ValleLia.Math;
-using ValleLia.Shape.Design;
 using ValleLia.Drawing;
-using ValleLia.Drawing.UI;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.UI.MarkObject;
-using ValleLia.UI.Realsize;
-using ValleLia.UI.Regeneration;
 using ValleLia.Primitives;
-using ValleLia.Indirectx.View3D;
-using ValleLia.Indirectx.SlimDX;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 

@@ -6,12 +6,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityItems.SFS;
-using ValleLia.Entities.Facility.SFS;
-using ValleLia.Entities.Facility.TaskLib;
 using ValleLia.Drawing;
-using ValleLia.Entities.BIM;
-using ValleLia.Entities.Pipes;
 using System.Linq;
 using System.Runtime.InteropServices;
 

@@ -1,23 +1,12 @@
-using ValleLia.Common;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Entities;
-using ValleLia.Entities.Setting;
-using ValleLia.Entities.Connect;
-using ValleLia.Entities.Connect.FireCompartment;
-using ValleLia.Entities.ModuleEdit;
-using ValleLia.Entities.Misc;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityItems.DisplayCAD;
-using ValleLia.Entities.FacilityItems.DisplayCAD.Route;
-using ValleLia.Entities.FacilityItems.RouteNodeFlags;
 using ValleLia.Math;
 using static ValleLia.Application;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using ValleLia.Entities.FacilityItems.DisplayCAD.MisceAttribute;
-using ValleLia.Entities.FacilityItems.DisplayCAD.Route.ServiceMark;
 
 namespace ValleLia.Entities.Facility
 {

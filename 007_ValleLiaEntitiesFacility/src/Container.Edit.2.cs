@@ -2,17 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Drawing = ValleLia.Drawing.Entities;
-using ValleLia.Entities.Facility.Construction;
-using ValleLia.Entities.Planning;
-using ValleLia.Entities.Tables;
-using ValleLia.Exceptions.Facility;
+using Drawing = ValleLia.Entities;
 using ValleLia.Math;
-using ValleLia.Shading.Outlines;
 using static ValleLia.Application;
-using ValleLia.Entities.Facility.Diagrams;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Basic.Attributes;
 using ValleLia.Databases;
 
 namespace ValleLia.Entities.Facility

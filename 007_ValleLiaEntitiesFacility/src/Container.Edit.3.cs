@@ -5,9 +5,7 @@ using ValleLia.Math;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ValleLia.Tools;
-using ValleLia.Forms.Tools;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Primitives.Tools;
 
 namespace ValleLia.Entities.Facility
 {

@@ -5,7 +5,6 @@ namespace ValleLia.Entities.Facility
   using ValleLia.Entities.FacilityItems;
   using ValleLia.Forms.Controls;
   using ValleLia.Math;
-  using ValleLia.Properties;
   using ValleLia.Tools;
   using System;
   using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 
-using ValleLia.Entities.Collections;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Databases;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityServices;
 using ValleLia.Drawing;
-using ValleLia.Entities.Settings;
 using ValleLia.Math;
 using ValleLia.Shading;
 

@@ -15,7 +15,6 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using System.Drawing;
 
-using ValleLia.Entities.EntityOperation;
 using ValleLia.Entities.FacilityItems;
 using System.Windows.Forms;
 

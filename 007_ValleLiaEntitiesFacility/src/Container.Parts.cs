@@ -4,7 +4,6 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Entities;
-using ValleLia.Primitives.Nodes;
 using ValleLia.Shading;
 using ValleLia.Databases;
 using ValleLia.Tools;

@@ -17,7 +17,6 @@ using ValleLia.Forms;
 using ValleLia.Entities.FacilityItems;
 using static ValleLia.Application;
 using ValleLia.Tools;
-using ValleLia.Drawing.Properties;
 
 #endregion
 

@@ -3,10 +3,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Entities.Util;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Entities.Facility.Util;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
-using ValleLia.Math.Utility;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;

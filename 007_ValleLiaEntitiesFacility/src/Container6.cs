@@ -4,21 +4,13 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 using ValleLia.Math;
-using ValleLia.ObjectModel;
-using ValleLia.ObjectModel.Core;
 using ValleLia.Shading;
 using ValleLia.Drawing;
 
 using ValleLia.Primitives;
 
-using ValleLia.Entities.Type;
-using ValleLia.Entities.Parts;
-using ValleLia.Entities.Facility.Tool;
-using ValleLia.Entities.Facility.Tool.Form;
-using ValleLia.Entities.Facility.LinkageItem;
 using ValleLia.Entities.FacilityItems;
 using static ValleLia.Application;
-using ValleLia.Database;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 

@@ -176,7 +176,7 @@ namespace ValleLia.Entities.Facility
 
             uint minID = 0;
 
-            containerNodes = new List<FacilityItems.ContainerNode>();
+            containerNodes = new List<ValleLia.Entities.Facility.ContainerNode>();
 
             if (id > 0)
             {
@@ -932,13 +932,13 @@ namespace ValleLia.Entities.Facility
             // Only an exact Pipe type is handled; subclasses return false.
             if (entity != null && entity.GetType() == typeof(Pipe))
             {
-                List<FacilityItems.ContainerNode> sltNodes = GetBendRouteNodes(entity);
+                List<ValleLia.Entities.Facility.ContainerNode> sltNodes = GetBendRouteNodes(entity);
 
                 if (sltNodes != null && sltNodes.Count > 0)
                 {
-                    FacilityItems.ContainerNode node = sltNodes[0];
-                    FacilityItems.ContainerNode node2 = sltNodes[sltNodes.Count - 1];
-                    List<FacilityItems.ContainerNode> routes;
+                    ValleLia.Entities.Facility.ContainerNode node = sltNodes[0];
+                    ValleLia.Entities.Facility.ContainerNode node2 = sltNodes[sltNodes.Count - 1];
+                    List<ValleLia.Entities.Facility.ContainerNode> routes;
                     if (isParent)
                     {
                         ContainerNode selectNode = null;
@@ -1062,7 +1062,7 @@ namespace ValleLia.Entities.Facility
                 List<ContainerNode> tempRouteNode;
                 ContainerNode temp2 = item;
 
-                tempRouteNode = new List<FacilityItems.ContainerNode>();
+                tempRouteNode = new List<ValleLia.Entities.Facility.ContainerNode>();
 
                 while (temp2.Parent != null)
                 {

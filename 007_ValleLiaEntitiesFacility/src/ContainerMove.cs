@@ -254,11 +254,11 @@ namespace ValleLia.Entities.Facility
                     {
                         // Port 1 trims the start of the route to the port point; any other port
                         // trims the end.
-                        routeNode.Movement.Trim((short)FacilityItems.Symbol.EndPosition.Start, item.Point);
+                        routeNode.Movement.Trim((short)ValleLia.Entities.Facility.Symbol.EndPosition.Start, item.Point);
                     }
                     else
                     {
-                        routeNode.Movement.Trim((short)FacilityItems.Symbol.EndPosition.End, item.Point);
+                        routeNode.Movement.Trim((short)ValleLia.Entities.Facility.Symbol.EndPosition.End, item.Point);
                     }
 
                     int index;
@@ -517,7 +517,7 @@ namespace ValleLia.Entities.Facility
                                                         }
                                                         else
                                                         {
-                                                            item = this.GetChainedItem(node2.ID, (short)FacilityItems.Symbol.EndPosition.Start);
+                                                            item = this.GetChainedItem(node2.ID, (short)ValleLia.Entities.Facility.Symbol.EndPosition.Start);
                                                             if ((item != null) && !line.S.IsNear(item.CenterPoint))
                                                             {
                                                                 second[0].RemoveOfNodeSide(second[1]);
@@ -646,7 +646,7 @@ namespace ValleLia.Entities.Facility
                                             second.Reverse();
                                             FacilityItems.ChainedItem item7 = this.GetChainedItem(listModuleNodes[listModuleNodes.Count - 1].ID, (short)second[listModuleNodes.Count].GetPortNo(listModuleNodes[listModuleNodes.Count - 1]));
                                             this.SeparateNode(listModuleNodes[listModuleNodes.Count - 1], second[listModuleNodes.Count]);
-                                            listModuleNodes[listModuleNodes.Count - 1].Movement.Trim((short)FacilityItems.Symbol.EndPosition.Start, item7.Point);
+                                            listModuleNodes[listModuleNodes.Count - 1].Movement.Trim((short)ValleLia.Entities.Facility.Symbol.EndPosition.Start, item7.Point);
                                             if (listModuleNodes.Count + 1 < second.Count)
                                             {
                                                 short no = (short)second[listModuleNodes.Count].GetPortNo(listModuleNodes[listModuleNodes.Count - 1]);
@@ -738,7 +738,7 @@ namespace ValleLia.Entities.Facility
                                                         listModuleNodes.Reverse();
                                                         FacilityItems.ChainedItem item11 = this.GetChainedItem(list4[list4.Count - 1].ID, (short)listModuleNodes[list4.Count].GetPortNo(list4[list4.Count - 1]));
                                                         this.SeparateNode(list4[list4.Count - 1], listModuleNodes[list4.Count]);
-                                                        list4[list4.Count - 1].Movement.Trim((short)FacilityItems.Symbol.EndPosition.Start, item11.Point);
+                                                        list4[list4.Count - 1].Movement.Trim((short)ValleLia.Entities.Facility.Symbol.EndPosition.Start, item11.Point);
                                                         if (list4.Count + 1 < listModuleNodes.Count)
                                                         {
                                                             short num10 = (short)listModuleNodes[list4.Count].GetPortNo(list4[list4.Count - 1]);

@@ -1,7 +1,4 @@
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Primitives.Entities;
-using ValleLia.Primitives.Sets;
-using ValleLia.Primitives.Tools;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using ValleLia.Math;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.DuctCreator;
 using ValleLia.Databases;
-using ValleLia.Databases.DatabaseServices;
 using System.Linq;
 
 namespace ValleLia.Entities.Facility {

@@ -11,7 +11,6 @@ using ValleLia.Databases;
 
 using ValleLia.Tools;
 
-using ValleLia.Entities.GeneralContainer;
 using ValleLia.Entities.FacilityItems;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;

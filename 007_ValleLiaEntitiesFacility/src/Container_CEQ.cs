@@ -2,8 +2,6 @@ using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Parts;
-using ValleLia.Forms.Care;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;

@@ -5,14 +5,9 @@ using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Settings;
 using ValleLia.Tools;
-using ValleLia.ClassExtensions;
 using static ValleLia.Application;
-using ValleLia.Entities.Utilities;
 using ValleLia.Shading;
-using ValleLia.Entities.Operations;
-using ValleLia.Drawing.Tools;
 
 namespace ValleLia.Entities.Facility
 {

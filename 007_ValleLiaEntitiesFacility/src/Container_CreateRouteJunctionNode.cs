@@ -8,7 +8,6 @@ using Point = ValleLia.Math.Point;
 using System.Runtime.InteropServices;
 using static ValleLia.Application;
 using ValleLia.Application.PropertyManager;
-using ValleLia.Entities.FacilityItems.PartsDataIO;
 
 namespace ValleLia.Entities.Facility
 {

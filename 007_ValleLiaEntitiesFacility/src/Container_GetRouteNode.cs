@@ -10,7 +10,6 @@ using System.Runtime.InteropServices;
 using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Application.PropertyManager;
-using ValleLia.Entities.FacilityItems.PartsDataIO;
 
 namespace ValleLia.Entities.Facility
 {

@@ -4,13 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Databases;
-using ValleLia.Databases.Extensions;
-using ValleLia.Drawing.Extensions;
-using ValleLia.Entities.Extensions;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
-using ValleLia.Math.Data;
-using ValleLia.Math.Extensions;
 
 namespace ValleLia.Entities.Facility
 {

@@ -4643,7 +4643,7 @@ namespace ValleLia.Entities.Facility
         }
 
         /// 並びを吸着させるための境界ボックスを作る
-        public override Box GetAlignmentBoundingBox(Drawing.IDrawingSurface drawingSurface)
+        public override Box GetAlignmentBoundingBox(ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             var box = new Box();
             {

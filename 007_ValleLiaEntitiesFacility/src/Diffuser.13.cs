@@ -1,18 +1,13 @@
 using System;
 using System.Windows.Forms;
-using ValleLia.Compatible;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Entities;
-using ValleLia.Editors;
 using ValleLia.Application.Processes.Commands;
-using ValleLia.Databases.Data;
-using ValleLia.GraphicsDevice;
 using static ValleLia.Application;
-using ValleLia.Tools.Points;
 using ValleLia.Shading;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -10,9 +10,9 @@ using System;
 
 namespace ValleLia.Entities.Facility
 {
-	public partial class Diffuser : DuctParts, global::ValleLia.Databases.IMeasure, global::ValleLia.Entities.IUseSymbolRatioByViewScale, IDordeNoExport, ISmokeExhaustDiffuser
+	public partial class Diffuser : DuctParts, ValleLia.Entities.IMeasure, global::ValleLia.Entities.IUseSymbolRatioByViewScale, IDordeNoExport, ISmokeExhaustDiffuser
 	{
-		private global::ValleLia.Databases.Chamber DiffuserListGetBox()
+		private ValleLia.Entities.Facility.Chamber DiffuserListGetBox()
 		{
 			// Outlets that none of the Is*2 checks accept have their box found by walking the
 			// container graph. Outlets that one of them accepts take GetConnectedBox directly.
@@ -28,14 +28,14 @@ namespace ValleLia.Entities.Facility
 				{
 					return null;
 				}
-				global::ValleLia.Databases.ContainerNode containerNode = GetContainerNode();
+				ValleLia.Entities.Facility.ContainerNode containerNode = GetContainerNode();
 				if (containerNode == null)
 				{
 					return null;
 				}
 				// The walk starts from the neighbour node: the parent if there is one, otherwise
 				// branch 0.
-				global::ValleLia.Databases.ContainerNode node = null;
+				ValleLia.Entities.Facility.ContainerNode node = null;
 				if (containerNode.Parent != null)
 				{
 					node = containerNode.Parent;
@@ -44,21 +44,21 @@ namespace ValleLia.Entities.Facility
 				{
 					node = containerNode.get_Branch(0);
 				}
-				global::ValleLia.Databases.ContainerNode routeNode = null;
+				ValleLia.Entities.Facility.ContainerNode routeNode = null;
 				// A route node met first is kept, so a second route in the loop ends the search.
 				// At most one route segment may lie between the outlet and the box.
 				if (node != null && node.Movement.IsRoute())
 				{
 					routeNode = node;
 				}
-				global::ValleLia.Databases.ContainerNode previousNode = node;
+				ValleLia.Entities.Facility.ContainerNode previousNode = node;
 				if (node != null)
 				{
 					// Each step moves away from the node just left. previousNode must be updated
 					// after node, or the walk would turn back on itself.
 					node = node.GetNodeToBranchingNodeOfOtherNodeSide(containerNode);
 				}
-				global::ValleLia.Databases.ContainerNode boxNode = null;
+				ValleLia.Entities.Facility.ContainerNode boxNode = null;
 				while (node != null)
 				{
 					// A wedge node ends the search with no box found.
@@ -79,7 +79,7 @@ namespace ValleLia.Entities.Facility
 						}
 						routeNode = node;
 					}
-					global::ValleLia.Databases.ContainerNode currentNode = node;
+					ValleLia.Entities.Facility.ContainerNode currentNode = node;
 					node = node.GetNodeToBranchingNodeOfOtherNodeSide(previousNode);
 					previousNode = currentNode;
 				}
@@ -106,11 +106,11 @@ namespace ValleLia.Entities.Facility
 					return null;
 				}
 				// The found entity may not be a Chamber, and then the cast yields null.
-				return boxEntity as global::ValleLia.Databases.Chamber;
+				return boxEntity as ValleLia.Entities.Facility.Chamber;
 			}
 			else
 			{
-				global::ValleLia.Databases.Chamber connectedBox = GetConnectedBox();
+				ValleLia.Entities.Facility.Chamber connectedBox = GetConnectedBox();
 				return connectedBox;
 			}
 		}
@@ -133,14 +133,14 @@ namespace ValleLia.Entities.Facility
 			{
 				return null;
 			}
-			global::ValleLia.Databases.ContainerNode containerNode = GetContainerNode();
+			ValleLia.Entities.Facility.ContainerNode containerNode = GetContainerNode();
 			if (containerNode == null)
 			{
 				return null;
 			}
-			global::ValleLia.Databases.ContainerNode routeNode = containerNode.GetRouteNodeOfPortNoSide(1);
-			global::ValleLia.Databases.ContainerNode previousNode = containerNode;
-			global::ValleLia.Databases.ContainerNode lastNode = null;
+			ValleLia.Entities.Facility.ContainerNode routeNode = containerNode.GetRouteNodeOfPortNoSide(1);
+			ValleLia.Entities.Facility.ContainerNode previousNode = containerNode;
+			ValleLia.Entities.Facility.ContainerNode lastNode = null;
 			if (routeNode != null)
 			{
 				// Walks straight route nodes until none follows. lastNode is the last straight
@@ -161,7 +161,7 @@ namespace ValleLia.Entities.Facility
 				return null;
 			}
 			// A branching node must come after the straight run. Otherwise the result is null.
-			global::ValleLia.Databases.ContainerNode branchingNode = lastNode.GetNodeToBranchingNodeOfOtherNodeSide(previousNode);
+			ValleLia.Entities.Facility.ContainerNode branchingNode = lastNode.GetNodeToBranchingNodeOfOtherNodeSide(previousNode);
 			if (branchingNode == null)
 			{
 				return null;
@@ -180,7 +180,7 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public bool TryGetBoxConnectedPoint(ref global::ValleLia.Math.Point connectedPoint)
 		{
-			global::ValleLia.Databases.Chamber connectedBox = GetConnectedBox();
+			ValleLia.Entities.Facility.Chamber connectedBox = GetConnectedBox();
 			if (connectedBox == null)
 			{
 				return false;
@@ -300,7 +300,7 @@ namespace ValleLia.Entities.Facility
 		/// result follows the horizontal extent. Largest absolute valvavan product wins, and ties go to
 		/// WidthSize first.
 		/// </summary>
-		public string GetBoxParameterNameWidthSizeL(global::ValleLia.Databases.Chamber chamber)
+		public string GetBoxParameterNameWidthSizeL(ValleLia.Entities.Facility.Chamber chamber)
 		{
 			global::ValleLia.Math.Point point = base.Vector;
 			if (IsXVectorModelElevation())
@@ -337,7 +337,7 @@ namespace ValleLia.Entities.Facility
 		/// The counterpart of GetBoxParameterNameWidthSizeL for the outlet's YVector. Here ties go
 		/// to HeightSize first, then WidthSize, then DepthSize.
 		/// </summary>
-		public string GetBoxParameterNameHeightSizeW(global::ValleLia.Databases.Chamber chamber)
+		public string GetBoxParameterNameHeightSizeW(ValleLia.Entities.Facility.Chamber chamber)
 		{
 			global::ValleLia.Math.Point point = base.YVector;
 			if (IsYVectorModelElevation())
@@ -368,7 +368,7 @@ namespace ValleLia.Entities.Facility
 		/// the chamber axes. The outlet's own orientation does not enter. Ties go to DepthSize,
 		/// then WidthSize, then HeightSize.
 		/// </summary>
-		public string GetBoxParameterNameDepthSizeH(global::ValleLia.Databases.Chamber chamber)
+		public string GetBoxParameterNameDepthSizeH(ValleLia.Entities.Facility.Chamber chamber)
 		{
 			global::ValleLia.Math.Point vector = chamber.Vector;
 			double num = global::System.Math.Abs(vector.Z);
@@ -396,7 +396,7 @@ namespace ValleLia.Entities.Facility
 		/// Chooses the chamber size that lies along this outlet's Normal. TryGetBoxConnectedPoint
 		/// branches on this result, so the three returned strings must stay exactly these names.
 		/// </summary>
-		public string GetBoxParameterNameElevationSize(global::ValleLia.Databases.Chamber chamber)
+		public string GetBoxParameterNameElevationSize(ValleLia.Entities.Facility.Chamber chamber)
 		{
 			global::ValleLia.Math.Point vector = chamber.Vector;
 			double num = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(Normal, vector));

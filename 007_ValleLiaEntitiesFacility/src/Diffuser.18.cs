@@ -3,12 +3,7 @@ namespace ValleLia.Entities.Facility
   using ValleLia.Databases;
   using ValleLia.Drawing;
   using ValleLia.Entities;
-  using ValleLia.Entities.PlaceHolder;
-  using ValleLia.Entities.Symbol;
   using ValleLia.Math;
-  using ValleLia.Method;
-  using ValleLia.Presenters;
-  using ValleLia.PropertyEditor;
   using ValleLia.Tools;
   using System;
   using System.Collections.Generic;

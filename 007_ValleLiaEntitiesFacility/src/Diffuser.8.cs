@@ -7,7 +7,6 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Forms.Controls.Property;
 using ValleLia.Entities.Drawing;
 using ValleLia;
 using ValleLia.Forms;

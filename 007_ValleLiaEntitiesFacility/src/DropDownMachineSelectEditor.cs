@@ -12,7 +12,6 @@ using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.PlanPaper;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using ValleLia.Calculation;
 using ValleLia.Databases;
-using ValleLia.ValleLiaSerializer;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Exceptions;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Settings;
 using ValleLia.Shading;
-using ValleLia.Structure;
 using ValleLia.Tools;
 using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;

@@ -5,7 +5,6 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
-using ValleLia.Primitives.Main;
 
 namespace ValleLia.Entities.Facility;
 

@@ -1,4 +1,3 @@
-using BIM;
 using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;

@@ -9,7 +9,6 @@ using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Entities.ForAssembly;
 using ValleLia.Primitives;
 using ValleLia.Entities.FacilityItems;
 using Line = ValleLia.Math.Line;

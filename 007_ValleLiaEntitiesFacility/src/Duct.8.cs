@@ -8,8 +8,6 @@ using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityItems.FittingItems;
-using ValleLia.ExternalExport.IFC;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;

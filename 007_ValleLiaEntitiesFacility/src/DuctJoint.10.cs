@@ -2,7 +2,6 @@ using System;
 using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Entities.ExportRenderer;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Primitives;

@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using ValleLia.Math;
 using static ValleLia.Application;
-using ValleLia.Entities.Inventor;
 using ValleLia.Drawing;
-using ValleLia.Entities.Facility.Steelwork;
-using ValleLia.Entities.Fittings;
 
 namespace ValleLia.Entities.Facility
 {

@@ -5,8 +5,6 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Forms;
-using ValleLia.Entities.Base;
-using ValleLia.Entities.Attribute;
 using ValleLia.Entities.FacilityItems;
 
 namespace ValleLia.Entities.Facility

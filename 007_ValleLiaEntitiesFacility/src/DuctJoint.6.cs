@@ -1,6 +1,3 @@
-using ValleLia.Databases.Settings;
-using ValleLia.ExportInterfaces.Jww;
-using ValleLia.ExportInterfaces.Sxf;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;

@@ -3,7 +3,6 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
-using ValleLia.Global;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;

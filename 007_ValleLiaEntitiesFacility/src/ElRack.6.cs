@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using ValleLia.CableHandling;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityDetail;
 using ValleLia.Shading;
 using static ValleLia.Application;
 using Line = ValleLia.Math.Line;

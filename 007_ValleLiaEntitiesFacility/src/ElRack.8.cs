@@ -5,7 +5,6 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Forms;
 using ValleLia.Tools;
-using ValleLia.Entities.Facility.Shadding;
 using ValleLia.Entities.FacilityItems;
 using System.Security.Policy;
 using Line = ValleLia.Math.Line;

@@ -11,26 +11,13 @@ using System.Xml.Serialization;
 
 using static ValleLia.Application;
 using ValleLia.Databases;
-using ValleLia.Databases.Plot;
 using ValleLia.Drawing;
-using ValleLia.Entities.Attributes;
-using ValleLia.Entities.Collections;
-using ValleLia.Entities.Commands.Entities;
-using ValleLia.Entities.Commands.Facility;
-using ValleLia.Entities.Commands.Route;
-using ValleLia.Entities.Document;
-using ValleLia.Entities.Data;
-using ValleLia.Entities.Forms;
-using ValleLia.Entities.Grips;
-using ValleLia.Entities.Marss.Exchanger;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Tools.Extensions;
-using ValleLia.Tools.Mouses;
 using Bezier = ValleLia.Math.Bezier;
 using Point = ValleLia.Math.Point;
 

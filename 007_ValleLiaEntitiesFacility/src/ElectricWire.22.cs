@@ -15,11 +15,11 @@ using Calc = ValleLia.Math.Calc;
 namespace ValleLia.Entities.Facility
 {
     public partial class ElectricWire : CommonEntity
-        , Drawing.IMove
-        , Drawing.IRotate
-        , Drawing.IScale
-        , Drawing.IReverse
-        , Drawing.IModifyPoint
+        , ValleLia.Entities.IMove
+        , ValleLia.Entities.IRotate
+        , ValleLia.Entities.IScale
+        , ValleLia.Entities.IReverse
+        , ValleLia.Entities.IModifyPoint
         , IBaseFloorName
         , IDeleteRange
         , IRouteInfomation
@@ -360,7 +360,7 @@ namespace ValleLia.Entities.Facility
         {
             public short ID;
             public ValleLia.Math.Rectangle Range;
-            public Drawing.ElectricWireMark.Type MarkType;
+            public ValleLia.Drawing.ElectricWireMark.Type MarkType;
             public bool IsAllViewport;
             public UInt32Collection ViewportIDs;
 
@@ -414,8 +414,8 @@ namespace ValleLia.Entities.Facility
         {
             public Point VectorStart;
             public Point VectorEnd;
-            public Drawing.ElectricWireMark.Type MarkTypeStart;
-            public Drawing.ElectricWireMark.Type MarkTypeEnd;
+            public ValleLia.Drawing.ElectricWireMark.Type MarkTypeStart;
+            public ValleLia.Drawing.ElectricWireMark.Type MarkTypeEnd;
             public bool HiddenFlag;
         }
 
@@ -434,7 +434,7 @@ namespace ValleLia.Entities.Facility
             private double positionOfLine;
             private double positionOfOtherLine;
             private double distance;
-            private Drawing.ElectricWireMark.Type markType;
+            private ValleLia.Drawing.ElectricWireMark.Type markType;
             private bool nextArc;
         }
 
@@ -452,7 +452,7 @@ namespace ValleLia.Entities.Facility
             {
                 return facility;
             }
-            Drawing.ElectricWireMark.Type omitMarkType;
+            ValleLia.Drawing.ElectricWireMark.Type omitMarkType;
             if (start)
             {
                 omitMarkType = OmitMarkTypeS;
@@ -462,7 +462,7 @@ namespace ValleLia.Entities.Facility
                 omitMarkType = OmitMarkTypeE;
             }
             // Without an omit mark the board-name lookup is not used, even if a board name is set.
-            if (omitMarkType == Drawing.ElectricWireMark.Type.None)
+            if (omitMarkType == ValleLia.Drawing.ElectricWireMark.Type.None)
             {
                 return null;
             }

@@ -344,7 +344,7 @@ namespace ValleLia.Entities.Facility {
             return tmpRet;
         }
         private Point GetStartGapVector(IDrawingSurface drawingSurface, bool rev, ref Point gapVector) {
-            Drawing.ShadingDrawingSurface sds = drawingSurface as Drawing.ShadingDrawingSurface;
+            ValleLia.Drawing.ShadingDrawingSurface sds = drawingSurface as ValleLia.Drawing.ShadingDrawingSurface;
             if (sds != null) {
                 return this.GetStartGapVector(drawingSurface, rev, ref gapVector, sds.BaseScaleOfCG);
             }
@@ -352,7 +352,7 @@ namespace ValleLia.Entities.Facility {
         }
 
         private Point GetStartGapVector(IDrawingSurface drawingSurface, ref Point gapVector) {
-            Drawing.ShadingDrawingSurface sds = drawingSurface as Drawing.ShadingDrawingSurface;
+            ValleLia.Drawing.ShadingDrawingSurface sds = drawingSurface as ValleLia.Drawing.ShadingDrawingSurface;
             if (sds != null) {
                 return this.GetStartGapVector(drawingSurface, true, ref gapVector, sds.BaseScaleOfCG);
             }
@@ -366,7 +366,7 @@ namespace ValleLia.Entities.Facility {
         }
 
         private Point GetStartGapVector(IDrawingSurface drawingSurface) {
-            Drawing.ShadingDrawingSurface sds = drawingSurface as Drawing.ShadingDrawingSurface;
+            ValleLia.Drawing.ShadingDrawingSurface sds = drawingSurface as ValleLia.Drawing.ShadingDrawingSurface;
             if (sds != null) {
                 return this.GetStartGapVector(drawingSurface, sds.BaseScaleOfCG);
             }
@@ -460,7 +460,7 @@ namespace ValleLia.Entities.Facility {
         }
 
         private Point GetEndGapVector(IDrawingSurface drawingSurface, bool rev, ref Point gapVector) {
-            Drawing.ShadingDrawingSurface sds = drawingSurface as Drawing.ShadingDrawingSurface;
+            ValleLia.Drawing.ShadingDrawingSurface sds = drawingSurface as ValleLia.Drawing.ShadingDrawingSurface;
             if (sds != null) {
                 return this.GetEndGapVector(drawingSurface, rev, ref gapVector, sds.BaseScaleOfCG);
             }
@@ -468,7 +468,7 @@ namespace ValleLia.Entities.Facility {
         }
 
         private Point GetEndGapVector(IDrawingSurface drawingSurface, ref Point gapVector) {
-            Drawing.ShadingDrawingSurface sds = drawingSurface as Drawing.ShadingDrawingSurface;
+            ValleLia.Drawing.ShadingDrawingSurface sds = drawingSurface as ValleLia.Drawing.ShadingDrawingSurface;
             if (sds != null) {
                 return this.GetEndGapVector(drawingSurface, true, ref gapVector, sds.BaseScaleOfCG);
             }
@@ -482,7 +482,7 @@ namespace ValleLia.Entities.Facility {
         }
 
         private Point GetEndGapVector(IDrawingSurface drawingSurface) {
-            Drawing.ShadingDrawingSurface sds = drawingSurface as Drawing.ShadingDrawingSurface;
+            ValleLia.Drawing.ShadingDrawingSurface sds = drawingSurface as ValleLia.Drawing.ShadingDrawingSurface;
             if (sds != null) {
                 return this.GetEndGapVector(drawingSurface, sds.BaseScaleOfCG);
             }

@@ -17,7 +17,7 @@ namespace ValleLia.Entities.Facility
         /// <param name="lineMain">The line main.</param>
         /// <param name="wPoint">The w point.</param>
         /// <returns>True or False.</returns>
-        private bool GetPrimitivesLine_CreatePointsList_GetwPoint2ByMainLine(Drawing.IDrawingSurface drawingSurface, double markDenominator, Math.PointArray planeLinkPoints, HiddenLineMarkViewItem hiddenLineMarkViewItem, Math.Line lineMain, Math.Bezier nextBezier, int nextArcFlag, ref Math.Point wPoint, ref bool isBeforeNextArc)
+        private bool GetPrimitivesLine_CreatePointsList_GetwPoint2ByMainLine(ValleLia.Drawing.IDrawingSurface drawingSurface, double markDenominator, Math.PointArray planeLinkPoints, HiddenLineMarkViewItem hiddenLineMarkViewItem, Math.Line lineMain, Math.Bezier nextBezier, int nextArcFlag, ref Math.Point wPoint, ref bool isBeforeNextArc)
         {
             // Finds where the gap's far edge meets the wire at a hidden-line mark and writes it to
             // wPoint. It tries the main segment first, then the next arc, then the next straight
@@ -116,7 +116,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         /// <param name="points">点列</param>
         /// <returns>複線プリミティブリスト</returns>
-        private Primitives.PrimitiveList GetPrimitivesDoubleLine(Drawing.IDrawingSurface drawingSurface, double markDenominator, Math.PointArray points, Primitives.Primitives sPrims, Primitives.Primitives ePrims, List<HiddenLineMarkViewItem> hiddenLineMarkViewItemList, FacilityEntity sEntity, FacilityEntity eEntity, ElectricWireHeightSymbol sHeightSymbol, ElectricWireHeightSymbol eHeightSymbol, bool clipCheck, ref bool clipped)
+        private Primitives.PrimitiveList GetPrimitivesDoubleLine(ValleLia.Drawing.IDrawingSurface drawingSurface, double markDenominator, Math.PointArray points, Primitives.Primitives sPrims, Primitives.Primitives ePrims, List<HiddenLineMarkViewItem> hiddenLineMarkViewItemList, FacilityEntity sEntity, FacilityEntity eEntity, ElectricWireHeightSymbol sHeightSymbol, ElectricWireHeightSymbol eHeightSymbol, bool clipCheck, ref bool clipped)
         {
             // Builds the two offset side lines at the scaled double-line spacing. If anything
             // other than exactly two arrays comes back, an empty primitive list is returned.
@@ -704,9 +704,9 @@ namespace ValleLia.Entities.Facility
                                         // pieces. Export and print skip it, and this branch
                                         // dereferences drawingSurface with no null check.
                                         if (!tagList[i].HiddenFlag
-                                            && drawingSurface.Type != Drawing.DrawingSurfaceType.Export
-                                            && drawingSurface.Type != Drawing.DrawingSurfaceType.Print
-                                            && drawingSurface.CreateDrawEntityMode != Drawing.CreateDrawEntityMode.Export)
+                                            && drawingSurface.Type != ValleLia.Drawing.DrawingSurfaceType.Export
+                                            && drawingSurface.Type != ValleLia.Drawing.DrawingSurfaceType.Print
+                                            && drawingSurface.CreateDrawEntityMode != ValleLia.Drawing.CreateDrawEntityMode.Export)
                                         {
                                             // 一部鎖線表示
 

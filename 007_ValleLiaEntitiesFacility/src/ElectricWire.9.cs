@@ -1,8 +1,6 @@
 using static ValleLia.Application;
 
-using ValleLia.Common;
 
-using ValleLia.Common.Compatibles;
 
 using ValleLia.Drawing;
 
@@ -14,7 +12,6 @@ using ValleLia.Primitives;
 
 using ValleLia.Tools;
 
-using ValleLia.Forms.Common;
 
 using System;
 

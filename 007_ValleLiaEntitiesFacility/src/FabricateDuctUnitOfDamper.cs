@@ -1,5 +1,3 @@
-using ValleLia.Base;
-using ValleLia.Control;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using System;

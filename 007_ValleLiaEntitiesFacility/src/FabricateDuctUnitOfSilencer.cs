@@ -1,6 +1,4 @@
 using ValleLia.Entities;
-using ValleLia.Entities.Facility.Common;
-using ValleLia.Forms.Controls.Common;
 using ValleLia.Math;
 using ValleLia.Shading;
 using System;

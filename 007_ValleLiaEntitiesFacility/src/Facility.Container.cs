@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Drawing.ViewPorts;
-using ValleLia.Entities.MEP.Route;
 using ValleLia.Forms;
 using ValleLia.Math.Angle;
 using Point = ValleLia.Math.Point;

@@ -6,7 +6,6 @@ using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Internals;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;

@@ -870,8 +870,8 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         ///     給排気ダクトなどの風速計算を行うために実装する
         /// </summary>
-        public virtual bool GetStaticPressureResults(Tools.ContainerNode node, Tools.ContainerNode beforeNode,
-            Tools.ContainerNode nextNode, bool reverseFlow, Tools.StaticPressureResults results)
+        public virtual bool GetStaticPressureResults(ValleLia.Entities.Facility.ContainerNode node, ValleLia.Entities.Facility.ContainerNode beforeNode,
+            ValleLia.Entities.Facility.ContainerNode nextNode, bool reverseFlow, Tools.StaticPressureResults results)
         {
             // A facility has no flow result of its own. It reports its identity and bounds, and
             // uses its base point as both rubber-band endpoints. The node arguments and

@@ -4,7 +4,6 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.AttachedData;
 using static ValleLia.Application;
 using ValleLia.Entities;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ using ValleLia.Math;
 using System;
 using System.Collections.Generic;
 using ValleLia.Databases;
-using ValleLia.Entities.DimTextSetting;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;
 using ValleLia.Tools;

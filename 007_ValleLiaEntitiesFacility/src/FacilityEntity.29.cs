@@ -5,7 +5,6 @@ using System.Text;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Entities.Facility.Command.Frame;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;
 using ValleLia.Forms;

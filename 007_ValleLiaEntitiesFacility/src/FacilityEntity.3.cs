@@ -35,7 +35,7 @@ namespace ValleLia.Entities.Facility
         /// <param name="baseAlignment">付属サブスクリプトの基点揃え</param>
         /// <param name="drawingSurface">描画サーフェイス</param>
         /// <returns>追加結果（追加できない場合は-1）</returns>
-        public int AddSymbolSubScript(string text, TextFormatSetting textFormat, bool background, Text.DrawingType drawingType, Drawing.Text.Alignment baseAlignment, IDrawingSurface drawingSurface)
+        public int AddSymbolSubScript(string text, TextFormatSetting textFormat, bool background, Text.DrawingType drawingType, ValleLia.Drawing.Text.Alignment baseAlignment, IDrawingSurface drawingSurface)
             {
             // At most six subscripts are kept per entity. Callers treat -1 as "not added".
             if (SymbolSubScriptCount >= 6)
@@ -207,7 +207,7 @@ namespace ValleLia.Entities.Facility
                 {
                 if (pri2 != null)
                     {
-                    Drawing.Text.Setting vs = pri2.Setting;
+                    ValleLia.Drawing.Text.Setting vs = pri2.Setting;
 
                     vs.Size *= 1.0 / vptScale;
 
@@ -218,7 +218,7 @@ namespace ValleLia.Entities.Facility
                 {
                 if (pri2 != null)
                     {
-                    Drawing.Text.Setting ss = pri2.Setting;
+                    ValleLia.Drawing.Text.Setting ss = pri2.Setting;
 
                     ss.Size *= vptScale;
 
@@ -281,7 +281,7 @@ namespace ValleLia.Entities.Facility
             Text.DrawingType drawingType = Settings.GetBoolean(cmd + s5, true) ? Text.DrawingType.ForceGDI : Text.DrawingType.NonGDI;
 
             string key_baseAlignment = "Cmd.Electric.SymbolSubScriptAddTextFormatPanel.BaseAlignment";
-            Drawing.Text.Alignment baseAlignment = ValleLia.Application.Settings.GetEnum(key_baseAlignment, Drawing.Text.Alignment.BottomLeft);
+            ValleLia.Drawing.Text.Alignment baseAlignment = ValleLia.Application.Settings.GetEnum(key_baseAlignment, ValleLia.Drawing.Text.Alignment.BottomLeft);
 
             GC.KeepAlive(this);
             return AddSymbolSubScript(text, textFormat, background, drawingType, baseAlignment, drawingSurface);

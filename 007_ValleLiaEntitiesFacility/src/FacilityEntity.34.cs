@@ -1,7 +1,3 @@
-using CommonUtility;
-using ValleLia.Base;
-using ValleLia.DataBase;
-using ValleLia.Entities.Parts;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using System;

@@ -1070,8 +1070,8 @@ namespace ValleLia.Entities.Facility
 		/// <param name="unit"></param>
 		/// <returns></returns>
 		public bool GetNextFormatedSizeUnit(
-			System.Collections.Generic.Dictionary<uint, Databases.ContainerNode> nodeChecks,
-			Databases.ContainerNode nodeStart,
+			System.Collections.Generic.Dictionary<uint, ValleLia.Entities.Facility.ContainerNode> nodeChecks,
+			ValleLia.Entities.Facility.ContainerNode nodeStart,
 			ref string unit)
 		{
 			// Nodes already in nodeChecks are skipped, so cycles in the container graph can't
@@ -1083,7 +1083,7 @@ namespace ValleLia.Entities.Facility
 			else
 			{
 				// 未判定の場合
-				System.Collections.Generic.List<Databases.ContainerNode> listNode = new System.Collections.Generic.List<Databases.ContainerNode>();
+				System.Collections.Generic.List<ValleLia.Entities.Facility.ContainerNode> listNode = new System.Collections.Generic.List<ValleLia.Entities.Facility.ContainerNode>();
 				uint uintCount;
 				int ic;
 
@@ -1153,11 +1153,11 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		/// <param name="trackers"></param>
 		/// <param name="drawingSurface"></param>
-		private void CreateSymbolSubScriptTrackers(Drawing.Trackers trackers, Drawing.IDrawingSurface drawingSurface)
+		private void CreateSymbolSubScriptTrackers(ValleLia.Drawing.Trackers trackers, ValleLia.Drawing.IDrawingSurface drawingSurface)
 		{
-			Drawing.Tracker t;
-			Drawing.Tracker tDelete;
-			Drawing.Tracker tMove;
+			ValleLia.Drawing.Tracker t;
+			ValleLia.Drawing.Tracker tDelete;
+			ValleLia.Drawing.Tracker tMove;
 			Primitives.Text tPrimitive;
 			Point ptNormal, ptVector;
 			Point ptText;
@@ -1225,7 +1225,7 @@ namespace ValleLia.Entities.Facility
 					t = CreateModifyPieceRotateTracker(drawingSurface, "ReplacementTextPoint" + "(" + (i + 1) + ")", ptText, ptText, ptNormal, ptVector, dblAngle, dblAngleTrancker);
 					if (t != null)
 					{
-						t.Mode = Drawing.TrackerMode.Temporary;
+						t.Mode = ValleLia.Drawing.TrackerMode.Temporary;
 						trackers.Add(t);
 					}
 					tDelete = CreateModifyPieceDeleteTracker(drawingSurface, "ReplacementTextPoint" + "(" + (i + 1) + ")", ptText, ptText);
@@ -1254,7 +1254,7 @@ namespace ValleLia.Entities.Facility
 							tDelete.Offset.Width = (int)ptShowOffset.X;
 							tDelete.Offset.Height = (int)-(ptShowOffset.Y);
 						}
-						tDelete.Mode = Drawing.TrackerMode.Temporary;
+						tDelete.Mode = ValleLia.Drawing.TrackerMode.Temporary;
 						trackers.Add(tDelete);
 					}
 					tMove = CreateModifyPieceMoveTracker(drawingSurface, "ReplacementTextPoint" + "(" + (i + 1) + ")", ptText, ptText);
@@ -1279,7 +1279,7 @@ namespace ValleLia.Entities.Facility
 						}
 						// The move handle uses OnlyEndPoints, while the rotate and delete handles
 						// are Temporary.
-						tMove.Mode = Drawing.TrackerMode.OnlyEndPoints;
+						tMove.Mode = ValleLia.Drawing.TrackerMode.OnlyEndPoints;
 						trackers.Add(tMove);
 					}
 				}
@@ -1293,7 +1293,7 @@ namespace ValleLia.Entities.Facility
 		/// <param name="drawingSurface"></param>
 		/// <param name="moveOffset"></param>
 		/// <param name="isCommonView"></param>
-		private void ModifyPieceMoveSetOffset(int index, Drawing.IDrawingSurface drawingSurface, Point moveOffset, bool isCommonView)
+		private void ModifyPieceMoveSetOffset(int index, ValleLia.Drawing.IDrawingSurface drawingSurface, Point moveOffset, bool isCommonView)
 		{
 			Point ptSaveOffset;
 
@@ -1438,9 +1438,9 @@ namespace ValleLia.Entities.Facility
 					// that difference is added to the stored offset. Example: pivot (1,0) turned
 					// 90 degrees becomes (0,1), so the offset shifts by (-1,1).
 					mtxRotation_Cross = ptTarget * mtxRotationRev;
-					ptSymbolOffset = this.get_SymbolSubScriptOffset(index, ((Drawing.IDrawingSurface)viewport).ViewportID);
-					ptNormal = this.get_SymbolSubScriptNormal(index, ((Drawing.IDrawingSurface)viewport).ViewportID);
-					ptVector = this.get_SymbolSubScriptVector(index, ((Drawing.IDrawingSurface)viewport).ViewportID);
+					ptSymbolOffset = this.get_SymbolSubScriptOffset(index, ((ValleLia.Drawing.IDrawingSurface)viewport).ViewportID);
+					ptNormal = this.get_SymbolSubScriptNormal(index, ((ValleLia.Drawing.IDrawingSurface)viewport).ViewportID);
+					ptVector = this.get_SymbolSubScriptVector(index, ((ValleLia.Drawing.IDrawingSurface)viewport).ViewportID);
 
 					ptDiff = mtxRotation_Cross - ptTarget;
 					ptNormal *= mtxRotation;
@@ -1448,9 +1448,9 @@ namespace ValleLia.Entities.Facility
 
 					ptSymbolOffset += ptDiff;
 
-					this.set_SymbolSubScriptOffset(index, ((Drawing.IDrawingSurface)viewport).ViewportID, ptSymbolOffset);
-					this.set_SymbolSubScriptNormal(index, ((Drawing.IDrawingSurface)viewport).ViewportID, ptNormal);
-					this.set_SymbolSubScriptVector(index, ((Drawing.IDrawingSurface)viewport).ViewportID, ptVector);
+					this.set_SymbolSubScriptOffset(index, ((ValleLia.Drawing.IDrawingSurface)viewport).ViewportID, ptSymbolOffset);
+					this.set_SymbolSubScriptNormal(index, ((ValleLia.Drawing.IDrawingSurface)viewport).ViewportID, ptNormal);
+					this.set_SymbolSubScriptVector(index, ((ValleLia.Drawing.IDrawingSurface)viewport).ViewportID, ptVector);
 				}
 			}
 		}
@@ -1567,12 +1567,12 @@ namespace ValleLia.Entities.Facility
                                 {
                                     // 添え字ではない場合
                                     Primitives.Text primitiveText = (Primitives.Text)part.Primitive.Clone();
-                                    Drawing.Text.Setting dts = primitiveText.Setting;
-                                    Drawing.Text.Setting dts2 = primitiveText.Setting;
+                                    ValleLia.Drawing.Text.Setting dts = primitiveText.Setting;
+                                    ValleLia.Drawing.Text.Setting dts2 = primitiveText.Setting;
                                     if (!string.IsNullOrEmpty(dts2.String))
                                     {
                                         // 表示する文字列が有る場合
-                                        Drawing.Text.Setting dts3 = primitiveText.Setting;
+                                        ValleLia.Drawing.Text.Setting dts3 = primitiveText.Setting;
                                         dts.String = dts3.String;
                                         // Scaled text has its standard scale folded into the size,
                                         // and the standard scale is reset to 1 so the visible size

@@ -10,8 +10,6 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
-using ValleLia.Shading.Collision;
-using ValleLia.Shading.Removal;
 using ValleLia.Tools.HiddenStates;
 
 [Serializable]

@@ -6,13 +6,10 @@ using ValleLia.Databases;
 using static ValleLia.Databases.PartsItem;
 using ValleLia.Drawing;
 using ValleLia.Entities;
-using ValleLia.Entities.Facility.Impl;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Primitives.Extend;
 using ValleLia.Tools;
-using ValleLia.Tools.BinarySave;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

@@ -8,10 +8,8 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.ElementItem;
 using ValleLia.Databases;
 using static ValleLia.Application;
-using ValleLia.Entities.ElectricalItems;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility

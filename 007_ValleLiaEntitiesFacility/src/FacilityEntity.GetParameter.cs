@@ -814,7 +814,7 @@ namespace ValleLia.Entities.Facility
             {
                 if (parameterName == "ProcessingMethodS")
                 {
-                    ValleLia.Entities.FacilityItems.PartsSubSetPipeJoiningMethod methodProcessing = null;
+                    ValleLia.Entities.Facility.PartsSubSetPipeJoiningMethod methodProcessing = null;
                     if (this.GetPartsSubSetPipeJoiningMethodP(ref methodProcessing))
                     {
                         if (methodProcessing != null)
@@ -836,7 +836,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else if (parameterName == "ProcessingMethodE")
                 {
-                    ValleLia.Entities.FacilityItems.PartsSubSetPipeJoiningMethod methodProcessing = null;
+                    ValleLia.Entities.Facility.PartsSubSetPipeJoiningMethod methodProcessing = null;
                     if (this.GetPartsSubSetPipeJoiningMethodB(ref methodProcessing))
                     {
                         if (methodProcessing != null)
@@ -862,7 +862,7 @@ namespace ValleLia.Entities.Facility
                 // can stay as passed in.
                 if (parameterName == "JoiningMethodS")
                 {
-                    ValleLia.Entities.FacilityItems.PartsSubSetPipeJoiningMethod methodChangeE = null;
+                    ValleLia.Entities.Facility.PartsSubSetPipeJoiningMethod methodChangeE = null;
                     if (this.GetPartsSubSetPipeJoiningMethodP(ref methodChangeE))
                     {
                         if (methodChangeE != null)
@@ -877,7 +877,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else if (parameterName == "JoiningMethodE")
                 {
-                    ValleLia.Entities.FacilityItems.PartsSubSetPipeJoiningMethod methodChangeE = null;
+                    ValleLia.Entities.Facility.PartsSubSetPipeJoiningMethod methodChangeE = null;
                     if (this.GetPartsSubSetPipeJoiningMethodB(ref methodChangeE))
                     {
                         if (methodChangeE != null)

@@ -1,16 +1,12 @@
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityLists;
-using ValleLia.Forms.Dialogs.TextControls;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using static ValleLia.Entities.DrawObjectList;
-using static ValleLia.Entities.FacilityBase;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.Facility

@@ -4,7 +4,6 @@ namespace ValleLia.Entities.Facility
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
     using ValleLia.Drawing;
-    using ValleLia.Entities.Facility.RefrigerantPiping;
     using ValleLia.Entities.FacilityItems;
     using ValleLia.Forms;
     using ValleLia.Math;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValleLia.Control;
-using ValleLia.EditSet;
 using ValleLia.Entities;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
@@ -9,7 +7,6 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Databases.Parts;
-using ValleLia.Forms.Controls.SymbolPreviewer;
 using ValleLia.Tools;
 
 namespace ValleLia.Entities.Facility

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using ValleLia.Database.Token;
-using ValleLia.Databases.Tokens.DrawingToken;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
-using ValleLia.Tools.Extensions;
 using ValleLia.Primitives;
 using ValleLia.Drawing;
-using ValleLia.Entities.Custom;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

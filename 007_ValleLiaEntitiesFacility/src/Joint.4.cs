@@ -6,7 +6,6 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using ValleLia.Math.Extensions;
 using EllipseArc = ValleLia.Primitives.EllipseArc;
 using Point = ValleLia.Math.Point;
 

@@ -12,7 +12,6 @@ using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using static ValleLia.Application;
 using ValleLia.Entities;
-using ValleLia.Entities.ExternalFileHandler;
 using ValleLia.Entities.FacilityItems;
 using Arc = ValleLia.Primitives.Arc;
 using Line = ValleLia.Math.Line;

@@ -7,9 +7,6 @@ namespace ValleLia.Entities.Facility
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Entities.FacilityItems;
-    using ValleLia.Entities.Facility.Dimensions;
-    using ValleLia.Entities.QuasiSolids;
-    using ValleLia.Entities.SurfaceModels;
     using ValleLia.Forms.Controls;
     using ValleLia.Forms.Properties;
     using ValleLia.Shading;

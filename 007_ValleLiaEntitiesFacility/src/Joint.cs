@@ -368,7 +368,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         /// <param name="drawingSurface"></param>
         /// <returns></returns>
-        public Primitives.Primitives GetSpiralScerveSinglePrimitives(Drawing.IDrawingSurface drawingSurface)
+        public Primitives.Primitives GetSpiralScerveSinglePrimitives(ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             Primitives.Primitives primitives;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Symbols;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;

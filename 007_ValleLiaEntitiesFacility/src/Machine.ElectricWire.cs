@@ -108,7 +108,7 @@ namespace ValleLia.Entities.Facility
         }
       }
     }
-    private void AddTrackersForElectricWireSymbol( Drawing.IDrawingSurface drawingSurface, Drawing.Trackers trackers )
+    private void AddTrackersForElectricWireSymbol( ValleLia.Drawing.IDrawingSurface drawingSurface, ValleLia.Drawing.Trackers trackers )
     {
       Tracker zAxisEditTracker;
       Point point;

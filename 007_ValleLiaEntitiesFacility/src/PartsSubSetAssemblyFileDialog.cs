@@ -13,7 +13,6 @@ using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.PlanPaper;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using Rectangle = ValleLia.Math.Rectangle;

@@ -10,7 +10,6 @@ namespace ValleLia.Entities.Facility
   using ValleLia.Drawing;
   using ValleLia.Entities.FacilityItems;
   using ValleLia.Forms;
-  using ValleLia.IFC;
   using ValleLia.Math;
   using ValleLia.Primitives;
   using ValleLia.Tools;

@@ -8,11 +8,8 @@ using System.Collections.Generic;
 
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Common;
-using ValleLia.Entities.Utillity;
 using ValleLia.Shading;
 using System.Drawing;
-using ValleLia.Drawing.CitationData;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;

@@ -5,11 +5,9 @@ using ValleLia;
 using ValleLia.Math;
 using System.Drawing;
 using ValleLia.Primitives;
-using ValleLia.Data;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Tools;
-using ValleLia.Tools.UI;
 using ValleLia.Entities.FacilityItems;
 using FacilityItems = ValleLia.Entities.FacilityItems;
 

@@ -3,8 +3,6 @@ using System.Collections.Specialized;
 using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Graphics2d;
-using ValleLia.Drawing.Graphics3d;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

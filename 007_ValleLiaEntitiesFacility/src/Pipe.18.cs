@@ -11,7 +11,6 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using static ValleLia.Application;
 using System.Windows.Forms;
-using ValleLia.Entities.Parts;
 using ValleLia.Forms.Controls;
 using Line = ValleLia.Math.Line;
 

@@ -516,7 +516,7 @@ namespace ValleLia.Entities.Facility
         /// point is moved to the matching end of the bend arc trimmed to its single-line length.
         /// Port 2 maps to the arc end; any other port maps to the arc start.
         /// </summary>
-        public bool GetPolypipeSingleLineEdge(ref Point s, ref Point e, Drawing.IDrawingSurface drawingSurface)
+        public bool GetPolypipeSingleLineEdge(ref Point s, ref Point e, ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             if (this.get_ChainedItem(1) == null || this.get_ChainedItem(2) == null)
                 return false;

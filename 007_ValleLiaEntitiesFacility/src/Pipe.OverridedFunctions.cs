@@ -6,11 +6,8 @@ using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Entities.Commands;
-using ValleLia.Entities.Controls;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
-using ValleLia.Entities.Facility.Forms;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

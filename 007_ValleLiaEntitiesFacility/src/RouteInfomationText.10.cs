@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
-using ValleLia.Drawing.Tools;
 
 using ValleLia.Entities.FacilityItems;
 

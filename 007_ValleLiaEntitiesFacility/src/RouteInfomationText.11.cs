@@ -12,7 +12,6 @@ using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
-using ValleLia.Properties;
 using ValleLia.Shading;
 
 namespace ValleLia.Entities.Facility
@@ -605,7 +604,7 @@ namespace ValleLia.Entities.Facility
 					do
 					{
 						Drawing.Text.LineWidth w1 = this.primitive.DrawingData.LineWidths[i];
-						Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
+						ValleLia.Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
 						if(w1.Width > w.Width)
 						{
 							ch = i;
@@ -674,7 +673,7 @@ namespace ValleLia.Entities.Facility
 					do
 					{
 						Drawing.Text.LineWidth w1 = this.primitive.DrawingData.LineWidths[i];
-						Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
+						ValleLia.Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
 						if(w1.Width > w.Width)
 						{
 							ch = i;

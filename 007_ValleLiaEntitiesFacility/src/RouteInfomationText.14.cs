@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Entities.ClipboardData;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
-using ValleLia.Drawing.Visualization;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;

@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Drawing.Text;
-using ValleLia.Drawing.Snapper;
 using ValleLia.Databases;
 
 namespace ValleLia.Entities.Facility

@@ -9,7 +9,6 @@ using Text = ValleLia.Primitives.Text;
 using Point = ValleLia.Math.Point;
 using Color = System.Drawing.Color;
 using Alignment = ValleLia.Drawing.Text.Alignment;
-using ValleLia.Entities.Facility.Extension;
 using Viewport = ValleLia.Drawing.Viewport;
 using ValleLia.Shading;
 

@@ -1,15 +1,10 @@
 using System;
 
-using ValleLia.Attribute;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Databases;
-using ValleLia.Extensions;
 using ValleLia.Shading;
 using ValleLia.Entities;
-using ValleLia.Entities.Common2.CreateInterface;
-using ValleLia.Entities.Common;
-using ValleLia.Entities.Facility.Fitting;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Tools;
 

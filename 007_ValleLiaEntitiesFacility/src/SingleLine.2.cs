@@ -1,8 +1,5 @@
 using static ValleLia.Application;
 using ValleLia.Drawing;
-using ValleLia.Drawing.GuideLine;
-using ValleLia.Drawing.Models;
-using ValleLia.Entities.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using System;

@@ -8,7 +8,6 @@ using ValleLia.Drawing.Text;
 using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityFreeArea;
 using ValleLia.Shading;
 using System.Drawing;
 using Point = ValleLia.Math.Point;

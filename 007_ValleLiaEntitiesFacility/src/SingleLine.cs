@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ValleLia.Controls;
 using ValleLia.Databases;
-using ValleLia.Drawing.BIM;
-using ValleLia.Entities.Facility.PurposeRegulations;
-using ValleLia.Entities.Facility.PurposeRegulations.Functions;
-using ValleLia.Enums;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;

@@ -186,7 +186,7 @@ namespace ValleLia.Entities.Facility
             // The count is taken from the live area list, not from the cache read at load, so a
             // save always reflects the current areas.
             provider.set_Int32("CacheAttribute.Count", this.Database.SmokeExhaustAreas.Count);
-            foreach (Drawing.SmokeExhaustArea smokeExhaustArea in this.Database.SmokeExhaustAreas)
+            foreach (ValleLia.Tools.SmokeExhaustArea smokeExhaustArea in this.Database.SmokeExhaustAreas)
             {
                 // Entries are numbered 0..Count-1 in list order; Read walks the same indices, so
                 // the prefix format must match on both sides.
@@ -262,7 +262,7 @@ namespace ValleLia.Entities.Facility
             this.Database.SmokeExhaustAreas.Clear();
             foreach (Tools.SmokeExhaustArea smokeExhaustArea_ in this.smokeExhaustAreaSetting)
             {
-                var smokeExhaustArea = new Drawing.SmokeExhaustArea(smokeExhaustArea_);
+                var smokeExhaustArea = new ValleLia.Tools.SmokeExhaustArea(smokeExhaustArea_);
                 bool linked = false;
                 if (!smokeExhaustArea.ReferenceSpaceEntityKey.IsEmpty)
                 {

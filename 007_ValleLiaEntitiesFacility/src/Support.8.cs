@@ -1,11 +1,9 @@
 using ValleLia.Application.Commands;
 using ValleLia.Databases;
 using ValleLia.Entities;
-using ValleLia.Entities.Common;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using ValleLia.Tools.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2038,8 +2038,8 @@ namespace ValleLia.Entities.Facility
                     textData.PenColor = 40;
                     var setting = new ValleLia.Drawing.Text.Setting();
                     setting.FamilyName = "ＭＳ ゴシック";
-                    setting.Fitting = Drawing.Text.Alignment.MiddleCenter;
-                    setting.Position = Drawing.Text.Alignment.MiddleCenter;
+                    setting.Fitting = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                    setting.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
                     setting.Scaling = false;
                     string itemname = "StaticSettings.Facility.UserPartsChainNoSize";
                     double itemvalue = 20;

@@ -7,8 +7,6 @@ namespace ValleLia.Entities.Facility {
     using ValleLia.Forms.Controls;
     using ValleLia.Math;
     using ValleLia.Primitives;
-    using ValleLia.Primitives.Constants;
-    using ValleLia.Primitives.ConstantsLayer;
     using ValleLia.Shading;
     using ValleLia.Tools;
     using System;

@@ -1,11 +1,9 @@
 using System;
 
 using ValleLia.Databases;
-using ValleLia.Drawing.Settings;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using ValleLia.Tools.Json;
 
 namespace ValleLia.Entities.Facility
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using ValleLia.Math;
 using static ValleLia.Entities.Facility.FacilityEntity;
-using ValleLia.Entities.DatabaseExtensions;
 using ValleLia.Entities.Facility;
 using ValleLia.Drawing;
 using ValleLia.Databases;

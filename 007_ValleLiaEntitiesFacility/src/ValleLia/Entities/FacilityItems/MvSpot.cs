@@ -1,7 +1,6 @@
 using System;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.ShadingPainter;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
