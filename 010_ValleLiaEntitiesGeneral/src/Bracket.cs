@@ -927,7 +927,7 @@ namespace ValleLia.Entities.General
 			{
 				// Each component goes through its own setter, so one SteelSize assignment can make
 				// up to five undo backups, and each setter keeps the arranged base point fixed.
-				Application.SteelSizeTable.Item item = Application.SteelSizeTable.Item.Parse(value);
+				Tools.SteelSizeTable.Item item = Tools.SteelSizeTable.Item.Parse(value);
 				this.SteelHeightA = item.H;
 				this.SteelHeightB = item.B;
 				this.SteelThicknessA = item.T1;
@@ -2553,7 +2553,7 @@ namespace ValleLia.Entities.General
 					Math.Point v3;
 					v3 = this.Vector * (this.Width / 2);
 					p.BasePoint = this.basePoint + v3 - v2;
-					p.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+					p.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfLower = 45d;
 
 					p = primitive[1] as Primitives.SteelOfLType;	//	縦方向
@@ -2565,7 +2565,7 @@ namespace ValleLia.Entities.General
 					Math.Point v5;
 					v5 = this.YVector * (this.SteelHeightB / 2);
 					p.BasePoint = this.basePoint - v5 - v4;
-					p.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+					p.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfUpper = 45d;
 
 					Math.Point v6 = this.basePoint;
@@ -2594,12 +2594,12 @@ namespace ValleLia.Entities.General
 					p2.Depth = point1.Distance(point2);
 					Math.Point v13 = (point2 + point1) * 0.5;
 					p2.BasePoint = v13;
-					p2.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+					p2.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					// Each end of the diagonal is cut at the angle of its run. For a run of 400
 					// along Vector and -300 along Normal, the cut angles are about 36.9° and
 					// 53.1°.
 					p2.CutAngleOfUpper = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(heightH, widthH)));
-					p2.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+					p2.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p2.CutAngleOfLower = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(widthH, heightH)));
 
 					pF[0].BasePoint = this.basePoint + this.Vector * this.Width + this.YVector * (this.SteelThicknessA) * 0.5 - this.Normal * (this.SteelHeightA + this.SteelThicknessB) * 0.5;
@@ -2656,7 +2656,7 @@ namespace ValleLia.Entities.General
 					v15 = this.YVector * (this.Length / 2);
 					v14 = this.Vector * (this.Width / 2);
 					p.BasePoint = this.basePoint + v14 - v15;
-					p.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+					p.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfLower = 45d;
 
 					p = primitive[3] as Primitives.SteelOfLType;					//	横方向
@@ -2668,7 +2668,7 @@ namespace ValleLia.Entities.General
 					v17 = this.YVector * (this.Length / 2);
 					v16 = this.Vector * (this.Width / 2);
 					p.BasePoint = this.basePoint + v16 + v17;
-					p.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+					p.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfUpper = 45d;
 
 					p = primitive[1] as Primitives.SteelOfLType;
@@ -2679,7 +2679,7 @@ namespace ValleLia.Entities.General
 					v18 = this.YVector * (this.Length / 2);
 					Math.Point v19 = this.Normal * (this.Height / 2);
 					p.BasePoint = this.basePoint - v19 - v18;
-					p.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+					p.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfUpper = 45d;
 
 					p = primitive[4] as Primitives.SteelOfLType;
@@ -2690,7 +2690,7 @@ namespace ValleLia.Entities.General
 					v20 = this.YVector * (this.Length / 2);
 					Math.Point v21 = this.Normal * (this.Height / 2);
 					p.BasePoint = this.basePoint - v21 + v20;
-					p.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+					p.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p.CutAngleOfLower = 45d;
 
 					//	近似値計算用
@@ -2718,9 +2718,9 @@ namespace ValleLia.Entities.General
 					Math.Point v27 = this.YVector * (this.Length / 2);
 					Math.Point v28 = (point4 + point3) * 0.5 - v27;
 					p3.BasePoint = v28;
-					p3.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+					p3.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p3.CutAngleOfUpper = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(heightH2, widthH2)));
-					p3.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+					p3.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p3.CutAngleOfLower = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(widthH2, heightH2)));
 
 					p4 = primitive[5] as Primitives.SteelOfLType;
@@ -2731,9 +2731,9 @@ namespace ValleLia.Entities.General
 					Math.Point v29 = this.YVector * (this.Length / 2);
 					Math.Point v30 = (point4 + point3) * 0.5 + v29;
 					p4.BasePoint = v30;
-					p4.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+					p4.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p4.CutAngleOfUpper = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(widthH2, heightH2)));
-					p4.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+					p4.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 					p4.CutAngleOfLower = Angle.ToDegree(System.Math.Abs(System.Math.Atan2(heightH2, widthH2)));
 
 					p5 = primitive[6] as Primitives.SteelOfLType;					//	横方向
@@ -2835,9 +2835,9 @@ namespace ValleLia.Entities.General
 						v32 = this.YVector * (this.SteelHeightB / 2);
 						v31 = this.Normal * this.Height;
 						p4.BasePoint = this.basePoint - v32 + v31;
-						p4.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+						p4.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 						p4.CutAngleOfUpper = 45d;
-						p4.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+						p4.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 						p4.CutAngleOfLower = 45d;
 
 						double thickness = this.PlateThickness;
@@ -2856,7 +2856,7 @@ namespace ValleLia.Entities.General
 						Math.Point v34 = this.Normal * (this.Height + thickness) * 0.5;
 						Math.Point v35 = this.YVector * (this.SteelHeightB / 2);
 						p5.BasePoint = this.basePoint - v35 + v34 - v33;
-						p5.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+						p5.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 						p5.CutAngleOfUpper = 45d;
 
 						p5 = primitive[2] as Primitives.SteelOfLType;
@@ -2867,7 +2867,7 @@ namespace ValleLia.Entities.General
 						Math.Point v37 = this.Normal * (this.Height + thickness) * 0.5;
 						Math.Point v38 = this.YVector * (this.SteelHeightB / 2);
 						p5.BasePoint = this.basePoint - v38 + v37 + v36;
-						p5.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+						p5.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 						p5.CutAngleOfLower = 45d;
 
 						if (!this.ReverseAxis)
@@ -2989,7 +2989,7 @@ namespace ValleLia.Entities.General
 						Math.Point v47 = this.Vector * (this.Width2 - this.Width) * 0.5;
 						Math.Point v48 = this.YVector * (this.SteelHeightB / 2);
 						p9.BasePoint = this.basePoint - v48 + v47;
-						p9.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+						p9.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfLower = 45d;
 
 						p9 = primitive[1] as Primitives.SteelOfLType;
@@ -2999,7 +2999,7 @@ namespace ValleLia.Entities.General
 						Math.Point v49 = this.Vector * (this.Width - this.Width2) * 0.5;
 						Math.Point v50 = this.YVector * (this.SteelHeightB / 2);
 						p9.BasePoint = this.basePoint - v50 + v49;
-						p9.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+						p9.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfUpper = 45d;
 
 						p9 = primitive[2] as Primitives.SteelOfLType;
@@ -3010,7 +3010,7 @@ namespace ValleLia.Entities.General
 						Math.Point v52 = this.Normal * (this.Height / 2);
 						Math.Point v53 = this.YVector * (this.SteelHeightB / 2);
 						p9.BasePoint = this.basePoint - v53 - v52 - v51;
-						p9.CutTypeOfUpper = SteelOfLType.CutTypeFlag.Angle45;
+						p9.CutTypeOfUpper = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfUpper = 45d;
 
 						p9 = primitive[3] as Primitives.SteelOfLType;
@@ -3021,7 +3021,7 @@ namespace ValleLia.Entities.General
 						Math.Point v55 = this.Normal * (this.Height / 2);
 						Math.Point v56 = this.YVector * (this.SteelHeightB / 2);
 						p9.BasePoint = this.basePoint - v56 - v55 + v54;
-						p9.CutTypeOfLower = SteelOfLType.CutTypeFlag.Angle45;
+						p9.CutTypeOfLower = Primitives.SteelOfLType.CutTypeFlag.Angle45;
 						p9.CutAngleOfLower = 45d;
 
 						p9 = primitive[4] as Primitives.SteelOfLType;

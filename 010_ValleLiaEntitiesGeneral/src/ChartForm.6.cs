@@ -18,7 +18,7 @@ namespace ValleLia.Entities.General {
         /// <summary>
         /// 電気回路記号作成
         /// </summary>
-        protected Primitives CreateCurcuitTypeSymbolPrimitive(Primitives.Text text, ChartCell cell, double scale) {
+        protected Primitives CreateCurcuitTypeSymbolPrimitive(ValleLia.Primitives.Text text, ChartCell cell, double scale) {
             // A null cell yields an empty collection rather than null, so callers can always
             // enumerate the result.
             if (cell == null) return new Primitives();
@@ -294,7 +294,7 @@ namespace ValleLia.Entities.General {
             return primitives;
         }
 
-        protected Primitives.RegularPolygon CreateTriangleSymbolPrimitive(ValleLia.Math.Rectangle rect, bool heightAsBase) {
+        protected ValleLia.Primitives.RegularPolygon CreateTriangleSymbolPrimitive(ValleLia.Math.Rectangle rect, bool heightAsBase) {
             double radius;
             // Without heightAsBase the height is set to that of an equilateral triangle on the box
             // width: √3 × half-width. Example: width 10 gives a height of about 8.66.
@@ -316,8 +316,8 @@ namespace ValleLia.Entities.General {
             return this.CreateTriangleSymbolPrimitive(rect);
         }
 
-        protected Primitives.RegularPolygon CreateTriangleSymbolPrimitive(ValleLia.Math.Rectangle rect) {
-            Primitives.RegularPolygon primitive;
+        protected ValleLia.Primitives.RegularPolygon CreateTriangleSymbolPrimitive(ValleLia.Math.Rectangle rect) {
+            ValleLia.Primitives.RegularPolygon primitive;
             ValleLia.Math.Polygon shape = new ValleLia.Math.Polygon();
             shape.Center = rect.Center;
             shape.Normal = rect.Normal;

@@ -182,7 +182,7 @@ namespace ValleLia.Entities.General
                 {
                     this.Backup();
                     this.primitive.HatchStyle = value;
-                    this.primitive.HatchPitch = Application.HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
+                    this.primitive.HatchPitch = ValleLia.Application.HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
                     GC.KeepAlive(this);
                 }
             }
@@ -197,14 +197,14 @@ namespace ValleLia.Entities.General
             get
             {
                 short hatchStyleType =
-                    Application.HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
+                    ValleLia.Application.HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
                 GC.KeepAlive(this);
                 return hatchStyleType;
             }
             set
             {
                 short hatchStyle =
-                    Application.HatchStyles.GetNearID(value, this.HatchPitch);
+                    ValleLia.Application.HatchStyles.GetNearID(value, this.HatchPitch);
                 if (this.primitive.HatchStyle != hatchStyle)
                 {
                     this.Backup();
@@ -216,7 +216,7 @@ namespace ValleLia.Entities.General
                     if (hatchStyle2 > 0 && p.HatchPitch < 0.1f)
                     {
                         float hatchPitch =
-                            Application.HatchStyles.GetHatchPitch(hatchStyle2);
+                            ValleLia.Application.HatchStyles.GetHatchPitch(hatchStyle2);
                         this.primitive.HatchPitch = hatchPitch;
                     }
                     GC.KeepAlive(this);
@@ -237,7 +237,7 @@ namespace ValleLia.Entities.General
                 if (hatchPitch < 0.1f)
                 {
                     short hatchStyle = this.primitive.HatchStyle;
-                    hatchPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
+                    hatchPitch = ValleLia.Application.HatchStyles.GetHatchPitch(hatchStyle);
                 }
                 GC.KeepAlive(this);
                 return hatchPitch;
@@ -253,7 +253,7 @@ namespace ValleLia.Entities.General
                     // The style is snapped to the one nearest this pitch, so setting the pitch can
                     // change HatchStyle.
                     this.primitive.HatchStyle =
-                        Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                        ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
                     GC.KeepAlive(this);
                 }
             }

@@ -8,7 +8,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using Int32Collection = ValleLia.Tools.Int32Collection;
 using CylinderLeanPrimitive = ValleLia.Primitives.CylinderLean;
-using HatchStyles = ValleLia.Application.HatchStyles;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.General {
 /// <summary>
@@ -183,7 +183,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			this.Backup();
 			this.primitive.HatchStyle = value;
 			this.primitive.HatchPitch = 
-				HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
+				Application.HatchStyles.GetHatchPitch(this.primitive.HatchStyle);
 			
 			GC.KeepAlive(this);
 			return;
@@ -196,13 +196,13 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 	public override short HatchStyleType {
 		get {
 			short ret = 
-				HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
+				Application.HatchStyles.GetHatchStyleType(this.primitive.HatchStyle);
 			GC.KeepAlive(this);
 			return ret;
 		}
 		set {
 			// The type number is mapped to the nearest concrete style ID for the current pitch.
-			short id = HatchStyles.GetNearID(value, this.HatchPitch);
+			short id = Application.HatchStyles.GetNearID(value, this.HatchPitch);
 			if (this.primitive.HatchStyle == id) {
 				return;
 			}
@@ -213,7 +213,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			// A pitch below 0.1 counts as unset, so a real style gets its default pitch.
 			if (p.HatchStyle > 0 && p.HatchPitch < 0.1) {
 				p.HatchPitch = 
-					HatchStyles.GetHatchPitch(p.HatchStyle);
+					Application.HatchStyles.GetHatchPitch(p.HatchStyle);
 			}
 
 			GC.KeepAlive(this);
@@ -232,7 +232,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			// instead.
 			if (p.HatchPitch < 0.1) {
 				short id = p.HatchStyle;
-				ret = HatchStyles.GetHatchPitch(id);
+				ret = Application.HatchStyles.GetHatchPitch(id);
 			}
 
 			GC.KeepAlive(this);
@@ -251,7 +251,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			this.primitive.HatchPitch = value;
 			// The style ID follows the new pitch, so the reported style type stays the same.
 			this.primitive.HatchStyle = 
-				HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+				Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
 
 			GC.KeepAlive(this);
 			return;

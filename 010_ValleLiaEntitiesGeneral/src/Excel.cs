@@ -23,7 +23,7 @@ namespace ValleLia.Entities.General
 	public class Excel : CommonEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList
 		, IMeasure, IModifyOnAxis, IDeleteRange, IModifyRectangleEdge
 	{
-		private Primitives.Image primitive;	// プリミティブデータ
+		private ValleLia.Primitives.Image primitive;	// プリミティブデータ
 		private IWorkbook workBook;	// ワークブック
 
 		private const int TopEdgeIndex = 0;
@@ -40,7 +40,7 @@ namespace ValleLia.Entities.General
 
 		public Excel()
 		{
-			primitive = new Primitives.Image();
+			primitive = new ValleLia.Primitives.Image();
 		}
 
 		// プロパティ
@@ -1091,7 +1091,7 @@ namespace ValleLia.Entities.General
 			}
 			// A clone is exported, so export-side changes do not reach this entity. An entity with
 			// no bitmap exports nothing.
-			Primitives.Image rvPrimitive = (Primitives.Image)primitive.Clone();
+			ValleLia.Primitives.Image rvPrimitive = (ValleLia.Primitives.Image)primitive.Clone();
 			if (rvPrimitive.Bitmap == null) {
 				return null;
 			}

@@ -310,7 +310,7 @@ namespace ValleLia.Entities.General {
                 foreach(Point2DArray array in list) {
                     polyface.Vertexs.Copy(array);
                     if(isPolyfaceSolidMode) {
-                        var solid = new Primitives.PolyfaceSolid();
+                        var solid = new ValleLia.Primitives.PolyfaceSolid();
                         solid.SetPolyface(polyface);
                         var planeLower = ValleLia.Math.Point.ZVector;
                         // Lower and upper bounding planes are horizontal (Z normal) regardless of
@@ -352,7 +352,7 @@ namespace ValleLia.Entities.General {
                 polyface.Normal = Normal;
                 polyface.Vector = Vector;
                 polyface.Vertexs.Copy(array2);
-                var solid = new Primitives.PolyfaceSolid();
+                var solid = new ValleLia.Primitives.PolyfaceSolid();
                 solid.SetPolyface(polyface);
                 var planeLower = ValleLia.Math.Point.ZVector;
                 var lowerPlane = new Plane(polyface.Point,planeLower);
