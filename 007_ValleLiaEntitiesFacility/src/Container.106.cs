@@ -523,7 +523,7 @@ namespace ValleLia.Entities.Facility {
             } else if ( info.Type == "Type26" ) {
                 // The offset is twice the first size value of the first chained item. For example,
                 // a size of 150 places the turn point 300 from points[1], towards points[2].
-                double dist1Type26 = prm1.fEntity.ChainedItem(1).Size.Value1 * 2;
+                double dist1Type26 = prm1.fEntity.get_ChainedItem(1).Size.Value1 * 2;
                 Point vector2Type26 = points[ 2 ] - points[ 1 ];
                 Point vector1Type26 = vector2Type26.UnitVector() * dist1Type26;
                 pt = points[ 1 ] + vector1Type26;

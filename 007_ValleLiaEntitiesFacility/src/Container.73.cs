@@ -356,15 +356,15 @@ namespace ValleLia.Entities.Facility
                                 // fitting is a flare connection.
                                 if (array3[l].IsPackingConnectType() && facilityEntity2.ChainedItems != null && facilityEntity2.ChainedItems.Count == 2)
                                 {
-                                    if (array3[l].No == 1 && facilityEntity2.ChainedItem(2) != null)
+                                    if (array3[l].No == 1 && facilityEntity2.get_ChainedItem(2) != null)
                                     {
-                                        array6[l] = facilityEntity2.ChainedItem(2).IsFlareConnectType();
+                                        array6[l] = facilityEntity2.get_ChainedItem(2).IsFlareConnectType();
                                     }
                                     else
                                     {
-                                        if (array3[l].No == 2 && facilityEntity2.ChainedItem(1) != null)
+                                        if (array3[l].No == 2 && facilityEntity2.get_ChainedItem(1) != null)
                                         {
-                                            array6[l] = facilityEntity2.ChainedItem(1).IsFlareConnectType();
+                                            array6[l] = facilityEntity2.get_ChainedItem(1).IsFlareConnectType();
                                         }
                                     }
                                 }
@@ -426,14 +426,14 @@ namespace ValleLia.Entities.Facility
                             this.SetMutationLength(facilityEntity3, array3[num4], line2, point, true);
                             // The port is refreshed from the stretched entity so that its new
                             // point and length are used from here on.
-                            array3[num4].Copy(facilityEntity3.ChainedItem(array3[num4].No));
+                            array3[num4].Copy(facilityEntity3.get_ChainedItem(array3[num4].No));
                         }
                         else
                         {
                             Point vvAdd = -chainedItem6.Vector * num2;
                             Point point = array2[(int)num5].Movement.OrignPoint + vvAdd;
                             this.SetMutationLength(facilityEntity3, array3[num4], line2, point, true);
-                            array3[num4].Copy(facilityEntity3.ChainedItem(array3[num4].No));
+                            array3[num4].Copy(facilityEntity3.get_ChainedItem(array3[num4].No));
                         }
                     }
                 }

@@ -145,9 +145,9 @@ namespace ValleLia.Entities.Facility
                         if (!targetfe.UnfixedSize)
                         {
                             Size addingsize = null, existingsize = null;
-                            if (targetfe.ChainedItem[1] != null)
+                            if (targetfe.ChainedItems[1] != null)
                             {
-                                addingsize = targetfe.ChainedItem[1].Size;
+                                addingsize = targetfe.ChainedItems[1].Size;
                                 if (addingsize != null && !addingsize.IsEmpty())
                                 {
                                     // Rectangular sizes are converted to the round-duct category
@@ -168,9 +168,9 @@ namespace ValleLia.Entities.Facility
 
                             }
 
-                            if (targetfe.ChainedItem[2] != null)
+                            if (targetfe.ChainedItems[2] != null)
                             {
-                                existingsize = targetfe.ChainedItem[2].Size;
+                                existingsize = targetfe.ChainedItems[2].Size;
                                 if (existingsize != null && !existingsize.IsEmpty())
                                 {
                                     if (existingsize.IsRectDuctCategory())
@@ -244,9 +244,9 @@ namespace ValleLia.Entities.Facility
                 if (targetfe != null && !targetfe.UnfixedSize)
                 {
                     Size addingSize = null, existingSize = null;
-                    if (targetfe.ChainedItem[1] != null)
+                    if (targetfe.ChainedItems[1] != null)
                     {
-                        addingSize = targetfe.ChainedItem[1].Size;
+                        addingSize = targetfe.ChainedItems[1].Size;
                         if (addingSize != null && !addingSize.IsEmpty())
                         {
                             if (addingSize.IsRectDuctCategory())
@@ -263,9 +263,9 @@ namespace ValleLia.Entities.Facility
 
                     }
 
-                    if (targetfe.ChainedItem[2] != null)
+                    if (targetfe.ChainedItems[2] != null)
                     {
-                        existingSize = targetfe.ChainedItem[2].Size;
+                        existingSize = targetfe.ChainedItems[2].Size;
                         if (existingSize != null && !existingSize.IsEmpty())
                         {
                             if (existingSize.IsRectDuctCategory())
@@ -481,9 +481,9 @@ namespace ValleLia.Entities.Facility
                             }
 
                             Size addingSize = null, existingSize = null;
-                            if (parentfe.ChainedItem[1] != null)
+                            if (parentfe.ChainedItems[1] != null)
                             {
-                                addingSize = parentfe.ChainedItem[1].Size;
+                                addingSize = parentfe.ChainedItems[1].Size;
                                 if (addingSize != null && !addingSize.IsEmpty())
                                 {
                                     if (addingSize.IsRectDuctCategory())
@@ -501,9 +501,9 @@ namespace ValleLia.Entities.Facility
 
                             }
 
-                            if (parentfe.ChainedItem[2] != null)
+                            if (parentfe.ChainedItems[2] != null)
                             {
-                                existingSize = parentfe.ChainedItem[2].Size;
+                                existingSize = parentfe.ChainedItems[2].Size;
                                 if (existingSize != null && !existingSize.IsEmpty())
                                 {
                                     if (existingSize.IsRectDuctCategory())
@@ -637,14 +637,14 @@ namespace ValleLia.Entities.Facility
                         }
 
                         Size addingSize = null, existingSize = null;
-                        if (facilityEntity.ChainedItem[1] != null)
+                        if (facilityEntity.ChainedItems[1] != null)
                         {
-                            addingSize = facilityEntity.ChainedItem[1].Size;
+                            addingSize = facilityEntity.ChainedItems[1].Size;
                         }
 
-                        if (facilityEntity.ChainedItem[2] != null)
+                        if (facilityEntity.ChainedItems[2] != null)
                         {
-                            existingSize = facilityEntity.ChainedItem[2].Size;
+                            existingSize = facilityEntity.ChainedItems[2].Size;
                         }
 
                         // A main fitting with unequal ends that needs no forced stretch marks the
@@ -711,18 +711,18 @@ namespace ValleLia.Entities.Facility
                 if (!(this.FindEntity(removeNode.ID) is DuctJoint removejoint)) continue;
                 string checksumname = "Facility.DuctJoint.Hopper";
                 if (removejoint.EntityType != checksumname) continue;
-                if (removejoint.ChainedItem[1] is null) continue;
-                if (removejoint.ChainedItem[2] is null) continue;
-                Size existingsize = removejoint.ChainedItem[2].Size;
-                if (!removejoint.ChainedItem[1].Size.IsEquals(existingsize, Size.GetSizeTable(DocumentSettings)))
+                if (removejoint.ChainedItems[1] is null) continue;
+                if (removejoint.ChainedItems[2] is null) continue;
+                Size existingsize = removejoint.ChainedItems[2].Size;
+                if (!removejoint.ChainedItems[1].Size.IsEquals(existingsize, Size.GetSizeTable(DocumentSettings)))
                 {
                     continue;
                 }
 
-                var projectedpoint = removejoint.ChainedItem[1].Project(removejoint.ChainedItem[2].Point);
+                var projectedpoint = removejoint.ChainedItems[1].Project(removejoint.ChainedItems[2].Point);
                 // A hopper whose end point does not lie on the line through its other end is not
                 // straight, and merging it would change the geometry.
-                if (!projectedpoint.IsNear(removejoint.ChainedItem[2].Point)) continue; //直線でない部品だと式が変わるので、除外
+                if (!projectedpoint.IsNear(removejoint.ChainedItems[2].Point)) continue; //直線でない部品だと式が変わるので、除外
                 //いらないホッパを削除していく。
                 ContainerNode range1node = removeNode.GetRouteNode(0);
                 ContainerNode range2node = removeNode.GetRouteNode(1);
@@ -801,23 +801,23 @@ namespace ValleLia.Entities.Facility
                         var wedgefe = this.FindEntity(wedgetargetnode.ID) as FacilityEntity;
                         var tempownantfe = this.FindEntity(tempOwnant.ID) as FacilityEntity;
                         if (wedgefe is null || tempownantfe is null ||
-                            wedgefe.ChainedItem[1] is null || wedgefe.ChainedItem[2] is null ||
+                            wedgefe.ChainedItems[1] is null || wedgefe.ChainedItems[2] is null ||
                             !tempownantfe.IsDuct()) continue;
 
-                        var tmpchainitem = tempownantfe.ChainedItem[(short)checkport];
+                        var tmpchainitem = tempownantfe.ChainedItems[(short)checkport];
                         if (tmpchainitem is null) continue;
 
                         Line routeline = new Line();
                         //シェーピングノードから、直列であるレデューサまでの一直線なリストを取得
                         if (wedgetargetnode.GetPortNo(wedgetargetnode.Parent) == 1)
                         {
-                            routeline.S = wedgefe.ChainedItem[1].Point;
-                            routeline.E = wedgefe.ChainedItem[2].Point;
+                            routeline.S = wedgefe.ChainedItems[1].Point;
+                            routeline.E = wedgefe.ChainedItems[2].Point;
                         }
                         else
                         {
-                            routeline.E = wedgefe.ChainedItem[1].Point;
-                            routeline.S = wedgefe.ChainedItem[2].Point;
+                            routeline.E = wedgefe.ChainedItems[1].Point;
+                            routeline.S = wedgefe.ChainedItems[2].Point;
                         }
 
                         //横幅考慮のためにラインスケールベクトルの取得

@@ -200,6 +200,11 @@ namespace ValleLia.Entities.Facility
             }
         }
 
+        public ContainerNode GetBranch(int no) { return get_Branch(no); }
+        public ContainerNode Branch(int no) { return get_Branch(no); }
+        public ContainerNode GetNode(int no) { return get_Node(no); }
+        public ContainerNode Node(int no) { return get_Node(no); }
+
         /// <summary>
         /// 先端以外の指定位置のノードを得る
         /// </summary>

@@ -146,8 +146,8 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		private void SetParameter(DodgeBeam dodgeBeam)
 		{
-			Rectangle sr = dodgeBeam.ChainedItem(Vt.Start).GetRectangle(); // 始点のRectangle
-			Rectangle er = dodgeBeam.ChainedItem(Vt.End).GetRectangle();   // 終点のRectangle
+			Rectangle sr = dodgeBeam.get_ChainedItem(Vt.Start).GetRectangle(); // 始点のRectangle
+			Rectangle er = dodgeBeam.get_ChainedItem(Vt.End).GetRectangle();   // 終点のRectangle
 
 			// 始まり側
 			this.startWidth = sr.Width;

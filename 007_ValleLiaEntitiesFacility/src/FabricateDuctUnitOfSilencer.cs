@@ -25,8 +25,8 @@ SetParameter(silencer);
 void SetParameter(Silencer silencer)
 {
 // Only the first chained item's rectangle supplies width and height.
-var r1 = silencer.ChainedItem(1).GetRectangle();
-silencer.ChainedItem(2).GetRectangle();
+var r1 = silencer.get_ChainedItem(1).GetRectangle();
+silencer.get_ChainedItem(2).GetRectangle();
 width = r1.Width;
 height = r1.Height;
 // Data(0) and Data(1) are unboxed as double, so a slot holding another type throws

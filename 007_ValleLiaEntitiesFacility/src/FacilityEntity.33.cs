@@ -53,11 +53,11 @@ namespace ValleLia.Entities.Facility
                     // The own ID is checked first so the lookup is skipped when the tracker points
                     // at this item.
                     if (this.ID == id) {
-                        ci = this.ChainedItem(index);
+                        ci = this.get_ChainedItem(index);
                     } else {
                         FacilityEntity entity = FindEntity(id) as FacilityEntity;
                         if (entity != null) {
-                            ci = entity.ChainedItem(index);
+                            ci = entity.get_ChainedItem(index);
                         }
                     }
                 }

@@ -32,7 +32,7 @@ namespace ValleLia.Entities.Facility {
                     bool framechgE = false;
                     // 始点側
                     if (!Line.IsOnLine(ha.S, ha.E, s)) {
-                        if (pipe.ChainedItem[1] != null && Line.IsOnLine(ha.S, ha.E, pipe.ChainedItem[1].Point) && Line.IsOnLine(s, e, pipe.ChainedItem[1].Point)) {
+                        if (pipe.ChainedItems[1] != null && Line.IsOnLine(ha.S, ha.E, pipe.ChainedItems[1].Point) && Line.IsOnLine(s, e, pipe.ChainedItems[1].Point)) {
                             framechgS = true;
                         }
                     } else {
@@ -40,7 +40,7 @@ namespace ValleLia.Entities.Facility {
                     }
                     // 終点側
                     if (!Line.IsOnLine(ha.S, ha.E, e)) {
-                        if (pipe.ChainedItem[2] != null && Line.IsOnLine(ha.S, ha.E, pipe.ChainedItem[2].Point) && Line.IsOnLine(s, e, pipe.ChainedItem[2].Point)) {
+                        if (pipe.ChainedItems[2] != null && Line.IsOnLine(ha.S, ha.E, pipe.ChainedItems[2].Point) && Line.IsOnLine(s, e, pipe.ChainedItems[2].Point)) {
                             framechgE = true;
                         }
                     } else {
@@ -152,8 +152,8 @@ namespace ValleLia.Entities.Facility {
                         [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfUpper) {
             ValleLia.Primitives.CubeLean primitive = new ValleLia.Primitives.CubeLean();
 
-            ValleLia.Entities.FacilityItems.ChainedItem citem1 = this.ChainedItem[1];
-            ValleLia.Entities.FacilityItems.ChainedItem citem2 = this.ChainedItem[2];
+            ValleLia.Entities.FacilityItems.ChainedItem citem1 = this.ChainedItems[1];
+            ValleLia.Entities.FacilityItems.ChainedItem citem2 = this.ChainedItems[2];
             if (citem1 != null && citem2 != null) {
                 primitive.ShapeOfLower.Width = citem1.Size.Width;
                 primitive.ShapeOfLower.Height = citem1.Size.Height;
@@ -194,8 +194,8 @@ namespace ValleLia.Entities.Facility {
                         [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool hideShapeOfUpper) {
             ValleLia.Primitives.RoundedRectangleSolid primitive = new ValleLia.Primitives.RoundedRectangleSolid();
 
-            ValleLia.Entities.FacilityItems.ChainedItem citem1 = this.ChainedItem[1];
-            ValleLia.Entities.FacilityItems.ChainedItem citem2 = this.ChainedItem[2];
+            ValleLia.Entities.FacilityItems.ChainedItem citem1 = this.ChainedItems[1];
+            ValleLia.Entities.FacilityItems.ChainedItem citem2 = this.ChainedItems[2];
             if (citem1 != null && citem2 != null && citem1.Size != null && citem2.Size != null) {
                 // 寸法設定
                 primitive.SolidType = ValleLia.Primitives.RoundedRectangleSolid.SolidTypeFlag.Circumscribed;  // 外接
@@ -487,7 +487,7 @@ namespace ValleLia.Entities.Facility {
                                 // The mark is suppressed when the next visible pipe already shows
                                 // its own section mark and its start end is missing or fully
                                 // overlaps this end, so only one mark is drawn at a shared end.
-                                if (pipe.ChainedItem[1] == null || pipe.ChainedItem[1].IsLapOver_Full(item, FacilityItems.Size.GetSizeTable(this.DocumentSettings))) {
+                                if (pipe.ChainedItems[1] == null || pipe.ChainedItems[1].IsLapOver_Full(item, FacilityItems.Size.GetSizeTable(this.DocumentSettings))) {
                                     System.GC.KeepAlive(this);
                                     return false;
                                 }

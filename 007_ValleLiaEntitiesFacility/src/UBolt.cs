@@ -190,8 +190,8 @@ namespace ValleLia.Entities.Facility
 			}
 			// Items 1 and 2 of ChainedItem give the pipe's two ends, and both must exist to form
 			// the route line.
-			var ChainedItem0 = pipe.ChainedItem[1];
-			var ChainedItem1 = pipe.ChainedItem[2];
+			var ChainedItem0 = pipe.ChainedItems[1];
+			var ChainedItem1 = pipe.ChainedItems[2];
             if (ChainedItem0 == null || ChainedItem1 == null)
             {
                 DeleteSupportLink();
@@ -257,8 +257,8 @@ namespace ValleLia.Entities.Facility
                     {
                         if (routePipe0 is Pipe == false)
                             continue;
-                        var cItem0 = ((Pipe)routePipe0).ChainedItem[1];
-                        var cItem1 = ((Pipe)routePipe0).ChainedItem[2];
+                        var cItem0 = ((Pipe)routePipe0).ChainedItems[1];
+                        var cItem1 = ((Pipe)routePipe0).ChainedItems[2];
                         if (cItem0 == null || cItem1 == null)
                             continue;
                         var validRouteLine0 = new Line(cItem0.Point, cItem1.Point);

@@ -35,7 +35,7 @@ namespace ValleLia.Entities.Facility
 			// Both ends must be set; the mark sits halfway between end 1 and end 2.
 			get
 			{
-				return (ChainedItem[1].Point + ChainedItem[2].Point) * 0.5;
+				return (ChainedItems[1].Point + ChainedItems[2].Point) * 0.5;
 			}
 		}
 
@@ -142,22 +142,22 @@ namespace ValleLia.Entities.Facility
 			Point normal;
 			// Returns Point.Empty when either end is missing, so callers get a neutral point
 			// instead of a partial result.
-			if (ChainedItem[1] != null && ChainedItem[2] != null)
+			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
 				if (InnerFlange)
 				{
 					// Only the second output, the flange height, is used here. It pushes the top
 					// line outward past the duct face by that amount.
-					GetFlangeSize(ChainedItem[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
 					// The offset is half the end's height (Value2) plus the flange height. With
 					// Value2 = 300 and flangeHeight = 40 the line sits 190 from the axis. Each end
 					// uses its own size, so ends of unequal size give a sloped line.
-					double value = ChainedItem[2].Size.Value2 * 0.5 + flangeHeight;
-					Point vector = ChainedItem[1].Normal * value;
-					to = ChainedItem[2].Point + vector;
-					double value2 = ChainedItem[1].Size.Value2 * 0.5 + flangeHeight;
-					normal = ChainedItem[1].Normal * value2;
-					from = ChainedItem[1].Point + normal;
+					double value = ChainedItems[2].Size.Value2 * 0.5 + flangeHeight;
+					Point vector = ChainedItems[1].Normal * value;
+					to = ChainedItems[2].Point + vector;
+					double value2 = ChainedItems[1].Size.Value2 * 0.5 + flangeHeight;
+					normal = ChainedItems[1].Normal * value2;
+					from = ChainedItems[1].Point + normal;
 					// position 0 gives end 1 and position 1 gives end 2. Line.Lerp blends linearly
 					// between them.
 					return Line.Lerp(from, to, position);
@@ -184,18 +184,18 @@ namespace ValleLia.Entities.Facility
 			Point to;
 			Point from;
 			Point normal;
-			if (ChainedItem[1] != null && ChainedItem[2] != null)
+			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
 				if (InnerFlange)
 				{
 					// Mirrors the top line: the same offset, subtracted along Normal.
-					GetFlangeSize(ChainedItem[1], out depth, out flangeHeight, out flangeThick);
-					double value = ChainedItem[2].Size.Value2 * 0.5 + flangeHeight;
-					Point vector = ChainedItem[1].Normal * value;
-					to = ChainedItem[2].Point - vector;
-					double value2 = ChainedItem[1].Size.Value2 * 0.5 + flangeHeight;
-					normal = ChainedItem[1].Normal * value2;
-					from = ChainedItem[1].Point - normal;
+					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
+					double value = ChainedItems[2].Size.Value2 * 0.5 + flangeHeight;
+					Point vector = ChainedItems[1].Normal * value;
+					to = ChainedItems[2].Point - vector;
+					double value2 = ChainedItems[1].Size.Value2 * 0.5 + flangeHeight;
+					normal = ChainedItems[1].Normal * value2;
+					from = ChainedItems[1].Point - normal;
 					return Line.Lerp(from, to, position);
 				}
 				else
@@ -220,20 +220,20 @@ namespace ValleLia.Entities.Facility
 			Point to;
 			Point from;
 			Point normal;
-			if (ChainedItem[1] != null && ChainedItem[2] != null)
+			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
 				if (InnerFlange)
 				{
-					GetFlangeSize(ChainedItem[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
 					// The sides use the width (Value1) and YVector instead of the height and
 					// Normal. With Value1 = 400 and flangeHeight = 40 the line sits 240 off the
 					// axis.
-					double value = ChainedItem[2].Size.Value1 * 0.5 + flangeHeight;
-					Point yVector = ChainedItem[1].YVector * value;
-					to = ChainedItem[2].Point + yVector;
-					double value2 = ChainedItem[1].Size.Value1 * 0.5 + flangeHeight;
-					normal = ChainedItem[1].YVector * value2;
-					from = ChainedItem[1].Point + normal;
+					double value = ChainedItems[2].Size.Value1 * 0.5 + flangeHeight;
+					Point yVector = ChainedItems[1].YVector * value;
+					to = ChainedItems[2].Point + yVector;
+					double value2 = ChainedItems[1].Size.Value1 * 0.5 + flangeHeight;
+					normal = ChainedItems[1].YVector * value2;
+					from = ChainedItems[1].Point + normal;
 					return Line.Lerp(from, to, position);
 				}
 				else
@@ -258,18 +258,18 @@ namespace ValleLia.Entities.Facility
 			Point to;
 			Point from;
 			Point normal;
-			if (ChainedItem[1] != null && ChainedItem[2] != null)
+			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
 				if (InnerFlange)
 				{
-					GetFlangeSize(ChainedItem[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
 					// Mirrors the right line along -YVector.
-					double value = ChainedItem[2].Size.Value1 * 0.5 + flangeHeight;
-					Point yVector = ChainedItem[1].YVector * value;
-					to = ChainedItem[2].Point - yVector;
-					double value2 = ChainedItem[1].Size.Value1 * 0.5 + flangeHeight;
-					normal = ChainedItem[1].YVector * value2;
-					from = ChainedItem[1].Point - normal;
+					double value = ChainedItems[2].Size.Value1 * 0.5 + flangeHeight;
+					Point yVector = ChainedItems[1].YVector * value;
+					to = ChainedItems[2].Point - yVector;
+					double value2 = ChainedItems[1].Size.Value1 * 0.5 + flangeHeight;
+					normal = ChainedItems[1].YVector * value2;
+					from = ChainedItems[1].Point - normal;
 					return Line.Lerp(from, to, position);
 				}
 				else
@@ -291,28 +291,28 @@ namespace ValleLia.Entities.Facility
 			double flangeThick;
 			double flangeHeight;
 			double depth;
-			if (ChainedItem[1] != null && ChainedItem[2] != null)
+			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
 				if (InnerFlange)
 				{
-					GetFlangeSize(ChainedItem[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
 					double value;
 					// Value2 is used as the diameter unless it is near zero, in which case Value1
 					// stands in. A round size may carry its diameter in either slot.
-					if (!Calc.IsNearZero(ChainedItem[1].Size.Value2))
+					if (!Calc.IsNearZero(ChainedItems[1].Size.Value2))
 					{
-						value = ChainedItem[1].Size.Value2;
+						value = ChainedItems[1].Size.Value2;
 					}
 					else
 					{
-						value = ChainedItem[1].Size.Value1;
+						value = ChainedItems[1].Size.Value1;
 					}
 					// Rotates YVector about the duct axis by the angle, then scales to radius plus
 					// flange height. Diameter 400 with flangeHeight 40 gives a point 240 from end
 					// 1.
-					Matrix matrix = Matrix.RotationV(ChainedItem[1].Vector, angle);
-					Point vector = ChainedItem[1].YVector * matrix * (value * 0.5 + flangeHeight);
-					Point ret = ChainedItem[1].Point + vector;
+					Matrix matrix = Matrix.RotationV(ChainedItems[1].Vector, angle);
+					Point vector = ChainedItems[1].YVector * matrix * (value * 0.5 + flangeHeight);
+					Point ret = ChainedItems[1].Point + vector;
 					return ret;
 				}
 				else
@@ -334,25 +334,25 @@ namespace ValleLia.Entities.Facility
 			double flangeThick;
 			double flangeHeight;
 			double depth;
-			if (ChainedItem[1] != null && ChainedItem[2] != null)
+			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
 				if (InnerFlange)
 				{
-					GetFlangeSize(ChainedItem[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
 					double value;
 					// Uses end 2's size but rotates about end 1's axis and YVector, so both
 					// circles share one angular reference.
-					if (!Calc.IsNearZero(ChainedItem[2].Size.Value2))
+					if (!Calc.IsNearZero(ChainedItems[2].Size.Value2))
 					{
-						value = ChainedItem[2].Size.Value2;
+						value = ChainedItems[2].Size.Value2;
 					}
 					else
 					{
-						value = ChainedItem[2].Size.Value1;
+						value = ChainedItems[2].Size.Value1;
 					}
-					Matrix matrix = Matrix.RotationV(ChainedItem[1].Vector, angle);
-					Point vector = ChainedItem[1].YVector * matrix * (value * 0.5 + flangeHeight);
-					Point ret = ChainedItem[2].Point + vector;
+					Matrix matrix = Matrix.RotationV(ChainedItems[1].Vector, angle);
+					Point vector = ChainedItems[1].YVector * matrix * (value * 0.5 + flangeHeight);
+					Point ret = ChainedItems[2].Point + vector;
 					return ret;
 				}
 				else
@@ -396,7 +396,7 @@ namespace ValleLia.Entities.Facility
 			get
 			{
 				// Same midpoint as MarkPoint, written as a division.
-				return (ChainedItem[1].Point + ChainedItem[2].Point) / 2;
+				return (ChainedItems[1].Point + ChainedItems[2].Point) / 2;
 			}
 		}
 
@@ -420,12 +420,12 @@ namespace ValleLia.Entities.Facility
 					// モデル指定のときはスキップする。
 					return prims;
 				}
-				else if (ChainedItem[1] == null)
+				else if (ChainedItems[1] == null)
 				{
 					// With no end 1 the size type cannot be read, so a placeholder is drawn.
 					return GetQuestionPrimitives(drawingSurface);
 				}
-				else if (ChainedItem[1].Size.Type == SizeType.RectDuct)
+				else if (ChainedItems[1].Size.Type == SizeType.RectDuct)
 				{
 					prims = GetPrimitivesBase(drawingSurface);
 				}
@@ -560,7 +560,7 @@ namespace ValleLia.Entities.Facility
 			// round.
 			if (ChainedItems.ContainsKey(1))
 			{
-				if (ChainedItem[1].Size.Type == SizeType.CircleDuct || ChainedItem[1].Size.Type == SizeType.CircleExpanderDuct)
+				if (ChainedItems[1].Size.Type == SizeType.CircleDuct || ChainedItems[1].Size.Type == SizeType.CircleExpanderDuct)
 				{
 					return true;
 				}
@@ -673,7 +673,7 @@ namespace ValleLia.Entities.Facility
 
 			// The three outputs are bound as inset, widening and third value. The third value
 			// replaces the inset when the inner flange is on, and replaces the widening otherwise.
-			GetFlangeSize(ChainedItem[1], out flangeSize, out flangeThick, out flangeHeight);
+			GetFlangeSize(ChainedItems[1], out flangeSize, out flangeThick, out flangeHeight);
 			if (InnerFlange)
 			{
 				flangeSize = flangeHeight;
@@ -684,8 +684,8 @@ namespace ValleLia.Entities.Facility
 			}
 
 			// Flanges are drawn at both ends, separately from the duct body.
-			Flange.Create(prims, "FlangeS", this, ChainedItem[1], drawingSurface);
-			Flange.Create(prims, "FlangeE", this, ChainedItem[2], drawingSurface);
+			Flange.Create(prims, "FlangeS", this, ChainedItems[1], drawingSurface);
+			Flange.Create(prims, "FlangeE", this, ChainedItems[2], drawingSurface);
 
 			Cube dakuf = new Cube();
 
@@ -693,13 +693,13 @@ namespace ValleLia.Entities.Facility
 			dakuf.HideShapeOfUpper = true;
 			// The body is shortened by the inset at both ends so it fits between the flanges. For
 			// example, Length 450 with an inset of 30 gives a depth of 390.
-			dakuf.Depth = ChainedItem[2].Length - (flangeSize * 2);
-			dakuf.ShapeOfLower.Center = ChainedItem[1].Point - ChainedItem[1].Vector * flangeSize;
-			dakuf.ShapeOfLower.Normal = -ChainedItem[1].Vector;
-			dakuf.ShapeOfLower.Vector = ChainedItem[1].YVector;
+			dakuf.Depth = ChainedItems[2].Length - (flangeSize * 2);
+			dakuf.ShapeOfLower.Center = ChainedItems[1].Point - ChainedItems[1].Vector * flangeSize;
+			dakuf.ShapeOfLower.Normal = -ChainedItems[1].Vector;
+			dakuf.ShapeOfLower.Vector = ChainedItems[1].YVector;
 			// The cross section grows by the widening on each side: 400 wide with 5 becomes 410.
-			dakuf.ShapeOfLower.Width = flangeThick * 2 + ChainedItem[1].Size.Value1;
-			dakuf.ShapeOfLower.Height = flangeThick * 2 + ChainedItem[1].Size.Value2;
+			dakuf.ShapeOfLower.Width = flangeThick * 2 + ChainedItems[1].Size.Value1;
+			dakuf.ShapeOfLower.Height = flangeThick * 2 + ChainedItems[1].Size.Value2;
 			dakuf.HatchStyle = 1;
 
 			prims.Add("duct", dakuf);
@@ -721,25 +721,25 @@ namespace ValleLia.Entities.Facility
 
 			// For round ducts only the flange height matters. With the inner flange on it widens
 			// the radius, e.g. diameter 400 with height 40 gives radius 240.
-			GetFlangeSize(ChainedItem[1], out depth, out flangeHeight, out flangeThick);
+			GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
 			double value;
 			if (InnerFlange)
 			{
-				value = ChainedItem[1].Size.Value2 * 0.5 + flangeHeight;
+				value = ChainedItems[1].Size.Value2 * 0.5 + flangeHeight;
 			}
 			else
 			{
-				value = ChainedItem[1].Size.Value2 * 0.5;
+				value = ChainedItems[1].Size.Value2 * 0.5;
 			}
 			Cylinder cylinder = new Cylinder();
 			// Unlike the rectangular body, the round body shows both end faces and runs the full
 			// length between the ends.
 			cylinder.HideShapeOfLower = false;
 			cylinder.HideShapeOfUpper = false;
-			cylinder.Depth = ChainedItem[2].Length;
-			cylinder.ShapeOfLower.Center = ChainedItem[1].Point;
-			cylinder.ShapeOfLower.Normal = -ChainedItem[1].Vector;
-			cylinder.ShapeOfLower.Vector = ChainedItem[1].YVector;
+			cylinder.Depth = ChainedItems[2].Length;
+			cylinder.ShapeOfLower.Center = ChainedItems[1].Point;
+			cylinder.ShapeOfLower.Normal = -ChainedItems[1].Vector;
+			cylinder.ShapeOfLower.Vector = ChainedItems[1].YVector;
 			cylinder.ShapeOfLower.Radius = value;
 			cylinder.HatchStyle = 1;
 			prims.Add("duct", cylinder);
@@ -764,12 +764,12 @@ namespace ValleLia.Entities.Facility
 			palet.HideShapeOfUpper = true;
 			// This variant is the bare box at nominal size without flanges. Nothing in this class
 			// calls it.
-			palet.Depth = ChainedItem[2].Length;
-			palet.ShapeOfLower.Center = ChainedItem[1].Point;
-			palet.ShapeOfLower.Normal = -ChainedItem[1].Vector;
-			palet.ShapeOfLower.Vector = ChainedItem[1].YVector;
-			palet.ShapeOfLower.Width = ChainedItem[1].Size.Value1;
-			palet.ShapeOfLower.Height = ChainedItem[1].Size.Value2;
+			palet.Depth = ChainedItems[2].Length;
+			palet.ShapeOfLower.Center = ChainedItems[1].Point;
+			palet.ShapeOfLower.Normal = -ChainedItems[1].Vector;
+			palet.ShapeOfLower.Vector = ChainedItems[1].YVector;
+			palet.ShapeOfLower.Width = ChainedItems[1].Size.Value1;
+			palet.ShapeOfLower.Height = ChainedItems[1].Size.Value2;
 			palet.HatchStyle = 1;
 
 			ret.Add("duct", palet);
@@ -879,7 +879,7 @@ namespace ValleLia.Entities.Facility
 		/// <returns>判断結果</returns>
 		public override bool IsSizeSwap()
 		{
-			ChainedItem ci = ChainedItem[1];
+			ChainedItem ci = ChainedItems[1];
 			if (ci != null)
 			{
 				return ci.IsSizeSwap(ci);
@@ -917,9 +917,9 @@ namespace ValleLia.Entities.Facility
 			SettingsProvider sp = new SettingsProvider();
 			string val = null;
 
-			if (ChainedItem[1] != null && ChainedItem[2] != null)
+			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
-				if (ChainedItem[1].Size.IsRectDuctType() && ChainedItem[2].Size.IsRectDuctType())
+				if (ChainedItems[1].Size.IsRectDuctType() && ChainedItems[2].Size.IsRectDuctType())
 				{
 					sp["形状"] = "Rect";
 					if (GetParameter(FixedSizePropertyKey + Duct_W, out val))
@@ -1179,7 +1179,7 @@ namespace ValleLia.Entities.Facility
 		/// <returns></returns>
 		public override bool IsQuestionParts()
 		{
-			if (ChainedItem[1] == null)
+			if (ChainedItems[1] == null)
 			{
 				return true;
 			}
@@ -1214,16 +1214,16 @@ namespace ValleLia.Entities.Facility
 			{
 				// The result is "角" when both ends are rectangular, "丸" when neither is, and "角丸"
 				// when they are mixed. It is null unless both ends exist.
-				if (ChainedItem[1] != null && ChainedItem[2] != null)
+				if (ChainedItems[1] != null && ChainedItems[2] != null)
 				{
-					if (ChainedItem[1].Size.IsRectDuctType()
-					&& ChainedItem[2].Size.IsRectDuctType())
+					if (ChainedItems[1].Size.IsRectDuctType()
+					&& ChainedItems[2].Size.IsRectDuctType())
 					{
 						return "角";
 					}
 
-					else if (!ChainedItem[1].Size.IsRectDuctType()
-					&& !ChainedItem[2].Size.IsRectDuctType())
+					else if (!ChainedItems[1].Size.IsRectDuctType()
+					&& !ChainedItems[2].Size.IsRectDuctType())
 					{
 						return "丸";
 					}
@@ -2399,13 +2399,13 @@ namespace ValleLia.Entities.Facility
 		{
 			SearchPoints ret = base.CreateSearchPoints(drawingSurface);
 
-			ChainedItem item = ChainedItem[1];
-			ChainedItem item2 = ChainedItem[2];
+			ChainedItem item = ChainedItems[1];
+			ChainedItem item2 = ChainedItems[2];
 
 			if (item != null && item2 != null)
 			{
 				// 配置方向を求める。
-				Point mapV = ChainedItem[1].Vector;
+				Point mapV = ChainedItems[1].Vector;
 				// The direction is judged in view coordinates when a surface is given, and in
 				// model coordinates otherwise.
 				if (null != drawingSurface)
@@ -2469,18 +2469,18 @@ namespace ValleLia.Entities.Facility
 						// The pick direction is perpendicular to the axis in view space, mapped
 						// back to the model, so the ridges offered are the silhouette edges as
 						// seen.
-						Point pickV = ChainedItem[1].YVector;
+						Point pickV = ChainedItems[1].YVector;
 
 						if (null != drawingSurface)
 						{
-							Point unmapV = ChainedItem[1].Vector;
+							Point unmapV = ChainedItems[1].Vector;
 							unmapV *= drawingSurface.TransformMatrix;
 							pickV = unmapV.Vertical();
 							pickV *= drawingSurface.TransformReverseMatrix;
 						}
 
 
-						double angle1 = Plane.GetAngle(Point.Empty, ChainedItem[1].Vector, ChainedItem[1].YVector, pickV);
+						double angle1 = Plane.GetAngle(Point.Empty, ChainedItems[1].Vector, ChainedItems[1].YVector, pickV);
 
 						angle1 = Angle.Revise360(angle1);
 						// The second ridge is opposite the first. For example, 30 gives 210, and
@@ -2577,15 +2577,15 @@ namespace ValleLia.Entities.Facility
 		/// <param name="alignmentHeight"></param>
 		public override SpotCreateAlignmentItem[] GetAlignmentItems(Viewport viewport, string alignmentKey, SpotCreateAlignmentHeights alignmentHeight)
 		{
-			if (ChainedItem[1] != null && ChainedItem[2] != null)
+			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
 				SpotCreateAlignmentItems items = new SpotCreateAlignmentItems();
-				Point p1 = ChainedItem[1].Point;
-				Point p2 = ChainedItem[2].Point;
+				Point p1 = ChainedItems[1].Point;
+				Point p2 = ChainedItems[2].Point;
 
-				Point yv = ChainedItem[2].YVector;
-				Point v = ChainedItem[2].Vector;
-				Point n = ChainedItem[2].Normal;
+				Point yv = ChainedItems[2].YVector;
+				Point v = ChainedItems[2].Vector;
+				Point n = ChainedItems[2].Normal;
 				Point zV = Point.ZVector;
 
 				// The end-based points below are used only when the axis is not mostly vertical,
@@ -2599,62 +2599,62 @@ namespace ValleLia.Entities.Facility
 						{
 							// The top and bottom offsets use the entity Normal with half the
 							// height for rectangular ducts, or half of Value1 for round ducts.
-							if (ChainedItem[1].Size.IsRectDuctType())
+							if (ChainedItems[1].Size.IsRectDuctType())
 							{
-								p1 += Normal * ChainedItem[1].Size.Value2 * 0.5;
+								p1 += Normal * ChainedItems[1].Size.Value2 * 0.5;
 							}
 							else
 							{
-								p1 += Normal * ChainedItem[1].Size.Value1 * 0.5;
+								p1 += Normal * ChainedItems[1].Size.Value1 * 0.5;
 							}
 
-							if (ChainedItem[2].Size.IsRectDuctType())
+							if (ChainedItems[2].Size.IsRectDuctType())
 							{
-								p2 += Normal * ChainedItem[2].Size.Value2 * 0.5;
+								p2 += Normal * ChainedItems[2].Size.Value2 * 0.5;
 							}
 							else
 							{
-								p2 += Normal * ChainedItem[2].Size.Value1 * 0.5;
+								p2 += Normal * ChainedItems[2].Size.Value1 * 0.5;
 							}
 						}
 						else if (alignmentHeight == SpotCreateAlignmentHeights.Bottom)
 						{
-							if (ChainedItem[1].Size.IsRectDuctType())
+							if (ChainedItems[1].Size.IsRectDuctType())
 							{
-								p1 -= Normal * ChainedItem[1].Size.Value2 * 0.5;
+								p1 -= Normal * ChainedItems[1].Size.Value2 * 0.5;
 							}
 							else
 							{
-								p1 -= Normal * ChainedItem[1].Size.Value1 * 0.5;
+								p1 -= Normal * ChainedItems[1].Size.Value1 * 0.5;
 							}
 
-							if (ChainedItem[2].Size.IsRectDuctType())
+							if (ChainedItems[2].Size.IsRectDuctType())
 							{
-								p2 -= Normal * ChainedItem[2].Size.Value2 * 0.5;
+								p2 -= Normal * ChainedItems[2].Size.Value2 * 0.5;
 							}
 							else
 							{
-								p2 -= Normal * ChainedItem[2].Size.Value1 * 0.5;
+								p2 -= Normal * ChainedItems[2].Size.Value1 * 0.5;
 							}
 						}
 
 						items.AddItem(1, p1);
 						// Rectangular ends also offer both side midpoints at half the width along
 						// YVector.
-						if (ChainedItem[1].Size.IsRectDuctType())
+						if (ChainedItems[1].Size.IsRectDuctType())
 						{
 							{
-								Point pc = p1 + ChainedItem[1].YVector * ChainedItem[1].Size.Value1 * 0.5;
+								Point pc = p1 + ChainedItems[1].YVector * ChainedItems[1].Size.Value1 * 0.5;
 								items.AddItem(0, pc);
 							}
 							{
-								Point pc = p1 - ChainedItem[1].YVector * ChainedItem[1].Size.Value1 * 0.5;
+								Point pc = p1 - ChainedItems[1].YVector * ChainedItems[1].Size.Value1 * 0.5;
 								items.AddItem(0, pc);
 							}
 						}
 
 						// The midpoint is offered only when both ends share a shape.
-						if (ChainedItem[1].Size.IsRectDuctType() == ChainedItem[2].Size.IsRectDuctType())
+						if (ChainedItems[1].Size.IsRectDuctType() == ChainedItems[2].Size.IsRectDuctType())
 						{
 							Point mp = (p1 + p2) / 2;
 							items.AddItem(0, mp);
@@ -2662,14 +2662,14 @@ namespace ValleLia.Entities.Facility
 
 						items.AddItem(2, p2);
 
-						if (ChainedItem[2].Size.IsRectDuctType())
+						if (ChainedItems[2].Size.IsRectDuctType())
 						{
 							{
-								Point pc = p2 + ChainedItem[2].YVector * ChainedItem[2].Size.Value1 * 0.5;
+								Point pc = p2 + ChainedItems[2].YVector * ChainedItems[2].Size.Value1 * 0.5;
 								items.AddItem(0, pc);
 							}
 							{
-								Point pc = p2 - ChainedItem[2].YVector * ChainedItem[2].Size.Value1 * 0.5;
+								Point pc = p2 - ChainedItems[2].YVector * ChainedItems[2].Size.Value1 * 0.5;
 								items.AddItem(0, pc);
 							}
 						}
@@ -2785,13 +2785,13 @@ namespace ValleLia.Entities.Facility
 			// The measure rectangle spans the length along Vector, with its centre half a length
 			// ahead and half a width below BasePoint. For example, Length 450 and width 300 put
 			// the centre 225 ahead and 150 down.
-			Point znormal = Normal * ChainedItem[1].Size.Value1 * 0.5;
+			Point znormal = Normal * ChainedItems[1].Size.Value1 * 0.5;
 
 			Point offsetV = Vector * Length * 0.5;
 
 			r.Center = BasePoint + offsetV - znormal;
 			r.Width = Length;
-			r.Height = ChainedItem[1].Size.Value1;
+			r.Height = ChainedItems[1].Size.Value1;
 			r.Normal = Normal;
 			r.Vector = Vector;
 			if (!arg.MeasureMoveRectangle(ref r, basePosition, movePosition))
@@ -2800,7 +2800,7 @@ namespace ValleLia.Entities.Facility
 			}
 
 			Point loc = BasePoint;
-			Point znormal1 = Normal * ChainedItem[1].Size.Value1 * 0.5;
+			Point znormal1 = Normal * ChainedItems[1].Size.Value1 * 0.5;
 			Point offsetV2 = Vector * r.Width * 0.5;
 			// The move is taken from the new rectangle's centre with the same offsets reversed. A
 			// change in width shifts the base by half the change.
@@ -2832,7 +2832,7 @@ namespace ValleLia.Entities.Facility
 		{
 			// Only the midpoint is tested, so a section that merely crosses the box edge counts by
 			// its centre.
-			bool ret = viewport.ClipBox.Intersects((ChainedItem[1].Point + ChainedItem[2].Point) * 0.5);
+			bool ret = viewport.ClipBox.Intersects((ChainedItems[1].Point + ChainedItems[2].Point) * 0.5);
 			return ret;
 		}
 
@@ -2843,7 +2843,7 @@ namespace ValleLia.Entities.Facility
 		/// <returns></returns>
 		public override bool IntersectsFloorRange(Viewport viewport)
 		{
-			bool ret = IntersectsFloorRange(viewport, (ChainedItem[1].Point + ChainedItem[2].Point) * 0.5);
+			bool ret = IntersectsFloorRange(viewport, (ChainedItems[1].Point + ChainedItems[2].Point) * 0.5);
 			return ret;
 		}
 
