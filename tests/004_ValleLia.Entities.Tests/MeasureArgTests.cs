@@ -20,5 +20,33 @@ namespace ValleLia.Entities.Tests
 
             Assert.Equal(expected, arg.GetAxisType(new Point(0, 0, 1), new Point(1, 0, 0)));
         }
+
+        // A circle of radius 10 at the origin, resized by a measure whose after/before rate is 2.
+        [Theory]
+        [InlineData("CenterPoint", 20, 0)]
+        [InlineData("EdgePoint", 20, -10)]
+        public void CircleScalesAboutTheMeasuredBasePoint(string basePointName, double radius, double centerX)
+        {
+            var arg = new MeasureArg { AfterRate = 2, BasePointName = basePointName };
+            var circle = new Circle { Center = new Point(0, 0, 0), Normal = new Point(0, 0, 1), Vector = new Point(1, 0, 0), Radius = 10 };
+
+            Assert.True(arg.MeasureMoveCircle(ref circle, new Point(10, 0, 0), new Point(20, 0, 0)));
+            Assert.Equal(radius, circle.Radius, 6);
+            Assert.True(circle.Center.IsNear(new Point(centerX, 0, 0)));
+        }
+
+        [Theory]
+        [InlineData(1.2, 15)]
+        [InlineData(0, 0.01)]
+        public void CircleRadiusKeepsTheOptionsLowerLimit(double rate, double radius)
+        {
+            var arg = new MeasureArg { AfterRate = rate, BasePointName = "CenterPoint" };
+            var circle = new Circle { Center = new Point(0, 0, 0), Normal = new Point(0, 0, 1), Vector = new Point(1, 0, 0), Radius = 10 };
+            var option = rate > 0 ? new MeasureMoveOption { MinRadius = 15 } : null;
+
+            arg.MeasureMoveCircle(ref circle, new Point(0, 0, 0), new Point(0, 0, 0), option);
+
+            Assert.Equal(radius, circle.Radius, 6);
+        }
     }
 }
