@@ -1274,7 +1274,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// 図形描画データ作成
 	/// </summary>
 	/// <param name="drawingSurface">ドローイングサーフェス情報</param>
-	public override DrawEntity CreateDrawEntity(Drawing.IDrawingSurface drawingSurface)
+	public override DrawEntity CreateDrawEntity(ValleLia.Drawing.IDrawingSurface drawingSurface)
 	{
 		var drawEntity = CreateBasicDrawEntity(drawingSurface);
 		if (drawEntity == null)
@@ -1304,7 +1304,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// 捕捉点リスト作成
 	/// </summary>
 	/// <param name="drawingSurface">ドローイングサーフェス情報</param>
-	public override SearchPoints CreateSearchPoints(Drawing.IDrawingSurface drawingSurface)
+	public override SearchPoints CreateSearchPoints(ValleLia.Drawing.IDrawingSurface drawingSurface)
 	{
 		SearchPoints array = new();
 
@@ -1344,7 +1344,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// トラッカ作成
 	/// </summary>
 	/// <param name="drawingSurface">ドローイングサーフェス情報</param>
-	public override Trackers CreateTrackers(Drawing.IDrawingSurface drawingSurface)
+	public override Trackers CreateTrackers(ValleLia.Drawing.IDrawingSurface drawingSurface)
 	{
 		Trackers array = new();
 
@@ -1431,7 +1431,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// </summary>
 	/// <param name="drawingSurface">ドローイングサーフェス</param>
 	/// <param name="hiddenLineSettings">隠線設定</param>
-	public override HiddenEntity CreateHiddenEntity(Drawing.IDrawingSurface drawingSurface, HiddenLineSettings hiddenLineSettings)
+	public override HiddenEntity CreateHiddenEntity(ValleLia.Drawing.IDrawingSurface drawingSurface, HiddenLineSettings hiddenLineSettings)
 	{
 		HiddenEntity entity = CreateBasicHiddenEntity(drawingSurface, 0.0f);
 		if (entity == null)
@@ -1496,7 +1496,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// クリッピングボックスと交差するかどうか
 	/// </summary>
 	/// <param name="clipBox">クリッピングボックス</param>
-	public override bool IntersectsViewportClipBox(Drawing.ViewportClipBox clipBox)
+	public override bool IntersectsViewportClipBox(ValleLia.Drawing.ViewportClipBox clipBox)
 	{
 		var pri = primitive;
 		var flag = pri.Closed;

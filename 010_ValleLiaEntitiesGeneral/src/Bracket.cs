@@ -4519,7 +4519,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <returns></returns>
 		public override ValleLia.Drawing.DrawEntity CreateDrawEntity(
-			Drawing.IDrawingSurface drawingSurface)
+			ValleLia.Drawing.IDrawingSurface drawingSurface)
 		{
 			// 基本描画要素を作る
 			DrawEntity retVal = this.CreateBasicDrawEntity(drawingSurface);
@@ -4941,7 +4941,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <returns>構築されたトラッカ</returns>
 		public override ValleLia.Drawing.Trackers CreateTrackers(
-			Drawing.IDrawingSurface drawingSurface)
+			ValleLia.Drawing.IDrawingSurface drawingSurface)
 		{
 			Trackers retVal = new Trackers();
 
@@ -5073,7 +5073,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <returns></returns>
 		public override HiddenEntity CreateHiddenEntity(
-			Drawing.IDrawingSurface drawingSurface, float gap)
+			ValleLia.Drawing.IDrawingSurface drawingSurface, float gap)
 		{
 			#region 投影面上の交点を求める
 			// 基本描画要素を作る

@@ -12,7 +12,7 @@ using static ValleLia.Application;
 
 namespace ValleLia.Entities.General
 {
-  public partial class Chart : ValleLia.Entities.General.CommonEntity, 
+  public partial class Chart : ValleLia.Entities.CommonEntity, 
                        IMove, IRotate, IScale, IReverse, 
                        IModifyOnAxis, IDeleteRange, IModifyRectangleVertex,
                        ICopyToClipboard, IChart

@@ -12,16 +12,11 @@ using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
-using ValleLia.Entities.Electricity;
-using ValleLia.EntityDialogControls;
-using ValleLia.EntityPlugin;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.ShadingResource;
 using ValleLia.Tools;
 using static ValleLia.Math.StringConvert;
-using SpreadsheetGear.Tables;
 
 namespace ValleLia.Entities.General
 {
@@ -40,7 +35,7 @@ namespace ValleLia.Entities.General
             {
                 // Marker links are first grouped by external ID so that each database's entity
                 // list is scanned only once, not once per marker.
-                foreach (var key in ((Drawing.Document)database.Document).GetMarkerLinkedEntities(marker.ID, false, true))
+                foreach (var key in ((ValleLia.Drawing.Document)database.Document).GetMarkerLinkedEntities(marker.ID, false, true))
                 {
                     dic.Add(key.ExternalID, key.EntityID);
                 }

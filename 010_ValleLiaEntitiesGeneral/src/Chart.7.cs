@@ -16,7 +16,6 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Drawing;
 using ValleLia.Entities;
-using ValleLia.Entities.Solids;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using static ValleLia.Application;

@@ -4,23 +4,14 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using ValleLia;
-using ValleLia.Anys;
 using ValleLia.Math;
-using ValleLia.Dimensions;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
-using ValleLia.Primitives.Symbols;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using SpreadsheetGear;
-using ValleLia.Forms.Controls.Pages;
-using ValleLia.Architecture;
-using ValleLia.Electrics;
-using ValleLia.Drawing.CommandLine;
-using ValleLia.Primitives.Electrics;
-using ValleLia.Drawing.Annotation;
 using static ValleLia.Application;
 using ValleLia.Drawing.Text;
 
@@ -346,7 +337,7 @@ namespace ValleLia.Entities.General
 										cell = new ChartCell(this, i, j);
 										cell.Copy(this[i, j]);
 										Setting st = cell.Style.TextSetting;
-										st.Position = Drawing.Text.Alignment.MiddleCenter;
+										st.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
 										cell.Style.TextSetting = st;
 									}
 									else cell = this[i, j];
@@ -707,31 +698,31 @@ namespace ValleLia.Entities.General
 					// 位置合わせ
 					switch (cell.Style.TextSetting.Position)
 					{
-						case Drawing.Text.Alignment.UpperLeft:
-						case Drawing.Text.Alignment.UpperCenter:
-						case Drawing.Text.Alignment.UpperRight:
+						case ValleLia.Drawing.Text.Alignment.UpperLeft:
+						case ValleLia.Drawing.Text.Alignment.UpperCenter:
+						case ValleLia.Drawing.Text.Alignment.UpperRight:
 							// Upper alignments move the point down by the full inner height and
 							// middle ones by half. Lower ones stay at the top margin line.
 							point -= YVector * hmsize;
 							break;
-						case Drawing.Text.Alignment.MiddleLeft:
-						case Drawing.Text.Alignment.MiddleCenter:
-						case Drawing.Text.Alignment.MiddleRight:
+						case ValleLia.Drawing.Text.Alignment.MiddleLeft:
+						case ValleLia.Drawing.Text.Alignment.MiddleCenter:
+						case ValleLia.Drawing.Text.Alignment.MiddleRight:
 							point -= YVector * (hmsize * 0.5F);
 							break;
 					}
 					switch (cell.Style.TextSetting.Position)
 					{
-						case Drawing.Text.Alignment.UpperCenter:
-						case Drawing.Text.Alignment.MiddleCenter:
-						case Drawing.Text.Alignment.LowerCenter:
+						case ValleLia.Drawing.Text.Alignment.UpperCenter:
+						case ValleLia.Drawing.Text.Alignment.MiddleCenter:
+						case ValleLia.Drawing.Text.Alignment.LowerCenter:
 							// Center alignments move right by half the inner width and right
 							// alignments by the full inner width.
 							point += vector * (wmsize * 0.5F);
 							break;
-						case Drawing.Text.Alignment.UpperRight:
-						case Drawing.Text.Alignment.MiddleRight:
-						case Drawing.Text.Alignment.LowerRight:
+						case ValleLia.Drawing.Text.Alignment.UpperRight:
+						case ValleLia.Drawing.Text.Alignment.MiddleRight:
+						case ValleLia.Drawing.Text.Alignment.LowerRight:
 							point += vector * wmsize;
 							break;
 					}

@@ -8,7 +8,6 @@ using SpreadsheetGear;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValleLia.Entities.FormLayout.FLK;
 
 namespace ValleLia.Entities.General
 {

@@ -1,6 +1,5 @@
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Forms;
 using ValleLia.Drawing.Text;
 using ValleLia.Math;
 using ValleLia.Tools;

@@ -14,7 +14,7 @@ using Point = ValleLia.Math.Point;
 using Primitive = ValleLia.Primitives.Primitive;
 using PrimitiveList = ValleLia.Primitives.PrimitiveList;
 using Entity = ValleLia.Entities.Entity;
-using Plane = ValleLia.Entities.Plane;
+using Plane = ValleLia.Math.Plane;
 using ValleLia.Primitives;
 
 namespace ValleLia.Entities.General

@@ -1410,7 +1410,7 @@ namespace ValleLia.Entities.General
 		/// <param name="clipCheck">表示クリップをチェックするかどうか</param>
 		/// <param name="clipped">表示クリップされたかどうか</param>
 		/// <returns>プリミティブリスト</returns>
-		private PrimitiveList GetPrimitives(Drawing.IDrawingSurface drawingSurface, bool clipCheck, ref bool clipped)
+		private PrimitiveList GetPrimitives(ValleLia.Drawing.IDrawingSurface drawingSurface, bool clipCheck, ref bool clipped)
 		{
 			clipped = false;
 
@@ -1418,7 +1418,7 @@ namespace ValleLia.Entities.General
 
 			//クリップリストの作成
 			Math.Line baseLine = GetClipBaseLine();
-			Drawing.ViewportClipBox.ClipLineResultList clipResults = GetClipLineResult(ClipCutType, IsPrivateViewport, baseLine, drawingSurface, clipCheck, ref clipped);
+			ValleLia.Drawing.ViewportClipBox.ClipLineResultList clipResults = GetClipLineResult(ClipCutType, IsPrivateViewport, baseLine, drawingSurface, clipCheck, ref clipped);
 
 			// When no clip results come back, the list is empty and nothing is drawn.
 			if (clipResults.Count == 0) return primitives;
@@ -1438,7 +1438,7 @@ namespace ValleLia.Entities.General
 
 				for(int i = 0 ; i < clipResults.Count ; i++)
 				{													
-					Drawing.ViewportClipBox.ClipLineResult res = clipResults[i];
+					ValleLia.Drawing.ViewportClipBox.ClipLineResult res = clipResults[i];
 					Math.Line li = res.Line;
 
 					// Each clip piece is built from its own clone, so trimming one piece does not
@@ -1602,7 +1602,7 @@ namespace ValleLia.Entities.General
 		/// <param name="drawingSurface">出力デバイス</param>
 		/// <param name="clipCheck">表示クリップをチェックするかどうか</param>
 		/// <returns>プリミティブリスト</returns>
-		private PrimitiveList GetPrimitives(Drawing.IDrawingSurface drawingSurface, bool clipCheck)
+		private PrimitiveList GetPrimitives(ValleLia.Drawing.IDrawingSurface drawingSurface, bool clipCheck)
 		{
 			// For callers that do not need to know whether clipping happened.
 			bool dummy = false;
@@ -2259,7 +2259,7 @@ namespace ValleLia.Entities.General
 				// the axis. Left-end handles point along Vector and right-end handles along
 				// −Vector.
 				pnt = (pnts[6] + pnts[13]) / 2;
-				Drawing.Tracker t;
+				ValleLia.Drawing.Tracker t;
 				t = CreateModifyOnAxisTracker(drawingSurface, "CutLeftOfPlateB", pnt, pnt, Vector);
 				if(t != null)
 				{
@@ -2330,7 +2330,7 @@ namespace ValleLia.Entities.General
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
 					Math.Point vs = Normal * cutVal;
 					Math.Point pp = pvt - vs + sVal;
-					Drawing.Tracker t;
+					ValleLia.Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 												"CutAngleLeftLower", 
 												pp, 
@@ -2354,7 +2354,7 @@ namespace ValleLia.Entities.General
 					Math.Point so = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
 					Math.Point eo = Normal * cutVal;
 					Math.Point pp = eVal + eo - so;
-                    Drawing.Tracker t;
+                    ValleLia.Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleLeftUpper", 
 						pp, 
@@ -2399,7 +2399,7 @@ namespace ValleLia.Entities.General
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
 					Math.Point vs = YVector * cutVal;
 					Math.Point pp = pvt - vs + sVal;
-					Drawing.Tracker t;
+					ValleLia.Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleLeftBottom", 
 						pp, 
@@ -2424,7 +2424,7 @@ namespace ValleLia.Entities.General
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleLeft));
 					Math.Point vs = YVector * cutVal;
 					Math.Point pp = pvt + vs - sVal;
-					Drawing.Tracker t;
+					ValleLia.Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleLeftTop", 
 						pp, 
@@ -2476,7 +2476,7 @@ namespace ValleLia.Entities.General
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleRight));
 					Math.Point vs = Normal * cutVal;
 					Math.Point pp = pvt - vs + sVal;
-					Drawing.Tracker t;
+					ValleLia.Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleRightLower", 
 						pp, 
@@ -2500,7 +2500,7 @@ namespace ValleLia.Entities.General
 					Math.Point so = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleRight));
 					Math.Point eo = Normal * cutVal;
 					Math.Point pp = eVal + eo - so;
-                    Drawing.Tracker t;
+                    ValleLia.Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleRightUpper", 
 						pp, 
@@ -2546,7 +2546,7 @@ namespace ValleLia.Entities.General
 					sVal = dirVector * cutVal * System.Math.Tan(Angle.ToRadian(CutAngleRight));
 					Math.Point vs = YVector * cutVal;
 					Math.Point pp = pvt - vs + sVal;
-                    Drawing.Tracker t;
+                    ValleLia.Drawing.Tracker t;
 					t = CreateModifyAngleTracker(drawingSurface, 
 						"CutAngleRightBottom", 
 						pp, 
@@ -2564,7 +2564,7 @@ namespace ValleLia.Entities.General
 				}
 	
 				//上ハンドル
-                Drawing.Tracker t2;
+                ValleLia.Drawing.Tracker t2;
                 {	
 					pvt = psArray[1] - Normal * HeightA / 2;
 
@@ -2598,7 +2598,7 @@ namespace ValleLia.Entities.General
 		/// <param name="drawingSurface">出力デバイス</param>	
 		/// <param name="gap">隠線のクリーニングに使用する長さ。</param>
 		/// <returns>隠線成分。</returns>
-		public override HiddenEntity CreateHiddenEntity(Drawing.IDrawingSurface drawingSurface, float gap)
+		public override HiddenEntity CreateHiddenEntity(ValleLia.Drawing.IDrawingSurface drawingSurface, float gap)
 		{
 			HiddenEntity ret = CreateBasicHiddenEntity(drawingSurface, gap);
 			if (ret == null) return null;
@@ -2665,7 +2665,7 @@ namespace ValleLia.Entities.General
 		/// </summary>
 		/// <param name="clipBox">ビューポートクリップ枠</param>
 		/// <returns>交差しているかどうか。</returns>
-		public override bool IntersectsViewportClipBox(Drawing.ViewportClipBox clipBox)
+		public override bool IntersectsViewportClipBox(ValleLia.Drawing.ViewportClipBox clipBox)
 		{
 			Math.Line baseLine = GetClipBaseLine();
 			bool intersects = clipBox.Intersects(baseLine);

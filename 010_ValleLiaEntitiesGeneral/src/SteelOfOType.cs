@@ -3005,8 +3005,8 @@ namespace ValleLia.Entities.General {
             return this.SizeB;
         }
 
-        public virtual Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment() {
-            return Drawing.Text.Alignment.CenterLeft;
+        public virtual ValleLia.Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment() {
+            return ValleLia.Drawing.Text.Alignment.CenterLeft;
         }
         #endregion IFrameRoute メンバ
         #region IBaseAreaName メンバ

@@ -10,7 +10,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using static System.Collections.Specialized.StringDictionary;
 using static ValleLia.Databases.DbEntity;
-using static ValleLia.Primitives.Plane;
+using static ValleLia.Math.Plane;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.General

@@ -9,7 +9,6 @@ namespace ValleLia.Entities.General {
     using ValleLia.Tools;
     using ValleLia.Databases;
     using ValleLia.Shading;
-    using ValleLia.Entities.Editers;
 
     /// <summary>ゾーンの要素へのアクセスを提供します。</summary>
     public partial class Zone : CommonEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList, 
@@ -601,7 +600,7 @@ namespace ValleLia.Entities.General {
         //* データベースの排煙エリアの室名を更新します。
         private void UpdateSmokeExhaustAreaName() {
             foreach(var item in this.Database.SmokeExhaustAreas) {
-                if(item is ValleLia.Drawing.SmokeExhaustArea sea) {
+                if(item is ValleLia.Tools.SmokeExhaustArea sea) {
                     var eky = this.EntityKey;
                     if(sea.ReferenceSpaceEntityKey == eky) {
                         sea.SetCacheSpaceName(this.zoneName);
@@ -612,7 +611,7 @@ namespace ValleLia.Entities.General {
         }
         private void UpdateSmokeExhaustAreaBaseFloorName() {
             foreach(var item in this.Database.SmokeExhaustAreas) {
-                if(item is ValleLia.Drawing.SmokeExhaustArea sea) {
+                if(item is ValleLia.Tools.SmokeExhaustArea sea) {
                     var eky = this.EntityKey;
                     if(sea.ReferenceSpaceEntityKey == eky) {
                         sea.SetCacheSpaceBaseFloorName(this.BaseFloorName);
@@ -622,7 +621,7 @@ namespace ValleLia.Entities.General {
         }
         private void UpdateSmokeExhaustAreaSize() {
             foreach(var item in this.Database.SmokeExhaustAreas) {
-                if(item is ValleLia.Drawing.SmokeExhaustArea sea) {
+                if(item is ValleLia.Tools.SmokeExhaustArea sea) {
                     var eky = this.EntityKey;
                     if(sea.ReferenceSpaceEntityKey == eky) {
                         // Area is divided by 1,000,000, converting square millimetres to square

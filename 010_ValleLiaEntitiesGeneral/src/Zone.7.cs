@@ -9,7 +9,6 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using static ValleLia.Application;
-using ValleLia.Math.Exceptions;
 
 namespace ValleLia.Entities.General
 {
