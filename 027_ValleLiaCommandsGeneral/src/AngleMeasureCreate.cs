@@ -8,6 +8,10 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
 using ValleLia.Math;
+using Layout = ValleLia.Drawing.Layout;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

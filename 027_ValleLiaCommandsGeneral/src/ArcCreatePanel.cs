@@ -5,6 +5,7 @@ using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.General
 {

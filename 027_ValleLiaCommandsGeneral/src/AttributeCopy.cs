@@ -13,6 +13,8 @@ using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
+using Measure = ValleLia.Entities.General.Measure;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -13,6 +13,8 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Windows.Forms;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

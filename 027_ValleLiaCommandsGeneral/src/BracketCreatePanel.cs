@@ -6,6 +6,9 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.General.Bracket;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 
 namespace ValleLia.Commands.General {

@@ -6,6 +6,7 @@ using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Math;
+using Line = ValleLia.Entities.General.Line;
 
 namespace ValleLia.Commands.General
 {

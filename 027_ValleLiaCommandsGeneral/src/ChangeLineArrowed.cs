@@ -6,6 +6,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Databases;
 using ValleLia.Tools;
+using Line = ValleLia.Entities.General.Line;
 
 namespace ValleLia.Commands.General
 {

@@ -12,6 +12,9 @@ namespace ValleLia.Commands.General
     using System;
     using System.Collections.Specialized;
     using System.Runtime.InteropServices;
+    using Calc = ValleLia.Math.Calc;
+    using Point = ValleLia.Math.Point;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     /// <summary>
     /// Places a Chart entity in one of two modes chosen by panel.RangeChecked: two picked corners,

@@ -10,6 +10,8 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Databases;
+using PaintArea = ValleLia.Entities.General.PaintArea;
+using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.General
 {

@@ -11,6 +11,7 @@ using ValleLia.Tools;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 using Message = ValleLia.Application.Message;
+using Cursors = System.Windows.Forms.Cursors;
 
 namespace ValleLia.Commands.General;
 

@@ -6,6 +6,8 @@ using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

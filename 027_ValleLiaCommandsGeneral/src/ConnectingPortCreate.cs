@@ -2,6 +2,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

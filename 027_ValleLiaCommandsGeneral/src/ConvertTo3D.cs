@@ -8,6 +8,9 @@ using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Circle = ValleLia.Entities.General.Circle;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Entities.General.Rectangle;
 
 namespace ValleLia.Commands.General
 {

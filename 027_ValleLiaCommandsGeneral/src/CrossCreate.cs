@@ -6,6 +6,8 @@ using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

@@ -29,6 +29,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms.VisualStyles;
 using DrawingBitmap = System.Drawing.Bitmap;
 using DrawingColor = System.Drawing.Color;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -6,6 +6,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using EllipseArc = ValleLia.Entities.General.EllipseArc;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

@@ -8,6 +8,9 @@ using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -6,6 +6,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -11,6 +11,8 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Forms;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -11,6 +11,8 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Application = ValleLia.Application;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 /// <summary>
 /// Pastes a spreadsheet range read from the clipboard as one Chart entity at a single picked point,

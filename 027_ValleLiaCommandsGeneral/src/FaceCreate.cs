@@ -8,6 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using Application = ValleLia.Application;
+using Point = ValleLia.Math.Point;
 
 /// <summary>
 /// Draws a four-cornered face from four picked points, previewing the shape as the cursor moves

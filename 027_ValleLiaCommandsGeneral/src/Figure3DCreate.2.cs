@@ -5,6 +5,8 @@ using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Entities;
 using ValleLia.Math;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

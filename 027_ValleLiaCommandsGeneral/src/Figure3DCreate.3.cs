@@ -16,6 +16,8 @@ using CubeVarious = ValleLia.Entities.General.CubeVarious;
 using TrianglePrism = ValleLia.Entities.General.TrianglePrism;
 using RegularPrism = ValleLia.Entities.General.RegularPrism;
 using Polyline = ValleLia.Primitives.Polyline;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

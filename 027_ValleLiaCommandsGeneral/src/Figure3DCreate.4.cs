@@ -14,6 +14,15 @@ using ValleLia.Entities.General;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using CubeCylinder = ValleLia.Entities.General.CubeCylinder;
+using Cylinder = ValleLia.Entities.General.Cylinder;
+using CylinderBarrel = ValleLia.Entities.General.CylinderBarrel;
+using CylinderLean = ValleLia.Entities.General.CylinderLean;
+using Layout = ValleLia.Drawing.Layout;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Entities.General.Point;
+using PolyfaceSolid = ValleLia.Entities.General.PolyfaceSolid;
+using Viewport = ValleLia.Drawing.Viewport;
 namespace ValleLia.Commands.General
 {
 	public partial class Figure3DCreate : MultiPointsCommand

@@ -12,6 +12,12 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using Matrix = ValleLia.Math.Matrix;
 using CylinderVarious = ValleLia.Entities.General.CylinderVarious;
+using CylinderBend = ValleLia.Entities.General.CylinderBend;
+using CylinderPenne = ValleLia.Entities.General.CylinderPenne;
+using CylinderSwell = ValleLia.Entities.General.CylinderSwell;
+using EllipticCylinder = ValleLia.Entities.General.EllipticCylinder;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Entities.General.Point;
 
 namespace ValleLia.Commands.General
 {

@@ -11,6 +11,11 @@ using System;
 using System.Collections.Specialized;
 using Circle = ValleLia.Math.Circle;
 using Point = ValleLia.Math.Point;
+using CylinderHalf = ValleLia.Entities.General.CylinderHalf;
+using EllipsoidHalf = ValleLia.Entities.General.EllipsoidHalf;
+using Lens = ValleLia.Entities.General.Lens;
+using Point = ValleLia.Entities.General.Point;
+using Sphere = ValleLia.Entities.General.Sphere;
 
 namespace ValleLia.Commands.General
 {

@@ -4,6 +4,10 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using Circle = ValleLia.Entities.General.Circle;
+using Point = ValleLia.Math.Point;
+using RoundedRectangleSolid = ValleLia.Entities.General.RoundedRectangleSolid;
+using Sphere = ValleLia.Entities.General.Sphere;
 
 namespace ValleLia.Commands.General
 {

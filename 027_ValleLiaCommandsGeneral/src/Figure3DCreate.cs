@@ -9,6 +9,8 @@ using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Layout = ValleLia.Drawing.Layout;
+using Line = ValleLia.Entities.General.Line;
 
 namespace ValleLia.Commands.General
 {

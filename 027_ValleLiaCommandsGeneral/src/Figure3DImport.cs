@@ -14,6 +14,8 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Web.Json;
+using Layout = ValleLia.Drawing.Layout;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

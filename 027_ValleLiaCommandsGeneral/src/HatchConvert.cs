@@ -6,6 +6,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using System.Collections.Generic;
+using Hatch = ValleLia.Entities.General.Hatch;
 
 namespace ValleLia.Commands.General
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

@@ -9,6 +9,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
+using Point = ValleLia.Math.Point;
 
 public class HatchPatternEditPanel : UserControl, ICommandChildPanel, IMoveFocusByEnterKey
 {

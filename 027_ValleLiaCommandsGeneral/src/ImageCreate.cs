@@ -9,6 +9,9 @@ using ValleLia.Tools;
 using System.Windows.Forms;
 using MathPoint = ValleLia.Math.Point;
 using MathVector = ValleLia.Math.Vector;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

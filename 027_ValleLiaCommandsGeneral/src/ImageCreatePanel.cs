@@ -8,6 +8,10 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Clipboard = System.Windows.Forms.Clipboard;
+using Label = System.Windows.Forms.Label;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

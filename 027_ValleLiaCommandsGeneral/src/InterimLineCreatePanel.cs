@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.General
 {

@@ -10,6 +10,8 @@ using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using static System.Windows.Forms.AnchorStyles;
 using static System.Windows.Forms.DialogResult;
 using DialogResult = System.Windows.Forms.DialogResult;
+using Label = System.Windows.Forms.Label;
 namespace ValleLia.Commands.General
 {
     /// <summary>

@@ -10,6 +10,9 @@ using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -8,6 +8,7 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Luminaire = ValleLia.Entities.General.Luminaire;
 
 namespace ValleLia.Commands.General
 {

@@ -12,6 +12,8 @@ using SpreadsheetGear;
 using ValleLia.Forms;
 using ValleLia.Primitives;
 using ValleLia.Commands.Mechanical.Facility;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

@@ -12,6 +12,9 @@ using ValleLia.Entities.General;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 
 namespace ValleLia.Commands.General

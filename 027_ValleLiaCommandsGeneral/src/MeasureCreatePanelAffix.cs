@@ -18,6 +18,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 
 using Graphics=ValleLia.Shading.Graphics;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.General
 {

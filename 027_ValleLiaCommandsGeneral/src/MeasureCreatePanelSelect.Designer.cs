@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.General
 {

@@ -20,6 +20,9 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Commands.General.Ribbons;
 using ValleLia.Forms.Pickers.Ribbons;
+using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.General
 {

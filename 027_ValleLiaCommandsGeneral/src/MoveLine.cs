@@ -7,6 +7,7 @@ using ValleLia.Entities;
 using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Entities.General;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

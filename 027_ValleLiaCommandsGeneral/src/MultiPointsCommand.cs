@@ -8,6 +8,7 @@ using ValleLia.Entities.General;
 using ValleLia.Controllers;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
+using Arc = ValleLia.Entities.General.Arc;
 
 namespace ValleLia.Commands.General
 {

@@ -1,6 +1,7 @@
 using System;
 using ValleLia.Forms.Controls;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 namespace ValleLia.Commands.General {
 	partial class MultiPointsDebugPanel {
 		/// <summary> 

@@ -10,6 +10,9 @@ using ValleLia.Entities.General;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Arc = ValleLia.Entities.General.Arc;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.General
 {
 	public class MultilineCreate:Command

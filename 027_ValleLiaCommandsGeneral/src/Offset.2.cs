@@ -13,6 +13,13 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
+using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
+using RegularPolygon = ValleLia.Entities.General.RegularPolygon;
+using SteelOfCType = ValleLia.Entities.General.SteelOfCType;
+using SteelOfLType = ValleLia.Entities.General.SteelOfLType;
+using SteelOfOType = ValleLia.Entities.General.SteelOfOType;
+using SteelOfTType = ValleLia.Entities.General.SteelOfTType;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -17,6 +17,15 @@ using EllipseArc = ValleLia.Entities.General.EllipseArc;
 using Line = ValleLia.Entities.General.Line;
 using Polyline = ValleLia.Entities.General.Polyline;
 using Rectangle = ValleLia.Entities.General.Rectangle;
+using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
+using Point = ValleLia.Math.Point;
+using RegularPolygon = ValleLia.Entities.General.RegularPolygon;
+using SteelOfCType = ValleLia.Entities.General.SteelOfCType;
+using SteelOfLType = ValleLia.Entities.General.SteelOfLType;
+using SteelOfOType = ValleLia.Entities.General.SteelOfOType;
+using SteelOfTType = ValleLia.Entities.General.SteelOfTType;
+using Viewport = ValleLia.Drawing.Viewport;
+using Xline = ValleLia.Entities.General.Xline;
 
 namespace ValleLia.Commands.General
 {

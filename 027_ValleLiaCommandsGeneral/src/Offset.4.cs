@@ -6,6 +6,19 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
+using Circle = ValleLia.Entities.General.Circle;
+using Ellipse = ValleLia.Math.Ellipse;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
+using Polyline = ValleLia.Entities.General.Polyline;
+using Rectangle = ValleLia.Entities.General.Rectangle;
+using RegularPolygon = ValleLia.Primitives.RegularPolygon;
+using SteelOfCType = ValleLia.Entities.General.SteelOfCType;
+using SteelOfLType = ValleLia.Entities.General.SteelOfLType;
+using SteelOfOType = ValleLia.Entities.General.SteelOfOType;
+using SteelOfTType = ValleLia.Entities.General.SteelOfTType;
+using Xline = ValleLia.Entities.General.Xline;
 
 namespace ValleLia.Commands.General {
 	public partial class Offset : Command {

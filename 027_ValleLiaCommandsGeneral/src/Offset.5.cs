@@ -8,6 +8,9 @@ using ValleLia.Model.General;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Circle = ValleLia.Entities.General.Circle;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

@@ -8,6 +8,8 @@ namespace ValleLia.Commands.General
     using ValleLia.Primitives;
     using ValleLia.Tools;
     using Math = System.Math;
+    using Line = ValleLia.Math.Line;
+    using Point = ValleLia.Math.Point;
 
     public partial class Offset : Command
     {

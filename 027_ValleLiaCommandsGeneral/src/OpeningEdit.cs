@@ -12,6 +12,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using Cube = ValleLia.Entities.General.Cube;
+using Point = ValleLia.Math.Point;
+using PolyfaceSolid = ValleLia.Primitives.PolyfaceSolid;
 
 namespace ValleLia.Commands.General
 {

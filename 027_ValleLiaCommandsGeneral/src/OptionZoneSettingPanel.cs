@@ -9,6 +9,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

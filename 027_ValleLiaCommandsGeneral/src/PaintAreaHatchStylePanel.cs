@@ -2,6 +2,7 @@ using ValleLia.Forms.Controls;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.General;
 

@@ -12,6 +12,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Entities.Facility;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General {
     /// <summary>

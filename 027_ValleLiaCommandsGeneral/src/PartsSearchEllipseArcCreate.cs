@@ -7,6 +7,12 @@ using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Entities;
 using Cylinder = ValleLia.Primitives.Cylinder;
+using Circle = ValleLia.Math.Circle;
+using Ellipse = ValleLia.Math.Ellipse;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace  ValleLia.Commands.General
 {

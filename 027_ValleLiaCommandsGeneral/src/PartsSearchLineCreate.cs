@@ -7,6 +7,8 @@ using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using static ValleLia.Application;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace  ValleLia.Commands.General
 {

@@ -7,6 +7,20 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Cube = ValleLia.Entities.General.Cube;
+using CubeBend = ValleLia.Entities.General.CubeBend;
+using CubeCylinder = ValleLia.Entities.General.CubeCylinder;
+using CubeLean = ValleLia.Entities.General.CubeLean;
+using CubeVarious = ValleLia.Entities.General.CubeVarious;
+using Cylinder = ValleLia.Entities.General.Cylinder;
+using CylinderBarrel = ValleLia.Entities.General.CylinderBarrel;
+using CylinderBend = ValleLia.Entities.General.CylinderBend;
+using CylinderLean = ValleLia.Entities.General.CylinderLean;
+using CylinderPenne = ValleLia.Entities.General.CylinderPenne;
+using CylinderSwell = ValleLia.Entities.General.CylinderSwell;
+using CylinderVarious = ValleLia.Entities.General.CylinderVarious;
+using Point = ValleLia.Entities.General.Point;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

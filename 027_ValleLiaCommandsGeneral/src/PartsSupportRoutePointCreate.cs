@@ -4,6 +4,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Drawing;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

@@ -8,6 +8,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Entities.Drawing;
+using Layout = ValleLia.Drawing.Layout;
+using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

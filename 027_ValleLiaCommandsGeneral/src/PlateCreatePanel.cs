@@ -17,6 +17,7 @@ using ValleLia.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.General.Plate;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

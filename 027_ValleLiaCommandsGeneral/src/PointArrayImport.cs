@@ -8,6 +8,9 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities.General;
 using Polyline = ValleLia.Entities.General.Polyline;
+using Clipboard = System.Windows.Forms.Clipboard;
+using Layout = ValleLia.Drawing.Layout;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

@@ -6,6 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

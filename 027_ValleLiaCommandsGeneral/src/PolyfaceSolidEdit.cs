@@ -21,6 +21,10 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
+using Circle = ValleLia.Entities.General.Circle;
+using Point = ValleLia.Math.Point;
+using PolyfaceSolid = ValleLia.Entities.General.PolyfaceSolid;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

@@ -4,6 +4,7 @@ using ValleLia.Tools;
 using ValleLia.Entities.General;
 using PolygonMesh=ValleLia.Entities.General.PolygonMesh;
 using FaceEdgeFlags = ValleLia.Math.Mesh.FaceEdgeFlags;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

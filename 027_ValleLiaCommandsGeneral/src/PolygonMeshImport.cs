@@ -12,6 +12,11 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using PolygonMesh = ValleLia.Math.PolygonMesh;
+using Clipboard = System.Windows.Forms.Clipboard;
+using Mesh = ValleLia.Math.Mesh;
+using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -9,6 +9,8 @@ using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General;
 

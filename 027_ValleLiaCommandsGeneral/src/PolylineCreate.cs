@@ -8,6 +8,7 @@ using ValleLia.Entities.General;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using PolyLine = ValleLia.Entities.General.Polyline;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

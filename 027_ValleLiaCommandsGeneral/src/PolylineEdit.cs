@@ -14,6 +14,9 @@ using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Architecture;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
+using Polyline = ValleLia.Entities.General.Polyline;
 
 namespace ValleLia.Commands.General
 {

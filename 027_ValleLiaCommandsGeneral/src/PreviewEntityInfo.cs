@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

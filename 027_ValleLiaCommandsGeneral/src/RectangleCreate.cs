@@ -8,6 +8,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 
 using Rectangle = ValleLia.Entities.General.Rectangle;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -16,6 +16,10 @@ using ValleLia.Shading;
 using static ValleLia.Application;
 using Point = ValleLia.Math.Point;
 using Message = ValleLia.Application.Message;
+using Layer = ValleLia.Drawing.Layer;
+using Point = ValleLia.Entities.General.Point;
+using Viewport = ValleLia.Drawing.Viewport;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.General
 {

@@ -11,6 +11,7 @@ using System.Data;
 using System.Drawing;
 using System.Text.Json;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.General
 {

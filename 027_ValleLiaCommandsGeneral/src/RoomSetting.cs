@@ -6,6 +6,7 @@ using ValleLia.Entities;
 using ValleLia.Forms;
 using ValleLia.Commands;
 using ValleLia.Tools;
+using ZoneSetting = ValleLia.Entities.General.ZoneSetting;
 
 namespace ValleLia.Commands.General
 {

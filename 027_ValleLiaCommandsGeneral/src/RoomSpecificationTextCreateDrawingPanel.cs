@@ -7,6 +7,8 @@ namespace ValleLia.Commands.General
 	using System.Windows.Forms;
 	using ValleLia.Forms;
 	using static ValleLia.Application;
+	using CheckBox = System.Windows.Forms.CheckBox;
+	using RadioButton = System.Windows.Forms.RadioButton;
 
 	/// <summary>
 	/// Command child panel that loads its settings from Parameters in AcquireParameters and writes

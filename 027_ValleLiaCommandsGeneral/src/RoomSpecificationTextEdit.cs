@@ -12,6 +12,11 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Web;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
+using Document = ValleLia.Databases.Document;
+using Point = ValleLia.Math.Point;
+using RoomSpecificationFloorAndRoomSettingDialog = ValleLia.Drawing.RoomSpecificationFloorAndRoomSettingDialog;
+using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.General
 {

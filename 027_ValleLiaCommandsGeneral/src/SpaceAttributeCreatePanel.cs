@@ -12,6 +12,8 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using ValleLia.Math;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Container = System.ComponentModel.Container;
 
 namespace ValleLia.Commands.General
 {

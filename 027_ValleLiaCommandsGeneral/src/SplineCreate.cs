@@ -10,6 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Databases;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

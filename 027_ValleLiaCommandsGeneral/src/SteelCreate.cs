@@ -11,6 +11,10 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Calc = ValleLia.Math.Calc;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -11,6 +11,9 @@ namespace ValleLia.Commands.General
     using ValleLia.Forms.Controls;
     using ValleLia.Tools;
     using ValleLia.Databases;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using Label = System.Windows.Forms.Label;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     /// <summary>
     /// 

@@ -13,6 +13,9 @@ using ValleLia.Entities.General;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
+using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General {
     /// <summary>

@@ -10,6 +10,8 @@ using System.Collections.Specialized;
 using System.Drawing;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
+using Layout = ValleLia.Drawing.Layout;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -15,6 +15,7 @@ using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using Text = ValleLia.Entities.General.Text;
+using LineArrowed = ValleLia.Entities.General.LineArrowed;
 
 namespace ValleLia.Commands.General
 {

@@ -12,6 +12,11 @@ using System.Windows.Forms;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
 using MessageBox = ValleLia.Application.MessageBox;
+using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Label = System.Windows.Forms.Label;
+using Rectangle = System.Drawing.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.General
 {

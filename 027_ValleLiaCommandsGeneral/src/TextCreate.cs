@@ -18,6 +18,11 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using Control = System.Windows.Forms.Control;
 using DialogResult = System.Windows.Forms.DialogResult;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
+using ExternalPropertySettings = ValleLia.Tools.ExternalPropertySettings;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

@@ -12,6 +12,12 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValueType = ValleLia.Forms.Controls.ValueType;
+using CheckBox = System.Windows.Forms.CheckBox;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Label = System.Windows.Forms.Label;
+using Point = ValleLia.Math.Point;
+using Rectangle = System.Drawing.Rectangle;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.General
 {

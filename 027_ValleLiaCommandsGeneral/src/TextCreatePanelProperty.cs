@@ -13,6 +13,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

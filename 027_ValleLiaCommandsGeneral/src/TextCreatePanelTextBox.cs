@@ -12,6 +12,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Commands;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.General
 {

@@ -19,6 +19,9 @@ using ValleLia.Forms.Controls;
 using static ValleLia.Entities.Drawing.DocumentSettings;
 using Point = ValleLia.Math.Point;
 using Text = ValleLia.Entities.General.Text;
+using PointF = ValleLia.Math.PointF;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

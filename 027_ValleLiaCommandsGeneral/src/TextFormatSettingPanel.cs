@@ -4,6 +4,7 @@ using ValleLia.Forms;
 using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.General
 {

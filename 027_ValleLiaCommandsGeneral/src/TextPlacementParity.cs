@@ -7,6 +7,8 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
 using System;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
 
 /// <summary>
 /// Command that stretches each selected text between two picked points, first widening character

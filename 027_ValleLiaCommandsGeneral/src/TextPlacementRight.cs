@@ -8,6 +8,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using System;
 using System.Windows.Forms;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
 
 /// <summary>
 /// Command that moves each selected text along its own baseline so its right end lands at a picked

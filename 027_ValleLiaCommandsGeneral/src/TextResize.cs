@@ -15,6 +15,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Forms;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

@@ -12,6 +12,12 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Primitives;
 using System;
 using System.Windows.Forms;
+using Hatch = ValleLia.Entities.General.Hatch;
+using Layer = ValleLia.Drawing.Layer;
+using Layout = ValleLia.Drawing.Layout;
+using Point = ValleLia.Math.Point;
+using Polyline = ValleLia.Entities.General.Polyline;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General
 {

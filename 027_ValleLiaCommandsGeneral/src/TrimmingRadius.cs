@@ -12,6 +12,10 @@ namespace ValleLia.Commands.General
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
     using System.Windows.Forms;
+    using Arc = ValleLia.Entities.General.Arc;
+    using Line = ValleLia.Entities.General.Line;
+    using Point = ValleLia.Math.Point;
+    using Rectangle = ValleLia.Entities.General.Rectangle;
 
     /// <summary>
     /// Corner command. It joins two selected lines with an arc or a cut, rebuilds each selected

@@ -5,6 +5,7 @@ namespace ValleLia.Commands.General
     using System.ComponentModel;
     using System.Runtime.CompilerServices;
     using System.Windows.Forms;
+    using RadioButton = System.Windows.Forms.RadioButton;
 
     /// <summary>
     /// Settings panel for the corner command: option 1 rounds with a radius, option 2 cuts with a

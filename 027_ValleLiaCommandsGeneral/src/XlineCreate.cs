@@ -5,6 +5,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using System;
 using System.Collections.Specialized;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 namespace ValleLia.Commands.General
 {
 	public class XlineCreate : Command

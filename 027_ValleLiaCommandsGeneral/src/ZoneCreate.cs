@@ -17,6 +17,10 @@ using Message = ValleLia.Application.Message;
 using Segment = ValleLia.Math.Segment;
 using Point = ValleLia.Math.Point;
 using RouteInfomationText = ValleLia.Entities.Facility.RouteInfomationText;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
+using Zone = ValleLia.Entities.General.Zone;
+using ZoneSetting = ValleLia.Entities.General.ZoneSetting;
 
 namespace ValleLia.Commands.General
 { 

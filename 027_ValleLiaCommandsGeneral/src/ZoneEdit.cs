@@ -10,6 +10,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using Point = ValleLia.Math.Point;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia.Commands.General
 {

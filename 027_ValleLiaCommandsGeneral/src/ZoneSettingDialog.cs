@@ -12,6 +12,11 @@ using System.IO;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
 using MessageBox = ValleLia.Application.MessageBox;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Rectangle = System.Drawing.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
 namespace ValleLia.Commands.General{
 	/// <summary>
