@@ -50,6 +50,11 @@ namespace ValleLia.Primitives {
       StraightRadius = 9,       // 平行 R収集
       StraightRadiusCorner = 10, // 平行 R収集  到隅部
       StraightRadiusCurve = 11, // 平行 R収集到曲線
+      // shape names that 010's entity compares with; no mesh of this part is built for them
+      MultiCurve = 12,
+      SingleCurve = 13,
+      Triangle = 14,
+      ParallelTriangle = 15,
     }
 
     /// <summary>

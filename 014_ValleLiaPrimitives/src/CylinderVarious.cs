@@ -30,6 +30,9 @@ namespace ValleLia.Primitives
             Corner = 6,
             CornerStraight = 7,
             CornerCurve = 8,
+            // shape names that 010's entity compares with; no mesh of this part is built for them
+            Line = 9,
+            Reverse = 10,
         }
 
         public short PenColor;

@@ -39,7 +39,12 @@ namespace ValleLia.Primitives
             /// <summary>
             /// Limited at the bottom.
             /// </summary>
-            Bottom     = 0x00000005
+            Bottom     = 0x00000005,
+            /// <summary>
+            /// Other names the callers use.
+            /// </summary>
+            Upper      = Top,
+            Lower      = Bottom,
         }
 
         #endregion

@@ -26,6 +26,12 @@ namespace ValleLia.Primitives
       Right,
       Top,
       Bottom,
+      // other names the callers use
+      Upper = Top,
+      Lower = Bottom,
+      // the 45-degree end cut that 010's brackets set with CutAngleOf* 45; the outline has no
+      // slant of its own for it
+      Angle45 = 6,
     }
     public short PenColor;
     public short PenWidth;

@@ -26,7 +26,18 @@ namespace ValleLia.Primitives
 			Capsule,
 			Triangle,
 			Diamond,
-			SizedCircle
+			SizedCircle,
+			// other names the callers use
+			Rectangle = Box,	// the "□" frame of chart cells
+			// decoration names that 010's text entity compares with; no decoration of this part
+			// is drawn under them
+			Outer = 9,
+			Enclose,
+			SideLine,
+			Square,
+			OuterUnderline,
+			Enclosure,
+			SquareCut,
 		}
 
 		public enum DrawingType
@@ -37,6 +48,11 @@ namespace ValleLia.Primitives
 			Vertical,		// section view mark text set upright (rotate trackers shown)
 			// other names the callers use
 			Viewport = Plane,	// axes set from the viewport in model space
+			Flat = Billboard,	// plan text: offsets kept in the surface frame
+			Paper = Billboard,
+			BillboardPaper = Billboard,
+			Elevation = Plane,	// text on an elevation viewport's plane
+			BillboardSurface = Plane,
 		}
 
 		public class ShadingRouteBillboardInfo
