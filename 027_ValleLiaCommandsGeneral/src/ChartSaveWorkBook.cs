@@ -161,8 +161,8 @@ public class ChartSaveWorkBook : Command {
                     key = "General.ChartSaveWorkBook.OpenFolder";
                     // The chosen folder is remembered for the next save.
                     Parameters.String[key] = Path.GetDirectoryName(saveFileDialog.FileName);
-                    Cursor cursor = MainForm!.Cursor;
-                    MainForm.Cursor = Cursors.WaitCursor;
+                    Cursor cursor = Application.MainForm!.Cursor;
+                    Application.MainForm.Cursor = Cursors.WaitCursor;
                     try {
                         CollectHorizontalLocationInWorkBook(workBook!, chart.ChartForm.ShapeManager);
                         SaveWorkBookAsExcelFile(workBook!, saveFileDialog.FileName);
@@ -171,11 +171,11 @@ public class ChartSaveWorkBook : Command {
                         if (Forms.Controls.ExcelReportCtrl.IsExcelInstall(Forms.Controls.ExcelReportFormat.XLSX) && File.Exists(saveFileDialog.FileName)) {
                             Process.Start(saveFileDialog.FileName);
                         }
-                        MainForm.Cursor = cursor;
+                        Application.MainForm.Cursor = cursor;
                         break;
                     } catch (System.Exception ex) {
                         // The cursor is restored on both the success path and the error path.
-                        MainForm.Cursor = cursor;
+                        Application.MainForm.Cursor = cursor;
                         Message.Error($"Excelブックの保存に失敗しました({ex.Message})");
                         break;
                     }

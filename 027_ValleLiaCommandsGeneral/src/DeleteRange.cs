@@ -34,7 +34,7 @@ namespace ValleLia.Commands.General
         public override void OnStart()
         {
 			string cmdName = "Cmd.Common.EditRange.Delete";
-			MainForm.OnCommand(cmdName);
+			Application.MainForm.OnCommand(cmdName);
         }
 
         public override void OnEnd()

@@ -83,7 +83,7 @@ namespace ValleLia.Commands.General
             this.rubberItem = new RubberOfPrimitive();
             // The rubber band draws in one fixed colour, and the two cross markers inside it show
             // the two cut points.
-            this.rubberItem.SetFixColor(SystemColors.Rubber);
+            this.rubberItem.SetFixColor(Application.SystemColors.Rubber);
 
             this.rubberPoint1 = new ValleLia.Primitives.Point();
             this.rubberPoint1.PenColor = 7;

@@ -386,7 +386,7 @@ namespace ValleLia.Commands.General
             // The rubber item shows the points picked so far; it is cleared whenever the shape or
             // mode is reset.
             rubberItem = new RubberOfPrimitive();
-            System.Drawing.Color color = SystemColors.Rubber;
+            System.Drawing.Color color = Application.SystemColors.Rubber;
             rubberItem.SetFixColor(color);
             tempSelectedPoint = null;
 
@@ -941,7 +941,7 @@ namespace ValleLia.Commands.General
 
                 this.retryShowDlg = true;
                 string cmdStr = "Cmd.Drawing.Measure";
-                MainForm.OnCommand(cmdStr);
+                Application.MainForm.OnCommand(cmdStr);
             }
             else
             {

@@ -125,7 +125,7 @@ namespace ValleLia.Commands.General
 							// The import command receives file name, password, page number and
 							// cloud file name as '|'-separated fields in this order.
 							string format = "|{0}|{1}|{2}|{3}";
-							MainForm.OnCommand("Cmd.DWGdirect.ImportPDF" + cloudString +
+							Application.MainForm.OnCommand("Cmd.DWGdirect.ImportPDF" + cloudString +
 								string.Format(format, arg.FileName, arg.Password, arg.PageNumber, arg.CloudFileName));
 						}
 						// In PDF mode this command places nothing itself and always ends here.

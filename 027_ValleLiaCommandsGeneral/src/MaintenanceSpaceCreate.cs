@@ -108,7 +108,7 @@ namespace ValleLia.Commands.General {
             selectAngleOnPlane	= new SelectAngleOnPlane();
 
             rubberItem			= new RubberOfPrimitive();
-            rubberItem.SetFixColor(SystemColors.Rubber);
+            rubberItem.SetFixColor(Application.SystemColors.Rubber);
             GC.KeepAlive(this);
             return true;
         }

@@ -149,7 +149,7 @@ namespace ValleLia.Commands.General
             if (isMarkerCommand)
             {
                 string s = "Cmd.Drawing.Marker.EditMarker|0|True";
-                MainForm.OnCommand(s);
+                Application.MainForm.OnCommand(s);
             }
             else
             {
@@ -175,7 +175,7 @@ namespace ValleLia.Commands.General
             if (isMarkerCommand)
             {
                 string s = "Cmd.Drawing.Marker.EditMarker|0|True";
-                MainForm.OnCommand(s);
+                Application.MainForm.OnCommand(s);
             }
         }
 

@@ -52,7 +52,7 @@ public partial class Offset : Command
         }
     }
 
-    public partial class TieEllipseArc(GripType inpEntityType, EllipseArc inpEllipseArc, bool inpClosed)
+    public partial class TieEllipseArc(Type inpEntityType, EllipseArc inpEllipseArc, bool inpClosed)
         : TieFigure(inpEntityType, inpClosed)
     {
         /// <summary>

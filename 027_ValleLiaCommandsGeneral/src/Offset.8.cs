@@ -8,10 +8,8 @@ namespace ValleLia.Commands.General
     public partial class Offset : Command
     {
         // clone ellipse-arc
-        public class TieEllipseArc : TieFigure
+        public partial class TieEllipseArc : TieFigure
         {
-            ValleLia.Math.EllipseArc ellipseArc;
-            public ValleLia.Math.EllipseArc EllipseArc { get { return this.ellipseArc; } }
             /// <summary>
             /// Copies the base state first; the arc is taken only when the source is also a
             /// TieEllipseArc, otherwise the current arc is kept.
@@ -25,7 +23,7 @@ namespace ValleLia.Commands.General
             public override TieFigure Clone()
             {
                 // The duplicate is filled through Copy, so it holds the same arc as this one.
-                var result = new TieEllipseArc();
+                var result = new TieEllipseArc(entityType, ellipseArc, closed);
                 result.Copy(this);
                 return result;
             }

@@ -526,7 +526,7 @@ namespace ValleLia.Commands.General
 			baseSelectPoint = new SelectPoint() { CursorName = "SelectPointMoveBasePoint" };
 			baseSelectPoint.SelectMode = SelectPoint.SelectModeFlags.Normal;
 			rubberItem = new RubberOfPrimitive();
-			rubberItem.SetFixColor(SystemColors.Rubber);
+			rubberItem.SetFixColor(Application.SystemColors.Rubber);
 			SelectItem = this.selectEntity;
 			panelEdit.PanelChanged += new EventHandler(EditModeChangedEvent);
 			panelCreate.RadioChanged += new EventHandler(CreateModeChangedEvent);

@@ -129,7 +129,7 @@ namespace ValleLia.Commands.General
 						string floorKey = pin.IsVisibleMarkerNo ? "True" : "False";
 
 						string cmd = "Cmd.Drawing.Marker.EditMarker|" + eid.ToString() + "|" + floorKey;
-						MainForm.OnCommand(cmd);
+						Application.MainForm.OnCommand(cmd);
 
 						GC.KeepAlive(this);
 						return;
@@ -179,7 +179,7 @@ namespace ValleLia.Commands.General
 					{
 						// [Esc]したら、編集ピン削除コマンドを呼び出す。
 						string cmd = "Cmd.Drawing.Marker.EditMarker|0|True";
-						MainForm.OnCommand(cmd);
+						Application.MainForm.OnCommand(cmd);
 
 						GC.KeepAlive(this);
 					}
@@ -262,7 +262,7 @@ namespace ValleLia.Commands.General
 						string floorKey = pin.IsVisibleMarkerNo ? "True" : "False";
 
 						string cmd = "Cmd.Drawing.Marker.EditMarker|" + eid.ToString() + "|" + floorKey;
-						MainForm.OnCommand(cmd);
+						Application.MainForm.OnCommand(cmd);
 
 						GC.KeepAlive(this);
 						return;

@@ -617,7 +617,7 @@ namespace ValleLia.Commands.General
                         var referenceEntity = FindEntity(StringConvert.ToUInt32(textFormats[i].EntityID));
                         if (referenceEntity != null)
                         {
-                            var propertyInfo = PropertyInfos[textFormats[i].PropertyID];
+                            var propertyInfo = Application.PropertyInfos[textFormats[i].PropertyID];
 
                             var text2 = referenceEntity.GetPropertyText(propertyInfo, textFormats[i].ParameterType);
                             // A reference whose property is empty is shown as the property name in

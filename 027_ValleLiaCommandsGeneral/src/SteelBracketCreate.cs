@@ -25,7 +25,7 @@ namespace ValleLia.Commands.General
             // The command only hands this key to the main form, which opens the bracket tool;
             // renaming the key breaks the link.
             string key = "Cmd.General.Figure3DCreate.SteelBracketCreate";
-            MainForm.OnCommand(key);
+            Application.MainForm.OnCommand(key);
             GC.KeepAlive(this);
         }
 

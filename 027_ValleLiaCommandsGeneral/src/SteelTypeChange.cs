@@ -206,7 +206,7 @@ namespace ValleLia.Commands.General {
 
                 rub.Visible = true;
                 //リンクの色の設定
-                System.Drawing.Color col = SystemColors.Rubber;
+                System.Drawing.Color col = Application.SystemColors.Rubber;
                 rub.SetFixColor(col);
 
                 //形を取得して追加

@@ -443,7 +443,7 @@ namespace ValleLia.Commands.General
 				this.retryShowDlg = true;
 				// Retry starts the measure command; retryShowDlg makes OnRestart reopen this
 				// dialog afterwards.
-				MainForm.OnCommand("Cmd.Drawing.Measure");
+				Application.MainForm.OnCommand("Cmd.Drawing.Measure");
 			}
 			else
 			{

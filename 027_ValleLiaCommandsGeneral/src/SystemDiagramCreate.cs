@@ -158,7 +158,7 @@ namespace ValleLia.Commands.General
 
 			// 長方形ゴム紐作成
 			this.rubberItem = new RubberOfPrimitive();
-			this.rubberItem.SetFixColor(SystemColors.Rubber);
+			this.rubberItem.SetFixColor(Application.SystemColors.Rubber);
 
 			// 長方形の図形プリミティブを生成
 			this.rubberRectangle = new ValleLia.Primitives.Rectangle();

@@ -304,7 +304,7 @@ namespace ValleLia.Commands.General
 			StringConvert.FormatComponent component;
 
 			StringCollection keys 
-					= PropertyInfos.GetIDs(selectPropertyButton.CategoryName,selectPropertyButton.PropertyName);
+					= Application.PropertyInfos.GetIDs(selectPropertyButton.CategoryName,selectPropertyButton.PropertyName);
 
 			string propertyID = null;
 
@@ -407,7 +407,7 @@ namespace ValleLia.Commands.General
             if (CustomPropertySettings is object && CustomPropertySettings.Count > 0
                 || LoadedExternalPropertyNames is object && LoadedExternalPropertyNames.Count > 0)
             {
-                foreach (string category in PropertyInfos.GetCategoryList(LoadedExternalPropertyNames, CustomPropertySettings))
+                foreach (string category in Application.PropertyInfos.GetCategoryList(LoadedExternalPropertyNames, CustomPropertySettings))
 				{
 					if (category.StartsWith("カスタム"))
 					{

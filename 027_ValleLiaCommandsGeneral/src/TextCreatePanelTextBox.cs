@@ -376,7 +376,7 @@ namespace ValleLia.Commands.General
         public void SetFocus()
         {
             string categoryName = "Command";
-            MainForm.SelectedRibonPageName = categoryName;
+            Application.MainForm.SelectedRibonPageName = categoryName;
             richTextBoxString.Focus();
         }
 
@@ -620,9 +620,9 @@ namespace ValleLia.Commands.General
             if (msg.HWnd == this.richTextBoxString.Handle &&
                 keyData == Keys.Enter && !OnEnterThrough)
             {
-                MainForm.FocusToActiveDrawingPanel(false);
+                Application.MainForm.FocusToActiveDrawingPanel(false);
                 string str = "Cmd.Operation.Enter";
-                MainForm.OnCommand(str);
+                Application.MainForm.OnCommand(str);
                 return true;
             }
             return base.ProcessCmdKey(ref msg, keyData);
@@ -675,7 +675,7 @@ namespace ValleLia.Commands.General
             {
                 dd.AddItem(text.Text, text.Keep );
             }
-            dd.Show(MainForm);
+            dd.Show(Application.MainForm);
         }
 
         private void buttonLink_DropDownButtonClick(object sender, EventArgs e)
