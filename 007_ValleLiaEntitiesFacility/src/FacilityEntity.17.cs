@@ -765,9 +765,9 @@ namespace ValleLia.Entities.Facility {
         text.Point = theLine.Middle;
         text.TypeOfText = Primitives.Text.DrawingType.Text;
         text.Decoration = ValleLia.Primitives.Text.DecorationType.None;
-        ValleLia.Drawing.Text.Setting textSetting = new Drawing.Text.Setting();
+        ValleLia.Drawing.Text.Setting textSetting = new ValleLia.Drawing.Text.Setting();
         textSetting.FamilyName = "ＭＳ ゴシック";
-        textSetting.Fitting = Drawing.Text.Alignment.MiddleLeft;
+        textSetting.Fitting = ValleLia.Drawing.Text.Alignment.MiddleLeft;
         textSetting.Scaling = false;
         textSetting.Size = GetFlowDispSize();
 
@@ -778,13 +778,13 @@ namespace ValleLia.Entities.Facility {
           textSetting.String = "UP";
           text.Point.X += GetFlowDispSize();
           text.Point.Y += GetFlowDispSize() * 2;
-          textSetting.Position = Drawing.Text.Alignment.TopLeft;
+          textSetting.Position = ValleLia.Drawing.Text.Alignment.TopLeft;
 
         } else {
           textSetting.String = "DN";
           text.Point.X -= GetFlowDispSize();
           text.Point.Y -= GetFlowDispSize() * 2;
-          textSetting.Position = Drawing.Text.Alignment.BottomLeft;
+          textSetting.Position = ValleLia.Drawing.Text.Alignment.BottomLeft;
 
         }
         textSetting.Magnification = 1;

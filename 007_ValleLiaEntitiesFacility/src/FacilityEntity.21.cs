@@ -656,13 +656,13 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         /// <param name="drawingSurface"></param>
         /// <returns></returns>
-        public Double GetMarkInterpolater(Drawing.IDrawingSurface drawingSurface)
+        public Double GetMarkInterpolater(ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             Container container = null;
             ContainerNode node = null;
             return GetMarkInterpolater(drawingSurface, ref container, ref node);
         }
-        public Double GetMarkInterpolater(Drawing.IDrawingSurface drawingSurface, ref Container container, ref ContainerNode node)
+        public Double GetMarkInterpolater(ValleLia.Drawing.IDrawingSurface drawingSurface, ref Container container, ref ContainerNode node)
         {
             var i = this.PartsShapeType;
 
@@ -696,7 +696,7 @@ namespace ValleLia.Entities.Facility
             }
             return 1;
         }
-        public Double GetPropertyMarkInterpolater(Drawing.IDrawingSurface drawingSurface)
+        public Double GetPropertyMarkInterpolater(ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             if (drawingSurface != null)
             {
@@ -718,7 +718,7 @@ namespace ValleLia.Entities.Facility
             }
             return 1;
         }
-        public virtual Double GetSingleSize(Drawing.IDrawingSurface drawingSurface)
+        public virtual Double GetSingleSize(ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             if (drawingSurface == null) return 0;
             // The size is the base size multiplied by the entity scale and then by the viewport
@@ -733,7 +733,7 @@ namespace ValleLia.Entities.Facility
             }
             return size;
         }
-        public Double GetSingleSizeW(Drawing.IDrawingSurface drawingSurface)
+        public Double GetSingleSizeW(ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             if (drawingSurface == null) return 0;
             var size = this.GetSymbolBaseSizeW();
@@ -748,7 +748,7 @@ namespace ValleLia.Entities.Facility
             }
             return size;
         }
-        public Double GetSingleSizeH(Drawing.IDrawingSurface drawingSurface)
+        public Double GetSingleSizeH(ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             if (drawingSurface == null) return 0;
             var size = this.GetSymbolBaseSizeH();
@@ -763,7 +763,7 @@ namespace ValleLia.Entities.Facility
             }
             return size;
         }    
-        public Double GetVerticalDuctWSingleSize(Drawing.IDrawingSurface drawingSurface)
+        public Double GetVerticalDuctWSingleSize(ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             if (drawingSurface == null) return 0;
             var mat = drawingSurface.TransformScale;
@@ -777,7 +777,7 @@ namespace ValleLia.Entities.Facility
             return sizex;
         }
 
-        public Double GetVerticalDuctHSingleSize(Drawing.IDrawingSurface drawingSurface)
+        public Double GetVerticalDuctHSingleSize(ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             if (drawingSurface == null) return 0;
             var mat = drawingSurface.TransformScale;

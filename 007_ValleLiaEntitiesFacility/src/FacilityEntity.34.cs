@@ -21,7 +21,7 @@ namespace ValleLia.Entities.Facility
         /// <remarks>
         /// 継承クラスで呼び出す。
         /// </remarks>
-        public virtual Primitive GetInsulationPrimitive(string key, Primitive prim, Drawing.IDrawingSurface drawingSurface)
+        public virtual Primitive GetInsulationPrimitive(string key, Primitive prim, ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             // Matching is on the exact runtime type, so a subclass of any shape below falls
             // through to the final null return. Each branch changes the passed primitive in place

@@ -1416,7 +1416,7 @@ namespace ValleLia.Entities.Facility
 			return item;
 		}
 
-		public override Drawing.SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
+		public override ValleLia.Drawing.SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
 		{
 			return base.CreateSearchPoints(drawingSurface);
 		}

@@ -413,7 +413,7 @@ namespace ValleLia.Entities.Facility
 			else {
 				viewport.Scale = 1.0;
 			}
-			viewport.CreateDrawEntityMode = Drawing.CreateDrawEntityMode.OnlyRoute;
+			viewport.CreateDrawEntityMode = ValleLia.Drawing.CreateDrawEntityMode.OnlyRoute;
 
 			GC.KeepAlive(this);
 			return viewport;

@@ -603,7 +603,7 @@ namespace ValleLia.Entities.Facility
 				{
 					do
 					{
-						Drawing.Text.LineWidth w1 = this.primitive.DrawingData.LineWidths[i];
+						ValleLia.Drawing.Text.LineWidth w1 = this.primitive.DrawingData.LineWidths[i];
 						ValleLia.Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
 						if(w1.Width > w.Width)
 						{
@@ -615,7 +615,7 @@ namespace ValleLia.Entities.Facility
 				}
 				maxWidthLIneIndex = ch;
 				{
-					Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
+					ValleLia.Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
 					int chCount;
 					chCount = w.Count - 1;
 					{
@@ -672,7 +672,7 @@ namespace ValleLia.Entities.Facility
 				{
 					do
 					{
-						Drawing.Text.LineWidth w1 = this.primitive.DrawingData.LineWidths[i];
+						ValleLia.Drawing.Text.LineWidth w1 = this.primitive.DrawingData.LineWidths[i];
 						ValleLia.Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
 						if(w1.Width > w.Width)
 						{
@@ -684,9 +684,9 @@ namespace ValleLia.Entities.Facility
 				}
 				maxWidthLIneIndex = ch;
 				{
-					Drawing.Text.LineWidth w1 = this.primitive.DrawingData.LineWidths[ch];
+					ValleLia.Drawing.Text.LineWidth w1 = this.primitive.DrawingData.LineWidths[ch];
 					startIndex = w1.StartIndex;
-					Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
+					ValleLia.Drawing.Text.LineWidth w = this.primitive.DrawingData.LineWidths[ch];
 					int chCount = w.Count;
 					{
 						fVacancy = 0;
