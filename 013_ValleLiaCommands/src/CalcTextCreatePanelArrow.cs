@@ -17,6 +17,7 @@ namespace ValleLia.Commands
 	using TextBox = ValleLia.Forms.Controls.TextBox;
 	using ValueType = ValleLia.Forms.Controls.ValueType;
 	using ControlPaint = ValleLia.Forms.ControlPaint;
+	using Rectangle = System.Drawing.Rectangle;
 
 	/// <summary>
 	/// Arrow定義を制御する

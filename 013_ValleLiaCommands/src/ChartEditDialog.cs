@@ -7,6 +7,10 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using System.Xml.Serialization;
 using ValleLia.Forms.Controls;
+using ToolStripMenuItem = ValleLia.Forms.Controls.ToolStripMenuItem;
+using Point = System.Drawing.Point;
+using ContextMenuStrip = ValleLia.Forms.Controls.ContextMenuStrip;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

@@ -11,6 +11,11 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Text = ValleLia.Primitives.Text;
+using PaintArea = ValleLia.Primitives.PaintArea;
+using LineArrowed = ValleLia.Entities.General.LineArrowed;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Commands
 {

@@ -13,6 +13,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using Zone = ValleLia.Entities.General.Zone;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands
 {

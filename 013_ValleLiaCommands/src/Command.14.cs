@@ -16,6 +16,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Layer = ValleLia.Entities.Drawing.Layer;
+using Viewport = ValleLia.Drawing.Viewport;
+using Layout = ValleLia.Drawing.Layout;
+using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands
 {

@@ -22,6 +22,7 @@ using Layer = ValleLia.Entities.Drawing.Layer;
 using Group = ValleLia.Entities.Drawing.Group;
 using Point = ValleLia.Math.Point;
 using View = ValleLia.Math.View;
+using LayoutOrder = ValleLia.Entities.Drawing.LayoutOrder;
 
 #pragma warning disable CS1591
 namespace ValleLia.Commands

@@ -19,6 +19,8 @@ using Layout = ValleLia.Entities.Drawing.Layout;
 using Point = ValleLia.Math.Point;
 using View = ValleLia.Math.View;
 using Viewport = ValleLia.Entities.Drawing.Viewport;
+using Text = ValleLia.Entities.General.Text;
+using Layer = ValleLia.Drawing.Layer;
 
 namespace ValleLia.Commands
 {

@@ -10,6 +10,9 @@ using ValleLia.Entities.General;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Primitives;
+using CustomPatterns = ValleLia.Entities.Drawing.CustomPatterns;
+using Viewport = ValleLia.Drawing.Viewport;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands
 {

@@ -17,6 +17,11 @@ using ValleLia.Math;
 using ValleLia.Tools;
 
 using Viewport = ValleLia.Drawing.Viewport;
+using Point = ValleLia.Math.Point;
+using Layer = ValleLia.Drawing.Layer;
+using Zone = ValleLia.Entities.General.Zone;
+using FireCompartment = ValleLia.Entities.Architecture.FireCompartment;
+using Layout = ValleLia.Drawing.Layout;
 
 namespace ValleLia.Commands
 {

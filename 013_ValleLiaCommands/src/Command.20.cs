@@ -15,6 +15,8 @@ using ValleLia.Tools;
 using ValleLia.Web;
 using SpreadsheetGear;
 using SpreadsheetGear.Windows.Forms;
+using Viewport = ValleLia.Drawing.Viewport;
+using Layout = ValleLia.Drawing.Layout;
 
 namespace ValleLia.Commands
 {

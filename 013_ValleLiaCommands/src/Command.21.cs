@@ -11,6 +11,8 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Layer = ValleLia.Drawing.Layer;
+using Viewport = ValleLia.Drawing.Viewport;
+using Layout = ValleLia.Drawing.Layout;
 
 namespace ValleLia.Commands
 {

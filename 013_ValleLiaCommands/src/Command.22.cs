@@ -19,6 +19,8 @@ using ValleLia.Entities.Drawing;
 using Application = ValleLia.Application;
 
 using SpreadsheetGear;
+using Size = System.Drawing.Size;
+using Color = System.Drawing.Color;
 
 namespace ValleLia.Commands
 {

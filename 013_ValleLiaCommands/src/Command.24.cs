@@ -14,6 +14,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Databases;
 using ValleLia.Drawing;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands
 {

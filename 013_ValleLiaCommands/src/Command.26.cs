@@ -9,6 +9,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using static ValleLia.Entities.Architecture.ArchitectureEntity;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Commands
 {
 

@@ -7,6 +7,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
+using ElectricWireManagementInfos = ValleLia.Entities.Facility.ElectricWireManagementInfos;
 
 namespace ValleLia.Commands
 {

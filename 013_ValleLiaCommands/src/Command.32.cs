@@ -17,6 +17,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using static ValleLia.Databases.PartsItems;
 using static ValleLia.Tools.FacilityBase;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands
 {

@@ -14,6 +14,7 @@ using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using static ValleLia.Commands.Command.ChangePartsBackupInfo;
+using Point = ValleLia.Math.Point;
 #endregion
 
 namespace ValleLia.Commands

@@ -20,6 +20,10 @@ using static ValleLia.Application;
 using SpreadsheetGear;
 using System.Windows.Forms;
 using System.Text;
+using Rectangle = System.Drawing.Rectangle;
+using Viewport = ValleLia.Drawing.Viewport;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Layer = ValleLia.Drawing.Layer;
 
 namespace ValleLia.Commands {
     /// <summary>

@@ -21,6 +21,11 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using Viewport = ValleLia.Drawing.Viewport;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Layout = ValleLia.Drawing.Layout;
+using PointF = ValleLia.Math.PointF;
+using Layer = ValleLia.Drawing.Layer;
 
 namespace ValleLia.Commands
 {

@@ -13,6 +13,7 @@ using ValleLia.Entities.General;
 using ValleLia.Databases;
 using ValleLia.Web;
 using ValleLia.Math;
+using Measure = ValleLia.Entities.General.Measure;
 
 namespace ValleLia.Commands
 {

@@ -25,6 +25,7 @@ using ValleLia.Drawing.Win32.Forms;
 using System.Linq;
 using ValleLia.Tools.PipeDimension;
 using Microsoft.Win32;
+using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
 
 namespace ValleLia.Commands
 {

@@ -19,6 +19,9 @@ using ValleLia.Forms.Drawing;
 using SpreadsheetGear;
 using ValleLia.ValleLiaCommands;
 using ValleLia.Web;
+using Point = ValleLia.Math.Point;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Commands
 {

@@ -14,6 +14,10 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using Layer = ValleLia.Entities.Drawing.Layer;
+using SteelOfLType = ValleLia.Primitives.SteelOfLType;
+using Text = ValleLia.Entities.General.Text;
+using Measure = ValleLia.Entities.General.Measure;
 namespace ValleLia.Commands
 {
     /// <summary>

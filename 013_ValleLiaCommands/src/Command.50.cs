@@ -7,6 +7,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using System;
 using System.Collections.Generic;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands
 {

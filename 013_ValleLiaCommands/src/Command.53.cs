@@ -15,6 +15,7 @@ using System.Linq;
 using static ValleLia.Entities.Facility.HatchNode;
 using static ValleLia.Forms.Controls.MarkDelegates;
 using static ValleLia.Tools.DesignSymbolConvertTable;
+using Measure = ValleLia.Entities.General.Measure;
 
 namespace ValleLia.Commands
 {

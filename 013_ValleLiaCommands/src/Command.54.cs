@@ -13,6 +13,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
+using Layer = ValleLia.Entities.Drawing.Layer;
 
 namespace ValleLia.Commands
 {

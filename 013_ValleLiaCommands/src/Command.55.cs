@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
 
 namespace ValleLia.Commands
 {

@@ -24,6 +24,7 @@ using ValleLia.Shading;
 using static ValleLia.Application;
 
 using ValleLia.Commands;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands
 {

@@ -16,6 +16,8 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
+using Measure = ValleLia.Entities.General.Measure;
+using PolygonMesh = ValleLia.Entities.General.PolygonMesh;
 
 namespace ValleLia.Commands
 {

@@ -20,6 +20,8 @@ using ValleLia.Tools;
 using SpreadsheetGear;
 using SpreadsheetGear.Drawing;
 using ValleLia.Forms.Controls;
+using ElectricBoardManagementInfo = ValleLia.Tools.ElectricBoardManagementInfo;
+using ElectricBoardTypeSetting = ValleLia.Tools.ElectricBoardTypeSetting;
 
 namespace ValleLia.Commands
 {

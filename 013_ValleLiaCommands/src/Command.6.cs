@@ -22,6 +22,10 @@ using ValleLia.Forms.Controls;
 
 using Point = ValleLia.Math.Point;
 using Layer = ValleLia.Drawing.Layer;
+using Viewport = ValleLia.Drawing.Viewport;
+using Line = ValleLia.Math.Line;
+using PointF = ValleLia.Math.PointF;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
 
 /// <summary>
 /// ValleLia.Commands namespace

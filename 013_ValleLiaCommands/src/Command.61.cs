@@ -8,6 +8,7 @@ using ValleLia.Databases;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Commands
 {

@@ -17,6 +17,8 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Image = System.Drawing.Image;
+using Color = System.Drawing.Color;
 
 namespace ValleLia.Commands
 {

@@ -9,6 +9,10 @@ using ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using System;
 using System.IO;
+using Point = ValleLia.Math.Point;
+using Calc = ValleLia.Math.Calc;
+using Rectangle = ValleLia.Entities.General.Rectangle;
+using Line = ValleLia.Entities.General.Line;
 
 namespace ValleLia.Commands
 {

@@ -8,6 +8,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using ElectricBoardManagementInfo = ValleLia.Tools.ElectricBoardManagementInfo;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Commands
 {

@@ -13,6 +13,10 @@ using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using System.IO;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Viewport = ValleLia.Drawing.Viewport;
+using ElectricMainLineManagementInfo = ValleLia.Entities.Facility.ElectricMainLineManagementInfo;
 
 namespace ValleLia.Commands
 {

@@ -12,6 +12,13 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
 using ValleLia.Forms;
+using Point = ValleLia.Math.Point;
+using FireCompartment = ValleLia.Entities.Architecture.FireCompartment;
+using ElectricMainLineManagementInfo = ValleLia.Entities.Facility.ElectricMainLineManagementInfo;
+using ElectricWireManagementInfos = ValleLia.Entities.Facility.ElectricWireManagementInfos;
+using PolygonMesh = ValleLia.Entities.General.PolygonMesh;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands
 {

@@ -14,6 +14,10 @@ using ValleLia.Math;
 using ValleLia.Entities.Architecture;
 using ValleLia.Drawing;
 using ValleLia.Shading;
+using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
+using Layout = ValleLia.Drawing.Layout;
+using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
 
 namespace ValleLia.Commands
 {

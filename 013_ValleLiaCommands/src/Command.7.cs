@@ -10,6 +10,9 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
 
 namespace ValleLia.Commands
 {

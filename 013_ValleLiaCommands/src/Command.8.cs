@@ -13,6 +13,8 @@ using DbEntity = ValleLia.Databases.DbEntity;
 using Line = ValleLia.Math.Line;
 using Lines = ValleLia.Primitives.Lines;
 using Point = ValleLia.Math.Point;
+using Polyline = ValleLia.Primitives.Polyline;
+using PaintArea = ValleLia.Primitives.PaintArea;
 
 namespace ValleLia.Commands
 {

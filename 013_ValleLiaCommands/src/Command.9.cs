@@ -14,6 +14,10 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Web;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands
 {

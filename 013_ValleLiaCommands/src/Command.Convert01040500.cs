@@ -10,6 +10,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Properties;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands
 {

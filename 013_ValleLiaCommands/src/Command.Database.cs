@@ -14,6 +14,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Layer = ValleLia.Entities.Drawing.Layer;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands
 {

@@ -15,6 +15,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Web;
+using Cube = ValleLia.Entities.General.Cube;
+using Point = ValleLia.Math.Point;
+using Layer = ValleLia.Entities.Drawing.Layer;
 
 namespace ValleLia.Commands
 {

@@ -18,6 +18,22 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
+using Viewport = ValleLia.Drawing.Viewport;
+using Point = ValleLia.Math.Point;
+using Image = System.Drawing.Image;
+using SingleLineSetting = ValleLia.Tools.SingleLineSetting;
+using RefrigerantSizeSetting = ValleLia.Tools.RefrigerantSizeSetting;
+using ArticleMarkSetting = ValleLia.Tools.ArticleMarkSetting;
+using WiringMarkSetting = ValleLia.Tools.WiringMarkSetting;
+using WiringHiddenLineSetting = ValleLia.Tools.WiringHiddenLineSetting;
+using ConstructDivisionSetting = ValleLia.Tools.ConstructDivisionSetting;
+using ElectricBoardTypeSetting = ValleLia.Tools.ElectricBoardTypeSetting;
+using ElectricBoardManagementInfo = ValleLia.Tools.ElectricBoardManagementInfo;
+using SmokeExhaustAreaSetting = ValleLia.Tools.SmokeExhaustAreaSetting;
+using ExternalPropertySettings = ValleLia.Tools.ExternalPropertySettings;
+using Layout = ValleLia.Drawing.Layout;
 
 namespace ValleLia.Commands {
 	public abstract partial class Command {

@@ -18,6 +18,8 @@ using ValleLia.Resource;
 using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Math.Geometry;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
+using Zone = ValleLia.Entities.General.Zone;
 
 
 namespace ValleLia.Commands

@@ -16,6 +16,7 @@ using LayerCategory = ValleLia.Drawing.Layer.LayerCategory;
 using Viewport = ValleLia.Drawing.Viewport;
 using Line = ValleLia.Math.Line;
 using Rectangle = ValleLia.Math.Rectangle;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
 
 namespace ValleLia.Commands
 {

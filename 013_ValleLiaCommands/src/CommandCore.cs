@@ -6,6 +6,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Commands
 {

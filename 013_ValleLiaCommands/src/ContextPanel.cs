@@ -9,6 +9,11 @@ namespace ValleLia.Commands
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using Point = System.Drawing.Point;
+    using CheckBox = ValleLia.Forms.Controls.CheckBox;
+    using RadioButton = ValleLia.Forms.Controls.RadioButton;
+    using Label = ValleLia.Forms.Controls.Label;
+    using Rectangle = System.Drawing.Rectangle;
 
     /// <summary>
     /// Pop-up panel that stacks buttons, check boxes, radio groups and separators top to bottom,

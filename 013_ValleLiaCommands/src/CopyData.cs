@@ -10,6 +10,12 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
 using System.Windows.Forms;
+using RefrigerantSizeSetting = ValleLia.Entities.Facility.RefrigerantSizeSetting;
+using CustomPatterns = ValleLia.Tools.CustomPatterns;
+using ArticleMarkSetting = ValleLia.Entities.Facility.ArticleMarkSetting;
+using ConstructDivisionSetting = ValleLia.Entities.Facility.ConstructDivisionSetting;
+using ElectricBoardTypeSetting = ValleLia.Entities.Facility.ElectricBoardTypeSetting;
+using ElectricBoardManagementInfo = ValleLia.Entities.Facility.ElectricBoardManagementInfo;
 
 namespace ValleLia.Commands
 {

@@ -11,6 +11,10 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
+using RadioButton = System.Windows.Forms.RadioButton;
+using ListBox = System.Windows.Forms.ListBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

@@ -14,6 +14,7 @@ using Forms = ValleLia.Forms;
 using Cmd = ValleLia.Commands;
 using Math = ValleLia.Math;
 using Web = ValleLia.Web;
+using ElectricBoardTypeSetting = ValleLia.Entities.Facility.ElectricBoardTypeSetting;
 
 namespace ValleLia.Commands
 {

@@ -11,6 +11,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using SpreadsheetGear;
 using SpreadsheetGear.Windows.Forms;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Commands
 {

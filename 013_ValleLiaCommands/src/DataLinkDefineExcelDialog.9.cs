@@ -7,6 +7,8 @@ using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

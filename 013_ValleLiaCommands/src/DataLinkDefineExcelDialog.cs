@@ -18,6 +18,7 @@ using ValleLia.Entities;
 using ValleLia.Drawing.Layouts;
 using System.Linq;
 using System.Collections.Concurrent;
+using CustomPropertySettings = ValleLia.Entities.Drawing.CustomPropertySettings;
 
 namespace ValleLia.Commands
 {

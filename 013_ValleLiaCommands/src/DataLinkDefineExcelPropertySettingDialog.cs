@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using System.Drawing;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands
 {

@@ -7,6 +7,8 @@ using System.Data;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using Label = ValleLia.Forms.Controls.Label;
+using RadioButton = ValleLia.Forms.Controls.RadioButton;
 
 namespace ValleLia.Commands;
 

@@ -14,6 +14,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Web;
 using SpreadsheetGear;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

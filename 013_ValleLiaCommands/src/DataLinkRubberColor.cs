@@ -24,6 +24,7 @@ using ValleLia.Tools;
 using ValleLia.Entities;
 
 using Color = System.Drawing.Color;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands {
   public partial class DataLinkRubberColor {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands
 {

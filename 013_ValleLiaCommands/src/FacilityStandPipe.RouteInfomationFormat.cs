@@ -9,6 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ValleLia.Commands;
+using Document = ValleLia.Drawing.Document;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
 
 namespace ValleLia.Commands
 {

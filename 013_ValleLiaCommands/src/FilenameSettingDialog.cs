@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.Drawing;
+using Layout = ValleLia.Drawing.Layout;
 namespace ValleLia.Commands
 {
 	/// <summary>

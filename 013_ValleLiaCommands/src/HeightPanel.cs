@@ -9,6 +9,7 @@ namespace ValleLia.Commands
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using CheckBox = ValleLia.Forms.Controls.CheckBox;
 
     /// <summary>
     /// Settings panel for a height offset: a check box switches the offset on or off and a combo

@@ -11,6 +11,10 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using CheckBox = ValleLia.Forms.Controls.CheckBox;
+using Label = ValleLia.Forms.Controls.Label;
+using Container = System.ComponentModel.Container;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands
 {

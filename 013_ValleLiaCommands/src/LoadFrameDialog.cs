@@ -20,6 +20,11 @@ using ControlPaint = ValleLia.Forms.ControlPaint;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
+using Rectangle = System.Drawing.Rectangle;
+using RadioButton = System.Windows.Forms.RadioButton;
+using Document = ValleLia.Databases.Document;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands
 {

@@ -8,6 +8,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 
 using TextInfo = ValleLia.Tools.FrameInfo.TextInfo;
+using Label = ValleLia.Forms.Controls.Label;
 
 namespace ValleLia.Commands
 {

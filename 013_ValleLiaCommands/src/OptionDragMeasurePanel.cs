@@ -6,6 +6,8 @@ using System.Runtime.ExceptionServices;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using Label = System.Windows.Forms.Label;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands
 {

@@ -10,6 +10,11 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.General;
 using ValleLia.Forms.Controls;
+using Label = ValleLia.Forms.Controls.Label;
+using ToolStripMenuItem = ValleLia.Forms.Controls.ToolStripMenuItem;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Image = System.Drawing.Image;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands
 {

@@ -14,6 +14,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Layer = ValleLia.Drawing.Layer;
 
 namespace ValleLia.Commands
 {

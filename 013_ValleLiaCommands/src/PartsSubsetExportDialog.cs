@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands
 {

@@ -10,6 +10,9 @@ using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Math;
+using Label = ValleLia.Forms.Controls.Label;
+using CheckBox = ValleLia.Forms.Controls.CheckBox;
+using Container = System.ComponentModel.Container;
 
 namespace ValleLia.Commands
 {

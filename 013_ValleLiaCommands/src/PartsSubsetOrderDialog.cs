@@ -8,6 +8,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using Application = ValleLia.Application;
 using System.Drawing.Drawing2D;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands
 {

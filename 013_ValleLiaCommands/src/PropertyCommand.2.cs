@@ -21,6 +21,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 /* ValleLia PropertyCommand.cs */
 

@@ -12,6 +12,7 @@ using ValleLia.Math;
 
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands
 {

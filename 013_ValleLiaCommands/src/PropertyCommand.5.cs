@@ -20,6 +20,8 @@ using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Commands
 {

@@ -19,6 +19,8 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Tools.Drawings;
 using ValleLia.Web.Search.Attribute;
+using Viewport = ValleLia.Drawing.Viewport;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands;
 

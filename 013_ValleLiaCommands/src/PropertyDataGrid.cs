@@ -4,6 +4,8 @@ namespace ValleLia.Commands {
     using System.Collections.Generic;
     using System.Drawing;
     using System.Windows.Forms;
+    using Cursors = System.Windows.Forms.Cursors;
+    using SystemColors = System.Drawing.SystemColors;
 
     /// <summary>
     /// Base for the grid's value cells. It tracks which button the mouse is over and which one was

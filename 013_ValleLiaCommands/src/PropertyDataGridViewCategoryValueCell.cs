@@ -9,6 +9,9 @@ using ValleLia.Entities.Drawing.DocumentSettings;
 using ValleLia.Entities.Facility;
 
 using System.Drawing;
+using Rectangle = System.Drawing.Rectangle;
+using Point = System.Drawing.Point;
+using DataGridView = System.Windows.Forms.DataGridView;
 
 namespace ValleLia.Commands
 {

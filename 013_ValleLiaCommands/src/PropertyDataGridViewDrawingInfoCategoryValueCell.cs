@@ -11,6 +11,9 @@ using ValleLia.Entities.Drawing.DocumentSettings;
 using ValleLia.Entities.Facility;
 
 using System.Drawing;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using DataGridView = System.Windows.Forms.DataGridView;
 
 namespace ValleLia.Commands
 {

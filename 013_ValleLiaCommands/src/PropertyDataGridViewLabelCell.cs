@@ -10,6 +10,8 @@ using ValleLia.Entities.Drawing.DocumentSettings;
 using ValleLia.Entities.Facility;
 
 using System.Drawing;
+using Rectangle = System.Drawing.Rectangle;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands
 {

@@ -7,6 +7,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using System.Runtime.InteropServices;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands 
 {

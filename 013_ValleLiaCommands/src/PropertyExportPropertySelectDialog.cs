@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Tools;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Commands
 {

@@ -6,6 +6,8 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Zone = ValleLia.Entities.General.Zone;
+using CustomPropertySettings = ValleLia.Entities.Drawing.CustomPropertySettings;
 
 namespace ValleLia.Commands
 {

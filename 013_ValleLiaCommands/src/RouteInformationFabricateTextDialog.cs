@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Label = ValleLia.Forms.Controls.Label;
 
 namespace ValleLia.Commands
 {

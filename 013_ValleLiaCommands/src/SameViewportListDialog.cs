@@ -10,6 +10,7 @@ using ValleLia.Forms.Entities;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
 using System.Collections.Generic;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands
 {

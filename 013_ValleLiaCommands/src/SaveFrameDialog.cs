@@ -11,6 +11,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using Layer = ValleLia.Drawing.Layer;
 namespace ValleLia.Commands
 {
     public partial class SaveFrameDialog : Form

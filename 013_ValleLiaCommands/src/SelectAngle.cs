@@ -11,6 +11,8 @@ using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
 using Matrix = ValleLia.Math.Matrix;
+using PointF = ValleLia.Math.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

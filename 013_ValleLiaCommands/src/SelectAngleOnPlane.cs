@@ -7,6 +7,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Matrix = ValleLia.Math.Matrix;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Commands
 {

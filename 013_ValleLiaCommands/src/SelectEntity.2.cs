@@ -6,6 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Tools;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Commands;
 

@@ -6,6 +6,7 @@ using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using DEntity = ValleLia.Entities.Entity;
+using Document = ValleLia.Databases.Document;
 namespace ValleLia.Commands;
 
 public partial class SelectEntity : SelectItem

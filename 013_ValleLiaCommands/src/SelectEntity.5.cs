@@ -10,6 +10,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
 using ValleLia.Math;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
 
 namespace ValleLia.Commands
 {

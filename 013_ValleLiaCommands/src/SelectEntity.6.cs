@@ -10,6 +10,7 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using Point = System.Drawing.Point;
+using PointF = ValleLia.Math.PointF;
 
 
 namespace ValleLia.Commands

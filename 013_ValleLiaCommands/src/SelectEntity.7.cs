@@ -11,6 +11,9 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Commands
 {

@@ -13,6 +13,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using SpreadsheetGear;
+using PointF = ValleLia.Math.PointF;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands
 {

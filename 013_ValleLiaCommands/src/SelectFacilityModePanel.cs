@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands {
 

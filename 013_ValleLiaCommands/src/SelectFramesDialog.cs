@@ -12,6 +12,9 @@ using ValleLia.Forms.Controls;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
 using DialogResult = System.Windows.Forms.DialogResult;
 using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
+using RadioButton = ValleLia.Forms.Controls.RadioButton;
+using SystemColors = System.Drawing.SystemColors;
+using Label = ValleLia.Forms.Controls.Label;
 
 namespace ValleLia.Commands
 {

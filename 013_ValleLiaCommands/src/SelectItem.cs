@@ -5,6 +5,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

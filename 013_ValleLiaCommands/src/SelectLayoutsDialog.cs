@@ -6,6 +6,9 @@ using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
+using SystemColors = System.Drawing.SystemColors;
+using RadioButton = System.Windows.Forms.RadioButton;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands
 {

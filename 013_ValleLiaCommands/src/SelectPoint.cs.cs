@@ -5,6 +5,8 @@ using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
 using ValleLia.Shading;
+using Point = ValleLia.Math.Point;
+using Document = ValleLia.Drawing.Document;
 
 namespace ValleLia.Commands
 {

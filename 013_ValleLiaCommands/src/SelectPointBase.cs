@@ -8,6 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using Point = ValleLia.Math.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

@@ -7,6 +7,8 @@ using ValleLia.Entities.General;
 using ValleLia.Tools;
 using ValleLia.Shading;
 using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using Document = ValleLia.Drawing.Document;
 
 namespace ValleLia.Commands
 {

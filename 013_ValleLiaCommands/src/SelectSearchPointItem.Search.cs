@@ -7,6 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Tools;
 using Point = System.Drawing.Point;
 using Line = ValleLia.Math.Line;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Commands {
 

@@ -5,6 +5,8 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
+using Zone = ValleLia.Entities.General.Zone;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands {
 

@@ -12,6 +12,8 @@ using ValleLia.Shading;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 //------------------------------------------------------------------------------
 namespace ValleLia.Commands

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Tools;
+using Document = ValleLia.Drawing.Document;
 
 //------------------------------------------------------------------------------
 namespace ValleLia.Commands

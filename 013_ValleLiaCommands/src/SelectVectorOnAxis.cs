@@ -8,6 +8,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
 using Matrix = ValleLia.Math.Matrix;
+using PointF = ValleLia.Math.PointF;
+using Rectangle = System.Drawing.Rectangle;
+using Document = ValleLia.Drawing.Document;
 
 namespace ValleLia.Commands
 {

@@ -7,6 +7,8 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using Rectangle = System.Drawing.Rectangle;
+using Document = ValleLia.Drawing.Document;
 
 namespace ValleLia.Commands
 {

@@ -10,6 +10,9 @@ using ValleLia.Databases;
 using ValleLia.Application.GUI;
 using Point = System.Drawing.Point;
 using Viewport = ValleLia.Drawing.Viewport;
+using Layout = ValleLia.Drawing.Layout;
+using PointF = ValleLia.Math.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

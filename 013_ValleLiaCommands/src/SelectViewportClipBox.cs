@@ -11,6 +11,8 @@ using ValleLia.Databases;
 using ValleLia.Application.GUI;
 using Point = System.Drawing.Point;
 using Viewport = ValleLia.Drawing.Viewport;
+using PointF = System.Drawing.PointF;
+using Layout = ValleLia.Drawing.Layout;
 
 namespace ValleLia.Commands
 {

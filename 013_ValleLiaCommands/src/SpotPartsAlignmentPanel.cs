@@ -11,6 +11,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using Application = ValleLia.Tools.Application;
+using Rectangle = System.Drawing.Rectangle;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands
 {

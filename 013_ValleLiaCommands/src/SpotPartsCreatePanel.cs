@@ -13,6 +13,9 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using ValleLia.Entities.Facility;
 using System.Drawing;
+using CheckBox = ValleLia.Forms.Controls.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Label = ValleLia.Forms.Controls.Label;
 
 namespace ValleLia.Commands {
   /// <summary>

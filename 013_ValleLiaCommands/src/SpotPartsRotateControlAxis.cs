@@ -12,6 +12,7 @@
 	using ValleLia.Drawing;
 	using static ValleLia.Application;
 	using ValleLia.Tools;
+	using Label = System.Windows.Forms.Label;
 
 	namespace ValleLia.Commands
 	{

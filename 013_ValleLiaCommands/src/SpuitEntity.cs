@@ -9,6 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using PointF = ValleLia.Math.PointF;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia.Commands
 {

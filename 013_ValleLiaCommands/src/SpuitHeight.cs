@@ -8,6 +8,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Commands

@@ -11,6 +11,11 @@ namespace ValleLia.Commands
     using ValleLia.Math;
     using ValleLia.Primitives;
     using System.Linq;
+    using Point = ValleLia.Math.Point;
+    using Line = ValleLia.Math.Line;
+    using Arc = ValleLia.Math.Arc;
+    using Circle = ValleLia.Math.Circle;
+    using Mesh = ValleLia.Math.Mesh;
 
     /// <summary>
     /// 縄張り計算のための縄張り情報を取得し図形情報リストを形成するクラス

@@ -5,6 +5,7 @@ using ValleLia.Primitives.Text;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

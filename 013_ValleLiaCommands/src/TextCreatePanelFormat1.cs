@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using ToolStripMenuItem = ValleLia.Forms.Controls.ToolStripMenuItem;
 
 namespace ValleLia.Commands {
     public partial class TextCreatePanelFormat1 : UserControl, ICommandChildPanel, IReflectableChildPanel {

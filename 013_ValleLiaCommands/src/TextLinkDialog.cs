@@ -10,6 +10,8 @@ using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Databases;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Message = System.Windows.Forms.Message;
 //「データリンク設定」ダイアログ
 namespace ValleLia.Commands
 {

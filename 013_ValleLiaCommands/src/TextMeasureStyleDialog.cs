@@ -13,6 +13,11 @@ using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
+using Label = System.Windows.Forms.Label;
+using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using RadioButton = System.Windows.Forms.RadioButton;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 
 namespace ValleLia.Commands {
     /// <summary>

@@ -11,6 +11,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Drawing;
 using Point = ValleLia.Math.Point;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Commands
 {
