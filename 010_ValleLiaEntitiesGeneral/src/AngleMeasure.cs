@@ -14,6 +14,7 @@ using Point = ValleLia.Math.Point;
 using Text = ValleLia.Primitives.Text;
 using TextAlignment = ValleLia.Drawing.Text.Alignment;
 using TextSetting = ValleLia.Drawing.Text.Setting;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

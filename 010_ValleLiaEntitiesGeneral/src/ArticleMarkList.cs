@@ -15,6 +15,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 #endregion
 

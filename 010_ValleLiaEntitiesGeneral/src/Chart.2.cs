@@ -9,6 +9,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

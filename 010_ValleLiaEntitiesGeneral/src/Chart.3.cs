@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using SSG = SpreadsheetGear;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

@@ -14,6 +14,7 @@ using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
 using Rectangle = ValleLia.Primitives.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

@@ -21,6 +21,7 @@ using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 #endregion
 

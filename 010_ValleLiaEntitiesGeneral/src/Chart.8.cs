@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 
 namespace ValleLia.Entities.General

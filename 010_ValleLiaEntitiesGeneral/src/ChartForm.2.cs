@@ -12,6 +12,7 @@ using ValleLia.Tools;
 using SpreadsheetGear;
 using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Shapes;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

@@ -13,6 +13,8 @@ namespace ValleLia.Entities.General {
     using ValleLia.Tools;
     using SpreadsheetGear;
     using SpreadsheetGear.Drawing;
+    using Calc = ValleLia.Math.Calc;
+    using Colors = ValleLia.Tools.Colors;
 
     public partial class ChartForm {
         /// <summary>

@@ -11,6 +11,7 @@ using ValleLia.Shading;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

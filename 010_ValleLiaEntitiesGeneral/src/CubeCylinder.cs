@@ -12,6 +12,7 @@ namespace ValleLia.Entities.General
     using ValleLia.Shading;
     using ValleLia.Tools;
     using Point = ValleLia.Math.Point;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     /// <summary>
     /// 円錐台

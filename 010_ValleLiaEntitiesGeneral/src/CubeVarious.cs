@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Specialized;
 using System.Collections.Generic;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 #nullable enable
 //------------------------------------------------------------

@@ -12,6 +12,7 @@ using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Arc = ValleLia.Math.Arc;
 using Line = ValleLia.Math.Line;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

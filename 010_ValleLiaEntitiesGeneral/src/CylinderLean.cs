@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using Int32Collection = ValleLia.Tools.Int32Collection;
 using CylinderLeanPrimitive = ValleLia.Primitives.CylinderLean;
 using static ValleLia.Application;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General {
 /// <summary>

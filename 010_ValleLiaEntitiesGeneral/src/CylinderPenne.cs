@@ -11,6 +11,7 @@ namespace ValleLia.Entities.General
     using System.Runtime.InteropServices;
     using Math = System.Math;
     using Point = ValleLia.Math.Point;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     /// <summary>
     /// A round cylinder whose lower and upper faces can each be tilted by their own angle. All

@@ -11,6 +11,8 @@ using ValleLia.Shading;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Primitives;
+using Ellipse = ValleLia.Math.Ellipse;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

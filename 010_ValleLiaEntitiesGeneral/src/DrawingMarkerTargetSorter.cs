@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Math;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General {
 	#region DrawingMarkerTargetSorter

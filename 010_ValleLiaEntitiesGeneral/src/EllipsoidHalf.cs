@@ -16,6 +16,7 @@ using PrimitiveList = ValleLia.Primitives.PrimitiveList;
 using Entity = ValleLia.Entities.Entity;
 using Plane = ValleLia.Math.Plane;
 using ValleLia.Primitives;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

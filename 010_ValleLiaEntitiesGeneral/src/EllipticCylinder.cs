@@ -8,6 +8,8 @@ using ValleLia.Shading;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using static ValleLia.Application;
+using Ellipse = ValleLia.Math.Ellipse;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

@@ -18,6 +18,7 @@ namespace ValleLia.Entities.General
 	using Point = ValleLia.Math.Point;
 	using Rectangle = ValleLia.Math.Rectangle;
 	using Image = ValleLia.Primitives.Image;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 	[Serializable()]
 	public class Excel : CommonEntity, IMove, IRotate, IScale, IReverse, ICreatePrimitiveList

@@ -11,6 +11,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

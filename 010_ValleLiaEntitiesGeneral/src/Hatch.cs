@@ -13,6 +13,7 @@ using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
 using Circle = ValleLia.Math.Circle;
 using Arc = ValleLia.Math.Arc;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

@@ -15,6 +15,7 @@ using Rectangle = ValleLia.Math.Rectangle;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Forms;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

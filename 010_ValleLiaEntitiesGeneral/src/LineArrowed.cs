@@ -13,6 +13,7 @@ using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using LineArrowedPrimitive = ValleLia.Primitives.LineArrowed;
+using StringCollection = System.Collections.Specialized.StringCollection;
 namespace ValleLia.Entities.General
 {
     [Serializable]

@@ -10,6 +10,7 @@ using ValleLia.Databases;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Application = ValleLia.Application;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

@@ -11,6 +11,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using Color = System.Drawing.Color;
 using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

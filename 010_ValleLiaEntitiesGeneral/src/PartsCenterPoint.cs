@@ -11,6 +11,7 @@ using ValleLia.Entities;
 using ValleLia.Primitives;
 
 using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

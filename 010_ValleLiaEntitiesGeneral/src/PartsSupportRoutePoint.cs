@@ -11,6 +11,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using SpreadsheetGear;
 using Point = ValleLia.Math.Point;
+using Color = System.Drawing.Color;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

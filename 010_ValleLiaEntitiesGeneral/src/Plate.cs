@@ -10,6 +10,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Databases;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

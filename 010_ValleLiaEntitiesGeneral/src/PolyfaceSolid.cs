@@ -10,6 +10,7 @@ using ValleLia.Primitives;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Shading;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

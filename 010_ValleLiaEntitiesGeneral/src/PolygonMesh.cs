@@ -8,6 +8,8 @@ using ValleLia.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Shading;
+using Mesh = ValleLia.Math.Mesh;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General {
 	/// <summary>

@@ -6,6 +6,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using DecorationType = ValleLia.Primitives.Text.DecorationType;
 
 namespace ValleLia.Entities.General
 {

@@ -7,6 +7,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using System;
 using System.Collections.Specialized;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General;
 

@@ -16,6 +16,7 @@ using ValleLia.Shading;
 namespace ValleLia.Entities.General
 {
 	using Type=ValleLia.Primitives.SteelOfCType;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 	/// <summary>
 	/// 対象物の形状を'のC形鋼'で表現するEntityです。

@@ -9,6 +9,7 @@ using ValleLia.Drawing.Text;
 using ValleLia.Primitives;
 using System.Collections.Specialized;
 using ValleLia.Shading;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

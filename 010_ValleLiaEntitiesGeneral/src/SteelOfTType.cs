@@ -11,6 +11,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 
 using PropertyInfo = ValleLia.Tools.PropertyInfo;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

@@ -9,6 +9,7 @@ using System.Collections.Specialized;
 using Point = ValleLia.Math.Point;
 using DrawingType = ValleLia.Primitives.Text.DrawingType;
 using TextAlignment = ValleLia.Drawing.Text.Alignment;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

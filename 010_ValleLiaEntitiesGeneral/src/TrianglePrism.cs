@@ -7,6 +7,7 @@ using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using static ValleLia.Application;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

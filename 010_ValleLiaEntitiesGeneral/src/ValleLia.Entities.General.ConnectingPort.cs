@@ -12,6 +12,8 @@ using static System.Collections.Specialized.StringDictionary;
 using static ValleLia.Databases.DbEntity;
 using static ValleLia.Math.Plane;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

@@ -8,6 +8,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Entities.General
 {

@@ -6,6 +6,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using static ValleLia.Math.Calc;
+using Document = ValleLia.Drawing.Document;
 
 namespace ValleLia.Entities.General
 {
