@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Entities.General.Bracket;
+using static ValleLia.Entities.General.Bracket;
 using ValleLia.Tools;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Label = System.Windows.Forms.Label;

@@ -6,7 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using ValleLia.Databases;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using static ValleLia.Application;
 using ValleLia.Entities.Architecture;
 

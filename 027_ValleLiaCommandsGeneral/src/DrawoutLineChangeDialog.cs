@@ -10,7 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 
 
 namespace ValleLia.Commands.General

@@ -1,12 +1,10 @@
 using System;
 
 using static ValleLia.Application;
-using ValleLia.Commands.Controls;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
-using ValleLia.Entities.InputHelpers;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;

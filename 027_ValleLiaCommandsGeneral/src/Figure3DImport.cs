@@ -8,7 +8,7 @@ using static ValleLia.Application;
 using ValleLia.Commands;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Layer;
+using static ValleLia.Drawing.Layer;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Math;

@@ -10,7 +10,6 @@ using ValleLia.Shading;
 using ValleLia.Primitives;
 using ValleLia.Forms.Controls;
 using ValleLia.Databases;
-using ValleLia.InfiPoints;
 using ValleLia.Entities.General;
 using static ValleLia.Application;
 

@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
-using ValleLia.Commands.Environment;
 using ValleLia.Forms;
 
 namespace ValleLia.Commands.General

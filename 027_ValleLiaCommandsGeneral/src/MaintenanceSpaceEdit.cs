@@ -11,7 +11,6 @@ using ValleLia.Commands;
 using SpreadsheetGear;
 using ValleLia.Forms;
 using ValleLia.Primitives;
-using ValleLia.Commands.Mechanical.Facility;
 using Line = ValleLia.Entities.General.Line;
 using Point = ValleLia.Math.Point;
 

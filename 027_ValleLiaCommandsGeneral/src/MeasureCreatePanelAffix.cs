@@ -10,7 +10,6 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
-using ValleLia.Entities.Util;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;

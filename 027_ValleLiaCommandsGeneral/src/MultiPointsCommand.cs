@@ -5,7 +5,6 @@ using ValleLia.Primitives;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.General;
-using ValleLia.Controllers;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
 using Arc = ValleLia.Entities.General.Arc;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using ValleLia.Databases;
-using ValleLia.Databases.DataStores;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;

@@ -1,5 +1,4 @@
 using static ValleLia.Application;
-using ValleLia.Commands.Drawing;
 using ValleLia.Forms.Controls;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Math;
-using ValleLia.Model.General;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 namespace ValleLia.Commands.General
 {
     using System.Collections.Generic;
-    using ValleLia.Commands.Properties;
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Math;

@@ -4,19 +4,16 @@ using ValleLia.Commands;
 using System.Runtime.Serialization.Formatters;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using ValleLia.Entities.Point;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
-using ValleLia.Tools.Layer;
 using ValleLia.Math;
-using ValleLia.Entities.Math;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
-using ValleLia.Entities.General.Plate;
+using static ValleLia.Entities.General.Plate;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General

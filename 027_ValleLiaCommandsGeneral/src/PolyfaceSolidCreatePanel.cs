@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ValleLia.Commands.Environment;
 using ValleLia.Forms;
 using System.Collections.Specialized;
 

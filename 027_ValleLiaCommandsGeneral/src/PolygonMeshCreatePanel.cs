@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using ValleLia.Math.Mesh;
+using static ValleLia.Math.Mesh;
 using ValleLia.Forms.Controls;
 using CheckBox = System.Windows.Forms.CheckBox;
 using ComboBox = System.Windows.Forms.ComboBox;

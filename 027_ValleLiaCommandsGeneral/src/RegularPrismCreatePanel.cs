@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
-using ValleLia.Tools.Extensions;
 
 namespace ValleLia.Commands.General
 {

@@ -6,7 +6,7 @@ using static ValleLia.Application;
 
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using ValleLia.Databases;
-using ValleLia.Forms.General;
-using ValleLia.Forms.Facility;
-using ValleLia.Forms.Architecture;
 using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Entities;
