@@ -27,8 +27,6 @@ namespace ValleLia.Primitives
 			Triangle,
 			Diamond,
 			SizedCircle,
-			// other names the callers use
-			Rectangle = Box,	// the "□" frame of chart cells
 			// decoration names that 010's text entity compares with; no decoration of this part
 			// is drawn under them
 			Outer = 9,
