@@ -357,6 +357,8 @@ namespace ValleLia.Entities.Facility
             }
         }
 
+        public Point GetVertexPoint(int no) { return get_VertexPoint(no); }
+
         public Point get_VertexPoint(int no)
         {
             List<FlexibleVertex> list = this.vertexs;
