@@ -1040,6 +1040,7 @@ namespace ValleLia.Math {
             Default     = Edge,
             Enabled     = Edge,
             Excluded    = None,
+            LEdgeShownSmooth = Edge, EdgeInvisible = None,
             // the names that callers write for Edge, None, Hide and FrontOnly
             A = Edge, All = Edge, Bend = Edge, Borrow = Edge, Couple = Edge, Crossline = Edge, CrossLine = Edge, Drawing = Edge, DrawLine = Edge, DrawLoop = Edge, edge03 = Edge, Edge1Overlap = Edge, edge23 = Edge, Edge2Overlap = Edge, Edge3Overlap = Edge, EF = Edge, FaceEdgeAdd = Edge, FirstNext = Edge, FrameEdge1 = Edge, FrameEdge5 = Edge, FrameEdge9 = Edge, Groove = Edge, Outline = Edge, On = Edge, Show = Edge, Third = Edge, X_P = Edge, VisibleMesh = Edge, ND = Edge, Paint = Edge, LineWithoutShade = Edge, On_AllArcIsNotDrawPenPattern = Edge, BottomFaceHalf = Edge, Inside = Edge, Outside = Edge, TransLucent = Edge,
             FaceEdgeNothing = None, NONE = None, Off = None, Edge2DOff = None, Edge3DOff = None, ValleLiaNoneEdge = None,

@@ -72,6 +72,8 @@ namespace ValleLia.Math
     /// <returns></returns>
     [System.Runtime.CompilerServices.SpecialName]
     public Point Edge(int index) { return get_Edge(index); }
+    public Line EdgeLine(int index) { return get_EdgeLine(index); }
+    public Rectangle Clone() { return this; }
 
     /// <summary>"(法線)(X方向)(中心)幅,高さ" の文字列から読む。例 "(1,0,0)(0,1,0)(0,0,0)400,300"</summary>
     public static Rectangle Parse(string text)
@@ -3284,6 +3286,8 @@ namespace ValleLia.Math
       All = InSide, Contain = InSide, INSIDE = InSide, EXIST = InSide,
       AllOutSide = OutSide, OUT = OutSide, OUTSIDE = OutSide, No = OutSide, NoContaine = OutSide, Non = OutSide, Not = OutSide, Nothing = OutSide,
       InEdge = OnLine, Intersection = OnLine, PARTIALY = OnLine, ChkCode2 = OnLine,
+      allin = InSide, AllInner = InSide, Contains = InSide, OnEdgeOrInside = InSide, Enclosed = InSide, Start = InSide, End = InSide,
+      intersect = OnLine, IntersectIn = OnLine, Overlapped = OnLine, Between = OnLine,
     }
   }
 }

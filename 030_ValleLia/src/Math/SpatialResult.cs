@@ -27,6 +27,8 @@ namespace ValleLia.Math {
     Outer = OutSide,
     OUTSIDE = OutSide,
     OutPosition = OutSide,
+    Left = InSide,
+    Begin = OnEdge,
     OutsideCrossing = OnLine,
     Overlapping = OnLine,
     Error = None,
