@@ -278,7 +278,7 @@ namespace ValleLia.Forms.Controls
         // the names that callers write for ComboBox and ListComboBox
         DropDown = ComboBox, DropDownList = ListComboBox,
         Editable = ComboBox, UserEditable = ComboBox, DropdownList = ListComboBox, Select = ListComboBox, ReadOnly = ListComboBox, Label = ListComboBox, Normal = TextBox, TextChangable = TextBox,
-        UpDownNumeric = UpDownBox, Combo = ComboBox, Dropdown = ComboBox, ComboBoxList = ListComboBox, LabelList = ListComboBox, NumericTextEdit = TextBox, Search = TextBox,
+        UpDownNumeric = UpDownBox, Combo = ComboBox, Dropdown = ComboBox, ComboBoxList = ListComboBox, LabelList = ListComboBox, NumericTextEdit = TextBox, Search = TextBox, Number = TextBox, FitOneChar = TextBox,
 
     }
 }
@@ -308,7 +308,7 @@ namespace ValleLia.Forms.Controls
 
         // the names that callers write for Double and Integer
         Length = Double, Distance = Double, PositiveDouble = Double, Number = Double, Angle = Double, DoubleValue = Double, Float = Double, Int = Integer,
-        Single = Double, WorldXY = Double, Pressure = Double, String = Text, None = Text,
+        Single = Double, WorldXY = Double, Pressure = Double, String = Text, None = Text, UserDefined = Text,
     };
 
 }
