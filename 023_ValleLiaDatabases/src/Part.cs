@@ -39,7 +39,9 @@ namespace ValleLia.Databases
 			/// <summary>
 			/// Single is the union of the Single view flags.
 			/// </summary>
-			Single = 0x20FC0u
+			Single = 0x20FC0u,
+			// the names that callers write
+			RightSide = Right, LeftSide = Left, Plan = Top,
 		}
 
 		public ViewMaskFlags ViewMask;

@@ -4054,6 +4054,7 @@ namespace ValleLia.Databases
             X = 1,
             Y = 2,
             Z = 3,
+            Unknown = None, Unregistered = None, X_UP = X,
         }
     } //class PartsItem
     #endregion //パーツ項目

@@ -34,7 +34,9 @@ namespace ValleLia.Databases
 		{
 			None,
 			NotRefer,
-			Referring
+			Referring,
+			// the names that callers write
+			OK = Referring, Resolved = Referring, NORMAL = Referring, NotExist = NotRefer, Unresolved = NotRefer, Unloaded = None, HIDDEN = None,
 		}
 
         public enum FileExistsMode
