@@ -41,7 +41,7 @@ namespace ValleLia.Tools {
         /// <summary>
         /// 所属する基準平面の名称を取得する。
         /// </summary>
-        public string BaseFloorName { get { return this.baseFloorName; } }
+        public string BaseFloorName { get { return this.IsAutoBaseFloorName ? (this.cacheSpaceBaseFloorName ?? string.Empty) : this.baseFloorName; } }
         /// <summary>
         /// このSmokeExhaustAreaの参照空間のEntityKeyを取得する。
         /// </summary>
@@ -49,7 +49,7 @@ namespace ValleLia.Tools {
         /// <summary>
         /// このSmokeExhaustAreaの面積を取得する。
         /// </summary>
-        public double AreaSize { get { return this.areaSize; } }
+        public double AreaSize { get { return this.IsAutoAreaSize ? (this.cacheSpaceAreaSize ?? this.areaSize) : this.areaSize; } }
         /// <summary>
         /// このSmokeExhaustAreaの通過風速を取得する。
         /// </summary>
@@ -151,6 +151,24 @@ namespace ValleLia.Tools {
         public void SetCacheSpaceNameUnlink() {
             this.cacheSpaceName = null;
             this.cacheSpaceNameWithIndex = null;
+        }
+        /// <summary>
+        /// 参照空間の面積を覚える（自動の面積に使う）。
+        /// </summary>
+        public void SetCacheSpaceAreaSize(double areaSize) {
+            this.cacheSpaceAreaSize = areaSize;
+        }
+        /// <summary>
+        /// 参照空間の基準平面の名称を覚える（自動の基準平面に使う）。
+        /// </summary>
+        public void SetCacheSpaceBaseFloorName(string baseFloorName) {
+            this.cacheSpaceBaseFloorName = baseFloorName;
+        }
+        /// <summary>
+        /// 参照空間との関連を解除したときに、覚えた基準平面の名称を消す。
+        /// </summary>
+        public void SetCacheSpaceBaseFloorNameUnlink() {
+            this.cacheSpaceBaseFloorName = null;
         }
         /// <summary>
         /// 同じ名前の区画と区別するために連番を付けた名前を覚える。
@@ -707,6 +725,8 @@ namespace ValleLia.Tools {
         private string name;
         private string cacheSpaceName;
         private string cacheSpaceNameWithIndex;
+        private string cacheSpaceBaseFloorName;
+        private double? cacheSpaceAreaSize;
         private string baseFloorName;
         private EntityKey referenceSpaceEntityKey;
         private double areaSize;
