@@ -3016,7 +3016,7 @@ namespace ValleLia.Entities.Facility
 				{
 					log_entityID = linkItem.ID.ToString();
 
-					PropertyInfo pi = PropertyInfos.FindInfo(propertyID);
+					PropertyInfo pi = Application.PropertyInfos.FindInfo(propertyID);
 					if (pi != null)
 						log_value = linkTarget.GetPropertyText(pi, parameterType);
 				}

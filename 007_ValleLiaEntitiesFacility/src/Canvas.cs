@@ -3288,7 +3288,7 @@ namespace ValleLia.Entities.Facility
 				aggregateDataPipeDuct.SystemPurpose = purpose.DisplayPurposeType;
 				aggregateDataPipeDuct.Purpose = purpose.Name;
 				aggregateDataPipeDuct.PurposeKey = purpose.Category + "|" + purpose.PurposeType;
-				aggregateDataPipeDuct.PurposeOrder = PurposeList.GetOrderIndex(purpose.Category, purpose.PurposeType);
+				aggregateDataPipeDuct.PurposeOrder = Application.PurposeList.GetOrderIndex(purpose.Category, purpose.PurposeType);
 			}
 			  
 			if (this.IsDesignSymbol())
@@ -4099,7 +4099,7 @@ namespace ValleLia.Entities.Facility
 			double coefficient=0;
 			// The coefficient is looked up by shape key; without a table no result is added but
 			// true is still returned.
-			PressureLossCoefficientTable table=CalculationTables.PressureLossCoefficients.GetTableByShapeKey(shapeKey,ref coefficient);
+			PressureLossCoefficientTable table=Application.CalculationTables.PressureLossCoefficients.GetTableByShapeKey(shapeKey,ref coefficient);
 			if(table!=null)
 			{
 				result.Coefficient=table.Value;

@@ -292,7 +292,7 @@ namespace ValleLia.Entities.Facility
     {
       if(node == null)
       {
-        Debug.Assert(false);
+        Application.Debug.Assert(false);
         return "";
       }
       FacilityEntity fe = facilityEntity;
@@ -316,7 +316,7 @@ namespace ValleLia.Entities.Facility
     {
       if(node == null)
       {
-        Debug.Assert(false);
+        Application.Debug.Assert(false);
         return "";
       }
       // The folder is worked out from the subset only for nodes under remake or not yet saved (ID
@@ -575,7 +575,7 @@ namespace ValleLia.Entities.Facility
       pipeInsert = 0;
       // The cut-length setting wins; the 定尺長さ / コイル長さ properties are read only when it is exactly
       // zero. The insert allowance is worked out either way.
-      double maximumLength = CutLengthSettings.get_Length(partsPath);
+      double maximumLength = Application.CutLengthSettings.get_Length(partsPath);
       var item = GetPartsItem(partsPath);
       if(maximumLength == 0.0)
       {
@@ -632,7 +632,7 @@ namespace ValleLia.Entities.Facility
       string sParameter;      
       // A cut length of exactly zero means no setting, and the part's own property is used
       // instead. A non-zero setting is returned unchanged, even if it is negative.
-      double maximumLength = CutLengthSettings.get_Length(partsPath);
+      double maximumLength = Application.CutLengthSettings.get_Length(partsPath);
       if (maximumLength == 0.0)
       {
         var item = GetPartsItem(partsPath);
@@ -689,7 +689,7 @@ namespace ValleLia.Entities.Facility
       // Lookup order for the length is the cut length for the part ID, then, for route pipes only,
       // the option cut-length key, then the 定尺長さ or コイル長さ property. A setting is used only when it
       // is above zero.
-      length = CutLengthSettings.get_Length(facilityEntity.PartsID.FullID);
+      length = Application.CutLengthSettings.get_Length(facilityEntity.PartsID.FullID);
       if (length > 0)
       {
         return length;
@@ -698,7 +698,7 @@ namespace ValleLia.Entities.Facility
       if (facilityEntity.IsRoute() && facilityEntity.IsPipe())
       {
         optionKey = facilityEntity.GetOptionCutLengthKey();
-        double optionLength = CutLengthSettings.get_Length(optionKey);
+        double optionLength = Application.CutLengthSettings.get_Length(optionKey);
         if (optionLength > 0)
         {
           return optionLength;
@@ -736,7 +736,7 @@ namespace ValleLia.Entities.Facility
       string sParameter;
       // Unlike the path overload, only a positive cut length is accepted here. A zero or negative
       // setting falls through to the part properties.
-      double maximumLength = CutLengthSettings.get_Length(facilityEntity.PartsID.FullID);
+      double maximumLength = Application.CutLengthSettings.get_Length(facilityEntity.PartsID.FullID);
       if (maximumLength > 0)
       {
         return maximumLength;

@@ -13,6 +13,7 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using SizeType = ValleLia.Entities.FacilityItems.SizeType;
 
 namespace ValleLia.Entities.Facility
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
+using View = ValleLia.Math.View;
 
 namespace ValleLia.Entities.Facility
 {

@@ -265,7 +265,7 @@ namespace ValleLia.Entities.Facility
                         if (basePurpose != null)
                         {
                             //　目的の分類がない場合、コピーをキャンセルする
-                            PurposeCategory basePC = PurposeList.GetPurposeCategory(basePurpose.PurposeType);
+                            PurposeCategory basePC = Application.PurposeList.GetPurposeCategory(basePurpose.PurposeType);
                             if (basePC != null)
                             {
                                 ChainedItem nIt = null;
@@ -283,7 +283,7 @@ namespace ValleLia.Entities.Facility
                                     {
                                         //　チェック
                                         string name = ci.PurposeName;
-                                        var purposeCategory = PurposeList.GetPurposeCategory(name);
+                                        var purposeCategory = Application.PurposeList.GetPurposeCategory(name);
                                         // A port of a different kind (pipe, duct or electric) from
                                         // the route's purpose is never chosen.
                                         if (purposeCategory == null || purposeCategory.Kind != basePC.Kind)
@@ -688,7 +688,7 @@ namespace ValleLia.Entities.Facility
                         // loop skips the rest of them after this item.
                         usePorts.AddRange(ptArea);
                         type = ci.PurposeName;
-                        var pc = PurposeList.GetPurposeCategory(type);
+                        var pc = Application.PurposeList.GetPurposeCategory(type);
                         if (pc != null)
                         {
                             if (es.ContainsKey(pc.Kind))
@@ -703,7 +703,7 @@ namespace ValleLia.Entities.Facility
                                         if (ci != null)
                                         {
                                             type = ci.PurposeName;
-                                            var pcx = PurposeList.GetPurposeCategory(type);
+                                            var pcx = Application.PurposeList.GetPurposeCategory(type);
                                             ContainerNode rNode;
                                             // For pipes other than the catch-all group, the
                                             // nearest route is accepted only if it is also
@@ -721,7 +721,7 @@ namespace ValleLia.Entities.Facility
                                                 type = ci.PurposeName;
                                                 //　配管のチェック　管内流体区分種類
                                                 var ptp = pcx.Kind;
-                                                var pit = PurposeList.GetPurposeItem(ptp, type);
+                                                var pit = Application.PurposeList.GetPurposeItem(ptp, type);
                                                 if (pit != null)
                                                 {
                                                     bool checkOK = false;
@@ -736,7 +736,7 @@ namespace ValleLia.Entities.Facility
                                                             var ep = FindEntity(nRnode.PurposeID) as Purpose;
                                                             if (ep != null)
                                                             {
-                                                                pcx = PurposeList.GetPurposeCategory(ep.PurposeType);
+                                                                pcx = Application.PurposeList.GetPurposeCategory(ep.PurposeType);
                                                                 if (pcx != null)
                                                                 {
                                                                     if (pcx.Name == "その他の配管")
@@ -746,7 +746,7 @@ namespace ValleLia.Entities.Facility
                                                                     }
                                                                     ptp = pcx.Kind;
                                                                     //　流れの向きと区分が同じならリトライしない
-                                                                    var pitCheck = PurposeList.GetPurposeItem(ptp, ep.PurposeType);
+                                                                    var pitCheck = Application.PurposeList.GetPurposeItem(ptp, ep.PurposeType);
                                                                     if (pitCheck != null)
                                                                     {
                                                                         if (pit.FlowDirection == pitCheck.FlowDirection)

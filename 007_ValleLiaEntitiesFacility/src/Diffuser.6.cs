@@ -74,7 +74,7 @@ namespace ValleLia.Entities.Facility {
           if (purpose is null) {
             purposeKeyOrder = 0;
           } else {
-            purposeKeyOrder = PurposeList.GetOrderIndex(purpose.Category, purpose.PurposeType);
+            purposeKeyOrder = Application.PurposeList.GetOrderIndex(purpose.Category, purpose.PurposeType);
           }
           aggregateData.PurposeOrder = purposeKeyOrder;
           #endregion
@@ -188,7 +188,7 @@ namespace ValleLia.Entities.Facility {
           if (purpose is null) {
             purposeKeyOrder = 0;
           } else {
-            purposeKeyOrder = PurposeList.GetOrderIndex(purpose.Category, purpose.PurposeType);
+            purposeKeyOrder = Application.PurposeList.GetOrderIndex(purpose.Category, purpose.PurposeType);
           }
           aggregateData.PurposeOrder = purposeKeyOrder;
           #endregion
@@ -273,7 +273,7 @@ namespace ValleLia.Entities.Facility {
         if (purpose is null) {
           purposeKeyOrder = 0;
         } else {
-          purposeKeyOrder = PurposeList.GetOrderIndex(purpose.Category, purpose.PurposeType);
+          purposeKeyOrder = Application.PurposeList.GetOrderIndex(purpose.Category, purpose.PurposeType);
         }
         aggregateData.PurposeOrder = purposeKeyOrder;
         #endregion

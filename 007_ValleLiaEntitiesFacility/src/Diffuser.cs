@@ -8,6 +8,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using Zone = ValleLia.Drawing.Zone;
 
 namespace ValleLia.Entities.Facility
 {

@@ -8,6 +8,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Entities.Facility
 {

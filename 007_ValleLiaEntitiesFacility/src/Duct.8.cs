@@ -116,7 +116,7 @@ namespace ValleLia.Entities.Facility
 						Color sColor = default(Color);
 						if (zoneLines != null)
 						{
-							Color checkModeUnsetEntity = SystemColors.CheckModeUnsetEntity;
+							Color checkModeUnsetEntity = Application.SystemColors.CheckModeUnsetEntity;
 							sColor = zoneLines.GetColor(sChainedItem.Point, checkModeUnsetEntity);
 						}
 
@@ -124,7 +124,7 @@ namespace ValleLia.Entities.Facility
 						Color eColor = default(Color);
 						if (zoneLines != null)
 						{
-							Color checkModeUnsetEntity2 = SystemColors.CheckModeUnsetEntity;
+							Color checkModeUnsetEntity2 = Application.SystemColors.CheckModeUnsetEntity;
 							eColor = zoneLines.GetColor(eChainedItem.Point, checkModeUnsetEntity2);
 						}
 
@@ -675,7 +675,7 @@ namespace ValleLia.Entities.Facility
 											Color flowColor = default(Color);
 											if (zoneLines != null)
 											{
-												Color checkModeUnsetEntity3 = SystemColors.CheckModeUnsetEntity;
+												Color checkModeUnsetEntity3 = Application.SystemColors.CheckModeUnsetEntity;
 												flowColor = zoneLines.GetColor(expandRouteInfo.Point, checkModeUnsetEntity3);
 											}
 											foreach (string key11 in flowPrimitives.Keys)
@@ -770,7 +770,7 @@ namespace ValleLia.Entities.Facility
 								Color markColor = default(Color);
 								if (zoneLines != null)
 								{
-									Color checkModeUnsetEntity4 = SystemColors.CheckModeUnsetEntity;
+									Color checkModeUnsetEntity4 = Application.SystemColors.CheckModeUnsetEntity;
 									markColor = zoneLines.GetColor(markItem.Point, checkModeUnsetEntity4);
 								}
 								if (sectionMarks != null)

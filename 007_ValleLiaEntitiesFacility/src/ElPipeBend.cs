@@ -973,7 +973,7 @@ namespace ValleLia.Entities.Facility
                 result = true;
                 value = this.get_PartsSystemData("略号");
             }
-            else if ((name == "PipeSize") || (SizeTable.ContainsPropertyName(name)))
+            else if ((name == "PipeSize") || (Application.SizeTable.ContainsPropertyName(name)))
             {
                 result = true;
                 if ((this.ChainedItems != null) && (this.ChainedItems.Count > 0))
@@ -1049,7 +1049,7 @@ namespace ValleLia.Entities.Facility
 
                 this.BendRadius = arc.Radius;
             }
-            else if ((name == "PipeSize") || (SizeTable.ContainsPropertyName(name)))
+            else if ((name == "PipeSize") || (Application.SizeTable.ContainsPropertyName(name)))
             {
                 double value0 = StringConvert.ToDouble(value);
                 // A zero or unreadable size is ignored but still reported as handled.
@@ -1171,7 +1171,7 @@ namespace ValleLia.Entities.Facility
         public override StringCollection GetPropertyIDs(GetPropertyIDsArg arg)
         {
             StringCollection ids = base.GetPropertyIDs(arg);
-            SizeList sizeLists = SizeTable.get_SizeLists(this.get_PartsSystemData("接続口種類①"));
+            SizeList sizeLists = Application.SizeTable.get_SizeLists(this.get_PartsSystemData("接続口種類①"));
             if (sizeLists != null)
             {
                 string s = "Route.";
@@ -1241,7 +1241,7 @@ namespace ValleLia.Entities.Facility
                 if (state == PropertyState.Normal)
                 {
                     string attr = "Route.PipeSize";
-                    SizeList sizeLists = SizeTable.get_SizeLists(this.get_PartsSystemData("接続口種類①"));
+                    SizeList sizeLists = Application.SizeTable.get_SizeLists(this.get_PartsSystemData("接続口種類①"));
                     if (sizeLists != null)
                     {
                         attr = "Route." + sizeLists.PropertyName1;

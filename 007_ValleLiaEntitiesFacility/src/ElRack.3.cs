@@ -708,7 +708,7 @@ namespace ValleLia.Entities.Facility {
         //Parameter
         // ケーブルラック
         SizeList rackSizeList =
-          SizeTable.get_SizeLists(base.get_PartsSystemData("サイズ種類"));
+          Application.SizeTable.get_SizeLists(base.get_PartsSystemData("サイズ種類"));
         if (null != rackSizeList) {
           rackWName = rackSizeList.PropertyName1;
           rackHName = rackSizeList.PropertyName2;

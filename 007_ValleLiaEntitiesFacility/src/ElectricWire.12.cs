@@ -20,6 +20,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using Bezier = ValleLia.Math.Bezier;
 using Point = ValleLia.Math.Point;
+using Matrix = ValleLia.Math.Matrix;
 
 namespace ValleLia.Entities.Facility
 {

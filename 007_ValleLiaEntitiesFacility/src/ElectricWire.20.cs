@@ -10,6 +10,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Entities.Facility
 {

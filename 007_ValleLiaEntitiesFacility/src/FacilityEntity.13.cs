@@ -617,7 +617,7 @@ namespace ValleLia.Entities.Facility
 							insertLength = 0.0;
 
 							//挿入長さの取得
-							if (!PipeInsertLengthSettings.GetInsertLength(connectFolder, mainFolder, insertTypeFull, neiborEntity.get_ChainedItem(neiborPortNo).Size.Value1, ref insertLength))
+							if (!Application.PipeInsertLengthSettings.GetInsertLength(connectFolder, mainFolder, insertTypeFull, neiborEntity.get_ChainedItem(neiborPortNo).Size.Value1, ref insertLength))
 							{
 								if (neiborEntity.GetType() == typeof(UserPart))
 								{

@@ -1024,7 +1024,7 @@ namespace ValleLia.Entities.Facility
             }
 
             // Any size-table property widens by size, the same as PipeSize.
-            if (pramname == "PipeSize" || SizeTable.ContainsPropertyName(pramname))
+            if (pramname == "PipeSize" || Application.SizeTable.ContainsPropertyName(pramname))
             {
                 GC.KeepAlive(this);
                 return Widening(1);

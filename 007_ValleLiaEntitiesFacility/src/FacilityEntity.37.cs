@@ -14,6 +14,7 @@ using Point = ValleLia.Math.Point;
 using Line = ValleLia.Primitives.Line;
 using Arc = ValleLia.Primitives.Arc;
 using EllipseArc = ValleLia.Primitives.EllipseArc;
+using Images = ValleLia.Application.Images;
 
 #pragma warning disable CS0108
 

@@ -12,6 +12,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using SizeType = ValleLia.Entities.FacilityItems.SizeType;
 
 //****************************************************************
 

@@ -642,7 +642,7 @@ namespace ValleLia.Entities.Facility
                 return ContainerNode.WorkFlag.RemakePoint;
             }
 
-            if(name == "PipeSize" || SizeTable.ContainsPropertyName(name)) {
+            if(name == "PipeSize" || Application.SizeTable.ContainsPropertyName(name)) {
                 return ContainerNode.WorkFlag.RemakeSize;
             }
 

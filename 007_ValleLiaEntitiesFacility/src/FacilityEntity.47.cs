@@ -10,6 +10,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
+using SizeType = ValleLia.Entities.FacilityItems.SizeType;
 
 namespace ValleLia.Entities.Facility
 {

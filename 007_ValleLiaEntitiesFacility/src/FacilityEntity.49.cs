@@ -13,6 +13,7 @@ using Math = System.Math;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using Line = ValleLia.Math.Line;
+using SizeType = ValleLia.Entities.FacilityItems.SizeType;
 
 namespace ValleLia.Entities.Facility
 {

@@ -355,7 +355,7 @@ namespace ValleLia.Entities.Facility
 									//用途名取得
 									var purposeName = chainitem.PurposeName;
 									var division = "ダクト";
-									var purposeItem = PurposeList.GetPurposeItem(division, purposeName);
+									var purposeItem = Application.PurposeList.GetPurposeItem(division, purposeName);
 									if (purposeItem != null)
 									{
 										point += purposeItem.BeBridgeCode;
@@ -405,7 +405,7 @@ namespace ValleLia.Entities.Facility
 									//用途名取得
 									var purposeName = chainitem.PurposeName;
 									var division = "配管";
-									var purposeItem = PurposeList.GetPurposeItem(division, purposeName);
+									var purposeItem = Application.PurposeList.GetPurposeItem(division, purposeName);
 									if (purposeItem != null)
 									{
 										point += purposeItem.BeBridgeCode;
@@ -544,7 +544,7 @@ namespace ValleLia.Entities.Facility
 					continue;
 				}
 
-				var infoname = StemTable.GetInfoName(stemCodeData);
+				var infoname = Application.StemTable.GetInfoName(stemCodeData);
 
 				var infocon = this.GetPropertyValue(key);
 				if (!string.IsNullOrEmpty(infocon))

@@ -501,7 +501,7 @@ namespace ValleLia.Entities.Facility
             var purpose = GetPurpose();
             if (purpose != null)
             {
-                var purposeItem = PurposeList.GetPurposeItem(purpose.Kind, purpose.PurposeType);
+                var purposeItem = Application.PurposeList.GetPurposeItem(purpose.Kind, purpose.PurposeType);
                 if (purposeItem != null)
                 {
                     // 内部荷重があるか

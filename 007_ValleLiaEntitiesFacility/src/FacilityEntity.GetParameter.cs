@@ -105,7 +105,7 @@ namespace ValleLia.Entities.Facility
                 if (this.IsRoute() && this.IsPipe())
                 {
                     // 現状はルート管回りのみ　
-                    var cutLength = CutLengthSettings.get_Length(PartsID.FullID);
+                    var cutLength = Application.CutLengthSettings.get_Length(PartsID.FullID);
 
                     // A zero or negative setting counts as unset, so no value is given and the
                     // lookup continues to the later branches.
@@ -142,7 +142,7 @@ namespace ValleLia.Entities.Facility
                 if (this.IsRoute() && this.IsPipe())
                 {
                     var key = this.GetOptionCutLengthKey();
-                    var coilLength = CutLengthSettings.get_Length(key);
+                    var coilLength = Application.CutLengthSettings.get_Length(key);
                     // As with the fixed length, a zero or negative coil length counts as unset.
                     if (coilLength > 0)
                     {
@@ -183,7 +183,7 @@ namespace ValleLia.Entities.Facility
                 }
 
                 // ユーザー部材概要の採番のされていない部材を取得
-                value = StemTable.GetLastCategoryNameWithCode(this.GetStemCodeNoDivide());
+                value = Application.StemTable.GetLastCategoryNameWithCode(this.GetStemCodeNoDivide());
                 GC.KeepAlive(this);
                 return (true);
             }

@@ -6,6 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Entities.Facility
 {

@@ -117,7 +117,7 @@ namespace ValleLia.Entities.Facility
                     // an empty label.
                     return null;
                 }
-                SizeList sizeLists = SizeTable.get_SizeLists(str1);
+                SizeList sizeLists = Application.SizeTable.get_SizeLists(str1);
                 if (sizeLists == null)
                 {
                     return null;
@@ -167,7 +167,7 @@ namespace ValleLia.Entities.Facility
                 string str2 = base.GetPropertyValue("サイズ種類");
                 if (!string.IsNullOrEmpty(str2))
                 {
-                    SizeList sizeLists = SizeTable.get_SizeLists(str2);
+                    SizeList sizeLists = Application.SizeTable.get_SizeLists(str2);
                     if (sizeLists != null)
                     {
                         string str3 = "";
@@ -804,7 +804,7 @@ namespace ValleLia.Entities.Facility
         {
             get
             {
-                double reynoldsNumberDuct = CalculationTables.GetReynoldsNumberDuct(this.AirVelocity, this.InnerDiameter);
+                double reynoldsNumberDuct = Application.CalculationTables.GetReynoldsNumberDuct(this.AirVelocity, this.InnerDiameter);
                 return reynoldsNumberDuct;
             }
         }
@@ -820,7 +820,7 @@ namespace ValleLia.Entities.Facility
                 {
                     return 0;
                 }
-                double frictionCoefficient = CalculationTables.GetFrictionCoefficient(roughnessDegree, this.InnerDiameter, this.ReynoldsNumber);
+                double frictionCoefficient = Application.CalculationTables.GetFrictionCoefficient(roughnessDegree, this.InnerDiameter, this.ReynoldsNumber);
                 return frictionCoefficient;
             }
         }
@@ -829,7 +829,7 @@ namespace ValleLia.Entities.Facility
         {
             get
             {
-                double pressureLossUnitDuct = CalculationTables.GetPressureLossUnitDuct(this.FrictionCoefficient, this.InnerDiameter, this.AirVelocity, this.RoughnessDegree);
+                double pressureLossUnitDuct = Application.CalculationTables.GetPressureLossUnitDuct(this.FrictionCoefficient, this.InnerDiameter, this.AirVelocity, this.RoughnessDegree);
                 return pressureLossUnitDuct;
             }
         }

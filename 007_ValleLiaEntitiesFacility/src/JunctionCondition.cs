@@ -51,10 +51,10 @@ namespace ValleLia.Entities.Facility
 				}
 
 				//	荷造りフランジ対応番号 0,1,2 分  を取り除く
-				rc = PartAttributeJudgeTable.GetConnectTypeNameWithoutPackingModify(rc);
+				rc = Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutPackingModify(rc);
         
 				//	キャンバスフランジ対応番号 100,200 分 を取り除く
-				rc = PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(rc);
+				rc = Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(rc);
 
 				return(rc); 
 			}

@@ -7,6 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Entities.FacilityItems;
 using Point = ValleLia.Math.Point;
+using Zone = ValleLia.Drawing.Zone;
 
 namespace ValleLia.Entities.Facility
 {

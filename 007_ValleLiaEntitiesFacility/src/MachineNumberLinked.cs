@@ -21,6 +21,7 @@ namespace ValleLia.Entities.Facility
 	using Calc = ValleLia.Math.Calc;
 	using Point = ValleLia.Math.Point;
 	using StringCollection = System.Collections.Specialized.StringCollection;
+	using Document = ValleLia.Drawing.Document;
 
 	/// <summary>機器番号を表すクラス。このクラスによりマークで囲まれた符号を記載します。</summary>
 	[Serializable]
@@ -2883,7 +2884,7 @@ namespace ValleLia.Entities.Facility
 			Color color = new Color();
 			if (this.CheckMode) {
 				color = base.GetDisplayCheckColor();
-				Color cmUnsetEntityColor = SystemColors.CheckModeUnsetEntity;
+				Color cmUnsetEntityColor = Application.SystemColors.CheckModeUnsetEntity;
 				// In the entity-tree check mode an unset colour is replaced with the folder colour
 				// of the first linked entity that has one. An external mark looks this up under
 				// its own external ID.
@@ -2911,7 +2912,7 @@ namespace ValleLia.Entities.Facility
 									break;
 								}
 							}
-							Color cmSetEntityColor = SystemColors.CheckModeUnsetEntity;
+							Color cmSetEntityColor = Application.SystemColors.CheckModeUnsetEntity;
 							// Stops at the first key whose items gave a colour.
 							if (color != cmSetEntityColor) {
 								break;

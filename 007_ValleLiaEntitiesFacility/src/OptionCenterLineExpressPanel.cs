@@ -7,6 +7,8 @@ namespace ValleLia.Entities.Facility
     using System.ComponentModel;
     using System.Runtime.ExceptionServices;
     using System.Windows.Forms;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using Label = System.Windows.Forms.Label;
 
     public class OptionCenterLineExpressPanel : UserControl, ILocalSettingsPanel, IDrawingExpressionPanel
     {

@@ -10,6 +10,7 @@ namespace ValleLia.Entities.Facility
     using ValleLia.Databases;
     using ValleLia.Primitives;
     using ValleLia.Math;
+    using Label = System.Windows.Forms.Label;
 
     public class OptionCenterLinePanel :
         UserControl,

@@ -9,6 +9,7 @@ namespace ValleLia.Entities.Facility
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using Label = System.Windows.Forms.Label;
 
     /// <summary>
     /// Settings page for how air outlets are drawn. ImportSettings fills the controls from the

@@ -10,6 +10,7 @@ using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Tools;
 using Rectangle = ValleLia.Math.Rectangle;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Entities.Facility
 {
@@ -289,8 +290,8 @@ namespace ValleLia.Entities.Facility
 				{
 					text = item2.Replace("(竪)", "");
 				}
-				text = PurposeList.SymbolSubSetNameToListName(text);
-				text = PurposeList.SymbolKeyNameToLanguageName(text);
+				text = Application.PurposeList.SymbolSubSetNameToListName(text);
+				text = Application.PurposeList.SymbolKeyNameToLanguageName(text);
 				// Every array must hold at least 12 values, or building the row throws.
 				object[] values = new object[13]
 				{
@@ -319,8 +320,8 @@ namespace ValleLia.Entities.Facility
 				// This reverses the name mapping in SetDataGridView. The name must map back to an
 				// existing key, or IsUse skips the row or the dictionary lookup throws.
 				string text = dataGridView.Rows[i].Cells[0].Value.ToString();
-				text = PurposeList.LanguageNameToSymbolKeyName(text);
-				text = PurposeList.ListNameToSymbolSubSetName(text);
+				text = Application.PurposeList.LanguageNameToSymbolKeyName(text);
+				text = Application.PurposeList.ListNameToSymbolSubSetName(text);
 				// Vertical keys had "(竪)" stripped for display, so it is re-added before the
 				// lookup.
 				if (mode == Modes.Vertical)

@@ -831,7 +831,7 @@ namespace ValleLia.Entities.Facility
 				return false;
 			}
 
-			bool result = PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(this.partsChainedItem.ConnectTypeName);
+			bool result = Application.PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(this.partsChainedItem.ConnectTypeName);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -847,7 +847,7 @@ namespace ValleLia.Entities.Facility
 		/// <returns></returns>
 		private string GetConnectTypeNameByCanvasTypeName(string connectTypeName, string canvasTypeName)
 		{
-			string result = PartAttributeJudgeTable.GetConnectTypeNameByCanvasTypeName(connectTypeName, canvasTypeName);
+			string result = Application.PartAttributeJudgeTable.GetConnectTypeNameByCanvasTypeName(connectTypeName, canvasTypeName);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -864,10 +864,10 @@ namespace ValleLia.Entities.Facility
 		private string GetConnectTypeNameByConnectTypeName(string connectTypeName, string newConnectTypeName)
 		{
 			// 新しい名称がキャンバスに関連しているか
-			bool newIsCanvas = PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(newConnectTypeName);
+			bool newIsCanvas = Application.PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(newConnectTypeName);
 
 			// 新しい名称がキャンバスに関連しているか
-			bool typeIsCanvas = PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(newConnectTypeName);
+			bool typeIsCanvas = Application.PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(newConnectTypeName);
 
 			// Both flags are computed from newConnectTypeName, so this condition reduces to
 			// newIsCanvas alone; the canvas name is then taken from the old connectTypeName and
@@ -891,7 +891,7 @@ namespace ValleLia.Entities.Facility
 		/// <returns></returns>
 		private string GetConnectTypeName(string connectTypeName)
 		{
-			string result = PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(connectTypeName);
+			string result = Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(connectTypeName);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -907,13 +907,13 @@ namespace ValleLia.Entities.Facility
 		private string GetCanvasTypeName(string connectTypeName)
 		{
 			// Non-canvas connect types have no canvas name and always yield an empty string.
-			if (PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(connectTypeName) == false)
+			if (Application.PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(connectTypeName) == false)
 			{
 				GC.KeepAlive(this);
 				return "";
 			}
 
-			string result = PartAttributeJudgeTable.GetCanvasTypeName(connectTypeName);
+			string result = Application.PartAttributeJudgeTable.GetCanvasTypeName(connectTypeName);
 			GC.KeepAlive(this);
 			return result;
 		}

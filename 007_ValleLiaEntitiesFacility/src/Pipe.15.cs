@@ -12,6 +12,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Entities.Facility
 {

@@ -13,6 +13,7 @@ using static ValleLia.Application;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using Line = ValleLia.Math.Line;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Entities.Facility
 {

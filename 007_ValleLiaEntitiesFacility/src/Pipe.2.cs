@@ -1206,7 +1206,7 @@ namespace ValleLia.Entities.Facility
             {
                 if ( IsDuct() )
                 {
-                    double val = CalculationTables.GetReynoldsNumberDuct(AirVelocity, InnerDiameter);
+                    double val = Application.CalculationTables.GetReynoldsNumberDuct(AirVelocity, InnerDiameter);
                     GC.KeepAlive(this);
                     return val;
                 }
@@ -1217,7 +1217,7 @@ namespace ValleLia.Entities.Facility
                 // Pipe Reynolds number depends on fluid temperature, which defaults to 20 when the
                 // setting is missing; for ducts temperature is not used.
                 double val2 = Settings.GetDouble(key, 20);
-                double ret = CalculationTables.GetReynoldsNumberPipe(FlowVelocity, InnerDiameter, val2);
+                double ret = Application.CalculationTables.GetReynoldsNumberPipe(FlowVelocity, InnerDiameter, val2);
 
                 GC.KeepAlive(this);
                 return ret;
@@ -1244,7 +1244,7 @@ namespace ValleLia.Entities.Facility
                     return 0;
                 }
 
-                double friction = CalculationTables.GetFrictionCoefficient(val, InnerDiameter, ReynoldsNumber);
+                double friction = Application.CalculationTables.GetFrictionCoefficient(val, InnerDiameter, ReynoldsNumber);
 
                 GC.KeepAlive(this);
                 return friction;
@@ -1263,12 +1263,12 @@ namespace ValleLia.Entities.Facility
 
             if ( IsDuct() )
             {
-                double val = CalculationTables.GetPressureLossUnitDuct(FrictionCoefficient, InnerDiameter, AirVelocity, RoughnessDegree);
+                double val = Application.CalculationTables.GetPressureLossUnitDuct(FrictionCoefficient, InnerDiameter, AirVelocity, RoughnessDegree);
                 GC.KeepAlive(this);
                 return val;
             }
 
-            double val2 = CalculationTables.GetPressureLossUnitPipe(FrictionCoefficient, InnerDiameter, FlowVelocity, temperature);
+            double val2 = Application.CalculationTables.GetPressureLossUnitPipe(FrictionCoefficient, InnerDiameter, FlowVelocity, temperature);
             GC.KeepAlive(this);
             return val2;
 
@@ -1287,7 +1287,7 @@ namespace ValleLia.Entities.Facility
 
                 if (IsDuct())
                 {
-                    double val1 = CalculationTables.GetPressureLossUnitDuct(FrictionCoefficient, InnerDiameter, AirVelocity, RoughnessDegree);
+                    double val1 = Application.CalculationTables.GetPressureLossUnitDuct(FrictionCoefficient, InnerDiameter, AirVelocity, RoughnessDegree);
                     GC.KeepAlive(this);
                     return val1;
                 }
@@ -1296,7 +1296,7 @@ namespace ValleLia.Entities.Facility
                 // IniDocStaticSettings.Facility.Calculation.temperature追加
                 string key = @"StaticSettings.Facility.Calculation.Temperature";
                 double val = Settings.GetDouble(key, 20);
-                double ret = CalculationTables.GetPressureLossUnitPipe(FrictionCoefficient, InnerDiameter, FlowVelocity, val);
+                double ret = Application.CalculationTables.GetPressureLossUnitPipe(FrictionCoefficient, InnerDiameter, FlowVelocity, val);
 
                 GC.KeepAlive(this);
                 return ret;
@@ -1324,7 +1324,7 @@ namespace ValleLia.Entities.Facility
                 // ducts always return 0 here.
                 double FlowCoefficient = StringConvert.ToDouble(GetPropertyValue("流量係数", "130"));
 
-                double ret = CalculationTables.GetPressureLossUnitPipeHW(FlowCoefficient, InnerDiameter, FlowVolume);
+                double ret = Application.CalculationTables.GetPressureLossUnitPipeHW(FlowCoefficient, InnerDiameter, FlowVolume);
 
                 GC.KeepAlive(this);
                 return ret;
@@ -1351,7 +1351,7 @@ namespace ValleLia.Entities.Facility
             get
             {
                 // Diameter is multiplied by MaxPaperMarkSize before the roughness correction.
-                return CalculationTables.GetRoughnessDegreeRevice( RoughnessDegree, AirVelocity, (InnerDiameter * MaxPaperMarkSize));
+                return Application.CalculationTables.GetRoughnessDegreeRevice( RoughnessDegree, AirVelocity, (InnerDiameter * MaxPaperMarkSize));
             }
         }
 

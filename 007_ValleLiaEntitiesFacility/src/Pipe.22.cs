@@ -62,7 +62,7 @@ namespace ValleLia.Entities.Facility
             if (ret == PropertyState.Normal)
             {
 				string sizeCategory = "サイズ種類";
-                Tools.SizeList sl = SizeTable.get_SizeLists(this.GetPropertyValue(sizeCategory));
+                Tools.SizeList sl = Application.SizeTable.get_SizeLists(this.GetPropertyValue(sizeCategory));
 
                 string stdSizeStr = "Route.PipeSize";
                 bool defaultWH = false;

@@ -18,6 +18,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Entities.Facility
 {

@@ -608,7 +608,7 @@ namespace ValleLia.Entities.Facility
 				keySize = this.Size.Value1;
 			}
 
-			SizeList sizeList = SizeTable.get_SizeLists(this.Size.Category);
+			SizeList sizeList = Application.SizeTable.get_SizeLists(this.Size.Category);
 			// The VP flag depends only on the size list's first property name, whichever branch
 			// picked the key size.
 			if (sizeList != null && sizeList.PropertyName1 == "Pipe_Vinyl")

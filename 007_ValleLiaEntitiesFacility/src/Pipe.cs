@@ -570,17 +570,17 @@ namespace ValleLia.Entities.Facility
                             if (IsElPipeThin())
                             {
                                 var tmpVar = "薄鋼電線管系";
-                                sl = SizeTable.get_SizeLists(tmpVar);
+                                sl = Application.SizeTable.get_SizeLists(tmpVar);
                             }
                             else if (IsElPipeThick())
                             {
                                 var tmpVar2 = "厚鋼電線管系";
-                                sl = SizeTable.get_SizeLists(tmpVar2);
+                                sl = Application.SizeTable.get_SizeLists(tmpVar2);
                             }
                             else
                             {
                                 var tmpVar3 = "サイズ種類";
-                                sl = SizeTable.get_SizeLists(GetPropertyValue(tmpVar3));
+                                sl = Application.SizeTable.get_SizeLists(GetPropertyValue(tmpVar3));
                             }
                             // With no size list for this pipe kind the label is null, not empty,
                             // so callers can tell the two apart.
@@ -812,7 +812,7 @@ namespace ValleLia.Entities.Facility
                 string sizeType = GetPropertyValue("サイズ種類");
                 if (!string.IsNullOrEmpty(sizeType))
                 {
-                    sl = SizeTable.get_SizeLists(sizeType);
+                    sl = Application.SizeTable.get_SizeLists(sizeType);
                     if (sl != null)
                     {
                         var tmpVar = "";

@@ -10,6 +10,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
+using Document = ValleLia.Drawing.Document;
 
 namespace ValleLia.Entities.Facility
 {
@@ -624,7 +625,7 @@ namespace ValleLia.Entities.Facility
                 penColor = GetDisplayCheckColor(); // 不整合箇所チェックの色を取得
                 // In entity-tree check mode, an unset circuit-number text borrows the folder
                 // colour of its linked entity instead of the unset colour.
-                if (penColor == SystemColors.CheckModeUnsetEntity && IsCircuitNumberText() && CheckModeSetting.IsEntityTreeCheckMode())
+                if (penColor == Application.SystemColors.CheckModeUnsetEntity && IsCircuitNumberText() && CheckModeSetting.IsEntityTreeCheckMode())
                 {
                     EntityTreePanel entityTreePanel;
 

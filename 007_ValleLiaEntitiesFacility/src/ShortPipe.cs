@@ -1515,7 +1515,7 @@ namespace ValleLia.Entities.Facility {
                 var tb = Application.CalculationTables;
                 // Rectangular sections are converted to an equivalent round diameter for the
                 // round-area branch.
-                num = CalculationTables.GetCircleDuctSize(this.Size.Value1, this.Size.Value2);
+                num = Application.CalculationTables.GetCircleDuctSize(this.Size.Value1, this.Size.Value2);
             }
             else {
                 num = this.Size.Value1;
@@ -1788,7 +1788,7 @@ namespace ValleLia.Entities.Facility {
             if (purpose0 == null)
                 purposeOrder = 0;
             else
-                purposeOrder = PurposeList.GetOrderIndex(purpose0.Category, purpose0.PurposeType);
+                purposeOrder = Application.PurposeList.GetOrderIndex(purpose0.Category, purpose0.PurposeType);
 
             aggregateDataPipeDuct0.PurposeOrder = purposeOrder;
 

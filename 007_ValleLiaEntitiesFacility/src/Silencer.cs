@@ -603,7 +603,7 @@ namespace ValleLia.Entities.Facility
             data.SystemPurpose = purposeInfo == null ? "未設定" : purposeInfo.DisplayPurposeType;
             data.Purpose = purposeInfo == null ? "未設定" : purposeInfo.Name;
             data.PurposeKey = purposeInfo == null ? "" : purposeInfo.Category + "|" + purposeInfo.PurposeType;
-            data.PurposeOrder = purposeInfo == null ? 0 : PurposeList.GetOrderIndex(
+            data.PurposeOrder = purposeInfo == null ? 0 : Application.PurposeList.GetOrderIndex(
                     purposeInfo.Category, purposeInfo.PurposeType);
 
             data.Item = PartsItemName;

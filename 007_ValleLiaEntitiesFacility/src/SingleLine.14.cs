@@ -6,6 +6,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Entities.Facility
 {

@@ -393,9 +393,9 @@ namespace ValleLia.Entities.Facility
         {
             UBoltSizeItem item;
             if (isVpType)
-                item = UBoltSizeTable.Find(PartsID.FullID_Original, diameter, UBoltSizeType.VpType);
+                item = Application.UBoltSizeTable.Find(PartsID.FullID_Original, diameter, UBoltSizeType.VpType);
             else
-                item = UBoltSizeTable.Find(PartsID.FullID_Original, diameter, UBoltSizeType.SekisyoType);
+                item = Application.UBoltSizeTable.Find(PartsID.FullID_Original, diameter, UBoltSizeType.SekisyoType);
             if (item == null)
                 return false;
 

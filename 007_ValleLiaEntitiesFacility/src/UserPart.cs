@@ -15,6 +15,8 @@ using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using PolygonMesh = ValleLia.Math.PolygonMesh;
 using StringCollection = System.Collections.Specialized.StringCollection;
+using PointF = System.Drawing.PointF;
+using Zone = ValleLia.Drawing.Zone;
 
 #nullable disable
 
@@ -1092,7 +1094,7 @@ namespace ValleLia.Entities.Facility
         {
             // The base class rule is checked first. Electric group keys are accepted in addition.
             if (base.IsAvailableOnDesignSymbolList()) return true;
-            bool result = AggregateInfos.IsElectricGroupKey(this.AggregateGroupKey);
+            bool result = Application.AggregateInfos.IsElectricGroupKey(this.AggregateGroupKey);
             GC.KeepAlive(this);
             return result;
         }
@@ -2451,7 +2453,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else
                 {
-                    PartsID qpartsID = ValleLia.Tools.PartsID.GetQuestionPartsID(SpotPartsTreeLanguage.Master);
+                    PartsID qpartsID = ValleLia.Tools.PartsID.GetQuestionPartsID(Application.SpotPartsTreeLanguage.Master);
                     PartsItem question = this.GetPartsItem(qpartsID);
                     // If even the question-mark part is missing, an empty list is returned, never
                     // null.
@@ -2691,7 +2693,7 @@ namespace ValleLia.Entities.Facility
                             {
                                 // The geometry comparison runs only when this debug setting is on.
                                 // Otherwise matching attributes alone return true.
-                                if (PartsSearchSettings.DebugCompareForIfcEngine)
+                                if (Application.PartsSearchSettings.DebugCompareForIfcEngine)
                                 {
                                     Primitives.Primitives prim10 = this.GetPartsItem().GetPrimitives(Part.ViewMaskFlags.All);
                                     if (this.IsExternal)
@@ -2971,7 +2973,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public void UpdatePartsStemCode()
         {
-            string type = StemTable.GetLastCategoryNameWithCode(this.GetStemCodeNoDivide());
+            string type = Application.StemTable.GetLastCategoryNameWithCode(this.GetStemCodeNoDivide());
             // 最後のステムコードで保存
             this.SetPropertyValue("PartsStemCode", type, "", PartsDataTypes.StemCode);
         }

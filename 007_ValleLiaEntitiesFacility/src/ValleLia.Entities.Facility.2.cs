@@ -17,6 +17,7 @@ namespace ValleLia.Entities.Facility {
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
     public partial class ElRack : ElRackParts, IModifyOnAxis, IRoute, IMeasureWHNotation, IDordeNoExport {
         /// <summary>

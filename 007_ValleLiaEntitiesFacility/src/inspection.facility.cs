@@ -11,6 +11,7 @@ using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Bezier = ValleLia.Math.Bezier;
 using Line = ValleLia.Math.Line;
+using PointF = System.Drawing.PointF;
 
 public partial class ElectricWire : CommonEntity, IMove, IRotate, IScale, IReverse, IModifyPoint, IBaseFloorName, IRouteInfomation, IDeleteRange
 {

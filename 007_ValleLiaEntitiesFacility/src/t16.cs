@@ -1302,7 +1302,7 @@ namespace ValleLia.Entities.Facility
 			}
 			else
 			{
-				data.PurposeOrder = PurposeList.GetOrderIndex(pp.Category, pp.PurposeType);
+				data.PurposeOrder = Application.PurposeList.GetOrderIndex(pp.Category, pp.PurposeType);
 			}
 
 

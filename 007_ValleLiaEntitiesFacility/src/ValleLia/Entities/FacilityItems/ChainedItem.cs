@@ -313,8 +313,8 @@ namespace ValleLia.Entities.FacilityItems
 				{
 					return connectType;
 				}
-				connectType = PartAttributeJudgeTable.GetConnectTypeNameWithoutPackingModify(connectType);
-				return PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(connectType);
+				connectType = Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutPackingModify(connectType);
+				return Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(connectType);
 			}
 		}
 
@@ -328,7 +328,7 @@ namespace ValleLia.Entities.FacilityItems
 					return ConnectTypeName;
 				}
 				string connectType = ConnectTypeName;
-				return PartAttributeJudgeTable.GetConnectTypeNameWithoutPackingModify(connectType);
+				return Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutPackingModify(connectType);
 			}
 		}
 
@@ -342,7 +342,7 @@ namespace ValleLia.Entities.FacilityItems
 					return ConnectTypeName;
 				}
 				string connectType = ConnectTypeName;
-				return PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(connectType);
+				return Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(connectType);
 			}
 		}
 
@@ -353,11 +353,11 @@ namespace ValleLia.Entities.FacilityItems
 			{
 				return false;
 			}
-			if (PartAttributeJudgeTable.IsFlangeConnectType(value))
+			if (Application.PartAttributeJudgeTable.IsFlangeConnectType(value))
 			{
 				return true;
 			}
-			if (PartAttributeJudgeTable.IsDuctNotchFlangeConnectType(value))
+			if (Application.PartAttributeJudgeTable.IsDuctNotchFlangeConnectType(value))
 			{
 				return true;
 			}
@@ -373,7 +373,7 @@ namespace ValleLia.Entities.FacilityItems
 		// パッキン付きのフランジかの判断
 		public static bool IsPackingConnectType(string value)
 		{
-			if (PartAttributeJudgeTable.IsFlangeConnectType(value))
+			if (Application.PartAttributeJudgeTable.IsFlangeConnectType(value))
 			{
 				// The force flag makes every flange count as packed, even ones marked as not
 				// needing packing.
@@ -399,7 +399,7 @@ namespace ValleLia.Entities.FacilityItems
 		// フレアフランジ接続かの判断
 		public static bool IsFlareConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsFlareConnectType(value);
+			return Application.PartAttributeJudgeTable.IsFlareConnectType(value);
 		}
 
 		// フレアフランジ接続かの判断
@@ -411,7 +411,7 @@ namespace ValleLia.Entities.FacilityItems
 		// フランジ接続かの判断
 		public static bool IsFlangeConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsFlangeConnectType(value);
+			return Application.PartAttributeJudgeTable.IsFlangeConnectType(value);
 		}
 
 		// フランジ接続かの判断
@@ -423,7 +423,7 @@ namespace ValleLia.Entities.FacilityItems
 		// 純水フランジかどうか
 		public static bool IsFlangePureWaterConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsFlangePureWaterConnectType(value);
+			return Application.PartAttributeJudgeTable.IsFlangePureWaterConnectType(value);
 		}
 
 		// 純水フランジかどうか
@@ -435,7 +435,7 @@ namespace ValleLia.Entities.FacilityItems
 		// ユニオン用フランジかどうか
 		public static bool IsFlangeUnionConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsFlangeUnionConnectType(value);
+			return Application.PartAttributeJudgeTable.IsFlangeUnionConnectType(value);
 		}
 
 		// ユニオン用フランジかどうか
@@ -447,7 +447,7 @@ namespace ValleLia.Entities.FacilityItems
 		// CF用フランジかどうか
 		public static bool IsFlangeCFConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsFlangeCFConnectType(value);
+			return Application.PartAttributeJudgeTable.IsFlangeCFConnectType(value);
 		}
 
 		// CF用フランジかどうか
@@ -459,19 +459,19 @@ namespace ValleLia.Entities.FacilityItems
 		// フランジタイプの取得
 		public static bool IsFlangeConnectType_JoiningMethod(string value)
 		{
-			return PartAttributeJudgeTable.IsFlangeConnectType_JoiningMethod(value);
+			return Application.PartAttributeJudgeTable.IsFlangeConnectType_JoiningMethod(value);
 		}
 
 		// 溶接かどうか
 		public static bool IsWeldConnectType_JoiningMethod(string value)
 		{
-			return PartAttributeJudgeTable.IsWeldConnectType_JoiningMethod(value);
+			return Application.PartAttributeJudgeTable.IsWeldConnectType_JoiningMethod(value);
 		}
 
 		// 根元おねじ継手かどうか
 		public static bool IsNejiConnectType_JoiningMethod(string value)
 		{
-			return PartAttributeJudgeTable.IsNejiConnectType_JoiningMethod(value);
+			return Application.PartAttributeJudgeTable.IsNejiConnectType_JoiningMethod(value);
 		}
 
 		// 内パッキン付きのフランジかの判断
@@ -503,8 +503,8 @@ namespace ValleLia.Entities.FacilityItems
 		// ガスケットの接続種別かどうか
 		public static bool IsGasketConnectType(string value)
 		{
-			if (PartAttributeJudgeTable.IsCircleDuctFlangeConnectType(value) ||		// 丸ダクト用フランジ
-				PartAttributeJudgeTable.IsRectDuctFlangeConnectType(value))			// 矩形ダクト用フランジ
+			if (Application.PartAttributeJudgeTable.IsCircleDuctFlangeConnectType(value) ||		// 丸ダクト用フランジ
+				Application.PartAttributeJudgeTable.IsRectDuctFlangeConnectType(value))			// 矩形ダクト用フランジ
 			{
 				return true;
 			}
@@ -533,55 +533,55 @@ namespace ValleLia.Entities.FacilityItems
 		// ラバー型フレキ接続かどうかの判断
 		public bool IsRubberbandConnectType()
 		{
-			return PartAttributeJudgeTable.IsRubberbandConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsRubberbandConnectType(ConnectTypeName);
 		}
 
 		// 機械式継ぎ手かどうかの判断
 		public bool IsMechanicalConnectType()
 		{
-			return PartAttributeJudgeTable.IsMechanicalConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsMechanicalConnectType(ConnectTypeName);
 		}
 
 		// GJ継手かどうかの判断
 		public bool IsMechanicalGJConnectType()
 		{
-			return PartAttributeJudgeTable.IsMechanicalGJConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsMechanicalGJConnectType(ConnectTypeName);
 		}
 
 		// 冊構接続かどうかの判断
 		public bool IsDelWeldConnectType()
 		{
-			return PartAttributeJudgeTable.IsDelWeldConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsDelWeldConnectType(ConnectTypeName);
 		}
 
 		// 溶接接続かどうかの判断
 		public bool IsWeldConnectType()
 		{
-			return PartAttributeJudgeTable.IsWeldConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsWeldConnectType(ConnectTypeName);
 		}
 
 		// 内面溶接タイプかどうかの判断
 		public bool IsInnerWeldConnectType()
 		{
-			return PartAttributeJudgeTable.IsInnerWeldConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsInnerWeldConnectType(ConnectTypeName);
 		}
 
 		// ハウジング継手かどうかの判断
 		public bool IsHousingConnectType()
 		{
-			return PartAttributeJudgeTable.IsHousingConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsHousingConnectType(ConnectTypeName);
 		}
 
 		// GB規格クランプ継手かどうかの判断
 		public bool IsGBStandardClampConnectType()
 		{
-			return PartAttributeJudgeTable.IsGBStandardClampConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsGBStandardClampConnectType(ConnectTypeName);
 		}
 
 		// クランプ継手かどうかの判断
 		public bool IsClampConnectType()
 		{
-			return PartAttributeJudgeTable.IsClampConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsClampConnectType(ConnectTypeName);
 		}
 
 		// ダクトフランジかの判断
@@ -601,25 +601,25 @@ namespace ValleLia.Entities.FacilityItems
 		// ダクトフランジかの判断
 		public static bool IsRectDuctFlangeConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsRectDuctFlangeConnectType(value);
+			return Application.PartAttributeJudgeTable.IsRectDuctFlangeConnectType(value);
 		}
 
 		// ダクトフランジかの判断
 		public bool IsRectDuctFlangeConnectType()
 		{
-			return PartAttributeJudgeTable.IsRectDuctFlangeConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsRectDuctFlangeConnectType(ConnectTypeName);
 		}
 
 		// 円ダクトフランジかの判断
 		public static bool IsCircleDuctFlangeConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsCircleDuctFlangeConnectType(value);
+			return Application.PartAttributeJudgeTable.IsCircleDuctFlangeConnectType(value);
 		}
 
 		// 円ダクトフランジかの判断
 		public bool IsCircleDuctFlangeConnectType()
 		{
-			return PartAttributeJudgeTable.IsCircleDuctFlangeConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsCircleDuctFlangeConnectType(ConnectTypeName);
 		}
 
 		// 首無しフランジかの判断
@@ -639,31 +639,31 @@ namespace ValleLia.Entities.FacilityItems
 		// 円ダクト首無しフランジかの判断
 		public bool IsCircleNeckConnectType()
 		{
-			return PartAttributeJudgeTable.IsCircleNeckConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsCircleNeckConnectType(ConnectTypeName);
 		}
 
 		// 矩形ダクト首無しフランジかの判断
 		public bool IsRectNeckConnectType()
 		{
-			return PartAttributeJudgeTable.IsRectNeckConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsRectNeckConnectType(ConnectTypeName);
 		}
 
 		// スパイラルダクト接続かの判断
 		public bool IsSpiralDuctConnectType()
 		{
-			return PartAttributeJudgeTable.IsSpiralDuctConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsSpiralDuctConnectType(ConnectTypeName);
 		}
 
 		// 絞り接続かどうかの判断
 		public bool IsConstrictionConnectType()
 		{
-			return PartAttributeJudgeTable.IsConstrictionConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsConstrictionConnectType(ConnectTypeName);
 		}
 
 		// 電気接続かどうかの判断
 		public bool IsElRackFittingConnectType()
 		{
-			return PartAttributeJudgeTable.IsElRackFittingConnectType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsElRackFittingConnectType(ConnectTypeName);
 		}
 
 		// 桝接続かどうかの判断
@@ -755,7 +755,7 @@ namespace ValleLia.Entities.FacilityItems
 			{
 				return false;
 			}
-			return PartAttributeJudgeTable.IsSUSmateHousingType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsSUSmateHousingType(ConnectTypeName);
 		}
 
 		// SUSメイトハウジングオス型のパーツであるかを判定
@@ -769,13 +769,13 @@ namespace ValleLia.Entities.FacilityItems
 			{
 				return false;
 			}
-			return PartAttributeJudgeTable.IsSUSmateHousingType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsSUSmateHousingType(ConnectTypeName);
 		}
 
 		// キャンバス関連のパーツであるかを判定
 		public static bool IsDuctCanvasRelatedConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(value);
+			return Application.PartAttributeJudgeTable.IsDuctCanvasRelatedConnectType(value);
 		}
 
 		// キャンバス関連のパーツであるかを判定
@@ -787,7 +787,7 @@ namespace ValleLia.Entities.FacilityItems
 		// キャンバス合板付き寸法であるかを判定
 		public static bool IsDuctCanvasNecessaryConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsDuctCanvasNecessaryConnectType(value);
+			return Application.PartAttributeJudgeTable.IsDuctCanvasNecessaryConnectType(value);
 		}
 
 		// キャンバス合板付き寸法であるかを判定
@@ -799,7 +799,7 @@ namespace ValleLia.Entities.FacilityItems
 		// キャンバス合板が対象外であるかを判定
 		public static bool IsDuctCanvasUnnecessaryConnectType(string value)
 		{
-			return PartAttributeJudgeTable.IsDuctCanvasUnnecessaryConnectType(value);
+			return Application.PartAttributeJudgeTable.IsDuctCanvasUnnecessaryConnectType(value);
 		}
 
 		// キャンバス合板が対象外であるかを判定
@@ -811,7 +811,7 @@ namespace ValleLia.Entities.FacilityItems
 		// バスダクトSSTエッジフランジタイプであるかを判定
 		public bool IsBusDuctSSTEdgeFlangeType()
 		{
-			return PartAttributeJudgeTable.IsBusDuctSSTEdgeFlangeType(ConnectTypeName);
+			return Application.PartAttributeJudgeTable.IsBusDuctSSTEdgeFlangeType(ConnectTypeName);
 		}
 
 		// 一方向の設定かどうか
@@ -2970,25 +2970,25 @@ namespace ValleLia.Entities.FacilityItems
 				ConnectTypeNameWithoutModify != item.ConnectTypeNameWithoutModify)
 			{
 				// 接続種別が異なる場合は伸縮管（凸）のオス側が必要
-				bool convex = (PartAttributeJudgeTable.IsExpansionPipeConvexConnectType(ConnectTypeName) && InsertTypeName == "オス") ||
-							  (PartAttributeJudgeTable.IsExpansionPipeConvexConnectType(item.ConnectTypeName) && item.InsertTypeName == "オス");
+				bool convex = (Application.PartAttributeJudgeTable.IsExpansionPipeConvexConnectType(ConnectTypeName) && InsertTypeName == "オス") ||
+							  (Application.PartAttributeJudgeTable.IsExpansionPipeConvexConnectType(item.ConnectTypeName) && item.InsertTypeName == "オス");
 				if (!convex)
 				{
 					return false;
 				}
 				bool sameExpansion = false;
-				if (PartAttributeJudgeTable.IsDuctileCastIronPipeTExpansionType(ConnectTypeName) &&
-					PartAttributeJudgeTable.IsDuctileCastIronPipeTExpansionType(item.ConnectTypeName))
+				if (Application.PartAttributeJudgeTable.IsDuctileCastIronPipeTExpansionType(ConnectTypeName) &&
+					Application.PartAttributeJudgeTable.IsDuctileCastIronPipeTExpansionType(item.ConnectTypeName))
 				{
 					sameExpansion = true;
 				}
-				if (PartAttributeJudgeTable.IsDuctileCastIronPipeGXExpansionType(ConnectTypeName) &&
-					PartAttributeJudgeTable.IsDuctileCastIronPipeGXExpansionType(item.ConnectTypeName))
+				if (Application.PartAttributeJudgeTable.IsDuctileCastIronPipeGXExpansionType(ConnectTypeName) &&
+					Application.PartAttributeJudgeTable.IsDuctileCastIronPipeGXExpansionType(item.ConnectTypeName))
 				{
 					sameExpansion = true;
 				}
-				if (PartAttributeJudgeTable.IsDuctileCastIronPipeNSExpansionType(ConnectTypeName) &&
-					PartAttributeJudgeTable.IsDuctileCastIronPipeNSExpansionType(item.ConnectTypeName))
+				if (Application.PartAttributeJudgeTable.IsDuctileCastIronPipeNSExpansionType(ConnectTypeName) &&
+					Application.PartAttributeJudgeTable.IsDuctileCastIronPipeNSExpansionType(item.ConnectTypeName))
 				{
 					sameExpansion = true;
 				}
@@ -3029,10 +3029,10 @@ namespace ValleLia.Entities.FacilityItems
 		public bool CanConnectSubset(string construction, string gender, string material)
 		{
 			string connectType = ConnectTypeNameWithoutModify;
-			string compType = PartAttributeJudgeTable.GetConnectTypeNameWithoutPackingModify(construction);
-			compType = PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(compType);
+			string compType = Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutPackingModify(construction);
+			compType = Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify(compType);
 			// Two rectangular duct flanges match whatever their flange names say.
-			if (PartAttributeJudgeTable.IsRectDuctFlangeConnectType(construction) && this.IsRectDuctFlangeConnectType())
+			if (Application.PartAttributeJudgeTable.IsRectDuctFlangeConnectType(construction) && this.IsRectDuctFlangeConnectType())
 			{
 				connectType = "";
 				compType = "";
