@@ -9,7 +9,7 @@ namespace ValleLia.Commands.General
     /// <summary>
     /// 雲マーク作成コマンド
     /// </summary>
-    public class CloudMarkCreate : ValleLia.Commands.General.Command
+    public class CloudMarkCreate : ValleLia.Commands.Command
     {
         /// <summary>
         /// 点指定

@@ -9,7 +9,6 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Tools;
 
-using Graphics=ValleLia.Shading.Graphics;
 using ValleLia.Entities.General;
 namespace ValleLia.Commands.General
 {

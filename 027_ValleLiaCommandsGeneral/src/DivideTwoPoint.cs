@@ -154,7 +154,7 @@ namespace ValleLia.Commands.General
                     this.entities = this.selectEntity.GetEntities();
 
                     // 選択モード
-                    if (this.DrawingMode == DrawingModeFlags.Paper)
+                    if (this.DrawingMode == DrawingMode.Paper)
                     {
                         this.selectPoint.SelectMode = SelectPoint.SelectModeFlags.Drawing;
                     }

@@ -8,7 +8,6 @@ using ValleLia.Entities.General;
 using ValleLia.Tools;
 using System.Windows.Forms;
 using MathPoint = ValleLia.Math.Point;
-using MathVector = ValleLia.Math.Vector;
 using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
 using Viewport = ValleLia.Drawing.Viewport;

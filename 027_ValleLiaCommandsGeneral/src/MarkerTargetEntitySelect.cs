@@ -7,7 +7,6 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
-using Graphics = ValleLia.Shading.Graphics;
 
 namespace ValleLia.Commands.General
 {

@@ -57,7 +57,7 @@ namespace ValleLia.Commands.General
 			this.command = command;
 
 			// The edge mark starts as None. InitContextPanel later overwrites it by index.
-			this.comboBoxEdgeMark.SelectedEdgeMarkName = EdgeMarkTemplateShapes.None.ToString();
+			this.comboBoxEdgeMark.SelectedEdgeMarkName = ValleLia.Drawing.EdgeMark.Type.None.ToString();
 
 			this.SetSumVisible(false);
 

@@ -16,7 +16,6 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 
-using Graphics=ValleLia.Shading.Graphics;
 using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.General

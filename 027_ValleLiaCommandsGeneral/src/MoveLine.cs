@@ -113,8 +113,8 @@ namespace ValleLia.Commands.General
 			{
 				foreach (Databases.MeasureLinkItem item in linkItems)
 				{
-					string name = MatchType.GetParameterName(item.Parameter1);
-					int lineIndex = MatchType.GetParameterParenthesisToInt(item.Parameter1);
+					string name = StringConvert.GetParameterName(item.Parameter1);
+					int lineIndex = StringConvert.GetParameterParenthesisToInt(item.Parameter1);
 					if (name.StartsWith("OnLine"))
 					{
 						PointArray points = polyfaceSolid.Polyface.GetPoints();

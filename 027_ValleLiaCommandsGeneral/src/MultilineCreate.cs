@@ -59,7 +59,7 @@ namespace ValleLia.Commands.General
 
                 // Rounded edges need a joint arc at each vertex. It starts with zero radius and
                 // zero angles, and is deleted on Enter if it is never given a shape.
-                if (panel.LineEdgeType != LineEdgeType.Cut)
+                if (panel.LineEdgeType != MultilineCreatePanel.EdgeType.Edge)
                 {
                     arc = (Arc)CreateEntity(typeof(Arc));
                     arc.SetCommonMode(tempPoint.Layout, tempPoint.Viewport, DesignPanel.ModelMode, tempPoint.BaseFloor);

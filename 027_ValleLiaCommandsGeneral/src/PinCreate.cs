@@ -45,7 +45,7 @@ namespace ValleLia.Commands.General
 		{
 			selectEntity.Clear();
 			AddLayerPanel(LayerPanelValueType.Current, PinMarkerLayerInitialKey);
-			AddHeightPanel(HeightPanelDefaultItem.Figure3D);
+			AddHeightPanel("Figure3D");
 
 			this.selectPoint = new SelectPoint();
 			this.selectPoint.SelectMode = SelectPoint.SelectModeFlags.BasePoint;

@@ -86,7 +86,7 @@ namespace ValleLia.Commands.General
 			this.selectVectorOnAxis = new SelectVectorOnAxis();
 			this.selectTracker = new SelectTracker();
 
-			if (this.DrawingMode == DrawingAndDesign.ModelSpace) {
+			if (this.DrawingMode == DrawingMode.Model) {
 				this.selectPoint.SelectMode = SelectPoint.SelectModeFlags.Entity;
 				this.editselectEntity.SelectMode = SelectEntity.SelectModeFlags.Entity;
 			}

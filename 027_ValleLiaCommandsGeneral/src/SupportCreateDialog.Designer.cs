@@ -9,7 +9,7 @@ using Matrix = ValleLia.Math.Matrix;
 
 namespace ValleLia.Commands.General
 {
-	partial class SupportCreateDialog
+	partial class SupportCreateDialog : Form
 	{
 		/// <summary>
 		/// 必要なデザイナ変数です。

@@ -940,6 +940,47 @@ namespace ValleLia.Commands.General
 		}
 
 		/// <summary>
+		/// 文字要素を生成
+		/// </summary>
+		/// <param name="layout">配置デバイス</param>
+		/// <param name="viewport">ビューポート</param>
+		/// <param name="penWidth">線幅</param>
+		/// <param name="fontSetting">文字の書式</param>
+		private Text CreateTextEntity(Layout layout, Viewport viewport, short penWidth, SystemDiagramFontSetting fontSetting)
+		{
+			// 要素を新規で作成
+			Text entity = (Text)this.CreateEntity(typeof(Text));
+
+			// 共通のモードを設定
+			entity.SetCommonMode(layout, viewport, this.DesignPanel.ModelMode);
+
+			// レイヤーを設定
+			entity.LayerID = this.GetLayerID();
+
+			// 線要素を設定
+			entity.PenColor = this.DesignPanel.Color;
+			entity.PenWidth = penWidth;
+			entity.PenPattern = this.DesignPanel.Pattern;
+
+			// 書式を設定
+			TextFormatSetting format = fontSetting.TextFormat;
+			entity.StandardScale = fontSetting.StandardScale;
+			entity.FontName = format.FamilyName;
+			entity.Bold = format.Bold;
+			entity.Italic = format.Italic;
+			entity.Size = format.TextSize;
+			entity.FontRatio = format.Magnification;
+			entity.CharVacancy = format.Space;
+			entity.LineVacancy = format.LineSpace;
+			entity.HorizontalMargin = format.LeftRightMargin;
+			entity.VerticalMargin = format.TopBottomMargin;
+			entity.Background = fontSetting.Background;
+
+			GC.KeepAlive(this);
+			return entity;
+		}
+
+		/// <summary>
 		/// 基準線を階段室で分割する
 		/// </summary>
 		/// <param name="shaft">階段室の矩形情報</param>

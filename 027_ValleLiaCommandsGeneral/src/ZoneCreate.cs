@@ -14,7 +14,6 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLiaApplication = ValleLia.Application;
 using Message = ValleLia.Application.Message;
-using Segment = ValleLia.Math.Segment;
 using Point = ValleLia.Math.Point;
 using RouteInfomationText = ValleLia.Entities.Facility.RouteInfomationText;
 using StringCollection = System.Collections.Specialized.StringCollection;
@@ -100,10 +99,10 @@ namespace ValleLia.Commands.General
             // デザインパネル更新
             this.AddDesignPanel(DesignPanelValueType.ColorPattern | DesignPanelValueType.Width | DesignPanelValueType.Pattern, false, true, true, true, false);
             // サブコマンドパネル追加
-            this.AddPanel(this.panel, PanelPositions.CommandBottom);
+            this.AddPanel(this.panel);
             // 各パネル追加
-            this.AddPanel(this.settingPanel, PanelPositions.CommandBottom);
-            this.AddPanel(this.attributePanel, PanelPositions.CommandBottom);
+            this.AddPanel(this.settingPanel);
+            this.AddPanel(this.attributePanel);
 
             // 各パネルイベントを登録
             this.panel.PanelChanged += new EventHandler(this.PanelChanged);
