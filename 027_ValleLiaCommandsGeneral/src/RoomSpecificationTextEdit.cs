@@ -643,44 +643,44 @@ namespace ValleLia.Commands.General
                 // its width and up by its full height.
                 switch (text.BaseAlignment)
                 {
-                    case Text.Alignment.LowerLeft:
+                    case Drawing.Text.Alignment.BottomLeft:
                         {
                             loc.Offset(0, -this.textBoxPanel.Height);
                         }
                         break;
-                    case Text.Alignment.LowerCenter:
+                    case Drawing.Text.Alignment.BottomCenter:
                         {
                             loc.Offset(-this.textBoxPanel.Width / 2, -this.textBoxPanel.Height);
                         }
                         break;
-                    case Text.Alignment.LowerRight:
+                    case Drawing.Text.Alignment.BottomRight:
                         {
                             loc.Offset(-this.textBoxPanel.Width, -this.textBoxPanel.Height);
                         }
                         break;
-                    case Text.Alignment.MiddleLeft:
+                    case Drawing.Text.Alignment.MiddleLeft:
                         {
                             loc.Offset(0, -this.textBoxPanel.Height / 2);
                         }
                         break;
-                    case Text.Alignment.MiddleCenter:
+                    case Drawing.Text.Alignment.MiddleCenter:
                         {
                             loc.Offset(-this.textBoxPanel.Width / 2, -this.textBoxPanel.Height / 2);
                         }
                         break;
-                    case Text.Alignment.MiddleRight:
+                    case Drawing.Text.Alignment.MiddleRight:
                         {
                             loc.Offset(-this.textBoxPanel.Width, -this.textBoxPanel.Height / 2);
                         }
                         break;
-                    case Text.Alignment.UpperLeft:
+                    case Drawing.Text.Alignment.TopLeft:
                         break;
-                    case Text.Alignment.UpperCenter:
+                    case Drawing.Text.Alignment.TopCenter:
                         {
                             loc.Offset(-this.textBoxPanel.Width / 2, 0);
                         }
                         break;
-                    case Text.Alignment.UpperRight:
+                    case Drawing.Text.Alignment.TopRight:
                         {
                             loc.Offset(-this.textBoxPanel.Width, 0);
                         }

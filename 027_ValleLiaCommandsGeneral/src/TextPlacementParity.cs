@@ -289,32 +289,32 @@ public class TextPlacementParity : Command
             {
                 switch ( alignment )
                 {
-                    case Text.Alignment.TopLeft:
-                        alignment = Text.Alignment.TopRight;
+                    case Drawing.Text.Alignment.TopLeft:
+                        alignment = Drawing.Text.Alignment.TopRight;
                         break;
-                    case Text.Alignment.TopCenter:
-                        alignment = Text.Alignment.MiddleRight;
+                    case Drawing.Text.Alignment.TopCenter:
+                        alignment = Drawing.Text.Alignment.MiddleRight;
                         break;
-                    case Text.Alignment.TopRight:
-                        alignment = Text.Alignment.BottomRight;
+                    case Drawing.Text.Alignment.TopRight:
+                        alignment = Drawing.Text.Alignment.BottomRight;
                         break;
-                    case Text.Alignment.MiddleLeft:
-                        alignment = Text.Alignment.TopCenter;
+                    case Drawing.Text.Alignment.MiddleLeft:
+                        alignment = Drawing.Text.Alignment.TopCenter;
                         break;
-                    case Text.Alignment.MiddleCenter:
-                        alignment = Text.Alignment.MiddleCenter;
+                    case Drawing.Text.Alignment.MiddleCenter:
+                        alignment = Drawing.Text.Alignment.MiddleCenter;
                         break;
-                    case Text.Alignment.MiddleRight:
-                        alignment = Text.Alignment.BottomCenter;
+                    case Drawing.Text.Alignment.MiddleRight:
+                        alignment = Drawing.Text.Alignment.BottomCenter;
                         break;
-                    case Text.Alignment.BottomLeft:
-                        alignment = Text.Alignment.TopLeft;
+                    case Drawing.Text.Alignment.BottomLeft:
+                        alignment = Drawing.Text.Alignment.TopLeft;
                         break;
-                    case Text.Alignment.BottomCenter:
-                        alignment = Text.Alignment.MiddleLeft;
+                    case Drawing.Text.Alignment.BottomCenter:
+                        alignment = Drawing.Text.Alignment.MiddleLeft;
                         break;
-                    case Text.Alignment.BottomRight:
-                        alignment = Text.Alignment.BottomLeft;
+                    case Drawing.Text.Alignment.BottomRight:
+                        alignment = Drawing.Text.Alignment.BottomLeft;
                         break;
                     default:
                         break;
@@ -354,25 +354,25 @@ public class TextPlacementParity : Command
                 if ( selp.X > op.X )
                 {
                     if (
-                        alignment == Text.Alignment.TopRight ||
-                        alignment == Text.Alignment.MiddleRight ||
-                        alignment == Text.Alignment.BottomRight )
+                        alignment == Drawing.Text.Alignment.TopRight ||
+                        alignment == Drawing.Text.Alignment.MiddleRight ||
+                        alignment == Drawing.Text.Alignment.BottomRight )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Text.Alignment.TopLeft ||
-                        alignment == Text.Alignment.MiddleLeft ||
-                        alignment == Text.Alignment.BottomLeft )
+                        alignment == Drawing.Text.Alignment.TopLeft ||
+                        alignment == Drawing.Text.Alignment.MiddleLeft ||
+                        alignment == Drawing.Text.Alignment.BottomLeft )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
                     else if (
-                        alignment == Text.Alignment.TopCenter ||
-                        alignment == Text.Alignment.MiddleCenter ||
-                        alignment == Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.TopCenter ||
+                        alignment == Drawing.Text.Alignment.MiddleCenter ||
+                        alignment == Drawing.Text.Alignment.BottomCenter )
                     {
                         // Centred alignments anchor at the midpoint of the two projected points,
                         // whichever way round they were picked.
@@ -383,23 +383,23 @@ public class TextPlacementParity : Command
                 }
                 else
                 {
-                    if ( alignment == Text.Alignment.TopRight ||
-                        alignment == Text.Alignment.MiddleRight ||
-                        alignment == Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.TopRight ||
+                        alignment == Drawing.Text.Alignment.MiddleRight ||
+                        alignment == Drawing.Text.Alignment.BottomRight )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
-                    else if ( alignment == Text.Alignment.TopLeft ||
-                        alignment == Text.Alignment.MiddleLeft ||
-                        alignment == Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
+                        alignment == Drawing.Text.Alignment.MiddleLeft ||
+                        alignment == Drawing.Text.Alignment.BottomLeft )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
-                    else if ( alignment == Text.Alignment.TopCenter ||
-                        alignment == Text.Alignment.MiddleCenter ||
-                        alignment == Text.Alignment.BottomCenter )
+                    else if ( alignment == Drawing.Text.Alignment.TopCenter ||
+                        alignment == Drawing.Text.Alignment.MiddleCenter ||
+                        alignment == Drawing.Text.Alignment.BottomCenter )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -411,25 +411,25 @@ public class TextPlacementParity : Command
             {
                 if ( selp.X > op.X )
                 {
-                    if ( alignment == Text.Alignment.TopRight ||
-                        alignment == Text.Alignment.MiddleRight ||
-                        alignment == Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.TopRight ||
+                        alignment == Drawing.Text.Alignment.MiddleRight ||
+                        alignment == Drawing.Text.Alignment.BottomRight )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
                     else if ( 
-                        alignment == Text.Alignment.TopLeft ||
-                        alignment == Text.Alignment.MiddleLeft ||
-                        alignment == Text.Alignment.BottomLeft )
+                        alignment == Drawing.Text.Alignment.TopLeft ||
+                        alignment == Drawing.Text.Alignment.MiddleLeft ||
+                        alignment == Drawing.Text.Alignment.BottomLeft )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Text.Alignment.TopCenter ||
-                        alignment == Text.Alignment.MiddleCenter ||
-                        alignment == Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.TopCenter ||
+                        alignment == Drawing.Text.Alignment.MiddleCenter ||
+                        alignment == Drawing.Text.Alignment.BottomCenter )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -438,25 +438,25 @@ public class TextPlacementParity : Command
                 }
                 else
                 {
-                    if ( alignment == Text.Alignment.TopRight ||
-                        alignment == Text.Alignment.MiddleRight ||
-                        alignment == Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.TopRight ||
+                        alignment == Drawing.Text.Alignment.MiddleRight ||
+                        alignment == Drawing.Text.Alignment.BottomRight )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Text.Alignment.TopLeft ||
-                        alignment == Text.Alignment.MiddleLeft ||
-                        alignment == Text.Alignment.BottomLeft )
+                        alignment == Drawing.Text.Alignment.TopLeft ||
+                        alignment == Drawing.Text.Alignment.MiddleLeft ||
+                        alignment == Drawing.Text.Alignment.BottomLeft )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
                     else if ( 
-                        alignment == Text.Alignment.TopCenter ||
-                        alignment == Text.Alignment.MiddleCenter ||
-                        alignment == Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.TopCenter ||
+                        alignment == Drawing.Text.Alignment.MiddleCenter ||
+                        alignment == Drawing.Text.Alignment.BottomCenter )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -468,24 +468,24 @@ public class TextPlacementParity : Command
             {
                 if ( selp.Y > op.Y )
                 {
-                    if ( alignment == Text.Alignment.TopRight ||
-                        alignment == Text.Alignment.MiddleRight ||
-                        alignment == Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.TopRight ||
+                        alignment == Drawing.Text.Alignment.MiddleRight ||
+                        alignment == Drawing.Text.Alignment.BottomRight )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
-                    else if ( alignment == Text.Alignment.TopLeft ||
-                        alignment == Text.Alignment.MiddleLeft ||
-                        alignment == Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
+                        alignment == Drawing.Text.Alignment.MiddleLeft ||
+                        alignment == Drawing.Text.Alignment.BottomLeft )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
                     else if ( 
-                        alignment == Text.Alignment.TopCenter ||
-                        alignment == Text.Alignment.MiddleCenter ||
-                        alignment == Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.TopCenter ||
+                        alignment == Drawing.Text.Alignment.MiddleCenter ||
+                        alignment == Drawing.Text.Alignment.BottomCenter )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -495,24 +495,24 @@ public class TextPlacementParity : Command
                 }
                 else
                 {
-                    if ( alignment == Text.Alignment.TopRight ||
-                        alignment == Text.Alignment.MiddleRight ||
-                        alignment == Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.TopRight ||
+                        alignment == Drawing.Text.Alignment.MiddleRight ||
+                        alignment == Drawing.Text.Alignment.BottomRight )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
-                    else if ( alignment == Text.Alignment.TopLeft ||
-                        alignment == Text.Alignment.MiddleLeft ||
-                        alignment == Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
+                        alignment == Drawing.Text.Alignment.MiddleLeft ||
+                        alignment == Drawing.Text.Alignment.BottomLeft )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Text.Alignment.TopCenter ||
-                        alignment == Text.Alignment.MiddleCenter ||
-                        alignment == Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.TopCenter ||
+                        alignment == Drawing.Text.Alignment.MiddleCenter ||
+                        alignment == Drawing.Text.Alignment.BottomCenter )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -526,24 +526,24 @@ public class TextPlacementParity : Command
             {
                 if ( selp.Y > op.Y )
                 {
-                    if ( alignment == Text.Alignment.TopRight ||
-                        alignment == Text.Alignment.MiddleRight ||
-                        alignment == Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.TopRight ||
+                        alignment == Drawing.Text.Alignment.MiddleRight ||
+                        alignment == Drawing.Text.Alignment.BottomRight )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
-                    else if ( alignment == Text.Alignment.TopLeft ||
-                        alignment == Text.Alignment.MiddleLeft ||
-                        alignment == Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
+                        alignment == Drawing.Text.Alignment.MiddleLeft ||
+                        alignment == Drawing.Text.Alignment.BottomLeft )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Text.Alignment.TopCenter ||
-                        alignment == Text.Alignment.MiddleCenter ||
-                        alignment == Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.TopCenter ||
+                        alignment == Drawing.Text.Alignment.MiddleCenter ||
+                        alignment == Drawing.Text.Alignment.BottomCenter )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -553,23 +553,23 @@ public class TextPlacementParity : Command
                 }
                 else
                 {
-                    if ( alignment == Text.Alignment.TopRight ||
-                        alignment == Text.Alignment.MiddleRight ||
-                        alignment == Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.TopRight ||
+                        alignment == Drawing.Text.Alignment.MiddleRight ||
+                        alignment == Drawing.Text.Alignment.BottomRight )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
-                    else if ( alignment == Text.Alignment.TopLeft ||
-                        alignment == Text.Alignment.MiddleLeft ||
-                        alignment == Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
+                        alignment == Drawing.Text.Alignment.MiddleLeft ||
+                        alignment == Drawing.Text.Alignment.BottomLeft )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
-                    else if ( alignment == Text.Alignment.TopCenter ||
-                        alignment == Text.Alignment.MiddleCenter ||
-                        alignment == Text.Alignment.BottomCenter )
+                    else if ( alignment == Drawing.Text.Alignment.TopCenter ||
+                        alignment == Drawing.Text.Alignment.MiddleCenter ||
+                        alignment == Drawing.Text.Alignment.BottomCenter )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;

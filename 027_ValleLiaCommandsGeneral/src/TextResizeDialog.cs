@@ -60,31 +60,31 @@ namespace ValleLia.Commands.General
             this.init = false;
 
             // 倍率コンボボックスの設定
-            var valueList = ValleLia.Application.ValleLiaApplication.ValueLists["Percent"];
+            var valueList = ValleLia.Application.ValueLists["Percent"];
             // If a value list is missing, its combo box stays empty and the dialog still opens.
             if( valueList != null)
             {
                 this.comboBoxWithHeadlineRatio.Items.AddRange(valueList.GetValueArray());
             }
 
-            valueList = ValleLia.Application.ValleLiaApplication.ValueLists["BooleanDoCancel"];
+            valueList = ValleLia.Application.ValueLists["BooleanDoCancel"];
             if( valueList != null)
             {
                 this.comboBoxWithHeadlineBold.Items.AddRange(valueList.GetNameArray());
             }
 
-            valueList = ValleLia.Application.ValleLiaApplication.ValueLists["BooleanDoCancel"];
+            valueList = ValleLia.Application.ValueLists["BooleanDoCancel"];
             if( valueList != null)
             {
                 this.comboBoxWithHeadlineItalic.Items.AddRange(valueList.GetNameArray());
             }
 
-            valueList = ValleLia.Application.ValleLiaApplication.ValueLists["TextSizePaper"];
+            valueList = ValleLia.Application.ValueLists["TextSizePaper"];
             if( valueList != null)
             {
                 this.comboBoxWithHeadlineSize.Items.AddRange(valueList.GetValueArray());
             }
-            valueList = ValleLia.Application.ValleLiaApplication.ValueLists["ScaleDenominator"];
+            valueList = ValleLia.Application.ValueLists["ScaleDenominator"];
             if( valueList != null)
             {
                 this.comboBoxStandardScale.Items.AddRange(valueList.GetValueArray());
@@ -92,7 +92,7 @@ namespace ValleLia.Commands.General
 
             // 1.0 is the default until a caller assigns the view scale.
             this.ViewScale = 1.0;
-            ValleLiaApplication.ToolTip.Set( this.spuitButton, "TextResizeDialog.spuitButton");
+            ValleLia.Application.ToolTip.Set( this.spuitButton, "TextResizeDialog.spuitButton");
 
             // 図面データで縮尺を使うかどうかで『文字の大きさの変更』の用紙文字寸法を
             // 入力必須にするかどうかを切り替える
@@ -682,10 +682,10 @@ namespace ValleLia.Commands.General
             int index;
             TextFormatSetting textFormatSetting;
 
-            int listCount = ValleLia.Application.ValleLiaApplication.TextFormatSettings.Count;
+            int listCount = ValleLia.Application.TextFormatSettings.Count;
             for (index = 0; index < listCount; index++)
             {
-                textFormatSetting = ValleLia.Application.ValleLiaApplication.TextFormatSettings[index];
+                textFormatSetting = ValleLia.Application.TextFormatSettings[index];
                 string formatName = textFormatSetting.FormatName;
 
                 this.contextMenuStripSizeSet.Items.Add(
