@@ -258,6 +258,69 @@ namespace ValleLia.Entities.General
 			return symbolListEditCellDataList;
 		}
 
+		/// <summary>
+		/// Puts the symbols recorded by GetSymbolListEditCellDataList back into their cells after
+		/// the chart's rows or columns changed: each symbol moves by the shift of its cell's
+		/// centre, and the symbols of deleted cells (or cells no longer in the chart) are deleted.
+		/// </summary>
+		public void UpdateDesignSymbol(SymbolListEditCellDataList symbolListEditCellDataList)
+		{
+			if (symbolListEditCellDataList == null || symbolListEditCellDataList.Count == 0 || this.HaveWorkBook()) {
+				return;
+			}
+			double scale = 1.0;
+			Matrix transformMatrix = Matrix.Identity;
+			Matrix reverseMatrix = Matrix.Identity;
+			if (this.CurrentViewport != null && this.IsModel) {
+				transformMatrix = this.CurrentViewport.TransformMatrix;
+				reverseMatrix = this.CurrentViewport.TransformReverseMatrix;
+				if (this.chartForm.Scaling && this.CurrentViewport.TransformScale != 0.0) {
+					scale = 1.0 / this.CurrentViewport.TransformScale;
+				}
+			}
+			Math.Point xAxis = this.Vector * transformMatrix;
+			Math.Point yAxis = -this.YVector * transformMatrix;
+			Math.Point origin = this.BasePoint * transformMatrix;
+			foreach (SymbolListEditCellData item in symbolListEditCellDataList) {
+				if (item.SymbolEntities == null) {
+					continue;
+				}
+				int row = item.Address.RowIndex;
+				int column = item.Address.ColumnIndex;
+				if (item.Deleted || row < 0 || column < 0 || row >= this.chartForm.Rows.Count || column >= this.chartForm.Columns.Count) {
+					foreach (object obj in item.SymbolEntities) {
+						((DbEntity)obj).Delete();
+					}
+					continue;
+				}
+				double rowOffset = 0.0;
+				for (int i = 0; i < row; i++) {
+					rowOffset += this.chartForm.Rows.get_Height(i) * scale;
+				}
+				double columnOffset = 0.0;
+				for (int j = 0; j < column; j++) {
+					columnOffset += this.chartForm.Columns.get_Width(j) * scale;
+				}
+				Math.Point cellStart = origin + xAxis * columnOffset + yAxis * rowOffset;
+				Math.Point cellEnd = origin + xAxis * (columnOffset + this.chartForm.Columns.get_Width(column) * scale) + yAxis * (rowOffset + this.chartForm.Rows.get_Height(row) * scale);
+				Math.Point center = (cellStart + cellEnd) * 0.5 * reverseMatrix;
+				Math.Point v = center - item.BaseCenterPoint;
+				if (v.IsNear()) {
+					continue;
+				}
+				MoveArg moveArg = new MoveArg();
+				moveArg.MoveVector = v;
+				foreach (object obj in item.SymbolEntities) {
+					IMove symbol = obj as IMove;
+					if (symbol != null) {
+						symbol.Move(moveArg);
+					}
+				}
+				item.BaseCenterPoint = center;
+			}
+			GC.KeepAlive(this);
+		}
+
 		public void MoveGroupEntityByScale(double scaleX, double scaleY)
 		{
 			DbEntities groupEntities = this.GetGroupEntities();
