@@ -34,6 +34,10 @@ namespace ValleLia.Commands
         public bool FixHeightOnCanMove;
         public bool FixWidthOnCanMove;
 
+        public DataLinkFrameData()
+        {
+        }
+
         public DataLinkFrameData(DataLinkSpreadsheetGearView view, string id, int sheetIndex, int row, int column, int width, int height, Color color)
         {
             this.View = view;
@@ -44,6 +48,13 @@ namespace ValleLia.Commands
             this.Width = width;
             this.Height = height;
             this.Color = color;
+        }
+
+        /// <summary>Whether the frame shares a cell with the block of cells given.</summary>
+        public bool Intersected(int row, int column, int width, int height)
+        {
+            return this.Row < row + height && row < this.Row + this.Height
+                && this.Column < column + width && column < this.Column + this.Width;
         }
 
         /// <summary>Whether the frame may stand where it is now, given the trial frames that overlap it.</summary>
