@@ -27,8 +27,8 @@ namespace ValleLia.Primitives
 			Triangle,
 			Diamond,
 			SizedCircle,
-			// decoration names that 010's text entity compares with; no decoration of this part
-			// is drawn under them
+			// decoration names that 010's text entity and the chart commands use; no decoration of
+			// this part is drawn under them
 			Outer = 9,
 			Enclose,
 			SideLine,
@@ -36,6 +36,7 @@ namespace ValleLia.Primitives
 			OuterUnderline,
 			Enclosure,
 			SquareCut,
+			OverLine,		// compared with by 027's chart format dialog, set by 026's spiral duct chart
 		}
 
 		public enum DrawingType
