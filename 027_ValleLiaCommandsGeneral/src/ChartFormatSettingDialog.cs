@@ -11,6 +11,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
+using DecorationType = ValleLia.Primitives.Text.DecorationType;
 
 namespace ValleLia.Commands.General
 {

@@ -9,6 +9,7 @@ using ValleLia.Databases;
 using static ValleLia.Primitives.Text;
 using static ValleLia.Application;
 using ValleLia.Entities.Architecture;
+using DecorationType = ValleLia.Primitives.Text.DecorationType;
 
 namespace ValleLia.Commands.General
 {

@@ -23,6 +23,7 @@ using ExternalPropertySettings = ValleLia.Tools.ExternalPropertySettings;
 using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
 using Viewport = ValleLia.Drawing.Viewport;
+using DecorationType = ValleLia.Primitives.Text.DecorationType;
 
 namespace ValleLia.Commands.General
 {
