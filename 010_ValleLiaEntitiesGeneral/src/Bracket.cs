@@ -3404,7 +3404,7 @@ namespace ValleLia.Entities.General
 				if (Colors.IsEnableIndex(penColor))
 				{
 					int index = this.penColor;
-					this.cgColor = (uint)Colors.get_Item(index).Color.ToArgb();
+					this.cgColor = (uint)Colors[index].Color.ToArgb();
 				}
 				else
 				{

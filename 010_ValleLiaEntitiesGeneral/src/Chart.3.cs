@@ -711,7 +711,7 @@ namespace ValleLia.Entities.General
 		public static void SetExcelValueForMarkerTarget(Database database, SSG.IWorkbook workBook, DataLinkExcelSetting excelSetting, DataLinkDrawingMarkerOrder markerOrder, ISystemMarker marker, string propertyID, DataLinkWidenAttrItem widen, DataLinkCellAddress addr0, DataLinkMarkerValueDictionary cells)
 		{
 			string[] values = null;
-			StringCollection sids = ValleLia.Application.PropertyInfos.GetSameIDs(propertyID);
+			Tools.StringCollection sids = ValleLia.Application.PropertyInfos.GetSameIDs(propertyID);
 			if (sids != null)
 			{
 				string restrictItemID = null;

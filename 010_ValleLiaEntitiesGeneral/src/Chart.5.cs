@@ -658,7 +658,7 @@ namespace ValleLia.Entities.General
 				int colorIndex = this.penColor;
 				if (ValleLia.Application.Colors.IsEnableIndex(colorIndex)) {
 					int index = this.penColor;
-					System.Drawing.Color color = ValleLia.Application.Colors.get_Item(index).Color;
+					System.Drawing.Color color = ValleLia.Application.Colors[index].Color;
 					this.cgColor = (uint)color.ToArgb();
 				} else {
 					this.cgColor = 0U;

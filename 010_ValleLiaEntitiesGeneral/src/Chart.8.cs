@@ -472,7 +472,7 @@ namespace ValleLia.Entities.General
             attrItem = null;
             // Every property ID that counts as the same as propertyID is tried, and the first one
             // with a setting wins.
-            StringCollection sameIDs = Application.PropertyInfos.GetSameIDs(propertyID);
+            Tools.StringCollection sameIDs = Application.PropertyInfos.GetSameIDs(propertyID);
             if (sameIDs == null)
             {
                 GC.KeepAlive(this);

@@ -287,7 +287,7 @@ namespace ValleLia.Entities.General
 			}
 
 			// 図面プロパティからDotCADの設定値を引く
-			StringCollection sameIDs = Application.PropertyInfos.GetSameIDs(propertyID);
+			Tools.StringCollection sameIDs = Application.PropertyInfos.GetSameIDs(propertyID);
 			if (sameIDs != null)
 			{
 				// 図面プロパティが存在する場合

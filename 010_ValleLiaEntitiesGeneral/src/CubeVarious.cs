@@ -2638,7 +2638,7 @@ namespace ValleLia.Entities.General
                 point *= matrix;
                 point *= drawingSurface.TransformScale;
             }
-            System.Drawing.PointF pointF = point;
+            System.Drawing.PointF pointF = (System.Drawing.PointF)point;
             rc.AddSearchRange(pointF);
             return rc;
         }

@@ -1944,7 +1944,7 @@ public class CylinderBend : CommonEntity
         }
 
         var basePt = p;
-        drawEntity.AddSearchRange(basePt);
+        drawEntity.AddSearchRange((System.Drawing.PointF)basePt);
         GC.KeepAlive(this);
         return drawEntity;
     }

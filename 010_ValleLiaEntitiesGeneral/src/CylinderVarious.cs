@@ -2714,7 +2714,7 @@ namespace ValleLia.Entities.General
                 position *= drawingSurface.TransformMatrix;
                 position *= drawingSurface.TransformScale;
             }
-            System.Drawing.PointF searchPosition = position;
+            System.Drawing.PointF searchPosition = (System.Drawing.PointF)position;
             retDrawEntity.AddSearchRange(searchPosition);
 
             GC.KeepAlive(this);

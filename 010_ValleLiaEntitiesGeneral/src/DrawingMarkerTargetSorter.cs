@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Math;
-using StringCollection = System.Collections.Specialized.StringCollection;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Entities.General {
 	#region DrawingMarkerTargetSorter

@@ -1041,7 +1041,7 @@ namespace ValleLia.Entities.General
 				pt *= mt;
 				pt *= drawingSurface.TransformScale;
 			}
-			System.Drawing.PointF ptf = pt;
+			System.Drawing.PointF ptf = (System.Drawing.PointF)pt;
 			entity.AddSearchRange(ptf);
 			return entity;
 		}

@@ -616,13 +616,13 @@ namespace ValleLia.Entities.General
         [System.Runtime.CompilerServices.IndexerName("Radius")]
         public double this[int i]
         {
-            get { return this.primitive.get_Radius(i); }
+            get { return this.primitive[i]; }
             set
             {
-                if (this.primitive.get_Radius(i) != value)
+                if (this.primitive[i] != value)
                 {
                     base.Backup();
-                    this.primitive.set_Radius(i, value);
+                    this.primitive[i] = value;
                 }
             }
         }

@@ -965,7 +965,7 @@ namespace ValleLia.Entities.General
                 bp *= mx;
                 bp *= drawingSurface.TransformScale;
             }
-            System.Drawing.PointF spt = bp;
+            System.Drawing.PointF spt = (System.Drawing.PointF)bp;
             e.AddSearchRange(spt);
             GC.KeepAlive(this);
             return e;

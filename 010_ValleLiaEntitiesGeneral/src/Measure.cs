@@ -6149,7 +6149,7 @@ namespace ValleLia.Entities.General
         {
           // 描画面に垂直な場合はダミー点のみ描画
           var dummyPoint = new Primitives.Point();
-          Math.Point offsetPoint1 = this.primitive.get_OffsetPoint1(drawingSurface);
+          Math.Point offsetPoint1 = this.primitive[drawingSurface];
           Math.Point offsetPoint0 = this.primitive.get_OffsetPoint0(drawingSurface);
           Math.Point measurePoint1 = this.MeasurePoint1;
           dummyPoint.Location = (this.MeasurePoint0 + measurePoint1 + offsetPoint0 + offsetPoint1) / 4;
@@ -6307,7 +6307,7 @@ namespace ValleLia.Entities.General
       trackers.Add(tracker);
 
       // 終点側引出長
-      destPoint = this.primitive.get_OffsetPoint1(drawingSurface);
+      destPoint = this.primitive[drawingSurface];
       Math.Point vector3 = this.YVector * -1;
 
       tracker = this.CreateModifyNoMenuOnAxisTracker(drawingSurface, PrmName.get_OffsetPoints(1), destPoint, destPoint, vector3, SystemColorNo.ModifyTracker3);
@@ -6322,7 +6322,7 @@ namespace ValleLia.Entities.General
 
       // 両側の引出長
       Math.Point dragPoint0 = this.primitive.get_OffsetPoint0(drawingSurface);
-      Math.Point dragPoint1 = this.primitive.get_OffsetPoint1(drawingSurface);
+      Math.Point dragPoint1 = this.primitive[drawingSurface];
 
       Math.Point center = (dragPoint0 + dragPoint1) / 2;
       double dragLength = (this.DragLengthS + this.DragLengthE) / 2;
@@ -6355,7 +6355,7 @@ namespace ValleLia.Entities.General
 
       // 終点側測定点
       midCenter = this.MeasurePoint1;
-      Math.Point point = (this.primitive.get_OffsetPoint1(drawingSurface) + midCenter) / 2;
+      Math.Point point = (this.primitive[drawingSurface] + midCenter) / 2;
       Math.Point cutVector = this.Vector;
 
       tracker = this.CreateModifyMeasureOnAxisTracker(drawingSurface, "MeasureRightPoint", point, point, cutVector);
@@ -6442,7 +6442,7 @@ namespace ValleLia.Entities.General
       // 引出線がない場合、またはリンクがない場合は回転と移動トラッカを作成
       if ((Calc.IsNearZero(this.DragLengthS) || this.HideDrag0) && (Calc.IsNearZero(this.DragLengthE) || this.HideDrag1) || (base.CountLinkageItem() == 0))
       {
-        Math.Point center1 = (this.MeasurePoint0 + this.MeasurePoint1 + this.primitive.get_OffsetPoint0(drawingSurface) + this.primitive.get_OffsetPoint1(drawingSurface)) / 4;
+        Math.Point center1 = (this.MeasurePoint0 + this.MeasurePoint1 + this.primitive.get_OffsetPoint0(drawingSurface) + this.primitive[drawingSurface]) / 4;
         Math.Point vector = -this.Vector;
         Math.Point normal = this.Normal;
         tracker = this.CreateRotateTracker(drawingSurface, center1, base.GetRotateTrackerAngle(normal, vector, drawingSurface));

@@ -422,7 +422,7 @@ namespace ValleLia.Entities.General
                     index = this.penColor;
                     // Stores the palette colour as a signed ARGB int reinterpreted as uint, the
                     // same form NotifyLinkage writes, so both sources compare and save alike.
-                    this.cgColor = (uint)Colors.get_Item(index).Color.ToArgb();
+                    this.cgColor = (uint)Colors[index].Color.ToArgb();
                 }
                 else
                 {

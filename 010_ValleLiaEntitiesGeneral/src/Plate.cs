@@ -1717,7 +1717,7 @@ namespace ValleLia.Entities.General
 			// when that index is valid, and 0 otherwise.
 			if (!reader.ReadUInt32("CGColor", ref cgColor)) {
 				if (Colors.IsEnableIndex(penColor)) {
-					cgColor = (uint)Colors.get_Item(penColor).Color.ToArgb();
+					cgColor = (uint)Colors[penColor].Color.ToArgb();
 				} else {
 					cgColor = 0;
 				}

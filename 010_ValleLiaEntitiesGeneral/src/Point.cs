@@ -282,7 +282,7 @@ namespace ValleLia.Entities.General
 				if (ValleLia.Application.Colors.IsEnableIndex(colorIndex))
 				{
 					colorIndex = this.primitive.PenColor;
-					this.cgColor = (UInt32)(ValleLia.Application.Colors.get_Item(colorIndex).Color.ToArgb());
+					this.cgColor = (UInt32)(ValleLia.Application.Colors[colorIndex].Color.ToArgb());
 				}
 				else
 				{

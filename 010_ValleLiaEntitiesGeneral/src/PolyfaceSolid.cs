@@ -1028,19 +1028,19 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                PolyfaceSolidVertexType vertexType = this.primitive.get_VertexType(index);
+                PolyfaceSolidVertexType vertexType = this.primitive[index];
                 System.GC.KeepAlive(this);
                 return vertexType;
             }
             set
             {
-                if (this.primitive.get_VertexType(index) == value)
+                if (this.primitive[index] == value)
                 {
                     System.GC.KeepAlive(this);
                     return;
                 }
 
-                this.primitive.set_VertexType(index, value);
+                this.primitive[index] = value;
                 System.GC.KeepAlive(this);
             }
         }
@@ -1932,7 +1932,7 @@ namespace ValleLia.Entities.General
         {
             for (int i = 0; i < this.primitive.VertexCount; i++)
             {
-                this.primitive.set_VertexType(i, PolyfaceSolidVertexType.Normal);
+                this.primitive[i] = PolyfaceSolidVertexType.Normal;
             }
 
             System.GC.KeepAlive(this);
@@ -2994,7 +2994,7 @@ namespace ValleLia.Entities.General
             PointArray pointsOfLower = this.primitive.GetPointsOfLower();
             for (int i = 0; i < pointsOfLower.Count; i++)
             {
-                if (this.primitive.get_VertexType(i) == PolyfaceSolidVertexType.Normal)
+                if (this.primitive[i] == PolyfaceSolidVertexType.Normal)
                 {
                     Math.Point vector = this.Vector;
                     Math.Point wkposition2 = this.Normal;
@@ -3122,7 +3122,7 @@ namespace ValleLia.Entities.General
                         num37 = i + 1;
                     }
 
-                    if (this.primitive.get_VertexType(i) == PolyfaceSolidVertexType.Normal && this.primitive.get_VertexType(num37) == PolyfaceSolidVertexType.Normal)
+                    if (this.primitive[i] == PolyfaceSolidVertexType.Normal && this.primitive[num37] == PolyfaceSolidVertexType.Normal)
                     {
                         Tracker tracker = this.CreateMoveLineOfPolyfaceSolidTracker(drawingSurface, i);
                         trackers.Add(tracker);
@@ -3868,7 +3868,7 @@ namespace ValleLia.Entities.General
                 Math.Point offset = arg.Vector * arg.Value;
                 point.op_AdditionAssignment(offset);
                 this.primitive.SetPoint(index, point);
-                if (this.primitive.get_VertexType(index) == PolyfaceSolidVertexType.Arc)
+                if (this.primitive[index] == PolyfaceSolidVertexType.Arc)
                 {
                     int previousIndex = index - 1;
                     if (previousIndex < 0)
@@ -3891,7 +3891,7 @@ namespace ValleLia.Entities.General
                     Math.Line chord = new Math.Line(startPoint, endPoint);
                     if (Calc.IsNearZero(chord.DistanceXY(middlePoint)))
                     {
-                        this.primitive.set_VertexType(index, PolyfaceSolidVertexType.Normal);
+                        this.primitive[index] = PolyfaceSolidVertexType.Normal;
                     }
                 }
             }

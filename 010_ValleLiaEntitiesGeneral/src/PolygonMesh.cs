@@ -1226,7 +1226,7 @@ namespace ValleLia.Entities.General {
 				// A vertex outside the search range is still stored in points and drawPoints,
 				// because the edge loop below looks it up by index.
 				if(drawingSurface.SearchPointInfo != null) {
-					System.Drawing.PointF searchPoint = drawPoint;
+					System.Drawing.PointF searchPoint = (System.Drawing.PointF)drawPoint;
 					if(!drawingSurface.SearchPointInfo.SearchRange.Contains(searchPoint)) {
 						continue;
 					}

@@ -559,7 +559,7 @@ namespace ValleLia.Entities.General
                 // The point is taken to screen units the same way as the tracker vector, so the
                 // label follows pan and zoom.
                 Math.Point p = this.Point * m * drawingSurface.TransformScale;
-                PointF pf = p;
+                PointF pf = (PointF)p;
                 elem.Set(ts.CreateDrawingData(), pf, 0, (float)drawingSurface.TransformScale);
                 rc.AddTextItem(elem);
             }

@@ -861,7 +861,7 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                var result = primitive.get_Angle(index);
+                var result = primitive[index];
                 GC.KeepAlive(this);
                 return result;
             }

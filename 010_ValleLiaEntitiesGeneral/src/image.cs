@@ -1474,7 +1474,7 @@ namespace ValleLia.Entities.General
                         {
                             tm = drawingSurface.TransformMatrix;
                             var offset = -(ExternalBasePoint * tm * drawingSurface.TransformScale);
-                            System.Drawing.PointF pt = offset;
+                            System.Drawing.PointF pt = (System.Drawing.PointF)offset;
                             drawrange.Offset(pt);
                         }
                         // Only the visible part of the page is rasterized. The exported primitive
