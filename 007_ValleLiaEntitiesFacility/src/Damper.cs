@@ -2344,7 +2344,7 @@ namespace ValleLia.Entities.Facility
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool IsReviceChainedItemNormal()
+        protected override bool IsReviceChainedItemNormal()
         {
             return false;
         }

@@ -476,7 +476,7 @@ bool              insulation          = true;
   defaultOffSetHeight = 250.0;
  }
 
- insulationThickness = Application.SpotPartsComboBoxValue.get_Item("Insulation").Default;
+ insulationThickness = Application.SpotPartsComboBoxValue["Insulation"].Default;
 
  // Round outlets store box size and elevation per folder and item, so each size keeps its own
  // values.
@@ -510,7 +510,7 @@ bool              insulation          = true;
   defaultOffSetHeight = 250.0;
  }
 
- insulationThickness = Application.SpotPartsComboBoxValue.get_Item("Insulation").Default;
+ insulationThickness = Application.SpotPartsComboBoxValue["Insulation"].Default;
 
  itemParametersKey   = parametersKey + "." + partsItem.FolderID + "." + partsItem.ItemID + ".";
 
@@ -531,12 +531,12 @@ bool              insulation          = true;
 
          // These two lookups are made but their values are not used; width and height are derived
          // from the outlet size below.
-         Application.SpotPartsComboBoxValue.get_Item(key + "BoxWidth");
-         Application.SpotPartsComboBoxValue.get_Item(key + "BoxHeight");
+         Application.SpotPartsComboBoxValue[key + "BoxWidth"];
+         Application.SpotPartsComboBoxValue[key + "BoxHeight"];
 
-  double boxDepth     = Application.SpotPartsComboBoxValue.get_Item(key + "BoxDepth"     ).Default;
-  insulationThickness = Application.SpotPartsComboBoxValue.get_Item(key + "BoxInsulation").Default;
-  defaultOffSetHeight = Application.SpotPartsComboBoxValue.get_Item(key + "NeckLength"   ).Default;
+  double boxDepth     = Application.SpotPartsComboBoxValue[key + "BoxDepth"     ].Default;
+  insulationThickness = Application.SpotPartsComboBoxValue[key + "BoxInsulation"].Default;
+  defaultOffSetHeight = Application.SpotPartsComboBoxValue[key + "NeckLength"   ].Default;
 
   length          = Application.Parameters.GetDouble(parametersKey + "comboBoxWithHeadline1", length);
   // The box is the length plus at least 100 mm, rounded up to 50; a length of 2000 gives 2100.
@@ -577,11 +577,11 @@ bool              insulation          = true;
   const double c_diffuserSize2 = 300;
   double height = StringConvert.ToDouble(partsItem.GetPropertyValue("縦サイズ", c_diffuserSize2.ToString()));
 
-  double boxWidth     = Application.SpotPartsComboBoxValue.get_Item(key + "BoxWidth"     ).Default;
-  double boxHeight    = Application.SpotPartsComboBoxValue.get_Item(key + "BoxHeight"    ).Default;
-  double boxDepth     = Application.SpotPartsComboBoxValue.get_Item(key + "BoxDepth"     ).Default;
-  insulationThickness = Application.SpotPartsComboBoxValue.get_Item(key + "BoxInsulation").Default;
-  defaultOffSetHeight = Application.SpotPartsComboBoxValue.get_Item(key + "NeckLength"   ).Default;
+  double boxWidth     = Application.SpotPartsComboBoxValue[key + "BoxWidth"     ].Default;
+  double boxHeight    = Application.SpotPartsComboBoxValue[key + "BoxHeight"    ].Default;
+  double boxDepth     = Application.SpotPartsComboBoxValue[key + "BoxDepth"     ].Default;
+  insulationThickness = Application.SpotPartsComboBoxValue[key + "BoxInsulation"].Default;
+  defaultOffSetHeight = Application.SpotPartsComboBoxValue[key + "NeckLength"   ].Default;
 
   width     = Application.Parameters.GetDouble(parametersKey + "comboBoxWithHeadline2", width);
   height    = Application.Parameters.GetDouble(parametersKey + "comboBoxWithHeadline1", height);
@@ -603,11 +603,11 @@ bool              insulation          = true;
 
   double height = StringConvert.ToDouble(partsItem.GetPropertyValue("縦サイズ", ((double)300).ToString()));
 
-  double boxWidth     = Application.SpotPartsComboBoxValue.get_Item(key + "BoxWidth"     ).Default;
-  double boxHeight    = Application.SpotPartsComboBoxValue.get_Item(key + "BoxHeight"    ).Default;
-  double boxDepth     = Application.SpotPartsComboBoxValue.get_Item(key + "BoxDepth"     ).Default;
-  insulationThickness = Application.SpotPartsComboBoxValue.get_Item(key + "BoxInsulation").Default;
-  defaultOffSetHeight = Application.SpotPartsComboBoxValue.get_Item(key + "NeckLength"   ).Default;
+  double boxWidth     = Application.SpotPartsComboBoxValue[key + "BoxWidth"     ].Default;
+  double boxHeight    = Application.SpotPartsComboBoxValue[key + "BoxHeight"    ].Default;
+  double boxDepth     = Application.SpotPartsComboBoxValue[key + "BoxDepth"     ].Default;
+  insulationThickness = Application.SpotPartsComboBoxValue[key + "BoxInsulation"].Default;
+  defaultOffSetHeight = Application.SpotPartsComboBoxValue[key + "NeckLength"   ].Default;
 
   // Smoke boxes default to no insulation unless a stored setting turns it on.
   insulation = false;

@@ -497,7 +497,7 @@ namespace ValleLia.Entities.Facility
             return true;
         }
 
-        public override bool IsReviceConnctType()
+        protected override bool IsReviceConnctType()
         {
             return true;
         }

@@ -1565,7 +1565,7 @@ namespace ValleLia.Entities.Facility
             return false;
         }
 
-        protected virtual List<object> GetDefaultData()
+        public virtual List<object> GetDefaultData()
         {
             var list = GetDataList();
             GC.KeepAlive(this);

@@ -1472,13 +1472,13 @@ namespace ValleLia.Entities.Facility
         }
         /// <summary>ラック化項目リスト数</summary>
         /// <returns></returns>
-        protected virtual int GetElRackChainedCount()
+        public virtual int GetElRackChainedCount()
         {
             // The base has no ports. Each subclass returns its port count, and the size loops do
             // nothing until it does.
             return (0);
         }
-        protected virtual bool IsSizeSwap()
+        public virtual bool IsSizeSwap()
         {
             return false;
         }

@@ -1987,12 +1987,12 @@ namespace ValleLia.Entities.Facility
         }
         #endregion
 
-        protected override int GetElRackChainedCount()
+        public override int GetElRackChainedCount()
         {
             return 2;
         }
 
-        protected override bool IsSizeSwap()
+        public override bool IsSizeSwap()
         {
             const string BUSDUCT_BOX = "Facility.ElRackStraight.BusductBox";
             if (this.EntityType == BUSDUCT_BOX)

@@ -72,7 +72,7 @@ namespace ValleLia.Entities.Facility
                     DrawLayer drawLayer = Database.GetDrawLayer(LayerID, drawingSurface);
                     if (drawLayer != null) wiringPenWidth = drawLayer.PenWidth;
                 }
-                if (wiringPenWidth > 0) wiringLineWidth = Application.Widths.get_Item(wiringPenWidth).Width * 0.5F;
+                if (wiringPenWidth > 0) wiringLineWidth = Application.Widths[wiringPenWidth].Width * 0.5F;
 
                 Viewport viewport = drawingSurface as Viewport;
                 // The bound is <= Count, not < Count, so there is one pass beyond the last ID.

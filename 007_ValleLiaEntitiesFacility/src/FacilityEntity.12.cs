@@ -681,7 +681,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         /// <param name="scurveScurve2DodgeBeamNode"></param>
         /// <returns></returns>
-        protected virtual PointArray GetAggregateCenterLinesPointsForNextScurveScurve2DodgeBeam(ContainerNode scurveScurve2DodgeBeamNode)
+        public virtual PointArray GetAggregateCenterLinesPointsForNextScurveScurve2DodgeBeam(ContainerNode scurveScurve2DodgeBeamNode)
         {
             PointArray centerLines = new PointArray();
             return centerLines;

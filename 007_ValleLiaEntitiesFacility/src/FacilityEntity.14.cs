@@ -35,7 +35,7 @@ namespace ValleLia.Entities.Facility
         /// the symbol. Prefers the symbol parts item and falls back to the plain parts item; with
         /// neither, no trackers are added.
         /// </summary>
-        protected virtual void AddDesignSymbolPortTrackers(Trackers trackers,
+        public virtual void AddDesignSymbolPortTrackers(Trackers trackers,
             IDrawingSurface drawingSurface,
             bool makePipeDcut,
             bool makeElectric3D,
@@ -407,7 +407,7 @@ namespace ValleLia.Entities.Facility
         /// Returns a copy of the placement info adjusted for the given surface. dispScale is not
         /// read here.
         /// </summary>
-        protected virtual PartsAlignmentInfo GetSinglePartsAlignmentInfo(
+        public virtual PartsAlignmentInfo GetSinglePartsAlignmentInfo(
             IDrawingSurface drawingSurface, double dispScale)
         {
             PartsAlignmentInfo alignmentInfo = PartsAlignmentInfo;

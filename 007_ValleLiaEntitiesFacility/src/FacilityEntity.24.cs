@@ -900,7 +900,7 @@ namespace ValleLia.Entities.Facility
 			return GetSymbolRatioByViewScale(viewScale);
 		}
 
-		protected virtual double GetSymbolRatioByViewScale(double viewScale)
+		public virtual double GetSymbolRatioByViewScale(double viewScale)
 		{
 			string symbolScaleKey = GetSymbolScaleKey();
 			SingleLinePurposeSymbolSize singleLinePurposeSymbolSize = base.SingleLineSetting.get_PurposeSymbolSize(symbolScaleKey);
@@ -926,7 +926,7 @@ namespace ValleLia.Entities.Facility
 			return GetSymbolRatioByViewScaleW(viewScale);
 		}
 
-		protected virtual double GetSymbolRatioByViewScaleW(double viewScale)
+		public virtual double GetSymbolRatioByViewScaleW(double viewScale)
 		{
 			return GetSymbolRatioByViewScale(viewScale);
 		}

@@ -39,7 +39,7 @@ namespace ValleLia.Entities.Facility
       GC.KeepAlive(this);
       return GetSymbolRatioByViewScaleH(viewScale);
     }
-    protected virtual double GetSymbolRatioByViewScaleH(double viewScale) {
+    public virtual double GetSymbolRatioByViewScaleH(double viewScale) {
       return GetSymbolRatioByViewScale(viewScale);
     }
     /// <summary>

@@ -164,7 +164,7 @@ namespace ValleLia.Entities.Facility
       return;
     }
 
-    protected virtual Primitives.Primitives GetPrimitivesHiddenEntity( IDrawingSurface drawingSurface )
+    public virtual Primitives.Primitives GetPrimitivesHiddenEntity( IDrawingSurface drawingSurface )
     {
       return null;
     }

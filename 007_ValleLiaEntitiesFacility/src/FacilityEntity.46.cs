@@ -584,7 +584,7 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
             if ( ValleLia.Application.Colors.IsEnableIndex(tmpIndex) )
             {
                 int index = this.penColor;
-                this.cgColor = (uint)ValleLia.Application.Colors.get_Item(index).Color.ToArgb();
+                this.cgColor = (uint)ValleLia.Application.Colors[index].Color.ToArgb();
             }
             else
             {

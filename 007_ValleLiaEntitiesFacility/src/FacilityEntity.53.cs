@@ -786,7 +786,7 @@ namespace ValleLia.Entities.Facility
         /// システムエネルギー連携用形式の配列を取得する。
         /// </summary>
         /// <returns>システムエネルギー連携用形式の配列</returns>
-        protected virtual string[] GetCEQFormat(CEQExportFile ceqFile)
+        public virtual string[] GetCEQFormat(CEQExportFile ceqFile)
         {
             return null;
         }

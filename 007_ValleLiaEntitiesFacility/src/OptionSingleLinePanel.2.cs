@@ -30,13 +30,13 @@ namespace ValleLia.Entities.Facility
 			pictureBoxValve.Image = ValleLia.Application.OtherImages.get_LanguageImage(sImagePathV);
 			// 機器マーク
 			const string sImagePath0 = "Facility.PurposeSymbol3.General";
-			pictureBoxM0.Image = ValleLia.Application.OtherImages.get_Item(sImagePath0);
+			pictureBoxM0.Image = ValleLia.Application.OtherImages[sImagePath0];
 			const string sImagePath1 = "Facility.PurposeSymbol3.Drainage";
-			pictureBoxM1.Image = ValleLia.Application.OtherImages.get_Item(sImagePath1);
+			pictureBoxM1.Image = ValleLia.Application.OtherImages[sImagePath1];
 			const string sImagePath2 = "Facility.PurposeSymbol3.Drainage2";
-			pictureBoxM2.Image = ValleLia.Application.OtherImages.get_Item(sImagePath2);
+			pictureBoxM2.Image = ValleLia.Application.OtherImages[sImagePath2];
 			const string sImagePath3 = "Facility.PurposeSymbol3.Drainage3";
-			pictureBoxM3.Image = ValleLia.Application.OtherImages.get_Item(sImagePath3);
+			pictureBoxM3.Image = ValleLia.Application.OtherImages[sImagePath3];
 
 			this.symbolSizeDic = new Dictionary<string, double[]>();
 			// Sized 12 to line up index-for-index with the per-scale combo arrays below.

@@ -458,7 +458,7 @@ namespace ValleLia.Entities.Facility
 				{
 					text = valueList.get_ValueOfName(text);
 				}
-				Image image = Application.OtherImages.get_Item("Facility.PurposeSymbol2." + text);
+				Image image = Application.OtherImages["Facility.PurposeSymbol2." + text];
 				if (image != null)
 				{
 					// The icon is centred by assuming it is 16 pixels high, and right-aligned 1

@@ -489,7 +489,7 @@ namespace ValleLia.Entities.Facility
 		/// absorbs the move into Offset, and a polyline shifts its lead points. Returns whether the
 		/// base point actually changed.
 		/// </summary>
-		protected virtual bool SetBasePointNoTextMove(Point newPoint)
+		public virtual bool SetBasePointNoTextMove(Point newPoint)
 		{
 			Point basePoint = this.BasePoint;
 			bool flag = false;

@@ -698,7 +698,7 @@ namespace ValleLia.Entities.Facility
         /// <param name="drawingSurface">描画サーフェス</param>
         /// <param name="dispScale">部品表示縮尺</param>
         /// <returns>パーツアライメント情報</returns>
-        protected override PartsAlignmentInfo GetSinglePartsAlignmentInfo(IDrawingSurface drawingSurface, double dispScale)
+        public override PartsAlignmentInfo GetSinglePartsAlignmentInfo(IDrawingSurface drawingSurface, double dispScale)
         {
             double transformScale = drawingSurface.TransformScale;
             // For print and intuitive surfaces, the surface scale is replaced by the part display
