@@ -426,9 +426,9 @@ namespace ValleLia.Commands
         {
             // Language-pack availability is checked here. Only English and Chinese decide whether
             // the conversion is skipped.
-            this.Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.Default);
-            bool englishLanguagePack = this.Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.English);
-            bool chineseLanguagePack = this.Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.Chinese);
+            Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.Default);
+            bool englishLanguagePack = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.English);
+            bool chineseLanguagePack = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.Chinese);
 
             foreach (DbEntity dbEntity in this.FindEntities(typeof(PartsSubSet)))
             {

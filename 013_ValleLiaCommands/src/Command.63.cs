@@ -681,7 +681,7 @@ namespace ValleLia.Commands
         protected bool TryReplacePropertyInnerValue(string propertyID, ref string value, ref bool hasInnerValue)
         {
             hasInnerValue = false;
-            var propertyInfo = this.Application.PropertyInfos.GetInfo(propertyID);
+            var propertyInfo = Application.PropertyInfos.GetInfo(propertyID);
             if (propertyInfo != null && !string.IsNullOrEmpty(propertyInfo.ValueListID))
             {
                 hasInnerValue = true;
@@ -691,7 +691,7 @@ namespace ValleLia.Commands
                 {
                     var lanid = lanIDArray[i];
                     var id = propertyInfo.ValueListID;
-                    valueList = this.Application.get_ValueLists(lanid)[id];
+                    valueList = Application.get_ValueLists(lanid)[id];
 
                     if (valueList != null && valueList.ContainsName(value))
                     {

@@ -41,7 +41,9 @@ namespace ValleLia.Commands
         {
             Normal,
             Viewer,
-            Batch
+            Batch,
+            // The modes that the conversions of other versions test for; nothing passes them yet.
+            New, ByNew, NewDrawing, Open, GoingToOpen, SelectedFile, Dwg, ModalDialog, Full, Root
         } 
 
         [Flags]

@@ -435,7 +435,7 @@ namespace ValleLia.Commands
             // ダイアログの初期幅を設定する
             var defaults = new List<string>();
             defaults.Add("プロパティ以外の項目(イメージ)");
-            var valueList = this.Application.ValueLists[this.spreadsheetGearView.ValueListID];
+            var valueList = Application.ValueLists[this.spreadsheetGearView.ValueListID];
             if (valueList != null && valueList.ContainsName("DataLink.ViewpointIsometricUpRightFront"))
             {
                 defaults.Add(valueList.get_ValueOfName("DataLink.ViewpointIsometricUpRightFront"));

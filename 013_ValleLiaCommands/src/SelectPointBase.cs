@@ -3097,7 +3097,7 @@ namespace ValleLia.Commands
                 {
                     return;
                 }
-                int toleranceSize = this.Application.DpiHelper.ToDevice(32);
+                int toleranceSize = Application.DpiHelper.ToDevice(32);
                 int x = mouseDownPoint.X - toleranceSize;
                 int y = mouseDownPoint.Y - toleranceSize;
                 int width = toleranceSize * 2;
