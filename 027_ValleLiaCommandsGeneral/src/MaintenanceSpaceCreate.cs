@@ -636,6 +636,16 @@ namespace ValleLia.Commands.General {
         }
 
         /// <summary>
+        /// 作成した保守スペースを、選択された機器に連動させます。
+        /// </summary>
+        private void Linked() {
+            MaintenanceSpaceBase space = entity as MaintenanceSpaceBase;
+            if(space != null && 0 < selectEntity.Count && selectEntity[0].Entity is Entity baseEnt) {
+                space.AddLinkForMaintenanceSpace(baseEnt);
+            }
+        }
+
+        /// <summary>
         /// 操作メッセージをセットします。
         /// </summary>
         private void SetOperationMessage() {
