@@ -223,7 +223,8 @@ namespace ValleLia.Entities.Architecture
 		/// <summary>
 		/// Adds the fire-resistant cover of one clipped piece of an H beam as a mesh, from the
 		/// section points GetHTypePoints gives: along the beam the right end, the right haunch's
-		/// straight and haunch points, the left haunch and straight points and the left end, each
+		/// straight and haunch points (when the piece holds that haunch), the left haunch and
+		/// straight points (likewise) and the left end, each
 		/// a 12-point covered outline followed by the 12-point steel outline. The ends join steel
 		/// to cover; the cover's long faces join each covered outline to the next. A Rectangle
 		/// cover takes only the four outer corners of each outline.
@@ -239,8 +240,21 @@ namespace ValleLia.Entities.Architecture
 			{
 				points = this.GetHTypePoints(clipLineResult, &containsLeftHaunch, &containsRightHaunch);
 			}
-			// Start of each 24-point section (covered then bare) in the order along the beam.
-			int[] sections = { 0, 48, 72, 120, 96, 24 };
+			// Start of each 24-point section (covered then bare) in the order along the beam; the
+			// haunch sections count only where the piece holds that end's haunch.
+			System.Collections.Generic.List<int> sections = new System.Collections.Generic.List<int>();
+			sections.Add(0);
+			if (containsRightHaunch)
+			{
+				sections.Add(48);
+				sections.Add(72);
+			}
+			if (containsLeftHaunch)
+			{
+				sections.Add(120);
+				sections.Add(96);
+			}
+			sections.Add(24);
 			// Corners of the outline kept by a Rectangle cover: top, top of lower, bottom of
 			// lower, bottom.
 			int[] corners = this.ResistCoverShape == ResistCoverSetting.Shape.HShape
@@ -278,12 +292,12 @@ namespace ValleLia.Entities.Architecture
 
 			ValleLia.Math.Mesh.FaceEdgeFlags visible = ValleLia.Math.Mesh.FaceEdgeFlags.Visible;
 			ValleLia.Math.Mesh.FaceEdgeFlags invisible = ValleLia.Math.Mesh.FaceEdgeFlags.Invisible;
-			short last = (short)((sections.Length - 1) * ring * 2);
+			short last = (short)((sections.Count - 1) * ring * 2);
 			// Right end: steel outline to covered outline; left end wound the other way so it
 			// faces outward.
 			shape.AddStripFace(ring, 0, ring, visible, invisible, visible, visible, visible);
 			shape.AddStripFace(last, (short)(last + ring), ring, invisible, visible, visible, visible, visible);
-			for (int i = 0; i < sections.Length - 1; i++)
+			for (int i = 0; i < sections.Count - 1; i++)
 			{
 				short cover = (short)(i * ring * 2);
 				shape.AddStripFace(cover, (short)(cover + ring * 2), ring, invisible, invisible, invisible, invisible, invisible);

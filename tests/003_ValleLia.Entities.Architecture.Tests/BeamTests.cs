@@ -1,5 +1,6 @@
 using ValleLia.Entities.Architecture;
 using ValleLia.Math;
+using ValleLia.Primitives;
 using Xunit;
 using Point = ValleLia.Math.Point;
 
@@ -51,6 +52,24 @@ namespace ValleLia.Entities.Architecture.Tests
 
             Assert.True(Parameter(beam, "CoverRightTopPointOfLower").IsNear(new Point(3000, 175, 2375)));
             Assert.True(Parameter(beam, "CoverRightTopPointOfUpper").IsNear(new Point(3000, 175, 3000)));
+        }
+
+        [Fact]
+        public void CoverMeshWrapsTheSidesAndTheUndersideButNotTheTop()
+        {
+            ABeam beam = Beam();
+            beam.WebThickness = 9;
+            beam.FlangeThickness = 16;
+            beam.IsResistCover = true;
+            beam.ResistCoverThickness = 25;
+
+            PrimitiveList primitives = beam.CreatePrimitiveList();
+
+            Assert.Equal(2, primitives.Count);
+            Assert.IsType<SteelOfHType>(primitives[0]);
+            PointArray cover = ((ValleLia.Primitives.Mesh)primitives[1]).Shape.GetVertexPoints();
+            Assert.True(cover.Maximum().IsNear(new Point(3000, 175, 3000)));
+            Assert.True(cover.Minimum().IsNear(new Point(-3000, -175, 2375)));
         }
     }
 }
