@@ -27,7 +27,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         /// <param name="no">インデックス番号です。</param>
         /// <returns>チェーン図形です。</returns>
-        public ChainedItem get_ChainedItem(short no) { return this[no]; }
+        public ChainedItem get_ChainedItem(short index) { return this[index]; }
 
         public virtual ChainedItem this[short no]
         {

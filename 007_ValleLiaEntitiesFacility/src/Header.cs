@@ -745,9 +745,9 @@ namespace ValleLia.Entities.Facility
 		/// bolts, legs and tappings. Primitive keys must stay unique because they name parts in the
 		/// result.
 		/// </summary>
-		private Primitives GetPrimitives3D(IDrawingSurface drawingSurface)
+		private Primitives.Primitives GetPrimitives3D(IDrawingSurface drawingSurface)
 		{
-			Primitives prims = new Primitives();
+			Primitives.Primitives prims = new Primitives.Primitives();
 
 			//Body + Flange
 			Point bp = BodyLeftPoint;
@@ -866,7 +866,7 @@ namespace ValleLia.Entities.Facility
 		/// Height, centre line when on screen, and four gusset prisms when the plate is wider than
 		/// the post.
 		/// </summary>
-		private void GetPrimitives3DLeg(Leg leg, IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives3DLeg(Leg leg, IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			Cube bc = new Cube();
 			bc.PenColor = PenColor;
@@ -981,7 +981,7 @@ namespace ValleLia.Entities.Facility
 		/// also draws the stub pipe from the axis to where the fitting begins. Keys are prefixed
 		/// with side and number, so the same fitting name on several tappings does not collide.
 		/// </summary>
-		private void GetPrimitives3DTapping(Tapping tapping, Point vector, Point normal, string keyword, IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives3DTapping(Tapping tapping, Point vector, Point normal, string keyword, IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			double faucetlength = 0;
 			double mightlength = 0;
@@ -1021,7 +1021,7 @@ namespace ValleLia.Entities.Facility
 						Point bp = BodyLeftPoint + bp1 + bp0;
 						pai.Point = bp;
 					}
-					Primitives tapprims = tapppi.GetPrimitives(pai, drawingSurface);
+					Primitives.Primitives tapprims = tapppi.GetPrimitives(pai, drawingSurface);
 					if (tapprims != null)
 					{
 						foreach (string tapprimname in tapprims.Keys)
@@ -1082,7 +1082,7 @@ namespace ValleLia.Entities.Facility
 		/// flange 400 and body 300 give hh = 50 and a radius of 175. With 12 bolts they are 30°
 		/// apart.
 		/// </summary>
-		private void GetPrimitives3DBolt(Point center, string keyword, Primitives prims)
+		private void GetPrimitives3DBolt(Point center, string keyword, Primitives.Primitives prims)
 		{
 			int boltc = BoltCount;
 			double boltr = BoltInnerSize*0.5;
@@ -1103,10 +1103,10 @@ namespace ValleLia.Entities.Facility
 		/// Front elevation. With mask None it uses the entity's own axes. With Front it takes axes
 		/// from the inverse view matrix, so a CEQ sheet view gets screen-aligned geometry.
 		/// </summary>
-		private Primitives GetPrimitivesFront(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
+		private Primitives.Primitives GetPrimitivesFront(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
 		{
 			//フランジまわりと胴体を描画する。
-			Primitives prims = new Primitives();
+			Primitives.Primitives prims = new Primitives.Primitives();
 			GetPrimitives2DFlangeSide(drawingSurface, prims, mask);
 
 			AttachAreaList uppers = GetAttachAreaList(TappingsUpper);
@@ -1155,7 +1155,7 @@ namespace ValleLia.Entities.Facility
 
 			return prims;
 		}
-		private Primitives GetPrimitivesFront(IDrawingSurface drawingSurface)
+		private Primitives.Primitives GetPrimitivesFront(IDrawingSurface drawingSurface)
 		{
 			return GetPrimitivesFront(drawingSurface, Part.ViewMaskFlags.None);
 		}
@@ -1164,10 +1164,10 @@ namespace ValleLia.Entities.Facility
 		/// Back elevation, the mirror of the front view. Here the back tappings are drawn and the
 		/// front ones skipped.
 		/// </summary>
-		private Primitives GetPrimitivesBack(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
+		private Primitives.Primitives GetPrimitivesBack(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
 		{
 			//フランジまわりと胴体を描画する。
-			Primitives prims = new Primitives();
+			Primitives.Primitives prims = new Primitives.Primitives();
 			GetPrimitives2DFlangeSide(drawingSurface, prims, mask);
 
 			AttachAreaList uppers = GetAttachAreaList(TappingsUpper);
@@ -1211,7 +1211,7 @@ namespace ValleLia.Entities.Facility
 
 			return prims;
 		}
-		private Primitives GetPrimitivesBack(IDrawingSurface drawingSurface)
+		private Primitives.Primitives GetPrimitivesBack(IDrawingSurface drawingSurface)
 		{
 			return GetPrimitivesBack(drawingSurface, Part.ViewMaskFlags.None);
 		}
@@ -1220,10 +1220,10 @@ namespace ValleLia.Entities.Facility
 		/// Plan from above. The outline is broken by back and front tappings, and upper tappings
 		/// face the viewer. Lower tappings and legs are hidden, so they are not drawn.
 		/// </summary>
-		private Primitives GetPrimitivesFlat(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
+		private Primitives.Primitives GetPrimitivesFlat(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
 		{
 			//フランジまわりと胴体を描画する。
-			Primitives prims = new Primitives();
+			Primitives.Primitives prims = new Primitives.Primitives();
 			GetPrimitives2DFlangeSide(drawingSurface, prims, mask);
 
 			AttachAreaList uppers = GetAttachAreaList(TappingsBack);
@@ -1262,7 +1262,7 @@ namespace ValleLia.Entities.Facility
 
 			return prims;
 		}
-		private Primitives GetPrimitivesFlat(IDrawingSurface drawingSurface)
+		private Primitives.Primitives GetPrimitivesFlat(IDrawingSurface drawingSurface)
 		{
 			return GetPrimitivesFlat(drawingSurface, Part.ViewMaskFlags.None);
 		}
@@ -1271,10 +1271,10 @@ namespace ValleLia.Entities.Facility
 		/// Plan from below. Lower tappings face the viewer and leg plates are added. Upper tappings
 		/// are hidden.
 		/// </summary>
-		private Primitives GetPrimitivesBottom(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
+		private Primitives.Primitives GetPrimitivesBottom(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
 		{
 			//フランジまわりと胴体を描画する。
-			Primitives prims = new Primitives();
+			Primitives.Primitives prims = new Primitives.Primitives();
 			GetPrimitives2DFlangeSide(drawingSurface, prims, mask);
 
 			AttachAreaList uppers = GetAttachAreaList(TappingsBack);
@@ -1314,7 +1314,7 @@ namespace ValleLia.Entities.Facility
 
 			return prims;
 		}
-		private Primitives GetPrimitivesBottom(IDrawingSurface drawingSurface)
+		private Primitives.Primitives GetPrimitivesBottom(IDrawingSurface drawingSurface)
 		{
 			return GetPrimitivesBottom(drawingSurface, Part.ViewMaskFlags.None);
 		}
@@ -1323,10 +1323,10 @@ namespace ValleLia.Entities.Facility
 		/// End view along the body axis: a filled flange circle, bolts, the nearest leg and
 		/// tappings seen end-on.
 		/// </summary>
-		private Primitives GetPrimitivesLR(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
+		private Primitives.Primitives GetPrimitivesLR(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
 		{
 			//フランジまわりと胴体を描画する。
-			Primitives prims = new Primitives();
+			Primitives.Primitives prims = new Primitives.Primitives();
 
 			Point norm = new Point();
 			if(mask != Part.ViewMaskFlags.None)
@@ -1368,7 +1368,7 @@ namespace ValleLia.Entities.Facility
 			GetPrimitives2DTappingsLR(drawingSurface, prims,mask);
 			return prims;
 		}
-		private Primitives GetPrimitivesLR(IDrawingSurface drawingSurface)
+		private Primitives.Primitives GetPrimitivesLR(IDrawingSurface drawingSurface)
 		{
 			return GetPrimitivesLR(drawingSurface, Part.ViewMaskFlags.None);
 		}
@@ -1377,7 +1377,7 @@ namespace ValleLia.Entities.Facility
 		/// Draws both flange pairs as rectangles 2×FlangeDepth wide and FlangeSize tall, centred at
 		/// each body end. Each gets a joint line across its middle and a fill.
 		/// </summary>
-		private void GetPrimitives2DFlangeSide(IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DFlangeSide(IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			Matrix m = drawingSurface.TransformReverseMatrix;
 			Point norm = Point.ZVector*m;
@@ -1498,7 +1498,7 @@ namespace ValleLia.Entities.Facility
 			pa2.IsSplines.Add(false);
 			prims.Add("Flange2Paint", pa2);
 		}
-		private void GetPrimitives2DFlangeSide(IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DFlangeSide(IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DFlangeSide(drawingSurface, prims, Part.ViewMaskFlags.None);
 		}
@@ -1508,7 +1508,7 @@ namespace ValleLia.Entities.Facility
 		/// or leg meets it, so openings are not crossed. It also adds the centre line and body
 		/// fill.
 		/// </summary>
-		private void GetPrimitives2DBodySide(AttachAreaList upperAreas, AttachAreaList lowerAreas, Point normal, IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DBodySide(AttachAreaList upperAreas, AttachAreaList lowerAreas, Point normal, IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			Matrix m = drawingSurface.TransformReverseMatrix;
 
@@ -1735,12 +1735,12 @@ namespace ValleLia.Entities.Facility
 			pa.IsSplines.Add(false);
 			prims.Add("BodyPaint", pa);
 		}
-		private void GetPrimitives2DBodySide(AttachAreaList upperAreas, AttachAreaList lowerAreas, Point normal, IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DBodySide(AttachAreaList upperAreas, AttachAreaList lowerAreas, Point normal, IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DBodySide(upperAreas, lowerAreas, normal, drawingSurface, prims, Part.ViewMaskFlags.None);
 		}
 
-		private void GetPrimitives2DLegsSide(IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DLegsSide(IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			Matrix m = drawingSurface.TransformReverseMatrix;
 			Point viewNormal = Point.ZVector*m;
@@ -1751,12 +1751,12 @@ namespace ValleLia.Entities.Facility
 				GetPrimitives2DLeg(drawingSurface,r, Legs[n], false, viewNormal, prims,mask);
 			}
 		}
-		private void GetPrimitives2DLegsSide(IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DLegsSide(IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DLegsSide(drawingSurface, prims, Part.ViewMaskFlags.None);
 		}
 
-		private void GetPrimitives2DTappings(TappingDic tappings, Point vector, string keyword, IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DTappings(TappingDic tappings, Point vector, string keyword, IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			Matrix m = drawingSurface.TransformReverseMatrix;
             Point viewNormal = Point.ZVector * m;
@@ -1782,7 +1782,7 @@ namespace ValleLia.Entities.Facility
 			}
 		}
 
-		private void GetPrimitives2DTappings(TappingDic tappings, Point vector, string keyword, IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DTappings(TappingDic tappings, Point vector, string keyword, IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DTappings(tappings, vector, keyword, drawingSurface, prims, Part.ViewMaskFlags.None);
 		}
@@ -1792,7 +1792,7 @@ namespace ValleLia.Entities.Facility
 		/// when the body runs away from the viewer, otherwise the largest. The others lie behind
 		/// it.
 		/// </summary>
-		private void GetPrimitives2DLegLR(IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DLegLR(IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			if (Legs.Count == 0)
 			{
@@ -1839,7 +1839,7 @@ namespace ValleLia.Entities.Facility
 			// rather than the body.
 			GetPrimitives2DLeg(drawingSurface, FlangeSize*0.5, targetLeg, true, viewNormal, prims,mask);
 		}
-		private void GetPrimitives2DLegLR(IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DLegLR(IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DLegLR(drawingSurface, prims, Part.ViewMaskFlags.None);
 		}
@@ -1849,7 +1849,7 @@ namespace ValleLia.Entities.Facility
 		/// body, gusset lines and a fill. With hideHead, the edges stop at the chord height instead
 		/// of drawing an arc.
 		/// </summary>
-		private void GetPrimitives2DLeg(IDrawingSurface drawingSurface,double bodyR, Leg leg, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DLeg(IDrawingSurface drawingSurface,double bodyR, Leg leg, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
             Point vector = DispVector;
             Point normal =  Normal;
@@ -2095,12 +2095,12 @@ namespace ValleLia.Entities.Facility
 			prims.Add("LegPaint" + leg.No, pa);
 		}
 
-		private void GetPrimitives2DLeg(double bodyR, Leg leg, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, Primitives prims)
+		private void GetPrimitives2DLeg(double bodyR, Leg leg, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, Primitives.Primitives prims)
 		{
 			GetPrimitives2DLeg(null, bodyR, leg, hideHead, viewNormal, prims, Part.ViewMaskFlags.None);
 		}
 
-		private void GetPrimitives2DTappingsLR(IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DTappingsLR(IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			Point sideVector = new Point();
 			Point vector = new Point();
@@ -2125,12 +2125,12 @@ namespace ValleLia.Entities.Facility
 			Point vector1 = -sideVector;
 			GetPrimitives2DTappingLR(TappingsLower, vector1, "Bottom", drawingSurface, prims,mask);
 		}
-		private void GetPrimitives2DTappingsLR(IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DTappingsLR(IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DTappingsLR(drawingSurface, prims, Part.ViewMaskFlags.None);
 		}
 
-		private void GetPrimitives2DTappingLR(TappingDic tappings, Point vector, string keyword, IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DTappingLR(TappingDic tappings, Point vector, string keyword, IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			if (tappings.Count == 0)
 			{
@@ -2151,12 +2151,12 @@ namespace ValleLia.Entities.Facility
 				}
 			}
 		}
-		private void GetPrimitives2DTappingLR(TappingDic tappings, Point vector, string keyword, IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DTappingLR(TappingDic tappings, Point vector, string keyword, IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DTappingLR(tappings, vector, keyword, drawingSurface, prims,Part.ViewMaskFlags.None);
 		}
 
-		private void GetPrimitives2DBoltLR(IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DBoltLR(IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			Point viewVector = new Point();
 			if(mask != Part.ViewMaskFlags.None)
@@ -2194,12 +2194,12 @@ namespace ValleLia.Entities.Facility
 				prims.Add("Bolt" + i, GetHex(pt, vector, viewNormal, boltr));
 			}
 		}
-		private void GetPrimitives2DBoltLR(IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DBoltLR(IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DBoltLR(drawingSurface, prims, Part.ViewMaskFlags.None);
 		}
 
-		private void GetPrimitives2DLegsBottom(IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DLegsBottom(IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			Point vector = new Point();
 			Point norm = new Point();
@@ -2250,7 +2250,7 @@ namespace ValleLia.Entities.Facility
 				prims.Add("LegPaint" + n, pa);
 			}
 		}
-		private void GetPrimitives2DLegsBottom(IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DLegsBottom(IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DLegsBottom(drawingSurface, prims, Part.ViewMaskFlags.None);
 		}
@@ -2260,7 +2260,7 @@ namespace ValleLia.Entities.Facility
 		/// body surface out to the fitting. When the tapping points at the viewer, only a cross
 		/// centre line is drawn.
 		/// </summary>
-		private void GetPrimitives2DTapping(Tapping tapping, Point vector, string keyword, double bodyR, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DTapping(Tapping tapping, Point vector, string keyword, double bodyR, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			Point vecForSide = DispVector;
             Point normForSide = Normal;
@@ -2352,7 +2352,7 @@ namespace ValleLia.Entities.Facility
 						Point bp = BasePoint + bp2 + bp1 + bp0;
 						pai.Point = bp;
 					}
-					Primitives tapprims = tapppi.GetPrimitives(pai, drawingSurface);
+					Primitives.Primitives tapprims = tapppi.GetPrimitives(pai, drawingSurface);
 					if (tapprims != null)
 					{
 						foreach (string tapprimname in tapprims.Keys)
@@ -2519,7 +2519,7 @@ namespace ValleLia.Entities.Facility
 				prims.Add("TapCenterY" + keyword + tapping.No, GetCenterLine(tap1p, tap0p));
 			}
 		}
-		private void GetPrimitives2DTapping(Tapping tapping, Point vector, string keyword, double bodyR, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DTapping(Tapping tapping, Point vector, string keyword, double bodyR, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DTapping(tapping, vector, keyword, bodyR, hideHead, viewNormal, drawingSurface, prims,Part.ViewMaskFlags.None);
 		}
@@ -2529,7 +2529,7 @@ namespace ValleLia.Entities.Facility
 		/// along the view. Otherwise the outline is built from the fitting's outer radius and
 		/// length.
 		/// </summary>
-		private void GetPrimitives2DFeSocket(Tapping tapping, Point vector, string keyword, double bodyR, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, IDrawingSurface drawingSurface, Primitives prims, Part.ViewMaskFlags mask)
+		private void GetPrimitives2DFeSocket(Tapping tapping, Point vector, string keyword, double bodyR, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, IDrawingSurface drawingSurface, Primitives.Primitives prims, Part.ViewMaskFlags mask)
 		{
 			Point vecForSide = DispVector;
             Point normForSide = Normal;
@@ -2612,7 +2612,7 @@ namespace ValleLia.Entities.Facility
 					pai.Point = bp;
 					if (ret)
 					{
-						Primitives tapprims = tapppi.GetPrimitives(pai, drawingSurface);
+						Primitives.Primitives tapprims = tapppi.GetPrimitives(pai, drawingSurface);
 						if (tapprims != null)
 						{
 							foreach (string tapprimname in tapprims.Keys)
@@ -2777,7 +2777,7 @@ namespace ValleLia.Entities.Facility
                 prims.Add("TapCenterY" + keyword + tapping.No, GetCenterLine(tbp, tep));
 			}
 		}
-		private void GetPrimitives2DFeSocket(Tapping tapping, Point vector, string keyword, double bodyR, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitives2DFeSocket(Tapping tapping, Point vector, string keyword, double bodyR, [MarshalAs(UnmanagedType.U1)] bool hideHead, Point viewNormal, IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			GetPrimitives2DFeSocket(tapping, vector, keyword, bodyR, hideHead, viewNormal, drawingSurface, prims, Part.ViewMaskFlags.None);
 		}
@@ -2786,9 +2786,9 @@ namespace ValleLia.Entities.Facility
 		/// Single-line symbol. When a symbol part is set it is scaled and drawn. Otherwise a
 		/// simplified header is built from lines and circles.
 		/// </summary>
-		private Primitives GetPrimitivesSingle(IDrawingSurface drawingSurface)
+		private Primitives.Primitives GetPrimitivesSingle(IDrawingSurface drawingSurface)
 		{
-			Primitives prims = new Primitives();
+			Primitives.Primitives prims = new Primitives.Primitives();
 
 			PartsItem pi = GetSymbolPartsItem();
 			if (pi != null)
@@ -2836,7 +2836,7 @@ namespace ValleLia.Entities.Facility
 			return prims;
 		}
 
-		private void GetPrimitivesSingleBody(IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitivesSingleBody(IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			Matrix m = drawingSurface.TransformReverseMatrix;
             Point viewVector = Point.ZVector * m;
@@ -2909,7 +2909,7 @@ namespace ValleLia.Entities.Facility
 		/// side shows, depending on which end faces the viewer. Otherwise all tappings are drawn,
 		/// except sides pointing away from the viewer.
 		/// </summary>
-		private void GetPrimitivesSingleTapping(IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitivesSingleTapping(IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			Matrix vm = drawingSurface.TransformReverseMatrix;
             Point viewVector = Point.ZVector * vm;
@@ -3042,7 +3042,7 @@ namespace ValleLia.Entities.Facility
 			}
 		}
 
-		private void GetPrimitivesSingleLeg(IDrawingSurface drawingSurface, Primitives prims)
+		private void GetPrimitivesSingleLeg(IDrawingSurface drawingSurface, Primitives.Primitives prims)
 		{
 			Matrix m = drawingSurface.TransformReverseMatrix;
             Point viewVector = Point.ZVector * m;
@@ -3509,9 +3509,9 @@ namespace ValleLia.Entities.Facility
 		/// the end view. Any oblique view, hidden-line build or non-screen surface uses the 3D
 		/// model.
 		/// </summary>
-		public override Primitives GetPrimitives(IDrawingSurface drawingSurface)
+		public override Primitives.Primitives GetPrimitives(IDrawingSurface drawingSurface)
 		{
-			Primitives prims;
+			Primitives.Primitives prims;
             Matrix m = drawingSurface.TransformReverseMatrix;
             Point viewVector = Point.ZVector * m;
             if (drawingSurface.Type == DrawingSurfaceType.Screen)
@@ -3589,9 +3589,9 @@ namespace ValleLia.Entities.Facility
 		/// CEQ export picks the projection from the mask instead of the view direction. Unknown
 		/// masks fall back to 3D.
 		/// </summary>
-		public Primitives GetPrimitivesCEQ(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
+		public Primitives.Primitives GetPrimitivesCEQ(IDrawingSurface drawingSurface, Part.ViewMaskFlags mask)
 		{
-			Primitives prims;
+			Primitives.Primitives prims;
 			if (!canSingleDepiction(drawingSurface))
 			{
 				if (mask == Part.ViewMaskFlags.Top)

@@ -1235,8 +1235,8 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		/// <param name="drawingSurface">(I/ ) 図面</param>
 		/// <returns>プリミティブリスト</returns>
-		public override Primitives GetPrimitives(IDrawingSurface drawingSurface) {
-			Primitives primitives = new Primitives();
+		public override Primitives.Primitives GetPrimitives(IDrawingSurface drawingSurface) {
+			Primitives.Primitives primitives = new Primitives.Primitives();
 			PolyfaceSolid solid = GetPolyfaceSolid();
 			primitives.Add("PolyfaceSolid", solid);
 			return primitives;
@@ -1248,8 +1248,8 @@ namespace ValleLia.Entities.Facility
 		/// <param name="drawingSurface">(I/ ) 図面情報。</param>
 		/// <param name="mask">(I/ ) 見る方向に対応マスク値</param>
 		/// <returns>見る方向別プリミティブリスト</returns>
-		public Primitives GetPrimitivesCEQ(IDrawingSurface drawingSurface, ViewMaskFlags mask) {
-			Primitives primitives = new Primitives();
+		public Primitives.Primitives GetPrimitivesCEQ(IDrawingSurface drawingSurface, ViewMaskFlags mask) {
+			Primitives.Primitives primitives = new Primitives.Primitives();
 			
 			Viewport viewport = drawingSurface as Viewport;
 			
@@ -1268,7 +1268,7 @@ namespace ValleLia.Entities.Facility
 				Polyface.Normal = Point.ZVector * viewport.TransformReverseMatrix;
 			}
 
-			Primitives prims = GetPrimitives(drawingSurface);
+			Primitives.Primitives prims = GetPrimitives(drawingSurface);
 			if (mask == ViewMaskFlags.CEQPlanView) {
 				foreach (var key in prims.Keys) {
 					primitives.Add(key + "_TOP", prims[key]);

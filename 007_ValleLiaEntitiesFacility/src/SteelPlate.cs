@@ -748,7 +748,7 @@ namespace ValleLia.Entities.Facility
 		/// 形状を作成します。
 		/// </summary>
 		/// <param name="primitives">プリミティブ</param>
-		public Primitives CreatePrimitivesOfGusset(Primitives primitives, bool reverse)
+		public Primitives.Primitives CreatePrimitivesOfGusset(Primitives.Primitives primitives, bool reverse)
 		{
 			Cube cube1 = null;
 			Cube cube2 = null;
@@ -870,7 +870,7 @@ namespace ValleLia.Entities.Facility
 					w.AddPoint(cube2.ShapeOfLower.get_Edge(1));
 					w.AddPoint(cube2.ShapeOfLower.get_Edge(2));
 				}
-				Primitives prims = new Primitives();
+				Primitives.Primitives prims = new Primitives.Primitives();
 				prims.Add("prim1", w);
 				GC.KeepAlive(this);
 				return prims;
@@ -1808,11 +1808,11 @@ namespace ValleLia.Entities.Facility
 		/// <summary>
 		/// この DbEntity のプリミティブを取得します。
 		/// </summary>
-		public override Primitives GetPrimitives(IDrawingSurface drawingSurface)
+		public override Primitives.Primitives GetPrimitives(IDrawingSurface drawingSurface)
 		{
-			Primitives prims = base.GetPrimitives(drawingSurface);
+			Primitives.Primitives prims = base.GetPrimitives(drawingSurface);
 			Primitive prim;
-			Primitives ret;
+			Primitives.Primitives ret;
 
 			// The special shapes apply only to the two listed sheet IDs. Any other product keeps
 			// the base primitives.
@@ -1823,7 +1823,7 @@ namespace ValleLia.Entities.Facility
 				// scaled primitive.
 				double height = GetParameterDouble("パラメータＺ") * PartsAlignmentInfo.Scale;
 				double width = GetParameterDouble("パラメータ①") * PartsAlignmentInfo.Scale;
-				Primitives pos_prims = new Primitives();
+				Primitives.Primitives pos_prims = new Primitives.Primitives();
 				foreach (string key1 in prims.Keys)
 				{
 					prim = prims[key1];
