@@ -815,7 +815,9 @@ namespace ValleLia.Commands.General
       All,
       PDF,
       Image,
-      SelectPDF
+      SelectPDF,
+      // ダイアログを開かない
+      None
     }
 
     public ImageCreatePanel()

@@ -21,7 +21,16 @@ namespace ValleLia.Commands.General
         /// </summary>
         public class TrimmingInfo
         {
-            public int Mode;
+            /// <summary>
+            /// 図形の端の切り方：交点で切る、延長線として無限に伸ばす、図形のまま残す
+            /// </summary>
+            public enum TrimmingMode
+            {
+                Intersection,
+                Infinite,
+                NatureFigure,
+            }
+            public TrimmingMode Mode;
             public TrimmingInfo()
             {
             }
@@ -44,7 +53,7 @@ namespace ValleLia.Commands.General
         /// </summary>
         public class TrimmingPolylineInfo : TrimmingInfo
         {
-            private List<SectionItem> sectionItems;
+            private List<SectionItem> sectionItems = new List<SectionItem>();
             public List<SectionItem> SectionItems { get { return sectionItems; } }
 
             /// <summary>

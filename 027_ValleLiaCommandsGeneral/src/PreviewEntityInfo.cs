@@ -281,7 +281,7 @@ namespace ValleLia.Commands.General
                 ValleLia.Entities.IfcInformation infomation = entity.GetIfcInformation();
 
                 //入力する位置方法
-                if (panel.PreviewMode == PreviewEntityInfoPanel.PreviewModes.None)
+                if (panel.PreviewMode == PreviewEntityInfoPanel.PreviewModes.Default)
                 {
                     if (part != null)
                     {
@@ -560,7 +560,7 @@ namespace ValleLia.Commands.General
 
 
                 //ポートの座標を表示する
-                if (panel.PreviewMode == PreviewEntityInfoPanel.PreviewModes.None)
+                if (panel.PreviewMode == PreviewEntityInfoPanel.PreviewModes.Default)
                 {
                     foreach (ValleLia.Entities.FacilityItems.ChainedItem item in ports)
                     {

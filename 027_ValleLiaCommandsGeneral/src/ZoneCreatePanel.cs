@@ -141,6 +141,17 @@ namespace ValleLia.Commands.General
 		}
 		#endregion
 
+		/// <summary>
+		/// 作成方法(Mode)の番号。作成方法の一覧と同じ並び。
+		/// </summary>
+		public static class ZoneCreateMode
+		{
+			/// <summary>対角の２点で矩形を作る</summary>
+			public const int Auto = 0;
+			/// <summary>頂点を指示して作る</summary>
+			public const int Manual = 1;
+		}
+
 		public event EventHandler PanelChanged;
 		public int Mode
 		{
