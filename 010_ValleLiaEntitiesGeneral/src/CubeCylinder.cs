@@ -2527,7 +2527,7 @@ namespace ValleLia.Entities.General
                         trackers.Add(tracker);
                     }
                     {
-                        ValleLia.Math.Point v = this.Vector;
+                        ValleLia.Math.Point v2 = this.Vector;
                         ValleLia.Math.Point nm = this.Normal;
                         ValleLia.Math.Point cp = this.CenterPointOfUpper;
                         ValleLia.Math.Point rp = this.RightPointOfUpper;
@@ -2539,7 +2539,7 @@ namespace ValleLia.Entities.General
                                 rp,
                                 cp,
                                 nm,
-                                v,
+                                v2,
                                 this.RadiusOfUpper
                             );
                         trackers.Add(tracker);

@@ -111,7 +111,7 @@ namespace ValleLia.Entities.General
             }
         }
 
-        public Image Bitmap
+        public System.Drawing.Image Bitmap
         {
             get
             {
@@ -1063,7 +1063,7 @@ namespace ValleLia.Entities.General
 
         public void SetShadingPreviewMode()
         {
-            primitive.ShadingAlphaType = Application.ShadingSettings.AlphaTypes.Animation;
+            primitive.ShadingAlphaType = Tools.ShadingSettings.AlphaTypes.Animation;
             primitive.HL_NoneHiddenLine = true;
             primitive.HL_NoneHideMesh = true;
             primitive.HL_NoneGapHideMesh = true;
@@ -1881,6 +1881,54 @@ namespace ValleLia.Entities.General
             primitive.Reverse(arg.ReverseX, arg.ReverseY, arg.ReverseZ);
             primitive.Move(arg.BasePoint);
             GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// 測定移動: a measure along the normal changes the depth, one across it scales the base shape
+        /// about the measure's base point (MeasureArg.AfterRate); any other direction is refused.
+        /// </summary>
+        public virtual bool MeasureMove(MeasureArg arg)
+        {
+            if (arg.BasePointName == arg.MovePointName)
+            {
+                return false;
+            }
+            string s = null;
+            if (!this.GetParameter(arg.BasePointName, ref s))
+            {
+                return false;
+            }
+            Math.Point basePoint = Math.Point.Parse(s);
+            if (!this.GetParameter(arg.MovePointName, ref s))
+            {
+                return false;
+            }
+            Math.Point movePoint = Math.Point.Parse(s);
+            Math.Circle shape = this.primitive.ShapeOfLower;
+            double depth = this.primitive.Depth;
+            switch (arg.GetAxisType(shape.Normal))
+            {
+                case MeasureArg.AxisTypes.AXIS_Z:
+                    if (!arg.MeasureMoveDepth(shape, ref depth, basePoint, movePoint, false))
+                    {
+                        return false;
+                    }
+                    this.Backup();
+                    this.primitive.Depth = depth;
+                    break;
+                case MeasureArg.AxisTypes.AXIS_X:
+                    if (!arg.MeasureMoveCircle(ref shape, basePoint, movePoint))
+                    {
+                        return false;
+                    }
+                    this.Backup();
+                    this.primitive.ShapeOfLower = shape;
+                    break;
+                default:
+                    return false;
+            }
+            GC.KeepAlive(this);
+            return true;
         }
 
         public virtual Primitives.PrimitiveList CreatePrimitiveList()

@@ -495,7 +495,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{ 
-				Math.Point topPoint = this.primitive.Shape[Shape.EdgeKind.Top];
+				Math.Point topPoint = this.primitive.Shape[1];
 				GC.KeepAlive(this);
 				return topPoint;
 			}
@@ -507,7 +507,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{ 
-				Math.Point bottomPoint = this.primitive.Shape[Shape.EdgeKind.Bottom];
+				Math.Point bottomPoint = this.primitive.Shape[3];
 				GC.KeepAlive(this);
 				return bottomPoint;
 			}
@@ -519,7 +519,7 @@ namespace ValleLia.Entities.General
 		{
 			get 
 			{
-				Math.Point leftPoint = this.primitive.Shape[Shape.EdgeKind.Left];
+				Math.Point leftPoint = this.primitive.Shape[2];
 				GC.KeepAlive(this);
 				return leftPoint;
 			}
@@ -531,7 +531,7 @@ namespace ValleLia.Entities.General
 		{
 			get
 			{ 
-				Math.Point rightPoint = this.primitive.Shape[Shape.EdgeKind.Right];
+				Math.Point rightPoint = this.primitive.Shape[0];
 				GC.KeepAlive(this);
 				return rightPoint;
 			}
@@ -1774,6 +1774,54 @@ namespace ValleLia.Entities.General
         #endregion
 
         #region ICreatePrimitiveList の実装
+
+        /// <summary>
+        /// 測定移動: a measure along the normal changes the depth, one across it scales the base shape
+        /// about the measure's base point (MeasureArg.AfterRate); any other direction is refused.
+        /// </summary>
+        public virtual bool MeasureMove(MeasureArg arg)
+        {
+            if (arg.BasePointName == arg.MovePointName)
+            {
+                return false;
+            }
+            string s = null;
+            if (!this.GetParameter(arg.BasePointName, ref s))
+            {
+                return false;
+            }
+            Math.Point basePoint = Math.Point.Parse(s);
+            if (!this.GetParameter(arg.MovePointName, ref s))
+            {
+                return false;
+            }
+            Math.Point movePoint = Math.Point.Parse(s);
+            Math.Circle shape = this.primitive.Shape;
+            double depth = this.primitive.Depth;
+            switch (arg.GetAxisType(shape.Normal))
+            {
+                case MeasureArg.AxisTypes.AXIS_Z:
+                    if (!arg.MeasureMoveDepth(shape, ref depth, basePoint, movePoint, false))
+                    {
+                        return false;
+                    }
+                    this.Backup();
+                    this.primitive.Depth = depth;
+                    break;
+                case MeasureArg.AxisTypes.AXIS_X:
+                    if (!arg.MeasureMoveCircle(ref shape, basePoint, movePoint))
+                    {
+                        return false;
+                    }
+                    this.Backup();
+                    this.primitive.Shape = shape;
+                    break;
+                default:
+                    return false;
+            }
+            GC.KeepAlive(this);
+            return true;
+        }
 
         /// <summary>
         /// PrimitiveListを作成する

@@ -87,7 +87,7 @@ namespace ValleLia.Entities.General
 		/// <summary>
 		/// ビットマップを得たり、設定したりします。
 		/// </summary>
-		public Image Bitmap
+		public System.Drawing.Image Bitmap
 		{
 			get
 			{

@@ -1878,6 +1878,54 @@ namespace ValleLia.Entities.General
 		}
 
 		/// <summary>
+		/// 測定移動: a measure along the normal changes the depth, one across it scales the base shape
+		/// about the measure's base point (MeasureArg.AfterRate); any other direction is refused.
+		/// </summary>
+		public virtual bool MeasureMove(MeasureArg arg)
+		{
+			if (arg.BasePointName == arg.MovePointName)
+			{
+				return false;
+			}
+			string s = null;
+			if (!this.GetParameter(arg.BasePointName, ref s))
+			{
+				return false;
+			}
+			Math.Point basePoint = Math.Point.Parse(s);
+			if (!this.GetParameter(arg.MovePointName, ref s))
+			{
+				return false;
+			}
+			Math.Point movePoint = Math.Point.Parse(s);
+			Math.Circle shape = this.primitive.Shape;
+			double depth = this.primitive.Depth;
+			switch (arg.GetAxisType(shape.Normal))
+			{
+				case MeasureArg.AxisTypes.AXIS_Z:
+					if (!arg.MeasureMoveDepth(shape, ref depth, basePoint, movePoint, false))
+					{
+						return false;
+					}
+					this.Backup();
+					this.primitive.Depth = depth;
+					break;
+				case MeasureArg.AxisTypes.AXIS_X:
+					if (!arg.MeasureMoveCircle(ref shape, basePoint, movePoint))
+					{
+						return false;
+					}
+					this.Backup();
+					this.primitive.Shape = shape;
+					break;
+				default:
+					return false;
+			}
+			GC.KeepAlive(this);
+			return true;
+		}
+
+		/// <summary>
 		/// プリミティブのリストを作成します。
 		/// </summary>
 		/// <returns>作成されたプリミティブのリスト。</returns>
