@@ -6,7 +6,7 @@ namespace ValleLia.Commands
 	using System.Windows.Forms;
 	using ValleLia.Tools;
 	using ValleLia.Math;
-	using ValleLia.Primitives.Text;
+	using static ValleLia.Primitives.Text;
 	using ValleLia.Drawing;
 	using ValleLia.Forms;
 	using ValleLia.Forms.Controls;

@@ -7,6 +7,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands {
   public abstract partial class Command {

@@ -37,7 +37,7 @@ using ValleLia.Entities.Facility.Wire;
 using ValleLia.Entities.Facility.Wire.Wiring;
 using ValleLia.Entities.Facility.Opening;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.General.Chart;
+using static ValleLia.Entities.General.Chart;
 using ValleLia.Shading;
 using ValleLia.Shading.Outside3D;
 

@@ -9,6 +9,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands
 {

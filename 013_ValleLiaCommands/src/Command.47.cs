@@ -12,7 +12,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
-using ValleLia.Tools.Xml;
+using static ValleLia.Tools.Xml;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms.Drawing;

@@ -6,6 +6,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands
 {

@@ -15,7 +15,7 @@ using ValleLia.Tools;
 using ValleLia.Tools.DataLinkElCategory;
 using ValleLia.Forms;
 using ValleLia.Entities;
-using ValleLia.Drawing.Layouts;
+using static ValleLia.Drawing.Layouts;
 using System.Linq;
 using System.Collections.Concurrent;
 using CustomPropertySettings = ValleLia.Entities.Drawing.CustomPropertySettings;

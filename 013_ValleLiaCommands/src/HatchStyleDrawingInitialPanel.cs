@@ -6,6 +6,7 @@ using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands
 {

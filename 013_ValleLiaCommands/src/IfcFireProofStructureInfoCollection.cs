@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
-using ValleLia.Entities.Entity;
+using static ValleLia.Entities.Entity;
 using ValleLia.Tools;
 using System.Reflection;
 

@@ -1,6 +1,6 @@
 using static ValleLia.Application;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Layer;
+using static ValleLia.Drawing.Layer;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;

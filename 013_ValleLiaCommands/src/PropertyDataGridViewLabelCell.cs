@@ -6,7 +6,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Entities.Drawing.DocumentSettings;
+using static ValleLia.Entities.Drawing.DocumentSettings;
 using ValleLia.Entities.Facility;
 
 using System.Drawing;

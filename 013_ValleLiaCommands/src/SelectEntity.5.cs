@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 
 using ValleLia.Databases;
-using ValleLia.Databases.ExternalReferenceDatabases;
+using static ValleLia.Databases.ExternalReferenceDatabases;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;

@@ -1,7 +1,7 @@
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
