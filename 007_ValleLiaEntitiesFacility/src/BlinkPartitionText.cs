@@ -3734,7 +3734,7 @@ namespace ValleLia.Entities.Facility
 
 		private String GetStringFormat()
 		{
-			String title = this.EntityIDKey;
+			String title = EntityIDKey;
 			String srcFormat = this.StringFormat;
 			String changedFormat;
 

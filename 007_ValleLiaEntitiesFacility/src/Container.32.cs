@@ -487,7 +487,7 @@ namespace ValleLia.Entities.Facility
 				if ((parentNode != null) && parentNode.IsAvailableCutLengthNode())
 				{
 
-					if (this.IsSpiralDuctCutLengthParts(Database, parentNode) == true)
+					if (IsSpiralDuctCutLengthParts(Database, parentNode) == true)
 					{
 						// The shape is set to S when the cut-length node's attributes differ, and
 						// to S(S) when they match. Other shapes are left unchanged.

@@ -644,7 +644,7 @@ namespace ValleLia.Entities.Facility
                                 // connections and is not S-shaped, or that is a cleanout joint.
                                 // The scan stops at the first larger junction reached after both a
                                 // joint and a branch route have been seen.
-                                if ((!nodes[i].IsShapeS() && nodes[i].ParentNodeCount + nodes[i].BranchNodeCount == 2) || this.GetJointwithCleanoutNodes(nodes[i], this.Database) != null) {
+                                if ((!nodes[i].IsShapeS() && nodes[i].ParentNodeCount + nodes[i].BranchNodeCount == 2) || GetJointwithCleanoutNodes(nodes[i], this.Database) != null) {
                                     l = i;
                                 }
                                 else if (l >= 0 && (nodes[i].ParentNodeCount + nodes[i].BranchNodeCount) > 2 && indexroute >= 0) {
@@ -699,7 +699,7 @@ namespace ValleLia.Entities.Facility
                                                             break;
                                                         }
                                                     }
-                                                    else if (nodes[k].IsMainNode() && ((!nodes[k].IsShapeS() && nodes[k].ParentNodeCount + nodes[k].BranchNodeCount == 2) || this.GetJointwithCleanoutNodes(nodes[k], this.Database) != null)) {
+                                                    else if (nodes[k].IsMainNode() && ((!nodes[k].IsShapeS() && nodes[k].ParentNodeCount + nodes[k].BranchNodeCount == 2) || GetJointwithCleanoutNodes(nodes[k], this.Database) != null)) {
                                                         l = k;
                                                     }
                                                 }
@@ -765,7 +765,7 @@ namespace ValleLia.Entities.Facility
                                         break;
                                     }
                                 }
-                                if (nextindex > index && ((!nodes[nextindex].IsShapeS() && nodes[nextindex].ParentNodeCount + nodes[nextindex].BranchNodeCount == 2) || this.GetJointwithCleanoutNodes(nodes[nextindex], this.Database) != null)) {
+                                if (nextindex > index && ((!nodes[nextindex].IsShapeS() && nodes[nextindex].ParentNodeCount + nodes[nextindex].BranchNodeCount == 2) || GetJointwithCleanoutNodes(nodes[nextindex], this.Database) != null)) {
                                     n = nextindex + 1;
                                     if (nodes.Count > n) {
                                         for (; nodes.Count > n; ) {

@@ -89,7 +89,7 @@ namespace ValleLia.Entities.Facility
             ValleLia.Math.Point direVector0 = item0.Vector * 100;
             ValleLia.Math.Point connectEnd0A = item0.Point + direVector0;
 
-            if (this.GetRouteCrossPoint(item0.Point, connectEnd0A, zflag == 1,
+            if (GetRouteCrossPoint(item0.Point, connectEnd0A, zflag == 1,
                                       item1.Point, connectEnd1A, jflag == 1, ref crossRouteLine))
             {
                 //交点があれば
@@ -146,7 +146,7 @@ namespace ValleLia.Entities.Facility
 
             ValleLia.Math.Point lengthPnt;
             //route計算
-            lengthPnt = this.ReplaceShape_Setmovement_CalcBumpHopperToMainCenterLengthPoint(type, item0, item1, node);
+            lengthPnt = ReplaceShape_Setmovement_CalcBumpHopperToMainCenterLengthPoint(type, item0, item1, node);
 
             //ダクトだったら
             if (item0.Size.IsRectDuctType())

@@ -1369,7 +1369,7 @@ namespace ValleLia.Entities.Facility
                         ContainerNode containerNode16 = array2[1];
                         if (containerNode16 != null)
                         {
-                            if (this.IsCutLengthNode(base.Database, containerNode16))
+                            if (IsCutLengthNode(base.Database, containerNode16))
                             {
                                 flag11 = true;
                             }
@@ -1382,7 +1382,7 @@ namespace ValleLia.Entities.Facility
                             ContainerNode containerNode16 = array2[0];
                             if (containerNode16 != null)
                             {
-                                flag11 = (this.IsCutLengthNode(base.Database, containerNode16) || flag11);
+                                flag11 = (IsCutLengthNode(base.Database, containerNode16) || flag11);
                             }
                         }
                     }

@@ -79,8 +79,8 @@ namespace ValleLia.Entities.Facility
                 // When the start node is itself a cut point that is neither cleared nor marked for
                 // move or reallocation, work is left to the parent-side main node; it stops here
                 // unless that main node is missing or is cleared or marked for move.
-                if (this.IsCutLengthNode(base.Database, origNode) != false &&
-                    this.IsCutLengthNode(base.Database, origNode, isElOrDuct, isFlange) != false &&
+                if (IsCutLengthNode(base.Database, origNode) != false &&
+                    IsCutLengthNode(base.Database, origNode, isElOrDuct, isFlange) != false &&
                     origNode.IsNone() == false &&
                     origNode.IsRemakeMove() == false &&
                     origNode.IsRemakeReallocate() == false)
@@ -132,7 +132,7 @@ namespace ValleLia.Entities.Facility
                             !nodesOfJunctionSide[nodesOfJunctionSide.Count - 1].IsParent(nodesOfJunctionSide[nodesOfJunctionSide.Count - 2]))
                         {
                             if (this.IsNearChainedItem(nodesOfJunctionSide) == false ||
-                                (this.IsCutLengthNode(base.Database, origNode, isElOrDuct, isFlange) != false &&
+                                (IsCutLengthNode(base.Database, origNode, isElOrDuct, isFlange) != false &&
                                 origNode.IsOnRemakeDelete_AroundRouteNode() == false))
                             {
                                 // Extends the list past the junction up to the next main node;
@@ -183,7 +183,7 @@ namespace ValleLia.Entities.Facility
                                         nodesOfJunctionSide[nodesOfJunctionSide.Count - 2].FlagOr = ContainerNode.WorkFlag.RemakeReallocate;
                                         nodesOfJunctionSide[nodesOfJunctionSide.Count - 1].FlagOr = ContainerNode.WorkFlag.RemakeReallocate;
 
-                                        bool isCut = this.IsCutLengthNode(base.Database, origNode, isElOrDuct, isFlange) != false &&
+                                        bool isCut = IsCutLengthNode(base.Database, origNode, isElOrDuct, isFlange) != false &&
                                             origNode.IsOnRemakeDelete_AroundRouteNode() == false;
                                         int index = nodesOfJunctionSide.Count - 1;
                                         // Finds the first step in the list that is not a branch
@@ -263,7 +263,7 @@ namespace ValleLia.Entities.Facility
                                         {
                                             if (!nodeOfJunctionSide.Movement.CanFollow())
                                             {
-                                                if (this.IsCutLengthNode(base.Database, nodeOfJunctionSide, isElOrDuct, isFlange) != false && cut == 0 && nodeOfJunctionSide.IsOnRemakeDelete_AroundRouteNode() == false)
+                                                if (IsCutLengthNode(base.Database, nodeOfJunctionSide, isElOrDuct, isFlange) != false && cut == 0 && nodeOfJunctionSide.IsOnRemakeDelete_AroundRouteNode() == false)
                                                     cut = 1;
                                                 else
                                                     cut = -1;
@@ -453,7 +453,7 @@ namespace ValleLia.Entities.Facility
                                     ContainerNode mainNode = nodeOfBranchSide.GetMainNode();
                                     if (object.ReferenceEquals(mainNode, nodeOfBranchSide))
                                     {
-                                        if (this.IsCutLengthNode(base.Database, mainNode, isElOrDuct, isFlange) == false ||
+                                        if (IsCutLengthNode(base.Database, mainNode, isElOrDuct, isFlange) == false ||
                                             mainNode.IsOnRemakeDelete_AroundRouteNode())
                                             nodeOfBranchSide = null;
                                     }

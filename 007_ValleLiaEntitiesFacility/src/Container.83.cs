@@ -829,7 +829,7 @@ namespace ValleLia.Entities.Facility
                         {
                             // Cut-length nodes and fixed parts are left out. The exception is a
                             // fixed part in a remake move with a non-zero adjust_vector.
-                            if (this.IsCutLengthNode(Database, item2) == true)
+                            if (IsCutLengthNode(Database, item2) == true)
                             {
                                 continue;
                             }
@@ -883,7 +883,7 @@ namespace ValleLia.Entities.Facility
                 }
                 foreach (ContainerNode containearNode8 in lineNodes)
                 {
-                    if (this.IsBoundaryNodeContains(containearNode8, group) && this.IsCutLengthNode(base.Database, containearNode8) == false)
+                    if (this.IsBoundaryNodeContains(containearNode8, group) && IsCutLengthNode(base.Database, containearNode8) == false)
                     {
                         if (containearNode8.Movement.CanChangeParts() || containearNode8.IsOnRemakeMove() && !adjust_vector.IsNear())
                         {

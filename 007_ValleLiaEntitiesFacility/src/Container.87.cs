@@ -122,7 +122,7 @@ namespace ValleLia.Entities.Facility
                 if (routePoints.Count > 1)
                 {
                     var startPoint1 = routePoints[0];
-                    offsetPoint = this.GetOffsetVectorV(routePoints[1], startPoint1, size, offsetFlagV);
+                    offsetPoint = GetOffsetVectorV(routePoints[1], startPoint1, size, offsetFlagV);
                     // Offsets that are too small to matter are dropped, so tiny numerical noise
                     // never moves the run.
                     if (offsetPoint.IsNear())

@@ -117,7 +117,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private bool RotateJointwithCleanout(ContainerNode node, ContainerNode parentroutenode)
         {
-            List<ContainerNode> cleanctionNode = this.GetJointwithCleanoutNodes(node, Database);
+            List<ContainerNode> cleanctionNode = GetJointwithCleanoutNodes(node, Database);
             if(cleanctionNode != null)
             {
                 if(cleanctionNode.Count > 0)

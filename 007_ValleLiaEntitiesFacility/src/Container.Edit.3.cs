@@ -36,7 +36,7 @@ namespace ValleLia.Entities.Facility
 			if (node.Movement.ShapeType != "S")
 				return true;
 
-			if(this.IsCutLengthNode(this.Database,node))
+			if(IsCutLengthNode(this.Database,node))
 				return true;
 
 			//スプール部品の場合、

@@ -43,7 +43,7 @@ namespace ValleLia.Entities.Facility
                     // 2つの配置に交点があり、Z座標が同じなら金具つなぎ不要
                     Line
                         road = default(Line);
-                    if (this.GetRouteCrossPoint(moveRoad, baseRoad, ref road))
+                    if (GetRouteCrossPoint(moveRoad, baseRoad, ref road))
                     {
                         // With an intersection, the returned segment spans from one route to the
                         // other, so equal end heights mean the routes already meet at the same
@@ -98,7 +98,7 @@ namespace ValleLia.Entities.Facility
                     Point difzv = Point.Empty;
                     Line
                         l = default(Line);
-                    if (this.GetRouteCrossPoint(moveRoad, baseRoad, ref l))
+                    if (GetRouteCrossPoint(moveRoad, baseRoad, ref l))
                     {
                         // The offset is signed from the moved route towards the base route, so
                         // moving by it lands the moved side on the base height. For example, S.Z

@@ -621,7 +621,7 @@ namespace ValleLia.Entities.Facility
                 }
             }
 
-            string outtype = this.GetShapeType(chains);
+            string outtype = GetShapeType(chains);
 
             #region Bの場合
             // A wedge node always gives "B". "B-90" or "B-45" is used when the parent route meets

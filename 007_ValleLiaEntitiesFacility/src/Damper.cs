@@ -2177,12 +2177,12 @@ namespace ValleLia.Entities.Facility
                 {
                     @params.set_String("形状", "Rect");
 
-                    if (this.GetParameter(this.FixedSizePropertyKey + "Duct_W", ref value))
+                    if (this.GetParameter(FixedSizePropertyKey + "Duct_W", ref value))
                     {
                         @params.set_String("Duct_W", value);
                     }
 
-                    if (this.GetParameter(this.FixedSizePropertyKey + "Duct_H", ref value))
+                    if (this.GetParameter(FixedSizePropertyKey + "Duct_H", ref value))
                     {
                         @params.set_String("Duct_H", value);
                     }
@@ -2191,7 +2191,7 @@ namespace ValleLia.Entities.Facility
                 {
                     @params.set_String("形状", "Circle");
 
-                    if (this.GetParameter(this.FixedSizePropertyKey + "Duct_Phi", ref value))
+                    if (this.GetParameter(FixedSizePropertyKey + "Duct_Phi", ref value))
                     {
                         @params.set_String("Duct_Phi", value);
                     }

@@ -319,7 +319,7 @@ namespace ValleLia.Entities.Facility
 								CalculationTables ct = Application.CalculationTables;
 								// Size values are in mm, so they are scaled to m before the area
 								// is taken. Velocity is then m³/h / 3600 / m², which gives m/s.
-								double circleSize = Application.CalculationTables.GetCircleDuctSize(spectedW, spectedH) * 0.001;
+								double circleSize = ValleLia.Tools.CalculationTables.GetCircleDuctSize(spectedW, spectedH) * 0.001;
 								double area = circleSize * circleSize * 0.25 * System.Math.PI;
 								if (area != 0) {
 									result.Velocity = this.AirVolume / 3600 / area;

@@ -1245,38 +1245,38 @@ namespace ValleLia.Entities.Facility
             val = null;
             if (IsReviceConnctType())
             {
-                str = this.ConnectName1;
+                str = ConnectName1;
                 // Per-end system data, named for example ConnectName1 plus the chain number, wins.
                 // The shared setting without a suffix is the fallback. An empty result keeps the
                 // template's connect type.
                 if (!this.GetPartsSystemData(str + ChainNumbers[no - 1], ref val))
                 {
-                    val = this.get_PartsSystemData(this.ConnectName1);
+                    val = this.get_PartsSystemData(ConnectName1);
                 }
                 if (!string.IsNullOrEmpty(val))
                 {
                     rchain.ConnectTypeName = val;
                 }
-                str2 = this.ConnectName2;
+                str2 = ConnectName2;
                 if (!this.GetPartsSystemData(str2 + ChainNumbers[no - 1], ref val))
                 {
-                    val = this.get_PartsSystemData(this.ConnectName2);
+                    val = this.get_PartsSystemData(ConnectName2);
                 }
                 if (!string.IsNullOrEmpty(val))
                 {
                     rchain.InsertTypeName = val;
                 }
-                str = this.ConnectName3;
+                str = ConnectName3;
                 if (!this.GetPartsSystemData(str + ChainNumbers[no - 1], ref val))
                 {
-                    val = this.get_PartsSystemData(this.ConnectName3);
+                    val = this.get_PartsSystemData(ConnectName3);
                 }
                 if (!string.IsNullOrEmpty(val))
                 {
                     rchain.PipeTypeName = val;
                 }
             }
-            str = this.SingleLength;
+            str = SingleLength;
             // The single-line length is taken only from the per-end key. There is no shared
             // fallback.
             if (this.GetPartsSystemData(str + ChainNumbers[no - 1], ref val))

@@ -1510,7 +1510,7 @@ namespace ValleLia.Entities.Facility
                 // name is tried first, then the shared one. Empty results keep the copied name.
                 var i = no-1;
                 var name = ConnectName1;
-                if (!this.GetPartsSystemData(name + this.ChainNumbers[i], ref value))
+                if (!this.GetPartsSystemData(name + ChainNumbers[i], ref value))
                 {
                     value = this.get_PartsSystemData(ConnectName1);
                 }
@@ -1523,7 +1523,7 @@ namespace ValleLia.Entities.Facility
                 value = null;
                 var i = no - 1;
                 var name = ConnectName2;
-                if (!this.GetPartsSystemData(name + this.ChainNumbers[i], ref value))
+                if (!this.GetPartsSystemData(name + ChainNumbers[i], ref value))
                 {
                     value = this.get_PartsSystemData(ConnectName2);
                 }
@@ -1536,7 +1536,7 @@ namespace ValleLia.Entities.Facility
                 value = null;
                 var i = no - 1;
                 var name = ConnectName3;
-                if (!this.GetPartsSystemData(name + this.ChainNumbers[i], ref value))
+                if (!this.GetPartsSystemData(name + ChainNumbers[i], ref value))
                 {
                     value = this.get_PartsSystemData(ConnectName3);
                 }

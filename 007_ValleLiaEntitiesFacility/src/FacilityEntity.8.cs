@@ -958,7 +958,7 @@ namespace ValleLia.Entities.Facility
             // Route entities are never counted, whatever their group key.
             if (this.IsRoute() == true) return false;
             //電設尺
-            var ret = Application.AggregateInfos.IsElectricScaleGroupKey(this.AggregateGroupKey);
+            var ret = ValleLia.Tools.AggregateInfos.IsElectricScaleGroupKey(this.AggregateGroupKey);
             return ret;
         }
 

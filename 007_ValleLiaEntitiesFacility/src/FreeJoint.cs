@@ -1036,7 +1036,7 @@ namespace ValleLia.Entities.Facility
 				// ルート配管のサイズが定まらないとき
 				if (this.UnfixedSize)
 				{
-					value = this.UnfixedSizeText;
+					value = UnfixedSizeText;
 				}
 				else
 				{

@@ -544,7 +544,7 @@ namespace ValleLia.Entities.Facility {
         // An unfixed size reports its placeholder text for all size names, including the
         // measurement-port size.
         if(this.UnfixedSize) {
-          value = this.UnfixedSizeText;
+          value = UnfixedSizeText;
 
         } else {
           value = this.GetPropertySize();

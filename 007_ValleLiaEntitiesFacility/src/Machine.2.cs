@@ -137,7 +137,7 @@ public partial class Machine : FacilityEntity, IModifyOnAxis, IModifyRectangleEd
         }
 
         //電気・弱電の集計グループの場合は配置図記号表示
-        return Application.AggregateInfos.IsElectricGroupKey(this.AggregateGroupKey);
+        return ValleLia.Tools.AggregateInfos.IsElectricGroupKey(this.AggregateGroupKey);
     }
 
     /// <inheritdoc />

@@ -29,7 +29,7 @@ namespace ValleLia.Entities.Facility {
 			this.singleLineSetting.Copy(setting);
 
 			// 記号サイズ
-			foreach (string purpose in Application.PurposeList.GetSymbolSubSetNames() )
+			foreach (string purpose in ValleLia.Tools.PurposeList.GetSymbolSubSetNames() )
             {
 				// Each purpose gets a fresh array of 12 sizes. All index loops in this panel
 				// assume at most 12 entries per purpose. Copying the values, instead of keeping
@@ -84,7 +84,7 @@ namespace ValleLia.Entities.Facility {
 			this.MultipleData();
 
 			// 記号サイズ
-			foreach (string purpose in Application.PurposeList.GetSymbolSubSetNames() )
+			foreach (string purpose in ValleLia.Tools.PurposeList.GetSymbolSubSetNames() )
             {
 				for (int i = 0; i < symbolSizeDic[purpose].Length; i++)
 				{
@@ -538,7 +538,7 @@ namespace ValleLia.Entities.Facility {
 			this.singleLineSetting.Copy( data.SingleLineSetting );
 
 			// 記号サイズ
-			foreach (string purpose in Application.PurposeList.GetSymbolSubSetNames() )
+			foreach (string purpose in ValleLia.Tools.PurposeList.GetSymbolSubSetNames() )
             {
 				this.symbolSizeDic[ purpose ] = new double[ 12 ];
 				for (int i = 0; i < this.symbolSizeDic[ purpose ].Length; i++)
@@ -585,7 +585,7 @@ namespace ValleLia.Entities.Facility {
 			this.MultipleData();
 
 			// 配管取合記号記入寸法
-			foreach (string purpose in Application.PurposeList.GetSymbolSubSetNames() )
+			foreach (string purpose in ValleLia.Tools.PurposeList.GetSymbolSubSetNames() )
             {
 				for (int i = 0; i < this.symbolSizeDic[ purpose ].Length; i++)
 				{

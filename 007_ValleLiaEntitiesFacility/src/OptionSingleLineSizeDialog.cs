@@ -290,8 +290,8 @@ namespace ValleLia.Entities.Facility
 				{
 					text = item2.Replace("(竪)", "");
 				}
-				text = Application.PurposeList.SymbolSubSetNameToListName(text);
-				text = Application.PurposeList.SymbolKeyNameToLanguageName(text);
+				text = ValleLia.Tools.PurposeList.SymbolSubSetNameToListName(text);
+				text = ValleLia.Tools.PurposeList.SymbolKeyNameToLanguageName(text);
 				// Every array must hold at least 12 values, or building the row throws.
 				object[] values = new object[13]
 				{
@@ -320,8 +320,8 @@ namespace ValleLia.Entities.Facility
 				// This reverses the name mapping in SetDataGridView. The name must map back to an
 				// existing key, or IsUse skips the row or the dictionary lookup throws.
 				string text = dataGridView.Rows[i].Cells[0].Value.ToString();
-				text = Application.PurposeList.LanguageNameToSymbolKeyName(text);
-				text = Application.PurposeList.ListNameToSymbolSubSetName(text);
+				text = ValleLia.Tools.PurposeList.LanguageNameToSymbolKeyName(text);
+				text = ValleLia.Tools.PurposeList.ListNameToSymbolSubSetName(text);
 				// Vertical keys had "(竪)" stripped for display, so it is re-added before the
 				// lookup.
 				if (mode == Modes.Vertical)

@@ -435,7 +435,7 @@ namespace ValleLia.Entities.Facility
                     // Sizes are converted only when the category is a pipe type and the end's
                     // current size is itself a pipe type, so duct or other size kinds are never
                     // converted here.
-                    if (Size.GetSizeType(sizeCategory) == Size.Type.Pipe)
+                    if (Size.GetSizeType(sizeCategory) == SizeType.Pipe)
                     {
                         if ((item1.Size.Category != sizeCategory) && item1.Size.IsPipeType())
                         {

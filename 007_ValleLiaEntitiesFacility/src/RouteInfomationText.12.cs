@@ -864,7 +864,7 @@ namespace ValleLia.Entities.Facility
                     }
                     else if (this.IsCircuitNumberText() && this.IsAutoExtendedDecoration)
                     {
-                        ExtendedDecorationType extendedDec = this.GetAutoExtendedDecoration(linkData);
+                        ExtendedDecorationType extendedDec = GetAutoExtendedDecoration(linkData);
                         if (this.ExtendedDecoration != extendedDec)
                         {
                             this.ExtendedDecoration = extendedDec;

@@ -234,7 +234,7 @@ namespace ValleLia.Entities.Facility
                 {
                     // Assigning through the property skips the Backup call inside it when the
                     // derived type matches the current one.
-                    this.ExtendedDecoration = this.GetAutoExtendedDecoration(this.GetBaseLinkEntity());
+                    this.ExtendedDecoration = GetAutoExtendedDecoration(this.GetBaseLinkEntity());
                     this.UpdateExtendedDecorationSpace();
                 }
             }

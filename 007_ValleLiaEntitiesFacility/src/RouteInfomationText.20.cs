@@ -813,7 +813,7 @@ namespace ValleLia.Entities.Facility
                 return false;
             }
             // Arrow dimensions are compared only when an arrow is drawn.
-            if (this.ArrowType != ArrowType.None)
+            if (this.ArrowType != Type.None)
             {
                 if (!Calc.IsNearValue(this.ArrowL, target.ArrowL))
                 {

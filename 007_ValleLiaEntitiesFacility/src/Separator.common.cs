@@ -493,28 +493,28 @@ namespace ValleLia.Entities.Facility
 			if (name == "Pipe_Gas" || name == "Pipe_InGas") {
 				ret = true;
 				if (this.UnfixedSize) {
-					value = this.UnfixedSizeText;
+					value = UnfixedSizeText;
 				} else if (this.ChainedItems != null && this.ChainedItems.ContainsKey(1)) {
 					value = this.get_ChainedItem(1).Size.GasInside.ToString();
 				}
 			} else if (name == "Pipe_Liquid" || name == "Pipe_3Liquid") {
 				ret = true;
 				if (this.UnfixedSize) {
-					value = this.UnfixedSizeText;
+					value = UnfixedSizeText;
 				} else if (this.ChainedItems != null && this.ChainedItems.ContainsKey(1)) {
 					value = this.get_ChainedItem(1).Size.LiquidInside.ToString();
 				}
 			} else if (name == "Pipe_OutGas") {
 				ret = true;
 				if (this.UnfixedSize) {
-					value = this.UnfixedSizeText;
+					value = UnfixedSizeText;
 				} else if (this.ChainedItems != null && this.ChainedItems.ContainsKey(1)) {
 					value = this.get_ChainedItem(1).Size.Gas2Inside.ToString();
 				}
 			} else if (name == "Pipe_SingleSize") {
 				ret = true;
 				if (this.UnfixedSize) {
-					value = this.UnfixedSizeText;
+					value = UnfixedSizeText;
 				} else if (this.ChainedItems != null && this.ChainedItems.ContainsKey(1)) {
 					value = this.get_ChainedItem(1).Size.Inside.ToString();
 				}

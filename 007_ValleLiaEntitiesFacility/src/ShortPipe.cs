@@ -1129,16 +1129,16 @@ namespace ValleLia.Entities.Facility {
             if ( this.get_ChainedItem(1) != null && this.get_ChainedItem(2) != null) {
                 if (this.get_ChainedItem(1).Size.IsRectDuctType() && this.get_ChainedItem(2).Size.IsRectDuctType()) {
                     spotPartsParameters.set_String("形状", "Rect");
-                    if (this.GetParameter(this.FixedSizePropertyKey + "Duct_W", ref defaultValue)) {
+                    if (this.GetParameter(FixedSizePropertyKey + "Duct_W", ref defaultValue)) {
                         spotPartsParameters.set_String("Duct_W", defaultValue);
                     }
-                    if (this.GetParameter(this.FixedSizePropertyKey + "Duct_H", ref defaultValue)) {
+                    if (this.GetParameter(FixedSizePropertyKey + "Duct_H", ref defaultValue)) {
                         spotPartsParameters.set_String("Duct_H", defaultValue);
                     }
                 }
                 else {
                     spotPartsParameters.set_String("形状", "Circle");
-                    if (this.GetParameter(this.FixedSizePropertyKey + "Duct_Phi", ref defaultValue)) {
+                    if (this.GetParameter(FixedSizePropertyKey + "Duct_Phi", ref defaultValue)) {
                         spotPartsParameters.set_String("Duct_Phi", defaultValue);
                     }
                 }
@@ -1515,7 +1515,7 @@ namespace ValleLia.Entities.Facility {
                 var tb = Application.CalculationTables;
                 // Rectangular sections are converted to an equivalent round diameter for the
                 // round-area branch.
-                num = Application.CalculationTables.GetCircleDuctSize(this.Size.Value1, this.Size.Value2);
+                num = ValleLia.Tools.CalculationTables.GetCircleDuctSize(this.Size.Value1, this.Size.Value2);
             }
             else {
                 num = this.Size.Value1;

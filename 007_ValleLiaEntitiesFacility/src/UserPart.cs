@@ -1094,7 +1094,7 @@ namespace ValleLia.Entities.Facility
         {
             // The base class rule is checked first. Electric group keys are accepted in addition.
             if (base.IsAvailableOnDesignSymbolList()) return true;
-            bool result = Application.AggregateInfos.IsElectricGroupKey(this.AggregateGroupKey);
+            bool result = ValleLia.Tools.AggregateInfos.IsElectricGroupKey(this.AggregateGroupKey);
             GC.KeepAlive(this);
             return result;
         }

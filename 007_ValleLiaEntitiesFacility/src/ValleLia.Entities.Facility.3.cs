@@ -38,7 +38,7 @@ namespace ValleLia.Entities.Facility
 			{
 				foreach (ContainerNode node in nodes)
 				{
-					joinWithCleanoutNodes = this.GetJointwithCleanoutNodes(node, base.Database);
+					joinWithCleanoutNodes = GetJointwithCleanoutNodes(node, base.Database);
 					if (joinWithCleanoutNodes != null)
 					{
 						// With mainRouteCheck, a two-node pair is kept only if every route node of

@@ -832,7 +832,7 @@ namespace ValleLia.Entities.Facility
 
                                     // A fitting is always included, but the walk passes it only if
                                     // it is a cut-length node or a separate node.
-                                    if (this.IsCutLengthNode(this.Database, around, false) == false)
+                                    if (IsCutLengthNode(this.Database, around, false) == false)
                                     {
                                         if (around.IsSeparate() == false)
                                             around = null;

@@ -2902,7 +2902,7 @@ namespace ValleLia.Entities.Facility
 			{
 				if (this.UnfixedSize)
 				{
-					value = this.UnfixedSizeText;
+					value = UnfixedSizeText;
 				}
 				else
 				{
@@ -3791,12 +3791,12 @@ namespace ValleLia.Entities.Facility
 						// would index -1.
 						if (itemNo >= 0 && itemNo < 20)
 						{
-							string chainedSymbol = this.SingleLength + this.ChainNumbers[itemNo - 1];
+							string chainedSymbol = SingleLength + ChainNumbers[itemNo - 1];
 							symbol = partsItem.GetPropertyValue(chainedSymbol);
 							
 							if (string.IsNullOrEmpty(symbol))
 							{
-								chainedSymbol = this.SingleLength + this.ChainNumbers[item.No - 1];
+								chainedSymbol = SingleLength + ChainNumbers[item.No - 1];
 								symbol = partsItem.GetPropertyValue(chainedSymbol);
 							}
 
