@@ -50,7 +50,7 @@ namespace ValleLia.Entities.General
 					using (IEnumerator<string> enumerator2 = propertyIDs.GetEnumerator()) {
 						while (enumerator2.MoveNext()) {
 							string propertyID = enumerator2.Current;
-							commonKeys.Add(this.GetDataLinkPropertyIDCommonKey(propertyID));
+							commonKeys.Add(GetDataLinkPropertyIDCommonKey(propertyID));
 						}
 					}
 					// Search keys and priority entries are checked before any item is removed, so
@@ -457,7 +457,7 @@ namespace ValleLia.Entities.General
 		{
 			string[] values = null;
 			bool result = false;
-			string dataLinkPropertyIDCommonKey = this.GetDataLinkPropertyIDCommonKey(propertyID);
+			string dataLinkPropertyIDCommonKey = GetDataLinkPropertyIDCommonKey(propertyID);
 			// When the value differs, the follow-on cells are blanked: an array of the requested
 			// count filled with empty strings. A count of zero means nothing to update.
 			if (isDifferent) {
@@ -515,7 +515,7 @@ namespace ValleLia.Entities.General
 		{
 			bool result = false;
 			DataLinkCellAddress dataLinkCellAddress = addr.Clone();
-			string dataLinkPropertyIDCommonKey = this.GetDataLinkPropertyIDCommonKey(propertyID);
+			string dataLinkPropertyIDCommonKey = GetDataLinkPropertyIDCommonKey(propertyID);
 			int requestCountExcelValues = this.chartForm.DataLinkSetting.ExcelSetting.GetRequestCountExcelValues(dataLinkPropertyIDCommonKey);
 			bool isDirLeftRight = this.chartForm.DataLinkSetting.ExcelSetting.IsDirLeftRight;
 			// A count of 1 or less means the value fills only the starting cell, so nothing else

@@ -922,7 +922,7 @@ namespace ValleLia.Entities.General
 						if (valueDict != null
 							&& beforeValue != null)
 						{
-							valueDict[this.GetDataLinkPropertyIDCommonKey(propertyID)] = beforeValue;
+							valueDict[GetDataLinkPropertyIDCommonKey(propertyID)] = beforeValue;
 							result = true;
 						}
 					}
@@ -1290,7 +1290,7 @@ namespace ValleLia.Entities.General
 							if (valueDict != null
 								&& afterValue2 != null)
 							{
-								valueDict[this.GetDataLinkPropertyIDCommonKey(propertyID)] = afterValue2;
+								valueDict[GetDataLinkPropertyIDCommonKey(propertyID)] = afterValue2;
 							}
 
 							isUpdate = true;

@@ -570,7 +570,7 @@ public void GetRubberOfCellLine(IDrawingSurface drawingSurface,
     double shadingScale = 0;
     if (this.scaling && drawingSurface != null &&
         drawingSurface.Type == DrawingSurfaceType.shading10CM &&
-        this.TryGetShadingScale(drawingSurface as ShadingDrawingSurface, ref shadingScale))
+        TryGetShadingScale(drawingSurface as ShadingDrawingSurface, ref shadingScale))
     {
         lengthLine = 1.0 / shadingScale;
     }

@@ -1452,7 +1452,7 @@ namespace ValleLia.Entities.General
 		{
 			// Display setup for cut-out ranges: a fixed alpha type and all hidden-line and mesh
 			// outputs turned off.
-			this.primitive.ShadingAlphaType = Application.ShadingSettings.AlphaTypes.琥珀;
+			this.primitive.ShadingAlphaType = Tools.ShadingSettings.AlphaTypes.琥珀;
 			this.primitive.HL_NoneHiddenLine = true;
 			this.primitive.HL_NoneHideMesh = true;
 			this.primitive.HL_NoneGapHideMesh = true;

@@ -2195,13 +2195,13 @@ namespace ValleLia.Entities.General
             {
                 return false;
             }
-            Math.Point basePoint = Math.Point.Parse(s);
+            ValleLia.Math.Point basePoint = ValleLia.Math.Point.Parse(s);
             if (!this.GetParameter(arg.MovePointName, ref s))
             {
                 return false;
             }
-            Math.Point movePoint = Math.Point.Parse(s);
-            Math.Circle shape = this.primitive.ShapeOfLower;
+            ValleLia.Math.Point movePoint = ValleLia.Math.Point.Parse(s);
+            ValleLia.Math.Circle shape = this.primitive.ShapeOfLower;
             double depth = this.primitive.Depth;
             switch (arg.GetAxisType(shape.Normal))
             {

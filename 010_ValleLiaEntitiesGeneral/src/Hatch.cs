@@ -1819,7 +1819,7 @@ namespace ValleLia.Entities.General
                     // center point. A line gives an edge snap and both of its end points.
                     if (typeof(Circle).IsInstanceOfType(openings[i][j]))
                     {
-                        Math.Circle circle = (Circle)openings[i][j];
+                        Math.Circle circle = (Math.Circle)openings[i][j];
                         if (this.FrameDisplay == true)
                         {
 				            searchPoints.AddOnLine(string.Format(CultureInfo.InvariantCulture.NumberFormat, "{0}({1})", "OnLineOpening", i), circle, drawingSurface);
@@ -1828,7 +1828,7 @@ namespace ValleLia.Entities.General
                     }
                     else if (typeof(Line).IsInstanceOfType(openings[i][j]))
                     {
-                        Math.Line segment = (Line)openings[i][j];
+                        Math.Line segment = (Math.Line)openings[i][j];
                         if (this.FrameDisplay == true)
                         {
 				            searchPoints.AddOnLine(string.Format(CultureInfo.InvariantCulture.NumberFormat, "{0}({1})", "OnLineOpening", i), segment, drawingSurface);
@@ -1849,11 +1849,11 @@ namespace ValleLia.Entities.General
                     {
                         if (typeof(Arc).IsInstanceOfType(value))
                         {
-                            searchPoints.AddOnLine("OnLine", (Arc)value, drawingSurface);
+                            searchPoints.AddOnLine("OnLine", (Math.Arc)value, drawingSurface);
                         }
                         else if (typeof(Line).IsInstanceOfType(value))
                         {
-                            searchPoints.AddOnLine("OnLine", (Line)value, drawingSurface);
+                            searchPoints.AddOnLine("OnLine", (Math.Line)value, drawingSurface);
                         }
                     }
                 }

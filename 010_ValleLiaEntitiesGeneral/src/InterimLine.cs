@@ -1265,12 +1265,12 @@ namespace ValleLia.Entities.General
 
                     // The start grip drags outward, opposite the S to E direction, and the end
                     // grip drags along it.
-                    Point nearPointDirection = line.Shape.Vector * -1;
+                    Math.Point nearPointDirection = line.Shape.Vector * -1;
                     tracker = CreateModifyNearPointTracker(drawingSurface, "StartPoint", line.Shape.S, line.Shape.S, nearPointDirection);
                     trackers.Add(tracker);
 
                     {
-                        Point nearPointDirection2 = line.Shape.Vector;
+                        Math.Point nearPointDirection2 = line.Shape.Vector;
                         tracker = CreateModifyNearPointTracker(drawingSurface, "EndPoint", line.Shape.E, line.Shape.E, nearPointDirection2);
                         trackers.Add(tracker);
                     }
@@ -1823,12 +1823,12 @@ namespace ValleLia.Entities.General
                         // In on-line mode the end moves along the segment's own direction by Value
                         // multiples of Vector. Since Vector is S to E, its length scales the
                         // distance.
-                        Point v2 = line.Shape.Vector * -1 * arg.Value;
+                        Math.Point v2 = line.Shape.Vector * -1 * arg.Value;
                         line.Shape.S += v2;
                     }
                     else
                     {
-                        Point v3 = line.Shape.Vector * arg.Value;
+                        Math.Point v3 = line.Shape.Vector * arg.Value;
                         line.Shape.E += v3;
                     }
                 }

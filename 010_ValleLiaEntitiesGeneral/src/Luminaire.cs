@@ -1426,7 +1426,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
         Tracker tracker;
         // The rotate tracker comes first, then the move tracker. Both are anchored at BasePoint,
         // which is the circle centre.
-        tracker = CreateRotateTracker(drawingSurface, basePoint, GetRotateTrackerAngle(normal, vector));
+        tracker = CreateRotateTracker(drawingSurface, basePoint, GetRotateTrackerAngle(normal, vector, drawingSurface));
 
         trackers.Add(tracker);
 

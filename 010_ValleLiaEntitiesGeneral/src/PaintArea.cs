@@ -1847,12 +1847,12 @@ namespace ValleLia.Entities.General
                     if (typeof(Bezier).IsInstanceOfType(entity))
                     {
                         // スプライン線なら識別名を"OnLine"にする
-                        result.AddOnLine("OnLine", (Bezier)entity, drawingSurface);
+                        result.AddOnLine("OnLine", (Math.Bezier)entity, drawingSurface);
                     }
                     else if (typeof(Line).IsInstanceOfType(entity))
                     {
                         // 直線なら識別名を"OnLine"にする
-                        result.AddOnLine("OnLine", (Line)entity, drawingSurface);
+                        result.AddOnLine("OnLine", (Math.Line)entity, drawingSurface);
                     }
                 }
             }

@@ -506,7 +506,7 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
     /// </summary>
     public void SetShadingPreviewMode()
     {
-        primitive.ShadingAlphaType = Application.ShadingSettings.AlphaTypes.Preview;
+        primitive.ShadingAlphaType = Tools.ShadingSettings.AlphaTypes.Preview;
         primitive.HL_NoneHiddenLine = true;
         primitive.HL_NoneHideMesh = true;
         primitive.HL_NoneGapHideMesh = true;

@@ -2222,7 +2222,7 @@ namespace ValleLia.Entities.General
 			get
 			{
 				// The tooltip shows the weight.
-				PropertyInfo info=PropertyInfos["Route.Weight"];
+				PropertyInfo info=Application.PropertyInfos["Route.Weight"];
 				var result=GetPropertyText(info,null);
 
 				return result;

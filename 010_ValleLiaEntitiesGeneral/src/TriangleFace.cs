@@ -493,9 +493,9 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                Math.Point p0 = primitive.Shape[0];
-                Math.Point p1 = primitive.Shape[1];
-                Math.Point p2 = primitive.Shape[2];
+                Math.Point p0 = primitive.Shape.get_Edge(0);
+                Math.Point p1 = primitive.Shape.get_Edge(1);
+                Math.Point p2 = primitive.Shape.get_Edge(2);
                 // This is the centroid, the average of the three corners. For example, corners
                 // (0,0), (3,0) and (0,3) give (1,1).
                 Math.Point v = (p0 + p1 + p2) / 3.0;

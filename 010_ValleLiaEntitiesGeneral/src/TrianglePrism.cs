@@ -679,11 +679,11 @@ namespace ValleLia.Entities.General
         public Math.Point CenterPointOfLower
         {
             get {
-              Math.Point p0= primitive.ShapeOfLower[2];
-              Math.Point p1= primitive.ShapeOfLower[1];
+              Math.Point p0= primitive.ShapeOfLower.get_Edge(2);
+              Math.Point p1= primitive.ShapeOfLower.get_Edge(1);
               // Centroid of the lower triangle, (v0 + v1 + v2) / 3. For example, (0,0,0), (3,0,0)
               // and (0,3,0) give (1,1,0).
-              Math.Point basePnt= (primitive.ShapeOfLower[0]+ p1+ p0)/3.0;
+              Math.Point basePnt= (primitive.ShapeOfLower.get_Edge(0)+ p1+ p0)/3.0;
               GC.KeepAlive(this);
               return basePnt;
             }
