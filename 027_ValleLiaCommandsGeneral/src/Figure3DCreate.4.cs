@@ -19,8 +19,8 @@ using Cylinder = ValleLia.Entities.General.Cylinder;
 using CylinderBarrel = ValleLia.Entities.General.CylinderBarrel;
 using CylinderLean = ValleLia.Entities.General.CylinderLean;
 using Layout = ValleLia.Drawing.Layout;
-using Line = ValleLia.Entities.General.Line;
-using Point = ValleLia.Entities.General.Point;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 using PolyfaceSolid = ValleLia.Entities.General.PolyfaceSolid;
 using Viewport = ValleLia.Drawing.Viewport;
 namespace ValleLia.Commands.General

@@ -10,7 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Layout = ValleLia.Drawing.Layout;
-using Line = ValleLia.Entities.General.Line;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Commands.General
 {

@@ -10,7 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Label = System.Windows.Forms.Label;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 public class HatchPatternEditPanel : UserControl, ICommandChildPanel, IMoveFocusByEnterKey
 {

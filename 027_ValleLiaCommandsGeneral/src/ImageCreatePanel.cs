@@ -11,7 +11,7 @@ using ValleLia.Tools;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Clipboard = System.Windows.Forms.Clipboard;
 using Label = System.Windows.Forms.Label;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.General
 {

@@ -15,7 +15,7 @@ using static ValleLia.Application;
 
 using Point = ValleLia.Math.Point;
 using View = ValleLia.Math.View;
-using Cube = ValleLia.Entities.General.Cube;
+using Cube = ValleLia.Primitives.Cube;
 using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General

@@ -7,7 +7,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Entities.General;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
-using Arc = ValleLia.Entities.General.Arc;
+using Arc = ValleLia.Math.Arc;
 
 namespace ValleLia.Commands.General
 {

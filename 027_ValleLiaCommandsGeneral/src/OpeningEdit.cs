@@ -13,7 +13,7 @@ using System;
 using System.Collections.Generic;
 using Cube = ValleLia.Entities.General.Cube;
 using Point = ValleLia.Math.Point;
-using PolyfaceSolid = ValleLia.Primitives.PolyfaceSolid;
+using PolyfaceSolid = ValleLia.Entities.General.PolyfaceSolid;
 
 namespace ValleLia.Commands.General
 {

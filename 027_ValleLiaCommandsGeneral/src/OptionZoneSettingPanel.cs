@@ -10,7 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Rectangle = System.Drawing.Rectangle;
-using StringCollection = System.Collections.Specialized.StringCollection;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Commands.General
 {

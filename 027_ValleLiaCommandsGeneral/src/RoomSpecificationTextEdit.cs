@@ -15,7 +15,7 @@ using ValleLia.Web;
 using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
 using Document = ValleLia.Databases.Document;
 using Point = ValleLia.Math.Point;
-using RoomSpecificationFloorAndRoomSettingDialog = ValleLia.Drawing.RoomSpecificationFloorAndRoomSettingDialog;
+using RoomSpecificationFloorAndRoomSettingDialog = ValleLia.Forms.RoomSpecificationFloorAndRoomSettingDialog;
 using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.General

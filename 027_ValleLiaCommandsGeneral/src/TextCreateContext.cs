@@ -15,7 +15,7 @@ using ValueType = ValleLia.Forms.Controls.ValueType;
 using CheckBox = System.Windows.Forms.CheckBox;
 using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 using Label = System.Windows.Forms.Label;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 

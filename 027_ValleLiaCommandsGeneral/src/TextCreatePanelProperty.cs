@@ -13,7 +13,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
-using StringCollection = System.Collections.Specialized.StringCollection;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Commands.General
 {

@@ -8,7 +8,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using System;
 using System.Windows.Forms;
-using Line = ValleLia.Entities.General.Line;
+using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 
 /// <summary>

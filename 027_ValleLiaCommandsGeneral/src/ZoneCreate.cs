@@ -16,10 +16,10 @@ using ValleLiaApplication = ValleLia.Application;
 using Message = ValleLia.Application.Message;
 using Point = ValleLia.Math.Point;
 using RouteInfomationText = ValleLia.Entities.Facility.RouteInfomationText;
-using StringCollection = System.Collections.Specialized.StringCollection;
+using StringCollection = ValleLia.Tools.StringCollection;
 using Viewport = ValleLia.Drawing.Viewport;
 using Zone = ValleLia.Entities.General.Zone;
-using ZoneSetting = ValleLia.Entities.General.ZoneSetting;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.General
 { 
