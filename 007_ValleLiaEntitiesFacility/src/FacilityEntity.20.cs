@@ -143,12 +143,12 @@ namespace ValleLia.Entities.Facility
         {
             // Both connections 1 and 2 must be present. If either is missing, the result is false
             // for every entity type.
-            if (ChainedItem(1) != null && ChainedItem(2) != null) {
+            if (get_ChainedItem(1) != null && get_ChainedItem(2) != null) {
                 // A canvas counts as a rectangle-to-round transition only when its two ends differ
                 // in rectangular duct type. Two rectangular ends, or two non-rectangular ends,
                 // return false.
                 if (IsCanvas() &&
-                    ChainedItem(1).Size.IsRectDuctType() != ChainedItem(2).Size.IsRectDuctType())
+                    get_ChainedItem(1).Size.IsRectDuctType() != get_ChainedItem(2).Size.IsRectDuctType())
                 return true;
             }
             return false;
@@ -170,12 +170,12 @@ namespace ValleLia.Entities.Facility
         //
         public bool IsSpiralSilentElbow()
         {
-            if (ChainedItem(1) != null && ChainedItem(2) != null) {
+            if (get_ChainedItem(1) != null && get_ChainedItem(2) != null) {
                 // A silent elbow counts as spiral only when neither end is in the rectangular duct
                 // category. This check uses the category test, while the canvas check above uses
                 // the type test.
                 if (IsSilentElbow() &&
-                    !ChainedItem(1).Size.IsRectDuctCategory() && !ChainedItem(2).Size.IsRectDuctCategory())
+                    !get_ChainedItem(1).Size.IsRectDuctCategory() && !get_ChainedItem(2).Size.IsRectDuctCategory())
                     return true;
             }
             return false;
@@ -183,11 +183,11 @@ namespace ValleLia.Entities.Facility
         //
         public bool IsSpiralSilencer()
         {
-            if (ChainedItem(1) != null && ChainedItem(2) != null) {
+            if (get_ChainedItem(1) != null && get_ChainedItem(2) != null) {
                 // Same rule as the spiral silent elbow, applied to silencers: both ends must be
                 // present and both must be outside the rectangular category.
                 if (IsSilencer() &&
-                    !ChainedItem(1).Size.IsRectDuctCategory() && !ChainedItem(2).Size.IsRectDuctCategory())
+                    !get_ChainedItem(1).Size.IsRectDuctCategory() && !get_ChainedItem(2).Size.IsRectDuctCategory())
                     return true;
             }
             return false;

@@ -505,13 +505,13 @@ namespace ValleLia.Entities.Facility
             if (IsCenterLengthBendByRealLength())
             {
                 //先端が曲がり接続部だった場合は ChainedItem(1)、基端が曲がり接続部だった場合は ChainedItem(2)
-                if (ChainedItem(1) != null && ChainedItem(1).IsBendConnectType())
+                if (get_ChainedItem(1) != null && get_ChainedItem(1).IsBendConnectType())
                 {
-                    len += ChainedItem(1).Length;
+                    len += get_ChainedItem(1).Length;
                 }
-                if (ChainedItem(2) != null && ChainedItem(2).IsBendConnectType())
+                if (get_ChainedItem(2) != null && get_ChainedItem(2).IsBendConnectType())
                 {
-                    len += ChainedItem(2).Length;
+                    len += get_ChainedItem(2).Length;
                 }
             }
             return len;
@@ -733,14 +733,14 @@ namespace ValleLia.Entities.Facility
         {
             // Both chained end items are needed to get the run direction. Without them no mark is
             // produced.
-            if (ChainedItem(1) != null && ChainedItem(2) != null)
+            if (get_ChainedItem(1) != null && get_ChainedItem(2) != null)
             {
                 var matrix = drawingSurface.TransformReverseMatrix;
                 var normal = Math.Point.ZVector * matrix; //視線ベクトル
 
                 //引出線の方向ベクトル
                 var matrix2 = drawingSurface.TransformMatrix;
-                var dir = (ChainedItem(2).Point - ChainedItem(1).Point) * matrix2;
+                var dir = (get_ChainedItem(2).Point - get_ChainedItem(1).Point) * matrix2;
                 // The direction is flattened onto the screen plane. A run seen end-on gives a zero
                 // vector and returns null.
                 dir.Z = 0;
@@ -758,17 +758,17 @@ namespace ValleLia.Entities.Facility
                 // The mark length is the diameter plus insulation on both sides. For example,
                 // radius 10 and insulation 5 give 5*2+20 = 30.
                 var adjustLen = radius * 2;
-                if (ChainedItem(1).Size != null && ChainedItem(1).Size.IsRefrigerantPipeType())
+                if (get_ChainedItem(1).Size != null && get_ChainedItem(1).Size.IsRefrigerantPipeType())
                 {
                     if (IsDispParallelHideMarksForRefrigerantPipeType(normal))
                     {
-                        adjustLen = ChainedItem(1).Size.Width;
-                        var itemYVec = ChainedItem(1).YVector;
+                        adjustLen = get_ChainedItem(1).Size.Width;
+                        var itemYVec = get_ChainedItem(1).YVector;
                         // When viewed parallel, the refrigerant pipe's width or height is chosen,
                         // whichever side faces the viewer more.
-                        if (System.Math.Abs(ChainedItem(1).Normal.ComponentsOfVector(normal)) < System.Math.Abs(itemYVec.ComponentsOfVector(normal)))
+                        if (System.Math.Abs(get_ChainedItem(1).Normal.ComponentsOfVector(normal)) < System.Math.Abs(itemYVec.ComponentsOfVector(normal)))
                         {
-                            adjustLen = ChainedItem(1).Size.Height;
+                            adjustLen = get_ChainedItem(1).Size.Height;
                         }
                     }
                     else
@@ -826,14 +826,14 @@ namespace ValleLia.Entities.Facility
             List<Color> colorList, HideAreaList area, bool s_OK, bool e_OK, Math.Line dispLine)
         {
             // With no hide areas, null is returned rather than an empty set.
-            if (area != null && area.Count != 0 && ChainedItem(1) != null && ChainedItem(2) != null)
+            if (area != null && area.Count != 0 && get_ChainedItem(1) != null && get_ChainedItem(2) != null)
             {
                 var matrix = drawingSurface.TransformReverseMatrix;
                 var normal = Math.Point.ZVector * matrix; //視線ベクトル
 
                 //引出線の方向ベクトル
                 var matrix2 = drawingSurface.TransformMatrix;
-                var dir = (ChainedItem(2).Point - ChainedItem(1).Point) * matrix2;
+                var dir = (get_ChainedItem(2).Point - get_ChainedItem(1).Point) * matrix2;
                 dir.Z = 0;
 
                 dir = dir.UnitVector();
@@ -846,15 +846,15 @@ namespace ValleLia.Entities.Facility
                 Math.Point rotateNormal = new Math.Point();
                 var primitives = new ValleLia.Primitives.Primitives();
                 var adjustLen = radius * 2;
-                if (ChainedItem(1).Size != null && ChainedItem(1).Size.IsRefrigerantPipeType())
+                if (get_ChainedItem(1).Size != null && get_ChainedItem(1).Size.IsRefrigerantPipeType())
                 {
                     if (IsDispParallelHideMarksForRefrigerantPipeType(normal))
                     {
-                        adjustLen = ChainedItem(1).Size.Width;
-                        var itemYVec = ChainedItem(1).YVector;
-                        if (System.Math.Abs(ChainedItem(1).Normal.ComponentsOfVector(normal)) < System.Math.Abs(itemYVec.ComponentsOfVector(normal)))
+                        adjustLen = get_ChainedItem(1).Size.Width;
+                        var itemYVec = get_ChainedItem(1).YVector;
+                        if (System.Math.Abs(get_ChainedItem(1).Normal.ComponentsOfVector(normal)) < System.Math.Abs(itemYVec.ComponentsOfVector(normal)))
                         {
-                            adjustLen = ChainedItem(1).Size.Height;
+                            adjustLen = get_ChainedItem(1).Size.Height;
                         }
                     }
                     else
@@ -881,7 +881,7 @@ namespace ValleLia.Entities.Facility
                         //スキップせずに描く
                         if (s_OK == false)
                         {
-                            if (ChainedItem(1).Point.IsNear(hideArea.S) && dispLine.IsOnLine(hideArea.S))
+                            if (get_ChainedItem(1).Point.IsNear(hideArea.S) && dispLine.IsOnLine(hideArea.S))
                             {
                                 int no = 0;
                                 if (clipLineResults.IsOnLine(hideArea.S, ref no))
@@ -920,7 +920,7 @@ namespace ValleLia.Entities.Facility
 
                         if (e_OK == false)
                         {
-                            if (ChainedItem(2).Point.IsNear(hideArea.E) && dispLine.IsOnLine(hideArea.E))
+                            if (get_ChainedItem(2).Point.IsNear(hideArea.E) && dispLine.IsOnLine(hideArea.E))
                             {
                                 int no = 0;
                                 if (clipLineResults.IsOnLine(hideArea.E, ref no))
@@ -955,7 +955,7 @@ namespace ValleLia.Entities.Facility
                     {
                         // The ends of a ranged area that sit on the chained end items are skipped,
                         // because those ends already carry edge marks.
-                        if (ChainedItem(1).Point.IsNear(hideArea.S) == false && dispLine.IsOnLine(hideArea.S))
+                        if (get_ChainedItem(1).Point.IsNear(hideArea.S) == false && dispLine.IsOnLine(hideArea.S))
                         {
                             int no = 0;
                             if (clipLineResults.IsOnLine(hideArea.S, ref no))
@@ -986,7 +986,7 @@ namespace ValleLia.Entities.Facility
                             }
                         }
 
-                        if (ChainedItem(2).Point.IsNear(hideArea.E) == false && dispLine.IsOnLine(hideArea.E))
+                        if (get_ChainedItem(2).Point.IsNear(hideArea.E) == false && dispLine.IsOnLine(hideArea.E))
                         {
                             int no = 0;
                             if (clipLineResults.IsOnLine(hideArea.E, ref no))
