@@ -7,7 +7,6 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
 using static ValleLia.Shading.DirectX;
-using ValleLia.Shading.DirectX.DrawContext;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using DRAWING = System.Drawing;
@@ -828,6 +827,26 @@ namespace ValleLia.Entities.General
                 chartForm[address].StringFormat = value;
                 if (HaveWorkBook()) {UpdateDataLinkAllLinkageByStringFormat();}
                 else                {UpdateAllLinkageByStringFormat();}
+            }
+        }
+
+        /// <summary>
+        /// Cell text by row and column (the list entities override the setter to write the text
+        /// back to their entities). A missing cell reads as an empty string.
+        /// </summary>
+        [IndexerName("StringFormat")]
+        public virtual string this[int row, int column]
+        {
+            get
+            {
+                ChartCell cell = chartForm[row, column];
+                GC.KeepAlive(this);
+                return cell != null ? cell.Text : "";
+            }
+            set
+            {
+                Backup();
+                chartForm[row, column].Text = value;
             }
         }
 

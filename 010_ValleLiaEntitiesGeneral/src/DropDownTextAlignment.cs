@@ -202,7 +202,7 @@ namespace ValleLia.Entities.General
         }
         #endregion
 
-        public void SetCellData(Rectangle cellBounds, string value, Forms.ValueChangedEventHandler eventHandler)
+        public void SetCellData(Drawing::Rectangle cellBounds, string value, Forms.ValueChangedEventHandler eventHandler)
         {
             // Kept until the form closes; OnClosed calls it at most once, and never when it is
             // null.

@@ -17,7 +17,7 @@ namespace ValleLia.Entities.General
         /// <summary>
         /// ドロップダウンを表示する場合に、呼ばれるメソッドです。新しい値を設定する場合は、ApplyValue()を呼び出して下さい。
         /// </summary>
-        public override void ShowDropDown(Control owner, Rectangle cellBounds, string value, Forms.ValueChangedEventHandler eventHandler)
+        public override void ShowDropDown(Control owner, System.Drawing.Rectangle cellBounds, string value, Forms.ValueChangedEventHandler eventHandler)
         {
             // A new form per opening, shown modeless: this method returns at once and the chosen
             // value arrives later through eventHandler when the form closes.

@@ -9,6 +9,7 @@ using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 #endregion
 namespace ValleLia.Entities.General
 {

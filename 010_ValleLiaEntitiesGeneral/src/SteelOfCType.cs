@@ -4895,7 +4895,7 @@ namespace ValleLia.Entities.General
 		/// 枠線用の引出線の引出文字の引出線への表示位置等を取得する
 		/// </summary>
 		/// <returns>枠線用の引出線の引出文字の引出線への表示位置等</returns>
-		public virtual Text.Alignment GetFrameRouteInfomationTextAlignment()
+		public virtual ValleLia.Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment()
 		{
 			var result=Text.Alignment.HorizontalCenter;
 

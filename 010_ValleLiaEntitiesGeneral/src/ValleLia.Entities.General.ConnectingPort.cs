@@ -529,7 +529,7 @@ namespace ValleLia.Entities.General
             // 文字列
             if (this.ConnectingPortNo > 0 && this.ConnectingPortNo <= 20)
             {
-                Primitives.Text.Setting ts = new Primitives.Text.Setting();
+                ValleLia.Drawing.Text.Setting ts = new ValleLia.Drawing.Text.Setting();
                 // The label has a fixed font, left-aligned at the port point.
                 ts.FamilyName = "ＭＳ Ｐゴシック";
                 ts.Scaling = true;
