@@ -41,10 +41,11 @@ namespace ValleLia.Primitives
             /// </summary>
             Bottom     = 0x00000005,
             /// <summary>
-            /// Other names the callers use.
+            /// The A side (山側) and B side (谷側) cuts that 010's entity keeps apart from Top and
+            /// Bottom; the outline has no slant of its own for them.
             /// </summary>
-            Upper      = Top,
-            Lower      = Bottom,
+            Upper      = 0x00000006,
+            Lower      = 0x00000007,
         }
 
         #endregion

@@ -26,12 +26,12 @@ namespace ValleLia.Primitives
       Right,
       Top,
       Bottom,
-      // other names the callers use
-      Upper = Top,
-      Lower = Bottom,
-      // the 45-degree end cut that 010's brackets set with CutAngleOf* 45; the outline has no
-      // slant of its own for it
+      // the 45-degree end cut that 010's brackets set with CutAngleOf* 45, and the A/B side cuts
+      // that 010's entity keeps apart from Top and Bottom; the outline has no slant of its own
+      // for them
       Angle45 = 6,
+      Upper = 7,
+      Lower = 8,
     }
     public short PenColor;
     public short PenWidth;
