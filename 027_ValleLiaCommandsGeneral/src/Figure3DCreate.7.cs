@@ -6,8 +6,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using Circle = ValleLia.Entities.General.Circle;
 using Point = ValleLia.Math.Point;
-using RoundedRectangleSolid = ValleLia.Entities.General.RoundedRectangleSolid;
-using Sphere = ValleLia.Entities.General.Sphere;
+using RoundedRectangleSolid = ValleLia.Primitives.RoundedRectangleSolid;
+using Sphere = ValleLia.Primitives.Sphere;
 
 namespace ValleLia.Commands.General
 {
