@@ -169,6 +169,11 @@ namespace ValleLia.Commands
             }
         }
 
+        protected void RaiseButtonClickEvent()
+        {
+            raise_ButtonClickEvent(this, EventArgs.Empty);
+        }
+
         protected void raise_ButtonResetClickEvent(object sender, EventArgs e)
         {
             EventHandler buttonResetClickEvent = this.ButtonResetClickEvent;
