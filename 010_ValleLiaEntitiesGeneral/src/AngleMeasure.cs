@@ -2324,7 +2324,7 @@ namespace ValleLia.Entities.General
 			}
 			primitives.Add(arcArrowedPlane);
 
-			Arc additionalArc = (primitiveAdditionalArc.Clone() as Arc);
+			Primitives.Arc additionalArc = (primitiveAdditionalArc.Clone() as Primitives.Arc);
 			primitives.Add(additionalArc);
 
 			Primitives.Text text = (primitiveText.Clone() as Primitives.Text);

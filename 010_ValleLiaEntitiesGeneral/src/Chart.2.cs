@@ -467,7 +467,7 @@ namespace ValleLia.Entities.General
     /// <param name="viewport">表示座標系。セルの座標を取得するのに使用する</param>
     /// <param name="resetFlag">Plot start flag.</param>
     /// <param name="tempFlag">Plotting flag.</param>
-    public void SelectPointCell(Point point, Viewport viewport, Boolean resetFlag, Boolean tempFlag)
+    public void SelectPointCell(Math.Point point, Viewport viewport, Boolean resetFlag, Boolean tempFlag)
     {
       ChartCellAddress address;
       CellSide cellside = CellSide.Non;
@@ -800,7 +800,7 @@ namespace ValleLia.Entities.General
       // Only Entity objects can belong to a room; anything else gives null.
       if (!(entity is Entity)) return null;
 
-      Zone zoneEntity = ((Entity)entity).GetBelongRoom(withExternal);
+      ValleLia.Drawing.Zone zoneEntity = ((Entity)entity).GetBelongRoom(withExternal);
       if (zoneEntity == null) return null;
 
       System.GC.KeepAlive(this);

@@ -14,7 +14,6 @@ namespace ValleLia.Entities.General {
     using SpreadsheetGear;
     using SpreadsheetGear.Drawing;
     using Calc = ValleLia.Math.Calc;
-    using Colors = ValleLia.Tools.Colors;
 
     public partial class ChartForm {
         /// <summary>
@@ -330,7 +329,7 @@ namespace ValleLia.Entities.General {
             // to twice the circumradius before calling.
             shape.Radius = rect.Height * 0.5;
             shape.Corners = 3;
-            primitive = new RegularPolygon();
+            primitive = new ValleLia.Primitives.RegularPolygon();
             primitive.Shape = shape;
             System.GC.KeepAlive(this);
             return primitive;
@@ -528,7 +527,7 @@ namespace ValleLia.Entities.General {
                 System.GC.KeepAlive(this);
                 return -1;
             }
-            short colorNo = (short)Colors.NearIndexOfByHSB(color.R, color.G, color.B);
+            short colorNo = (short)ValleLia.Application.Colors.NearIndexOfByHSB(color.R, color.G, color.B);
             System.GC.KeepAlive(this);
             return colorNo;
         }

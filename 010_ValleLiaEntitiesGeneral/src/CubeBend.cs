@@ -2163,7 +2163,7 @@ namespace ValleLia.Entities.General
                 center *= mat;
                 center *= drawingSurface.TransformScale;
             }
-            System.Drawing.PointF sp = center;
+            System.Drawing.PointF sp = (System.Drawing.PointF)center;
             entity.AddSearchRange(sp);
             return entity;
         }

@@ -1563,12 +1563,12 @@ namespace ValleLia.Entities.General
             Primitives.Line line2 = source.line;
             if (IsExternal)
             {
-                line1 = (Line)line1.Clone();
+                line1 = (Primitives.Line)line1.Clone();
                 line1.Move(ExternalBasePoint);
             }
             if (source.IsExternal)
             {
-                line2 = (Line)line2.Clone();
+                line2 = (Primitives.Line)line2.Clone();
                 line2.Move(source.ExternalBasePoint);
             }
             if (!line1.IsNearPrimitiveForOverlapEntity(line2))
@@ -1588,12 +1588,12 @@ namespace ValleLia.Entities.General
                 Primitives.Line line4 = source.line2;
                 if (IsExternal)
                 {
-                    line3 = (Line)line3.Clone();
+                    line3 = (Primitives.Line)line3.Clone();
                     line3.Move(ExternalBasePoint);
                 }
                 if (source.IsExternal)
                 {
-                    line4 = (Line)line4.Clone();
+                    line4 = (Primitives.Line)line4.Clone();
                     line4.Move(source.ExternalBasePoint);
                 }
                 if (!line3.IsNearPrimitiveForOverlapEntity(line4))

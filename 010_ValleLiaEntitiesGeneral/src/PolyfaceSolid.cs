@@ -4034,7 +4034,7 @@ namespace ValleLia.Entities.General
         {
             // The two faces are ordered by position along Normal, so callers get them in a
             // consistent order whichever face is lower.
-            SortedList<Math.Point, Plane> sortedList = new SortedList<Point, Plane>(new PointComparer(this.Normal));
+            SortedList<Math.Point, Plane> sortedList = new SortedList<Math.Point, Plane>(new PointComparer(this.Normal));
             ValleLia.Primitives.PolyfaceSolid primitive = this.primitive;
             sortedList.Add(primitive.PlaneOfUpper.Point, primitive.PlaneOfUpper);
             ValleLia.Primitives.PolyfaceSolid polyfaceSolid2 = this.primitive;

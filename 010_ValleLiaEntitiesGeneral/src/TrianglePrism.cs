@@ -711,11 +711,11 @@ namespace ValleLia.Entities.General
             get
             {
                 Triangle tri0= primitive.ShapeOfUpper;
-                Math.Point p0= tri0[2];
+                Math.Point p0= tri0.get_Edge(2);
                 Triangle tri1= primitive.ShapeOfUpper;
-                Math.Point p1= tri1[1];
+                Math.Point p1= tri1.get_Edge(1);
                 Triangle tri2= primitive.ShapeOfUpper;
-                Math.Point basePnt= (tri2[0]+ p1+ p0)/3.0;
+                Math.Point basePnt= (tri2.get_Edge(0)+ p1+ p0)/3.0;
                 GC.KeepAlive(this);
                 return basePnt;
             }
