@@ -11,6 +11,7 @@ using ValleLia.Shading;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using Vector = ValleLia.Math.Point;
 namespace ValleLia.Entities.Facility {
 	public partial class Diffuser : DuctParts, IMeasure, IUseSymbolRatioByViewScale, IDordeNoExport, ISmokeExhaustDiffuser {
 		//////////////////////////////////////////////////////////////////////
