@@ -8,7 +8,7 @@ using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
-using Line = ValleLia.Entities.General.Line;
+using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
 

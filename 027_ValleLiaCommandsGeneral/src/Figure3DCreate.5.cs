@@ -15,7 +15,7 @@ using CylinderPenne = ValleLia.Entities.General.CylinderPenne;
 using CylinderSwell = ValleLia.Entities.General.CylinderSwell;
 using EllipticCylinder = ValleLia.Entities.General.EllipticCylinder;
 using Line = ValleLia.Entities.General.Line;
-using Point = ValleLia.Entities.General.Point;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General
 {

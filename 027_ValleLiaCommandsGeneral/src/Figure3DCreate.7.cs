@@ -4,7 +4,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using Circle = ValleLia.Entities.General.Circle;
+using Circle = ValleLia.Math.Circle;
 using Point = ValleLia.Math.Point;
 using RoundedRectangleSolid = ValleLia.Primitives.RoundedRectangleSolid;
 using Sphere = ValleLia.Primitives.Sphere;
