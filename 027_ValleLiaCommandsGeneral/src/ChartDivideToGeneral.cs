@@ -173,13 +173,13 @@ namespace ValleLia.Commands.General
 							// above, so each text stays on its own.
 							commonEntity.GroupID = 0;
 							if (text.Lateral)
-								text.Placement = Alignment.StartUpper;
+								text.Placement = Alignment.RightTop;
 							else
 							{
-								if (text.Placement == Alignment.UpperRight)
-									text.Placement = Alignment.LowerLeft;
-								else if (text.Placement == Alignment.LowerRight)
-									text.Placement = Alignment.UpperLeft;
+								if (text.Placement == Alignment.TopRight)
+									text.Placement = Alignment.BottomLeft;
+								else if (text.Placement == Alignment.BottomRight)
+									text.Placement = Alignment.TopLeft;
 							}
 						}
 

@@ -329,7 +329,7 @@ namespace ValleLia.Commands.General
             // デフォルトスタイルを設定
             form.Scaling = true;
             TextFormatSetting format = this.panelFormat.Format;
-            form.DefaultCellStyle.TextSetting = new Setting(Alignment.中上, format.FamilyName, format.TextSize, 1, format.Space, format.LineSpace, false, false, format.Italic, format.Bold);
+            form.DefaultCellStyle.TextSetting = new Setting(Alignment.Top, format.FamilyName, format.TextSize, 1, format.Space, format.LineSpace, false, false, format.Italic, format.Bold);
             form.DefaultCellStyle.AutoBreak = false;
 
             // 表の範囲の設定
@@ -410,7 +410,7 @@ namespace ValleLia.Commands.General
                                     // Without a registered style, non-text values are
                                     // right-aligned and text is left-aligned, matching Excel's
                                     // default look.
-                                    Alignment alignment = ((ExcelCell.IsString == false) ? Alignment.右上 : Alignment.左上);
+                                    Alignment alignment = ((ExcelCell.IsString == false) ? Alignment.RightTop : Alignment.LeftTop);
                                     textSettig.Position = alignment;
                                     form.get_Cells(row, column).Style.TextSetting = textSettig;
                                 }
@@ -567,7 +567,7 @@ namespace ValleLia.Commands.General
                 //スタイルの登録がない場合
                 var setting = chartStyle.TextSetting;
                 // Same number/text rule as for cells without a registered style.
-                Alignment alignment = ((isString == false) ? Alignment.右上 : Alignment.左上);
+                Alignment alignment = ((isString == false) ? Alignment.RightTop : Alignment.LeftTop);
                 setting.Position = alignment;
                 chartStyle.TextSetting = setting;
             }

@@ -725,7 +725,7 @@ namespace ValleLia.Commands.General
 			attributeEntity.ArrowW = 2.0f;
 			attributeEntity.ArrowD = 1.5f;
 			attributeEntity.DuctLead = RouteInfomationText.DuctLeadType.VHAuto;
-			attributeEntity.Placement = Drawing.Text.Alignment.RightCenter;
+			attributeEntity.Placement = Drawing.Text.Alignment.RightMiddle;
 			// Unless the layer is picked by hand, the label goes on the room's layer, so entity
 			// must be set before this method runs.
 			if (LayerPanel.ManualChecked)
@@ -742,7 +742,7 @@ namespace ValleLia.Commands.General
 			attributeEntity.PenWidth = textdecoration.Width;
 			attributeEntity.PenPattern = textdecoration.PenPattern;
 			attributeEntity.Tentative = textdecoration.IsTentative;
-			attributeEntity.BaseAlignment = Drawing.Text.Alignment.LeftCenter;
+			attributeEntity.BaseAlignment = Drawing.Text.Alignment.LeftMiddle;
 			attributeEntity.BaseAlignmentManualed = false;
 			// 基点
 			Point bp = entity.BasePoint;

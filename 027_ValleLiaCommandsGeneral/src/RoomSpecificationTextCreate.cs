@@ -709,12 +709,12 @@ namespace ValleLia.Commands.General
                 // alignment is right or center still lines up with the frame that starts at the
                 // picked point. For example, with a width of 40 the offset is 40 for right
                 // alignment and 20 for center; left alignment keeps 0.
-                if (this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottumRight ||
+                if (this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomRight ||
                     this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleRight ||
                     this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopRight)
                     rectOffset.X = this.drawingPanel.RectangleWidth;
                 else if (
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottumCenter ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomCenter ||
                     this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleCenter ||
                     this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopCenter)
                     rectOffset.X = this.drawingPanel.RectangleWidth / 2.0;
@@ -727,12 +727,12 @@ namespace ValleLia.Commands.General
                 if (
                     this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopRight ||
                     this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleRight ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottumRight)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomRight)
                     leftTopRectOffset.X = -this.drawingPanel.RectangleWidth / 2.0;
                 else if (
                     this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopLeft ||
                     this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleLeft ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottumLeft)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomLeft)
                     leftTopRectOffset.X = this.drawingPanel.RectangleWidth / 2.0;
 
                 // 文字の位置を作る。(Height)
@@ -749,9 +749,9 @@ namespace ValleLia.Commands.General
 
                 // 矩形の位置を作る。(Y)
                 if (
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottumLeft ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottumCenter ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottumRight)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomLeft ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomCenter ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomRight)
                     leftTopRectOffset.Y = -this.drawingPanel.RectangleHeight / 2.0;
                 else if (
                     this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopLeft ||

@@ -276,7 +276,7 @@ namespace ValleLia.Commands.General
                 if (buttonAlignVTop.Checked)
                 {
                     GC.KeepAlive(this);
-                    return Alignment.MiddleTop;
+                    return Alignment.Top;
                 }
 
                 if (buttonAlignVRightTop.Checked)
@@ -312,7 +312,7 @@ namespace ValleLia.Commands.General
                 if (buttonAlignVBottom.Checked)
                 {
                     GC.KeepAlive(this);
-                    return Alignment.MiddleBottom;
+                    return Alignment.Bottom;
                 }
 
                 if (buttonAlignVRightBottom.Checked)
@@ -345,7 +345,7 @@ namespace ValleLia.Commands.General
                         buttonAlignVLeftBottom.Checked = true;
                         break;
 
-                    case Alignment.MiddleBottom:
+                    case Alignment.Bottom:
                         buttonAlignVBottom.Checked = true;
                         break;
 
@@ -369,7 +369,7 @@ namespace ValleLia.Commands.General
                         buttonAlignVLeftTop.Checked = true;
                         break;
 
-                    case Alignment.MiddleTop:
+                    case Alignment.Top:
                         buttonAlignVTop.Checked = true;
                         break;
 
@@ -1263,7 +1263,7 @@ namespace ValleLia.Commands.General
 
         private void buttonAlignVTop_Click(object sender, EventArgs e)
         {
-            this.BaseAlignment = Alignment.MiddleTop;
+            this.BaseAlignment = Alignment.Top;
             this.panelFormat.BaseAlignment = this.BaseAlignment;
             this.panelFormat.BaseAlignmentManualed = !this.BaseAlignmentAuto;
             CommandOperation.RepeatTemp();
@@ -1317,7 +1317,7 @@ namespace ValleLia.Commands.General
 
         private void buttonAlignVBottom_Click(object sender, EventArgs e)
         {
-            this.BaseAlignment = Alignment.MiddleBottom;
+            this.BaseAlignment = Alignment.Bottom;
             this.panelFormat.BaseAlignment = this.BaseAlignment;
             this.panelFormat.BaseAlignmentManualed = !this.BaseAlignmentAuto;
             CommandOperation.RepeatTemp();

@@ -1049,7 +1049,7 @@ namespace ValleLia.Commands.General
                                 control.Offset(0, -textBoxPanel.Height);
                                 break;
                             }
-                        case Alignment.TopCentre:
+                        case Alignment.TopCenter:
                             {
                                 control.Offset(textBoxPanel.Width / -2, -textBoxPanel.Height);
                                 break;
@@ -1064,7 +1064,7 @@ namespace ValleLia.Commands.General
                                 control.Offset(0, textBoxPanel.Height / -2);
                                 break;
                             }
-                        case Alignment.MiddleCentre:
+                        case Alignment.MiddleCenter:
                             {
                                 control.Offset(textBoxPanel.Width / -2, textBoxPanel.Height / -2);
                                 break;
@@ -1078,7 +1078,7 @@ namespace ValleLia.Commands.General
                             {
                                 break;
                             }
-                        case Alignment.BottomCentre:
+                        case Alignment.BottomCenter:
                             {
                                 control.Offset(textBoxPanel.Width / -2, 0);
                                 break;

@@ -851,7 +851,7 @@ namespace ValleLia.Commands.General
             this.attributeEntity.ArrowD = 1.5F;
             this.attributeEntity.DuctLead = RouteInfomationText.DuctLeadType.Both;
 
-            this.attributeEntity.Placement = ValleLia.Drawing.Text.Alignment.LeftUpper;
+            this.attributeEntity.Placement = ValleLia.Drawing.Text.Alignment.LeftTop;
             // The label uses the manual layer when that is checked, or else follows the zone's
             // layer.
             if (this.LayerPanel.ManualChecked)
