@@ -651,7 +651,7 @@ namespace ValleLia.Entities.Facility
 		/// viewport uses the identity matrix, and a baseNode that is not a straight route is
 		/// returned alone.
 		/// </summary>
-		private List<ContainerNode> GetParallelMoveNodes(ContainerNode baseNode, Drawing.Viewport viewport, Point moveVector, bool skan, bool cellParts, bool addMovableJunction, bool addMovableCollectingPipe, bool machineSeparate, bool AddEndJoint, DbEntities entities)
+		private List<ContainerNode> GetParallelMoveNodes(ContainerNode baseNode, ValleLia.Drawing.Viewport viewport, Point moveVector, bool skan, bool cellParts, bool addMovableJunction, bool addMovableCollectingPipe, bool machineSeparate, bool AddEndJoint, DbEntities entities)
 		{
 			List<ContainerNode> list = null;
 			list = new List<ContainerNode>();

@@ -950,7 +950,7 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// 機器の固定継手等の向きと配管の向きが固定エルボを挟んで、逆向きになっていたら向きを合わせる回転行列を返す。
         /// </summary>
-        public Matrix GetRotateMatrixToRouteVector(FacilityEntity junctionEntity, Point routeVector, Drawing.Viewport viewport)
+        public Matrix GetRotateMatrixToRouteVector(FacilityEntity junctionEntity, Point routeVector, ValleLia.Drawing.Viewport viewport)
         {
             if (!junctionEntity.IsMoveByRoute())
             {

@@ -14,7 +14,7 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// ルートエンティティのサイズから追加長さを求めます。
         /// </summary>
-        public static double GetAddLengthbySoptAndNotch(ContainerNode edgeNode, FacilityEntity routeEnt, Drawing.Viewport viewport)
+        public static double GetAddLengthbySoptAndNotch(ContainerNode edgeNode, FacilityEntity routeEnt, ValleLia.Drawing.Viewport viewport)
         {
             FacilityItems.ChainedItem mainNodeItem;
 
@@ -157,7 +157,7 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// ルートエンティティの繰り出し要素となる位置にあるコンテナを取得します。
         /// </summary>
-        public uint GetPopInContainerNearRouteEntity(uint id, Databases.DbEntities addEntites, Drawing.Viewport viewport, string purposeType, Box box, Point edgeVector, ref double boxOffsetLength, ref Point minOnLinePoint, ref Point minOnLineVector, ref Point minSubPoint, ref PartsSubSet minPartsSubSet, ref bool minIsElbow, ref double minLength)
+        public uint GetPopInContainerNearRouteEntity(uint id, Databases.DbEntities addEntites, ValleLia.Drawing.Viewport viewport, string purposeType, Box box, Point edgeVector, ref double boxOffsetLength, ref Point minOnLinePoint, ref Point minOnLineVector, ref Point minSubPoint, ref PartsSubSet minPartsSubSet, ref bool minIsElbow, ref double minLength)
         {
             // Reset so that a return of -1 tells the caller no candidate route was chosen; the
             // caller's earlier minimum is never reused.
@@ -777,7 +777,7 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// 指定した座標に最も近いルートノードを取得します。
         /// </summary>
-        public ContainerNode GetNearPointRouteNode(List<ContainerNode> routeNodes, Drawing.Viewport viewport, Point point)
+        public ContainerNode GetNearPointRouteNode(List<ContainerNode> routeNodes, ValleLia.Drawing.Viewport viewport, Point point)
         {
             Point toPoint = GetToPaperPoint(point, viewport);
             ContainerNode inRouteNodes = null;

@@ -653,7 +653,7 @@ namespace ValleLia.Entities.Facility
         /// radius r and half angle a uses r / tan(a) of each segment; for example, r = 10 at a 90
         /// degree bend (a = 45 degrees) uses 10.
         /// </summary>
-        private void ReviseMoveVectorByBendRadius(DbEntity entity, Drawing.Viewport viewport, Point baseVector, int p1Index, int p2Index, ref Point p1MoveVector, ref Point p2MoveVector)
+        private void ReviseMoveVectorByBendRadius(DbEntity entity, ValleLia.Drawing.Viewport viewport, Point baseVector, int p1Index, int p2Index, ref Point p1MoveVector, ref Point p2MoveVector)
         {
             Point mv1, mv2;
 

@@ -12,7 +12,7 @@ using static ValleLia.Application;
 namespace ValleLia.Entities.Facility
 {
     public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, IScale, IReverse, IDeleteRange, IModifyPieceMove, IModifyPieceRotate, IModifyPieceDelete,
-        IContainerMove, IRouteInfomation, IBaseFloorName, IPrivateViewport, IElBoard, ISymbolSubscript, Drawing.ISharedViewport
+        IContainerMove, IRouteInfomation, IBaseFloorName, IPrivateViewport, IElBoard, ISymbolSubscript, ISharedViewport
     {
         public Boolean IsSituationMoveWithWire(UInt32 electricWireID, Point vector)
         {

@@ -598,7 +598,7 @@ namespace ValleLia.Entities.Facility
 					// checked next; without the decrement every entry after a removed one would be
 					// skipped.
 					DbEntity dbEntity = base.FindEntity(viewportIDs[i]);
-					if (dbEntity != null && dbEntity.EntityType == "Drawing.Viewport.Viewport")
+					if (dbEntity != null && dbEntity.EntityType == "ValleLia.Drawing.Viewport.Viewport")
 					{
 						continue;
 					}
@@ -611,7 +611,7 @@ namespace ValleLia.Entities.Facility
 				for (int j = 0; j < hideViewportIDs.Count; j++)
 				{
 					DbEntity dbEntity = base.FindEntity(hideViewportIDs[j]);
-					if (dbEntity != null && dbEntity.EntityType == "Drawing.Viewport.Viewport")
+					if (dbEntity != null && dbEntity.EntityType == "ValleLia.Drawing.Viewport.Viewport")
 					{
 						continue;
 					}
@@ -624,7 +624,7 @@ namespace ValleLia.Entities.Facility
 				for (int k = 0; k < insulationDispViewportIDs.Count; k++)
 				{
 					DbEntity dbEntity = base.FindEntity(insulationDispViewportIDs[k]);
-					if (dbEntity != null && dbEntity.EntityType == "Drawing.Viewport.Viewport")
+					if (dbEntity != null && dbEntity.EntityType == "ValleLia.Drawing.Viewport.Viewport")
 					{
 						continue;
 					}

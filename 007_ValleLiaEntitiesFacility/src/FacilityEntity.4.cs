@@ -1335,7 +1335,7 @@ namespace ValleLia.Entities.Facility
 			if (arg.Name.StartsWith("ReplacementTextPoint"))
 			{
 				// 設置物件文字列座標の場合
-				Drawing.Viewport viewport = this.CurrentViewport;
+				ValleLia.Drawing.Viewport viewport = this.CurrentViewport;
 				if (viewport != null)
 				{
 					Point ptMoveOffset;
@@ -1385,7 +1385,7 @@ namespace ValleLia.Entities.Facility
 			if (arg.Name.StartsWith("ReplacementTextPoint"))
 			{
 				// 設置物件文字列座標の場合
-				Drawing.Viewport viewport = this.CurrentViewport;
+				ValleLia.Drawing.Viewport viewport = this.CurrentViewport;
 				if (viewport != null)
 				{
 					int index;

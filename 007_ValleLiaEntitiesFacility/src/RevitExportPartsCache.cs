@@ -469,7 +469,7 @@ namespace ValleLia.Entities.Facility
                             Drawing.Layout drawingLayout = new Drawing.Layout();
                             drawingLayout.ID = 2147483652U;
                             Math.View View = new Math.View(0, 0, 0);
-                            Drawing.Viewport viewport = new Drawing.Viewport();
+                            ValleLia.Drawing.Viewport viewport = new ValleLia.Drawing.Viewport();
                             viewport.ID = 2147483651U;
                             viewport.Layout = drawingLayout;
                             viewport.View = View;

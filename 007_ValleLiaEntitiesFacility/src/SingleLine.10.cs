@@ -231,7 +231,7 @@ namespace ValleLia.Entities.Facility
 			{
 				// 単線さや管ビューで全部を複線にするフラグONなら否認
 				uint viewID = viewport.ID;
-				if (Database.IsEnableShadingDocumentOfViewportBar(Drawing.Viewport.ToViewportBarNo(viewID)))
+				if (Database.IsEnableShadingDocumentOfViewportBar(ValleLia.Drawing.Viewport.ToViewportBarNo(viewID)))
 					return false;
 				// 万能ビットの全部単線
 				else if (StaticSettings.DoubleSingleOfViewportBar == StaticSettings.DoubleSingleFlags.AllSingle)
@@ -248,7 +248,7 @@ namespace ValleLia.Entities.Facility
 				{
 					// 補間参照ビューポートから設定を読む
 					uint baseViewportID = viewport.BaseViewportIDOfViewportBar;
-					Drawing.Viewport viewportBase;
+					ValleLia.Drawing.Viewport viewportBase;
 					// When this line is itself external, viewports live in the parent database, so
 					// the base viewport must be looked up there.
 					if (this.IsExternal)
@@ -271,7 +271,7 @@ namespace ValleLia.Entities.Facility
 					// 外部参照
 					//--------------------------
 					// 参照先
-					Drawing.Viewport baseViewport = viewport.ExternalBaseViewport;
+					ValleLia.Drawing.Viewport baseViewport = viewport.ExternalBaseViewport;
 					if (baseViewport != null)
 					{
 						return entity.IsSingle(baseViewport.ID);
@@ -306,7 +306,7 @@ namespace ValleLia.Entities.Facility
 				}
 
 				// 参照先
-				Drawing.Viewport baseViewport = viewport.ExternalBaseViewport;
+				ValleLia.Drawing.Viewport baseViewport = viewport.ExternalBaseViewport;
 				if (baseViewport != null)
 				{
 					return entity.IsSingle(baseViewport.ID);
