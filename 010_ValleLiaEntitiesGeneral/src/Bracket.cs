@@ -5346,8 +5346,8 @@ namespace ValleLia.Entities.General
 			MeasureArg.AxisTypes axType = arg.GetAxisType(normal, vec);
 			switch (axType)
 			{
-				case MeasureArg.AxisTypes.IsVector:
-				case MeasureArg.AxisTypes.IsOppositeVector:
+				case MeasureArg.AxisTypes.AXIS_X:
+				case MeasureArg.AxisTypes.AXIS_Y:
 					{
 						#region 衝突方向指定
 						if (!arg.MeasureMoveRectangle(ref rect, basePoint, movePoint))
@@ -5365,7 +5365,7 @@ namespace ValleLia.Entities.General
 						#endregion
 					}
 					break;
-				case MeasureArg.AxisTypes.IsNormal:
+				case MeasureArg.AxisTypes.AXIS_Z:
 					{
 
 						if (this.Type != BracketType.WallVerticalBracket)
@@ -5394,10 +5394,10 @@ namespace ValleLia.Entities.General
 						this.length = Calc.RoundEntity(depth);
 					}
 					break;
-				case MeasureArg.AxisTypes.IsOppositeNormal:
-				case MeasureArg.AxisTypes.IsXyPlane:
-				case MeasureArg.AxisTypes.IsXzPlane:
-				case MeasureArg.AxisTypes.IsYzPlane:
+				case MeasureArg.AxisTypes.AXIS_3D:
+				case MeasureArg.AxisTypes.AXIS_XY:
+				case MeasureArg.AxisTypes.AXIS_XZ:
+				case MeasureArg.AxisTypes.AXIS_YZ:
 				default:
 					return false;
 			}

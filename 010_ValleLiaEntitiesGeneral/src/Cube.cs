@@ -2974,8 +2974,8 @@ namespace ValleLia.Entities.General
 			// 移動する方向
 			switch(arg.GetAxisType(normal, yvector))
 			{
-				case MeasureArg.AxisTypes.MoveHeight:	// 高さを移動
-				case MeasureArg.AxisTypes.MoveCommon:	// 高さを移動（ただし計測情報の中身が上面の点）
+				case MeasureArg.AxisTypes.AXIS_X:	// 高さを移動
+				case MeasureArg.AxisTypes.AXIS_Y:	// 高さを移動（ただし計測情報の中身が上面の点）
 					Math.Rectangle rect = this.primitive.ShapeOfLower;
 					if(!arg.MeasureMoveRectangle(ref rect, pt, offset))
 					{
@@ -2989,7 +2989,7 @@ namespace ValleLia.Entities.General
 					this.primitive.ShapeOfLower.Center = rect.Center;
 					break;
 
-				case MeasureArg.AxisTypes.MoveDepth:	// 奥行を移動
+				case MeasureArg.AxisTypes.AXIS_Z:	// 奥行を移動
 					Math.Rectangle rect2 = this.primitive.ShapeOfLower;
 					double depth = 0;
 					if(arg.MeasureMoveDepth(rect2, ref depth, pt, offset, false))

@@ -3094,7 +3094,7 @@ namespace ValleLia.Entities.General
 
 				if (ownArgBasePointName == "RightTopPointOfLower" || ownArgBasePointName == "RightTopPointOfUpper")
 				{
-					if (axisType == MeasureArg.AxisTypes.X)
+					if (axisType == MeasureArg.AxisTypes.AXIS_X)
 					{
 						//選択が"(1)"で終わっているなら・・・
 						String str1 = "(1)";
@@ -3105,7 +3105,7 @@ namespace ValleLia.Entities.General
 							result = true;
 						}
 					}
-					else if (axisType == MeasureArg.AxisTypes.Y)
+					else if (axisType == MeasureArg.AxisTypes.AXIS_Y)
 					{
 						//選択が"(0)"で終わっているなら・・・
 						String str0 = "(0)";
@@ -3119,7 +3119,7 @@ namespace ValleLia.Entities.General
 				}
 				else if (ownArgBasePointName == "RightBottomPointOfLower" || ownArgBasePointName == "RightBottomPointOfUpper")
 				{
-					if (axisType == MeasureArg.AxisTypes.X)
+					if (axisType == MeasureArg.AxisTypes.AXIS_X)
 					{
 						//選択が"(1)"で終わっているなら・・・
 						String str1 = "(1)";
@@ -3130,7 +3130,7 @@ namespace ValleLia.Entities.General
 							result = true;
 						}
 					}
-					else if (axisType == MeasureArg.AxisTypes.Y)
+					else if (axisType == MeasureArg.AxisTypes.AXIS_Y)
 					{
 						//選択が"(0)"で終わっているなら・・・
 						String str0 = "(0)";
@@ -3144,7 +3144,7 @@ namespace ValleLia.Entities.General
 				}
 				else if (ownArgBasePointName == "LeftTopPointOfLower" || ownArgBasePointName == "LeftTopPointOfUpper")
 				{
-					if (axisType == MeasureArg.AxisTypes.X)
+					if (axisType == MeasureArg.AxisTypes.AXIS_X)
 					{
 						//選択が"(1)"で終わっているなら・・・
 						String str1 = "(1)";
@@ -3155,7 +3155,7 @@ namespace ValleLia.Entities.General
 							result = true;
 						}
 					}
-					else if (axisType == MeasureArg.AxisTypes.Y)
+					else if (axisType == MeasureArg.AxisTypes.AXIS_Y)
 					{
 						//選択が"(0)"で終わっているなら・・・
 						String str0 = "(0)";
@@ -3169,7 +3169,7 @@ namespace ValleLia.Entities.General
 				}
 				else if (ownArgBasePointName == "LeftBottomPointOfLower" || ownArgBasePointName == "LeftBottomPointOfUpper")
 				{
-					if (axisType == MeasureArg.AxisTypes.X)
+					if (axisType == MeasureArg.AxisTypes.AXIS_X)
 					{
 						//選択が"(1)"で終わっているなら・・・
 						String str1 = "(1)";
@@ -3180,7 +3180,7 @@ namespace ValleLia.Entities.General
 							result = true;
 						}
 					}
-					else if (axisType == MeasureArg.AxisTypes.Y)
+					else if (axisType == MeasureArg.AxisTypes.AXIS_Y)
 					{
 						//選択が"(0)"で終わっているなら・・・
 						String str0 = "(0)";
@@ -3207,8 +3207,8 @@ namespace ValleLia.Entities.General
 			MeasureArg.AxisTypes type = arg.GetAxisType(nrVector, dirVector);
 			switch (type)
 			{
-				case MeasureArg.AxisTypes.X:
-				case MeasureArg.AxisTypes.Y:
+				case MeasureArg.AxisTypes.AXIS_X:
+				case MeasureArg.AxisTypes.AXIS_Y:
 					{
 						Math.Rectangle rectangle = this.primitive.ShapeOfLower;
 						if (!arg.MeasureMoveRectangle(ref rectangle, basePt, movePt))
@@ -3220,7 +3220,7 @@ namespace ValleLia.Entities.General
 						this.primitive.ShapeOfLower.Center = rectangle.Center;
 					}
 					break;
-				case MeasureArg.AxisTypes.Z:
+				case MeasureArg.AxisTypes.AXIS_Z:
 					{
 						Math.Rectangle rectangle = this.primitive.ShapeOfLower;
 						Double z0 = 0;

@@ -2764,9 +2764,9 @@ namespace ValleLia.Entities.General
 			MeasureArg.AxisTypes axisType = arg.GetAxisType(Normal, Vector);
 			switch (axisType) {
 				// 横方向の計測
-				case MeasureArg.AxisTypes.Vector:
+				case MeasureArg.AxisTypes.AXIS_X:
 				// 縦方向の計測
-				case MeasureArg.AxisTypes.Normal:
+				case MeasureArg.AxisTypes.AXIS_Y:
 					double surfaceWidthSize;	// 横2の値
 					double surfaceHeightSize;	// 縦2の値
 					// The measured length is rounded and kept at least 0.01, the smallest size
@@ -2775,7 +2775,7 @@ namespace ValleLia.Entities.General
 					if (newSize < 0.01) {
 						newSize = 0.01;
 					}
-					if (axisType == MeasureArg.AxisTypes.Vector) {
+					if (axisType == MeasureArg.AxisTypes.AXIS_X) {
 						if (Type == PlateType.RibRectangle) {
 							// A square rib has no cut, so its cut width is treated as 0.01. This
 							// makes the minimum Width1 0.02, matching CheckParameters.
@@ -2837,7 +2837,7 @@ namespace ValleLia.Entities.General
 								return false;
 							}
 						}
-					} else if (axisType == MeasureArg.AxisTypes.Normal) {
+					} else if (axisType == MeasureArg.AxisTypes.AXIS_Y) {
 						if (Type == PlateType.RibRectangle) {
 							surfaceHeightSize = 0.01;
 						} else {
@@ -2893,7 +2893,7 @@ namespace ValleLia.Entities.General
 					}
 					break;
 				// 厚さ方向の計測
-				case MeasureArg.AxisTypes.NormalBoth:
+				case MeasureArg.AxisTypes.AXIS_Z:
 					double size = 0;
 					if (!arg.MeasureMoveDepth(rect, ref size, measureBasePoint, movePoint, false)) {
 						GC.KeepAlive(this);

@@ -3985,8 +3985,8 @@ namespace ValleLia.Entities.General
 
 			switch(arg.GetAxisType(normal,vector))
 			{
-				case MeasureArg.AxisTypes.FreeOrNone:
-				case MeasureArg.AxisTypes.VectorLength:
+				case MeasureArg.AxisTypes.AXIS_3D:
+				case MeasureArg.AxisTypes.AXIS_X:
 				{
 					Math.Rectangle rect=new Math.Rectangle();
 
@@ -4022,7 +4022,7 @@ namespace ValleLia.Entities.General
 					BasePoint=center;
 				}
 					break;
-				case MeasureArg.AxisTypes.NormalLength:
+				case MeasureArg.AxisTypes.AXIS_Z:
 				{
 					Math.Rectangle rect=new Math.Rectangle();
 
@@ -4061,11 +4061,10 @@ namespace ValleLia.Entities.General
 					HeightA=hp;
 				}
 					break;
-				case MeasureArg.AxisTypes.VectorDirection:
-				case MeasureArg.AxisTypes.NormalDirection:
-				case MeasureArg.AxisTypes.XAxis:
-				case MeasureArg.AxisTypes.YAxis:
-				case MeasureArg.AxisTypes.ZAxis:
+				case MeasureArg.AxisTypes.AXIS_Y:
+				case MeasureArg.AxisTypes.AXIS_YZ:
+				case MeasureArg.AxisTypes.AXIS_XZ:
+				case MeasureArg.AxisTypes.AXIS_XY:
 				default:
 					GC.KeepAlive(this); 
 					return(false);

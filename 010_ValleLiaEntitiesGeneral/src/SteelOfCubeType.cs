@@ -2108,7 +2108,7 @@ namespace ValleLia.Entities.General
             var nor = this.Vector;
             var axis = this.Normal;
             var axisType = arg.GetAxisType(axis, nor);
-            if (axisType == MeasureArg.AxisTypes.Vectorical)
+            if (axisType == MeasureArg.AxisTypes.AXIS_Z)
             {
                 double d = 0;
                 if (arg.MeasureMoveDepth(primitive.ShapeOfLower, ref d, bP, mP, false))

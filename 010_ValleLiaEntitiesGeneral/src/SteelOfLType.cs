@@ -2785,8 +2785,8 @@ namespace ValleLia.Entities.General
 
 			switch (arg.GetAxisType(xyVector, yVector))
 			{
-			case MeasureArg.AxisTypes.XY:
-			case MeasureArg.AxisTypes.YX:
+			case MeasureArg.AxisTypes.AXIS_X:
+			case MeasureArg.AxisTypes.AXIS_Y:
 				Math.Rectangle rectA = new Math.Rectangle();
 				// The rectangle covers the HeightB leg along the length, centred half a leg width
 				// back from the base point.
@@ -2813,7 +2813,7 @@ namespace ValleLia.Entities.General
 			
 				return true;
 			
-			case MeasureArg.AxisTypes.XZ:
+			case MeasureArg.AxisTypes.AXIS_Z:
 			{
 				Math.Rectangle rectB = new Math.Rectangle();
 				rectB.Center = BasePoint - Normal * (HeightA * 0.5);
@@ -2840,9 +2840,9 @@ namespace ValleLia.Entities.General
 			}
 			return true;
 
-			case MeasureArg.AxisTypes.ZX:
-			case MeasureArg.AxisTypes.YZ:
-			case MeasureArg.AxisTypes.ZY:
+			case MeasureArg.AxisTypes.AXIS_XY:
+			case MeasureArg.AxisTypes.AXIS_XZ:
+			case MeasureArg.AxisTypes.AXIS_YZ:
 			default:
 				break;
 			}

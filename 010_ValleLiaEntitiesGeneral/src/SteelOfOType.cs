@@ -2588,7 +2588,7 @@ namespace ValleLia.Entities.General {
             // Only the XY plane (A across) and the XZ plane (B across) can be resized by
             // measurement. Other planes return false.
             switch (arg.GetAxisType(normal, vector)) {
-                case MeasureArg.AxisTypes.XY: {
+                case MeasureArg.AxisTypes.AXIS_XY: {
                         Math.Rectangle rect = new Math.Rectangle();
                         rect.Center = this.BasePoint;
                         rect.Width = this.Depth;
@@ -2611,7 +2611,7 @@ namespace ValleLia.Entities.General {
                     }
                     return true;
 
-                case MeasureArg.AxisTypes.XZ: {
+                case MeasureArg.AxisTypes.AXIS_XZ: {
                         Math.Rectangle rect = new Math.Rectangle();
                         // The rectangle is centred half of SizeB below the base point, which is
                         // the section's centre.
@@ -2642,13 +2642,13 @@ namespace ValleLia.Entities.General {
                     }
                     return true;
 
-                case MeasureArg.AxisTypes.YZ:
+                case MeasureArg.AxisTypes.AXIS_YZ:
                     break;
-                case MeasureArg.AxisTypes.X:
+                case MeasureArg.AxisTypes.AXIS_X:
                     break;
-                case MeasureArg.AxisTypes.Y:
+                case MeasureArg.AxisTypes.AXIS_Y:
                     break;
-                case MeasureArg.AxisTypes.Z:
+                case MeasureArg.AxisTypes.AXIS_Z:
                     break;
             }
             return false;

@@ -2668,8 +2668,8 @@ namespace ValleLia.Entities.General
 			// change nothing.
 			switch ( arg.GetAxisType(this.Normal, this.Vector) )
 			{
-				case MeasureArg.AxisTypes.X:
-				case MeasureArg.AxisTypes.Y:
+				case MeasureArg.AxisTypes.AXIS_X:
+				case MeasureArg.AxisTypes.AXIS_Y:
 				{
 					// 寸法を取る場合には方向が変わらないので三次元矩形を探す
 					ValleLia.Math.Rectangle rectangle = new ValleLia.Math.Rectangle();
@@ -2696,7 +2696,7 @@ namespace ValleLia.Entities.General
 					this.BasePoint = rectangle.Center;
 					break;
 				}
-				case MeasureArg.AxisTypes.Z:
+				case MeasureArg.AxisTypes.AXIS_Z:
 				{
 					ValleLia.Math.Rectangle rectangle = new ValleLia.Math.Rectangle();
 					// The rectangle is centred halfway down HeightA, so it covers the full height
