@@ -2526,7 +2526,7 @@ namespace ValleLia.Entities.Facility
 			Point movePoint=Point.Parse(value);
 
 			// Only moves along the canvas vector are handled; other axes return false.
-			if(arg.GetAxisType(this.Normal,this.Vector)!=MeasureArg.AxisTypes.Vector)
+			if(arg.GetAxisType(this.Normal,this.Vector)!=MeasureArg.AxisTypes.AXIS_X)
 			{
 				GC.KeepAlive(this);
 				return false;

@@ -3197,7 +3197,7 @@ namespace ValleLia.Entities.Facility {
             Point normal = base.Normal;
             // Only measurements off the piece's own axes are handled here; axis-aligned ones
             // return false.
-            if (arg.GetAxisType(normal, vector) != MeasureArg.AxisTypes.None) {
+            if (arg.GetAxisType(normal, vector) != MeasureArg.AxisTypes.AXIS_3D) {
                 GC.KeepAlive(this);
                 return false;
             }

@@ -1809,7 +1809,7 @@ namespace ValleLia.Entities.Facility
             Point n0 = Normal;
 
             // Only moves along the silencer's length axis are measured.
-            if (arg.GetAxisType(n0, v0) != MeasureArg.AxisTypes.VX)
+            if (arg.GetAxisType(n0, v0) != MeasureArg.AxisTypes.AXIS_X)
                 return false;
 
             Rectangle rect = new Rectangle();

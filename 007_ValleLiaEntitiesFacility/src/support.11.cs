@@ -422,7 +422,7 @@ namespace ValleLia.Entities.Facility {
 			// tested in a fixed priority, so a support with several flags set gets the name of the
 			// first one that matches.
 			switch (axisType) {
-				case ValleLia.Entities.MeasureArg.AxisTypes.AxisY: {
+				case ValleLia.Entities.MeasureArg.AxisTypes.AXIS_Y: {
 					// For the Y axis, Slab1 or Slab2 wins over the duct-to-slab flag. A plain
 					// steel support is named only when IsSupportSteelSteel is false.
 					if (!IsSupportSteelVerticalSteelToSlab1) {
@@ -443,7 +443,7 @@ namespace ValleLia.Entities.Facility {
 					}
 					break;
 				}
-				case ValleLia.Entities.MeasureArg.AxisTypes.AxisX: {
+				case ValleLia.Entities.MeasureArg.AxisTypes.AXIS_X: {
 					// For the X axis, Slab2 or duct-to-slab gives "パラメータＸ". A plain steel support
 					// without Slab1 gives "パラメータＹ".
 					if (!IsSupportSteelVerticalSteelToSlab2) {
@@ -461,7 +461,7 @@ namespace ValleLia.Entities.Facility {
 					}
 					break;
 				}
-				case ValleLia.Entities.MeasureArg.AxisTypes.AxisZ: {
+				case ValleLia.Entities.MeasureArg.AxisTypes.AXIS_Z: {
 					// For the Z axis, the duct-to-slab flag is checked before all the others.
 					if (IsSupportSteelVerticalSteelForDuctToSlab) {
 						return "パラメータＹ";
