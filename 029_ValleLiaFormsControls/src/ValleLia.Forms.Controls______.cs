@@ -279,6 +279,7 @@ namespace ValleLia.Forms.Controls
         DropDown = ComboBox, DropDownList = ListComboBox,
         Editable = ComboBox, UserEditable = ComboBox, DropdownList = ListComboBox, Select = ListComboBox, ReadOnly = ListComboBox, Label = ListComboBox, Normal = TextBox, TextChangable = TextBox,
         UpDownNumeric = UpDownBox, Combo = ComboBox, Dropdown = ComboBox, ComboBoxList = ListComboBox, LabelList = ListComboBox, NumericTextEdit = TextBox, Search = TextBox, Number = TextBox, FitOneChar = TextBox,
+        Angle = TextBox, Integer = TextBox, None = TextBox, Standard = TextBox, UpDown = UpDownBox, History = ComboBox, ReadWrite = ComboBox, ComboBoxNotEditable = ListComboBox, List = ListComboBox,
 
     }
 }
@@ -309,6 +310,8 @@ namespace ValleLia.Forms.Controls
         // the names that callers write for Double and Integer
         Length = Double, Distance = Double, PositiveDouble = Double, Number = Double, Angle = Double, DoubleValue = Double, Float = Double, Int = Integer,
         Single = Double, WorldXY = Double, Pressure = Double, String = Text, None = Text, UserDefined = Text,
+        DOUBLE = Double, Decimal = Double, DoubleLength = Double, DoubleNumber = Double, DoubleTwo = Double, PLUSDOUBLE = Double, Positive = Double, REAL = Double, Size = Double, UFloat = Double, VALUED = Double, NoUnitCheckPositiveNumbers = Double,
+        INTEGER = Integer, NaturalNumber = Integer, Base = Text, FormatString = Text, List = Text,
     };
 
 }
