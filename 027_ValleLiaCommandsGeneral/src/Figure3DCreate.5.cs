@@ -478,7 +478,7 @@ namespace ValleLia.Commands.General
                 // center and the horizontal point, so a third point off the perpendicular still
                 // counts only its perpendicular part. Example: center (0,0), horizontal point
                 // (10,0), third point (3,4) gives RadiusY 4.
-                cylinder.RadiusY = Line.Distance(p3, p2, p45);
+                cylinder.RadiusY = Math.Line.Distance(p3, p2, p45);
             }
 
             // Matrix回転前に戻す

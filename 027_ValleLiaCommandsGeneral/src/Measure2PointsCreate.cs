@@ -630,7 +630,7 @@ namespace ValleLia.Commands.General
             this.entity.PenPattern = this.DesignPanel.Pattern;
             // Example: a=(0,0,0), b=(300,400,0) gives Center (150,200,0), Length 500 and Vector
             // (0.6,0.8,0).
-            Point center = Line.Lerp(a, b, 0.5);
+            Point center = Math.Line.Lerp(a, b, 0.5);
             this.entity.Center = center;
             this.entity.Length = b.Distance(a);
             this.entity.Vector = (b - a).UnitVector();

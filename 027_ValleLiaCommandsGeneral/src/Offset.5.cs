@@ -407,7 +407,7 @@ namespace ValleLia.Commands.General
                             Point pe;
                             pe = workPoints[indexOfNext];
 
-                            double inpOn = Line.GetProjectInterpolaterXY(workPoints[i], pe, point);
+                            double inpOn = Math.Line.GetProjectInterpolaterXY(workPoints[i], pe, point);
 
                             // Total length of the figure in the base plane. An open figure has one
                             // segment fewer than it has points. A closed one adds the closing
@@ -453,7 +453,7 @@ namespace ValleLia.Commands.General
                             Point linePoint;
                             // Applies the paper-space ratio within the segment to the base-plane
                             // segment, to get the distance from the segment start.
-                            linePoint = Line.Lerp(workPoints2[i], toPoint, inpOn);
+                            linePoint = Math.Line.Lerp(workPoints2[i], toPoint, inpOn);
                             Point prevPoint;
                             prevPoint = workPoints2[i];
                             double lenp = prevPoint.DistanceXY(linePoint);

@@ -7,7 +7,7 @@ namespace ValleLia.Commands.General
     using ValleLia.Primitives;
     using ValleLia.Tools;
     using Math = System.Math;
-    using Line = ValleLia.Math.Line;
+    using Line = ValleLia.Primitives.Line;
     using Point = ValleLia.Math.Point;
 
     public partial class Offset : Command
