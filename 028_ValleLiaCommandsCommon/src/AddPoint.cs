@@ -10,6 +10,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Common {
 

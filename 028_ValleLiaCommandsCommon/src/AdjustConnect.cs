@@ -6,6 +6,11 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Math;
+using Arc = ValleLia.Entities.General.Arc;
+using Circle = ValleLia.Entities.General.Circle;
+using EllipseArc = ValleLia.Entities.General.EllipseArc;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Common
 {

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Common
 {

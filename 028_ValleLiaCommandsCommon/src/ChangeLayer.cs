@@ -10,6 +10,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Dimensions;
 using ValleLia.Entities.Facility;
+using Layer = ValleLia.Drawing.Layer;
 
 namespace ValleLia.Commands.Common
 {

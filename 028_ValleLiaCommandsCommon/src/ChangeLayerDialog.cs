@@ -1,3 +1,4 @@
+using Images = ValleLia.Application.Images;
 namespace ValleLia.Commands.Common;
 
 using System;

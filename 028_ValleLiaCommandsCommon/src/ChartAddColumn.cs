@@ -8,6 +8,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Common
 {

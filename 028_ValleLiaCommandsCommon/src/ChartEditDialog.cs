@@ -1,3 +1,5 @@
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 namespace ValleLia.Commands.Common
 {
 	using ValleLia.Forms.Controls;

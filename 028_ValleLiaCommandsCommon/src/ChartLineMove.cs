@@ -1,3 +1,4 @@
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Common {
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,7 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Architecture;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Commands.Common

@@ -1,3 +1,5 @@
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
+using Document = ValleLia.Databases.Document;
 namespace ValleLia.Commands.Common
 {
   using System;

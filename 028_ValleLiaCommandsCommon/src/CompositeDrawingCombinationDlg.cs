@@ -1,3 +1,6 @@
+using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Message = System.Windows.Forms.Message;
 namespace ValleLia.Commands.Common
 {
     using static ValleLia.Application;

@@ -6,6 +6,12 @@ using ValleLia.Tools;
 using static ValleLia.Application;
 using System;
 using System.Linq;
+using Face = ValleLia.Entities.General.Face;
+using Faces = ValleLia.Entities.General.Faces;
+using Line = ValleLia.Entities.General.Line;
+using Lines = ValleLia.Entities.General.Lines;
+using Point = ValleLia.Entities.General.Point;
+using Points = ValleLia.Entities.General.Points;
 
 namespace ValleLia.Commands.Common
 {

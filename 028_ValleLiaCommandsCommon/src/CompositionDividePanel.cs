@@ -1,3 +1,4 @@
+using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.Common
 {
     using static ValleLia.Application;

@@ -1,3 +1,5 @@
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.Common
 {
     using static ValleLia.Application;

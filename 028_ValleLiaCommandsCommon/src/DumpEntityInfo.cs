@@ -11,6 +11,7 @@ using ValleLia.Tools;
 using System.Drawing;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Commands.Common
 {

@@ -23,6 +23,9 @@ using Polyline = ValleLia.Entities.General.Polyline;
 using Line = ValleLia.Entities.General.Line;
 using ChainedItem = ValleLia.Entities.FacilityItems.ChainedItem;
 using Color = System.Drawing.Color;
+using Cube = ValleLia.Primitives.Cube;
+using PolyfaceSolid = ValleLia.Primitives.PolyfaceSolid;
+using RegularPolygon = ValleLia.Primitives.RegularPolygon;
 
 namespace ValleLia.Commands.Common
 {

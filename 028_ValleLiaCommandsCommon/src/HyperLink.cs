@@ -7,6 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Forms;
 using System.Collections.Specialized;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Common
 {

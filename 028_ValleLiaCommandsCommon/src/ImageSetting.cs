@@ -13,6 +13,8 @@ using ValleLia.Commands.Parts;
 using System.IO;
 using System.Runtime.ExceptionServices;
 using ValleLia.Tools;
+using Container = System.ComponentModel.Container;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Common
 {

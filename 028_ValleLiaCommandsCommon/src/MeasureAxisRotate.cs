@@ -6,6 +6,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using System;
 using System.Collections;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Common
 {

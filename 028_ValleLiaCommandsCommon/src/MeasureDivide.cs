@@ -9,6 +9,9 @@ using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Drawing;
+using Line = ValleLia.Math.Line;
+using Measure = ValleLia.Entities.General.Measure;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Common
 {

@@ -8,6 +8,7 @@ using ValleLia.Primitives;
 using ValleLia.ApplicationIF;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Common {
   /// <summary>

@@ -19,6 +19,12 @@ using FindSleeveInfos = CommandCommon.FindSleeveInfos;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
 using SingleLine = ValleLia.Entities.Facility.SingleLine;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
+using Cube = ValleLia.Primitives.Cube;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Layout = ValleLia.Drawing.Layout;
+using Measure = ValleLia.Entities.General.Measure;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Common
 {

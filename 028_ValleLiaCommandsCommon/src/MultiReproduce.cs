@@ -17,6 +17,7 @@ using Line = ValleLia.Primitives.Line;
 using Rectangle = ValleLia.Primitives.Rectangle;
 using Cube = ValleLia.Primitives.Cube;
 using Message = ValleLia.Application.Message;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
 
 namespace ValleLia.Commands.Common
 {

@@ -18,6 +18,13 @@ using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
+using Layer = ValleLia.Drawing.Layer;
+using Layout = ValleLia.Entities.Drawing.Layout;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Entities.Drawing.Viewport;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.Common
 {

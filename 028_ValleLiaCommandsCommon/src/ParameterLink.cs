@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Common
 {

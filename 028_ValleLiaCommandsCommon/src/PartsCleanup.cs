@@ -7,6 +7,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Line = ValleLia.Entities.General.Line;
 
 namespace ValleLia.Commands.Common
 {

@@ -7,6 +7,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Common
 {

@@ -12,6 +12,12 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Cube = ValleLia.Primitives.Cube;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
+using ZoneCategory = ValleLia.Drawing.ZoneCategory;
 
 namespace ValleLia.Commands.Common
 {

@@ -10,6 +10,9 @@ using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Math.View;
+using Container = ValleLia.Entities.Facility.Container;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Common
 {

@@ -1,3 +1,4 @@
+using Layer = ValleLia.Drawing.Layer;
 namespace ValleLia.Commands.Common
 {
     using ValleLia.Databases;

@@ -10,6 +10,11 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
+using Cube = ValleLia.Primitives.Cube;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Measure = ValleLia.Entities.General.Measure;
+using Xline = ValleLia.Primitives.Xline;
 
 namespace ValleLia.Commands.Common
 {

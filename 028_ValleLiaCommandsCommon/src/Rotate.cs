@@ -8,6 +8,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
 
 namespace ValleLia.Commands.Common
 {

@@ -19,6 +19,8 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Architecture;
 using ValleLia.Commands.Parts;
 using ValleLia.Forms.Controls;
+using Message = System.Windows.Forms.Message;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Commands.Common

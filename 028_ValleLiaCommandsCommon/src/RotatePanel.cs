@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using ValleLia.Shading;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands.Common
 {

@@ -10,6 +10,11 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
+using Cube = ValleLia.Primitives.Cube;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Measure = ValleLia.Entities.General.Measure;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Common
 {

@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Common
 {

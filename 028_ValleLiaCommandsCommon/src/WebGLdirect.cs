@@ -5,6 +5,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using PolygonMesh = ValleLia.Math.PolygonMesh;
 
 namespace ValleLia.Commands.Common
 {

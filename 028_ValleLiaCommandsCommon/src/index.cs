@@ -20,6 +20,7 @@ using Line = ValleLia.Math.Line;
 using Label = ValleLia.Forms.Controls.Label;
 using Button = System.Windows.Forms.Button;
 using Message = ValleLia.Application.Message;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
 
 namespace ValleLia.Commands.Common
 {

@@ -13,6 +13,9 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using Point = ValleLia.Math.Point;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Measure = ValleLia.Entities.General.Measure;
 
 namespace ValleLia.Commands.Common
 {
