@@ -104,8 +104,8 @@ namespace ValleLia.Commands.General
         public class TieFigure
         {
             protected Type entityType;
-            protected double inpSelectPoint;
-            protected bool closed;
+            protected internal double inpSelectPoint;
+            protected internal bool closed;
             protected bool reversed;
             public bool Extension;
             public TrimmingInfo TrimmingInfo;
@@ -214,6 +214,18 @@ namespace ValleLia.Commands.General
         {
             private PointArray points;
             public PointArray Points { get { return points; } }
+            public TiePolyline()
+            {
+            }
+            /// <summary>
+            /// The figure works on its own copy of the points, so offsetting it leaves the source
+            /// entity's points as they are.
+            /// </summary>
+            public TiePolyline(Type entityType, PointArray points, bool closed)
+                : base(entityType, closed)
+            {
+                this.points = points.Clone();
+            }
             /// <summary>
             /// An empty polyline has no start, so Point.Empty is returned.
             /// </summary>

@@ -183,6 +183,16 @@ namespace ValleLia.Commands.General
             /// </summary>
             private Arc arc;
 
+            public TieArc()
+            {
+            }
+
+            public TieArc(Type entityType, Arc arc, bool closed)
+                : base(entityType, closed)
+            {
+                this.arc = arc;
+            }
+
             /// <summary>
             /// オフセット対象の円弧
             /// </summary>
