@@ -19,6 +19,7 @@ using Layer = ValleLia.Entities.Drawing.Layer;
 using Viewport = ValleLia.Drawing.Viewport;
 using Layout = ValleLia.Drawing.Layout;
 using Text = ValleLia.Entities.General.Text;
+using EntityCategoryType = ValleLia.Tools.EntityInfo.CategoryTypes;
 
 namespace ValleLia.Commands
 {
