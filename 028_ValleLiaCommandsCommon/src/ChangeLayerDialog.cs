@@ -1,4 +1,3 @@
-using Images = ValleLia.Application.Images;
 namespace ValleLia.Commands.Common;
 
 using System;
@@ -17,6 +16,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using System.Windows.Forms;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using Images = ValleLia.Application.Images;
 
 public partial class ChangeLayerDialog : Form {
     private System.Windows.Forms.Label label1;

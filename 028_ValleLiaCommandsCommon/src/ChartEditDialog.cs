@@ -1,5 +1,3 @@
-using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
-using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 namespace ValleLia.Commands.Common
 {
 	using ValleLia.Forms.Controls;
@@ -10,6 +8,8 @@ namespace ValleLia.Commands.Common
 	using System.Runtime.ExceptionServices;
 	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
+	using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+	using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 	public class ChartEditDialog : Form
 	{

@@ -1,4 +1,3 @@
-using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Common {
 using System;
 using System.Collections.Generic;
@@ -9,6 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 public class ChartTracker : Tracker
     {

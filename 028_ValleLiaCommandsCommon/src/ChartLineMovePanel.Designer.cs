@@ -1,5 +1,3 @@
-using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
-using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.Common {
 using System;
 using System.ComponentModel;
@@ -13,6 +11,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using SpreadsheetGear;
 using SpreadsheetGear.Drawing;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Usage", "CA1001:所有て所の非マネージド リソースを所有する型はファイナライザを定義しなければならない", Justification = "<保留中>")]
 public partial class ChartLineMovePanel : UserControl, ICommandChildPanel

@@ -1,5 +1,3 @@
-using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
-using Document = ValleLia.Databases.Document;
 namespace ValleLia.Commands.Common
 {
   using System;
@@ -25,6 +23,8 @@ namespace ValleLia.Commands.Common
   using Point = ValleLia.Math.Point;
   using SmokeExhaustAreaSetting = ValleLia.Entities.Facility.SmokeExhaustAreaSetting;
   using Viewport = ValleLia.Entities.Drawing.Viewport;
+  using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
+  using Document = ValleLia.Databases.Document;
 
   public partial class CompositeDrawing : Command
   {

@@ -1,6 +1,3 @@
-using CheckBox = System.Windows.Forms.CheckBox;
-using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
-using Message = System.Windows.Forms.Message;
 namespace ValleLia.Commands.Common
 {
     using static ValleLia.Application;
@@ -10,6 +7,9 @@ namespace ValleLia.Commands.Common
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+    using Message = System.Windows.Forms.Message;
 
     /// <summary>
     /// Dialog holding the join settings for composite drawings; values are read from Settings when

@@ -1,4 +1,3 @@
-using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.Common
 {
     using static ValleLia.Application;
@@ -9,6 +8,7 @@ namespace ValleLia.Commands.Common
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using RadioButton = System.Windows.Forms.RadioButton;
 
     /// <summary>
     /// Option panel for the divide command: either the whole drawing or the current selection, plus

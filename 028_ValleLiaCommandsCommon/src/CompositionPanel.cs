@@ -1,5 +1,3 @@
-using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
-using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.Common
 {
     using static ValleLia.Application;
@@ -10,6 +8,8 @@ namespace ValleLia.Commands.Common
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+    using RadioButton = System.Windows.Forms.RadioButton;
 
     /// <summary>
     /// Option panel for the convert command: either the whole drawing or the current selection,

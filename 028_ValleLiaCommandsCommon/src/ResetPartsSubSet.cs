@@ -1,4 +1,3 @@
-using Layer = ValleLia.Drawing.Layer;
 namespace ValleLia.Commands.Common
 {
     using ValleLia.Databases;
@@ -8,6 +7,7 @@ namespace ValleLia.Commands.Common
     using ValleLia.Tools;
     using System;
     using System.Collections.Generic;
+    using Layer = ValleLia.Drawing.Layer;
 
     public class ResetPartsSubSet : CommandCommon
     {

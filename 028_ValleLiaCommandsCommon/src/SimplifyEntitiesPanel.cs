@@ -1,4 +1,3 @@
-using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.Common
 {
 	using global::System;
@@ -8,6 +7,7 @@ namespace ValleLia.Commands.Common
 	using global::System.Windows.Forms;
 	using static ValleLia.Application;
 	using ValleLia.Forms.Controls;
+	using RadioButton = System.Windows.Forms.RadioButton;
 
 	/// <summary>
 	/// Side panel for the simplify command: the user chooses between all shapes and only selected
