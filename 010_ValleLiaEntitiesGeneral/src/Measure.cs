@@ -2493,6 +2493,29 @@ namespace ValleLia.Entities.General
     }
 
     /// <summary>
+    /// Snaps the drag point named linkageName (DragPoint0/DragPoint1) back onto the entity it is
+    /// linked to. updatedEntities holds the measures already updated in this round: one of them is
+    /// not updated again, and this measure is added to it.
+    /// </summary>
+    public void UpdateByLinkage(string linkageName, DbEntity senderEntity, string parameter, DbEntities updatedEntities)
+    {
+      if (updatedEntities != null && updatedEntities.Contains(this))
+      {
+        return;
+      }
+      LinkageItem link = base.GetLinkageItem(linkageName);
+      if (link != null)
+      {
+        this.ExpandDragLine(link);
+      }
+      if (updatedEntities != null)
+      {
+        updatedEntities.Add(this);
+      }
+      GC.KeepAlive(this);
+    }
+
+    /// <summary>
     /// 始線・終線のリンク情報を取得
     /// </summary>
     public LinkageItem GetDragPointLinkageItem(int dragLineNo)
@@ -4916,7 +4939,7 @@ namespace ValleLia.Entities.General
       if (this.WHMode && this.isValidWHLength && !string.IsNullOrEmpty(this.ValueWH))
       {
         // W×H表示の寸法線
-        var primitive = this.primitive.Clone();
+        var primitive = (Primitives.Measure)this.primitive.Clone();
 
         string format;
 
@@ -4969,7 +4992,7 @@ namespace ValleLia.Entities.General
           return null;
         }
 
-        var primitive = this.primitive.Clone();
+        var primitive = (Primitives.Measure)this.primitive.Clone();
         primitive.Manualed = true;
 
         string format = "{1}{0}{2}(3D)";
@@ -6491,7 +6514,7 @@ namespace ValleLia.Entities.General
       {
         if (primitive == null)
         {
-          primitive = this.primitive.Clone();
+          primitive = (Primitives.Measure)this.primitive.Clone();
         }
 
         Color color = GetDisplayCheckColor();
@@ -7366,7 +7389,7 @@ namespace ValleLia.Entities.General
       var primitive = this.CreateWHNotationPrimitive();
       if (primitive == null)
       {
-        primitive = this.primitive.Clone();
+        primitive = (Primitives.Measure)this.primitive.Clone();
       }
 
       result.Add(primitive);
