@@ -10,6 +10,8 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using Line = ValleLia.Entities.General.Line;
 using Arc = ValleLia.Entities.General.Arc;
+using Circle = ValleLia.Entities.General.Circle;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Architecture
 {

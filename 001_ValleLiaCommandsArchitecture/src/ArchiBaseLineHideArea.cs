@@ -9,6 +9,8 @@ using ValleLia.Databases;
 using ValleLia.Entities.Architecture;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Architecture
 {

@@ -13,6 +13,10 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Architecture;
 using ValleLia.Forms;
 using ValleLia.Tools;
+using Circle = ValleLia.Entities.General.Circle;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.Architecture
 {

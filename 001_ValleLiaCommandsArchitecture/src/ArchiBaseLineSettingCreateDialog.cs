@@ -14,6 +14,8 @@ namespace ValleLia.Commands.Architecture
     using System.Drawing;
 
     using DataGridView = System.Windows.Forms.DataGridView;
+    using Point = System.Drawing.Point;
+    using Rectangle = System.Drawing.Rectangle;
 
     /// <summary>
     /// 通り芯の割り付け設定のダイアログ

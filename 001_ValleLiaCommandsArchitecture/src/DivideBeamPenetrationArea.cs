@@ -8,6 +8,9 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Architecture
 {

@@ -12,6 +12,8 @@ namespace ValleLia.Commands.Architecture
     using System;
     using System.Collections.Specialized;
     using System.Windows.Forms;
+    using StringCollection = System.Collections.Specialized.StringCollection;
+    using Message = ValleLia.Application.Message;
 
     /// <summary>防火区画貫通の作図コマンドクラス</summary>
     internal class FireCompartmentPartsCreate :

@@ -11,6 +11,8 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Databases;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Architecture
 {

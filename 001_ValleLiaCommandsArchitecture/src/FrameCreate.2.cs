@@ -11,6 +11,8 @@ using ValleLia.Forms;
 using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Architecture
 {

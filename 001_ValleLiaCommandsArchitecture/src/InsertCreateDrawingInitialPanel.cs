@@ -18,6 +18,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Runtime;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Architecture
 {

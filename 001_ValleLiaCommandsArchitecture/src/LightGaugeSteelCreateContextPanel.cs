@@ -12,6 +12,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Architecture
 {

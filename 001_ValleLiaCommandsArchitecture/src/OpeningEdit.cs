@@ -8,6 +8,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Architecture
 {

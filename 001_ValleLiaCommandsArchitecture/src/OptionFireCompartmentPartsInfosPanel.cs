@@ -21,6 +21,8 @@ namespace ValleLia.Commands.Architecture
     using ValleLia.Forms;
     using ValleLia.Tools;
     using Application = ValleLia.Application;
+    using Rectangle = System.Drawing.Rectangle;
+    using StringCollection = System.Collections.Specialized.StringCollection;
 
     /// <summary>
     /// Settings panel that keeps the list in the grid rows themselves. A row whose Tag is null is a

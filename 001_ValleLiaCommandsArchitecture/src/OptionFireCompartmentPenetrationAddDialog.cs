@@ -9,6 +9,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValueType = ValleLia.Forms.Controls.ValueType;
+using Point = System.Drawing.Point;
 
 
 #nullable disable

@@ -6,6 +6,7 @@ using ValleLia.Tools;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Architecture
 {

@@ -11,6 +11,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using System.Collections.Specialized;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Architecture
 {

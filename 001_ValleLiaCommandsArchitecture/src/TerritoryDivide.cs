@@ -14,6 +14,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Viewport = ValleLia.Drawing.Viewport;
+using ValueType = System.ValueType;
 
 /// <summary>
 /// 分割コマンドのクラスです。

@@ -11,6 +11,8 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
+using Circle = ValleLia.Entities.General.Circle;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Architecture
 {

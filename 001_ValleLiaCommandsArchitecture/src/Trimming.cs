@@ -8,6 +8,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using static ValleLia.Application;
 using ValleLia.Entities;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Architecture
 {
