@@ -94,9 +94,9 @@ namespace ValleLia.Entities.Facility
                     }
                 }
             }
-            else if (node.Branch[0] != null)
+            else if (node.Branch(0) != null)
             {
-                int portno = node.GetPortNo(node.Branch[0]);
+                int portno = node.GetPortNo(node.Branch(0));
                 if (portno == 2)
                 {
                     result = 1;

@@ -109,7 +109,7 @@ namespace ValleLia.Entities.Facility
             {
               // 配管部材の終了座標を指定した場合は分岐側のメインノードを分岐ノードとする
               Backup();
-              newNode = divNode.Branch[0].GetMainNode();
+              newNode = divNode.Branch(0).GetMainNode();
               if (newNode.Movement.ShapeType == "S(S)")
               {
                 newNode.Movement.Set("S");

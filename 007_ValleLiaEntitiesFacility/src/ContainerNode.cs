@@ -522,6 +522,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public WorkFlag FlagOr
         {
+            get { return Wflag; }
             set
             {
                 Wflag |= value;

@@ -514,7 +514,7 @@ namespace ValleLia.Entities.Facility
         {
             // Edge order on a face rectangle: 0 right-top, 1 left-top, 2 left-bottom, 3
             // right-bottom; the corner getters depend on this mapping.
-            return primitive.ShapeOfLower.Edge[2];
+            return primitive.ShapeOfLower.get_Edge(2);
         }
 
         /// <summary>
@@ -524,7 +524,7 @@ namespace ValleLia.Entities.Facility
         /// <returns>下側左上エッジ</returns>
         private Point GetLeftTopPointOfLower(Cube primitive)
         {
-            return primitive.ShapeOfLower.Edge[1];
+            return primitive.ShapeOfLower.get_Edge(1);
         }
 
         /// <summary>
@@ -534,7 +534,7 @@ namespace ValleLia.Entities.Facility
         /// <returns>下側右下エッジ</returns>
         private Point GetRightBottomPointOfLower(Cube primitive)
         {
-            return primitive.ShapeOfLower.Edge[3];
+            return primitive.ShapeOfLower.get_Edge(3);
         }
 
         /// <summary>
@@ -544,7 +544,7 @@ namespace ValleLia.Entities.Facility
         /// <returns>下側右上エッジ</returns>
         private Point GetRightTopPointOfLower(Cube primitive)
         {
-            return primitive.ShapeOfLower.Edge[0];
+            return primitive.ShapeOfLower.get_Edge(0);
         }
 
         /// <summary>
@@ -555,7 +555,7 @@ namespace ValleLia.Entities.Facility
         private Point GetLeftBottomPointOfUpper(Cube primitive)
         {
             Rectangle upRec = primitive.ShapeOfUpper;
-            return upRec.Edge[2];
+            return upRec.get_Edge(2);
         }
 
         /// <summary>
@@ -566,7 +566,7 @@ namespace ValleLia.Entities.Facility
         private Point GetLeftTopPointOfUpper(Cube primitive)
         {
             Rectangle upRec = primitive.ShapeOfUpper;
-            return upRec.Edge[1];
+            return upRec.get_Edge(1);
         }
 
         /// <summary>
@@ -577,7 +577,7 @@ namespace ValleLia.Entities.Facility
         private Point GetRightBottomPointOfUpper(Cube primitive)
         {
             Rectangle upRec = primitive.ShapeOfUpper;
-            return upRec.Edge[3];
+            return upRec.get_Edge(3);
         }
 
         /// <summary>
@@ -588,7 +588,7 @@ namespace ValleLia.Entities.Facility
         private Point GetRightTopPointOfUpper(Cube primitive)
         {
             Rectangle upRec = primitive.ShapeOfUpper;
-            return upRec.Edge[0];
+            return upRec.get_Edge(0);
         }
 
         /// <summary>

@@ -100,7 +100,7 @@ namespace ValleLia.Entities.Facility {
 							// The range is taken to have exactly four edges, EdgeLine[0] to
 							// EdgeLine[3].
 							do {
-								var rangeLine = hiddenLineRange.EdgeLine[j];
+								var rangeLine = hiddenLineRange.EdgeLine(j);
 								var results = bezier.GetCrossPointProjectInterpolaterXY(rangeLine.S, rangeLine.E);
 								foreach (var positionOfBezier in results) {
 									var positionOfRange = bezier.Lerp(positionOfBezier);
@@ -237,7 +237,7 @@ namespace ValleLia.Entities.Facility {
 							var vectors = new Dictionary<double, Point>();
 							int j = 0;
 							do {
-								var rangeLine = hiddenLineRange.EdgeLine[j];
+								var rangeLine = hiddenLineRange.EdgeLine(j);
 								var crossPoint = new Point();
 								// The edge is tested as an infinite line against the segment ends,
 								// so the hit must lie on both segments before it is kept.
@@ -316,7 +316,7 @@ namespace ValleLia.Entities.Facility {
 								var vectorsOfBezier = new Dictionary<double, Point>();
 								j = 0;
 								do {
-									var rangeLine = hiddenLineRange.EdgeLine[j];
+									var rangeLine = hiddenLineRange.EdgeLine(j);
 									var results = bezier0.GetCrossPointProjectInterpolaterXY(rangeLine.S, rangeLine.E);
 									foreach (var positionOfBezier in results) {
 										var positionOfRange = bezier0.Lerp(positionOfBezier);

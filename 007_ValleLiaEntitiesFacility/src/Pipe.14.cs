@@ -350,8 +350,8 @@ namespace ValleLia.Entities.Facility {
                 }
             } else if (no == 2) {
                 // 分岐側は[0]
-                if (node != null && node.Branch[0] != null) {
-                    node = node.Branch[0].GetMainNode();
+                if (node != null && node.Branch(0) != null) {
+                    node = node.Branch(0).GetMainNode();
                 }
             }
             return node;
@@ -376,7 +376,7 @@ namespace ValleLia.Entities.Facility {
                 }
             } else if (no == 2) {
                 // 分岐側は[0]
-                if (node != null && node.Branch[0] != null) {
+                if (node != null && node.Branch(0) != null) {
                     node = node.GetRouteNodeOfBranchSide(0);
                 }
             }
@@ -455,7 +455,7 @@ namespace ValleLia.Entities.Facility {
                 if (item.No == 2) {
                     parentOrBranchNode = thisContainerNode.Parent;
                 } else {
-                    parentOrBranchNode = thisContainerNode.Branch[0];
+                    parentOrBranchNode = thisContainerNode.Branch(0);
                 }
             }
             ContainerNode nextNode;
@@ -577,7 +577,7 @@ namespace ValleLia.Entities.Facility {
                 if (item.No == 2) {
                     parentOrBranchNode = thisContainerNode.Parent;
                 } else {
-                    parentOrBranchNode = thisContainerNode.Branch[0];
+                    parentOrBranchNode = thisContainerNode.Branch(0);
                 }
             }
             ContainerNode nextNode;
