@@ -17,6 +17,7 @@ using static ValleLia.Application;
 using SpreadsheetGear;
 using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Windows.Forms;
+using Clipboard = System.Windows.Forms.Clipboard;
 
 
 namespace ValleLia.Commands.Electric

@@ -15,6 +15,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Drawing;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Electric
 {

@@ -16,6 +16,8 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Facility.ElectricWire;
 using ValleLia.Entities.Drawing;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Electric
 {

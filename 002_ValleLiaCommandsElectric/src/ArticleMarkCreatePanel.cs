@@ -8,6 +8,8 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using ValleLia.Drawing.Text;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 
 namespace ValleLia.Commands.Electric

@@ -11,6 +11,8 @@ using ValleLia.Commands;
 using CAD = ValleLia.Commands;
 using ValleLia.Drawing.Text;
 using ValleLia.Math;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Electric
 {

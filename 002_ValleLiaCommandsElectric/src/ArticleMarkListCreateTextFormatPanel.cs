@@ -18,6 +18,8 @@ using ValleLia.Math;
 
 using ValleLia.Tools;
 using SpreadsheetGear;
+using ArticleMarkSetting = ValleLia.Entities.Facility.ArticleMarkSetting;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Electric {
 	/// <summary>

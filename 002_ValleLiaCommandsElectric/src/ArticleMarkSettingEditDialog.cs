@@ -9,6 +9,9 @@ using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using Point = ValleLia.Math.Point;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric
 {

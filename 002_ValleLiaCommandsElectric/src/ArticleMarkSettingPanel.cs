@@ -11,6 +11,10 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Rectangle = System.Drawing.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Electric
 {

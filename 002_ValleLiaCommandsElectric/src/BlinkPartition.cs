@@ -15,6 +15,10 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Primitives.Text;
 using ValleLia.Tools;
+using Calc = ValleLia.Math.Calc;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Electric {
     public class BlinkPartition : Command {

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Electric
 {

@@ -9,6 +9,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Tools;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Commands.Electric
 {

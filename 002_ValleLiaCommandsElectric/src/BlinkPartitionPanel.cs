@@ -6,6 +6,7 @@ using static ValleLia.Application;
 using Forms = System.Windows.Forms;
 
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Electric
 {

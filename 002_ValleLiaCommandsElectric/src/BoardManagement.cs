@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
+using ElectricMainLineManagementInfo = ValleLia.Tools.ElectricMainLineManagementInfo;
 
 namespace ValleLia.Commands.Electric
 {

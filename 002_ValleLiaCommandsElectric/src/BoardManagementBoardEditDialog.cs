@@ -10,6 +10,7 @@ namespace ValleLia.Commands.Electric
 	using static ValleLia.Application;
 	using ValleLia.Forms.Controls;
 	using ValleLia.Tools;
+	using Label = System.Windows.Forms.Label;
 
 	#endregion Using directives
 

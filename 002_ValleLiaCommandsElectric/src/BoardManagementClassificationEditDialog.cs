@@ -11,6 +11,8 @@ namespace ValleLia.Commands.Electric
 	using static ValleLia.Application;
 	using ValleLia.Forms.Controls;
 	using ValleLia.Tools;
+	using Label = System.Windows.Forms.Label;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 	#endregion Using directives
 

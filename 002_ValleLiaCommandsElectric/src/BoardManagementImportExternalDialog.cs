@@ -8,6 +8,8 @@ using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Images = ValleLia.Application.Images;
 
 namespace ValleLia.Commands.Electric
 {

@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using ValleLia.Tools;
 using System.Collections;
+using Point = ValleLia.Math.Point;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric
 {

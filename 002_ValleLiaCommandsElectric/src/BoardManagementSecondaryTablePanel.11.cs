@@ -13,6 +13,8 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
 using static ValleLia.Application;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Commands.Electric
 {

@@ -14,6 +14,10 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using Image = System.Drawing.Image;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric
 {

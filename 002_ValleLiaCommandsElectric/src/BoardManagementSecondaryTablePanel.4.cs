@@ -10,6 +10,7 @@ namespace ValleLia.Commands.Electric
     using SpreadsheetGear.Windows.Forms;
     using ValleLia.Forms.Controls;
     using ValleLia.Tools;
+    using Clipboard = System.Windows.Forms.Clipboard;
 
     public partial class BoardManagementSecondaryTablePanel : System.Windows.Forms.UserControl
     {

@@ -7,6 +7,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using static ValleLia.Application;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric
 {

@@ -1,6 +1,9 @@
 using ValleLia.Forms.Controls;
 using System;
 using System.Windows.Forms;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
 namespace ValleLia.Commands.Electric
 {

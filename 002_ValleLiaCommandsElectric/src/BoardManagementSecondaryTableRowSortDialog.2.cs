@@ -44,6 +44,7 @@ namespace ValleLia.Commands.Electric
 	using ValleLia.Tools;
 	using System.Drawing;
 	using System.Windows.Forms;
+	using Point = ValleLia.Math.Point;
 
 	public partial class BoardManagementSecondaryTableRowSortDialog : Form
 	{

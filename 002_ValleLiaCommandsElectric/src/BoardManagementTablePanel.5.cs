@@ -9,6 +9,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using MessageBox = ValleLia.Application.MessageBox;
+using ElectricBoardManagementInfo = ValleLia.Tools.ElectricBoardManagementInfo;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Electric
 {

@@ -9,6 +9,9 @@ using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Math;
+using Point = ValleLia.Math.Point;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric
 {

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using Point = ValleLia.Math.Point;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric
 {

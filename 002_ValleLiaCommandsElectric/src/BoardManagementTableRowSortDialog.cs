@@ -13,6 +13,10 @@ namespace ValleLia.Commands.Electric {
 	using System.Drawing.Drawing2D;
 	using System.Linq;
 	using System.Windows.Forms;
+	using Label = System.Windows.Forms.Label;
+	using Point = ValleLia.Math.Point;
+	using Rectangle = System.Drawing.Rectangle;
+	using SystemColors = System.Drawing.SystemColors;
 
 	public class BoardManagementTableRowSortDialog : Form {
 		private Command command;

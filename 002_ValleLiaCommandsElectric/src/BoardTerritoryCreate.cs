@@ -15,6 +15,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
 using Zone = ValleLia.Entities.General.Zone;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.Electric
 {

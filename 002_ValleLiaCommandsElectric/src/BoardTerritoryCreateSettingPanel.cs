@@ -7,6 +7,8 @@ using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using ToolTip = ValleLia.Forms.Controls.ToolTip;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.Electric
 {

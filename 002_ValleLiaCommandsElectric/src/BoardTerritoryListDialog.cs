@@ -7,6 +7,8 @@ using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Commands.Electric
 {

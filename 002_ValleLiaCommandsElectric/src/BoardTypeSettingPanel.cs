@@ -10,6 +10,7 @@ namespace ValleLia.Commands.Electric
     using ValleLia.Math;
 
 	using Application = ValleLia.Application;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 
 	public partial class BoardTypeSettingPanel : UserControl ,ILocalSettingsPanel,ILocalSettingsPanelInvalidSetting

@@ -7,6 +7,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Viewport = ValleLia.Drawing.Viewport;
 
 
 namespace ValleLia.Commands.Electric

@@ -7,6 +7,9 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Math;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Point = ValleLia.Math.Point;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Electric
 {

@@ -9,6 +9,10 @@ namespace ValleLia.Commands.Electric
     using ValleLia.Math;
     using ValleLia.Tools;
     using MessageBox = ValleLia.Application.MessageBox;
+    using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+    using Point = ValleLia.Math.Point;
+    using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+    using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
     /// <summary>
     /// main dialog for making arrangement of constructing division.

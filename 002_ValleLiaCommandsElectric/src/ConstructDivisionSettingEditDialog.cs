@@ -7,6 +7,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Electric
 {

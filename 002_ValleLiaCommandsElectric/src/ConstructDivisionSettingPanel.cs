@@ -13,6 +13,7 @@ using MessageBox = ValleLia.Application.MessageBox;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using ButtonState = ValleLia.Forms.ButtonState;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Electric
 {

@@ -15,6 +15,8 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using Text = ValleLia.Primitives.Text;
 using Point = ValleLia.Math.Point;
+using Calc = ValleLia.Math.Calc;
+using Luminaire = ValleLia.Primitives.Luminaire;
 
 namespace ValleLia.Commands.Electric
 {

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Electric
 {

@@ -11,6 +11,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
 namespace ValleLia.Commands.Electric
 {
     public class DivideBranchContextPanel : UserControl

@@ -14,6 +14,7 @@ using ValleLia.Math;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
 using SystemColors = ValleLia.Application.SystemColors;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Electric
 {

@@ -8,6 +8,7 @@ using ValleLia.Drawing.Text;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using ListBox = System.Windows.Forms.ListBox;
 
 namespace ValleLia.Commands.Electric
 {

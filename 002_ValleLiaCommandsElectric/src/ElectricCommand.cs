@@ -12,6 +12,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using ArticleMarkSetting = ValleLia.Entities.Facility.ArticleMarkSetting;
+using CustomPatterns = ValleLia.Tools.CustomPatterns;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
+using WiringHiddenLineSetting = ValleLia.Entities.Facility.WiringHiddenLineSetting;
+using WiringMarkSetting = ValleLia.Entities.Facility.WiringMarkSetting;
 
 namespace ValleLia.Commands.Electric
 {

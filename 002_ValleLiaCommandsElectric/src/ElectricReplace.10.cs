@@ -17,6 +17,7 @@ using Primitive = ValleLia.Primitives.Primitive;
 using PrimLine = ValleLia.Primitives.Line;
 using PrimText = ValleLia.Primitives.Text;
 using Point = ValleLia.Math.Point;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
 
 
 namespace ValleLia.Commands.Electric

@@ -9,6 +9,7 @@ using ValleLia.Entities.General;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using PaintArea = ValleLia.Primitives.PaintArea;
 
 namespace ValleLia.Commands.Electric
 {

@@ -17,6 +17,9 @@ using Line = ValleLia.Primitives.Line;
 using Arc = ValleLia.Primitives.Arc;
 using Polyline = ValleLia.Primitives.Polyline;
 using Lines = ValleLia.Primitives.Lines;
+using Calc = ValleLia.Math.Calc;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Electric
 {

@@ -15,6 +15,9 @@ using SpreadsheetGear.Windows.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Arc = ValleLia.Entities.General.Arc;
+using EllipseArc = ValleLia.Entities.General.EllipseArc;
+using Line = ValleLia.Entities.General.Line;
 
 namespace ValleLia.Commands.Electric
 {

@@ -11,6 +11,9 @@ using ValleLia.Forms.Controls;
 using ValleLia.Commands.Electric;
 using Form = System.Windows.Forms.Form;
 using Point = ValleLia.Math.Point;
+using Arc = ValleLia.Math.Arc;
+using EllipseArc = ValleLia.Math.EllipseArc;
+using Line = ValleLia.Math.Line;
 
 
 namespace ValleLia.Commands.Electric

@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using Arc = ValleLia.Primitives.Arc;
+using EllipseArc = ValleLia.Primitives.EllipseArc;
+using Line = ValleLia.Primitives.Line;
+using Point = ValleLia.Primitives.Point;
 
 namespace ValleLia.Commands.Electric
 {

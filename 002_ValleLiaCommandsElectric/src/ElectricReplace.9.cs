@@ -12,6 +12,7 @@ using SpreadsheetGear;
 using ValleLia.Entities;
 using Point = ValleLia.Math.Point;
 using Text = ValleLia.Primitives.Text;
+using Circle = ValleLia.Primitives.Circle;
 
 namespace ValleLia.Commands.Electric
 {

@@ -15,6 +15,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using ArticleMarkSetting = ValleLia.Tools.ArticleMarkSetting;
+using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.Electric
 {

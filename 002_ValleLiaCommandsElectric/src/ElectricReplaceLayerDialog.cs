@@ -9,6 +9,7 @@ namespace ValleLia.Commands.Electric
     using System.Windows.Forms;
     using ValleLia.Tools;
     using ValleLia.Drawing;
+    using SystemColors = System.Drawing.SystemColors;
 
     /// <summary>
     /// Lists every layer with a conversion choice (symbol, wire or none), plus a wire grouping

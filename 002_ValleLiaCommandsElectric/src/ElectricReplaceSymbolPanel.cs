@@ -15,6 +15,7 @@ using static ValleLia.Commands.Electric.ElectricReplace;
 using static ValleLia.Tools.PlanHeightSettings;
 using ButtonState = ValleLia.Forms.ButtonState;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Electric
 {

@@ -12,6 +12,7 @@ using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Electric
 {

@@ -13,6 +13,8 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
+using ElectricMainLineManagementInfo = ValleLia.Tools.ElectricMainLineManagementInfo;
+using ElectricWireManagementInfos = ValleLia.Tools.ElectricWireManagementInfos;
 
 #endregion
 

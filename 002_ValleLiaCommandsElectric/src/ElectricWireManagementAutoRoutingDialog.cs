@@ -10,6 +10,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using ValleLia.Math;
 using ValleLia.Tools;
+using PointF = System.Drawing.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Electric {
     /// <summary>

@@ -18,6 +18,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Color = System.Drawing.Color;
 using Point = ValleLia.Math.Point;
+using Layer = ValleLia.Drawing.Layer;
 
 namespace ValleLia.Commands.Electric
 {

@@ -15,6 +15,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Layer = ValleLia.Drawing.Layer;
+using Point = ValleLia.Math.Point;
 
 #endregion
 

@@ -12,6 +12,12 @@ using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using ValleLia.Drawing;
 using System.Collections.Specialized;
+using ArticleMarkSetting = ValleLia.Tools.ArticleMarkSetting;
+using ElectricBoardManagementInfo = ValleLia.Tools.ElectricBoardManagementInfo;
+using ElectricBoardTypeSetting = ValleLia.Tools.ElectricBoardTypeSetting;
+using ElectricMainLineManagementInfo = ValleLia.Tools.ElectricMainLineManagementInfo;
+using ElectricWireManagementInfos = ValleLia.Tools.ElectricWireManagementInfos;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Electric
 {

@@ -5,6 +5,7 @@ namespace ValleLia.Commands.Electric
     using System.Windows.Forms;
     using ValleLia.Forms.Controls;
     using static ValleLia.Application;
+    using RadioButton = System.Windows.Forms.RadioButton;
 
     /// <summary>
     /// A child panel that picks the route editing mode and preview state. It only raises events,

@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Electric
 {

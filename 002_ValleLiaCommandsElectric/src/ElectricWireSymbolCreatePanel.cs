@@ -8,6 +8,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Enumerations;
+using Label = System.Windows.Forms.Label;
 
 
 namespace ValleLia.Commands.Electric

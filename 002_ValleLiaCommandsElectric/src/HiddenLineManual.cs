@@ -9,6 +9,11 @@ using ValleLia.Entities.Facility;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Electric
 {

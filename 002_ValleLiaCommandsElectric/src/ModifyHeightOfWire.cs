@@ -7,6 +7,7 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Electric
 {

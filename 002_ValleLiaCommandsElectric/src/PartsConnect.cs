@@ -9,6 +9,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Electric
 {

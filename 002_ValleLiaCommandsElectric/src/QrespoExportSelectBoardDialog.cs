@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Electric
 {

@@ -15,6 +15,7 @@ using ValleLia.Tools.Config;
 using static ValleLia.Application;
 
 using IDataRecord = System.Data.IDataRecord;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Electric
 {

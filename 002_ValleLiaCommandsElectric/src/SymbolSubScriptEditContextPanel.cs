@@ -9,6 +9,8 @@ using ValleLia.Drawing.Text;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Electric
 {

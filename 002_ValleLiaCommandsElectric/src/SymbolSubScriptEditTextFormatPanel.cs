@@ -8,6 +8,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Electric
 {

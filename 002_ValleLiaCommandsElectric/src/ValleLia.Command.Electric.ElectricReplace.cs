@@ -25,6 +25,7 @@ using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;
 using Polyline = ValleLia.Primitives.Polyline;
 using Text = ValleLia.Primitives.Text;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
 
 namespace ValleLia.Commands.Electric
 {

@@ -8,6 +8,8 @@ namespace ValleLia.Commands.Electric
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using Label = System.Windows.Forms.Label;
 
     public class ArticleMarkCreateProcessPanel : UserControl, ICommandChildPanel
     {

@@ -9,6 +9,8 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Commands;
 using ValleLia.Primitives;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Electric
 {
