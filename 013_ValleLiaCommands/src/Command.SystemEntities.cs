@@ -6,20 +6,21 @@ namespace ValleLia.Commands
 	public abstract partial class Command
 	{
 		/// <summary>
-		/// The drawing's one entity of a system type (settings held in the drawing): the first of
-		/// that type that is not deleted, or null when the drawing has none.
+		/// The drawing's one entity of a system type (settings held in the drawing), made when the
+		/// drawing has none yet, as GetCustomPropertySettingsEntity does.
 		/// </summary>
-		private T FindSystemEntity<T>() where T : DbEntity
+		private T GetSystemEntity<T>() where T : DbEntity
 		{
-			foreach (DbEntity entity in this.Database.get_Entities(typeof(T)))
+			T entity = database.FindEntity(typeof(T)) as T;
+			if (entity == null)
 			{
-				if (!entity.IsStatusDelete)
-					return (T)entity;
+				entity = database.CreateEntity(typeof(T)) as T;
 			}
-			return null;
+			GC.KeepAlive(this);
+			return entity;
 		}
 
-		/// <summary>The drawing's document settings.</summary>
+		/// <summary>The drawing's document settings, or null when it has none (nothing is made).</summary>
 		public ValleLia.Entities.Drawing.DocumentSettings FindDocumentSettingsEntity()
 		{
 			return this.Database.FindDocumentSettingsEntity() as ValleLia.Entities.Drawing.DocumentSettings;
@@ -27,27 +28,27 @@ namespace ValleLia.Commands
 
 		public ValleLia.Entities.Drawing.DocumentSettings GetDocumentSettingsEntity()
 		{
-			return FindDocumentSettingsEntity();
+			return GetSystemEntity<ValleLia.Entities.Drawing.DocumentSettings>();
 		}
 
 		public ValleLia.Entities.General.ZoneSetting GetZoneSettingsEntity()
 		{
-			return FindSystemEntity<ValleLia.Entities.General.ZoneSetting>();
+			return GetSystemEntity<ValleLia.Entities.General.ZoneSetting>();
 		}
 
 		public ValleLia.Entities.Drawing.RoomSpecification GetRoomSpecificationEntity()
 		{
-			return FindSystemEntity<ValleLia.Entities.Drawing.RoomSpecification>();
+			return GetSystemEntity<ValleLia.Entities.Drawing.RoomSpecification>();
 		}
 
 		public ValleLia.Entities.Drawing.MarkerManagement GetMarkerManagementEntity()
 		{
-			return FindSystemEntity<ValleLia.Entities.Drawing.MarkerManagement>();
+			return GetSystemEntity<ValleLia.Entities.Drawing.MarkerManagement>();
 		}
 
 		public ValleLia.Entities.Facility.ElectricBoardManagementInfo GetElectricBoardManagementInfoEntity()
 		{
-			return FindSystemEntity<ValleLia.Entities.Facility.ElectricBoardManagementInfo>();
+			return GetSystemEntity<ValleLia.Entities.Facility.ElectricBoardManagementInfo>();
 		}
 	}
 }
