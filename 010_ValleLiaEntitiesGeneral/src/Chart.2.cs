@@ -446,7 +446,7 @@ namespace ValleLia.Entities.General
     public void ConvertTextMarginToCellMargin()
     {
       // A cell style backup is taken because this changes cell styles as well as text.
-      Backup(cellStyle: true);
+      Backup();
 
       for (Int32 rowIndex = 0; rowIndex < chartForm.Rows.Count; rowIndex++)
       {

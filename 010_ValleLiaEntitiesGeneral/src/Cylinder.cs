@@ -1650,13 +1650,13 @@ namespace ValleLia.Entities.General
                 Math.Point normal2 = Normal;
                 Math.Point centerPointOfLower3 = CenterPointOfLower;
                 string name3 = "LeftPointOfLower";
-                Tracker tracker5 = CreateModifyRadiusOfCircleTracker(drawingSurface, name3, left, centerPointOfLower3, normal2, reverseVector, Radius, isBaseOppositePoint: true, oneWay: false);
+                Tracker tracker5 = CreateModifyRadiusOfCircleTracker(drawingSurface, name3, left, centerPointOfLower3, normal2, reverseVector, Radius, true, false);
                 trackers.Add(tracker5);
                 Math.Point vector2 = vector;
                 Math.Point normal3 = Normal;
                 Math.Point centerPointOfLower4 = CenterPointOfLower;
                 string name4 = "RightPointOfLower";
-                Tracker tracker6 = CreateModifyRadiusOfCircleTracker(drawingSurface, name4, right, centerPointOfLower4, normal3, vector2, Radius, isBaseOppositePoint: true, oneWay: false);
+                Tracker tracker6 = CreateModifyRadiusOfCircleTracker(drawingSurface, name4, right, centerPointOfLower4, normal3, vector2, Radius, true, false);
                 trackers.Add(tracker6);
             }
             else

@@ -16,7 +16,7 @@ namespace ValleLia.Entities.General {
 	/// </summary>
 	public class DrawingMarkerTargetSorter : IComparer<DbEntity> {
 		private EntityKeyDictionary<string> valueDict;
-		public EntityKeyDictionary<StringCollection> PropertyIDsDict;
+		public EntityKeyDictionary<System.Collections.Specialized.StringCollection> PropertyIDsDict;
 		public StringCollection SameIDs;
 		public EntityKeys Keys;
 

@@ -1395,7 +1395,7 @@ namespace ValleLia.Entities.General {
 			if(this.IntersectsViewportClipBoxOnIfcEntity(clipBox, ref intersects)) {
 				return intersects;
 			}
-			foreach(Point point in this.primitive.GetPoints()) {
+			foreach(Math.Point point in this.primitive.GetPoints()) {
 				if(clipBox.Intersects(point)) {
 					GC.KeepAlive(this);
 					return true;

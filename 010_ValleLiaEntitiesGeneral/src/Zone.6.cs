@@ -202,7 +202,7 @@ namespace ValleLia.Entities.General
 			// path.
 			if (IsOpeningIndexInRange(index) && this.IsOpeningEditCircle(index) == false)
 			{
-				Math.Line[] lines = GetOpeningEditPoints(index).ToLines(loop: true);
+				Math.Line[] lines = GetOpeningEditPoints(index).ToLines(true);
 				if (lineIndex >= 0 && lineIndex < lines.Length && ratio >= 0 && ratio <= 1.0)
 				{
 					Math.Point result = lines[lineIndex].Lerp(ratio);
