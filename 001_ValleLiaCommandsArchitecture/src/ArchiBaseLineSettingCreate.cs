@@ -220,7 +220,7 @@ namespace ValleLia.Commands.Architecture
 			else
 			{	StartSpuit(spuitKey,"Choose an element to refer to","Dropper");
 				panelDisplay.SpuitButtonChecked = true;
-				startedRibbonSelectedIndex = MainForm.RibbonSelectedIndex;
+				startedRibbonSelectedIndex = Application.MainForm.RibbonSelectedIndex;
 			}
 			GC.KeepAlive(this);
 		}
@@ -370,7 +370,7 @@ namespace ValleLia.Commands.Architecture
 					// リボンの表示状態を戻す
 					int ribbonIndex = startedRibbonSelectedIndex;
 					if(ribbonIndex >= 0)
-					{	MainForm.RibbonSelectedIndex = ribbonIndex;
+					{	Application.MainForm.RibbonSelectedIndex = ribbonIndex;
 					}
 					// 規定のフォルダを表示する
 					if(RibbonPage != null)

@@ -1048,7 +1048,7 @@ namespace ValleLia.Commands.Architecture
 			entityCylinder.SleeveNominalDiameterSize=panel.SizeOutside1;
 
 			entityCylinder.DiameterOutSide
-				=SleeveOuterDiameterSettings.GetOuterDiameter(entityCylinder.SleeveType,panel.SizeOutside1);
+				=Application.SleeveOuterDiameterSettings.GetOuterDiameter(entityCylinder.SleeveType,panel.SizeOutside1);
 
 			// Length and axis come from the two picked points. When both are the same point, as in
 			// the first click of OnSelectingPoint, the length is 0.
@@ -1056,8 +1056,8 @@ namespace ValleLia.Commands.Architecture
 			Point Vector=point2-point1;
 			entityCylinder.Normal=Vector.UnitVector();
 			entityCylinder.Vector=entityCylinder.Normal.Vertical();
-			entityCylinder.TubaRadiusOffset=SleeveSettings.TubaRadiusOffset;
-			entityCylinder.TubaThickness=SleeveSettings.TubaThickness;
+			entityCylinder.TubaRadiusOffset=Application.SleeveSettings.TubaRadiusOffset;
+			entityCylinder.TubaThickness=Application.SleeveSettings.TubaThickness;
 			if(sp2.Viewport!=null)
 			{
 				// The fixed height from the panel applies only in a plan view, where the viewport
@@ -1158,7 +1158,7 @@ namespace ValleLia.Commands.Architecture
 			entityCylinder.SleeveNominalDiameterSize=panel.SizeOutside1;
 
 			entityCylinder.DiameterOutSide
-				=SleeveOuterDiameterSettings.GetOuterDiameter(entityCylinder.SleeveType,panel.SizeOutside1);
+				=Application.SleeveOuterDiameterSettings.GetOuterDiameter(entityCylinder.SleeveType,panel.SizeOutside1);
 			entityCylinder.Length=panel.Length;
 			switch(panel.SleeveType)
 			{
@@ -1186,8 +1186,8 @@ namespace ValleLia.Commands.Architecture
 					break;
 			}
 
-			entityCylinder.TubaRadiusOffset=SleeveSettings.TubaRadiusOffset;
-			entityCylinder.TubaThickness=SleeveSettings.TubaThickness;
+			entityCylinder.TubaRadiusOffset=Application.SleeveSettings.TubaRadiusOffset;
+			entityCylinder.TubaThickness=Application.SleeveSettings.TubaThickness;
 
 			Viewport vp=sp1.Viewport;
 			if(vp!=null)
@@ -1380,9 +1380,9 @@ namespace ValleLia.Commands.Architecture
 			{
 				size=panel.SizeOutside1;
 			}
-			double thickness=SleeveOuterDiameterSettings.GetOuterThickness(entityCube.SleeveType,size)*2;
+			double thickness=Application.SleeveOuterDiameterSettings.GetOuterThickness(entityCube.SleeveType,size)*2;
 			entityCube.WidthOutSide=panel.SizeOutside1+thickness;
-			thickness=SleeveOuterDiameterSettings.GetOuterThickness(entityCube.SleeveType,size)*2;
+			thickness=Application.SleeveOuterDiameterSettings.GetOuterThickness(entityCube.SleeveType,size)*2;
 			entityCube.HeightOutSide=panel.SizeOutside2+thickness;
 
 			entityCube.Length=point1.Distance(point2);
@@ -1508,9 +1508,9 @@ namespace ValleLia.Commands.Architecture
 			{
 				size=panel.SizeOutside1;
 			}
-			double thickness=SleeveOuterDiameterSettings.GetOuterThickness(entityCube.SleeveType,size)*2;
+			double thickness=Application.SleeveOuterDiameterSettings.GetOuterThickness(entityCube.SleeveType,size)*2;
 			entityCube.WidthOutSide=panel.SizeOutside1+thickness;
-			thickness=SleeveOuterDiameterSettings.GetOuterThickness(entityCube.SleeveType,size)*2;
+			thickness=Application.SleeveOuterDiameterSettings.GetOuterThickness(entityCube.SleeveType,size)*2;
 			entityCube.HeightOutSide=panel.SizeOutside2+thickness;
 
 			entityCube.Length=panel.Length;

@@ -283,7 +283,7 @@ namespace ValleLia.Commands.Architecture
 
 			PurposeCategory purposeCategory;
 
-			IEnumerator enumerator = PurposeList.GetEnumerator();
+			IEnumerator enumerator = Application.PurposeList.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
@@ -595,7 +595,7 @@ namespace ValleLia.Commands.Architecture
 			int num;
 			List<string> allocatedSleevePurpose = new List<string>();
 			PurposeCategory purposeCategory;
-			IEnumerator enumerator = PurposeList.GetEnumerator();
+			IEnumerator enumerator = Application.PurposeList.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())

@@ -1468,7 +1468,7 @@ public partial class TerritoryDivide : Command
 
                     this.selectPoint.Panel.Search = false;
 
-                    if(DebugFlags.Enabled)
+                    if(Application.DebugFlags.Enabled)
                     {
                         this.panelDebug = new TerritoryDivideDebugPanel();
                         this.AddPanel(this.panelDebug, 20);
