@@ -17,7 +17,7 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using Viewport = ValleLia.Drawing.Viewport;
-using StringCollection = ValleLia.Tools.StringCollection;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General {
     /// <summary>

@@ -11,7 +11,7 @@ using ValleLia.Commands;
 using SpreadsheetGear;
 using ValleLia.Forms;
 using ValleLia.Primitives;
-using Line = ValleLia.Entities.General.Line;
+using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.General

@@ -10,7 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Rectangle = System.Drawing.Rectangle;
-using StringCollection = ValleLia.Tools.StringCollection;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.General
 {

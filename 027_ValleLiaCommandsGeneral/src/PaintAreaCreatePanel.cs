@@ -12,7 +12,7 @@ using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.General
 {

@@ -19,7 +19,7 @@ using CylinderLean = ValleLia.Entities.General.CylinderLean;
 using CylinderPenne = ValleLia.Entities.General.CylinderPenne;
 using CylinderSwell = ValleLia.Entities.General.CylinderSwell;
 using CylinderVarious = ValleLia.Entities.General.CylinderVarious;
-using Point = ValleLia.Entities.General.Point;
+using Point = ValleLia.Math.Point;
 using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General

@@ -12,7 +12,7 @@ namespace ValleLia.Commands.General
     using System.Runtime.InteropServices;
     using Point = ValleLia.Math.Point;
     using PointF = ValleLia.Math.PointF;
-    using Line = ValleLia.Entities.General.Line;
+    using Line = ValleLia.Math.Line;
 
     /// <summary>
     /// 面データ クラス

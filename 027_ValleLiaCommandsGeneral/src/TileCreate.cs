@@ -16,7 +16,7 @@ using Hatch = ValleLia.Entities.General.Hatch;
 using Layer = ValleLia.Drawing.Layer;
 using Layout = ValleLia.Drawing.Layout;
 using Point = ValleLia.Math.Point;
-using Polyline = ValleLia.Entities.General.Polyline;
+using Polyline = ValleLia.Primitives.Polyline;
 using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.General

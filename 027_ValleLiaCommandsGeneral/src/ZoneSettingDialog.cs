@@ -14,7 +14,7 @@ using MessageBox = ValleLia.Application.MessageBox;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 using Rectangle = System.Drawing.Rectangle;
-using StringCollection = ValleLia.Tools.StringCollection;
+using StringCollection = System.Collections.Specialized.StringCollection;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
