@@ -721,7 +721,7 @@ namespace ValleLia.Commands.Electric {
                 this.ShowRubber(true);
                 this.SelectItem = this.spuitSelectEntity;
                 this.selectEntity.Clear();
-                MainForm.FocusToActiveDrawingPanel(true);
+                ValleLia.Application.MainForm.FocusToActiveDrawingPanel(true);
             }
             else {
                 this.panel.SpuitChecked = false;

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Label = System.Windows.Forms.Label;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric
 {

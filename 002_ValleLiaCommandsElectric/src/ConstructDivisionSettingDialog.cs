@@ -378,9 +378,9 @@ namespace ValleLia.Commands.Electric
                 string localDataFilefolder;
                 // In document sharing mode, patterns are read from the shared document path, but
                 // the setting file itself is always read from the local data folder.
-                if (SharingSettings.SharingModeDocument)
+                if (ValleLia.Application.SharingSettings.SharingModeDocument)
                 {
-                    localDataFilefolder = SharingSettings.FullPathDocument;
+                    localDataFilefolder = ValleLia.Application.SharingSettings.FullPathDocument;
                 }
                 else
                 {
@@ -423,9 +423,9 @@ namespace ValleLia.Commands.Electric
             {
                 var baseCustomPatterns = new CustomPatterns();
                 string localDataFilefolder;
-                if (SharingSettings.SharingModeDocument)
+                if (ValleLia.Application.SharingSettings.SharingModeDocument)
                 {
-                    localDataFilefolder = SharingSettings.FullPathDocument;
+                    localDataFilefolder = ValleLia.Application.SharingSettings.FullPathDocument;
                 }
                 else
                 {

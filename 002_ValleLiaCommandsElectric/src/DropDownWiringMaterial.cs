@@ -8,6 +8,7 @@ using System.Runtime.ExceptionServices;
 using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric
 {

@@ -226,7 +226,7 @@ namespace ValleLia.Commands.Electric
 				}
 			}
 			string kind = "ElectricWire";
-			RouteConnectInfo[] infos = RouteConnectInfos.GetRouteConnectInfos(kind, kind, depth);
+			RouteConnectInfo[] infos = ValleLia.Application.RouteConnectInfos.GetRouteConnectInfos(kind, kind, depth);
 			GC.KeepAlive(this);
 			return infos;
 		}

@@ -1510,8 +1510,8 @@ namespace ValleLia.Commands.Electric {
         
         private Color GetColor(short colorNo) {
             // Colour numbers outside the palette are drawn black instead of throwing.
-            if (Colors.IsEnableIndex(colorNo)) {
-                var color = Colors.get_Item(colorNo).Color;
+            if (ValleLia.Application.Colors.IsEnableIndex(colorNo)) {
+                var color = ValleLia.Application.Colors.get_Item(colorNo).Color;
                 GC.KeepAlive(this);
                 return color;
             } else {

@@ -208,14 +208,13 @@ namespace ValleLia.Commands.Electric
 		/// <summary>
 		/// 使用中のリソースを解放する
 		/// </summary>
-		protected override void Dispose ( bool disposing )
+		private void DisposeManagedResources ()
 		{
 			// components may be null when the designer created no container-owned components, so
-			// it is checked before disposing.
-			if ( disposing && ( components != null ) ) {
+			// it is checked before disposing. Dispose (ElectricWireManagementDialogWire.cs) calls this.
+			if ( components != null ) {
 				components.Dispose();
 			}
-			base.Dispose( disposing );
 		}
 
 		private void InitializeComponent ()

@@ -550,7 +550,7 @@ namespace ValleLia.Commands.Electric
         {
             rubberItemOfRectangle = new RubberOfPrimitive();
 
-            System.Drawing.Color color = SystemColors.Rubber;
+            System.Drawing.Color color = ValleLia.Application.SystemColors.Rubber;
             rubberItemOfRectangle.SetFixColor(color);
             rubberItemOfRectangle.LayoutID = 0;
 
