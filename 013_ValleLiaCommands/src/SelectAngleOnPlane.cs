@@ -35,7 +35,14 @@ namespace ValleLia.Commands
             /// <summary>
             /// ０～３６０
             /// </summary>
-            Range360
+            Range360,
+
+            // The names other versions give the same ranges.
+            None = Full,
+            M180To180 = Range180,
+            MinusPiToPi = Range180,
+            C0To360 = Range360,
+            Max360 = Range360
         }
         #endregion
 

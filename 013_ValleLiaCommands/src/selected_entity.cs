@@ -86,7 +86,16 @@ namespace ValleLia.Commands
             /// <summary>
             /// 拡大
             /// </summary>
-            Expand = 3
+            Expand = 3,
+
+            // The ways of selecting that the select items of other versions record: with another
+            // entity, by the same drawing, all, by ID, the selection itself, and the first pick.
+            TogetherEntity = 4,
+            EqualExternalID = 5,
+            All = 6,
+            ID = 7,
+            Selected = 8,
+            Start = 9
 
             #endregion
         }
