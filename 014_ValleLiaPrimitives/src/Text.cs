@@ -50,6 +50,7 @@ namespace ValleLia.Primitives
 			Flat = Billboard,	// plan text: offsets kept in the surface frame
 			Paper = Billboard,
 			BillboardPaper = Billboard,
+			Unerase = Billboard,	// 001's beam frame labels, laid on the drawing like plan text
 			Elevation = Plane,	// text on an elevation viewport's plane
 			BillboardSurface = Plane,
 		}
