@@ -341,7 +341,7 @@ namespace ValleLia.Entities.Facility
                         ChainedItem item2 = this.GetChainedItem(2);
                         // This is the absolute bend angle between the two duct directions,
                         // measured in the alignment plane.
-                        double ang = System.Math.Abs(Math.Plane.GetRotateAngle(PartsAlignmentInfo.Normal, ref get_ChainedItem(1).Vector, ref get_ChainedItem(2).Vector));
+                        double ang = System.Math.Abs(Math.Plane.GetRotateAngle(PartsAlignmentInfo.Normal, get_ChainedItem(1).Vector, get_ChainedItem(2).Vector));
                         double edge1 = (double)get_Data((short)3);
                         double length1 = 0d;
                         double length2 = 0d;

@@ -924,7 +924,7 @@ namespace ValleLia.Entities.Facility
             {
                 double measures2 = this.items[2].Size.Value1;
                 double measures3 = this.items[2].Size.Value2;
-                if (!this.items[1].Normal.IsParallel(ref this.items[2].Normal))
+                if (!this.items[1].Normal.IsParallel(this.items[2].Normal))
                 {
                     Calc.Swap(ref measures2, ref measures3);
                 }
@@ -948,7 +948,7 @@ namespace ValleLia.Entities.Facility
             {
                 double measures2 = this.items[2].Size.Value1;
                 double measures3 = this.items[2].Size.Value2;
-                if (!this.items[1].Normal.IsParallel(ref this.items[2].Normal))
+                if (!this.items[1].Normal.IsParallel(this.items[2].Normal))
                 {
                     Calc.Swap(ref measures2, ref measures3);
                 }
@@ -976,7 +976,7 @@ namespace ValleLia.Entities.Facility
             {
                 double measures2 = this.items[2].Size.Value1;
                 double measures3 = this.items[2].Size.Value2;
-                if (!this.items[1].Normal.IsParallel(ref this.items[2].Normal))
+                if (!this.items[1].Normal.IsParallel(this.items[2].Normal))
                 {
                     Calc.Swap(ref measures2, ref measures3);
                 }
@@ -999,7 +999,7 @@ namespace ValleLia.Entities.Facility
             {
                 double measures2 = this.items[2].Size.Value1;
                 double measures3 = this.items[2].Size.Value2;
-                if (!this.items[1].Normal.IsParallel(ref this.items[2].Normal))
+                if (!this.items[1].Normal.IsParallel(this.items[2].Normal))
                 {
                     Calc.Swap(ref measures2, ref measures3);
                 }
@@ -2035,7 +2035,7 @@ namespace ValleLia.Entities.Facility
                 Point point3 = new Point();
                 if (vector.IsNear())
                 {
-                    if ((this.ChainedItems[2].Point - this.ChainedItems[1].Point).IsParallel(ref this.ChainedItems[1].Vector))
+                    if ((this.ChainedItems[2].Point - this.ChainedItems[1].Point).IsParallel(this.ChainedItems[1].Vector))
                     {
                         GC.KeepAlive(this);
                         return true;
@@ -2075,7 +2075,7 @@ namespace ValleLia.Entities.Facility
 
                 if (vector.IsNear())
                 {
-                    if ((top2 - top1).IsParallel(ref this.ChainedItems[1].Vector))
+                    if ((top2 - top1).IsParallel(this.ChainedItems[1].Vector))
                     {
                         GC.KeepAlive(this);
                         return true;
@@ -2103,7 +2103,7 @@ namespace ValleLia.Entities.Facility
 
                 if (vector.IsNear())
                 {
-                    if ((bottom2 - bottom1).IsParallel(ref this.ChainedItems[1].Vector))
+                    if ((bottom2 - bottom1).IsParallel(this.ChainedItems[1].Vector))
                     {
                         GC.KeepAlive(this);
                         return true;
@@ -2129,7 +2129,7 @@ namespace ValleLia.Entities.Facility
 
                 if (vector.IsNear())
                 {
-                    if ((right2 - right1).IsParallel(ref this.ChainedItems[1].Vector))
+                    if ((right2 - right1).IsParallel(this.ChainedItems[1].Vector))
                     {
                         GC.KeepAlive(this);
                         return true;
@@ -2156,7 +2156,7 @@ namespace ValleLia.Entities.Facility
 
                 if (vector.IsNear())
                 {
-                    if ((left2 - left1).IsParallel(ref this.ChainedItems[1].Vector))
+                    if ((left2 - left1).IsParallel(this.ChainedItems[1].Vector))
                     {
                         GC.KeepAlive(this);
                         return true;

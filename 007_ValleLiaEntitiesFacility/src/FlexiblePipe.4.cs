@@ -277,7 +277,7 @@ namespace ValleLia.Entities.Facility
                         else
                             e = m.Length() * 0.5;
                         var ne = e - nx;
-                        double theta = Point.Angle(ref p, ref m);
+                        double theta = Point.Angle(p, m);
                         bool shapeOfLower = (i == 2);
                         bool shapeOfUpper = (i == VertexCount - 1);
                         // If the start point is hidden, the first hide area's start is taken
@@ -372,8 +372,8 @@ namespace ValleLia.Entities.Facility
                         else
                         {
                             //90度以外の場合
-                            var vp = Point.Cross(ref p, ref m);
-                            var pp = Point.Cross(ref p, ref vp);
+                            var vp = Point.Cross(p, m);
+                            var pp = Point.Cross(p, vp);
                             var vpRefFl = pp.UnitVector();
                             var vpRef = vpRefFl;
 
@@ -612,7 +612,7 @@ namespace ValleLia.Entities.Facility
                 var reverse2 = drawingSurface.TransformReverseMatrix;
                 var line1Rev = Point.ZVector * reverse2;//逆
 
-                var normal1 = Point.Cross(ref vector, ref normal);
+                var normal1 = Point.Cross(vector, normal);
                 // If the bend plane is seen edge-on, the arc would collapse, so it is replaced by
                 // one line from the center to the projected end point.
                 if (line1Rev.IsVertical(normal1))
@@ -733,7 +733,7 @@ namespace ValleLia.Entities.Facility
                 var reverse2 = drawingSurface.TransformReverseMatrix;
                 var line1Rev = Point.ZVector * reverse2;//逆
 
-                var normal1 = Point.Cross(ref vector, ref normal);
+                var normal1 = Point.Cross(vector, normal);
                 if (line1Rev.IsVertical(normal1))
                 {
                     //一本線になるバージョン
@@ -806,7 +806,7 @@ namespace ValleLia.Entities.Facility
             primitive2.Shape.Center = b2;
             primitive2.Shape.StartAngle = 0.0;
             double sweepAngle = 180.0 - angle;
-            Point n1 = Point.Cross(ref vector, ref normal);
+            Point n1 = Point.Cross(vector, normal);
 
             primitive2.Shape.SweepAngle = sweepAngle;
 
@@ -850,7 +850,7 @@ namespace ValleLia.Entities.Facility
                 // sweep.
                 Point rs = primitive2.Shape.E; //アークの終点
                 primitive3.Shape.S = rs;
-                var rv = Matrix.RotationV(Point.Cross(ref vector, ref normal), sweepAngle);
+                var rv = Matrix.RotationV(Point.Cross(vector, normal), sweepAngle);
                 Point normalrv = normal * rv;
                 Point line = normalrv * straight2;
                 Point line3 = primitive3.Shape.S + line;
