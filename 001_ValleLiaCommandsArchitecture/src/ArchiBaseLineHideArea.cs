@@ -322,7 +322,7 @@ namespace ValleLia.Commands.Architecture
 			this.rubberItemOfRectangle = new RubberOfPrimitive();
 
 			// 矩形
-			var c = SystemColors.Rubber;
+			var c = Application.SystemColors.Rubber;
 			this.rubberItemOfRectangle.SetFixColor(c);
 			// The pen values below are fixed rubber-band settings and do not come from the
 			// drawing.

@@ -91,7 +91,7 @@ namespace ValleLia.Commands.Architecture
 			targetPanel.IncludeExternalChanged += IncludeExternalChanged;
 			AddPanel(targetPanel, 20);
 			rubberItemOfRectangle = new RubberOfPrimitive();
-			rubberItemOfRectangle.SetFixColor(SystemColors.Rubber);
+			rubberItemOfRectangle.SetFixColor(Application.SystemColors.Rubber);
 			rubberItemOfRectangle.LayoutID = 0u;
 			ValleLia.Primitives.Rectangle rectangle = new ValleLia.Primitives.Rectangle();
 			rubberRectangle = rectangle;

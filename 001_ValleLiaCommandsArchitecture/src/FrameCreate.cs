@@ -320,7 +320,7 @@ namespace ValleLia.Commands.Architecture
 			selectAngleOnPlane = new SelectAngleOnPlane();
 			// ラバー図面の作成
 			rubberItem = new RubberOfPrimitive();
-			rubberItem.SetFixColor(SystemColors.Rubber);
+			rubberItem.SetFixColor(Application.SystemColors.Rubber);
 			rubberPoints = new List<Primitives.Point>();
 			rubberLines = new List<Primitives.Line>();
 			keepBasePoints = new List<Math.Point>();

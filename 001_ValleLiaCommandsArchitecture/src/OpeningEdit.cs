@@ -982,7 +982,7 @@ namespace ValleLia.Commands.Architecture
 					selectPoint1.CursorName = "SelectPointMoveBasePoint";
 					this.baseSelectPoint.SelectMode = SelectPoint.SelectModeFlags.NoZ;
 					this.rubberItem = new RubberOfPrimitive();
-					this.rubberItem.SetFixColor(SystemColors.Rubber);
+					this.rubberItem.SetFixColor(Application.SystemColors.Rubber);
 					base.SelectItem = selectEntity;
 					this.panelEdit.PanelChanged += new EventHandler(this.EditModeChangedEvent);
 					this.panelCreate.RadioChanged += new EventHandler(this.CreateModeChangedEvent);

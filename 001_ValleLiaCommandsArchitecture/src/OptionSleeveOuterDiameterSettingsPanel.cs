@@ -10,6 +10,7 @@ using ValleLia.Tools;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Architecture
 {
