@@ -312,7 +312,7 @@ namespace ValleLia.Commands.Electric
 				// "Text.ExtendedDecoration.None".
 				if (csvKey == "Empty") csvKey = "None";
 				string imageKey = "Text.ExtendedDecoration." + csvKey;
-				image = Application.OtherImages.get_Item(imageKey);
+				image = Application.OtherImages[imageKey];
 			}
 			if (image != null)
 			{
@@ -457,7 +457,7 @@ namespace ValleLia.Commands.Electric
 			Image image = null;
 			if (!string.IsNullOrEmpty(imageKey))
 			{
-				image = Application.SmallImages.get_Item(imageKey);
+				image = Application.SmallImages[imageKey];
 			}
 			if (image != null)
 			{

@@ -58,7 +58,7 @@ namespace ValleLia.Commands.Electric
 					// measured too. For equipment this is only done on switch boards, and for
 					// debug only in debug mode.
 					if (drawImage) {
-						imageSize = ControlPaint.MeasureImageItem(SmallImages.get_Item("ElectricBoardManagementInfoBoardItem"), cellDisplayValue, dataGridView.Font);
+						imageSize = ControlPaint.MeasureImageItem(SmallImages["ElectricBoardManagementInfoBoardItem"], cellDisplayValue, dataGridView.Font);
 					} else {
 						imageSize = ControlPaint.MeasureTextItem(cellDisplayValue, dataGridView.Font);
 					}

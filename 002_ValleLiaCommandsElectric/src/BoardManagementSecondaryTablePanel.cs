@@ -102,7 +102,7 @@ namespace ValleLia.Commands.Electric
 				// 上付文字
 				circuitNumberSubScriptValueList.Add("", "");
 				list = "CircuitNumberSubScript";
-				foreach (ValueListItem item in ValleLia.Application.ValueLists.get_Item(list))
+				foreach (ValueListItem item in ValleLia.Application.ValueLists[list])
 				{
 					circuitNumberSubScriptValueList.Add(item.Name, item.Value);
 				}
@@ -110,15 +110,15 @@ namespace ValleLia.Commands.Electric
 				//
 				// 相
 				list = "ElPhaseType";
-				phaseTypeValueList = ValleLia.Application.ValueLists.get_Item(list);
+				phaseTypeValueList = ValleLia.Application.ValueLists[list];
 
 				// 電圧タイプ
 				list = "ElVoltageType";
-				voltageTypeValueList = ValleLia.Application.ValueLists.get_Item(list);
+				voltageTypeValueList = ValleLia.Application.ValueLists[list];
 
 				// 工事区分
 				list = "ElConstructionSectionType";
-				constructionSectionTypeValueList = ValleLia.Application.ValueLists.get_Item(list);
+				constructionSectionTypeValueList = ValleLia.Application.ValueLists[list];
 
 				//
 				//兄弟数を表示するためのラベルを配置する

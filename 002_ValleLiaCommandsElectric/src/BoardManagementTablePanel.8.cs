@@ -132,8 +132,8 @@ namespace ValleLia.Commands.Electric
                     // lookup uses that name instead.
                     if (name == "Empty") name = "None";
 
-                    image = Application.OtherImages.get_Item(
-                        $"Text.ExtendedDecoration.{name}");
+                    image = Application.OtherImages[
+                        $"Text.ExtendedDecoration.{name}"];
                 }
 
                 // When no image is registered for the type, only the text is drawn. A missing

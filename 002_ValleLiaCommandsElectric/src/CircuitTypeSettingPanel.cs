@@ -54,7 +54,7 @@ namespace ValleLia.Commands.Electric
                         settingDataGridView.Rows[rowIndex].Tag = item.Value;
                         // The icon key is built from the same item value, e.g. an item value "X"
                         // looks up "Text.ExtendedDecoration.X".
-                        settingDataGridView.Rows[rowIndex].Cells[0].Value = Application.OtherImages.get_Item(imagetext);
+                        settingDataGridView.Rows[rowIndex].Cells[0].Value = Application.OtherImages[imagetext];
                         settingDataGridView.Rows[rowIndex].Cells[1].Value = item.Name;
                     }
                 }

@@ -644,7 +644,7 @@ namespace ValleLia.Commands.Electric
 
 				// Width of the symbol column, read from the header cell, after CreateChartEntity
 				// has applied any scaling to the total width.
-				double columnWidth = chart.get_Cells(1, 0).Width;
+				double columnWidth = chart[1, 0].Width;
 
 				//行の高さ
 				double rowHeight = panelSize.RowHeight;
@@ -701,25 +701,25 @@ namespace ValleLia.Commands.Electric
 
 					for (int j = 0; j < chart.Columns.Count; ++j)
 					{
-						chart.get_Cells(row, j).CreateStyle();
-						chart.get_Cells(row, j).Style.TextSetting = setting;
-						chart.get_Cells(row, j).Style.MarginLeft = 1;
-						chart.get_Cells(row, j).Style.MarginRight = 1;
-						chart.get_Cells(row, j).Style.ShrinkToFit = true;
+						chart[row, j].CreateStyle();
+						chart[row, j].Style.TextSetting = setting;
+						chart[row, j].Style.MarginLeft = 1;
+						chart[row, j].Style.MarginRight = 1;
+						chart[row, j].Style.ShrinkToFit = true;
 						// The height column is right aligned. Column 2 is the height column only
 						// when heights are shown.
 						if (enabledSymbolHeight && j == 2)
 						{
-							var s = chart.get_Cells(row, 2).Style.TextSetting;
+							var s = chart[row, 2].Style.TextSetting;
 							s.Position = Drawing.Text.Alignment.MiddleRight;
-							chart.get_Cells(row, 2).Style.TextSetting = s;
+							chart[row, 2].Style.TextSetting = s;
 						}
 					}
 
-					chart.get_Cells(row, 1).Text = item.Name;
+					chart[row, 1].Text = item.Name;
 					// A height is written only when all merged items agree on it.
 					if (enabledSymbolHeight && item.EnabledHeight)
-					{ chart.get_Cells(row, 2).Text = item.Height.ToString(); }
+					{ chart[row, 2].Text = item.Height.ToString(); }
 				}
 
 				//レイアウト確定
@@ -817,33 +817,33 @@ namespace ValleLia.Commands.Electric
 				chart.Rows.set_Height(i, panelSize.RowHeight);
 				for (int j = 0; j < chart.Columns.Count; ++j)
 				{
-					chart.get_Cells(i, j).CreateStyle();
-					chart.get_Cells(i, j).Style.ShrinkToFit = true;
-					chart.get_Cells(i, j).Style.TextSetting = textSetting;
-					chart.get_Cells(i, j).Style.MarginLeft = 1;
-					chart.get_Cells(i, j).Style.MarginRight = 1;
+					chart[i, j].CreateStyle();
+					chart[i, j].Style.ShrinkToFit = true;
+					chart[i, j].Style.TextSetting = textSetting;
+					chart[i, j].Style.MarginLeft = 1;
+					chart[i, j].Style.MarginRight = 1;
 					if (i == 1)
 					{
-						var s = chart.get_Cells(1, j).Style.TextSetting;
+						var s = chart[1, j].Style.TextSetting;
 						s.Position = Drawing.Text.Alignment.MiddleCenter;
-						chart.get_Cells(1, j).Style.TextSetting = s;
+						chart[1, j].Style.TextSetting = s;
 					}
 				}
 			}
 			// The title cell is merged across the whole first row.
 			chart.JointCells(0, 0, 1, column);
-			chart.get_Cells(0, 0).Text = panel.Title;
+			chart[0, 0].Text = panel.Title;
 			string pa = "Symbol";
-			chart.get_Cells(1, 0).Text = pa;
+			chart[1, 0].Text = pa;
 			string name = "Name";
-			chart.get_Cells(1, 1).Text = name;
+			chart[1, 1].Text = name;
 			if (enabledSymbolHeight)
 			{
 				string  height = "Height";
-				chart.get_Cells(1, 2).Text = height;
+				chart[1, 2].Text = height;
 			}
 			string remarks = "Remarks";
-			chart.get_Cells(1, column2).Text = remarks;
+			chart[1, column2].Text = remarks;
 
 			GC.KeepAlive(this);
 			return chartEntity;

@@ -760,7 +760,7 @@ namespace ValleLia.Commands.Electric
 						// The new wire starts where the parent's chosen end is, so it takes that
 						// end's gap. The gap is used as a manual value because auto offset is
 						// disabled.
-						wireEntity.SetStartGap(0, this.parentWireEntity.get_EndGap(0));
+						wireEntity.SetStartGap(0, this.parentWireEntity[0]);
 					}
 					else
 					{

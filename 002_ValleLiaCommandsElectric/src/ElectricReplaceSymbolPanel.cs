@@ -443,7 +443,7 @@ namespace ValleLia.Commands.Electric
 
                             Rectangle tmprectangle1 = e.CellBounds;
                             ControlPaint.FillRectangle(e.Graphics, tmprectangle1, backColor);
-                            Image image = SmallImages.get_Item(name);
+                            Image image = SmallImages[name];
                             if (image != null)
                             {
                                 string tooltiptext;
@@ -861,13 +861,13 @@ namespace ValleLia.Commands.Electric
                 DpiHelper.SetupDefaultFont(this);
                 this.command = command;
 
-                this.rotateLButton.Image = OtherImages.get_Item("RotateZ0");
+                this.rotateLButton.Image = OtherImages["RotateZ0"];
 
-                this.rotateRButton.Image = OtherImages.get_Item("RotateZ1");
+                this.rotateRButton.Image = OtherImages["RotateZ1"];
 
-                this.rotateL1Button.Image = OtherImages.get_Item("RotateZ3");
+                this.rotateL1Button.Image = OtherImages["RotateZ3"];
 
-                this.rotateR1Button.Image = OtherImages.get_Item("RotateZ2");
+                this.rotateR1Button.Image = OtherImages["RotateZ2"];
 
 
                 // One button state per grid column, indexed by column index in CellPainting.

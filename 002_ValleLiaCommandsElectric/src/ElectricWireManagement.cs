@@ -2410,14 +2410,14 @@ namespace ValleLia.Commands.Electric {
 				if (index >= 1) {
 					// A new route inherits the construction division of the slot just before it,
 					// so an insertion into the middle of a wire keeps the surrounding division.
-					constructionID = this.editingVirtualWire.get_Route(index - 1).ConstructionID;
+					constructionID = this.editingVirtualWire[index - 1].ConstructionID;
 
 				// 追加するインデックスが 0 の場合
 				} else {
 					// At index 0 there is no previous slot, so the division is read from the slot
 					// that is about to be pushed back. This requires at least one existing route;
 					// an empty wire would make this read fail.
-					constructionID = this.editingVirtualWire.get_Route(index).ConstructionID;
+					constructionID = this.editingVirtualWire[index].ConstructionID;
 				}
 
 				// ルート要素を挿入
@@ -2465,10 +2465,10 @@ namespace ValleLia.Commands.Electric {
 
 				// 追加するインデックスが 1 以上の場合は、直前のルートの工事区分を使う
 				if (index >= 1) {
-					constructionID = this.editingVirtualWire.get_Route(index - 1).ConstructionID;
+					constructionID = this.editingVirtualWire[index - 1].ConstructionID;
 				// 追加するインデックスが 0 の場合
 				} else {
-					constructionID = this.editingVirtualWire.get_Route(index).ConstructionID;
+					constructionID = this.editingVirtualWire[index].ConstructionID;
 				}
 
 				// 始点座標と終点座標のルートを挿入
@@ -2521,7 +2521,7 @@ namespace ValleLia.Commands.Electric {
 			if (this.IsSelectRouteMode()) {
 
 				// 配線の経路を取得して、要素を設定
-				IEditableVirtualElectricWireRoute route = this.editingVirtualWire.get_Route(index);
+				IEditableVirtualElectricWireRoute route = this.editingVirtualWire[index];
 				// Setting an entity clears the explicit points; a route is either entity based or
 				// point based, never both.
 				route.ExternalID = entity.ExternalID;
@@ -2588,7 +2588,7 @@ namespace ValleLia.Commands.Electric {
 			if (this.IsSelectRouteMode()) {
 
 				// 配線の経路を取得して、座標を設定
-				IEditableVirtualElectricWireRoute route = this.editingVirtualWire.get_Route(index);
+				IEditableVirtualElectricWireRoute route = this.editingVirtualWire[index];
 				// Zeroing ExternalID and EntityID turns the slot into a pure coordinate route.
 				route.ExternalID = 0;
 				route.EntityID = 0;
@@ -2606,7 +2606,7 @@ namespace ValleLia.Commands.Electric {
 			// ルート選択のモードである場合
 			if (this.IsSelectRouteMode()) {
 				// 編集中の経路の始点を変更
-				IEditableVirtualElectricWireRoute route = this.editingVirtualWire.get_Route(index);
+				IEditableVirtualElectricWireRoute route = this.editingVirtualWire[index];
 				// The old start point is kept so that neighbouring routes that shared it can be
 				// moved along with it.
 				Point? oldPoint = route.StartPoint;
@@ -2626,7 +2626,7 @@ namespace ValleLia.Commands.Electric {
 				// 前の経路を編集
 				int prevIndex = index - 2;
 				if (prevIndex >= 0) {
-					IEditableVirtualElectricWireRoute prevRoute = this.editingVirtualWire.get_Route(prevIndex);
+					IEditableVirtualElectricWireRoute prevRoute = this.editingVirtualWire[prevIndex];
 					// Either end of a neighbour may touch the old point, because segments can run
 					// in either direction. Both ends are checked, and each matching end is moved
 					// so the path stays connected.
@@ -2648,7 +2648,7 @@ namespace ValleLia.Commands.Electric {
 				// 次の経路を編集
 				int nextIndex = index + 2;
 				if (nextIndex < this.editingVirtualWire.RouteCount) {
-					IEditableVirtualElectricWireRoute nextRoute = this.editingVirtualWire.get_Route(nextIndex);
+					IEditableVirtualElectricWireRoute nextRoute = this.editingVirtualWire[nextIndex];
 					if (nextRoute.StartPoint.HasValue && nextRoute.StartPoint.Value.IsNear(oldPoint.Value)) {
 						nextRoute.ExternalID = 0;
 						nextRoute.EntityID = 0;
@@ -2674,7 +2674,7 @@ namespace ValleLia.Commands.Electric {
 			// ルート選択のモードである場合
 			if (this.IsSelectRouteMode()) {
 				// 編集中の経路の終点を変更
-				IEditableVirtualElectricWireRoute route = this.editingVirtualWire.get_Route(index);
+				IEditableVirtualElectricWireRoute route = this.editingVirtualWire[index];
 				// This mirrors EditRouteStartPoint: the old end point drives the same neighbour
 				// update.
 				Point? oldPoint = route.EndPoint;
@@ -2694,7 +2694,7 @@ namespace ValleLia.Commands.Electric {
 				// 前の経路を編集
 				int prevIndex = index - 2;
 				if (prevIndex >= 0) {
-					IEditableVirtualElectricWireRoute prevRoute = this.editingVirtualWire.get_Route(prevIndex);
+					IEditableVirtualElectricWireRoute prevRoute = this.editingVirtualWire[prevIndex];
 					if (prevRoute.StartPoint.HasValue && prevRoute.StartPoint.Value.IsNear(oldPoint.Value)) {
 						prevRoute.ExternalID = 0;
 						prevRoute.EntityID = 0;
@@ -2711,7 +2711,7 @@ namespace ValleLia.Commands.Electric {
 				// 次の経路を編集
 				int nextIndex = index + 2;
 				if (nextIndex < this.editingVirtualWire.RouteCount) {
-					IEditableVirtualElectricWireRoute nextRoute = this.editingVirtualWire.get_Route(nextIndex);
+					IEditableVirtualElectricWireRoute nextRoute = this.editingVirtualWire[nextIndex];
 					if (nextRoute.StartPoint.HasValue && nextRoute.StartPoint.Value.IsNear(oldPoint.Value)) {
 						nextRoute.ExternalID = 0;
 						nextRoute.EntityID = 0;
@@ -2787,7 +2787,7 @@ namespace ValleLia.Commands.Electric {
 				if (num < count) {
 
 					// 配線の経路を取得して、経路線分の始点終点に設定
-					IEditableVirtualElectricWireRoute route = this.editingVirtualWire.get_Route(index);
+					IEditableVirtualElectricWireRoute route = this.editingVirtualWire[index];
 					route.ExternalID = 0;
 					route.EntityID = 0;
 					// The current drawn geometry is frozen into explicit points, so the route no
@@ -2812,7 +2812,7 @@ namespace ValleLia.Commands.Electric {
 
 			// Out-of-range indices, including -1, count as not enabled.
 			if (index >= 0 && index < virtualWire.RouteCount) {
-				IVirtualElectricWireRoute route = virtualWire.get_Route(index);
+				IVirtualElectricWireRoute route = virtualWire[index];
 				// Explicit points take precedence: a slot with both points set is enabled even if
 				// an entity id remains on it.
 				if (route.StartPoint.HasValue && route.EndPoint.HasValue) {
@@ -2849,7 +2849,7 @@ namespace ValleLia.Commands.Electric {
 			}
 
 			if (index >= 0 && index < virtualWire.RouteCount) {
-				IVirtualElectricWireRoute route = virtualWire.get_Route(index);
+				IVirtualElectricWireRoute route = virtualWire[index];
 				// Only the entity is checked here, so a slot that has points but also a stale
 				// entity id is judged by the entity.
 				if (route.EntityID == 0) {
@@ -2878,7 +2878,7 @@ namespace ValleLia.Commands.Electric {
 			}
 
 			if (index >= 0 && index < virtualWire.RouteCount) {
-				IVirtualElectricWireRoute route = virtualWire.get_Route(index);
+				IVirtualElectricWireRoute route = virtualWire[index];
 				// Both points must be present. A slot with only one point set is not a point
 				// route.
 				if (route.StartPoint.HasValue && route.EndPoint.HasValue) {
@@ -3005,7 +3005,7 @@ namespace ValleLia.Commands.Electric {
 			PointArray points = new PointArray();
 
 			// 編集中インデックスの経路で、指定座標と反対側の座標を取得
-			IEditableVirtualElectricWireRoute route = this.editingVirtualWire.get_Route(index);
+			IEditableVirtualElectricWireRoute route = this.editingVirtualWire[index];
 			// Only the opposite end of each route that touches the point is collected. The result
 			// feeds the rubber band lines that stretch from the moving cursor.
 			if (route.StartPoint.HasValue && route.StartPoint.Value.IsNear(point) && route.EndPoint.HasValue) {
@@ -3019,7 +3019,7 @@ namespace ValleLia.Commands.Electric {
 			// The neighbours two slots away are included so that the preview shows every segment
 			// that will follow the edited point.
 			if (prevIndex >= 0) {
-				IEditableVirtualElectricWireRoute prevRoute = this.editingVirtualWire.get_Route(prevIndex);
+				IEditableVirtualElectricWireRoute prevRoute = this.editingVirtualWire[prevIndex];
 				if (prevRoute.StartPoint.HasValue && prevRoute.StartPoint.Value.IsNear(point) && prevRoute.EndPoint.HasValue) {
 					points.Add(prevRoute.EndPoint.Value);
 				} else if (prevRoute.EndPoint.HasValue && prevRoute.EndPoint.Value.IsNear(point) && prevRoute.StartPoint.HasValue) {
@@ -3030,7 +3030,7 @@ namespace ValleLia.Commands.Electric {
 			// 次の経路で、指定座標と反対側の座標を取得
 			int nextIndex = index + 2;
 			if (nextIndex < this.editingVirtualWire.RouteCount) {
-				IEditableVirtualElectricWireRoute nextRoute = this.editingVirtualWire.get_Route(nextIndex);
+				IEditableVirtualElectricWireRoute nextRoute = this.editingVirtualWire[nextIndex];
 				if (nextRoute.StartPoint.HasValue && nextRoute.StartPoint.Value.IsNear(point) && nextRoute.EndPoint.HasValue) {
 					points.Add(nextRoute.EndPoint.Value);
 				} else if (nextRoute.EndPoint.HasValue && nextRoute.EndPoint.Value.IsNear(point) && nextRoute.StartPoint.HasValue) {
@@ -3288,10 +3288,10 @@ namespace ValleLia.Commands.Electric {
 				this.OperationMessage = "Specify the destination coordinates.";
 
 				// 編集中の始点を基点に設定
-				Point sp = this.editingVirtualWire.get_Route(this.editingRouteIndex).StartPoint.Value;
+				Point sp = this.editingVirtualWire[this.editingRouteIndex].StartPoint.Value;
 				// The direction from start to end is handed to the base point, so constrained
 				// input such as right-angle snapping is measured along the segment.
-				Point direction = this.editingVirtualWire.get_Route(this.editingRouteIndex).EndPoint.Value - sp;
+				Point direction = this.editingVirtualWire[this.editingRouteIndex].EndPoint.Value - sp;
 				this.selectPoint.SetBasePoint(sp, direction);
 
 				// 配線の通過点を付加ポイントに追加
@@ -3324,8 +3324,8 @@ namespace ValleLia.Commands.Electric {
 				this.OperationMessage = "Specify the destination coordinates.";
 
 				// 編集中の終点を基点に設定
-				Point sp = this.editingVirtualWire.get_Route(this.editingRouteIndex).StartPoint.Value;
-				Point basePoint = this.editingVirtualWire.get_Route(this.editingRouteIndex).EndPoint.Value;
+				Point sp = this.editingVirtualWire[this.editingRouteIndex].StartPoint.Value;
+				Point basePoint = this.editingVirtualWire[this.editingRouteIndex].EndPoint.Value;
 				// For the end point, the direction runs back toward the start, the mirror of the
 				// start point case.
 				Point direction = sp - basePoint;
@@ -3738,8 +3738,8 @@ namespace ValleLia.Commands.Electric {
 					} else if (this.IsPointRoute(this.editingVirtualWire, j)) {
 
 						// 始点座標から終点座標への向きを取得
-						Point sp = this.editingVirtualWire.get_Route(j).StartPoint.Value;
-						Point direction = this.editingVirtualWire.get_Route(j).EndPoint.Value - sp;
+						Point sp = this.editingVirtualWire[j].StartPoint.Value;
+						Point direction = this.editingVirtualWire[j].EndPoint.Value - sp;
 
 						// 経路線分と向きが逆かどうか
 						Boolean reversed = Point.Valvavan(lines[i].Vector, direction) < 0;
@@ -4188,7 +4188,7 @@ namespace ValleLia.Commands.Electric {
 			IVirtualElectricWireRoute route;
 			// Only odd slots are real routes; separators carry nothing to draw.
 			for (int i = 1; i < virtualWire.RouteCount; i += 2) {
-				route = virtualWire.get_Route(i);
+				route = virtualWire[i];
 
 				// ルートが要素の場合は、選択表示
 				if (route.EntityID != 0) {

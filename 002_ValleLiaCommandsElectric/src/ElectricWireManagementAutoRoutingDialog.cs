@@ -1511,7 +1511,7 @@ namespace ValleLia.Commands.Electric {
         private Color GetColor(short colorNo) {
             // Colour numbers outside the palette are drawn black instead of throwing.
             if (ValleLia.Application.Colors.IsEnableIndex(colorNo)) {
-                var color = ValleLia.Application.Colors.get_Item(colorNo).Color;
+                var color = ValleLia.Application.Colors[colorNo].Color;
                 GC.KeepAlive(this);
                 return color;
             } else {

@@ -685,7 +685,7 @@ namespace ValleLia.Commands.Electric {
       else {
         StringBuilder sb = new StringBuilder();
         for(int i = 1; i < virtualWire.RouteCount; i += 2) {
-          IVirtualElectricWireRoute route = virtualWire.get_Route(i);
+          IVirtualElectricWireRoute route = virtualWire[i];
           // The separator goes before every listed entry after the first, which is index 1.
           if(i >= 3) {
             sb.Append("｜");

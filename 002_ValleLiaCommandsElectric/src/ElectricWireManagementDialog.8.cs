@@ -453,7 +453,7 @@ namespace ValleLia.Commands.Electric
         private System.Drawing.Color GetColor(short colorNo)
         {
             if (ValleLia.Application.Colors.IsEnableIndex(colorNo)) {
-                return ValleLia.Application.Colors.get_Item(colorNo).Color;
+                return ValleLia.Application.Colors[colorNo].Color;
             } else {
                 return System.Drawing.Color.Black;
             }
@@ -472,9 +472,9 @@ namespace ValleLia.Commands.Electric
                 var text = circuitTypeList.get_NameOfValue(type.ToString());
                 Image image;
                 if (type == ElectricCircuitType.None) {
-                    image = OtherImages.get_Item("Text.ExtendedDecoration.None");
+                    image = OtherImages["Text.ExtendedDecoration.None"];
                 } else {
-                    image = OtherImages.get_Item($"Text.ExtendedDecoration.{type.ToString()}");
+                    image = OtherImages[$"Text.ExtendedDecoration.{type.ToString()}"];
                 }
                 var backColor = (e.State.HasFlag(DataGridViewElementStates.Selected)) ?
                     e.Style.SelectionBackColor : e.Style.BackColor;

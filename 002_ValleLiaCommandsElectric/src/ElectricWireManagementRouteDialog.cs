@@ -572,7 +572,7 @@ namespace ValleLia.Commands.Electric
             int routeCount = this.virtualWire.RouteCount;
             for(int i = 0; i < routeCount; i++)
             {
-                Tools.IEditableVirtualElectricWireRoute route = this.virtualWire.get_Route(i);
+                Tools.IEditableVirtualElectricWireRoute route = this.virtualWire[i];
                 object[] values = new object[3];
                 values[Number] = "";
                 values[Constr] = GetConstructionDivisionName(route.ConstructionID);
@@ -673,7 +673,7 @@ namespace ValleLia.Commands.Electric
         /// <param name="constr">Construct division</param>
         private void SetConstructDivision(int rowIndex, uint constr)
         {
-            this.virtualWire.get_Route(rowIndex).ConstructionID = constr;
+            this.virtualWire[rowIndex].ConstructionID = constr;
             this.dataGridView[ConstrColumnIndex, rowIndex].Value = GetConstructionDivisionName(constr);
             // Changing a cell inside the copied area invalidates the copy, so a later paste cannot
             // use the changed values.
@@ -706,7 +706,7 @@ namespace ValleLia.Commands.Electric
             // Only odd (route) rows can hold an entity. Calls for separator rows are ignored.
             if((rowIndex % 2) == 0) return;
 
-            var route = this.virtualWire.get_Route(rowIndex);
+            var route = this.virtualWire[rowIndex];
             route.ExternalID = entity.ExternalID;
             route.EntityID = entity.EntityID;
             // An entity route carries no points. The points are cleared so the route is not
@@ -737,7 +737,7 @@ namespace ValleLia.Commands.Electric
 
             if(entities.Count <= 1) return;
 
-            uint constructID = this.virtualWire.get_Route(rowIndex).ConstructionID;
+            uint constructID = this.virtualWire[rowIndex].ConstructionID;
             int count = entities.Count - 1;
             // j advances by 2 because each pass inserts two rows. The wire and the grid get the
             // same inserts at the same indices so their rows stay aligned.
@@ -786,7 +786,7 @@ namespace ValleLia.Commands.Electric
         {
             if((rowIndex % 2) == 0) return;
 
-            var route = this.virtualWire.get_Route(rowIndex);
+            var route = this.virtualWire[rowIndex];
             // A point route clears both IDs. With EntityID 0, UpdateDataGridView shows the route
             // as a line.
             route.ExternalID = 0;
@@ -816,7 +816,7 @@ namespace ValleLia.Commands.Electric
 
             if(points.Count <= 2) return;
 
-            uint constructID = this.virtualWire.get_Route(rowIndex).ConstructionID;
+            uint constructID = this.virtualWire[rowIndex].ConstructionID;
             int count = points.Count - 2;
             for(int i = 1, j = rowIndex + 1; i <= count; i++, j += 2)
             {
@@ -853,7 +853,7 @@ namespace ValleLia.Commands.Electric
             // New rows take the division of the current last route. This throws if the wire has no
             // routes.
             int position = this.virtualWire.RouteCount - 1;
-            uint constructID = this.virtualWire.get_Route(position).ConstructionID;
+            uint constructID = this.virtualWire[position].ConstructionID;
 
             // Rows are always added in pairs (separator and route) to keep the odd and even
             // pattern.
@@ -900,13 +900,13 @@ namespace ValleLia.Commands.Electric
                 if(indices[0] >= 1)
                 {
                     int position = indices[0] - 1;
-                    constructID = this.virtualWire.get_Route(position).ConstructionID;
+                    constructID = this.virtualWire[position].ConstructionID;
                 }
                 else
                 {
                     if(indices[0] < this.virtualWire.RouteCount)
                     {
-                        constructID = this.virtualWire.get_Route(indices[0]).ConstructionID;
+                        constructID = this.virtualWire[indices[0]].ConstructionID;
                     }
                 }
 
@@ -998,7 +998,7 @@ namespace ValleLia.Commands.Electric
                     int maxRouteRowIndex = this.virtualWire.RouteCount - 1;
                     // The last route row and anything after it are never cleared.
                     if(cell.RowIndex >= maxRouteRowIndex) continue;
-                    route = this.virtualWire.get_Route(cell.RowIndex);
+                    route = this.virtualWire[cell.RowIndex];
 
                     int columnIndex = cell.ColumnIndex;
                     switch(columnIndex)
@@ -1078,7 +1078,7 @@ namespace ValleLia.Commands.Electric
                 {
                     for(int j = 0; j < rowCount; j++)
                     {
-                        SetConstructDivision(rowIndex + j, this.virtualWire.get_Route(this.copyAreaRowIndex + j).ConstructionID);
+                        SetConstructDivision(rowIndex + j, this.virtualWire[this.copyAreaRowIndex + j].ConstructionID);
                     }
                 }
                 i++;
@@ -1303,7 +1303,7 @@ namespace ValleLia.Commands.Electric
             // The source row is the edge row of the dragged selection. Its division is written
             // into the next count rows below (forward) or above, for example source row 4 and
             // count 3 fill rows 5 to 7.
-            Tools.IEditableVirtualElectricWireRoute route = this.virtualWire.get_Route(rowIndex);
+            Tools.IEditableVirtualElectricWireRoute route = this.virtualWire[rowIndex];
             if(columnIndex == Construct)
             {
                 if(forward)

@@ -40,13 +40,13 @@ namespace ValleLia.Commands.Electric
             ValueList valueList2;
 
             string name = "ElectricWireRearrangePitchOfPaper";
-            valueList = ValleLia.Application.ValueLists.get_Item(name);
+            valueList = ValleLia.Application.ValueLists[name];
             if (valueList != null)
             {
                 this.valueBoxPitchOfPaper.Items.AddRange(valueList.GetValueArray());
             }
             name = "ElectricWireRearrangePitchOfModel";
-            valueList2 = ValleLia.Application.ValueLists.get_Item(name);
+            valueList2 = ValleLia.Application.ValueLists[name];
             if (valueList2 != null)
             {
                 this.valueBoxPitchOfModel.Items.AddRange(valueList2.GetValueArray());

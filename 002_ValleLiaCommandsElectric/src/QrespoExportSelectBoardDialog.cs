@@ -251,7 +251,7 @@ namespace ValleLia.Commands.Electric
                 if (boardItem.IsDistributionBoardType && 0 < boardItem.GetChildCircuitIDs().Count)
                 {
                     ElectricBoardClassificationItem boardClassItem
-                        = this.ElectricBoardManagementInfo.get_BoardClassificationItem(boardItem.BoardClassificationID);
+                        = this.ElectricBoardManagementInfo[boardItem.BoardClassificationID];
                     if (boardClassItem != null)
                     {
                         if (!boardItems.ContainsKey(boardClassItem.ID))
