@@ -686,6 +686,20 @@ namespace ValleLia.Entities.General
 	{
 		public DataLinkDrawingMarkerOrder.PinOrder PinPosOrder;
 		public bool IsPinVertical;
+		/// <summary>
+		/// 上側から並べるか: the pin order starts at the top (LeftTop, RightTop).
+		/// </summary>
+		public bool UpperSide
+		{
+			get { return this.PinPosOrder == DataLinkDrawingMarkerOrder.PinOrder.LeftTop || this.PinPosOrder == DataLinkDrawingMarkerOrder.PinOrder.RightTop; }
+		}
+		/// <summary>
+		/// 左側から並べるか: the pin order starts at the left (LeftTop, LeftBottom).
+		/// </summary>
+		public bool LeftSide
+		{
+			get { return this.PinPosOrder == DataLinkDrawingMarkerOrder.PinOrder.LeftTop || this.PinPosOrder == DataLinkDrawingMarkerOrder.PinOrder.LeftBottom; }
+		}
 		public bool FlowTopToBottom
 		{
 			// 縦配線用

@@ -538,7 +538,7 @@ namespace ValleLia.Entities.General
 
 			for (int i = 0; i < this.RefrigerantSizeSetting.Count; i++)
 			{
-				RefrigerantSizeInfo refrigerantSizeInfo = this.RefrigerantSizeSetting[i];
+				RefrigerantSizeInfo refrigerantSizeInfo = this.RefrigerantSizeSetting.get_Item(i);
 
 				// Triple lists show only triple entries and pair lists show only pair entries. The
 				// All list shows every entry in a single size column.
@@ -592,16 +592,16 @@ namespace ValleLia.Entities.General
 					case ListTypeFlags.DoubleOnly:
 						if (this.RefrigerantSizeSetting.SizeViewType == RefrigerantSizeSetting.SizeViewTypeFlags.In)
 						{
-			                double size = this.RefrigerantSizeSetting[i].GasSize;
+			                double size = this.RefrigerantSizeSetting.get_Item(i).GasSize;
 							sizeTexts[0] = size + "φ";
-			                size = this.RefrigerantSizeSetting[i].LiquidSize;
+			                size = this.RefrigerantSizeSetting.get_Item(i).LiquidSize;
 							sizeTexts[1] = size + "φ";
 						}
 						else
 						{
-			                double size = this.RefrigerantSizeSetting[i].LiquidSize;
+			                double size = this.RefrigerantSizeSetting.get_Item(i).LiquidSize;
 							sizeTexts[0] = size + "φ";
-			                size = this.RefrigerantSizeSetting[i].GasSize;
+			                size = this.RefrigerantSizeSetting.get_Item(i).GasSize;
 							sizeTexts[1] = size + "φ";
 						}
 						break;
@@ -609,20 +609,20 @@ namespace ValleLia.Entities.General
 					case ListTypeFlags.TripleOnly:
 						if (this.RefrigerantSizeSetting.SizeViewType == RefrigerantSizeSetting.SizeViewTypeFlags.In)
 						{
-			                double size = this.RefrigerantSizeSetting[i].InGasSize;
+			                double size = this.RefrigerantSizeSetting.get_Item(i).InGasSize;
 							sizeTexts[0] = size + "φ";
-			                size = this.RefrigerantSizeSetting[i].OutGasSize;
+			                size = this.RefrigerantSizeSetting.get_Item(i).OutGasSize;
 							sizeTexts[1] = size + "φ";
-			                size = this.RefrigerantSizeSetting[i].LiquidSize;
+			                size = this.RefrigerantSizeSetting.get_Item(i).LiquidSize;
 							sizeTexts[2] = size + "φ";
 						}
 						else
 						{
-			                double size = this.RefrigerantSizeSetting[i].LiquidSize;
+			                double size = this.RefrigerantSizeSetting.get_Item(i).LiquidSize;
 							sizeTexts[0] = size + "φ";
-			                size = this.RefrigerantSizeSetting[i].InGasSize;
+			                size = this.RefrigerantSizeSetting.get_Item(i).InGasSize;
 							sizeTexts[1] = size + "φ";
-			                size = this.RefrigerantSizeSetting[i].OutGasSize;
+			                size = this.RefrigerantSizeSetting.get_Item(i).OutGasSize;
 							sizeTexts[2] = size + "φ";
 						}
 						break;
