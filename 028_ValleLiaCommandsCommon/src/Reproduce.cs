@@ -156,7 +156,7 @@ namespace ValleLia.Commands.Common
         /// </summary>
         protected void ReproduceEntities(DbEntities entities, Point vector, Viewport viewport)
         {
-            if (entities == null || entities.Count == 0 || vector.IsZero())
+            if (entities == null || entities.Count == 0 || vector.IsEmpty())
             {
                 return;
             }
