@@ -5,7 +5,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using System.Collections.Generic;
 using Line = ValleLia.Primitives.Line;
-using Arc = ValleLia.Math.Arc;
+using Arc = ValleLia.Primitives.Arc;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Electric

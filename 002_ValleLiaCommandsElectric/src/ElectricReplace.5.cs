@@ -15,9 +15,9 @@ using SpreadsheetGear.Windows.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Arc = ValleLia.Entities.General.Arc;
-using EllipseArc = ValleLia.Entities.General.EllipseArc;
-using Line = ValleLia.Entities.General.Line;
+using Arc = ValleLia.Primitives.Arc;
+using EllipseArc = ValleLia.Primitives.EllipseArc;
+using Line = ValleLia.Primitives.Line;
 
 namespace ValleLia.Commands.Electric
 {

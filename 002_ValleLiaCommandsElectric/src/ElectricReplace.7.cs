@@ -11,9 +11,9 @@ using ValleLia.Forms.Controls;
 using ValleLia.Commands.Electric;
 using Form = System.Windows.Forms.Form;
 using Point = ValleLia.Math.Point;
-using Arc = ValleLia.Math.Arc;
-using EllipseArc = ValleLia.Math.EllipseArc;
-using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Primitives.Arc;
+using EllipseArc = ValleLia.Primitives.EllipseArc;
+using Line = ValleLia.Primitives.Line;
 
 
 namespace ValleLia.Commands.Electric
