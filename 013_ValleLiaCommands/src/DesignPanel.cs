@@ -84,9 +84,9 @@ namespace ValleLia.Commands
 		/// <summary>What the panel sets, for the command and the sub panels.</summary>
 		public DesignPanelValueType ValueType { get; set; }
 
-		public Colors Colors { set { this.colorComboBox.Colors = value; } }
-		public Widths Widths { set { this.widthComboBox.Widths = value; } }
-		public PatternsEx Patterns { set { this.patternComboBox.Patterns = value; } }
+		public Colors Colors { set { this.colors = value; this.colorComboBox.Colors = value; } }
+		public Widths Widths { set { this.widths = value; this.widthComboBox.Widths = value; } }
+		public PatternsEx Patterns { set { this.patterns = value; this.patternComboBox.Patterns = value; } }
 
 		public bool EnabledColor { set { this.colorComboBox.Enabled = value; } }
 		public bool EnabledWidth { set { this.widthComboBox.Enabled = value; } }
@@ -162,7 +162,7 @@ namespace ValleLia.Commands
 			}
 		}
 
-		/// <summary>A panel shown in the drop-down of the design panel (the design dialog's sub panel).</summary>
+		/// <summary>The sub panel of the design dialog that ShowDropDown opens.</summary>
 		public UserControl SubPanelOnDropDown
 		{
 			get { return this.subPanelOnDropDown; }
@@ -194,16 +194,29 @@ namespace ValleLia.Commands
 			this.updating = false;
 		}
 
-		/// <summary>Shows the drop-down sub panel below the design panel.</summary>
+		private Colors colors;
+		private Widths widths;
+		private PatternsEx patterns;
+
+		/// <summary>
+		/// Opens the design dialog below the panel, with the drop-down sub panel; on OK the chosen
+		/// colour, width and pattern become the panel's and the command is told of the design.
+		/// </summary>
 		public void ShowDropDown()
 		{
-			if (this.subPanelOnDropDown == null)
-				return;
-			ToolStripDropDown dropDown = new ToolStripDropDown();
-			ToolStripControlHost host = new ToolStripControlHost(this.subPanelOnDropDown);
-			dropDown.Items.Add(host);
-			dropDown.Closed += (s, e) => { dropDown.Items.Remove(host); };
-			dropDown.Show(this, new System.Drawing.Point(0, this.Height));
+			using (DesignDialog dialog = new DesignDialog(this.colors, this.widths, this.patterns, this.Color, this.Width, this.Pattern,
+				this.LayerColor, this.LayerWidth, this.LayerPattern, this.subPanelOnDropDown))
+			{
+				dialog.Location = this.PointToScreen(new System.Drawing.Point(0, this.Height));
+				if (dialog.ShowDialog(this) != DialogResult.OK)
+					return;
+				this.updating = true;
+				this.Color = dialog.Color;
+				this.Width = dialog.Width;
+				this.Pattern = dialog.Pattern;
+				this.updating = false;
+				Changed(DesignItemType.Color | DesignItemType.Width | DesignItemType.Pattern);
+			}
 		}
 
 		private void Changed(DesignItemType type)
