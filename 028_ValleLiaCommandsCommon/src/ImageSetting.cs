@@ -194,7 +194,7 @@ namespace ValleLia.Commands.Common
 			usingByOtherEntities = new StringCollection();
 			imageSettings = new Dictionary<string, ImageSettingDialog.TagImageSetting>();
 
-			PropertyInfos.GetInfos("イメージ", false);
+			Application.PropertyInfos.GetInfos("イメージ", false);
 
 			isOk = false;
 			eKey = entityIDs.Keys.GetEnumerator();

@@ -35,7 +35,7 @@ namespace ValleLia.Commands.Common
             StringCollection columnNames = new StringCollection();
 
             StringCollection pms = selectDbEntity.GetLinkageParameterNamesOfParameterLink();
-            selectInfos = PropertyInfos.GetInfos(selectDbEntity.GetParameterNamesOfParameterLink(), false);
+            selectInfos = Application.PropertyInfos.GetInfos(selectDbEntity.GetParameterNamesOfParameterLink(), false);
 
             string text = null;
             foreach (PropertyInfo pi in selectInfos)
@@ -68,7 +68,7 @@ namespace ValleLia.Commands.Common
                 {
                     DbEntity dbEntity = FindEntity(linkageItem.ID);
                     string parameter = linkageItem.Parameter1;
-                    string name = PropertyInfos.Infos[parameter].Name;
+                    string name = Application.PropertyInfos.Infos[parameter].Name;
                     string separator2 = " : ";
                     columnNames.Add(dbEntity.EntityName + separator2 + name);
                 }
@@ -163,7 +163,7 @@ namespace ValleLia.Commands.Common
                  if (dbEntity != null)
                  {
                      string parameter1 = linkageItemOfParameterLink.Parameter1;
-                     PropertyInfo info1 = PropertyInfos.Infos[parameter1];
+                     PropertyInfo info1 = Application.PropertyInfos.Infos[parameter1];
                      SelectParameterLink(dbEntity, info1);
                  }
              }
@@ -219,7 +219,7 @@ namespace ValleLia.Commands.Common
                 panel.ClickDelete += DeleteButtonClicked;
 
                 DbEntity dbEntity1 = selectDbEntity;
-                selectInfos = PropertyInfos.GetInfos(dbEntity1.GetParameterNamesOfParameterLink(), false);
+                selectInfos = Application.PropertyInfos.GetInfos(dbEntity1.GetParameterNamesOfParameterLink(), false);
                 DataGridInit();
             }
             return true;
@@ -247,7 +247,7 @@ namespace ValleLia.Commands.Common
                 for (int j = 0; j < selectLinkEntity.Count; j++)
                 {
                     DbEntity dbEntity0 = selectLinkEntity[j].Entity;
-                    PropertyInfo[] infos0 = PropertyInfos.GetInfos(dbEntity0.GetParameterNamesOfParameterLink(), false);
+                    PropertyInfo[] infos0 = Application.PropertyInfos.GetInfos(dbEntity0.GetParameterNamesOfParameterLink(), false);
                     foreach (PropertyInfo info0 in infos0)
                     {
                         if (info0.CellType != PropertyCellType.Point)
@@ -267,7 +267,7 @@ namespace ValleLia.Commands.Common
                         for (int num = j + 1; num < selectLinkEntity.Count; num++)
                         {
                             DbEntity dbEntity1 = selectLinkEntity[num].Entity;
-                            PropertyInfo[] infos1 = PropertyInfos.GetInfos(dbEntity1.GetParameterNamesOfParameterLink(), false);
+                            PropertyInfo[] infos1 = Application.PropertyInfos.GetInfos(dbEntity1.GetParameterNamesOfParameterLink(), false);
                             PropertyInfo match = null;
                             foreach (PropertyInfo info1 in infos1)
                             {

@@ -72,7 +72,7 @@ namespace ValleLia.Commands.Common
 
 			//ラバー初期化
 			rubber = new RubberOfPrimitive();
-			System.Drawing.Color color = SystemColors.Rubber;
+			System.Drawing.Color color = Application.SystemColors.Rubber;
 			rubber.SetFixColor(color);
 			rubber.Add(xline = new Xline());
 			xline.IsBoth = true;
@@ -95,7 +95,7 @@ namespace ValleLia.Commands.Common
 
 			//外枠ラバー初期化設定
 			rubberOutSideItem = new RubberOfPrimitive();
-			color = SystemColors.Rubber;
+			color = Application.SystemColors.Rubber;
 			rubberOutSideItem.SetFixColor(color);
 			// In model mode the outline rubber belongs to the selection's layout, or to the
 			// current layout when there is none.

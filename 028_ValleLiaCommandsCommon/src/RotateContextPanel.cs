@@ -87,7 +87,7 @@ namespace ValleLia.Commands.Common
 				ValueList list;
 				String listName = "SmallAngle";
 				// If the list is missing, the angle box starts with no presets.
-				if( ( list = ValueLists[ listName ] ) != null )
+				if( ( list = Application.ValueLists[ listName ] ) != null )
 					angleComboBox.Items.AddRange( list.GetValueArray() );
 				// Offers copy counts 1 through 9.
 				for( int i = 1; i < 10; i++ )

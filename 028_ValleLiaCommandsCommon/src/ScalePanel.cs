@@ -43,7 +43,7 @@ namespace ValleLia.Commands.Common
 				System.String lk;
 				ValueList a;
 				lk = "Scale";
-				a = ValueLists[lk];
+				a = Application.ValueLists[lk];
 				if (a != null)
 					this.comboBoxScale.Items.AddRange(a.GetValueArray());
 				GC.KeepAlive(this);

@@ -367,15 +367,15 @@ namespace ValleLia.Commands.Common
 			// most one store is locked.
 			if (radioButtonTypeDocument.Checked)
 			{
-				lockInfo = SharingSettings.LockDocument();
+				lockInfo = Application.SharingSettings.LockDocument();
 			}
 			if (radioButtonTypeLibrary.Checked)
 			{
-				lockInfo = SharingSettings.LockLibrary();
+				lockInfo = Application.SharingSettings.LockLibrary();
 			}
 			if (radioButtonTypeParts.Checked)
 			{
-				lockInfo = SharingSettings.LockParts();
+				lockInfo = Application.SharingSettings.LockParts();
 			}
 
 			if (lockInfo != null)
@@ -398,15 +398,15 @@ namespace ValleLia.Commands.Common
 
 			if (radioButtonTypeDocument.Checked)
 			{
-				SharingSettings.UnlockDocument();
+				Application.SharingSettings.UnlockDocument();
 			}
 			if (radioButtonTypeLibrary.Checked)
 			{
-				SharingSettings.UnlockLibrary();
+				Application.SharingSettings.UnlockLibrary();
 			}
 			if (radioButtonTypeParts.Checked)
 			{
-				SharingSettings.UnlockParts();
+				Application.SharingSettings.UnlockParts();
 			}
 		}
 		#endregion
@@ -423,15 +423,15 @@ namespace ValleLia.Commands.Common
 			bool result = false;
 			if (radioButtonTypeDocument.Checked)
 			{
-				result = SharingSettings.IsNeedReadDocument();
+				result = Application.SharingSettings.IsNeedReadDocument();
 			}
 			if (radioButtonTypeLibrary.Checked)
 			{
-				result = SharingSettings.IsNeedReadLibrary();
+				result = Application.SharingSettings.IsNeedReadLibrary();
 			}
 			if (radioButtonTypeParts.Checked)
 			{
-				result = SharingSettings.IsNeedReadParts();
+				result = Application.SharingSettings.IsNeedReadParts();
 			}
 			bool value;
 			value = result;
@@ -451,15 +451,15 @@ namespace ValleLia.Commands.Common
 			bool result = false;
 			if (radioButtonTypeDocument.Checked)
 			{
-				result = SharingSettings.ReadStartDocument();
+				result = Application.SharingSettings.ReadStartDocument();
 			}
 			if (radioButtonTypeLibrary.Checked)
 			{
-				result = SharingSettings.ReadStartLibrary();
+				result = Application.SharingSettings.ReadStartLibrary();
 			}
 			if (radioButtonTypeParts.Checked)
 			{
-				result = SharingSettings.ReadStartParts();
+				result = Application.SharingSettings.ReadStartParts();
 			}
 			bool value;
 			value = result;
@@ -480,15 +480,15 @@ namespace ValleLia.Commands.Common
 
 			if (radioButtonTypeDocument.Checked)
 			{
-				SharingSettings.ReadEndDocument();
+				Application.SharingSettings.ReadEndDocument();
 			}
 			if (radioButtonTypeLibrary.Checked)
 			{
-				SharingSettings.ReadEndLibrary();
+				Application.SharingSettings.ReadEndLibrary();
 			}
 			if (radioButtonTypeParts.Checked)
 			{
-				SharingSettings.ReadEndParts();
+				Application.SharingSettings.ReadEndParts();
 			}
 		}
 		#endregion
@@ -504,15 +504,15 @@ namespace ValleLia.Commands.Common
 			bool result = false;
 			if (radioButtonTypeDocument.Checked)
 			{
-				result = SharingSettings.WriteStartDocument();
+				result = Application.SharingSettings.WriteStartDocument();
 			}
 			if (radioButtonTypeLibrary.Checked)
 			{
-				result = SharingSettings.WriteStartLibrary();
+				result = Application.SharingSettings.WriteStartLibrary();
 			}
 			if (radioButtonTypeParts.Checked)
 			{
-				result = SharingSettings.WriteStartParts();
+				result = Application.SharingSettings.WriteStartParts();
 			}
 			bool value;
 			value = result;
@@ -531,15 +531,15 @@ namespace ValleLia.Commands.Common
 
 			if (radioButtonTypeDocument.Checked)
 			{
-				SharingSettings.WriteEndDocument();
+				Application.SharingSettings.WriteEndDocument();
 			}
 			if (radioButtonTypeLibrary.Checked)
 			{
-				SharingSettings.WriteEndLibrary();
+				Application.SharingSettings.WriteEndLibrary();
 			}
 			if (radioButtonTypeParts.Checked)
 			{
-				SharingSettings.WriteEndParts();
+				Application.SharingSettings.WriteEndParts();
 			}
 
 		}
@@ -554,8 +554,8 @@ namespace ValleLia.Commands.Common
 		{
 			// Turns off per-operation messages and sets the sleep count to 20. OnStart and the end
 			// of the multi tests set these back to true and 1.
-			SharingSettings.Debug_ShowMsg = false;
-			SharingSettings.SleepNum = 20;
+			Application.SharingSettings.Debug_ShowMsg = false;
+			Application.SharingSettings.SleepNum = 20;
 
 		}
 		#endregion
@@ -567,11 +567,11 @@ namespace ValleLia.Commands.Common
 		/// <param name="e"></param>
 		private void multiReadTest_Click(object sender, EventArgs e)
 		{
-			SharingSettings.Debug_ShowMsg = false;
-			SharingSettings.SleepNum = 20;
+			Application.SharingSettings.Debug_ShowMsg = false;
+			Application.SharingSettings.SleepNum = 20;
 
 			OpenFileDialog dialog = new OpenFileDialog();
-			dialog.InitialDirectory = SharingSettings.FullPathDocument;
+			dialog.InitialDirectory = Application.SharingSettings.FullPathDocument;
 			dialog.Filter = "All Files (*.*)|*.*";
 			dialog.Multiselect = true;
 			dialog.RestoreDirectory = true;
@@ -596,8 +596,8 @@ namespace ValleLia.Commands.Common
 				// Setting the handle stops the loop at its next check. The thread is not joined,
 				// so a load already in progress can finish after the settings below are restored.
 				parameter.WaitHandle.Set();
-				SharingSettings.SleepNum = 1;
-				SharingSettings.Debug_ShowMsg = true;
+				Application.SharingSettings.SleepNum = 1;
+				Application.SharingSettings.Debug_ShowMsg = true;
 			}
 		}
 		#endregion
@@ -609,12 +609,12 @@ namespace ValleLia.Commands.Common
 		/// <param name="e"></param>
 		private void multiWriteTest_Click(object sender, EventArgs e)
 		{
-			SharingSettings.Debug_ShowMsg = false;
-			SharingSettings.SleepNum = 20;
+			Application.SharingSettings.Debug_ShowMsg = false;
+			Application.SharingSettings.SleepNum = 20;
 
 
 			SaveFileDialog dialog = new SaveFileDialog();
-			dialog.InitialDirectory = SharingSettings.FullPathDocument;
+			dialog.InitialDirectory = Application.SharingSettings.FullPathDocument;
 			dialog.Filter = "All Files (*.*)|*.*";
 			dialog.RestoreDirectory = true;
 
@@ -622,7 +622,7 @@ namespace ValleLia.Commands.Common
 			{
 				// The loop starts only if the document lock succeeds. On failure nothing is
 				// started and the debug settings keep their test values.
-				if (SharingSettings.LockDocument().Success == false)
+				if (Application.SharingSettings.LockDocument().Success == false)
 				{
 					return;
 				}
@@ -637,10 +637,10 @@ namespace ValleLia.Commands.Common
 
 				parameter.WaitHandle.Set();
 				// The unlock follows the stop signal without waiting for the thread to exit.
-				SharingSettings.UnlockDocument();
+				Application.SharingSettings.UnlockDocument();
 
-				SharingSettings.SleepNum = 1;
-				SharingSettings.Debug_ShowMsg = true;
+				Application.SharingSettings.SleepNum = 1;
+				Application.SharingSettings.Debug_ShowMsg = true;
 			}
 		}
 		#endregion
@@ -675,13 +675,13 @@ namespace ValleLia.Commands.Common
 			{
 				// A failed start ends the loop. ReadEndDocument is called only after a successful
 				// start, so starts and ends stay paired.
-				if (SharingSettings.ReadStartDocument() == false)
+				if (Application.SharingSettings.ReadStartDocument() == false)
 				{
 					break;
 				}
 
 				frameOrders[count % frameOrders.Length].Load(parameter.FileName);
-				SharingSettings.ReadEndDocument();
+				Application.SharingSettings.ReadEndDocument();
 				++count;
 			}
 		}
@@ -705,13 +705,13 @@ namespace ValleLia.Commands.Common
 			{
 				// A failed start ends the loop, so WriteEndDocument always follows a successful
 				// WriteStartDocument.
-				if (SharingSettings.WriteStartDocument() == false)
+				if (Application.SharingSettings.WriteStartDocument() == false)
 				{
 					break;
 				}
 
 				frameOrders[count % frameOrders.Length].Save(parameter.FileName);
-				SharingSettings.WriteEndDocument();
+				Application.SharingSettings.WriteEndDocument();
 				++count;
 			}
 		}
