@@ -29,6 +29,8 @@ namespace ValleLia.Entities.Facility
         /// <returns>チェーン図形です。</returns>
         public ChainedItem get_ChainedItem(short index) { return this[index]; }
 
+        public ChainedItem GetItem(short no) { return this[no]; }
+
         public virtual ChainedItem this[short no]
         {
             get

@@ -4,6 +4,11 @@ namespace ValleLia.Entities.Facility
 {
     public partial class Container
     {
+        /// <summary>接続口番号1・2と、エンティティのないノードのID</summary>
+        private const short kOne = 1;
+        private const short kTwo = 2;
+        private const uint kZero = 0;
+
         /// <summary>
         /// 部材作成前後の経路チェックの結果（複数立つ）
         /// </summary>
