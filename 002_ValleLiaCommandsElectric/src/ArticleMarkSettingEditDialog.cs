@@ -69,7 +69,7 @@ namespace ValleLia.Commands.Electric
 		private string firstName;
 		private string firstGroupName;
 
-		private ConstructDivisionSetting constructDivisionSetting;
+		private Tools.ConstructDivisionSetting constructDivisionSetting;
 
 		// patterns
 		private PatternsEx patterns;
@@ -578,7 +578,7 @@ namespace ValleLia.Commands.Electric
 			}
 		}
 
-		public ConstructDivisionSetting ConstructDivisionSetting {
+		public Tools.ConstructDivisionSetting ConstructDivisionSetting {
 			get {
 				return this.constructDivisionSetting;
 			}

@@ -237,10 +237,10 @@ namespace ValleLia.Commands.Electric
                         customPatterns.Set(dialog.CustomPatterns);
                     }
                     //施工区ごとの表示色をadodbに設定します。
-                    ConstructDivisionSetting setting1 = (ConstructDivisionSetting)this.FindEntity(typeof(ConstructDivisionSetting));
+                    Entities.Facility.ConstructDivisionSetting setting1 = (Entities.Facility.ConstructDivisionSetting)this.FindEntity(typeof(Entities.Facility.ConstructDivisionSetting));
                     if (setting1 == null)
                     {
-                        setting1 = (ConstructDivisionSetting)this.CreateEntity(typeof(ConstructDivisionSetting));
+                        setting1 = (Entities.Facility.ConstructDivisionSetting)this.CreateEntity(typeof(Entities.Facility.ConstructDivisionSetting));
                     }
                     if (!setting1.Equals(dialog.ConstructDivisionSetting))
                     {
@@ -399,7 +399,7 @@ namespace ValleLia.Commands.Electric
             {
                 //OKボタンが押下された時の処理です。
                 //施工区ごとの表示色を取り出します。
-                ConstructDivisionSetting setting = (ConstructDivisionSetting)this.FindEntity(typeof(ConstructDivisionSetting));
+                Entities.Facility.ConstructDivisionSetting setting = (Entities.Facility.ConstructDivisionSetting)this.FindEntity(typeof(Entities.Facility.ConstructDivisionSetting));
                 // An existing setting equal to the dialog result means no change, so the pending
                 // updates are dropped.
                 if (setting != null && this.ConstructDivisionSetting.Equals(dialog.ConstructDivisionSetting))
@@ -421,7 +421,7 @@ namespace ValleLia.Commands.Electric
                     //施工区ごとの表示色をADODBに設定します。
                     if (setting == null)
                     {
-                        setting = (ConstructDivisionSetting)this.CreateEntity(typeof(ConstructDivisionSetting));
+                        setting = (Entities.Facility.ConstructDivisionSetting)this.CreateEntity(typeof(Entities.Facility.ConstructDivisionSetting));
                     }
                     // The division colors are written every time a change reaches this branch,
                     // even when the setting entity was just created.
