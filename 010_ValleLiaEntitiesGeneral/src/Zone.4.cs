@@ -238,7 +238,7 @@ namespace ValleLia.Entities.General {
 
             if(this.ExistsOpening) {
                 this.Backup();
-                PointArray pntc = this.primitive.GetPoints();
+                PointArray pntc = this.primitive.GetPoints(null);
                 Polyface polyface2 = new Polyface();
                 polyface2.Point = this.BasePoint;
                 polyface2.Normal = this.Normal;
@@ -284,7 +284,7 @@ namespace ValleLia.Entities.General {
                 if(divideSetting == null) {
                     divideSetting = this.GetDivideSetting(drawingSurface);
                 }
-                var points = zone.GetPoints(divideSetting);
+                var points = zone.GetPoints(divideSetting, drawingSurface);
                 // Vector and Normal are deliberately passed swapped into CreateOpeningPoints'
                 // vector and normal parameters, the same in both branches below.
                 ValleLia.Math.Point normal = Vector;
@@ -326,7 +326,7 @@ namespace ValleLia.Entities.General {
                     else {
                         var points3 = polyface.GetPoints();
                         var zone2 = (ValleLia.Primitives.Zone)this.primitive.Clone();
-                        zone2.CopyVertexs(new Point2DArray(points3));
+                        zone2.CopyVertexs(new Point2DArray(points3), null);
                         zone2.HL_NoneCrossLineMeshInEntity = true;
                         zone2.HideConnection = true;
                         result.Add(zone2);
@@ -337,7 +337,7 @@ namespace ValleLia.Entities.General {
                 if(divideSetting == null) {
                     divideSetting = this.GetDivideSetting(drawingSurface);
                 }
-                var points2 = zone.GetPoints(divideSetting);
+                var points2 = zone.GetPoints(divideSetting, drawingSurface);
                 ValleLia.Math.Point normal2 = this.Vector;
                 ValleLia.Math.Point vector2 = this.Normal;
                 ValleLia.Math.Point point2 = this.BasePoint;
@@ -401,7 +401,7 @@ namespace ValleLia.Entities.General {
             points.Sort(v);
             points.Insert(0,s);
             points.Add(e);
-            points.RemoveNearPointXY();
+            points.RemoveNearPointXY(false);
             points2D = points2D.Clone();
             points2D.RemoveContinueNearPoint(true);
             points2D.RemoveOnLinePoint(true);
@@ -569,7 +569,7 @@ namespace ValleLia.Entities.General {
         }
         //* 各頂点の線上にあるか判定する。(辺上も入りとして判定する)
         private bool IsOnLineZone(ValleLia.Math.Point point) {
-            Point2DArray points2d = new Point2DArray(primitive.GetPoints());
+            Point2DArray points2d = new Point2DArray(primitive.GetPoints(null));
             for(int i = 0;i < points2d.Count;i += 1) {
                 // Tests every edge including the closing edge from the last vertex back to the
                 // first.
