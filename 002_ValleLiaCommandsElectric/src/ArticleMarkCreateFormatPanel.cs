@@ -14,7 +14,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.ElectricWire;
+using static ValleLia.Entities.Facility.ElectricWire;
 using ValleLia.Entities.Drawing;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Label = System.Windows.Forms.Label;

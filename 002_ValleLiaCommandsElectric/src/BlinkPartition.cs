@@ -13,7 +13,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using Calc = ValleLia.Math.Calc;
 using Point = ValleLia.Math.Point;

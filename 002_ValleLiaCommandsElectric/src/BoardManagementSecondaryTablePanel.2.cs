@@ -65,6 +65,8 @@ namespace ValleLia.Commands.Electric
         /// The add and remove accessors are synchronized so that concurrent subscribers don't lose
         /// each other's combine.
         /// </summary>
+        private EventHandler gf;
+
         public event EventHandler SelectBoapelreBexOnDrawingClicked
         {
             [MethodImpl(MethodImplOptions.Synchronized)]

@@ -7,7 +7,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
-using static ValleLia.Drawing.Text;
+using ValleLia.Drawing.Text;
 
 namespace ValleLia.Commands.Electric
 {

@@ -158,6 +158,12 @@ namespace ValleLia.Commands.Electric
 		}
 
 		private ILocalSettingsDialog parentDialog;
+		private System.ComponentModel.IContainer components = null;
+		private System.Windows.Forms.CheckBox angleCheckBox;
+		private ValleLia.Forms.Controls.ValueBox angleValueBox;
+		private ValleLia.Forms.Controls.ValueBox distanceValueBox;
+		private ValleLia.Forms.Controls.ValueBox radiusValueBox;
+		private System.Windows.Forms.GroupBox groupBox1;
 
 		/// <summary>
 		/// この設定パネルの表示に必要な情報の更新を行います。

@@ -5,7 +5,7 @@ using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
-using ValleLia.Entities.Facility.Machine;
+using static ValleLia.Entities.Facility.Machine;
 using ValleLia.Math;
 using ValleLia.Tools;
 
