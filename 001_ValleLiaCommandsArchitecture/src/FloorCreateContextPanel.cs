@@ -6,7 +6,7 @@ namespace ValleLia.Commands.Architecture
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;
     using ValleLia.Tools;
-    using CheckBox = ValleLia.Forms.Controls.CheckBox;
+    using CheckBox = System.Windows.Forms.CheckBox;
 
     /// <summary>
     /// Settings panel for the floor slab command. It mirrors the FloorCreatePanel values into its

@@ -9,7 +9,7 @@ namespace ValleLia.Commands.Architecture {
     using ValleLia.Forms.Controls;
     using System.Collections.Generic;
     using System.Runtime.ExceptionServices;
-    using CheckBox = ValleLia.Forms.Controls.CheckBox;
+    using CheckBox = System.Windows.Forms.CheckBox;
 
     public class TerritoryDivideHatchingPanel : System.Windows.Forms.UserControl, ICommandChildPanel, Forms.IMoveFocusByEnterKey
     {
