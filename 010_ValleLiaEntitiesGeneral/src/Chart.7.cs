@@ -170,7 +170,7 @@ namespace ValleLia.Entities.General
 				outPoints.Add(point);
 			}
 
-			CuttingSpacesForExport2D cuttingSpaces = new ValleLia.Entities.General.CuttingSpacesForExport2D();
+			CuttingSpacesForExport2D cuttingSpaces = new ValleLia.Entities.CuttingSpacesForExport2D();
 			cuttingSpaces.Add(outPoints);
 
 			System.GC.KeepAlive(this);
