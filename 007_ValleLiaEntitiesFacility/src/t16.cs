@@ -83,17 +83,17 @@ namespace ValleLia.Entities.Facility
 				if (IsShowCenterLine())
 				{
 					text = "φ";
-					return DuctW[1] + text + "(t1.6)";
+					return get_DuctW(1) + text + "(t1.6)";
 				}
 				else if (IsSizeSwap())
 				{
 					text = "×";
-					return DuctH[1] + text + DuctW[1] + "(t1.6)";
+					return get_DuctH(1) + text + get_DuctW(1) + "(t1.6)";
 				}
 				else
 				{
 					text = "×";
-					return DuctW[1] + text + DuctH[1] + "(t1.6)";
+					return get_DuctW(1) + text + get_DuctH(1) + "(t1.6)";
 				}
 			}
 		}
@@ -110,21 +110,21 @@ namespace ValleLia.Entities.Facility
 				if (IsShowCenterLine())
 				{
 					text = "L";
-					return "t1.6短管 " + DuctW[1] + "φ " + Calc.Round(Length, 2) + text;
+					return "t1.6短管 " + get_DuctW(1) + "φ " + Calc.Round(Length, 2) + text;
 				}
 				else if (IsSizeSwap())
 				{
 					text = "L";
 					string text2;
 					text2 = "×";
-					return "t1.6短管 " + DuctH[1] + text2 + DuctW[1] + " " + Calc.Round(Length, 2) + text;
+					return "t1.6短管 " + get_DuctH(1) + text2 + get_DuctW(1) + " " + Calc.Round(Length, 2) + text;
 				}
 				else
 				{
 					text = "L";
 					string text2;
 					text2 = "×";
-					return "t1.6短管 " + DuctW[1] + text2 + DuctH[1] + " " + Calc.Round(Length, 2) + text;
+					return "t1.6短管 " + get_DuctW(1) + text2 + get_DuctH(1) + " " + Calc.Round(Length, 2) + text;
 				}
 			}
 		}
@@ -1311,11 +1311,11 @@ namespace ValleLia.Entities.Facility
 			// This label never swaps W and H, unlike FormatedSize.
 			if (!IsShowCenterLine())
 			{
-				data.Size = DuctW[1] + "×" + DuctH[1] + " " + Calc.Round(Length, 2) + "L";
+				data.Size = get_DuctW(1) + "×" + get_DuctH(1) + " " + Calc.Round(Length, 2) + "L";
 			}
 			else
 			{
-				data.Size = DuctW[1] + "φ " + Calc.Round(Length, 2) + "L";
+				data.Size = get_DuctW(1) + "φ " + Calc.Round(Length, 2) + "L";
 			}
 
 			SetAggregateCustomPropertyZoneData(arg, data);
@@ -1414,7 +1414,7 @@ namespace ValleLia.Entities.Facility
 			if (name == PrmName.GetHeight())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(Height[1]);
+			    double d = Calc.RoundEntity(get_Height(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetHeightFootUnit())
@@ -1422,7 +1422,7 @@ namespace ValleLia.Entities.Facility
 				result = true;
 			    // The height is converted from millimetres to metres and rounded up to three
 			    // places. For example, 2500 becomes 2.5.
-			    double d = Calc.RoundUp3(Calc.RoundEntity(Height[1]) * 0.001);
+			    double d = Calc.RoundUp3(Calc.RoundEntity(get_Height(1)) * 0.001);
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetOldFormatedSize())
@@ -1457,61 +1457,61 @@ namespace ValleLia.Entities.Facility
 			else if (name == PrmName.GetTopHeight())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(TopHeight[1]);
+			    double d = Calc.RoundEntity(get_TopHeight(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetBottomHeight())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(BottomHeight[1]);
+			    double d = Calc.RoundEntity(get_BottomHeight(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetTopHeightFootUnit())
 			{
 				result = true;
-			    double d = Calc.RoundUp3(Calc.RoundEntity(TopHeight[1]) * 0.001);
+			    double d = Calc.RoundUp3(Calc.RoundEntity(get_TopHeight(1)) * 0.001);
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetBottomHeightFootUnit())
 			{
 				result = true;
-			    double d = Calc.RoundUp3(Calc.RoundEntity(BottomHeight[1]) * 0.001);
+			    double d = Calc.RoundUp3(Calc.RoundEntity(get_BottomHeight(1)) * 0.001);
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetHeight1())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(Height[1]);
+			    double d = Calc.RoundEntity(get_Height(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetHeight2())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(Height[2]);
+			    double d = Calc.RoundEntity(get_Height(2));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetTopHeight1())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(TopHeight[1]);
+			    double d = Calc.RoundEntity(get_TopHeight(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetTopHeight2())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(TopHeight[2]);
+			    double d = Calc.RoundEntity(get_TopHeight(2));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetBottomHeight1())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(BottomHeight[1]);
+			    double d = Calc.RoundEntity(get_BottomHeight(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetBottomHeight2())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(BottomHeight[2]);
+			    double d = Calc.RoundEntity(get_BottomHeight(2));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetDuct_W())
@@ -1548,49 +1548,49 @@ namespace ValleLia.Entities.Facility
 			else if (name == PrmName.GetTopHeightWithInsulation())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(TopHeightWithInsulation[1]);
+			    double d = Calc.RoundEntity(get_TopHeightWithInsulation(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetBottomHeightWithInsulation())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(BottomHeightWithInsulation[1]);
+			    double d = Calc.RoundEntity(get_BottomHeightWithInsulation(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetTopHeightWithInsulationFootUnit())
 			{
 				result = true;
-			    double d = Calc.RoundUp3(Calc.RoundEntity(TopHeightWithInsulation[1]) * 0.001);
+			    double d = Calc.RoundUp3(Calc.RoundEntity(get_TopHeightWithInsulation(1)) * 0.001);
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetBottomHeightWithInsulationFootUnit())
 			{
 				result = true;
-			    double d = Calc.RoundUp3(Calc.RoundEntity(BottomHeightWithInsulation[1]) * 0.001);
+			    double d = Calc.RoundUp3(Calc.RoundEntity(get_BottomHeightWithInsulation(1)) * 0.001);
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetTopHeight1WithInsulation())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(TopHeightWithInsulation[1]);
+			    double d = Calc.RoundEntity(get_TopHeightWithInsulation(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetTopHeight2WithInsulation())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(TopHeightWithInsulation[2]);
+			    double d = Calc.RoundEntity(get_TopHeightWithInsulation(2));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetBottomHeight1WithInsulation())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(BottomHeightWithInsulation[1]);
+			    double d = Calc.RoundEntity(get_BottomHeightWithInsulation(1));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetBottomHeight2WithInsulation())
 			{
 				result = true;
-			    double d = Calc.RoundEntity(BottomHeightWithInsulation[2]);
+			    double d = Calc.RoundEntity(get_BottomHeightWithInsulation(2));
 				value = d.ToString();
 			}
 			else if (name == PrmName.GetBaseFloorName1())
@@ -1947,7 +1947,7 @@ namespace ValleLia.Entities.Facility
 			{
 				result = true;
 				double num = StringConvert.ToDouble(value);
-				double num2 = Height[1];
+				double num2 = get_Height(1);
 				double value2 = num - num2;
 				Point vector = new Point(0.0, 0.0, value2);
 				Point basePoint = BasePoint + vector;
@@ -1971,42 +1971,42 @@ namespace ValleLia.Entities.Facility
 			else if (name == PrmName.GetTopHeight())
 			{
 				result = true;
-				TopHeight[1] = StringConvert.ToDouble(value);
+				get_TopHeight(1) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetBottomHeight())
 			{
 				result = true;
-				BottomHeight[1] = StringConvert.ToDouble(value);
+				get_BottomHeight(1) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetHeight1())
 			{
 				result = true;
-				Height[1] = StringConvert.ToDouble(value);
+				get_Height(1) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetHeight2())
 			{
 				result = true;
-				Height[2] = StringConvert.ToDouble(value);
+				get_Height(2) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetTopHeight1())
 			{
 				result = true;
-				TopHeight[1] = StringConvert.ToDouble(value);
+				get_TopHeight(1) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetTopHeight2())
 			{
 				result = true;
-				TopHeight[2] = StringConvert.ToDouble(value);
+				get_TopHeight(2) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetBottomHeight1())
 			{
 				result = true;
-				BottomHeight[1] = StringConvert.ToDouble(value);
+				get_BottomHeight(1) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetBottomHeight2())
 			{
 				result = true;
-				BottomHeight[2] = StringConvert.ToDouble(value);
+				get_BottomHeight(2) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetDuct_W())
 			{
@@ -2042,32 +2042,32 @@ namespace ValleLia.Entities.Facility
 			else if (name == PrmName.GetTopHeightWithInsulation())
 			{
 				result = true;
-				TopHeightWithInsulation[1] = StringConvert.ToDouble(value);
+				get_TopHeightWithInsulation(1) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetBottomHeightWithInsulation())
 			{
 				result = true;
-				BottomHeightWithInsulation[1] = StringConvert.ToDouble(value);
+				get_BottomHeightWithInsulation(1) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetTopHeight1WithInsulation())
 			{
 				result = true;
-				TopHeightWithInsulation[1] = StringConvert.ToDouble(value);
+				get_TopHeightWithInsulation(1) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetTopHeight2WithInsulation())
 			{
 				result = true;
-				TopHeightWithInsulation[2] = StringConvert.ToDouble(value);
+				get_TopHeightWithInsulation(2) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetBottomHeight1WithInsulation())
 			{
 				result = true;
-				BottomHeightWithInsulation[1] = StringConvert.ToDouble(value);
+				get_BottomHeightWithInsulation(1) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetBottomHeight2WithInsulation())
 			{
 				result = true;
-				BottomHeightWithInsulation[2] = StringConvert.ToDouble(value);
+				get_BottomHeightWithInsulation(2) = StringConvert.ToDouble(value);
 			}
 			else if (name == PrmName.GetHeight1_Flow())
 			{
