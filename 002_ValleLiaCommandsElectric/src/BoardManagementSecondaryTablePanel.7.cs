@@ -31,7 +31,8 @@ namespace ValleLia.Commands.Electric
 				GC.KeepAlive(this);
 				return;
 			}
-			if (!tableRow.TryGetCircuitID(out var circuitID)) {
+			uint circuitID = 0;
+			if (!tableRow.TryGetCircuitID(ref circuitID)) {
 				GC.KeepAlive(this);
 				return;
 			}
@@ -88,7 +89,8 @@ namespace ValleLia.Commands.Electric
 				GC.KeepAlive(this);
 				return;
 			}
-			if (!tableRow.TryGetCircuitID(out var circuitID)) {
+			uint circuitID = 0;
+			if (!tableRow.TryGetCircuitID(ref circuitID)) {
 				GC.KeepAlive(this);
 				return;
 			}
@@ -119,7 +121,8 @@ namespace ValleLia.Commands.Electric
 			// board item. Distribution-board rows go to the circuit item instead. Neither branch
 			// goes through the pending dictionaries used by the other setters.
 			if (boardItem.IsSwitchBoardType) {
-				if (tableRow.TryGetBoardID(out var boardID)) {
+				uint boardID = 0;
+				if (tableRow.TryGetBoardID(ref boardID)) {
 					var boardItemChild = boardManagementInfo.get_BoardItem(boardID);
 					if (boardItemChild != null) {
 						// 親ブレーカ定格電流（構成）
@@ -161,7 +164,8 @@ namespace ValleLia.Commands.Electric
 			else if (boardItem.IsDistributionBoardType) {
 				// A row with no circuit ID, or an ID with no circuit item, is left untouched
 				// without any notice.
-				if (tableRow.TryGetCircuitID(out var circuitID)) {
+				uint circuitID = 0;
+				if (tableRow.TryGetCircuitID(ref circuitID)) {
 					var circuitItem = boardManagementInfo.get_CircuitItem(circuitID);
 					if (circuitItem != null) {
 						// 回路の定格電流
@@ -211,7 +215,8 @@ namespace ValleLia.Commands.Electric
 			}
 
 			// Rows without a circuit ID, such as switch-board rows, record nothing.
-			if (tableRow.TryGetCircuitID(out var circuitID)) {
+			uint circuitID = 0;
+			if (tableRow.TryGetCircuitID(ref circuitID)) {
 				var itemType = itemInfo.ItemType;
 				// 装置定格電流
 				if (itemType == ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentIndividual) {
@@ -250,7 +255,8 @@ namespace ValleLia.Commands.Electric
 				GC.KeepAlive(this);
 				return "";
 			}
-			if (!boardTable.Rows[rowIndex].TryGetCircuitID(out var circuitID)) {
+			uint circuitID = 0;
+			if (!boardTable.Rows[rowIndex].TryGetCircuitID(ref circuitID)) {
 				GC.KeepAlive(this);
 				return "";
 			}
@@ -274,7 +280,8 @@ namespace ValleLia.Commands.Electric
 				GC.KeepAlive(this);
 				return "";
 			}
-			if (!boardTable.Rows[rowIndex].TryGetCircuitID(out var circuitID)) {
+			uint circuitID = 0;
+			if (!boardTable.Rows[rowIndex].TryGetCircuitID(ref circuitID)) {
 				GC.KeepAlive(this);
 				return "";
 			}
@@ -297,7 +304,8 @@ namespace ValleLia.Commands.Electric
 				GC.KeepAlive(this);
 				return "";
 			}
-			if (!boardTable.Rows[rowIndex].TryGetCircuitID(out var circuitID)) {
+			uint circuitID = 0;
+			if (!boardTable.Rows[rowIndex].TryGetCircuitID(ref circuitID)) {
 				GC.KeepAlive(this);
 				return "";
 			}
@@ -341,12 +349,14 @@ namespace ValleLia.Commands.Electric
 				case ElectricBoardTypeSettingSecondaryItemType.LoadName:
 					return LoadNameCell_GetCellDisplayValue(cell);
 				case ElectricBoardTypeSettingSecondaryItemType.Voltage:
-					return VoltageCell_GetCellDisplayValue(cell, out _);
+					bool unused344 = false;
+					return VoltageCell_GetCellDisplayValue(cell, ref unused344);
 				case ElectricBoardTypeSettingSecondaryItemType.CircuitPhase:
 				case ElectricBoardTypeSettingSecondaryItemType.ConstructionSection:
 				case ElectricBoardTypeSettingSecondaryItemType.CircuitStartMethod:
 				case ElectricBoardTypeSettingSecondaryItemType.WiringType:
-					return GearingTextCell_GetCellDisplayValue(cell, out _);
+					bool unused349 = false;
+					return GearingTextCell_GetCellDisplayValue(cell, ref unused349);
 				case ElectricBoardTypeSettingSecondaryItemType.LoadCapacityAllSum:
 				case ElectricBoardTypeSettingSecondaryItemType.LoadCapacityPowerAllSum:
 				case ElectricBoardTypeSettingSecondaryItemType.DemandLoadCapacityAllSum:
@@ -356,7 +366,8 @@ namespace ValleLia.Commands.Electric
 				case ElectricBoardTypeSettingSecondaryItemType.LoadCapacityPowerIndividual:
 				case ElectricBoardTypeSettingSecondaryItemType.DemandLoadCapacityIndividual:
 				case ElectricBoardTypeSettingSecondaryItemType.DemandLoadCapacityPowerIndividual:
-					return LoadCapacityIndividualCell_GetCellDisplayValue(cell, out _);
+					bool unused359 = false;
+					return LoadCapacityIndividualCell_GetCellDisplayValue(cell, ref unused359);
 				case ElectricBoardTypeSettingSecondaryItemType.PartsCount:
 					return PartsCountCell_GetCellDisplayValue(cell);
 				case ElectricBoardTypeSettingSecondaryItemType.PartsCode:
@@ -365,12 +376,15 @@ namespace ValleLia.Commands.Electric
 					return PartsItemNameCell_GetCellDisplayValue(cell);
 				case ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrentIndividual:
 				case ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentIndividual:
-					return OpeRatedOrMaxCurrentIndividualCell_GetCellDisplayValue(cell, out _);
+					bool unused368 = false;
+					return OpeRatedOrMaxCurrentIndividualCell_GetCellDisplayValue(cell, ref unused368);
 				case ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentAllSum:
 				case ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrentAllSum:
 				case ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentAllSumFromPipeLoad:
 				case ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrentAllSumFromPipeLoad:
-					return OpeRatedOrMaxCurrentAllSumCell_GetCellDisplayValue(cell, out _, out _);
+					bool unused373 = false;
+					bool unused3731 = false;
+					return OpeRatedOrMaxCurrentAllSumCell_GetCellDisplayValue(cell, ref unused373, ref unused3731);
 				case ElectricBoardTypeSettingSecondaryItemType.CircuitNumberSubscriptList:
 				case ElectricBoardTypeSettingSecondaryItemType.UpperCircuitNumberSubscriptList:
 				case ElectricBoardTypeSettingSecondaryItemType.LowerCircuitNumberSubscriptList:
@@ -418,18 +432,18 @@ namespace ValleLia.Commands.Electric
 			var rowIndex = 0;
 			foreach (var tableRow in boardTable.Rows) {
 				var rowCircuitNumberInfo = new ElectricCircuitNumberInfo(string.Empty, default(ElectricCircuitType), string.Empty, string.Empty);
-				ElectricBoardTypeSettingSecondaryItemInfo itemInfo;
-				ElectricBoardManagementSecondaryTableCell tableCell;
+				ElectricBoardTypeSettingSecondaryItemInfo itemInfo = default;
+				ElectricBoardManagementSecondaryTableCell tableCell = default;
 				// Columns that the board type does not define leave the empty-string defaults in
 				// place. A target circuit number with a non-empty name therefore cannot match such
 				// rows.
-				if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.CircuitNumberName, out itemInfo) && tableRow.TryGetCell(itemInfo.ItemId, out tableCell)) {
+				if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.CircuitNumberName, ref itemInfo) && tableRow.TryGetCell(itemInfo.ItemId, ref tableCell)) {
 					rowCircuitNumberInfo.CircuitNumberName = tableCell.ToString();
 				}
-				if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.CircuitNumberSubscript, out itemInfo) && tableRow.TryGetCell(itemInfo.ItemId, out tableCell)) {
+				if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.CircuitNumberSubscript, ref itemInfo) && tableRow.TryGetCell(itemInfo.ItemId, ref tableCell)) {
 					rowCircuitNumberInfo.CircuitNumberSubScript = tableCell.ToString();
 				}
-				if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.CircuitType, out itemInfo) && tableRow.TryGetCell(itemInfo.ItemId, out tableCell)) {
+				if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.CircuitType, ref itemInfo) && tableRow.TryGetCell(itemInfo.ItemId, ref tableCell)) {
 					// This cast assumes the cell in the circuit-type column is always a
 					// circuit-type cell; any other cell type throws here.
 					rowCircuitNumberInfo.CircuitType = ((ElectricBoardManagementSecondaryTableCircuitTypeCell)tableCell).CircuitType;
@@ -512,11 +526,13 @@ namespace ValleLia.Commands.Electric
 					// New rows and rows with nothing to derive a value from cancel the edit. Only
 					// existing main-line or circuit rows can be edited.
 					if (!cell.OwningRow.IsNewRow) {
+						uint circuitID = 0;
 						if (boardItem.IsSwitchBoardType) {
+							uint unused519 = 0;
 							if ((itemType == ElectricBoardTypeSettingSecondaryItemType.WiringType
 								|| itemType == ElectricBoardTypeSettingSecondaryItemType.CircuitPhase
 								|| itemType == ElectricBoardTypeSettingSecondaryItemType.Voltage)
-								&& boardTable.Rows[e.RowIndex].TryGetMainLineID(out _)) {
+								&& boardTable.Rows[e.RowIndex].TryGetMainLineID(ref unused519)) {
 								var gearingText = GetGearingTextByMainLineItem(itemInfo, e.RowIndex);
 								if (!string.IsNullOrEmpty(gearingText)) {
 									// The cell is preloaded with the derived text so the editor
@@ -529,16 +545,18 @@ namespace ValleLia.Commands.Electric
 							}
 						}
 						else if (boardItem.IsDistributionBoardType
-							&& boardTable.Rows[e.RowIndex].TryGetCircuitID(out var circuitID)
+							&& boardTable.Rows[e.RowIndex].TryGetCircuitID(ref circuitID)
 							&& boardManagementInfo.get_CircuitItem(circuitID).MachineEntityList.Count != 0) {
 							string displayText;
 							if (itemType == ElectricBoardTypeSettingSecondaryItemType.Voltage) {
 								// Voltages are shown as a comma-separated list of the values from
 								// the circuit's machines.
-								displayText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparatedForDouble(GetVoltagesByItem(itemInfo, e.RowIndex, out _), false);
+								bool unused538 = false;
+								displayText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparatedForDouble(GetVoltagesByItem(itemInfo, e.RowIndex, ref unused538), false);
 							}
 							else {
-								displayText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetGearingTextsByItem(itemInfo, e.RowIndex, out _));
+								bool unused541 = false;
+								displayText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetGearingTextsByItem(itemInfo, e.RowIndex, ref unused541));
 							}
 							if (!string.IsNullOrEmpty(displayText)) {
 								cell.Value = displayText;
@@ -565,15 +583,18 @@ namespace ValleLia.Commands.Electric
 						GC.KeepAlive(this);
 						return;
 					}
-					if ((boardItem.IsSwitchBoardType && boardTable.Rows[e.RowIndex].TryGetBoardID(out _))
-						|| (boardItem.IsDistributionBoardType && boardTable.Rows[e.RowIndex].TryGetCircuitID(out _))) {
+					uint unused568 = 0;
+					uint unused5691 = 0;
+					if ((boardItem.IsSwitchBoardType && boardTable.Rows[e.RowIndex].TryGetBoardID(ref unused568))
+						|| (boardItem.IsDistributionBoardType && boardTable.Rows[e.RowIndex].TryGetCircuitID(ref unused5691))) {
 						var isOpeCurrent = itemType == ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentAllSumFromPipeLoad
 							|| itemType == ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentAllSum
 							|| itemType == ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrentAllSumFromPipeLoad
 							|| itemType == ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrentAllSum;
 						double value;
 						if (isOpeCurrent) {
-							value = GetOpeRatedOrMaxCurrentAllSumByItem(itemInfo, e.RowIndex, out _);
+							bool unused576 = false;
+							value = GetOpeRatedOrMaxCurrentAllSumByItem(itemInfo, e.RowIndex, ref unused576);
 						}
 						else {
 							value = GetLoadCapacityByItem(itemInfo, e.RowIndex, out _);
@@ -594,18 +615,21 @@ namespace ValleLia.Commands.Electric
 				case ElectricBoardTypeSettingSecondaryItemType.DemandLoadCapacityPowerIndividual:
 				case ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrentIndividual:
 				case ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentIndividual: {
+					uint circuitID = 0;
 					if (!cell.OwningRow.IsNewRow
 						&& boardItem.IsDistributionBoardType
-						&& boardTable.Rows[e.RowIndex].TryGetCircuitID(out var circuitID)
+						&& boardTable.Rows[e.RowIndex].TryGetCircuitID(ref circuitID)
 						&& boardManagementInfo.get_CircuitItem(circuitID).MachineEntityList.Count != 0) {
 						var isOpeCurrent = itemType == ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentIndividual
 							|| itemType == ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrentIndividual;
 						IList<double> values;
 						if (isOpeCurrent) {
-							values = GetOpeRatedOrMaxCurrentIndividualByItem(itemInfo, e.RowIndex, out _);
+							bool unused605 = false;
+							values = GetOpeRatedOrMaxCurrentIndividualByItem(itemInfo, e.RowIndex, ref unused605);
 						}
 						else {
-							values = GetLoadCapacityIndividualsByItem(itemInfo, e.RowIndex, out _);
+							bool unused608 = false;
+							values = GetLoadCapacityIndividualsByItem(itemInfo, e.RowIndex, ref unused608);
 						}
 						// Only the apparent-power item types pass true here; the power and current
 						// types pass false.

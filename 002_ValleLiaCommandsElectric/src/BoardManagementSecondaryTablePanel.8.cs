@@ -229,8 +229,8 @@ namespace ValleLia.Commands.Electric
 							int interval = 1;
 							for (int i = cell.RowIndex + 1; i < boardManagementSecondaryTable.Rows.Count; ++i)
 							{
-								uint existingMainLineID;
-								if (boardManagementSecondaryTable.Rows[i].TryGetMainLineID(out existingMainLineID)) break;
+								uint existingMainLineID = default;
+								if (boardManagementSecondaryTable.Rows[i].TryGetMainLineID(ref existingMainLineID)) break;
 								interval++;
 							}
 
@@ -239,11 +239,11 @@ namespace ValleLia.Commands.Electric
 							if (cell.RowIndex >= 1)
 							{
 								var prevRow = boardManagementSecondaryTable.Rows[cell.RowIndex - 1];
-								int branchIndex;
+								int branchIndex = default;
 								// If the row above belongs to an existing main line, the branches
 								// after its branch index move under the new line. Example: branch
 								// index 1 moves branches starting at index 2.
-								if (prevRow.TryGetParentMainLineID(out parentMainLineID, out branchIndex))
+								if (prevRow.TryGetParentMainLineID(ref parentMainLineID, ref branchIndex))
 								{
 									ElectricMainLineManagementInfo instance = this.mainLineManagementInfo;
 									uint parentBoardID = boardItem.ID;
@@ -264,7 +264,7 @@ namespace ValleLia.Commands.Electric
 						}
 
 						ElectricBoardManagementSecondaryTableCell tempGetCell = null;
-						if (row.TryGetCell(itemInfo2.ItemId, out tempGetCell))
+						if (row.TryGetCell(itemInfo2.ItemId, ref tempGetCell))
 							cell.Value = tempGetCell;
 
 						// Rebuild the tree first; expanding and selecting need the node of the new
@@ -284,7 +284,7 @@ namespace ValleLia.Commands.Electric
 						row.SetCellCircuit(itemInfo2.ItemId, newCircuitID);
 
 						ElectricBoardManagementSecondaryTableCell tempcGetCell = null;
-						if (row.TryGetCell(itemInfo2.ItemId, out tempcGetCell))
+						if (row.TryGetCell(itemInfo2.ItemId, ref tempcGetCell))
 							cell.Value = tempcGetCell;
 
 						this.boardManagementPanel.UpdateTreeView();
@@ -313,7 +313,7 @@ namespace ValleLia.Commands.Electric
 									row.SetCellBoard(itemInfo2.ItemId, newBoardID);
 
 									ElectricBoardManagementSecondaryTableCell tempcGetCell = null;
-									if (row.TryGetCell(itemInfo2.ItemId, out tempcGetCell))
+									if (row.TryGetCell(itemInfo2.ItemId, ref tempcGetCell))
 										cell.Value = tempcGetCell;
 
 									this.boardManagementPanel.UpdateTreeView();
@@ -350,7 +350,7 @@ namespace ValleLia.Commands.Electric
 							// name. Typing that same name stores nothing, so the row keeps
 							// following the automatic value.
 							if (!string.IsNullOrEmpty(boardName)
-								&& !boardManagementSecondaryTable.Rows[rowIndex].TryGetCell(itemInfo.ItemId, out tempRowCell))
+								&& !boardManagementSecondaryTable.Rows[rowIndex].TryGetCell(itemInfo.ItemId, ref tempRowCell))
 							{
 								string autoLoadName = GetAutoLoadNameByDistributionBoard(cell.RowIndex);
 								if (boardName == autoLoadName)
@@ -392,7 +392,7 @@ namespace ValleLia.Commands.Electric
 						else if (boardItem.IsDistributionBoardType)
 						{
 							bool flag = false;
-							var currentTexts = GetGearingTextsByItem(itemInfo2, rowIndex, out flag);
+							var currentTexts = GetGearingTextsByItem(itemInfo2, rowIndex, ref flag);
 							string displayText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(currentTexts);
 							// Skip the write only when the flag is set and the comma-joined
 							// current texts equal the entry, so entering the displayed value again
@@ -448,7 +448,7 @@ namespace ValleLia.Commands.Electric
 							if (!canBeMissed)
 							{
 								bool flag = false;
-								var currentVoltages = GetVoltagesByItem(itemInfo2, rowIndex, out flag);
+								var currentVoltages = GetVoltagesByItem(itemInfo2, rowIndex, ref flag);
 								// Write when the circuits now have zero or several different
 								// voltages, or one voltage not equal to the entry.
 								if (currentVoltages.Count != 1 ||
@@ -514,7 +514,7 @@ namespace ValleLia.Commands.Electric
 							double doubleValue;
 							if (enabledOpeRatedOrMaxCurrentAll)
 							{
-								doubleValue = GetOpeRatedOrMaxCurrentAllSumByItem(itemInfo2, rowIndex, out flag);
+								doubleValue = GetOpeRatedOrMaxCurrentAllSumByItem(itemInfo2, rowIndex, ref flag);
 							}
 							else
 							{
@@ -580,11 +580,11 @@ namespace ValleLia.Commands.Electric
 							IList<double> doubleValues;
 							if (enabledOpeRatedOrMaxCurrentAll)
 							{
-								doubleValues = GetOpeRatedOrMaxCurrentIndividualByItem(itemInfo2, rowIndex, out flag);
+								doubleValues = GetOpeRatedOrMaxCurrentIndividualByItem(itemInfo2, rowIndex, ref flag);
 							}
 							else
 							{
-								doubleValues = GetLoadCapacityIndividualsByItem(itemInfo2, rowIndex, out flag);
+								doubleValues = GetLoadCapacityIndividualsByItem(itemInfo2, rowIndex, ref flag);
 							}
 							// Machine load and machine input values are divided by 1000 before the
 							// compare, so they are in the same unit as the entry. Example: 1500
@@ -630,7 +630,7 @@ namespace ValleLia.Commands.Electric
 						// As with board names, typing the automatic parts code into a cell that
 						// has no stored value stores nothing.
 						if (!string.IsNullOrEmpty(gearItemOpeningManufacturer)
-							&& !boardManagementSecondaryTable.Rows[rowIndex].TryGetCell(itemInfo.ItemId, out tempRowCell))
+							&& !boardManagementSecondaryTable.Rows[rowIndex].TryGetCell(itemInfo.ItemId, ref tempRowCell))
 						{
 							string autoLoadCode = GetAutoPartsCodeByDistributionBoard(cell.RowIndex);
 							if (gearItemOpeningManufacturer == autoLoadCode)
@@ -653,7 +653,7 @@ namespace ValleLia.Commands.Electric
 						string gearItemOpeningName = cell.Value.ToString();
 						ElectricBoardManagementSecondaryTableCell tempRowCell = null;
 						if (!string.IsNullOrEmpty(gearItemOpeningName)
-							&& !boardManagementSecondaryTable.Rows[rowIndex].TryGetCell(itemInfo.ItemId, out tempRowCell))
+							&& !boardManagementSecondaryTable.Rows[rowIndex].TryGetCell(itemInfo.ItemId, ref tempRowCell))
 						{
 							// Same rule for the automatic parts item name.
 							string autoLoadCode = GetAutoPartsItemNameByDistributionBoard(cell.RowIndex);

@@ -33,9 +33,9 @@ namespace ValleLia.Commands.Electric
 
                 case ElectricBoardTypeSettingItemInfo.SystemItem.Voltage:
                     {
-                        bool isSelected;
+                        bool isSelected = default;
                         // Only the display text is needed, so the selection flag is discarded.
-                        return VoltageCell_GetCellDisplayValue(cell, out isSelected);
+                        return VoltageCell_GetCellDisplayValue(cell, ref isSelected);
                     }
 
                 case ElectricBoardTypeSettingItemInfo.SystemItem.Phase:
@@ -74,20 +74,20 @@ namespace ValleLia.Commands.Electric
 
                 case ElectricBoardTypeSettingItemInfo.SystemItem.OpeMaxCurrent:
                     {
-                        bool isEditEnabled;
-                        return OpeMaxCurrentCell_GetCellDisplayValue(cell, out isEditEnabled);
+                        bool isEditEnabled = default;
+                        return OpeMaxCurrentCell_GetCellDisplayValue(cell, ref isEditEnabled);
                     }
 
                 case ElectricBoardTypeSettingItemInfo.SystemItem.ConstructionSection:
                     {
-                        bool isEditEnabled;
-                        return ConstructionSectionCell_GetCellDisplayValue(cell, out isEditEnabled);
+                        bool isEditEnabled = default;
+                        return ConstructionSectionCell_GetCellDisplayValue(cell, ref isEditEnabled);
                     }
 
                 case ElectricBoardTypeSettingItemInfo.SystemItem.StartMethod:
                     {
-                        bool isEditEnabled;
-                        return StartMethodCell_GetCellDisplayValue(cell, out isEditEnabled);
+                        bool isEditEnabled = default;
+                        return StartMethodCell_GetCellDisplayValue(cell, ref isEditEnabled);
                     }
 
                 default:
@@ -144,22 +144,22 @@ namespace ValleLia.Commands.Electric
                                 ElectricBoardTypeSettingItemInfo electricBoardTypeSettingItemInfo = null;
 
                                 // 回路番号名
-                                if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetItemInfo(ElectricBoardTypeSettingItemInfo.SystemItem.CircuitNumbera, out electricBoardTypeSettingItemInfo) &&
-                                    row.TryGetCell(electricBoardTypeSettingItemInfo.ItemId, out electricBoardManagementTableCell))
+                                if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetItemInfo(ElectricBoardTypeSettingItemInfo.SystemItem.CircuitNumbera, ref electricBoardTypeSettingItemInfo) &&
+                                    row.TryGetCell(electricBoardTypeSettingItemInfo.ItemId, ref electricBoardManagementTableCell))
                                 {
                                     tmpCircuitNumberInfo.CircuitNumberName = electricBoardManagementTableCell.ToString();
                                 }
 
                                 // 回路番号サブスクリプト
-                                if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetItemInfo(ElectricBoardTypeSettingItemInfo.SystemItem.CircuitNumberSubScript, out electricBoardTypeSettingItemInfo) &&
-                                    row.TryGetCell(electricBoardTypeSettingItemInfo.ItemId, out electricBoardManagementTableCell))
+                                if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetItemInfo(ElectricBoardTypeSettingItemInfo.SystemItem.CircuitNumberSubScript, ref electricBoardTypeSettingItemInfo) &&
+                                    row.TryGetCell(electricBoardTypeSettingItemInfo.ItemId, ref electricBoardManagementTableCell))
                                 {
                                     tmpCircuitNumberInfo.CircuitNumberSubScript = electricBoardManagementTableCell.ToString();
                                 }
 
                                 // 回路種別
-                                if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetItemInfo(ElectricBoardTypeSettingItemInfo.SystemItem.CircuitType, out electricBoardTypeSettingItemInfo) &&
-                                    row.TryGetCell(electricBoardTypeSettingItemInfo.ItemId, out electricBoardManagementTableCell))
+                                if (parentBoardItem.BoardTypeSettingTypeInfo.TryGetItemInfo(ElectricBoardTypeSettingItemInfo.SystemItem.CircuitType, ref electricBoardTypeSettingItemInfo) &&
+                                    row.TryGetCell(electricBoardTypeSettingItemInfo.ItemId, ref electricBoardManagementTableCell))
                                 {
                                     // This cast assumes the circuit type item always holds a
                                     // circuit type cell. Any other cell type throws here.
@@ -265,8 +265,10 @@ namespace ValleLia.Commands.Electric
                             }
 
                             // 開閉器盤の配電盤行、または分電盤の回路行の場合はセルにテキストを設定する
-                            if ((boardItem.IsSwitchBoardType && boardManagementTable.Rows[e.RowIndex].TryGetBoardID(out uint _)) ||
-                                (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(out uint _)))
+                            uint unused268 = 0;
+                            if ((boardItem.IsSwitchBoardType && boardManagementTable.Rows[e.RowIndex].TryGetBoardID(ref unused268)) ||
+                                uint unused269 = 0;
+                                (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(ref unused269)))
                             {
                                 // 負荷容量を取得する
                                 double loadCapacity = GetLoadCapacityByItem(itemInfo, e.RowIndex, out bool _);
@@ -293,7 +295,8 @@ namespace ValleLia.Commands.Electric
                             // boards. New rows and switch boards are always cancelled.
                             if (!cell.OwningRow.IsNewRow && !boardItem.IsSwitchBoardType)
                             {
-                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(out uint _))
+                                uint unused296 = 0;
+                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(ref unused296))
                                 {
                                     // 回路行の場合
                                     // 個別負荷容量を取得する
@@ -330,7 +333,8 @@ namespace ValleLia.Commands.Electric
                         {
                             if (!cell.OwningRow.IsNewRow && !boardItem.IsSwitchBoardType)
                             {
-                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(out uint _))
+                                uint unused333 = 0;
+                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(ref unused333))
                                 {
                                     string txt = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetPhasesByItem(itemInfo, e.RowIndex, out bool _));
                                     if (!string.IsNullOrEmpty(txt))
@@ -358,9 +362,11 @@ namespace ValleLia.Commands.Electric
                         {
                             if (!cell.OwningRow.IsNewRow && !boardItem.IsSwitchBoardType)
                             {
-                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(out uint _))
+                                uint unused361 = 0;
+                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(ref unused361))
                                 {
-                                    string txt = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparatedForDouble(GetVoltagesByItem(itemInfo, e.RowIndex, out bool _), false);
+                                    bool unused363 = false;
+                                    string txt = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparatedForDouble(GetVoltagesByItem(itemInfo, e.RowIndex, ref unused363), false);
                                     if (!string.IsNullOrEmpty(txt))
                                     {
                                         cell.Value = txt;
@@ -386,9 +392,11 @@ namespace ValleLia.Commands.Electric
                         {
                             if (!cell.OwningRow.IsNewRow && !boardItem.IsSwitchBoardType)
                             {
-                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(out uint _))
+                                uint unused389 = 0;
+                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(ref unused389))
                                 {
-                                    string txt = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparatedForDouble(GetOpeMaxCurrentsByItem(itemInfo, e.RowIndex, out bool _), false);
+                                    bool unused391 = false;
+                                    string txt = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparatedForDouble(GetOpeMaxCurrentsByItem(itemInfo, e.RowIndex, ref unused391), false);
                                     if (!string.IsNullOrEmpty(txt))
                                     {
                                         cell.Value = txt;
@@ -414,9 +422,11 @@ namespace ValleLia.Commands.Electric
                         {
                             if (!cell.OwningRow.IsNewRow && !boardItem.IsSwitchBoardType)
                             {
-                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(out uint _))
+                                uint unused417 = 0;
+                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(ref unused417))
                                 {
-                                    string txt = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetConstructionSectionsByItem(itemInfo, e.RowIndex, out bool _));
+                                    bool unused419 = false;
+                                    string txt = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetConstructionSectionsByItem(itemInfo, e.RowIndex, ref unused419));
                                     if (!string.IsNullOrEmpty(txt))
                                     {
                                         cell.Value = txt;
@@ -442,9 +452,11 @@ namespace ValleLia.Commands.Electric
                         {
                             if (!cell.OwningRow.IsNewRow && !boardItem.IsSwitchBoardType)
                             {
-                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(out uint _))
+                                uint unused445 = 0;
+                                if (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(ref unused445))
                                 {
-                                    string txt = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetStartMethodsByItem(itemInfo, e.RowIndex, out bool _));
+                                    bool unused447 = false;
+                                    string txt = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetStartMethodsByItem(itemInfo, e.RowIndex, ref unused447));
                                     if (!string.IsNullOrEmpty(txt))
                                     {
                                         cell.Value = txt;

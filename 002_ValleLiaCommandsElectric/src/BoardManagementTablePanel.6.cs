@@ -94,7 +94,7 @@ namespace ValleLia.Commands.Electric
 				result = 0;
 				if (targetBoarItem.IsSwitchBoardType)
 				{
-					if (table.Rows[rowIndex].TryGetBoardID(out boardID) == false)
+					if (table.Rows[rowIndex].TryGetBoardID(ref boardID) == false)
 					{
 						return 0;
 					}
@@ -155,7 +155,7 @@ namespace ValleLia.Commands.Electric
 				}
 				if (targetBoarItem.IsDistributionBoardType)
 				{
-					if (table.Rows[rowIndex].TryGetCircuitID(out circuitID) == false)
+					if (table.Rows[rowIndex].TryGetCircuitID(ref circuitID) == false)
 					{
 						return 0;
 					}
@@ -247,7 +247,8 @@ namespace ValleLia.Commands.Electric
 			{
 				// Only an empty row that carries a parent main line ID gets a subtotal. The next
 				// row must hold a board, or the result is 0.
-				if (table.Rows[rowIndex].TryGetParentMainLineID(out uint parentMainLineID) == false)
+				uint parentMainLineID = 0;
+				if (table.Rows[rowIndex].TryGetParentMainLineID(ref parentMainLineID) == false)
 				{
 					return 0.0;
 				}
@@ -258,7 +259,7 @@ namespace ValleLia.Commands.Electric
 
 				uint nextBoardID = 0;
 
-				if (table.Rows[rowIndex + 1].TryGetBoardID(out nextBoardID) == false)
+				if (table.Rows[rowIndex + 1].TryGetBoardID(ref nextBoardID) == false)
 				{
 					return 0.0;
 				}
@@ -273,7 +274,8 @@ namespace ValleLia.Commands.Electric
 						// The loop starts at the empty row itself, which has no board ID, so it is
 						// skipped. Rows without a board ID further down are skipped too and do not
 						// end the scan.
-						if (table.Rows[targetIndex].TryGetBoardID(out uint boardID))
+						uint boardID = 0;
+						if (table.Rows[targetIndex].TryGetBoardID(ref boardID))
 						{
 							ElectricBoardManagementInfoBoardItem boardItem = this.boardManagementInfo.get_BoardItem(boardID);
 							if (boardItem != null)
@@ -328,7 +330,8 @@ namespace ValleLia.Commands.Electric
 			double value = 0;
 			if (selectedBoardItem.IsSwitchBoardType)
 			{
-				if (table.Rows[cell.RowIndex].TryGetBoardID(out uint boardID) == true)
+				uint boardID = 0;
+				if (table.Rows[cell.RowIndex].TryGetBoardID(ref boardID) == true)
 				{
 					value = this.GetLoadCapacityByItem(itemInfo, cell.RowIndex, out isAutoValue);
 				}
@@ -342,7 +345,8 @@ namespace ValleLia.Commands.Electric
 			}
 			else if (selectedBoardItem.IsDistributionBoardType)
 			{
-				if (table.Rows[cell.RowIndex].TryGetCircuitID(out uint circuitID) == true)
+				uint circuitID = 0;
+				if (table.Rows[cell.RowIndex].TryGetCircuitID(ref circuitID) == true)
 				{
 					value = this.GetLoadCapacityByItem(itemInfo, cell.RowIndex, out isAutoValue);
 				}
@@ -451,7 +455,8 @@ namespace ValleLia.Commands.Electric
 				{
 					return result;
 				}
-				if (table.Rows[rowIndex].TryGetCircuitID(out uint circuitID) == false)
+				uint circuitID = 0;
+				if (table.Rows[rowIndex].TryGetCircuitID(ref circuitID) == false)
 				{
 					return result;
 				}
@@ -757,7 +762,8 @@ namespace ValleLia.Commands.Electric
 				{
 					return result;
 				}
-				if (table.Rows[rowIndex].TryGetCircuitID(out uint circuitID) == false)
+				uint circuitID = 0;
+				if (table.Rows[rowIndex].TryGetCircuitID(ref circuitID) == false)
 				{
 					return result;
 				}

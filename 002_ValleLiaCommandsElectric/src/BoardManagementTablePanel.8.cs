@@ -33,7 +33,8 @@ namespace ValleLia.Commands.Electric
                                 // The current start methods are first joined into the same
                                 // comma-separated form as the drop-down text, so the two strings
                                 // can be compared directly.
-                                var beforeText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetStartMethodsByItem(column, cell.RowIndex, out var beforeValid));
+                                bool beforeValid = false;
+                                var beforeText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetStartMethodsByItem(column, cell.RowIndex, ref beforeValid));
                                 // The stored value is rewritten only when the text actually
                                 // differs or the current value could not be read as valid. Even
                                 // so, the backup runs on every close with non-empty text.
@@ -540,7 +541,9 @@ namespace ValleLia.Commands.Electric
                     // A row holding a circuit counts that circuit's machine entities; otherwise a
                     // row holding a board counts the board's. A count of zero shows an empty
                     // string rather than "0".
-                    if (table.Rows[cell.RowIndex].TryGetCircuitID(out var circuitID))
+                    uint boardID = 0;
+                    uint circuitID = 0;
+                    if (table.Rows[cell.RowIndex].TryGetCircuitID(ref circuitID))
                     {
                         // The circuit and board items are used without a null check, so every ID
                         // stored in a row must exist in the management info.
@@ -551,7 +554,7 @@ namespace ValleLia.Commands.Electric
                             text = count.ToString();
                         }
                     }
-                    else if (table.Rows[cell.RowIndex].TryGetBoardID(out var boardID))
+                    else if (table.Rows[cell.RowIndex].TryGetBoardID(ref boardID))
                     {
                         var boardItem = boardManagementInfo.get_BoardItem(boardID);
                         var count = boardItem.MachineEntityList.Count;
@@ -701,7 +704,8 @@ namespace ValleLia.Commands.Electric
                                 {
                                     if (rowIndex < BoardManagementTable.Rows.Count)
                                     {
-                                        if (BoardManagementTable.Rows[rowIndex].TryGetBoardID(out var boardID))
+                                        uint boardID = 0;
+                                        if (BoardManagementTable.Rows[rowIndex].TryGetBoardID(ref boardID))
                                         {
                                             var boardItem = boardManagementInfo.get_BoardItem(boardID);
                                             // A board row cannot move into the target board when
@@ -717,7 +721,7 @@ namespace ValleLia.Commands.Electric
                                 }
 
                                 string errorMessage = null;
-                                if (BoardManagementTable.EnabledTranslateRows(rowIndexList.ToArray(), sourceBoardID, out errorMessage))
+                                if (BoardManagementTable.EnabledTranslateRows(rowIndexList.ToArray(), sourceBoardID, ref errorMessage))
                                 {
                                     uint circuitID = 0;
                                     string parentBoardName = null;
@@ -727,7 +731,7 @@ namespace ValleLia.Commands.Electric
                                     // board.
                                     foreach (var rowIndex in rowIndexList)
                                     {
-                                        if (BoardManagementTable.Rows[rowIndex].TryGetCircuitID(out circuitID))
+                                        if (BoardManagementTable.Rows[rowIndex].TryGetCircuitID(ref circuitID))
                                         {
                                             parentBoardName = null;
                                             if (boardManagementPanel.TryGetDefaultParentBoardName(circuitID, out parentBoardName))

@@ -451,6 +451,18 @@ namespace ValleLia.Commands.Electric
 			IsParallel = 0x100,
 			IsConnect = 0x200,
 			IsExtension = 0x400,
+			// ElectricReplace.5/.8 name the same flags this way: A_xPointyPointSC is "A's x point on B's y point",
+			// _1 is the first shape's end, _2 the second's.
+			A_SPointSPointSC = StartToStart,
+			A_SPointEPointSC = StartToEnd,
+			A_EPointSPointSC = EndToStart,
+			A_EPointEPointSC = EndToEnd,
+			START_1 = StartTo,
+			END_1 = EndTo,
+			START_2 = ToStart,
+			END_2 = ToEnd,
+			CONNECT = IsConnect,
+			PARALLEL = IsParallel,
 		}
 
 

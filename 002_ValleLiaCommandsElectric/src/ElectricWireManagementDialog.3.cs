@@ -27,7 +27,7 @@ namespace ValleLia.Commands.Electric
 			foreach (ElectricBoardClassificationItem itemClass in boardManagementInfo.BoardClassificationItems)
 			{
 				typeInfo = null;
-				if (!boardTypeSetting.TryGetTypeInfo(itemClass.BoardTypeID, out typeInfo))
+				if (!boardTypeSetting.TryGetTypeInfo(itemClass.BoardTypeID, ref typeInfo))
 				{
 					continue;
 				}
@@ -71,19 +71,19 @@ namespace ValleLia.Commands.Electric
 							}
 
 							ElectricBoardManagementSecondaryTableRow rowBranch = itemBoard.BoardManagementSecondaryTable.Rows[idxBranch];
-							uint mainLineIDBranch;
+							uint mainLineIDBranch = default;
 							// A row with a different main-line ID ends this run. A row with no
 							// main-line ID is still taken as a branch of the current one.
-							if (rowBranch.TryGetMainLineID(out mainLineIDBranch) && mainLineIDBranch != mainLineID)
+							if (rowBranch.TryGetMainLineID(ref mainLineIDBranch) && mainLineIDBranch != mainLineID)
 							{
 								break;
 							}
 
-							uint childBoardID;
+							uint childBoardID = default;
 							ElectricBoardManagementInfoBoardItem childBoardItemBoardManagement = null;
 							// A branch row may have no child board, and then the child reference
 							// stays null. The filters below handle that case.
-							if (rowBranch.TryGetBoardID(out childBoardID))
+							if (rowBranch.TryGetBoardID(ref childBoardID))
 							{
 								childBoardItemBoardManagement = boardManagementInfo.get_BoardItem(childBoardID);
 							}
