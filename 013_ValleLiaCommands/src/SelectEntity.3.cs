@@ -73,7 +73,7 @@ public partial class SelectEntity : SelectItem
 		UpdateStatusBarPoint();
 		UpdateToolTip();
 		OnSelectChangedEntity(reset: true);
-		base.Application.MainForm.ReActivateSubForm();
+		Application.MainForm.ReActivateSubForm();
 		if (base.Command != null)
 		{
 			ShowBar();
@@ -279,7 +279,7 @@ public partial class SelectEntity : SelectItem
 		{
 			OnSelectChangedEntity(reset: true);
 		}
-		base.Application.MainForm.ReActivateSubForm();
+		Application.MainForm.ReActivateSubForm();
 		if (base.Command != null)
 		{
 			ShowBar();
@@ -834,7 +834,7 @@ public partial class SelectEntity : SelectItem
 		int count = externalItems.Count;
 		if (items.Count + count > 0 && EnabledMiniBar && Application.SelectEntitySettings.ShowSelectBar)
 		{
-			base.Application.MainForm.SelectBar.Show(GetSelectBarType());
+			Application.MainForm.SelectBar.Show(GetSelectBarType());
 		}
 		GC.KeepAlive(this);
 	}
@@ -843,7 +843,7 @@ public partial class SelectEntity : SelectItem
 	{
 		if (EnabledMiniBar && Application.SelectEntitySettings.ShowSelectBar)
 		{
-			base.Application.MainForm.SelectBar.Hide();
+			Application.MainForm.SelectBar.Hide();
 		}
 		GC.KeepAlive(this);
 	}
