@@ -60,7 +60,7 @@ namespace ValleLia.Commands.Architecture
 
         public override void OnStart()
         {
-            if(Debug.get_Debug("ラバー色表示"))
+            if(Application.get_Debug("ラバー色表示"))
                 this.RubberColorInRubberEntities = true;
 
             this.entities = this.selectEntity.GetEntities();
@@ -79,7 +79,7 @@ namespace ValleLia.Commands.Architecture
 
         public override void OnMovePoint(SelectedPoint tempItem)
         {
-            if (Debug.get_Debug("ラバーOFF"))
+            if (Application.get_Debug("ラバーOFF"))
             {
                 return;
             }

@@ -195,7 +195,7 @@ namespace ValleLia.Commands.Architecture
 
         private bool SetupAutoEnvelope(DbEntities entities)
         {
-            bool isDebug = Debug.get_Debug("UpdateAutoEnvelope");
+            bool isDebug = Application.get_Debug("UpdateAutoEnvelope");
             if (isDebug)
             {
                 // The reported total is the number of pairs, n(n-1)/2; for example, 5 entities

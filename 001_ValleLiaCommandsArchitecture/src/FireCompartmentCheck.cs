@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using ValleLia.Databases;
 using ValleLia.Databases.ExternalReferenceDatabases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.PartsSearchPanel;
+using static ValleLia.Drawing.PartsSearchPanel;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;

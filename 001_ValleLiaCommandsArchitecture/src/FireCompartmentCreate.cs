@@ -2819,6 +2819,22 @@ namespace ValleLia.Commands.Architecture
 			}
 			this.ClearWallRubberColor();
 		}
+		/// <summary>
+		/// Division display: marks the walls and floors that can bound a fire compartment
+		/// (wallEntities) in the rubber fix colour; ClearWallRubberColor takes the colour off again.
+		/// </summary>
+		private void SetWallRubberColor()
+		{
+			this.Document.ReSetEntityFixColor();
+			if (this.wallEntities != null)
+			{
+				foreach (EntityKey key in this.wallEntities)
+				{
+					this.Document.SetEntityFixColor(key.ExternalID, key.EntityID, (short)EntityColor.NODE_COLOR_AT_RUBBER);
+				}
+			}
+			base.SetRedrawLayout();
+		}
 		private void ClearWallRubberColor()
 		{
 			this.Document.ReSetEntityFixColor();

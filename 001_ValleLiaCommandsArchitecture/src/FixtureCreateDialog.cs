@@ -219,7 +219,7 @@ namespace ValleLia.Commands.Architecture
                         {
                             // Only types with a registered image are added, so a missing picture
                             // never makes the add fail.
-                            if (!ReferenceEquals(Application.OtherImages.get_Item("Fixture" + tagFixtureItem.Type), null))
+                            if (!ReferenceEquals(Application.OtherImages["Fixture" + tagFixtureItem.Type], null))
                             {
                                 imageList.Images.Add("Fixture" + tagFixtureItem.Type,
                                     Application.Images.GetOther("Fixture" + tagFixtureItem.Type));
