@@ -75,7 +75,7 @@ namespace ValleLia.Commands.General
 		// リンクの付加情報（リンクパラメータタイプ）
 		private string onLinkParameterType = null;
 		// リンク中のリンクボタンモード
-		private TextCreatePanelTextBox.SelectedDropDownButtons linkModeBak = TextCreatePanelTextBox.SelectedDropDownButtons.EntityLink;
+		private TextCreatePanelTextBox.SelectedDropDownButtons linkModeBak = TextCreatePanelTextBox.SelectedDropDownButtons.Link;
 		// リンク中の図面情報リンク作成中バックアップ
 		private bool createLineBak = false;
 		// リンク中のスポイト処理
