@@ -21,7 +21,7 @@ using ValleLia.Forms.Controls;
 using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
 using ZoneSetting = ValleLia.Tools.ZoneSetting;
 using Viewport = ValleLia.Drawing.Viewport;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using Image = System.Drawing.Image;
 using SingleLineSetting = ValleLia.Tools.SingleLineSetting;
 using RefrigerantSizeSetting = ValleLia.Tools.RefrigerantSizeSetting;

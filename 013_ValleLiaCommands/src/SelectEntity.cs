@@ -14,7 +14,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using SpreadsheetGear;
 using PointF = ValleLia.Math.PointF;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands
 {
