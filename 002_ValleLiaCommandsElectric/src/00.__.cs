@@ -806,7 +806,7 @@ namespace ValleLia.Commands.Electric
                 for (int i = 0; i < table.Rows.Count; ++i)
                 {
                     bool wkResult = false;
-                    double value = GetLoadCapacityByItem(info, i, ref wkResult);
+                    double value = GetLoadCapacityByItem(info, i, out wkResult);
                     if (kVA == false) { value = Calc.Round(value / 1000.0, 3); }
                     sumVA += value;
                 }
@@ -826,7 +826,7 @@ namespace ValleLia.Commands.Electric
                 for (int i = 0; i < table.Rows.Count; ++i)
                 {
                     bool wkResult = false;
-                    double value = GetLoadCapacityByItem(info, i, ref wkResult);
+                    double value = GetLoadCapacityByItem(info, i, out wkResult);
                     if (kW == false) { value = Calc.Round(value / 1000.0, 3); }
                     sumW += value;
                 }

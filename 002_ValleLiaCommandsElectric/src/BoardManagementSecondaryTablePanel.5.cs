@@ -735,7 +735,7 @@ namespace ValleLia.Commands.Electric
                 {
                     // The state flag is passed through every row, so it gathers over the whole
                     // table.
-                    double value = GetLoadCapacityByItem(apparentPowerInfo, row, ref apparentPowerState);
+                    double value = GetLoadCapacityByItem(apparentPowerInfo, row, out apparentPowerState);
                     if (!hasApparentPowerKVA)
                     {
                         // Base-unit values are turned into kilo units and rounded to 3 decimals
@@ -763,7 +763,7 @@ namespace ValleLia.Commands.Electric
             {
                 for (int row = 0; row < table.Rows.Count; row++)
                 {
-                    double value = GetLoadCapacityByItem(activePowerInfo, row, ref activePowerState);
+                    double value = GetLoadCapacityByItem(activePowerInfo, row, out activePowerState);
                     if (!hasActivePowerKW)
                     {
                         // Same rule as above: W is turned into kW per row.

@@ -265,9 +265,9 @@ namespace ValleLia.Commands.Electric
                             }
 
                             // 開閉器盤の配電盤行、または分電盤の回路行の場合はセルにテキストを設定する
+                            uint unused269 = 0;
                             uint unused268 = 0;
                             if ((boardItem.IsSwitchBoardType && boardManagementTable.Rows[e.RowIndex].TryGetBoardID(ref unused268)) ||
-                                uint unused269 = 0;
                                 (boardItem.IsDistributionBoardType && boardManagementTable.Rows[e.RowIndex].TryGetCircuitID(ref unused269)))
                             {
                                 // 負荷容量を取得する

@@ -232,7 +232,7 @@ namespace ValleLia.Commands.Electric
                     {
                         var isValue = false;
                         var oldText = cell.Value.ToString();
-                        var currentText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetPhasesByItem(itemInfo, rowIndex, ref isValue));
+                        var currentText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(GetPhasesByItem(itemInfo, rowIndex, out isValue));
                         // Skips the write only when a value exists and its comma separated display
                         // text matches the input exactly, so a spacing difference still counts as
                         // a change.
@@ -282,7 +282,7 @@ namespace ValleLia.Commands.Electric
                             loadValue = Calc.Round(loadValue, 3);
                             // Unlike the other numeric columns, no history entry is recorded for
                             // capacity values.
-                            if (GetLoadCapacityByItem(itemInfo, rowIndex, ref isValue) != loadValue)
+                            if (GetLoadCapacityByItem(itemInfo, rowIndex, out isValue) != loadValue)
                             {
                                 SetLoadCapacity(boardManagementTable.Rows[cell.RowIndex], itemInfo, loadValue);
                             }
@@ -322,7 +322,7 @@ namespace ValleLia.Commands.Electric
                         if (!checkError)
                         {
                             var isValue = false;
-                            var loadValues = GetLoadCapacityIndividualsByItem(itemInfo, rowIndex, ref isValue);
+                            var loadValues = GetLoadCapacityIndividualsByItem(itemInfo, rowIndex, out isValue);
                             // The KVA and Wa totals are compared in thousandths of the individual
                             // values; e.g. a stored 1500 becomes 1.5 before it is compared with
                             // the input.

@@ -41,7 +41,7 @@ namespace ValleLia.Commands.Electric
 								bool isAutoValue = false;
 
 								string autoText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(
-									this.GetPhasesByItem(settingInfo, cell.RowIndex, ref isAutoValue));
+									this.GetPhasesByItem(settingInfo, cell.RowIndex, out isAutoValue));
 
 								// 自動判別値と同じ文字列が選ばれたときは設定しない
 								if ((isAutoValue

@@ -181,7 +181,7 @@ namespace ValleLia.Commands.Electric
 			// extra length without an error mark.
 			if (string.IsNullOrEmpty(extraLength) == false)
 			{
-				StringConvert.Calculate(extraLength, ref error);
+				StringConvert.Calculate(extraLength, out error);
 			}
 			if (error == true)
 			{
