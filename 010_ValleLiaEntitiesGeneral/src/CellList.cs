@@ -496,7 +496,7 @@ namespace ValleLia.Entities.General
 									ts.LeftRightMargin = 0;
 								}
 								else if(value=="□"){
-									chartForm[rowIndex, cellIndex].Style.Decoration = ValleLia.Primitives.Text.DecorationType.Rectangle;
+									chartForm[rowIndex, cellIndex].Style.Decoration = ValleLia.Primitives.Text.DecorationType.Box;
 									// Only the rectangle decoration gets a margin, a tenth of the
 									// text size. For example, size 5 gives a margin of 0.5. None
 									// and circle reset the margin to 0.

@@ -137,7 +137,19 @@ namespace ValleLia.Entities.General
             set { this.scaling = value; }
         }
 
-        [System.Runtime.CompilerServices.IndexerName("Cells")]
+        /// <summary>
+        /// The get_ form of the cell indexers, as the chart commands call it.
+        /// </summary>
+        public ChartCell get_Cells(int rowIndex, int columnIndex)
+        {
+            return this[rowIndex, columnIndex];
+        }
+
+        public ChartCell get_Cells(ChartCellAddress cellAddress)
+        {
+            return this[cellAddress];
+        }
+
         public ChartCell this[ChartCellAddress cellAddress]
         {
             get { return this[cellAddress.RowIndex, cellAddress.ColumnIndex]; }
@@ -147,7 +159,6 @@ namespace ValleLia.Entities.General
         /// Returns null instead of throwing for a missing grid, a missing row, or any row or column
         /// index out of range.
         /// </summary>
-        [System.Runtime.CompilerServices.IndexerName("Cells")]
         public ChartCell this[int rowIndex, int columnIndex]
         {
             get

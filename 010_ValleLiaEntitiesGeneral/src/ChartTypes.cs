@@ -26,7 +26,10 @@ namespace ValleLia.Entities.General
         Top,
         Distributed,
         JustifyDistributed,
-        CenterAcrossSelection
+        CenterAcrossSelection,
+        DistributedIndent,
+        // the name the chart format dialog uses
+        Non = None
     }
 
     /// <summary>
@@ -43,7 +46,10 @@ namespace ValleLia.Entities.General
         TopLeft,
         TopRight,
         BottomLeft,
-        BottomRight
+        BottomRight,
+        // the names the chart commands use
+        InCell = Inside,
+        None = Non
     }
 
     /// <summary>
