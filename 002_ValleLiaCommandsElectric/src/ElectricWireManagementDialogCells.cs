@@ -79,7 +79,11 @@ namespace ValleLia.Commands.Electric
 
 		private void SetWireConstructDivision(int rowIndex, ConstructDivisionInfo construction, bool update)
 		{
-			wireDisplayRows[rowIndex].WireManagementInfo.ConstructionID = construction != null ? construction.ID : 0;
+			// 施工区は経路ごとに持つので、配線の全経路に同じ施工区を付ける
+			foreach (ElectricWireManagementInfoRoute route in wireDisplayRows[rowIndex].WireManagementInfo.Routes)
+			{
+				route.ConstructionID = construction != null ? construction.ID : 0;
+			}
 			SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.ConstructDivision, rowIndex, GetConstructionDivisionName(construction));
 			if (update == true)
 			{
