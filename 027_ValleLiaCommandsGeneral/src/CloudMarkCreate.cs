@@ -58,7 +58,7 @@ namespace ValleLia.Commands.General
         /// <param name="args">コマンド引数</param>
         /// <param name="selectEntity">対象</param>
         /// <returns>成功したらtrue</returns>
-        public override bool OnInitialize(string[] cmd, string[] args, ValleLia.Entities.General.SelectEntity selectEntity)
+        public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
         {
             selectEntity.Clear();
 
@@ -277,7 +277,7 @@ namespace ValleLia.Commands.General
         /// マウス移動
         /// </summary>
         /// <param name="tempItem">一時カーソル</param>
-        public override void OnMovePoint(ValleLia.Entities.General.SelectedPoint tempItem)
+        public override void OnMovePoint(SelectedPoint tempItem)
         {
             if (this.selectPoint.Count > 0)
             {
@@ -464,7 +464,7 @@ namespace ValleLia.Commands.General
         /// エンテティ座標値設定
         /// </summary>
         /// <param name="tempItem">一時カーソル、Nullのとき選択点を使用</param>
-        private void SetEntity(ValleLia.Entities.General.SelectedPoint tempItem)
+        private void SetEntity(SelectedPoint tempItem)
         {
             // With no points picked there is nothing to draw, and no entity is created.
             if (this.selectPoint.Count == 0)
@@ -494,7 +494,7 @@ namespace ValleLia.Commands.General
             }
 
             var sel = this.selectPoint[0];
-            ValleLia.Entities.General.SelectedPoint sp;
+            SelectedPoint sp;
             if (tempItem != null)
             {
                 sp = tempItem;
@@ -524,8 +524,8 @@ namespace ValleLia.Commands.General
             // 塗
             this.entity.Paint = this.DesignPanel.Paint;
 
-            ValleLia.Math.Vector normal = sp.Normal;
-            ValleLia.Math.Vector ex = sp.Vector;
+            ValleLia.Math.Point normal = sp.Normal;
+            ValleLia.Math.Point ex = sp.Vector;
 
             // マークサイズ
             var markSize = panel.MarkSize;

@@ -68,7 +68,7 @@ namespace ValleLia.Commands.General {
         /// <param name="args">引数</param>
         /// <param name="selectEntity">選択エンティティ</param>
         /// <returns>初期化できた場合はtrue、其れ以外はfalse</returns>
-        public override bool OnInitialize(string[] cmd, string[] args, ValleLia.Entities.SelectEntity selectEntity) {
+        public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity) {
             // Records whether entities were already selected when the command began; the selection
             // itself is cleared further down, so only this flag survives.
             this.ObjectStart = (selectEntity.Count > 0);

@@ -35,7 +35,7 @@ namespace ValleLia.Commands.General {
         /// <param name="args">引数</param>
         /// <param name="selectEntity">選択エンティティ</param>
         /// <returns>初期化できた場合はtrue、其れ以外はfalse</returns>
-        public override bool OnInitialize(string[] cmd, string[] args, ValleLia.Entities.SelectEntity selectEntity) {
+        public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity) {
             // Clears any incoming selection so that it does not carry over into point placement.
             selectEntity.Clear();
             this.AddLayerPanel(LayerPanelValueType.StructureCreate, "図形");

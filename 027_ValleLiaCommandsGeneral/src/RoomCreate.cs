@@ -17,7 +17,6 @@ using static ValleLia.Application;
 using Point = ValleLia.Math.Point;
 using Message = ValleLia.Application.Message;
 using Layer = ValleLia.Drawing.Layer;
-using Point = ValleLia.Entities.General.Point;
 using Viewport = ValleLia.Drawing.Viewport;
 using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
@@ -83,7 +82,7 @@ namespace ValleLia.Commands.General
 		/// <param name="selectEntity">選択アイテム</param>
 		/// <returns>初期化が正常に動作した場合は TRUE、ユーザーが中断した場合は FALSE
 		/// </returns>
-		public override bool OnInitialize(string[] cmd, string[] args, ValleLia.Databases.SelectEntity selectEntity)
+		public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
 		{
 			selectEntity.Clear();
 			this.selectPoint = new SelectPoint { SelectMode = SelectPoint.SelectModeFlags.PlanPoint | SelectPoint.SelectModeFlags.PlanLine, };
