@@ -3,6 +3,7 @@ using ValleLia.Tools;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Electric
 {

@@ -11,6 +11,7 @@ namespace ValleLia.Commands.Electric
 
 	using Application = ValleLia.Application;
 	using StringCollection = System.Collections.Specialized.StringCollection;
+	using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 
 	public partial class BoardTypeSettingPanel : UserControl ,ILocalSettingsPanel,ILocalSettingsPanelInvalidSetting

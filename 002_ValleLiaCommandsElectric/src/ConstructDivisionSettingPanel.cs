@@ -356,7 +356,7 @@ namespace ValleLia.Commands.Electric
                     }
                     else
                     {
-                        offsetHeight  = "+" + Math.Abs(info.FloorHeight).ToString();
+                        offsetHeight  = "+" + System.Math.Abs(info.FloorHeight).ToString();
                     }
                     heightStr = "Floor height " + offsetHeight;
                 }
@@ -396,7 +396,7 @@ namespace ValleLia.Commands.Electric
                 }
                 else
                 {
-                    offsetHeight = "+" + Math.Abs(info.FloorHeight).ToString();
+                    offsetHeight = "+" + System.Math.Abs(info.FloorHeight).ToString();
                 }
                 heightStr = "Floor height " + offsetHeight;
             }
@@ -431,7 +431,7 @@ namespace ValleLia.Commands.Electric
                     }
                     else
                     {
-                        offsetHeight = "+" + Math.Abs(info.FloorHeight).ToString();
+                        offsetHeight = "+" + System.Math.Abs(info.FloorHeight).ToString();
                     }
                     heightStr = "Floor height " + offsetHeight;
                 }

@@ -624,7 +624,7 @@ namespace ValleLia.Commands.Electric
         {
             get
             {
-                int result = (int)Math.Round(this.itemHeight);
+                int result = (int)System.Math.Round(this.itemHeight);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -642,7 +642,7 @@ namespace ValleLia.Commands.Electric
         {
             get
             {
-                int result = (int)Math.Round(this.itemMarkWidth);
+                int result = (int)System.Math.Round(this.itemMarkWidth);
                 GC.KeepAlive(this);
                 return result;
             }

@@ -224,7 +224,7 @@ namespace ValleLia.Commands.Electric
 			wireRows.Clear();
 			// Pads the grid with blank entries: at least 50 rows in total, and always 30 spare
 			// rows beyond the stored entries. With 40 stored entries there are 70 rows.
-			int count =  Math.Max(wireManagementInfos.Count + 30, 50);
+			int count =  System.Math.Max(wireManagementInfos.Count + 30, 50);
 			for (int i = 0; i < count; ++i)
 			{
 				WireRow wireRow = new WireRow();

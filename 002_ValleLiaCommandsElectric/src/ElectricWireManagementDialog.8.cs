@@ -216,7 +216,7 @@ namespace ValleLia.Commands.Electric
                         // edge shifts by min(index, remainder). With width 23 and 4 shapes the
                         // left edges are X, X+6, X+12 and X+18, and the slots cover exactly 23
                         // pixels with no gap.
-                        var left = Math.Min(index, remainder) + bounds.X + x;
+                        var left = System.Math.Min(index, remainder) + bounds.X + x;
                         var width = (index < remainder) ? eachWidth + 1 : eachWidth;
                         var diagramBounds = new Rectangle(
                             left,
@@ -309,8 +309,8 @@ namespace ValleLia.Commands.Electric
                     // of the height. It is never smaller than 1.5 line widths, so narrow cells
                     // still show a box.
                     var valvavanSize = (float)(bounds.Width * 0.5d - (lineWidth * 3d));
-                    var boxSize = Math.Max(
-                        Math.Min((float)(bounds.Height / 3d * 2d), valvavanSize),
+                    var boxSize = System.Math.Max(
+                        System.Math.Min((float)(bounds.Height / 3d * 2d), valvavanSize),
                         lineWidth * 1.5f);
                     var half = boxSize * 0.5;
                     var left2 = (float)(center.X - half);

@@ -388,7 +388,7 @@ namespace ValleLia.Commands.Electric
             // Caps the saved history at 20. With 25 names only indexes 0 to 19 are written and the
             // count is 20. Keys from an earlier longer save stay behind, but the count keeps them
             // from being read.
-            var count = Math.Min(circuitNumberNameHistories.Count, 20);
+            var count = System.Math.Min(circuitNumberNameHistories.Count, 20);
             var paramCircuitNumberNameHistoriesCount = CmdParamName + ".CircuitNumberNameHistoriesCount";
             Parameters.set_Int32(paramCircuitNumberNameHistoriesCount, count);
             for (var i = 0; i < count; i++)
