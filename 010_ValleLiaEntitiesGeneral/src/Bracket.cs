@@ -41,7 +41,13 @@ namespace ValleLia.Entities.General
 			/// <summary>
 			/// 吊り金物
 			/// </summary>
-			HandingHardware
+			HandingHardware,
+
+			/// <summary>
+			/// 受け替え用 / パイプシャフト用 (the kinds the create panel offers)
+			/// </summary>
+			Transfer,
+			PipeChase
 		}
 
 		private BracketType type;

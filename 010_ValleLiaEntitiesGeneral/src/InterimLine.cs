@@ -46,6 +46,9 @@ namespace ValleLia.Entities.General
             XLine = 0,
             /// <summary>線分</summary>
             Line = 1,
+            // the names the commands use
+            Xline = XLine,
+            Normal = XLine,
         }
 
         #endregion

@@ -33,7 +33,9 @@ namespace ValleLia.Entities.General
 			/// <summary>リブプレート（四角）</summary>
 			RibRectangle = 1,
 			/// <summary>リブプレート（三角）</summary>
-			RibTriangle = 2
+			RibTriangle = 2,
+			/// <summary>プレート (the plate the create command places)</summary>
+			Plate = 3
 		}
 
 		/// <summary>
