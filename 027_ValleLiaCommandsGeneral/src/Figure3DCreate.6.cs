@@ -14,7 +14,6 @@ using Point = ValleLia.Math.Point;
 using CylinderHalf = ValleLia.Entities.General.CylinderHalf;
 using EllipsoidHalf = ValleLia.Entities.General.EllipsoidHalf;
 using Lens = ValleLia.Entities.General.Lens;
-using Point = ValleLia.Entities.General.Point;
 using Sphere = ValleLia.Entities.General.Sphere;
 
 namespace ValleLia.Commands.General
