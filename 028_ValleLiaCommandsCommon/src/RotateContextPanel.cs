@@ -21,6 +21,7 @@ using ValleLia.Commands.Parts;
 using ValleLia.Forms.Controls;
 using Message = System.Windows.Forms.Message;
 using Point = ValleLia.Math.Point;
+using ApplicationBase = ValleLia.Application;
 
 
 namespace ValleLia.Commands.Common
