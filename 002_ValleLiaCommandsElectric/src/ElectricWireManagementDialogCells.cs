@@ -2,6 +2,10 @@
 
 using System;
 using System.Windows.Forms;
+using ValleLia.Drawing;
+using ValleLia.Entities;
+using ValleLia.Entities.Facility;
+using Layer = ValleLia.Drawing.Layer;
 using ValleLia.Tools;
 
 #endregion
@@ -89,6 +93,172 @@ namespace ValleLia.Commands.Electric
 			{
 				UpdatedWireRow(rowIndex);
 			}
+		}
+
+		private void SetMainLineBranchNumber(int rowIndex, string number, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.Number = number;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineBranchColumnIndex, rowIndex, number);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLineMaterial(int rowIndex, string material, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.Material = material;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineMaterialColumnIndex, rowIndex, material);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLineSize(int rowIndex, string size, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.Size = size;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineSizeColumnIndex, rowIndex, size);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLinePipe(int rowIndex, string pipe, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.Pipe = pipe;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLinePipeColumnIndex, rowIndex, pipe);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLineRemark(int rowIndex, string remark, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.Remark = remark;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineRemarkColumnIndex, rowIndex, remark);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		/// <summary>
+		/// 配線の SetWireExtraLength と同じ規則: 計算できない式は保存せず、セルに文字を残してエラー印を付ける
+		/// </summary>
+		private void SetMainLineExtraLength(int rowIndex, string extraLength, bool update)
+		{
+			bool error = false;
+
+			if (string.IsNullOrEmpty(extraLength) == false)
+			{
+				StringConvert.Calculate(extraLength, out error);
+			}
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.ExtraLengthExpression = error ? "" : extraLength;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineExtraLengthColumnIndex, rowIndex, extraLength);
+			SetDataGridViewCellError(mainLineDataGridView, MainLineExtraLengthColumnIndex, rowIndex, error);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLineStartEntity(int rowIndex, EntityKey entity, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.StartExternalID = entity.ExternalID;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.StartEntityID = entity.EntityID;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.StartPoint = null;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineStartColumnIndex, rowIndex, GetEdgeEntityName(entity));
+			SetDataGridViewCellError(mainLineDataGridView, MainLineStartColumnIndex, rowIndex, false);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLineEndEntity(int rowIndex, EntityKey entity, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndExternalID = entity.ExternalID;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndEntityID = entity.EntityID;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndPoint = null;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineEndColumnIndex, rowIndex, GetEdgeEntityName(entity));
+			SetDataGridViewCellError(mainLineDataGridView, MainLineEndColumnIndex, rowIndex, false);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLineStartEntity(int rowIndex, FacilityEntity entity, bool update)
+		{
+			SetMainLineStartEntity(rowIndex, entity != null ? entity.EntityKey : EntityKey.Empty, update);
+		}
+
+		private void SetMainLineEndEntity(int rowIndex, FacilityEntity entity, bool update)
+		{
+			SetMainLineEndEntity(rowIndex, entity != null ? entity.EntityKey : EntityKey.Empty, update);
+		}
+
+		/// <summary>
+		/// 入力された盤名で始点を付ける。見つからない名前は配線と同じくエラー印付きで残し、始点は外す。
+		/// </summary>
+		private void SetMainLineStartEntity(int rowIndex, string elBoardName, bool update)
+		{
+			FacilityEntity elBoard = string.IsNullOrEmpty(elBoardName) ? null : FindElBoard(elBoardName);
+			if (elBoard != null || string.IsNullOrEmpty(elBoardName))
+			{
+				SetMainLineStartEntity(rowIndex, elBoard, update);
+				return;
+			}
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.StartExternalID = 0;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.StartEntityID = 0;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.StartPoint = null;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineStartColumnIndex, rowIndex, elBoardName);
+			SetDataGridViewCellError(mainLineDataGridView, MainLineStartColumnIndex, rowIndex, true);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLineEndEntity(int rowIndex, string elBoardName, bool update)
+		{
+			FacilityEntity elBoard = string.IsNullOrEmpty(elBoardName) ? null : FindElBoard(elBoardName);
+			if (elBoard != null || string.IsNullOrEmpty(elBoardName))
+			{
+				SetMainLineEndEntity(rowIndex, elBoard, update);
+				return;
+			}
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndExternalID = 0;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndEntityID = 0;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndPoint = null;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineEndColumnIndex, rowIndex, elBoardName);
+			SetDataGridViewCellError(mainLineDataGridView, MainLineEndColumnIndex, rowIndex, true);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		/// <summary>
+		/// 幹線の長さを図層の配線方法 (直角かどうか) で計算し直す。UpdateWireLength と同じ規則。
+		/// </summary>
+		private void UpdateMainLineLength(int rowIndex)
+		{
+			Layer layer = mainLineDisplayRows[rowIndex].DraftLayer;
+			string layerName = layer != null ? GetLayerName(layer) : GetLayerName(mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.LayerID);
+			bool isRight = IsRightAngleRouting(layerName);
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineLengthColumnIndex, rowIndex, GetLengthText(mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem, isRight));
+		}
+
+		/// <summary>
+		/// 幹線の行を変えた設定がすべて通る。端点・経路・余長・図層のどれが変わっても長さを計算し直す。
+		/// </summary>
+		private void UpdatedMainLine(int rowIndex)
+		{
+			UpdateMainLineLength(rowIndex);
 		}
 	}
 }
