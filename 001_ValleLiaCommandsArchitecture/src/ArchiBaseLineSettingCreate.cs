@@ -5,7 +5,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Commands;
 using ValleLia.Math;
-using ValleLia.Math.View;
+using static ValleLia.Math.View;
 using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;

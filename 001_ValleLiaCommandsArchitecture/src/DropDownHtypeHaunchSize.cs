@@ -4,10 +4,11 @@ namespace ValleLia.Commands.Architecture
     using System.ComponentModel;
     using System.Windows.Forms;
     using static ValleLia.Application;
-    using ValleLia.Entities.Architecture.ABeam;
+    using static ValleLia.Entities.Architecture.ABeam;
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;
     using ValleLia.Tools;
+    using HaunchStyle = ValleLia.Entities.Architecture.ABeam.HaunchStyle;
 
     public class DropDownHtypeHaunchSize : Form, IMoveFocusByEnterKey
     {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ValleLia.Databases;
-using ValleLia.Databases.ExternalReferenceDatabases;
+using static ValleLia.Databases.ExternalReferenceDatabases;
 using ValleLia.Drawing;
 using static ValleLia.Drawing.PartsSearchPanel;
 using ValleLia.Entities;
