@@ -24,7 +24,7 @@ namespace ValleLia.Entities.Facility {
 		/// 設定を読み込みます。
 		/// </summary>
 		/// <param name="setting">設定</param>
-		public void LoadSetting(SingleLineSetting setting)
+		public void LoadSetting(ValleLia.Tools.SingleLineSetting setting)
 		{
 			this.singleLineSetting.Copy(setting);
 
@@ -76,7 +76,7 @@ namespace ValleLia.Entities.Facility {
 		/// 設定を保存します。
 		/// </summary>
 		/// <param name="setting">設定</param>
-		public void SaveSetting(SingleLineSetting setting)
+		public void SaveSetting(ValleLia.Tools.SingleLineSetting setting)
 		{
 			// The control values must be written into the data before MultipleData runs, because
 			// the scaling reads the edited base sizes from symbolSizeDic.
@@ -117,7 +117,7 @@ namespace ValleLia.Entities.Facility {
 		/// <param name="filename">ファイル名</param>
 		public void Import(string filename)
 		{
-			SingleLineSetting setting=new SingleLineSetting();
+			ValleLia.Tools.SingleLineSetting setting=new ValleLia.Tools.SingleLineSetting();
 			// If Load fails, the panel keeps its current values and nothing is reported.
 			if ( setting.Load( filename ) )
 			{
@@ -131,7 +131,7 @@ namespace ValleLia.Entities.Facility {
 		/// <param name="filename">ファイル名</param>
 		public void Export(string filename)
 		{
-			SingleLineSetting setting=new SingleLineSetting();
+			ValleLia.Tools.SingleLineSetting setting=new ValleLia.Tools.SingleLineSetting();
 			// SaveSetting also runs MultipleData, so exporting updates the panel's scaling
 			// baselines as a side effect.
 			this.SaveSetting( setting );
@@ -329,10 +329,10 @@ namespace ValleLia.Entities.Facility {
 			}
 
 			// 隠蔽マーク:配管記入
-			this.singleLineSetting.PipeHideMark = (SingleLineSetting.HideMarkType)this.imageComboBoxPipeHideMark.SelectedIndex;
+			this.singleLineSetting.PipeHideMark = (ValleLia.Tools.SingleLineSetting.HideMarkType)this.imageComboBoxPipeHideMark.SelectedIndex;
 
 			// 隠蔽マーク:ダクト記入
-			this.singleLineSetting.DuctHideMark = (SingleLineSetting.HideMarkType)this.imageComboBoxDuctHideMark.SelectedIndex;
+			this.singleLineSetting.DuctHideMark = (ValleLia.Tools.SingleLineSetting.HideMarkType)this.imageComboBoxDuctHideMark.SelectedIndex;
 
 			// ソケット表示
 			this.singleLineSetting.SocketDisplay = this.checkBoxSocketDisplay.Checked;

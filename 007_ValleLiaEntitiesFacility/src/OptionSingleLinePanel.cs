@@ -23,7 +23,7 @@ namespace ValleLia.Entities.Facility
         /// This field has no initializer, so it stays null until code assigns it. Anything that
         /// reads it before then must allow for null.
         /// </summary>
-        private SingleLineSetting singleLineSetting;
+        private ValleLia.Tools.SingleLineSetting singleLineSetting;
 
         /// <summary>
         ///     制袖サイズ一覧

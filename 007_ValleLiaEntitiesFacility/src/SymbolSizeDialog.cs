@@ -37,14 +37,14 @@ namespace ValleLia.Entities.Facility
 		///</summary>
 		private System.ComponentModel.Container components;
 
-		private SingleLineSetting setting;
+		private ValleLia.Tools.SingleLineSetting setting;
 
 		/// <summary>
 		/// If anything in construction throws, the form is disposed before the exception is
 		/// rethrown, so no half-built window handle is left behind and the caller never gets an
 		/// instance.
 		/// </summary>
-		public SymbolSizeDialog(SingleLineSetting setting)
+		public SymbolSizeDialog(ValleLia.Tools.SingleLineSetting setting)
 		{
 			
 			try
