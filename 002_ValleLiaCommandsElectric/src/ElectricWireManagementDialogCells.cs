@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
+using ValleLia.Math;
 using Layer = ValleLia.Drawing.Layer;
 using ValleLia.Tools;
 
