@@ -7,6 +7,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using Layer = ValleLia.Drawing.Layer;
+using Point = ValleLia.Math.Point;
 using ValleLia.Tools;
 
 #endregion
@@ -260,6 +261,89 @@ namespace ValleLia.Commands.Electric
 		private void UpdatedMainLine(int rowIndex)
 		{
 			UpdateMainLineLength(rowIndex);
+		}
+
+		private void SetMainLineStartPoint(int rowIndex, Point? point, bool update)
+		{
+			// 点を付けると始点の要素は外れる (SetWireStartPoint と同じ)
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.StartExternalID = 0;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.StartEntityID = 0;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.StartPoint = point;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineStartColumnIndex, rowIndex, GetPointText(point));
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLineEndPoint(int rowIndex, Point? point, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndExternalID = 0;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndEntityID = 0;
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndPoint = point;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineEndColumnIndex, rowIndex, GetPointText(point));
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		/// <summary>
+		/// 登録済みの図層を ID で付ける。下書きの図層は外す。
+		/// </summary>
+		private void SetWireLayer(int rowIndex, uint layerID, bool update)
+		{
+			wireDisplayRows[rowIndex].WireManagementInfo.LayerID = layerID;
+			wireDisplayRows[rowIndex].DraftLayer = null;
+			SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.Layer, rowIndex, GetLayerName(layerID));
+			if (update == true)
+			{
+				UpdatedWireRow(rowIndex);
+			}
+		}
+
+		private void SetWireLayer(int rowIndex, Layer layer, bool update)
+		{
+			SetWireLayer(rowIndex, layer != null ? layer.ID : 0, update);
+		}
+
+		/// <summary>
+		/// まだ図面にない図層を下書きとして付ける。下書きは保存済みの図層 ID より優先される (UpdateWireLength)。
+		/// </summary>
+		private void SetWireDraftLayer(int rowIndex, Layer layer, bool update)
+		{
+			wireDisplayRows[rowIndex].DraftLayer = layer;
+			SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.Layer, rowIndex, GetLayerName(layer));
+			if (update == true)
+			{
+				UpdatedWireRow(rowIndex);
+			}
+		}
+
+		private void SetMainLineLayer(int rowIndex, uint layerID, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.LayerID = layerID;
+			mainLineDisplayRows[rowIndex].DraftLayer = null;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineLayerColumnIndex, rowIndex, GetLayerName(layerID));
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		private void SetMainLineLayer(int rowIndex, Layer layer, bool update)
+		{
+			SetMainLineLayer(rowIndex, layer != null ? layer.ID : 0, update);
+		}
+
+		private void SetMainLineDraftLayer(int rowIndex, Layer layer, bool update)
+		{
+			mainLineDisplayRows[rowIndex].DraftLayer = layer;
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineLayerColumnIndex, rowIndex, GetLayerName(layer));
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
 		}
 	}
 }
