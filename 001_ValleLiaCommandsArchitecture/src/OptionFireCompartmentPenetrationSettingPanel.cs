@@ -464,6 +464,52 @@ namespace ValleLia.Commands.Architecture
             return path;
         }
 
+        private static string GetTargetStructureName(FireCompartmentPenetrationItem.TargetInfo targetInfo)
+        {
+            return targetInfo.TargetStructure.ToString();
+        }
+
+        /// <summary>
+        /// Copies the dialog's values into item, the reverse of the dialog's Initialize.
+        /// </summary>
+        private static void SetItemFromDialog(FireCompartmentPenetrationItem item, OptionFireCompartmentPenetrationAddDialog dialog)
+        {
+            item.Target.CompartmentType = dialog.CompartmentType;
+            item.Target.TargetStructure = dialog.TargetStructure;
+            item.Target.StructureMaterial = dialog.StructureMaterial;
+            item.Target.FloorThickness = dialog.FloorThickness;
+            item.Target.TargetKind = dialog.TargetKind;
+            item.Target.Purpose = dialog.Purpose;
+            item.Target.TargetMaterial = dialog.TargetMaterial;
+            item.Target.Size = dialog.Size;
+            item.Penetration.Parts = Tuple.Create(dialog.PartsClassification, dialog.Parts, dialog.PartsCertificationNumber);
+            item.Penetration.MaterialPath = dialog.MaterialPath;
+            item.Penetration.Length = dialog.Length;
+            item.Penetration.Damper = dialog.Damper;
+            item.Penetration.DamperLength = dialog.DamperLength;
+        }
+
+        /// <summary>
+        /// Adds a row for item after the last row of its group (same structure and kind), or at
+        /// the end when the group has no row yet, and returns the row's index.
+        /// </summary>
+        private int AddItem(FireCompartmentPenetrationItem item)
+        {
+            int row = dataGridView.Rows.Count;
+            for (int i = dataGridView.Rows.Count - 1; i >= 0; i--)
+            {
+                var other = dataGridView.Rows[i].Tag as FireCompartmentPenetrationItem;
+                if (other != null && other.Target.TargetStructure == item.Target.TargetStructure && other.Target.TargetKind == item.Target.TargetKind)
+                {
+                    row = i + 1;
+                    break;
+                }
+            }
+            dataGridView.Rows.Insert(row, new object[] { });
+            SetRow(row, item);
+            return row;
+        }
+
         /// <summary>
         /// The column order here must match the order of columns in the designer: compartment type,
         /// structure, kind, purpose, material, size, part, penetration material, length, damper and
