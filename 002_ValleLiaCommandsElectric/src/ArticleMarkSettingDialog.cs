@@ -216,7 +216,7 @@ namespace ValleLia.Commands.Electric
                 // The division setting and the patterns are loaded into clones, so a failed or
                 // partial load leaves the panel's own settings untouched. They are assigned back
                 // only when something was read and it differs.
-                Tools.ConstructDivisionSetting constructDivisionSetting = this.ConstructDivisionSetting.Clone();
+                ValleLia.Tools.ConstructDivisionSetting constructDivisionSetting = this.ConstructDivisionSetting.Clone();
                 CustomPatterns customPatterns = this.CustomPatterns.Clone();
                 if (constructDivisionSetting.Load(openFileDialog.FileName, customPatterns, "ArtileMark.", usedIDs))
                 {
@@ -336,7 +336,7 @@ namespace ValleLia.Commands.Electric
                 return;
             }
 
-            Tools.ConstructDivisionSetting constuctDivisionSetting = new Tools.ConstructDivisionSetting();
+            ValleLia.Tools.ConstructDivisionSetting constuctDivisionSetting = new ValleLia.Tools.ConstructDivisionSetting();
             CustomPatterns patterns = this.CustomPatterns.Clone();
             bool result = constuctDivisionSetting.Load(Directories.LocalDataFiles + "ConstructDivisionSetting.dat", patterns, customPatterns);
             if (result == false)
@@ -368,11 +368,11 @@ namespace ValleLia.Commands.Electric
                             copyIDs.Add(source.ID);
                     }
                 }
-                Tools.ConstructDivisionSetting divisionSetting = constuctDivisionSetting.GetRange(copyIDs);
+                ValleLia.Tools.ConstructDivisionSetting divisionSetting = constuctDivisionSetting.GetRange(copyIDs);
                 UInt32Dictionary idMap1 = new UInt32Dictionary();
                 // idMap1 receives the new ID assigned to each copied division. Marks whose
                 // division was not copied keep their original ConstructionID.
-                this.ConstructDivisionSetting.AddRange(divisionSetting, Tools.ConstructDivisionSetting.AdditionMode.OverWrite, new Int16Dictionary(), idMap1);
+                this.ConstructDivisionSetting.AddRange(divisionSetting, ValleLia.Tools.ConstructDivisionSetting.AdditionMode.OverWrite, new Int16Dictionary(), idMap1);
 
                 foreach (ArticleMarkInfo articleInfo in fileData.Infos.Values)
                 {
@@ -543,7 +543,7 @@ namespace ValleLia.Commands.Electric
         /// 本数記号マスタをCSVファイルに保存する
         /// </summary>
         /// <param name="fileName"></param>
-        private void SaveArticleMarksCsv(string fileName, Tools.ConstructDivisionSetting constructSetting)
+        private void SaveArticleMarksCsv(string fileName, ValleLia.Tools.ConstructDivisionSetting constructSetting)
         {
             // The debug dump is written in UTF-8. The wiring material CSV below uses Shift_JIS.
             System.IO.StreamWriter sr = new System.IO.StreamWriter(fileName, false, System.Text.Encoding.UTF8);
@@ -760,7 +760,7 @@ namespace ValleLia.Commands.Electric
             set { this.panel.SelectedGroupID = value; }
         }
 
-        public Tools.ConstructDivisionSetting ConstructDivisionSetting
+        public ValleLia.Tools.ConstructDivisionSetting ConstructDivisionSetting
         {
             get { return this.panel.ConstructDivisionSetting; }
             set { this.panel.ConstructDivisionSetting = value.Clone(); }

@@ -69,7 +69,7 @@ namespace ValleLia.Commands.Electric
 		private string firstName;
 		private string firstGroupName;
 
-		private Tools.ConstructDivisionSetting constructDivisionSetting;
+		private ValleLia.Tools.ConstructDivisionSetting constructDivisionSetting;
 
 		// patterns
 		private PatternsEx patterns;
@@ -578,7 +578,7 @@ namespace ValleLia.Commands.Electric
 			}
 		}
 
-		public Tools.ConstructDivisionSetting ConstructDivisionSetting {
+		public ValleLia.Tools.ConstructDivisionSetting ConstructDivisionSetting {
 			get {
 				return this.constructDivisionSetting;
 			}

@@ -40,7 +40,7 @@ namespace ValleLia.Commands.Electric
     private UInt32Collection usingIDs;
     private UInt32Collection materialUsingIDs;
     private Dictionary<ArticleMarkDetail, HashSet<uint>> detailOverriddenIDs;
-    private Tools.ConstructDivisionSetting constructDivisionSetting;
+    private ValleLia.Tools.ConstructDivisionSetting constructDivisionSetting;
 
     private PatternsEx patterns;
     private CustomPatterns customPatterns;
@@ -373,7 +373,7 @@ namespace ValleLia.Commands.Electric
     /// <summary>
     /// 本数符号設定で使用する施工分割設定を取得、設定します。
     /// </summary>
-    public Tools.ConstructDivisionSetting ConstructDivisionSetting
+    public ValleLia.Tools.ConstructDivisionSetting ConstructDivisionSetting
     {
       get
       {
@@ -475,7 +475,7 @@ namespace ValleLia.Commands.Electric
     /// </summary>
     /// <param name="oldsetting">削除/置換対象</param>
     /// <param name="newsetting">置き換え先</param>
-    public virtual void ReplaceConstructID(Tools.ConstructDivisionSetting oldsetting, Tools.ConstructDivisionSetting newsetting)
+    public virtual void ReplaceConstructID(ValleLia.Tools.ConstructDivisionSetting oldsetting, ValleLia.Tools.ConstructDivisionSetting newsetting)
     {
       //施工分割の名称を取得
       ArticleMarkSetting articleMarkSettingReplate = this.ArticleMarkSetting.Clone();

@@ -14,7 +14,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
 using static ValleLia.Application;
 using Point = ValleLia.Math.Point;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Electric
 {

@@ -16,7 +16,7 @@ using ValleLia.Tools;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using Image = System.Drawing.Image;
 using Point = ValleLia.Math.Point;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = System.Drawing.Rectangle;
 using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric

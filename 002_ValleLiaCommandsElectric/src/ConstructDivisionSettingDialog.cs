@@ -75,7 +75,7 @@ namespace ValleLia.Commands.Electric
         /// <summary>
         /// Gets or sets definition of setting
         /// </summary>
-        public Tools.ConstructDivisionSetting ConstructDivisionSetting
+        public ValleLia.Tools.ConstructDivisionSetting ConstructDivisionSetting
         {
             get
             {
@@ -257,7 +257,7 @@ namespace ValleLia.Commands.Electric
 
             // Remembers the chosen folder so the next open or save dialog starts there.
             Parameters.set_String(SaveFolder, System.IO.Path.GetDirectoryName(openFileDialog.FileName));
-            Tools.ConstructDivisionSetting tmpSetting = new Tools.ConstructDivisionSetting();
+            ValleLia.Tools.ConstructDivisionSetting tmpSetting = new ValleLia.Tools.ConstructDivisionSetting();
             bool readCheck = false;
             // A false result here means the file could not be read as a setting at all. A true
             // result with readCheck set means at least one name matches an installation method
@@ -289,7 +289,7 @@ namespace ValleLia.Commands.Electric
                         // default setting file before merging.
                         if (2 > tmpSetting.LoadVersion)
                         {
-                            Tools.ConstructDivisionSetting tempDiv = new Tools.ConstructDivisionSetting();
+                            ValleLia.Tools.ConstructDivisionSetting tempDiv = new ValleLia.Tools.ConstructDivisionSetting();
                             tempDiv.Load(Directories.DefaultLocalDataFiles + c_fileName);
                             tmpSetting.Convert(tempDiv);
                         }
@@ -313,7 +313,7 @@ namespace ValleLia.Commands.Electric
 
                         if (2 > tmpSetting.LoadVersion)
                         {
-                            Tools.ConstructDivisionSetting tempDiv = new Tools.ConstructDivisionSetting();
+                            ValleLia.Tools.ConstructDivisionSetting tempDiv = new ValleLia.Tools.ConstructDivisionSetting();
                             tempDiv.Load(Directories.DefaultLocalDataFiles + c_fileName);
                             tmpSetting.Convert(tempDiv);
                         }
@@ -394,7 +394,7 @@ namespace ValleLia.Commands.Electric
                     return;
                 }
 
-                Tools.ConstructDivisionSetting tempSetting = new Tools.ConstructDivisionSetting();
+                ValleLia.Tools.ConstructDivisionSetting tempSetting = new ValleLia.Tools.ConstructDivisionSetting();
                 var customPatterns = this.CustomPatterns.Clone();
                 // The local setting file is tried first and the shipped default is the fallback;
                 // an error appears only when both fail.
@@ -439,7 +439,7 @@ namespace ValleLia.Commands.Electric
                     return;
                 }
 
-                Tools.ConstructDivisionSetting tempSetting = new Tools.ConstructDivisionSetting();
+                ValleLia.Tools.ConstructDivisionSetting tempSetting = new ValleLia.Tools.ConstructDivisionSetting();
                 // Starts from the stored defaults (local first, then the shipped file) and merges
                 // the dialog's entries into them with TargetLeaveBack, so entries not in the
                 // dialog stay.
@@ -448,7 +448,7 @@ namespace ValleLia.Commands.Electric
                     tempSetting.Load(Directories.DefaultLocalDataFiles + c_fileName);
                 }
 
-                tempSetting.AddRange(this.ConstructDivisionSetting, Tools.ConstructDivisionSetting.AdditionMode.TargetLeaveBack);
+                tempSetting.AddRange(this.ConstructDivisionSetting, ValleLia.Tools.ConstructDivisionSetting.AdditionMode.TargetLeaveBack);
                 // The clone is taken before Save can modify baseCustomPatterns; the pattern file
                 // is rewritten only if Save actually changed them.
                 var baseCustomPatternsClone = baseCustomPatterns.Clone();
@@ -471,7 +471,7 @@ namespace ValleLia.Commands.Electric
 
         private bool ConstructDivisionsFileReadCheck(string filename, out bool readCheck)
         {
-            var tmpSetting = new Tools.ConstructDivisionSetting();
+            var tmpSetting = new ValleLia.Tools.ConstructDivisionSetting();
             // Opening and then closing the stream makes a missing or locked file throw here,
             // before anything is parsed.
             System.IO.FileStream stream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);

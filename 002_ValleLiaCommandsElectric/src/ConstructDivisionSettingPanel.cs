@@ -27,7 +27,7 @@ namespace ValleLia.Commands.Electric
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont(this);
 
-                this.constructDivisionSetting = new Tools.ConstructDivisionSetting();
+                this.constructDivisionSetting = new ValleLia.Tools.ConstructDivisionSetting();
                 this.patterns = new PatternsEx(Application.Patterns);
 
                 // -1 marks that no row is being edited.
@@ -171,7 +171,7 @@ namespace ValleLia.Commands.Electric
 
         #region public properties
 
-        public Tools.ConstructDivisionSetting ConstructDivisionSetting
+        public ValleLia.Tools.ConstructDivisionSetting ConstructDivisionSetting
         {
             get
             {
@@ -277,7 +277,7 @@ namespace ValleLia.Commands.Electric
 
         #region ILocalSettingsConstructDivisionSetting members
 
-        public virtual Tools.ConstructDivisionSetting GetConstructDivisionSetting()
+        public virtual ValleLia.Tools.ConstructDivisionSetting GetConstructDivisionSetting()
         {
             // Callers get a clone, so changes they make do not reach the panel's working setting.
             var result = this.ConstructDivisionSetting.Clone();
@@ -771,7 +771,7 @@ namespace ValleLia.Commands.Electric
         private PatternsEx patterns;
         private ButtonState comboButtonState;
 
-        private Tools.ConstructDivisionSetting constructDivisionSetting;
+        private ValleLia.Tools.ConstructDivisionSetting constructDivisionSetting;
         private ArticleMarkSetting articleMarkSetting;
         private UInt32Collection usingIDs;
         private int editingRowIndex;

@@ -29,7 +29,7 @@ namespace ValleLia.Commands.Electric
         private Rectangle cellBounds;
         private bool selected;
         private int itemMarkWidth;
-        private Tools.ConstructDivisionSetting constructDivisionSetting;
+        private ValleLia.Tools.ConstructDivisionSetting constructDivisionSetting;
         private PatternsEx patterns;
 
         public DropDownArticleMarkComboBox(int DefaultWidth,int itemHeight)
@@ -42,7 +42,7 @@ namespace ValleLia.Commands.Electric
 
             this.Width = DefaultWidth;
             this.patternListBox.ItemHeight = itemHeight;
-            constructDivisionSetting = new Tools.ConstructDivisionSetting();
+            constructDivisionSetting = new ValleLia.Tools.ConstructDivisionSetting();
 
             // The saved size overrides the DefaultWidth set above. DefaultWidth and the designer
             // height are used only when no setting has been stored yet.
@@ -131,7 +131,7 @@ namespace ValleLia.Commands.Electric
 
         #region 再描画
 
-        public Tools.ConstructDivisionSetting ConstructDivisionSetting
+        public ValleLia.Tools.ConstructDivisionSetting ConstructDivisionSetting
         {
             get { return constructDivisionSetting; }
             set { constructDivisionSetting = value; }
@@ -462,7 +462,7 @@ namespace ValleLia.Commands.Electric
         /// <summary>
         /// 工事区分設定
         /// </summary>
-        private Tools.ConstructDivisionSetting constructDivisionSetting;
+        private ValleLia.Tools.ConstructDivisionSetting constructDivisionSetting;
 
         /// <summary>
         /// パターン情報
@@ -680,7 +680,7 @@ namespace ValleLia.Commands.Electric
         /// <summary>
         /// 工事区分設定
         /// </summary>
-        public Tools.ConstructDivisionSetting ConstructDivisionSetting
+        public ValleLia.Tools.ConstructDivisionSetting ConstructDivisionSetting
         {
             get { return this.constructDivisionSetting; }
             set { this.constructDivisionSetting = value; }

@@ -13,7 +13,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ArticleMarkSetting = ValleLia.Entities.Facility.ArticleMarkSetting;
-using CustomPatterns = ValleLia.Tools.CustomPatterns;
+using CustomPatterns = ValleLia.Entities.Drawing.CustomPatterns;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using Viewport = ValleLia.Drawing.Viewport;
@@ -237,10 +237,10 @@ namespace ValleLia.Commands.Electric
                         customPatterns.Set(dialog.CustomPatterns);
                     }
                     //施工区ごとの表示色をadodbに設定します。
-                    Entities.Facility.ConstructDivisionSetting setting1 = (Entities.Facility.ConstructDivisionSetting)this.FindEntity(typeof(Entities.Facility.ConstructDivisionSetting));
+                    ValleLia.Entities.Facility.ConstructDivisionSetting setting1 = (ValleLia.Entities.Facility.ConstructDivisionSetting)this.FindEntity(typeof(ValleLia.Entities.Facility.ConstructDivisionSetting));
                     if (setting1 == null)
                     {
-                        setting1 = (Entities.Facility.ConstructDivisionSetting)this.CreateEntity(typeof(Entities.Facility.ConstructDivisionSetting));
+                        setting1 = (ValleLia.Entities.Facility.ConstructDivisionSetting)this.CreateEntity(typeof(ValleLia.Entities.Facility.ConstructDivisionSetting));
                     }
                     if (!setting1.Equals(dialog.ConstructDivisionSetting))
                     {
@@ -399,7 +399,7 @@ namespace ValleLia.Commands.Electric
             {
                 //OKボタンが押下された時の処理です。
                 //施工区ごとの表示色を取り出します。
-                Entities.Facility.ConstructDivisionSetting setting = (Entities.Facility.ConstructDivisionSetting)this.FindEntity(typeof(Entities.Facility.ConstructDivisionSetting));
+                ValleLia.Entities.Facility.ConstructDivisionSetting setting = (ValleLia.Entities.Facility.ConstructDivisionSetting)this.FindEntity(typeof(ValleLia.Entities.Facility.ConstructDivisionSetting));
                 // An existing setting equal to the dialog result means no change, so the pending
                 // updates are dropped.
                 if (setting != null && this.ConstructDivisionSetting.Equals(dialog.ConstructDivisionSetting))
@@ -421,7 +421,7 @@ namespace ValleLia.Commands.Electric
                     //施工区ごとの表示色をADODBに設定します。
                     if (setting == null)
                     {
-                        setting = (Entities.Facility.ConstructDivisionSetting)this.CreateEntity(typeof(Entities.Facility.ConstructDivisionSetting));
+                        setting = (ValleLia.Entities.Facility.ConstructDivisionSetting)this.CreateEntity(typeof(ValleLia.Entities.Facility.ConstructDivisionSetting));
                     }
                     // The division colors are written every time a change reaches this branch,
                     // even when the setting entity was just created.

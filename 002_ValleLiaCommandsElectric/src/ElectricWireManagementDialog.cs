@@ -143,7 +143,7 @@ namespace ValleLia.Commands.Electric
 		private int copyAreaColumnCount;
 		private FloorHeightSetting floorHeightSetting;
 		private ArticleMarkSetting articleMarkSetting;
-		private Tools.ConstructDivisionSetting constructDivisionSetting;
+		private ValleLia.Tools.ConstructDivisionSetting constructDivisionSetting;
 
 		/// <summary>
 		/// コンストラクタ
@@ -724,7 +724,7 @@ namespace ValleLia.Commands.Electric
 		/// <summary>
 		/// 施工区分情報
 		/// </summary>
-		public Tools.ConstructDivisionSetting ConstructDivisionSetting {
+		public ValleLia.Tools.ConstructDivisionSetting ConstructDivisionSetting {
 			get { return constructDivisionSetting; }
 			set { constructDivisionSetting = value; }
 		}

@@ -11,7 +11,7 @@ using ValleLia.Tools;
 using static ValleLia.Application;
 using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
 using Point = ValleLia.Math.Point;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = ValleLia.Primitives.Rectangle;
 using StringCollection = System.Collections.Specialized.StringCollection;
 using Viewport = ValleLia.Drawing.Viewport;
 
