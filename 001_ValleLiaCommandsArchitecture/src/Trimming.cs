@@ -521,6 +521,47 @@ namespace ValleLia.Commands.Architecture
 		}
 
 		/// <summary>
+		/// Trims the two picked members against each other: a wall with a wall or a pillar, a beam
+		/// with a beam or a pillar, in whichever order they were picked (OnSelectingEntity admits
+		/// no other pair). The second pick's viewport and selection method apply.
+		/// </summary>
+		protected void TrimmingEntities()
+		{
+			SelectedEntity s0 = selectEntity[0];
+			SelectedEntity s1 = selectEntity[1];
+			Viewport viewport = s1.Viewport;
+			SelectedEntity.SelectMethod method = s1.Method;
+			if (s0.Entity is APillar)
+			{
+				SelectedEntity s = s0;
+				s0 = s1;
+				s1 = s;
+			}
+			if (s0.Entity is AWall aWall0)
+			{
+				if (s1.Entity is AWall aWall1)
+				{
+					TrimmingWallWall(aWall0, s0.SelectPoint, aWall1, s1.SelectPoint, viewport, method);
+				}
+				else if (s1.Entity is APillar aPillar)
+				{
+					TrimmingWallPillar(aWall0, s0.SelectPoint, aPillar, viewport, method);
+				}
+			}
+			else if (s0.Entity is ABeam aBeam0)
+			{
+				if (s1.Entity is ABeam aBeam1)
+				{
+					TrimmingBeamBeam(aBeam0, s0.SelectPoint, aBeam1, s1.SelectPoint, viewport, method);
+				}
+				else if (s1.Entity is APillar aPillar)
+				{
+					TrimmingBeamPillar(aBeam0, s0.SelectPoint, aPillar, viewport, method);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Walls under 1 unit are refused, matching the 1mm message.
 		/// </summary>
 		protected bool IsUnderMiniLengthWall(double length)
