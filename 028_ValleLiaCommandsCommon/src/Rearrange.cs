@@ -9,7 +9,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Math.View;
+using static ValleLia.Math.View;
 using Container = ValleLia.Entities.Facility.Container;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;

@@ -194,6 +194,15 @@ namespace ValleLia.Commands.Common
         }
 
         /// <summary>
+        /// True when the entities hold parts of route containers, which a move can cut from their
+        /// routes and paste at the new place.
+        /// </summary>
+        protected bool IsCatPasteContainerRoute(DbEntities entities)
+        {
+            return entities != null && entities.Count > 0 && Container.GetContainerEntities(entities).Count > 0;
+        }
+
+        /// <summary>
         /// True when the entities are routes only (pipes, ducts), which join a route by
         /// PopInContainer.
         /// </summary>

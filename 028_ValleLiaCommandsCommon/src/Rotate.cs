@@ -1543,5 +1543,33 @@ namespace ValleLia.Commands.Common
         {
             base.StartSpuitLine("Command.Rotate.SpuitLine");
         }
+
+        /// <summary>
+        /// Turns the entities by the picked angle about its base point, around the normal of the
+        /// plane it was picked on.
+        /// </summary>
+        private void RotateEntities(DbEntities ents, SelectedAngle angle)
+        {
+            this.RotateEntities(this.GetRotateArg(ents, angle));
+        }
+
+        /// <summary>
+        /// Turns copies just made by the picked angle, as RotateEntities does the originals.
+        /// </summary>
+        private void CopyRotateEntities(DbEntities ents, SelectedAngle angle)
+        {
+            this.RotateEntities(this.GetRotateArg(ents, angle));
+        }
+
+        private RotateArg GetRotateArg(DbEntities ents, SelectedAngle angle)
+        {
+            var arg = new RotateArg();
+            arg.RotateAngle = angle.Angle;
+            arg.BasePoint = angle.BasePoint;
+            arg.RotateMatrix = Matrix.RotationV(angle.Normal, angle.Angle);
+            arg.TextLock = this.rotatePanel.TextLock;
+            arg.Entities = ents;
+            return arg;
+        }
     }
 }
