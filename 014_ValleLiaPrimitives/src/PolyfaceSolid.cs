@@ -577,6 +577,14 @@ namespace ValleLia.Primitives
         }
 
         /// <summary>
+        /// The outline itself, as GetPolyface gives it, for callers that fill it in place.
+        /// </summary>
+        public Polyface Polyface
+        {
+            get { return this.polyface; }
+        }
+
+        /// <summary>
         /// Copies the outline and resets every vertex to Edge, so any arcs are lost.
         /// </summary>
         public void SetPolyface(Polyface polyface)
