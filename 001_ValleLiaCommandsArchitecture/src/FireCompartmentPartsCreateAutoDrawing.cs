@@ -391,6 +391,16 @@ namespace ValleLia.Commands.Architecture
 
       #region 共通メソッド
       /// <summary>
+      /// 作成に使う図形かを返します: a facility entity (routes are sorted out later) or a fire
+      /// compartment; anything else is skipped before it is registered.
+      /// </summary>
+      /// <param name="entity">図形</param>
+      static private bool CheckCategory(Entity entity)
+      {
+         return entity is FacilityEntity || CheckCategoryTargetWithBaseType(entity);
+      }
+
+      /// <summary>
       /// 防火区画であるかを返します。
       /// </summary>
       /// <param name="entity">図形</param>
