@@ -13,7 +13,6 @@ using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {
-	[Serializable]
 	public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
 	{
 		//---------------------------------------------------------------

@@ -5,7 +5,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Databases;
-using ValleLia.Math.View;
+using static ValleLia.Math.View;
 using static ValleLia.Application;
 using ValleLia.Entities;
 

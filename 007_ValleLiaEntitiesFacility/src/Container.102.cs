@@ -2,7 +2,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
-using ValleLia.Math.View;
+using static ValleLia.Math.View;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;

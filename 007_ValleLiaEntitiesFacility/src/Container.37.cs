@@ -7,7 +7,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
-using ValleLia.Math.View;
+using static ValleLia.Math.View;
 
 using static ValleLia.Entities.Facility.ContainerNode.WorkFlag;
 using static ValleLia.Math.Calc;

@@ -22,7 +22,6 @@ namespace ValleLia.Entities.Facility
     /// <summary>
     /// 収納器クラス
     /// </summary>
-    [Serializable()]
     public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
     {
         #region Public メソッド

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 namespace ValleLia.Entities.Facility
 {
-    [Serializable]
     public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
     {
         /// <summary>

@@ -7,7 +7,6 @@ namespace ValleLia.Entities.Facility
 	using System;
 	using System.Collections.Generic;
 
-	[Serializable()]
 	public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
 	{
 

@@ -24,7 +24,6 @@ namespace ValleLia.Entities.Facility
     /// <summary>
     /// Container Class
     /// </summary>
-    [Serializable]
     public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
     {
         #region Variables

@@ -23,7 +23,6 @@ using ValleLia.Tools;
 namespace ValleLia.Entities.Facility
 {
     /// <summary>外形を取り換える共通処理</summary>
-    [Serializable]
     [System.Diagnostics.CodeAnalysis.SuppressMessage( "Microsoft.Maintainability", "CA1506" )]
     public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
     {

@@ -13,7 +13,6 @@ namespace ValleLia.Entities.Facility
     /// <summary>
     /// パスコンテナの形状データ。
     /// </summary>
-    [Serializable]
     public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
     {
         #region コンテナノード　内部関数

@@ -8,7 +8,6 @@ using ValleLia.Tools;
 
 namespace ValleLia.Entities.Facility
 {
-	[Serializable]
 	public partial class Duct : FacilityEntity, IMeasure, IMeasureWHNotation, IRoute, IReverse, IModifyOnAxis, IShowSectionMark, IDordeNoExport, IIFCExportInsulationThickness
 	{
 		/// <summary>

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.ViewportClip;
+using static ValleLia.Drawing.ViewportClip;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
-using ValleLia.Math.Angle;
+using static ValleLia.Math.Angle;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

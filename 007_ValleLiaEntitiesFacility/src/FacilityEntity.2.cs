@@ -19,7 +19,7 @@ namespace ValleLia.Entities.Facility
 	/// <summary>
 	/// 施設機器クラスのベースクラス
 	/// </summary>
-	[Serializable] abstract public partial class FacilityEntity : PartsEntity, IMove, IRotate, IScale, IReverse, IDeleteRange, IModifyPieceMove, IModifyPieceRotate, IModifyPieceDelete, IContainerMove, IRouteInfomation, IBaseFloorName, IPrivateViewport, IElBoard, ISymbolSubscript, ISharedViewport
+	abstract public partial class FacilityEntity : PartsEntity, IMove, IRotate, IScale, IReverse, IDeleteRange, IModifyPieceMove, IModifyPieceRotate, IModifyPieceDelete, IContainerMove, IRouteInfomation, IBaseFloorName, IPrivateViewport, IElBoard, ISymbolSubscript, ISharedViewport
 	{
 		/// <summary>
 		/// シンボルツリーのシンボルが並んでいる配管位置の最大誤差

@@ -6,7 +6,7 @@ using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Tools.HiddenStates;
+using static ValleLia.Tools.HiddenStates;
 using static ValleLia.Application;
 
 namespace ValleLia.Entities.Facility

@@ -18,7 +18,6 @@ using ValleLia.Entities.FacilityItems;
 
 namespace ValleLia.Entities.Facility
 {
-	[Serializable]
     public abstract partial class FacilityEntity:PartsEntity,IMove,IRotate,IScale,IReverse,IDeleteRange,IModifyPieceMove,IModifyPieceRotate,IModifyPieceDelete,IContainerMove,IRouteInfomation,IBaseFloorName,IPrivateViewport,IElBoard,ISymbolSubscript,ISharedViewport
     {
 		protected void GetPrimitivesSearchPoints(IDrawingSurface drawingSurface ,ref ValleLia.Primitives.Primitives primitives)

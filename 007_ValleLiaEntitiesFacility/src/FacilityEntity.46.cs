@@ -10,9 +10,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
-using ValleLia.Tools.HiddenStates;
+using static ValleLia.Tools.HiddenStates;
 
-[Serializable]
 public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, IScale, IReverse, IDeleteRange, IModifyPieceMove, IModifyPieceRotate, IModifyPieceDelete, IContainerMove,  IRouteInfomation, IBaseFloorName, IPrivateViewport, IElBoard, ISymbolSubscript, ISharedViewport
 {
     /// <summary>

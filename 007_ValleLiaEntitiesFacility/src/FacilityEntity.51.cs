@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 
 using ValleLia.Databases;
-using ValleLia.Databases.Part;
+using static ValleLia.Databases.Part;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;

@@ -12,7 +12,6 @@ using ValleLia.Shading;
 
 namespace ValleLia.Entities.Facility
 {
-	[Serializable]
 	public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, IScale, IReverse, IDeleteRange, IModifyPieceMove,
 		IModifyPieceRotate, IModifyPieceDelete, IContainerMove, IRouteInfomation, IBaseFloorName,
 		ValleLia.Entities.IPrivateViewport, ValleLia.Entities.IElBoard, ValleLia.Entities.ISymbolSubscript, ISharedViewport

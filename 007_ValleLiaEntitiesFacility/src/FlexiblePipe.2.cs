@@ -6,7 +6,7 @@ using ValleLia.Math;
 
 using ValleLia.Drawing;
 using ValleLia.Databases;
-using ValleLia.Databases.Parts;
+using static ValleLia.Databases.Parts;
 using ValleLia.Tools;
 
 namespace ValleLia.Entities.Facility

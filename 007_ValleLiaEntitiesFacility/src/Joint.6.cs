@@ -26,7 +26,6 @@ namespace ValleLia.Entities.Facility
     /// and duct fittings; each GetCEQFormat* method writes into the caller's array and returns it,
     /// or returns null when a required port has no connected item.
     /// </summary>
-    [Serializable]
 	public partial class Joint : FacilityEntity, IDordeNoExport , IYFabricateListUpForValveJoint
 	{
 

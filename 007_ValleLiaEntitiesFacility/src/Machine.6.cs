@@ -11,7 +11,7 @@ namespace ValleLia.Entities.Facility
     using ValleLia.Drawing.Text;
     using ValleLia.Entities.FacilityItems;
     using ValleLia.Math;
-    using ValleLia.Math.View;
+    using static ValleLia.Math.View;
     using ValleLia.Primitives;
     using ValleLia.Tools;
     using Line = ValleLia.Primitives.Line;

@@ -11,7 +11,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Tools.Patterns;
+using static ValleLia.Tools.Patterns;
 using Point = ValleLia.Math.Point;
 using Arc = ValleLia.Primitives.Arc;
 using Line = ValleLia.Primitives.Line;

@@ -8,7 +8,6 @@ using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility;
 
-[Serializable]
 public partial class Support : SteelParts, IModifyOnAxis, IModifyOnPlane, IModifyRectangleEdge, IMeasure, ISupport
 {
     /// <summary>
