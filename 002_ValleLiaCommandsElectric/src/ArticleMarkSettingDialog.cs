@@ -372,7 +372,7 @@ namespace ValleLia.Commands.Electric
                 UInt32Dictionary idMap1 = new UInt32Dictionary();
                 // idMap1 receives the new ID assigned to each copied division. Marks whose
                 // division was not copied keep their original ConstructionID.
-                this.ConstructDivisionSetting.AddRange(divisionSetting, ValleLia.Tools.ConstructDivisionSetting.AdditionMode.OverWrite, new Int16Dictionary(), idMap1);
+                this.ConstructDivisionSetting.AddRange(divisionSetting, ValleLia.Tools.ConstructDivisionSetting.AdditionMode.Overwrite, new Int16Dictionary(), idMap1);
 
                 foreach (ArticleMarkInfo articleInfo in fileData.Infos.Values)
                 {
