@@ -1407,14 +1407,14 @@ namespace ValleLia.Commands
             return FindSleeveEntitiesByRoutes(ents, enableVertical, null);
         }
 
-        protected class FindSleeveInfo
+        public class FindSleeveInfo
         {
             public uint ID;
             public ValleLia.Math.Plane SleevePlane;
             public ValleLia.Math.Point RoutePoint;
         }
 
-        protected class FindSleeveInfos : Dictionary<uint, List<FindSleeveInfo>>
+        public class FindSleeveInfos : Dictionary<uint, List<FindSleeveInfo>>
         {
         }
 

@@ -93,7 +93,10 @@ namespace ValleLia.Commands
             /// <summary>
             /// 0度～360度
             /// </summary>
-            Range360
+            Range360,
+
+            // The name other versions give the full range.
+            None = Full
         };
 
         // 開始角度

@@ -39,6 +39,9 @@ namespace ValleLia.Commands
 
             // The names other versions give the same ranges.
             None = Full,
+            FullAngle = Full,
+            All = Full,
+            Unlimited = Full,
             M180To180 = Range180,
             MinusPiToPi = Range180,
             C0To360 = Range360,
