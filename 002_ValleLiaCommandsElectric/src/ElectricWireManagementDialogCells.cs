@@ -345,5 +345,49 @@ namespace ValleLia.Commands.Electric
 				UpdatedMainLine(rowIndex);
 			}
 		}
+
+		/// <summary>
+		/// 幹線の施工区を付ける。施工区は経路ごとに持つので、枝の全経路に同じ値を付ける (0 で外す)。
+		/// </summary>
+		private void SetMainLineConstructDivision(int rowIndex, uint constructionID, bool update)
+		{
+			foreach (ElectricMainLineManagementInfoRouteItem route in mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.Routes)
+			{
+				route.ConstructionID = constructionID;
+			}
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineConstrColumnIndex, rowIndex, GetConstructionDivisionName(constructionID));
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		/// <summary>
+		/// 系統図の色を付ける。系統図の列は CellContentPainting が描くので、セルを描き直させる。
+		/// </summary>
+		private void SetMainLineDiagramColor(int rowIndex, short color, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.Color = color;
+			mainLineDataGridView.InvalidateCell(MainLineDiagramColumnIndex, rowIndex);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		/// <summary>
+		/// 配線の物品符号を付ける。材料の列には物品符号があればその名前、なければ材料の名前を出す。
+		/// </summary>
+		private void SetWireArticleMark(int rowIndex, uint articleMarkID, bool update)
+		{
+			ElectricWireManagementInfo info = wireDisplayRows[rowIndex].WireManagementInfo;
+			info.ArticleMarkID = articleMarkID;
+			SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.Material, rowIndex,
+				articleMarkID != 0 ? GetArticleMarkName(articleMarkID) : GetMaterialName(info.MaterialID));
+			if (update == true)
+			{
+				UpdatedWireRow(rowIndex);
+			}
+		}
 	}
 }
