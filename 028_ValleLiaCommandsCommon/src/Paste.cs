@@ -3479,5 +3479,40 @@ namespace ValleLia.Commands.Common
             GC.KeepAlive(this);
         }
 
+        /// <summary>
+        /// The user's rotation from the context panel (planeMatrix) about the picked point. With
+        /// the text lock on, texts keep their direction on the paper of the picked view.
+        /// </summary>
+        private RotateArg GetRotateMatrix(SelectedPoint point)
+        {
+            var arg = new RotateArg();
+            arg.RotateMatrix = planeMatrix;
+            arg.BasePoint = point.Point;
+            if (textLock)
+            {
+                arg.TextLock = true;
+                arg.EnabledTextLockMatrix = true;
+                if (point.Viewport != null)
+                {
+                    arg.TextLockMatrix = point.Viewport.ToPaperMatrix;
+                }
+            }
+            return arg;
+        }
+
+        /// <summary>
+        /// Billboard rotation: library entities, drawn on the XY plane, are turned about the picked
+        /// point onto the plane of the picked view, so that they face it.
+        /// </summary>
+        private RotateArg GetRotate(SelectedPoint point)
+        {
+            var arg = new RotateArg();
+            arg.BasePoint = point.Point;
+            if (point.Viewport != null)
+            {
+                arg.RotateMatrix = Matrix.FromPlane(point.Viewport.Normal, point.Viewport.Vector);
+            }
+            return arg;
+        }
     }
 }
