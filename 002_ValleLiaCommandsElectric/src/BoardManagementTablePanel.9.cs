@@ -429,7 +429,7 @@ namespace ValleLia.Commands.Electric {
 			}
 
 			//部品選択要求イベント発生
-			raise_SelectBoapelreBexOnDrawingClicked(sender, e);
+			SelectBoapelreBexOnDrawingClicked?.Invoke(sender, e);
 		}
 
 		/// <summary>
