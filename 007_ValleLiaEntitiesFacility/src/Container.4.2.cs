@@ -554,7 +554,7 @@ namespace ValleLia.Entities.Facility{
 
 					 }
 			
-					 {var		cell			=	entLog as ValleLia.Cell;
+					 {var		cell			=	entLog as Facility.Cell;
                       var		cellBottomPipeheight	=	0.0;
                       if(cell != null && cell.GetBottomPipeHeight(ref cellBottomPipeheight))
 			              cell.CellBottomRealPipeHeight = cellBottomPipeheight;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Drawing = ValleLia.Entities;
+using Drawing = ValleLia.Drawing.Entities;
 using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;

@@ -596,7 +596,7 @@ namespace ValleLia.Entities.Facility
     /// インポート
     /// </summary>
     /// <param name="data">設定値</param>
-    public virtual void ImportSettings(ValleLia.LocalSettingsData data)
+    public virtual void ImportSettings(ValleLia.Application.LocalSettingsData data)
     {
       // The default of 35.0 is used when the key is absent. The same default appears in both
       // export comparisons, so an untouched value does not cause a redraw.
@@ -654,7 +654,7 @@ namespace ValleLia.Entities.Facility
     /// </summary>
     /// <param name="data">設定値</param>
     /// <param name="status">ステータス</param>
-    public virtual void ExportSettings(ValleLia.LocalSettingsData data, ValleLia.Forms.LocalSettingsStatus status)
+    public virtual void ExportSettings(ValleLia.Application.LocalSettingsData data, ValleLia.Forms.LocalSettingsStatus status)
     {
       // Doubles are compared with exact equality. Any value that does not round-trip exactly
       // through the control counts as a change and sets AllDrawingUpdate.

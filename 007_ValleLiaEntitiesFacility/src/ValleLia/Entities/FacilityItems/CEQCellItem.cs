@@ -75,7 +75,7 @@ namespace ValleLia.Entities.FacilityItems
         /// <summary>
         /// 作成実体図形
         /// </summary>
-        public ValleLia.Cell Entity;
+        public ValleLia.Entities.Facility.Cell Entity;
 
         /// <summary>
         /// オブジェクトを初期化する。

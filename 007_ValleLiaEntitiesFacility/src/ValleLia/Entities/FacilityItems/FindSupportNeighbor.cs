@@ -10,7 +10,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ResEntities = ValleLia.Application.Properties.Resources;
 using Point = ValleLia.Math.Point;
-using Attribute = ValleLia.Tools.Attribute;
+using Attribute = ValleLia.Databases.Attribute;
 using ValleLia.Drawing;
 using Line = ValleLia.Math.Line;
 
