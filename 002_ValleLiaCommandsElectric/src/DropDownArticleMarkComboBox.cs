@@ -13,6 +13,11 @@ using ListBox = System.Windows.Forms.ListBox;
 namespace ValleLia.Commands.Electric
 {
     /// <summary>
+    /// 物品符号が選ばれたときに、その物品符号の ID を渡す (DropDownArticleMarkComboBox.Selected)
+    /// </summary>
+    public delegate void DropDownArticleMarkComboBoxSelectedEventHandler(uint id);
+
+    /// <summary>
     /// ドロップダウン表示される DropDownArticleMarkComboBox の概要の説明です。
     /// </summary>
     public class DropDownArticleMarkComboBox : Form
