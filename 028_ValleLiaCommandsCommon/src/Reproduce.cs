@@ -284,12 +284,17 @@ namespace ValleLia.Commands.Common
         }
 
         /// <summary>
-        /// Inserts the single pop-in part of the entities into the route at the picked point.
-        /// Returns 0 when there is no part or no pick, 1 when connected, 2 when refused.
+        /// Inserts the single pop-in part of the entities, moved by the picked vector, into the
+        /// route at the picked end point. Returns 0 when there is no part or no pick, 1 when
+        /// connected, 2 when refused.
         /// </summary>
-        protected int PopIn(DbEntities entities, SelectedPoint item, bool isBlockEntity)
+        protected int PopIn(DbEntities entities, SelectedVector item, bool isBlockEntity)
         {
-            return PopIn(entities, item, new Point(), isBlockEntity);
+            if (item == null)
+            {
+                return 0;
+            }
+            return PopIn(entities, item.SelectedPoint, item.Vector, isBlockEntity);
         }
 
         /// <summary>
