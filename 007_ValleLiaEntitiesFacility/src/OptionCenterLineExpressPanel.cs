@@ -9,6 +9,7 @@ namespace ValleLia.Entities.Facility
     using System.Windows.Forms;
     using CheckBox = System.Windows.Forms.CheckBox;
     using Label = System.Windows.Forms.Label;
+    using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
     public class OptionCenterLineExpressPanel : UserControl, ILocalSettingsPanel, IDrawingExpressionPanel
     {

@@ -11,6 +11,7 @@ namespace ValleLia.Entities.Facility
     using ValleLia.Primitives;
     using ValleLia.Math;
     using Label = System.Windows.Forms.Label;
+    using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
     public class OptionCenterLinePanel :
         UserControl,

@@ -10,6 +10,7 @@ namespace ValleLia.Entities.Facility
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
     using Label = System.Windows.Forms.Label;
+    using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
     /// <summary>
     /// Settings page for how air outlets are drawn. ImportSettings fills the controls from the
