@@ -24,6 +24,19 @@ namespace ValleLia.Commands.Common
     /// </summary>
     public class Rotate90 : Command
     {
+        /// <summary>
+        /// 回転軸のタグ: an even tag turns +90°, an odd one -90° (Rotate reads it so).
+        /// </summary>
+        public enum Axis
+        {
+            XPlus = 0,
+            XMinus = 1,
+            YPlus = 2,
+            YMinus = 3,
+            ZPlus = 4,
+            ZMinus = 5,
+        }
+
         #region 変数
         /// <summary>
         /// 移動する図形を含んだオブジェクト
