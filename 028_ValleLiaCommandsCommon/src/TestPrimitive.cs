@@ -374,5 +374,22 @@ namespace ValleLia.Commands.Common {
 				SetRedrawRubber();
 			}
 		}
+
+		/// <summary>
+		/// Fills the grid with the primitive's parameters, one key/value row each: the rows that
+		/// DataCellEndEdit writes back.
+		/// </summary>
+		private void UpdateDataGridView() {
+			DataGridView grid = panel.PrimitiveDataGridView;
+			grid.Rows.Clear();
+			if (entity == null || entity.Item == null) {
+				return;
+			}
+			SettingsProvider settings = new SettingsProvider();
+			entity.Item.GetParameter(null, settings);
+			foreach (string key in settings.Keys) {
+				grid.Rows.Add(key, settings[key]);
+			}
+		}
 	}
 }
