@@ -16,6 +16,10 @@ namespace ValleLia.Entities.FacilityItems {
 			ToLower = 1, // 下に向かうタイプ
 			LowerToUpper = 2, // 下から上に向かうタイプ
 			HeightChange = 3, // 高さが変わるタイプ
+			// 呼び出し側が使う名前
+			Up = ToUpper,
+			Dn = ToLower,
+			UpDn = LowerToUpper,
 		};
 		// 基点部形状タイプ
 		public enum BaseShapeType {
@@ -29,6 +33,7 @@ namespace ValleLia.Entities.FacilityItems {
 		public enum ArrowShapeType {
 			Arrow = 0, // 矢印
 			TriangleArrow = 1, // 三角矢印
+			Triangle = TriangleArrow, // 呼び出し側が使う名前
 			None = 2, // 矢印なし
 		};
 		// 矢印方向タイプ
