@@ -380,7 +380,7 @@ namespace ValleLia.Commands.Common {
 		/// DataCellEndEdit writes back.
 		/// </summary>
 		private void UpdateDataGridView() {
-			DataGridView grid = panel.PrimitiveDataGridView;
+			System.Windows.Forms.DataGridView grid = panel.PrimitiveDataGridView;
 			grid.Rows.Clear();
 			if (entity == null || entity.Item == null) {
 				return;
