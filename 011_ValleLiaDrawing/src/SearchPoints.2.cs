@@ -147,6 +147,14 @@ namespace ValleLia.Drawing
 			AddPoint(OSnapType.Base, name, point, drawingSurface);
 		}
 
+		/// <summary>
+		/// A named point that snaps as an edge point when edge is set (the corners of flanges and bumps).
+		/// </summary>
+		public void AddPoint(string name, Point point, IDrawingSurface drawingSurface, bool edge)
+		{
+			AddPoint(edge ? OSnapType.Edge : OSnapType.Base, name, point, drawingSurface);
+		}
+
 		public void AddEdgePoint(string name, Point point, IDrawingSurface drawingSurface)
 		{
 			AddPoint(OSnapType.Edge, name, point, drawingSurface);
