@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using static ValleLia.Application;
-using ValleLia.Commands.Common;
-using ValleLia.Commands.General;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
 using ValleLia.Forms;

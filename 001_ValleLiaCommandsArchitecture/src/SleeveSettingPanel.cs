@@ -7,7 +7,6 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using Strings = ValleLia.Application.Strings;
 using ValleLia.Entities.Facility;
-using ValleLia.Commands.Architecture.Properties;
 using System.Collections.Generic;
 using ValleLia.Tools;
 
