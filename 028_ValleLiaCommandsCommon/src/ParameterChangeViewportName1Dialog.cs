@@ -11,7 +11,7 @@ namespace ValleLia.Commands.Common
 		public ParameterChangeViewportName1Dialog() : base()
 		{
 			InitializeComponent();
-			LanguageText.SetupDefaultFont(this);
+			ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 			pictureBox.Image = SystemIcons.Warning.ToBitmap();
 		}
 
