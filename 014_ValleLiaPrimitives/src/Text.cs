@@ -51,6 +51,11 @@ namespace ValleLia.Primitives
 			Paper = Billboard,
 			BillboardPaper = Billboard,
 			Unerase = Billboard,	// 001's beam frame labels, laid on the drawing like plan text
+			Billboarding = Billboard,
+			Normal = Billboard,		// the commands' text styles read Normal as billboard
+			Text = Billboard,
+			OnPlane = Plane,
+			Revers = Plane,			// the other of Normal
 			Elevation = Plane,	// text on an elevation viewport's plane
 			BillboardSurface = Plane,
 		}
