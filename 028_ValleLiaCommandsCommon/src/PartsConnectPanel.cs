@@ -20,6 +20,8 @@ namespace ValleLia.Commands.Common
             MultiReproduce,
             Paste,
             JustConnect,
+            Create,
+            HangerArate,
         }
 
         private readonly KindCommand kind;
