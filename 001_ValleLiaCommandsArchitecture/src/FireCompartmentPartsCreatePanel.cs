@@ -38,7 +38,9 @@ namespace ValleLia.Commands.Architecture
         {
             Point,
             Wall,
-            Floor
+            Floor,
+            // The command calls the point placement Symbol: a symbol of SymbolSize at the point.
+            Symbol = Point
         }
         public RadioType CreateType
         {

@@ -19,6 +19,8 @@ namespace ValleLia.Commands.Architecture
 		Roof = 11,
 		FootingCube = 12,
 		FootingCubeLean = 13,
-		FootingHType = 14
+		FootingHType = 14,
+		// The BeamNormal command draws with the BeamCube style (FrameCreate.OnInitialize).
+		BeamNormal = BeamCube
 	}
 }
