@@ -99,6 +99,28 @@ namespace ValleLia.Commands.Common
             return selected;
         }
 
+        /// <summary>
+        /// Selects the rows of the given entity IDs (the drawing's selection); with
+        /// ensureVisible the first of them is scrolled into view.
+        /// </summary>
+        public void SelectEntities(IEnumerable<uint> ids, bool ensureVisible)
+        {
+            HashSet<uint> set = new HashSet<uint>(ids);
+            ListViewItem first = null;
+            foreach (ListViewItem item in this.listView.Items)
+            {
+                item.Selected = set.Contains(((DbEntity)item.Tag).ID);
+                if (item.Selected && first == null)
+                {
+                    first = item;
+                }
+            }
+            if (ensureVisible && first != null)
+            {
+                first.EnsureVisible();
+            }
+        }
+
         public void UpdateList()
         {
             this.listView.BeginUpdate();
