@@ -330,7 +330,7 @@ namespace ValleLia.Commands.Architecture
         {
             string value = "CmdPanel.FireComPartmentCreateDlg.CheckExternal";
             // Defaults to true when no value has been saved.
-            return Parameters.GetBoolean(value, true);
+            return Application.Parameters.GetBoolean(value, true);
         }
         /// <summary>
         /// 開始時に除外室名リストダイアログを表示するか要否を返します。
@@ -341,7 +341,7 @@ namespace ValleLia.Commands.Architecture
             string value = "CmdPanel.FireComPartmentCreateDlg.CheckDispExcludeRoomList";
             // Defaults to true, so the dialog appears before each start unless it has been turned
             // off.
-            return Parameters.GetBoolean(value, true);
+            return Application.Parameters.GetBoolean(value, true);
         }
 
 	      /// <summary>

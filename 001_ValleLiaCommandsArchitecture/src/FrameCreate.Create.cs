@@ -1,5 +1,4 @@
 using System;
-using ValleLia.Application.Commands;
 using ValleLia.Databases;
 using ValleLia.Drawing.Text;
 using ValleLia.Entities;

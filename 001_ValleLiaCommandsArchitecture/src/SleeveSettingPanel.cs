@@ -157,7 +157,7 @@ namespace ValleLia.Commands.Architecture
 				this.InitializeStates();
 				// Font setup comes after the state setup, so it applies to controls that already
 				// exist and are configured.
-				this.SetupDefaultFont();
+				Application.DpiHelper.SetupDefaultFont(this);
 				// ISettingsPanel
 				this.Text = "List of size";
 				ok = true;
