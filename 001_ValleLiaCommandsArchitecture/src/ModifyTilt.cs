@@ -15,8 +15,8 @@ namespace ValleLia.Commands.Architecture
         DbEntities entities = null;
 
         string name = null;
-        Point basePoint = null;
-        Point vector = null;
+        Point basePoint = default;
+        Point vector = default;
         double baseValue = 0.0;
         /// <summary>
         /// コンストラクター

@@ -5,7 +5,6 @@ using static ValleLia.Application;
 using ValleLia.Entities.Architecture;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using Strings = ValleLia.Application.Strings;
 using ValleLia.Entities.Facility;
 using System.Collections.Generic;
 using ValleLia.Tools;
