@@ -660,11 +660,14 @@ namespace ValleLia.Tools
         /// </summary>
         /// <param name="key">キー文字列</param>
         /// <returns>プロパティプロパティ</returns>
-        [IndexerName("ZoneProperty")]
+        public string get_ZoneProperty(string key) { return this[key]; }
+        public void set_ZoneProperty(string key, string value) { this[key] = value; }
+
+        // Named apart from the Item property and from the get_/set_ZoneProperty forms callers write.
+        [IndexerName("ZonePropertyValue")]
         public string this[string key]
         {
-            // Zone values are stored under "ZoneProperty." plus the key; the IndexerName attribute
-            // names the indexer for other .NET languages.
+            // Zone values are stored under "ZoneProperty." plus the key.
             get { string ret = GetData("ZoneProperty." + key); GC.KeepAlive(this); return ret; }
             set { SetData("ZoneProperty." + key, value); GC.KeepAlive(this); }
         }

@@ -171,7 +171,8 @@ namespace ValleLia.Tools
 		/// <summary>
 		/// 圧力損失係数テーブル
 		/// </summary>
-		[System.Runtime.CompilerServices.IndexerName("PressureLossCoefficient")]
+		public PressureLossCoefficientTable get_PressureLossCoefficient(string sheetName) { return this[sheetName]; }
+
 		public PressureLossCoefficientTable this[string sheetName]
 		{
 			get

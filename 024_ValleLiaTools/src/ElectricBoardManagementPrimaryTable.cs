@@ -62,7 +62,8 @@ namespace ValleLia.Tools
 		}
 
 
-		[System.Runtime.CompilerServices.IndexerName("Data")]
+		public String get_Data(System.UInt32 itemId) { return this[itemId]; }
+
 		public String this[System.UInt32 itemId]
 		{
 			get

@@ -139,7 +139,8 @@ namespace ValleLia.Tools
 		/// Maps a purpose name to its size object. The object returned for a known key is the live
 		/// field, so writing through it changes the settings.
 		/// </summary>
-		[IndexerName("PurposeSymbolSize")]
+		public SingleLinePurposeSymbolSize get_PurposeSymbolSize(string key) { return this[key]; }
+
 		public SingleLinePurposeSymbolSize this[string key]
 		{
 			get

@@ -219,7 +219,8 @@ namespace ValleLia.Tools
         /// </summary>
         /// <param name="key">サイズリスト名</param>
         /// <returns>サイズリストポインタ</returns>
-        [System.Runtime.CompilerServices.IndexerName("SizeLists")]
+        public SizeList get_SizeLists(string key) { return this[key]; }
+
         public SizeList this[string key]
         {
             get
