@@ -53,6 +53,7 @@ namespace ValleLia.Drawing
             ArcPoint = 5,
             EndPoint = 6,
             ModifyOpeningEdit = 7,
+            Delete = 8,
         }
 
         public struct FixColorInfo

@@ -53,6 +53,10 @@ public enum CreateDrawEntityMode
     Matrix = 12,
     ClipHideOnly = 13,
     FacilityComponent = 14,
+    CreateFileMode = Export,
+    Auto = 15,
+    Summary = 16,
+    White = 17,
 }
 public enum DrawingMode
 {
@@ -97,6 +101,14 @@ public enum DrawingSurfaceType
     Revit = 19,
     BossFix = 20,
     Group = 21,
+    ShadingDrawingSurface = Shading,
+    ShadingSurface = Shading,
+    ViewportDrawingSurface = Viewport,
+    ARC = 22,
+    DetailLedger = 23,
+    LayoutModelViewport = 24,
+    shading10CM = 25,
+    shading80CM = 26,
 }
 public enum ExternalDoubleSingleState
 {
@@ -391,6 +403,31 @@ public enum PaintFlags
     OutLine = 1048576,
     ShapeAndArea = 2097152,
     White = WhiteBackground,
+    none = None,
+    Null = None,
+    NoPaint = None,
+    NotPaint = None,
+    NO_FILL = None,
+    outline = OutLine,
+    Line = OutLine,
+    EdgeLine = OutLine,
+    FillIN = Fill,
+    EraseDraw = Erase,
+    HiddenLine = Hidden,
+    DefaultColor = Default,
+    Area = Solid,
+    Frame = OutLine,
+    Both = Solid | OutLine,
+    AuxillaryTop = 4194304,
+    Border0 = 8388608,
+    Calculation = 16777216,
+    FillNotTransparent = 33554432,
+    Gdi = 67108864,
+    Original = 134217728,
+    PaintForeColorAlpha = 268435456,
+    Reset = 536870912,
+    ペン色で描画 = 1073741824,
+    ペン色で描画してかつ塗りつぶし = ペン色で描画 | Solid,
 }
 public delegate void PartsSearchPanelKeyDropDownKeySelectChangeedEventHandler(string key);
 public class SearchConnectPoint : SearchPoint
@@ -414,8 +451,9 @@ public enum SearchPointType
 
     OnLine = 4,
 
-    OnGrid = 5
-
+    OnGrid = 5,
+    CenterPoint = 6,
+    PartsCenterPoint = 7,
 }
 public enum SetCursorMouseEvent
 {
@@ -491,6 +529,39 @@ public enum TrackerMode
     DrawingNear = 27,
     Length = 28,
     Point = 29,
+    ANGLE = Angle,
+    Axis = OnAxis,
+    AddKeyOnly = 30,
+    AxialModify = 31,
+    CenterMove = 32,
+    Chain = 33,
+    ClientDraw = 34,
+    Cursor = 35,
+    DetectGridPoint = 36,
+    DetectMousePoint = 37,
+    DetectStartPoint = 38,
+    DisableKey = 39,
+    DragLine = 40,
+    HighLight = 41,
+    Insert = 42,
+    Line = 43,
+    MenuMove = 44,
+    MenuRemove = 45,
+    Modify = 46,
+    MouseDrag = 47,
+    MoveXOrY = 48,
+    NormalXY = 49,
+    On = 50,
+    OpenLoop = 51,
+    Param = 52,
+    Persistent = 53,
+    Push = 54,
+    Secondary = 55,
+    SecondaryOperation = 56,
+    Select = 57,
+    Start = 58,
+    Trace = 59,
+    Trim = 60,
 }
 public enum TrackerType
 {
@@ -506,6 +577,15 @@ public enum TrackerType
     Discrete = 7,
     Non = 8,
     Text = 9,
+    CommandButton = 10,
+    ConvertToThreeDimension = 11,
+    Line = 12,
+    LineFunctional = 13,
+    Normal = 14,
+    Point = 15,
+    PointMovable = 16,
+    Related = 17,
+    Rotate = 18,
 }
 public enum ViewportNamePrintType
 {

@@ -35,6 +35,10 @@ public class ViewportClip
         CutTop = 18,
         CutLeft = 19,
         IgnoreCut = 20,
+        Both = BOTH,
+        ByLine = CutByLine,
+        OnLine = 21,
+        Range = 22,
     }
 
     /// <summary>

@@ -15,5 +15,9 @@ public enum Type
 
     Mark = 5,
     None = 6,
+    Square = Rectangle,
+    X = Cross,
+    Aster = 7,
+    SmallCircle = 8,
 }
 }
