@@ -55,6 +55,9 @@ namespace ValleLia.Tools
             OptimizeTransparent = 11,
             SemiTransparent = 12,
             Transparent = 13,
+            Animation = 14,
+            Preview = 15,
+            琥珀 = 16,
         }
 
         private int divideLevel;
