@@ -2641,7 +2641,7 @@ namespace ValleLia.Entities.General
 			double sweepAngle = SweepAngle / 2.0;
 			double angle = Angle.Revise360(StartAngle + sweepAngle);
 			if (angle < 10 || angle >= 350)
-				setting.Position = TextAlignment.RightCenter;
+				setting.Position = TextAlignment.Right;
 			else if (angle < 80)
 				setting.Position = TextAlignment.RightTop;
 			else if (angle < 100)
@@ -2649,7 +2649,7 @@ namespace ValleLia.Entities.General
 			else if (angle < 170)
 				setting.Position = TextAlignment.LeftTop;
 			else if (angle < 190)
-				setting.Position = TextAlignment.LeftCenter;
+				setting.Position = TextAlignment.Left;
 			else if (angle < 260)
 				setting.Position = TextAlignment.LeftBottom;
 			else if (angle < 280)

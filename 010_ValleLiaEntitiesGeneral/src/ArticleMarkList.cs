@@ -849,10 +849,10 @@ namespace ValleLia.Entities.General
         // the shorter one with the same remaining arguments.
         PrimitiveList Pa_settei;
         if (tempArticleMarkInfo.EmptyPlumbing == true) {
-          Pa_settei = Connector.GetArticleMarkPrimitives(false, scale, tempArticleMarkInfo, rSuanren.Center, rSuanren.Vector, rSuanren.Normal, fontSize, markAngle, dx, virticalSizeOffset, virticalSizeOffset * 1.5, 1.5d, 2.5d, 1.0d, subscriptFontName, fontSize / 1.5d, subscriptMagnification, Alignment.H0101_V0101_TL, offset, 0, 0, subscriptBold, subscriptItalic, PenColor, MarkPenWidth, 1, this.CGColor);
+          Pa_settei = Connector.GetArticleMarkPrimitives(false, scale, tempArticleMarkInfo, rSuanren.Center, rSuanren.Vector, rSuanren.Normal, fontSize, markAngle, dx, virticalSizeOffset, virticalSizeOffset * 1.5, 1.5d, 2.5d, 1.0d, subscriptFontName, fontSize / 1.5d, subscriptMagnification, Alignment.LeftTop, offset, 0, 0, subscriptBold, subscriptItalic, PenColor, MarkPenWidth, 1, this.CGColor);
         }
         else {
-          Pa_settei = Connector.GetArticleMarkPrimitives(false, scale, tempArticleMarkInfo, rSuanren.Center, rSuanren.Vector, rSuanren.Normal, fontSize, markAngle, dx, virticalSizeOffset, virticalSizeOffset * 1.5, subscriptFontName, fontSize / 1.5d, subscriptMagnification, Alignment.H0101_V0101_TL, offset, 0, 0, subscriptBold, subscriptItalic, PenColor, MarkPenWidth, 1, this.CGColor);
+          Pa_settei = Connector.GetArticleMarkPrimitives(false, scale, tempArticleMarkInfo, rSuanren.Center, rSuanren.Vector, rSuanren.Normal, fontSize, markAngle, dx, virticalSizeOffset, virticalSizeOffset * 1.5, subscriptFontName, fontSize / 1.5d, subscriptMagnification, Alignment.LeftTop, offset, 0, 0, subscriptBold, subscriptItalic, PenColor, MarkPenWidth, 1, this.CGColor);
         }
 
         if (Pa_settei != null) {

@@ -698,9 +698,9 @@ namespace ValleLia.Entities.General
 					// 位置合わせ
 					switch (cell.Style.TextSetting.Position)
 					{
-						case ValleLia.Drawing.Text.Alignment.UpperLeft:
-						case ValleLia.Drawing.Text.Alignment.UpperCenter:
-						case ValleLia.Drawing.Text.Alignment.UpperRight:
+						case ValleLia.Drawing.Text.Alignment.LeftTop:
+						case ValleLia.Drawing.Text.Alignment.Top:
+						case ValleLia.Drawing.Text.Alignment.RightTop:
 							// Upper alignments move the point down by the full inner height and
 							// middle ones by half. Lower ones stay at the top margin line.
 							point -= YVector * hmsize;
@@ -713,16 +713,16 @@ namespace ValleLia.Entities.General
 					}
 					switch (cell.Style.TextSetting.Position)
 					{
-						case ValleLia.Drawing.Text.Alignment.UpperCenter:
+						case ValleLia.Drawing.Text.Alignment.Top:
 						case ValleLia.Drawing.Text.Alignment.MiddleCenter:
-						case ValleLia.Drawing.Text.Alignment.LowerCenter:
+						case ValleLia.Drawing.Text.Alignment.Bottom:
 							// Center alignments move right by half the inner width and right
 							// alignments by the full inner width.
 							point += vector * (wmsize * 0.5F);
 							break;
-						case ValleLia.Drawing.Text.Alignment.UpperRight:
+						case ValleLia.Drawing.Text.Alignment.RightTop:
 						case ValleLia.Drawing.Text.Alignment.MiddleRight:
-						case ValleLia.Drawing.Text.Alignment.LowerRight:
+						case ValleLia.Drawing.Text.Alignment.RightBottom:
 							point += vector * wmsize;
 							break;
 					}

@@ -62,8 +62,8 @@ namespace ValleLia.Entities.General
             // The main arrow has no start mark and an arrow mark at its end, so it points away
             // from the port point along Vector.
             this.lineArrowed = new LineArrowedPlane();
-            this.lineArrowed.MarkTypeS = EdgeMark.Type.NONE;
-            this.lineArrowed.MarkTypeE = EdgeMark.Type.MARK;
+            this.lineArrowed.MarkTypeS = EdgeMark.Type.None;
+            this.lineArrowed.MarkTypeE = EdgeMark.Type.Arrow;
             this.lineArrowed.MarkSize.Length = 2.0f;
             this.lineArrowed.MarkSize.Width = 1.0f;
             this.lineArrowed.MarkSize.Diameter = 1.0f;
@@ -72,8 +72,8 @@ namespace ValleLia.Entities.General
             // The Y-axis arrow is created with the same mark settings as the main one, so
             // lineArrowedY is never null after construction; Copy can still set it to null.
             this.lineArrowedY = new LineArrowedPlane();
-            this.lineArrowedY.MarkTypeS = EdgeMark.Type.NONE;
-            this.lineArrowedY.MarkTypeE = EdgeMark.Type.MARK;
+            this.lineArrowedY.MarkTypeS = EdgeMark.Type.None;
+            this.lineArrowedY.MarkTypeE = EdgeMark.Type.Arrow;
             this.lineArrowedY.MarkSize.Length = 2.0f;
             this.lineArrowedY.MarkSize.Width = 1.0f;
             this.lineArrowedY.MarkSize.Diameter = 1.0f;
@@ -259,8 +259,8 @@ namespace ValleLia.Entities.General
                 {
                     // Y軸矢印付き線分
                     this.lineArrowedY = new LineArrowedPlane();
-                    this.lineArrowedY.MarkTypeS = EdgeMark.Type.NONE;
-                    this.lineArrowedY.MarkTypeE = EdgeMark.Type.MARK;
+                    this.lineArrowedY.MarkTypeS = EdgeMark.Type.None;
+                    this.lineArrowedY.MarkTypeE = EdgeMark.Type.Arrow;
                     this.lineArrowedY.MarkSize.Length = 2.0f;
                     this.lineArrowedY.MarkSize.Width = 1.0f;
                     this.lineArrowedY.MarkSize.Diameter = 1.0f;

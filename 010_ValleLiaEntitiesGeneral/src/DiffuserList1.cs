@@ -128,11 +128,11 @@ namespace ValleLia.Entities.General
                 chartForm[i, 0].Style.TextSetting = setting;
                 chartForm[i, 1].CreateStyle();
                 setting = chartForm[i, 1].Style.TextSetting;
-                setting.Position = Alignment.CenterLeft;
+                setting.Position = Alignment.Left;
                 chartForm[i, 1].Style.TextSetting = setting;
                 chartForm[i, 2].CreateStyle();
                 setting = chartForm[i, 2].Style.TextSetting;
-                setting.Position = Alignment.CenterLeft;
+                setting.Position = Alignment.Left;
                 chartForm[i, 2].Style.TextSetting = setting;
                 // The count column has no top, right or bottom border, so the "×n" text sits
                 // outside the table's frame.

@@ -577,7 +577,7 @@ namespace ValleLia.Entities.General
                         }
                         else
                         {
-                            entity.ArrowTypeS = EdgeMark.Type.NotMark;
+                            entity.ArrowTypeS = EdgeMark.Type.None;
                         }
                         Math.Point point2 = this.EndPoint;
                         ValleLia.Math.Line line4 = list[n];
@@ -587,7 +587,7 @@ namespace ValleLia.Entities.General
                         }
                         else
                         {
-                            entity.ArrowTypeE = EdgeMark.Type.NotMark;
+                            entity.ArrowTypeE = EdgeMark.Type.None;
                         }
                         // Arrow sizes are copied explicitly after the point and type setters have
                         // run on the copied entity.

@@ -4896,7 +4896,7 @@ namespace ValleLia.Entities.General
 		/// <returns>枠線用の引出線の引出文字の引出線への表示位置等</returns>
 		public virtual ValleLia.Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment()
 		{
-			var result=ValleLia.Drawing.Text.Alignment.HorizontalCenter;
+			var result=ValleLia.Drawing.Text.Alignment.Center;
 
 			return result;
 		}

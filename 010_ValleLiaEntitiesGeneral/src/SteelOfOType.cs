@@ -3007,7 +3007,7 @@ namespace ValleLia.Entities.General {
         }
 
         public virtual ValleLia.Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment() {
-            return ValleLia.Drawing.Text.Alignment.CenterLeft;
+            return ValleLia.Drawing.Text.Alignment.Left;
         }
         #endregion IFrameRoute メンバ
         #region IBaseAreaName メンバ

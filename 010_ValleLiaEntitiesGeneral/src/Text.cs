@@ -1667,30 +1667,30 @@ namespace ValleLia.Entities.General
 		{
 			if (Lateral == false)
 			{
-				if (TextAlignment.LeftCenter == Placement)
+				if (TextAlignment.Left == Placement)
 				{
 					BaseAlignment = TextAlignment.LeftTop;
 				}
-				else if (TextAlignment.CenterCenter == Placement)
+				else if (TextAlignment.Center == Placement)
 				{
 					BaseAlignment = TextAlignment.CenterTop;
 				}
-				else if (TextAlignment.RightCenter == Placement)
+				else if (TextAlignment.Right == Placement)
 				{
 					BaseAlignment = TextAlignment.RightTop;
 				}
 			}
 			else
 			{
-				if (TextAlignment.LeftCenter == Placement)
+				if (TextAlignment.Left == Placement)
 				{
 					BaseAlignment = TextAlignment.RightTop;
 				}
-				else if (TextAlignment.CenterCenter == Placement)
+				else if (TextAlignment.Center == Placement)
 				{
-					BaseAlignment = TextAlignment.RightCenter;
+					BaseAlignment = TextAlignment.Right;
 				}
-				else if (TextAlignment.RightCenter == Placement)
+				else if (TextAlignment.Right == Placement)
 				{
 					BaseAlignment = TextAlignment.RightBottom;
 				}
@@ -1996,11 +1996,11 @@ namespace ValleLia.Entities.General
 			{
 				// 引出し線なし
 
-				if (Placement == TextAlignment.RightTop || Placement == TextAlignment.RightCenter || Placement == TextAlignment.RightBottom)
+				if (Placement == TextAlignment.RightTop || Placement == TextAlignment.Right || Placement == TextAlignment.RightBottom)
 				{
 					alignment = TextAlignment.RightBottom;
 				}
-				else if (Placement == TextAlignment.CenterTop || Placement == TextAlignment.CenterCenter || Placement == TextAlignment.CenterBottom)
+				else if (Placement == TextAlignment.CenterTop || Placement == TextAlignment.Center || Placement == TextAlignment.CenterBottom)
 				{
 					alignment = TextAlignment.CenterBottom;
 				}
@@ -2026,11 +2026,11 @@ namespace ValleLia.Entities.General
 				}
 				else if (angle >= 0 && angle < 90 || angle > 270 && angle <= 360)
 				{
-					alignment = TextAlignment.LeftCenter;
+					alignment = TextAlignment.Left;
 				}
 				else if (angle > 90 && angle < 270)
 				{
-					alignment = TextAlignment.RightCenter;
+					alignment = TextAlignment.Right;
 				}
 			}
 			else if (Decoration == ValleLia.Primitives.Text.DecorationType.Underline)
@@ -2052,7 +2052,7 @@ namespace ValleLia.Entities.General
 					Decoration == ValleLia.Primitives.Text.DecorationType.Square)
 			{
 				ret = true;
-				alignment = TextAlignment.CenterCenter;
+				alignment = TextAlignment.Center;
 			}
 			else if (Decoration == ValleLia.Primitives.Text.DecorationType.OuterUnderline ||
 					Decoration == ValleLia.Primitives.Text.DecorationType.Enclosure ||
@@ -2063,7 +2063,7 @@ namespace ValleLia.Entities.General
 				if (ValleLia.Math.Angle.IsNear(angle, 0d))
 				{
 					ret = true;
-					alignment = TextAlignment.LeftCenter;
+					alignment = TextAlignment.Left;
 				}
 				else if (ValleLia.Math.Angle.IsNear(angle, 90d))
 				{
@@ -2073,7 +2073,7 @@ namespace ValleLia.Entities.General
 				else if (ValleLia.Math.Angle.IsNear(angle, 180d))
 				{
 					ret = true;
-					alignment = TextAlignment.RightCenter;
+					alignment = TextAlignment.Right;
 				}
 				else if (ValleLia.Math.Angle.IsNear(angle, 270d))
 				{
@@ -3769,11 +3769,11 @@ namespace ValleLia.Entities.General
 				{
 					tracker = base.CreateModifyAngleTracker(drawingSurface, "RightTopPoint", rightTop, leftTop, normal2, vector, 0d);
 				}
-				else if (BaseAlignment == TextAlignment.LeftCenter)
+				else if (BaseAlignment == TextAlignment.Left)
 				{
 					tracker = base.CreateModifyAngleTracker(drawingSurface, "LeftBottomPoint", rightCenter, leftCenter, normal2, vector, 0d);
 				}
-				else if (BaseAlignment == TextAlignment.RightCenter)
+				else if (BaseAlignment == TextAlignment.Right)
 				{
 					tracker = base.CreateModifyAngleTracker(drawingSurface, "LeftBottomPoint", leftCenter, rightCenter, normal2, -vector, 0d);
 				}
@@ -3785,7 +3785,7 @@ namespace ValleLia.Entities.General
 				{
 					tracker = base.CreateModifyAngleTracker(drawingSurface, "RightTopPoint", rightTop, topCenter, normal2, vector, 0d);
 				}
-				else if (BaseAlignment == TextAlignment.CenterCenter)
+				else if (BaseAlignment == TextAlignment.Center)
 				{
 					tracker = base.CreateModifyAngleTracker(drawingSurface, "RightPoint", rightCenter, center, normal2, vector, 0d);
 				}
@@ -4827,7 +4827,7 @@ namespace ValleLia.Entities.General
 
 				primitive.ScaleX(value / length);
 				if (BaseAlignment == TextAlignment.LeftTop ||
-					BaseAlignment == TextAlignment.LeftCenter ||
+					BaseAlignment == TextAlignment.Left ||
 					BaseAlignment == TextAlignment.LeftBottom)
 				{
 					if (arg.basePointIsCenter)
@@ -4840,7 +4840,7 @@ namespace ValleLia.Entities.General
 					}
 				}
 				else if (BaseAlignment == TextAlignment.RightTop ||
-						 BaseAlignment == TextAlignment.RightCenter ||
+						 BaseAlignment == TextAlignment.Right ||
 						 BaseAlignment == TextAlignment.RightBottom)
 				{
 					if (arg.basePointIsCenter)
@@ -5287,13 +5287,13 @@ namespace ValleLia.Entities.General
 					case TextAlignment.RightBottom:
 						setting.Position = TextAlignment.LeftTop;
 						break;
-					case TextAlignment.LeftCenter:
-						setting.Position = TextAlignment.RightCenter;
+					case TextAlignment.Left:
+						setting.Position = TextAlignment.Right;
 						break;
-					case TextAlignment.CenterCenter:
+					case TextAlignment.Center:
 						break;
-					case TextAlignment.RightCenter:
-						setting.Position = TextAlignment.LeftCenter;
+					case TextAlignment.Right:
+						setting.Position = TextAlignment.Left;
 						break;
 					case TextAlignment.LeftTop:
 						setting.Position = TextAlignment.RightBottom;

@@ -543,7 +543,7 @@ namespace ValleLia.Entities.General
                     ts.Size = s;
                 }
                 ts.Magnification = 1.0;
-                ts.Position = ValleLia.Drawing.Text.Alignment.LeftAlignment;
+                ts.Position = ValleLia.Drawing.Text.Alignment.Left;
                 // Port numbers 1 to 20 map to indices 0 to 19 in the circled-digit string; number
                 // 3 gives index 2, the third circled digit.
                 int no = this.ConnectingPortNo-1;
