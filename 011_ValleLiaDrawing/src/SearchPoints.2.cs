@@ -155,6 +155,14 @@ namespace ValleLia.Drawing
 			AddPoint(edge ? OSnapType.Edge : OSnapType.Base, name, point, drawingSurface);
 		}
 
+		/// <summary>
+		/// A named point whose surface position is given already (not transformed again).
+		/// </summary>
+		public void AddPoint(string name, Point point, Point pointForSearch, IDrawingSurface drawingSurface)
+		{
+			NewPoint(new SearchPoint(), OSnapType.Base, name, point, drawingSurface).PointForSearch = pointForSearch;
+		}
+
 		public void AddEdgePoint(string name, Point point, IDrawingSurface drawingSurface)
 		{
 			AddPoint(OSnapType.Edge, name, point, drawingSurface);
@@ -300,6 +308,17 @@ namespace ValleLia.Drawing
 		public SearchPoint AddOnLine(string name, Line line, IDrawingSurface drawingSurface)
 		{
 			return NewOnLine(OSnapType.OnLine, name, line, drawingSurface);
+		}
+
+		/// <summary>
+		/// A point that slides on the segment, whose surface line is given already.
+		/// </summary>
+		public SearchPoint AddOnLine(string name, Line line, Line lineForSearch, IDrawingSurface drawingSurface)
+		{
+			var searchPoint = NewOnLine(OSnapType.OnLine, name, line, drawingSurface);
+			searchPoint.LineForSearch = lineForSearch;
+			searchPoint.PointForSearch = lineForSearch.S;
+			return searchPoint;
 		}
 
 		public SearchPoint AddOnLine(string name, Point s, Point e, IDrawingSurface drawingSurface)
