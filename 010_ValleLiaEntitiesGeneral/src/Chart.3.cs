@@ -557,7 +557,7 @@ namespace ValleLia.Entities.General
 					}
 
 					//Value設定
-					markerAddr = new DataLinkMarkerAddr(addr, item);
+					markerAddr = new DataLinkMarkerAddr { Item = item }; markerAddr.Copy(addr);
 					// Several markers can write to the same cell, so values are collected per
 					// address and exact duplicates are skipped.
 					if (!cells.ContainsKey(markerAddr))

@@ -158,7 +158,7 @@ namespace ValleLia.Entities.General
             int shapeID = shapes.GetShapeID(addr);
             if (shapeID != 0)
             {
-                foreach (var shape in sheet.Shapes)
+                foreach (IShape shape in sheet.Shapes)
                 {
                     if (shape.ID != shapeID) continue;
                     // The sheet shape is deleted before its record is removed from the manager,

@@ -1358,5 +1358,81 @@ namespace ValleLia.Entities.General
 			return false;
 		}
 		#endregion
+		/// <summary>
+		/// Re-reads the linked value of one piece of a cell. entityID may list several entity IDs
+		/// ("12,34,56"); IDs whose entity is gone are dropped. rawValue gets the property text, value
+		/// the text shown in the cell (the workbook's value mapping applied when the property has
+		/// one). isDifferent is set when the listed entities give different texts, failMapping when
+		/// a mapping exists but has no entry for the text. With no entity left the link fields are
+		/// cleared and the last shown text is kept, as Text does.
+		/// </summary>
+		/// <returns>True when any of the fields changed.</returns>
+		protected bool SetChangeLinkageValue(ref string linkName, ref string entityID, ref string propertyID, ref string parameterType, ref string value, ref string rawValue, ref bool isDifferent, ref bool failMapping)
+		{
+			var reLinkName = linkName;
+			var reEntityID = entityID;
+			var rePropertyID = propertyID;
+			var reParameterType = parameterType;
+			var reValue = value;
+			var reRawValue = rawValue;
+
+			List<string> ids = new List<string>();
+			string text = null;
+			bool different = false;
+			if (string.IsNullOrEmpty(entityID) == false && string.IsNullOrEmpty(propertyID) == false)
+			{
+				foreach (string id in entityID.Split(','))
+				{
+					DbEntity entity = FindEntity(StringConvert.ToUInt32(id.Trim()));
+					if (entity == null)
+						continue;
+					ids.Add(id.Trim());
+					string entityText = entity.GetPropertyText(ValleLia.Application.PropertyInfos[propertyID], parameterType);
+					if (text == null)
+						text = entityText;
+					else if (text != entityText)
+						different = true;
+				}
+			}
+
+			if (ids.Count == 0)
+			{
+				reLinkName = null;
+				reEntityID = null;
+				rePropertyID = null;
+				reParameterType = null;
+			}
+			else
+			{
+				reEntityID = string.Join(",", ids.ToArray());
+				reRawValue = different ? "" : text;
+				reValue = reRawValue;
+				if (different == true)
+					isDifferent = true;
+				else if (HaveWorkBook() == true)
+				{
+					string key = GetDataLinkPropertyIDCommonKey(propertyID);
+					string[] values = null;
+					if (chartForm.DataLinkSetting.ExcelSetting.TryGetValuesForExcel(key, text, ref values) && values.Length > 0)
+						reValue = values[0];
+					else if (chartForm.DataLinkSetting.ExcelSetting.GetRequestCountExcelValues(key) > 0)
+						failMapping = true;
+				}
+			}
+
+			if (reLinkName == linkName && reEntityID == entityID && rePropertyID == propertyID && reParameterType == parameterType && reValue == value && reRawValue == rawValue)
+			{
+				GC.KeepAlive(this);
+				return false;
+			}
+
+			linkName = reLinkName;
+			entityID = reEntityID;
+			propertyID = rePropertyID;
+			parameterType = reParameterType;
+			value = reValue;
+			rawValue = reRawValue;
+			return true;
+		}
 	}
 }

@@ -267,7 +267,7 @@ namespace ValleLia.Entities.General {
             }
             else if(drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.CreateFileMode) {
                 result = Calc.DefaultDivideSetting.Clone();
-                DrawingSettings.SetDivideSetting(0,result);
+                ValleLia.Tools.ShadingSettings.SetDivideSetting(0,result);
                 double num = result.Epsilon;
                 result.Epsilon = num / drawingSurface.TransformScale;
             }

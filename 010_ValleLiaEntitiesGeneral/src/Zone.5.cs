@@ -157,7 +157,7 @@ namespace ValleLia.Entities.General
         {
             // A copy of the default setting is changed, so the shared default is not altered.
             DivideSetting divideSetting = Calc.DefaultDivideSetting.Clone();
-            DrawingSettings.SetDivideSetting(0, divideSetting);
+            ValleLia.Tools.ShadingSettings.SetDivideSetting(0, divideSetting);
             if (drawingSurface != null)
             {
                 // The tolerance is divided by the view scale, so the division is finer when the
@@ -601,7 +601,7 @@ namespace ValleLia.Entities.General
                 DivideSetting divideSetting = new DivideSetting();
                 // A fixed division level of 5 is used, so validation does not depend on the
                 // current view.
-                DrawingSettings.SetDivideSetting(5, divideSetting);
+                ValleLia.Tools.ShadingSettings.SetDivideSetting(5, divideSetting);
 
                 // 開口の個々の検査
                 Polyface polyface = primitive.GetPolyface(0);
