@@ -1132,19 +1132,16 @@ public struct Arc
 		return pointArray;
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
 	public void op_MultiplicationAssignment(double s)
 	{
 		Scale(s);
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
 	public void op_MultiplicationAssignment(Matrix mat)
 	{
 		Rotate(mat);
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
 	public void op_AdditionAssignment(Point p)
 	{
 		Center.op_AdditionAssignment(p);

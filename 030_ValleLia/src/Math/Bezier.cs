@@ -908,7 +908,6 @@ namespace ValleLia.Math
         /// t * Bezier
         /// </summary>
         /// <param name="s">s</param>
-        [SpecialName]
         public void op_MultiplicationAssignment(double s)
         {
             this.Scale(s);
@@ -918,7 +917,6 @@ namespace ValleLia.Math
         /// Matrix * Bezier
         /// </summary>
         /// <param name="mat">matrix</param>
-        [SpecialName]
         public void op_MultiplicationAssignment(Matrix mat)
         {
             this.Rotate(mat);
@@ -928,7 +926,6 @@ namespace ValleLia.Math
         /// Point + Vector
         /// </summary>
         /// <param name="p">point</param>
-        [SpecialName]
         public void op_AdditionAssignment(Point p)
         {
             this.Move(p);

@@ -422,16 +422,16 @@ namespace ValleLia.Math
 			}
         }
 
-        [SpecialName]public void op_MultiplicationAssignment(double s)
+        public void op_MultiplicationAssignment(double s)
         {
             Scale(s);
         }
 
-        [SpecialName]public void op_MultiplicationAssignment(Matrix mat)
+        public void op_MultiplicationAssignment(Matrix mat)
         {
             Rotate(mat);
         }
-        [SpecialName]public void op_AdditionAssignment(Point p)
+        public void op_AdditionAssignment(Point p)
         {
             Center.op_AdditionAssignment(p);
         }

@@ -525,17 +525,14 @@ namespace ValleLia.Math
 		/// Named like the compound operators, but they are ordinary instance methods that change
 		/// this value in place.
 		/// </summary>
-		[SpecialName]
 		public void op_MultiplicationAssignment(double s) {
 			this.Scale(s);
 		}
 
-		[SpecialName]
 		public void op_MultiplicationAssignment(Matrix mat) {
 			this.Rotate(mat);
 		}
 
-		[SpecialName]
 		public void op_AdditionAssignment(Point p) {
 			this.Center += p;
 		}

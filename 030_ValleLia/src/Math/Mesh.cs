@@ -1400,21 +1400,19 @@ namespace ValleLia.Math {
 
             GC.KeepAlive(this);
         }
-        /// <summary>
-        /// Compound operator methods, exposed by name for languages that call them directly.
-        /// </summary>
         /// <summary>mesh *= m: the mesh itself is changed and returned.</summary>
         public static Mesh operator *(Mesh mesh, Matrix mat) { mesh.op_MultiplicationAssignment(mat); return mesh; }
         public static Mesh operator *(Mesh mesh, double s) { mesh.op_MultiplicationAssignment(s); return mesh; }
-        [System.Runtime.CompilerServices.SpecialName]
+        /// <summary>
+        /// Compound operator methods, called by name (ordinary methods: with the special-name flag a
+        /// current compiler reads them from the assembly as operators, which may not be called by name).
+        /// </summary>
         public void op_MultiplicationAssignment(double s) {
             Scale(s);
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public void op_MultiplicationAssignment(Matrix mat) {
             Rotate(mat);
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public void op_AdditionAssignment(PointF p) {
             Move(p);
         }

@@ -3354,18 +3354,20 @@ public class PolygonMesh
 	}
 
 	[SpecialName]
+	/// <summary>mesh *= m: the mesh itself is changed and returned.</summary>
+	public static PolygonMesh operator *(PolygonMesh mesh, Matrix mat) { mesh.op_MultiplicationAssignment(mat); return mesh; }
+	public static PolygonMesh operator *(PolygonMesh mesh, double s) { mesh.op_MultiplicationAssignment(s); return mesh; }
+
 	public void op_MultiplicationAssignment(double s)
 	{
 		Scale(s);
 	}
 
-	[SpecialName]
 	public void op_MultiplicationAssignment(Matrix mat)
 	{
 		Rotate(mat);
 	}
 
-	[SpecialName]
 	public void op_AdditionAssignment(PointF p)
 	{
 		Move(p);

@@ -1459,7 +1459,6 @@ namespace ValleLia.Math
     /// Scale and Move
     /// </summary>
     /// <param name="s">Scale</param>
-    [System.Runtime.CompilerServices.SpecialName]
     public void op_MultiplicationAssignment(double s)
     {
       Scale(s);
@@ -1469,7 +1468,6 @@ namespace ValleLia.Math
     /// Rotate and Move
     /// </summary>
     /// <param name="mat">Rotating matrix</param>
-    [System.Runtime.CompilerServices.SpecialName]
     public void op_MultiplicationAssignment(Matrix mat)
     {
       Rotate(mat);
@@ -1479,7 +1477,6 @@ namespace ValleLia.Math
     /// Move
     /// </summary>
     /// <param name="p"></param>
-    [System.Runtime.CompilerServices.SpecialName]
     public void op_AdditionAssignment(Point p)
     {
       this.Center += p;
