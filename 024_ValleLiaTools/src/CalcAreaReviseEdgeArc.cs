@@ -14,6 +14,12 @@ namespace ValleLia.Tools
         private CalcArea calcArea = new CalcTriangulationArea();
         private List<Arc> arcList = new List<Arc>();
 
+        /// <summary>The area that the correction starts from comes from calcArea (decorators chain).</summary>
+        public CalcAreaReviseEdgeArc(CalcArea calcArea)
+        {
+            this.calcArea = calcArea;
+        }
+
         public List<Arc> ArcList
         {
             get

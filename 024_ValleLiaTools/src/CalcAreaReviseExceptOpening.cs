@@ -14,6 +14,12 @@ namespace ValleLia.Tools
         private CalcArea calcArea = new CalcTriangulationArea();
         private OpeningList openingList = new OpeningList();
 
+        /// <summary>The area that the correction starts from comes from calcArea (decorators chain).</summary>
+        public CalcAreaReviseExceptOpening(CalcArea calcArea)
+        {
+            this.calcArea = calcArea;
+        }
+
         public OpeningList OpeningList
         {
             get
