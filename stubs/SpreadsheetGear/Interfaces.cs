@@ -195,6 +195,8 @@ namespace SpreadsheetGear
     public interface IStyles
     {
         IStyle this[string name] { get; }
+        IStyle this[int index] { get; }
+        int Count { get; }
     }
 
     public interface IStyle

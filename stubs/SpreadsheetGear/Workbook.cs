@@ -109,6 +109,9 @@ namespace SpreadsheetGear
         private readonly CellFormat normal = new CellFormat();
 
         public IStyle this[string name] { get { return this; } }
+        public IStyle this[int index] { get { return this; } }
+        /// <summary>A workbook here has one style, Normal.</summary>
+        public int Count { get { return 1; } }
         public string Name { get { return "Normal"; } }
         public IFont Font { get { return new StyleFont(normal); } }
 
