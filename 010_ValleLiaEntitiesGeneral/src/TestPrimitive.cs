@@ -149,9 +149,8 @@ namespace ValleLia.Entities.General
         public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
         {
             var returnValue = false;
-            // base.BasePoint reads the inherited value and bypasses the override in this class,
-            // which always returns Point.Empty.
-            var tp2 = base.BasePoint;
+            // Entity declares BasePoint abstract, so the value is this class's own (Point.Empty).
+            var tp2 = this.BasePoint;
             returnValue = clipBox.Intersects(tp2);
             GC.KeepAlive(this);
             return returnValue;
