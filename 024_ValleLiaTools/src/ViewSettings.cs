@@ -9,7 +9,7 @@ namespace ValleLia.Tools
     /// </summary>
     public class ViewSettings
     {
-        public class ViewInfo
+        private class ViewInfo
         {
             public string Name;
             public double Direction;
@@ -31,9 +31,7 @@ namespace ValleLia.Tools
             Add("北西等角", 225.0, 35.264);
         }
 
-        public List<ViewInfo> Views { get { return views; } }
-
-        public void Add(string name, double direction, double elevation)
+        private void Add(string name, double direction, double elevation)
         {
             views.Add(new ViewInfo { Name = name, Direction = direction, Elevation = elevation });
         }
