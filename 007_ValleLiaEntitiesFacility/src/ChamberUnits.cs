@@ -55,7 +55,7 @@ namespace ValleLia.Entities.Facility
             if (IsElBox())
             {
                 val = null;
-                if (GetParameter("名称", out val))
+                if (GetParameter("名称", ref val))
                 {
                     d.SetString("BoxName", val);
                 }
@@ -81,15 +81,15 @@ namespace ValleLia.Entities.Facility
                 val = null;
                 // The duct sizes are read under the fixed size key prefix, but
                 // SetSpotPartsParameters writes them without that prefix.
-                if (GetParameter(FixedSizePropertyKey + "Duct_W", out val))
+                if (GetParameter(FixedSizePropertyKey + "Duct_W", ref val))
                 {
                     d.SetString("Duct_W", val);
                 }
-                if (GetParameter(FixedSizePropertyKey + "Duct_H", out val))
+                if (GetParameter(FixedSizePropertyKey + "Duct_H", ref val))
                 {
                     d.SetString("Duct_H", val);
                 }
-                if (GetParameter("WidthSize2", out val))
+                if (GetParameter("WidthSize2", ref val))
                 {
                     d.SetString("WidthSize2", val);
                 }
@@ -327,8 +327,8 @@ namespace ValleLia.Entities.Facility
                 var dw2 = dw1;
                 var dh1 = dw1;
                 var dh2 = dw1;
-                GetParameter("Duct_W", out dw1);
-                ch.GetParameter("Duct_W", out dw2);
+                GetParameter("Duct_W", ref dw1);
+                ch.GetParameter("Duct_W", ref dw2);
                 // A duct size must be fixed on both sides, or unfixed on both sides, for the
                 // shapes to match; fixed values are compared with a tolerance.
                 if (dw1 != UnfixedSizeText && dw2 != UnfixedSizeText)
@@ -347,8 +347,8 @@ namespace ValleLia.Entities.Facility
                     return false;
                 }
 
-                GetParameter("Duct_H", out dh1);
-                ch.GetParameter("Duct_H", out dh2);
+                GetParameter("Duct_H", ref dh1);
+                ch.GetParameter("Duct_H", ref dh2);
                 if (dh1 != UnfixedSizeText && dh2 != UnfixedSizeText)
                 {
                     var tdh1 = StringConvert.ToDouble(dh1);
@@ -533,7 +533,7 @@ namespace ValleLia.Entities.Facility
             {
                 childChain.Length = this.WidthSize * 0.5;
             }
-            else if (this.PartsAlignmentInfo.Normal.IsParallel(chain.Vector, out find))
+            else if (this.PartsAlignmentInfo.Normal.IsParallel(chain.Vector, find))
             {
                 if (find)
                 {

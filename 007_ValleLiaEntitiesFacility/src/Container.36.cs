@@ -40,20 +40,20 @@ namespace ValleLia.Entities.Facility
                         // setting.
                         if (pathnode.ShapeType.StartsWith("L-90"))
                         {
-                            r = this.GetTypeChangePath(Application.Settings.GetString("StaticSettings.ElectricType_L-90", ""), out shapeType, out shapePath, out ductJointData);
+                            r = this.GetTypeChangePath(Application.Settings.GetString("StaticSettings.ElectricType_L-90", ""), ref shapeType, ref shapePath, ref ductJointData);
                         }
                         else if (pathnode.ShapeType.StartsWith("L"))
                         {
-                            r = this.GetTypeChangePath(Application.Settings.GetString("StaticSettings.ElectricType_L", ""), out shapeType, out shapePath, out ductJointData);
+                            r = this.GetTypeChangePath(Application.Settings.GetString("StaticSettings.ElectricType_L", ""), ref shapeType, ref shapePath, ref ductJointData);
                         }
                     }
                     else if (pathnode.ShapeType.StartsWith("L-90"))
                     {
-                        r = this.GetTypeChangePath(Application.Settings.GetString("StaticSettings.ElectricType_L-90.Vertical", "L|" + PartsID.GetElRackFittingElbowFolderPartsID().FolderFullID), out shapeType, out shapePath, out ductJointData);
+                        r = this.GetTypeChangePath(Application.Settings.GetString("StaticSettings.ElectricType_L-90.Vertical", "L|" + PartsID.GetElRackFittingElbowFolderPartsID().FolderFullID), ref shapeType, ref shapePath, ref ductJointData);
                     }
                     else if (pathnode.ShapeType.StartsWith("L"))
                     {
-                        r = this.GetTypeChangePath(Application.Settings.GetString("StaticSettings.ElectricType_L.Vertical", "L|" + PartsID.GetElRackFittingElbowFolderPartsID().FolderFullID), out shapeType, out shapePath, out ductJointData);
+                        r = this.GetTypeChangePath(Application.Settings.GetString("StaticSettings.ElectricType_L.Vertical", "L|" + PartsID.GetElRackFittingElbowFolderPartsID().FolderFullID), ref shapeType, ref shapePath, ref ductJointData);
                     }
 
                     // When a parts ID to check is given, the node is left alone unless that ID
@@ -199,7 +199,7 @@ namespace ValleLia.Entities.Facility
                                 {
                                     string  strvalue = null;
 
-                                    if ((entity.TryGetPropertyValue("貫通①", out strvalue) && strvalue == "あり") || (entity.TryGetPropertyValue("貫通②", out strvalue) && strvalue == "あり"))
+                                    if ((entity.TryGetPropertyValue("貫通①", ref strvalue) && strvalue == "あり") || (entity.TryGetPropertyValue("貫通②", ref strvalue) && strvalue == "あり"))
                                     {
                                         GC.KeepAlive(this);
                                         return;
@@ -221,7 +221,7 @@ namespace ValleLia.Entities.Facility
                             string strvalue = null;
                             string name;
 
-                            if(djoint.GetParameter("Direction",out strvalue))
+                            if(djoint.GetParameter("Direction",ref strvalue))
                             {
                                 if(node.WorkDuctParameter == null)
                                 {
@@ -406,7 +406,7 @@ namespace ValleLia.Entities.Facility
                     branchVector = branchRoutenode.Movement.LowerVector;
                 }
                 node.FlagOr = ContainerNode.WorkFlag.RemakePoint;
-                if (GetRouteCrossPoint(parentLine.S,parentLine.E,tiltCheck, branchLine.S, branchLine.E, tiltCheck, out routeLine))
+                if (GetRouteCrossPoint(parentLine.S,parentLine.E,tiltCheck, branchLine.S, branchLine.E, tiltCheck, ref routeLine))
                 {
                     bool next = false;
 
@@ -653,7 +653,7 @@ namespace ValleLia.Entities.Facility
                                     Line line2 = n2.Movement.GetUpperVectorLine();
                                     Line crosslin=default(Line);
                                     
-                                    if (GetRouteCrossPoint(line1.S,line1.E,true,line2.S,line2.E,true, out crosslin))
+                                    if (GetRouteCrossPoint(line1.S,line1.E,true,line2.S,line2.E,true, ref crosslin))
                                     {
                                         Line routelin = verticalRoutenode.Movement.GetLine();
 
@@ -799,7 +799,7 @@ namespace ValleLia.Entities.Facility
 
                                             Line crossline=default(Line);
 
-                                            if (GetRouteCrossPoint(f1.S,f1.E,f2.S,f2.E, out crossline))
+                                            if (GetRouteCrossPoint(f1.S,f1.E,f2.S,f2.E, ref crossline))
                                             {
                                                 if (nodes[i].IsParent(nodes[i + 1]))
                                                 {
@@ -816,7 +816,7 @@ namespace ValleLia.Entities.Facility
                                     {
                                         FacilityEntity coveringEntity = null;
 
-                                        if (this.IsSmallerCellParts(nodes[i+1],out coveringEntity) && coveringEntity != null)
+                                        if (this.IsSmallerCellParts(nodes[i+1],ref coveringEntity) && coveringEntity != null)
                                         {
                                             short portno = (short)nodes[i + 1].GetPortNo(nodes[i]);
 
@@ -1164,7 +1164,7 @@ namespace ValleLia.Entities.Facility
                                                 Line f2 = branchrouteNode.Movement.GetLowerVectorLine();
                                                 Line crossline=default(Line);
 
-                                                if (GetRouteCrossPoint(f1.S,f1.E,true, f2.S,f2.E,true, out crossline))
+                                                if (GetRouteCrossPoint(f1.S,f1.E,true, f2.S,f2.E,true, ref crossline))
                                                 {
                                                     TrimNode(branchrouteNode, node, crossline.E);
                                                 }

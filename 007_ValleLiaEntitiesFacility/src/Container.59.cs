@@ -528,7 +528,7 @@ namespace ValleLia.Entities.Facility
                                     string jointPath = null;
                                     string subPath = null;
                                     string extraPath = null;
-                                    PartsSubSet.SplitCapPath(shapeTypeJointList[j], out jointPath, out subPath, out extraPath);
+                                    PartsSubSet.SplitCapPath(shapeTypeJointList[j], ref jointPath, ref subPath, ref extraPath);
                                     if (!string.IsNullOrEmpty(subPath))
                                     {
                                         PartsSubSetJointData partsSubSetJointData = new PartsSubSetJointData(database.CachePartsSheets);
@@ -536,7 +536,7 @@ namespace ValleLia.Entities.Facility
                                         PartsID partsID = null;
                                         partsSubSetJointData.AssemblyPath = jointPath;
                                         partsSubSetJointData.UpdateFromParts();
-                                        PartsSubSetJointData.FindResult findResult = partsSubSetJointData.Find(sizetable, jointItems, 0, out partsID, out rate, true, out findIndex);
+                                        PartsSubSetJointData.FindResult findResult = partsSubSetJointData.Find(sizetable, jointItems, 0, ref partsID, ref rate, true, ref findIndex);
                                         // findIndex is overwritten by each Find call and is not
                                         // read afterwards.
                                         if (findResult == PartsSubSetJointData.FindResult.UnSize ||
@@ -553,8 +553,8 @@ namespace ValleLia.Entities.Facility
                                             partsSubSetJointData.UpdateFromParts();
                                             // A candidate counts only when the cap part also fits
                                             // the remaining port at its exact size.
-                                            if (partsSubSetJointData.Find(sizetable, subItems, 0, out subPartsID,
-                                                    out rate, true, out findIndex) ==
+                                            if (partsSubSetJointData.Find(sizetable, subItems, 0, ref subPartsID,
+                                                    ref rate, true, ref findIndex) ==
                                                 PartsSubSetJointData.FindResult.UnSize)
                                             {
                                                 int typeIndex = -1;

@@ -47,7 +47,7 @@ namespace ValleLia.Entities.Facility
                     // are replaced by unit vectors pointing from the crossing back to each end
                     // point, so the corners below are offset outward from the bend rather than
                     // along the stored YVector.
-                    if (Line.GetCrossPoint(this.get_ChainedItem(1).Point, lineEnd1, lineStart2, lineEnd2, out crossingLine))
+                    if (Line.GetCrossPoint(this.get_ChainedItem(1).Point, lineEnd1, lineStart2, lineEnd2, ref crossingLine))
                     {
                         yVector = (this.get_ChainedItem(1).Point - crossingLine.S).UnitVector();
                         otherYVector = (this.get_ChainedItem(2).Point - crossingLine.E).UnitVector();
@@ -120,7 +120,7 @@ namespace ValleLia.Entities.Facility
                         // A focal point is recorded only when the two lines truly meet; a crossing
                         // segment shorter than 0.001 is treated as an intersection, and skew or
                         // parallel lines add nothing.
-                        if (Line.GetCrossPoint(searchPoint[i], yEnd1, yStart2, yEnd2, out focalLine) && focalLine.Length() < 0.001)
+                        if (Line.GetCrossPoint(searchPoint[i], yEnd1, yStart2, yEnd2, ref focalLine) && focalLine.Length() < 0.001)
                         {
                             searchPoints.AddPoint("FocalPoint" + i, focalLine.S, drawingSurface);
                         }
@@ -133,7 +133,7 @@ namespace ValleLia.Entities.Facility
                         Point direction1 = this.get_ChainedItem(1).Vector;
                         Point end1 = searchPoint[i] + direction1;
 
-                        if (Line.GetCrossPoint(searchPoint[i], end1, start2, end2, out focalLine) && focalLine.Length() < 0.001)
+                        if (Line.GetCrossPoint(searchPoint[i], end1, start2, end2, ref focalLine) && focalLine.Length() < 0.001)
                         {
                             searchPoints.AddPoint("OutFocalPoint" + i, focalLine.S, drawingSurface);
                         }
@@ -358,7 +358,7 @@ namespace ValleLia.Entities.Facility
                 {
                     Rectangle flange = new Rectangle();
 
-                    if (Flange.GetFlangeRectangle(this, bumpItem, out flange))
+                    if (Flange.GetFlangeRectangle(this, bumpItem, ref flange))
                     {
                         var bumpRightTopFlangePoint = flange.get_Edge(RectEdge.RightTop);
 
@@ -420,7 +420,7 @@ namespace ValleLia.Entities.Facility
                 {
                     Rectangle connectFlange = new Rectangle();
 
-                    if (Flange.GetFlangeRectangle(this, this.get_ChainedItem(2), out connectFlange))
+                    if (Flange.GetFlangeRectangle(this, this.get_ChainedItem(2), ref connectFlange))
                     {
 
                         var fAtRightTopFlangePoint = connectFlange.get_Edge(RectEdge.RightTop);
@@ -503,7 +503,7 @@ namespace ValleLia.Entities.Facility
                 {
                     Rectangle flange = new Rectangle();
 
-                    if (Flange.GetFlangeRectangle(this, bumpItem, out flange))
+                    if (Flange.GetFlangeRectangle(this, bumpItem, ref flange))
                     {
                         var bumpRightTopFlangePoint = flange.get_Edge(RectEdge.RightTop);
 

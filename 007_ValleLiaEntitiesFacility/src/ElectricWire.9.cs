@@ -146,11 +146,12 @@ namespace ValleLia.Entities.Facility
                             }
 
                             double wMarkRatioA;
-                            if (GetPointsProjectInterpolater(drawingSurface, maxLengthPoint, false, out wMarkRatioA, false))
+                            if (GetPointsProjectInterpolater(drawingSurface, maxLengthPoint, false, ref wMarkRatioA, false))
                                 markRatioA = wMarkRatioA;
                         }
 
-                        position = PointsLerp(drawingSurface, markRatioA, false, out wVector, out int clipIndex);
+                        int clipIndex = 0;
+                        position = PointsLerp(drawingSurface, markRatioA, false, ref wVector, ref clipIndex);
 
                         // The viewport normal takes priority, so the preview faces the viewer.
                         // Other surfaces fall back to the wire's own normal.
@@ -170,7 +171,8 @@ namespace ValleLia.Entities.Facility
                         short articleMarkID = articleMarkIDList[mIdx];
                         // Marks whose position cannot be resolved are skipped without drawing
                         // anything.
-                        position = GetArticleMarkPoint(drawingSurface, articleMarkID, out wVector, out wNormal, out bool point);
+                        bool point = false;
+                        position = GetArticleMarkPoint(drawingSurface, articleMarkID, ref wVector, ref wNormal, ref point);
                         if (point == false) continue;
 
                         // A reversed mark flips its direction before the note vector is derived,

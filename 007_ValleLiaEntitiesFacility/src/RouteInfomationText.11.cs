@@ -40,7 +40,7 @@ namespace ValleLia.Entities.Facility
 			if(ent.EnabledBaseFloor)
 			{
 				double absoluteFloorHeight = 0;
-				ent.FloorHeightSetting.GetFloorLevel(ent.BaseFloor, out absoluteFloorHeight);
+				ent.FloorHeightSetting.GetFloorLevel(ent.BaseFloor, ref absoluteFloorHeight);
 				// With a base floor enabled, the passed height is taken as relative to that
 				// floor's level. The floor name is kept only when this database also defines that
 				// floor.
@@ -76,7 +76,7 @@ namespace ValleLia.Entities.Facility
 			{
 				double floorHeight = 0;
 				string floorName = GetFloorNameByOffset(database.FloorHeightSetting, customizedBaseFloorName, floorOffset);
-				database.FloorHeightSetting.GetFloorLevel(floorName, out floorHeight);
+				database.FloorHeightSetting.GetFloorLevel(floorName, ref floorHeight);
 				return absoluteHeight - floorHeight;
 			}
 			else if(!string.IsNullOrEmpty(baseFloorName))
@@ -110,7 +110,7 @@ namespace ValleLia.Entities.Facility
 			if(e.EnabledBaseFloor)
 			{
 				double absoluteFloorHeight = 0;
-				ent.FloorHeightSetting.GetFloorLevel(ent.BaseFloor, out absoluteFloorHeight);
+				ent.FloorHeightSetting.GetFloorLevel(ent.BaseFloor, ref absoluteFloorHeight);
 				// Converts the depth to a value relative to the entity's own base floor, then
 				// re-bases it on the customized floor or this database's floor when one applies.
 				// Example: a depth of 5 on a floor at 3 becomes 2, and with a target floor at 10
@@ -130,7 +130,7 @@ namespace ValleLia.Entities.Facility
 				if(!string.IsNullOrEmpty(baseFloorName))
 				{
 					double floorHeight = 0;
-					FloorHeightSetting.GetFloorLevel(baseFloorName, out floorHeight);
+					FloorHeightSetting.GetFloorLevel(baseFloorName, ref floorHeight);
 					return floorHeight + revicedReviceHeight;
 				}
 				return revicedReviceHeight;
@@ -259,7 +259,7 @@ namespace ValleLia.Entities.Facility
 						else
 						{
 							Math.Point crossPoint = new Math.Point();
-							if(Math.Line.GetCrossPointXY(p1, p2, basePoint, arrowPoint, true, out crossPoint))
+							if(Math.Line.GetCrossPointXY(p1, p2, basePoint, arrowPoint, true, ref crossPoint))
 							{
 								double t;
 								t = Math.Line.GetProjectInterpolaterXY(p1, p2, crossPoint);
@@ -555,7 +555,7 @@ namespace ValleLia.Entities.Facility
 				return 0;
 
 			param = "";
-			if (ent.GetParameter("LayerID", out param) && !string.IsNullOrEmpty(param))
+			if (ent.GetParameter("LayerID", ref param) && !string.IsNullOrEmpty(param))
 			{
 				uint layerId;
 				layerId = StringConvert.ToUInt32 ( param );
@@ -825,7 +825,7 @@ namespace ValleLia.Entities.Facility
 					p1 = new Math.Point();
 					p2 = new Math.Point();
 					{
-						GetDispVector(os, out p1, out p2);
+						GetDispVector(os, ref p1, ref p2);
 					}
 				}
 

@@ -190,13 +190,13 @@ namespace ValleLia.Entities.Facility
 						var rup = xVector * Matrix.RotationZ(angle);
 						Point endPoint = bPoint + rup;
 						// 引出線が経路と並行な場合は垂直方向で再計算
-						if (!Line.GetCrossPointXY(sp, ep, bPoint, endPoint, true, out crossPoint))
+						if (!Line.GetCrossPointXY(sp, ep, bPoint, endPoint, true, ref crossPoint))
 						{
 							// If the leader along the text direction is parallel to the route, the
 							// lead is rotated by 90 degrees and the intersection is tried again.
 							rup = xVector * Matrix.RotationZ(angle + 90);
 							var vertPoint = bPoint + rup;
-							if (!Line.GetCrossPointXY(sp, ep, bPoint, vertPoint, true, out crossPoint))
+							if (!Line.GetCrossPointXY(sp, ep, bPoint, vertPoint, true, ref crossPoint))
 							{
 								// それでもだめならリンクしない
 								GC.KeepAlive(this);
@@ -247,7 +247,7 @@ namespace ValleLia.Entities.Facility
 					{
 						string outValue = null;
 						string suffix2 = "]";
-						entity.GetParameter("OnLine" + "[" + interpolater + suffix2, out outValue);
+						entity.GetParameter("OnLine" + "[" + interpolater + suffix2, ref outValue);
 						if (string.IsNullOrEmpty(outValue) == false)
 						{
 							Point plus = GetExternalBasePoint(entity);
@@ -275,7 +275,7 @@ namespace ValleLia.Entities.Facility
 						AddLinkageItemWithExternal("RouteInfomationLink", entity, suffix, null);
 
 						string outValue = null;
-						if (electricWire.GetParameter(suffix, out outValue) == true)
+						if (electricWire.GetParameter(suffix, ref outValue) == true)
 						{
 							Point plus = GetExternalBasePoint(electricWire);
 							Point bp = Point.Parse(outValue) + plus;
@@ -367,7 +367,7 @@ namespace ValleLia.Entities.Facility
 						AddLinkageItemWithExternal("RouteInfomationLink", entity, suffix2, null);
 
 						outValue = null;
-						if (electricWire.GetParameter(suffix2, out outValue) == true)
+						if (electricWire.GetParameter(suffix2, ref outValue) == true)
 						{
 							Point plus = GetExternalBasePoint(electricWire);
 							Point bp = Point.Parse(outValue) + plus;
@@ -415,7 +415,7 @@ namespace ValleLia.Entities.Facility
 					AddLinkageItemWithExternal("RouteInfomationLink", entity, suffix, null);
 
 					outValue = null;
-					if (electricWire.GetParameter(suffix, out outValue) == true)
+					if (electricWire.GetParameter(suffix, ref outValue) == true)
 					{
 						Point plus = GetExternalBasePoint(electricWire);
 						Point bp = Point.Parse(outValue) + plus;
@@ -598,7 +598,7 @@ namespace ValleLia.Entities.Facility
 					uint tmpExID = 0;
 					// The main route link is added only if none exists, so an existing anchor link
 					// is kept.
-					if (GetLinkageItemWithExternal("RouteInfomationLink", out tmpExID) == null)
+					if (GetLinkageItemWithExternal("RouteInfomationLink", ref tmpExID) == null)
 					{
 						if (entity.GetType() == typeof(ElectricWire))
 						{
@@ -1089,7 +1089,7 @@ namespace ValleLia.Entities.Facility
 			if (GetLinkageItems() is object)
 			{
 				uint exID = 0;
-				LinkageItem linkageItem = GetLinkageItemWithExternal("RouteInfomationLink", out exID);
+				LinkageItem linkageItem = GetLinkageItemWithExternal("RouteInfomationLink", ref exID);
 				if (linkageItem is object)
 				{
 					DbEntity entity = FindEntity(exID, linkageItem.ID);

@@ -347,11 +347,11 @@ namespace ValleLia.Entities.Facility
 					if(parts != null)
 					{
 						string value = null;
-						if(parts.TryGetPropertyValue("フランジ幅", out value))
+						if(parts.TryGetPropertyValue("フランジ幅", ref value))
 						{
 							w = StringConvert.ToDouble(value) + w;
 						}
-						if(parts.TryGetPropertyValue("フランジ高さ", out value))
+						if(parts.TryGetPropertyValue("フランジ高さ", ref value))
 						{
 							h = StringConvert.ToDouble(value) + h;
 						}
@@ -459,8 +459,8 @@ namespace ValleLia.Entities.Facility
 				string value = null;
 				// For the tubular sleeve type the radius is enlarged by TubaRadiusOffset; the
 				// second GetParameter call overwrites value with that offset.
-				if(ent.GetParameter("SleeveType", out value) && value == "SleeveTypesZituTuba" 
-					&& ent.GetParameter("TubaRadiusOffset", out value))
+				if(ent.GetParameter("SleeveType", ref value) && value == "SleeveTypesZituTuba" 
+					&& ent.GetParameter("TubaRadiusOffset", ref value))
 				{
 					var tmpRadius = c0.Radius;
 					c0.Radius = StringConvert.ToDouble(value) + tmpRadius;	
@@ -505,8 +505,8 @@ namespace ValleLia.Entities.Facility
 
 			bool bl1, bl2;
 			Point cp1 = new Point(), cp2 = new Point();
-			bl1 = Line.GetCrossPointXY(drawBase, drawOffset, drawS1, drawE1, true, out cp1);
-			bl2 = Line.GetCrossPointXY(drawBase, drawOffset, drawS2, drawE2, true, out cp2);
+			bl1 = Line.GetCrossPointXY(drawBase, drawOffset, drawS1, drawE1, true, ref cp1);
+			bl2 = Line.GetCrossPointXY(drawBase, drawOffset, drawS2, drawE2, true, ref cp2);
 
 			// Intersections are found in XY only, so Z is reset to the base point's depth before
 			// the difference vectors are taken.
@@ -601,24 +601,24 @@ namespace ValleLia.Entities.Facility
 			Point cp;
 
 			// 引き出し線の交点計算
-			if(Line.GetCrossPointXY(drawBase, drawOffset, drawS1, drawE1, true, out cp))
+			if(Line.GetCrossPointXY(drawBase, drawOffset, drawS1, drawE1, true, ref cp))
 			{
 				crossPoints.Add(cp);
 			}
 
-			if(Line.GetCrossPointXY(drawBase, drawOffset, drawS2, drawE2, true, out cp))
+			if(Line.GetCrossPointXY(drawBase, drawOffset, drawS2, drawE2, true, ref cp))
 			{
 				crossPoints.Add(cp);
 			}
 
 			// The third and fourth tests use the end sides (S1 to S2, E1 to E2), so all four sides
 			// of the outline are tested, not just the two long edges.
-			if(Line.GetCrossPointXY(drawBase, drawOffset, drawS1, drawS2, true, out cp))
+			if(Line.GetCrossPointXY(drawBase, drawOffset, drawS1, drawS2, true, ref cp))
 			{
 				crossPoints.Add(cp);
 			}
 
-			if(Line.GetCrossPointXY(drawBase, drawOffset, drawE1, drawE2, true, out cp))
+			if(Line.GetCrossPointXY(drawBase, drawOffset, drawE1, drawE2, true, ref cp))
 			{
 				crossPoints.Add(cp);
 			}

@@ -290,7 +290,7 @@ namespace ValleLia.Entities.Facility {
 						partitionName = null;
 						subPartitionName = null;
 						subSubPartitionName = null;
-						Application.StemTable.GetCategoryName(GetStemCodeNoDivide(), out categoryName, out partitionName, out subPartitionName, out subSubPartitionName);
+						Application.StemTable.GetCategoryName(GetStemCodeNoDivide(), ref categoryName, ref partitionName, ref subPartitionName, ref subSubPartitionName);
 						aggregateGroup1 = categoryName;
 					}
 					else {
@@ -977,10 +977,10 @@ namespace ValleLia.Entities.Facility {
 			// For "型番", the maker model number is answered first. If it is missing, the lookup
 			// continues through the normal chain.
 			if (name == "型番") {
-				if (TryGetPropertyValue("メーカー型番", out value)) { return true; }
+				if (TryGetPropertyValue("メーカー型番", ref value)) { return true; }
 			}
 
-			if (base.GetParameter(name, out value)) {
+			if (base.GetParameter(name, ref value)) {
 				return true;
 			}
 			bool retVal = false;
@@ -1041,7 +1041,7 @@ namespace ValleLia.Entities.Facility {
 				value = PartsAlignmentInfo.Scale.ToString();
 			}
 			else if (name == "名称") {
-				retVal = TryGetPropertyValue("型式名称", out value);
+				retVal = TryGetPropertyValue("型式名称", ref value);
 			}
 			return retVal;
 		}

@@ -51,7 +51,7 @@ namespace ValleLia.Entities.Facility
                 PartsID changedParts = null;
                 // A true result with null changedParts means the material lookup succeeded but no
                 // other part is needed, so the current part is kept.
-                if (this.GetReselectionMaterialPartsID(materialKey, value, ref changedParts))
+                if (this.GetReselectionMaterialPartsID(materialKey, value, out changedParts))
                 {
                     if (changedParts != null)
                     {
@@ -145,7 +145,7 @@ namespace ValleLia.Entities.Facility
                             bool dummy = false;
                             // The parsed result is added to the incoming value and never replaces
                             // it. The success flag from Calculate is not checked.
-                            newValue = StringConvert.Calculate(calculateExpression, ref dummy) + newValue;
+                            newValue = StringConvert.Calculate(calculateExpression, out dummy) + newValue;
                         }
 
                         // The value is stored with the current culture's double formatting.
@@ -304,7 +304,7 @@ namespace ValleLia.Entities.Facility
                         }
 
                         PartsID changedParts = null;
-                        if (this.GetReselectionMaterialPartsID(materialKey, supportMaterialParameter.Value, ref changedParts))
+                        if (this.GetReselectionMaterialPartsID(materialKey, supportMaterialParameter.Value, out changedParts))
                         {
                             if (changedParts != null)
                             {

@@ -646,7 +646,7 @@ namespace ValleLia.Entities.Facility
 							double outerDiameter = 0.0, insulationThickness = 0.0;
 							// These duct and bracket kinds also resize their L steel to the outer
 							// diameter of the linked routes.
-							CanLinkRouteEntities(GetLinkedRouteEntities(), true, null, ref alignmentPosition, ref insulationThickness, ref outerDiameter);
+							CanLinkRouteEntities(GetLinkedRouteEntities(), true, null, out alignmentPosition, out insulationThickness, out outerDiameter);
 							FitSupportRouteSizeSteelL(outerDiameter);
 						}
 

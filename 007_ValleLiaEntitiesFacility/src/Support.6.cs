@@ -786,10 +786,10 @@ namespace ValleLia.Entities.Facility
                 results,
                 isFit,
                 useFitInslationFlagsForUrethane,
-                ref linkRouteDistanceAndYDots,
-                ref direction,
-                ref minVectorYValvavan,
-                ref minDistance);
+                out linkRouteDistanceAndYDots,
+                out direction,
+                out minVectorYValvavan,
+                out minDistance);
 
             // The base point is moved to the chosen direction before the mapping below, so the
             // support sits on the fitted route.

@@ -29,7 +29,7 @@ namespace ValleLia.Entities.Facility
 
             // Without a support route primitive there is no plane to clamp in, so the full move is
             // applied freely.
-            XYZAxisAndSize supportAxisAndSize = GetSupportRoutePrimitive(out Support.SupportAlignmentType alignmentType);
+            XYZAxisAndSize supportAxisAndSize = GetSupportRoutePrimitive(ref Support.SupportAlignmentType alignmentType);
             if (supportAxisAndSize == null)
             {
                 BasePoint = BasePoint + moveVector;
@@ -481,7 +481,7 @@ namespace ValleLia.Entities.Facility
             // 支持物上の配管形状を取得
             //-----
             Support.SupportAlignmentType alignmentType;
-            XYZAxisAndSize supportAxisAndSize = GetSupportRoutePrimitive(out alignmentType);
+            XYZAxisAndSize supportAxisAndSize = GetSupportRoutePrimitive(ref alignmentType);
             if (supportAxisAndSize == null)
             {
                 return new DbEntities();

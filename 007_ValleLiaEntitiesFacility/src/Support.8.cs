@@ -31,7 +31,7 @@ namespace ValleLia.Entities.Facility
             double width = 0, height = 0;
             var mainPrrojectPoint = default(Point);
             return this.CanLinkRouteEntities(entities, isFit, fitInslationFlagsForUrethane,
-                ref linkRouteDistanceAndYDots, ref mainPrrojectPoint, ref height, ref width);
+                out linkRouteDistanceAndYDots, out mainPrrojectPoint, out height, out width);
         }
 
         /// <summary>

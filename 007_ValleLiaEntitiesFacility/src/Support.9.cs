@@ -48,7 +48,7 @@ namespace ValleLia.Entities.Facility
             {
                 // The rotation has to happen before CanLinkRouteEntities runs, so that the
                 // distance and offset checks are measured against the support's new orientation.
-                canLinkRouteEntities = GetEntitiesOfSameVector(routeEntities, mainRouteID, out setMatrix);
+                canLinkRouteEntities = GetEntitiesOfSameVector(routeEntities, mainRouteID, ref setMatrix);
                 arg = new RotateArg();
                 arg.BasePoint = BasePoint;
                 arg.RotateMatrix = setMatrix;
@@ -78,7 +78,7 @@ namespace ValleLia.Entities.Facility
                     offset = new Tuple<double, double>(0, 0);
 
                 Point supportRoutePoint = new Point();
-                if (!TryGetSupportRoutePoint(entity, isFit, out supportRoutePoint))
+                if (!TryGetSupportRoutePoint(entity, isFit, ref supportRoutePoint))
                     continue;
                 IRoute routeEntity = entity as IRoute;
                 if (routeEntity == null)
@@ -198,7 +198,7 @@ namespace ValleLia.Entities.Facility
             XYZAxisAndSize supportXYZ;
 
             Support.SupportAlignmentType alignType = Support.SupportAlignmentType.Center;
-            supportXYZ = GetSupportRoutePrimitive(out alignType);
+            supportXYZ = GetSupportRoutePrimitive(ref alignType);
             if(supportXYZ == null)
                 return false;
 
@@ -324,7 +324,8 @@ namespace ValleLia.Entities.Facility
                         break;
                     }
                 }
-                if (routePipe != null && routePipe.GetKeySizeAndVpType(out double key, out bool isVpType))
+                double key = 0; bool isVpType = false;
+                if (routePipe != null && routePipe.GetKeySizeAndVpType(ref key, ref isVpType))
                 {
                     return FitSupportRouteSizeBand(key, isVpType);
                 }

@@ -148,7 +148,7 @@ namespace ValleLia.Entities.Facility
 				{
 					// Only the second output, the flange height, is used here. It pushes the top
 					// line outward past the duct face by that amount.
-					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], ref depth, ref flangeHeight, ref flangeThick);
 					// The offset is half the end's height (Value2) plus the flange height. With
 					// Value2 = 300 and flangeHeight = 40 the line sits 190 from the axis. Each end
 					// uses its own size, so ends of unequal size give a sloped line.
@@ -189,7 +189,7 @@ namespace ValleLia.Entities.Facility
 				if (InnerFlange)
 				{
 					// Mirrors the top line: the same offset, subtracted along Normal.
-					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], ref depth, ref flangeHeight, ref flangeThick);
 					double value = ChainedItems[2].Size.Value2 * 0.5 + flangeHeight;
 					Point vector = ChainedItems[1].Normal * value;
 					to = ChainedItems[2].Point - vector;
@@ -224,7 +224,7 @@ namespace ValleLia.Entities.Facility
 			{
 				if (InnerFlange)
 				{
-					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], ref depth, ref flangeHeight, ref flangeThick);
 					// The sides use the width (Value1) and YVector instead of the height and
 					// Normal. With Value1 = 400 and flangeHeight = 40 the line sits 240 off the
 					// axis.
@@ -262,7 +262,7 @@ namespace ValleLia.Entities.Facility
 			{
 				if (InnerFlange)
 				{
-					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], ref depth, ref flangeHeight, ref flangeThick);
 					// Mirrors the right line along -YVector.
 					double value = ChainedItems[2].Size.Value1 * 0.5 + flangeHeight;
 					Point yVector = ChainedItems[1].YVector * value;
@@ -295,7 +295,7 @@ namespace ValleLia.Entities.Facility
 			{
 				if (InnerFlange)
 				{
-					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], ref depth, ref flangeHeight, ref flangeThick);
 					double value;
 					// Value2 is used as the diameter unless it is near zero, in which case Value1
 					// stands in. A round size may carry its diameter in either slot.
@@ -338,7 +338,7 @@ namespace ValleLia.Entities.Facility
 			{
 				if (InnerFlange)
 				{
-					GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
+					GetFlangeSize(ChainedItems[1], ref depth, ref flangeHeight, ref flangeThick);
 					double value;
 					// Uses end 2's size but rotates about end 1's axis and YVector, so both
 					// circles share one angular reference.
@@ -673,7 +673,7 @@ namespace ValleLia.Entities.Facility
 
 			// The three outputs are bound as inset, widening and third value. The third value
 			// replaces the inset when the inner flange is on, and replaces the widening otherwise.
-			GetFlangeSize(ChainedItems[1], out flangeSize, out flangeThick, out flangeHeight);
+			GetFlangeSize(ChainedItems[1], ref flangeSize, ref flangeThick, ref flangeHeight);
 			if (InnerFlange)
 			{
 				flangeSize = flangeHeight;
@@ -721,7 +721,7 @@ namespace ValleLia.Entities.Facility
 
 			// For round ducts only the flange height matters. With the inner flange on it widens
 			// the radius, e.g. diameter 400 with height 40 gives radius 240.
-			GetFlangeSize(ChainedItems[1], out depth, out flangeHeight, out flangeThick);
+			GetFlangeSize(ChainedItems[1], ref depth, ref flangeHeight, ref flangeThick);
 			double value;
 			if (InnerFlange)
 			{
@@ -1363,11 +1363,11 @@ namespace ValleLia.Entities.Facility
 		    bool value;
 			double value2 = 0.0;
 			value = false;
-			if (reader.ReadDouble("Length", out value2))
+			if (reader.ReadDouble("Length", ref value2))
 			{
 				Data[0] = value2;
 			}
-			if (reader.ReadBoolean("InnerFlange", out value))
+			if (reader.ReadBoolean("InnerFlange", ref value))
 			{
 				Data[1] = value;
 			}
@@ -1437,7 +1437,7 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				return result;
 			}
-			else if (base.GetParameter(name, out value))
+			else if (base.GetParameter(name, ref value))
 			{
 				return true;
 			}
@@ -2523,7 +2523,7 @@ namespace ValleLia.Entities.Facility
 						// plain surface lines below are always added.
 						if (InnerFlange)
 						{
-							GetFlangeSize(item, out depth, out flangeHeight, out flangeThick);
+							GetFlangeSize(item, ref depth, ref flangeHeight, ref flangeThick);
 							Point rightTopCenter = item2.Point + item.Normal * (item.Size.Value2 * 0.5 + flangeHeight);
 							Point leftTopCenter = item.Point + item.Normal * (item.Size.Value2 * 0.5 + flangeHeight);
 							ret.AddOnLine(PrmName.GetOnLineTopCenterInnerFlange(), leftTopCenter, rightTopCenter, drawingSurface);
