@@ -145,7 +145,7 @@ namespace ValleLia.Entities.Facility
                                 }
                             }
 
-                            double wMarkRatioA;
+                            double wMarkRatioA = 0;
                             if (GetPointsProjectInterpolater(drawingSurface, maxLengthPoint, false, ref wMarkRatioA, false))
                                 markRatioA = wMarkRatioA;
                         }

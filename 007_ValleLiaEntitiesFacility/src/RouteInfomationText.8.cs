@@ -598,7 +598,7 @@ namespace ValleLia.Entities.Facility
 			var points = new PointArray();
 			var crossPoints = new PointArray();
 
-			Point cp;
+			Point cp = new Point();
 
 			// 引き出し線の交点計算
 			if(Line.GetCrossPointXY(drawBase, drawOffset, drawS1, drawE1, true, ref cp))

@@ -29,7 +29,8 @@ namespace ValleLia.Entities.Facility
 
             // Without a support route primitive there is no plane to clamp in, so the full move is
             // applied freely.
-            XYZAxisAndSize supportAxisAndSize = GetSupportRoutePrimitive(ref Support.SupportAlignmentType alignmentType);
+            Support.SupportAlignmentType alignmentType = Support.SupportAlignmentType.Center;
+            XYZAxisAndSize supportAxisAndSize = GetSupportRoutePrimitive(ref alignmentType);
             if (supportAxisAndSize == null)
             {
                 BasePoint = BasePoint + moveVector;
@@ -480,7 +481,7 @@ namespace ValleLia.Entities.Facility
             //-----
             // 支持物上の配管形状を取得
             //-----
-            Support.SupportAlignmentType alignmentType;
+            Support.SupportAlignmentType alignmentType = Support.SupportAlignmentType.Center;
             XYZAxisAndSize supportAxisAndSize = GetSupportRoutePrimitive(ref alignmentType);
             if (supportAxisAndSize == null)
             {

@@ -134,9 +134,9 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public Point get_OnLineTopCenterInnerFlange(double position)
 		{
-			double flangeThick;
-			double flangeHeight;
-			double depth;
+			double flangeThick = 0;
+			double flangeHeight = 0;
+			double depth = 0;
 			Point to;
 			Point from;
 			Point normal;
@@ -178,9 +178,9 @@ namespace ValleLia.Entities.Facility
 		/// <summary>フランジ内側にもつける時には補正してから返す</summary>
 		public Point get_OnLineBottomCenterInnerFlange(double position)
 		{
-			double flangeThick;
-			double flangeHeight;
-			double depth;
+			double flangeThick = 0;
+			double flangeHeight = 0;
+			double depth = 0;
 			Point to;
 			Point from;
 			Point normal;
@@ -214,9 +214,9 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public Point get_OnLineRightCenterInnerFlange(double position)
 		{
-			double flangeThick;
-			double flangeHeight;
-			double depth;
+			double flangeThick = 0;
+			double flangeHeight = 0;
+			double depth = 0;
 			Point to;
 			Point from;
 			Point normal;
@@ -252,9 +252,9 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public Point get_OnLineLeftCenterInnerFlange(double position)
 		{
-			double flangeThick;
-			double flangeHeight;
-			double depth;
+			double flangeThick = 0;
+			double flangeHeight = 0;
+			double depth = 0;
 			Point to;
 			Point from;
 			Point normal;
@@ -288,9 +288,9 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public Point get_OnLineCircumOfLowerInnerFlange(double angle)
 		{
-			double flangeThick;
-			double flangeHeight;
-			double depth;
+			double flangeThick = 0;
+			double flangeHeight = 0;
+			double depth = 0;
 			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
 				if (InnerFlange)
@@ -331,9 +331,9 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public Point get_OnLineCircumOfUpperInnerFlange(double angle)
 		{
-			double flangeThick;
-			double flangeHeight;
-			double depth;
+			double flangeThick = 0;
+			double flangeHeight = 0;
+			double depth = 0;
 			if (ChainedItems[1] != null && ChainedItems[2] != null)
 			{
 				if (InnerFlange)
@@ -667,9 +667,9 @@ namespace ValleLia.Entities.Facility
 		{
 			Primitives prims = new Primitives();
 
-			double flangeSize;
-			double flangeThick;
-			double flangeHeight;
+			double flangeSize = 0;
+			double flangeThick = 0;
+			double flangeHeight = 0;
 
 			// The three outputs are bound as inset, widening and third value. The third value
 			// replaces the inset when the inner flange is on, and replaces the widening otherwise.
@@ -715,9 +715,9 @@ namespace ValleLia.Entities.Facility
 		{
 			Primitives prims = new Primitives();
 
-			double depth;
-			double flangeHeight;
-			double flangeThick;
+			double depth = 0;
+			double flangeHeight = 0;
+			double flangeThick = 0;
 
 			// For round ducts only the flange height matters. With the inner flange on it widens
 			// the radius, e.g. diameter 400 with height 40 gives radius 240.
@@ -2516,9 +2516,9 @@ namespace ValleLia.Entities.Facility
 					}
 					else
 					{
-						double flangeThick;
-						double flangeHeight;
-						double depth;
+						double flangeThick = 0;
+						double flangeHeight = 0;
+						double depth = 0;
 						// Flange-offset lines are added only when the inner flange is on. The
 						// plain surface lines below are always added.
 						if (InnerFlange)
