@@ -4,6 +4,7 @@ namespace ValleLia.Entities.Facility {
 
     using Databases;
     using Drawing;
+    using ValleLia.Drawing;
     using Entities;
     using FacilityItems;
     using Math;

@@ -6,6 +6,7 @@ namespace ValleLia.Entities.Facility
 	using System.Runtime.CompilerServices;
 	using Databases;
 	using Drawing;
+	using ValleLia.Drawing;
 	using Entities;
 	using Entities.FacilityItems;
 	using Math;
