@@ -934,7 +934,7 @@ namespace ValleLia.Entities.Facility
                     {
                         cube = new Cube();
                         Rectangle plane;
-                        plane = box.get_Plane(PlaneType.Top);
+                        plane = box.get_Plane(Box.PlaneType.Top);
                         // The box is rebuilt as a cube from its top face and depth. The cube is
                         // not shown and builds no meshes inside the entity.
                         plane.Normal = box.Normal;
