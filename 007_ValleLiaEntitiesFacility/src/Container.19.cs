@@ -13,7 +13,7 @@ using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {
-    public partial class Container : SystemEntity, IMove, Facility.IFireCompartmentRoute
+    public partial class Container : SystemEntity, IMove, Entities.IFireCompartmentRoute
     {
         #region AddRouteEntitiesBySizeChange メソッド
 

@@ -20,7 +20,7 @@ namespace ValleLia.Entities.Facility
     /// <summary>
     /// コンテナクラス
     /// </summary>
-    public partial class Container : SystemEntity, ValleLia.Databases.IMove, ValleLia.Databases.IFireCompartmentRoute
+    public partial class Container : SystemEntity, ValleLia.Entities.IMove, ValleLia.Entities.IFireCompartmentRoute
     {
         /// <summary>
         /// 指定ノードの接続ノードに所属エンティティを設定する

@@ -14,7 +14,7 @@ using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
 {
-	public partial class Duct : FacilityEntity, ValleLia.Tools.IMeasure, ValleLia.Tools.IMeasureWHNotation, IRoute, IReverse, IModifyOnAxis, IShowSectionMark, IDordeNoExport, IIFCExportInsulationThickness
+	public partial class Duct : FacilityEntity, ValleLia.Entities.IMeasure, ValleLia.Entities.IMeasureWHNotation, IRoute, IReverse, IModifyOnAxis, IShowSectionMark, IDordeNoExport, IIFCExportInsulationThickness
 	{
 		//
 		// ダクトの近接表記の長方形をPrimitiveで取得

@@ -1036,7 +1036,7 @@ namespace ValleLia.Entities.Facility
 		{
 			get
 			{
-				Databases.PartsSubSet partsSubSet;
+				PartsSubSet partsSubSet;
 				string strMaterialName = null;
 
 				// Only the first pipe of the parts subset gives the name; null when there is no

@@ -894,7 +894,7 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
         {
             this.yFabricateDatas = new Dictionary<string, YFabricateData>();
 
-            string keyName = ValleLia.Entities.YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
+            string keyName = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
 
             YFabricateData yFabricateData = new YFabricateData();
 

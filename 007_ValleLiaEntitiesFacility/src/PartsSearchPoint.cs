@@ -86,7 +86,7 @@ namespace ValleLia.Entities.Facility
 			}
 		}
 
-		public Drawing.PointMark.Type Type
+		public ValleLia.Drawing.PointMark.Type Type
 		{
 			get { return primitive.Type; }
 			set
@@ -213,7 +213,7 @@ namespace ValleLia.Entities.Facility
 			}
 			else if (name == "PointType")
 			{
-				Type = StringConvert.ToEnum<Drawing.PointMark.Type>(value);
+				Type = StringConvert.ToEnum<ValleLia.Drawing.PointMark.Type>(value);
 			}
 			else if (name == "BasePoint")
 			{

@@ -506,7 +506,7 @@ namespace ValleLia.Entities.Facility
 					else if (value != 0.0 && currentViewport != null)
 					{
 						double num = 1.0 / (currentViewport.TransformScale * value);
-						Drawing.EdgeMark.Size markSize = primitive.MarkSize;
+						ValleLia.Drawing.EdgeMark.Size markSize = primitive.MarkSize;
 						markSize.Scale((float)num);
 						primitive.MarkSize = markSize;
 						Primitives.Text text = primitive;
@@ -530,7 +530,7 @@ namespace ValleLia.Entities.Facility
 					setting = primitive.Setting;
 					setting.Scale(num2);
 					primitive.Setting = setting;
-					Drawing.EdgeMark.Size markSize2 = primitive.MarkSize;
+					ValleLia.Drawing.EdgeMark.Size markSize2 = primitive.MarkSize;
 					markSize2.Scale((float)num2);
 					primitive.MarkSize = markSize2;
 					Primitives.Text text2 = primitive;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using ValleLia.Databases;
 using ValleLia.Drawing;
+using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
