@@ -582,11 +582,11 @@ namespace ValleLia.Entities.Facility
 									// thickness in their size at the support plane.
 									if (entity.IsNewhope())
 									{
-										GetRouteSizeAtSupportRoutePlane(supportRectangle, v, supportAlignmentType, entity.InsulationThickness, ref w, ref h);
+										GetRouteSizeAtSupportRoutePlane(supportRectangle, v, supportAlignmentType, entity.InsulationThickness, out w, out h);
 									}
 									else
 									{
-										GetRouteSizeAtSupportRoutePlane(supportRectangle, v, supportAlignmentType, 0, ref w, ref h);
+										GetRouteSizeAtSupportRoutePlane(supportRectangle, v, supportAlignmentType, 0, out w, out h);
 									}
 									if (supportAlignmentType == SupportAlignmentType.Edge)
 									{

@@ -1,6 +1,7 @@
 namespace ValleLia.Entities.Facility
 {
 	using static ValleLia.Application;
+	using static ValleLia.Entities.PrmName;
 	using ValleLia.Databases;
 	using ValleLia.Drawing;
 	using ValleLia.Entities.FacilityItems;
