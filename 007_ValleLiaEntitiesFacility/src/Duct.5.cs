@@ -5,6 +5,7 @@ namespace ValleLia.Entities.Facility {
     using Databases;
     using Drawing;
     using ValleLia.Drawing;
+    using Viewport = ValleLia.Drawing.Viewport;
     using Entities;
     using FacilityItems;
     using Math;

@@ -7,6 +7,7 @@ namespace ValleLia.Entities.Facility
 	using Databases;
 	using Drawing;
 	using ValleLia.Drawing;
+	using Layer = ValleLia.Drawing.Layer;
 	using Entities;
 	using Entities.FacilityItems;
 	using Math;
