@@ -1226,7 +1226,7 @@ namespace ValleLia.Entities.Facility {
 			return propertyState;
 		}
 
-		public override void Scale(DbEntity.ScaleArg arg) {
+		public override void Scale(ScaleArg arg) {
 			Backup();
 			base.Scale(arg);
 			if (arg.PartsScale) {
@@ -1238,7 +1238,7 @@ namespace ValleLia.Entities.Facility {
 			}
 		}
 
-		public override void Reverse(DbEntity.ReverseArg arg) {
+		public override void Reverse(ReverseArg arg) {
 			Backup();
 			// The mirror is applied around arg.BasePoint. The point is shifted to that origin,
 			// reversed, and then shifted back.
