@@ -7,7 +7,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
-using SystemColors = ValleLia.Application.SystemColors;
+using SystemColors = ValleLia.Tools.SystemColors;
 using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Facility
@@ -64,12 +64,12 @@ namespace ValleLia.Entities.Facility
             }
 
 			//色の初期セット
-			Color zoneColor動作開始区間 = SystemColors.CheckModeUnsetEntity;
+			Color zoneColor動作開始区間 = Application.SystemColors.CheckModeUnsetEntity;
 			if (zoneInnerLines != null)
 			{
 				zoneInnerLines.GetColor(sStart.Point, zoneColor動作開始区間);
 			}
-			Color zoneColor動作終点区間 = SystemColors.CheckModeUnsetEntity;
+			Color zoneColor動作終点区間 = Application.SystemColors.CheckModeUnsetEntity;
 			if (zoneInnerLines != null)
 			{
 				zoneInnerLines.GetColor(eEnd.Point, zoneColor動作終点区間);

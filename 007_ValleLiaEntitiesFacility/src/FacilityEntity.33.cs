@@ -7,7 +7,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Size = ValleLia.Entities.FacilityItems.Size;
 using Point = ValleLia.Math.Point;
-using SystemColors = ValleLia.Application.SystemColors;
+using SystemColors = ValleLia.Tools.SystemColors;
 
 using System;
 using System.Drawing;
@@ -221,13 +221,13 @@ namespace ValleLia.Entities.Facility
             // only replaced when zone lines exist.
             Color sColor = new Color();
             if (zoneLines != null) {
-                Color checkModeUnsetEntity = SystemColors.CheckModeUnsetEntity;
+                Color checkModeUnsetEntity = Application.SystemColors.CheckModeUnsetEntity;
                 // Points outside every zone take the unset-entity check colour.
                 sColor = zoneLines.GetColor(line.S, checkModeUnsetEntity);
             }
             Color eColor = new Color();
             if (zoneLines != null) {
-                Color checkModeUnsetEntity = SystemColors.CheckModeUnsetEntity;
+                Color checkModeUnsetEntity = Application.SystemColors.CheckModeUnsetEntity;
                 eColor = zoneLines.GetColor(line.E, checkModeUnsetEntity);
             }
             GC.KeepAlive(this);

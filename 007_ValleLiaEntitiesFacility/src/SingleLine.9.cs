@@ -11,7 +11,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Shading;
 using System.Drawing;
 using Point = ValleLia.Math.Point;
-using SystemColors = ValleLia.Application.SystemColors;
+using SystemColors = ValleLia.Tools.SystemColors;
 using Calc = ValleLia.Math.Calc;
 
 namespace ValleLia.Entities.Facility
@@ -400,7 +400,7 @@ namespace ValleLia.Entities.Facility
 				if (area.Color.IsEmpty)
 				{
 					Color color;
-					color = SystemColors.CheckModeUnsetEntity;
+					color = Application.SystemColors.CheckModeUnsetEntity;
 					area.Color = color;
 					switch (area.Type)
 					{
@@ -434,7 +434,7 @@ namespace ValleLia.Entities.Facility
 											fromArea.E = zLine.Line.E;
 
 											toArea.S = zLine.Line.E;
-											color = SystemColors.CheckModeUnsetEntity;
+											color = Application.SystemColors.CheckModeUnsetEntity;
 											toArea.Color = color;
 
 											Line line1 = new Line(area.S, area.E);
@@ -549,7 +549,7 @@ namespace ValleLia.Entities.Facility
 
 										fromArea.S = zLine.Line.E;
 
-										color = SystemColors.CheckModeUnsetEntity;
+										color = Application.SystemColors.CheckModeUnsetEntity;
 										fromArea.Color = color;
 
 										Line line1 = new Line(area.S, area.E);
@@ -599,7 +599,7 @@ namespace ValleLia.Entities.Facility
 						}
 						break;
 					case LineArea.LineType.Mark:
-						color = SystemColors.CheckModeUnsetEntity;
+						color = Application.SystemColors.CheckModeUnsetEntity;
 						// A mark area takes the zone colour found at its midpoint, or the unset
 						// colour when no zone covers that point.
 						Point point = (area.S + area.E) * 0.5;
@@ -868,7 +868,7 @@ namespace ValleLia.Entities.Facility
 					// The areas are cloned and reset to the unset colour, so revising them does
 					// not alter the caller's list.
 					LineArea lineArea = oldArea.Clone();
-					Color color = SystemColors.CheckModeUnsetEntity;
+					Color color = Application.SystemColors.CheckModeUnsetEntity;
 					lineArea.Color = color;
 					oneAreaList.Add(lineArea);
 				}
