@@ -6,7 +6,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using Info = ValleLia.Application.Info;
 using System;
-using Settings = ValleLia.Application.Settings;
+using static ValleLia.Application;
 
 namespace ValleLia.Entities.Facility;
 
