@@ -394,6 +394,105 @@ namespace ValleLia.Entities.Architecture
 			return result;
 		}
 
+		/// <summary>
+		/// A slab (floor, ceiling, roof) as one solid without openings: the outline lies in the upper
+		/// face (through BasePoint, facing normalOfUpper) and the lower face is thickness below it
+		/// along the outline's normal.
+		/// </summary>
+		protected PolyfaceSolid GetSlabPolyfaceSolid(Polyface polyface, Point normalOfUpper, double thickness)
+		{
+			PolyfaceSolid solid = new PolyfaceSolid();
+			solid.SetPolyface(polyface);
+			solid.PenColor = this.PenColor;
+			solid.PenWidth = this.PenWidth;
+			solid.PenPattern = this.PenPattern;
+			solid.HatchStyle = this.HatchStyle;
+			solid.HatchPitch = this.HatchPitch;
+			solid.HatchWidth = this.HatchWidth;
+			solid.CGColor = this.CGColor;
+			solid.Paint = this.Paint;
+			solid.PlaneOfUpper = new Plane(polyface.Point, normalOfUpper);
+			solid.PlaneOfLower = new Plane(polyface.Point - polyface.Normal * thickness, polyface.Normal);
+			GC.KeepAlive(this);
+			return solid;
+		}
+
+		/// <summary>
+		/// A slab's solids for drawing: clipped by the viewport and, with setOpening, cut by its
+		/// openings (a circular opening divided as finely as the surface's scale asks).
+		/// </summary>
+		protected PrimitiveList GetSlabPolyfaceSolids(IDrawingSurface drawingSurface, PolyfaceSolid prim, Polyface polyface,
+			OpeningList openingList, bool setOpening, bool clipCheck, ref bool clipped, List<Line> envelopeLines)
+		{
+			DivideSetting divset = drawingSurface == null
+				? Application.ShadingSettings.DivideSetting
+				: Calc.GetModelDivideSetting(drawingSurface.TransformScale);
+			Point2DArrayArray openings = new Point2DArrayArray();
+			for (int i = 0; i < openingList.Count(); i++)
+			{
+				Point2DArray points;
+				if (openingList.IsCircle(i))
+				{
+					Circle circle = ((IOpeningEdit)this).GetOpeningEditCircle(i);
+					circle.Center = this.GetOpeningPoints(i)[0];
+					points = polyface.CreateOpeningPoints(circle.Divide(divset));
+				}
+				else
+				{
+					points = openingList.GetOpeningPoints2D(i);
+				}
+				if (points != null)
+					openings.Add(points);
+			}
+			return this.GetSlabPolyfaceSolids(drawingSurface, prim, openings, setOpening, clipCheck, ref clipped, envelopeLines);
+		}
+
+		/// <summary>
+		/// Moves BasePoint to the centre of the outline's range, projected along the normal onto the
+		/// upper face, keeping every vertex and opening where it is in the model. Returns how far
+		/// BasePoint moved along the normal.
+		/// </summary>
+		protected double MoveSlabBasePointToCenter(Polyface polyface, OpeningList openingList, Point normalOfUpper)
+		{
+			this.Backup();
+			// Openings without points are dropped; the others are kept in model coordinates
+			// across the move and written back relative to the new base point.
+			for (int i = 0; i < openingList.Count(); i++)
+			{
+				if (openingList.GetOpeningPoints2D(i) == null)
+				{
+					openingList.RemoveAt(i);
+					i--;
+				}
+			}
+			Plane plane = new Plane(this.BasePoint, normalOfUpper);
+			List<PointArray> openings = new List<PointArray>();
+			for (int i = 0; i < openingList.Count(); i++)
+				openings.Add(this.GetOpeningPoints(i));
+
+			PointArray points = polyface.GetPoints();
+			Rectangle range = polyface.GetRange();
+			this.BasePoint = plane.Project(range.Center, polyface.Normal);
+			polyface.SetPoints(points);
+			double moved = Point.Valvavan(polyface.Normal, this.BasePoint - plane.Point);
+
+			IOpeningEdit edit = (IOpeningEdit)this;
+			for (int i = 0; i < openingList.Count(); i++)
+			{
+				if (openingList.IsCircle(i))
+				{
+					Circle circle = edit.GetOpeningEditCircle(i);
+					edit.SetOpeningEditCircle(null, i, openings[i][0], circle.Radius);
+				}
+				else
+				{
+					this.SetOpeningPoints(i, openings[i]);
+				}
+			}
+			GC.KeepAlive(this);
+			return moved;
+		}
+
 		// CEQファイルの保存用（IFCファイル読み込み時も動作する）
 		protected string GetCEQPoint(Point point, bool isIfcLoad)
 		{
