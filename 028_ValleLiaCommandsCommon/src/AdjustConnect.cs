@@ -487,7 +487,7 @@ namespace ValleLia.Commands.Common
 					double num10 = 0;
 					do
 					{
-						Point point = circle.get_OnLineCircumPoint(num10 / num14 * 360);
+						Point point = circle[num10 / num14 * 360];
 						polyline.Add(point);
 						num13 = num13 + 1;
 						num10 = num13;
@@ -516,7 +516,7 @@ namespace ValleLia.Commands.Common
 					do
 					{
 						double sweep = arc.SweepAngle * (num8 / num4);
-						Point point = arc.get_OnLineCircumPoint(arc.StartAngle + sweep);
+						Point point = arc[arc.StartAngle + sweep];
 						polyline.Add(point);
 						num3 = num3 + 1;
 						num8 = num3;
@@ -572,7 +572,7 @@ namespace ValleLia.Commands.Common
 					do
 					{
 						double sweep = ellipseArc.SweepAngle * (num2 / num14);
-						Point point = ellipseArc.get_OnLineCircumPoint(ellipseArc.StartAngle + sweep);
+						Point point = ellipseArc[ellipseArc.StartAngle + sweep];
 						polyline.Add(point);
 						num9 = num9 + 1;
 						num2 = num9;

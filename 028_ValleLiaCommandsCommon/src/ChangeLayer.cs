@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValleLia.Actions;
 using static ValleLia.Application;
 using ValleLia.Primitives;
 using ValleLia.Tools;
@@ -8,7 +7,6 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
-using ValleLia.Entities.Dimensions;
 using ValleLia.Entities.Facility;
 using Layer = ValleLia.Drawing.Layer;
 

@@ -504,9 +504,9 @@ public partial class ChangeLayerDialog : Form {
                 Color color = default;
                 // A pen colour of 0 is drawn with entry 7 of the colour table.
                 if (layer.PenColor == 0) {
-                    color = Colors!.get_Item(7).Color;
+                    color = Colors![7].Color;
                 } else {
-                    color = Colors!.get_Item(layer.PenColor).Color;
+                    color = Colors![layer.PenColor].Color;
                 }
 
                 string name;

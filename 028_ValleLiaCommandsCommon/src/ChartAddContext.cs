@@ -8,7 +8,6 @@ using ValleLia.Forms.Controls;
 using ValleLia.Shading;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Functions;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using static ValleLia.Application;

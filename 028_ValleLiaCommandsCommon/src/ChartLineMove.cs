@@ -496,6 +496,30 @@ public class ChartTracker : Tracker
         chartEntity.ModifyDataLinkPictures(this.dataLinkCells);
     }
 
+    /// <summary>
+    /// An outer row or column line dragged along its axis: the axis value becomes the vector
+    /// that Modify2 takes, and only the dragged line's index is used, so the other direction
+    /// stays as it is.
+    /// </summary>
+    private void Modify2(SelectedVectorOnAxis selectedItem) {
+        int rowIndex = address.RowIndex;
+        int columnIndex = address.ColumnIndex;
+        SelectedVector item = new SelectedVector();
+        item.Viewport = selectedItem.Viewport;
+        item.InputKey = selectedItem.InputKey;
+        if (lineMoveMode == LineMoveMode.Row) {
+            item.Vector = new Point(0.0d, selectedItem.Value, 0.0d);
+            address.ColumnIndex = -1;
+        }
+        else {
+            item.Vector = new Point(selectedItem.Value, 0.0d, 0.0d);
+            address.RowIndex = -1;
+        }
+        Modify2(item);
+        address.RowIndex = rowIndex;
+        address.ColumnIndex = columnIndex;
+    }
+
     private void UpdateChartForm(ChartForm chartForm) {
         // Display text is refreshed both before and after the row-height update.
         chartForm.UpdateDisplayText();

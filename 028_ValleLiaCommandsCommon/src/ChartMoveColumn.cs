@@ -331,7 +331,7 @@ namespace ValleLia.Commands.Common
 				for(int i = 0; i < form.Columns.Count; ++i){
 					// Hidden columns get no tracker and add no width, so later trackers close up
 					// over them; the tracker name still keeps the true column index.
-					if(form.Columns.get_Hidden(i)){
+					if(form.Columns[i]){
 					}else{
 						Tracker trk = new Tracker();
 						trk.LayoutID = CurrentLayoutID;

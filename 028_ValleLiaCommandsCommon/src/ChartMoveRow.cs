@@ -315,7 +315,7 @@ namespace ValleLia.Commands.Common
 				for(int i = 0; i < form.Rows.Count; ++i){
 					// Hidden rows get no tracker and add no height; tracker names keep the true
 					// row index.
-					if(form.Rows.get_Hidden(i)){
+					if(form.Rows[i]){
 					}else{
 						Tracker trk = new Tracker();
 						trk.LayoutID = CurrentLayoutID;

@@ -168,7 +168,7 @@ namespace ValleLia.Commands.Common
       {
         // The comparer is reset to its first key with an empty value before sorting the loaded
         // layers by purpose category and order.
-        layerComparer.set_SortKey(0, "");
+        layerComparer[0] = "";
         DbEntities purposes = loadDatabase.FindEntities(typeof(Purpose));
         layerComparer.PurposeCategories = GetPurposeCategories(purposes);
         layerComparer.PurposeOrder = GetPurposeOrders(loadDatabase.DocumentSettings, purposes);
@@ -772,11 +772,11 @@ namespace ValleLia.Commands.Common
           Mask.Flags display = 0;
           if (groupDisplays.TryGetValue(layer.GroupName, out display))
           {
-            display = display & base.LayerMask.get_Item(layer.ID);
+            display = display & base.LayerMask[layer.ID];
           }
           else
           {
-            display = base.LayerMask.get_Item(layer.ID);
+            display = base.LayerMask[layer.ID];
           }
           groupDisplays[layer.GroupName] = display;
         }
@@ -789,7 +789,7 @@ namespace ValleLia.Commands.Common
           Mask.Flags display = 0;
           if (groupDisplays.TryGetValue(layer.GroupName, out display))
           {
-            base.LayerMask.set_Item(layer.ID, display);
+            base.LayerMask[layer.ID] = display;
           }
         }
       }
@@ -808,11 +808,11 @@ namespace ValleLia.Commands.Common
               Mask.Flags display = 0;
               if (layoutGroupDisplays.TryGetValue(layer.GroupName, out display))
               {
-                display = display & layerMask.get_Item(layer.ID);
+                display = display & layerMask[layer.ID];
               }
               else
               {
-                display = layerMask.get_Item(layer.ID);
+                display = layerMask[layer.ID];
               }
               layoutGroupDisplays[layer.GroupName] = display;
             }
@@ -825,7 +825,7 @@ namespace ValleLia.Commands.Common
               Mask.Flags display = 0;
               if (layoutGroupDisplays.TryGetValue(layer.GroupName, out display))
               {
-                layerMask.set_Item(layer.ID, display);
+                layerMask[layer.ID] = display;
               }
             }
           }
@@ -849,11 +849,11 @@ namespace ValleLia.Commands.Common
               Mask.Flags display = 0;
               if (viewportGroupDisplays.TryGetValue(layer.GroupName, out display))
               {
-                display = display & layerMask.get_Item(layer.ID);
+                display = display & layerMask[layer.ID];
               }
               else
               {
-                display = layerMask.get_Item(layer.ID);
+                display = layerMask[layer.ID];
               }
               List<string> floors = null;
               // The floors a group shows are narrowed to those visible for every existing member;
@@ -893,7 +893,7 @@ namespace ValleLia.Commands.Common
               Mask.Flags display = 0;
               if (viewportGroupDisplays.TryGetValue(layer.GroupName, out display))
               {
-                layerMask.set_Item(layer.ID, display);
+                layerMask[layer.ID] = display;
               }
               List<string> floors = null;
               if (groupFloors.TryGetValue(layer.GroupName, out floors))

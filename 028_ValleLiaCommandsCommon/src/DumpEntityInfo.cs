@@ -551,7 +551,8 @@ namespace ValleLia.Commands.Common
         return false;
       }
 
-      return Point.TryParse(value, out point);
+      point = new Point();
+      return Point.TryParse(value, ref point);
     }
 
     private void AddChainedItemTracker(ChainedItem item)

@@ -181,6 +181,37 @@ namespace ValleLia.Commands.Common
         }
 
         /// <summary>
+        /// Shows the message of the current step: the two corners of the range, then (for copy,
+        /// move and revise) the base point and the destination.
+        /// </summary>
+        private void SetOperationMessage()
+        {
+            if (SelectItem == selectPoint)
+            {
+                if (selectPoint.Count == 0)
+                {
+                    OperationMessage = "範囲の1点目を指定します。";
+                }
+                else
+                {
+                    OperationMessage = "範囲の対角の2点目を指定します。";
+                }
+            }
+            else if (moveSelectPoint.Count == 0)
+            {
+                OperationMessage = "基準点を指定します。";
+            }
+            else if (mode == DeleteRangeArg.MovementMode.Copy)
+            {
+                OperationMessage = "複写先を指定します。";
+            }
+            else
+            {
+                OperationMessage = "移動先を指定します。";
+            }
+        }
+
+        /// <summary>
         /// チェックボックスの使用可能/不可を設定する。
         /// </summary>
         /// <param name="enable">使用可能の場合は真。そうでない場合は偽。</param>

@@ -1,4 +1,3 @@
-using ValleLia.Adapter;
 using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;

@@ -1,5 +1,5 @@
 namespace ValleLia.Commands.Common {
-	using Application;
+	using static Application;
 	using Databases;
 	using Entities;
 	using Entities.Facility;

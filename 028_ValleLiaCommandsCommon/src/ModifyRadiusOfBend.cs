@@ -1,11 +1,8 @@
 using ValleLia.Databases;
-using ValleLia.Display;
-using ValleLia.Drawing.CommonExtension;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.ApplicationIF;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;

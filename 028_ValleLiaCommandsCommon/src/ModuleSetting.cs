@@ -9,7 +9,6 @@ using ValleLia.Tools;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
-using ValleLia.Entities.ComponentParts;
 
 namespace ValleLia.Commands.Common
 {

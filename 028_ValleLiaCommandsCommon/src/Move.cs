@@ -1099,7 +1099,7 @@ namespace ValleLia.Commands.Common
             if (this.originalOutsideBox.IsEmpty())            // 外部提供ボックスサイズの挿入は同時に必要ないので通らない
             {
                 SelectedPoint selectedPoint = tempItem.SelectedPoint;
-                Entity searchEntity;
+                DbEntity searchEntity;
                 if (selectedPoint != null)
                 {
                     searchEntity = selectedPoint.SearchEntity;
@@ -1128,7 +1128,7 @@ namespace ValleLia.Commands.Common
                         this.MoveEntities(effectEntities, tempItem.Vector, overLap, this.viewport, movefacilityBlockEntitiesDB);
 
                         var selectedPoint2 = tempItem.SelectedPoint;
-                        Entity searchEntity2;
+                        DbEntity searchEntity2;
                         if (selectedPoint2 != null)
                         {
                             searchEntity2 = selectedPoint2.SearchEntity;
@@ -1293,7 +1293,7 @@ namespace ValleLia.Commands.Common
                 this.MoveEntities(effectEntities, item.Vector, overLap, item.Viewport, movefacilityBlockEntitiesDB);
 
                 SelectedPoint searchPoint = item.SelectedPoint;
-                Entity searchEntity;
+                DbEntity searchEntity;
                 if (searchPoint != null)
                 {
                     searchEntity = searchPoint.SearchEntity;
@@ -1310,7 +1310,7 @@ namespace ValleLia.Commands.Common
                 {
                     this.ConnectElectricWireToFacilityEntity(effectEntities, item.Viewport);
                     searchPoint = item.SelectedPoint;
-                    Entity searchEntity2;
+                    DbEntity searchEntity2;
                     if (searchPoint != null)
                     {
                         searchEntity2 = searchPoint.SearchEntity;
@@ -1341,7 +1341,7 @@ namespace ValleLia.Commands.Common
                         }
                         this.MoveEntities(effectEntities, item.Vector, overLap, item.Viewport, movefacilityBlockEntitiesDB);
                         searchPoint = item.SelectedPoint;
-                        Entity searchEntity3;
+                        DbEntity searchEntity3;
                         if (searchPoint != null)
                         {
                             searchEntity3 = searchPoint.SearchEntity;
@@ -1357,7 +1357,7 @@ namespace ValleLia.Commands.Common
                         {
                             this.ConnectElectricWireToFacilityEntity(effectEntities, item.Viewport);
                             searchPoint = item.SelectedPoint;
-                            Entity searchEntity4;
+                            DbEntity searchEntity4;
                             if (searchPoint != null)
                             {
                                 searchEntity4 = searchPoint.SearchEntity;

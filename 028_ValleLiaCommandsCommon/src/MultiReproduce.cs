@@ -1908,5 +1908,61 @@ namespace ValleLia.Commands.Common
 			return true;
 		}
         #endregion
+
+        /// <summary>
+        /// The selected entities to reproduce: a single line stands for its double-line entities
+        /// in the viewport of the pick, fixtures of a selected wall and the beam penetration areas
+        /// linked to the entities go with them.
+        /// </summary>
+        private DbEntities GetEntities(SelectEntity selectEntity)
+        {
+            DbEntities items = new DbEntities();
+            foreach (SelectedEntity item in selectEntity.Items)
+            {
+                if (item.Entity.GetType() == typeof(SingleLine))
+                {
+                    List<uint> ids = ((SingleLine)item.Entity).GetSingleLineIDs(item.Viewport.ID);
+                    if (ids == null)
+                    {
+                        continue;
+                    }
+                    foreach (uint id in ids)
+                    {
+                        DbEntity entity = FindEntity(id);
+                        if (entity != null && !items.Contains(id))
+                        {
+                            items.Add(entity);
+                        }
+                    }
+                }
+                else if (!items.Contains(item.Entity.ID))
+                {
+                    items.Add(item.Entity);
+                }
+            }
+            List<uint> fixtureIDs = new List<uint>();
+            foreach (DbEntity entity in items.Values)
+            {
+                ValleLia.Entities.Architecture.AWall wall = entity as ValleLia.Entities.Architecture.AWall;
+                DbEntities fixtures = wall != null ? wall.GetFixtureEntities() : null;
+                if (fixtures == null)
+                {
+                    continue;
+                }
+                foreach (DbEntity fixture in fixtures.Values)
+                {
+                    if (!items.Contains(fixture.ID) && !fixtureIDs.Contains(fixture.ID))
+                    {
+                        fixtureIDs.Add(fixture.ID);
+                    }
+                }
+            }
+            foreach (uint id in fixtureIDs)
+            {
+                items.Add(FindEntity(id));
+            }
+            this.AddLinkedEntitiesByType(items, typeof(ValleLia.Entities.Architecture.BeamPenetrationArea));
+            return items;
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using static System.Net.Mime.MediaTypeNames;
-using ValleLia.Geometry;
 using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;

@@ -82,7 +82,7 @@ namespace ValleLia.Commands.Common
 			{
 				return;
 			}
-			Entity entity0 = cmdSelectEntity[0].Entity;
+			Entity entity0 = (Entity)cmdSelectEntity[0].Entity;
 
 			string entityidname = entity0.LayerName;
 			if(!entityidname.Contains("-"))
