@@ -7,7 +7,7 @@ namespace ValleLia.Commands.Common
     using ValleLia.Tools;
     using System;
     using System.Collections.Generic;
-    using Layer = ValleLia.Drawing.Layer;
+    using Layer = ValleLia.Entities.Drawing.Layer;
 
     public class ResetPartsSubSet : CommandCommon
     {

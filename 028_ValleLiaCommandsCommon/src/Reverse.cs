@@ -128,7 +128,7 @@ namespace ValleLia.Commands.Common
 
 		public override void OnStart()
 		{
-			if (Application.Debug["ラバー色表示"])
+			if (Application.get_Debug("ラバー色表示"))
 			{
 				RubberColorInRubberEntities = true;
 			}

@@ -20,7 +20,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Commands.Parts;
 using ValleLia.Forms.Controls;
 using Message = System.Windows.Forms.Message;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using ApplicationBase = ValleLia.Application;
 
 
