@@ -3207,6 +3207,38 @@ namespace ValleLia.Commands.Common
             GC.KeepAlive(this);
             return result;
         }
+        /// <summary>
+        /// When a part was chosen in the parts dialog for a library load, the pasted machine
+        /// (spotPartsEditID) takes that part. Without a dialog choice nothing changes. False when
+        /// the part cannot be applied.
+        /// </summary>
+        private bool ChangeParts()
+        {
+            if (dialog == null || spotPartsEditID == 0)
+            {
+                return true;
+            }
+            var entity = FindEntity(spotPartsEditID) as FacilityEntity;
+            var partsItem = dialog.GetPartsItem();
+            if (entity == null || partsItem == null)
+            {
+                return true;
+            }
+            var changePartsArg = new ChangePartsArg();
+            changePartsArg.IsPasteMode = true;
+            var changed = base.ChangeParts(false, entity, changePartsArg, new GeneratePartsArg(partsItem));
+            if (changed == null)
+            {
+                return false;
+            }
+            if (changed.ID != entity.ID)
+            {
+                createdEntities.Remove(entity.ID);
+                createdEntities.Add(changed);
+                spotPartsEditID = changed.ID;
+            }
+            return true;
+        }
         private void SetSpotPartsCreatePanelTextAndImage(SpotPartsCreateDialog spotPartsCreateDialog, SpotPartsCreatePanel panel)
         {
             if (spotPartsCreateDialog != null && panel != null)
