@@ -22,7 +22,19 @@ namespace ValleLia.Entities.Architecture
 		{
 			Cube = 0,
 			HType = 1,
-			ArcType = 2
+			ArcType = 2,
+			Arc = ArcType,
+			FloorRod = 3,
+			FloorSlab = 4,
+			H = HType,
+			HTypeSted = 5,
+			IBeamType = 6,
+			Ibeam = 7,
+			Normal = 8,
+			Rectangular = 9,
+			SpecialH = 10,
+			Square = 11,
+			Virtual = 12,
 		}
 
 		public enum HaunchStyle
@@ -33,7 +45,24 @@ namespace ValleLia.Entities.Architecture
 			LevelHaunch = 3,
 			LevelDrop = 4,
 			// Style whose ends take no end-point handles (ABeam.16's CreateTrackers skips them).
-			DirectMode = 5
+			DirectMode = 5,
+			Flat = 6,
+			HAUNCH = Haunch,
+			HORIZONTALHAUNCH = 7,
+			HORIZONTALTAPER = 8,
+			HideLine = 9,
+			Horizontal = 10,
+			Invalid = 11,
+			Level = 12,
+			LevelBreadth = 13,
+			NONE = None,
+			Normal = 14,
+			RateOfSlope = 15,
+			TAPER = 16,
+			Tapper = 17,
+			TwoStep = 18,
+			Vertical = 19,
+			VerticalAndHorizontal = 20,
 		}
 
 		/// <summary>

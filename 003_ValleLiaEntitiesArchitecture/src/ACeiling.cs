@@ -43,7 +43,9 @@ namespace ValleLia.Entities.Architecture
 			/// <summary>指定</summary>
 			Normal,
 			/// <summary>変厚天井</summary> 
-			StrangeThickness
+			StrangeThickness,
+			CeilingNormalType = 2,
+			吊り天井 = 3,
 		}
 		#endregion
 

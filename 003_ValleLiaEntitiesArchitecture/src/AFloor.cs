@@ -39,7 +39,10 @@ namespace ValleLia.Entities.Architecture
 
 		public enum FloorType
 		{
-			Normal, StrangeThickness
+			Normal, StrangeThickness,
+			FloorNormalType = 2,
+			Slope = 3,
+			外周壁内 = 4,
 		};
 
 		#endregion Enumerations

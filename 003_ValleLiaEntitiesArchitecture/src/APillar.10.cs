@@ -919,6 +919,26 @@ namespace ValleLia.Entities.Architecture
             // Other names the files give the square pillar.
             NType = Cube,
             OrthogonalType = Cube,
+            Ahead = 4,
+            Box = 5,
+            CircularPillarType = 6,
+            Cubical = 7,
+            Default = 8,
+            FloorRod = 9,
+            H = HType,
+            HSteel = 10,
+            HTypeSted = 11,
+            IPillarType = 12,
+            Normal = 13,
+            O = OType,
+            OTypeSted = 14,
+            Polygon = 15,
+            RectangularPillarType = 16,
+            Round = 17,
+            Square = 18,
+            TypeO = 19,
+            WallRod = 20,
+            鉄筋コンクリート = 21,
         }
 
         #endregion

@@ -26,6 +26,8 @@ namespace ValleLia.Entities.Architecture
         {
             Normal = 0,
             StrangeThickness = 1,
+            RoofNormalType = 2,
+            屋内 = 3,
         }
 
         private RoofType type = RoofType.Normal;

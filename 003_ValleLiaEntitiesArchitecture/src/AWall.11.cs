@@ -190,6 +190,14 @@ namespace ValleLia.Entities.Architecture
 			FlatType = Normal,
 			LineType = Normal,
 			PlainWall = Normal,
+			Arc = ArcType,
+			Deck = 2,
+			Line = LineType,
+			Lower = 3,
+			Single = 4,
+			SpecialH = 5,
+			WallNormalType = 6,
+			WallOfArcType = 7,
 		}
 	}
 }

@@ -38,6 +38,8 @@ namespace ValleLia.Entities.Architecture
       /// 傾斜垂直文字列
       /// </summary>
       VerticalLean  = 2,
+      Horizontal = 3,
+      Normal = 4,
     };
 
     #region フラグのビット位置

@@ -32,7 +32,8 @@ namespace ValleLia.Entities.Architecture
 		{
 			Plane,
 			Lean,
-			VerticalLean
+			VerticalLean,
+			Normal = 3,
 		}
 
 		public ArchiBaseLineArc()

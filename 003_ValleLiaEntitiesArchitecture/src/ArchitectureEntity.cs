@@ -42,6 +42,7 @@ namespace ValleLia.Entities.Architecture
 			Window = 1,
 			Door = 2,
 			Inspect = 3,
+			None = 4,
 		}
 
 		public virtual bool CanManualEnvelope { get { return false; } }

@@ -64,7 +64,9 @@ namespace ValleLia.Entities.Architecture
             /// <summary>
             /// 小さい径を表します
             /// </summary>
-            Small = 1
+            Small = 1,
+            GeneralType = General,
+            PlanarType = 2,
         }
         #endregion
 

@@ -35,7 +35,11 @@ namespace ValleLia.Entities.Architecture
             /// <summary>
             /// 長方形
             /// </summary>
-            Rectangle
+            Rectangle,
+            Hexagon = 2,
+            Plane = 3,
+            Symbol = 4,
+            Wall = 5,
         }
         #endregion
 

@@ -4838,6 +4838,10 @@ namespace ValleLia.Entities.Architecture
         {
             Window = 0,
             Door = 1,
+            Common = 2,
+            DecorationParts = 3,
+            Device = 4,
+            Frame = 5,
         }
 
         /// <summary>
@@ -4854,6 +4858,20 @@ namespace ValleLia.Entities.Architecture
             OverlapThree = 6,
             OverlapFour = 7,
             None = 8,
+            Door = 9,
+            DoorDouble = 10,
+            DoorSingle = 11,
+            DoorSwing = 12,
+            Fixed = 13,
+            Hung = 14,
+            Louver = 15,
+            OffsetRevise = 16,
+            Ordinary = 17,
+            Revolving = 18,
+            Sliding = 19,
+            SwingSliding = 20,
+            SwingTransom = 21,
+            Window = 22,
         }
 
         #endregion

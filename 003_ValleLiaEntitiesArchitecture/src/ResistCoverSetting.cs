@@ -21,6 +21,11 @@ namespace ValleLia.Entities.Architecture
         {
             HShape,
             Rectangle,
+            Parallel = 2,
+            PolyLine = 3,
+            ReverseOfParallel = 4,
+            Round = 5,
+            Signel = 6,
         }
 
         #endregion

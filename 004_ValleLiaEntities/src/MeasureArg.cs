@@ -28,7 +28,30 @@ public class MeasureArg
 		AXIS_XZ,
 
 		/// <summary>３Ｄ空間</summary>
-		AXIS_3D
+		AXIS_3D,
+		AxisOfBasePoint = 7,
+		AxisOfChamferRadius = 8,
+		AxisOfDegree = 9,
+		AxisOfHeight = 10,
+		AxisOfRadius = 11,
+		AxisOfThickness = 12,
+		AxisOfWidth = 13,
+		Depth = 14,
+		Error = 15,
+		Free = 16,
+		Height = 17,
+		ModifiedAxis = 18,
+		None = 19,
+		NormalX = 20,
+		NormalY = 21,
+		NormalZ = 22,
+		Rotate = 23,
+		RotateH = 24,
+		RotateV1 = 25,
+		RotateV2 = 26,
+		VectorX = 27,
+		VectorZ = 28,
+		Width = 29,
 	}
 
 	/// <summary>ベクトルのYベクトル</summary>

@@ -26,6 +26,7 @@ namespace ValleLia.Entities
         FloorHeight,
         CenterHeight,
         CenterMediam,
-        HeaderAndConnectAndInside
+        HeaderAndConnectAndInside,
+        Boottom = 19,
     }
 }

@@ -47,7 +47,11 @@ namespace ValleLia.Entities.General
 			/// 受け替え用 / パイプシャフト用 (the kinds the create panel offers)
 			/// </summary>
 			Transfer,
-			PipeChase
+			PipeChase,
+			Floor = 6,
+			Hanger = 7,
+			Parts = 8,
+			Wall = 9,
 		}
 
 		private BracketType type;

@@ -13,7 +13,11 @@ namespace ValleLia.Entities.General
         Top,
         Bottom,
         Slash,
-        BackSlash
+        BackSlash,
+        Below = 6,
+        SlashDown = 7,
+        SlashUp = 8,
+        Upper = 9,
     }
 
     /// <summary>
@@ -49,7 +53,9 @@ namespace ValleLia.Entities.General
         BottomRight,
         // the names the chart commands use
         InCell = Inside,
-        None = Non
+        None = Non,
+        AirVolume = 10,
+        Outside = 11,
     }
 
     /// <summary>
@@ -59,6 +65,7 @@ namespace ValleLia.Entities.General
     {
         Row,
         Column,
-        Both
+        Both,
+        Diagonal = 3,
     }
 }

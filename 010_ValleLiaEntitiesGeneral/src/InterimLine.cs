@@ -49,6 +49,16 @@ namespace ValleLia.Entities.General
             // the names the commands use
             Xline = XLine,
             Normal = XLine,
+            Arrow = 2,
+            Definition = 3,
+            Finite = 4,
+            Indefinite = 5,
+            Infinite = 6,
+            StartPoint = 7,
+            ThreePoint = 8,
+            ThroughPoints = 9,
+            TwoPoint = 10,
+            Vector = 11,
         }
 
         #endregion

@@ -35,7 +35,8 @@ namespace ValleLia.Entities.General
 			/// <summary>リブプレート（三角）</summary>
 			RibTriangle = 2,
 			/// <summary>プレート (the plate the create command places)</summary>
-			Plate = 3
+			Plate = 3,
+			RectifyingFlux = 4,
 		}
 
 		/// <summary>

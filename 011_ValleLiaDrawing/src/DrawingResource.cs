@@ -22,7 +22,9 @@ namespace ValleLia.Drawing
             PrintPreview,
             Blink,
             Normal = Display,
-            None = Display
+            None = Display,
+            OnlyScreen = 5,
+            PaperDefineText = 6,
         }
 
         public enum FixColorFlags
@@ -40,7 +42,10 @@ namespace ValleLia.Drawing
             Entity,
             ForceFixColor,
             Normal = Entity,
-            NormalByForce = ForceFixColor
+            NormalByForce = ForceFixColor,
+            Other = 12,
+            PenColor = 13,
+            WithoutAlpha = 14,
         }
 
         public enum HideEntityInCommandFlags
@@ -54,6 +59,15 @@ namespace ValleLia.Drawing
             EndPoint = 6,
             ModifyOpeningEdit = 7,
             Delete = 8,
+            CableRack = 9,
+            Conduit = 10,
+            Dimension = 11,
+            Duct = 12,
+            Electric = 13,
+            Equipment = 14,
+            Fixture = 15,
+            General = 16,
+            Pipe = 17,
         }
 
         public struct FixColorInfo

@@ -28,7 +28,8 @@ namespace ValleLia.Drawing
 			/// <summary>
 			/// 図面マーカーの読み込み
 			/// </summary>
-			LoadRebroMarker = 2
+			LoadRebroMarker = 2,
+			PartialImport = 3,
 		}
 
 		private System.Windows.Forms.Button buttonOK;

@@ -796,6 +796,7 @@ namespace ValleLia.Drawing {
                 PenetrationUnconfirmedNg,
                 /// <summary> 貫通タブ NG確認済 </summary>
                 PenetrationComfirmedNg,
+                AreaDivisionFloorFilter = 5,
             }
         }
 

@@ -53,7 +53,9 @@ namespace ValleLia.Drawing
     {
       None,
       Box,
-      Circle
+      Circle,
+      Cube = 3,
+      Square = 4,
     }
 
     /// <summary>

@@ -363,6 +363,14 @@ namespace ValleLia.Drawing
 			ViewMoveDown = LeftTurn,
 			ViewMoveLeft = RightTurn,
 			FlowAdvance = ViewPosition,
+			MarginBottomIn = 23,
+			MarginBottomOut = 24,
+			MarginLeftIn = 25,
+			MarginLeftOut = 26,
+			MarginRightIn = 27,
+			MarginRightOut = 28,
+			MarginTopIn = 29,
+			MarginTopOut = 30,
 		}
 		public enum ShadingPositionStateFlags
 		{

@@ -39,6 +39,11 @@ public class ViewportClip
         ByLine = CutByLine,
         OnLine = 21,
         Range = 22,
+        ALL = 23,
+        CUT_ALWAYS = 24,
+        Cross = 25,
+        Facility = 26,
+        FloorHeight = 27,
     }
 
     /// <summary>

@@ -22,7 +22,10 @@ namespace ValleLia.Primitives
         public ConnectorMark.Size MarkSizeE;
         public Math.Point Normal;
         public Connector.RouteType TypeOfRoute;
-        public enum RouteType { Polyline = 0, Bezier = 1 }
+        public enum RouteType { Polyline = 0, Bezier = 1,
+ Curve = 2,
+ Line = 3,
+ }
         public double BendRadius;
         public double StandardScale;                // 基準尺
         

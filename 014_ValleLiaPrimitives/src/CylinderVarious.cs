@@ -33,6 +33,15 @@ namespace ValleLia.Primitives
             // shape names that 010's entity compares with; no mesh of this part is built for them
             Line = 9,
             Reverse = 10,
+            Bend_Bend = 11,
+            Bend_Straight = 12,
+            Bend_Straight_Bend = 13,
+            Bend_Straight_Straight = 14,
+            CornerCyllinder = 15,
+            Straight_Bend = 16,
+            Straight_Bend_Straight = 17,
+            Straight_Straight_Straight = 18,
+            StraitCurve = 19,
         }
 
         public short PenColor;

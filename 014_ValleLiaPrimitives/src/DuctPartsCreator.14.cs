@@ -332,7 +332,9 @@ namespace ValleLia.Primitives
         {
             Hopper,
             Scurve,
-            Straight
+            Straight,
+            NoneThickness = 3,
+            SideOrCenter = 4,
         }
     }
 }

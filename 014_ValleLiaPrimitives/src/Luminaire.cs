@@ -1469,7 +1469,9 @@ namespace ValleLia.Primitives {
 			Hatching,
 			Cross,
 			CrossPaint,
-			CrossHatch
+			CrossHatch,
+			Circle = 6,
+			Transparent = 7,
 		}
 
 		/// <summary>
@@ -1484,7 +1486,9 @@ namespace ValleLia.Primitives {
 			HalfHatchL,
 			HalfHatchU,
 			HatchAndPaint,
-			PaintAndHatch
+			PaintAndHatch,
+			Rect = 9,
+			Transparent = 10,
 		}
 
 		/// <summary>

@@ -24,7 +24,15 @@ namespace ValleLia.Primitives
             Straight = 0,
             Corner = 1,
             Curve = 2,
-            InCurve = 3
+            InCurve = 3,
+            Bend = 4,
+            BendEx2 = 5,
+            BendInCurveEx2 = 6,
+            Circumscribed = 7,
+            EndToEnd = 8,
+            Polygon = 9,
+            SpaceType_2Y = 10,
+            Trapezoid = 11,
         }
 
         public short PenColor;

@@ -2922,6 +2922,8 @@ namespace ValleLia.Primitives
 			None = 0,
 			V3 = 1,
 			W1 = 2,
+			InsideFill = 3,
+			OutsideFill = 4,
 		}
 	}
 }

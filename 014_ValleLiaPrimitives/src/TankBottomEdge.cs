@@ -3410,6 +3410,9 @@ namespace ValleLia.Primitives
             /// すかし２
             /// </summary>
             Partition2,
+            Bottom = 3,
+            None = 4,
+            Outside = 5,
         }
         /// <summary>
         /// 溝：種別
@@ -3419,6 +3422,8 @@ namespace ValleLia.Primitives
             None,
             V3,//　J2
             W1,//　H1
+            InsideFill = 3,
+            OutsideFill = 4,
         }
         /// <summary>
         /// 切込：種別
@@ -3441,6 +3446,10 @@ namespace ValleLia.Primitives
             /// すかしーにＲの寸法がある
             /// </summary>
             Edge,
+            BoldLine = 4,
+            None = 5,
+            VisibleLine = 6,
+            VisibleNone = 7,
         }
 
         #endregion

@@ -29,7 +29,12 @@ namespace ValleLia.Primitives
             /// <summary>タンク側面右エッジ</summary>
             RightEdge = 0x03,
             /// <summary>タンク側面右R</summary>
-            RightR = 0x04
+            RightR = 0x04,
+            Edge1 = 5,
+            Edge2 = 6,
+            Edge3 = 7,
+            Edge4 = 8,
+            NoEdge = 9,
         }
         /// <summary>
         /// 勾配形式を示す列挙型です。
@@ -43,7 +48,11 @@ namespace ValleLia.Primitives
             /// <summary>タンク右部</summary>
             Right = 0x02,
             /// <summary>タンク左部</summary>
-            Left = 0x03
+            Left = 0x03,
+            BottomLeft = 4,
+            BottomRight = 5,
+            None = 6,
+            Top = 7,
         }
         /// <summary>
         /// 形鋼の形式を示す列挙型です。
@@ -54,7 +63,9 @@ namespace ValleLia.Primitives
             /// <summary>Ｖ型溝</summary>
             V3 = 0x01,
             /// <summary>Ｗ型シルバーバン195×98㎜</summary>
-            W1 = 0x02
+            W1 = 0x02,
+            HalfCut = 3,
+            Triangle = 4,
         }
         #endregion
 

@@ -26,20 +26,33 @@ namespace ValleLia.Primitives
 			RT    = (1 << 2), // x=4
 			RB    = (1 << 3), // x=8
 			LT    = (1 << 4), // x=16
-			LB    = (1 << 5)  // x=32
+			LB    = (1 << 5),  // x=32
+			Edge1 = 64,
+			Edge2 = 128,
+			Edge3 = 256,
+			Edge4 = 512,
+			Edge5 = 1024,
+			Edge6 = 2048,
+			Edge7 = 4096,
+			Edge8 = 8192,
+			NoEdge = 16384,
 		}
 
 		public enum GrooveTypeFlag
 		{
 			None,
 			V3,
-			W1
+			W1,
+			HalfCut = 3,
+			Triangle = 4,
 		}
 
 		public enum SlopeTypeFlag
 		{
 			Back,
-			Front
+			Front,
+			None = 2,
+			Type1 = 3,
 		}
 
 		public Math.Point BasePoint;

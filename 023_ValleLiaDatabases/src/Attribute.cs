@@ -283,7 +283,8 @@ namespace ValleLia.Databases
         {
             Normal,
             NonePaint,
-            PaintOnly
+            PaintOnly,
+            None = 3,
         }
 
         public class d

@@ -2060,7 +2060,9 @@ namespace ValleLia.Databases
             /// <summary>
             /// ユーザが読み込みをキャンセルした場合の結果を示します。
             /// </summary>
-            Cancel
+            Cancel,
+            NoError = 3,
+            OK = 4,
         }
 
         #endregion

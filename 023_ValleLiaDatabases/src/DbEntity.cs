@@ -56,15 +56,34 @@ namespace ValleLia.Databases
 			/// <summary>
 			/// 見え隠れ線データをクローンします。
 			/// </summary>
-			Clone
-
+			Clone,
+			External = 4,
 		}
 
 		public enum PropertyState
 		{
 			None,
 			ReadOnly,
-			Normal
+			Normal,
+			All_Access = 3,
+			Compound = 4,
+			Default = 5,
+			DefaultValue = 6,
+			Disable = 7,
+			Enable = 8,
+			F = 9,
+			Hide = 10,
+			Linked = 11,
+			Modified = 12,
+			NoChange = 13,
+			Nothing = 14,
+			Off = 15,
+			Only_Read = 16,
+			Read_And_Write = 17,
+			UNUSED = 18,
+			UnDefined = 19,
+			Value = 20,
+			ValueExists = 21,
 		}
 
 		/// <summary>

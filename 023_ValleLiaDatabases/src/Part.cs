@@ -42,6 +42,10 @@ namespace ValleLia.Databases
 			Single = 0x20FC0u,
 			// the names that callers write
 			RightSide = Right, LeftSide = Left, Plan = Top,
+			AdditionalFix = 134217728,
+			AllShow = 268435456,
+			BackSide = 536870912,
+			CEQAxonometricView = 1073741824,
 		}
 
 		public ViewMaskFlags ViewMask;

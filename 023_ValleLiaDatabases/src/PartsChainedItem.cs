@@ -83,6 +83,10 @@ namespace ValleLia.Databases
             OneWay,
             Plane,
             Free,
+            Base = 3,
+            Direction = 4,
+            None = 5,
+            Point = 6,
         }
 
         public enum SizeTypes
@@ -92,6 +96,12 @@ namespace ValleLia.Databases
             RectDuct,
             CircleDuct,
             RefrigerantPipe3,
+            ChannelNO = 5,
+            DiameterAssociated = 6,
+            DiameterNominal = 7,
+            DiameterOuter = 8,
+            Length = 9,
+            OuterDiameterFlare = 10,
         }
 
         /// <summary>

@@ -7,14 +7,31 @@ namespace ValleLia.Databases
 		{
 			Move,
 			Shared,
-			Clone
+			Clone,
+			All = 3,
+			Backup = 4,
+			Clear = 5,
+			CopyViewport = 6,
+			Copyed = 7,
+			DeleteAll = 8,
+			ExistOnly = 9,
+			ForceSave = 10,
+			HandleOnly = 11,
+			IfVisible = 12,
+			LayerOnly = 13,
+			NoUpdate = 14,
+			Off = 15,
+			OnlyBackupVisible = 16,
+			PreviousEntityOnly = 17,
 		}
 
     public enum BatchOpenType
 		{
 			None,
 			Print,
-			Export
+			Export,
+			ProtectedClassManager = 3,
+			Restoration = 4,
 		}
 
 	/// <summary>
@@ -37,13 +54,15 @@ namespace ValleLia.Databases
 			Referring,
 			// the names that callers write
 			OK = Referring, Resolved = Referring, NORMAL = Referring, NotExist = NotRefer, Unresolved = NotRefer, Unloaded = None, HIDDEN = None,
+			Loaded = 3,
 		}
 
         public enum FileExistsMode
         {
             Default,
             Overwrite,
-            NameCountUp
+            NameCountUp,
+            None = 3,
         }
 
     /// <summary>
@@ -77,7 +96,90 @@ namespace ValleLia.Databases
         LpLuminousSharing,
         SystemDesignSymbol,
         UserDesignSymbolLocal,
-        UserDesignSymbolSharing
+        UserDesignSymbolSharing,
+        AccessoryEstimate = 14,
+        AccessoryEstimateSharing = 15,
+        AccessorySymbolSharing = 16,
+        AdditionalUserSharingSheets = 17,
+        AdditionalUserSheets = 18,
+        CommonMakerPartsData = 19,
+        CommonMakerSheet = 20,
+        CommonSharingMakerSheet = 21,
+        CommonSharingUserSheet = 22,
+        CommonUserPartsData = 23,
+        CommonUserSheet = 24,
+        DesignSymbol = 25,
+        DesignSymbolPartsPrivate = 26,
+        DesignSymbolsUser = 27,
+        Directory = 28,
+        Document = 29,
+        EditCommon = 30,
+        Facility = 31,
+        LineDrawing = 32,
+        Lp = 33,
+        Macro = 34,
+        Maker = 35,
+        MakerAccessoryEstimateSharing = 36,
+        MakerCustomParts = 37,
+        MakerDesignSymbolSharing = 38,
+        MakerEstimateSharing = 39,
+        MakerInternet = 40,
+        MakerLocalPartsSheet = 41,
+        MakerParts = 42,
+        MakerPartsForLocal = 43,
+        MakerPartsForSharing = 44,
+        MakerPartsSharing = 45,
+        MakerPartsStarted = 46,
+        MakerSharingPartsSheet = 47,
+        MakerSharingPartsStarted = 48,
+        MarkSheet = 49,
+        PartsSheetLPLuminousUpper2025 = 50,
+        PartsSheetSystemData = 51,
+        PipeSharing = 52,
+        ReadOnlyCommon = 53,
+        Set = 54,
+        SetLocal = 55,
+        ShareSupplied = 56,
+        ShareUser = 57,
+        ShareUserSymbol = 58,
+        SharedDesignSymbol = 59,
+        SharingMakerPartsData = 60,
+        SharingUserPartsData = 61,
+        Single = 62,
+        SingleLocal = 63,
+        Spot = 64,
+        SpotPartsMaintenance = 65,
+        SpotPartsUser = 66,
+        SpotPartsUserDesignSymbol = 67,
+        Standard = 68,
+        StandardDesignSymbol = 69,
+        Supplied = 70,
+        SymbolValve = 71,
+        SystemSymbol = 72,
+        TabFileIndependence = 73,
+        User = 74,
+        UserApp = 75,
+        UserCustomParts = 76,
+        UserDesignSymbol = 77,
+        UserDesignSymbolForLocal = 78,
+        UserDesignSymbolForSharing = 79,
+        UserEstimateSharing = 80,
+        UserInternet = 81,
+        UserLocalPartsSheet = 82,
+        UserParts = 83,
+        UserPartsDesignSymbol = 84,
+        UserPartsDesignSymbolSharing = 85,
+        UserPartsForLocal = 86,
+        UserPartsForSharing = 87,
+        UserPartsLocal = 88,
+        UserPartsSharing = 89,
+        UserPartsStarted = 90,
+        UserSharingPartsSheet = 91,
+        UserSharingPartsStarted = 92,
+        UserSheet = 93,
+        UserSymbol = 94,
+        UserSymbolSharing = 95,
+        Xml = 96,
     }
 
     public enum PartsSheetTypes
@@ -110,7 +212,12 @@ namespace ValleLia.Databases
 			Printing,
 			Exporting,
 			Updating,
-			Scrolling
+			Scrolling,
+			AutoHiddenOff = 5,
+			Create = 6,
+			Default = 7,
+			Export = 8,
+			Update = 9,
 		}
    
   /// <summary>

@@ -731,6 +731,8 @@ namespace ValleLia.Tools
       Rename,
       // 呼び出し側が使う項目
       AllTable = 3,
+      NotDuplicationIsNameAddition = 4,
+      TargetLeaveBack = 5,
     }
   }
 }

@@ -111,6 +111,15 @@ namespace ValleLia.Tools
         Point = 1 << 21,
         SetBox = 1 << 22,
         TRIANGLE = 1 << 23,
+        BoardMark = 16777216,
+        Bottom = 33554432,
+        DOWN = Down,
+        DownLeft = 67108864,
+        LEFT = Left,
+        RIGHT = Right,
+        Top = 134217728,
+        UP = Up,
+        Vertical = 268435456,
     }
 
     /// <summary>分電盤種類設定の二次項目の種類です。</summary>
@@ -491,6 +500,7 @@ namespace ValleLia.Tools
         WireManagementThicknessSingle = 293,
         WiringType = 294,
         WSingle = 295,
+        None = 296,
     }
 
     /// <summary>回路の種類です。</summary>

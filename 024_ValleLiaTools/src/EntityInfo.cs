@@ -129,6 +129,9 @@ namespace ValleLia.Tools
 			TC,
 			UT,
 			Ventilation,
+			External = 115,
+			MarkerShape = 116,
+			MarkerText = 117,
 		}
 
 		/// <summary>要素ID（例 "Facility.Pipe.Pipe"）</summary>

@@ -124,6 +124,10 @@ namespace ValleLia.Tools
 	        ThreeD = 22,
 	        ThreeDObject = 23,
 	        TwoD = 24,
+	        SingleModel = 25,
+	        SingleWire = 26,
+	        Wire = 27,
+	        その他 = 28,
         };
 
         public class HiddenTarget

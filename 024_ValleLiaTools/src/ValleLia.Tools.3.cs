@@ -583,6 +583,14 @@ namespace ValleLia.Tools
             FixedHeight = 3,
             FixedRatio = 4,
             FixedWidth = 5,
+            ArbitraryFixed = 6,
+            CircleExpanderDuct = 7,
+            DoubleGas = 8,
+            GasAndLiquid = 9,
+            Rect = 10,
+            Rectangle = 11,
+            Unfixed = 12,
+            Unknow = 13,
         }
 
         /// <summary>

@@ -52,6 +52,7 @@ namespace ValleLia.Forms.Controls
       LargeImageButton,
       SmallImageButton,
       MenuButton,
+      CenterRight = 5,
     }
 
     private DropDownStyleFlags dropDownStyle;

@@ -67,7 +67,12 @@ namespace ValleLia.Forms.Controls
             /// <summary>
             /// ドロップダウンは表示しません。
             /// </summary>
-            None = 0x00000005
+            None = 0x00000005,
+            AllButton = 6,
+            DropDownMenu = 7,
+            Left = 8,
+            SeparateText = 9,
+            SplitDropDownButtonOnly = 10,
         };
 
         private DropDownStyleFlags dropDownStyle;

@@ -34,6 +34,18 @@ namespace ValleLia.Forms.Controls
       // the names that callers write for Near, Center and Far
       Left = Near, Right = Far, far = Far, BottomRight = Far, MiddleCenter = Center,
       Leading = Near, MiddleLeft = Near, MiddleRight = Far,
+      BottomCenter = 4,
+      BoxCenter = 5,
+      CENTER = Center,
+      CenterAlignment = 6,
+      CenterMiddle = 7,
+      End = 8,
+      Full = 9,
+      LeftAlignment = 10,
+      Middle = 11,
+      NEAR = Near,
+      RightMiddle = 12,
+      center = Center,
     }
 
     readonly PushButtonState buttonState;

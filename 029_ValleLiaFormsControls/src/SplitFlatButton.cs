@@ -38,7 +38,9 @@ namespace ValleLia.Forms.Controls {
         /// </summary>
         public enum ButtonState { Normal, Hot, LowHot,Pressed ,Disabled}
 
-        public enum TextAlignment { Auto, Near, Center, Far, Right = Far, MiddleCenter = Center }
+        public enum TextAlignment { Auto, Near, Center, Far, Right = Far, MiddleCenter = Center,
+ center = Center,
+ }
 
         PushButtonState buttonState = PushButtonState.Normal;
 

@@ -1949,7 +1949,11 @@ namespace ValleLia.Forms.Controls
             MeasureWH = 2,
             Decoration = 3,
             Etc = 4,
-            Symbol = 5
+            Symbol = 5,
+            Layout = 6,
+            Line = 7,
+            Text = 8,
+            WH = 9,
         }
 
         private TabPage GetTabPage(TabPageType type)

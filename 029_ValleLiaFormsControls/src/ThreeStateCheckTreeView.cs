@@ -17,7 +17,8 @@ namespace ValleLia.Forms.Controls
             Checked,
             Indeterminate,
             // the name that callers write for Indeterminate (some children checked)
-            Parent = Indeterminate
+            Parent = Indeterminate,
+            MixedChecked = 4,
         }
 
         /// <summary>拡張スタイルを設定するメッセージ</summary>

@@ -15,6 +15,8 @@ public enum Direction : short
     ToStart = 7,
     Upper = 8,
     VertVectorNormal = 9,
+    Inside = 10,
+    Outside = OUTSIDE,
 }
 public enum Type : short
 {

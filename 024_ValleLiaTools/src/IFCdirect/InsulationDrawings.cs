@@ -8,6 +8,8 @@ namespace ValleLia.Tools.IFCdirect {
 		/// <summary>径を置き換える</summary>
 		ReplaceDiameter,
 		/// <summary>IFCの型を作成する</summary>
-		CreateIfcType
+		CreateIfcType,
+		WithDiameterOut = 3,
+		WithIfcCoveringType = 4,
 	}
 }

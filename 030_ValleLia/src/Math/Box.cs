@@ -41,6 +41,7 @@ namespace ValleLia.Math
     public enum PlaneType
     {
       XY = 0,
+      Top = 1,
     }
 
     /// <summary>高さ方向の軸 (Normal × Vector)</summary>

@@ -1046,6 +1046,12 @@ namespace ValleLia.Math {
             FaceEdgeNothing = None, NONE = None, Off = None, Edge2DOff = None, Edge3DOff = None, ValleLiaNoneEdge = None,
             Hiding = Hide, lineHide = Hide, HiddenInternal = Hide,
             FrontEdge = FrontOnly, FrontPaint = FrontOnly, lineFront = FrontOnly, BackPaint = FrontOnly, lineBack = FrontOnly,
+            BorderVisible = 257,
+            BreaklineVisible = 258,
+            EdgeFlag0 = 259,
+            Ridge = 260,
+            Shape = 261,
+            VirtualShape = 262,
         }
         /// <summary>
         /// Clips linePoints in place to the face's outline in XY, treating each edge as a

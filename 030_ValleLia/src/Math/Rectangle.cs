@@ -3285,6 +3285,12 @@ namespace ValleLia.Math
       InEdge = OnLine, Intersection = OnLine, PARTIALY = OnLine, ChkCode2 = OnLine,
       allin = InSide, AllInner = InSide, Contains = InSide, OnEdgeOrInside = InSide, Enclosed = InSide, Start = InSide, End = InSide,
       intersect = OnLine, IntersectIn = OnLine, Overlapped = OnLine, Between = OnLine,
+      Across = 4,
+      ContainsNot = 5,
+      Exclude = 6,
+      InLine = 7,
+      contains = Contains,
+      outsideInclude = 8,
     }
   }
 }

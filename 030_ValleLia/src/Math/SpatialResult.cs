@@ -33,5 +33,15 @@ namespace ValleLia.Math {
     Overlapping = OnLine,
     Error = None,
     Empty = None,
+    Equal_EndPoint = 16,
+    Equal_Point = 32,
+    InOnLine = 64,
+    InOrOnPlane = 128,
+    NoIntersect = 256,
+    OutExterior = 512,
+    OutInterior = 1024,
+    OutsideOfPolygon = 2048,
+    PointInArea = 4096,
+    PointOnEdge = 8192,
   }
 }

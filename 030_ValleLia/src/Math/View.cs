@@ -37,6 +37,10 @@ namespace ValleLia.Math
 			Plan = Z,
 			AxisXY = Z,
 			Default = Z,
+			ISO = 8,
+			Model = 9,
+			NotXYZ = 10,
+			UNDEFINED = 11,
 		}
 
 		/// <summary>作図の基準にする面 (見る向きに最も近い標準の面)</summary>

@@ -68,7 +68,8 @@ namespace ValleLia.Forms
         /// 無し。
         /// </summary>
         None = Hide + 1,
-
+        Fill = 3,
+        Layer = 4,
     }
 
     /// <summary>
@@ -213,6 +214,11 @@ namespace ValleLia.Forms.Controls
         /// 2007以降。
         /// </summary>
         Xlsx = Xls + 1,
+        Excel = 3,
+        OpenXml = 4,
+        XLSX = Xlsx,
+        XML = 5,
+        e2003Xml = 6,
     }
 
     /// <summary>
@@ -228,6 +234,18 @@ namespace ValleLia.Forms.Controls
         InvalidAnswer = All + 1,
         InvalidCellText = InvalidAnswer + 1,
         InvalidTextBox = InvalidCellText + 1,
+        Csharp = 1,
+        Decimal = 2,
+        Deep = 3,
+        LimitedInsert = 4,
+        Normal = 5,
+        PARENTHESIS = 6,
+        Row = 7,
+        SYMBOL = 8,
+        Shallow = 9,
+        Simultaneously = 10,
+        Vba = 11,
+        Xlsx = 12,
     }
 }
 
