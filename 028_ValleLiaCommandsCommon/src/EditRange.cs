@@ -14,6 +14,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Shading;  
 using ValleLia.Tools;
+using EntityCategoryType = ValleLia.Tools.EntityInfo.CategoryTypes;
 
 namespace ValleLia.Commands.Common
 {

@@ -18,6 +18,7 @@ using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using Viewport = ValleLia.Drawing.Viewport;
 using ZoneCategory = ValleLia.Drawing.ZoneCategory;
+using EntityCategoryType = ValleLia.Tools.EntityInfo.CategoryTypes;
 
 namespace ValleLia.Commands.Common
 {
