@@ -40,6 +40,15 @@ namespace ValleLia.Commands.Common
 		}
 
 		/// <summary>
+		/// True when an end of one line lies within the joining distance of an end of the other.
+		/// </summary>
+		private bool IsTouching(Line line0, Line line1)
+		{
+			return line0.StartPoint.IsNear(line1.StartPoint, this.seidoLineEpsilon) || line0.StartPoint.IsNear(line1.EndPoint, this.seidoLineEpsilon)
+				|| line0.EndPoint.IsNear(line1.StartPoint, this.seidoLineEpsilon) || line0.EndPoint.IsNear(line1.EndPoint, this.seidoLineEpsilon);
+		}
+
+		/// <summary>
 		/// Adjusts the grouped entities with the quality panel's settings: lines that touch are
 		/// joined, every other shape becomes a polyline (its source is deleted on OK), touching
 		/// polylines are joined into one, and their short or straight inner vertices are removed.
@@ -70,9 +79,13 @@ namespace ValleLia.Commands.Common
 			}
 			for (int i = 0; i < lines.Count; i++)
 			{
+				if (this.deleteEntitys.Contains(lines[i]))
+				{
+					continue;
+				}
 				for (int j = i + 1; j < lines.Count; j++)
 				{
-					if (this.deleteEntitys.Contains(lines[j]))
+					if (this.deleteEntitys.Contains(lines[j]) || !this.IsTouching((Line)lines[i], (Line)lines[j]))
 					{
 						continue;
 					}

@@ -14,6 +14,9 @@ namespace ValleLia.Commands.Common
 {
     public partial class ParameterChange
     {
+        /// <summary>The layer made in the layer dialog for a new-layer change (layer ID 0).</summary>
+        private Layer createdLayer;
+
         /// <summary>
         /// The value "Spuit" of the layer lets the user pick the element whose layer is taken
         /// (OnSpuitedEntity); any other value is written at once and the command ends.
@@ -65,14 +68,22 @@ namespace ValleLia.Commands.Common
             {
                 return true;
             }
-            if (parameter == "LayerID" && StringConvert.ToUInt32(value) == 0)
+            if (parameter == "LayerID" && (createdLayer != null || StringConvert.ToUInt32(value) == 0))
             {
-                Layer newLayer = ShowLayerSettingDialog(entities);
-                if (newLayer == null)
+                if (createdLayer == null)
                 {
-                    return true;
+                    createdLayer = ShowLayerSettingDialog(entities);
+                    if (createdLayer == null)
+                    {
+                        return true;
+                    }
                 }
-                value = CreateLayerEntity(newLayer).ToString();
+                // A first run cancelled for failing elements drops the new layer with its other
+                // changes, so the second run adds it again.
+                if (FindEntity(StringConvert.ToUInt32(value)) == null)
+                {
+                    value = CreateLayerEntity(createdLayer).ToString();
+                }
             }
             if (first)
             {
