@@ -71,6 +71,17 @@ namespace ValleLia.Commands.Parts
          /// </summary>
          /// <remarks></remarks>
          CutLengthJointParts,
+
+         /// <summary>
+         /// 全編集モード: the name the paste command's parts dialog uses
+         /// </summary>
+         Edit = EditAll,
+
+         /// <summary>
+         /// Parts edit of a machine loaded to the library by the paste command; edited as in
+         /// EditAll
+         /// </summary>
+         EditLibrary = EditAll,
       }
 
       /// <summary>
