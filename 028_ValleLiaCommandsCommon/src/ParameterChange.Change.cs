@@ -148,7 +148,10 @@ namespace ValleLia.Commands.Common
                 AddWedgeRoute(parameter, ref targetEntities);
                 if (IsSizeParameter(parameter) && !IsUnfixedSizeSet(parameter, value))
                 {
+                    // RemoveEntities keeps the container members only; the other elements stay.
+                    Container.GetContainerEntities(targetEntities, ref others);
                     RemoveEntities(ref targetEntities);
+                    targetEntities.Add(others);
                 }
                 RemakeAttributeSortEntities(targetEntities);
                 // The beam's old height is read before the value is written.
