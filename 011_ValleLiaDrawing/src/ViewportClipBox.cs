@@ -2626,6 +2626,40 @@ public class ViewportClipBox
         }
     }
 
+    /// <summary>
+    /// Which ends of a clipped line the clip moved, as ClipLineResult.SW holds it: SW0 neither,
+    /// SW1 the start, SW2 the end, SW3 both. It converts to and from that int.
+    /// </summary>
+    public struct SWCrossPoint
+    {
+        public static readonly SWCrossPoint SW0 = 0, SW1 = 1, SW2 = 2, SW3 = 3;
+
+        private readonly int value;
+
+        private SWCrossPoint(int value) { this.value = value; }
+
+        public static implicit operator SWCrossPoint(int value) { return new SWCrossPoint(value); }
+
+        public static implicit operator int(SWCrossPoint sw) { return sw.value; }
+    }
+
+    /// <summary>
+    /// Which ends of a clipped line lie on the zone line, as ClipLineResult.IsZoneLineSW() gives it:
+    /// SW0 neither, SW1 the start, SW2 the end, SW3 both.
+    /// </summary>
+    public struct ZoneLineSW
+    {
+        public static readonly ZoneLineSW SW0 = 0, SW1 = 1, SW2 = 2, SW3 = 3;
+
+        private readonly int value;
+
+        private ZoneLineSW(int value) { this.value = value; }
+
+        public static implicit operator ZoneLineSW(int value) { return new ZoneLineSW(value); }
+
+        public static implicit operator int(ZoneLineSW sw) { return sw.value; }
+    }
+
     public class ClipLineResult
     {
         public int SW;

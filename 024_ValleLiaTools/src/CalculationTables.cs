@@ -172,6 +172,7 @@ namespace ValleLia.Tools
 		/// 圧力損失係数テーブル
 		/// </summary>
 		public PressureLossCoefficientTable get_PressureLossCoefficient(string sheetName) { return this[sheetName]; }
+		public PressureLossCoefficientTable GetPressureLossCoefficient(string sheetName) { return this[sheetName]; }
 
 		public PressureLossCoefficientTable this[string sheetName]
 		{

@@ -1391,6 +1391,8 @@ namespace ValleLia.Math
             Rotate(mat);
         }
 
+        public void MultiplicationAssignment(Matrix mat) { op_MultiplicationAssignment(mat); }
+
 
         public void op_AdditionAssignment(Point p)
         {
