@@ -31,9 +31,9 @@ namespace ValleLia.Entities.Architecture
 			IBeamType = 6,
 			Ibeam = 7,
 			Normal = 8,
-			Rectangular = 9,
+			Rectangular = Cube,
 			SpecialH = 10,
-			Square = 11,
+			Square = Cube,
 			Virtual = 12,
 		}
 
@@ -52,7 +52,7 @@ namespace ValleLia.Entities.Architecture
 			HORIZONTALTAPER = 8,
 			HideLine = 9,
 			Horizontal = 10,
-			Invalid = 11,
+			Invalid = None,
 			Level = 12,
 			LevelBreadth = 13,
 			NONE = None,

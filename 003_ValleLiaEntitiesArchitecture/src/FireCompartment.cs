@@ -4024,6 +4024,9 @@ namespace ValleLia.Entities.Architecture
             ArcType = 1,
             /// <summary>床</summary>
             Floor = 2,
+            Arc = ArcType,
+            Line = Wall,
+            Area = Floor,
         }
     }
 }
