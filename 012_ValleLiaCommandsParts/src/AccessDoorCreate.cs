@@ -571,7 +571,7 @@ namespace ValleLia.Commands.Parts
                 {
                     retryShowDlg = true;
                     string cmd = "Cmd.Drawing.Measure";
-                    MainForm.OnCommand(cmd);
+                    Application.MainForm.OnCommand(cmd);
                 }
                 else
                 {

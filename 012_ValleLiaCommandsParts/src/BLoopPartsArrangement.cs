@@ -1,3 +1,5 @@
+using Point = ValleLia.Math.Point;
+using Text = ValleLia.Primitives.Text;
 namespace ValleLia.Commands.Parts
 {
 	using ValleLia.Databases;

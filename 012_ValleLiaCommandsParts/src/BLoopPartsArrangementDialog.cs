@@ -8,6 +8,10 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities.General;
+using Label = System.Windows.Forms.Label;
+using Point = ValleLia.Math.Point;
+using Rectangle = System.Drawing.Rectangle;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.Parts
 {

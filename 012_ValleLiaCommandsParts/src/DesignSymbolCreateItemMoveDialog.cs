@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

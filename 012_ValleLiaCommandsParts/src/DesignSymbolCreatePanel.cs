@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using ValleLia.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Label = System.Windows.Forms.Label;
 namespace ValleLia.Commands.Parts
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+using Rectangle = System.Drawing.Rectangle;
 namespace ValleLia.Commands.Parts
 {
     using System;

@@ -16,6 +16,7 @@ using ValleLia.Facility.Equipment.Architecture;
 using ValleLia.Plans;
 using ValleLia.Commands.RebroLink;
 using ValleLia.Entities.General;
+using Image = System.Drawing.Image;
 
 
 namespace ValleLia.Commands.Parts

@@ -17,6 +17,7 @@ using ValleLia.Entities.General;
 using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms;
+using Image = System.Drawing.Image;
 
 namespace ValleLia.Commands.Parts
 {

@@ -16,6 +16,7 @@ using ValleLia.Commands;
 using Point = ValleLia.Math.Point;
 using View = ValleLia.Math.View;
 using Alignment = ValleLia.Drawing.Text.Alignment;
+using Image = System.Drawing.Image;
 
 namespace ValleLia.Commands.Parts
 {

@@ -187,9 +187,9 @@ namespace ValleLia.Commands.Parts {
                 if ( needConvertItemKeys.Contains(item.PartsFullID) ) {
                     return true;
                 }
-                if ( DesignSymbolConvertTable.ContainsKey(item.PartsFullID) ) {
+                if ( Application.DesignSymbolConvertTable.ContainsKey(item.PartsFullID) ) {
                     if ( item.RefSymbolID != null ) {
-                        if ( DesignSymbolConvertTable.GetSheetIDByRefSymbolID(item.RefSymbolID.FullID) == null ) {
+                        if ( Application.DesignSymbolConvertTable.GetSheetIDByRefSymbolID(item.RefSymbolID.FullID) == null ) {
                             return true;
                         }
                     }

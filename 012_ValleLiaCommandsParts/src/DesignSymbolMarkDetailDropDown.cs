@@ -22,6 +22,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands.Parts
 {

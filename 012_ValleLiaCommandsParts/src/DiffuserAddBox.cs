@@ -9,6 +9,7 @@ using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Drawing;
 using ValleLia.Entities;
+using Message = ValleLia.Application.Message;
 
 namespace ValleLia.Commands.Parts
 {

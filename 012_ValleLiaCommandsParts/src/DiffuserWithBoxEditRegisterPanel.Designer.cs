@@ -1,4 +1,5 @@
 using ValleLia.Forms.Controls;
+using ListBox = ValleLia.Forms.Controls.ListBox;
 
 namespace ValleLia.Commands.Parts
 {

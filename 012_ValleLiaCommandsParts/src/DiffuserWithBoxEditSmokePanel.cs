@@ -310,7 +310,7 @@ namespace ValleLia.Commands.Parts
                 PartsID partsKey = diffuseritem.Diffuser.PartsID;
                 // Every item is checked, so one item without a loaded pack stops the whole edit,
                 // even if earlier items were fine.
-                if (SpotPartsTreeLanguagePack.IsEnableLanguagePack(partsKey.GetPartsLanguage()) == false)
+                if (Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(partsKey.GetPartsLanguage()) == false)
                 {
                     errorMessage = "部材パックが読み込まれていないため編集できません。";
                     GC.KeepAlive(this);

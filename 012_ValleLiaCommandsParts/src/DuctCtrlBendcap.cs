@@ -11,6 +11,7 @@ using ValleLia.Tools;
 using static ValleLia.Application;
 using ListBox = ValleLia.Forms.Controls.ListBox;
 using ValueType = ValleLia.Forms.Controls.ValueType;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

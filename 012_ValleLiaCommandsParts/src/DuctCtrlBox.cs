@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts
 {

@@ -12,6 +12,7 @@ using ValleLia.Forms;
 using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using ValleLia.Commands.Facility;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

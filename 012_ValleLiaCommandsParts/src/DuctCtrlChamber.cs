@@ -10,6 +10,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts
 {

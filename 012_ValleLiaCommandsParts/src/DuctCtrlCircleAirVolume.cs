@@ -11,6 +11,7 @@ using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts {
 

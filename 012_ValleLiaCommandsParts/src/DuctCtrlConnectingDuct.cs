@@ -13,6 +13,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 
 using Calc = ValleLia.Math.Calc;
+using Point = ValleLia.Math.Point;
 
 
 

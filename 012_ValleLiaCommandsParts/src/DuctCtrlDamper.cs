@@ -10,6 +10,7 @@ using ValleLia.Primitives;
 using ValleLia.Forms;
 using ValleLia.Drawing.Text;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts
 {

@@ -18,6 +18,8 @@ using ValleLia.Entities.General;
 using ValleLia.Databases;
 using ValleLia.Databases.Manager;
 using static ValleLia.Application;
+using Label = System.Windows.Forms.Label;
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Parts
 {
 	public class DuctCtrlDodgeBeam : SpotPartsControl, IMoveFocusByEnterKey

@@ -1,3 +1,5 @@
+using Label = System.Windows.Forms.Label;
+using ListBox = ValleLia.Forms.Controls.ListBox;
 namespace ValleLia.Commands.Parts;
 
 using System;

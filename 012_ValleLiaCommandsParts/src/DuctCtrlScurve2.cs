@@ -22,6 +22,7 @@ using RebroLinkForRevit.Elements;
 using SpreadsheetGear;
 using SpreadsheetGear.Windows.Forms;
 using ValleLia.Shading;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts {
 	/// <summary>

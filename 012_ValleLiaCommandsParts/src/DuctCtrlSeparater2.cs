@@ -13,6 +13,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Label = System.Windows.Forms.Label;
 
 #endregion Using
 

@@ -11,6 +11,7 @@ using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Windows.Forms;
 using ListBox = ValleLia.Forms.Controls.ListBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

@@ -182,7 +182,7 @@ namespace ValleLia.Commands.Parts
 
                 string type = "バスダクト系";
                 // Each combo gets the same size list, so any width can pair with any thickness.
-                double[] sizes = SizeTable.GetSizeArray(type);
+                double[] sizes = Application.SizeTable.GetSizeArray(type);
                 double size;
                 foreach (double work in sizes)
                 {

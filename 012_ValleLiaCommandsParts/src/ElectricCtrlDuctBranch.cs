@@ -11,6 +11,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts
 {

@@ -191,7 +191,7 @@ namespace ValleLia.Commands.Parts
             if (Arg.SelectTreeList.Name == "ボックス")
             {
                 string text = "矩形ダクト系";
-                array = SizeTable.GetSizeArray(text);
+                array = Application.SizeTable.GetSizeArray(text);
                 // When the size table has no entry for this name the lists stay empty, but the
                 // stored or default values are still set below.
                 if (array != null)

@@ -13,6 +13,8 @@ using System.IO;
 using System.Windows.Forms;
 
 using ValueType = ValleLia.Forms.Controls.ValueType;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

@@ -4,6 +4,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts
 {

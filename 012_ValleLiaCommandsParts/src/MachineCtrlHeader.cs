@@ -10,6 +10,7 @@ using ValleLia.Databases;
 using ValleLia.Tools;
 using ComboBoxWithHeadline = ValleLia.Forms.Controls.ComboBoxWithHeadline;
 using TextBoxWithHeadline = ValleLia.Forms.Controls.TextBoxWithHeadline;
+using DataGridView = ValleLia.Forms.Controls.DataGridView;
 
 namespace ValleLia.Commands.Parts
 {

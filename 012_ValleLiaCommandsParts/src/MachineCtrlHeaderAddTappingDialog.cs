@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ComboBox = ValleLia.Forms.Controls.ComboBoxWithUnit;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

@@ -20,6 +20,7 @@ using ValleLia.Drawing;
 
 using FacilityEntityDictionary = System.Collections.Generic.Dictionary<string, ValleLia.Databases.DbEntities>;
 using ValleLia.Commands.Parts;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia.Commands.Parts {
     /// <summary>

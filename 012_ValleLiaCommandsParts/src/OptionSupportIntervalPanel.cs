@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts
 {

@@ -8,6 +8,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using DialogResult = System.Windows.Forms.DialogResult;
 using MessageBox = ValleLia.Application.MessageBox;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts
 {

@@ -8,6 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms;
+using ZoneCategory = ValleLia.Drawing.ZoneCategory;
 
 namespace ValleLia.Commands.Parts {
 	public partial class PartsArrangement : CommandCommon {

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

@@ -6,6 +6,8 @@ using ValleLia.Math;
 using ValleLia.Entities.Facility;
 using ValleLia.Databases;
 using System.Collections.Specialized;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Parts
 {

@@ -10,6 +10,7 @@ using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts
 {
@@ -224,15 +225,15 @@ namespace ValleLia.Commands.Parts
             switch (type)
             {
                 case PartsConnectingPort.ConnectingTypes.Duct:
-                    connectList = PartAttributeJudgeTable.GetDuctConnectTypeList();
+                    connectList = Application.PartAttributeJudgeTable.GetDuctConnectTypeList();
                     break;
                 case PartsConnectingPort.ConnectingTypes.ElPipe:
-                    connectList = PartAttributeJudgeTable.GetElPipeConnectTypeList();
+                    connectList = Application.PartAttributeJudgeTable.GetElPipeConnectTypeList();
                     break;
                 // Every type other than Duct and ElPipe falls back to the pipe connect list,
                 // including PipeCanvas.
                 default:
-                    connectList = PartAttributeJudgeTable.GetPipeConnectTypeList();
+                    connectList = Application.PartAttributeJudgeTable.GetPipeConnectTypeList();
                     break;
             }
             // A missing list leaves the combo empty. Then the property setters cannot fall back to
@@ -329,7 +330,7 @@ namespace ValleLia.Commands.Parts
             // a non-empty canvas type name.
             if (PartsConnectingPort.ConnectingTypes.Duct == type)
             {
-                String name = PartAttributeJudgeTable.GetCanvasTypeName(ConnectTypeName);
+                String name = Application.PartAttributeJudgeTable.GetCanvasTypeName(ConnectTypeName);
                 // 1つもなければ、編集不可
                 comboBoxCanvasTypeName.Enabled = !String.IsNullOrEmpty(name);
             }

@@ -6,6 +6,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
 using ValleLia.Math;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts
 {

@@ -6,6 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Parts
 {

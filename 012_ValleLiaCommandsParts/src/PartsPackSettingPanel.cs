@@ -6,6 +6,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts;
 

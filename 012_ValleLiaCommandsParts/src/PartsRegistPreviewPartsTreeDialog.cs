@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Forms.Controls;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts;
 

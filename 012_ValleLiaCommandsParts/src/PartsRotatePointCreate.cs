@@ -20,6 +20,11 @@ using ValleLia.Tools;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Elements;
 using RebroLinkForRevit.Geometries;
+using Layout = ValleLia.Drawing.Layout;
+using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Parts
 {

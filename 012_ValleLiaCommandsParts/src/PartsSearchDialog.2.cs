@@ -471,11 +471,11 @@ namespace ValleLia.Commands.Parts
         {
             switch (language)
             {
-                case SpotPartsTreeLanguage.JP:
+                case Application.SpotPartsTreeLanguage.JP:
                     return this.PartsSearchDatabaseSystemJP;
-                case SpotPartsTreeLanguage.CN:
+                case Application.SpotPartsTreeLanguage.CN:
                     return this.PartsSearchDatabaseSystemCN;
-                case SpotPartsTreeLanguage.EN:
+                case Application.SpotPartsTreeLanguage.EN:
                     return this.PartsSearchDatabaseSystemEN;
             }
 
@@ -498,7 +498,7 @@ namespace ValleLia.Commands.Parts
 
                     list.Add(Directories.Parts.ProgramSearchSheets);
 
-                    foreach (string path in SpotPartsTreeLanguagePack.GetPathList(SpotPartsTreeLanguage.JP))
+                    foreach (string path in Application.SpotPartsTreeLanguagePack.GetPathList(Application.SpotPartsTreeLanguage.JP))
                     {
                         // Each language pack path is expected to end with a separator, since
                         // "SearchSheets\" is appended directly.
@@ -521,7 +521,7 @@ namespace ValleLia.Commands.Parts
                 {
                     List<string> list = new List<string>();
 
-                    foreach (string path in SpotPartsTreeLanguagePack.GetPathList(SpotPartsTreeLanguage.CN))
+                    foreach (string path in Application.SpotPartsTreeLanguagePack.GetPathList(Application.SpotPartsTreeLanguage.CN))
                     {
                         list.Add($@"{path}SearchSheets\");
                     }
@@ -540,7 +540,7 @@ namespace ValleLia.Commands.Parts
                 {
                     List<string> list = new List<string>();
 
-                    foreach (string path in SpotPartsTreeLanguagePack.GetPathList(SpotPartsTreeLanguage.EN))
+                    foreach (string path in Application.SpotPartsTreeLanguagePack.GetPathList(Application.SpotPartsTreeLanguage.EN))
                     {
                         list.Add($@"{path}SearchSheets\");
                     }
@@ -585,7 +585,7 @@ namespace ValleLia.Commands.Parts
             {
                 if (null == this.partsSearchDatabaseUserSharing)
                 {
-                    this.partsSearchDatabaseUserSharing = new PartsSearchDatabase(SharingSettings.FullPathPartsSearchSheet, false);
+                    this.partsSearchDatabaseUserSharing = new PartsSearchDatabase(Application.SharingSettings.FullPathPartsSearchSheet, false);
                 }
                 return this.partsSearchDatabaseUserSharing;
             }

@@ -13,6 +13,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
 using Exception = System.Exception;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts {
     public partial class PartsSearchDialog : Form, IMoveFocusByEnterKey {

@@ -5,6 +5,7 @@ using ValleLia.Tools;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Container = System.ComponentModel.Container;
 
 namespace ValleLia.Commands.Parts
 {

@@ -1,3 +1,4 @@
+using Label = System.Windows.Forms.Label;
 namespace ValleLia.Commands.Parts
 {
   using ValleLia.Forms.Controls;

@@ -20,6 +20,7 @@ using FacilitySmokeExhaustAreaSetting = ValleLia.Entities.Facility.SmokeExhaustA
 using SmokeExhaustArea = ValleLia.Tools.SmokeExhaustArea;
 using SmokeExhaustAreaGroup = ValleLia.Tools.SmokeExhaustAreaGroup;
 using Zone = ValleLia.Entities.General.Zone;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Parts
 {

@@ -13,6 +13,8 @@ using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
+using Rectangle = System.Drawing.Rectangle;
+using Zone = ValleLia.Drawing.Zone;
 
 namespace ValleLia.Commands.Parts {
 	public class SmokeExhaustAreaEditAddDialog : Form {

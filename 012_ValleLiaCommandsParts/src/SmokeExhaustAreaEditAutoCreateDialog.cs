@@ -8,6 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

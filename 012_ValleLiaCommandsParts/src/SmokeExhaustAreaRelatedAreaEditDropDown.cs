@@ -9,6 +9,9 @@ using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using ValleLia.Tools;
 using SmokeExhaustArea = ValleLia.Drawing.SmokeExhaustArea;
+using Document = ValleLia.Drawing.Document;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts
 {

@@ -19,6 +19,7 @@ using ValleLia.Databases;
 using System.Data;
 using ValleLia.Commands.Parts;
 using Point = ValleLia.Math.Point;
+using Image = System.Drawing.Image;
 
 namespace ValleLia.Commands.Parts {
 	public class SpotPartsControl : UserControl {

@@ -15,6 +15,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Polyline = ValleLia.Primitives.Polyline;
 
 namespace ValleLia.Commands.Parts
 {

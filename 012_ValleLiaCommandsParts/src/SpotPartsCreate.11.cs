@@ -16,6 +16,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ValleLia.Databases;
+using Line = ValleLia.Math.Line;
+using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts
 {

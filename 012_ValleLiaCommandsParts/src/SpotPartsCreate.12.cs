@@ -1,3 +1,4 @@
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Parts
 {
     #region using ディレクティブ

@@ -25,6 +25,9 @@ using System.Xml.Serialization;
 using ValleLia.Entities.Architecture;
 using ConstructionTools;
 using ValleLia.Database;
+using Layer = ValleLia.Drawing.Layer;
+using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Parts
 {

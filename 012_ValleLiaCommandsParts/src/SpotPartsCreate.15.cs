@@ -11,6 +11,7 @@ using ValleLia.Primitives;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Math;
+using StringCollection = System.Collections.Specialized.StringCollection;
 namespace ValleLia.Commands.Parts{public partial class SpotPartsCreate :
 Command{private void SaveRotateMatrix(
 SpotPartsCreateArg createArg){ if(!this.IsDesignSymbolMode()&&Arg.SelectTreeDialogName!="汎用記号[部材]"){ if(Arg.IsUserPartsTab){ SpotPartsTreeItem spotPartsTreeItem=

@@ -14,6 +14,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts
 {

@@ -11,6 +11,7 @@ using ValleLia.Primitives;
 using ValleLia.Drawing;
 using ValleLia.Shading;
 using System;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts
 {

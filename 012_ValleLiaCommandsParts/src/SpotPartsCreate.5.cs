@@ -14,6 +14,9 @@ using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using SpreadsheetGear;
+using Circle = ValleLia.Math.Circle;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts
 {

@@ -875,7 +875,7 @@ namespace ValleLia.Commands.Parts
 			} else {
 				this.StartSpuit(key, "参照する要素を選択します", "Dropper");
 				this.sprinklerDesignPanel.SpuitButtonChecked = true;
-				this.startedRibbonSelectedIndex = MainForm.RibbonSelectedIndex;
+				this.startedRibbonSelectedIndex = Application.MainForm.RibbonSelectedIndex;
 			}
 
 			GC.KeepAlive(this);

@@ -16,6 +16,8 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Commands.DWGdirect;
+using Circle = ValleLia.Primitives.Circle;
+using Rectangle = ValleLia.Primitives.Rectangle;
 
 namespace ValleLia.Commands.Parts {
     /// <summary>部材配置</summary>

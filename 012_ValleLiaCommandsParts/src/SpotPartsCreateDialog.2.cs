@@ -251,7 +251,7 @@ namespace ValleLia.Commands.Parts
                 case PartsSheetFileTypes.SpotPartsMaintenance:
                 case PartsSheetFileTypes.SpotPartsUserDesignSymbol:
                     // 共有設定がOKなら削除
-                    if (!SharingSettings.WriteStartParts())
+                    if (!Application.SharingSettings.WriteStartParts())
                     {
                         GC.KeepAlive(this);
                         return;
@@ -270,25 +270,25 @@ namespace ValleLia.Commands.Parts
                                 string file = "SpotPartsTreeUser.xml";
                                 // The file name is appended straight onto FullPathParts, so that
                                 // path is expected to end with a directory separator.
-                                SpotPartsTreeUserSharing.Save(SharingSettings.FullPathParts + file);
+                                SpotPartsTreeUserSharing.Save(Application.SharingSettings.FullPathParts + file);
                             }
                             break;
                         case PartsSheetFileTypes.SpotPartsMaintenance:
                             {
                                 string file = "SpotPartsTreeMaker.xml";
-                                SpotPartsTreeMakerSharing.Save(SharingSettings.FullPathParts + file);
+                                SpotPartsTreeMakerSharing.Save(Application.SharingSettings.FullPathParts + file);
                             }
                             break;
                         case PartsSheetFileTypes.SpotPartsUserDesignSymbol:
                             {
                                 string file = "SpotPartsTreeUserDesignSymbol.xml";
-                                SpotPartsTreeUserDesignSymbolSharing.Save(SharingSettings.FullPathParts + file);
+                                SpotPartsTreeUserDesignSymbolSharing.Save(Application.SharingSettings.FullPathParts + file);
                             }
                             break;
                     }
                     // Releases the lock taken by WriteStartParts. This is reached only after a
                     // save has been attempted for the current file type.
-                    SharingSettings.WriteEndParts();
+                    Application.SharingSettings.WriteEndParts();
                     break;
 
                 default:
@@ -340,7 +340,7 @@ namespace ValleLia.Commands.Parts
                 case PartsSheetFileTypes.SpotPartsMaintenance:
                 case PartsSheetFileTypes.SpotPartsUserDesignSymbol:
                     // 共有設定がOKなら削除
-                    if (!SharingSettings.WriteStartParts())
+                    if (!Application.SharingSettings.WriteStartParts())
                     {
                         GC.KeepAlive(this);
                         return;
@@ -366,19 +366,19 @@ namespace ValleLia.Commands.Parts
                         case PartsSheetFileTypes.SpotPartsUser:
                             {
                                 string file = "SpotPartsTreeUser.xml";
-                                SpotPartsTreeUserSharing.Save(SharingSettings.FullPathParts + file);
+                                SpotPartsTreeUserSharing.Save(Application.SharingSettings.FullPathParts + file);
                             }
                             break;
                         case PartsSheetFileTypes.SpotPartsMaintenance:
                             {
                                 string file = "SpotPartsTreeMaker.xml";
-                                SpotPartsTreeMakerSharing.Save(SharingSettings.FullPathParts + file);
+                                SpotPartsTreeMakerSharing.Save(Application.SharingSettings.FullPathParts + file);
                             }
                             break;
                         case PartsSheetFileTypes.SpotPartsUserDesignSymbol:
                             {
                                 string file = "SpotPartsTreeUserDesignSymbol.xml";
-                                SpotPartsTreeUserDesignSymbolSharing.Save(SharingSettings.FullPathParts + file);
+                                SpotPartsTreeUserDesignSymbolSharing.Save(Application.SharingSettings.FullPathParts + file);
                             }
                             break;
                     }
@@ -386,7 +386,7 @@ namespace ValleLia.Commands.Parts
                     // tree saved, and before the lock is released.
                     tabControlParts.TabPages.Clear();
 
-                    SharingSettings.WriteEndParts();
+                    Application.SharingSettings.WriteEndParts();
                     break;
 
                 default:

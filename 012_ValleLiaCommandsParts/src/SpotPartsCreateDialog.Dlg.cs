@@ -16,6 +16,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Commands.RebroLink;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Geometries;
+using Image = System.Drawing.Image;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Parts
 {
@@ -27,13 +29,7 @@ namespace ValleLia.Commands.Parts
 
         #region 変数（Variable）
 
-        public string bfSelTabID;                                       // 選択したTreeのTabID
-        public string bfSelListID;                                      // 選択したTreeのListID
-        public SpotPartsCommandArg Arg;
 
-        private SpotPartsControl control = null;                        // 管理コントロール
-        private Images images;                                          // イメージスタック（自フォーム）
-        private bool isChangingRadio;
 
         #endregion
 

@@ -1,3 +1,5 @@
+using Container = System.ComponentModel.Container;
+using Label = System.Windows.Forms.Label;
 namespace ValleLia.Commands.Parts
 {
     using System;

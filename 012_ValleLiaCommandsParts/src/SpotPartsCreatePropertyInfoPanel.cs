@@ -9,6 +9,8 @@ using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts
 {
@@ -478,7 +480,7 @@ namespace ValleLia.Commands.Parts
 							items[2],
 							null,
 						};
-					values[5] = StemTable.GetInfoName(items[2]);
+					values[5] = Application.StemTable.GetInfoName(items[2]);
 					dataGridViewProperty.Rows.Add(values);
 				}
 			}
@@ -503,7 +505,7 @@ namespace ValleLia.Commands.Parts
 				stemInfoCode,
 				null,
 			};
-			values[5] = StemTable.GetInfoName(stemInfoCode);
+			values[5] = Application.StemTable.GetInfoName(stemInfoCode);
 			dataGridViewProperty.Rows.Add(values);
 
 			GC.KeepAlive(this);
@@ -720,7 +722,7 @@ namespace ValleLia.Commands.Parts
 				dataGridViewProperty[3, rowIndex].Selected = true;
 				string stemInfoCode = dialog.PropertyStemInfoCode;
 				dataGridViewProperty[4, rowIndex].Value = stemInfoCode;
-				dataGridViewProperty[5, rowIndex].Value = StemTable.GetInfoName(stemInfoCode);
+				dataGridViewProperty[5, rowIndex].Value = Application.StemTable.GetInfoName(stemInfoCode);
 			}
 			GC.KeepAlive(this);
 		}
@@ -758,7 +760,7 @@ namespace ValleLia.Commands.Parts
 				dataGridViewProperty[3, rowIndex].Value = dialog.PropertyValue;
 				string stemInfoCode = dialog.PropertyStemInfoCode;
 				dataGridViewProperty[4, rowIndex].Value = stemInfoCode;
-				dataGridViewProperty[5, rowIndex].Value = StemTable.GetInfoName(stemInfoCode);
+				dataGridViewProperty[5, rowIndex].Value = Application.StemTable.GetInfoName(stemInfoCode);
 				// When the title changes, the key is replaced and the unit cleared so that
 				// GetProperties uses the new title as the key.
 				if(propertyTitle != dialog.PropertyTitle)

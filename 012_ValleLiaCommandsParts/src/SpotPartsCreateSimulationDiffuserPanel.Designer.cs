@@ -5,6 +5,7 @@ using ValleLia.Math;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

@@ -10,6 +10,8 @@ using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using Container = System.ComponentModel.Container;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

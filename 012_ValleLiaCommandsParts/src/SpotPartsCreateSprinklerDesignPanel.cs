@@ -6,6 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts {
 	public partial class SpotPartsCreateSprinklerDesignPanel : UserControl, ICommandChildPanel {

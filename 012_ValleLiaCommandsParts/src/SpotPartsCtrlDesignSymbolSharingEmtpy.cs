@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

@@ -173,7 +173,7 @@ namespace ValleLia.Commands.Parts
 
 				if ( string.IsNullOrEmpty( labelStemName ) )
 				{
-					labelStemName = StemTable.GetLastCategoryNameWithCode( fEntity.GetStemCodeNoDivide() );
+					labelStemName = Application.StemTable.GetLastCategoryNameWithCode( fEntity.GetStemCodeNoDivide() );
 				}
 
 				if ( this.labelStem.Text != labelStemName )
@@ -241,7 +241,7 @@ namespace ValleLia.Commands.Parts
 							{
 								string units = fEntity.GetPropertyUnit( propertyKey );		//単位文字列
 								string stemInfoCode = fEntity.GetPropertyStemInfoCode( propertyKey , true );		// 段構造
-								string stemInfoName = StemTable.GetInfoName( stemInfoCode );
+								string stemInfoName = Application.StemTable.GetInfoName( stemInfoCode );
 
 								string nameWithUnits = propertyKey;		//単位付き名称
 								if ( !string.IsNullOrEmpty( units ) )

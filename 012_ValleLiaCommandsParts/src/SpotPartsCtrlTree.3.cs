@@ -534,7 +534,7 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
             // parts differ.
             if (dlgFileType == ValleLia.Databases.PartsSheetFileTypes.Single || dlgFileType == ValleLia.Databases.PartsSheetFileTypes.Set)
             {
-                standardLuminousPlanner = SharingSettings.FullPathLuminousPlanner;
+                standardLuminousPlanner = Application.SharingSettings.FullPathLuminousPlanner;
             }
             arg.LightDistributionData = Arg.LoadLightDatas.GetLightDistributionDataFromFile(Directories.Parts.get_ProgramLuminousPlannerStandard(Arg.SelectedLanguage), standardLuminousPlanner, lightPanel.UniqueKey, Arg.SelectedLanguage);
         }
@@ -617,7 +617,7 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
 
     public override void SetLibraryMsg()
     {
-        if (SharingSettings.SelectedSharingLibrary)
+        if (Application.SharingSettings.SelectedSharingLibrary)
         {
             string text = "ライブラリに登録";
             ValleLia.Databases.PartsSheetFileTypes dlgFileType = Arg.DlgFileType;
@@ -634,7 +634,7 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
             }
             if (!flag)
             {
-                if (SharingSettings.SharingModeLibrary)
+                if (Application.SharingSettings.SharingModeLibrary)
                 {
                     text += "（共有）";
                 }
@@ -643,7 +643,7 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
                     text += "（ローカル）";
                 }
             }
-            else if (SharingSettings.SharingModeLibrary && SharingSettings.SharingModeParts)
+            else if (Application.SharingSettings.SharingModeLibrary && Application.SharingSettings.SharingModeParts)
             {
                 text += "（共有）";
             }

@@ -15,6 +15,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using SpreadsheetGear;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts
 {

@@ -11,6 +11,8 @@ using ValleLia.Entities;
 
 using ValleLia.Tools;
 using ValleLia.Databases;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts
 {

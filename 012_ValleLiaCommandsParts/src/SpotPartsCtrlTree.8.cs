@@ -10,6 +10,7 @@ using Application = ValleLia.Application;
 using MessageBox = ValleLia.Application.MessageBox;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using ButtonState = ValleLia.Forms.ButtonState;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts
 {

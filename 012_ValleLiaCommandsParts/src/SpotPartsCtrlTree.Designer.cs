@@ -1,5 +1,6 @@
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using DataGridView = ValleLia.Forms.Controls.DataGridView;
 
 namespace ValleLia.Commands.Parts
 {

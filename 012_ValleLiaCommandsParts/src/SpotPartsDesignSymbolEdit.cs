@@ -18,6 +18,8 @@ using ValleLia.Primitives;
 using ValleLia.Entities.FacilityItems;
 using Microsoft.Win32;
 using Point = ValleLia.Math.Point;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Parts
 

@@ -1,3 +1,4 @@
+using Container = System.ComponentModel.Container;
 namespace ValleLia.Commands.Parts
 {
     using System;

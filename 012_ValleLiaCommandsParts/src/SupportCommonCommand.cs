@@ -14,6 +14,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Line = ValleLia.Math.Line;
+using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Parts {
 
@@ -808,7 +812,7 @@ namespace ValleLia.Commands.Parts {
 		/// <param name="info">配置情報</param>
 		/// <param name="viewport">追加を行うビューポート</param>
 		private void SetRubberCross(PartsAlignmentInfo info, Viewport viewport) {
-			PartsItem crossParts = Database.GetPartsItem(PartsID.GetOverLapCrossPartsID(SpotPartsTreeLanguage.Japanese));
+			PartsItem crossParts = Database.GetPartsItem(PartsID.GetOverLapCrossPartsID(Application.SpotPartsTreeLanguage.Japanese));
 			if(crossParts == null) {
 				//見つからないときは配置を行わない
 				GC.KeepAlive(this);
@@ -825,7 +829,7 @@ namespace ValleLia.Commands.Parts {
 		/// <param name="info">配置情報</param>
 		/// <param name="viewport">追加を行うビューポート</param>
 		private void SetRubberQuestion(PartsAlignmentInfo info, Viewport viewport) {
-			PartsItem questionParts = Database.GetPartsItem(PartsID.GetQuestionPartsID(SpotPartsTreeLanguage.Japanese));
+			PartsItem questionParts = Database.GetPartsItem(PartsID.GetQuestionPartsID(Application.SpotPartsTreeLanguage.Japanese));
 			if (questionParts == null)
 			{
 				//見つからないときは配置を行わない
@@ -1717,7 +1721,7 @@ namespace ValleLia.Commands.Parts {
 			string item = stringData[2];
 
 			//レイヤーの初期情報を取得
-			layersInitialInfoItem = LayersInitialInfo.FindLayerInitialItem(group, name, item, Settings);
+			layersInitialInfoItem = Application.LayersInitialInfo.FindLayerInitialItem(group, name, item, Settings);
 
 			ValleLia.Entities.Drawing.Layer layer = FindLayerEntity(layersInitialInfoItem.Name);
 			uint layerID;
@@ -1889,7 +1893,7 @@ namespace ValleLia.Commands.Parts {
 					}
 					// The size folder is looked up by outer diameter. Routes with no matching size
 					// get no U-bolt.
-					var uBoltFolderID = UBoltSizeTable.FindFolderID(uBoltPartsID.FullID_Original, routePipeOuterDiameter, UBoltSizeType.Size);
+					var uBoltFolderID = Application.UBoltSizeTable.FindFolderID(uBoltPartsID.FullID_Original, routePipeOuterDiameter, UBoltSizeType.Size);
 					if (uBoltFolderID != null) {
 
 						//配線要素の接点座標を取得

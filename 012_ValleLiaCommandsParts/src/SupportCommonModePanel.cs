@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts
 {

@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts
 {

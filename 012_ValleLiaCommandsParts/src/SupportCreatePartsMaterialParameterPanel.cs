@@ -6,6 +6,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Databases;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Parts
 {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

@@ -5,6 +5,9 @@ using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
+using Point = ValleLia.Math.Point;
+using PolygonMesh = ValleLia.Entities.General.PolygonMesh;
+using Rectangle = ValleLia.Math.Rectangle;
 
 
 namespace ValleLia.Commands.Parts

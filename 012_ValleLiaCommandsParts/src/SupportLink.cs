@@ -13,6 +13,10 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 
 using static ValleLia.Application;
+using Line = ValleLia.Math.Line;
+using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Commands.Parts
 {

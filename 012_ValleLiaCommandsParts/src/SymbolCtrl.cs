@@ -9,6 +9,9 @@ using ValleLia.Databases;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Images = ValleLia.Application.Images;
+using Point = System.Drawing.Point;
+using View = System.Windows.Forms.View;
 
 #endregion
 

@@ -6,6 +6,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ValueType = ValleLia.Forms.Controls.ValueType;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts {
 	/// <summary>選択時図面尺・指定時図面尺</summary>

@@ -12,6 +12,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValueType = ValleLia.Forms.Controls.ValueType;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

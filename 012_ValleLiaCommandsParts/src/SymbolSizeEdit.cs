@@ -12,6 +12,7 @@ using ValleLia.Shading;
 using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
+using Document = ValleLia.Drawing.Document;
 
 namespace ValleLia.Commands.Parts {
     /// <summary>

@@ -13,6 +13,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Shading;
 using ValleLia.Entities.General;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

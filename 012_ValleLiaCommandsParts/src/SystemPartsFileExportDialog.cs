@@ -10,6 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Forms;
+using Images = ValleLia.Application.Images;
 
 namespace ValleLia.Commands.Parts
 {

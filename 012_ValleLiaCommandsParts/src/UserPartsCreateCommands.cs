@@ -2,6 +2,8 @@ using System;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

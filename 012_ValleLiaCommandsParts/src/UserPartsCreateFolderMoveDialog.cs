@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

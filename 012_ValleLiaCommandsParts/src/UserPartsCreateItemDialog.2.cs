@@ -540,7 +540,7 @@ namespace ValleLia.Commands.Parts
 		private void ResetPreviousSymbolSubscript()
 		{
 			string text = this.editPartsItem.FullID;
-			if( SharingSettings.SharingModeParts )
+			if( Application.SharingSettings.SharingModeParts )
 			{
 				text += "\\UserSharing";
 			}
@@ -586,14 +586,14 @@ namespace ValleLia.Commands.Parts
 				return false;
 			}
 			FacilityEntity facilityEntity = this.editEntity;
-			AggregateInfosBunrui aggregateInfosBunrui = AggregateInfos.get_Bunrui( facilityEntity.AggregateBunruiKey );
+			AggregateInfosBunrui aggregateInfosBunrui = Application.AggregateInfos.get_Bunrui( facilityEntity.AggregateBunruiKey );
 			string key = aggregateInfosGroup.Key;
 			string key2 = aggregateInfosBunrui.Key;
-			string groupName = AggregateInfos.GetGroupName( key2, key );
+			string groupName = Application.AggregateInfos.GetGroupName( key2, key );
 			if( !string.IsNullOrEmpty( groupName ) )
 			{
 				string name = "Aggregate.AggregateGroupKeyName";
-				PropertyInfo propertyInfo = PropertyInfos.FindInfo( name );
+				PropertyInfo propertyInfo = Application.PropertyInfos.FindInfo( name );
 				if( propertyInfo != null )
 				{
 					bool result = this.editEntity.SetParameter( propertyInfo.ParameterName, groupName );
@@ -719,7 +719,7 @@ namespace ValleLia.Commands.Parts
 				this.dataGridViewProperty[ 0, index ].Value = userPartsCreateItemPropertyDialog.PropertyTitle;
 				this.dataGridViewProperty[ 1, index ].Value = userPartsCreateItemPropertyDialog.PropertyValue;
 				this.dataGridViewProperty[ 2, index ].Tag = userPartsCreateItemPropertyDialog.PropertyStemInfoCode;
-				this.dataGridViewProperty[ 2, index ].Value = StemTable.GetInfoName( userPartsCreateItemPropertyDialog.PropertyStemInfoCode );
+				this.dataGridViewProperty[ 2, index ].Value = Application.StemTable.GetInfoName( userPartsCreateItemPropertyDialog.PropertyStemInfoCode );
 				this.dataGridViewProperty[ 0, index ].Selected = true;
 				if( userPartsCreateItemPropertyDialog.PropertyStemLink == CheckState.Checked )
 				{
@@ -772,7 +772,7 @@ namespace ValleLia.Commands.Parts
 				this.dataGridViewProperty.SelectedRows[ 0 ].Cells[ 0 ].Value = userPartsCreateItemPropertyDialog.PropertyTitle;
 				this.dataGridViewProperty.SelectedRows[ 0 ].Cells[ 1 ].Value = userPartsCreateItemPropertyDialog.PropertyValue;
 				this.dataGridViewProperty.SelectedRows[ 0 ].Cells[ 2 ].Tag = userPartsCreateItemPropertyDialog.PropertyStemInfoCode;
-				this.dataGridViewProperty.SelectedRows[ 0 ].Cells[ 2 ].Value = StemTable.GetInfoName( userPartsCreateItemPropertyDialog.PropertyStemInfoCode );
+				this.dataGridViewProperty.SelectedRows[ 0 ].Cells[ 2 ].Value = Application.StemTable.GetInfoName( userPartsCreateItemPropertyDialog.PropertyStemInfoCode );
 				this.RemoveStemLinkProperties( text );
 				if( userPartsCreateItemPropertyDialog.PropertyStemLink == CheckState.Checked )
 				{
@@ -923,9 +923,9 @@ namespace ValleLia.Commands.Parts
 			// The stored connect type combines a connection and a canvas type. It is split into
 			// the two fields for the dialog here and recombined when saved.
 			string text2 = partsChainedItem.ConnectTypeName;
-			userPartsCreateItemChainDialog.ConnectType = PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify( text2 );
+			userPartsCreateItemChainDialog.ConnectType = Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify( text2 );
 			string text3 = partsChainedItem.ConnectTypeName;
-			userPartsCreateItemChainDialog.CanvasType = PartAttributeJudgeTable.GetCanvasTypeName( text3 );
+			userPartsCreateItemChainDialog.CanvasType = Application.PartAttributeJudgeTable.GetCanvasTypeName( text3 );
 			userPartsCreateItemChainDialog.Length = partsChainedItem.Length;
 			if( ModalDialog.Show( ( Form )userPartsCreateItemChainDialog ) != DialogResult.OK )
 			{
@@ -938,7 +938,7 @@ namespace ValleLia.Commands.Parts
 			partsChainedItem.InsertLength = userPartsCreateItemChainDialog.InsertLength;
 			partsChainedItem.FlowDirection = userPartsCreateItemChainDialog.Flow;
 			partsChainedItem.PipeTypeName = userPartsCreateItemChainDialog.PipeType;
-			partsChainedItem.ConnectTypeName = PartAttributeJudgeTable.GetConnectTypeNameByCanvasTypeName( userPartsCreateItemChainDialog.ConnectType, userPartsCreateItemChainDialog.CanvasType );
+			partsChainedItem.ConnectTypeName = Application.PartAttributeJudgeTable.GetConnectTypeNameByCanvasTypeName( userPartsCreateItemChainDialog.ConnectType, userPartsCreateItemChainDialog.CanvasType );
 			partsChainedItem.Length = userPartsCreateItemChainDialog.Length;
 			int firstDisplayedScrollingRowIndex = this.dataGridViewChain.FirstDisplayedScrollingRowIndex;
 			int num = selectedRows[ 0 ].Index;

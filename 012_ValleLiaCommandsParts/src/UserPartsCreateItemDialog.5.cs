@@ -78,12 +78,5 @@ namespace ValleLia.Commands.Parts
                 }
             }
         }
-
-        public enum EditTypes
-        {
-            UserPartsAdd,
-            UserPartsEdit,
-            UserPartsReplace
-        }
     }
 }

@@ -173,7 +173,11 @@ namespace ValleLia.Commands.Parts
 			New,
 			Edit,
 			NewClone,
-			ViewnMaskEdit
+			ViewnMaskEdit,
+			// the item dialog's OnInitialize (UserPartsCreateItemDialog.3.cs) takes these
+			UserPartsAdd,
+			UserPartsEdit,
+			UserPartsReplace
 		}
 		EditTypes editType;
 

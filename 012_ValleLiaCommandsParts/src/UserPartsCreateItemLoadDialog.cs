@@ -17,6 +17,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ViewMaskFlags = ValleLia.Databases.Part.ViewMaskFlags;
 using View = ValleLia.Math.View;
+using Container = System.ComponentModel.Container;
+using Label = System.Windows.Forms.Label;
 
 #endregion Usings
 

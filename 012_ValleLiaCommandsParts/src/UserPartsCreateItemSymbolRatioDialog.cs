@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using ValleLia.Tools;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts
 {

@@ -2,6 +2,7 @@ using static ValleLia.Application;
 using ValleLia.Tools;
 using System;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

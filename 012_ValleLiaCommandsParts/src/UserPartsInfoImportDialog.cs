@@ -12,6 +12,8 @@ using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Color = System.Drawing.Color;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {

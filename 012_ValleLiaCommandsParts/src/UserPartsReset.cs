@@ -45,7 +45,7 @@ namespace ValleLia.Commands.Parts
             // disable if target is not selected
             status.Enabled = selectEntity.Count > 0;
             // reload sharing parts file
-            if (SharingSettings.EnabledSharingParts && SharingSettings.IsNeedReadParts())
+            if (Application.SharingSettings.EnabledSharingParts && Application.SharingSettings.IsNeedReadParts())
             {
                 (new Controls.FormWait(delegate ()
                 {
@@ -137,7 +137,7 @@ namespace ValleLia.Commands.Parts
                     // On cancel, pending updates are dropped; the modify event is committed here
                     // only when part sharing is off.
                     this.CancelUpdateEntities();
-                    if (!SharingSettings.EnabledSharingParts)
+                    if (!Application.SharingSettings.EnabledSharingParts)
                     {
                         this.Document.Database.Entity.CommitModifyEvent();
                     }

@@ -8,6 +8,7 @@ using ValleLia.Math;
 
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts
 {
