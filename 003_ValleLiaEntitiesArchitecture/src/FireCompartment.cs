@@ -1914,7 +1914,7 @@ namespace ValleLia.Entities.Architecture
         /// record already there: its kind (the numbering of both FireRetardingType enums is the
         /// same) and its bounding box.
         /// </summary>
-        private void ReNewFireCompartmentData()
+        public void ReNewFireCompartmentData()
         {
             FireCompartments records = this.Database.FireCompartments;
             ValleLia.Drawing.FireCompartment record = records[this.ExternalID, this.ID];

@@ -33,7 +33,7 @@ namespace ValleLia
             internal static FablicateDBSettings groovingDBSettings = new FablicateDBSettings();
             internal static FablicateDBSettings clincherDBSettings = new FablicateDBSettings();
             internal static FablicateDBSettings expansionDBSettings = new FablicateDBSettings();
-            internal static FablicateDBSettings weldDBSettings = new FablicateDBSettings();
+            internal static ValleLia.Tools.WeldDBSettings weldDBSettings = new ValleLia.Tools.WeldDBSettings();
             internal static ShortcutKeys shortcutKeys = new ShortcutKeys();
             internal static PrintPenWidths printPenWidths = new PrintPenWidths();
             internal static PrintPenColors printPenColors = new PrintPenColors();
@@ -57,7 +57,7 @@ namespace ValleLia
             public FablicateDBSettings GroovingDBSettings { get; set; }
             public FablicateDBSettings ClincherDBSettings { get; set; }
             public FablicateDBSettings ExpansionDBSettings { get; set; }
-            public FablicateDBSettings WeldDBSettings { get; set; }
+            public ValleLia.Tools.WeldDBSettings WeldDBSettings { get; set; }
             public ShortcutKeys ShortcutKeys { get; set; } = new ShortcutKeys();
 
             // What the local settings dialog exports and imports besides the above; a copy from

@@ -116,6 +116,7 @@ namespace ValleLia
                 public static void Warning(string message) { Add(Kind.Warning, message); }
                 public static void Information(string message) { Add(Kind.Information, message); }
                 public static void Debug(string message) { Add(Kind.Debug, message); }
+                public static void Debug(string name, string message) { if (get_Debug(name)) Add(Kind.Debug, message); }
 
                 private static void Add(Kind kind, string message)
                 {

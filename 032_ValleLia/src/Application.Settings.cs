@@ -119,7 +119,7 @@ namespace ValleLia
             public static double DragPitchModel { get { return SettingKeys.Get(P + "DragPitchModel", 100.0); } set { SettingKeys.Set(P + "DragPitchModel", value); } }
             /// <summary>The angle steps, as the angle list writes them.</summary>
             public static string AnglePitchPoint { get { return SettingKeys.Get(P + "AnglePitchPoint", "15"); } set { SettingKeys.Set(P + "AnglePitchPoint", value); } }
-            public static string AnglePitchAngle { get { return SettingKeys.Get(P + "AnglePitchAngle", "15"); } set { SettingKeys.Set(P + "AnglePitchAngle", value); } }
+            public static double AnglePitchAngle { get { return SettingKeys.Get(P + "AnglePitchAngle", 15.0); } set { SettingKeys.Set(P + "AnglePitchAngle", value); } }
             public static double DivideNumerator { get { return SettingKeys.Get(P + "DivideNumerator", 1.0); } set { SettingKeys.Set(P + "DivideNumerator", value); } }
             public static double DivideDenominator { get { return SettingKeys.Get(P + "DivideDenominator", 2.0); } set { SettingKeys.Set(P + "DivideDenominator", value); } }
         }

@@ -191,6 +191,9 @@ namespace ValleLia
         public static FablicateDBSettings BurringDBSettings { get { return LocalSettingsData.burringDBSettings; } }
         public static FablicateDBSettings FlareDBSettings { get { return LocalSettingsData.flareDBSettings; } }
         public static FablicateDBSettings GroovingDBSettings { get { return LocalSettingsData.groovingDBSettings; } }
+        public static FablicateDBSettings ClincherDBSettings { get { return LocalSettingsData.clincherDBSettings; } }
+        public static FablicateDBSettings ExpansionDBSettings { get { return LocalSettingsData.expansionDBSettings; } }
+        public static ValleLia.Tools.WeldDBSettings WeldDBSettings { get { return LocalSettingsData.weldDBSettings; } }
 
         /// <summary>The display name of a name the program uses inside, from Files\Names.xml; the name itself when it has none.</summary>
         public static string get_Names(string name)

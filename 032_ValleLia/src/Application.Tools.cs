@@ -598,12 +598,14 @@ namespace ValleLia
         public static class CommandOperation
         {
             /// <summary>Redraws the rubber band of the command running, for a setting that changed it.</summary>
-            public static void RepeatTemp()
+            public static bool RepeatTemp()
             {
                 if (mainForm != null)
                 {
                     mainForm.SetRedrawRubberAllDocument();
+                    return true;
                 }
+                return false;
             }
 
             /// <summary>Repeats the last mouse move over the drawing, so the command follows a change at once.</summary>

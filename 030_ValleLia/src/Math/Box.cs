@@ -573,6 +573,14 @@ namespace ValleLia.Math
       Rotate(mat);
     }
 
+    /// <summary>原点を通る各軸の面で反転する (箱の中心と向き)</summary>
+    public void Reverse(bool x, bool y, bool z)
+    {
+      Center.Reverse(x, y, z);
+      Normal.Reverse(x, y, z);
+      Vector.Reverse(x, y, z);
+    }
+
     public void op_AdditionAssignment(Point p)
     {
       Move(p);

@@ -695,6 +695,7 @@ namespace ValleLia.Math
 		public Point Clone() { return this; }
 		public Point Subtract( Point p ) { return this - p; }
 		public void MultiplicationAssignment( Matrix mat ) { op_MultiplicationAssignment( mat ); }
+		public double Mod() { return Length(); }
 
 		public void Set( double x, double y, double z )
 		{

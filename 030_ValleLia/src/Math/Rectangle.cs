@@ -52,6 +52,16 @@ namespace ValleLia.Math
       Height = rectangleF.Height;
     }
 
+    /// <summary>中心・法線・横方向・幅・高さから矩形を作成する</summary>
+    public Rectangle(Point center, Point normal, Point vector, double width, double height)
+    {
+      Center = center;
+      Normal = normal;
+      Vector = vector;
+      Width = width;
+      Height = height;
+    }
+
     /// <summary>
     /// 矩形の垂直軸
     /// </summary>
@@ -3286,11 +3296,11 @@ namespace ValleLia.Math
       allin = InSide, AllInner = InSide, Contains = InSide, OnEdgeOrInside = InSide, Enclosed = InSide, Start = InSide, End = InSide,
       intersect = OnLine, IntersectIn = OnLine, Overlapped = OnLine, Between = OnLine,
       Across = 4,
-      ContainsNot = 5,
-      Exclude = 6,
+      ContainsNot = OutSide,
+      Exclude = OutSide,
       InLine = 7,
       contains = Contains,
-      outsideInclude = 8,
+      outsideInclude = OutSide,
     }
   }
 }
