@@ -570,6 +570,62 @@ namespace ValleLia.Entities.Facility
 			this.SetPartsSubSetID(partsSubSetID, facilityEntity, null);
 		}
 
+		/// <summary>
+		/// node から next の側へ、次の主ノードまでのノードに部品セットを付け替える。
+		/// 部品を変えられない主ノード（機器など）は自分の部品セットのまま。
+		/// </summary>
+		private void SetPartsSubSetIDNext(ContainerNode node, ContainerNode next, UInt32 partsSubSetID)
+		{
+			if (node == null || next == null)
+			{
+				return;
+			}
+			List<ContainerNode> nodes = next.GetNodesToMainNodeOfOtherNodeSide(node);
+			if (nodes == null)
+			{
+				return;
+			}
+			foreach (ContainerNode n in nodes)
+			{
+				if (object.ReferenceEquals(n, node))
+				{
+					continue;
+				}
+				if (!n.Movement.IsRoute() && !n.Movement.CanChangeParts())
+				{
+					continue;
+				}
+				if (n.PartsSubSetID != partsSubSetID)
+				{
+					n.PartsSubSetID = partsSubSetID;
+					n.FlagOr = ContainerNode.WorkFlag.RemakeAttribute;
+				}
+			}
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// 部品セットを付け替えたノードの作業パス: ルートは新しい部品セットの直管フォルダ（ノードのサイズで）にし、
+		/// 属性の作り直しを立てる。
+		/// </summary>
+		private void SetPartsSubSetIDWorkPath(ContainerNode node, FacilityEntity facilityEntity, PartsSubSet partsSubSet)
+		{
+			if (node == null || partsSubSet == null)
+			{
+				return;
+			}
+			if (node.Movement.IsRoute())
+			{
+				string folderFullID = partsSubSet.GetPipeFolderFullID(GetSize(node, facilityEntity));
+				if (!string.IsNullOrEmpty(folderFullID))
+				{
+					node.SetWorkFullPath(folderFullID);
+				}
+			}
+			node.FlagOr = ContainerNode.WorkFlag.RemakeAttribute;
+			GC.KeepAlive(this);
+		}
+
 		#endregion
 
 		#region WorkPath

@@ -4072,7 +4072,7 @@ namespace ValleLia.Entities.Facility
             }
             else if (nameWithoutUnit == "差込み代①")
             {
-                SetPropertyValue(nameWithoutUnit, value, "mm", PartsDataTypes.Length);
+                SetPropertyValue(nameWithoutUnit, value, "mm", PartsDataTypes.ReadWrite);
                 var item = GetChainedItem((short)1);
                 if (item != null)
                 {
@@ -4083,7 +4083,7 @@ namespace ValleLia.Entities.Facility
             }
             else if (nameWithoutUnit == "差込み代②")
             {
-                SetPropertyValue(nameWithoutUnit, value, "mm", PartsDataTypes.Length);
+                SetPropertyValue(nameWithoutUnit, value, "mm", PartsDataTypes.ReadWrite);
                 var item = GetChainedItem((short)2);
                 if (item != null)
                 {

@@ -95,6 +95,17 @@ namespace ValleLia.Entities.Facility
 			Parenthesis4 = 6,
 			Parenthesis5 = 7,
 			Parenthesis6 = 8,
+			// The names the route text's decorations are converted under (013's conversion to a
+			// blink partition text). A circle and a double circle are Circle1 and Circle2; the
+			// other shapes are kept with the text and draw no decoration here.
+			Circle = Circle1,
+			DoubleCircle = Circle2,
+			Square = 9,
+			Triangle = 10,
+			Diamond = 11,
+			Hexagon = 12,
+			DoubleSquare = 13,
+			Star = 14,
 		}
 
 		public override Point Vector

@@ -13,6 +13,7 @@ namespace ValleLia.Entities.Facility
 	using ValleLia.Tools;
 	using Point = ValleLia.Math.Point;
 	using Size = ValleLia.Entities.FacilityItems.Size;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 	[Serializable]
 	public partial class Canvas:DuctParts,IMeasure,IModifyOnAxis, IDordeNoExport
@@ -438,13 +439,13 @@ namespace ValleLia.Entities.Facility
 					+"_DefaultCanvasLength";
 				// Falls back to 200 when the setting is absent; this default differs from the
 				// 450.0 data default.
-				return Settings.GetDouble(key, 200);
+				return Application.Settings.GetDouble(key, 200);
 			}
 			set
 			{
 				string key="StaticSettings.Facility.DuctParameter"
 					+"_DefaultCanvasLength";
-				Settings.set_Double(key, value);
+				Application.Settings.set_Double(key, value);
 			}
 		}
 		
@@ -455,13 +456,13 @@ namespace ValleLia.Entities.Facility
 				string key="StaticSettings.Facility.DuctParameter"
 					+"_DefaultCanvasMode";
 				// Defaults to true when the setting is absent.
-				return Settings.GetBoolean(key, true);
+				return Application.Settings.GetBoolean(key, true);
 			}
 			set
 			{
 				string key="StaticSettings.Facility.DuctParameter"
 					+"_DefaultCanvasMode";
-				Settings.set_Boolean(key, value);
+				Application.Settings.set_Boolean(key, value);
 			}
 		}
 
@@ -478,6 +479,15 @@ namespace ValleLia.Entities.Facility
 				GC.KeepAlive(this);
 				return (sp+ep)*0.5;
 			}
+		}
+
+		/// <summary>
+		/// The data slots of a canvas.
+		/// </summary>
+		public static class Param
+		{
+			/// <summary>The canvas length.</summary>
+			public const int Length = 0;
 		}
 
 		public double Length
@@ -1860,7 +1870,7 @@ namespace ValleLia.Entities.Facility
 		{
 			get
 			{
-				return Canvas.EntityTypeName;
+				return EntityTypeName;
 			}
 		}
 

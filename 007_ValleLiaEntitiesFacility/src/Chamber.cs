@@ -898,5 +898,56 @@ namespace ValleLia.Entities.Facility
       // and its getter hands out a fresh default object until then.
       this.symbolRatioByViewScale = new SymbolRatioByViewScale();
     }
+    /// <summary>
+    /// A measure between two named points of the chamber changes the size it runs along by
+    /// the change of the measured distance: along the chamber's vector the width, across it the
+    /// height, along its normal the depth. Other directions, or the same point twice, change
+    /// nothing.
+    /// </summary>
+    public virtual bool MeasureMove(MeasureArg arg)
+    {
+      if (arg.BasePointName == arg.MovePointName)
+      {
+        return false;
+      }
+
+      string value = null;
+      if (!this.GetParameter(arg.BasePointName, ref value))
+      {
+        return false;
+      }
+
+      ValleLia.Math.Point basePoint = ValleLia.Math.Point.Parse(value);
+      if (!this.GetParameter(arg.MovePointName, ref value))
+      {
+        return false;
+      }
+
+      ValleLia.Math.Point movePoint = ValleLia.Math.Point.Parse(value);
+      double distance = System.Math.Abs((movePoint - basePoint).ComponentsOfVector(arg.Vector));
+      double change = distance * arg.AfterRate - distance;
+      if (Calc.IsNearZero(change))
+      {
+        return false;
+      }
+
+      switch (arg.GetAxisType(this.Normal, this.Vector))
+      {
+        case MeasureArg.AxisTypes.AXIS_X:
+          this.WidthSize += change;
+          break;
+        case MeasureArg.AxisTypes.AXIS_Y:
+          this.HeightSize += change;
+          break;
+        case MeasureArg.AxisTypes.AXIS_Z:
+          this.DepthSize += change;
+          break;
+        default:
+          return false;
+      }
+
+      GC.KeepAlive(this);
+      return true;
+    }
   }
 }

@@ -533,7 +533,7 @@ namespace ValleLia.Entities.Facility
             {
                 childChain.Length = this.WidthSize * 0.5;
             }
-            else if (this.PartsAlignmentInfo.Normal.IsParallel(chain.Vector, find))
+            else if (this.PartsAlignmentInfo.Normal.IsParallel(chain.Vector, ref find))
             {
                 if (find)
                 {
@@ -621,7 +621,7 @@ namespace ValleLia.Entities.Facility
             var minAngle = 180.0;
             for (int i = 0; i < 6; i++)
             {
-                plane = bbx.Plane(i);
+                plane = bbx.get_Plane(i);
                 var angle = Point.Angle(connectVector, plane.Normal);
                 if (angle < minAngle)
                 {
@@ -642,8 +642,8 @@ namespace ValleLia.Entities.Facility
         /// <returns>ポイント</returns>
         private Point GetCenterPoint(Box box)
         {
-            var plane1 = box.Plane(1);
-            var plane0 = box.Plane(0);
+            var plane1 = box.get_Plane(1);
+            var plane0 = box.get_Plane(0);
 
             // The box centre is the midpoint between the centres of faces 0 and 1.
             var head = (plane0.Center + plane1.Center) / 2;
@@ -690,11 +690,11 @@ namespace ValleLia.Entities.Facility
             var angle_max = 180.0;
             for (int i = 0; i < 6; i++)
             {
-                var _plane = box.Plane(i);
+                var _plane = box.get_Plane(i);
                 var _angle = Point.Angle(planeNormal, _plane.Normal);
                 if (_angle < angle_max)
                 {
-                    plane_min = box.Plane(i);
+                    plane_min = box.get_Plane(i);
                     angle_max = _angle;
                 }
             }
@@ -750,11 +750,11 @@ namespace ValleLia.Entities.Facility
             var angle_max = 180.0;
             for (int i = 0; i < 6; i++)
             {
-                var _plane = box.Plane(i);
+                var _plane = box.get_Plane(i);
                 var _angle = Point.Angle(planeNormal, _plane.Normal);
                 if (_angle < angle_max)
                 {
-                    plane_min = box.Plane(i);
+                    plane_min = box.get_Plane(i);
                     angle_max = _angle;
                 }
             }
@@ -857,7 +857,7 @@ namespace ValleLia.Entities.Facility
             for (int i = 2; i < 6; i++)
             {
                 var head = box.Median;
-                var val = box.Plane(i).Center - head;
+                var val = box.get_Plane(i).Center - head;
                 if (val.ComponentsOfVector(vector) > 0)
                 {
                     pic = i;
@@ -870,7 +870,7 @@ namespace ValleLia.Entities.Facility
             }
 
 
-            var plane = box.Plane(pic);
+            var plane = box.get_Plane(pic);
             var line = plane.WidthLine;
 
             // If the width line runs along the given normal, the height line is used instead, so
@@ -909,10 +909,10 @@ namespace ValleLia.Entities.Facility
             Point selectpoint = new Point(), center = new Point();
             for (int i = 0; i < 6; i++)
             {
-                var pla = bbx.Plane(i);
+                var pla = bbx.get_Plane(i);
 
                 var tp = new Point();
-                pla.GetCrossPoint(point, pla.Normal, out tp);
+                pla.GetCrossPoint(point, pla.Normal, ref tp);
 
                 if (tp.IsNear(point))
                 {
@@ -980,11 +980,11 @@ namespace ValleLia.Entities.Facility
 
             for (int i = 0; i < 6; i++)
             {
-                var pla = bbx.Plane(i);
+                var pla = bbx.get_Plane(i);
 
                 var tp = new Point();
 
-                pla.GetCrossPoint(point, pla.Normal, out tp);
+                pla.GetCrossPoint(point, pla.Normal, ref tp);
 
                 // The first face whose plane passes through the point decides the result; the
                 // bounds of the face are not checked here.

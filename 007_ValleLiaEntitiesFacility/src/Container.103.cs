@@ -430,7 +430,7 @@ namespace ValleLia.Entities.Facility
                 Purpose purpose = facility1.Purpose;
                 // Both are routes: a new joint node at the first point sits between them and takes
                 // the first item's purpose, subset and insulation.
-                ContainerNode node4 = CreateNode(purpose.ID.ID, partsSubSet.ID.ID, connectItem1.Point);
+                ContainerNode node4 = CreateNode(purpose.ID, partsSubSet.ID, connectItem1.Point);
 
                 if (item1.Facility.InsulationThickness > 0)
                 {
@@ -709,7 +709,7 @@ namespace ValleLia.Entities.Facility
                 // 経路がバンプ検知点の場合
                 PartsSubSet partsSubSet = facility1.PartsSubSet;
                 Purpose purpose = facility1.Purpose;
-                forwardRouteNode = CreateNode(purpose.ID.ID, partsSubSet.ID.ID, connectItemBump.Point);
+                forwardRouteNode = CreateNode(purpose.ID, partsSubSet.ID, connectItemBump.Point);
                 forwardRouteNode.SetWorkCEQItem(item1);
 
                 // 配管の流入バンプ
@@ -796,7 +796,7 @@ namespace ValleLia.Entities.Facility
                 // 上記以外のバンプの場合
                 PartsSubSet partsSubSet = facility1.PartsSubSet;
                 Purpose purpose = facility1.Purpose;
-                ContainerNode bumpNode = CreateNode(purpose.ID.ID, partsSubSet.ID.ID, connectItemBump.Point);
+                ContainerNode bumpNode = CreateNode(purpose.ID, partsSubSet.ID, connectItemBump.Point);
                 bumpNode.SetWorkCEQItem(item1);
 
                 var routeNode = CEQ_CreateNextRouteNode(items, connectItemRoute, connectItemBump);
@@ -926,7 +926,7 @@ namespace ValleLia.Entities.Facility
 
             ChainedItem ci1 = entity.get_ChainedItem((short)connectItem.No);
 
-            PartsChainedItem ci2 = entity.GetPartsItem().get_ChainedItem(connectItem.No);
+            PartsChainedItem ci2 = entity.GetPartsItem()[connectItem.No];
             if (nextConnectedItem.Facility.Purpose != null)
             {
                 ci1.PurposeName = nextConnectedItem.Facility.Purpose.PurposeType;

@@ -5,8 +5,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using ValleLia;
 using static ValleLia.Application;
-using ValleLia.Application.Path;
-using ValleLia.Application.Trace;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -198,7 +198,7 @@ namespace ValleLia.Entities.Facility
                 // default length.
                 newNode1 = this.RutCnt_UnionNode(prm1.edgeNode, prm2.edgeNode);
                 newNode1.SetWorkPath(RutCnt_GetPartsPath(prm2.edgeNode, "Ｓ管"));
-                prmProvider["Length"] = DuctJoint.DefaultScurveLength;
+                prmProvider.set_Double("Length", DuctJoint.DefaultScurveLength);
                 newNode1.WorkDuctParameter = prmProvider;
             }
             else if (info.Type == "Type8")
@@ -715,7 +715,7 @@ namespace ValleLia.Entities.Facility
             newNode.SetWorkPath(RutCnt_GetPartsPath(node2, "Ｓ管"));
             // The S-pipe length comes from the distance between the first midpoint and its
             // projection, not from the fixed default.
-            prmProvider["Length"] = RutCnt_GetDefaultScurveLength(info, null, midPoint1, newNodePoint);
+            prmProvider.set_Double("Length", RutCnt_GetDefaultScurveLength(info, null, midPoint1, newNodePoint));
             newNode.WorkDuctParameter = prmProvider;
             return (newNode);
         }

@@ -21,6 +21,8 @@ namespace ValleLia.Entities.Facility
             None=0,
             Vertical=1,
             Horizontal=2,
+            // S-shaped joint: two horizontal bends.
+            S=3,
         }
         private class RutCntParameter
         {

@@ -8,7 +8,6 @@ using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Drawing;
 using Size = ValleLia.Entities.FacilityItems.Size;
-using Component = ValleLia.Entities.FacilityItems.Component;
 
 namespace ValleLia.Entities.Facility
 {

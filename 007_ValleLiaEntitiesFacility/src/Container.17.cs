@@ -18,14 +18,14 @@ namespace ValleLia.Entities.Facility
 			{
 				return 0;
 			}
-			ContainerNode node = base.GetNode(fent.ID);
+			ContainerNode node = this.GetNode(fent.ID);
 			if (node == null)
 			{
 				GC.KeepAlive(this);
 				return 0;
 			}
 			base.Backup();
-			List<ContainerNode> list = base.AddRouteNodeToChainedItem(node, fent, no);
+			List<ContainerNode> list = this.AddRouteNodeToChainedItem(node, fent, no);
 			// AddRouteNodeToChainedItem has to yield exactly two nodes. The first is the new node
 			// connected to fent, and its ID is returned.
 			if (list == null || list.Count != 2)
@@ -624,7 +624,7 @@ namespace ValleLia.Entities.Facility
 			{
 				return true;
 			}
-			ContainerNode node = base.GetNode(facilityEntity.ID);
+			ContainerNode node = this.GetNode(facilityEntity.ID);
 			if (node == null)
 			{
 				GC.KeepAlive(this);
@@ -718,7 +718,7 @@ namespace ValleLia.Entities.Facility
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool ReverseRouteLowerEdgeContainer(uint routeID)
 		{
-			ContainerNode node = base.GetNode(routeID);
+			ContainerNode node = this.GetNode(routeID);
 			if (node == null)
 			{
 				return false;
@@ -731,7 +731,7 @@ namespace ValleLia.Entities.Facility
 				// to be reversed from there.
 				if (containerNode.ParentNodeCount + containerNode.BranchNodeCount == 1)
 				{
-					List<ContainerNode> list = base.GetNextNodes_BentAndUnitCapRouteNodes(nodesToMainNodeOfParentSide[0], nodesToMainNodeOfParentSide[1]);
+					List<ContainerNode> list = this.GetNextNodes_BentAndUnitCapRouteNodes(nodesToMainNodeOfParentSide[0], nodesToMainNodeOfParentSide[1]);
 					if (list != null && list.Count >= 2)
 					{
 						ContainerNode containerNode2 = list[list.Count - 1];

@@ -7,7 +7,6 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ValleLia.Application.Facility.IdFunctions;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 

@@ -14,7 +14,6 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Primitives;
 
-using Functions = ValleLia.Drawing.Functions;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility

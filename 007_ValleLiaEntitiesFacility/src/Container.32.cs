@@ -207,7 +207,7 @@ namespace ValleLia.Entities.Facility
             {
               if (fromState < 0)
               {
-                Line line = routeNodes[j].Movement;
+                var line = routeNodes[j].Movement;
                 if (line.IsOnLine(temporaryCrossPoint, false) == true)
                 {
                   fromState = 0;
@@ -246,7 +246,7 @@ namespace ValleLia.Entities.Facility
 
 						Point pointOnLineInterSection = cnOnLIne.Movement.OrignPoint;
 
-						Line ln = routeNodes[j].Movement;
+						var ln = routeNodes[j].Movement;
 						Point cpos = ln.GetOnLinePoint(pointOnLineInterSection);
 						double cld = cpos.Distance(temporaryCrossPoint);
 
@@ -322,7 +322,7 @@ namespace ValleLia.Entities.Facility
 						Size size = new Size();
 
 						size.Copy(fcEntity.Size);
-						Table table = Size.GetSizeTableByPartsSubSetChange(DocumentSettings);
+						var table = Size.GetSizeTableByPartsSubSetChange(DocumentSettings);
 						size = size.ExchangeSizeCategory(table, category);
 
 						size.Category = category;

@@ -76,7 +76,7 @@ namespace ValleLia.Entities.Facility
 				// The online route hangs off node, either as its child or, for a root node, as its
 				// first branch. The new route and node are spliced in on that route's side and
 				// routenode[1] is moved under newnode.
-				if( onlineroutenode != null && onlineroutenode.Count > 1 && ( node.IsParent( onlineroutenode[1] ) || ( node.Parent == null && object.ReferenceEquals( node[0], onlineroutenode[1] ) ) ) ) {
+				if( onlineroutenode != null && onlineroutenode.Count > 1 && ( node.IsParent( onlineroutenode[1] ) || ( node.Parent == null && object.ReferenceEquals( node.get_Node(0), onlineroutenode[1] ) ) ) ) {
 					tempnode = CreateRouteNode( onlineroutenode[(onlineroutenode.Count - 1)] );
 					if( tempnode == null ) {
 						GC.KeepAlive( this );
@@ -145,7 +145,7 @@ namespace ValleLia.Entities.Facility
 						// stepped back to revisit the same index.
 						if( j < node.BranchNodeCount ) {
 							do {
-								List<ContainerNode> lst = node[j].GetNodesToRouteNodeOfOtherNodeSide( node );
+								List<ContainerNode> lst = node.get_Node(j).GetNodesToRouteNodeOfOtherNodeSide( node );
 								if( lst != null && lst.Count > 1 && !object.ReferenceEquals( lst[(lst.Count - 1)], tempnode ) ) {
 									Point p = GetRouteNodePoint( lst[(lst.Count - 2)], lst[(lst.Count - 1)] );
 									// Only routes whose end point sits more than 0.02 away from
@@ -222,12 +222,12 @@ namespace ValleLia.Entities.Facility
 						if( kyori1.Length() > kyori2.Length() ) t1 = ptY;
 						else t1 = DY;
 
-					} else if( ( tempnode.Parent != null ) && ( tempnode[0] != null ) ) {
+					} else if( ( tempnode.Parent != null ) && ( tempnode.get_Node(0) != null ) ) {
 						t1 = tempnode.Parent.Movement.OrignPoint;
-						t2 = tempnode[0].Movement.OrignPoint;
-					} else if( ( tempnode[0] != null ) && ( tempnode[1] != null ) ) {
-						t1 = tempnode[0].Movement.OrignPoint;
-						t2 = tempnode[1].Movement.OrignPoint;
+						t2 = tempnode.get_Node(0).Movement.OrignPoint;
+					} else if( ( tempnode.get_Node(0) != null ) && ( tempnode.get_Node(1) != null ) ) {
+						t1 = tempnode.get_Node(0).Movement.OrignPoint;
+						t2 = tempnode.get_Node(1).Movement.OrignPoint;
 					}
 
 					bool setRoute = true;
@@ -372,12 +372,12 @@ namespace ValleLia.Entities.Facility
 						if( kyori1.Length() > kyori2.Length() ) t1 = ptY;
 						else t1 = DY;
 
-					} else if( ( newnode2.Parent != null ) && ( newnode2[0] != null ) ) {
+					} else if( ( newnode2.Parent != null ) && ( newnode2.get_Node(0) != null ) ) {
 						t1 = newnode2.Parent.Movement.OrignPoint;
-						t2 = newnode2[0].Movement.OrignPoint;
-					} else if( ( newnode2[0] != null ) && ( newnode2[1] != null ) ) {
-						t1 = newnode2[0].Movement.OrignPoint;
-						t2 = newnode2[1].Movement.OrignPoint;
+						t2 = newnode2.get_Node(0).Movement.OrignPoint;
+					} else if( ( newnode2.get_Node(0) != null ) && ( newnode2.get_Node(1) != null ) ) {
+						t1 = newnode2.get_Node(0).Movement.OrignPoint;
+						t2 = newnode2.get_Node(1).Movement.OrignPoint;
 					}
 					Point t = routenode.Movement.Vector;
 					newnode2.Movement.Set( t1, t2, t );
@@ -622,7 +622,7 @@ namespace ValleLia.Entities.Facility
 
 						GC.KeepAlive( this );
 						return lst;
-					} else if( object.ReferenceEquals( node[0], deleteroutenode ) ) {
+					} else if( object.ReferenceEquals( node.get_Node(0), deleteroutenode ) ) {
 						int portno = node.GetPortNo( deleteroutenode );
 						node.RemoveOfNodeSide( deleteroutenode );
 						deleteroutenode.RemoveOfNodeSide( node );

@@ -7,7 +7,6 @@ using System.Text;
 
 namespace ValleLia.Entities.Facility
 {
-    using Table = ValleLia.Databases.Table;
 
     /// <summary>
     /// 配線パレットの製品用のクラスを表します。
@@ -102,6 +101,12 @@ namespace ValleLia.Entities.Facility
                     }
                 }
             }
+        }
+
+        private void SetElTypeChangePath(ContainerNode pathnode)
+        {
+            // No parts ID to compare against: the elbow path is always queued.
+            this.SetElTypeChangePath(pathnode, null, true);
         }
 
         private void SetElTypeChangePath(ContainerNode pathnode, PartsID chackPartsFullID)

@@ -229,6 +229,20 @@ namespace ValleLia.Entities.Facility
         /// <param name="drop">降下量ベクトル(平面図の方位のため)</param>
         /// <param name="viewport">ビューポート(平面図の方位に映すため)</param>
         private List<ContainerNode> ReplaceOrignPoint_List(ContainerNode targetNode, PointArray points,
+                                Point drop, Viewport viewport, bool turnFlag, bool standAlone)
+        {
+            return ReplaceOrignPoint_List(targetNode, points, drop, viewport, turnFlag, standAlone, false, 0, false, ValleLia.Application.PlanMode);
+        }
+
+        /// <summary>
+        /// 原点ポイントの置換（ビューポートなし）
+        /// </summary>
+        private ContainerNode ReplaceOrignPoint(ContainerNode targetNode, PointArray points, Point drop)
+        {
+            return ReplaceOrignPoint(targetNode, points, drop, null);
+        }
+
+        private List<ContainerNode> ReplaceOrignPoint_List(ContainerNode targetNode, PointArray points,
                                 Point drop, Viewport viewport)
         {
             List<ContainerNode> list =

@@ -1,4 +1,3 @@
-using ValleLia.Application.Drawing.Files;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
@@ -9,7 +8,6 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using System;
 using System.Collections.Generic;
-using Text = ValleLia.Entities.FacilityItems.Text;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
 using Matrix = ValleLia.Math.Matrix;
@@ -25,6 +23,14 @@ namespace ValleLia.Entities.Facility
     #region Container
     public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
     {
+        /// <summary>
+        /// 分岐ノードを探す（基準の継手なし）
+        /// </summary>
+        private ContainerNode GetWedgeSplitterNode(ContainerNode wedgeParentRouteNode, ContainerNode wedgeNode)
+        {
+            return this.GetWedgeSplitterNode(wedgeParentRouteNode, wedgeNode, null);
+        }
+
         #region RouteReverse
         //——————————————
         // 経路反転

@@ -286,7 +286,7 @@ namespace ValleLia.Entities.Facility{
 
 				}else if(!isDeleteOnly)
 				{
-					Cell		facilLogo		=	base.FindFacilityEntity(node) as Cell;
+					Cell		facilLogo		=	this.FindFacilityEntity(node) as Cell;
 					
 					if(facilLogo		!=		null	 && !facilLogo.IsDesignSymbol()) 
 					{
@@ -526,7 +526,7 @@ namespace ValleLia.Entities.Facility{
 			   var				node		=	w1;
 			   if(node.NodeCount == 0) {
 			       var				facilLogo		=	FindFacilityEntity(node);
-			       if(facilLogo != null) base.CreateJoint_RecoverNotchToSymbol(facilLogo,node);
+			       if(facilLogo != null) this.CreateJoint_RecoverNotchToSymbol(facilLogo,node);
 			   }
 		   }
 
@@ -579,14 +579,14 @@ namespace ValleLia.Entities.Facility{
 			{
                 var				node		=	w1;
                 var				facilLogo		=	FindFacilityEntity(node);
-                if(facilLogo != null ) base.CreateJoint_RecoverNotchToSymbol(facilLogo,node);
+                if(facilLogo != null ) this.CreateJoint_RecoverNotchToSymbol(facilLogo,node);
 			}
 			foreach(var w1 in newContainer) 
 			{
 			   var					ent			=	w1 as FacilityEntity;
 			   if(ent != null) {
 			     var					containerNode		=	ent.GetContainerNode();
-			     if(containerNode != null) base.CreateJoint_RecoverNotchToSymbol(ent,containerNode);
+			     if(containerNode != null) this.CreateJoint_RecoverNotchToSymbol(ent,containerNode);
 			   }
 			}
 

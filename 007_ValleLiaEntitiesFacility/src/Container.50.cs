@@ -65,12 +65,12 @@ namespace ValleLia.Entities.Facility
 			{
 				for (int i = 0; i < selectionNodes.BoundaryCount; i++)
 				{
-					if (!selectionNodes.Boundary[i].Movement.CanChangeParts())
+					if (!selectionNodes.get_Boundary(i).Movement.CanChangeParts())
 					{
 						continue;
 					}
 					Point point = Point.ZVector;
-					ContainerNode routeNode_ParalleVector = GetRouteNode_ParalleVector(selectionNodes.Boundary[i], point);
+					ContainerNode routeNode_ParalleVector = GetRouteNode_ParalleVector(selectionNodes.get_Boundary(i), point);
 					if (routeNode_ParalleVector == null)
 					{
 						continue;

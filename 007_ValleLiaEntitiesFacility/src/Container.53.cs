@@ -1190,5 +1190,15 @@ namespace ValleLia.Entities.Facility
             // 返却サイズは、入力した結線の関係で XYZ を逆にすることはない
             return this.GetSize(node, facilityEntity, false);
         }
+
+        /// <summary>
+        /// モーションサイズを取得する（設備はノードから探す）
+        /// </summary>
+        /// <param name="node">ノード</param>
+        /// <returns>サイズ情報</returns>
+        private FacilityItems.Size GetSize(ContainerNode node)
+        {
+            return this.GetSize(node, null, false);
+        }
     }
 }

@@ -254,7 +254,7 @@ namespace ValleLia.Entities.Facility
           {
             minBendLength = pipeBend.MaxBendLength;
           }
-          minBendLength = pipeBend.GetGarlaNoCollarLength() + minBendLength;
+          minBendLength = (pipeBend.IsNewhope() ? Pipe.NewHopeCollarLength : 0.0) + minBendLength;
           return minBendLength;
         }
       }
@@ -288,11 +288,15 @@ namespace ValleLia.Entities.Facility
     /// <param name="node"></param>
     /// <param name="facilityEntity"></param>
     /// <returns></returns>
+    private string GetRouteFolderFullID(ContainerNode node)
+    {
+      return GetRouteFolderFullID(node,null);
+    }
     private string GetRouteFolderFullID(ContainerNode node,FacilityEntity facilityEntity)
     {
       if(node == null)
       {
-        Application.Debug.Assert(false);
+        System.Diagnostics.Debug.Assert(false);
         return "";
       }
       FacilityEntity fe = facilityEntity;
@@ -316,7 +320,7 @@ namespace ValleLia.Entities.Facility
     {
       if(node == null)
       {
-        Application.Debug.Assert(false);
+        System.Diagnostics.Debug.Assert(false);
         return "";
       }
       // The folder is worked out from the subset only for nodes under remake or not yet saved (ID
@@ -495,17 +499,17 @@ namespace ValleLia.Entities.Facility
     /// <param name="subset"></param>
     /// <param name="addLengh"></param>
     /// <returns></returns>
-    private double GetGarlanoInsulationThickness(ContainerNode routeNode1,ContainerNode routeNode2,FacilityEntity facilityEntity,PartsSubSet subset,double addLengh)
+    private double GetNewhopeInsulationThickness(ContainerNode routeNode1,ContainerNode routeNode2,FacilityEntity facilityEntity,PartsSubSet subset,double addLengh)
     {
       FacilityEntity fe = facilityEntity;
       // Entities are searched in order: the given entity, then node 1, then node 2, for the first
-      // Garlano one. fe may still end up non-Garlano.
-      if(facilityEntity == null || facilityEntity.IsGarlano() == false)
+      // Newhope (pre-insulated) one. fe may still end up not Newhope.
+      if(facilityEntity == null || facilityEntity.IsNewhope() == false)
       {
         if(routeNode1 != null)
         {
           fe = FindFacilityEntity(routeNode1);
-          if(fe == null || fe.IsGarlano() == false)
+          if(fe == null || fe.IsNewhope() == false)
           {
             if(routeNode2 != null)
             {
@@ -521,7 +525,7 @@ namespace ValleLia.Entities.Facility
         // Remade nodes take their thickness from the subset's first pipe.
         if ((routeNode1 != null && routeNode1.IsOnRemakeAttribute() != true) || (routeNode2 != null && routeNode2.IsOnRemakeAttribute() != true))
         {
-          if (fe.IsGarlano() == true)
+          if (fe.IsNewhope() == true)
           {
             return fe.InsulationThickness + addLengh;
           }
@@ -539,7 +543,7 @@ namespace ValleLia.Entities.Facility
           {
             if(subset.Pipes.Count > 0)
             {
-              if(subset.Pipes[0].IsGarlano() == true)
+              if(subset.Pipes[0].IsNewhope() == true)
               {
                 if(routeNode1.WorkSize != null)
                 {
@@ -547,14 +551,14 @@ namespace ValleLia.Entities.Facility
                   {
                     // The node's current work size takes priority over the entity size for the
                     // thickness lookup.
-                    return subset.Pipes[0].GetGarlanoInsulationThickness(routeNode1.WorkSize.Peek()) + addLengh;
+                    return subset.Pipes[0].GetNewhopeInsulationThickness(routeNode1.WorkSize.Peek()) + addLengh;
                   }
                 }
                 if(fe != null)
                 {
                   if(fe.Size != null)
                   {
-                    return subset.Pipes[0].GetGarlanoInsulationThickness(fe.Size) + addLengh;
+                    return subset.Pipes[0].GetNewhopeInsulationThickness(fe.Size) + addLengh;
                   }
                 }
               }
@@ -1166,6 +1170,32 @@ namespace ValleLia.Entities.Facility
       }
       return 0;
     }
+    /// <summary>
+    /// 反転ルート要素（ルート上に逆向きに置くダクト部材）の原点を得る。
+    /// 反転ルート要素なら接続口1と2の中点、それ以外は point をそのまま返す。
+    /// </summary>
+    private Point GetReverseRouteEntityOrignPoint(FacilityEntity entity, Point point)
+    {
+      DuctParts ducts = entity as DuctParts;
+      if (ducts != null && ducts.IsReverseRouteEntity())
+      {
+        ChainedItem item1 = ducts.get_ChainedItem(1);
+        ChainedItem item2 = ducts.get_ChainedItem(2);
+        if (item1 != null && item2 != null)
+        {
+          return (item1.Point + item2.Point) * 0.5;
+        }
+      }
+      return point;
+    }
+    private Point GetReverseRouteEntityOrignPoint(ContainerNode node, Point point)
+    {
+      if (node == null || node.ID == 0)
+      {
+        return point;
+      }
+      return GetReverseRouteEntityOrignPoint(FindFacilityEntity(node), point);
+    }
     private double GetReverseRouteEntityLength(List<ContainerNode> list)
     {
       double length;
@@ -1184,6 +1214,16 @@ namespace ValleLia.Entities.Facility
         }
       }
       return 0;
+    }
+    /// <summary>
+    /// Line from the expanded origin of node0 to that of node1 (each as GetExpandOrignPoint(node)).
+    /// routenode is the route between them; the origins already lie on their own axes.
+    /// </summary>
+    private Line GetExpandOrignPoint(ContainerNode node0, ContainerNode node1, ContainerNode routenode)
+    {
+      Point s = GetExpandOrignPoint(node0);
+      Point e = GetExpandOrignPoint(node1);
+      return new Line(s, e);
     }
     private Point GetExpandOrignPoint(ContainerNode node)
     {

@@ -16,6 +16,72 @@ namespace ValleLia.Entities.Facility
         /// mutationLine or onto the line itself. With a null entity nothing is stored and the
         /// result is false.
         /// </summary>
+        /// <summary>
+        /// 変形（長さが変わる）継手の変形する接続口と、その変化の範囲（中心からの最小・最大の長さ）。
+        /// 範囲は部品の「変形最小値」「変形最大値」（接続口ごとの番号付きが先、なければ共通の値）。
+        /// </summary>
+        /// <returns>node の要素が変形継手で、範囲を持つ接続口があるとき true</returns>
+        private bool GetMutationLength(ContainerNode node, ref FacilityEntity mutationEntity, ref ChainedItem mutationItem, ref double minLength, ref double maxLength)
+        {
+            mutationEntity = null;
+            mutationItem = null;
+            if (node == null || node.ID == 0)
+            {
+                return false;
+            }
+            FacilityEntity entity = FindFacilityEntity(node);
+            if (entity == null || !entity.IsMutationElbow() || entity.ChainedItems == null)
+            {
+                return false;
+            }
+            for (short no = 1; no < 20; no++)
+            {
+                ChainedItem item = entity.get_ChainedItem(no);
+                if (item == null)
+                {
+                    continue;
+                }
+                string max = entity.GetPropertyValue(FacilityEntity.MutationMax + FacilityEntity.ChainNumbers[no - 1]);
+                if (string.IsNullOrEmpty(max))
+                {
+                    max = entity.GetPropertyValue(FacilityEntity.MutationMax);
+                }
+                string min = entity.GetPropertyValue(FacilityEntity.MutationMin + FacilityEntity.ChainNumbers[no - 1]);
+                if (string.IsNullOrEmpty(min))
+                {
+                    min = entity.GetPropertyValue(FacilityEntity.MutationMin);
+                }
+                if (!string.IsNullOrEmpty(max) && !string.IsNullOrEmpty(min))
+                {
+                    mutationEntity = entity;
+                    mutationItem = item;
+                    minLength = StringConvert.ToDouble(min);
+                    maxLength = StringConvert.ToDouble(max);
+                    GC.KeepAlive(this);
+                    return true;
+                }
+            }
+            GC.KeepAlive(this);
+            return false;
+        }
+
+        /// <summary>
+        /// 変形継手の変化の範囲を、接続口の軸上の線（最小の位置から最大の位置まで）と接続口の番号で返す。
+        /// </summary>
+        private bool GetMutationLength(ContainerNode node, ref FacilityEntity mutationEntity, ref Line mutationLine, ref short mutationItemNo)
+        {
+            ChainedItem item = null;
+            double minLength = 0.0;
+            double maxLength = 0.0;
+            if (!GetMutationLength(node, ref mutationEntity, ref item, ref minLength, ref maxLength))
+            {
+                return false;
+            }
+            mutationLine = new Line(item.CenterPoint + item.Vector * minLength, item.CenterPoint + item.Vector * maxLength);
+            mutationItemNo = item.No;
+            return true;
+        }
+
         private bool SetMutationLength(FacilityEntity? mutationFacilityEntity, ChainedItem mutationItem, Line mutationLine, Point checkPoint, bool checkFlag)
         {
             bool result = false;
@@ -865,6 +931,11 @@ namespace ValleLia.Entities.Facility
         {
             ContainerNode? containerNode = null;
             return this.SetBackNode(targetNode, moveNode, ref containerNode, orignal, true, true, viewport);
+        }
+
+        private Point SetBackNode(ContainerNode targetNode, ContainerNode moveNode, bool orignal)
+        {
+            return this.SetBackNode(targetNode, moveNode, orignal, CurrentViewport);
         }
 
         private Point SetBackNode(ContainerNode targetNode, ContainerNode moveNode, Viewport viewport)

@@ -528,6 +528,11 @@ namespace ValleLia.Entities.Facility
 			return (id != 0u) ? (FindEntity(id) as PartsSubSet) : null;
 		}
 
+		private PartsSubSet FindPartsSubSet(ContainerNode node)
+		{
+			return FindPartsSubSet(node, null);
+		}
+
 		private PartsSubSet FindPartsSubSet(ContainerNode node, PartsSubSet subset)
 		{
 			PartsSubSet result = subset;

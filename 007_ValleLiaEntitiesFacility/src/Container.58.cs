@@ -375,7 +375,7 @@ namespace ValleLia.Entities.Facility
 				}
 				// Looks up this entity's node and delegates; false when there are no nodes or no
 				// entity.
-				Boolean result = this.GetDuctMaximumLength(base.GetNode(((DbEntity)facilityEntity).ID), facilityEntity, ref maxLength);
+				Boolean result = this.GetDuctMaximumLength(this.GetNode(((DbEntity)facilityEntity).ID), facilityEntity, ref maxLength);
 				GC.KeepAlive(this);
 				return result;
 			}

@@ -518,6 +518,11 @@ namespace ValleLia.Entities.Facility
         /// in XY but not parallel to the middle route, and point in opposite directions. The nodes
         /// argument is set only when the method returns true.
         /// </summary>
+        private bool IsCrankRoute(ContainerNode targetNode, ContainerNode routeNode, ref List<ContainerNode> nodes)
+        {
+            return IsCrankRoute(targetNode, routeNode, ref nodes, 0d);
+        }
+
         private bool IsCrankRoute(ContainerNode targetNode, ContainerNode routeNode, ref List<ContainerNode> nodes, double crankAngle)
         {
             if (((targetNode != null) && (routeNode != null)) && (((targetNode.ParentNodeCount + targetNode.BranchNodeCount) == 2) && ((routeNode.ParentNodeCount + routeNode.BranchNodeCount) == 2)))

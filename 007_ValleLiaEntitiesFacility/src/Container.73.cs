@@ -195,7 +195,7 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            Entity entity = base.FindEntity(array2[0].PurposeID) as Purpose;
+                            var entity = base.FindEntity(array2[0].PurposeID) as Purpose;
                             if (entity != null)
                             {
                                 num2 = ((Purpose)entity).PackingLength;

@@ -10,7 +10,6 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 
-using RectangleF = ValleLia.Math.Geometry.RectangleF;
 
 using Point = ValleLia.Math.Point;
 

@@ -670,6 +670,134 @@ namespace ValleLia.Entities.Facility
             }
         }
 
+        /// <summary>
+        /// 分岐（くさび）ノードが基準線 baseLine 上で占める範囲。ラック部材は部材の禁止領域
+        /// （GetWedgeArea）、それ以外は分岐継手の接続口を基準線に投影した両端。要素がなければ
+        /// 分岐の交点の一点。
+        /// </summary>
+        private Line GetWedgeLine(ContainerNode wedgeNode, Line baseLine)
+        {
+            if (wedgeNode == null)
+            {
+                return new Line(Point.Empty, Point.Empty);
+            }
+            FacilityEntity entity = wedgeNode.ID != 0 ? FindFacilityEntity(wedgeNode) : null;
+            if (entity is ElRackParts rackParts)
+            {
+                return rackParts.GetWedgeArea(baseLine);
+            }
+            Point cross = baseLine.Project(wedgeNode.GetWedgeCrossPoint());
+            Line area = new Line(cross, cross);
+            if (entity != null && entity.ChainedItems != null)
+            {
+                Point vector = baseLine.Vector;
+                double min = 0.0;
+                double max = 0.0;
+                foreach (ChainedItem item in entity.ChainedItems.Dictionary.Values)
+                {
+                    Point p = baseLine.Project(item.Point);
+                    double t = vector.ComponentsOfVector(p - cross);
+                    if (t < min)
+                    {
+                        min = t;
+                        area.S = p;
+                    }
+                    if (t > max)
+                    {
+                        max = t;
+                        area.E = p;
+                    }
+                }
+            }
+            GC.KeepAlive(this);
+            return area;
+        }
+
+        /// <summary>
+        /// 基準線の始点から length までにある分岐（くさび）の範囲を、始点に近い順に返す。
+        /// </summary>
+        private List<Line> GetWedgeLines(List<ContainerNode> wedgelist, Line baseLine, double length)
+        {
+            List<Line> lines = new List<Line>();
+            if (wedgelist == null)
+            {
+                return lines;
+            }
+            Point vector = baseLine.Vector;
+            foreach (ContainerNode wedge in wedgelist)
+            {
+                Line area = GetWedgeLine(wedge, baseLine);
+                if (area.S.IsEmpty() && area.E.IsEmpty())
+                {
+                    continue;
+                }
+                double s = vector.ComponentsOfVector(area.S - baseLine.S);
+                double e = vector.ComponentsOfVector(area.E - baseLine.S);
+                if (System.Math.Min(s, e) < 0.0 || System.Math.Max(s, e) > length)
+                {
+                    continue;
+                }
+                if (s > e)
+                {
+                    area = new Line(area.E, area.S);
+                }
+                lines.Add(area);
+            }
+            lines.Sort((a, b) => vector.ComponentsOfVector(a.S - baseLine.S).CompareTo(vector.ComponentsOfVector(b.S - baseLine.S)));
+            GC.KeepAlive(this);
+            return lines;
+        }
+
+        /// <summary>
+        /// 分岐（くさび）の範囲を、基準線の方向に両端で addLength ずつ広げて返す（長さの制限なし）。
+        /// </summary>
+        private List<Line> GetWedgeLinesWithAddLength(List<ContainerNode> wedgelist, Line baseLine, double addLength)
+        {
+            List<Line> lines = GetWedgeLines(wedgelist, baseLine, double.MaxValue);
+            Point vector = baseLine.Vector;
+            for (int i = 0; i < lines.Count; i++)
+            {
+                lines[i] = new Line(lines[i].S - vector * addLength, lines[i].E + vector * addLength);
+            }
+            return lines;
+        }
+
+        /// <summary>
+        /// point が禁止区間（intervalLines）の中にあるとき、vector と逆の向きに区間の外へ出すための移動量。
+        /// 区間が続くときはすべて抜けるまで戻す。中になければ零ベクトル。
+        /// </summary>
+        private Point GetWedgeOutVector(ContainerNode node, List<Line> intervalLines, Point point, Point vector, double minimumLength, double roundpitch)
+        {
+            Point result = Point.Empty;
+            if (intervalLines == null || intervalLines.Count == 0 || vector.IsNear())
+            {
+                return result;
+            }
+            Point unit = vector.UnitVector();
+            Point current = point;
+            bool moved = true;
+            // Each pass moves back out of one interval; at most one pass per interval is needed.
+            for (int pass = 0; moved && pass <= intervalLines.Count; pass++)
+            {
+                moved = false;
+                foreach (Line interval in intervalLines)
+                {
+                    double s = unit.ComponentsOfVector(interval.S - current);
+                    double e = unit.ComponentsOfVector(interval.E - current);
+                    double behind = System.Math.Min(s, e);
+                    double ahead = System.Math.Max(s, e);
+                    if (behind < 0.0 && ahead > 0.0 && !Calc.IsNearZero(behind) && !Calc.IsNearZero(ahead))
+                    {
+                        current = current + unit * behind;
+                        moved = true;
+                    }
+                }
+            }
+            result = current - point;
+            GC.KeepAlive(this);
+            return result;
+        }
+
         private List<Line> GetIntervalLines(
             List<ContainerNode> nodelist,
             int lastRouteCount,
@@ -845,6 +973,13 @@ namespace ValleLia.Entities.Facility
             CreateParts_Route(layer, size, clear, true, ref dialogNoCut, null, null);
 
             return dialogNoCut;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        private bool CreateParts()
+        {
+            // The same as CreateParts(0, null): the parts take their layer and size from the nodes.
+            return CreateParts(0u, null);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]

@@ -785,6 +785,16 @@ namespace ValleLia.Entities.Facility
             return CreateJoint(node, subset, layerID, size, ref notFindSize);
         }
 
+        private FacilityEntity CreateJointAndNotch(ContainerNode node)
+        {
+            return CreateJointAndNotch(node, null, 0u, null);
+        }
+
+        private FacilityEntity CreateJoint(ContainerNode node, PartsSubSet subset)
+        {
+            return CreateJoint(node, subset, 0u, null);
+        }
+
         private FacilityEntity CreateJoint(ContainerNode node)
         {
             PartsSubSet subset = null;

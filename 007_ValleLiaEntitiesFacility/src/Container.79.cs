@@ -21,6 +21,128 @@ namespace ValleLia.Entities.Facility
     {
         #region 継手
 
+        #region 特殊属性部品のデータ
+        // CreateJoint tries these in order; the first that takes the entity returns true.
+
+        /// <summary>
+        /// ノードの作業パラメータ（WorkDuctParameter、追加配置のときは "AddSpot_" 付き）を要素のパラメータに写す。
+        /// 配置の向き（AddSpot_Box...）は要素のパラメータでないので写さない。
+        /// </summary>
+        private void CreateJoint_SetWorkDuctParameterToEntity(FacilityEntity entity, ContainerNode node)
+        {
+            SettingsProvider parameters = node.WorkDuctParameter;
+            if (parameters == null || parameters.Count == 0)
+            {
+                return;
+            }
+            const string addSpot = "AddSpot_";
+            foreach (string key in new List<string>(parameters.Keys))
+            {
+                string name = key.StartsWith(addSpot) ? key.Substring(addSpot.Length) : key;
+                if (name.StartsWith("Box"))
+                {
+                    continue;
+                }
+                string value = parameters[key];
+                if (value != null)
+                {
+                    entity.SetParameter(name, value);
+                }
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>チャンバー: 作業パラメータ（幅・高さ・奥行き）と接続口</summary>
+        private bool CreateJoint_SetEntityDataToChamber(FacilityEntity entity, ContainerNode node, ChainedItems items)
+        {
+            Chamber chamber = entity as Chamber;
+            if (chamber == null)
+            {
+                return false;
+            }
+            CreateJoint_SetWorkDuctParameterToEntity(chamber, node);
+            chamber.SetChainedItem(items);
+            return true;
+        }
+
+        /// <summary>弁: 作業パラメータ</summary>
+        private bool CreateJoint_SetEntityDataToValve(FacilityEntity entity, ContainerNode node, ChainedItems items)
+        {
+            if (!(entity is Valve))
+            {
+                return false;
+            }
+            CreateJoint_SetWorkDuctParameterToEntity(entity, node);
+            return true;
+        }
+
+        /// <summary>桝: 追加配置で渡された桝の属性（種別・規模・深さ・厚さなど）</summary>
+        private bool CreateJoint_SetEntityDataToCell(FacilityEntity entity, ContainerNode node, ChainedItems items)
+        {
+            if (!(entity is Cell))
+            {
+                return false;
+            }
+            CreateJoint_SetWorkDuctParameterToEntity(entity, node);
+            return true;
+        }
+
+        /// <summary>ダクト部材: 作業パラメータ（長さ・曲率など）と接続口</summary>
+        private bool CreateJoint_SetEntityDataToDuctParts(FacilityEntity entity, ContainerNode node, ChainedItems items, PartsSubSet subset, bool isSpiralSheetRotation)
+        {
+            DuctParts ductParts = entity as DuctParts;
+            if (ductParts == null)
+            {
+                return false;
+            }
+            CreateJoint_SetWorkDuctParameterToEntity(ductParts, node);
+            ductParts.SetChainedItem(items);
+            return true;
+        }
+
+        /// <summary>電気ラック部材: 作業パラメータと接続口</summary>
+        private bool CreateJoint_SetEntityDataToElRackParts(FacilityEntity entity, ContainerNode node, ChainedItems items, bool isElRackBend)
+        {
+            ElRackParts rackParts = entity as ElRackParts;
+            if (rackParts == null)
+            {
+                return false;
+            }
+            CreateJoint_SetWorkDuctParameterToEntity(rackParts, node);
+            rackParts.SetChainedItem(items);
+            return true;
+        }
+
+        /// <summary>
+        /// 配管継手: 作業パラメータ。ルート一本だけのフランジは作り直す前の接続口2（orgMonteChainedItem）に戻す。
+        /// </summary>
+        private bool CreateJoint_SetEntityDataToJoint(FacilityEntity entity, ContainerNode node, PartsSubSet subset, ChainedItem orgMonteChainedItem)
+        {
+            if (!(entity is Joint))
+            {
+                return false;
+            }
+            CreateJoint_SetWorkDuctParameterToEntity(entity, node);
+            if (orgMonteChainedItem != null && entity.IsFlange() && entity.get_ChainedItem((short)2) != null)
+            {
+                entity.UpdateChainedItem(orgMonteChainedItem);
+            }
+            return true;
+        }
+
+        /// <summary>バスダクトの継手: 作業パラメータ</summary>
+        private bool CreateJoint_SetEntityDataToElBusDuctJoint(FacilityEntity entity, ContainerNode node)
+        {
+            if (!entity.IsElBusduct())
+            {
+                return false;
+            }
+            CreateJoint_SetWorkDuctParameterToEntity(entity, node);
+            return true;
+        }
+
+        #endregion 特殊属性部品のデータ
+
         /// <summary>
         /// 手元ファイルデータのチップを継手用に備品データをセットする
         /// </summary>
@@ -333,7 +455,7 @@ namespace ValleLia.Entities.Facility
                 if (node.IsOnNewEntityFlag())
                 {
                     //继手第一次生成的情况
-                    fEntity.HideViewportIDAdd(GetRouteHideViewportIDs(node, null, mainNode, isHide: true));
+                    fEntity.HideViewportIDAdd(GetRouteHideViewportIDs(node, null, mainNode, hideAllID: true));
                 }
                 else if (targetEntity == null)
                 {
@@ -342,7 +464,7 @@ namespace ValleLia.Entities.Facility
                     ChainedItems items = fEntity.ChainedItems;
                     if (items.IsAllConnect())
                     {
-                        List<uint> currentIDs = GetRouteHideViewportIDs(node, null, mainNode, isHide: false);
+                        List<uint> currentIDs = GetRouteHideViewportIDs(node, null, mainNode, hideAllID: false);
                         List<uint> oldIDs = new List<uint>();
                         // IDs the entity has but the current route does not are collected first
                         // and removed afterwards, so the set being iterated is never changed
@@ -363,7 +485,7 @@ namespace ValleLia.Entities.Facility
 
                         // The list is requested again with isHide true for adding, which differs
                         // from the isHide false list used for the comparison.
-                        foreach (uint ID in GetRouteHideViewportIDs(node, null, mainNode, isHide: true))
+                        foreach (uint ID in GetRouteHideViewportIDs(node, null, mainNode, hideAllID: true))
                         {
                             //追加处理
                             fEntity.HideViewportIDAdd(ID);

@@ -637,6 +637,160 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// 直管ルート（配管・ダクト・ラック）の作成
+        /// </summary>
+        /// <param name="node">直管のルートノード</param>
+        /// <param name="subset">部材セット</param>
+        /// <param name="commonAttribute">共通属性（null ならコンテナのもの）</param>
+        /// <param name="notFindSize">サイズの検索で寸法が変わったとき true</param>
+        /// <returns>直管の要素。部品が見つからないときは既存の要素（null もある）</returns>
+        private FacilityEntity CreateMvRoute(ContainerNode node, PartsSubSet subset,
+            FacilityCommonAttribute commonAttribute, ref bool notFindSize)
+        {
+            notFindSize = false;
+            if (node == null || subset == null)
+            {
+                return null;
+            }
+            // As for flexible pipes: the node's own entity is reused, and the work entity only
+            // lends its size and attributes.
+            FacilityEntity retEntity = null;
+            FacilityEntity tmpEntity = null;
+            if (node.ID != 0)
+            {
+                tmpEntity = FindEntity(node.ID) as FacilityEntity;
+                retEntity = tmpEntity;
+            }
+            if (node.WorkID != 0 && tmpEntity == null)
+            {
+                tmpEntity = FindEntity(node.WorkID) as FacilityEntity;
+            }
+            PartsID partsID;
+            Size size;
+            Size sourceSize = null;
+            if (retEntity != null && !node.IsOnRemakeSize() && !node.IsOnRemakeAttribute())
+            {
+                partsID = retEntity.PartsID.Clone();
+                size = GetSize(node, retEntity);
+            }
+            else
+            {
+                partsID = new PartsID(GetRouteFolderFullID(node, retEntity, subset));
+                size = GetSize(node, tmpEntity);
+                sourceSize = new Size();
+                sourceSize.Copy(size);
+                if (partsID != null && !partsID.IsEmpty())
+                {
+                    partsID = subset.FindPipeSize(partsID, size);
+                }
+                else
+                {
+                    partsID = subset.FindPipeSize(size);
+                }
+            }
+            if (partsID == null || partsID.IsEmpty())
+            {
+                GC.KeepAlive(this);
+                return retEntity;
+            }
+            PartsItem partsItem = GetPartsItem(partsID);
+            if (partsItem == null)
+            {
+                return retEntity;
+            }
+
+            FacilityEntity tmp1 = null;
+            FacilityEntity tmp2 = null;
+            ContainerNode node1 = null;
+            ContainerNode node2 = null;
+            ChainedItem startItem = CreateRouteChainedItem(node, subset, true, size, ref tmp1, ref node1);
+            ChainedItem endItem = CreateRouteChainedItem(node, subset, false, size, ref tmp2, ref node2);
+            if (startItem == null || endItem == null)
+            {
+                return retEntity;
+            }
+            // The ends of a straight run face outwards: the start against the route, the end
+            // along it.
+            Line line = node.Movement.GetLine();
+            Point vector = (line.E - line.S).UnitVector();
+            startItem.Vector = -vector;
+            endItem.Vector = vector;
+            startItem.Normal = node.Movement.Normal;
+            endItem.Normal = node.Movement.Normal;
+            startItem.Size.Copy(size);
+            endItem.Size.Copy(size);
+
+            // An entity of another shape class is replaced by a new one (composite pipe).
+            bool outfitting = false;
+            if (retEntity != null)
+            {
+                PartsFolder folder = partsItem.ParentFolder;
+                if (folder != null)
+                {
+                    string containerDllName = folder.DllName;
+                    string className = folder.ClassName;
+                    if (retEntity.GetType().FullName.EndsWith(containerDllName + "." + className))
+                    {
+                        retEntity.EntityTypeName = containerDllName + "." + className + "." + folder.EntityName;
+                    }
+                    else
+                    {
+                        tmpEntity = retEntity;
+                        retEntity = null;
+                        outfitting = true;
+                    }
+                }
+            }
+            if (retEntity == null)
+            {
+                retEntity = CreateFacilityEntity(partsItem.ParentFolder);
+                if (retEntity == null)
+                {
+                    return null;
+                }
+                node.ID = retEntity.ID;
+                node.WorkID = 0;
+                SetCommonAttribute(retEntity, commonAttribute ?? CommonAttribute, tmpEntity, node);
+            }
+
+            // notFindSize reports that the size lookup changed the requested size.
+            if (sourceSize != null && !sourceSize.IsEquals(size, Size.GetSizeTable(DocumentSettings)))
+            {
+                notFindSize = true;
+            }
+            retEntity.PurposeID = node.PurposeID;
+            retEntity.PartsID = partsID;
+            retEntity.Set(size);
+            if (retEntity is Pipe pipe)
+            {
+                pipe.Set(startItem, endItem);
+            }
+            else if (retEntity is Duct duct)
+            {
+                duct.Set(startItem, endItem);
+            }
+            else if (retEntity is ElRack rack)
+            {
+                rack.Set(startItem, endItem);
+            }
+
+            if (object.ReferenceEquals(retEntity, tmpEntity))
+            {
+                ReviceRouteInfomationPoint(retEntity);
+            }
+            else if (outfitting)
+            {
+                ReplaceLinkageItem(tmpEntity, retEntity);
+            }
+            if (outfitting && tmpEntity != null)
+            {
+                tmpEntity.Delete();
+            }
+            GC.KeepAlive(this);
+            return retEntity;
+        }
+
+        /// <summary>
         /// 可とう管の作成
         /// </summary>
         /// <param name="node"></param>

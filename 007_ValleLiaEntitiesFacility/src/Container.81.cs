@@ -864,7 +864,7 @@ namespace ValleLia.Entities.Facility
 						// the refrigerant-size command is running.
 						if (!chainedItem.Size.IsRefrigerantPipeCategory() ||
 							!chainedItem2.Size.IsRefrigerantPipeCategory() ||
-							!base.IsEqualCommandName("SetParameterForRefrigerantSize"))
+							!this.IsEqualCommandName("SetParameterForRefrigerantSize"))
 						{
 							result = true;
 						}

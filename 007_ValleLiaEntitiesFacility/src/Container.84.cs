@@ -773,6 +773,69 @@ namespace ValleLia.Entities.Facility
             return flag;
         }
 
+
+        /// <summary>
+        /// 機器の接続口 portNo と、そこへ来ているルート（nodes の末尾）が上下に離れているか。
+        /// 離れているとき、つなぐための高さの差（接続口の高さ − ルート端の高さ）を value に返す。
+        /// vertical が true のときは value に記録してある元の接続口の高さとの差を返す。
+        /// </summary>
+        private bool IsJunctionSeparate(List<ContainerNode> nodes, FacilityEntity entity, int portNo, bool vertical, ref double value)
+        {
+            if (nodes == null || nodes.Count < 2 || entity == null)
+            {
+                return false;
+            }
+            ChainedItem item = entity.get_ChainedItem((short)portNo);
+            ContainerNode routeNode = nodes[nodes.Count - 1];
+            if (item == null || routeNode == null || !routeNode.IsRoute())
+            {
+                return false;
+            }
+            double height;
+            if (vertical)
+            {
+                height = item.Point.Z - value;
+            }
+            else
+            {
+                ValleLia.Math.Line line = routeNode.Movement.GetLine();
+                Point end = line.S.DistanceXY(item.Point) <= line.E.DistanceXY(item.Point) ? line.S : line.E;
+                height = item.Point.Z - end.Z;
+            }
+            if (Calc.IsNearZero(height))
+            {
+                GC.KeepAlive(this);
+                return false;
+            }
+            value = height;
+            GC.KeepAlive(this);
+            return true;
+        }
+
+        /// <summary>
+        /// 機器の接続口 portNo が、そこへ来ているルート（nodes の末尾）の軸から外れているか。
+        /// 間にフランジなどがあっても、つながっていれば接続口はルートの軸上にある。
+        /// </summary>
+        private bool IsJunctionSeparate(List<ContainerNode> nodes, FacilityEntity entity, int portNo)
+        {
+            if (nodes == null || nodes.Count < 2 || entity == null)
+            {
+                return false;
+            }
+            ChainedItem item = entity.get_ChainedItem((short)portNo);
+            ContainerNode routeNode = nodes[nodes.Count - 1];
+            if (item == null || routeNode == null || !routeNode.IsRoute())
+            {
+                return false;
+            }
+            // Off the axis by more than 1 (mm): rounding in the route and port points stays well
+            // below that, a moved equipment port does not.
+            Point onLine = routeNode.Movement.GetOnLinePoint(item.Point);
+            bool separate = onLine.Distance(item.Point) > 1.0;
+            GC.KeepAlive(this);
+            return separate;
+        }
+
         /// <summary>
         ///  連結線が垂直配管経路で引き回しが異なる場合は経路を新設
         /// </summary>

@@ -885,6 +885,53 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// 流れ方向を親ルートから見直す（反転の対象外ノードなし）
+        /// </summary>
+        /// <returns>反転したとき true</returns>
+        private bool ReviseFlowDirection(ContainerNode keyNode)
+        {
+            return ReviseFlowDirectionByParentRoute(keyNode, null, null, false, null);
+        }
+
+        /// <summary>
+        /// 流れ方向を親ルートから見直す。unReversNode の側は反転しない
+        /// </summary>
+        /// <returns>反転したとき true</returns>
+        private bool ReviseFlowDirection(ContainerNode keyNode, ContainerNode unReversNode)
+        {
+            return ReviseFlowDirection(keyNode, unReversNode, false);
+        }
+
+        /// <summary>
+        /// 流れ方向の見直し。checkOnly のときはノードを変えず、見直せるかどうかだけを返す
+        /// </summary>
+        private bool ReviseFlowDirection(ContainerNode keyNode, ContainerNode unReversNode, bool checkOnly)
+        {
+            if (keyNode == null)
+            {
+                return false;
+            }
+            if (checkOnly)
+            {
+                return IsReviseFlowDirectionByParentRoute(IsReversDirection(keyNode, null), keyNode, null, unReversNode);
+            }
+            return ReviseFlowDirectionByParentRoute(keyNode, null, unReversNode, false, null);
+        }
+
+        /// <summary>
+        /// 結合したルートの流れ方向を見直す。nodes はキーノードから続くノードの並び（末尾がルート）
+        /// </summary>
+        private bool ReviseFlowDirection(ContainerNode keyNode, List<ContainerNode> nodes)
+        {
+            if (keyNode == null)
+            {
+                return false;
+            }
+            ContainerNode lastRouteNode = (nodes != null && nodes.Count > 0) ? nodes[nodes.Count - 1] : null;
+            return ReviseFlowDirectionByParentRoute(keyNode, lastRouteNode, null, false, nodes);
+        }
+
+        /// <summary>
         /// Runs the reversal in check-only mode, so no nodes change.
         /// </summary>
         private bool IsReviseFlowDirectionByParentRoute(int level, ContainerNode keyNode, ContainerNode lastRouteNode, ContainerNode unReversNode)

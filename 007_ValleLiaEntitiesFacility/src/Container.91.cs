@@ -15,7 +15,6 @@ using ValleLia.Tools;
 using Calc = ValleLia.Math.Calc;
 using Point = ValleLia.Math.Point;
 using System.Drawing;
-using Msg = ValleLia.Forms.MsgBox;
 using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Entities.Facility

@@ -409,6 +409,32 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         /// <param name="node"></param>
         /// <param name="spot3Points">３点指示の拡大縮小</param>
+        /// <summary>
+        /// 追加配置した部品（addEntity）の属性（画層・ペン・保温・プロパティなど）を、ノードに作った要素に引き継ぐ。
+        /// 要素ができなかったときはノードを元の位置に戻して false。端に差し込む部品のパスがあれば addNotchToEdge を立てる。
+        /// </summary>
+        private bool AddSpot_CopyAttributesOriginalEntityToNewEntity(ContainerNode node, FacilityEntity newEntity, FacilityEntity addEntity, string notchPath, Point originalPoint, ref bool addNotchToEdge)
+        {
+            if (node == null || addEntity == null)
+            {
+                return false;
+            }
+            if (newEntity == null)
+            {
+                if (!node.Movement.OrignPoint.IsNear(originalPoint))
+                {
+                    node.Movement.Set(originalPoint);
+                }
+                GC.KeepAlive(this);
+                return false;
+            }
+            SetCommonAttribute(newEntity, addEntity);
+            newEntity.PurposeID = node.PurposeID;
+            addNotchToEdge = !string.IsNullOrEmpty(notchPath);
+            GC.KeepAlive(this);
+            return true;
+        }
+
         private FacilityEntity AddSpot_CreateJointAndNotch(ContainerNode node, bool sizeFix, bool spot3Points, bool setWorkChainedItems, ChainedItem routeChainedItem)
         {
             node.Flag = ContainerNode.WorkFlag.RemakeAttribute;

@@ -574,7 +574,7 @@ namespace ValleLia.Entities.Facility
                                 Line rline = s.Movement.GetLowerVectorLine();
                                 // Tilted routes are matched by XY distance along the line, so the
                                 // point follows the slope instead of a perpendicular foot.
-                                double d = rline.ProjectXY(r1.Point);
+                                var d = rline.ProjectXY(r1.Point);
                                 RoutePoint = rline.Lerp(rline.GetProjectInterpolaterXY(d));
                             }
                             else
@@ -752,6 +752,65 @@ namespace ValleLia.Entities.Facility
             }
             return null;
         }
+        /// <summary>
+        /// point が要素（ビューポートでの外形の箱）の中にあるか
+        /// </summary>
+        private bool IsSearchEntityByPoint(FacilityEntity entity, IDrawingSurface viewport, Point point)
+        {
+            if (entity == null)
+            {
+                return false;
+            }
+            Box box = viewport != null ? entity.GetBoundingBox(viewport) : entity.GetBoundingBox();
+            bool result = box.Contains(point);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
+        /// node の要素のうち、sideNode の側に向く接続口
+        /// </summary>
+        private ChainedItem GetChainedItemOfNodeSide(ContainerNode node, ContainerNode sideNode)
+        {
+            return GetChainedItem(node, sideNode);
+        }
+
+        /// <summary>
+        /// ノード列 nodes（nodes[0] から先へ）の継手のうち、item とつなげられる接続口を探す（配管の差込み継手）。
+        /// 見つけた継手のノードを foundNode に返す。なければ null。
+        /// </summary>
+        private ChainedItem GetCanConnectChainedItemForPipeNotch(ChainedItem item, List<ContainerNode> nodes, ref ContainerNode foundNode)
+        {
+            foundNode = null;
+            if (item == null || nodes == null)
+            {
+                return null;
+            }
+            for (int i = 1; i < nodes.Count; i++)
+            {
+                ContainerNode node = nodes[i];
+                if (node == null || node.ID == 0)
+                {
+                    continue;
+                }
+                ChainedItem candidate = GetChainedItem(node, nodes[i - 1]);
+                if (candidate != null && item.canConnect(candidate))
+                {
+                    foundNode = node;
+                    GC.KeepAlive(this);
+                    return candidate;
+                }
+            }
+            GC.KeepAlive(this);
+            return null;
+        }
+
+        private ChainedItem GetCanConnectChainedItemForPipeNotch(ChainedItem item, List<ContainerNode> nodes)
+        {
+            ContainerNode foundNode = null;
+            return GetCanConnectChainedItemForPipeNotch(item, nodes, ref foundNode);
+        }
+
         private ChainedItem GetChainedItem(ContainerNode node, ContainerNode routenode)
         {
             return GetChainedItem(node, routenode, null);

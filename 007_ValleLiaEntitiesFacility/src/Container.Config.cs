@@ -574,7 +574,7 @@ namespace ValleLia.Entities.Facility
 					{
                         if (item.PsetVersion >= 2.1)
                         {
-                            int angle = CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
+                            int angle = (int)CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
 
                             containerNode.SetWorkAngle(angle);
                         }
@@ -582,7 +582,7 @@ namespace ValleLia.Entities.Facility
 				}
 				if (item.BECodeT == "C")
 				{
-					int angle = CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
+					int angle = (int)CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
 					containerNode.SetWorkAngle(angle);
 					if (!string.IsNullOrEmpty(faci.Parts.DistanceKey))
 					{
@@ -644,7 +644,7 @@ namespace ValleLia.Entities.Facility
 				// CEQPipeBC_CreateNode can return null for a box item, in which case the
 				// SetWorkAngle call below would fail.
 				containerNode = CEQPipeBC_CreateNode(item);
-				int num = CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
+				int num = (int)CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
 				containerNode.SetWorkAngle(num);
 			}
 			return containerNode;
@@ -736,7 +736,7 @@ namespace ValleLia.Entities.Facility
 				if (item.BECode == "0601" || item.BECode == "1601" || item.BECode == "0602" || item.BECode == "0603"
 					|| item.BECode == "1602" || item.BECode == "1603")
 				{
-					int num = CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
+					int num = (int)CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
 					containerNode.SetWorkAngle(num);
 				}
 

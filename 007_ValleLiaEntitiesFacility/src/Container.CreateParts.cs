@@ -327,6 +327,12 @@ namespace ValleLia.Entities.Facility
         /// direction.
         /// </summary>
         private void CreateParts_Route(uint layerID, ValleLia.Entities.FacilityItems.Size size, [MarshalAs(UnmanagedType.U1)] bool workFlagClear, [MarshalAs(UnmanagedType.U1)] bool ductParameterClear,
+            ref bool inversionRoute)
+        {
+            CreateParts_Route(layerID, size, workFlagClear, ductParameterClear, ref inversionRoute, null, null);
+        }
+
+        private void CreateParts_Route(uint layerID, ValleLia.Entities.FacilityItems.Size size, [MarshalAs(UnmanagedType.U1)] bool workFlagClear, [MarshalAs(UnmanagedType.U1)] bool ductParameterClear,
             ref bool inversionRoute,
             List<uint> questionPartsIDs, List<uint> notFindSizeIDs)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Drawing = ValleLia.Drawing.Entities;
 using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
@@ -204,7 +203,7 @@ namespace ValleLia.Entities.Facility
 												// and then cleared so later cuts do not repeat it.
 												if (gasket != null)
 												{
-													ContainerNode divideNode = GetBetweenNodes(node, newContainerNode);
+													var divideNode = GetBetweenNodes(node, newContainerNode);
 													ReplaceNotchToDivideNode(divideNode, gasket.ID);
 													gasket = null;
 												}
@@ -776,7 +775,7 @@ namespace ValleLia.Entities.Facility
 
 												if (gasket != null)
 												{
-													ContainerNode divideNode2 = GetBetweenNodes(node, divideNode);
+													var divideNode2 = GetBetweenNodes(node, divideNode);
 													ReplaceNotchToDivideNode(divideNode2, gasket.ID);
 												}
 

@@ -10,8 +10,6 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using static ValleLia.Application;
 
-using IDTBL = ValleLia.Databases.DbObjectDataSet.IDTBLDataTable;
-using IDTYPE = ValleLia.Databases.DbObjectDataSet.IDTBLRow.IDType;
 
 namespace ValleLia.Entities.Facility {
     //===========================================================================

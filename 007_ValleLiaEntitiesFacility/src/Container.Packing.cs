@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ValleLia.Databases;
+using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
 
@@ -344,6 +345,78 @@ namespace ValleLia.Entities.Facility
 		public bool SetSize(ValleLia.Databases.DbEntities entities, string propertyName1, string propertyName2, string propertyName3, double size1, double size2, double size3)
 		{
 			return SetSize(entities, propertyName1, propertyName2, propertyName3, size1, size2, size3, true);
+		}
+
+		/// <summary>
+		/// 要素のサイズ（冷媒配管なら液管・ガス管・高圧ガス管など、名前で指定）をまとめて変える。
+		/// extend のときは、分岐・くさび・ジャンクションまで続く同じ系統のルートにも広げる（SetSize_Extend）。
+		/// 名前が空か、サイズが0以下のものは変えない。継手はノードに作り直しの印を付け、部品の作成で追従させる。
+		/// </summary>
+		/// <returns>どれかの要素のサイズを変えたとき true</returns>
+		public bool SetSize(ValleLia.Databases.DbEntities entities, string propertyName1, string propertyName2, string propertyName3, double size1, double size2, double size3, bool extend)
+		{
+			if (entities == null || entities.Count == 0)
+			{
+				return false;
+			}
+			Dictionary<uint, FacilityEntity> fents = new Dictionary<uint, FacilityEntity>();
+			foreach (ValleLia.Databases.DbEntity entity in entities.Values)
+			{
+				FacilityEntity fent = entity as FacilityEntity;
+				if (fent != null && GetNode(fent.ID) != null)
+				{
+					fents[fent.ID] = fent;
+				}
+			}
+			if (fents.Count == 0)
+			{
+				return false;
+			}
+			this.Backup();
+			Dictionary<uint, FacilityEntity> fentsWithJoint = new Dictionary<uint, FacilityEntity>();
+			if (extend)
+			{
+				SetSize_Extend(ref fents, ref fentsWithJoint);
+			}
+			else
+			{
+				foreach (KeyValuePair<uint, FacilityEntity> pair in fents)
+				{
+					fentsWithJoint[pair.Key] = pair.Value;
+				}
+			}
+
+			string[] names = new string[] { propertyName1, propertyName2, propertyName3 };
+			double[] sizes = new double[] { size1, size2, size3 };
+			bool changed = false;
+			foreach (FacilityEntity fent in fents.Values)
+			{
+				for (int i = 0; i < names.Length; i++)
+				{
+					if (string.IsNullOrEmpty(names[i]) || sizes[i] <= 0.0)
+					{
+						continue;
+					}
+					if (fent.SetParameter(names[i], sizes[i].ToString()))
+					{
+						changed = true;
+					}
+				}
+			}
+			foreach (FacilityEntity fent in fentsWithJoint.Values)
+			{
+				ContainerNode node = GetNode(fent.ID);
+				if (node != null)
+				{
+					node.FlagOr = ContainerNode.WorkFlag.RemakeSize;
+				}
+			}
+			if (changed)
+			{
+				CreateParts(0, null);
+			}
+			GC.KeepAlive(this);
+			return changed;
 		}
 		/// <summary>
 		/// Widens the set of entities to resize. From each node it walks outward until it meets a

@@ -26,6 +26,66 @@ namespace ValleLia.Entities.Facility
     [System.Diagnostics.CodeAnalysis.SuppressMessage( "Microsoft.Maintainability", "CA1506" )]
     public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
     {
+        /// <summary>
+        /// 継手の口の側（0 から。接続口の番号は +1: 1 上流、2 下流、3 分岐、4 合流）
+        /// </summary>
+        private struct Side
+        {
+            private readonly int value;
+            private Side( int value ) { this.value = value; }
+            public static readonly Side Upstream = new Side( 0 );
+            public static readonly Side Downstream = new Side( 1 );
+            public static readonly Side Branch = new Side( 2 );
+            public static readonly Side Join = new Side( 3 );
+            public static implicit operator int( Side side ) { return side.value; }
+            public static implicit operator Side( int value ) { return new Side( value ); }
+        }
+
+        /// <summary>
+        /// バスダクトで、ノードの径に戻すサイズのリセットを利用者に確かめる必要があるとき true（そのときは戻さない）
+        /// </summary>
+        public bool RequiredUserConfirmSizeReset { get; set; }
+
+        /// <summary>
+        /// ダクト以外の X 形（四方）の分岐・合流の部品か
+        /// </summary>
+        private bool BranchOrJoinXCompanentOtherthanDuct( ContainerNode node )
+        {
+            if ( node == null || !node.IsShapeX() ) {
+                return false;
+            }
+            FacilityEntity entity = FindFacilityEntity( node );
+            return entity != null && !entity.IsDuct();
+        }
+
+        /// <summary>
+        /// 作り直しで、口のサイズがノードで指定された径から外れたとき、同じ区分（口径名）の口だけノードの径に戻す
+        /// </summary>
+        private void ReplaceShape_RevisePortAndElSizeOnRemake( ContainerNode node, ChainedItems items, ChainedItem jointItem0, FacilityEntity fentity )
+        {
+            if ( node == null || items == null ) {
+                return;
+            }
+            FacilityItems.Size nodeSize = GetSize( node, fentity );
+            if ( nodeSize == null || nodeSize.IsEmpty() ) {
+                return;
+            }
+            foreach ( ChainedItem item in items.Dictionary.Values ) {
+                if ( item.Size == null || item.Size.Category != nodeSize.Category ) {
+                    continue;
+                }
+                // The reference port (jointItem0's number) always follows the node; the others only
+                // when they carry no size of their own.
+                bool reference = jointItem0 != null && item.No == jointItem0.No;
+                if ( reference || item.Size.IsEmpty() ) {
+                    if ( !item.Size.IsEquals( nodeSize, FacilityItems.Size.GetSizeTable( DocumentSettings ) ) ) {
+                        item.Size.Copy( nodeSize );
+                    }
+                }
+            }
+            GC.KeepAlive( this );
+        }
+
         /// <summary>交点部・丸箱分岐用組み込み処理メインの前半</summary>
         /// <param name="subset">フィルタリング済み部品一覧</param>
         /// <param name="node">割り当てしようとしているノード</param>

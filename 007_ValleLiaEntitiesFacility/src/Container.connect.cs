@@ -46,13 +46,13 @@ namespace ValleLia.Entities.Facility {
 						node.SetWorkPath(RutCnt_GetPartsPath(prm2.edgeNode, name));
 						// The hopper length comes from the gap between points[1] and points[2], so
 						// a change to those points changes the fitting length.
-						prv["Length"] = this.RutCnt_GetDefaultHopperLength(info, prm1, points[1], points[2]);
+						prv.set_Double("Length", this.RutCnt_GetDefaultHopperLength(info, prm1, points[1], points[2]));
 						node.WorkDuctParameter = prv;
 					} else if (info.Type == "Type2") {
 						// 内直角接続
 						node = RutCnt_UnionNode(prm1.edgeNode, prm2.edgeNode);
 						node.SetWorkPath(RutCnt_GetPartsPath(prm2.edgeNode, "Ｓ管"));
-						prv["Length"] = RutCnt_GetDefaultScurveLength(info, prm1, points[1], points[2]);
+						prv.set_Double("Length", RutCnt_GetDefaultScurveLength(info, prm1, points[1], points[2]));
 						node.WorkDuctParameter = prv;
 					} else if (info.Type == "Type3") {
 						// 接続可能な起点にノードを移動して接続
@@ -264,13 +264,13 @@ namespace ValleLia.Entities.Facility {
 							name = "円形ホッパー";
 						}
 						node.SetWorkPath(RutCnt_GetPartsPath(prm2.edgeNode, name));
-						prv["Length"] = this.RutCnt_GetDefaultHopperLength(info, prm1, points[1], points[2]);
+						prv.set_Double("Length", this.RutCnt_GetDefaultHopperLength(info, prm1, points[1], points[2]));
 						node.WorkDuctParameter = prv;
 					} else if (info.Type == "Type2") {
 						// 内４５度接続
 						node = RutCnt_UnionNode(prm1.edgeNode, prm2.edgeNode);
 						node.SetWorkPath(RutCnt_GetPartsPath(prm2.edgeNode, "Ｓ管"));
-						prv["Length"] = RutCnt_GetDefaultScurveLength(info, prm1, points[1], points[2]);
+						prv.set_Double("Length", RutCnt_GetDefaultScurveLength(info, prm1, points[1], points[2]));
 						node.WorkDuctParameter = prv;
 					} else if (info.Type == "Type3") {
 						//  内４５度接続
@@ -335,7 +335,7 @@ namespace ValleLia.Entities.Facility {
 							RutCnt_SetBendrackPath(RutCnt_Types.None, info, prm1.edgeNode);
 							// routeNode is rebound to the first entry of the new edge node, so
 							// ElBetweenNode below sees the updated route.
-							prm1.routeNode = prm1.edgeNode[0];
+							prm1.routeNode = prm1.edgeNode.get_Node(0);
 							// When the projection already coincides with points[2], no extra
 							// zero-length node is created.
 							if (pt1.IsNear(points[2])) {
@@ -534,7 +534,7 @@ namespace ValleLia.Entities.Facility {
 
 						node = RutCnt_UnionNode(prm1.edgeNode, prm2.edgeNode);
 						node.SetWorkPath(RutCnt_GetPartsPath(prm2.edgeNode, "Ｓ管"));
-						prv["Length"] = DuctJoint.DefaultScurveLength;
+						prv.set_Double("Length", DuctJoint.DefaultScurveLength);
 						node.WorkDuctParameter = prv;
 					} else if (info.Type == "Type14" || info.Type == "Type16") {
 						// ４５度の場合の連絡ダクト接続
@@ -581,7 +581,7 @@ namespace ValleLia.Entities.Facility {
 
 						node = RutCnt_UnionNode(prm1.edgeNode, prm2.edgeNode);
 						node.SetWorkPath(RutCnt_GetPartsPath(prm2.edgeNode, "Ｓ管"));
-						prv["Length"] = DuctJoint.DefaultScurveLength;
+						prv.set_Double("Length", DuctJoint.DefaultScurveLength);
 						node.WorkDuctParameter = prv;
 
 					} else if (info.Type == "Type17") {

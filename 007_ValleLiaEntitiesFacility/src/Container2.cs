@@ -512,7 +512,7 @@ namespace ValleLia.Entities.Facility
                 Backup();
                 // The start element is deleted and its node is reused as a straight "C" socket
                 // joint using the socket part folder.
-                DeleteEntity(node, bStepRemake: true);
+                DeleteEntity(node, true);
                 SetMovement(node, "Node");
                 // On the parent side the movement is cleared before being set to "C".
                 if (routeNode.IsParentSide(node))

@@ -527,6 +527,12 @@ namespace ValleLia.Entities.Facility
         /// <param name="node"></param>
         /// <param name="nextnode"></param>
         /// <param name="loop"></param>
+        private void MoveContactPositionToNextNode(ContainerNode node, ContainerNode nextnode)
+        {
+            // One step only: the contact of nextnode is moved, the nodes beyond it are not followed.
+            MoveContactPositionToNextNode(node, nextnode, false);
+        }
+
         private void MoveContactPositionToNextNode(ContainerNode node, ContainerNode nextnode, bool loop)
         {
             if (node != null && nextnode != null)

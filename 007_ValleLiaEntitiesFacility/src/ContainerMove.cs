@@ -27,10 +27,10 @@ namespace ValleLia.Entities.Facility
                         // 移動時に分断しないようにバウンダリを追加する
                         for (int index = 0; index < selectionNodes.BoundaryCount; index++)
                         {
-                            if (sentries.ContainsSelection(selectionNodes.GetBoundary(index)) && !sentries.ContainsBoundary(selectionNodes.GetBoundary(index)))
+                            if (sentries.ContainsSelection(selectionNodes.get_Boundary(index)) && !sentries.ContainsBoundary(selectionNodes.get_Boundary(index)))
                             {
-                                sentries.AddBoundary(selectionNodes.GetBoundary(index));
-                                sentries.AddDrop(selectionNodes.GetBoundary(index), selectionNodes[selectionNodes.GetBoundary(index)]);
+                                sentries.AddBoundary(selectionNodes.get_Boundary(index));
+                                sentries.AddDrop(selectionNodes.get_Boundary(index), selectionNodes[selectionNodes.get_Boundary(index)]);
                             }
                         }
                     }
@@ -632,7 +632,7 @@ namespace ValleLia.Entities.Facility
                                             // The node between is moved back by the same vector
                                             // that moved the modules, so it keeps its place while
                                             // the modules shift.
-                                            node9.Movement.OrignPoint += (-vector);
+                                            node9.Movement.Move(-vector);
 
                                             ContainerNode node12 = this.SeparateNode(node9, node11, false, false);
                                             addNodes.Add(node12);
@@ -831,6 +831,102 @@ namespace ValleLia.Entities.Facility
         {
             bool flag = false;
             return this.SeparateNodes(false, ref flag);
+        }
+
+        /// <summary>
+        /// くさびノードは分離しない（くさびはルートに付いたまま、くさびの処理で扱う）。
+        /// </summary>
+        private bool SeparateNodes_WedgeNode(ContainerNode node)
+        {
+            return node != null && node.IsWedgeNode();
+        }
+
+        /// <summary>
+        /// 部品を変えられない機器などのノード（接続口のある要素）で、ルートから離れた接続口を分離する。
+        /// </summary>
+        private bool SeparateNodes_JunctionNode(ContainerNode node, ContainerNodeCollection addNodes, ContainerNodeCollection delNodes, bool isCheckOnly)
+        {
+            FacilityEntity fEntity = SeparateNodes_GetFixedEntity(node);
+            if (fEntity == null)
+            {
+                return false;
+            }
+            return SeparateNodes_Separate(node, fEntity, false, addNodes, delNodes, isCheckOnly);
+        }
+
+        /// <summary>
+        /// 延長する接続口（ChainedItem.IsExtend）を持つ要素のノードで、その接続口を分離する。
+        /// </summary>
+        private bool SeparateNodes_ExtendSopt(ContainerNode node, ContainerNodeCollection addNodes, ContainerNodeCollection delNodes, bool isCheckOnly)
+        {
+            FacilityEntity fEntity = SeparateNodes_GetFixedEntity(node);
+            if (fEntity == null)
+            {
+                return false;
+            }
+            return SeparateNodes_Separate(node, fEntity, true, addNodes, delNodes, isCheckOnly);
+        }
+
+        /// <summary>
+        /// 分離の対象になる要素: 部品を変えられないノードの要素で、接続口があり、機器内部品でないもの
+        /// </summary>
+        private FacilityEntity SeparateNodes_GetFixedEntity(ContainerNode node)
+        {
+            if (node == null || node.ID == 0 || node.Movement.IsRoute() || node.Movement.CanChangeParts())
+            {
+                return null;
+            }
+            FacilityEntity fEntity = this.FindFacilityEntity(node);
+            if (fEntity == null || fEntity.ChainedItems == null || fEntity.ChainedItems.Count == 0 || fEntity.IsInpreMachine())
+            {
+                return null;
+            }
+            return fEntity;
+        }
+
+        /// <summary>
+        /// 主ノードの要素が、接続口のすべてでノードにつながっているか
+        /// </summary>
+        private bool IsChainedMain(uint id)
+        {
+            ContainerNode node = GetNode(id);
+            FacilityEntity fEntity = this.FindFacilityEntity(id);
+            if (node == null || fEntity == null || fEntity.ChainedItems == null)
+            {
+                return false;
+            }
+            bool result = fEntity.ChainedItems.Count == node.ParentNodeCount + node.BranchNodeCount;
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
+        /// 分離でできたノードに付くルートのうち、向きが反転した（折り返した）ものを削除の対象にする。
+        /// </summary>
+        /// <returns>折り返したルートがあり、ノードごと削除の対象にしたとき true</returns>
+        private bool DeleteTurnBackRoutes(ContainerNode node, ContainerNodeCollection delNodes)
+        {
+            if (node == null || delNodes == null)
+            {
+                return false;
+            }
+            bool deleted = false;
+            int count = node.ParentNodeCount + node.BranchNodeCount;
+            for (int i = 0; i < count; i++)
+            {
+                ContainerNode route = node.GetRouteNode(i);
+                if (route != null && route.Movement.IsInversion())
+                {
+                    delNodes.Add(route);
+                    deleted = true;
+                }
+            }
+            if (deleted)
+            {
+                delNodes.Add(node);
+            }
+            GC.KeepAlive(this);
+            return deleted;
         }
 
         private bool SeparateNodes_Separate(ContainerNode node, FacilityEntity fEntity, bool extendSeparate, ContainerNodeCollection addNodes, ContainerNodeCollection delNodes, bool isCheckOnly)

@@ -87,7 +87,7 @@ namespace ValleLia.Entities.Facility
           // and the parent together. A node with no parent is visited only through its branches.
           for (int i = 0; i < node.BranchNodeCount + ((node.parent != null) ? 1 : 0); i++)
           {
-            ContainerNode child = node.Node[i];
+            ContainerNode child = node.Node(i);
             if (child != null)
             {
               // The key is added when the node is pushed, not when it is popped. This way a node
@@ -179,7 +179,7 @@ namespace ValleLia.Entities.Facility
 
           for (int i = 0; i < node.BranchNodeCount + ((node.parent != null) ? 1 : 0); i++)
           {
-            ContainerNode child = node.Node[i];
+            ContainerNode child = node.Node(i);
             if (child != null)
             {
               // Contains on the collection is checked once per neighbour. If it is a linear
@@ -937,11 +937,11 @@ namespace ValleLia.Entities.Facility
 
       for (int i = 0; i < this.BranchNodeCount + ((this.parent != null) ? 1 : 0); i++)
       {
-        ContainerNode n = this.Node[i];
+        ContainerNode n = this.Node(i);
         // Only neighbours linked by branches in both directions are counted.
         if (n != null && this.IsBranch(n) && n.IsBranch(this))
         {
-          li.Add(this.GetPortNo(this.Node[i]));
+          li.Add(this.GetPortNo(this.Node(i)));
         }
       }
 

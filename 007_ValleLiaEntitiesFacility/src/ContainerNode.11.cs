@@ -29,7 +29,15 @@ namespace ValleLia.Entities.Facility
             Spot3Points = 0x1000,
             RemakeReallocate = 0x2000,
             NewEntity = 0x8000,
-            Full = 0xFFFF
+            Full = 0xFFFF,
+            // Every work bit but NewEntity: the IsXxx checks mask with it.
+            Offing = Full & ~NewEntity,
+            // Names the other files use for the bits above.
+            On = Remake,
+            RemakeFlag = Remake,
+            RemakeJoint = Remake,
+            FlagOr = RemakeSize,
+            InitAll = RemakeUnconditional
         }
         
         [return: MarshalAs(UnmanagedType.U1)]

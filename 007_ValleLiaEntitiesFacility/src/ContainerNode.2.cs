@@ -401,6 +401,12 @@ namespace ValleLia.Entities.Facility
         /// against their shape type. Every other node accepts any port number.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsMatchPortNoForShapeType(int portNo)
+        {
+            return IsMatchPortNoForShapeType((short)portNo);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
         public bool IsMatchPortNoForShapeType(short portNo)
         {
             if (!movement.CanTurn() && id != 0 && !movement.IsRoute())

@@ -761,6 +761,120 @@ namespace ValleLia.Entities.Facility
         }
 
 
+        /// <summary>
+        /// GetBetweenNodesWithBox の探索の一歩: before から来た node を経路に足し、endNode まで
+        /// 深さ優先で進む。results は始点からの経路で、変えずに返す（見つけた経路は新しいリスト）。
+        /// length はこの経路の長さ（ルートは線の長さ、他は原点までの距離）を足していき、
+        /// minimumLength（それまでの最短）を超えた枝は打ち切る。exists は通ったIDで、始点の隣どうしで共有する。
+        /// </summary>
+        private List<ContainerNode> GetBetweenNodesWithBox(Database database, ContainerNode node,
+            ContainerNode before, ContainerNode endNode, ref Point beforePoint, List<uint> precedenceIDs,
+            List<ContainerNode> results, Dictionary<uint, bool> exists, double minimumLength, ref double length)
+        {
+            if (node == null || results.Contains(node))
+            {
+                return null;
+            }
+            if (node.id != 0)
+            {
+                if (exists.ContainsKey(node.id))
+                {
+                    return null;
+                }
+                exists[node.id] = true;
+            }
+
+            Point exitPoint;
+            if (node.IsRoute())
+            {
+                Line line = node.movement.GetLine();
+                bool fromStart = before == null || node.GetPortNo(before) == 1;
+                Point entry = fromStart ? line.S : line.E;
+                exitPoint = fromStart ? line.E : line.S;
+                length += beforePoint.Distance(entry) + line.Length();
+            }
+            else
+            {
+                exitPoint = node.movement.OrignPoint;
+                length += beforePoint.Distance(exitPoint);
+            }
+            if (minimumLength > 0.0 && length > minimumLength && !Calc.IsNearValue(length, minimumLength))
+            {
+                return null;
+            }
+
+            List<ContainerNode> path = new List<ContainerNode>(results);
+            path.Add(node);
+
+            List<ContainerNode> nexts = new List<ContainerNode>();
+            int count = node.BranchNodeCount + ((node.parent == null) ? 0 : 1);
+            for (int i = 0; i < count; i++)
+            {
+                ContainerNode next = node.GetNode(i);
+                if (next == null || object.ReferenceEquals(next, before))
+                {
+                    continue;
+                }
+                bool preferred = precedenceIDs != null &&
+                    ((next.id != 0 && precedenceIDs.Contains(next.id)) ||
+                     (next.GetMainNode() != null && next.GetMainNode().id != 0 && precedenceIDs.Contains(next.GetMainNode().id)));
+                if (preferred)
+                {
+                    nexts.Insert(0, next);
+                }
+                else
+                {
+                    nexts.Add(next);
+                }
+            }
+
+            List<ContainerNode> best = null;
+            double bestLength = minimumLength;
+            foreach (ContainerNode next in nexts)
+            {
+                if (object.ReferenceEquals(next, endNode))
+                {
+                    List<ContainerNode> found = new List<ContainerNode>(path);
+                    found.Add(endNode);
+                    length += exitPoint.Distance(endNode.movement.OrignPoint);
+                    return found;
+                }
+                // As at the start: a junction is passable only as a Chamber with DivideSimulation off.
+                if (next.movement.IsJunction())
+                {
+                    Chamber chamber = (database != null) ? database.FindEntity(next.id) as Chamber : null;
+                    if (chamber == null || chamber.DivideSimulation)
+                    {
+                        continue;
+                    }
+                }
+                double nextLength = length;
+                Point nextPoint = exitPoint;
+                List<ContainerNode> nodes = GetBetweenNodesWithBox(database, next, node, endNode, ref nextPoint,
+                    precedenceIDs, path, exists, bestLength, ref nextLength);
+                if (nodes != null)
+                {
+                    if (precedenceIDs != null)
+                    {
+                        length = nextLength;
+                        return nodes;
+                    }
+                    if (best == null || nextLength < bestLength ||
+                        (Calc.IsNearValue(nextLength, bestLength) && nodes.Count < best.Count))
+                    {
+                        best = nodes;
+                        bestLength = nextLength;
+                    }
+                }
+            }
+            if (best != null)
+            {
+                length = bestLength;
+            }
+            GC.KeepAlive(this);
+            return best;
+        }
+
         public List<ContainerNode> GetBetweenNodesWithBox(Database database, ContainerNode endNode)
         {
             return (GetBetweenNodesWithBox(database, endNode, null));

@@ -204,6 +204,70 @@ namespace ValleLia.Entities.Facility
         public ContainerNode Branch(int no) { return get_Branch(no); }
         public ContainerNode GetNode(int no) { return get_Node(no); }
         public ContainerNode Node(int no) { return get_Node(no); }
+        public ContainerNode GetBranchNode(int no) { return get_Branch(no); }
+
+        /// <summary>形状タイプ "E"（Movement.ShapeType の値）</summary>
+        public const string SHAPE_E = "E";
+        public UInt32 GetSingleID(int no) { return get_SingleID(no); }
+        public UInt32 SingleID(int no) { return get_SingleID(no); }
+
+        /// <summary>
+        /// 親と先端以外のノードの数（get_Node の添字の範囲）
+        /// </summary>
+        public int CountParentBranch
+        {
+            get { return this.ParentNodeCount + this.BranchNodeCount; }
+        }
+
+        /// <summary>
+        /// 同じノードかどうか
+        /// </summary>
+        public bool IsSame(ContainerNode node)
+        {
+            return object.ReferenceEquals(this, node);
+        }
+
+        /// <summary>
+        /// デバッグ出力用のノードの情報
+        /// </summary>
+        public string InternalInfo
+        {
+            get
+            {
+                var parentID = this.parent != null ? this.parent.ID.ToString() : "-";
+                return "[ID:" + this.ID + " Parent:" + parentID + " Branch:" + this.BranchNodeCount + " Flag:" + this.Wflag + "]";
+            }
+        }
+
+        /// <summary>
+        /// このノードのフラグ（NewEntity を除く）を周りのノードにも立て、立てたノードを返す
+        /// </summary>
+        /// <param name="exceptThis">true ならこのノード自身は返すコレクションに入れない</param>
+        public ContainerNodeCollection FlagsOrSelection(bool exceptThis)
+        {
+            var nodes = new List<ContainerNode>();
+            this.SetRemakeFlag_AroundNode(this.Wflag & ~WorkFlag.NewEntity, ref nodes);
+            if (exceptThis)
+            {
+                nodes.Remove(this);
+            }
+            return new ContainerNodeCollection(nodes);
+        }
+
+        /// <summary>
+        /// 反転の判定結果（Container.IsReversDirection の値）
+        /// </summary>
+        public enum ReverseType
+        {
+            /// <summary>反転しない</summary>
+            None = 0,
+            /// <summary>手継ぎの向きで反転</summary>
+            Reverse = 1,
+            /// <summary>端のサイズの違いで反転</summary>
+            SizeReverse = 2,
+            /// <summary>形状データの向きで決まる（強制）</summary>
+            ShapeDataType = 3,
+        }
 
         /// <summary>
         /// 先端以外の指定位置のノードを得る

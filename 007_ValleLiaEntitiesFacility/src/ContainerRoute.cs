@@ -818,6 +818,7 @@ namespace ValleLia.Entities.Facility
 
 						node.SetWorkPath(RutCnt_GetPartsPath(node, "自在継ぎ金具"));
 						break;
+					case RutCnt_Types.S:
 					case RutCnt_Types.Horizontal:
 
 						node.SetWorkPath(RutCnt_GetPartsPath(node, "ベンドラック"));

@@ -873,7 +873,7 @@ namespace ValleLia.Entities.Facility
                         if (purpose.PurposeType == findPurpose.PurposeType)
                         {
                             // データとして存在している用途のビーブリッジコードとCEQ当たり判定が同じだったら
-                            if (findPurpose.get_BeBridgeCode(file.Version) == purpose[file.Version])
+                            if (findPurpose[file.Version] == purpose[file.Version])
                             {
                                 // 線ケーブルの場合は部材の指定も合わせる
                                 if (purpose.IsElectric())
@@ -1035,7 +1035,7 @@ namespace ValleLia.Entities.Facility
                 if (userParts != null)
                 {
                     // ルートノードを取得し
-                    IContainerEntity container = userParts.GetContainer();
+                    var container = userParts.GetContainer();
                     if (container == null)
                     {
                         GC.KeepAlive(this);

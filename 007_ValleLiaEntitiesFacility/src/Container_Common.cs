@@ -368,7 +368,7 @@ namespace ValleLia.Entities.Facility
 				bool reversF = true;
 				for (int p = 0; p < elbow1.CountParentBranch; ++p)
 				{
-					ContainerNode p1 = elbow1[p];
+					ContainerNode p1 = elbow1.get_Node(p);
 					if (p1 != null)
 					{
 						shapeS = p1.GetNodes_StraightNodeWithBranchingNodeOfOtherNodeSide(elbow1);
@@ -409,7 +409,7 @@ namespace ValleLia.Entities.Facility
 						ChainedItem c5 = null;
 						for (int p = 0; c3 == null && p < elbow1.CountParentBranch; ++p)
 						{
-							list3 = elbow1[p].GetNodesToRouteNodeOfOtherNodeSide(elbow1);
+							list3 = elbow1.get_Node(p).GetNodesToRouteNodeOfOtherNodeSide(elbow1);
 							if (list3 != null && list3.Count > 1 && !shapeS.Contains(list3[1]))
 							{
 								c3 = GetChainedItem(elbow1, list3[1]);
@@ -417,7 +417,7 @@ namespace ValleLia.Entities.Facility
 						}
 						for (int p = 0; c5 == null && p < elbow2.CountParentBranch; ++p)
 						{
-							list5 = elbow2[p].GetNodesToRouteNodeOfOtherNodeSide(elbow2);
+							list5 = elbow2.get_Node(p).GetNodesToRouteNodeOfOtherNodeSide(elbow2);
 							if (list5 != null && list5.Count > 1 && !shapeS.Contains(list5[1]))
 							{
 								c5 = GetChainedItem(elbow2, list5[1]);
@@ -568,7 +568,7 @@ namespace ValleLia.Entities.Facility
 				List<ContainerNode> shapeS = null;
 				for (int p = 0; p < spiralElbow1.CountParentBranch; ++p)
 				{
-					ContainerNode p1 = spiralElbow1[p];
+					ContainerNode p1 = spiralElbow1.get_Node(p);
 					if (p1 != null)
 					{
 						List<ContainerNode> list0 = p1.GetNodes_StraightNodeWithBranchingNodeOfOtherNodeSide(spiralElbow1);
@@ -606,7 +606,7 @@ namespace ValleLia.Entities.Facility
 				ChainedItem c2 = null;
 				for (int p = 0; p < spiralElbow1.CountParentBranch; ++p)
 				{
-					ContainerNode p1 = spiralElbow1[p];
+					ContainerNode p1 = spiralElbow1.get_Node(p);
 					if (p1 != null)
 					{
 						List<ContainerNode> nodes = p1.GetNodesToRouteNodeOfOtherNodeSide(spiralElbow1);
@@ -629,7 +629,7 @@ namespace ValleLia.Entities.Facility
 
 				for (int p = 0; p < spiralElbow2.CountParentBranch; ++p)
 				{
-					ContainerNode p1 = spiralElbow2[p];
+					ContainerNode p1 = spiralElbow2.get_Node(p);
 					if (p1 != null)
 					{
 						List<ContainerNode> nodes = p1.GetNodesToRouteNodeOfOtherNodeSide(spiralElbow2);

@@ -7,7 +7,6 @@ using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using System.Runtime.InteropServices;
 using static ValleLia.Application;
-using ValleLia.Application.PropertyManager;
 
 namespace ValleLia.Entities.Facility
 {

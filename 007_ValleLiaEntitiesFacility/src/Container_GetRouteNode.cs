@@ -9,7 +9,6 @@ using Point = ValleLia.Math.Point;
 using System.Runtime.InteropServices;
 using static ValleLia.Application;
 using ValleLia.Drawing;
-using ValleLia.Application.PropertyManager;
 
 namespace ValleLia.Entities.Facility
 {

@@ -161,7 +161,7 @@ namespace ValleLia.Entities.Facility
                     fc = FindFacilityEntity(reverseNode);
                     if (fc != null)
                     {
-                        ContainerNode.ReverseType type = IsReversDirection(reverseNode);
+                        ContainerNode.ReverseType type = (ContainerNode.ReverseType)IsReversDirection(reverseNode);
                         if (type != ContainerNode.ReverseType.ShapeDataType)
                         {
                             // For entities that are not of the shape-data reverse type, the

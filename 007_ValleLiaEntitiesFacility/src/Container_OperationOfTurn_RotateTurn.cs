@@ -428,7 +428,7 @@ namespace ValleLia.Entities.Facility
                                                     {
                                                         // A busduct whose route ends in shape E is always
                                                         // given the 45-degree setback treatment.
-                                                        if (turnNode[1] is BusductNode && routeNode?.Movement.ShapeType == ContainerNode.SHAPE_E)
+                                                        if ((FindFacilityEntity(turnNode[1])?.IsElBusduct() ?? false) && routeNode?.Movement.ShapeType == ContainerNode.SHAPE_E)
                                                         {
                                                             isNearRouteType = false;
                                                         }

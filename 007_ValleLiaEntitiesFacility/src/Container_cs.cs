@@ -530,7 +530,7 @@ namespace ValleLia.Entities.Facility
               }
               else
               {
-                ShortCollection branches = node.PortNo.Branches;
+                var branches = node.PortNo.Branches;
                 short num2 = chainNo;
                 branches.Add(num2);
                 if (chainNo > 0 && node.Movement.CanChangeParts() && this.FindFacilityEntity(node) != null)
@@ -658,7 +658,7 @@ namespace ValleLia.Entities.Facility
               }
               else
               {
-                ShortCollection branches = node.PortNo.Branches;
+                var branches = node.PortNo.Branches;
                 short num2 = chainNo;
                 branches.Add(num2);
                 if (chainNo > 0 && node.Movement.CanChangeParts() && this.FindFacilityEntity(node) != null)

@@ -1142,7 +1142,7 @@ namespace ValleLia.Entities.Facility
             this.items.Add(chain2);//2つ目の点
         }
 
-        public override void CorrectionChainedItem()
+        public virtual void CorrectionChainedItem()
         {
         }
 
@@ -2046,7 +2046,7 @@ namespace ValleLia.Entities.Facility
 
                 //描画
                 text.TypeOfText = ValleLia.Primitives.Text.DrawingType.XY;
-                text.Decoration = ValleLia.Primitives.Text.DecorationType.Normal;
+                text.Decoration = ValleLia.Primitives.Text.DecorationType.None;
                 var setting = default(ValleLia.Drawing.Text.Setting);
                 setting.FamilyName = "ＭＳ ゴシック";
                 setting.Fitting = (ValleLia.Drawing.Text.Alignment)0;
@@ -3601,7 +3601,7 @@ namespace ValleLia.Entities.Facility
             }
             else if (nameWithoutUnit == "差込み代①")
             {
-                this.SetPropertyValue(nameWithoutUnit, value, "mm", PartsDataTypes.Double);
+                this.SetPropertyValue(nameWithoutUnit, value, "mm", PartsDataTypes.ReadWrite);
                 var chain = this.GetChainedItem(1);
                 if (chain != null)
                 {
@@ -3613,7 +3613,7 @@ namespace ValleLia.Entities.Facility
             }
             else if (nameWithoutUnit == "差込み代②")
             {
-                this.SetPropertyValue(nameWithoutUnit, value, "mm", PartsDataTypes.Double);
+                this.SetPropertyValue(nameWithoutUnit, value, "mm", PartsDataTypes.ReadWrite);
                 var chain = this.GetChainedItem(2);
                 if (chain != null)
                 {
@@ -4776,7 +4776,7 @@ namespace ValleLia.Entities.Facility
                         text.Normal = this.get_ChainedItem(2).Normal;
                         text.Vector = this.get_ChainedItem(2).Vector;
                         text.TypeOfText = ValleLia.Primitives.Text.DrawingType.XY;
-                        text.Decoration = ValleLia.Primitives.Text.DecorationType.Normal;
+                        text.Decoration = ValleLia.Primitives.Text.DecorationType.None;
                         var setting = default(ValleLia.Drawing.Text.Setting);
                         setting.FamilyName = "ＭＳ ゴシック";
                         setting.Fitting = (ValleLia.Drawing.Text.Alignment)4;
@@ -4911,7 +4911,7 @@ namespace ValleLia.Entities.Facility
                 }
 
                 text.TypeOfText = ValleLia.Primitives.Text.DrawingType.XY;
-                text.Decoration = ValleLia.Primitives.Text.DecorationType.Normal;
+                text.Decoration = ValleLia.Primitives.Text.DecorationType.None;
                 var st = default(ValleLia.Drawing.Text.Setting);
                 st.FamilyName = "ＭＳ ゴシック";
                 st.Fitting = (ValleLia.Drawing.Text.Alignment)4;

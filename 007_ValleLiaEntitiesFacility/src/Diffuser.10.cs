@@ -201,12 +201,12 @@ namespace ValleLia.Entities.Facility {
 				}
 			} else if(this.IsHood()) {	//レンジフード
 				//2024/10/02
-				Chamber chamber = this.GetConnectableBox();
+				var chamber = this.GetConnectableBox();
 				// Two boxes are used. The first gives the face centres for the occupancy test; the
 				// second, from the drawing surface, gives the grip position in single-line
 				// drawing. Both are filled with the same face index i, so the two arrays stay
 				// paired.
-				Chamber chamber2 = this.GetConnectableBox(drawingSurface);
+				var chamber2 = this.GetConnectableBox(drawingSurface);
 				//2024/06/30 テーパー対応
 				//2024/10/10
 				if(HoodTaper) {
@@ -272,7 +272,7 @@ namespace ValleLia.Entities.Facility {
 			}
 			//2022/05/01
 			if(IsEnabledHaveBox()) {
-				Chamber chamber = this.GetConnectableBox();
+				var chamber = this.GetConnectableBox();
 				// Faces 2 to 5 are the four side faces of the box; their centres are where new
 				// ducts can start.
 				for(int i = 2; i < 6; i ++) {

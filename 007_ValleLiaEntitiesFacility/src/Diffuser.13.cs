@@ -6,7 +6,6 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Entities;
-using ValleLia.Application.Processes.Commands;
 using static ValleLia.Application;
 using ValleLia.Shading;
 using ValleLia.Forms;

@@ -653,5 +653,14 @@ namespace ValleLia.Entities.Facility
 
             return primitives;
         }
+        /// <summary>
+        /// Whether the surface is a plan drawing as a whole (the plan or floor plan), where the
+        /// outlet is drawn from above whatever way its own alignment turns it.
+        /// </summary>
+        private bool IsGrobalSection(IDrawingSurface drawingSurface)
+        {
+            return drawingSurface != null &&
+                (drawingSurface.Type == DrawingSurfaceType.Plan || drawingSurface.Type == DrawingSurfaceType.FloorPlan);
+        }
     }
 }

@@ -531,8 +531,8 @@ bool              insulation          = true;
 
          // These two lookups are made but their values are not used; width and height are derived
          // from the outlet size below.
-         Application.SpotPartsComboBoxValue[key + "BoxWidth"];
-         Application.SpotPartsComboBoxValue[key + "BoxHeight"];
+         _ = Application.SpotPartsComboBoxValue[key + "BoxWidth"];
+         _ = Application.SpotPartsComboBoxValue[key + "BoxHeight"];
 
   double boxDepth     = Application.SpotPartsComboBoxValue[key + "BoxDepth"     ].Default;
   insulationThickness = Application.SpotPartsComboBoxValue[key + "BoxInsulation"].Default;
@@ -704,7 +704,7 @@ public static SettingsProvider
 
  );
                                double dBoxInsulation =
-Application.SpotPartsComboBoxValue.          get_Item(key + "BoxInsulation").Default;
+Application.SpotPartsComboBoxValue[key + "BoxInsulation"].Default;
                                           var settingsp= new SettingsProvider();
  double      insulationThickness;
              if (Application.Parameters.GetBoolean(parametersKey + "Insulation", false))

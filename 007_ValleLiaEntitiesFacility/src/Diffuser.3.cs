@@ -204,7 +204,7 @@ namespace ValleLia.Entities.Facility
         }
 
         // 経路での流れの方向
-        public override ChainedItem.FlowDirection this[int portNo]
+        public virtual ChainedItem.FlowDirection this[int portNo]
         {
             get
             {

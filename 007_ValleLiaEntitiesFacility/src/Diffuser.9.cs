@@ -218,10 +218,10 @@ namespace ValleLia.Entities.Facility
 						Rectangle endPlane = hoodBox.GetPlane(lineIndex);
 						// On each side plane, the middles of edges 1 and 3 span the horizontal
 						// centre line. In the next loop, edges 0 and 2 give the vertical one.
-						Line endEdge = endPlane.GetEdgeLine(3);
+						Line endEdge = endPlane.get_EdgeLine(3);
 						Point end = endEdge.Middle;
 						Rectangle startPlane = hoodBox.GetPlane(lineIndex);
-						Line startEdge = startPlane.GetEdgeLine(1);
+						Line startEdge = startPlane.get_EdgeLine(1);
 						Point start = startEdge.Middle;
 						Line centerLine = new Line(start, end);
 						searchPoints.AddOnLine(centerLineNames[lineIndex - 2], centerLine, drawingSurface);
@@ -239,10 +239,10 @@ namespace ValleLia.Entities.Facility
 					do
 					{
 						Rectangle endPlane = hoodBox.GetPlane(verticalIndex);
-						Line endEdge = endPlane.GetEdgeLine(2);
+						Line endEdge = endPlane.get_EdgeLine(2);
 						Point end = endEdge.Middle;
 						Rectangle startPlane = hoodBox.GetPlane(verticalIndex);
-						Line startEdge = startPlane.GetEdgeLine(0);
+						Line startEdge = startPlane.get_EdgeLine(0);
 						Point start = startEdge.Middle;
 						Line verticalLine = new Line(start, end);
 						searchPoints.AddOnLine(verticalLineNames[verticalIndex - 2], verticalLine, drawingSurface);
@@ -257,7 +257,7 @@ namespace ValleLia.Entities.Facility
 					double chamberLength = StringConvert.ToDouble(base.GetPropertyValue("\u30c1\u30e3\u30f3\u30d0\u30fc\u9577\u3055"));
 					// The floor slopes at 15 degrees across the chamber width. For example, width
 					// 200 gives a rise of about 0.268 × 200 ≈ 53.6.
-					double slopeHeight = Math.Tan(Angle.ToRadian(15.0)) * chamberWidth;
+					double slopeHeight = System.Math.Tan(Angle.ToRadian(15.0)) * chamberWidth;
 					Rectangle barRectangle = default(Rectangle);
 					barRectangle.Height = chamberLength;
 					// The bar face covers only the height above the slope, so chamberHeight should

@@ -25,6 +25,26 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// The data slots of a dodge beam, in the order of GetDefaultData: L, S, the drop of the
+        /// under-beam part (Z1), curvature, curvature at maximum, W3 and H3 of the part under the
+        /// beam (the through hole), S1 and S2 at the ends, and A1 and A2, the slopes.
+        /// </summary>
+        public static class Index
+        {
+            public const int Length = 0;
+            public const int Height = 1;
+            public const int Difference = 2;
+            public const int Curvature = 3;
+            public const int CurvatureMax = 4;
+            public const int PassWidth = 5;
+            public const int PassHeight = 6;
+            public const int StartStraight = 9;
+            public const int EndStraight = 10;
+            public const int StartCurveLength = 12;
+            public const int EndCurveLength = 13;
+        }
+
+        /// <summary>
         /// Maps the CEQ shape values onto this part's parameters, for the two shown BE codes only;
         /// any other code returns false and changes nothing. The slope lengths are derived as A1 =
         /// LA - NA and A2 = L - LA - NC - NB, and negative results are clamped to 0. Example: L
@@ -307,6 +327,77 @@ namespace ValleLia.Entities.Facility
 
                 GC.KeepAlive(this);
                 return curveLength;
+            }
+        }
+
+        /// <summary>
+        /// The centre line from end 1 to end 2: S1 straight from end 1, the slope A1 down to the
+        /// part under the beam, that part (what L leaves after S1, A1, A2 and S2), the slope A2 up
+        /// and S2 straight into end 2. The part under the beam lies lower than end 1 by slot 2,
+        /// measured between the centre lines against the end-1 normal. A zero S1 or S2 adds no point.
+        /// </summary>
+        public PointArray GetCenterLinesPoints()
+        {
+            var points = new PointArray();
+            ChainedItem start = items[1];
+            ChainedItem end = items[2];
+            if (start == null || end == null)
+            {
+                return points;
+            }
+
+            var direction = -start.Vector;
+            var normal = start.Normal;
+            var length = (double)get_Data(0);
+            var straightLength1 = data.Count > 9 ? (double)data[9] : 0.0;
+            var straightLength2 = data.Count > 10 ? (double)data[10] : 0.0;
+            var curveLength1 = CurveLength1;
+            var underLength = length - straightLength1 - straightLength2 - curveLength1 - CurveLength2;
+            if (underLength < 0.0)
+            {
+                underLength = 0.0;
+            }
+
+            var underStart = start.Point + direction * (straightLength1 + curveLength1) - normal * (double)get_Data(2);
+            var underEnd = underStart + direction * underLength;
+
+            points.Add(start.Point);
+            if (straightLength1 > 0.0)
+            {
+                points.Add(start.Point + direction * straightLength1);
+            }
+
+            points.Add(underStart);
+            points.Add(underEnd);
+            if (straightLength2 > 0.0)
+            {
+                points.Add(end.Point - direction * straightLength2);
+            }
+
+            points.Add(end.Point);
+            GC.KeepAlive(this);
+            return points;
+        }
+
+        /// <summary>
+        /// The middle of the bottom of the part under the beam: half way along it on the centre
+        /// line, lowered by half of H3.
+        /// </summary>
+        public Point UnderBeamCenter
+        {
+            get
+            {
+                var points = GetCenterLinesPoints();
+                int index = (data.Count > 9 && (double)data[9] > 0.0) ? 2 : 1;
+                if (points.Count < index + 2)
+                {
+                    return BasePoint;
+                }
+
+                var center = (points[index] + points[index + 1]) * 0.5;
+                var result = center - items[1].Normal * (H3 * 0.5);
+                GC.KeepAlive(this);
+                return result;
             }
         }
 
@@ -1930,6 +2021,66 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// A measure between two named points changes what it runs along by the change of the
+        /// measured distance: along the duct the length L, against the end-1 normal the drop of
+        /// the part under the beam. Other directions, or the same point twice, change nothing.
+        /// </summary>
+        public virtual bool MeasureMove(MeasureArg arg)
+        {
+            if (arg.BasePointName == arg.MovePointName || items[1] == null)
+            {
+                return false;
+            }
+
+            string value = null;
+            if (!GetParameter(arg.BasePointName, ref value))
+            {
+                return false;
+            }
+
+            var basePoint = Point.Parse(value);
+            if (!GetParameter(arg.MovePointName, ref value))
+            {
+                return false;
+            }
+
+            var movePoint = Point.Parse(value);
+            var distance = System.Math.Abs((movePoint - basePoint).ComponentsOfVector(arg.Vector));
+            var change = distance * arg.AfterRate - distance;
+            if (Calc.IsNearZero(change))
+            {
+                return false;
+            }
+
+            switch (arg.GetAxisType(items[1].Normal, -items[1].Vector))
+            {
+                case MeasureArg.AxisTypes.AXIS_X:
+                    var length = (double)get_Data(0) + change;
+                    if (length < GetMinimumLength())
+                    {
+                        return false;
+                    }
+
+                    set_Data(0, length);
+                    break;
+                case MeasureArg.AxisTypes.AXIS_Z:
+                    set_Data(2, (double)get_Data(2) + change);
+                    break;
+                default:
+                    return false;
+            }
+
+            var container = FindEntity(ContainerID) as Container;
+            if (container != null)
+            {
+                container.ReplaceContainer(ID, ContainerNode.WorkFlag.Remake);
+            }
+
+            GC.KeepAlive(this);
+            return true;
+        }
+
+        /// <summary>
         /// For the straight grips, arg.Value is a change to be added to the total length. For the
         /// edge grips it is the new length itself. Results at or below 0.001 are ignored. Results
         /// below the minimum length are raised to the minimum.
@@ -2699,6 +2850,127 @@ namespace ValleLia.Entities.Facility
 
             GC.KeepAlive(this);
             return prim;
+        }
+
+        /// <summary>
+        /// The sections along the centre line (GetCenterLinesPoints): the size of end 1 up to the
+        /// slope A1, W3 x H3 under the beam, the size of end 2 from the slope A2 on.
+        /// </summary>
+        private void GetCenterLineSections(PointArray points, out double[] widths, out double[] heights)
+        {
+            widths = new double[points.Count];
+            heights = new double[points.Count];
+            int underStart = (data.Count > 9 && (double)data[9] > 0.0) ? 2 : 1;
+            for (int i = 0; i < points.Count; i++)
+            {
+                ChainedItem end = (i < underStart) ? items[1] : items[2];
+                if (i == underStart || i == underStart + 1)
+                {
+                    widths[i] = W3;
+                    heights[i] = H3;
+                }
+                else
+                {
+                    widths[i] = end.Size.Value1;
+                    heights[i] = end.Size.Value2;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The dodge beam drawn in full: the section at every bend of the centre line and the four
+        /// edges of the duct between them. Null when the centre line cannot be made.
+        /// </summary>
+        private Primitives.Primitives GetPrimitivesDodgeBeam(IDrawingSurface drawingSurface)
+        {
+            var points = GetCenterLinesPoints();
+            if (points.Count < 4)
+            {
+                return null;
+            }
+
+            double[] widths;
+            double[] heights;
+            GetCenterLineSections(points, out widths, out heights);
+            var yVector = items[1].YVector;
+            var normal = items[1].Normal;
+            var prims = new Primitives.Primitives();
+            Point[] previous = null;
+            for (int i = 0; i < points.Count; i++)
+            {
+                var halfWidth = yVector * (widths[i] * 0.5);
+                var halfHeight = normal * (heights[i] * 0.5);
+                var corners = new Point[]
+                {
+                    points[i] + halfWidth + halfHeight,
+                    points[i] - halfWidth + halfHeight,
+                    points[i] - halfWidth - halfHeight,
+                    points[i] + halfWidth - halfHeight,
+                };
+                for (int j = 0; j < 4; j++)
+                {
+                    prims.Add("section" + i + "_" + j, GetPrimitivesSingleLine(corners[j], corners[(j + 1) % 4]));
+                    if (previous != null && !previous[j].IsNear(corners[j]))
+                    {
+                        prims.Add("edge" + i + "_" + j, GetPrimitivesSingleLine(previous[j], corners[j]));
+                    }
+                }
+
+                previous = corners;
+            }
+
+            GC.KeepAlive(this);
+            return prims;
+        }
+
+        /// <summary>
+        /// The dodge beam as a single line: straight S1, the slope A1 as an S-curve down to the
+        /// part under the beam, straight along it, the slope A2 back up and straight S2. A slope
+        /// with no drop is a straight line. Null when a slope cannot be drawn.
+        /// </summary>
+        private Primitives.Primitives GetPrimitivesSingleDodgeBeam(IDrawingSurface drawingSurface)
+        {
+            var points = GetCenterLinesPoints();
+            if (points.Count < 4)
+            {
+                return null;
+            }
+
+            double[] widths;
+            double[] heights;
+            GetCenterLineSections(points, out widths, out heights);
+            int underStart = (data.Count > 9 && (double)data[9] > 0.0) ? 2 : 1;
+            bool maxR = (bool)get_Data(4);
+            double r = (double)get_Data(3);
+            var prims = new Primitives.Primitives();
+            var axis = items[1].Vector;
+            for (int i = 0; i + 1 < points.Count; i++)
+            {
+                var from = points[i];
+                var to = points[i + 1];
+                if (from.IsNear(to))
+                {
+                    continue;
+                }
+
+                var offset = to - from;
+                offset -= axis * offset.ComponentsOfVector(axis);
+                bool slope = (i == underStart - 1 || i == underStart + 1) && !Calc.IsNearZero(offset.Length());
+                if (!slope)
+                {
+                    prims.Add("line" + i, GetPrimitivesSingleLine(from, to));
+                    continue;
+                }
+
+                double length = (i == underStart - 1) ? CurveLength1 : CurveLength2;
+                if (!GetPrimitivesSingleScurve(from, to, widths[i], heights[i], widths[i + 1], heights[i + 1], length, maxR, r, "curve" + i, prims))
+                {
+                    return null;
+                }
+            }
+
+            GC.KeepAlive(this);
+            return prims;
         }
 
         private Primitive GetPrimitivesSingleLine(Point s, Point e)

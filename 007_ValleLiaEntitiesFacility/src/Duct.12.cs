@@ -444,6 +444,15 @@ public partial class Duct : FacilityEntity, IMeasure, IMeasureWHNotation, IRoute
     }
 
     /// <summary>
+    /// The size buttons on an edge of a rectangular duct: the duct's size change buttons, set at
+    /// that edge and turned with it.
+    /// </summary>
+    private Trackers CreateRectRouteSizeChangeTrackers(IDrawingSurface drawingSurface, Point point, double angle)
+    {
+        return CreateRouteSizeChangeTrackers(drawingSurface, point, angle);
+    }
+
+    /// <summary>
     /// Decides whether an end should be drawn with the single-line edge symbol. hide is always
     /// reset first, and is set to true when the neighbour is missing, is not drawn on this surface,
     /// or lies in a hide area. In those cases the method also returns true.

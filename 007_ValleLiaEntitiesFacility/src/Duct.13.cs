@@ -202,9 +202,9 @@ namespace ValleLia.Entities.Facility
 
 			//ダクトのセパレートなければ線延長
 			if (sEdge && item1 != null)
-				s = item1.GetHideMarkPoint(viewNormal, dispLine.S, 0);
+				s = item1.GetHideMarkPoint(viewNormal, dispLine.S, 0, false);
 			if (eEdge && item2 != null)
-				e = item2.GetHideMarkPoint(viewNormal, dispLine.E, 0);
+				e = item2.GetHideMarkPoint(viewNormal, dispLine.E, 0, false);
 
 			bool clipS = false;
 			bool clipE = false;
@@ -227,7 +227,7 @@ namespace ValleLia.Entities.Facility
 							//ダクトのセパレートなければ線延長
 							if (item1 != null)
 							{
-								s = item1.GetHideMarkPoint(viewNormal, clipDispLine.S, 0);
+								s = item1.GetHideMarkPoint(viewNormal, clipDispLine.S, 0, false);
 							}
 
 							var clipSPrimitives = GetPrimitivesDuctHideMarks(drawingSurface, clipDispLine.S, isSlantForViewInDispHideMark);
@@ -270,7 +270,7 @@ namespace ValleLia.Entities.Facility
 							//ダクトのセパレートなければ線延長
 							if (item2 != null)
 							{
-								e = item2.GetHideMarkPoint(viewNormal, clipDispLine.E, 0);
+								e = item2.GetHideMarkPoint(viewNormal, clipDispLine.E, 0, false);
 							}
 
 							var clipEPrimitives = GetPrimitivesDuctHideMarks(drawingSurface, clipDispLine.E, isSlantForViewInDispHideMark);
@@ -983,7 +983,7 @@ namespace ValleLia.Entities.Facility
 					heightMesureRect.Vector = Vector;
 
 					double realMoveLength = 0.0;
-					if (!arg.MeasureMoveDepth(heightMesureRect, ref realMoveLength, measureBasePoint, measureMovePoint))
+					if (!arg.MeasureMoveDepth(heightMesureRect, ref realMoveLength, measureBasePoint, measureMovePoint, false))
 					{
 						GC.KeepAlive(this);
 						return false;

@@ -50,7 +50,7 @@ namespace ValleLia.Entities.Facility
 						pt *= paintMatrix;
 						pt *= drawingSurface.TransformScale;
 					}
-					drawingPointVector = pt;
+					drawingPointVector = (System.Drawing.PointF)pt;
 					drawEntity.AddSearchRange(drawingPointVector);
 				}
 			}
@@ -84,9 +84,9 @@ namespace ValleLia.Entities.Facility
 					endAnchorPoint *= paintMatrix;
 					endAnchorPoint *= drawingSurface.TransformScale;
 				}
-				drawingPointVector = startAnchorPoint;
+				drawingPointVector = (System.Drawing.PointF)startAnchorPoint;
 				drawEntity.AddSearchRange(drawingPointVector);
-				drawingPointVector = endAnchorPoint;
+				drawingPointVector = (System.Drawing.PointF)endAnchorPoint;
 				drawEntity.AddSearchRange(drawingPointVector);
 			}
 			

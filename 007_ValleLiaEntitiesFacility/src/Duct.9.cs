@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.Contracts;
 using System.Runtime.CompilerServices;
 using static ValleLia.Application;
-using ValleLia.Application.Commands;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;

@@ -825,7 +825,7 @@ namespace ValleLia.Entities.Facility
 			}
 		}
 
-		public override ChainedItem.FlowDirection this[int portNo]
+		public virtual ChainedItem.FlowDirection this[int portNo]
 		{
 			get
 			{
@@ -877,7 +877,7 @@ namespace ValleLia.Entities.Facility
 			{
 				return 0.0;
 			}
-			return GetAirVelocity(airVolume, bCircle: true);
+			return GetAirVelocity(airVolume, true);
 		}
 
 		public override bool Set(Size size)

@@ -228,7 +228,7 @@ namespace ValleLia.Entities.Facility
 			if (stepNo ==1) {
 				// When Data[0] is near zero the height is held in Data[2], so the change is
 				// measured from that value instead.
-				if( ValleLia.Math.Calc.IsNearZero(this.Data[0]) && this.Data.Count >2)
+				if( ValleLia.Math.Calc.IsNearZero((double)this.Data[0]) && this.Data.Count >2)
 				{
 					translate =Vector*((double)this.Data[2] - height);
 				}else{					

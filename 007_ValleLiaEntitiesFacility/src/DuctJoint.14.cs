@@ -140,7 +140,7 @@ namespace ValleLia.Entities.Facility
 
             Line edge4 = new Line();
             edge4.S = r.get_Edge(3) + r.Normal * straight1;
-            edge4.E = p11 + (+r.Vector * width * 0.5 - r.YVector * height * 0.5) - r.Normal * straight1;
+            edge4.E = p11 + (r.Vector * width * 0.5 - r.YVector * height * 0.5) - r.Normal * straight1;
 
             // Each edge is split at its midpoint. The mdp lines are the halves near the first
             // opening and are paired with the first arc of a pair. The mdl lines are the halves

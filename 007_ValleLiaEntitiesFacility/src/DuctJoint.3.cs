@@ -814,7 +814,7 @@ namespace ValleLia.Entities.Facility
                 GetFlangeSize(this.get_ChainedItem(2), ref outWa2, ref outWc2, ref outWd2);
                 // When data 0 is smaller than the two flange widths added together, the hopper
                 // ball and duct overlap, and the joint is treated as not bent.
-                if (this.get_Data(0) < outWa2 + outWa)
+                if ((double)this.get_Data(0) < outWa2 + outWa)
                 {
                     return true;
                 }
@@ -831,7 +831,7 @@ namespace ValleLia.Entities.Facility
                 double outWd2 = 0;
                 GetFlangeSize(this.get_ChainedItem(2), ref outWa2, ref outWc2, ref outWd2);
 
-                if (this.get_Data(0) < outWa2 + outWa)
+                if ((double)this.get_Data(0) < outWa2 + outWa)
                 {
                     return true;
                 }

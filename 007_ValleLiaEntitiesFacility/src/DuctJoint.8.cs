@@ -67,10 +67,10 @@ namespace ValleLia.Entities.Facility
                 double singleLength1 = GetSingleLength(1, drawingSurface) * markInterpolater;
                 double singleLength2 = GetSingleLength(2, drawingSurface) * markInterpolater;
                 double singleLength3 = GetSingleLength(3, drawingSurface) * markInterpolater;
-                var centerPoint = this[1].CenterPoint;
-                var centerPoint2 = this[2].CenterPoint;
-                var vector = this[1].Vector;
-                var vector2 = this[2].Vector;
+                var centerPoint = this.get_ChainedItem(1).CenterPoint;
+                var centerPoint2 = this.get_ChainedItem(2).CenterPoint;
+                var vector = this.get_ChainedItem(1).Vector;
+                var vector2 = this.get_ChainedItem(2).Vector;
                 Line line = default;
                 if (IsSquareDuctJointMark())
                 {
@@ -82,7 +82,7 @@ namespace ValleLia.Entities.Facility
                     var point3 = line.E + (vector2 * singleLength2);
                     var key2 = "line2";
                     primitives.Add(key2, GetPrimitivesSingleLine(line.E, point3));
-                    var vector3 = this[3].Vector;
+                    var vector3 = this.get_ChainedItem(3).Vector;
                     // Swapping is skipped when both ends coincide, because a zero-length line has
                     // no direction to test against connection 3.
                     if (!line.S.IsNear(line.E))
@@ -377,11 +377,11 @@ namespace ValleLia.Entities.Facility
                 var singleLength2 = GetSingleLength(2, drawingSurface) * markInterpolater;
                 var singleLength3 = GetSingleLength(3, drawingSurface) * markInterpolater;
                 var singleLength4 = GetSingleLength(4, drawingSurface) * markInterpolater;
-                var centerPoint = this[3].CenterPoint;
-                var centerPoint2 = this[4].CenterPoint;
-                var vector = this[3].Vector;
-                var vector2 = this[4].Vector;
-                var vector3 = this[1].Vector;
+                var centerPoint = this.get_ChainedItem(3).CenterPoint;
+                var centerPoint2 = this.get_ChainedItem(4).CenterPoint;
+                var vector = this.get_ChainedItem(3).Vector;
+                var vector2 = this.get_ChainedItem(4).Vector;
+                var vector3 = this.get_ChainedItem(1).Vector;
                 Line line = default;
                 if (IsSquareDuctJointMark())
                 {
@@ -734,7 +734,7 @@ namespace ValleLia.Entities.Facility
             }
             else if (ContainerID == 0)
             {
-                var yVector = this[1].YVector;
+                var yVector = this.get_ChainedItem(1).YVector;
                 if (yVector.IsParallel(point))
                 {
                     var point2 = default(Point);

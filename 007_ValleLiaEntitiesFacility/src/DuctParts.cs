@@ -23,6 +23,44 @@ namespace ValleLia.Entities.Facility
 
         protected List<uint> ductSectionMarkViews = null;
 
+        /// <summary>
+        /// The number of the chained item that points the same way as direction (seen from the
+        /// view, the end that faces the viewer), or 0 when none does. anotherSlope gets the number
+        /// of an item that points the opposite way, or 0.
+        /// </summary>
+        protected short GetSameDirectionChainItem(Point direction, ref short anotherSlope)
+        {
+            short same = 0;
+            anotherSlope = 0;
+            if (items == null)
+            {
+                return same;
+            }
+
+            foreach (ChainedItem item in items.Dictionary.Values)
+            {
+                if (!item.Vector.IsParallel(direction))
+                {
+                    continue;
+                }
+
+                if (item.Vector.ComponentsOfVector(direction) > 0.0)
+                {
+                    if (same == 0)
+                    {
+                        same = item.No;
+                    }
+                }
+                else if (anotherSlope == 0)
+                {
+                    anotherSlope = item.No;
+                }
+            }
+
+            GC.KeepAlive(this);
+            return same;
+        }
+
         public DuctParts() : base()
         {
             showSectionMark = true;

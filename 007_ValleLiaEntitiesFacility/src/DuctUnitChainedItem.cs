@@ -3,9 +3,7 @@ using DCP = ValleLia.Primitives;
 using DCT = ValleLia.Tools;
 using DCD = ValleLia.Drawing;
 using DCM = ValleLia.Math;
-using DBS = ValleLia.Shading.Blocks;
 using DCI = ValleLia.Entities.FacilityItems;
-using DebugCon = ValleLia.Forms.Controls.DebugConsole;
 
 namespace ValleLia.Entities.Facility
 {

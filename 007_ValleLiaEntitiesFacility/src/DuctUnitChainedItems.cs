@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using DCM = ValleLia.Math;
-using DebugCon = ValleLia.Forms.Controls.DebugConsole;
 
 namespace ValleLia.Entities.Facility
 {

@@ -3,6 +3,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Math;
 using System.Collections.Generic;
+using DisplayLevels = ValleLia.Entities.Facility.FacilityEntity.DisplayLevelFlag;
 
 namespace ValleLia.Entities.Facility
 {
@@ -491,8 +492,8 @@ namespace ValleLia.Entities.Facility
                 }
             }
 
-            drawEntity.AddSearchRange(startP);
-            drawEntity.AddSearchRange(endP);
+            drawEntity.AddSearchRange((System.Drawing.PointF)startP);
+            drawEntity.AddSearchRange((System.Drawing.PointF)endP);
             System.GC.KeepAlive(this);
         }
 

@@ -626,5 +626,129 @@ namespace ValleLia.Entities.Facility
             return lineMR;
         }
         #endregion
+
+        #region バスダクト・ダクトの形状
+
+        /// <summary>
+        /// 干渉チェック用のプリミティブ群を取得する（始点から終点までの断面の直方体）。
+        /// </summary>
+        private Primitives.Primitives GetPrimitivesInterference()
+        {
+            ChainedItem item1 = this.items[1];
+            ChainedItem item2 = this.items[2];
+            Primitives.Primitives primitives = new Primitives.Primitives();
+            Line line = new Line(item1.Point, item2.Point);
+
+            Cube cube = new Cube();
+            cube.ShapeOfLower.Normal = line.Vector;
+            cube.ShapeOfLower.Vector = this.YVector;
+            cube.ShapeOfLower.Center = item1.Point;
+            cube.ShapeOfLower.Width = this.RackWidth;
+            cube.ShapeOfLower.Height = this.RackHeight;
+            cube.Depth = line.Length();
+            primitives.Add("cube", cube);
+
+            GC.KeepAlive(this);
+            return primitives;
+        }
+
+        /// <summary>
+        /// バスダクトのプリミティブ群を取得する。
+        /// 見える区間ごとに断面の直方体を置き、接続した端には接続部カバーのブロックを置く。
+        /// </summary>
+        private Primitives.Primitives GetPrimitivesBusduct(IDrawingSurface drawingSurface, bool clipCheck, ref bool clipped)
+        {
+            Primitives.Primitives primitives = this.GetPrimitivesRouteBox(drawingSurface, clipCheck, ref clipped);
+            Cube baseCube = this.GetBusductBaseCube();
+            if (primitives.Count == 0 || baseCube == null)
+            {
+                return primitives;
+            }
+
+            for (short no = 1; no <= 2; no++)
+            {
+                ChainedItem item = this.items[no];
+                if (item == null || !item.ConnectEnd)
+                {
+                    continue;
+                }
+                Line cubeline = this.GetBusductCubeLine(item, baseCube.Depth);
+                if (Calc.IsNearZero(cubeline.Length()))
+                {
+                    continue;
+                }
+                primitives.Add("cover" + no, this.GetCubePrimitivesBusduct(baseCube, cubeline, false, false));
+            }
+
+            GC.KeepAlive(this);
+            return primitives;
+        }
+
+        /// <summary>
+        /// ダクト（レースウェイ）のプリミティブ群を取得する。見える区間ごとに断面の直方体を置く。
+        /// </summary>
+        private Primitives.Primitives GetPrimitivesDuct(IDrawingSurface drawingSurface, bool clipCheck, ref bool clipped)
+        {
+            return this.GetPrimitivesRouteBox(drawingSurface, clipCheck, ref clipped);
+        }
+
+        /// <summary>
+        /// 始点から終点までを、ビューポートのクリップで残る区間ごとに断面（幅×高さ）の直方体にする。
+        /// クリップで切れた端にはクリップマークを付け、その端の面は閉じない。
+        /// </summary>
+        private Primitives.Primitives GetPrimitivesRouteBox(IDrawingSurface drawingSurface, bool clipCheck, ref bool clipped)
+        {
+            ChainedItem sStart = this.items[1];
+            ChainedItem eEnd = this.items[2];
+            Primitives.Primitives primitives = new Primitives.Primitives();
+
+            Line line = new Line(sStart.Point, eEnd.Point);
+            bool clipVectorChanged = false;
+            ViewportClipBox.ClipLineResultList lineList = this.GetClipLine(drawingSurface, clipCheck, line, ref clipVectorChanged, ref clipped);
+            if (lineList.Count == 0)
+            {
+                GC.KeepAlive(this);
+                return primitives;
+            }
+
+            // 視線方向。切れ目マークを描けない向きでは、クリップで切れてもマークを付けない。
+            Point idealNormal = Point.ZVector * drawingSurface.TransformReverseMatrix;
+            if (!sStart.canDispHideMark(idealNormal))
+            {
+                clipVectorChanged = false;
+            }
+
+            for (int ix = 0; ix < lineList.Count; ix++)
+            {
+                ViewportClipBox.ClipLineResult lr = lineList[ix];
+                Line dispLine = line;
+                bool divS = false;
+                bool divE = false;
+                if (!this.AddPrimitivesClipMarks(primitives, this.RackWidth, true, ref dispLine, lr.Line, sStart, eEnd,
+                        ref divS, ref divE, clipVectorChanged, ix, drawingSurface, idealNormal, null, null))
+                {
+                    continue;
+                }
+                if (Calc.IsNearZero(dispLine.Length()))
+                {
+                    continue;
+                }
+
+                Cube cube = new Cube();
+                cube.ShapeOfLower.Normal = dispLine.Vector;
+                cube.ShapeOfLower.Vector = this.YVector;
+                cube.ShapeOfLower.Center = dispLine.S;
+                cube.ShapeOfLower.Width = this.RackWidth;
+                cube.ShapeOfLower.Height = this.RackHeight;
+                cube.Depth = dispLine.Length();
+                cube.HideShapeOfLower = (divS || lr.DivS);
+                cube.HideShapeOfUpper = (divE || lr.DivE);
+                primitives.Add("cube" + ix, cube);
+            }
+
+            GC.KeepAlive(this);
+            return primitives;
+        }
+        #endregion
     }
 }

@@ -810,7 +810,7 @@ namespace ValleLia.Entities.Facility
             if (format == null) return null;
 
 
-            string purpose = GetPurpose();
+            string purpose = GetPurposeName();
             CEQExportChain[] chains = GetCEQExportChains(ceqFile);
 
             // The bus duct joint adjustment runs before the inversion swap, so FI indices still

@@ -14,6 +14,16 @@ namespace ValleLia.Entities.Facility {
     public partial class ElRack : ElRackParts, IModifyOnAxis, IRoute, IMeasureWHNotation, IDordeNoExport {
         
         private BusductSideCoverVectors busductSideCoverVector;
+
+        /// <summary>
+        /// The side-cover directions by where the cover stands against the section: parallel
+        /// covers the short side, perpendicular the long side.
+        /// </summary>
+        public static class BusductSideCoverVectorFlag
+        {
+            public const BusductSideCoverVectors Parallel = BusductSideCoverVectors.ShortLength;
+            public const BusductSideCoverVectors Perpendicular = BusductSideCoverVectors.LongLength;
+        }
         
         private double busductSideCoverWidth;
         
@@ -82,6 +92,34 @@ namespace ValleLia.Entities.Facility {
             Point result = Line.Lerp(this.items[1].Point-point, point2, interpolater);
             GC.KeepAlive(this);
             return result;
+        }
+        
+        // The handle code names the same on-line points in method form.
+        private Point GetOnLinePoint(double interpolater) {
+            return this.get_OnLinePoint(interpolater);
+        }
+        
+        private Point GetOnLineTopCenter(double interpolater) {
+            return this.get_OnLineTopCenter(interpolater);
+        }
+        
+        private Point GetOnLineBottomCenter(double interpolater) {
+            return this.get_OnLineBottomCenter(interpolater);
+        }
+        
+        private Point GetOnLineRightCenter(double interpolater) {
+            return this.get_OnLineRightCenter(interpolater);
+        }
+        
+        private Point GetOnLineLeftCenter(double interpolater) {
+            return this.get_OnLineLeftCenter(interpolater);
+        }
+        
+        /// <summary>
+        /// ラック側面のサイズ変更ボタン（その辺に置き、辺の向きに回す）。
+        /// </summary>
+        private Trackers CreateRectRouteSizeChangeTrackers(IDrawingSurface drawingSurface, Point point, double angle) {
+            return this.CreateRouteSizeChangeTrackers(drawingSurface, point, angle);
         }
         
         private double get_FloorBottomHeight(int index) {

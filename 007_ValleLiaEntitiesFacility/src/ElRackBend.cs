@@ -611,7 +611,7 @@ namespace ValleLia.Entities.Facility
                                     {
                                         foreach (var pry in interfItem.Primitives)
                                         {
-                                            pry.SetPenColor(PenColor.Green);
+                                            pry.SetPenColor(3); // 緑（PenColor は要素の色番号のプロパティなので番号で指定）
                                             // Keys are numbered from the current count so the
                                             // overlay primitives never overwrite existing keys.
                                             var key = "prim" + primitives.Count;
@@ -1229,6 +1229,14 @@ namespace ValleLia.Entities.Facility
 
 
         #region プリミティブ関連
+        /// <summary>
+        /// このビューポートでの詳細表示レベルを取得する。
+        /// </summary>
+        private FacilityEntity.DisplayLevelFlag GetDisplayLevel(uint viewportID)
+        {
+            return this.get_DisplayLevel(viewportID);
+        }
+
         private Primitives GetPrimitivesRack(IDrawingSurface drawingSurface, bool isHidden)
         {
             FacilityEntity.DisplayLevelFlag level;
@@ -3147,6 +3155,117 @@ namespace ValleLia.Entities.Facility
                 {
                     mesh.ReverseAtFace(i);
                 }
+            }
+
+            var device = new ValleLia.Primitives.PolygonMesh();
+            device.SetShape(mesh);
+            device.ShadingAlphaType = ShadingSettings.AlphaTypes.OnlyBorder;
+            device.HL_NoneCrossLineMeshInEntity = true;
+            GC.KeepAlive(this);
+            return device;
+        }
+
+        /// <summary>
+        /// 縦曲がりのカバーのプリミティブを取得する。
+        /// カバーは床（子桁）の反対の面に付き、直部・曲がり部・直部に沿って帯状に張る。
+        /// 上向きの曲がりでは曲がりの内側（YVector 側、半径 RackRadius）、
+        /// 下向きでは外側（半径 RackRadius + RackWidth）の面になる。
+        /// </summary>
+        /// <param name="isShading">影付きかどうか</param>
+        /// <returns>プリミティブ</returns>
+        private Primitive GetPrimitiveRackCoverVertical(bool isShading)
+        {
+            var item1 = this.items[1];
+
+            DivideSetting setting;
+            if (isShading)
+            {
+                setting = Application.ShadingSettings.DivideSetting;
+            }
+            else
+            {
+                setting = Calc.DefaultDivideSetting;
+            }
+
+            // カバー面の外向き（クランプのカバーと同じ向き）と、その面の曲がり半径
+            Point viewDir;
+            double radius;
+            if (this.ShowVector == ShowVectors.Upper)
+            {
+                viewDir = this.YVector;
+                radius = this.RackRadius;
+            }
+            else
+            {
+                viewDir = -this.YVector;
+                radius = this.RackRadius + this.RackWidth;
+            }
+
+            var headM = this.Normal * (this.RackHeight * 0.5);
+            // A 0.001 lift keeps cover faces from z-fighting with the beams.
+            var offset = viewDir * 0.001;
+            var lead = viewDir * (Math.Tan(Angle.ToRadian(7.0d)) * (this.RackHeight * 0.5));
+            var straightLenM = this.Vector * this.RackStraightLength;
+
+            // 曲がりの中心（子桁を回す中心と同じ）
+            var center = item1.Point + straightLenM + (this.YVector * (this.RackRadius + (this.RackWidth * 0.5)));
+
+            // カバー面の中心線：始端、直部の終わり、曲がり部の分割点、終端
+            var path = new System.Collections.Generic.List<Point>();
+            var start = item1.Point + (viewDir * (this.RackWidth * 0.5));
+            path.Add(start);
+            var arcStart = start + straightLenM;
+            path.Add(arcStart);
+            var divideCount = Calc.GetDivideCount(setting, this.RackAngle, radius);
+            if (divideCount < 1)
+            {
+                divideCount = 1;
+            }
+            for (var i = 1; i <= divideCount; ++i)
+            {
+                var turnMatrix = Matrix.RotationV(this.Normal, (this.RackAngle / divideCount) * i);
+                path.Add(((arcStart - center) * turnMatrix) + center);
+            }
+            var endVector = this.Vector * Matrix.RotationV(this.Normal, this.RackAngle);
+            path.Add(path[path.Count - 1] + (endVector * this.RackStraightLength));
+
+            var mesh = new PolygonMesh();
+            PolygonMesh.Vertex beforeUpper = null;
+            PolygonMesh.Vertex beforeLower = null;
+            PolygonMesh.Vertex beforeMiddle = null;
+            for (var i = 0; i < path.Count; ++i)
+            {
+                var upper = mesh.AddVertex((PointF)(path[i] + headM + offset), true);
+                var lower = mesh.AddVertex((PointF)(path[i] - headM + offset), true);
+                PolygonMesh.Vertex middle = null;
+                if (this.RackCoverType == RackCoverTypes.Roof)
+                {
+                    middle = mesh.AddVertex((PointF)(path[i] + lead + offset), true);
+                }
+
+                if (i > 0)
+                {
+                    // Only the two end edges of the band are drawn; the edges between arc pieces
+                    // are smooth.
+                    var beforeFlags = (i == 1) ? Mesh.FaceEdgeFlags.LEdgeShown : Mesh.FaceEdgeFlags.LEdgeShownSmooth;
+                    var afterFlags = (i == path.Count - 1) ? Mesh.FaceEdgeFlags.LEdgeShown : Mesh.FaceEdgeFlags.LEdgeShownSmooth;
+                    if (this.RackCoverType == RackCoverTypes.Roof)
+                    {
+                        mesh.AddFace(beforeUpper, beforeMiddle, middle, upper, beforeFlags, Mesh.FaceEdgeFlags.LEdgeShownSmooth,
+                            afterFlags, Mesh.FaceEdgeFlags.LEdgeShown);
+                        mesh.AddFace(beforeMiddle, beforeLower, lower, middle, beforeFlags, Mesh.FaceEdgeFlags.LEdgeShown,
+                            afterFlags, Mesh.FaceEdgeFlags.LEdgeShownSmooth);
+                    }
+                    else
+                    {
+                        mesh.AddFace(beforeUpper, beforeLower, lower, upper, beforeFlags, Mesh.FaceEdgeFlags.LEdgeShown,
+                            afterFlags, Mesh.FaceEdgeFlags.LEdgeShown);
+                    }
+                }
+
+                beforeUpper = upper;
+                beforeLower = lower;
+                beforeMiddle = middle;
             }
 
             var device = new ValleLia.Primitives.PolygonMesh();

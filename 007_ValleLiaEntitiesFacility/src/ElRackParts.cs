@@ -42,6 +42,12 @@ namespace ValleLia.Entities.Facility
             Box,
             /// <summary>非表示</summary>
             NoDraw,
+            /// <summary>バスダクト（直管 65）</summary>
+            Busduct65,
+            /// <summary>バスダクト（直管 80）</summary>
+            Busduct80,
+            /// <summary>ダクト（直管 45～165）</summary>
+            Ducct45_165,
         }
         /// <summary>
         /// Stored in the entity itself, not in the parts data, so Copy, Read and Write must each
@@ -52,6 +58,7 @@ namespace ValleLia.Entities.Facility
             None,       //特になし
             Plane,      //段落ちカバー
             Roof,       //屋根付きカバー
+            NoCover = None,   //カバーなし
         }
         /// <summary>
         /// 下側部材表示有り（段落とし）か、無し（蓋）か
@@ -315,6 +322,12 @@ namespace ValleLia.Entities.Facility
                     show = ShowTypes.Box;
                 else if (name == ShowTypes.NoDraw.ToString())
                     show = ShowTypes.NoDraw;
+                else if (name == ShowTypes.Busduct65.ToString())
+                    show = ShowTypes.Busduct65;
+                else if (name == ShowTypes.Busduct80.ToString())
+                    show = ShowTypes.Busduct80;
+                else if (name == ShowTypes.Ducct45_165.ToString())
+                    show = ShowTypes.Ducct45_165;
                 return show;
             }
         }

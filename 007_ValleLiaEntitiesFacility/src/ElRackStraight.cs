@@ -571,7 +571,7 @@ namespace ValleLia.Entities.Facility
             AggregateDataElectric data = new AggregateDataElectric();
             result[0] = data;
             data.AssortGroup = this.GetAggregateGroupName("Electric", groupKey);
-            Drawing.Layer layer = this.FindLayer(this.LayerID);
+            ValleLia.Drawing.Layer layer = this.FindLayer(this.LayerID);
 
 
             string layerName = "";
@@ -1789,7 +1789,7 @@ namespace ValleLia.Entities.Facility
                         prim.Point = startMax;
 
                         prim.TypeOfText = Text.DrawingType.Solid;
-                        prim.Decoration = Text.DecorationType.Plane;
+                        prim.Decoration = Text.DecorationType.None;
                         Setting setting = new Setting();
                         setting.FamilyName = "ＭＳ ゴシック";
                         setting.Fitting = Alignment.RightBottom;

@@ -425,7 +425,7 @@ namespace ValleLia.Entities.Facility
                             Point p1 = vector * num;
                             Point p2 = markPt.Location + p1;
                             line.Shape.E = p2;
-                            line.MarkTypeE = EdgeMark.Type.Normal;
+                            line.MarkTypeE = EdgeMark.Type.Arrow;
                             line.MarkSize.Width = 0.7F;
                             line.MarkSize.Length = 1F;
                             primitives.Add(line);

@@ -5,6 +5,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using MarkTypes = ValleLia.Drawing.ElectricWireMark.Type;
 
 namespace ValleLia.Entities.Facility
 {

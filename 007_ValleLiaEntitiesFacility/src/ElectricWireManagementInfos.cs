@@ -116,7 +116,7 @@ namespace ValleLia.Entities.Facility {
             base.Read(reader);
             // Records are read after the base fields, matching the order Write uses; changing one
             // order without the other breaks saved data.
-            electricWireManagementInfos.Read(reader);
+            electricWireManagementInfos.Read(reader, "");
 
             GC.KeepAlive(this);
         }
@@ -124,7 +124,7 @@ namespace ValleLia.Entities.Facility {
         public override void Write(DictionaryWriter writer)
         {
             base.Write(writer);
-            electricWireManagementInfos.Write(writer);
+            electricWireManagementInfos.Write(writer, "");
 
             GC.KeepAlive(this);
         }

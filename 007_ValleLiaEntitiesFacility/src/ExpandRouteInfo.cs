@@ -1,7 +1,6 @@
 using System;
 using DCD = ValleLia.Drawing;
 using DCM = ValleLia.Math;
-using DebugCon = ValleLia.Forms.Controls.DebugConsole;
 
 namespace ValleLia.Entities.Facility
 {

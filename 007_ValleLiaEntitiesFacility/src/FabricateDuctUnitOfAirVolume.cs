@@ -11,6 +11,13 @@ namespace ValleLia.Entities.Facility
 	public partial class FabricateDuctUnitOfAirVolume : FabricateDuctUnit
 	{
 		/// <summary>
+		/// An empty unit for Clone, which fills it by Copy.
+		/// </summary>
+		FabricateDuctUnitOfAirVolume()
+		{
+		}
+
+		/// <summary>
 		/// Shape decides which size fields hold data: rectangles use width and height with radius
 		/// 0, circles use radius with width and height 0.
 		/// </summary>

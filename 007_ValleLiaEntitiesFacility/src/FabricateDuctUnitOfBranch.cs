@@ -12,6 +12,13 @@ namespace ValleLia.Entities.Facility
   /// </summary>
   public partial class FabricateDuctUnitOfBranch : FabricateDuctUnit
   {
+    /// <summary>
+    /// An empty unit for Clone, which fills it by Copy.
+    /// </summary>
+    FabricateDuctUnitOfBranch()
+    {
+    }
+
     double startWidth;
     double startHeight;
     double endWidth;

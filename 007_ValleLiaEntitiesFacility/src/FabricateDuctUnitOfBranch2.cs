@@ -4,6 +4,13 @@ namespace ValleLia.Entities.Facility
 {
     public partial class FabricateDuctUnitOfBranch2 : FabricateDuctUnit
     {
+        /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfBranch2()
+        {
+        }
+
         private double startWidth;
         private double startHeight;
         private double branchWidth;
@@ -91,9 +98,9 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private void SetParameter(DuctJoint ductJoint)
         {
-            FacilityEntity entity2 = ductJoint.get_ChainedItem(1);
-            FacilityEntity entity3 = ductJoint.get_ChainedItem(2);
-            FacilityEntity duct1 = ductJoint.get_ChainedItem(3);
+            var entity2 = ductJoint.get_ChainedItem(1);
+            var entity3 = ductJoint.get_ChainedItem(2);
+            var duct1 = ductJoint.get_ChainedItem(3);
             Rectangle rtCenter = entity2.GetRectangle();
             Rectangle toRtCenter = entity3.GetRectangle();
             Rectangle brunchRtCenter = duct1.GetRectangle();

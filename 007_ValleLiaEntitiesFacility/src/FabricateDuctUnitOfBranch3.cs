@@ -5,6 +5,13 @@ namespace ValleLia.Entities.Facility
 {
     public partial class FabricateDuctUnitOfBranch3 : FabricateDuctUnit
     {
+        /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfBranch3()
+        {
+        }
+
         private double startWidth;
         private double startHeight;
         private double endWidth;
@@ -100,9 +107,9 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private void SetParameter(DuctJoint ductJoint)
         {
-            FacilityEntity entity2 = ductJoint.get_ChainedItem(1);
-            FacilityEntity entity3 = ductJoint.get_ChainedItem(2);
-            FacilityEntity entity4 = ductJoint.get_ChainedItem(3);
+            var entity2 = ductJoint.get_ChainedItem(1);
+            var entity3 = ductJoint.get_ChainedItem(2);
+            var entity4 = ductJoint.get_ChainedItem(3);
             Rectangle rtCenter = entity2.GetRectangle();
             Rectangle rtLtoRx = entity3.GetRectangle();
             Rectangle rtBrunchLRx = entity4.GetRectangle();

@@ -7,9 +7,16 @@ namespace ValleLia.Entities.Facility
 public partial class FabricateDuctUnitOfBumpHopper : FabricateDuctUnit
 {
       /// <summary>
+      /// An empty unit for Clone, which fills it by Copy.
+      /// </summary>
+      FabricateDuctUnitOfBumpHopper()
+      {
+      }
+
+      /// <summary>
       /// Width and height are not normalised here, so only the offset sign is made canonical.
       /// </summary>
-      public FabricateDuctUnitOfBumpHopper(DuctJoint ductJoint) : base(ductJoint, isDuctCenter: true)
+      public FabricateDuctUnitOfBumpHopper(DuctJoint ductJoint) : base(ductJoint, true)
       {
             SetParameter(ductJoint);
             NormarizationOffset();

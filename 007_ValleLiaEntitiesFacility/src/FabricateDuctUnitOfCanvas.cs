@@ -5,6 +5,13 @@ namespace ValleLia.Entities.Facility
 {
     public partial class FabricateDuctUnitOfCanvas : FabricateDuctUnit
     {
+        /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfCanvas()
+        {
+        }
+
         public FabricateDuctUnitOfCanvas(Canvas canvas) : base(canvas, true)
         {
             SetParameter(canvas);

@@ -7,6 +7,13 @@ namespace ValleLia.Entities.Facility
   public partial class FabricateDuctUnitOfCardboardRectBranch : FabricateDuctUnit
   {
     /// <summary>
+    /// An empty unit for Clone, which fills it by Copy.
+    /// </summary>
+    FabricateDuctUnitOfCardboardRectBranch()
+    {
+    }
+
+    /// <summary>
     /// Sizes and offsets of a rectangular branch, kept after normalization so two branches of the
     /// same shape compare equal however they were drawn.
     /// </summary>

@@ -7,6 +7,13 @@ namespace ValleLia.Entities.Facility
   public partial class FabricateDuctUnitOfCardboardRectEdgeFlange : FabricateDuctUnit
   {
     /// <summary>
+    /// An empty unit for Clone, which fills it by Copy.
+    /// </summary>
+    FabricateDuctUnitOfCardboardRectEdgeFlange()
+    {
+    }
+
+    /// <summary>
     /// Width and height are kept exactly as read; unlike the flange, no swap puts the larger side
     /// first.
     /// </summary>

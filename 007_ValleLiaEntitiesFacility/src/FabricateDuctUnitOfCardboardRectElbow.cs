@@ -7,6 +7,13 @@ namespace ValleLia.Entities.Facility
   public partial class FabricateDuctUnitOfCardboardRectElbow : FabricateDuctUnit
   {
     /// <summary>
+    /// An empty unit for Clone, which fills it by Copy.
+    /// </summary>
+    FabricateDuctUnitOfCardboardRectElbow()
+    {
+    }
+
+    /// <summary>
     /// Both end rectangles are stored in a local frame whose origin is the start centre and whose
     /// axes come from the two end normals.
     /// </summary>

@@ -8,6 +8,13 @@ namespace ValleLia.Entities.Facility
   public partial class FabricateDuctUnitOfCardboardRectHopper : FabricateDuctUnit
   {
     /// <summary>
+    /// An empty unit for Clone, which fills it by Copy.
+    /// </summary>
+    FabricateDuctUnitOfCardboardRectHopper()
+    {
+    }
+
+    /// <summary>
     /// Holds both end sections, both lengths and the centre offset along the start width and height
     /// axes.
     /// </summary>

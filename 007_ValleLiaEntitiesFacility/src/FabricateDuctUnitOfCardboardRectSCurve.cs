@@ -8,6 +8,13 @@ namespace ValleLia.Entities.Facility
   public partial class FabricateDuctUnitOfCardboardRectSCurve : FabricateDuctUnit
   {
     /// <summary>
+    /// An empty unit for Clone, which fills it by Copy.
+    /// </summary>
+    FabricateDuctUnitOfCardboardRectSCurve()
+    {
+    }
+
+    /// <summary>
     /// Offsets are rounded by Calc.Round so small float noise does not split identical S-curves.
     /// </summary>
     double width = 0;

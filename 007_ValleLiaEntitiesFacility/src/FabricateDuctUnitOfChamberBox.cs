@@ -7,6 +7,13 @@ using System.Runtime.InteropServices;
 
     public partial class FabricateDuctUnitOfChamberBox : FabricateDuctUnit
     {
+        /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfChamberBox()
+        {
+        }
+
         private double widthSize;
         private double heightSize;
         private double depthSize;
@@ -42,7 +49,7 @@ using System.Runtime.InteropServices;
         {
             // Connections match if some 90° rotation of the other box's list equals this list item
             // by item. Both lists must be sorted in the same way.
-            DuctUnitChainedItems connectList = ditem.connectList;
+            DuctUnitChainedItems connectList = ditem.ConnectList;
             if ((connectList == null) && (base.connectList == null))
             {
                 return true;
@@ -59,7 +66,7 @@ using System.Runtime.InteropServices;
             {
                 return true;
             }
-            DuctUnitChainedItems chainedItems = ditem.connectList.Clone();
+            DuctUnitChainedItems chainedItems = ditem.ConnectList.Clone();
             Matrix matrix = Matrix.RotationX(90.0);
             Matrix matrix2 = Matrix.RotationY(90.0);
             // Each outer step turns 90° about Z. The four inner steps turn about X on even outer

@@ -10,6 +10,13 @@ namespace ValleLia.Entities.Facility
 	public partial class FabricateDuctUnitOfChamberConnectingDuct : FabricateDuctUnit
 	{
 		/// <summary>
+		/// An empty unit for Clone, which fills it by Copy.
+		/// </summary>
+		FabricateDuctUnitOfChamberConnectingDuct()
+		{
+		}
+
+		/// <summary>
 		/// 標準チャンバー構築用のダクト
 		/// </summary>
 		public FabricateDuctUnitOfChamberConnectingDuct(Chamber chamber) : base(chamber, true)
@@ -45,13 +52,13 @@ namespace ValleLia.Entities.Facility
 		}
 		public override bool IsEqualsConnects(FabricateDuctUnit ditem)
 		{
-			if (ditem.connectList == null && this.connectList == null)
+			if (ditem.ConnectList == null && this.connectList == null)
 			{
 				return true;
 			}
-			if (ditem.connectList != null && this.connectList != null)
+			if (ditem.ConnectList != null && this.connectList != null)
 			{
-				if (this.connectList.Count != ditem.connectList.Count)
+				if (this.connectList.Count != ditem.ConnectList.Count)
 				{
 					GC.KeepAlive(this);
 					return false;
@@ -61,7 +68,7 @@ namespace ValleLia.Entities.Facility
 					GC.KeepAlive(this);
 					return true;
 				}
-				var temp = ditem.connectList.Clone();
+				var temp = ditem.ConnectList.Clone();
 				// The other duct's connections are turned a quarter turn about X on each miss, so
 				// four passes cover every orientation of the same cross-section.
 				var mat = Matrix.RotationX(90);

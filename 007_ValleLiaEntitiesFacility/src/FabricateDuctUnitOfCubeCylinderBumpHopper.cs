@@ -7,10 +7,17 @@ namespace ValleLia.Entities.Facility
 public partial class FabricateDuctUnitOfCubeCylinderBumpHopper : FabricateDuctUnit
 {
       /// <summary>
+      /// An empty unit for Clone, which fills it by Copy.
+      /// </summary>
+      FabricateDuctUnitOfCubeCylinderBumpHopper()
+      {
+      }
+
+      /// <summary>
       /// Width and height are not normalised, so a portrait and a landscape instance of the same
       /// hopper compare unequal.
       /// </summary>
-      public FabricateDuctUnitOfCubeCylinderBumpHopper(DuctJoint ductJoint) : base(ductJoint, isDuctCenter: true)
+      public FabricateDuctUnitOfCubeCylinderBumpHopper(DuctJoint ductJoint) : base(ductJoint, true)
       {
             SetParameter(ductJoint);
             NormarizationOffset();

@@ -7,10 +7,17 @@ namespace ValleLia.Entities.Facility
 public partial class FabricateDuctUnitOfCubeCylinderHopper : FabricateDuctUnit
 {
       /// <summary>
+      /// An empty unit for Clone, which fills it by Copy.
+      /// </summary>
+      FabricateDuctUnitOfCubeCylinderHopper()
+      {
+      }
+
+      /// <summary>
       /// The rectangular end is always treated as the start and the round end as the end, whatever
       /// order the joint lists them in.
       /// </summary>
-      public FabricateDuctUnitOfCubeCylinderHopper(DuctJoint ductJoint) : base(ductJoint, isDuctCenter: true)
+      public FabricateDuctUnitOfCubeCylinderHopper(DuctJoint ductJoint) : base(ductJoint, true)
       {
             SetParameter(ductJoint);
             NormarizationHeightWidth();

@@ -8,6 +8,13 @@ namespace ValleLia.Entities.Facility
 {
     public partial class FabricateDuctUnitOfDamper : FabricateDuctUnit
     {
+        /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfDamper()
+        {
+        }
+
         private Type type;
 
         private string code;

@@ -13,6 +13,13 @@ namespace ValleLia.Entities.Facility
 	/// </summary>
 	public partial class FabricateDuctUnitOfDodgeBeam : FabricateDuctUnit
 	{
+		/// <summary>
+		/// An empty unit for Clone, which fills it by Copy.
+		/// </summary>
+		FabricateDuctUnitOfDodgeBeam()
+		{
+		}
+
 		private double startWidth;
 		private double startHeight;
 		private double startStraight;
@@ -152,27 +159,27 @@ namespace ValleLia.Entities.Facility
 			// 始まり側
 			this.startWidth = sr.Width;
 			this.startHeight = sr.Height;
-			this.startStraight = (double)dodgeBeam.Data(DodgeBeam.Index.StartStraight);
-			this.startCurveLength = (double)dodgeBeam.Data(DodgeBeam.Index.StartCurveLength);
+			this.startStraight = (double)dodgeBeam.get_Data(DodgeBeam.Index.StartStraight);
+			this.startCurveLength = (double)dodgeBeam.get_Data(DodgeBeam.Index.StartCurveLength);
 
 			// 終わり側
 			this.endWidth = er.Width;
 			this.endHeight = er.Height;
-			this.endStraight = (double)dodgeBeam.Data(DodgeBeam.Index.EndStraight);
-			this.endCurveLength = (double)dodgeBeam.Data(DodgeBeam.Index.EndCurveLength);
+			this.endStraight = (double)dodgeBeam.get_Data(DodgeBeam.Index.EndStraight);
+			this.endCurveLength = (double)dodgeBeam.get_Data(DodgeBeam.Index.EndCurveLength);
 
 			// 貫通穴サイズ
-			this.passWidth = (double)dodgeBeam.Data(DodgeBeam.Index.PassWidth);
+			this.passWidth = (double)dodgeBeam.get_Data(DodgeBeam.Index.PassWidth);
 			// A zero opening size falls back to the start-end size, so an unspecified opening
 			// matches the duct section.
 			if (Calc.IsNearZero(this.passWidth))
 				this.passWidth = this.startWidth;
-			this.passHeight = (double)dodgeBeam.Data(DodgeBeam.Index.PassHeight);
+			this.passHeight = (double)dodgeBeam.get_Data(DodgeBeam.Index.PassHeight);
 			if (Calc.IsNearZero(this.passHeight))
 				this.passHeight = this.startHeight;
 
 			// The opening length is read from the Height data entry.
-			this.passLength = (double)dodgeBeam.Data(DodgeBeam.Index.Height);
+			this.passLength = (double)dodgeBeam.get_Data(DodgeBeam.Index.Height);
 
 			// The local frame is built from the start rectangle only. Z runs against its normal, Y
 			// is its Y vector, and X is Y×Z normalised, so every offset below is measured in
@@ -203,8 +210,8 @@ namespace ValleLia.Entities.Facility
 			// 始点側と終点側の曲線側のオフセット値の差
 			this.endCurveOffsetZ = Point.Valvavan(ender - sender, vy) + ftzx;
 
-			this.curvature = (double)dodgeBeam.Data(DodgeBeam.Index.Curvature);
-			this.curvatureMax = (bool)dodgeBeam.Data(DodgeBeam.Index.CurvatureMax);
+			this.curvature = (double)dodgeBeam.get_Data(DodgeBeam.Index.Curvature);
+			this.curvatureMax = (bool)dodgeBeam.get_Data(DodgeBeam.Index.CurvatureMax);
 		}
 
 		/// <summary>

@@ -6,7 +6,14 @@ namespace ValleLia.Entities.Facility
 {
 public partial class FabricateDuctUnitOfEdgeFlange : FabricateDuctUnit
 {
-    public FabricateDuctUnitOfEdgeFlange(DuctJoint ductJoint) : base(ductJoint, isDuctCenter: true)
+    /// <summary>
+    /// An empty unit for Clone, which fills it by Copy.
+    /// </summary>
+    FabricateDuctUnitOfEdgeFlange()
+    {
+    }
+
+    public FabricateDuctUnitOfEdgeFlange(DuctJoint ductJoint) : base(ductJoint, true)
     {
         SetParameter(ductJoint);
         NormarizationHeightWidth();

@@ -6,7 +6,14 @@ namespace ValleLia.Entities.Facility
 {
 public partial class FabricateDuctUnitOfEdgeWovenWire : FabricateDuctUnit
 {
-    public FabricateDuctUnitOfEdgeWovenWire(DuctJoint ductJoint) : base(ductJoint, isDuctCenter: true)
+    /// <summary>
+    /// An empty unit for Clone, which fills it by Copy.
+    /// </summary>
+    FabricateDuctUnitOfEdgeWovenWire()
+    {
+    }
+
+    public FabricateDuctUnitOfEdgeWovenWire(DuctJoint ductJoint) : base(ductJoint, true)
     {
         SetParameter(ductJoint);
         NormarizationHeightWidth();

@@ -14,6 +14,13 @@ namespace ValleLia.Entities.Facility
   public partial class FabricateDuctUnitOfElbow : FabricateDuctUnit
   {
     /// <summary>
+    /// An empty unit for Clone, which fills it by Copy.
+    /// </summary>
+    FabricateDuctUnitOfElbow()
+    {
+    }
+
+    /// <summary>
     /// These fields are kept in a normalized frame with the start face centered at the origin, so
     /// elbows placed anywhere in the drawing still compare equal.
     /// </summary>

@@ -16,6 +16,13 @@ namespace ValleLia.Entities.Facility
     /// </summary>
     public partial class FabricateDuctUnitOfScurve : FabricateDuctUnit
     {
+        /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfScurve()
+        {
+        }
+
         #region 継手の寸法パラメータ
         private double startWidth;       // 入口の幅
         private double startHeight;      // 入口の高さ

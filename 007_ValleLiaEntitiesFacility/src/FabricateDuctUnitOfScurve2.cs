@@ -7,11 +7,18 @@ namespace ValleLia.Entities.Facility
 public partial class FabricateDuctUnitOfScurve2 : FabricateDuctUnit
 {
       /// <summary>
+      /// An empty unit for Clone, which fills it by Copy.
+      /// </summary>
+      FabricateDuctUnitOfScurve2()
+      {
+      }
+
+      /// <summary>
       /// Builds a canonical description so that the same S-curve placed in any orientation or
       /// direction compares equal. The normalisation steps run in a fixed order, and each one may
       /// flip signs or swap values that the later steps rely on.
       /// </summary>
-      public FabricateDuctUnitOfScurve2(DuctJoint ductJoint) : base(ductJoint, isDuctCenter: true)
+      public FabricateDuctUnitOfScurve2(DuctJoint ductJoint) : base(ductJoint, true)
       {
             SetParameter(ductJoint);
             NormarizationStartEnd();

@@ -5,6 +5,13 @@ namespace ValleLia.Entities.Facility
 {
     public partial class FabricateDuctUnitOfSeparater : FabricateDuctUnit
     {
+        /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfSeparater()
+        {
+        }
+
         private double startWidth;
         private double startHeight;
         private double branch1Width;
@@ -109,9 +116,9 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private void SetParameter(DuctJoint ductJoint)
         {
-            FacilityEntity entity2 = ductJoint.get_ChainedItem(1);
-            FacilityEntity entity3 = ductJoint.get_ChainedItem(2);
-            FacilityEntity entity4 = ductJoint.get_ChainedItem(3);
+            var entity2 = ductJoint.get_ChainedItem(1);
+            var entity3 = ductJoint.get_ChainedItem(2);
+            var entity4 = ductJoint.get_ChainedItem(3);
             Rectangle rtCenter = entity4.GetRectangle();
             Rectangle rtBrunch1 = entity2.GetRectangle();
             Rectangle rtBrunch2 = entity3.GetRectangle();

@@ -11,6 +11,13 @@ namespace ValleLia.Entities.Facility
     public partial class FabricateDuctUnitOfSeparater3 : FabricateDuctUnit
     {
         /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfSeparater3()
+        {
+        }
+
+        /// <summary>
         /// 起点の幅
         /// </summary>
         private double startWidth;

@@ -11,6 +11,13 @@ namespace ValleLia.Entities.Facility
     public partial class FabricateDuctUnitOfSeparater4 : FabricateDuctUnit
     {
         /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfSeparater4()
+        {
+        }
+
+        /// <summary>
         /// 起点の幅
         /// </summary>
         private double startWidth;

@@ -8,6 +8,13 @@ namespace ValleLia.Entities.Facility
     public partial class FabricateDuctUnitOfShortPipe :
         FabricateDuctUnit
     {
+        /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfShortPipe()
+        {
+        }
+
         #region Private Fields
 
         //-- parameter

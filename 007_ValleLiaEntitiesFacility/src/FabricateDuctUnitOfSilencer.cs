@@ -8,6 +8,13 @@ namespace ValleLia.Entities.Facility
 public partial class FabricateDuctUnitOfSilencer : FabricateDuctUnit
 {
 /// <summary>
+/// An empty unit for Clone, which fills it by Copy.
+/// </summary>
+FabricateDuctUnitOfSilencer()
+{
+}
+
+/// <summary>
 /// Dimensions captured for grouping; two units count as the same part only when all five match
 /// within the Calc.IsNearValue tolerance.
 /// </summary>
@@ -31,8 +38,8 @@ width = r1.Width;
 height = r1.Height;
 // Data(0) and Data(1) are unboxed as double, so a slot holding another type throws
 // InvalidCastException.
-length = (double)silencer.Data(0);           // 長さ
-neckLength = (double)silencer.Data(1);        // ネック長さ
+length = (double)silencer.get_Data(0);           // 長さ
+neckLength = (double)silencer.get_Data(1);        // ネック長さ
 insulationThickness = silencer.InsulationThickness;  // 厚さ
 GC.KeepAlive(this);
 }

@@ -9,6 +9,13 @@ namespace ValleLia.Entities.Facility
 {
     public partial class FabricateDuctUnitOfSilentElbow : FabricateDuctUnit
     {
+        /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfSilentElbow()
+        {
+        }
+
         private double width;
         private double height;
         private string elbowType;

@@ -66,7 +66,7 @@ namespace ValleLia.Entities.Facility
                         {
                             canFitting = true;
                         }
-                        var ellist = FittingRoute(edgenode1, edgenode1[0],length, canFitting, false);
+                        var ellist = FittingRoute(edgenode1, edgenode1.GetRouteNode(0),length, canFitting, false);
                         if (!ellist)
                             unionNodes = false;
                     }

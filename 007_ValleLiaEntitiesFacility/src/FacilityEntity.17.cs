@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using static ValleLia.Application;
-using ValleLia.Application.Dxf;
 using ValleLia.Drawing;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
@@ -457,7 +456,7 @@ namespace ValleLia.Entities.Facility {
     /// 公団向けArchitecture図面作成システム,Architecture図面作成システム(CEQ),CEQ,IFCインポートデータであるかどうか
     /// </summary>
     public bool IsImportFileTypeOfOldFactIFCorCEQ(StringCollection ceqSafeCodes, UInt32Collection ceqAndIfcLayerIDs) {
-      if (ImportFileType != FileTypes.ceq) {
+      if (ImportFileType != ImportFileTypes.CEQ) {
         return false;
       }
       string ceqCode = "";

@@ -126,7 +126,7 @@ namespace ValleLia.Entities.Facility
 			DbEntities dbEntities = null;
 			switch (arg.Mode)
 			{
-			case ExpandRouteArg.ExpandModeType.ExpandUpper:
+			case ExpandRouteMode.All:
 			{
 				// With this debug switch on, the whole container is selected, crossing over
 				// equipment, and the route flags are ignored.
@@ -156,7 +156,7 @@ namespace ValleLia.Entities.Facility
 				dbEntities = GetRouteWithParameter(arg.Viewport, getRouteArg);
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandSingleLine:
+			case ExpandRouteMode.NoJunction:
 			{
 				GetRouteArg getRouteArg = new GetRouteArg();
 				getRouteArg.UpperFlag = arg.Upper;
@@ -165,7 +165,7 @@ namespace ValleLia.Entities.Facility
 				dbEntities = GetRouteWithParameter(arg.Viewport, getRouteArg);
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandOffsetLine:
+			case ExpandRouteMode.Root:
 			{
 				GetRouteArg getRouteArg = new GetRouteArg();
 				getRouteArg.UpperFlag = arg.Upper;
@@ -176,7 +176,7 @@ namespace ValleLia.Entities.Facility
 				dbEntities = GetRouteWithParameter(arg.Viewport, getRouteArg);
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandBranchStraight:
+			case ExpandRouteMode.Straight:
 			{
 				GetRouteArg getRouteArg = new GetRouteArg();
 				getRouteArg.UpperFlag = arg.Upper;
@@ -186,7 +186,7 @@ namespace ValleLia.Entities.Facility
 				dbEntities = GetRouteWithParameter(arg.Viewport, getRouteArg);
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandBranch:
+			case ExpandRouteMode.StraightBranch:
 			{
 				GetRouteArg getRouteArg = new GetRouteArg();
 				getRouteArg.UpperFlag = arg.Upper;
@@ -196,7 +196,7 @@ namespace ValleLia.Entities.Facility
 				dbEntities = GetRouteWithParameter(arg.Viewport, getRouteArg);
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandSameHeight:
+			case ExpandRouteMode.Height:
 			{
 				GetRouteArg getRouteArg = new GetRouteArg();
 				getRouteArg.UpperFlag = arg.Upper;
@@ -206,7 +206,7 @@ namespace ValleLia.Entities.Facility
 				dbEntities = GetRouteWithParameter(arg.Viewport, getRouteArg);
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandSameCoatingZone:
+			case ExpandRouteMode.Purpose:
 			{
 				GetRouteArg getRouteArg = new GetRouteArg();
 				getRouteArg.UpperFlag = arg.Upper;
@@ -216,7 +216,7 @@ namespace ValleLia.Entities.Facility
 				dbEntities = GetRouteWithParameter(arg.Viewport, getRouteArg);
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandSameSize:
+			case ExpandRouteMode.Size:
 			{
 				GetRouteArg getRouteArg = new GetRouteArg();
 				getRouteArg.UpperFlag = arg.Upper;
@@ -226,7 +226,7 @@ namespace ValleLia.Entities.Facility
 				dbEntities = GetRouteWithParameter(arg.Viewport, getRouteArg);
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandSameSizeType:
+			case ExpandRouteMode.Horizontal:
 			{
 				GetRouteArg getRouteArg = new GetRouteArg();
 				getRouteArg.UpperFlag = arg.Upper;
@@ -236,7 +236,7 @@ namespace ValleLia.Entities.Facility
 				dbEntities = GetRouteWithParameter(arg.Viewport, getRouteArg);
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandSameTilt:
+			case ExpandRouteMode.Tilt:
 			{
 				if (ContainerID != 0 && base.FindEntity(ContainerID) is Container container && GetContainerNode() is ContainerNode node)
 				{
@@ -245,7 +245,7 @@ namespace ValleLia.Entities.Facility
 				}
 				break;
 			}
-			case ExpandRouteArg.ExpandModeType.ExpandSamePiping:
+			case ExpandRouteMode.PurposeAcrossJunction:
 			{
 				GetRouteArg getRouteArg = new GetRouteArg();
 				getRouteArg.UpperFlag = arg.Upper;
@@ -713,7 +713,7 @@ namespace ValleLia.Entities.Facility
 			{
 				string name = propertyInfo.Name;
 				string category = propertyInfo.Category;
-				StringCollection subSetIDs = Application.PropertyInfos.GetIDs(category, name);
+				var subSetIDs = Application.PropertyInfos.GetIDs(category, name);
 				// A HashSet has no fixed order, so when several subset properties hold values,
 				// which text is returned is not determined.
 				HashSet<string> hashSet = new HashSet<string>(GetPropertyIDs().OfType<string>());

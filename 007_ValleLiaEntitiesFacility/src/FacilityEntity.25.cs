@@ -11,8 +11,8 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Primitives;
-using Arc = ValleLia.Math.Arc;
-using Line = ValleLia.Math.Line;
+using Arc = ValleLia.Primitives.Arc;
+using Line = ValleLia.Primitives.Line;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Entities.Facility
@@ -305,12 +305,12 @@ namespace ValleLia.Entities.Facility
         if (new PartsID(this.DesignSymbolPartsID).IsSystemDesignSymbol()) {
           PartsSheets partsSheets = new PartsSheets();
           string name = "ConvertTo2021";
-          PartsItem userDesignSymbolPartsItem=partsSheets.CreateUserDesignSymbol(GUID.NewID,name);
+          PartsItem userDesignSymbolPartsItem=partsSheets.CreateUserDesignSymbol(ValleLia.Math.GUID.NewID,name);
           userDesignSymbolPartsItem.ItemName = this.DesignSymbolName;
           PartsItem designSymbolPartsItemFrom2009 = GetSymbolPartsItem(true);
           Dictionary<string, Part> copyParts = new Dictionary<string, Part>();
-          foreach (string key in designSymbolPartsItemFrom2009.Parts.Keys) {
-            copyParts[key]=designSymbolPartsItemFrom2009.Parts[key].Clone();
+          foreach (string partKey in designSymbolPartsItemFrom2009.Parts.Keys) {
+            copyParts[partKey]=designSymbolPartsItemFrom2009.Parts[partKey].Clone();
           }
           userDesignSymbolPartsItem.Parts = copyParts;
           userDesignSymbolPartsItem.PropertyDatasReferrer.SetDatas(designSymbolPartsItemFrom2009.PropertyDatasReferrer);

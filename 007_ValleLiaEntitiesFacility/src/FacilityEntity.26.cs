@@ -178,7 +178,7 @@ namespace ValleLia.Entities.Facility
         {
           if (partsItem.IsUserParts())
           {
-            PartsChainedItem partsChainedItem = partsItem.get_ChainedItem(no);
+            PartsChainedItem partsChainedItem = partsItem[no];
             if (partsChainedItem != null)
             {
               // A user part with no stored single length, outside paper mode, measures the
@@ -245,7 +245,7 @@ namespace ValleLia.Entities.Facility
       if (drawingSurface != null && this.canSingleDepiction(drawingSurface))
       {
         // Only nested ends are moved; other scopes come back as unmoved copies.
-        if (chainedItem2.Scope != ConnectEnd.NestedEnd)
+        if (chainedItem2.Scope != ChainedItem.ConnectScope.ONEWAY)
           return chainedItem2;
         if (this.HaveSinglePrimitives(drawingSurface))
         {

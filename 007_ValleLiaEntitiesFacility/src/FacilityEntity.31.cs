@@ -740,7 +740,7 @@ namespace ValleLia.Entities.Facility
 			{
 				this.Backup();
 				this.HideAreas.Remove(id);
-				this.UpdateSingleLine();
+				this.RedrawSingleLine();
 			}
 		}
 
@@ -748,7 +748,7 @@ namespace ValleLia.Entities.Facility
 		{
 			this.Backup();
 			this.HideAreas = null;
-			this.UpdateSingleLine();
+			this.RedrawSingleLine();
 		}
 
 		public bool IsHideAreaPoint(uint id, Point point)
@@ -772,7 +772,7 @@ namespace ValleLia.Entities.Facility
 			this.Backup();
 			if(this.HideAreas.ContainsKey(id))
 				this.HideAreas[id].Delete(s, e);
-			this.UpdateSingleLine();
+			this.RedrawSingleLine();
 		}
 
 		public void DeleteHideArea(uint id, int index)
@@ -787,7 +787,7 @@ namespace ValleLia.Entities.Facility
 			{
 				this.Backup();
 				this.HideAreas[id].RemoveAt(index);
-				this.UpdateSingleLine();
+				this.RedrawSingleLine();
 			}
 		}
 
@@ -832,7 +832,7 @@ namespace ValleLia.Entities.Facility
 					this.Backup();
 					foreach(uint key in uintList)
 						this.HideAreas.Remove(key);
-					this.UpdateSingleLine();
+					this.RedrawSingleLine();
 				}
 			}
 			else
@@ -847,7 +847,7 @@ namespace ValleLia.Entities.Facility
 			{
 				this.Backup();
 				this.HideAreas[id].MovePoint(index, side, moveVector);
-				this.UpdateSingleLine();
+				this.RedrawSingleLine();
 			}
 			else
 				GC.KeepAlive(this);

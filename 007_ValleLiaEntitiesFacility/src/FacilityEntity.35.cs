@@ -107,7 +107,7 @@ namespace ValleLia.Entities.Facility
 					{
 						for (int i = 0; i < externalFloorMask.Count; i++)
 						{
-							ExternalFloorMask.Item item = externalFloorMask[i];
+							ExternalFloorMask.Entry item = externalFloorMask[i];
 							if (item != null && item.ID == ExternalID)
 							{
 								floorMask = item.Mask;

@@ -380,7 +380,7 @@ namespace ValleLia.Entities.Facility
 								{
 									primitives.Add("ChainedItemPoint" + chain.No.ToString(), GetPrimitiveSphere(chain.Point, chain.Vector, chain.Normal, ValleLia.Drawing.Viewport.IsViewportBarID((int)drawingSurface.ViewportID)));
 								}
-								if(chain.Scope == OverlapPortScope.Base && chain.Size.IsDuctCategory())
+								if(chain.Scope == ChainedItem.ConnectScope.ONEWAY && chain.Size.IsDuctCategory())
 								{
 									if(chain.Size.IsRectDuctCategory())
 									{

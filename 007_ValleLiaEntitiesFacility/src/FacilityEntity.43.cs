@@ -192,7 +192,7 @@ namespace ValleLia.Entities.Facility
 
         // When a hatch is applied, the circle or rectangle style is switched to Transparent. The
         // check above then skips this luminaire on any later pass.
-        if (HatchStyle != HatchStyleType.None)
+        if (HatchStyle != 0)
         {
           if (l.CircleStyle == Luminaire.CircleHatchStyles.Circle)
             l.CircleStyle = Luminaire.CircleHatchStyles.Transparent;

@@ -428,7 +428,7 @@ namespace ValleLia.Entities.Facility
             // negative value counts as no change.
             if(
                 !string.IsNullOrEmpty(illuminance)
-                && Single.TryParse(illuminance, out float var)
+                && float.TryParse(illuminance, out float var)
                 && 0.0f < var
             ) {
                 rtn.Illuminance = var;

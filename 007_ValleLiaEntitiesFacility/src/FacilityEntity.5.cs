@@ -105,6 +105,10 @@ namespace ValleLia.Entities.Facility
             get { 
                 return this.items;
             }
+            set
+            {
+                this.items = value;
+            }
         }
         /// <summary>
         /// 指定された階の床からのレベルを計算する

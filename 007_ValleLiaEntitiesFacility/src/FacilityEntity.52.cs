@@ -383,7 +383,7 @@ namespace ValleLia.Entities.Facility
                     if (isSleeveExpand == true)
                     {
                         List<DbEntity> sleeveEntities = new List<DbEntity>();
-                        foreach (ISleeve sle in this.Database.Entities(typeof(ISleeve)))
+                        foreach (ISleeve sle in this.Database.get_Entities(typeof(ISleeve)))
                         {
                             sleeveEntities.Add((DbEntity)sle);
                         }
@@ -654,7 +654,7 @@ namespace ValleLia.Entities.Facility
 
                         // Items on directly neighbouring displayed nodes are connected, so their
                         // contact is expected.
-                        if (container.GetNextDisplayedNodes(node).Contains(anotherNode))
+                        if (container.GetNextDisplayedNodes(node, false).Contains(anotherNode))
                         {
                             GC.KeepAlive(this);
                             return true;

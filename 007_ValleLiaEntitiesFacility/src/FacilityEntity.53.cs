@@ -628,7 +628,7 @@ namespace ValleLia.Entities.Facility
                         for (int i = 0; i < externalFloorMasks.Count; i++)
                         {
 
-                            ExternalFloorMask.Item ite = externalFloorMasks[i];
+                            ExternalFloorMask.Entry ite = externalFloorMasks[i];
                             if (ite != null)
                             {
                                 if (ite.ID == ExternalID)

@@ -443,7 +443,7 @@ namespace ValleLia.Entities.Facility
                 return "";
             }
 
-            var materialIndex = parentTreeItem.FullPath.Contains(ValueLists[PARTS_SUBSET_MATERIAL_VALUE_LIST_NAME].get_NameOfValue(PIPE_MATERIAL_VALUE_NAME)) ? 2 : 3;
+            var materialIndex = parentTreeItem.FullPath.Contains(Application.ValueLists[PARTS_SUBSET_MATERIAL_VALUE_LIST_NAME].get_NameOfValue(PIPE_MATERIAL_VALUE_NAME)) ? 2 : 3;
             var treeNames = parentTreeItem.GetTreeNameArray();
             var result = "";
             if (IsFireresistantTwoWallPipe())
@@ -549,7 +549,7 @@ namespace ValleLia.Entities.Facility
                 return 0.0;
             }
 
-            var settings = SupportIntervalSettings;
+            var settings = Application.SupportIntervalSettings;
             if (settings == null)
             {
                 GC.KeepAlive(this);
@@ -615,7 +615,7 @@ namespace ValleLia.Entities.Facility
                 return 0.0;
             }
 
-            var settings = SupportIntervalSettings;
+            var settings = Application.SupportIntervalSettings;
             if (settings == null)
             {
                 GC.KeepAlive(this);
@@ -639,7 +639,7 @@ namespace ValleLia.Entities.Facility
                 return null;
             }
 
-            var settings = SupportIntervalSettings;
+            var settings = Application.SupportIntervalSettings;
             if (settings == null)
             {
                 GC.KeepAlive(this);

@@ -28,7 +28,7 @@ namespace ValleLia.Entities.Facility
         /// <param name="electricBoardManagementInfo">エンティティが属する図面の、分電盤管理情報</param>
         /// <function default="メソッド/GetOwnerElBoardItem/メソッド" />
         /// <returns>現在のエンティティが属する分電盤管理情報の分電盤データ</returns>
-        public ElectricBoardManagementInfoBoardItem GetOwnerElBoardItem(ref ElectricBoardManagementInfo electricBoardManagementInfo, ref ElectricCircuitTypeSetting electricCircuitTypeSetting)
+        public ElectricBoardManagementInfoBoardItem GetOwnerElBoardItem(ref ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo, ref ElectricCircuitTypeSetting electricCircuitTypeSetting)
         {
             // Locates the board-management row linked to this entity when the entity is itself a
             // distribution board. Both ref outputs are reset to null first, so on every early exit
@@ -89,7 +89,7 @@ namespace ValleLia.Entities.Facility
         /// <param name="electricBoardManagementInfo">エンティティが属する図面の、分電盤管理情報</param>
         /// <function default="メソッド/GetOwnerElBoardItem/メソッド" />
         /// <returns>現在のエンティティが属する分電盤管理情報の分電盤データ</returns>
-        public ElectricBoardManagementInfoBoardItem GetOwnerElBoardItem(ref ElectricBoardManagementInfo electricBoardManagementInfo)
+        public ElectricBoardManagementInfoBoardItem GetOwnerElBoardItem(ref ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo)
         {
             // Overload for callers that do not need the circuit-type setting; it is still loaded
             // and then discarded.
@@ -104,7 +104,7 @@ namespace ValleLia.Entities.Facility
         /// <returns>現在のエンティティが属する分電盤管理情報の分電盤データ</returns>
         public ElectricBoardManagementInfoBoardItem GetOwnerElBoardItem()
         {
-            ElectricBoardManagementInfo electricBoardManagementInfo = null;
+            ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo = null;
             return GetOwnerElBoardItem(ref electricBoardManagementInfo);
         }
 
@@ -132,7 +132,7 @@ namespace ValleLia.Entities.Facility
             // Always returns a dictionary, empty when this is not a linked board, has no parent
             // board or main line, or either the table or the item list is empty.
             Dictionary<string, string> result = new Dictionary<string, string>();// 戻り値
-            ElectricBoardManagementInfo electricBoardManagementInfo = null;
+            ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo = null;
             ElectricCircuitTypeSetting electricCircuitTypeSetting = null;
 
             ElectricBoardManagementInfoBoardItem board;
@@ -155,8 +155,8 @@ namespace ValleLia.Entities.Facility
                 if (managementBoardRowCount > 0 && secondaryItemListCount > 0)
                 {
                     // 部位分類
-                    string partsClassification_ID = ElectricBoardManagementInfo.CreateParentClassificationPropertyID(parentBoard.BoardClassificationID);
-                    ElectricBoardClassificationItem partsClassificationItem = electricBoardManagementInfo.get_BoardClassificationItem(parentBoard.BoardClassificationID);
+                    string partsClassification_ID = ValleLia.Tools.ElectricBoardManagementInfo.CreateParentClassificationPropertyID(parentBoard.BoardClassificationID);
+                    ElectricBoardClassificationItem partsClassificationItem = electricBoardManagementInfo[parentBoard.BoardClassificationID];
                     // The root classification is written as an empty string rather than its name,
                     // so a board filed directly under the root shows no classification.
                     if (electricBoardManagementInfo.RootBoardClassificationItem.Equals(partsClassificationItem))
@@ -180,7 +180,7 @@ namespace ValleLia.Entities.Facility
                         if (secondaryItemInfo.ItemType == ElectricBoardTypeSettingSecondaryItemType.Voltage) { continue; }
                         if (secondaryItemInfo.ItemType == ElectricBoardTypeSettingSecondaryItemType.PhaseVoltage) { continue; }
 
-                        string propertyID = ElectricBoardManagementInfo.CreateSecondaryTablePropertyID(boardTypeSettingTypeInfo.TypeId, secondaryItemInfo);
+                        string propertyID = ValleLia.Tools.ElectricBoardManagementInfo.CreateSecondaryTablePropertyID(boardTypeSettingTypeInfo.TypeId, secondaryItemInfo);
                         // 主幹線の場合はparentBoardの項目(parentBoard.GetSecondaryTableProperty)
                         //             を使わずにparentMainLine.　の形ではなくGetElMainLineManagementBranchNumberを使用するようにする。
                         string propertyValue;
@@ -238,7 +238,7 @@ namespace ValleLia.Entities.Facility
             // Unlike the board path, this setting is built with the "ExtendedDecoration" value
             // list before the document settings are loaded into it.
             ElectricCircuitTypeSetting electricCircuitTypeSetting = new ElectricCircuitTypeSetting(ValleLia.Application.ValueLists["ExtendedDecoration"]);
-            ElectricBoardManagementInfo electricBoardManagementInfo = null;
+            ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo = null;
             if (this.IsExternal == true)
             {
 
@@ -280,8 +280,8 @@ namespace ValleLia.Entities.Facility
                 if (managementBoardRowCount > 0 && secondaryItemListCount > 0)
                 {
                     // 部位分類
-                    string partsClassification_ID = ElectricBoardManagementInfo.CreateParentClassificationPropertyID(board.BoardClassificationID);
-                    ElectricBoardClassificationItem partsClassificationItem = electricBoardManagementInfo.get_BoardClassificationItem(board.BoardClassificationID);
+                    string partsClassification_ID = ValleLia.Tools.ElectricBoardManagementInfo.CreateParentClassificationPropertyID(board.BoardClassificationID);
+                    ElectricBoardClassificationItem partsClassificationItem = electricBoardManagementInfo[board.BoardClassificationID];
                     // Assignment through the indexer lets a later entry with the same key
                     // overwrite an earlier one, where the board path would throw.
                     result[partsClassification_ID] = partsClassificationItem.Name;
@@ -292,7 +292,7 @@ namespace ValleLia.Entities.Facility
                         // read from the board table like any other item.
                         if (secondaryItemInfo.ItemType == ElectricBoardTypeSettingSecondaryItemType.PhaseVoltage) { continue; }
 
-                        string propertyID = ElectricBoardManagementInfo.CreateSecondaryTablePropertyID(boardTypeSettingTypeInfo.TypeId, secondaryItemInfo);
+                        string propertyID = ValleLia.Tools.ElectricBoardManagementInfo.CreateSecondaryTablePropertyID(boardTypeSettingTypeInfo.TypeId, secondaryItemInfo);
                         uint circuitID = circuit.ID;
                         // Values are keyed by this entity's circuit ID, not by a child board as in
                         // the board path.
@@ -338,7 +338,7 @@ namespace ValleLia.Entities.Facility
             for (int i = 0; i < boardTypeSettingTypeInfo.PrimaryItemList.Count; i++)
             {
                 uint primaryItemID = boardTypeSettingTypeInfo.PrimaryItemList[i].ItemId;
-                string primaryPropertyID = ElectricBoardManagementInfo.CreatePrimaryTablePropertyID(boardTypeSettingTypeInfo.TypeId, boardTypeSettingTypeInfo.PrimaryItemList[i]);
+                string primaryPropertyID = ValleLia.Tools.ElectricBoardManagementInfo.CreatePrimaryTablePropertyID(boardTypeSettingTypeInfo.TypeId, boardTypeSettingTypeInfo.PrimaryItemList[i]);
                 // Assigning through the indexer means a repeated property ID keeps the last value.
                 result[primaryPropertyID] = board.BoardManagementPrimaryTable.get_Data(primaryItemID);
             }
@@ -428,7 +428,7 @@ namespace ValleLia.Entities.Facility
         {
             // An empty string means no value at every failure point: not a board, no parent, no
             // item definition, no table row or no stored value.
-            ElectricBoardManagementInfo electricBoardManagementInfo = null;
+            ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo = null;
             ElectricCircuitTypeSetting electricCircuitTypeSetting = null;
 
             ElectricBoardManagementInfoBoardItem board = this.GetOwnerElBoardItem(ref electricBoardManagementInfo, ref electricCircuitTypeSetting);
@@ -497,7 +497,7 @@ namespace ValleLia.Entities.Facility
         ///  <function default="メソッド/GetElMainLineManagementMaterial/メソッド" />
         public string GetElMainLineManagementMaterial()
         {
-            ElectricBoardManagementInfo electricBoardManagementInfo = null;
+            ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo = null;
             ElectricCircuitTypeSetting electricCircuitTypeSetting = null;
             ElectricBoardManagementInfoBoardItem board = this.GetOwnerElBoardItem(ref electricBoardManagementInfo, ref electricCircuitTypeSetting);
             if (board == null)
@@ -555,7 +555,7 @@ namespace ValleLia.Entities.Facility
         ///  <function default="メソッド/GetElMainLineManagementSize/メソッド" />
         public string GetElMainLineManagementSize()
         {
-            ElectricBoardManagementInfo electricBoardManagementInfo = null;
+            ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo = null;
             ElectricCircuitTypeSetting electricCircuitTypeSetting = null;
             ElectricBoardManagementInfoBoardItem board = this.GetOwnerElBoardItem(ref electricBoardManagementInfo, ref electricCircuitTypeSetting);
             if (board == null)
@@ -613,7 +613,7 @@ namespace ValleLia.Entities.Facility
         /// <function default="メソッド/GetElMainLineManagementPipe/メソッド" />
         public string GetElMainLineManagementPipe()
         {
-            ElectricBoardManagementInfo electricBoardManagementInfo = null;
+            ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo = null;
             ElectricCircuitTypeSetting electricCircuitTypeSetting = null;
             ElectricBoardManagementInfoBoardItem board = this.GetOwnerElBoardItem(ref electricBoardManagementInfo, ref electricCircuitTypeSetting);
             if (board == null)
@@ -664,7 +664,7 @@ namespace ValleLia.Entities.Facility
         ///  <function default="メソッド/GetElMainLineManagementLength/メソッド" />
         public string GetElMainLineManagementLength()
         {
-            ElectricBoardManagementInfo electricBoardManagementInfo = null;
+            ValleLia.Tools.ElectricBoardManagementInfo electricBoardManagementInfo = null;
             ElectricCircuitTypeSetting electricCircuitTypeSetting = null;
             ElectricBoardManagementInfoBoardItem board = this.GetOwnerElBoardItem(ref electricBoardManagementInfo, ref electricCircuitTypeSetting);
             if (board == null)

@@ -291,7 +291,7 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 		// with machine gives 16, neither with neither gives 8. For example, two routes give 1, so
 		// a combinationSw of 1 accepts only route-to-route pairs, and a machine pair never passes
 		// any mask.
-		combination = ((IsMachine() ? ((!facilityEntity.IsRoute()) ? ((ushort)((!facilityEntity.IsMachine()) ? 16 : 0)) : 4) : (IsRoute() ? ((!facilityEntity.IsRoute()) ? ((ushort)(facilityEntity.IsMachine() ? 4 : 2)) : 1) : ((!facilityEntity.IsRoute()) ? ((ushort)(facilityEntity.IsMachine() ? 16 : 8)) : 2))));
+		combination = (ushort)((IsMachine() ? ((!facilityEntity.IsRoute()) ? ((ushort)((!facilityEntity.IsMachine()) ? 16 : 0)) : 4) : (IsRoute() ? ((!facilityEntity.IsRoute()) ? ((ushort)(facilityEntity.IsMachine() ? 4 : 2)) : 1) : ((!facilityEntity.IsRoute()) ? ((ushort)(facilityEntity.IsMachine() ? 16 : 8)) : 2))));
 		GC.KeepAlive(this);
 		return (ushort)(combination & combinationSw) != 0;
 	}

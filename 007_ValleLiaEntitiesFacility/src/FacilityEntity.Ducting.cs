@@ -6,9 +6,7 @@ using DCM = ValleLia.Math;
 using DCT = ValleLia.Tools;
 using ME = ValleLia.Primitives;
 using DCS = ValleLia.Shading;
-using DBS = ValleLia.Shading.Blocks;
 using DCA = ValleLia.Application;
-using DebugCon = ValleLia.Forms.Controls.DebugConsole;
 using DCI = ValleLia.Entities.FacilityItems;
 
 namespace ValleLia.Entities.Facility

@@ -38,7 +38,7 @@ namespace ValleLia.Entities.Facility
                 {
                     if (unitlessName != null)
                     {
-                        if (unitlessName.StartsWith(PartsEntity.ConnectLength) || unitlessName.StartsWith(PartsEntity.ConnectLength2))
+                        if (unitlessName.StartsWith(ConnectLength) || unitlessName.StartsWith(ConnectLength2))
                         {
                             // i is declared outside the loop because it is read after the loop.
                             // When found is true, i is the zero-based index of the matching
@@ -64,13 +64,13 @@ namespace ValleLia.Entities.Facility
                                     // An exact match is a connect-length name followed by that
                                     // item's chain number, for example ConnectLength +
                                     // ChainNumbers[2] for item 3.
-                                    if (unitlessName == (PartsEntity.ConnectLength + ChainNumbers[i]))
+                                    if (unitlessName == (ConnectLength + ChainNumbers[i]))
                                     {
                                         found = true;
                                         break;
                                     }
-                                    else if ((unitlessName == (PartsEntity.ConnectLength2 + ChainNumbers[i]))
-                                        || (unitlessName == PartsEntity.ConnectLength) || (unitlessName == PartsEntity.ConnectLength2))
+                                    else if ((unitlessName == (ConnectLength2 + ChainNumbers[i]))
+                                        || (unitlessName == ConnectLength) || (unitlessName == ConnectLength2))
                                     {
                                         found = true;
                                         break;

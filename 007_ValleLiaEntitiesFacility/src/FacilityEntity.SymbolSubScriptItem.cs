@@ -35,7 +35,7 @@ namespace ValleLia.Entities.Facility
 				// This check must stay after the offsets block, so that offsets are rotated even
 				// when the method returns early.
 				var primitive = this.Primitive;
-				if (primitive is Primitives.Text text && text.TypeOfText == TypeOfText.Normal)
+				if (primitive is Primitives.Text text && text.TypeOfText == Primitives.Text.DrawingType.Normal)
 				{
 					return;
 				}

@@ -32,11 +32,11 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         ///  互換連番文字列
         /// </summary>
-        public string YSystematicName_Number(YFabricateData.NumberingTypeFlag numberingType)
+        public string get_YSystematicName_Number(YFabricateData.NumberingTypeFlag numberingType)
         {
-            var systematicSubCode = this.YSystematicName(numberingType);
+            var systematicSubCode = this.get_YSystematicName(numberingType);
 
-            var systematicSubCode2 = this.YSystematicSubCode(numberingType);
+            var systematicSubCode2 = this.get_YSystematicSubCode(numberingType);
             if (string.IsNullOrEmpty(systematicSubCode2))
             {
                 if (!string.IsNullOrEmpty(systematicSubCode) && systematicSubCode.Contains("-"))
@@ -61,11 +61,11 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         ///  互換枝番文字列
         /// </summary>
-        public string YSystematicSubCode(YFabricateData.NumberingTypeFlag numberingType)
+        public string get_YSystematicSubCode(YFabricateData.NumberingTypeFlag numberingType)
         {
             // Each numbering type has its own entry under its own dictionary key. Getters never
             // create entries; they return a default when the key is absent.
-            var dic_key = YFabricateData.SystematicDicKey(numberingType);
+            var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
             if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
             {
                 return this.yFabricateDatas[dic_key].SystematicSubCode;
@@ -74,10 +74,10 @@ namespace ValleLia.Entities.Facility
             // the hyphen fallback.
             return null;
         }
-        public void YSystematicSubCode(YFabricateData.NumberingTypeFlag numberingType, string value)
+        public void set_YSystematicSubCode(YFabricateData.NumberingTypeFlag numberingType, string value)
         {
             // Equal values are a no-op, so no undo backup is taken and no empty entry is created.
-            if (this.YSystematicSubCode(numberingType) != value)
+            if (this.get_YSystematicSubCode(numberingType) != value)
             {
                 {
                     // Backup must run before the dictionary or entry is created or changed, so the
@@ -89,7 +89,7 @@ namespace ValleLia.Entities.Facility
                         // dictionary, and every reader checks for that.
                         this.yFabricateDatas = new Dictionary<string, YFabricateData>();
                     }
-                    var dic_key = YFabricateData.SystematicDicKey(numberingType);
+                    var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
                     if (!this.yFabricateDatas.ContainsKey(dic_key))
                     {
                         // A new entry starts with YFabricateData defaults; only the field set
@@ -105,9 +105,9 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         ///  連番
         /// </summary>
-        public short YSystematicNumber(YFabricateData.NumberingTypeFlag numberingType)
+        public short get_YSystematicNumber(YFabricateData.NumberingTypeFlag numberingType)
         {
-            var dic_key = YFabricateData.SystematicDicKey(numberingType);
+            var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
             if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
             {
                 return this.yFabricateDatas[dic_key].SystematicNumber;
@@ -116,9 +116,9 @@ namespace ValleLia.Entities.Facility
             // nothing and creates no entry.
             return 0;
         }
-        public void YSystematicNumber(YFabricateData.NumberingTypeFlag numberingType, short value)
+        public void set_YSystematicNumber(YFabricateData.NumberingTypeFlag numberingType, short value)
         {
-            if (this.YSystematicNumber(numberingType) != value)
+            if (this.get_YSystematicNumber(numberingType) != value)
             {
                 {
                     this.Backup();
@@ -126,7 +126,7 @@ namespace ValleLia.Entities.Facility
                     {
                         this.yFabricateDatas = new Dictionary<string, YFabricateData>();
                     }
-                    var dic_key = YFabricateData.SystematicDicKey(numberingType);
+                    var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
                     if (!this.yFabricateDatas.ContainsKey(dic_key))
                     {
                         var sState = new YFabricateData();
@@ -142,9 +142,9 @@ namespace ValleLia.Entities.Facility
         /// 接続枝番
         /// </summary>
         /// <returns></returns>
-        public short YSystematicJointNumber(YFabricateData.NumberingTypeFlag numberingType)
+        public short get_YSystematicJointNumber(YFabricateData.NumberingTypeFlag numberingType)
         {
-            var dic_key = YFabricateData.SystematicDicKey(numberingType);
+            var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
             if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
             {
                 return this.yFabricateDatas[dic_key].SystematicJointNumber;
@@ -153,9 +153,9 @@ namespace ValleLia.Entities.Facility
             // with no entry is a no-op.
             return -1;
         }
-        public void YSystematicJointNumber(YFabricateData.NumberingTypeFlag numberingType, short value)
+        public void set_YSystematicJointNumber(YFabricateData.NumberingTypeFlag numberingType, short value)
         {
-            if (this.YSystematicJointNumber(numberingType) != value)
+            if (this.get_YSystematicJointNumber(numberingType) != value)
             {
                 {
                     this.Backup();
@@ -163,7 +163,7 @@ namespace ValleLia.Entities.Facility
                     {
                         this.yFabricateDatas = new Dictionary<string, YFabricateData>();
                     }
-                    var dic_key = YFabricateData.SystematicDicKey(numberingType);
+                    var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
                     if (!this.yFabricateDatas.ContainsKey(dic_key))
                     {
                         var sState = new YFabricateData();
@@ -185,7 +185,7 @@ namespace ValleLia.Entities.Facility
             {
                 // The duct flags are always stored under the NoSet key, whatever numbering type
                 // the caller works with.
-                var dic_key = YFabricateData.SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
+                var dic_key = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
                 if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
                 {
                     return this.yFabricateDatas[dic_key].DuctUnit;
@@ -204,7 +204,7 @@ namespace ValleLia.Entities.Facility
                         {
                             this.yFabricateDatas = new Dictionary<string, YFabricateData>();
                         }
-                        var dic_key = YFabricateData.SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
+                        var dic_key = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
                         if (!this.yFabricateDatas.ContainsKey(dic_key))
                         {
                             var sState = new YFabricateData();
@@ -226,7 +226,7 @@ namespace ValleLia.Entities.Facility
             {
                 // Shares the NoSet entry with YFablicateDuctUnit; the two flags are separate
                 // fields of one entry.
-                var dic_key = YFabricateData.SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
+                var dic_key = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
                 if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
                 {
                     return this.yFabricateDatas[dic_key].SpiralDuctFabricate;
@@ -243,7 +243,7 @@ namespace ValleLia.Entities.Facility
                         {
                             this.yFabricateDatas = new Dictionary<string, YFabricateData>();
                         }
-                        var dic_key = YFabricateData.SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
+                        var dic_key = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
                         if (!this.yFabricateDatas.ContainsKey(dic_key))
                         {
                             var sState = new YFabricateData();
@@ -263,7 +263,7 @@ namespace ValleLia.Entities.Facility
         {
             get
             {
-                var dic_key = YFabricateData.SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
+                var dic_key = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
                 if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
                 {
                     // A NoSet pipe numbering type counts as unit numbering, so this and
@@ -281,7 +281,7 @@ namespace ValleLia.Entities.Facility
         {
             get
             {
-                var dic_key = YFabricateData.SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
+                var dic_key = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.NoSet);
                 if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
                 {
                     // Also true for NoSet, matching YFablicatePipeUnit. A caller cannot tell
@@ -300,7 +300,7 @@ namespace ValleLia.Entities.Facility
             {
                 // Unlike the unit and fabricate flags, this reads the PipeGroup key, and only an
                 // explicit PipeGroup type makes it true.
-                var dic_key = YFabricateData.SystematicDicKey(YFabricateData.NumberingTypeFlag.PipeGroup);
+                var dic_key = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.PipeGroup);
                 if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
                 {
                     return this.yFabricateDatas[dic_key].PipeNumberingType == YFabricateData.NumberingTypeFlag.PipeGroup;
@@ -316,7 +316,7 @@ namespace ValleLia.Entities.Facility
             get
             {
                 // Reads the PipeSingle key; only an explicit PipeSingle type makes it true.
-                var dic_key = YFabricateData.SystematicDicKey(YFabricateData.NumberingTypeFlag.PipeSingle);
+                var dic_key = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.PipeSingle);
                 if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
                 {
                     return this.yFabricateDatas[dic_key].PipeNumberingType == YFabricateData.NumberingTypeFlag.PipeSingle;
@@ -328,9 +328,9 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// 展開図位置指定値
         /// </summary>
-        public YFabricateData.UnitChartFlag YUnitChartUse(YFabricateData.NumberingTypeFlag numberingType)
+        public YFabricateData.UnitChartFlag get_YUnitChartUse(YFabricateData.NumberingTypeFlag numberingType)
         {
-            var dic_key = YFabricateData.SystematicDicKey(numberingType);
+            var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
             if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
             {
                 return this.yFabricateDatas[dic_key].UnitChartUse;
@@ -341,9 +341,9 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// 展開図位置指定値 接続前に配置
         /// </summary>
-        public bool YUnitChartUseBeforeJoint(YFabricateData.NumberingTypeFlag numberingType)
+        public bool get_YUnitChartUseBeforeJoint(YFabricateData.NumberingTypeFlag numberingType)
         {
-            var dic_key = YFabricateData.SystematicDicKey(numberingType);
+            var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
             if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
             {
                 // An unset placement is not treated as before the joint. Only Both or Before
@@ -357,9 +357,9 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// 展開図位置指定値 接続後に配置
         /// </summary>
-        public bool YUnitChartUseNextJoint(YFabricateData.NumberingTypeFlag numberingType)
+        public bool get_YUnitChartUseNextJoint(YFabricateData.NumberingTypeFlag numberingType)
         {
-            var dic_key = YFabricateData.SystematicDicKey(numberingType);
+            var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
             if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
             {
                 // NoSet counts as after the joint, so an entry without explicit placement is laid
@@ -374,9 +374,9 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// 配管互換グループ単体の値
         /// </summary>
-        public YFabricateData.NumberingTypeFlag YSystematicNumberingType(YFabricateData.NumberingTypeFlag numberingType)
+        public YFabricateData.NumberingTypeFlag get_YSystematicNumberingType(YFabricateData.NumberingTypeFlag numberingType)
         {
-            var dic_key = YFabricateData.SystematicDicKey(numberingType);
+            var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
             if (this.yFabricateDatas != null && this.yFabricateDatas.ContainsKey(dic_key))
             {
                 return this.yFabricateDatas[dic_key].PipeNumberingType;
@@ -384,11 +384,11 @@ namespace ValleLia.Entities.Facility
             return YFabricateData.NumberingTypeFlag.NoSet;
         }
 
-        public void YSystematicNumberingType(YFabricateData.NumberingTypeFlag numberingType, YFabricateData.NumberingTypeFlag value)
+        public void set_YSystematicNumberingType(YFabricateData.NumberingTypeFlag numberingType, YFabricateData.NumberingTypeFlag value)
         {
             // The numberingType argument picks the dictionary key; value is what is stored in that
             // entry's PipeNumberingType.
-            if (this.YSystematicNumberingType(numberingType) != value)
+            if (this.get_YSystematicNumberingType(numberingType) != value)
             {
                 {
                     this.Backup();
@@ -396,7 +396,7 @@ namespace ValleLia.Entities.Facility
                     {
                         this.yFabricateDatas = new Dictionary<string, YFabricateData>();
                     }
-                    var dic_key = YFabricateData.SystematicDicKey(numberingType);
+                    var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
                     if (!this.yFabricateDatas.ContainsKey(dic_key))
                     {
                         var sState = new YFabricateData();
@@ -529,7 +529,7 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// YFabricatedataを取得
         /// </summary>
-        public YFabricateData FabricateData(YFabricateData.NumberingTypeFlag numberingType)
+        public YFabricateData get_FabricateData(YFabricateData.NumberingTypeFlag numberingType)
         {
             // Returns the stored instance, so changes made through it skip Backup and the change
             // checks in the setters.
@@ -537,7 +537,7 @@ namespace ValleLia.Entities.Facility
             {
                 return null;
             }
-            var dic_key = YFabricateData.SystematicDicKey(numberingType);
+            var dic_key = YFabricateData.get_SystematicDicKey(numberingType);
             if (!this.yFabricateDatas.ContainsKey(dic_key))
             {
                 return null;

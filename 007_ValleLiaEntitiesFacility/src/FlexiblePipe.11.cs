@@ -89,9 +89,7 @@ namespace ValleLia.Entities.Facility
                 foreach (uint key in this.singleMarkOffsets.Keys)
                 {
                     writer.WriteID("SingleMarkOffsetsKey." + index, key);
-                    // A value that is not a Point becomes null here and is passed to WritePoint as
-                    // null.
-                    Point value = singleMarkOffsets[key] as Point;
+                    Point value = singleMarkOffsets[key];
                     writer.WritePoint("SingleMarkOffsets." + index, value);
                     ++index;
                 }
@@ -137,7 +135,7 @@ namespace ValleLia.Entities.Facility
                         writer.WriteInt32("PurposeMarkPoints." + index + ".Count", value.Count);
                         for (int pindex = 0; pindex < value.Count; ++pindex)
                         {
-                            Point point = value[pindex] as Point;
+                            Point point = value[pindex];
                             writer.WritePoint("PurposeMarkPoints." + index + "." + pindex, point);
                         }
                     }

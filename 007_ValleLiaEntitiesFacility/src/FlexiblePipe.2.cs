@@ -118,17 +118,17 @@ namespace ValleLia.Entities.Facility
               if (i == 0)
               {
                   ref var refItem = ref get_ChainedItem(index: 1).Point;
-                  newPos.Add(point: refItem);
+                  newPos.Add(refItem);
               }
               else if (i == newPoints.Count - 1)
               {
                   ref var refItem2 = ref get_ChainedItem(index: 2).Point;
-                  newPos.Add(point: refItem2);
+                  newPos.Add(refItem2);
               }
               else
               {
                   Point point = newPoints[index: i];
-                  newPos.Add(point: point);
+                  newPos.Add(point);
               }
           }
 
@@ -272,7 +272,7 @@ namespace ValleLia.Entities.Facility
           {
               Point p = vertexs[index: i].Point;
               Point p2 = vertexs[index: 1].Point;
-              if (Line.IsOnLine(p1: vertexs[index: 0].Point, p2: p2, p: p))
+              if (Line.IsOnLine(vertexs[index: 0].Point, p2, p))
               {
                   vertexs.RemoveAt(index: i);
                   i--;
@@ -287,7 +287,7 @@ namespace ValleLia.Entities.Facility
               {
                   Point p = vertexs[index: i].Point;
                   Point p2 = vertexs[index: (vertexs.Count - 2)].Point;
-                  if (Line.IsOnLine(p1: vertexs[index: (vertexs.Count - 1)].Point, p2: p2, p: p))
+                  if (Line.IsOnLine(vertexs[index: (vertexs.Count - 1)].Point, p2, p))
                   {
                       vertexs.RemoveAt(index: i);
                   }
@@ -525,7 +525,7 @@ namespace ValleLia.Entities.Facility
           if (!(pItem is null) && !(pItem2 is null))
           {
               Point newAlignmentPoint = (pItem.Point + pItem2.Point) * 0.5;
-              SetPartsAlignmentInfo(cp: newAlignmentPoint, n: pItem.Normal, v: pItem.Vector);
+              SetPartsAlignmentInfo(newAlignmentPoint, pItem.Normal, pItem.Vector);
           }
 
           return true;
@@ -551,7 +551,7 @@ namespace ValleLia.Entities.Facility
           if (!(pItem is null) && !(pItem2 is null))
           {
               Point newAlignmentPoint = (pItem.Point + pItem2.Point) * 0.5;
-              SetPartsAlignmentInfo(cp: newAlignmentPoint, n: pItem.Normal, v: pItem.Vector);
+              SetPartsAlignmentInfo(newAlignmentPoint, pItem.Normal, pItem.Vector);
           }
 
           return true;
@@ -578,12 +578,12 @@ namespace ValleLia.Entities.Facility
               Point item = index.UnitVector();
               ref Point refItem2 = ref ChainedItems[index: 1].Vector;
 
-              if (item.ComponentsOfVector(p: refItem2) < 0.0)
+              if (item.ComponentsOfVector(refItem2) < 0.0)
               {
                   Point item2 = index.UnitVector();
                   ref Point refItem3 = ref ChainedItems[index: 1].Vector;
 
-                  if (item2.IsParallel(p: refItem3))
+                  if (item2.IsParallel(refItem3))
                   {
                       // With edgeChack set, a route connected at either end is never reported as
                       // inverted.
@@ -613,7 +613,7 @@ namespace ValleLia.Entities.Facility
           // Only the exact property value "FlexibleRoute" counts.
           var a = "FlexibleRoute";
 
-          if (GetPropertyValue(name: "動作タイプ") == a)
+          if (GetPropertyValue("動作タイプ") == a)
           {
               return true;
           }
@@ -715,7 +715,7 @@ namespace ValleLia.Entities.Facility
                   p0_buff = points[index: (s - 1)];
                   bia3d = points[index: s] - p0_buff;
                   var point1 = bia3d.UnitVector();
-                  if (!startVector.IsParallel(p: point1))
+                  if (!startVector.IsParallel(point1))
                   {
                       break;
                   }
@@ -734,7 +734,7 @@ namespace ValleLia.Entities.Facility
                   p2 = points[index: e] - p3;
                   Point p4 = p2;
                   var point = p4.UnitVector();
-                  if (!startVector.IsParallel(p: point))
+                  if (!startVector.IsParallel(point))
                   {
                       break;
                   }
@@ -759,7 +759,7 @@ namespace ValleLia.Entities.Facility
                       p0_buff = points[index: (s - 1)];
                       bia3d = points[index: s] - p0_buff;
                       var point1 = bia3d.UnitVector();
-                      if (!zVector.IsParallel(p: point1))
+                      if (!zVector.IsParallel(point1))
                       {
                           break;
                       }
@@ -778,7 +778,7 @@ namespace ValleLia.Entities.Facility
                       Point p2bia2 = points[index: e] - p3;
                       Point p4 = p2bia2;
                       var point = p4.UnitVector();
-                      if (!zVector.IsParallel(p: point))
+                      if (!zVector.IsParallel(point))
                       {
                           break;
                       }
@@ -874,7 +874,7 @@ namespace ValleLia.Entities.Facility
                   Point p5 = points[index: (s - 1)];
                   Point bia3d = points[index: s] - p5;
                   var point1 = bia3d.UnitVector();
-                  if (!startVector.IsParallel(p: point1))
+                  if (!startVector.IsParallel(point1))
                   {
                       break;
                   }
@@ -894,7 +894,7 @@ namespace ValleLia.Entities.Facility
                   p2 = points[index: e] - p3;
                   Point p4 = p2;
                   var vector = p4.UnitVector();
-                  if (!startVector.IsParallel(p: vector))
+                  if (!startVector.IsParallel(vector))
                   {
                       break;
                   }
@@ -979,7 +979,7 @@ namespace ValleLia.Entities.Facility
                   Point p7 = get_VertexPoint(index: s);
                   Point bia3d = p7 - p6;
                   var point1 = bia3d.UnitVector();
-                  if (!startVector.IsParallel(p: point1))
+                  if (!startVector.IsParallel(point1))
                   {
                       break;
                   }
@@ -998,7 +998,7 @@ namespace ValleLia.Entities.Facility
                   Point p9 = get_VertexPoint(index: e);
                   Point p2bia2 = p9 - p8;
                   var point = p2bia2.UnitVector();
-                  if (!startVector.IsParallel(p: point))
+                  if (!startVector.IsParallel(point))
                   {
                       break;
                   }
@@ -1087,7 +1087,7 @@ namespace ValleLia.Entities.Facility
               Point p3 = points[index: p2];
               Point p4 = points[index: startIndex] - p3;
               Point p2bia = p4.UnitVector();
-              if (!p2bia.IsParallel(p: p1b)) return;
+              if (!p2bia.IsParallel(p1b)) return;
 
               start = startIndex;
               var index1 = start;
@@ -1102,12 +1102,12 @@ namespace ValleLia.Entities.Facility
                   Point p5 = points[index: index];
                   Point p6 = points[index: end] - p5;
                   Point p2bia2 = p6.UnitVector();
-                  if (!p2bia2.IsParallel(p: p1b))
+                  if (!p2bia2.IsParallel(p1b))
                   {
-                      if (!p2bia2.IsParallel(p: p2b))
+                      if (!p2bia2.IsParallel(p2b))
                       {
                           Point bia3d = p2b.Vertical();
-                          if (p2bia2.IsParallel(p: bia3d))
+                          if (p2bia2.IsParallel(bia3d))
                           {
                               if (StraightPointIndex(points: points, stIndex: ref end, etIndex: ref index))
                               {
@@ -1120,7 +1120,7 @@ namespace ValleLia.Entities.Facility
                               index4 = index;
                               // This is the size of the move-direction component of the start-side
                               // neighbour, compared later against the end-side neighbour.
-                              computedVector = System.Math.Abs(value: p2b.ComponentsOfVector(p: p2bia2));
+                              computedVector = System.Math.Abs(value: p2b.ComponentsOfVector(p2bia2));
                           }
                       }
                   }
@@ -1135,15 +1135,15 @@ namespace ValleLia.Entities.Facility
                   Point pp2bia = points[index: next];
                   Point p2bia3 = points[index: current] - pp2bia;
                   Point p2bia4 = p2bia3.UnitVector();
-                  if (!p2bia4.IsParallel(p: p1b))
+                  if (!p2bia4.IsParallel(p1b))
                   {
-                      if (!p2bia4.IsParallel(p: p2b))
+                      if (!p2bia4.IsParallel(p2b))
                       {
                           Point bia2b = p2b.Vertical();
-                          if (!p2bia4.IsParallel(p: bia2b) && index3 >= 0)
+                          if (!p2bia4.IsParallel(bia2b) && index3 >= 0)
                           {
                               p2bia3 = -p2bia4;
-                              if (System.Math.Abs(value: p2b.ComponentsOfVector(p: p2bia3)) < computedVector)
+                              if (System.Math.Abs(value: p2b.ComponentsOfVector(p2bia3)) < computedVector)
                               {
                                   if (StraightPointIndex(points: points, stIndex: ref index3, etIndex: ref index4))
                                   {
@@ -1201,7 +1201,7 @@ namespace ValleLia.Entities.Facility
                       var end = num1 - 1;
                       Point p3 = points[index: end];
                       Point point3 = points[index: num1] - p3;
-                      if (!point3.IsParallel(p: p1b))
+                      if (!point3.IsParallel(p1b))
                       {
                           break;
                       }
@@ -1220,7 +1220,7 @@ namespace ValleLia.Entities.Facility
                       start = num2 + 1;
                       Point p3 = points[index: start];
                       Point point4 = points[index: num2] - p3;
-                      if (!point4.IsParallel(p: p1b))
+                      if (!point4.IsParallel(p1b))
                       {
                           break;
                       }
@@ -1262,7 +1262,7 @@ namespace ValleLia.Entities.Facility
           // An empty code gives an empty path.
           if (!string.IsNullOrEmpty(value: Code))
           {
-              return PartsID.GetPurposeSymbolPartsID(code: Code).FullID;
+              return PartsID.GetPurposeSymbolPartsID(Code).FullID;
           }
 
           return "";
@@ -1313,7 +1313,7 @@ namespace ValleLia.Entities.Facility
               {
                   var num = i + 1;
                   Point p2 = get_VertexPoint(index: num);
-                  if (Line.IsOnLine(p1: get_VertexPoint(index: i), p2: p2, p: point))
+                  if (Line.IsOnLine(get_VertexPoint(index: i), p2, point))
                       return true;
               }
           }

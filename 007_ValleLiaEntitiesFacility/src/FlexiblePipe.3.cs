@@ -1064,6 +1064,28 @@ namespace ValleLia.Entities.Facility
 
 			return prm;
 		}
+
+		/// <summary>
+		/// 指定ビューポートに記憶している用途マーク点列を取得する（無ければ null）。
+		/// </summary>
+		public PointArray GetPurposeMarkPoints(uint viewportID)
+		{
+			return get_PurposeMarkPoints(viewportID);
+		}
+
+		/// <summary>
+		/// 指定ビューポートに記憶している隠れ線エリアリストを取得する（無ければ null）。
+		/// フレキは経路が曲がるので、面の向きによらずビューポートごとの記憶をそのまま返す。
+		/// </summary>
+		public HideAreaList GetHideAreaList(uint viewportID)
+		{
+			var hideAreas = this.HideAreas;
+			if (hideAreas != null && hideAreas.ContainsKey(viewportID))
+			{
+				return hideAreas[viewportID];
+			}
+			return null;
+		}
 	}
 	#endregion FlexiblePipe
 }

@@ -544,8 +544,9 @@ namespace ValleLia.Entities.Facility
 			GC.KeepAlive(this);
 		}
 
-		private void RestoreMaxRadius(List<FlexibleVertex> vertexsBak)
+		private void RestoreMaxRadius(List<FlexibleVertex> items)
 		{
+			List<FlexibleVertex> vertexsBak = items;
 			Int32 index;
 			Int32 i;
 			Int32 index2;
@@ -818,8 +819,9 @@ namespace ValleLia.Entities.Facility
 			GC.KeepAlive(this);
 			return flag;
 		}
-		private void ReplaceLinkageItemPoint(List<FlexibleVertex> vertexsBak)
+		private void ReplaceLinkageItemPoint(List<FlexibleVertex> begin)
 		{
+			List<FlexibleVertex> vertexsBak = begin;
 			Int32 i;
 			String str;
 			Double num;

@@ -142,7 +142,7 @@ namespace ValleLia.Entities.Facility
                         string[] strArrays = str3.Split(chrArray);
                         string str4 = strArrays[3];
                         string str5 = strArrays[2];
-                        str = string.Concat(str, base.GetPropertyText(PropertyInfos[str5], str4));
+                        str = string.Concat(str, base.GetPropertyText(Application.PropertyInfos[str5], str4));
                         // The 9 skips the closing tag "{#/Link#}", so the next pass starts on the
                         // text after it.
                         sizeFormatName = sizeFormatName.Substring(sizeFormatName.IndexOf("{#/Link#}") + 9);
@@ -359,8 +359,9 @@ namespace ValleLia.Entities.Facility
 
         public Point GetVertexPoint(int no) { return get_VertexPoint(no); }
 
-        public Point get_VertexPoint(int no)
+        public Point get_VertexPoint(int index)
         {
+            int no = index;
             List<FlexibleVertex> list = this.vertexs;
             if (list != null && no >= 0 && no < list.Count)
             {

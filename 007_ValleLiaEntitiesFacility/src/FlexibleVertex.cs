@@ -60,8 +60,9 @@ namespace ValleLia.Entities.Facility
         /// FlexibleVertexからの複製を作成するコンストラクタ
         /// </summary>
         /// <param name="vertexSource">複製元</param>
-        public FlexibleVertex(FlexibleVertex vertexSource)
+        public FlexibleVertex(FlexibleVertex fv)
         {
+            FlexibleVertex vertexSource = fv;
             // Copies every field, including No, which serialization drops.
             point = vertexSource.point;
             this.maxRadius = vertexSource.maxRadius;

@@ -4160,7 +4160,7 @@ namespace ValleLia.Entities.Facility
 					} while (tapi < tapN);
 				}
 			}
-			SetPropertyValue("PurposeType", s, "", PartsDataTypes.Standard);
+			SetPropertyValue("PurposeType", s, "", PartsDataTypes.SystemOnly);
 		}
 
 		public override void UseParts(StringCollection partsNames)

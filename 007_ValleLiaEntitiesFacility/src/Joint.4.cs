@@ -37,8 +37,8 @@ namespace ValleLia.Entities.Facility
             else if (node.IsShapeL())
             {
                 StaticPressureResult p = CreatePressureResult(node, beforeNode, nextNode, reverseFlow);
-                p.RubberS = node?.Movement.OrignPoint;
-                p.RubberE = node?.Movement.OrignPoint;
+                p.RubberS = node?.Movement.OrignPoint ?? default;
+                p.RubberE = node?.Movement.OrignPoint ?? default;
 
                 p.ResultType = StaticPressureResult.ResultTypes.Joint;
                 p.ObjectName = "円形ベンド";
@@ -164,8 +164,8 @@ namespace ValleLia.Entities.Facility
             {
                 PressureLossCoefficientTable t;
                 StaticPressureResult h = CreatePressureResult(node, beforeNode, nextNode, reverseFlow);
-                h.RubberS = node?.Movement.OrignPoint;
-                h.RubberE = node?.Movement.OrignPoint;
+                h.RubberS = node?.Movement.OrignPoint ?? default;
+                h.RubberE = node?.Movement.OrignPoint ?? default;
 
                 h.ResultType = StaticPressureResult.ResultTypes.Joint;
                 //流れの方向取得
@@ -500,8 +500,8 @@ namespace ValleLia.Entities.Facility
             {
                 PressureLossCoefficientTable t;
                 StaticPressureResult h = CreatePressureResult(node, beforeNode, nextNode, reverseFlow);
-                h.RubberS = node?.Movement.OrignPoint;
-                h.RubberE = node?.Movement.OrignPoint;
+                h.RubberS = node?.Movement.OrignPoint ?? default;
+                h.RubberE = node?.Movement.OrignPoint ?? default;
 
                 h.ResultType = StaticPressureResult.ResultTypes.Joint;
                 //流れの方向取得

@@ -737,6 +737,13 @@ namespace ValleLia.Entities.Facility
 	public partial class FabricateDuctUnitOfJoint : FabricateDuctUnit
     {
         /// <summary>
+        /// An empty unit for Clone, which fills it by Copy.
+        /// </summary>
+        FabricateDuctUnitOfJoint()
+        {
+        }
+
+        /// <summary>
         /// コンストラクタです。
         /// </summary>
         public FabricateDuctUnitOfJoint(Joint joint) : base(joint, false)

@@ -1296,7 +1296,7 @@ public partial class Machine : FacilityEntity, IModifyOnAxis, IModifyRectangleEd
         var point = new GdiPointItem();
         point.Hide = true;
         point.PenColor = this.PenColor;             // 色情報を複写しておく
-        System.Drawing.PointF pointf1 = basePoint;
+        System.Drawing.PointF pointf1 = (System.Drawing.PointF)basePoint;
         point.Point = pointf1;
         point.Type = PointMark.Type.Mark01;
         entity.AddGdiItem(point);
@@ -1316,7 +1316,7 @@ public partial class Machine : FacilityEntity, IModifyOnAxis, IModifyRectangleEd
 
                 point = new GdiPointItem();
                 point.Hide = true;
-                System.Drawing.PointF pointf2 = snap;
+                System.Drawing.PointF pointf2 = (System.Drawing.PointF)snap;
                 point.Point = pointf2;
                 point.Type = PointMark.Type.Mark01;
                 entity.AddGdiItem(point);

@@ -298,7 +298,7 @@ namespace ValleLia.Entities.Facility
                     this.SetPropertyValue("記号"
                                         , partsID.FullID
                                         , ""
-                                        , PartsDataTypes.Symbol);
+                                        , PartsDataTypes.SystemOnly);
 
                     GC.KeepAlive(this);
                 }

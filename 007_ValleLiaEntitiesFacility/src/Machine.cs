@@ -26,7 +26,7 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// Offset used by every viewport that has no entry in singleOffsets.
         /// </summary>
-        private Point singleOffset = null;
+        private Point singleOffset = default;
         /// <summary>
         /// Per-viewport overrides of singleOffset. This map only holds values that differ from the
         /// default, so a missing key means "use the default".

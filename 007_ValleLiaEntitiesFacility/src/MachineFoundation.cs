@@ -164,7 +164,7 @@ namespace ValleLia.Entities.Facility
 				name = "型番";
 				string group;
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 			}
 		}
 		
@@ -203,7 +203,7 @@ namespace ValleLia.Entities.Facility
 				name = "型番";
 				string group;
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 			}
 		}
 		
@@ -229,7 +229,7 @@ namespace ValleLia.Entities.Facility
 				name = "型番";
 				string group;
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 			}
 		}
 		
@@ -766,7 +766,7 @@ namespace ValleLia.Entities.Facility
 			name = "型番";
 			string group;
 			group = "";
-			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 		}
 		
 		/// <summary>
@@ -785,7 +785,7 @@ namespace ValleLia.Entities.Facility
 			name = "型番";
 			string group;
 			group = "";
-			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 		}
 
 		/// <summary>
@@ -816,7 +816,7 @@ namespace ValleLia.Entities.Facility
 			name = "型番";
 			string group;
 			group = "";
-			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 		}
 
 		/// <summary>
@@ -2121,7 +2121,7 @@ namespace ValleLia.Entities.Facility
 				string name, group;
 				name = "型番";
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 			}
 		}
 
@@ -2148,7 +2148,7 @@ namespace ValleLia.Entities.Facility
 					string name, group;
 					name = "型番";
 					group = "";
-					SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+					SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 				}
 			}
 		}
@@ -2183,7 +2183,7 @@ namespace ValleLia.Entities.Facility
 				string name, group;
 				name = "型番";
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 			}
 		}
 		#endregion Entityの規定メソッド（変形関連・オーバーライド）
@@ -2228,7 +2228,7 @@ namespace ValleLia.Entities.Facility
 					string name, group;
 					name = "型番";
 					group = "";
-					SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
+					SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
 				}
 			}
 		}

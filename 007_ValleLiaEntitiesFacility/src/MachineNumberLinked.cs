@@ -62,6 +62,9 @@ namespace ValleLia.Entities.Facility
 
 			/// <summary>右。</summary>
 			Right,
+
+			/// <summary>外側。重ならないよう外へずらす（MoveBasePoint では右と同じ向き）。</summary>
+			Out,
 		}
 
 		#endregion
@@ -1356,9 +1359,9 @@ namespace ValleLia.Entities.Facility
 			rowText.Point = basePoint;
 			rowText.Normal = z;
 			rowText.Vector = v;
-			rowText.Decoration = Text.DecorationType.Normal;
+			rowText.Decoration = Text.DecorationType.None;
 			rowText.HaveLine = false;
-			rowText.MarkType = EdgeMark.Type.Void;
+			rowText.MarkType = EdgeMark.Type.None;
 			rowText.MarkSize.Length = 10.0f;
 			rowText.MarkSize.Width = 5.0f;
 			rowText.MarkSize.Diameter = 5.0f;

@@ -38,7 +38,7 @@ namespace ValleLia.Entities.Facility {
 				symbolSizeDic[purpose] = new double[12];
 				for (int i = 0; i < symbolSizeDic[purpose].Length; i++)
 				{
-					symbolSizeDic[purpose][i] = singleLineSetting.GetPurposeSymbolSize(purpose)[i];
+					symbolSizeDic[purpose][i] = singleLineSetting.get_PurposeSymbolSize(purpose)[i];
 				}
 
 				// These snapshots are the baselines that MultipleData divides by. They must be
@@ -90,7 +90,7 @@ namespace ValleLia.Entities.Facility {
 				{
 					// Sizes are written into the arrays returned by GetPurposeSymbolSize, so this
 					// relies on that method returning the setting's own storage.
-					singleLineSetting.GetPurposeSymbolSize(purpose)[i] = symbolSizeDic[purpose][i];
+					singleLineSetting.get_PurposeSymbolSize(purpose)[i] = symbolSizeDic[purpose][i];
 				}
 			}
 
@@ -543,7 +543,7 @@ namespace ValleLia.Entities.Facility {
 				this.symbolSizeDic[ purpose ] = new double[ 12 ];
 				for (int i = 0; i < this.symbolSizeDic[ purpose ].Length; i++)
 				{
-                    this.symbolSizeDic[ purpose ][ i ] = this.singleLineSetting.GetPurposeSymbolSize(purpose)[i];
+                    this.symbolSizeDic[ purpose ][ i ] = this.singleLineSetting.get_PurposeSymbolSize(purpose)[i];
 				}
 
 				if ( purpose == "一般" )
@@ -589,7 +589,7 @@ namespace ValleLia.Entities.Facility {
             {
 				for (int i = 0; i < this.symbolSizeDic[ purpose ].Length; i++)
 				{
-                    this.singleLineSetting.GetPurposeSymbolSize(purpose)[i] = this.symbolSizeDic[ purpose ][ i ];
+                    this.singleLineSetting.get_PurposeSymbolSize(purpose)[i] = this.symbolSizeDic[ purpose ][ i ];
 				}
 			}
 

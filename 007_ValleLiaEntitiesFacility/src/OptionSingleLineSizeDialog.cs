@@ -9,7 +9,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Tools;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = System.Drawing.Rectangle;
 using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Entities.Facility
@@ -63,7 +63,7 @@ namespace ValleLia.Entities.Facility
 
 		private Button buttonReset;
 
-		private Container components;
+		private System.ComponentModel.Container components;
 
 		private Dictionary<string, double[]> symbolSizeDic;
 
@@ -398,7 +398,7 @@ namespace ValleLia.Entities.Facility
 			}
 			foreach (string item3 in list)
 			{
-				symbolSizeDic[item3] = SingleLineSetting.GetSymbolSizeDefault(item3);
+				symbolSizeDic[item3] = ValleLia.Tools.SingleLineSetting.GetSymbolSizeDefault(item3);
 			}
 			SetDataGridView();
 		}

@@ -104,5 +104,23 @@ namespace ValleLia.Entities.Facility
             sourceEntity.Copy(this);
             return sourceEntity;
         }
+
+        /// <summary>
+        /// 選択されたプリミティブの軸(幅・高さ・奥行きの方向)を、その外形の中心に描く。
+        /// </summary>
+        private void DrawAxis(Primitive prim, DrawEntity drawEntity, IDrawingSurface drawingSurface)
+        {
+            Box box = prim.GetBoundingBox();
+            XYZAxis axis = new XYZAxis();
+            axis.BasePoint = box.Center + box.Normal * (box.Depth * 0.5);
+            axis.XVector = box.Vector;
+            axis.YVector = box.YVector;
+            axis.ZVector = box.Normal;
+            axis.Length = 30.0f;
+            axis.AxisColorX = System.Drawing.Color.Red;
+            axis.AxisColorY = System.Drawing.Color.Green;
+            axis.AxisColorZ = System.Drawing.Color.Blue;
+            axis.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
+        }
     }
 }

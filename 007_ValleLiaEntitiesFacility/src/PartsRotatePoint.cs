@@ -336,7 +336,7 @@ namespace ValleLia.Entities.Facility
 			Tracker tracker = base.CreateMoveTracker(drawingSurface, this.BasePoint);
 			trackers.Add(tracker);
 
-			float angle = base.GetRotateTrackerAngle(this.Normal, this.Vector, null);
+			double angle = base.GetRotateTrackerAngle(this.Normal, this.Vector, null);
 			tracker = base.CreateRotateTracker(drawingSurface, this.BasePoint, angle);
 			trackers.Add(tracker);
 

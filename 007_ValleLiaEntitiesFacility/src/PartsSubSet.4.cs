@@ -15,6 +15,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 
 using ValleLia.Drawing;
+using PartsSubSetJointConnectSizeType = ValleLia.Entities.FacilityItems.SizeType;
 
 namespace ValleLia.Entities.Facility
 {
@@ -459,7 +460,7 @@ namespace ValleLia.Entities.Facility
                 PartsSubSetJoint joint = new PartsSubSetJoint(this);
 
                 // シートの言語IDを得る
-                int lang_id = PartsSheet.GetLanguage(jointPartsID.SheetID);
+                SpotPartsTreeLanguage lang_id = PartsSheet.GetLanguage(jointPartsID.SheetID);
 
                 joint.Language = lang_id;
 

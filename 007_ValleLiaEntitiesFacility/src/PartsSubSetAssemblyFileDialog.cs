@@ -180,6 +180,25 @@ namespace ValleLia.Entities.Facility
 			return null;
 		}
 
+		private bool isAddPipe;
+
+		/// <summary>
+		/// 管材の接合方法に継手を追加・変更するための選択か。
+		/// 継手の選択では共通部材のパネル（2番目のパネル）を使わないので、true にすると折りたたむ。
+		/// </summary>
+		public bool IsAddPipe
+		{
+			get { return this.isAddPipe; }
+			set
+			{
+				this.isAddPipe = value;
+				if (value)
+				{
+					CollapsePanel2();
+				}
+			}
+		}
+
 		/// <summary>
 		/// 2番目のパネルを折りたたむ
 		/// </summary>

@@ -43,6 +43,51 @@ namespace ValleLia.Entities.Facility
             this.language = Application.SpotPartsTreeDefaultLanguage;
         }
 
+        /// <summary>
+        /// 複製元の内容をコピーする（深いコピー）。
+        /// 親の部材構成集はこのオブジェクトのものを保ち、継手ノードもこの親で作り直す。
+        /// </summary>
+        /// <param name="source">複製元</param>
+        public void Copy(PartsSubSetJoint source)
+        {
+            this.name = source.name;
+            this.path = source.path;
+
+            if (source.conditions != null)
+            {
+                this.conditions = new PartsSubSetJointConditions();
+                this.conditions.Copy(source.conditions);
+            }
+            else
+            {
+                this.conditions = null;
+            }
+
+            if (source.nodes != null)
+            {
+                this.nodes = new Dictionary<string, List<PartsSubSetJointTypeNode>>();
+                foreach (var pair in source.nodes)
+                {
+                    var keyList = new List<PartsSubSetJointTypeNode>();
+                    foreach (PartsSubSetJointTypeNode sourceNode in pair.Value)
+                    {
+                        var node = new PartsSubSetJointTypeNode(this.parent);
+                        node.Copy(sourceNode);
+                        keyList.Add(node);
+                    }
+                    this.nodes.Add(pair.Key, keyList);
+                }
+            }
+            else
+            {
+                this.nodes = null;
+            }
+
+            this.customData = (source.customData != null) ? source.customData.Clone() : null;
+            this.language = source.language;
+            this.partsSheets = source.partsSheets;
+        }
+
         #endregion コンストラクタ
 
         #region プロパティ

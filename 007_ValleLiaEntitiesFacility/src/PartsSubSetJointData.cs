@@ -2342,6 +2342,14 @@ namespace ValleLia.Entities.Facility
             /// 主管位置不一致(工法部分一致)
             /// </summary>
             MismatchesRootPartCondition,
+            /// <summary>
+            /// 不一致（条件不一致）
+            /// </summary>
+            Mismatches = MismatchesCondition,
+            /// <summary>
+            /// サイズアップなしの一致（完全一致）
+            /// </summary>
+            UnSize = Match,
         }
 
         #endregion

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
+using PartsMapping = ValleLia.Tools.PartsID;
 
 namespace ValleLia.Entities.Facility
 {

@@ -483,7 +483,7 @@ namespace ValleLia.Entities.Facility {
                         // walk going along the straight run.
                         if (ent != null && !(ent is Duct) && ((pipe = ent as Pipe) != null)) {
                             // ダクトではないので終了する
-                            if (pipe.IsDraw(drawingSurface) && pipe.GetShowSectionMark(drawingSurface.BaseViewportID)) {
+                            if (pipe.IsDraw(drawingSurface) && pipe.get_ShowSectionMark(drawingSurface.BaseViewportID)) {
                                 // The mark is suppressed when the next visible pipe already shows
                                 // its own section mark and its start end is missing or fully
                                 // overlaps this end, so only one mark is drawn at a shared end.
@@ -600,7 +600,7 @@ namespace ValleLia.Entities.Facility {
                         // visible pipe that shows a section mark suppresses this one; otherwise
                         // the mark is shown.
                         if (ent != null && ((pipe = ent as Pipe) != null)) {
-                            if (pipe.IsDraw(drawingSurface) && pipe.GetShowSectionMark(drawingSurface.BaseViewportID)) {
+                            if (pipe.IsDraw(drawingSurface) && pipe.get_ShowSectionMark(drawingSurface.BaseViewportID)) {
                                 System.GC.KeepAlive(this);
                                 return false;
                             }

@@ -240,7 +240,7 @@ namespace ValleLia.Entities.Facility
                 else
                     workFlag = ContainerNode.WorkFlag.RemakePoint;
             }
-            else if (this.IsGarlano() && (name == "InsulationThickness" || name == "AutoInsulation" || name == "Insulation" || name == "InsulationDisp"))
+            else if (this.IsNewhope() && (name == "InsulationThickness" || name == "AutoInsulation" || name == "Insulation" || name == "InsulationDisp"))
             {
                 workFlag = ContainerNode.WorkFlag.Remake;
             }
@@ -827,13 +827,13 @@ namespace ValleLia.Entities.Facility
             // counts.
             for (var i = 0; i < baseNode.BranchNodeCount; i++)
             {
-                if (!baseNode[i].GetMainNode().IsWedgeNode())
+                if (!baseNode.get_Branch(i).GetMainNode().IsWedgeNode())
                     continue;
 
-                if (!baseNode.IsWedgeParentRouteNode(baseNode[i].GetMainNode()))
+                if (!baseNode.IsWedgeParentRouteNode(baseNode.get_Branch(i).GetMainNode()))
                     continue;
 
-                if (FindEntity(baseNode[i].GetMainNode().ID) == null)
+                if (FindEntity(baseNode.get_Branch(i).GetMainNode().ID) == null)
                     continue;
 
                 return true;
@@ -869,7 +869,7 @@ namespace ValleLia.Entities.Facility
                     containerNode = ContainerNode;
                     if (containerNode != null)
                     {
-                        otherContainerNode = containerNode[0];
+                        otherContainerNode = containerNode.get_Branch(0);
                     }
                 }
                 else if (GetItem(2) != null && GetItem(2).Vector.IsParallel(zVector, ref isOpposite) && !isOpposite)

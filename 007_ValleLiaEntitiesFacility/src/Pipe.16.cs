@@ -578,7 +578,7 @@ namespace ValleLia.Entities.Facility
                     short penWidth = base.Database.PipeCenterLine.PenWidth;
                     short penPattern = base.Database.PipeCenterLine.PenPattern;
                     short penColor = base.Database.PipeCenterLine.PenColor;
-                    double length = base.Database.PipeCenterLine.GetLength(base.GetDrawPipeSize());
+                    double length = base.Database.PipeCenterLine.GetLength(this.GetDrawPipeSize());
                     // The centre-line overrun is applied only at connected ends. sideLength1 and
                     // sideLength2 are 0 at free ends.
                     double sideLength1 = itemSW1.ConnectEnd ? length : 0.0;

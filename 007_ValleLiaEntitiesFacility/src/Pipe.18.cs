@@ -629,7 +629,7 @@ namespace ValleLia.Entities.Facility
                                     SayaPipeSetting sayaTube;
                                     if (purpose.PurposeType == "給水")
                                     {
-                                        sayaTube = sayaTubes.get_Colds(this.PartsID);
+                                        sayaTube = sayaTubes[this.PartsID];
                                     }
                                     else
                                     {

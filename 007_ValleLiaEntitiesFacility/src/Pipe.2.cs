@@ -17,6 +17,7 @@ using ValleLia.Databases;
 using ValleLia.Forms;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
+using FablicateSettings = ValleLia.Tools.SettingsProvider;
 
 namespace ValleLia.Entities.Facility
 {
@@ -782,7 +783,7 @@ namespace ValleLia.Entities.Facility
                             SayaPipeSetting saya;
                             if (p.PurposeType == "給水")
                             {
-                                saya = sayas.get_Colds(PartsID);
+                                saya = sayas[PartsID];
                             }
                             else
                             {
@@ -901,7 +902,7 @@ namespace ValleLia.Entities.Facility
                             SayaPipeSetting saya;
                             if (p.PurposeType == "給水")
                             {
-                                saya = sayas.get_Colds(PartsID);
+                                saya = sayas[PartsID];
                             }
                             else
                             {
@@ -1358,9 +1359,8 @@ namespace ValleLia.Entities.Facility
         //2010/07/08 ダクト　追加
         // 流れ方向を空気の方向に合わせる
         // この情報から矢印を表示している
-        public override Entities.FacilityItems.ChainedItem.FlowDirection this[int portNo]
+        public override Entities.FacilityItems.ChainedItem.FlowDirection get_ChainedItemFlowDirection(int portNo)
         {
-            get
             {
                 // Port 2 is OUT and any other port is IN; a purpose with reversed flow swaps the
                 // two.

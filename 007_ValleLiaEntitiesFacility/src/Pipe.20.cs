@@ -1526,13 +1526,13 @@ namespace ValleLia.Entities.Facility
             else if(name == "HideMarkScale")
             {
                 // The stored scale is returned multiplied by 100. For example, 0.5 becomes "50".
-                double aScale = base.HideMarkScale * 100;
+                double aScale = this.HideMarkScale * 100;
                 value = aScale.ToString();
             }
             // 詰め物施工対象
             else if (name == "HideMarkHide")
             {
-                bool aHideMarkHide = base.HideMarkHide;
+                bool aHideMarkHide = this.HideMarkHide;
                 value = aHideMarkHide.ToString();
             }
 			else if (name == "RefrigerantSizeName" || name == "RefrigerantSizeNameInCircle")

@@ -242,11 +242,11 @@ namespace ValleLia.Entities.Facility
                             // is not vertical.
                             PropertyState shiftPropState2 = PropertyState.ReadOnly;
                             PropertyState shiftPropState1 = PropertyState.ReadOnly;
-                            if (IsRouteEdgeMove(1))
+                            if (IsRouteEdgeMove(PortNumber.Port1))
                             {
                                 shiftPropState2 = PropertyState.ReadOnly;
                             }
-                            if (IsRouteEdgeMove(2))
+                            if (IsRouteEdgeMove(PortNumber.Port2))
                             {
                                 shiftPropState1 = PropertyState.ReadOnly;
                             }

@@ -104,7 +104,7 @@ namespace ValleLia.Entities.Facility
 							double num = 0.0;
 							// Side points are added only when the side-point lookup succeeds. A
 							// cover it cannot resolve adds nothing.
-							if (base.GetCoverAreaSidePoint(i, ref ptCoverSideStart, ref ptCoverSideEnd, ref num))
+							if (this.GetCoverAreaSidePoint(i, ref ptCoverSideStart, ref ptCoverSideEnd, ref num))
 							{
 								searchPoints.AddPoint("CoverPointS[" + i + "]", ptCoverSideStart, drawingSurface);
 								searchPoints.AddPoint("CoverPointE[" + i + "]", ptCoverSideEnd, drawingSurface);
@@ -120,7 +120,7 @@ namespace ValleLia.Entities.Facility
 							Point ptCoverSideStart2 = default(Point);
 							Point ptCoverSideEnd2 = default(Point);
 							double num2 = 0.0;
-							if (base.GetCoverAreaSidePoint(i, ref ptCoverSideStart2, ref ptCoverSideEnd2, ref num2))
+							if (this.GetCoverAreaSidePoint(i, ref ptCoverSideStart2, ref ptCoverSideEnd2, ref num2))
 							{
 								searchPoints.AddPoint("FireproofPointS[" + i + "]", ptCoverSideStart2, drawingSurface);
 								searchPoints.AddPoint("FireproofPointE[" + i + "]", ptCoverSideEnd2, drawingSurface);
@@ -137,7 +137,7 @@ namespace ValleLia.Entities.Facility
 							{
 								Point ptPipeEndPoint = this.EndPoint;
 								Point ptPipeStartPoint = this.StartPoint;
-								base.GetBendmidPoint(drawingSurface, ptPipeStartPoint, ptPipeEndPoint, ref ptPiercePoint);
+								this.GetBendmidPoint(drawingSurface, ptPipeStartPoint, ptPipeEndPoint, ref ptPiercePoint);
 							}
 							searchPoints.AddPoint("UBpenetPoint[" + i + "]", ptPiercePoint, drawingSurface);
 						}
@@ -282,21 +282,21 @@ namespace ValleLia.Entities.Facility
 				// not added twice.
 				if (this.IsCircleDuct() && !this.canSingleDepiction(drawingSurface))
 				{
-					Point ptUpperPoint5 = base.get_OnLineCircumOfLower(0.0);
+					Point ptUpperPoint5 = this.get_OnLineCircumOfLower(0.0);
 					searchPoints.AddPoint("UpperPoint1", ptUpperPoint5, drawingSurface);
-					Point ptUpperPoint6 = base.get_OnLineCircumOfLower(90.0);
+					Point ptUpperPoint6 = this.get_OnLineCircumOfLower(90.0);
 					searchPoints.AddPoint("UpperPoint2", ptUpperPoint6, drawingSurface);
-					Point ptUpperPoint7 = base.get_OnLineCircumOfLower(180.0);
+					Point ptUpperPoint7 = this.get_OnLineCircumOfLower(180.0);
 					searchPoints.AddPoint("UpperPoint3", ptUpperPoint7, drawingSurface);
-					Point ptUpperPoint8 = base.get_OnLineCircumOfLower(270.0);
+					Point ptUpperPoint8 = this.get_OnLineCircumOfLower(270.0);
 					searchPoints.AddPoint("UpperPoint4", ptUpperPoint8, drawingSurface);
-					Point ptLowerPoint5 = base.get_OnLineCircumOfUpper(0.0);
+					Point ptLowerPoint5 = this.get_OnLineCircumOfUpper(0.0);
 					searchPoints.AddPoint("LowerPoint1", ptLowerPoint5, drawingSurface);
-					Point ptLowerPoint6 = base.get_OnLineCircumOfUpper(90.0);
+					Point ptLowerPoint6 = this.get_OnLineCircumOfUpper(90.0);
 					searchPoints.AddPoint("LowerPoint2", ptLowerPoint6, drawingSurface);
-					Point ptLowerPoint7 = base.get_OnLineCircumOfUpper(180.0);
+					Point ptLowerPoint7 = this.get_OnLineCircumOfUpper(180.0);
 					searchPoints.AddPoint("LowerPoint3", ptLowerPoint7, drawingSurface);
-					Point ptLowerPoint8 = base.get_OnLineCircumOfUpper(270.0);
+					Point ptLowerPoint8 = this.get_OnLineCircumOfUpper(270.0);
 					searchPoints.AddPoint("LowerPoint4", ptLowerPoint8, drawingSurface);
 					// Flange corners are gathered for every chained item, not just items 1 and 2.
 					// The item number in each key keeps them distinct. Items with no flange, or
@@ -342,21 +342,21 @@ namespace ValleLia.Entities.Facility
 				{
 					if (!this.IsCircleDuct())
 					{
-						Point ptUpperPoint9 = base.get_OnLineCircumOfLower(0.0);
+						Point ptUpperPoint9 = this.get_OnLineCircumOfLower(0.0);
 						searchPoints.AddPoint("UpperPoint1", ptUpperPoint9, drawingSurface);
-						Point ptUpperPoint10 = base.get_OnLineCircumOfLower(90.0);
+						Point ptUpperPoint10 = this.get_OnLineCircumOfLower(90.0);
 						searchPoints.AddPoint("UpperPoint2", ptUpperPoint10, drawingSurface);
-						Point ptUpperPoint11 = base.get_OnLineCircumOfLower(180.0);
+						Point ptUpperPoint11 = this.get_OnLineCircumOfLower(180.0);
 						searchPoints.AddPoint("UpperPoint3", ptUpperPoint11, drawingSurface);
-						Point ptUpperPoint12 = base.get_OnLineCircumOfLower(270.0);
+						Point ptUpperPoint12 = this.get_OnLineCircumOfLower(270.0);
 						searchPoints.AddPoint("UpperPoint4", ptUpperPoint12, drawingSurface);
-						Point ptLowerPoint9 = base.get_OnLineCircumOfUpper(0.0);
+						Point ptLowerPoint9 = this.get_OnLineCircumOfUpper(0.0);
 						searchPoints.AddPoint("LowerPoint1", ptLowerPoint9, drawingSurface);
-						Point ptLowerPoint10 = base.get_OnLineCircumOfUpper(90.0);
+						Point ptLowerPoint10 = this.get_OnLineCircumOfUpper(90.0);
 						searchPoints.AddPoint("LowerPoint2", ptLowerPoint10, drawingSurface);
-						Point ptLowerPoint11 = base.get_OnLineCircumOfUpper(180.0);
+						Point ptLowerPoint11 = this.get_OnLineCircumOfUpper(180.0);
 						searchPoints.AddPoint("LowerPoint3", ptLowerPoint11, drawingSurface);
-						Point ptLowerPoint12 = base.get_OnLineCircumOfUpper(270.0);
+						Point ptLowerPoint12 = this.get_OnLineCircumOfUpper(270.0);
 						searchPoints.AddPoint("LowerPoint4", ptLowerPoint12, drawingSurface);
 					}
 				}
@@ -385,12 +385,12 @@ namespace ValleLia.Entities.Facility
 					double num5 = Angle.Revise360(num4 + 180.0);
 					num4 = Calc.Round(num4);
 					num5 = Calc.Round(num5);
-					Point point9 = base.get_OnLineCircumOfUpper(num4);
-					Point point10 = base.get_OnLineCircumOfLower(num4);
+					Point point9 = this.get_OnLineCircumOfUpper(num4);
+					Point point10 = this.get_OnLineCircumOfLower(num4);
 					Line line2 = new Line(point10, point9);
 					searchPoints.AddOnLine(PrmName.get_OnLineRidges(num4), line2, drawingSurface);
-					Point point11 = base.get_OnLineCircumOfUpper(num5);
-					Point point12 = base.get_OnLineCircumOfLower(num5);
+					Point point11 = this.get_OnLineCircumOfUpper(num5);
+					Point point12 = this.get_OnLineCircumOfLower(num5);
 					Line line3 = new Line(point12, point11);
 					searchPoints.AddOnLine(PrmName.get_OnLineRidges(num5), line3, drawingSurface);
 					// Insulation ridges are added only when insulation is shown on this surface,
@@ -398,12 +398,12 @@ namespace ValleLia.Entities.Facility
 					// ridges.
 					if (this.IsInsulationDisp(drawingSurface) && this.InsulationThickness > 0.0 && !this.canSingleDepiction(drawingSurface) && this.EnablePropertyInsulation)
 					{
-						Point point13 = base.get_OnLineCircumOfUpperInsulation(num4);
-						Point point14 = base.get_OnLineCircumOfLowerInsulation(num4);
+						Point point13 = this.get_OnLineCircumOfUpperInsulation(num4);
+						Point point14 = this.get_OnLineCircumOfLowerInsulation(num4);
 						Line line4 = new Line(point14, point13);
 						searchPoints.AddOnLine(PrmName.get_OnLineRidgesInsulation(num4), line4, drawingSurface);
-						Point point15 = base.get_OnLineCircumOfUpperInsulation(num5);
-						Point point16 = base.get_OnLineCircumOfLowerInsulation(num5);
+						Point point15 = this.get_OnLineCircumOfUpperInsulation(num5);
+						Point point16 = this.get_OnLineCircumOfLowerInsulation(num5);
 						Line line5 = new Line(point16, point15);
 						searchPoints.AddOnLine(PrmName.get_OnLineRidgesInsulation(num5), line5, drawingSurface);
 					}

@@ -69,7 +69,7 @@ namespace ValleLia.Entities.Facility
 				ContainerNode mainNodeOfParentSide = containerNode.GetMainNodeOfParentSide();
 				if (mainNodeOfParentSide != null)
 				{
-					Entity entity = FindEntity(mainNodeOfParentSide.ID);
+					DbEntity entity = FindEntity(mainNodeOfParentSide.ID);
 					FacilityEntity facilityEntity = entity as FacilityEntity;
 					if (facilityEntity != null)
 					{
@@ -95,7 +95,7 @@ namespace ValleLia.Entities.Facility
 				ContainerNode mainNodeOfBranchSide = containerNode.GetMainNodeOfBranchSide();
 				if (mainNodeOfBranchSide != null)
 				{
-					Entity entity = FindEntity(mainNodeOfBranchSide.ID);
+					DbEntity entity = FindEntity(mainNodeOfBranchSide.ID);
 					FacilityEntity facilityEntity = entity as FacilityEntity;
 					if (facilityEntity != null)
 					{
@@ -731,6 +731,40 @@ namespace ValleLia.Entities.Facility
 			}
 			GC.KeepAlive(this);
 			return list2;
+		}
+
+		/// <summary>
+		/// 管軸方向の伸縮トラッカーを、接続されていない端に加える。各端のトラッカーは、
+		/// もう一方の端を管軸へ投影した点を基点にして、その端の向きに伸縮する。
+		/// </summary>
+		private void AddModifyOnAxisTrackers(Trackers trackers, IDrawingSurface drawingSurface, ContainerNode containerNode)
+		{
+			ChainedItem chain1 = get_ChainedItem(1);
+			ChainedItem chain2 = get_ChainedItem(2);
+			if (chain1 == null || chain2 == null)
+			{
+				return;
+			}
+			if (!chain1.ConnectEnd)
+			{
+				Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "EdgePointS", chain1.Point, chain1.Project(chain2.Point), chain1.Vector);
+				if (tracker != null)
+				{
+					tracker.Command = tracker.Command + "|0.0|Non";
+					tracker.Mode = TrackerMode.AddSubEdit;
+					trackers.Add(tracker);
+				}
+			}
+			if (!chain2.ConnectEnd)
+			{
+				Tracker tracker = CreateModifyOnAxisTracker(drawingSurface, "EdgePointE", chain2.Point, chain2.Project(chain1.Point), chain2.Vector);
+				if (tracker != null)
+				{
+					tracker.Command = tracker.Command + "|0.0|Non";
+					tracker.Mode = TrackerMode.AddSubEdit;
+					trackers.Add(tracker);
+				}
+			}
 		}
 	}
 }

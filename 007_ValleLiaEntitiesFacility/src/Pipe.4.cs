@@ -552,7 +552,7 @@ namespace ValleLia.Entities.Facility
 					if (connectEnd1 && !connectEnd2)
 					{
 						no = (short)1;
-						if (base.IsInversionRoute(chainedItem1, chainedItem2))
+						if (this.IsInversionRoute(chainedItem1, chainedItem2))
 							point = chainedItem2.Point;
 						else
 							point = chainedItem1.Point;
@@ -561,7 +561,7 @@ namespace ValleLia.Entities.Facility
 					if (!connectEnd1 && connectEnd2)
 					{
 						no = (short)2;
-						if (base.IsInversionRoute(chainedItem1, chainedItem2))
+						if (this.IsInversionRoute(chainedItem1, chainedItem2))
 							point = chainedItem1.Point;
 						else
 							point = chainedItem2.Point;

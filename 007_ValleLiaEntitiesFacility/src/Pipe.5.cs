@@ -420,7 +420,7 @@ namespace ValleLia.Entities.Facility
                 double bendLengthRealLines = this.BendLengthRealLines;
                 // Water supply purpose picks the cold sleeve setting. Every other purpose picks
                 // the hot one.
-                SayaPipeSetting sayaSetting = this.GetPurpose().PurposeType == "給水" ? sayaSettings.get_Colds(this.PartsID) : sayaSettings.get_Hots(this.PartsID);
+                SayaPipeSetting sayaSetting = this.GetPurpose().PurposeType == "給水" ? sayaSettings[this.PartsID] : sayaSettings.get_Hots(this.PartsID);
                 if (sayaSetting != null && !(sayaSetting.SayaPipeID == (PartsID)null) && bendLengthRealLines - sayaSetting.Subtractions > 1.0 / 1000.0)
                 {
                     PartsItem partsItem = this.GetPartsItem(sayaSetting.SayaPipeID);

@@ -274,7 +274,7 @@ namespace ValleLia.Entities.Facility
 						{
 							string propertyName = "PartsSubSetOrder.GroupName";
 							ValueList valuelist = Application.get_ValueLists(language)[propertyName];
-							SpotPartsTreeItem itemParent = item.Parent;
+							SpotPartsTree itemParent = item.Parent;
 							// The material name is looked up from the name of the parent's tree
 							// list. It is set only when the lookup gives a non-empty name.
 							string name = valuelist.get_ValueOfName(itemParent.ParentTreeList.Name);

@@ -668,7 +668,7 @@ public partial class Pipe : FacilityEntity, IModifyOnAxis, IRoute, IRotate, IRev
             // divNum_numberOfPipes points. The last window holds whatever points are left.
             for (var j = divChainNo; divChainNo < i && j < connectedPointArray.Count; j++)
             {
-                pArray.Add(connectedPointArray[j], connectedPointArray.get_Radius(j));
+                pArray.Add(connectedPointArray.get_Item(j), connectedPointArray.get_Radius(j));
                 if (j + 1 >= i)
                 {
                     // j+1 をしているので一時保存結果を含めて最大数になれば終了
@@ -702,8 +702,8 @@ public partial class Pipe : FacilityEntity, IModifyOnAxis, IRoute, IRotate, IRev
             // least two points. Stepping back one point between windows keeps that true, because
             // each later window always starts on the shared point and has at least one point after
             // it.
-            var startVector = (pArray[1] - pArray[0]).UnitVector();
-            var endVector = (pArray[pArray.Count - 1] - pArray[pArray.Count - 2]).UnitVector();
+            var startVector = (pArray.get_Item(1) - pArray.get_Item(0)).UnitVector();
+            var endVector = (pArray.get_Item(pArray.Count - 1) - pArray.get_Item(pArray.Count - 2)).UnitVector();
             // The first record links back to the block of the start-side node, or to "0" when
             // there is no node. Its start vector is the start chain item's vector turned around.
             if (times == 0)

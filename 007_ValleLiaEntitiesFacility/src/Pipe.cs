@@ -610,7 +610,7 @@ namespace ValleLia.Entities.Facility
                                 {
                                     string elementFormat = code[3];
                                     string name = code[2];
-                                    text += GetPropertyText(PropertyInfos[name], elementFormat);
+                                    text += GetPropertyText(Application.PropertyInfos[name], elementFormat);
                                 }
                                 // Nine is the length of the closing tag, so the search goes on
                                 // just after it; text after the last block stays in format and is
@@ -655,7 +655,7 @@ namespace ValleLia.Entities.Facility
                     GetParameter("Pipe_Liquid", ref liquid);
                     // The gas-first setting orders the parts; for three-pipe sets liquid moves
                     // from last to first while in-gas stays before out-gas.
-                    if (base.RefrigerantSizeSetting.SizeViewType == RefrigerantSizeSetting.SizeViewTypeFlags.GasFirst)
+                    if (base.RefrigerantSizeSetting.SizeViewType == ValleLia.Tools.RefrigerantSizeSetting.SizeViewTypeFlags.GasFirst)
                         result = string.Format("{0}×{1}", gas, liquid);
                     else
                         result = string.Format("{0}×{1}", liquid, gas);
@@ -668,7 +668,7 @@ namespace ValleLia.Entities.Facility
                     GetParameter("Pipe_OutGas", ref outGas);
                     liquid3 = "";
                     GetParameter("Pipe_3Liquid", ref liquid3);
-                    if (base.RefrigerantSizeSetting.SizeViewType == RefrigerantSizeSetting.SizeViewTypeFlags.GasFirst)
+                    if (base.RefrigerantSizeSetting.SizeViewType == ValleLia.Tools.RefrigerantSizeSetting.SizeViewTypeFlags.GasFirst)
                         result = string.Format("{0}×{1}×{2}", inGas, outGas, liquid3);
                     else
                         result = string.Format("{0}×{1}×{2}", liquid3, inGas, outGas);

@@ -407,7 +407,7 @@ namespace ValleLia.Entities.Facility
             }
 
             {
-                Double[] sizeDefault = SingleLineSetting.GetSymbolSizeDefault(scaleKey);
+                Double[] sizeDefault = ValleLia.Tools.SingleLineSetting.GetSymbolSizeDefault(scaleKey);
                 // Index 4 of the default size table is the fallback single-line length for a
                 // connection, and it is used when the part property is missing or near zero.
                 Double double1 = sizeDefault[4];
@@ -466,7 +466,7 @@ namespace ValleLia.Entities.Facility
                         {
                             // A throwaway layout and viewport at scale 1 are needed only so the
                             // symbol part can generate its primitives dynamically.
-                            Drawing.Layout drawingLayout = new Drawing.Layout();
+                            ValleLia.Drawing.Layout drawingLayout = new ValleLia.Drawing.Layout();
                             drawingLayout.ID = 2147483652U;
                             Math.View View = new Math.View(0, 0, 0);
                             ValleLia.Drawing.Viewport viewport = new ValleLia.Drawing.Viewport();

@@ -625,6 +625,13 @@ namespace ValleLia.Entities.Facility {
 		/// The key is LinkID when one is set, otherwise the first lead-line item. With neither, key
 		/// 0 is used.
 		/// </summary>
+		/// <summary>
+		/// 指定のID（リンク先・引出線の要素）の元の書式
+		/// </summary>
+		private string GetOriginFormat(uint key) {
+			return get_OriginFormat(key);
+		}
+
 		private string GetOriginFormat() {
 			uint key = 0;
 			if(LinkID != 0) {

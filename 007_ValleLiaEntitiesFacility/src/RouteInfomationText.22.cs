@@ -82,7 +82,17 @@ namespace ValleLia.Entities.Facility
 			/// <summary>水平</summary>
 			Horizon = 1,
 			/// <summary>垂直</summary>
-			Vertical = 2
+			Vertical = 2,
+			/// <summary>手動（利用者が回した角度）</summary>
+			Manual = 3,
+			/// <summary>経路の向き（流れ・上下文字）</summary>
+			Vector = 4,
+			/// <summary>基準の向き</summary>
+			Base = 5,
+			/// <summary>システム（Vector か Base、配線長の画面に出す名前）</summary>
+			System = 6,
+			/// <summary>絶対角度（手動と同じ）</summary>
+			Absolute = Manual,
 		}
 
 		/// <summary>
@@ -131,6 +141,32 @@ namespace ValleLia.Entities.Facility
 			Triangle1 = 12,
 			/// <summary>三角２</summary>
 			Triangle2 = 13,
+			/// <summary>小円</summary>
+			SmallCircle = 14,
+			/// <summary>正方形</summary>
+			Square = 15,
+			/// <summary>立方体</summary>
+			Dice = 16,
+			/// <summary>円内の三角</summary>
+			NoneType = 17,
+			/// <summary>拡張装飾無し</summary>
+			Normal = None,
+			/// <summary>大円（楕円１）</summary>
+			BigCircle = Ellipse1,
+			/// <summary>大円_2（楕円２）</summary>
+			BigCircleInArea = Ellipse2,
+			/// <summary>四角（矩形１）</summary>
+			Rectangle = Rectangle1,
+			/// <summary>二重四角（矩形２）</summary>
+			RectangleInArea = Rectangle2,
+			/// <summary>ひし形（ひし形１）</summary>
+			Rhombus = Diamond1,
+			/// <summary>二重ひし形（ひし形２）</summary>
+			RhombusInArea = Diamond2,
+			/// <summary>逆正三角形（三角１）</summary>
+			Triangle = Triangle1,
+			/// <summary>二重逆正三角形（三角２）</summary>
+			TriangleInArea = Triangle2,
 		}
 
 		/// <summary>
@@ -156,6 +192,18 @@ namespace ValleLia.Entities.Facility
 			Parenthesis5 = 7,
 			/// <summary>カッコ６</summary>
 			Parenthesis6 = 8,
+			/// <summary>[ ]</summary>
+			SquareBrackets = Parenthesis1,
+			/// <summary>「 」</summary>
+			CornerBrackets = Parenthesis2,
+			/// <summary>【 】</summary>
+			LenticularBrackets = Parenthesis3,
+			/// <summary>（ ）</summary>
+			Parentheses = Parenthesis4,
+			/// <summary>〈 〉</summary>
+			AngleBrackets = Parenthesis5,
+			/// <summary>≪ ≫</summary>
+			DoubleAngleBrackets = Parenthesis6,
 		}
 
 

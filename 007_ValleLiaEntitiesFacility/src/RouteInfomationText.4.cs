@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ValleLia.Application.Controllers;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
@@ -73,7 +72,7 @@ namespace ValleLia.Entities.Facility
                 fc = fc_Loopvariable;
                 // Each piece starts from a clone, so the settings changed below never touch the
                 // caller's text.
-                textPieceWork = text.Clone();
+                textPieceWork = (Text)text.Clone();
                 //テキストキャンバスに表示されるデフォルト値
                 textPieceWork.Vector = Point.XVector;
                 textPieceWork.Normal = Point.ZVector;
@@ -172,7 +171,7 @@ namespace ValleLia.Entities.Facility
                     {
                         // The height of an empty string is measured with a single "1" on a clone,
                         // because the empty text itself gives no usable edge.
-                        Text workText3 = textPieceWork.Clone();
+                        Text workText3 = (Text)textPieceWork.Clone();
                         Setting workText3Setting = workText3.Setting;
                         workText3Setting.String = "1";
                         workText3.Setting = workText3Setting;

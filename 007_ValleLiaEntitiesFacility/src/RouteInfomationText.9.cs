@@ -62,7 +62,7 @@ namespace ValleLia.Entities.Facility
             double nearDistance = 0;
 
             // 交点を取得しながら自分から一番近い点を取得
-            foreach (var item in acrossPoints)
+            foreach (Point item in acrossPoints)
             {
                 double compDistance = drawBase.DistanceXY(item);
                 calcVector = (drawOffset - drawBase).UnitVectorXY();
@@ -255,7 +255,7 @@ namespace ValleLia.Entities.Facility
             double nearDistance = 0;
 
             // 交点を取得しながら自分から一番近い点を取得
-            foreach (var item in calcPoints)
+            foreach (Point item in calcPoints)
             {
                 double compDistance = drawBase.DistanceXY(item);
                 calcVector = (drawOffset - drawBase).UnitVectorXY();
@@ -916,6 +916,42 @@ namespace ValleLia.Entities.Facility
         {
             bool result;
             result = EntityType == "Facility.RouteInfomationText.WiringLengthText";
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
+        /// 流れ方向文字
+        /// </summary>
+        /// <returns>判定結果</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsDispFlowText()
+        {
+            bool result = EntityType == "Facility.RouteInfomationText.FlowText";
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
+        /// 経路の上側に置く文字
+        /// </summary>
+        /// <returns>判定結果</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsAboveText()
+        {
+            bool result = EntityType == "Facility.RouteInfomationText.AboveText";
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
+        /// 経路の下側に置く文字
+        /// </summary>
+        /// <returns>判定結果</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsUnderText()
+        {
+            bool result = EntityType == "Facility.RouteInfomationText.UnderText";
             GC.KeepAlive(this);
             return result;
         }

@@ -21,7 +21,7 @@ namespace ValleLia.Entities.Facility
 		// 追加データ
 		//	[0] 幅
 		
-		public override object this[int no]
+		public virtual object this[int no]
 		{
 			// Slot [0] holds the width. Out-of-range indexes return null on get and are ignored on
 			// set, so callers never see an exception for a bad slot number.
@@ -1454,7 +1454,7 @@ namespace ValleLia.Entities.Facility
 							if (this.Database.RefrigerantSizeSetting.IndexOf(gasSize, liquidSize) != -1) {
 								value = gasSize.ToString() + "," + liquidSize.ToString();
 							} else {
-								if (this.Database.RefrigerantSizeSetting.SizeViewType == RefrigerantSizeSetting.SizeViewTypeFlags.GasLiquid) {
+								if (this.Database.RefrigerantSizeSetting.SizeViewType == ValleLia.Tools.RefrigerantSizeSetting.SizeViewTypeFlags.GasLiquid) {
 									value = gasSize.ToString() + "φ×" + liquidSize.ToString() + "φ";
 								} else {
 									value = liquidSize.ToString() + "φ×" + gasSize.ToString() + "φ";
@@ -1476,7 +1476,7 @@ namespace ValleLia.Entities.Facility
 							                                                 liquidSize) != -1) {
 								value = gasSize.ToString() + "," + gas2Size.ToString() + "," + liquidSize.ToString();
 							} else {
-								if (this.Database.RefrigerantSizeSetting.SizeViewType == RefrigerantSizeSetting.SizeViewTypeFlags.GasLiquid) {
+								if (this.Database.RefrigerantSizeSetting.SizeViewType == ValleLia.Tools.RefrigerantSizeSetting.SizeViewTypeFlags.GasLiquid) {
 									value = gasSize.ToString() + "φ×" + gas2Size.ToString() + "φ×" + liquidSize.ToString() + "φ";
 								} else {
 									value = liquidSize.ToString() + "φ×" + gasSize.ToString() + "φ×" + gas2Size.ToString() + "φ";

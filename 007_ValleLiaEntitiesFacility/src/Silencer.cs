@@ -1176,7 +1176,7 @@ namespace ValleLia.Entities.Facility
             {
                 // The insert length is both stored as a property and pushed to the end so drawing
                 // and export agree.
-                SetPropertyValue(pv1, value, "mm", PartsDataTypes.UnsignedReal);
+                SetPropertyValue(pv1, value, "mm", PartsDataTypes.ReadWrite);
 
                 ci1 = get_ChainedItem(1);
                 if (ci1 != null)
@@ -1189,7 +1189,7 @@ namespace ValleLia.Entities.Facility
             }
             else if (pv1 == "差込み代②")
             {
-                SetPropertyValue(pv1, value, "mm", PartsDataTypes.UnsignedReal);
+                SetPropertyValue(pv1, value, "mm", PartsDataTypes.ReadWrite);
 
                 ci2 = get_ChainedItem(2);
                 if (ci2 != null)

@@ -2347,7 +2347,7 @@ public class SilentElbow : DuctParts, IDordeNoExport
         {
             // The insertion length is stored both as a property, so it survives rebuilds, and on
             // the port itself, so drawing updates at once. SetChainedItem reads the property back.
-            SetPropertyValue(tempKey, value, "mm", PartsDataTypes.Individual);
+            SetPropertyValue(tempKey, value, "mm", PartsDataTypes.ReadWrite);
             var item = this.GetChainedItem(1);
             if (item != null)
             {
@@ -2358,7 +2358,7 @@ public class SilentElbow : DuctParts, IDordeNoExport
         }
         else if (tempKey == "差込み代②")
         {
-            SetPropertyValue(tempKey, value, "mm", PartsDataTypes.Individual);
+            SetPropertyValue(tempKey, value, "mm", PartsDataTypes.ReadWrite);
             var item = this.GetChainedItem(2);
             if (item != null)
             {

@@ -234,16 +234,13 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// This entity keeps no zone properties: reads give null and writes are ignored.
         /// </summary>
-        [IndexerName("ZoneProperty")]
-        public override string this[string category]
+        public override string get_ZoneProperty(string category)
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            return null;
+        }
+
+        public override void set_ZoneProperty(string category, string value)
+        {
         }
 
         /// <summary>
@@ -274,7 +271,7 @@ namespace ValleLia.Entities.Facility
         {
             string parameter = CustomPropertySetting.ToParameter(categoryName, propertyName);
             GC.KeepAlive(this);
-            return base.GetCustomPropertyValue(parameter);
+            return this.GetCustomPropertyValue(parameter);
         }
 
         /// <summary>

@@ -987,5 +987,99 @@ namespace ValleLia.Entities.Facility
 			}
 			return false;
 		}
+
+		/// <summary>
+		/// 単線にするエンティティ一つ分の線分を返す。曲管は単線の曲げ半径の円弧(HideArc / Arc)、
+		/// それ以外は接続口1から接続口2への線分で、表示面の非表示範囲は Hide の線分に分ける。
+		/// 色はエンティティの確認色。headFlag / tailFlag は単線の先頭・末尾のエンティティであることを示す。
+		/// 端点は接続口の位置なので、先頭・末尾でも同じ線分になる。
+		/// </summary>
+		protected List<LineArea> GetLineArea(Container container, FacilityEntity fent, ContainerNode node, IDrawingSurface drawingSurface, bool headFlag, bool tailFlag)
+		{
+			List<LineArea> areas = new List<LineArea>();
+			if (fent == null)
+			{
+				return areas;
+			}
+			ChainedItem item1 = fent.get_ChainedItem(1);
+			ChainedItem item2 = fent.get_ChainedItem(2);
+			if (item1 == null || item2 == null)
+			{
+				return areas;
+			}
+			Color color = fent.GetDisplayCheckColor(fent.BasePoint);
+
+			PipeBend pipeBend = fent as PipeBend;
+			if (pipeBend != null)
+			{
+				var bendArc = pipeBend.BendArc;
+				bendArc.Radius = pipeBend.SingleBendRadius;
+				Arc arc = Arc.GetArc(pipeBend.BendArc, bendArc.GetHalfAngleTanLength());
+				LineArea arcArea = new LineArea();
+				arcArea.Type = pipeBend.ContainsHideAreas(drawingSurface) ? LineArea.LineType.HideArc : LineArea.LineType.Arc;
+				arcArea.S = arc.S;
+				arcArea.E = arc.E;
+				arcArea.ArcPoints = arc.Divide();
+				arcArea.ID = fent.ID;
+				arcArea.Color = color;
+				areas.Add(arcArea);
+				return areas;
+			}
+
+			Point s = item1.Point;
+			Point e = item2.Point;
+			Point vector = e - s;
+			double length = vector.Length();
+			// 非表示範囲を管軸上の位置(始点からの距離)で並べ、その間を単線、範囲の中を Hide にする。
+			List<double[]> hides = new List<double[]>();
+			uint baseViewportId = drawingSurface.BaseViewportID;
+			if (length > 0.0 && fent.HideAreas != null && fent.HideAreas.ContainsKey(baseViewportId))
+			{
+				Point unit = vector.UnitVector();
+				foreach (HideArea area in fent.HideAreas[baseViewportId].Areas)
+				{
+					double a = (area.S - s).ComponentsOfVector(unit);
+					double b = (area.E - s).ComponentsOfVector(unit);
+					double from = System.Math.Max(0.0, System.Math.Min(a, b));
+					double to = System.Math.Min(length, System.Math.Max(a, b));
+					if (from < to)
+					{
+						hides.Add(new double[] { from, to });
+					}
+				}
+				hides.Sort((x, y) => x[0].CompareTo(y[0]));
+			}
+			double position = 0.0;
+			foreach (double[] hide in hides)
+			{
+				if (hide[1] <= position)
+				{
+					continue;
+				}
+				double from = System.Math.Max(position, hide[0]);
+				if (position < from)
+				{
+					areas.Add(CreateLineArea(s, vector, length, position, from, LineArea.LineType.SingleLine, fent.ID, color));
+				}
+				areas.Add(CreateLineArea(s, vector, length, from, hide[1], LineArea.LineType.Hide, fent.ID, color));
+				position = hide[1];
+			}
+			if (position < length || areas.Count == 0)
+			{
+				areas.Add(CreateLineArea(s, vector, length, position, length, LineArea.LineType.SingleLine, fent.ID, color));
+			}
+			return areas;
+		}
+
+		private static LineArea CreateLineArea(Point s, Point vector, double length, double from, double to, LineArea.LineType type, uint id, Color color)
+		{
+			LineArea area = new LineArea();
+			area.Type = type;
+			area.S = length > 0.0 ? s + vector * (from / length) : s;
+			area.E = length > 0.0 ? s + vector * (to / length) : s + vector;
+			area.ID = id;
+			area.Color = color;
+			return area;
+		}
 	}
 }

@@ -659,5 +659,23 @@ namespace ValleLia.Entities.Facility
 				return null;
 			}
 		}
+
+		/// <summary>
+		/// 非表示範囲の切断記号。配管・ダクトそれぞれの単線設定の記号(波・斜線・なし)で作る。
+		/// </summary>
+		protected Primitives.Primitives GetPrimitivesCutMark(FacilityEntity fent, HideArea area, Color colorS, Color colorE, IDrawingSurface drawingSurface)
+		{
+			bool isDuct = fent != null && fent.IsDuct();
+			var markType = isDuct ? this.SingleLineSetting.DuctHideMark : this.SingleLineSetting.PipeHideMark;
+			switch (markType)
+			{
+				case ValleLia.Tools.SingleLineSetting.HideMarkType.None:
+					return null;
+				case ValleLia.Tools.SingleLineSetting.HideMarkType.Slash:
+					return GetPrimitivesCutMarkSlash(fent, area, colorS, colorE, drawingSurface);
+				default:
+					return isDuct ? GetPrimitivesCutMarkDuct(fent, area, colorS, colorE, drawingSurface) : GetPrimitivesCutMarkPipe(fent, area, colorS, colorE, drawingSurface);
+			}
+		}
 	}
 }

@@ -180,7 +180,7 @@ namespace ValleLia.Entities.Facility {
 		/// <summary>
 		/// ダイアログに単線設定を読み込みます。
 		/// </summary>
-		public void LoadSetting(SingleLineSetting setting) {
+		public void LoadSetting(ValleLia.Tools.SingleLineSetting setting) {
 			// Forwards to the panel, so this may be called before the dialog is shown because the
 			// panel already exists.
 			panel.LoadSetting(setting);
@@ -190,7 +190,7 @@ namespace ValleLia.Entities.Facility {
 		/// <summary>
 		/// ダイアログから単線設定を書き込みます。
 		/// </summary>
-		public void SaveSetting(SingleLineSetting setting) {
+		public void SaveSetting(ValleLia.Tools.SingleLineSetting setting) {
 			panel.SaveSetting(setting);
 		}
 
@@ -205,7 +205,7 @@ namespace ValleLia.Entities.Facility {
 			Controls.Add(panel);
 			// The panel is added only when the form loads, not in the constructor, and is placed
 			// at the top-left corner with the first tab position.
-			panel.Location = new Point(0, 0);
+			panel.Location = new System.Drawing.Point(0, 0);
 			panel.TabIndex = 0;
 		}
 

@@ -5,8 +5,6 @@ using DCP = ValleLia.Primitives;
 using DCT = ValleLia.Tools;
 using DCD = ValleLia.Drawing;
 using DCM = ValleLia.Math;
-using DBS = ValleLia.Shading.Blocks;
-using DebugCon = ValleLia.Forms.Controls.DebugConsole;
 using DCA = ValleLia.Application;
 using DBB = ValleLia.Databases;
 

@@ -577,7 +577,7 @@ namespace ValleLia.Entities.Facility {
 						retVal[3] = PartsCode;
 						
 						string supplyStr = "";
-						GetParameter("ElVoltage", out supplyStr);
+						this.GetParameter("ElVoltage", out supplyStr);
 						//供給電圧
 						retVal[4] = supplyStr;
 						//参照階
@@ -973,7 +973,7 @@ namespace ValleLia.Entities.Facility {
 		}
 		#endregion
 
-		public override bool GetParameter(string name, out string value) {
+		public override bool GetParameter(string name, ref string value) {
 			// For "型番", the maker model number is answered first. If it is missing, the lookup
 			// continues through the normal chain.
 			if (name == "型番") {
@@ -1288,7 +1288,7 @@ namespace ValleLia.Entities.Facility {
 				return false;
 			}
 			value = (value2 = "");
-			GetParameter("PartsCode", out value2);
+			this.GetParameter("PartsCode", out value2);
 			machine.GetParameter("PartsCode", out value);
 			// A property counts as matching when both sides are empty. A null value and an empty
 			// string count as equal here.
@@ -1298,7 +1298,7 @@ namespace ValleLia.Entities.Facility {
 				return false;
 			}
 			value = (value2 = "");
-			GetParameter("PartsSubCode", out value2);
+			this.GetParameter("PartsSubCode", out value2);
 			machine.GetParameter("PartsSubCode", out value);
 			if (string.IsNullOrEmpty(value2) && string.IsNullOrEmpty(value)) {
 			}
@@ -1306,7 +1306,7 @@ namespace ValleLia.Entities.Facility {
 				return false;
 			}
 			value = (value2 = "");
-			GetParameter("型式名称", out value2);
+			this.GetParameter("型式名称", out value2);
 			machine.GetParameter("型式名称", out value);
 			if (string.IsNullOrEmpty(value2) && string.IsNullOrEmpty(value)) {
 			}
@@ -1314,7 +1314,7 @@ namespace ValleLia.Entities.Facility {
 				return false;
 			}
 			value = (value2 = "");
-			GetParameter("メーカー型番", out value2);
+			this.GetParameter("メーカー型番", out value2);
 			machine.GetParameter("メーカー型番", out value);
 			if (string.IsNullOrEmpty(value2) && string.IsNullOrEmpty(value)) {
 			}

@@ -10,7 +10,6 @@ using ValleLia.Shading;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 
-using Property = ValleLia.Tools.Property;
 using static ValleLia.Math.Calc;
 using static ValleLia.Tools.SteelSizeTable;
 using Line = ValleLia.Math.Line;

@@ -733,6 +733,8 @@ namespace ValleLia.Entities.Facility
             Center,
             /// <summary>外</summary>
             Edge,
+            /// <summary>下面（外に合わせる）</summary>
+            BottomFace = Edge,
         }
         #endregion
     }

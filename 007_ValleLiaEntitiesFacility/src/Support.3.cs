@@ -50,6 +50,15 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// 指定の耐震種別がこの部材で選べるか（「耐震種別」に挙がっているか。なしも含めて見る）
+        /// </summary>
+        /// <param name="antiseismicClass">耐震種別</param>
+        public bool IsEnabledSupportSelectionAntiseismicClass(SupportSelectionAntiseismicClass antiseismicClass)
+        {
+            return GetCompatibleSupportSelectionAntiseismicClasses(false).Contains(antiseismicClass);
+        }
+
+        /// <summary>
         /// 支持経路プリミティブ
         /// </summary>
         public XYZAxisAndSize DebugSupportRoutePrimitive

@@ -5,8 +5,6 @@ using ValleLia.Primitives;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PT = ValleLia.Entities.PlanParameter;
-using UT = ValleLia.Entities.Utility;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 

@@ -1,4 +1,3 @@
-using ValleLia.Application.Commands;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Math;

@@ -19,6 +19,17 @@ namespace ValleLia.Entities.Facility
 	[ Serializable ]
 	public class Symbol : FacilityEntity
 	{
+		/// <summary>
+		/// 端の位置（ルートを端で切り詰めるときの口番号：1 始点側、2 終点側）
+		/// </summary>
+		public enum EndPosition
+		{
+			/// <summary>始点側</summary>
+			Start = 1,
+			/// <summary>終点側</summary>
+			End = 2,
+		}
+
 		// 共通トップビューポートビューポート名 //
 		private string	showViewportName;
 
@@ -1112,7 +1123,7 @@ namespace ValleLia.Entities.Facility
 			// Can be null for a Spot or External surface when a viewport name is set; the loop
 			// then throws. Only export-usable paint areas become outlines, and each is stored
 			// counter-clockwise in XY.
-			Dictionary<string, Primitive> primitives = GetPrimitives(drawingSurface);
+			var primitives = GetPrimitives(drawingSurface);
 			foreach (Primitive primitive in primitives.Values)
 			{
 				// 面ではない場合無視。

@@ -632,7 +632,7 @@ namespace ValleLia.Entities.Facility
             var searchPoints = base.CreateSearchPoints(drawingSurface);
             // The support route point, its two ends at half YSize either side, and the line
             // between them are offered as snap points only under this debug switch.
-            if (Application.Debug("配管支持点"))
+            if (Application.get_Debug("配管支持点"))
             {
                 var prims = GetSupportRoutePrimitive();
                 if (prims != null)
@@ -689,7 +689,7 @@ namespace ValleLia.Entities.Facility
         {
             var prims = base.GetPrimitives(drawingSurface);
 
-            if (Application.Debug("配管支持点"))
+            if (Application.get_Debug("配管支持点"))
             {
                 var prims2 = GetSupportRoutePrimitive();
                 if (prims2 != null)

@@ -13,7 +13,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
-using PolygonMesh = ValleLia.Math.PolygonMesh;
+using PolygonMesh = ValleLia.Primitives.PolygonMesh;
 using StringCollection = System.Collections.Specialized.StringCollection;
 using PointF = System.Drawing.PointF;
 using Zone = ValleLia.Drawing.Zone;
@@ -162,7 +162,7 @@ namespace ValleLia.Entities.Facility
         /// 記号表示座標値がビューポート別設定かを指定する
         /// </summary>
         /// <param name="viewportID">ビューポートID</param>
-        public override bool this[uint viewportID]
+        public new bool this[uint viewportID]
         {
             get
             {
@@ -175,6 +175,14 @@ namespace ValleLia.Entities.Facility
                 GC.KeepAlive(this);
                 return value;
             }
+        }
+        /// <summary>
+        /// ビューポートIDに対する符号オフセット量が初期設定かを判定（上の指定と同じ）
+        /// </summary>
+        /// <param name="viewportID">ビューポートID</param>
+        public override bool get_IsDefaultSingleOffset(uint viewportID)
+        {
+            return this[viewportID];
         }
         /// <summary>
         /// 記号表示座標値の倍率は、図面縮尺による効果を取得または設定する
@@ -1655,7 +1663,7 @@ namespace ValleLia.Entities.Facility
                     string bunruiKey = this.GetPropertyValue("AggregateBunruiKey");
                     if (string.IsNullOrEmpty(bunruiKey))
                     {
-                        this.SetPropertyValue("AggregateBunruiKey", "Machine", "", PartsDataTypes.String);
+                        this.SetPropertyValue("AggregateBunruiKey", "Machine", "", PartsDataTypes.SystemOnly);
                     }
                     // 部品定義のステムコード更新
                     this.UpdatePartsStemCode();
@@ -2084,7 +2092,7 @@ namespace ValleLia.Entities.Facility
                         point *= drawingSurface.TransformScale;
                     }
                     GdiPointItem item2 = new GdiPointItem();
-                    PointF floatPoint = point;
+                    PointF floatPoint = (PointF)point;
                     item2.Point = floatPoint;
                     item2.Type = PointMark.Type.Star;
                     item2.PenColor = 40;
@@ -2095,7 +2103,7 @@ namespace ValleLia.Entities.Facility
             // アンカー(基準点)のマーク
             GdiPointItem bitem = new GdiPointItem();
             bitem.PenColor = 40;
-            PointF cfloatPoint = this.BasePoint;
+            PointF cfloatPoint = (PointF)this.BasePoint;
             bitem.Point = cfloatPoint;
             bitem.Type = ValleLia.Drawing.PointMark.Type.Center;
             drawEntity.AddGdiItem(bitem);
@@ -2327,6 +2335,54 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// 要素の表示タイプ（ViewType）で選んだ向きの図形だけを残すかを判定する。
+        /// 表示タイプが向きを選んでいない場合、接続口の電線用図形、向きに結び付かない図形は残す。
+        /// 記号表示では各向きの記号（Single～）の図形で判定し、
+        /// 平面図を他の向きに使う部品では、斜めの向き（Other）を選ぶと平面（上・下）の図形も残す。
+        /// </summary>
+        /// <param name="part">判定する図形</param>
+        /// <param name="viewMask">要素の表示タイプ</param>
+        /// <param name="single">記号表示なら true</param>
+        /// <param name="isConnectingPortElectricWire">接続口の電線用図形なら true</param>
+        /// <param name="planeViewInOther">平面図を他の向きに使う部品なら true</param>
+        /// <returns>残すなら true、取り除くなら false</returns>
+        private bool SetPrimitiveViewMask(Part part, Part.ViewMaskFlags viewMask, bool single, bool isConnectingPortElectricWire, bool planeViewInOther)
+        {
+            if (part == null)
+            {
+                return false;
+            }
+            // 上・下・左・右・前・後と斜め（Other）
+            const uint views = 0x3Fu | (uint)Part.ViewMaskFlags.Other;
+            uint entityViews = (uint)viewMask & views;
+            if (entityViews == 0 || isConnectingPortElectricWire)
+            {
+                return true;
+            }
+
+            uint partMask = (uint)part.ViewMask;
+            uint partViews;
+            if (single)
+            {
+                // SingleTop～SingleBack は Top～Back の 6 ビット上、SingleOther は Other の 1 ビット上
+                partViews = ((partMask >> 6) & 0x3Fu) | (((partMask & (uint)Part.ViewMaskFlags.SingleOther) != 0) ? (uint)Part.ViewMaskFlags.Other : 0u);
+            }
+            else
+            {
+                partViews = partMask & views;
+            }
+            if (partViews == 0)
+            {
+                return true;
+            }
+            if (planeViewInOther && (entityViews & (uint)Part.ViewMaskFlags.Other) != 0)
+            {
+                entityViews |= (uint)(Part.ViewMaskFlags.Top | Part.ViewMaskFlags.Bottom);
+            }
+            return (partViews & entityViews) != 0;
+        }
+
+        /// <summary>
         /// プリミティブリストを取得。
         /// </summary>
         /// <param name="drawingSurface">描画サーフェイス</param>
@@ -2453,7 +2509,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else
                 {
-                    PartsID qpartsID = ValleLia.Tools.PartsID.GetQuestionPartsID(Application.SpotPartsTreeLanguage.Master);
+                    PartsID qpartsID = ValleLia.Tools.PartsID.GetQuestionPartsID(ValleLia.Tools.SpotPartsTreeLanguage.Master);
                     PartsItem question = this.GetPartsItem(qpartsID);
                     // If even the question-mark part is missing, an empty list is returned, never
                     // null.
@@ -2969,13 +3025,37 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// ステムコードが DRADAVAN の分岐コントローラの分類か（分類の名称のどれかが「分岐コントローラ」を含むか）
+        /// </summary>
+        public bool IsDradaVanSplitCotrollerStemCode()
+        {
+            string field = null;
+            string large = null;
+            string middle = null;
+            string small = null;
+            string detail = null;
+            if (!Application.StemTable.GetCategoryNameWithCode(this.GetStemCodeNoDivide(), ref field, ref large, ref middle, ref small, ref detail))
+            {
+                return false;
+            }
+            foreach (string name in new string[] { large, middle, small, detail })
+            {
+                if (!string.IsNullOrEmpty(name) && name.Contains("分岐コントローラ"))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// 部品のステムコードを更新する
         /// </summary>
         public void UpdatePartsStemCode()
         {
             string type = Application.StemTable.GetLastCategoryNameWithCode(this.GetStemCodeNoDivide());
             // 最後のステムコードで保存
-            this.SetPropertyValue("PartsStemCode", type, "", PartsDataTypes.StemCode);
+            this.SetPropertyValue("PartsStemCode", type, "", PartsDataTypes.SystemOnly);
         }
         /// <summary>
         /// メンテナンススペースのリンケージを削除

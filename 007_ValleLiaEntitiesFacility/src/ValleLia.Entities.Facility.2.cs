@@ -590,6 +590,19 @@ namespace ValleLia.Entities.Facility {
     /// always be changed together so that they hold the same members.
     /// </summary>
     public class SelectionNodes {
+        /// <summary>
+        /// 選択ノードの作り方のフラグ(MakeSelectionNodes に short で渡す)。
+        /// 0x0100 と 0x1000 は CollectingConnection が別の意味で読むので使わない。
+        /// </summary>
+        [Flags]
+        public enum DisplayFlags : short
+        {
+            None = 0x0000,
+            /// <summary>XY 平面上の要素を除く</summary>
+            XYPlaneExcept_XY = 0x0001,
+            /// <summary>選択点を反転する</summary>
+            ReverceSelectedPoint = 0x0002,
+        }
         private List<ContainerNode> selectionList;
         private ContainerNodeCollection selection;
         private List<ContainerNode> boundaryList;

@@ -77,9 +77,9 @@ namespace ValleLia.Entities.Facility
 								nodesToMainNode.Remove(joinWithCleanoutNodes[0]);
 								// Appends only nodes not already present, so the pair is extended
 								// with the intermediate path nodes.
-								Container.ContainsAddRangeNodes(joinWithCleanoutNodes, nodesToMainNode);
+								ContainsAddRangeNodes(joinWithCleanoutNodes, nodesToMainNode);
 							}
-							Container.ContainsAddRangeNodes(containerNodes, joinWithCleanoutNodes);
+							ContainsAddRangeNodes(containerNodes, joinWithCleanoutNodes);
 						}
 					}
 				}
@@ -539,7 +539,7 @@ namespace ValleLia.Entities.Facility
 								mainNodesIncludedWedgeSplitter1.Remove(routeNodeOtherRouteNode);
 								mainNodesIncludedWedgeSplitter1.Reverse();
 								mainNodesIncludedWedgeSplitter1.AddRange(mainNodesIncludedWedgeSplitter);
-								Container.ContainsRemoveNodes(mainNodesIncludedWedgeSplitter1, allNodes);
+								ContainsRemoveNodes(mainNodesIncludedWedgeSplitter1, allNodes);
 								this.RemoveNodesParallelMoveVectorRoute(rectangleNormal, point2, level1Nodess, mainNodesIncludedWedgeSplitter1);
 							}
 							if (mainNodesIncludedWedgeSplitter1 != null && mainNodesIncludedWedgeSplitter1.Count > 2)
@@ -649,7 +649,7 @@ namespace ValleLia.Entities.Facility
 									// A second side gets its own copy of the same level-2 nodes,
 									// so each side keeps its own junction list at a matching
 									// index.
-									level2Nodess.Add(Container.ContainsCombineNodes(level2Nodess[level2Nodess.Count - 1], new List<ContainerNode>()));
+									level2Nodess.Add(ContainsCombineNodes(level2Nodess[level2Nodess.Count - 1], new List<ContainerNode>()));
 									haveJunctions.Add(containerNodes5);
 								}
 							}
@@ -663,7 +663,7 @@ namespace ValleLia.Entities.Facility
 			}
 			for (int i = 0; i < level2Nodess.Count; i++)
 			{
-				List<ContainerNode> containerNodes6 = Container.ContainsCombineNodes(level2Nodess[i], new List<ContainerNode>());
+				List<ContainerNode> containerNodes6 = ContainsCombineNodes(level2Nodess[i], new List<ContainerNode>());
 				// Runs twice: trims non-route nodes from the front, reverses, then does it again.
 				// This strips both ends down to the first route node and leaves the original
 				// order.
@@ -692,7 +692,7 @@ namespace ValleLia.Entities.Facility
 			{
 				for (int num5 = k + 1; num5 < level2Nodess.Count; num5++)
 				{
-					List<ContainerNode> item4 = Container.ContainsCombineNodes(haveJunctions[k], haveJunctions[num5]);
+					List<ContainerNode> item4 = ContainsCombineNodes(haveJunctions[k], haveJunctions[num5]);
 					int num6 = haveJunctions[num5].Count + haveJunctions[k].Count;
 					// Two groups merge unless they have no junctions in common and their junction
 					// lines are offset perpendicular to the reference direction. The parallel
@@ -709,10 +709,10 @@ namespace ValleLia.Entities.Facility
 					}
 					haveJunctions[k] = item4;
 					haveJunctions.RemoveAt(num5);
-					List<ContainerNode> containerNodes8 = Container.ContainsCombineNodes(level2Nodess[k], level2Nodess[num5]);
+					List<ContainerNode> containerNodes8 = ContainsCombineNodes(level2Nodess[k], level2Nodess[num5]);
 					level2Nodess[k] = containerNodes8;
 					level2Nodess.RemoveAt(num5);
-					List<ContainerNode> item8 = Container.ContainsCombineNodes(deleteNodess[k], deleteNodess[num5]);
+					List<ContainerNode> item8 = ContainsCombineNodes(deleteNodess[k], deleteNodess[num5]);
 					deleteNodess[k] = item8;
 					deleteNodess.RemoveAt(num5);
 					num5--;

@@ -4204,7 +4204,7 @@ namespace ValleLia.Entities.Facility
                 {
                     return false;
                 }
-                ValleLia.Math.Circle bendShape = cylinderBend.get_ShapeOfBend(0.5);
+                ValleLia.Math.Circle bendShape = cylinderBend[0.5];
                 arcByViewport.Center = bendShape.Center;
                 arcByViewport.Normal = bendShape.Normal;
                 arcByViewport.Vector = bendShape.Vector;

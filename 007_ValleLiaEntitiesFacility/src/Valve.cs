@@ -2037,7 +2037,7 @@ namespace ValleLia.Entities.Facility
 											Point vl = this.items[no].Vector * val;
 											Point p = this.items[no].Point + vl;
 											arrow.Shape.E = p;
-											arrow.MarkTypeE = ValleLia.Drawing.EdgeMark.Type.Invalid;
+											arrow.MarkTypeE = ValleLia.Drawing.EdgeMark.Type.None;
 											// Arrow head width is a fifth and length a third of
 											// the port length, scaled by the surface scale.
 											arrow.MarkSize.Width = (float)(drawingSurface.TransformScale * (val / 5));

@@ -553,13 +553,13 @@ public partial class ElectricWire : CommonEntity, IMove, IRotate, IScale, IRever
                 }
 
                 PointF spt, pt1, pt2, ept;
-                spt = searchPoints[0];
+                spt = (PointF)searchPoints[0];
                 drawEntity.AddSearchRange(spt);
-                pt1 = searchPoints[1];
+                pt1 = (PointF)searchPoints[1];
                 drawEntity.AddSearchRange(pt1);
-                pt2 = searchPoints[searchPoints.Count - 2];
+                pt2 = (PointF)searchPoints[searchPoints.Count - 2];
                 drawEntity.AddSearchRange(pt2);
-                ept = searchPoints[searchPoints.Count - 1];
+                ept = (PointF)searchPoints[searchPoints.Count - 1];
                 drawEntity.AddSearchRange(ept);
             }
             GC.KeepAlive(this);

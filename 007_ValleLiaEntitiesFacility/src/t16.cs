@@ -13,6 +13,7 @@ namespace ValleLia.Entities.Facility
 	using System.Collections.Specialized;
 	using System.Text;
 	using Line = ValleLia.Math.Line;
+	using Angle = ValleLia.Math.Angle;
 	using Point = ValleLia.Math.Point;
 	using Rectangle = ValleLia.Math.Rectangle;
 	using StringCollection = System.Collections.Specialized.StringCollection;
@@ -47,11 +48,11 @@ namespace ValleLia.Entities.Facility
 			{
 				// Slot 0 of the data list holds the length. Read and InitializeData fill it with
 				// 450.0 when nothing is stored.
-				return (double)this[0];
+				return (double)get_Data(0);
 			}
 			set
 			{
-				this[0] = value;
+				set_Data(0, value);
 			}
 		}
 
@@ -61,11 +62,11 @@ namespace ValleLia.Entities.Facility
 			get
 			{
 				// Slot 1 holds the inner-flange flag, which defaults to true.
-				return (bool)this[1];
+				return (bool)get_Data(1);
 			}
 			set
 			{
-				this[1] = value;
+				set_Data(1, value);
 			}
 		}
 
@@ -644,7 +645,7 @@ namespace ValleLia.Entities.Facility
 									// A linkage is copied only when it has no Parameter1, or when
 									// Parameter1 still names a parameter this section can answer.
 									// purposeID only receives that lookup's output.
-									if (string.IsNullOrEmpty(linkageItem.Parameter1) || GetParameter(linkageItem.Parameter1, out purposeID))
+									if (string.IsNullOrEmpty(linkageItem.Parameter1) || this.GetParameter(linkageItem.Parameter1, out purposeID))
 									{
 										dbEntity.AddLinkageItem(linkageItem.Name, shortPipe, linkageItem.Parameter1, linkageItem.Parameter2);
 									}
@@ -923,12 +924,12 @@ namespace ValleLia.Entities.Facility
 				if (ChainedItems[1].Size.IsRectDuctType() && ChainedItems[2].Size.IsRectDuctType())
 				{
 					sp["形状"] = "Rect";
-					if (GetParameter(FixedSizePropertyKey + Duct_W, out val))
+					if (this.GetParameter(FixedSizePropertyKey + Duct_W, out val))
 					{
 						sp[Duct_W] = val;
 					}
 
-					if (GetParameter(FixedSizePropertyKey + Duct_H, out val))
+					if (this.GetParameter(FixedSizePropertyKey + Duct_H, out val))
 					{
 						sp[Duct_H] = val;
 					}
@@ -936,18 +937,18 @@ namespace ValleLia.Entities.Facility
 				else
 				{
 					sp["形状"] = "Circle";
-					if (GetParameter(FixedSizePropertyKey + Duct_Phi, out val))
+					if (this.GetParameter(FixedSizePropertyKey + Duct_Phi, out val))
 					{
 						sp[Duct_Phi] = val;
 					}
 				}
 			}
 
-			if (GetParameter(PrmName.GetLength(), out val))
+			if (this.GetParameter(PrmName.GetLength(), out val))
 			{
 				sp[PrmName.GetLength()] = val;
 			}
-			if (GetParameter(PrmName.GetInnerFlange(), out val))
+			if (this.GetParameter(PrmName.GetInnerFlange(), out val))
 			{
 				sp[PrmName.GetInnerFlange()] = val;
 			}
@@ -1402,7 +1403,7 @@ namespace ValleLia.Entities.Facility
 		/// <param name="name">パラメータ名</param>
 		/// <param name="value">パラメータ値</param>
 		/// <returns>取得に成功したら、true</returns>
-		public override bool GetParameter(string name, out string value)
+		public override bool GetParameter(string name, ref string value)
 		{
 			bool result = false;
 			value = null;
@@ -1597,12 +1598,12 @@ namespace ValleLia.Entities.Facility
 			else if (name == PrmName.GetBaseFloorName1())
 			{
 				result = true;
-				value = BaseFloorName[1];
+				value = get_BaseFloorName(1);
 			}
 			else if (name == PrmName.GetBaseFloorName2())
 			{
 				result = true;
-				value = BaseFloorName[2];
+				value = get_BaseFloorName(2);
 			}
 			else if (name == PrmName.GetHeight1_Flow())
 			{
@@ -1611,11 +1612,11 @@ namespace ValleLia.Entities.Facility
 				// 1 maps to 2 and 2 maps to 1.
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetHeight1(), out value);
+					this.GetParameter(PrmName.GetHeight1(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetHeight2(), out value);
+					this.GetParameter(PrmName.GetHeight2(), out value);
 				}
 			}
 			else if (name == PrmName.GetHeight2_Flow())
@@ -1623,11 +1624,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetHeight2(), out value);
+					this.GetParameter(PrmName.GetHeight2(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetHeight1(), out value);
+					this.GetParameter(PrmName.GetHeight1(), out value);
 				}
 			}
 			else if (name == PrmName.GetTopHeight1_Flow())
@@ -1635,11 +1636,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetTopHeight1(), out value);
+					this.GetParameter(PrmName.GetTopHeight1(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetTopHeight2(), out value);
+					this.GetParameter(PrmName.GetTopHeight2(), out value);
 				}
 			}
 			else if (name == PrmName.GetTopHeight2_Flow())
@@ -1647,11 +1648,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetTopHeight2(), out value);
+					this.GetParameter(PrmName.GetTopHeight2(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetTopHeight1(), out value);
+					this.GetParameter(PrmName.GetTopHeight1(), out value);
 				}
 			}
 			else if (name == PrmName.GetBottomHeight1_Flow())
@@ -1659,11 +1660,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetBottomHeight1(), out value);
+					this.GetParameter(PrmName.GetBottomHeight1(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetBottomHeight2(), out value);
+					this.GetParameter(PrmName.GetBottomHeight2(), out value);
 				}
 			}
 			else if (name == PrmName.GetBottomHeight2_Flow())
@@ -1671,11 +1672,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetBottomHeight2(), out value);
+					this.GetParameter(PrmName.GetBottomHeight2(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetBottomHeight1(), out value);
+					this.GetParameter(PrmName.GetBottomHeight1(), out value);
 				}
 			}
 			else if (name == PrmName.GetTopHeight1WithInsulation_Flow())
@@ -1683,11 +1684,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetTopHeight1WithInsulation(), out value);
+					this.GetParameter(PrmName.GetTopHeight1WithInsulation(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetTopHeight2WithInsulation(), out value);
+					this.GetParameter(PrmName.GetTopHeight2WithInsulation(), out value);
 				}
 			}
 			else if (name == PrmName.GetTopHeight2WithInsulation_Flow())
@@ -1695,11 +1696,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetTopHeight2WithInsulation(), out value);
+					this.GetParameter(PrmName.GetTopHeight2WithInsulation(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetTopHeight1WithInsulation(), out value);
+					this.GetParameter(PrmName.GetTopHeight1WithInsulation(), out value);
 				}
 			}
 			else if (name == PrmName.GetBottomHeight1WithInsulation_Flow())
@@ -1707,11 +1708,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetBottomHeight1WithInsulation(), out value);
+					this.GetParameter(PrmName.GetBottomHeight1WithInsulation(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetBottomHeight2WithInsulation(), out value);
+					this.GetParameter(PrmName.GetBottomHeight2WithInsulation(), out value);
 				}
 			}
 			else if (name == PrmName.GetBottomHeight2WithInsulation_Flow())
@@ -1719,11 +1720,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetBottomHeight2WithInsulation(), out value);
+					this.GetParameter(PrmName.GetBottomHeight2WithInsulation(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetBottomHeight1WithInsulation(), out value);
+					this.GetParameter(PrmName.GetBottomHeight1WithInsulation(), out value);
 				}
 			}
 			else if (name == PrmName.GetBaseFloorName1_Flow())
@@ -1731,11 +1732,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetBaseFloorName1(), out value);
+					this.GetParameter(PrmName.GetBaseFloorName1(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetBaseFloorName2(), out value);
+					this.GetParameter(PrmName.GetBaseFloorName2(), out value);
 				}
 			}
 			else if (name == PrmName.GetBaseFloorName2_Flow())
@@ -1743,11 +1744,11 @@ namespace ValleLia.Entities.Facility
 				result = true;
 				if (IsReverseFlowDirection())
 				{
-					GetParameter(PrmName.GetBaseFloorName2(), out value);
+					this.GetParameter(PrmName.GetBaseFloorName2(), out value);
 				}
 				else
 				{
-					GetParameter(PrmName.GetBaseFloorName1(), out value);
+					this.GetParameter(PrmName.GetBaseFloorName1(), out value);
 				}
 			}
 			else if (parameterName == PrmName.GetOnLineTopCenter())
@@ -1972,42 +1973,42 @@ namespace ValleLia.Entities.Facility
 			else if (name == PrmName.GetTopHeight())
 			{
 				result = true;
-				get_TopHeight(1) = StringConvert.ToDouble(value);
+				set_TopHeight(1, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetBottomHeight())
 			{
 				result = true;
-				get_BottomHeight(1) = StringConvert.ToDouble(value);
+				set_BottomHeight(1, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetHeight1())
 			{
 				result = true;
-				get_Height(1) = StringConvert.ToDouble(value);
+				set_Height(1, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetHeight2())
 			{
 				result = true;
-				get_Height(2) = StringConvert.ToDouble(value);
+				set_Height(2, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetTopHeight1())
 			{
 				result = true;
-				get_TopHeight(1) = StringConvert.ToDouble(value);
+				set_TopHeight(1, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetTopHeight2())
 			{
 				result = true;
-				get_TopHeight(2) = StringConvert.ToDouble(value);
+				set_TopHeight(2, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetBottomHeight1())
 			{
 				result = true;
-				get_BottomHeight(1) = StringConvert.ToDouble(value);
+				set_BottomHeight(1, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetBottomHeight2())
 			{
 				result = true;
-				get_BottomHeight(2) = StringConvert.ToDouble(value);
+				set_BottomHeight(2, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetDuct_W())
 			{
@@ -2043,32 +2044,32 @@ namespace ValleLia.Entities.Facility
 			else if (name == PrmName.GetTopHeightWithInsulation())
 			{
 				result = true;
-				get_TopHeightWithInsulation(1) = StringConvert.ToDouble(value);
+				set_TopHeightWithInsulation(1, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetBottomHeightWithInsulation())
 			{
 				result = true;
-				get_BottomHeightWithInsulation(1) = StringConvert.ToDouble(value);
+				set_BottomHeightWithInsulation(1, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetTopHeight1WithInsulation())
 			{
 				result = true;
-				get_TopHeightWithInsulation(1) = StringConvert.ToDouble(value);
+				set_TopHeightWithInsulation(1, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetTopHeight2WithInsulation())
 			{
 				result = true;
-				get_TopHeightWithInsulation(2) = StringConvert.ToDouble(value);
+				set_TopHeightWithInsulation(2, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetBottomHeight1WithInsulation())
 			{
 				result = true;
-				get_BottomHeightWithInsulation(1) = StringConvert.ToDouble(value);
+				set_BottomHeightWithInsulation(1, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetBottomHeight2WithInsulation())
 			{
 				result = true;
-				get_BottomHeightWithInsulation(2) = StringConvert.ToDouble(value);
+				set_BottomHeightWithInsulation(2, StringConvert.ToDouble(value));
 			}
 			else if (name == PrmName.GetHeight1_Flow())
 			{
@@ -2758,14 +2759,14 @@ namespace ValleLia.Entities.Facility
 
 			string strParam = null;
 
-			if (!GetParameter(arg.BasePointName, out strParam))
+			if (!this.GetParameter(arg.BasePointName, out strParam))
 			{
 				return false;
 			}
 
 			Point basePosition = Point.Parse(strParam);
 
-			if (!GetParameter(arg.MovePointName, out strParam))
+			if (!this.GetParameter(arg.MovePointName, out strParam))
 			{
 				return false;
 			}

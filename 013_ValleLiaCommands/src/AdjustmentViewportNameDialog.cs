@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.ExceptionServices;
-using Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
@@ -79,7 +79,7 @@ namespace ValleLia.Commands
                 // Windows フォーム デザイナ サポートに必要です。
                 //
                 this.InitializeComponent();
-                this.SetupDefaultFont();
+                DpiHelper.SetupDefaultFont(this);
 
                 // Set after InitializeComponent, which leaves the border style as None.
                 this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;

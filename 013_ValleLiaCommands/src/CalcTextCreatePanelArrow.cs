@@ -13,8 +13,7 @@ namespace ValleLia.Commands
 	using Application = ValleLia.Application;
 	using ComboBox = ValleLia.Forms.Controls.ComboBox;
 	using RadioButton = ValleLia.Forms.Controls.RadioButton;
-	using MessageBox = ValleLia.Forms.MessageBox;
-	using TextBox = ValleLia.Forms.Controls.TextBox;
+	using MessageBox = ValleLia.Application.MessageBox;
 	using ValueType = ValleLia.Forms.Controls.ValueType;
 	using ControlPaint = ValleLia.Forms.ControlPaint;
 	using Rectangle = System.Drawing.Rectangle;

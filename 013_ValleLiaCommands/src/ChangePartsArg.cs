@@ -3,7 +3,6 @@ using ValleLia.Drawing;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityParts;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Primitives;

@@ -14,7 +14,7 @@ namespace ValleLia.Commands
         /// </summary>
         protected void GetElectricMaterial( string materialID, ref uint partsSubsetID, ref uint purposeID, bool reName, bool needCreatePurpose )
         {
-            GetElectricMaterial( materialID, SpotPartsTreeLanguage.Japanese, ref partsSubsetID, ref purposeID, reName, needCreatePurpose );
+            GetElectricMaterial( materialID, SpotPartsTreeLanguage.JP, ref partsSubsetID, ref purposeID, reName, needCreatePurpose );
         }
 
         /// <summary>
@@ -27,12 +27,12 @@ namespace ValleLia.Commands
             purposeID = 0;
 
             ElectricMaterials elMaterials;
-            if( language == SpotPartsTreeLanguage.ChineseSimplified )
+            if( language == SpotPartsTreeLanguage.CN )
             {
                 string path = Application.Directories.Files + "ElectricMaterials_CN.xml";
                 elMaterials = ElectricMaterials.Load( path );
             }
-            else if( language == SpotPartsTreeLanguage.English )
+            else if( language == SpotPartsTreeLanguage.EN )
             {
                 string path = Application.Directories.Files + "ElectricMaterials_EN.xml";
                 elMaterials = ElectricMaterials.Load( path );
@@ -132,7 +132,7 @@ namespace ValleLia.Commands
                         //使用する種類(1:日本語、2:英語、3:中国語)
                         joint.Language = PartsSheet.GetLanguage( jointGroup.SheetID );
                         //ノードデフォルト
-                        joint.SetNodesDefault( exedit: false );
+                        joint.SetNodesDefault( false );
                         //継手を配管に追加
                         partsSubSet.Joints.Add( joint );
 
@@ -361,7 +361,7 @@ namespace ValleLia.Commands
                         //使用する種類(1:日本語、2:英語、3:中国語)
                         joint.Language = PartsSheet.GetLanguage( jointGroup.SheetID );
                         //ノードデフォルト
-                        joint.SetNodesDefault( exedit: false );
+                        joint.SetNodesDefault( false );
                         //登録
                         partsSubSet.Joints.Add( joint );
                     }
@@ -483,8 +483,8 @@ namespace ValleLia.Commands
         private bool SkipCreateElectricMaterials( DbEntities subsets )
         {
             // Japanese never causes a skip; only an enabled Chinese or English pack can.
-            bool errorChinese = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack( SpotPartsTreeLanguage.ChineseSimplified );
-            bool errorEnglish = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack( SpotPartsTreeLanguage.English );
+            bool errorChinese = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack( SpotPartsTreeLanguage.CN );
+            bool errorEnglish = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack( SpotPartsTreeLanguage.EN );
             // Returns true at the first electric subset whose pipe language is an enabled pack
             // language, and false for an empty collection.
             foreach( PartsSubSet subset in subsets )
@@ -494,11 +494,11 @@ namespace ValleLia.Commands
                     continue;
                 }
 
-                if( errorChinese && subset.IsEqualPipeLanguage( SpotPartsTreeLanguage.ChineseSimplified ) )
+                if( errorChinese && subset.IsEqualPipeLanguage( SpotPartsTreeLanguage.CN ) )
                 {
                     return true;
                 }
-                else if( errorEnglish && subset.IsEqualPipeLanguage( SpotPartsTreeLanguage.English ) )
+                else if( errorEnglish && subset.IsEqualPipeLanguage( SpotPartsTreeLanguage.EN ) )
                 {
                     return true;
                 }
@@ -602,7 +602,7 @@ namespace ValleLia.Commands
             // subset routed on that folder.
             PartsID serchID = folderID.GetPartsIDByLanguage( language );
 
-            uint out_id = Container.GetSubsetToRoutePartsID( database.FindEntities( typeof( PartsSubSet ) ), routeOrder: null, partsID: serchID );
+            uint out_id = Container.GetSubsetToRoutePartsID( database.FindEntities( typeof( PartsSubSet ) ), order: null, routePartsID: serchID );
 
             PartsSubSet new_partsSubSet = database.FindEntity( out_id ) as PartsSubSet;
             // A found subset without pipe parts counts as not found.
@@ -633,12 +633,12 @@ namespace ValleLia.Commands
 
             //電気部材ライブラリの確認
             ElectricMaterials elMaterials;
-            if( language == SpotPartsTreeLanguage.ChineseSimplified )
+            if( language == SpotPartsTreeLanguage.CN )
             {
                 string path = Application.Directories.Files + "ElectricMaterials_CN.xml";
                 elMaterials = ElectricMaterials.Load( path );
             }
-            else if( language == SpotPartsTreeLanguage.English )
+            else if( language == SpotPartsTreeLanguage.EN )
             {
                 string path = Application.Directories.Files + "ElectricMaterials_EN.xml";
                 elMaterials = ElectricMaterials.Load( path );
@@ -692,7 +692,7 @@ namespace ValleLia.Commands
                         //使用する種類(1:日本語、2:英語、3:中国語)
                         joint.Language = PartsSheet.GetLanguage( jointGroup.SheetID );
                         //ノードデフォルト
-                        joint.SetNodesDefault( exedit: false );
+                        joint.SetNodesDefault( false );
                         //継手を配管に追加
                         newSubSet.Joints.Add( joint );
                     }

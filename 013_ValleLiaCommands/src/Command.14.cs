@@ -597,7 +597,7 @@ namespace ValleLia.Commands
 			saveFrameDialog.SetEntitiesAll(dbEntities);
 			saveFrameDialog.PaperName = layout.PaperName;
 			saveFrameDialog.Colors = this.database.Colors;
-			saveFrameDialog.Comparer = this.GetLayerComparer(this.database, 0);
+			saveFrameDialog.Comparer = GetLayerComparer(this.database, 0);
 			saveFrameDialog.LayoutID = layoutID;
 			saveFrameDialog.SetLayers(this.database.Layers, layerEntityCounts);
 			saveFrameDialog.Layer = this.database.Layers.FindLayer("図枠");

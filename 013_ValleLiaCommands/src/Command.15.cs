@@ -70,7 +70,7 @@ namespace ValleLia.Commands
 			Colors colors = ( this.database.Colors );
 			dialog.Colors = colors;
 
-			LayerComparer comparer = this.GetLayerComparer( this.database, 0 );
+			LayerComparer comparer = GetLayerComparer( this.database, 0 );
 			dialog.Comparer = comparer;
 
 			Layers layers = ( this.database.Layers );
@@ -354,6 +354,22 @@ namespace ValleLia.Commands
 		public Layout LoadLayout( string name, string filename )
 		{
 			return this.LoadLayout( name, filename, true, null );
+		}
+
+		/// <summary>
+		/// レイアウトデータを読み込みます（ビューポートの印刷設定なし）。
+		/// </summary>
+		public Layout LoadLayout( string name, LayoutInfo info, DbEntities viewportEntities, DbEntities layerEntities, DbEntities entities, bool frameLoad )
+		{
+			return this.LoadLayout( name, info, viewportEntities, layerEntities, entities, frameLoad, null );
+		}
+
+		/// <summary>
+		/// レイアウトデータを読み込みます（ビューポートの印刷設定なし）。
+		/// </summary>
+		public Layout LoadLayout( string name, string filename, bool frameLoad )
+		{
+			return this.LoadLayout( name, filename, frameLoad, null );
 		}
 
 		#region 図面オブジェクトを変更するメソッド

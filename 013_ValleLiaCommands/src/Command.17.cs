@@ -361,9 +361,9 @@ namespace ValleLia.Commands
             for (int i = 0; i < ids.Length; i++)
             {
                 uint id = ids[i];
-                var vpFrontLayerMaskFlags = vp.LayerMask.get_Item(id);
-                var layoutLayerMaskFlags = layout.LayerMask.get_Item(id);
-                var dtLayerMaskFrontOutFlags = this.database.LayerMask.get_Item(id);
+                var vpFrontLayerMaskFlags = vp.LayerMask[id];
+                var layoutLayerMaskFlags = layout.LayerMask[id];
+                var dtLayerMaskFrontOutFlags = this.database.LayerMask[id];
                 //同一の場合は既にマスクが重なっているので、対象外とする
                 var updateLayerMaskFlags = (Mask.Flags)((byte)(~(byte)dtLayerMaskFrontOutFlags 
                     & ~(byte)vpFrontLayerMaskFlags 
@@ -391,7 +391,7 @@ namespace ValleLia.Commands
                       // the same flags on every other viewport of the layout, so the visibility
                       // moves from the layout to its viewports.
                       var bit = ~(uint)((byte)matchLayerMaskDic[id]);
-                      mask.set_Item(id, (Mask.Flags)((byte)mask.get_Item(id) & bit));
+                      mask[id] = (Mask.Flags)((byte)mask[id] & bit);
                   }
                   entity.LayerMask = mask;
             }
@@ -413,7 +413,7 @@ namespace ValleLia.Commands
                         foreach (uint id in matchLayerMaskDic.Keys)
                         {
                             var bit = ((byte)matchLayerMaskDic[id]);
-                            mask.set_Item(id, (Mask.Flags)((byte)mask.get_Item(id) | bit));
+                            mask[id] = (Mask.Flags)((byte)mask[id] | bit);
                         }
                         viewportEntity.LayerMask = mask;
                     }
@@ -445,7 +445,7 @@ namespace ValleLia.Commands
             Mask defaultMask = new Mask();
 
             // 対象となるCADデータを取得する
-            foreach (ExternalMask.Item layoutItem in layout.ExternalLayerMask.Clone())
+            foreach (ExternalMask.Entry layoutItem in layout.ExternalLayerMask.Clone())
             {
 
                 Mask vpItemMask = vp.ExternalLayerMask.FindMask(layoutItem.ID);
@@ -472,9 +472,9 @@ namespace ValleLia.Commands
                 {
                     uint id = ids[i];
 
-                    var vpFrontLayerMaskFlags = vpItemMask.get_Item(id);
-                    var layoutLayerMaskFlags = layoutItem.Mask.get_Item(id);
-                    var dtLayerMaskFrontOutFlags = textLayoutMask.get_Item(id);
+                    var vpFrontLayerMaskFlags = vpItemMask[id];
+                    var layoutLayerMaskFlags = layoutItem.Mask[id];
+                    var dtLayerMaskFrontOutFlags = textLayoutMask[id];
                    
                     var updateLayerMaskFlags = (Mask.Flags)((byte)(~(byte)dtLayerMaskFrontOutFlags 
                         & ~(byte)vpFrontLayerMaskFlags 
@@ -499,7 +499,7 @@ namespace ValleLia.Commands
                     foreach (uint id in matchLayerMaskDic.Keys)
                     {
                         var bit = ~(uint)((byte)matchLayerMaskDic[id]);
-                        vpModelMask.set_Item(id, (Mask.Flags)((byte)vpModelMask.get_Item(id) & bit));
+                        vpModelMask[id] = (Mask.Flags)((byte)vpModelMask[id] & bit);
                     }
                     entity.ExternalLayerMask = mask;
                 }
@@ -521,7 +521,7 @@ namespace ValleLia.Commands
                             foreach (uint id in matchLayerMaskDic.Keys)
                             {
                                 var bit = ((byte)matchLayerMaskDic[id]);
-                                vpModelMask1.set_Item(id, (Mask.Flags)((byte)vpModelMask1.get_Item(id) | bit));
+                                vpModelMask1[id] = (Mask.Flags)((byte)vpModelMask1[id] | bit);
                             }
                             entity2.ExternalLayerMask = external;
                         }
@@ -579,6 +579,62 @@ namespace ValleLia.Commands
             // When no dependent viewport is found, the original dictionary goes to the overload
             // with false.
             return AdjustmentViewportName(changeDic, false);
+        }
+
+        /// <summary>
+        /// Renames viewports (changeDic: viewport ID to new name) as far as the view-only elements
+        /// go: elements whose ViewportName is the old name of a renamed viewport are listed in the
+        /// dialog, and when the user chooses to, they move to the new name. Cancel returns false
+        /// and changes nothing. fromLayout says that the names come from a layout rename.
+        /// </summary>
+        public bool AdjustmentViewportName(Dictionary<uint, string> changeDic, bool fromLayout)
+        {
+            // Old viewport name to new name.
+            Dictionary<string, string> changeNames = new Dictionary<string, string>();
+            foreach (KeyValuePair<uint, string> pair in changeDic)
+            {
+                var viewport = this.database.FindEntity(pair.Key) as ValleLia.Entities.Drawing.Viewport;
+                if (viewport != null && !string.IsNullOrEmpty(viewport.Name) && viewport.Name != pair.Value
+                    && !changeNames.ContainsKey(viewport.Name))
+                {
+                    changeNames.Add(viewport.Name, pair.Value);
+                }
+            }
+            if (changeNames.Count == 0)
+            {
+                return true;
+            }
+
+            List<CommonEntity> targets = new List<CommonEntity>();
+            foreach (DbEntity dbEntity in this.database.FindEntities(typeof(CommonEntity)).Values)
+            {
+                CommonEntity entity = dbEntity as CommonEntity;
+                if (entity != null && changeNames.ContainsKey(entity.ViewportName))
+                {
+                    targets.Add(entity);
+                }
+            }
+            if (targets.Count == 0)
+            {
+                return true;
+            }
+
+            using (AdjustmentViewportNameDialog dialog = new AdjustmentViewportNameDialog(this, changeNames, fromLayout, changeNames.Count > 1))
+            {
+                if (Application.ModalDialog.Show(dialog) != System.Windows.Forms.DialogResult.OK)
+                {
+                    return false;
+                }
+                if (!dialog.IsChange)
+                {
+                    return true;
+                }
+            }
+            foreach (CommonEntity entity in targets)
+            {
+                entity.ViewportName = changeNames[entity.ViewportName];
+            }
+            return true;
         }
         #endregion
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Helpers;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
@@ -349,7 +348,7 @@ namespace ValleLia.Commands
 
                 // 外部参照IDの参照ID全取得
                 List<UInt32> ids = this.database.ExternalReferenceSetting.GetExternalIDs(groupID);
-                Mask.Flags value = Mask.Flags.Display | Mask.Flags.Print | Mask.Flags.LayoutPrint | Mask.Flags.Editable |                                        Mask.Flags.SelectableFront;
+                Mask.Flags value = Mask.Flags.All;
 
                 foreach ( UInt32 id in ids ) {
 
@@ -362,10 +361,10 @@ namespace ValleLia.Commands
                             // Display|Print|Editable and Display|Editable give Display|Editable.
                             value &= (Mask.Flags)( ((byte)mask[layerID]) & ((byte)value) );
                         }
-                        value |= (Mask.Flags)Mask.Flags.Update; // 更新ビットを付ける
+                        value |= (Mask.Flags)Mask.Flags.Contains; // 更新ビットを付ける
                         // Once only Update is left, no later reference can bring a flag back, so
                         // the remaining IDs are skipped.
-                        if( value == (Mask.Flags)Mask.Flags.Update ) {
+                        if( value == (Mask.Flags)Mask.Flags.Contains ) {
                             break;
                         }
                     }
@@ -374,13 +373,13 @@ namespace ValleLia.Commands
                 // The stored group mask is overwritten only when bit 0x80 is set. Otherwise the
                 // earlier ExternalGroupMask entry for this group is kept.
                 if( ((byte)value & (byte)0x80) != 0 ) {
-                    this.database.ExternalGroupMask[groupID] = value & ~Mask.Flags.Update;
+                    this.database.ExternalGroupMask[groupID] = value & ~Mask.Flags.Contains;
                 }
 
                 // レイアウトごとのマスク
                 foreach (var layout in this.database.Layouts.Values)
                 {
-                    value = Mask.Flags.Display | Mask.Flags.Print | Mask.Flags.LayoutPrint | Mask.Flags.Editable | Mask.Flags.SelectableFront;
+                    value = Mask.Flags.All;
                     foreach (UInt32 id in ids)
                     {
                         if (layerIDs.TryGetValue(id, out collection) && collection.Count != 0)
@@ -390,19 +389,19 @@ namespace ValleLia.Commands
                             {
                                 value &= (Mask.Flags)( ((byte)mask[layerID]) & ((byte)value) );
                             }
-                            value |= Mask.Flags.Update;
-                            if (value == Mask.Flags.Update)
+                            value |= Mask.Flags.Contains;
+                            if (value == Mask.Flags.Contains)
                             {
                                 break;
                             }
                         }
                     }
                     if( ((byte)value & 0x80) != 0 ) {
-                        layout.ExternalGroupMask[groupID] = value & ~Mask.Flags.Update;
+                        layout.ExternalGroupMask[groupID] = value & ~Mask.Flags.Contains;
 
                         // The document-wide group mask is narrowed by every layout's result. A
                         // flag survives at document level only if each layout keeps it.
-                        this.database.ExternalGroupMask[groupID] &= value & ~Mask.Flags.Update;
+                        this.database.ExternalGroupMask[groupID] &= value & ~Mask.Flags.Contains;
 
                     } else {
                         this.database.ExternalGroupMask[groupID] &= layout.ExternalGroupMask[groupID];
@@ -413,7 +412,7 @@ namespace ValleLia.Commands
                 // ビューポートごとのマスク
                 foreach (var viewport in this.database.Viewports.Values)
                 {
-                    value = Mask.Flags.Display | Mask.Flags.Print | Mask.Flags.LayoutPrint | Mask.Flags.Editable |                                        Mask.Flags.SelectableFront;
+                    value = Mask.Flags.All;
                     foreach (UInt32 id in ids)
                     {
                         if (layerIDs.TryGetValue(id, out collection) && collection.Count != 0)
@@ -423,8 +422,8 @@ namespace ValleLia.Commands
                             {
                                 value &= (Mask.Flags)( ((byte)mask[layerID]) & ((byte)value) );
                             }
-                            value |= Mask.Flags.Update;
-                            if (value == Mask.Flags.Update)
+                            value |= Mask.Flags.Contains;
+                            if (value == Mask.Flags.Contains)
                             {
                                 break;
                             }
@@ -432,10 +431,10 @@ namespace ValleLia.Commands
                     }
                     if( ((byte)value & 0x80) != 0 ) {
 
-                        viewport.ExternalGroupMask[groupID] = value & ~Mask.Flags.Update;
+                        viewport.ExternalGroupMask[groupID] = value & ~Mask.Flags.Contains;
                         // あるビューポートの外部参照ファイルレイヤマスクは、同じレイアウト上は共通にしている
-                        viewport.Layout.ExternalGroupMask[groupID] &= value & ~Mask.Flags.Update;
-                        this.database.ExternalGroupMask[groupID] &= value & ~Mask.Flags.Update;
+                        viewport.Layout.ExternalGroupMask[groupID] &= value & ~Mask.Flags.Contains;
+                        this.database.ExternalGroupMask[groupID] &= value & ~Mask.Flags.Contains;
 
                     } else {
 

@@ -271,9 +271,9 @@ namespace ValleLia.Commands
                 Mask mask = externalLayerMask.GetMask(item.SettingItem.ID);
                 if (mask != null)
                 {
-                    Mask.Flags flags = mask.get_Item(0x80000000u);
+                    Mask.Flags flags = mask[0x80000000u];
                     mask.Clear();
-                    mask.set_Item(0x80000000u, flags);
+                    mask[0x80000000u] = flags;
                 }
 
                 Layouts layouts = database.Layouts;
@@ -284,9 +284,9 @@ namespace ValleLia.Commands
                     Mask layoutMask = layout.ExternalLayerMask.GetMask(externalID);
                     if (layoutMask != null)
                     {
-                        Mask.Flags flags = layoutMask.get_Item(0x80000000u);
+                        Mask.Flags flags = layoutMask[0x80000000u];
                         layoutMask.Clear();
-                        layoutMask.set_Item(0x80000000u, flags);
+                        layoutMask[0x80000000u] = flags;
                     }
                 }
 
@@ -298,9 +298,9 @@ namespace ValleLia.Commands
                     Mask viewportMask = viewport.ExternalLayerMask.GetMask(externalID);
                     if (viewportMask != null)
                     {
-                        Mask.Flags flags = viewportMask.get_Item(0x80000000u);
+                        Mask.Flags flags = viewportMask[0x80000000u];
                         viewportMask.Clear();
-                        viewportMask.set_Item(0x80000000u, flags);
+                        viewportMask[0x80000000u] = flags;
                     }
                 }
 
@@ -561,7 +561,7 @@ namespace ValleLia.Commands
                 }
                 //無い場合は初期条件に従う
                 else
-                    mask.set_Item(layerID, defaultValue);
+                    mask[layerID] = defaultValue;
             }
             GC.KeepAlive(this);
         }
@@ -625,26 +625,26 @@ namespace ValleLia.Commands
         {
             if (externalLayerMask != null)
             {
-                foreach (ExternalMask.Item item in externalLayerMask)
+                foreach (ExternalMask.Entry item in externalLayerMask)
                 {
                     uint externalID = item.ID;
                     uint[] layerIDs = item.Mask.GetIDs();
                     {
                         Mask mask = this.ExternalLayerMask.GetMask(externalID);
                         foreach (uint layerID in layerIDs)
-                            mask.set_Item(layerID, (Mask.Flags)((byte)item.Mask.get_Item(layerID) & 0x7F));
+                            mask[layerID] = (Mask.Flags)((byte)item.Mask[layerID] & 0x7F);
                     }
                     foreach (Layout layout in this.Layouts.Values)
                     {
                         Mask mask = layout.ExternalLayerMask.GetMask(externalID);
                         foreach (uint layerID in layerIDs)
-                            mask.set_Item(layerID, (Mask.Flags)((byte)item.Mask.get_Item(layerID) & 0x7F));
+                            mask[layerID] = (Mask.Flags)((byte)item.Mask[layerID] & 0x7F);
                     }
                     foreach (Viewport viewport in this.Viewports.Values)
                     {
                         Mask mask = viewport.ExternalLayerMask.GetMask(externalID);
                         foreach (uint layerID in layerIDs)
-                            mask.set_Item(layerID, (Mask.Flags)((byte)item.Mask.get_Item(layerID) & 0x7F));
+                            mask[layerID] = (Mask.Flags)((byte)item.Mask[layerID] & 0x7F);
                     }
                 }
                 GC.KeepAlive(this);
@@ -661,20 +661,20 @@ namespace ValleLia.Commands
             {
                 uint[] ids = externalGroupMask.GetIDs();
                 foreach (uint id in ids)
-                    database.ExternalGroupMask.set_Item(id, (Mask.Flags)((byte)externalGroupMask.get_Item(id) & 0x7F));
+                    database.ExternalGroupMask[id] = (Mask.Flags)((byte)externalGroupMask[id] & 0x7F);
                 Layouts layouts = database.Layouts;
                 GC.KeepAlive(this);
                 foreach (Layout layout in layouts.Values)
                 {
                     foreach (uint id in ids)
-                        layout.ExternalGroupMask.set_Item(id, (Mask.Flags)((byte)externalGroupMask.get_Item(id) & 0x7F));
+                        layout.ExternalGroupMask[id] = (Mask.Flags)((byte)externalGroupMask[id] & 0x7F);
                 }
                 Viewports viewports = database.Viewports;
                 GC.KeepAlive(this);
                 foreach (Viewport viewport in viewports.Values)
                 {
                     foreach (uint id in ids)
-                        viewport.ExternalGroupMask.set_Item(id, (Mask.Flags)((byte)externalGroupMask.get_Item(id) & 0x7F));
+                        viewport.ExternalGroupMask[id] = (Mask.Flags)((byte)externalGroupMask[id] & 0x7F);
                 }
                 GC.KeepAlive(this);
             }

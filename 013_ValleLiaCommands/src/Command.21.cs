@@ -174,6 +174,106 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
+        /// 外部参照の図層の状態の見直し（Ver.2017未満で読み込まれた参照）
+        /// <para>The layer masks of such a reference are revised as for a later one.</para>
+        /// </summary>
+        private void ReviseExternalLayerMaskBefor2017(ExternalReferenceDatabases.Item item, bool rebroFile, UInt32Counter counter)
+        {
+            ReviseExternalLayerMask(item, rebroFile, counter);
+        }
+
+        /// <summary>
+        /// 外部参照の図層の状態の見直し
+        /// <para>
+        /// As ReviseExternalFloorMask does for floors: the layer IDs saved with the reference are
+        /// remapped by layer name to the current IDs in the drawing's, each layout's and each
+        /// viewport's mask of the reference; a layer added since (and used by an entity) takes the
+        /// flags of the first used sibling of its layer group, or, with none, the reference's own
+        /// layer state where the group's mask allows it (the rule of InitExternalLayerMask).
+        /// </para>
+        /// </summary>
+        private void ReviseExternalLayerMask(ExternalReferenceDatabases.Item item, bool rebroFile, UInt32Counter counter)
+        {
+            ExternalReferenceSetting externalSetting = database.ExternalReferenceSetting;
+            GC.KeepAlive(this);
+            ExternalReferenceSetting.GroupItem group = externalSetting.FindGroup(item.SettingItem.GroupName);
+            uint groupID = group?.ID ?? 0;
+            NameToIdConverter converter = item.Database.Layers.GetLayerNameToLayerIdConverter(rebroFile);
+
+            Dictionary<uint, uint> idConverter = new Dictionary<uint, uint>();
+            Dictionary<uint, string> layerNames = item.SettingItem.LayerNames;
+            if (layerNames != null)
+            {
+                foreach (var pair in layerNames)
+                {
+                    uint newID = default;
+                    if (converter.TryGetValue(pair.Value, out newID))
+                    {
+                        idConverter[pair.Key] = newID;
+                    }
+                }
+            }
+            UInt32Collection addLayerIdCollection = new UInt32Collection();
+            addLayerIdCollection.AddRange(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Except(converter.Values, idConverter.Values)));
+
+            uint externalID = item.SettingItem.ID;
+            ReviseExternalLayerMask(item, database.ExternalLayerMask, database.ExternalGroupMask, externalID, groupID, idConverter, addLayerIdCollection, counter);
+            foreach (Layout layout in database.Layouts.Values)
+            {
+                ReviseExternalLayerMask(item, layout.ExternalLayerMask, layout.ExternalGroupMask, externalID, groupID, idConverter, addLayerIdCollection, counter);
+            }
+            foreach (Viewport viewport in database.Viewports.Values)
+            {
+                ReviseExternalLayerMask(item, viewport.ExternalLayerMask, viewport.ExternalGroupMask, externalID, groupID, idConverter, addLayerIdCollection, counter);
+            }
+            GC.KeepAlive(this);
+        }
+
+        private static void ReviseExternalLayerMask(ExternalReferenceDatabases.Item item, ExternalMask externalLayerMask, Mask externalGroupMask,
+            uint externalID, uint groupID, Dictionary<uint, uint> idConverter, UInt32Collection addLayerIdCollection, UInt32Counter counter)
+        {
+            if (externalLayerMask == null)
+            {
+                return;
+            }
+            externalLayerMask.FindMask(externalID)?.ReplaceIDs(idConverter);
+            Mask mask = externalLayerMask.GetMask(externalID);
+            foreach (uint addLayerID in addLayerIdCollection)
+            {
+                Layer addLayer = item.Database.Layers.FindLayer(addLayerID);
+                if (addLayer == null || 0 == counter.GetCount(addLayerID))
+                {
+                    continue;
+                }
+                uint siblingID = 0;
+                foreach (uint checkLayerID in item.Database.Layers.GetLayerIDs(addLayer.GroupName))
+                {
+                    if (addLayerIdCollection.Contains(checkLayerID) || 0 == counter.GetCount(checkLayerID))
+                    {
+                        continue;
+                    }
+                    siblingID = checkLayerID;
+                    break;
+                }
+                if (siblingID != 0)
+                {
+                    mask.set_Display(addLayerID, mask.get_Display(siblingID));
+                    mask.set_Search(addLayerID, mask.get_Search(siblingID));
+                    mask.set_Print(addLayerID, mask.get_Print(siblingID));
+                    mask.set_Paint(addLayerID, mask.get_Paint(siblingID));
+                }
+                else
+                {
+                    Mask own = item.Database.LayerMask;
+                    mask.set_Display(addLayerID, externalGroupMask != null && externalGroupMask.get_Display(groupID) && own.get_Display(addLayerID));
+                    mask.set_Search(addLayerID, externalGroupMask != null && externalGroupMask.get_Search(groupID) && own.get_Search(addLayerID));
+                    mask.set_Print(addLayerID, externalGroupMask != null && externalGroupMask.get_Print(groupID) && own.get_Print(addLayerID));
+                    mask.set_Paint(addLayerID, externalGroupMask != null && externalGroupMask.get_Paint(groupID) && own.get_Paint(addLayerID));
+                }
+            }
+        }
+
+        /// <summary>
         /// 管路の種類プロパティがコンテナに適用されているなら、
         /// 目的プロパティを新規作成してレイヤーに適用する。
         /// </summary>
@@ -278,6 +378,39 @@ namespace ValleLia.Commands
         protected void SetSingleLineSetting(DbEntities entities)
         {
             SetSingleLineSetting(entities, true, true, true, true, true);
+        }
+
+        /// <summary>
+        /// 修正要素群から単線の始点・終点を計算する（変更された単線設定の項目のみ）。
+        /// <para>
+        /// The single-line settings (reducer and duct reducer drawing, flanges, sockets, canvases)
+        /// are read by the entities as they draw: an entity whose drawing one of the changed
+        /// items touches (a canvas for the canvas item, any other facility entity for the others)
+        /// gets its single-line length set again and its single lines redrawn.
+        /// </para>
+        /// </summary>
+        protected void SetSingleLineSetting(DbEntities entities, bool reducerChanged, bool ductReducerChanged, bool flangeChanged, bool socketChanged, bool canvasChanged)
+        {
+            bool jointChanged = reducerChanged || ductReducerChanged || flangeChanged || socketChanged;
+            if (entities == null || !(jointChanged || canvasChanged))
+            {
+                return;
+            }
+            foreach (DbEntity dbEntity in entities.Values)
+            {
+                FacilityEntity item = dbEntity as FacilityEntity;
+                if (item == null)
+                {
+                    continue;
+                }
+                if (item is Canvas ? !canvasChanged : !jointChanged)
+                {
+                    continue;
+                }
+                item.SetSingleLength();
+                item.RedrawSingleLine();
+            }
+            GC.KeepAlive(this);
         }
 
         /// <summary>

@@ -14,7 +14,6 @@ using ValleLia.Shading;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
-using ValleLia.Databases.Architecture;
 using ValleLia.Entities.Drawing;
 using Application = ValleLia.Application;
 
@@ -219,7 +218,7 @@ namespace ValleLia.Commands
                 if (!partsItem.IsExistsPrimitiveByViewMask(Databases.Part.ViewMaskFlags.LookFrontFlg))
                 {
                     PreviewBitmapArg arg = new PreviewBitmapArg();
-                    arg.View = new View(30, 70);
+                    arg.View = new View(30, 70, 0);
                     arg.ViewScale = 0;
                     arg.BitmapSize = size;
                     arg.BackColor = Color.Transparent;
@@ -243,7 +242,7 @@ namespace ValleLia.Commands
                 if (!partsItem.IsExistsPrimitiveByViewMask(Databases.Part.ViewMaskFlags.ShadingFlg))
                 {
                     PreviewBitmapArg arg = new PreviewBitmapArg();
-                    arg.View = new View(30, 70);
+                    arg.View = new View(30, 70, 0);
                     arg.ViewScale = 0;
                     arg.BitmapSize = size;
                     arg.BackColor = Color.Transparent;
@@ -289,7 +288,7 @@ namespace ValleLia.Commands
             // group. Other parts keep their own colour.
             if (entity != null)
             {
-                AggregateInfosGroup group = Application.AggregateInfos.get_BunruiGroup(entity.AggregateBunruiKey, entity.AggregateGroupKey);
+                AggregateInfosGroup group = Application.AggregateInfos[entity.AggregateBunruiKey, entity.AggregateGroupKey];
                 if (group != null)
                 {
                     partsEntity.CGColor = group.PreviewCGColor;

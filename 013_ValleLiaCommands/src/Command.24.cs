@@ -280,9 +280,9 @@ namespace ValleLia.Commands
 				// Each machine gets its own new user part; its name is cleared now and set again
 				// later from the system name and the NAME2 row.
 				PartsItem partsItem = database.CachePartsSheets.CreateUserParts(GUID.NewID, true);
-				partsItem.PropertyDatasReferrer.SetData("IsAggregate", "True", "", PartsDataTypes.Int8);
+				partsItem.PropertyDatasReferrer.SetData("IsAggregate", "True", "", PartsDataTypes.ReadWrite);
 
-				partsItem.PropertyDatasReferrer.SetData("名称", "", "", PartsDataTypes.String);
+				partsItem.PropertyDatasReferrer.SetData("名称", "", "", PartsDataTypes.ReadWrite);
 				partsItem.ItemName = "";
 
 				PartsChainedItems chainedItems = new PartsChainedItems();
@@ -348,7 +348,7 @@ namespace ValleLia.Commands
 					itemInfoDatas.AddRange(tableDatas);
 
 				// Default name from the system name; a NAME2 row later in the data overwrites it.
-				partsItem.PropertyDatasReferrer.SetData("名称", item.Facility.SystemName, "", PartsDataTypes.String);
+				partsItem.PropertyDatasReferrer.SetData("名称", item.Facility.SystemName, "", PartsDataTypes.ReadWrite);
 
 				foreach(string row in itemInfoDatas)
 				{
@@ -394,13 +394,13 @@ namespace ValleLia.Commands
 							break;
 
 						case "NAME2":
-							partsItem.PropertyDatasReferrer.SetData("名称", s1, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("名称", s1, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						case "MAKERCODE":
-							partsItem.PropertyDatasReferrer.SetData("メーカーコード", s1, s3, PartsDataTypes.String, infoNo);
+							partsItem.PropertyDatasReferrer.SetData("メーカーコード", s1, s3, PartsDataTypes.ReadWrite, infoNo);
 							string makerName = Application.StemTable.GetMakerName(s1);
-							partsItem.PropertyDatasReferrer.SetData("メーカー名", makerName, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("メーカー名", makerName, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						case "SPVER":
@@ -421,49 +421,49 @@ namespace ValleLia.Commands
 								string v2;
 
 								v2 = "";
-								partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroupKey", v1, v2, PartsDataTypes.Int8);
+								partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroupKey", v1, v2, PartsDataTypes.ReadWrite);
 
 								v2 = "";
-								partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup1", groupKey, v2, PartsDataTypes.Int8);
+								partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup1", groupKey, v2, PartsDataTypes.ReadWrite);
 
 								v2 = "";
-								partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup2", category2, v2, PartsDataTypes.Int8);
+								partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup2", category2, v2, PartsDataTypes.ReadWrite);
 
 								v2 = "";
-								partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup3", category3, v2, PartsDataTypes.Int8);
+								partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup3", category3, v2, PartsDataTypes.ReadWrite);
 							}
 							break;
 
 						case "route_sign":
-							partsItem.PropertyDatasReferrer.SetData("系統記号", s1, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("系統記号", s1, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						case "route_name":
-							partsItem.PropertyDatasReferrer.SetData("系統名称", s1, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("系統名称", s1, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						case "note":
-							partsItem.PropertyDatasReferrer.SetData("特記", s1, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("特記", s1, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						case "quantity":
-							partsItem.PropertyDatasReferrer.SetData("数量", s1, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("数量", s1, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						case "unit":
-							partsItem.PropertyDatasReferrer.SetData("単位", s1, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("単位", s1, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						case "unit_price":
-							partsItem.PropertyDatasReferrer.SetData("単価", s1, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("単価", s1, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						case "amount_of_money":
-							partsItem.PropertyDatasReferrer.SetData("金額", s1, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("金額", s1, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						case "CI-net_code":
-							partsItem.PropertyDatasReferrer.SetData("CI-netコード", s1, s3, PartsDataTypes.String);
+							partsItem.PropertyDatasReferrer.SetData("CI-netコード", s1, s3, PartsDataTypes.ReadWrite);
 							break;
 
 						default:
@@ -523,9 +523,9 @@ namespace ValleLia.Commands
 							// Only names found in the stem table keep the info number as an extra
 							// argument.
 							if(isPsetGet)
-								partsItem.PropertyDatasReferrer.SetData(key, s1, s3, PartsDataTypes.String, infoNo);
+								partsItem.PropertyDatasReferrer.SetData(key, s1, s3, PartsDataTypes.ReadWrite, infoNo);
 							else
-								partsItem.PropertyDatasReferrer.SetData(key, s1, s3, PartsDataTypes.String);
+								partsItem.PropertyDatasReferrer.SetData(key, s1, s3, PartsDataTypes.ReadWrite);
 
 							break;
 					}
@@ -536,25 +536,25 @@ namespace ValleLia.Commands
 				LightDistributionData light = item.Machine.LightDistributionData;
 				if(light != null)
 				{
-					partsItem.PropertyDatasReferrer.SetData("IsAggregate", "True", "", PartsDataTypes.Int8);
-					partsItem.PropertyDatasReferrer.SetData("名称", light.Name2, "", PartsDataTypes.String);
-					partsItem.PropertyDatasReferrer.SetData("型番", light.Name1, "", PartsDataTypes.String);
-					partsItem.PropertyDatasReferrer.SetData("メーカー名", "パナソニック株式会社", "", PartsDataTypes.String);
+					partsItem.PropertyDatasReferrer.SetData("IsAggregate", "True", "", PartsDataTypes.ReadWrite);
+					partsItem.PropertyDatasReferrer.SetData("名称", light.Name2, "", PartsDataTypes.ReadWrite);
+					partsItem.PropertyDatasReferrer.SetData("型番", light.Name1, "", PartsDataTypes.ReadWrite);
+					partsItem.PropertyDatasReferrer.SetData("メーカー名", "パナソニック株式会社", "", PartsDataTypes.ReadWrite);
 					// All_Wat is divided by 1000 for the kW property, e.g. 2500 gives "2.5".
-					partsItem.PropertyDatasReferrer.SetData("電気_負荷容量[kW]", (light.All_Wat / 1000.0).ToString(), "", PartsDataTypes.Int8);
-					partsItem.PropertyDatasReferrer.SetData("UseElLoadCapacityW", "TRUE", "", PartsDataTypes.Int8);
-					partsItem.PropertyDatasReferrer.SetData("Lp_Key", light.UniqueKey, "", PartsDataTypes.Int8);
-					partsItem.PropertyDatasReferrer.SetData("Lp_Maker", "パナソニック株式会社", "", PartsDataTypes.Int8);
-					partsItem.PropertyDatasReferrer.SetData("Lp_ProtectData", "True", "", PartsDataTypes.Int8);
-					partsItem.PropertyDatasReferrer.SetData("AttachmentAngle", "-90", "", PartsDataTypes.Int8);
+					partsItem.PropertyDatasReferrer.SetData("電気_負荷容量[kW]", (light.All_Wat / 1000.0).ToString(), "", PartsDataTypes.ReadWrite);
+					partsItem.PropertyDatasReferrer.SetData("UseElLoadCapacityW", "TRUE", "", PartsDataTypes.ReadWrite);
+					partsItem.PropertyDatasReferrer.SetData("Lp_Key", light.UniqueKey, "", PartsDataTypes.ReadWrite);
+					partsItem.PropertyDatasReferrer.SetData("Lp_Maker", "パナソニック株式会社", "", PartsDataTypes.ReadWrite);
+					partsItem.PropertyDatasReferrer.SetData("Lp_ProtectData", "True", "", PartsDataTypes.ReadWrite);
+					partsItem.PropertyDatasReferrer.SetData("AttachmentAngle", "-90", "", PartsDataTypes.ReadWrite);
 
 					partsItem.StemCategoryCode = "40300000000000";
 					partsItem.ItemName = light.Name2;
 					partsItem.PartsCode = light.Name1;
-					partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroupKey", "Luminaire", "", PartsDataTypes.Int8);
-					partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup1", "パナソニック", "", PartsDataTypes.Int8);
-					partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup2", light.Name3, "", PartsDataTypes.Int8);
-					partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup3", light.Name2, "", PartsDataTypes.Int8);
+					partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroupKey", "Luminaire", "", PartsDataTypes.ReadWrite);
+					partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup1", "パナソニック", "", PartsDataTypes.ReadWrite);
+					partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup2", light.Name3, "", PartsDataTypes.ReadWrite);
+					partsItem.ParentFolder.PropertyDatasReferrer.SetData("AggregateGroup3", light.Name2, "", PartsDataTypes.ReadWrite);
 				}
 
 				PartsAlignmentInfo alignment = new PartsAlignmentInfo();

@@ -5,44 +5,13 @@ using SpreadsheetGear;
 using ValleLia.Math;
 using ValleLia.Databases;
 using ValleLia.Entities;
-using ValleLia.Entities.Architecture.Detail;
-using ValleLia.Entities.Architecture.Tank;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
-using ValleLia.Entities.Drawing.Figure;
-using ValleLia.Entities.Drawing.Figure3D;
-using ValleLia.Entities.Drawing.Dimension;
-using ValleLia.Entities.Drawing.Coordinate;
-using ValleLia.Entities.Drawing.Text;
-using ValleLia.Entities.Drawing.Map;
-using ValleLia.Entities.Facility.Equipment;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Facility.Structure;
-using ValleLia.Entities.Facility.Structure.Equipment;
-using ValleLia.Entities.Facility.Structure.Parts;
-using ValleLia.Entities.Facility.Structure.Reinforcement;
-using ValleLia.Entities.Facility.Structure.Slab;
-using ValleLia.Entities.Facility.Structure.Wall;
-using ValleLia.Entities.Facility.Structure.Rack;
-using ValleLia.Entities.Facility.Process.Pipe;
-using ValleLia.Entities.Facility.Process.Pipe.Drawing;
-using ValleLia.Entities.Facility.Process.Valve;
-using ValleLia.Entities.Facility.Process.Adjustment;
-using ValleLia.Entities.Facility.Process.Valve.Drawing;
-using ValleLia.Entities.Facility.Electric;
-using ValleLia.Entities.Facility.Instrument;
-using ValleLia.Entities.Facility.Duct.Drawing;
-using ValleLia.Entities.Facility.Coordinate;
-using ValleLia.Entities.Facility.Wire;
-using ValleLia.Entities.Facility.Wire.Wiring;
-using ValleLia.Entities.Facility.Opening;
 using ValleLia.Entities.Facility;
 using static ValleLia.Entities.General.Chart;
 using ValleLia.Shading;
-using ValleLia.Shading.Outside3D;
 
-using ValleLia.Commands.Information;
-using ValleLia.Commands.Database;
 
 namespace ValleLia.Commands
 {

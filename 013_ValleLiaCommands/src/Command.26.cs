@@ -962,7 +962,7 @@ namespace ValleLia.Commands
 
                         for (int i = 0; i < container.CenterIDCount; i++)
                         {
-                            uint id = container.get_CenterID(i);
+                            uint id = container[i];
                             // EntityInfoDict must already hold an entry for this entity's
                             // ExternalID, or the indexer throws KeyNotFoundException. Each child
                             // ID is recorded once, mapped to the container ID.

@@ -112,11 +112,11 @@ namespace ValleLia.Commands
                                     // display range.
                                     if (entity.IsMarginClip(viewport))
                                     {
-                                        isClip = drawEntity.Intersects(viewportMarginRange);
+                                        isClip = drawEntity.Intersects(viewportMarginRange, 0f);
                                     }
                                     else
                                     {
-                                        isClip = drawEntity.Intersects(viewportRange);
+                                        isClip = drawEntity.Intersects(viewportRange, 0f);
                                     }
                                     if (isClip)
                                     {

@@ -15,8 +15,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using static ValleLia.Databases.PartsItems;
-using static ValleLia.Tools.FacilityBase;
 using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands
@@ -618,7 +616,7 @@ namespace ValleLia.Commands
 					if (key != "ElAppliances.BlinkPartition")
 					{
 						var pattern = "";
-						((PartsEntity)fEntity).SetPropertyValue(key, backupInfo.ElAppPropValDic[key], pattern, PartsDataTypes.String);
+						((PartsEntity)fEntity).SetPropertyValue(key, backupInfo.ElAppPropValDic[key], pattern, PartsDataTypes.ReadWrite);
 					}
 				}
 			}
@@ -629,7 +627,7 @@ namespace ValleLia.Commands
                 var strValue = "";
                 if (backupInfo.ElAppPropValDic.TryGetValue(blinkPatitionNum, out strValue))
                 {
-                    ((PartsEntity)fEntity).SetPropertyValue(blinkPatitionNum, strValue, "", PartsDataTypes.String);
+                    ((PartsEntity)fEntity).SetPropertyValue(blinkPatitionNum, strValue, "", PartsDataTypes.ReadWrite);
                 }
             }
 
@@ -665,11 +663,11 @@ namespace ValleLia.Commands
 			{
 				if (((PartsEntity)fEntity).PartsID.IsLpLuminousSheetUpper2025())
 				{
-					((PartsEntity)fEntity).SetPropertyValue("AttachmentAngle", "-90", "", PartsDataTypes.String);
+					((PartsEntity)fEntity).SetPropertyValue("AttachmentAngle", "-90", "", PartsDataTypes.ReadWrite);
 				}
 				else
 				{
-					((PartsEntity)fEntity).SetPropertyValue("AttachmentAngle", "0", "", PartsDataTypes.String);
+					((PartsEntity)fEntity).SetPropertyValue("AttachmentAngle", "0", "", PartsDataTypes.ReadWrite);
 				}
 			}
 

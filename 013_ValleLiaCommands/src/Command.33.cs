@@ -507,7 +507,7 @@ namespace ValleLia.Commands
                 else
                 {   // プロパティが送られてこなかったので初期値を設定する
                     string unit = "";
-                    fEntity.SetPropertyValue(property.Item1, property.Item2, unit, PartsDataTypes.Built);
+                    fEntity.SetPropertyValue(property.Item1, property.Item2, unit, PartsDataTypes.SystemOnly);
                 }
             }
             GC.KeepAlive(this);
@@ -574,7 +574,7 @@ namespace ValleLia.Commands
                 // matrix.
                 if (!string.IsNullOrEmpty(resDesignSymbolDefaultMatrix))
                 {
-                    fEntity.SetPropertyValue("DefaultMatrix", backupInfo.DesignSymbolDefaultMatrix, "", PartsDataTypes.Built);
+                    fEntity.SetPropertyValue("DefaultMatrix", backupInfo.DesignSymbolDefaultMatrix, "", PartsDataTypes.SystemOnly);
                 }
                 ChangeParts_SetDesignSymbolRotateAngle(fEntity, changePartsArg, generatePartsArg);
             }

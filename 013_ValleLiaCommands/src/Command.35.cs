@@ -79,7 +79,7 @@ namespace ValleLia.Commands
             var retData = new PartsDatas();
             // The stem code always comes from the new parts item. The key is skipped inside the
             // loop so that an edited value can never overwrite it.
-            retData.SetData("PartsStemCode", stemCode);
+            retData.SetData("PartsStemCode", stemCode, "", PartsDataTypes.SystemOnly);
             string value = null;
             bool isStemLinkProperties = false;
             foreach (var key in retProperties.Keys)
@@ -186,7 +186,7 @@ namespace ValleLia.Commands
             string value = null;
             foreach (var key in chainedItems.Keys)
             {
-                value = chainedItems.GetString(key);
+                value = chainedItems.GetString(key, null);
                 if (argEditCheckDataKeys.Contains(key) && String.IsNullOrEmpty(value))
                 {
                     value = "";
@@ -251,7 +251,7 @@ namespace ValleLia.Commands
                     afterRadius = null;
                 }
 
-                value = chainedItems.GetString(key);
+                value = chainedItems.GetString(key, null);
 
                 // Skipping keeps the old entity's value when the parameter is edit-checked as
                 // "Pram." + key and the new value is empty.
@@ -563,7 +563,7 @@ namespace ValleLia.Commands
 
             if (fent == null)
             {
-                fent = FindEntity(item) as FacilityEntity;
+                fent = FindEntity(item, 1) as FacilityEntity;
             }
 
             if (fent != null)

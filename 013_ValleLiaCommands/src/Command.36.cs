@@ -91,6 +91,59 @@ namespace ValleLia.Commands
             }
         }
 
+        // 静圧の更新
+        /// <summary>
+        /// The static pressure counterpart of Calc_UpdateLiftingHeight: each system's static
+        /// pressure set is rebuilt against the current routes and written back where it changed;
+        /// the panel's list is refreshed when a changed system is shown.
+        /// </summary>
+        public static void Calc_UpdateStaticPressure(ValleLia.Databases.Database database, SimulationPanel simulationPanel)
+        {
+            if (simulationPanel != null)
+            {
+                SimulationDocumentStaticPressure staticPressureDocument = database.get_SimulationDocument(SimulationClassification.StaticPressure) as SimulationDocumentStaticPressure;
+                if (staticPressureDocument != null)
+                {
+                    HashSet<uint> hashSet = new HashSet<uint>();
+                    foreach (SimulationSystem simulationSystem in staticPressureDocument.GetSortedSystems())
+                    {
+                        SimulationSystemStaticPressure staticPressureSystem = simulationSystem as SimulationSystemStaticPressure;
+                        StaticPressureSet looper = staticPressureSystem != null ? staticPressureSystem.GetStaticPressureSet() : null;
+                        if (looper != null)
+                        {
+                            StaticPressureSet staticPressureSet = Command.Calc_UpdateStaticPressure_GetNewPressureSet(database, looper);
+                            if (!looper.Equals(staticPressureSet))
+                            {
+                                staticPressureSystem.SetStaticPressureSet(staticPressureSet);
+                                hashSet.Add(simulationSystem.ID);
+                            }
+                        }
+                    }
+                    if (simulationPanel.SelectedSimulationClassification == SimulationClassification.StaticPressure)
+                    {
+                        if (staticPressureDocument.IsSelectedSystemGroup)
+                        {
+                            foreach (SimulationSystem simulationSystem2 in staticPressureDocument.GetSystemsInGroup(staticPressureDocument.SelectedSystemGroup.ID))
+                            {
+                                if (hashSet.Contains(simulationSystem2.ID))
+                                {
+                                    simulationPanel.SimulationClearRubber();
+                                    simulationPanel.SimulationUpdateList();
+                                    break;
+                                }
+                            }
+                        }
+                        else if (staticPressureDocument.SelectedSystem != null && hashSet.Contains(staticPressureDocument.SelectedSystem.ID))
+                        {
+                            simulationPanel.SimulationClearRubber();
+                            simulationPanel.SimulationUpdateList();
+                        }
+                    }
+                    simulationPanel.SimulationSetComboBox();
+                }
+            }
+        }
+
         //新しい静圧セットの取得
         private static StaticPressureSet Calc_UpdateStaticPressure_GetNewPressureSet(ValleLia.Databases.Database database, StaticPressureSet originSet)
         {

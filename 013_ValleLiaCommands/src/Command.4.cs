@@ -273,6 +273,53 @@ namespace ValleLia.Commands {
             return CreateSearchItem(externalID, id, PartsSearchPanel.SearchItemOfDrawingsComparison.ComparisonTypes.None);
         }
         /// <summary>
+        /// The search list row of an element of the drawing (externalID 0) or of a reference: its
+        /// appellation, kind, layer, purpose, parts code and base floor, its base point and box.
+        /// In a drawings comparison the rubber text is red for an element found only before, blue
+        /// for one found only after and yellow for one on both sides (changed). An element that
+        /// is not found gives null.
+        /// </summary>
+        public PartsSearchPanel.SearchItem CreateSearchItem(uint externalID, uint id, PartsSearchPanel.SearchItemOfDrawingsComparison.ComparisonTypes comparisonType) {
+            Entity entity = FindEntity(externalID, id) as Entity;
+            if (entity == null) {
+                GC.KeepAlive(this);
+                return null;
+            }
+            PartsSearchPanel.SearchItem item = new PartsSearchPanel.SearchItem();
+            item.ExternalID = externalID;
+            item.ID = id;
+            CommonEntity commonEntity = entity as CommonEntity;
+            item.LayoutID = commonEntity != null ? commonEntity.LayoutID : 0;
+            item.Name1 = entity.Appellation;
+            EntityInfo info = Application.EntityInfos != null ? Application.EntityInfos[entity.EntityType] : null;
+            item.EntityName = info != null ? info.Name : entity.EntityType;
+            item.LayerName = entity.LayerName;
+            FacilityEntity facilityEntity = entity as FacilityEntity;
+            if (facilityEntity != null && facilityEntity.PurposeID != 0 && entity.Database != null) {
+                Purpose purpose = entity.Database.FindEntity(facilityEntity.PurposeID) as Purpose;
+                item.PurposeName = purpose != null ? purpose.PurposeName : "";
+            }
+            PartsEntity partsEntity = entity as PartsEntity;
+            item.PartsCode = partsEntity != null ? partsEntity.PartsCode : "";
+            IBaseFloorName floorEntity = entity as IBaseFloorName;
+            item.BaseFloorName = floorEntity != null ? floorEntity.BaseFloorName : "";
+            item.BasePoint = entity.BasePoint;
+            item.Box = entity.GetBoundingBox();
+            switch (comparisonType) {
+                case PartsSearchPanel.SearchItemOfDrawingsComparison.ComparisonTypes.Before:
+                    item.RubberColor = System.Drawing.Color.Red;
+                    break;
+                case PartsSearchPanel.SearchItemOfDrawingsComparison.ComparisonTypes.After:
+                    item.RubberColor = System.Drawing.Color.Blue;
+                    break;
+                case PartsSearchPanel.SearchItemOfDrawingsComparison.ComparisonTypes.Both:
+                    item.RubberColor = System.Drawing.Color.Yellow;
+                    break;
+            }
+            GC.KeepAlive(this);
+            return item;
+        }
+        /// <summary>
         /// トラッカー群追加
         /// </summary>
         /// <param name="trackers">親密点群</param>

@@ -666,8 +666,8 @@ namespace ValleLia.Commands
             // The stored value is stored one less than the number of rows; for example, a stored 1
             // gives 2 rows.
             machineNumberLinke.RowCount = (rowCount + 1);
-            machineNumberLinke.set_RowDelimiter(0, database.Settings.GetInt32(mnParamPanelPath + "RowDelimiter1st", 1));
-            machineNumberLinke.set_RowDelimiter(1, database.Settings.GetInt32(mnParamPanelPath + "RowDelimiter2nd", 1));
+            machineNumberLinke[0] = database.Settings.GetInt32(mnParamPanelPath + "RowDelimiter1st", 1);
+            machineNumberLinke[1] = database.Settings.GetInt32(mnParamPanelPath + "RowDelimiter2nd", 1);
 
             double machineNumberStandardScale = database.Settings.GetDouble(textDefaultPath + "StandardScale", -1.0);
             // A negative stored scale means none is set: the viewport scale is inverted, for

@@ -10,9 +10,6 @@ using ValleLia.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Shading;
-using ValleLia.Shading.Mental;
-using ValleLia.Math.Geometry;
-using ValleLia.Drawing.Snap;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
@@ -21,9 +18,7 @@ using ValleLia.Entities.Architecture;
 using static ValleLia.Application;
 using ValleLia.Web;
 
-using ValleLia.Drawing.Win32.Forms;
 using System.Linq;
-using ValleLia.Tools.PipeDimension;
 using Microsoft.Win32;
 using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
 

@@ -277,7 +277,7 @@ namespace ValleLia.Commands
 
 
 						// The group key is also written back as a String property.
-						m.SetPropertyValue("AggregateGroupKey", "Outlet", "", PartsDataTypes.String);
+						m.SetPropertyValue("AggregateGroupKey", "Outlet", "", PartsDataTypes.ReadWrite);
 					}
 					else {
 						string switchKey = "Switch";
@@ -289,7 +289,7 @@ namespace ValleLia.Commands
 							m.EntityTypeName = entityTypeNames[0] + periodDefault + entityTypeName + periodDefault + switchKeyDefault; ;
 
 
-							m.SetPropertyValue("AggregateGroupKey", "Switch", "", PartsDataTypes.String);
+							m.SetPropertyValue("AggregateGroupKey", "Switch", "", PartsDataTypes.ReadWrite);
 						}
 					}
 				}

@@ -15,9 +15,7 @@ using ValleLia.Tools;
 using static ValleLia.Tools.Xml;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Forms.Drawing;
 using SpreadsheetGear;
-using ValleLia.ValleLiaCommands;
 using ValleLia.Web;
 using Point = ValleLia.Math.Point;
 using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
@@ -56,7 +54,7 @@ namespace ValleLia.Commands
 								electricDesignSymbolItemID,
 								startEntity,
 								electricWire.OwnerDrawingSurface,
-								out newPoint))
+								ref newPoint))
 							{
 								// Wires already close enough to the link point are left alone, so
 								// running this again does not disturb them.
@@ -84,7 +82,7 @@ namespace ValleLia.Commands
 										Point ptN1N = electricWire.Points[2] + line2VectorUnit;
 										Point ptN1p = electricWire.Points[2];
 										Point ptSp = newPoint + line1VectorUnit;
-										if (true == Line.GetCrossPointXY(newPoint, ptSp, ptN1p, ptN1N, out crossPoint))
+										if (true == Line.GetCrossPointXY(newPoint, ptSp, ptN1p, ptN1N, ref crossPoint))
 										{
 											//始点は恒久延長するので、Z情報は必要無い。
 											crossPoint.Z = electricWire.StartPoint.Z;
@@ -108,7 +106,7 @@ namespace ValleLia.Commands
 										Point ptN1N = electricWire.EndPoint + line2VectorUnit;
 										Point ptN1p = electricWire.EndPoint;
 										Point ptSp = newPoint + line1VectorUnit;
-										if (true == Line.GetCrossPointXY(newPoint, ptSp, ptN1p, ptN1N, out crossPoint))
+										if (true == Line.GetCrossPointXY(newPoint, ptSp, ptN1p, ptN1N, ref crossPoint))
 										{
 											//最終点は恒久延長するので、Z情報は必要無い。
 											crossPoint.Z = electricWire.StartPoint.Z;
@@ -118,8 +116,8 @@ namespace ValleLia.Commands
 									}
 									// Only X and Y come from the link point; the start keeps its
 									// own Z.
-									electricWire.StartPoint = new Point(newPoint.X, electricWire.StartPoint.Y);
-									electricWire.StartPoint = new Point(electricWire.StartPoint.X, newPoint.Y);
+									electricWire.StartPoint = new Point(newPoint.X, electricWire.StartPoint.Y, electricWire.StartPoint.Z);
+									electricWire.StartPoint = new Point(electricWire.StartPoint.X, newPoint.Y, electricWire.StartPoint.Z);
 
 									electricWire.ReNewArticleMarkPoints(backup);
 								}
@@ -138,7 +136,7 @@ namespace ValleLia.Commands
 								electricDesignSymbolItemID,
 								endEntity,
 								electricWire.OwnerDrawingSurface,
-								out newPoint))
+								ref newPoint))
 							{
 								if (false == electricWire.EndPoint.IsNear(newPoint))
 								{
@@ -165,7 +163,7 @@ namespace ValleLia.Commands
 										int index5 = electricWire.Points.Count - 3;//最終点-2番号
 										Point ptN1p = electricWire.Points[index5];
 										Point ptSp = newPoint + line2VectorUnit;
-										if (true == Line.GetCrossPointXY(newPoint, ptSp, ptN1p, ptN1N, out crossPoint))
+										if (true == Line.GetCrossPointXY(newPoint, ptSp, ptN1p, ptN1N, ref crossPoint))
 										{
 											//終点は恒久延長するので、Z情報は必要無い。
 											crossPoint.Z = electricWire.EndPoint.Z;
@@ -185,7 +183,7 @@ namespace ValleLia.Commands
 										Point ptN1N = electricWire.StartPoint + line2VectorUnit;
 										Point ptN1p = electricWire.StartPoint;
 										Point ptSp = newPoint + line1VectorUnit;
-										if (true == Line.GetCrossPointXY(newPoint, ptSp, ptN1p, ptN1N, out crossPoint))
+										if (true == Line.GetCrossPointXY(newPoint, ptSp, ptN1p, ptN1N, ref crossPoint))
 										{
 											//始点は恒久延長するので、Z情報は必要無い。
 											crossPoint.Z = electricWire.EndPoint.Z;
@@ -193,8 +191,8 @@ namespace ValleLia.Commands
 											electricWire.StartPoint = crossPoint;
 										}
 									}
-									electricWire.EndPoint = new Point(newPoint.X, electricWire.EndPoint.Y);
-									electricWire.EndPoint = new Point(electricWire.EndPoint.X, newPoint.Y);
+									electricWire.EndPoint = new Point(newPoint.X, electricWire.EndPoint.Y, electricWire.EndPoint.Z);
+									electricWire.EndPoint = new Point(electricWire.EndPoint.X, newPoint.Y, electricWire.EndPoint.Z);
 
 									electricWire.ReNewArticleMarkPoints(backup);
 								}
@@ -347,7 +345,7 @@ namespace ValleLia.Commands
 						if (empty == machine.AggregateGroupKey)
 						{
 							machine.EntityTypeName = "Facility.Machine.Dummy";
-							machine.SetPropertyValue("AggregateGroupKey", "ElectricalAppliances", "", PartsDataTypes.String);
+							machine.SetPropertyValue("AggregateGroupKey", "ElectricalAppliances", "", PartsDataTypes.ReadWrite);
 						}
 					}
 				}

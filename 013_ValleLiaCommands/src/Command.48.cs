@@ -589,7 +589,7 @@ namespace ValleLia.Commands
 							continue;
 						}
 						DbEntities tmpEntities = new DbEntities();
-						ConvertRouteInfomationTextToGeneral(surface, entity, tmpEntities);
+						ConvertRouteInfomationTextToGeneral(surface, (RouteInfomationText)entity, tmpEntities);
 						// The original text is deleted only when the conversion produced entities.
 						// Otherwise it stays as it is.
 						if (tmpEntities.Count > 0)

@@ -268,7 +268,7 @@ namespace ValleLia.Commands
                                 // DefaultMatrix. It takes the entity's value, or the identity
                                 // matrix text if the entity has none.
                                 Matrix defaultMatrix = Matrix.Identity;
-                                newPartsItem.PropertyDatasReferrer.SetData("DefaultMatrix", mahineEntity.GetPropertyValue("DefaultMatrix", defaultMatrix.ToString()), "", PartsDataTypes.Hidden);
+                                newPartsItem.PropertyDatasReferrer.SetData("DefaultMatrix", mahineEntity.GetPropertyValue("DefaultMatrix", defaultMatrix.ToString()), "", PartsDataTypes.Hide);
                             }
                         }
                     }
@@ -314,7 +314,7 @@ namespace ValleLia.Commands
                         string convertKey = @"GUID\";
                         // For a non-Japanese part tree, the language name and a hyphen are put
                         // before the base key. This gives "GUID\" + language + "-" + base key.
-                        if (originalPartsItem.PartsID.GetPartsLanguage() != SpotPartsTreeLanguage.Japanese)
+                        if (originalPartsItem.PartsID.GetPartsLanguage() != SpotPartsTreeLanguage.JP)
                         {
                             string languageSuffix = originalPartsItem.PartsID.GetPartsLanguage().ToString() + @"-";
                             convertKey += languageSuffix;

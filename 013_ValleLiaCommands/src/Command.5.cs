@@ -97,8 +97,8 @@ namespace ValleLia.Commands
             if (layerPanel == null || isReset)
             {
                 LayerPanelValueType layerPanelValueType;
-                // Value type: 0 gives Pipe, 1 gives Duct, 21 gives FacilityAuto, and every other
-                // value, including 22 and 23, gives Conduitr.
+                // Value type: 0 gives Pipe, 1 gives Duct, 21 gives AutomaticConnection, and every other
+                // value, including 22 and 23, gives Electric (conduits).
                 if (materialMode == 0)
                 {
                     layerPanelValueType = LayerPanelValueType.Pipe;
@@ -109,11 +109,11 @@ namespace ValleLia.Commands
                 }
                 else if (materialMode == 21)
                 {
-                    layerPanelValueType = LayerPanelValueType.FacilityAuto;
+                    layerPanelValueType = LayerPanelValueType.AutomaticConnection;
                 }
                 else
                 {
-                    layerPanelValueType = LayerPanelValueType.Conduitr;
+                    layerPanelValueType = LayerPanelValueType.Electric;
                 }
                 string layerKey = "";
 
@@ -663,7 +663,7 @@ namespace ValleLia.Commands
             layer.Filename = selectedLayer.Filename;
             foreach (string groupKey in selectedLayer.GroupNames.Keys)
             {
-                layer.set_GroupName(groupKey, selectedLayer.GroupNames[groupKey]);
+                layer[groupKey] = selectedLayer.GroupNames[groupKey];
             }
            
             // The new entity's ID is compared with the source layer's ID. When they differ, the

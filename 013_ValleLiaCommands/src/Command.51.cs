@@ -223,7 +223,7 @@ namespace ValleLia.Commands
             // is 20, or 35 when that language is Eigo. The default applies only when the local
             // store has no value of its own.
             double width = 20.0;
-            if (Application.SpotPartsTreeDefaultLanguage == SpotPartsTreeLanguage.Eigo)
+            if (Application.SpotPartsTreeDefaultLanguage == ValleLia.Tools.SpotPartsTreeLanguage.EN)
             {
                 width = 35.0;
             };

@@ -12,8 +12,6 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ValleLia.Entities.Facility.HatchNode;
-using static ValleLia.Forms.Controls.MarkDelegates;
 using static ValleLia.Tools.DesignSymbolConvertTable;
 using Measure = ValleLia.Entities.General.Measure;
 
@@ -366,19 +364,19 @@ namespace ValleLia.Commands
                     // The node's port pair is swapped only when it is exactly (1,2) or (2,1),
                     // matching the renumbered chained items; any other pair is left as is. Backup
                     // runs only when a swap actually happens.
-                    if (containerNode.PortNo.Parent == 1 && containerNode.PortNo.get_Branch(0) == 2)
+                    if (containerNode.PortNo.Parent == 1 && containerNode.PortNo[0] == 2)
                     {
                         container.Backup();
 
                         containerNode.PortNo.Parent = 2;
-                        containerNode.PortNo.set_Branch(0, 1);
+                        containerNode.PortNo[0] = 1;
                     }
-                    else if (containerNode.PortNo.Parent == 2 && containerNode.PortNo.get_Branch(0) == 1)
+                    else if (containerNode.PortNo.Parent == 2 && containerNode.PortNo[0] == 1)
                     {
                         container.Backup();
 
                         containerNode.PortNo.Parent = 1;
-                        containerNode.PortNo.set_Branch(0, 2);
+                        containerNode.PortNo[0] = 2;
                     }
                     // Movement is set whenever the joint has a container node, even when no port
                     // swap took place.
@@ -682,7 +680,7 @@ namespace ValleLia.Commands
                                 // Japanese parts use the key as is. Other languages insert
                                 // "<language>-" after "GUID\", so the key becomes
                                 // "GUID\<language>-2-07-02-01-001\100\ソケット".
-                                if (partsItem.PartsID.GetPartsLanguage() != SpotPartsTreeLanguage.Japanese)
+                                if (partsItem.PartsID.GetPartsLanguage() != SpotPartsTreeLanguage.JP)
                                     _key += partsItem.PartsID.GetPartsLanguage().ToString() + "-";  //使用部材が外国語の場合
 
 
@@ -743,7 +741,7 @@ namespace ValleLia.Commands
                 if (partsItem2 == null)
                 {
                     partsSheets = new PartsSheets();
-                    PartsSheet partsSheet = partsSheets.CreateUserDesignSymbol(partsID.SheetID, designSymbolPartsRevID);
+                    PartsItem partsSheet = partsSheets.CreateUserDesignSymbol(partsID.SheetID, designSymbolPartsRevID);
 
                     partsSheet.ItemName = facilityEntity.DesignSymbolName;
                 }

@@ -5,18 +5,13 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 
-using ValleLia.Runtime;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Geo2d;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.ElectricalEquipments;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityItems.Symbols;
 using ValleLia.Entities.General;
-using ValleLia.Entities.AutoCAD;
 using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Tools;
@@ -25,6 +20,7 @@ using static ValleLia.Application;
 
 using ValleLia.Commands;
 using Viewport = ValleLia.Drawing.Viewport;
+using SpotPartsTreeLanguage = ValleLia.Tools.SpotPartsTreeLanguage;
 
 namespace ValleLia.Commands
 {
@@ -426,9 +422,9 @@ namespace ValleLia.Commands
         {
             // Language-pack availability is checked here. Only English and Chinese decide whether
             // the conversion is skipped.
-            Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.Default);
-            bool englishLanguagePack = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.English);
-            bool chineseLanguagePack = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.Chinese);
+            Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.JP);
+            bool englishLanguagePack = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.EN);
+            bool chineseLanguagePack = Application.SpotPartsTreeLanguagePack.IsEnableLanguagePack(SpotPartsTreeLanguage.CN);
 
             foreach (DbEntity dbEntity in this.FindEntities(typeof(PartsSubSet)))
             {
@@ -438,11 +434,11 @@ namespace ValleLia.Commands
                     continue;
                 }
 
-                if (englishLanguagePack && entity.IsEqualPipeLanguage(SpotPartsTreeLanguage.English))
+                if (englishLanguagePack && entity.IsEqualPipeLanguage(SpotPartsTreeLanguage.EN))
                 {
                     return true;
                 }
-                if (chineseLanguagePack && entity.IsEqualPipeLanguage(SpotPartsTreeLanguage.Chinese))
+                if (chineseLanguagePack && entity.IsEqualPipeLanguage(SpotPartsTreeLanguage.CN))
                 {
                     return true;
                 }

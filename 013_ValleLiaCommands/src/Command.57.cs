@@ -951,5 +951,85 @@ namespace ValleLia.Commands
                 true// Script から呼ばれているのを「true」
                 );
         }
+
+        /// <summary>
+        /// The search targets among entities: drawing elements (Entity) only. removeViewportOnly
+        /// (isComparison) drops the elements that belong to a viewport, since a comparison sees
+        /// the model only; removeInvisible (checkTargetEntity) drops those on a layer that the
+        /// drawing does not display; a dataLinkTarget drops the elements of its disabled floors,
+        /// layers ("externalID.layerID") and element categories (the first one or two parts of
+        /// the entity info's key), and those of referenced drawings unless IsExternal. The
+        /// marker bulk placement, cut-out document and script callers get the same rules.
+        /// </summary>
+        DbEntities CheckTargetEntities(
+            DbEntities entities,
+            bool isComparison,
+            bool checkTargetEntity,
+            DataLinkTarget dataLinkTarget,
+            bool markerBulkPlacementTarget,
+            bool cutOutDocumentTarget,
+            bool fromScript)
+        {
+            DbEntities result = new DbEntities();
+            if (entities == null)
+            {
+                return result;
+            }
+            foreach (DbEntity dbEntity in entities)
+            {
+                Entity entity = dbEntity as Entity;
+                if (entity == null)
+                {
+                    continue;
+                }
+                if (isComparison && dbEntity is CommonEntity commonEntity && !string.IsNullOrEmpty(commonEntity.ViewportName))
+                {
+                    continue;
+                }
+                if (checkTargetEntity)
+                {
+                    Database entityDatabase = entity.Database ?? this.database;
+                    if (entityDatabase.LayerMask != null && !entityDatabase.LayerMask.get_Display(entity.LayerID))
+                    {
+                        continue;
+                    }
+                }
+                if (dataLinkTarget != null && !IsDataLinkTarget(entity, dataLinkTarget))
+                {
+                    continue;
+                }
+                result.Add(entity);
+            }
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        private bool IsDataLinkTarget(Entity entity, DataLinkTarget dataLinkTarget)
+        {
+            if (!dataLinkTarget.IsExternal && entity.Database != null && entity.Database != this.database)
+            {
+                return false;
+            }
+            IBaseFloorName floorEntity = entity as IBaseFloorName;
+            if (floorEntity != null && dataLinkTarget.DisableFloor.Contains(floorEntity.BaseFloorName))
+            {
+                return false;
+            }
+            if (dataLinkTarget.DisableLayer.Contains(entity.ExternalID + "." + entity.LayerID))
+            {
+                return false;
+            }
+            EntityInfo info = Application.EntityInfos != null ? Application.EntityInfos[entity.EntityType] : null;
+            if (info != null && !string.IsNullOrEmpty(info.FullKey))
+            {
+                string[] parts = info.FullKey.Split('.');
+                if (dataLinkTarget.DisableEntity.Contains(parts[0])
+                    || (parts.Length > 1 && dataLinkTarget.DisableEntity.Contains(parts[0] + "." + parts[1])))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
     }
 }

@@ -76,8 +76,8 @@ namespace ValleLia.Commands
                 converted += "%";
             }
 
-            var primaryKeywords = Application.get_ValueLists(SpotPartsTreeLanguage.English)["PartsSearchKeyword"];
-            var secondaryKeywords = Application.get_ValueLists(SpotPartsTreeLanguage.Japanese)["PartsSearchKeyword"];
+            var primaryKeywords = Application.get_ValueLists(SpotPartsTreeLanguage.EN)["PartsSearchKeyword"];
+            var secondaryKeywords = Application.get_ValueLists(SpotPartsTreeLanguage.JP)["PartsSearchKeyword"];
 
             var words = new List<string>();
             foreach (string word in converted.Split(' '))
@@ -186,6 +186,270 @@ namespace ValleLia.Commands
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Puts the words, from index on, into the condition lists: "(" , ")" and "|" (OR) become
+        /// structure entries (an empty key, the word as type), every other word, "=" included, a
+        /// condition entry (the word as key, an empty type). A bracket's words are taken by a
+        /// nested call, which returns after its ")"; the index after the last word taken is
+        /// returned.
+        /// </summary>
+        private int ConvertSQLWhere(int index, List<string> words, List<string> whereKeys, List<string> whereTypes)
+        {
+            while (index < words.Count)
+            {
+                string word = words[index++];
+                if (word == "(")
+                {
+                    whereKeys.Add("");
+                    whereTypes.Add("(");
+                    index = ConvertSQLWhere(index, words, whereKeys, whereTypes);
+                }
+                else if (word == ")")
+                {
+                    whereKeys.Add("");
+                    whereTypes.Add(")");
+                    return index;
+                }
+                else if (word == "|")
+                {
+                    whereKeys.Add("");
+                    whereTypes.Add("|");
+                }
+                else
+                {
+                    whereKeys.Add(word);
+                    whereTypes.Add("");
+                }
+            }
+            return index;
+        }
+
+        /// <summary>
+        /// One condition as a filter of the search table (columns Item: the property name in lower
+        /// case, Value: its text): "name = value" matches the value of that property, a single
+        /// word any property's value. "%" is the wildcard the search key put in; a missing value
+        /// matches any.
+        /// </summary>
+        private string GetSQLWhereText(string[] parts)
+        {
+            int equal = System.Array.IndexOf(parts, "=");
+            if (equal < 0)
+            {
+                return "Value LIKE '" + EscapeSQLLikeText(string.Join(" ", parts)) + "'";
+            }
+            string item = equal > 0 ? string.Join(" ", parts, 0, equal) : "";
+            string value = equal + 1 < parts.Length ? string.Join(" ", parts, equal + 1, parts.Length - equal - 1) : "%";
+            string text = "Value LIKE '" + EscapeSQLLikeText(value) + "'";
+            if (item != "")
+            {
+                text = "Item LIKE '" + EscapeSQLLikeText(item) + "' AND " + text;
+            }
+            return text;
+        }
+
+        /// <summary>The text inside a LIKE pattern: quotes doubled, the DataTable's other wildcard and brackets taken literally; "%" stays a wildcard.</summary>
+        private static string EscapeSQLLikeText(string text)
+        {
+            System.Text.StringBuilder builder = new System.Text.StringBuilder();
+            foreach (char c in text)
+            {
+                switch (c)
+                {
+                    case '\'':
+                        builder.Append("''");
+                        break;
+                    case '*':
+                    case '[':
+                    case ']':
+                        builder.Append("[" + c + "]");
+                        break;
+                    default:
+                        builder.Append(c.ToString());
+                        break;
+                }
+            }
+            return builder.ToString();
+        }
+
+        /// <summary>
+        /// The search text with the match type put in as wildcards: each plain word (not "=", a
+        /// bracket, AND/OR, a quoted phrase or a word already holding "%") gets "%" after it for a
+        /// forward match and on both sides for a partial match; an exact match leaves the words.
+        /// An empty text searches everything.
+        /// </summary>
+        private string CreateSearchKey(string searchText, DataLinkRebro.SearchTypes type)
+        {
+            if (string.IsNullOrEmpty(searchText))
+            {
+                return "%";
+            }
+            string[] operators = { "=", "＝", "(", "（", ")", "）", "AND", "OR", "ＡＮＤ", "ＯＲ" };
+            var tokens = new List<string>();
+            bool inQuote = false;
+            foreach (string token in searchText.Replace("\u3000", " ").Split(' '))
+            {
+                bool quoted = inQuote || token.StartsWith("\"") || token.StartsWith("“") || token.StartsWith("”");
+                int quotes = token.Length - token.Replace("\"", "").Replace("“", "").Replace("”", "").Length;
+                if (quotes % 2 == 1)
+                {
+                    inQuote = !inQuote;
+                }
+                if (token.Length == 0 || quoted || token.Contains("%") || type == DataLinkRebro.SearchTypes.ExactMatch
+                    || System.Array.IndexOf(operators, token.ToUpperInvariant()) >= 0)
+                {
+                    tokens.Add(token);
+                }
+                else if (type == DataLinkRebro.SearchTypes.ForwardMatch)
+                {
+                    tokens.Add(token + "%");
+                }
+                else
+                {
+                    tokens.Add("%" + token + "%");
+                }
+            }
+            return string.Join(" ", tokens);
+        }
+
+        /// <summary>
+        /// 要素を検索する
+        /// <para>
+        /// Each entity's properties are put in a search table (Item: the property name in lower
+        /// case, Value: its text); each condition of the lists (see ConvertSQLWhere) is a filter on
+        /// that table and the entities it finds are combined as the lists say (GetUnionIDs). The
+        /// entities found become search list rows. Every property of an entity is searched (the
+        /// property groups of searchSettings and the reference's custom property settings do not
+        /// narrow it); a property that the property infos do not name is named after its ID. The
+        /// search ends early when it is stopped; progressIndex of progressCount is the database
+        /// being searched (0 the drawing, then the references).
+        /// </para>
+        /// </summary>
+        public PartsSearchPanel.SearchItem[] SearchEntities(int progressIndex, int progressCount, DbEntities entities,
+            List<string> whereKeys, List<string> whereTypes, ValleLia.Tools.CustomPropertySettings customPropertySettings,
+            PartsSearchSettings searchSettings)
+        {
+            System.Data.DataTable searchTable = new System.Data.DataTable();
+            searchTable.Columns.Add(new System.Data.DataColumn("EntityID", typeof(uint)));
+            searchTable.Columns.Add(new System.Data.DataColumn("Item"));
+            searchTable.Columns.Add(new System.Data.DataColumn("Value"));
+            uint externalID = 0;
+            foreach (DbEntity entity in entities)
+            {
+                if (SearchStop)
+                {
+                    break;
+                }
+                externalID = entity.ExternalID;
+                foreach (string propertyID in entity.GetPropertyIDs())
+                {
+                    string text = entity.GetPropertyText(propertyID);
+                    if (string.IsNullOrEmpty(text))
+                    {
+                        continue;
+                    }
+                    PropertyInfo propertyInfo = Application.PropertyInfos[propertyID];
+                    string name = propertyInfo != null ? propertyInfo.Name : propertyID.Substring(propertyID.LastIndexOf('.') + 1);
+                    searchTable.Rows.Add(new object[] { entity.ID, name.ToLower(), text });
+                }
+            }
+
+            var idLists = new List<UInt32Collection>();
+            foreach (string key in whereKeys)
+            {
+                UInt32Collection ids = new UInt32Collection();
+                if (!string.IsNullOrEmpty(key))
+                {
+                    try
+                    {
+                        foreach (System.Data.DataRow row in searchTable.Select(key))
+                        {
+                            uint id = (uint)row["EntityID"];
+                            if (!ids.Contains(id))
+                            {
+                                ids.Add(id);
+                            }
+                        }
+                    }
+                    catch (System.Exception ex)
+                    {
+                        // A condition the table cannot read finds nothing.
+                        Application.Message.Debug(ex.Message);
+                    }
+                }
+                idLists.Add(ids);
+            }
+
+            var items = new List<PartsSearchPanel.SearchItem>();
+            foreach (uint id in GetUnionIDs(whereTypes, idLists))
+            {
+                PartsSearchPanel.SearchItem item = CreateSearchItem(externalID, id);
+                if (item != null)
+                {
+                    items.Add(item);
+                }
+            }
+            System.GC.KeepAlive(this);
+            return items.ToArray();
+        }
+
+        public PartsSearchPanel.SearchItem[] SearchEntities(int progressIndex, int progressCount, DbEntities entities,
+            List<string> whereKeys, List<string> whereTypes, PartsSearchSettings searchSettings)
+        {
+            return SearchEntities(progressIndex, progressCount, entities, whereKeys, whereTypes, null, searchSettings);
+        }
+
+        /// <summary>
+        /// 要素ごとのデータリンクキーを取得する
+        /// <para>
+        /// The entities found (external ID to entity IDs) are grouped by the values of the key
+        /// properties: for each key property the value is that of the first of its IDs (same
+        /// category and name) the entity holds, and a key that reads as a number is flagged so the
+        /// groups sort by number. Entities whose first key is empty get no group, as boards do.
+        /// </para>
+        /// </summary>
+        public DataLinkKeyCategorize GetDataLinkEntityPerKey(UInt32CollectionDictionary searchResult, DataLinkSetting setting, uint boardClassificationID)
+        {
+            var result = new DataLinkKeyCategorize();
+            foreach (uint externalID in searchResult.Keys)
+            {
+                foreach (uint entityID in searchResult[externalID])
+                {
+                    DbEntity entity = FindEntity(externalID, entityID);
+                    if (entity == null)
+                    {
+                        continue;
+                    }
+                    var keys = new List<string>();
+                    var numberFlags = new List<bool>();
+                    foreach (string keyPropertyID in setting.RebroSearch.KeyPropertyIDs)
+                    {
+                        string value = "";
+                        var info = Application.PropertyInfos[keyPropertyID];
+                        IEnumerable<string> propertyIDs = info != null
+                            ? (IEnumerable<string>)Application.PropertyInfos.GetIDs(info.Category, info.Name)
+                            : new string[] { keyPropertyID };
+                        foreach (string propertyID in propertyIDs)
+                        {
+                            if (entity.GetPropertyState(propertyID) != DbEntity.PropertyState.None)
+                            {
+                                value = entity.GetPropertyText(propertyID) ?? "";
+                                break;
+                            }
+                        }
+                        keys.Add(value);
+                        double number;
+                        numberFlags.Add(double.TryParse(value, out number));
+                    }
+                    if (keys.Count > 0 && !string.IsNullOrEmpty(keys[0]))
+                    {
+                        result.Add(keys, externalID, entityID, numberFlags);
+                    }
+                }
+            }
+            result.DataLinkKeyWord.Sort();
+            return result;
         }
 
         /// <summary>

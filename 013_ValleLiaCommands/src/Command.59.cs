@@ -368,6 +368,89 @@ namespace ValleLia.Commands
 		}
 
 		/// <summary>
+		/// Combines the IDs found for each condition as the condition lists say: conditions side by
+		/// side must all hold (the IDs common to them), "|" joins alternatives (the IDs of either),
+		/// and brackets group. idLists runs parallel to types (a structure entry's list is empty);
+		/// a condition with no list (the search stopped at a bad filter) finds nothing.
+		/// </summary>
+		private UInt32Collection GetUnionIDs(List<string> types, List<UInt32Collection> idLists)
+		{
+			int index = 0;
+			UInt32Collection result = GetUnionIDsOr(types, idLists, ref index);
+			while (index < types.Count)
+			{
+				// A ")" with no "(" before it is passed over; what follows is joined as one more
+				// condition.
+				index++;
+				result = IntersectIDs(result, GetUnionIDsOr(types, idLists, ref index));
+			}
+			return result;
+		}
+
+		private static UInt32Collection GetUnionIDsOr(List<string> types, List<UInt32Collection> idLists, ref int index)
+		{
+			UInt32Collection result = GetUnionIDsAnd(types, idLists, ref index);
+			while (index < types.Count && types[index] == "|")
+			{
+				index++;
+				UInt32Collection other = GetUnionIDsAnd(types, idLists, ref index);
+				foreach (uint id in other)
+				{
+					if (!result.Contains(id))
+					{
+						result.Add(id);
+					}
+				}
+			}
+			return result;
+		}
+
+		private static UInt32Collection GetUnionIDsAnd(List<string> types, List<UInt32Collection> idLists, ref int index)
+		{
+			UInt32Collection result = null;
+			while (index < types.Count && types[index] != "|" && types[index] != ")")
+			{
+				UInt32Collection ids;
+				if (types[index] == "(")
+				{
+					index++;
+					ids = GetUnionIDsOr(types, idLists, ref index);
+					if (index < types.Count && types[index] == ")")
+					{
+						index++;
+					}
+				}
+				else
+				{
+					ids = index < idLists.Count ? idLists[index] : new UInt32Collection();
+					index++;
+				}
+				result = result == null ? CopyIDs(ids) : IntersectIDs(result, ids);
+			}
+			return result ?? new UInt32Collection();
+		}
+
+		private static UInt32Collection CopyIDs(UInt32Collection ids)
+		{
+			UInt32Collection result = new UInt32Collection();
+			result.AddRange(ids);
+			return result;
+		}
+
+		private static UInt32Collection IntersectIDs(UInt32Collection ids, UInt32Collection others)
+		{
+			UInt32Collection result = new UInt32Collection();
+			foreach (uint id in ids)
+			{
+				if (others.Contains(id))
+				{
+					result.Add(id);
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// 条件に一致するか確認する
 		/// </summary>
 		/// <param name="setting">"search setting"</param>

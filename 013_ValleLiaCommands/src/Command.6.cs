@@ -969,7 +969,7 @@ namespace ValleLia.Commands
                     if (searchPoints != null && searchPoints.FindAll(searchRange).Count != 0)
                     {
                         GC.KeepAlive(this);
-                        return drawEntity.Entity;
+                        return drawEntity.Entity as DbEntity;
                     }
                 }
 

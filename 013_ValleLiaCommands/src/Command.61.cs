@@ -438,6 +438,49 @@ namespace ValleLia.Commands
             return true;
         }
 
+        /// <summary>
+        /// The distinct values, in the order first met, of a property (given by all its IDs of one
+        /// category and name) over the entities of a data-link row; an entity gives the value of the
+        /// first of the IDs it holds. For a row of boards, the name properties ("Parts.名称",
+        /// "Common.Appellation") give the boards' names, as the board keys do.
+        /// </summary>
+        protected List<string> GetPropertyValueFromEntityForExcel(DbEntitiesDictionary ents, StringCollection ids, UInt32Collection boardIDCollection)
+        {
+            List<string> values = new List<string>();
+            foreach (DbEntities entities in ents.Values)
+            {
+                foreach (DbEntity entity in entities)
+                {
+                    foreach (string id in ids)
+                    {
+                        if (entity.GetPropertyState(id) == DbEntity.PropertyState.None)
+                        {
+                            continue;
+                        }
+                        string value = entity.GetPropertyText(id) ?? "";
+                        if (!values.Contains(value))
+                        {
+                            values.Add(value);
+                        }
+                        break;
+                    }
+                }
+            }
+            if (boardIDCollection != null && (ids.Contains("Parts.名称") || ids.Contains("Common.Appellation")))
+            {
+                foreach (uint boardID in boardIDCollection)
+                {
+                    var boardItem = this.Database.ElectricBoardManagementInfo.BoardItem(boardID);
+                    if (boardItem != null && !values.Contains(boardItem.Name))
+                    {
+                        values.Add(boardItem.Name);
+                    }
+                }
+            }
+            GC.KeepAlive(this);
+            return values;
+        }
+
 
         /// <summary>
         /// 指定した基盤群から指定されたプロパティの値リストを取得します。
@@ -482,7 +525,7 @@ namespace ValleLia.Commands
                 if (propertyID == "DataLink.BoardClass")
                 {
                     uint classificationID = boardItem.BoardClassificationID;
-                    ElectricBoardClassificationItem classificationItem = boardItem.BoardManagementInfo.get_BoardClassificationItem(classificationID);
+                    ElectricBoardClassificationItem classificationItem = boardItem.BoardManagementInfo[classificationID];
                     if (classificationItem != null)
                     {
                         item = classificationItem.Name;
@@ -566,7 +609,7 @@ namespace ValleLia.Commands
                     {
                         uint classificationID = parentBoard.BoardClassificationID;
                         ElectricBoardClassificationItem classificationItem =
-                            ElectricBoardManagementInfo.get_BoardClassificationItem(classificationID);
+                            ElectricBoardManagementInfo[classificationID];
                         // The root classification is written as blank, so a board with no real
                         // parent classification shows an empty cell.
                         if (ElectricBoardManagementInfo.RootBoardClassificationItem.Equals(classificationItem))
@@ -763,16 +806,16 @@ namespace ValleLia.Commands
                     // and adds no page breaks.
                     SortDataLinkKeyCategorize(keyCategorize, dataLinkSetting, form.ElBoardClassificationID);
                     workBook = DataLinkCreateWorkbook(
-                        dataLinkSetting: dataLinkSetting, keyCategorize: keyCategorize, src: workBook,
-                        classificationID: form.ElBoardClassificationID, pageNo: form.DataLinkPageNo, 
-                        worksheetCopyManager: form.WorksheetCopyManager, shapeManager: form.ShapeManager);
+                        dataLinkSetting, keyCategorize, workBook,
+                        form.ElBoardClassificationID, form.DataLinkPageNo, 
+                        form.WorksheetCopyManager, form.ShapeManager);
                 }
                 else
                 {
-                    workBook = DataLinkCreateWorkbookOverWrite(dataLinkSetting: dataLinkSetting,
-                        keyCategorize: keyCategorize, src: workBook, hasPageBreak: false,
-                        classificationID: form.ElBoardClassificationID,
-                        worksheetCopyManager: form.WorksheetCopyManager, shapeManager: form.ShapeManager);
+                    workBook = DataLinkCreateWorkbookOverWrite(dataLinkSetting,
+                        keyCategorize, workBook, false,
+                        form.ElBoardClassificationID,
+                        form.WorksheetCopyManager, form.ShapeManager);
                 }
 
                 Database db = this.database;

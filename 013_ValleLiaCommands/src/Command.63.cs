@@ -13,6 +13,7 @@ using Point = ValleLia.Math.Point;
 using Calc = ValleLia.Math.Calc;
 using Rectangle = ValleLia.Entities.General.Rectangle;
 using Line = ValleLia.Entities.General.Line;
+using DecorationType = ValleLia.Primitives.Text.DecorationType;
 
 namespace ValleLia.Commands
 {
@@ -240,7 +241,7 @@ namespace ValleLia.Commands
             text.Size = shape.TextFrame.Characters.Font.Size * 0.35;
             text.StringFormat = shape.TextFrame.Characters.Text;
             text.FontRatio = 1.0;
-            text.TextType = DrawingType.Model;
+            text.TextType = DrawingType.Plane;
             if (shape.TextFrame.Characters.Font.Underline != SpreadsheetGear.UnderlineStyle.None)
             {
                 text.Decoration = DecorationType.Underline;
@@ -686,7 +687,7 @@ namespace ValleLia.Commands
             {
                 hasInnerValue = true;
                 ValueList valueList = null;
-                var lanIDArray = new SpotPartsTreeLanguage[] { SpotPartsTreeLanguage.Japanese, SpotPartsTreeLanguage.English, SpotPartsTreeLanguage.Chinese };
+                var lanIDArray = new SpotPartsTreeLanguage[] { SpotPartsTreeLanguage.JP, SpotPartsTreeLanguage.EN, SpotPartsTreeLanguage.CN };
                 for (int i = 0; i < lanIDArray.Length; i++)
                 {
                     var lanid = lanIDArray[i];

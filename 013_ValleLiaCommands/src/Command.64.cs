@@ -8,7 +8,6 @@ using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
-using ValleLia.ApplicationServices;
 using ValleLia.Math;
 using ValleLia.Tools;
 using StringCollection = System.Collections.Specialized.StringCollection;
@@ -31,10 +30,10 @@ namespace ValleLia.Commands
 
 			orgLangName = "";
 			SpotPartsTreeLanguage[] langs = {
-					SpotPartsTreeLanguage.Japanese, SpotPartsTreeLanguage.American, SpotPartsTreeLanguage.British
+					SpotPartsTreeLanguage.JP, SpotPartsTreeLanguage.EN, SpotPartsTreeLanguage.CN
 				};
 			string key = groupKeyName;
-			// The name is tried in Japanese, then American, then British lists; the first language
+			// The name is tried in the Japanese, then English, then Chinese lists; the first language
 			// with a value wins, and if none has one the entered name is used as the key.
 			for (int i = 0; i < langs.Length; ++i) {
 				SpotPartsTreeLanguage lang = langs[i];
@@ -49,7 +48,7 @@ namespace ValleLia.Commands
 			}
 			// The key is mapped back to its Japanese name, because the aggregate infos are looked
 			// up by that name.
-			string name = Application.get_ValueLists(SpotPartsTreeLanguage.Japanese)["AggregateGroupKeyName"].get_NameOfValue(key);
+			string name = Application.get_ValueLists(SpotPartsTreeLanguage.JP)["AggregateGroupKeyName"].get_NameOfValue(key);
 			if (string.IsNullOrEmpty(name)) {
 				name = groupKeyName;
 			}
@@ -64,7 +63,7 @@ namespace ValleLia.Commands
 				return false;
 			}
 
-			object bg = Application.AggregateInfos.get_BunruiGroup(bk, gn);
+			object bg = Application.AggregateInfos[bk, gn];
 			if (bg == null) {
 				return false;
 			}

@@ -201,7 +201,7 @@ namespace ValleLia.Commands
 
                 // A floor line lies at the floor height on Z through the origin and runs along the
                 // viewport's base-plane direction, scaled to length 1000.
-                xLine.BasePoint = new Point(0, 0, this.database.FloorHeightSetting.get_FloorHeight(index));
+                xLine.BasePoint = new Point(0, 0, this.database.FloorHeightSetting[index]);
 
                 xLine.Vector = viewport.BasePlaneVector * 1000;
 
@@ -431,7 +431,7 @@ namespace ValleLia.Commands
         /// <summary>
         /// 変更部材の情報を表します(Undo用情報)。
         /// </summary>
-        private partial class ChangePartsBackupInfo
+        internal partial class ChangePartsBackupInfo
         {
             /// <summary>
             /// 部材名称を取得または設定します。
@@ -830,7 +830,7 @@ namespace ValleLia.Commands
                                 "Lp_H_Name", 
                                 ldd.H_Name, 
                                 str, 
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -839,7 +839,7 @@ namespace ValleLia.Commands
                                 "Lp_Name1", 
                                 ldd.Name1, 
                                 str, 
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -848,7 +848,7 @@ namespace ValleLia.Commands
                                 "Lp_Flux1",
                                 ldd.All_Lmp_Flux1.ToString(), 
                                 str,
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -857,7 +857,7 @@ namespace ValleLia.Commands
                                 "Lp_N1", 
                                 ldd.All_Lmp_N1.ToString(), 
                                 str, 
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -866,7 +866,7 @@ namespace ValleLia.Commands
                                 "Lp_Maint",
                                 ldd.All_Maint.ToString(),
                                 str,
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -875,7 +875,7 @@ namespace ValleLia.Commands
                                 "Lp_Lamp_Color",
                                 ldd.Lamp_Color.ToString(),
                                 str,
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -884,7 +884,7 @@ namespace ValleLia.Commands
                                 "Lp_Wat",
                                 ldd.All_Wat.ToString(),
                                 str,
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -893,7 +893,7 @@ namespace ValleLia.Commands
                                 "Lp_Sunpo_D",
                                 ldd.SizeX.ToString(),
                                 str,
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -902,7 +902,7 @@ namespace ValleLia.Commands
                                 "Lp_Sunpo_W",
                                 ldd.SizeY.ToString(),
                                 str,
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -911,7 +911,7 @@ namespace ValleLia.Commands
                                 "Lp_Sunpo_H",
                                 ldd.SizeZ.ToString(),
                                 str,
-                                PartsDataTypes.String);
+                                PartsDataTypes.ReadWrite);
                         }
 
                         {
@@ -923,7 +923,7 @@ namespace ValleLia.Commands
                                     "Lp_UtilFactor",
                                     utilizationFactor.ToString(),
                                     str,
-                                    PartsDataTypes.String);
+                                    PartsDataTypes.ReadWrite);
                             }
                         }
 
@@ -950,7 +950,7 @@ namespace ValleLia.Commands
                                         "Lp_EmergencyLighting.Count",
                                         nCount.ToString(),
                                         str,
-                                        PartsDataTypes.String);
+                                        PartsDataTypes.ReadWrite);
 
                                     {
                                         int loopIndex = 0;
@@ -964,7 +964,7 @@ namespace ValleLia.Commands
                                                 "Lp_EmergencyLighting" + loopIndex.ToString(),
                                                 itm.ToString(),
                                                 str,
-                                                PartsDataTypes.String);
+                                                PartsDataTypes.ReadWrite);
 
                                             loopIndex++;
                                         }
@@ -979,7 +979,7 @@ namespace ValleLia.Commands
                                             key,
                                             elil.Illuminance.ToString(),
                                             str,
-                                            PartsDataTypes.String);
+                                            PartsDataTypes.ReadWrite);
                                     }
                                     else
                                     {
@@ -994,7 +994,7 @@ namespace ValleLia.Commands
                                         "Lp_EmergencyLighting.Count",
                                         nCount,
                                         str,
-                                        PartsDataTypes.String);
+                                        PartsDataTypes.ReadWrite);
                                 }
                             }
                         }

@@ -5,29 +5,21 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Application;
-using ValleLia.Arx;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.FacilityExtensions;
-using ValleLia.Entities.Facility.ModelSpace;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityParts;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
-using ValleLia.MonoCS.Shared;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using SpreadsheetGear.Drawing.Printing;
 using Container = ValleLia.Entities.Facility.Container;
 using IWin32Window = System.Windows.Forms.IWin32Window;
-using Parts = ValleLia.Entities.FacilityParts.Parts;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using StringCollection = ValleLia.Tools.StringCollection;
@@ -72,6 +64,8 @@ namespace ValleLia.Commands
         public enum AggregateTypes
         {
             Default,
+            // Not given: the entity's own aggregate flag decides (Command.32).
+            None = Default,
             Aggregate,
             NonAggregate
         }
@@ -183,7 +177,7 @@ namespace ValleLia.Commands
                             // Skips branches already walked and the branch whose parent is this
                             // node, so only side branches are searched for y.
                             if ((routeNode != null) && (!traceNodes.Contains(routeNode)) &&
-                                (!object.ReferenceEquals(node[i].Parent, node)) &&
+                                (!object.ReferenceEquals(routeNode.Parent, node)) &&
                                 (container.GetNodesWithParameter(arg, routeNode).Contains(y)))
                                 return -1;
                         }
@@ -284,7 +278,7 @@ namespace ValleLia.Commands
             #endregion
         }
 
-        private partial class ChangePartsBackupInfo
+        internal partial class ChangePartsBackupInfo
         {
             public enum ConnectedTypes
             {

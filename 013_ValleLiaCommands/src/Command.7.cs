@@ -70,7 +70,7 @@ namespace ValleLia.Commands
 							// An entity is kept only if one of its search points falls inside the
 							// range. Passing the IsSearchPoint test alone is not enough.
 							if ( searchPoints.FindAll( range ).Count > 0 ) {
-								entities.Add( drawEntity.Entity );
+								entities.Add( drawEntity.Entity as DbEntity );
 							}
 						}
 					}
@@ -508,6 +508,120 @@ namespace ValleLia.Commands
 		protected DbEntities CreateEntitiesPrimitiveBase( Primitive primBase)
 		{
 			return CreateEntitiesPrimitiveBase( primBase, null);
+		}
+		/// <summary>
+		/// 図形の要素から汎用図形を作成する
+		/// <para>
+		/// The general entity of the primitive's kind is created with the primitive's shape, pen,
+		/// hatch and paint: lines, arcs, circles, paint areas, polylines, texts, points, polygon
+		/// meshes and luminaires. Other kinds give no entity. key is the primitive's name in the
+		/// Primitives it came from; the entities made do not keep it.
+		/// </para>
+		/// </summary>
+		/// <param name="primBase">PrimBase</param>
+		/// <param name="key">要素名</param>
+		protected DbEntities CreateEntitiesPrimitiveBase( Primitive primBase, string key)
+		{
+			DbEntities entities = new DbEntities();
+			if( primBase is ValleLia.Primitives.Line line){
+				ValleLia.Entities.General.Line entity = (ValleLia.Entities.General.Line)this.CreateEntity( typeof( ValleLia.Entities.General.Line));
+				entity.StartPoint = line.Shape.S;
+				entity.EndPoint = line.Shape.E;
+				entity.PenColor = line.PenColor;
+				entity.PenWidth = line.PenWidth;
+				entity.PenPattern = line.PenPattern;
+				entity.CGColor = line.CGColor;
+				entities.Add( entity);
+			}
+			else if( primBase is ValleLia.Primitives.Lines lines){
+				ValleLia.Entities.General.Lines entity = (ValleLia.Entities.General.Lines)this.CreateEntity( typeof( ValleLia.Entities.General.Lines));
+				entity.SetPrimitive( lines);
+				entities.Add( entity);
+			}
+			else if( primBase is ValleLia.Primitives.Arc arc){
+				ValleLia.Entities.General.Arc entity = (ValleLia.Entities.General.Arc)this.CreateEntity( typeof( ValleLia.Entities.General.Arc));
+				entity.Normal = arc.Shape.Normal;
+				entity.Vector = arc.Shape.Vector;
+				entity.CenterPoint = arc.Shape.Center;
+				entity.Radius = arc.Shape.Radius;
+				entity.StartAngle = arc.Shape.StartAngle;
+				entity.SweepAngle = arc.Shape.SweepAngle;
+				entity.PenColor = arc.PenColor;
+				entity.PenWidth = arc.PenWidth;
+				entity.PenPattern = arc.PenPattern;
+				entities.Add( entity);
+			}
+			else if( primBase is ValleLia.Primitives.Circle circle){
+				ValleLia.Entities.General.Circle entity = (ValleLia.Entities.General.Circle)this.CreateEntity( typeof( ValleLia.Entities.General.Circle));
+				entity.Normal = circle.Shape.Normal;
+				entity.Vector = circle.Shape.Vector;
+				entity.CenterPoint = circle.Shape.Center;
+				entity.Radius = circle.Shape.Radius;
+				entity.PenColor = circle.PenColor;
+				entity.PenWidth = circle.PenWidth;
+				entity.PenPattern = circle.PenPattern;
+				entity.HatchStyle = circle.HatchStyle;
+				entity.HatchPitch = circle.HatchPitch;
+				entity.HatchWidth = circle.HatchWidth;
+				entity.CGColor = circle.CGColor;
+				entity.Paint = circle.Paint;
+				entities.Add( entity);
+			}
+			else if( primBase is ValleLia.Primitives.PaintArea paintArea){
+				ValleLia.Entities.General.PaintArea entity = (ValleLia.Entities.General.PaintArea)this.CreateEntity( typeof( ValleLia.Entities.General.PaintArea));
+				for( int i = 0; i < paintArea.Points.Count; i++){
+					bool isSpline = i < paintArea.IsSplines.Count && paintArea.IsSplines[i];
+					entity.AddPoint( paintArea.Points[i], isSpline);
+				}
+				entity.PenColor = paintArea.PenColor;
+				entity.PenWidth = paintArea.PenWidth;
+				entity.PenPattern = paintArea.PenPattern;
+				entity.HatchStyle = paintArea.HatchStyle;
+				entity.HatchPitch = paintArea.HatchPitch;
+				entity.HatchWidth = paintArea.HatchWidth;
+				entity.FrameDisplay = paintArea.FrameDisplay;
+				entity.FrameColor = paintArea.FrameColor;
+				entity.FrameWidth = paintArea.FrameWidth;
+				entity.FramePattern = paintArea.FramePattern;
+				entity.Paint = paintArea.Paint;
+				entities.Add( entity);
+			}
+			else if( primBase is ValleLia.Primitives.Polyline polyline){
+				ValleLia.Entities.General.Polyline entity = (ValleLia.Entities.General.Polyline)this.CreateEntity( typeof( ValleLia.Entities.General.Polyline));
+				entity.Add( polyline.Points);
+				entity.Closed = polyline.Closed;
+				entity.PenColor = polyline.PenColor;
+				entity.PenWidth = polyline.PenWidth;
+				entity.PenPattern = polyline.PenPattern;
+				entity.HatchStyle = polyline.HatchStyle;
+				entity.HatchPitch = polyline.HatchPitch;
+				entity.HatchWidth = polyline.HatchWidth;
+				entity.CGColor = polyline.CGColor;
+				entity.Paint = polyline.Paint;
+				entities.Add( entity);
+			}
+			else if( primBase is ValleLia.Primitives.Text text){
+				ValleLia.Entities.General.Text entity = (ValleLia.Entities.General.Text)this.CreateEntity( typeof( ValleLia.Entities.General.Text));
+				entity.SetPrimitive( text);
+				entities.Add( entity);
+			}
+			else if( primBase is ValleLia.Primitives.Points points){
+				ValleLia.Entities.General.Points entity = (ValleLia.Entities.General.Points)this.CreateEntity( typeof( ValleLia.Entities.General.Points));
+				entity.SetPrimitive( points);
+				entities.Add( entity);
+			}
+			else if( primBase is ValleLia.Primitives.PolygonMesh polygonMesh){
+				ValleLia.Entities.General.PolygonMesh entity = (ValleLia.Entities.General.PolygonMesh)this.CreateEntity( typeof( ValleLia.Entities.General.PolygonMesh));
+				entity.SetPrimitive( polygonMesh);
+				entities.Add( entity);
+			}
+			else if( primBase is ValleLia.Primitives.Luminaire luminaire){
+				ValleLia.Entities.General.Luminaire entity = (ValleLia.Entities.General.Luminaire)this.CreateEntity( typeof( ValleLia.Entities.General.Luminaire));
+				entity.SetPrimitive( luminaire);
+				entities.Add( entity);
+			}
+			GC.KeepAlive( this);
+			return entities;
 		}
 		/// <summary>
 		/// 2次元図面用の図形に分解する

@@ -189,7 +189,7 @@ namespace ValleLia.Commands
                         }
                         else
                         {
-                            Calc_UpdateVolumeData(Calc_ContainerEntityOperation.Delete, container);
+                            Calc_UpdateVolumeData(2, container);
                         }
                     }
                     if(delContainerEntities.Count > 0)
@@ -212,7 +212,7 @@ namespace ValleLia.Commands
                                 }
                                 else
                                 {
-                                    Calc_UpdateVolumeData(Calc_ContainerEntityOperation.Delete, newContainer);
+                                    Calc_UpdateVolumeData(2, newContainer);
                                     addNewContainers.Add(newContainer);
                                 }
                             }
@@ -309,7 +309,7 @@ namespace ValleLia.Commands
                                                         if (mode == DeleteMode.DeleteElectricWireRoute)
                                                         {
                                                             electricWire.set_StartGap(0, -electricWire.get_StartGap(0));
-                                                            electricWire.set_EndGap(0, -electricWire.get_EndGap(0));
+                                                            electricWire[0] = -electricWire[0];
                                                         }
                                                     }
                                                 }

@@ -7,7 +7,6 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Math;
-using ValleLia.Properties;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands

@@ -28,7 +28,7 @@ namespace ValleLia.Commands{
 
                 // 資材情報
                 string iKey = Application.StemTable.GetLastCategoryNameWithCode(dummyEntity.GetStemCodeNoDivide());
-                pd.SetData("PartsStemCode", iKey, "", PartsDataTypes.String);
+                pd.SetData("PartsStemCode", iKey, "", PartsDataTypes.ReadWrite);
 
                 // 数値型プロパティを単位付きで登録する
                 foreach(string key in refPartsItem.GetPropertyKeys()){
@@ -37,36 +37,36 @@ namespace ValleLia.Commands{
                     if(string.IsNullOrEmpty(key))
                         continue;
 
-                    if(refPartsItem.GetPropertyType(key) != PartsDataTypes.Real){
+                    if(refPartsItem.GetPropertyType(key) != PartsDataTypes.ReadWrite){
                         continue;
                     }
 
                     string val = refPartsItem.GetPropertyValue(key);
                     string unt = refPartsItem.GetPropertyUnit(key);
-                    pd.SetData(key, val, unt, PartsDataTypes.Real);
+                    pd.SetData(key, val, unt, PartsDataTypes.ReadWrite);
                 }
 
                 //マークの名称
                 string initialValue = "";
                 string key2 = "名称";
-                pd.SetData(key2, dummyEntity.GetAggregateMachineName(true), initialValue, PartsDataTypes.Real);
+                pd.SetData(key2, dummyEntity.GetAggregateMachineName(true), initialValue, PartsDataTypes.ReadWrite);
                 string initialValue2 = "";
                 string key3 = "型番";
-                pd.SetData(key3, dummyEntity.GetAggregateModelNumber(true), initialValue2, PartsDataTypes.Real);
+                pd.SetData(key3, dummyEntity.GetAggregateModelNumber(true), initialValue2, PartsDataTypes.ReadWrite);
 
                 //集計区分キー
                 string initialValue3 = "";
                 string key4 = "AggregateGroupKey";
-                pd.SetData(key4, dummyEntity.AggregateGroupKey, initialValue3, PartsDataTypes.String);
+                pd.SetData(key4, dummyEntity.AggregateGroupKey, initialValue3, PartsDataTypes.ReadWrite);
                 string initialValue4 = "";
                 string key5 = "AggregateGroup1";
-                pd.SetData(key5, dummyEntity.AggregateGroup1, initialValue4, PartsDataTypes.String);
+                pd.SetData(key5, dummyEntity.AggregateGroup1, initialValue4, PartsDataTypes.ReadWrite);
                 string initialValue5 = "";
                 string key6 = "AggregateGroup2";
-                pd.SetData(key6, dummyEntity.AggregateGroup2, initialValue5, PartsDataTypes.String);
+                pd.SetData(key6, dummyEntity.AggregateGroup2, initialValue5, PartsDataTypes.ReadWrite);
                 string initialValue6 = "";
                 string key7 = "AggregateGroup3";
-                pd.SetData(key7, dummyEntity.AggregateGroup3, initialValue6, PartsDataTypes.String);
+                pd.SetData(key7, dummyEntity.AggregateGroup3, initialValue6, PartsDataTypes.ReadWrite);
 
                 Tuple<string, string>[] electricPropertyKeyValues = ChangeParts_GetElectricPropertyKeyAndDefaultValues(refPartsItem);
                 foreach(Tuple<string,string> keyvalue in electricPropertyKeyValues){
@@ -74,7 +74,7 @@ namespace ValleLia.Commands{
                     // reference part keeps its value.
                     if(pd.Contains(keyvalue.Item1) == false){
                         string initialValue7 = "";
-                        pd.SetData(keyvalue.Item1, keyvalue.Item2, initialValue7, PartsDataTypes.String);
+                        pd.SetData(keyvalue.Item1, keyvalue.Item2, initialValue7, PartsDataTypes.ReadWrite);
                     }
                 }
 
@@ -88,54 +88,54 @@ namespace ValleLia.Commands{
 
 						string key8 = "Lp_Key";
 						string initialValue8 = "";
-						pdall.SetData(key8, data.UniqueKey, initialValue8, PartsDataTypes.String);
+						pdall.SetData(key8, data.UniqueKey, initialValue8, PartsDataTypes.ReadWrite);
 						string key9 = "Lp_H_Name";
 						string initialValue9 = "";
-						pdall.SetData(key9, data.H_Name, initialValue9, PartsDataTypes.String);
+						pdall.SetData(key9, data.H_Name, initialValue9, PartsDataTypes.ReadWrite);
 						string key10 = "Lp_Name1";
 						string initialValue10 = "";
-						pdall.SetData(key10, data.Name1, initialValue10, PartsDataTypes.String);
+						pdall.SetData(key10, data.Name1, initialValue10, PartsDataTypes.ReadWrite);
 						string key11 = "Lp_Flux1";
 						string initialValue11 = "";
-						pdall.SetData(key11, data.All_Lmp_Flux1.ToString(), initialValue11, PartsDataTypes.String);
+						pdall.SetData(key11, data.All_Lmp_Flux1.ToString(), initialValue11, PartsDataTypes.ReadWrite);
 						string key12 = "Lp_N1";
 						string initialValue12 = "";
-						pdall.SetData(key12, data.All_Lmp_N1.ToString(), initialValue12, PartsDataTypes.String);
+						pdall.SetData(key12, data.All_Lmp_N1.ToString(), initialValue12, PartsDataTypes.ReadWrite);
 						string key13 = "Lp_Maint";
 						string initialValue13 = "";
-						pdall.SetData(key13, data.All_Maint.ToString(), initialValue13, PartsDataTypes.String);
+						pdall.SetData(key13, data.All_Maint.ToString(), initialValue13, PartsDataTypes.ReadWrite);
 						string key14 = "Lp_Lamp_Color";
 						string initialValue14 = "";
-						pdall.SetData(key14, data.Lamp_Color.ToString(), initialValue14, PartsDataTypes.String);
+						pdall.SetData(key14, data.Lamp_Color.ToString(), initialValue14, PartsDataTypes.ReadWrite);
 						string key15 = "Lp_Wat";
 						string initialValue15 = "";
-						pdall.SetData(key15, data.All_Wat.ToString(), initialValue15, PartsDataTypes.String);
+						pdall.SetData(key15, data.All_Wat.ToString(), initialValue15, PartsDataTypes.ReadWrite);
 						string key16 = "Lp_Sunpo_D";
 						string initialValue16 = "";
-						pdall.SetData(key16, data.SizeX.ToString(), initialValue16, PartsDataTypes.String);
+						pdall.SetData(key16, data.SizeX.ToString(), initialValue16, PartsDataTypes.ReadWrite);
 						string key17 = "Lp_Sunpo_W";
 						string initialValue17 = "";
-						pdall.SetData(key17, data.SizeY.ToString(), initialValue17, PartsDataTypes.String);
+						pdall.SetData(key17, data.SizeY.ToString(), initialValue17, PartsDataTypes.ReadWrite);
 						string key18 = "Lp_Sunpo_H";
 						string initialValue18 = "";
-						pdall.SetData(key18, data.SizeZ.ToString(), initialValue18, PartsDataTypes.String);
+						pdall.SetData(key18, data.SizeZ.ToString(), initialValue18, PartsDataTypes.ReadWrite);
 						string initialValue19 = "";
                         string key19 = "Lp_Maker";
-						pdall.SetData(key19, dummyEntity.GetPropertyValue("Lp_Maker", initialValue19), initialValue19, PartsDataTypes.String);
+						pdall.SetData(key19, dummyEntity.GetPropertyValue("Lp_Maker", initialValue19), initialValue19, PartsDataTypes.ReadWrite);
                         string initialValue20 = "";
                         string key20 = "Lp_ProtectData";
-                        pdall.SetData(key20, dummyEntity.GetPropertyValue("Lp_ProtectData", initialValue20), initialValue20, PartsDataTypes.String);
+                        pdall.SetData(key20, dummyEntity.GetPropertyValue("Lp_ProtectData", initialValue20), initialValue20, PartsDataTypes.ReadWrite);
 						UtilizationFactor uf = data.GetUtilizationFactor();
 						if(uf != null){
 							string initialValue21 = "";
 							string key21 = "Lp_UtilFactor";
-							pdall.SetData(key21, uf.ToString(), initialValue21, PartsDataTypes.String);
+							pdall.SetData(key21, uf.ToString(), initialValue21, PartsDataTypes.ReadWrite);
 						}
 
                     }
                     string initialValue22 = "";
                     string key22 = "AttachmentAngle";
-                    pdall.SetData(key22, dummyEntity.GetPropertyValue("AttachmentAngle", initialValue22), initialValue22, PartsDataTypes.String);
+                    pdall.SetData(key22, dummyEntity.GetPropertyValue("AttachmentAngle", initialValue22), initialValue22, PartsDataTypes.ReadWrite);
                     pd.SetDatas(pdall);
                 }
 
@@ -196,7 +196,7 @@ namespace ValleLia.Commands{
                     PartsDataTypes dType = refPartsFolder.ParametricDatas.GetType(key);
                     string val1 = refPartsFolder.ParametricDatas.GetValue(key);
 
-                    if(dType == PartsDataTypes.Real){
+                    if(dType == PartsDataTypes.ReadWrite){
 
                         // The folder entry's value is the parameter name, and it is used to look
                         // up the part's own value. For example, a folder entry whose value is "W"

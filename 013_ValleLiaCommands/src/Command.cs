@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Shading;
 using ValleLia.Math;
-using ValleLia.Global;
-using ValleLia.Design;
 using ValleLia.Primitives;
 using ValleLia.Databases;
 using ValleLia.Entities;

@@ -5,21 +5,18 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Diagnostics;
 
-using ValleLia.Actions;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.Validator;
 using ValleLia.Entities.General;
 using ValleLia.Math;
-using ValleLia.Resource;
 using ValleLia.Tools;
 using static ValleLia.Application;
-using ValleLia.Math.Geometry;
 using ZoneSetting = ValleLia.Tools.ZoneSetting;
 using Zone = ValleLia.Entities.General.Zone;
+using Debug = System.Diagnostics.Debug;
 
 
 namespace ValleLia.Commands

@@ -106,7 +106,7 @@ namespace ValleLia.Commands
                         {
                             for (int i = 0; i < containerNode.CenterIDCount; i++)
                             {
-                                if (FindEntity(containerNode.get_CenterID(i)) is SingleLine singleLine)
+                                if (FindEntity(containerNode[i]) is SingleLine singleLine)
                                 {
                                     singleLine.LayerID = layerID;
                                 }
@@ -2968,7 +2968,7 @@ namespace ValleLia.Commands
                 EntityKey oldKey = new EntityKey(oldID);
                 if (oldBoardManagementInfo.TryGetBoardItemFromLinkedBoapelreBex(oldKey, ref oldItem))
                 {
-                    oldClassification = oldBoardManagementInfo.get_BoardClassificationItem(oldItem.BoardClassificationID);
+                    oldClassification = oldBoardManagementInfo[oldItem.BoardClassificationID];
                 }
 
                 if (oldClassification != null)

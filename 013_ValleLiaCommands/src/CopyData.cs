@@ -36,6 +36,8 @@ namespace ValleLia.Commands
 			Paper,
 			Layout,
 			Viewport,
+			/// <summary>Copied from a layout (paper space).</summary>
+			OnLayout = Layout,
 		}
 		//--フィールド
 		private DbEntities entities;

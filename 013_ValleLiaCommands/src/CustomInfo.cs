@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using ValleLia.Entities;
-using ValleLia.Entities.Primitive;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
@@ -122,6 +121,26 @@ namespace ValleLia.Commands
 					CustomInfo customInfo = new CustomInfo();
 					customInfo.Parameter = "CustomProperty_" + customPropertyName;
 					this.Add(customInfo);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Adds one entry per linked (external) property that has been loaded, named by its
+		/// external-property parameter; a null set adds nothing.
+		/// </summary>
+		public void Add(LoadedExternalPropertyNames loadedExternalPropertyNames)
+		{
+			if (loadedExternalPropertyNames != null)
+			{
+				foreach (var category in loadedExternalPropertyNames)
+				{
+					foreach (string name in category.Value)
+					{
+						CustomInfo customInfo = new CustomInfo();
+						customInfo.Parameter = ExternalProperties.ToParameter(category.Key, name);
+						this.Add(customInfo);
+					}
 				}
 			}
 		}

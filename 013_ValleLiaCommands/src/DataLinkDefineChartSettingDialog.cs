@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using Windows = System.Windows.Forms;
-using Application = ValleLia.Forms.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Forms;

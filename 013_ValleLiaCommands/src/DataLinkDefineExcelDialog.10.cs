@@ -14,7 +14,7 @@ using Forms = ValleLia.Forms;
 using Cmd = ValleLia.Commands;
 using Math = ValleLia.Math;
 using Web = ValleLia.Web;
-using ElectricBoardTypeSetting = ValleLia.Entities.Facility.ElectricBoardTypeSetting;
+using ElectricBoardTypeSetting = ValleLia.Tools.ElectricBoardTypeSetting;
 
 namespace ValleLia.Commands
 {
@@ -37,7 +37,9 @@ namespace ValleLia.Commands
             PropertyIDToCellWithMapping,
             StaticTextToCell,
             PartsCountToCell,
-            ElBoardToCell
+            ElBoardToCell,
+            /// <summary>The plain mode: properties put out as they are.</summary>
+            Default = PropertyIDToCell
         }
 
         private enum IconType
@@ -295,6 +297,12 @@ namespace ValleLia.Commands
             public bool ContainsProperty(string propertyID)
             {
                 return GetPropertyInfo(propertyID) != null;
+            }
+
+            /// <summary>Adds the property's row with an empty value.</summary>
+            public bool AddPropertyInfo(PropertyIDItem item)
+            {
+                return AddPropertyInfo(item, "");
             }
 
             /// <summary>

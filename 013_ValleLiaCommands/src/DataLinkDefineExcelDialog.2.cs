@@ -2,8 +2,6 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
-using ValleLia.Entities.Facility.ElectricFacility;
-using ValleLia.Entities.General.ElectricPart;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

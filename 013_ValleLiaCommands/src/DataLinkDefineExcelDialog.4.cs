@@ -11,7 +11,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using SpreadsheetGear;
 using SpreadsheetGear.Windows.Forms;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands
 {

@@ -135,7 +135,7 @@ namespace ValleLia.Commands
             DbEntities targetEntities = new DbEntities();
             if (filterIDs.Count > 0)
             {
-                foreach (DbEntity dbentity in this.Command.Entities(typeof(Marker)))
+                foreach (DbEntity dbentity in this.Command.get_Entities(typeof(Marker)))
                 {
                     // Each matched marker ID is removed from filterIDs, so the scan over all
                     // markers stops as soon as every filtered ID has been found. If nothing is

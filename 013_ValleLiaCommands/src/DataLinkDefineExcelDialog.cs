@@ -12,13 +12,12 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Tools.DataLinkElCategory;
 using ValleLia.Forms;
 using ValleLia.Entities;
 using static ValleLia.Drawing.Layouts;
 using System.Linq;
 using System.Collections.Concurrent;
-using CustomPropertySettings = ValleLia.Entities.Drawing.CustomPropertySettings;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
 
 namespace ValleLia.Commands
 {

@@ -49,6 +49,11 @@ namespace ValleLia.Commands
 			Application.DpiHelper.SetupDefaultFont(this);
 		}
 
+		public DataLinkDefineExcelMappingDialog(string propertyID, ICollection<string> excelTitles, string rebroTitle)
+			: this(propertyID, new List<string>(excelTitles), rebroTitle)
+		{
+		}
+
 		public DataLinkDefineExcelMappingDialog(string propertyID, List<string> excelTitles, string rebroTitle)
 		{
 			InitializeComponent();

@@ -21,7 +21,7 @@ namespace ValleLia.Commands
             try
             {
                 this.InitializeComponent();
-                ValleLia.Forms.Application.DpiHelper.SetupDefaultFont(this);
+                ValleLia.Application.DpiHelper.SetupDefaultFont(this);
                 // Overrides the None border style set in InitializeComponent.
                 this.FormBorderStyle = FormBorderStyle.FixedDialog;
                 success = true;
@@ -154,7 +154,7 @@ namespace ValleLia.Commands
                 }
                 else
                 {
-                    _ = ValleLia.Forms.Application.MessageBox.ShowError("1以上の数を指定してください。", this.Text);
+                    _ = ValleLia.Application.MessageBox.ShowError("1以上の数を指定してください。", this.Text);
                     // Keeps the dialog open so the user can correct the count. The fields stay
                     // unchanged until input is valid.
                     e.Cancel = true;

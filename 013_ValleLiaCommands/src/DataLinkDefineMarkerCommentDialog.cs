@@ -13,6 +13,8 @@ using ValleLia.Tools;
 
 namespace ValleLia.Commands
 {
+	using Math = System.Math;
+
 	/// <summary>
 	/// Excelデータ取込コマンド：図面出力Excelマーキングコメント用
 	/// データリンク登録情報参照先（セル位置）指定ダイアログクラスです。

@@ -653,6 +653,9 @@ public class DataLinkAttrItemFrame : DataLinkFrameData
 	/// セル結合時のセルサイズ
 	public Size CellSizeInMerge;
 
+	/// <summary>The text the frame's tool tip shows.</summary>
+	public string ToolTipText;
+
 	/// セルサイズが1x1かどうか
 	public bool IsSize1x1
 	{
@@ -692,6 +695,20 @@ public class DataLinkAttrItemFrame : DataLinkFrameData
 		Size cellSizeInMerge = new Size(1, 1);
 		CellSizeInMerge = cellSizeInMerge;
 		GC.KeepAlive(this);
+	}
+
+	/// <summary>The height of the frame's cells on paper in mm (row heights are in points).</summary>
+	public double GetHeightInmm()
+	{
+		SpreadsheetGear.IWorksheetWindowInfo info = base.View.ActiveWorkbook.Worksheets[base.SheetIndex].WindowInfo;
+		return (info.RowToPoints(base.Row + base.Height) - info.RowToPoints(base.Row)) * 25.4 / 72.0;
+	}
+
+	/// <summary>The width of the frame's cells on paper in mm (column widths are in points).</summary>
+	public double GetWidthInmm()
+	{
+		SpreadsheetGear.IWorksheetWindowInfo info = base.View.ActiveWorkbook.Worksheets[base.SheetIndex].WindowInfo;
+		return (info.ColumnToPoints(base.Column + base.Width) - info.ColumnToPoints(base.Column)) * 25.4 / 72.0;
 	}
 
 	/// <param name="overrideFrames">移動後の仮枠</param>

@@ -57,6 +57,13 @@ namespace ValleLia.Commands
                 && this.Column < column + width && column < this.Column + this.Width;
         }
 
+        /// <summary>Whether the other frame covers the same cells (sheet, position and size).</summary>
+        public bool EqualShape(DataLinkFrameData other)
+        {
+            return other != null && other.SheetIndex == this.SheetIndex && other.Row == this.Row
+                && other.Column == this.Column && other.Width == this.Width && other.Height == this.Height;
+        }
+
         /// <summary>Whether the frame may stand where it is now, given the trial frames that overlap it.</summary>
         public virtual bool MoveValid(DataLinkFrameData[] overrideFrames)
         {

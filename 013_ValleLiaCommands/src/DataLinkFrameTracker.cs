@@ -25,6 +25,11 @@ namespace ValleLia.Commands
     /// </summary>
     public class DataLinkTrackerMainRangeFrame : DataLinkTrackerBase
     {
+        public DataLinkTrackerMainRangeFrame(DataLinkSpreadsheetGearView view, IPane pane, DataLinkFrameData frame)
+            : base(view, pane, frame)
+        {
+        }
+
         /// <summary>
         /// Moves the left edge. The right edge stays fixed, so Width and Column always change by
         /// the same dx in opposite directions.
@@ -533,6 +538,11 @@ namespace ValleLia.Commands
     /// </summary>
     public class DataLinkTrackerSubRangeFrame : DataLinkTrackerBase
     {
+        public DataLinkTrackerSubRangeFrame(DataLinkSpreadsheetGearView view, IPane pane, DataLinkFrameData frame)
+            : base(view, pane, frame)
+        {
+        }
+
         protected override void OnDragLeft(bool moveToLeft)
         {
             // Horizontal edges are fixed in vertical layout.
@@ -907,6 +917,11 @@ namespace ValleLia.Commands
     /// </summary>
     public class DataLinkTrackerElBoardLinkRangeFrame : DataLinkTrackerBase
     {
+        public DataLinkTrackerElBoardLinkRangeFrame(DataLinkSpreadsheetGearView view, IPane pane, DataLinkFrameData frame)
+            : base(view, pane, frame)
+        {
+        }
+
         protected override void OnDragLeft(bool moveToLeft)
         {
             int dx;

@@ -184,5 +184,15 @@ namespace ValleLia.Commands
         {
             return this.frames.Find(f => f is DataLinkGroupForAreaRangeFrame) as DataLinkGroupForAreaRangeFrame;
         }
+
+        /// <summary>Sets the tool tip of every attribute item frame of the property.</summary>
+        public void SetAttrItemFramesToolTipText(string propertyID, string text)
+        {
+            foreach (DataLinkAttrItemFrame frame in AttrItemFrames)
+            {
+                if (frame.PropertyID == propertyID)
+                    frame.ToolTipText = text;
+            }
+        }
     }
 }

@@ -9,6 +9,8 @@ using ValleLia.Entities.Drawing;
 
 namespace ValleLia.Commands
 {
+    using Math = System.Math;
+
     /// <summary>
     /// シート描画クラスより
     /// コパしました。

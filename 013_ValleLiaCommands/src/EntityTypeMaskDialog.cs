@@ -3,6 +3,7 @@ namespace ValleLia.Commands
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;
+    using Application = ValleLia.Application;
     using ValleLia.Drawing;
     using ValleLia.Entities;
     using ValleLia.Math;
@@ -323,6 +324,38 @@ namespace ValleLia.Commands
             }
 
             return nodes;
+        }
+
+        /// <summary>
+        /// Fills the tree with the entity types that can be masked, in SortNo order, each under
+        /// its category path. Types shown under one name in one category share a leaf whose Name
+        /// joins their IDs with '|'.
+        /// </summary>
+        private void InitTreeView()
+        {
+            this.treeView.ImageList = Application.SmallImages.CreateImageList(16, 16, new string[] { "EntityCategory", "EntityType" });
+
+            List<EntityInfo> infos = new List<EntityInfo>(Application.EntityInfos.Values);
+            infos.Sort((a, b) => a.SortNo.CompareTo(b.SortNo));
+            foreach (EntityInfo info in infos)
+            {
+                if (info.NotUse || info.NotTypeMask)
+                {
+                    continue;
+                }
+                TreeNodeCollection nodes = string.IsNullOrEmpty(info.DisplayCategory) ? this.treeView.Nodes : this.GetCategoryNodes(info.DisplayCategory);
+                TreeNode node = this.GetTreeNodeByText(nodes, info.Name);
+                if (node != null && node.ImageKey == "EntityType")
+                {
+                    node.Name += "|" + info.ID;
+                    continue;
+                }
+                node = new TreeNode(info.Name);
+                node.Name = info.ID;
+                node.ImageKey = "EntityType";
+                node.SelectedImageKey = node.ImageKey;
+                nodes.Add(node);
+            }
         }
 
         /// <summary>

@@ -764,7 +764,7 @@ namespace ValleLia.Commands
         private string GetPropertyName(string propertyID)
         {
             RouteInfomationLink link
-                = Application.RouteInfomationFormats.get_LinkList(this.formatType)[propertyID];
+                = Application.RouteInfomationFormats[this.formatType][propertyID];
             if (link != null)
             {
                 if (!string.IsNullOrEmpty(link.Name))
@@ -793,7 +793,7 @@ namespace ValleLia.Commands
             else
             {
                 RouteInfomationLink link
-                    = Application.RouteInfomationFormats.get_LinkList(this.formatType)[propertyID];
+                    = Application.RouteInfomationFormats[this.formatType][propertyID];
                 if (link == null)
                 {
                     return "";

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using ValleLia.Drawing;
 using ValleLia.Math;
-using ValleLia.Persistent;
 
 namespace ValleLia.Commands
 {

@@ -577,11 +577,11 @@ namespace ValleLia.Commands
                 // A pen colour index that the colour table does not accept falls back to entry 7.
                 if (Colors.IsEnableIndex((int)selectedLayer.PenColor))
                 {
-                    penColor = Colors.get_Item((int)selectedLayer.PenColor).Color;
+                    penColor = Colors[(int)selectedLayer.PenColor].Color;
                 }
                 else
                 {
-                    penColor = Colors.get_Item(7).Color;
+                    penColor = Colors[7].Color;
                 }
                 ValleLia.Forms.ControlPaint.DrawColorItem(e.Graphics, penColor, selectedLayer.LayerNameWithFileName, false, e.Font, layerRect, e.ForeColor, e.BackColor);
 

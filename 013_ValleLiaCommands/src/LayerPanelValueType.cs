@@ -4,16 +4,13 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using ValleLia.Math;
-using ValleLia.Other;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
-using ValleLia.Entities.Electric;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Persistent;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using SW = System.Windows;
@@ -133,5 +130,9 @@ namespace ValleLia.Commands {
 		/// 防火区画
 		/// </summary>
 		FireCompartment,
+		/// <summary>
+		/// 入出力（汎用のレイヤー）
+		/// </summary>
+		Output = General,
 	}
 }

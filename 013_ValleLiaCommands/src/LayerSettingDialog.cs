@@ -398,6 +398,21 @@ namespace ValleLia.Commands
                 }
                 return 0u;
             }
+            set
+            {
+                // Selects the listed subset with that ID; 0 or an ID not listed clears the choice.
+                string path = string.Empty;
+                foreach (KeyValuePair<string, object> item in comboBoxWithHeadlinePartsSubSet.Items)
+                {
+                    PartsSubSet partsSubSet = item.Value as PartsSubSet;
+                    if (value != 0 && partsSubSet != null && partsSubSet.ID == value)
+                    {
+                        path = item.Key;
+                        break;
+                    }
+                }
+                comboBoxWithHeadlinePartsSubSet.SelectedPath = path;
+            }
         }
 
         public short PenColor

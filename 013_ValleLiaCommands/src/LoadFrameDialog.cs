@@ -1078,6 +1078,75 @@ namespace ValleLia.Commands
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// Reads the frames (heading and entities of each Frames\*.dat, in the saved frame order)
+		/// and the layout creation items from the shared or local data folder. A frame whose
+		/// entities cannot be read is listed without them. Returns false only when the shared
+		/// read cannot start.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		private bool LoadFile()
+		{
+			string documentPath;
+			if (SharingModeChecked)
+			{
+				documentPath = Application.SharingSettings.FullPathDocument;
+				if (!Application.SharingSettings.ReadStartDocument())
+				{
+					return false;
+				}
+			}
+			else
+			{
+				documentPath = Application.Directories.LocalDataFiles;
+			}
+			layoutCreateItems = new LayoutCreateItems();
+			layoutCreateItems.Load(documentPath + "LayoutCreateInfos.dat");
+			string framePath = documentPath + "Frames\\";
+			FrameOrder frameOrder = new FrameOrder();
+			frameOrder.Load(framePath + "frameOrder.xml");
+			List<TagFramePack> packs = new List<TagFramePack>();
+			if (Directory.Exists(framePath))
+			{
+				foreach (string fileName in Directory.GetFiles(framePath, "*.dat"))
+				{
+					try
+					{
+						using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+						{
+							FrameInfo frameInfo = new FrameInfo();
+							if (!frameInfo.Load(stream))
+							{
+								continue;
+							}
+							frameInfo.FileName = fileName;
+							TagFramePack pack = new TagFramePack();
+							pack.FrameInfo = frameInfo;
+							try
+							{
+								pack.Entities = new EntityReader(1, stream, null, null).Read(false);
+							}
+							catch (Exception)
+							{
+								pack.Entities = null;
+							}
+							packs.Add(pack);
+						}
+					}
+					catch (IOException)
+					{
+					}
+				}
+			}
+			packs.Sort((a, b) => frameOrder.Compare(a.FrameInfo, b.FrameInfo));
+			framePacks = packs;
+			if (SharingModeChecked)
+			{
+				Application.SharingSettings.ReadEndDocument();
+			}
+			return true;
+		}
+
 		private void UpdateFrameList()
 		{
 			frameComboBox.Items.Clear();

@@ -987,7 +987,7 @@ namespace ValleLia.Commands
                 keys);
 
 			List<uint> externalIDs = new List<uint>();
-			foreach(Tools.ViewportNameInfo info in infos)
+			foreach(ViewportNameInfo info in infos)
 			{
 				if(!externalIDs.Contains(info.ExternalID))
 				{
@@ -1039,7 +1039,7 @@ namespace ValleLia.Commands
 						// A file node's count is the sum of the counts of all infos for that
 						// external ID.
 						int count = 0;
-						foreach(Tools.ViewportNameInfo info in infos)
+						foreach(ViewportNameInfo info in infos)
 						{
 							if(info.ExternalID == externalID)
 							{
@@ -1248,7 +1248,7 @@ namespace ValleLia.Commands
         #endregion
     }
 
-		public void SetCustomItems(Tools.CustomInfos customInfos)
+		public void SetCustomItems(CustomInfos customInfos)
 		{
 			string[] keys = new string[]{"Folder", "PartsOutlineNodeDefault"};
 			this.customTreeView.ImageList = Application.SmallImages.CreateImageList(16, 16,
@@ -1260,7 +1260,7 @@ namespace ValleLia.Commands
             Dictionary<string, List<string>> dict = new Dictionary<string, List<string>>();
 			bool isNoneCustomPropertyItem = false;
 			List<string> imcompletedPropertyCategories = new List<string>();
-            foreach (Tools.CustomInfo customInfo in customInfos)
+            foreach (CustomInfo customInfo in customInfos)
             {
 				if (customInfo.Parameter == null)
 				{
@@ -1333,7 +1333,7 @@ namespace ValleLia.Commands
         #endregion
     }
 
-		public Tools.CustomInfos GetCustomItems()
+		public CustomInfos GetCustomItems()
 		{
 			// currentCustomIndex is -1 until the value box first selects an item. Checks are
 			// copied back only for an index that is in range.
@@ -1353,7 +1353,7 @@ namespace ValleLia.Commands
 
         return this.customInfos;
 		}
-		public void SetFloorItems(Tools.FloorInfos floorInfos)
+		public void SetFloorItems(FloorInfos floorInfos)
 		{
 			if(floorInfos.Count <= 0)
 			{
@@ -1393,7 +1393,7 @@ namespace ValleLia.Commands
         return floors;
 		}
 
-		public void SetRoomItems(Tools.RoomInfos roomInfos)
+		public void SetRoomItems(RoomInfos roomInfos)
 		{
 			if(roomInfos.Count <= 0)
 			{
@@ -1432,7 +1432,7 @@ namespace ValleLia.Commands
         return rooms;
 		}
 
-		public void SetZoneItems(Tools.ZoneInfos zoneInfos)
+		public void SetZoneItems(ZoneInfos zoneInfos)
 		{
 			if(zoneInfos.Count <= 0)
 			{
@@ -1449,7 +1449,7 @@ namespace ValleLia.Commands
 
 			zoneInfos.Sort();
 			//collect zone type
-			foreach(Tools.ZoneInfo zoneInfo in zoneInfos)
+			foreach(ZoneInfo zoneInfo in zoneInfos)
 			{
 				string type = zoneInfo.Type;
 				if (!this.comboBoxZone.Items.Contains(type))
@@ -1486,7 +1486,7 @@ namespace ValleLia.Commands
 			return this.zoneCheckListDic;
 		}
 
-		public void SetEntityTreeItems(Tools.EntityTreeInfos entityTreeInfos)
+		public void SetEntityTreeItems(EntityTreeInfos entityTreeInfos)
 		{
 			if(entityTreeInfos.Count <= 0)
 			{
@@ -1508,6 +1508,32 @@ namespace ValleLia.Commands
         GC.KeepAlive(this);
         #endregion
     }
+
+		/// <summary>
+		/// Fills the type tab. selectedIndex 0 checks every type; another index checks only that
+		/// entry (with the types under it) and selects its node.
+		/// </summary>
+		public void SetTypeItems(EntityTypeInfos infos, int selectedIndex)
+		{
+			if(infos == null || infos.Count <= 0)
+			{
+				return;
+			}
+
+			string[] keys = new string[]{"EntityCategory", "EntityType", "External", "file_reb", "file_dwg", "file_dxf", "file_jww", "file_ceq", "file_ifc"};
+			this.typeTreeView.ImageList = Application.SmallImages.CreateImageList(16, 16, keys);
+
+			TreeNode node = null;
+			this.AddTypeNode(this.typeTreeView.Nodes, infos, 0, selectedIndex, ref node);
+			if(node != null)
+			{
+				this.CheckAllChildrenNodes(node);
+				this.UpdateAllNodes(this.typeTreeView.Nodes);
+				this.typeTreeView.SelectedNode = node;
+				node.EnsureVisible();
+			}
+			GC.KeepAlive(this);
+		}
 
 		public void GetCheckedEntityTreeItems(List<string> entityTrees)
 		{
@@ -1981,10 +2007,10 @@ namespace ValleLia.Commands
         #endregion
     }
 
-		private void AddCustomNode(TreeNodeCollection treeNodeCollection, Tools.CustomInfo customInfo)
+		private void AddCustomNode(TreeNodeCollection treeNodeCollection, CustomInfo customInfo)
 		{
 
-			foreach(Tools.CustomValue val in customInfo)
+			foreach(CustomValue val in customInfo)
 			{
 				string text = val.Value;
 				// A null value means the element has no such property. The label depends on the
@@ -2032,7 +2058,7 @@ namespace ValleLia.Commands
         #endregion
     }
 
-		private void GetCustomNodeChecked(TreeNodeCollection treeNodeCollection, Tools.CustomInfo customInfo)
+		private void GetCustomNodeChecked(TreeNodeCollection treeNodeCollection, CustomInfo customInfo)
 		{
 			int i = 0;
 			if (0 < treeNodeCollection.Count)
@@ -2057,9 +2083,9 @@ namespace ValleLia.Commands
         GC.KeepAlive(this);
         #endregion
     }
-		private void AddFloorNode(TreeNodeCollection treeNodeCollection, Tools.FloorInfos floorInfos)
+		private void AddFloorNode(TreeNodeCollection treeNodeCollection, FloorInfos floorInfos)
 		{
-			foreach(Tools.FloorInfo info in floorInfos)
+			foreach(FloorInfo info in floorInfos)
 			{
 				TreeNode node = new TreeNode();
                 string tmpText = ")";
@@ -2075,9 +2101,9 @@ namespace ValleLia.Commands
         GC.KeepAlive(this);
         #endregion
     }
-		private void AddRoomNode(TreeNodeCollection treeNodeCollection, Tools.RoomInfos roomInfos)
+		private void AddRoomNode(TreeNodeCollection treeNodeCollection, RoomInfos roomInfos)
 		{
-			foreach(Tools.RoomInfo info in roomInfos)
+			foreach(RoomInfo info in roomInfos)
 			{
 				TreeNode node = new TreeNode();
                 string tmpText = ")";
@@ -2094,9 +2120,9 @@ namespace ValleLia.Commands
         #endregion
     }
 		//zone
-        private void AddZoneNode(TreeNodeCollection treeNodeCollection, Tools.ZoneInfos zoneInfos)
+        private void AddZoneNode(TreeNodeCollection treeNodeCollection, ZoneInfos zoneInfos)
 		{
-			foreach(Tools.ZoneInfo zoneInfo in zoneInfos)
+			foreach(ZoneInfo zoneInfo in zoneInfos)
 			{
 				// Only zones of the type shown in the combo box get nodes. The tree holds one type
 				// at a time.
@@ -2157,7 +2183,7 @@ namespace ValleLia.Commands
 		/// Indent-ordered list and returns the index of the last entry used, so the caller can
 		/// resume.
 		/// </summary>
-		private int AddEntityTreeNode(TreeNodeCollection treeNodeCollection, Tools.EntityTreeInfos entityTreeInfos, int index)
+		private int AddEntityTreeNode(TreeNodeCollection treeNodeCollection, EntityTreeInfos entityTreeInfos, int index)
 		{
 			TreeNode current = null;
 
@@ -2285,7 +2311,7 @@ namespace ValleLia.Commands
 				// rebuilt for a new type without the caller. If SetZoneItems returned early on an
 				// empty list, Tag stays null. Then the combo box has no items and this branch is
 				// never reached.
-				Tools.ZoneInfos zoneInfos = (Tools.ZoneInfos)this.zoneTreeView.Tag;
+				ZoneInfos zoneInfos = (ZoneInfos)this.zoneTreeView.Tag;
 				this.AddZoneNode(this.zoneTreeView.Nodes, zoneInfos);
 			}
 			// This is recorded after the rebuild, so the next change saves the checks made under

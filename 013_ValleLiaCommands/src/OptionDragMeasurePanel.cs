@@ -8,6 +8,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using Label = System.Windows.Forms.Label;
 using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
 using static ValleLia.Application;
 
 namespace ValleLia.Commands

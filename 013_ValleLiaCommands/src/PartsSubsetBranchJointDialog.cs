@@ -356,12 +356,12 @@ namespace ValleLia.Commands
 							// the group.
 							listViewItem.Tag = new PartsSubsetBranchJointDialog.TagData(innerText, groupName, null, -1);
 						}
-						if (this.joint.get_JointTypeNodeList(innerText) != null)
+						if (this.joint[innerText] != null)
 						{
 							// num counts only nodes that have JointData, so Number matches the
 							// position in the model only if every node has data.
 							int num = 0;
-							foreach (PartsSubSetJointTypeNode partsSubSetJointTypeNode in this.joint.get_JointTypeNodeList(innerText))
+							foreach (PartsSubSetJointTypeNode partsSubSetJointTypeNode in this.joint[innerText])
 							{
 								if (partsSubSetJointTypeNode.JointData != null)
 								{
@@ -415,9 +415,9 @@ namespace ValleLia.Commands
 							listViewItem.BackColor = aliceBlue;
 							listViewItem.SubItems.Add(innerText);
 						}
-						if (this.joint.get_JointTypeNodeList(innerText) != null)
+						if (this.joint[innerText] != null)
 						{
-							foreach (PartsSubSetJointTypeNode partsSubSetJointTypeNode in this.joint.get_JointTypeNodeList(innerText))
+							foreach (PartsSubSetJointTypeNode partsSubSetJointTypeNode in this.joint[innerText])
 							{
 								ListViewItem listViewItem2 = this.listView.Items.Add(partsSubSetJointTypeNode.JointData.JointName);
 								listViewItem2.Tag = partsSubSetJointTypeNode;
@@ -620,9 +620,9 @@ namespace ValleLia.Commands
 				// Down is allowed only when Number is below the last index of the type. For
 				// example, with 3 joints, positions 0 and 1 can move down.
 				int num = currentTag.Number;
-				if (this.joint.get_JointTypeNodeList(currentTag.JointType) != null)
+				if (this.joint[currentTag.JointType] != null)
 				{
-					num = this.joint.get_JointTypeNodeList(currentTag.JointType).Count - 1;
+					num = this.joint[currentTag.JointType].Count - 1;
 				}
 				if (currentTag != null && currentTag.Number >= 0 && currentTag.Number < num)
 				{

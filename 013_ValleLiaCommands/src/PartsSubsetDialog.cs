@@ -1466,7 +1466,7 @@ namespace ValleLia.Commands
 				{
 					for (int i = 0; i < connection.Count; ++i)
 					{
-						string value = connection.get_Node(i).Material;
+						string value = connection[i].Material;
 						string displayName = vl.get_NameOfValue(value);
 						if (string.IsNullOrEmpty(displayName) == false)
 						{
@@ -1482,7 +1482,7 @@ namespace ValleLia.Commands
 				{
 					for (int i = 0; i < connection.Count; ++i)
 					{
-						strs.Add(connection.get_Node(i).Material);
+						strs.Add(connection[i].Material);
 					}
 				}
 
@@ -1512,7 +1512,7 @@ namespace ValleLia.Commands
 					for (int i = 0; i < connection.Count; ++i)
 					{
 						var cachePartsSheets = this.database.CachePartsSheets;
-						string str = connection.get_Node(i).GetDisplayText(cachePartsSheets);
+						string str = connection[i].GetDisplayText(cachePartsSheets);
 						if (string.IsNullOrEmpty(str))
 						{
 							continue;
@@ -1961,12 +1961,12 @@ namespace ValleLia.Commands
 				if ((basePipe != null) && (basePipe.IsElectric() == false))
 				{
 					conditionText += "<link arg=\"Condition\">";
-					conditionText += string.Format(operatorString, joint.Conditions[0].get_StringB(sizeUnit));
+					conditionText += string.Format(operatorString, joint.Conditions[0][sizeUnit]);
 					conditionText += "</link>";
 				}
 				else
 				{
-					conditionText += string.Format(operatorString, joint.Conditions[0].get_StringB(sizeUnit));
+					conditionText += string.Format(operatorString, joint.Conditions[0][sizeUnit]);
 				}
 			}
 

@@ -76,7 +76,7 @@ namespace ValleLia.Commands
                     }
                     else if (!string.IsNullOrEmpty(info.Type))
                     {
-                        imageKey = ValleLia.Tools.Images.GetFileImageKey(info.Type);
+                        imageKey = ValleLia.Application.Images.GetFileIconKey(info.Type);
                     }
                     else
                     {

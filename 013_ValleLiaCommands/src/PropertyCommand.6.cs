@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Runtime.InteropServices;
 using static ValleLia.Application;
-using ValleLia.Application.AreaSetting;
 using ValleLia.Databases;
-using ValleLia.Databases.Drawing;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
@@ -17,8 +15,6 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Tools.Drawings;
-using ValleLia.Web.Search.Attribute;
 using Viewport = ValleLia.Drawing.Viewport;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
@@ -125,7 +121,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
         if (DrawingInfoTarget != target)
         {
             DrawingInfoTarget = target;
-            ResetPropertyPanel(isFocus: false, ResetProperty);
+            ResetPropertyPanel(false, ResetProperty);
         }
     }
 
@@ -632,7 +628,7 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
     private static void DropDownViewportNamesEditor_Shown(object sender, EventArgs e)
     {
         DropDownViewportNamesEditor obj = (DropDownViewportNamesEditor)sender;
-        obj.Items = GetViewportNames(obj.Database, withDefaultViewport: true);
+        obj.Items = GetViewportNames(obj.Database, false);
     }
 
     /// <summary>

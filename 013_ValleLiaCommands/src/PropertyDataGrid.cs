@@ -542,6 +542,30 @@ namespace ValleLia.Commands {
             }
         }
 
+        /// <summary>
+        /// The text shown for the value: the name of the value-list entry holding it, else the
+        /// number written with Format (a .NET number format, or a composite "{0:...}" one), else
+        /// the value itself.
+        /// </summary>
+        public string GetValueText() {
+            string text = this.value ?? string.Empty;
+            if (this.ValueList != null) {
+                string name = this.ValueList.get_NameOfValue(text);
+                if (name != null) {
+                    return name;
+                }
+            }
+            double number;
+            if (!string.IsNullOrEmpty(this.Format) && double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number)) {
+                try {
+                    return this.Format.Contains("{0") ? string.Format(this.Format, number) : number.ToString(this.Format);
+                } catch (FormatException) {
+                    return text;
+                }
+            }
+            return text;
+        }
+
         protected override void DrawValue(Graphics graphics, Rectangle bounds, Color foreColor, Color backColor, Font font) {
             string valueText = this.GetValueText();
             // The SubParameter text from the grid is used as a format string if it contains "{0}".

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using Application = ValleLia.Forms.Application;
+using Application = ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using Application = ValleLia.Forms.Application;
+using Application = ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
@@ -115,7 +115,7 @@ namespace ValleLia.Commands
                         const string PATH = "Facility.PurposeMark." ;
                         // The key is prefixed, so a path "x" mapped to key "k" loads
                         // "Facility.PurposeMark.k".
-                        Image image = Application.OtherImages.get_Item( PATH + imageKeyName ) ;
+                        Image image = Application.OtherImages[PATH + imageKeyName] ;
                         ControlPaint.DrawImageItem( graphics, image, str, font, bounds, foreColor, backColor ) ;
                     }
                     catch ( Exception )

@@ -41,7 +41,7 @@ namespace ValleLia.Commands
 
             // Categories in the except list are left out; the non-property item is always appended
             // last, so it appears even when the category list is empty.
-            StringCollection exceptCategories = PropertyExportPropertyInfo.GetExceptCategoryNames();
+            StringCollection exceptCategories = PropertyExportPropertyInfo.GetExceptCategoryNames(Application.Info.AcademicOption, Application.Info.DordeNoAddin);
             foreach (string categoryName in Application.PropertyInfos.GetCategoryList())
             {
                 if (!exceptCategories.Contains(categoryName))

@@ -277,7 +277,7 @@ namespace ValleLia.Commands
             else
             {
                 //
-                ValleLia.Tools.RouteInfomationLink link = ValleLia.Application.RouteInfomationFormats.get_LinkList(this.formatType)[propertyID];
+                ValleLia.Tools.RouteInfomationLink link = ValleLia.Application.RouteInfomationFormats[this.formatType][propertyID];
                 if (link != null && !String.IsNullOrEmpty(link.Name))
                 {
                     return link.Name;

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using ValleLia.Entities;
-using ValleLia.Entities.Primitive;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;

@@ -3,14 +3,15 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.ExceptionServices;
-using Application;
+using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Forms.Entities;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
 using System.Collections.Generic;
 using Point = System.Drawing.Point;
+using ShareImage = ValleLia.Application;
+using ProductControl = ValleLia.Application;
 
 namespace ValleLia.Commands
 {
@@ -42,7 +43,7 @@ namespace ValleLia.Commands
                 // Windows フォーム デザイナ サポートに必要です。
                 //
                 this.InitializeComponent();
-                this.SetupDefaultFont();
+                DpiHelper.SetupDefaultFont(this);
 
                 // The designer sets the border style to None; the size at this point becomes the
                 // smallest size the user can resize to.

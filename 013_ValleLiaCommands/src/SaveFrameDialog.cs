@@ -22,10 +22,10 @@ namespace ValleLia.Commands
             try
             {
                 this.InitializeComponent();
-                global::Application.DpiHelper.SetupDefaultFont(this);
+                Application.DpiHelper.SetupDefaultFont(this);
                 // Without shared documents the sharing panel is collapsed and the form is
                 // shortened by the panel's minimum size plus the splitter width.
-                bool selectedSharingDocument = global::Application.SharingSettings.SelectedSharingDocument;
+                bool selectedSharingDocument = Application.SharingSettings.SelectedSharingDocument;
                 if (!selectedSharingDocument)
                 {
                     this.splitContainerSharing.Panel1Collapsed = true;
@@ -33,12 +33,12 @@ namespace ValleLia.Commands
                     base.Height = num - this.splitContainerSharing.SplitterWidth;
                 }
                 this.labelSharingPath.PathEllipsis = true;
-                this.labelSharingPath.Text = global::Application.SharingSettings.PathDocument;
-                this.labelSharingPath.Visible = global::Application.SharingSettings.SharingModeDocument;
+                this.labelSharingPath.Text = Application.SharingSettings.PathDocument;
+                this.labelSharingPath.Visible = Application.SharingSettings.SharingModeDocument;
                 this.frameEntities = new DbEntities();
                 this.textInfos = new List<FrameInfo.TextInfo>();
                 this.ids = new UInt32Collection();
-                bool sharingModeDocument = global::Application.SharingSettings.SharingModeDocument;
+                bool sharingModeDocument = Application.SharingSettings.SharingModeDocument;
                 this.sharingModeNewDocument = sharingModeDocument;
                 this.SharingModeChecked = sharingModeDocument;
                 flag = true;
@@ -359,7 +359,7 @@ namespace ValleLia.Commands
                 bool flag2 = string.IsNullOrEmpty(this.nameTextBox.Text);
                 if (flag2)
                 {
-                    global::Application.MessageBox.ShowError("名前が入力されていません。", this.Text);
+                    Application.MessageBox.ShowError("名前が入力されていません。", this.Text);
                     e.Cancel = true;
                 }
                 else
@@ -369,7 +369,7 @@ namespace ValleLia.Commands
                     bool flag3 = this.nameTextBox.Text == "なし" || this.nameTextBox.Text == "レイアウトに登録された図枠を使う";
                     if (flag3)
                     {
-                        global::Application.MessageBox.ShowError("名前に\"" + this.nameTextBox.Text + "\"は使用できません。", this.Text);
+                        Application.MessageBox.ShowError("名前に\"" + this.nameTextBox.Text + "\"は使用できません。", this.Text);
                         e.Cancel = true;
                     }
                     else
@@ -380,11 +380,11 @@ namespace ValleLia.Commands
                             // The shared folder is locked before the frame list is read, so the
                             // name check and the save below see the same folder contents; every
                             // cancelling branch after this point releases the lock again.
-                            SharingLockInfo sharingLockInfo = global::Application.SharingSettings.LockDocument();
+                            SharingLockInfo sharingLockInfo = Application.SharingSettings.LockDocument();
                             bool flag4 = !sharingLockInfo.Success;
                             if (flag4)
                             {
-                                global::Application.MessageBox.ShowError(sharingLockInfo.MsgLockInfo, "共有の設定");
+                                Application.MessageBox.ShowError(sharingLockInfo.MsgLockInfo, "共有の設定");
                                 e.Cancel = true;
                                 return;
                             }
@@ -393,7 +393,7 @@ namespace ValleLia.Commands
                             bool flag5 = !this.LoadFile();
                             if (flag5)
                             {
-                                global::Application.SharingSettings.UnlockDocument();
+                                Application.SharingSettings.UnlockDocument();
                                 this.SharingModeChecked = false;
                                 e.Cancel = true;
                                 return;
@@ -401,16 +401,16 @@ namespace ValleLia.Commands
                             bool flag6 = !this.IsTrueName();
                             if (flag6)
                             {
-                                global::Application.SharingSettings.UnlockDocument();
+                                Application.SharingSettings.UnlockDocument();
                                 this.nameTextBox.Select();
                                 e.Cancel = true;
                                 return;
                             }
-                            DialogResult dialogResult = global::Application.MessageBox.ShowInformationYesNo("共有している設定(図面の初期値)の編集をします。", "共有の設定");
+                            DialogResult dialogResult = Application.MessageBox.ShowInformationYesNo("共有している設定(図面の初期値)の編集をします。", "共有の設定");
                             bool flag7 = dialogResult != DialogResult.Yes;
                             if (flag7)
                             {
-                                global::Application.SharingSettings.UnlockDocument();
+                                Application.SharingSettings.UnlockDocument();
                                 e.Cancel = true;
                                 return;
                             }
@@ -420,7 +420,7 @@ namespace ValleLia.Commands
                             bool flag8 = !this.LoadFile();
                             if (flag8)
                             {
-                                global::Application.SharingSettings.UnlockDocument();
+                                Application.SharingSettings.UnlockDocument();
                                 this.SharingModeChecked = false;
                                 e.Cancel = true;
                                 return;
@@ -436,10 +436,10 @@ namespace ValleLia.Commands
                         // Writing to the shared folder is opened only after the name check and the
                         // user's confirmation, and WriteEndDocument plus UnlockDocument at the end
                         // close it in the reverse order.
-                        bool flag10 = this.SharingModeChecked && !global::Application.SharingSettings.WriteStartDocument();
+                        bool flag10 = this.SharingModeChecked && !Application.SharingSettings.WriteStartDocument();
                         if (flag10)
                         {
-                            global::Application.SharingSettings.UnlockDocument();
+                            Application.SharingSettings.UnlockDocument();
                             e.Cancel = true;
                         }
                         else
@@ -482,7 +482,7 @@ namespace ValleLia.Commands
                             }
                             else
                             {
-                                global::Application.MessageBox.ShowError("登録する図枠がありません。", "図枠の登録");
+                                Application.MessageBox.ShowError("登録する図枠がありません。", "図枠の登録");
                             }
                             // The save result is not checked here, so the shared folder is closed
                             // and unlocked even when the save fails or there is nothing to
@@ -490,8 +490,8 @@ namespace ValleLia.Commands
                             sharingModeChecked = this.SharingModeChecked;
                             if (sharingModeChecked)
                             {
-                                global::Application.SharingSettings.WriteEndDocument();
-                                global::Application.SharingSettings.UnlockDocument();
+                                Application.SharingSettings.WriteEndDocument();
+                                Application.SharingSettings.UnlockDocument();
                             }
                         }
                     }
@@ -515,8 +515,8 @@ namespace ValleLia.Commands
             string text;
             if (sharingModeChecked)
             {
-                text = global::Application.SharingSettings.FullPathDocument;
-                bool flag = !global::Application.SharingSettings.ReadStartDocument();
+                text = Application.SharingSettings.FullPathDocument;
+                bool flag = !Application.SharingSettings.ReadStartDocument();
                 if (flag)
                 {
                     return false;
@@ -524,7 +524,7 @@ namespace ValleLia.Commands
             }
             else
             {
-                text = global::Application.Directories.LocalDataFiles;
+                text = Application.Directories.LocalDataFiles;
             }
             string path = text + "Frames\\";
             FrameInfos frameInfos = new FrameInfos();
@@ -533,7 +533,7 @@ namespace ValleLia.Commands
             bool sharingModeChecked2 = this.SharingModeChecked;
             if (sharingModeChecked2)
             {
-                global::Application.SharingSettings.ReadEndDocument();
+                Application.SharingSettings.ReadEndDocument();
             }
             return true;
         }
@@ -585,7 +585,7 @@ namespace ValleLia.Commands
             bool result;
             if (flag)
             {
-                bool flag2 = global::Application.MessageBox.Show("‘" + this.nameTextBox.Text + "’は既に存在します。\n置き換えますか？", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.Yes;
+                bool flag2 = Application.MessageBox.Show("‘" + this.nameTextBox.Text + "’は既に存在します。\n置き換えますか？", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.Yes;
                 if (flag2)
                 {
                     this.fileName = frameInfo.FileName;
@@ -603,17 +603,44 @@ namespace ValleLia.Commands
             return result;
         }
 
+        /// <summary>
+        /// Writes the frame file: the frame's heading (name, paper, texts) and then its entities,
+        /// replacing any file of that name. The heading is what the frame lists read; the
+        /// entities are read back when the frame is placed. Returns false when the file cannot be
+        /// written.
+        /// </summary>
+        private bool SaveFrame(string path, FrameInfo info, DbEntities entities)
+        {
+            try
+            {
+                using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write))
+                {
+                    if (!info.Save(stream))
+                    {
+                        return false;
+                    }
+                    new EntityWriter(1, stream, null, null).Write(entities, false);
+                }
+                info.FileName = path;
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         private bool SaveFrame(FrameInfo info, DbEntities entities)
         {
             bool sharingModeChecked = this.SharingModeChecked;
             string text;
             if (sharingModeChecked)
             {
-                text = global::Application.SharingSettings.FullPathDocument;
+                text = Application.SharingSettings.FullPathDocument;
             }
             else
             {
-                text = global::Application.Directories.LocalDataFiles;
+                text = Application.Directories.LocalDataFiles;
             }
             try
             {
@@ -778,10 +805,10 @@ namespace ValleLia.Commands
             bool sharingModeChecked = this.SharingModeChecked;
             if (sharingModeChecked)
             {
-                bool flag = !global::Application.SharingSettings.EnabledSharingDocument;
+                bool flag = !Application.SharingSettings.EnabledSharingDocument;
                 if (flag)
                 {
-                    global::Application.MessageBox.ShowError("共有の設定で指定したフォルダがみつかりません。\nローカルに切り替わります。", "共有の設定");
+                    Application.MessageBox.ShowError("共有の設定で指定したフォルダがみつかりません。\nローカルに切り替わります。", "共有の設定");
                     this.SharingModeChecked = false;
                 }
             }
@@ -803,9 +830,9 @@ namespace ValleLia.Commands
         {
             LoadFrameTextReplaceDialog loadFrameTextReplaceDialog = new LoadFrameTextReplaceDialog();
             loadFrameTextReplaceDialog.Initialize(this.textInfos, this.ids, this.AllSave);
-            global::Application.Parameters.GetWindowSize("LoadFrameTextReplaceDialog.Size", loadFrameTextReplaceDialog);
-            DialogResult dialogResult = global::Application.ModalDialog.Show(loadFrameTextReplaceDialog);
-            global::Application.Parameters.SetWindowSize("LoadFrameTextReplaceDialog.Size", loadFrameTextReplaceDialog);
+            Application.Parameters.GetWindowSize("LoadFrameTextReplaceDialog.Size", loadFrameTextReplaceDialog);
+            DialogResult dialogResult = Application.ModalDialog.Show(loadFrameTextReplaceDialog);
+            Application.Parameters.SetWindowSize("LoadFrameTextReplaceDialog.Size", loadFrameTextReplaceDialog);
             bool flag = dialogResult == DialogResult.OK;
             if (flag)
             {

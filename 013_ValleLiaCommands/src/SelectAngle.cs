@@ -1623,6 +1623,96 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
+        /// 角度は基準ビューポートのモデル空間、無い場合は紙面で取得します。
+        /// </summary>
+        internal override DrawingMode GetSelectDrawingMode()
+        {
+            return baseViewport != null ? DrawingMode.ModelSpace : DrawingMode.PaperSpace;
+        }
+
+        /// <summary>
+        /// The point picked for the angle, by the search method: the snap point (or mouse point,
+        /// taken to the depth of the base point), the divide point of the two picks, or the
+        /// crossing once the first line is picked.
+        /// </summary>
+        private void SetSearchPointTempItem()
+        {
+            switch (searchMethod)
+            {
+                case SearchMethod.Divide:
+                    GetSelectedPoint(searchMethodTempItem, basePoint);
+                    if (searchMethodLastItem.Layout != null)
+                    {
+                        GetSelectedDividePoint(searchPointTempItem, searchMethodLastItem, searchMethodTempItem);
+                    }
+                    else
+                    {
+                        searchPointTempItem.Reset();
+                    }
+                    break;
+                case SearchMethod.Cross:
+                    GetSelectedPoint(searchMethodTempItem, basePoint);
+                    if (searchMethodLastItem.Layout != null)
+                    {
+                        searchPointTempItem.Copy(searchMethodTempItem);
+                    }
+                    else
+                    {
+                        searchPointTempItem.Reset();
+                    }
+                    break;
+                default:
+                    GetSelectedPoint(searchPointTempItem, basePoint);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// 開始角度を現在の取得点から設定します。
+        /// </summary>
+        private void SetStartAngle()
+        {
+            SetSearchPointTempItem();
+            if (searchPointTempItem.Layout != null)
+            {
+                // A snap point is taken onto the plane along its normal, a free point along the
+                // view direction; both are straightened by the angle pitch.
+                SetStartAngle(searchPointTempItem.Point, searchPointTempItem.Viewport, SearchSearchPoint != null, true);
+                enableSelectStartAngle = true;
+            }
+            else
+            {
+                enableSelectStartAngle = false;
+            }
+        }
+
+        /// <summary>
+        /// テンポラリ選択アイテムを現在の取得点から作成します。
+        /// </summary>
+        private void SetTempItem()
+        {
+            SetSearchPointTempItem();
+            if (searchPointTempItem.Layout == null)
+            {
+                enableTempItem = false;
+                projectLine = Line.Empty;
+                projectViewport = null;
+                return;
+            }
+            // The point is taken onto the angle plane (a snap point along the plane normal, a
+            // free point along the view), its angle from the start direction straightened, and
+            // the projection kept for drawing.
+            SetProjectLine(searchPointTempItem.Point, searchPointTempItem.Viewport, SearchSearchPoint == null);
+            Line line = projectLine;
+            Viewport viewport = projectViewport;
+            SetReviseValue(line.E, true, lastAngle);
+            SetTempItem(reviseAngle);
+            projectLine = line;
+            projectViewport = viewport;
+            lastAngle = tempItem.Angle;
+        }
+
+        /// <summary>
         /// テンポラリ選択アイテムの作成を行います。
         /// </summary>
         private void SetTempItem(double angle)
@@ -1808,8 +1898,8 @@ namespace ValleLia.Commands
                 }
                 else
                 {
-                    // enableSelectStartAngle is never set true in this file. This branch therefore
-                    // depends on other code that sets it.
+                    // SetStartAngle() sets enableSelectStartAngle while a start point is under the
+                    // cursor.
                     if (enableSelectStartAngle)
                     {
                         // 角度取得位置の確定
@@ -2660,7 +2750,7 @@ namespace ValleLia.Commands
                 System.Drawing.Point p1w = drawingPanel.PointToWindow((PointF)p1);
 
                 Pen pen = new Pen(Application.SystemColors.AxisNone);
-                pen.DashStyle = DashStyle.Valvavan;
+                pen.DashStyle = DashStyle.Dot;
                 graphics.DrawLine(pen, p0w, p1w);
                 if (pen != null)
                 {
@@ -2813,7 +2903,7 @@ namespace ValleLia.Commands
                 if (p0w != p1w)
                 {
                     Pen pen = new Pen(Application.SystemColors.AxisNone);
-                    pen.DashStyle = DashStyle.Valvavan;
+                    pen.DashStyle = DashStyle.Dot;
                     graphics.DrawLine(pen, p0w, p1w);
                     if (pen != null)
                     {

@@ -42,6 +42,7 @@ namespace ValleLia.Commands
             FullAngle = Full,
             All = Full,
             Unlimited = Full,
+            Current = Full,
             M180To180 = Range180,
             MinusPiToPi = Range180,
             C0To360 = Range360,
@@ -581,6 +582,59 @@ namespace ValleLia.Commands
         private bool IsEnabledTempItem()
         {
             return enableTempItem;
+        }
+
+        /// <summary>
+        /// Takes the point for the angle by the search method (the snap or mouse point, the divide
+        /// point of two picks, or the crossing once the first line is picked), projects it onto
+        /// the plane (a snap point along the plane normal, a free point along the view) and sets
+        /// the straightened angle; with no point there is no temporary item.
+        /// </summary>
+        private void SetTempItem()
+        {
+            switch (searchMethod)
+            {
+                case SearchMethod.Divide:
+                    GetSelectedPoint(searchMethodTempItem, basePoint);
+                    if (searchMethodLastItem.Layout != null)
+                    {
+                        GetSelectedDividePoint(searchPointTempItem, searchMethodLastItem, searchMethodTempItem);
+                    }
+                    else
+                    {
+                        searchPointTempItem.Reset();
+                    }
+                    break;
+                case SearchMethod.Cross:
+                    GetSelectedPoint(searchMethodTempItem, basePoint);
+                    if (searchMethodLastItem.Layout != null)
+                    {
+                        searchPointTempItem.Copy(searchMethodTempItem);
+                    }
+                    else
+                    {
+                        searchPointTempItem.Reset();
+                    }
+                    break;
+                default:
+                    GetSelectedPoint(searchPointTempItem, basePoint);
+                    break;
+            }
+            if (searchPointTempItem.Layout == null)
+            {
+                enableTempItem = false;
+                projectLine = Line.Empty;
+                projectViewport = null;
+                return;
+            }
+            SetProjectLine(searchPointTempItem.Point, searchPointTempItem.Viewport, SearchSearchPoint == null);
+            Line line = projectLine;
+            Viewport viewport = projectViewport;
+            SetReviseValue(line.E, true, lastAngle);
+            SetTempItem(reviseAngle);
+            projectLine = line;
+            projectViewport = viewport;
+            lastAngle = tempItem.Angle;
         }
 
         /// <summary>
@@ -1308,7 +1362,7 @@ namespace ValleLia.Commands
                 System.Drawing.Point point2 = drawingPanel.PointToWindow(ptF);
 
                 pen = new Pen(Application.SystemColors.AxisNone);
-                pen.DashStyle = DashStyle.Valvavan;
+                pen.DashStyle = DashStyle.Dot;
                 graphics.DrawLine(pen, point1, point2);
 
                 if (pen != null)

@@ -2,7 +2,6 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
-using ValleLia.Tools.Adsorption;
 
 namespace ValleLia.Commands
 {

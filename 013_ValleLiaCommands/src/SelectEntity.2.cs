@@ -7,6 +7,7 @@ using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Tools;
 using PointF = ValleLia.Math.PointF;
+using SelectCommand = ValleLia.Commands.Command;
 
 namespace ValleLia.Commands;
 
@@ -16,7 +17,7 @@ public partial class SelectEntity : SelectItem
     /// Stores one pick. Entities flagged IsExternal go to externalItems and all others to items;
     /// the two lists are kept apart but share one SelectNo sequence.
     /// </summary>
-    public void Add(DbEntity entity, DrawingPanel drawingPanel, Layout layout, Viewport viewport, Math.Point selectPoint, Math.Point selectPoint2, SelectedEntity.SelectMethod selectMethod, int selectNo, bool between)
+    public void Add(DbEntity entity, DrawingPanel drawingPanel, Layout layout, Viewport viewport, Math.Point selectPoint, Math.Point selectPoint2, SelectedEntity.SelectMethod selectMethod, int selectNo, bool between = false)
     {
         SelectedEntity selectedEntity = new SelectedEntity();
         selectedEntity.Entity = entity;
@@ -567,6 +568,72 @@ public partial class SelectEntity : SelectItem
         return (byte)result != 0;
     }
 
+    /// <summary>
+    /// True while the current hit still lies under the mouse, in the drawing it was found in (a
+    /// referenced drawing's range is shifted to that drawing's coordinates as in SearchEntity).
+    /// </summary>
+    private bool IsEnableSearchEntity()
+    {
+        return IsEnableSearchEntityIDs(searchEntityIDs);
+    }
+
+    /// <summary>
+    /// True while every candidate of the cycling list still lies under the mouse, so the order
+    /// the user steps through stays the same.
+    /// </summary>
+    private bool IsEnableSearchEntityList()
+    {
+        foreach (SearchEntityIDs item in searchEntityIDsList)
+        {
+            if (!IsEnableSearchEntityIDs(item))
+            {
+                return false;
+            }
+        }
+        return searchEntityIDsList.Count > 0;
+    }
+
+    private bool IsEnableSearchEntityIDs(SearchEntityIDs ids)
+    {
+        if (activeDrawingPanel == null || ids.Count <= 0)
+        {
+            return false;
+        }
+        if (searchViewport == null)
+        {
+            RectangleF range = GetSearchRange(activeDrawingPanel, activeMousePoint);
+            return searchLayout != null && IsEnableSearchEntityIDs(ids.IDs, searchLayout.DrawEntities, range, false);
+        }
+        Math.Point paperPoint = activeDrawingPanel.PointToPaper(activeMousePoint);
+        if (searchViewport.IsPolygonClipOut(paperPoint))
+        {
+            return false;
+        }
+        bool marginArea = searchViewport.IsMarginArea(paperPoint);
+        RectangleF viewportRange = GetSearchRange(activeDrawingPanel, activeMousePoint, searchViewport);
+        if (ids.IDs.Count > 0 && IsEnableSearchEntityIDs(ids.IDs, searchViewport.DrawEntities, viewportRange, marginArea))
+        {
+            return true;
+        }
+        foreach (ExternalDrawEntities externalDrawEntities in searchViewport.ExternalDrawEntitiesList)
+        {
+            UInt32Collection externalIDs;
+            if (!ids.ExternalIDs.TryGetValue(externalDrawEntities.SettingItem.ID, out externalIDs))
+            {
+                continue;
+            }
+            Math.Point point = externalDrawEntities.SettingItem.BasePoint * searchViewport.ToPaperMatrix * searchViewport.Scale;
+            PointF pointF = point;
+            RectangleF range = viewportRange;
+            range.Offset(0f - pointF.X, 0f - pointF.Y);
+            if (IsEnableSearchEntityIDs(externalIDs, externalDrawEntities.DrawEntities, range, marginArea))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
     private void ResetSearch()
     {
         searchMethod = SelectedEntity.SelectMethod.None;
@@ -765,7 +832,7 @@ public partial class SelectEntity : SelectItem
             if (searchDrawingMode == DrawingMode.LayoutMode)
             {
                 bool marginArea = searchViewport.IsMarginArea(searchPoint);
-                SearchEntityIDsList(UInt32.Zero, searchViewport.DrawEntities, searchRange, marginArea);
+                SearchEntityIDsList(0u, searchViewport.DrawEntities, searchRange, marginArea);
                 // Referenced drawings are added only while fewer than 100 candidates are listed.
                 // The check runs once before the loop, not for each drawing.
                 if (EnabledSelectExternal && searchEntityIDsList.Count < 100)
@@ -785,7 +852,7 @@ public partial class SelectEntity : SelectItem
             }
             else
             {
-                SearchEntityIDsList(UInt32.Zero, searchLayout.DrawEntities, searchRange, false);
+                SearchEntityIDsList(0u, searchLayout.DrawEntities, searchRange, false);
             }
             if (searchEntityIDsList.Count <= 0)
             {
@@ -832,7 +899,7 @@ public partial class SelectEntity : SelectItem
             if (searchDrawingMode == DrawingMode.LayoutMode)
             {
                 bool marginArea = searchViewport.IsMarginArea(searchPoint);
-                SearchEntityIDsList(UInt32.Zero, searchViewport.DrawEntities, searchRange, marginArea);
+                SearchEntityIDsList(0u, searchViewport.DrawEntities, searchRange, marginArea);
                 if (EnabledSelectExternal && searchEntityIDsList.Count < 100)
                 {
                     foreach (ExternalDrawEntities externalDrawEntities in searchViewport.ExternalDrawEntitiesList)
@@ -850,7 +917,7 @@ public partial class SelectEntity : SelectItem
             }
             else
             {
-                SearchEntityIDsList(UInt32.Zero, searchLayout.DrawEntities, searchRange, false);
+                SearchEntityIDsList(0u, searchLayout.DrawEntities, searchRange, false);
             }
             if (searchEntityIDsList.Count <= 0)
             {

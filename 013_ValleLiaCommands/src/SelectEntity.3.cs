@@ -861,4 +861,19 @@ public partial class SelectEntity : SelectItem
 		}
 		GC.KeepAlive(this);
 	}
+
+	/// <summary>
+	/// The entities that go with the given one (its module, its group, and those the command
+	/// adds), for selecting (useSelected false) or for cancelling selected ones (true); reverse
+	/// hands them back last first.
+	/// </summary>
+	private List<DbEntity> GetSelectTogetherEntities(DbEntity entity, bool useSelected, bool reverse)
+	{
+		List<DbEntity> list = new List<DbEntity>(GetSelectTogetherEntities(entity, useSelected, true, null, null));
+		if (reverse)
+		{
+			list.Reverse();
+		}
+		return list;
+	}
 }

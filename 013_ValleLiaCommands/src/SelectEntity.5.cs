@@ -650,6 +650,77 @@ namespace ValleLia.Commands
             return zoneInfos;
         }
 
+        /// <summary>
+        /// Tallies the zone names of the given picks by zone category (GetZoneDic). Categories keep
+        /// the order they are first met; within one the names are in text order, with the unset
+        /// and unsupported labels last.
+        /// </summary>
+        private ZoneInfos GetZoneInfos(List<SelectedEntity> items)
+        {
+            ZoneInfos zoneInfos = new ZoneInfos();
+            List<string> types = new List<string>();
+            foreach (SelectedEntity item in items)
+            {
+                if (IsModuleChild(item.Entity))
+                {
+                    continue;
+                }
+                foreach (KeyValuePair<string, List<string>> pair in GetZoneDic(item))
+                {
+                    if (!types.Contains(pair.Key))
+                    {
+                        types.Add(pair.Key);
+                    }
+                    foreach (string name in pair.Value)
+                    {
+                        zoneInfos.Add(pair.Key, name, types.IndexOf(pair.Key), 0);
+                    }
+                }
+            }
+            foreach (string type in types)
+            {
+                List<ZoneInfo> infos = zoneInfos.FindAll(info => info.Type == type);
+                infos.Sort((a, b) => ZoneNameOrder(a.Name) != ZoneNameOrder(b.Name) ? ZoneNameOrder(a.Name).CompareTo(ZoneNameOrder(b.Name)) : string.CompareOrdinal(a.Name, b.Name));
+                for (int i = 0; i < infos.Count; i++)
+                {
+                    infos[i].NameSortNo = i;
+                }
+            }
+            zoneInfos.Sort();
+            return zoneInfos;
+        }
+
+        private static int ZoneNameOrder(string name)
+        {
+            return name == "ゾーンに未対応の要素" ? 2 : name == "未設定" ? 1 : 0;
+        }
+
+        /// <summary>
+        /// True (the pick is dropped) when, for some zone category of the dialog, none of the
+        /// pick's zone names in that category is checked.
+        /// </summary>
+        private bool IsNarrowDownZone(SelectedEntity selectedEntity, Dictionary<string, List<string>> zone)
+        {
+            if (zone == null || zone.Count == 0)
+            {
+                return false;
+            }
+            Dictionary<string, List<string>> dic = GetZoneDic(selectedEntity);
+            foreach (KeyValuePair<string, List<string>> pair in zone)
+            {
+                List<string> names;
+                if (!dic.TryGetValue(pair.Key, out names))
+                {
+                    names = new List<string> { "ゾーンに未対応の要素" };
+                }
+                if (!names.Exists(name => pair.Value.Contains(name)))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         private EntityTreeInfos GetEntityTreeInfos()
         {
             int index, order, unsupportedCount;

@@ -1,5 +1,4 @@
-using Application;
-using Application.Popup;
+using static ValleLia.Application;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -706,8 +705,8 @@ namespace ValleLia.Commands
         /// <summary>
         /// 選択した要素が変更された時に呼び出されます。
         /// </summary>
-        /// <param name="updateTracker">トラッカーを更新するかどうかを指定します。</param>
-        private void OnSelectChangedEntity(bool updateTracker)
+        /// <param name="reset">トラッカーを更新するかどうかを指定します。</param>
+        private void OnSelectChangedEntity(bool reset)
         {
             // Direction and arrow trackers belong to the previous selection, so they are removed
             // before the command is notified.
@@ -728,7 +727,7 @@ namespace ValleLia.Commands
                 Command.OnSelectChangedEntity();
             }
 
-            if (updateTracker)
+            if (reset)
             {
                 SetTrackerParam(GetLastSelectedEntity());
             }

@@ -24,6 +24,10 @@ namespace ValleLia.Commands
             Auto = 0,
             Paper,
             Model,
+            // Names the commands use for the same modes: picks in a view are model picks, the
+            // others are left to the mode of the drawing.
+            VIEWPORT = Model,
+            USER = Auto, Single = Auto, Read = Auto, SELECT = Auto,
         };
 
         private class SelectedEntityOrder

@@ -730,7 +730,7 @@ namespace ValleLia.Commands
     private SameBaseFloorSelectInfo? GetSameBaseFloorSelectInfo(
       DbEntity e)
     {
-      if(this.Application!.SelectEntitySettings!.SameBaseFloorOnly
+      if(Application.SelectEntitySettings.SameBaseFloorOnly
         &&e != null)
       {
         SameBaseFloorSelectInfo sameBaseFloorSelectInfo=new()

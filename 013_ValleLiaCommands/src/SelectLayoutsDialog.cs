@@ -245,7 +245,7 @@ namespace ValleLia.Commands
                     // The text is the name, then the paper name on its own line, then a third line
                     // only when viewport names are present. Because of the wrap mode set above,
                     // the line breaks show up in the cell.
-                    string str3 = str1 + str2 + ValleLia.Drawing.Layout.SizeToPaperFullName(in size);
+                    string str3 = str1 + str2 + ValleLia.Drawing.Layout.SizeToPaperFullName(size);
                     if (!string.IsNullOrEmpty(value[i].ViewportNames))
                     {
                         string str4 = value[i].ViewportNames;

@@ -521,6 +521,38 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
+        /// True while the current candidate still passes through the search range around the
+        /// pointer, on the same layout; a line of a view is taken to paper through that view.
+        /// </summary>
+        private bool IsEnableSearchItem()
+        {
+            var item = GetSearchItem();
+            if (item == null || activeDrawingPanel == null || item.Layout == null || item.Layout.ID != activeDrawingPanel.LayoutID)
+            {
+                return false;
+            }
+            var range = GetSearchRange(activeDrawingPanel, activeMousePoint);
+            PointArray points = item.Points;
+            for (int i = 0; i + 1 < points.Count; i++)
+            {
+                ValleLia.Math.Point s = points[i];
+                ValleLia.Math.Point e = points[i + 1];
+                if (item.Viewport != null)
+                {
+                    s = item.Viewport.PointToPaper(s);
+                    e = item.Viewport.PointToPaper(e);
+                }
+                System.Drawing.PointF clipS = new System.Drawing.PointF();
+                System.Drawing.PointF clipE = new System.Drawing.PointF();
+                if (Calc.GetClipLine(range, (PointF)s, (PointF)e, ref clipS, ref clipE))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Keeps the candidate the user reached with Next/Prev for as long as IsEnableSearchItem
         /// accepts it; otherwise it searches again. The previous candidate is captured first so
         /// OnSearchItemChanged can tell whether the highlight changed.

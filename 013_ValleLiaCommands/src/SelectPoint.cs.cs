@@ -28,6 +28,11 @@ namespace ValleLia.Commands
 			Paper			= 1<<0,
 			/// <summary>モデル座標</summary>
 			Model			= 1<<1,
+			// Names the commands use for the same modes: paper (layout) picks, model (view) picks,
+			// and picks left to the mode of the drawing.
+			PaperSpace = Paper, Layout = Paper, CurrentLayout = Paper, Mode2D = Paper, Surface = Paper,
+			ModelSpace = Model, Mode3D = Model, Viewport = Model, VIEWPORT = Model, Point = Model,
+			USER = Auto, Normal = Auto, Rubber = Auto, Edit = Auto, Newest = Auto, All = Auto, SelectPoint = Auto, Single = Auto,
 		};
 		#endregion
 

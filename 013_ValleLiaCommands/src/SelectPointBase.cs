@@ -2209,12 +2209,12 @@ namespace ValleLia.Commands
                                 // stop the redraw.
                                 try
                                 {
-                                    System.Drawing.Point tempPoint2 = drawingPanel.PointToWindow(p2);
-                                    System.Drawing.Point tempPoint1 = drawingPanel.PointToWindow(p1);
+                                    System.Drawing.Point tempPoint2 = drawingPanel.PointToWindow((Math.PointF)p2);
+                                    System.Drawing.Point tempPoint1 = drawingPanel.PointToWindow((Math.PointF)p1);
                                     // The guide line runs between the two picks.
                                     graphics.DrawLine(pen, tempPoint1, tempPoint2);
                                     Rectangle rect = new Rectangle();
-                                    System.Drawing.Point p = drawingPanel.PointToWindow(p3);
+                                    System.Drawing.Point p = drawingPanel.PointToWindow((Math.PointF)p3);
                                     // An 8 by 8 marker is drawn centered on the divide point, so
                                     // it is shifted 4 pixels up and to the left.
                                     rect.Location = p;
@@ -3120,6 +3120,112 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
+        /// マウスの左ボタンを放した場合の処理を行う
+        /// </summary>
+        /// <param name="drawingPanel">図面操作パネル</param>
+        /// <param name="point">図面操作パネル上の座標</param>
+        internal override void MouseUp(DrawingPanel drawingPanel, System.Drawing.Point point)
+        {
+            // While the slider is open, mouse input is ignored.
+            if (dragValuesBar != null || ActiveDrawingPanel != drawingPanel)
+            {
+                return;
+            }
+            if (dragBegin && lastDragFlag != 0 && IsEnabledTempItem())
+            {
+                // A drag ends in the value bar, holding the dragged distances, so they can be
+                // typed exactly; Enter applies them and picks the point, Escape drops the point.
+                dragValuesBar = new DragValuesBar();
+                switch (lastDragFlag)
+                {
+                    case 1:
+                        dragValuesBar.ValueCount = 1;
+                        dragValuesBar.Value1 = Point.Dot(dragMoveVector, dragUnitVector);
+                        break;
+                    case 2:
+                        if (dragUnitVectorX == Point.Empty || dragUnitVectorY == Point.Empty)
+                        {
+                            dragValuesBar.ValueCount = 1;
+                            dragValuesBar.Value1 = dragUnitVectorX == Point.Empty ? Point.Dot(dragMoveVectorY, dragUnitVectorY) : Point.Dot(dragMoveVectorX, dragUnitVectorX);
+                        }
+                        else
+                        {
+                            dragValuesBar.ValueCount = 2;
+                            dragValuesBar.Value1 = Point.Dot(dragMoveVectorX, dragUnitVectorX);
+                            dragValuesBar.Value2 = Point.Dot(dragMoveVectorY, dragUnitVectorY);
+                        }
+                        break;
+                    default:
+                        dragValuesBar.ValueCount = 1;
+                        dragValuesBar.Value1 = Point.Dot(dragMoveVectorZ, dragUnitVectorZ);
+                        break;
+                }
+                dragValuesBar.ValueChanged += DragValuesBar_ValueChanged;
+                dragValuesBar.Closed += DragValuesBar_Closed;
+                dragValuesBar.Show(drawingPanel);
+                return;
+            }
+            // A click (or a drag that moved nothing) picks the point under the cursor.
+            dragBegin = false;
+            lastDragFlag = 0;
+            Select();
+        }
+
+        /// <summary>
+        /// マウス位置が変化した場合に検出点と一時点を更新する
+        /// </summary>
+        /// <param name="search">検出点を探し直す場合にはtrueを指定する</param>
+        void ChangedActiveMousePoint(bool search)
+        {
+            // The previous point is saved first, so IsChangedTempItem compares with the point
+            // before this change.
+            SetLastTempItem();
+            if (search)
+            {
+                switch (searchMethod)
+                {
+                    case SearchMethod.OSnap:
+                        SetSearchPoint(osnapType, null, searchEntityType);
+                        break;
+                    case SearchMethod.Cross:
+                        // The crossing needs the first line; until it is picked, only lines are
+                        // searched.
+                        if (searchMethodLastItem.Layout != null)
+                        {
+                            SetSearchCross(searchMethodLastItem);
+                        }
+                        else
+                        {
+                            SetSearchLine();
+                        }
+                        break;
+                    default:
+                        SetSearchPoint(searchEntityType);
+                        break;
+                }
+            }
+            SetTempItem();
+            ReviseTempItem();
+            if (IsChangedTempItem())
+            {
+                if (IsEnabledTempItem())
+                {
+                    OnMovePoint(tempItem);
+                }
+                else
+                {
+                    OnLeavePoint();
+                }
+            }
+            UpdateStatusBarPoint();
+            UpdateToolTip();
+            if (ActiveDrawingPanel != null)
+            {
+                ActiveDrawingPanel.SetRedrawRubber();
+            }
+        }
+
+        /// <summary>
         /// マウスを動かした場合の処理を行う
         /// </summary>
         /// <param name="drawingPanel">図面操作パネル</param>
@@ -3870,6 +3976,60 @@ namespace ValleLia.Commands
             {
                 // The search entity is drawn.
                 DrawSearchEntity(drawingPanel, drawingResource);
+            }
+        }
+
+        /// <summary>
+        /// Converts a picked point to window coordinates through its view, if any.
+        /// </summary>
+        System.Drawing.Point ToWindow(DrawingPanel drawingPanel, Viewport viewport, Point point)
+        {
+            if (viewport != null)
+            {
+                point = viewport.PointToPaper(point);
+            }
+            return drawingPanel.PointToWindow((Math.PointF)point);
+        }
+
+        /// <summary>
+        /// 直線化の補助線を描画する
+        /// </summary>
+        /// <param name="drawingPanel">図面操作パネル</param>
+        /// <param name="graphics">グラフィックス情報</param>
+        void DrawRevisePoint(DrawingPanel drawingPanel, Graphics graphics)
+        {
+            // A dotted line runs from the base point to the straightened point while the point
+            // is revised.
+            if (ActiveDrawingPanel != drawingPanel || !IsEnabledTempItem() || !tempItem.Revised || !EnabledReviseBasePoint)
+            {
+                return;
+            }
+            using (Pen pen = new Pen(Application.SystemColors.Rubber))
+            {
+                pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+                graphics.DrawLine(pen, ToWindow(drawingPanel, tempItem.Viewport, ReviseBasePoint), ToWindow(drawingPanel, tempItem.Viewport, tempItem.RevisePoint));
+            }
+        }
+
+        /// <summary>
+        /// ドラッグ中の移動線を描画する
+        /// </summary>
+        /// <param name="drawingPanel">図面操作パネル</param>
+        /// <param name="graphics">グラフィックス情報</param>
+        void DrawDragPoint(DrawingPanel drawingPanel, Graphics graphics)
+        {
+            // While dragging, a line runs from the snapped point to the dragged one, with a
+            // marker at the end.
+            if (ActiveDrawingPanel != drawingPanel || !dragBegin || lastDragFlag == 0 || !IsEnabledTempItem())
+            {
+                return;
+            }
+            System.Drawing.Point start = ToWindow(drawingPanel, tempItem.Viewport, tempItem.RevisePoint);
+            System.Drawing.Point end = ToWindow(drawingPanel, tempItem.Viewport, tempItem.Point);
+            using (Pen pen = new Pen(Application.SystemColors.Rubber, 2f))
+            {
+                graphics.DrawLine(pen, start, end);
+                graphics.DrawRectangle(pen, end.X - 4, end.Y - 4, 8, 8);
             }
         }
 

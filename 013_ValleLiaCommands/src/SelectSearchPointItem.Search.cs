@@ -1180,9 +1180,9 @@ namespace ValleLia.Commands {
 							additional.E = this.searchViewport.PointToPaper(additional.E);
 							clientRange1.Intersect(this.searchViewport.Range);
 						}
-						PointF clipS = new PointF();
-						PointF clipE = new PointF();
-						if(Calc.GetClipLine(clientRange1, additional.S, additional.E, ref clipS, ref clipE)) {
+						System.Drawing.PointF clipS = new System.Drawing.PointF();
+						System.Drawing.PointF clipE = new System.Drawing.PointF();
+						if(Calc.GetClipLine(clientRange1, (PointF)additional.S, (PointF)additional.E, ref clipS, ref clipE)) {
 							try {
 								if(solid == null) {
 									solid = new Pen(Application.SystemColors.SearchEntity, 1.0f);

@@ -1180,7 +1180,7 @@ namespace ValleLia.Commands
                             System.Drawing.Point win1 = drawingPanel.PointToWindow(pps);
                             System.Drawing.Point win2 = drawingPanel.PointToWindow(ppe);
                             Pen pen = new Pen(Application.SystemColors.AxisNone);
-                            pen.DashStyle = DashStyle.Valvavan;
+                            pen.DashStyle = DashStyle.Dot;
                             try
                             {
                                 graphics.DrawLine(pen, win1, win2);

@@ -901,6 +901,61 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
+        /// 仮選択アイテムを現在の取得点から設定
+        /// </summary>
+        private void SetTempItem()
+        {
+            // The point is taken by the search method (the snap or mouse point, the divide point
+            // of two picks, or the crossing once the first line is picked), projected onto the
+            // plane (a snap point along the plane normal, a free point along the view) and
+            // straightened; its plane X/Y become the item.
+            switch (searchMethod)
+            {
+                case SearchMethod.Divide:
+                    GetSelectedPoint(searchMethodTempItem, basePoint);
+                    if (searchMethodLastItem.Layout != null)
+                    {
+                        GetSelectedDividePoint(searchPointTempItem, searchMethodLastItem, searchMethodTempItem);
+                    }
+                    else
+                    {
+                        searchPointTempItem.Reset();
+                    }
+                    break;
+                case SearchMethod.Cross:
+                    GetSelectedPoint(searchMethodTempItem, basePoint);
+                    if (searchMethodLastItem.Layout != null)
+                    {
+                        searchPointTempItem.Copy(searchMethodTempItem);
+                    }
+                    else
+                    {
+                        searchPointTempItem.Reset();
+                    }
+                    break;
+                default:
+                    GetSelectedPoint(searchPointTempItem, basePoint);
+                    break;
+            }
+            if (searchPointTempItem.Layout == null)
+            {
+                enableTempItem = false;
+                projectLine = Line.Empty;
+                projectViewport = null;
+                return;
+            }
+            SetProjectLine(searchPointTempItem.Point, searchPointTempItem.Viewport, SearchSearchPoint == null);
+            SetReviseValue(projectLine.E, true, true);
+            tempItem.XValue = reviseXValue;
+            tempItem.YValue = reviseYValue;
+            tempItem.InputKey = true;
+            dragValue = 0;
+            dragXValue = 0;
+            dragYValue = 0;
+            enableTempItem = true;
+        }
+
+        /// <summary>
         /// 仮選択アイテム
         /// </summary>
         private void SetTempItem(double xValue, double yValue)

@@ -7,7 +7,6 @@ using ValleLia.Math;
 using System;
 using System.Windows.Forms;
 using ValleLia.Databases;
-using ValleLia.Application.GUI;
 using Point = System.Drawing.Point;
 using Viewport = ValleLia.Drawing.Viewport;
 using Layout = ValleLia.Drawing.Layout;

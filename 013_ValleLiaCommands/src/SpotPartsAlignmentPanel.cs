@@ -10,7 +10,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
-using Application = ValleLia.Tools.Application;
+using Application = ValleLia.Application;
 using Rectangle = System.Drawing.Rectangle;
 using CheckBox = System.Windows.Forms.CheckBox;
 

@@ -35,7 +35,7 @@ namespace ValleLia.Commands
         this.floorSetting     = floorsetting;
         this.documentSettings = documentsettings;
         this.InitializeComponent();
-        global::Application.DpiHelper.SetupDefaultFont((System.Windows.Forms.ContainerControl)this);
+        Application.DpiHelper.SetupDefaultFont((System.Windows.Forms.ContainerControl)this);
         initialized = true;
       }
       finally
@@ -284,16 +284,16 @@ namespace ValleLia.Commands
       for (int index = 0; index < 10; ++index)
       {
         string heightKey = key + ".Height" + index;
-        if (global::Application.Parameters.ContainsKey(heightKey))
-          doubleList.Add(global::Application.Parameters.GetDouble(heightKey, 0.0));
+        if (Application.Parameters.ContainsKey(heightKey))
+          doubleList.Add(Application.Parameters.GetDouble(heightKey, 0.0));
       }
       this.SetHeightHistory(doubleList.ToArray());
       // The history must be restored before the floor height, so the combo box already holds its
       // list when the current value is applied.
-      this.FloorHeight = global::Application.Parameters.GetDouble(key + ".FloorHeight", 0.0);
-      this.IsRoomHeight = global::Application.Parameters.GetBoolean(key + ".IsRoomHeight", false);
-      this.IsCeiling = global::Application.Parameters.GetBoolean(key + ".IsCeiling", true);
-      this.RoomOffsetHeight = global::Application.Parameters.GetDouble(key + ".RoomOffsetHeight", 0.0);
+      this.FloorHeight = Application.Parameters.GetDouble(key + ".FloorHeight", 0.0);
+      this.IsRoomHeight = Application.Parameters.GetBoolean(key + ".IsRoomHeight", false);
+      this.IsCeiling = Application.Parameters.GetBoolean(key + ".IsCeiling", true);
+      this.RoomOffsetHeight = Application.Parameters.GetDouble(key + ".RoomOffsetHeight", 0.0);
       // This is called again because restoring IsRoomHeight may leave the check state unchanged
       // and then raise no CheckedChanged event.
       this.SetEnable(this.radioButton1.Checked);
@@ -306,11 +306,11 @@ namespace ValleLia.Commands
       // Only as many Height keys as there are current entries are written; stale keys from a
       // longer earlier list stay in the settings and are read back later.
       for (int index = 0; index < heightHistory.Length; ++index)
-        global::Application.Parameters.set_Double(key + ".Height" + index, heightHistory[index]);
-      global::Application.Parameters.set_Double(key + ".FloorHeight", this.FloorHeight);
-      global::Application.Parameters.set_Boolean(key + ".IsRoomHeight", this.IsRoomHeight);
-      global::Application.Parameters.set_Boolean(key + ".IsCeiling", this.IsCeiling);
-      global::Application.Parameters.set_Double(key + ".RoomOffsetHeight", this.RoomOffsetHeight);
+        Application.Parameters.set_Double(key + ".Height" + index, heightHistory[index]);
+      Application.Parameters.set_Double(key + ".FloorHeight", this.FloorHeight);
+      Application.Parameters.set_Boolean(key + ".IsRoomHeight", this.IsRoomHeight);
+      Application.Parameters.set_Boolean(key + ".IsCeiling", this.IsCeiling);
+      Application.Parameters.set_Double(key + ".RoomOffsetHeight", this.RoomOffsetHeight);
       GC.KeepAlive((object) this);
     }
 

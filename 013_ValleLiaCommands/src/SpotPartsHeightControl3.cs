@@ -28,7 +28,7 @@ namespace ValleLia.Commands
         this.floorSetting     = floorsetting;
         this.documentSettings = documentsettings;
         this.InitializeComponent();
-        global::Application.DpiHelper.SetupDefaultFont((System.Windows.Forms.ContainerControl)this);
+        Application.DpiHelper.SetupDefaultFont((System.Windows.Forms.ContainerControl)this);
         initialized = true;
       }
       finally
@@ -174,12 +174,12 @@ namespace ValleLia.Commands
       for (int index = 0; index < 10; ++index)
       {
         string heightKey = key + ".Height" + index;
-        if (global::Application.Parameters.ContainsKey(heightKey))
-          doubleList.Add(global::Application.Parameters.GetDouble(heightKey, 0.0));
+        if (Application.Parameters.ContainsKey(heightKey))
+          doubleList.Add(Application.Parameters.GetDouble(heightKey, 0.0));
       }
       this.SetHeightHistory(doubleList.ToArray());
-      this.FloorHeight = global::Application.Parameters.GetDouble(key + ".FloorHeight", 0.0);
-      this.IsAutoHeight = global::Application.Parameters.GetBoolean(key + ".IsAutoHeight", true);
+      this.FloorHeight = Application.Parameters.GetDouble(key + ".FloorHeight", 0.0);
+      this.IsAutoHeight = Application.Parameters.GetBoolean(key + ".IsAutoHeight", true);
       // This repeats what the IsAutoHeight setter already did, raising PanelChanged a second time
       // with null event arguments.
       this.checkBoxHeight_CheckedChanged((object) this, (EventArgs) null);
@@ -189,9 +189,9 @@ namespace ValleLia.Commands
     {
       double[] heightHistory = this.comboBoxFloorHeight.GetHeightHistory();
       for (int index = 0; index < heightHistory.Length; ++index)
-        global::Application.Parameters.set_Double(key + ".Height" + index, heightHistory[index]);
-      global::Application.Parameters.set_Double(key + ".FloorHeight", this.FloorHeight);
-      global::Application.Parameters.set_Boolean(key + ".IsAutoHeight", this.IsAutoHeight);
+        Application.Parameters.set_Double(key + ".Height" + index, heightHistory[index]);
+      Application.Parameters.set_Double(key + ".FloorHeight", this.FloorHeight);
+      Application.Parameters.set_Boolean(key + ".IsAutoHeight", this.IsAutoHeight);
       GC.KeepAlive((object) this);
     }
 

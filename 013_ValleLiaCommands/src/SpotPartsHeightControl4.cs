@@ -31,7 +31,7 @@ namespace ValleLia.Commands
         this.floorSetting     = floorsetting;
         this.documentSettings = documentsettings;
         this.InitializeComponent();
-        global::Application.DpiHelper.SetupDefaultFont((System.Windows.Forms.ContainerControl)this);
+        Application.DpiHelper.SetupDefaultFont((System.Windows.Forms.ContainerControl)this);
         initialized = true;
       }
       finally
@@ -191,14 +191,14 @@ namespace ValleLia.Commands
       for (int index = 0; index < 10; ++index)
       {
         string heightKey = key + ".Height" + index;
-        if (global::Application.Parameters.ContainsKey(heightKey))
-          doubleList.Add(global::Application.Parameters.GetDouble(heightKey, 0.0));
+        if (Application.Parameters.ContainsKey(heightKey))
+          doubleList.Add(Application.Parameters.GetDouble(heightKey, 0.0));
       }
       this.SetHeightHistory(doubleList.ToArray());
-      this.FloorHeight = global::Application.Parameters.GetDouble(key + ".FloorHeight", 0.0);
+      this.FloorHeight = Application.Parameters.GetDouble(key + ".FloorHeight", 0.0);
       // The side uses one fixed settings key rather than the caller's key, so every caller shares
       // a single remembered side.
-      this.IsUpstreamSide = global::Application.Parameters.GetBoolean("SpotPartsHeightPanel.PartsCellBase.IsUpstreamSide", false);
+      this.IsUpstreamSide = Application.Parameters.GetBoolean("SpotPartsHeightPanel.PartsCellBase.IsUpstreamSide", false);
       GC.KeepAlive((object) this);
     }
 
@@ -206,10 +206,10 @@ namespace ValleLia.Commands
     {
       double[] heightHistory = this.comboBoxFloorHeight.GetHeightHistory();
       for (int index = 0; index < heightHistory.Length; ++index)
-        global::Application.Parameters.set_Double(key + ".Height" + index, heightHistory[index]);
-      global::Application.Parameters.set_Double(key + ".FloorHeight", this.FloorHeight);
+        Application.Parameters.set_Double(key + ".Height" + index, heightHistory[index]);
+      Application.Parameters.set_Double(key + ".FloorHeight", this.FloorHeight);
       // This uses the same shared key as the load, independent of the key passed in.
-      global::Application.Parameters.set_Boolean("SpotPartsHeightPanel.PartsCellBase.IsUpstreamSide", this.IsUpstreamSide);
+      Application.Parameters.set_Boolean("SpotPartsHeightPanel.PartsCellBase.IsUpstreamSide", this.IsUpstreamSide);
       GC.KeepAlive((object) this);
     }
 
@@ -248,7 +248,7 @@ namespace ValleLia.Commands
       // The side is saved as soon as it changes, not only in UpdateParameters, so the shared
       // setting reflects the latest click even if the panel is never committed.
       this.raise_PanelChanged((object) this, e);
-      global::Application.Parameters.set_Boolean("SpotPartsHeightPanel.PartsCellBase.IsUpstreamSide", this.IsUpstreamSide);
+      Application.Parameters.set_Boolean("SpotPartsHeightPanel.PartsCellBase.IsUpstreamSide", this.IsUpstreamSide);
       GC.KeepAlive((object) this);
     }
 
@@ -257,7 +257,7 @@ namespace ValleLia.Commands
       this.raise_PanelChanged((object) this, e);
       // When the selection moves, both buttons raise this event; the value written last reflects
       // the settled state, because the getter reads only radioButton1.
-      global::Application.Parameters.set_Boolean("SpotPartsHeightPanel.PartsCellBase.IsUpstreamSide", this.IsUpstreamSide);
+      Application.Parameters.set_Boolean("SpotPartsHeightPanel.PartsCellBase.IsUpstreamSide", this.IsUpstreamSide);
       GC.KeepAlive((object) this);
     }
   }

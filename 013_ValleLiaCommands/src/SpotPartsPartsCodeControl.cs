@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Entities;
 using ValleLia.Tools;
-using ValleLia.Drawing.DataFormat;
-using ValleLia.Drawing.Base.DataProvider;
 
 
 namespace ValleLia.Commands

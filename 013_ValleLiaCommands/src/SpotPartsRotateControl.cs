@@ -174,6 +174,21 @@ namespace ValleLia.Commands
             raise_ButtonClickEvent(this, EventArgs.Empty);
         }
 
+        protected void RaiseButtonResetClickEvent()
+        {
+            raise_ButtonResetClickEvent(this, EventArgs.Empty);
+        }
+
+        protected void RaiseTextLockCheckedChangedEvent()
+        {
+            raise_textLockCheckedChangedEvent(this, EventArgs.Empty);
+        }
+
+        protected void RaiseButtonRotateByLineClickEvent()
+        {
+            raise_ButtonRotateByLineClickEvent(this, EventArgs.Empty);
+        }
+
         protected void raise_ButtonResetClickEvent(object sender, EventArgs e)
         {
             EventHandler buttonResetClickEvent = this.ButtonResetClickEvent;

@@ -81,18 +81,18 @@
         //画像
 
         //部品回転
-        buttonRotateL.Image = Application.OtherImages.get_Item("RotateZ0");
-        buttonRotateR.Image = Application.OtherImages.get_Item("RotateZ1");
-        buttonRotateL1.Image = Application.OtherImages.get_Item("RotateZ3");
-        buttonRotateR1.Image = Application.OtherImages.get_Item("RotateZ2");
+        buttonRotateL.Image = Application.OtherImages["RotateZ0"];
+        buttonRotateR.Image = Application.OtherImages["RotateZ1"];
+        buttonRotateL1.Image = Application.OtherImages["RotateZ3"];
+        buttonRotateR1.Image = Application.OtherImages["RotateZ2"];
         //軸周りに回転
-        buttonAxisT.Image = Application.OtherImages.get_Item("RotateX0");
-        buttonAxisB.Image = Application.OtherImages.get_Item("RotateX1");
-        buttonAxisL.Image = Application.OtherImages.get_Item("RotateY0");
-        buttonAxisR.Image = Application.OtherImages.get_Item("RotateY1");
+        buttonAxisT.Image = Application.OtherImages["RotateX0"];
+        buttonAxisB.Image = Application.OtherImages["RotateX1"];
+        buttonAxisL.Image = Application.OtherImages["RotateY0"];
+        buttonAxisR.Image = Application.OtherImages["RotateY1"];
         //裏返し
-        buttonRevX.Image = Application.OtherImages.get_Item("ReverseX");
-        buttonRevY.Image = Application.OtherImages.get_Item("ReverseY");
+        buttonRevX.Image = Application.OtherImages["ReverseX"];
+        buttonRevY.Image = Application.OtherImages["ReverseY"];
 
         if ( isMachineCategory == false )
         {

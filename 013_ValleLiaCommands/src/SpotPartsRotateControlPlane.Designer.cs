@@ -1,6 +1,6 @@
 namespace ValleLia.Commands
 {
-    using Application = ValleLia.Drawing.Application;
+    using Application = ValleLia.Application;
     using ValleLia.Forms.Controls;
     using ValleLia.Math;
     using System;
@@ -47,17 +47,17 @@ namespace ValleLia.Commands
             try
             {
                 this.InitializeComponent();
-                Drawing.Application.DpiHelper.SetupDefaultFont(this);
+                Application.DpiHelper.SetupDefaultFont(this);
                 this.comboBoxAngle.Items.Add("5");
                 this.comboBoxAngle.Items.Add("10");
                 this.comboBoxAngle.Items.Add("22.5");
                 this.comboBoxAngle.Items.Add("45");
                 this.comboBoxAngle.Items.Add("90");
                 this.comboBoxAngle.Items.Add("180");
-                this.buttonRotateL.Image = Drawing.Application.OtherImages["RotateZ3"];
-                this.buttonRotateR.Image = Drawing.Application.OtherImages["RotateZ2"];
-                this.buttonRevX.Image = Drawing.Application.OtherImages["ReverseX"];
-                this.buttonRevY.Image = Drawing.Application.OtherImages["ReverseY"];
+                this.buttonRotateL.Image = Application.OtherImages["RotateZ3"];
+                this.buttonRotateR.Image = Application.OtherImages["RotateZ2"];
+                this.buttonRevX.Image = Application.OtherImages["ReverseX"];
+                this.buttonRevY.Image = Application.OtherImages["ReverseY"];
                 this.InitPanel(false, true);
                 flag = true;
             }
@@ -236,11 +236,11 @@ namespace ValleLia.Commands
             this.flatButtonReset.Visible = !enabledXReverse;
             if (enabledXReverse)
             {
-                this.Height = Drawing.Application.DpiHelper.ToDevice(0xbb);
+                this.Height = Application.DpiHelper.ToDevice(0xbb);
             }
             else
             {
-                this.Height = Drawing.Application.DpiHelper.ToDevice(0x68);
+                this.Height = Application.DpiHelper.ToDevice(0x68);
             }
             if (!enabledRotateByLine)
             {
@@ -300,13 +300,13 @@ namespace ValleLia.Commands
             {
                 double pitchDefault = base.PitchDefault;
                 str = base.ParameterSubKey;
-                this.comboBoxAngle.ValueDouble = Drawing.Application.Parameters.GetDouble("Cmd.SpotPartsRotateControlPlane." + str, pitchDefault);
+                this.comboBoxAngle.ValueDouble = Application.Parameters.GetDouble("Cmd.SpotPartsRotateControlPlane." + str, pitchDefault);
             }
             else
             {
                 double pitchDefault = base.PitchDefault;
                 str = "Cmd.SpotPartsRotateControlPlane.Angle";
-                this.comboBoxAngle.ValueDouble = Drawing.Application.Parameters.GetDouble(str, pitchDefault);
+                this.comboBoxAngle.ValueDouble = Application.Parameters.GetDouble(str, pitchDefault);
             }
             GC.KeepAlive(this);
         }
@@ -318,13 +318,13 @@ namespace ValleLia.Commands
             {
                 ValleLia.Forms.Controls.ComboBoxWithHeadline box = this.comboBoxAngle;
                 str = base.ParameterSubKey;
-                Drawing.Application.Parameters.set_Double("Cmd.SpotPartsRotateControlPlane." + str, box.ValueDouble);
+                Application.Parameters.set_Double("Cmd.SpotPartsRotateControlPlane." + str, box.ValueDouble);
             }
             else
             {
                 ValleLia.Forms.Controls.ComboBoxWithHeadline box2 = this.comboBoxAngle;
                 str = "Cmd.SpotPartsRotateControlPlane.Angle";
-                Drawing.Application.Parameters.set_Double(str, box2.ValueDouble);
+                Application.Parameters.set_Double(str, box2.ValueDouble);
             }
             GC.KeepAlive(this);
         }

@@ -4,6 +4,7 @@ namespace ValleLia.Commands
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Windows.Forms;
+	using Application = ValleLia.Application;
 	using System.Runtime.ExceptionServices;
 	using System.Security;
 	using ValleLia.Databases;

@@ -142,6 +142,52 @@ namespace ValleLia.Commands
             this.searchDrawEntityIDList = null;
         }
 
+        /// <summary>
+        /// True while the current hit still lies under the pointer, in the view or layout it was
+        /// found in.
+        /// </summary>
+        bool IsEnableSearchEntity()
+        {
+            return IsEnableSearchDrawEntityID(this.searchDrawEntityID);
+        }
+
+        /// <summary>
+        /// True while every entity of the cycling list still lies under the pointer.
+        /// </summary>
+        bool IsEnableSearchEntityList()
+        {
+            foreach (UInt32 id in this.searchDrawEntityIDList)
+            {
+                if (!IsEnableSearchDrawEntityID(id))
+                {
+                    return false;
+                }
+            }
+            return this.searchDrawEntityIDList.Count > 0;
+        }
+
+        bool IsEnableSearchDrawEntityID(UInt32 id)
+        {
+            if (this.activeDrawingPanel == null || this.searchLayout == null || id == 0)
+            {
+                return false;
+            }
+            RectangleF range;
+            ValleLia.Drawing.DrawEntities drawEntities;
+            if (this.searchViewport != null)
+            {
+                range = GetSearchRange(this.activeDrawingPanel, this.activeMousePoint, this.searchViewport);
+                drawEntities = this.searchViewport.DrawEntities;
+            }
+            else
+            {
+                range = GetSearchRange(this.activeDrawingPanel, this.activeMousePoint);
+                drawEntities = this.searchLayout.DrawEntities;
+            }
+            var drawEntity = drawEntities[id];
+            return drawEntity != null && drawEntity.Intersects(range, this.activeDrawingPanel.Scale);
+        }
+
         void SearchEntity()
         {
             searchDrawingMode = GetSelectDrawingMode();

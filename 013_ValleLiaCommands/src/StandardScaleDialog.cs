@@ -6,6 +6,7 @@ namespace ValleLia.Commands
 	using System.Runtime.ExceptionServices;
 	using System.Security;
 	using System.Windows.Forms;
+	using Application = ValleLia.Application;
 	using ValleLia.Drawing;
 	using Rectangle = ValleLia.Math.Rectangle;
 	using Point = ValleLia.Math.Point;

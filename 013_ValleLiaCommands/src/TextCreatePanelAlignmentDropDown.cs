@@ -9,7 +9,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
 
-using Application;
+using static ValleLia.Application;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 

@@ -1,8 +1,6 @@
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
 using ValleLia.Entities;
-using ValleLia.Entities.Shapes;
-using ValleLia.Entities.Shapes.Plants;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using System;

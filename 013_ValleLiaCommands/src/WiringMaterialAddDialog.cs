@@ -6,7 +6,6 @@ using Microsoft.Win32;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
-using ValleLia.Persistent;
 using SW = System.Windows;
 using Application = ValleLia.Application;
 using ValleLia.Tools;

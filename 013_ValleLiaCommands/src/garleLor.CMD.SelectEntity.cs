@@ -158,7 +158,7 @@ namespace ValleLia.Commands
         /// false only the box, point, layout and viewport are updated and no entities are
         /// collected.
         /// </summary>
-        private void SearchEntities(bool search)
+        private void SearchEntities(bool search = true)
         {
             // Results from the previous pass are cleared first, so each call reflects only the
             // current box.
@@ -244,8 +244,8 @@ namespace ValleLia.Commands
                                 // The boxes are moved by the negated viewport offset into the
                                 // coordinate space of the viewport's entities. The paper box and
                                 // the entity coordinates differ by this offset.
-                                range.Offset(-this.searchViewport.Offset);
-                                marginRange.Offset(-this.searchViewport.Offset);
+                                range.Offset((PointF)(-this.searchViewport.Offset));
+                                marginRange.Offset((PointF)(-this.searchViewport.Offset));
                                 if (this.searchAngleRangeAngle != 0.0d)
                                 {
                                     // The rotated box lives in the rotated frame, so the offset
@@ -254,7 +254,7 @@ namespace ValleLia.Commands
                                     // wrong direction.
                                     Point angleRangeOffset = -this.searchViewport.Offset;
                                     angleRangeOffset.RotateZ(-this.searchAngleRangeAngle);
-                                    angleRange.Offset(angleRangeOffset);
+                                    angleRange.Offset((PointF)(angleRangeOffset));
                                 }
 
                                 // IntersectsMode picks touching selection. Otherwise an entity
@@ -288,8 +288,8 @@ namespace ValleLia.Commands
                                                 RectangleF extrnalviewportmarginRange = marginRange;
                                                 RectangleF extrnalviewportangleRange = angleRange;
 
-                                                extrnalviewportrange.Offset(-externalViewportBasePoint);
-                                                extrnalviewportmarginRange.Offset(-externalViewportBasePoint);
+                                                extrnalviewportrange.Offset((PointF)(-externalViewportBasePoint));
+                                                extrnalviewportmarginRange.Offset((PointF)(-externalViewportBasePoint));
                                                 
 
                                                 if (this.searchAngleRangeAngle != 0.0d)
@@ -299,7 +299,7 @@ namespace ValleLia.Commands
                                                     // from the viewport offset above, which is turned by
                                                     // the negated angle.
                                                     externalViewportBasePoint.RotateZ(this.searchAngleRangeAngle);
-                                                    extrnalviewportangleRange.Offset(-externalViewportBasePoint);
+                                                    extrnalviewportangleRange.Offset((PointF)(-externalViewportBasePoint));
                                                 }
 
                                                 this.SearchIntersectsEntityIDs(
@@ -336,14 +336,14 @@ namespace ValleLia.Commands
                                                 RectangleF extrnalviewportmarginRange = marginRange;
                                                 RectangleF extrnalviewportangleRange = angleRange;
 
-                                                extrnalviewportrange.Offset(-externalViewportBasePoint);
-                                                extrnalviewportmarginRange.Offset(-externalViewportBasePoint);
+                                                extrnalviewportrange.Offset((PointF)(-externalViewportBasePoint));
+                                                extrnalviewportmarginRange.Offset((PointF)(-externalViewportBasePoint));
 
 
                                                 if (this.searchAngleRangeAngle != 0.0d)
                                                 {
                                                     externalViewportBasePoint.RotateZ(this.searchAngleRangeAngle);
-                                                    extrnalviewportangleRange.Offset(-externalViewportBasePoint);
+                                                    extrnalviewportangleRange.Offset((PointF)(-externalViewportBasePoint));
                                                 }
 
                                                 this.SearchContainsEntityIDs(
@@ -836,7 +836,7 @@ namespace ValleLia.Commands
         private bool IsSelect(
             DbEntity entity,
             DrawingMode drawingMode,
-            bool command)
+            bool command = true)
         {
             if (entity.Selected == true)
             {
@@ -862,7 +862,7 @@ namespace ValleLia.Commands
         /// When selectedEntityIDs is null, the test falls back to checking this selection's own
         /// contents through ContainsEntity.
         /// </summary>
-        private bool IsCancelSelect(DbEntity entity, UInt32Collection selectedEntityIDs)
+        private bool IsCancelSelect(DbEntity entity, UInt32Collection selectedEntityIDs = null)
         {
             if (entity.Selected == false)
             {
@@ -939,6 +939,106 @@ namespace ValleLia.Commands
                 this.Command.OnBlankClicked();
             }
             GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The entities of the current search (the drawing's own, then those of referenced
+        /// files), as found in the database.
+        /// </summary>
+        private List<DbEntity> GetSearchEntities()
+        {
+            List<DbEntity> entities = new List<DbEntity>();
+            foreach (uint id in this.searchEntityIDs.IDs)
+            {
+                DbEntity entity = this.Database.FindEntity(0u, id);
+                if (entity != null)
+                {
+                    entities.Add(entity);
+                }
+            }
+            foreach (KeyValuePair<uint, UInt32Collection> pair in this.searchEntityIDs.ExternalIDs)
+            {
+                foreach (uint id in pair.Value)
+                {
+                    DbEntity entity = this.Database.FindEntity(pair.Key, id);
+                    if (entity != null)
+                    {
+                        entities.Add(entity);
+                    }
+                }
+            }
+            return entities;
+        }
+
+        /// <summary>
+        /// Adds the searched entities to the selection under one select number, picked by method
+        /// at the search point (a range pick keeps both corners of the box).
+        /// </summary>
+        private void SelectSearchEntities(SelectedEntity.SelectMethod method)
+        {
+            int selectNo = this.GetSelectNo();
+            Point point = this.searchPoint;
+            Point point2 = method == SelectedEntity.SelectMethod.Range ? (Point)this.mouseDownPaperPoint : point;
+            foreach (DbEntity entity in GetSearchEntities())
+            {
+                if (!this.ContainsEntity(entity.ExternalID, entity.ID))
+                {
+                    this.Add(entity, this.activeDrawingPanel, this.searchLayout, this.searchViewport, point, point2, method, selectNo, false);
+                }
+            }
+            this.ResetSearch();
+            this.UpdateStatusBarPoint();
+            this.UpdateToolTip();
+            this.OnSelectChangedEntity(true);
+            Application.MainForm.ReActivateSubForm();
+            if (this.Command != null)
+            {
+                this.ShowBar();
+            }
+        }
+
+        /// <summary>
+        /// Takes the searched entities out of the selection and clears their selected state.
+        /// </summary>
+        private void CancelSearchEntities()
+        {
+            List<DbEntity> entities = GetSearchEntities();
+            foreach (List<SelectedEntity> list in new List<SelectedEntity>[] { this.items, this.externalItems })
+            {
+                list.RemoveAll(item => entities.Exists(entity => entity.ExternalID == item.Entity.ExternalID && entity.ID == item.Entity.ID));
+            }
+            foreach (DbEntity entity in entities)
+            {
+                this.Database.ResetSelected(entity);
+            }
+            this.ResetSearch();
+            this.UpdateStatusBarPoint();
+            this.UpdateToolTip();
+            if (this.items.Count + this.externalItems.Count <= 0)
+            {
+                this.HideBar();
+            }
+            this.OnSelectChangedEntity(true);
+        }
+
+        private void SelectPoint()
+        {
+            SelectSearchEntities(SelectedEntity.SelectMethod.Point);
+        }
+
+        private void CancelSelectPoint()
+        {
+            CancelSearchEntities();
+        }
+
+        private void SelectRange()
+        {
+            SelectSearchEntities(SelectedEntity.SelectMethod.Range);
+        }
+
+        private void CancelSelectRange()
+        {
+            CancelSearchEntities();
         }
 
         //選択エンティティのエンティティを一緒に選択する

@@ -31,6 +31,7 @@ namespace SpreadsheetGear
         IWorksheets Worksheets { get; }
         ISheets Sheets { get; }
         IWorksheet ActiveWorksheet { get; }
+        ISheet ActiveSheet { get; }
         INames Names { get; }
         IStyles Styles { get; }
         IWorkbookWindowInfo WindowInfo { get; }

@@ -528,7 +528,7 @@ namespace SpreadsheetGear
                 Sheet.MoveCells((r, c) => r < area.Row || c < area.Column || c > area.LastColumn ? new Area(r, c, 1, 1) : r <= area.LastRow ? (Area?)null : new Area(r - area.RowCount, c, 1, 1));
         }
 
-        public void Select() { Sheet.Select(); Sheet.ActiveArea = new Area(First.Row, First.Column, 1, 1); }
+        public void Select() { Sheet.Select(); Sheet.ActiveArea = new Area(First.Row, First.Column, 1, 1); Sheet.Selection = new List<Area>(Areas); ((Workbook)Sheet.Workbook).RaiseSelectionChanged(); }
         public void Activate() { Select(); }
 
         /// <summary>Cells (or rows or columns, as taken) in reading order.</summary>

@@ -41,15 +41,15 @@ namespace SpreadsheetGear.Windows.Forms
         public bool Cancel { get; set; }
     }
 
-    public class WorkbookView : Control
+    public partial class WorkbookView : Control
     {
         private IWorkbook activeWorkbook;
 
         /// <summary>The workbook shown; a new empty one until another is set.</summary>
         public IWorkbook ActiveWorkbook
         {
-            get { return activeWorkbook ?? (activeWorkbook = Factory.GetWorkbook()); }
-            set { activeWorkbook = value; }
+            get { if (activeWorkbook == null) SetActiveWorkbook(Factory.GetWorkbook()); return activeWorkbook; }
+            set { SetActiveWorkbook(value); }
         }
 
         public string DisplayReference { get; set; }

@@ -71,7 +71,7 @@ namespace SpreadsheetGear
         public bool Intersects(Area other) { return other.Row <= LastRow && other.LastRow >= Row && other.Column <= LastColumn && other.LastColumn >= Column; }
     }
 
-    internal sealed class Worksheet : IWorksheet, IWorksheetWindowInfo, IPanes, IPane
+    internal sealed class Worksheet : IWorksheet, IWorksheetWindowInfo, IPanes, IPane, SpreadsheetGear.Advanced.Cells.IValues
     {
         internal const double DefaultRowHeight = 15;
         internal const double DefaultColumnWidth = 48;
@@ -189,7 +189,7 @@ namespace SpreadsheetGear
             }
         }
 
-        public void Select() { workbook.ActiveIndex = Index; }
+        public void Select() { workbook.Activate(Index); }
 
         public ISheet CopyAfter(ISheet sheet) { return CopyTo(((Worksheet)sheet).Index + 1); }
         public ISheet CopyBefore(ISheet sheet) { return CopyTo(((Worksheet)sheet).Index); }
@@ -231,6 +231,8 @@ namespace SpreadsheetGear
         /// <summary>The cell selected last (Range.Select); A1 at first.</summary>
         public IRange ActiveCell { get { return new Range(this, ActiveArea); } }
         internal Area ActiveArea = new Area(0, 0, 1, 1);
+        /// <summary>The areas selected last (Range.Select); A1 at first.</summary>
+        internal List<Area> Selection = new List<Area> { new Area(0, 0, 1, 1) };
 
         /// <summary>Distance in points from the sheet's left edge to column (fractions allowed).</summary>
         public double ColumnToPoints(double column)
@@ -254,6 +256,8 @@ namespace SpreadsheetGear
         IPane IPanes.this[int index] { get { return this; } }
         IEnumerator IEnumerable.GetEnumerator() { yield return this; }
         int IPane.Index { get { return 0; } }
+
+        object SpreadsheetGear.Advanced.Cells.IValues.this[int row, int column] { get { Cell cell = GetCell(row, column, false); return cell == null ? null : cell.Value; } }
 
         public override string ToString() { return Name; }
     }

@@ -1737,7 +1737,7 @@ namespace ValleLia.Entities.FacilityItems
 						{
 							result = purpose;
 						}
-						if (purpose.get_BeBridgeCode(version) == becode)
+						if (purpose[version] == becode)
 						{
 							result = purpose;
 							break;

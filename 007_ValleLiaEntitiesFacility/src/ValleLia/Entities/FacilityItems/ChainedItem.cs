@@ -22,6 +22,10 @@ namespace ValleLia.Entities.FacilityItems
 			NONE,
 			IN,
 			OUT,
+			/// <summary>流れの向きの側（計算書を記入する面：流れを逆向きに表示するとき）</summary>
+			Positive,
+			/// <summary>流れと逆の側（計算書を記入する面：通常）</summary>
+			Negative,
 		}
 
 		/// <summary>
@@ -66,6 +70,29 @@ namespace ValleLia.Entities.FacilityItems
 		public ChainedItem()
 		{
 			Size = new Size();
+		}
+
+		/// <summary>
+		/// 複製元と同じ内容の接続口を作る（new ChainedItem() に Copy したものと同じ）
+		/// </summary>
+		/// <param name="item">複製元</param>
+		public ChainedItem(ChainedItem item) : this()
+		{
+			Copy(item);
+		}
+
+		/// <summary>接続口番号 1（始点側）</summary>
+		public const short PortNo1 = 1;
+
+		/// <summary>接続口番号 2（終点側）</summary>
+		public const short PortNo2 = 2;
+
+		/// <summary>
+		/// 管材質部分名称（PipeTypeName）
+		/// </summary>
+		public string pType
+		{
+			get { return PipeTypeName; }
 		}
 
 		#endregion
@@ -2150,6 +2177,66 @@ namespace ValleLia.Entities.FacilityItems
 				PurposeName = item.PurposeName;
 				Flow = item.Flow;
 				Scope = item.Scope;
+			}
+		}
+
+		/// <summary>
+		/// 部品データの接続口の内容を写す（番号、点、法線、ベクトル、サイズ、接続・挿し込み・管材質の名称、
+		/// 長さ、用途名、流れの向き、結合範囲）。サイズは口径名と最初の２つの値（径、または幅×高さ）。
+		/// 配置に合わせた点・法線・ベクトルは呼び出し側が後で上書きする。
+		/// </summary>
+		/// <param name="partsChainedItem">部品データの接続口</param>
+		public void SetPartsChainedItem(PartsChainedItem partsChainedItem)
+		{
+			if (partsChainedItem == null)
+			{
+				return;
+			}
+			No = (short)partsChainedItem.No;
+			Point = partsChainedItem.Point;
+			Normal = partsChainedItem.Normal;
+			Vector = partsChainedItem.Vector;
+			Size = new Size();
+			Size.Category = partsChainedItem.SizeCategory;
+			var sizeList = partsChainedItem.SizeList;
+			if (sizeList != null && sizeList.Count > 0)
+			{
+				Size.Value1 = sizeList[0];
+				if (sizeList.Count > 1)
+				{
+					Size.Value2 = sizeList[1];
+				}
+			}
+			ConnectTypeName = partsChainedItem.ConnectTypeName;
+			InsertTypeName = partsChainedItem.InsertTypeName;
+			PipeTypeName = partsChainedItem.PipeTypeName;
+			InsertLength = partsChainedItem.InsertLength;
+			Length = partsChainedItem.Length;
+			SingleLength = partsChainedItem.SingleLength;
+			PurposeName = partsChainedItem.PurposeName;
+			switch (partsChainedItem.FlowDirection)
+			{
+				case PartsChainedItem.FlowDirections.In:
+					Flow = FlowDirection.IN;
+					break;
+				case PartsChainedItem.FlowDirections.Out:
+					Flow = FlowDirection.OUT;
+					break;
+				default:
+					Flow = FlowDirection.NONE;
+					break;
+			}
+			switch (partsChainedItem.ConnectScope)
+			{
+				case PartsChainedItem.ConnectScopes.Plane:
+					Scope = ConnectScope.PLANE;
+					break;
+				case PartsChainedItem.ConnectScopes.Free:
+					Scope = ConnectScope.FREE;
+					break;
+				default:
+					Scope = ConnectScope.ONEWAY;
+					break;
 			}
 		}
 

@@ -45,14 +45,22 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		/// <param name="no">キー</param>
 		/// <returns>ChainedItem</returns>
-		public ChainedItem this[short no]
+		public ChainedItem this[short index]
 		{
 			get
 			{
 				// Returns null for a missing key instead of throwing, so callers can use the
 				// indexer as a lookup.
-				return chainedItems == null ? null : chainedItems.ContainsKey(no) ?  chainedItems[no] : null;
+				return chainedItems == null ? null : chainedItems.ContainsKey(index) ?  chainedItems[index] : null;
 			}
+		}
+
+		/// <summary>
+		/// 要素取得（番号を int で渡す呼び出し用）
+		/// </summary>
+		public ChainedItem this[int index]
+		{
+			get { return this[(short)index]; }
 		}
 
 		/// <summary>

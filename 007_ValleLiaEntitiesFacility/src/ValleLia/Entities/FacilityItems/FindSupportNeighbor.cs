@@ -8,9 +8,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ResEntities = ValleLia.Application.Properties.Resources;
 using Point = ValleLia.Math.Point;
-using Attribute = ValleLia.Databases.Attribute;
 using ValleLia.Drawing;
 using Line = ValleLia.Math.Line;
 

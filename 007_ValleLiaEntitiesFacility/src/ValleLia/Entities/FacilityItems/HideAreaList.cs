@@ -131,8 +131,9 @@ namespace ValleLia.Entities.FacilityItems
 		/// Keeps the list sorted by distance along the polyline points and free of overlaps; ends
 		/// not on the polyline get length -1 and are ordered as if they came before its start.
 		/// </summary>
-		public void Add(Point s, Point e, PointArray points)
+		public void Add(Point s, Point e, PointArray surefacePoints)
 		{
+			PointArray points = surefacePoints;
 			var area = new HideArea(s, e);
 			double lengthS = GetFlexibleLength(points, s);
 			double lengthE = GetFlexibleLength(points, e);

@@ -1565,6 +1565,13 @@ namespace ValleLia.Entities.FacilityItems
 
         }
         /// <summary>
+        /// 下側と上側の方向ベクトルのなす角（度）
+        /// </summary>
+        public virtual double InnerAngle
+        {
+            get { return Point.Angle(LowerVector, UpperVector); }
+        }
+        /// <summary>
         /// インデックスで配管座標を取得する
         /// </summary>
         [System.Runtime.CompilerServices.IndexerName("PassPoint")]
@@ -2090,7 +2097,7 @@ namespace ValleLia.Entities.FacilityItems
         /// 途中終点情報取得5
         /// </summary>
         /// <returns></returns>
-        public virtual bool Set(Point originPoint, Point originvector, Point branchPoint, Point branchvector, Point vector, bool isWedge)
+        public virtual bool Set(Point originPoint, Point originvector, Point branchPoint, Point branchvector, Point vector, bool nonresetConnect)
         {
             return false;
         }
