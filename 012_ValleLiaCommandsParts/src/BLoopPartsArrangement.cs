@@ -20,6 +20,8 @@ namespace ValleLia.Commands.Parts
 	using System.Text;
 	using System.Windows.Forms;
 	using Zone = ValleLia.Entities.General.Zone;
+	using Point = ValleLia.Math.Point;
+	using Text = ValleLia.Primitives.Text;
 
 	/// <summary>
 	/// B-LOOP をもとに機器類を配置するコマンドクラスです。

@@ -9,7 +9,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities.General;
 using Label = System.Windows.Forms.Label;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using ZoneSetting = ValleLia.Tools.ZoneSetting;
 

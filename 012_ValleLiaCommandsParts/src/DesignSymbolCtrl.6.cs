@@ -12,6 +12,7 @@ namespace ValleLia.Commands.Parts
     using ValleLia.Math;
     using Application = ValleLia.Application;
     using ControlPaint = ValleLia.Forms.ControlPaint;
+    using Rectangle = System.Drawing.Rectangle;
 
     /// <summary>
     /// 機器記号部材追加・変更のコントロールのクラスです。

@@ -11,6 +11,7 @@ namespace ValleLia.Commands.Parts
     using ValleLia.Tools;
     using ValleLia.Databases;
     using ValleLia.Forms;
+    using Point = ValleLia.Math.Point;
 
     /// <summary>
     /// 箱パーツ編集パネル

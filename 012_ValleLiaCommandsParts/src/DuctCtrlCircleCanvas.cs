@@ -13,6 +13,9 @@ namespace ValleLia.Commands.Parts
 	using ValleLia.Forms.Controls;
 	using ValleLia.Math;
 	using ValleLia.Tools;
+	using CheckBox = System.Windows.Forms.CheckBox;
+	using Label = System.Windows.Forms.Label;
+	using RadioButton = System.Windows.Forms.RadioButton;
 	/// <summary>
 	/// Settings panel for a round canvas duct joint. It holds diameters D1 and D2, length, and
 	/// plane and height alignment with offsets, and it feeds them to placement, to validation and

@@ -1,7 +1,7 @@
 namespace ValleLia.Commands.Parts
 {
     using System;
-    using global::ValleLia.Application;
+    using static global::ValleLia.Application;
     using global::ValleLia.Databases;
     using global::ValleLia.Entities.Facility;
     using global::ValleLia.Entities.FacilityItems;

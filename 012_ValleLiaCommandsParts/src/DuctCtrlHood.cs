@@ -10,6 +10,10 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using ListBox = ValleLia.Forms.Controls.ListBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 
 public class DuctCtrlHood : SpotPartsControl, IMoveFocusByEnterKey {

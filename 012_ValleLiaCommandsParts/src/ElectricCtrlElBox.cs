@@ -15,7 +15,6 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
-using Application = System.Windows.Forms.Application;
 using TextBox = System.Windows.Forms.TextBox;
 using Button = System.Windows.Forms.Button;
 using ValueType = ValleLia.Forms.Controls.ValueType;

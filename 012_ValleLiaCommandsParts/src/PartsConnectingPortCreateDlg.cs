@@ -10,7 +10,7 @@ using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts
 {

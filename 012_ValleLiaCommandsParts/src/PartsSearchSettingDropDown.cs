@@ -8,6 +8,8 @@ namespace ValleLia.Commands.Parts
   using ValleLia.Math;
   using ValleLia.Tools;
   using System.Linq;
+  using CheckBox = System.Windows.Forms.CheckBox;
+  using Label = System.Windows.Forms.Label;
 
   /// <summary>
   /// Settings drop-down for the parts search. It registers with the application's FormManager while

@@ -22,6 +22,7 @@ namespace ValleLia.Commands.Parts
     using System.Windows.Forms;
     using ValleLia.Forms.Nozzles;
     using ValleLia.Entities.Arranges;
+    using Point = ValleLia.Math.Point;
     #endregion
 
     /// <summary>

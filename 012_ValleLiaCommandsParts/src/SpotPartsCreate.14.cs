@@ -11,7 +11,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Entities.AttributeInformation;
 using ValleLia.Drawing.Sheet;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using Text = System.Text.RegularExpressions;
 using Environment = System.Environment;
 using ValleLia.Installation;

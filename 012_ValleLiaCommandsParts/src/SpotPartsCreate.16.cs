@@ -639,6 +639,7 @@ namespace ValleLia.Commands.Parts
 	using Application = ValleLia.Application;
 	using ValleLia.Entities.Facility;
 	using ValleLia.Tools;
+	using RadioButton = System.Windows.Forms.RadioButton;
 	
 	/// <summary>
 	/// <see cref="PartsArrangementCommand"/>にて使用するコマンドパレットのパネル.

@@ -17,7 +17,7 @@ using ValleLia.Commands.RebroLink;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Geometries;
 using Image = System.Drawing.Image;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Parts
 {

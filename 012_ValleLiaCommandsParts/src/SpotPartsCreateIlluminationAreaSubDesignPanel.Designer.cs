@@ -21,6 +21,10 @@ namespace ValleLia.Commands.Parts
     using ValleLia.Primitives;
     using ValleLia.Shading;
     using ValleLia.Tools;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using Container = System.ComponentModel.Container;
+    using Label = System.Windows.Forms.Label;
+    using SystemColors = System.Drawing.SystemColors;
 
     public class SpotPartsCreateIlluminationAreaSubDesignPanel : UserControl, ICommandChildPanel, IDesignDialogSubPanel
     {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Application = ValleLia.Application;
 using MessageBox = ValleLia.Application.MessageBox;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using ButtonState = ValleLia.Forms.ButtonState;

@@ -21,6 +21,8 @@ namespace ValleLia.Commands.Parts
     using ValleLia.Primitives;
     using ValleLia.Shading;
     using ValleLia.Tools;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using Container = System.ComponentModel.Container;
 
     public class SpotPartsSpeakerRangePanel : UserControl, ICommandChildPanel
     {

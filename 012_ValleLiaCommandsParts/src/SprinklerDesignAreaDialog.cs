@@ -4,6 +4,7 @@ namespace ValleLia.Commands.Parts
     using System.Windows.Forms;
     using static ValleLia.Application;
     using ValleLia.Forms.Controls;
+    using CheckBox = System.Windows.Forms.CheckBox;
 
     public class SprinklerDesignAreaDialog : Form
     {

@@ -5,7 +5,6 @@ using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Tools;
-using Application = ValleLia.Application;
 
 namespace ValleLia.Commands.Parts
 {

@@ -11,6 +11,7 @@ namespace ValleLia.Commands.Parts
     using System.Drawing;
     using System.Windows.Forms;
     using Application = ValleLia.Application;
+    using Label = System.Windows.Forms.Label;
 
     /// <summary>
     /// システム部材情報ファイルの部材一覧表示フォーム
