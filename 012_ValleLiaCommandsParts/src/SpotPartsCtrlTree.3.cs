@@ -287,6 +287,24 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
         return value;
     }
 
+    /// <summary>
+    /// The key the last-used values of the selected part are kept under: its full ID, with
+    /// "\UserSharing" added for a shared user sheet, as the placing command reads them back
+    /// (SpotPartsCreate.15.cs). Empty when no part is selected.
+    /// </summary>
+    private string PreviousItemID
+    {
+        get
+        {
+            PartsItem partsItem = GetPartsItem();
+            if (partsItem == null)
+                return "";
+            if (Arg.DlgFileType == PartsSheetFileTypes.UserSharing || Arg.DlgFileType == PartsSheetFileTypes.UserDesignSymbolSharing)
+                return partsItem.FullID + "\\UserSharing";
+            return partsItem.FullID;
+        }
+    }
+
     public override PartsSpotInfo GetPartsSpotInfo()
     {
         PartsSpotInfo defaultInfo = PartsSpotInfo.DefaultInfo;
