@@ -125,6 +125,24 @@ namespace ValleLia.Forms.Controls
                 }
                 return null;
             }
+            set
+            {
+                // Selects the first path whose item is that object; null or an object not in the
+                // list clears the selection.
+                string path = "";
+                if (value != null && items != null)
+                {
+                    foreach (KeyValuePair<string, object> pair in items)
+                    {
+                        if (Equals(pair.Value, value))
+                        {
+                            path = pair.Key;
+                            break;
+                        }
+                    }
+                }
+                SelectedPath = path;
+            }
         }
 
         /// <summary>

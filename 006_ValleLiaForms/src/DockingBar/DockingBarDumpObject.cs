@@ -42,6 +42,21 @@ namespace ValleLia.Forms.DockingBar
     }
 
     /// <summary>
+    /// With add, adds the object under the name to the docked panel's rows and selects it;
+    /// otherwise (or with no docked panel) shows it as ShowObject does.
+    /// </summary>
+    public static void ShowObject(object object1, string name, bool add)
+    {
+      DumpObjectPanel panel = add ? Application.MainForm["DumpObject"]?.Panel as DumpObjectPanel : null;
+      if (panel != null)
+      {
+        panel.AddObjectWithSelect(object1, name);
+        return;
+      }
+      ShowObject(object1);
+    }
+
+    /// <summary>
     /// Shows the objects in the docked "DumpObject" debug panel when one exists. Otherwise it opens
     /// a modeless dialog docked to the right of the first non-primary screen.
     /// </summary>
