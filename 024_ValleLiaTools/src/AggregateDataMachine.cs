@@ -16,7 +16,7 @@ namespace ValleLia.Tools
             SetData("BunruiKey", "Machine");
         }
 
-        public String GroupKey { set { SetData("GroupKey", value); } }
+        public String GroupKey { get { return GetData("GroupKey"); } set { SetData("GroupKey", value); } }
         public String AssortGroup { set { SetData("AssortGroup", value); } }
         public String Layer { set { SetData("Layer", value); } }
         public String LayerCategory { set { SetData("LayerCategory", value); } }

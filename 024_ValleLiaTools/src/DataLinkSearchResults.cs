@@ -42,23 +42,35 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
-        /// Under this name the indexer is exposed as ElBoardIDs to languages without default
-        /// indexers; it reads and writes only the board-ID map, never the results map.
+        /// The results map by type name (what get_Item/set_Item hold); a missing type name yields null.
         /// </summary>
-        [IndexerName("ElBoardIDs")]
-		public UInt32Collection this[string typeName]
+        [IndexerName("Results")]
+		public UInt32CollectionDictionary this[string typeName]
         {
             get
             {
-                if (elBoardIDs.ContainsKey(typeName))
-                    return elBoardIDs[typeName];
-                else 
-                    return null;
+                return get_Item(typeName);
             }
             set
             {
-                elBoardIDs[typeName] = value;
+                set_Item(typeName, value);
             }
+        }
+
+        /// <summary>
+        /// The board-ID map (the named indexer ElBoardIDs); it never touches the results map.
+        /// </summary>
+        public UInt32Collection get_ElBoardIDs(string typeName)
+        {
+            if (elBoardIDs.ContainsKey(typeName))
+                return elBoardIDs[typeName];
+            else 
+                return null;
+        }
+
+        public void set_ElBoardIDs(string typeName, UInt32Collection value)
+        {
+            elBoardIDs[typeName] = value;
         }
 
 		/// <summary>

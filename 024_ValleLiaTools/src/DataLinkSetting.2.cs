@@ -15,9 +15,9 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
-        /// 設定が対象とするシートのうち、Excelファイルに無いものがあるかどうか（ファイルが開けなければ true）。
+        /// Excelファイルにワークシートでないシート（グラフシートなど）が含まれているかどうか（ファイルが開けなければ false）。
         /// </summary>
-        public bool ExistsNotWorksheetInExcel(string excelPath)
+        public static bool ExistsNotWorksheetInExcel(string excelPath)
         {
             IWorkbook workbook;
             try
@@ -26,13 +26,13 @@ namespace ValleLia.Tools
             }
             catch (Exception)
             {
-                return true;
+                return false;
             }
             try
             {
-                foreach (string sheetName in dataLinkExcel.CellRange.GetSheetNames())
+                foreach (ISheet sheet in workbook.Sheets)
                 {
-                    if (workbook.Worksheets[sheetName] == null) return true;
+                    if (!(sheet is IWorksheet)) return true;
                 }
                 return false;
             }

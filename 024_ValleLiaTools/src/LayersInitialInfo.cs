@@ -151,6 +151,19 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
+        /// As above, with the drawing's own layer initial value: its settings may name, under
+        /// "OptionLayersInitialSetting." and the key, the layer used in place of the file's name
+        /// (as the spot parts' "OptionLayersInitialSettingForSpotPartsDialog." keys do).
+        /// </summary>
+        public LayersInitialInfoItem FindLayerInitialItem(string category, string command, string type, SettingsProvider settings)
+        {
+            LayersInitialInfoItem item = FindLayerInitialItem(category, command, type);
+            if (settings != null)
+                item.Name = settings.GetString("OptionLayersInitialSetting." + category + "\\" + command + "\\" + type, item.Name);
+            return item;
+        }
+
+        /// <summary>
         /// Builds one item per direct Layer child of the root element, in document order; other
         /// elements and non-element nodes are skipped.
         /// </summary>

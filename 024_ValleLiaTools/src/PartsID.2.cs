@@ -189,6 +189,15 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
+        /// 多角形の厚紙ダクトであるか (六角形、八角形、十二角形はシート 1-02-01-07-002)
+        /// </summary>
+        /// <returns></returns>
+        public bool IsPolygonCardboardDuct()
+        {
+            return RemoveSheetIDLanguagePrifix(SheetID) == "1-02-01-07-002";
+        }
+
+        /// <summary>
         /// ダクトの部材であるか
         /// </summary>
         /// <param name="partsID"></param>

@@ -170,6 +170,11 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
+        /// プロパティ情報(IDのインデクサで引く)
+        /// </summary>
+        public PropertyInfos Infos => this;
+
+        /// <summary>
         /// ベースIDディクショナリのプロパティを取得する
         /// </summary>
         public Dictionary<string, StringCollection> BaseIDsDictionary
@@ -506,6 +511,14 @@ namespace ValleLia.Tools
 
             GC.KeepAlive(this);
             return valueList;
+        }
+
+        /// <summary>
+        /// 属性カテゴリ名一覧リストを取得する(連携属性、カスタム属性の分類なし)
+        /// </summary>
+        public StringCollection GetCategoryList()
+        {
+            return this.GetCategoryList(null, null);
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace ValleLia
     /// </summary>
     public class RouteInformationLocalSettings
     {
-        private readonly Dictionary<string, List<string>> formats = new Dictionary<string, List<string>>();
+        private readonly Dictionary<string, FormatType> formats = new Dictionary<string, FormatType>();
         private readonly Dictionary<string, string> alignments = new Dictionary<string, string>();
         private readonly Dictionary<string, string> notFoundAlignments = new Dictionary<string, string>();
 
@@ -27,15 +27,43 @@ namespace ValleLia
         {
             if (!Contains(formatType))
             {
-                formats.Add(formatType, new List<string>());
+                formats.Add(formatType, new FormatType());
+            }
+        }
+
+        /// <summary>The format type's entry, an empty one for an unknown type.</summary>
+        public FormatType this[string formatType]
+        {
+            get
+            {
+                AddType(formatType);
+                return formats[formatType];
+            }
+        }
+
+        /// <summary>A format type's entry: its formats.</summary>
+        public class FormatType
+        {
+            public FormatList Items { get; } = new FormatList();
+        }
+
+        public class FormatList : List<string>
+        {
+            /// <summary>Puts newFormat in oldFormat's place, so the placement kept for that place stays with it.</summary>
+            public void Replace(string oldFormat, string newFormat)
+            {
+                int index = IndexOf(oldFormat);
+                if (index >= 0)
+                {
+                    this[index] = newFormat;
+                }
             }
         }
 
         /// <summary>The formats of the type, an empty list for an unknown type.</summary>
         public List<string> GetFormatList(string formatType)
         {
-            AddType(formatType);
-            return formats[formatType];
+            return this[formatType].Items;
         }
 
         private static string AlignmentKey(string formatType, int formatNo)

@@ -56,7 +56,7 @@ namespace ValleLia.Tools {
       Equipment = 12,
       Equipment2 = 13,
       ExtendedSelection = 14,
-      External = 15,
+      External = 0x100, // 他の種類と組み合わせる(Entity|External など)
       FloorLine = 16,
       ForPropertyEquipment = 17,
       ForPropertyJoint = 18,

@@ -306,7 +306,7 @@ namespace ValleLia.Tools
 
     /// キーのデータを参照して、keyが無ければ、代わりのvalueを取り出す
     public string GetString(string key, string defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
-    public bool GetBoolean(string key, bool defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
+    public bool GetBoolean(string key, bool defaultValue = false) { GetValue(key, ref defaultValue); return defaultValue; }
     public byte GetByte(string key, byte defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
     public short GetInt16(string key, short defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
     public int GetInt32(string key, int defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
@@ -315,7 +315,7 @@ namespace ValleLia.Tools
     public uint GetUInt32(string key, uint defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
     public ulong GetUInt64(string key, ulong defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
     public float GetSingle(string key, float defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
-    public double GetDouble(string key, double defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
+    public double GetDouble(string key, double defaultValue = 0.0) { GetValue(key, ref defaultValue); return defaultValue; }
     public Point GetPoint(string key, Point defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
     public PointF GetPointF(string key, PointF defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }
     public EntityKey GetEntityKey(string key, EntityKey defaultValue) { GetValue(key, ref defaultValue); return defaultValue; }

@@ -95,6 +95,10 @@ namespace ValleLia.Tools {
         /// ID in the parent setting.
         /// </summary>
         internal SmokeExhaustArea(SmokeExhaustAreaSetting parentSetting) : this(parentSetting, SmokeExhaustArea.InvalidId, string.Empty) { }
+        /// <summary>
+        /// A copy of the compartment's values (as Copy), in the same parent setting.
+        /// </summary>
+        public SmokeExhaustArea(SmokeExhaustArea smokeExhaustArea) : this(smokeExhaustArea.parentSetting) { this.Copy(smokeExhaustArea); }
         
         /// <summary>
         /// このSmokeExhaustAreaの名前を設定する。

@@ -397,5 +397,6 @@ namespace ValleLia.Tools {
 		追加流量端子Tracker = 244,
 		LayerMaskLayout = 245,
 		LayerMaskViewport = 246,
+		LayerMaskAll = 247,
 	}
 }

@@ -79,6 +79,7 @@ namespace ValleLia.Tools
         public Color ViewportGrid { get { return this[SystemColorNo.ViewportGrid].NormalColor; } }
         public Color LayerMaskLayout { get { return this[SystemColorNo.LayerMaskLayout].NormalColor; } }
         public Color LayerMaskViewport { get { return this[SystemColorNo.LayerMaskViewport].NormalColor; } }
+        public Color LayerMaskAll { get { return this[SystemColorNo.LayerMaskAll].NormalColor; } }
 
         /// <summary>指定した番号の色（通常の背景の色）</summary>
         public Color get_Color(SystemColorNo no) { return this[no].NormalColor; }

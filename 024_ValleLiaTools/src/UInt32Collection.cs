@@ -531,6 +531,26 @@ namespace ValleLia.Tools
                 arr[i++] = item;
             return arr;
         }
+
+        /// The strings are copied: a change to the copy does not reach the original.
+        public static implicit operator System.Collections.Specialized.StringCollection( StringCollection items)
+        {
+            if (items == null)
+                return null;
+            System.Collections.Specialized.StringCollection result = new System.Collections.Specialized.StringCollection();
+            result.AddRange( items.ToArray());
+            return result;
+        }
+
+        /// The strings are copied, a repeated one once.
+        public static implicit operator StringCollection( System.Collections.Specialized.StringCollection items)
+        {
+            if (items == null)
+                return null;
+            StringCollection result = new StringCollection();
+            result.AddRange( items);
+            return result;
+        }
     }
 
     /// <summary>

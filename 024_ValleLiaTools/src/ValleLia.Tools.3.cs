@@ -580,9 +580,9 @@ namespace ValleLia.Tools
             /// <see cref="SizeType"/>
             Width,
             // 呼び出し側が使う項目
-            FixedHeight = 3,
-            FixedRatio = 4,
-            FixedWidth = 5,
+            FixedHeight = Height,
+            FixedRatio = Ratio,
+            FixedWidth = Width,
             ArbitraryFixed = 6,
             CircleExpanderDuct = 7,
             DoubleGas = 8,
