@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using ValleLia.Shading;
 
 using ValleLia.Databases;
-using ValleLia.General;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;

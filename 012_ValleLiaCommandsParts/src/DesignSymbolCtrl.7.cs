@@ -4,17 +4,8 @@ using System.Drawing.Drawing2D;
 
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.GeometricModeler;
 using ValleLia.Databases;
-using ValleLia.Geometries;
 using ValleLia.Entities;
-using ValleLia.Entities.Drawings;
-using ValleLia.Genuine.Budget;
-using ValleLia.Facility;
-using ValleLia.Facility.Equipment;
-using ValleLia.Facility.Equipment.Architecture;
-using ValleLia.Plans;
-using ValleLia.Commands.RebroLink;
 using ValleLia.Entities.General;
 using Image = System.Drawing.Image;
 

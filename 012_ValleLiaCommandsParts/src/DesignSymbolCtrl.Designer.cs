@@ -11,7 +11,6 @@ using ValleLia.Entities.General;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Commands;
-using ValleLia.Commands.RebroLink;
 
 namespace ValleLia.Commands.Parts
 {

@@ -4,12 +4,10 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ValleLia.Pelletra2008.Symbols;
 
 using ValleLia.Shading;
 
 using ValleLia.Databases;
-using ValleLia.General;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using ValleLia.Pelletra2008.Symbols;
 
 using ValleLia.Shading;
 
 using ValleLia.Databases;
-using ValleLia.General;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;

@@ -14,7 +14,6 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms;
 using ValleLia.Shading;
-using ValleLia.Commands.RebroLink;
 using ValleLia.Commands.DWGdirect;
 
 namespace ValleLia.Commands.Parts

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ValleLia.Commands.RebroLink;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -11,7 +11,6 @@ using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using static ValleLia.Application;
 using ValleLia.Entities.Facility;
-using ValleLia.Commands.Facility;
 using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Parts

@@ -17,7 +17,7 @@ namespace ValleLia.Commands.Parts
 	/// <summary>
 	/// チャンバーコントローラです。
 	/// </summary>
-	public class DuctCtrlChamber : ValleLia.Forms.Controls.SpotPartsControl, ValleLia.Forms.IMoveFocusByEnterKey
+	public class DuctCtrlChamber : SpotPartsControl, ValleLia.Forms.IMoveFocusByEnterKey
 	{
 		//-------------------------------------
 		// デザイナーが生成したフィールド。

@@ -13,7 +13,6 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Forms.Controls.ImageGroup;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;

@@ -593,7 +593,7 @@ namespace ValleLia.Commands.Parts
             { this.selectionTableSpreadsheetGearView.ReleaseLock(); }
         }
 
-        public virtual void ExportSettings(ValleLia.Tools.LocalSettingsData data, ValleLia.Forms.LocalSettingsStatus status)
+        public virtual void ExportSettings(LocalSettingsData data, ValleLia.Forms.LocalSettingsStatus status)
         {
             // The view lock is held only while the workbook is saved. The stream is written from
             // the saved file afterwards.

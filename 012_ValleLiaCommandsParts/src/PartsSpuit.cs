@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ValleLia.Commands;
-using ValleLia.Commands.RebroLink;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;

@@ -8,7 +8,7 @@ using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using ValleLia.Tools;
-using SmokeExhaustArea = ValleLia.Drawing.SmokeExhaustArea;
+using SmokeExhaustArea = ValleLia.Tools.SmokeExhaustArea;
 using Document = ValleLia.Drawing.Document;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;

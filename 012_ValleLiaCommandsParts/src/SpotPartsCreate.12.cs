@@ -2,7 +2,6 @@ using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Parts
 {
     #region using ディレクティブ
-    using ValleLia.Commands.Configuration;
     using ValleLia.Entities;
     using ValleLia.Entities.Facility;
     using ValleLia.Entities.FacilityItems;
@@ -15,13 +14,9 @@ namespace ValleLia.Commands.Parts
     using System.Collections.Generic;
     using System.Linq;
     using System.Text;
-    using ValleLia.Entities.Database;
     using ValleLia.Drawing;
-    using ValleLia.Entities.Parameters;
     using ValleLia.Shading;
     using System.Windows.Forms;
-    using ValleLia.Forms.Nozzles;
-    using ValleLia.Entities.Arranges;
     using Point = ValleLia.Math.Point;
     #endregion
 

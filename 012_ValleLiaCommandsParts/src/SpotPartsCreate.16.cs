@@ -12,7 +12,6 @@ namespace ValleLia.Commands.Parts
 	using ValleLia.Entities.Architecture;
 	using ValleLia.Entities.Facility;
 	using ValleLia.Primitives;
-	using ValleLia.Primitives.Mathematics;
 	using ValleLia.Tools;
 	
 	using Application = ValleLia.Application;
@@ -634,7 +633,6 @@ namespace ValleLia.Commands.Parts
 	using ValleLia.Forms;
 	using ValleLia.Forms.Controls;
 	using Label = ValleLia.Forms.Controls.Label;
-	using GroupBox = ValleLia.Forms.Controls.GroupBox;
 	
 	using Application = ValleLia.Application;
 	using ValleLia.Entities.Facility;

@@ -1,16 +1,10 @@
 using System;
 using System.Windows.Forms;
-using ValleLia.Commands.MultiScene;
-using ValleLia.Commands.RebroLink;
-using ValleLia.Command;
-using ValleLia.Database;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.General.Layer;
-using ValleLia.Entities.Parts;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

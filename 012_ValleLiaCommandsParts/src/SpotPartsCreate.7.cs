@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using static ValleLia.Application;
-using ValleLia.Commands.RebroLink;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;

@@ -1,7 +1,6 @@
 namespace ValleLia.Commands.Parts
 {
     using ValleLia.Entities;
-    using ValleLia.Properties;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -13,7 +13,6 @@ using ValleLia.Shading;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Commands.RebroLink;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Geometries;
 using Image = System.Drawing.Image;

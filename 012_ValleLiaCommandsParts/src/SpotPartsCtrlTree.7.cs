@@ -448,7 +448,7 @@ namespace ValleLia.Commands.Parts
 			{
 				// A drag starts only after the pointer moves more than 5 pixels on either axis
 				// from the mouse-down point, so ordinary clicks are not taken as drags.
-				if (Math.Abs(this.dragPoint.X - e.Location.X) > 5 || Math.Abs(this.dragPoint.Y - e.Location.Y) > 5)
+				if (System.Math.Abs(this.dragPoint.X - e.Location.X) > 5 || System.Math.Abs(this.dragPoint.Y - e.Location.Y) > 5)
 				{
 
 					ValleLia.Databases.PartsItem selectedPartsItem = GetPartsItem();

@@ -14,7 +14,6 @@ namespace ValleLia.Commands.Parts
     using System.Runtime.InteropServices;
     using ValleLia.Math;
     using System.Windows.Forms;
-    using ValleLia.Commands.RebroLink;
     using ValleLia.Drawing;
     #endregion Using
 

@@ -4,13 +4,11 @@ using ValleLia.Shading;
 using static ValleLia.Application;
 
 using ValleLia.Databases;
-using ValleLia.General;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Drawing;
 
-using ValleLia.Pelletra2008.Symbols;
 
 using ValleLia.Tools;
 using ValleLia.Forms;

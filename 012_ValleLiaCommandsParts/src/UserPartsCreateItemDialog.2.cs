@@ -5,20 +5,15 @@ using System.Drawing;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Databases;
-using ValleLia.Databases.DatabaseServices;
-using ValleLia.Databases.GraphicsSystem;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
-using ValleLia.Entities.General.SpaceBody;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Primitives.DatabaseServices;
-using ValleLia.Primitives.GraphicsSystem;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.Parts

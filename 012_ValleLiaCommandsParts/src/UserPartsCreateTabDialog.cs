@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using DA = ValleLia.Application;
-using DG = ValleLia.Math.Geometrys;
-using DR = ValleLia.Math.Drawings;
 using DT = ValleLia.Tools;
 
 #pragma warning disable 1591

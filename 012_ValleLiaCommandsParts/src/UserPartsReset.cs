@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using ValleLia.Entities.Facility;
-using ValleLia.EntityTools.Parts;
 using ValleLia.Tools;
 using static ValleLia.Application;
 
