@@ -790,6 +790,15 @@ namespace ValleLia.Tools
 			return bytes;
 		}
 
+		/// <summary>
+		/// The picture written to the file as png.
+		/// </summary>
+		public void Save(string fileName)
+		{
+			this.image.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
+			GC.KeepAlive(this);
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose(bool disposingIt)
 		{

@@ -107,6 +107,7 @@ namespace ValleLia.Tools
         {
             return treeItems[index];
         }
+        public SpotPartsTreeItem GetTreeItem(int index) { return get_TreeItem(index); }
         public int TreeItemCount
         {
             get { return treeItems.Count; }
