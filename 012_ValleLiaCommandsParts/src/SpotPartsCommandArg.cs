@@ -107,6 +107,9 @@ namespace ValleLia.Commands.Parts
          /// </summary>
          /// <remarks></remarks>
          Double,
+
+         // Not single: SpotPartsEdit names it so.
+         Multi = Double,
       }
 
       /// <summary>
@@ -138,6 +141,12 @@ namespace ValleLia.Commands.Parts
          /// </summary>
          /// <remarks></remarks>
          Edit,
+
+         // The dialogs that check a tree edit (UserPartsCreate*Dialog) name the refusal these ways.
+         Error = Err,
+         None = Err,
+         Cancel = Err,
+         ReadOnly = Err,
       }
       #endregion SpotPartsModesの定義
 

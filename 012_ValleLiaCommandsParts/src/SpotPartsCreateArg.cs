@@ -78,6 +78,12 @@ namespace ValleLia.Commands.Parts
 
 		public PartsItem DesignSymbolPartsItem;
 
+		/// <summary>The design symbol part (the design symbol edit names it so).</summary>
+		public PartsItem SymbolPartsItem { get { return DesignSymbolPartsItem; } }
+
+		/// <summary>The full ID of the design symbol part, kept as the entity's symbol property.</summary>
+		public string SymbolPartsName { get { return DesignSymbolPartsID; } }
+
 		public bool IsPaperSymbol;
 
 		public double SymbolSize;

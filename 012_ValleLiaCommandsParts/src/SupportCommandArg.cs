@@ -20,6 +20,14 @@ namespace ValleLia.Commands.Parts
             Support_SV,
             Support_AH,
             Support_AV,
+
+            // The edit and the common command name the groups by what the support carries:
+            // vertical routes (pipes) and horizontal routes (rectangular ducts), antiseismic or not.
+            SupportForRectDuct = Support_SH,
+            SupportForPipe = Support_SV,
+            AntiseismicSupportForRectDuct = Support_AH,
+            AntiseismicSupportForPipe = Support_AV,
+            Support_A = Support_AV,
         };
 
         /// <summary> 部材シートリンクのオブジェクト </summary>
