@@ -46,6 +46,9 @@ namespace ValleLia.Databases
 			AllShow = 268435456,
 			BackSide = 536870912,
 			CEQAxonometricView = 1073741824,
+			Visible = All, Shade = Shading, Symbol = Single, SymbolPart = Single,
+			ShowInsulation = 0x100000u, VIEW_MASK_INSULATINON_SOLID = ShowInsulation,
+			HitByMirrorReal = 0x200000u, MainPaperMode = 0x400000u,
 		}
 
 		public ViewMaskFlags ViewMask;
