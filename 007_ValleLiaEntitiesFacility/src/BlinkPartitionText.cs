@@ -96,8 +96,9 @@ namespace ValleLia.Entities.Facility
 			Parenthesis5 = 7,
 			Parenthesis6 = 8,
 			// The names the route text's decorations are converted under (013's conversion to a
-			// blink partition text). A circle and a double circle are Circle1 and Circle2; the
-			// other shapes are kept with the text and draw no decoration here.
+			// blink partition text) and the electric commands (002) read. A circle and a double
+			// circle are Circle1 and Circle2; the other shapes are kept with the text and draw no
+			// decoration here.
 			Circle = Circle1,
 			DoubleCircle = Circle2,
 			Square = 9,
@@ -106,6 +107,9 @@ namespace ValleLia.Entities.Facility
 			Hexagon = 12,
 			DoubleSquare = 13,
 			Star = 14,
+			// The blink partition command's default: the partition's own cross lines and no
+			// decoration besides.
+			CrossLine = None,
 		}
 
 		public override Point Vector

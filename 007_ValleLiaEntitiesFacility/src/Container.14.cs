@@ -589,6 +589,115 @@ partial class Container
     public bool UnionContainer(uint unionID, FacilityEntity entity, ref ContainerNode connectNode, ref uint deleteID) => UnionContainer(unionID, entity, false, ref connectNode, ref deleteID);
 
     /// <summary>
+    /// 結合に使うノードと点: ルート以外のノードはそのもの（原点）、ルートは toward に近い空いた端
+    /// （つながりが一つの端）、空いた端がなければルート自身（toward を軸に下ろした点で分割する）。
+    /// </summary>
+    private ContainerNode UnionContainer_GetEdge(ContainerNode node, ValleLia.Math.Point toward, ref ValleLia.Math.Point edgePoint)
+    {
+        if (!node.Movement.IsRoute())
+        {
+            edgePoint = node.Movement.OrignPoint;
+            return node;
+        }
+        ContainerNode edge = null;
+        for (int i = 0; i < node.ParentNodeCount + node.BranchNodeCount; i++)
+        {
+            ContainerNode end = node.get_Node(i);
+            if (end == null || end.ParentNodeCount + end.BranchNodeCount != 1)
+            {
+                continue;
+            }
+            if (edge == null || end.Movement.OrignPoint.Distance(toward) < edge.Movement.OrignPoint.Distance(toward))
+            {
+                edge = end;
+            }
+        }
+        if (edge != null)
+        {
+            edgePoint = edge.Movement.OrignPoint;
+            return edge;
+        }
+        edgePoint = node.Movement.GetOnLinePoint(toward);
+        return node;
+    }
+
+    /// <summary>
+    /// ユニオン側のノード node と結合相手のノード centerNode0 から、つなぐ二つのノード（lockEdge がユニオン側、
+    /// lockEdgeChild が相手側）とその間の線（S がユニオン側）を求める。間にすき間があれば isDixedLength を立て、
+    /// realLength にその長さを返す。deleteID は変えない（結合で消える図形はない）。
+    /// </summary>
+    private void UnionContainer_RouteConnectInfo(ContainerNode node, ContainerNode centerNode0,
+        ref ContainerNode lockEdge, ref ContainerNode lockEdgeChild, ref ValleLia.Math.Line unionConnectLine,
+        ref double realLength, ref bool isDixedLength, ref uint deleteID)
+    {
+        lockEdge = null;
+        lockEdgeChild = null;
+        if (node == null || centerNode0 == null)
+        {
+            return;
+        }
+        ValleLia.Math.Point targetPoint = centerNode0.Movement.IsRoute() ? centerNode0.Movement.GetLine().Middle : centerNode0.Movement.OrignPoint;
+
+        ValleLia.Math.Point s = ValleLia.Math.Point.Empty;
+        ValleLia.Math.Point e = ValleLia.Math.Point.Empty;
+        lockEdge = UnionContainer_GetEdge(node, targetPoint, ref s);
+        lockEdgeChild = UnionContainer_GetEdge(centerNode0, s, ref e);
+        // The union side is looked at again from the target's chosen point, so both sides face
+        // each other.
+        lockEdge = UnionContainer_GetEdge(node, e, ref s);
+
+        unionConnectLine = new ValleLia.Math.Line(s, e);
+        realLength = s.Distance(e);
+        isDixedLength = !s.IsNear(e, 0.02);
+        GC.KeepAlive(this);
+    }
+
+    /// <summary>
+    /// ダクトどうしの結合の情報: 両側のサイズが違うときはホッパーでつなぐ（isHopper）。
+    /// attribute1Length・attribute2Length はそれぞれの側の継手の直線部の長さ（"EdgeLength" パラメータ、なければ 0）。
+    /// 作り直しの解除（isNeedRemakeUnlock）はそのまま。
+    /// </summary>
+    private void UnionContainer_RectRouteConnectInfo(FacilityEntity unionOrigin, FacilityEntity entity, bool isDixedLength,
+        ref ValleLia.Math.Line unionConnectLine, ref bool isHopper, ref double attribute1Length, ref double attribute2Length,
+        ref bool isNeedRemakeUnlock)
+    {
+        if (unionOrigin == null || entity == null)
+        {
+            return;
+        }
+        if (unionOrigin.Size != null && entity.Size != null)
+        {
+            isHopper = !unionOrigin.Size.IsEquals(entity.Size, FacilityItems.Size.GetSizeTable(DocumentSettings));
+        }
+        string value = null;
+        if (unionOrigin.GetParameter("EdgeLength", ref value))
+        {
+            attribute1Length = StringConvert.ToDouble(value);
+        }
+        value = null;
+        if (entity.GetParameter("EdgeLength", ref value))
+        {
+            attribute2Length = StringConvert.ToDouble(value);
+        }
+        GC.KeepAlive(this);
+    }
+
+    /// <summary>
+    /// 空いた端どうしを結合線の点でつなぎ、つないだノードを返す（ConnectContainerToNode）。
+    /// 結合の基準は相手側のノード。自動接続には回さない。
+    /// </summary>
+    private ContainerNode UnionContainer_EdgeNodeToEdgeNode(ref ContainerNode lockEdge, ref ContainerNode lockEdgeChild,
+        ValleLia.Math.Line unionConnectLine, ContainerNode node, ContainerNode centerNode0, bool reverseHopper,
+        ref bool enableAutoConnect, ref ContainerNode baseNode)
+    {
+        enableAutoConnect = false;
+        baseNode = centerNode0;
+        ContainerNode newNode = ConnectContainerToNode(lockEdge, unionConnectLine.S, lockEdgeChild, unionConnectLine.E);
+        GC.KeepAlive(this);
+        return newNode;
+    }
+
+    /// <summary>
     /// Overload for callers that don't need the node left unconnected; a hopper is never reversed
     /// here.
     /// </summary>

@@ -82,6 +82,61 @@ namespace ValleLia.Entities.Facility
             return true;
         }
 
+        /// <summary>
+        /// ルートから端の部材までのノード列（list[0] がルート、末尾が端の部材）で、部材がルートに沿って
+        /// 占める長さ: 端の部材の原点（くさびの交点・反転ルート要素の中点を含む展開した原点）から、
+        /// ルートに面する接続口までの、部材の接続口の向きに沿った長さ。
+        /// chainedItem は端の部材のルート側の接続口、endItem はルートに接する接続口（間にフランジなどが
+        /// なければ chainedItem と同じ）。重なり・反転の長さはここでは 0 で、原点に含めた反転ルート要素の
+        /// 長さを二重に足さないよう routeFlag は true を返す。
+        /// </summary>
+        /// <returns>占める長さ（baseLength + overlapLength + reverseLength）</returns>
+        private double GetLength(List<ContainerNode> list, Viewport viewport, ref double baseLength, ref double overlapLength, ref double reverseLength, ref bool reverseFlag, ref ChainedItem? chainedItem, ref ChainedItem? endItem, ref double facilityReverseLength, ref bool routeFlag)
+        {
+            baseLength = 0.0;
+            overlapLength = 0.0;
+            reverseLength = 0.0;
+            facilityReverseLength = 0.0;
+            reverseFlag = false;
+            routeFlag = true;
+            chainedItem = null;
+            endItem = null;
+            if (list == null || list.Count < 2)
+            {
+                return 0.0;
+            }
+            int last = list.Count - 1;
+            ContainerNode endNode = list[last];
+            chainedItem = GetChainedItem(endNode, list[last - 1]);
+            if (chainedItem == null)
+            {
+                GC.KeepAlive(this);
+                return 0.0;
+            }
+            endItem = (list.Count > 2) ? GetChainedItem(list[1], list[0]) : chainedItem;
+            if (endItem == null)
+            {
+                endItem = chainedItem;
+            }
+            Point origin = GetExpandOrignPoint(endNode);
+            baseLength = System.Math.Abs((endItem.Point - origin).ComponentsOfVector(chainedItem.Vector));
+            GC.KeepAlive(this);
+            return baseLength + overlapLength + reverseLength;
+        }
+
+        private double GetLength(List<ContainerNode> list, Viewport viewport)
+        {
+            double baseLength = 0.0;
+            double overlapLength = 0.0;
+            double reverseLength = 0.0;
+            bool reverseFlag = false;
+            ChainedItem? chainedItem = null;
+            ChainedItem? endItem = null;
+            double facilityReverseLength = 0.0;
+            bool routeFlag = false;
+            return GetLength(list, viewport, ref baseLength, ref overlapLength, ref reverseLength, ref reverseFlag, ref chainedItem, ref endItem, ref facilityReverseLength, ref routeFlag);
+        }
+
         private bool SetMutationLength(FacilityEntity? mutationFacilityEntity, ChainedItem mutationItem, Line mutationLine, Point checkPoint, bool checkFlag)
         {
             bool result = false;

@@ -446,7 +446,7 @@ namespace ValleLia.Entities.Facility
 			}
 			DbEntities dbEntities3 = new DbEntities();
 			GetNodesEntities(parallelMoveNodes, ref dbEntities3);
-			foreach (SelectionNodes item5 in MoveEntities(dbEntities3, selectionNodes, containerNode, offsetMove, viewport, isUndoRec: false, isComponentsMove: true))
+			foreach (SelectionNodes item5 in MoveEntities(dbEntities3, selectionNodes, containerNode, offsetMove, viewport, false, false))
 			{
 				foreach (ContainerNode item6 in item5.Boundary)
 				{

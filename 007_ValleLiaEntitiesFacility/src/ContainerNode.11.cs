@@ -37,7 +37,33 @@ namespace ValleLia.Entities.Facility
             RemakeFlag = Remake,
             RemakeJoint = Remake,
             FlagOr = RemakeSize,
-            InitAll = RemakeUnconditional
+            InitAll = RemakeUnconditional,
+            // Names the commands use (parts 013, 028) for the same work.
+            Default = Remake,
+            Move = RemakeMove,
+            MakeType = RemakeShape,
+            DrawJoint = RemakeShape,
+            DrawPort = RemakePoint,
+            ChainedItem = RemakePoint,
+            ChainItem = RemakePoint,
+            ChainUpdate = RemakePoint,
+            ChainedItem_MoveRouteLimit_Flag = RemakeMove,
+            FullIDChanged = RemakeAttribute,
+            ReplaceParts = RemakeAttribute,
+            OnlyAddEntity = NewEntity,
+            e_Parts_ChangeParts_AllReset = RemakeUnconditional,
+            e_Parts_ChangeParts_SplitReset = RemakeShape,
+            // Names the entity classes of this part use when they ask their container to remake.
+            FacilityEntityAll = RemakeUnconditional,
+            RemakeById = RemakeUnconditional,
+            NodePartsFullPathID = RemakeAttribute,
+            FabricateEnd = RemakeAttribute,
+            Container = Remake,
+            Draw = Remake,
+            BindLength = RemakeShape,
+            ExtentChanged = RemakeShape,
+            NewPartsDisplayOnly = RemakeSingle,
+            ReloadMovement = RemakeMove
         }
         
         [return: MarshalAs(UnmanagedType.U1)]

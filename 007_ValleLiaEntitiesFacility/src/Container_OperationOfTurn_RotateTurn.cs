@@ -316,6 +316,33 @@ namespace ValleLia.Entities.Facility
         /// connections and rotateAngle is at most 90.001, builds the list of nodes to turn, and
         /// hands it to the overload above.
         /// </summary>
+        /// <summary>
+        /// node から other までの間に勾配の付いた（傾いた）ルートがあるか。回転で直すとその勾配が
+        /// 消えてしまうので、そのときは回転の角度を自動では決めない。
+        /// </summary>
+        private bool IsDeleteTiltNode(ContainerNode node, ContainerNode other)
+        {
+            if (node == null || other == null)
+            {
+                return false;
+            }
+            List<ContainerNode> nodes = node.GetBetweenNodes(other);
+            if (nodes == null)
+            {
+                return false;
+            }
+            foreach (ContainerNode n in nodes)
+            {
+                if (n.IsRoute() && n.CanTilt() && !n.IsFlatVector())
+                {
+                    GC.KeepAlive(this);
+                    return true;
+                }
+            }
+            GC.KeepAlive(this);
+            return false;
+        }
+
         private void Rotate45Node(ContainerNode targetNode, ContainerNode routeNode, double rotateAngle, Point move_Vector)
         {
             List<ContainerNode> turnNode = null;

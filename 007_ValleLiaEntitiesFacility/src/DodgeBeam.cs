@@ -25,9 +25,10 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
-        /// The data slots of a dodge beam, in the order of GetDefaultData: L, S, the drop of the
+        /// The data slots of a dodge beam, in the order of GetDefaultData: L, S (the straight run
+        /// under the beam, the length of the through hole, named Height here), the drop of the
         /// under-beam part (Z1), curvature, curvature at maximum, W3 and H3 of the part under the
-        /// beam (the through hole), S1 and S2 at the ends, and A1 and A2, the slopes.
+        /// beam (the through hole's section), S1 and S2 at the ends, and A1 and A2, the slopes.
         /// </summary>
         public static class Index
         {

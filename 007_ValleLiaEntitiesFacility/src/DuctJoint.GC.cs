@@ -1135,5 +1135,373 @@ namespace ValleLia.Entities.Facility
             return ((into * turn).ComponentsOfVector(outOf) >= (into * back).ComponentsOfVector(outOf)) ? turn : back;
         }
         #endregion
+        #region 作成の既定値
+        /// <summary>
+        /// The defaults the piping command's panel shows and sets for new duct fittings, kept in
+        /// the settings under "StaticSettings.Facility.DuctJointParameter_..." as the silent elbow
+        /// keeps its curvature.
+        /// </summary>
+        private const string DuctJointParameterKey = "StaticSettings.Facility.DuctJointParameter_";
+
+        /// <summary>二段 S 管の既定の長さ</summary>
+        public static double DefaultScurve2Length
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "Scurve2Length", 300.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "Scurve2Length", value); }
+        }
+
+        /// <summary>エルボの既定の曲率（ダクト幅に対する曲げ半径の比）</summary>
+        public static double DefaultElbowCurvature
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "ElbowCurvature", 1.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "ElbowCurvature", value); }
+        }
+
+        /// <summary>こぶ付きホッパーの既定の長さ</summary>
+        public static double DefaultBumpHopperLength
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "BumpHopperLength", 300.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "BumpHopperLength", value); }
+        }
+
+        /// <summary>こぶ付きホッパーの既定のこぶの高さ</summary>
+        public static double DefaultBumpHopperTumor
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "BumpHopperTumor", 100.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "BumpHopperTumor", value); }
+        }
+
+        /// <summary>既定のオフセット長さ（配管作成が 0 に戻す）</summary>
+        public static double DefaultOffSetLEngth
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "OffsetLength", 0.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "OffsetLength", value); }
+        }
+
+        /// <summary>分岐２の既定の長さ Y</summary>
+        public static double DefaultBranch2LengthY
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "Branch2LengthY", 100.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "Branch2LengthY", value); }
+        }
+
+        /// <summary>分岐２の既定の長さ CY</summary>
+        public static double DefaultBranch2LengthCY
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "Branch2LengthCY", 100.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "Branch2LengthCY", value); }
+        }
+
+        /// <summary>分岐２の既定の長さ CX</summary>
+        public static double DefaultBranch2LengthCX
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "Branch2LengthCX", 100.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "Branch2LengthCX", value); }
+        }
+
+        /// <summary>丸ダクトのエルボの既定の曲率</summary>
+        public static double DefaultCircleDuctCurvature
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "CircleDuctCurvature", 1.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "CircleDuctCurvature", value); }
+        }
+
+        /// <summary>丸ダクトのホッパーの既定の長さ</summary>
+        public static double DefaultCircleHopperLength
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "CircleHopperLength", 300.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "CircleHopperLength", value); }
+        }
+
+        /// <summary>角丸ホッパーの既定の長さ</summary>
+        public static double DefaultCubeCylinderHopperLength
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "CubeCylinderHopperLength", 300.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "CubeCylinderHopperLength", value); }
+        }
+
+        /// <summary>角丸ホッパーを長さで決めるか（false なら限界角度で決める）</summary>
+        public static bool DefaultCubeCylinderHopperLengthMode
+        {
+            get { return ValleLia.Application.Settings.GetBoolean(DuctJointParameterKey + "CubeCylinderHopperLengthMode", true); }
+            set { ValleLia.Application.Settings.set_Boolean(DuctJointParameterKey + "CubeCylinderHopperLengthMode", value); }
+        }
+
+        /// <summary>角丸ホッパーの限界角度（度）</summary>
+        public static double DefaultCubeCylinderHopperLimitAngle
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "CubeCylinderHopperLimitAngle", 30.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "CubeCylinderHopperLimitAngle", value); }
+        }
+
+        /// <summary>段ボールダクトのエルボの既定の曲率</summary>
+        public static double DefaultCardboardRectElbowCurvature
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "CardboardRectElbowCurvature", 1.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "CardboardRectElbowCurvature", value); }
+        }
+
+        /// <summary>段ボールダクトのホッパーの既定の長さ</summary>
+        public static double DefaultCardboardRectHopperLength
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "CardboardRectHopperLength", 300.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "CardboardRectHopperLength", value); }
+        }
+
+        /// <summary>段ボールダクトの S 管の既定の長さ</summary>
+        public static double DefaultCardboardRectScurveLength
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "CardboardRectScurveLength", 300.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "CardboardRectScurveLength", value); }
+        }
+
+        /// <summary>段ボールダクトの分岐の既定の長さ</summary>
+        public static double DefaultCardboardRectBranchLength
+        {
+            get { return ValleLia.Application.Settings.GetDouble(DuctJointParameterKey + "CardboardRectBranchLength", 300.0); }
+            set { ValleLia.Application.Settings.set_Double(DuctJointParameterKey + "CardboardRectBranchLength", value); }
+        }
+        #endregion
+        #region 種類の変更
+        /// <summary>
+        /// Whether a branch may become another branch kind that stands at right angles (Branch2,
+        /// Separater3, a bump): its branch end stands at 90 degrees to the main run.
+        /// </summary>
+        public bool IsDuctJointChangeToT90Type()
+        {
+            if (items == null || items[1] == null || items[2] == null || items[3] == null)
+            {
+                return false;
+            }
+
+            return Angle.IsNear(GetTurnAngle(1, 3), 90.0);
+        }
+
+        /// <summary>
+        /// Whether an elbow may become a silent elbow: it turns at right angles.
+        /// </summary>
+        public bool IsDuctJointChangeToL90Type()
+        {
+            if (items == null || items[1] == null || items[2] == null)
+            {
+                return false;
+            }
+
+            return Angle.IsNear(ElbowAngle, 90.0);
+        }
+
+        /// <summary>
+        /// Whether the branch end can be taken off the side of the main duct as a bump (kind 0)
+        /// or as a bump hopper (kind 1): both ends rectangular and the branch section within the
+        /// main run's; a bump hopper also needs the branch narrower than the main run, for the
+        /// hopper to widen.
+        /// </summary>
+        public bool IsDuctJointChangeToBumpType(int kind)
+        {
+            ChainedItem main = items == null ? null : items[1];
+            ChainedItem branch = items == null ? null : items[3];
+            if (main == null || branch == null || main.Size == null || branch.Size == null)
+            {
+                return false;
+            }
+
+            if (!main.Size.IsRectDuctType() || !branch.Size.IsRectDuctType())
+            {
+                return false;
+            }
+
+            bool fits = branch.Size.Value1 <= main.Size.Value1 + 0.001 && branch.Size.Value2 <= main.Size.Value2 + 0.001;
+            if (kind == 1)
+            {
+                return fits && branch.Size.Value1 < main.Size.Value1 - 0.001;
+            }
+
+            return fits;
+        }
+
+        /// <summary>
+        /// Whether a cardboard hopper may become a cardboard S-curve: an S-curve keeps the size,
+        /// so both ends must be the same size.
+        /// </summary>
+        public bool IsDuctJointChangeToCardboardRectSCurve()
+        {
+            ChainedItem start = items == null ? null : items[1];
+            ChainedItem end = items == null ? null : items[2];
+            if (start == null || end == null || start.Size == null || end.Size == null)
+            {
+                return false;
+            }
+
+            return Calc.IsNearValue(start.Size.Value1, end.Size.Value1) && Calc.IsNearValue(start.Size.Value2, end.Size.Value2);
+        }
+
+        /// <summary>
+        /// Brings a fitting read from an older drawing up to date: its chained items are made
+        /// again from its data and its shape follows.
+        /// </summary>
+        public void ConvertDuctJointData()
+        {
+            Backup();
+            ReSetChainedItem();
+            UpdateData(-1);
+            GC.KeepAlive(this);
+        }
+        #endregion
+
+        #region 端部フランジの間隔
+        private System.Collections.Generic.Dictionary<uint, double> edgeFlangeDistanceScales;
+        private System.Collections.Generic.Dictionary<uint, double> edgeFlangeSingleDistanceScales;
+
+        /// <summary>
+        /// The scale of the spacing of the edge flanges in a viewport (1 where none is set).
+        /// </summary>
+        public double get_EdgeFlangeDistanceScale(uint viewportID)
+        {
+            return GetViewportScale(edgeFlangeDistanceScales, viewportID);
+        }
+
+        public void set_EdgeFlangeDistanceScale(uint viewportID, double value)
+        {
+            SetViewportScale(ref edgeFlangeDistanceScales, viewportID, value);
+        }
+
+        /// <summary>
+        /// The scale of the spacing of the edge flanges in single-line drawing in a viewport (1
+        /// where none is set).
+        /// </summary>
+        public double get_EdgeFlangeSingleDistanceScale(uint viewportID)
+        {
+            return GetViewportScale(edgeFlangeSingleDistanceScales, viewportID);
+        }
+
+        public void set_EdgeFlangeSingleDistanceScale(uint viewportID, double value)
+        {
+            SetViewportScale(ref edgeFlangeSingleDistanceScales, viewportID, value);
+        }
+
+        public override void Copy(DbEntity sourceEntity)
+        {
+            base.Copy(sourceEntity);
+            DuctJoint source = sourceEntity as DuctJoint;
+            if (source != null)
+            {
+                edgeFlangeDistanceScales = CopyScales(source.edgeFlangeDistanceScales);
+                edgeFlangeSingleDistanceScales = CopyScales(source.edgeFlangeSingleDistanceScales);
+                smokeExhaustAreaId = source.smokeExhaustAreaId;
+            }
+        }
+
+        /// <summary>
+        /// Reads the edge flange scales and the smoke exhaust area after the duct part's data; a
+        /// drawing written without them keeps the scales at 1 and no area.
+        /// </summary>
+        public override void Read(DictionaryReader reader)
+        {
+            base.Read(reader);
+            edgeFlangeDistanceScales = ReadScales(reader, "EdgeFlangeDistanceScale");
+            edgeFlangeSingleDistanceScales = ReadScales(reader, "EdgeFlangeSingleDistanceScale");
+            uint areaId = 0;
+            reader.ReadUInt32("SmokeExhaustAreaID", ref areaId);
+            smokeExhaustAreaId = areaId;
+        }
+
+        public override void Write(DictionaryWriter writer)
+        {
+            base.Write(writer);
+            WriteScales(writer, "EdgeFlangeDistanceScale", edgeFlangeDistanceScales);
+            WriteScales(writer, "EdgeFlangeSingleDistanceScale", edgeFlangeSingleDistanceScales);
+            if (smokeExhaustAreaId != 0)
+            {
+                writer.WriteUInt32("SmokeExhaustAreaID", smokeExhaustAreaId);
+            }
+        }
+
+        private static System.Collections.Generic.Dictionary<uint, double> CopyScales(System.Collections.Generic.Dictionary<uint, double> scales)
+        {
+            return scales == null ? null : new System.Collections.Generic.Dictionary<uint, double>(scales);
+        }
+
+        /// <summary>
+        /// Per-viewport scales are kept as a count and numbered viewport and scale pairs, as the
+        /// single scales are read.
+        /// </summary>
+        private static System.Collections.Generic.Dictionary<uint, double> ReadScales(DictionaryReader reader, string key)
+        {
+            int count = 0;
+            if (!reader.ReadInt32(key + "sCount", ref count) || count <= 0)
+            {
+                return null;
+            }
+
+            var scales = new System.Collections.Generic.Dictionary<uint, double>();
+            for (int i = 0; i < count; i++)
+            {
+                uint viewportID = 0;
+                double scale = 1.0;
+                reader.ReadID(key + "ID." + i, ref viewportID);
+                reader.ReadDouble(key + "." + i, ref scale);
+                scales[viewportID] = scale;
+            }
+
+            return scales;
+        }
+
+        private static void WriteScales(DictionaryWriter writer, string key, System.Collections.Generic.Dictionary<uint, double> scales)
+        {
+            if (scales == null || scales.Count == 0)
+            {
+                return;
+            }
+
+            writer.WriteInt32(key + "sCount", scales.Count);
+            int i = 0;
+            foreach (var pair in scales)
+            {
+                writer.WriteID(key + "ID." + i, pair.Key);
+                writer.WriteDouble(key + "." + i, pair.Value);
+                i++;
+            }
+        }
+
+        private static double GetViewportScale(System.Collections.Generic.Dictionary<uint, double> scales, uint viewportID)
+        {
+            double value;
+            if (scales != null && scales.TryGetValue(viewportID, out value))
+            {
+                return value;
+            }
+
+            return 1.0;
+        }
+
+        /// <summary>
+        /// Keeps only scales other than 1, as the single scales do; a negative scale is refused.
+        /// </summary>
+        private void SetViewportScale(ref System.Collections.Generic.Dictionary<uint, double> scales, uint viewportID, double value)
+        {
+            if (value < 0.0 || GetViewportScale(scales, viewportID) == value)
+            {
+                return;
+            }
+
+            Backup();
+            if (value == 1.0)
+            {
+                if (scales != null)
+                {
+                    scales.Remove(viewportID);
+                }
+
+                return;
+            }
+
+            if (scales == null)
+            {
+                scales = new System.Collections.Generic.Dictionary<uint, double>();
+            }
+
+            scales[viewportID] = value;
+        }
+        #endregion
     }
 }

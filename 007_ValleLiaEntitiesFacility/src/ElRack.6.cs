@@ -658,7 +658,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private Primitives.Primitives GetPrimitivesBusduct(IDrawingSurface drawingSurface, bool clipCheck, ref bool clipped)
         {
-            Primitives.Primitives primitives = this.GetPrimitivesRouteBox(drawingSurface, clipCheck, ref clipped);
+            Primitives.Primitives primitives = this.GetPrimitivesRouteBox(drawingSurface, clipCheck, ref clipped, this.BusductSideCoverWidth);
             Cube baseCube = this.GetBusductBaseCube();
             if (primitives.Count == 0 || baseCube == null)
             {
@@ -689,14 +689,15 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private Primitives.Primitives GetPrimitivesDuct(IDrawingSurface drawingSurface, bool clipCheck, ref bool clipped)
         {
-            return this.GetPrimitivesRouteBox(drawingSurface, clipCheck, ref clipped);
+            return this.GetPrimitivesRouteBox(drawingSurface, clipCheck, ref clipped, 0);
         }
 
         /// <summary>
         /// 始点から終点までを、ビューポートのクリップで残る区間ごとに断面（幅×高さ）の直方体にする。
         /// クリップで切れた端にはクリップマークを付け、その端の面は閉じない。
         /// </summary>
-        private Primitives.Primitives GetPrimitivesRouteBox(IDrawingSurface drawingSurface, bool clipCheck, ref bool clipped)
+        /// <param name="sideCoverWidth">バスダクトのサイドカバーの幅（切れ目マークの位置に使う。ダクトは 0）</param>
+        private Primitives.Primitives GetPrimitivesRouteBox(IDrawingSurface drawingSurface, bool clipCheck, ref bool clipped, double sideCoverWidth)
         {
             ChainedItem sStart = this.items[1];
             ChainedItem eEnd = this.items[2];
@@ -724,7 +725,7 @@ namespace ValleLia.Entities.Facility
                 Line dispLine = line;
                 bool divS = false;
                 bool divE = false;
-                if (!this.AddPrimitivesClipMarks(primitives, this.RackWidth, true, ref dispLine, lr.Line, sStart, eEnd,
+                if (!this.AddPrimitivesClipMarks(primitives, sideCoverWidth, true, ref dispLine, lr.Line, sStart, eEnd,
                         ref divS, ref divE, clipVectorChanged, ix, drawingSurface, idealNormal, null, null))
                 {
                     continue;

@@ -431,9 +431,9 @@ namespace ValleLia.Entities.Facility
                 SpotPartsTreeLanguage language = PartsID.GetPartsLanguage();
                 // The fallback is the localized "主管" value from the parts language. Any language
                 // other than Japanese or English uses the CN value list.
-                if (language == SpotPartsTreeLanguage.JP)
+                if (language == ValleLia.Tools.SpotPartsTreeLanguage.JP)
                     valueList = Application.ValueLists_JP["PartsLaunguageKeys"];
-                else if (language == SpotPartsTreeLanguage.EN)
+                else if (language == ValleLia.Tools.SpotPartsTreeLanguage.EN)
                     valueList = Application.ValueLists_EN["PartsLaunguageKeys"];
                 else
                     valueList = Application.ValueLists_CN["PartsLaunguageKeys"];

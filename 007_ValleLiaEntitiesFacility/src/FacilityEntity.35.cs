@@ -294,7 +294,7 @@ namespace ValleLia.Entities.Facility
 			if (hasQuestionDisp && (drawingSurface.Type != DrawingSurfaceType.Memory)
 				&& !IsQuestionToPointDisp())
 			{
-				partsItem = GetPartsItem(PartsID.GetQuestionPartsID(SpotPartsTreeLanguage.Default));
+				partsItem = GetPartsItem(PartsID.GetQuestionPartsID(PartsID.GetPartsLanguage()));
 				if (partsItem == null)
 				{
 					GC.KeepAlive(this);
@@ -341,7 +341,7 @@ namespace ValleLia.Entities.Facility
 			var hasCrossMarkDisp = DrawingSettings.GetBoolean("StaticSettings.Facility.CrossMarkDisplay", true);
 			if (drawingSurface.Type != DrawingSurfaceType.Memory && hasCrossMarkDisp)
 			{
-				var partsItem = GetPartsItem(PartsID.GetOverLapCrossPartsID(SpotPartsTreeLanguage.Default));
+				var partsItem = GetPartsItem(PartsID.GetOverLapCrossPartsID(PartsID.GetPartsLanguage()));
 				if (partsItem == null)
 				{
 					GC.KeepAlive(this);

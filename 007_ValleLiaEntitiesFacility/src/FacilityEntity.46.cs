@@ -254,7 +254,7 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
                 }
                 else
                 {
-                    return InterferenceFilterCategory.FireProtectionFittingsandEquipment;  
+                    return ValleLia.Drawing.InterferenceFilterCategory.Equipment;  
                 }
             }
 

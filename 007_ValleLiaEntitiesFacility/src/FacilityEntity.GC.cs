@@ -161,5 +161,52 @@ namespace ValleLia.Entities.Facility
 
             GC.KeepAlive(this);
         }
+        #region 加工番号（番号付けの種類を問わないもの）
+        /// <summary>
+        /// The fabrication name of the part (the numbering kind NoSet), as the unit chart and the
+        /// fabrication lists read it.
+        /// </summary>
+        public string SystematicName
+        {
+            get { return get_SystematicName(YFabricateData.NumberingTypeFlag.NoSet); }
+            set { set_SystematicName(YFabricateData.NumberingTypeFlag.NoSet, value); }
+        }
+
+        /// <summary>
+        /// The fabrication number of the part (NoSet).
+        /// </summary>
+        public short SystematicNumber
+        {
+            get { return get_SystematicNumber(YFabricateData.NumberingTypeFlag.NoSet); }
+            set { set_SystematicNumber(YFabricateData.NumberingTypeFlag.NoSet, value); }
+        }
+
+        /// <summary>
+        /// The joint number of the part within its spiral duct unit (NoSet).
+        /// </summary>
+        public short SystematicJointNumber
+        {
+            get { return get_SystematicJointNumber(YFabricateData.NumberingTypeFlag.NoSet); }
+            set { set_SystematicJointNumber(YFabricateData.NumberingTypeFlag.NoSet, value); }
+        }
+
+        /// <summary>
+        /// Whether the part is fabricated as a duct unit (YFablicateDuctUnit).
+        /// </summary>
+        public bool FablicateDuctUnit
+        {
+            get { return YFablicateDuctUnit; }
+            set { YFablicateDuctUnit = value; }
+        }
+
+        /// <summary>
+        /// Whether the part is fabricated as a spiral duct unit (YFablicateSpiralDuctUnit).
+        /// </summary>
+        public bool FablicateSpiralDuctUnit
+        {
+            get { return YFablicateSpiralDuctUnit; }
+            set { YFablicateSpiralDuctUnit = value; }
+        }
+        #endregion
     }
 }

@@ -1662,6 +1662,19 @@ namespace ValleLia.Entities.Facility
 			this.BasePoint = v;
 		}
 
+		/// <summary>機器番号を指定の位置（MoveBasePointArg）へ、間隔の分ずらし配置を行います。</summary>
+		public void MoveBasePoint(Viewport viewport, MoveBasePointArg arg)
+		{
+			switch (arg) {
+			case MoveBasePointArg.CenterOnTop:
+			default:
+				// 左右はそのままで、間隔ひとつ分だけ上へ
+				this.MoveBasePoint(viewport, GetMargin(), 1, Direction.Up);
+				break;
+			}
+			GC.KeepAlive(this);
+		}
+
 		/// <summary>機器番号を右方向に向けて、間隔の分ずらし配置を行います。</summary>
 		public void MoveBasePoint(Viewport viewport, int value)
 		{

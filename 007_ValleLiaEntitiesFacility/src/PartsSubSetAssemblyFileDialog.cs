@@ -45,6 +45,7 @@ namespace ValleLia.Entities.Facility
 			try
 			{
 				InitializeComponent();
+				InitializePriorityControls();
 				Application.DpiHelper.SetupDefaultFont(this);
 
 				this.partsSheets = partsSheets;
@@ -225,7 +226,7 @@ namespace ValleLia.Entities.Facility
 			// Walks down from the system tree one segment at a time. After a lookup returns null,
 			// the later segments are skipped and null is passed on.
 			string[] ss = basePath.Split('\\');  
-			SpotPartsTree tree = Application.SpotPartsTreeSystem;  
+			SpotPartsTree tree = Application.get_SpotPartsTreeSystem(this.treeLanguage);  
 			for(int i=0; i<ss.Length; i++)
 			{
 				string s = ss[i];
@@ -357,6 +358,9 @@ namespace ValleLia.Entities.Facility
 		/// <param name="args">表示しないフォルダ</param>
 		public void SetRootNodes(string basePath, int depth, params String[] args)
 		{
+			this.rootBasePath = basePath;
+			this.rootDepth = depth;
+			this.rootHiddenFolders = args;
 			// DelFolders is replaced only when folders are given. With none, any earlier list is
 			// kept.
 			if (args.Length > 0)

@@ -201,7 +201,7 @@ namespace ValleLia.Entities.Facility
                 // get a rotate tracker at the base point, fixed at 90.
                 if (!IsCircuitNumberText() && !IsBlinkPartitionText())
                 {
-                    if (HaveLine == false && (this.baseAngleMode == BaseAngleModeType.Absolute))
+                    if (HaveLine == false && (this.baseAngleMode == BaseAngleModeType.Manual))
                     {
                         //回転
                         Point ang1 = new Point();
@@ -1205,7 +1205,7 @@ namespace ValleLia.Entities.Facility
             // arg.BasePoint and stored again as an offset, and the rotation angle is added to
             // OffsetAngle. Example: base (0,0), offset (10,0), rotated 90° about the origin gives
             // offset (0,10).
-            if (baseAngleMode == BaseAngleModeType.Absolute)
+            if (baseAngleMode == BaseAngleModeType.Manual)
             {
                 ValleLia.Databases.DbEntities entities = arg.Entities;
 

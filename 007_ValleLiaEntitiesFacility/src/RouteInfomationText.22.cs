@@ -91,8 +91,10 @@ namespace ValleLia.Entities.Facility
 			Base = 5,
 			/// <summary>システム（Vector か Base、配線長の画面に出す名前）</summary>
 			System = 6,
-			/// <summary>絶対角度（手動と同じ）</summary>
-			Absolute = Manual,
+			/// <summary>自動</summary>
+			Auto = 7,
+			/// <summary>指定の方向</summary>
+			Direction = 8,
 		}
 
 		/// <summary>
@@ -106,6 +108,10 @@ namespace ValleLia.Entities.Facility
 			Side = 1,
 			/// <summary>中央</summary>
 			Center = 2,
+			/// <summary>線頭記号 VL（中小配管の既定）</summary>
+			VL = 3,
+			/// <summary>線頭記号 CL（大小ダクトの既定）</summary>
+			CL = 4,
 		}
 
 		/// <summary>
@@ -149,24 +155,24 @@ namespace ValleLia.Entities.Facility
 			Dice = 16,
 			/// <summary>円内の三角</summary>
 			NoneType = 17,
-			/// <summary>拡張装飾無し</summary>
-			Normal = None,
-			/// <summary>大円（楕円１）</summary>
-			BigCircle = Ellipse1,
-			/// <summary>大円_2（楕円２）</summary>
-			BigCircleInArea = Ellipse2,
-			/// <summary>四角（矩形１）</summary>
-			Rectangle = Rectangle1,
-			/// <summary>二重四角（矩形２）</summary>
-			RectangleInArea = Rectangle2,
-			/// <summary>ひし形（ひし形１）</summary>
-			Rhombus = Diamond1,
-			/// <summary>二重ひし形（ひし形２）</summary>
-			RhombusInArea = Diamond2,
-			/// <summary>逆正三角形（三角１）</summary>
-			Triangle = Triangle1,
-			/// <summary>二重逆正三角形（三角２）</summary>
-			TriangleInArea = Triangle2,
+			/// <summary>標準（装飾の大きさを比べる対象外）</summary>
+			Normal = 18,
+			/// <summary>大円</summary>
+			BigCircle = 19,
+			/// <summary>大円_2（内側にもう一つ）</summary>
+			BigCircleInArea = 20,
+			/// <summary>四角</summary>
+			Rectangle = 21,
+			/// <summary>二重四角</summary>
+			RectangleInArea = 22,
+			/// <summary>ひし形</summary>
+			Rhombus = 23,
+			/// <summary>二重ひし形</summary>
+			RhombusInArea = 24,
+			/// <summary>逆正三角形</summary>
+			Triangle = 25,
+			/// <summary>二重逆正三角形</summary>
+			TriangleInArea = 26,
 		}
 
 		/// <summary>
@@ -193,17 +199,33 @@ namespace ValleLia.Entities.Facility
 			/// <summary>カッコ６</summary>
 			Parenthesis6 = 8,
 			/// <summary>[ ]</summary>
-			SquareBrackets = Parenthesis1,
+			SquareBrackets = 9,
 			/// <summary>「 」</summary>
-			CornerBrackets = Parenthesis2,
+			CornerBrackets = 10,
 			/// <summary>【 】</summary>
-			LenticularBrackets = Parenthesis3,
+			LenticularBrackets = 11,
 			/// <summary>（ ）</summary>
-			Parentheses = Parenthesis4,
+			Parentheses = 12,
 			/// <summary>〈 〉</summary>
-			AngleBrackets = Parenthesis5,
+			AngleBrackets = 13,
 			/// <summary>≪ ≫</summary>
-			DoubleAngleBrackets = Parenthesis6,
+			DoubleAngleBrackets = 14,
+			/// <summary>円</summary>
+			Circle = 15,
+			/// <summary>四角</summary>
+			Square = 16,
+			/// <summary>三角</summary>
+			Triangle = 17,
+			/// <summary>ひし形</summary>
+			Diamond = 18,
+			/// <summary>六角形</summary>
+			Hexagon = 19,
+			/// <summary>二重円</summary>
+			DoubleCircle = 20,
+			/// <summary>二重四角</summary>
+			DoubleSquare = 21,
+			/// <summary>星</summary>
+			Star = 22,
 		}
 
 

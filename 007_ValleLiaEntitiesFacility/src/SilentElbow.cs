@@ -175,6 +175,33 @@ public class SilentElbow : DuctParts, IDordeNoExport
         }
     }
 
+    /// <summary>
+    /// The elbow's type code (RL, SL, ...), data slot 0.
+    /// </summary>
+    public string SilentElbowType
+    {
+        get { return (string)get_Data(0); }
+        set { set_Data(0, value); }
+    }
+
+    /// <summary>
+    /// The offset of the elbow (NA), data slot 2.
+    /// </summary>
+    public double SilentElbowOffset
+    {
+        get { return (double)get_Data(2); }
+        set { set_Data(2, value); }
+    }
+
+    /// <summary>
+    /// The inner bend radius, data slot 3.
+    /// </summary>
+    public double CurveRadiusOfInside
+    {
+        get { return (double)get_Data(3); }
+        set { set_Data(3, value); }
+    }
+
 
     /// <summary>
     /// ダクトの幅
@@ -2692,33 +2719,33 @@ public class SilentElbow : DuctParts, IDordeNoExport
             var p4 = sp2 + (get_ChainedItem(2).YVector * get_ChainedItem(2).Size.Value1 * 0.5);
 
             var items = new SpotCreateAlignmentItems();
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p1);
-            items.AddItem(SpotCreateAlignmentItem.Type.Master, sp1);
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p3);
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p2);
-            items.AddItem(SpotCreateAlignmentItem.Type.Anchor, sp2);
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p4);
+            items.AddItem(0, p1);
+            items.AddItem(1, sp1);
+            items.AddItem(0, p3);
+            items.AddItem(0, p2);
+            items.AddItem(2, sp2);
+            items.AddItem(0, p4);
             var c = new Line();
 
             // Each corner intersection is added only when the two lines truly meet, within 0.001.
             if (Line.GetCrossPoint(p1, p2, p3, p4, ref c) && c.Length() < 0.001)
             {
-                items.AddItem(SpotCreateAlignmentItem.Type.Normal, c.S);
+                items.AddItem(0, c.S);
             }
 
             if (Line.GetCrossPoint(p2, p2 + get_ChainedItem(1).Vector, p4, p4 + get_ChainedItem(2).Vector, ref c) && c.Length() < 0.001)
             {
-                items.AddItem(SpotCreateAlignmentItem.Type.Normal, c.S);
+                items.AddItem(0, c.S);
             }
 
             if (Line.GetCrossPoint(sp1, sp1 + get_ChainedItem(1).Vector, sp2, sp2 + get_ChainedItem(2).Vector, ref c) && c.Length() < 0.001)
             {
-                items.AddItem(SpotCreateAlignmentItem.Type.Normal, c.S);
+                items.AddItem(0, c.S);
             }
 
             if (Line.GetCrossPoint(p1, p1 + get_ChainedItem(1).Vector, p3, p3 + get_ChainedItem(2).Vector, ref c) && c.Length() < 0.001)
             {
-                items.AddItem(SpotCreateAlignmentItem.Type.Normal, c.S);
+                items.AddItem(0, c.S);
             }
             var result = items.ToArray();
             GC.KeepAlive(this);
@@ -2754,14 +2781,14 @@ public class SilentElbow : DuctParts, IDordeNoExport
             var p2U4 = p2 - (get_ChainedItem(2).YVector * get_ChainedItem(2).Size.Value1 * 0.5) + (get_ChainedItem(2).Normal * get_ChainedItem(2).Size.Value2 * 0.5);
 
             var items = new SpotCreateAlignmentItems();
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p1U3);
-            items.AddItem(SpotCreateAlignmentItem.Type.Master, p1);
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p1D3);
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p2D4);
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p2D3);
-            items.AddItem(SpotCreateAlignmentItem.Type.Anchor, p2);
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p2U3);
-            items.AddItem(SpotCreateAlignmentItem.Type.Normal, p2U4);
+            items.AddItem(0, p1U3);
+            items.AddItem(1, p1);
+            items.AddItem(0, p1D3);
+            items.AddItem(0, p2D4);
+            items.AddItem(0, p2D3);
+            items.AddItem(2, p2);
+            items.AddItem(0, p2U3);
+            items.AddItem(0, p2U4);
 
             var vc = get_ChainedItem(2).Vector;
             foreach (var item in items)

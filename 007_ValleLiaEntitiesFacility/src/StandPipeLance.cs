@@ -669,12 +669,12 @@ namespace ValleLia.Entities.Facility
 
 
 			text.TypeOfText = Text.DrawingType.CenterCenter;
-			text.Decoration = Text.DecorationType.NoDecoration;
+			text.Decoration = Text.DecorationType.None;
 
 			ValleLia.Drawing.Text.Setting	setting = new ValleLia.Drawing.Text.Setting();
 			setting.FamilyName = this.SingleLineSetting.PurposeMarkFont;
-			setting.Fitting = ValleLia.Drawing.Text.Alignment.CenterCenter;
-			setting.Position = ValleLia.Drawing.Text.Alignment.CenterCenter;
+			setting.Fitting = ValleLia.Drawing.Text.Alignment.Center;
+			setting.Position = ValleLia.Drawing.Text.Alignment.Center;
 			setting.Scaling = true;
 			setting.Size = this.GetPaperMarkSize(drawingSurface);
 			setting.String = this.code;

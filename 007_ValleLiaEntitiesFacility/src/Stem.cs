@@ -275,9 +275,9 @@ namespace ValleLia.Entities.Facility {
 
 					List<SpotPartsTreeLanguage> spptkbList = new List<SpotPartsTreeLanguage>();
 
-					spptkbList.Add(SpotPartsTreeLanguage.Electricity);
-					spptkbList.Add(SpotPartsTreeLanguage.WaterAndGas);
-					spptkbList.Add(SpotPartsTreeLanguage.AirConditioning);
+					spptkbList.Add(SpotPartsTreeLanguage.JP);
+					spptkbList.Add(SpotPartsTreeLanguage.CN);
+					spptkbList.Add(SpotPartsTreeLanguage.EN);
 
 					//電気は別のロジック
 
@@ -796,7 +796,7 @@ namespace ValleLia.Entities.Facility {
 				// instead. That fallback skips the group filtering and the speaker circle.
 				PartsItem b = GetPartsItem();
 				if (b == null) {
-					PartsID idqps = PartsID.GetQuestionPartsID(SpotPartsTreeLanguage.Electricity);
+					PartsID idqps = PartsID.GetQuestionPartsID(PartsID.GetPartsLanguage());
 					PartsItem pi = GetPartsItem(idqps);
 					if (pi != null) {
 						retVal = pi.GetPrimitives(iar, ValueParameter, drawingSurface);

@@ -1868,7 +1868,7 @@ namespace ValleLia.Entities.Facility
 								}
 								if (this.SingleLineSetting.UseSolidLineValve)
 								{
-									prims[scaleKey].SetPenPattern((short)ValleLia.Drawing.PenPatternCode.ExpandPattern);
+									prims[scaleKey].SetPenPattern((short)PenPatterns.SolidLine);
 								}
 							}
 

@@ -566,6 +566,26 @@ namespace ValleLia.Commands {
       ConvertPartsSubSet04000105(newEntities);
     }
 
+    /// <summary>
+    /// Brings entities pasted from a library written by an older version up to date: the
+    /// conversions of each period run in order, each one only for the versions before it (each
+    /// checks the version itself). Their messages are gathered in convertMessage.
+    /// </summary>
+    protected void ConvertForLibraryPaste(uint version, DbEntities newEntities, ref string convertMessage) {
+        ConvertDrawingBefore2011ForLibraryPaste(version, newEntities, ref convertMessage);
+        ConvertDrawingBefore2013ForLibraryPaste(version, newEntities, ref convertMessage);
+        ConvertDrawingBefore2015ForLibraryPaste(version, newEntities);
+        ConvertDrawingBefore2016ForLibraryPaste(version, newEntities, ref convertMessage);
+        ConvertDrawingBefore2017ForLibraryPaste(version, newEntities, ref convertMessage);
+        ConvertDrawingBefore2018ForLibraryPaste(version, newEntities, ref convertMessage);
+        ConvertDrawingBefore2020ForLibraryPaste(version, newEntities);
+        ConvertDrawingBefore2021ForLibraryPaste(version, newEntities);
+        ConvertDrawingBefore2022ForLibraryPaste(version, newEntities);
+        ConvertDrawingBefore2023ForLibraryPaste(version, newEntities);
+        ConvertDrawingBefore2024ForLibraryPaste(version, newEntities);
+        GC.KeepAlive(this);
+    }
+
     private void ConvertDrawing04000105ForLibraryPaste(DbEntities newEntities) {
       ConvertPartsSubSet04000105(newEntities);
     }

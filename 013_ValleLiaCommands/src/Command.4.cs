@@ -273,6 +273,22 @@ namespace ValleLia.Commands {
             return CreateSearchItem(externalID, id, PartsSearchPanel.SearchItemOfDrawingsComparison.ComparisonTypes.None);
         }
         /// <summary>
+        /// The search list row of an element that passes through a fire compartment: the element's
+        /// row (see the overload above), with the compartment's name as its second name and the
+        /// crossing point as its base point, so the list leads to where it passes. The compartment's
+        /// own key stays with the caller's check item. An element that is not found gives null.
+        /// </summary>
+        public PartsSearchPanel.SearchItem CreateSearchItem(uint externalID, uint id, EntityKey fireCompartmentID, string fireCompartmentName, ValleLia.Math.Point crossPoint) {
+            PartsSearchPanel.SearchItem item = CreateSearchItem(externalID, id, PartsSearchPanel.SearchItemOfDrawingsComparison.ComparisonTypes.None);
+            if (item != null) {
+                item.Name2 = fireCompartmentName;
+                item.BasePoint = crossPoint;
+            }
+            GC.KeepAlive(this);
+            return item;
+        }
+
+        /// <summary>
         /// The search list row of an element of the drawing (externalID 0) or of a reference: its
         /// appellation, kind, layer, purpose, parts code and base floor, its base point and box.
         /// In a drawings comparison the rubber text is red for an element found only before, blue

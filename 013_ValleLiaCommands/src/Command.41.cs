@@ -576,6 +576,28 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
+        /// 前回の機器番号パネルの設定（マークの形と大きさ）を機器番号に設定する
+        /// <para>
+        /// The values are those the machine number panel keeps under panelPath, with the panel's
+        /// defaults (a circle; diameters and heights 10, widths 20).
+        /// </para>
+        /// </summary>
+        protected void SetPreviousMachineNumberLinkedParam(string panelPath, MachineNumberLinked machineNumberLinked)
+        {
+            SettingsProvider settings = database.Settings;
+            machineNumberLinked.MarkType = (MachineNumberLinked.MarkTypes)settings.GetInt32(panelPath + "MarkType", 0);
+            machineNumberLinked.CircleDiameter = settings.GetDouble(panelPath + "CircleDiameter", 10);
+            machineNumberLinked.EllipseWidth = settings.GetDouble(panelPath + "EllipseWidth", 20);
+            machineNumberLinked.EllipseHeight = settings.GetDouble(panelPath + "EllipseHeight", 10);
+            machineNumberLinked.CapsuleWidth = settings.GetDouble(panelPath + "CapsuleWidth", 20);
+            machineNumberLinked.CapsuleHeight = settings.GetDouble(panelPath + "CapsuleHeight", 10);
+            machineNumberLinked.CubeWidth = settings.GetDouble(panelPath + "CubeWidth", 20);
+            machineNumberLinked.CubeHeight = settings.GetDouble(panelPath + "CubeHeight", 10);
+            machineNumberLinked.HexagonalDiameter = settings.GetDouble(panelPath + "HexagonalDiameter", 10);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// 前回設定レイヤID取得
         /// </summary>
         /// <param name="baseEntity"></param>

@@ -10,6 +10,10 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+// H, I and flat steel stand as primitives only in this version; no entity is of these types.
+using SteelOfHType = ValleLia.Primitives.SteelOfHType;
+using SteelOfIType = ValleLia.Primitives.SteelOfIType;
+using SteelOfFlatType = ValleLia.Primitives.SteelOfFlatType;
 
 namespace ValleLia.Commands
 {

@@ -38,6 +38,8 @@ namespace ValleLia.Commands
 			Viewport,
 			/// <summary>Copied from a layout (paper space).</summary>
 			OnLayout = Layout,
+			/// <summary>Copied for printing.</summary>
+			Print = Viewport + 1,
 		}
 		//--フィールド
 		private DbEntities entities;

@@ -134,5 +134,7 @@ namespace ValleLia.Commands {
 		/// 入出力（汎用のレイヤー）
 		/// </summary>
 		Output = General,
+		// The kinds other versions of the parts commands name, each of its own.
+		Default = FireCompartment + 1, Equipment, Kind_Doorstop, Layer, LayerInitial, LayerName, Local, One, Piping, Single, Standard, Symbol,
 	}
 }

@@ -2819,8 +2819,8 @@ namespace ValleLia.Commands
 			// The replacement IDs are taken from the first pipe and first duct subset in the
 			// merged order. This happens before deletion so that purposes and layers pointing at
 			// deleted subsets can be redirected.
-			uint firstPipeID = Container.GetOrderFirstSubset(keepSubsets, order, true);
-			uint firstDuctID = Container.GetOrderFirstSubset(keepSubsets, order, false);
+			uint firstPipeID = ValleLia.Entities.Facility.Container.GetOrderFirstSubset(keepSubsets, order, true);
+			uint firstDuctID = ValleLia.Entities.Facility.Container.GetOrderFirstSubset(keepSubsets, order, false);
 			var filterID = GetReplacedInformation(deleteSubsets, firstPipeID, firstDuctID);
 			foreach (DbEntity subset in deleteSubsets.Values)
 			{

@@ -427,7 +427,7 @@ namespace ValleLia.Commands
                             // Field [1] is read as the ID of a PartsSubSet whose type-change
                             // joints widen the choices.
                             UInt32 id = StringConvert.ToUInt32(arr[1]);
-                            Entity entity = database.FindEntity(id) as Entity;
+                            DbEntity entity = database.FindEntity(id);
                             if (entity is PartsSubSet)
                             {
                                 PartsSubSet subset = entity as PartsSubSet;
@@ -872,7 +872,7 @@ namespace ValleLia.Commands
                 valueList = new ValueList();
                 foreach (ElectricCircuitType type in Enum.GetValues(typeof(ElectricCircuitType)))
                 {
-                    string name = ect_sett[type];
+                    string name = ect_sett.get_Name(type);
                     valueList.Add(name, type.ToString());
                 }
             }
@@ -908,8 +908,8 @@ namespace ValleLia.Commands
                     // The first two characters of value name the parts tree language; that
                     // language's lists are used when they exist, otherwise the application lists.
                     ValueLists valueLists =
-                        Application.ValueLists[
-                        StringConvert.ToEnum<SpotPartsTreeLanguage>(value.Substring(0, 2))];
+                        Application.get_ValueLists(
+                        StringConvert.ToEnum<SpotPartsTreeLanguage>(value.Substring(0, 2)));
                     if (valueLists != null)
                     {
                         valueList = valueLists[valueListID];

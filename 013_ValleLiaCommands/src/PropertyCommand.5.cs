@@ -935,6 +935,25 @@ namespace ValleLia.Commands
 			return ret;
 		}
 
+		/// <summary>
+		/// Creates the value editor a property names by assembly and type (the assembly is looked
+		/// up by name beside the program, as commands are). An editor that takes a database gets
+		/// this one. Returns null when the type cannot be made.
+		/// </summary>
+		private static ValleLia.Forms.ValueEditor CreateValueEditor (Database database, string assemblyName, string typeName)
+		{
+			ValleLia.Forms.ValueEditor editor;
+			try {
+				editor = AppDomain.CurrentDomain.CreateInstanceAndUnwrap (assemblyName, typeName) as ValleLia.Forms.ValueEditor;
+			} catch (Exception) {
+				return null;
+			}
+			if (editor is ISetDatabase setDatabase) {
+				setDatabase.SetDatabase (database);
+			}
+			return editor;
+		}
+
 		public string GetPropertyText (Database database, PropertyInfo info, string formatName, string value)
 		{
 			// Builds a throwaway cell only to reuse its display formatting; no per-entity info is

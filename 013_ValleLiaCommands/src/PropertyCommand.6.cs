@@ -526,6 +526,34 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
         return valueList;
     }
 
+    /// <summary>
+    /// The nominal diameters of the round sleeves in the outer-diameter settings, each once and
+    /// in increasing order.
+    /// </summary>
+    private static ValueList CreateValueList_SleeveOuterDiameterSettingsNominalDiameter(Database database)
+    {
+        SleeveOuterDiameterSettings settings = Application.SleeveOuterDiameterSettings;
+        List<double> diameters = new List<double>();
+        foreach (SleeveOuterDiameterCylinderSettingList list in new SleeveOuterDiameterCylinderSettingList[] { settings.GetCylinderKamiList(), settings.GetCylinderZituList(), settings.GetCylinderZituTubaList(), settings.GetCylinderTetuList(), settings.GetCylinderVUList() })
+        {
+            foreach (SleeveOuterDiameterCylinderSetting setting in list.List)
+            {
+                if (!diameters.Contains(setting.SleeveNominalDiameter))
+                {
+                    diameters.Add(setting.SleeveNominalDiameter);
+                }
+            }
+        }
+        diameters.Sort();
+        ValueList valueList = new ValueList();
+        foreach (double diameter in diameters)
+        {
+            string text = StringConvert.ToString(diameter);
+            valueList.Add(text, text);
+        }
+        return valueList;
+    }
+
     private static ValueList CreateValueList_SleeveNumberPrefixSuffix(string key)
     {
         List<string> list = Application.Parameters.GetList(key);

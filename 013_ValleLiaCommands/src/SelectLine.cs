@@ -24,7 +24,9 @@ namespace ValleLia.Commands
         {
             Auto,
             Paper,
-            Model
+            Model,
+            // An option other commands set along with the mode.
+            HideMouseCursor = 1 << 3
         }
 
         // properties

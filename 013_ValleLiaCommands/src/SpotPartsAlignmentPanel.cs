@@ -75,14 +75,25 @@ namespace ValleLia.Commands
             InRangePolygonSelectEntity, //!< 連続:多角形(要素選択)
             EmergencyIllumination, //!< 避難誘導灯 20191001 ph3
             EmergencyIlluminationsOnEnter, //!< 避難誘導灯（Enter指示） 20191001 ph3
-            EmergencyIlluminations //!< 避難誘導灯（連続手入力） 20191001 ph3
+            EmergencyIlluminations, //!< 避難誘導灯（連続手入力） 20191001 ph3
+            // The placement kinds other versions of the parts commands name; the panel treats
+            // them as none of its own kinds.
+            Area, ArrowEmergencyLighting, AttachedChart, BlankRange, EmergencyLight, EmergencyLightBattry,
+            EmergencyLightFeedBattry, EmergencyLightGuide, EmergencyLighting, EmergencyLightingLarge,
+            EmergencyLightingSmall, Free, Library, Line, LineEmergencyLighting, LineOver, LineOver2,
+            LineSelectEntity, LineSelectPoint, Manual, MultiLines, MultiPoints, MusenFaone, None,
+            NoopEmergencyLighting, OpenArea, Polyline, RangeRectangle, RangeSelectEntity, RangeSelectPoint,
+            Rectangle, RectangleOver, RectangleRange, RectEmergencyLighting, SimpleFaone, SimulationSpeaker,
+            Single, SingleEmergencyLighting, SprinklerArea, SprinklerDesign, SprinklerHeight, TypicalPoint,
+            Wall, WaterSeal
         }
 
         //!< 配置の開始方法
         public enum StartTypes
         {
             Pitch, //!< ピッチ
-            Count //!< 数量
+            Count, //!< 数量
+            Manual //!< 手入力
         }
 
         public SpotPartsAlignmentPanel()

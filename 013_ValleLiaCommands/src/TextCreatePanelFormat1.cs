@@ -731,6 +731,44 @@ namespace ValleLia.Commands {
         }
 
         /// <summary>
+        /// Stores what Load reads, under the same keys: the format in the drawing's settings, the
+        /// placement, angle, direction and base alignment in the application settings, and the
+        /// billboard, background and standard scale in the drawing's settings.
+        /// </summary>
+        public void Save( String subKey ) {
+            TextFormatTypes keyType = this.textFormatType == TextFormatTypes.StandPipeAutoMark ? TextFormatTypes.StandPipeMark : this.textFormatType;
+            String baseKey = "Cmd.TextCreatePanelFormat." + keyType.ToString() + ".";
+            if( !string.IsNullOrEmpty( subKey ) ) {
+                baseKey += subKey + ".";
+            }
+
+            this.format.Save( baseKey, DatabaseSettings );
+
+            Application.Settings.set_String( baseKey + "Placement", this.Placement.ToString() );
+            Application.Settings.set_Double( baseKey + "Angle", this.comboBoxAngle.ValueDouble );
+            Application.Settings.set_Boolean( baseKey + "Vertical", this.toolStripButtonV.Checked );
+            Application.Settings.set_String( baseKey + "BaseAlignment", this.BaseAlignment.ToString() );
+            Application.Settings.set_Boolean( baseKey + "BaseAlignmentManualed", this.BaseAlignmentManualed );
+            if( this.textFormatType == TextFormatTypes.Text ) {
+                // The arrow-on state is kept under its own keys; the plain keys hold the arrow-off state.
+                Application.Settings.set_String( baseKey + "BaseAlignment.Arrow", arrowOn.Alignment.ToString() );
+                Application.Settings.set_Boolean( baseKey + "BaseAlignmentManualed.Arrow", arrowOn.IsManual );
+            }
+            if( textFormatType == TextFormatTypes.CircuitNumber ) {
+                Application.Settings.set_Double( baseKey + "SubStringSize", SubStringSize );
+                Application.Settings.set_Double( baseKey + "SubStringOffsetX", SubStringOffsetX );
+                Application.Settings.set_Double( baseKey + "SubStringOffsetY", SubStringOffsetY );
+            }
+
+            if( textStyle != null ) {
+                DatabaseSettings.set_Boolean( baseKey + "Billboard", checkBoxBillBoard.Checked );
+                DatabaseSettings.set_Boolean( baseKey + "Background", textStyle.Background );
+                // In architecture mode the scale is shown as 0; the model scale it stands for is kept.
+                DatabaseSettings.set_Double( baseKey + "StandardScale", command.DrawingMode == DrawingMode.Architecture ? modelStandardScale : textStyle.StandardScale );
+            }
+        }
+
+        /// <summary>
         /// Keys take the form "Cmd.TextCreatePanelFormat.&lt;type&gt;." with "&lt;subKey&gt;."
         /// appended when subKey is set. For example, type Text with subKey "A" gives
         /// "Cmd.TextCreatePanelFormat.Text.A.".
