@@ -1146,7 +1146,7 @@ namespace ValleLia.Commands.Parts
 						{
 							// 天井裏
 							z = this.Database.PlanHeightSettings
-								.get_OffSetHeights(ValleLia.Tools.PlanHeightSettings.HeightKeys.AboveCeilingHeightOffSet.ToString()) + room.SpaceHeight;
+								[ValleLia.Tools.PlanHeightSettings.HeightKeys.AboveCeilingHeightOffSet.ToString()] + room.SpaceHeight;
 						}
 						else if (data.InstallationHeight == InstallationHeight.Ceiling)
 						{
@@ -1157,7 +1157,7 @@ namespace ValleLia.Commands.Parts
 						{
 							// 壁面
 							z = this.Database.PlanHeightSettings
-								.get_OffSetHeights(ValleLia.Tools.PlanHeightSettings.HeightKeys.UpFacilityHeightOffSet.ToString());
+								[ValleLia.Tools.PlanHeightSettings.HeightKeys.UpFacilityHeightOffSet.ToString()];
 						}
 
 						// 台数分だけ配置

@@ -440,11 +440,11 @@ namespace ValleLia.Commands.Parts
 
         #endregion
 
-        private void GetSelectedItems(List<Tools.DesignSymbolItem> items, TreeNodeCollection nodes)
+        private void GetSelectedItems(List<ValleLia.Tools.DesignSymbolItem> items, TreeNodeCollection nodes)
         {
             foreach (TreeNode node in nodes)
             {
-                Tools.DesignSymbolItem item = node.Tag as Tools.DesignSymbolItem;
+                ValleLia.Tools.DesignSymbolItem item = node.Tag as ValleLia.Tools.DesignSymbolItem;
                 // Only nodes tagged with a DesignSymbolItem are collected, so folder nodes never
                 // enter the list. The recursion below runs whether or not this node is checked.
                 if (treeViewDir.IsCheckBoxChecked(node))
@@ -467,7 +467,7 @@ namespace ValleLia.Commands.Parts
         /// fills userItems. In sharing mode there is only one root, and its symbols go to
         /// userItems. The root nodes themselves are never inspected.
         /// </summary>
-        public void GetSelectedItems(List<Tools.DesignSymbolItem> systemItems, List<Tools.DesignSymbolItem> userItems)
+        public void GetSelectedItems(List<ValleLia.Tools.DesignSymbolItem> systemItems, List<ValleLia.Tools.DesignSymbolItem> userItems)
         {
             int nodeIndex = 0;
             if (!isSharingSymbol)
@@ -509,13 +509,13 @@ namespace ValleLia.Commands.Parts
                 treeViewDir.Nodes.Add(systemNode);
 
                 int index = 0;
-                foreach (Tools.SpotPartsTree tree in userTree)
+                foreach (ValleLia.Tools.SpotPartsTree tree in userTree)
                 {
                     AddImage(userSymbolTable, imageList, tree, ref index);
                 }
 
                 index = 0;
-                foreach (Tools.SpotPartsTree tree in userTree)
+                foreach (ValleLia.Tools.SpotPartsTree tree in userTree)
                 {
                     AddTree(userSymbolTable, tree, systemNode, 0, ref index, true);
                 }
@@ -544,11 +544,11 @@ namespace ValleLia.Commands.Parts
                 // Numbering runs across both tables. Example: 3 system symbols take Image1 to
                 // Image3, and the first user symbol takes Image4.
                 int index = 0;
-                foreach (Tools.SpotPartsTree tree in systemTree)
+                foreach (ValleLia.Tools.SpotPartsTree tree in systemTree)
                 {
                     AddImage(systemSymbolTable, imageList, tree, ref index);
                 }
-                foreach (Tools.SpotPartsTree tree in userTree)
+                foreach (ValleLia.Tools.SpotPartsTree tree in userTree)
                 {
                     AddImage(userSymbolTable, imageList, tree, ref index);
                 }
@@ -557,13 +557,13 @@ namespace ValleLia.Commands.Parts
                 // not reset between the system and user passes, because AddImage numbered both
                 // trees as one run.
                 index = 0;
-                foreach (Tools.SpotPartsTree tree in systemTree)
+                foreach (ValleLia.Tools.SpotPartsTree tree in systemTree)
                 {
                     // System symbols start checked unless isUserSymbol is set. User symbols start
                     // checked only when it is set.
                     AddTree(systemSymbolTable, tree, systemNode, 0, ref index, !isUserSymbol);
                 }
-                foreach (Tools.SpotPartsTree tree in userTree)
+                foreach (ValleLia.Tools.SpotPartsTree tree in userTree)
                 {
                     AddTree(userSymbolTable, tree, userNode, 0, ref index, isUserSymbol);
                 }
@@ -572,7 +572,7 @@ namespace ValleLia.Commands.Parts
             }
 
         }
-        private void AddTree(Tools.DesignSymbolTable symbolTable, Tools.SpotPartsTree tree, TreeNode node, int level, ref int imageIndex, bool check)
+        private void AddTree(ValleLia.Tools.DesignSymbolTable symbolTable, ValleLia.Tools.SpotPartsTree tree, TreeNode node, int level, ref int imageIndex, bool check)
         {
             // Folders without tree items are skipped together with all their subfolders. AddImage
             // uses the same test so that image numbers stay aligned.
@@ -593,19 +593,19 @@ namespace ValleLia.Commands.Parts
                 tn.Expand();
             }
 
-            foreach (Tools.SpotPartsTree tr in tree)
+            foreach (ValleLia.Tools.SpotPartsTree tr in tree)
             {
                 AddTree(symbolTable, tr, tn, level + 1, ref imageIndex, check);
             }
 
             for (int i = 0; i < tree.TreeItemCount; ++i)
             {
-                Tools.SpotPartsTreeItem item = tree.get_TreeItem(i);
+                ValleLia.Tools.SpotPartsTreeItem item = tree.get_TreeItem(i);
 
                 bool nodeAdded = true;
                 if (symbolTable.ContainsKey(item.FolderFullID))
                 {
-                    foreach (Tools.DesignSymbolItem symbol in symbolTable[item.FolderFullID])
+                    foreach (ValleLia.Tools.DesignSymbolItem symbol in symbolTable[item.FolderFullID])
                     {
                         // The key "Image{n}" has to name the bitmap AddImage stored under the same
                         // number. This works only while both methods skip the same folders, visit
@@ -645,22 +645,22 @@ namespace ValleLia.Commands.Parts
             }
         }
 
-        private void AddImage(Tools.DesignSymbolTable symbolTable, ImageList imageList, Tools.SpotPartsTree tree, ref int imageIndex)
+        private void AddImage(ValleLia.Tools.DesignSymbolTable symbolTable, ImageList imageList, ValleLia.Tools.SpotPartsTree tree, ref int imageIndex)
         {
             if (!tree.ExistTreeItem())
                 return;
-            foreach (Tools.SpotPartsTree tr in tree)
+            foreach (ValleLia.Tools.SpotPartsTree tr in tree)
             {
                 AddImage(symbolTable, imageList, tr, ref imageIndex);
             }
 
             for (int i = 0; i < tree.TreeItemCount; ++i)
             {
-                Tools.SpotPartsTreeItem item = tree.get_TreeItem(i);
+                ValleLia.Tools.SpotPartsTreeItem item = tree.get_TreeItem(i);
 
                 if (symbolTable.ContainsKey(item.FolderFullID))
                 {
-                    foreach (Tools.DesignSymbolItem symbol in symbolTable[item.FolderFullID])
+                    foreach (ValleLia.Tools.DesignSymbolItem symbol in symbolTable[item.FolderFullID])
                     {
                         ++imageIndex;
                         int nowIndex = imageIndex;

@@ -165,11 +165,11 @@ namespace ValleLia.Commands.Parts
                             {
                                 if (row.Cells[i + 1].Value == null)
                                 {
-                                    ret.set_Factors(j, i, Double.NaN);
+                                    ret[j, i] = Double.NaN;
                                 }
                                 else
                                 {
-                                    ret.set_Factors(j, i, Math.StringConvert.ToDouble(row.Cells[i + 1].Value.ToString()));
+                                    ret[j, i] = Math.StringConvert.ToDouble(row.Cells[i + 1].Value.ToString());
                                 }
 
                                 i++;
@@ -203,7 +203,7 @@ namespace ValleLia.Commands.Parts
                     int col;
                     while (i < 17)
                     {
-                        if (Double.IsNaN(value.get_Factors(j, i)))
+                        if (Double.IsNaN(value[j, i]))
                         {
                             col = i + 1;
                             row.Cells[col].Value = null;
@@ -213,7 +213,7 @@ namespace ValleLia.Commands.Parts
                             col = i + 1;
                             // Two-decimal text means a round trip through the getter rounds: 0.456
                             // is shown as 0.46 and read back as 0.46.
-                            row.Cells[col].Value = String.Format("{0:0.00}", value.get_Factors(j, i));
+                            row.Cells[col].Value = String.Format("{0:0.00}", value[j, i]);
                         }
                         // Equivalent to i++, because col is always i + 1.
                         i = col;

@@ -1259,7 +1259,7 @@ namespace ValleLia.Commands.Parts {
 						// "天井内" sits on the ceiling plane and is then raised by the plan height
 						// offset setting.
 						isTop = true;
-						heightOffset = Database.PlanHeightSettings.get_OffSetHeights(PlanHeightSettings.HeightKeys.FoorToLowest.ToString());
+						heightOffset = Database.PlanHeightSettings[PlanHeightSettings.HeightKeys.FoorToLowest.ToString()];
 					} else {
 						isTop = false;
 					}

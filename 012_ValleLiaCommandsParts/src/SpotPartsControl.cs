@@ -8,7 +8,6 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
-using ValleLia.Application.Dialog;
 using System.Windows.Forms.DataVisualization.Charting;
 using ValleLia.Forms;
 using ValleLia.Entities.Architecture;
@@ -866,7 +865,7 @@ namespace ValleLia.Commands.Parts {
 		public static void SetComboBoxItem(ValueBox valueBox, string key, double defaultValue) {
 
 			// パラメータから初期設定値を取得
-			var item = ValleLia.Application.SpotPartsComboBoxValue.get_Item(key);
+			var item = ValleLia.Application.SpotPartsComboBoxValue[key];
 
 			// Combo値を作成
 			for (double d = item.Min; d <= item.Max; d += item.Pitch) {
@@ -884,7 +883,7 @@ namespace ValleLia.Commands.Parts {
 		public static void SetComboBoxItem(ValueBox valueBox, string key) {
 
 			// パラメータから初期設定値を取得
-			var item = ValleLia.Application.SpotPartsComboBoxValue.get_Item(key);
+			var item = ValleLia.Application.SpotPartsComboBoxValue[key];
 
 			// Combo値を作成
 			for (double d = item.Min; d <= item.Max; d += item.Pitch) {
@@ -902,7 +901,7 @@ namespace ValleLia.Commands.Parts {
 		public static void SetComboBoxItem(ComboBoxWithUnit comboBox, string key, double defaultValue) {
 
 			// パラメータから初期設定値を取得
-			var item = ValleLia.Application.SpotPartsComboBoxValue.get_Item(key);
+			var item = ValleLia.Application.SpotPartsComboBoxValue[key];
 
 			// Combo値を作成
 			for (double d = item.Min; d <= item.Max; d += item.Pitch) {
@@ -920,7 +919,7 @@ namespace ValleLia.Commands.Parts {
 		public static void SetComboBoxItem(ComboBoxWithUnit comboBox, string key) {
 
 			// パラメータから初期設定値を取得
-			var item = ValleLia.Application.SpotPartsComboBoxValue.get_Item(key);
+			var item = ValleLia.Application.SpotPartsComboBoxValue[key];
 
 			// Combo値を作成
 			for (double d = item.Min; d <= item.Max; d += item.Pitch) {
@@ -938,7 +937,7 @@ namespace ValleLia.Commands.Parts {
 		public static void SetComboBoxItem(ComboBoxWithHeadline comboBox, string key, double defaultValue) {
 
 			// パラメータから初期設定値を取得
-			var item = ValleLia.Application.SpotPartsComboBoxValue.get_Item(key);
+			var item = ValleLia.Application.SpotPartsComboBoxValue[key];
 
 			// Combo値を作成
 			for (double d = item.Min; d <= item.Max; d += item.Pitch) {
@@ -956,7 +955,7 @@ namespace ValleLia.Commands.Parts {
 		public static void SetComboBoxItem(ComboBoxWithHeadline comboBox, string key) {
 
 			// パラメータから初期設定値を取得
-			var item = ValleLia.Application.SpotPartsComboBoxValue.get_Item(key);
+			var item = ValleLia.Application.SpotPartsComboBoxValue[key];
 
 			// Combo値を作成
 			for (double d = item.Min; d <= item.Max; d += item.Pitch) {

@@ -2029,7 +2029,7 @@ namespace ValleLia.Commands.Parts
                     {
                         parentContainerNode = containerNode.get_BranchRouteNode(i);
                         // The branch port.
-                        part = containerNode.PortNo.get_Branch(i);
+                        part = containerNode.PortNo[i];
                         if (parentContainerNode != null)
                         {
                             if (parentContainerNode.ID != 0)

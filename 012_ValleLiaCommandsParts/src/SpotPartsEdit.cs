@@ -1407,27 +1407,27 @@ namespace ValleLia.Commands.Parts
                 for (var a = 1; a <= loopUpper2; a++)
                 {
                     Size powSize = null;
-                    if (ownPartsItem.get_ChainedItem(a) != null)
+                    if (ownPartsItem[a] != null)
                     {
                         powSize = new Size();
-                        powSize.Category = ownPartsItem.get_ChainedItem(a).SizeCategory;
-                        powSize.Set(ownPartsItem.get_ChainedItem(a).SizeList.ToArray());
+                        powSize.Category = ownPartsItem[a].SizeCategory;
+                        powSize.Set(ownPartsItem[a].SizeList.ToArray());
                         var loopUpper22 = partsItem.ChainedItems.Count;
                         for (var d = 1; d <= loopUpper22; d++)
                         {
-                            if (partsItem.get_ChainedItem(d) != null)
+                            if (partsItem[d] != null)
                             {
-                                var powVector = partsItem.get_ChainedItem(d).Vector;
+                                var powVector = partsItem[d].Vector;
                                 // Two connections are paired when their directions are near each
                                 // other. If either direction is empty, they are paired by position
                                 // instead (a == d). A pair counts only when the candidate's size
                                 // is equal to or larger than the current size.
-                                if ((ownPartsItem.get_ChainedItem(a).Vector.IsNear(powVector)) ||
-                                    (((ownPartsItem.get_ChainedItem(a).Vector.IsEmpty()) || (partsItem.get_ChainedItem(d).Vector.IsEmpty())) && (a - 1 == d - 1)))
+                                if ((ownPartsItem[a].Vector.IsNear(powVector)) ||
+                                    (((ownPartsItem[a].Vector.IsEmpty()) || (partsItem[d].Vector.IsEmpty())) && (a - 1 == d - 1)))
                                 {
                                     Size chilSize = new Size();
-                                    chilSize.Category = partsItem.get_ChainedItem(d).SizeCategory;
-                                    chilSize.Set(partsItem.get_ChainedItem(d).SizeList.ToArray());
+                                    chilSize.Category = partsItem[d].SizeCategory;
+                                    chilSize.Set(partsItem[d].SizeList.ToArray());
                                     if (Size.IsEqualsAndExceed(chilSize, powSize, sizeTable))
                                     {
                                         okCount++;
@@ -1608,12 +1608,12 @@ namespace ValleLia.Commands.Parts
                     {
                         return false;
                     }
-                    if ((fEntity1.get_ChainedItem(1) != null) && (fEntity1.get_ChainedItem(2) != null))
+                    if ((fEntity1[1] != null) && (fEntity1[2] != null))
                     {
-                        if ((fEntity2.get_ChainedItem(1) != null) && (fEntity2.get_ChainedItem(2) != null))
+                        if ((fEntity2[1] != null) && (fEntity2[2] != null))
                         {
-                            if (fEntity1.get_ChainedItem(1).Size.IsRectDuctCategory() || fEntity1.get_ChainedItem(2).Size.IsRectDuctCategory() ||
-                                fEntity2.get_ChainedItem(1).Size.IsRectDuctCategory() || fEntity2.get_ChainedItem(2).Size.IsRectDuctCategory())
+                            if (fEntity1[1].Size.IsRectDuctCategory() || fEntity1[2].Size.IsRectDuctCategory() ||
+                                fEntity2[1].Size.IsRectDuctCategory() || fEntity2[2].Size.IsRectDuctCategory())
                             {
                                 ;
 

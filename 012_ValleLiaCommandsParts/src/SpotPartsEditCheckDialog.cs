@@ -779,7 +779,7 @@ namespace ValleLia.Commands.Parts
                     enabled = true;
                 }
 
-                this.propertyCheckBoxes.set_Visible("Parametric", enabled);
+                this.propertyCheckBoxes["Parametric"] = enabled;
             }
 
             //
@@ -821,7 +821,7 @@ namespace ValleLia.Commands.Parts
                     enabled = true;
                 }
 
-                this.propertyCheckBoxes.set_Visible("Illumination", enabled);
+                this.propertyCheckBoxes["Illumination"] = enabled;
             }
 
             //
@@ -1107,7 +1107,7 @@ namespace ValleLia.Commands.Parts
                     }
                 }
 
-                this.propertyCheckBoxes.set_Visible("Parametric", enabled);
+                this.propertyCheckBoxes["Parametric"] = enabled;
             }
 
             //
@@ -1125,13 +1125,13 @@ namespace ValleLia.Commands.Parts
                     }
                 }
 
-                this.propertyCheckBoxes.set_Visible("Illumination", enabled);
+                this.propertyCheckBoxes["Illumination"] = enabled;
             }
 
             //
             // パナソニックパーツ
             //
-            this.propertyCheckBoxes.set_Visible("ChainedSize", !this.IsRefPartsRevisionEnabled);
+            this.propertyCheckBoxes["ChainedSize"] = !this.IsRefPartsRevisionEnabled;
 
             //
             // 配線方式が2線式か

@@ -179,7 +179,7 @@ namespace ValleLia.Commands.Parts
                         // picked in changes; a selection without a viewport is skipped.
                         if (viewport != null)
                         {
-                            valve.set_ShowSprayWaterCircle(viewport.ID, isShow);
+                            valve[viewport.ID] = isShow;
                         }
                     }
                 }
