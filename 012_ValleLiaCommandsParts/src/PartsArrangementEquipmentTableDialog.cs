@@ -65,7 +65,7 @@ namespace ValleLia.Commands.Parts
             this.flatButton1 = new Forms.Controls.FlatButton();
             this.flatButton2 = new Forms.Controls.FlatButton();
             this.flatButton3 = new Forms.Controls.FlatButton();
-            this.spreadsheetGearView = new ValleLia.Commands.Parts.DataLinkSpreadsheetGearView();
+            this.spreadsheetGearView = new DataLinkSpreadsheetGearView();
             this.SuspendLayout();
             // 
             // label1

@@ -321,6 +321,18 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
         return defaultInfo;
     }
 
+    /// <summary>The folder's panel lets the size be changed (IsChangeSize's first condition).</summary>
+    private bool ShowChangeSize
+    {
+        get { return GetPartsSpotInfo().PanelTypeSize > 0; }
+    }
+
+    /// <summary>The folder's panel lets single or double be chosen.</summary>
+    private bool ShowChangeSingle
+    {
+        get { return GetPartsSpotInfo().PanelTypeSingle > 0; }
+    }
+
     public override bool IsChangeSize()
     {
         PartsSpotInfo partsSpotInfo = GetPartsSpotInfo();
