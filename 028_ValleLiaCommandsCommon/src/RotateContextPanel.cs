@@ -96,7 +96,7 @@ namespace ValleLia.Commands.Common
 					countComboBox.Items.Add( i.ToString() );
 					}
 				// These keys match the ItemImageKeyArray set in InitializeComponent.
-				flatComboBox.ImageList = ApplicationBase.MainForm.ImageHandler.SmallImages.CreateImageList( 16, 16, new String[]{ "OnDivide", "OnExtend", } );
+				flatComboBox.ImageList = ValleLia.Application.SmallImages.CreateImageList( 16, 16, new String[]{ "OnDivide", "OnExtend", } );
 				}
 			catch
 				{
