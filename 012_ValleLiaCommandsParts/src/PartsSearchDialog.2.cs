@@ -471,11 +471,11 @@ namespace ValleLia.Commands.Parts
         {
             switch (language)
             {
-                case Application.SpotPartsTreeLanguage.JP:
+                case ValleLia.Tools.SpotPartsTreeLanguage.JP:
                     return this.PartsSearchDatabaseSystemJP;
-                case Application.SpotPartsTreeLanguage.CN:
+                case ValleLia.Tools.SpotPartsTreeLanguage.CN:
                     return this.PartsSearchDatabaseSystemCN;
-                case Application.SpotPartsTreeLanguage.EN:
+                case ValleLia.Tools.SpotPartsTreeLanguage.EN:
                     return this.PartsSearchDatabaseSystemEN;
             }
 
@@ -498,7 +498,7 @@ namespace ValleLia.Commands.Parts
 
                     list.Add(Directories.Parts.ProgramSearchSheets);
 
-                    foreach (string path in Application.SpotPartsTreeLanguagePack.GetPathList(Application.SpotPartsTreeLanguage.JP))
+                    foreach (string path in Application.SpotPartsTreeLanguagePack.GetPathList(ValleLia.Tools.SpotPartsTreeLanguage.JP))
                     {
                         // Each language pack path is expected to end with a separator, since
                         // "SearchSheets\" is appended directly.
@@ -521,7 +521,7 @@ namespace ValleLia.Commands.Parts
                 {
                     List<string> list = new List<string>();
 
-                    foreach (string path in Application.SpotPartsTreeLanguagePack.GetPathList(Application.SpotPartsTreeLanguage.CN))
+                    foreach (string path in Application.SpotPartsTreeLanguagePack.GetPathList(ValleLia.Tools.SpotPartsTreeLanguage.CN))
                     {
                         list.Add($@"{path}SearchSheets\");
                     }
@@ -540,7 +540,7 @@ namespace ValleLia.Commands.Parts
                 {
                     List<string> list = new List<string>();
 
-                    foreach (string path in Application.SpotPartsTreeLanguagePack.GetPathList(Application.SpotPartsTreeLanguage.EN))
+                    foreach (string path in Application.SpotPartsTreeLanguagePack.GetPathList(ValleLia.Tools.SpotPartsTreeLanguage.EN))
                     {
                         list.Add($@"{path}SearchSheets\");
                     }

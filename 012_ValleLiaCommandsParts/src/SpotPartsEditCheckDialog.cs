@@ -1561,6 +1561,28 @@ namespace ValleLia.Commands.Parts
             return "部材";
         }
 
+        /// <summary>
+        /// The kind of sheet a part comes from, as the label under each part view shows it: found
+        /// through the part's folder in the parts trees. A design symbol whose sheet is not known
+        /// is labelled a symbol rather than a part; no part gives an empty label.
+        /// </summary>
+        private string GetSheetFileTypeSimpleText(ValleLia.Databases.PartsItem partsItem, bool isDesignSymbol)
+        {
+            if (partsItem == null || partsItem.ParentFolder == null)
+            {
+                return "";
+            }
+            PartsSheetFileTypes sheetFileType = 0;
+            SpotPartsTreeLanguage language = 0;
+            PartsFolder.FindSpotPartsTreeItem(partsItem.ParentFolder.FolderFullID, ref sheetFileType, ref language);
+            string text = GetSheetFileTypeText(sheetFileType);
+            if (isDesignSymbol && text == "部材")
+            {
+                text = "記号";
+            }
+            return text;
+        }
+
         private void SetAfPartsName(PartsSheetFileTypes sheetFileType, string partsName, string partsTypeNumber)
         {
             this.afPartsCategoryLabel.Text = "[" + GetSheetFileTypeText(sheetFileType) + "]";
