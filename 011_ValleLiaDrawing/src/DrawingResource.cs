@@ -122,6 +122,8 @@ namespace ValleLia.Drawing
         public bool NotUseNonSearchLayerColor;
         public bool FixValvavanPattern;
         public bool FixSolidPattern;
+        /// <summary>While set, lines are drawn dotted whatever their own pattern (as hidden lines are).</summary>
+        public bool FixDotPattern;
         public bool FixRubberPenWidth;
         public float PenScale;
         public bool NotFillBackgroundOfSymbolDraw;

@@ -426,6 +426,10 @@ namespace ValleLia.Drawing
 			{
 				SetValvavanPen(colorNo, widthNo);
 			}
+			else if (drawingResource.FixDotPattern)
+			{
+				SetHidePen(colorNo);
+			}
 			else
 			{
 				bool flag2;

@@ -31,7 +31,7 @@ namespace ValleLia.Drawing
 		public SimulationMainSystemGroupListPanel(Document document, string parameterKey, bool showFanCode, SimulationClassification classification)
 		{
 			this.classification = classification;
-			bool pipe = classification == SimulationClassification.PipeResistance;
+			bool pipe = IsPipe;
 			string pressureUnit = pipe ? LanguageText.SimulationMainSystemGroupListPanel.TextKiloPascal : LanguageText.SimulationMainSystemGroupListPanel.TextPascal;
 			string flowUnit = pipe ? LanguageText.SimulationMainSystemGroupListPanel.TextPipeFlowVolume : LanguageText.SimulationMainSystemGroupListPanel.TextDuctFlowVolume;
 			systemGridView = new DataGridView
@@ -56,9 +56,17 @@ namespace ValleLia.Drawing
 			menu.Items.Add(LanguageText.SimulationMainSystemGroupListPanel.SystemDelete, null, SystemDelete_Click);
 			systemGridView.ContextMenuStrip = menu;
 			Controls.Add(systemGridView);
-			fanCodeTextBox = new TextBox { Dock = DockStyle.Top, Visible = showFanCode && classification == SimulationClassification.DuctSmokeExhaust };
+			fanCodeTextBox = new TextBox { Dock = DockStyle.Top, Visible = showFanCode && (classification == SimulationClassification.DuctSmokeExhaust || classification == SimulationClassification.SmokeExhaust) };
 			fanCodeTextBox.TextChanged += (s, e) => { if (!settingRows) FanCodeChanged?.Invoke(this, e); };
 			Controls.Add(fanCodeTextBox);
+		}
+
+		/// <summary>
+		/// Pipe systems, named as their document names itself or as the database looks it up.
+		/// </summary>
+		private bool IsPipe
+		{
+			get { return classification == SimulationClassification.PipeResistance || classification == SimulationClassification.LiftingHeight; }
 		}
 
 		/// <summary>
@@ -128,7 +136,7 @@ namespace ValleLia.Drawing
 			SimulationSystemGroup group = simulationDocument.SelectedSystemGroup;
 			if (group != null)
 			{
-				bool pipe = classification == SimulationClassification.PipeResistance;
+				bool pipe = IsPipe;
 				foreach (SimulationSystem system in simulationDocument.GetSystemsInGroup(group.ID))
 				{
 					int index = systemGridView.Rows.Add(checkedIds.Contains(system.ID), system.Name,

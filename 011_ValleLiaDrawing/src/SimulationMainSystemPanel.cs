@@ -118,7 +118,7 @@ namespace ValleLia.Drawing
 				this.parentSimulationPanel = parentSimulationPanel;
 				rubberTextItems = new RubberItems();
 				rubberCircleItems = new RubberItems();
-				if (this.simulationDocument.Classification == SimulationClassification.sc0x1000_LiftingHeight)
+				if (this.simulationDocument.Classification == SimulationClassification.PipeResistance)
 				{
 					sumLabel.Text = string.Format("全揚程 {0:#,##0.00} m", 0.0);
 					string key = "StaticSettings.Facility.Calculation.Simulation.UseDW";
@@ -1749,20 +1749,20 @@ namespace ValleLia.Drawing
 		{
             // Export runs only when the document classification matches the system type. Any other
             // pairing does nothing.
-            if (this.simulationDocument.Classification == SimulationClassification.sc0x1000_LiftingHeight && typeof(SimulationSystemLiftingHeight).IsInstanceOfType(this.TargetSystem))
+            if (this.simulationDocument.Classification == SimulationClassification.PipeResistance && typeof(SimulationSystemLiftingHeight).IsInstanceOfType(this.TargetSystem))
             {
 				string str = "Cmd.Facility.LiftingHeightExcelExport";
 				string str2 = "|System";
 				this.document.OnCommand(str + str2);
 			}
-            else if (this.simulationDocument.Classification == SimulationClassification.sc0x2000_StaticPressure 
+            else if (this.simulationDocument.Classification == SimulationClassification.DuctPressureLoss 
 				&& typeof(SimulationSystemStaticPressure).IsInstanceOfType(this.TargetSystem))
             {
 				string str = "Cmd.Facility.StaticPressureExcelExport";
 				string str2 = "|System";
 				this.document.OnCommand(str + str2);
 			}
-            else if(this.simulationDocument.Classification == SimulationClassification.sc0x2001_Duct
+            else if(this.simulationDocument.Classification == SimulationClassification.DuctSmokeExhaust
 				&& typeof(SimulationSystemSmokeExhaust).IsInstanceOfType(this.TargetSystem))
             {
 				string str = "Cmd.Facility.StaticPressureExcelExport";

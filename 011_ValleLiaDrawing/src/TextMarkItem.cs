@@ -64,6 +64,7 @@ namespace ValleLia.Drawing {
 			// Alignment names are given in Y-up terms. After the Y flip, a bottom anchor means the
 			// text extends downward on screen, so it maps to Near.
 			Set( point, text );
+			textAlignment = Text.Setting.Plain( textAlignment );
 			switch(textAlignment) {
 			case Text.Alignment.LeftBottom:
 			case Text.Alignment.Bottom:

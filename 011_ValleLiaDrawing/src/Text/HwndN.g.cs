@@ -20,6 +20,25 @@ public enum Alignment
     Top = 7,
 
     RightTop = 8,
+
+    // Vertical text: the same nine places, in the same order (Setting.Plain).
+    VLeftBottom = 9,
+
+    VBottom = 10,
+
+    VRightBottom = 11,
+
+    VLeft = 12,
+
+    VCenter = 13,
+
+    VRight = 14,
+
+    VLeftTop = 15,
+
+    VTop = 16,
+
+    VRightTop = 17,
     BottomCenter = Bottom,
     CenterBottom = Bottom,
     BottomLeft = LeftBottom,

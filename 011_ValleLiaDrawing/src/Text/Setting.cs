@@ -262,14 +262,24 @@ namespace ValleLia.Drawing.Text
     }
 
     /// <summary>
+    /// The place a vertical-text alignment (VLeftBottom..VRightTop) stands for; others as they are.
+    /// </summary>
+    public static Alignment Plain(Alignment alignment)
+    {
+      return alignment >= Alignment.VLeftBottom && alignment <= Alignment.VRightTop ? alignment - 9 : alignment;
+    }
+
+    /// <summary>
     /// First aligns each line within the range by Fitting, then shifts all points and the range by
     /// Position with margins.
     /// </summary>
     private void RevisePosition(DrawingData drawingData)
     {
+      Alignment position = Plain(this.Position);
+      Alignment fitting = Plain(this.Fitting);
       if (this.Vertical)
       {
-        switch (this.Fitting)
+        switch (fitting)
         {
           case Alignment.LeftBottom:
           case Alignment.Bottom:
@@ -305,7 +315,7 @@ namespace ValleLia.Drawing.Text
       {
         // Horizontal fitting works along x: centre cases shift by half the free width, right cases
         // by all of it.
-        switch (this.Fitting)
+        switch (fitting)
         {
           case Alignment.Bottom:
           case Alignment.Center:
@@ -339,7 +349,7 @@ namespace ValleLia.Drawing.Text
       SizeF sizeF = new SizeF();
       if (this.Vertical)
       {
-        switch (this.Position)
+        switch (position)
         {
           case Alignment.LeftBottom:
           case Alignment.Bottom:
@@ -378,7 +388,7 @@ namespace ValleLia.Drawing.Text
             sizeF.Height = 0.0f;
             break;
         }
-        switch (this.Position)
+        switch (position)
         {
           case Alignment.LeftBottom:
           case Alignment.Left:
@@ -442,7 +452,7 @@ namespace ValleLia.Drawing.Text
       }
       else
       {
-        switch (this.Position)
+        switch (position)
         {
           case Alignment.LeftBottom:
           case Alignment.Bottom:
@@ -488,7 +498,7 @@ namespace ValleLia.Drawing.Text
               break;
             }
         }
-        switch (this.Position)
+        switch (position)
         {
           case Alignment.LeftBottom:
           case Alignment.Left:
