@@ -319,6 +319,74 @@ namespace ValleLia.Commands.General
 			}
 		}
 
+		/// <summary>
+		/// Builds or updates the preview image from the picks. Type 0: first and second are
+		/// opposite corners; type 1: first is the centre and second a corner; type 2: first is
+		/// the centre and the size is the panel's width and height. With the ratio locked the
+		/// width follows the picks and the height keeps the panel's ratio. Nothing is made
+		/// while the panel holds no image or PDF.
+		/// </summary>
+		private void CreateImage(SelectedPoint first, SelectedPoint second)
+		{
+			if (panel.Image == null && panel.PDFDocument == null)
+			{
+				GC.KeepAlive(this);
+				return;
+			}
+			if (entity == null)
+			{
+				entity = (Image)CreateEntity(typeof(Image));
+				if (panel.PDFDocument != null)
+				{
+					Database.AddPDFDocument(panel.PDFID, panel.PDFDocument);
+					entity.PDFID = panel.PDFID;
+				}
+				else
+				{
+					entity.Bitmap = panel.Image;
+				}
+			}
+			entity.SetCommonMode(first.Layout, first.Viewport, DesignPanel.ModelMode, first.BaseFloor);
+			entity.LayerID = GetLayerID();
+			entity.Normal = first.Normal;
+			entity.Vector = first.Vector;
+			entity.Front = !panel.IsBack;
+			entity.Lock = false;
+
+			double width = panel.ImageWidth;
+			double height = panel.ImageHeight;
+			MathPoint center = first.Point;
+			if (second != null && panel.RadioType != 2)
+			{
+				Matrix toPlane = Matrix.ToPlane(first.Normal, first.Vector);
+				MathPoint delta = second.Point * toPlane - first.Point * toPlane;
+				double dx = System.Math.Abs(delta.X);
+				double dy = System.Math.Abs(delta.Y);
+				if (panel.RadioType == 1)
+				{
+					dx *= 2;
+					dy *= 2;
+				}
+				if (panel.IsLock && panel.ImageWidth > 0)
+				{
+					dy = dx * panel.ImageHeight / panel.ImageWidth;
+				}
+				width = dx;
+				height = dy;
+				if (panel.RadioType == 0)
+				{
+					MathPoint yVector = MathPoint.Cross(first.Normal, first.Vector);
+					center = first.Point + first.Vector * (System.Math.Sign(delta.X) * width * 0.5) + yVector * (System.Math.Sign(delta.Y) * height * 0.5);
+				}
+			}
+			entity.BasePoint = center;
+			entity.Width = width;
+			entity.Height = height;
+			entity.Lock = panel.IsLock;
+			Invalidate();
+			GC.KeepAlive(this);
+		}
+
 		private void SetScale()
 		{
 			if (DrawingMode == DrawingMode.Layout)

@@ -192,6 +192,15 @@ namespace ValleLia.Commands.General
 		}
 
 		/// <summary>
+		/// The entities this command works on are luminaires; any other entity is left out of
+		/// the selection.
+		/// </summary>
+		private static bool CanSelectEntity(DbEntity entity)
+		{
+			return entity is Luminaire;
+		}
+
+		/// <summary>
 		/// 選択要素が変更された時の処理を行います
 		/// </summary>
 		public override void OnSelectChangedEntity()

@@ -74,6 +74,109 @@ namespace ValleLia.Commands.General
             }
             GC.KeepAlive(this);
         }
+        /// <summary>
+        /// Lays the segment from the last added vertex (previous) to point out as one piece of
+        /// each parallel line, and joins it to the segment before it (from beforePrevious) at
+        /// the previous vertex: a mitre for plain edges, concentric arcs for rounded edges (the
+        /// panel's radius is the innermost line's for CircleRad, the picked path's for
+        /// CircleCen). Lines are offset to the left of the path (seen along the plane normal):
+        /// Left keeps the path as the leftmost line, Right as the rightmost, Center in the middle.
+        /// </summary>
+        void SetOnestreet(Point point, Point previous, Point beforePrevious)
+        {
+            int pieces = panel.LineEdgeType != MultilineCreatePanel.EdgeType.Edge ? 2 : 1;
+            int vertexCount = entities[0].Count / pieces;
+            Point normal = selectPoint[0].Normal.UnitVector();
+            Point u = (point - previous).UnitVector();
+            if (vertexCount < 1 || u == Point.Empty)
+            {
+                GC.KeepAlive(this);
+                return;
+            }
+            Point left = Point.Cross(normal, u);
+            Point u0 = Point.Empty;
+            if (vertexCount >= 2)
+            {
+                u0 = (previous - beforePrevious).UnitVector();
+            }
+            Point left0 = Point.Cross(normal, u0);
+            double turn = Point.Dot(Point.Cross(u0, u), normal);
+            double sign = turn >= 0 ? 1 : -1;
+            double phi = System.Math.Acos(System.Math.Max(-1.0, System.Math.Min(1.0, Point.Dot(u0, u))));
+            bool round = pieces == 2 && u0 != Point.Empty && phi > 1e-9 && System.Math.PI - phi > 1e-9;
+
+            int count = entities.Length;
+            double[] offsets = new double[count];
+            double innermost = double.MinValue;
+            for (int i = 0; i < count; i++)
+            {
+                switch (panel.LineAlignment)
+                {
+                    case MultilineCreatePanel.Alignment.Left: offsets[i] = -i * panel.LineRange; break;
+                    case MultilineCreatePanel.Alignment.Right: offsets[i] = i * panel.LineRange; break;
+                    default: offsets[i] = ((count - 1) * 0.5 - i) * panel.LineRange; break;
+                }
+                innermost = System.Math.Max(innermost, sign * offsets[i]);
+            }
+            double centerRadius = panel.LineEdgeType == MultilineCreatePanel.EdgeType.CircleRad ? panel.CircleRadRadius + innermost : panel.CircleCenRadius;
+            double tangent = round ? centerRadius * System.Math.Tan(phi * 0.5) : 0;
+            Point center = previous - u0 * tangent + left0 * (sign * centerRadius);
+
+            for (int i = 0; i < count; i++)
+            {
+                double o = offsets[i];
+                Line line = (Line)entities[i][(vertexCount - 1) * pieces];
+                line.EndPoint = point + left * o;
+                Point start = previous + left * o;
+                if (u0 != Point.Empty)
+                {
+                    Line before = (Line)entities[i][(vertexCount - 2) * pieces];
+                    Arc arc = pieces == 2 ? (Arc)entities[i][(vertexCount - 1) * pieces + 1] : null;
+                    double radius = centerRadius - sign * o;
+                    if (round && radius > 1e-9)
+                    {
+                        Point p1 = previous - u0 * tangent + left0 * o;
+                        start = previous + u * tangent + left * o;
+                        before.EndPoint = p1;
+                        arc.CenterPoint = center;
+                        arc.Radius = radius;
+                        double a1 = GetPlaneAngle(arc, center, p1);
+                        double a2 = GetPlaneAngle(arc, center, start);
+                        arc.StartAngle = sign > 0 ? a1 : a2;
+                        arc.EndAngle = sign > 0 ? a2 : a1;
+                    }
+                    else
+                    {
+                        // Mitre: where the two offset lines meet; collinear segments meet at
+                        // the vertex's offset point.
+                        Point beforeStart = previous + left0 * o;
+                        if (System.Math.Abs(turn) > 1e-9)
+                        {
+                            double t = Point.Dot(Point.Cross(start - beforeStart, u), normal) / turn;
+                            start = beforeStart + u0 * t;
+                        }
+                        before.EndPoint = System.Math.Abs(turn) > 1e-9 ? start : beforeStart;
+                        if (arc != null)
+                        {
+                            arc.Radius = 0;
+                            arc.StartAngle = 0;
+                            arc.EndAngle = 0;
+                        }
+                    }
+                }
+                line.StartPoint = start;
+            }
+            GC.KeepAlive(this);
+        }
+        /// <summary>
+        /// The angle of point about center in the arc's plane, as the arc's StartAngle and
+        /// EndAngle are measured.
+        /// </summary>
+        static double GetPlaneAngle(Arc arc, Point center, Point point)
+        {
+            Matrix matrix = Matrix.ToPlane(arc.Normal, arc.Vector);
+            return (point * matrix - center * matrix).AngleXY();
+        }
         public void SetEntity(SelectedPoint tempPoint)
         {
 

@@ -161,6 +161,25 @@ namespace ValleLia.Commands.General
         }
 
         /// <summary>
+        /// Saves the values under the keys AcquireParameters reads; the spacing history goes to
+        /// Range0 onwards, oldest first, at most ten.
+        /// </summary>
+        virtual public void UpdateParameters()
+        {
+            Parameters.set_Int16("CmdPanel.General.MultilineCreatePanel.LineCount", (short)this.LineCount);
+            Parameters.set_Double("CmdPanel.General.MultilineCreatePanel.LineRange", this.LineRange);
+            Parameters.SetValue("CmdPanel.General.MultilineCreatePanel.LineAlignment", this.LineAlignment);
+            Parameters.SetValue("CmdPanel.General.MultilineCreatePanel.LineEdgeType", this.LineEdgeType);
+            Parameters.set_Double("CmdPanel.General.MultilineCreatePanel.CircleRadRadius", this.CircleRadRadius);
+            Parameters.set_Double("CmdPanel.General.MultilineCreatePanel.CircleCenRadius", this.CircleCenRadius);
+            int start = System.Math.Max(0, this.histories.Count - 10);
+            for (int i = start; i < this.histories.Count; i++)
+            {
+                Parameters.set_Double("CmdPanel.General.MultilineCreatePanel.Range" + (i - start), this.histories[i]);
+            }
+        }
+
+        /// <summary>
         /// Never returns less than 1, so a count of zero or below in the box is read as a single
         /// line.
         /// </summary>

@@ -458,5 +458,45 @@ namespace ValleLia.Commands.General
             }
             return null;
         }
+
+        /// <summary>
+        /// The part of an endless line (isBoth) or of a ray from startPoint along vector that the
+        /// viewport shows: its two ends in model coordinates, found on the paper where the
+        /// viewport's range is a rectangle. Empty when the line misses the range or there is no
+        /// viewport.
+        /// </summary>
+        private static PointArray GetPointsXLine(Point startPoint, Point vector, bool isBoth, Viewport viewport)
+        {
+            PointArray result = new PointArray();
+            if (viewport == null)
+            {
+                return result;
+            }
+            ValleLia.Math.Rectangle range = new ValleLia.Math.Rectangle(viewport.Range);
+            Point p = viewport.PointToPaper(startPoint);
+            Point v = viewport.VectorToPaper(vector);
+            v.Z = 0;
+            v = v.UnitVector();
+            if (v == Point.Empty)
+            {
+                return result;
+            }
+            double length = (range.Center - p).Length() + viewport.Range.Width + viewport.Range.Height + 1.0;
+            Point s = isBoth ? p - v * length : p;
+            Point e = p + v * length;
+            PointArray crosses = range.GetCrossPointOnSegmentXY(s, e);
+            if (crosses.Count >= 2)
+            {
+                crosses.Sort(v);
+                result.Add(viewport.PointToModel(crosses[0]));
+                result.Add(viewport.PointToModel(crosses.LastPoint));
+            }
+            else if (crosses.Count == 1 && !isBoth)
+            {
+                result.Add(startPoint);
+                result.Add(viewport.PointToModel(crosses[0]));
+            }
+            return result;
+        }
     }
 }
