@@ -84,6 +84,14 @@ namespace ValleLia.Commands.Parts
 				{
 					tabControlParts.TabPages.Add(CreateTabPages(treeParent[i]));
 				}
+				// In custom mode a last tab, no tree's, adds a tab (tabControlParts_Selecting).
+				if (Arg.IsFolderCustomMode && !Arg.IsDesignSymbolRefParts)
+				{
+					TabPage addTabPage = new TabPage();
+					addTabPage.Name = "";
+					addTabPage.ToolTipText = "タブを追加";
+					tabControlParts.TabPages.Add(addTabPage);
+				}
 				SetTabImages();
 			}
 			tabControlParts.ResumeLayout();
@@ -103,8 +111,11 @@ namespace ValleLia.Commands.Parts
 				if (index < 0 && defaultTree != null && defaultTree.IsStartsWithPath(tree.FullPath))
 					index = i;
 			}
-			if (index < 0 && tabControlParts.TabCount > 0)
-				index = 0;
+			for (int i = 0; index < 0 && i < tabControlParts.TabCount && treeParent != null; i++)
+			{
+				if (treeParent.FindTreeByTreeID(tabControlParts.TabPages[i].Name) != null)
+					index = i;
+			}
 
 			if (index < 0)
 			{
