@@ -206,6 +206,12 @@ namespace ValleLia.Commands.General
             }
         }
 
+        // Markers link to the figures they mark: another marker (or this one) is no target.
+        private static bool IsMarkerTargetEntity(DbEntity dbEntity)
+        {
+            return dbEntity is object && !(dbEntity is Marker);
+        }
+
         private void AddTargetEntity()
         {
             // The linkage key carries the marker ID, so one element can link to several markers

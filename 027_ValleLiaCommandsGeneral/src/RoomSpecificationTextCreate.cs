@@ -860,6 +860,84 @@ namespace ValleLia.Commands.General
         }
 
         /// <summary>
+        /// 文字のエンティティを作る。
+        /// A text in the format panel's font and style whose string links to one room
+        /// specification value (RoomSpecificationText.Value_ and the key's fields joined by
+        /// U+001F, the form RoomSpecificationTextEdit reads back), showing text. The offset is
+        /// taken along the text's axes from the point, in paper sizes inside a viewport.
+        /// </summary>
+        /// <param name="key">部屋諸元の値キー</param>
+        /// <param name="text">記入する値</param>
+        /// <param name="selectedPoint">選択座標情報</param>
+        /// <param name="offset">図面上オフセット</param>
+        /// <param name="isSelectChangedPoint">座標選択時の作成か?</param>
+        /// <returns>文字のエンティティ</returns>
+        private DbEntity CreateTextEntity(RoomSpecificationValueKey key, string text, SelectedPoint selectedPoint, Point offset, bool isSelectChangedPoint)
+        {
+            var entity = (Entities.General.Text)this.CreateEntity(typeof(Entities.General.Text));
+            entity.SetCommonMode(selectedPoint.Layout, selectedPoint.Viewport, this.DesignPanel.ModelMode, selectedPoint.BaseFloor);
+            entity.LayerID = this.GetLayerID();
+            entity.PenColor = this.DesignPanel.Color;
+            entity.PenWidth = this.DesignPanel.Width;
+            entity.PenPattern = this.DesignPanel.Pattern;
+
+            var format = this.formatPanel.Format;
+            var style = this.formatPanel.Style;
+            entity.FontName = format.FamilyName;
+            entity.Size = format.TextSize;
+            entity.FontRatio = format.Magnification;
+            entity.Bold = format.Bold;
+            entity.Italic = format.Italic;
+            entity.CharVacancy = format.Space;
+            entity.LineVacancy = format.LineSpace;
+            entity.HorizontalMargin = format.LeftRightMargin;
+            entity.VerticalMargin = format.TopBottomMargin;
+            entity.Placement = style.Placement;
+            entity.BaseAlignment = style.BaseAlignment;
+            entity.Background = style.Background;
+            entity.Lateral = style.Vertical;
+            entity.TextType = style.Billboard ? Primitives.Text.DrawingType.Billboard : Primitives.Text.DrawingType.Plane;
+            // A negative panel scale is automatic: the inverse of the viewport's scale.
+            if (!entity.IsModel)
+            {
+                entity.StandardScale = 0;
+            }
+            else if (style.StandardScale >= 0)
+            {
+                entity.StandardScale = style.StandardScale;
+            }
+            else if (selectedPoint.Viewport != null && selectedPoint.Viewport.TransformScale != 0)
+            {
+                entity.StandardScale = 1 / selectedPoint.Viewport.TransformScale;
+            }
+            else
+            {
+                entity.StandardScale = 1;
+            }
+
+            var fields = new List<string> { key.Classification, key.Floor, key.Room, key.Title, key.RowIndex.ToString(), key.AutoUnit.ToString() };
+            if (!key.AutoUnit && !string.IsNullOrEmpty(key.ManualUnit))
+            {
+                fields.Add(key.ManualUnit);
+            }
+            var roomSpecification = this.GetRoomSpecificationEntity();
+            entity.StringFormat = StringConvert.JoinStringFormat(null,
+                roomSpecification != null ? roomSpecification.ID.ToString() : null,
+                "RoomSpecificationText.Value_" + string.Join("\u001F", fields), null, text ?? string.Empty);
+
+            entity.Normal = selectedPoint.Normal;
+            entity.Vector = selectedPoint.Vector;
+            entity.Angle = style.Angle;
+            if (selectedPoint.Viewport != null)
+            {
+                offset /= selectedPoint.Viewport.Scale;
+            }
+            Point yVector = Point.Cross(selectedPoint.Normal, selectedPoint.Vector);
+            entity.BasePoint = selectedPoint.Point + selectedPoint.Vector * offset.X + yVector * offset.Y;
+            return entity;
+        }
+
+        /// <summary>
         /// 矩形のエンティティを作る。
         /// </summary>
         /// <param name="selectedPoint">選択座標情報</param>

@@ -573,6 +573,52 @@ namespace ValleLia.Commands.General
             }
         }
 
+        /// <summary>
+        /// Opens the text format dialog below the button: the command is told first (it hands the
+        /// layer's design over for the decoration tab); on OK the format, decoration, standard
+        /// scale and background are kept, in the linked panel too.
+        /// </summary>
+        void ButtonTextFormat_ButtonClick(object sender, EventArgs e)
+        {
+            this.ButtonTextFormat_Clicked?.Invoke(this, e);
+            TextFormatSettingDetailDialog.TabPageType[] tabPages =
+            {
+                TextFormatSettingDetailDialog.TabPageType.Size,
+                TextFormatSettingDetailDialog.TabPageType.Decoration,
+                TextFormatSettingDetailDialog.TabPageType.Etc,
+            };
+            this.detailDialog = new TextFormatSettingDetailDialog(tabPages);
+            this.detailDialog.InitilizeTabPageText(false, true, true, false);
+            this.detailDialog.InitilizeTabPageDecoration(this.colors, this.layerColor, this.widths, this.layerWidth, this.patterns, this.layerPattern);
+            this.detailDialog.InitilizeTabPageEtc(true, false, true);
+            this.detailDialog.Bounds = ValleLia.Forms.ControlPaint.GetDropDownBounds(this.RectangleToScreen(this.buttonTextFormat.Bounds), this.detailDialog.Size);
+            this.detailDialog.TextFormats = new TextFormatSettings();
+            this.detailDialog.TextFormats.Copy(this.textFormatSettings);
+            this.detailDialog.TextFormat = this.textFormatSetting;
+            this.detailDialog.TextDecoration = this.textDecorationSetting;
+            this.detailDialog.StandardScale = this.standardScale;
+            this.detailDialog.Background = this.isClearBackGround;
+            if (Application.ModalDialog.Show(this.detailDialog, Application.MainForm) == DialogResult.OK)
+            {
+                this.textFormatSetting.Copy(this.detailDialog.TextFormat);
+                this.textDecorationSetting.Copy(this.detailDialog.TextDecoration);
+                this.standardScale = this.detailDialog.StandardScale;
+                this.isClearBackGround = this.detailDialog.Background;
+                if (this.ribbonControl == null)
+                {
+                    OnPanelChanged(EventArgs.Empty);
+                }
+                else
+                {
+                    this.ribbonControl.textFormatSetting.Copy(this.textFormatSetting);
+                    this.ribbonControl.textDecorationSetting.Copy(this.textDecorationSetting);
+                    this.ribbonControl.standardScale = this.standardScale;
+                    this.ribbonControl.isClearBackGround = this.isClearBackGround;
+                    this.ribbonControl.OnPanelChanged(EventArgs.Empty);
+                }
+            }
+        }
+
         void ButtonOptionSetting_Click(object sender, EventArgs e)
         {
             string settings = "SpaceAttribute";

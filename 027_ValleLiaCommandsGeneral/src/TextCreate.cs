@@ -229,6 +229,120 @@ namespace ValleLia.Commands.General
 
 		}
 		/// <summary>
+		/// Lays a text out from the panels (the reverse of reading a text into them in
+		/// OnInitialize): layer and pen, font, style, leader and string. Without a leader the
+		/// text stands at the last point (the cursor, or the last pick when tempItem is null);
+		/// with one, the first pick is the leader's start and the text stands at the last point,
+		/// through the picks between as the leader's vertices when it is a polyline.
+		/// </summary>
+		private void CreateText(ValleLia.Entities.General.Text text, SelectedPoint tempItem)
+		{
+			List<SelectedPoint> points = new List<SelectedPoint>();
+			for (int i = 0; i < this.selectTextPoint.Count; i++)
+			{
+				points.Add(this.selectTextPoint[i]);
+			}
+			if (tempItem != null)
+			{
+				points.Add(tempItem);
+			}
+			if (points.Count == 0)
+			{
+				GC.KeepAlive(this);
+				return;
+			}
+			SelectedPoint first = points[0];
+			SelectedPoint last = points[points.Count - 1];
+
+			text.SetCommonMode(first.Layout, first.Viewport, DesignPanel.ModelMode, first.BaseFloor);
+			text.LayerID = GetLayerID();
+			text.PenColor = DesignPanel.Color;
+			text.PenWidth = DesignPanel.Width;
+			text.PenPattern = DesignPanel.Pattern;
+
+			TextFormatSetting format = this.panelFormat.Format;
+			text.FontName = format.FamilyName;
+			text.Bold = format.Bold;
+			text.Italic = format.Italic;
+			text.Size = format.TextSize;
+			text.FontRatio = format.Magnification;
+			text.CharVacancy = format.Space;
+			text.LineVacancy = format.LineSpace;
+			text.HorizontalMargin = format.LeftRightMargin;
+			text.VerticalMargin = format.TopBottomMargin;
+
+			TextCreatePanelFormat1.TextStyle style = this.panelFormat.Style;
+			text.Background = style.Background;
+			text.TextType = style.Billboard ? DrawingType.Normal : DrawingType.Plane;
+			text.Lateral = style.Vertical;
+			text.Placement = style.Placement;
+			text.Normal = first.Normal;
+			text.Vector = first.Vector;
+			text.Angle = style.Angle;
+			text.Decoration = this.panelArrow.Decoration;
+			text.DecorationSize = this.panelArrow.DecorationSize;
+			// A negative panel scale is automatic: the inverse of the viewport's scale.
+			if (!text.IsModel)
+			{
+				text.StandardScale = 0;
+			}
+			else if (style.StandardScale >= 0)
+			{
+				text.StandardScale = style.StandardScale;
+			}
+			else if (first.Viewport != null && first.Viewport.TransformScale != 0)
+			{
+				text.StandardScale = 1 / first.Viewport.TransformScale;
+			}
+			else
+			{
+				text.StandardScale = 1;
+			}
+			text.StringFormat = this.panelTextBox.StringFormat;
+
+			TextCreatePanelArrow.ArrowData arrow = this.panelArrow.Arrow;
+			text.ArrowType = arrow.ArrowType;
+			text.ArrowL = (float)arrow.ArrowLength;
+			text.ArrowW = (float)arrow.ArrowWidth;
+			text.ArrowD = (float)arrow.ArrowDiameter;
+			if (arrow.IsArrow && points.Count > 1)
+			{
+				text.BasePoint = first.Point;
+				text.HaveLine = true;
+				text.DecorationNoneIsBasedOnFirstLine = this.panelArrow.IsFirstLineBase;
+				if (arrow.IsPolyline && points.Count > 2)
+				{
+					PointArray offsets = new PointArray();
+					for (int i = 1; i < points.Count; i++)
+					{
+						offsets.Add(points[i].Point - first.Point);
+					}
+					text.SetOffsets(offsets);
+				}
+				else
+				{
+					text.Offset = last.Point - first.Point;
+				}
+			}
+			else
+			{
+				text.BasePoint = last.Point;
+				text.Offset = new Point();
+				text.HaveLine = false;
+			}
+			// An unset base alignment follows the leader's direction.
+			if (style.BaseAlignmentManualed || !text.HaveLine)
+			{
+				text.BaseAlignment = style.BaseAlignment;
+				text.BaseAlignmentAuto = !style.BaseAlignmentManualed;
+			}
+			else
+			{
+				text.SetBaseAlignment(last.Point - first.Point, false);
+			}
+			GC.KeepAlive(this);
+		}
+		/// <summary>
 		/// 対象選択モード
 		/// </summary>
 		/// <param name="sender"></param>
