@@ -1,244 +1,41 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
+using System.ComponentModel;
 
-using ValleLia.Forms;
-using ValleLia.Forms.Controls;
 using ValleLia.Drawing.Text;
-using ValleLia.Tools;
+using ValleLia.Forms;
 
-namespace ValleLia.Commands.Architecture {
-    /// <summary>
-    /// 天井作成コマンドのパネルです。
-    /// Holds the values CeilingCreateContextPanel shows and edits: drawing type, size, thickness,
-    /// distance from the floor below, base floor and anchor position.
-    /// </summary>
-    public class CeilingCreatePanel : UserControl,
-                                      ICommandChildPanel, IBaseFloorOfCommandChildPanel,
-                                      IMoveFocusByEnterKey {
-        #region Fields
+namespace ValleLia.Commands.Architecture
+{
+	/// <summary>
+	/// 天井作成コマンドのパネルです。
+	/// Holds the values CeilingCreateContextPanel shows and edits: drawing type, size (drawing type 1), thickness,
+	/// distance from the floor below, base floor and anchor position.
+	/// </summary>
+	public class CeilingCreatePanel : ArchitectureCreatePanel, IBaseFloorOfCommandChildPanel, IMoveFocusByEnterKey
+	{
+		public CeilingCreatePanel()
+		{
+			AddControls(new string[] { "RectangleTwoPoints", "CubeCenter", "RectangleFourPoints", "PolyfaceFreePoints" }, 2, true,
+				"Height", "Width", "Thickness", "IntervalFromBottom");
+		}
 
-        private const string PARAM_HEIGHT = "CmdPanel.Architecture.CeilingCreatePanel.Height";
-        private const string PARAM_WIDTH = "CmdPanel.Architecture.CeilingCreatePanel.Width";
-        private const string PARAM_THICKNESS = "CmdPanel.Architecture.CeilingCreatePanel.Thickness";
-        private const string PARAM_INTERVALFROMBOTTOM = "CmdPanel.Architecture.CeilingCreatePanel.IntervalFromBottom";
+		/// <summary>位置を取得、設定します</summary>
+		[DefaultValue(Alignment.MiddleCenter)]
+		public Alignment Position { get; set; }
 
-        private FlatComboBox flatComboBoxFL;
-        private FlatComboBox radioTypeComboBox;
-        private ValueBox textBoxHeight;
-        private ValueBox textBoxWidth;
-        private ValueBox textBoxThickness;
-        private ValueBox textBoxIntervalFromBottom;
+		/// <summary>高さを取得、設定します</summary>
+		[DefaultValue(5000.0)]
+		public new double Height { get { return Box("Height").ValueDouble; } set { Box("Height").ValueDouble = value; } }
 
-        /// <summary>前回の描画タイプ</summary>
-        private static int radioTypeBackup = 0;
+		/// <summary>幅を取得、設定します</summary>
+		[DefaultValue(5000.0)]
+		public new double Width { get { return Box("Width").ValueDouble; } set { Box("Width").ValueDouble = value; } }
 
-        /// <summary>前回の位置</summary>
-        private static Alignment positionBak = Alignment.MiddleCenter;
+		/// <summary>厚さを取得、設定します</summary>
+		[DefaultValue(12.0)]
+		public double Thickness { get { return Box("Thickness").ValueDouble; } set { Box("Thickness").ValueDouble = value; } }
 
-        /// <summary>作図タイプが変わったときに発生するイベントです</summary>
-        public event EventHandler RadioChanged;
-
-        private Alignment position = Alignment.MiddleCenter;
-
-        public FloorHeightSetting floorHeightSetting;
-        public SettingsProvider documentSettings;
-
-        #endregion
-
-        #region プロパティ
-
-        /// <summary>位置を取得、設定します</summary>
-        public Alignment Position {
-            get { return this.position; }
-            set { this.position = value; }
-        }
-
-        /// <summary>高さを取得、設定します</summary>
-        public new double Height {
-            get { return this.textBoxHeight.ValueDouble; }
-            set { this.textBoxHeight.ValueDouble = value; }
-        }
-
-        /// <summary>幅を取得、設定します</summary>
-        public new double Width {
-            get { return this.textBoxWidth.ValueDouble; }
-            set { this.textBoxWidth.ValueDouble = value; }
-        }
-
-        /// <summary>厚さを取得、設定します</summary>
-        public double Thickness {
-            get { return this.textBoxThickness.ValueDouble; }
-            set { this.textBoxThickness.ValueDouble = value; }
-        }
-
-        /// <summary>床からの距離を取得、設定します</summary>
-        public double IntervalFromBottom {
-            get { return this.textBoxIntervalFromBottom.ValueDouble; }
-            set { this.textBoxIntervalFromBottom.ValueDouble = value; }
-        }
-
-        /// <summary>作図タイプを取得、設定します</summary>
-        public int RadioType {
-            get { return this.radioTypeComboBox.Selected; }
-            set { this.radioTypeComboBox.Selected = value; }
-        }
-
-        /// <summary>基準階のインデックスを取得、設定します</summary>
-        public int SelectedFloor {
-            get { return this.flatComboBoxFL.Selected; }
-            set {
-                if (flatComboBoxFL.Items.Count > value) {
-                    this.flatComboBoxFL.Selected = value;
-                }
-                else {
-                    this.flatComboBoxFL.Selected = 0;
-                }
-            }
-        }
-
-        /// <summary>基準階名を取得、設定します</summary>
-        public string SelectedFloorName {
-            get {
-                if (SelectedFloor >= 0 && flatComboBoxFL.Items.Count > SelectedFloor) {
-                    return this.flatComboBoxFL.Items[SelectedFloor];
-                }
-                return null;
-            }
-            set {
-                this.flatComboBoxFL.SelectedText = value;
-                if (flatComboBoxFL.Selected < 0) {
-                    if (floorHeightSetting != null) {
-                        this.flatComboBoxFL.SelectedText = floorHeightSetting.CurrentFloorName;
-                    }
-                    else if (flatComboBoxFL.Items.Count > 0) {
-                        this.flatComboBoxFL.Selected = 0;
-                    }
-                }
-            }
-        }
-        #endregion
-
-        #region メソッド
-        public CeilingCreatePanel() {
-            InitializeComponent();
-            Application.DpiHelper.SetupDefaultFont(this);
-            Text = "Drawing method";
-            RadioTypeComboBox_SelectedChanged(null, null);
-        }
-
-        private void InitializeComponent() {
-            this.flatComboBoxFL = new ValleLia.Forms.Controls.FlatComboBox();
-            this.radioTypeComboBox = new ValleLia.Forms.Controls.FlatComboBox();
-            this.textBoxHeight = new ValleLia.Forms.Controls.ValueBox();
-            this.textBoxWidth = new ValleLia.Forms.Controls.ValueBox();
-            this.textBoxThickness = new ValleLia.Forms.Controls.ValueBox();
-            this.textBoxIntervalFromBottom = new ValleLia.Forms.Controls.ValueBox();
-            this.SuspendLayout();
-            this.radioTypeComboBox.DropDownStyle = ValleLia.Forms.Controls.FlatComboBox.DropDownStyleFlags.DropDownList;
-            this.radioTypeComboBox.FlatStyle = false;
-            this.radioTypeComboBox.ItemImageKeyArray = new string[] {
-        "RectangleTwoPoints",
-        "CubeCenter",
-        "RectangleFourPoints",
-        "PolyfaceFreePoints"};
-            this.radioTypeComboBox.ItemWidth = 60;
-            this.radioTypeComboBox.Location = new System.Drawing.Point(3, 3);
-            this.radioTypeComboBox.Size = new System.Drawing.Size(60, 22);
-            this.radioTypeComboBox.Name = "radioTypeComboBox";
-            this.radioTypeComboBox.Selected = 0;
-            this.radioTypeComboBox.ShowImage = true;
-            this.radioTypeComboBox.SelectedChanged += new System.EventHandler(this.RadioTypeComboBox_SelectedChanged);
-            int x = 66;
-            foreach (ValueBox box in new ValueBox[] { this.textBoxHeight, this.textBoxWidth, this.textBoxThickness, this.textBoxIntervalFromBottom }) {
-                box.ValueType = ValleLia.Forms.Controls.ValueType.Double;
-                box.Location = new System.Drawing.Point(x, 3);
-                box.Size = new System.Drawing.Size(70, 22);
-                x += 73;
-            }
-            this.textBoxHeight.Name = "textBoxHeight";
-            this.textBoxWidth.Name = "textBoxWidth";
-            this.textBoxThickness.Name = "textBoxThickness";
-            this.textBoxIntervalFromBottom.Name = "textBoxIntervalFromBottom";
-            this.flatComboBoxFL.ItemImageKeyArray = new string[0];
-            this.flatComboBoxFL.ItemWidth = 60;
-            this.flatComboBoxFL.Location = new System.Drawing.Point(x, 3);
-            this.flatComboBoxFL.Size = new System.Drawing.Size(60, 22);
-            this.flatComboBoxFL.Name = "flatComboBoxFL";
-            this.flatComboBoxFL.Selected = 0;
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-            this.Controls.Add(this.radioTypeComboBox);
-            this.Controls.Add(this.textBoxHeight);
-            this.Controls.Add(this.textBoxWidth);
-            this.Controls.Add(this.textBoxThickness);
-            this.Controls.Add(this.textBoxIntervalFromBottom);
-            this.Controls.Add(this.flatComboBoxFL);
-            this.Name = "CeilingCreatePanel";
-            this.Size = new System.Drawing.Size(x + 63, 28);
-            this.ResumeLayout(false);
-        }
-
-        /// <summary>基準階リストを更新する</summary>
-        public void SetFloorComboBox() {
-            flatComboBoxFL.Items.Clear();
-            if (floorHeightSetting != null && floorHeightSetting.FloorCount > 0) {
-                flatComboBoxFL.Items.AddRange(floorHeightSetting.GetNamesArray());
-            }
-        }
-
-        /// <summary>パラメータを読み込む</summary>
-        public virtual void AcquireParameters() {
-            SetFloorComboBox();
-            Position = positionBak;
-            RadioType = radioTypeBackup;
-            this.Height = Application.Parameters.GetDouble(PARAM_HEIGHT, 5000);
-            this.Width = Application.Parameters.GetDouble(PARAM_WIDTH, 5000);
-            this.Thickness = Application.Parameters.GetDouble(PARAM_THICKNESS, 12);
-            this.IntervalFromBottom = Application.Parameters.GetDouble(PARAM_INTERVALFROMBOTTOM, 2500);
-            SetControlEnabled();
-        }
-
-        /// <summary>パラメータを書き込む</summary>
-        public virtual void UpdateParameters() {
-            positionBak = this.Position;
-            radioTypeBackup = RadioType;
-            Application.Parameters.SetValue(PARAM_HEIGHT, this.Height);
-            Application.Parameters.SetValue(PARAM_WIDTH, this.Width);
-            Application.Parameters.SetValue(PARAM_THICKNESS, this.Thickness);
-            Application.Parameters.SetValue(PARAM_INTERVALFROMBOTTOM, this.IntervalFromBottom);
-        }
-
-        public virtual void AcquireBaseFloor(string baseFloor) {
-            this.SelectedFloorName = baseFloor;
-        }
-
-        public virtual void UpdateBaseFloor(ref string baseFloor) {
-            baseFloor = this.SelectedFloorName;
-        }
-
-        /// <summary>Enterキーによるフォーカス移動の対象を登録します</summary>
-        public virtual void MoveFocusByEnterKey(MoveFocusByEnterKeyGroupList list) {
-            list.Add(this.textBoxHeight);
-            list.Add(this.textBoxWidth);
-            list.Add(this.textBoxThickness);
-            list.Add(this.textBoxIntervalFromBottom);
-        }
-
-        /// <summary>中心指定 (type 1) だけが入力した高さと幅を使います</summary>
-        private void SetControlEnabled() {
-            bool center = this.radioTypeComboBox.Selected == 1;
-            this.textBoxHeight.Enabled = center;
-            this.textBoxWidth.Enabled = center;
-        }
-        #endregion
-
-        #region イベントハンドラーメソッド
-        private void RadioTypeComboBox_SelectedChanged(object sender, EventArgs e) {
-            SetControlEnabled();
-            if (RadioChanged != null) {
-                RadioChanged(this, e);
-            }
-        }
-        #endregion
-    }
+		/// <summary>床からの距離を取得、設定します</summary>
+		[DefaultValue(2500.0)]
+		public double IntervalFromBottom { get { return Box("IntervalFromBottom").ValueDouble; } set { Box("IntervalFromBottom").ValueDouble = value; } }
+	}
 }

@@ -1,99 +1,23 @@
-using System;
-using System.Windows.Forms;
+using System.ComponentModel;
 
-using static ValleLia.Application;
 using ValleLia.Drawing.Text;
-using ValleLia.Entities.Architecture;
-using ValleLia.Tools;
 
 namespace ValleLia.Commands.Architecture
 {
 	/// <summary>
 	/// H形鋼基礎作成コマンドのパネルです。
-	/// Holds the values that FootingHTypeCreateContextPanel edits (section, web and flange thickness, rotation, distance down from the floor, base floor, position); they persist in
-	/// Application.Parameters between commands.
+	/// Holds the values that FootingHTypeCreateContextPanel edits (section, web and flange thickness, rotation, distance down from the floor, base floor, position).
 	/// </summary>
-	public class FootingHTypeCreatePanel : UserControl, ICommandChildPanel, IBaseFloorOfCommandChildPanel
+	public class FootingHTypeCreatePanel : ArchitectureCreatePanel, IBaseFloorOfCommandChildPanel
 	{
-		private const string PARAM = "CmdPanel.Architecture.FootingHTypeCreatePanel.";
-
-		public FloorHeightSetting floorHeightSetting;
-
-		private string selectedFloorName;
-
-		public double Width1 { get; set; }
-		public double Height1 { get; set; }
-		public double Depth1 { get; set; }
-		public double WebThickness { get; set; }
-		public double FlangeThickness { get; set; }
-		public double IntervalFromTop { get; set; }
-		public int RadioType { get; set; }
-		public bool HaveBrokenLine { get; set; }
-		public bool IsRotate90 { get; set; }
-		public Alignment Position { get; set; }
-
-		/// <summary>基準階のインデックスを取得、設定します (into floorHeightSetting's name list).</summary>
-		public int SelectedFloor
-		{
-			get
-			{
-				if (floorHeightSetting == null || selectedFloorName == null)
-					return 0;
-				int index = Array.IndexOf(floorHeightSetting.GetNamesArray(), selectedFloorName);
-				return index < 0 ? 0 : index;
-			}
-			set
-			{
-				string[] names = floorHeightSetting != null ? floorHeightSetting.GetNamesArray() : new string[0];
-				selectedFloorName = (value >= 0 && value < names.Length) ? names[value] : (names.Length > 0 ? names[0] : null);
-			}
-		}
-
-		public FootingHTypeCreatePanel()
-		{
-			Text = "Drawing method";
-		}
-
-		/// <summary>パラメータを読み込む</summary>
-		public virtual void AcquireParameters()
-		{
-			RadioType = Parameters.GetInt32(PARAM + "RadioType", 0);
-			Width1 = Parameters.GetDouble(PARAM + "Width1", 300);
-			Height1 = Parameters.GetDouble(PARAM + "Height1", 300);
-			Depth1 = Parameters.GetDouble(PARAM + "Depth1", 1000);
-			WebThickness = Parameters.GetDouble(PARAM + "WebThickness", 10);
-			FlangeThickness = Parameters.GetDouble(PARAM + "FlangeThickness", 15);
-			IntervalFromTop = Parameters.GetDouble(PARAM + "IntervalFromTop", 0);
-			HaveBrokenLine = Parameters.GetBoolean(PARAM + "HaveBrokenLine", false);
-			IsRotate90 = Parameters.GetBoolean(PARAM + "IsRotate90", false);
-			Position = Parameters.GetEnum<Alignment>(PARAM + "Position", Alignment.MiddleCenter);
-		}
-
-		/// <summary>パラメータを書き込む</summary>
-		public virtual void UpdateParameters()
-		{
-			Parameters.SetValue(PARAM + "RadioType", RadioType);
-			Parameters.SetValue(PARAM + "Width1", Width1);
-			Parameters.SetValue(PARAM + "Height1", Height1);
-			Parameters.SetValue(PARAM + "Depth1", Depth1);
-			Parameters.SetValue(PARAM + "WebThickness", WebThickness);
-			Parameters.SetValue(PARAM + "FlangeThickness", FlangeThickness);
-			Parameters.SetValue(PARAM + "IntervalFromTop", IntervalFromTop);
-			Parameters.SetValue(PARAM + "HaveBrokenLine", HaveBrokenLine);
-			Parameters.SetValue(PARAM + "IsRotate90", IsRotate90);
-			Parameters.SetValue(PARAM + "Position", Position);
-		}
-
-		public virtual void AcquireBaseFloor(string baseFloor)
-		{
-			selectedFloorName = baseFloor;
-			if (selectedFloorName == null && floorHeightSetting != null)
-				selectedFloorName = floorHeightSetting.CurrentFloorName;
-		}
-
-		public virtual void UpdateBaseFloor(ref string baseFloor)
-		{
-			baseFloor = selectedFloorName;
-		}
+		[DefaultValue(300.0)] public double Width1 { get; set; }
+		[DefaultValue(300.0)] public double Height1 { get; set; }
+		[DefaultValue(1000.0)] public double Depth1 { get; set; }
+		[DefaultValue(10.0)] public double WebThickness { get; set; }
+		[DefaultValue(15.0)] public double FlangeThickness { get; set; }
+		[DefaultValue(0.0)] public double IntervalFromTop { get; set; }
+		[DefaultValue(false)] public bool HaveBrokenLine { get; set; }
+		[DefaultValue(false)] public bool IsRotate90 { get; set; }
+		[DefaultValue(Alignment.MiddleCenter)] public Alignment Position { get; set; }
 	}
 }

@@ -1,99 +1,21 @@
-using System;
-using System.Windows.Forms;
+using System.ComponentModel;
 
-using static ValleLia.Application;
 using ValleLia.Drawing.Text;
-using ValleLia.Entities.Architecture;
-using ValleLia.Tools;
 
 namespace ValleLia.Commands.Architecture
 {
 	/// <summary>
 	/// 角形鋼管柱作成コマンドのパネルです。
-	/// Holds the values that PillarOTypeCreateContextPanel edits (section, thickness, depth, fire-resistant cover, base floor, position); they persist in
-	/// Application.Parameters between commands.
+	/// Holds the values that PillarOTypeCreateContextPanel edits (section, thickness, depth, fire-resistant cover, base floor, position).
 	/// </summary>
-	public class PillarOTypeCreatePanel : UserControl, ICommandChildPanel, IBaseFloorOfCommandChildPanel
+	public class PillarOTypeCreatePanel : ResistCoverCreatePanel, IBaseFloorOfCommandChildPanel
 	{
-		private const string PARAM = "CmdPanel.Architecture.PillarOTypeCreatePanel.";
-
-		public FloorHeightSetting floorHeightSetting;
-
-		private string selectedFloorName;
-
-		public double Width { get; set; }
-		public double Height { get; set; }
-		public double Thickness { get; set; }
-		public double Depth { get; set; }
-		public double IntervalFromBottom { get; set; }
-		public int RadioType { get; set; }
-		public int ResistCoverThickness { get; set; }
-		public bool HaveBrokenLine { get; set; }
-		public bool IsResistCover { get; set; }
-		public Alignment Position { get; set; }
-
-		/// <summary>基準階のインデックスを取得、設定します (into floorHeightSetting's name list).</summary>
-		public int SelectedFloor
-		{
-			get
-			{
-				if (floorHeightSetting == null || selectedFloorName == null)
-					return 0;
-				int index = Array.IndexOf(floorHeightSetting.GetNamesArray(), selectedFloorName);
-				return index < 0 ? 0 : index;
-			}
-			set
-			{
-				string[] names = floorHeightSetting != null ? floorHeightSetting.GetNamesArray() : new string[0];
-				selectedFloorName = (value >= 0 && value < names.Length) ? names[value] : (names.Length > 0 ? names[0] : null);
-			}
-		}
-
-		public PillarOTypeCreatePanel()
-		{
-			Text = "Drawing method";
-		}
-
-		/// <summary>パラメータを読み込む</summary>
-		public virtual void AcquireParameters()
-		{
-			RadioType = Parameters.GetInt32(PARAM + "RadioType", 0);
-			Width = Parameters.GetDouble(PARAM + "Width", 300);
-			Height = Parameters.GetDouble(PARAM + "Height", 300);
-			Thickness = Parameters.GetDouble(PARAM + "Thickness", 12);
-			Depth = Parameters.GetDouble(PARAM + "Depth", 3000);
-			IntervalFromBottom = Parameters.GetDouble(PARAM + "IntervalFromBottom", 0);
-			ResistCoverThickness = Parameters.GetInt32(PARAM + "ResistCoverThickness", 20);
-			HaveBrokenLine = Parameters.GetBoolean(PARAM + "HaveBrokenLine", false);
-			IsResistCover = Parameters.GetBoolean(PARAM + "IsResistCover", false);
-			Position = Parameters.GetEnum<Alignment>(PARAM + "Position", Alignment.MiddleCenter);
-		}
-
-		/// <summary>パラメータを書き込む</summary>
-		public virtual void UpdateParameters()
-		{
-			Parameters.SetValue(PARAM + "RadioType", RadioType);
-			Parameters.SetValue(PARAM + "Width", Width);
-			Parameters.SetValue(PARAM + "Height", Height);
-			Parameters.SetValue(PARAM + "Thickness", Thickness);
-			Parameters.SetValue(PARAM + "Depth", Depth);
-			Parameters.SetValue(PARAM + "IntervalFromBottom", IntervalFromBottom);
-			Parameters.SetValue(PARAM + "ResistCoverThickness", ResistCoverThickness);
-			Parameters.SetValue(PARAM + "HaveBrokenLine", HaveBrokenLine);
-			Parameters.SetValue(PARAM + "IsResistCover", IsResistCover);
-			Parameters.SetValue(PARAM + "Position", Position);
-		}
-
-		public virtual void AcquireBaseFloor(string baseFloor)
-		{
-			selectedFloorName = baseFloor;
-			if (selectedFloorName == null && floorHeightSetting != null)
-				selectedFloorName = floorHeightSetting.CurrentFloorName;
-		}
-
-		public virtual void UpdateBaseFloor(ref string baseFloor)
-		{
-			baseFloor = selectedFloorName;
-		}
+		[DefaultValue(300.0)] public new double Width { get; set; }
+		[DefaultValue(300.0)] public new double Height { get; set; }
+		[DefaultValue(12.0)] public double Thickness { get; set; }
+		[DefaultValue(3000.0)] public double Depth { get; set; }
+		[DefaultValue(0.0)] public double IntervalFromBottom { get; set; }
+		[DefaultValue(false)] public bool HaveBrokenLine { get; set; }
+		[DefaultValue(Alignment.MiddleCenter)] public Alignment Position { get; set; }
 	}
 }
