@@ -1141,6 +1141,7 @@ namespace ValleLia.Entities
         /// </summary>
         public static string get_PassLinkedPoints(int index) => $"{PassLinkedPoint}({index})";
         public static string get_PassLinkedCenterPoints(int index) => $"{PassLinkedCenterPoint}({index})";
+        public static string GetPassLinkedCenterPoints(int index) => get_PassLinkedCenterPoints(index);
 
         /// <summary>
         /// 3 gives "OnLinkedLine(3)"; get_OnLinkedBeziers follows the same pattern with

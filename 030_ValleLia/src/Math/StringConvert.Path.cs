@@ -80,6 +80,13 @@ namespace ValleLia.Math
 			return new string( name.Select( c => invalid.Contains( c ) ? '_' : c ).ToArray() );
 		}
 
+		// 勾配記号 (◢ ◣) を文字の < > にする
+		public static string ConvertSlopeSymbol( string value )
+		{
+			if( value == null ) return null;
+			return value.Replace( "◢", "<" ).Replace( "◣", ">" );
+		}
+
 		// 拡張子を .csv にしたファイル名
 		public static string GetCSVFilename( string fileName )
 		{
