@@ -334,7 +334,7 @@ namespace ValleLia.Entities.Facility
                     {
                         pos4 = tmpRect.Height * 0.5;
                     }
-                    pos1 = tmpRect.get_Edge(Rectangle.Stay.LeftTop);//高さブロックの開始位置
+                    pos1 = tmpRect.get_Edge(RectEdge.LeftTop);//高さブロックの開始位置
                     int addCount = 0;
                     for (int n = 0; n < heightCount; n = n + 1)
                     {
@@ -732,7 +732,7 @@ namespace ValleLia.Entities.Facility
                     {
                         pos4 = tmpRect.Width * 0.5;
                     }
-                    pos1 = tmpRect.get_Edge(Rectangle.Stay.LeftTop);
+                    pos1 = tmpRect.get_Edge(RectEdge.LeftTop);
                     int addCount = 0;
                     for (int n = 0, m = 0; n < widthCount; n = n + 1)
                     {

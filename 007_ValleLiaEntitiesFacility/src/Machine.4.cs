@@ -298,7 +298,7 @@ namespace ValleLia.Entities.Facility
                     this.SetPropertyValue("記号"
                                         , partsID.FullID
                                         , ""
-                                        , PartsDataTypes.SystemOnly);
+                                        , PartsDataTypes.Symbol);
 
                     GC.KeepAlive(this);
                 }

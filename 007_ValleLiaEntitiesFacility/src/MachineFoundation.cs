@@ -164,7 +164,7 @@ namespace ValleLia.Entities.Facility
 				name = "型番";
 				string group;
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 			}
 		}
 		
@@ -203,7 +203,7 @@ namespace ValleLia.Entities.Facility
 				name = "型番";
 				string group;
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 			}
 		}
 		
@@ -229,7 +229,7 @@ namespace ValleLia.Entities.Facility
 				name = "型番";
 				string group;
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 			}
 		}
 		
@@ -766,7 +766,7 @@ namespace ValleLia.Entities.Facility
 			name = "型番";
 			string group;
 			group = "";
-			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 		}
 		
 		/// <summary>
@@ -785,7 +785,7 @@ namespace ValleLia.Entities.Facility
 			name = "型番";
 			string group;
 			group = "";
-			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 		}
 
 		/// <summary>
@@ -816,7 +816,7 @@ namespace ValleLia.Entities.Facility
 			name = "型番";
 			string group;
 			group = "";
-			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+			SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 		}
 
 		/// <summary>
@@ -1269,12 +1269,12 @@ namespace ValleLia.Entities.Facility
 			}
 
 			Primitives.Primitives prims = GetPrimitives(drawingSurface);
-			if (mask == ViewMaskFlags.CEQPlanView) {
+			if (mask == ViewMaskFlags.Top) {
 				foreach (var key in prims.Keys) {
 					primitives.Add(key + "_TOP", prims[key]);
 				}	
 			}
-			else if (mask == ViewMaskFlags.CEQFrontView) {
+			else if (mask == ViewMaskFlags.Front) {
 				if (viewport != null) {
 					// Each fixed view direction is produced by rotating the built primitives about
 					// the view's X and/or Y axis, then tagging the key with the view suffix.
@@ -1288,7 +1288,7 @@ namespace ValleLia.Entities.Facility
 					}	
 				}
 			}
-			else if (mask == ViewMaskFlags.CEQRightView) {
+			else if (mask == ViewMaskFlags.Right) {
 				if (viewport != null) {
 					Matrix m1 = Matrix.RotationV(Point.XVector * viewport.TransformReverseMatrix, -90);
 					Matrix m2 = Matrix.RotationV(Point.YVector * viewport.TransformReverseMatrix, -90);
@@ -1302,7 +1302,7 @@ namespace ValleLia.Entities.Facility
 					}	
 				}
 			}
-			else if (mask == ViewMaskFlags.CEQLeftView) {
+			else if (mask == ViewMaskFlags.Left) {
 				if (viewport != null) {
 					Matrix m1 = Matrix.RotationV(Point.XVector * viewport.TransformReverseMatrix, -90);
 					Matrix m2 = Matrix.RotationV(Point.YVector * viewport.TransformReverseMatrix, 90);
@@ -1316,7 +1316,7 @@ namespace ValleLia.Entities.Facility
 					}	
 				}
 			}
-			else if (mask == ViewMaskFlags.CEQRearView) {
+			else if (mask == ViewMaskFlags.Back) {
 				if (viewport != null) {
 					Matrix m1 = Matrix.RotationV(Point.XVector * viewport.TransformReverseMatrix, -90);
 					Matrix m2 = Matrix.RotationV(Point.YVector * viewport.TransformReverseMatrix, 180);
@@ -1330,7 +1330,7 @@ namespace ValleLia.Entities.Facility
 					}	
 				}
 			}
-			else if (mask == ViewMaskFlags.CEQBottomView) {
+			else if (mask == ViewMaskFlags.Bottom) {
 				if (viewport != null) {
 					Matrix m = Matrix.RotationV(Point.XVector * viewport.TransformReverseMatrix, 180);
 					foreach (var key in prims.Keys) {
@@ -1341,7 +1341,7 @@ namespace ValleLia.Entities.Facility
 					}	
 				}
 			}
-			else if (mask == ViewMaskFlags.CEQBetweenView || mask == ViewMaskFlags.CEQAxonometricView) {
+			else if (mask == ViewMaskFlags.Other || mask == ViewMaskFlags.CEQAxonometricView) {
 				foreach (var key in prims.Keys) {
 					primitives.Add(key + "_OTHER", prims[key]);
 				}	
@@ -2121,7 +2121,7 @@ namespace ValleLia.Entities.Facility
 				string name, group;
 				name = "型番";
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 			}
 		}
 
@@ -2148,7 +2148,7 @@ namespace ValleLia.Entities.Facility
 					string name, group;
 					name = "型番";
 					group = "";
-					SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+					SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 				}
 			}
 		}
@@ -2183,7 +2183,7 @@ namespace ValleLia.Entities.Facility
 				string name, group;
 				name = "型番";
 				group = "";
-				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+				SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 			}
 		}
 		#endregion Entityの規定メソッド（変形関連・オーバーライド）
@@ -2228,7 +2228,7 @@ namespace ValleLia.Entities.Facility
 					string name, group;
 					name = "型番";
 					group = "";
-					SetPropertyValue(name, FormatedSize, group, PartsDataTypes.ReadOnly);
+					SetPropertyValue(name, FormatedSize, group, PartsDataTypes.StringResource);
 				}
 			}
 		}

@@ -836,11 +836,11 @@ namespace ValleLia.Entities.Facility
                         {
                             SpotPartsTreeLanguage partsLanguage = PartsID.GetPartsLanguage(pipe.SheetID);
                             string addLanguageText = string.Empty;
-                            if (partsLanguage == SpotPartsTreeLanguage.CNKind)
+                            if (partsLanguage == SpotPartsTreeLanguage.CN)
                             {
                                 addLanguageText = "CN-";
                             }
-                            else if (partsLanguage == SpotPartsTreeLanguage.ENKind)
+                            else if (partsLanguage == SpotPartsTreeLanguage.EN)
                             {
                                 addLanguageText = "EN-";
                             }

@@ -979,7 +979,7 @@ namespace ValleLia.Entities.Facility
 					BaseAlignment = Alignment.TopRight;
 				}
 			}
-			else if(Decoration == Text.DecorationType.Maru || Decoration == Text.DecorationType.MaruUnderline || Decoration == Text.DecorationType.Shikaku || Decoration == Text.DecorationType.ShikakuUnderline)
+			else if(Decoration == Text.DecorationType.Circle || Decoration == Text.DecorationType.Box)
 			{
 				BaseAlignment = Alignment.BottomCenter;
 			}

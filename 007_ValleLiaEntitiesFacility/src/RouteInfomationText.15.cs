@@ -69,7 +69,7 @@ namespace ValleLia.Entities.Facility {
 								string separater = ValleLia.Application.Settings.GetString("StaticSettings.Facility.RouteInfomationSeparater", "、");
 								// For right-aligned text the items are joined in reverse list
 								// order, so the first item in the list comes last.
-								if(BaseAlignment == Alignment.RightCenter || BaseAlignment == Alignment.RightBottom || BaseAlignment == Alignment.RightTop){
+								if(BaseAlignment == Alignment.Right || BaseAlignment == Alignment.RightBottom || BaseAlignment == Alignment.RightTop){
 									for(int i2 = leadLineEntIDs.Count - 1; i2 >= 0; i2--) {
 										if(!skipExternalIDs.Contains(externalLeadLineEntIDs[i2])) {
 											string origin = "";

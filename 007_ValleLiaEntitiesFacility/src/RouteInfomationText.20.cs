@@ -197,7 +197,7 @@ namespace ValleLia.Entities.Facility
                 }
 
                 // Ordinary labels get a free rotate tracker only when there is no lead line and
-                // the base angle mode is Absolute. Circuit-number and blink-partition texts always
+                // the base angle mode is Manual. Circuit-number and blink-partition texts always
                 // get a rotate tracker at the base point, fixed at 90.
                 if (!IsCircuitNumberText() && !IsBlinkPartitionText())
                 {
@@ -1200,7 +1200,7 @@ namespace ValleLia.Entities.Facility
             var arg1 = arg.BasePoint; //回転の基準位置
             var rotatedByOffset = false;
 
-            // Offset-based rotation happens only in Absolute angle mode when the link does not
+            // Offset-based rotation happens only in Manual angle mode when the link does not
             // rotate with the label. The text position BasePoint + Offset is rotated about
             // arg.BasePoint and stored again as an offset, and the rotation angle is added to
             // OffsetAngle. Example: base (0,0), offset (10,0), rotated 90° about the origin gives

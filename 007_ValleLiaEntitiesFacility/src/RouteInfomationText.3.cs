@@ -71,18 +71,18 @@ namespace ValleLia.Entities.Facility
 
                 //アライメントで処理方針が変わる。
                 if (
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LowerLeft ||
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LowerCenter ||
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LowerRight
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LeftBottom ||
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.Bottom ||
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.RightBottom
                     )
                 {
                     //下揃えは上方向へずらす
                     upVec = tempPrimitive.YVector;
                 }
                 else if (
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.UpperLeft ||
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.UpperCenter ||
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.UpperRight
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LeftTop ||
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.Top ||
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.RightTop
                     )
                 {
                     //上揃えは下方向へずらす
@@ -122,9 +122,9 @@ namespace ValleLia.Entities.Facility
                 {
                     //文字のアライメントで処理を区別。
                     if (
-                            BaseAlignment == ValleLia.Drawing.Text.Alignment.UpperLeft ||
-                            BaseAlignment == ValleLia.Drawing.Text.Alignment.UpperCenter ||
-                            BaseAlignment == ValleLia.Drawing.Text.Alignment.UpperRight
+                            BaseAlignment == ValleLia.Drawing.Text.Alignment.LeftTop ||
+                            BaseAlignment == ValleLia.Drawing.Text.Alignment.Top ||
+                            BaseAlignment == ValleLia.Drawing.Text.Alignment.RightTop
                         )
                     {
                         // For upper alignments the sign is reversed, because the label sits below
@@ -152,18 +152,18 @@ namespace ValleLia.Entities.Facility
 
                 //アライメントで処理方針が変わる。
                 if (
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LowerLeft ||
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LowerCenter ||
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LowerRight
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LeftBottom ||
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.Bottom ||
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.RightBottom
                     )
                 {
                     //下揃えは上方向へずらす
                     upVec = tempPrimitive.YVector;
                 }
                 else if (
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.UpperLeft ||
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.UpperCenter ||
-                        BaseAlignment == ValleLia.Drawing.Text.Alignment.UpperRight
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.LeftTop ||
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.Top ||
+                        BaseAlignment == ValleLia.Drawing.Text.Alignment.RightTop
                     )
                 {
                     //上揃えは下方向へずらす
@@ -191,7 +191,7 @@ namespace ValleLia.Entities.Facility
                 else
                 {
                     //コネクションが一つなら中央に寄せる
-                    tmpSettings.Position = ValleLia.Drawing.Text.Alignment.LowerCenter;
+                    tmpSettings.Position = ValleLia.Drawing.Text.Alignment.Bottom;
 
                     //上方向ベクトルを使う
                     upVec = tempPrimitive.YVector;
@@ -818,7 +818,7 @@ namespace ValleLia.Entities.Facility
 
                     if (!textPieceInfo.RefrigerantSizeName)
                     {
-                        tp.Decoration = ValleLia.Primitives.Text.DecorationType.Normal;
+                        tp.Decoration = ValleLia.Primitives.Text.DecorationType.None;
                     }
 
                     //アライメントを元テキストに合わせ、表示位置が変わらないよう補正する

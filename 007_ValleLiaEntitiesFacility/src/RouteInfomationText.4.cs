@@ -86,8 +86,8 @@ namespace ValleLia.Entities.Facility
                 settingTemp.TopBottomMargin = 0;
                 // Baseline placement and fitting keep pieces of different heights on one shared
                 // baseline.
-                settingTemp.Position = Alignment.BaseLine;
-                settingTemp.Fitting = Alignment.BaseLine;
+                settingTemp.Position = Alignment.BaseLeft;
+                settingTemp.Fitting = Alignment.BaseLeft;
 
                 textPieceWork.Setting = settingTemp;
 
@@ -497,7 +497,7 @@ namespace ValleLia.Entities.Facility
                 this.ExtendedDecoration != ExtendedDecorationType.Triangle1 &&
                 this.ExtendedDecoration != ExtendedDecorationType.Triangle2)
             {
-                workSetting.Position = Alignment.CenterLeft;
+                workSetting.Position = Alignment.Left;
             }
             else
             {
@@ -891,7 +891,7 @@ namespace ValleLia.Entities.Facility
             Point yOffsetValue;
 
             // NoCircle is set here, so the text's own decoration does not draw a second circle.
-            text.Decoration = Text.DecorationType.NoCircle;
+            text.Decoration = Text.DecorationType.None;
             // The Y shift depends on the alignment: top-anchored text moves down and
             // bottom-anchored text moves up, while centered text is not shifted in Y.
             if (IsTopSideBaseAlignment(text.Setting.Position))

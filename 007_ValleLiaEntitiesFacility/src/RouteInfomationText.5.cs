@@ -462,7 +462,7 @@ namespace ValleLia.Entities.Facility
 			switch( this.BaseAlignment )
 				{
 				case ValleLia.Drawing.Text.Alignment.TopLeft:
-				case ValleLia.Drawing.Text.Alignment.CenterLeft:
+				case ValleLia.Drawing.Text.Alignment.Left:
 				case ValleLia.Drawing.Text.Alignment.BottomLeft:
 					// For left alignment the anchor is the left edge, so the centre moves half the
 					// width along Vector.
@@ -470,12 +470,12 @@ namespace ValleLia.Entities.Facility
 					dispLocation.Center += addVecForY;
 					break;
 				case ValleLia.Drawing.Text.Alignment.TopCenter:
-				case ValleLia.Drawing.Text.Alignment.CenterCenter:
+				case ValleLia.Drawing.Text.Alignment.Center:
 				case ValleLia.Drawing.Text.Alignment.BottomCenter:
 					//何もしない
 					break;
 				case ValleLia.Drawing.Text.Alignment.TopRight:
-				case ValleLia.Drawing.Text.Alignment.CenterRight:
+				case ValleLia.Drawing.Text.Alignment.Right:
 				case ValleLia.Drawing.Text.Alignment.BottomRight:
 					Math.Point subVecForY = dispLocation.Vector * dispLocation.Width * 0.5;
 					dispLocation.Center -= subVecForY;
@@ -492,9 +492,9 @@ namespace ValleLia.Entities.Facility
 					Math.Point addVec = dispLocation.YVector * dispLocation.Height * 0.5;
 					dispLocation.Center += addVec;
 					break;
-				case ValleLia.Drawing.Text.Alignment.CenterLeft:
-				case ValleLia.Drawing.Text.Alignment.CenterCenter:
-				case ValleLia.Drawing.Text.Alignment.CenterRight:
+				case ValleLia.Drawing.Text.Alignment.Left:
+				case ValleLia.Drawing.Text.Alignment.Center:
+				case ValleLia.Drawing.Text.Alignment.Right:
 					//何もしない
 					break;
 				case ValleLia.Drawing.Text.Alignment.BottomLeft:
@@ -535,7 +535,7 @@ namespace ValleLia.Entities.Facility
 				currentSetting.TopBottomMargin = 0.0;	//上下マージンを排除
 				currentSetting.Magnification = this.FontRatio;	//文字倍率の設定
 				currentSetting.Space = 0.0;			//文字間隔を排除
-				currentSetting.Position = Alignment.CenterCenter;	//文字中心の基点
+				currentSetting.Position = Alignment.Center;	//文字中心の基点
 
 				clone.Setting = currentSetting;
 

@@ -267,7 +267,7 @@ namespace ValleLia.Entities.Facility
                     rect.Vector = text.Vector;
 
                     // 冷媒四角の場合は、対角を求める
-                    if (text.Decoration == ValleLia.Primitives.Text.DecorationType.FIX_SIZE_CONTAINS_VALUE_IN_CIRCLE)
+                    if (text.Decoration == ValleLia.Primitives.Text.DecorationType.SizedCircle)
                     {
                         double height = rect.Height;
                         double width = rect.Width;
@@ -371,7 +371,7 @@ namespace ValleLia.Entities.Facility
             Point offset = text.Offset;
 
             // ビューポート表示の場合は、回転解除して回転方向をビューポートに合わせる
-            if (text.TypeOfText == ValleLia.Primitives.Text.TextType.VIEWPORT)
+            if (text.TypeOfText == ValleLia.Primitives.Text.DrawingType.Viewport)
             {
                 // Viewport text is laid out in screen space, so its axes and offset are turned
                 // back by the reverse view matrix before they are combined with the drawing-space

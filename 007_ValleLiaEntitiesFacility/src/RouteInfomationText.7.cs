@@ -317,7 +317,7 @@ namespace ValleLia.Entities.Facility
 					return crossPoint;
 				}
 			}
-			else if (Decoration == DecorationType.FixedCircle)
+			else if (Decoration == DecorationType.SizedCircle)
 			{
 				Point[] edges = GetDispTextEdges(drawingSurface);
 				double scale = 1d;
@@ -340,7 +340,7 @@ namespace ValleLia.Entities.Facility
 					return crossPoint;
 				}
 			}
-			else if (Decoration == DecorationType.Oval && (BaseAlignment == Alignment.MiddleLeft || BaseAlignment == Alignment.MiddleRight))
+			else if (Decoration == DecorationType.Capsule && (BaseAlignment == Alignment.MiddleLeft || BaseAlignment == Alignment.MiddleRight))
 			{
 				Point[] edges = primitive.GetEdge(1d);
 				double halfHeight = (edges[0] - edges[3]).Length() * 0.5;

@@ -1095,9 +1095,9 @@ namespace ValleLia.Entities.Facility
         {
             switch (alignment)
             {
-                case Alignment.UpperLeft:
-                case Alignment.UpperCenter:
-                case Alignment.UpperRight:
+                case Alignment.LeftTop:
+                case Alignment.Top:
+                case Alignment.RightTop:
                     return true;
             }
             return false;
@@ -1123,9 +1123,9 @@ namespace ValleLia.Entities.Facility
         {
             switch (alignment)
             {
-                case Alignment.LowerLeft:
-                case Alignment.LowerCenter:
-                case Alignment.LowerRight:
+                case Alignment.LeftBottom:
+                case Alignment.Bottom:
+                case Alignment.RightBottom:
                     return true;
             }
             return false;
@@ -1151,9 +1151,9 @@ namespace ValleLia.Entities.Facility
         {
             switch (alignment)
             {
-                case Alignment.LowerLeft:
-                case Alignment.LeftCenter:
-                case Alignment.UpperLeft:
+                case Alignment.LeftBottom:
+                case Alignment.Left:
+                case Alignment.LeftTop:
                     return true;
             }
             return false;
@@ -1179,9 +1179,9 @@ namespace ValleLia.Entities.Facility
         {
             switch (alignment)
             {
-                case Alignment.LowerRight:
-                case Alignment.RightCenter:
-                case Alignment.UpperRight:
+                case Alignment.RightBottom:
+                case Alignment.Right:
+                case Alignment.RightTop:
                     return true;
             }
             return false;

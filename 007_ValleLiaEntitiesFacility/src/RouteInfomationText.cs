@@ -363,7 +363,7 @@ namespace ValleLia.Entities.Facility
 			setting.Scaling = true;
 			this.primitive.Setting = setting;
 			stringFormat = "";
-			alignment = Alignment.MC;
+			alignment = Alignment.Center;
 			externalLinkID = 0u;
 			linkID = 0u;
 			pipeRadius = 0.0;
@@ -571,10 +571,10 @@ namespace ValleLia.Entities.Facility
 			{
 				Setting setting = primitive.Setting;
 				// A BR fitting is reported as MR, so callers never see BR here.
-				if (setting.Fitting == Alignment.BR)
+				if (setting.Fitting == Alignment.RightBottom)
 				{
 					GC.KeepAlive(this);
-					return Alignment.MR;
+					return Alignment.Right;
 				}
 				setting = primitive.Setting;
 				GC.KeepAlive(this);

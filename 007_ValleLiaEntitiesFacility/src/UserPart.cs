@@ -1663,7 +1663,7 @@ namespace ValleLia.Entities.Facility
                     string bunruiKey = this.GetPropertyValue("AggregateBunruiKey");
                     if (string.IsNullOrEmpty(bunruiKey))
                     {
-                        this.SetPropertyValue("AggregateBunruiKey", "Machine", "", PartsDataTypes.SystemOnly);
+                        this.SetPropertyValue("AggregateBunruiKey", "Machine", "", PartsDataTypes.String);
                     }
                     // 部品定義のステムコード更新
                     this.UpdatePartsStemCode();
@@ -2509,7 +2509,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else
                 {
-                    PartsID qpartsID = ValleLia.Tools.PartsID.GetQuestionPartsID(ValleLia.Tools.SpotPartsTreeLanguage.Master);
+                    PartsID qpartsID = ValleLia.Tools.PartsID.GetQuestionPartsID(ValleLia.Tools.SpotPartsTreeLanguage.JP);
                     PartsItem question = this.GetPartsItem(qpartsID);
                     // If even the question-mark part is missing, an empty list is returned, never
                     // null.
@@ -3055,7 +3055,7 @@ namespace ValleLia.Entities.Facility
         {
             string type = Application.StemTable.GetLastCategoryNameWithCode(this.GetStemCodeNoDivide());
             // 最後のステムコードで保存
-            this.SetPropertyValue("PartsStemCode", type, "", PartsDataTypes.SystemOnly);
+            this.SetPropertyValue("PartsStemCode", type, "", PartsDataTypes.StemCode);
         }
         /// <summary>
         /// メンテナンススペースのリンケージを削除

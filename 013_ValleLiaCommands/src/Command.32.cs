@@ -744,6 +744,76 @@ namespace ValleLia.Commands
 		}
 
 		/// <summary>
+		/// 器具の部材を切り替える（複数）
+		/// <para>
+		/// Each facility entity of entities gets the new part; the entities made are returned. For
+		/// each one that cannot be changed, the detail of its message is gathered under the
+		/// message's heading in errorMessages (made when the first one comes). The machine number
+		/// links are made again once all are changed.
+		/// </para>
+		/// </summary>
+		protected DbEntities ChangeParts([MarshalAs(UnmanagedType.U1)] bool isDesignSymbolMode, DbEntities entities, ChangePartsArg changePartsArg, GeneratePartsArg generatePartsArg, ref Dictionary<string, List<string>> errorMessages)
+		{
+			ChangeParts_RegisterPartsCache(generatePartsArg);
+
+			var result = new DbEntities();
+			var mnlLinkList = new Dictionary<uint, List<uint>>();
+			// The entities are taken first, as changing a part replaces entities in the drawing.
+			var targets = new List<FacilityEntity>();
+			foreach (DbEntity dbEntity in entities.Values)
+			{
+				FacilityEntity fEntity = dbEntity as FacilityEntity;
+				if (fEntity != null)
+				{
+					targets.Add(fEntity);
+				}
+			}
+			foreach (FacilityEntity fEntity in targets)
+			{
+				ValueType errorMessage = null;
+				FacilityEntity changed = ChangeParts(false, isDesignSymbolMode, fEntity, changePartsArg, generatePartsArg, mnlLinkList, ref errorMessage);
+				if (changed != null)
+				{
+					result.Add(changed);
+				}
+				else if (errorMessage is KeyValuePair<string, string>)
+				{
+					var message = (KeyValuePair<string, string>)errorMessage;
+					if (errorMessages == null)
+					{
+						errorMessages = new Dictionary<string, List<string>>();
+					}
+					List<string> details;
+					if (!errorMessages.TryGetValue(message.Key, out details))
+					{
+						details = new List<string>();
+						errorMessages[message.Key] = details;
+					}
+					details.Add(message.Value);
+				}
+			}
+			ChangeParts_CreateMachineNumberLinkeds(mnlLinkList);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		/// <summary>
+		/// 器具の部材を切り替える（複数、変更した器具のID）: as the overload above; changedEntityIDs gets
+		/// the IDs of the entities made, and true is returned when at least one was changed.
+		/// </summary>
+		protected bool ChangeParts([MarshalAs(UnmanagedType.U1)] bool isDesignSymbolMode, DbEntities entities, ChangePartsArg changePartsArg, GeneratePartsArg generatePartsArg, ref List<uint> changedEntityIDs, ref Dictionary<string, List<string>> errorMessages)
+		{
+			DbEntities changed = ChangeParts(isDesignSymbolMode, entities, changePartsArg, generatePartsArg, ref errorMessages);
+			changedEntityIDs = new List<uint>();
+			foreach (DbEntity dbEntity in changed.Values)
+			{
+				changedEntityIDs.Add(dbEntity.ID);
+			}
+			GC.KeepAlive(this);
+			return changedEntityIDs.Count > 0;
+		}
+
+		/// <summary>
 		/// 器具の部材を切り替える 戻り値をDbEntitiesにしたもの
 		/// </summary>
 		/// <param name="entities">部材を変更したい器具</param>
@@ -783,6 +853,52 @@ namespace ValleLia.Commands
 				return typeName;
 			}
 			return entityInfo.Name;
+		}
+
+		/// <summary>
+		/// 部材を変更できるかを判定する
+		/// <para>
+		/// A part that cannot be found, or an element of a referenced drawing, cannot be changed
+		/// (the message says which). hasMeasureLink tells whether a measure is tied to the element
+		/// by a drag point, a link the change takes off.
+		/// </para>
+		/// </summary>
+		private bool ChangeParts_IsCanChangeParts(FacilityEntity fEntity, PartsItem partsItem, ref bool hasMeasureLink, ref ValueType errorMessage)
+		{
+			if (partsItem == null)
+			{
+				errorMessage = new KeyValuePair<string, string>("部材が見つからないため、部材を変更できませんでした。", fEntity.EntityName);
+				GC.KeepAlive(this);
+				return false;
+			}
+			if (((DbEntity)fEntity).IsExternal)
+			{
+				errorMessage = new KeyValuePair<string, string>("外部参照の要素は部材を変更できません。", fEntity.EntityName);
+				GC.KeepAlive(this);
+				return false;
+			}
+			hasMeasureLink = false;
+			List<uint> linkeds = ((DbEntity)fEntity).GetLinkedList();
+			if (linkeds != null)
+			{
+				foreach (uint linkedID in linkeds)
+				{
+					DbEntity linked = FindEntity(linkedID);
+					if (linked == null)
+					{
+						continue;
+					}
+					LinkageItem dragPoint0 = linked.GetLinkageItem("DragPoint0");
+					LinkageItem dragPoint1 = linked.GetLinkageItem("DragPoint1");
+					if ((dragPoint0 != null && dragPoint0.ID == ((DbEntity)fEntity).ID) || (dragPoint1 != null && dragPoint1.ID == ((DbEntity)fEntity).ID))
+					{
+						hasMeasureLink = true;
+						break;
+					}
+				}
+			}
+			GC.KeepAlive(this);
+			return true;
 		}
 
 		/// <summary>

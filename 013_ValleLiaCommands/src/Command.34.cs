@@ -549,6 +549,52 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
+        /// 配管・配線で部品替えイベント時に電力配線・ケーブルの接続部連動情報を取得する
+        /// <para>
+        /// Every end of an electric wire linked to the entity (its start or end point linkage item
+        /// pointing at it) is kept with the wire, the end, its point and the item, for
+        /// ChangeParts_SetElConnects to link again once the part is changed.
+        /// </para>
+        /// </summary>
+        private List<ElConnectData> ChangeParts_GetElConnects(FacilityEntity fent)
+        {
+            var result = new List<ElConnectData>();
+            List<uint> linkeds = ((DbEntity)fent).GetLinkedList();
+            if (linkeds == null)
+            {
+                GC.KeepAlive(this);
+                return result;
+            }
+            foreach (uint linkedID in linkeds)
+            {
+                ElectricWire wire = FindEntity(linkedID) as ElectricWire;
+                if (wire == null)
+                {
+                    continue;
+                }
+                foreach (bool start in new bool[] { true, false })
+                {
+                    string linkageName = start ? ElectricWire.WireStartPointLinkageName : ElectricWire.WireEndPointLinkageName;
+                    LinkageItem item = ((DbEntity)wire).GetLinkageItem(linkageName);
+                    if (item == null || item.ID != ((DbEntity)fent).ID)
+                    {
+                        continue;
+                    }
+                    ElConnectData data = new ElConnectData();
+                    data.Wire = wire;
+                    data.Start = start;
+                    data.Point = start ? wire.StartPoint : wire.EndPoint;
+                    data.Name = item.Name;
+                    data.Parameter1 = item.Parameter1;
+                    data.Parameter2 = item.Parameter2;
+                    result.Add(data);
+                }
+            }
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
         /// 配管・配線で部品替えイベント時に電力配線・ケーブルの接続部連動情報を更新する
         /// </summary>
         /// <param name="elConnectList"></param>

@@ -11,6 +11,114 @@ using ValleLia;
 namespace ValleLia.Commands{
 
 	public abstract partial class Command{
+
+		/// <summary>
+		/// The connection sizes of the chained items as parameter rows: { the parameter name
+		/// "ChainedSize_&lt;no&gt;_&lt;field&gt;" that FacilityEntity.SetParameter takes, a label
+		/// "&lt;no&gt;:&lt;field&gt;", the value }. The fields follow the size's kind: W and H of a
+		/// rectangular duct, gas and liquid of a refrigerant pair, suction gas, discharge gas and
+		/// liquid of a triple, else the one size. Rows run in chained item order.
+		/// </summary>
+		public static List<string[]> GetChainedItemStrings(ValleLia.Entities.FacilityItems.ChainedItems chainedItems)
+		{
+			var result = new List<string[]>();
+			if (chainedItems == null)
+			{
+				return result;
+			}
+			var numbers = new List<short>(chainedItems.Keys);
+			numbers.Sort();
+			foreach (short no in numbers)
+			{
+				ValleLia.Entities.FacilityItems.ChainedItem item = chainedItems[no];
+				if (item == null || item.Size == null)
+				{
+					continue;
+				}
+				double size1 = 0, size2 = 0, size3 = 0;
+				item.Size.Get(ref size1, ref size2, ref size3);
+				AddChainedItemStrings(result, no, ToChainedSizeKind(item.Size.Type), new double[] { size1, size2, size3 });
+			}
+			return result;
+		}
+
+		/// <summary>The connection sizes of a part's chained items, as the overload above gives them for an entity.</summary>
+		public static List<string[]> GetChainedItemStrings(PartsItem partsItem)
+		{
+			var result = new List<string[]>();
+			PartsChainedItems chainedItems = partsItem != null ? partsItem.ChainedItems : null;
+			if (chainedItems == null)
+			{
+				return result;
+			}
+			foreach (PartsChainedItem item in chainedItems)
+			{
+				double[] sizes = item.SizeList != null ? item.SizeList.ToArray() : new double[0];
+				string kind;
+				switch (item.SizeType)
+				{
+					case PartsChainedItem.SizeTypes.RectDuct:
+						kind = "RectDuct";
+						break;
+					case PartsChainedItem.SizeTypes.RefrigerantPipe:
+						kind = "RefrigerantPipe";
+						break;
+					case PartsChainedItem.SizeTypes.RefrigerantPipe3:
+						kind = "RefrigerantPipe3";
+						break;
+					default:
+						kind = "";
+						break;
+				}
+				AddChainedItemStrings(result, item.No, kind, sizes);
+			}
+			return result;
+		}
+
+		private static string ToChainedSizeKind(ValleLia.Entities.FacilityItems.SizeType type)
+		{
+			switch (type)
+			{
+				case ValleLia.Entities.FacilityItems.SizeType.RectDuct:
+					return "RectDuct";
+				case ValleLia.Entities.FacilityItems.SizeType.RefrigerantPipe:
+					return "RefrigerantPipe";
+				case ValleLia.Entities.FacilityItems.SizeType.RefrigerantPipe3:
+					return "RefrigerantPipe3";
+				default:
+					return "";
+			}
+		}
+
+		private static void AddChainedItemStrings(List<string[]> result, int no, string kind, double[] sizes)
+		{
+			string[] fields;
+			string[] labels;
+			switch (kind)
+			{
+				case "RectDuct":
+					fields = new string[] { "DuctW", "DuctH" };
+					labels = new string[] { "W", "H" };
+					break;
+				case "RefrigerantPipe":
+					fields = new string[] { "Ref2Gas", "Ref2Liq" };
+					labels = new string[] { "ガス", "液" };
+					break;
+				case "RefrigerantPipe3":
+					fields = new string[] { "Ref3GasIn", "Ref3GasOut", "Ref3Liq" };
+					labels = new string[] { "吸入ガス", "吹出ガス", "液" };
+					break;
+				default:
+					fields = new string[] { "Size" };
+					labels = new string[] { "サイズ" };
+					break;
+			}
+			for (int i = 0; i < fields.Length; i++)
+			{
+				double size = i < sizes.Length ? sizes[i] : 0;
+				result.Add(new string[] { "ChainedSize_" + no + "_" + fields[i], no + ":" + labels[i], ValleLia.Math.StringConvert.ToString(size) });
+			}
+		}
 		/// <summary>
 		/// Builds the attribute set for the replacement part. Outside design-symbol mode, keys are
 		/// filled in priority order: the stem code, the Real properties of the reference part,

@@ -17,6 +17,9 @@ using static ValleLia.Application;
 using ZoneSetting = ValleLia.Tools.ZoneSetting;
 using Zone = ValleLia.Entities.General.Zone;
 using Debug = System.Diagnostics.Debug;
+// The room and board territory categories are zone categories of the zone setting.
+using RoomCategory = ValleLia.Tools.ZoneCategory;
+using BoardTerritoryCategory = ValleLia.Tools.ZoneCategory;
 
 
 namespace ValleLia.Commands

@@ -16,7 +16,7 @@ namespace ValleLia.Commands
         public string PsetName;
         public string PsetItem;
         public string PsetValue;
-        public FireCompartment.DivisionType FireCompartmentDivisionType;
+        public ValleLia.Tools.FireCompartmentDivisionType FireCompartmentDivisionType;
     }
 
     /// <summary>

@@ -136,5 +136,9 @@ namespace ValleLia.Commands {
 		Output = General,
 		// The kinds other versions of the parts commands name, each of its own.
 		Default = FireCompartment + 1, Equipment, Kind_Doorstop, Layer, LayerInitial, LayerName, Local, One, Piping, Single, Standard, Symbol,
+		// Names other commands give kinds listed above: building layers are architecture layers,
+		// base-line groups the base-line layers, and the rest the general layers; Initial adds no kind.
+		Building = Architecture, Intelligent = Architecture, MixedGroup = ArchitectureBaseLine, ManualInput = FireCompartment,
+		EntityLayer = Steel, Initial = None, BasedOnOwnLayerMenuBarItem = General, 改行 = General,
 	}
 }

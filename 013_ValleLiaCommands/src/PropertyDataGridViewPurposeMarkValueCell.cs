@@ -166,12 +166,24 @@ namespace ValleLia.Commands
             {
                 DropDownFormPurposeMark form = new DropDownFormPurposeMark() ;
                 Rectangle rect = GetValueAndButtonsBoundsOnScreen() ;
-                // No change handler is passed, so the drop-down form itself receives the value.
-                form.SetCellData( rect, value, (ValueChangedEventHandler)null ) ;
+                // The mark picked in the drop-down comes back through DropDownForm_ValueChanged.
+                form.SetCellData( rect, value, new ValueChangedEventHandler( DropDownForm_ValueChanged ) ) ;
                 form.Show( DataGridView ) ;
             }
             GC.KeepAlive( this ) ;
 		}
+
+        /// <summary>
+        /// The mark picked in the drop-down; picking the mark already set changes nothing.
+        /// </summary>
+        private void DropDownForm_ValueChanged( string newValue )
+        {
+            if ( value != newValue )
+            {
+                value = newValue ;
+                ChangedValue() ;
+            }
+        }
 
         #endregion
 

@@ -45,6 +45,7 @@ namespace ValleLia.Commands
             Current = Full,
             M180To180 = Range180,
             MinusPiToPi = Range180,
+            SigneedOrNone = Range180,
             C0To360 = Range360,
             Max360 = Range360
         }

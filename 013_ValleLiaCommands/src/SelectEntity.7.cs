@@ -28,6 +28,7 @@ namespace ValleLia.Commands
             // others are left to the mode of the drawing.
             VIEWPORT = Model,
             USER = Auto, Single = Auto, Read = Auto, SELECT = Auto,
+            AlwaysFirst = Auto, Basic = Auto, DbEntity = Auto, LayerSetting = Auto, MainEntity = Auto,
             // Options other commands set along with the mode, each a bit of its own.
             CallBack = 1 << 3, Entity = 1 << 4, Interactive = 1 << 5, NoAttachRoute = 1 << 6,
             NoCreate = 1 << 7, Numeric = 1 << 8, Select = 1 << 9,

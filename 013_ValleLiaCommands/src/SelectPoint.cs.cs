@@ -33,6 +33,7 @@ namespace ValleLia.Commands
 			PaperSpace = Paper, Layout = Paper, CurrentLayout = Paper, Mode2D = Paper, Surface = Paper,
 			ModelSpace = Model, Mode3D = Model, Viewport = Model, VIEWPORT = Model, Point = Model,
 			USER = Auto, Normal = Auto, Rubber = Auto, Edit = Auto, Newest = Auto, All = Auto, SelectPoint = Auto, Single = Auto,
+			AlwaysFirst = Auto, Basic = Auto, LayerSetting = Auto, MoveBC = Auto, MovePoint = Auto, NoZ = Auto, Position = Auto, SelectedPoint = Auto, 点生成有り = Auto,
 			// Options other commands set along with the mode; each is a bit of its own, and the
 			// coordinate mode is read from the Paper and Model bits alone.
 			Axis1 = 1<<2, EntityThinking = 1<<3, Free = 1<<4, HideMouseCursor = 1<<5, Interactive = 1<<6,

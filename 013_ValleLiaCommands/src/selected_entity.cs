@@ -95,7 +95,11 @@ namespace ValleLia.Commands
             All = 6,
             ID = 7,
             Selected = 8,
-            Start = 9
+            Start = 9,
+
+            // Names other commands give the range (window) pick.
+            Window = Range,
+            ExtraRangeToExclude = Range
 
             #endregion
         }

@@ -57,6 +57,10 @@ namespace ValleLia.Entities.FacilityItems
 		public Point BasePoint;
 		public Matrix BasePointMatrix;
 		public bool IsSetBasePointMatrix;
+		/// <summary>
+		/// 伝票ごとに取り込み用のレイヤーを登録するか（建築の伝票も設備と同じく登録する。既定は true）
+		/// </summary>
+		public bool IsSetImportLayer = true;
 		public bool IsIfcLoad;
 		public bool IsLayerPurpose;
 		public bool IsRevitLoad;
@@ -2856,6 +2860,13 @@ namespace ValleLia.Entities.FacilityItems
 				}
 			}
 		}
+		/// <summary>
+		/// 容器に入らない伝票（建築など）の要素に基準階を設定する
+		/// </summary>
+		public void SetFloorName(CEQItem item)
+		{
+			SetFloorName(item, null);
+		}
 		public void SetFloorName(CEQItem item, Facility.Container container)
 		{
 			var dbEntities = new DbEntities();
@@ -3217,7 +3228,7 @@ namespace ValleLia.Entities.FacilityItems
 								// For non-Japanese languages, GUID part IDs resolve to the item ID
 								// first, then the folder ID, then the sheet ID. With no match the
 								// ID is left unchanged.
-								if (spotPartsTreeLanguage != SpotPartsTreeLanguage.Japanese && !string.IsNullOrEmpty(partsText) && parts.PartsID.StartsWith("GUID"))
+								if (spotPartsTreeLanguage != SpotPartsTreeLanguage.JP && !string.IsNullOrEmpty(partsText) && parts.PartsID.StartsWith("GUID"))
 								{
 									spotPartsTreeLanguage = this.spotPartsTreeLanguage;
 									var languagePartsID = new PartsID(parts.PartsID).GetPartsIDByLanguage(spotPartsTreeLanguage);
