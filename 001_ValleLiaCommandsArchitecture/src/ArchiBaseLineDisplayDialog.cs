@@ -80,7 +80,7 @@ namespace ValleLia.Commands.Architecture
 		{
 			// The two strings pick the option page to open, so they must match the names the
 			// settings dialog knows.
-			ValleLia.Application.ValleLia.ShowOptionSettingsDialog("Building", "Grid line");
+			ValleLia.Application.ShowOptionSettingsDialog("Building", "Grid line");
 		}
 
 		// 状態の変更
