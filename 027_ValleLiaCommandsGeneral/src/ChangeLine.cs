@@ -66,7 +66,7 @@ namespace ValleLia.Commands.General
                 SetLayerInitial(ToInterimLineLayerInitialKey);
                 // Conversion runs only when this check returns false; when it returns true, no
                 // entity is changed or flushed.
-                if (CheckLayerIDAndFloor(null) == false)
+                if (CheckLayerIDAndFloor(null) == 0)
                 {
                     ChangeEntityToInterimLine();
                     FlushUpdateEntities();
@@ -75,7 +75,7 @@ namespace ValleLia.Commands.General
             else
             {
                 SetLayerInitial(ToLineLayerInitialKey);
-                if (CheckLayerIDAndFloor(null) == false)
+                if (CheckLayerIDAndFloor(null) == 0)
                 {
                     ChangeEntityToGeneralLine();
                     FlushUpdateEntities();

@@ -59,7 +59,7 @@ namespace ValleLia.Commands.General
                     EnterByObjectStart = false;
                     changeMode = ChangeMode.ToArrow;
                     panel = new LineArrowedCreatePanel(ID, this);
-                    AddPanel(panel,ValleLia.Tools.PanelId.CommandPanel);
+                    AddPanel(panel);
                 }
             }
             return true;

@@ -7,7 +7,6 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Color = System.Drawing.Color;
-using SystemColors = ValleLia.Application.SystemColors;
 using Point = ValleLia.Math.Point;
 using Matrix = ValleLia.Math.Matrix;
 using Line = ValleLia.Entities.General.Line;
@@ -90,7 +89,7 @@ namespace ValleLia.Commands.General {
 			// initialize RubberOfPrimitive
 			this.rubberItem = new RubberOfPrimitive();
 			// set rubber color
-			Color rubberColor = SystemColors.Rubber;
+			Color rubberColor = Application.SystemColors.Rubber;
 			this.rubberItem.SetFixColor(rubberColor);
 			// initialize Point
 			this.rubberPoint = new ValleLia.Primitives.Point();
@@ -104,7 +103,7 @@ namespace ValleLia.Commands.General {
 			// initialize RubberOfPrimitive
 			this.rubberItemLine = new RubberOfPrimitive();
 			// set rubber color
-			Color rubberColorLine = SystemColors.Rubber;
+			Color rubberColorLine = Application.SystemColors.Rubber;
 			this.rubberItemLine.SetFixColor(rubberColorLine);
 			// initialize Line
 			ValleLia.Primitives.Line rubberLine = new ValleLia.Primitives.Line();

@@ -45,9 +45,8 @@ namespace ValleLia.Commands.General
       prim.Normal = p1.Normal;
       prim.Vector = p1.Vector;
 
-      // The panel index is cast straight to the flag, so the panel order must match the enum
-      // order.
-      prim.ShapeType = (TankBottom.ShapeTypeFlag)panel.IsSelectShape;
+      // The panel's R-bottom choice is the primitive's shape flag as it is.
+      prim.ShapeType = panel.IsSelectShape;
       prim.SkirtHeight = panel.SkirtHeight;
       prim.LeftWidth = panel.LeftWidth;
       prim.RightWidth = panel.RightWidth;
@@ -217,7 +216,7 @@ namespace ValleLia.Commands.General
       prim.Normal = p1.Normal;
       prim.Vector = p1.Vector;
 
-      prim.ShapeType = (TankBottomEdge.ShapeTypeFlag)panel.IsSelectShape;
+      prim.ShapeType = panel.IsSelectShape;
 
       prim.EdgeRadius = panel.EdgeRadius;
       prim.SkirtHeight = panel.SkirtHeight;

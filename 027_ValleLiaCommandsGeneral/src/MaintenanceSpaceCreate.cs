@@ -554,7 +554,7 @@ namespace ValleLia.Commands.General {
                             DrawingMode,
                             basePoint,
                             basePointNormal,
-                            (selectPoint[1].Point - basePoint).UnitVector());
+                            (selectPoint[1].Point - basePoint).UnitVector(), 0, SelectAngleOnPlane.AngleRangeMode.Range360);
                         SelectItem = selectAngleOnPlane;
                     } else {
                         if(entity != null) {

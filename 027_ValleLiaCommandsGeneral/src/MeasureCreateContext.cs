@@ -502,7 +502,7 @@ namespace ValleLia.Commands.General
 		{
 			var tabPages = new List<TextFormatSettingDetailDialog.TabPageType>
 			{
-				TextFormatSettingDetailDialog.TabPageType.Format,
+				TextFormatSettingDetailDialog.TabPageType.Size,
 				TextFormatSettingDetailDialog.TabPageType.Line
 			};
 			// The WH tab and its initialisation appear only when the format allows the WH check,

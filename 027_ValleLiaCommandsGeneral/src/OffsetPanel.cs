@@ -18,7 +18,7 @@ namespace ValleLia.Commands.General
         public double Interval
         {
             // The sign is dropped, so an entry of -5 reads back as 5 and is saved as 5.
-            get { return Math.Abs(this.textBoxInterval.ValueDouble); }
+            get { return System.Math.Abs(this.textBoxInterval.ValueDouble); }
             set { this.textBoxInterval.ValueDouble = value; return; }
         }
         /// <summary>

@@ -6,7 +6,7 @@ using static ValleLia.Application;
 
 namespace ValleLia.Commands.General
 {
-	public class PerpendicularCreatePanel: System.Windows.Forms.UserControl, ValleLia.Tools.ICommandChildPanel
+	public class PerpendicularCreatePanel: System.Windows.Forms.UserControl, ICommandChildPanel
 	{
         private System.Windows.Forms.RadioButton radioButtonOnePoint;
         private System.Windows.Forms.RadioButton radioButtonTwoPoint;

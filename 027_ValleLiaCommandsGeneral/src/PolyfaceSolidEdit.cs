@@ -1152,7 +1152,7 @@ namespace ValleLia.Commands.General
                 for (int i = 0; i < addEntity.GetOpeningCount(); i++) {
                     if (addEntity.IsOpeningEditCircle(i)) {
                         PointArray ve = addEntity.GetOpeningPoints(i);
-                        Circle opcirc = addEntity.GetOpeningEditCircle(i);
+                        ValleLia.Math.Circle opcirc = addEntity.GetOpeningEditCircle(i);
 
                         Point opcentp = ve[0];
 

@@ -170,14 +170,14 @@ namespace ValleLia.Commands.General
                             {
                                 // *** 部材はオリジナルの図形の
                                 // 読み込みを飛ばす
-                                ValleLia.Entities.PartsEntity part = (ValleLia.Entities.PartsEntity)entity;
+                                ValleLia.Entities.PartsEntity parts = (ValleLia.Entities.PartsEntity)entity;
 
                                 primitives = new PrimitiveList();
 
-                                n = part.Normal;
-                                v = part.Vector;
+                                n = parts.Normal;
+                                v = parts.Vector;
 
-                                ValleLia.Primitives.Primitives originalPrimitives = part.GetPrimitives(base.CurrentViewport);
+                                ValleLia.Primitives.Primitives originalPrimitives = parts.GetPrimitives(base.CurrentViewport);
                                 if (originalPrimitives != null)
                                 {
                                     foreach (Primitive primitive in originalPrimitives.Values)

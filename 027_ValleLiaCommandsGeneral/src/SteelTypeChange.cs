@@ -392,7 +392,7 @@ namespace ValleLia.Commands.General {
                 foreach (DbEntity pre in dbEntities) {
 
                     //オブジェクトの新規追加
-                    Entity entity = CreateEntity(typeof(T));
+                    Entity entity = (Entity)CreateEntity(typeof(T));
                     // The new entity is created before the parameter check. A member that fails
                     // the check has its new entity deleted, and the original is left untouched.
                     T steel = (T)entity;

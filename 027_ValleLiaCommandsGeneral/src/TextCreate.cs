@@ -24,6 +24,7 @@ using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
 using Viewport = ValleLia.Drawing.Viewport;
 using DecorationType = ValleLia.Primitives.Text.DecorationType;
+using DocumentSettings = ValleLia.Entities.Drawing.DocumentSettings;
 
 namespace ValleLia.Commands.General
 {
@@ -1424,7 +1425,7 @@ namespace ValleLia.Commands.General
 					panel = CurrentDrawingPanel;
 				}
 
-				System.Drawing.PointF pointf = temp;
+				System.Drawing.PointF pointf = (System.Drawing.PointF)temp;
 				System.Drawing.Point point = panel.PointToWindow(pointf);
 				System.Drawing.Point point2 = panel.PointToScreen(point);
 
@@ -2142,7 +2143,7 @@ namespace ValleLia.Commands.General
 		/// </summary>
 		/// <remarks>右クリックコンテキストメニューにコントロールを加えたい場合は使用する</remarks>
 		/// <param name="contextForm"></param>
-		public override void OnShownContextForm(ValleLia.Application.ContextForm contextForm)
+		public override void OnShownContextForm(ContextForm contextForm)
 		{
 			ContextPanel panel = new ContextPanel();
 			if (isCusPropTextCommand)

@@ -284,7 +284,7 @@ public class TextPlacementParity : Command
             double width = selp.Distance(op);
             // For lateral text each alignment is rotated a quarter turn so left, center and right
             // match the visual ends of the run. MiddleCenter maps to itself.
-            Text.Alignment alignment = entity.BaseAlignment;
+            Drawing.Text.Alignment alignment = entity.BaseAlignment;
             if ( entity.Lateral )
             {
                 switch ( alignment )

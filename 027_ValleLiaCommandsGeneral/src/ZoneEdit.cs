@@ -2279,7 +2279,7 @@ namespace ValleLia.Commands.General
                 // The arc's tangent points lie at half the shorter adjacent edge from the corner,
                 // so two neighbouring arcs cannot overlap on one edge.
                 double a = System.Math.Min(this.entity.Vertex[index3].Distance(this.entity.Vertex[index]), this.entity.Vertex[index4].Distance(this.entity.Vertex[index])) * 0.5;
-                double angle = Point2D.Angle(vector2, vector) * 0.5;
+                double angle = vector2.Angle(vector) * 0.5;
                 // radius = tan(half angle) × tangent distance. Example: adjacent edges 4 and 6
                 // long with a 90° corner give a = 2, half angle = 45°, tan = 1, radius = 2.
                 double radius = System.Math.Tan(Angle.ToRadian(Angle.ReviseHalf180(angle))) * a;
