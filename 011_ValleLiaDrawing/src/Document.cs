@@ -394,6 +394,14 @@ namespace ValleLia.Drawing
         public abstract void SetBlinkEntities(UInt32CollectionDictionary idsDictionary, bool includeModule);
 
         /// <summary>
+        /// Blinks these entities, without the modules they belong to.
+        /// </summary>
+        public void SetBlinkEntities(UInt32CollectionDictionary idsDictionary)
+        {
+            SetBlinkEntities(idsDictionary, false);
+        }
+
+        /// <summary>
         /// 점멸 엔티티 정보를 초기화 합니다.
         /// </summary>
         public abstract void ClearBlinkEntities();
@@ -1021,12 +1029,28 @@ namespace ValleLia.Drawing
         public abstract ZoneSetting GetZoneSetting(bool isExternal, uint externalID);
 
         /// <summary>
+        /// This drawing's zone settings, with the external references' merged in when isExternal.
+        /// </summary>
+        public ZoneSetting GetZoneSetting(bool isExternal)
+        {
+            return GetZoneSetting(isExternal, 0);
+        }
+
+        /// <summary>
         /// 指定したゾーンのカスタムプロパティ設定情報を返す
         /// </summary>
         /// <remarks>
         /// isExternalをtrueで呼ぶ場合は、LoadExternalをしてから呼ぶ事
         /// </remarks>
         public abstract CustomPropertySettings GetCustomPropertySettings(bool isExternal, uint externalID);
+
+        /// <summary>
+        /// This drawing's custom property settings, with the external references' added when isExternal.
+        /// </summary>
+        public CustomPropertySettings GetCustomPropertySettings(bool isExternal)
+        {
+            return GetCustomPropertySettings(isExternal, 0);
+        }
 
         /// <summary>
         /// 指定したゾーンのカスタムプロパティ色設定情報を返す(アプリで色設定されたデータのみ）

@@ -128,6 +128,12 @@ namespace ValleLia.Drawing
 		public int GetNewNoInterference() => ++UsedInterferenceNo;
 
 		/// <summary>
+		/// The number for a new exclusion. An exclusion keeps the number of the interference it was
+		/// (and gives it back when it is one again), so both draw on the same count.
+		/// </summary>
+		public int GetNewNoExclude() => GetNewNoInterference();
+
+		/// <summary>
 		/// Starts a check named work: the lists are not redrawn until UnsetBindingSource.
 		/// </summary>
 		public void SetBindingSource(string work)
@@ -188,6 +194,7 @@ namespace ValleLia.Drawing
 				ExternalID1 = externalID1, EntityID1 = entityID1, Layer1 = layer1, Target1 = target1,
 				ExternalID2 = externalID2, EntityID2 = entityID2, Layer2 = layer2, Target2 = target2,
 			};
+			UsedInterferenceNo = System.Math.Max(UsedInterferenceNo, no);
 			return SetItem(excludes, excludeGridView, item, update);
 		}
 

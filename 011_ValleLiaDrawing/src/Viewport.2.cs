@@ -98,6 +98,21 @@ namespace ValleLia.Drawing
 			get { return clipBox; }
 		}
 
+		/// <summary>
+		/// Draws box number index of the clip (0 the main box, then the sub boxes, as GetBoxItems
+		/// lists them) as a rubber band.
+		/// </summary>
+		public void DrawClipRubber(DrawingResource drawingResource, int index)
+		{
+			var items = clip != null ? clip.GetBoxItems() : null;
+			if (items != null && 0 <= index && index < items.Count)
+			{
+				var rubber = new RubberOfClipBox { Visible = true };
+				rubber.SetBox(items[index].Box);
+				rubber.DrawRubber(drawingResource);
+			}
+		}
+
 		public bool ExistsMargin
 		{
 			[return: MarshalAs(UnmanagedType.U1)]

@@ -560,5 +560,33 @@ namespace ValleLia.Drawing
                 GC.KeepAlive(this);
             }
         }
+
+        /// <summary>
+        /// Adds the lines the viewport draws of its own, the floor height lines (as DrawFloorLine
+        /// places them, in search coordinates with Y up), cut to the search's ranges.
+        /// </summary>
+        public void GetSearchLine(SearchPoints searchPoints, Document document)
+        {
+            if (CanDrawFloorHeightLine)
+            {
+                var rotate = view.Rotate;
+                foreach (FloorHeightSetting.FloorData item in document.FloorHeightSetting)
+                {
+                    float h = (float)(item.Height * this.Scale);
+                    if (!IsVisibleFloorLine(item))
+                    {
+                        continue;
+                    }
+                    if (rotate == 0 || rotate == 180)
+                    {
+                        searchPoints.AddDrawLine(new System.Drawing.PointF(0f, rotate == 0 ? h : -h), new System.Drawing.PointF(1f, 0f), true, this);
+                    }
+                    else if (rotate == -90 || rotate == 90)
+                    {
+                        searchPoints.AddDrawLine(new System.Drawing.PointF(rotate == -90 ? h : -h, 0f), new System.Drawing.PointF(0f, 1f), true, this);
+                    }
+                }
+            }
+        }
     }
 }
