@@ -4,7 +4,6 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Shading;
 using ValleLia.Entities.General;
-using ValleLia.Entities.ShapeFacility;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Architecture;
 using ValleLia.Forms;

@@ -3,9 +3,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing.Text;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
-using ValleLia.Entities.Database;
 using ValleLia.Entities.Facility;
-using ValleLia.Focus;
 using ValleLia.Forms;
 using ValleLia.Math;
 

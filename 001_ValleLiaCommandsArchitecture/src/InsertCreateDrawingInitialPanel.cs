@@ -4,19 +4,14 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using static ValleLia.Application;
-using ValleLia.Collections;
 using ValleLia.Databases;
-using ValleLia.Databases.Symbols;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
-using ValleLia.Entities.Symbols;
-using ValleLia.Entities.Facility.Architecture;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Runtime;
 using ValleLia.Tools;
 using Rectangle = System.Drawing.Rectangle;
 

@@ -7,7 +7,6 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
-using ValleLia.Forms.Controls.Types;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Entities.General;
