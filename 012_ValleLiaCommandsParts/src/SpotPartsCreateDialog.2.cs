@@ -12,6 +12,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using ApplicationCommon = ValleLia.Application;
 
 #endregion
 

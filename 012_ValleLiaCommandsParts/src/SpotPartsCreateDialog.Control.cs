@@ -72,6 +72,8 @@ namespace ValleLia.Commands.Parts
 
 		public Point GetDiffuserBoxOffset() { return control != null ? control.GetDiffuserBoxOffset() : new Point(); }
 
+		public void SetPartsCodeAndPartsSubCodeDisabledForAirVolume(bool isDisabled) { if (control != null) control.SetPartsCodeAndPartsSubCodeDisabledForAirVolume(isDisabled); }
+
 		public void SetSimulationDiffuser() { if (control != null) control.SetSimulationDiffuser(); }
 
 		public void SetLibraryMsg() { if (control != null) control.SetLibraryMsg(); }

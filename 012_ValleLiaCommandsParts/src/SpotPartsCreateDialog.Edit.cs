@@ -251,6 +251,14 @@ namespace ValleLia.Commands.Parts
 		}
 		#endregion
 
+		/// <summary>The dialog's own resources when it is disposed: the designer's components and the icon cache.</summary>
+		private void ReleaseResources()
+		{
+			DisposeComponents();
+			if (images != null)
+				images.Clear();
+		}
+
 		/// <summary>Tells the list's control that the dialog closes.</summary>
 		private void SpotPartsCreateDialog_FormClosing(object sender, FormClosingEventArgs e)
 		{

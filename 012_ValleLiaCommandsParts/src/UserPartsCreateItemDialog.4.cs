@@ -114,7 +114,7 @@ namespace ValleLia.Commands.Parts
 			string strGroupName = "";
 			// For a new part, the tree list name serves as a fallback group match, because the
 			// entity's group key may match nothing.
-			if(editType == EditType.New)
+			if(editType == EditTypes.New)
 			{
 				strGroupName = editTreeFolder.ParentTreeList.Name;
 			}
@@ -163,7 +163,7 @@ namespace ValleLia.Commands.Parts
 			{
 				valueBoxElConstructionSection.Items.AddRange(valueList3.ToArray());
 			}
-			if(editType == EditType.New)
+			if(editType == EditTypes.New)
 			{
 				string parentTreeList = editTreeFolder.ParentTreeList.Name;
 				comboBoxGroup1.Text = parentTreeList;
@@ -215,7 +215,7 @@ namespace ValleLia.Commands.Parts
 				}
 			}
 			UpdateIfc4EntityInformation();
-			if(editType != EditType.New)
+			if(editType != EditTypes.New)
 			{
 				radioButtonPaperSize.Checked = editPartsItem.SinglePaperMode;
 				radioButtonRealSize.Checked = !radioButtonPaperSize.Checked;
