@@ -669,6 +669,17 @@ namespace ValleLia.Commands.General {
 			this.SetControlEnabled();
 		}
 		
+		/// <summary>
+		/// The shape choice counts only for transfer and pipe chase brackets (SteelType reads "L"
+		/// for the others), so only they get the shape combo enabled.
+		/// </summary>
+		private void SetControlEnabled()
+		{
+			bool steelTypeSelectable = this.Type == BracketType.Transfer || this.Type == BracketType.PipeChase;
+			this.comboBoxSteelType.Enabled = steelTypeSelectable;
+			this.labelSteelType.Enabled = steelTypeSelectable;
+		}
+
 		public virtual void UpdateParameters()
 		{
 			// 現在選択アイテムの index を保存する

@@ -466,7 +466,7 @@ public class ChartSaveWorkBook : Command {
         if (pattern == 0) {
             pattern = line.LayerPenPattern;
         }
-        shape.Line.DashStyle = Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
+        shape.Line.DashStyle = ValleLia.Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
         GC.KeepAlive(this);
     }
 
@@ -491,7 +491,7 @@ public class ChartSaveWorkBook : Command {
         if (pattern == 0) {
             pattern = rect.LayerPenPattern;
         }
-        shape.Line.DashStyle = Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
+        shape.Line.DashStyle = ValleLia.Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
         shape.Fill.Visible = false;
         GC.KeepAlive(this);
     }
@@ -519,7 +519,7 @@ public class ChartSaveWorkBook : Command {
         if (pattern == 0) {
             pattern = circle.LayerPenPattern;
         }
-        shape.Line.DashStyle = Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
+        shape.Line.DashStyle = ValleLia.Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
         shape.Fill.Visible = false;
         GC.KeepAlive(this);
     }
@@ -548,7 +548,7 @@ public class ChartSaveWorkBook : Command {
         if (pattern == 0) {
             pattern = ellipse.LayerPenPattern;
         }
-        shape.Line.DashStyle = Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
+        shape.Line.DashStyle = ValleLia.Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
         shape.Fill.Visible = false;
         GC.KeepAlive(this);
     }
@@ -606,7 +606,7 @@ public class ChartSaveWorkBook : Command {
         if (pattern == 0) {
             pattern = text.LayerPenPattern;
         }
-        shape.Line.DashStyle = Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
+        shape.Line.DashStyle = ValleLia.Entities.General.ChartForm.GetLineDashStyleByPenPattern(pattern);
         // The line weight and dash are set but the border is hidden, so only the text shows.
         shape.Line.Visible = false;
         shape.Fill.Visible = false;

@@ -1178,7 +1178,7 @@ namespace ValleLia.Commands.General
 
             Point pp = p.Point * m;
 
-            ValleLia.Math.Circle mcircle = new ValleLia.Math.Circle(circle.CenterPoint, circle.Radius, circle.Normal, circle.Vector) * m;
+            ValleLia.Math.Circle mcircle = new ValleLia.Math.Circle { Center = circle.CenterPoint, Radius = circle.Radius, Normal = circle.Normal, Vector = circle.Vector } * m;
 
             // When the circle's normal is close to 90 degrees from the view's Z axis, the circle
             // is seen edge-on and projects to a line, so no cut point can be found in the XY
@@ -1233,8 +1233,8 @@ namespace ValleLia.Commands.General
             Point pra = this.selectPoint[0].Point * m;
             Point ppa = p.Point * m;
 
-            ValleLia.Math.Circle mSplitCircle = new ValleLia.Math.Circle(selectSplitEntity.CenterPoint,
-                selectSplitEntity.Radius, selectSplitEntity.Normal, selectSplitEntity.Vector) * m;
+            ValleLia.Math.Circle mSplitCircle = new ValleLia.Math.Circle { Center = selectSplitEntity.CenterPoint,
+                Radius = selectSplitEntity.Radius, Normal = selectSplitEntity.Normal, Vector = selectSplitEntity.Vector } * m;
 
             Point pn = Point.ZVector;
             double angle = Point.Angle(mSplitCircle.Normal, pn);
@@ -1324,8 +1324,8 @@ namespace ValleLia.Commands.General
 
             Point ppa = p.Point * m;
 
-            ValleLia.Math.Arc marc = new ValleLia.Math.Arc(arc.CenterPoint, arc.Radius, arc.StartAngle, arc.SweepAngle,
-                arc.Normal, arc.Vector) * m;
+            ValleLia.Math.Arc marc = new ValleLia.Math.Arc { Center = arc.CenterPoint, Radius = arc.Radius, StartAngle = arc.StartAngle, SweepAngle = arc.SweepAngle,
+                Normal = arc.Normal, Vector = arc.Vector } * m;
 
             Point pn = Point.ZVector;
             double angle = Point.Angle(marc.Normal, pn);
@@ -1389,10 +1389,10 @@ namespace ValleLia.Commands.General
             Point pra = this.selectPoint[0].Point * m;
             Point ppa = p.Point * m;
 
-            ValleLia.Math.Arc mSplitArc = new ValleLia.Math.Arc(selectSplitEntity.CenterPoint,
-                selectSplitEntity.Radius,
-                selectSplitEntity.StartAngle, selectSplitEntity.SweepAngle,
-                selectSplitEntity.Normal, selectSplitEntity.Vector) * m;
+            ValleLia.Math.Arc mSplitArc = new ValleLia.Math.Arc { Center = selectSplitEntity.CenterPoint,
+                Radius = selectSplitEntity.Radius,
+                StartAngle = selectSplitEntity.StartAngle, SweepAngle = selectSplitEntity.SweepAngle,
+                Normal = selectSplitEntity.Normal, Vector = selectSplitEntity.Vector } * m;
 
             Point pn = Point.ZVector;
             double angle = Point.Angle(mSplitArc.Normal, pn);

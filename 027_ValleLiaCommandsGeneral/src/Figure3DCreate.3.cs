@@ -214,7 +214,7 @@ namespace ValleLia.Commands.General
 				if (selectPoint.Count == 1)
 				{
 					var point2 = selectPoint[0].Point;
-					selectPoint.SetBasePoint(in point2);
+					selectPoint.SetBasePoint(point2);
 					string strData6 = "15";
 					selectPoint.Panel.AnglePitch = strData6;
 					break;
@@ -392,7 +392,7 @@ namespace ValleLia.Commands.General
 			var point3 = list[0].Point;
 			var normal = list[0].Normal;
 			var vector = list[0].Vector;
-			trianglePrism.SetPoint(in vector, in normal, in point3, in point2, in point);
+			trianglePrism.SetPoint(vector, normal, point3, point2, point);
 			trianglePrism.Depth = trianglePrismCreatePanel.Depth;
 			trianglePrism.LayerID = GetLayerIDAndFloorCheck(trianglePrism.BaseFloor);
 			Viewport viewport = selectedPoint2.Viewport;
@@ -476,7 +476,7 @@ namespace ValleLia.Commands.General
 				else if (selectPoint.Count == 1)
 				{
 					var point = selectPoint[0].Point;
-					selectPoint.SetBasePoint(in point);
+					selectPoint.SetBasePoint(point);
 				}
 				else
 				{
@@ -677,7 +677,7 @@ namespace ValleLia.Commands.General
 				// stays a preview and is never committed here.
 				int num = selectPoint.Count - 1;
 				var point = selectPoint[num].Point;
-				selectPoint.SetBasePoint(in point);
+				selectPoint.SetBasePoint(point);
 			}
 			else
 			{
@@ -806,7 +806,7 @@ namespace ValleLia.Commands.General
 				do
 				{
 					var point = selectPoint[num].Point;
-					pointArray.Add(in point);
+					pointArray.Add(point);
 					num++;
 				}
 				while (num < selectPoint.Count);

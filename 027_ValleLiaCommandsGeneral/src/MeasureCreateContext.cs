@@ -457,6 +457,34 @@ namespace ValleLia.Commands.General
 			}
 		}
 
+		/// <summary>
+		/// For commands with no type panel to follow.
+		/// </summary>
+		public void InitContextPanel(MeasureCreatePanelTextFormat format, MeasureCreatePanelStyle style)
+		{
+			InitContextPanel(format, style, null);
+		}
+
+		/// <summary>
+		/// Measures that make no sum: the sum box and its offset are hidden, and the controls
+		/// below them move up by the room the two took, so the panel is that much shorter.
+		/// </summary>
+		public void ResizeToNoSumMeasure()
+		{
+			int top = System.Math.Min(this.checkBoxSum.Top, this.textBoxParallelOffset.Top);
+			int bottom = System.Math.Max(this.checkBoxSum.Bottom, this.textBoxParallelOffset.Bottom);
+			this.checkBoxSum.Visible = false;
+			this.textBoxParallelOffset.Visible = false;
+			foreach (Control control in this.Controls)
+			{
+				if (control.Top >= bottom)
+				{
+					control.Top -= bottom - top;
+				}
+			}
+			this.Height -= bottom - top;
+		}
+
 		public void SetSumVisible(bool visible)
 		{
 			this.checkBoxSum.Visible = visible;

@@ -43,6 +43,13 @@ namespace ValleLia.Commands.General
 		/// it is a MeasureCreatePanelTypeLine. If construction throws, the control is disposed in
 		/// the finally block.
 		/// </summary>
+		/// <summary>
+		/// For commands with no type panel to follow.
+		/// </summary>
+		public MeasureCreatePanelStyle(MeasureCreatePanelTextFormat panelTextFormat, Command command) : this(null, panelTextFormat, command)
+		{
+		}
+
 		public MeasureCreatePanelStyle(System.Windows.Forms.UserControl userControl, MeasureCreatePanelTextFormat panelTextFormat, Command command) : base()
 		{
 			bool success = false;

@@ -46,6 +46,13 @@ namespace ValleLia.Commands.General
         private bool isWHMode;
         private HelpIcon helpIconWH;
         private MeasureStyleSettingButton measureStyleSettingControls;
+        /// <summary>
+        /// For commands with no type panel to follow.
+        /// </summary>
+        public MeasureCreatePanelTextFormat(Command command) : this(null, command)
+        {
+        }
+
         public MeasureCreatePanelTextFormat(UserControl userControl, Command command)
         {
             InitializeComponent();

@@ -24,7 +24,7 @@ using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
 using Viewport = ValleLia.Drawing.Viewport;
 using DecorationType = ValleLia.Primitives.Text.DecorationType;
-using DocumentSettings = ValleLia.Entities.Drawing.DocumentSettings;
+using DrawingInfoTargets = ValleLia.Entities.Drawing.DocumentSettings.DrawingInfoTargets;
 
 namespace ValleLia.Commands.General
 {
@@ -385,8 +385,8 @@ namespace ValleLia.Commands.General
 			dialog.dbEntity = GetDocumentSettingsEntity();
 			// The drawing-info target is turned off while the dialog is open and restored
 			// afterwards.
-			DocumentSettings.DrawingInfoTargets flagBak = this.DrawingInfoTarget;
-			DrawingInfoTarget = DocumentSettings.DrawingInfoTargets.None;
+			DrawingInfoTargets flagBak = this.DrawingInfoTarget;
+			DrawingInfoTarget = DrawingInfoTargets.None;
 			if (dialog.dbEntity != null)
 			{
 				// The dialog counts as accepted when either its result is OK or its own flag is
@@ -435,8 +435,8 @@ namespace ValleLia.Commands.General
 			ValleLia.Forms.Controls.TextLinkBox sendBox = sender as ValleLia.Forms.Controls.TextLinkBox;
 
 			TextLinkDialog dialog = new TextLinkDialog();
-			DocumentSettings.DrawingInfoTargets flagBak = this.DrawingInfoTarget;
-			DrawingInfoTarget = DocumentSettings.DrawingInfoTargets.None;
+			DrawingInfoTargets flagBak = this.DrawingInfoTarget;
+			DrawingInfoTarget = DrawingInfoTargets.None;
 
 			// Drawing-info links are edited against the document settings entity. Other links are
 			// edited against the element they came from.
