@@ -321,6 +321,38 @@ namespace ValleLia.Drawing
 		}
 
 		/// <summary>
+		/// Whether the pipe (lifting height) page is shown.
+		/// </summary>
+		public bool SimulationIsLiftingHeightMode()
+		{
+			return SelectedSimulationClassification == SimulationClassification.LiftingHeight;
+		}
+
+		/// <summary>
+		/// Whether the duct (static pressure) page is shown.
+		/// </summary>
+		public bool SimulationIsStaticPressureMode()
+		{
+			return SelectedSimulationClassification == SimulationClassification.StaticPressure;
+		}
+
+		/// <summary>
+		/// Takes away the highlight of the smoke exhaust area page's selected outlet and areas.
+		/// </summary>
+		public void SimulationSmokeExhaustClearRubber()
+		{
+			areaSettingPanel.HideSelectRubber();
+		}
+
+		/// <summary>
+		/// Highlights an outlet, its area and the adjacent areas as the smoke exhaust area page does.
+		/// </summary>
+		public void SimulationSmokeExhaustShowRubber(EntityKey rubberEntity, uint smokeExhaustAreaId, List<uint> adjacentAreaIds, bool isLookAt)
+		{
+			areaSettingPanel.ShowSelectRubber(rubberEntity, smokeExhaustAreaId, adjacentAreaIds, isLookAt);
+		}
+
+		/// <summary>
 		/// Shows the smoke exhaust area page with the row of that area selected.
 		/// </summary>
 		public void SimulationSetSelectedSmokeExhaustAreaID(uint smokeExhaustAreaId, bool isEnabledLookAt)
