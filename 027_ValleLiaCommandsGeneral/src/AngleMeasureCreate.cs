@@ -104,18 +104,18 @@ namespace ValleLia.Commands.General
 			// 第１点目の選択アイテムを用意
 			SelectPoint selectPoint = new SelectPoint();
 			this.selectPointA = selectPoint;
-			selectPoint.PriorityPointType = SelectSearchPointItem.PriorityPointTypes.Normal;
+			selectPoint.PriorityPointType = SelectSearchPointItem.PriorityPointTypes.None;
 			selectPoint.CheckLayerAndBaseFloor = true;
 
 			// 開始角度用の選択アイテムを用意
 			SelectAngleOnPlane selectAngleOnplane = new SelectAngleOnPlane();
 			this.selectAngleOnPlane = selectAngleOnplane;
-			selectAngleOnplane.PriorityPointType = SelectSearchPointItem.PriorityPointTypes.Normal;
+			selectAngleOnplane.PriorityPointType = SelectSearchPointItem.PriorityPointTypes.None;
 
 			// 終了角度時の点取得用の選択アイテムを用意
 			SelectPoint selectPoint2 = new SelectPoint();
 			this.selectPointB = selectPoint2;
-			selectPoint2.PriorityPointType = SelectSearchPointItem.PriorityPointTypes.Normal;
+			selectPoint2.PriorityPointType = SelectSearchPointItem.PriorityPointTypes.None;
 
 			return true;
 		}

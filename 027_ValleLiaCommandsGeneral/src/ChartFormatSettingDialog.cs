@@ -3186,7 +3186,7 @@ namespace ValleLia.Commands.General
             }
             else if (this.Colors.IsEnableIndex(borders.PenColorNo))
             {
-                gray = this.Colors.get_Item(borders.PenColorNo).Color;
+                gray = this.Colors[borders.PenColorNo].Color;
             }
             else if (borders.PenColorNo == 999)
             {
@@ -3194,7 +3194,7 @@ namespace ValleLia.Commands.General
             }
             else
             {
-                gray = this.Colors.get_Item(this.LineLayerColorNo).Color;
+                gray = this.Colors[this.LineLayerColorNo].Color;
             }
             double lineWidth = 0.0;
             float width = 0f;
@@ -3202,7 +3202,7 @@ namespace ValleLia.Commands.General
             // the width combo is used.
             if (borders.PenWidthNo > 0)
             {
-                lineWidth = this.Widths.get_Item(borders.PenWidthNo).Width;
+                lineWidth = this.Widths[borders.PenWidthNo].Width;
                 // Line widths are in millimetres and are converted to pixels with DpiY / 25.4,
                 // plus 0.5 for rounding. Example: 0.5 mm at 96 dpi gives 96 * 0.5 / 25.4 + 0.5 ≈
                 // 2.39 pixels.
@@ -3210,7 +3210,7 @@ namespace ValleLia.Commands.General
             }
             else
             {
-                lineWidth = this.Widths.get_Item(this.LineLayerWidth).Width;
+                lineWidth = this.Widths[this.LineLayerWidth].Width;
                 width = (float)(((graphics.DpiY * lineWidth) / 25.399999618530273) + 0.5);
             }
             pen = new Pen(gray, width);

@@ -64,7 +64,7 @@ namespace ValleLia.Commands.General
             // オブジェクトスナップと図形描画補助
             this.AddDesignPanel(DesignPanelValueType.表, defaultModelMode: true, snapEnable: true,  snapV: true,  direction: false, drawLine: true);
             // パネルを生成する
-            this.panelFormat = new TextCreatePanelFormat1(TextCreatePanelFormat1.TextFormatTypes.文字挿入, this);
+            this.panelFormat = new TextCreatePanelFormat1(TextCreatePanelFormat1.TextFormatTypes.Text, this);
             // パネルを登録する。
             this.AddPanel(this.panelFormat, 20);
 

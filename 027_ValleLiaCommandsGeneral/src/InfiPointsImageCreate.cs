@@ -1623,7 +1623,7 @@ namespace ValleLia.Commands.General
                 this.backupInnerPoint = cube.ShapeOfLower.Center;
 
                 this.SelectItem = this.selectVector;
-                this.selectVector.SetAxis(DrawingMode.Entity, this.rubberCube.ShapeOfLower.Right, this.rubberCube.ShapeOfLower.Vector);
+                this.selectVector.SetAxis(DrawingMode.Model, this.rubberCube.ShapeOfLower.Right, this.rubberCube.ShapeOfLower.Vector);
             }
             else if(tracker.Name == "Top")
             {
@@ -1638,7 +1638,7 @@ namespace ValleLia.Commands.General
                 this.SelectItem = this.selectVector;
                 Point vector = this.rubberCube.ShapeOfLower.YVector;
                 Point basePoint = this.rubberCube.ShapeOfLower.Top;
-                this.selectVector.SetAxis(DrawingMode.Entity, basePoint, vector);
+                this.selectVector.SetAxis(DrawingMode.Model, basePoint, vector);
             }
             else if(tracker.Name == "Left")
             {
@@ -1653,7 +1653,7 @@ namespace ValleLia.Commands.General
                 this.SelectItem = this.selectVector;
                 Point vector = -this.rubberCube.ShapeOfLower.Vector;
                 Point basePoint = this.rubberCube.ShapeOfLower.Left;
-                this.selectVector.SetAxis(DrawingMode.Entity, basePoint, vector);
+                this.selectVector.SetAxis(DrawingMode.Model, basePoint, vector);
             }
             else if(tracker.Name == "Bottom")
             {
@@ -1668,7 +1668,7 @@ namespace ValleLia.Commands.General
                 this.SelectItem = this.selectVector;
                 Point vector = -this.rubberCube.ShapeOfLower.YVector;
                 Point basePoint = this.rubberCube.ShapeOfLower.Bottom;
-                this.selectVector.SetAxis(DrawingMode.Entity, basePoint, vector);
+                this.selectVector.SetAxis(DrawingMode.Model, basePoint, vector);
             }
             else if(tracker.Name == "Lower")
             {
@@ -1682,7 +1682,7 @@ namespace ValleLia.Commands.General
 
                 this.SelectItem = this.selectVector;
                 Point normal = -this.rubberCube.ShapeOfLower.Normal;
-                this.selectVector.SetAxis(DrawingMode.Entity, this.rubberCube.ShapeOfLower.Center, normal);
+                this.selectVector.SetAxis(DrawingMode.Model, this.rubberCube.ShapeOfLower.Center, normal);
             }
             else if(tracker.Name == "Upper")
             {
@@ -1698,7 +1698,7 @@ namespace ValleLia.Commands.General
                 cube = this.rubberCube;
                 Point position = cube.ShapeOfLower.Normal * cube.Depth;
                 Point basePoint = this.rubberCube.ShapeOfLower.Center + position;
-                this.selectVector.SetAxis(DrawingMode.Entity, basePoint, this.rubberCube.ShapeOfLower.Normal);
+                this.selectVector.SetAxis(DrawingMode.Model, basePoint, this.rubberCube.ShapeOfLower.Normal);
             }
             else if(tracker.Name == "Move")
             {
@@ -1731,7 +1731,7 @@ namespace ValleLia.Commands.General
                 this.SelectItem = this.selectAngle;
                 Point vector = this.rubberCube.ShapeOfLower.YVector;
                 Cube cube = this.rubberCube;
-                this.selectAngle.SetPlane(DrawingMode.Entity, cube.ShapeOfLower.Center, cube.ShapeOfLower.Normal, vector, 0.0, SelectAngleOnPlane.AngleRangeMode.None);
+                this.selectAngle.SetPlane(DrawingMode.Model, cube.ShapeOfLower.Center, cube.ShapeOfLower.Normal, vector, 0.0, SelectAngleOnPlane.AngleRangeMode.None);
             }
             else if(tracker.Name == "InnerRight")
             {
@@ -1743,7 +1743,7 @@ namespace ValleLia.Commands.General
                 this.backupInnerPoint = cube.ShapeOfLower.Center;
 
                 this.SelectItem = this.selectVector;
-                this.selectVector.SetAxis(DrawingMode.Entity, this.rubberInnerCube.ShapeOfLower.Right, this.rubberInnerCube.ShapeOfLower.Vector);
+                this.selectVector.SetAxis(DrawingMode.Model, this.rubberInnerCube.ShapeOfLower.Right, this.rubberInnerCube.ShapeOfLower.Vector);
             }
             else if(tracker.Name == "InnerTop")
             {
@@ -1755,7 +1755,7 @@ namespace ValleLia.Commands.General
                 this.SelectItem = this.selectVector;
                 Point vector = this.rubberInnerCube.ShapeOfLower.YVector;
                 Point basePoint = this.rubberInnerCube.ShapeOfLower.Top;
-                this.selectVector.SetAxis(DrawingMode.Entity, basePoint, vector);
+                this.selectVector.SetAxis(DrawingMode.Model, basePoint, vector);
             }
             else if(tracker.Name == "InnerLeft")
             {
@@ -1767,7 +1767,7 @@ namespace ValleLia.Commands.General
                 this.SelectItem = this.selectVector;
                 Point vector = -this.rubberInnerCube.ShapeOfLower.Vector;
                 Point basePoint = this.rubberInnerCube.ShapeOfLower.Left;
-                this.selectVector.SetAxis(DrawingMode.Entity, basePoint, vector);
+                this.selectVector.SetAxis(DrawingMode.Model, basePoint, vector);
             }
             else if(tracker.Name == "InnerBottom")
             {
@@ -1779,7 +1779,7 @@ namespace ValleLia.Commands.General
                 this.SelectItem = this.selectVector;
                 Point vector = -this.rubberInnerCube.ShapeOfLower.YVector;
                 Point basePoint = this.rubberInnerCube.ShapeOfLower.Bottom;
-                this.selectVector.SetAxis(DrawingMode.Entity, basePoint, vector);
+                this.selectVector.SetAxis(DrawingMode.Model, basePoint, vector);
             }
             else if(tracker.Name == "InnerLower")
             {
@@ -1790,7 +1790,7 @@ namespace ValleLia.Commands.General
 
                 this.SelectItem = this.selectVector;
                 Point normal = -this.rubberInnerCube.ShapeOfLower.Normal;
-                this.selectVector.SetAxis(DrawingMode.Entity, this.rubberInnerCube.ShapeOfLower.Center, normal);
+                this.selectVector.SetAxis(DrawingMode.Model, this.rubberInnerCube.ShapeOfLower.Center, normal);
             }
             else if(tracker.Name == "InnerUpper")
             {
@@ -1803,7 +1803,7 @@ namespace ValleLia.Commands.General
                 cube = rubberInnerCube;
                 Point position = cube.ShapeOfLower.Normal * cube.Depth;
                 Point basePoint = rubberInnerCube.ShapeOfLower.Center + position;
-                this.selectVector.SetAxis(DrawingMode.Entity, basePoint, this.rubberInnerCube.ShapeOfLower.Normal);
+                this.selectVector.SetAxis(DrawingMode.Model, basePoint, this.rubberInnerCube.ShapeOfLower.Normal);
             }
             else
             {

@@ -220,7 +220,7 @@ namespace ValleLia.Commands.General
 
                     // Reference picks must use the same space as the current drawing mode, or the
                     // points would not line up with the stored pick points.
-                    if (DrawingMode == Command.DrawingModeType.Model)
+                    if (DrawingMode == DrawingMode.Model)
                     {
                         selectPoint.SelectMode = SelectPoint.SelectModeFlags.Model;
                         selectLine.SelectMode = SelectLine.SelectModeFlags.Model;

@@ -538,7 +538,7 @@ namespace ValleLia.Commands.General
 
                 ClearTracker();
                 this.SelectItem = this.selectVectorOnAxis;
-                selectVectorOnAxis.SetAxis(DrawingMode.Ortho, orgPoint, vec);
+                selectVectorOnAxis.SetAxis(DrawingMode.Model, orgPoint, vec);
             }
             else if (this.panel.EditType == MaintenanceSpaceEditPanel.MaintenanceSpaceEditType.AddPoint)
             {

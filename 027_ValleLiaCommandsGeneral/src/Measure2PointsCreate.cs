@@ -845,7 +845,7 @@ namespace ValleLia.Commands.General
             // The format panel must know paper or model mode before the style dialog is built from
             // it.
             bool paperMode = (this.SelectDrawingMode ==
-                DrawingMode.Device);
+                DrawingMode.Paper);
 
             // 寸法書式パネルの図面モードと用紙モードをセット
             this.panelFormat.PaperMode = paperMode;

@@ -578,7 +578,7 @@ namespace ValleLia.Commands.General
 			form.StandardScale = this.panelFormat.StandardScale;
 			form.Billboard = this.panelFormat.Billboard;
 			form.Background = this.panelFormat.Background;
-			if (this.command.SelectDrawingMode == Command.SelectDrawingModes.Paper)
+			if (this.command.SelectDrawingMode == ValleLia.Drawing.DrawingMode.Paper)
 			{
 				// マウス入力でなくても、用紙に描く場合の設定ができるようにする。
 				form.SetPaperMode();

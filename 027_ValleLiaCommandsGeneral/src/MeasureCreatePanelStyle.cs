@@ -453,7 +453,7 @@ namespace ValleLia.Commands.General
 			dlg.Billboard = this.panelTextFormat.Billboard;
 			dlg.Background = this.panelTextFormat.Background;
 			// Paper mode is set only when the command draws paper entities.
-			if (this.command.SelectDrawingMode == Command.SelectDrawingModeType.PaperEntity)
+			if (this.command.SelectDrawingMode == ValleLia.Drawing.DrawingMode.Paper)
 			{
 				dlg.SetPaperMode();
 			}

@@ -578,7 +578,7 @@ namespace ValleLia.Commands.General
         /// </summary>
         private void AcquireParameters(bool reflectDocSetting)
         {
-            TextCreatePanelFormat1.TextFormatTypes type = TextCreatePanelFormat1.TextFormatTypes.MeasureCreate;
+            TextCreatePanelFormat1.TextFormatTypes type = TextCreatePanelFormat1.TextFormatTypes.Measure;
 
             //寸法 
             string tag, subPath;
@@ -647,7 +647,7 @@ namespace ValleLia.Commands.General
         /// </summary>
         public virtual void UpdateParameters()
         {
-            TextCreatePanelFormat1.TextFormatTypes type = TextCreatePanelFormat1.TextFormatTypes.MeasureCreate;
+            TextCreatePanelFormat1.TextFormatTypes type = TextCreatePanelFormat1.TextFormatTypes.Measure;
 
             //寸法 
             string tag;

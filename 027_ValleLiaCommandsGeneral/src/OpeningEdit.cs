@@ -380,7 +380,7 @@ namespace ValleLia.Commands.General
 			}
 			ClearTracker();
 			SelectItem = selectVectorOnAxis;
-			selectVectorOnAxis.SetAxis(DrawingMode.Absolute, tracker.Point, moveVector);
+			selectVectorOnAxis.SetAxis(DrawingMode.Model, tracker.Point, moveVector);
 			SetOperationMessage();
 		}
 

@@ -107,7 +107,7 @@ namespace ValleLia.Commands.General
             drawingPanel = new RoomSpecificationTextCreateDrawingPanel();
 
             // 文字の書式パネルを作る。
-            formatPanel = new TextCreatePanelFormat1((TextCreatePanelFormat1.TextFormatTypes.Dropper | TextCreatePanelFormat1.TextFormatTypes.RangeSelection | TextCreatePanelFormat1.TextFormatTypes.PasteButton), this);
+            formatPanel = new TextCreatePanelFormat1(TextCreatePanelFormat1.TextFormatTypes.RoomSpecification, this);
             formatPanel.TextSettingSpuitClicked += this.FormatPanel_TextSettingSpuitClicked;
 
             // パネルを追加する。

@@ -95,7 +95,7 @@ namespace ValleLia.Commands.General
             SetEnablePanelPlacementType();
 
             selectPoint = new SelectPoint();
-            if (DrawingMode == DrawingMode.World)
+            if (DrawingMode == DrawingMode.Model)
             {
                 selectPoint.SelectMode = SelectPoint.SelectModeFlags.Auto;
             }

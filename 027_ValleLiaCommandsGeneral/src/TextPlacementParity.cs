@@ -71,7 +71,7 @@ public class TextPlacementParity : Command
         // ポイント選択
         this.selectPoint = new SelectPoint();
         // Surface drawings pick by offset; every other mode picks graphic points.
-        if ( this.DrawingMode == DrawingMode.Surface )
+        if ( this.DrawingMode == DrawingMode.Plane )
         {
             // 位置指示
             this.selectPoint.SelectMode = SelectPoint.SelectModeFlags.Offset;

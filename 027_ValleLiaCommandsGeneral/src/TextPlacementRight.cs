@@ -79,7 +79,7 @@ public class TextPlacementRight : Command
 
         // ポイント選択
         this.selectPoint = new SelectPoint();
-        if ( this.DrawingMode == DrawingMode.Surface )
+        if ( this.DrawingMode == DrawingMode.Plane )
         {
             this.selectPoint.SelectMode = SelectPoint.SelectModeFlags.Offset;
         }

@@ -2161,7 +2161,7 @@ namespace ValleLia.Commands.General
             this.ClearTracker();
             this.SelectItem = this.selectVectorOnAxis;
             // The distance axis starts at the edge midpoint and points along the normal.
-            this.selectVectorOnAxis.SetAxis(DrawingMode.Up, midVal, startPoint);
+            this.selectVectorOnAxis.SetAxis(DrawingMode.Model, midVal, startPoint);
             this.SetOperationMessage();
         }
 
@@ -2801,7 +2801,7 @@ namespace ValleLia.Commands.General
                 this.ClearTracker();
             }
             this.SelectItem = this.selectVectorOnAxis;
-            this.selectVectorOnAxis.SetAxis(DrawingMode.Up, p, point);
+            this.selectVectorOnAxis.SetAxis(DrawingMode.Model, p, point);
             this.SetOperationMessage();
         }
 
