@@ -6,6 +6,9 @@ using GlobalApplication = ValleLia.Application;
 
 namespace ValleLia.Commands.Architecture
 {
+    // Command hands the checked option IDs on in ValleLia.Tools.StringCollection; the part-wide alias names System's.
+    using StringCollection = ValleLia.Tools.StringCollection;
+
     /// <summary>
     /// FileName: ArchiBaseLineCreateShapePanel.cs
     /// </summary>

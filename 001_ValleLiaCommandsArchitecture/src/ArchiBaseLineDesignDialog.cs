@@ -703,7 +703,7 @@ namespace ValleLia.Commands.Architecture
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
-            FormManager.Remove((object) this);
+            FormManager.Remove(this);
         }
 
         /// <summary>

@@ -20,6 +20,9 @@ using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.Architecture
 {
+	// Command hands the checked option IDs on in ValleLia.Tools.StringCollection; the part-wide alias names System's.
+	using StringCollection = ValleLia.Tools.StringCollection;
+
 	/// <summary>
 	/// 通り芯の設定作成（グリッドの設定）
 	/// </summary>

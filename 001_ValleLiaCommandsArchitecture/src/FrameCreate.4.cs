@@ -571,7 +571,7 @@ namespace ValleLia.Commands.Architecture
 			// The slab outline is always the four corners of the rectangle.
 			for (int i = 0; i < 4; i++)
 			{
-				Point point = rect[i];
+				Point point = rect.Edge(i);
 				pa.Add(point);
 			}
 			entityFloor.SetPoints(pa);
@@ -664,7 +664,7 @@ namespace ValleLia.Commands.Architecture
 			PointArray pa = new PointArray();
 			for (int i = 0; i < 4; i++)
 			{
-				Point point = rect[i];
+				Point point = rect.Edge(i);
 				pa.Add(point);
 			}
 			entityFloor.SetPoints(pa);
@@ -725,7 +725,7 @@ namespace ValleLia.Commands.Architecture
 			PointArray pa = new PointArray();
 			for (int i = 0; i < 4; i++)
 			{
-				Point point = rect[i];
+				Point point = rect.Edge(i);
 				pa.Add(point);
 			}
 			entityFloor.SetPoints(pa);
@@ -825,7 +825,7 @@ namespace ValleLia.Commands.Architecture
 			PointArray pa = new PointArray();
 			for (int i = 0; i < 4; i++)
 			{
-				Point point = rect[i];
+				Point point = rect.Edge(i);
 				pa.Add(point);
 			}
 			entityCeiling.SetPoints(pa);
