@@ -242,9 +242,12 @@ namespace ValleLia.Drawing
 		/// </summary>
 		public void SimulationUpdateRubber()
 		{
-			if (SelectedPage != null)
+			if (SelectedPage != null && SelectedPage.Document.SelectedSystem != null)
 			{
 				SelectedPage.SystemPanel.UpdateAllRubbers();
+			}
+			else if (SelectedPage != null)
+			{
 				SelectedPage.GroupPanel.UpdateAllRubbers();
 			}
 		}
