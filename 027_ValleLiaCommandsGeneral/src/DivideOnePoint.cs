@@ -160,9 +160,9 @@ namespace ValleLia.Commands.General {
 				// the point is read in model or paper space to match the selected entities.
 				if (this.selectEntity.Count > 0) {
 					if (this.DrawingMode == DrawingMode.Model) {
-						this.selectPoint.SelectMode = SelectPoint.SelectModeFlags.ModelPoint;
+						this.selectPoint.SelectMode = SelectPoint.SelectModeFlags.Model;
 					} else {
-						this.selectPoint.SelectMode = SelectPoint.SelectModeFlags.PaperPoint;
+						this.selectPoint.SelectMode = SelectPoint.SelectModeFlags.Paper;
 					}
 					// The panel decides the next stage: a split point, or a reference line whose
 					// crossings become split points.

@@ -492,13 +492,13 @@ namespace ValleLia.Commands.General
 				}
 				// インスタンスをGCがコレクトしないように、明示的に延命する。
 				GC.KeepAlive( this );
-				return DecorationType.NotUse;
+				return DecorationType.None;
 			}
 			set
 			{
 				// For NotUse the list is reset to its first entry so that a later re-check starts
 				// from a defined value.
-				if (value == DecorationType.NotUse )
+				if (value == DecorationType.None )
 				{
 					this.checkBoxDecoration.Checked = false;
 					this.valueBoxDecoration.SelectedIndex = 0;

@@ -259,7 +259,7 @@ namespace ValleLia.Commands.General
         {
             string name;
             name = "CmdPanel.General.LineArrowedCreatePanel.ArrowTypeS";
-            ArrowTypeS = Parameters.GetEnum<ValleLia.Drawing.EdgeMark.Type>(name, EdgeMark.Type.ConcaveArrow);
+            ArrowTypeS = Parameters.GetEnum<ValleLia.Drawing.EdgeMark.Type>(name, EdgeMark.Type.Arrow);
             name = "CmdPanel.General.LineArrowedCreatePanel.ArrowTypeE";
             ArrowTypeE = Parameters.GetEnum<ValleLia.Drawing.EdgeMark.Type>(name, EdgeMark.Type.None);
             name = "CmdPanel.General.LineArrowedCreatePanel.ArrowWidth";
@@ -383,8 +383,8 @@ namespace ValleLia.Commands.General
                 {
                     case ValleLia.Drawing.EdgeMark.Type.None:
                         break;
-                    case ValleLia.Drawing.EdgeMark.Type.CircleFill:
-                    case ValleLia.Drawing.EdgeMark.Type.CircleClosed5:
+                    case ValleLia.Drawing.EdgeMark.Type.FillCircle:
+                    case ValleLia.Drawing.EdgeMark.Type.Circle:
                         EnableFlagDiameter = true;
                         break;
                     default:

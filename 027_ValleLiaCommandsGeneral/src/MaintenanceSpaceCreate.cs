@@ -96,8 +96,8 @@ namespace ValleLia.Commands.General {
             heightpanel.Settings = Settings; 
             AddLayerPanel(LayerPanelValueType.Create, LayerInitialKey);
             AddDesignPanel(DesignPanelValueType.All, true, true, true, true, false);
-            AddPanel(panel,(int)ContextForm.Panels.Section1);
-            AddPanel(heightpanel,(int)ContextForm.Panels.Section1);
+            AddPanel(panel);
+            AddPanel(heightpanel);
 
             EnterByObjectStart = false;
             this.selectEntity = selectEntity;

@@ -856,7 +856,7 @@ namespace ValleLia.Commands.General
             // The arrowhead is at the start, on the port point, and the label goes 75
             // vector-lengths past the far end.
             arrow.MarkTypeS = ValleLia.Drawing.EdgeMark.Type.Arrow;
-            arrow.MarkTypeE = ValleLia.Drawing.EdgeMark.Type.Line;
+            arrow.MarkTypeE = ValleLia.Drawing.EdgeMark.Type.None;
             arrow.HL_NoneHiddenLine = true;
             arrow.HL_NoneHideMesh = true;
             arrow.HL_NoneGapHideMesh = true;

@@ -966,12 +966,12 @@ namespace ValleLia.Commands.General
 				}
 				else if (key == "CloudMarkAndLine")
 				{
-					this.panelArrow.Decoration = DecorationType.CircleBox;
+					this.panelArrow.Decoration = DecorationType.Cloud;
 
 				}
 				else if (key == "CloudMarkText")
 				{
-					this.panelArrow.Decoration = DecorationType.CircleBox;
+					this.panelArrow.Decoration = DecorationType.Cloud;
 
 				}
 				else if (key == "DrawingProperty")

@@ -845,7 +845,7 @@ namespace ValleLia.Commands.General
             this.attributeEntity.OriginFormat = this.attributePanel.StringFormat;
 
             this.attributeEntity.HaveLine = false;
-            this.attributeEntity.ArrowType = ValleLia.Drawing.EdgeMark.Type.FilledArrow;
+            this.attributeEntity.ArrowType = ValleLia.Drawing.EdgeMark.Type.FillTriangle;
             this.attributeEntity.ArrowL = 3;
             this.attributeEntity.ArrowW = 2;
             this.attributeEntity.ArrowD = 1.5F;
