@@ -132,6 +132,21 @@ public enum DrawingMode
     Specification = 22,
     Virtual = 23,
     paper = Paper,
+    PAPER = Paper,
+    ModeModel = Model,
+    EditModel = Model,
+    None = 24,
+    Object = 25,
+    Space = 26,
+    Z = 27,
+    ViewportBar = 28,
+    Multiple = 29,
+    Monitor3D = 30,
+    TwoDimensional = 31,
+    ThreeDimensional = 32,
+    Mode2D = 33,
+    Plan = Plane,
+    Current = 35,
 }
 public enum DrawingSurfaceType
 {
