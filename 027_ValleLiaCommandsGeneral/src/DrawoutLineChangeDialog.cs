@@ -474,7 +474,7 @@ namespace ValleLia.Commands.General
 			get
 			{
 				DecorationType result;
-				// An unchecked box means NotUse whatever the list shows. A checked box with
+				// An unchecked box means None whatever the list shows. A checked box with
 				// nothing selected means None.
 				if (this.checkBoxDecoration.Checked )
 				{
@@ -496,7 +496,7 @@ namespace ValleLia.Commands.General
 			}
 			set
 			{
-				// For NotUse the list is reset to its first entry so that a later re-check starts
+				// For None the list is reset to its first entry so that a later re-check starts
 				// from a defined value.
 				if (value == DecorationType.None )
 				{

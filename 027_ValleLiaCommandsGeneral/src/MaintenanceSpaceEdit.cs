@@ -552,8 +552,8 @@ namespace ValleLia.Commands.General
                 {
                     newPointIndex = 0;
                 }
-                Point2D point1 = entity.get_Points(newPointIndex);
-                Point2D point2 = entity.get_Points(index);
+                Point2D point1 = entity[newPointIndex];
+                Point2D point2 = entity[index];
 
                 // 頂点を追加
                 entity.InsertVertex(index + 1, (point2 + point1) * 0.5);
@@ -794,7 +794,7 @@ namespace ValleLia.Commands.General
             point2d.Y = Point.Valvavan(yVec, point);
 
             // moveIndex was set by the marker click, and for AddPoint it is the inserted vertex.
-            entity.set_Points(this.moveIndex, point2d);
+            entity[this.moveIndex] = point2d;
 
             Invalidate();
         }

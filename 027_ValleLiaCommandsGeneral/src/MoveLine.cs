@@ -41,15 +41,15 @@ namespace ValleLia.Commands.General
 					int count = pline.Count - 1;
 					if (lineIndex < count)
 					{
-						pline.SetPassPoint(lineIndex, pline.GetPassPoint(lineIndex) + p);
-						pline.SetPassPoint(lineIndex + 1, pline.GetPassPoint(lineIndex + 1) + p);
+						pline.set_PassPoint(lineIndex, pline.get_PassPoint(lineIndex) + p);
+						pline.set_PassPoint(lineIndex + 1, pline.get_PassPoint(lineIndex + 1) + p);
 					}
 					else if ((lineIndex == count) && (pline.Closed))
 					{
 						// The closing edge exists only on a closed polyline, so an open one with
 						// this index is left unchanged.
-						pline.SetPassPoint(lineIndex, pline.GetPassPoint(lineIndex) + p);
-						pline.SetPassPoint(0, pline.GetPassPoint(0) + p);
+						pline.set_PassPoint(lineIndex, pline.get_PassPoint(lineIndex) + p);
+						pline.set_PassPoint(0, pline.get_PassPoint(0) + p);
 					}
 					else
 					{
@@ -136,16 +136,16 @@ namespace ValleLia.Commands.General
 								{
 									if (name == "OnLineOfLower")
 									{
-										Point p = polyfaceSolid.GetPassPointOfLower(lineIndex);
+										Point p = polyfaceSolid.get_PassPointOfLower(lineIndex);
 										item.Point = p;
-										item.Parameter1 = PrmName.GetPassPointsOfLower(lineIndex);
+										item.Parameter1 = PrmName.get_PassPointsOfLower(lineIndex);
 										break;
 									}
 									else if (name == "OnLineOfUpper")
 									{
-										Point p = polyfaceSolid.GetPassPointOfUpper(lineIndex);
+										Point p = polyfaceSolid.get_PassPointOfUpper(lineIndex);
 										item.Point = p;
-										item.Parameter1 = PrmName.GetPassPointsOfUpper(lineIndex);
+										item.Parameter1 = PrmName.get_PassPointsOfUpper(lineIndex);
 										break;
 									}
 								}

@@ -824,7 +824,7 @@ namespace ValleLia.Commands.General
         /// with the centre, normal and radius Size/2, and null is returned. Callers must check
         /// circleMode before using the result.
         /// </summary>
-        private PointArray GetPointsSteelOfCylinderType(SteelOfCylinderType steelOfCylinderType, SelectedPoint sp, ref bool circleMode, ref Circle circle)
+        private PointArray GetPointsSteelOfCylinderType(SteelOfCylinderType steelOfCylinderType, SelectedPoint sp, ref bool circleMode, ref ValleLia.Math.Circle circle)
         {
             PointArray ret;
             Point vec;

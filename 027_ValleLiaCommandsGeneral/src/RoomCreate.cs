@@ -766,7 +766,7 @@ namespace ValleLia.Commands.General
 			// anchor.
 			this.attributeEntity.AddLeadLineEntity(zone.ExternalID, zone1.ID, lp);
 			// 引出し角度拘束は水平引出しで固定
-			attributeEntity.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Horizontal;
+			attributeEntity.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Horizon;
 			attributeEntity.TextPositionLocked = textdecoration.IsFixPos;
 
 			GC.KeepAlive(this);

@@ -587,7 +587,7 @@ namespace ValleLia.Commands.General
                 var p = new Point();
                 // Free-oriented text on a viewport has its offset rotated into the viewport plane
                 // before it is added to the base point; other text adds the offset directly.
-                if (vp != null && text.TextType == Text.DrawingType.Arbitrarily)
+                if (vp != null && text.TextType == Primitives.Text.DrawingType.Plane)
                 {
                     var v = vp.Vector;
                     var m = Matrix.FromPlane(vp.Normal, v);
