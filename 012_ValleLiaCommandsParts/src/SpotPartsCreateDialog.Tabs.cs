@@ -210,6 +210,20 @@ namespace ValleLia.Commands.Parts
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// Goes to the part the command's argument names as its default (Arg.SetDefault): what was
+		/// selected is forgotten and the tabs, lists and the list's control are chosen again from
+		/// the default tree path.
+		/// </summary>
+		public void SelectDefault()
+		{
+			Arg.SelectTreeTab = null;
+			Arg.SelectTreeList = null;
+			ClearBeforeSelect();
+			SetTabPage();
+			GC.KeepAlive(this);
+		}
+
 		/// <summary>The layer the chosen list gives its parts (its own, else its parents').</summary>
 		public string GetLayerName()
 		{
