@@ -9,6 +9,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Circle = ValleLia.Entities.General.Circle;
+using Ellipse = ValleLia.Entities.General.Ellipse;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Entities.General.Rectangle;
 

@@ -1558,7 +1558,7 @@ namespace ValleLia.Commands.General
 
             Point pp = p.Point * m;
 
-            ValleLia.Math.Ellipse mellipse = new ValleLia.Math.Ellipse(ellipse.CenterPoint, ellipse.RadiusX, ellipse.RadiusY, ellipse.Normal, ellipse.Vector) * m;
+            ValleLia.Math.Ellipse mellipse = new ValleLia.Math.Ellipse { Center = ellipse.CenterPoint, XRadius = ellipse.RadiusX, YRadius = ellipse.RadiusY, Normal = ellipse.Normal, Vector = ellipse.Vector } * m;
 
             Point pn = Point.ZVector;
             double angle = Point.Angle(mellipse.Normal, pn);
@@ -1609,8 +1609,8 @@ namespace ValleLia.Commands.General
             Point pra = this.selectPoint[0].Point * m;
             Point ppa = p.Point * m;
 
-            ValleLia.Math.Ellipse mSplitE = new ValleLia.Math.Ellipse(selectSplitEntity.CenterPoint, selectSplitEntity.RadiusX, selectSplitEntity.RadiusY,
-                selectSplitEntity.Normal, selectSplitEntity.Vector) * m;
+            ValleLia.Math.Ellipse mSplitE = new ValleLia.Math.Ellipse { Center = selectSplitEntity.CenterPoint, XRadius = selectSplitEntity.RadiusX, YRadius = selectSplitEntity.RadiusY,
+                Normal = selectSplitEntity.Normal, Vector = selectSplitEntity.Vector } * m;
 
             Point pn = Point.ZVector;
             double angle = Point.Angle(mSplitE.Normal, pn);
@@ -1698,8 +1698,8 @@ namespace ValleLia.Commands.General
 
             Point ppa = p.Point * m;
 
-            ValleLia.Math.EllipseArc eam = new ValleLia.Math.EllipseArc(ea.CenterPoint, ea.RadiusX, ea.RadiusY, ea.StartAngle, ea.SweepAngle,
-                ea.Normal, ea.Vector) * m;
+            ValleLia.Math.EllipseArc eam = new ValleLia.Math.EllipseArc { Center = ea.CenterPoint, XRadius = ea.RadiusX, YRadius = ea.RadiusY, StartAngle = ea.StartAngle, SweepAngle = ea.SweepAngle,
+                Normal = ea.Normal, Vector = ea.Vector } * m;
 
             Point pn = Point.ZVector;
             double angle = Point.Angle(eam.Normal, pn);
@@ -1759,10 +1759,10 @@ namespace ValleLia.Commands.General
             Point pra = this.selectPoint[0].Point * m;
             Point ppa = p.Point * m;
 
-            ValleLia.Math.EllipseArc mSplitEllipseArc = new ValleLia.Math.EllipseArc(selectSplitEntity.CenterPoint,
-                selectSplitEntity.RadiusX, selectSplitEntity.RadiusY,
-                selectSplitEntity.StartAngle, selectSplitEntity.SweepAngle,
-                selectSplitEntity.Normal, selectSplitEntity.Vector) * m;
+            ValleLia.Math.EllipseArc mSplitEllipseArc = new ValleLia.Math.EllipseArc { Center = selectSplitEntity.CenterPoint,
+                XRadius = selectSplitEntity.RadiusX, YRadius = selectSplitEntity.RadiusY,
+                StartAngle = selectSplitEntity.StartAngle, SweepAngle = selectSplitEntity.SweepAngle,
+                Normal = selectSplitEntity.Normal, Vector = selectSplitEntity.Vector } * m;
 
             Point pn = Point.ZVector;
             double angle = Point.Angle(mSplitEllipseArc.Normal, pn);

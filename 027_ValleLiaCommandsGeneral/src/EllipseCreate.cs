@@ -8,6 +8,7 @@ using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Ellipse = ValleLia.Entities.General.Ellipse;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
 using Circle = ValleLia.Entities.General.Circle;
-using Ellipse = ValleLia.Math.Ellipse;
+using Ellipse = ValleLia.Entities.General.Ellipse;
 using Line = ValleLia.Entities.General.Line;
 using Point = ValleLia.Math.Point;
 using Polyline = ValleLia.Entities.General.Polyline;
