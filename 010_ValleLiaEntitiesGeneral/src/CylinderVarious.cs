@@ -2802,7 +2802,7 @@ namespace ValleLia.Entities.General
                 retSearchPoints.AddPoint("DeflectionPoint", deflectionPoint, drawingSurface);
             }
 
-            Ellipse temp1 = this.primitive.ShapeOfUpper;
+            ValleLia.Math.Ellipse temp1 = this.primitive.ShapeOfUpper;
             retSearchPoints.AddOnLine("OnLineOfUpper", temp1, drawingSurface);
 
             retSearchPoints.AddOnLine("OnLineOfLower", this.primitive.ShapeOfLower, drawingSurface);
@@ -2871,9 +2871,9 @@ namespace ValleLia.Entities.General
                 string name = "TopPointOfUpper";
                 Math.Point BasePoint = this.TopPointOfUpper;
                 Math.Point CenterPoint = this.CenterPointOfUpper;
-                Ellipse temp2 = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Ellipse temp2 = this.primitive.ShapeOfUpper;
                 Math.Point normal = temp2.Normal;
-                Ellipse temp3 = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Ellipse temp3 = this.primitive.ShapeOfUpper;
                 Math.Point yvector = temp3.YVector;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, yvector, this.RadiusOfUpper, true, false);
                 retTrackers.Add(temp);
@@ -2883,9 +2883,9 @@ namespace ValleLia.Entities.General
                 string name = "BottomPointOfUpper";
                 Math.Point BasePoint = this.BottomPointOfUpper;
                 Math.Point CenterPoint = this.CenterPointOfUpper;
-                Ellipse temp2 = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Ellipse temp2 = this.primitive.ShapeOfUpper;
                 Math.Point normal = temp2.Normal;
-                Ellipse temp3 = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Ellipse temp3 = this.primitive.ShapeOfUpper;
                 Math.Point movePoint = temp3.YVector * -1.0;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, movePoint, this.RadiusOfUpper, true, false);
                 retTrackers.Add(temp);
@@ -2895,9 +2895,9 @@ namespace ValleLia.Entities.General
                 string name = "LeftPointOfUpper";
                 Math.Point BasePoint = this.LeftPointOfUpper;
                 Math.Point CenterPoint = this.CenterPointOfUpper;
-                Ellipse temp2 = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Ellipse temp2 = this.primitive.ShapeOfUpper;
                 Math.Point normal = temp2.Normal;
-                Ellipse temp3 = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Ellipse temp3 = this.primitive.ShapeOfUpper;
                 Math.Point movePoint = temp3.Vector * -1.0;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, movePoint, this.RadiusOfUpper, true, false);
                 retTrackers.Add(temp);
@@ -2907,9 +2907,9 @@ namespace ValleLia.Entities.General
                 string name = "RightPointOfUpper";
                 Math.Point BasePoint = this.RightPointOfUpper;
                 Math.Point CenterPoint = this.CenterPointOfUpper;
-                Ellipse temp2 = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Ellipse temp2 = this.primitive.ShapeOfUpper;
                 Math.Point normal = temp2.Normal;
-                Ellipse temp3 = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Ellipse temp3 = this.primitive.ShapeOfUpper;
                 Math.Point vector = temp3.Vector;
                 temp = this.CreateModifyRadiusOfCircleTracker(drawingSurface, name, BasePoint, CenterPoint, normal, vector, this.RadiusOfUpper, true, false);
                 retTrackers.Add(temp);
@@ -2921,7 +2921,7 @@ namespace ValleLia.Entities.General
                 string name = "CenterPointOfUpper";
                 Math.Point BasePoint = this.CenterPointOfUpper;
                 Math.Point CenterPoint = this.CenterPointOfUpper;
-                Ellipse temp2 = this.primitive.ShapeOfUpper;
+                ValleLia.Math.Ellipse temp2 = this.primitive.ShapeOfUpper;
                 Math.Point normal = temp2.Normal;
                 temp = this.CreateModifyOnAxisTracker(drawingSurface, name, BasePoint, CenterPoint, normal);
                 retTrackers.Add(temp);
@@ -3591,7 +3591,7 @@ namespace ValleLia.Entities.General
                     }
                     if (arg.Name == "RightPointOfUpper")
                     {
-                        Ellipse temp = this.primitive.ShapeOfUpper;
+                        ValleLia.Math.Ellipse temp = this.primitive.ShapeOfUpper;
                         double difference = this.RadiusOfUpper - radius;
                         Math.Point vector = temp.Vector * difference;
                         this.primitive.ShapeOfLower.Center -= vector;
@@ -3602,7 +3602,7 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        Ellipse temp = this.primitive.ShapeOfUpper;
+                        ValleLia.Math.Ellipse temp = this.primitive.ShapeOfUpper;
                         double difference = this.RadiusOfUpper - radius;
                         Math.Point vector = temp.Vector * difference;
                         this.primitive.ShapeOfLower.Center += vector;

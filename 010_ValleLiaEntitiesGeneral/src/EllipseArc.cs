@@ -22,6 +22,11 @@ namespace ValleLia.Entities.General
 		{
 			primitive = new ValleLia.Primitives.EllipseArc();
 		}
+		/// <summary>An arc of the given sweep (360 for the whole ellipse).</summary>
+		protected EllipseArc(double sweepAngle) : this()
+		{
+			primitive.Shape.SweepAngle = sweepAngle;
+		}
 		#region プロパティ
 		/// <summary>
 		/// True means the entity lies on a paper layout. It is the negation of IsModel.
@@ -391,7 +396,7 @@ namespace ValleLia.Entities.General
 				return primitive.Shape.Middle;
 			}
 		}
-		[System.Runtime.CompilerServices.IndexerName("OnLineCircumPoint")]
+		public ValleLia.Math.Point get_OnLineCircumPoint(double angle) { return this[angle]; }
 		public ValleLia.Math.Point this[double angle] 
 		{
 			get 

@@ -421,7 +421,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = (primitive.ShapeOfLower.Center + ellipseUpper.Center) / 2.0;
         GC.KeepAlive(this);
         return ret;
@@ -521,7 +521,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = ellipseUpper.Center;
         GC.KeepAlive(this);
         return ret;
@@ -541,7 +541,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = ellipseUpper.get_Edge(0);
         GC.KeepAlive(this);
         return ret;
@@ -551,7 +551,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = ellipseUpper.get_Edge(1);
         GC.KeepAlive(this);
         return ret;
@@ -561,7 +561,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = ellipseUpper.get_Edge(2);
         GC.KeepAlive(this);
         return ret;
@@ -571,7 +571,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = ellipseUpper.get_Edge(3);
         GC.KeepAlive(this);
         return ret;
@@ -581,7 +581,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = ellipseUpper.GetPointInCircumference(45.0);
         GC.KeepAlive(this);
         return ret;
@@ -591,7 +591,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = ellipseUpper.GetPointInCircumference(135.0);
         GC.KeepAlive(this);
         return ret;
@@ -601,7 +601,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = ellipseUpper.GetPointInCircumference(225.0);
         GC.KeepAlive(this);
         return ret;
@@ -611,7 +611,7 @@ namespace ValleLia.Entities.General
     {
       get
       {
-        Ellipse ellipseUpper = primitive.ShapeOfUpper;
+        ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
         Math.Point ret = ellipseUpper.GetPointInCircumference(315.0);
         GC.KeepAlive(this);
         return ret;
@@ -626,7 +626,7 @@ namespace ValleLia.Entities.General
     }
     public Math.Point get_OnLineCircumOfUpper(double angle)
     {
-      Ellipse ellipseUpper = primitive.ShapeOfUpper;
+      ValleLia.Math.Ellipse ellipseUpper = primitive.ShapeOfUpper;
       Math.Point ret = ellipseUpper.GetPointInCircumference(angle);
       GC.KeepAlive(this);
       return ret;
@@ -659,7 +659,7 @@ namespace ValleLia.Entities.General
       solid.Add(p);
       p = primitive.ShapeOfLower.get_Edge(3); // 下辺下
       solid.Add(p);
-      Ellipse ellipse = primitive.ShapeOfUpper;
+      ValleLia.Math.Ellipse ellipse = primitive.ShapeOfUpper;
       p = ellipse.get_Edge(0); // 右辺上
       solid.Add(p);
       ellipse = primitive.ShapeOfUpper;
@@ -1535,7 +1535,7 @@ namespace ValleLia.Entities.General
 
       // 外周線
       sps.AddOnLine("OnLineOfLower", primitive.ShapeOfLower, drawingSurface);
-      Ellipse ellipse = primitive.ShapeOfUpper;
+      ValleLia.Math.Ellipse ellipse = primitive.ShapeOfUpper;
       sps.AddOnLine("OnLineOfUpper", ellipse, drawingSurface);
 
       // The silhouette direction runs perpendicular to the axis as seen on screen; without a
