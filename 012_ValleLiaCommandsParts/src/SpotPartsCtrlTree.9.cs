@@ -383,13 +383,13 @@ namespace ValleLia.Commands.Parts
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
         {
-            // The cleanup in ky runs only on explicit disposal. The finally block ensures base
+            // The cleanup (DisposeRemovableControls) runs only on explicit disposal. The finally block ensures base
             // disposal still happens if the cleanup throws.
             if (disposing)
             {
                 try
                 {
-                    ky();
+                    DisposeRemovableControls();
                 }
                 finally
                 {
