@@ -15,21 +15,25 @@ namespace ValleLia.Commands.Architecture
 		/// <summary>ドロップダウンが閉じた時に発生します</summary>
 		public event EventHandler DialogClosed;
 
+		/// <param name="text">the setting's caption: a check box's text, or a label beside other controls; null for none</param>
 		protected SettingDropDown(string text, Control setting)
 		{
 			this.SuspendLayout();
-			System.Windows.Forms.Label label = new System.Windows.Forms.Label();
-			label.AutoSize = true;
-			label.Location = new System.Drawing.Point(8, 10);
-			label.Text = text;
-			setting.Location = new System.Drawing.Point(setting is ButtonBase ? 8 : 160, 8);
-			setting.Name = "setting";
-			if (!(setting is ButtonBase))
-				this.Controls.Add(label);
-			else
+			setting.Location = new System.Drawing.Point(8, 8);
+			if (setting is ButtonBase)
 				setting.Text = text;
+			else if (text != null)
+			{
+				System.Windows.Forms.Label label = new System.Windows.Forms.Label();
+				label.AutoSize = true;
+				label.Location = new System.Drawing.Point(8, 10);
+				label.Text = text;
+				this.Controls.Add(label);
+				setting.Left = 160;
+			}
+			setting.Name = "setting";
 			this.AutoScaleMode = AutoScaleMode.Dpi;
-			this.ClientSize = new System.Drawing.Size(setting is ButtonBase ? 240 : 250, 38);
+			this.ClientSize = new System.Drawing.Size(System.Math.Max(setting.Right, 232) + 8, setting.Bottom + 8);
 			this.Controls.Add(setting);
 			this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
 			this.ControlBox = false;
@@ -60,15 +64,13 @@ namespace ValleLia.Commands.Architecture
 	{
 		private readonly ValueBox distanceBox;
 
-		public OptionFireCompartmentPenetrationSettingDetailPanel() : this(new ValueBox())
+		public OptionFireCompartmentPenetrationSettingDetailPanel() : this(new ValueBox { ValueType = ValleLia.Forms.Controls.ValueType.Length, Size = new System.Drawing.Size(80, 22) })
 		{
 		}
 
 		private OptionFireCompartmentPenetrationSettingDetailPanel(ValueBox box) : base("Damper check distance", box)
 		{
 			distanceBox = box;
-			distanceBox.ValueType = ValleLia.Forms.Controls.ValueType.Length;
-			distanceBox.Size = new System.Drawing.Size(80, 22);
 		}
 
 		public double CheckDamperDistance
@@ -88,13 +90,12 @@ namespace ValleLia.Commands.Architecture
 
 		public event EventHandler External_CheckedChanged;
 
-		public BeamPenetrationAreaCreateDlg() : this(new System.Windows.Forms.CheckBox())
+		public BeamPenetrationAreaCreateDlg() : this(new System.Windows.Forms.CheckBox { AutoSize = true })
 		{
 		}
 
 		private BeamPenetrationAreaCreateDlg(System.Windows.Forms.CheckBox checkBox) : base("Include external references", checkBox)
 		{
-			checkBox.AutoSize = true;
 			checkBox.Checked = Parameters.GetBoolean(PARAM_EXTERNAL, true);
 			checkBox.CheckedChanged += delegate(object sender, EventArgs e)
 			{
@@ -102,6 +103,40 @@ namespace ValleLia.Commands.Architecture
 				if (External_CheckedChanged != null)
 					External_CheckedChanged(this, e);
 			};
+		}
+	}
+
+	/// <summary>
+	/// 軽量鉄骨作成の種類選択ドロップダウンです: the light gauge steel types (1 single bar, 2 double bar, 3 C channel,
+	/// 4 runner, 5 stud joint, 6 square stud joint, 7 sway bracing); a pick sets LightGaugeSteelTypeIndex and closes it,
+	/// raising DropDownClosed.
+	/// </summary>
+	public class LightGaugeSteelCreateStylePanelDropDown : SettingDropDown
+	{
+		private static readonly string[] TypeNames = { "Single bar", "Double bar", "C channel", "Runner", "Stud joint", "Square stud joint", "Sway bracing" };
+
+		private readonly System.Windows.Forms.ListBox listTypes;
+
+		public event EventHandler DropDownClosed;
+
+		public LightGaugeSteelCreateStylePanelDropDown() : this(new System.Windows.Forms.ListBox { IntegralHeight = false, Size = new System.Drawing.Size(160, 110) })
+		{
+		}
+
+		private LightGaugeSteelCreateStylePanelDropDown(System.Windows.Forms.ListBox list) : base(null, list)
+		{
+			listTypes = list;
+			listTypes.Items.AddRange(TypeNames);
+			listTypes.SelectedIndex = 0;
+			listTypes.Click += delegate { Close(); };
+			DialogClosed += delegate(object sender, EventArgs e) { if (DropDownClosed != null) DropDownClosed(this, e); };
+		}
+
+		/// <summary>選択された種類 (1 to 7)</summary>
+		public int LightGaugeSteelTypeIndex
+		{
+			get { return listTypes.SelectedIndex + 1; }
+			set { listTypes.SelectedIndex = value >= 1 && value <= TypeNames.Length ? value - 1 : 0; }
 		}
 	}
 }
