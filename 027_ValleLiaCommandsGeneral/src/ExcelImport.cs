@@ -62,7 +62,7 @@ namespace ValleLia.Commands.General
             // デザインパネルを生成する。
             //---------------------------
             // オブジェクトスナップと図形描画補助
-            this.AddDesignPanel(DesignPanelValueType.表, defaultModelMode: true, snapEnable: true,  snapV: true,  direction: false, drawLine: true);
+            this.AddDesignPanel(DesignPanelValueType.表, true, true,  true,  false, true);
             // パネルを生成する
             this.panelFormat = new TextCreatePanelFormat1(TextCreatePanelFormat1.TextFormatTypes.Text, this);
             // パネルを登録する。
@@ -264,7 +264,7 @@ namespace ValleLia.Commands.General
             {
                 // Any exception while opening the file is treated as a failed load, which ends the
                 // command.
-                var form = ExcelReportCtrl.OpenFile(dialog.FileName, ExcelReportFormat.XML);
+                var form = ExcelReportCtrl.OpenFile(dialog.FileName);
             }
             catch (Exception)
             {
@@ -329,7 +329,7 @@ namespace ValleLia.Commands.General
             // デフォルトスタイルを設定
             form.Scaling = true;
             TextFormatSetting format = this.panelFormat.Format;
-            form.DefaultCellStyle.TextSetting = new Setting(Alignment.Top, format.FamilyName, format.TextSize, 1, format.Space, format.LineSpace, false, false, format.Italic, format.Bold);
+            form.DefaultCellStyle.TextSetting = new Setting { Position = Alignment.Top, FamilyName = format.FamilyName, Size = format.TextSize, Magnification = 1, Space = format.Space, LineSpace = format.LineSpace, Italic = format.Italic, Bold = format.Bold };
             form.DefaultCellStyle.AutoBreak = false;
 
             // 表の範囲の設定
