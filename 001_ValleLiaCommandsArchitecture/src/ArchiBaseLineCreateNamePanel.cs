@@ -257,10 +257,12 @@ namespace ValleLia.Commands.Architecture
 			{
 				box.Location = new System.Drawing.Point(x, 3);
 				box.Size = new System.Drawing.Size(60, 22);
-				box.TextChanged += new EventHandler(this.Control_Changed);
+				if (box != this.textBoxAdditionInterval)
+					box.TextChanged += new EventHandler(this.Control_Changed);
 				this.Controls.Add(box);
 				x += 63;
 			}
+			this.textBoxAdditionInterval.ValueChanged += new EventHandler(this.Control_Changed);
 			this.textBoxName.Name = "textBoxName";
 			this.textBoxXName.Name = "textBoxXName";
 			this.textBoxYName.Name = "textBoxYName";
