@@ -103,6 +103,23 @@ namespace ValleLia.Databases
       SetUpdateDrawEntity();
     }
 
+    /// <summary>
+    /// フレーム参照の配置設定を追加する (another drawing's, merged into this one): without a frame
+    /// file of its own this drawing takes the whole setting; otherwise the added layouts join its own.
+    /// </summary>
+    public void AddFrameExternalReferenceSetting(FrameExternalReferenceSetting ferSetting)
+    {
+      if (string.IsNullOrEmpty(frameExternalReferenceSetting.FileName))
+      {
+        SetFrameExternalReferenceSetting(ferSetting, true);
+        return;
+      }
+      foreach (KeyValuePair<uint, FrameExternalReferenceSetting.ReferenceLayout> pair in ferSetting.ReferenceLayouts)
+        frameExternalReferenceSetting.SetReferenceLayout(pair.Key, pair.Value);
+      frameExternalReferenceSetting.Save(settings, null, null);
+      SetDirtyForFrameExternalReference(false);
+    }
+
     /// <summary>フレーム参照の配置設定の配置情報のみを設定する</summary>
     /// <returns>なし</returns>
     public void SetFrameExternalReferenceLayout(uint layoutID, FrameExternalReferenceSetting.ReferenceLayout referenceLayout)
