@@ -47,11 +47,11 @@ namespace ValleLia.Commands.General
                         interimLineMode = false;
                         // Each direction keeps its own remembered layer, so the two keys must stay
                         // distinct.
-                        AddLayerPanel(LayerPanelValueType.GeneralLayerIDOnly, initialKey: ToLineLayerInitialKey);
+                        AddLayerPanel(LayerPanelValueType.GeneralLayerIDOnly, layerKey: ToLineLayerInitialKey);
                         return true;
                     case "ToInterimLine":
                         interimLineMode = true;
-                        AddLayerPanel(LayerPanelValueType.GeneralLayerIDOnly, initialKey: ToInterimLineLayerInitialKey);
+                        AddLayerPanel(LayerPanelValueType.GeneralLayerIDOnly, layerKey: ToInterimLineLayerInitialKey);
                         return true;
                 }
             }

@@ -41,7 +41,7 @@ namespace ValleLia.Commands.General
             try
             {
                 this.InitializeComponent();
-                LanguageText.SetupDefaultFont(this);
+                ValleLia.Application.DpiHelper.SetupDefaultFont(this);
                 this.Text = "Drawing method";
                 flag = true;
             }

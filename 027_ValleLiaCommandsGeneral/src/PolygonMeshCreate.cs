@@ -1922,7 +1922,7 @@ namespace ValleLia.Commands.General
                         Point goalPaper = this.activeViewport.PointToPaper(goal);
 
                         // 稜線の最寄り点の算出
-                        Point distancePoint = Math.Line.ProjectXYOnSegment(originePaper, goalPaper, paperPoint);
+                        Point distancePoint = ValleLia.Math.Line.ProjectXYOnSegment(originePaper, goalPaper, paperPoint);
 
                         if (temp < 0)
                         {

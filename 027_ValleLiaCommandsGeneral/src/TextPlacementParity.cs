@@ -259,7 +259,7 @@ public class TextPlacementParity : Command
             p *= mFromPlane;
             // Both picked points are dropped onto the text's baseline, so the spread width is
             // measured only along the writing direction.
-            p = Math.Line.ProjectXY(basep, bp0, p);
+            p = ValleLia.Math.Line.ProjectXY(basep, bp0, p);
 
             double angle = entity.Angle;
             if ( entity.Lateral )
@@ -279,7 +279,7 @@ public class TextPlacementParity : Command
             
             // The second point is projected onto a line through the projected first point,
             // parallel to the baseline.
-            selp = Math.Line.ProjectXY(op, cursor, selp);
+            selp = ValleLia.Math.Line.ProjectXY(op, cursor, selp);
 
             double width = selp.Distance(op);
             // For lateral text each alignment is rotated a quarter turn so left, center and right
