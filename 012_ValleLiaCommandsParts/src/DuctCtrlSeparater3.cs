@@ -313,7 +313,7 @@ namespace ValleLia.Commands.Parts
                     comboBoxElbowType.SelectedIndex = 0;
                 }
 
-                this.SetComboBoxItem(comboBoxLength, "Duct.Length", 900);
+                SetComboBoxItem(comboBoxLength, "Duct.Length", 900);
             }
             catch (Exception)
             {

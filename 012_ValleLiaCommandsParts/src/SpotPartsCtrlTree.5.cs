@@ -515,7 +515,7 @@ namespace ValleLia.Commands.Parts
 			this.dataGridViewChain.Rows.Clear();
 			// Chained items are read from the revision that is current now, not from the part as
 			// selected.
-			foreach (string[] datas in this.Command.GetChainedItemStrings(rPartsItem))
+			foreach (string[] datas in Command.GetChainedItemStrings(rPartsItem))
 			{
 				object[] objs = new object[3];
 				objs[0] = datas[0];

@@ -1,3 +1,5 @@
+using ValleLia.Forms.Controls;
+
 namespace ValleLia.Commands.Parts
 {
 	/// <summary>
@@ -20,6 +22,18 @@ namespace ValleLia.Commands.Parts
 			if (text == null)
 				return new string[0];
 			return text.Split('x', 'X', '×');
+		}
+	}
+
+	/// <summary>
+	/// The value box helpers the diffuser and duct controls call on their boxes: the choices of a
+	/// box from the parts' combo value table (SpotPartsControl.SetComboBoxItem).
+	/// </summary>
+	internal static class ValueBoxExtensions
+	{
+		public static void SetComboBoxItem(this ValueBox valueBox, string key)
+		{
+			SpotPartsControl.SetComboBoxItem(valueBox, key);
 		}
 	}
 }
