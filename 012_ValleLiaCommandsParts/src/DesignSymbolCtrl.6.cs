@@ -452,7 +452,7 @@ namespace ValleLia.Commands.Parts
                                         listViewItem.Tag = newTag;
 
                                         // 新しいアイコン画像を作成して、一覧表示に入れ替え。
-                                        var icon = this.CreateSymbolIcon(null, true, this.Arg, partsItem);
+                                        var icon = CreateSymbolIcon(null, true, this.Arg, partsItem);
                                         // If no icon can be built, the tag has already been
                                         // replaced but the old image stays in place.
                                         if (icon is null)

@@ -214,7 +214,7 @@ namespace ValleLia.Commands.Parts
       PartsItem symbolPartsItem = this.GetSelectedSymbolPartsItem();
       if (symbolPartsItem != null)
       {
-        Image result = this.CreateSymbolIcon(this.mLockObject, false, this.Arg, symbolPartsItem);
+        Image result = CreateSymbolIcon(this.mLockObject, false, this.Arg, symbolPartsItem);
         GC.KeepAlive(this);
         return result;
       }
@@ -244,7 +244,7 @@ namespace ValleLia.Commands.Parts
         return null;
       }
       Size previewSize = new Size(w, h);
-      Image result = this.CreateSymbolImage(this.mLockObject, false, this.Arg, symbolPartsItem, previewSize);
+      Image result = CreateSymbolImage(this.mLockObject, false, this.Arg, symbolPartsItem, previewSize);
       GC.KeepAlive(this);
       return result;
     }

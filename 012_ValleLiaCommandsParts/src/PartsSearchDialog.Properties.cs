@@ -690,7 +690,7 @@ namespace ValleLia.Commands.Parts
             // dereferences e right after (for AggregateGroupKey), so every entity passed in must
             // be a FacilityEntity.
             var e = entity as FacilityEntity;
-            string key = this.GetEntityKey(e);
+            string key = GetEntityKey(e);
             if (foundKeys.Contains(key))
             {
                continue;
