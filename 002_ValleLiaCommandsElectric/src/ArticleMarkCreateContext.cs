@@ -902,9 +902,9 @@ namespace ValleLia.Commands.Electric
 					case ValleLia.Drawing.Text.Alignment.RightBottom:  this.alignRightBottomButton.Checked = true; break;
 					// Only the top and bottom rows have buttons. A center alignment leaves every
 					// button unchecked, but it is still stored.
-					case ValleLia.Drawing.Text.Alignment.LeftCenter:   break;
-					case ValleLia.Drawing.Text.Alignment.CenterCenter: break;
-					case ValleLia.Drawing.Text.Alignment.RightCenter:  break;
+					case ValleLia.Drawing.Text.Alignment.Left:   break;
+					case ValleLia.Drawing.Text.Alignment.Center: break;
+					case ValleLia.Drawing.Text.Alignment.Right:  break;
 					case ValleLia.Drawing.Text.Alignment.LeftTop:	     this.alignLeftTopButton.Checked = true; break;
 					case ValleLia.Drawing.Text.Alignment.CenterTop:    this.alignTopButton.Checked = true; break;
 					case ValleLia.Drawing.Text.Alignment.RightTop:     this.alignRightTopButton.Checked = true; break;

@@ -746,9 +746,9 @@ namespace ValleLia.Commands.Electric
         {
             // ML is drawn as MC in this control. The drop-down receives the adjusted value in
             // OnDropDown.
-            if (value == Alignment.ML)
+            if (value == Alignment.Left)
             {
-                this.baseAlignment = Alignment.MC;
+                this.baseAlignment = Alignment.Center;
             }
             else
             {

@@ -97,7 +97,7 @@ namespace ValleLia.Commands.Electric
 			this.articleMarkExchange = articleMarkExchange;
 			this.markComboBox.ConstructDivisionSetting = constructDivisionSetting;
 			this.markComboBox.Patterns = patterns;
-			this.markComboBox.SetBaseAlignment(ValleLia.Drawing.Text.Alignment.LeftCenter);
+			this.markComboBox.SetBaseAlignment(ValleLia.Drawing.Text.Alignment.Left);
 			this.SetComboBox();
 		}
 

@@ -449,15 +449,15 @@ namespace ValleLia.Commands.Electric
                                 string tooltiptext;
                                 switch (alignment)
                                 {
-                                    case Alignment.Left_Bottom: tooltiptext = "Lower left"; break;
-                                    case Alignment.Center_Bottom: tooltiptext = "Bottom"; break;
-                                    case Alignment.Right_Bottom: tooltiptext = "Lower right"; break;
-                                    case Alignment.Left_Middle: tooltiptext = "Left"; break;
-                                    case Alignment.Center_Middle: tooltiptext = "Center"; break;
-                                    case Alignment.Right_Middle: tooltiptext = "Right"; break;
-                                    case Alignment.Left_Top: tooltiptext = "Upper left"; break;
-                                    case Alignment.Center_Top: tooltiptext = "Top"; break;
-                                    case Alignment.Right_Top: tooltiptext = "Upper right"; break;
+                                    case Alignment.LeftBottom: tooltiptext = "Lower left"; break;
+                                    case Alignment.Bottom: tooltiptext = "Bottom"; break;
+                                    case Alignment.RightBottom: tooltiptext = "Lower right"; break;
+                                    case Alignment.Left: tooltiptext = "Left"; break;
+                                    case Alignment.Center: tooltiptext = "Center"; break;
+                                    case Alignment.Right: tooltiptext = "Right"; break;
+                                    case Alignment.LeftTop: tooltiptext = "Upper left"; break;
+                                    case Alignment.Top: tooltiptext = "Top"; break;
+                                    case Alignment.RightTop: tooltiptext = "Upper right"; break;
                                     default: tooltiptext = "Unknown"; break;
                                 }
 

@@ -737,21 +737,21 @@ namespace ValleLia.Commands.Electric
             // example with a centre base and a 100 pixel wide box, X moves 50 to the left.
             switch (this.formatPanel.BaseAlignment)
             {
-                case Alignment.LB:
-                case Alignment.LC:
-                case Alignment.LT:
+                case Alignment.LeftBottom:
+                case Alignment.Left:
+                case Alignment.LeftTop:
                     this.textEditDialog.SetTextBoxAlignment(System.Windows.Forms.HorizontalAlignment.Left);
                     break;
-                case Alignment.CB:
-                case Alignment.CC:
-                case Alignment.CT:
+                case Alignment.Bottom:
+                case Alignment.Center:
+                case Alignment.Top:
                     this.textEditDialog.SetTextBoxAlignment(System.Windows.Forms.HorizontalAlignment.Center);
                     int midFontLength = this.textEditDialog.TextBoxSize.Width / 2;
                     tempLocation.X = tempLocation.X - midFontLength;
                     break;
-                case Alignment.RB:
-                case Alignment.RC:
-                case Alignment.RT:
+                case Alignment.RightBottom:
+                case Alignment.Right:
+                case Alignment.RightTop:
                     this.textEditDialog.SetTextBoxAlignment(System.Windows.Forms.HorizontalAlignment.Right);
                     tempLocation.X = tempLocation.X - this.textEditDialog.TextBoxSize.Width;
                     break;
@@ -760,20 +760,20 @@ namespace ValleLia.Commands.Electric
             // need no move.
             switch (this.formatPanel.BaseAlignment)
             {
-                case Alignment.LB:
-                case Alignment.CB:
-                case Alignment.RB:
+                case Alignment.LeftBottom:
+                case Alignment.Bottom:
+                case Alignment.RightBottom:
                     tempLocation.Y = tempLocation.Y - this.textEditDialog.TextBoxSize.Height;//bottom base point
                     break;
-                case Alignment.LC:
-                case Alignment.CC:
-                case Alignment.RC:
+                case Alignment.Left:
+                case Alignment.Center:
+                case Alignment.Right:
                     int midFontLength = this.textEditDialog.TextBoxSize.Height / 2;
                     tempLocation.Y = tempLocation.Y - midFontLength;
                     break;
-                case Alignment.LT:
-                case Alignment.CT:
-                case Alignment.RT:
+                case Alignment.LeftTop:
+                case Alignment.Top:
+                case Alignment.RightTop:
                     break;
             }
 

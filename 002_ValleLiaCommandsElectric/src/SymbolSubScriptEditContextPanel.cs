@@ -78,23 +78,23 @@ namespace ValleLia.Commands.Electric
                 // Checked in a fixed order; if several buttons are checked the first match wins,
                 // and with none checked TOP_LEFT is returned.
                 if (buttonAlignVTop.Checked)
-                    return Alignment.TOP;
+                    return Alignment.Top;
                 else if (buttonAlignVRightTop.Checked)
-                    return Alignment.TOP_RIGHT;
+                    return Alignment.RightTop;
                 else if (buttonAlignVLeft.Checked)
-                    return Alignment.LEFT;
+                    return Alignment.Left;
                 else if (buttonAlignVCenter.Checked)
-                    return Alignment.CENTER;
+                    return Alignment.Center;
                 else if (buttonAlignVRight.Checked)
-                    return Alignment.RIGHT;
+                    return Alignment.Right;
                 else if (buttonAlignVLeftBottom.Checked)
-                    return Alignment.BOTTOM_LEFT;
+                    return Alignment.LeftBottom;
                 else if (buttonAlignVBottom.Checked)
-                    return Alignment.BOTTOM;
+                    return Alignment.Bottom;
                 else if (buttonAlignVRightBottom.Checked)
-                    return Alignment.BOTTOM_RIGHT;
+                    return Alignment.RightBottom;
                 else
-                    return Alignment.TOP_LEFT;
+                    return Alignment.LeftTop;
             }
             set
             {
@@ -111,28 +111,28 @@ namespace ValleLia.Commands.Electric
 
                 switch (value)
                 {
-                case Alignment.TOP:
+                case Alignment.Top:
                     buttonAlignVTop.Checked = true;
                     break;
-                case Alignment.TOP_RIGHT:
+                case Alignment.RightTop:
                     buttonAlignVRightTop.Checked = true;
                     break;
-                case Alignment.LEFT:
+                case Alignment.Left:
                     buttonAlignVLeft.Checked = true;
                     break;
-                case Alignment.CENTER:
+                case Alignment.Center:
                     buttonAlignVCenter.Checked = true;
                     break;
-                case Alignment.RIGHT:
+                case Alignment.Right:
                     buttonAlignVRight.Checked = true;
                     break;
-                case Alignment.BOTTOM_LEFT:
+                case Alignment.LeftBottom:
                     buttonAlignVLeftBottom.Checked = true;
                     break;
-                case Alignment.BOTTOM:
+                case Alignment.Bottom:
                     buttonAlignVBottom.Checked = true;
                     break;
-                case Alignment.BOTTOM_RIGHT:
+                case Alignment.RightBottom:
                     buttonAlignVRightBottom.Checked = true;
                     break;
                 // TOP_LEFT and any value without its own case check the top-left button.
