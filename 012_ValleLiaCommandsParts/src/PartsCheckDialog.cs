@@ -8,7 +8,7 @@ using System.IO;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Tools;
-using DataGridView = ValleLia.Forms.Controls.DataGridView;
+using DataGridView = System.Windows.Forms.DataGridView;
 
 namespace ValleLia.Commands.Parts
 {
