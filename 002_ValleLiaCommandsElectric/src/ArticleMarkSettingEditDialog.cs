@@ -9,7 +9,7 @@ using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using SystemColors = System.Drawing.SystemColors;
 

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using ValleLia.Tools;
 using System.Collections;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric

@@ -13,7 +13,7 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
 using static ValleLia.Application;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Electric

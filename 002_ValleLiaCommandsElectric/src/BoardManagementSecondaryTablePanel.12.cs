@@ -15,7 +15,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using Image = System.Drawing.Image;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using SystemColors = System.Drawing.SystemColors;
 

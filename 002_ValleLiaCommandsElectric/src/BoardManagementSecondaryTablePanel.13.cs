@@ -8,7 +8,7 @@ using ValleLia.Forms.Controls;
 using System.Drawing;
 using Keys = System.Windows.Forms.Keys;
 using ControlPaint = ValleLia.Forms.ControlPaint;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using PointF = System.Drawing.PointF;
 using Rectangle = System.Drawing.Rectangle;
 using SystemColors = System.Drawing.SystemColors;

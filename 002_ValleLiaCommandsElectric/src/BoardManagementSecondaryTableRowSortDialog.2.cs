@@ -44,7 +44,7 @@ namespace ValleLia.Commands.Electric
 	using ValleLia.Tools;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using Point = ValleLia.Math.Point;
+	using Point = System.Drawing.Point;
 
 	public partial class BoardManagementSecondaryTableRowSortDialog : Form
 	{

@@ -10,7 +10,7 @@ using ValleLia.Tools;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using MessageBox = ValleLia.Application.MessageBox;
 using ElectricBoardManagementInfo = ValleLia.Tools.ElectricBoardManagementInfo;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Electric
 {

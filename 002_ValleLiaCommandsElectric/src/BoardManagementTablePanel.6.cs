@@ -9,7 +9,7 @@ using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Math;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using SystemColors = System.Drawing.SystemColors;
 

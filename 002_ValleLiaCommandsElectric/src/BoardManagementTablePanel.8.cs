@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ControlPaint = ValleLia.Forms.ControlPaint;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Electric

@@ -14,7 +14,7 @@ namespace ValleLia.Commands.Electric {
 	using System.Linq;
 	using System.Windows.Forms;
 	using Label = System.Windows.Forms.Label;
-	using Point = ValleLia.Math.Point;
+	using Point = System.Drawing.Point;
 	using Rectangle = System.Drawing.Rectangle;
 	using SystemColors = System.Drawing.SystemColors;
 

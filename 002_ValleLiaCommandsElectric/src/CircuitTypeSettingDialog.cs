@@ -8,7 +8,7 @@ using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Electric

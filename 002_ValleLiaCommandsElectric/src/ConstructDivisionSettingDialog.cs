@@ -10,7 +10,7 @@ namespace ValleLia.Commands.Electric
     using ValleLia.Tools;
     using MessageBox = ValleLia.Application.MessageBox;
     using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
-    using Point = ValleLia.Math.Point;
+    using Point = System.Drawing.Point;
     using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
     using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
