@@ -38,7 +38,7 @@ namespace ValleLia.Primitives
 			SquareCut,
 			OverLine,		// compared with by 027's chart format dialog, set by 026's spiral duct chart
 			// the leader (callout) styles of 007's route information text
-			Straight, Pass, Right, Left, PassLeft, As, Arc, PassArc, ArcAs, Start, End, StartEnd, WhiteBackground,
+			Straight, Pass, Right, Left, PassLeft, As, Arc, PassArc, ArcAs, Start, End, StartEnd, WhiteBackground, AcuteAngle,
 		}
 
 		public enum DrawingType

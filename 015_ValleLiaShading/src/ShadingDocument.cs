@@ -10,6 +10,9 @@ namespace ValleLia.Shading
 {
     public class ShadingDocument : IDisposable
     {
+        /// <summary>The point cloud shown with the model; null when none is open.</summary>
+        public InfiPointsProject InfiPointsProject { get; set; }
+
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)
