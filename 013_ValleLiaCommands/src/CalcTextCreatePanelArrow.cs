@@ -442,8 +442,8 @@ namespace ValleLia.Commands
 		/// <param name="e"></param>
 		void comboBoxDecoration_SelectedIndexChanged( object sender, EventArgs e )
 		{
-			// The size box is enabled only for the Length decoration.
-			bool e1 = Decoration==DecorationType.Length ? true : false ;
+			// The size box is enabled only for the straight leader decoration, as in TextCreatePanelArrow.
+			bool e1 = Decoration==DecorationType.Straight ? true : false ;
 			this.textBoxWithHeadlineDecorationSize.Enabled		= e1;
 		}
 		#endregion comboBoxDecoration_SelectedIndexChanged

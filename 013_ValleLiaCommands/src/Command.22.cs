@@ -215,7 +215,7 @@ namespace ValleLia.Commands
             // from a fixed oblique view.
             if (partsItem.IsUserParts())
             {
-                if (!partsItem.IsExistsPrimitiveByViewMask(Databases.Part.ViewMaskFlags.LookFrontFlg))
+                if (!partsItem.IsExistsPrimitiveByViewMask(Databases.Part.ViewMaskFlags.Front))
                 {
                     PreviewBitmapArg arg = new PreviewBitmapArg();
                     arg.View = new View(30, 70, 0);
@@ -239,7 +239,7 @@ namespace ValleLia.Commands
             }
             else
             {
-                if (!partsItem.IsExistsPrimitiveByViewMask(Databases.Part.ViewMaskFlags.ShadingFlg))
+                if (!partsItem.IsExistsPrimitiveByViewMask(Databases.Part.ViewMaskFlags.Shading))
                 {
                     PreviewBitmapArg arg = new PreviewBitmapArg();
                     arg.View = new View(30, 70, 0);

@@ -892,7 +892,7 @@ namespace ValleLia.Commands
                     #region 桝の隣に、要素が存在しないものを探す
                     // A connection point with no neighboring entity at that point and direction
                     // counts as open.
-                    Entity chained = cell.GetChainedItem(pipeCellConnectItem.Point, pipeCellConnectItem.Vector);
+                    var chained = cell.GetChainedItem(pipeCellConnectItem.Point, pipeCellConnectItem.Vector);
                     if (chained == null)
                     {
                         openConnectItems.Add(pipeCellConnectItem); continue;

@@ -487,6 +487,47 @@ namespace ValleLia.Commands
             GC.KeepAlive(this);
         }
 
+        /// <summary>
+        /// Registers the board with the given entity ID in the drawing's board management info,
+        /// as a board item under its board name linked to the entity, so that its parent main
+        /// line can be set afterwards. True when the board is registered (also when it already
+        /// was); false for no board or no board management info in the drawing.
+        /// </summary>
+        protected bool AddBoardManagementInfo(uint entityID)
+        {
+            FacilityEntity board = this.FindEntity(entityID) as FacilityEntity;
+            if (board == null || !board.IsElBoard())
+            {
+                GC.KeepAlive(this);
+                return false;
+            }
+            ValleLia.Entities.Facility.ElectricBoardManagementInfo infoEntity = this.FindEntity(typeof(ValleLia.Entities.Facility.ElectricBoardManagementInfo)) as ValleLia.Entities.Facility.ElectricBoardManagementInfo;
+            if (infoEntity == null)
+            {
+                GC.KeepAlive(this);
+                return false;
+            }
+            ValleLia.Tools.ElectricBoardManagementInfo info = infoEntity.GetElectricBoardManagementInfo();
+            if (info == null)
+            {
+                GC.KeepAlive(this);
+                return false;
+            }
+            EntityKey key = new EntityKey(board.ExternalID, board.ID);
+            if (!info.ContainsBoardItems(key))
+            {
+                uint boardID = info.AddBoardItem(board.ElBoardName);
+                info.LinkEntityToBoardItem(key, boardID);
+                if (!infoEntity.SetElectricBoardManagementInfo(info))
+                {
+                    GC.KeepAlive(this);
+                    return false;
+                }
+            }
+            GC.KeepAlive(this);
+            return true;
+        }
+
         #region ChangeParts_ChangeElectricAttributeForElBox
         /// <summary>電気情報ボックスのプロパティ引き継ぎ</summary>
         private void ChangeParts_ChangeElectricAttributeForElBox(FacilityEntity fEntity, PartsItem partsItem, PartsDatas propertiesEdit)

@@ -789,6 +789,37 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
+        /// 連続作成した機器に設備符号を連動させる
+        /// <para>
+        /// The parts placed one after another (machineNumberLinkedList) take the parts code and sub
+        /// code given, and the machine number label is linked to them (LinkParts keeps those whose
+        /// code and part match the label).
+        /// </para>
+        /// </summary>
+        protected void SetLinkMachineNumber(MachineNumberLinked machineNumberLinked, List<UInt32> machineNumberLinkedList, string partsCode, string partsSubCode)
+        {
+            if (machineNumberLinked == null || machineNumberLinkedList == null)
+            {
+                GC.KeepAlive(this);
+                return;
+            }
+            EntityKeys keys = new EntityKeys();
+            foreach (uint id in machineNumberLinkedList)
+            {
+                FacilityEntity entity = FindEntity(id) as FacilityEntity;
+                if (entity == null)
+                {
+                    continue;
+                }
+                entity.PartsCode = partsCode;
+                entity.PartsSubCode = partsSubCode;
+                keys.Add(new EntityKey(0, entity.ID));
+            }
+            machineNumberLinked.LinkParts(keys);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// 連続作成中の設備符号図形取得
         /// </summary>
         /// <param name="machineNumberLinkedList"></param>

@@ -473,6 +473,32 @@ namespace ValleLia.Commands
 			}
 			GC.KeepAlive(this);
 		}
+
+		/// <summary>
+		/// Moves a measure's links from the replaced entity to its replacement, with the same
+		/// names and parameters as the other linked entities get, and then updates the measure's
+		/// W×H information, since the entity it measures has changed.
+		/// </summary>
+		private void ReplacementLinkingMeasure06000100(DbEntity linkEntity, DbEntity oldEntity, DbEntity newEntity)
+		{
+			Measure measure = linkEntity as Measure;
+			if (measure == null)
+			{
+				GC.KeepAlive(this);
+				return;
+			}
+			// GetLinkageItems hands copies, so re-adding an item under its name (which replaces
+			// it) does not disturb the loop.
+			foreach (LinkageItem item in measure.GetLinkageItems())
+			{
+				if (item.ID == oldEntity.ID)
+				{
+					measure.AddLinkageItem(item.Name, newEntity, item.Parameter1, item.Parameter2);
+				}
+			}
+			measure.UpdateWHInformation();
+			GC.KeepAlive(this);
+		}
         /// <summary>
         /// ブラケット／プレート６．０．０．０以前のブラケットから汎用に変換します。
         /// </summary>

@@ -707,6 +707,117 @@ namespace ValleLia.Commands
                 entity.ConvertOriginFormatFrom2023();
             }
         }
+        /// <summary>
+        /// The up-conversion that 2023's down-conversion reverses: AC drain fittings get the AC
+        /// drain pipe type, and the containers of the changed joints refresh their chains once.
+        /// </summary>
+        private void ConvertACDrainFitting09010000(DbEntities entities)
+        {
+            DbEntities converted = new DbEntities();
+            foreach (DbEntity dbEntity in entities)
+            {
+                Joint entity = dbEntity as Joint;
+                if (entity == null)
+                {
+                    continue;
+                }
+
+                if (entity.ConvertACDrainFitting(false))
+                {
+                    converted.Add(entity);
+                }
+            }
+            if (converted.Count > 0)
+            {
+                Dictionary<uint, DbEntities> containerEntities = ValleLia.Entities.Facility.Container.GetContainerEntities(converted);
+                foreach (uint id in containerEntities.Keys)
+                {
+                    ValleLia.Entities.Facility.Container container = this.FindEntity(id) as ValleLia.Entities.Facility.Container;
+                    if (container != null)
+                    {
+                        container.UpdatePipeChainedItem(containerEntities[id], false);
+                    }
+                }
+            }
+            GC.KeepAlive(this);
+        }
+        private void ConvertDocumentSettings09010000(DbEntities entities)
+        {
+            foreach (DbEntity dbEntity in entities)
+            {
+                DocumentSettings entity = dbEntity as DocumentSettings;
+                if (entity == null)
+                {
+                    continue;
+                }
+
+                entity.ConvertDifferentConnections(false);
+            }
+        }
+        private void ConvertDamperWingsType09010000(DbEntities entities)
+        {
+            foreach (DbEntity dbEntity in entities)
+            {
+                Damper entity = dbEntity as Damper;
+                if (entity == null)
+                {
+                    continue;
+                }
+
+                entity.ConvertDamperWingsType09010000();
+            }
+        }
+        private void ConvertCellList09010000(DbEntities entities)
+        {
+            foreach (DbEntity dbEntity in entities)
+            {
+                CellList entity = dbEntity as CellList;
+                if (entity == null)
+                {
+                    continue;
+                }
+
+                entity.Convert09010000();
+            }
+        }
+        private void ConvertElRackToMeasure09010000(DbEntities entities)
+        {
+            foreach (DbEntity dbEntity in entities)
+            {
+                ElRack entity = dbEntity as ElRack;
+                if (entity == null)
+                {
+                    continue;
+                }
+
+                entity.ConvertMeasure09010000();
+            }
+        }
+        #endregion
+
+        #region Convert 0A000009
+        /// <summary>
+        /// Opening a whole drawing runs the entity-level steps that the composite and paste
+        /// versions run on newEntities, on the drawing's joints and on all its entities.
+        /// </summary>
+        private void ConvertDrawing0A000009ForDatabaseConvert(DatabaseConvertOpenMode openMode)
+        {
+            this.ConvertJoint0A000009(this.FindEntities(typeof(Joint)));
+            this.ConvertCorrectSmokeExhaustRouteAirVolume0A000009(this.FindEntities());
+        }
+        private void ConvertJoint0A000009(DbEntities entities)
+        {
+            foreach (DbEntity dbEntity in entities)
+            {
+                Joint entity = dbEntity as Joint;
+                if (entity == null)
+                {
+                    continue;
+                }
+
+                entity.Convert0A000009();
+            }
+        }
         #endregion
     }
 }

@@ -13,6 +13,7 @@ using Point = ValleLia.Math.Point;
 using Calc = ValleLia.Math.Calc;
 using Rectangle = ValleLia.Entities.General.Rectangle;
 using Line = ValleLia.Entities.General.Line;
+using Ellipse = ValleLia.Entities.General.Ellipse;
 using DecorationType = ValleLia.Primitives.Text.DecorationType;
 
 namespace ValleLia.Commands
@@ -229,7 +230,7 @@ namespace ValleLia.Commands
             text.Normal = Point.ZVector;
             // Anchored at the shape's top-left corner, not its center as the other shapes are.
             text.BasePoint = new Point(shape.Left * 0.35, -shape.Top * 0.35, 0);
-            text.BaseAlignment = Alignment.MiddleMiddle;
+            text.BaseAlignment = Alignment.Center;
             text.Placement = Alignment.BottomLeft;
             text.BaseAlignmentAuto = false;
             text.StandardScale = 0;

@@ -57,7 +57,11 @@ namespace ValleLia.Commands
         public enum SingleTypes
         {
             None,
+            // Not given (the diffuser panel when its targets mix single and alternating).
+            NotSet = None,
             Single,
+            // The single (top) kind of the diffuser panel.
+            SingleTop = Single,
             Double
         }
 
@@ -67,6 +71,9 @@ namespace ValleLia.Commands
             // Not given: the entity's own aggregate flag decides (Command.32).
             None = Default,
             Aggregate,
+            // The part edit's NonAggregate switch: on makes a non-aggregate item, off an aggregate one.
+            On = NonAggregate,
+            Off = Aggregate,
             NonAggregate
         }
 

@@ -913,13 +913,13 @@ namespace ValleLia.Commands
 					}
 					else{
 						// Below this version a measure is copied only when it does not use
-						// automatic WH notation and its text alignment is First.
+						// automatic WH notation and its text is placed at the left bottom.
 						if( version < 0x4010000){
 							if( measure.IsInWHNotationOnAuto){
 								return false;
 							}
 							//位置が左下以外は自動変更された図面として表示する
-							if( measure.TextAlignment != ValleLia.Drawing.Text.Alignment.First){
+							if( measure.TextAlignment != ValleLia.Drawing.Text.Alignment.LeftBottom){
 								return false;
 							}
 							return true;

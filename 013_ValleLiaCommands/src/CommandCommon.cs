@@ -604,6 +604,18 @@ namespace ValleLia.Commands
             }
         }
 
+        /// <summary>
+        /// As the overload below, for elements placed without a pick: viewport is where they were
+        /// placed and searchEntity the element (a wall or beam) they are put into first.
+        /// </summary>
+        public void PopInFixtureAndBeamPenetrationArea(DbEntities entities, Viewport viewport, DbEntity searchEntity)
+        {
+            SelectedPoint item = new SelectedPoint();
+            item.Viewport = viewport;
+            item.SearchEntity = searchEntity;
+            PopInFixtureAndBeamPenetrationArea(entities, item);
+        }
+
         public void PopInFixtureAndBeamPenetrationArea(DbEntities entities, SelectedPoint item)
         {
             SelectedPoint point2 = new SelectedPoint();
@@ -843,13 +855,15 @@ namespace ValleLia.Commands
             replacedCustomPatternNo = new Int16Dictionary();
             Paste_CreateCustomPattern(copyData.CustomPatternList, replacedCustomPatternNo);
             replacedConstructDivisionInfoID = new UInt32Dictionary();
-            Paste_CreateConstructDivision(copyData.ConstructDivisionSetting, replacedCustomPatternNo, replacedConstructDivisionInfoID);
+            Paste_CreateConstructDivision(copyData.ConstructDivisionSetting.Get(), replacedCustomPatternNo, replacedConstructDivisionInfoID);
             replacedArticleMarkInfoID = new UInt32Dictionary();
             replacedArticleMarkGroupID = new UInt32Dictionary();
             bool sameArticleMarkSetting = false;
-            Paste_CreateArticleMark(copyData.ArticleMarkSetting, replacedArticleMarkInfoID, replacedArticleMarkGroupID,null, ref sameArticleMarkSetting);
+            // CopyData holds the setting as an entity; its Get() hands the Tools setting (a copy).
+            ValleLia.Tools.ArticleMarkSetting copyArticleMarkSetting = copyData.ArticleMarkSetting.Get();
+            Paste_CreateArticleMark(copyArticleMarkSetting, replacedArticleMarkInfoID, replacedArticleMarkGroupID,null, ref sameArticleMarkSetting);
 
-            foreach (ArticleMarkInfo info in copyData.ArticleMarkSetting.Infos.Values)
+            foreach (ArticleMarkInfo info in copyArticleMarkSetting.Infos.Values)
             {
                 if (replacedConstructDivisionInfoID.ContainsKey(info.ConstructionID))
                 {
@@ -857,7 +871,7 @@ namespace ValleLia.Commands
                 }
             }
 
-            if (isOnSelected && sameArticleMarkSetting && copyData.ArticleMarkSetting.MaterialCandidate.Count == 0)
+            if (isOnSelected && sameArticleMarkSetting && copyArticleMarkSetting.MaterialCandidate.Count == 0)
             {
                 retAddMaterialCandidate = true;
             }
@@ -1227,7 +1241,7 @@ namespace ValleLia.Commands
 
             if (isOnSelected)
             {
-                UpdateBoardManagementInfo(replacedInfo, newEntities, copyData.ElectricBoardManagementInfo);
+                UpdateBoardManagementInfo(replacedInfo, newEntities, copyData.ElectricBoardManagementInfo.GetElectricBoardManagementInfo(copyData.ElectricBoardTypeSetting.Get()));
             }
 
             GC.KeepAlive(this);

@@ -140,5 +140,21 @@ namespace ValleLia.Commands {
 		// base-line groups the base-line layers, and the rest the general layers; Initial adds no kind.
 		Building = Architecture, Intelligent = Architecture, MixedGroup = ArchitectureBaseLine, ManualInput = FireCompartment,
 		EntityLayer = Steel, Initial = None, BasedOnOwnLayerMenuBarItem = General, 改行 = General,
+		// The figure commands' names, all figure (general) layers; steel supports take the steel layers.
+		Active = General, ByKubun = General, Circle = General, Create = General, Current = General, DesignLayer = General,
+		DrawingLayer = General, Edit = General, Editable = General, Entity = General, Figure = General, Figure2D = General,
+		Foreground = General, GeneralLayerIDOnly = General, InitialImized = General, LayerGroup = General, LayerID = General,
+		LayerOnly = General, LayerPanelNoLayer = General, ManualCurrentOnly = General, Measure = General, ModelLocal = General,
+		Normal = General, NORMAL = General, NotCreateNew = General, NotSelect = General, Nouse = General, Number = General,
+		Ok = General, Path = General, Plane = General, Select = General, StructureCreate = General, TopOnly = General,
+		Use = General, Value1 = General, ValueOnly = General, プロパティ情報青ハイフン = General, 表 = General, Pipes = Steel,
+		// The electric and facility commands' names: route texts are the route information lines of their kind,
+		// viewport layers the viewport shapes', design the design symbols', lance parts their route's.
+		RouteTextPipe = RouteInfomationPipe, RouteTextDuct = RouteInfomationDuct, RouteTextElectric = RouteInfomationElectric,
+		RouteTextMachine = RouteInfomationMachine, RouteTextSleeve = RouteInfomationSleeve, RouteTextArchitecture = RouteInfomationArchitecture,
+		RouteTextRoom = RouteInfomationSpaceAttribute, RouteText = General, RouteNumberText = General,
+		ViewportLayer = ViewportCreateToShape, DefaultViewportLayer = ViewportCreateToShape, Design = UserDesignSymbol,
+		MachineNumberLinkedLayer = Machine, DuctSinglePipeLancePart = Duct, SinglePipeLancePart = Pipe, Undefined = None,
+		Parts = General, SingleKeyInitial = General, ColorWithBorder = General, DrawingKind = General,
 	}
 }

@@ -1391,6 +1391,82 @@ namespace ValleLia.Commands
 			}
 		}
 
+		/// <summary>
+		/// Reads the settings of the reference drawing filename (made absolute against the
+		/// document) into databaseFile. A local file is read where it is; a file on the online
+		/// storage service is found by its ID (identifier) or else by its path, downloaded to a
+		/// temporary file for the read, and returned in file. False, with the reason in text,
+		/// when the file cannot be found or read.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		private bool CheckReloadReferenceFile(ref DatabaseFile databaseFile, string filename, string service, string identifier, ref IFile file, ref string text)
+		{
+			string path = GetAbsolutePath(filename, service);
+			string temporaryPath = null;
+			try
+			{
+				if (!string.IsNullOrEmpty(service))
+				{
+					ICloudStorageService storage = CloudStorageManager.GetService(service, Application.Parameters);
+					if (storage == null)
+					{
+						text = "オンラインストレージに接続できません。\n" + service;
+						return false;
+					}
+					ICloudStorageClient client = storage.GetCloudStorageClient();
+					IFile found = null;
+					if (!string.IsNullOrEmpty(identifier))
+					{
+						found = client.GetFileAsync(identifier, System.Threading.CancellationToken.None).GetAwaiter().GetResult();
+					}
+					if (found == null)
+					{
+						found = client.FindFileAsync(path, System.Threading.CancellationToken.None).GetAwaiter().GetResult();
+					}
+					if (found == null)
+					{
+						text = "ファイルが見つかりません。\n" + path;
+						return false;
+					}
+					file = found;
+					temporaryPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + System.IO.Path.GetExtension(found.Name));
+					client.DownloadFileAsync(found, temporaryPath, System.Threading.CancellationToken.None).GetAwaiter().GetResult();
+					path = temporaryPath;
+				}
+				else if (!File.Exists(path))
+				{
+					text = "ファイルが見つかりません。\n" + path;
+					return false;
+				}
+				DatabaseFile readFile = ((ValleLia.Databases.ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
+				if (!readFile.SettingsRead(path))
+				{
+					text = string.IsNullOrEmpty(readFile.LastErrorMessage) ? "ファイルの読み込みでエラーが発生しました。\n" + filename : readFile.LastErrorMessage;
+					return false;
+				}
+				databaseFile = readFile;
+				return true;
+			}
+			catch (Exception ex)
+			{
+				text = "ファイルの読み込みでエラーが発生しました。\n" + ex.Message;
+				return false;
+			}
+			finally
+			{
+				if (temporaryPath != null && File.Exists(temporaryPath))
+				{
+					try
+					{
+						File.Delete(temporaryPath);
+					}
+					catch (IOException)
+					{
+					}
+				}
+			}
+		}
+
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool CheckReloadReferenceFile()
 		{

@@ -344,11 +344,11 @@ namespace ValleLia.Commands
             string shortKey = "";
 
             SpotPartsTreeLanguage language = PartsID.GetPartsLanguage(pipe.SheetID);
-            if (language == SpotPartsTreeLanguage.Ch)
+            if (language == SpotPartsTreeLanguage.CN)
             {
                 shortKey = folder.GetPropertyValue("材料サブセット階層_CN", defKey);
             }
-            else if (language == SpotPartsTreeLanguage.En)
+            else if (language == SpotPartsTreeLanguage.EN)
             {
                 shortKey = folder.GetPropertyValue("材料サブセット階層_EN", defKey);
             }

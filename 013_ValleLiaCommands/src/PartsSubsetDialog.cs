@@ -1132,6 +1132,19 @@ namespace ValleLia.Commands
 
 				return 0;
 			}
+			set
+			{
+				// Shows the subset of that ID; an ID not in the list leaves the selection as it is.
+				foreach (KeyValuePair<string, object> de in this.subsetComboBox.Items)
+				{
+					PartsSubSet subSet = de.Value as PartsSubSet;
+					if (subSet != null && subSet.ID == value)
+					{
+						this.subsetComboBox.SelectedObject = subSet;
+						break;
+					}
+				}
+			}
 		}
 
 		/// <summary>
@@ -4539,6 +4552,48 @@ namespace ValleLia.Commands
 			}
 
 			return;
+		}
+
+		/// <summary>
+		/// Debug output beside an exported subset file: a CSV (same name, extension .csv) with a
+		/// row for each pipe of each subset in the combo box, giving the subset name and comment,
+		/// the pipe's name, material and assembly path, and whether its sheet file exists.
+		/// </summary>
+		/// <param name="fileName">The exported subset file.</param>
+		private void SeveDebugCSV(string fileName)
+		{
+			var csv = new StringBuilder();
+			csv.AppendLine("Subset,Comment,Pipe,Material,AssemblyPath,SheetFile");
+			foreach (KeyValuePair<string, object> de in subsetComboBox.Items)
+			{
+				var subSet = de.Value as PartsSubSet;
+				if (subSet == null)
+				{
+					continue;
+				}
+				foreach (PartsSubSetPipe pipe in subSet.Pipes)
+				{
+					csv.AppendLine(string.Join(",", new string[] {
+						ToCsvField(subSet.Name), ToCsvField(subSet.Comment), ToCsvField(pipe.Name),
+						ToCsvField(pipe.MaterialName), ToCsvField(pipe.AssemblyPath),
+						subSet.IsPipeSheetFileExist(pipe) ? "Exist" : "None" }));
+				}
+			}
+			System.IO.File.WriteAllText(System.IO.Path.ChangeExtension(fileName, ".csv"), csv.ToString(), Encoding.UTF8);
+		}
+
+		/// <summary>A CSV field: quoted, with inner quotes doubled, when it holds a comma, quote or line break.</summary>
+		private static string ToCsvField(string text)
+		{
+			if (string.IsNullOrEmpty(text))
+			{
+				return "";
+			}
+			if (text.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) < 0)
+			{
+				return text;
+			}
+			return "\"" + text.Replace("\"", "\"\"") + "\"";
 		}
 
 		/// <summary>

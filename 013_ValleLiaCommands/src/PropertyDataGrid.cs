@@ -131,16 +131,16 @@ namespace ValleLia.Commands {
                     if (buttonsBounds.Left >= cellBounds.Right) {
                         break;
                     }
-                    Forms.ButtonState buttonStateUp = Forms.ButtonState.normal;
+                    Forms.ButtonState buttonStateUp = Forms.ButtonState.Normal;
                     // A button shows as pressed only while it is both the pressed button and under
                     // the mouse. If the mouse drags off the pressed button, it drops back to
                     // hover. With no button pressed, only the button under the mouse is hot.
                     if (this.mouseDownButtonIndex == -2) {
                         if (this.mouseMoveButtonIndex == i) {
-                            buttonStateUp = Forms.ButtonState.over;
+                            buttonStateUp = Forms.ButtonState.Hot;
                         }
                     } else if (this.mouseDownButtonIndex == i) {
-                        buttonStateUp = (this.mouseMoveButtonIndex != i) ? Forms.ButtonState.over : Forms.ButtonState.press;
+                        buttonStateUp = (this.mouseMoveButtonIndex != i) ? Forms.ButtonState.Hot : Forms.ButtonState.Pressed;
                     }
                     Color color4 = cellStyle.BackColor;
                     Color color5 = cellStyle.ForeColor;

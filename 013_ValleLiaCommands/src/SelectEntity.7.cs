@@ -29,6 +29,9 @@ namespace ValleLia.Commands
             VIEWPORT = Model,
             USER = Auto, Single = Auto, Read = Auto, SELECT = Auto,
             AlwaysFirst = Auto, Basic = Auto, DbEntity = Auto, LayerSetting = Auto, MainEntity = Auto,
+            Drawing = Auto, EntityOnly = Auto, Multi = Auto, Near = Auto, WindowSelect = Auto,
+            AllLayers = Auto, Enable = Auto, EntitySelect = Auto, Join = Auto, LastPickEnable = Auto, MachineNumberLinked = Auto,
+            OneOfChain = Auto, OnlyEntity = Auto, Part = Auto, Point = Auto, SelectNoSelect = Auto, Zone = Auto,
             // Options other commands set along with the mode, each a bit of its own.
             CallBack = 1 << 3, Entity = 1 << 4, Interactive = 1 << 5, NoAttachRoute = 1 << 6,
             NoCreate = 1 << 7, Numeric = 1 << 8, Select = 1 << 9,

@@ -26,7 +26,8 @@ namespace ValleLia.Commands
             Paper,
             Model,
             // An option other commands set along with the mode.
-            HideMouseCursor = 1 << 3
+            HideMouseCursor = 1 << 3,
+            MoveFloor = 1 << 4
         }
 
         // properties

@@ -34,10 +34,19 @@ namespace ValleLia.Commands
 			ModelSpace = Model, Mode3D = Model, Viewport = Model, VIEWPORT = Model, Point = Model,
 			USER = Auto, Normal = Auto, Rubber = Auto, Edit = Auto, Newest = Auto, All = Auto, SelectPoint = Auto, Single = Auto,
 			AlwaysFirst = Auto, Basic = Auto, LayerSetting = Auto, MoveBC = Auto, MovePoint = Auto, NoZ = Auto, Position = Auto, SelectedPoint = Auto, 点生成有り = Auto,
+			WorldPoint = Model, PlanPoint = Paper, PlanLine = Paper,
+			Drawing = Auto, Entity = Auto, Graphic = Auto, POINT = Auto, BasePoint = Auto, CommandPoint = Auto, EntityEnd = Auto,
+			TempPoint = Auto, Transform = Auto, SheepLine = Auto, Offset = Auto, Near = Auto, Multi = Auto,
+			OnViewport = Model, LayoutFlag = Paper,
+			AutoWiring = Auto, ConnectPoint = Auto, Continuous = Auto, CreatingRoute = Auto, Join = Auto, Mouse = Auto, One = Auto,
+			OnlyPoint = Auto, Plane = Auto, PointOnly = Auto, PointSelect = Auto, Rectangle = Auto, SelectableNotBasePoint = Auto,
+			Temp = Auto, Top = Auto, Vertex = Auto, Vertical = Auto, Zone = Auto,
 			// Options other commands set along with the mode; each is a bit of its own, and the
 			// coordinate mode is read from the Paper and Model bits alone.
 			Axis1 = 1<<2, EntityThinking = 1<<3, Free = 1<<4, HideMouseCursor = 1<<5, Interactive = 1<<6,
 			LockedPoint = 1<<7, SnapPointMode = 1<<8, UseCurrentFloor = 1<<9, UseCurrentPlane = 1<<10,
+			ClickMove = 1<<11, MoveFloor = 1<<12, NoVectorAndFirstPoint = 1<<13, ShowBasePointPanel = 1<<14,
+			SkipConflictCheck = 1<<15, SnapTarget = 1<<16,
 		};
 		#endregion
 

@@ -235,6 +235,8 @@ namespace ValleLia.Commands {
 			/// Connectファイル用の優先点.
 			/// </summary>
 			Connect,
+			// The link (connection) points of entities, as the measure commands name them.
+			Link = Connect,
 		}
 
 		/// <summary>

@@ -177,7 +177,7 @@ namespace ValleLia.Commands
 					string enumName = valueList.get_ValueOfIndex(comboBoxDecoration.SelectedIndex);
 					return StringConvert.ToEnum<DecorationType>(enumName);
 				}
-				return DecorationType.NONE;
+				return DecorationType.None;
 			}
 			set
 			{
@@ -264,13 +264,13 @@ namespace ValleLia.Commands
 			}
 			// Decoration must be set after the names are added, because the setter picks an index
 			// in the combo box items.
-			this.Decoration = Application.Parameters.GetEnum(cmdID + ".TextCreatePanelArrow.Decoration", DecorationType.NONE);
+			this.Decoration = Application.Parameters.GetEnum(cmdID + ".TextCreatePanelArrow.Decoration", DecorationType.None);
 			// DecorationSize is stored under a key without the panel prefix, unlike the other
 			// values; UpdateParameters writes the same key.
 			this.DecorationSize = Application.Parameters.GetDouble(cmdID + ".DecorationSize", 10.0);
 			this.IsArrow = Application.Parameters.GetBoolean(cmdID + ".TextCreatePanelArrow.IsArrow", false);
 			this.IsPolyline = Application.Parameters.GetBoolean(cmdID + ".TextCreatePanelArrow.IsPolyline", false);
-			this.ArrowType = Application.Parameters.GetEnum(cmdID + ".TextCreatePanelArrow.ArrowType", EdgeMark.Type.TRIANGLE);
+			this.ArrowType = Application.Parameters.GetEnum(cmdID + ".TextCreatePanelArrow.ArrowType", EdgeMark.Type.Triangle);
 			// A fresh ArrowData replaces any earlier one; its three flags are left default and
 			// only filled by the Arrow getter.
 			arrowData = new ArrowData();
@@ -302,7 +302,7 @@ namespace ValleLia.Commands
 			dlg.ShowFirstLineBaseCheckBox = true;
 			dlg.CheckedFirstLineBaseCheckBox = IsFirstLineBase;
 			// First-line-base can only be changed in the drop-down when no decoration is chosen.
-			dlg.EnabledFirstLineBaseCheckBox = (this.Decoration == DecorationType.NONE);
+			dlg.EnabledFirstLineBaseCheckBox = (this.Decoration == DecorationType.None);
 			dlg.DropDownClosed += new EventHandler(OnDropDownClosed);
 			// チェックボックス表示時のダイアログの表示位置
 			Size size = dlg.Size;
@@ -349,7 +349,7 @@ namespace ValleLia.Commands
 		{
 			// Only the STRAIGHT decoration uses a size, so the size box is disabled for all other
 			// choices.
-			this.textBoxWithHeadlineDecorationSize.Enabled = (Decoration == DecorationType.STRAIGHT);
+			this.textBoxWithHeadlineDecorationSize.Enabled = (Decoration == DecorationType.Straight);
 		}
 
 		private void arrowComboBox_SelectedChanged(object sender, EventArgs e)

@@ -119,17 +119,17 @@ namespace ValleLia.Commands
 		{
 			set
 			{
-				// NONE disables all sizes, CIRCLE and SQUARE use only the diameter, every other
+				// NONE disables all sizes, CIRCLE and FillSquare use only the diameter, every other
 				// type uses width and length.
 				switch (value)
 				{
-					case ValleLia.Drawing.EdgeMark.Type.NONE:
+					case ValleLia.Drawing.EdgeMark.Type.None:
 						this.textBoxArrowWidth.Enabled = false;
 						this.textBoxArrowLength.Enabled = false;
 						this.textBoxArrowDiameter.Enabled = false;
 						break;
 					case ValleLia.Drawing.EdgeMark.Type.CIRCLE:
-					case ValleLia.Drawing.EdgeMark.Type.SQUARE:
+					case ValleLia.Drawing.EdgeMark.Type.FillSquare:
 						this.textBoxArrowWidth.Enabled = false;
 						this.textBoxArrowLength.Enabled = false;
 						this.textBoxArrowDiameter.Enabled = true;

@@ -42,6 +42,11 @@ namespace ValleLia.Commands {
             FabricateNumberSpiralDuct,
             BeamPenetrationViewport,
             RoomSpecification,
+            // The route-information kinds by the short names other commands use.
+            Pipe = RouteInfomationPipe, Duct = RouteInfomationDuct, Electric = RouteInfomationElectric, Machine = RouteInfomationMachine,
+            Sleeve = RouteInfomationSleeve, Architecture = RouteInfomationArchitecture, SpaceAttribute = RouteInfomationSpaceAttribute,
+            // Names other versions give plain text panels.
+            AllSize = Text, Angle = Text, FaceInitial = Text, Paragraph = Text, StandardScale = Text,
         }
         /// <summary>
         /// One saved base-alignment state. Text annotations keep two of these, one for the arrow-on
@@ -672,7 +677,7 @@ namespace ValleLia.Commands {
                 buttonAlignment.ButtonImageKey = "SteelAlignVAuto";
             } else {
                 switch( BaseAlignment ) {
-                case Alignment.Bottom:
+                case Alignment.LeftBottom:
                     buttonAlignment.ButtonImageKey = "SteelAlignVLeftBottom";
                     break;
                 case Alignment.BottomCenter:
@@ -849,7 +854,7 @@ namespace ValleLia.Commands {
                     BaseAlignmentManualed = Application.Settings.GetBoolean( baseKey + "BaseAlignmentManualed", false );
                     break;
                 default:
-                    BaseAlignment = (Alignment)Application.Settings.GetEnum<Alignment>( baseKey + "BaseAlignment", Alignment.Bottom );
+                    BaseAlignment = (Alignment)Application.Settings.GetEnum<Alignment>( baseKey + "BaseAlignment", Alignment.LeftBottom );
                     BaseAlignmentManualed = Application.Settings.GetBoolean( baseKey + "BaseAlignmentManualed", false );
                     break;
                 }
@@ -858,7 +863,7 @@ namespace ValleLia.Commands {
                 // state has its own keys with a ".Arrow" suffix.
                 if( this.textFormatType == TextFormatTypes.Text ) {
                     arrowOn.IsManual = Application.Settings.GetBoolean( baseKey + "BaseAlignmentManualed.Arrow", false );
-                    arrowOn.Alignment = (Alignment)Application.Settings.GetEnum<Alignment>( baseKey + "BaseAlignment.Arrow", Alignment.Bottom );
+                    arrowOn.Alignment = (Alignment)Application.Settings.GetEnum<Alignment>( baseKey + "BaseAlignment.Arrow", Alignment.LeftBottom );
                     BaseAlignmentManualed = Application.Settings.GetBoolean( baseKey + "BaseAlignmentManualed", false );
                     arrowOff.IsManual = BaseAlignmentManualed;
                     arrowOff.Alignment = BaseAlignment;

@@ -99,7 +99,15 @@ namespace ValleLia.Commands
 
             // Names other commands give the range (window) pick.
             Window = Range,
-            ExtraRangeToExclude = Range
+            ExtraRangeToExclude = Range,
+
+            // Names other commands give the single (point) pick.
+            Direct = Point,
+            Single = Point,
+            OneByOne = Point,
+
+            // An item taken from an external reference drawing; no pick of this version records it.
+            External = 10
 
             #endregion
         }
