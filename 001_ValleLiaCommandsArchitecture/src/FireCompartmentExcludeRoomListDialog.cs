@@ -148,25 +148,9 @@ namespace ValleLia.Commands.Architecture
 			this.checkBoxOnStart.Location = new System.Drawing.Point(10, 295);
 			this.checkBoxOnStart.Name = "checkBoxOnStart";
 			this.checkBoxOnStart.Text = "Show this list at start";
-			this.buttonOK.Text = "OK";
-			this.buttonOK.Location = new System.Drawing.Point(154, 320);
-			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.Click += new EventHandler(this.ButtonOK_Click);
-			this.buttonCancel.Text = "Cancel";
-			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new System.Drawing.Point(235, 320);
-			this.buttonCancel.Name = "buttonCancel";
-			this.AcceptButton = this.buttonOK;
-			this.CancelButton = this.buttonCancel;
-			this.AutoScaleMode = AutoScaleMode.Dpi;
-			this.ClientSize = new System.Drawing.Size(320, 355);
-			this.Controls.AddRange(new Control[] { this.checkBoxView, this.listRooms, this.buttonSelectRoom, this.checkBoxOnStart, this.buttonOK, this.buttonCancel });
-			this.FormBorderStyle = FormBorderStyle.FixedDialog;
-			this.MinimizeBox = false;
-			this.MaximizeBox = false;
-			this.ShowInTaskbar = false;
-			this.StartPosition = FormStartPosition.CenterParent;
-			this.Name = "FireCompartmentExcludeRoomListDialog";
+			this.Controls.AddRange(new Control[] { this.checkBoxView, this.listRooms, this.buttonSelectRoom, this.checkBoxOnStart });
+			DialogLayout.SetUp(this, this.buttonOK, this.buttonCancel, new System.Drawing.Size(320, 355), false);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}

@@ -50,25 +50,9 @@ namespace ValleLia.Commands.Architecture
 			this.radioButtonReplace.Location = new System.Drawing.Point(15, 38);
 			this.radioButtonReplace.Name = "radioButtonReplace";
 			this.radioButtonReplace.Text = "Replace the list";
-			this.buttonOK.Text = "OK";
 			this.buttonOK.DialogResult = DialogResult.OK;
-			this.buttonOK.Location = new System.Drawing.Point(64, 70);
-			this.buttonOK.Name = "buttonOK";
-			this.buttonCancel.Text = "Cancel";
-			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new System.Drawing.Point(145, 70);
-			this.buttonCancel.Name = "buttonCancel";
-			this.AcceptButton = this.buttonOK;
-			this.CancelButton = this.buttonCancel;
-			this.AutoScaleMode = AutoScaleMode.Dpi;
-			this.ClientSize = new System.Drawing.Size(230, 105);
-			this.Controls.AddRange(new Control[] { this.radioButtonAdd, this.radioButtonReplace, this.buttonOK, this.buttonCancel });
-			this.FormBorderStyle = FormBorderStyle.FixedDialog;
-			this.MinimizeBox = false;
-			this.MaximizeBox = false;
-			this.ShowInTaskbar = false;
-			this.StartPosition = FormStartPosition.CenterParent;
-			this.Name = "OptionFireCompartmentPartsInfosCSVLoadDialog";
+			this.Controls.AddRange(new Control[] { this.radioButtonAdd, this.radioButtonReplace });
+			DialogLayout.SetUp(this, this.buttonOK, this.buttonCancel, new System.Drawing.Size(230, 105), false);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}

@@ -99,26 +99,8 @@ namespace ValleLia.Commands.Architecture
 			this.comboBoxPartsType.Name = "comboBoxPartsType";
 			this.textBoxPartsName.Name = "textBoxPartsName";
 			this.textBoxCertificationNumber.Name = "textBoxCertificationNumber";
-			this.buttonOK.Text = "OK";
-			this.buttonOK.Location = new System.Drawing.Point(184, y + 6);
-			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.Click += new EventHandler(this.ButtonOK_Click);
-			this.buttonCancel.Text = "Cancel";
-			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new System.Drawing.Point(265, y + 6);
-			this.buttonCancel.Name = "buttonCancel";
-			this.AcceptButton = this.buttonOK;
-			this.CancelButton = this.buttonCancel;
-			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-			this.ClientSize = new System.Drawing.Size(350, y + 40);
-			this.Controls.Add(this.buttonOK);
-			this.Controls.Add(this.buttonCancel);
-			this.FormBorderStyle = FormBorderStyle.FixedDialog;
-			this.MinimizeBox = false;
-			this.MaximizeBox = false;
-			this.ShowInTaskbar = false;
-			this.StartPosition = FormStartPosition.CenterParent;
-			this.Name = "OptionFireCompartmentPartsInfosEditDialog";
+			DialogLayout.SetUp(this, this.buttonOK, this.buttonCancel, new System.Drawing.Size(350, y + 40), false);
 			this.ResumeLayout(false);
 		}
 	}

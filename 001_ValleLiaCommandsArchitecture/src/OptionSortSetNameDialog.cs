@@ -72,25 +72,9 @@ namespace ValleLia.Commands.Architecture
 			this.buttonDown.Location = new System.Drawing.Point(240, 40);
 			this.buttonDown.Name = "buttonDown";
 			this.buttonDown.Click += delegate { MoveSelected(1); };
-			this.buttonOK.Text = "OK";
 			this.buttonOK.DialogResult = DialogResult.OK;
-			this.buttonOK.Location = new System.Drawing.Point(160, 220);
-			this.buttonOK.Name = "buttonOK";
-			this.buttonCancel.Text = "Cancel";
-			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new System.Drawing.Point(240, 220);
-			this.buttonCancel.Name = "buttonCancel";
-			this.AcceptButton = this.buttonOK;
-			this.CancelButton = this.buttonCancel;
-			this.AutoScaleMode = AutoScaleMode.Dpi;
-			this.ClientSize = new System.Drawing.Size(325, 255);
-			this.Controls.AddRange(new Control[] { this.listBoxItems, this.buttonUp, this.buttonDown, this.buttonOK, this.buttonCancel });
-			this.FormBorderStyle = FormBorderStyle.FixedDialog;
-			this.MinimizeBox = false;
-			this.MaximizeBox = false;
-			this.ShowInTaskbar = false;
-			this.StartPosition = FormStartPosition.CenterParent;
-			this.Name = "OptionSortSetNameDialog";
+			this.Controls.AddRange(new Control[] { this.listBoxItems, this.buttonUp, this.buttonDown });
+			DialogLayout.SetUp(this, this.buttonOK, this.buttonCancel, new System.Drawing.Size(325, 255), false);
 			this.ResumeLayout(false);
 		}
 	}

@@ -164,29 +164,9 @@ namespace ValleLia.Commands.Architecture
 			this.dataGridView.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Purpose", ReadOnly = true, Width = 160 });
 			foreach (SleeveSizeListTarget target in Targets)
 				this.dataGridView.Columns.Add(new DataGridViewComboBoxColumn { HeaderText = target.ToString(), Width = 88 });
-			this.buttonOK.Text = "OK";
 			this.buttonOK.DialogResult = DialogResult.OK;
-			this.buttonOK.Location = new System.Drawing.Point(372, 316);
-			this.buttonOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			this.buttonOK.Name = "buttonOK";
-			this.buttonCancel.Text = "Cancel";
-			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new System.Drawing.Point(453, 316);
-			this.buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			this.buttonCancel.Name = "buttonCancel";
-			this.AcceptButton = this.buttonOK;
-			this.CancelButton = this.buttonCancel;
-			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-			this.ClientSize = new System.Drawing.Size(536, 346);
 			this.Controls.Add(this.dataGridView);
-			this.Controls.Add(this.buttonOK);
-			this.Controls.Add(this.buttonCancel);
-			this.FormBorderStyle = FormBorderStyle.SizableToolWindow;
-			this.MinimizeBox = false;
-			this.MaximizeBox = false;
-			this.ShowInTaskbar = false;
-			this.StartPosition = FormStartPosition.CenterParent;
-			this.Name = "SleevePurposeSettingDialog";
+			DialogLayout.SetUp(this, this.buttonOK, this.buttonCancel, new System.Drawing.Size(536, 346), true);
 			this.ResumeLayout(false);
 		}
 	}
