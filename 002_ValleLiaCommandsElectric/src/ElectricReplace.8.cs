@@ -4,7 +4,7 @@ using ValleLia.Primitives;
 using Arc = ValleLia.Primitives.Arc;
 using EllipseArc = ValleLia.Primitives.EllipseArc;
 using Line = ValleLia.Primitives.Line;
-using Point = ValleLia.Primitives.Point;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Electric
 {
