@@ -17,6 +17,16 @@ namespace ValleLia.Commands.Parts
     public partial class SpotPartsCreate : Command
     {
         /// <summary>
+        /// Spot placement for callers that do not ask whether a size fit should be tried (the
+        /// design symbol edit).
+        /// </summary>
+        protected bool SpotEntity()
+        {
+            bool isTryFixSize = false;
+            return SpotEntity(ref isTryFixSize);
+        }
+
+        /// <summary>
         /// 部材をスポット配置する処理
         /// <para>選択点の部材に接続して部材を配置し、位置合わせを行う</para>
         /// </summary>

@@ -114,7 +114,7 @@ namespace ValleLia.Commands.Parts
 
                 //パーツ編集
                 //ダイアログ表示
-                SpotPartsCommandArg editArg = new SpotPartsCommandArg();
+                SpotPartsCommandArg editArg = new SpotPartsCommandArg(SpotPartsCommandArg.SpotPartsModes.EditSymbol);
                 // The dialog works on this argument.
                 Arg = editArg;
                 editArg.IsEdit = true;
