@@ -24,14 +24,14 @@ namespace ValleLia.Commands.Electric
 		private ValleLia.Forms.Controls.WidthComboBox widthComboBox;
 		private System.Windows.Forms.Label widthLabel;
 		private System.ComponentModel.Container components;
-		private ValleLia.Commands.Electric.Command command;
+		private ValleLia.Commands.Command command;
 		private int prevSelectedGroupIndex;
 
 		/// <summary>
 		/// If construction throws after InitializeComponent has built child controls, the finally
 		/// block disposes them, because the caller never receives the instance.
 		/// </summary>
-		public ArticleMarkListCreatePanel(ValleLia.Commands.Electric.Command command)
+		public ArticleMarkListCreatePanel(ValleLia.Commands.Command command)
 		{
 			bool flag = false;
 			try

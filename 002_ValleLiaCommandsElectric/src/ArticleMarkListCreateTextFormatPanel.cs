@@ -7,7 +7,6 @@ using System.IO;
 
 using ValleLia.Commands;
 using ValleLia.Databases;
-using ValleLia.Databases.Standards;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
 using ValleLia.Entities.General;

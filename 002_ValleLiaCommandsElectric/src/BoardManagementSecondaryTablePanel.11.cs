@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ValleLia.Commands.Electric.Properties;
 using ValleLia.Entities;
 using ValleLia.Forms;
 using ValleLia.Math;

@@ -1,5 +1,4 @@
 using ValleLia;
-using ValleLia.Entities.Architecture.General;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

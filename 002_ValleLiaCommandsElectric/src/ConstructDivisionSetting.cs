@@ -1,17 +1,11 @@
 using ValleLia.Forms;
 using System;
 using System.Windows.Forms;
-using ValleLia.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Primitives;
-using ValleLia.GraphicsModels;
 using ValleLia.Math;
 using ValleLia.Databases;
-using ValleLia.Databases.Geometries;
-using ValleLia.Databases.SmartPower;
-using ValleLia.Databases.Power;
-using ValleLia.Databases.Architecture;
 using ValleLia.Tools;
 using ValleLia.Commands;
 

@@ -86,7 +86,7 @@ namespace ValleLia.Commands.Electric
         /// <param name="args">コマンド実行時の入力引数を登録した文字配列です。</param>
         /// <param name="selectEntity">客先図面でコマンド開始時に選択されている部材</param>
         /// <returns>正常終了する場合はTrue、終了しない場合はFalse</returns>
-        public override bool OnInitialize(string[] cmd, string[] args, ValleLia.Forms.SelectEntity selectEntity)
+        public override bool OnInitialize(string[] cmd, string[] args, ValleLia.Commands.SelectEntity selectEntity)
         {
             this.isInitializeEnd = false;
 
@@ -324,7 +324,7 @@ namespace ValleLia.Commands.Electric
         /// コンテキストメニューに表示するコマンドを追加するときの処理
         /// </summary>
         /// <param name="contextForm">コンテキストメニューを表すContextFormクラスのインスタンス</param>
-        public override void OnShownContextForm(ValleLia.Forms.ContextForm contextForm)
+        public override void OnShownContextForm(ValleLia.Commands.ContextForm contextForm)
         {
             this.contextPanel = new ContextPanel();
 

@@ -7,7 +7,6 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms.Controls;
-using ValleLia.Entities.Enumerations;
 using Label = System.Windows.Forms.Label;
 
 

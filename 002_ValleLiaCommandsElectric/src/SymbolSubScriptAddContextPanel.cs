@@ -10,12 +10,8 @@ using ValleLia.Drawing.Text;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
-using ValleLia.Entities.Extensions;
 using ValleLia.Math;
-using ValleLia.Primitives.Geometries.Maps;
 using ValleLia.Tools;
-using ValleLia.Forms.DataGridView;
-using ValleLia.Tools.Config;
 using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric

@@ -6,12 +6,9 @@ using ValleLia.Math;
 using ValleLia.Drawing;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
-using ValleLia.Entities.Extensions;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Databases;
-using ValleLia.Primitives.Geometries.Maps;
-using ValleLia.Tools.Config;
 using static ValleLia.Application;
 
 using IDataRecord = System.Data.IDataRecord;
