@@ -514,10 +514,10 @@ namespace ValleLia.Entities.Facility
                 // joint using the socket part folder.
                 DeleteEntity(node, true);
                 SetMovement(node, "Node");
-                // On the parent side the movement is cleared before being set to "C".
+                // On the parent side the movement is set reversed before being set to "C".
                 if (routeNode.IsParentSide(node))
                 {
-                    node.Movement.Set(bNull: true);
+                    node.Movement.Set(true);
                 }
                 string s = "C";
                 node.Movement.Set(s);
