@@ -791,6 +791,14 @@ namespace ValleLia.Commands.Parts
       }
 
       /// <summary>
+      /// The dialog is the one of the electric design symbols (its tree "電気単線記号[部材]").
+      /// </summary>
+      public bool IsElectricDesignSymbol
+      {
+         get { return this.SelectTreeDialogName == "電気単線記号[部材]"; }
+      }
+
+      /// <summary>
       /// メーカー提供部材の機械タブかどうか
       /// </summary>
       /// <remarks></remarks>
