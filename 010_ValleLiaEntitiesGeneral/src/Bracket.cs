@@ -720,7 +720,7 @@ namespace ValleLia.Entities.General
 				{
 					Primitives.SteelOfLType l = primitive as Primitives.SteelOfLType;
 					Primitives.SteelOfCType c = primitive as Primitives.SteelOfCType;
-					SteelOfFlatType f = primitive as SteelOfFlatType;
+					Primitives.SteelOfFlatType f = primitive as Primitives.SteelOfFlatType;
 
 					if (l != null)
 					{
@@ -2424,7 +2424,7 @@ namespace ValleLia.Entities.General
 			Primitives.SteelOfCType c;
 			Primitives.SteelOfLType p2;
 			Primitives.SteelOfLType p3;
-			SteelOfFlatType[] pF;
+			Primitives.SteelOfFlatType[] pF;
 			Primitives.SteelOfCType c2;
 			Primitives.SteelOfLType p4;
 			Primitives.SteelOfLType p5;
@@ -2534,10 +2534,10 @@ namespace ValleLia.Entities.General
 					break;
 			}
 
-			pF = new SteelOfFlatType[bkCount];
+			pF = new Primitives.SteelOfFlatType[bkCount];
 			for (int i = 0; i < bkCount; i++)
 			{
-				pF[i] = new SteelOfFlatType();
+				pF[i] = new Primitives.SteelOfFlatType();
 				pF[i].PenColor = this.PenColor;
 				pF[i].PenPattern = this.PenPattern;
 				pF[i].PenWidth = this.PenWidth;
@@ -3285,7 +3285,7 @@ namespace ValleLia.Entities.General
 					data.Length = Calc.Round(cType.Depth, 2);
 					data.Value = this.SteelUnitWeight * cType.Depth / 1000d;
 				}
-				SteelOfFlatType flatType = primitives[i] as SteelOfFlatType;
+				Primitives.SteelOfFlatType flatType = primitives[i] as Primitives.SteelOfFlatType;
 				if (flatType != null)
 				{
 					SteelSizeTable.Item temp = new SteelSizeTable.Item();

@@ -841,6 +841,8 @@ namespace ValleLia.Entities.General
 					{
 						primitive.CutTypeOfLower=Type.CutTypeFlag.Lower;
 					}
+					else if (value >= CutTypeFlag.Left) // the mitre cuts of SteelCreate, codes 1 to 4: the four sides
+						primitive.CutTypeOfLower = value == CutTypeFlag.Left ? Type.CutTypeFlag.Left : value == CutTypeFlag.Plumb ? Type.CutTypeFlag.Right : value == CutTypeFlag.Level ? Type.CutTypeFlag.Top : Type.CutTypeFlag.Bottom;
 				}
 			}
 			get
@@ -1011,6 +1013,8 @@ namespace ValleLia.Entities.General
 					{
 						primitive.CutTypeOfUpper=Type.CutTypeFlag.Lower;
 					}
+					else if (value >= CutTypeFlag.Left) // the mitre cuts of SteelCreate, codes 1 to 4: the four sides
+						primitive.CutTypeOfUpper = value == CutTypeFlag.Left ? Type.CutTypeFlag.Left : value == CutTypeFlag.Plumb ? Type.CutTypeFlag.Right : value == CutTypeFlag.Level ? Type.CutTypeFlag.Top : Type.CutTypeFlag.Bottom;
 				}
 			}
 			get
@@ -5191,6 +5195,8 @@ namespace ValleLia.Entities.General
 			Top,
 			Upper,
 			Lower,
+			// the mitre cuts at a corner (SteelCreate's codes 1 to 4)
+			Left, TopCornerRound, Plumb, Level,
 		};
 
 		#endregion

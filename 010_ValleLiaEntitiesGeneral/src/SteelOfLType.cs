@@ -41,6 +41,7 @@ namespace ValleLia.Entities.General
 			Top,         //上側
 			Upper,       //A（山側）
 			Lower,       //B（谷側）
+			Left, TopCornerRound, Plumb, Level, //留め切り (SteelCreate の角の切断コード 1 から 4)
 
 		}
 		#endregion
@@ -652,6 +653,8 @@ namespace ValleLia.Entities.General
 				{
 					primitive.CutTypeOfLower = ValleLia.Primitives.SteelOfLType.CutTypeFlag.Lower;
 				}
+				else if (value >= CutTypeFlag.Left) // the mitre cuts of SteelCreate, codes 1 to 4: the four sides
+					primitive.CutTypeOfLower = value == CutTypeFlag.Left ? ValleLia.Primitives.SteelOfLType.CutTypeFlag.Left : value == CutTypeFlag.Plumb ? ValleLia.Primitives.SteelOfLType.CutTypeFlag.Right : value == CutTypeFlag.Level ? ValleLia.Primitives.SteelOfLType.CutTypeFlag.Top : ValleLia.Primitives.SteelOfLType.CutTypeFlag.Bottom;
 			}
 		}
 		/// <summary>
@@ -751,6 +754,8 @@ namespace ValleLia.Entities.General
 				{
 					primitive.CutTypeOfUpper = ValleLia.Primitives.SteelOfLType.CutTypeFlag.Lower;
 				}
+				else if (value >= CutTypeFlag.Left) // the mitre cuts of SteelCreate, codes 1 to 4: the four sides
+					primitive.CutTypeOfUpper = value == CutTypeFlag.Left ? ValleLia.Primitives.SteelOfLType.CutTypeFlag.Left : value == CutTypeFlag.Plumb ? ValleLia.Primitives.SteelOfLType.CutTypeFlag.Right : value == CutTypeFlag.Level ? ValleLia.Primitives.SteelOfLType.CutTypeFlag.Top : ValleLia.Primitives.SteelOfLType.CutTypeFlag.Bottom;
 			}
 		}
 		/// <summary>

@@ -28,7 +28,9 @@ namespace ValleLia.Entities.General {
             /// <summary>Upper側カット</summary>
             Upper = 3,
             /// <summary>Lower側カット</summary>
-            Lower = 4
+            Lower = 4,
+            /// <summary>留め切り (SteelCreate の角の切断コード 1 から 4)</summary>
+            Left, TopCornerRound, Plumb, Level
         }
 
         /// <summary>プリミティブ</summary>
@@ -521,6 +523,8 @@ namespace ValleLia.Entities.General {
                 else if (value == CutTypeFlag.Lower) {
                     this.primitive.CutTypeOfLower = ValleLia.Primitives.SteelOfOType.CutTypeFlag.Lower;
                 }
+                else if (value >= CutTypeFlag.Left) // the mitre cuts of SteelCreate, codes 1 to 4: the four sides
+                    this.primitive.CutTypeOfLower = value == CutTypeFlag.Left ? ValleLia.Primitives.SteelOfOType.CutTypeFlag.Top : value == CutTypeFlag.Plumb ? ValleLia.Primitives.SteelOfOType.CutTypeFlag.Bottom : value == CutTypeFlag.Level ? ValleLia.Primitives.SteelOfOType.CutTypeFlag.Upper : ValleLia.Primitives.SteelOfOType.CutTypeFlag.Lower;
             }
         }
 
@@ -571,6 +575,8 @@ namespace ValleLia.Entities.General {
                 else if (value == CutTypeFlag.Lower) {
                     this.primitive.CutTypeOfUpper = ValleLia.Primitives.SteelOfOType.CutTypeFlag.Lower;
                 }
+                else if (value >= CutTypeFlag.Left) // the mitre cuts of SteelCreate, codes 1 to 4: the four sides
+                    this.primitive.CutTypeOfUpper = value == CutTypeFlag.Left ? ValleLia.Primitives.SteelOfOType.CutTypeFlag.Top : value == CutTypeFlag.Plumb ? ValleLia.Primitives.SteelOfOType.CutTypeFlag.Bottom : value == CutTypeFlag.Level ? ValleLia.Primitives.SteelOfOType.CutTypeFlag.Upper : ValleLia.Primitives.SteelOfOType.CutTypeFlag.Lower;
             }
         }
 
