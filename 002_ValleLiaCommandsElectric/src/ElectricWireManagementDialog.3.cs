@@ -544,5 +544,120 @@ namespace ValleLia.Commands.Electric
 			// Widths are applied after every column exists.
 			InitializeMainLineDataGridViewColumnWidths();
 		}
+
+		/// <summary>
+		/// Refills the board filter with the boards of every main line (parent and child board)
+		/// and wire (parent board). Index 0 is the blank "no filter" entry; the chosen board stays
+		/// chosen while it is still in the list.
+		/// </summary>
+		private void UpdateElBoardComboBox()
+		{
+			var names = new System.Collections.Generic.List<string>();
+			foreach (MainLineRow row in mainLineRows)
+			{
+				if (row.BoardManagementInfoBoardItem != null)
+				{
+					AddFilterName(names, row.BoardManagementInfoBoardItem.Name);
+				}
+				if (row.BoardManagementInfoChildBoardItem != null)
+				{
+					AddFilterName(names, row.BoardManagementInfoChildBoardItem.Name);
+				}
+			}
+			foreach (WireRow row in wireRows)
+			{
+				AddFilterName(names, row.WireManagementInfo.ParentBoardName);
+			}
+			FillFilterComboBox(comboBoxElBoard, names);
+		}
+
+		/// <summary>
+		/// Refills the floor filter: the floors of the main lines' child boards (as the main line
+		/// filter reads them) and the wires' base floors.
+		/// </summary>
+		private void UpdateFloorComboBox()
+		{
+			var names = new System.Collections.Generic.List<string>();
+			foreach (MainLineRow row in mainLineRows)
+			{
+				ElectricBoardManagementInfoBoardItem childBoardItem = row.BoardManagementInfoChildBoardItem;
+				if (childBoardItem != null && !childBoardItem.EntityKey.IsInvalid)
+				{
+					AddFilterName(names, GetEntityFloor(childBoardItem.EntityKey));
+				}
+			}
+			foreach (WireRow row in wireRows)
+			{
+				AddFilterName(names, row.WireManagementInfo.BaseFloorName);
+			}
+			FillFilterComboBox(comboBoxFloor, names);
+		}
+
+		/// <summary>
+		/// Refills the remark filter with the remarks of the main line branches and the wires.
+		/// </summary>
+		private void UpdateRemarkComboBox()
+		{
+			var names = new System.Collections.Generic.List<string>();
+			foreach (MainLineRow row in mainLineRows)
+			{
+				if (row.MainLineManagementInfoBranchItem != null)
+				{
+					AddFilterName(names, row.MainLineManagementInfoBranchItem.Remark);
+				}
+			}
+			foreach (WireRow row in wireRows)
+			{
+				AddFilterName(names, row.WireManagementInfo.Remark);
+			}
+			FillFilterComboBox(comboBoxRemark, names);
+		}
+
+		private static void AddFilterName(System.Collections.Generic.List<string> names, string name)
+		{
+			if (!string.IsNullOrEmpty(name) && !names.Contains(name))
+			{
+				names.Add(name);
+			}
+		}
+
+		/// <summary>
+		/// isComboBoxUpdating is raised while the list is refilled, so the display rows are not
+		/// filtered again on each change of index.
+		/// </summary>
+		private void FillFilterComboBox(ValueBox comboBox, System.Collections.Generic.List<string> names)
+		{
+			string selected = (comboBox.SelectedIndex >= 1 ? comboBox.Value : null);
+			isComboBoxUpdating = true;
+			comboBox.Items.Clear();
+			comboBox.Items.Add(string.Empty);
+			foreach (string name in names)
+			{
+				comboBox.Items.Add(name);
+			}
+			int index = (selected != null ? names.IndexOf(selected) + 1 : 0);
+			comboBox.SelectedIndex = index;
+			isComboBoxUpdating = false;
+		}
+
+		/// <summary>
+		/// Row commands work on the wire tab only (their handlers do nothing on the main line
+		/// tab); moving needs one continuous block with room above or below it, and picking
+		/// routes, end entities or a preview needs selected rows.
+		/// </summary>
+		private void UpdateButtonEnable()
+		{
+			bool wireMode = !MainLineMode;
+			int[] indices = GetSelectedRowIndices();
+			bool selected = indices.Length != 0;
+			bool continuous = selected && IsContinuous(indices);
+			buttonInsert.Enabled = wireMode && (!selected || continuous);
+			buttonDelete.Enabled = wireMode && selected;
+			buttonUp.Enabled = wireMode && continuous && indices[0] > 0;
+			buttonDown.Enabled = wireMode && continuous && indices[indices.Length - 1] < wireDataGridView.RowCount - 1;
+			buttonAddEntities.Enabled = wireMode && selected;
+			buttonSelectRoutes.Enabled = selected;
+			buttonPreview.Enabled = selected;
+		}
 	}
 }
