@@ -21,6 +21,9 @@ namespace ValleLia.Commands
             None = 0,
             BoardName = 1,
             CircuitNumber = 2,
+            // Names the electric commands use: the board pick shows the board name, the circuit pick the circuit number.
+            ZeroColor = BoardName,
+            Display1SegmentOrRectZoom = CircuitNumber,
         }
 
         public DrawingMode DrawingMode;
