@@ -152,7 +152,11 @@ public class ChartCellStyle
 		}
 	}
 
-	[IndexerName("Borders")]
+	/// <summary>
+	/// The get_/set_ form of the Borders indexer, as the commands call it.
+	/// </summary>
+	public ChartLineStyle get_Borders(ChartBorderType btype) { return this[btype]; }
+
 	public ChartLineStyle this[ChartBorderType btype]
 	{
 		get

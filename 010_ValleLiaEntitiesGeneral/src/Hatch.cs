@@ -610,10 +610,15 @@ namespace ValleLia.Entities.General
         }
 
         /// <summary>
+        /// The get_/set_ form of the Radius indexer, as the commands call it.
+        /// </summary>
+        public double get_Radius(int i) { return this[i]; }
+        public void set_Radius(int i, double value) { this[i] = value; }
+
+        /// <summary>
         /// 図形を構成する頂点の丸み半径を取得/設定します。
         /// </summary>
         /// <param name="i">取得/設定する頂点の添え字。</param>
-        [System.Runtime.CompilerServices.IndexerName("Radius")]
         public double this[int i]
         {
             get { return this.primitive[i]; }

@@ -1021,9 +1021,14 @@ namespace ValleLia.Entities.General
         }
 
         /// <summary>
+        /// The get_/set_ form of the VertexType indexer, as the commands call it.
+        /// </summary>
+        public PolyfaceSolidVertexType get_VertexType(int index) { return this[index]; }
+        public void set_VertexType(int index, PolyfaceSolidVertexType value) { this[index] = value; }
+
+        /// <summary>
         /// Unlike the other setters, changing a vertex type takes no backup.
         /// </summary>
-        [IndexerName("VertexType")]
         public PolyfaceSolidVertexType this[int index]
         {
             get

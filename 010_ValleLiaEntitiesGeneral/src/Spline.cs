@@ -321,7 +321,11 @@ namespace ValleLia.Entities.General {
 				GC.KeepAlive(this);
 			}
 		}
-		[System.Runtime.CompilerServices.IndexerName("PassPoint")]
+		/// <summary>
+		/// The get_/set_ form of the PassPoint indexer, as the commands call it.
+		/// </summary>
+		public Math.Point get_PassPoint(int index) { return this[index]; }
+
 		public		Math.Point this[int index] {
 			get {
 				// An index out of range reads as Point.Empty, and writing to it is silently

@@ -856,7 +856,11 @@ namespace ValleLia.Entities.General
                 return result;
             }
         }
-        [System.Runtime.CompilerServices.IndexerName("Angle")]
+        /// <summary>
+        /// The get_/set_ form of the Angle indexer, as the commands call it.
+        /// </summary>
+        public double get_Angle(int index) { return this[index]; }
+
         public double this[int index]
         {
             get
