@@ -641,6 +641,72 @@ namespace ValleLia.Commands.Electric
 		}
 
 		/// <summary>
+		/// Rebuilds the main line grid from the displayed rows, one grid row each, with the texts
+		/// the Excel export writes. The board and main line names stand on the first branch of
+		/// each main line only; the diagram column is drawn by CellContentPainting.
+		/// </summary>
+		private void UpdateMainLineDataGridView()
+		{
+			mainLineDataGridView.Rows.Clear();
+			int loadCapacityVAColumnIndex = mainLineDataGridView.Columns["LoadCapacityVA"].Index;
+			int loadCapacityColumnIndex = mainLineDataGridView.Columns["LoadCapacity"].Index;
+			for (int i = 0; i < mainLineDisplayRows.Count; ++i)
+			{
+				MainLineRow row = mainLineDisplayRows[i];
+				ElectricMainLineManagementInfoBranchItem branch = row.MainLineManagementInfoBranchItem;
+				ElectricBoardManagementInfoBoardItem childBoardItem = row.BoardManagementInfoChildBoardItem;
+				mainLineDataGridView.Rows.Add();
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineParentBoardColumnIndex, i, row.SequenceNumber == 1 ? row.BoardManagementInfoBoardItem.Name : "");
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineMainLineColumnIndex, i, row.SequenceNumber == 1 ? row.BoardManagementInfoMainLineItem.Name : "");
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineNumberColumnIndex, i, row.SequenceNumber);
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineBranchColumnIndex, i, branch.Number);
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineBoardColumnIndex, i, childBoardItem != null ? childBoardItem.Name : "");
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineFloorColumnIndex, i, childBoardItem != null ? GetEntityFloor(childBoardItem.EntityKey) : "");
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineLayerColumnIndex, i, row.DraftLayer != null ? GetLayerName(row.DraftLayer) : GetLayerName(branch.LayerID));
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineMaterialColumnIndex, i, branch.Material);
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineSizeColumnIndex, i, branch.Size);
+				SetDataGridViewCellValue(mainLineDataGridView, MainLinePipeColumnIndex, i, branch.Pipe);
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineConstrColumnIndex, i, branch.Routes.Count >= 1 ? GetConstructionDivisionName(branch.Routes[0].ConstructionID) : "");
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineStartColumnIndex, i, branch.StartEntityID != 0 ? GetEdgeEntityName(branch.StartEntityKey) : GetPointText(branch.StartPoint));
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineEndColumnIndex, i, branch.EndEntityID != 0 ? GetEdgeEntityName(branch.EndEntityKey) : GetPointText(branch.EndPoint));
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineRouteColumnIndex, i, GetRoutesText(branch));
+				SetMainLineExtraLength(i, branch.ExtraLengthExpression, false);
+				UpdateMainLineLength(i);
+				SetDataGridViewCellValue(mainLineDataGridView, loadCapacityVAColumnIndex, i, GetLoadCapacityTextVA(row.BoardManagementSecondaryTableRow));
+				SetDataGridViewCellValue(mainLineDataGridView, loadCapacityColumnIndex, i, GetLoadCapacityText(row.BoardManagementSecondaryTableRow));
+				SetDataGridViewCellValue(mainLineDataGridView, MainLineRemarkColumnIndex, i, branch.Remark);
+			}
+		}
+
+		/// <summary>
+		/// Rebuilds the wire grid from the displayed rows, one grid row each. The material column
+		/// shows the article mark when the wire has one (as SetWireArticleMark does).
+		/// </summary>
+		private void UpdateWireDataGridView()
+		{
+			wireDataGridView.Rows.Clear();
+			for (int i = 0; i < wireDisplayRows.Count; ++i)
+			{
+				WireRow row = wireDisplayRows[i];
+				ElectricWireManagementInfo info = row.WireManagementInfo;
+				wireDataGridView.Rows.Add();
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.ElBoard, i, info.ParentBoardName);
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.Floor, i, info.BaseFloorName);
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.CType, i, info.CircuitType);
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.CNumber, i, info.CircuitNumber);
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.Layer, i, row.DraftLayer != null ? GetLayerName(row.DraftLayer) : GetLayerName(info.LayerID));
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.Material, i, info.ArticleMarkID != 0 ? GetArticleMarkName(info.ArticleMarkID) : GetMaterialName(info.MaterialID));
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.ConstructDivision, i, info.Routes.Count >= 1 ? GetConstructionDivisionName(info.Routes[0].ConstructionID) : "");
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.FromElBoard, i, info.StartEntityID != 0 ? GetEdgeEntityName(info.StartEntityKey) : GetPointText(info.StartPoint));
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.ToElBoard, i, info.EndEntityID != 0 ? GetEdgeEntityName(info.EndEntityKey) : GetPointText(info.EndPoint));
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.Route, i, GetRoutesText(info));
+				SetWireExtraLength(i, info.ExtraLengthExpression, false);
+				UpdateWireLength(i);
+				SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.Remark, i, info.Remark);
+			}
+		}
+
+		/// <summary>
 		/// Row commands work on the wire tab only (their handlers do nothing on the main line
 		/// tab); moving needs one continuous block with room above or below it, and picking
 		/// routes, end entities or a preview needs selected rows.
