@@ -1219,7 +1219,7 @@ namespace ValleLia.Commands.Parts
 					{
 						string str;
 						// Any kind other than AC is shown as ventilation.
-						if (this.partsArrangementDataArray[e.RowIndex].Kind == BLoopPartsArrangement.ArrangementKind.AC)
+						if (this.partsArrangementDataArray[e.RowIndex].Kind == BLoopPartsArrangement.ArrangementKind.AirConditioner)
 						{
 							str = "空調";
 						}
@@ -1327,7 +1327,7 @@ namespace ValleLia.Commands.Parts
 				case COL_INDEX_KIND:
 					{
 						string str;
-						if (this.partsArrangementDataArray[e.RowIndex].Kind == BLoopPartsArrangement.ArrangementKind.AC)
+						if (this.partsArrangementDataArray[e.RowIndex].Kind == BLoopPartsArrangement.ArrangementKind.AirConditioner)
 						{
 							str = "空調";
 						}
