@@ -86,6 +86,122 @@ namespace ValleLia.Commands.Electric
             }
         }
 
+        private void StartEntitySelected(
+            object sender,
+            SelectedIndexEventArgs e)
+        {
+            // The start end of EndEntitySelected: the picked board becomes the start of the one
+            // selected row, in the main-line or the wire table.
+            if ((e.Index >= 0)
+                    && (e.Index < ElBoards.Count)) {
+                var elBoard = ElBoards[e.Index];
+                var index = GetSelectedRowIndex();
+                if (index >= 0) {
+                    if (MainLineMode) {
+                        SetMainLineStartEntity(
+                            index,
+                            elBoard,
+                            true);
+                    } else {
+                        SetWireStartEntity(
+                            index,
+                            elBoard,
+                            true);
+                    }
+                }
+            }
+        }
+
+        private void ConstructDivisionSelected(
+            object sender,
+            SelectedIndexEventArgs e)
+        {
+            // The index is checked against a fresh GetInfoList(), as the route dialog does.
+            var list = ConstructDivisionSetting.GetInfoList();
+            if ((e.Index >= 0)
+                    && (e.Index < list.Count)) {
+                var construction = list[e.Index];
+                var index = GetSelectedRowIndex();
+                if (index >= 0) {
+                    if (MainLineMode) {
+                        SetMainLineConstructDivision(
+                            index,
+                            construction.ID,
+                            true);
+                    } else {
+                        SetWireConstructDivision(
+                            index,
+                            construction,
+                            true);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The screen rectangle of the cell whose drop-down button was clicked, so the list opens
+        /// right under the cell.
+        /// </summary>
+        private static Rectangle GetDropDownCellBounds(
+            DataGridViewCustomTextColumn column,
+            DataGridViewCellEventArgs e)
+        {
+            Rectangle displayArea = column.DataGridView.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, true);
+            displayArea.Offset(column.DataGridView.PointToScreen(new System.Drawing.Point(0, 0)));
+            return displayArea;
+        }
+
+        private void ShowDropDown(
+            object sender,
+            DataGridViewCellEventArgs e,
+            Action<DropDownFormListBox> setItems,
+            SelectedIndexEventHandler selected)
+        {
+            if (sender is DataGridViewCustomTextColumn column) {
+                var dropDown = new DropDownFormListBox();
+                setItems(dropDown);
+                dropDown.CalcBounds(GetDropDownCellBounds(column, e));
+                dropDown.Selected += selected;
+                dropDown.Show(column.DataGridView);
+            }
+        }
+
+        private void DropDownStartEntity(
+            object sender,
+            DataGridViewCellEventArgs e)
+        {
+            ShowDropDown(sender, e, dropDown => dropDown.SetDropDownItems(ElBoards, "ElBoardName"), StartEntitySelected);
+        }
+
+        private void DropDownEndEntity(
+            object sender,
+            DataGridViewCellEventArgs e)
+        {
+            ShowDropDown(sender, e, dropDown => dropDown.SetDropDownItems(ElBoards, "ElBoardName"), EndEntitySelected);
+        }
+
+        private void DropDownRemark(
+            object sender,
+            DataGridViewCellEventArgs e)
+        {
+            ShowDropDown(sender, e, dropDown => dropDown.SetDropDownItems(remarkHistory.ToArray()), RemarkSelected);
+        }
+
+        private void DropDownConstructDivision(
+            object sender,
+            DataGridViewCellEventArgs e)
+        {
+            ShowDropDown(sender, e, dropDown => dropDown.SetDropDownItems(ConstructDivisionSetting.GetInfoList(), "Name"), ConstructDivisionSelected);
+        }
+
+        private void DropDownDiagramColor(
+            object sender,
+            DataGridViewCellEventArgs e)
+        {
+            // The list shows the colour table, so the picked index is the colour number.
+            ShowDropDown(sender, e, dropDown => dropDown.SetDropDownItems(ValleLia.Application.Colors), (s, args) => DiagramColorSelected(args.Index));
+        }
+
         private void SpuitStartEntity(
             object sender,
             DataGridViewCellEventArgs e)
