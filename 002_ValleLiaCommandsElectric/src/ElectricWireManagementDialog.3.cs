@@ -546,6 +546,40 @@ namespace ValleLia.Commands.Electric
 		}
 
 		/// <summary>
+		/// Gives the main line columns the widths saved when the dialog last closed (the keys
+		/// OnClosed writes); a column with no saved width keeps its own.
+		/// </summary>
+		private void InitializeMainLineDataGridViewColumnWidths()
+		{
+			SetMainLineColumnWidth(0, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.ParentBoard");
+			SetMainLineColumnWidth(1, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.MainLine");
+			SetMainLineColumnWidth(2, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Diagram");
+			SetMainLineColumnWidth(3, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Number");
+			SetMainLineColumnWidth(4, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Branch");
+			SetMainLineColumnWidth(5, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Board");
+			SetMainLineColumnWidth(6, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Floor");
+			SetMainLineColumnWidth(7, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Layer");
+			SetMainLineColumnWidth(8, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Material");
+			SetMainLineColumnWidth(9, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Size");
+			SetMainLineColumnWidth(10, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Pipe");
+			SetMainLineColumnWidth(11, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Constr");
+			SetMainLineColumnWidth(12, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Start");
+			SetMainLineColumnWidth(13, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.End");
+			SetMainLineColumnWidth(MainLineRouteColumnIndex, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Route");
+			SetMainLineColumnWidth(MainLineExtraLengthColumnIndex, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.ExtraLength");
+			SetMainLineColumnWidth(16, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Length");
+			SetMainLineColumnWidth(MainLineLoadCapacityVAColumnIndex, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.LoadCapacityVA");
+			SetMainLineColumnWidth(MainLineLoadCapacityColumnIndex, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.LoadCapacity");
+			SetMainLineColumnWidth(MainLineRemarkColumnIndex, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Remark");
+		}
+
+		private void SetMainLineColumnWidth(int columnIndex, string key)
+		{
+			DataGridViewColumn column = mainLineDataGridView.Columns[columnIndex];
+			column.Width = ValleLia.Application.Parameters.GetDots(key, column.Width, false);
+		}
+
+		/// <summary>
 		/// Refills the board filter with the boards of every main line (parent and child board)
 		/// and wire (parent board). Index 0 is the blank "no filter" entry; the chosen board stays
 		/// chosen while it is still in the list.
