@@ -389,5 +389,45 @@ namespace ValleLia.Commands.Electric
 				UpdatedWireRow(rowIndex);
 			}
 		}
+		/// <summary>
+		/// 材料を ID で付ける (貼り付け・オートフィルは元の行の ID を渡す)。候補にない ID は材料なしになる。
+		/// </summary>
+		private void SetWireMaterial(int rowIndex, uint materialID, bool update)
+		{
+			SetWireMaterial(rowIndex, ArticleMarkSetting.MaterialCandidate.FindInfo(materialID), update);
+		}
+
+		/// <summary>
+		/// 施工区を ID で付ける。SetMainLineConstructDivision と同じく、配線の全経路に同じ ID を付ける。
+		/// </summary>
+		private void SetWireConstructDivision(int rowIndex, uint constructionID, bool update)
+		{
+			foreach (ElectricWireManagementInfoRoute route in wireDisplayRows[rowIndex].WireManagementInfo.Routes)
+			{
+				route.ConstructionID = constructionID;
+			}
+			SetDataGridViewCellValue(wireDataGridView, (int)WireColumnIndex.ConstructDivision, rowIndex, GetConstructionDivisionName(constructionID));
+			if (update == true)
+			{
+				UpdatedWireRow(rowIndex);
+			}
+		}
+
+		/// <summary>
+		/// 材料の列に打たれた名前: 物品記号の名前なら物品記号を、そうでなければ材料の名前として材料を付ける。
+		/// </summary>
+		private void SetWireArticleMarkOrMaterial(int rowIndex, string name, bool update)
+		{
+			ArticleMarkInfo articleMark = FindArticleMark(name);
+			if (articleMark != null)
+			{
+				SetWireArticleMark(rowIndex, articleMark.ID, update);
+			}
+			else
+			{
+				wireDisplayRows[rowIndex].WireManagementInfo.ArticleMarkID = 0;
+				SetWireMaterial(rowIndex, FindMaterial(name), update);
+			}
+		}
 	}
 }
