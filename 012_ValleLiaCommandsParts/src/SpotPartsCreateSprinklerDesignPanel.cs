@@ -459,6 +459,26 @@ namespace ValleLia.Commands.Parts {
 		}
 
 		/// <summary>
+		/// Takes the design values back when the design dialog closes: the pen of the heads and
+		/// of the spray water circle, and whether the display design is used. Any other sender is
+		/// ignored.
+		/// </summary>
+		private void DropDown_Closed ( object sender, EventArgs e ) {
+			SprinklerDesignDialog dropdown = sender as SprinklerDesignDialog;
+			if (dropdown != null) {
+				this.Color = dropdown.Color;
+				this.Width = dropdown.Width;
+				this.Pattern = dropdown.Pattern;
+				this.SprayWaterCircleColor = dropdown.SprayWaterCircleColor;
+				this.SprayWaterCircleWidth = dropdown.SprayWaterCircleWidth;
+				this.SprayWaterCirclePattern = dropdown.SprayWaterCirclePattern;
+				this.SprayWaterCirclePaint = dropdown.SprayWaterCirclePaint;
+				this.UseDisplayDesign = dropdown.UseDisplayDesign;
+				GC.KeepAlive ( this );
+			}
+		}
+
+		/// <summary>
 		/// Takes the area values back when the dialog closes. Any other sender is ignored.
 		/// </summary>
 		private void AreaDropDown_Closed ( object sender, EventArgs e ) {
