@@ -289,7 +289,7 @@ namespace ValleLia.Commands.Electric
                                 this.UpdateFloorComboBox();
                             }
 
-                            if (entity.ElCircuitType != EElCircuitType.None)
+                            if (entity.ElCircuitType != ElectricCircuitType.None)
                             {
                                 SetWireCType(index, entity.ElCircuitType, false);
                             }

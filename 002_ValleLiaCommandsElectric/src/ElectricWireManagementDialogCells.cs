@@ -429,5 +429,30 @@ namespace ValleLia.Commands.Electric
 				SetWireMaterial(rowIndex, FindMaterial(name), update);
 			}
 		}
+		/// <summary>
+		/// 幹線の経路を外す (ClearWireRoute と同じ)。
+		/// </summary>
+		private void ClearMainLineRoute(int rowIndex, bool update)
+		{
+			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.ClearRoutes();
+			SetDataGridViewCellValue(mainLineDataGridView, MainLineRouteColumnIndex, rowIndex, null);
+			if (update == true)
+			{
+				UpdatedMainLine(rowIndex);
+			}
+		}
+
+		/// <summary>
+		/// 選んだ要素から配線の行を作る順: 親盤の名前、次に回路番号の順 (数字の部分は数として比べる)。
+		/// </summary>
+		private int CompareEntity(FacilityEntity x, FacilityEntity y)
+		{
+			int result = StringConvert.CompareDivideNumber(x.ElParentBoardName ?? "", y.ElParentBoardName ?? "");
+			if (result == 0)
+			{
+				result = StringConvert.CompareDivideNumber(x.ElCircuitNumberName ?? "", y.ElCircuitNumberName ?? "");
+			}
+			return result;
+		}
 	}
 }
