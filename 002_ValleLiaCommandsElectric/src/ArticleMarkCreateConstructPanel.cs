@@ -173,7 +173,7 @@ namespace ValleLia.Commands.Electric
 			}
 			GC.KeepAlive(this);
 		}
-		public void SetConstructDivisionSetting(ConstructDivisionSetting setting)
+		public void SetConstructDivisionSetting(ValleLia.Tools.ConstructDivisionSetting setting)
 		{
 			uint selectedID=constructComboBox.SelectedID;
 			constructComboBox.ConstructDivisionSetting=setting;

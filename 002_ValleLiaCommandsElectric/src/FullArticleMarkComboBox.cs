@@ -92,7 +92,7 @@ namespace ValleLia.Commands.Electric
 		/// <summary>
 		/// 施工分割情報プロパティ用変数
 		/// </summary>
-		private ConstructDivisionSetting constructDivisionSetting;
+		private ValleLia.Tools.ConstructDivisionSetting constructDivisionSetting;
 		/// <summary>
 		/// パターン情報管理オブジェクト用プロパティ用変数
 		/// </summary>
@@ -211,7 +211,7 @@ namespace ValleLia.Commands.Electric
 		/// <summary>
 		/// 施工分割情報プロパティ
 		/// </summary>
-		public ConstructDivisionSetting ConstructDivisionSetting
+		public ValleLia.Tools.ConstructDivisionSetting ConstructDivisionSetting
 		{
 			get
 			{

@@ -186,7 +186,7 @@ namespace ValleLia.Commands.Electric
             this.constructDivisionCheckBox.Checked = value;
         }
 
-        public void SetConstructDivisionSetting(ConstructDivisionSetting setting)
+        public void SetConstructDivisionSetting(ValleLia.Tools.ConstructDivisionSetting setting)
         {
             // Keep the current selection if the new setting still contains it. Otherwise fall back
             // to the first entry.

@@ -206,7 +206,7 @@ namespace ValleLia.Commands.Electric
 			GC.KeepAlive(this);
 		}
 
-		public void SetConstructDivisionSetting(ConstructDivisionSetting setting)
+		public void SetConstructDivisionSetting(ValleLia.Tools.ConstructDivisionSetting setting)
 		{
 			uint selectedID = constructDivisionComboBox.SelectedID;
 			constructDivisionComboBox.ConstructDivisionSetting = setting;
