@@ -16,7 +16,7 @@ namespace ValleLia.Entities.General
 	/// Right its lower end.
 	/// </summary>
 	[Serializable]
-	public abstract class SteelOfSectionType : CommonEntity, IBaseFloorName
+	public abstract class SteelOfSectionType : CommonEntity, IBaseFloorName, IMove, IRotate
 	{
 		private Math.Point basePoint = new Math.Point();
 		private Math.Point vector = new Math.Point(1, 0, 0);
@@ -182,6 +182,20 @@ namespace ValleLia.Entities.General
 		public override Box GetBoundingBox()
 		{
 			return CreatePrimitive().GetBoundingBox();
+		}
+		/// <summary>移動</summary>
+		public virtual void Move(MoveArg arg)
+		{
+			Backup();
+			basePoint += arg.MoveVector;
+		}
+		/// <summary>回転: about arg.BasePoint, the axes turning with the member</summary>
+		public virtual void Rotate(RotateArg arg)
+		{
+			Backup();
+			basePoint = (basePoint - arg.BasePoint) * arg.RotateMatrix + arg.BasePoint;
+			vector *= arg.RotateMatrix;
+			yVector *= arg.RotateMatrix;
 		}
 		public override Math.Point GetInterferenceNormal()
 		{
