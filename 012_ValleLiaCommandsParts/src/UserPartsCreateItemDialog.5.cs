@@ -27,7 +27,7 @@ namespace ValleLia.Commands.Parts
                 {
                     // The finally block makes sure the base form is still disposed even if
                     // releasing this dialog's own resources throws.
-                    this.ReleaseResources();
+                    this.ReleaseComponents();
                 }
                 finally
                 {
@@ -36,7 +36,7 @@ namespace ValleLia.Commands.Parts
             }
             else
             {
-                // Finalizer path: ReleaseResources is skipped here, and only the base form cleans
+                // Finalizer path: ReleaseComponents is skipped here, and only the base form cleans
                 // up.
                 base.Dispose(false);
             }
