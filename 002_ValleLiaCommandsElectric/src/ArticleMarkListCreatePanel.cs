@@ -16,7 +16,7 @@ namespace ValleLia.Commands.Electric
 	/// Panel that picks which symbols or marking group go into the table, plus the table title and
 	/// marking pen width.
 	/// </summary>
-	public class ArticleMarkListCreatePanel : System.Windows.Forms.UserControl, ValleLia.Commands.Electric.ICommandChildPanel
+	public class ArticleMarkListCreatePanel : System.Windows.Forms.UserControl, ValleLia.Commands.ICommandChildPanel
 	{
 		private ValleLia.Forms.Controls.TextBoxWithHeadline titleTextBox;
 		private ValleLia.Forms.Controls.ComboBoxWithHeadline groupComboBox;

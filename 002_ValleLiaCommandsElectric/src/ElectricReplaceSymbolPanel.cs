@@ -187,6 +187,52 @@ namespace ValleLia.Commands.Electric
             ret.Height = this.symbolDataGridView.RowTemplate.Height * 3 / 4;
             return ret;
         }
+        /// <summary>
+        /// Rebuilds the symbol thumbnails of the template's row at GetBitmapSize, turned by the
+        /// template's angle: the checked image as drawn, the unchecked one greyed. The symbol
+        /// cell keeps both in its Tag (the check click swaps them) and shows the one for the
+        /// row's current check state.
+        /// </summary>
+        private void UpdateTemplateImage(ElectricSymbolTemplateInfo template)
+        {
+            foreach (DataGridViewRow row in this.symbolDataGridView.Rows)
+            {
+                if (row.Tag != template)
+                {
+                    continue;
+                }
+                PreviewBitmapArg arg1 = new PreviewBitmapArg();
+                arg1.View = new ValleLia.Math.View(0.0, 0.0, template.Setting.RotateAngle);
+                arg1.ViewScale = 0.0;
+                arg1.BitmapSize = GetBitmapSize();
+                arg1.BackColor = this.symbolDataGridView.DefaultCellStyle.BackColor;
+                arg1.Hidden = false;
+                arg1.ShowBasepoint = false;
+                PreviewBitmapEntitiesArg arg2 = new PreviewBitmapEntitiesArg();
+                arg2.EnabledMinWH = true;
+
+                SymbolImages images = new SymbolImages();
+                images.ImageOfChecked = this.command.CreatePreviewBitmap(this.command.GetEntitiesOfIDs(template.EntityIDs), arg1, arg2);
+                if (images.ImageOfChecked != null)
+                {
+                    images.ImageOfUnchecked = new Bitmap(images.ImageOfChecked.Width, images.ImageOfChecked.Height);
+                    using (Graphics g = Graphics.FromImage(images.ImageOfUnchecked))
+                    {
+                        System.Windows.Forms.ControlPaint.DrawImageDisabled(g, images.ImageOfChecked, 0, 0, arg1.BackColor);
+                    }
+                }
+
+                SymbolImages old = row.Cells[1].Tag as SymbolImages;
+                row.Cells[1].Tag = images;
+                row.Cells[1].Value = (row.Cells[colCheck].Tag is bool check && !check) ? images.ImageOfUnchecked : images.ImageOfChecked;
+                if (old != null)
+                {
+                    old.ImageOfChecked?.Dispose();
+                    old.ImageOfUnchecked?.Dispose();
+                }
+                this.symbolDataGridView.InvalidateCell(row.Cells[1]);
+            }
+        }
         // 表記の置き換えのコマンドパネルに表示するリストのデータを設定します。
         public void SetTemplates(Layout layout, Viewport viewport, List<ElectricSymbolTemplateInfo> templateInfos, bool firstSet)
         {
