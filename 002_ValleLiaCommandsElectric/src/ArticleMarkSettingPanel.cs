@@ -542,6 +542,20 @@ namespace ValleLia.Commands.Electric
     }
 
     /// <summary>
+    /// Merges marks read from a file into the panel's setting. overwrite replaces same-named
+    /// marks with the file's; otherwise the existing ones are kept (the read check dialog's skip).
+    /// The group combo and the list are rebuilt as the ArticleMarkSetting setter does.
+    /// </summary>
+    public void AddArticleMarks(ArticleMarkSetting setting, bool overwrite)
+    {
+      this.articleMarkSetting.AddRange(setting, overwrite ? ArticleMarkSetting.AdditionMode.Overwrite : ArticleMarkSetting.AdditionMode.Keep);
+      this.SetGroupComboBox();
+      this.SetArticleMarkListView();
+
+      this.UpdateButtonStutas();
+    }
+
+    /// <summary>
     /// 描画情報リストの更新
     /// </summary>
     private void SetArticleMarkListView()

@@ -289,6 +289,19 @@ namespace ValleLia.Commands.Electric
 
         #region internal methods
 
+        /// <summary>
+        /// Merges divisions read from a file into the panel's setting. overWrite replaces
+        /// same-named divisions with the file's; otherwise the existing ones are kept. Pattern
+        /// references are checked again and the list redrawn, as UpdatePanel does.
+        /// </summary>
+        internal void AddConstructDivisions(ValleLia.Tools.ConstructDivisionSetting setting, bool overWrite)
+        {
+            this.constructDivisionSetting.AddRange(setting, overWrite ? ValleLia.Tools.ConstructDivisionSetting.AdditionMode.Overwrite : ValleLia.Tools.ConstructDivisionSetting.AdditionMode.Keep);
+            this.ArrangementCustomPatternLinkIDs();
+            this.SetConstructDivisionListView();
+            this.UpdateButtonStatus();
+        }
+
         // 接続方式情報のうち、不正な参照のパターンIDを解消する
         // 不正な参照とは、存在しないカスタムパターンIDを持つインスタンス
         internal void ArrangementCustomPatternLinkIDs()
