@@ -16,7 +16,7 @@ namespace ValleLia.Entities.General
 	/// Right its lower end.
 	/// </summary>
 	[Serializable]
-	public abstract class SteelOfSectionType : CommonEntity, IBaseFloorName, IMove, IRotate
+	public abstract class SteelOfSectionType : CommonEntity, IBaseFloorName, IMove, IRotate, IConvertibleSteel
 	{
 		private Math.Point basePoint = new Math.Point();
 		private Math.Point vector = new Math.Point(1, 0, 0);
@@ -197,6 +197,38 @@ namespace ValleLia.Entities.General
 			vector *= arg.RotateMatrix;
 			yVector *= arg.RotateMatrix;
 		}
+		#region IConvertibleSteel (the type change command)
+		public Math.Point GetNormal() { return Normal; }
+		public Math.Point GetVector() { return Vector; }
+		/// <summary>YVector follows as normal x vector, as SteelOfLType sets it.</summary>
+		public void SetNormalAndVector(Math.Point normal, Math.Point vector)
+		{
+			Vector = vector;
+			YVector = Math.Point.Cross(normal, vector);
+		}
+		public Math.Point GetBasePoint() { return BasePoint; }
+		public void SetBasePoint(Math.Point value) { BasePoint = value; }
+		public double GetDepth() { return Depth; }
+		public void SetDepth(double value) { Depth = value; }
+		public string GetBaseFloorName() { return BaseFloorName; }
+		public void SetBaseFloorName(string value) { BaseFloorName = value; }
+		public bool GetHaveBrokenLine() { return HaveBrokenLine; }
+		public void SetHaveBrokenLine(bool value) { HaveBrokenLine = value; }
+		public void SetHeightA(double value) { HeightA = value; }
+		public void SetHeightB(double value) { HeightB = value; }
+		public void SetDepthC(double value) { ThicknessA = value; }
+		public void SetDepthD(double value) { ThicknessB = value; }
+		public void SetUnitWeight(double value) { UnitWeight = value; }
+		public Tools.SteelSizeTable.Item GetSteelSizeTableItem()
+		{
+			Tools.SteelSizeTable.Item item = new Tools.SteelSizeTable.Item();
+			item.H = heightA; item.B = heightB; item.T1 = thicknessA; item.T2 = thicknessB; item.Kg = unitWeight;
+			return item;
+		}
+		/// <summary>The primitive built from the present values; changes made through it are not kept.</summary>
+		public IPrimitive GetPrimitive() { return CreatePrimitive(); }
+		#endregion
+
 		public override Math.Point GetInterferenceNormal()
 		{
 			return Normal;
