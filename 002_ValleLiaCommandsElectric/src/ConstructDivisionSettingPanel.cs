@@ -453,6 +453,22 @@ namespace ValleLia.Commands.Electric
             GC.KeepAlive(this);
         }
 
+        // 本数符号 (物品記号) のどれかがこの施工区分を使っているか
+        private bool FindArticleMarkReferenceID(uint id)
+        {
+            if (this.articleMarkSetting != null)
+            {
+                foreach (ArticleMarkInfo info in this.articleMarkSetting.Infos.Values)
+                {
+                    if (info.ConstructionID == id)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
         // 接続方式情報の削除
         private void DeleteConstructDivision(uint id)
         {
