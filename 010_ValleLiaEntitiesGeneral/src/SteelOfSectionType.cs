@@ -68,6 +68,20 @@ namespace ValleLia.Entities.General
 		public Math.Point StartPoint { get { return basePoint - vector * (depth * 0.5); } }
 		public Math.Point EndPoint { get { return basePoint + vector * (depth * 0.5); } }
 
+		/// <summary>上限高さ, 下限高さ: the highest and lowest corner of the outline above the base floor</summary>
+		public double IntervalFromTop { get { return FloorHeightSetting.GetReviceHeightFromFloor(GetBoundingBox().UpperHeight, baseFloorName); } }
+		public double IntervalFromBottom { get { return FloorHeightSetting.GetReviceHeightFromFloor(GetBoundingBox().LowerHeight, baseFloorName); } }
+		/// <summary>高さ: the base point's height for a member along Z, the top's otherwise (as SteelOfTType)</summary>
+		public double Interval
+		{
+			get
+			{
+				double angle = Math.Point.Angle(vector, Math.Point.ZVector);
+				if (!Calc.IsNearZero(angle) && !Calc.IsNearValue(angle, 180)) return IntervalFromTop;
+				return FloorHeightSetting.GetReviceHeightFromFloor(basePoint.Z, baseFloorName);
+			}
+		}
+
 		/// <summary>
 		/// この形鋼のプリミティブを作る
 		/// </summary>
