@@ -609,6 +609,71 @@ namespace ValleLia.Commands.Electric
         }
 
         /// <summary>
+        /// Writes the panel values into the picked items (selectTrackerNames) of every selected
+        /// facility entity: the reverse of EditStart. Values shown as undecided (text, size,
+        /// standard scale) are left as each entity has them. The updates are flushed by the caller.
+        /// </summary>
+        private void EditSubScript()
+        {
+            UInt32 viewportID = 0;
+            IDrawingSurface viewport = this.CurrentViewport;
+            if (viewport != null)
+            {
+                viewportID = viewport.ViewportID;
+            }
+            TextFormatSetting format = this.formatPanel.TextFormat;
+            Primitives.Text.DrawingType drawingType = this.formatPanel.Billboard ? Primitives.Text.DrawingType.Billboarding : Primitives.Text.DrawingType.Plane;
+
+            for (int i = 0; i < this.cmdSelectEntity.Count; i++)
+            {
+                FacilityEntity fe = this.cmdSelectEntity[i].Entity as FacilityEntity;
+                if (fe == null)
+                {
+                    continue;
+                }
+                if (!this.formatPanel.UndecidedStandardScale)
+                {
+                    fe.SymbolSubscriptStandardScale = this.formatPanel.StandardScale;
+                }
+                for (int j = 0; j < this.selectTrackerNames.Count; j++)
+                {
+                    int index = StringConvert.ToInt32(this.selectTrackerNames[j]);
+                    if (index < 0 || fe.SymbolSubScriptCount <= index)
+                    {
+                        continue;
+                    }
+                    if (!this.panel.UndecidedSubScriptText)
+                    {
+                        fe.set_SymbolSubScriptText(index, this.panel.SubScriptText);
+                    }
+                    if (!this.formatPanel.UndecidedTextSize)
+                    {
+                        // EditStart shows the stored size times the item's standard scale in view
+                        // size; the same steps are undone here.
+                        double size = fe.GetSymbolSubscriptToBaseSize(format.TextSize, viewport);
+                        Primitives.Text primitive = fe.get_SymbolSubScriptPrimitive(index);
+                        if (primitive != null && primitive.StandardScale != 0)
+                        {
+                            size /= primitive.StandardScale;
+                        }
+                        fe.set_SymbolSubScriptSize(index, viewportID, size);
+                    }
+                    fe.set_SymbolSubScriptFamilyName(index, format.FamilyName);
+                    fe.set_SymbolSubScriptMagnification(index, viewportID, format.Magnification);
+                    fe.set_SymbolSubScriptBold(index, format.Bold);
+                    fe.set_SymbolSubScriptItalic(index, format.Italic);
+                    fe.set_SymbolSubScriptSpace(index, format.Space);
+                    fe.set_SymbolSubScriptLineSpace(index, format.LineSpace);
+                    fe.set_SymbolSubScriptLeftRightMargin(index, format.LeftRightMargin);
+                    fe.set_SymbolSubScriptTopBottomMargin(index, format.TopBottomMargin);
+                    fe.set_SymbolSubScriptBackground(index, this.formatPanel.Background);
+                    fe.set_SymbolSubScriptBaseAlignment(index, this.formatPanel.BaseAlignment);
+                    fe.set_SymbolSubScriptBillboard(index, drawingType);
+                }
+            }
+        }
+
+        /// <summary>
         /// Panel value changed event handler
         /// </summary>
         /// <param name="sender">Sender of the event</param>
