@@ -398,15 +398,14 @@ namespace ValleLia.Databases
 		}
 
 		/// <summary>
-		///  全要素
+		///  全要素 (by ID; Values, and [type] for the entities of one type)
 		/// </summary>
-		public Dictionary<uint, DbEntity>.ValueCollection Entities
+		public DbEntitiesEx Entities
 		{
 			get
 			{
-				var entities = this.entities.Values;
 				GC.KeepAlive(this);
-				return entities;
+				return this.entities;
 			}
 		}
 

@@ -229,6 +229,11 @@ namespace ValleLia.Tools
 		{
 			this.ConvertMaterialCandidate(this.GetConvert06000008());
 		}
+
+		public void Convert06000104()
+		{
+			this.ConvertMaterialCandidate(this.GetConvert06000104());
+		}
 		#endregion
 	}
 }

@@ -358,6 +358,11 @@ namespace ValleLia
                 if (Tip != null) { Tip.Set(control, title, text, offsetParentCount); }
             }
 
+            public static void Set(Control control, string title, string text)
+            {
+                Set(control, title, text, 0);
+            }
+
             /// <summary>Tool tips by ID show no shortcut key: only a command has one.</summary>
             public static void Set(Control control, string toolTipInfoID, bool shortcutKey)
             {
