@@ -113,6 +113,22 @@ namespace ValleLia.Entities.Facility
 			set { if (!Calc.IsNearValue(cellDepthThick, value)) { Backup(); cellDepthThick = value; } }
 		}
 
+		/// <summary>
+		/// The conversion of a cell of drawings before 1.4.3.1 (its equipment attributes and purpose
+		/// kind): nothing in the tree describes what those cells held differently, so the cell is
+		/// left as it was read; the README lists this step.
+		/// </summary>
+		public void EntityConvert()
+		{
+		}
+
+		/// <summary>天端の厚さを含めた深さ（深さ＋天端の厚さ）。設定すると深さが変わる。</summary>
+		public double CellDepthWithThick
+		{
+			get { return cellDepth + cellDepthThick; }
+			set { CellDepth = value - cellDepthThick; }
+		}
+
 		/// <summary>規模（丸桝は内径、角桝は内幅）</summary>
 		public double CellSize
 		{

@@ -891,7 +891,9 @@ namespace ValleLia.Entities.Facility
         {
             Parallel,
             Horizon,
-            Vertical
+            Vertical,
+            /// <summary>向きの指定なし（設定が見つからないとき）</summary>
+            None
         }
     }
 }

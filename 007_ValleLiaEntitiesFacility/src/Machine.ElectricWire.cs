@@ -231,7 +231,9 @@ namespace ValleLia.Entities.Facility
     public enum SingleEndOfUseTypes
     {
       Rect, Circle,
-      None
+      None,
+      // 使用終了の記号の種類（信号源、接続口１、接続口２）
+      SignalSource, ConnectPort1, ConnectPort2
     }
   }
 }

@@ -64,7 +64,9 @@ namespace ValleLia.Commands
             }
             List<TagStartArchiFrameSettings> tried = new List<TagStartArchiFrameSettings>();
             TerritoryShapes firstOpen = null;
-            while (true)
+            // Each round tries one more element, so the rounds end when the elements run out;
+            // the bound only guards against a start element that is offered again.
+            for (int round = 0; round < 100000; round++)
             {
                 TagStartArchiFrameSettings start = CreateObjectList_GetFirstArchiFrameSettings(this.territoryInfos, selectPoint, tried);
                 if (start == null)
@@ -92,9 +94,9 @@ namespace ValleLia.Commands
         public partial class TerritoryShape
         {
             /// <summary>The line of a line shape (boxed); null for other shapes.</summary>
-            public object Line
+            public ValueType Line
             {
-                get { return this.shape is Line ? this.shape : null; }
+                get { return this.shape is Line ? (ValueType)this.shape : null; }
             }
 
             /// <summary>Turns the shape, its end points and its fixture outlines by mat.</summary>
@@ -371,9 +373,9 @@ namespace ValleLia.Commands
             }
 
             /// <summary>The arc of an arc shape (boxed); null for other shapes.</summary>
-            public object Arc
+            public ValueType Arc
             {
-                get { return this.shape is Arc ? this.shape : null; }
+                get { return this.shape is Arc ? (ValueType)this.shape : null; }
             }
 
             /// <summary>The direction the shape leaves its start point in.</summary>

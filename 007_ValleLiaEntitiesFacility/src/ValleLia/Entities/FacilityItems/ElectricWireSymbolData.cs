@@ -16,6 +16,7 @@ namespace ValleLia.Entities.FacilityItems {
 			ToLower = 1, // 下に向かうタイプ
 			LowerToUpper = 2, // 下から上に向かうタイプ
 			HeightChange = 3, // 高さが変わるタイプ
+			None = 4, // 標準の形状なし
 			// 呼び出し側が使う名前
 			Up = ToUpper,
 			Dn = ToLower,
@@ -28,6 +29,10 @@ namespace ValleLia.Entities.FacilityItems {
 			None = 2,			// 基点なし
 			TwoSingleCircle = 3,	// シングルサークル２つタイプ 
 			TwoDoubleCircle = 4,	// ダブルサークル２つタイプ 
+			Line = 5,			// 線のみ
+			Fire = 6,			// 防災（耐火）
+			DownFire = 7,		// 防災（下り）
+			UpFire = 8,			// 防災（上り）
 		};
 		// 矢印形状タイプ
 		public enum ArrowShapeType {
@@ -41,6 +46,8 @@ namespace ValleLia.Entities.FacilityItems {
 			FromCircleArrow = 0, // 円から矢印が出る。
 			ToCircleArrow = 1, // 矢印に向かって円が出る。
 			None = 2, // 矢印なし
+			Straight = 3, // 端をまっすぐに
+			Bevel = 4, // 端を斜めに
 		};
 		private SymbolShapeType symbolType; // シンボル線形状タイプ
 		private BaseShapeType baseType; // 基点部形状タイプ
