@@ -881,7 +881,7 @@ namespace ValleLia.Commands.Electric
             return;
           }
         }
-        ushort patternID = constructInfo.PatternID;
+        short patternID = constructInfo.PatternID;
         var linesFlag = constructInfo.LinesFlag;
         ValleLia.Forms.ControlPaint.DrawArticleMarkItem(e.Graphics, info, "Tahoma", "LeftTop", this.patterns[patternID], bounds, foreColor, backColor, linesFlag);
         e.Handled = true;

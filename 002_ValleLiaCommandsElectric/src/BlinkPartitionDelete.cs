@@ -211,7 +211,7 @@ namespace ValleLia.Commands.Electric
 				// Several labels show as one text, e.g. "A" and "B" become "A,B".
 				rubberOfText.Text = string.Join(",", blinkPartitions);
 				ValleLia.Math.Point point = base.CurrentViewport.PointToPaper(value);
-				PointF value2 = point;
+				PointF value2 = (PointF)point;
 				rubberOfText.Point = value2;
 				rubberOfText.OffsetX = 0f;
 				rubberOfText.OffsetY = 0f;

@@ -684,7 +684,7 @@ namespace ValleLia.Commands.Electric
 						}
 						PointArray displayPoints = electricWire.GetDisplayPoints(viewport);
 					    Point zero = new Point();
-					    uint lineNo = default;
+					    int lineNo = default;
 					    // The label sits on the display segment containing the wire's midpoint; if
 					    // no segment contains it, the whole first-to-last span is used.
 					    Point pickP = electricWire.PointsLerp(viewport, 0.5, false, ref zero, ref lineNo);

@@ -275,7 +275,7 @@ namespace ValleLia.Commands.Electric
         public override bool OnSelectingPoint(SelectedPoint tempItem)
         {
             // The click is rejected and selection continues when the layer and floor check fails.
-            if (!this.CheckLayerIDAndFloor(this.GetSymbolFloor()))
+            if (this.CheckLayerIDAndFloor(this.GetSymbolFloor()) != 0)
             {
                 return true;
             }
