@@ -2461,6 +2461,17 @@ namespace ValleLia.Entities.General
     }
 
     /// <summary>
+    /// リンク点の更新: each drag point linked to an entity is put back on the linked point (after a
+    /// rotation of the measure, say); an unlinked drag point stays where it is.
+    /// </summary>
+    public void UpdateLinkPoints()
+    {
+      Math.Point point = Math.Point.Empty;
+      if (this.GetLinkagePoint(0, ref point)) this.DragPoint0 = point;
+      if (this.GetLinkagePoint(1, ref point)) this.DragPoint1 = point;
+    }
+
+    /// <summary>
     /// リンク情報とリンク点を取得
     /// </summary>
     /// <remarks>引出線リンク情報は壊さないように注意</remarks>
