@@ -4518,6 +4518,14 @@ namespace ValleLia.Commands.Electric {
 		}
 
 		/// <summary>
+		/// 配線管理情報群の更新 (幹線管理情報の更新と同じく、図面のエンティティに設定する)
+		/// </summary>
+		private void UpdateElectricWireManagementInfos(ElectricWireManagementInfos infos) {
+			this.GetElectricWireManagementInfosEntity().Set(infos);
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
 		/// 配線管理情報群の取得
 		/// </summary>
 		private ElectricWireManagementInfos GetElectricWireManagementInfos() {
