@@ -7,7 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ToolTip = ValleLia.Forms.Controls.ToolTip;
+using ToolTip = ValleLia.Application.ToolTip;
 using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.Electric

@@ -13,7 +13,6 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
-using SystemColors = ValleLia.Application.SystemColors;
 using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Electric
@@ -153,7 +152,7 @@ namespace ValleLia.Commands.Electric
 
 			//ラバー用意[
 			this.rubberItem = new RubberOfPrimitive();
-			Color rubberColor = SystemColors.Rubber;
+			Color rubberColor = ValleLia.Application.SystemColors.Rubber;
 			this.rubberItem.SetFixColor(rubberColor);
 			Primitives.Point rubberPoint = new Primitives.Point();
 			this.rubberPoint = rubberPoint;

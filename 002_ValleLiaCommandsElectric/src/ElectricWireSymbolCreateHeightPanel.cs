@@ -2,7 +2,7 @@ using ValleLia.Forms;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Parameters = ValleLia.Application.Parameters;
+using static ValleLia.Application;
 
 namespace ValleLia.Commands.Electric
 {
