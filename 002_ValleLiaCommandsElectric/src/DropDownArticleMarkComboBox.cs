@@ -332,7 +332,7 @@ namespace ValleLia.Commands.Electric
                             patternID = (uint)info.PatternID;
                             lineOnlyFlag = info.LinesFlag;
                         }
-                        PatternsEx.Item patternItem = null;
+                        Patterns.Item patternItem = null;
                         if (Patterns != null)
                         {
                             // Without Patterns, null is passed and the mark is drawn without a
@@ -920,7 +920,7 @@ namespace ValleLia.Commands.Electric
                         patternID = (uint)constructDivision.PatternID;
                         lineOnlyFlag = constructDivision.LinesFlag;
                     }
-                    PatternsEx.Item patternItem = null;
+                    Patterns.Item patternItem = null;
                     if (this.Patterns != null)
                     {
                         patternItem = this.Patterns[(int)patternID];
@@ -950,7 +950,7 @@ namespace ValleLia.Commands.Electric
                     patternID = (uint)constructDivision.PatternID;
                     lineOnlyFlag = constructDivision.LinesFlag;
                 }
-                PatternsEx.Item patternItem = null;
+                Patterns.Item patternItem = null;
                 if (this.Patterns != null)
                 {
                     patternItem = this.Patterns[(int)patternID];
