@@ -1,9 +1,7 @@
 using System;
-using ValleLia.Drawing;
 using ValleLia.Math;
+using ValleLia.Drawing;
 using ValleLia.Primitives;
-using ValleLia.Databases;
-using ValleLia.Entities;
 
 namespace ValleLia.Entities.General
 {
@@ -99,13 +97,13 @@ namespace ValleLia.Entities.General
 			return primitive;
 		}
 
-		public override DbEntity Clone()
+		public override Databases.DbEntity Clone()
 		{
-			DbEntity entity = (DbEntity)Activator.CreateInstance(GetType());
+			Databases.DbEntity entity = (Databases.DbEntity)Activator.CreateInstance(GetType());
 			entity.Copy(this);
 			return entity;
 		}
-		public override void Copy(DbEntity sourceEntity)
+		public override void Copy(Databases.DbEntity sourceEntity)
 		{
 			base.Copy(sourceEntity);
 			SteelOfSectionType entity = sourceEntity as SteelOfSectionType;
