@@ -10,7 +10,7 @@ namespace ValleLia.Commands.Electric
             {
                 this.InitializeComponent();
 
-                LanguageText.SetupDefaultFont(this);
+                ValleLia.Application.DpiHelper.SetupDefaultFont(this);
                 // The list offers 1 to 20, then 25 to 50 in steps of 5: 26 entries in all.
                 for (int i = 1; i <= 20; ++i)
                 {
