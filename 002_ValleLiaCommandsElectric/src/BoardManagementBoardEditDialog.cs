@@ -38,7 +38,7 @@ namespace ValleLia.Commands.Electric
 
 		private bool isChangeBoardName;
 
-		public BoardManagementBoardEditDialog(ElectricBoardManagementInfo boardManagementInfo, bool isAddMode, bool classOnly)
+		public BoardManagementBoardEditDialog(ElectricBoardManagementInfo boardManagementInfo, bool isAddMode, bool classOnly = false)
 		{
 			bool flag = false;
 			try
