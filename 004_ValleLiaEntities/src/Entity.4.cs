@@ -13,7 +13,7 @@ namespace ValleLia.Entities
 {
 	public abstract partial class Entity : DbEntity
 	{
-		protected Tracker CreateModifyOnAxisTrackerForHanger(IDrawingSurface drawingSurface, string name, Point trackerPoint, Point basePoint, Point vector, bool isDisplayCenter, bool isCenter, TrackerMode mode, Point centerPoint)
+		protected Tracker CreateModifyOnAxisTrackerForHanger(IDrawingSurface drawingSurface, string name, Point trackerPoint, Point basePoint, Point vector, bool visible, bool length, TrackerMode mode, Point sizeCenterPoint)
 		{
 			Point checkPoint = vector;
 			checkPoint *= drawingSurface.TransformMatrix;
@@ -28,11 +28,11 @@ namespace ValleLia.Entities
 			}
 
 			string keyCenter;
-			if (isDisplayCenter == false)
+			if (visible == false)
 			{
 				keyCenter = "Non";
 			}
-			else if (isCenter == true)
+			else if (length == true)
 			{
 				keyCenter = "StaticIsCenter";
 			}
@@ -51,7 +51,7 @@ namespace ValleLia.Entities
 			drawingSurface.LayoutID,
 			drawingSurface.ViewportID,
 			keyCenter,
-			centerPoint);
+			sizeCenterPoint);
 
 			Tracker tracker = this.CreateBasicTracker(drawingSurface, trackerPoint, "Cmd.Common.ModifyOnAxis", trackerInfo);
 
@@ -71,7 +71,7 @@ namespace ValleLia.Entities
 			GC.KeepAlive(this);
 			return tracker;
 		}
-		protected Tracker CreateModifyOnAxisTrackerForForAirConAntiSwayBracket(IDrawingSurface drawingSurface, string name, Point trackerPoint, Point basePoint, Point vector, bool isDisplayCenter, bool isCenter, TrackerMode mode)
+		protected Tracker CreateModifyOnAxisTrackerForForAirConAntiSwayBracket(IDrawingSurface drawingSurface, string name, Point trackerPoint, Point basePoint, Point vector, bool visible, bool length, TrackerMode mode)
 		{
 			Point checkPoint = vector;
 			checkPoint *= drawingSurface.TransformMatrix;
@@ -84,11 +84,11 @@ namespace ValleLia.Entities
 			}
 
 			string keyCenter;
-			if (isDisplayCenter == false)
+			if (visible == false)
 			{
 				keyCenter = "Non";
 			}
-			else if (isCenter == true)
+			else if (length == true)
 			{
 				keyCenter = "True";
 			}

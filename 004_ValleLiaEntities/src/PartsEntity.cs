@@ -752,6 +752,10 @@ public abstract class PartsEntity : Entity
 
 	public void set_PartsSystemData(string key, string value) => this[key] = value;
 
+	public string GetPartsSystemData(string key) => get_PartsSystemData(key);
+
+	public void SetPartsSystemData(string key, string value) => set_PartsSystemData(key, value);
+
 	[return: MarshalAs(UnmanagedType.U1)]
 	public bool GetPartsSystemData(string key, ref string value)
 	{
