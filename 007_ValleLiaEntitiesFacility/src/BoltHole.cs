@@ -329,7 +329,7 @@ namespace ValleLia.Entities.Facility
                     Point normal = Normal;
 
                     // ベースの高さの数値
-                    string parameterKey = PartsID.GetParameterID("パラメータＺ");
+                    string parameterKey = "パラメータＺ";
                     double valueEdgePoint = GetParameterDouble(parameterKey);
 
                     // The edge point lies Normal times パラメータＺ from the base point, so a depth of
@@ -447,7 +447,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public virtual void ModifyOnAxis(ModifyOnAxisArg arg)
         {
-            string parameterKey = PartsID.GetParameterID("パラメータＺ");
+            string parameterKey = "パラメータＺ";
 
             if (arg.Name == "BasePoint" || arg.Name == "EdgePoint")
             {

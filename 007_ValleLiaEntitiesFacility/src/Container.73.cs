@@ -336,16 +336,17 @@ namespace ValleLia.Entities.Facility
                             if (facilityEntity2.IsPipeBend())
                             {
                                 // When a pipe bend is not in the minimum-radius category, its port
-                                // length is taken as 90% of r2h. If bh1 is not positive, 90% of
-                                // r1h is used instead. For example, r2h = 100 gives a length of
-                                // 90.
-                                if (!array3[l].Size.IsBendMinRadiusPipeCategory())
+                                // length is taken as 90% of the bend's tangent length. If the bend
+                                // has no radius of its own, 90% of its largest tangent length is
+                                // used instead. For example, a length of 100 gives 90.
+                                PipeBend bend = facilityEntity2 as PipeBend;
+                                if (!array3[l].Size.IsBendMinRadiusPipeCategory() && bend != null)
                                 {
-                                    double value = array3[l].Size.r2h * 0.9;
+                                    double value = bend.BendLength * 0.9;
                                     array3[l].Length = value;
-                                    if (array3[l].Size.bh1 <= 0.0)
+                                    if (bend.BendRadius <= 0.0)
                                     {
-                                        double value2 = array3[l].Size.r1h * 0.9;
+                                        double value2 = bend.MaxBendLength * 0.9;
                                         array3[l].Length = value2;
                                     }
                                 }

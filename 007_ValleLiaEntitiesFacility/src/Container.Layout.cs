@@ -488,7 +488,7 @@ namespace ValleLia.Entities.Facility {
                             // snaps it to a listed size. Other pipe types and ducts add the growth
                             // directly and round it, unless the result already equals the
                             // requested size exactly.
-                            if ( befsize.IsPipeType() && Size.GetSizeType( pss.GetSizeCategory() ) == Size.SizeType.Steel ) {
+                            if ( befsize.IsPipeType() && Size.GetSizeType( pss.GetSizeCategory() ) == SizeType.Table ) {
                                 if ( sizeUp != 0 ) {
                                     pss.FindPipeWithoutUnuseSize( befsize, sizeUp );
                                 } else {

@@ -66,7 +66,7 @@ namespace ValleLia.Commands
 			if ( !dialog.Initialize() )
 				return false;
 
-			dialog.SetEntities( this.database.Entities );
+			dialog.SetEntities( this.database.Entities.Values );
 			Colors colors = ( this.database.Colors );
 			dialog.Colors = colors;
 

@@ -14,7 +14,7 @@ namespace ValleLia.Commands
         /// </summary>
         public bool GetDataLinkSortInfo(bool isExternal, uint externalID, string propertyID, List<string> orderList, ElectricCircuitTypeSetting circuitTypeSetting)
         {
-            PropertyInfo info = string.IsNullOrEmpty(propertyID) ? null : Application.PropertyInfos[propertyID];
+            PropertyInfo info = Application.PropertyInfos[propertyID];
             if (info == null || string.IsNullOrEmpty(info.ValueListID)) return false;
             if (circuitTypeSetting != null && info.ValueListID.StartsWith("Command.Electric.CircuitType"))
             {

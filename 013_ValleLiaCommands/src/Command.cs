@@ -232,7 +232,7 @@ namespace ValleLia.Commands {
 
 		public DbEntitiesExEnumerator get_Entities(Type type) { return this.Database.get_Entities(type); }
 
-		public Dictionary<uint, DbEntity>.ValueCollection Entities { get { return this.Database.Entities; } }
+		public DbEntitiesEx Entities { get { return this.Database.Entities; } }
 
 		/// <summary>データベースのパラメータ設定を取得します</summary>
 		public SettingsProvider Parameters { get { return this.Database.Parameters; } }

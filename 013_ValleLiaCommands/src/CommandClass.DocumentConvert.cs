@@ -404,7 +404,7 @@ namespace ValleLia.Commands
 
 		private void ResetSortNoOfViewport05000100()
 		{
-			ICollection<DbEntity> entities = database.Entities;
+			ICollection<DbEntity> entities = database.Entities.Values;
 			GC.KeepAlive(this);
 			foreach (var entity in entities)
 			{
