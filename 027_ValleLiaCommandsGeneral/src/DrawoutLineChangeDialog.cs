@@ -451,7 +451,7 @@ namespace ValleLia.Commands.General
 				{
 					// インスタンスをGCがコレクトしないように、明示的に延命する。
 					GC.KeepAlive( this );
-					return RouteInfomationText.DuctLeadType.In;
+					return RouteInfomationText.DuctLeadType.Center;
 				}
 				RouteInfomationText.DuctLeadType result = ValleLia.Math.StringConvert.ToEnum<RouteInfomationText.DuctLeadType>( this.valueBoxDrawoutPosition.Value.ToString() );
 				// インスタンスをGCがコレクトしないように、明示的に延命する。

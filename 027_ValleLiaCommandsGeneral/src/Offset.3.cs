@@ -24,6 +24,12 @@ using SteelOfCType = ValleLia.Entities.General.SteelOfCType;
 using SteelOfLType = ValleLia.Entities.General.SteelOfLType;
 using SteelOfOType = ValleLia.Entities.General.SteelOfOType;
 using SteelOfTType = ValleLia.Entities.General.SteelOfTType;
+using SteelOfHType = ValleLia.Entities.General.SteelOfHType;
+using SteelOfIType = ValleLia.Entities.General.SteelOfIType;
+using SteelOfLipType = ValleLia.Entities.General.SteelOfLipType;
+using SteelOfDactorType = ValleLia.Entities.General.SteelOfDactorType;
+using SteelOfFlatType = ValleLia.Entities.General.SteelOfFlatType;
+using SteelOfCylinderType = ValleLia.Entities.General.SteelOfCylinderType;
 using Viewport = ValleLia.Drawing.Viewport;
 using Xline = ValleLia.Entities.General.Xline;
 

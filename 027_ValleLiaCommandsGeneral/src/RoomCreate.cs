@@ -723,7 +723,7 @@ namespace ValleLia.Commands.General
 			attributeEntity.ArrowL = 3.0f;
 			attributeEntity.ArrowW = 2.0f;
 			attributeEntity.ArrowD = 1.5f;
-			attributeEntity.DuctLead = RouteInfomationText.DuctLeadType.VHAuto;
+			attributeEntity.DuctLead = RouteInfomationText.DuctLeadType.Center;
 			attributeEntity.Placement = Drawing.Text.Alignment.RightMiddle;
 			// Unless the layer is picked by hand, the label goes on the room's layer, so entity
 			// must be set before this method runs.

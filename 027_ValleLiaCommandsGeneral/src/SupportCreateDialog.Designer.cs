@@ -760,7 +760,7 @@ namespace ValleLia.Commands.General
 								Size size = new Size(pictureBoxImg1.Width, pictureBoxImg1.Height);
 								Color back = pictureBoxImg1.BackColor;
 								pictureBoxImg1.Image = cmdObj.CreatePreviewBitmap(
-									entity, view, 0.0, size, back, rot, PreviewHidden, true, false);
+									entity, new PreviewBitmapArg { View = view, ViewScale = 0.0, BitmapSize = size, BackColor = back, Hidden = PreviewHidden, ShowBasepoint = false }, new PreviewBitmapEntityArg { Paint = true });
 								command.OnLeavePoint();
 							}
 							else
@@ -833,7 +833,7 @@ namespace ValleLia.Commands.General
 								Size size = new Size(pictureBoxImg2.Width, pictureBoxImg2.Height);
 								Color back = pictureBoxImg2.BackColor;
 								pictureBoxImg2.Image = cmdObj.CreatePreviewBitmap(
-									entity, view, 0.0, size, back, rot, PreviewHidden, true, false);
+									entity, new PreviewBitmapArg { View = view, ViewScale = 0.0, BitmapSize = size, BackColor = back, Hidden = PreviewHidden, ShowBasepoint = false }, new PreviewBitmapEntityArg { Paint = true });
 								command.OnLeavePoint();
 							}
 						}

@@ -889,7 +889,7 @@ namespace ValleLia.Commands.General
             // The lead line is tied to the zone by its IDs and ends at the zone's label base
             // point.
             this.attributeEntity.AddLeadLineEntity(this.entity.ExternalID, this.entity.ID, movePosition);
-            this.attributeEntity.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Specified;
+            this.attributeEntity.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Direction;
 
             this.attributeEntity.TextPositionLocked = decoration.IsFixPos;
 
