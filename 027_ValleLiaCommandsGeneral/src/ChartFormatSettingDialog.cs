@@ -2909,6 +2909,221 @@ namespace ValleLia.Commands.General
             GC.KeepAlive(this);
             return (false);
         }
+        #region ChartFormat
+        /// <summary>
+        /// Reads the selected cells of chartForm into the dialog. The dialog works on a copy, so a
+        /// cancelled dialog leaves the chart as it was. The text, colours, alignment and margins come
+        /// from the first selected cell; each border side is read over all selected cells, a side
+        /// whose cells differ being marked mixed (flag -1).
+        /// </summary>
+        public void SetChartFormat(ChartForm chartForm)
+        {
+            this.chartform = chartForm.Clone();
+            this.buttonMiddleH.Enabled = false;
+            this.buttonMiddleV.Enabled = false;
+            this.buttonLineInside.Enabled = false;
+
+            ChartCell first = null;
+            bool bordersTopNon = false, bordersBottomNon = false, bordersLeftNon = false, bordersRightNon = false;
+            bool bordersMiddleHNon = false, bordersMiddleVNon = false;
+            foreach (ChartCell cell in this.chartform.GetAllCells())
+            {
+                if (cell.Selecting == false || cell.IsHide())
+                {
+                    continue;
+                }
+                ChartLineStyle slash = cell.Style.get_Borders(ChartBorderType.Slash);
+                ChartLineStyle backSlash = cell.Style.get_Borders(ChartBorderType.BackSlash);
+                if (first == null)
+                {
+                    first = cell;
+                    this.SetFirstBordersTop(cell, ref bordersTopNon);
+                    this.SetFirstBordersLeft(cell, ref bordersLeftNon);
+                    this.bordersSlash = slash;
+                    this.bordersSlashFlg = (slash != null) ? 1 : 0;
+                    this.bordersBackSlash = backSlash;
+                    this.bordersBackSlashFlg = (backSlash != null) ? 1 : 0;
+                }
+                else
+                {
+                    this.SetNextBordersTop(cell, ref bordersTopNon);
+                    this.SetNextBordersLeft(cell, ref bordersLeftNon);
+                    this.bordersSlashFlg = SameLine(this.bordersSlash, slash) ? this.bordersSlashFlg : -1;
+                    this.bordersSlash = this.bordersSlash ?? slash;
+                    this.bordersBackSlashFlg = SameLine(this.bordersBackSlash, backSlash) ? this.bordersBackSlashFlg : -1;
+                    this.bordersBackSlash = this.bordersBackSlash ?? backSlash;
+                }
+                // The bottom, right and inner sides start at -2 (not met yet): the first cell that
+                // has such an edge reads it, the later ones compare with it.
+                if (this.bordersBottomFlg == -2) this.SetFirstBordersBottom(cell, ref bordersBottomNon);
+                else this.SetNextBordersBottom(cell, ref bordersBottomNon);
+                if (this.bordersRightFlg == -2) this.SetFirstBordersRight(cell, ref bordersRightNon);
+                else this.SetNextBordersRight(cell, ref bordersRightNon);
+                if (this.bordersMiddleHFlg == -2) this.SetFirstBordersMiddleH(cell, ref bordersMiddleHNon);
+                else this.SetNextBordersMiddleH(cell, ref bordersMiddleHNon);
+                if (this.bordersMiddleVFlg == -2) this.SetFirstBordersMiddleV(cell, ref bordersMiddleVNon);
+                else this.SetNextBordersMiddleV(cell, ref bordersMiddleVNon);
+            }
+            if (first == null)
+            {
+                GC.KeepAlive(this);
+                return;
+            }
+
+            ChartCellStyle style = first.Style;
+            Setting setting = style.TextSetting;
+            this.textSetting = setting;
+            TextFormatSetting textFormat = new TextFormatSetting();
+            textFormat.FamilyName = setting.FamilyName;
+            textFormat.Bold = setting.Bold;
+            textFormat.Italic = setting.Italic;
+            textFormat.TextSize = setting.Size;
+            textFormat.Magnification = setting.Magnification;
+            textFormat.Space = setting.Space;
+            textFormat.LineSpace = setting.LineSpace;
+            textFormat.LeftRightMargin = setting.LeftRightMargin;
+            textFormat.TopBottomMargin = setting.TopBottomMargin;
+            this.format = textFormat.Clone();
+            this.Format = textFormat;
+            this.Vertical = setting.Vertical;
+            this.position = this.GetAlignment2(setting.Position);
+            this.BaseAlignment = this.position;
+
+            this.TextStr = first.Text;
+            this.FormatStr = first.Format;
+            this.FontColorNo = style.TextColorNo;
+            this.CellBackColorNo = style.BackgroundColorNo;
+            this.Decoration = style.Decoration;
+            this.DecorationSize = style.DecorationSize;
+            this.MarginL = style.MarginLeft;
+            this.MarginR = style.MarginRight;
+            this.MarginU = style.MarginTop;
+            this.MarginD = style.MarginBottom;
+            this.DistributedH = style.AlignmentHorizontal;
+            this.DistributedV = style.AlignmentVertical;
+            this.AutoBreak = style.AutoBreak;
+            this.ShrinkToFit = style.ShrinkToFit;
+            this.checkBoxAutoBreak_Click(this, EventArgs.Empty);
+            this.address = new ChartCellAddress();
+            this.cellJoint = this.GetCellJointFlag(first.RowIndex, first.ColumnIndex, ref this.address);
+            this.CellJoint = this.cellJoint == 1;
+
+            this.bordersToptmp = this.bordersTop;
+            this.bordersBottomtmp = this.bordersBottom;
+            this.bordersLefttmp = this.bordersLeft;
+            this.bordersRighttmp = this.bordersRight;
+            this.bordersMiddleHtmp = this.bordersMiddleH;
+            this.bordersMiddleVtmp = this.bordersMiddleV;
+            this.bordersSlashtmp = this.bordersSlash;
+            this.bordersBackSlashtmp = this.bordersBackSlash;
+            this.buttonTop.Checked = this.bordersTopFlg == 1;
+            this.buttonBottom.Checked = this.bordersBottomFlg == 1;
+            this.buttonLeft.Checked = this.bordersLeftFlg == 1;
+            this.buttonRight.Checked = this.bordersRightFlg == 1;
+            this.buttonMiddleH.Checked = this.bordersMiddleHFlg == 1;
+            this.buttonMiddleV.Checked = this.bordersMiddleVFlg == 1;
+            this.buttonSlash.Checked = this.bordersSlashFlg == 1;
+            this.buttonBackSlash.Checked = this.bordersBackSlashFlg == 1;
+            // The line group starts from the first line met on the selection, else the default.
+            this.SetLineData(this.bordersTop ?? this.bordersBottom ?? this.bordersLeft ?? this.bordersRight
+                ?? this.bordersMiddleH ?? this.bordersMiddleV ?? this.bordersSlash ?? this.bordersBackSlash ?? this.bordersboth);
+            this.DispLineImage();
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Writes the dialog's settings into the selected cells of the copy SetChartFormat made and
+        /// returns it: the cell joint first (it moves borders), then the text, colours, alignment and
+        /// margins of every selected cell, then each border side the user touched.
+        /// </summary>
+        public ChartForm GetChartFormat()
+        {
+            ChartForm form = this.chartform;
+            ChartCell first = null;
+            foreach (ChartCell cell in form.GetAllCells())
+            {
+                if (cell.Selecting && cell.IsHide() == false)
+                {
+                    first = cell;
+                    break;
+                }
+            }
+            if (first == null)
+            {
+                GC.KeepAlive(this);
+                return form;
+            }
+            if (this.CellJoint != (this.cellJoint == 1))
+            {
+                this.SetChartCellJoint(first.RowIndex, first.ColumnIndex, this.CellJoint);
+            }
+
+            TextFormatSetting textFormat = this.Format;
+            Alignment position = this.GetAlignment(this.BaseAlignment);
+            string format = this.FormatStr;
+            for (int i = 0; i < form.Rows.Count; ++i)
+            {
+                for (int j = 0; j < form.Columns.Count; ++j)
+                {
+                    ChartCell cell = form.get_Cells(i, j);
+                    if (cell.Selecting == false)
+                    {
+                        continue;
+                    }
+                    if (cell.IsHide() == false)
+                    {
+                        if (cell.IsCurrentStyle() == false)
+                        {
+                            cell.CreateStyle();
+                        }
+                        ChartCellStyle style = cell.Style;
+                        Setting setting = style.TextSetting;
+                        setting.FamilyName = textFormat.FamilyName;
+                        setting.Bold = textFormat.Bold;
+                        setting.Italic = textFormat.Italic;
+                        setting.Size = textFormat.TextSize;
+                        setting.Magnification = textFormat.Magnification;
+                        setting.Space = textFormat.Space;
+                        setting.LineSpace = textFormat.LineSpace;
+                        setting.LeftRightMargin = textFormat.LeftRightMargin;
+                        setting.TopBottomMargin = textFormat.TopBottomMargin;
+                        setting.Vertical = this.Vertical;
+                        setting.Position = position;
+                        style.TextSetting = setting;
+                        style.TextColorNo = this.FontColorNo;
+                        style.BackgroundColorNo = this.CellBackColorNo;
+                        style.Decoration = this.Decoration;
+                        style.DecorationSize = this.DecorationSize;
+                        style.MarginLeft = this.MarginL;
+                        style.MarginRight = this.MarginR;
+                        style.MarginTop = this.MarginU;
+                        style.MarginBottom = this.MarginD;
+                        style.AlignmentHorizontal = this.DistributedH;
+                        style.AlignmentVertical = this.DistributedV;
+                        style.AutoBreak = this.AutoBreak;
+                        style.ShrinkToFit = this.AutoBreak ? false : this.ShrinkToFit;
+                        cell.Format = format;
+                        if (this.SlashFirst == false) cell.SetBorder(ChartBorderType.Slash, this.bordersSlashtmp);
+                        if (this.BackSlashFirst == false) cell.SetBorder(ChartBorderType.BackSlash, this.bordersBackSlashtmp);
+                    }
+                    if (this.TopFirst == false) this.EditBordersTop(i, j);
+                    if (this.BottomFirst == false) this.EditBordersBottom(i, j);
+                    if (this.LeftFirst == false) this.EditBordersLeft(i, j);
+                    if (this.RightFirst == false) this.EditBordersRight(i, j);
+                    if (this.MiddleHFirst == false && i > 0 && form.get_Cells(i - 1, j).Selecting) this.EditBordersMiddleH(i, j);
+                    if (this.MiddleVFirst == false && j > 0 && form.get_Cells(i, j - 1).Selecting) this.EditBordersMiddleV(i, j);
+                }
+            }
+            form.UpdateDisplayText();
+            GC.KeepAlive(this);
+            return form;
+        }
+
+        private static bool SameLine(ChartLineStyle a, ChartLineStyle b)
+        {
+            return (a == null) ? (b == null) : a.Equals(b);
+        }
+        #endregion
         #region BordersEvent
         /// <summary>
         /// Saves the user presets. Entry 0 is the built-in default and entries named as unknown
