@@ -11,6 +11,12 @@ namespace ValleLia.Commands.Tests
         {
             return true;
         }
+
+        /// <summary>The command's menu state: greyed out while no drawing is open.</summary>
+        public static void OnCommandStatus(string[] cmd, string[] args, ValleLia.Databases.Database database, SelectEntity selectEntity, ValleLia.Tools.CommandStatus status)
+        {
+            status.Enabled = database != null;
+        }
     }
 
     public class CommandTests
@@ -26,6 +32,17 @@ namespace ValleLia.Commands.Tests
             {
                 Command command = Command.CreateInstance("Cmd.Tests.Probe".Split('.'));
                 Assert.IsType<Probe>(command);
+
+                // The menu state comes from the command class's static OnCommandStatus; an unknown
+                // class or a too short id answers false and leaves the state alone.
+                ValleLia.Tools.CommandStatus status = new ValleLia.Tools.CommandStatus();
+                status.Enabled = true;
+                Assert.True(Command.OnCommandStatus("Cmd.Tests.Probe".Split('.'), new string[0], null, null, status));
+                Assert.False(status.Enabled);
+                status.Enabled = true;
+                Assert.False(Command.OnCommandStatus("Cmd.Tests.Nothing".Split('.'), new string[0], null, null, status));
+                Assert.False(Command.OnCommandStatus("Cmd.Tests".Split('.'), new string[0], null, null, status));
+                Assert.True(status.Enabled);
             }
             finally
             {
