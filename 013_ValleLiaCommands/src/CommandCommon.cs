@@ -20,7 +20,7 @@ using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
 
 namespace ValleLia.Commands
 {
-    public abstract class CommandCommon : Command
+    public abstract partial class CommandCommon : Command
     {
         protected enum SupportInsulationMode
         {
