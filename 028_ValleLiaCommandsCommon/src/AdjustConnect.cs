@@ -8,6 +8,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using Arc = ValleLia.Entities.General.Arc;
 using Circle = ValleLia.Entities.General.Circle;
+using Ellipse = ValleLia.Entities.General.Ellipse;
 using EllipseArc = ValleLia.Entities.General.EllipseArc;
 using Line = ValleLia.Entities.General.Line;
 using Point = ValleLia.Math.Point;

@@ -274,7 +274,7 @@ namespace ValleLia.Commands.Common
             mark.Vector = markVector;
 
             mark.Text = infoText;
-            mark.Alignment = Drawing.Text.Alignment.左中;
+            mark.Alignment = Drawing.Text.Alignment.Left;
 
             Color markColor = Color.Blue;
 
@@ -433,7 +433,7 @@ namespace ValleLia.Commands.Common
           mark.Vector = markVector;
 
           mark.Text = ifcInformation.DebugP21ID;
-          mark.Alignment = Drawing.Text.Alignment.左中;
+          mark.Alignment = Drawing.Text.Alignment.Left;
 
           Color markColor = Color.Blue;
           this.AddRubber(mark, markColor);

@@ -95,7 +95,7 @@ namespace ValleLia.Commands.Common
         parameter = new object[] { Calc.DefaultDivideSetting };
       }
 
-      if (DumpObjectPanel.CallMethod(this.dumpObjectPanel.SelectedObject, this.methodName, this.methodTypes, out resultObj, parameter))
+      if (DumpObjectPanel.CallMethod(this.dumpObjectPanel.SelectedObject, this.methodName, this.methodTypes, ref resultObj, parameter))
       {
         if (resultObj != null) this.dumpObjectPanel.AddObjectWithSelect(resultObj, this.methodName);
       }

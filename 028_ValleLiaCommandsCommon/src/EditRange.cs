@@ -112,7 +112,7 @@ namespace ValleLia.Commands.Common
                     ret = true;
                     switch (dbEntity.TargetEntityCategoryType)
                     {
-                        case EntityCategoryType.Drawing:
+                        case EntityCategoryType.DrawingEntity:
                             // Texts in the drawing category are always included. Other drawing
                             // elements need the facility filter.
                             if(!(dbEntity is Text) && !panel.EditFacility) ret = false;
@@ -154,9 +154,9 @@ namespace ValleLia.Commands.Common
                             break;
                         case EntityCategoryType.KariSymbol:
                         case EntityCategoryType.Equipment:
-                        case EntityCategoryType.Piping:
+                        case EntityCategoryType.Pipe:
                         case EntityCategoryType.Duct:
-                        case EntityCategoryType.Wiring:
+                        case EntityCategoryType.Electric:
                             if(!panel.EditFacility) ret = false;
                             break;
                         default:

@@ -1021,7 +1021,7 @@ namespace ValleLia.Commands.Common
             else
             {
                 var pasteFilename = "";
-                data = base.LoadCopyData(PasteSourceType.Paste, null, ref pdfTemporaryFolder, ref imageTemporaryFolder, ref baseMatrix, ref baseScale, ref pasteFilename);
+                data = base.LoadCopyData(PasteSourceType.Clipboard, null, ref pdfTemporaryFolder, ref imageTemporaryFolder, ref baseMatrix, ref baseScale, ref pasteFilename);
                 if (data == null)
                 {
                     if (!string.IsNullOrEmpty(pasteFilename))
@@ -3147,11 +3147,11 @@ namespace ValleLia.Commands.Common
                 {
                     case EntityCategoryType.Machine:
                     case EntityCategoryType.Parts:
-                    case EntityCategoryType.Pipes:
-                    case EntityCategoryType.Ducts:
+                    case EntityCategoryType.Pipe:
+                    case EntityCategoryType.Duct:
                     case EntityCategoryType.Other:
                     case EntityCategoryType.User:
-                    case EntityCategoryType.DesignSymbol:
+                    case EntityCategoryType.Symbol:
                         break;
                     default:
                         GC.KeepAlive(this);
