@@ -101,18 +101,23 @@ namespace ValleLia.Forms
 		/// <summary>ボタンを OK／キャンセルにする</summary>
 		public void ToOkCancel()
 		{
-			cancelButton.Visible = true;
-			CancelButton = cancelButton;
+			SetTwoButtons(LanguageText.InfomationYesNoDialog.Text01, DialogResult.OK, LanguageText.InfomationYesNoDialog.Text02, DialogResult.Cancel);
 		}
 
 		/// <summary>ボタンを はい／いいえ にする</summary>
 		public void ToYesNo()
 		{
-			ToOkCancel();
-			okButton.Text = "はい";
-			okButton.DialogResult = DialogResult.Yes;
-			cancelButton.Text = LanguageText.InfomationDialog.Text01;
-			cancelButton.DialogResult = DialogResult.No;
+			SetTwoButtons("はい", DialogResult.Yes, LanguageText.InfomationDialog.Text01, DialogResult.No);
+		}
+
+		private void SetTwoButtons(string okText, DialogResult okResult, string cancelText, DialogResult cancelResult)
+		{
+			okButton.Text = okText;
+			okButton.DialogResult = okResult;
+			cancelButton.Text = cancelText;
+			cancelButton.DialogResult = cancelResult;
+			cancelButton.Visible = true;
+			CancelButton = cancelButton;
 		}
 
 		public void HideIgnore()
