@@ -158,5 +158,60 @@ namespace ValleLia.Commands
                 }
             }
         }
+            /// <summary>
+        /// Drops the zone properties of the entities that the drawing's zone setting no longer
+        /// holds (as CommandCommon does for pasted entities).
+        /// </summary>
+        protected void ClearInvalidZoneProperty(DbEntities entities)
+        {
+            ValleLia.Tools.ZoneSetting zoneSetting = this.Database.ZoneSetting;
+            foreach (DbEntity dbEntity in entities.Values)
+            {
+                var entity = dbEntity as ValleLia.Entities.Entity;
+                if (entity == null || !entity.EnableZoneProperty)
+                {
+                    continue;
+                }
+                var zoneProperties = entity.GetZoneProperties();
+                if (zoneProperties == null)
+                {
+                    continue;
+                }
+                foreach (KeyValuePair<string, string> pair in zoneProperties)
+                {
+                    if (zoneSetting == null || !zoneSetting.Contains(pair.Key, pair.Value))
+                    {
+                        entity.RemoveZoneProperties(pair.Key);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Every parameter of the entity that can be copied: each registered property (its ID is
+        /// "key0.key1") that the entity has with a value, as the three-argument form makes one.
+        /// </summary>
+        protected List<ReferenceParameter> CreateReferenceParameter(DbEntity entity)
+        {
+            var list = new List<ReferenceParameter>();
+            if (entity == null)
+            {
+                return list;
+            }
+            foreach (var info in Application.PropertyInfos.Values)
+            {
+                int dot = info.ID == null ? -1 : info.ID.IndexOf('.');
+                if (dot <= 0)
+                {
+                    continue;
+                }
+                var parameter = CreateReferenceParameter(entity, info.ID.Substring(0, dot), info.ID.Substring(dot + 1));
+                if (parameter != null)
+                {
+                    list.Add(parameter);
+                }
+            }
+            return list;
+        }
     }
 }
