@@ -109,6 +109,8 @@ namespace ValleLia.Commands
             if (file.Settings != null)
             {
                 copyData.Settings.Copy(file.Settings);
+                // The version that wrote the copy decides which conversions the paste runs.
+                copyData.Version = ValleLia.Math.StringConvert.GetVersion(file.Settings.get_String("Application.Version"));
             }
             // The file's embedded PDFs and images are unpacked in its folder; the paste deletes
             // both folders when it ends.
