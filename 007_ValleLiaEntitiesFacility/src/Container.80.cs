@@ -652,42 +652,10 @@ namespace ValleLia.Entities.Facility
             {
                 return null;
             }
-            // As for flexible pipes: the node's own entity is reused, and the work entity only
-            // lends its size and attributes.
-            FacilityEntity retEntity = null;
-            FacilityEntity tmpEntity = null;
-            if (node.ID != 0)
-            {
-                tmpEntity = FindEntity(node.ID) as FacilityEntity;
-                retEntity = tmpEntity;
-            }
-            if (node.WorkID != 0 && tmpEntity == null)
-            {
-                tmpEntity = FindEntity(node.WorkID) as FacilityEntity;
-            }
-            PartsID partsID;
-            Size size;
-            Size sourceSize = null;
-            if (retEntity != null && !node.IsOnRemakeSize() && !node.IsOnRemakeAttribute())
-            {
-                partsID = retEntity.PartsID.Clone();
-                size = GetSize(node, retEntity);
-            }
-            else
-            {
-                partsID = new PartsID(GetRouteFolderFullID(node, retEntity, subset));
-                size = GetSize(node, tmpEntity);
-                sourceSize = new Size();
-                sourceSize.Copy(size);
-                if (partsID != null && !partsID.IsEmpty())
-                {
-                    partsID = subset.FindPipeSize(partsID, size);
-                }
-                else
-                {
-                    partsID = subset.FindPipeSize(size);
-                }
-            }
+            // The parts and size are found as for flexible pipes.
+            FacilityEntity retEntity, tmpEntity;
+            Size size, sourceSize;
+            PartsID partsID = GetRouteParts(node, subset, out retEntity, out tmpEntity, out size, out sourceSize);
             if (partsID == null || partsID.IsEmpty())
             {
                 GC.KeepAlive(this);
@@ -791,19 +759,15 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
-        /// 可とう管の作成
+        /// The parts and size of a straight or flexible run: the node's own entity is reused unless
+        /// its size or attributes are to be remade, the work entity only lends its size and
+        /// attributes; otherwise the parts are looked up again by the size, and the size asked for is
+        /// kept in sourceSize.
         /// </summary>
-        /// <param name="node"></param>
-        /// <param name="subset"></param>
-        /// <param name="commonAttribute"></param>
-        /// <param name="notFindSize"></param>
-        /// <returns></returns>
-        private FacilityEntity CreateMvFlexibleRoute(ContainerNode node, PartsSubSet subset,
-            FacilityCommonAttribute commonAttribute, ref bool notFindSize)
+        private PartsID GetRouteParts(ContainerNode node, PartsSubSet subset, out FacilityEntity retEntity,
+            out FacilityEntity tmpEntity, out Size size, out Size sourceSize)
         {
-            notFindSize = false;
-            FacilityEntity retEntity = null;
-            FacilityEntity tmpEntity;
+            retEntity = null;
             // ID 0 means no committed entity yet. In that case the work entity, if any, gives the
             // source size and attributes but is not reused as the result.
             if (node.ID != 0)
@@ -820,8 +784,7 @@ namespace ValleLia.Entities.Facility
                 tmpEntity = FindEntity(node.WorkID) as FacilityEntity;
             }
             PartsID partsID;
-            Size size;
-            Size sourceSize = null;
+            sourceSize = null;
             // The existing parts ID and size are kept unless a size or attribute remake is
             // flagged. Otherwise the size is looked up again and the original is kept in
             // sourceSize for comparison.
@@ -847,6 +810,24 @@ namespace ValleLia.Entities.Facility
                     partsID = subset.FindPipeSize(size);
                 }
             }
+            return partsID;
+        }
+
+        /// <summary>
+        /// 可とう管の作成
+        /// </summary>
+        /// <param name="node"></param>
+        /// <param name="subset"></param>
+        /// <param name="commonAttribute"></param>
+        /// <param name="notFindSize"></param>
+        /// <returns></returns>
+        private FacilityEntity CreateMvFlexibleRoute(ContainerNode node, PartsSubSet subset,
+            FacilityCommonAttribute commonAttribute, ref bool notFindSize)
+        {
+            notFindSize = false;
+            FacilityEntity retEntity, tmpEntity;
+            Size size, sourceSize;
+            PartsID partsID = GetRouteParts(node, subset, out retEntity, out tmpEntity, out size, out sourceSize);
             if (partsID != null && !partsID.IsEmpty())
             {
                 PartsItem partsItem = GetPartsItem(partsID);
