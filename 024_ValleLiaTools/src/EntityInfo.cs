@@ -132,6 +132,12 @@ namespace ValleLia.Tools
 			External = 115,
 			MarkerShape = 116,
 			MarkerText = 117,
+			ConcreteSlabOpening = 118,
+			WindowRailing = 119,
+			BeamPenetration = 120,
+			KariSymbol = 121,
+			Other = 122,
+			User = 123,
 		}
 
 		/// <summary>要素ID（例 "Facility.Pipe.Pipe"）</summary>
