@@ -290,12 +290,12 @@ namespace ValleLia.Commands.Architecture
 						selectEntityAddition.Add(entities, baseLayout, baseViewport);
 						Point lastBaseVector = onBackArgList[last].baseVector;
 						Point lastBasePoint = onBackArgList[last].basePoint;
-						selectVector.SetBasePoint(DrawingMode.Screen3DCoords, lastBasePoint, lastBaseVector);
+						selectVector.SetBasePoint(DrawingMode.Model, lastBasePoint, lastBaseVector);
 						string lastBaseLineName = onBackArgList[last].baseLineName;
 						panelName.BaseLineName = lastBaseLineName;
 					} else {
 						selectEntityAddition.Clear();
-						selectVector.SetBasePoint(DrawingMode.Screen3DCoords);
+						selectVector.SetBasePoint(DrawingMode.Model);
 					}
 					onBackArgList.RemoveAt(last);
 				} else {
@@ -502,7 +502,7 @@ namespace ValleLia.Commands.Architecture
 					Point up = vect.UnitVector();
 					Point cen = selectPoint[0].Point;
 					Point axis = selectPoint[0].Normal;
-					selectAngleOnPlane.SetPlane(DrawingMode.Screen3DCoords, cen, axis, up, 0, SelectAngleOnPlane.AngleRangeMode.None);
+					selectAngleOnPlane.SetPlane(DrawingMode.Model, cen, axis, up, 0, SelectAngleOnPlane.AngleRangeMode.None);
 					SelectItem = selectAngleOnPlane;
 				} else {
 					CancelUpdateEntities();
@@ -601,7 +601,7 @@ namespace ValleLia.Commands.Architecture
 					toVectorEntities.Add(addEntity);
 					selectEntityAddition.Clear();
 					selectEntityAddition.Add(toVectorEntities, CurrentLayout, baseViewport);
-					selectVector.SetBasePoint(DrawingMode.Screen3DCoords, basePoint, baseVector);
+					selectVector.SetBasePoint(DrawingMode.Model, basePoint, baseVector);
 					//基準線追加が成功していないと軸名が順次でずれない
 					string lastBaseLineName = panelName.BaseLineName;
 					string lastBaseLineAName = panelName.BaseLineAName;
@@ -1958,7 +1958,7 @@ namespace ValleLia.Commands.Architecture
 				Point s = selectEntityAddition[0].SelectPoint;
 				Point project = Math.Line.Project(p1D, p2D, s);
 				baseVector = baseEntity.YVector;
-				selectVector.SetBasePoint(DrawingMode.Screen3DCoords, project, baseVector);
+				selectVector.SetBasePoint(DrawingMode.Model, project, baseVector);
 				//
 				SetPanelByBaseEntity(baseEntity, selectEntityAddition[0].Viewport);
 				SelectItem = selectVector;
@@ -2025,7 +2025,7 @@ namespace ValleLia.Commands.Architecture
 				selectEntityAddition.Clear();
 				selectPoint.Clear();
 				selectPoint.SetBasePoint();
-				selectVector.SetBasePoint(DrawingMode.Screen3DCoords);
+				selectVector.SetBasePoint(DrawingMode.Model);
 				//基準線
 				if (panelName.IsAddition) {
 					SelectItem = selectEntityAddition;

@@ -940,7 +940,7 @@ namespace ValleLia.Commands.Architecture
 				}
 				else
 				{
-					this.entity.Type = FireCompartment.FireRetardingType.PlaneSingle;
+					this.entity.Type = FireCompartment.FireRetardingType.Area;
 					PointArray pointArray3 = new PointArray();
 					for (int l = 0; l < this.selectPoint.Count; l++)
 					{

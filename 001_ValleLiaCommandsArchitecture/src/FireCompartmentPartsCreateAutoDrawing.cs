@@ -1164,7 +1164,7 @@ namespace ValleLia.Commands.Architecture
                string baseFloor;
                // A storied compartment supplies its own base floor. Otherwise the route's base
                // floor is used.
-               if (fireCompartment.Type == FireCompartment.FireRetardingType.storied)
+               if (fireCompartment.Type == FireCompartment.FireRetardingType.Floor)
                {
                   baseFloor = fireCompartment.BaseFloor;
                }

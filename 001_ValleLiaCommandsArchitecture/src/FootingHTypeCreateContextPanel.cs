@@ -421,7 +421,7 @@ namespace ValleLia.Commands.Architecture {
 					buttonAlignVBottom.Checked = false ;
 					buttonAlignVRightBottom.Checked = false ;
 					switch(panel.Position)  {
-					case ValleLia.Drawing.Text.Alignment.BaselineLeft :
+					case ValleLia.Drawing.Text.Alignment.BaseLeft :
 						buttonAlignVLeftBottom.Checked = true ;
 						break;
 					case ValleLia.Drawing.Text.Alignment.BottomCenter :
@@ -771,7 +771,7 @@ namespace ValleLia.Commands.Architecture {
 				if (null != panel) {
 					// The bottom-left button stores BaselineLeft. InitParam maps BaselineLeft back
 					// to this same button, so the value survives a round trip.
-					panel.Position = ValleLia.Drawing.Text.Alignment.BaselineLeft ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.BaseLeft ;
 				}
 
 				System.GC.KeepAlive( this ) ;

@@ -252,7 +252,7 @@ namespace ValleLia.Commands.Architecture
             // SizeText 1 marks the label as tentative, and any other non-zero value makes it
             // final.
             entityText.Tentative = (byte)(this.panelDisplay.SizeText == 1 ? 1 : 0) != 0; //仮
-            entityText.BaseAngleMode = global::ValleLia.Entities.Facility.RouteInfomationText.BaseAngleModeType.View;
+            entityText.BaseAngleMode = global::ValleLia.Entities.Facility.RouteInfomationText.BaseAngleModeType.Horizon;
 
             // The label goes on the command's layer, not the floor layer used for the part itself.
             // Zero pen values are passed as given.
@@ -260,15 +260,15 @@ namespace ValleLia.Commands.Architecture
             entityText.PenColor = 0;
             entityText.PenWidth = 0;
             entityText.PenPattern = 0;
-            entityText.ArrowType = global::ValleLia.Drawing.EdgeMark.Type.DefaultFree;
+            entityText.ArrowType = global::ValleLia.Drawing.EdgeMark.Type.Arrow;
             entityText.ArrowL = 3f;
             entityText.ArrowW = 2f;
             entityText.ArrowD = 1.5f;
 
-            entityText.DuctLead = global::ValleLia.Entities.Facility.RouteInfomationText.DuctLeadType.Lead;
+            entityText.DuctLead = global::ValleLia.Entities.Facility.RouteInfomationText.DuctLeadType.Side;
 
-            entityText.Placement = global::ValleLia.Drawing.Text.Alignment.Default;
-            entityText.BaseAlignment = global::ValleLia.Drawing.Text.Alignment.Default;
+            entityText.Placement = global::ValleLia.Drawing.Text.Alignment.BottomLeft;
+            entityText.BaseAlignment = global::ValleLia.Drawing.Text.Alignment.BottomLeft;
             entityText.Normal = Point.ZVector;
 
             // IRoute is tested first, so an entity that is both a route and an IRouteInfomation is

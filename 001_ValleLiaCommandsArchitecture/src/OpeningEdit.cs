@@ -595,7 +595,7 @@ namespace ValleLia.Commands.Architecture
 					height = 1;
 					break;
 				}
-				case Alignment.LeftCenter:
+				case Alignment.LeftMiddle:
 				{
 					width = 0;
 					height = 0.5;
@@ -607,7 +607,7 @@ namespace ValleLia.Commands.Architecture
 					height = 0.5;
 					break;
 				}
-				case Alignment.CenterRight:
+				case Alignment.MiddleRight:
 				{
 					width = 1;
 					height = 0.5;
@@ -1423,7 +1423,7 @@ namespace ValleLia.Commands.Architecture
 			this.moveVector.RotateV(normal1, 90);
 			base.ClearTracker();
 			base.SelectItem = this.selectVectorOnAxis;
-			this.selectVectorOnAxis.SetAxis(DrawingMode.Ortho, tracker.Point, this.moveVector);
+			this.selectVectorOnAxis.SetAxis(DrawingMode.Model, tracker.Point, this.moveVector);
 			this.SetOperationMessage();
 		}
 

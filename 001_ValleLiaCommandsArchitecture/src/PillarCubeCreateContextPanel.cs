@@ -340,13 +340,13 @@ namespace ValleLia.Commands.Architecture
 					case Alignment.RightBottom:
 						buttonAlignVRightBottom.Checked = true;
 						break;
-					case Alignment.LeftCenter:
+					case Alignment.LeftMiddle:
 						buttonAlignVLeft.Checked = true;
 						break;
 					case Alignment.Center:
 						buttonAlignVCenter.Checked = true;
 						break;
-					case Alignment.RightCenter:
+					case Alignment.RightMiddle:
 						buttonAlignVRight.Checked = true;
 						break;
 					case Alignment.CenterTop:
@@ -528,7 +528,7 @@ namespace ValleLia.Commands.Architecture
 			if (this.bStarted)
 			{
 				if (this.panel != null)
-					this.panel.Position = Alignment.LeftCenter;
+					this.panel.Position = Alignment.LeftMiddle;
 			}
 		}
 
@@ -565,7 +565,7 @@ namespace ValleLia.Commands.Architecture
 			if (this.bStarted)
 			{
 				if (this.panel != null)
-					this.panel.Position = Alignment.RightCenter;
+					this.panel.Position = Alignment.RightMiddle;
 			}
 		}
 

@@ -137,7 +137,7 @@ namespace ValleLia.Commands.Architecture
                     case Alignment.BottomLeft:
                         buttonAlignVLeftBottom.Checked = true;
                         break;
-                    case Alignment.BottomMiddle:
+                    case Alignment.BottomCenter:
                         buttonAlignVBottom.Checked = true;
                         break;
                     case Alignment.BottomRight:
@@ -156,7 +156,7 @@ namespace ValleLia.Commands.Architecture
                     default:
                         buttonAlignVLeftTop.Checked = true;
                         break;
-                    case Alignment.TopMiddle:
+                    case Alignment.TopCenter:
                         buttonAlignVTop.Checked = true;
                         break;
                     case Alignment.TopRight:
@@ -355,7 +355,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.TopMiddle;
+                    panel.Position = Alignment.TopCenter;
                 }
             }
         }
@@ -481,7 +481,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.BottomMiddle;
+                    panel.Position = Alignment.BottomCenter;
                 }
             }
         }

@@ -418,31 +418,31 @@ namespace ValleLia.Commands.Architecture
                 this.buttonAlignVRightBottom.Checked = false;
                 switch (this.panel.Position)
                 {
-                    case Alignment.Bottom_Left:
+                    case Alignment.BottomLeft:
                         this.buttonAlignVLeftBottom.Checked = true;
                         break;
-                    case Alignment.Bottom_Center:
+                    case Alignment.BottomCenter:
                         this.buttonAlignVBottom.Checked = true;
                         break;
-                    case Alignment.Bottom_Right:
+                    case Alignment.BottomRight:
                         this.buttonAlignVRightBottom.Checked = true;
                         break;
-                    case Alignment.Middle_Left:
+                    case Alignment.MiddleLeft:
                         this.buttonAlignVLeft.Checked = true;
                         break;
-                    case Alignment.Middle_Center:
+                    case Alignment.MiddleCenter:
                         this.buttonAlignVCenter.Checked = true;
                         break;
-                    case Alignment.Middle_Right:
+                    case Alignment.MiddleRight:
                         this.buttonAlignVRight.Checked = true;
                         break;
-                    case Alignment.Top_Left:
+                    case Alignment.TopLeft:
                         this.buttonAlignVLeftTop.Checked = true;
                         break;
-                    case Alignment.Top_Center:
+                    case Alignment.TopCenter:
                         this.buttonAlignVTop.Checked = true;
                         break;
-                    case Alignment.Top_Right:
+                    case Alignment.TopRight:
                         this.buttonAlignVRightTop.Checked = true;
                         break;
                     // An unknown Position value shows top-left as checked but leaves
@@ -628,7 +628,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.Top_Left;
+                    this.panel.Position = Alignment.TopLeft;
                 }
             }
 		}
@@ -648,7 +648,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.Top_Center;
+                    this.panel.Position = Alignment.TopCenter;
                 }
             }
 		}
@@ -668,7 +668,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.Top_Right;
+                    this.panel.Position = Alignment.TopRight;
                 }
             }
 		}
@@ -688,7 +688,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.Middle_Left;
+                    this.panel.Position = Alignment.MiddleLeft;
                 }
             }
 		}
@@ -708,7 +708,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.Middle_Center;
+                    this.panel.Position = Alignment.MiddleCenter;
                 }
             }
 		}
@@ -728,7 +728,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.Middle_Right;
+                    this.panel.Position = Alignment.MiddleRight;
                 }
             }
 		}
@@ -748,7 +748,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.Bottom_Left;
+                    this.panel.Position = Alignment.BottomLeft;
                 }
             }
 		}
@@ -768,7 +768,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.Bottom_Center;
+                    this.panel.Position = Alignment.BottomCenter;
                 }
             }
 		}
@@ -788,7 +788,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.Bottom_Right;
+                    this.panel.Position = Alignment.BottomRight;
                 }
             }
 		}
