@@ -273,6 +273,10 @@ namespace ValleLia.Commands.Electric
             this.SetConstructDivisionListView();
         }
 
+        public virtual void OnActionMessage(LocalSettingsPanelActionMessageArgs args)
+        {
+        }
+
         #endregion
 
         #region ILocalSettingsConstructDivisionSetting members
@@ -310,7 +314,7 @@ namespace ValleLia.Commands.Electric
             var removeList = new List<ConstructDivisionInfo>();
 
             // 接続方式情報をリストアップする
-            foreach (KeyValuePair<uint, ConstructDivisionInfo> pair in this.constructDivisionSetting.Infos)
+            foreach (KeyValuePair<uint, ConstructDivisionInfo> pair in this.constructDivisionSetting.Infos.Dictionary)
             {
                 info = pair.Value;
                 // A pattern ID is treated as a custom one by its value alone; it counts as
@@ -338,7 +342,7 @@ namespace ValleLia.Commands.Electric
         {
             var result = new StringCollection();
             ConstructDivisionInfo info;
-            foreach (KeyValuePair<uint, ConstructDivisionInfo> pair in this.constructDivisionSetting.Infos)
+            foreach (KeyValuePair<uint, ConstructDivisionInfo> pair in this.constructDivisionSetting.Infos.Dictionary)
             {
                 info = pair.Value;
                 result.Add(info.Name);

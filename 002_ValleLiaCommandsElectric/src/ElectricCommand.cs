@@ -28,6 +28,13 @@ namespace ValleLia.Commands.Electric
     public abstract class ElectricCommand : CommandCommon
     {
         /// <summary>
+        /// パネルの追加（左側に配置）: the command bar lays each panel out at its own size, as
+        /// AddPanel(Control, int) does, so the expand style is not used.
+        /// </summary>
+        public void AddPanel(Control control, ExpandStyles expand) {
+            AddPanel(control);
+        }
+        /// <summary>
         /// 電気記号コマンド名です。
         /// </summary>
         private string electricCommandName;

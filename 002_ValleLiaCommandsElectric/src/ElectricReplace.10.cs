@@ -463,6 +463,14 @@ namespace ValleLia.Commands.Electric
 			END_2 = ToEnd,
 			CONNECT = IsConnect,
 			PARALLEL = IsParallel,
+			// ElectricReplace.5/.7/.8's names: touching or lying on the extension, running the same
+			// way (tangent or parallel), one of this wire's ends on the other shape.
+			Overlap = IsConnect | IsExtension,
+			NEAR = Overlap,
+			TraceSameSide = IsParallel,
+			OverlapEndPoint = StartTo | EndTo,
+			End = OverlapEndPoint,
+			Hit = IsConnect,
 		}
 
 

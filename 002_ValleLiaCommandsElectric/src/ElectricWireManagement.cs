@@ -4593,7 +4593,7 @@ namespace ValleLia.Commands.Electric {
 					layers.Add(layer);
 				}
 			}
-			layers.Sort(this.GetLayerComparer(LayerSortOrder.LayerName));
+			layers.Sort((a, b) => string.Compare(a.Name, b.Name));
 			GC.KeepAlive(this);
 			return layers;
 		}

@@ -365,7 +365,7 @@ namespace ValleLia.Commands.Electric {
             }
             // The list is sorted by name so the dropdown shows a stable order, whatever order the
             // layer collection has.
-            layers.Sort(this.command.GetLayerComparer(Command.PlumbingLayerSortMode.Name));
+            layers.Sort((a, b) => string.Compare(a.Name, b.Name));
             GC.KeepAlive(this);
             return layers;
         }
