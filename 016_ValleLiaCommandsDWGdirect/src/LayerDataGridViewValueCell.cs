@@ -11,6 +11,9 @@ using ValleLia.Forms.Controls;
 
 using ButtonState = ValleLia.Forms.ButtonState;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using Rectangle = System.Drawing.Rectangle;
+using Point = System.Drawing.Point;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.DWGdirect
 {
@@ -157,14 +160,14 @@ namespace ValleLia.Commands.DWGdirect
           if(mouseDownButtonIndex == UNDEFINED)
           {
             if (mouseMoveButtonIndex == index)
-              state = ButtonState.Highlight;
+              state = ButtonState.Hot;
           }
           else if (mouseDownButtonIndex == index)
           {
             if (mouseMoveButtonIndex == index)
-              state = ButtonState.Push;
+              state = ButtonState.Pressed;
             else
-              state = ButtonState.Highlight;
+              state = ButtonState.Hot;
           }
 
           Color backColor;
