@@ -81,6 +81,7 @@ namespace SpreadsheetGear
         IRange UsedRange { get; }
         bool ProtectContents { get; set; }
         IWorksheetWindowInfo WindowInfo { get; }
+        INames Names { get; }
         SpreadsheetGear.Shapes.IShapes Shapes { get; }
         ISheet CopyAfter(ISheet sheet);
         ISheet CopyBefore(ISheet sheet);
@@ -136,6 +137,8 @@ namespace SpreadsheetGear
         IBorders Borders { get; }
         IInterior Interior { get; }
         IRange GetArea(int index);
+        IRange Find(object what, IRange after, FindLookIn lookIn, LookAt lookAt, SearchOrder searchOrder, SearchDirection searchDirection, bool matchCase);
+        void Sort(SortOrientation orientation, bool matchCase, SortKey[] keys);
         IRange Union(IRange range);
         IRange Intersect(IRange range);
         IRange Offset(int rowOffset, int columnOffset);
@@ -209,6 +212,7 @@ namespace SpreadsheetGear
     public interface IWorksheetWindowInfo
     {
         IRange ActiveCell { get; }
+        IRange RangeSelection { get; }
         bool FreezePanes { get; set; }
         int SplitRows { get; set; }
         int SplitColumns { get; set; }

@@ -402,6 +402,76 @@ namespace SpreadsheetGear
 
         public IRange GetArea(int index) { return new Range(Sheet, Areas[index]); }
 
+        /// <summary>
+        /// The first cell of the range, after the cell given (or from the start), whose shown value
+        /// is the text (Whole) or holds it (Part); null when none does.
+        /// </summary>
+        public IRange Find(object what, IRange after, FindLookIn lookIn, LookAt lookAt, SearchOrder searchOrder, SearchDirection searchDirection, bool matchCase)
+        {
+            string text = Convert.ToString(what, CultureInfo.InvariantCulture) ?? string.Empty;
+            StringComparison comparison = matchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+            List<KeyValuePair<int, int>> cells = StoredPositions();
+            cells.Sort((a, b) => searchOrder == SearchOrder.ByRows
+                ? (a.Key != b.Key ? a.Key.CompareTo(b.Key) : a.Value.CompareTo(b.Value))
+                : (a.Value != b.Value ? a.Value.CompareTo(b.Value) : a.Key.CompareTo(b.Key)));
+            if (searchDirection == SearchDirection.Previous)
+                cells.Reverse();
+            int start = 0;
+            if (after != null)
+                start = cells.FindIndex(p => p.Key == after.Row && p.Value == after.Column) + 1;
+            for (int i = 0; i < cells.Count; i++)
+            {
+                KeyValuePair<int, int> p = cells[(start + i) % cells.Count];
+                string value = new Range(Sheet, new Area(p.Key, p.Value, 1, 1)).Text ?? string.Empty;
+                if (lookAt == LookAt.Whole ? string.Equals(value, text, comparison) : value.IndexOf(text, comparison) >= 0)
+                    return new Range(Sheet, new Area(p.Key, p.Value, 1, 1));
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Sorts the range's rows by the keys (columns counted from the range's first; with
+        /// Rows orientation its columns by rows): numbers before text, numbers by value, text
+        /// alphabetically; equal rows keep their order.
+        /// </summary>
+        public void Sort(SortOrientation orientation, bool matchCase, SortKey[] keys)
+        {
+            Area area = First;
+            bool rows = orientation == SortOrientation.Columns;
+            int lines = rows ? area.RowCount : area.ColumnCount;
+            int width = rows ? area.ColumnCount : area.RowCount;
+            Func<int, int, Cell> get = (line, i) => rows ? Sheet.GetCell(area.Row + line, area.Column + i, false) : Sheet.GetCell(area.Row + i, area.Column + line, false);
+            List<Cell[]> list = new List<Cell[]>();
+            for (int line = 0; line < lines; line++)
+            {
+                Cell[] cells = new Cell[width];
+                for (int i = 0; i < width; i++) cells[i] = get(line, i);
+                list.Add(cells);
+            }
+            StringComparer comparer = matchCase ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase;
+            Comparison<Cell[]> compare = (a, b) =>
+            {
+                foreach (SortKey key in keys)
+                {
+                    object x = key.Key < width ? a[key.Key]?.Value : null, y = key.Key < width ? b[key.Key]?.Value : null;
+                    int result;
+                    if (x == null || y == null) result = (x == null ? 1 : 0) - (y == null ? 1 : 0);
+                    else if (x is string || y is string) result = x is string && y is string ? comparer.Compare((string)x, (string)y) : (x is string ? 1 : -1);
+                    else result = Convert.ToDouble(x, CultureInfo.InvariantCulture).CompareTo(Convert.ToDouble(y, CultureInfo.InvariantCulture));
+                    if (result != 0) return key.Order == SortOrder.Descending && x != null && y != null ? -result : result;
+                }
+                return 0;
+            };
+            List<Cell[]> sorted = list.Select((cells, index) => new { cells, index })
+                .OrderBy(e => e.cells, Comparer<Cell[]>.Create(compare)).ThenBy(e => e.index).Select(e => e.cells).ToList();
+            for (int line = 0; line < lines; line++)
+                for (int i = 0; i < width; i++)
+                {
+                    if (rows) Sheet.SetCell(area.Row + line, area.Column + i, sorted[line][i]);
+                    else Sheet.SetCell(area.Row + i, area.Column + line, sorted[line][i]);
+                }
+        }
+
         public IRange Union(IRange range)
         {
             List<Area> areas = new List<Area>(Areas);

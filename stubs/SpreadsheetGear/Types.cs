@@ -53,3 +53,24 @@ namespace SpreadsheetGear
         public static readonly Color Transparent = Color.FromArgb(0, 255, 255, 255);
     }
 }
+
+namespace SpreadsheetGear
+{
+    public enum FindLookIn { Values, Formulas }
+    public enum LookAt { Whole, Part }
+    public enum SearchOrder { ByRows, ByColumns }
+    public enum SearchDirection { Next, Previous }
+    public enum SortOrientation { Rows, Columns }
+    public enum SortOrder { Ascending, Descending }
+    public enum SortDataOption { Normal, TextAsNumbers }
+
+    /// <summary>A key of a sort: the column (or row) within the range, the order, how text is compared.</summary>
+    public class SortKey
+    {
+        public SortKey(int key, SortOrder order, SortDataOption dataOption) { Key = key; Order = order; DataOption = dataOption; }
+
+        public int Key { get; private set; }
+        public SortOrder Order { get; private set; }
+        public SortDataOption DataOption { get; private set; }
+    }
+}

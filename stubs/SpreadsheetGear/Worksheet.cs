@@ -165,6 +165,12 @@ namespace SpreadsheetGear
         public bool ProtectContents { get; set; }
         public IRange Cells { get { return new Range(this, new Area(0, 0, Limits.Rows, Limits.Columns)); } }
         public IWorksheetWindowInfo WindowInfo { get { return this; } }
+
+        /// <summary>The names the sheet's ranges go by (kept with the workbook's).</summary>
+        public INames Names { get { return workbook.Names; } }
+
+        /// <summary>The selected cells.</summary>
+        public IRange RangeSelection { get { return new Range(this, Selection[0]); } }
         private SpreadsheetGear.Shapes.ShapeList shapes;
         public SpreadsheetGear.Shapes.IShapes Shapes { get { return shapes ?? (shapes = new SpreadsheetGear.Shapes.ShapeList(this)); } }
 
