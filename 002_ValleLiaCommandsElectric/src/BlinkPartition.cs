@@ -446,7 +446,7 @@ namespace ValleLia.Commands.Electric {
                 this.Vector = Point.XVector;
                 this.Normal = Point.ZVector;
                 this.Tentative = false;
-                this.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Normal;
+                this.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Parallel;
             }
         }
         /// <summary>

@@ -519,9 +519,7 @@ namespace ValleLia.Commands.Electric
 			bool isKilo =
 				(itemInfo.ItemType == ElectricBoardTypeSettingItemInfo.SystemItem.LoadCapacitykVAIndividual
 				|| itemInfo.ItemType == ElectricBoardTypeSettingItemInfo.SystemItem.LoadCapacitykWIndividual) ? true : false;
-			// The isKiro argument is spelled that way by the called method and must stay as
-			// written.
-			return ElectricBoardManagementInfo.CreateDisplayTextCommaSeparatedForDouble(displayValues, isKiro: isKilo);
+			return ElectricBoardManagementInfo.CreateDisplayTextCommaSeparatedForDouble(displayValues, isKilo: isKilo);
 		}
 		private void LoadCapacityIndividualCell_CellContentPainting(object sender, DataGridViewCellContentPaintingEventArgs e)
 		{

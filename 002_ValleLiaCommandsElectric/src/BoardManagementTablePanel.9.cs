@@ -414,7 +414,7 @@ namespace ValleLia.Commands.Electric {
 					if(boardItemCell != null) {
 						//管理盤項目情報の取得
 						ElectricBoardManagementInfoBoardItem boardItem
-							= boardManagementInfo[boardItemCell.BoardID];
+							= boardManagementInfo.BoardItem(boardItemCell.BoardID);
 
 						//接続機器かチェック
 						if(boardItem.IsLinkEntity()) {

@@ -196,7 +196,7 @@ namespace ValleLia.Commands.Electric
 				layerNode.Tag = nodeValueHolder;
 				if (!this.treeView.ImageList.Images.ContainsKey(imageKey))
 				{
-					this.treeView.ImageList.Images.Add(imageKey, SmallImages.get_ColorIcon((uint)layer.PenColor));
+					this.treeView.ImageList.Images.Add(imageKey, SmallImages.get_ColorIcon(ValleLia.Application.Colors[(int)layer.PenColor].Color));
 				}
 			}
 			// 親ノードのExpand

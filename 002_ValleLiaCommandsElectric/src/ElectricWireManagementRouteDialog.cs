@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
-using ApplicationParameters = ValleLia.Application.Parameters;
 
 #endregion Using syntax
 
@@ -28,6 +27,9 @@ namespace ValleLia.Commands.Electric
         private System.ComponentModel.Container components;
 
         #endregion Controls
+
+        /// <summary> The application's settings, where the dialog keeps its size and column widths</summary>
+        private static ValleLia.Tools.SettingsProvider ApplicationParameters => ValleLia.Application.Parameters;
 
         /// <summary> Number column index on the data grid view</summary>
         private const int NumberColumnIndex = 0;

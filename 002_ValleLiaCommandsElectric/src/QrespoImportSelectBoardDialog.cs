@@ -731,7 +731,7 @@ namespace ValleLia.Commands.Electric
                         System.Drawing.Rectangle r = e.CellBounds;
 
                         ValleLia.Forms.ControlPaint.DrawCheckBox(e.Graphics, r, System.Windows.Forms.CheckState.Indeterminate,
-                            ValleLia.Forms.ButtonState.PartiallyChecked | ValleLia.Forms.ButtonState.Inactive);
+                            ValleLia.Forms.ButtonState.Inactive);
                         e.Handled = true;
                 }
             }

@@ -375,6 +375,41 @@ namespace ValleLia.Commands.Electric
 			
 			return AddSubScript(ref addSymbol);
 		}
+
+		/// <summary>
+		/// Puts the panel's text as a new subscript on each selected symbol, in the format panel's
+		/// format, after taking back what the last preview added, so previews never pile up.
+		/// Returns true when the symbols took it; false when a symbol already holds
+		/// maxSubScriptCount subscripts, or when there is no text, which sets noText (nothing to
+		/// add and nothing to report).
+		/// </summary>
+		private bool AddSubScript(ref bool noText)
+		{
+			this.RestoreUpdateEntities();
+
+			var text = this.panel.SubScriptText;
+			noText = string.IsNullOrEmpty(text);
+			if (noText)
+			{
+				return false;
+			}
+
+			var format = this.formatPanel.TextFormat;
+			var drawingType = this.formatPanel.Billboard ? Primitives.Text.DrawingType.Billboarding : Primitives.Text.DrawingType.Plane;
+			var added = false;
+			for (int i = 0; i < this.cmdSelectEntity.Count; i++)
+			{
+				if (this.cmdSelectEntity[i].Entity is FacilityEntity target && CanSelectEntity(target))
+				{
+					if (target.AddSymbolSubScript(text, format, this.formatPanel.Background, drawingType, this.formatPanel.BaseAlignment, this.CurrentViewport) < 0)
+					{
+						return false;
+					}
+					added = true;
+				}
+			}
+			return added;
+		}
 		
 		/// <summary>
 		/// Any panel change re-applies the subscript as a live preview.
