@@ -55,6 +55,7 @@ namespace ValleLia.Commands.DWGdirect
     public override void OnStart()
     {
       Export3DSettingsDialog dialog = new Export3DSettingsDialog();
+      dialog.Text = (this.IsPDF3D ? "PDF" : "DXF") + ValleLia.LanguageText.Commands.DWGdirect.Export.Text06;
       this.GetSetSettings(dialog);
       dialog.SetLayers(this.Database.Layers, this.GetLayerComparer(3));
 

@@ -32,7 +32,6 @@ namespace ValleLia.Commands.DWGdirect
 
     public Export3DSettingsDialog()
     {
-      this.Text = "3D" + ValleLia.LanguageText.Commands.DWGdirect.Export.Text06;
       this.FormBorderStyle = FormBorderStyle.FixedDialog;
       this.MaximizeBox = false;
       this.MinimizeBox = false;
