@@ -43,7 +43,7 @@ namespace ValleLia.Commands.Electric
 				circuitTypeSettingDialog.CircuitTypeSetting.Save(settings, "ElectricCircuitTypeSetting.");
 				documentSettings.Settings = settings;
 				FlushUpdateEntities();
-				EntityTreePanel.UpdateElectricCircuitTypeSetting();
+				EntityTreePanel.UpdatePanel();
 			}
 
 		    // The dialog size is stored whatever the dialog result, so Cancel keeps a resized
@@ -61,7 +61,7 @@ namespace ValleLia.Commands.Electric
 
 		public override void OnStart()
 		{
-			this.CircuitTypeSettingConfigure(this);
+			this.CircuitTypeSettingConfigure(Application.MainForm);
 			base.CommandEnd();
 		}
 

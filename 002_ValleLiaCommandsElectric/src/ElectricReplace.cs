@@ -400,6 +400,29 @@ namespace ValleLia.Commands.Electric
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// A symbol is drawn again from the plain drawing shapes and texts of its group (their
+		/// primitives become the symbol's parts); anything else in the group is left out of it.
+		/// </summary>
+		private bool IsRegistSymbolOK(ValleLia.Entities.Entity entity)
+		{
+			return entity is ValleLia.Entities.General.Line || entity is ValleLia.Entities.General.Lines || entity is ValleLia.Entities.General.Polyline
+				|| entity is ValleLia.Entities.General.Arc || entity is ValleLia.Entities.General.Circle || entity is ValleLia.Entities.General.Ellipse
+				|| entity is ValleLia.Entities.General.Rectangle || entity is ValleLia.Entities.General.Bezier || entity is ValleLia.Entities.General.Hatch
+				|| entity is ValleLia.Entities.General.Point || entity is Text;
+		}
+
+		/// <summary>
+		/// A wire is traced along lines, polylines and arcs, and takes its texts; rectangles,
+		/// circles and ellipses are let through so that the caller rejects their whole group.
+		/// </summary>
+		private bool IsRegistWireOK(ValleLia.Entities.Entity entity)
+		{
+			return entity is ValleLia.Entities.General.Line || entity is ValleLia.Entities.General.Lines || entity is ValleLia.Entities.General.Polyline
+				|| entity is ValleLia.Entities.General.Arc || entity is ValleLia.Entities.General.Circle || entity is ValleLia.Entities.General.Ellipse
+				|| entity is ValleLia.Entities.General.Rectangle || entity is Text;
+		}
+
 		private bool AssortGroupingEntities_AnalizeGroupings(DbEntities entities, List<ElectricReplace.GroupingEntities> entitiesOfWireReplacementTextList, List<ElectricReplace.GroupingEntities> entitiesOfSymbolReplacementTextList)
 		{
 			// Stays true only if every Entity in the group is a Polyline; on a wire layer that
