@@ -295,7 +295,7 @@ namespace ValleLia.Commands.Parts {
       //----------------------------------------------------------------
       // プレビュー図非表示チェック
       //----------------------------------------------------------------
-      bool isType = ((viewType != Part.ViewMaskFlags.NoView) ? true : false);
+      bool isType = ((viewType != Part.ViewMaskFlags.None) ? true : false);
       if (!isType) {
         // With NoView, all preview images are cleared, and the draw steps below are skipped
         // through isType.
@@ -319,7 +319,7 @@ namespace ValleLia.Commands.Parts {
       //---------------------------------------------
       // 編集チェック
       //---------------------------------------------
-      bool f = ((int)viewType & (int)Part.ViewMaskFlags.PlaneTop) > 0;
+      bool f = ((int)viewType & (int)Part.ViewMaskFlags.Top) > 0;
 
       //---------------------------------------------
       // 表示状態セット
@@ -369,7 +369,7 @@ namespace ValleLia.Commands.Parts {
       //---------------------------------------------
       // 編集チェック
       //---------------------------------------------
-      f = ((int)viewType & (int)Part.ViewMaskFlags.PlaneBottom) > 0;
+      f = ((int)viewType & (int)Part.ViewMaskFlags.Bottom) > 0;
 
       //---------------------------------------------
       // 表示状態セット
@@ -507,7 +507,7 @@ namespace ValleLia.Commands.Parts {
       //---------------------------------------------
       // 編集チェック
       //---------------------------------------------
-      f = ((int)viewType & (int)Part.ViewMaskFlags.FrontSide) > 0;
+      f = ((int)viewType & (int)Part.ViewMaskFlags.Front) > 0;
 
       //---------------------------------------------
       // 表示状態セット
@@ -553,7 +553,7 @@ namespace ValleLia.Commands.Parts {
       //---------------------------------------------
       // 編集チェック
       //---------------------------------------------
-      f = ((int)viewType & (int)Part.ViewMaskFlags.BackSide) > 0;
+      f = ((int)viewType & (int)Part.ViewMaskFlags.Back) > 0;
 
       //---------------------------------------------
       // 表示状態セット
@@ -599,7 +599,7 @@ namespace ValleLia.Commands.Parts {
       //---------------------------------------------
       // 編集チェック
       //---------------------------------------------
-      f = (((int)viewType & (int)Part.ViewMaskFlags.User) > 0) ||
+      f = (((int)viewType & (int)Part.ViewMaskFlags.Other) > 0) ||
           (editPartsItem.ChainedItems!=null &&
            editPartsItem.ChainedItems.Count!=0)?true:false;
 

@@ -1,5 +1,7 @@
 using System;
 using System.Windows.Forms;
+using ValleLia.Databases;
+using ValleLia.Tools;
 
 namespace ValleLia.Commands.Parts
 {
@@ -144,6 +146,126 @@ namespace ValleLia.Commands.Parts
 				else
 					this.valueBoxElLoadCapacityVA.ValueDouble = this.valueBoxElLoadCapacityVA.ValueDouble * 1000;
 			}
+		}
+		#endregion
+		#region views
+		// The bits of ViewMaskFlags that name a view (the others say how a part is drawn).
+		private const Part.ViewMaskFlags ViewBits = (Part.ViewMaskFlags)0xF0FFFu;
+
+		/// <summary>
+		/// The views the edited part has figures in: the union of its figures' view masks.
+		/// </summary>
+		private Part.ViewMaskFlags GetViewType()
+		{
+			Part.ViewMaskFlags viewType = Part.ViewMaskFlags.None;
+			if (editPartsItem != null && editPartsItem.Parts != null)
+			{
+				foreach (Part part in editPartsItem.Parts.Values)
+					viewType |= part.ViewMask & ViewBits;
+			}
+			return viewType;
+		}
+
+		/// <summary>
+		/// Takes the given views off the edited part's figures; a figure left in no view is
+		/// removed. The previews are drawn again.
+		/// </summary>
+		private void DeleteParts(Part.ViewMaskFlags viewMask)
+		{
+			if (editPartsItem == null || editPartsItem.Parts == null)
+				return;
+			System.Collections.Generic.List<string> removeKeys = new System.Collections.Generic.List<string>();
+			foreach (System.Collections.Generic.KeyValuePair<string, Part> pair in editPartsItem.Parts)
+			{
+				if ((pair.Value.ViewMask & viewMask) == Part.ViewMaskFlags.None)
+					continue;
+				pair.Value.ViewMask &= ~viewMask;
+				if ((pair.Value.ViewMask & ViewBits) == Part.ViewMaskFlags.None)
+					removeKeys.Add(pair.Key);
+			}
+			foreach (string key in removeKeys)
+				editPartsItem.Parts.Remove(key);
+			DrawPreviewImage();
+		}
+		#endregion
+		#region chained items grid
+		/// <summary>
+		/// Fills the chain grid from the edited part's chained items: one row a size of each item,
+		/// named ChainedSize_(item No)_(size number from 1), with the item in the row's Tag.
+		/// </summary>
+		private void LoadPartsChainedItem()
+		{
+			dataGridViewChain.Rows.Clear();
+			if (editPartsItem == null || editPartsItem.ChainedItems == null)
+			{
+				UpdateChainButtons();
+				return;
+			}
+			foreach (PartsChainedItem item in editPartsItem.ChainedItems)
+			{
+				string[] labels;
+				switch (item.SizeType)
+				{
+					case PartsChainedItem.SizeTypes.RectDuct:
+						labels = new string[] { "W", "H" };
+						break;
+					case PartsChainedItem.SizeTypes.RefrigerantPipe:
+						labels = new string[] { "ガス", "液" };
+						break;
+					case PartsChainedItem.SizeTypes.RefrigerantPipe3:
+						labels = new string[] { "吸入ガス", "吹出ガス", "液" };
+						break;
+					default:
+						labels = new string[] { "サイズ" };
+						break;
+				}
+				string flow = item.FlowDirection == PartsChainedItem.FlowDirections.None ? "" : item.FlowDirection.ToString();
+				for (int i = 0; i < labels.Length; i++)
+				{
+					string size = (item.SizeList != null && i < item.SizeList.Count) ? ValleLia.Math.StringConvert.ToString(item.SizeList[i]) : "";
+					int row = dataGridViewChain.Rows.Add("ChainedSize_" + item.No + "_" + (i + 1), item.No + ":" + labels[i], size, flow);
+					dataGridViewChain.Rows[row].Tag = item;
+				}
+			}
+			UpdateChainButtons();
+		}
+
+		// A size cell takes a number; text that is none keeps the cell's old value.
+		private void dataGridViewChain_CellParsing(object sender, DataGridViewCellParsingEventArgs e)
+		{
+			double value;
+			if (double.TryParse(e.Value as string, out value))
+			{
+				e.Value = ValleLia.Math.StringConvert.ToString(value);
+				e.ParsingApplied = true;
+			}
+			else
+			{
+				e.Value = dataGridViewChain[e.ColumnIndex, e.RowIndex].Value;
+				e.ParsingApplied = true;
+			}
+		}
+
+		// An edited size goes back into its chained item's size list, and the preview is drawn again.
+		private void dataGridViewChain_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+		{
+			if (e.RowIndex < 0 || e.ColumnIndex != columnChainSize.Index)
+				return;
+			DataGridViewRow row = dataGridViewChain.Rows[e.RowIndex];
+			PartsChainedItem item = row.Tag as PartsChainedItem;
+			string name = row.Cells[0].Value as string;
+			double value;
+			if (item == null || name == null || !double.TryParse(row.Cells[e.ColumnIndex].Value as string, out value))
+				return;
+			int index = name.Substring(name.LastIndexOf('_') + 1).ToInt32() - 1;
+			if (index < 0)
+				return;
+			if (item.SizeList == null)
+				item.SizeList = new System.Collections.Generic.List<double>();
+			while (item.SizeList.Count <= index)
+				item.SizeList.Add(0.0);
+			item.SizeList[index] = value;
+			DrawPreviewImage();
 		}
 		#endregion
 	}
