@@ -4321,6 +4321,93 @@ namespace ValleLia.Commands.Electric {
 		}
 
 		/// <summary>
+		/// 経路の球と円柱の半径。A highlighted piece (in debug mode, the segment that closes a
+		/// route; the caller decides) is drawn in the route rubber colour 1003 instead of the
+		/// wire's preview colour.
+		/// </summary>
+		private const double RoutePreviewRadius = 25.0;
+
+		private static short GetRoutePreviewColor(short color, Boolean highlight) {
+			return highlight ? (short)1003 : color;
+		}
+
+		/// <summary>
+		/// 経路の通過点の球のラバーバンドを作成
+		/// </summary>
+		private void SetRouteSphereRubber(Point p, short color, Boolean debug, Boolean highlight) {
+			ValleLia.Primitives.Sphere sphere = new ValleLia.Primitives.Sphere();
+			sphere.PenColor = GetRoutePreviewColor(color, highlight);
+			sphere.PenPattern = 1;
+			sphere.PenWidth = 1;
+			sphere.Shape.Center = p;
+			sphere.Shape.Normal = Point.ZVector;
+			sphere.Shape.Vector = Point.XVector;
+			sphere.Shape.Radius = RoutePreviewRadius;
+			this.routesRubber.Add(sphere);
+			this.routesRubber.Visible = true;
+		}
+
+		/// <summary>
+		/// 経路の区間の円柱のラバーバンドを作成（s から e へ）
+		/// </summary>
+		private void SetRouteCylinderRubber(Point s, Point e, short color, Boolean debug, Boolean highlight) {
+			ValleLia.Primitives.Cylinder cylinder = new ValleLia.Primitives.Cylinder();
+			cylinder.PenColor = GetRoutePreviewColor(color, highlight);
+			cylinder.PenPattern = 1;
+			cylinder.PenWidth = 1;
+			Point normal = (e - s).UnitVector();
+			cylinder.ShapeOfLower.Center = s;
+			cylinder.ShapeOfLower.Normal = normal;
+			cylinder.ShapeOfLower.Vector = GetRoutePreviewVector(normal);
+			cylinder.ShapeOfLower.Radius = RoutePreviewRadius;
+			cylinder.Depth = s.Distance(e);
+			this.routesRubber.Add(cylinder);
+			this.routesRubber.Visible = true;
+		}
+
+		/// <summary>
+		/// A unit vector square to the axis: the X axis, or the Y axis for a piece along X.
+		/// </summary>
+		private static Point GetRoutePreviewVector(Point normal) {
+			Point axis = Point.XVector.IsParallel(normal) ? Point.YVector : Point.XVector;
+			return Point.Cross(normal, axis).UnitVector();
+		}
+
+		/// <summary>
+		/// プレビューの通過点の球（図面に作るプレビュー要素）
+		/// </summary>
+		private void CreatePreviewSphere(Point p, short color, Boolean debug, Boolean highlight) {
+			var sphere = (ValleLia.Entities.General.Sphere)this.CreateEntity(typeof(ValleLia.Entities.General.Sphere));
+			sphere.LayerID = 0;
+			sphere.PenColor = GetRoutePreviewColor(color, highlight);
+			sphere.CGColor = (UInt32)Application.ColorSettings.ShadingColors[sphere.PenColor].Color.ToArgb();
+			sphere.PenPattern = 1;
+			sphere.PenWidth = 1;
+			sphere.CenterPoint = p;
+			sphere.Radius = RoutePreviewRadius;
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// プレビューの区間の円柱（s から e へ、図面に作るプレビュー要素）
+		/// </summary>
+		private void CreatePreviewCylinder(Point s, Point e, short color, Boolean debug, Boolean highlight) {
+			var cylinder = (ValleLia.Entities.General.Cylinder)this.CreateEntity(typeof(ValleLia.Entities.General.Cylinder));
+			cylinder.LayerID = 0;
+			cylinder.PenColor = GetRoutePreviewColor(color, highlight);
+			cylinder.CGColor = (UInt32)Application.ColorSettings.ShadingColors[cylinder.PenColor].Color.ToArgb();
+			cylinder.PenPattern = 1;
+			cylinder.PenWidth = 1;
+			Point normal = (e - s).UnitVector();
+			cylinder.Normal = normal;
+			cylinder.Vector = GetRoutePreviewVector(normal);
+			cylinder.Radius = RoutePreviewRadius;
+			cylinder.Depth = s.Distance(e);
+			cylinder.CenterPointOfLower = s;
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
 		/// ルート経路のラバーバンドをクリア
 		/// </summary>
 		private void ClearRoutesRubber() {

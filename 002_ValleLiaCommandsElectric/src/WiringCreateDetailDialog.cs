@@ -75,9 +75,9 @@ namespace ValleLia.Commands.Electric
 				circuitNumberInfoButton.CircuitNumberSubScript3List = list;
 			}
 
-			// Line disables angle and distance. The Half and Crank shapes, straight or curve,
+			// Free (straight lines) disables angle and distance. The Half and Crank shapes, straight or curve,
 			// disable only distance. Any other shape leaves every input enabled.
-			if (WiringCreatePanel.WiringShapes.Line == wiringShape)
+			if (WiringCreatePanel.WiringShapes.Free == wiringShape)
 			{
 				this.angleCheckBox.Enabled = false;
 				this.angleComboBox.Enabled = false;
