@@ -268,5 +268,68 @@ namespace ValleLia.Commands.Parts
 			DrawPreviewImage();
 		}
 		#endregion
+		#region names, aggregation and views
+		// The labels beside the aggregate name and model number show what is typed, as the parts
+		// tree does.
+		private void textBoxPartsName_TextChanged(object sender, EventArgs e)
+		{
+			labelPartsName.Text = textBoxPartsName.Text;
+		}
+
+		private void textBoxItemName_TextChanged(object sender, EventArgs e)
+		{
+			labelPartsNo.Text = textBoxItemName.Text;
+		}
+
+		// The aggregation groups are chosen only for a part that is aggregated.
+		private void radioButtonAggregate_CheckedChanged(object sender, EventArgs e)
+		{
+			bool aggregate = radioButtonAggregate.Checked;
+			comboBoxGroupType.Enabled = aggregate;
+			comboBoxGroup1.Enabled = aggregate;
+			comboBoxGroup2.Enabled = aggregate;
+			comboBoxGroup3.Enabled = aggregate;
+		}
+
+		// The chosen group goes into the edited entity, and the IFC class shown follows it. Load
+		// calls this with null arguments.
+		private void comboBoxGroupType_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			if (editEntity == null || comboBoxGroupType.SelectedIndex < 0)
+				return;
+			if (UpdateDummyEntityAggregateGroup())
+				UpdateIfc4EntityInformation();
+		}
+
+		// Paper or real size of the single symbol: the chained items' single lengths follow it.
+		private void radioButtonRealSize_CheckedChanged(object sender, EventArgs e)
+		{
+			if (init || editPartsItem == null)
+				return;
+			if (ResetSingleLength())
+				LoadPartsChainedItem();
+			DrawPreviewImage();
+		}
+
+		// Whether the plan figure stands for the other view / the single symbol; PartsItem reads
+		// these flags back (IsPlaneViewInOther, IsPlaneViewInSingle).
+		private void CheckBoxPlaneViewInOther_CheckedChanged(object sender, EventArgs e)
+		{
+			SetPlaneViewFlag("IsPlaneViewInOther", checkBoxPlaneViewInOther.Checked);
+		}
+
+		private void CheckBoxPlaneViewInSingle_CheckedChanged(object sender, EventArgs e)
+		{
+			SetPlaneViewFlag("IsPlaneViewInSingle", checkBoxPlaneViewInSingle.Checked);
+		}
+
+		private void SetPlaneViewFlag(string key, bool value)
+		{
+			if (init || editPartsItem == null)
+				return;
+			editPartsItem.PropertyDatasReferrer.SetData(key, value.ToString(), "", PartsDataTypes.ManualEntry);
+			DrawPreviewImage();
+		}
+		#endregion
 	}
 }
