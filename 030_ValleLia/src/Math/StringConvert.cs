@@ -67,7 +67,7 @@ namespace ValleLia.Math
 			return ( TryInteger( value, out v ) && v >= short.MinValue && v <= short.MaxValue ) ? (short)v : (short)0;
 		}
 
-		public static int ToInt32( string value )
+		public static int ToInt32( this string value )
 		{
 			long v;
 			return ( TryInteger( value, out v ) && v >= int.MinValue && v <= int.MaxValue ) ? (int)v : 0;
