@@ -2454,7 +2454,7 @@ namespace ValleLia.Commands.Parts
             // list, and languages without a file get the default file.
             SpotPartsTreeLanguage selectedLanguage = this.Arg.SelectedLanguage;
 
-            if (selectedLanguage == SpotPartsTreeLanguage.Japanese)
+            if (selectedLanguage == SpotPartsTreeLanguage.JP)
             {
                 // 選択された言語が日本語だったら日本語データ
                 this.selectedLangPurposeList = ValleLia.Application.PurposeList;
@@ -2464,13 +2464,13 @@ namespace ValleLia.Commands.Parts
 
             this.selectedLangPurposeList = new PurposeList();
 
-            if (selectedLanguage == SpotPartsTreeLanguage.English)
+            if (selectedLanguage == SpotPartsTreeLanguage.EN)
             {
                 // 選択された言語が英語だったら英語データロード
                 string selectLang = @"PurposeList_EN.xml";
                 this.selectedLangPurposeList.Load(Application.Directories.Files + selectLang);
             }
-            else if (selectedLanguage == SpotPartsTreeLanguage.Chinese)
+            else if (selectedLanguage == SpotPartsTreeLanguage.CN)
             {
                 // 言語が中国語だったら中国語データロード
                 string selectLang = @"PurposeList_CN.xml";

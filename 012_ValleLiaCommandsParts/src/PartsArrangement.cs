@@ -662,10 +662,10 @@ namespace ValleLia.Commands.Parts {
 					// The folder names used to exclude parts depend on the language of the part's
 					// tree, so each language has its own path.
 					switch (curLanguage) {
-					case SpotPartsTreeLanguage.ChineaSimplified:
+					case SpotPartsTreeLanguage.CN:
 						ignoreTreeTab += @"\风口";
 						break;
-					case SpotPartsTreeLanguage.English:
+					case SpotPartsTreeLanguage.EN:
 						ignoreTreeTab += @"\Air inlet / outlet";
 						break;
 					default:
@@ -676,10 +676,10 @@ namespace ValleLia.Commands.Parts {
 					if (parentTree.ParentTreeDialog.FullPath == ignoreTreeList) {
 						string ignoreTreeHeader = @"機器･器具[部材]";
 						switch (curLanguage) {
-						case SpotPartsTreeLanguage.ChineaSimplified:
+						case SpotPartsTreeLanguage.CN:
 							ignoreTreeHeader += @"\空调设备\分集水器";
 							break;
-						case SpotPartsTreeLanguage.English:
+						case SpotPartsTreeLanguage.EN:
 							ignoreTreeHeader += @"\Air conditioning apparatus\Header";
 							break;
 						default:
@@ -692,10 +692,10 @@ namespace ValleLia.Commands.Parts {
 					} else if (parentTree.ParentTreeTab.FullPath == ignoreTreeTab) {
 						string ignoreTreeFood;
 						switch (curLanguage) {
-						case SpotPartsTreeLanguage.ChineaSimplified:
+						case SpotPartsTreeLanguage.CN:
 							ignoreTreeFood = ignoreTreeTab + @"\排烟罩";
 							break;
-						case SpotPartsTreeLanguage.English:
+						case SpotPartsTreeLanguage.EN:
 							ignoreTreeFood = ignoreTreeTab + @"\Hood";
 							break;
 						default:

@@ -105,7 +105,7 @@ public class PartsPackSettingPanel : UserControl, ILocalSettingsPanel
         // leaves the result Japanese. An empty list would throw here.
         get
         {
-            SpotPartsTreeLanguage spotPartsTreeLanguage = SpotPartsTreeLanguage.Japanese;
+            SpotPartsTreeLanguage spotPartsTreeLanguage = SpotPartsTreeLanguage.JP;
             int index = ((ValueBox)this.languageComboBox).SelectedIndex;
             if (index < 0)
                 index = 0;

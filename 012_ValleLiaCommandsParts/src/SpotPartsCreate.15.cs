@@ -232,7 +232,7 @@ treeFolderFullPath=dialog.GetTreeFolderFullPath();if(dialog.DialogCloseAction==S
 // After an interrupt for measuring, only the first three path segments are kept, and the trailing
 // backslash is removed.
 treeFolderFullPath=treeFolderFullPath.Substring(0,treeFolderFullPath.Length-1);}bool flag=true;SpotPartsTree
-spotPartsTree=Application.get_SpotPartsTreeSystem(SpotPartsTreeLanguage.TreeLanguage_Japanese).FindTreeByFullName(
+spotPartsTree=Application.get_SpotPartsTreeSystem(SpotPartsTreeLanguage.JP).FindTreeByFullName(
 treeFolderFullPath);if(spotPartsTree==null){spotPartsTree=Application.SpotPartsTreeUserLocal.FindTreeByFullName(
 treeFolderFullPath);flag=spotPartsTree==null;if(spotPartsTree==null){spotPartsTree=Application.SpotPartsTreeMakerLocal.FindTreeByFullName(
 treeFolderFullPath);flag=spotPartsTree==null;}}if(SaveToPartsArrangementCSV(spotPartsTree,flag)){Application.MainForm.OnCommand(

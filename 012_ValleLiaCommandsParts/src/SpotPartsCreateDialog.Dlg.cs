@@ -67,11 +67,11 @@ namespace ValleLia.Commands.Parts
                 if (languageComboBox.Items.Count == 0)
                 {
                     GC.KeepAlive(this);
-                    return SpotPartsTreeLanguage.Ja;
+                    return SpotPartsTreeLanguage.JP;
                 }
 
                 // 指定の項目の言語
-                SpotPartsTreeLanguage value = SpotPartsTreeLanguage.Ja;
+                SpotPartsTreeLanguage value = SpotPartsTreeLanguage.JP;
                 ValueListItem valueListItem = languageComboBox.Items[selectIndex] as ValueListItem;
                 if (valueListItem != null)
                     value = StringConvert.ToEnum<SpotPartsTreeLanguage>(valueListItem.Value);

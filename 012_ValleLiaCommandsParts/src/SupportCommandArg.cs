@@ -634,7 +634,7 @@ namespace ValleLia.Commands.Parts
             GC.KeepAlive(this);
             // Japanese keys have no language segment, e.g. "Hanger.SizeCheck". Other languages
             // insert the enum name, e.g. "Hanger.EN_English.SizeCheck".
-            if (language == SpotPartsTreeLanguage.JP_Japanese)
+            if (language == SpotPartsTreeLanguage.JP)
             {
                 string key = supportKey + "." + parameterKey;
                 GC.KeepAlive(this);
@@ -733,15 +733,15 @@ namespace ValleLia.Commands.Parts
                 // Steel sub-groups take their display names from the value list of the current
                 // tree language. The default list is used when the language is none of these
                 // three.
-                if (Language == SpotPartsTreeLanguage.JP_Japanese)
+                if (Language == SpotPartsTreeLanguage.JP)
                 {
                     typeValueList = Application.ValueLists_JP["TabSupportSteelSteelName"];
                 }
-                else if (Language == SpotPartsTreeLanguage.CN_Chinese)
+                else if (Language == SpotPartsTreeLanguage.CN)
                 {
                     typeValueList = Application.ValueLists_CN["TabSupportSteelSteelName"];
                 }
-                else if (Language == SpotPartsTreeLanguage.EN_English)
+                else if (Language == SpotPartsTreeLanguage.EN)
                 {
                     typeValueList = Application.ValueLists_EN["TabSupportSteelSteelName"];
                 }

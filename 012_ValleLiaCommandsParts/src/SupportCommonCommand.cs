@@ -812,7 +812,7 @@ namespace ValleLia.Commands.Parts {
 		/// <param name="info">配置情報</param>
 		/// <param name="viewport">追加を行うビューポート</param>
 		private void SetRubberCross(PartsAlignmentInfo info, Viewport viewport) {
-			PartsItem crossParts = Database.GetPartsItem(PartsID.GetOverLapCrossPartsID(Application.SpotPartsTreeLanguage.Japanese));
+			PartsItem crossParts = Database.GetPartsItem(PartsID.GetOverLapCrossPartsID(ValleLia.Tools.SpotPartsTreeLanguage.JP));
 			if(crossParts == null) {
 				//見つからないときは配置を行わない
 				GC.KeepAlive(this);
@@ -829,7 +829,7 @@ namespace ValleLia.Commands.Parts {
 		/// <param name="info">配置情報</param>
 		/// <param name="viewport">追加を行うビューポート</param>
 		private void SetRubberQuestion(PartsAlignmentInfo info, Viewport viewport) {
-			PartsItem questionParts = Database.GetPartsItem(PartsID.GetQuestionPartsID(Application.SpotPartsTreeLanguage.Japanese));
+			PartsItem questionParts = Database.GetPartsItem(PartsID.GetQuestionPartsID(ValleLia.Tools.SpotPartsTreeLanguage.JP));
 			if (questionParts == null)
 			{
 				//見つからないときは配置を行わない
