@@ -118,6 +118,22 @@ namespace ValleLia.Tools
 			return result;
 		}
 
+		/// <summary>Whether one of the names (of any target) is given the table of that index.</summary>
+		public bool ContainsIndex(List<string> names, int index)
+		{
+			foreach (KeyValuePair<string, int> pair in dictionary)
+			{
+				int bar = pair.Key.LastIndexOf('|');
+				if (pair.Value == index && bar >= 0 && names.Contains(pair.Key.Substring(0, bar)))
+				{
+					GC.KeepAlive(this);
+					return true;
+				}
+			}
+			GC.KeepAlive(this);
+			return false;
+		}
+
 		/// <summary>
 		/// Shifts every index at or above the given one down by one, for example after a table is
 		/// removed. An entry that pointed at the removed index ends up pointing at its predecessor.
