@@ -2020,7 +2020,7 @@ namespace ValleLia.Commands.Parts
 					};
 					if (notRotate)
 					{
-						part.ViewMask = ViewMaskFlags.NotRotatePrimitive;
+						part.ViewMask = ViewMaskFlags.NotRotate;
 					}
 					// Numbered texts are held in a sorted list and inserted after the loop, in
 					// ascending number. For duplicate numbers only the first text is kept.
@@ -2080,11 +2080,11 @@ namespace ValleLia.Commands.Parts
 				}
 				else
 				{
-					bool flag = parts[key].ViewMask.HasFlag(Part.ViewMaskFlags.NotRotatePrimitive);
+					bool flag = parts[key].ViewMask.HasFlag(Part.ViewMaskFlags.NotRotate);
 					parts[key].ViewMask = AllViewsMask;
 					if (flag)
 					{
-						parts[key].ViewMask = parts[key].ViewMask | Part.ViewMaskFlags.NotRotatePrimitive;
+						parts[key].ViewMask = parts[key].ViewMask | Part.ViewMaskFlags.NotRotate;
 					}
 				}
 			}
