@@ -2091,6 +2091,16 @@ namespace ValleLia.Commands.Parts
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// An entity can be a figure of the symbol when PrimitiveRegist can turn it into
+		/// primitives: one that gives a primitive list (drawing entities, connecting ports) or a
+		/// part, whose figure in the view is taken.
+		/// </summary>
+		private bool IsRegistSymbolOK(DbEntity entity)
+		{
+			return entity is ICreatePrimitiveList || entity is FacilityEntity;
+		}
+
 		private bool IsRegistOK(FacilityEntity fent)
 		{
 			bool flag = false;
