@@ -272,5 +272,35 @@ namespace ValleLia.Commands.Parts
 			if (control != null)
 				control.PerformLayoutOfControls();
 		}
+		// A shortcut to the selected list on the shortcut bar, as the parts tree's folder shortcut
+		// makes one; with the debug switch that renames the item, the dialog closes for CSV placement.
+		private void toolStripMenuListShortcut_Click(object sender, EventArgs e)
+		{
+			if (Application.Debug && Application.GetDebug("自動配置の制限解除"))
+			{
+				DialogResult = DialogResult.Ignore;
+				return;
+			}
+			SpotPartsTree treeList = GetSelectTreeList();
+			SpotPartsTree treeTab = GetSelectTreeTab();
+			if (treeList == null)
+				return;
+			string cmdID = Arg.GetShortcutCmdID();
+			string description = (treeTab != null ? treeTab.Name + " " : "") + treeList.Name;
+			bool ext;
+			switch (Arg.DlgFileType)
+			{
+				case ValleLia.Databases.PartsSheetFileTypes.User:
+				case ValleLia.Databases.PartsSheetFileTypes.UserSharing:
+				case ValleLia.Databases.PartsSheetFileTypes.Maker:
+				case ValleLia.Databases.PartsSheetFileTypes.MakerSharing:
+					ext = true;
+					break;
+				default:
+					ext = false;
+					break;
+			}
+			Application.ShortcutBar.AddItemWithDialog(cmdID, treeList.FullPath, description, null, cmdID, ext);
+		}
 	}
 }
