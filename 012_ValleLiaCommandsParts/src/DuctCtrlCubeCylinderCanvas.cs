@@ -123,11 +123,11 @@ namespace ValleLia.Commands.Parts
             // comboBoxD2
             resources.ApplyResources(this.comboBoxD2, "comboBoxD2");
             this.comboBoxD2.Name = "comboBoxD2";
-            this.comboBoxD2.ValueType = Controls.ValueType.Double;
+            this.comboBoxD2.ValueType = Controls::ValueType.Double;
             // comboBoxW1
             resources.ApplyResources(this.comboBoxW1, "comboBoxW1");
             this.comboBoxW1.Name = "comboBoxW1";
-            this.comboBoxW1.ValueType = Controls.ValueType.Double;
+            this.comboBoxW1.ValueType = Controls::ValueType.Double;
             // groupBoxCube
             resources.ApplyResources(this.groupBoxCube, "groupBoxCube");
             this.groupBoxCube.Controls.Add(this.comboBoxW1);
@@ -137,7 +137,7 @@ namespace ValleLia.Commands.Parts
             // comboBoxH1
             resources.ApplyResources(this.comboBoxH1, "comboBoxH1");
             this.comboBoxH1.Name = "comboBoxH1";
-            this.comboBoxH1.ValueType = Controls.ValueType.Double;
+            this.comboBoxH1.ValueType = Controls::ValueType.Double;
             // radioButtonArrangeSectionLower
             resources.ApplyResources(this.radioButtonArrangeSectionLower, "radioButtonArrangeSectionLower");
             this.radioButtonArrangeSectionLower.Name = "radioButtonArrangeSectionLower";
@@ -161,7 +161,7 @@ namespace ValleLia.Commands.Parts
             // comboBoxOffsetZ
             resources.ApplyResources(this.comboBoxOffsetZ, "comboBoxOffsetZ");
             this.comboBoxOffsetZ.Name = "comboBoxOffsetZ";
-            this.comboBoxOffsetZ.ValueType = Controls.ValueType.Double;
+            this.comboBoxOffsetZ.ValueType = Controls::ValueType.Double;
             // panelArrangeSection
             resources.ApplyResources(this.panelArrangeSection, "panelArrangeSection");
             this.panelArrangeSection.Controls.Add(this.radioButtonArrangeSectionLower);
@@ -208,11 +208,11 @@ namespace ValleLia.Commands.Parts
             // comboBoxOffsetY
             resources.ApplyResources(this.comboBoxOffsetY, "comboBoxOffsetY");
             this.comboBoxOffsetY.Name = "comboBoxOffsetY";
-            this.comboBoxOffsetY.ValueType = Controls.ValueType.Double;
+            this.comboBoxOffsetY.ValueType = Controls::ValueType.Double;
             // comboBoxLength
             resources.ApplyResources(this.comboBoxLength, "comboBoxLength");
             this.comboBoxLength.Name = "comboBoxLength";
-            this.comboBoxLength.ValueType = Controls.ValueType.Double;
+            this.comboBoxLength.ValueType = Controls::ValueType.Double;
             // groupBox
             resources.ApplyResources(this.groupBox, "groupBox");
             this.groupBox.Controls.Add(this.panelReverse);
