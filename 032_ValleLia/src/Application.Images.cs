@@ -144,6 +144,7 @@ namespace ValleLia
             public static ImageList CreateSmallIconList() { return CreateSmallIconList(new string[0]); }
             public static ImageList CreateSmallIconList(string[] keys) { return SmallImages.CreateImageList(16, 16, keys); }
             public static ImageList CreateLargeIconList() { return LargeImages.CreateImageList(32, 32); }
+            public static ImageList CreateLargeIconList(string[] keys) { return LargeImages.CreateImageList(32, 32, keys); }
 
             /// <summary>An empty list of other images of that logical size, for the caller to fill.</summary>
             public static ImageList CreateOtherList(Size size) { return OtherImages.CreateImageList(size.Width, size.Height); }

@@ -67,6 +67,16 @@ namespace ValleLia
                 return new Size(ToDevice(logical.Width), ToDevice(logical.Height));
             }
 
+            /// <summary>The image drawn at the device's size (itself when the DPI is the logical one).</summary>
+            public static System.Drawing.Image ToDevice(System.Drawing.Image logical)
+            {
+                if (logical == null || DeviceDpi == LogicalDpi)
+                {
+                    return logical;
+                }
+                return new System.Drawing.Bitmap(logical, ToDevice(logical.Size));
+            }
+
             public static Padding ToDevice(Padding logical)
             {
                 return new Padding(ToDevice(logical.Left), ToDevice(logical.Top), ToDevice(logical.Right), ToDevice(logical.Bottom));
