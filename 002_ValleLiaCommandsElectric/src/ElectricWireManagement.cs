@@ -4663,7 +4663,7 @@ namespace ValleLia.Commands.Electric {
 		/// <summary>
 		/// 電線用途の画層一覧の取得
 		/// </summary>
-		private List<Layer> GetElWireLayers() {
+		internal List<Layer> GetElWireLayers() {
 			DbEntities tempPurposes = this.FindEntities(typeof(Purpose));
 			DbEntities purposes = new DbEntities();
 			foreach (Purpose tempPurpose in tempPurposes) {

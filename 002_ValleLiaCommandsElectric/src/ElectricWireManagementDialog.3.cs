@@ -573,6 +573,173 @@ namespace ValleLia.Commands.Electric
 			SetMainLineColumnWidth(MainLineRemarkColumnIndex, "Cmd.Electric.ElectricWireManagementDialog.Width.MainLine.Remark");
 		}
 
+		/// <summary>
+		/// The wire grid, in WireColumnIndex order (the Wire*ColumnIndex constants, the cell filling
+		/// of UpdateWireDataGridView and the widths OnClosed saves): the wire's board, floor and
+		/// circuit are read-only and frozen; layer, installation method, start, end, route and
+		/// remark are edited as in the main line grid; the last column is an empty one.
+		/// </summary>
+		private void InitializeWireDataGridView()
+		{
+			wireDataGridView.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "ElBoard";
+				dataGridViewColumn.HeaderText = "Switchboard";
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.DarkGreen;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				dataGridViewColumn.ReadOnly = true;
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+				this.wireDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "Floor";
+				dataGridViewColumn.HeaderText = "Floor";
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.DarkGreen;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				dataGridViewColumn.ReadOnly = true;
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+				this.wireDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "CType";
+				dataGridViewColumn.HeaderText = "Circuit type";
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.DarkGreen;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				dataGridViewColumn.ReadOnly = true;
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+				this.wireDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "CNumber";
+				dataGridViewColumn.HeaderText = "Circuit number";
+				dataGridViewColumn.DefaultCellStyle.ForeColor = Color.DarkGreen;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.Frozen = true;
+				dataGridViewColumn.ReadOnly = true;
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+				this.wireDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Layer";
+				dataGridViewColumn.HeaderText = "Class";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				dataGridViewColumn.ShowDropDownButton = true;
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownLayer);
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+			}
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Material";
+				dataGridViewColumn.HeaderText = "Wire type";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+			}
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Constr";
+				dataGridViewColumn.HeaderText = "how to install";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				dataGridViewColumn.ShowDropDownButton = true;
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownConstructDivision);
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+			}
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Start";
+				dataGridViewColumn.HeaderText = "Start";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ShowDropDownButton = false;
+				dataGridViewColumn.ShowImageButton = true;
+				dataGridViewColumn.ShowTextButton = true;
+				dataGridViewColumn.ButtonImageKey = "Dropper";
+				dataGridViewColumn.ButtonText = "+";
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownStartEntity);
+				dataGridViewColumn.ImageButtonClicked += new DataGridViewCellEventHandler(SpuitStartEntity);
+				dataGridViewColumn.TextButtonClicked += new DataGridViewCellEventHandler(SelectStartPoint);
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+			}
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "End";
+				dataGridViewColumn.HeaderText = "End";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ShowDropDownButton = false;
+				dataGridViewColumn.ShowImageButton = true;
+				dataGridViewColumn.ShowTextButton = true;
+				dataGridViewColumn.ButtonImageKey = "Dropper";
+				dataGridViewColumn.ButtonText = "+";
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownEndEntity);
+				dataGridViewColumn.ImageButtonClicked += new DataGridViewCellEventHandler(SpuitEndEntity);
+				dataGridViewColumn.TextButtonClicked += new DataGridViewCellEventHandler(SelectEndPoint);
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+			}
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Route";
+				dataGridViewColumn.HeaderText = "Route";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				dataGridViewColumn.ShowTextButton = true;
+				dataGridViewColumn.ButtonText = "...";
+				dataGridViewColumn.TextButtonClicked += new DataGridViewCellEventHandler(SelectRoute);
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+			}
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "ExtraLength";
+				dataGridViewColumn.HeaderText = "Extra len.";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+			}
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "Length";
+				dataGridViewColumn.HeaderText = "Length";
+				dataGridViewColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+				this.wireDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+			{
+				var dataGridViewColumn = new DataGridViewCustomTextColumn();
+				dataGridViewColumn.Name = "Remark";
+				dataGridViewColumn.HeaderText = "Remarks";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ShowDropDownButton = false;
+				dataGridViewColumn.DropDownButtonClicked += new DataGridViewCellEventHandler(DropDownRemark);
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+			}
+			{
+				DataGridViewTextBoxColumn dataGridViewColumn = new DataGridViewTextBoxColumn();
+				dataGridViewColumn.Name = "Dummy";
+				dataGridViewColumn.HeaderText = "";
+				dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+				dataGridViewColumn.ReadOnly = true;
+				this.wireDataGridView.Columns.Add(dataGridViewColumn);
+				this.wireDataGridView.DragAutoFillDisableColumns.Add(dataGridViewColumn);
+			}
+			// Widths are applied after every column exists, from the keys OnClosed writes.
+			string[] keys = { "ElBoard", "Floor", "CType", "CNumber", "Layer", "Material", "Constr", "Start", "End", "Route", "ExtraLength", "Length", "Remark" };
+			for (int i = 0; i < keys.Length; i++)
+			{
+				DataGridViewColumn column = wireDataGridView.Columns[i];
+				column.Width = ValleLia.Application.Parameters.GetDots("Cmd.Electric.ElectricWireManagementDialog.Width.Wire." + keys[i], column.Width, false);
+			}
+		}
+
 		private void SetMainLineColumnWidth(int columnIndex, string key)
 		{
 			DataGridViewColumn column = mainLineDataGridView.Columns[columnIndex];

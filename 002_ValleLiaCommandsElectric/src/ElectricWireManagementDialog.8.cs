@@ -187,6 +187,30 @@ namespace ValleLia.Commands.Electric
             ShowDropDown(sender, e, dropDown => dropDown.SetDropDownItems(remarkHistory.ToArray()), RemarkSelected);
         }
 
+        /// <summary>
+        /// The drawing's electric wire layers by name; the pick becomes the layer of the one
+        /// selected row, in the main-line or the wire table.
+        /// </summary>
+        private void DropDownLayer(
+            object sender,
+            DataGridViewCellEventArgs e)
+        {
+            var layers = this.command.GetElWireLayers();
+            ShowDropDown(sender, e, dropDown => dropDown.SetDropDownItems(layers.ConvertAll(layer => layer.Name).ToArray()), (s, args) => LayerSelected(layers, args.Index));
+        }
+
+        private void LayerSelected(System.Collections.Generic.List<ValleLia.Drawing.Layer> layers, int layerIndex)
+        {
+            var index = GetSelectedRowIndex();
+            if (layerIndex >= 0 && layerIndex < layers.Count && index >= 0) {
+                if (MainLineMode) {
+                    SetMainLineLayer(index, layers[layerIndex], true);
+                } else {
+                    SetWireLayer(index, layers[layerIndex], true);
+                }
+            }
+        }
+
         private void DropDownConstructDivision(
             object sender,
             DataGridViewCellEventArgs e)
