@@ -709,6 +709,62 @@ namespace ValleLia.Commands.Electric
 		}
 
 		/// <summary>
+		/// Reads back a file SaveExcelFile_MainLine wrote: its data row i is main line row i-1 (the
+		/// same order), and each column is found through the range name the save gave it (by its
+		/// position when the name is missing). The columns typed in the grid come back: branch
+		/// number, main line type, weight, pipe, extra length (an expression that does not
+		/// calculate is dropped, as in the grid) and remarks; rows past the file's end are kept.
+		/// </summary>
+		private void LoadExcelFile_MainLine(string path)
+		{
+			var workbook = Factory.GetWorkbook(path);
+			var sheet = workbook.Worksheets[0];
+			int branchColumn = GetExcelColumn(workbook, "BranchNumber", 4);
+			int materialColumn = GetExcelColumn(workbook, "Material", 8);
+			int weightColumn = GetExcelColumn(workbook, "Weight", 9);
+			int pipeColumn = GetExcelColumn(workbook, "Pipe", 10);
+			int extraLengthColumn = GetExcelColumn(workbook, "ExtraLength", 15);
+			int remarkColumn = GetExcelColumn(workbook, "Remark", 19);
+			int lastRow = sheet.UsedRange.Row + sheet.UsedRange.RowCount - 1;
+			for (var i = 1; i <= mainLineRows.Count && i <= lastRow; i++)
+			{
+				var item = mainLineRows[i - 1].MainLineManagementInfoBranchItem;
+				item.Number = sheet.Cells[i, branchColumn].Text;
+				item.Material = sheet.Cells[i, materialColumn].Text;
+				item.Size = sheet.Cells[i, weightColumn].Text;
+				item.Pipe = sheet.Cells[i, pipeColumn].Text;
+				var extraLength = sheet.Cells[i, extraLengthColumn].Text;
+				bool error = false;
+				if (string.IsNullOrEmpty(extraLength) == false)
+				{
+					StringConvert.Calculate(extraLength, out error);
+				}
+				item.ExtraLengthExpression = error ? "" : extraLength;
+				item.Remark = sheet.Cells[i, remarkColumn].Text;
+			}
+			UpdateMainLineDataGridView();
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// SaveExcelFile_Wire writes no wire sheet, so there is nothing to read back: the wires are
+		/// left as they are.
+		/// </summary>
+		private void LoadExcelFile_Wire(string path)
+		{
+		}
+
+		private static int GetExcelColumn(SpreadsheetGear.IWorkbook workbook, string name, int column)
+		{
+			var definedName = workbook.Names[name];
+			if (definedName != null && definedName.RefersToRange != null)
+			{
+				return definedName.RefersToRange.Column;
+			}
+			return column;
+		}
+
+		/// <summary>
 		/// Saves the control disconnection wire Excel file.
 		/// </summary>
 		/// <param name="path">The file path.</param>
