@@ -75,11 +75,7 @@ namespace ValleLia.Commands.Architecture
 		/// <summary>Gives the floor settings to every panel and shows the current style's panel (after the style combo when its kind has several styles).</summary>
 		public void SetFrameStyle()
 		{
-			foreach (Control panel in Panels)
-			{
-				panel.GetType().GetField("floorHeightSetting").SetValue(panel, floorHeightSetting);
-				panel.GetType().GetField("documentSettings").SetValue(panel, documentSettings);
-			}
+			GiveSettings();
 			SuspendLayout();
 			Controls.Clear();
 			kindStyles = KindStyles(frameStyle);
@@ -107,6 +103,16 @@ namespace ValleLia.Commands.Architecture
 			Controls.Add(current);
 			Size = new Size(x + current.Width, current.Height);
 			ResumeLayout(false);
+		}
+
+		/// <summary>Every panel reads the floors and the drawing's settings; the command's AddPanel acquires the values before SetFrameStyle.</summary>
+		private void GiveSettings()
+		{
+			foreach (Control panel in Panels)
+			{
+				panel.GetType().GetField("floorHeightSetting").SetValue(panel, floorHeightSetting);
+				panel.GetType().GetField("documentSettings").SetValue(panel, documentSettings);
+			}
 		}
 
 		/// <summary>The styles of the kind (beam, pillar, wall, footing; floor, ceiling and roof alone) that style belongs to.</summary>
@@ -269,6 +275,7 @@ namespace ValleLia.Commands.Architecture
 
 		public virtual void AcquireParameters()
 		{
+			GiveSettings();
 			ICommandChildPanel panel = Current as ICommandChildPanel;
 			if (panel != null)
 				panel.AcquireParameters();
@@ -283,6 +290,7 @@ namespace ValleLia.Commands.Architecture
 
 		public virtual void AcquireBaseFloor(string baseFloor)
 		{
+			GiveSettings();
 			IBaseFloorOfCommandChildPanel panel = Current as IBaseFloorOfCommandChildPanel;
 			if (panel != null)
 				panel.AcquireBaseFloor(baseFloor);
