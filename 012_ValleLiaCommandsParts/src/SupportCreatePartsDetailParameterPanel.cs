@@ -148,6 +148,22 @@ namespace ValleLia.Commands.Parts
 		#region パラメータの取得・反映
 
 		/// <summary>
+		/// Shows the controls of the parameters that the chosen support has: a parameter the
+		/// support's settings hold (SupportPartsParameters) is shown, the others are hidden, as
+		/// the command bar shows the reverse axis box only when that key exists.
+		/// </summary>
+		public void InitPanelDesign()
+		{
+			string value = null;
+			this.lengthValueBox.Visible = this.arg.TryGetValue("Length_l", ref value);
+			this.depthValueBox.Visible = this.arg.TryGetValue("Length_d", ref value);
+			this.underLengthValueBox.Visible = this.arg.TryGetValue("UnderLength", ref value);
+			this.maxLengthValueBox.Visible = this.arg.TryGetValue("MaxLength", ref value);
+			this.bothCheckBox.Visible = this.arg.TryGetValue("UseOwnWeight", ref value);
+			this.reverseCheckBox.Visible = this.arg.TryGetValue("ReverseAxis", ref value);
+		}
+
+		/// <summary>
 		/// パラメータを取得して初期表示に反映します。
 		/// </summary>
 		public virtual void AcquireParameters()
