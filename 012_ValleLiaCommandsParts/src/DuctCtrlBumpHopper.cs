@@ -420,7 +420,7 @@ namespace ValleLia.Commands.Parts
             panelArrange.Enabled = flatButtonOneSide.Checked;
 
             // プレビューを更新する
-            ((IValleLiaControlComponent)this).ImageChanged(this, null);
+            raise_ImageChanged(this, null);
         }
 
         /// <summary>
@@ -582,7 +582,7 @@ namespace ValleLia.Commands.Parts
         private void CheckBoxT16_CheckedChanged(object sender, EventArgs e)
         {
             // プレビューを更新する
-            ((IValleLiaControlComponent)this).ImageChanged(null, null);
+            raise_ImageChanged(null, null);
         }
 
         #endregion
