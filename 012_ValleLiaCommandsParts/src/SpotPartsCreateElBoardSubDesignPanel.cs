@@ -23,7 +23,7 @@ namespace ValleLia.Commands.Parts
             InitializeComponent();
             // Runs after InitializeComponent so the default font overrides whatever the resources
             // applied.
-            LanguageText.SetupDefaultFont(this);
+            Application.DpiHelper.SetupDefaultFont(this);
 		}
 		
         private void InitializeComponent()
@@ -65,6 +65,7 @@ namespace ValleLia.Commands.Parts
         /// <summary>
         /// Empty virtual hooks; subclasses override only the dialog events they need.
         /// </summary>
+        public virtual void DialogClosed(DesignDialog dialog) { }
         public virtual void ColorSelectedChanged(DesignDialog dialog) { }
         public virtual void WidthSelectedChanged(DesignDialog dialog) { }
         public virtual void PatternSelectedChanged(DesignDialog dialog) { }
