@@ -77,7 +77,7 @@ namespace ValleLia.Commands.Parts
                 baseFloor = "";
             // When the picked point misses the entity's layer and floor, the pick stays pending
             // instead of being placed.
-            if (this.CheckLayerIDAndFloor(this.fEntity.LayerID, baseFloor) == ncHitObject.hmNone)
+            if (this.CheckLayerIDAndFloor(this.fEntity.LayerID, baseFloor) == 0)
                 return true;
             this.CancelUpdateEntities();
             this.cmdSelectPoint.SelectByEnter = false;

@@ -561,7 +561,7 @@ namespace ValleLia.Commands.Parts
                         // Web接続
                         if (linkURL.StartsWith("http://") || linkURL.StartsWith("https://") || linkURL.StartsWith("mailto:"))
                         {
-                            AppUtil.OpenHyperLink(linkURL);
+                            Application.OpenHyperLink(linkURL);
                         }
                     }
                 }
