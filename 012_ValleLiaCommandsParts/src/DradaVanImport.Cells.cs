@@ -24,5 +24,17 @@ namespace ValleLia.Commands.Parts
 				return false;
 			}
 		}
+
+		/// <summary>
+		/// Whether the export settings know the workbook's version: the refrigerant settings hold
+		/// a History entry for it, which the row and column lookups read.
+		/// </summary>
+		private bool IsKnownExportExcelVersion()
+		{
+			if (this.xmlExportReader == null || string.IsNullOrEmpty(this.excelFileVersion))
+				return false;
+			string xpath = "//root:Excel[@name='DradaVanExport2']/root:RouteInfo" + string.Format("/root:History[@Ver=\"{0}\"]", this.EscapeForXPath(this.excelFileVersion));
+			return this.xmlExportReader.SelectSingleNode(xpath) != null;
+		}
 	}
 }
