@@ -44,7 +44,7 @@ namespace ValleLia.Databases
 			RightSide = Right, LeftSide = Left, Plan = Top,
 			AdditionalFix = 134217728,
 			AllShow = 268435456,
-			BackSide = 536870912,
+			BackSide = Back,
 			CEQAxonometricView = 1073741824,
 			Visible = All, Shade = Shading, Symbol = Single, SymbolPart = Single,
 			ShowInsulation = 0x100000u, VIEW_MASK_INSULATINON_SOLID = ShowInsulation,
