@@ -158,9 +158,10 @@ namespace ValleLia.Commands
                 }
             }
         }
-            /// <summary>
+
+        /// <summary>
         /// Drops the zone properties of the entities that the drawing's zone setting no longer
-        /// holds (as CommandCommon does for pasted entities).
+        /// holds (pasted elements brought from another drawing, for one).
         /// </summary>
         protected void ClearInvalidZoneProperty(DbEntities entities)
         {

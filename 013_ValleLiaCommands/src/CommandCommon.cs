@@ -766,37 +766,6 @@ namespace ValleLia.Commands
             GC.KeepAlive(this);
         }
 
-        /// <summary>
-        /// Pasted elements keep only the zone properties that this drawing's zone setting knows:
-        /// a category and zone name that it does not hold (brought from another drawing) is taken
-        /// off the element.
-        /// </summary>
-        private void ClearInvalidZoneProperty(DbEntities entities)
-        {
-            ValleLia.Tools.ZoneSetting zoneSetting = this.Database.ZoneSetting;
-            foreach (DbEntity dbEntity in entities.Values)
-            {
-                Entity entity = dbEntity as Entity;
-                if (entity == null || !entity.EnableZoneProperty)
-                {
-                    continue;
-                }
-                ZoneProperties zoneProperties = entity.GetZoneProperties();
-                if (zoneProperties == null)
-                {
-                    continue;
-                }
-                foreach (KeyValuePair<string, string> pair in zoneProperties)
-                {
-                    if (zoneSetting == null || !zoneSetting.Contains(pair.Key, pair.Value))
-                    {
-                        entity.RemoveZoneProperties(pair.Key);
-                    }
-                }
-            }
-            GC.KeepAlive(this);
-        }
-
         public void ConvertEntities(CopyData copyData, DbEntities newEntities)
         {
             string convertedVersion = "";
