@@ -13,6 +13,7 @@ using ValleLia.Drawing;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Fabricate {
     public partial class ChartCreateNumberAndAttributePanel : UserControl {

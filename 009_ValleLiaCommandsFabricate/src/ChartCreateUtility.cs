@@ -9,6 +9,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using System.Collections.Specialized;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Fabricate
 {

@@ -1,12 +1,6 @@
 using System.Runtime.CompilerServices;
-using CDI0501;
-using CDI0601;
-using CDI0801;
-using CDI2901;
-using ValleLia.Common;
 using ValleLia.Databases;
 using ValleLia.Entities;
-using ValleLia.Helper;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;

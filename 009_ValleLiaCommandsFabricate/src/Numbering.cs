@@ -15,6 +15,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Fabricate
 {

@@ -8,13 +8,9 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Databases.Configuration;
-using ValleLia.Entities.Facility.Manipulate;
-using ValleLia.Tools.DB;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityValues;
 
 namespace ValleLia.Commands.Fabricate
 {

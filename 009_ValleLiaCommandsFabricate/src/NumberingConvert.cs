@@ -11,6 +11,7 @@
 				using ValleLia.Primitives;
 				using static ValleLia.Application;
 				using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Fabricate{public class NumberingConvert:Command{
 /// <summary>
 /// Selection shared with the host; its entities are both the preview source and the targets of the

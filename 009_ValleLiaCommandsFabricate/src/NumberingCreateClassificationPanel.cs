@@ -5,6 +5,7 @@ using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Fabricate
 {

@@ -1,6 +1,4 @@
-using ValleLia.Application.Digit;
 using ValleLia.Forms;
-using ValleLia.Forms.Extention;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 				using ValleLia.Primitives;
 				using static ValleLia.Application;
 				using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Fabricate{public class NumberingFlexPipeRouteItem:NumberingPipeRouteBaseItem,INumberingRouteWithWedge{
 /// <summary>
 /// Kept so that LengthRealLines can look up the main pipe again.

@@ -1,4 +1,3 @@
-using ValleLia.Components;
 using ValleLia.Databases;
 using ValleLia.Shading;
 

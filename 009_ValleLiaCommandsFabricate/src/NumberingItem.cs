@@ -10,6 +10,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using ValleLia.Forms.Controls;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Fabricate
 {

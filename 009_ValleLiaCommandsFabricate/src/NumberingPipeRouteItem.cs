@@ -15,6 +15,7 @@ using System.Collections.Generic;
 				using ValleLia.Primitives;
 				using static ValleLia.Application;
 				using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Fabricate{public class NumberingPipeRouteItem:NumberingPipeRouteBaseItem,INumberingRouteWithWedge{
 /// <summary>
 /// branchWedgeConnectInfos is never initialised in Create, so the indexer, count, GetNotes and

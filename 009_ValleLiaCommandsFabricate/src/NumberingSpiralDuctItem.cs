@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValleLia.Forms.PartsEditDialog;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities;

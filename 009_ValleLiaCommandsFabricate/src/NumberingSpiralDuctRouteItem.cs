@@ -6,6 +6,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Fabricate
 {
     /// <summary>

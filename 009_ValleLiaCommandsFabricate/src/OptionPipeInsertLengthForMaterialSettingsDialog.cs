@@ -9,6 +9,10 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Point = System.Drawing.Point;
+using SystemColors = System.Drawing.SystemColors;
+using TreeView = System.Windows.Forms.TreeView;
 
 namespace ValleLia.Commands.Fabricate
 {

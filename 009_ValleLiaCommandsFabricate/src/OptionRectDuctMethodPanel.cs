@@ -9,6 +9,9 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Entities;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Fabricate {
   /// <summary>

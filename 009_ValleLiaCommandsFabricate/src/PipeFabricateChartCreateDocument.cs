@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using ValleLia.Databases;
 using ValleLia.Tools;
-using ValleLia.Forms.Utilities;
-using ValleLia.Tools.Utilities;
 using ValleLia.Math;
 using ValleLia.Entities.Facility;
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using ValleLia.Databases;
 using ValleLia.Tools;
-using ValleLia.Forms.Utilities;
-using ValleLia.Tools.Utilities;
 
 namespace ValleLia.Commands.Fabricate
 {

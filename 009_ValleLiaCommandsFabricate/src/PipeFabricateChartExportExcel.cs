@@ -10,6 +10,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using System.Drawing;
 using System.Text;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Fabricate {
 	public class PipeFabricateChartExportExcel : Command {

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Xml;
 using ValleLia.Databases;
 using ValleLia.Tools;
-using ValleLia.Forms.Utilities;
-using ValleLia.Tools.Utilities;
 using ValleLia.Math;
 using ValleLia.Entities.Facility;
 

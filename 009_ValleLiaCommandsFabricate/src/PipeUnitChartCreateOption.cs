@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using ValleLia.Databases;
-using ValleLia.Forms.Utilities;
 using ValleLia.Tools;
 using ValleLia.Entities.Architecture;
 

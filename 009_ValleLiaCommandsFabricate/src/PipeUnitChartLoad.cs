@@ -15,6 +15,8 @@ using Line = ValleLia.Math.Line;
 using Viewport = ValleLia.Drawing.Viewport;
 using Layout = ValleLia.Entities.Drawing.Layout;
 using Text = ValleLia.Entities.General.Text;
+using Layer = ValleLia.Drawing.Layer;
+using Measure = ValleLia.Entities.General.Measure;
 
 namespace ValleLia.Commands.Fabricate
 {

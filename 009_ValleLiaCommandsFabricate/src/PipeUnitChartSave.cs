@@ -7,6 +7,7 @@ using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Math;
 using System.Text;
+using Message = ValleLia.Application.Message;
 
 namespace ValleLia.Commands.Fabricate
 {

@@ -25,6 +25,8 @@ using Layout = ValleLia.Entities.Drawing.Layout;
 using Viewport = ValleLia.Entities.Drawing.Viewport;
 using Layer = ValleLia.Entities.Drawing.Layer;
 using Group = ValleLia.Entities.Drawing.Group;
+using Document = ValleLia.Databases.Document;
+using LayoutOrder = ValleLia.Entities.Drawing.LayoutOrder;
 
 namespace ValleLia.Commands.Fabricate
 {

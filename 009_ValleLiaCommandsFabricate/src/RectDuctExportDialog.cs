@@ -9,6 +9,14 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using FabricateDuctExportSettings = ValleLia.Tools.FabricateDuctExportSettings;
+using CheckBox = System.Windows.Forms.CheckBox;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Label = System.Windows.Forms.Label;
+using Point = System.Drawing.Point;
+using RadioButton = System.Windows.Forms.RadioButton;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolTip = ValleLia.Forms.Controls.ToolTip;
 
 namespace ValleLia.Commands.Fabricate {
 	/// <summary>

@@ -10,6 +10,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using Text = ValleLia.Entities.General.Text;
 using Viewport = ValleLia.Entities.Drawing.Viewport;
+using Layer = ValleLia.Drawing.Layer;
+using Layout = ValleLia.Entities.Drawing.Layout;
 
 namespace ValleLia.Commands.Fabricate
 {

@@ -6,17 +6,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Numbering;
 using ValleLia.Commands.Common;
-using ValleLia.Commands.Fabricate.General.TemplateDocument;
-using ValleLia.Common;
 using ValleLia.Tools;
 using ValleLia.Databases;
-using ValleLia.Entities.Facility.FacilityItem;
-using ValleLia.Entities.Facility.FacilityItem.Common;
-using ValleLia.Entities.Facility.FacilityItem.Attributes;
 using ValleLia.Math;
-using ValleLia.Entities.General.Attributes;
 
 namespace ValleLia.Commands.Fabricate
 {

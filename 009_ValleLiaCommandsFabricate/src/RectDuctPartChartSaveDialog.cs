@@ -3,13 +3,12 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using ValleLia.Entities.General;
-using ValleLia.Drawing.Numbering;
-using ValleLia.Commands.Fabricate.General.TemplateDocument;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using static ValleLia.Application;
+using Container = System.ComponentModel.Container;
 
 namespace ValleLia.Commands.Fabricate
 {

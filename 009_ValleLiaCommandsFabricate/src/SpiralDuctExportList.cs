@@ -9,6 +9,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Fabricate
 {

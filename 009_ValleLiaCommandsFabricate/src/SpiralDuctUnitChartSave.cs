@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using static ValleLia.Application;
 using ValleLia.Commands.Common;
-using ValleLia.Data;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
