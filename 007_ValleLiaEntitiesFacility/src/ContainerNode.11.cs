@@ -63,7 +63,16 @@ namespace ValleLia.Entities.Facility
             BindLength = RemakeShape,
             ExtentChanged = RemakeShape,
             NewPartsDisplayOnly = RemakeSingle,
-            ReloadMovement = RemakeMove
+            ReloadMovement = RemakeMove,
+            // Names part 012's edit commands use: a size edit replaces the parts (Replace), an
+            // edit resets the outlet and its box (ResetEntity), resizes the node (Resize), forces
+            // a reversed joint or a main node to be remade (UpdateReverse) and remakes the routes
+            // around it (UpdateExtend).
+            Replace = ReplaceParts,
+            ResetEntity = RemakeUnconditional,
+            Resize = RemakeSize,
+            UpdateReverse = RemakeUnconditional,
+            UpdateExtend = Remake
         }
         
         [return: MarshalAs(UnmanagedType.U1)]

@@ -360,6 +360,40 @@ namespace ValleLia.Entities.Facility
             }
         }
         /// <summary>
+        /// The branch count under the name the command parts use (BranchNodeCount).
+        /// </summary>
+        public int BranchCount
+        {
+            get
+            {
+                return this.BranchNodeCount;
+            }
+        }
+        /// <summary>
+        /// The route node reached through the parent side (GetRouteNodeOfParentSide), or null.
+        /// </summary>
+        public ContainerNode ParentRouteNode
+        {
+            get
+            {
+                return this.GetRouteNodeOfParentSide();
+            }
+        }
+        /// <summary>
+        /// The route node reached through branch no (GetRouteNodeOfBranchSide), or null.
+        /// </summary>
+        public ContainerNode get_BranchRouteNode(int no)
+        {
+            return this.GetRouteNodeOfBranchSide(no);
+        }
+        /// <summary>
+        /// The route node reached through neighbour no as get_Node numbers them (GetRouteNode), or null.
+        /// </summary>
+        public ContainerNode get_NodeRouteNode(int no)
+        {
+            return this.GetRouteNode(no);
+        }
+        /// <summary>
         ///  自身のノードID
         /// </summary>
         public UInt32 ID

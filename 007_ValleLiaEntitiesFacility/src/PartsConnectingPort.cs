@@ -59,6 +59,16 @@ namespace ValleLia.Entities.Facility
 			/// 電線
 			/// </summary>
 			ElectricWire = 4,
+
+			/// <summary>
+			/// 電線管
+			/// </summary>
+			ElPipe = 5,
+
+			/// <summary>
+			/// 管（キャンバス付き、長さを持つ）
+			/// </summary>
+			PipeCanvas = 6,
 		}
 
 		#endregion
