@@ -81,6 +81,42 @@ namespace ValleLia.Commands
             rooms.AddRange(this.database.GetZoneList(name, true));
             return rooms.Count > 0 ? rooms : null;
         }
+
+        /// <summary>
+        /// Finds the room under the point (the smallest one holding it in plan) and puts the point
+        /// at the room's floor plus the offset, or at its ceiling less the offset. floorName stays
+        /// as it was when no room holds the point.
+        /// </summary>
+        protected void FindRooms(ZoneCategory rooms, bool isCeiling, double roomOffsetHeight, ref string floorName, ref string toolTipRoomName, ref Point point)
+        {
+            if (rooms == null)
+            {
+                return;
+            }
+            ValleLia.Drawing.Zone found = null;
+            foreach (ValleLia.Drawing.Zone zone in rooms)
+            {
+                if (zone.SimpleRange.ContainsXY(point) && (found == null || zone.AreaSize < found.AreaSize))
+                {
+                    found = zone;
+                }
+            }
+            if (found == null)
+            {
+                return;
+            }
+            floorName = found.BaseFloorName;
+            toolTipRoomName = found.ZoneName;
+            point.Z = isCeiling ? found.SimpleRange.Max.Z - roomOffsetHeight : found.SimpleRange.Min.Z + roomOffsetHeight;
+        }
+
+        /// <summary>
+        /// FindRooms over the rooms of the viewport's drawing, external references' rooms included.
+        /// </summary>
+        protected void FindRooms(Viewport viewport, bool isCeiling, double roomOffsetHeight, ref string floorName, ref string toolTipRoomName, ref Point point)
+        {
+            FindRooms(GetRoomCategoryWithExternal(viewport), isCeiling, roomOffsetHeight, ref floorName, ref toolTipRoomName, ref point);
+        }
             /// <summary>
         /// Moves the entities that a composite drawing brought in by the vector the user gave.
         /// </summary>

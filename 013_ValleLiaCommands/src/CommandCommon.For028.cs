@@ -14,33 +14,6 @@ namespace ValleLia.Commands
     /// </summary>
     public abstract partial class CommandCommon
     {
-        /// <summary>
-        /// Finds the room under the point (the smallest one holding it in plan) and puts the point
-        /// at the room's floor plus the offset, or at its ceiling less the offset. floorName stays
-        /// as it was when no room holds the point.
-        /// </summary>
-        protected void FindRooms(ZoneCategory rooms, bool isCeiling, double roomOffsetHeight, ref string floorName, ref string toolTipRoomName, ref Point point)
-        {
-            if (rooms == null)
-            {
-                return;
-            }
-            Zone found = null;
-            foreach (Zone zone in rooms)
-            {
-                if (zone.SimpleRange.ContainsXY(point) && (found == null || zone.AreaSize < found.AreaSize))
-                {
-                    found = zone;
-                }
-            }
-            if (found == null)
-            {
-                return;
-            }
-            floorName = found.BaseFloorName;
-            toolTipRoomName = found.ZoneName;
-            point.Z = isCeiling ? found.SimpleRange.Max.Z - roomOffsetHeight : found.SimpleRange.Min.Z + roomOffsetHeight;
-        }
             /// <summary>
         /// Reads what a copy left for pasting: from the clipboard (the copy file's name under
         /// CopyData.FormatFileName, or its stream under CopyData.FormatName) or from a library

@@ -27,6 +27,16 @@ namespace ValleLia.Commands
             Auto = 0,
             On = 1,
             Off = 2,
+            // Names part 012's support commands use. With a U-bolt the chosen U-bolt part decides
+            // (Auto); with the thickness stored in the parts every route fits insulation (On);
+            // without it none does (Off).
+            UseUBoltTitle = Auto,
+            Uncontrolled = Auto,
+            All = On,
+            UsePartsThickness = On,
+            Reference = On,
+            None = Off,
+            Manual = Off,
         }
 
         public enum PasteSourceType
@@ -34,6 +44,8 @@ namespace ValleLia.Commands
             Clipboard = 0,
             Library = 1,
             RebroFile = 2,
+            // 012's parts arrangement loads a library file under this name.
+            LibraryFile = Library,
         }
 
         public CommandCommon()
