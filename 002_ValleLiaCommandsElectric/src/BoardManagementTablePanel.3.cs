@@ -899,7 +899,7 @@ namespace ValleLia.Commands.Electric
             // share a name share these entries.
             List<ElectricCircuitNumberInfo> circuitNumberInfos = new List<ElectricCircuitNumberInfo>();
 
-            foreach (ElectricCircuitNumberInfo circuitNumberInfo in boardManagementInfo.AutoSumEquipmentInfos.Keys)
+            foreach (ElectricCircuitNumberInfo circuitNumberInfo in boardManagementInfo.ElectricBoardManagementAutoSumEquipmentInfos.Keys)
             {
                 if (circuitNumberInfo.ParentBoardName != boardItem.Name)
                 {

@@ -198,7 +198,7 @@ namespace ValleLia.Commands.Electric
 
             // The key prefix "ElectricCircuitTypeSetting." must match the one ExportSettings and
             // the dialog's default-file load and save use, or the values will not round-trip.
-            sett.Load(data.DocumentSettings, "ElectricCircuitTypeSetting.");
+            sett.Load(data.DatabaseSettings, "ElectricCircuitTypeSetting.");
 
             CircuitTypeSetting = sett;
         }
@@ -209,7 +209,7 @@ namespace ValleLia.Commands.Electric
         {
             // The getter builds the setting from the grid at this moment, so edits made since the
             // import are the ones written to the document.
-            CircuitTypeSetting.Save(data.DocumentSettings,"ElectricCircuitTypeSetting.");
+            CircuitTypeSetting.Save(data.DatabaseSettings,"ElectricCircuitTypeSetting.");
             GC.KeepAlive(this);
         }
         /// <summary>

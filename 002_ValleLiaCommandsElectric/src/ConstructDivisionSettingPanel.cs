@@ -485,8 +485,7 @@ namespace ValleLia.Commands.Electric
                     if (id == ((ConstructDivisionInfo)this.patternGridView.Rows[index].Tag).ID)
                     {
                         // 使われている接続方式は削除を拒否する
-                        if (this.usingIDs != null && this.usingIDs.Contains(id) ||
-                            FindReferenceID(id))
+                        if (this.usingIDs != null && this.usingIDs.Contains(id))
                         {
                             MessageBox.ShowWarning(
                                 "\"" + this.constructDivisionSetting.Infos[id].Name + "\" cannot be deleted because it is used in drawing.",

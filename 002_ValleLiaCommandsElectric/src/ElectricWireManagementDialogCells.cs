@@ -276,6 +276,19 @@ namespace ValleLia.Commands.Electric
 			}
 		}
 
+		/// <summary>
+		/// 終点を指定点にする。点が電気ルート上にあれば (routePoint)、幹線の最後の経路もその点で終わる。
+		/// </summary>
+		private void SetMainLineEndPoint(int rowIndex, Point? point, bool routePoint, bool update)
+		{
+			var routes = mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.Routes;
+			if (routePoint && routes.Count > 0)
+			{
+				routes[routes.Count - 1].EndPoint = point;
+			}
+			SetMainLineEndPoint(rowIndex, point, update);
+		}
+
 		private void SetMainLineEndPoint(int rowIndex, Point? point, bool update)
 		{
 			mainLineDisplayRows[rowIndex].MainLineManagementInfoBranchItem.EndExternalID = 0;

@@ -604,9 +604,9 @@ namespace ValleLia.Commands.Electric
 						// for XY containment.
 						var plane = box.get_Plane(0);    //最上面、平行
 
-						// Only ends flagged Marked are linked; a Marked end inside several symbol
+						// Only ends with an omit mark are linked; such an end inside several symbol
 						// boxes is linked to each of them.
-						if (electricWire.OmitMarkTypeS == OmitMarkType.Marked)
+						if (electricWire.OmitMarkTypeS != ElectricWireMark.Type.None)
 						{
 							var point = electricWire.StartPoint;
 							SpatialResult spatial = plane.SpatialXY(point);
@@ -634,7 +634,7 @@ namespace ValleLia.Commands.Electric
 							}
 						}
 
-						if (electricWire.OmitMarkTypeE == OmitMarkType.Marked)
+						if (electricWire.OmitMarkTypeE != ElectricWireMark.Type.None)
 						{
 							var point = electricWire.EndPoint;
 							SpatialResult spatial = plane.SpatialXY(point);
