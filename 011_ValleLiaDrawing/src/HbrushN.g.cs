@@ -147,6 +147,7 @@ public enum DrawingMode
     Mode2D = 33,
     Plan = Plane,
     Current = 35,
+    Schematic = 36,
 }
 public enum DrawingSurfaceType
 {

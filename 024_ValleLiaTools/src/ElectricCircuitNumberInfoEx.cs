@@ -14,6 +14,17 @@ namespace ValleLia.Tools
 		public string CircuitNumberSubScript2;
 		public string CircuitNumberSubScript3;
 
+		public ElectricCircuitNumberInfoEx(string parentBoardName, ElectricCircuitType circuitType, string circuitNumberName, string circuitNumberSubScript, string circuitNumberSubScript2, string circuitNumberSubScript3)
+			: base(parentBoardName, circuitType, circuitNumberName, circuitNumberSubScript)
+		{
+			this.CircuitNumberSubScript2 = circuitNumberSubScript2;
+			this.CircuitNumberSubScript3 = circuitNumberSubScript3;
+		}
+
+		public ElectricCircuitNumberInfoEx()
+		{
+		}
+
 		/// <summary>
 		/// Keys are built as key plus field name with no separator, so key must bring its own
 		/// separator to avoid clashing with the base class's keys.

@@ -578,6 +578,8 @@ namespace ValleLia.Tools
 
     public bool SetString(string key, string value) { return SetValue(key, value); }
     public void Add(string key, string value) { SetValue(key, value); }
+    public void Add(string key, bool value) { SetValue(key, value); }
+    public void Add(string key, double value) { SetValue(key, value); }
     public bool Set<T>(string key, T value) { return SetValue<T>(key, value); }
     ///キーの値を型に変換して返す（無い・変換できなければ既定値）
     public T Get<T>(string key)

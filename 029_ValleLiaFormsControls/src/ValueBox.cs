@@ -716,6 +716,14 @@ namespace ValleLia.Forms.Controls
             set { formatString = value; }
         }
         /// <summary>
+        /// 値の後ろに表示する単位を設定します（FormatString "{0} 単位" と同じ表示になります）。
+        /// </summary>
+        [Browsable(false)]
+        public string Unit
+        {
+            set { FormatString = string.IsNullOrEmpty(value) ? string.Empty : "{0} " + value; }
+        }
+        /// <summary>
         /// EmptyValueDispleyTextを取得または設定します。
         /// </summary>
         [Category("4.値")]

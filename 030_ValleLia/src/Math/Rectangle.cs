@@ -3301,6 +3301,7 @@ namespace ValleLia.Math
       InLine = 7,
       contains = Contains,
       outsideInclude = OutSide,
+      InRectangle = InSide,
     }
   }
 }
