@@ -13,6 +13,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Commands.IFCdirect;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Elements;
+using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.RebroLink {
     public class MappingDuctCtrlAnemo : MappingPartsControl, IMoveFocusByEnterKey {
         private System.Windows.Forms.GroupBox groupBox3;

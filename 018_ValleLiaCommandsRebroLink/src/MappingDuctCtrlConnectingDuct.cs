@@ -9,6 +9,9 @@ using ValleLia.Tools;
 using System.Windows.Forms.VisualStyles;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.RebroLink
 {

@@ -6,6 +6,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Math;
 using static ValleLia.Application;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.RebroLink
 {

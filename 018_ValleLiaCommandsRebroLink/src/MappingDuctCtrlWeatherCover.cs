@@ -10,6 +10,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using ListBox = System.Windows.Forms.ListBox;
 
 namespace ValleLia.Commands.RebroLink
 {

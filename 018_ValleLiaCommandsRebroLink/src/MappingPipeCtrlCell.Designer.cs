@@ -11,6 +11,8 @@ using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.RebroLink
 {

@@ -1,3 +1,9 @@
+using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
+using ArchiBaseLineArc = ValleLia.Entities.Architecture.ArchiBaseLineArc;
+using Container = ValleLia.Entities.Facility.Container;
+using Point = ValleLia.Math.Point;
+using Polyline = ValleLia.Entities.General.Polyline;
+using Zone = ValleLia.Entities.General.Zone;
 namespace ValleLia.Commands.RebroLink
 {
 	using System.Collections;

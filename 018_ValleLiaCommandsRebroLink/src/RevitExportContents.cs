@@ -17,6 +17,9 @@ using ValleLia.Tools;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Geometries;
 using RebroLinkForRevit.Elements;
+using FireCompartment = ValleLia.Entities.Architecture.FireCompartment;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia.Commands.RebroLink
 {

@@ -7,6 +7,8 @@ using ValleLia.Primitives;
 
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Geometries;
+using Mesh = ValleLia.Math.Mesh;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.RebroLink
 {

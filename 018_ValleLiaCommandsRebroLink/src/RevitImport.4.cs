@@ -15,6 +15,8 @@ using ValleLia.Forms;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Drawing;
+using SizeType = ValleLia.Entities.FacilityItems.SizeType;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Commands.RebroLink
 {

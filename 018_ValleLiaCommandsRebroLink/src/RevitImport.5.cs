@@ -19,6 +19,9 @@ using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Elements;
 using RebroLinkForRevit.Geometries;
 using VALLELIA_DB = ValleLia.Databases;
+using FireCompartment = ValleLia.Entities.Architecture.FireCompartment;
+using Point = ValleLia.Math.Point;
+using PolygonMesh = ValleLia.Primitives.PolygonMesh;
 
 namespace ValleLia.Commands.RebroLink
 {

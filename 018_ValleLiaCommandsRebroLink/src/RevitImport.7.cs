@@ -25,6 +25,7 @@ using PointF = ValleLia.Math.PointF;
 using Box = ValleLia.Math.Box;
 using Rectangle = ValleLia.Math.Rectangle;
 using Alignment = ValleLia.Drawing.Text.Alignment;
+using Calc = ValleLia.Math.Calc;
 
 namespace ValleLia.Commands.RebroLink
 {

@@ -1,3 +1,6 @@
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.RebroLink {
   using System;
   using System.Drawing.Design;

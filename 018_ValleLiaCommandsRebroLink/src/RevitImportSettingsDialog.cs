@@ -1,3 +1,4 @@
+using StringCollection = System.Collections.Specialized.StringCollection;
 namespace ValleLia.Commands.RebroLink {
   using System;
   using System.Collections.Generic;

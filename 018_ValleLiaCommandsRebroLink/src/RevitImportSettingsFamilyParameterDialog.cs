@@ -11,6 +11,10 @@ using static ValleLia.Application;
 using RebroLinkForRevit.Documents;
 using SpreadsheetGear;
 using System.Linq;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Color = System.Drawing.Color;
+using Label = System.Windows.Forms.Label;
+using ListBox = System.Windows.Forms.ListBox;
 
 namespace ValleLia.Commands.RebroLink
 {

@@ -9,6 +9,7 @@ using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using RebroLinkForRevit.Documents;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.RebroLink
 {

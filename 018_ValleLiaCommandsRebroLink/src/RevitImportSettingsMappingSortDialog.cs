@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.RebroLink
 {

@@ -12,6 +12,11 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using Container = System.ComponentModel.Container;
+using ListView = System.Windows.Forms.ListView;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.RebroLink
 {

@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using Point = ValleLia.Math.Point;
+using PolygonMesh = ValleLia.Math.PolygonMesh;
 
 namespace ValleLia.Commands.RebroLink
 {

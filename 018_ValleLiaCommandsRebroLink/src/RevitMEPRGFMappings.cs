@@ -13,6 +13,8 @@ using ValleLia.Tools;
 
 using ValleLia.Commands.RebroLink.RevitEnum;
 using SpreadsheetGear;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.RebroLink
 {

@@ -18,6 +18,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.RebroLink
 {

@@ -12,6 +12,7 @@ using ValleLia.Entities.General;
 using ValleLia.Drawing;
 using ValleLia.Commands.IFCdirect;
 using ValleLia.Forms.Controls;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.RebroLink
 {

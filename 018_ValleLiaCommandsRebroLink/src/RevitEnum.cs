@@ -1,0 +1,135 @@
+namespace ValleLia.Commands.RebroLink.RevitEnum
+{
+	/// <summary>
+	/// The host's built-in categories that the link reads and writes. The export registers every
+	/// value with the link file by its number and name (RevitExportFile); categories in a link file
+	/// are these numbers.
+	/// </summary>
+	public enum BuiltInCategory
+	{
+		INVALID = -1,
+		OST_GenericModel = -2000151,
+		OST_Areas = -2003200,
+		OST_CableTray = -2008130,
+		OST_CableTrayFitting = -2008126,
+		OST_CableTrayRun = -2008180,
+		OST_Ceilings = -2000038,
+		OST_Columns = -2000100,
+		OST_CommunicationDevices = -2008081,
+		OST_Conduit = -2008132,
+		OST_ConduitFitting = -2008128,
+		OST_ConduitRun = -2008179,
+		OST_CurtainWallMullions = -2000171,
+		OST_CurtainWallPanels = -2000170,
+		OST_DataDevices = -2008083,
+		OST_Doors = -2000023,
+		OST_DuctAccessory = -2008016,
+		OST_DuctCurves = -2008000,
+		OST_DuctCurvesAnnotation = -2008001,
+		OST_DuctCurvesTags = -2008003,
+		OST_DuctFitting = -2008010,
+		OST_DuctInsulations = -2008123,
+		OST_DuctLinings = -2008124,
+		OST_DuctSystem = -2008015,
+		OST_DuctTerminal = -2008013,
+		OST_ElectricalCircuit = -2008037,
+		OST_ElectricalEquipment = -2001040,
+		OST_ElectricalEquipmentTags = -2005003,
+		OST_ElectricalFixtures = -2001060,
+		OST_FabricationDuctwork = -2008193,
+		OST_FabricationPipework = -2008208,
+		OST_FireAlarmDevices = -2008085,
+		OST_FireProtection = -2008100,
+		OST_FlexDuctCurves = -2008020,
+		OST_FlexPipeCurves = -2008050,
+		OST_Floors = -2000032,
+		OST_IOSModelGroups = -2000095,
+		OST_LightingDevices = -2008087,
+		OST_LightingFixtures = -2001120,
+		OST_MEPSpaces = -2003600,
+		OST_MechanicalEquipment = -2001140,
+		OST_NurseCallDevices = -2008077,
+		OST_Parts = -2002000,
+		OST_PipeAccessory = -2008055,
+		OST_PipeCurves = -2008044,
+		OST_PipeCurvesAnnotation = -2008045,
+		OST_PipeCurvesTags = -2008047,
+		OST_PipeFitting = -2008049,
+		OST_PipeInsulations = -2008122,
+		OST_PipeSegmentAnnotation = -2008121,
+		OST_PipeSegments = -2008048,
+		OST_PipingSystem = -2008043,
+		OST_PlumbingFixtures = -2001160,
+		OST_Roofs = -2000035,
+		OST_Rooms = -2000160,
+		OST_SecurityDevices = -2008079,
+		OST_Site = -2001260,
+		OST_SlopeArrow = -2000292,
+		OST_Sprinklers = -2008099,
+		OST_Stairs = -2000120,
+		OST_StairsLandings = -2000938,
+		OST_StairsRailing = -2000126,
+		OST_StairsRuns = -2000937,
+		OST_StairsSupports = -2000936,
+		OST_StructuralColumns = -2001330,
+		OST_StructuralFoundation = -2001300,
+		OST_StructuralFraming = -2001320,
+		OST_TelephoneDevices = -2008075,
+		OST_Topography = -2001340,
+		OST_Walls = -2000011,
+		OST_Windows = -2000014,
+	}
+
+	/// <summary>The host's classification of an MEP system (what a system type carries).</summary>
+	public enum RevitMEPSystemClassification
+	{
+		Undefined = 0,
+		SupplyAir,
+		ReturnAir,
+		ExhaustAir,
+		HydronicSupply,
+		HydronicReturn,
+		DomesticHotWater,
+		DomesticColdWater,
+		Sanitary,
+		Vent,
+		Storm,
+		FireProtectWet,
+		FireProtectDry,
+		FireProtectPreaction,
+		FireProtectOther,
+		FireProtectWetAlt,
+		Condensate,
+		Recirculation,
+		OtherPipe,
+		OtherAir,
+		PowerCircuit,
+		PowerBalanced,
+		PowerUnBalanced,
+		Data,
+		Communication,
+		Telephone,
+		FireAlarm,
+		NurseCall,
+		Security,
+		Controls,
+		OtherElectrical,
+		Global,
+		NotDefined,
+	}
+
+	/// <summary>What a route carries.</summary>
+	public enum RevitMEPRouteKinds
+	{
+		Pipe = 0,
+		Duct,
+		Cable,
+	}
+
+	/// <summary>The kind of file the link writes.</summary>
+	public enum RevitFileType
+	{
+		Rft = 0,
+		Rvt = 1,
+	}
+}
