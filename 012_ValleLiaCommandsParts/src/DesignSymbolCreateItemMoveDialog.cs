@@ -371,7 +371,7 @@ namespace ValleLia.Commands.Parts
 
         if(Arg.DlgFileType == PartsSheetFileTypes.SharedDesignSymbol)
         {
-          tree = Application.SpotPartsTreeDesignSymbolUserSharing;
+          tree = Application.SpotPartsTreeUserDesignSymbolSharing;
         }
         else
         if(radioButtonSystem.Checked)
@@ -385,7 +385,7 @@ namespace ValleLia.Commands.Parts
         }
         else
         {
-          tree = Application.SpotPartsTreeDesignSymbolUserLocal;
+          tree = Application.SpotPartsTreeUserDesignSymbolLocal;
         }
         if(tree != null)
         {

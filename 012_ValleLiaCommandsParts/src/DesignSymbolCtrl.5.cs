@@ -296,7 +296,7 @@ namespace ValleLia.Commands.Parts
                             }
                         }
 
-                        AggregateInfosGroup aAInfosGroup = AggregateInfos.get_BunruiGroup("Machine", v);
+                        AggregateInfosGroup aAInfosGroup = Application.AggregateInfos["Machine", v];
 
                         if(aAInfosGroup != null)
                         {

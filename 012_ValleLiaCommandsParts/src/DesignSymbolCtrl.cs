@@ -718,6 +718,47 @@ namespace ValleLia.Commands.Parts
             }
         }
 
+        /// <summary>
+        /// Reads a design symbol table (tableName + ".dat") from the place of the file type: the
+        /// program's files for the system symbols (a language other than Japanese reads the
+        /// table named with its language, e.g. DesignSymbolTable_EN.dat), the sharing folder for
+        /// shared user symbols, and the common parts folder for the local user's. Null when the
+        /// file cannot be read.
+        /// </summary>
+        public static ValleLia.Tools.DesignSymbolTable LoadDesignSymbolTableBase(string tableName, Db.PartsSheetFileTypes fileType, ValleLia.Tools.SpotPartsTreeLanguage language)
+        {
+            string folder;
+            string name = tableName;
+            switch (fileType)
+            {
+                case Db.PartsSheetFileTypes.System:
+                case Db.PartsSheetFileTypes.SystemDesignSymbol:
+                    folder = Directories.Parts.ProgramFiles;
+                    if (language != ValleLia.Tools.SpotPartsTreeLanguage.JP)
+                    {
+                        name += "_" + language;
+                    }
+                    break;
+                case Db.PartsSheetFileTypes.UserSharing:
+                case Db.PartsSheetFileTypes.UserDesignSymbolSharing:
+                    folder = SharingSettings.FullPathDesignSymbolSheet;
+                    break;
+                default:
+                    folder = Directories.Parts.Common;
+                    break;
+            }
+            if (string.IsNullOrEmpty(folder))
+            {
+                return null;
+            }
+            var table = new ValleLia.Tools.DesignSymbolTable();
+            if (!table.Load(folder + name + ".dat", Directories.Parts.ProgramDefault, Directories.Parts.Common))
+            {
+                return null;
+            }
+            return table;
+        }
+
         public static Image CreateSymbolIcon(object lockObject, bool isSaveTemporary, Command command, Db.PartsItem symbolPartsItem)
         {
             Size dispSize = new Size(0, 0);

@@ -160,7 +160,7 @@ namespace ValleLia.Commands.Parts
             parent = ValleLia.Application.SharingSettings.FullPathLuminousPlanner;
           }
 
-          arg.LightDistributionData = this.Arg.LoadLightDatas.GetLightDistributionDataFromFile(ValleLia.Application.Directories.Parts.get_ProgramLuminousPlannerStandard(this.Arg.SelectedLanguage), parent, symbolPartsItem.GetPropertyValue("Lp_Key"), this.Arg.SelectedLanguage);
+          arg.LightDistributionData = this.Arg.LoadLightDatas.GetLightDistributionDataFromFile(ValleLia.Application.Directories.Parts.GetProgramLuminousPlannerStandard(this.Arg.SelectedLanguage), parent, symbolPartsItem.GetPropertyValue("Lp_Key"), this.Arg.SelectedLanguage);
         }
       }
 
@@ -343,7 +343,7 @@ namespace ValleLia.Commands.Parts
       string embedText = "{#/Link#}";
       arg.StringFormat = "{#Link#}:{#EntityID/#}:Parts.名称::" + "名称" + embedText;
       arg.Tentative = true;
-      arg.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Fix;
+      arg.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Direction;
 
       GC.KeepAlive(this);
       return true;
@@ -440,7 +440,7 @@ namespace ValleLia.Commands.Parts
         arg.StringFormat = "{#Link#}:{#EntityID/#}:PartsSubSet.PartsSubSetCode::" + "略号" + embedText;
       }
       arg.Tentative = true;
-      arg.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Fix;
+      arg.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Direction;
 
       GC.KeepAlive(this);
       return true;

@@ -671,7 +671,7 @@ namespace ValleLia.Commands.Parts
         // Clears first so no field from the previous fixture survives a partial load.
         Clear();
 
-        LightDistributionData square = lightDatas.GetLightDistributionDataFromFile(Application.Directories.Parts.get_ProgramLuminousPlannerStandard(language), LpPath, value, language);
+        LightDistributionData square = lightDatas.GetLightDistributionDataFromFile(Application.Directories.Parts.GetProgramLuminousPlannerStandard(language), LpPath, value, language);
         if (square == null)
         {
           return;

@@ -26,7 +26,7 @@ namespace ValleLia.Commands.Parts
             {
                 if (radioButtonPipe.Checked) return PartsConnectingPort.ConnectingTypes.Pipe;
                 if (radioButtonDuct.Checked) return PartsConnectingPort.ConnectingTypes.Duct;
-                if (radioButtonElectric3D.Checked) return PartsConnectingPort.ConnectingTypes.Electric3D;
+                if (radioButtonElectric3D.Checked) return PartsConnectingPort.ConnectingTypes.Electric;
                 if (radioButtonElectricWire.Checked) return PartsConnectingPort.ConnectingTypes.ElectricWire;
                 return PartsConnectingPort.ConnectingTypes.None;
             }
@@ -44,7 +44,7 @@ namespace ValleLia.Commands.Parts
                     case PartsConnectingPort.ConnectingTypes.Duct:
                         radioButtonDuct.Checked = true;
                         break;
-                    case PartsConnectingPort.ConnectingTypes.Electric3D:
+                    case PartsConnectingPort.ConnectingTypes.Electric:
                         radioButtonElectric3D.Checked = true;
                         break;
                     case PartsConnectingPort.ConnectingTypes.ElectricWire:
@@ -122,7 +122,7 @@ namespace ValleLia.Commands.Parts
         }
         public bool IsElectric3D()
         {
-            return ConnectType == PartsConnectingPort.ConnectingTypes.Electric3D;
+            return ConnectType == PartsConnectingPort.ConnectingTypes.Electric;
         }
         public bool IsElectricWire()
         {

@@ -32,7 +32,7 @@ namespace ValleLia.Commands.Parts
 			// The fields are joined with colons, and the closing "{#/Link#}" tag comes last. The
 			// result is "{#Link#}:{#EntityID/#}:FormatedString.FormatedSize:a:サイズ{#/Link#}".
 			StringFormat = string.Format("{1}:{2}:{3}:{4}:{5}{0}", text, "{#Link#}", "{#EntityID/#}", "FormatedString.FormatedSize", "a", "サイズ");
-			BaseAlignment = ValleLia.Drawing.Text.Alignment.VertBottomHorzLeft;
+			BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 			FormatType = "Duct";
 			// The text runs along the X axis, and Z is its normal.
 			Point xVector = Point.XVector;
@@ -40,7 +40,7 @@ namespace ValleLia.Commands.Parts
 			xVector = Point.ZVector;
 			Normal = xVector;
 			Tentative = false;
-			BaseAngleMode = ValleLia.Entities.Facility.RouteInfomationText.BaseAngleModeType.Horz;
+			BaseAngleMode = ValleLia.Entities.Facility.RouteInfomationText.BaseAngleModeType.Horizon;
 		}
 	}
 }

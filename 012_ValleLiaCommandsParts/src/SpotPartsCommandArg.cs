@@ -583,6 +583,19 @@ namespace ValleLia.Commands.Parts
                 || this.spotPartsMode == SpotPartsModes.EditParts
                 || this.spotPartsMode == SpotPartsModes.EditSymbol;
          }
+         // The mode decides it: setting it on a start that is no edit makes it an edit of all;
+         // an edit mode already set stays.
+         set
+         {
+            if(value && !this.IsEdit)
+            {
+               this.spotPartsMode = SpotPartsModes.EditAll;
+            }
+            else if(!value && this.IsEdit)
+            {
+               this.spotPartsMode = SpotPartsModes.Normal;
+            }
+         }
       }
 
       /// <summary>
@@ -848,6 +861,26 @@ namespace ValleLia.Commands.Parts
             {
                return true;
             }
+         }
+      }
+
+      /// <summary>
+      /// Custom mode on a design symbol tab.
+      /// </summary>
+      public bool IsDesignSymbolCustomMode
+      {
+         get { return this.IsDesignSymbolTab && this.IsFolderCustomMode; }
+      }
+
+      /// <summary>
+      /// The name of the design symbol table file (.dat) of the dialog's tree: the electric
+      /// symbols' tree has its own table.
+      /// </summary>
+      public string DesignSymbolTableName
+      {
+         get
+         {
+            return (this.SelectTreeDialogName != null && this.SelectTreeDialogName.StartsWith("電気")) ? "ElectricDesignSymbolTable" : "DesignSymbolTable";
          }
       }
 

@@ -298,7 +298,7 @@ namespace ValleLia.Commands.Parts
             Point zvector = Point.ZVector;
             // Z flattening is turned off when the base plane is not horizontal.
             byte disableZFlat = (byte)(normal.IsParallel(zvector) ? 0 : 1);
-            createArg.Parameter["ZFlatDisable"] = (bool)(disableZFlat != 0);
+            createArg.Parameter.Boolean["ZFlatDisable"] = (bool)(disableZFlat != 0);
             dialog.SelectedConnectPoints(points, vector, createArg.Parameter);
             // The dialog's default matrix depends on the points just passed in, so it is read
             // after SelectedConnectPoints.
@@ -375,11 +375,11 @@ namespace ValleLia.Commands.Parts
                         Matrix mat = Matrix.RotationV(pik, 180) * createArg.RotateMatrix;
                         createArg.RotateMatrix = mat;
                         flipVertical = true;
-                        createArg.Parameter["ReverseLR"] = true;
+                        createArg.Parameter.Boolean["ReverseLR"] = true;
                     }
                     else
                     {
-                        createArg.Parameter["ReverseLR"] = false;
+                        createArg.Parameter.Boolean["ReverseLR"] = false;
                     }
 
                     var c = dialog.GetSpotPartsParameters();
@@ -421,7 +421,7 @@ namespace ValleLia.Commands.Parts
                         if (!string.IsNullOrEmpty(v))
                         {
                             double val = v.ToDouble() * -1;
-                            createArg.Parameter[key] = val;
+                            createArg.Parameter.Double[key] = val;
                         }
                     }
                 }

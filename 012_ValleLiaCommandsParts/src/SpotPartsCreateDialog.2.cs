@@ -686,7 +686,7 @@ namespace ValleLia.Commands.Parts
         /// <param name="e">イベント データ</param>
         private void ButtonClick_flatButtonSystemPartsInfoSave(object sender, EventArgs e)
         {
-            ModalDialog.Show(new SystemPartsInfoExportDialog(Arg), this);
+            ModalDialog.Show(new SystemPartsFileExportDialog(Arg), this);
         }
 
         /// <summary>

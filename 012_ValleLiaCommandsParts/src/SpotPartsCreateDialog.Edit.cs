@@ -302,5 +302,91 @@ namespace ValleLia.Commands.Parts
 			}
 			Application.ShortcutBar.AddItemWithDialog(cmdID, treeList.FullPath, description, null, cmdID, ext);
 		}
+
+		/// <summary>The custom panel's drop-down button opens the tab menu under it.</summary>
+		private void flatButtonDropDown_ButtonClick(object sender, EventArgs e)
+		{
+			contextMenuStripTabEdit.Show(flatButtonDropDown, 0, flatButtonDropDown.Height);
+		}
+
+		/// <summary>Outside custom mode the drop-down button offers only the plain tab copy.</summary>
+		private void flatButtonSystemDropDown_ButtonClick(object sender, EventArgs e)
+		{
+			contextMenuStripTabEditNotCustomize.Show(flatButtonSystemDropDown, 0, flatButtonSystemDropDown.Height);
+		}
+
+		/// <summary>
+		/// Copies the selected tab to a new tab at the end (before the tab that adds tabs): its
+		/// lists with their names and controls, and unless notCustomize also their items. Each copy
+		/// gets its own tree ID, so the pages map back to the new nodes.
+		/// </summary>
+		private void TabCopyDesignSymbolMenuClick(bool notCustomize)
+		{
+			SpotPartsTree treeTab = GetSelectTreeTab();
+			SpotPartsTree treeParent = Arg.SelectTreeDialog;
+			if (treeTab == null || treeParent == null)
+				return;
+			SpotPartsTree copyTab = CopyTree(treeTab, notCustomize);
+			copyTab.Name = treeParent.GetUniqueName(treeTab.Name);
+			Arg.DataChangeing = true;
+			int insertIndex = Arg.IsFolderCustomMode ? tabControlParts.TabCount - 1 : tabControlParts.TabCount;
+			treeParent.Add(copyTab);
+			tabControlParts.TabPages.Insert(insertIndex, CreateTabPages(copyTab));
+			SetTabImages();
+			tabControlParts.SelectedIndex = insertIndex;
+			Arg.DataChangeing = false;
+			tabControlParts_SelectedIndexChanged(null, null);
+		}
+
+		private static SpotPartsTree CopyTree(SpotPartsTree source, bool withoutItems)
+		{
+			SpotPartsTree copy = new SpotPartsTree();
+			string treeID = copy.TreeID;
+			copy.Copy(source);
+			copy.TreeID = treeID;
+			for (int i = 0; i < source.Count; i++)
+				copy.Add(CopyTree(source.get_Item(i), withoutItems));
+			for (int i = 0; !withoutItems && i < source.TreeItemCount; i++)
+				copy.AddTreeItem(source.get_TreeItem(i));
+			return copy;
+		}
+
+		/// <summary>
+		/// Whether the edit spreads to the drawing's other parts of the same kind ("same parts"
+		/// chosen in the target group shown), and how: the size box gives all sizes, the same
+		/// size, sizes above or below; the purpose/layer box in use gives all, the same purpose or
+		/// the same layer.
+		/// </summary>
+		public bool IsExpandEntityForFittingReplace(ref EditTargetSize sizeType, ref EditTargetPurposeLayer purposeType)
+		{
+			ValueBox purposeBox;
+			if (groupBoxTarget1.Visible)
+			{
+				if (!radioButtonSameParts1.Checked)
+					return false;
+				sizeType = (EditTargetSize)(valueBoxSize.SelectedIndex + 1);
+				purposeBox = valueBoxPurposeLayer1.Enabled ? valueBoxPurposeLayer1 : valueBoxPurposeLayer2;
+			}
+			else
+			{
+				if (!radioButtonSameParts2.Checked)
+					return false;
+				sizeType = EditTargetSize.AllSize;
+				purposeBox = valueBoxPurposeLayer3;
+			}
+			switch (purposeBox.SelectedIndex)
+			{
+				case 1: purposeType = EditTargetPurposeLayer.SamePurpose; break;
+				case 2: purposeType = EditTargetPurposeLayer.SameLayer; break;
+				default: purposeType = EditTargetPurposeLayer.AllPurpose; break;
+			}
+			return true;
+		}
+
+		/// <summary>Fittings of mixed sizes keep each its size: each is fitted to the nearest item of the chosen folder.</summary>
+		public bool GetEditBeforeSizeFitForFittingReplace()
+		{
+			return Arg.EditMixiedSelect;
+		}
 	}
 }

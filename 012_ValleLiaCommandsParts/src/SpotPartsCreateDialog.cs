@@ -97,10 +97,10 @@ namespace ValleLia.Commands.Parts
     private bool isChangingLanguage;
     private LightDistributionDataPanel lightPanel;
         private SpotPartsCtrlMakerDownload makerDownloadPanel;
-        private SpotPartsCtrlLorvolin makerLorvolinPanel;
+        private SpotPartsCtrlMakerDownload makerLorvolinPanel;
         private SpotPartsCtrlDesignSymbolSharingEmtpy designSymbolSharingEmtpyPanel;
         private IAsyncResult resultSelectedIndex;
-        private SpotPartsSearchDialog spotPartsSearchDialog;
+        private PartsSearchDialog spotPartsSearchDialog;
         private PartsSearchDialog partsSearchDialog;
         public string bfSelTabID = null;
         public string bfSelListID = null;

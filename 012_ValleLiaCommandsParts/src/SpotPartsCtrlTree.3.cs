@@ -11,7 +11,7 @@ global using System.IO;
 global using System.Linq;
 global using System.Windows.Forms;
 global using Application = ValleLia.Application;
-global using Graphics = ValleLia.Drawing.Graphics;
+global using Graphics = System.Drawing.Graphics;
 #endregion
 using static ValleLia.Application;
 using ValleLia.Entities.Facility;
@@ -566,7 +566,7 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
             {
                 standardLuminousPlanner = Application.SharingSettings.FullPathLuminousPlanner;
             }
-            arg.LightDistributionData = Arg.LoadLightDatas.GetLightDistributionDataFromFile(Directories.Parts.get_ProgramLuminousPlannerStandard(Arg.SelectedLanguage), standardLuminousPlanner, lightPanel.UniqueKey, Arg.SelectedLanguage);
+            arg.LightDistributionData = Arg.LoadLightDatas.GetLightDistributionDataFromFile(Directories.Parts.GetProgramLuminousPlannerStandard(Arg.SelectedLanguage), standardLuminousPlanner, lightPanel.UniqueKey, Arg.SelectedLanguage);
         }
         GC.KeepAlive(this);
     }
@@ -785,7 +785,7 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
         // The label text links to the entity and shows its part name property.
         arg.StringFormat = "{#Link#}:{#EntityID/#}:Parts.名称::" + "名称" + text;
         arg.Tentative = true;
-        arg.BaseAngleMode = RouteInfomationText.BaseAngleModeType.DirectionLine;
+        arg.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Direction;
         GC.KeepAlive(this);
         return true;
     }

@@ -361,7 +361,7 @@ namespace ValleLia.Commands.Parts
 				}
 				{
 					string group = Arg.GetPreviousValue(PreviousItemID, "AggregateGroupKey", fEntity.AggregateGroupKey);
-					AggregateInfosGroup[] groups = Application.AggregateInfos.get_Bunrui("Machine");
+					var groups = Application.AggregateInfos.get_Bunrui("Machine");
 					int index = -1;
 					for (int i = 0; i < this.comboBoxGroupType.Items.Count; i++)
 					{

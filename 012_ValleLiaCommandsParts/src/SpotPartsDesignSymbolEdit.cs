@@ -98,7 +98,7 @@ namespace ValleLia.Commands.Parts
                 {
                     Application.ResetSpotPartsUserSharing();
                     Application.ResetSpotPartsMakerSharing();
-                    Application.ResetSpotPartsDesignSymbolUserSharing();
+                    Application.ResetSpotPartsUserDesignSymbolSharing();
                 }
 
                 List<FacilityEntity> fEntities = new List<FacilityEntity>();
@@ -236,7 +236,7 @@ namespace ValleLia.Commands.Parts
                     {
                         if (treeItem2 == null)
                         {
-                            treeItem2 = Application.SpotPartsTreeDesignSymbolUserSharing.FindTreeItemAll(editedSymbolItem.FolderFullID + "\\" + editedSymbolItem.ItemID);
+                            treeItem2 = Application.SpotPartsTreeUserDesignSymbolSharing.FindTreeItemAll(editedSymbolItem.FolderFullID + "\\" + editedSymbolItem.ItemID);
                             if (treeItem2 != null)
                             {
                                 this.Arg.DlgFileType = PartsSheetFileTypes.UserSharing;
@@ -246,7 +246,7 @@ namespace ValleLia.Commands.Parts
 
                     if (treeItem2 == null)
                     {
-                        treeItem2 = Application.SpotPartsTreeDesignSymbolUserLocal.FindTreeItemAll(editedSymbolItem.FolderFullID + "\\" + editedSymbolItem.ItemID);
+                        treeItem2 = Application.SpotPartsTreeUserDesignSymbolLocal.FindTreeItemAll(editedSymbolItem.FolderFullID + "\\" + editedSymbolItem.ItemID);
                         if (treeItem2 != null)
                         {
                             this.Arg.DlgFileType = PartsSheetFileTypes.UserLocal;
@@ -666,7 +666,7 @@ namespace ValleLia.Commands.Parts
 
                             ValleLia.Math.Point basePoint = fEntity.BasePoint;
                             // Chained items are set at the base point.
-                            node.SetWorkChainedItems(basePoint, fEntity.ChainedItems, false);
+                            node.SetWorkChainedItems(basePoint, fEntity.ChainedItems);
                         }
 
                         // A main node with no work left is still marked UpdateReverse, so its
@@ -709,7 +709,7 @@ namespace ValleLia.Commands.Parts
             fEntity.UpdateChainedItem_SingleLength();
 
             //誘導灯属性
-            this.ChangeEmergencyLightingAttributes(fEntity, createArg.Properties, null);
+            this.ChangeParts_ChangeEmergencyLightingAttributes(null, fEntity, createArg.Properties, null);
 
             //接続端ドラッグによってスケール変更が発生するケース
             fEntity.ResetSymbolSubScript();
@@ -889,7 +889,7 @@ namespace ValleLia.Commands.Parts
                     string objPartsCode;
                     string objPartsSubCode;
                     // Wire links are read before any change, while the old ports exist.
-                    System.Collections.Generic.List<ElConnectData> list1 = this.GetElConnects(edit);
+                    System.Collections.Generic.List<ElConnectData> list1 = this.ChangeParts_GetElConnects(edit);
                     // Link removal happens before the change, for both kinds of items.
                     System.Collections.Generic.List<uint> list2 = this.DeleteLinkFromMachineNumberLinked(edit);
                     // An empty part code or sub code from the dialog means each item keeps its own
@@ -998,9 +998,9 @@ namespace ValleLia.Commands.Parts
                                                 // Only the first wedge child of each route node is
                                                 // taken, so each route node contributes at most one
                                                 // wedge-parent ID.
-                                                if (Object.ReferenceEquals(cn.get_Node(k).ParentNode, container) == false && cn.get_Node(k).ParentNode.IsWedgeNode())
+                                                if (Object.ReferenceEquals(cn.get_Node(k).Parent, container) == false && cn.get_Node(k).Parent.IsWedgeNode())
                                                 {
-                                                    list.Add(cn.get_Node(k).ParentNode.GetWedgeParentRouteNode().ID);
+                                                    list.Add(cn.get_Node(k).Parent.GetWedgeParentRouteNode().ID);
                                                     var entity = FindEntity(cn.ID);
                                                     if (entity != null)
                                                     {
@@ -1036,7 +1036,7 @@ namespace ValleLia.Commands.Parts
                         connectDatas = this.GetConnectDatas(edit);
                         System.Collections.Generic.List<RouteInfomationTextLinkData> list4 = new System.Collections.Generic.List<RouteInfomationTextLinkData>();
                         // Route text links are removed before deletion.
-                        this.RemoveRouteInfomationTextLink(list4, edit);
+                        this.ChangeParts_RemoveRouteInfomationTextLink(list4, edit);
                         // The distribution board ID and zone data are read before deletion,
                         // because afterwards only the new entity, fEntity, is available.
                         uint distributionBoardId = edit.ElParentMainLineNumberID;
@@ -1076,7 +1076,7 @@ namespace ValleLia.Commands.Parts
                         // Subscripts are reset after the links are restored.
                         fEntity.ResetSymbolSubScript();
                         // Route text links are restored to the new entity.
-                        this.SetRouteInfomationTextLink(list4, fEntity);
+                        this.ChangeParts_SetRouteInfomationTextLink(list4, fEntity);
                         // Zone data goes to the new entity.
                         fEntity.SetZoneProperties(zoneProperties);
                         // A recreated distribution board gets its parent main-line number back
@@ -1399,7 +1399,7 @@ namespace ValleLia.Commands.Parts
                 }
 
                 //誘導灯属性
-                this.ChangeEmergencyLightingAttributes(fEntity, createArg.Properties, fent);
+                this.ChangeParts_ChangeEmergencyLightingAttributes(null, fEntity, createArg.Properties, fent);
 
                 //スピーカーのタイプがある場合はコピーする
                 if (typeof(FacilityEntity).IsInstanceOfType(fEntity) && typeof(FacilityEntity).IsInstanceOfType(fent) &&

@@ -650,11 +650,11 @@ namespace ValleLia.Commands.Parts
 			// from a Side2 part mask.
 			isChainedItemOnlyMode = false;			checkBoxTypeOther.Checked = ExistViewMask(ViewMaskFlags.Side2);
 			// Only when no part carries Side2 are the chained items searched. The first chained
-			// item with a positive No, ConnectEnd set and parts data turns on the "other" view in
+			// item with a positive No and ConnectEnd set turns on the "other" view in
 			// chained-only mode and ends the search.
 			if (!(checkBoxTypeOther.Checked) && FEntity.ChainedItems != null && FEntity.ChainedItems.Dictionary != null)
 			{				foreach (var ckey in FEntity.ChainedItems.Dictionary.Keys)
-				{					var chainedItem = FEntity.ChainedItems[ckey];					FEntity.GetSingleChainedItem(ckey, null);					if (chainedItem != null && chainedItem.No > 0 && chainedItem.ConnectEnd && chainedItem.GetPartsData() != null)
+				{					var chainedItem = FEntity.ChainedItems[ckey];					FEntity.GetSingleChainedItem(ckey, null);					if (chainedItem != null && chainedItem.No > 0 && chainedItem.ConnectEnd)
 					{						isChainedItemOnlyMode = true;						checkBoxTypeOther.Checked = true;
 						break;
 					}
