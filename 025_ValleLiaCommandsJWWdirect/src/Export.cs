@@ -18,6 +18,8 @@ using ValleLia.Tools;
 using PointArray = ValleLia.Math.PointArray;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
+using Calc = ValleLia.Math.Calc;
+using SelectPointItem = ValleLia.Commands.SelectedPoint;
 
 namespace ValleLia.Commands.JWWdirect
 {
@@ -724,7 +726,7 @@ namespace ValleLia.Commands.JWWdirect
 				short penColor3 = paintArea.PenColor;
 				if (Colors.IsEnableIndex(penColor3))
 				{
-					paintColor = Colors.get_Item(penColor3).Color;
+					paintColor = Colors[penColor3].Color;
 				}
 				else
 				{
@@ -743,7 +745,7 @@ namespace ValleLia.Commands.JWWdirect
 					else
 					{
 						int layerColor = layer.PenColor;
-						paintColor = Colors.get_Item(layerColor).Color;
+						paintColor = Colors[layerColor].Color;
 					}
 				}
 				double num10 = (255 - paintColor.R) * 0.8;
@@ -1360,7 +1362,7 @@ namespace ValleLia.Commands.JWWdirect
 			{
 				Color color = default(Color);
 				if (Colors.IsEnableIndex((int)colorID))
-					color = Colors.get_Item((int)colorID).Color;
+					color = Colors[(int)colorID].Color;
 				else if (colorID == 999)
 					color = Color.White;
 				else if (CustomColors.IsEnableIndex((int)colorID))
@@ -1373,7 +1375,7 @@ namespace ValleLia.Commands.JWWdirect
 						color = CustomColors.get_Color((int)colorID);
 				}
 				else
-					color = Colors.get_Item(7).Color;
+					color = Colors[7].Color;
 
 				// Packs the colour as R + G*256 + B*65536, the same layout as the print colour
 				// table. For example R=255,G=0,B=0 gives 255.
@@ -1424,7 +1426,7 @@ namespace ValleLia.Commands.JWWdirect
 				lineWidth = 1;
 			// The width in mm is rounded to two places and multiplied by 100. For example 0.35
 			// becomes 35. A zero or negative result is raised to 1.
-			int num = (int)(System.Math.Round((double)Widths.get_Item((int)lineWidth).Width, 2) * 100);
+			int num = (int)(System.Math.Round((double)Widths[(int)lineWidth].Width, 2) * 100);
 			if (num > 0)
 				num = num;
 			else
@@ -1579,7 +1581,7 @@ namespace ValleLia.Commands.JWWdirect
 			foreach (Layer layer in Layers.LayerCollection)
 				list1.Add(layer);
 
-			comparer = GetLayerComparer((uint)LayerItemType.Type.use);
+			comparer = GetLayerComparer((int)LayerItemType.Type.use);
 			if (comparer != null)
 				list1.Sort(comparer);
 
@@ -1621,7 +1623,7 @@ namespace ValleLia.Commands.JWWdirect
 
 				if (comparer != null)
 				{
-					comparer.set_SortKey(0, "");
+					comparer[0] = "";
 					DbEntities entities = externalItem.Database.FindEntities(typeof(Purpose));
 					comparer.PurposeCategories = GetPurposeCategories(entities);
 					comparer.PurposeOrder = GetPurposeOrders(externalItem.Database.DocumentSettings, entities);
@@ -1666,7 +1668,7 @@ namespace ValleLia.Commands.JWWdirect
 
 				if (comparer != null)
 				{
-					comparer.set_SortKey(0, "");
+					comparer[0] = "";
 					DbEntities entities = FrameExternalReferenceDatabase.FindEntities(typeof(Purpose));
 					comparer.PurposeCategories = GetPurposeCategories(entities);
 					comparer.PurposeOrder = GetPurposeOrders(FrameExternalReferenceDatabase.DocumentSettings, entities);

@@ -16,6 +16,10 @@ using ValleLia.Forms;
 using ValleLia.Tools;
 using System.IO;
 using System.Text;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Layout = ValleLia.Drawing.Layout;
+using Calc = ValleLia.Math.Calc;
 
 namespace ValleLia.Commands.JWWdirect
 {
@@ -619,7 +623,7 @@ namespace ValleLia.Commands.JWWdirect
 
                 // The tolerance is just over one bit's length, so values within one bit of each
                 // other are treated as equal during normalisation.
-                Patterns.NormalizePattern(parameter, d + 0.001f);
+                PatternsEx.NormalizePattern(parameter, d + 0.001f);
 
                 // A single run (all bits set or all clear) has no dash/gap pair, so it keeps
                 // patternID 1.
@@ -979,7 +983,7 @@ namespace ValleLia.Commands.JWWdirect
         /// </summary>
         private void SetViewFit()
         {
-            Entity entity;
+            DbEntity entity;
             Layout layout = CurrentLayout;
             if (layout != null)
             {
