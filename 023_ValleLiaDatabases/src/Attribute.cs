@@ -287,7 +287,7 @@ namespace ValleLia.Databases
             None = 3,
         }
 
-        public class d
+        public class Item
         {
             public DbEntity Entity;
             public double ZOrder;
@@ -301,13 +301,13 @@ namespace ValleLia.Databases
             /// </summary>
             public PaintFlag Paint;
         }
-        private List<d> items;
+        private List<Item> items;
         /// <summary>
         /// コンストラクタ。
         /// </summary>
         public ExportList()
         {
-            this.items = new List<d>();
+            this.items = new List<Item>();
         }
         /// <summary>
         /// 要素数を返します。
@@ -327,11 +327,12 @@ namespace ValleLia.Databases
         /// </summary>
         /// <param name="index">要素のインデックス。</param>
         /// <returns>要素。</returns>
-        public d this[int index]
+        [System.Runtime.CompilerServices.IndexerName("Entry")]
+        public Item this[int index]
         {
             get
             {
-                d result = this.items[index];
+                Item result = this.items[index];
                 GC.KeepAlive(this);
                 return result;
             }
@@ -340,7 +341,7 @@ namespace ValleLia.Databases
         /// <summary>
         /// 要素のリストを返します。　※GUI系が参照するので変更しないこと!
         /// </summary>
-        public List<d> Items
+        public List<Item> Items
         {
             // This returns the live list, not a copy, so callers see and can change the internal
             // entries directly, including the order set by SortByPointOnViewZ.
@@ -354,7 +355,7 @@ namespace ValleLia.Databases
         /// <param name="entity">追加する図形。</param>
         public void Add(DbEntity entity, double z, int orderIndex, PaintFlag paint)
         {
-            d entry = new d();
+            Item entry = new Item();
             entry.Entity = entity;
             entry.ZOrder = z;
             entry.OrderIndex = orderIndex;
@@ -369,7 +370,7 @@ namespace ValleLia.Databases
         /// <param name="exportList">合体するエクスポートリスト。</param>
         public void AddRange(ExportList exportList)
         {
-            // The entries are shared, not copied: both lists hold the same d objects after this
+            // The entries are shared, not copied: both lists hold the same Item objects after this
             // call, so changing an entry through one list changes it in the other.
             this.items.AddRange(exportList.items);
             GC.KeepAlive(this);
@@ -392,7 +393,7 @@ namespace ValleLia.Databases
         /// <param name="arg1">比較対象１。</param>
         /// <param name="arg2">比較対象２。</param>
         /// <returns>比較した結果の符号。</returns>
-        public static int CompareByPointOnViewZ(d arg1, d arg2)
+        public static int CompareByPointOnViewZ(Item arg1, Item arg2)
         {
             int result = 0;
 

@@ -49,6 +49,12 @@ namespace ValleLia.Databases
 			Visible = All, Shade = Shading, Symbol = Single, SymbolPart = Single,
 			ShowInsulation = 0x100000u, VIEW_MASK_INSULATINON_SOLID = ShowInsulation,
 			HitByMirrorReal = 0x200000u, MainPaperMode = 0x400000u,
+			// the user parts dialogs' view names: Plane the plan, Side the side view, Side2 the other
+			// view; a design symbol's view after its rotation (seen along X is the side, along Y the front)
+			Plane = Top, Side = Right, Side2 = Other,
+			SeenInPlan = Top, SeenInElevationX = Right, SeenInElevationY = Front,
+			// a part that is picked and snapped to but not drawn (a design symbol's connecting port)
+			SelectTarget = 0x800000u,
 		}
 
 		public ViewMaskFlags ViewMask;
