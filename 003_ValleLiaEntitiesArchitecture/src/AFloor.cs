@@ -1437,6 +1437,26 @@ namespace ValleLia.Entities.Architecture
 			return result;
 		}
 
+		/// <summary>
+		/// 鋼製枠取り付け金物用のポリフェイスリストを取得する: the slab's lower face (the outline
+		/// projected along -Normal onto the plane ThicknessOfSlab below BasePoint), at the external
+		/// base point, as the walls and beams give their faces.
+		/// </summary>
+		public List<Polyface> GetPolyfaceListForSupportFrameSticker()
+		{
+			List<Polyface> list = new List<Polyface>();
+
+			Plane lower = new Plane();
+			lower.Normal = this.Normal;
+			lower.Point = this.BasePoint - this.Normal * this.ThicknessOfSlab;
+
+			Polyface lowerPolyface = GetProjectPolyfaceByPlane(lower);
+			lowerPolyface.Move(this.ExternalBasePoint);
+			list.Add(lowerPolyface);
+
+			return list;
+		}
+
 		#region IFC
 
 		public override PrimitiveList GetIfcPrimitiveList(IDrawingSurface drawingSurface, DivideSetting divide)
