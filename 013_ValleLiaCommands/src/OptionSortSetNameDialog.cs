@@ -4,11 +4,11 @@ using System.Windows.Forms;
 
 using static ValleLia.Application;
 
-namespace ValleLia.Commands.Architecture
+namespace ValleLia.Commands
 {
 	/// <summary>
 	/// 設定名の並び替えダイアログです: the named sets (shown by their text) in a list, moved one place up or down with
-	/// the buttons; GetItems gives them in the new order.
+	/// the buttons; GetItems (GetNames for a name list) gives them in the new order.
 	/// </summary>
 	public class OptionSortSetNameDialog : Form
 	{
@@ -39,6 +39,22 @@ namespace ValleLia.Commands.Architecture
 			foreach (object item in listBoxItems.Items)
 				items.Add(item);
 			return items;
+		}
+
+		public void SetNames(System.Collections.Specialized.StringCollection names)
+		{
+			List<object> items = new List<object>();
+			foreach (string name in names)
+				items.Add(name);
+			SetItems(items);
+		}
+
+		public System.Collections.Specialized.StringCollection GetNames()
+		{
+			System.Collections.Specialized.StringCollection names = new System.Collections.Specialized.StringCollection();
+			foreach (object item in listBoxItems.Items)
+				names.Add(item.ToString());
+			return names;
 		}
 
 		private void MoveSelected(int step)
@@ -74,7 +90,26 @@ namespace ValleLia.Commands.Architecture
 			this.buttonDown.Click += delegate { MoveSelected(1); };
 			this.buttonOK.DialogResult = DialogResult.OK;
 			this.Controls.AddRange(new Control[] { this.listBoxItems, this.buttonUp, this.buttonDown });
-			DialogLayout.SetUp(this, this.buttonOK, this.buttonCancel, new System.Drawing.Size(325, 255), false);
+			// OK and Cancel at the bottom right, a fixed dialog centred on its owner.
+			this.buttonOK.Text = "OK";
+			this.buttonOK.Name = "buttonOK";
+			this.buttonOK.Location = new System.Drawing.Point(159, 221);
+			this.buttonCancel.Text = "Cancel";
+			this.buttonCancel.Name = "buttonCancel";
+			this.buttonCancel.DialogResult = DialogResult.Cancel;
+			this.buttonCancel.Location = new System.Drawing.Point(240, 221);
+			this.AcceptButton = this.buttonOK;
+			this.CancelButton = this.buttonCancel;
+			this.AutoScaleMode = AutoScaleMode.Dpi;
+			this.ClientSize = new System.Drawing.Size(325, 255);
+			this.Controls.Add(this.buttonOK);
+			this.Controls.Add(this.buttonCancel);
+			this.FormBorderStyle = FormBorderStyle.FixedDialog;
+			this.MinimizeBox = false;
+			this.MaximizeBox = false;
+			this.ShowInTaskbar = false;
+			this.StartPosition = FormStartPosition.CenterParent;
+			this.Name = "OptionSortSetNameDialog";
 			this.ResumeLayout(false);
 		}
 	}
