@@ -49,6 +49,29 @@ namespace ValleLia.Commands.Electric
             return true;
         }
 
+        /// <summary>
+        /// Shows the board management dialog on the drawing's board type setting and board management
+        /// info; OK writes them to the drawing (FlushUpdateBoardManagement) and drops the stored table
+        /// settings of board classifications that no longer exist.
+        /// </summary>
+        public override void OnStart()
+        {
+            ElectricCircuitTypeSetting circuitTypeSetting = new ElectricCircuitTypeSetting(Application.ValueLists["ExtendedDecoration"]);
+            circuitTypeSetting.Load(this.DocumentSettings, "ElectricCircuitTypeSetting.");
+            this.UpdateDefaultNameForBackup();
+            dialog = new BoardManagementDialog(this, false, circuitTypeSetting);
+            dialog.BoardTypeSetting = this.ElectricBoardTypeSetting;
+            dialog.BoardManagementInfo = this.ElectricBoardManagementInfo;
+            dialog.AcquireParameters();
+            if (Application.ModalDialog.Show(dialog, Application.MainForm) == System.Windows.Forms.DialogResult.OK)
+            {
+                this.FlushUpdateBoardManagement();
+                this.RemoveGarbageSettings(this.Settings);
+            }
+            dialog.UpdateParameters();
+            this.CommandEnd();
+        }
+
         public override void OnEnd()
         {
         }

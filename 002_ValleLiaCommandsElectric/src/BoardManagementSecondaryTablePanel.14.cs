@@ -264,7 +264,7 @@ namespace ValleLia.Commands.Electric
                     if (this.BoardManagementSecondaryTable.Rows[num].TryGetCircuitID(ref circuitID))
                     {
                         string parentBoardName = null;
-                        if (this.boardManagementPanel.TryGetDefaultParentBoardName(circuitID, ref parentBoardName))
+                        if (this.boardManagementPanel.TryGetDefaultParentBoardName(circuitID, out parentBoardName))
                             this.boardManagementInfo.get_CircuitItem(circuitID).BackupParentBoardName = parentBoardName;
                     }
                 }
