@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 
 namespace ValleLia.Commands.IFCdirect

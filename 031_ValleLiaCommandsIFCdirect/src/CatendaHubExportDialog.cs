@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Web.CatendaHub;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.IFCdirect
 {

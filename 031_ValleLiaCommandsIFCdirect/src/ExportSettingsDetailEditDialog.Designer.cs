@@ -9,6 +9,12 @@ using System.IO;
 using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Math;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Point = System.Drawing.Point;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.IFCdirect
 {

@@ -7,6 +7,12 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Application = ValleLia.Application;
 using Line = ValleLia.Primitives.Line;
+using Arc = ValleLia.Math.Arc;
+using Circle = ValleLia.Math.Circle;
+using Ellipse = ValleLia.Math.Ellipse;
+using EllipseArc = ValleLia.Math.EllipseArc;
+using Point = ValleLia.Math.Point;
+using PolygonMesh = ValleLia.Math.PolygonMesh;
 
 namespace ValleLia.Commands.IFCdirect
 {

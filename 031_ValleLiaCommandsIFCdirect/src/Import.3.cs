@@ -11,6 +11,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Databases;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.IFCdirect
 {

@@ -23,6 +23,7 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms.Controls;
+using Layer = ValleLia.Entities.Drawing.Layer;
 
 namespace ValleLia.Commands.IFCdirect
 {

@@ -11,6 +11,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Layer = ValleLia.Entities.Drawing.Layer;
 
 namespace ValleLia.Commands.IFCdirect
 {

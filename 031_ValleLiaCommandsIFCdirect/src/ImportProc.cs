@@ -10,6 +10,7 @@ using ValleLia.Databases;
 using ValleLia.Tools;
 using System.Collections.Generic;
 using static ValleLia.Tools.FloorHeightSetting;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.IFCdirect
 {

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using static ValleLia.Application;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Commands.IFCdirect
 {

@@ -6,6 +6,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Commands.IFCdirect
 {

@@ -1,3 +1,4 @@
+using StringCollection = ValleLia.Tools.StringCollection;
 namespace ValleLia.Commands.IFCdirect
 {
     using ValleLia.Forms.Controls;
