@@ -556,7 +556,7 @@ namespace ValleLia.Commands
         /// ChangeParts_SetElConnects to link again once the part is changed.
         /// </para>
         /// </summary>
-        private List<ElConnectData> ChangeParts_GetElConnects(FacilityEntity fent)
+        protected List<ElConnectData> ChangeParts_GetElConnects(FacilityEntity fent)
         {
             var result = new List<ElConnectData>();
             List<uint> linkeds = ((DbEntity)fent).GetLinkedList();
@@ -683,7 +683,7 @@ namespace ValleLia.Commands
         /// </summary>
         /// <param name="dataList"></param>
         /// <param name="fent"></param>
-        private void ChangeParts_RemoveRouteInfomationTextLink(
+        protected void ChangeParts_RemoveRouteInfomationTextLink(
             List<RouteInfomationTextLinkData> dataList, FacilityEntity fent)
         {
             // A null list or an external entity leaves dataList as it is. Otherwise the list is
@@ -728,7 +728,7 @@ namespace ValleLia.Commands
         /// </summary>
         /// <param name="dataList"></param>
         /// <param name="fent"></param>
-        private void ChangeParts_SetRouteInfomationTextLink(
+        protected void ChangeParts_SetRouteInfomationTextLink(
             List<RouteInfomationTextLinkData> dataList, FacilityEntity fent)
         {
             // Expects dataList as filled by ChangeParts_RemoveRouteInfomationTextLink. Each

@@ -344,7 +344,7 @@ namespace ValleLia.Commands
         /// backup's flag when a backup exists; otherwise it is whether the properties yield
         /// lighting data.
         /// </summary>
-        void ChangeParts_ChangeEmergencyLightingAttributes(ChangePartsBackupInfo backupInfo, FacilityEntity fEntity,
+        protected void ChangeParts_ChangeEmergencyLightingAttributes(ChangePartsBackupInfo backupInfo, FacilityEntity fEntity,
             PartsDatas properties, FacilityEntity oldfEntity)
         {
             var eelItem = new EmergencyLightingItemList();

@@ -431,7 +431,7 @@ namespace ValleLia.Commands
         /// <summary>
         /// 変更部材の情報を表します(Undo用情報)。
         /// </summary>
-        internal partial class ChangePartsBackupInfo
+        protected internal partial class ChangePartsBackupInfo
         {
             /// <summary>
             /// 部材名称を取得または設定します。

@@ -285,7 +285,7 @@ namespace ValleLia.Commands
             #endregion
         }
 
-        internal partial class ChangePartsBackupInfo
+        protected internal partial class ChangePartsBackupInfo
         {
             public enum ConnectedTypes
             {
