@@ -413,6 +413,49 @@ namespace ValleLia.Commands.Fabricate {
 
         }
 
+        private void TemplateEditButton_ButtonClick(object? sender, EventArgs? e) {
+            // The dialog that holds this panel opens the selected template for editing.
+            raise_TemplateEditClicked(this, EventArgs.Empty);
+        }
+
+        private void TemplateExportButton_ButtonClick(object? sender, EventArgs? e) {
+            FabricateTemplateInfo? info = this.SelectedTemplateInfo;
+            if (info == null) {
+                return;
+            }
+
+            // The template file is written under the name the user picks, with its own extension.
+            using (SaveFileDialog saveDialog = new SaveFileDialog()) {
+                saveDialog.FileName = info.Name + info.Extension;
+                saveDialog.Filter = $"*{info.Extension}|*{info.Extension}";
+                if (saveDialog.ShowDialog(this) != DialogResult.OK) {
+                    return;
+                }
+                File.Copy(info.FilePath, saveDialog.FileName, true);
+            }
+        }
+
+        private void TemplateImportButton_ButtonClick(object? sender, EventArgs? e) {
+            string filter = (this.fileType == FabricateTemplateFileType.Excel) ? "*.xlsx;*.xls|*.xlsx;*.xls" : "*.reb|*.reb";
+            string filePath;
+            using (OpenFileDialog openDialog = new OpenFileDialog()) {
+                openDialog.Filter = filter;
+                if (openDialog.ShowDialog(this) != DialogResult.OK) {
+                    return;
+                }
+                filePath = openDialog.FileName;
+            }
+
+            // The file is copied into the user templates under its own name, and the new template
+            // is selected as a created one is.
+            var info = FabricateUserTemplateInfo.Create(TemplateUtility.BaseTemplatePath, Path.GetFileNameWithoutExtension(filePath), this.commandType, filePath);
+            if (info == null) {
+                return;
+            }
+            this.templateValueBox.Items.Add(info);
+            this.templateValueBox.SelectedIndex = this.templateValueBox.Items.Count - 1;
+        }
+
         private void TemplateChangeNameButton_ButtonClick(object? sender, EventArgs? e) {
             if (this.SelectedTemplateInfo is not FabricateUserTemplateInfo info) {
                 return;

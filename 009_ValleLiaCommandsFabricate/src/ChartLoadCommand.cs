@@ -42,7 +42,7 @@ namespace ValleLia.Commands.Fabricate
 		protected uint AddNewLayoutFromTemplate(string newLayoutName, string tabGroupName)
 		{
 			uint templateLayoutID = this.GetTemplateLayoutID();
-			ValleLia.Commands.Common.NewLayoutInfo newLayoutInfo = this.CopyLayout(templateLayoutID);
+			ValleLia.Commands.NewLayoutInfo newLayoutInfo = this.CopyLayout(templateLayoutID);
 			if (newLayoutInfo == null)
 			{
 				return 0;
@@ -76,7 +76,7 @@ namespace ValleLia.Commands.Fabricate
 		/// Returns a layer named like "Base(NameAndNumber)" in the base layer's file, reusing an
 		/// existing one so repeated calls never create duplicates.
 		/// </summary>
-		protected uint CreateBlockLayer(uint baseLayerID, ValleLia.Tools.NumberingKey numberingKey)
+		protected uint CreateBlockLayer(uint baseLayerID, NumberingKey numberingKey)
 		{
 			// The base layer must exist; a null result here throws on the next line.
 			ValleLia.Entities.Drawing.Layer layer = this.FindLayerEntity(baseLayerID);
@@ -109,7 +109,7 @@ namespace ValleLia.Commands.Fabricate
 			ValleLia.Tools.UInt32Dictionary linetypeIDPairs = null;
 			ValleLia.Tools.UInt32Dictionary textstyleIDPairs = null;
 			ValleLia.Tools.UInt32Dictionary primitivedefIDPairs = null;
-			ValleLia.Entities.SelectedPoint copyFromPoint = new ValleLia.Entities.SelectedPoint();
+			ValleLia.Commands.SelectedPoint copyFromPoint = new ValleLia.Commands.SelectedPoint();
 			// Fills replacedInfo and the layer, linetype, text style and primitive ID maps that
 			// the two creation calls below depend on, so it must run first.
 			this.GetCreateEntityReplacedDatas(copyData, false, copyFromPoint, true, true, ref replacedInfo, ref layerValuePairs, ref linetypeIDPairs, ref textstyleIDPairs, ref primitivedefIDPairs, ref isOverwrite);

@@ -78,7 +78,7 @@ namespace ValleLia.Commands.Fabricate
             string targetName = null;
             foreach (var targetEntityKey in this.targetEntityKeySet)
             {
-                Point basePoint = this.FindEntity(targetEntityKey).BasePoint;
+                Point basePoint = ((ValleLia.Entities.Entity)this.FindEntity(targetEntityKey)).BasePoint;
                 lookedPointArray.Add(basePoint);
 
                 var numberingClassification = this.numberingClassification;
@@ -113,7 +113,7 @@ namespace ValleLia.Commands.Fabricate
                     {
                         var connectInfo = numberingBlock.FirstConnectInfo;
                         {
-                            var entity = this.FindEntity(entityKey);
+                            var entity = (ValleLia.Entities.Entity)this.FindEntity(entityKey);
                             // Pen colour 97 marks first and sub-first items; last-connection items
                             // use 5 to tell them apart.
                             entity.PenColor = 97;
@@ -206,7 +206,7 @@ namespace ValleLia.Commands.Fabricate
                         {
                             foreach (var entityKey in subFirstNumberingItem.EntityKeySet)
                             {
-                                var entity = this.FindEntity(entityKey);
+                                var entity = (ValleLia.Entities.Entity)this.FindEntity(entityKey);
                                 entity.PenColor = 5;
                                 entity.Paint = PaintFlags.Blink;
                             }
@@ -294,7 +294,7 @@ namespace ValleLia.Commands.Fabricate
                                 var sequenceNo2 = 0;
                                 foreach (var entityKey in subFirstNumberingItem.EntityKeySet)
                                 {
-                                    var entity = this.FindEntity(entityKey);
+                                    var entity = (ValleLia.Entities.Entity)this.FindEntity(entityKey);
                                     entity.PenColor = 97;
                                     entity.Paint = PaintFlags.Blink;
 

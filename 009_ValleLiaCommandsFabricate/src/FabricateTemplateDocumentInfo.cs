@@ -278,7 +278,7 @@ namespace ValleLia.Commands.Fabricate
 				{
 					string tableName = formats[1];
 					string columnName = formats[2];
-					List<long> ids = PropertyInfos.GetIDs(tableName, columnName);
+					var ids = Application.PropertyInfos.GetIDs(tableName, columnName);
 					// A key is kept only when PropertyInfos has IDs for it. Trailing digits are
 					// dropped, so "**[A][B]2" and "**[A][B]" give the same key and can both be
 					// added.
@@ -456,6 +456,18 @@ namespace ValleLia.Commands.Fabricate
 	/// </summary>
 	public partial class TemplateRebroFileDocumentInfo : TemplateRebroDocumentInfo
 	{
+		#region コンストラクタ
+
+		/// <summary>
+		/// コンストラクタです。
+		/// </summary>
+		/// <param name="filePath">パス付きファイル名</param>
+		public TemplateRebroFileDocumentInfo(string filePath) : base(filePath)
+		{
+		}
+
+		#endregion
+
 		#region メソッド
 
 		/// <summary>
@@ -510,6 +522,18 @@ namespace ValleLia.Commands.Fabricate
 		/// １行の高さ
 		/// </summary>
 		double rowHeight = 6;
+
+		#endregion
+
+		#region コンストラクタ
+
+		/// <summary>
+		/// コンストラクタです。
+		/// </summary>
+		/// <param name="filePath">パス付きファイル名</param>
+		public TemplateUnitChartRebroFileDocumentInfo(string filePath) : base(filePath)
+		{
+		}
 
 		#endregion
 
@@ -624,6 +648,20 @@ namespace ValleLia.Commands.Fabricate
 		/// 存在する出力メモ範囲キーハッシュセット
 		/// </summary>
 		HashSet<NumberingKey> existNumberingKeySet = null;
+
+		#endregion
+
+		#region コンストラクタ
+
+		/// <summary>
+		/// コンストラクタです。
+		/// </summary>
+		/// <param name="filePath">パス付きファイル名</param>
+		public TemplateForeignDocumentInfo(string filePath) : base(filePath)
+		{
+			// Initialize adds the keys of the document's numbered viewports to this set.
+			existNumberingKeySet = new HashSet<NumberingKey>();
+		}
 
 		#endregion
 

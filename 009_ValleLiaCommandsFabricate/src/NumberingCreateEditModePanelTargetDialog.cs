@@ -229,7 +229,7 @@ namespace ValleLia.Commands.Fabricate
 		public static StringCollection GetPipeTargetAll()
 		{
 			StringCollection strings = new StringCollection();
-			foreach (EntityInfo value in EntityInfos.Values)
+			foreach (EntityInfo value in Application.EntityInfos.Values)
 			{
 				if (value.NotUse)
 				{
@@ -246,7 +246,7 @@ namespace ValleLia.Commands.Fabricate
 		public static StringCollection GetRectDuctTargetAll()
 		{
 			StringCollection strings = new StringCollection();
-			foreach (EntityInfo value in EntityInfos.Values)
+			foreach (EntityInfo value in Application.EntityInfos.Values)
 			{
 				// Round duct fittings are left out of the rectangular duct list even when the
 				// route checks would accept them.
@@ -265,7 +265,7 @@ namespace ValleLia.Commands.Fabricate
 		public static StringCollection GetSpiralDuctTargetAll()
 		{
 			StringCollection strings = new StringCollection();
-			foreach (EntityInfo value in EntityInfos.Values)
+			foreach (EntityInfo value in Application.EntityInfos.Values)
 			{
 				// Rectangular duct categories and air outlets are left out of the spiral duct list
 				// even when the route checks would accept them.
@@ -313,7 +313,7 @@ namespace ValleLia.Commands.Fabricate
 				{
 					continue;
 				}
-				EntityInfo item = EntityInfos[pipeTargetAll];
+				EntityInfo item = Application.EntityInfos[pipeTargetAll];
 				TreeNodeCollection categoryNodes = GetCategoryNodes(treeView.Nodes, item.DisplayCategory);
 				if (categoryNodes == null)
 				{
@@ -349,7 +349,7 @@ namespace ValleLia.Commands.Fabricate
 
 			foreach (string rectDuctTargetAll in GetRectDuctTargetAll())
 			{
-				EntityInfo item = EntityInfos[rectDuctTargetAll];
+				EntityInfo item = Application.EntityInfos[rectDuctTargetAll];
 				TreeNodeCollection categoryNodes = GetCategoryNodes(treeView.Nodes, item.DisplayCategory);
 				if (categoryNodes == null)
 				{
@@ -398,7 +398,7 @@ namespace ValleLia.Commands.Fabricate
 			StringCollection spiralDuctTargetAll = GetSpiralDuctTargetAll();
 			foreach (string str in spiralDuctTargetAll)
 			{
-				EntityInfo item = EntityInfos[str];
+				EntityInfo item = Application.EntityInfos[str];
 				TreeNodeCollection categoryNodes = GetCategoryNodes(treeView.Nodes, item.DisplayCategory);
 				if (categoryNodes == null)
 				{

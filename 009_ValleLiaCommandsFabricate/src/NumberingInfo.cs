@@ -14,6 +14,8 @@ namespace ValleLia.Commands.Fabricate
         Pipe = 1,
         RectDuct = 2,
         SpiralDuct = 3,
+        // what StringConvert.ToEnum gives for a command argument that names no kind
+        Invalid = Unknown,
     }
 
     /// <summary>

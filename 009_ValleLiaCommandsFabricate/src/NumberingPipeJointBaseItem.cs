@@ -117,7 +117,7 @@ namespace ValleLia.Commands.Fabricate
 
                 // Joint weights are looked up by the full parts ID; valves override this property
                 // to use the valve table instead.
-                ret = WeightSettings.GetJointWeight(entity.PartsID.FullID, ret);
+                ret = Application.WeightSettings.GetJointWeight(entity.PartsID.FullID, ret);
 
                 return ret;
             }

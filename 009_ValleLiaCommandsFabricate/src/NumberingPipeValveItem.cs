@@ -63,7 +63,7 @@ namespace ValleLia.Commands.Fabricate
 
                 // Valves use the valve weight table rather than the joint table used by the base
                 // class.
-                ret = WeightSettings.GetValveWeight(entity.PartsID.FullID, ret);
+                ret = Application.WeightSettings.GetValveWeight(entity.PartsID.FullID, ret);
 
                 return ret;
             }

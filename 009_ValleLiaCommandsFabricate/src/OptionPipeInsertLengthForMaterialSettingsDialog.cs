@@ -382,6 +382,14 @@ namespace ValleLia.Commands.Fabricate
 			}
 		}
 
+		/// <summary>
+		/// Opens the dialog with nothing checked or expanded in the pipe tree (the insert length panel's buttons).
+		/// </summary>
+		public OptionPipeInsertLengthForMaterialSettingsDialog(Databases.PartsSheets partsSheets, PipeInsertLengthSettings settings, string insertTypeName, string insertTypeNameMultiLang, string otherImageKey)
+			: this(partsSheets, settings, insertTypeName, insertTypeNameMultiLang, otherImageKey, new List<string>(), new List<string>(), new Dictionary<string, bool>(), null)
+		{
+		}
+
 		public OptionPipeInsertLengthForMaterialSettingsDialog(Databases.PartsSheets partsSheets, PipeInsertLengthSettings settings, string insertTypeName, string insertTypeNameMultiLang, string otherImageKey, List<string> checkedJointList, List<string> checkedPipeList, Dictionary<string, bool> expandNodePath, string topnodePath)
 		{
 			// Set only after every step succeeds; if any step throws, the finally block disposes
@@ -680,14 +688,14 @@ namespace ValleLia.Commands.Fabricate
 				{
 					if (languageComboBox.Value == "CN")
 					{
-						return SpotPartsTreeLanguage.Chinese;
+						return SpotPartsTreeLanguage.CN;
 					}
 					if (languageComboBox.Value == "EN")
 					{
-						return SpotPartsTreeLanguage.English;
+						return SpotPartsTreeLanguage.EN;
 					}
 					// Any value other than CN or EN is treated as Japanese.
-					return SpotPartsTreeLanguage.Japanese;
+					return SpotPartsTreeLanguage.JP;
 				}
 				return ValleLia.Application.SpotPartsTreeDefaultLanguage;
 			}
@@ -902,9 +910,9 @@ namespace ValleLia.Commands.Fabricate
 								connectNames = defaultSettings.ConnectNames;
 								foreach (string connectName in connectNames)
 								{
-									foreach (double key in defaultSettings.get_Lengths(connectName).Keys)
+									foreach (double key in defaultSettings[connectName].Keys)
 									{
-										insertLengthItems.SetCustomData(connectName, key, defaultSettings.get_Lengths(connectName)[key]);
+										insertLengthItems.SetCustomData(connectName, key, defaultSettings[connectName][key]);
 									}
 								}
 							}
@@ -922,7 +930,7 @@ namespace ValleLia.Commands.Fabricate
 							connectNames = pipeInsertLengthPipeSettings.ConnectNames;
 							foreach (string item in connectNames)
 							{
-								foreach (double key2 in pipeInsertLengthPipeSettings.get_Lengths(item).Keys)
+								foreach (double key2 in pipeInsertLengthPipeSettings[item].Keys)
 								{
 									if (dictionary.ContainsKey(item))
 									{
@@ -965,7 +973,7 @@ namespace ValleLia.Commands.Fabricate
 								for (int i = 0; i < list3.Count; i++)
 								{
 									double num = list3[i];
-									Dictionary<double, double> dictionary2 = pipeInsertLengthPipeSettings2.get_Lengths(key3);
+									Dictionary<double, double> dictionary2 = pipeInsertLengthPipeSettings2[key3];
 									if (dictionary2 != null && dictionary2.ContainsKey(list3[i]))
 									{
 										insertLengthItems3.SetCustomData(key3, num, (dictionary2)[num]);

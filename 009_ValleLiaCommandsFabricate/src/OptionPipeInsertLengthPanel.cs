@@ -189,12 +189,12 @@ namespace ValleLia.Commands.Fabricate {
     /// <param name="status"></param>
     public virtual void ExportSettings(LocalSettingsData data, LocalSettingsStatus status) {
       // 表示する言語の配管加工代
-      var _idListDrawing = SpotPartsTreeLanguagePack.GetEnableLanguagePack();
+      var _idListDrawing = Application.SpotPartsTreeLanguagePack.GetEnableLanguagePack();
       // Language flags are set before the comparison, so a change in enabled language packs alone
       // can also trigger the full drawing update.
-      this.pipeInsertLengthSettings.set_LanguageFlag(SpotPartsTreeLanguage.Japanese, _idListDrawing.Contains(SpotPartsTreeLanguage.Japanese));
-      this.pipeInsertLengthSettings.set_LanguageFlag(SpotPartsTreeLanguage.Foreign1, _idListDrawing.Contains(SpotPartsTreeLanguage.Foreign1));
-      this.pipeInsertLengthSettings.set_LanguageFlag(SpotPartsTreeLanguage.Foreign2, _idListDrawing.Contains(SpotPartsTreeLanguage.Foreign2));
+      this.pipeInsertLengthSettings[ValleLia.Tools.SpotPartsTreeLanguage.JP] = _idListDrawing.Contains(ValleLia.Tools.SpotPartsTreeLanguage.JP);
+      this.pipeInsertLengthSettings[ValleLia.Tools.SpotPartsTreeLanguage.CN] = _idListDrawing.Contains(ValleLia.Tools.SpotPartsTreeLanguage.CN);
+      this.pipeInsertLengthSettings[ValleLia.Tools.SpotPartsTreeLanguage.EN] = _idListDrawing.Contains(ValleLia.Tools.SpotPartsTreeLanguage.EN);
 
       // 機械
       this.pipeInsertLengthSettings.OtherMachine = (this.comboBoxWithHeadlineMachine.SelectedIndex == 1) ? true : false;
@@ -236,7 +236,7 @@ namespace ValleLia.Commands.Fabricate {
       PipeInsertLengthSettings _pipeInsertLengthSetting = this.pipeInsertLengthSettings;
       // The dialog edits a clone. Cancelling leaves the panel's settings untouched, and only OK
       // copies the edits back.
-      OptionPipeInsertLengthSettingsDialog dialog = new OptionPipeInsertLengthSettingsDialog(new PartsSheets(), _pipeInsertLengthSetting.Clone(), "ねじ込み代", "ねじ込み代", _key);
+      OptionPipeInsertLengthForMaterialSettingsDialog dialog = new OptionPipeInsertLengthForMaterialSettingsDialog(new PartsSheets(), _pipeInsertLengthSetting.Clone(), "ねじ込み代", "ねじ込み代", _key);
       dialog.AcquireParameters();
       DialogResult result = ModalDialog.Show(dialog, "Cmds.Drawing.OptionPipeInsertLengthForMaterialSettingsDialog.FormSize");
       if (result == DialogResult.OK) {
@@ -252,7 +252,7 @@ namespace ValleLia.Commands.Fabricate {
       // 差込み代
       PipeInsertLengthSettings _pipeInsertLengthSetting = this.pipeInsertLengthSettings;
       // Works on a clone like the screw allowance dialog; only OK writes back.
-      OptionPipeInsertLengthSettingsDialog dialog = new OptionPipeInsertLengthSettingsDialog(new PartsSheets(), _pipeInsertLengthSetting.Clone(), "差込み代", "差込み代", _key);
+      OptionPipeInsertLengthForMaterialSettingsDialog dialog = new OptionPipeInsertLengthForMaterialSettingsDialog(new PartsSheets(), _pipeInsertLengthSetting.Clone(), "差込み代", "差込み代", _key);
       dialog.AcquireParameters();
       DialogResult result = ModalDialog.Show(dialog, "Cmds.Drawing.OptionPipeInsertLengthForMaterialSettingsDialog.FormSize");
       if (result == DialogResult.OK) {
@@ -270,7 +270,7 @@ namespace ValleLia.Commands.Fabricate {
       // フレア加工
       PipeInsertLengthSettings _pipeInsertLengthSetting = this.pipeInsertLengthSettings;
       // Works on a clone; only OK writes back.
-      OptionPipeInsertLengthSettingsDialog dialog = new OptionPipeInsertLengthSettingsDialog(new PartsSheets(), _pipeInsertLengthSetting.Clone(), "フレア加工代", "フレア加工代", _key);
+      OptionPipeInsertLengthForMaterialSettingsDialog dialog = new OptionPipeInsertLengthForMaterialSettingsDialog(new PartsSheets(), _pipeInsertLengthSetting.Clone(), "フレア加工代", "フレア加工代", _key);
       dialog.AcquireParameters();
       DialogResult result = ModalDialog.Show(dialog, "Cmds.Drawing.OptionPipeInsertLengthForMaterialSettingsDialog.FormSize");
       if (result == DialogResult.OK) {

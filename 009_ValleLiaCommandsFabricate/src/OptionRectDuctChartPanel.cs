@@ -8,6 +8,7 @@ using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 using Label = System.Windows.Forms.Label;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Fabricate
 {

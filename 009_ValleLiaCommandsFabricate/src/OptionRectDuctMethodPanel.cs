@@ -12,6 +12,7 @@ using ValleLia.Entities;
 using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 using StringCollection = System.Collections.Specialized.StringCollection;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Fabricate {
   /// <summary>

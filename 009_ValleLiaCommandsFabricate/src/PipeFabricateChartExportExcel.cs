@@ -110,7 +110,7 @@ namespace ValleLia.Commands.Fabricate {
 					ValleLia.Application.MessageBox.ShowError("ファイルの保存に失敗しました。" + message, caption);
 				}
 			} else {
-				excelReportCtrl.Preview(MainForm, false);
+				excelReportCtrl.Preview(Application.MainForm, false);
 			}
 
 			// エクセルを後始末

@@ -147,7 +147,7 @@ namespace ValleLia.Commands.Fabricate
 			{
 				// The template is not copied here; the load command gets its path and the
 				// temporary folder.
-				MainForm.OnCommand("Cmd.Fabricate.PipeUnitChartLoad.AddForeignDocument|" + tempFolder, info.FilePath);
+				Application.MainForm.OnCommand("Cmd.Fabricate.PipeUnitChartLoad.AddForeignDocument|" + tempFolder, info.FilePath);
 			}
 			else
 			{
@@ -166,7 +166,7 @@ namespace ValleLia.Commands.Fabricate
 					GC.KeepAlive(this);
 					return false;
 				}
-				MainForm.OnCommand("Main.OpenDocument.PipeUnitChart" + "|" + form.SaveFileName + "|" + tempFolder);
+				Application.MainForm.OnCommand("Main.OpenDocument.PipeUnitChart" + "|" + form.SaveFileName + "|" + tempFolder);
 			}
 			GC.KeepAlive(this);
 			return true;

@@ -16,7 +16,7 @@ using Label = System.Windows.Forms.Label;
 using Point = System.Drawing.Point;
 using RadioButton = System.Windows.Forms.RadioButton;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
-using ToolTip = ValleLia.Forms.Controls.ToolTip;
+using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace ValleLia.Commands.Fabricate {
 	/// <summary>
@@ -410,11 +410,11 @@ namespace ValleLia.Commands.Fabricate {
 			// passes an empty list.
 			var filterTargetEntitiesList = new List<string>();
 			if (exportMode == FabricateDuctExportSettings.ExportModes.FPC) {
-				filterTargetEntitiesList = EntityInfos.GetFabricateDuctFPCExportTypes();
+				filterTargetEntitiesList = Application.EntityInfos.GetFabricateDuctFPCExportTypes();
 			} else if (exportMode == FabricateDuctExportSettings.ExportModes.Chart) {
-				filterTargetEntitiesList = EntityInfos.GetFabricateDuctChartTypes();
+				filterTargetEntitiesList = Application.EntityInfos.GetFabricateDuctChartTypes();
 			} else if (exportMode == FabricateDuctExportSettings.ExportModes.FlangeList) {
-				filterTargetEntitiesList = EntityInfos.GetFabricateDuctFlangeListTypes();
+				filterTargetEntitiesList = Application.EntityInfos.GetFabricateDuctFlangeListTypes();
 			}
 
 			outputFilterSettings.Load( Application.Settings, $"{PreviousValueKey}.OutputFilterSettings", exportMode, filterTargetEntitiesList );
@@ -483,11 +483,11 @@ namespace ValleLia.Commands.Fabricate {
 			}
 			var filterTargetEntitiesList = new List<string>();
 			if (exportMode == FabricateDuctExportSettings.ExportModes.FPC) {
-				filterTargetEntitiesList = EntityInfos.GetFabricateDuctFPCExportTypes();
+				filterTargetEntitiesList = Application.EntityInfos.GetFabricateDuctFPCExportTypes();
 			} else if (exportMode == FabricateDuctExportSettings.ExportModes.Chart) {
-				filterTargetEntitiesList = EntityInfos.GetFabricateDuctChartTypes();
+				filterTargetEntitiesList = Application.EntityInfos.GetFabricateDuctChartTypes();
 			} else if (exportMode == FabricateDuctExportSettings.ExportModes.FlangeList) {
-				filterTargetEntitiesList = EntityInfos.GetFabricateDuctFlangeListTypes();
+				filterTargetEntitiesList = Application.EntityInfos.GetFabricateDuctFlangeListTypes();
 			}
 			outputFilterSettings.Save( Application.Settings, $"{PreviousValueKey}.OutputFilterSettings", exportMode, filterTargetEntitiesList );
 
@@ -755,7 +755,7 @@ namespace ValleLia.Commands.Fabricate {
 				// A file must hold exactly one filter to be imported; other counts are silently
 				// ignored. The key prefix includes the current mode, so a file saved in another
 				// mode's dialog loads nothing.
-				outFilterSettings.Load(inProvider,$"{PreviousValueKey}.OutputFilterSettings",exportMode,EntityInfos.GetNumberingDuctTypes());
+				outFilterSettings.Load(inProvider,$"{PreviousValueKey}.OutputFilterSettings",exportMode,Application.EntityInfos.GetNumberingDuctTypes());
 				if (outFilterSettings.Count == 1) {
 					var item = outFilterSettings[0];
 					var index = outputFilterSettings.IndexOf( item.Name );
@@ -799,11 +799,11 @@ namespace ValleLia.Commands.Fabricate {
 
 				var list = new List<string>();
 				if (exportMode == FabricateDuctExportSettings.ExportModes.FPC) {
-					list = EntityInfos.GetFabricateDuctFPCExportTypes();
+					list = Application.EntityInfos.GetFabricateDuctFPCExportTypes();
 				} else if (exportMode == FabricateDuctExportSettings.ExportModes.Chart) {
-					list = EntityInfos.GetFabricateDuctChartTypes();
+					list = Application.EntityInfos.GetFabricateDuctChartTypes();
 				} else if (exportMode == FabricateDuctExportSettings.ExportModes.FlangeList) {
-					list = EntityInfos.GetFabricateDuctFlangeListTypes();
+					list = Application.EntityInfos.GetFabricateDuctFlangeListTypes();
 				}
 
 				var outProvider = new SettingsProvider();

@@ -275,18 +275,18 @@ namespace ValleLia.Commands.Fabricate
             // stays empty.
             if (mode == FabricateDuctExportSettings.ExportModes.FPC)
             {
-                types = EntityInfos.GetFabricateDuctFPCExportTypes();
+                types = Application.EntityInfos.GetFabricateDuctFPCExportTypes();
             }
             else if (mode == FabricateDuctExportSettings.ExportModes.Chart)
             {
-                types = EntityInfos.GetFabricateDuctChartTypes();
+                types = Application.EntityInfos.GetFabricateDuctChartTypes();
             }
             else if (mode == FabricateDuctExportSettings.ExportModes.FlangeList)
             {
-                types = EntityInfos.GetFabricateDuctFlangeListTypes();
+                types = Application.EntityInfos.GetFabricateDuctFlangeListTypes();
             }
 
-            foreach (EntityInfo entityInfo in EntityInfos.Values)
+            foreach (EntityInfo entityInfo in Application.EntityInfos.Values)
             {
                 // 対象以外の機器はスキップ
                 if (!types.Contains(entityInfo.ID))

@@ -105,7 +105,7 @@ namespace ValleLia.Commands.Fabricate
             {
                 // When adding to an external document, no file is copied and SaveFileName is never
                 // set by the dialog on that path.
-                MainForm.OnCommand("Cmd.Fabricate.RectDuctPartChartLoad.AddForeignDocument|" + currentTemp, templateDocumentInfo.FilePath);
+                Application.MainForm.OnCommand("Cmd.Fabricate.RectDuctPartChartLoad.AddForeignDocument|" + currentTemp, templateDocumentInfo.FilePath);
             }
             else
             {
@@ -125,7 +125,7 @@ namespace ValleLia.Commands.Fabricate
                 }
                 // The saved file path and the temporary folder are passed as pipe-separated
                 // arguments, so neither path may contain '|'.
-                MainForm.OnCommand("Main.OpenDocument.RectDuctPartChart" + "|" + dialog.SaveFileName + "|" + currentTemp);
+                Application.MainForm.OnCommand("Main.OpenDocument.RectDuctPartChart" + "|" + dialog.SaveFileName + "|" + currentTemp);
             }
 
 			// Keeps this command object alive until every step above has finished.

@@ -123,7 +123,7 @@ namespace ValleLia.Commands.Fabricate
                 string command = "Cmd.Fabricate.SpiralDuctUnitChartLoad.AddForeignDocument|";
                 // The temporary folder travels after the '|' in the command text, while the
                 // template path goes as a separate argument.
-                MainForm.OnCommand(command + tempDirectory, templateFileInfo.FilePath);
+                Application.MainForm.OnCommand(command + tempDirectory, templateFileInfo.FilePath);
             }
             else
             {
@@ -143,7 +143,7 @@ namespace ValleLia.Commands.Fabricate
 
                 // The pipe-separated text carries the saved file path first and then the temporary
                 // folder.
-                MainForm.OnCommand("Main.OpenDocument.SpiralDuctUnitChart" + "|" + dialog.SaveFileName + "|" + tempDirectory);
+                Application.MainForm.OnCommand("Main.OpenDocument.SpiralDuctUnitChart" + "|" + dialog.SaveFileName + "|" + tempDirectory);
             }
 
             GC.KeepAlive(this);

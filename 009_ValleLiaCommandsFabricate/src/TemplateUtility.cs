@@ -206,13 +206,29 @@ namespace ValleLia.Commands.Fabricate
 		}
 
 		/// <summary>
+		/// テンプレートのファイルを開いて、その種類(Excelブック、または、Rebro図面)の図情報を取得します。開けない場合は null です。
+		/// </summary>
+		/// <param name="info">板金テンプレートファイル情報</param>
+		public static TemplateDocumentInfo OpenFileDocumentInfo(FabricateTemplateInfo info)
+		{
+			switch (info.FileType)
+			{
+				case FabricateTemplateFileType.Excel:
+					return TemplateExcelFileDocumentInfo.Open(info.CommandType, info.FilePath);
+				case FabricateTemplateFileType.Rebro:
+					return TemplateRebroFileDocumentInfo.Open(info.CommandType, info.FilePath);
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// ロードされている図面情報から出力メモ範囲ごとに集計された加工材図が含まれる事前集計情報コレクションを作成します。
 		/// </summary>
 		public static TemplateForeignDocumentInfos CollectForeignDocumentInfos()
 		{
 			TemplateForeignDocumentInfos infos = new TemplateForeignDocumentInfos();
 
-			List<string> filenames = MainForm.GetDocumentFileNames();
+			List<string> filenames = Application.MainForm.GetDocumentFileNames();
 			// With no open documents the result is an empty collection, never null.
 			if(filenames.Count == 0) return infos;
 
@@ -221,7 +237,7 @@ namespace ValleLia.Commands.Fabricate
 			foreach(string filename in filenames)
 			{
 				// Documents whose database is not a Database are skipped.
-				database = MainForm.GetDatabase(filename) as Database;
+				database = Application.MainForm.GetDatabase(filename) as Database;
 				if(database == null) continue;
 
 				documentInfo = new TemplateForeignDocumentInfo(filename);
