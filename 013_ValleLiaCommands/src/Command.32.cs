@@ -827,6 +827,76 @@ namespace ValleLia.Commands
 			return this.ChangeParts(isDesignSymbolMode, entities, changePartsArg, generatePartsArg, ref notTargetList);
 		}
 
+		/// <summary>
+		/// 器具を部材へ戻す（複数）
+		/// <para>
+		/// Each facility entity is changed again to its own part: with isResetParts from the part
+		/// data (its newest revision), otherwise keeping its current attributes; with isResetSymbol
+		/// its design symbol part comes back too. The IsReset* flags of changePartsArg decide which
+		/// values go back to the part's. Errors are gathered per heading as ChangeParts does; the
+		/// entities made are returned.
+		/// </para>
+		/// </summary>
+		protected DbEntities ResetParts([MarshalAs(UnmanagedType.U1)] bool isDesignSymbolMode, DbEntities entities, ChangePartsArg changePartsArg, [MarshalAs(UnmanagedType.U1)] bool isResetParts, [MarshalAs(UnmanagedType.U1)] bool isResetSymbol, ref Dictionary<string, List<string>> errorMessages)
+		{
+			var result = new DbEntities();
+			var mnlLinkList = new Dictionary<uint, List<uint>>();
+			// The entities are taken first, as changing a part replaces entities in the drawing.
+			var targets = new List<FacilityEntity>();
+			foreach (DbEntity dbEntity in entities.Values)
+			{
+				FacilityEntity fEntity = dbEntity as FacilityEntity;
+				if (fEntity != null)
+				{
+					targets.Add(fEntity);
+				}
+			}
+			foreach (FacilityEntity fEntity in targets)
+			{
+				var generatePartsArg = new GeneratePartsArg();
+				var partsItem = fEntity.GetPartsItem();
+				if (partsItem != null && isResetParts)
+				{
+					partsItem = ResetParts_GetNewRevisionPartsItem(partsItem);
+				}
+				generatePartsArg.PartsItem = partsItem;
+				if (isResetSymbol)
+				{
+					var designSymbolPartsItem = fEntity.GetDesignSymbolPartsItem();
+					if (designSymbolPartsItem != null)
+					{
+						generatePartsArg.DesignSymbolPartsItem = ResetParts_GetNewRevisionPartsItem(designSymbolPartsItem);
+					}
+				}
+				ChangeParts_RegisterPartsCache(generatePartsArg);
+
+				ValueType errorMessage = null;
+				FacilityEntity changed = ChangeParts(isResetParts, isDesignSymbolMode, fEntity, changePartsArg, generatePartsArg, mnlLinkList, ref errorMessage);
+				if (changed != null)
+				{
+					result.Add(changed);
+				}
+				else if (errorMessage is KeyValuePair<string, string>)
+				{
+					var message = (KeyValuePair<string, string>)errorMessage;
+					if (errorMessages == null)
+					{
+						errorMessages = new Dictionary<string, List<string>>();
+					}
+					List<string> details;
+					if (!errorMessages.TryGetValue(message.Key, out details))
+					{
+						details = new List<string>();
+						errorMessages[message.Key] = details;
+					}
+					details.Add(message.Value);
+				}
+			}
+			ChangeParts_CreateMachineNumberLinkeds(mnlLinkList);
+			GC.KeepAlive(this);
+			return result;
+		}
+
         #region #M 切替部材情報
 
 		/// <summary>

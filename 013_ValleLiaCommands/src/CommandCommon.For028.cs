@@ -17,7 +17,7 @@ namespace ValleLia.Commands
             /// <summary>
         /// Reads what a copy left for pasting: from the clipboard (the copy file's name under
         /// CopyData.FormatFileName, or its stream under CopyData.FormatName) or from a library
-        /// file. The drawing file's entities are sorted back into the copy's lists (layers;
+        /// file (ForceCopy reads its file the same way). The drawing file's entities are sorted back into the copy's lists (layers;
         /// purposes and parts subsets; viewports; the rest) and its settings copied over.
         /// loadedFilename names the file read; null when nothing could be read.
         /// </summary>

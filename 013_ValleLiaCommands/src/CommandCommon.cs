@@ -46,6 +46,8 @@ namespace ValleLia.Commands
             RebroFile = 2,
             // 012's parts arrangement loads a library file under this name.
             LibraryFile = Library,
+            // A file read as a library file is, every entity a new copy (009's chart load).
+            ForceCopy = 3,
         }
 
         public CommandCommon()

@@ -27,7 +27,9 @@ namespace ValleLia.Commands {
     /// </summary>
     public class TextMeasureStyleDialog : Form, IMoveFocusByEnterKey {
         public enum DialogType {Text, RouteInfomation, StandPipeMark, MachineNumber, Measure, CellNumber, Chart, ArticleMarkList, ArchitectureBaseLineBalloon, CircuitNumber, MachineNumberLinked, StandPipeAutoMark, BlinkPartition ,
-        
+            // Names the chart option panels use: the text format with background and scale (Text),
+            // the measure with all its pages (Measure).
+            TextFormat = Text, MeasureFull = Measure,
         };
         private Button buttonCancel;
         private Button buttonOK;
