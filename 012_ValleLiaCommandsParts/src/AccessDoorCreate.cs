@@ -698,6 +698,39 @@ namespace ValleLia.Commands.Parts
         }
 
         /// <summary>
+        /// 追従基準点の変更: the first hatch's alignment points become handles; clicking one
+        /// (OnTrackerClicked) makes it the base point and turns point selection back on.
+        /// </summary>
+        private void OnBasePointChanged(object sender, EventArgs e)
+        {
+            if (selectedPoint == null || accessDoorEntities == null || accessDoorEntities.Count == 0)
+            {
+                return;
+            }
+            var items = accessDoorEntities[0].GetAlignmentItems(selectedPoint.Viewport, createArg.SpotInfo.AlignmentKey, createArg.AlignmentHeight);
+            if (items == null || items.Length == 0)
+            {
+                return;
+            }
+            SelectItem = null;
+            ClearTracker();
+            Trackers trackers = new Trackers();
+            for (int i = 0; i < items.Length; i++)
+            {
+                Tracker tracker = new Tracker();
+                tracker.LayoutID = selectedPoint.Layout.ID;
+                tracker.CursorName = ValleLia.Entities.PrmName.get_PassPoints(i);
+                tracker.Clicked += new TrackerEventHandler(this.OnTrackerClicked);
+                tracker.ToolTipText = "";
+                tracker.ClientColorNo = SystemColorNo.AltWireframe;
+                tracker.Viewport = selectedPoint.Viewport;
+                tracker.Point = items[i].Point;
+                trackers.Add(tracker);
+            }
+            AddTrackers(trackers);
+        }
+
+        /// <summary>
         /// 追従基準点: リセットボタンが押されたら、デフォルト値に変更する
         /// </summary>
         /// <param name="sender">コントロール</param>

@@ -2966,8 +2966,65 @@ namespace ValleLia.Commands.Parts
 				}
 			}
 
+			this.placedEntities.Add(entity);
 			GC.KeepAlive(this);
 			return entity;
+		}
+
+		/// <summary>
+		/// The units placed by this run: TryAddEntityTreeSetting lists them in the entity tree.
+		/// </summary>
+		private readonly List<FacilityEntity> placedEntities = new List<FacilityEntity>();
+
+		/// <summary>
+		/// Evenly spaced points for count units over the room's floor (the lower face of its
+		/// bounding box, long side across), at floor height; the caller adds the installation
+		/// height. Null for no units.
+		/// </summary>
+		private PointArray GetBasePoints(Zone room, int count)
+		{
+			if (room == null || count <= 0)
+			{
+				return null;
+			}
+			Rectangle rectangle = room.GetBoundingBoxByLongSideReference().get_Plane(1);
+			if (rectangle.Width < rectangle.Height)
+			{
+				rectangle.Vector = rectangle.YVector;
+				Calc.Swap(ref rectangle.Height, ref rectangle.Width);
+			}
+			return rectangle.GetEvenlySpacePointArray(count);
+		}
+
+		/// <summary>
+		/// Lists the units placed by this run in the entity tree, one group under the facility
+		/// kind, as the other arrangement commands do; nothing when none was placed or the
+		/// document shows no entity tree.
+		/// </summary>
+		private void TryAddEntityTreeSetting()
+		{
+			if (this.placedEntities.Count == 0 || this.Document.EntityTreePanel == null)
+			{
+				return;
+			}
+			var ids = new Dictionary<uint, List<uint>>();
+			foreach (FacilityEntity placed in this.placedEntities)
+			{
+				if (!ids.ContainsKey(placed.ExternalID))
+				{
+					ids[placed.ExternalID] = new List<uint>();
+				}
+				ids[placed.ExternalID].Add(placed.ID);
+			}
+			var item = new EntityTreeItem("B-LOOP", null);
+			item.IDs = ids;
+			var setting = new EntityTreeSetting();
+			setting.Add(item);
+			EntityTreeSettings settings = this.Document.EntityTreePanel.Settings;
+			string kindName = settings.GetBIMKindName(EntityTreeSettings.BimType.Facility);
+			settings.AddValueList(kindName, setting);
+			this.Document.EntityTreeSettingsSave();
+			this.Document.EntityTreePanel.UpdateKindNameControl(kindName);
 		}
 
 		/// <summary>

@@ -539,7 +539,7 @@ namespace ValleLia.Commands.Parts
 				try
 				{
 					#region サブクラスでの破棄(Dispose)実装をテンプレート化
-					disposeSubClass();
+					ReleaseResources();
 					#endregion
 				}
 				finally

@@ -741,7 +741,7 @@ namespace ValleLia.Commands.Parts
                     break;
                 case Db.PartsSheetFileTypes.UserSharing:
                 case Db.PartsSheetFileTypes.UserDesignSymbolSharing:
-                    folder = SharingSettings.FullPathDesignSymbolSheet;
+                    folder = Application.SharingSettings.FullPathDesignSymbolSheet;
                     break;
                 default:
                     folder = Directories.Parts.Common;

@@ -692,13 +692,6 @@ namespace ValleLia.Commands.Parts
         public uint RouteID;
     }
 
-    public class ElConnectData
-    {
-        public bool Start;
-        public ValleLia.Math.Point Point;
-        public Entities.Facility.ElectricWire Wire;
-        public string Name;
-        public string Parameter1;
-        public string Parameter2;
-    }
+    // ElConnectData (a wire end linked to a part being changed) is 013's ValleLia.Commands.ElConnectData,
+    // the same fields, which Command's part change helpers hand over.
 }

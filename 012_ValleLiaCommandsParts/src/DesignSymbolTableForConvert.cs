@@ -554,6 +554,25 @@ namespace ValleLia.Commands.Parts
 			return(successed);
 		}
 
+		/// <summary>
+		/// Reads the table from the stream: the items, each put into its folder, replace what the
+		/// table held. This copy keeps no conversion steps for older versions, so the folders and
+		/// flags are not used.
+		/// </summary>
+		public void Load(Stream stream, string programDefaultDir, string commonDir, bool convertSymbol, bool convertSymbolEl)
+		{
+			var reader = new DesignSymbolReaderForConvert(stream);
+			var items = new List<DesignSymbolItemForConvert>();
+			reader.Read(ref items);
+			this.DeleteImage();
+			this.folders.Clear();
+			foreach (DesignSymbolItemForConvert item in items)
+			{
+				this.Add(item);
+			}
+			GC.KeepAlive(this);
+		}
+
 		public bool Load(string fileName, string programDefaultDir, string commonDir)
 		{
 			return(this.Load(fileName, programDefaultDir, commonDir, false, false));

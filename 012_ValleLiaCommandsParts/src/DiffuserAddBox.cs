@@ -627,5 +627,18 @@ namespace ValleLia.Commands.Parts
                 return chamber;
             }
         }
+
+        /// <summary>
+        /// The diffuser's display: single line (SingleTop) or double line; NotSet without a
+        /// diffuser.
+        /// </summary>
+        public Command.SingleTypes GetSingleType()
+        {
+            if (diffuser == null)
+            {
+                return Command.SingleTypes.NotSet;
+            }
+            return diffuser.IsSingle() ? Command.SingleTypes.SingleTop : Command.SingleTypes.Double;
+        }
     }
 }

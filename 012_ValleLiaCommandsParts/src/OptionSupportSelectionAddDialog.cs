@@ -27,6 +27,8 @@ namespace ValleLia.Commands.Parts
         }
     }
 
+    public delegate void OptionSupportSelectionAddDialogClosingEventHandler(object sender, OptionSupportSelectionAddDialogClosingEventArgs e);
+
     public partial class OptionSupportSelectionAddDialog : Form, IMoveFocusByEnterKey
     {
         /// <summary>

@@ -719,6 +719,20 @@ namespace ValleLia.Commands.Parts {
 			return true;
 		}
 
+		// A row naming a part that is in no library becomes a user part of the drawing: a new
+		// item of the drawing's own parts sheets, named and coded as the row says and kept with
+		// the drawing. Its full ID is the row's parts path from then on.
+		private string SaveUserParts(PartsArrangementInfo info) {
+			PartsItem partsItem = CachePartsSheets.CreateUserParts(GUID.NewID, true);
+			partsItem.ItemName = info.PartsName;
+			partsItem.PropertyDatasReferrer.SetData("名称", info.PartsName, "", PartsDataTypes.ReadWrite);
+			if (!string.IsNullOrEmpty(info.PartsCode)) {
+				partsItem.PropertyDatasReferrer.SetData("PartsCode", info.PartsCode, "", PartsDataTypes.ReadWrite);
+			}
+			this.Database.AddPartsItemToTemporary(partsItem);
+			return partsItem.FullID;
+		}
+
 		// 指定した位置に指定した部材を配置する。
 		// 引数
 		//   info		配置部材情報
@@ -992,10 +1006,10 @@ namespace ValleLia.Commands.Parts {
 		private FacilityEntity CreateEntity(uint layerID) {
 			PartsAlignmentInfo align = new PartsAlignmentInfo();
 			{
-				SpotPartsCreateArg arg = createArg;
-				align.Point = arg.SpotPoint;
+				SpotPartsCreateArg arg2 = createArg;
+				align.Point = arg2.SpotPoint;
 				align.Scale = 1.0;
-				align.ReverseX = arg.IsXReverse;
+				align.ReverseX = arg2.IsXReverse;
 				align.Vector = Point.XVector;
 				align.Normal = Point.ZVector;
 			}

@@ -678,13 +678,13 @@ namespace ValleLia.Commands.Parts
 
                     // Gets a common image saving destination.
                     ImageStore imageStore =
-                        this.ImageStoreSystem(this.currentSearchArgs.Language);
+                        this.get_ImageStoreSystem(this.currentSearchArgs.Language);
 
                     // Gets the sheet of the system part.
                     PartsSheets loadPartsSheets = this.LoadPartsSheetsSystem;
 
                     // Gets when using the part settings of the system.
-                    SettingsProvider partsPreviousValues = this.PreviousValuesMachine(this.currentSearchArgs.Language);
+                    SettingsProvider partsPreviousValues = this.get_PreviousValuesMachine(this.currentSearchArgs.Language);
                     
                     // Gets when using the common parametric settings.
                     SettingsProvider parametricPreviousValues = this[this.currentSearchArgs.Language];

@@ -189,6 +189,30 @@ namespace ValleLia.Commands.Parts
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// Gives the target entities the picked entity's part: its parts item (and design symbol
+		/// item), its parameters when parametric and the properties GetProperties carries over.
+		/// True when any entity was changed. The command stays open (continueCommand) only when
+		/// the picked entity has no part to hand on, so another one can be picked.
+		/// </summary>
+		private bool ReplaceParts(DbEntities targets, FacilityEntity source, out bool continueCommand)
+		{
+			PartsItem partsItem = (source != null) ? source.GetPartsItem() : null;
+			continueCommand = (partsItem == null);
+			if (partsItem == null)
+			{
+				GC.KeepAlive(this);
+				return false;
+			}
+			GeneratePartsArg generatePartsArg = new GeneratePartsArg(partsItem);
+			generatePartsArg.DesignSymbolPartsItem = source.GetDesignSymbolPartsItem();
+			generatePartsArg.ParametricParameters = this.GetParameters(source, partsItem);
+			generatePartsArg.PartsProperties = this.GetProperties(source, partsItem);
+			DbEntities changed = base.ChangeParts(false, targets, new ChangePartsArg(), generatePartsArg);
+			GC.KeepAlive(this);
+			return changed.Count > 0;
+		}
+
 		private PartsDatas GetProperties(FacilityEntity entity, PartsItem partsItem)
 		{
 			PartsDatas partsDatas = new PartsDatas();
@@ -281,7 +305,7 @@ namespace ValleLia.Commands.Parts
 		private void CopyTo(FacilityEntity entity, string key, PartsDatas properties)
 		{
 			PartsData partsData = null;
-			if (entity.TryGetPropertyPartsData(key, out partsData))
+			if (entity.TryGetPropertyPartsData(key, ref partsData))
 			{
 				properties.SetData(partsData);
 			}

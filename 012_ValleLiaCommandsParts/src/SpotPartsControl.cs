@@ -103,6 +103,13 @@ namespace ValleLia.Commands.Parts {
 			ImageChanged?.Invoke(sender, e);
 		}
 
+		/// <summary>The tree's search button was pressed (the owner opens the parts search).</summary>
+		public event EventHandler PartsSearchButtonClicked;
+
+		protected void raise_PartsSearchButtonClicked(object sender, EventArgs e) {
+			PartsSearchButtonClicked?.Invoke(sender, e);
+		}
+
 		//- properties
 
 		/// <summary>

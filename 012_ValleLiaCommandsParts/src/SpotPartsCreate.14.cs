@@ -17,7 +17,7 @@ using SpreadsheetGear;
 using System.Xml.Serialization;
 using ValleLia.Entities.Architecture;
 using ConstructionTools;
-using Layer = ValleLia.Drawing.Layer;
+using Layer = ValleLia.Entities.Drawing.Layer;
 using Point = ValleLia.Math.Point;
 using Viewport = ValleLia.Drawing.Viewport;
 

@@ -135,7 +135,7 @@ partsCode=spotPartsPartsCodePanel.PartsCode;partsSubCode=partsCodePanel.PartsSub
 new StringCollection();FacilityEntity baseEntity=GetBaseEntityForMachineNumberLinkedCreate();MachineNumberLinked
 machineNumberLinked=base.CreateMachineNumberLinked(tempItem,isCreatePartsCode,partsCode,baseEntity,(object)SelectItem
 ==(object)cmdSelectPartsCodePoint,stringCollection);if(machineNumberLinked==null){if(stringCollection.Count>0)
-{Application.Message.Stock.Error(stringCollection);}return;}machineNumberEntity=machineNumberLinked;if(!isCreatePartsCode){
+{Application.Message.Error(stringCollection);}return;}machineNumberEntity=machineNumberLinked;if(!isCreatePartsCode){
 // Without parts-code creation the new machine number is kept, but it is not linked into
 // machineNumberLinkedList.
 return;}base.SetLinkMachineNumber(machineNumberLinked,machineNumberLinkedList,partsCode,partsSubCode);

@@ -299,7 +299,7 @@ namespace ValleLia.Commands.Parts
                 Point normal = this.cmdSelectPoint[this.cmdSelectPoint.Count - 1].Normal;
                 // A failed connection clears the slot, so a later pick can fill the same index
                 // again.
-                if (!this.ConnectSelectedEntity(this.selectedChainedItems[index], index, (FacilityEntity)null, normal, parameter))
+                if (!this.ConnectSelectedEntity(this.selectedChainedItems[index], index, (SelectedPoint)null, normal, parameter))
                 {
                     this.selectedChainedItems[index] = (ChainedItem)null;
                     this.selectedRoutes[index] = (FacilityEntity)null;
@@ -315,16 +315,16 @@ namespace ValleLia.Commands.Parts
                     {
                         this.SetMatrixByPoint(this.cmdSelectPoint[0].Point, this.cmdSelectPoint[1].Point, this.cmdSelectPoint[this.cmdSelectPoint.Count - 1]);
                         Point point = this.cmdSelectPoint[1].Point - this.cmdSelectPoint[0].Point;
-                        this.SelectedConnectPoints(point, (FacilityEntity)null);
+                        this.SelectedConnectPoints(point, (SelectedPoint)null);
                     }
                     else
                     {
                         this.SetMatrixByPoint(this.cmdSelectPoint[0].Point, this.cmdSelectPoint[0].Point + chainedItem.Vector, this.cmdSelectPoint[this.cmdSelectPoint.Count - 1]);
-                        this.SelectedConnectPoints(this.selectedChainedItems[0].Vector, (FacilityEntity)null);
+                        this.SelectedConnectPoints(this.selectedChainedItems[0].Vector, (SelectedPoint)null);
                     }
                 }
                 this.CreateEntityBase(this.cmdSelectPoint[0], this.cmdSelectPoint[0]);
-                this.ConnectRoute((FacilityEntity)null);
+                this.ConnectRoute((SelectedPoint)null);
                 this.cmdSelectPoint.SetBasePoint();
             }
             return flag;
@@ -672,7 +672,7 @@ namespace ValleLia.Commands.Parts
                     // The spray-circle style is reset to zero first, so a picked entity that is
                     // not a sprinkler leaves zeros that the display-design step can fill.
                     bool isSingle = false;
-                    sprinklerDesignPanel.SprayWaterCircleColor = 0L;
+                    sprinklerDesignPanel.SprayWaterCircleColor = 0;
                     this.sprinklerDesignPanel.SprayWaterCircleWidth = 0;
                     this.sprinklerDesignPanel.SprayWaterCirclePattern = 0;
                     if (entity is SingleLine singleLine)

@@ -242,7 +242,7 @@ namespace ValleLia.Commands.Parts {
 
         /// <summary>配置パネルのタイプが位置スプリンクラ指定かどうか</summary>
         /// <returns>配置パネルのタイプが位置(スプリンクラ)指定の場合 true それ以外  false</returns>
-        protected bool IsSprinklerAlignmentPanel => (createArg.SpotInfo.PanelTypeAlignment == SpotPartsAlignmentPanel.SpotTypes.SprinklerHeight);
+        protected bool IsSprinklerAlignmentPanel => ((SpotPartsAlignmentPanel.SpotTypes)createArg.SpotInfo.PanelTypeAlignment == SpotPartsAlignmentPanel.SpotTypes.SprinklerHeight);
 
         /// <summary>コマンド規定の処理部分で初期設定を行います。</summary>
         /// <param name="cmd">コマンド入力値</param>

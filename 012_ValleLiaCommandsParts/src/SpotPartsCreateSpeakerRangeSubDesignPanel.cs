@@ -87,11 +87,15 @@ namespace ValleLia.Commands.Parts
 		}
 
 		/// <summary>
-		/// Write-only. Any flag other than None checks the box, so the individual flag bits are not
-		/// kept.
+		/// Any flag other than None checks the box, so the individual flag bits are not kept: a
+		/// checked box reads back as a solid paint.
 		/// </summary>
 		public PaintFlags Paint
 		{
+			get
+			{
+				return checkBoxSpeakerRangePaint.Checked ? PaintFlags.Solid : PaintFlags.None;
+			}
 			set
 			{
 				byte b;
@@ -254,7 +258,6 @@ namespace ValleLia.Commands.Parts
 			Parameters.set_Int16(registryKeyName + "ColorNo", ColorNo);
 			Parameters.set_Int16(registryKeyName + "WidthNo", WidthNo);
 			Parameters.set_Int16(registryKeyName + "PatternNo", PatternNo);
-			// This reads Paint, which has no getter, so the line does not compile as written.
 			Parameters.SetValue(registryKeyName + "Paint", Paint);
 			GC.KeepAlive(this);
 		}

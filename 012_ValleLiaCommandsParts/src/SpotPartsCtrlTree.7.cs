@@ -34,7 +34,7 @@ namespace ValleLia.Commands.Parts
 				// The drop target only gates the move; CheckTreeEdit decides from the source and
 				// target trees whether it may go ahead, and DialogResult.None stops it.
 				SpotPartsTree thisTreeTarget = dropItem.Tree;
-				if (Arg.CheckTreeEdit(false, dropItemParent.Tree, thisTreeTarget, thisTreeTarget.Name) != DialogResult.None)
+				if (Arg.CheckTreeEdit(false, dropItemParent.Tree, thisTreeTarget, thisTreeTarget.Name) != SpotPartsCommandArg.TreeEditTypes.None)
 				{
 					SpotPartsTree thisTree = dropItem.Tree;
 					SpotPartsTree thisTreeParent = dropItemParent.Tree;

@@ -36,4 +36,11 @@ namespace ValleLia.Commands.Parts
 		Start = 1,
 		End = 2
 	}
+
+	/// <summary>Chained item numbers the placing commands look up by role.</summary>
+	internal static class ChainedItemTypes
+	{
+		/// <summary>The connector a placed part joins by: its first port.</summary>
+		public const short Connecter = (short)ChainedItemType.Start;
+	}
 }

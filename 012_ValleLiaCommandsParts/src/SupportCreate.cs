@@ -1703,6 +1703,17 @@ namespace ValleLia.Commands.Parts
             return 0;
         }
 
+        //範囲配置: supports where the selected routes cross the rectangle's edges and near the
+        //route ends inside it; true when any support stands there. isRubber asks for the preview
+        //only, which places the same supports (the caller cancels them).
+        protected bool CreateSupportRange(Rectangle rectangle, Point p, bool isRubber)
+        {
+            DbEntities crossSupports = CreateSupportRange_CrossPoint(rectangle, p);
+            DbEntities edgeSupports = CreateSupportRange_EdgePoint(rectangle, p);
+            System.GC.KeepAlive(this);
+            return crossSupports.Count + edgeSupports.Count > 0;
+        }
+
         //矩形と経路の交点に支持を配置する
         private DbEntities CreateSupportRange_CrossPoint(Rectangle rectangle, Point p)
         {

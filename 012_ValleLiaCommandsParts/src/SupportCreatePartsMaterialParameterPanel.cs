@@ -127,6 +127,47 @@ namespace ValleLia.Commands.Parts
             this.ResumeLayout(false);
         }
 
+        /// <summary>
+        /// Shows the controls the chosen part has parameters for (steel size of material A, bolt
+        /// material B, self weight, a category when the part has groups; the hanger size follows
+        /// the category; their lists are the groups and the bolt sizes) and fits the panel's height to the lowest one shown. On the ribbon the
+        /// selection table button is hidden.
+        /// </summary>
+        public void InitPanelDesign(bool isRibbon)
+        {
+            string value = null;
+            bool steel = this.arg.TryGetValue("Material_a:Type", ref value);
+            this.steelCheckBox.Visible = steel;
+            this.steelValueBox.Visible = steel;
+            this.bMaterialValueBox.Visible = this.arg.TryGetValue("Material_b:Diameter", ref value);
+            this.bothCheckBox.Visible = this.arg.TryGetValue("UseOwnWeight", ref value);
+            SupportPartsItem item = this.arg.GetSupportPartsItem();
+            this.categoryValueBox.Visible = item != null && item.SubGroups.Count > 0;
+            if (this.categoryValueBox.Visible)
+            {
+                this.categoryValueBox.Items.Clear();
+                this.categoryValueBox.Items.AddRange(this.GetCategoryList());
+            }
+            string[] bolts = this.GetHangerBoltList();
+            this.bMaterialValueBox.Items.Clear();
+            this.bMaterialValueBox.Items.AddRange(bolts);
+            this.hangerSizeValueBox.Items.Clear();
+            this.hangerSizeValueBox.Items.AddRange(bolts);
+            if (isRibbon)
+            {
+                this.InitRibbonPanel();
+            }
+            int bottom = 0;
+            foreach (System.Windows.Forms.Control control in this.Controls)
+            {
+                if (control.Visible && control.Bottom > bottom)
+                {
+                    bottom = control.Bottom;
+                }
+            }
+            this.Height = bottom + 3;
+        }
+
         public virtual void AcquireParameters()
         {
             if (this.steelCheckBox.Visible)

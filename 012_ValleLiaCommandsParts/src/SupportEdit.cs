@@ -1210,6 +1210,28 @@ namespace ValleLia.Commands.Parts
 		#endregion
 
 		/// <summary>
+		/// The support interval allowed on the route the support sits on: the route's vertical
+		/// interval for a support of a vertical route, else its horizontal one, the antiseismic
+		/// value for an antiseismic support. 0 when the route is no facility entity of the drawing.
+		/// </summary>
+		private double GetSupportInterval(
+			Support support,
+			uint routeID,
+			ValleLia.Entities.FacilityItems.SupportNeighborRouteEdge edgeE,
+			System.Collections.Generic.List<
+				ValleLia.Entities.FacilityItems.SupportNeighborRouteItem>
+				routeItems)
+		{
+			FacilityEntity route = base.FindEntity(routeID) as FacilityEntity;
+			if (route == null)
+			{
+				return 0.0;
+			}
+			bool isSeismic = support.IsEnabledAntiseismicSupport;
+			return support.IsSupportForVerticalRoute ? route.GetSupportIntervalV(isSeismic) : route.GetSupportIntervalH(isSeismic);
+		}
+
+		/// <summary>
 		/// 支持部材の隣接支持情報を整理
 		/// </summary>
 		/// <param name="isVerticalRoute">垂直経路</param>

@@ -1,3 +1,4 @@
+using Controls = ValleLia.Forms.Controls;
 using System.Windows.Forms;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
@@ -148,6 +149,48 @@ namespace ValleLia.Commands.Parts
 
         public override void OnEnd()
         {
+        }
+
+        /// <summary>
+        /// Puts back what the dialog ticks, from each selected user part's own library item:
+        /// number, name, parts codes, properties, chained sizes, aggregation and the lighting
+        /// values as ChangePartsArg's reset flags, the shape when "parts" is ticked. The emergency
+        /// lighting values of a lighting reset go back to the item's too.
+        /// </summary>
+        private void ResetParts(UserPartsResetDlg dlg)
+        {
+            var changePartsArg = new ChangePartsArg();
+            changePartsArg.IsResetTypeNumber = dlg.IsResetNo;
+            changePartsArg.IsResetName = dlg.IsResetName;
+            changePartsArg.IsResetPartsCode = dlg.IsResetPartsCode;
+            changePartsArg.IsResetPartsInformation = dlg.IsResetProp;
+            changePartsArg.IsResetChainedSize = dlg.IsResetChain;
+            changePartsArg.IsResetAggregate = dlg.IsResetAgg;
+            changePartsArg.IsResetIllumination = dlg.IsResetLight;
+            if (dlg.IsResetLight)
+            {
+                foreach (var entity in this.entities.Values)
+                {
+                    var userPart = entity as UserPart;
+                    if (userPart != null)
+                    {
+                        ResetEmergencyLightingPropertyValue(userPart);
+                    }
+                }
+            }
+            System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> errorMessages = null;
+            this.ResetParts(false, this.entities, changePartsArg, dlg.IsResetParts, false, ref errorMessages);
+            if (errorMessages != null)
+            {
+                foreach (var pair in errorMessages)
+                {
+                    Application.Message.Error(pair.Key);
+                    foreach (string detail in pair.Value)
+                    {
+                        Application.Message.Error(detail);
+                    }
+                }
+            }
         }
 
         private void ResetEmergencyLightingPropertyValue(UserPart userPart)
