@@ -10,7 +10,6 @@ using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Commands.IFCdirect;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Elements;
 using RadioButton = System.Windows.Forms.RadioButton;

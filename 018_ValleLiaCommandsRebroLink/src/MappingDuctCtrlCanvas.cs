@@ -1,4 +1,3 @@
-using ValleLia.DocumentsAdapter;
 
 namespace ValleLia.Commands.RebroLink
 {

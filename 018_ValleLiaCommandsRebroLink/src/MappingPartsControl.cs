@@ -31,7 +31,7 @@ public class MappingPartsControl : UserControl
 
 	protected void SetComboBoxItem(ValueBox comboBox, string key, double defaultValue)
 	{
-		SpotPartsComboBoxValue.Item item = ValleLia.Application.SpotPartsComboBoxValue[key];
+		SpotPartsComboBoxValue.bi item = ValleLia.Application.SpotPartsComboBoxValue[key];
 		double d = item.Min;
 		// This check stops an empty range (Min above Max) from adding anything. Otherwise values
 		// run from Min up to and including Max in steps of Pitch. For example, Min 10, Pitch 5 and
@@ -52,7 +52,7 @@ public class MappingPartsControl : UserControl
 
 	protected void SetComboBoxItem(ValueBox comboBox, string key)
 	{
-		SpotPartsComboBoxValue.Item item = ValleLia.Application.SpotPartsComboBoxValue[key];
+		SpotPartsComboBoxValue.bi item = ValleLia.Application.SpotPartsComboBoxValue[key];
 		double d = item.Min;
 		if (d <= item.Max)
 		{
@@ -68,7 +68,7 @@ public class MappingPartsControl : UserControl
 
 	protected void SetComboBoxItem(ComboBoxWithUnit comboBox, string key, double defaultValue)
 	{
-		SpotPartsComboBoxValue.Item item = ValleLia.Application.SpotPartsComboBoxValue[key];
+		SpotPartsComboBoxValue.bi item = ValleLia.Application.SpotPartsComboBoxValue[key];
 		double d = item.Min;
 		if (d <= item.Max)
 		{
@@ -84,7 +84,7 @@ public class MappingPartsControl : UserControl
 
 	protected void SetComboBoxItem(ComboBoxWithUnit comboBox, string key)
 	{
-		SpotPartsComboBoxValue.Item item = ValleLia.Application.SpotPartsComboBoxValue[key];
+		SpotPartsComboBoxValue.bi item = ValleLia.Application.SpotPartsComboBoxValue[key];
 		double d = item.Min;
 		if (d <= item.Max)
 		{
@@ -100,7 +100,7 @@ public class MappingPartsControl : UserControl
 
 	protected void SetComboBoxItem(ComboBoxWithHeadline comboBox, string key, double defaultValue)
 	{
-		SpotPartsComboBoxValue.Item item = ValleLia.Application.SpotPartsComboBoxValue[key];
+		SpotPartsComboBoxValue.bi item = ValleLia.Application.SpotPartsComboBoxValue[key];
 		double d = item.Min;
 		if (d <= item.Max)
 		{
@@ -116,7 +116,7 @@ public class MappingPartsControl : UserControl
 
 	protected void SetComboBoxItem(ComboBoxWithHeadline comboBox, string key)
 	{
-		SpotPartsComboBoxValue.Item item = ValleLia.Application.SpotPartsComboBoxValue[key];
+		SpotPartsComboBoxValue.bi item = ValleLia.Application.SpotPartsComboBoxValue[key];
 		double d = item.Min;
 		if (d <= item.Max)
 		{

@@ -120,7 +120,7 @@ namespace ValleLia.Commands.RebroLink
             // The mark is turned from the display language into its Japanese list name. "丸印1" is
             // kept when the conversion does not replace it.
             value = "丸印1";
-            Application.ConvertLanguageOfValueListName("CubeCellMark", Application.SpotPartsTreeDefaultLanguage, comboBox_mark.Text, SpotPartsTreeLanguage.JapaneseLanguage, ref value);
+            Application.ConvertLanguageOfValueListName("CubeCellMark", Application.SpotPartsTreeDefaultLanguage, comboBox_mark.Text, SpotPartsTreeLanguage.JP, ref value);
             key = "Parametric.記号";
             param.set_String(key, value);
 
@@ -226,7 +226,7 @@ namespace ValleLia.Commands.RebroLink
             value = "丸印1";
             // The opposite of the conversion in GetSpotPartsParameters: the Japanese list name is
             // turned into the display language.
-            Application.ConvertLanguageOfValueListName("CubeCellMark", SpotPartsTreeLanguage.JapaneseLanguage, @params.GetString("Parametric.記号", "丸印1"), Application.SpotPartsTreeDefaultLanguage, ref value);
+            Application.ConvertLanguageOfValueListName("CubeCellMark", SpotPartsTreeLanguage.JP, @params.GetString("Parametric.記号", "丸印1"), Application.SpotPartsTreeDefaultLanguage, ref value);
             this.comboBox_mark.Text = value;
 
             this.comboBox_manholename.Text = @params.GetString("CellManholeName", "MHA");

@@ -13,7 +13,6 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Databases;
 using static ValleLia.Application;
 using ValleLia.Drawing;
-using ValleLia.Commands.IFCdirect;
 using ValleLia.Commands.DWGdirect;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Elements;

@@ -1,9 +1,3 @@
-using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
-using ArchiBaseLineArc = ValleLia.Entities.Architecture.ArchiBaseLineArc;
-using Container = ValleLia.Entities.Facility.Container;
-using Point = ValleLia.Math.Point;
-using Polyline = ValleLia.Entities.General.Polyline;
-using Zone = ValleLia.Entities.General.Zone;
 namespace ValleLia.Commands.RebroLink
 {
 	using System.Collections;
@@ -27,6 +21,13 @@ namespace ValleLia.Commands.RebroLink
 	using ValleLia.Tools;
 	using RebroLinkForRevit.Documents;
 	using RebroLinkForRevit.Elements;
+	using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
+	using ArchiBaseLineArc = ValleLia.Entities.Architecture.ArchiBaseLineArc;
+	using Container = ValleLia.Entities.Facility.Container;
+	using Point = ValleLia.Math.Point;
+	using Polyline = ValleLia.Primitives.Polyline;
+	using EntityCategoryType = ValleLia.Tools.EntityInfo.CategoryTypes;
+	using Zone = ValleLia.Entities.General.Zone;
 
 
 	public partial class RevitExport : Command
@@ -771,13 +772,13 @@ namespace ValleLia.Commands.RebroLink
 						}
 						break;
 					}
-				case EntityCategoryType.Piping:
+				case EntityCategoryType.Pipe:
 					if (!revitExportSettingsForRebroLinkFile.EnablePipe)
 					{
 						return false;
 					}
 					break;
-				case EntityCategoryType.Ducting:
+				case EntityCategoryType.Duct:
 					if (typeof(Diffuser) == entity.GetType())
 					{
 						if (!revitExportSettingsForRebroLinkFile.EnableDiffuser)

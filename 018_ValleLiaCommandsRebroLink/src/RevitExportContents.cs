@@ -814,7 +814,7 @@ namespace ValleLia.Commands.RebroLink
                         // layer keeps its default colour.
                         if (Application.Colors.IsEnableIndex(layer.PenColor))
                         {
-                            revitLayer.PenColor = (uint)(Application.Colors.get_Item(layer.PenColor).Color.ToArgb());
+                            revitLayer.PenColor = (uint)(Application.Colors[layer.PenColor].Color.ToArgb());
                         }
 
                         this.revitContents.Layers[revitLayer.ID] = revitLayer;
@@ -1891,9 +1891,9 @@ namespace ValleLia.Commands.RebroLink
                 if (ValleLia.Math.Calc.IsNearZero(boundingDepth))
                 {
                     ValleLia.Tools.FloorHeightSetting setting = this.exportSettings.GetFloorHeightSetting();
-                    revitSpace.Point.Z = setting.get_FloorHeight(0);
-                    double floorHeight2 = setting.get_FloorHeight(setting.FloorCount - 1);
-                    revitSpace.Height = floorHeight2 - setting.get_FloorHeight(0);
+                    revitSpace.Point.Z = setting[0];
+                    double floorHeight2 = setting[setting.FloorCount - 1];
+                    revitSpace.Height = floorHeight2 - setting[0];
                 }
             }
 
@@ -2811,7 +2811,7 @@ namespace ValleLia.Commands.RebroLink
                     string groupKey = aggData.GetData("GroupKey");
 
                     AggregateInfosGroup aggGroup =
-                        ValleLia.Application.AggregateInfos.get_BunruiGroup(bunruiKey, groupKey);
+                        ValleLia.Application.AggregateInfos[bunruiKey, groupKey];
 
                     if (aggGroup != null)
                     {

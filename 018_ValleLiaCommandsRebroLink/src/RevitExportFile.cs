@@ -26,13 +26,13 @@ namespace ValleLia.Commands.RebroLink
             // A language other than these three leaves AppLanguage unset.
             switch (Application.SpotPartsTreeDefaultLanguage)
             {
-                case SpotPartsTreeLanguage.Japanese:
+                case SpotPartsTreeLanguage.JP:
                     revitFile.AppLanguage = "Japanese";
                     break;
-                case SpotPartsTreeLanguage.Chinese:
+                case SpotPartsTreeLanguage.CN:
                     revitFile.AppLanguage = "Chinese_Simplified";
                     break;
-                case SpotPartsTreeLanguage.English:
+                case SpotPartsTreeLanguage.EN:
                     revitFile.AppLanguage = "English_USA";
                     break;
             }

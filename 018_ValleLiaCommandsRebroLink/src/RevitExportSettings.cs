@@ -215,7 +215,7 @@ namespace ValleLia.Commands.RebroLink
                 }
 
                 // The corrected height is not used; only the floor name is returned.
-                entity.FloorHeightSetting.GetReviceHeight(height, out floorName, out reviceZ);
+                entity.FloorHeightSetting.GetReviceHeight(height, ref floorName, ref reviceZ);
             }
 
             return	floorName;

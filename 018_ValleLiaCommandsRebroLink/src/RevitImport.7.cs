@@ -14,7 +14,6 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Tables;
 using ValleLia.Forms;
 using ValleLia.Commands.DWGdirect;
-using ValleLia.Commands.IFCdirect;
 using RebroLinkForRevit.Geometries;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Elements;

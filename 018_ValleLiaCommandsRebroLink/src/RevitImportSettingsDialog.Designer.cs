@@ -1,6 +1,3 @@
-using CheckBox = System.Windows.Forms.CheckBox;
-using Label = System.Windows.Forms.Label;
-using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.RebroLink {
   using System;
   using System.Drawing.Design;
@@ -22,6 +19,9 @@ namespace ValleLia.Commands.RebroLink {
   using RebroLinkForRevit.Documents;
   using RebroLinkForRevit.Elements;
   using RebroLinkForRevit.Geometries;
+  using CheckBox = System.Windows.Forms.CheckBox;
+  using Label = System.Windows.Forms.Label;
+  using RadioButton = System.Windows.Forms.RadioButton;
 
   public partial class RevitImportSettingsDialog : Form {
 

@@ -1,4 +1,3 @@
-using StringCollection = System.Collections.Specialized.StringCollection;
 namespace ValleLia.Commands.RebroLink {
   using System;
   using System.Collections.Generic;
@@ -27,6 +26,7 @@ namespace ValleLia.Commands.RebroLink {
   using RebroLinkForRevit.Documents;
   using RebroLinkForRevit.Elements;
   using RebroLinkForRevit.Geometries;
+  using StringCollection = System.Collections.Specialized.StringCollection;
 
   public partial class RevitImportSettingsDialog : Form {
 

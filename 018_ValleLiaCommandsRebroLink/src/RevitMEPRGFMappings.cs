@@ -286,7 +286,7 @@ namespace ValleLia.Commands.RebroLink
 								purposeStr = connectorID.Substring(1, spaceIndex - 1);
 							}
 							// 用途名称は登録済みかを確認
-							if (PurposeList.GetPurposeItem(purpose, purposeStr) == null)
+							if (ValleLia.Application.PurposeList.GetPurposeItem(purpose, purposeStr) == null)
 							{
 								if (purposeStr.IndexOf('　') >= 0)
 								{

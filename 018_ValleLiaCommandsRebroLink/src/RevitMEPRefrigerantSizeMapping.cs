@@ -23,6 +23,11 @@ namespace ValleLia.Commands.RebroLink
     {
         private double gasSize;
         private double liquidSize;
+        public RefrigerantPairSizeValue(double gasSize, double liquidSize)
+        {
+            this.gasSize = gasSize;
+            this.liquidSize = liquidSize;
+        }
         public double GasSize { get { return gasSize; } }
         public double LiquidSize { get { return liquidSize; } }
     }
@@ -31,6 +36,12 @@ namespace ValleLia.Commands.RebroLink
         private double gasSize;
         private double gasSize2;
         private double liquidSize;
+        public RefrigerantTripleSizeValue(double gasSize, double gasSize2, double liquidSize)
+        {
+            this.gasSize = gasSize;
+            this.gasSize2 = gasSize2;
+            this.liquidSize = liquidSize;
+        }
         public double GasSize { get { return gasSize; } }
         public double GasSize2 { get { return gasSize2; } }
         public double LiquidSize { get { return liquidSize; } }

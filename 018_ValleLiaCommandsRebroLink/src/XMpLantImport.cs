@@ -22,7 +22,7 @@ using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.RebroLink
 {
-    public class XMpLantImport : Import
+    public partial class XMpLantImport : Import
     {
         private XMpLantImportDialog dlgMain;
         private string filename;
@@ -849,11 +849,11 @@ namespace ValleLia.Commands.RebroLink
             cmdInfo[1] = this.dlgMain.PipeColorNo.ToString();
             cmdInfo[2] = this.dlgMain.DwgColorNo.ToString();
             // Any language other than EN or CN is sent as "JP".
-            if (this.dlgMain.LanguageType == SpotPartsTreeLanguage.EN)
+            if (this.dlgMain.LanguageType == ValleLia.Tools.SpotPartsTreeLanguage.EN)
             {
                 cmdInfo[3] = "EN";
             }
-            else if (this.dlgMain.LanguageType == SpotPartsTreeLanguage.CN)
+            else if (this.dlgMain.LanguageType == ValleLia.Tools.SpotPartsTreeLanguage.CN)
             {
                 cmdInfo[3] = "CN";
             }

@@ -10,7 +10,6 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
 using ValleLia.Drawing;
-using ValleLia.Commands.IFCdirect;
 using ValleLia.Forms.Controls;
 using Point = ValleLia.Math.Point;
 

@@ -247,6 +247,11 @@ namespace RebroLinkForRevit.Documents
 			return this.AddToDictionary(parts, false);
 		}
 
+		public RevitParts this[int id]
+		{
+			get { return this.Get(id); }
+		}
+
 		public RevitParts Get(int id)
 		{
 			RevitParts parts;
@@ -467,7 +472,7 @@ namespace RebroLinkForRevit.Documents
 		public int CategoryID;
 		public string Name = "";
 		public string BunruiGroupKey = "";
-		public int SystemClassification;
+		public string SystemClassification = "";
 	}
 
 	public class RevitPipingSystemType : RevitMEPSystemType
