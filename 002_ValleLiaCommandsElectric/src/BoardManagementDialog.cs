@@ -91,6 +91,12 @@ namespace ValleLia.Commands.Electric
 			this.panel.UpdateParameters();
 		}
 
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			this.panel.CallKeyDown(e);
+			base.OnKeyDown(e);
+		}
+
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			// A cell being edited is taken in before OK hands the copies on.
@@ -125,6 +131,7 @@ namespace ValleLia.Commands.Electric
 			this.cancelButton.Text = "Cancel";
 			this.cancelButton.Name = "cancelButton";
 			this.CancelButton = this.cancelButton;
+			this.KeyPreview = true;
 			this.ClientSize = new System.Drawing.Size(900, 559);
 			this.Controls.AddRange(new Control[] { this.panelHost, this.okButton, this.cancelButton });
 			this.MinimizeBox = false;

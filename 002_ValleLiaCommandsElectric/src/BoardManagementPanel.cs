@@ -194,6 +194,34 @@ namespace ValleLia.Commands.Electric
 			}
 		}
 
+		/// <summary>
+		/// The dialog's keys: Ctrl+Z and Ctrl+Y undo and redo the edits; the others go to the table
+		/// that has the focus (copy, paste, delete).
+		/// </summary>
+		public void CallKeyDown(KeyEventArgs e)
+		{
+			if (!this.viewerMode && e.Control && (e.KeyCode == Keys.Z || e.KeyCode == Keys.Y))
+			{
+				if (e.KeyCode == Keys.Z)
+				{
+					this.UndoBoardManagementInfo();
+				}
+				else
+				{
+					this.RedoBoardManagementInfo();
+				}
+				e.Handled = true;
+			}
+			else if (this.secondaryTablePanel.ContainsFocus)
+			{
+				this.secondaryTablePanel.CallKeyDown(e);
+			}
+			else if (this.primaryTablePanel.ContainsFocus)
+			{
+				this.primaryTablePanel.CallKeyDown(e);
+			}
+		}
+
 		/// <summary>The length of a main line branch as the drawing routes it, in m (blank when 0).</summary>
 		public string GetVirtualWireLength(IVirtualElectricWire virtualWire, bool rightAngle)
 		{
