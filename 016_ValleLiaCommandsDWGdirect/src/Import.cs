@@ -27,7 +27,7 @@ namespace ValleLia.Commands.DWGdirect
   /// not rebuilt here: between ServicesInit and ServicesUninit the loaders find no engine, say so
   /// and load nothing.
   /// </summary>
-  public class Import : Command
+  public class Import : CommandCommon
   {
     protected string fileNameArg;
     protected string cloudStorageService;
@@ -170,6 +170,15 @@ namespace ValleLia.Commands.DWGdirect
       }
       this.DXFVersion = "";
       return this.ReadWithEngine(filePath) != null;
+    }
+
+    /// <summary>
+    /// Asked for each construction equipment block the DWG holds: whether it was made as an item
+    /// (layerName may be changed to the layer it goes to). Every block counts as made here.
+    /// </summary>
+    public virtual bool CEQ_IsSuccessCreateItem(string blockName, ref string layerName)
+    {
+      return true;
     }
 
     /// <summary>Loads a stem parts figure; null when it cannot be read.</summary>

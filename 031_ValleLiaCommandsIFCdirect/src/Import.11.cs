@@ -17,6 +17,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using static ValleLia.Application;
 using PColor = System.Drawing.Color;
+using LayerCategory = ValleLia.Drawing.Layer.LayerCategory;
 
 namespace ValleLia.Commands.IFCdirect
 {

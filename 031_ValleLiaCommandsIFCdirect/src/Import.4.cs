@@ -21,7 +21,7 @@ namespace ValleLia.Commands.IFCdirect
     /// <summary>
     /// IFC 直接読み込み用のコマンドクラスです。
     /// </summary>
-    public class Import : ValleLia.Commands.DWGdirect.Import
+    public partial class Import : ValleLia.Commands.DWGdirect.Import
     {
         /// <summary>
         /// IFC 直接インポート用の親レイヤー グループ名。
@@ -526,7 +526,7 @@ namespace ValleLia.Commands.IFCdirect
                 ImportSettings settings = importSettings;
 
                 //コントローラから「OK」を押下した場合 - その時点の値を基準にする
-                if (settings.OpenMode == ImportSettings.ImportOpenMode.Manual)
+                if (settings.OpenMode == ImportSettings.OpenModes.Manual)
                 {
                     // In manual mode a class absent from the dialog's tree counts as off.
                     // Otherwise the saved parameter is used, also defaulting to off.

@@ -239,11 +239,11 @@ namespace ValleLia.Commands.IFCdirect
 
             // Both filters run before any wall work. A fixture that is filtered out returns false,
             // and the caller then cuts a plain opening instead.
-            if (!base.ReadFile_DebugPImportSort21ID(item.ifcFixtureEntity))
+            if (!this.ReadFile_DebugPImportSort21ID(item.ifcFixtureEntity))
             {
                 return false;
             }
-            if (!base.IsSortItemSelect(item.ifcFixtureEntity.P21ID))
+            if (!this.IsSortItemSelect(item.ifcFixtureEntity.P21ID))
             {
                 return false;
             }
@@ -400,7 +400,7 @@ namespace ValleLia.Commands.IFCdirect
             foreach (IfcRelVoidsItem item2 in ifcRelVoidsItems)
             {
                 IfcEntity ifcOpeningEntity = item2.ifcOpeningEntity;
-                if (((ifcOpeningEntity != null) && (item2.ifcOpeningShapeItems != null)) && (base.ReadFile_DebugPImportSort21ID(ifcOpeningEntity) && base.IsSortItemSelect(item2.ifcOpeningEntity.P21ID)))
+                if (((ifcOpeningEntity != null) && (item2.ifcOpeningShapeItems != null)) && (this.ReadFile_DebugPImportSort21ID(ifcOpeningEntity) && this.IsSortItemSelect(item2.ifcOpeningEntity.P21ID)))
                 {
                     AWall creator = architectureEntity as AWall;
                     if (((creator != null) && (item2.ifcFixtureEntity != null)) && (item2.ifcFixtureShapeItems != null))

@@ -13,6 +13,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Web;
 using ValleLia.Commands.DWGdirect;
+using ViewerOpenMode = ValleLia.Commands.IFCdirect.ImportSettings.OpenModes;
 
 namespace ValleLia.Commands.IFCdirect
 {

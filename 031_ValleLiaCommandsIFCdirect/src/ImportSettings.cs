@@ -24,11 +24,17 @@ namespace ValleLia.Commands.IFCdirect
             Drawing,
         }
 
-        /// <summary>Whether the import asks (Manual) or runs on the stored settings.</summary>
-        public enum ImportOpenMode
+        /// <summary>
+        /// How the import runs: OpenNone reads settings only (no file), OpenFile opens the file as
+        /// a new drawing, Manual imports into the drawing after the settings dialog,
+        /// FacilitySystemMap reads the facility system map only.
+        /// </summary>
+        public enum OpenModes
         {
+            OpenNone,
+            OpenFile,
             Manual,
-            Auto,
+            FacilitySystemMap,
         }
 
         public ImportSettings_ArchiInfo ArchiInfoSettings = new ImportSettings_ArchiInfo();
@@ -119,7 +125,7 @@ namespace ValleLia.Commands.IFCdirect
         public List<string> LayoutGroupNames = new List<string>();
         public IfcPropertySetList LoadPsetList = new IfcPropertySetList();
         public MoveArg MoveArg = new MoveArg();
-        public ImportOpenMode OpenMode = ImportOpenMode.Manual;
+        public OpenModes OpenMode = OpenModes.Manual;
         public ParentEntityDictionarIDs ParentEntities = new ParentEntityDictionarIDs();
         public double PsetVersion;
         public Dictionary<string, string> ReplacedFloorNameForLoadIFCData;
