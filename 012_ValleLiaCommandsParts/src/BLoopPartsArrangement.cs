@@ -2987,7 +2987,7 @@ namespace ValleLia.Commands.Parts
 			{
 				return null;
 			}
-			Rectangle rectangle = room.GetBoundingBoxByLongSideReference().get_Plane(1);
+			ValleLia.Math.Rectangle rectangle = room.GetBoundingBoxByLongSideReference().get_Plane(1);
 			if (rectangle.Width < rectangle.Height)
 			{
 				rectangle.Vector = rectangle.YVector;

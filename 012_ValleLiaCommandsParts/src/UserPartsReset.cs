@@ -51,8 +51,8 @@ namespace ValleLia.Commands.Parts
                 {
                     // The last file time is recorded only after the reload, so the next status
                     // check does not reload again.
-                    SharingSettings.ReloadSharingParts();
-                    SharingSettings.SetLastFileTime();
+                    ResetSpotPartsSharing();
+                    Application.SharingSettings.SetLastFileTime();
                 })).ShowDialog();
             }
             // Holds the folder of the first user part; every later part must match it exactly or
