@@ -32,7 +32,9 @@ namespace ValleLia.Commands.Electric
 			this.viewerMode = viewerMode;
 			this.circuitTypeSetting = circuitTypeSetting;
 			this.boardTypeSetting = command.ElectricBoardTypeSetting.Clone();
-			this.mainLineManagementInfo = command.GetElectricMainLineManagementInfoEntity().GetElectricMainLineManagementInfo().Clone();
+			// Looked up, not created: a dialog opened to choose a circuit adds nothing to the drawing.
+			var mainLineEntity = command.Database.FindEntity(typeof(ValleLia.Entities.Facility.ElectricMainLineManagementInfo)) as ValleLia.Entities.Facility.ElectricMainLineManagementInfo;
+			this.mainLineManagementInfo = mainLineEntity != null ? mainLineEntity.GetElectricMainLineManagementInfo().Clone() : new ElectricMainLineManagementInfo();
 			this.InitializeComponent();
 			ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 			this.Text = viewerMode ? LanguageText.BoardManagementDialog.ViewerTitle : LanguageText.BoardManagementDialog.Title;
