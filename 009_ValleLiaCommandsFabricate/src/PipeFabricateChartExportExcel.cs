@@ -48,7 +48,7 @@ namespace ValleLia.Commands.Fabricate {
 				ValleLia.Application.Message.Error("ナンバリングされたルートがありません。[ナンバリング]コマンドでナンバリングしてから実行してください。");
 			}
 
-			PipeFabricateChartExportExcelDialog openFileDialog = new PipeFabricateChartExportExcelDialog(DocumentName, FabricateTemplateCommandType.FabricateChartExportExcel, numbers);
+			SpiralDuctFabricateChartExportExcelDialog openFileDialog = new SpiralDuctFabricateChartExportExcelDialog(DocumentName, FabricateTemplateCommandType.FabricateChartExportExcel, numbers);
 			openFileDialog.AcquireParameters();
 			DialogResult result = ModalDialog.Show((Form)openFileDialog, "Cmd.Fabricate.PipeFabricateChartExportExcelDialog");
 			openFileDialog.UpdateParameters();

@@ -60,7 +60,7 @@ namespace ValleLia.Commands.Fabricate
                 ValleLia.Application.Message.Error("ナンバリングされたルートがありません。[ナンバリング]コマンドでナンバリングしてから実行してください。");
             }
 
-            SpiralDuctUnitChartSaveDialog dialog = new SpiralDuctUnitChartSaveDialog(this.DocumentName, FabricateTemplateCommandType.SpiralDuctUnitChartSave, numberingDictionary, TemplateUtility.CollectForeignDocumentInfos());
+            PipeUnitChartSaveDialog dialog = new PipeUnitChartSaveDialog(this.DocumentName, FabricateTemplateCommandType.SpiralDuctUnitChartSave, numberingDictionary, TemplateUtility.CollectForeignDocumentInfos());
             dialog.AcquireParameters();
 
             DialogResult result;
