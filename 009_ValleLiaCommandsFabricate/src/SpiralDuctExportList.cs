@@ -123,7 +123,7 @@ namespace ValleLia.Commands.Fabricate
                 GC.KeepAlive(this);
                 return (false);
             }
-            DocumentInfo documentInfo =
+            TemplateDocumentInfo documentInfo =
                 spiralDuctExportListDialog.TemplatePanel.SelectedDocumentInfo;
             var excelFileDocumentInfo =
                 documentInfo as TemplateExcelFileDocumentInfo;
@@ -280,7 +280,7 @@ namespace ValleLia.Commands.Fabricate
                 if (exportExcelInfo.TryGetAttributeKeywordPosition(attributeKeyword, out Point position))
                 {
                     string value = null;
-                    if (chartCreateDocument.TryGetAttributeValue(attributeKeyword, out value))
+                    if (chartCreateDocument.TryGetAttributeValue(attributeKeyword, ref value))
                     {
                         excelReportCtrl.SetString(position.X, position.Y, value);
                     }
@@ -293,7 +293,7 @@ namespace ValleLia.Commands.Fabricate
                 if (exportExcelInfo.TryGetOncePropertyKeyPosition(oncePropertyKeyword, out Point position))
                 {
                     string value = null;
-                    if (chartCreateDocument.TryGetPropertyValue(oncePropertyKeyword, out value))
+                    if (chartCreateDocument.TryGetPropertyValue(oncePropertyKeyword, ref value))
                     {
                         excelReportCtrl.SetString(position.X, position.Y, value);
                     }
@@ -393,7 +393,7 @@ namespace ValleLia.Commands.Fabricate
                                 propertyKey, out int columnIndex))
                         {
                             string value = null;
-                            if (chartCreateItem.TryGetPropertyValue(propertyKey, out value))
+                            if (chartCreateItem.TryGetPropertyValue(propertyKey, ref value))
                             {
                                 excelReportCtrl.SetString(columnIndex, currentRowIndex, value);
                             }
@@ -473,11 +473,11 @@ namespace ValleLia.Commands.Fabricate
                     {
                         //パターンファイルに登録されている画像を使用
                         excelReportCtrl.SetImage(
-                            columnIndex: columnIndex,
-                            rowIndex: rowIndex,
-                            image: imageList.Images[key],
-                            markOffsetX: templateExcelFileDocumentInfo.MarkOffsetX,
-                            markOffsetY: templateExcelFileDocumentInfo.MarkOffsetY
+                            col: columnIndex,
+                            row: rowIndex,
+                            value: imageList.Images[key],
+                            offsetX: templateExcelFileDocumentInfo.MarkOffsetX,
+                            offsetY: templateExcelFileDocumentInfo.MarkOffsetY
                         );
                     }
                     else
@@ -493,11 +493,11 @@ namespace ValleLia.Commands.Fabricate
                             previousJointMarkImages.Images.Add(key, bitmap);
                             nextJointMarkImages.Images.Add(key, bitmap);
                             excelReportCtrl.SetImage(
-                                columnIndex: columnIndex,
-                                rowIndex: rowIndex,
-                                image: bitmap,
-                                markOffsetX: templateExcelFileDocumentInfo.MarkOffsetX,
-                                markOffsetY: templateExcelFileDocumentInfo.MarkOffsetY);
+                                col: columnIndex,
+                                row: rowIndex,
+                                value: bitmap,
+                                offsetX: templateExcelFileDocumentInfo.MarkOffsetX,
+                                offsetY: templateExcelFileDocumentInfo.MarkOffsetY);
                         }
                         else
                         {
