@@ -475,6 +475,8 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
                 }
             }
 
+            this.fabricateNumbering = source_FacilityEntity.fabricateNumbering.Clone();
+
             this.floorDisplayCheckType = source_FacilityEntity.floorDisplayCheckType;
 
             MethodDB tmpMethodDB = source_FacilityEntity.methodDB;
@@ -951,6 +953,8 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
                 this.yFabricateDatas.Add(keyName, yFabricateDataSingle);
             }
         }
+
+        this.fabricateNumbering.Read(reader, "FabricateNumbering.");
 
         // The method DB is read through a new object. If every method stays empty it is dropped to
         // null, so the field is non-null only when at least one method was stored.

@@ -559,6 +559,10 @@ namespace ValleLia.Entities.Facility
                     value = get_SystematicNumber(YFabricateData.NumberingTypeFlag.PipeSingle).ToString();
                 }
             }
+            else if (parameterName != null && parameterName.StartsWith("Numbering", StringComparison.Ordinal) && GetFabricateNumberingParameter(parameterName, ref value))
+            {
+                // The fabrication numbering's values (FacilityEntity.FabricateNumbering.cs).
+            }
             else if (parameterName == "DuctPressure")
             {
                 var partsSubSet = this.GetPartsSubSet();
