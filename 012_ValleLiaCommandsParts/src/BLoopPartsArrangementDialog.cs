@@ -1300,6 +1300,23 @@ namespace ValleLia.Commands.Parts
 		}
 
 		/// <summary>
+		/// データグリッド値確定イベント: a ticked or cleared placing box is kept for its row (the
+		/// grid is virtual; the other columns are read-only), and the OK button follows.
+		/// </summary>
+		private void DataGridView_CellValuePushed(object sender, DataGridViewCellValueEventArgs e)
+		{
+			if (this.partsArrangementDataArray == null || e.RowIndex < 0 || e.RowIndex >= this.partsArrangementDataArray.Length)
+			{
+				return;
+			}
+			if (e.ColumnIndex == COL_INDEX_SELECT && e.Value is bool)
+			{
+				this.selectRows[e.RowIndex] = (bool)e.Value;
+				this.UpdateButtonEnable();
+			}
+		}
+
+		/// <summary>
 		/// データグリッドツールチップ要求イベント。
 		/// </summary>
 		/// <param name="sender">呼び出し元。</param>

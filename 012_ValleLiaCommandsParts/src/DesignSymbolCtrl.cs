@@ -720,8 +720,8 @@ namespace ValleLia.Commands.Parts
 
         /// <summary>
         /// Reads a design symbol table (tableName + ".dat") from the place of the file type: the
-        /// program's files for the system symbols (a language other than Japanese reads the
-        /// table named with its language, e.g. DesignSymbolTable_EN.dat), the sharing folder for
+        /// program's files for the system symbols (for a language other than Japanese, the table
+        /// of its language pack in the common data, e.g. DesignSymbolTable_EN.dat), the sharing folder for
         /// shared user symbols, and the common parts folder for the local user's. Null when the
         /// file cannot be read.
         /// </summary>
@@ -736,6 +736,8 @@ namespace ValleLia.Commands.Parts
                     folder = Directories.Parts.ProgramFiles;
                     if (language != ValleLia.Tools.SpotPartsTreeLanguage.JP)
                     {
+                        // The language packs' tables, copied to the common data by the parts pack.
+                        folder = Directories.Parts.Common;
                         name += "_" + language;
                     }
                     break;

@@ -692,6 +692,25 @@ namespace ValleLia.Commands.Parts
 
         #region 部材記号複写
         /// <summary>
+        /// Copies a language pack's design symbol tables (its Files\DesignSymbolTable.dat and
+        /// ElectricDesignSymbolTable.dat) to the common parts data, named with the pack's language
+        /// (DesignSymbolTable_EN.dat), where the design symbol commands read the system symbols of
+        /// that language. A table the pack lacks is left as it was.
+        /// </summary>
+        private static void CopyDesignSymbolsToCommonData(SpotPartsTreeLanguagePack.Item item)
+        {
+            foreach (string tableName in new string[] { "DesignSymbolTable", "ElectricDesignSymbolTable" })
+            {
+                string source = System.IO.Path.Combine(item.Path + "Files", tableName + ".dat");
+                if (System.IO.File.Exists(source))
+                {
+                    System.IO.Directory.CreateDirectory(Application.Directories.Parts.Common);
+                    System.IO.File.Copy(source, Application.Directories.Parts.Common + tableName + "_" + item.TreeLanguage + ".dat", true);
+                }
+            }
+        }
+
+        /// <summary>
         /// Copies design symbols only from enabled BASICS packs of enabled non-Japanese languages.
         /// </summary>
         public static void CopyDesignSymbolsFromLanguagePack()

@@ -309,6 +309,56 @@ namespace ValleLia.Commands.Parts
             return treeList;
         }
 
+        /// <summary>
+        /// The sections of the file, from the ticked leaves: each part (FullID, with its name) and
+        /// its previous values ("FullID|key" of the machine values); each folder with ticked
+        /// parametric variants and, renumbered from 0, their IDs and names ("FolderFullID|Count",
+        /// "|ID.j", "|Name.j") with the values kept under each variant ID, parametric ones in the
+        /// list values and previous ones with the parts' values.
+        /// </summary>
+        void SetPartsValue(List<TreeNode> treeList, SettingsProvider parts, SettingsProvider partsParam, SettingsProvider partsList, SettingsProvider partsListParam)
+        {
+            SettingsProvider previousValues = arg["Machine"];
+            SettingsProvider parametricValues = arg["Parametric"];
+            foreach (TreeNode node in treeList)
+            {
+                string folderID = node.Tag as string;
+                if (folderID == null)
+                {
+                    // Folders without parts come here too: only part nodes (no SpotPartsTree tag) count.
+                    if (node.Tag != null || node.Parent == null)
+                    {
+                        continue;
+                    }
+                    parts.SetValue(node.Name, node.Text);
+                    CopyStartsWith(previousValues, partsParam, node.Name + "|");
+                    continue;
+                }
+                int no = StringConvert.ToInt32(node.Name);
+                string id = arg.GetParametricValue(folderID, "ID." + no, "");
+                int count = partsListParam.GetInt32(folderID + "|Count", 0);
+                partsList.SetValue(folderID, "");
+                partsListParam.SetValue(folderID + "|ID." + count, id);
+                partsListParam.SetValue(folderID + "|Name." + count, node.Text);
+                partsListParam.SetValue(folderID + "|Count", (count + 1).ToString());
+                if (!string.IsNullOrEmpty(id))
+                {
+                    CopyStartsWith(parametricValues, partsListParam, id + "|");
+                    CopyStartsWith(previousValues, partsParam, id + "|");
+                }
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>The entries of source whose key starts with the prefix, set in target.</summary>
+        internal static void CopyStartsWith(SettingsProvider source, SettingsProvider target, string prefix)
+        {
+            foreach (string key in source.GetPrefixKeys(prefix))
+            {
+                target.SetValue(key, source.GetString(key, ""));
+            }
+        }
+
         void SaveSystemParts(string saveFilePath, List<TreeNode>treeList)
         {
             SettingsProvider dictionary = new SettingsProvider();

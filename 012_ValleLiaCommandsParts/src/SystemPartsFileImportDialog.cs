@@ -508,6 +508,85 @@ namespace ValleLia.Commands.Parts
             return treeList;
         }
 
+        /// <summary>
+        /// Reads the file the export dialog writes (header, parts, their values, parametric
+        /// folders, their values) and shows the folders holding what it carries. A file of
+        /// another kind, or one that cannot be read, closes the dialog with an error.
+        /// </summary>
+        private void SystemPartsFileImportDialog_Load(object sender, EventArgs e)
+        {
+            var header = new SettingsProvider();
+            var parts = new SettingsProvider();
+            var partsList = new SettingsProvider();
+            try
+            {
+                using (var stream = new FileStream(this.fileName, FileMode.Open, FileAccess.Read))
+                {
+                    header.Read(stream);
+                    parts.Read(stream);
+                    this.previousValue.Read(stream);
+                    partsList.Read(stream);
+                    this.parametricValue.Read(stream);
+                }
+            }
+            catch (Exception)
+            {
+                header = new SettingsProvider();
+            }
+            if (header.GetString("FileType", "") != "RebroSystemParts")
+            {
+                Application.MessageBox.ShowError("システム部材情報のファイルではありません。", "システム部材情報の読み込み");
+                this.DialogResult = DialogResult.Cancel;
+                return;
+            }
+            foreach (string fullID in parts.Keys)
+            {
+                this.partsIDs.Add(fullID);
+                this.partsFolders.Add(new PartsID(fullID).FolderFullID);
+            }
+            foreach (string folderID in partsList.Keys)
+            {
+                this.partsFolders.Add(folderID);
+            }
+            this.SetTreeNode();
+        }
+
+        /// <summary>
+        /// Takes the ticked leaves into this user's settings: a part's previous values, and a
+        /// parametric variant added after the folder's own ones with its values.
+        /// </summary>
+        private void ImportSystemParts(List<TreeNode> treeList)
+        {
+            SettingsProvider previousValues = this.arg["Machine"];
+            SettingsProvider parametricValues = this.arg["Parametric"];
+            foreach (TreeNode node in treeList)
+            {
+                Application.ProgressBar.PerformStep();
+                string folderID = node.Tag as string;
+                if (folderID == null)
+                {
+                    if (node.Tag == null && this.partsIDs.Contains(node.Name))
+                    {
+                        SystemPartsFileExportDialog.CopyStartsWith(this.previousValue, previousValues, node.Name + "|");
+                    }
+                    continue;
+                }
+                int no = StringConvert.ToInt32(node.Name);
+                string id = this.parametricValue.GetString(folderID + "|ID." + no, string.Empty);
+                int count = this.arg.GetParametricValue(folderID, "Count", 0);
+                this.arg.SetParametricValue(folderID, "ID." + count, id);
+                this.arg.SetParametricValue(folderID, "Name." + count, node.Text);
+                this.arg.SetParametricValue(folderID, "Count", count + 1);
+                if (!string.IsNullOrEmpty(id))
+                {
+                    SystemPartsFileExportDialog.CopyStartsWith(this.parametricValue, parametricValues, id + "|");
+                    SystemPartsFileExportDialog.CopyStartsWith(this.previousValue, previousValues, id + "|");
+                }
+            }
+            this.arg.SavePreviousValues();
+            GC.KeepAlive(this);
+        }
+
         // [OK]ボタンイベント
         private void buttonOK_Click(object sender, EventArgs e)
         {
