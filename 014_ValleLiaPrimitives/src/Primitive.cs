@@ -480,6 +480,28 @@ namespace ValleLia.Primitives
           list.Add(temp28);
           break;
         }
+        case EdgeMark.Type.DoubleTriangle:
+        {
+          // Two closed triangles in a row along the mark, each half of size.Length long: the
+          // first has its tip at point, the second its tip at the first one's base.
+          var side = Math.Point.Cross(normal, vector) * ((double)size.Width * 0.5);
+          var back = vector * (-((double)size.Length) * 0.5);
+          var tip = point;
+          for (int i = 0; i < 2; i++)
+          {
+            var triangle = new Polyline();
+            triangle.PenColor   = penColor;
+            triangle.PenWidth   = penWidth;
+            triangle.PenPattern = penPattern;
+            triangle.Closed     = true;
+            triangle.Points.Add(tip);
+            triangle.Points.Add(back + side + tip);
+            triangle.Points.Add(back + side * -1.0 + tip);
+            list.Add(triangle);
+            tip = back + tip;
+          }
+          break;
+        }
         case EdgeMark.Type.FillSquare:
         {
           var temp36 = Math.Point.Cross(normal, vector);

@@ -814,6 +814,20 @@ namespace ValleLia.Tools
             return false;
         }
 
+        /// <summary>分電盤編集表の列：二次選択情報を並び順のまま項目情報にしたリストを返します（毎回新しいリスト）。</summary>
+        public List<ElectricBoardTypeSettingItemInfo> ItemList
+        {
+            get
+            {
+                List<ElectricBoardTypeSettingItemInfo> itemList = new List<ElectricBoardTypeSettingItemInfo>();
+                foreach (ElectricBoardTypeSettingSecondaryItemInfo secondaryItemInfo in secondaryItemList)
+                {
+                    itemList.Add(ToItemInfo(secondaryItemInfo));
+                }
+                return itemList;
+            }
+        }
+
         /// <summary>分電盤編集表向けに、項目種類の二次選択情報を含むか否かを返します。</summary>
         public bool ContainsItem(ElectricBoardTypeSettingItemInfo.SystemItem itemType)
         {

@@ -755,6 +755,18 @@ namespace ValleLia.Tools
             return this.IsNeedRead(keyParts);
         }
 
+        /// <summary>
+        /// 共有部材を読み直した後に、今の部材のGUID（読込み書込みロックファイルの1行目）を読込み済みとして記録します。
+        /// 他のユーザーが次に書き込むまで IsNeedReadParts は false を返します。書込み中で読めなければ何も記録しません。
+        /// </summary>
+        public void SetLastFileTime()
+        {
+            if (this.ReadStart(keyParts))
+            {
+                this.ReadEndParts();
+            }
+        }
+
         private bool IsNeedRead(string key)
         {
             string rwLockPath = this.RWLockFilePath(key);

@@ -18,7 +18,7 @@ namespace ValleLia.Forms.Controls
     private HScrollBar hScrollBar = (HScrollBar) null;
     private VScrollBar vScrollBar = (VScrollBar) null;
     private Container components = (Container) null;
-    private ContextMenuStrip propertyContextMenuStrip = (ContextMenuStrip) null;
+    private System.Windows.Forms.ContextMenuStrip propertyContextMenuStrip = (System.Windows.Forms.ContextMenuStrip) null;
     private List<PartsListViewItem> childControls = (List<PartsListViewItem>) null;
     private PartsDataCollection partsDataCollection;
     private HashSet<string> propertyFilter;
@@ -108,7 +108,7 @@ namespace ValleLia.Forms.Controls
       }
     }
 
-    public ContextMenuStrip PropertyContextMenuStrip
+    public System.Windows.Forms.ContextMenuStrip PropertyContextMenuStrip
     {
       get
       {

@@ -132,10 +132,10 @@ namespace ValleLia
                 public static string ProgramSheets { get { return Folder(Program, "Sheets"); } }
                 public static string ProgramSystemSheets { get { return Folder(ProgramSystem, "Sheets"); } }
                 public static string ProgramSearchSheets { get { return Folder(Program, "SearchSheets"); } }
-                public static string ProgramLuminousPlannerStandard { get { return get_ProgramLuminousPlannerStandard(ValleLia.Tools.SpotPartsTreeLanguage.JP); } }
+                public static string ProgramLuminousPlannerStandard { get { return GetProgramLuminousPlannerStandard(ValleLia.Tools.SpotPartsTreeLanguage.JP); } }
                 /// <summary>The standard light distribution data of a tree language: Standard_JP, Standard_CN, Standard_EN (the parts
                 /// language converter finds the other languages' folders by the "_JP" in the Japanese one).</summary>
-                public static string get_ProgramLuminousPlannerStandard(ValleLia.Tools.SpotPartsTreeLanguage language) { return Folder(Folder(Program, "LuminousPlanner"), "Standard_" + language); }
+                public static string GetProgramLuminousPlannerStandard(ValleLia.Tools.SpotPartsTreeLanguage language) { return Folder(Folder(Program, "LuminousPlanner"), "Standard_" + language); }
                 public static string Common { get { return Folder(CommonData, "Parts"); } }
                 public static string CommonUserParts { get { return Folder(Common, "UserParts"); } }
                 public static string CommonUserPartsIcon { get { return Folder(CommonUserParts, "Icon"); } }

@@ -51,5 +51,6 @@ public enum Type : short
     FillSquare = 15,
     Hatch = 16,
     Mix = 17,
+    DoubleTriangle = 18,
 }
 }
