@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using ValleLia.Applications;
 using ValleLia.Commands;
-using ValleLia.Document;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.Arrangement;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Geometry;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Math;

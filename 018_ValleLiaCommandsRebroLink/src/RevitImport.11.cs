@@ -1,10 +1,8 @@
 using ValleLia.Databases;
-using ValleLia.Databases.Helpers;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.General;
-using ValleLia.Entities.Parts;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;

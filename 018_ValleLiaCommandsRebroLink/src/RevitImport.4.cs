@@ -99,14 +99,14 @@ namespace ValleLia.Commands.RebroLink
         if (undefinedPartsSubset.GetSizeCategory(ref partsSetSizeCategory) && !string.IsNullOrEmpty(chainedItem.Size.Category))
         {
           size.Category = partsSetSizeCategory;
-          if (chainedItem.Size.Type == SizeType.ThreeValueSize    /* GIF管 */)
+          if (chainedItem.Size.Type == SizeType.RefrigerantPipe3    /* GIF管 */)
           {
             var mat1D = ExchangeCategory(chainedItem.Size.GasInside);
             var mat2D = ExchangeCategory(chainedItem.Size.Gas2Inside);
             var matLD = ExchangeCategory(chainedItem.Size.LiquidInside);
             size.Set( [mat1D, mat2D, matLD] );
           }
-          else if (chainedItem.Size.Type == SizeType.TwoValueSize )/* 2個値タイプ*/
+          else if (chainedItem.Size.Type == SizeType.RefrigerantPipe )/* 2個値タイプ*/
           {
             var matD = ExchangeCategory(chainedItem.Size.GasInside);
             var matL = ExchangeCategory(chainedItem.Size.LiquidInside);
@@ -117,7 +117,7 @@ namespace ValleLia.Commands.RebroLink
             // This branch runs for every type other than one-value and two-value sizes, so those
             // get only Value1; one-value sizes fall through to the else and pass both Value1 and
             // Value2.
-            if (chainedItem.Size.Type != SizeType.OneValueSize && chainedItem.Size.Type != SizeType.TwoValueSize)
+            if (chainedItem.Size.Type != SizeType.Pipe && chainedItem.Size.Type != SizeType.RefrigerantPipe)
             {
               var mat1 = ExchangeCategory(chainedItem.Size.Value1);
               size.Set( [mat1] );

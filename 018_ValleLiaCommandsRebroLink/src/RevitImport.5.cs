@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
 using static ValleLia.Application;
-using ValleLia.Application.Command;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
@@ -116,7 +115,7 @@ namespace ValleLia.Commands.RebroLink
 
 				// The debug flag is read here and again after the loop, so both checks must name
 				// the same flag or profiles would be grown and then neither kept nor merged.
-				if (importSettingsDialog.GetDebugFlag("HVACZoneNotCombine") == true)
+				if (importSettingsDialog.get_DebugFlag("HVACZoneNotCombine") == true)
 				{
 					Point2DArray arearedensePoints = polyfaceWk.Vertexs.Expend(true, 0.1);
 					polyfaceWk.Vertexs.Clear();
@@ -144,7 +143,7 @@ namespace ValleLia.Commands.RebroLink
 				}
 			}
 
-			if (importSettingsDialog.GetDebugFlag("HVACZoneNotCombine") == false)
+			if (importSettingsDialog.get_DebugFlag("HVACZoneNotCombine") == false)
 			{
 				Dictionary<int, Point2DArrayArray> outlinePointsArrays = new Dictionary<int, Point2DArrayArray>();
 

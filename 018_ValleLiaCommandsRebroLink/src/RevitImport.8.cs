@@ -12,7 +12,6 @@ namespace ValleLia.Commands.RebroLink
 	using ValleLia.Entities.FacilityItems;
 
 	using ValleLia.Forms;
-	using EquipmentContentLinkage;
 	using ValleLia.Math;
 	using ValleLia.Tools;
 	using RebroLinkForRevit.Documents;
@@ -182,7 +181,7 @@ namespace ValleLia.Commands.RebroLink
 				string revitParameterName = null;
 				// Rebro names are resolved in two steps: first through the folder's parametric map
 				// to the entity's parametric value, and otherwise as an entity property.
-				if (partsFolder.ParametricDatas.TryGetValue(name, out revitParameterName)) {
+				if (partsFolder.ParametricDatas.TryGetValue(name, ref revitParameterName)) {
 					parameterValue = entity.GetParametricValue(revitParameterName);
 				}
 				else if (entity.ContainsProperty(name)) {
@@ -488,13 +487,13 @@ namespace ValleLia.Commands.RebroLink
 					string rebroParameterKey = null;
 					// Names missing from the folder or the item are skipped. They add nothing to
 					// the total and are never written back.
-					if (!partsFolder.ParametricDatas.TryGetValue(rebroParameterKeyName_trimStart, out rebroParameterKey)) {
+					if (!partsFolder.ParametricDatas.TryGetValue(rebroParameterKeyName_trimStart, ref rebroParameterKey)) {
 						continue;
 					}
 
 					//String形式の値をdouble形式に変換する
 					string rebroParameterValueText = null;
-					if (!partsItem.ParametricValues.TryGetValue(rebroParameterKey, out rebroParameterValueText)) {
+					if (!partsItem.ParametricValues.TryGetValue(rebroParameterKey, ref rebroParameterValueText)) {
 						continue;
 					}
 					double rebroParameterValue = StringConvert.ToDouble(rebroParameterValueText);

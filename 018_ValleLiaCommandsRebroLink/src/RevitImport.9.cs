@@ -355,7 +355,7 @@ namespace ValleLia.Commands.RebroLink
 			string fullType = "";
 			string propertyName = "型番";
 			((PartsEntity)machineFoundation).SetPropertyValue(propertyName, machineFoundation.FormatedSize, fullType, PartsDataTypes.String);
-			((PartsEntity)machineFoundation).SetPropertyValue("備考", "", isShared: true);
+			((PartsEntity)machineFoundation).SetPropertyValue("備考", "", true);
 			dbEntities.Add(machineFoundation);
 			foreach (DbEntity value in dbEntities.Values)
 			{

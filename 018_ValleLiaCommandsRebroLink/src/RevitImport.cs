@@ -13,7 +13,6 @@ using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Geometries;
 using RebroLinkForRevit.Elements;
 using ValleLia.Commands.RebroLink.RevitEnum;
-using ValleLia.Commands.RebroLink.RevitMaterial;
 using SpreadsheetGear;
 using DrwLayer = ValleLia.Drawing.Layer;
 using DrwPaintFlags = ValleLia.Drawing.PaintFlags;
@@ -595,7 +594,7 @@ namespace ValleLia.Commands.RebroLink
 			// set on a layer is never overwritten. The loop does not break, so if several purposes
 			// are electrical wires, the last one found wins.
 			if (layer != null && layer.PurposeID == 0) {
-				ValleLia.Entities.Entity e = FindEntity(layerID);
+				ValleLia.Entities.Entity e = FindEntity(layerID) as ValleLia.Entities.Entity;
 				if (e is ValleLia.Entities.Drawing.Layer) {
 					foreach (DbEntity purposeEntity in this.purposeEntities) {
 						FacPurpose purpose = purposeEntity as FacPurpose;

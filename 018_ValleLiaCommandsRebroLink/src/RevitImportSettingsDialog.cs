@@ -194,6 +194,7 @@ namespace ValleLia.Commands.RebroLink {
 
     public uint FileVersion {
       get { return this.fileVersion; }
+      set { this.fileVersion = value; }
     }
 
     public bool LoadCEQShape {

@@ -498,6 +498,12 @@ namespace RebroLinkForRevit.Documents
 	{
 	}
 
+	/// <summary>An electrical circuit system; ElectricalSystemType names its kind (PowerCircuit, Data, ...).</summary>
+	public class RevitElectricalSystem : RevitMEPSystem
+	{
+		public string ElectricalSystemType = "";
+	}
+
 	/// <summary>Shared geometry of part instances.</summary>
 	public class RevitParts
 	{

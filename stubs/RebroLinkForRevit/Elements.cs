@@ -141,11 +141,6 @@ namespace RebroLinkForRevit.Elements
 		}
 	}
 
-	public class RevitElectricalSystem : RevitElement
-	{
-		public string ElectricalSystemType = "";
-	}
-
 	/// <summary>An area element (space, room) bounded by its profile.</summary>
 	public class RevitSpatial : RevitElement
 	{
