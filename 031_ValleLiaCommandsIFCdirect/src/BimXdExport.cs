@@ -2,7 +2,7 @@ namespace ValleLia.Commands.IFCdirect
 {
     using System.Collections.Generic;
     using System.Windows.Forms;
-    using Application;
+    using static ValleLia.Application;
     using Databases;
     using ValleLia.Forms;
     using ValleLia.Primitives;

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using ValleLia.Entities;
 using ValleLia.Math;
+using ValleLia.Tools;
 
 namespace ValleLia.Commands.IFCdirect
 {
@@ -17,6 +19,38 @@ namespace ValleLia.Commands.IFCdirect
             var id = Module1.sdaiCreateInstanceBN(hModel, (sbyte*)ptr.ToPointer());
             Marshal.FreeHGlobal(ptr);
             return new IfcEntity(hModel, id, ExportSettings);
+        }
+
+        /// <summary>
+        /// Whether the export settings take the element: pipes, ducts, electric, machines, steel,
+        /// sleeves, architecture, general 3D shapes and spaces each have their switch; other kinds
+        /// (texts, measures, 2D shapes, system entities) are not written.
+        /// </summary>
+        public bool IsExportEntity(Entity entity)
+        {
+            switch (entity.EntityCategoryType)
+            {
+                case EntityInfo.CategoryTypes.Pipe:
+                    return ExportSettings.EnablePipe;
+                case EntityInfo.CategoryTypes.Duct:
+                    return ExportSettings.EnableDuct;
+                case EntityInfo.CategoryTypes.Electric:
+                    return ExportSettings.EnableElectric;
+                case EntityInfo.CategoryTypes.Machine:
+                    return ExportSettings.EnableMachine;
+                case EntityInfo.CategoryTypes.Steel:
+                    return ExportSettings.EnableSteel;
+                case EntityInfo.CategoryTypes.SleeveInsert:
+                    return ExportSettings.EnableSleeve;
+                case EntityInfo.CategoryTypes.Architecture:
+                    return ExportSettings.EnableArchitecture;
+                case EntityInfo.CategoryTypes.General3D:
+                    return ExportSettings.Enable3DGeneral;
+                case EntityInfo.CategoryTypes.Zone:
+                    return ExportSettings.EnableSpace;
+                default:
+                    return false;
+            }
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ using ValleLia.Primitives;
 using ValleLia.Commands;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Layer;
+using static ValleLia.Drawing.Layer;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms;
@@ -17,7 +17,6 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using static ValleLia.Application;
 using PColor = System.Drawing.Color;
-using LayerCategory = ValleLia.Drawing.Layer.LayerCategory;
 
 namespace ValleLia.Commands.IFCdirect
 {

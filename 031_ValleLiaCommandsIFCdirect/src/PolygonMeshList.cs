@@ -1,5 +1,5 @@
 using ValleLia.Math;
-using ValleLia.Math.PolygonMesh;
+using static ValleLia.Math.PolygonMesh;
 using System;
 using System.Collections;
 using System.Collections.Generic;
