@@ -64,6 +64,11 @@ namespace ValleLia.Entities.Facility
             /// 立ち下り[縦]
             /// </summary>
             Down = 3,
+
+            // The names the Revit export gives the vertical elbows: a rising one turns at an
+            // inside corner, a falling one at an outside corner.
+            InsideCorner = Upper,
+            OutsideCorner = Down,
         }
 
         public ElRackBend()
