@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using Label = System.Windows.Forms.Label;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.RebroLink
 {
