@@ -6,6 +6,7 @@ using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
+using RefrigerantSizeSetting = ValleLia.Tools.RefrigerantSizeSetting;
 
 namespace ValleLia.Commands.Facility
 {

@@ -17,11 +17,14 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using SpreadsheetGear;
-using ValleLia.Drawing.Componetns;
+using ValleLia.Commands.Facility;
+using Point = ValleLia.Math.Point;
+using Line = ValleLia.Math.Line;
+using RefrigerantSizeSetting = ValleLia.Entities.Facility.RefrigerantSizeSetting;
 using ValleLia.Commands.DWGdirect;
 using System.Windows.Forms;
 
-namespace ValleLia.Commands.Facility
+namespace ValleLia.Commands
 {
     /*
 	 * 「FacilityEntity」のコマンドの継承元になります。
@@ -52,7 +55,7 @@ namespace ValleLia.Commands.Facility
             RefrigerantSizeSettingDialog.RefrigerantSizeSetting = RefrigerantSizeSetting;
 
             if (ModalDialog.Show(RefrigerantSizeSettingDialog,
-                                 MainForm,
+                                 Application.MainForm,
                                  "Cmd.RefrigerantSizeSettingConfigure.RefrigerantSizeSettingDialog") == DialogResult.OK)
             {
                 RefrigerantSizeSetting refrigerantSizeSettingEnt =

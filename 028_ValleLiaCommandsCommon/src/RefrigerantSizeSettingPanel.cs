@@ -200,7 +200,7 @@ namespace ValleLia.Commands.Facility
                 {
                     // A clone is stored so that grid drag-and-drop works on copies.
                     // DataGridViewToSetting later writes the copies back in grid order.
-                    patternGridView.Rows[newRow].Tag = refrigerantSizeSetting[n1].Clone();
+                    patternGridView.Rows[newRow].Tag = refrigerantSizeSetting.get_Item(n1).Clone();
                 }
             }
             this.RefrigerantSizeInfo = selectedItem;
@@ -644,7 +644,7 @@ namespace ValleLia.Commands.Facility
                 // moved to the inserted entry.
                 if (newRowIndex >= 0)
                 {
-                    this.RefrigerantSizeInfo = refrigerantSizeSetting[newRowIndex];
+                    this.RefrigerantSizeInfo = refrigerantSizeSetting.get_Item(newRowIndex);
                 }
             }
         }
@@ -678,7 +678,7 @@ namespace ValleLia.Commands.Facility
                     UpdateControls();
                     // In automatic mode the entry may no longer sit at EditIndex after the edit,
                     // so this selects whatever entry is now at that position.
-                    this.RefrigerantSizeInfo = refrigerantSizeSetting[form.EditIndex];
+                    this.RefrigerantSizeInfo = refrigerantSizeSetting.get_Item(form.EditIndex);
                 }
             }
         }
