@@ -1,4 +1,8 @@
-// Namespaces that SpotPartsCreate.14.cs imports (using BimInformation; using ConstructionTools;)
-// and that no part of the tree holds: nothing of them is used, so they stand here empty.
+// Namespaces that files of this part import and that hold nothing they use: SpotPartsCreate.14.cs
+// imports BimInformation and ConstructionTools (no part of the tree holds them),
+// DiffuserWithBoxEditSmokePanel.cs SpreadsheetGear.Drawing.Layout and .Printing (the spreadsheet
+// stand-in has no types there). They stand here empty so the imports compile.
 namespace BimInformation { }
 namespace ConstructionTools { }
+namespace SpreadsheetGear.Drawing.Layout { }
+namespace SpreadsheetGear.Drawing.Printing { }

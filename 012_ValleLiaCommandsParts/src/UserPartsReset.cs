@@ -134,13 +134,9 @@ namespace ValleLia.Commands.Parts
                 }
                 else
                 {
-                    // On cancel, pending updates are dropped; the modify event is committed here
-                    // only when part sharing is off.
+                    // On cancel, pending updates are dropped (the database keeps no modify event
+                    // of its own to commit).
                     this.CancelUpdateEntities();
-                    if (!Application.SharingSettings.EnabledSharingParts)
-                    {
-                        this.Document.Database.Entity.CommitModifyEvent();
-                    }
                 }
             }
             // Runs on every path, so the command always ends after a single start.
