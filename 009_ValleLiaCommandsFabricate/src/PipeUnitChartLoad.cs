@@ -1411,7 +1411,7 @@ namespace ValleLia.Commands.Fabricate
                     status = 0;
 
                 textEntity.Background = status != 0;
-                textEntity.Decoration = ValleLia.Primitives.Text.DecorationType.Frame;
+                textEntity.Decoration = ValleLia.Primitives.Text.DecorationType.Box;
                 textEntity.StringFormat = textValue;
             }
             else

@@ -2271,7 +2271,7 @@ namespace ValleLia.Commands.Fabricate
 			arrow.PenWidth = 1;
 			arrow.StartPoint = startPoint;
 			arrow.EndPoint = endPoint;
-			arrow.ArrowTypeE = ValleLia.Drawing.EdgeMark.Type.SolidArrow;
+			arrow.ArrowTypeE = ValleLia.Drawing.EdgeMark.Type.FillTriangle;
 			arrow.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.Circle;
 			arrow.ArrowD = 1.5f;
 			arrow.ArrowL = 3.0f;
