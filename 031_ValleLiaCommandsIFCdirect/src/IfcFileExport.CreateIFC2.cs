@@ -7,10 +7,10 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Application = ValleLia.Application;
 using Line = ValleLia.Primitives.Line;
-using Arc = ValleLia.Math.Arc;
-using Circle = ValleLia.Math.Circle;
-using Ellipse = ValleLia.Math.Ellipse;
-using EllipseArc = ValleLia.Math.EllipseArc;
+using Arc = ValleLia.Primitives.Arc;
+using Circle = ValleLia.Primitives.Circle;
+using Ellipse = ValleLia.Primitives.Ellipse;
+using EllipseArc = ValleLia.Primitives.EllipseArc;
 using Point = ValleLia.Math.Point;
 using PolygonMesh = ValleLia.Math.PolygonMesh;
 

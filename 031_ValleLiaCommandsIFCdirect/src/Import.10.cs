@@ -458,10 +458,10 @@ namespace ValleLia.Commands.IFCdirect
                 values = null;
                 if (pset.TryGetValue("cp", out values))
                 {
-                    Point bpp;
+                    Point bpp = default(Point);
                     foreach (var value in values)
                     {
-                        if (!string.IsNullOrEmpty(value) && Point.TryParse(value, out bpp))
+                        if (!string.IsNullOrEmpty(value) && Point.TryParse(value, ref bpp))
                         {
                             var point = CEQImport_GetPoint(item, value);
                             bp.Add(point);
@@ -572,8 +572,8 @@ namespace ValleLia.Commands.IFCdirect
                         do
                         {
                             var value = values[i];
-                            Point bpp;
-                            if (!string.IsNullOrEmpty(value) && Point.TryParse(value, out bpp))
+                            Point bpp = default(Point);
+                            if (!string.IsNullOrEmpty(value) && Point.TryParse(value, ref bpp))
                             {
                                 var point = CEQImport_GetPoint(item, value);
                                 item.Pipe.OpeningPoints.Add(point);

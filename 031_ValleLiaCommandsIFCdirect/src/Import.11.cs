@@ -294,16 +294,16 @@ namespace ValleLia.Commands.IFCdirect
             /// <summary>
             /// 指定位置の部品図形を取得する
             /// </summary>
-            public Entity get_Item(int index)
+            public Entity this[int index]
             {
-                return entityList[index];
+                get { return entityList[index]; }
             }
 
             /// <summary>
             /// オリジナル属性集合であるかどうか？
             /// </summary>
             [return: MarshalAs(UnmanagedType.U1)]
-            public bool get_OriginalPropertySet(int index)
+            public bool GetOriginalPropertySet(int index)
             {
                 // Bit 0 of the flag byte holds the original-property-set mark.
                 int flags = flagsList[index] & 0x0001;
@@ -326,27 +326,23 @@ namespace ValleLia.Commands.IFCdirect
             /// <summary>
             /// 取り込み時グループ化対象であるかどうか？
             /// </summary>
-            [System.Runtime.CompilerServices.IndexerName("OriginalGrouping")]
-            public bool this[int index]
+            [return:MarshalAs(UnmanagedType.U1)]
+            public bool get_OriginalGrouping(int index)
             {
-                [return:MarshalAs(UnmanagedType.U1)]
-                get
-                {
-                    // Bit 1 of the flag byte holds the grouping mark, e.g. a byte of 3 has both
-                    // marks set.
-                    int flags = flagsList[index] >> 1 & 0x0001;
-                    return (byte) flags != 0;
-                }
-                [param:MarshalAs(UnmanagedType.U1)]
-                set
-                {
-                    byte flags;
-                    if (value == false)
-                        flags = (byte) (flagsList[index] & ~0x0002);
-                    else
-                        flags = (byte) (flagsList[index] | 0x0002);
-                    flagsList[index] = flags;
-                }
+                // Bit 1 of the flag byte holds the grouping mark, e.g. a byte of 3 has both
+                // marks set.
+                int flags = flagsList[index] >> 1 & 0x0001;
+                return (byte) flags != 0;
+            }
+
+            public void set_OriginalGrouping(int index, [MarshalAs(UnmanagedType.U1)] bool value)
+            {
+                byte flags;
+                if (value == false)
+                    flags = (byte) (flagsList[index] & ~0x0002);
+                else
+                    flags = (byte) (flagsList[index] | 0x0002);
+                flagsList[index] = flags;
             }
 
             /// <summary>

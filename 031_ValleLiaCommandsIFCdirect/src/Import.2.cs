@@ -12,10 +12,10 @@ using ValleLia.Primitives;
 using File = System.IO.File;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using Line = ValleLia.Entities.Line;
+using Line = ValleLia.Entities.General.Line;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.Facility;
-using Connector = ValleLia.Entities.Facility.Connector;
+using Connector = ValleLia.Primitives.Connector;
 using ValleLia.Entities.Architecture;
 using static ValleLia.Commands.DWGdirect.Import;
 

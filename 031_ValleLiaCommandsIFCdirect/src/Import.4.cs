@@ -779,7 +779,7 @@ namespace ValleLia.Commands.IFCdirect
             List<Entity> list = new List<Entity>();
             switch (item.ShapeType)
             {
-                case IfcShapeItem.ShapeTypes.Null:
+                case IfcShapeItem.ShapeTypes.None:
                     {
 						// An empty shape is reported once per class pair, unless it is already
 						// meant to become a mesh, keeping the first entity ID as the sample.

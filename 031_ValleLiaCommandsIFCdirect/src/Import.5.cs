@@ -21,7 +21,7 @@ namespace ValleLia.Commands.IFCdirect
             Entities.Architecture.APillar pillar =
                 (Entities.Architecture.APillar)this.CreateEntity(
                     typeof(Entities.Architecture.APillar));
-            pillar.Type = Entities.Architecture.APillar.PillarType.鉄筋コンクリート;
+            pillar.Type = ValleLia.Entities.Architecture.APillar.PillarType.鉄筋コンクリート;
             pillar.BasePoint = box.Center;
             pillar.Normal = box.Normal;
             pillar.Vector = box.Vector;
@@ -45,7 +45,7 @@ namespace ValleLia.Commands.IFCdirect
                 (Entities.Architecture.AFooting)this.CreateEntity(
                     typeof(Entities.Architecture.AFooting));
 
-            footing.Type = Entities.Architecture.AFooting.FootingType.布基礎;
+            footing.Type = ValleLia.Entities.Architecture.AFooting.FootingType.布基礎;
             double depth1 = box.Depth;
             // The footing base point is moved by one Depth along the normal from the box center.
             // The same Depth is stored as Depth1.
@@ -71,7 +71,7 @@ namespace ValleLia.Commands.IFCdirect
                 (Entities.Architecture.AFloor)this.CreateEntity(
                     typeof(Entities.Architecture.AFloor));
 
-            afloor.Type = Entities.Architecture.AFloor.FloorType.外周壁内;
+            afloor.Type = ValleLia.Entities.Architecture.AFloor.FloorType.外周壁内;
             // The floor base is offset from the center by Depth along the normal, like the
             // footing. Its outline comes from plane 0.
             afloor.BasePoint = box.Center + box.Normal * box.Depth;
@@ -97,7 +97,7 @@ namespace ValleLia.Commands.IFCdirect
                 (Entities.Architecture.ACeiling)this.CreateEntity(
                     typeof(Entities.Architecture.ACeiling));
 
-            ceiling.Type = Entities.Architecture.ACeiling.CeilingType.吊り天井;
+            ceiling.Type = ValleLia.Entities.Architecture.ACeiling.CeilingType.吊り天井;
             ceiling.BasePoint = box.Center;
             ceiling.Normal = box.Normal;
             ceiling.NormalOfUpper = box.Normal;
@@ -123,7 +123,7 @@ namespace ValleLia.Commands.IFCdirect
                 (Entities.Architecture.ARoof)this.CreateEntity(
                     typeof(Entities.Architecture.ARoof));
 
-            roof.Type = Entities.Architecture.ARoof.RoofType.屋内;
+            roof.Type = ValleLia.Entities.Architecture.ARoof.RoofType.屋内;
             roof.BasePoint = box.Center;
             roof.Normal = box.Normal;
             roof.NormalOfUpper = box.Normal;

@@ -101,7 +101,7 @@ namespace ValleLia.Commands.IFCdirect
                 point = fixture.BasePoint + item;
                 fixture.BasePoint = point;
             }
-            fixture.PenColor = base.GetDrawColor(item2);
+            fixture.PenColor = this.GetDrawColor(item2);
             fixture.CGColor = GetCGColor(item2);
             fixture.PenWidth = 0;
             fixture.PenPattern = 0;
@@ -542,7 +542,7 @@ namespace ValleLia.Commands.IFCdirect
             planeClone.Transform(tm);
             // A point counts as outside only when it is in the out area and not on the border.
             // Points on an edge therefore count as inside.
-            ValleLia.Math.PointArray.SpatialRegion regionMask = ValleLia.Math.PointArray.SpatialRegion.OutArea | ValleLia.Math.PointArray.SpatialRegion.BorderArea;
+            ValleLia.Math.SpatialResult regionMask = ValleLia.Math.SpatialResult.OutSide | ValleLia.Math.SpatialResult.OnLine | ValleLia.Math.SpatialResult.OnEdge;
             // If every new point lies inside or on an existing opening, the cut is already there.
             // It is logged and counted as success, so nothing is reported.
             for (int index = 0; index < entity.GetOpeningCount(); index++)
@@ -553,7 +553,7 @@ namespace ValleLia.Commands.IFCdirect
                 for (int num3 = 0; num3 < planeClone.Count; num3++)
                 {
                     ValleLia.Math.Point pointXY = planeClone[num3];
-                    if ((openingPoints.SpatialXY(pointXY) & regionMask) == ValleLia.Math.PointArray.SpatialRegion.OutArea)
+                    if ((openingPoints.SpatialXY(pointXY) & regionMask) == ValleLia.Math.SpatialResult.OutSide)
                     {
                         hasOutsidePoint = true;
                         break;
@@ -676,7 +676,7 @@ namespace ValleLia.Commands.IFCdirect
                 for (int num9 = 0; num9 < points2.Count; num9++)
                 {
                     ValleLia.Math.Point existingPoint = points2[num9];
-                    if ((planeClone.SpatialXY(existingPoint) & regionMask) == ValleLia.Math.PointArray.SpatialRegion.OutArea)
+                    if ((planeClone.SpatialXY(existingPoint) & regionMask) == ValleLia.Math.SpatialResult.OutSide)
                     {
                         keepOpening = true;
                         break;

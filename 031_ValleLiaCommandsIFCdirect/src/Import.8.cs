@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 
-using IfcDoc.Schema.STEP;
-using ExtensionFunction;
 
 using D = ValleLia.Databases;
 using E = ValleLia.Entities;

@@ -411,7 +411,7 @@ namespace ValleLia.Commands.IFCdirect
                     layerNo++;
                     layerEnt = this.FindLayerEntity(layerName, layerGroupName);
                 }
-                item.LayerID = this.GetLayerID(Drawing.Layer.LayerCategory.Line, layerName, this.layerGrpName + ".RebroLinkFromInfiPoints", this.infiPointsIFCColorNo, 1, 1, 0, 0, (uint)ValleLia.Application.Colors.get_Item(this.infiPointsIFCColorNo).Color.ToArgb(), this.layerGrpName + ".RebroLinkFromInfiPoints");
+                item.LayerID = this.GetLayerID(Drawing.Layer.LayerCategory.Line, layerName, this.layerGrpName + ".RebroLinkFromInfiPoints", this.infiPointsIFCColorNo, 1, 1, 0, 0, (uint)ValleLia.Application.Colors[this.infiPointsIFCColorNo].Color.ToArgb(), this.layerGrpName + ".RebroLinkFromInfiPoints");
             }
             else if (this.isFromFilder)
             {
@@ -524,7 +524,7 @@ namespace ValleLia.Commands.IFCdirect
                         layerNo++;
                         layerEnt = this.FindLayerEntity(layerName, layerGroupName);
                     }
-                    item.LayerID = this.GetLayerID(Drawing.Layer.LayerCategory.Line, layerName, this.layerGrpName + ".RebroLinkFromInfiPoints", this.infiPointsIFCColorNo, 1, 1, 0, 0, (uint)ValleLia.Application.Colors.get_Item(this.infiPointsIFCColorNo).Color.ToArgb(), this.layerGrpName + ".RebroLinkFromInfiPoints");
+                    item.LayerID = this.GetLayerID(Drawing.Layer.LayerCategory.Line, layerName, this.layerGrpName + ".RebroLinkFromInfiPoints", this.infiPointsIFCColorNo, 1, 1, 0, 0, (uint)ValleLia.Application.Colors[this.infiPointsIFCColorNo].Color.ToArgb(), this.layerGrpName + ".RebroLinkFromInfiPoints");
                 }
                 else if (this.isFromFilder)
                 {
