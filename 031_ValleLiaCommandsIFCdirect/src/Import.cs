@@ -480,9 +480,8 @@ namespace ValleLia.Commands.IFCdirect
                             }
                             for (int j = 0; j < ents.Count; j++)
                             {
-                                // The ! operator on an entity here is the entity type's own
-                                // operator, so this line follows that operator's meaning.
-                                if (!ents[j])
+                                // Entities marked for grouping of their own keep it.
+                                if (!ents.get_OriginalGrouping(j))
                                 {
                                     ents[j].GroupID = gid;
                                 }
@@ -498,7 +497,7 @@ namespace ValleLia.Commands.IFCdirect
                         var gid = this.GetNewGroupID();
                         for (int j = 0; j < ents.Count; j++)
                         {
-                            if (!ents[j])
+                            if (!ents.get_OriginalGrouping(j))
                             {
                                 ents[j].GroupID = gid;
                             }

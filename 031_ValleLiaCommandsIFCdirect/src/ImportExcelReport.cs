@@ -168,6 +168,13 @@ namespace ValleLia.Commands.IFCdirect
             private List<Entity> createEntities;
             private IfcShapeItems ifcShapeItems;
 
+            public ReportCreatedItem(ImportSettings importSettings, IfcEntity ifcEntity, IfcShapeItems ifcShapeItems, List<Entity> createEntities)
+                : base(importSettings, ifcEntity)
+            {
+                this.ifcShapeItems = ifcShapeItems;
+                this.createEntities = createEntities;
+            }
+
             /// <summary>
             /// The first match decides the row: a P21ID found in CEQItemsP21 comes before the frame
             /// and fixture checks, and for frames the first created entity of a known type is used.
@@ -222,6 +229,12 @@ namespace ValleLia.Commands.IFCdirect
         {
             private PolygonMeshByRebroReason reason;
 
+            public ReportPolygonMeshByRebroItem(ImportSettings importSettings, IfcEntity ifcEntity, PolygonMeshByRebroReason reason)
+                : base(importSettings, ifcEntity)
+            {
+                this.reason = reason;
+            }
+
             public override int GetRowIndex()
             {
                 return (int)this.reason;
@@ -233,6 +246,13 @@ namespace ValleLia.Commands.IFCdirect
         {
             private PolygonMeshByIfcEngineReason reason;
             private String reasonDetail;
+
+            public ReportPolygonMeshByIfcEngineItem(ImportSettings importSettings, IfcEntity ifcEntity, PolygonMeshByIfcEngineReason reason, String reasonDetail)
+                : base(importSettings, ifcEntity)
+            {
+                this.reason = reason;
+                this.reasonDetail = reasonDetail;
+            }
 
             public override int GetRowIndex()
             {

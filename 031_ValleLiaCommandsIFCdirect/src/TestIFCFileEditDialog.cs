@@ -1,4 +1,3 @@
-using StringCollection = ValleLia.Tools.StringCollection;
 namespace ValleLia.Commands.IFCdirect
 {
     using ValleLia.Forms.Controls;
@@ -12,6 +11,7 @@ namespace ValleLia.Commands.IFCdirect
     using ValleLia.Forms;
     using ValleLia.Math;
     using ValleLia.Tools;
+    using StringCollection = ValleLia.Tools.StringCollection;
 
     /// <summary>
     /// Developer dialog that collects what to keep when writing a reduced copy of an IFC file:
