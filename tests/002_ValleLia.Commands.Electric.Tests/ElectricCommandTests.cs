@@ -29,7 +29,7 @@ namespace ValleLia.Commands.Electric.Tests
         public void BoardEditsAreUndoneAndRedoneByTheDialogKeys()
         {
             LoadValueLists();
-            Database database = new Database((Document)null);
+            Database database = new Database((ValleLia.Databases.Document)null);
             database.BeginBackup("Test");
             string[] id = "Cmd.Electric.BoardManagement".Split('.');
             BoardManagement command = (BoardManagement)Command.CreateInstance(id);
