@@ -55,6 +55,12 @@ namespace ValleLia.Databases
 			SeenInPlan = Top, SeenInElevationX = Right, SeenInElevationY = Front,
 			// a part that is picked and snapped to but not drawn (a design symbol's connecting port)
 			SelectTarget = 0x800000u,
+			// the names an imported user part's parts carry: its 3D model shows in every view but the
+			// single ones (D3M), its 2D symbol in the single views (D2M, SYMBOL) and holds the
+			// properties (PROPERTIES, a bit of its own)
+			D3M = Top | Bottom | Left | Right | Front | Back | Other,
+			D2M = Single, SYMBOL = Single,
+			PROPERTIES = 0x20000000u,
 		}
 
 		public ViewMaskFlags ViewMask;
