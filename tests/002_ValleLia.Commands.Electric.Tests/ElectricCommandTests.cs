@@ -63,6 +63,33 @@ namespace ValleLia.Commands.Electric.Tests
             Assert.False(info.ContainsBoardItem("L-1"));
         }
 
+        /// <summary>
+        /// The construction divisions page of the local settings copies the divisions in and out; on
+        /// the way out a division drawn with a custom pattern that the current set no longer holds
+        /// falls back to the default pattern 1, and the others keep theirs.
+        /// </summary>
+        [Fact]
+        public void ExportedDivisionsPointOnlyAtCustomPatternsThatExist()
+        {
+            ValleLia.Tools.ConstructDivisionSetting setting = new ValleLia.Tools.ConstructDivisionSetting();
+            uint plain = setting.AddInfo("Conduit", 2, 2400, false, 0, ConstructDivisionInfo.HeightType.Room, 0);
+            uint custom = setting.AddInfo("Cable rack", 150, 2700, false, 0, ConstructDivisionInfo.HeightType.Room, 0);
+
+            ConstructDivisionSettingPanel panel = new ConstructDivisionSettingPanel();
+            panel.CustomPatterns = new CustomPatterns();
+            panel.ImportSettings(new Application.LocalSettingsData { ConstructDivisionSetting = setting });
+            Application.LocalSettingsData exported = new Application.LocalSettingsData { ConstructDivisionSetting = new ValleLia.Tools.ConstructDivisionSetting() };
+            ValleLia.Forms.LocalSettingsStatus status = new ValleLia.Forms.LocalSettingsStatus();
+            panel.ExportSettings(exported, status);
+
+            Assert.True(status.ExportConstructDivisionSetting);
+            Assert.Equal("Cable rack", exported.ConstructDivisionSetting.Infos[custom].Name);
+            Assert.Equal((short)1, exported.ConstructDivisionSetting.Infos[custom].PatternID);
+            Assert.Equal((short)2, exported.ConstructDivisionSetting.Infos[plain].PatternID);
+            // The imported setting itself is left as it was.
+            Assert.Equal((short)150, setting.Infos[custom].PatternID);
+        }
+
         // The value lists the board tables read, as the program loads them at its start.
         private static void LoadValueLists()
         {
