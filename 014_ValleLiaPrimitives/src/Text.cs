@@ -3019,6 +3019,23 @@ namespace ValleLia.Primitives
 		}
 
 
+		/// <summary>
+		/// 2D分離: the text is kept whole (a copy) when its box lies inside the range or crosses it,
+		/// unless it is hidden or the run is paint-only; a text wholly outside gives an empty list.
+		/// </summary>
+		public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, EnvelopeData envelopeData)
+		{
+			PrimitiveList result = new PrimitiveList();
+			ValleLia.Math.Rectangle.ContainsRes contains = explode2DSettings.Range.Contains3D(GetBoundingBox());
+			if ((contains == ValleLia.Math.Rectangle.ContainsRes.InSide || contains == ValleLia.Math.Rectangle.ContainsRes.OnLine)
+				&& !NoneShowPart && !HideShowPart && !explode2DSettings.PaintOnly)
+			{
+				result.Add(Clone());
+			}
+			GC.KeepAlive(this);
+			return result;
+		}
+
 		public override PrimitiveList CuttingForExplode2D(Explode2DSettings explode2DSettings, PointArray cuttingPoints)
 		{
 			return DeleteRange(cuttingPoints, true);

@@ -17,10 +17,13 @@ namespace ValleLia.Tools
 			Liquid = 1
 			,
 			// 呼び出し側が使う項目
-			GasFirst = 2,
-			GasLiquid = 3,
-			In = 4,
-			LiquidPipeGasPipe = 5,
+			// (ガス管が先: Gas、液管が先: Liquid)
+			GasFirst = Gas,
+			GasLiquid = Gas,
+			In = Gas,
+			Default = Gas,
+			LiquidPipeGasPipe = Liquid,
+			Inverse = Liquid,
 		};
 
 		/// <summary>
@@ -261,7 +264,10 @@ namespace ValleLia.Tools
 
 		public enum PipeOrders {
 			Order23 = 0,
-			Order32 = 1
+			Order32 = 1,
+			// 呼び出し側が使う名前（２管式→３管式 / ３管式→２管式）
+			OutToIn = Order23,
+			InToOut = Order32,
 		};
 
 		private string gas;

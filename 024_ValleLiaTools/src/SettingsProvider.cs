@@ -711,6 +711,15 @@ namespace ValleLia.Tools
       }
       GC.KeepAlive(this);
     }
+    ///指定の設定のキーと値をすべて加える（同じキーは上書き）
+    public void AddByOverwrite(SettingsProvider source)
+    {
+      foreach (KeyValuePair<string, string> ei in source.dictionary)
+      {
+        dictionary[ei.Key] = ei.Value;
+      }
+      GC.KeepAlive(this);
+    }
     ///まだ無いキーだけを指定の設定から加える
     public void AddByNewly(SettingsProvider source)
     {
