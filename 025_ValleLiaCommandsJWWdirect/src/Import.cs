@@ -711,39 +711,39 @@ namespace ValleLia.Commands.JWWdirect
             Alignment pt;
             if (baseSit == 1)
             {
-                pt = Alignment.TOP_LEFT;
+                pt = Alignment.LeftTop;
             }
             else if (baseSit == 2)
             {
-                pt = Alignment.TOP_CENTER;
+                pt = Alignment.Top;
             }
             else if (baseSit == 3)
             {
-                pt = Alignment.TOP_RIGHT;
+                pt = Alignment.RightTop;
             }
             else if (baseSit == 4)
             {
-                pt = Alignment.MIDDLE_LEFT;
+                pt = Alignment.Left;
             }
             else if (baseSit == 5)
             {
-                pt = Alignment.MIDDLE_CENTER;
+                pt = Alignment.Center;
             }
             else if (baseSit == 6)
             {
-                pt = Alignment.MIDDLE_RIGHT;
+                pt = Alignment.Right;
             }
             else if (baseSit == 7)
             {
-                pt = Alignment.BOTTOM_LEFT;
+                pt = Alignment.LeftBottom;
             }
             else if (baseSit == 8)
             {
-                pt = Alignment.BOTTOM_CENTER;
+                pt = Alignment.Bottom;
             }
             else
             {
-                pt = (baseSit != 9) ? Alignment.TOP_LEFT : Alignment.BOTTOM_RIGHT;
+                pt = (baseSit != 9) ? Alignment.LeftTop : Alignment.RightBottom;
             }
             return pt;
         }
