@@ -12,10 +12,11 @@ namespace ValleLia.Commands.Electric
 	/// set from values the targets share, or edited by the user (ValidXxx). The board name is written
 	/// only with "Change board name" checked. Edits raise ParamChanged unless SetValueByProgram is set.
 	/// </summary>
-	public class CircuitNumberPanel : UserControl
+	public class CircuitNumberPanel : UserControl, ICommandChildPanel
 	{
 		private const string ChangeBoardNameKey = "Cmd.Electric.CircuitNumber.ChangeBoardName";
 		private const string ChangeSameCircuitNumberKey = "Cmd.Electric.CircuitNumber.ChangeSameCircuitNumber";
+		private const string ValuesKey = "Cmd.Electric.CircuitNumber.";
 		private const int HistoryCount = 20;
 
 		// The circuit numbers entered with Enter, newest first, kept while the program runs.
@@ -208,6 +209,33 @@ namespace ValleLia.Commands.Electric
 			this.circuitNumberNameComboBox.Items.AddRange(circuitNumberNameHistory.ToArray());
 			this.circuitNumberNameComboBox.Text = name;
 			this.SetValueByProgram = byProgram;
+		}
+
+		/// <summary>The values last entered, as the command bar shows them again.</summary>
+		public virtual void AcquireParameters()
+		{
+			ValleLia.Tools.SettingsProvider parameters = ValleLia.Application.Parameters;
+			bool byProgram = this.SetValueByProgram;
+			this.SetValueByProgram = true;
+			this.BoardName = parameters.GetString(ValuesKey + "BoardName", "");
+			ElectricCircuitType type;
+			this.CircuitType = Enum.TryParse(parameters.GetString(ValuesKey + "CircuitType", ""), out type) ? type : ElectricCircuitType.Empty;
+			this.CircuitNumberName = parameters.GetString(ValuesKey + "CircuitNumberName", "");
+			this.CircuitNumberSubScript = parameters.GetString(ValuesKey + "CircuitNumberSubScript", "");
+			this.CircuitNumberSubScript2 = parameters.GetString(ValuesKey + "CircuitNumberSubScript2", "");
+			this.CircuitNumberSubScript3 = parameters.GetString(ValuesKey + "CircuitNumberSubScript3", "");
+			this.SetValueByProgram = byProgram;
+		}
+
+		public virtual void UpdateParameters()
+		{
+			ValleLia.Tools.SettingsProvider parameters = ValleLia.Application.Parameters;
+			parameters.set_String(ValuesKey + "BoardName", this.BoardName);
+			parameters.set_String(ValuesKey + "CircuitType", this.CircuitType.ToString());
+			parameters.set_String(ValuesKey + "CircuitNumberName", this.CircuitNumberName);
+			parameters.set_String(ValuesKey + "CircuitNumberSubScript", this.CircuitNumberSubScript);
+			parameters.set_String(ValuesKey + "CircuitNumberSubScript2", this.CircuitNumberSubScript2);
+			parameters.set_String(ValuesKey + "CircuitNumberSubScript3", this.CircuitNumberSubScript3);
 		}
 
 		/// <summary>The context form's copy: the main panel's values, lists and valid flags.</summary>
