@@ -458,8 +458,8 @@ namespace ValleLia.Commands.Electric
                 string symbolFullID = GUID.NewID;
 
                 // The symbol ID is prefixed with the tree language name, unless the language is
-                // FlatEnglish.
-                if (Application.SpotPartsTreeLanguage != SpotPartsTreeLanguage.FlatEnglish)
+                // JP, whose IDs go unprefixed as the parts IDs do.
+                if (Application.SpotPartsTreeLanguage != SpotPartsTreeLanguage.JP)
                 {
                     symbolFullID = Application.SpotPartsTreeLanguage.ToString() 
                                 + "-"
