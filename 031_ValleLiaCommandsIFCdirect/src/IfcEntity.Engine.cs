@@ -145,6 +145,18 @@ namespace ValleLia.Commands.IFCdirect
 			return result;
 		}
 
+		/// <summary>An IfcCartesianPoint's point in millimetres.</summary>
+		internal Point GetLocationPoint()
+		{
+			return GetLocation();
+		}
+
+		/// <summary>An IfcDirection as a unit vector.</summary>
+		internal Point GetDirectionPoint()
+		{
+			return GetDirection();
+		}
+
 		/// <summary>
 		/// The points of an IfcIndexedPolyCurve in length units: its point list (CoordList) in the
 		/// order of its segments' indices, or in list order when it has no segments.
