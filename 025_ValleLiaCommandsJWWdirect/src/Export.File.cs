@@ -66,7 +66,8 @@ namespace ValleLia.Commands.JWWdirect
 			if (exportSettingsDialog.UseFilenameFormat)
 			{
 				path = Path.Combine(directoryName, exportSettingsDialog.CreateFilename(layout));
-				if (IsBatchRun && !exportSettingsDialog.FilenameSetting.IsOverwrite)
+				// Without overwriting the file takes a free name (the name the closing dialog asked about).
+				if (!exportSettingsDialog.FilenameSetting.IsOverwrite)
 					path = StringConvert.ReplaceUniqueFileName(path);
 			}
 

@@ -35,6 +35,9 @@ namespace ValleLia.Commands.JWWdirect
 		/// <summary>Sides of the polygons that stand for filled circles, rings and ellipses.</summary>
 		private const int SolidDivision = 72;
 
+		/// <summary>How the export marks a text that stands for a picture.</summary>
+		private const string ImageMark = "^@BM";
+
 		private Point origin;
 		private double importScale = 1;
 
@@ -297,6 +300,11 @@ namespace ValleLia.Commands.JWWdirect
 		/// </summary>
 		private unsafe void CreateEntity(JWWText jwwText, DbEntities entities, BlockInfo* pBlockInfo)
 		{
+			if (jwwText.String != null && jwwText.String.StartsWith(ImageMark))
+			{
+				CreateImage(jwwText, entities, pBlockInfo);
+				return;
+			}
 			string s = jwwText.String;
 			DeleteMark(ref s);
 			if (String.IsNullOrEmpty(s))
@@ -325,6 +333,53 @@ namespace ValleLia.Commands.JWWdirect
 			text.Angle = angle;
 			text.BasePoint = basePoint;
 			SetCommon(text, jwwText, entities);
+		}
+
+		/// <summary>
+		/// A picture the export wrote as a text "^@BM" name, width, height, clip x, clip y, clip width,
+		/// angle: its lower left corner at the text's start. The picture is the one kept in the file
+		/// for a "%temp%" name, else the file of that name beside the drawing; a picture that cannot be
+		/// found is left out. The clip is not taken: the whole picture is placed.
+		/// </summary>
+		private unsafe void CreateImage(JWWText jwwText, DbEntities entities, BlockInfo* pBlockInfo)
+		{
+			string[] fields = jwwText.String.Substring(ImageMark.Length).Split(',');
+			double width, height, angle;
+			System.Globalization.CultureInfo c = System.Globalization.CultureInfo.InvariantCulture;
+			if (fields.Length < 7 || !Double.TryParse(fields[1], System.Globalization.NumberStyles.Float, c, out width) ||
+				!Double.TryParse(fields[2], System.Globalization.NumberStyles.Float, c, out height) ||
+				!Double.TryParse(fields[6], System.Globalization.NumberStyles.Float, c, out angle))
+				return;
+
+			System.Drawing.Image bitmap = null;
+			const string temp = "%temp%";
+			if (fields[0].StartsWith(temp))
+				bitmap = jss.Images[fields[0].Substring(temp.Length)];
+			else
+			{
+				string path = Path.Combine(directoryName, fields[0]);
+				if (File.Exists(path))
+					bitmap = new System.Drawing.Bitmap(new MemoryStream(File.ReadAllBytes(path)));
+			}
+			if (bitmap == null)
+				return;
+
+			Point start = Place(jwwText.StartPoint, pBlockInfo);
+			double a = Angle.ToRadian(PlaceAngle(Angle.ToRadian(angle), pBlockInfo));
+			Point along = new Point(System.Math.Cos(a), System.Math.Sin(a), 0);
+			Point up = new Point(-along.Y, along.X, 0);
+			width = PlaceLength(width, pBlockInfo);
+			height = PlaceLength(height, pBlockInfo);
+
+			ValleLia.Entities.General.Image image = (ValleLia.Entities.General.Image)CreateEntity(typeof(ValleLia.Entities.General.Image));
+			image.Bitmap = bitmap;
+			image.Lock = false;
+			image.Normal = Point.ZVector;
+			image.Vector = along;
+			image.Width = width;
+			image.Height = height;
+			image.BasePoint = start + along * (width * 0.5) + up * (height * 0.5);
+			SetCommon(image, jwwText, entities);
 		}
 
 		/// <summary>The pen of a fill: the palette colour nearest its own colour, or the pen's colour.</summary>
