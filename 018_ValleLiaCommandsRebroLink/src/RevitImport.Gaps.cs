@@ -64,14 +64,13 @@ namespace ValleLia.Commands.RebroLink
 		#region CEQ items of routes, fittings, accessories and equipment
 
 		/// <summary>
-		/// Common part of every CEQ item made from an element: the CEQ number (the element ID), the
-		/// connection points of its connectors, its base point and directions, and the records that
-		/// tie the item to the element.
+		/// Common part of every CEQ item made from an element: its data class, base point and
+		/// directions, and the connection points of its connectors (recorded by connector ID for
+		/// CreateConnectItemDictionary). CreateCEQItem numbers the item afterwards.
 		/// </summary>
 		private void SetCEQItem_Common(ContentsItem contentsItem, RevitElement element, CEQItem item, string dataClass, Point basePoint, Point majorVector, Point normalVector)
 		{
 			item.DataClass = dataClass;
-			item.CEQNo = element.ID.ToString();
 			item.Facility.BasePoint = basePoint;
 			item.Facility.IsBasePointEmpty = false;
 			item.Facility.MajorVector = majorVector;
@@ -89,9 +88,6 @@ namespace ValleLia.Commands.RebroLink
 				contentsItem.ConnectItemDictionary[connector.ID] = connectItem;
 			}
 			item.Facility.ConnectItems = connectItems;
-
-			contentsItem.CeqItemOfElements[element.ID] = item;
-			contentsItem.ElementsOfCEQNo[item.CEQNo] = element;
 		}
 
 		/// <summary>A route runs from its start connector to its end connector.</summary>
