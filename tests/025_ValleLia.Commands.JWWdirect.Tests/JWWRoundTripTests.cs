@@ -12,19 +12,38 @@ namespace ValleLia.Commands.JWWdirect.Tests
 {
     using Point = ValleLia.Math.Point;
 
-    public class JWWRoundTripTests
+    public class JWWRoundTripTests : IDisposable
     {
+        private static readonly FieldInfo mainForm = typeof(ValleLia.Application).GetField("mainForm", BindingFlags.NonPublic | BindingFlags.Static);
+        private static Type windowType;
+        private readonly object previousWindow;
+        private readonly System.Windows.Forms.Form window;
+
         /// <summary>
-        /// Text is measured on the main window's graphics (Setting.CreateDrawingData), so the tests
-        /// give the program a bare window: a class made here that derives from the main form and
-        /// answers every abstract member with nothing.
+        /// Text is measured on the main window's graphics (Setting.CreateDrawingData), so each test
+        /// gives the program a bare window for its run: a class made here that derives from the main
+        /// form and answers every abstract member with nothing.
         /// </summary>
-        static JWWRoundTripTests()
+        public JWWRoundTripTests()
         {
-            FieldInfo field = typeof(ValleLia.Application).GetField("mainForm", BindingFlags.NonPublic | BindingFlags.Static);
-            if (field.GetValue(null) != null)
+            previousWindow = mainForm.GetValue(null);
+            if (previousWindow != null)
                 return;
-            Type baseType = field.FieldType;
+            if (windowType == null)
+                windowType = CreateWindowType(mainForm.FieldType);
+            window = (System.Windows.Forms.Form)Activator.CreateInstance(windowType);
+            mainForm.SetValue(null, window);
+        }
+
+        public void Dispose()
+        {
+            mainForm.SetValue(null, previousWindow);
+            if (window != null)
+                window.Dispose();
+        }
+
+        private static Type CreateWindowType(Type baseType)
+        {
             ModuleBuilder module = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("JWWTestWindow"), AssemblyBuilderAccess.Run).DefineDynamicModule("JWWTestWindow");
             TypeBuilder type = module.DefineType("TestMainForm", TypeAttributes.Public | TypeAttributes.Class, baseType);
             foreach (MethodInfo m in baseType.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Where(m => m.IsAbstract))
@@ -40,7 +59,7 @@ namespace ValleLia.Commands.JWWdirect.Tests
                 il.Emit(OpCodes.Ret);
                 type.DefineMethodOverride(b, m);
             }
-            field.SetValue(null, Activator.CreateInstance(type.CreateType()));
+            return type.CreateType();
         }
 
         private static string TempFile()
