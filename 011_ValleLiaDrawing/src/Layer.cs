@@ -127,6 +127,8 @@ namespace ValleLia.Drawing
             ZoneWhole = 40,
             normal = 41,
             建築 = 42,
+            Basic = 43,
+            addin = 44,
         };
 
         #region constructor
