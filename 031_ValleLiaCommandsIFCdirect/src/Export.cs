@@ -154,6 +154,7 @@ namespace ValleLia.Commands.IFCdirect
                 File.Delete(ifcPath);
                 return false;
             }
+            ifcFile.CreateSpatialStructure();
             bool isOk = ifcFile.SaveFile();
             if (isOk && isZip)
             {

@@ -5,6 +5,7 @@ using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Application = ValleLia.Application;
+using GuidExchangeSetting = ValleLia.Databases.GuidExchangeSetting;
 
 namespace ValleLia.Commands.IFCdirect
 {

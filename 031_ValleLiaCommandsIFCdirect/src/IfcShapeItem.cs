@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using ValleLia.Math;
 using ValleLia.Tools;
+using ContainsFlags = ValleLia.Math.SpatialResult;
 
 namespace ValleLia.Commands.IFCdirect
 {

@@ -5,7 +5,8 @@
 // schema and makes no geometry. Handles are numbers: a model, an instance (its #number in the
 // file, made unique across models) and an aggregate (a pointer to a cell holding its number).
 // Value types, as the callers pass them: 5 an enumeration (text), 6 an instance handle, 12 a
-// string; this stand-in adds 2 an integer, 4 a real (doubles by pointer), 1 an aggregate.
+// string; this stand-in adds 2 an integer, 4 a real (doubles by pointer), 1 an aggregate, and
+// values written with their type (PutTypedAttribute).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -127,6 +128,33 @@ public static unsafe class Module1
 		if (list != null)
 		{
 			list.Add(Value.FromLong(valueType, value));
+		}
+	}
+
+	/// <summary>
+	/// Puts a value with its IFC type (IFCLABEL('A')) under the attribute; a list puts a list of
+	/// values of that type (a property's ListValues). Strings, doubles and longs are taken.
+	/// </summary>
+	public static void PutTypedAttribute(long instance, string attributeName, string typeName, object value)
+	{
+		Instance i = Model.FindInstance(instance);
+		if (i == null)
+		{
+			return;
+		}
+		List<object> list = value as List<object>;
+		if (list != null)
+		{
+			List<object> typed = new List<object>();
+			foreach (object item in list)
+			{
+				typed.Add(new TypedValue { TypeName = typeName, Value = item });
+			}
+			i.Attributes[attributeName] = typed;
+		}
+		else
+		{
+			i.Attributes[attributeName] = new TypedValue { TypeName = typeName, Value = value };
 		}
 	}
 

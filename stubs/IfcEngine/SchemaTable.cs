@@ -91,6 +91,9 @@ namespace IfcEngine
 			Add("IfcTrimmedCurve", "BasisCurve,Trim1,Trim2,SenseAgreement,MasterRepresentation");
 			Add("IfcCompositeCurve", "Segments,SelfIntersect");
 			Add("IfcCompositeCurveSegment", "Transition,SameSense,ParentCurve");
+			Add("IfcGeometricCurveSet", "Elements");
+			Add("IfcGrid", Product + ",UAxes,VAxes,WAxes,PredefinedType");
+			Add("IfcGridAxis", "AxisTag,AxisCurve,SameSense");
 			Add("IfcPolyLoop", "Polygon");
 			Add("IfcFaceBound", "Bound,Orientation");
 			Add("IfcFaceOuterBound", "Bound,Orientation");
