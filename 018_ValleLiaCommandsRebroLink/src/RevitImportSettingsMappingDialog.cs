@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using RebroLinkForRevit.Documents;
+using Application = ValleLia.Application;
 using CheckBox = System.Windows.Forms.CheckBox;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
@@ -16,7 +17,8 @@ namespace ValleLia.Commands.RebroLink
     /// The facility mapping dialog of the Revit import settings: one table each for the system
     /// mappings (host system type to purpose), the route type mappings and the family mappings
     /// (host family and type to parts), with the family mapping options. Rows deleted from a table
-    /// are dropped from the mappings when the dialog is accepted.
+    /// are dropped from the mappings when the dialog is accepted. A family row opens the family
+    /// settings; the refrigerant size rules have their own dialog.
     /// </summary>
     public class RevitImportSettingsMappingDialog : Form
     {
@@ -29,6 +31,13 @@ namespace ValleLia.Commands.RebroLink
         private readonly List<string> systemKeys = new List<string>();
         private readonly List<string> routeTypeKeys = new List<string>();
         private readonly List<string> familyKeys = new List<string>();
+        private readonly Command command;
+        private readonly Database database;
+        private readonly LoadPartsCache partsCache;
+        private readonly RevitMEPRGFMappings mepRgfMappings;
+        private readonly RevitFile revitFile;
+        private readonly Dictionary<string, MappingPartsPanel.PartsFolderInfo> partsFolderInfos;
+        private RevitMEPRefrigerantSizeMapping refrigerantSizeMapping;
         private readonly Dictionary<string, int> elementCountOfSystems;
         private readonly Dictionary<string, Dictionary<string, int>> elementCountOfFamilies;
         private Dictionary<ElementTypes, Dictionary<string, List<string>>> mepRouteElementParameters;
@@ -45,6 +54,12 @@ namespace ValleLia.Commands.RebroLink
             Dictionary<string, Dictionary<string, StringCollection>> valuesOfProperties,
             Dictionary<uint, int> detailGeometryCountOfFamilies)
         {
+            this.command = command;
+            this.database = database;
+            this.partsCache = partsCache;
+            this.mepRgfMappings = mepRgfMappings;
+            this.revitFile = revitFile;
+            this.partsFolderInfos = partsFolderInfos;
             this.elementCountOfSystems = elementCountOfSystems;
             this.elementCountOfFamilies = elementCountOfFamilies;
 
@@ -76,7 +91,9 @@ namespace ValleLia.Commands.RebroLink
             tabs.Dock = DockStyle.Fill;
             tabs.TabPages.Add(NewTablePage("システム", this.systemTable));
             tabs.TabPages.Add(NewTablePage("ルートタイプ", this.routeTypeTable));
-            tabs.TabPages.Add(NewTablePage("ファミリ", this.familyTable));
+            TabPage familyPage = NewTablePage("ファミリ", this.familyTable);
+            ((DataGridView)familyPage.Controls[0]).CellDoubleClick += new DataGridViewCellEventHandler(this.FamilyGrid_CellDoubleClick);
+            tabs.TabPages.Add(familyPage);
 
             FlowLayoutPanel options = new FlowLayoutPanel();
             options.Dock = DockStyle.Bottom;
@@ -84,6 +101,11 @@ namespace ValleLia.Commands.RebroLink
             this.useRgfMappingCheckBox = NewCheck("RGFマッピングを使用する", useRgfMapping);
             this.overwriteFamilyNameCheckBox = NewCheck("ファミリ名で上書きする", overwriteFamilyName);
             this.coarseGeometriesOnlyCheckBox = NewCheck("簡略形状のみのファミリを読み込む", importCoarseGeometriesOnlyFamily);
+            Button refrigerantButton = new Button();
+            refrigerantButton.Text = "冷媒サイズ...";
+            refrigerantButton.AutoSize = true;
+            refrigerantButton.Click += new EventHandler(this.RefrigerantButton_Click);
+            options.Controls.Add(refrigerantButton);
             Button okButton = new Button();
             okButton.Text = "OK";
             okButton.DialogResult = DialogResult.OK;
@@ -150,9 +172,68 @@ namespace ValleLia.Commands.RebroLink
             this.mepRouteElementParameters = parameters;
         }
 
+        /// <summary>
+        /// A family row opens the family settings for the host family it names: the parts chosen
+        /// there become the row's parts.
+        /// </summary>
+        private void FamilyGrid_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex < 0)
+                return;
+            DataRowView view = ((DataGridView)sender).Rows[e.RowIndex].DataBoundItem as DataRowView;
+            if (view == null)
+                return;
+            RevitMEPFamilyMapping mapping = (RevitMEPFamilyMapping)view.Row[MappingColumn];
+            RevitMEPFamily mepFamily = this.FindFamily(mapping);
+            if (mepFamily == null)
+                return;
+            RevitImportSettingsFamilyDialog dialog = new RevitImportSettingsFamilyDialog(this.command, this.database, this.partsCache,
+                this.mepRgfMappings, this.useRgfMappingCheckBox.Checked, this.revitFile, mepFamily, this.partsFolderInfos);
+            dialog.SetFamilySqueeze(mapping.TypeName, mapping.PropertyKeys);
+            if (Application.ModalDialog.Show(dialog) != DialogResult.OK)
+                return;
+            mapping.PartsInfo = dialog.PartsInfo;
+            view.Row["PartsID"] = mapping.PartsID;
+        }
+
+        /// <summary>The family of the file that a mapping names (same name and category).</summary>
+        private RevitMEPFamily FindFamily(RevitMEPFamilyMapping mapping)
+        {
+            if (this.revitFile == null)
+                return null;
+            foreach (RevitContents contents in this.revitFile.Values)
+            {
+                foreach (RevitMEPFamily family in contents.MEPFamilies.Values)
+                {
+                    RevitCategory category = null;
+                    if (family.Name == mapping.FamilyName && contents.Categories.TryGetValue(family.CategoryID, out category)
+                        && category.BuiltInCategory == mapping.BuiltInCategory)
+                        return family;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The refrigerant size rules of the pipes, edited with the pipe parameters of the file.</summary>
+        private void RefrigerantButton_Click(object sender, EventArgs e)
+        {
+            Dictionary<string, List<string>> pipeParameters = null;
+            if (this.mepRouteElementParameters != null)
+                this.mepRouteElementParameters.TryGetValue(ElementTypes.Pipe, out pipeParameters);
+            RefrigerantSizeSetting.SizeViewTypeFlags sizeViewType = RefrigerantSizeSetting.SizeViewTypeFlags.GasLiquid;
+            if (this.command != null && this.command.RefrigerantSizeSetting != null)
+                sizeViewType = this.command.RefrigerantSizeSetting.SizeViewType;
+            RevitImportSettingsMappingRefrigerantSizeSettingDialog dialog =
+                new RevitImportSettingsMappingRefrigerantSizeSettingDialog(this.refrigerantSizeMapping, pipeParameters, sizeViewType);
+            if (Application.ModalDialog.Show(dialog) == DialogResult.OK)
+                this.refrigerantSizeMapping = dialog.GetRefrigerantSizeMapping();
+        }
+
         /// <summary>Fills the tables from the mappings.</summary>
         public void SetMEPMappingsToDataTable(RevitMEPMappings mappings)
         {
+            this.refrigerantSizeMapping = mappings.RevitRefrigerantSizeMapping;
+
             this.systemTable.Rows.Clear();
             this.systemKeys.Clear();
             foreach (KeyValuePair<string, RevitMEPSystemMapping> pair in mappings.SystemMappings)
@@ -206,6 +287,8 @@ namespace ValleLia.Commands.RebroLink
         /// <summary>Writes the rows of the tables back as mappings (after the caller removed the old keys).</summary>
         public void GetMEPMappingsFromDataTable(RevitMEPMappings mappings)
         {
+            if (this.refrigerantSizeMapping != null && !object.ReferenceEquals(this.refrigerantSizeMapping, mappings.RevitRefrigerantSizeMapping))
+                mappings.RevitRefrigerantSizeMapping = this.refrigerantSizeMapping;
             foreach (DataRow row in this.systemTable.Rows)
             {
                 if (row.RowState == DataRowState.Deleted)
