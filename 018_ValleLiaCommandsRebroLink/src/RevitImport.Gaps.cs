@@ -367,7 +367,7 @@ namespace ValleLia.Commands.RebroLink
 
 		// Building elements of these kinds have no entity of their own in this import: their
 		// geometry comes in as polygon meshes (LoadEntities_ArchitectureElements creates them when
-		// these return false, keeping any replaced geometry).
+		// these return false, keeping any replaced geometry). Spaces, rooms and zones do (below).
 		private bool CreateColumn(RevitColumn element, DbEntities dbEntities) { return false; }
 		private bool CreateBeam(RevitBeam element, DbEntities dbEntities) { return false; }
 		private bool CreateFooting(RevitFooting element, DbEntities dbEntities) { return false; }
@@ -377,8 +377,32 @@ namespace ValleLia.Commands.RebroLink
 		private bool CreateRoof(RevitRoof element, DbEntities dbEntities) { return false; }
 		private bool CreateFixture(RevitFixture element, DbEntities dbEntities) { return false; }
 		private bool CreateSleeve(RevitSleeve element, DbEntities dbEntities) { return false; }
-		private bool CreateSpatial(ContentsItem contentsItem, RevitSpatial element, DbEntities dbEntities) { return false; }
-		private bool CreateZone(RevitZone element, DbEntities dbEntities) { return false; }
+
+		/// <summary>A space or room comes in as a room zone over its outline, its own geometry replaced.</summary>
+		private bool CreateSpatial(ContentsItem contentsItem, RevitSpatial element, DbEntities dbEntities)
+		{
+			return CreateRoom(contentsItem, element.Name, element.CategoryID, element.LevelID, element.Point, GetSpatialPoints(element), element.Height);
+		}
+
+		/// <summary>
+		/// An HVAC zone comes in as zones over the outlines of its spaces (joined into one outline
+		/// unless the debug flag keeps them apart), its own geometry replaced.
+		/// </summary>
+		private bool CreateZone(RevitZone element, DbEntities dbEntities)
+		{
+			List<PointArray> outlines = GetZonePointsList(element);
+			if (outlines == null || outlines.Count == 0)
+				return false;
+			foreach (PointArray outline in outlines)
+			{
+				ValleLia.Entities.General.Zone zone = (ValleLia.Entities.General.Zone)CreateEntity(typeof(ValleLia.Entities.General.Zone));
+				zone.Paint = ValleLia.Drawing.PaintFlags.Solid;
+				zone.ZoneName = string.IsNullOrEmpty(element.Name) ? "名前なし" : element.Name;
+				zone.SetPoints(outline);
+				dbEntities.Add(zone);
+			}
+			return true;
+		}
 
 		/// <summary>A parts instance comes in as polygon meshes of its parts, placed in the world.</summary>
 		private void CreateGeneralUserParts(Dictionary<int, PartsItem> importedPartsItems, ContentsItem contentsItem,
