@@ -82,6 +82,22 @@ namespace ValleLia.Commands
 
         private ExpandSelectInfos expandSelectInfos;
 
+        /// <summary>
+        /// An empty selection: the lists of this drawing's and of the external references'
+        /// entities (and of the last selection, which a restore takes back), the tracker's and the
+        /// search's state.
+        /// </summary>
+        public SelectEntity()
+        {
+            this.items = new List<SelectedEntity>();
+            this.lastItems = new List<SelectedEntity>();
+            this.externalItems = new List<SelectedEntity>();
+            this.lastExternalItems = new List<SelectedEntity>();
+            this.trackerParam = new TrackerParam();
+            this.lastTrackerParam = new TrackerParam();
+            this.searchEntityIDs = new SearchEntityIDs();
+        }
+
         public SelectEntity.SelectModeFlags SelectMode;
 
         public bool EnabledSelectRange;
