@@ -145,12 +145,109 @@ namespace ValleLia.Commands.JWWdirect
 			layoutBasePoint = layout != null && spaceFlag == 1 ? layout.TransformOffset : Point.Empty;
 
 			DbEntities entities = new DbEntities();
+			List<JWWLine> lines = new List<JWWLine>();
 			foreach (JWWEntity jwwEntity in jss.Entities)
-				CreateEntity(jwwEntity, entities, null);
+			{
+				JWWLine jwwLine = jwwEntity as JWWLine;
+				if (usePolyline && jwwLine != null)
+				{
+					if (!IsNotImportLayer(jwwLine))
+						lines.Add(jwwLine);
+				}
+				else
+					CreateEntity(jwwEntity, entities, null);
+			}
+			CreatePolylines(lines, entities);
 
 			if (importSettingsDialog == null || importSettingsDialog.Composition)
 				Grouping(entities);
 			return true;
+		}
+
+		/// <summary>
+		/// Lines of the same layer and pen that meet end to end become one polyline (closed when the
+		/// chain comes back to its start); a line that meets none stays a line. With simplifyPolyline
+		/// the points a polyline runs straight through are dropped.
+		/// </summary>
+		private unsafe void CreatePolylines(List<JWWLine> lines, DbEntities entities)
+		{
+			Dictionary<string, List<int>> ends = new Dictionary<string, List<int>>();
+			for (int i = 0; i < lines.Count; ++i)
+			{
+				foreach (Point p in new[] { lines[i].StartPoint, lines[i].EndPoint })
+				{
+					List<int> at;
+					string key = EndKey(lines[i], p);
+					if (!ends.TryGetValue(key, out at))
+						ends.Add(key, at = new List<int>());
+					at.Add(i);
+				}
+			}
+
+			bool[] used = new bool[lines.Count];
+			for (int i = 0; i < lines.Count; ++i)
+			{
+				if (used[i])
+					continue;
+				used[i] = true;
+				List<Point> chain = new List<Point> { lines[i].StartPoint, lines[i].EndPoint };
+				// Forward from the end, then backward from the start.
+				for (int side = 0; side < 2; ++side)
+				{
+					while (true)
+					{
+						Point tip = side == 0 ? chain[chain.Count - 1] : chain[0];
+						int next = -1;
+						foreach (int j in ends[EndKey(lines[i], tip)])
+							if (!used[j])
+							{
+								next = j;
+								break;
+							}
+						if (next < 0)
+							break;
+						used[next] = true;
+						Point far = lines[next].StartPoint.IsNear(tip) ? lines[next].EndPoint : lines[next].StartPoint;
+						if (side == 0)
+							chain.Add(far);
+						else
+							chain.Insert(0, far);
+					}
+				}
+
+				if (chain.Count == 2)
+				{
+					CreateEntity(lines[i], entities, null);
+					continue;
+				}
+				bool closed = chain[0].IsNear(chain[chain.Count - 1]);
+				if (closed)
+					chain.RemoveAt(chain.Count - 1);
+				if (simplifyPolyline)
+				{
+					int before = chain.Count;
+					for (int k = chain.Count - 2; k >= 1; --k)
+						if (ValleLia.Math.Line.Distance(chain[k - 1], chain[k + 1], chain[k]) < 1e-6 &&
+							Point.Valvavan(chain[k] - chain[k - 1], chain[k + 1] - chain[k]) > 0)
+							chain.RemoveAt(k);
+					++simplifyPolylineCount;
+					simplifyPolylinePointBeforeCount += before;
+					simplifyPolylinePointAfterCount += chain.Count;
+				}
+
+				ValleLia.Entities.General.Polyline polyline = (ValleLia.Entities.General.Polyline)CreateEntity(typeof(ValleLia.Entities.General.Polyline));
+				foreach (Point p in chain)
+					polyline.Add(Place(p, null));
+				polyline.Closed = closed;
+				SetCommon(polyline, lines[i], entities);
+			}
+		}
+
+		/// <summary>Lines join where they share layer, pen and an end point (to 1e-6).</summary>
+		private static string EndKey(JWWLine line, Point p)
+		{
+			return String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4}:{5:F6},{6:F6}",
+				line.GLayerID, line.LayerID, line.PenColor, line.PenStyle, line.PenWidth, p.X, p.Y);
 		}
 
 		/// <summary>A point of the file where it goes in the drawing: through the block, scaled, turned, moved to the origin.</summary>

@@ -191,5 +191,47 @@ namespace ValleLia.Commands.JWWdirect.Tests
                 File.Delete(path);
             }
         }
+
+        /// <summary>
+        /// Lines of one layer and pen that meet end to end come in as one polyline (closed when the
+        /// chain returns to its start, without the points it runs straight through); a line that
+        /// meets none stays a line.
+        /// </summary>
+        [Fact]
+        public void LinesMeetingEndToEndBecomeOnePolyline()
+        {
+            JWWSystemServices jss = new JWWSystemServices("save");
+            Point[] square = { new Point(0, 0, 0), new Point(50, 0, 0), new Point(100, 0, 0), new Point(100, 100, 0), new Point(0, 100, 0) };
+            for (int i = 0; i < square.Length; ++i)
+            {
+                JWWLine l = new JWWLine();
+                // Drawn in either direction.
+                l.StartPoint = i % 2 == 0 ? square[i] : square[(i + 1) % square.Length];
+                l.EndPoint = i % 2 == 0 ? square[(i + 1) % square.Length] : square[i];
+                jss.Entities.Add(l);
+            }
+            JWWLine apart = new JWWLine();
+            apart.StartPoint = new Point(200, 0, 0);
+            apart.EndPoint = new Point(300, 0, 0);
+            jss.Entities.Add(apart);
+            string path = TempFile();
+            try
+            {
+                jss.Save(path);
+                string[] cmd = "Cmd.JWWdirect.Import".Split('.');
+                Database db = new Database((ValleLia.Databases.Document)null);
+                Assert.True(Command.CreateInstance(cmd).ExternalRun(cmd, new[] { "", path }, db));
+
+                Polyline polyline = Assert.Single(db.Entities.OfType<Polyline>());
+                Assert.True(polyline.Closed);
+                Assert.Equal(4, polyline.Points.Count);
+                Line line = Assert.Single(db.Entities.OfType<Line>());
+                Assert.Equal(200, line.StartPoint.X, 6);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
