@@ -198,6 +198,59 @@ namespace ValleLia.Commands.IFCdirect
         }
 
         /// <summary>
+        /// An IfcSpace becomes a zone of the drawing: the outline of what was built for it (its
+        /// bounding box seen from above, from the bottom to the top), named by the space's long
+        /// name (else its name), in the next zone colour. The shapes built for it are deleted.
+        /// </summary>
+        private void CreateIfcSpace(IfcEntity ifcEntity, CreateEntityList ents)
+        {
+            double minX = double.MaxValue, minY = double.MaxValue, minZ = double.MaxValue;
+            double maxX = double.MinValue, maxY = double.MinValue, maxZ = double.MinValue;
+            for (int i = 0; i < ents.Count; i++)
+            {
+                Entity entity = ents[i];
+                if (entity == null || entity.IsStatusDelete)
+                {
+                    continue;
+                }
+                foreach (ValleLia.Math.Point p in entity.GetBoundingBox().GetEdges())
+                {
+                    minX = System.Math.Min(minX, p.X); minY = System.Math.Min(minY, p.Y); minZ = System.Math.Min(minZ, p.Z);
+                    maxX = System.Math.Max(maxX, p.X); maxY = System.Math.Max(maxY, p.Y); maxZ = System.Math.Max(maxZ, p.Z);
+                }
+            }
+            if (minX > maxX)
+            {
+                return;
+            }
+            ValleLia.Math.Point min = new ValleLia.Math.Point(minX, minY, minZ);
+            ValleLia.Math.Point max = new ValleLia.Math.Point(maxX, maxY, maxZ);
+            ValleLia.Math.PointArray points = new ValleLia.Math.PointArray();
+            points.Add(new ValleLia.Math.Point(min.X, min.Y, min.Z));
+            points.Add(new ValleLia.Math.Point(max.X, min.Y, min.Z));
+            points.Add(new ValleLia.Math.Point(max.X, max.Y, min.Z));
+            points.Add(new ValleLia.Math.Point(min.X, max.Y, min.Z));
+
+            ValleLia.Entities.General.Zone zone = (ValleLia.Entities.General.Zone)this.CreateEntity(typeof(ValleLia.Entities.General.Zone));
+            zone.LayerID = ents[0].LayerID;
+            string name = ifcEntity.GetString("LongName");
+            zone.ZoneName = string.IsNullOrEmpty(name) ? ifcEntity.GetString("Name") : name;
+            zone.ZoneRubberColor = this.GetNextZoneColor(true);
+            zone.Height = min.Z;
+            zone.Depth = max.Z - min.Z;
+            zone.SetPoints(points);
+            zone.GUID = ifcEntity.GUID;
+            for (int i = 0; i < ents.Count; i++)
+            {
+                if (ents[i] != null && ents[i].IsStatusEnable)
+                {
+                    ents[i].Delete();
+                }
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// Puts the doors (windows, openings) of a layer that holds other elements too on a layer
         /// of their own, the layer's name with suffix, which is drawn half transparent.
         /// layerCount holds how many imported architecture elements each layer has.
