@@ -164,7 +164,12 @@ namespace RebroLinkForRevit
 			Type type = declared;
 			string typeName = element.GetAttribute("type");
 			if (!string.IsNullOrEmpty(typeName))
+			{
+				// Only the link library's own classes stand in a link file.
 				type = Type.GetType(typeName, true);
+				if (type.Assembly != typeof(LinkXml).Assembly || !declared.IsAssignableFrom(type))
+					throw new FormatException("Not a link file type: " + typeName);
+			}
 
 			if (type.IsEnum)
 				return Enum.Parse(type, element.InnerText);
