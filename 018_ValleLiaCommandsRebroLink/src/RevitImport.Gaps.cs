@@ -349,7 +349,13 @@ namespace ValleLia.Commands.RebroLink
 				if (existing.ContainsKey(entity.ID))
 					continue;
 				loadedFacilityEntities.Add(entity);
-				LoadEntities_SetCommonData(contentsItem, entity as Entity, null, true, floorHeightSetting);
+				RevitElement element = GetCEQElement(contentsItem, entity as PartsEntity);
+				if (element == null)
+					continue;
+				LoadEntities_SetCommonData(contentsItem, entity as Entity, element, true, floorHeightSetting);
+				if (!contentsItem.ImportedEntities.ContainsKey(element.ID))
+					contentsItem.ImportedEntities[element.ID] = new DbEntities();
+				contentsItem.ImportedEntities[element.ID].Add(entity);
 			}
 			foreach (int elementID in contentsItem.CeqItemOfElements.Keys)
 			{
@@ -359,6 +365,24 @@ namespace ValleLia.Commands.RebroLink
 					return;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The element an entity of the CEQ import was made from: the import marks each entity with
+		/// "CEQCodeNo" = "[CEQ number] : [BE code]".
+		/// </summary>
+		private static RevitElement GetCEQElement(ContentsItem contentsItem, PartsEntity entity)
+		{
+			if (entity == null)
+				return null;
+			string code = entity.get_PartsSystemData("CEQCodeNo");
+			if (string.IsNullOrEmpty(code))
+				return null;
+			int separator = code.IndexOf(" : ", StringComparison.Ordinal);
+			string ceqNo = separator < 0 ? code : code.Substring(0, separator);
+			RevitElement element = null;
+			contentsItem.ElementsOfCEQNo.TryGetValue(ceqNo, out element);
+			return element;
 		}
 
 		#endregion
