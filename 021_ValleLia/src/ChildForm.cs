@@ -11,6 +11,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 
 using Layouts = ValleLia.Drawing.Layouts;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia
 {

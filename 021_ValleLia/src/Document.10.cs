@@ -10,6 +10,9 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Tools;
+using FloorHeightSetting = ValleLia.Tools.FloorHeightSetting;
+using Layer = ValleLia.Drawing.Layer;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia
 {

@@ -12,6 +12,8 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
 
 using ValleLia.Commands;
+using Zone = ValleLia.Drawing.Zone;
+using ZoneCategory = ValleLia.Drawing.ZoneCategory;
 
 namespace ValleLia
 {

@@ -11,6 +11,7 @@ using ValleLia.Tools;
 using ValleLia.Tools.Excel;
 using ValleLia.Drawing;
 using ValleLia.Entities;
+using Rectangle = System.Drawing.Rectangle;
 namespace ValleLia // 2019/11/01
 {
 	public partial class Document : ValleLia.Databases.Document // 2019/05/03

@@ -11,6 +11,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Layout = ValleLia.Drawing.Layout;
+using Marker = ValleLia.Entities.Drawing.Marker;
+using Rectangle = System.Drawing.Rectangle;
+using View = ValleLia.Math.View;
 
 namespace ValleLia
 {

@@ -12,6 +12,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Docking;
 using ValleLia.Commands;
 using ValleLia.Math;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia
 {

@@ -29,6 +29,7 @@ using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Web.CloudStorage;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia
 {

@@ -17,6 +17,7 @@ using ValleLia.Tools;
 using SpreadsheetGear;
 using RebroViewer.Properties;
 using SpreadsheetGear.Windows.Forms;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia
 {

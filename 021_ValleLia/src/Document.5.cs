@@ -11,6 +11,7 @@ using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia
 {

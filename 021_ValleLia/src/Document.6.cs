@@ -20,6 +20,10 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Commands.Drawing;
 using View = ValleLia.Math.View;
+using Layout = ValleLia.Drawing.Layout;
+using Point = ValleLia.Math.Point;
+using PointF = System.Drawing.PointF;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia
 {

@@ -21,6 +21,8 @@ using ValleLia.Tools;
 using ValleLia.Web;
 using ValleLia.Web.CloudStorage;
 using SpreadsheetGear.Windows.Forms;
+using Layout = ValleLia.Drawing.Layout;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia
 {

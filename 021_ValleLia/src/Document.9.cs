@@ -10,6 +10,8 @@ using ValleLia.Tools;
 using ValleLia.Tools.MatchingExpressions;
 using ValleLia.Databases;
 using ValleLia.Drawing;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia
 {

@@ -21,6 +21,7 @@ using ValleLia.Math;
 using ValleLia.Forms.Docking;
 using ValleLia.Forms;
 using ValleLia.Forms.Geometry;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia
 {

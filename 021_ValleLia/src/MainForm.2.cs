@@ -21,6 +21,8 @@ using ValleLia.Forms.DockingBar;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Web;
+using Rectangle = System.Drawing.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia
 {

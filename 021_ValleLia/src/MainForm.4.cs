@@ -30,6 +30,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Web.CloudStorage;
 using SpreadsheetGear;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia
 {

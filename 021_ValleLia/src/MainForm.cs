@@ -18,6 +18,8 @@ using System.Runtime.CompilerServices;
 using System.Security;
 using System.Text.Json;
 using System.Windows.Forms;
+using Image = System.Drawing.Image;
+using Rectangle = System.Drawing.Rectangle;
 using static ValleLia.Forms.ControlPaint;
 
 namespace ValleLia {

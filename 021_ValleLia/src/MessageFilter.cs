@@ -8,6 +8,7 @@ using ValleLia.Forms.Docking;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using DataGridView = System.Windows.Forms.DataGridView;
+using ComboBox = System.Windows.Forms.ComboBox;
 
 namespace ValleLia
 {

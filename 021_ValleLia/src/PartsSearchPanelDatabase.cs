@@ -11,6 +11,10 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using FireCompartment = ValleLia.Entities.Architecture.FireCompartment;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using PolygonMesh = ValleLia.Entities.General.PolygonMesh;
 
 namespace ValleLia
 {

@@ -12,6 +12,7 @@ using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Commands.Drawing;
+using ProtectedClassManager = ValleLia.Databases.ProtectedClassManager;
 
 namespace ValleLia
 {

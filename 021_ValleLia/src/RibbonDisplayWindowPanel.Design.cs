@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 
 namespace ValleLia
 {
