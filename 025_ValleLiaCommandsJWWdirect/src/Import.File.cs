@@ -40,6 +40,8 @@ namespace ValleLia.Commands.JWWdirect
 
 		private Point origin;
 		private double importScale = 1;
+		private bool createNewLayout;
+		private Layout importLayout;
 
 		/// <summary>Reads the file with no dialog, the settings as they stand; false when it cannot be read.</summary>
 		private bool OpenFile(string path)
@@ -119,6 +121,7 @@ namespace ValleLia.Commands.JWWdirect
 			isPaintSolid = dialog.IsPaintSolid;
 			usePolyline = dialog.UsePolyline;
 			simplifyPolyline = dialog.SimplifyPolyline;
+			createNewLayout = dialog.CreateNewLayout;
 			origin = dialog.Origin;
 			if (dialog.SurfaceView)
 			{
@@ -141,8 +144,15 @@ namespace ValleLia.Commands.JWWdirect
 			if (spaceFlag == 0 && importViewportName == null)
 				importViewportName = viewportName;
 			importScale = spaceFlag == 1 ? 1 : (scaleArg.Scale > 0 ? scaleArg.Scale : 1);
-			Layout layout = CurrentLayout;
-			layoutBasePoint = layout != null && spaceFlag == 1 ? layout.TransformOffset : Point.Empty;
+			importLayout = CurrentLayout;
+			// Onto the paper of a new layout named after the file, when asked.
+			if (spaceFlag == 1 && createNewLayout)
+			{
+				ValleLia.Entities.Drawing.Layout layoutEntity = (ValleLia.Entities.Drawing.Layout)CreateEntity(typeof(ValleLia.Entities.Drawing.Layout));
+				layoutEntity.Name = Path.GetFileNameWithoutExtension(fileFullName);
+				importLayout = Layouts[layoutEntity.ID];
+			}
+			layoutBasePoint = importLayout != null && spaceFlag == 1 ? importLayout.TransformOffset : Point.Empty;
 
 			DbEntities entities = new DbEntities();
 			List<JWWLine> lines = new List<JWWLine>();
@@ -302,8 +312,7 @@ namespace ValleLia.Commands.JWWdirect
 			entity.PenPattern = ConvertPattern(jwwEntity.PenStyle);
 			if (spaceFlag == 1)
 			{
-				Layout layout = CurrentLayout;
-				entity.LayoutID = layout != null ? layout.ID : 0;
+				entity.LayoutID = importLayout != null ? importLayout.ID : 0;
 			}
 			else
 			{
