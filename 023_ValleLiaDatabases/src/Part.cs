@@ -61,6 +61,8 @@ namespace ValleLia.Databases
 			D3M = Top | Bottom | Left | Right | Front | Back | Other,
 			D2M = Single, SYMBOL = Single,
 			PROPERTIES = 0x20000000u,
+			// the IFC import's names: a part shown in the 3D (not single) views, and the first view type (1)
+			View3D = D3M, ViewType1 = Top,
 		}
 
 		public ViewMaskFlags ViewMask;
