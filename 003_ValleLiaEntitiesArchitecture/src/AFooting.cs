@@ -15,6 +15,10 @@ namespace ValleLia.Entities.Architecture
 			Standard = Cubical,
 			LeanCubical = Cubical,
 			HSteel = HTypeSted,
+			// the IFC import's names: the ordinary footing of a swept solid, and the strip footing
+			// (布基礎) of a box, both blocks
+			FootingNormalType = Cubical,
+			布基礎 = Cubical,
 		}
 
 		public new FootingType Type
