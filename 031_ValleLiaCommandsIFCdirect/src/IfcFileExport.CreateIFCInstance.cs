@@ -21,12 +21,12 @@ namespace ValleLia.Commands.IFCdirect
             {
                 var wall = (Fixture)entity;
                 // Fixture base shifts back half the thickness and half the breadth including
-                // frame; rectangular framed fixtures also shift by the frame width.
+                // frame; framed windows also shift by the frame width.
                 Point vec = wall.YVector * wall.Thickness * 0.5;
                 Point loc = wall.Vector * wall.BreadthIncludeFrame * 0.5;
                 loc += vec;
                 expData.BasePoint -= loc;
-                if (wall.FixtureCategory == Fixture.ModelingCategory.Rectangle && wall.HaveFrame)
+                if (wall.FixtureCategory == Fixture.FixtureCategoryFlags.Window && wall.HaveFrame)
                 {
                     Point normal = wall.Normal * wall.FrameWidth;
                     expData.BasePoint -= normal;

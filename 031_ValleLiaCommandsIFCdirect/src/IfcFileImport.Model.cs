@@ -11,6 +11,9 @@ namespace ValleLia.Commands.IFCdirect
     /// </summary>
     public partial class IfcFileImport
     {
+        /// <summary>The sheets of a run from FILDER (SetFilderSheetName).</summary>
+        public FromFilderInfo FromFilderInfo = new FromFilderInfo();
+
         private IfcEntities Extent(string className)
         {
             IfcEntities result = new IfcEntities();
@@ -336,6 +339,32 @@ namespace ValleLia.Commands.IFCdirect
                         importSettings.TfasSheetName[pair.Key] = sheetName;
                         break;
                     }
+                }
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The sheet and layer group of each element of a file from FILDER, from its property
+        /// items SheetName and LayerGroupName.
+        /// </summary>
+        public void SetFilderSheetName()
+        {
+            FromFilderInfo.IfcSheetInfoDic.Clear();
+            foreach (KeyValuePair<string, IfcPropertySets> pair in GetPropertySetsOfElements())
+            {
+                foreach (IfcPropertySet pset in pair.Value.Values)
+                {
+                    string sheetName = pset.GetString("SheetName", "");
+                    if (string.IsNullOrEmpty(sheetName))
+                    {
+                        continue;
+                    }
+                    FromFilderPsetSheetInfo info = new FromFilderPsetSheetInfo();
+                    info.SheetName = sheetName;
+                    info.LayerGroupName = pset.GetString("LayerGroupName", "");
+                    FromFilderInfo.IfcSheetInfoDic[pair.Key] = info;
+                    break;
                 }
             }
             GC.KeepAlive(this);

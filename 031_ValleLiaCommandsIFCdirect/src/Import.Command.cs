@@ -61,6 +61,12 @@ namespace ValleLia.Commands.IFCdirect
             get { return !string.IsNullOrEmpty(this.rebroScriptFileName) && File.Exists(this.rebroScriptFileName); }
         }
 
+        /// <summary>The sheets of a run from FILDER, which the file's elements name.</summary>
+        private FromFilderInfo FromFilderInfo
+        {
+            get { return this.ifcFile.FromFilderInfo; }
+        }
+
         private string[] LayoutGroupOrder
         {
             get { return this.Database.LayoutGroupOrder; }
