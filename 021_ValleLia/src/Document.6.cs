@@ -21,7 +21,7 @@ using static ValleLia.Application;
 using ValleLia.Commands.Drawing;
 using View = ValleLia.Math.View;
 using Layout = ValleLia.Drawing.Layout;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using PointF = System.Drawing.PointF;
 using Viewport = ValleLia.Drawing.Viewport;
 
