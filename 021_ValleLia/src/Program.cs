@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+using ValleLia.Shading;
+
+namespace ValleLia
+{
+	/// <summary>
+	/// The program's start: the hub's state the classes read, the main window, the message loop, and
+	/// the settings written back when the window has closed.
+	/// </summary>
+	public static class Program
+	{
+		/// <summary>
+		/// args[0], when given, is a drawing to open once the window is up.
+		/// </summary>
+		[STAThread]
+		public static int Main(string[] args)
+		{
+			System.Windows.Forms.Application.EnableVisualStyles();
+			System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
+
+			Initialize();
+
+			MainForm mainForm = new MainForm();
+			Application.MainForm = mainForm;
+			// IdleInitialize closes the splash once the window is idle for the first time.
+			mainForm.SplashDialog = new Form();
+			if (args.Length > 0 && File.Exists(args[0]))
+			{
+				mainForm.StartOpenDocumentInfo = new OpenDocumentInfo(Path.GetFullPath(args[0]), true, null, false, false);
+			}
+			mainForm.Initialize(0, false);
+
+			MessageFilter messageFilter = new MessageFilter(mainForm);
+			System.Windows.Forms.Application.AddMessageFilter(messageFilter);
+			try
+			{
+				System.Windows.Forms.Application.Run(mainForm);
+			}
+			finally
+			{
+				System.Windows.Forms.Application.RemoveMessageFilter(messageFilter);
+				DirectX.Release();
+			}
+
+			// MainForm's closing code puts the window, ribbon and bar settings into the parameters;
+			// they and the local settings are written to the user's local data folder here.
+			SaveSettings();
+			return 0;
+		}
+
+		/// <summary>
+		/// The hub's state, in the order the classes need it: the database file type, the shading
+		/// back end (before any shading panel asks for a device), the entity and command lists.
+		/// </summary>
+		public static void Initialize()
+		{
+			Application.ProtectedClassManager = new DatabaseProtectedClassManager();
+
+			// The renderer chosen in the settings (Document's shading error offers the switch); the
+			// other one when it does not start.
+			DirectX.Version version;
+			if (!Enum.TryParse(Application.Settings.GetString("Shading.DirectX.Version", DirectX.Version.DirectX12.ToString()), out version))
+				version = DirectX.Version.DirectX12;
+			if (!DirectX.Initialize(version))
+				DirectX.Initialize(version == DirectX.Version.DirectX12 ? DirectX.Version.DirectX9 : DirectX.Version.DirectX12);
+
+			LoadIfExists(Application.Directories.Files + "EntityInfos.xml", path => Application.EntityInfos.Load(path));
+			// Both command sets hold every command of the command parts; the options in force
+			// disable those a command's Options attribute asks for.
+			string commandInfosPath = Application.Directories.Files + "CommandInfos.xml";
+			LoadIfExists(commandInfosPath, path => Application.NormalCommandInfos.Load(path, Application.Info.GetOptions()));
+			LoadIfExists(commandInfosPath, path => Application.ElectricCommandInfos.Load(path, Application.Info.GetOptions()));
+		}
+
+		/// <summary>
+		/// Writes the parameters and the local settings to the user's local data folder, where the
+		/// hub reads them at the next start.
+		/// </summary>
+		public static void SaveSettings()
+		{
+			Directory.CreateDirectory(Application.Directories.LocalDataFiles);
+			Application.Parameters.Save(Application.Directories.LocalDataFiles + "Parameters.xml");
+			Application.LocalSettingsData.Save();
+		}
+
+		private static void LoadIfExists(string path, Func<string, bool> load)
+		{
+			if (File.Exists(path))
+				load(path);
+		}
+	}
+
+	/// <summary>
+	/// The database's file type for the whole program: drawings are read and written as this
+	/// program's files (DatabaseFile).
+	/// </summary>
+	public class DatabaseProtectedClassManager : ValleLia.Databases.ProtectedClassManager
+	{
+		public override ValleLia.Databases.DatabaseFile NewDatabaseFile()
+		{
+			return new DatabaseFile();
+		}
+	}
+}
