@@ -44,20 +44,26 @@ namespace ValleLia.Commands.RebroLink
 		{
 			BimRvExportSettings settings = (BimRvExportSettings)this.exportSettings;
 
-			SaveFileDialog sfd = new SaveFileDialog();
-			sfd.FileOk += new System.ComponentModel.CancelEventHandler(Application.Tools.CheckFileNameLength);
-			sfd.InitialDirectory = Application.Parameters.GetDirectory("Doc.OtherDocumentFolder");
-			sfd.DefaultExt = "rvt";
-			sfd.Filter = "Revitプロジェクトファイル (*.rvt)|*.rvt";
-			sfd.Title = "Revitプロジェクト出力";
-			sfd.FileName = base.DocumentName + ".rvt";
-			if (Application.ModalDialog.Show(sfd) != DialogResult.OK)
+			// The main window passes the project file chosen in its save dialog as the command's
+			// file name; without one the command asks for it.
+			if (string.IsNullOrEmpty(settings.FileName))
 			{
-				CommandEnd();
-				return;
+				SaveFileDialog sfd = new SaveFileDialog();
+				sfd.FileOk += new System.ComponentModel.CancelEventHandler(Application.Tools.CheckFileNameLength);
+				sfd.InitialDirectory = Application.Parameters.GetDirectory("Doc.OtherDocumentFolder");
+				sfd.DefaultExt = "rvt";
+				sfd.Filter = "Revitプロジェクトファイル (*.rvt)|*.rvt";
+				sfd.Title = "Revitプロジェクト出力";
+				sfd.FileName = base.DocumentName + ".rvt";
+				if (Application.ModalDialog.Show(sfd) != DialogResult.OK)
+				{
+					CommandEnd();
+					return;
+				}
+				settings.FileName = sfd.FileName;
 			}
+			settings.OutputRevitProjectFileName = settings.FileName;
 			// The save dialog has already asked before an existing project file is replaced.
-			settings.OutputRevitProjectFileName = sfd.FileName;
 			settings.IsSaveFileOverwrite = true;
 			// The exporter stands in the program's folder unless a manual path is set for debugging.
 			settings.RebroLinkRvExePath = Application.Directories.Startup;
