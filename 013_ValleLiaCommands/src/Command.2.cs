@@ -374,8 +374,11 @@ namespace ValleLia.Commands
 
         /// <summary>
         /// Returns false when cmd is too short, the type cannot be found, or the type has no public
-        /// static OnCommandStatus with exactly these five parameter types; true means the status
-        /// method was invoked.
+        /// static OnCommandStatus in one of the forms the commands declare; true means the status
+        /// method was invoked. The five-argument form is asked first; then the shorter forms:
+        /// (string[] cmd, SelectEntity, CommandStatus), (string cmd3, SelectEntity, CommandStatus)
+        /// with the command's fourth part (cmd[3], "" when none), (SelectEntity, bool ductMode,
+        /// CommandStatus) with whether that part is "Duct", and (SelectEntity, CommandStatus).
         /// </summary>
         public static bool OnCommandStatus(string[] cmd, string[] args, Database database, SelectEntity selectEntity, CommandStatus status)
         {
@@ -412,6 +415,29 @@ namespace ValleLia.Commands
 
                 methodInfo.Invoke(null, parameters);
                 return true;
+            }
+
+            string cmd3 = (cmd.Length >= 4) ? cmd[3] : "";
+            object[][] shortForms = new object[][] {
+                new object[] { cmd, selectEntity, status },
+                new object[] { cmd3, selectEntity, status },
+                new object[] { selectEntity, cmd3 == "Duct", status },
+                new object[] { selectEntity, status },
+            };
+            Type[][] shortTypes = new Type[][] {
+                new Type[] { typeof(string[]), typeof(SelectEntity), typeof(CommandStatus) },
+                new Type[] { typeof(string), typeof(SelectEntity), typeof(CommandStatus) },
+                new Type[] { typeof(SelectEntity), typeof(bool), typeof(CommandStatus) },
+                new Type[] { typeof(SelectEntity), typeof(CommandStatus) },
+            };
+            for (int i = 0; i < shortForms.Length; i++)
+            {
+                methodInfo = type.GetMethod("OnCommandStatus", BindingFlags.Public | BindingFlags.Static, null, shortTypes[i], null);
+                if (methodInfo != null)
+                {
+                    methodInfo.Invoke(null, shortForms[i]);
+                    return true;
+                }
             }
 
             return false;
