@@ -144,6 +144,9 @@ namespace ValleLia
 		public Document WorksharingDocument { get; set; }
 
 		public MainForm MainForm => mainForm;
+		public DocumentInfo DocumentInfo => documentInfo;
+		// The running command's prompt, for the status bars.
+		public string CommandOperationMessage => activeCommand != null ? activeCommand.OperationMessage : string.Empty;
 		public bool IsClosed => isClosed;
 		public ChildForm ActiveChildForm => activeChildForm;
 		public int ChildFormCount => childForms.Count;
