@@ -12,7 +12,6 @@ using ValleLia.Forms.DockingBar;
 using ValleLia.Tools;
 using Viewport = ValleLia.Drawing.Viewport;
 using Layout = ValleLia.Drawing.Layout;
-using CloudStorageFileManager = ValleLia.Web.CloudStorage.CloudStorageFileManager;
 
 namespace ValleLia
 {
@@ -30,7 +29,7 @@ namespace ValleLia
 		private readonly Database database;
 		private DocumentInfo documentInfo = new DocumentInfo();
 		private MainForm mainForm;
-		private CloudStorageFileManager cloudStorageFileManager;
+		private CloudStorageFileManager cloudStorageFileManager;	// this program's manager (ValleLia.CloudStorageFileManager)
 		private FileStream fileStream;
 		private Worksharing worksharing;
 		private object undoHead;
@@ -165,7 +164,7 @@ namespace ValleLia
 		public override Database Database => database;
 		public override BatchOpenType BatchOpenType => batchOpenType;
 		public override bool IsWorksharing => worksharing != null;
-		public override CloudStorageFileManager CloudStorageFileManager => cloudStorageFileManager;
+		public override ValleLia.Web.CloudStorage.CloudStorageFileManager CloudStorageFileManager => cloudStorageFileManager;
 
 		public override string Name => documentInfo.Name;
 		public override string Title => documentInfo.Title;
