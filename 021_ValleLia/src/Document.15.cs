@@ -8,7 +8,6 @@ using ValleLia.Commands;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Tools.Excel;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using Rectangle = System.Drawing.Rectangle;

@@ -142,7 +142,7 @@ namespace ValleLia
 				UpdateTitle();
 
 			// Automatic PDF output is only produced outside the academic edition.
-			if (!this.Application.Info.AcademicOption)
+			if (!Application.Info.AcademicOption)
 			{
 				AutoExportPDF(path, serviceKey);
 			}

@@ -329,7 +329,7 @@ namespace ValleLia
             ShadingViewPoint shadingViewpoint = null;
             // The shading viewpoint is left out during an orbit, and the rubber and trackers are
             // skipped below, so only the border is drawn while the view turns.
-            if (this.Application.StaticSettings.ShowShadingPosition == true
+            if (Application.StaticSettings.ShowShadingPosition == true
                 && ViewportBarIsOrbitStart(drawingPanel) == false
                     && this.database.ShadingDocument != null)
             {
@@ -352,7 +352,7 @@ namespace ValleLia
                 TrackerMode trackerMode;
 
                 // シフトキーが押されている時、トラッカーは操作子だけ表示します。
-                if (this.Application.ModifierKeys.Shift != true)
+                if (Application.ModifierKeys.Shift != true)
                 {
                     trackerMode = TrackerMode.Normal;
                 }
@@ -1184,7 +1184,7 @@ namespace ValleLia
                     // the rebuild throws, the wait cursor is not restored.
                     var cursor = Cursor.Current;
                     var cursors = "WaitCursor";
-                    Cursor.Current = this.Application.Cursors[cursors];
+                    Cursor.Current = Application.Cursors[cursors];
                     this.UpdateAutoHiddenLines(scrollViewport.ID, UpdateAutoHiddenLinesMode.Create);
                     Cursor.Current = cursor;
                 }

@@ -159,6 +159,12 @@ namespace ValleLia
 		/// </summary>
 		public bool NoPaintDrawingPanel { get; set; }
 
+		/// <summary>
+		/// Walking through the shading position (construction support); its mark is drawn on the
+		/// viewport borders.
+		/// </summary>
+		public bool ShadingWalkMode { get; set; }
+
 		#region the drawing document's members
 
 		public override Database Database => database;

@@ -16,11 +16,10 @@ using SpreadsheetGear;
 using ValleLia.Tools;
 using ValleLia.Forms.DockingBar;
 using ValleLia.Entities.Facility;
-using ValleLia.Databases.ExternalReferenceDatabases;
+using static ValleLia.Databases.ExternalReferenceDatabases;
 using ValleLia.Math;
 using ValleLia.Forms.Docking;
 using ValleLia.Forms;
-using ValleLia.Forms.Geometry;
 using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia

@@ -15,7 +15,6 @@ using ValleLia.Forms.Docking;
 using ValleLia.Forms;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms.DockingBar;
 using ValleLia.Math;

@@ -4,7 +4,6 @@ using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Docking;
 using ValleLia.Forms.DockingBar;
-using ValleLia.Forms.Office;
 using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;

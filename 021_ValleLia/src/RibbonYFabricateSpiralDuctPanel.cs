@@ -7,7 +7,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 
-using Application = ValleLia.Forms.Application;
+using Application = ValleLia.Application;
 
 namespace ValleLia
 {

@@ -6,7 +6,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 
-using Application = ValleLia.Forms.Application;
+using Application = ValleLia.Application;
 using DirectoryInfo = System.IO.DirectoryInfo;
 
 namespace ValleLia 

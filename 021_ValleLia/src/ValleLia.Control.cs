@@ -1,5 +1,4 @@
 #region Import
-using ValleLia.Control;
 using System;
 using System.Windows.Forms;
 

@@ -6,7 +6,6 @@ namespace ValleLia {
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Drawing.Imaging;
-	using Application = Forms.Application;
 	using Tools;
 	/// <summary>
 	/// The help topic for this dialog is "Main.Version".
@@ -41,7 +40,7 @@ namespace ValleLia {
 			//
 			InitializeComponent();
 
-			Forms.Application.DpiHelper.SetupDefaultFont(this);
+			ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 
 			//
 			// 免責事項表示
@@ -73,7 +72,7 @@ namespace ValleLia {
 			height = panel1.Height - licenseLabel.Height - serialLabel.Height - activationLabel.Height;
 			panel1.Height = height;
 			//-------------------------------------------------------------------
-			if (Forms.Application.get_Debug("アクティベーション")) {
+			if (ValleLia.Application.get_Debug("アクティベーション")) {
 				buttonActivation.Visible = true;
 			}
 			//-------------------------------------------------------------------
@@ -388,7 +387,7 @@ namespace ValleLia {
 				// being thrown.
 				Process.Start(homeLinkLabel.Text);
 			} catch (Exception exception) {
-				Forms.Application.MessageBox.ShowError(exception.Message, Text);
+				ValleLia.Application.MessageBox.ShowError(exception.Message, Text);
 			}
 			GC.KeepAlive(this);
 		}
@@ -399,7 +398,7 @@ namespace ValleLia {
 			try {
 				Process.Start(docLinkLabel.Text);
 			} catch (Exception exception) {
-				Forms.Application.MessageBox.ShowError(exception.Message, Text);
+				ValleLia.Application.MessageBox.ShowError(exception.Message, Text);
 			}
 			GC.KeepAlive(this);
 		}
@@ -411,13 +410,13 @@ namespace ValleLia {
 				ProcessStartInfo startInfo = new ProcessStartInfo();
 				string text = RightExpressionFileName;
 				//
-				startInfo.FileName = $"{Forms.Application.Directories.Helps}{text}";
+				startInfo.FileName = $"{ValleLia.Application.Directories.Helps}{text}";
 				// Shell execute opens the text file with its associated program rather than
 				// running it.
 				startInfo.UseShellExecute = true;
 				Process.Start(startInfo);
 			} catch (Exception exception) {
-				Forms.Application.MessageBox.ShowError(exception.Message, Text);
+				ValleLia.Application.MessageBox.ShowError(exception.Message, Text);
 			}
 			GC.KeepAlive(this);
 		}
