@@ -42,6 +42,7 @@ namespace ValleLia.Commands.RebroLink.Tests
             Database database = new Database((ValleLia.Databases.Document)null);
             database.BeginBackup("Test");
             Purpose chilledWater = (Purpose)database.CreateEntity(typeof(Purpose));
+            chilledWater.Name = "冷水";
             RevitMEPMappings mappings = new RevitMEPMappings(database, null);
             mappings.SystemMappings["OST_PipingSystem|CHW"] = new RevitMEPSystemMapping { BuiltInCategory = "OST_PipingSystem", SystemName = "CHW", PurposeID = chilledWater.ID };
             mappings.SystemMappings["OST_PipingSystem|HW"] = new RevitMEPSystemMapping { BuiltInCategory = "OST_PipingSystem", SystemName = "HW", PurposeID = chilledWater.ID + 1000 };
