@@ -16,6 +16,35 @@ namespace ValleLia
         public class LocalSettingsData
         {
             private const string FileName = "LocalSettings.xml";
+            private const string CustomRibbonFileName = "CustomRibbonInfo.xml";
+            private static RibbonInfo customRibbonInfo;
+
+            /// <summary>
+            /// The custom ribbon in force (the tabs and groups the user added in the local settings),
+            /// read once from the local data folder; the ribbon builds its custom tabs from it.
+            /// </summary>
+            public static RibbonInfo CurrentCustomRibbonInfo
+            {
+                get
+                {
+                    if (customRibbonInfo == null)
+                    {
+                        customRibbonInfo = LoadCustomRibbonInfo();
+                    }
+                    return customRibbonInfo;
+                }
+            }
+
+            private static RibbonInfo LoadCustomRibbonInfo()
+            {
+                RibbonInfo info = new RibbonInfo();
+                string path = Directories.LocalDataFiles + CustomRibbonFileName;
+                if (File.Exists(path))
+                {
+                    info.Load(path);
+                }
+                return info;
+            }
 
             internal static ContextMenuInfos contextMenuInfos = new ContextMenuInfos();
             internal static PipeInsertLengthSettings pipeInsertLengthSettings = new PipeInsertLengthSettings();
@@ -146,6 +175,8 @@ namespace ValleLia
                 data.ShortcutKeys.Copy(shortcutKeys);
                 data.PrintPenWidths = printPenWidths;
                 data.PrintPenColors = printPenColors;
+                // A copy read from the file, since the dialog's custom ribbon page rebuilds it in place.
+                data.CustomRibbonInfo = LoadCustomRibbonInfo();
                 SharingDocumentData document = GetSharingDocumentData(sharing);
                 data.LayoutCreateItems = document.LayoutCreateItems;
                 data.LayerCreateItems = document.LayerCreateItems;
@@ -247,6 +278,7 @@ namespace ValleLia
                 {
                     shortcutKeys.Copy(data.ShortcutKeys);
                 }
+                customRibbonInfo = data.CustomRibbonInfo ?? customRibbonInfo;
             }
 
             /// <summary>
@@ -278,6 +310,10 @@ namespace ValleLia
             public static bool Save()
             {
                 Directory.CreateDirectory(Directories.LocalDataFiles);
+                if (customRibbonInfo != null)
+                {
+                    customRibbonInfo.Save(Directories.LocalDataFiles + CustomRibbonFileName);
+                }
                 return settings.Save(Directories.LocalDataFiles + FileName) && databaseSettings.Save(Directories.LocalDataFiles + "DatabaseSettings.xml");
             }
 

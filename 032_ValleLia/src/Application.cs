@@ -288,7 +288,7 @@ namespace ValleLia
             }
         }
 
-        public static MainForm MainForm { get { return mainForm; } }
+        public static MainForm MainForm { get { return mainForm; } set { mainForm = value; } }
         public static FormManager FormManager { get { return formManager; } }
 
 
