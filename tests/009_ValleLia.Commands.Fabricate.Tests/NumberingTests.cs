@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using ValleLia.Databases;
+using ValleLia.Entities.Facility;
 using Xunit;
 
 namespace ValleLia.Commands.Fabricate.Tests
@@ -60,6 +62,31 @@ namespace ValleLia.Commands.Fabricate.Tests
             Assert.Same(first, filtered[new NumberingKey("A", 2)]);
             Assert.Equal(2, filtered.get_BlockList(new NumberingKey("A", 2)).Count);
             Assert.False(filtered.ContainsBlock(new NumberingKey("A", 1)));
+        }
+    
+        /// <summary>
+        /// Each part is numbered with its own kind of run, decided by its type: pipes and their
+        /// valves and joints with the pipes, round and spiral ducts with the spiral ducts,
+        /// rectangular ducts with the ducts; a type of no kind (an electric conduit) is never numbered.
+        /// </summary>
+        [Fact]
+        public void PartsTakeTheNumberingKindOfTheirType()
+        {
+            Database database = new Database((Document)null);
+            database.BeginBackup("Test");
+            NumberingKind KindOf(string entityType)
+            {
+                Pipe part = (Pipe)database.CreateEntity(typeof(Pipe));
+                part.EntityTypeName = entityType;
+                return NumberingUtility.GetNumberingKind(part);
+            }
+
+            Assert.Equal(NumberingKind.Pipe, KindOf("Facility.Pipe.Pipe"));
+            Assert.Equal(NumberingKind.Pipe, KindOf("Facility.Valve.Valve"));
+            Assert.Equal(NumberingKind.SpiralDuct, KindOf("Facility.Pipe.SpiralDuct"));
+            Assert.Equal(NumberingKind.SpiralDuct, KindOf("Facility.Joint.SpiralDuctJoint"));
+            Assert.Equal(NumberingKind.RectDuct, KindOf("Facility.Duct.Duct"));
+            Assert.Equal(NumberingKind.Unknown, KindOf("Facility.Pipe.ElPipe"));
         }
     }
 }
