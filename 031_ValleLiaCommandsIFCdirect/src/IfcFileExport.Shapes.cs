@@ -160,15 +160,15 @@ namespace ValleLia.Commands.IFCdirect
         {
             IfcEntity styledItem = CreateInstance("IfcStyledItem");
             styledItem.AddEntity("Item", item);
-            if (ExportSettings.IFCSchemaVersion == IfcSchemaVersionInfo.Versions.V4)
-            {
-                styledItem.AddEntityArr("Styles", ifcStyle);
-            }
-            else
+            if (ExportSettings.IFCSchemaVersion == IfcSchemaVersionInfo.Versions.V2x3)
             {
                 IfcEntity assignment = CreateInstance("IfcPresentationStyleAssignment");
                 assignment.AddEntityArr("Styles", ifcStyle);
                 styledItem.AddEntityArr("Styles", assignment);
+            }
+            else
+            {
+                styledItem.AddEntityArr("Styles", ifcStyle);
             }
         }
 

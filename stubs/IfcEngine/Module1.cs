@@ -5,7 +5,7 @@
 // schema and makes no geometry. Handles are numbers: a model, an instance (its #number in the
 // file, made unique across models) and an aggregate (a pointer to a cell holding its number).
 // Value types, as the callers pass them: 5 an enumeration (text), 6 an instance handle, 12 a
-// string; this stand-in adds 2 an integer, 4 a real (doubles by pointer), 1 an aggregate, and
+// string (already a STEP string body: the callers double quotes and escape other characters); this stand-in adds 2 an integer, 4 a real (doubles by pointer), 1 an aggregate, and
 // values written with their type (PutTypedAttribute).
 using System;
 using System.Collections.Generic;

@@ -76,7 +76,9 @@ namespace IfcEngine
 			}
 			else if (value is string s)
 			{
-				text.Append('\'').Append(Encode(s)).Append('\'');
+				// the callers hand strings in already as STEP string bodies (quotes doubled,
+				// other characters escaped), so they are written as they are
+				text.Append('\'').Append(s).Append('\'');
 			}
 			else if (value is EnumValue e)
 			{
