@@ -288,9 +288,9 @@ namespace ValleLia
 
             // ビルディングテーブルのX位置の並び順番用のテーブル
             List<ArchiBaseLineList.Item> itemsX = new List<ArchiBaseLineList.Item>();
-            for (int no = 0; no < get_ArchiBaseLineList(0).CountX; no++)
+            for (int no = 0; no < database.get_ArchiBaseLineList(0).CountX; no++)
             {
-                itemsX.Add(get_ArchiBaseLineList(0).get_ItemX(no));
+                itemsX.Add(database.get_ArchiBaseLineList(0).get_ItemX(no));
             }
             itemsX.Sort(new ArchiBaseLineList.ItemComparer(false));
 
@@ -305,9 +305,9 @@ namespace ValleLia
 
             // ビルディングテーブルのY位置の並び順番用のテーブル
             List<ArchiBaseLineList.Item> itemsY = new List<ArchiBaseLineList.Item>();
-            for (int no = 0; no < get_ArchiBaseLineList(0).CountY; no++)
+            for (int no = 0; no < database.get_ArchiBaseLineList(0).CountY; no++)
             {
-                itemsY.Add(get_ArchiBaseLineList(0).get_ItemY(no));
+                itemsY.Add(database.get_ArchiBaseLineList(0).get_ItemY(no));
             }
             itemsY.Sort(new ArchiBaseLineList.ItemComparer(true));
 
@@ -364,7 +364,7 @@ namespace ValleLia
                                 basePoint += item.BasePoint;
                             }
 
-                            string[] xs = get_ArchiBaseLineList(0).GetXPositionTexts(basePoint, 100.0);
+                            string[] xs = database.get_ArchiBaseLineList(0).GetXPositionTexts(basePoint, 100.0);
                             // baseLineXs throws if GetXPositionTexts returns a name not in the X
                             // list.
                             text += @"\" + baseLineXs[xs[0]];
@@ -379,7 +379,7 @@ namespace ValleLia
                             // overflow int or lose the padding.
                             text += @"\" + (valueX + 1000000000).ToString("0000000000");
 
-                            string[] ys = get_ArchiBaseLineList(0).GetYPositionTexts(basePoint, 100.0);
+                            string[] ys = database.get_ArchiBaseLineList(0).GetYPositionTexts(basePoint, 100.0);
                             text += @"\" + baseLineYs[ys[0]];
                             int valueY = StringConvert.ToInt32(ys[2]);
                             if (ys[1] == "-")

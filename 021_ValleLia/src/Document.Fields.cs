@@ -165,6 +165,13 @@ namespace ValleLia
 		/// </summary>
 		public bool ShadingWalkMode { get; set; }
 
+		#region 開く (the main window opens drawings as the container of their child windows)
+		public bool NewOpen(IChildFormContainer container, string layoutCreateItemName) => NewOpen((MainForm)container, layoutCreateItemName);
+		public bool Open(IChildFormContainer container, string filename, bool isUnitTemplate) => Open((MainForm)container, filename, isUnitTemplate);
+		public bool OpenFromCloud(IChildFormContainer container, ValleLia.Web.CloudStorage.IFile file, bool readOnly) => OpenFromCloud((MainForm)container, file, readOnly);
+		public bool RestoreOpen(IChildFormContainer container, DocumentInfo info) => RestoreOpen((MainForm)container, info);
+		#endregion
+
 		#region the drawing document's members
 
 		public override Database Database => database;

@@ -574,7 +574,7 @@ namespace ValleLia
 								.Any( row => row.Cells[colPath].Value as String == filepath )
 							)
 							{
-								dbf = ( ( ProtectedClassManager ) Application.ProtectedClassManager ).NewDatabaseFile();
+								dbf = ( DatabaseFile )( ( ProtectedClassManager ) Application.ProtectedClassManager ).NewDatabaseFile();
 								if( !dbf.SettingsRead( filepath ) )
 								{
 									// 図面ファイルを開けなかった

@@ -104,7 +104,7 @@ namespace ValleLia
 
 			// Multiplying before dividing keeps precision; 144 * 100 / 96 gives 150, and 120 * 100
 			// / 96 gives 125. The division truncates, and a LogicalDpi of zero throws.
-			uint percent = Application.DpiHelper.DeviceDpi * 100 / Application.DpiHelper.LogicalDpi;
+			uint percent = (uint)(Application.DpiHelper.DeviceDpi * 100 / Application.DpiHelper.LogicalDpi);
 			// Applied after loading so the page scales to match the screen DPI.
 			webBrowser.Document.Body.Style = string.Format(zoom, percent);
 
