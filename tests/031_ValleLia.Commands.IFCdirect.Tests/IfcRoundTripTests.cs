@@ -11,12 +11,27 @@ namespace ValleLia.Commands.IFCdirect.Tests
 {
     using Point = ValleLia.Math.Point;
 
-    /// <summary>The IFC export, writing to a file it is given with the architecture switch on.</summary>
+    /// <summary>
+    /// The IFC export, writing to a file it is given with the architecture switch on and the
+    /// property sets an element brought from an import kept.
+    /// </summary>
     public class WallExport : Export
     {
         public bool Save(string file)
         {
             exportSettings.EnableArchitecture = true;
+            exportSettings.PsetSettings.SaveImportPset = true;
+            // the program's own sets list the properties the document's entity tree shows; there is
+            // no document here
+            exportSettings.PsetSettings.SaveRebroPset_PartsData = false;
+            exportSettings.PsetSettings.SaveRebroPset_CustomProperty = false;
+            exportSettings.PsetSettings.SaveRebroPset_Zone = false;
+            exportSettings.PsetSettings.SaveRebroPset_System = false;
+            exportSettings.PsetSettings.SaveRebroPset_LightDistribution = false;
+            exportSettings.PsetSettings.SaveRebroPset_Fabrication = false;
+            exportSettings.PsetSettings.SaveRebroPset_FireCompartmentPenetration = false;
+            exportSettings.PsetSettings.SaveLuminousPlannerPset = false;
+            exportSettings.PsetSettings.SaveUserPset = false;
             ShowEmptyFileMessage = false;
             return SaveFile(file);
         }
@@ -44,9 +59,18 @@ namespace ValleLia.Commands.IFCdirect.Tests
             }
         }
 
+        private static IfcPropertySetValue Value(string psetName, string itemName, params string[] values)
+        {
+            IfcPropertySetValue value = new IfcPropertySetValue();
+            value.PsetName = psetName;
+            value.ItemName = itemName;
+            value.AddRange(values);
+            return value;
+        }
+
         /// <summary>
         /// A wall of a drawing written to an IFC file comes back from it as an IfcWall under the
-        /// wall's name, in its storey, with a body, and with the property sets the export gave it.
+        /// wall's name, in its storey, with a body, and with the property sets it carried (a single value and a list).
         /// </summary>
         [Fact]
         public void AnExportedWallReadsBackAsAWallOnItsStoreyWithItsPropertySets()
@@ -62,6 +86,13 @@ namespace ValleLia.Commands.IFCdirect.Tests
             wall.ThicknessOfWall = 150;
             wall.Depth = 2800;
             wall.BaseFloor = "1F";
+            IfcInformation information = new IfcInformation();
+            information.PropertySet = new IfcPropertySetList
+            {
+                Value("Pset_WallCommon", "Reference", "W-200"),
+                Value("Pset_WallCommon", "Finish", "Concrete", "Plaster"),
+            };
+            wall.SetIfcInformation(information);
 
             string file = Path.Combine(Path.GetTempPath(), "ifc031", "wall.ifc");
             WallExport export = new WallExport();
@@ -78,13 +109,15 @@ namespace ValleLia.Commands.IFCdirect.Tests
                 IfcFileImport.SetImportSettings(ifcFile, new FloorHeightSetting(), new StringCollection(), ref entities, ref voids);
                 ifcFile.SetEntityPropertySet();
                 ImportSettings settings = ifcFile.IfcImportSettings;
-                IfcEntity ifcWall = Assert.Single(entities);
-                Assert.Equal("IfcWall", ifcWall.EntityClass);
+                IfcEntity ifcWall = Assert.Single(entities, e => e.EntityClass == "IfcWall");
+
                 Assert.Equal("壁", ifcWall.EntityName);
                 Assert.Equal(22, ifcWall.GUID.Length);
                 Assert.Equal("1F", settings.FloorNames[ifcWall.P21ID]);
                 Assert.NotEmpty(ifcWall.GetRepresentations());
-                Assert.Contains(settings.EntityProperties[ifcWall.P21ID].Keys, name => name.EndsWith("PartsData"));
+                IfcPropertySet pset = settings.EntityProperties[ifcWall.P21ID]["Pset_WallCommon"];
+                Assert.Equal(new[] { "W-200" }, pset["Reference"].ToArray());
+                Assert.Equal(new[] { "Concrete", "Plaster" }, pset["Finish"].ToArray());
             }
             finally
             {
