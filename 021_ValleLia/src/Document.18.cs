@@ -582,7 +582,7 @@ namespace ValleLia
             GC.KeepAlive(this);
         }
 
-        private DbEntities GetEntityTreeTargetEntities(Dictionary<UInt32, DbEntity>.ValueCollection entities, EntityTreeSetting entityTreeSetting)
+        private DbEntities GetEntityTreeTargetEntities(IEnumerable<DbEntity> entities, EntityTreeSetting entityTreeSetting)
         {
             DbEntities retval = new DbEntities();
             StringCollection notCoveredIDs = Application.EntityInfos.GetIDsOfNotCoveredEntityTreeKey();
