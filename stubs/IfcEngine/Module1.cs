@@ -1,12 +1,13 @@
-// Stand-in for the native IFC engine that part 031 (ValleLia.Commands.IfcDirect) calls through
+// Stand-in for the native IFC engine that part 031 (ValleLia.Commands.IFCdirect) calls through
 // Module1 (no registry serves it). It is a small model of instances and attributes kept in memory,
 // written as and read from IFC text files (ISO 10303-21, the STEP physical file), with only the
-// functions 031 calls and only the schema names 031 uses (Schema.cs); it checks no rules of the
-// schema and makes no geometry. Handles are numbers: a model, an instance (its #number in the
+// functions 031 calls and only the schema names 031 uses (SchemaTable.cs); it checks no rules of
+// the schema and makes no geometry. Handles are numbers: a model, an instance (its #number in the
 // file, made unique across models) and an aggregate (a pointer to a cell holding its number).
 // Value types, as the callers pass them: 5 an enumeration (text), 6 an instance handle, 12 a
-// string (already a STEP string body: the callers double quotes and escape other characters); this stand-in adds 2 an integer, 4 a real (doubles by pointer), 1 an aggregate, and
-// values written with their type (PutTypedAttribute).
+// string (already a STEP string body: the callers double quotes and escape other characters);
+// this stand-in adds 2 an integer, 4 a real (doubles by pointer), 1 an aggregate, and values
+// written with their type (PutTypedAttribute).
 using System;
 using System.Collections.Generic;
 using System.IO;
