@@ -146,6 +146,8 @@ namespace ValleLia {
 				ribbon.UpdateState(ReceivedMouseAndKeyMessageInPreFilter, stateChanged);
 			if (quickAccessToolBar != null)
 				quickAccessToolBar.UpdateState();
+			if (quickAccessFloatingBar != null && !quickAccessFloatingBar.IsDisposed)
+				quickAccessFloatingBar.UpdateState();
 			UpdateStatusBar();
 			stateChanged = false;
 			ReceivedMouseAndKeyMessageInPreFilter = false;
