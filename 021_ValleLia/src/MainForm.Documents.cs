@@ -179,11 +179,15 @@ namespace ValleLia {
 		}
 
 		/// <summary>
-		/// The ribbon's and quick access toolbar's items: a click runs the item's command.
+		/// The drop-down lists' and items' clicks (Document's undo and redo lists): a click runs the
+		/// command the sender names.
 		/// </summary>
 		private void ClickEvent(object sender, EventArgs e) {
 			string command = null;
-			if (sender is ToolStripItem item)
+			// The undo and redo lists send the zero-based index of the last step chosen.
+			if (sender is StackSelectDropDown dropDown)
+				command = dropDown.Name + "|" + dropDown.SelectedIndex;
+			else if (sender is ToolStripItem item)
 				command = item.Name;
 			else if (sender is Control control)
 				command = control.Name;
