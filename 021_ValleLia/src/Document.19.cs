@@ -15,9 +15,9 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using SpreadsheetGear;
-using RebroViewer.Properties;
 using SpreadsheetGear.Windows.Forms;
 using StringCollection = ValleLia.Tools.StringCollection;
+using NumericalExpressions = ValleLia.Tools.NumericalExpressions;
 
 namespace ValleLia
 {
