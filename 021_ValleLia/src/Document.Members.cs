@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+using ValleLia.CommandParameters;
+using ValleLia.Databases;
+using ValleLia.Entities.Drawing;
+using ValleLia.Entities.Facility;
+using ValleLia.Tools;
+using ValleLia.Web.CloudStorage;
+using Point = ValleLia.Math.Point;
+
+namespace ValleLia
+{
+	/// <summary>
+	/// Thrown into the running command's mouse handling once the idle check has found the drawing
+	/// to come from a cracked copy (Document.Idle sets the flag).
+	/// </summary>
+	[Serializable]
+	public class CrackingException : Exception
+	{
+		public CrackingException() : base("不正なコピーで作成された図面です。") { }
+	}
+
+	public partial class Document
+	{
+		/// <summary>
+		/// The smoke exhaust diffusers of the drawing (facility entities of the main database), all
+		/// of them or, with enabledOnly, those whose smoke exhaust area is on.
+		/// </summary>
+		public override EntityKeys GetSmokeExhaustEdgeEntityKeys(bool enabledOnly)
+		{
+			if (enabledOnly)
+				return GetSmokeExhaustEdgeEntityKeys();
+			EntityKeys entityKeys = new EntityKeys();
+			foreach (DbEntity item in Database.get_Entities(typeof(FacilityEntity)))
+			{
+				if (item is Entities.ISmokeExhaustDiffuser)
+					entityKeys.Add(item.EntityKey);
+			}
+			return entityKeys;
+		}
+
+		/// <summary>
+		/// The drawing markers with their titles, for the choice of the DordeNo export.
+		/// </summary>
+		public override List<Tuple<EntityKey, string>> GetMarkerTitleForDordeNo()
+		{
+			var result = new List<Tuple<EntityKey, string>>();
+			foreach (EntityKey key in database.MarkerManagementInfos.GetAllMarker())
+			{
+				Marker marker = database.FindEntity(key.ExternalID, key.EntityID) as Marker;
+				if (marker != null)
+					result.Add(Tuple.Create(key, marker.Title));
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// The first (start) or last (end) point of the virtual wire's route as the drawing gives it.
+		/// </summary>
+		private bool TryGetVirtualElectricWireEdgePoint(uint externalID, IVirtualElectricWire virtualWire, bool start, ref Point p)
+		{
+			ValleLia.Math.PointArray points = this.GetVirtualElectricWirePoints(externalID, virtualWire, false);
+			if (points == null || points.Count == 0)
+				return false;
+			p = start ? points[0] : points[points.Count - 1];
+			return true;
+		}
+
+		/// <summary>
+		/// Check mode on or off (the kind of check stays as set).
+		/// </summary>
+		public void OnCheckModeChanged(string[] cmd, string[] args)
+		{
+			Database.CheckMode = !Database.CheckMode;
+			progressManagementPanel.SetMainCheck(Database.CheckMode && database.CheckModeSetting.CheckModeType == CheckModeSetting.CheckModeTypes.ProgressManagement);
+			this.mainForm.UpdateStatusBar();
+			SetUpdateDrawEntity();
+			UpdateShadingEntity();
+			RedrawShading();
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// The last step of an export to cloud storage (ExportToCloud queues it): the exported
+		/// temporary file is uploaded to the chosen folder under the chosen name, then removed.
+		/// </summary>
+		private void UploadToCloudDocument()
+		{
+			object obj = null;
+			if (!TryGetCommandParam("Doc.UploadToCloudDocument", ref obj) || !(obj is UploadToCloudParameters parameters))
+				return;
+			if (string.IsNullOrEmpty(parameters.TempFileName) || !File.Exists(parameters.TempFileName))
+				return;
+			try
+			{
+				if (parameters.TargetFile != null && parameters.ModifiedFileNameExists != FileExistsMode.NameCountUp)
+				{
+					this.CloudStorageFileManager.UploadFile(parameters.TargetFile, parameters.TempFileName);
+				}
+				else if (parameters.TargetDirectory != null)
+				{
+					string name = Path.GetFileName(parameters.OutputPath);
+					if (parameters.ModifiedFileNameExists == FileExistsMode.NameCountUp)
+						name = GetFreeCloudFileName(name, parameters.CurrentDirectoryFiles);
+					this.CloudStorageFileManager.UploadFile(parameters.TargetDirectory, name, parameters.TempFileName);
+				}
+				else
+				{
+					this.CloudStorageFileManager.UploadFile(parameters.CloudStorageKey, parameters.OutputPath, false, parameters.TempFileName);
+				}
+			}
+			finally
+			{
+				File.Delete(parameters.TempFileName);
+			}
+		}
+
+		/// <summary>
+		/// "name (2).ext", "name (3).ext", ... the first that the folder does not hold.
+		/// </summary>
+		private static string GetFreeCloudFileName(string name, IFile[] files)
+		{
+			var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			if (files != null)
+			{
+				foreach (IFile file in files)
+					names.Add(file.Name);
+			}
+			string result = name;
+			for (int i = 2; names.Contains(result); i++)
+				result = string.Format("{0} ({1}){2}", Path.GetFileNameWithoutExtension(name), i, Path.GetExtension(name));
+			return result;
+		}
+	}
+}
