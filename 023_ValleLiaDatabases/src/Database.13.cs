@@ -844,6 +844,19 @@ namespace ValleLia.Databases
 		}
 
 		/// <summary>
+		///  指定要素IDをモジュールに含める: for the ids of every database, keyed by external ID
+		///  (0 for this database), as IncludeModuleEntity(externalID, ids) does for one.
+		/// </summary>
+		/// <param name="ids"></param>
+		public void IncludeModuleEntity(UInt32CollectionDictionary ids)
+		{
+			foreach (KeyValuePair<uint, UInt32Collection> pair in ids)
+			{
+				IncludeModuleEntity(pair.Key, pair.Value);
+			}
+		}
+
+		/// <summary>
 		///  要素が含まれているかどうか
 		/// </summary>
 		/// <param name="key"></param>

@@ -369,7 +369,10 @@ namespace ValleLia.Databases
             GC.KeepAlive(this);
         }
 
-        public void Purge(bool resetDirty)
+        /// <summary>
+        /// Drops the undo and redo history; with all, the drawing also counts as saved (not dirty).
+        /// </summary>
+        public void Purge(bool all)
         {
             // The clean position is lost once the stacks are cleared, so the drawing is marked
             // dirty first if the head has moved away from the last saved state.
@@ -380,7 +383,7 @@ namespace ValleLia.Databases
             undo.Clear();
             redo.Clear();
             undoNotDirtyPosition = null;
-            if (resetDirty)
+            if (all)
             {
                 dirtyFlag = false;
             }

@@ -217,6 +217,112 @@ namespace ValleLia.Databases
         }
 
         /// <summary>
+        /// Merges the shared (worksharing) document's temporary records into this drawing, limited
+        /// to the shared entity IDs: in record order the entities a record holds replace (or join)
+        /// this drawing's, those it deletes leave, and recorded containers are set again. What came
+        /// in is then appended to this drawing's own temporary file, so its recovery holds it too.
+        /// A missing shared file or an empty ID list changes nothing.
+        /// </summary>
+        public void LoadTemporary(string temporaryFileName, string worksharingTemporaryFileName, UInt32Collection sharingEntityIDs)
+        {
+            if (string.IsNullOrEmpty(worksharingTemporaryFileName) || !File.Exists(worksharingTemporaryFileName) || sharingEntityIDs == null || sharingEntityIDs.Count == 0)
+            {
+                return;
+            }
+
+            var merged = new BackupDbEntities();
+            // The other document keeps appending to its file, so it is read shared.
+            using (Stream stream = File.Open(worksharingTemporaryFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                while (stream.Position < stream.Length)
+                {
+                    var record = new TemporaryEntities();
+                    record.Load(stream);
+
+                    foreach (uint id in record.DeleteIDs)
+                    {
+                        if (!sharingEntityIDs.Contains(id))
+                        {
+                            continue;
+                        }
+                        DbEntity entity = this.entities.Find(id);
+                        if (entity == null)
+                        {
+                            continue;
+                        }
+                        this.entities.Remove(id);
+                        this.rubberEntities.Remove(id);
+                        entity.status = EntityStatus.Delete;
+                        merged.AddEntities.Remove(id);
+                        merged.BackupEntities.Remove(id);
+                        merged.RemoveEntities.Add(entity);
+                    }
+
+                    foreach (DbEntity read in record.Entities.Values)
+                    {
+                        if (!sharingEntityIDs.Contains(read.id))
+                        {
+                            continue;
+                        }
+                        DbEntity entity = this.entities.Find(read.id);
+                        if (entity != null)
+                        {
+                            this.rubberEntities.Remove(entity.id);
+                            // While it copies, the entity counts as being edited, so no backup opens.
+                            entity.status = EntityStatus.Edit;
+                            entity.Copy(read, DbEntity.CopyHiddenLinesMode.Move);
+                            entity.backup = null;
+                            entity.status = EntityStatus.Normal;
+                            if (!merged.AddEntities.Contains(entity.id))
+                            {
+                                merged.BackupEntities.Add(entity);
+                            }
+                        }
+                        else
+                        {
+                            read.database = this;
+                            read.status = EntityStatus.Normal;
+                            read.backup = null;
+                            this.entities.Add(read);
+                            merged.RemoveEntities.Remove(read.id);
+                            merged.AddEntities.Add(read);
+                        }
+                    }
+
+                    foreach (KeyValuePair<uint, uint> pair in record.ContainerIDs)
+                    {
+                        if (!sharingEntityIDs.Contains(pair.Key))
+                        {
+                            continue;
+                        }
+                        DbEntity entity = this.entities.Find(pair.Key);
+                        if (entity != null)
+                        {
+                            entity.RestoreContainerID(pair.Value);
+                            merged.ContainerIDs[pair.Key] = pair.Value;
+                        }
+                    }
+                }
+            }
+
+            if (merged.Empty)
+            {
+                return;
+            }
+
+            DbEntity.RemoveToDatabaseEventEntities(merged.RemoveEntities, DbEntity.DatabaseEventArg.Restore);
+            DbEntity.RestoreToDatabaseEventEntities(merged.BackupEntities, DbEntity.DatabaseEventArg.Restore, false);
+            DbEntity.AddToDatabaseEventEntities(merged.AddEntities, DbEntity.DatabaseEventArg.Restore);
+
+            this.temporaryIDs.Add(merged);
+            if (!string.IsNullOrEmpty(temporaryFileName))
+            {
+                AppendTemporary(temporaryFileName);
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// Drops all queued changes without writing anything.
         /// </summary>
         public void ClearAppendTemporary()
