@@ -32,10 +32,12 @@ namespace ValleLia.Commands.IFCdirect
         private void GetEntities(IfcEntities ifcEntities, DictionarIDs refP21IDs)
         {
             // the engine takes the table's spelling of the classes a file writes in capitals
+            List<string> classNames = new List<string>();
             foreach (string key in importSettings.EntityIDs.Keys)
             {
-                Module1.GetEntityExtent(hModel, key.Split('(')[0]);
+                classNames.Add(key.Split('(')[0]);
             }
+            Module1.SetClassNames(hModel, classNames);
             foreach (long handle in Module1.GetInstances(hModel))
             {
                 string entityClass = Module1.GetInstanceClass(handle);

@@ -168,6 +168,32 @@ public static unsafe class Module1
 		return m == null ? new long[0] : m.Extent(entityName);
 	}
 
+	/// <summary>
+	/// Gives the model the callers' spelling of class names ("IfcPipeSegment") for the instances a
+	/// file wrote in capitals, in one pass.
+	/// </summary>
+	public static void SetClassNames(long model, IEnumerable<string> classNames)
+	{
+		Model m = Model.Get(model);
+		if (m == null)
+		{
+			return;
+		}
+		Dictionary<string, string> spelling = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		foreach (string name in classNames)
+		{
+			spelling[name] = name;
+		}
+		foreach (Instance i in m.Items)
+		{
+			string name;
+			if (spelling.TryGetValue(i.ClassName, out name))
+			{
+				i.ClassName = name;
+			}
+		}
+	}
+
 	/// <summary>Every instance of the model in the file order.</summary>
 	public static long[] GetInstances(long model)
 	{
