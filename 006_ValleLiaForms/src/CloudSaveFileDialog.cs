@@ -306,6 +306,17 @@ namespace ValleLia.Forms
       }
     }
 
+    /// <summary>The list of the current folder's entries, one row an entry of CurrentDirectoryDisplayEntries.</summary>
+    protected ValleLia.Forms.Controls.DataGridView EntriesDataGridView
+    {
+      get { return this.entriesDataGridView; }
+    }
+
+    protected IEntry[] CurrentDirectoryDisplayEntries
+    {
+      get { return this.currentDirectoryDisplayEntries; }
+    }
+
     public IDirectory CurrentDirectory
     {
       get

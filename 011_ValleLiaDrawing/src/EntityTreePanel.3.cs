@@ -190,10 +190,16 @@ namespace ValleLia.Drawing
 		#region 初期化
 		/// <summary>
 		/// Reads the settings (from the import file, or the document's own when it is not new),
-		/// adds the default setting to empty settings and shows the selected kind.
+		/// adds the default setting to empty settings and shows the selected kind. The document calls it
+		/// when a document is opened or made; without settings yet, they are made as
+		/// InitializeEntityTreePanelSettings makes them.
 		/// </summary>
-		private void Initialize(bool newDocument, string importFileName)
+		public void Initialize(bool newDocument, string importFileName)
 		{
+			if (settings == null)
+			{
+				settings = new EntityTreeSettings(Application.ValueLists["EntityTreeProperty"]);
+			}
 			if (!string.IsNullOrEmpty(importFileName))
 			{
 				settings.Load(importFileName, null);
@@ -893,6 +899,155 @@ namespace ValleLia.Drawing
 		}
 
 		private Dictionary<EntityKey, EntityKey> doubleToSingle;
+
+		/// <summary>
+		/// A route element drawn by a single line was added or changed: the route-to-line table,
+		/// when it is read, learns the pair (elements of the document itself, external ID 0).
+		/// </summary>
+		public void AddDoubleToSingleLineDic(uint routeID, uint singleLineID)
+		{
+			if (doubleToSingle != null)
+			{
+				doubleToSingle[new EntityKey(0, routeID)] = new EntityKey(0, singleLineID);
+			}
+		}
+
+		/// <summary>
+		/// Elements were deleted: the route-to-line table forgets the routes among them and the
+		/// routes drawn by a deleted single line.
+		/// </summary>
+		public void RemoveDoubleToSingleLineDic(UInt32Collection deleteIDs)
+		{
+			if (doubleToSingle == null || deleteIDs == null || deleteIDs.Count == 0)
+			{
+				return;
+			}
+			var removes = new List<EntityKey>();
+			foreach (KeyValuePair<EntityKey, EntityKey> pair in doubleToSingle)
+			{
+				if ((pair.Key.ExternalID == 0 && deleteIDs.Contains(pair.Key.EntityID)) || (pair.Value.ExternalID == 0 && deleteIDs.Contains(pair.Value.EntityID)))
+				{
+					removes.Add(pair.Key);
+				}
+			}
+			foreach (EntityKey key in removes)
+			{
+				doubleToSingle.Remove(key);
+			}
+		}
+
+		/// <summary>
+		/// Elements were added, deleted or changed: the tree is made again now when it is shown,
+		/// else when it is shown next (RequireUpdate).
+		/// </summary>
+		public void UpdatePanel(UInt32Collection addIDs, UInt32Collection deleteIDs, UInt32Collection updateIDs, EntityKeys relatedEntityKeys)
+		{
+			bool changed = (addIDs != null && addIDs.Count != 0) || (deleteIDs != null && deleteIDs.Count != 0)
+				|| (updateIDs != null && updateIDs.Count != 0) || (relatedEntityKeys != null && relatedEntityKeys.Count != 0);
+			if (!changed)
+			{
+				return;
+			}
+			if (Visible)
+			{
+				UpdatePanel();
+			}
+			else
+			{
+				RequireUpdate = true;
+			}
+		}
+
+		/// <summary>
+		/// The paths of every folder of the tree (the names the folder colours are kept under).
+		/// </summary>
+		public StringCollection GetAllPaths()
+		{
+			var paths = new StringCollection();
+			AddPaths(treeView.Nodes, paths);
+			return paths;
+		}
+
+		private static void AddPaths(TreeNodeCollection nodes, StringCollection paths)
+		{
+			foreach (TreeNode node in nodes)
+			{
+				if (!string.IsNullOrEmpty(node.Name) && !paths.Contains(node.Name))
+				{
+					paths.Add(node.Name);
+				}
+				AddPaths(node.Nodes, paths);
+			}
+		}
+
+		/// <summary>
+		/// The entity tree check mode chose a setting: the setting of that kind name is selected
+		/// (the one selected now for an empty name) and the tree shows it.
+		/// </summary>
+		public void CheckModeToSelectedIndexChanged(string kindName)
+		{
+			if (settings == null)
+			{
+				return;
+			}
+			int index = string.IsNullOrEmpty(kindName) ? settings.SelectedIndex : settings.FindKindNameIndex(kindName);
+			if (index < 0 || index >= comboBoxWithHeadline.Items.Count)
+			{
+				return;
+			}
+			if (comboBoxWithHeadline.SelectedIndex != index)
+			{
+				// The combo box's handler selects the setting and shows it.
+				comboBoxWithHeadline.SelectedIndex = index;
+			}
+			else
+			{
+				settings.SelectedIndex = index;
+				SetPanel(true, false);
+			}
+		}
+
+		/// <summary>
+		/// A command starts: the list's selected rows are let go, and unless the command keeps them,
+		/// the fix colour and the blinking of the tree's elements end.
+		/// </summary>
+		public void ClearFixColorAndBlinkAndSelectedRows(bool nonFixColorClear, bool nonBlinkOff)
+		{
+			if (!nonFixColorClear)
+			{
+				DataGridViewClearFixColor();
+			}
+			if (!nonBlinkOff && blinkButton.Checked)
+			{
+				blinkButton.Checked = false;
+				document.ClearBlinkEntities();
+			}
+			noSelectionChanged = true;
+			dataGridView.ClearSelection();
+			dataGridViewSelectedKeys.Clear();
+			noSelectionChanged = false;
+		}
+
+		/// <summary>
+		/// The tree panel is left: the selected folder's elements (shown active in check mode) are
+		/// handed back in activeIDs, the folder and the rows are let go and the blinking ends.
+		/// True when the panel was picking elements to remove, which the caller then cancels.
+		/// </summary>
+		public bool TreeAndListSelectedClear(ref UInt32CollectionDictionary activeIDs)
+		{
+			activeIDs = GetSelectedNodeBlinkIDs();
+			bool pickup = isRemoveEntityIDMode;
+			if (pickup)
+			{
+				ReSetModeControlAndBlink();
+			}
+			ClearFixColorAndBlinkAndSelectedRows(false, false);
+			noAfterSelect = true;
+			treeView.SelectedNode = null;
+			noAfterSelect = false;
+			selectLevel = -1;
+			return pickup;
+		}
 
 		/// <summary>
 		/// The external references changed: the tree is made again.

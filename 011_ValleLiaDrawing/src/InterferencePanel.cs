@@ -128,6 +128,19 @@ namespace ValleLia.Drawing
 		public int GetNewNoInterference() => ++UsedInterferenceNo;
 
 		/// <summary>
+		/// Brings the panel's controls up to date after the selection or the list changed: the
+		/// selection options apply only while there is something in the lists, and the lists repaint.
+		/// </summary>
+		public void UpdateButton()
+		{
+			bool any = items.Count > 0 || excludes.Count > 0;
+			viewFitCheckBox.Enabled = any;
+			arroundViewCheckBox.Enabled = any;
+			listGridView.Invalidate();
+			excludeGridView.Invalidate();
+		}
+
+		/// <summary>
 		/// The number for a new exclusion. An exclusion keeps the number of the interference it was
 		/// (and gives it back when it is one again), so both draw on the same count.
 		/// </summary>

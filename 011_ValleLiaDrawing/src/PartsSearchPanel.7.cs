@@ -770,7 +770,11 @@ namespace ValleLia.Drawing {
             }
 
             // OKorNG判定テキスト
-            [System.Runtime.CompilerServices.IndexerName("NGorOKText")]
+            public string get_NGorOKText(int index) {
+                return this[index];
+            }
+
+            [System.Runtime.CompilerServices.IndexerName("NGorOKTextItem")]
             public string this[int index] {
                 get {
                     // An out-of-range index or a missing list returns null.

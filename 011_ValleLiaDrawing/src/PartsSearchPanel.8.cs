@@ -385,7 +385,11 @@ namespace ValleLia.Drawing {
             }
 
             /// <summary> 鉄骨引き出し用のルート情報ラベルを作成するテキスト</summary>
-            [System.Runtime.CompilerServices.IndexerName("RouteInfomationText")]
+            public RubberCreateItemOfRouteInfomationText get_RouteInfomationText(int no) {
+                return this[no];
+            }
+
+            [System.Runtime.CompilerServices.IndexerName("RouteInfomationTextItem")]
             public RubberCreateItemOfRouteInfomationText this[int no] {
                 get {
                     // As with get_Measure, no is expected to be within 0 to
@@ -618,7 +622,9 @@ namespace ValleLia.Drawing {
                 /// <summary> 一般3Dタブ NG未確認 </summary>
                 General3DUnconfirmedNg,
                 /// <summary> 一般3Dタブ NG確認済 </summary>
-                General3DComfirmedNg
+                General3DComfirmedNg,
+                /// <summary> 地域区分・面・階のフィルタ </summary>
+                AreaDivisionFloorFilter
             }
         }
 

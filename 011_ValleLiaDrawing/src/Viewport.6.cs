@@ -371,6 +371,31 @@ namespace ValleLia.Drawing
 			MarginRightOut = 28,
 			MarginTopIn = 29,
 			MarginTopOut = 30,
+			// The buttons the document handles (Document.6.cs): resize, lock, the draw range, the view turns and
+			// directions, the spuit and distance, the margin steps and the section view mark.
+			Resize = 31,
+			Lock = 32,
+			PopDrawRange = 33,
+			RotateRight = 34,
+			RotateLeft = 35,
+			Up = 36,
+			Down = 37,
+			Right = 38,
+			Left = 39,
+			Front = 40,
+			Spuit = 41,
+			Distance = 42,
+			ReductionM = 43,
+			EnlargementL = 44,
+			ReductionLc = 45,
+			EnlargementM = 46,
+			ReductionLr = 47,
+			EnlargementS = 48,
+			ReductionS = 49,
+			EnlargementSs = 50,
+			SHOW_ALL = 51,
+			RESIZE = Resize,
+			LOCK = Lock,
 		}
 		public enum ShadingPositionStateFlags
 		{
@@ -381,6 +406,7 @@ namespace ValleLia.Drawing
 			HotWalk = 4,
 			DragMove = 5,
 			DragRotate = 6,
+			Normal = None,
 		}
 	}
 }

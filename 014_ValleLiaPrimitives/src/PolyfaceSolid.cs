@@ -923,7 +923,7 @@ namespace ValleLia.Primitives
             }
             isArcEdgeFlags = null;
             double area = 0.0;
-            Polyface[] polyfaces = PolyfaceSolid.CreateArcAndOpeningDividedPolyfaces(divideSetting, this.polyface, this.vertexTypeList, this.openingList, ref isArcEdgeFlags);
+            Polyface[] polyfaces = PolyfaceSolid.CreateArcAndOpeningDividedPolyfaces(divideSetting, this.polyface, this.vertexTypeList, this.OpeningList, ref isArcEdgeFlags);
             int index = 0;
             if (0 < polyfaces.Length)
             {
@@ -974,7 +974,7 @@ namespace ValleLia.Primitives
         {
             List<PolyfaceSolid> list = new List<PolyfaceSolid>();
             List<bool> isArcEdgeFlags = null;
-            Polyface[] polyfaces = PolyfaceSolid.CreateArcAndOpeningDividedPolyfaces(divideSetting, this.polyface, this.vertexTypeList, this.openingList, ref isArcEdgeFlags);
+            Polyface[] polyfaces = PolyfaceSolid.CreateArcAndOpeningDividedPolyfaces(divideSetting, this.polyface, this.vertexTypeList, this.OpeningList, ref isArcEdgeFlags);
             int index = 0;
             if (0 < polyfaces.Length)
             {
@@ -983,7 +983,7 @@ namespace ValleLia.Primitives
                     Polyface dividedPolyface = polyfaces[index];
                     PolyfaceSolid polyfaceSolid = (PolyfaceSolid)this.Clone();
                     polyfaceSolid.polyface = dividedPolyface;
-                    polyfaceSolid.openingList.Clear();
+                    polyfaceSolid.OpeningList.Clear();
                     polyfaceSolid.vertexTypeList.Clear();
                     int vertexIndex = 0;
                     if (0 < dividedPolyface.Vertexs.Count)
@@ -1225,7 +1225,7 @@ namespace ValleLia.Primitives
                 polyface.Vertexs.Reverse();
                 vtxTypeList.Reverse();
             }
-            ValleLia.Math.Mesh mesh = PolyfaceSolid.CreateMesh(divideSetting, polyface, vtxTypeList, this.openingList, this.PlaneOfLower, this.PlaneOfUpper, this.HideRidgeline, this.NotHideConnection, 0.0);
+            ValleLia.Math.Mesh mesh = PolyfaceSolid.CreateMesh(divideSetting, polyface, vtxTypeList, this.OpeningList, this.PlaneOfLower, this.PlaneOfUpper, this.HideRidgeline, this.NotHideConnection, 0.0);
             GC.KeepAlive(this);
             return mesh;
         }
@@ -1954,7 +1954,7 @@ namespace ValleLia.Primitives
             ValleLia.Math.Point offset = ValleLia.Math.Point.Empty;
             bool notHideConnection = this.NotHideConnection;
             bool hideRidgeline = this.HideRidgeline;
-            AddDrawItemToByMesh(modelDivideSetting, showItem, hideItem, rotatedPolyface, vtxTypeList, this.openingList, planeOfLower, planeOfUpper, drawingSurface.TransformScale, offset, envelopeData, hideRidgeline, notHideConnection, ref dividedPolyfaces, ref mesh);
+            AddDrawItemToByMesh(modelDivideSetting, showItem, hideItem, rotatedPolyface, vtxTypeList, this.OpeningList, planeOfLower, planeOfUpper, drawingSurface.TransformScale, offset, envelopeData, hideRidgeline, notHideConnection, ref dividedPolyfaces, ref mesh);
             if (showItem != null)
             {
                 drawEntity.AddGdiItem(showItem);
@@ -2115,7 +2115,7 @@ namespace ValleLia.Primitives
                 ValleLia.Math.Point offset = ValleLia.Math.Point.Empty;
                 bool notHideConnection = this.NotHideConnection;
                 bool hideRidgeline = this.HideRidgeline;
-                OpeningList openingList = this.openingList;
+                OpeningList openingList = this.OpeningList;
                 // This records whether line output was produced for hidden-line processing.
                 item.HiddenLineInItem = PolyfaceSolid.AddDrawItemToByMesh(modelDivideSetting, line, null, rotatedPolyface, vtxTypeList, openingList, planeOfLower, planeOfUpper, drawingSurface.TransformScale, offset, envelopeData, hideRidgeline, notHideConnection, ref dividedPolyfaces, ref sideFaceMesh);
                 item.HiddenLines.Add(line);
@@ -2177,7 +2177,7 @@ namespace ValleLia.Primitives
                     }
                 }
             }
-            ValleLia.Math.Mesh mesh = PolyfaceSolid.CreateMesh(modelDivideSetting, rotatedPolyface, vtxTypeList, this.openingList, planeOfLower, planeOfUpper, this.HideRidgeline, this.NotHideConnection, 0.0);
+            ValleLia.Math.Mesh mesh = PolyfaceSolid.CreateMesh(modelDivideSetting, rotatedPolyface, vtxTypeList, this.OpeningList, planeOfLower, planeOfUpper, this.HideRidgeline, this.NotHideConnection, 0.0);
             // Back faces are removed before scaling, so only faces toward the viewer hide
             // anything. The same mesh instance is shared by several lists.
             mesh.DeleteBackFace();
@@ -2191,7 +2191,7 @@ namespace ValleLia.Primitives
                     float gap = hiddenEntity.Gap;
                     if (gap > 0f)
                     {
-                        ValleLia.Math.Mesh gapMesh = PolyfaceSolid.CreateMesh(modelDivideSetting, rotatedPolyface, vtxTypeList, this.openingList, planeOfLower, planeOfUpper, this.HideRidgeline, this.NotHideConnection, gap);
+                        ValleLia.Math.Mesh gapMesh = PolyfaceSolid.CreateMesh(modelDivideSetting, rotatedPolyface, vtxTypeList, this.OpeningList, planeOfLower, planeOfUpper, this.HideRidgeline, this.NotHideConnection, gap);
                         gapMesh.DeleteBackFace();
                         gapMesh.PurgeVertex();
                         gapMesh.Scale(drawingSurface.TransformScale);
@@ -2240,8 +2240,8 @@ namespace ValleLia.Primitives
                 }
                 DivideSetting divideSetting = Application.ShadingSettings.DivideSetting;
                 isArcEdgeFlags = null;
-                Polyface[] polyfaces = PolyfaceSolid.CreateArcAndOpeningDividedPolyfaces(divideSetting, clonedPolyface, vtxTypeList, this.openingList, ref isArcEdgeFlags);
-                if (this.openingList.Count() != 0)
+                Polyface[] polyfaces = PolyfaceSolid.CreateArcAndOpeningDividedPolyfaces(divideSetting, clonedPolyface, vtxTypeList, this.OpeningList, ref isArcEdgeFlags);
+                if (this.OpeningList.Count() != 0)
                 {
                     foreach (Polyface dividedPolyface in polyfaces)
                     {
@@ -2456,7 +2456,7 @@ namespace ValleLia.Primitives
                         creator.PenColor = this.PenColor;
                         creator.PenWidth = this.PenWidth;
                         creator.PenPattern = this.PenPattern;
-                        PolyfaceSolid.AddDrawItemToByMesh(divideSetting, creator, null, this.polyface, this.vertexTypeList, this.openingList, this.PlaneOfLower, this.PlaneOfUpper, scale, offset, envelopeData, this.HideRidgeline, this.NotHideConnection, ref dividedPolyfaces, ref mesh);
+                        PolyfaceSolid.AddDrawItemToByMesh(divideSetting, creator, null, this.polyface, this.vertexTypeList, this.OpeningList, this.PlaneOfLower, this.PlaneOfUpper, scale, offset, envelopeData, this.HideRidgeline, this.NotHideConnection, ref dividedPolyfaces, ref mesh);
                         foreach (Primitive primitive in creator.List)
                         {
                             primitive.HL_NoneHiddenLine = this.HL_NoneHiddenLine;
@@ -2537,7 +2537,7 @@ namespace ValleLia.Primitives
                             paintCreator.AlwaysPaint = this.AlwaysPaint;
                             if ((dividedPolyfaces == null) || (mesh == null))
                             {
-                                PolyfaceSolid.AddDrawItemToByMesh(divideSetting, paintCreator, null, this.polyface, this.vertexTypeList, this.openingList, this.PlaneOfLower, this.PlaneOfUpper, scale, offset, envelopeData, this.HideRidgeline, this.NotHideConnection, ref dividedPolyfaces, ref mesh);
+                                PolyfaceSolid.AddDrawItemToByMesh(divideSetting, paintCreator, null, this.polyface, this.vertexTypeList, this.OpeningList, this.PlaneOfLower, this.PlaneOfUpper, scale, offset, envelopeData, this.HideRidgeline, this.NotHideConnection, ref dividedPolyfaces, ref mesh);
                             }
                             if (this.PlaneOfLower.Normal.Z <= -0.001)
                             {
@@ -2700,7 +2700,7 @@ namespace ValleLia.Primitives
             DivideSetting modelDivideSetting = Calc.GetModelDivideSetting(drawingSurface.TransformScale);
             bool notHideConnection = this.NotHideConnection;
             bool hideRidgeline = this.HideRidgeline;
-            OpeningList openingList = this.openingList;
+            OpeningList openingList = this.OpeningList;
             PolyfaceSolid.AddDrawItemToByMesh(modelDivideSetting, item, null, polyface, list, openingList, planeOfLower, planeOfUpper, drawingSurface.TransformScale, offset, envelopeData, hideRidgeline, notHideConnection, ref dividedPolyfaces, ref mesh);
             GC.KeepAlive(this);
         }

@@ -68,10 +68,15 @@ namespace ValleLia.Shading
 		}
 
 	
+		/// <summary>キーの値（無いキーは null）。添え字と同じです。</summary>
+		public string get_Value(string key) { return this[key]; }
+		/// <summary>キーの値を設定します（無いキーには何もしません）。添え字と同じです。</summary>
+		public void set_Value(string key, string value) { this[key] = value; }
+
 		/// <summary>
 		/// アイテムを取得または設定します。
 		/// </summary>
-		[IndexerName("Value")]
+		[IndexerName("PropertyValue")]
 		public string this[string key]
 		{
 			get

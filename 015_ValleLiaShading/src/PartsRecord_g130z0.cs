@@ -192,6 +192,9 @@ namespace ValleLia.Shading
 			get => partsOutlineCodes;
 		}
 
+		/// <summary>名前のコード（無ければ null）。添え字と同じです。</summary>
+		public PartsOutlineCode get_Item(string key) { return this[key]; }
+
 		[IndexerName("PartsOutlineCode")]
 		public PartsOutlineCode this[string key]
 		{
@@ -287,6 +290,9 @@ namespace ValleLia.Shading
 		{
 			get => partsOutlineGroups;
 		}
+
+		/// <summary>名前のグループ（無ければ null）。添え字と同じです。</summary>
+		public PartsOutlineGroup2 get_Item(string key) { return this[key]; }
 
 		[IndexerName("PartsOutlineGroup2")]
 		public PartsOutlineGroup2 this[string key]

@@ -237,6 +237,28 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
+        /// Makes this a copy of source: every field that Save writes goes through a scratch settings
+        /// provider into Load (so the colour settings are copied, not shared), and CheckMode, which
+        /// Save leaves out, is taken over as it is.
+        /// </summary>
+        public void SetCheckModeSetting(CheckModeSetting source)
+        {
+            SettingsProvider settings = new SettingsProvider();
+            source.Save(settings);
+            this.Load(settings);
+            this.CheckMode = source.CheckMode;
+            GC.KeepAlive(this);
+        }
+
+        public CheckModeSetting Clone()
+        {
+            CheckModeSetting result = new CheckModeSetting();
+            result.SetCheckModeSetting(this);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
         /// Besides setting the current property, remembers its name under its category so returning
         /// to that category can restore it.
         /// </summary>

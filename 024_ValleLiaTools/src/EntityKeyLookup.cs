@@ -442,7 +442,7 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool TryGetValues(uint entityID, ref LookupGroup<EntityKey, T> group) {
             var _ek = new EntityKey(entityID);
-            var o = base.TryGetValues(_ek, ref group);
+            var o = base.TryGetValues(_ek, out group);
             System.GC.KeepAlive(this);
             return o;
         }
@@ -450,7 +450,7 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool TryGetValues(uint externalID, uint entityID, ref LookupGroup<EntityKey, T> group) {
             var _ek = new EntityKey(externalID, entityID);
-            var o = base.TryGetValues(_ek, ref group);
+            var o = base.TryGetValues(_ek, out group);
             System.GC.KeepAlive(this);
             return o;
         }
@@ -458,7 +458,7 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool TryGetValues(ulong fullID, ref LookupGroup<EntityKey, T> group) {
             var _ek = new EntityKey(fullID);
-            var o = base.TryGetValues(_ek, ref group);
+            var o = base.TryGetValues(_ek, out group);
             System.GC.KeepAlive(this);
             return o;
         }

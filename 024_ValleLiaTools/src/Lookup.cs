@@ -420,7 +420,7 @@ namespace ValleLia.Tools
         /// <param name="group"></param>
         /// <returns></returns>
 
-        public bool TryGetValues(TKey key, ref LookupGroup<TKey, TValue> group) { var x = dictionary.TryGetValue(key, out group); GC.KeepAlive(this); return x; }
+        public bool TryGetValues(TKey key, out LookupGroup<TKey, TValue> group) { var x = dictionary.TryGetValue(key, out group); GC.KeepAlive(this); return x; }
 
         /// <summary>
         /// Attempts to return the grouping of values that is associated with the specified key. Returns a value indicating whether or not the specified key was found.

@@ -17,7 +17,7 @@ namespace ValleLia.Tools
 		{
 			this.valuesByClassification = new Dictionary<string, RoomSpecificationAggregateValues>();
 		}
-		public bool TryGetValues(string classification, ref RoomSpecificationAggregateValues? values)
+		public bool TryGetValues(string classification, out RoomSpecificationAggregateValues? values)
 		{
 			return this.valuesByClassification.TryGetValue(classification, out values);
 		}
@@ -25,7 +25,7 @@ namespace ValleLia.Tools
 		{
 			RoomSpecificationAggregateValues? aggregateValues = null;
 			return (this.valuesByClassification.TryGetValue(classification, out aggregateValues) &&
-						aggregateValues.TryGetRoomValues(floor, room, ref values));
+						aggregateValues.TryGetRoomValues(floor, room, out values));
 		}
 		public bool TryGetRoomValue(string classification, string floor, string roomName, string title, ref string? value)
 		{
@@ -57,8 +57,9 @@ namespace ValleLia.Tools
 			return (this.valuesByClassification.TryGetValue(classification, out aggregateValues) &&
 						aggregateValues.TryGetEquipmentValue(floor, roomName, title, partsCode, ref value));
 		}
-		public bool TryGetEquipmentCount(string classification, string floor, string roomName, ref int count)
+		public bool TryGetEquipmentCount(string classification, string floor, string roomName, out int count)
 		{
+			count = 0;
 			RoomSpecificationAggregateValues? aggregateValues = null;
 			return (this.valuesByClassification.TryGetValue(classification, out aggregateValues) &&
 						aggregateValues.TryGetEquipmentCount(floor, roomName, ref count));

@@ -40,7 +40,7 @@ namespace ValleLia.Tools
 			}
 		}
 		public int RoomCount => this.rooms.Count;
-		public bool TryGetRoomValues(string floor, string room, ref RoomSpecificationAggregateRoomValues? values)
+		public bool TryGetRoomValues(string floor, string room, out RoomSpecificationAggregateRoomValues? values)
 		{
 			var key = new FloorAndRoomKeyPair(floor, room);
 			return this.rooms.TryGetValue(key, out values);

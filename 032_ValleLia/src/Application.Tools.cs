@@ -574,6 +574,12 @@ namespace ValleLia
             {
                 menu.Show(control, point, direction);
             }
+
+            /// <summary>Shows the menu at a point on the screen.</summary>
+            public static void Show(ContextMenuStrip menu, Point screenPoint, ToolStripDropDownDirection direction)
+            {
+                menu.Show(screenPoint, direction);
+            }
         }
 
         public static class EasterEggs

@@ -160,12 +160,12 @@ public abstract class CloudStorageFileManager
 
     #region File method
 
-    public string DownloadFile(string cloudStorageKey, string file, bool useIdentifier)
+    public string DownloadFile(string cloudStorageKey, string file, bool isFileUniqueID)
     {
-        return DownloadFile(cloudStorageKey, file, useIdentifier, out _);
+        return DownloadFile(cloudStorageKey, file, isFileUniqueID, out _);
     }
 
-    public string DownloadFile(string cloudStorageKey, string file, bool useIdentifier, out IFile metadata)
+    public string DownloadFile(string cloudStorageKey, string file, bool isFileUniqueID, out IFile metadata)
     {
         if (cloudStorageKey is null)
             throw new ArgumentNullException(nameof(cloudStorageKey));
@@ -178,7 +178,7 @@ public abstract class CloudStorageFileManager
 
         // BeginAction is always paired with EndAction by the finally block, whether the action
         // succeeds, fails or is cancelled.
-        BeginAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, useIdentifier);
+        BeginAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, isFileUniqueID);
         try
         {
             // The loop repeats only when FailedAction sets retry. Each attempt gets a new token
@@ -190,11 +190,11 @@ public abstract class CloudStorageFileManager
                     var cancellation = new CancellationTokenSource();
                     var progress = new HttpProgressObservable();
                     
-                    var task = DownloadFileCore(cloudStorageKey, file, useIdentifier, cancellation.Token, progress);
+                    var task = DownloadFileCore(cloudStorageKey, file, isFileUniqueID, cancellation.Token, progress);
 
                     // WaitAction receives the running task and its cancellation source before the
                     // blocking wait, so a subclass can show progress or cancel it.
-                    WaitAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, useIdentifier, task, cancellation, progress);
+                    WaitAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, isFileUniqueID, task, cancellation, progress);
 
                     // This blocks the calling thread until the task completes. The core methods
                     // use ConfigureAwait(false), so they do not need this thread to continue.
@@ -211,7 +211,7 @@ public abstract class CloudStorageFileManager
                 {
                     // Cancellation is reported through CancelAction and turned into a null result.
                     // It is never retried.
-                    CancelAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, useIdentifier);
+                    CancelAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, isFileUniqueID);
 
                     metadata = default;
 
@@ -219,7 +219,7 @@ public abstract class CloudStorageFileManager
                 }
                 catch (Exception exception)
                 {
-                    FailedAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, useIdentifier, exception, out var retry);
+                    FailedAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, isFileUniqueID, exception, out var retry);
                     if (retry)
                         continue;
 
@@ -231,7 +231,7 @@ public abstract class CloudStorageFileManager
         }
         finally
         {
-            EndAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, useIdentifier);
+            EndAction(CloudStorageFileManagerAction.Download, cloudStorageKey, file, isFileUniqueID);
         }
     }
 
@@ -1451,7 +1451,7 @@ public abstract class CloudStorageFileManager
 
     #region Cache
 
-    public string GetCacheFile(string cloudStorageKey, string file, bool useIdentifier)
+    public string GetCacheFile(string cloudStorageKey, string file, bool isIdentifierUniqueID)
     {
         // On timeout this returns null rather than waiting longer. The lock is released only when
         // it was actually taken.
@@ -1464,9 +1464,9 @@ public abstract class CloudStorageFileManager
             var key = GetCombinedKey(cloudStorageKey, file);
 
             var entry = default(CacheEntry);
-            // With useIdentifier the key is matched against the id index, and otherwise against
+            // With isIdentifierUniqueID the key is matched against the id index, and otherwise against
             // the path index. In both cases the key is cloudStorageKey//file.
-            if (useIdentifier)
+            if (isIdentifierUniqueID)
             {
                 if (!fileCaches.TryGetById(key, out entry))
                     return default;

@@ -143,6 +143,14 @@ namespace ValleLia.Web.CloudStorage
         }
 
         /// <summary>
+        /// A lookup by full path that is not cancelled (FindFileAsync with CancellationToken.None).
+        /// </summary>
+        public static System.Threading.Tasks.Task<IFile> FindFileAsync(this ICloudStorageClient client, string path)
+        {
+            return client.FindFileAsync(path, System.Threading.CancellationToken.None);
+        }
+
+        /// <summary>
         /// Clients without path lookup are wrapped so that callers can use one interface
         /// regardless.
         /// </summary>

@@ -681,7 +681,7 @@ namespace ValleLia.Math
 			return new System.Drawing.PointF( (float)this.X, (float)this.Y );
 		}
 
-		public static explicit operator System.Drawing.PointF( Point p )
+		public static implicit operator System.Drawing.PointF( Point p )
 		{
 			return p.op_Implicit();
 		}
