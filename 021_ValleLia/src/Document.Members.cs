@@ -69,6 +69,39 @@ namespace ValleLia
 		}
 
 		/// <summary>
+		/// The values each loaded external property takes on the entities of the drawing and of
+		/// its references, for the colour check by external property (as GetColorSettings gathers
+		/// the custom properties' values).
+		/// </summary>
+		public CheckCustomPropertyColorSettings GetExternalPropertyColorSettings(LoadedExternalPropertyNames loadedExternalPropertyNames)
+		{
+			var result = new CheckCustomPropertyColorSettings();
+			if (loadedExternalPropertyNames == null)
+				return result;
+			var databases = new List<Database> { database };
+			foreach (ExternalReferenceDatabases.Item item in database.ExternalReferenceDatabases)
+				databases.Add(item.Database);
+			foreach (KeyValuePair<string, StringCollection> pair in loadedExternalPropertyNames)
+			{
+				foreach (string name in pair.Value)
+				{
+					var setting = new CheckCustomPropertyColorSetting(ExternalProperties.ToParameter(pair.Key, name));
+					foreach (Database db in databases)
+					{
+						foreach (Entities.Entity entity in db.get_Entities(typeof(Entities.Entity)))
+						{
+							string value = entity.get_ExternalProperty(pair.Key, name);
+							if (!string.IsNullOrEmpty(value))
+								setting.Add(new CheckCustomPropertyColorData { Name = value });
+						}
+					}
+					result.Marge(setting, false);
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// Check mode on or off (the kind of check stays as set).
 		/// </summary>
 		public void OnCheckModeChanged(string[] cmd, string[] args)
