@@ -102,6 +102,48 @@ namespace ValleLia
 		}
 
 		/// <summary>
+		/// The order the entity tree lists each property's groups in: for "CustomProperty" the
+		/// custom properties of the drawing the tree shows (the reference's with isExternal), in
+		/// their settings' order; for a property with a value list, the list's names. Properties
+		/// without either have no entry (their groups follow in the order found).
+		/// </summary>
+		private Dictionary<string, List<string>> GetPropertyValueDic(string[] paramKeys, bool isExternal, uint externalID, ElectricCircuitTypeSetting electricCircuitTypeSetting)
+		{
+			var result = new Dictionary<string, List<string>>();
+			Database target = database;
+			if (isExternal)
+			{
+				Database external;
+				if (database.ExternalReferenceDatabases.GetDatabases().TryGetValue(externalID, out external))
+					target = external;
+			}
+			var customTitles = new List<string>();
+			if (target.CustomPropertySettings != null)
+			{
+				foreach (CustomPropertySetting setting in target.CustomPropertySettings)
+					customTitles.Add(setting.UniqueKey);
+			}
+			result["CustomProperty"] = customTitles;
+
+			foreach (string key in paramKeys)
+			{
+				if (string.IsNullOrEmpty(key) || result.ContainsKey(key))
+					continue;
+				PropertyInfo info = Application.PropertyInfos.FindInfo(key);
+				if (info == null || string.IsNullOrEmpty(info.ValueListID))
+					continue;
+				ValueList valueList = Application.ValueLists[info.ValueListID];
+				if (valueList == null)
+					continue;
+				var names = new List<string>(valueList.Count);
+				foreach (ValueListItem item in valueList)
+					names.Add(item.Name);
+				result[key] = names;
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// Check mode on or off (the kind of check stays as set).
 		/// </summary>
 		public void OnCheckModeChanged(string[] cmd, string[] args)
