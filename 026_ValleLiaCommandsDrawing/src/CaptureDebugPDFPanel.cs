@@ -5,6 +5,8 @@ using ValleLia.Forms.Controls;
 using System.IO.Compression;
 using System.Xml.Serialization;
 using ValleLia.Entities.Drawing;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 
 namespace ValleLia.Commands.Drawing

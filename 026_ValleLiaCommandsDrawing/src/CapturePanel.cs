@@ -34,7 +34,11 @@ namespace ValleLia.Commands.Drawing
 			/// <summary>
 			/// Catenda Hub に添付
 			/// </summary>
-			CatendaHub = 3
+			CatendaHub = 3,
+			/// <summary>
+			/// ファイルに出力 (File の別名。文書のキャプチャ コマンドが使う)
+			/// </summary>
+			SaveFile = File
 		}
 		private System.Windows.Forms.RadioButton fileRadioButton;
 		private System.Windows.Forms.RadioButton clipboardRadioButton;

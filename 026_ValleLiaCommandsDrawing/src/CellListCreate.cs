@@ -15,6 +15,10 @@ using ValleLia.Math;
 using ValleLia.Entities.Drawing;
 using TextSetting = ValleLia.Drawing.Text.Setting;
 using Alignment = ValleLia.Drawing.Text.Alignment;
+using Layout = ValleLia.Drawing.Layout;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Drawing
 {

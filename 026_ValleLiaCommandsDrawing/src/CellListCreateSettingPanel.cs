@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -210,6 +212,35 @@ namespace ValleLia.Commands.Drawing
         {
             get { return valueBoxSize.ValueDouble; }
             set { valueBoxSize.ValueDouble = value; }
+        }
+
+        /// <summary>
+        /// 表の内容から列の設定を作り直す (行 i が columns[i]: 表示、単位、幅 "NNmm")
+        /// </summary>
+        public List<ColumnFormatSetting> GetColumns()
+        {
+            List<ColumnFormatSetting> result = new List<ColumnFormatSetting>();
+            for (int i = 0; i < columns.Count && i < dataGridView.Rows.Count; i++)
+            {
+                DataGridViewRow row = dataGridView.Rows[i];
+                ColumnFormatSetting c = new ColumnFormatSetting();
+                c.Title = columns[i].Title;
+                c.Checked = row.Cells[0].Value is bool && (bool)row.Cells[0].Value;
+                c.Unit = columns[i].Unit;
+                if (columns[i].CanFormatSelect && row.Cells[2].Value != null && valueList2 != null)
+                {
+                    c.Unit = valueList2.get_ValueOfName(row.Cells[2].Value.ToString());
+                }
+                string width = row.Cells[3].Value == null ? "" : row.Cells[3].Value.ToString();
+                if (width.EndsWith("mm"))
+                {
+                    width = width.Remove(width.Length - 2);
+                }
+                c.Width = StringConvert.ToDouble(width);
+                result.Add(c);
+            }
+            GC.KeepAlive(this);
+            return result;
         }
 
         /// <summary>

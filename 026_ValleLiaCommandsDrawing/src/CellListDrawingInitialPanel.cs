@@ -88,7 +88,7 @@ namespace ValleLia.Commands.Drawing
 
 		#region ' ILocalSettingsPanel メンバ
 
-		public virtual void ImportSettings(ValleLia.Tools.LocalSettingsData data)
+		public virtual void ImportSettings(ValleLia.Application.LocalSettingsData data)
 		{
 			// Column keys are positional: index i in GetTitles pairs with the ".Check.i",
 			// ".Unit.i" and ".Width.i" keys, so reordering the titles shifts every saved column.
@@ -123,7 +123,7 @@ namespace ValleLia.Commands.Drawing
 			CreatePanel();
 		}
 
-		public virtual void ExportSettings(ValleLia.Tools.LocalSettingsData data, LocalSettingsStatus status)
+		public virtual void ExportSettings(ValleLia.Application.LocalSettingsData data, LocalSettingsStatus status)
 		{
 			// Reads back from the child panel, so ImportSettings must have run first; if panel
 			// creation failed, panel is null here.

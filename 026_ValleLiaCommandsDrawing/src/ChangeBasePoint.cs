@@ -5,6 +5,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -72,9 +73,9 @@ namespace ValleLia.Commands.Drawing
 
 			//	軸オブジェクトの設定
 			xyzAxis = new XYZAxis();
-			xyzAxis.AxisColorX = SystemColors.Rubber;
-			xyzAxis.AxisColorY = SystemColors.Rubber;
-			xyzAxis.AxisColorZ = SystemColors.Rubber;
+			xyzAxis.AxisColorX = Application.SystemColors.Rubber;
+			xyzAxis.AxisColorY = Application.SystemColors.Rubber;
+			xyzAxis.AxisColorZ = Application.SystemColors.Rubber;
 			xyzAxis.Length = 8.0f;
 
 			return true;

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Layer = ValleLia.Entities.Drawing.Layer;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -361,11 +362,11 @@ namespace ValleLia.Commands.Drawing
             PartsSearchPanel.SearchKey = "[ルート端部の接続確認]";
 
             var status = new CommandStatus();
-            MainForm.OnCommandStatus("Main.PartsSearchBar", status);
+            Application.MainForm.OnCommandStatus("Main.PartsSearchBar", status);
 
             if ((status.Enabled) && (!status.Checked))
             {
-                MainForm.OnCommand("Main.PartsSearchBar");
+                Application.MainForm.OnCommand("Main.PartsSearchBar");
             }
         }
 
@@ -512,11 +513,11 @@ namespace ValleLia.Commands.Drawing
             PartsSearchPanel.SearchKey = "[ルート端部の接続確認]";
 
             var status = new CommandStatus();
-            MainForm.OnCommandStatus("Main.PartsSearchBar", status);
+            Application.MainForm.OnCommandStatus("Main.PartsSearchBar", status);
 
             if ((status.Enabled) && (!status.Checked))
             {
-                MainForm.OnCommand("Main.PartsSearchBar");
+                Application.MainForm.OnCommand("Main.PartsSearchBar");
             }
         }
 

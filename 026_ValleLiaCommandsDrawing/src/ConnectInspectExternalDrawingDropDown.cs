@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using static ValleLia.Tools.ExternalReferenceSetting;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -38,7 +38,7 @@ namespace ValleLia.Commands.Drawing {
 		private DbEntities	layerEntities;
 		private DbEntities	facilityEntities;
 		private DbEntities	viewportEntities;
-		private List<CustomPatterns.Item>	customPatternList;
+		private List<ValleLia.Tools.CustomPatterns.Item>	customPatternList;
 
 		/// <summary>
 		/// BasePoint is meaningful only while this flag is true.
@@ -54,7 +54,7 @@ namespace ValleLia.Commands.Drawing {
 			layerEntities = new DbEntities();
 			facilityEntities = new DbEntities();
 			viewportEntities = new DbEntities();
-			customPatternList = new List<CustomPatterns.Item>();
+			customPatternList = new List<ValleLia.Tools.CustomPatterns.Item>();
 		}
 
 		public DbEntities	Entities {
@@ -81,7 +81,7 @@ namespace ValleLia.Commands.Drawing {
 			}
 		}
 
-		public List<CustomPatterns.Item>	CustomPatternList {
+		public List<ValleLia.Tools.CustomPatterns.Item>	CustomPatternList {
 			get {
 				return customPatternList;
 			}

@@ -8,6 +8,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using System.Collections.Generic;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {

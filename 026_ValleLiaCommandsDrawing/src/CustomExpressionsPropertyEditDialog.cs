@@ -12,6 +12,9 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools.MatchingExpressions;
 using ValleLia.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -440,7 +443,7 @@ namespace ValleLia.Commands.Drawing
                     dlg.HideSpuitButton();
                 }
                 ValueBox valueBox = conditionPropertyValueBoxes[index];
-                PropertyInfo propertyInfo = PropertyInfos[valueBox.Value];
+                PropertyInfo propertyInfo = Application.PropertyInfos[valueBox.Value];
                 if (propertyInfo != null)
                 {
                     dlg.CategoryName = propertyInfo.Category;
@@ -453,7 +456,7 @@ namespace ValleLia.Commands.Drawing
                 dlg.UpdateParameters();
                 string categoryName = dlg.CategoryName;
                 string propertyName = dlg.PropertyName;
-                System.Collections.Specialized.StringCollection iDs = PropertyInfos.GetIDs(categoryName, propertyName);
+                System.Collections.Specialized.StringCollection iDs = Application.PropertyInfos.GetIDs(categoryName, propertyName);
                 // When no ID matches the chosen category and name, the row keeps its previous
                 // property.
                 if (iDs.Count != 0)
@@ -720,7 +723,7 @@ namespace ValleLia.Commands.Drawing
                         conditionValueValueBoxes[num].Value = GetExpressionValue(customPropertyExpression.get_MatchingExpression(j));
                         // When the property ID is not known to PropertyInfos, the row keeps
                         // showing its raw ID.
-                        PropertyInfo propertyInfo = PropertyInfos[customPropertyExpression.get_MatchingProperty(j)];
+                        PropertyInfo propertyInfo = Application.PropertyInfos[customPropertyExpression.get_MatchingProperty(j)];
                         if (propertyInfo != null)
                         {
                             conditionPropertyValueBoxes[num].DispleyTexts = new string[1] { $"{propertyInfo.Name}({propertyInfo.Category})" };

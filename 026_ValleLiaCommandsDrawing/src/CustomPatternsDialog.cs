@@ -10,6 +10,10 @@ using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Rectangle = System.Drawing.Rectangle;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -331,7 +335,7 @@ namespace ValleLia.Commands.Drawing
             }
             
             //任意実線の表示
-            foreach (CustomPatterns.Item item
+            foreach (ValleLia.Tools.CustomPatterns.Item item
                 in this.CustomPatterns.Values) {
                 r = patternGridView.Rows.Add();
                 short index = item.ID;
@@ -410,7 +414,7 @@ namespace ValleLia.Commands.Drawing
                 //作成したID、パターン名、パターンの値を取り出す。
                 short id = CustomPatterns.Add(dialog.PatternName,
                     dialog.Pattern);
-                CustomPatterns.Item item = CustomPatterns[id];
+                ValleLia.Tools.CustomPatterns.Item item = CustomPatterns[id];
 
                 //一覧表示を作成する
                 int r = patternGridView.Rows.Add();
@@ -441,7 +445,7 @@ namespace ValleLia.Commands.Drawing
             else
                 return;
             short index = (short)patternGridView.Rows[i].Tag;
-            CustomPatterns.Item item = null;
+            ValleLia.Tools.CustomPatterns.Item item = null;
             //選択行が編集可能でないと、処理しない
             item = CustomPatterns[index];
             if (item == null)
@@ -642,7 +646,7 @@ namespace ValleLia.Commands.Drawing
             ValleLia.Application.Parameters.set_String(
                 saveFolderKey,
                 System.IO.Path.GetDirectoryName(dlg.FileName));
-            CustomPatterns impCustomPatterns = new CustomPatterns();
+            ValleLia.Tools.CustomPatterns impCustomPatterns = new ValleLia.Tools.CustomPatterns();
             if (impCustomPatterns.Load(dlg.FileName)) {
                 CustomPatternsImportDialog dialog
                     = new CustomPatternsImportDialog();
@@ -719,7 +723,7 @@ namespace ValleLia.Commands.Drawing
                     System.IO.Path.GetDirectoryName(sfd.FileName));
 
                 //出力ファイルを作成する
-                CustomPatterns outputFile = new CustomPatterns();
+                ValleLia.Tools.CustomPatterns outputFile = new ValleLia.Tools.CustomPatterns();
 
                 foreach (short key in this.CustomPatterns.Keys) {
                     // Duplicate names are skipped, so only the first item in key order is written

@@ -22,7 +22,7 @@ namespace ValleLia.Commands.Drawing
     private RadioButton radioButtonDataSharing;
     private GroupBox groupBox1;
     private Container components;
-    private CustomPatterns customPatterns;
+    private ValleLia.Tools.CustomPatterns customPatterns;
     private Int16Collection selectedCustomPatternIDs;
 
     public CustomPatternsExportDialog()
@@ -214,7 +214,7 @@ namespace ValleLia.Commands.Drawing
       }
     }
 
-    public CustomPatterns CustomPatterns
+    public ValleLia.Tools.CustomPatterns CustomPatterns
     {
       set
       {

@@ -8,6 +8,9 @@ namespace ValleLia.Commands.Drawing
 	using ValleLia.Forms.Controls;
 	using ValleLia.Math;
 	using ValleLia.Tools;
+	using CheckBox = System.Windows.Forms.CheckBox;
+	using Label = System.Windows.Forms.Label;
+	using SystemColors = System.Drawing.SystemColors;
 
 	/// <summary>
 	/// 拡張線種インポートダイアログ
@@ -262,7 +265,7 @@ namespace ValleLia.Commands.Drawing
 		/// 拡張線種クラス
 		/// </summary>
 		/// <param name="customPatterns"></param>
-		public void SetCustomPatterns(CustomPatterns customPatterns)
+		public void SetCustomPatterns(ValleLia.Tools.CustomPatterns customPatterns)
 		{
 			this.customPatterns = customPatterns;
 			this.UpdateList();
@@ -291,7 +294,7 @@ namespace ValleLia.Commands.Drawing
 		{
 			patternGridView.Rows.Clear();
 
-			foreach (CustomPatterns.Item item in customPatterns.Values)
+			foreach (ValleLia.Tools.CustomPatterns.Item item in customPatterns.Values)
 			{
 				int index = patternGridView.Rows.Add();
 				short id = item.ID;
@@ -409,7 +412,7 @@ namespace ValleLia.Commands.Drawing
 		/// <summary>
 		/// 拡張線種
 		/// </summary>
-		private CustomPatterns customPatterns;
+		private ValleLia.Tools.CustomPatterns customPatterns;
 
 		#endregion
 	}

@@ -25,8 +25,8 @@ namespace ValleLia.Commands.Drawing
     private Label label1;
     private ValleLia.Forms.Controls.Label labelSharingPath;
     private Container components;
-    private CustomPatterns fileCustomPatterns;
-    private CustomPatterns customPatterns;
+    private ValleLia.Tools.CustomPatterns fileCustomPatterns;
+    private ValleLia.Tools.CustomPatterns customPatterns;
     private Int16Collection selectedCustomPatternIDs;
     private bool sharingModeNewDocument;
 
@@ -47,7 +47,7 @@ namespace ValleLia.Commands.Drawing
         this.labelSharingPath.PathEllipsis = true;
         this.labelSharingPath.Text = ValleLia.Application.SharingSettings.PathDocument;
         this.labelSharingPath.Visible = ValleLia.Application.SharingSettings.SharingModeDocument;
-        this.fileCustomPatterns = new CustomPatterns();
+        this.fileCustomPatterns = new ValleLia.Tools.CustomPatterns();
         // Both the starting radio choice and the tracked mode come from the shared-document
         // setting, so the path label starts out in step with them.
         int num2 = ValleLia.Application.SharingSettings.SharingModeDocument ? 1 : 0;
@@ -234,7 +234,7 @@ namespace ValleLia.Commands.Drawing
       }
     }
 
-    public CustomPatterns CustomPatterns
+    public ValleLia.Tools.CustomPatterns CustomPatterns
     {
       set
       {

@@ -7,6 +7,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -22,7 +24,7 @@ namespace ValleLia.Commands.Drawing
         private DataGridViewTextBoxColumn imageColumn;
         private System.ComponentModel.Container components;
         private Patterns patterns;
-        private CustomPatterns customPatterns;
+        private ValleLia.Tools.CustomPatterns customPatterns;
         private ILocalSettingsDialog parentDialog;
 
         public CustomPatternsSettingPanel()
@@ -45,7 +47,7 @@ namespace ValleLia.Commands.Drawing
             // This panel only reads them.
             PatternsEx pe = new PatternsEx(ValleLia.Application.Patterns);
             this.patterns = pe.Patterns;
-            this.customPatterns = new CustomPatterns();
+            this.customPatterns = new ValleLia.Tools.CustomPatterns();
         }
 
         #region Windows Form component designer support Declaration
@@ -198,10 +200,10 @@ namespace ValleLia.Commands.Drawing
                 } while (i <= this.patterns.Count);
             }
 
-            IEnumerator<CustomPatterns.Item> enumerator = this.customPatterns.Values.GetEnumerator();
+            IEnumerator<ValleLia.Tools.CustomPatterns.Item> enumerator = this.customPatterns.Values.GetEnumerator();
             if (enumerator.MoveNext()) {
                 do {
-                    CustomPatterns.Item item = enumerator.Current;
+                    ValleLia.Tools.CustomPatterns.Item item = enumerator.Current;
                     row = this.patternGridView.Rows.Add();
                     short itemID = item.ID;
                     // Custom rows are tagged with the item ID instead of a row index. Edit and
@@ -257,14 +259,14 @@ namespace ValleLia.Commands.Drawing
 
         #region PUBLIC method
 
-        public virtual CustomPatterns GetCustomPatterns()
+        public virtual ValleLia.Tools.CustomPatterns GetCustomPatterns()
         {
             // Returns the live collection, not a copy, so changes made by the caller show up in
             // this panel.
             return this.customPatterns;
         }
 
-        public virtual void SetCustomPatterns(CustomPatterns customPatterns)
+        public virtual void SetCustomPatterns(ValleLia.Tools.CustomPatterns customPatterns)
         {
             this.customPatterns.Copy(customPatterns);
             SetDataGrid();
@@ -281,7 +283,7 @@ namespace ValleLia.Commands.Drawing
             } else {
                 int                     row;
                 string                  patternName;
-                CustomPatterns.Item     patternItem;
+                ValleLia.Tools.CustomPatterns.Item     patternItem;
                 {
                     float[] pattern = null;
 
@@ -356,7 +358,7 @@ namespace ValleLia.Commands.Drawing
         private void EditButton_Click(object sender, EventArgs e)
         {
             int row = -1;
-            CustomPatterns.Item patternItem;
+            ValleLia.Tools.CustomPatterns.Item patternItem;
             if (this.patternGridView.SelectedRows.Count>0) {
                 row = this.patternGridView.SelectedRows[0].Index;
             }

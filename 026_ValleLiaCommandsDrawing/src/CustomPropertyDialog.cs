@@ -9,6 +9,10 @@ namespace ValleLia.Commands.Drawing
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
+    using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+    using StringCollection = System.Collections.Specialized.StringCollection;
+    using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+    using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
     /// <summary>
     /// Dialog that hosts an OptionCustomPropertyPanel in place of a designer placeholder and

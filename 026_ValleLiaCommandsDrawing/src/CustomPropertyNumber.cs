@@ -1528,7 +1528,7 @@ namespace ValleLia.Commands.Drawing
 						{
 							continue;
 						}
-						PropertyInfo info = PropertyInfos.GetInfo(id);
+						PropertyInfo info = Application.PropertyInfos.GetInfo(id);
 						if (info != null && info.Name == filterInfo.Name)
 						{
 							elecExplorerCode = info.ID;

@@ -19,6 +19,8 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using Cursors = System.Windows.Forms.Cursors;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Drawing {
   public class CustomPropertyNumberTargetFilterDialog : Form {
@@ -59,8 +61,8 @@ namespace ValleLia.Commands.Drawing {
       this.MinimumSize = this.Size;
       DpiHelper.SetupDefaultFont(this);
 
-      Cursor cursor = MainForm.Cursor;
-      MainForm.Cursor = Cursors.WaitCursor;
+      Cursor cursor = Application.MainForm.Cursor;
+      Application.MainForm.Cursor = Cursors.WaitCursor;
 
       this.command = command;
       this.targetProperty = targetProperty;
@@ -73,7 +75,7 @@ namespace ValleLia.Commands.Drawing {
       this.SetFilterInformation_Custom();
       this.SetFilterInformation_Parts();
 
-      MainForm.Cursor = cursor;
+      Application.MainForm.Cursor = cursor;
     }
 
     /// <summary>
@@ -399,7 +401,7 @@ namespace ValleLia.Commands.Drawing {
             }
           } else if (s.StartsWith("Parts.")) {
             string displayName = null;
-            PropertyInfo propInfo = PropertyInfos.GetInfo(s);
+            PropertyInfo propInfo = Application.PropertyInfos.GetInfo(s);
             // Substring(6) drops the "Parts." prefix when no PropertyInfo supplies a display name.
             if (propInfo != null) { displayName = propInfo.Name; } else { displayName = s.Substring(6); }
             // Parts行の作成
@@ -535,7 +537,7 @@ namespace ValleLia.Commands.Drawing {
         fi = i_loopVariable;
         id = fi.Name;
         ppprop = "Parts.";
-        prop = PropertyInfos.GetInfo(ppprop + id);
+        prop = Application.PropertyInfos.GetInfo(ppprop + id);
         if (prop != null) { id = prop.Name; }
         // Substring(18) removes the "ParameterWithUnit_" prefix from the visible text. The stored
         // value is still the full FilterInfo name.

@@ -7,6 +7,9 @@ using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using System.Linq;
+using Label = System.Windows.Forms.Label;
+using ProgressBar = System.Windows.Forms.ProgressBar;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -1095,6 +1098,32 @@ namespace ValleLia.Commands.Drawing
 			rect = new Rectangle(point, size);
 			GC.KeepAlive(this);
 			return rect;
+		}
+		/// <summary>
+		/// The button bounds of a cell, from the cell's displayed rectangle.
+		/// </summary>
+		private Rectangle GetCellButtonBounds(int columnIndex, int rowIndex)
+		{
+			Rectangle cellBounds = dataGridView.GetCellDisplayRectangle(columnIndex, rowIndex, false);
+			return GetCellButtonBounds(cellBounds);
+		}
+		/// <summary>
+		/// True when the mouse is over the button of a cell that draws one: a drop-down or file
+		/// browse cell of the focused row (the cell painting draws buttons only there).
+		/// </summary>
+		private bool IsMouseOnCellButton(int columnIndex, int rowIndex)
+		{
+			if(!InColumnRange(columnIndex) || !InRowRange(rowIndex) || !IsFocusRow(rowIndex))
+			{
+				return false;
+			}
+			if(!IsDrawDropDownTypeCell(columnIndex, rowIndex) && !IsDrawFileBrowseButtonColumn(columnIndex))
+			{
+				return false;
+			}
+			bool on = ContainsMousePosition(GetCellButtonBounds(columnIndex, rowIndex));
+			GC.KeepAlive(this);
+			return on;
 		}
 		private ValleLia.Forms.ButtonState GetCellButtonState(Rectangle buttonBounds)
 		{

@@ -9,6 +9,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands.Drawing {
 	public class DataLinkMultipleProcessingItemDialog : Form {

@@ -120,6 +120,32 @@ public partial class DataLinkPreviewEditDialog : Form
 
     private partial class BackupFileDict : Dictionary<uint, string>
     {
+        /// <summary>
+        /// Keeps a copy of the original file of a class the first time it is opened, so Undo can
+        /// put it back. A class already backed up keeps its first copy.
+        /// </summary>
+        public void Backup(DataLinkSetting setting, uint elClassID, string filename)
+        {
+            if (ContainsKey(elClassID) || string.IsNullOrEmpty(filename) || !System.IO.File.Exists(filename))
+            {
+                return;
+            }
+            string backup = Temporary.CreateFileName(System.IO.Path.GetExtension(setting.ExcelFilePath).TrimStart('.'));
+            System.IO.File.Copy(filename, backup, true);
+            this[elClassID] = backup;
+        }
+
+        /// <summary>
+        /// Writes the backed-up original of a class back over its file; the backup stays until Discard.
+        /// </summary>
+        public void Undo(uint elClassID, string filename)
+        {
+            if (ContainsKey(elClassID) && !string.IsNullOrEmpty(filename) && System.IO.File.Exists(this[elClassID]))
+            {
+                System.IO.File.Copy(this[elClassID], filename, true);
+            }
+        }
+
         public void Discard(uint elClassID)
         {
             if (ContainsKey(elClassID))

@@ -6,6 +6,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 
 using static ValleLia.Application;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -74,7 +74,7 @@ namespace ValleLia.Commands.Drawing
 				// Categories listed by GetExceptCategoryNames are never offered in the category
 				// box.
 				System.Collections.Specialized.StringCollection exceptCategoryNames = PropertyExportPropertyInfo.GetExceptCategoryNames();
-				foreach (string categoryName in PropertyInfos.GetCategoryList())
+				foreach (string categoryName in Application.PropertyInfos.GetCategoryList())
 				{
 					if (!exceptCategoryNames.Contains(categoryName))
 					{
@@ -289,11 +289,11 @@ namespace ValleLia.Commands.Drawing
 					{
 						// The first ID for the category and name that PropertyInfos still contains
 						// wins. Its Name is returned, not the ID.
-						foreach (string id in PropertyInfos.GetIDs(this.comboBoxCategoryName.Text, this.comboBoxPropertyKey.Text, true))
+						foreach (string id in Application.PropertyInfos.GetIDs(this.comboBoxCategoryName.Text, this.comboBoxPropertyKey.Text, true))
 						{
-							if (PropertyInfos.Contains(id))
+							if (Application.PropertyInfos.Contains(id))
 							{
-								return PropertyInfos[id].Name;
+								return Application.PropertyInfos[id].Name;
 							}
 						}
 					}
@@ -429,7 +429,7 @@ namespace ValleLia.Commands.Drawing
 						}
 					}
 
-					PropertyInfo[] infos = PropertyInfos.GetInfos(categoryName, true);
+					PropertyInfo[] infos = Application.PropertyInfos.GetInfos(categoryName, true);
 					for (int i = 0; i < infos.Length; i++)
 					{
 						PropertyInfo pinfo = infos[i];
@@ -449,15 +449,15 @@ namespace ValleLia.Commands.Drawing
 				else
 				{
 					Dictionary<string, PropertyInfoItem> registedPropInfoItem = new Dictionary<string, PropertyInfoItem>();
-					foreach (string name in PropertyInfos.GetNameList(categoryName, true))
+					foreach (string name in Application.PropertyInfos.GetNameList(categoryName, true))
 					{
 						if (!string.IsNullOrEmpty(name))
 						{
-							System.Collections.Specialized.StringCollection idList = PropertyInfos.GetIDs(categoryName, name, true);
+							System.Collections.Specialized.StringCollection idList = Application.PropertyInfos.GetIDs(categoryName, name, true);
 							int count = 1;
 							foreach (string id in idList)
 							{
-								if (!PropertyInfos.Contains(id))
+								if (!Application.PropertyInfos.Contains(id))
 								{
 									continue;
 								}

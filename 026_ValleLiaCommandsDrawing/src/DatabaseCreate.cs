@@ -9,6 +9,15 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using ValleLia.Shading;
+using ArticleMarkSetting = ValleLia.Entities.Facility.ArticleMarkSetting;
+using ConstructDivisionSetting = ValleLia.Entities.Facility.ConstructDivisionSetting;
+using CustomPropertySettings = ValleLia.Entities.Drawing.CustomPropertySettings;
+using Layer = ValleLia.Entities.Drawing.Layer;
+using RefrigerantSizeSetting = ValleLia.Entities.Facility.RefrigerantSizeSetting;
+using SingleLineSetting = ValleLia.Entities.Facility.SingleLineSetting;
+using WiringHiddenLineSetting = ValleLia.Entities.Facility.WiringHiddenLineSetting;
+using WiringMarkSetting = ValleLia.Entities.Facility.WiringMarkSetting;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -186,10 +195,10 @@ namespace ValleLia.Commands.Drawing
 
         private void CreateCustomPatterns(NewDocumentData data)
         {
-            var entity = (CustomPatterns)FindEntity(typeof(CustomPatterns));
+            var entity = (ValleLia.Entities.Drawing.CustomPatterns)FindEntity(typeof(ValleLia.Entities.Drawing.CustomPatterns));
             if (entity == null)
             {
-                entity = (CustomPatterns)CreateEntity(typeof(CustomPatterns));
+                entity = (ValleLia.Entities.Drawing.CustomPatterns)CreateEntity(typeof(ValleLia.Entities.Drawing.CustomPatterns));
             }
 
             entity.Set(data.CustomPatterns);

@@ -8,6 +8,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Commands.Drawing

@@ -15,6 +15,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Entities.Architecture;
 using System.Collections.Specialized;
 using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {

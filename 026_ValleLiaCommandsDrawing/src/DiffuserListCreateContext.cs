@@ -1,6 +1,6 @@
 namespace ValleLia.Commands.Drawing
 {
-    using Application;
+    using static ValleLia.Application;
     using Forms.Controls;
     using System;
     using System.Collections;

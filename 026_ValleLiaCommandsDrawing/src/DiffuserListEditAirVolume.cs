@@ -9,6 +9,8 @@ using ValleLia.Forms.Dialog.PropertyPageDialog;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Commands.Drawing
 {
     public class DiffuserListEditAirVolume : Command

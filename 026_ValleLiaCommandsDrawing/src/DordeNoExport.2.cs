@@ -8,6 +8,7 @@ using ValleLia.Databases;
 using ValleLia.Tools;
 
 using _Drawing = ValleLia.Drawing;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {

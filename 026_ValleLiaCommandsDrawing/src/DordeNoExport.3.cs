@@ -10,6 +10,8 @@ using ValleLia.Entities.Facility;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
+using FireCompartment = ValleLia.Entities.Architecture.FireCompartment;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing {
     /// <summary>

@@ -14,6 +14,8 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms.Controls;
+using Viewport = ValleLia.Drawing.Viewport;
+using ZoneCategory = ValleLia.Drawing.ZoneCategory;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -246,12 +248,12 @@ namespace ValleLia.Commands.Drawing
 					UInt32Collection tmp = null;
 					// The TryGet result is not checked; tmp is only iterated because
 					// ContainsBoardItems returned true just before.
-					ElectricBoardManagementInfo.TryGetBoardIDs(key, out tmp);
+					ElectricBoardManagementInfo.TryGetBoardIDs(key, ref tmp);
 
 					foreach (uint boardId in tmp)
 					{
 						bItem = null;
-						ElectricBoardManagementInfo.TryGetBoardItem(boardId, out bItem);
+						ElectricBoardManagementInfo.TryGetBoardItem(boardId, ref bItem);
 						string outStr = StringConvert.GetCsvString(GetOutputDataForBoardManagement(entity, bItem));
 						outputList.Add(outStr);
 						ProgressBar.PerformStep();

@@ -11,6 +11,12 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using CustomPropertySettings = ValleLia.Entities.Drawing.CustomPropertySettings;
+using FireCompartment = ValleLia.Entities.Architecture.FireCompartment;
+using Layout = ValleLia.Drawing.Layout;
+using Point = ValleLia.Math.Point;
+using Sphere = ValleLia.Primitives.Sphere;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Drawing
 {

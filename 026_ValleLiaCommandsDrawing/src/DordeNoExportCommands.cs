@@ -7,9 +7,11 @@ using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using ValleLia.Web;
+using Line = ValleLia.Entities.General.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -13,6 +13,8 @@ using ValleLia.Entities.General;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 using ValleLia.Math;
+using Rectangle = System.Drawing.Rectangle;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -5,6 +5,8 @@ namespace ValleLia.Commands.Drawing
     using static ValleLia.Application;
     using ValleLia.Forms.Controls;
     using System.ComponentModel;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using RadioButton = System.Windows.Forms.RadioButton;
 
     /// <summary>
     /// Export options panel: the current view or a selection, with or without external references.

@@ -10,6 +10,11 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using MessageBox = ValleLia.Application.MessageBox;
+using Label = System.Windows.Forms.Label;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -15,6 +15,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using MessageBox = ValleLia.Application.MessageBox;
 using Message = ValleLia.Application.Message;
+using Layout = ValleLia.Drawing.Layout;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -670,16 +672,16 @@ namespace ValleLia.Commands.Drawing
 	        {
 		        inspectionCount++;
 		        // 平均照度と判定結果の図面マーカーを作成・更新
-		        List<Marker> targetMarkerList = new List<Marker>();
+		        List<ValleLia.Entities.Drawing.Marker> targetMarkerList = new List<ValleLia.Entities.Drawing.Marker>();
 		        // 平均照度と判定結果の図面マーカーを取得・作成
-		        Marker resultMarker = this.GetCreateOrUpdateResultMarker(inspection, markerManagementInfos, targetMarkerList);
+		        ValleLia.Entities.Drawing.Marker resultMarker = this.GetCreateOrUpdateResultMarker(inspection, markerManagementInfos, targetMarkerList);
 		        // 図面マーカーの対象キー一覧
 		        List<EntityKey> markerTargets = new List<EntityKey>();
 		        foreach (PointData pointData in inspection.PointData)
 		        {
 			        pointDataCount++;
 			        // ポイント図面マーカーを取得・作成
-			        Marker pointMarker = this.GetCreateOrUpdatePointMarker(pointData, inspection, markerManagementInfos, targetMarkerList);
+			        ValleLia.Entities.Drawing.Marker pointMarker = this.GetCreateOrUpdatePointMarker(pointData, inspection, markerManagementInfos, targetMarkerList);
 			        // EntityKeyを計算
 			        EntityKey pointMarkerEntityKey = pointMarker.EntityKey;
 			        // 図面マーカーの対象一覧に格納
@@ -709,7 +711,7 @@ namespace ValleLia.Commands.Drawing
 		        this.sortDictionary.Add((int)averageLuxEntityID, markerTargets);
 		        
 		        // 使われなかったポイント図面マーカーを削除
-		        foreach (Marker targetMarker in targetMarkerList)
+		        foreach (ValleLia.Entities.Drawing.Marker targetMarker in targetMarkerList)
 		        {
 			        EntityKey entityKey = new EntityKey(targetMarker.ID);
 			        markerManagementInfos.RemoveMarker(this.classification, this.tab, entityKey);
@@ -781,7 +783,7 @@ namespace ValleLia.Commands.Drawing
 		        base.MarkerPanel.SelectClassificationAndTab(classificationList.IndexOf(this.classification), tabList.IndexOf(this.tab));
                 MessageBox.ShowInformation($"測定結果を{resultMarkerCount}件、測定ポイントを{pointMarkerCount}件読み込みました。", "SPIDER+からの読み込み");
                 string cmdStr = "Main.MarkerBar|True";
-                MainForm.OnCommand(cmdStr);
+                Application.MainForm.OnCommand(cmdStr);
 	        }
 	        else if (resultMarkerCount == 0)
 	        {
@@ -802,14 +804,14 @@ namespace ValleLia.Commands.Drawing
         /// <param name="infos">図面マーカー情報</param>
         /// <param name="targetMarkerList">使用されなかったポイント図面マーカーリスト</param>
         /// <returns>平均照度と判定結果の図面マーカー</returns>
-        private Marker GetCreateOrUpdateResultMarker(IlluminanceInspection inspection, MarkerManagementInfos infos, List<Marker> targetMarkerList)
+        private ValleLia.Entities.Drawing.Marker GetCreateOrUpdateResultMarker(IlluminanceInspection inspection, MarkerManagementInfos infos, List<ValleLia.Entities.Drawing.Marker> targetMarkerList)
         {
 	        // Illuminance results are matched by GUID only inside the classification and tab
 	        // chosen in the dialog. A marker with the same GUID under another classification is
 	        // not found, and a new marker is created instead.
 	        foreach (EntityKey key in infos[this.classification, this.tab])
 	        {
-		        Marker resultMarker = FindEntity(key.EntityID) as Marker;
+		        ValleLia.Entities.Drawing.Marker resultMarker = FindEntity(key.EntityID) as ValleLia.Entities.Drawing.Marker;
 		        if (resultMarker != null && resultMarker.GUID == inspection.Guid.Value)
 		        {
 			        // 試験結果の測定ポイント図面マーカーを解放する
@@ -819,7 +821,7 @@ namespace ValleLia.Commands.Drawing
 				        if (pin != null)
 				        {
 					        // 旧対象のポイント図面マーカーを取得する
-					        Marker oldPointMarker = FindEntity(pin.GetLinkageMarkerID()) as Marker;
+					        ValleLia.Entities.Drawing.Marker oldPointMarker = FindEntity(pin.GetLinkageMarkerID()) as ValleLia.Entities.Drawing.Marker;
 					        if (oldPointMarker != null)
 					        {
 						        // ポイント図面マーカーを対象図面マーカー一覧に追加する
@@ -846,9 +848,9 @@ namespace ValleLia.Commands.Drawing
         /// <param name="inspection">読み込む照度測定情報</param>
         /// <param name="infos">図面マーカー情報</param>
         /// <returns>新規作成した、平均照度と判定結果の図面マーカー</returns>
-        private Marker CreateResultMarker(IlluminanceInspection inspection, MarkerManagementInfos infos)
+        private ValleLia.Entities.Drawing.Marker CreateResultMarker(IlluminanceInspection inspection, MarkerManagementInfos infos)
 	    {
-		    Marker marker = (Marker)base.CreateEntity(typeof(Marker));
+		    ValleLia.Entities.Drawing.Marker marker = (ValleLia.Entities.Drawing.Marker)base.CreateEntity(typeof(ValleLia.Entities.Drawing.Marker));
 		    // 情報の設定
 		    marker.GUID = inspection.Guid.Value;
 		    marker.Classification = this.classification;
@@ -941,7 +943,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         /// <param name="inspection">読み込む情報</param>
         /// <param name="marker">更新する図面マーカー</param>
-        private void UpdateResultMarker(IlluminanceInspection inspection, Marker marker)
+        private void UpdateResultMarker(IlluminanceInspection inspection, ValleLia.Entities.Drawing.Marker marker)
         {
 	        // Only the layout, type, title, text and a new comment are refreshed here. The
 	        // classification and tab are left unchanged.
@@ -1020,10 +1022,10 @@ namespace ValleLia.Commands.Drawing
         /// <param name="infos">図面マーカー情報</param>
         /// <param name="targetMarkerList">使用されなかったポイント図面マーカーリスト</param>
         /// <returns>ポイント図面マーカー</returns>
-        private Marker GetCreateOrUpdatePointMarker(PointData pointData, IlluminanceInspection inspection, MarkerManagementInfos infos, List<Marker> targetMarkerList)
+        private ValleLia.Entities.Drawing.Marker GetCreateOrUpdatePointMarker(PointData pointData, IlluminanceInspection inspection, MarkerManagementInfos infos, List<ValleLia.Entities.Drawing.Marker> targetMarkerList)
         {
             // 使用できるものが残っているかを確認して作成
-            foreach (Marker targetMarker in targetMarkerList)
+            foreach (ValleLia.Entities.Drawing.Marker targetMarker in targetMarkerList)
             {
                 if (targetMarker.GUID == pointData.Guid.Value)
                 {
@@ -1046,11 +1048,11 @@ namespace ValleLia.Commands.Drawing
         /// <param name="inspection">読み込む照度測定情報</param>
         /// <param name="infos">図面マーカー情報</param>
         /// <returns>新規作成したポイント図面マーカー</returns>
-        private Marker CreatePointMarker(PointData pointData, IlluminanceInspection inspection, MarkerManagementInfos infos)
+        private ValleLia.Entities.Drawing.Marker CreatePointMarker(PointData pointData, IlluminanceInspection inspection, MarkerManagementInfos infos)
         {
 	        // New point markers are registered under the chosen classification and tab, so a later
 	        // import of the same file can find them.
-	        Marker marker = (Marker)base.CreateEntity(typeof(Marker));
+	        ValleLia.Entities.Drawing.Marker marker = (ValleLia.Entities.Drawing.Marker)base.CreateEntity(typeof(ValleLia.Entities.Drawing.Marker));
 	        // 情報の設定
 	        marker.GUID = pointData.Guid.Value;
 	        marker.Classification = this.classification;
@@ -1090,7 +1092,7 @@ namespace ValleLia.Commands.Drawing
         /// <param name="pointData">読み込む照度測定のポイント情報</param>
         /// <param name="inspection">読み込む照度測定情報</param>
         /// <param name="marker">更新する図面マーカー</param>
-        private void UpdatePointMarker(PointData pointData, IlluminanceInspection inspection, Marker marker)
+        private void UpdatePointMarker(PointData pointData, IlluminanceInspection inspection, ValleLia.Entities.Drawing.Marker marker)
         {
 	        // 情報の設定
 	        marker.GUID = pointData.Guid.Value;
@@ -1397,7 +1399,7 @@ namespace ValleLia.Commands.Drawing
             foreach (PressureObject pressure in this.pressure.PressureObjects)
             {
                 // JSONのGUIDに対応する図面マーカーをすべてのレイアウト/分類/状態の登録情報から選定する
-                Marker targetMarker = GetUpdatePressureMarker(pressure, markerManagementInfos);
+                ValleLia.Entities.Drawing.Marker targetMarker = GetUpdatePressureMarker(pressure, markerManagementInfos);
                 // Objects with no matching marker are skipped and not counted. Their GUIDs are
                 // reported once the panel message is shown.
                 if(targetMarker == null)
@@ -1455,7 +1457,7 @@ namespace ValleLia.Commands.Drawing
 		        base.MarkerPanel.SelectClassificationAndTab(classificationIndex, tabIndex);
                 MessageBox.ShowInformation($"図面マーカーを{markerCount}点更新しました。", "SPIDER+からの読み込み");
                 string cmdStr = "Main.MarkerBar|True";
-                MainForm.OnCommand(cmdStr);
+                Application.MainForm.OnCommand(cmdStr);
             }
             else if (markerCount == 0)
             {
@@ -1475,7 +1477,7 @@ namespace ValleLia.Commands.Drawing
         /// <param name="pressureObject">測定情報</param>
         /// <param name="infos">図面マーカー情報</param> 
         /// <returns>登録情報が更新された図面マーカー</returns>
-        private Marker GetUpdatePressureMarker(PressureObject pressureObject, MarkerManagementInfos infos)
+        private ValleLia.Entities.Drawing.Marker GetUpdatePressureMarker(PressureObject pressureObject, MarkerManagementInfos infos)
         {
             // Unlike the illuminance import, pressure markers are searched across every
             // classification and tab. The first GUID match wins.
@@ -1485,7 +1487,7 @@ namespace ValleLia.Commands.Drawing
                 {
                     foreach (EntityKey key in tab)
                     {
-                        Marker marker = this.FindEntity(key.EntityID) as Marker;
+                        ValleLia.Entities.Drawing.Marker marker = this.FindEntity(key.EntityID) as ValleLia.Entities.Drawing.Marker;
                         if (marker != null && marker.GUID == pressureObject.Guid.Value)
                         {
                             // 図面マーカー情報を更新
@@ -1503,7 +1505,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         /// <param name="pressureObject">読み込み情報</param>
         /// <param name="marker">更新する図面マーカー</param>
-        private void UpdatePressureMarker(PressureObject pressureObject, Marker marker)
+        private void UpdatePressureMarker(PressureObject pressureObject, ValleLia.Entities.Drawing.Marker marker)
         {
             DateTime dateTime = DateTime.MinValue;
             string measurer = pressureObject.DeviceInspectionUser.Value;
@@ -1818,7 +1820,7 @@ namespace ValleLia.Commands.Drawing
         /// <param name="marker">ピン図形を配置する測定ポイントの図面マーカー</param>
         /// <param name="point">配置する測定点</param>
         /// <param name="isVisibleMarkerNo">番号を表示するかのフラグ</param>
-        private Pin CreatePin(Marker marker, Point point, bool isVisibleMarkerNo)
+        private Pin CreatePin(ValleLia.Entities.Drawing.Marker marker, Point point, bool isVisibleMarkerNo)
         {
 		    Pin pin = (Pin)this.CreateEntity(typeof(Pin));
 		    // 現在のレイアウトタブとビューポートを設定する（ペーパー空間設定）

@@ -12,6 +12,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {

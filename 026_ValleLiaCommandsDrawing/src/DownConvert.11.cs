@@ -13,6 +13,12 @@ using ValleLia.Drawing;
 using Layer = ValleLia.Entities.Drawing.Layer;
 using Luminaire = ValleLia.Entities.General.Luminaire;
 using Viewport = ValleLia.Entities.Drawing.Viewport;
+using CustomPropertySettings = ValleLia.Entities.Drawing.CustomPropertySettings;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Point = ValleLia.Math.Point;
+using WiringHiddenLineSetting = ValleLia.Entities.Facility.WiringHiddenLineSetting;
+using Zone = ValleLia.Entities.General.Zone;
+using ZoneSetting = ValleLia.Entities.General.ZoneSetting;
 
 
 namespace ValleLia.Commands.Drawing

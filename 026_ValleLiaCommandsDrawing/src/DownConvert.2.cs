@@ -11,6 +11,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using System.Reflection;
 using ValleLia.Drawing;
+using ExternalPropertySettings = ValleLia.Entities.Drawing.ExternalPropertySettings;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -576,7 +577,7 @@ namespace ValleLia.Commands.Drawing
         private void ConvertMasureDeleteLinkageItemToLooseFlang2025()
         {
             //計測 Entity一覧を取得
-            foreach (Measure measure in this.get_Entities(typeof(Measure)))
+            foreach (ValleLia.Entities.General.Measure measure in this.get_Entities(typeof(ValleLia.Entities.General.Measure)))
             {
 
                 // A measure has two drag points, index 0 and index 1.

@@ -16,6 +16,11 @@ using static ValleLia.Application;
 using ValleLia.Entities.Architecture;
 using ValleLia.Commands;
 using System.Drawing.Imaging;
+using Layer = ValleLia.Entities.Drawing.Layer;
+using PolyfaceSolid = ValleLia.Entities.General.PolyfaceSolid;
+using SteelOfDactorType = ValleLia.Entities.General.SteelOfDactorType;
+using Viewport = ValleLia.Drawing.Viewport;
+using Zone = ValleLia.Entities.General.Zone;
 
 
 namespace ValleLia.Commands.Drawing

@@ -8,6 +8,9 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ExternalPropertySettings = ValleLia.Entities.Drawing.ExternalPropertySettings;
+using Image = ValleLia.Entities.General.Image;
+using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.Drawing
 {

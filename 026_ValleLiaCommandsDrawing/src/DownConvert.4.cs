@@ -21,6 +21,9 @@ using ValleLia.Entities.Kalkun;
 using ValleLia.Log;
 using ValleLia.Tools.Drawing;
 using ValleLia.Tools.General;
+using ElectricBoardManagementInfo = ValleLia.Entities.Facility.ElectricBoardManagementInfo;
+using ElectricBoardTypeSetting = ValleLia.Entities.Facility.ElectricBoardTypeSetting;
+using ElectricMainLineManagementInfo = ValleLia.Entities.Facility.ElectricMainLineManagementInfo;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -55,23 +58,23 @@ namespace ValleLia.Commands.Drawing
                             ElectricBoardTypeSettingTypeInfo boardTypeSettingTypeInfo = enumeratorItem2.BoardTypeSettingTypeInfo;
                             ElectricBoardTypeSettingSecondaryItemInfo item;
                             string displayText;
-                            uint mainEntityID;
-                            int branchNo;
+                            uint mainEntityID = 0;
+                            int branchNo = 0;
                             item = null;
                             // Each column works the same way. Only rows linked to a main-line
                             // branch get a value, and only if the row has no cell for that column
                             // yet. Text the user typed into an existing cell is never overwritten.
-                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.FloorName, out item))
+                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.FloorName, ref item))
                             {
                                 foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow4 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                                 {
                                     // A row with no parent main line has no branch to read from,
                                     // so its cell stays absent rather than being set to empty
                                     // text.
-                                    if (enumeratorRow4.TryGetParentMainLineID(out mainEntityID, out branchNo))
+                                    if (enumeratorRow4.TryGetParentMainLineID(ref mainEntityID, ref branchNo))
                                     {
                                         ElectricBoardManagementSecondaryTableCell cell4 = null;
-                                        if (!enumeratorRow4.TryGetCell(item.ItemId, out cell4))
+                                        if (!enumeratorRow4.TryGetCell(item.ItemId, ref cell4))
                                         {
                                             // The FloorName column takes the branch number text.
                                             // It is looked up by board id, main-line entity id and
@@ -83,14 +86,14 @@ namespace ValleLia.Commands.Drawing
                                 }
                             }
                             ElectricBoardTypeSettingSecondaryItemInfo item2 = null;
-                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.FloorPlanCode, out item2))
+                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.FloorPlanCode, ref item2))
                             {
                                 foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow5 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                                 {
-                                    if (enumeratorRow5.TryGetParentMainLineID(out mainEntityID, out branchNo))
+                                    if (enumeratorRow5.TryGetParentMainLineID(ref mainEntityID, ref branchNo))
                                     {
                                         ElectricBoardManagementSecondaryTableCell cell5 = null;
-                                        if (!enumeratorRow5.TryGetCell(item2.ItemId, out cell5))
+                                        if (!enumeratorRow5.TryGetCell(item2.ItemId, ref cell5))
                                         {
                                             // The FloorPlanCode column takes the branch material
                                             // text.
@@ -101,14 +104,14 @@ namespace ValleLia.Commands.Drawing
                                 }
                             }
                             ElectricBoardTypeSettingSecondaryItemInfo item3 = null;
-                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.BranchSize, out item3))
+                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.BranchSize, ref item3))
                             {
                                 foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow6 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                                 {
-                                    if (enumeratorRow6.TryGetParentMainLineID(out mainEntityID, out branchNo))
+                                    if (enumeratorRow6.TryGetParentMainLineID(ref mainEntityID, ref branchNo))
                                     {
                                         ElectricBoardManagementSecondaryTableCell cell6 = null;
-                                        if (!enumeratorRow6.TryGetCell(item3.ItemId, out cell6))
+                                        if (!enumeratorRow6.TryGetCell(item3.ItemId, ref cell6))
                                         {
                                             // The BranchSize column takes the branch size text.
                                             displayText = electricMainLineManagementInfo.GetSize(enumeratorItem2.ID, mainEntityID, branchNo);
@@ -118,14 +121,14 @@ namespace ValleLia.Commands.Drawing
                                 }
                             }
                             ElectricBoardTypeSettingSecondaryItemInfo item4 = null;
-                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.Pipe, out item4))
+                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.Pipe, ref item4))
                             {
                                 foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow7 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                                 {
-                                    if (enumeratorRow7.TryGetParentMainLineID(out mainEntityID, out branchNo))
+                                    if (enumeratorRow7.TryGetParentMainLineID(ref mainEntityID, ref branchNo))
                                     {
                                         ElectricBoardManagementSecondaryTableCell cell7 = null;
-                                        if (!enumeratorRow7.TryGetCell(item4.ItemId, out cell7))
+                                        if (!enumeratorRow7.TryGetCell(item4.ItemId, ref cell7))
                                         {
                                             // The Pipe column takes the branch pipe text.
                                             displayText = electricMainLineManagementInfo.GetPipe(enumeratorItem2.ID, mainEntityID, branchNo);
@@ -135,14 +138,14 @@ namespace ValleLia.Commands.Drawing
                                 }
                             }
                             ElectricBoardTypeSettingSecondaryItemInfo item5 = null;
-                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.WireLength, out item5))
+                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.WireLength, ref item5))
                             {
                                 foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow8 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                                 {
-                                    if (enumeratorRow8.TryGetParentMainLineID(out mainEntityID, out branchNo))
+                                    if (enumeratorRow8.TryGetParentMainLineID(ref mainEntityID, ref branchNo))
                                     {
                                         ElectricBoardManagementSecondaryTableCell cell8 = null;
-                                        if (!enumeratorRow8.TryGetCell(item5.ItemId, out cell8))
+                                        if (!enumeratorRow8.TryGetCell(item5.ItemId, ref cell8))
                                         {
                                             // The wire length is computed here from the branch
                                             // route. It uses the main line's right-angle routing
@@ -418,12 +421,12 @@ namespace ValleLia.Commands.Drawing
                         // These current columns are filled only where the row has no cell yet, so
                         // any existing text is kept. Unlike the main-line conversion, every row is
                         // handled, not only rows linked to a branch.
-                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrent, out item))
+                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrent, ref item))
                         {
                             foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow4 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                             {
                                 ElectricBoardManagementSecondaryTableCell cell4 = null;
-                                if (!enumeratorRow4.TryGetCell(item.ItemId, out cell4))
+                                if (!enumeratorRow4.TryGetCell(item.ItemId, ref cell4))
                                 {
                                     // The argument true gives the total for the current year;
                                     // false, further down, gives the total for the next year.
@@ -433,12 +436,12 @@ namespace ValleLia.Commands.Drawing
                             }
                         }
                         ElectricBoardTypeSettingSecondaryItemInfo item2 = null;
-                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrentNextYear, out item2))
+                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeMaxCurrentNextYear, ref item2))
                         {
                             foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow5 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                             {
                                 ElectricBoardManagementSecondaryTableCell cell5 = null;
-                                if (!enumeratorRow5.TryGetCell(item2.ItemId, out cell5))
+                                if (!enumeratorRow5.TryGetCell(item2.ItemId, ref cell5))
                                 {
                                     displayText = enumeratorRow5.GetDisplayTextOfOpeMaxCurrentAllSum(false);
                                     enumeratorRow5.SetCellText(item2.ItemId, displayText);
@@ -446,12 +449,12 @@ namespace ValleLia.Commands.Drawing
                             }
                         }
                         ElectricBoardTypeSettingSecondaryItemInfo item3 = null;
-                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrent, out item3))
+                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrent, ref item3))
                         {
                             foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow6 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                             {
                                 ElectricBoardManagementSecondaryTableCell cell6 = null;
-                                if (!enumeratorRow6.TryGetCell(item3.ItemId, out cell6))
+                                if (!enumeratorRow6.TryGetCell(item3.ItemId, ref cell6))
                                 {
                                     displayText = enumeratorRow6.GetDisplayTextOfOpeRatedCurrentAllSum(true);
                                     enumeratorRow6.SetCellText(item3.ItemId, displayText);
@@ -459,12 +462,12 @@ namespace ValleLia.Commands.Drawing
                             }
                         }
                         ElectricBoardTypeSettingSecondaryItemInfo item4 = null; 
-                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentNextYear, out item4))
+                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentNextYear, ref item4))
                         {
                             foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow7 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                             {
                                 ElectricBoardManagementSecondaryTableCell cell7 = null;
-                                if (!enumeratorRow7.TryGetCell(item4.ItemId, out cell7))
+                                if (!enumeratorRow7.TryGetCell(item4.ItemId, ref cell7))
                                 {
                                     displayText = enumeratorRow7.GetDisplayTextOfOpeRatedCurrentAllSum(false);
                                     enumeratorRow7.SetCellText(item4.ItemId, displayText);
@@ -472,12 +475,12 @@ namespace ValleLia.Commands.Drawing
                             }
                         }
                         ElectricBoardTypeSettingSecondaryItemInfo item5 = null;
-                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentIndividual, out item5))
+                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.OpeRatedCurrentIndividual, ref item5))
                         {
                             foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow8 in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                             {
                                 ElectricBoardManagementSecondaryTableCell cell8 = null;
-                                if (!enumeratorRow8.TryGetCell(item5.ItemId, out cell8))
+                                if (!enumeratorRow8.TryGetCell(item5.ItemId, ref cell8))
                                 {
                                     // The individual rated current is written without summing.
                                     displayText = enumeratorRow8.GetDisplayTextOfOpeRatedCurrentIndividual();
@@ -486,12 +489,12 @@ namespace ValleLia.Commands.Drawing
                             }
                         }
                         ElectricBoardTypeSettingSecondaryItemInfo item6 = null;
-                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.CircuitNumberSubscriptList, out item6))
+                        if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.CircuitNumberSubscriptList, ref item6))
                         {
                             foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                             {
                                 ElectricBoardManagementSecondaryTableCell cell = null;
-                                if (!enumeratorRow.TryGetCell(item6.ItemId, out cell))
+                                if (!enumeratorRow.TryGetCell(item6.ItemId, ref cell))
                                 {
                                     displayText = enumeratorRow.GetDisplayTextOfCircuitNumberSubscriptList();
                                     enumeratorRow.SetCellText(item6.ItemId, displayText);
@@ -505,7 +508,7 @@ namespace ValleLia.Commands.Drawing
                         if (enumeratorItem2.IsSwitchBoardType)
                         {
                             ElectricBoardTypeSettingSecondaryItemInfo item7 = null;
-                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.PowerSupplyType, out item7))
+                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.PowerSupplyType, ref item7))
                             {
                                 foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                                 {
@@ -517,7 +520,7 @@ namespace ValleLia.Commands.Drawing
                                 }
                             }
                             ElectricBoardTypeSettingSecondaryItemInfo item8 = null;
-                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.Phase, out item8))
+                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.Phase, ref item8))
                             {
                                 foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                                 {
@@ -529,7 +532,7 @@ namespace ValleLia.Commands.Drawing
                                 }
                             }
                             ElectricBoardTypeSettingSecondaryItemInfo item9 = null;
-                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.Voltage, out item9))
+                            if (boardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.Voltage, ref item9))
                             {
                                 foreach (ElectricBoardManagementSecondaryTableRow enumeratorRow in enumeratorItem2.BoardManagementSecondaryTable.Rows)
                                 {

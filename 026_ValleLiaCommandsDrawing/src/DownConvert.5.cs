@@ -10,6 +10,9 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
+using ExternalPropertySettings = ValleLia.Entities.Drawing.ExternalPropertySettings;
+using FireCompartment = ValleLia.Entities.Architecture.FireCompartment;
+using SmokeExhaustAreaSetting = ValleLia.Entities.Facility.SmokeExhaustAreaSetting;
 
 namespace ValleLia.Commands.Drawing
 {

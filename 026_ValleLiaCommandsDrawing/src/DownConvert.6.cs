@@ -12,6 +12,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using FireCompartment = ValleLia.Entities.Architecture.FireCompartment;
+using Layer = ValleLia.Entities.Drawing.Layer;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -8,6 +8,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
+using ExternalPropertySettings = ValleLia.Entities.Drawing.ExternalPropertySettings;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -7,6 +7,8 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using ElectricBoardManagementInfo = ValleLia.Entities.Facility.ElectricBoardManagementInfo;
+using ElectricBoardTypeSetting = ValleLia.Entities.Facility.ElectricBoardTypeSetting;
 
 namespace ValleLia.Commands.Drawing
 {

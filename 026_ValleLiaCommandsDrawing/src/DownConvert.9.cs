@@ -10,6 +10,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
+using ElectricWireManagementInfos = ValleLia.Entities.Facility.ElectricWireManagementInfos;
 
 namespace ValleLia.Commands.Drawing
 {

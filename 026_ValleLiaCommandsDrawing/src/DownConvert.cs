@@ -21,6 +21,9 @@ using Lines = ValleLia.Primitives.Lines;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Math.Rectangle;
 using Viewport = ValleLia.Drawing.Viewport;
+using Layer = ValleLia.Drawing.Layer;
+using Layout = ValleLia.Drawing.Layout;
+using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -555,7 +558,7 @@ namespace ValleLia.Commands.Drawing
                     if (extension == ".REB" || extension == ".AREB")
                     {
                         //図面は過去バージョンへ変換する
-                        if (MainForm.DownConvert(filePath, argVersion, workEmbeddedDirPath))
+                        if (Application.MainForm.DownConvert(filePath, argVersion, workEmbeddedDirPath))
                         {
                             continue;
                         }

@@ -6,7 +6,7 @@ using System.Xml;
 using System.Xml.XPath;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.Container;
+using static ValleLia.Entities.Facility.Container;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
 

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {

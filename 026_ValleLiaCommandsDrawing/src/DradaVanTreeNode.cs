@@ -8,6 +8,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using System.Xml;
 using System.Xml.XPath;
+using Nullable = System.Nullable;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using ValleLia.Entities;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.PartsSearchPanel;
+using static ValleLia.Drawing.PartsSearchPanel;
 using ValleLia.Math;
 using ValleLia.Tools;
 

@@ -9,6 +9,7 @@ namespace ValleLia.Commands.Drawing
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
+    using Document = ValleLia.Databases.Document;
 
     public partial class DrawingsComparisonDialog : Form
     {

@@ -16,6 +16,9 @@ using ValleLia.Shading;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
+using Rectangle = System.Drawing.Rectangle;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -14,6 +14,7 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using SpreadsheetGear;
+using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -618,7 +619,7 @@ namespace ValleLia.Commands.Drawing
             this.ReSelectOnEnd = true;//遷移先から遷移前のCommandがスタックの先頭に積まれた際にOnEnterの処理を行わず、新しい遷移先に行く操作をした後に
                                       //新しい遷移先のコマンドが終了してスタック先頭でResumeを呼ばれた時に、遷移前のOnEnterの処理を行わない
 
-            EntityTreeSetting setting = this.EntityTreePanel.Settings.GetSelectSettingList();
+            ValleLia.Tools.EntityTreeSetting setting = this.EntityTreePanel.Settings.GetSelectSettingList();
             string window_name = this.EntityTreePanel.Settings.GetKindName();
 
             //"yyMMdd"

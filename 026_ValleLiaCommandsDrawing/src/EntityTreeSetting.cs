@@ -16,6 +16,7 @@ using ValleLia.Drawing;
 using static ValleLia.Application;
 using ValleLia.Commands.DOC.PagedTreePanel;
 using ValleLia.Commands.Drawing;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -14,6 +14,7 @@ using static ValleLia.Application;
 using ValleLia.Tools;
 using ValleLiaControls = ValleLia.Forms.Controls;
 using ValleLia.Web;
+using Layout = ValleLia.Drawing.Layout;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -63,7 +64,11 @@ namespace ValleLia.Commands.Drawing
 			/// <summary>
 			/// 3D PDF
 			/// </summary>
-			PDF3D
+			PDF3D,
+			/// <summary>
+			/// PDFではない (NonPDF の別名。文書のキャプチャ コマンドが使う)
+			/// </summary>
+			None = NonPDF
 		}
 		/// <summary>
 		/// PDFの保存時のパラメータ
@@ -204,8 +209,8 @@ namespace ValleLia.Commands.Drawing
 			Application.ProgressBar.Start(true, message);
 
 			// The global divide level is saved here and overridden for this export only.
-			int divideLevel = DrawingSettings.DivideLevel;
-			DrawingSettings.DivideLevel = exportParameters.divideLevel;
+			int divideLevel = Application.DrawingSettings.DivideLevel;
+			Application.DrawingSettings.DivideLevel = exportParameters.divideLevel;
 
 			pDFExporter = new PDFExporter();
 			pDFExporter.Creator = Application.Info.Description;
@@ -375,7 +380,7 @@ namespace ValleLia.Commands.Drawing
 			// The global DivideLevel was swapped at the start. It is restored here on every path
 			// that returns normally, including cancel and save failure. An exception thrown in
 			// between would leave the export value in place.
-			DrawingSettings.DivideLevel = divideLevel;
+			Application.DrawingSettings.DivideLevel = divideLevel;
 			Application.ProgressBar.End();
 
 			if (status == ExportStatus.Processing)

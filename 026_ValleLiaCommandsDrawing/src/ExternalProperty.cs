@@ -7,6 +7,7 @@ using ValleLia.Databases;
 using ValleLia.Entities.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {

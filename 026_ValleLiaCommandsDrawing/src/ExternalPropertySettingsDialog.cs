@@ -10,6 +10,7 @@ using ValleLia.Forms;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Drawing
 {

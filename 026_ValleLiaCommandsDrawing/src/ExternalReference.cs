@@ -9,6 +9,7 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Drawing;
 using ValleLia.Math;
+using SmokeExhaustAreaSetting = ValleLia.Entities.Facility.SmokeExhaustAreaSetting;
 
 namespace ValleLia.Commands.Drawing {
 	/// <summary>
@@ -102,9 +103,9 @@ namespace ValleLia.Commands.Drawing {
 			CommandEnd();
 			if (isOK) {
 				cmd = "Cmd.Drawing.UpdateAnnotationEntitiesLinkedExternal";
-				MainForm.OnCommand(cmd);
+				Application.MainForm.OnCommand(cmd);
 				cmds = "Cmd.Drawing.RoomSpecification.UpdateRoomSpecificationByExternalReferenceChanged";
-				MainForm.OnCommand(cmds);
+				Application.MainForm.OnCommand(cmds);
 			}
 		}
 

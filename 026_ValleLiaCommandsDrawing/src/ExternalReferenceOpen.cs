@@ -105,12 +105,12 @@ namespace ValleLia.Commands.Drawing
             if (!item.IsCloudStorageFile) {
             	// The opened document receives a part search for the selected entity ID, so the
             	// view lands on that part.
-            	MainForm.OnCommand( "Main.OpenDocument.Idle|" + item.FileName + "|Doc.PartsSearch|ID=" + entityID.ToString() );
+            	Application.MainForm.OnCommand( "Main.OpenDocument.Idle|" + item.FileName + "|Doc.PartsSearch|ID=" + entityID.ToString() );
             }//クラウドストレージに接続されているのであれば、それを使用する
             else {
             	// Same request with the cloud service name added, so the file is fetched from that
             	// storage instead of a local path.
-            	MainForm.OnCommand( "Main.OpenCloudDocument.Idle|" + item.FileName + "|" + item.CloudStorageService + "|Doc.PartsSearch|ID=" + entityID.ToString() );
+            	Application.MainForm.OnCommand( "Main.OpenCloudDocument.Idle|" + item.FileName + "|" + item.CloudStorageService + "|Doc.PartsSearch|ID=" + entityID.ToString() );
             }
 		}
 

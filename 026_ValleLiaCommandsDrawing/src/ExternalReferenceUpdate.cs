@@ -9,6 +9,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Forms.Controls;
+using SmokeExhaustAreaSetting = ValleLia.Entities.Facility.SmokeExhaustAreaSetting;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -157,8 +158,8 @@ namespace ValleLia.Commands.Drawing
 
 			// These follow-up commands are posted after CommandEnd, so they run once this command
 			// has finished.
-			MainForm.OnCommand( "Cmd.Drawing.UpdateAnnotationEntitiesLinkedExternal" );
-			MainForm.OnCommand( "Cmd.Drawing.RoomSpecification.UpdateRoomSpecificationByExternalReferenceChanged" );
+			Application.MainForm.OnCommand( "Cmd.Drawing.UpdateAnnotationEntitiesLinkedExternal" );
+			Application.MainForm.OnCommand( "Cmd.Drawing.RoomSpecification.UpdateRoomSpecificationByExternalReferenceChanged" );
 		}
 
 		/// <summary>

@@ -230,13 +230,13 @@ this.ResumeLayout(false);
 			// Starts empty so an unmatched mode yields a tree with no type nodes.
 			var IDList = new System.Collections.Generic.List<string>();
 			if(mode==FabricateDuctExportSettings.ExportModes.FPC){
-				IDList = EntityInfos.GetFabricateDuctFPCExportTypes();
+				IDList = Application.EntityInfos.GetFabricateDuctFPCExportTypes();
 			}else if(mode==FabricateDuctExportSettings.ExportModes.Chart){
-				IDList = EntityInfos.GetFabricateDuctChartTypes();
+				IDList = Application.EntityInfos.GetFabricateDuctChartTypes();
 			}else if(mode==FabricateDuctExportSettings.ExportModes.FlangeList){
-				IDList = EntityInfos.GetFabricateDuctFlangeListTypes();
+				IDList = Application.EntityInfos.GetFabricateDuctFlangeListTypes();
 			}
-			foreach (ValleLia.Tools.EntityInfo info in EntityInfos.Values)
+			foreach (ValleLia.Tools.EntityInfo info in Application.EntityInfos.Values)
 			{
 				// Types flagged NotUse are left out even when the mode lists them.
 				if(IDList.Contains(info.ID) && !info.NotUse){

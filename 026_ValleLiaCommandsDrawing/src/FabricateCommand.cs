@@ -1070,7 +1070,7 @@ namespace ValleLia.Commands.Drawing
 							continue;
 						}
 					}
-					System.Collections.Specialized.StringCollection ids = PropertyInfos.GetIDs(fieldName, ownerTag);
+					System.Collections.Specialized.StringCollection ids = Application.PropertyInfos.GetIDs(fieldName, ownerTag);
 					if (ids.Count == 0) continue;
 					GetPropertyIDsArg propertyIDsArg = new GetPropertyIDsArg();
 					propertyIDsArg.IgnoreNonAggregate = true;

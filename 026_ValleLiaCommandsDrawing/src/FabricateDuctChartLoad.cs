@@ -16,6 +16,10 @@ using Line = ValleLia.Entities.General.Line;
 using Point = ValleLia.Math.Point;
 using Text = ValleLia.Entities.General.Text;
 using Viewport = ValleLia.Entities.Drawing.Viewport;
+using Circle = ValleLia.Entities.General.Circle;
+using Document = ValleLia.Databases.Document;
+using LayoutOrder = ValleLia.Entities.Drawing.LayoutOrder;
+using Rectangle = ValleLia.Entities.General.Rectangle;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -743,7 +747,7 @@ namespace ValleLia.Commands.Drawing
 			foreach (DbEntity entity in entities)
 			{
 				var text = entity as Text;
-				var measure = entity as Measure;
+				var measure = entity as ValleLia.Entities.General.Measure;
 				var angleMeasure = entity as AngleMeasure;
 
 				string stringFormat;
@@ -1452,7 +1456,7 @@ namespace ValleLia.Commands.Drawing
 		/// The measure is anchored at the midpoint of the two drag points, projected onto the
 		/// dimension line. The measured value is passed as text rather than computed.
 		/// </summary>
-		private Measure CreateMeasureEntity(
+		private ValleLia.Entities.General.Measure CreateMeasureEntity(
 			uint layerID,
 			Math.Point dragStartPoint,
 			Math.Point dragEndPoint,
@@ -1464,7 +1468,7 @@ namespace ValleLia.Commands.Drawing
 			var vector = (centerLineEndPoint - centerLineStartPoint).UnitVector();
 			var line = new Math.Line(centerLineStartPoint, centerLineEndPoint);
 
-			var entity = this.CreateEntity(typeof(ValleLia.Entities.General.Measure)) as Measure;
+			var entity = this.CreateEntity(typeof(ValleLia.Entities.General.Measure)) as ValleLia.Entities.General.Measure;
 			entity.LayerID = layerID;
 			entity.PenColor = 7;
 			entity.PenWidth = 1;
@@ -2187,7 +2191,7 @@ namespace ValleLia.Commands.Drawing
 			var widthDragEndPoint = new Math.Point(-40, arg.WH, 0);
 			var widthCenterLineStartPoint = new Math.Point(-250, 0, 0);
 			var widthCenterLineEndPoint = new Math.Point(-250, arg.WH, 0);
-			Measure widthMeasure = this.CreateMeasureEntity(
+			ValleLia.Entities.General.Measure widthMeasure = this.CreateMeasureEntity(
 				layerID,
 				widthDragStartPoint,
 				widthDragEndPoint,
@@ -2493,7 +2497,7 @@ namespace ValleLia.Commands.Drawing
 
 			Math.Point dragStartPoint = new Math.Point(arg.L, -40, 0);
 			Math.Point dragEndPoint = new Math.Point(0, -40, 0);
-			Measure measureEntity = this.CreateMeasureEntity(
+			ValleLia.Entities.General.Measure measureEntity = this.CreateMeasureEntity(
 				layerID,
 				dragEndPoint,
 				dragStartPoint,
@@ -2680,7 +2684,7 @@ namespace ValleLia.Commands.Drawing
 
 				Math.Point dragStartPoint = new Math.Point(arg.L, -40, 0);
 				Math.Point dragEndPoint = new Math.Point(0, -40, 0);
-				Measure measureEntity = this.CreateMeasureEntity(
+				ValleLia.Entities.General.Measure measureEntity = this.CreateMeasureEntity(
 					layerID,
 					dragEndPoint,
 					dragStartPoint,

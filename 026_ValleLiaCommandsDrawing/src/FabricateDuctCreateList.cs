@@ -12,6 +12,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -323,7 +324,7 @@ namespace ValleLia.Commands.Drawing
             }
             else
             {
-                excelFile.Preview(MainForm, false);
+                excelFile.Preview(Application.MainForm, false);
             }
 
             excelFile.Close();

@@ -14,6 +14,8 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using FabricateDuctExportSettings = ValleLia.Tools.FabricateDuctExportSettings;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -2099,6 +2101,23 @@ namespace ValleLia.Commands.Drawing
                 }
             }
 			return false;
+		}
+
+		/// <summary>
+		/// OK closes the dialog only with at least one systematic checked; otherwise it says so and
+		/// vetoes this close through cancelClose.
+		/// </summary>
+		private void OkButton_Click(object sender, EventArgs e)
+		{
+			for (int i = 0; i < dataGridViewSystematics.Rows.Count; i++)
+			{
+				if (dataGridViewSystematics.Rows[i].Cells[0].Value is bool isChecked && isChecked)
+				{
+					return;
+				}
+			}
+			ValleLia.Application.MessageBox.ShowError("请选择系统");
+			this.cancelClose = true;
 		}
 
 		/// <summary>

@@ -9,6 +9,7 @@ using ValleLia.Math;
 using ValleLia.Entities;
 using ValleLia.Shading;
 using ValleLia.Databases;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -221,7 +221,7 @@ namespace ValleLia.Commands.Drawing
             // The XML is saved to a fresh temporary folder. The folder is then zipped with the
             // link-file password into the chosen path and deleted.
             string str = ValleLia.Application.Temporary.CreateFolder();
-            document.Save(str + @"\" + base.FPCXmlFileName);
+            document.Save(str + @"\" + FPCXmlFileName);
             // The debug switch also copies the unzipped XML next to the target file so it can be
             // inspected.
             if (ValleLia.Application.get_Debug("角ダクト加工"))
@@ -229,7 +229,7 @@ namespace ValleLia.Commands.Drawing
                 string sourceDirName = System.IO.Directory.GetParent(fileName).ToString();
                 ValleLia.Application.Directories.DirectoryCopy(str, sourceDirName, false);
             }
-            ValleLia.Application.Zip.Compress(str, fileName, base.FPCLinkFilePassword, "Mirozo专用莱辅络链接文件保存");
+            ValleLia.Application.Zip.Compress(str, fileName, FPCLinkFilePassword, "Mirozo专用莱辅络链接文件保存");
             ValleLia.Application.Temporary.DeleteFolder(str);
             ValleLia.Application.Tools.OpenExplorer(fileName);
             return true;

@@ -482,14 +482,14 @@ namespace ValleLia.Commands.Drawing
                             // ポートが決まったので終了
                             break;
                         }
-                        if (node.PortNo.get_Branch(i) != 0)
+                        if (node.PortNo[i] != 0)
                         {
-                            List<ContainerNode> nodeList = node.GetPortNoNodes(node.PortNo.get_Branch(i));
+                            List<ContainerNode> nodeList = node.GetPortNoNodes(node.PortNo[i]);
                             if (nodeList != null)
                             {
                                 if (nodeList.Count> 1 && (nodeList[(nodeList.Count - 1)].ID == pipe.ID))
                                 {
-                                    PortNo = node.PortNo.get_Branch(i);
+                                    PortNo = node.PortNo[i];
                                 }
                             }
                         }

@@ -97,12 +97,12 @@ namespace ValleLia.Commands.Drawing
                 this.nameChanged = false;
                 this.noEvent = false;
 
-                this.upButton.Image = SmallImages.get_Item("ArrowUp");
-                this.downButton.Image = SmallImages.get_Item("ArrowDown");
+                this.upButton.Image = SmallImages["ArrowUp"];
+                this.downButton.Image = SmallImages["ArrowDown"];
 
                 // The charset list has to be filled before SetTemplate runs, since SetTemplate
                 // validates and sets an index into it.
-                this.comboBoxCharset.Items.AddRange(ValueLists["CharacterCodeSet"]);
+                this.comboBoxCharset.Items.AddRange(Application.ValueLists["CharacterCodeSet"]);
                 this.comboBoxCharset.SelectedIndex = 0;
 
                 this.SetTemplate();

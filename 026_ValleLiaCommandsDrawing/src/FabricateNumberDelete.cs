@@ -3,26 +3,16 @@ using ValleLia.Entities;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using valleLia.ProductSettings;
-using ValleLia.Runtime.Interop;
 using static ValleLia.Application;
 using ValleLia.Commands;
-using ValleLia.Data;
-using ValleLia.Data.Database;
-using ValleLia.Data.Form;
-using ValleLia.Database.Drawing;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.ValleLia;
 using ValleLia.Entities.Drawing;
-using ValleLia.Entities.Facility.Drawing;
-using ValleLia.Face.Dialog;
-using ValleLia.Geometry;
-using ValleLia.Hatching;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Shading;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {

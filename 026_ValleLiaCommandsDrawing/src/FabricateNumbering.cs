@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.General;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {

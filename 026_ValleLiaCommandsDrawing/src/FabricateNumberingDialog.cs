@@ -5,8 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using static ValleLia.Application;
-using ValleLia.Database;
-using ValleLia.Database.General;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;

@@ -11,6 +11,8 @@ namespace ValleLia.Commands.Drawing
 	using System.Runtime.ExceptionServices;
 	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
+	using CheckBox = ValleLia.Forms.Controls.CheckBox;
+	using RadioButton = ValleLia.Forms.Controls.RadioButton;
 
 	/// <summary>
 	/// Side panel that copies each control change into the numbering panel (name, number, overlap,

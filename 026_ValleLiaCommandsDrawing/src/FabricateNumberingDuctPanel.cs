@@ -5,9 +5,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
 using ValleLia.Forms;
-using ValleLia.Database;
 using ValleLia.Math;
-using ValleLia.Commands.DWG;
 
 namespace ValleLia.Commands.Drawing {
     /// <summary>

@@ -21,10 +21,10 @@ namespace ValleLia.Commands.Drawing
       selectEntity.Clear();
 
       CommandStatus status = new CommandStatus();
-      MainForm.OnCommandStatus("Main.FabricateBar", status);
+      Application.MainForm.OnCommandStatus("Main.FabricateBar", status);
       if (status.Exists && !status.Checked)
       {
-        MainForm.OnCommand("Main.FabricateBar");
+        Application.MainForm.OnCommand("Main.FabricateBar");
       }
 
       // Returning false means the command finishes here without a start phase.

@@ -3,6 +3,7 @@ using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
 using ValleLia.Tools;
+using Image = ValleLia.Entities.General.Image;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -6,7 +6,6 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Databases;
-using ValleLia.DWGdirect;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -55,7 +54,7 @@ namespace ValleLia.Commands.Drawing
                     ValleLia.Entities.General.Image image = dbEntity as ValleLia.Entities.General.Image;
                     if (image != null)
                     {
-                        image.SetArrangementType(Entities.General.Image.ArrangementTypes.FOLLOW_PLAN);
+                        image.SetArrangementType(ValleLia.Entities.General.Image.ArrangementTypes.FOLLOW_PLAN);
                     }
                 }
                 selectEntity.Clear();

@@ -99,9 +99,9 @@ namespace ValleLia.Commands.Drawing
 			// 画像の初期化
 			string imageKey;
 			imageKey = "CheckON";
-			onImage = SmallImages.get_Item(imageKey);
+			onImage = SmallImages[imageKey];
 			imageKey = "CheckOFF";
-			offImage = ValleLia.Application.SmallImages.get_Item(imageKey);
+			offImage = ValleLia.Application.SmallImages[imageKey];
 
             // The move-contents choice is kept between sessions under this parameter key, and
             // OnFormClosing writes it back.
@@ -433,7 +433,7 @@ namespace ValleLia.Commands.Drawing
         /// <param name="setting"></param>
         /// <param name="useFloorNames"></param>
         /// <param name="editFloorNames"></param>
-        public void SetSetting(FloorHeightSetting setting, StringCollection useFloorNames, Dictionary<string, string> editFloorNames)
+        public void SetSetting(ValleLia.Tools.FloorHeightSetting setting, StringCollection useFloorNames, Dictionary<string, string> editFloorNames)
 		{
 			// The grid columns are: 0 base-floor marker image, 1 floor name, 2 storey height
 			// (pitch), 3 elevation relative to the base floor, 4 name when loaded, 5
@@ -446,7 +446,7 @@ namespace ValleLia.Commands.Drawing
 			bool baseFloorFound = false;
 			// Every row is inserted at index 0, so the last floor in the setting ends up at the
 			// top of the grid. Rows run from the highest floor down to the lowest.
-			foreach (FloorHeightSetting.FloorData floorData in setting)
+			foreach (ValleLia.Tools.FloorHeightSetting.FloorData floorData in setting)
 			{
 				var floorName = floorData.Name;
 				if (null != editFloorNames && editFloorNames.ContainsKey(floorName))
@@ -483,7 +483,7 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		/// <param name="setting">階高設定</param>
 		/// <param name="useFloorNames">図面で使用しているフロアの名称コレクション</param>
-		public void SetSetting(FloorHeightSetting setting, StringCollection useFloorNames)
+		public void SetSetting(ValleLia.Tools.FloorHeightSetting setting, StringCollection useFloorNames)
 		{
 			this.SetSetting(setting, useFloorNames, null);
 		}
@@ -494,7 +494,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="setting"></param>
 		/// <param name="editFloorNames"></param>
 		/// <param name="moveFloors"></param>
-		public void GetSetting(FloorHeightSetting setting, Dictionary<string, string> editFloorNames, Dictionary<string, double> moveFloors)
+		public void GetSetting(ValleLia.Tools.FloorHeightSetting setting, Dictionary<string, string> editFloorNames, Dictionary<string, double> moveFloors)
 		{
 			// Rows with both name and pitch blank are skipped, as are rows without an elevation.
 			// The setting is built in grid order, top floor first.
@@ -582,7 +582,7 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		/// <param name="setting">階高設定</param>
 		/// <param name="editFloorNames"></param>
-		public void GetSetting(FloorHeightSetting setting, Dictionary<string, string> editFloorNames)
+		public void GetSetting(ValleLia.Tools.FloorHeightSetting setting, Dictionary<string, string> editFloorNames)
 		{
 			Dictionary<string, double> moveFloors = new Dictionary<string, double>();
 			this.GetSetting(setting, editFloorNames, moveFloors);
@@ -1077,7 +1077,7 @@ namespace ValleLia.Commands.Drawing
 				}
 				else if (this.baseFloorName != this.baseFloorComboBox.Text)
 				{
-					FloorHeightSetting setting = new FloorHeightSetting();
+					ValleLia.Tools.FloorHeightSetting setting = new ValleLia.Tools.FloorHeightSetting();
 					Dictionary<string, string> editFloorNames = new Dictionary<string, string>();
 					GetSetting(setting, editFloorNames);
 
@@ -1339,13 +1339,13 @@ namespace ValleLia.Commands.Drawing
 			{
 				// ディレクトリを保存
 				Parameters.set_String("FloorHeightSettingDialog.SaveFolder", IO.Path.GetDirectoryName(dialog.FileName));
-                var setting = new FloorHeightSetting();
+                var setting = new ValleLia.Tools.FloorHeightSetting();
 				if (setting.Load(dialog.FileName))
 				{
 					// The current grid contents are captured so the load dialog can merge them
 					// with the file's floors. Cancelling the load dialog leaves the grid
 					// unchanged.
-					FloorHeightSetting oldSetting = new FloorHeightSetting();
+					ValleLia.Tools.FloorHeightSetting oldSetting = new ValleLia.Tools.FloorHeightSetting();
 					Dictionary<string, string> oldEditFloorNames = new Dictionary<string, string>();
 					this.GetSetting(oldSetting, oldEditFloorNames);
 					FloorHeightSettingLoadDialog loadDialog = new FloorHeightSettingLoadDialog(oldSetting, setting, this.useFloorNames, false);
@@ -1354,7 +1354,7 @@ namespace ValleLia.Commands.Drawing
 						return;
 					}
 					Dictionary<string, string> editFloorNames = new Dictionary<string, string>();
-					FloorHeightSetting newSetting = loadDialog.GetFloorHeightSetting(editFloorNames);
+					ValleLia.Tools.FloorHeightSetting newSetting = loadDialog.GetFloorHeightSetting(editFloorNames);
 					// The rename map from the load dialog fills column 4 of the rebuilt grid.
 					this.SetSetting(newSetting, this.useFloorNames, editFloorNames);
 				}
@@ -1382,7 +1382,7 @@ namespace ValleLia.Commands.Drawing
 				// ディレクトリを保存
 				Parameters.set_String("FloorHeightSettingDialog.SaveFolder", IO.Path.GetDirectoryName(dialog.FileName));
 
-				FloorHeightSetting setting = new FloorHeightSetting();
+				ValleLia.Tools.FloorHeightSetting setting = new ValleLia.Tools.FloorHeightSetting();
 				Dictionary<string, string> editFloorNames = new Dictionary<string, string>();
 				GetSetting(setting, editFloorNames);
 				if (!setting.Save(dialog.FileName))
@@ -1394,12 +1394,12 @@ namespace ValleLia.Commands.Drawing
 
 		private void LoadMasterToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			FloorHeightSetting setting = new FloorHeightSetting();
+			ValleLia.Tools.FloorHeightSetting setting = new ValleLia.Tools.FloorHeightSetting();
 			// The user's default file is read first. The shipped default is used only if the first
 			// load fails.
 			if (!setting.Load(Directories.LocalDataFiles + @"FloorHeightSetting.dat"))
 				setting.Load(Directories.DefaultLocalDataFiles + @"FloorHeightSetting.dat");
-			FloorHeightSetting oldSetting = new FloorHeightSetting();
+			ValleLia.Tools.FloorHeightSetting oldSetting = new ValleLia.Tools.FloorHeightSetting();
 			Dictionary<string, string> oldEditFloorNames = new Dictionary<string, string>();
 			this.GetSetting(oldSetting, oldEditFloorNames);
 			FloorHeightSettingLoadDialog loadDialog = new FloorHeightSettingLoadDialog(oldSetting, setting, this.useFloorNames, true);
@@ -1409,7 +1409,7 @@ namespace ValleLia.Commands.Drawing
 				return;
 			}
 			Dictionary<string, string> editFloorNames = new Dictionary<string, string>();
-			FloorHeightSetting newSetting = loadDialog.GetFloorHeightSetting(editFloorNames);
+			ValleLia.Tools.FloorHeightSetting newSetting = loadDialog.GetFloorHeightSetting(editFloorNames);
 			this.SetSetting(newSetting, this.useFloorNames, editFloorNames);
 		}
 
@@ -1417,7 +1417,7 @@ namespace ValleLia.Commands.Drawing
 		{
 			if (MessageBox.ShowInformationYesNo("フロアの設定を「図面の初期値」に保存します。", "「図面の初期値」に保存する") == DialogResult.Yes)
 			{
-				FloorHeightSetting setting = new FloorHeightSetting();
+				ValleLia.Tools.FloorHeightSetting setting = new ValleLia.Tools.FloorHeightSetting();
 				Dictionary<string, string> editFloorNames = new Dictionary<string, string>();
 				GetSetting(setting, editFloorNames);
 				// The default is saved only to the user's local data file, never to the shipped

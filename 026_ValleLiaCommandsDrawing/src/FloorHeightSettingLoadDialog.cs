@@ -15,8 +15,8 @@ namespace ValleLia.Commands.Drawing
 		/// heights of the load-file setting in place, so every grid refresh moves them again by the
 		/// current base-floor difference.
 		/// </summary>
-		private FloorHeightSetting currentFloorSetting = null;
-		private FloorHeightSetting loadFileFloorSetting= null;
+		private ValleLia.Tools.FloorHeightSetting currentFloorSetting = null;
+		private ValleLia.Tools.FloorHeightSetting loadFileFloorSetting= null;
 		private bool isInit;
 		private StringCollection usedFloorName;
 		private System.Boolean loadType;
@@ -28,7 +28,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="loadFile">loadFile</param>
 		/// <param name="usedFloorNames">usedFloorNames</param>
 		/// <param name = "ctrType">ctrType</param>
-		public FloorHeightSettingLoadDialog(FloorHeightSetting current, FloorHeightSetting loadFile, StringCollection usedFloorNames, System.Boolean ctrType)
+		public FloorHeightSettingLoadDialog(ValleLia.Tools.FloorHeightSetting current, ValleLia.Tools.FloorHeightSetting loadFile, StringCollection usedFloorNames, System.Boolean ctrType)
 		{
 			//
 			// Required for Windows Form Designer support
@@ -185,7 +185,7 @@ namespace ValleLia.Commands.Drawing
 			this.comboBoxFloorListForCurrent.Items.Clear();
 			if (this.currentFloorSetting != null)
 			{
-				foreach (FloorHeightSetting.FloorData floor in this.currentFloorSetting.GetReverseList())
+				foreach (ValleLia.Tools.FloorHeightSetting.FloorData floor in this.currentFloorSetting.GetReverseList())
 				{
 					this.comboBoxFloorListForCurrent.Items.Add(floor);
 				}
@@ -195,7 +195,7 @@ namespace ValleLia.Commands.Drawing
 			this.comboBoxFloorListForFile.Items.Clear();
 			if (this.loadFileFloorSetting != null)
 			{
-				foreach (FloorHeightSetting.FloorData floor in this.loadFileFloorSetting.GetReverseList())
+				foreach (ValleLia.Tools.FloorHeightSetting.FloorData floor in this.loadFileFloorSetting.GetReverseList())
 				{
 					this.comboBoxFloorListForFile.Items.Add(floor);
 				}
@@ -223,7 +223,7 @@ namespace ValleLia.Commands.Drawing
 				// height 0, that combo box keeps no selection and its base floor name is empty.
 				for(int i = 0; i< this.comboBoxFloorListForCurrent.Items.Count; i++)
 				{
-					if ((this.comboBoxFloorListForCurrent.Items[i] as FloorHeightSetting.FloorData).Height==0)
+					if ((this.comboBoxFloorListForCurrent.Items[i] as ValleLia.Tools.FloorHeightSetting.FloorData).Height==0)
 					{
 						this.comboBoxFloorListForCurrent.SelectedIndex = i;
 					}
@@ -233,7 +233,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				for(int i = 0; i< this.comboBoxFloorListForFile.Items.Count; i++)
 				{
-					if ((this.comboBoxFloorListForFile.Items[i] as FloorHeightSetting.FloorData).Height==0)
+					if ((this.comboBoxFloorListForFile.Items[i] as ValleLia.Tools.FloorHeightSetting.FloorData).Height==0)
 					{
 						this.comboBoxFloorListForFile.SelectedIndex = i;
 					}
@@ -256,7 +256,7 @@ namespace ValleLia.Commands.Drawing
 			// 現図面データメーカー
 			if (this.dataGridViewFloor.Columns[0].Visible)
 			{
-				foreach (FloorHeightSetting.FloorData floor in this.currentFloorSetting.GetReverseList())
+				foreach (ValleLia.Tools.FloorHeightSetting.FloorData floor in this.currentFloorSetting.GetReverseList())
 				{
 					if (this.IsDeleteNoUsedFloorName==false
 						|| this.usedFloorName.Contains(floor.Name))
@@ -277,8 +277,8 @@ namespace ValleLia.Commands.Drawing
 			this.ReNewFloorSettingForLoadFile(this.currentFloorSetting, this.CurrentBaseFloorName, this.loadFileFloorSetting, this.LoadFileBaseFloorName);
 
 			//取込図面データメーカー
-			List<FloorHeightSetting.FloorData> loadFloorFloorSettingList = loadFileFloorSetting.GetList();
-			FloorHeightSetting.FloorData loadFileBaseFloor = loadFileFloorSetting.GetFloorData(this.LoadFileBaseFloorName);
+			List<ValleLia.Tools.FloorHeightSetting.FloorData> loadFloorFloorSettingList = loadFileFloorSetting.GetList();
+			ValleLia.Tools.FloorHeightSetting.FloorData loadFileBaseFloor = loadFileFloorSetting.GetFloorData(this.LoadFileBaseFloorName);
 			// Two passes: j = 0 pairs a loaded floor with a current row of the same name and
 			// height; j = 1 then pairs the leftovers by height alone, or inserts a new row. Each
 			// floor handled is removed from the list so it is not seen twice.
@@ -286,7 +286,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				for (int loadFileFloorIndex = loadFloorFloorSettingList.Count - 1; loadFileFloorIndex >= 0; loadFileFloorIndex--)
 				{
-					FloorHeightSetting.FloorData loadFileFloor = loadFloorFloorSettingList[loadFileFloorIndex];
+					ValleLia.Tools.FloorHeightSetting.FloorData loadFileFloor = loadFloorFloorSettingList[loadFileFloorIndex];
 
 					int currentRow = 0;
 					bool found = false;
@@ -534,14 +534,14 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		/// <param name="editFloorNames">新しい階名、古い階名の辞書型データ</param>
 		/// <returns>各階名の階データ</returns>
-		public FloorHeightSetting GetFloorHeightSetting(Dictionary<string, string> editFloorNames)
+		public ValleLia.Tools.FloorHeightSetting GetFloorHeightSetting(Dictionary<string, string> editFloorNames)
 		{
 			// Each row's result name maps back to its current-drawing name in editFloorNames; rows
 			// without a current name add no entry, and an existing key is overwritten.
-			FloorHeightSetting result = new FloorHeightSetting();
+			ValleLia.Tools.FloorHeightSetting result = new ValleLia.Tools.FloorHeightSetting();
 			for (int row = 0; row < this.dataGridViewFloor.RowCount; row++)
 			{
-				FloorHeightSetting.FloorData floorData = new FloorHeightSetting.FloorData();
+				ValleLia.Tools.FloorHeightSetting.FloorData floorData = new ValleLia.Tools.FloorHeightSetting.FloorData();
 				floorData.Name = this.dataGridViewFloor[4, row].Value.ToString();
 				floorData.Height = (double)(this.dataGridViewFloor[6, row].Value);
 				result.SortFloorHeight(floorData);
@@ -593,18 +593,18 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="currentFloorName">現図面の基準階名</param>
 		/// <param name="loadFileSetting">読み込んだ図面</param>
 		/// <param name="loadFloorFloorName">読み込んだ図面の基準階名</param>
-		public void ReNewFloorSettingForLoadFile(FloorHeightSetting currentSetting, string currentFloorName, FloorHeightSetting loadFileSetting, string loadFloorFloorName)
+		public void ReNewFloorSettingForLoadFile(ValleLia.Tools.FloorHeightSetting currentSetting, string currentFloorName, ValleLia.Tools.FloorHeightSetting loadFileSetting, string loadFloorFloorName)
 		{
 			// Heights shift only when both base names exist in their settings; otherwise the
 			// loaded heights are left as they are.
 			if (currentSetting.Contains(currentFloorName) == true && loadFileSetting.Contains(loadFloorFloorName) == true)
 			{
-				FloorHeightSetting.FloorData currentFloorData = currentSetting.GetFloorData(currentFloorName);
-				FloorHeightSetting.FloorData loadFileFloorData = loadFileSetting.GetFloorData(loadFloorFloorName);
+				ValleLia.Tools.FloorHeightSetting.FloorData currentFloorData = currentSetting.GetFloorData(currentFloorName);
+				ValleLia.Tools.FloorHeightSetting.FloorData loadFileFloorData = loadFileSetting.GetFloorData(loadFloorFloorName);
 
 				double refLevelDelta = (loadFileFloorData.Height - currentFloorData.Height);
 
-				foreach (FloorHeightSetting.FloorData loadFile in loadFileSetting)
+				foreach (ValleLia.Tools.FloorHeightSetting.FloorData loadFile in loadFileSetting)
 				{
 					loadFile.Height -= refLevelDelta; 
 				}

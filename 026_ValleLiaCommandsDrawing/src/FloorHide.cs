@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using ValleLia.Web;
 
 using ValleLia.Commands;
+using Layer = ValleLia.Drawing.Layer;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -79,7 +80,7 @@ namespace ValleLia.Commands.Drawing
 			if (dialog.ExecLayerSetting)
 			{
 				string name = "Cmd.Drawing.LayersSetting";
-				MainForm.OnCommand(name);
+				Application.MainForm.OnCommand(name);
 			}
 
 			CommandEnd();
@@ -151,7 +152,7 @@ namespace ValleLia.Commands.Drawing
 				dialog.AddExternalGroup(group.ID, group.Name);
 			}
 
-			if (ModalDialog.Show(dialog, "FloorHideTreeDialog.WindowSize.") != Forms.DialogResult.OK)
+			if (ModalDialog.Show(dialog, "FloorHideTreeDialog.WindowSize.") != System.Windows.Forms.DialogResult.OK)
 			{
 				GC.KeepAlive(this);
 				return;

@@ -10,12 +10,15 @@ using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using ToolStripMenuItem = ValleLia.Forms.Controls.ToolStripMenuItem;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 namespace ValleLia.Commands.Drawing
 {
   public class FloorHideTreeDialog : Form
   {
     private SettingsProvider settings;
-    private FloorHeightSetting floorHeightSetting;
+    private ValleLia.Tools.FloorHeightSetting floorHeightSetting;
     private Layers layers;
     private LayerGroups layerGroups;
     private Databases.DbEntities purposes;
@@ -209,7 +212,7 @@ namespace ValleLia.Commands.Drawing
     }
 
     public void SetSettings(
-      FloorHeightSetting floorHeightSetting,
+      ValleLia.Tools.FloorHeightSetting floorHeightSetting,
       Layers layers,
       LayerGroups layerGroups,
       Databases.DbEntities purposes,
@@ -882,7 +885,7 @@ namespace ValleLia.Commands.Drawing
     /// </summary>
     private void UpdateExternalGroupMasks(uint viewportID)
     {
-      foreach (FloorHeightSetting.FloorData floor in this.floorHeightSetting)
+      foreach (ValleLia.Tools.FloorHeightSetting.FloorData floor in this.floorHeightSetting)
         this.UpdateExternalGroupMasks(viewportID, floor.Name);
     }
 
@@ -1161,7 +1164,7 @@ namespace ValleLia.Commands.Drawing
       this.treeViewGroup.Visible = num != 0;
     }
 
-    private void TreeViewDivision_CheckBoxClick(object sender, TreeNodeMouseClickEventArgs e) => Debug.WriteLine(e.Node.Text);
+    private void TreeViewDivision_CheckBoxClick(object sender, TreeNodeMouseClickEventArgs e) => System.Diagnostics.Debug.WriteLine(e.Node.Text);
 
     /// <summary>
     /// Closes with OK and sets ExecLayerSetting, so the caller can tell this exit apart from the OK
@@ -1203,7 +1206,7 @@ namespace ValleLia.Commands.Drawing
       // groups.
       if (selectedFloor == null || selectedLayers.Count == 0 && selectedExternalGroups.Count == 0)
         return;
-      foreach (FloorHeightSetting.FloorData floor in this.floorHeightSetting)
+      foreach (ValleLia.Tools.FloorHeightSetting.FloorData floor in this.floorHeightSetting)
       {
         // The source floor is skipped so that it is never both read and written in the same pass.
         if (!(floor.Name == selectedFloor))
@@ -1259,7 +1262,7 @@ namespace ValleLia.Commands.Drawing
       // Cancelling the floor picker leaves the masks as they were after the tree push.
       if (ModalDialog.Show((Form) floorSpecifiedDialog) != DialogResult.OK)
         return;
-      foreach (FloorHeightSetting.FloorData floor in this.floorHeightSetting)
+      foreach (ValleLia.Tools.FloorHeightSetting.FloorData floor in this.floorHeightSetting)
       {
         if (!(floor.Name == selectedFloor) && floorSpecifiedDialog.GetCheckState(floor.Name) == CheckState.Checked)
         {

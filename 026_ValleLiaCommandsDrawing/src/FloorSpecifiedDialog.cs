@@ -1,6 +1,5 @@
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
-using ValleLia.Forms.ObjectExtentions;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;

@@ -14,6 +14,7 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -75,7 +76,7 @@ namespace ValleLia.Commands.Drawing
             // SaveFile needs this shading document, so it must be created before OnStart runs. An
             // empty device is enough because nothing is drawn on screen.
             shadingDocument = new ShadingDocument();
-            shadingDocument.Settings = ShadingSettings;
+            shadingDocument.Settings = Application.ShadingSettings;
             shadingDocument.ShadingPanel = new ShadingPanel();
             shadingDocument.ShadingPanel.InitializeEmptyDevice();
 

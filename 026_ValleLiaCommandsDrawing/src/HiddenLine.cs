@@ -17,6 +17,7 @@ using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
 using PointF = System.Drawing.PointF;
 using RectangleF = System.Drawing.RectangleF;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Drawing
 {

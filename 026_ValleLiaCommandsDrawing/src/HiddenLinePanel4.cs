@@ -8,6 +8,7 @@ namespace ValleLia.Commands.Drawing
     using System.Windows.Forms;
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;
+    using CheckBox = ValleLia.Forms.Controls.CheckBox;
 
     /// <summary>
     /// Settings panel for the gap options of the hidden-line command; AcquireParameters loads the

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ValleLia.InfiPoints;
 using ValleLia.Forms.Controls;
 using System.Collections.Generic;
 using static ValleLia.Application;

@@ -8,6 +8,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Tools;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -4187,6 +4188,8 @@ namespace ValleLia.Commands.Drawing
             Target1,
             /// <summary>ルート２を回避させます。</summary>
             Target2,
+            /// <summary>No side is named: only whether the interference can be avoided at all is judged.</summary>
+            None,
         }
     }
 }

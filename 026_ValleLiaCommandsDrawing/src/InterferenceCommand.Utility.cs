@@ -9,11 +9,8 @@ using ValleLia.Tools;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using static ValleLia.Application;
-using ValleLia.Math.Geometry;
 using ValleLia.Drawing;
 using ValleLia.Primitives;
-using ValleLia.Drawing.HelpLine;
-using ValleLia.Drawing.Electrical;
 using CategoryTypes = ValleLia.Tools.EntityInfo.CategoryTypes;
 
 namespace ValleLia.Commands.Drawing
@@ -312,7 +309,7 @@ namespace ValleLia.Commands.Drawing
 		protected bool IsKeepInterferenceItem( Entity entity1, Entity entity2 )
 		{
 			//他図面を許可しない場合
-			if( !InterferenceSettings.External ){
+			if( !Application.InterferenceSettings.External ){
 				//外部参照かどうか
 				if( CheckExternal( entity1, entity2 ) ){
 					// The pair is dropped if either entity comes from an external drawing, even
@@ -324,27 +321,27 @@ namespace ValleLia.Commands.Drawing
 			//選択対象の場合
 			if( this.InterferencePanel.TargetType == InterferencePanel.TargetTypes.Selection ){
 				//レイヤーの検索設定を考慮する場合
-				if( InterferenceSettings.Layer ){
+				if( Application.InterferenceSettings.Layer ){
 					//検索対象のレイヤーかどうか
 					if( !CheckSearchLayer( entity1, entity2 ) )return false;
 				}
 			}
 			//同一グループのレイヤーを許可しない場合
-			if( !InterferenceSettings.LayerGroup ){
+			if( !Application.InterferenceSettings.LayerGroup ){
 				//干渉対象のレイヤーがグループ化されているか
 				if( CheckSameLayerGroup( entity1, entity2 ) ){
 					return false;
 				}
 			}
 			//同一レイヤーの場合
-			if( !InterferenceSettings.SameLayer ){
+			if( !Application.InterferenceSettings.SameLayer ){
 				//干渉対象のレイヤーが同一かどうか
 				if( CheckSameLayer( entity1, entity2 ) ){
 					return false;
 				}
 			}
 			//建築レイヤーの場合
-			if( !InterferenceSettings.ArchitectureLayer ){
+			if( !Application.InterferenceSettings.ArchitectureLayer ){
 				//建築レイヤーかどうか
 				if( CheckArchitectureLayer( entity1, entity2 ) ){
 					return false;
@@ -546,13 +543,13 @@ namespace ValleLia.Commands.Drawing
 			list.Add( this.FindViewportEntities( this.Database, viewport, true ) );//自図を取得
 
 			//他図面参照するなら Add
-			if( InterferenceSettings.External ){
+			if( Application.InterferenceSettings.External ){
 				foreach( ExternalReferenceDatabases.Item extRefDatabase in this.ExternalReferenceDatabases ){
 					list.Add( this.FindViewportEntities( extRefDatabase.Database, viewport, true ) );//取得
 				}
 			}
 			//全エンティティリスト チェック
-			if( InterferenceSettings.Layer ){ list = GetEntitiesForDrawLayerSearch( list ); }
+			if( Application.InterferenceSettings.Layer ){ list = GetEntitiesForDrawLayerSearch( list ); }
 
 			if( isCheckBeamPenetrationArea ){//梁貫通エリアチェックの場合
 				//全スリーブをリストアップ (いったんキーだけ集める) 

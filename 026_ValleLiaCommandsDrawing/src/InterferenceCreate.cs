@@ -9,6 +9,8 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using ValleLia.Math;
+using Layout = ValleLia.Entities.Drawing.Layout;
+using Viewport = ValleLia.Entities.Drawing.Viewport;
 
 namespace ValleLia.Commands.Drawing
 {

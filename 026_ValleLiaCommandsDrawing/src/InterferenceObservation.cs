@@ -11,6 +11,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Math;
 
 using ValleLia.Tools;
+using BeamPenetrationArea = ValleLia.Entities.Architecture.BeamPenetrationArea;
 
 
 

@@ -7,6 +7,10 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Shading;
 using ValleLia.Drawing;
+using Cursors = System.Windows.Forms.Cursors;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -76,7 +80,7 @@ namespace ValleLia.Commands.Drawing
 					defaultStatus = "訂正";
 				this.Status = Application.Parameters.GetString(nameof(InterferenceOutputSceneDialog) + "." + nameof(Status), defaultStatus);
 
-				this.BCFStatus = Application.Parameters.GetEnum<SceneComment.TopicTypes>(nameof(InterferenceOutputSceneDialog) + "." + nameof(BCFStatus), SceneComment.TopicTypes.WARNING);
+				this.BCFStatus = Application.Parameters.GetEnum<SceneComment.TopicTypes>(nameof(InterferenceOutputSceneDialog) + "." + nameof(BCFStatus), SceneComment.TopicTypes.Warning);
 
 				// Author history is read from keys Author0 to Author{count-1}. Empty and duplicate
 				// entries are skipped.

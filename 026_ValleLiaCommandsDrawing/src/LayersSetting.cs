@@ -13,6 +13,7 @@ using System.Windows.Forms;
 
 using ValleLia.Math;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 
 namespace ValleLia.Commands.Drawing
@@ -207,7 +208,7 @@ namespace ValleLia.Commands.Drawing
 
             PurposeInfos purposes = new PurposeInfos();
             PartsSubSetInfos partsSubSets = new PartsSubSetInfos();
-            CustomPatterns customPatterns = new CustomPatterns();
+            ValleLia.Tools.CustomPatterns customPatterns = new ValleLia.Tools.CustomPatterns();
 
             while (true)
             {
@@ -384,7 +385,7 @@ namespace ValleLia.Commands.Drawing
             LayerGroups layerGroups = new LayerGroups();
             PurposeInfos purposeInfos = new PurposeInfos();
             PartsSubSetInfos partsSubSetInfos = new PartsSubSetInfos();
-            CustomPatterns customPatterns = new CustomPatterns();
+            ValleLia.Tools.CustomPatterns customPatterns = new ValleLia.Tools.CustomPatterns();
 
             foreach (uint layerID in layerIDs)
             {
@@ -425,7 +426,7 @@ namespace ValleLia.Commands.Drawing
                         // into the file's own pattern table. Find returning 0 means the name is
                         // not in the table yet, so it is added. A custom number with no defined
                         // pattern is written as 0.
-                        if (CustomPatterns.IsCustomPattern(purpose.SinglePenPattern))
+                        if (ValleLia.Tools.CustomPatterns.IsCustomPattern(purpose.SinglePenPattern))
                         {
                             if (Patterns.CustomPatterns.Contains(purpose.SinglePenPattern))
                             {
@@ -458,7 +459,7 @@ namespace ValleLia.Commands.Drawing
                         subSetIDList.Add(subSet.ID);
                     }
                 }
-                if (CustomPatterns.IsCustomPattern(layer.PenPattern))
+                if (ValleLia.Tools.CustomPatterns.IsCustomPattern(layer.PenPattern))
                 {
                     if (Patterns.CustomPatterns.Contains(layer.PenPattern))
                     {
@@ -475,7 +476,7 @@ namespace ValleLia.Commands.Drawing
                         layerInfos.Infos[info.KeyName].PenPattern = 0;
                     }
                 }
-                if (CustomPatterns.IsCustomPattern(layer.SinglePenPattern))
+                if (ValleLia.Tools.CustomPatterns.IsCustomPattern(layer.SinglePenPattern))
                 {
                     if (Patterns.CustomPatterns.Contains(layer.SinglePenPattern))
                     {

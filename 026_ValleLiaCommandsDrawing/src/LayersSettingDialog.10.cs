@@ -18,9 +18,8 @@ using ValleLia.Tools;
 using SpreadsheetGear;
 using SpreadsheetGear.Drawing;
 using static ValleLia.Commands.Drawing.LayersSettingDialog;
-using static ValleLia.Entities.Architecture.FF;
-using static ValleLia.Entities.Facility.FacBase;
 using Color = System.Drawing.Color;
+using Message = ValleLia.Application.Message;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -575,8 +574,8 @@ namespace ValleLia.Commands.Drawing
                 do
                 {
                     var colorname = Application.RGBColorNames.Names[t];
-                    Color color;
-                    nextexists = Application.RGBColorNames[colorname].GetColor(i, out color);
+                    Color color = Color.Empty;
+                    nextexists = Application.RGBColorNames[colorname].GetColor(i, ref color);
                     if (nextexists)
                     {
                         uint colorNumber = (uint)color.ToArgb();

@@ -11,6 +11,7 @@ using ValleLia.Entities.Facility;
 
 using GridCell = System.Windows.Forms.DataGridViewTextBoxCell;
 using GridRow = System.Windows.Forms.DataGridViewRow;
+using Message = ValleLia.Application.Message;
 
 
 // ダイアログ

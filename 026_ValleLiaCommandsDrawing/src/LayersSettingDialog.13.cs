@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using DataGridViewColumnCollection = System.Windows.Forms.DataGridViewColumnCollection;
 
 namespace ValleLia.Commands.Drawing {
   public partial class LayersSettingDialog : Form, IMoveFocusByEnterKey {

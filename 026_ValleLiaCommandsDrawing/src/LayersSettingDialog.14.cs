@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using ValleLia.Forms;
-using MsgKeys = ValleLia.Tools.ResMessage.MessageKeys;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -370,6 +369,11 @@ namespace ValleLia.Commands.Drawing
             AllOffLayoutOn,
             AllOffLayoutTabGroupOn,
             LayoutOffViewOn,
+            // The layers panel turns a layer on in the model, in a viewport, or in a viewport whose
+            // layout hid it; each lifts the hiding masks above it first.
+            ModelDisplay,
+            ModelDisplayViewport,
+            ModelDisplayViewportLayout,
         }
         #endregion
 

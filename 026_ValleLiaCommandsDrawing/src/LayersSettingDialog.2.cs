@@ -10,7 +10,6 @@ using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Commands.IFCdirect;
 using ValleLia.Commands.DWGdirect;
-using ValleLia.Entities.Facility.Description;
 using ValleLia.Forms.Controls;
 using ValleLia.Forms;
 

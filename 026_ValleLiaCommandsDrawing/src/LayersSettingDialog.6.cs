@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
-using ValleLia.Utilities;
 using ValleLia.Commands;
-using ValleLia.Databases.Objects;
 using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Forms;

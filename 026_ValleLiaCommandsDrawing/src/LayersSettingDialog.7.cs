@@ -7,7 +7,7 @@ using System.Drawing.Text ;
 using System.Windows.Forms ;
 using System.Xml.Schema ;
 using SpreadsheetGear ;
-using ValleLia.Application ;
+using static ValleLia.Application ;
 using ValleLia.Commands ;
 using ValleLia.Commands.IFCdirect ;
 using ValleLia.Drawing ;

@@ -4,13 +4,9 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Drawing;
 using elco = ValleLia.Entities.Drawing;
-using Excel = ValleLia.Forms.Office.Excel;
 using ValleLia.Forms;
 using static ValleLia.Application;
-using ValleLia.Drawing.DwgOptions;
-using ValleLia.Forms.Controls.TextBoxExtended;
 using ValleLia.Entities.Drawing;
-using ValleLia.Databases.ValleLia;
 using dwgdircomands = ValleLia.Commands.DWGdirect;
 using ValleLia.Databases;
 using ValleLia.Forms.Controls;
@@ -25,7 +21,7 @@ using System.IO.Compression;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Windows.Forms;
-using resources = ValleLia.Resources;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing {
 	public partial class LayersSettingDialog : Form, IMoveFocusByEnterKey {
@@ -564,17 +560,17 @@ namespace ValleLia.Commands.Drawing {
 			{
 				// Each mask entry is copied from the source ID to the new ID, so the copy starts
 				// with the same visibility in every tab, layout and view.
-				this.allMask.Mask.set_Item(copyID, this.allMask.Mask.get_Item(layerItem.ID));
+				this.allMask.Mask[copyID] = this.allMask.Mask[layerItem.ID];
 				foreach(var mask in this.layoutTabGroupMasks) {
-					mask.Mask.set_Item(copyID, mask.Mask.get_Item(layerItem.ID));
+					mask.Mask[copyID] = mask.Mask[layerItem.ID];
 				}
 				foreach(var mask in this.layoutMasks) {
-					mask.Mask.set_Item(copyID, mask.Mask.get_Item(layerItem.ID));
+					mask.Mask[copyID] = mask.Mask[layerItem.ID];
 					mask.PrintDesignItem.PrintDesigns.GetPrintDesign(layerItem.ID, pd);
 					mask.PrintDesignItem.PrintDesigns.SetPrintDesign(copyID, pd);
 				}
 				foreach(var mask in this.viewMasks) {
-					mask.Mask.set_Item(copyID, mask.Mask.get_Item(layerItem.ID));
+					mask.Mask[copyID] = mask.Mask[layerItem.ID];
 					mask.PrintDesignItem.PrintDesigns.GetPrintDesign(layerItem.ID, pd);
 					mask.PrintDesignItem.PrintDesigns.SetPrintDesign(copyID, pd);
 				}

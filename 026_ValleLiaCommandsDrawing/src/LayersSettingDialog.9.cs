@@ -11,6 +11,7 @@ using ValleLia.Tools;
 using SpreadsheetGear;
 using Color = SpreadsheetGear.Color;
 using Forms = ValleLia.Forms;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 
 namespace ValleLia.Commands.Drawing

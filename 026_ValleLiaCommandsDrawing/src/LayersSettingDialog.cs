@@ -14,18 +14,16 @@ using ValleLia.Drawing;
 using static ValleLia.Application;
 using SpreadsheetGear;
 using SS = SpreadsheetGear.Shapes;
-using ST=ValleLia.Tools.ActionTargetType;
 using EF=ValleLia.Entities.Facility;
 using SG = System.Collections.Specialized;
 using WF = System.Windows.Forms;
 using System.Collections.Generic;
 using Path = System.IO.Path;
 using Stream = System.IO.Stream;
-using Text = ValleLia.Entities.Text;
 using File = System.IO.File;
 using Point = ValleLia.Math.Point;
 using DataTable = System.Data.DataTable;
-using DrawingControl=ValleLia.Commands.DrawingControl;
+using Colors = ValleLia.Tools.Colors;
 
 namespace ValleLia.Commands.Drawing {
 	public partial class LayersSettingDialog : WF.Form,IMoveFocusByEnterKey {

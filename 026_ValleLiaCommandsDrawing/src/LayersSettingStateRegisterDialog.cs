@@ -6,6 +6,8 @@ using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using MessageBox = ValleLia.Application.MessageBox;
+using CheckBox = System.Windows.Forms.CheckBox;
+using StringCollection = System.Collections.Specialized.StringCollection;
 #if V2017
 using ValleLia.Forms.Drawing;
 #elif V2018

@@ -14,6 +14,7 @@ using ControlPaint = ValleLia.Forms.ControlPaint;
 using DatabaseFile = ValleLia.Databases.DatabaseFile;
 using DbEntities = ValleLia.Databases.DbEntities;
 using DbEntity = ValleLia.Databases.DbEntity;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -685,9 +686,9 @@ namespace ValleLia.Commands.Drawing
                 do
                 {
                     count++;
-                    if (SharingSettings.SharingModeDocument)
+                    if (Application.SharingSettings.SharingModeDocument)
                     {
-                        path = SharingSettings.FullPathDocument + "Layouts\\layout" + count + ".dat";
+                        path = Application.SharingSettings.FullPathDocument + "Layouts\\layout" + count + ".dat";
                     }
                     else
                     {
@@ -781,9 +782,9 @@ namespace ValleLia.Commands.Drawing
                 do
                 {
                     count++;
-                    if (SharingSettings.SharingModeDocument)
+                    if (Application.SharingSettings.SharingModeDocument)
                     {
-                        path = SharingSettings.FullPathDocument + "Frames\\frame" + count + ".dat";
+                        path = Application.SharingSettings.FullPathDocument + "Frames\\frame" + count + ".dat";
                     }
                     else
                     {
@@ -831,10 +832,10 @@ namespace ValleLia.Commands.Drawing
             //レイアウト&フレームの情報取得
             string layoutFolder;
             string frameFolder;
-            if (SharingSettings.SharingModeDocument)
+            if (Application.SharingSettings.SharingModeDocument)
             {
-                layoutFolder = SharingSettings.FullPathDocument + "Layouts";
-                frameFolder = SharingSettings.FullPathDocument + "Frames";
+                layoutFolder = Application.SharingSettings.FullPathDocument + "Layouts";
+                frameFolder = Application.SharingSettings.FullPathDocument + "Frames";
             }
             else
             {
@@ -1642,9 +1643,9 @@ namespace ValleLia.Commands.Drawing
 
             // In document sharing mode the shared data is locked for writing, and unlocked in
             // finally whatever the outcome.
-            if (SharingSettings.SharingModeDocument)
+            if (Application.SharingSettings.SharingModeDocument)
             {
-                if (SharingSettings.WriteStartDocument())
+                if (Application.SharingSettings.WriteStartDocument())
                 {
                     //OK
                 }
@@ -1674,9 +1675,9 @@ namespace ValleLia.Commands.Drawing
                     reader.Close();
                 }
 
-                if (SharingSettings.SharingModeDocument)
+                if (Application.SharingSettings.SharingModeDocument)
                 {
-                    SharingSettings.WriteEndDocument();
+                    Application.SharingSettings.WriteEndDocument();
                 }
             }
         }
@@ -1706,8 +1707,8 @@ namespace ValleLia.Commands.Drawing
             // reloads them and shows it again.
             do
             {
-                if (SharingSettings.SharingModeDocument &&
-                    SharingSettings.IsNeedReadDocument())
+                if (Application.SharingSettings.SharingModeDocument &&
+                    Application.SharingSettings.IsNeedReadDocument())
                 {
                     ValleLia.Application.MessageBox.ShowInformation(
                         "共有している設定(図面の初期値)が変更されています。\n最新の設定に更新します。", "共有の設定");
@@ -1729,13 +1730,13 @@ namespace ValleLia.Commands.Drawing
             } while (dialogResult == DialogResult.Retry);
 
             //更新されていたら選択内容を設定しなおす
-            if (SharingSettings.SharingModeDocument)
+            if (Application.SharingSettings.SharingModeDocument)
             {
                 // If the shared data changed after the dialog, each chosen set is taken again by
                 // name from the reloaded data, and sets that no longer exist are dropped from the
                 // export.
-                if (SharingSettings.SharingModeDocument &&
-                    SharingSettings.IsNeedReadDocument())
+                if (Application.SharingSettings.SharingModeDocument &&
+                    Application.SharingSettings.IsNeedReadDocument())
                 {
                     ValleLia.Application.MessageBox.ShowInformation(
                         "共有している設定(図面の初期値)が変更されています。\n最新の設定に更新します。", "共有の設定");
@@ -1768,7 +1769,7 @@ namespace ValleLia.Commands.Drawing
                 }
 
                 // The read lock is released in finally, also when writing fails.
-                if (SharingSettings.ReadStartDocument())
+                if (Application.SharingSettings.ReadStartDocument())
                 {
                     //OK
                 }
@@ -1797,9 +1798,9 @@ namespace ValleLia.Commands.Drawing
                     writer.Close();
                 }
 
-                if (SharingSettings.SharingModeDocument)
+                if (Application.SharingSettings.SharingModeDocument)
                 {
-                    SharingSettings.ReadEndDocument();
+                    Application.SharingSettings.ReadEndDocument();
                 }
             }
         }

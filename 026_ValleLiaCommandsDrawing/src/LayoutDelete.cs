@@ -6,6 +6,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
+using LayoutOrder = ValleLia.Entities.Drawing.LayoutOrder;
 
 namespace ValleLia.Commands.Drawing
 {

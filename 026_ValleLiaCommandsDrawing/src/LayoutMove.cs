@@ -11,6 +11,8 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
 using Rectangle = ValleLia.Primitives.Rectangle;
+using Layout = ValleLia.Entities.Drawing.Layout;
+using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Commands.Drawing
 {

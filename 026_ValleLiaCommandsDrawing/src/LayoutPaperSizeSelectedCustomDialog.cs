@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -20,6 +20,17 @@ using ValleLia.Drawing;
 using PrintDesigns = ValleLia.Drawing.PrintDesigns;
 using EntityTreeSettings = ValleLia.Tools.EntityTreeSettings;
 using FrameExternalReferenceSetting = ValleLia.Tools.FrameExternalReferenceSetting;
+using ArticleMarkSetting = ValleLia.Entities.Facility.ArticleMarkSetting;
+using ConstructDivisionSetting = ValleLia.Entities.Facility.ConstructDivisionSetting;
+using CustomPropertySettings = ValleLia.Entities.Drawing.CustomPropertySettings;
+using LayoutOrder = ValleLia.Entities.Drawing.LayoutOrder;
+using RefrigerantSizeSetting = ValleLia.Entities.Facility.RefrigerantSizeSetting;
+using SingleLineSetting = ValleLia.Entities.Facility.SingleLineSetting;
+using SmokeExhaustAreaSetting = ValleLia.Entities.Facility.SmokeExhaustAreaSetting;
+using WiringHiddenLineSetting = ValleLia.Entities.Facility.WiringHiddenLineSetting;
+using WiringMarkSetting = ValleLia.Entities.Facility.WiringMarkSetting;
+using Zone = ValleLia.Entities.General.Zone;
+using ZoneCategory = ValleLia.Tools.ZoneCategory;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -759,9 +770,9 @@ namespace ValleLia.Commands.Drawing
                         }
                         for (int j = 0; j < node.CenterIDCount; j++)
                         {
-                            if (node.get_CenterID(j) > 0 && entities.Contains(node.get_CenterID(j)) == false)
+                            if (node[j] > 0 && entities.Contains(node[j]) == false)
                             {
-                                DbEntity e = this.FindEntity(node.get_CenterID(j));
+                                DbEntity e = this.FindEntity(node[j]);
                                 if (e != null)
                                 {
                                     needEntities.Add(e);

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Commands.Drawing
 {

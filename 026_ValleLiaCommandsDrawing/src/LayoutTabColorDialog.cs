@@ -6,6 +6,8 @@ using ValleLia.Forms.Controls;
 using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Math;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Drawing
 {

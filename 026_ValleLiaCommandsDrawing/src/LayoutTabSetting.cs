@@ -11,6 +11,8 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using entities = ValleLia.Entities.Drawing;
+using Cursors = System.Windows.Forms.Cursors;
+using LayoutOrder = ValleLia.Entities.Drawing.LayoutOrder;
 
 namespace ValleLia.Commands.Drawing
 {

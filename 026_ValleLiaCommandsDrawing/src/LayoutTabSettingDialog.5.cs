@@ -6,7 +6,6 @@ using System.Drawing.Printing;
 using System.Security;
 using System.Windows.Forms;
 
-using ValleLia.Commands.Resources;
 using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;

@@ -721,7 +721,7 @@ namespace ValleLia.Commands.Drawing {
                     string _paperName = "PaperName";
                     col = sheet.Cells[_paperName].Column;
                     string paperName = "Paper";
-                    var paperListParts = ValueLists[paperName];
+                    var paperListParts = Application.ValueLists[paperName];
                     // The paper size is matched against the "Paper" list as the string
                     // "width,height". A size with no entry is written as the custom label.
                     var paperInfoStr = string.Format("{0},{1}",layoutData.PaperWidth, layoutData.PaperHeight);
@@ -748,7 +748,7 @@ namespace ValleLia.Commands.Drawing {
                     string _printMark = "PrintMark";
                     col = sheet.Cells[_printMark].Column;
                     string printMark = "PrintMark";
-                    var printMarkCombo = ValueLists[printMark];
+                    var printMarkCombo = Application.ValueLists[printMark];
                     int printMarkValue = dbLayout.PrintMark;
                     sheet.Cells[currentRow, col].Value = printMarkCombo.get_NameOfValue(printMarkValue.ToString());
 
@@ -821,7 +821,7 @@ namespace ValleLia.Commands.Drawing {
                         col = sheet.Cells[BaseAlignment].Column;
                         Viewport.Alignment dbViewportAlignment = dbViewport.BaseAlignment;
                         string BaseAlignmentDatas = "BaseAlignment";
-                        var BaseAlignmentCombo = ValueLists[BaseAlignmentDatas];
+                        var BaseAlignmentCombo = Application.ValueLists[BaseAlignmentDatas];
                         sheet.Cells[currentRow, col].Value = BaseAlignmentCombo.get_NameOfValue(dbViewportAlignment.ToString());
 
                         // レイアウト先端からのXオフセット

@@ -83,7 +83,7 @@ namespace ValleLia.Commands.Drawing
                 // database when the dialog opens.
                 this.privateViewportEntity_Counter = Command.GetPrivateViewportEntityCountEveryViewportName(cmd.Database);
 
-                ValueList valueList = (ValueList)ValleLia.Application.ValleLia.ValueLists["BooleanDoCancel"];
+                ValueList valueList = (ValueList)ValleLia.Application.ValueLists["BooleanDoCancel"];
                 // If the "BooleanDoCancel" list is not registered, an empty list is used so later
                 // code never has to check for null.
                 this.booleanDoCancelValueList = (valueList != null) ? valueList : new ValueList();

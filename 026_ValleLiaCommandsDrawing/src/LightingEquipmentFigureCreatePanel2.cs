@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
 
 namespace ValleLia.Commands.Drawing
   {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using RadioButton = ValleLia.Forms.Controls.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {

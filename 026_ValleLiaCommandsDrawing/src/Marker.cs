@@ -12,6 +12,7 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
 using System.IO;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -1484,7 +1485,7 @@ namespace ValleLia.Commands.Drawing
 				viewport.LayerMask = layerMask;
 
 				FloorMask floorMask = viewport.FloorMask;
-				foreach (FloorHeightSetting.FloorData floorData in FloorHeightSetting)
+				foreach (ValleLia.Tools.FloorHeightSetting.FloorData floorData in FloorHeightSetting)
 				{
 					if (!checkPathNames.Contains(floorData.Name))
 					{

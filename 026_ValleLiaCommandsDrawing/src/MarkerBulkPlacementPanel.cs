@@ -3,6 +3,7 @@ using ValleLia.Forms.Controls;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using RadioButton = ValleLia.Forms.Controls.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -8,6 +8,7 @@ using System.Runtime.ExceptionServices;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using StringCollection = ValleLia.Tools.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -189,7 +190,7 @@ namespace ValleLia.Commands.Drawing
 				Info.AcademicOption, Info.DordeNoAddin );
 
 			StringCollection validStringIDs = this.propertyIDs;
-			PropertyInfo[] validPropertys = PropertyInfos.GetInfos( validStringIDs, true );
+			PropertyInfo[] validPropertys = Application.PropertyInfos.GetInfos( validStringIDs, true );
 			for( int i = 0; i < validPropertys.Length; i++ )
 			{
 				PropertyInfo info = validPropertys[i];

@@ -21,6 +21,9 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 
 using SpreadsheetGear;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Drawing
 {

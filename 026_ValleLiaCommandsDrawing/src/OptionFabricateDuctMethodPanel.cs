@@ -8,6 +8,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using System.ComponentModel;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -704,7 +706,7 @@ namespace ValleLia.Commands.Drawing
 				stringCollection.Add(itemName);
 			}
 			name = null;
-			if (NameInputDialog.Show("设置追加", "名称", "", stringCollection, out name) == DialogResult.OK)
+			if (NameInputDialog.Show("设置追加", "名称", "", stringCollection, ref name) == DialogResult.OK)
 			{
 				FabricateDuctMethodSet FabricateDuctMethodSet = new FabricateDuctMethodSet();
 				FabricateDuctMethodSet.Name = name;
@@ -762,7 +764,7 @@ namespace ValleLia.Commands.Drawing
 			}
 
 			defaultName = "";
-			if (NameInputDialog.Show("设置复制", "名称", name, stringCollection, out defaultName) == DialogResult.OK)
+			if (NameInputDialog.Show("设置复制", "名称", name, stringCollection, ref defaultName) == DialogResult.OK)
 			{
 				FabricateDuctMethodSet FabricateDuctMethodSet = this.fabricateDuctMethodSettings.GetCurrentSet().Clone();
 				FabricateDuctMethodSet.Name = defaultName;
@@ -795,7 +797,7 @@ namespace ValleLia.Commands.Drawing
 			stringCollection.Remove(name);
 
 			string value = null;
-			if (NameInputDialog.Show("设置编辑", "名称", name, stringCollection, out value) == DialogResult.OK)
+			if (NameInputDialog.Show("设置编辑", "名称", name, stringCollection, ref value) == DialogResult.OK)
 			{
 				this.fabricateDuctMethodSettings.List[index].Name = value;
 				// The entry is replaced instead of edited in place so the combo shows the new
@@ -872,7 +874,7 @@ namespace ValleLia.Commands.Drawing
 					FabricateDuctMethodSet FabricateDuctMethodSet = null;
 					// Names the dialog returns that match no existing set are skipped, so the list
 					// holds only known sets.
-					if (oldFabricateDuctMethodSettings.TryGetSet(names[i], out FabricateDuctMethodSet))
+					if (oldFabricateDuctMethodSettings.TryGetSet(names[i], ref FabricateDuctMethodSet))
 					{
 						this.fabricateDuctMethodSettings.List.Add(FabricateDuctMethodSet);
 						this.comboBox.Items.Add(FabricateDuctMethodSet.Name);

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 //------------------------------------------------------------
 

@@ -16,6 +16,9 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Web;
 using static ValleLia.Application;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using SpotPartsTreeLanguage = ValleLia.Tools.SpotPartsTreeLanguage;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -184,12 +187,12 @@ namespace ValleLia.Commands.Drawing
 		public virtual void ExportSettings(LocalSettingsData data, LocalSettingsStatus status)
 		{
 			//データのセット
-			var enableLanuages = SpotPartsTreeLanguagePack.GetEnableLanguagePack();
+			var enableLanuages = Application.SpotPartsTreeLanguagePack.GetEnableLanguagePack();
 			// The language flags are refreshed from the currently enabled language packs on every
 			// export, replacing whatever was imported.
-			pipeInsertLengthSettings.set_LanguageFlag(SpotPartsTreeLanguage.Japanese, enableLanuages.Contains(SpotPartsTreeLanguage.Japanese));
-			pipeInsertLengthSettings.set_LanguageFlag(SpotPartsTreeLanguage.Chinese, enableLanuages.Contains(SpotPartsTreeLanguage.Chinese));
-			pipeInsertLengthSettings.set_LanguageFlag(SpotPartsTreeLanguage.English, enableLanuages.Contains(SpotPartsTreeLanguage.English));
+			pipeInsertLengthSettings[SpotPartsTreeLanguage.JP] = enableLanuages.Contains(SpotPartsTreeLanguage.JP);
+			pipeInsertLengthSettings[SpotPartsTreeLanguage.CN] = enableLanuages.Contains(SpotPartsTreeLanguage.CN);
+			pipeInsertLengthSettings[SpotPartsTreeLanguage.EN] = enableLanuages.Contains(SpotPartsTreeLanguage.EN);
 			data.PipeInsertLengthSettings.Copy(pipeInsertLengthSettings);
 			// Any selection other than 1, including -1 when nothing is selected, is stored as the
 			// first machine.

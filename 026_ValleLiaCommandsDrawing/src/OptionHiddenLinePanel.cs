@@ -32,7 +32,7 @@ namespace ValleLia.Commands.Drawing {
             Text = "断线处理";
             // The order object is created once here. ImportSettings reloads it, and ExportSettings
             // clears and refills it.
-            purposeOrder = new HiddenLinePurposeOrder(PurposeList);
+            purposeOrder = new HiddenLinePurposeOrder(Application.PurposeList);
 
             dataGridView1.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
         }
@@ -45,7 +45,7 @@ namespace ValleLia.Commands.Drawing {
             dataGridView1.Rows.Clear();
             foreach(HiddenLinePurposeItem item in purposeOrder.GetPurposeOrder()) {
                 object[] args = new object[3];
-                args[0] = PurposeList.GetDisplayNameOfPurposeType(item.PurposeName);
+                args[0] = Application.PurposeList.GetDisplayNameOfPurposeType(item.PurposeName);
                 args[1] = item.Priority;
                 args[2] = item.RoutePriorityText;
                 int rowNo = dataGridView1.Rows.Add(args);

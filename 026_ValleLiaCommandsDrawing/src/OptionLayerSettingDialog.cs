@@ -775,6 +775,26 @@ namespace ValleLia.Commands.Drawing
                 }
                 return "";
             }
+            set
+            {
+                // Selects the subset of that name; null, an empty or an unknown name clears the
+                // selection.
+                object selected = null;
+                if (!string.IsNullOrEmpty(value) && comboBoxWithHeadlinePartsSubSet.Items != null)
+                {
+                    foreach (object item in comboBoxWithHeadlinePartsSubSet.Items.Values)
+                    {
+                        var partsSubSetInfo = item as Tools.PartsSubSetInfo;
+                        if (partsSubSetInfo != null && partsSubSetInfo.Name == value)
+                        {
+                            selected = partsSubSetInfo;
+                            break;
+                        }
+                    }
+                }
+                comboBoxWithHeadlinePartsSubSet.SelectedObject = selected;
+                GC.KeepAlive(this);
+            }
         }
 
         public short PenColor
@@ -1486,6 +1506,20 @@ namespace ValleLia.Commands.Drawing
                     comboBoxWithHeadlinePurpose.Items.Add(purposeInfo);
                 }
             }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Sets the dialog up for editing existing layers: with several layers the name is kept,
+        /// single-line pens follow useSingle (not for architecture), and the print design box is
+        /// only open when the edited masks have print designs.
+        /// </summary>
+        public void SetEditMode(bool editMode, bool multiSelect, int purposeType, bool isCategoryBuild, bool useSingle, bool isValidPrintDesign)
+        {
+            this.editMode = editMode;
+            this.layerNameTextBox.Enabled = !multiSelect;
+            SetUseSingle(!isCategoryBuild, useSingle);
+            this.printDesignGroupBox.Enabled = isValidPrintDesign;
             GC.KeepAlive(this);
         }
 

@@ -9,6 +9,9 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Drawing;
+using Cursors = System.Windows.Forms.Cursors;
+using DataGridViewColumnCollection = System.Windows.Forms.DataGridViewColumnCollection;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing {
     public partial class OptionLayersSettingPanel : UserControl, ILocalSettingsLayerCreateItemsPanel, ISharingSettingsPanel {
@@ -21,15 +24,16 @@ namespace ValleLia.Commands.Drawing {
                 layerCreateItems.Items[index].LayerInfos.Copy(infos);
             }
         }
-        [System.Runtime.CompilerServices.IndexerName("LayerGroups")]
-        public LayerGroups this[int index] {
-            get {
+        public LayerGroups get_LayerGroups(int index) {
+            {
                 // Returns null for an index past the end of the items list. The setter copies into
                 // the item's own LayerGroups rather than storing the given reference.
                 if (layerCreateItems.Items.Count <= index) return null;
                 return layerCreateItems.Items[index].LayerGroups;
             }
-            set {
+        }
+        public void set_LayerGroups(int index, LayerGroups value) {
+            {
                 if (layerCreateItems.Items.Count > index) {
                     if (layerCreateItems.Items[index].LayerGroups == null)
                         layerCreateItems.Items[index].LayerGroups = new LayerGroups();

@@ -9,6 +9,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
+using DataGridViewColumnCollection = System.Windows.Forms.DataGridViewColumnCollection;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -329,7 +331,7 @@ namespace ValleLia.Commands.Drawing
 			}
 			// Besides the copy rules, pasting also needs a target folder and a non-empty
 			// clipboard.
-			LayerItem pasteFolder = GetPasteFolder();
+			FolderItem pasteFolder = GetPasteFolder();
 			if (pasteFolder == null)
 			{
 				GC.KeepAlive(this);
@@ -488,7 +490,7 @@ namespace ValleLia.Commands.Drawing
 			return names;
 		}
 
-		private void ImportLayerSetFile(LayerCreateItems layerCreateItems, PurposeInfos purposeInfos, PartsSubSetInfos partsSubSetInfos, CustomPatterns customPatterns)
+		private void ImportLayerSetFile(LayerCreateItems layerCreateItems, PurposeInfos purposeInfos, PartsSubSetInfos partsSubSetInfos, ValleLia.Tools.CustomPatterns customPatterns)
 		{
 			SelectLayerSetsDialog dialog = new SelectLayerSetsDialog(true);
 			dialog.LayerCreateItems = layerCreateItems;
@@ -506,7 +508,7 @@ namespace ValleLia.Commands.Drawing
 				GC.KeepAlive(this);
 				return;
 			}
-			CustomPatterns customPatternsAdded = new CustomPatterns();
+			ValleLia.Tools.CustomPatterns customPatternsAdded = new ValleLia.Tools.CustomPatterns();
 			string addedCustomPatternNames = "[Line class]\n";
 			// The working sets start as copies of the dialog's current purposes, materials and
 			// patterns. This lets lookups find entries that already exist, and only new ones are
@@ -550,7 +552,7 @@ namespace ValleLia.Commands.Drawing
 								addedPurposeInfoNames += ", ";
 							}
 							addedPurposeInfoNames += purposeInfo.Name;
-							if (CustomPatterns.IsCustomPattern(purposeInfo.SinglePenPattern))
+							if (ValleLia.Tools.CustomPatterns.IsCustomPattern(purposeInfo.SinglePenPattern))
 							{
 								// A result of 0 from Find is taken to mean the pattern name is not
 								// yet present. The pattern is then added and its new index is
@@ -596,7 +598,7 @@ namespace ValleLia.Commands.Drawing
 						}
 					}
 
-					if (CustomPatterns.IsCustomPattern(layerInfo.PenPattern))
+					if (ValleLia.Tools.CustomPatterns.IsCustomPattern(layerInfo.PenPattern))
 					{
 						short customPatternIndex = customPatternsAdded.Find(customPatterns[layerInfo.PenPattern].Name);
 						if (customPatternIndex == 0)
@@ -617,7 +619,7 @@ namespace ValleLia.Commands.Drawing
 						// indices in the file do not correspond to indices in this drawing.
 						layerInfo.PenPattern = customPatternIndex;
 					}
-					if (CustomPatterns.IsCustomPattern(layerInfo.SinglePenPattern))
+					if (ValleLia.Tools.CustomPatterns.IsCustomPattern(layerInfo.SinglePenPattern))
 					{
 						short customPatternIndex = customPatternsAdded.Find(customPatterns[layerInfo.SinglePenPattern].Name);
 						if (customPatternIndex == 0)
@@ -820,7 +822,7 @@ namespace ValleLia.Commands.Drawing
 			LayerCreateItems layerCreateItems = new LayerCreateItems();
 			PurposeInfos purposeInfos = new PurposeInfos();
 			PartsSubSetInfos partsSubSetInfos = new PartsSubSetInfos();
-			CustomPatterns customPatterns = new CustomPatterns();
+			ValleLia.Tools.CustomPatterns customPatterns = new ValleLia.Tools.CustomPatterns();
 			// Sections are read until there are none left, and unknown sections are skipped. Any
 			// read error ends the import with nothing applied.
 			for (;;)

@@ -16,10 +16,10 @@ namespace ValleLia.Commands.Drawing
         {
             PurposeInfos purposeInfos = parentDialog.GetPurposeInfos();
             PartsSubSetInfos partsSubSetInfos = parentDialog.GetPartsSubSetInfos();
-            CustomPatterns customPatterns = parentDialog.GetCustomPatterns();
+            ValleLia.Tools.CustomPatterns customPatterns = parentDialog.GetCustomPatterns();
             PurposeInfos output_purposeInfos = new PurposeInfos();
             PartsSubSetInfos output_partsSubSetInfos = new PartsSubSetInfos();
-            CustomPatterns output_customPatterns = new CustomPatterns();
+            ValleLia.Tools.CustomPatterns output_customPatterns = new ValleLia.Tools.CustomPatterns();
 
             //フラグに応じてコピー
             //COPY according to flag
@@ -49,7 +49,7 @@ namespace ValleLia.Commands.Drawing
                         // Runs only the first time a purpose is met, because the enclosing test
                         // skips purposes already in output_purposeInfos; the pattern is therefore
                         // remapped once per purpose.
-                        if (CustomPatterns.IsCustomPattern(purpose.SinglePenPattern))
+                        if (ValleLia.Tools.CustomPatterns.IsCustomPattern(purpose.SinglePenPattern))
                         {
                             if (customPatterns.Contains(purpose.SinglePenPattern))
                             {
@@ -82,7 +82,7 @@ namespace ValleLia.Commands.Drawing
                         PartsSubSetInfo partsSubSet = partsSubSetInfos.Infos[layer.PartsSubSetName];
                         output_partsSubSetInfos.Infos[layer.PartsSubSetName] = partsSubSet;
                     }
-                    if (CustomPatterns.IsCustomPattern(layer.PenPattern))
+                    if (ValleLia.Tools.CustomPatterns.IsCustomPattern(layer.PenPattern))
                     {
                         if (customPatterns.Contains(layer.PenPattern))
                         {
@@ -104,7 +104,7 @@ namespace ValleLia.Commands.Drawing
                     }
                     // SinglePenPattern is remapped independently of PenPattern; both may share one
                     // output entry when they refer to the same pattern name.
-                    if (CustomPatterns.IsCustomPattern(layer.SinglePenPattern))
+                    if (ValleLia.Tools.CustomPatterns.IsCustomPattern(layer.SinglePenPattern))
                     {
                         if (customPatterns.Contains(layer.SinglePenPattern))
                         {
@@ -349,7 +349,7 @@ namespace ValleLia.Commands.Drawing
             {
                 purposeOrder = new_purposeOrder;
             }
-            CustomPatterns new_customPatterns = dialog.GetCustomPatterns();
+            ValleLia.Tools.CustomPatterns new_customPatterns = dialog.GetCustomPatterns();
             if (new_customPatterns != null)
             {
                 // Custom patterns go to the shared Patterns store rather than a field, so the

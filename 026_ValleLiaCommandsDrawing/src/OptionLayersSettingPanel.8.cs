@@ -9,6 +9,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -25,11 +25,11 @@ namespace ValleLia.Commands.Drawing
                 // share one set of settings.
                 if (AllExternal) no = 9999;
 
-                settings[$"{nameof(OptionLayersSettingPanel)}.{no}.{nameof(SortKeys)}Count"] = (SortKeys).Count;
+                settings.set_Int32($"{nameof(OptionLayersSettingPanel)}.{no}.{nameof(SortKeys)}Count", (SortKeys).Count);
                 for (int i = 0; i < SortKeys.Count; i++)
                     settings[$"{nameof(OptionLayersSettingPanel)}.{no}.{nameof(SortKeys)}.{i}"] = (SortKeys)[i];
 
-                settings[$"{nameof(OptionLayersSettingPanel)}.{no}.{nameof(SortReverse)}"] = (SortReverse);
+                settings.set_Boolean($"{nameof(OptionLayersSettingPanel)}.{no}.{nameof(SortReverse)}", (SortReverse));
 
                 if (columns != null)
                 {
@@ -38,8 +38,8 @@ namespace ValleLia.Commands.Drawing
                     {
                         var key = column.HeaderText;
 
-                        settings[$"{nameof(OptionLayersSettingPanel)}.{nameof(ColumnDisplay)}{no}.{key}"] = (ColumnDisplay)[i];
-                        settings[$"{nameof(OptionLayersSettingPanel)}.{nameof(ColumnDisplayIndex)}{no}.{key}"] = (ColumnDisplayIndex)[i];
+                        settings.set_Boolean($"{nameof(OptionLayersSettingPanel)}.{nameof(ColumnDisplay)}{no}.{key}", (ColumnDisplay)[i]);
+                        settings.set_Int32($"{nameof(OptionLayersSettingPanel)}.{nameof(ColumnDisplayIndex)}{no}.{key}", (ColumnDisplayIndex)[i]);
                         settings.SetDots($"{nameof(OptionLayersSettingPanel)}.{nameof(ColumnWidth)}{no}.{key}",(ColumnWidth)[i]);
 
                         // Stops once the stored lists run out, so a grid with more columns than

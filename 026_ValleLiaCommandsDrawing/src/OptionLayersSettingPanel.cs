@@ -6,11 +6,15 @@ using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
 using SpreadsheetGear;
-using SpreadsheetGear.Formatting;
 using ValleLia.Entities.General;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Databases;
+using Colors = ValleLia.Tools.Colors;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Layout = ValleLia.Drawing.Layout;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -71,7 +75,6 @@ namespace ValleLia.Commands.Drawing
         private DataGridViewTextBoxColumn Column16;
         private DataGridViewTextBoxColumn Column17;
         private DataGridViewTextBoxColumn Column12;
-        private System.ComponentModel.IContainer components;
         #endregion
 
         private Dictionary<uint, ExternalItem> externalItems;
@@ -223,17 +226,6 @@ namespace ValleLia.Commands.Drawing
             InitializeMember();
             // 編集コントロール表示時のイベントハンドラを追加
             this.dataGridView.EditingControlShowing += dataGridView_EditingControlShowing;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            // components is disposed only on an explicit dispose call, not from the finalizer
-            // path, and only when the designer created the container.
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
     }
 }

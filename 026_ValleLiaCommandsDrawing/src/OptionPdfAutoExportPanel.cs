@@ -4,6 +4,7 @@ using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Tools;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Drawing
 {

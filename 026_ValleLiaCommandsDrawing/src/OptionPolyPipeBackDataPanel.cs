@@ -254,7 +254,7 @@ namespace ValleLia.Commands.Drawing
             backDataSettings.Save(data.LocalSettings);
 
             // PipeOnly is stored alongside the column list under the same key prefix.
-            data.LocalSettings["PolyBackDataSettings.PipeOnly"] = checkBoxPipeOnly.Checked;
+            data.LocalSettings.Boolean["PolyBackDataSettings.PipeOnly"] = checkBoxPipeOnly.Checked;
         }
         public virtual void UpdatePanel(ILocalSettingsDialog dialog)
         {

@@ -5,6 +5,9 @@ using System.Windows.Forms;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Label = System.Windows.Forms.Label;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -2,7 +2,7 @@ using ValleLia.Entities;
 using ValleLia.Databases;
 using ValleLia.Tools;
 using System.Collections.Generic;
-using ValleLia.Drawing.PartsSearchPanel;
+using static ValleLia.Drawing.PartsSearchPanel;
 using ValleLia.Entities.Drawing;
 using ValleLia.Drawing;
 using ValleLia.Math;

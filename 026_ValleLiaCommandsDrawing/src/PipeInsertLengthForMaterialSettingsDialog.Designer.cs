@@ -353,7 +353,7 @@ namespace ValleLia.Commands.Drawing
 					if (this.languageComboBox.Value == SpotPartsTreeLanguage.EN.ToString()) {
 						return SpotPartsTreeLanguage.EN;
 					}
-					return SpotPartsTreeLanguage.JA;
+					return SpotPartsTreeLanguage.JP;
 				}
 				return Application.SpotPartsTreeDefaultLanguage;
 			}
@@ -607,8 +607,8 @@ namespace ValleLia.Commands.Drawing
 								var connectNames = jointSettings.ConnectNames;
 								this.connectNames = connectNames;
 								foreach (var connectName in connectNames) {
-									foreach (var size in jointSettings.get_Lengths(connectName).Keys) {
-										jointItem.SetCustomData(connectName, size, jointSettings.get_Lengths(connectName)[size]);
+									foreach (var size in jointSettings[connectName].Keys) {
+										jointItem.SetCustomData(connectName, size, jointSettings[connectName][size]);
 									}
 								}
 							}
@@ -636,7 +636,7 @@ namespace ValleLia.Commands.Drawing
 							var connectNames = pipe.ConnectNames;
 							this.connectNames = connectNames;
 							foreach (var connectName in connectNames) {
-								foreach (var size in pipe.get_Lengths(connectName).Keys) {
+								foreach (var size in pipe[connectName].Keys) {
 									if (tmpItems.ContainsKey(connectName)) {
 										var sizeItem = tmpItems[connectName];
 										if (!sizeItem.Contains(size)) {
@@ -675,7 +675,7 @@ namespace ValleLia.Commands.Drawing
 							foreach (var connectName in tmpItems.Keys) {
 								var sizeValues = tmpItems[connectName];
 								for (var sizeIndex = 0; sizeIndex < sizeValues.Count; ++sizeIndex) {
-									var customLengths = pipe.get_Lengths(connectName);
+									var customLengths = pipe[connectName];
 									if (customLengths != null && customLengths.ContainsKey(sizeValues[sizeIndex])) {
 										thisJointItem.SetCustomData(connectName, sizeValues[sizeIndex], customLengths[sizeValues[sizeIndex]]);
 									} else {

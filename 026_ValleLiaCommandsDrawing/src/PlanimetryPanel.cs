@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -6,6 +6,8 @@ namespace ValleLia.Commands.Drawing
   using ValleLia.Math;
   using System;
   using System.Windows.Forms;
+  using Clipboard = System.Windows.Forms.Clipboard;
+  using Message = ValleLia.Application.Message;
 
   /// <summary>
   /// 測定結果パネル

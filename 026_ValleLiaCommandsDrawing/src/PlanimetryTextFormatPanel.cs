@@ -10,6 +10,8 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Drawing {
     public class PlanimetryTextFormatPanel : UserControl, ICommandChildPanel {

@@ -133,7 +133,7 @@ namespace ValleLia.Commands.Drawing
             var title = Title;
             setting[prefix + "Title"] = title;
             var sortOrderNo = SortOrderNo;
-            setting[prefix + "SortOrderNo"] = sortOrderNo;
+            setting.Int32[prefix + "SortOrderNo"] = sortOrderNo;
         }
     }
 
@@ -235,7 +235,7 @@ namespace ValleLia.Commands.Drawing
         {
             // Keys past the new Count from an earlier, longer save are not removed, but Load never
             // reads past Count.
-            setting["PolyBackDataSettings.Count"] = Count;
+            setting.Int32["PolyBackDataSettings.Count"] = Count;
             for (int i = 0; i < Count; i++)
             {
                 this[i].Save(setting, "PolyBackDataSettings." + i + ".");

@@ -6,6 +6,7 @@ using System.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -153,7 +153,7 @@ namespace ValleLia.Commands.Drawing
                             // Sets with fewer than two points are skipped and never drawn.
                             if (points.Count >= 2)
                             {
-                                e.Graphics.DrawPolygon(Pens.Red, points.ToPointFArray());
+                                e.Graphics.DrawPolygon(Pens.Red, Array.ConvertAll(points.ToPointFArray(), p => (System.Drawing.PointF)p));
                             }
                         }
                         e.Graphics.Restore(state);
@@ -171,7 +171,7 @@ namespace ValleLia.Commands.Drawing
                         {
                             if (points.Count >= 2)
                             {
-                                e.Graphics.DrawPolygon(Pens.Red, points.ToPointFArray());
+                                e.Graphics.DrawPolygon(Pens.Red, Array.ConvertAll(points.ToPointFArray(), p => (System.Drawing.PointF)p));
                             }
                         }
                         e.Graphics.Restore(state);

@@ -10,6 +10,9 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 
 namespace ValleLia.Commands.Drawing

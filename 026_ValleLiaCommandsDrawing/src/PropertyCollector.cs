@@ -68,7 +68,7 @@ namespace ValleLia.Commands.Drawing
         public void AsyncGetEntitiesPropertyIDs(DbEntitiesExEnumerator enumerator) {
             // Each call opens a parallel section that Wait closes once for all tasks, so every
             // call here must be followed by a Wait.
-            PropertyInfos.BeginParallel();
+            Application.PropertyInfos.BeginParallel();
             var task = Task.Factory.StartNew(this.EnumEntitiesPropertyIDs, enumerator);
             this.taskList.Add(task);
         }
@@ -76,7 +76,7 @@ namespace ValleLia.Commands.Drawing
         public void Wait() {
             Task.WaitAll(this.taskList.ToArray());
             this.taskList.Clear();
-            PropertyInfos.EndParallel();
+            Application.PropertyInfos.EndParallel();
         }
 
         #endregion Public Methods
@@ -102,7 +102,7 @@ namespace ValleLia.Commands.Drawing
                 return;
             }
             foreach (var propid in entity.GetPropertyIDs()) {
-                var info = PropertyInfos.GetInfo(propid);
+                var info = Application.PropertyInfos.GetInfo(propid);
                 if (info == null) {
                     continue;
                 }

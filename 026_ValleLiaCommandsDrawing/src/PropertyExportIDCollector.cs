@@ -41,14 +41,14 @@ namespace ValleLia.Commands.Drawing
             ParallelProcessing.Start();
             // PropertyInfos is put into its parallel mode before any worker calls GetInfo, and it
             // leaves that mode only after ForEach has joined every worker.
-            PropertyInfos.BeginParallel();
+            Application.PropertyInfos.BeginParallel();
             _wholeCount = 0;
             _progressCount = 0;
             // Runs in parallel at two levels: over the entity groups, then over the entities in
             // each group.
             Parallel.ForEach(dbEntitiesDict.Values, ParallelForEach);
 
-            PropertyInfos.EndParallel();
+            Application.PropertyInfos.EndParallel();
             ParallelProcessing.End();
             Application.ProgressBar.End();
         }
@@ -72,7 +72,7 @@ namespace ValleLia.Commands.Drawing
             {
                 if (dbEntity.GetPropertyState(id) != DbEntity.PropertyState.UNUSED)
                 {
-                    var info = PropertyInfos.GetInfo(id);
+                    var info = Application.PropertyInfos.GetInfo(id);
                     if (info != null && info.TextLink && _categories.Contains(info.Category))
                     {
                         var key = (info.Category, info.Name); // KeyValue

@@ -11,6 +11,7 @@ using static ValleLia.Application;
 using ValleLia.Entities.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
 
 #endregion
 
@@ -220,7 +221,7 @@ namespace ValleLia.Commands.Drawing
 			}
 			// A single bold font is shared by every category header cell in this fill.
 			Font boldFont = new Font( this.dataGridViewMain.Font, FontStyle.Bold );
-			PropertyInfo[] propertyInfos = PropertyInfos.GetInfos( IDs, true );
+			PropertyInfo[] propertyInfos = Application.PropertyInfos.GetInfos( IDs, true );
 			ValleLia.Tools.StringCollection keys = new ValleLia.Tools.StringCollection();
 			// Each category header row is added once, before the first property of that category;
 			// its null Tag marks it as not selectable for export.

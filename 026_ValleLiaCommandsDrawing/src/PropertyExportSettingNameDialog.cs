@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using Label = ValleLia.Forms.Controls.Label;
 
 namespace ValleLia.Commands.Drawing
 {

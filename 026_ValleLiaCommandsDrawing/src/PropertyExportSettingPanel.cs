@@ -8,6 +8,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Entities.Drawing;
 using System.Collections.Generic;
+using CustomPropertySettings = ValleLia.Tools.CustomPropertySettings;
 
 namespace ValleLia.Commands.Drawing
 {

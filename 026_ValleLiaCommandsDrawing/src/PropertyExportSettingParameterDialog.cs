@@ -10,6 +10,8 @@ using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Math;
 using StringCollection = System.Collections.Specialized.StringCollection;
+using CheckBox = System.Windows.Forms.CheckBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing {
 	/// <summary>
@@ -935,7 +937,7 @@ namespace ValleLia.Commands.Drawing {
                 ValleLia.Tools.PropertyExportSetting m;
                 for (i = 0; i < selectSetting.PropertyInfosCount; ++i)
                 {
-                    PropertyExportPropertyInfo p = selectSetting.get_PropertyInfos(i);
+                    PropertyExportPropertyInfo p = selectSetting[i];
                     count = this.dataGridView.Rows.Add();
                     // The old category name 電気器具 is changed to 電気属性 on the stored info itself, not
                     // only in the grid.

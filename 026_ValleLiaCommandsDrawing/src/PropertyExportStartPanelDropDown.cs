@@ -100,7 +100,7 @@ namespace ValleLia.Commands.Drawing
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);
-            FormManager.Remove((object) this);
+            FormManager.Remove(this);
         }
         
         private void CheckBoxExternal_CheckedChanged(object sender, System.EventArgs e)

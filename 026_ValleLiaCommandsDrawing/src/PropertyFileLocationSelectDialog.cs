@@ -4,6 +4,8 @@ using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
+using Label = ValleLia.Forms.Controls.Label;
+using Cursors = System.Windows.Forms.Cursors;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -12,6 +12,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using Cursors = System.Windows.Forms.Cursors;
+using Document = ValleLia.Drawing.Document;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -14,6 +14,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using MessageBox = ValleLia.Application.MessageBox;
 using StringCollection = System.Collections.Specialized.StringCollection;
+using Document = ValleLia.Drawing.Document;
+using SystemColors = System.Drawing.SystemColors;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -522,7 +526,7 @@ namespace ValleLia.Commands.Drawing
                 PropertyImportSetting setting = (PropertyImportSetting)this.comboBoxReadSetting.SelectedItem;
                 for (int infoCount = 0; infoCount < setting.ReadInfosCount; infoCount++)
                 {
-                    PropertyImportReadInfo readInfo = setting.get_ReadInfos(infoCount);
+                    PropertyImportReadInfo readInfo = setting[infoCount];
                     if (!this.readItems.Contains(readInfo.ReadItem))
                     {
                         this.AddRow(readInfo);
@@ -1088,7 +1092,7 @@ namespace ValleLia.Commands.Drawing
                     StringCollection names = new StringCollection();
                     names.AddRange(new string[] { "Calculation.FlowVolume", "Calculation.AirVolume" });
 
-                    PropertyInfo[] infos = PropertyInfos.GetInfos(names, true);
+                    PropertyInfo[] infos = Application.PropertyInfos.GetInfos(names, true);
                     for (int i = 0; i < infos.Length; ++i)
                     {
                         items.Add(infos[i].Name);
@@ -1100,7 +1104,7 @@ namespace ValleLia.Commands.Drawing
                     names.AddRange(new string[] { "Aggregate.AggregateGroupKeyName", "Aggregate.NonAggregate", "Aggregate.AggregateGroup1", "Aggregate.AggregateGroup2",
                         "Aggregate.AggregateGroup3"});
 
-                    PropertyInfo[] infos = PropertyInfos.GetInfos(names, true);
+                    PropertyInfo[] infos = Application.PropertyInfos.GetInfos(names, true);
                     for (int i = 0; i < infos.Length; ++i)
                     {
                         items.Add(infos[i].Name);
@@ -1110,7 +1114,7 @@ namespace ValleLia.Commands.Drawing
                 {
                     StringCollection names = new StringCollection();
                     names.AddRange(new string[] { "ElWire.ArticleMarkInfoID", "ElWire.ConstructDivisionID" });
-                    PropertyInfo[] infos = PropertyInfos.GetInfos(names, true);
+                    PropertyInfo[] infos = Application.PropertyInfos.GetInfos(names, true);
                     for (int i = 0; i < infos.Length; ++i)
                     {
                         items.Add(infos[i].Name);
@@ -1122,7 +1126,7 @@ namespace ValleLia.Commands.Drawing
             }
 
             // The categories excluded above take their item names from the property definitions.
-            items = PropertyInfos.GetNameList(categoryName, true, null);
+            items = Application.PropertyInfos.GetNameList(categoryName, true, null);
             GC.KeepAlive(this);
             return items;
         }

@@ -51,7 +51,7 @@ namespace ValleLia.Commands.Drawing
             this.cloudFileList = new List<RebroCloudFile>();
             // The grid is filled only when the call returns true and ret is above zero. On any
             // other result the list stays empty, SetFileID finds no match, and FileID stays "".
-            bool err_file = RebroCloudCommand.GetFileList(info, InternetInfos.GetProxy(), ref ret, ref cloudFileList);
+            bool err_file = RebroCloudCommand.GetFileList(info, Application.InternetInfos.GetProxy(), ref ret, ref cloudFileList);
             if (err_file == true)
             {
                 if (ret > 0)
@@ -302,7 +302,7 @@ namespace ValleLia.Commands.Drawing
 			SetFileID();
 
             RebroCloudInfos info = new RebroCloudInfos(EasterEggs.RebroCloudModeJudgeFile);
-            if (RebroCloudCommand.DeleteFile(info, InternetInfos.GetProxy(), this.FileName, this.FileID) == false)
+            if (RebroCloudCommand.DeleteFile(info, Application.InternetInfos.GetProxy(), this.FileName, this.FileID) == false)
             {
                 MessageBox.ShowError("ファイルの削除に失敗しました。", Text);
             }

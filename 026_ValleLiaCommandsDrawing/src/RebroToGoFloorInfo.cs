@@ -47,9 +47,9 @@ namespace ValleLia.Commands.Drawing
 				// otherwise that column is written as an empty quoted field while the Z value is
 				// still written.
 				if(FloorHeightSetting.GetFloorHeight(floorName,ref height)){
-					str = string.Format("\"{0}\",\"{1}\",\"{2}\"", FloorHeightSetting.get_FloorName(i), height, FloorHeightSetting.get_FloorHeight(i));
+					str = string.Format("\"{0}\",\"{1}\",\"{2}\"", FloorHeightSetting.get_FloorName(i), height, FloorHeightSetting[i]);
 				}else{
-					str = string.Format("\"{0}\",\"\",\"{1}\"", FloorHeightSetting.get_FloorName(i), FloorHeightSetting.get_FloorHeight(i));
+					str = string.Format("\"{0}\",\"\",\"{1}\"", FloorHeightSetting.get_FloorName(i), FloorHeightSetting[i]);
 				}
 
 				lineList.Add(str);

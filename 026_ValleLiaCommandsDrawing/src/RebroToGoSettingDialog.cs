@@ -5,6 +5,10 @@ using ValleLia.Drawing;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Shading;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using CheckBox = System.Windows.Forms.CheckBox;
+using ComboBox = System.Windows.Forms.ComboBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {

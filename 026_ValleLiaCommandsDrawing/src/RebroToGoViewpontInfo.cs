@@ -13,6 +13,12 @@ namespace ValleLia.Commands.Drawing
     using System.IO;
     using System.Text;
     using System.Windows.Forms;
+    using Document = ValleLia.Drawing.Document;
+    using Point = ValleLia.Math.Point;
+    using StringCollection = System.Collections.Specialized.StringCollection;
+    using Zone = ValleLia.Entities.General.Zone;
+    using ZoneCategory = ValleLia.Tools.ZoneCategory;
+    using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
     /// <summary>
     /// REBROtoGO視点情報
@@ -119,7 +125,7 @@ namespace ValleLia.Commands.Drawing
             }
 
             // フロアの一覧の順番で並び変える
-            List<FloorHeightSetting.FloorData> floorDatas = new List<FloorHeightSetting.FloorData>();
+            List<ValleLia.Tools.FloorHeightSetting.FloorData> floorDatas = new List<ValleLia.Tools.FloorHeightSetting.FloorData>();
             floorDatas.AddRange(database.FloorHeightSetting.GetList());
 
             StringCollection floorOrder = new StringCollection();

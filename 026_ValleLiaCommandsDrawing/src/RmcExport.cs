@@ -19,6 +19,7 @@ using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
+using RefrigerantSizeSetting = ValleLia.Tools.RefrigerantSizeSetting;
 
 namespace ValleLia.Commands.Drawing
 {

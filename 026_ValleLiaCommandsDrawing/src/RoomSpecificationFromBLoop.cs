@@ -12,6 +12,8 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
+using Zone = ValleLia.Entities.General.Zone;
 namespace ValleLia.Commands.Drawing
 {
     public class RoomSpecificationFromBLoop : RoomSpecificationCommon

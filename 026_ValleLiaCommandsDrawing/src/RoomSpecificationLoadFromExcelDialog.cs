@@ -4,12 +4,14 @@ using ValleLia.Entities;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Tools.RoomSpecificationData;
+using static ValleLia.Tools.RoomSpecificationData;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using PropertyData = ValleLia.Tools.RoomSpecificationData.PropertyData;
+using RoomSpecificationProperties = ValleLia.Tools.RoomSpecificationData.RoomSpecificationProperties;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -58,7 +60,7 @@ namespace ValleLia.Commands.Drawing
 		/// <summary>
 		/// 設定
 		/// </summary>
-		private RoomSpecificationSetting setting;
+		private ValleLia.Tools.RoomSpecificationSetting setting;
 
 		/// <summary>
 		/// 使用済み参照設定のタイトルリストです。
@@ -346,7 +348,7 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		public void Initialize(
-			RoomSpecificationSetting roomSpecificationSetting,
+			ValleLia.Tools.RoomSpecificationSetting roomSpecificationSetting,
 			PropertyData propertyData,
 			CustomPropertySettings customPropertySettings)
 		{
@@ -364,7 +366,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				this.setting = roomSpecificationSetting;
 
-				if (roomSpecificationSetting.GetReferenceFileType() == RoomSpecificationSetting.ReferenceFileType.Excel)
+				if (roomSpecificationSetting.GetReferenceFileType() == ValleLia.Tools.RoomSpecificationSetting.ReferenceFileType.Excel)
 				{
 					this.Text = "Excelファイルの参照";
 				}
@@ -475,19 +477,19 @@ namespace ValleLia.Commands.Drawing
 			return titleList;
 		}
 
-		public RoomSpecificationSetting GetRoomSpecificationSetting(
+		public ValleLia.Tools.RoomSpecificationSetting GetRoomSpecificationSetting(
 			ref RoomSpecificationProperties loadProperties,
 			ref List<FloorAndRoomKeyPair> keyPairList,
 			ref ValleLia.Tools.Lookup<FloorAndRoomKeyPair, string> partsCodes)
 		{
 			// The path box may hold a relative path, so it is resolved against the document before
 			// the file is read.
-			string savePath = RoomSpecificationSetting.GetFullExcelPath(this.document, this.textBoxReferenceFilePath.Value);
+			string savePath = ValleLia.Tools.RoomSpecificationSetting.GetFullExcelPath(this.document, this.textBoxReferenceFilePath.Value);
 
 			List<string> excludeTitle = new List<string>();
 			// excludeTitle is filled by the Excel loader; the other file type leaves it empty, so
 			// no item is then marked ThrowError.
-			if (RoomSpecificationSetting.GetReferenceFileType(savePath) == RoomSpecificationSetting.ReferenceFileType.Excel)
+			if (ValleLia.Tools.RoomSpecificationSetting.GetReferenceFileType(savePath) == ValleLia.Tools.RoomSpecificationSetting.ReferenceFileType.Excel)
 			{
 				loadProperties =
 					RoomSpecification.GetRoomSpecificationPropertiesFromExcel(
@@ -497,7 +499,7 @@ namespace ValleLia.Commands.Drawing
 			else
 			{
 				loadProperties =
-					RoomSpecification.GetRoomSpecificationPropertiesFromBLoop(savePath);
+					RoomSpecificationFromBLoop.GetRoomSpecificationPropertiesFromBLoop(savePath);
 			}
 
 			// Returning null with no rows tells the caller nothing was loaded; keyPairList and
@@ -527,8 +529,8 @@ namespace ValleLia.Commands.Drawing
 				keyPairList.Add(key);
 			}
 
-			RoomSpecificationSetting retSetting =
-				new RoomSpecificationSetting()
+			ValleLia.Tools.RoomSpecificationSetting retSetting =
+				new ValleLia.Tools.RoomSpecificationSetting()
 				{
 					Classification = classificationValueBox.Value,
 					ReferenceFileName = textBoxReferenceFilePath.Value,
@@ -576,7 +578,7 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		private void InitializeItemDataGridViewColumns(
-			RoomSpecificationSetting roomSpecificationSetting,
+			ValleLia.Tools.RoomSpecificationSetting roomSpecificationSetting,
 			PropertyData propertyData)
 		{
 			DataGridViewCheckBoxColumn checkBoxColum = new DataGridViewCheckBoxColumn();
@@ -614,7 +616,7 @@ namespace ValleLia.Commands.Drawing
 
 			DataGridViewCustomTextColumn excelTitleColumn = new DataGridViewCustomTextColumn();
 			excelTitleColumn.Name = "excelTitleColumn";
-			if (this.mode == Mode.Reference && roomSpecificationSetting.GetReferenceFileType() != RoomSpecificationSetting.ReferenceFileType.Excel)
+			if (this.mode == Mode.Reference && roomSpecificationSetting.GetReferenceFileType() != ValleLia.Tools.RoomSpecificationSetting.ReferenceFileType.Excel)
 			{
 				excelTitleColumn.HeaderText = "タイトル";
 			}
@@ -648,7 +650,7 @@ namespace ValleLia.Commands.Drawing
 			DataGridViewCustomTextColumn excelValueColumn = new DataGridViewCustomTextColumn();
 			excelValueColumn.Name = "excelValueColumn";
 
-			if (this.mode == Mode.Reference && roomSpecificationSetting.GetReferenceFileType() != RoomSpecificationSetting.ReferenceFileType.Excel)
+			if (this.mode == Mode.Reference && roomSpecificationSetting.GetReferenceFileType() != ValleLia.Tools.RoomSpecificationSetting.ReferenceFileType.Excel)
 			{
 				excelValueColumn.HeaderText = "値";
 			}
@@ -715,7 +717,7 @@ namespace ValleLia.Commands.Drawing
 			string folderPath = System.IO.Path.GetDirectoryName(fileDialog.FileName);
 			Parameters.set_String("RoomSpecificationLoadFromExcelDialog.ReferenceExcelFolder", folderPath);
 
-			this.setting = new RoomSpecificationSetting();
+			this.setting = new ValleLia.Tools.RoomSpecificationSetting();
 			this.setting.Classification = classificationValueBox.Value;
 			this.setting.ReferenceFileName = fileDialog.FileName;
 			this.setting.IsRelativePath = false;
@@ -726,7 +728,7 @@ namespace ValleLia.Commands.Drawing
 			this.itemDataGridView.Rows.Clear();
 			this.itemDataGridView.Columns.Clear();
 
-			RoomSpecificationSetting tmpSetting = this.setting; 
+			ValleLia.Tools.RoomSpecificationSetting tmpSetting = this.setting; 
 			this.Initialize(
 				roomSpecificationSetting: tmpSetting,
 				propertyData: properties.Values.FirstOrDefault(),
@@ -734,11 +736,11 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		public RoomSpecificationData.RoomSpecificationProperties SetRoomSpecificationSettingFromExcel(
-			RoomSpecificationSetting setting)
+			ValleLia.Tools.RoomSpecificationSetting setting)
 		{
 			RoomSpecificationData.RoomSpecificationProperties properties = null;
 
-			if (setting.GetReferenceFileType() == RoomSpecificationSetting.ReferenceFileType.Excel)
+			if (setting.GetReferenceFileType() == ValleLia.Tools.RoomSpecificationSetting.ReferenceFileType.Excel)
 			{
 				properties =
 					RoomSpecification.GetRoomSpecificationPropertiesFromExcel(
@@ -748,7 +750,7 @@ namespace ValleLia.Commands.Drawing
 			else
 			{
 				properties =
-					RoomSpecification.GetRoomSpecificationPropertiesFromBLoop(
+					RoomSpecificationFromBLoop.GetRoomSpecificationPropertiesFromBLoop(
 						setting.GetFullExcelPath(this.document));
 
 			}

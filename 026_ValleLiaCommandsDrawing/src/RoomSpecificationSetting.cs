@@ -303,7 +303,7 @@ namespace ValleLia.Commands.Drawing
 
             // Names already in use and names containing a valvavan are refused. A valvavan would break the
             // valvavan-separated setting keys.
-            if (NameInputDialog.Show("分類の複写", "分類", inputClassificationName, classificationList.ToArray(), out inputClassification, new char[] { '.' }) != System.Windows.Forms.DialogResult.OK) 
+            if (NameInputDialog.Show("分類の複写", "分類", inputClassificationName, classificationList.ToArray(), ref inputClassification, new char[] { '.' }) != System.Windows.Forms.DialogResult.OK) 
 			{
 				GC.KeepAlive(this);
                 return;

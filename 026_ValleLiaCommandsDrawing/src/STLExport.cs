@@ -5,7 +5,7 @@ using System.Text;
 using System.IO;
 using System.Windows.Forms;
 using ValleLia.Math;
-using ValleLia.Math.Mesh;
+using static ValleLia.Math.Mesh;
 using ValleLia.Entities;
 using static ValleLia.Application;
 using ValleLia.Databases;

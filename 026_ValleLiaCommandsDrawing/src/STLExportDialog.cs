@@ -6,6 +6,10 @@ using ValleLia.Math;
 using ValleLia.Primitives;
 using static ValleLia.Application;
 using ValleLia.Drawing;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
+using Point = ValleLia.Math.Point;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 
 namespace ValleLia.Commands.Drawing

@@ -8,6 +8,7 @@ using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing.Drawing2D;
 using Entities = ValleLia.Entities;
-using EntityCollection = ValleLia.Entities.EntityCollection;
 using ValleLia.Tools;
 using ValleLia.Math;
 using static ValleLia.Application;

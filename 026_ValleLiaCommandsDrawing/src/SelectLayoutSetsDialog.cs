@@ -13,6 +13,7 @@ using System.Runtime.InteropServices;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -346,7 +347,7 @@ namespace ValleLia.Commands.Drawing
 			// This applies only in save mode. If the shared document must be read first, Retry is
 			// returned instead of OK, and the file prompt is skipped.
 			if(this.importDialog == false && this.DialogResult == DialogResult.OK) {
-				if(SharingSettings.SharingModeDocument && SharingSettings.IsNeedReadDocument()) {
+				if(Application.SharingSettings.SharingModeDocument && Application.SharingSettings.IsNeedReadDocument()) {
 					this.DialogResult = DialogResult.Retry;
 				}
 				else {

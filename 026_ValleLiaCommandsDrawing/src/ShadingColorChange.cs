@@ -7,6 +7,7 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Databases;
+using Layer = ValleLia.Entities.Drawing.Layer;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -23,7 +23,7 @@ namespace ValleLia.Commands.Drawing
             // A true args[1] opens the shaded view first, the same as choosing it with the mouse.
             if (args.Length >= 2 && StringConvert.ToBoolean(args[1]))
             {
-                MainForm.OnCommand("Main.ShadingForm"); // マウス操作同等
+                Application.MainForm.OnCommand("Main.ShadingForm"); // マウス操作同等
             }
 
             EntityKeys keys = new EntityKeys();

@@ -21,7 +21,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
         {
-            MainForm.OnCommand("Main.ShadingForm"); // マウス操作同等
+            Application.MainForm.OnCommand("Main.ShadingForm"); // マウス操作同等
 
             DbEntity entity = null;
             // An explicit entity ID in args[1] takes precedence, and otherwise only the first

@@ -11,6 +11,10 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
+using Cylinder = ValleLia.Primitives.Cylinder;
+using CylinderLean = ValleLia.Primitives.CylinderLean;
+using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -108,7 +112,7 @@ namespace ValleLia.Commands.Drawing
 
             this.rubber = new RubberOfPrimitive();
             this.rubber.Visible = false;
-            System.Drawing.Color color = SystemColors.Rubber;
+            System.Drawing.Color color = Application.SystemColors.Rubber;
             this.rubber.SetFixColor(color);
 
             this.rubber.Add(this.rubberLine);
@@ -353,7 +357,7 @@ namespace ValleLia.Commands.Drawing
         {
             string funcName = "Main.ShadingForm";
             //パネル開始
-            MainForm.OnCommand(funcName);
+            Application.MainForm.OnCommand(funcName);
 
             //ビュー情報
             ShadingView view = new ShadingView();

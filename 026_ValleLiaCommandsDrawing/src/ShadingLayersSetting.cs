@@ -11,6 +11,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using Layer = ValleLia.Drawing.Layer;
 using Viewport = ValleLia.Drawing.Viewport;
+using Layout = ValleLia.Entities.Drawing.Layout;
 
 namespace ValleLia.Commands.Drawing
 {

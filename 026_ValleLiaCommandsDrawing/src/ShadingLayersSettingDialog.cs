@@ -328,7 +328,7 @@ namespace ValleLia.Commands.Drawing
                         penColor = 1;
                     }
 
-                    string result = this.Dialog.Colors.get_Item(penColor).Name;
+                    string result = this.Dialog.Colors[penColor].Name;
 
                     return result;
                 }
@@ -341,7 +341,7 @@ namespace ValleLia.Commands.Drawing
                         penWidth = 1;
                     }
 
-                    string result = this.Dialog.Widths.get_Item(penWidth).Name;
+                    string result = this.Dialog.Widths[penWidth].Name;
 
                     return result;
                 }
@@ -4254,11 +4254,11 @@ namespace ValleLia.Commands.Drawing
                     {
                         if (folderItem.Expand)
                         {
-                            img = ValleLia.Application.SmallImages.get_Item("GroupOpen");
+                            img = ValleLia.Application.SmallImages["GroupOpen"];
                         }
                         else
                         {
-                            img = ValleLia.Application.SmallImages.get_Item("Group");
+                            img = ValleLia.Application.SmallImages["Group"];
                         }
                     }
                 }
@@ -4270,11 +4270,11 @@ namespace ValleLia.Commands.Drawing
                 {
                     if (folderItem.Expand)
                     {
-                        img = ValleLia.Application.SmallImages.get_Item("GroupOpen");
+                        img = ValleLia.Application.SmallImages["GroupOpen"];
                     }
                     else
                     {
-                        img = ValleLia.Application.SmallImages.get_Item("Group");
+                        img = ValleLia.Application.SmallImages["Group"];
                     }
                 }
 
@@ -4352,7 +4352,7 @@ namespace ValleLia.Commands.Drawing
                         penColor = 1;
                     }
 
-                    cgColor = (uint)(ValleLia.Application.ColorSettings.ShadingColors.get_Item(penColor).Color.ToArgb());
+                    cgColor = (uint)(ValleLia.Application.ColorSettings.ShadingColors[penColor].Color.ToArgb());
                 }
 
                 ValleLia.Forms.ControlPaint.DrawCGColorItem(e.Graphics, cgColor, s

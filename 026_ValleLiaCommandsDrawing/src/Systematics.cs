@@ -14,6 +14,7 @@ using ValleLia.Forms;
 using ValleLia.Entities.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {

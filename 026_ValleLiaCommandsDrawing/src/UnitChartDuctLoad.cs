@@ -14,6 +14,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 
 using Viewport = ValleLia.Entities.Drawing.Viewport;
+using Circle = ValleLia.Entities.General.Circle;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Commands.Drawing
@@ -933,9 +935,9 @@ namespace ValleLia.Commands.Drawing
 
                         for (var j = 0; j < localContainerNode3.CenterIDCount; j++)
                         {
-                            if (localContainerNode3.get_CenterID(j) <= 0U ||
-                                entities.Contains(localContainerNode3.get_CenterID(j))) continue;
-                            var localDbEntity4 = this.FindEntity(localContainerNode3.get_CenterID(j));
+                            if (localContainerNode3[j] <= 0U ||
+                                entities.Contains(localContainerNode3[j])) continue;
+                            var localDbEntity4 = this.FindEntity(localContainerNode3[j]);
                             if (localDbEntity4 != null)
                             {
                                 localDbEntities2.Add(localDbEntity4);
@@ -1960,9 +1962,9 @@ namespace ValleLia.Commands.Drawing
                 return;
             }
 
-            foreach (var e in this.FindEntities(typeof(Measure)).Values)
+            foreach (var e in this.FindEntities(typeof(ValleLia.Entities.General.Measure)).Values)
             {
-                var localMeasure = (Measure)e;
+                var localMeasure = (ValleLia.Entities.General.Measure)e;
                 if (localMeasure.OwnerDrawingSurface != null && localMeasure.OwnerDrawingSurface.TransformScale != 0.0)
                 {
                     localMeasure.StandardScale = 1.0 / localMeasure.OwnerDrawingSurface.TransformScale;

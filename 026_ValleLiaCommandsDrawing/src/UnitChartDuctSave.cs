@@ -14,6 +14,8 @@ using ValleLia.Entities.Drawing;
 using System.Text;
 using System.Linq;
 using System.IO;
+using Layer = ValleLia.Entities.Drawing.Layer;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -463,9 +465,9 @@ namespace ValleLia.Commands.Drawing
 							}
 							for (int i = 0; i < node.CenterIDCount; i++)
 							{
-								if (node.get_CenterID(i) > 0 && (!entities.Contains(node.get_CenterID(i))))
+								if (node[i] > 0 && (!entities.Contains(node[i])))
 								{
-									DbEntity database = this.FindEntity(node.get_CenterID(i));
+									DbEntity database = this.FindEntity(node[i]);
 									if (database != null)
 									{
 										containerRefs.Add(database);

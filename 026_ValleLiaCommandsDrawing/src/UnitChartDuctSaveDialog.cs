@@ -11,6 +11,12 @@ namespace ValleLia.Commands.Drawing
   using System.IO;
   using System.Runtime.InteropServices;
   using System.Windows.Forms;
+  using CheckBox = System.Windows.Forms.CheckBox;
+  using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+  using Label = System.Windows.Forms.Label;
+  using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+  using ToolTip = System.Windows.Forms.ToolTip;
+  using SystemColors = System.Drawing.SystemColors;
 
   public class UnitChartDuctSaveDialog : Form
   {
@@ -68,8 +74,8 @@ namespace ValleLia.Commands.Drawing
       this.systematics = systematics;
       this.systematicNames = systematicNames;
       this.filenames = new Dictionary<string, string>();
-      this.upButton.Image = SmallImages.get_Item("ArrowUp");
-      this.downButton.Image = SmallImages.get_Item("ArrowDown");
+      this.upButton.Image = SmallImages["ArrowUp"];
+      this.downButton.Image = SmallImages["ArrowDown"];
       nameChanged = false;
       noEvent = false;
       comboBoxCharset.Items.Add("Shift JIS");

@@ -19,6 +19,7 @@ using Measure = ValleLia.Entities.General.Measure;
 using Point = ValleLia.Math.Point;
 using Text = ValleLia.Entities.General.Text;
 using Viewport = ValleLia.Entities.Drawing.Viewport;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -2393,7 +2394,7 @@ namespace ValleLia.Commands.Drawing
 							Packing packing = FindEntity(entityID) as Packing;
 							if (packing != null && packing.IsPacking() && packing.get_ChainedItem(1) != null && packing.get_ChainedItem(2) != null)
 							{
-								Measure packingMeasure = CreateMeasure(layerID, viewport, packing.get_ChainedItem(1).Point, packing.get_ChainedItem(2).Point, packingOffset, measureStyleSetting, measureFormatSetting);
+								ValleLia.Entities.General.Measure packingMeasure = CreateMeasure(layerID, viewport, packing.get_ChainedItem(1).Point, packing.get_ChainedItem(2).Point, packingOffset, measureStyleSetting, measureFormatSetting);
 								measured = packingMeasure != null;
 							}
 							if (measured && !packingMeasuredIDs.Contains(entityID))
@@ -2590,7 +2591,7 @@ namespace ValleLia.Commands.Drawing
 		/// quadrant, or is shallower than 75° in the down-left quadrant. Returns null when the run
 		/// is parallel to the view normal.
 		/// </summary>
-		private Measure CreateMeasure(uint layerID, ValleLia.Drawing.Viewport view, Point s, Point e, double textOffset, MeasureStyleSetting style, TextFormatSetting textFormat)
+		private ValleLia.Entities.General.Measure CreateMeasure(uint layerID, ValleLia.Drawing.Viewport view, Point s, Point e, double textOffset, MeasureStyleSetting style, TextFormatSetting textFormat)
 		{
 			Point vector = e - s;
 			Point direction = vector.UnitVector();
@@ -2617,7 +2618,7 @@ namespace ValleLia.Commands.Drawing
 		/// Returns null for zero-length runs or runs along the view normal. yvector * textOffset
 		/// moves the text from the midpoint, e.g. offset 200 along a unit side vector.
 		/// </summary>
-		private Measure CreateMeasure(uint layerID, ValleLia.Drawing.Viewport view, Point s, Point e, Point yvector, double textOffset, MeasureStyleSetting style, TextFormatSetting textFormat)
+		private ValleLia.Entities.General.Measure CreateMeasure(uint layerID, ValleLia.Drawing.Viewport view, Point s, Point e, Point yvector, double textOffset, MeasureStyleSetting style, TextFormatSetting textFormat)
 		{
 			if (s.IsNear(e))
 			{
@@ -2633,7 +2634,7 @@ namespace ValleLia.Commands.Drawing
 			Point cross = Point.Cross(direction, normal);
 			Point measureNormal = Point.Cross(direction, cross);
 			normal = measureNormal.UnitVector();
-			Measure measure = CreateEntity(typeof(Measure)) as Measure;
+			ValleLia.Entities.General.Measure measure = CreateEntity(typeof(ValleLia.Entities.General.Measure)) as ValleLia.Entities.General.Measure;
 			Point measureVector = e - s;
 			Point unitVector = measureVector.UnitVector();
 			measure.Vector = unitVector;
@@ -2788,10 +2789,10 @@ namespace ValleLia.Commands.Drawing
 				}
 			}
 			Point sideVector = Point.Cross(normal, direction);
-			List<Measure> leftMeasures = new List<Measure>();
+			List<ValleLia.Entities.General.Measure> leftMeasures = new List<ValleLia.Entities.General.Measure>();
 			for (int i = 1; i < leftPoints.Count; i++)
 			{
-				Measure measure = CreateMeasure(layerID, view, leftPoints[i - 1], leftPoints[i], sideVector, MeasureTextOffsetBase, style, textFormat);
+				ValleLia.Entities.General.Measure measure = CreateMeasure(layerID, view, leftPoints[i - 1], leftPoints[i], sideVector, MeasureTextOffsetBase, style, textFormat);
 				if (measure != null)
 				{
 					leftMeasures.Add(measure);
@@ -2806,10 +2807,10 @@ namespace ValleLia.Commands.Drawing
 					leftMeasures[i].AddLink_NeighborMeasure0(leftMeasures[i - 1], "MeasurePoint1");
 				}
 			}
-			List<Measure> rightMeasures = new List<Measure>();
+			List<ValleLia.Entities.General.Measure> rightMeasures = new List<ValleLia.Entities.General.Measure>();
 			for (int j = 1; j < rightPoints.Count; j++)
 			{
-				Measure measure = CreateMeasure(layerID, view, rightPoints[j - 1], rightPoints[j], -sideVector, MeasureTextOffsetBase, style, textFormat);
+				ValleLia.Entities.General.Measure measure = CreateMeasure(layerID, view, rightPoints[j - 1], rightPoints[j], -sideVector, MeasureTextOffsetBase, style, textFormat);
 				if (measure != null)
 				{
 					rightMeasures.Add(measure);
@@ -3108,9 +3109,9 @@ namespace ValleLia.Commands.Drawing
 			{
 				return;
 			}
-			foreach (DbEntity measureEntity in FindEntities(typeof(Measure)).Values)
+			foreach (DbEntity measureEntity in FindEntities(typeof(ValleLia.Entities.General.Measure)).Values)
 			{
-				Measure measure = (Measure)measureEntity;
+				ValleLia.Entities.General.Measure measure = (ValleLia.Entities.General.Measure)measureEntity;
 				if (measure.OwnerDrawingSurface != null && measure.OwnerDrawingSurface.TransformScale != 0.0)
 				{
 					measure.StandardScale = 1.0 / measure.OwnerDrawingSurface.TransformScale;

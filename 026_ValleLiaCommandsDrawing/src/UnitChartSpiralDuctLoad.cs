@@ -311,8 +311,8 @@ namespace ValleLia.Commands.Drawing
                 //新规图纸的场合，设置成为更改后的状态
                 this.SetDirty(true, false);
             } else {
-                MainForm.OnCommand("Doc.SaveDocument");
-                MainForm.OnCommand("Doc.Purge");
+                Application.MainForm.OnCommand("Doc.SaveDocument");
+                Application.MainForm.OnCommand("Doc.Purge");
             }
             this.CommandEnd();
         }
@@ -1319,7 +1319,7 @@ namespace ValleLia.Commands.Drawing
             // scale 0.02 and size 200: 3/0.02 + 100 = 250.
             double distance = textFormatSetting.TextSize / viewport.Scale + pipe.Size * 0.5;
 
-            Measure measure = this.CreateEntity(typeof(Measure)) as Measure;
+            ValleLia.Entities.General.Measure measure = this.CreateEntity(typeof(ValleLia.Entities.General.Measure)) as ValleLia.Entities.General.Measure;
             measure.Vector = vector;
             measure.Normal = normal;
 
@@ -1422,7 +1422,7 @@ namespace ValleLia.Commands.Drawing
             }
             if(measureEntities != null && measureScale == -1) {
                 foreach(DbEntity entity in measureEntities.Values) {
-                    Measure measure = entity as Measure;
+                    ValleLia.Entities.General.Measure measure = entity as ValleLia.Entities.General.Measure;
                     if(measure != null) {
                         if(measure.OwnerDrawingSurface != null && measure.OwnerDrawingSurface.TransformScale != 0) {
                             measure.StandardScale = 1 / measure.OwnerDrawingSurface.TransformScale;

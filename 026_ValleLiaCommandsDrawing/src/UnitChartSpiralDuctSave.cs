@@ -11,6 +11,8 @@ using ValleLia.Entities.General;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Document = ValleLia.Databases.Document;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -467,9 +469,9 @@ namespace ValleLia.Commands.Drawing
 					}
 					for (int j = 0; j < item3.CenterIDCount; j++)
 					{
-						if (item3.get_CenterID(j) > 0 && !entities.Contains(item3.get_CenterID(j)))
+						if (item3[j] > 0 && !entities.Contains(item3[j]))
 						{
-							DbEntity dbEntity3 = FindEntity(item3.get_CenterID(j));
+							DbEntity dbEntity3 = FindEntity(item3[j]);
 							if (dbEntity3 != null)
 							{
 								dbEntities.Add(dbEntity3);

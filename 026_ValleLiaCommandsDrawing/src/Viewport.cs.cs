@@ -14,6 +14,8 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Tools;
 using ValleLia.Primitives;
+using PointF = System.Drawing.PointF;
+using Viewport = ValleLia.Entities.Drawing.Viewport;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -85,12 +85,12 @@ namespace ValleLia.Commands.Drawing
             }
 
             this.rubberItem = new RubberOfPrimitive();
-            this.rubberItem.SetFixColor(SystemColors.Rubber);
+            this.rubberItem.SetFixColor(Application.SystemColors.Rubber);
             // Both rubber bands use layout 0 and the fixed rubber colour.
             this.rubberItem.LayoutID = 0;
 
             this.rubberItemTarget = new RubberOfPrimitive();
-            this.rubberItemTarget.SetFixColor(SystemColors.Rubber);
+            this.rubberItemTarget.SetFixColor(Application.SystemColors.Rubber);
             this.rubberItemTarget.LayoutID = 0;
 
             this.selectViewport = new SelectViewport();

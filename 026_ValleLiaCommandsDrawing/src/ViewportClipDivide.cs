@@ -13,6 +13,8 @@ namespace ValleLia.Commands.Drawing
 
 	using Point = ValleLia.Math.Point;
 	using Viewport = ValleLia.Entities.Drawing.Viewport;
+	using Layout = ValleLia.Drawing.Layout;
+	using Rectangle = System.Drawing.Rectangle;
 
 
 	public class ViewportClipDivide : Command

@@ -9,6 +9,10 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Layout = ValleLia.Drawing.Layout;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -678,7 +682,7 @@ namespace ValleLia.Commands.Drawing
                     System.Drawing.RectangleF range=viewportEntity.Range;
                     System.Drawing.Rectangle rectangle=drawingPanel.RectangleToWindow(range);
 
-                    System.Drawing.Pen pen=new System.Drawing.Pen(SystemColors.Rubber, 5f);
+                    System.Drawing.Pen pen=new System.Drawing.Pen(Application.SystemColors.Rubber, 5f);
 
                     if (rectangle.Width>0 && rectangle.Height>0)
                     {
@@ -1810,7 +1814,7 @@ namespace ValleLia.Commands.Drawing
                 command = command + string.Format(".ViewMenu|{0}", viewportID);
             }
 
-            MainForm.OnCommand(command);
+            Application.MainForm.OnCommand(command);
         }
 
         #endregion ViewportClipSetButton_ButtonClick
@@ -1851,7 +1855,7 @@ namespace ValleLia.Commands.Drawing
                 }
             }
 
-            MainForm.OnCommand(command);
+            Application.MainForm.OnCommand(command);
         }
 
         #endregion ViewportClipDivideButton_ButtonClick
@@ -1869,7 +1873,7 @@ namespace ValleLia.Commands.Drawing
                 command = command + string.Format(".ViewMenu.RibbonMenu|{0}", viewportID);
             }
 
-            MainForm.OnCommand(command);
+            Application.MainForm.OnCommand(command);
         }
 
         #endregion ViewportClipResetButton_ButtonClick

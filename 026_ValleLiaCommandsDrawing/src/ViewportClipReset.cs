@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Base;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
@@ -275,7 +274,7 @@ namespace ValleLia.Commands.Drawing
         cmd += $".ViewMenu|{viewportID}";
       }
 
-      MainForm.OnCommand(cmd);
+      Application.MainForm.OnCommand(cmd);
 
       GC.KeepAlive(this);
     }
@@ -290,7 +289,7 @@ namespace ValleLia.Commands.Drawing
         cmd += $".ViewMenu|{viewportID}";
       }
 
-      MainForm.OnCommand(cmd);
+      Application.MainForm.OnCommand(cmd);
 
       GC.KeepAlive(this);
     }
@@ -305,7 +304,7 @@ namespace ValleLia.Commands.Drawing
         cmd += $".ViewMenu|{viewportID}";
       }
 
-      MainForm.OnCommand(cmd);
+      Application.MainForm.OnCommand(cmd);
 
       GC.KeepAlive(this);
     }

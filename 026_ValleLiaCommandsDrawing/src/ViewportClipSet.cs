@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Base;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Drawing;
@@ -382,7 +381,7 @@ namespace ValleLia.Commands.Drawing
       {
         if (boxItem.Box.Normal.IsNear(Point.ZVector))
         {
-          FloorHeightSetting settings = FloorHeightSetting;
+          ValleLia.Tools.FloorHeightSetting settings = FloorHeightSetting;
           var floorName1 = heightPanel.FloorName1;
           var floorName2 = heightPanel.FloorName2;
           var height1 = settings.GetHeight(floorName1, heightPanel.Height1);
@@ -467,7 +466,7 @@ namespace ValleLia.Commands.Drawing
       Point n = Point.ZVector;
       if (rubberBox.Normal.IsNear(n))
       {
-        FloorHeightSetting settings = FloorHeightSetting;
+        ValleLia.Tools.FloorHeightSetting settings = FloorHeightSetting;
         
         var floorName2 = heightPanel.FloorName2;
         var floorName1 = heightPanel.FloorName1;
@@ -548,7 +547,7 @@ namespace ValleLia.Commands.Drawing
         cmd += $".ViewMenu|{viewportID}";
       }
 
-      MainForm.OnCommand(cmd);
+      Application.MainForm.OnCommand(cmd);
 
       GC.KeepAlive(this);
     }
@@ -567,7 +566,7 @@ namespace ValleLia.Commands.Drawing
         cmd += $".ViewMenu|{viewportID}";
       }
 
-      MainForm.OnCommand(cmd);
+      Application.MainForm.OnCommand(cmd);
 
       GC.KeepAlive(this);
     }
@@ -590,7 +589,7 @@ namespace ValleLia.Commands.Drawing
         cmd += $".ViewMenu.RibbonMenu|{viewportID}";
       }
 
-      MainForm.OnCommand(cmd);
+      Application.MainForm.OnCommand(cmd);
 
       GC.KeepAlive(this);
     }

@@ -3,6 +3,8 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -9,6 +9,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -27,7 +28,7 @@ namespace ValleLia.Commands.Drawing
         private FlatButton viewportBarButton;
         private Container components;
         private ViewportClipSetHeightDetailDropDown detailDropDown;
-        private FloorHeightSetting floorSetting;
+        private ValleLia.Tools.FloorHeightSetting floorSetting;
         private SettingsProvider documentSettings;
         /// <summary>
         /// Edit mode means an existing clip is being changed. It hides nothing from the heights,
@@ -420,7 +421,7 @@ namespace ValleLia.Commands.Drawing
             }
         }
         /// <summary>床高さの設定を取得します。</summary>
-        public FloorHeightSetting FloorSetting
+        public ValleLia.Tools.FloorHeightSetting FloorSetting
         {
             get
             {
@@ -436,7 +437,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         /// <param name="floorSetting">床高さの設定</param>
         /// <param name="documentSettings">ドキュメントの設定プロバイダ</param>
-        public void Initialize( FloorHeightSetting floorSetting, SettingsProvider documentSettings )
+        public void Initialize( ValleLia.Tools.FloorHeightSetting floorSetting, SettingsProvider documentSettings )
         {
             // The floor names are added with events suppressed so that filling the combo boxes is
             // not reported as a user change.

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -2,7 +2,7 @@ using System;
 using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Drawing;
-using ValleLia.Drawing.PartsSearchPanel;
+using static ValleLia.Drawing.PartsSearchPanel;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
@@ -13,6 +13,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Viewport = ValleLia.Drawing.Viewport;
 using Rectangle = ValleLia.Primitives.Rectangle;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -106,7 +107,7 @@ namespace ValleLia.Commands.Drawing
 			selectPoint.SelectMode = SelectPoint.SelectModeFlags.All;
 
 			rubberItem = new RubberOfPrimitive();
-			rubberItem.SetFixColor(SystemColors.Rubber);
+			rubberItem.SetFixColor(Application.SystemColors.Rubber);
 			rubberRectangle = new Rectangle();
 			rubberRectangle.PenColor = 7;
 			rubberRectangle.PenWidth = 1;
@@ -702,12 +703,12 @@ namespace ValleLia.Commands.Drawing
 			}
 		}
 
-		Measure CreateMeasureEntity(Point vector, Point normal, Point measurePoint, LinkagePoint p0, LinkagePoint p1)
+		ValleLia.Entities.General.Measure CreateMeasureEntity(Point vector, Point normal, Point measurePoint, LinkagePoint p0, LinkagePoint p1)
 		{
 			var ptm = measurePoint + vector;
 			ValleLia.Math.Line li = new ValleLia.Math.Line(measurePoint, ptm);
 
-			var entity = CreateEntity(typeof(Measure)) as Measure;
+			var entity = CreateEntity(typeof(ValleLia.Entities.General.Measure)) as ValleLia.Entities.General.Measure;
 
 			entity.Vector = vector;
 			entity.Normal = normal;
@@ -752,7 +753,7 @@ namespace ValleLia.Commands.Drawing
 			return entity;
 		}
 
-		void SetMeasureParameter(Measure entity, Viewport viewport)
+		void SetMeasureParameter(ValleLia.Entities.General.Measure entity, Viewport viewport)
 		{
 			entity.SetCommonMode(null, viewport, ModelMode.Sleeve);
 

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Drawing
 {

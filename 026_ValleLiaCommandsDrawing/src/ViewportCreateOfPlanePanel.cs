@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using ValleLia.Entities.Drawing;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -7,6 +7,9 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Primitives.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -174,7 +177,7 @@ namespace ValleLia.Commands.Drawing
 			//  Rubber
 			//
 			rubberItem = new ValleLia.Drawing.RubberOfPrimitive();
-			System.Drawing.Color color = SystemColors.Rubber;
+			System.Drawing.Color color = Application.SystemColors.Rubber;
 			rubberItem.SetFixColor(color);
 			// LayoutID 0 on the range preview, and SetRubberRectangle2 later assigns the layout of
 			// the placement point to the second preview.
@@ -201,7 +204,7 @@ namespace ValleLia.Commands.Drawing
 			//  Rubber2
 			//
 			rubberItem2 = new ValleLia.Drawing.RubberOfPrimitive();
-			color = SystemColors.Rubber;
+			color = Application.SystemColors.Rubber;
 			rubberItem2.SetFixColor(color);
 			rubberItem2.LayoutID = 0;
 

@@ -16,6 +16,8 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
+using CheckBox = System.Windows.Forms.CheckBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {

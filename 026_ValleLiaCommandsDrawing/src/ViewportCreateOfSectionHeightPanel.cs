@@ -7,7 +7,6 @@ using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using ValleLia.Drawing;
-using ValleLia.Entities.Drawing.Views;
 using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
 
@@ -216,7 +215,7 @@ namespace ValleLia.Commands.Drawing
 		/// <summary>
 		/// 外部初期化処理
 		/// </summary>
-		public void Initialize(FloorHeightSetting floorSetting, SettingsProvider documentsettings)
+		public void Initialize(ValleLia.Tools.FloorHeightSetting floorSetting, SettingsProvider documentsettings)
 		{
 			this.floorSetting = floorSetting;
 			this.documentSettings = documentsettings;

@@ -6,6 +6,8 @@ using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -5,6 +5,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using System;
 using System.Windows.Forms;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Drawing
 {

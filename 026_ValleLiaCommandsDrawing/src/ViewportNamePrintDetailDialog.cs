@@ -10,8 +10,12 @@ namespace ValleLia.Commands.Drawing {
     using ValleLia.Forms;
     using ValleLia.Forms.Controls;
     using ValleLia.Math;
-    using ValleLia.Primitives.Text;
+    using static ValleLia.Primitives.Text;
     using ValleLia.Tools;
+    using Label = System.Windows.Forms.Label;
+    using RadioButton = System.Windows.Forms.RadioButton;
+    using SystemColors = System.Drawing.SystemColors;
+    using DecorationType = ValleLia.Primitives.Text.DecorationType;
 
     /// <summary>
     /// Dialog that edits the viewport name label print settings. Every public property is nullable,

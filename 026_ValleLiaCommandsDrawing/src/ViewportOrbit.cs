@@ -8,7 +8,6 @@ using ValleLia.Entities;
 using ValleLia.Math;
 using ValleLia.Tools;
 using System.Windows.Forms;
-using Cursors = ValleLia.Application.Cursors;
 using Viewport = ValleLia.Entities.Drawing.Viewport;
 using View = ValleLia.Math.View;
 using Point = ValleLia.Math.Point;
@@ -100,7 +99,7 @@ namespace ValleLia.Commands.Drawing
 				View view = this.viewport.View;
 				this.startView = view;
 				string key = "Orbit";
-				this.cursor = Cursors[key];
+				this.cursor = Application.Cursors[key];
 				GC.KeepAlive(this);
 			}
 		}
@@ -168,7 +167,7 @@ namespace ValleLia.Commands.Drawing
 			if (this.viewport != null)
 			{
 				string key = "Default";
-				this.cursor = Cursors[key];
+				this.cursor = Application.Cursors[key];
 				Viewport viewport = this.viewport;
 				ValleLia.Drawing.Viewport viewport2 = base.Viewports[viewport.ID];
 				viewport2.PauseAutoHiddenLine = false;

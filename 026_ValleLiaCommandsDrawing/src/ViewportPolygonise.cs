@@ -13,6 +13,8 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Collections.Generic;
 using Point = ValleLia.Math.Point;
+using Message = ValleLia.Application.Message;
+using Viewport = ValleLia.Entities.Drawing.Viewport;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -7,6 +7,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Drawing
 {

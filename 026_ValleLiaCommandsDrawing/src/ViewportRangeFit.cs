@@ -7,6 +7,9 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Primitives.Rectangle;
+using Viewport = ValleLia.Entities.Drawing.Viewport;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -127,7 +130,7 @@ namespace ValleLia.Commands.Drawing
 
 			this.rubber = new RubberOfPrimitive();
 
-			System.Drawing.Color c = SystemColors.Rubber;
+			System.Drawing.Color c = Application.SystemColors.Rubber;
 
 			this.rubber.SetFixColor(c);
 

@@ -22,6 +22,7 @@ using Point = ValleLia.Math.Point;
 using PointF = System.Drawing.PointF;
 using Viewport = ValleLia.Entities.Drawing.Viewport;
 using StringCollection = System.Collections.Specialized.StringCollection;
+using Layout = ValleLia.Drawing.Layout;
 
 namespace ValleLia.Commands.Drawing
 {

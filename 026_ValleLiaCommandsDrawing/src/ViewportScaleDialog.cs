@@ -8,6 +8,7 @@ using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -39,7 +40,7 @@ namespace ValleLia.Commands.Drawing
         DpiHelper.SetupDefaultFont(this);
 
         // 縮尺のコンボボックスの設定
-        ValueList valueList = ValueLists["ScaleDenominator"];
+        ValueList valueList = Application.ValueLists["ScaleDenominator"];
         if (valueList != null)
         {
           scaleComboBox.Items.AddRange(valueList.GetValueArray());

@@ -22,6 +22,8 @@ using Point = ValleLia.Math.Point;
 using PointF = ValleLia.Math.PointF;
 using PolygonMesh = ValleLia.Entities.General.PolygonMesh;
 using Viewport = ValleLia.Drawing.Viewport;
+using Layout = ValleLia.Drawing.Layout;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -21,6 +21,9 @@ using System.Xml;
 using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Entities.Architecture;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Text = ValleLia.Entities.General.Text;
 
 namespace ValleLia.Commands.Drawing
 {

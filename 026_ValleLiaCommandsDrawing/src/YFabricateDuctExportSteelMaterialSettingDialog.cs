@@ -7,6 +7,7 @@ using ValleLia.Drawing;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -9,6 +9,11 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -80,8 +85,8 @@ namespace ValleLia.Commands.Drawing
 			checkDic = new Dictionary<string, bool>();
 			expandDic = new Dictionary<string, bool>();
 
-			upButton.Image = SmallImages.get_Item("ArrowUp");
-			downButton.Image = SmallImages.get_Item("ArrowDown");
+			upButton.Image = SmallImages["ArrowUp"];
+			downButton.Image = SmallImages["ArrowDown"];
 
 			comboBoxCharset.Items.AddRange(ValueLists["CharacterCodeSet"]);
 			comboBoxCharset.SelectedIndex = 0;

@@ -11,6 +11,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Facility.YFabricateData;
 using ValleLia.Entities.Map;
 using ValleLia.Forms;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing
 {

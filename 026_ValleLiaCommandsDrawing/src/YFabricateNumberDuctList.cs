@@ -13,6 +13,7 @@ using ValleLia.Entities.Map;
 using Shading = ValleLia.Shading.Shading;
 using System.Windows.Forms;
 using ValleLia.Drawing.FindGlueMarks;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Commands.Drawing

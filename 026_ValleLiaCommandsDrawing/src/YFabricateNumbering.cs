@@ -13,6 +13,7 @@ using static ValleLia.Application;
 namespace ValleLia.Commands.Drawing
 {
 	using FabricateData = ValleLia.Entities.Facility.YFabricateData;
+	using Viewport = ValleLia.Drawing.Viewport;
 
 	/// <summary>
 	/// Command that assigns fabrication system names and numbers to pipes, fittings, packings and

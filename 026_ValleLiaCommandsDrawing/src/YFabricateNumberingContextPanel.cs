@@ -8,6 +8,8 @@ using ValleLia.Forms;
 using static ValleLia.Application;
 using System.Runtime.ExceptionServices;
 using System.Security;
+using CheckBox = System.Windows.Forms.CheckBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {
