@@ -141,13 +141,12 @@ namespace ValleLia {
 		}
 
 		/// <summary>
-		/// The property bar showing the drawing's own information: the bar is shown and the
-		/// document's property command is given the drawing's settings entity.
+		/// The property bar with the drawing's own information: the bar is shown and selected (with
+		/// nothing selected the property command shows the drawing's settings entity).
 		/// </summary>
 		private void OnDocInfoPropertyBar(string[] cmd, string[] args) {
 			if (propertyBar != null && !propertyBar.IsShowSelected)
 				propertyBar.IsShowSelected = true;
-			OnCommand("Cmd.Drawing.DocumentProperty");
 		}
 		private void OnDocInfoPropertyBarStatus(string[] cmd, string[] args, CommandStatus status) {
 			status.Enabled = ActiveDocument != null;
@@ -560,9 +559,8 @@ namespace ValleLia {
 		private void OnExportPDFMultipleProcessingStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
 
 		/// <summary>
-		/// Exports the chosen drawings in a format one after another: each is opened, its export
-		/// command run (Cmd.DWGdirect.ExportDXF, ...ExportDWG, Cmd.JWWdirect.ExportJWW,
-		/// Cmd.Drawing.ExportPDF) and closed again.
+		/// Exports the chosen drawings in a format one after another: each is opened, its part's
+		/// export command run and closed again.
 		/// </summary>
 		private void ExportMultipleProcessing(string format) {
 			string[] files;
@@ -573,11 +571,13 @@ namespace ValleLia {
 					return;
 				files = dialog.FileNames;
 			}
+			// The DWG part writes DXF or DWG as the output's extension says (as Document's export to
+			// cloud storage runs it); PDF goes as RunToPDF sends it.
 			string command;
 			switch (format) {
-			case "DXF": command = "Cmd.DWGdirect.ExportDXF"; break;
-			case "DWG": command = "Cmd.DWGdirect.ExportDWG"; break;
-			case "JWW": command = "Cmd.JWWdirect.ExportJWW"; break;
+			case "DXF":
+			case "DWG": command = "Cmd.DWGdirect.Export"; break;
+			case "JWW": command = "Cmd.JWWdirect.Export"; break;
 			default: command = "Cmd.Drawing.ExportPDF"; break;
 			}
 			foreach (string file in files) {
