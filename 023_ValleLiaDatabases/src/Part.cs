@@ -63,6 +63,8 @@ namespace ValleLia.Databases
 			PROPERTIES = 0x20000000u,
 			// the IFC import's names: a part shown in the 3D (not single) views, and the first view type (1)
 			View3D = D3M, ViewType1 = Top,
+			// the views a design symbol's parts show in (012's AllViewsMask for them)
+			Design = D3M,
 		}
 
 		public ViewMaskFlags ViewMask;

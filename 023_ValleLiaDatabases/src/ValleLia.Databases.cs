@@ -81,13 +81,15 @@ namespace ValleLia.Databases
         Hide,
         // tables and pictures, which the parts' property lists treat apart
         Table, Picture,
+        // numeric values (a real and an integer), whose unit an export appends to the title
+        DOUBLE, INT,
         // The names callers give the kind of a property's data: a value the program sets for
         // itself, a value shown read-only, a hidden one, and every other kind of data that the
         // user may edit.
         CategoryCode = SystemOnly, Class = SystemOnly, ItemID = SystemOnly, ParametricSettings = SystemOnly, Setting = SystemOnly, StemInfoCode = SystemOnly, System = SystemOnly, SystemItem = SystemOnly, StemCode = SystemOnly,
         Hidden = Hide, Private = Hide,
         Aggregate = ReadOnly, Caption = ReadOnly, EntryLabel = ReadOnly, FromSymbol = ReadOnly, NotUpdate = ReadOnly, Parent = ReadOnly, PartsInfo = ReadOnly, PartsInformation = ReadOnly, Symbol = ReadOnly,
-        Amount = ReadWrite, Auto = ReadWrite, Bool = ReadWrite, Boolean = ReadWrite, CommonProperty = ReadWrite, DOUBLE = ReadWrite, DataGrid = ReadWrite, Electric = ReadWrite, Enum = ReadWrite, File = ReadWrite, Flag = ReadWrite, INT = ReadWrite, ImageFile = ReadWrite, IsParametric = ReadWrite, Item = ReadWrite, Length = ReadWrite, Link = ReadWrite, LinkUpdate = ReadWrite, ManualEntry = ReadWrite, Normal = ReadWrite, NormalText = ReadWrite, Numeric = ReadWrite, Parametric = ReadWrite, Parts = ReadWrite, PartsDataTextType = ReadWrite, PartsDataType = ReadWrite, PartsValue = ReadWrite, Real = ReadWrite, SpecAttributeListItem = ReadWrite, String = ReadWrite, String130 = ReadWrite, Text = ReadWrite, Variable = ReadWrite, blod_Fix = ReadWrite, Double = ReadWrite, Int8 = ReadWrite, StringResource = ReadWrite, Standard = ReadWrite, UnsignedReal = ReadWrite, Individual = ReadWrite,
+        Amount = ReadWrite, Auto = ReadWrite, Bool = ReadWrite, Boolean = ReadWrite, CommonProperty = ReadWrite, DataGrid = ReadWrite, Electric = ReadWrite, Enum = ReadWrite, File = ReadWrite, Flag = ReadWrite, ImageFile = ReadWrite, IsParametric = ReadWrite, Item = ReadWrite, Length = ReadWrite, Link = ReadWrite, LinkUpdate = ReadWrite, ManualEntry = ReadWrite, Normal = ReadWrite, NormalText = ReadWrite, Numeric = ReadWrite, Parametric = ReadWrite, Parts = ReadWrite, PartsDataTextType = ReadWrite, PartsDataType = ReadWrite, PartsValue = ReadWrite, Real = ReadWrite, SpecAttributeListItem = ReadWrite, String = ReadWrite, String130 = ReadWrite, Text = ReadWrite, Variable = ReadWrite, blod_Fix = ReadWrite, Double = ReadWrite, Int8 = ReadWrite, StringResource = ReadWrite, Standard = ReadWrite, UnsignedReal = ReadWrite, Individual = ReadWrite,
     }
 
     public enum PartsSheetFileTypes
