@@ -72,7 +72,11 @@ namespace ValleLia.Entities.Facility
             ResetEntity = RemakeUnconditional,
             Resize = RemakeSize,
             UpdateReverse = RemakeUnconditional,
-            UpdateExtend = Remake
+            UpdateExtend = Remake,
+            // Names part 026's commands use: the refrigerant pipes' sizes are adjusted
+            // (AdjustRefrigerantPipe), a container's node is deleted (ContainerDelete).
+            AdjustRefrigerantPipe = RemakeSize,
+            ContainerDelete = RemakeDelete
         }
         
         [return: MarshalAs(UnmanagedType.U1)]

@@ -323,6 +323,14 @@ namespace ValleLia.Entities.Facility
     }
 
     /// <summary>
+    /// SetUnitChartUse for the default numbering (NoSet).
+    /// </summary>
+    public void SetUnitChartUse([MarshalAs(UnmanagedType.U1)] bool beforeJoint, [MarshalAs(UnmanagedType.U1)] bool nextJoint)
+    {
+      SetUnitChartUse(YFabricateData.NumberingTypeFlag.NoSet, beforeJoint, nextJoint);
+    }
+
+    /// <summary>
     /// 製作情報を削除する。
     /// </summary>
     /// <param name="numberingType">NumberingTypeFlag 番号区分種別</param>

@@ -339,6 +339,23 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// 展開図位置指定値 接続前に配置 of the default numbering (NoSet), as the fabrication
+        /// numbering reads it.
+        /// </summary>
+        public bool UnitChartUseBeforeJoint
+        {
+            get { return get_YUnitChartUseBeforeJoint(YFabricateData.NumberingTypeFlag.NoSet); }
+        }
+
+        /// <summary>
+        /// 展開図位置指定値 接続後に配置 of the default numbering (NoSet).
+        /// </summary>
+        public bool UnitChartUseNextJoint
+        {
+            get { return get_YUnitChartUseNextJoint(YFabricateData.NumberingTypeFlag.NoSet); }
+        }
+
+        /// <summary>
         /// 展開図位置指定値 接続前に配置
         /// </summary>
         public bool get_YUnitChartUseBeforeJoint(YFabricateData.NumberingTypeFlag numberingType)

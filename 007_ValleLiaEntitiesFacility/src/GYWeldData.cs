@@ -14,6 +14,7 @@ namespace ValleLia.Entities.Facility
             PipeUnit,             // ユニット図
             PipeGroup,            // グループ
             PipeSingle,           // 単品
+            Standard = NoSet,     // 既定（番号区分を指定しない）
         }
 
         public enum UnitChartFlag

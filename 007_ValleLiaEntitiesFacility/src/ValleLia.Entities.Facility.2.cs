@@ -938,6 +938,9 @@ public class EdaAttribute {
         Left = 2,
         Right = 3,
         Non = 4,
+        // the drawing set's names for the two sides, in the order Up, Down, Left, Right
+        Start = Left,
+        Side = Right,
     }
 }
 }
