@@ -43,7 +43,11 @@ namespace ValleLia.Commands
         {
             Unknown = 0x00,
             Pipe = 0x01,
-            Duct = 0x02
+            Duct = 0x02,
+            // The updates after a change that may touch either: both simulations.
+            Basic = Pipe | Duct,
+            ExternalReference = Pipe | Duct,
+            UpdateShape = Pipe | Duct
         }
 
         public enum CompositionTypes

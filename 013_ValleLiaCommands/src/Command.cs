@@ -311,6 +311,16 @@ namespace ValleLia.Commands {
 		// ゾーン設定を取得します
 		public ZoneSetting ZoneSettingWithExternal { get { return this.Database.ZoneSettingWithExternal; } }
 
+		/// <summary>
+		/// Whether the zone (category) name stands in the zone settings of the drawing or of its
+		/// external references.
+		/// </summary>
+		protected bool IsExistZoneWithExternal(string zoneName)
+		{
+			ZoneSetting setting = this.ZoneSettingWithExternal;
+			return setting != null && setting[zoneName] != null;
+		}
+
 		// 外部参照設定を取得します
 		public ExternalReferenceSetting ExternalReferenceSetting { get { return this.Database.ExternalReferenceSetting; } }
 

@@ -95,8 +95,9 @@ namespace ValleLia.Commands
             /// </summary>
             Range360,
 
-            // The name other versions give the full range.
-            None = Full
+            // The names other versions give the full range (any angle).
+            None = Full,
+            Free = Full
         };
 
         // 開始角度

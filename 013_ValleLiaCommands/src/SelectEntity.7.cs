@@ -35,6 +35,8 @@ namespace ValleLia.Commands
             // Options other commands set along with the mode, each a bit of its own.
             CallBack = 1 << 3, Entity = 1 << 4, Interactive = 1 << 5, NoAttachRoute = 1 << 6,
             NoCreate = 1 << 7, Numeric = 1 << 8, Select = 1 << 9,
+            // The single and the ordinary pick; the related entities come with the picked one.
+            SelectOne = Single, Common = Auto, RelatedEntities = 1 << 10,
         };
 
         private class SelectedEntityOrder

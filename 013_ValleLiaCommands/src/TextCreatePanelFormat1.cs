@@ -46,7 +46,7 @@ namespace ValleLia.Commands {
             Pipe = RouteInfomationPipe, Duct = RouteInfomationDuct, Electric = RouteInfomationElectric, Machine = RouteInfomationMachine,
             Sleeve = RouteInfomationSleeve, Architecture = RouteInfomationArchitecture, SpaceAttribute = RouteInfomationSpaceAttribute,
             // Names other versions give plain text panels.
-            AllSize = Text, Angle = Text, FaceInitial = Text, Paragraph = Text, StandardScale = Text,
+            AllSize = Text, Angle = Text, FaceInitial = Text, Paragraph = Text, StandardScale = Text, FontSetting = Text,
         }
         /// <summary>
         /// One saved base-alignment state. Text annotations keep two of these, one for the arrow-on

@@ -29,7 +29,7 @@ namespace ValleLia.Commands {
         public enum DialogType {Text, RouteInfomation, StandPipeMark, MachineNumber, Measure, CellNumber, Chart, ArticleMarkList, ArchitectureBaseLineBalloon, CircuitNumber, MachineNumberLinked, StandPipeAutoMark, BlinkPartition ,
             // Names the chart option panels use: the text format with background and scale (Text),
             // the measure with all its pages (Measure).
-            TextFormat = Text, MeasureFull = Measure,
+            TextFormat = Text, MeasureFull = Measure, MeasureFormat = Measure, MeasureText = Measure, Paper = Text,
         };
         private Button buttonCancel;
         private Button buttonOK;

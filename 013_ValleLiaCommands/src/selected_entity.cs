@@ -107,7 +107,9 @@ namespace ValleLia.Commands
             OneByOne = Point,
 
             // An item taken from an external reference drawing; no pick of this version records it.
-            External = 10
+            External = 10,
+            // An entity a command adds by code, not by a pick (none, as before a pick).
+            Undefined = None
 
             #endregion
         }
