@@ -52,7 +52,7 @@ namespace ValleLia
       // 5 become slots 0, 1 and 2.
       for (int i = 1; i < virtualWire.RouteCount; i += 2)
       {
-        var route = virtualWire.get_Route(i);
+        var route = virtualWire[i];
         var routeKey = route.EntityKey;
         var symbol = db.FindEntity(routeKey) as FacilityEntity;
 

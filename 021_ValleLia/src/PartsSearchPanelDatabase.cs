@@ -1217,9 +1217,9 @@ namespace ValleLia
 			FireCompartmentPenetrationItem.TargetInfo targetInfo = fEntity.GetFireCompartmentPenetrationTargetInfo();
 			if (targetInfo != null)
 			{
-				// Type A compartments are checked as floors and all others as walls. For walls, a
+				// Area (floor) compartments are checked as floors and all others as walls. For walls, a
 				// beam at the point takes priority over the wall material.
-				if (fireCompartment.Type == FireCompartment.FireRetardingType.A)
+				if (fireCompartment.Type == FireCompartment.FireRetardingType.Floor)
 				{
 					targetInfo.TargetStructure = FireCompartmentPenetrationItem.TargetStructures.Floor;
 				}
@@ -1251,7 +1251,7 @@ namespace ValleLia
 					FireCompartmentPenetrationItem.TargetInfo routeTargetInfo = routeEntity.GetFireCompartmentPenetrationTargetInfo();
 					if (routeTargetInfo != null)
 					{
-						if (fireCompartment.Type == FireCompartment.FireRetardingType.A)
+						if (fireCompartment.Type == FireCompartment.FireRetardingType.Floor)
 						{
 							routeTargetInfo.TargetStructure = FireCompartmentPenetrationItem.TargetStructures.Floor;
 						}
