@@ -148,6 +148,7 @@ public enum DrawingMode
     Plan = Plane,
     Current = 35,
     Schematic = 36,
+    ModelView = Model,
 }
 public enum DrawingSurfaceType
 {

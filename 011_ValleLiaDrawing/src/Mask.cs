@@ -14,6 +14,22 @@ namespace ValleLia.Drawing
             m_dictionary = new Dictionary<uint, Mask.Flags>();
         }
 
+        /// <summary>
+        /// One of the per-ID switches as an indexed property (mask.Print[id] = true), over its
+        /// get_X/set_X pair.
+        /// </summary>
+        public sealed class FlagIndexer
+        {
+            private readonly Func<uint, bool> getter;
+            private readonly Action<uint, bool> setter;
+            internal FlagIndexer(Func<uint, bool> getter, Action<uint, bool> setter) { this.getter = getter; this.setter = setter; }
+            public bool this[uint id] { get { return getter(id); } set { setter(id, value); } }
+        }
+        public FlagIndexer Display { get { return new FlagIndexer(get_Display, set_Display); } }
+        public FlagIndexer Search { get { return new FlagIndexer(get_Search, set_Search); } }
+        public FlagIndexer Print { get { return new FlagIndexer(get_Print, set_Print); } }
+        public FlagIndexer Paint { get { return new FlagIndexer(get_Paint, set_Paint); } }
+
         #region Display
         //------------------------------
         public bool get_Display(uint id)

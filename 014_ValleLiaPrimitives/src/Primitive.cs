@@ -459,6 +459,8 @@ namespace ValleLia.Primitives
           list.Add(temp26);
           break;
         }
+        // The ISO arrowhead is the closed triangle.
+        case EdgeMark.Type.ArrowIso:
         case EdgeMark.Type.FillTriangle:
         {
           var temp27 = Math.Point.Cross(normal, vector);

@@ -39,6 +39,7 @@ namespace ValleLia.Primitives
 			OverLine,		// compared with by 027's chart format dialog, set by 026's spiral duct chart
 			// the leader (callout) styles of 007's route information text
 			Straight, Pass, Right, Left, PassLeft, As, Arc, PassArc, ArcAs, Start, End, StartEnd, WhiteBackground, AcuteAngle,
+			Color,		// a text marked by colour (026's viewport print setting)
 		}
 
 		public enum DrawingType

@@ -139,6 +139,13 @@ public class RGBColorNames
     /// <summary>
     /// An unknown name throws KeyNotFoundException; check Contains first.
     /// </summary>
+    /// <summary>The colour set of the name (as get_Item(string)).</summary>
+    [System.Runtime.CompilerServices.IndexerName("SubFullName")]
+    public RGBColorName this[string name]
+    {
+        get { return get_Item(name); }
+    }
+
     public RGBColorName get_Item(string name)
     {
         RGBColorName ret = names[name];

@@ -176,5 +176,35 @@ namespace ValleLia.Tools
 
 			GC.KeepAlive(this);
 		}
+
+		/// <summary>
+		/// Writes what Load reads: key.Count, and for each id key.i.ID and key.i.Range (x, y, width,
+		/// height of each rectangle in a row). Ids without rectangles are left out.
+		/// </summary>
+		public void Save(SettingsProvider settingsProvider, string key)
+		{
+			settingsProvider.RemoveStartsWith(key + ".");
+			int count = 0;
+			foreach(KeyValuePair<uint, List<RectangleF>> pair in ranges)
+			{
+				if(pair.Value.Count == 0) continue;
+				float[] rectangeValues = new float[pair.Value.Count * 4];
+				for(int index = 0; index < pair.Value.Count; index++)
+				{
+					RectangleF range = pair.Value[index];
+					rectangeValues[index * 4] = range.X;
+					rectangeValues[index * 4 + 1] = range.Y;
+					rectangeValues[index * 4 + 2] = range.Width;
+					rectangeValues[index * 4 + 3] = range.Height;
+				}
+				string itemKey = key + "." + count;
+				settingsProvider.SetValue(itemKey + ".ID", pair.Key);
+				settingsProvider.SetValue(itemKey + ".Range", rectangeValues);
+				count++;
+			}
+			settingsProvider.SetValue(key + ".Count", count);
+
+			GC.KeepAlive(this);
+		}
 	}
 }

@@ -22,6 +22,7 @@ namespace ValleLia.Tools
 			GasLiquid = Gas,
 			In = Gas,
 			Default = Gas,
+			Global = Gas,
 			LiquidPipeGasPipe = Liquid,
 			Inverse = Liquid,
 		};

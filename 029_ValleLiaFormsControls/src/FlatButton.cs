@@ -697,6 +697,13 @@ namespace ValleLia.Forms.Controls
 
     public int GetTextFitWidth() => GetTextFitWidth(ButtonText);
 
+    /// <summary>
+    /// The result the button gives its form when clicked (as a Button's DialogResult): anything but
+    /// None closes a modal form with it after the ButtonClick handlers ran.
+    /// </summary>
+    [DefaultValue(DialogResult.None)]
+    public DialogResult DialogResult { get; set; } = DialogResult.None;
+
     protected virtual void OnButtonClick(EventArgs e)
     {
       if (checkOnClick)
@@ -706,6 +713,13 @@ namespace ValleLia.Forms.Controls
       }
 
       ButtonClick?.Invoke(this, e);
+
+      if (DialogResult != DialogResult.None)
+      {
+        Form form = FindForm();
+        if (form != null)
+          form.DialogResult = DialogResult;
+      }
     }
 
     protected virtual void OnCheckedChange(EventArgs e) => CheckedChange?.Invoke(this, e);

@@ -588,6 +588,11 @@ namespace ValleLia
             public static bool Benchmark { get { return get_Debug("Benchmark"); } }
             /// <summary>Opens the commands still in beta, for the debug switch of that name.</summary>
             public static bool RebroBetaCmd { get { return get_Debug("RebroBetaCmd"); } }
+            /// <summary>
+            /// The cloud settings file (user, server and port lines) under the local data folder;
+            /// the cloud dialogs read it with RebroCloudInfos.
+            /// </summary>
+            public static string RebroCloudModeJudgeFile { get { return System.IO.Path.Combine(Directories.LocalData, "RebroCloud.ini"); } }
         }
 
         /// <summary>Counts the parallel jobs running, so drawing waits until none is.</summary>

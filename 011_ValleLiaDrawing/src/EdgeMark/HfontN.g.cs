@@ -52,5 +52,6 @@ public enum Type : short
     Hatch = 16,
     Mix = 17,
     DoubleTriangle = 18,
+    ArrowIso = 19,
 }
 }

@@ -81,7 +81,10 @@ public enum DecorationType
 
     Diamond = 7,
 
-    SizedCircle = 8
+    SizedCircle = 8,
+
+    // A filled background round the text, as wide as the decoration size (planimetry's text format).
+    Background = 9
 
 }
 public struct LineWidth

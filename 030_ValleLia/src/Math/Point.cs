@@ -19,6 +19,12 @@ namespace ValleLia.Math
 			Z = z;
 		}
 
+		/// <summary>A point on the XY plane (Z = 0).</summary>
+		public Point( double x, double y )
+			: this( x, y, 0.0 )
+		{
+		}
+
 		//------------------------------------------------------------------
 		// 空座標
 		public static Point Empty
