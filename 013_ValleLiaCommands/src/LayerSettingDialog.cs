@@ -1386,6 +1386,42 @@ namespace ValleLia.Commands
             base.ControlBox = false;
         }
 
+        /// <summary>
+        /// Edits existing layers rather than making one: a category change keeps the purpose and
+        /// pens. With several layers (multiSet) or external ones the name is not edited here (and
+        /// not checked on OK); an external layer's own values are not changed, so only its print
+        /// design stays open (the caller hides its non-search row with ChangeExternalLayerDialog). The purpose and parts subset need
+        /// a shared facility purpose (purposeType 2 or more), the single-line pens a layer that uses
+        /// them, and the print design a print design to edit.
+        /// </summary>
+        public void SetEditMode(bool external, bool multiSet, int purposeType, bool isElectric, bool enabledSingle, bool isValidPrintDesign)
+        {
+            editMode = true;
+            if (multiSet || external)
+            {
+                layerNameTextBox.Enabled = false;
+            }
+            comboBoxWithHeadlinePurpose.Enabled = !external && purposeType >= 2;
+            comboBoxWithHeadlinePartsSubSet.Enabled = !external && purposeType >= 2;
+            SetUseSingle(isElectric, enabledSingle);
+            if (external)
+            {
+                radioButtonNormal.Enabled = false;
+                radioButtonFacility.Enabled = false;
+                radioButtonArchitecture.Enabled = false;
+                comboBoxWithHeadlineGroup.Enabled = false;
+                colorComboBox.Enabled = false;
+                widthComboBox.Enabled = false;
+                patternComboBox.Enabled = false;
+                widthComboBoxSingle.Enabled = false;
+                patternComboBoxSingle.Enabled = false;
+                cgColorComboBox.Enabled = false;
+                checkBoxSearchPoint.Enabled = false;
+                checkBoxHideLayout.Enabled = false;
+            }
+            printDesignGroupBox.Enabled = isValidPrintDesign;
+        }
+
         public void ChangeExternalLayerDialog()
         {
             checkBoxNonSearch.Visible = false;

@@ -62,6 +62,15 @@ public partial class SelectEntity : SelectItem
     }
 
     /// <summary>
+    /// Adds one entity with its pick points, method and number, in the active drawing panel (as
+    /// the three-argument form does).
+    /// </summary>
+    public void Add(DbEntity entity, Layout layout, Viewport viewport, Math.Point selectPoint, Math.Point selectPoint2, SelectedEntity.SelectMethod selectMethod, int selectNo)
+    {
+        Add(entity, activeDrawingPanel, layout, viewport, selectPoint, selectPoint2, selectMethod, selectNo, between: false);
+    }
+
+    /// <summary>
     /// Adds one entity with no pick point and method None. An entity already marked selected is
     /// skipped, so repeat calls do not create duplicates.
     /// </summary>
