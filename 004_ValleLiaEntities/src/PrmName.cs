@@ -1135,6 +1135,8 @@ namespace ValleLia.Entities
         /// </summary>
         public static string get_InterferenceTagets(int index) => $"{InterferenceTaget}({index})";
         public static string InterferenceTagets(int index) => get_InterferenceTagets(index);
+        /// <summary>The same name for an interference's target entity ID (a uint), cast as the interferences cast it.</summary>
+        public static string InterferenceTagets(uint id) => get_InterferenceTagets((int)id);
 
         /// <summary>
         /// 0 gives "PassLinkedPoint(0)".
