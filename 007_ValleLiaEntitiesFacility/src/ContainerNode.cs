@@ -394,6 +394,111 @@ namespace ValleLia.Entities.Facility
             return this.GetRouteNode(no);
         }
         /// <summary>
+        /// The parent node under the name the fabrication commands use (Parent).
+        /// </summary>
+        public ContainerNode ParentNode
+        {
+            get
+            {
+                return this.parent;
+            }
+        }
+        /// <summary>
+        /// The route node before this one along the run: the one on the parent side, or null.
+        /// </summary>
+        public ContainerNode RouteUpperNode
+        {
+            get
+            {
+                return this.GetRouteNodeOfParentSide();
+            }
+        }
+        /// <summary>
+        /// The route node after this one along the run: the one on branch 0's side, or null.
+        /// </summary>
+        public ContainerNode RouteLowerNode
+        {
+            get
+            {
+                return this.GetRouteNodeOfBranchSide(0);
+            }
+        }
+        /// <summary>
+        /// The node after this one for a walk that came from the given node
+        /// (GetNodeToBranchingNodeOfOtherNodeSide); null at a branching part.
+        /// </summary>
+        public ContainerNode GetNextNode(ContainerNode from)
+        {
+            return this.GetNodeToBranchingNodeOfOtherNodeSide(from);
+        }
+        /// <summary>
+        /// The next node along the main run for a walk that came from parentNode: through branch 0
+        /// when it came from the parent, back to the parent when it came from a branch, and from one
+        /// end branch to the other on a node without a parent. This node is recorded in
+        /// checkedNodes; a next node already there gives null, so a loop ends the walk.
+        /// </summary>
+        public ContainerNode GetNextMainBranchNode(ContainerNode parentNode, List<ContainerNode> checkedNodes)
+        {
+            if (checkedNodes != null && !checkedNodes.Contains(this))
+            {
+                checkedNodes.Add(this);
+            }
+            ContainerNode next;
+            if (this.parent != null)
+            {
+                next = object.ReferenceEquals(parentNode, this.parent) ? this.get_Branch(0) : this.parent;
+            }
+            else
+            {
+                next = object.ReferenceEquals(parentNode, this.get_Branch(0)) ? this.get_Branch(1) : this.get_Branch(0);
+            }
+            if (next != null && checkedNodes != null && checkedNodes.Contains(next))
+            {
+                next = null;
+            }
+            GC.KeepAlive(this);
+            return next;
+        }
+        /// <summary>
+        /// The route nodes around this node, one on each side (GetAroundRouteNodes).
+        /// </summary>
+        public List<ContainerNode> GetRouteNodes()
+        {
+            return this.GetAroundRouteNodes();
+        }
+        /// <summary>
+        /// Whether the node is this node's parent or one of its branches (IsBranchOrParent).
+        /// </summary>
+        public bool IsBranchOrParentNode(ContainerNode node)
+        {
+            return this.IsBranchOrParent(node);
+        }
+        /// <summary>
+        /// Whether this route node carries the wedge on one of its side branches (IsWedgeParentRouteNode).
+        /// </summary>
+        public bool IsWedgeRouteNode(ContainerNode wedgeNode)
+        {
+            return this.IsWedgeParentRouteNode(wedgeNode);
+        }
+        /// <summary>
+        /// The nodes from this one out of the port to the first route node, this node first and
+        /// the route node last (as GetRouteNodeOfPortNoSide walks); null when no node is on the port.
+        /// </summary>
+        public List<ContainerNode> GetPortNoNodes(short portNo)
+        {
+            ContainerNode node = this.GetNodeOfPortNoSide(portNo);
+            if (node == null)
+            {
+                GC.KeepAlive(this);
+                return null;
+            }
+            List<ContainerNode> nodes = new List<ContainerNode>();
+            nodes.Add(this);
+            node.GetNodesToRouteNodeOfOtherNodeSide(this, ref nodes);
+            GC.KeepAlive(this);
+            return nodes;
+        }
+        /// <summary>
         ///  自身のノードID
         /// </summary>
         public UInt32 ID
