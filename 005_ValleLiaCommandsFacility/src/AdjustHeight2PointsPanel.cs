@@ -7,6 +7,7 @@ using ValleLia.Tools;
 using Application = ValleLia.Application;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
 
 namespace ValleLia.Commands.Facility
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using static ValleLia.Application;
 using ValleLia.Tools;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands.Facility
 {

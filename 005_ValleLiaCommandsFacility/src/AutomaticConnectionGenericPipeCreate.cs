@@ -14,6 +14,8 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.Architecture;
 using ValleLia.Forms.Controls;
+using Layer = ValleLia.Drawing.Layer;
+using Viewport = ValleLia.Drawing.Viewport;
 
 
 namespace ValleLia.Commands.Facility

@@ -15,6 +15,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 
 using ValueList = ValleLia.Tools.ValueList;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Facility
 {

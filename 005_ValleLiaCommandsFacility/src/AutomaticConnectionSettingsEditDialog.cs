@@ -11,6 +11,7 @@ using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

@@ -16,6 +16,8 @@ using Size = System.Drawing.Size;
 using SystemColors = ValleLia.Application.SystemColors;
 using TextBox = System.Windows.Forms.TextBox;
 using UserControl = System.Windows.Forms.UserControl;
+using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
 
 // 自動接続排煙設備ダイアログの室内部分の画面パーツです。
 

@@ -11,6 +11,10 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
+using Zone = ValleLia.Drawing.Zone;
 
 namespace ValleLia.Commands.Facility
 {

@@ -9,6 +9,9 @@ using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

@@ -11,6 +11,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia.Commands.Facility {
     /// <summary>

@@ -10,6 +10,9 @@ using ValleLia.Tools;
 using DataGridViewCell = System.Windows.Forms.DataGridViewCell;
 using Point = System.Drawing.Point;
 using Zone = ValleLia.Drawing.Zone;
+using AutomaticShaftRouteCreateSetting = ValleLia.Entities.Facility.AutomaticShaftRouteCreateSetting;
+using PointF = System.Drawing.PointF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

@@ -16,6 +16,8 @@ using DataGridViewColumn = System.Windows.Forms.DataGridViewColumn;
 using DataGridViewSelectionMode = System.Windows.Forms.DataGridViewSelectionMode;
 using Font = System.Drawing.Font;
 using Point = System.Drawing.Point;
+using AutomaticShaftRouteCreateSetting = ValleLia.Entities.Facility.AutomaticShaftRouteCreateSetting;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Commands.Facility
 {

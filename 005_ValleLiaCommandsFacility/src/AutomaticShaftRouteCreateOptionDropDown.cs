@@ -18,6 +18,9 @@ using ValleLia.Databases;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using static ValleLia.Application;
+using Document = ValleLia.Drawing.Document;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Facility
 {

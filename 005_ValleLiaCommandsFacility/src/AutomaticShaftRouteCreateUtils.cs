@@ -13,6 +13,7 @@ using ValleLia.Entities.General;
 using static ValleLia.Application;
 
 using ValleLia.Tools;
+using Zone = ValleLia.Entities.General.Zone;
 
 
 namespace ValleLia.Commands.Facility

@@ -17,6 +17,9 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Facility;
 using FacilitySize = ValleLia.Entities.FacilityItems.Size;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility {
 	/// <summary>

@@ -5,6 +5,8 @@ using static ValleLia.Application;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
 using Point = System.Drawing.Point;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility
 {

@@ -17,6 +17,7 @@ namespace ValleLia.Commands.Facility
     using Matrix = ValleLia.Math.Matrix;
     using Point = ValleLia.Math.Point;
     using Size = ValleLia.Entities.FacilityItems.Size;
+    using Line = ValleLia.Math.Line;
 
     public class BranchPointCreate : FacilityCommand
     {

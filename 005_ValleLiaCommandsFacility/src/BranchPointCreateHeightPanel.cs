@@ -19,6 +19,9 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
 #endregion
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using FloorHeightSetting = ValleLia.Tools.FloorHeightSetting;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility
 {

@@ -6,6 +6,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using Document = ValleLia.Drawing.Document;
 
 namespace ValleLia.Commands.Facility
 {

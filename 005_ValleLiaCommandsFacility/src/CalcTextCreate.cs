@@ -14,6 +14,8 @@ using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
 using ValleLia.Primitives;
 using ValleLia.Entities.Drawing;
+using Text = ValleLia.Entities.General.Text;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Facility {
 

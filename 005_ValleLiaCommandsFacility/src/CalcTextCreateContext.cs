@@ -10,6 +10,11 @@ using ValleLia.Drawing.Text;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Label = System.Windows.Forms.Label;
+using Rectangle = System.Drawing.Rectangle;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Facility
 {

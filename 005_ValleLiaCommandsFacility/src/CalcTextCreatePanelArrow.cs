@@ -10,6 +10,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives.Text;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Rectangle = ValleLia.Math.Rectangle;
 
 #endregion
 

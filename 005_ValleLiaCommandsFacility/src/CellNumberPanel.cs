@@ -5,6 +5,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using ValleLia.Commands.Drawing;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Facility {
     /// <summary>

@@ -15,6 +15,7 @@ using ValleLia.Primitives;
 using static ValleLia.Application;
 using ValleLia.Shading;
 using ValleLia.Databases;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

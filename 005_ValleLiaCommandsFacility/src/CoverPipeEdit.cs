@@ -14,6 +14,7 @@ using ValleLia.Entities.FacilityItems;
 namespace ValleLia.Commands.Facility
 {
 	using static ValleLia.Entities.FacilityItems.CoverArea;
+	using Point = ValleLia.Math.Point;
 
 	/// <summary>
 	/// Command that edits cover sections on a selected pipe route. Handles carry

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms.Controls;
+using Size = System.Drawing.Size;
 
 namespace ValleLia.Commands.Facility
 {

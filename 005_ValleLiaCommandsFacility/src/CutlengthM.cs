@@ -19,6 +19,7 @@ using ValleLia.Forms;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using GdiColor = System.Drawing.Color;
+using PointF = ValleLia.Math.PointF;
 
 
 namespace ValleLia.Commands.Facility

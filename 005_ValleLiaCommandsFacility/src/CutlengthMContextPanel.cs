@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility
 {

@@ -9,6 +9,8 @@ namespace ValleLia.Commands.Facility
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using RadioButton = System.Windows.Forms.RadioButton;
 
     public class CutlengthMPanel2 : UserControl, ICommandChildPanel
     {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
+using RadioButton = System.Windows.Forms.RadioButton;
 namespace ValleLia.Commands.Facility
 {
 public class CutlengthMPanel3 : UserControl,ICommandChildPanel

@@ -11,6 +11,10 @@ using ValleLia.Primitives;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using Point = ValleLia.Math.Point;
+using Cube = ValleLia.Primitives.Cube;
+using PaintArea = ValleLia.Entities.General.PaintArea;
+using PartsSearchPoint = ValleLia.Entities.General.PartsSearchPoint;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Facility
 {

@@ -9,6 +9,9 @@ namespace ValleLia.Commands.Facility
 	using ValleLia.Forms.Controls;
 	using ValleLia.Math;
 	using ValleLia.Tools;
+	using Label = System.Windows.Forms.Label;
+	using Point = System.Drawing.Point;
+	using RadioButton = System.Windows.Forms.RadioButton;
 	
 	/// <summary>
 	/// 加工方法変更　パネル

@@ -8,6 +8,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using System.Collections.Generic;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Facility
 {

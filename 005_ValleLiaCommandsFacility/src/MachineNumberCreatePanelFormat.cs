@@ -16,6 +16,7 @@ using ValleLia.Primitives;
 using static ValleLia.Application;
 using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Data;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 
 namespace ValleLia.Commands.Facility
 {

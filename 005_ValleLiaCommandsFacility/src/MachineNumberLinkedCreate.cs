@@ -16,6 +16,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities.General;
 using Message = ValleLia.Application.Message;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Entities.General.Rectangle;
 
 #endregion
 

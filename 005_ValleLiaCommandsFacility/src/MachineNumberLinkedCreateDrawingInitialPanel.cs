@@ -11,6 +11,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using ControlPaint = ValleLia.Forms.ControlPaint;
 using ValueType = ValleLia.Forms.Controls.ValueType;
+using Container = System.ComponentModel.Container;
 
 namespace ValleLia.Commands.Facility
 {

@@ -13,6 +13,8 @@ using System;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Drawing;
+    using Container = System.ComponentModel.Container;
+    using PointF = ValleLia.Math.PointF;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility
 {

@@ -11,6 +11,7 @@ namespace ValleLia.Commands.Facility
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using DataGridView = ValleLia.Forms.Controls.DataGridView;
+    using Label = System.Windows.Forms.Label;
 
     /// <summary>
     /// Shows a list of one kind of item at a time, chosen by Mode. Edits, moves and deletes are

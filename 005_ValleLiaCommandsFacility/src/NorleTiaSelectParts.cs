@@ -13,6 +13,9 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia.Commands.Facility
 {

@@ -12,6 +12,10 @@ using ValleLia.Drawing;
 
 using System.Drawing;
 using System.Runtime.ExceptionServices;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using Zone = ValleLia.Entities.General.Zone;
+using ZoneSetting = ValleLia.Tools.ZoneSetting;
 
 namespace ValleLia.Commands.Facility
 {

@@ -13,6 +13,7 @@ namespace ValleLia.Commands.Facility
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using SystemColors = System.Drawing.SystemColors;
 
     /// <summary>
     /// オプション焼付パネルのサイズ一覧クラス

@@ -5,6 +5,8 @@ using System;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 namespace ValleLia.Commands.Facility
 {
     public partial class OptionCalculationPipeDialog : System.Windows.Forms.Form

@@ -12,6 +12,7 @@ using ValleLia.Databases;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = System.Drawing.Point;
 
 #endregion
 

@@ -14,6 +14,8 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Facility
 {

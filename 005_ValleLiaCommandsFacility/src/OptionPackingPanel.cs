@@ -7,6 +7,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using ValleLia.Tools;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility {
 	/// <summary>

@@ -18,6 +18,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
 
 using SG = SpreadsheetGear;
+using TreeView = System.Windows.Forms.TreeView;
 
 namespace ValleLia.Commands.Facility
 {

@@ -8,6 +8,8 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using ValleLia.Math;
+using Container = System.ComponentModel.Container;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

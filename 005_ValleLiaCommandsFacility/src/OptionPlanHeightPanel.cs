@@ -14,6 +14,7 @@ using ValleLia.Math;
 using ValleLia.Entities.Drawing;
 using ValleLia.Forms.Controls.PropertyGrid;
 using ValleLia.Entities.Architecture;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using LibPartsFolder = ValleLia.Databases.PartsFolder;
 using LibPartsItemBase = ValleLia.Databases.PartsItemBase;
 using LibPartsSheets = ValleLia.Databases.PartsSheets;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Facility
 {

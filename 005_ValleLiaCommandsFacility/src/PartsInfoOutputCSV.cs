@@ -10,6 +10,8 @@ using ValleLia.Tools;
 using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
 using System.Text;
+using Document = ValleLia.Drawing.Document;
+using MessageBox = ValleLia.Application.MessageBox;
 
 namespace ValleLia.Commands.Facility
 {

@@ -14,6 +14,8 @@ using ValleLia.Drawing;
 using ValleLia.Commands;
 using ValleLia.Commands.Drawing;
 using ValleLia.Databases;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

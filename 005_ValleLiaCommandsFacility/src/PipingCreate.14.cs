@@ -14,6 +14,8 @@ using ValleLia.Math.View;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
+using Point = ValleLia.Math.Point;
+using SizeType = System.Windows.Forms.SizeType;
 
 namespace ValleLia.Commands.Facility
 {

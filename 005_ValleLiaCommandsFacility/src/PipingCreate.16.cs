@@ -17,6 +17,11 @@ using ValleLia.Tools;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Commands.Work;
 using ValleLia.Economic;
+using Layout = ValleLia.Drawing.Layout;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Facility
 {

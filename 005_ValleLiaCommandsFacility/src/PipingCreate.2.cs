@@ -12,6 +12,7 @@ using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Shading;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 
 namespace ValleLia.Commands.Facility

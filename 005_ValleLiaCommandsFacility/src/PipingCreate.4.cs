@@ -17,6 +17,7 @@ using SpreadsheetGear;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Message = ValleLia.Application.Message;
 namespace ValleLia.Commands.Facility
 {
 	public partial class PipingCreate : FacilityCommand

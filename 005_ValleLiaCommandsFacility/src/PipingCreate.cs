@@ -11,6 +11,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Math;
 using ValleLia.Databases;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Facility
 {

@@ -10,6 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Drawing;
 using ValleLia.Commands.Drawing;
 using ValleLia.Math;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Facility {
     public partial class PipingCreateContextPanel2 : UserControl, IMoveFocusByEnterKey {

@@ -13,6 +13,8 @@ namespace ValleLia.Commands.Facility {
 	using System.Collections.Specialized;
 	using Point = ValleLia.Math.Point;
 	using ControlPaint = ValleLia.Forms.ControlPaint;
+	using Rectangle = System.Drawing.Rectangle;
+	using StringCollection = System.Collections.Specialized.StringCollection;
 
 	public partial class PipingCreateContextPanel2 : UserControl, IMoveFocusByEnterKey {
 		/// <summary>

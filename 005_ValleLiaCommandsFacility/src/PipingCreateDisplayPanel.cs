@@ -4,6 +4,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Facility
 {

@@ -15,6 +15,10 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
 using Line = ValleLia.Math.Line;
 using Layer = ValleLia.Entities.Drawing.Layer;
+using Arc = ValleLia.Entities.General.Arc;
+using EllipseArc = ValleLia.Entities.General.EllipseArc;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Math.Rectangle;
 namespace ValleLia.Commands.Facility
 {
     public partial class PipingCreateFromLines : FacilityCommand

@@ -2,6 +2,9 @@ using System;
 using System.Windows.Forms;
 
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility
 {

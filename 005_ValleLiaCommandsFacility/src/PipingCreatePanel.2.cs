@@ -12,6 +12,7 @@ using ValleLia.Tools;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

@@ -20,6 +20,7 @@ using ValleLia.Drawing;
 using ValleLia.Commands.Drawing;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Commands.Parts;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

@@ -8,6 +8,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Facility
 {

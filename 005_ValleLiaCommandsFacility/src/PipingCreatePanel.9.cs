@@ -11,6 +11,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ControlPaint = ValleLia.Forms.ControlPaint;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

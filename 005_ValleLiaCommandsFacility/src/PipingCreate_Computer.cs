@@ -11,6 +11,7 @@ using ValleLia.Tools;
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

@@ -14,6 +14,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Forms;
 using ValleLia.Tools;
 using ValleLia.Entities.Drawing;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Facility
 {

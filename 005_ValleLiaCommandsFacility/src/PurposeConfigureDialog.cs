@@ -17,6 +17,12 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Drawing;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using CustomPatterns = ValleLia.Tools.CustomPatterns;
+using Point = System.Drawing.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolStripSeparator = System.Windows.Forms.ToolStripSeparator;
 
 namespace ValleLia.Commands.Facility
 {

@@ -11,6 +11,7 @@ namespace ValleLia.Commands.Facility
 	using ValleLia.Databases;
 	using ValleLia.Math;
     using ValleLia.Entities.Facility;
+    using Container = System.ComponentModel.Container;
 
 	public class PurposeConfigureMasterImportDialog	: Form
 	{

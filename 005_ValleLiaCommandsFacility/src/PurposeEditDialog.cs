@@ -15,6 +15,9 @@ using System.Windows.Forms;
 using static ValleLia.Application;
 using DataGridView = ValleLia.Forms.Controls.DataGridView;
 using Size = ValleLia.Entities.FacilityItems.Size;
+using Images = ValleLia.Application.Images;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Facility
 {

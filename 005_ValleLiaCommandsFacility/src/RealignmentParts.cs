@@ -12,6 +12,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Entities.General;
 using ValleLia.Entities;
 using P = ValleLia.Primitives;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using System.ComponentModel;
 using static ValleLia.Application;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Facility
 {

@@ -22,6 +22,8 @@ using ValleLia.Application.Utils;
 using ValleLia.Tools;
 
 using MessageFunction = ValleLia.Application.Message.Stock;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Facility
 {

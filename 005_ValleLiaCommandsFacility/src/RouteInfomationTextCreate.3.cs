@@ -14,6 +14,8 @@ using ValleLia.Entities.CommandClasses;
 using ValleLia.Entities.Facility;
 using static ValleLia.Application;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 
 namespace ValleLia.Commands.Facility {

@@ -17,6 +17,7 @@ using ValleLia.Databases.Objects;
 using ValleLia.Forms.Inspectors;
 using ValleLia.Drawing;
 using ValleLia.Entities.General;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

@@ -16,6 +16,7 @@ using ValleLia.Primitives;
 using ValleLia.Entities;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

@@ -17,6 +17,10 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using SpreadsheetGear;
 using ValleLia.Commands.Fabricate;
+using BeamPenetrationArea = ValleLia.Tools.BeamPenetrationArea;
+using Point = ValleLia.Math.Point;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia.Commands.Facility
 {

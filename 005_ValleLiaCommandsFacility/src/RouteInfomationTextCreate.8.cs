@@ -21,6 +21,7 @@ using SpreadsheetGear;
 using ValleLia.Commands.Parts;
 using ValleLia.Drawing.CitySgas;
 using Dimension = ValleLia.Drawing.Dimension;
+using Message = ValleLia.Application.Message;
 
 namespace ValleLia.Commands.Facility
 {

@@ -23,6 +23,11 @@ namespace ValleLia.Commands.Facility
     using static RouteInfomationTextCreate;
     using Message = ValleLia.Application.Message;
     using Text = ValleLia.Entities.General.Text;
+    using ArchiBaseLine = ValleLia.Entities.Architecture.ArchiBaseLine;
+    using ArchiBaseLineArc = ValleLia.Entities.Architecture.ArchiBaseLineArc;
+    using BeamPenetrationArea = ValleLia.Tools.BeamPenetrationArea;
+    using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+    using Zone = ValleLia.Entities.General.Zone;
 
     public partial class RouteInfomationTextCreate:Command
     {

@@ -13,6 +13,9 @@ using ValleLia.Databases.Helper;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
+using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using Point = ValleLia.Math.Point;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Facility
 {

@@ -12,6 +12,9 @@ using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Primitives.Text;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

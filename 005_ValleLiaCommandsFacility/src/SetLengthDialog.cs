@@ -11,6 +11,7 @@ namespace ValleLia.Commands.Facility
     using ValleLia.Entities.Architecture;
     using System.Runtime.InteropServices;
     using System.Runtime.ExceptionServices;
+    using RadioButton = System.Windows.Forms.RadioButton;
 
     public class SetLengthDialog : Form
     {

@@ -11,6 +11,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Message = System.Windows.Forms.Message;
 
 namespace ValleLia.Commands.Facility
 {

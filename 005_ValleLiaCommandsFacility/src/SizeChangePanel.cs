@@ -8,6 +8,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using FacilitySize = ValleLia.Entities.FacilityItems.Size;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Facility
 {

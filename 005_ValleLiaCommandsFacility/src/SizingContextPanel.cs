@@ -4,6 +4,8 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility
 {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Rectangle = ValleLia.Math.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

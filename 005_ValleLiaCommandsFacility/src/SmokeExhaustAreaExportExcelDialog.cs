@@ -9,6 +9,7 @@ namespace ValleLia.Commands.Facility
     using System.Runtime;
     using System.Runtime.ExceptionServices;
     using System.Windows.Forms;
+    using SystemColors = System.Drawing.SystemColors;
 
     /// <summary>
     /// Dialog listing smoke-exhaust area groups with a check column; OK returns the checked group

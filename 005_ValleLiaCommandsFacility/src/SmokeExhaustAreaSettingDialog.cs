@@ -8,6 +8,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Point = System.Drawing.Point;
+using SystemColors = System.Drawing.SystemColors;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Facility
 {

@@ -27,6 +27,7 @@ using Settings = ValleLia.Application.Settings;
 using SpreadsheetGear;
 using System.Drawing;
 using Application = ValleLia.Application;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia.Commands.Facility
 {

@@ -16,6 +16,9 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Line = ValleLia.Math.Line;
 using Text = ValleLia.Entities.General.Text;
+using Point = ValleLia.Math.Point;
+using Polyline = ValleLia.Entities.General.Polyline;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Facility
 {

@@ -10,6 +10,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
+using CheckBox = System.Windows.Forms.CheckBox;
 
 namespace ValleLia.Commands.Facility {
 	/// <summary>

@@ -13,6 +13,8 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives.Text;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

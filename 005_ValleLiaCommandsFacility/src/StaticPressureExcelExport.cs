@@ -24,6 +24,7 @@ using ValleLia.Math;
 using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Tools;
+using Zone = ValleLia.Entities.General.Zone;
 
 namespace ValleLia.Commands.Facility
 {

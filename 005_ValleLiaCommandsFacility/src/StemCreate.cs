@@ -16,6 +16,10 @@ using System.Collections.Specialized;
 using System.IO;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
+using CustomPatterns = ValleLia.Entities.Drawing.CustomPatterns;
+using Rectangle = ValleLia.Math.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using Viewport = ValleLia.Drawing.Viewport;
 
 namespace ValleLia.Commands.Facility
 {

@@ -17,6 +17,7 @@ using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Facility
 {

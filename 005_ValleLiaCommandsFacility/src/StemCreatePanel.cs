@@ -5,6 +5,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ValleLia.Commands.Facility
 {

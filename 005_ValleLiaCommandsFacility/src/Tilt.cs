@@ -10,6 +10,7 @@ using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Tools;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Commands.Facility
 {

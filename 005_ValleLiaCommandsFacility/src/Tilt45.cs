@@ -13,6 +13,8 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Point = ValleLia.Math.Point;
+using CheckBox = System.Windows.Forms.CheckBox;
+using PointF = ValleLia.Math.PointF;
 
 namespace ValleLia.Commands.Facility
 {

@@ -14,6 +14,10 @@ using ValleLia.Forms.Controls;
 using ValleLia.Entities.Facility;
 
 using static ValleLia.Application;
+using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Message = System.Windows.Forms.Message;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility {
 	public class Tilt45Panel : UserControl, ICommandChildPanel, IBaseFloorOfCommandChildPanel {

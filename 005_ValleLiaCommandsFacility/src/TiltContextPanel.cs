@@ -10,6 +10,8 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

@@ -15,6 +15,8 @@ namespace ValleLia.Commands.Facility {
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using ComboBox = System.Windows.Forms.ComboBox;
+    using SystemColors = System.Drawing.SystemColors;
 
     public class TiltEditDialog : Form {
         // メソッド

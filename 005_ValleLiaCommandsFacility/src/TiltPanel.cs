@@ -12,6 +12,11 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Commands;
 using ValleLia.Math;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using Message = System.Windows.Forms.Message;
+using RadioButton = System.Windows.Forms.RadioButton;
+using Rectangle = ValleLia.Math.Rectangle;
 
 
 namespace ValleLia.Commands.Facility

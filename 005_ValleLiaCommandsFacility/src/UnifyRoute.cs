@@ -12,6 +12,8 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Line = ValleLia.Math.Line;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Facility
 {

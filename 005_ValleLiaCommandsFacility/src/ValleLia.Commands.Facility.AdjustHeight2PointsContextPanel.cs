@@ -4,6 +4,10 @@ using System.ComponentModel;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
+using HelpIcon = ValleLia.Forms.Controls.HelpIcon;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility
 {

@@ -10,6 +10,12 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
+using StringCollection = System.Collections.Specialized.StringCollection;
+using ToolTip = ValleLia.Application.ToolTip;
 
 namespace ValleLia.Commands.Facility
 {
