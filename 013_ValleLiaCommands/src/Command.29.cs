@@ -480,6 +480,15 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
+        /// レイヤーを作成する（レイヤーを含むファイル名は残す）
+        /// </summary>
+        protected void Paste_CreateLayerEntity(DbEntities layers, DbEntities facilityEntities, string filename,
+            ReplacedInformation replacedInfo, Int16Dictionary replacedCustomPatternNo, DbEntities createdLayers)
+        {
+            Paste_CreateLayerEntity(layers, facilityEntities, filename, replacedInfo, replacedCustomPatternNo, createdLayers, false);
+        }
+
+        /// <summary>
         /// 配線用途設定の変換
         /// </summary>
         /// <param name="layers">エンティティ</param>

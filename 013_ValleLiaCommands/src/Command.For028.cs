@@ -176,10 +176,12 @@ namespace ValleLia.Commands
         /// <summary>
         /// Brings the annotations that link to entities of external references in line with the
         /// references as they now stand (links and hiding): each linking entity's own
-        /// UpdateMeInLinkExternal, which the entity classes declare each for themselves.
+        /// UpdateMeInLinkExternal, which the entity classes declare each for themselves. True when
+        /// one of them reports a change (so the caller flushes the updates).
         /// </summary>
-        protected void UpdateAnnotationEntitiesLinkedExternalEntity()
+        protected bool UpdateAnnotationEntitiesLinkedExternalEntity()
         {
+            bool updated = false;
             foreach (DbEntity entity in this.database.FindEntities(typeof(ValleLia.Entities.ILinkExternalEntity)).Values)
             {
                 var link = (ValleLia.Entities.ILinkExternalEntity)entity;
@@ -188,11 +190,12 @@ namespace ValleLia.Commands
                     continue;
                 }
                 var method = entity.GetType().GetMethod("UpdateMeInLinkExternal", System.Type.EmptyTypes);
-                if (method != null)
+                if (method != null && method.Invoke(entity, null) is bool changed && changed)
                 {
-                    method.Invoke(entity, null);
+                    updated = true;
                 }
             }
+            return updated;
         }
 
         /// <summary>

@@ -148,7 +148,7 @@ namespace ValleLia.Commands {
 		Normal = General, NORMAL = General, NotCreateNew = General, NotSelect = General, Nouse = General, Number = General,
 		Ok = General, Path = General, Plane = General, Select = General, StructureCreate = General, TopOnly = General,
 		Use = General, Value1 = General, ValueOnly = General, プロパティ情報青ハイフン = General, 表 = General, Pipes = Steel,
-		GENERAL = General, GeometryColorLineWidthLineType = General, VisibleLayer = General,
+		GENERAL = General, GeometryColorLineWidthLineType = General, VisibleLayer = General, ChangeOneLayer = General, Level1 = General, PenColor = General,
 		// The electric and facility commands' names: route texts are the route information lines of their kind,
 		// viewport layers the viewport shapes', design the design symbols', lance parts their route's.
 		RouteTextPipe = RouteInfomationPipe, RouteTextDuct = RouteInfomationDuct, RouteTextElectric = RouteInfomationElectric,

@@ -145,6 +145,19 @@ namespace ValleLia.Commands
             return null;
         }
 
+        /// <summary>
+        /// The external references' selected entity at the index (as get_Item is for this drawing's),
+        /// null out of range.
+        /// </summary>
+        public SelectedEntity GetSelectedExternalEntity(int index)
+        {
+            if (index >= 0 && index < this.externalItems.Count)
+            {
+                return this.externalItems[index];
+            }
+            return null;
+        }
+
         public List<SelectedEntity> ExternalItems
         {
             get

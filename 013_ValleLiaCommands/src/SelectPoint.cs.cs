@@ -42,6 +42,7 @@ namespace ValleLia.Commands
 			OnlyPoint = Auto, Plane = Auto, PointOnly = Auto, PointSelect = Auto, Rectangle = Auto, SelectableNotBasePoint = Auto,
 			Temp = Auto, Top = Auto, Vertex = Auto, Vertical = Auto, Zone = Auto,
 			OnlyFirstClick = Auto, PromptOriginPoint = Auto, Other = Auto, Base = BasePoint, SpecifyPlanePoint = PlanPoint,
+			DbPoint = EntityEnd, Relative = Auto, Move = MovePoint, Origin = Auto, Face = Auto,
 			// Options other commands set along with the mode; each is a bit of its own, and the
 			// coordinate mode is read from the Paper and Model bits alone.
 			Axis1 = 1<<2, EntityThinking = 1<<3, Free = 1<<4, HideMouseCursor = 1<<5, Interactive = 1<<6,

@@ -42,6 +42,8 @@ namespace ValleLia.Commands {
             FabricateNumberSpiralDuct,
             BeamPenetrationViewport,
             RoomSpecification,
+            // conduit (electric pipe) route information; its settings stand under its own name
+            ConduitPipe,
             // The route-information kinds by the short names other commands use.
             Pipe = RouteInfomationPipe, Duct = RouteInfomationDuct, Electric = RouteInfomationElectric, Machine = RouteInfomationMachine,
             Sleeve = RouteInfomationSleeve, Architecture = RouteInfomationArchitecture, SpaceAttribute = RouteInfomationSpaceAttribute,
