@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ValleLia.Databases.Objects;
 using ValleLia.Tools;
 using Application = ValleLia.Application;
 using ValleLia.Forms.Controls;

@@ -28,13 +28,13 @@ namespace ValleLia.Commands.Facility
       {
         const String COMMAND_NAME = "Cmd.Facility.MachineToMachineRouteCreate.Refrigerant";
 
-        MainForm.OnCommand(COMMAND_NAME);
+        Application.MainForm.OnCommand(COMMAND_NAME);
       }
       else
       {
         const String COMMAND_NAME = "Cmd.Facility.MachineToMachineRouteCreate.Drain";
 
-        MainForm.OnCommand(COMMAND_NAME);
+        Application.MainForm.OnCommand(COMMAND_NAME);
       }
     }
 

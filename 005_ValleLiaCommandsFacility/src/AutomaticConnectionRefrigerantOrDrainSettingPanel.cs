@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using ValleLia.Tools;
 using ValleLia.Databases;
-using ValleLia.Entities.Facility.PartsSubSet;
 using ValleLia.Math;
 
 namespace ValleLia.Commands.Facility

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using ValleLia.Math;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Forms.Controls.Design;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.General;

@@ -8,7 +8,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Drawing.Text;
 using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
@@ -16,6 +16,7 @@ using ValleLia.Primitives;
 using ValleLia.Entities.Drawing;
 using Text = ValleLia.Entities.General.Text;
 using Viewport = ValleLia.Drawing.Viewport;
+using DecorationType = ValleLia.Primitives.Text.DecorationType;
 
 namespace ValleLia.Commands.Facility {
 

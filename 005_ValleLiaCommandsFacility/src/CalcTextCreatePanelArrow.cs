@@ -8,7 +8,7 @@ using static ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Rectangle = ValleLia.Math.Rectangle;

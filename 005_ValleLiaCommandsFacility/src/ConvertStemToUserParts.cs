@@ -1334,7 +1334,7 @@ namespace ValleLia.Commands.Facility
                         aggregateName = null;
                         middleCategory = null;
                         hertzs = null;
-                        StemTable.DivideInfo(stemParts.get_Title(j), ref aggregateName, ref middleCategory, ref hertzs);
+                        Application.StemTable.DivideInfo(stemParts.get_Title(j), ref aggregateName, ref middleCategory, ref hertzs);
                         if (hertzs != null)
                         {
                             foreach (string hertz in hertzs)
@@ -1379,7 +1379,7 @@ namespace ValleLia.Commands.Facility
                         aggregateName = null;
                         middleCategory = null;
                         hertzs = null;
-                        StemTable.DivideInfo(stemParts.get_Title(j), ref aggregateName, ref middleCategory, ref hertzs);
+                        Application.StemTable.DivideInfo(stemParts.get_Title(j), ref aggregateName, ref middleCategory, ref hertzs);
                         if (hertzs != null)
                         {
                             foreach (string hertz in hertzs)

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Databases;
-using ValleLia.Entities.FacilityItems.CoverArea;
 using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Math;

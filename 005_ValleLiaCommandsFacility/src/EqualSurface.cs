@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ValleLia.CommandInitializer;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Math;

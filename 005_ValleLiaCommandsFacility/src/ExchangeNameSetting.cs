@@ -1,5 +1,4 @@
 using System;
-using ValleLia.CommandInitializer;
 using ValleLia.Tools;
 using ValleLia.Databases;
 using ValleLia.Entities.Drawing;

@@ -42,7 +42,7 @@ namespace ValleLia.Commands.Facility
 		public FabricateOnlyOneManager()
 		{
 			string itemKey = "Route.LengthRealLines"; // プロパティ項目ID「長さ（実寸）」
-			var sameIDs = PropertyInfos.GetSameIDs(itemKey);
+			var sameIDs = Application.PropertyInfos.GetSameIDs(itemKey);
 			samePropertyIDs = new HashSet<string>(sameIDs.OfType<string>());
 			dict = new Dictionary<string, SortedList<double, RouteInfomationTextList>>();
 		}

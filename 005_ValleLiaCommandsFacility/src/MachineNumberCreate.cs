@@ -6,7 +6,7 @@ using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using System;
 using System.Runtime.CompilerServices;

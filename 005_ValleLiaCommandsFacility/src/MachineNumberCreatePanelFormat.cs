@@ -15,7 +15,6 @@ using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
 using static ValleLia.Application;
 using SpreadsheetGear.Drawing;
-using SpreadsheetGear.Data;
 using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 
 namespace ValleLia.Commands.Facility

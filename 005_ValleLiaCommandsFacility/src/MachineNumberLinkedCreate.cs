@@ -822,7 +822,7 @@ namespace ValleLia.Commands.Facility
                 fent.EntityType != "Facility.MachineFoundation"
                 && fent.EntityType != "Facility.UserPart.MachineFoundation"
                 && fent.EntityType != "Facility.Stem.MachineFoundation"
-                && AggregateInfos.IsElectricGroupKey(fent.AggregateGroupKey) == false;
+                && Application.AggregateInfos.IsElectricGroupKey(fent.AggregateGroupKey) == false;
         }
 
         /// <summary>

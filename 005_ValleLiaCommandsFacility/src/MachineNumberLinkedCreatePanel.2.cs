@@ -234,7 +234,7 @@ using System.Windows.Forms;
                 // the drawing first.
                 if (keyData == Keys.Return)
                 {
-                    MainForm.FocusToActiveDrawingPanel(false);
+                    Application.MainForm.FocusToActiveDrawingPanel(false);
                     Global.MainForm.OnCommand("Cmd.Operation.Enter");
                     return true;
                 }

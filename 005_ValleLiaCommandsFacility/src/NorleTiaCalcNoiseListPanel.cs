@@ -1,6 +1,5 @@
 namespace ValleLia.Commands.Facility
 {
-    using Application;
     using ValleLia.Entities.Facility;
     using Forms.Controls;
     using System;

@@ -61,7 +61,7 @@ namespace ValleLia.Commands.Facility
             this.timer = new Timer();
             this.timer.Interval = 2000;
             this.timer.AutoReset = true;
-            this.timer.SynchronizingObject = MainForm;
+            this.timer.SynchronizingObject = Application.MainForm;
             this.timer.Elapsed += this.TimerElapsed;
 
             this.selectEntity = new SelectEntity();

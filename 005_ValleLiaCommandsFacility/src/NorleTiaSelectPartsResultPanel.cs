@@ -6,7 +6,6 @@ using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Shading;
 using static ValleLia.Application;
-using ValleLia.Database;
 using System.Windows.Forms;
 using SpreadsheetGear.Advanced.Cells;
 using ValleLia.Forms;

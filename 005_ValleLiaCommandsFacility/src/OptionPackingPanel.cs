@@ -38,7 +38,7 @@ namespace ValleLia.Commands.Facility {
 				DpiHelper.SetupDefaultFont(this);
 
 				Text = "パッキン";
-				colorComboBoxPackingColor.Colors = Colors;
+				colorComboBoxPackingColor.Colors = Application.Colors;
 
 				GC.KeepAlive(this);
 			} catch {

@@ -8,11 +8,9 @@ using System.Windows.Forms;
 using ValleLia.Forms;
 using static ValleLia.Application;
 using ValleLia.Forms.Controls;
-using ValleLia.Global;
 using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Entities.Drawing;
-using ValleLia.Forms.Controls.PropertyGrid;
 using ValleLia.Entities.Architecture;
 using Rectangle = System.Drawing.Rectangle;
 
@@ -179,7 +177,7 @@ namespace ValleLia.Commands.Facility
                 // is loaded into it.
                 if (values == null)
                 {
-                    Debug.Assert(false);
+                    System.Diagnostics.Debug.Assert(false);
                     return;
                 }
                 // Rows follow the declaration order of HeightKeys. Row indexes therefore depend on

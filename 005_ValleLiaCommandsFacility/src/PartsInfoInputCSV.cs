@@ -9,7 +9,6 @@ using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
-using ValleLia.Shading.Macro;
 using ValleLia.Tools;
 
 namespace ValleLia.Commands.Facility

@@ -11,8 +11,6 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
 using ValleLia.Primitives;
 using ValleLia.Databases;
-using ValleLia.Databases.Facility;
-using ValleLia.Entities.Facility.WeldType;
 using ValleLia.Commands.Fabricate;
 using ValleLia.Entities.General;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ValleLia.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
@@ -11,7 +10,6 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Commands.Facility.Piping;
 
 namespace ValleLia.Commands.Facility
 {

@@ -10,7 +10,7 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.Architecture;
 using ValleLia.Tools;
 using ValleLia.Math;
-using ValleLia.Math.View;
+using static ValleLia.Math.View;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;

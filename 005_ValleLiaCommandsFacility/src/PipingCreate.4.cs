@@ -1,16 +1,11 @@
 using static ValleLia.Application;
 using ValleLia.Commands.Parts;
 using ValleLia.Databases;
-using ValleLia.Databases.EntityDatabases;
-using ValleLia.Drawing.Built;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.FacilityRoutes;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.FacilityShapes;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
-using ValleLia.Math2D;
 using ValleLia.Shading;
 using ValleLia.Tools;
 using SpreadsheetGear;

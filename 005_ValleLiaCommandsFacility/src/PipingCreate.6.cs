@@ -1,12 +1,10 @@
 using System;
 using ValleLia.Databases;
-using ValleLia.Databases.DbObjects;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.Parts;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

@@ -4,7 +4,6 @@ using ValleLia.Commands.Facility;
 using ValleLia.Commands.Fabricate;
 using ValleLia.Entities;
 using ValleLia.Entities.General;
-using ValleLia.Forms.Modeless;
 using ValleLia.Math;
 using ValleLia.Primitives;
 using ValleLia.Shading;

@@ -3,8 +3,6 @@ using ValleLia.Commands.Drawing;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.ElRack;
-using ValleLia.Entities.Facility.ElRackParts;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

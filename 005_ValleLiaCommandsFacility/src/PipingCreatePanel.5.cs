@@ -405,7 +405,7 @@ namespace ValleLia.Commands.Facility
             } else if (FacilitySize.IsElBusductCategory(this.sizeType) == true) {
                 string makerType;
 
-                makerType = SizeTable.BusductMakerType;
+                makerType = Application.SizeTable.BusductMakerType;
                 // Busduct defaults depend on the maker type. An unrecognised maker keeps the
                 // general 50/0 defaults unless a subset busduct list supplies them below.
                 if (makerType == "KYTEC") {
@@ -601,7 +601,7 @@ namespace ValleLia.Commands.Facility
                 }
                 if (FacilitySize.IsElBusductCategory(this.sizeType) == true) {
                     string makerType;
-                    makerType = SizeTable.BusductMakerType;
+                    makerType = Application.SizeTable.BusductMakerType;
                     if (drawingMode == MODE_STANDARD) {
                         // Busduct keys include the maker type, as when reading, so each maker
                         // keeps separate values.

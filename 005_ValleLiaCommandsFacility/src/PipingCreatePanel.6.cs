@@ -12,7 +12,6 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.PartsSubSet;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
 using ValleLia.Databases;
@@ -524,7 +523,7 @@ namespace ValleLia.Commands.Facility
 			this.SizeType = sizeType;
 			if (!string.IsNullOrEmpty(busductMakerType))
 			{
-				SizeTable.BusductMakerType = busductMakerType;
+				Application.SizeTable.BusductMakerType = busductMakerType;
 			}
 			if (ValleLia.Entities.FacilityItems.Size.IsElBusductCategory(this.sizeType))
 			{

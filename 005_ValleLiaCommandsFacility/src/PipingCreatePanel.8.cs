@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
-using ValleLia.Entities.ProductInfo;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

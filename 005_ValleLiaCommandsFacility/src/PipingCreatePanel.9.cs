@@ -223,7 +223,7 @@ namespace ValleLia.Commands.Facility
 			System.Drawing.Rectangle rect = this.busductSettingButton.Bounds;
 			Rectangle dropDownBounds = ControlPaint.GetDropDownBounds(base.RectangleToScreen(rect), size);
 			this.dropDownBusductSetting.Bounds = dropDownBounds;
-			this.dropDownBusductSetting.MakerType = SizeTable.BusductMakerType;
+			this.dropDownBusductSetting.MakerType = Application.SizeTable.BusductMakerType;
 			this.dropDownBusductSetting.Show(this);
 		}
 

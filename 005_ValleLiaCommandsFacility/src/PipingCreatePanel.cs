@@ -1,5 +1,4 @@
 using ValleLia.Commands.Parts;
-using ValleLia.DWGdirect;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Forms;

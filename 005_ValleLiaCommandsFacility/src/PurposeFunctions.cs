@@ -1,9 +1,3 @@
-using static ValleLia.Math.Fundamentals;
-using static ValleLia.Math.LibraryFunctions;
-using static ValleLia.Primitives.Functions;
-using static ValleLia.Drawing.Library;
-using static ValleLia.Drawing.Constants;
-using static ValleLia.Shading.Functions;
 using static ValleLia.Tools.Patterns;
 
 using Application = ValleLia.Application;

@@ -2,13 +2,12 @@ namespace ValleLia.Commands.Facility
 {
     using System.Collections.Specialized;
     using System.Runtime.InteropServices;
-    using ValleLia.Application.Message;
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Entities;
     using ValleLia.Entities.Facility;
     using ValleLia.Math;
-    using ValleLia.Primitives.Text;
+    using static ValleLia.Primitives.Text;
     using ValleLia.Tools;
     using StringCollection = System.Collections.Specialized.StringCollection;
 

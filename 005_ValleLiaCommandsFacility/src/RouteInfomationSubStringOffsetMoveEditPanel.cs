@@ -3,7 +3,6 @@ namespace ValleLia.Commands.Facility {
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using Entities;
-	using Application;
 	using ValleLia.Math;
 	using ValleLia.Databases;
 

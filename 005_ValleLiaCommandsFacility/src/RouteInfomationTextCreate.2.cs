@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Databases;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Shading;
 using ValleLia.Entities;
 using ValleLia.Entities.General;

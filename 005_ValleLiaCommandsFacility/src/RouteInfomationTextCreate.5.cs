@@ -13,8 +13,6 @@ using ValleLia.Forms;
 using ValleLia.Primitives;
 using static ValleLia.Application;
 using ValleLia.Databases;
-using ValleLia.Databases.Objects;
-using ValleLia.Forms.Inspectors;
 using ValleLia.Drawing;
 using ValleLia.Entities.General;
 using Point = ValleLia.Math.Point;

@@ -9,7 +9,6 @@ using ValleLia.Forms.Controls;
 
 using ValleLia.Drawing;
 using ValleLia.Tools;
-using ValleLia.Tools.DocumentAgent;
 
 using ValleLia.Math;
 using ValleLia.Primitives;

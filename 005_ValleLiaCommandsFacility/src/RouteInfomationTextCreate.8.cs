@@ -1,5 +1,4 @@
 using static ValleLia.Application;
-using ValleLia.Commands.WindowControls;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Drawing.Text;
@@ -9,17 +8,12 @@ using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Shading;
 using ValleLia.Tools;
-using ValleLia.Tools.Language;
-using ValleLia.Tools.Version;
-using ValleLia.Drawing.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
-using ValleLia.DWGdirect.General.Xml;
 using SpreadsheetGear;
 using ValleLia.Commands.Parts;
-using ValleLia.Drawing.CitySgas;
 using Dimension = ValleLia.Drawing.Dimension;
 using Message = ValleLia.Application.Message;
 

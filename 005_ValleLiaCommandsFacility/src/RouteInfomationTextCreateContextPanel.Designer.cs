@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ValleLia.Drawing.Text;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
-using ValleLia.Entities.Facility.RouteInfomationText;
 using ValleLia.Math;
 
 namespace ValleLia.Commands.Facility

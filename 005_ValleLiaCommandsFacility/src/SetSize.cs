@@ -251,7 +251,7 @@ namespace ValleLia.Commands.Facility
 			// The selection is cleared after each apply, so every pick resizes only what was just
 			// chosen and is not sized again on the next pick.
 			this.selectEntity.Clear();
-			MainForm.RepeatMouseMoveEnterDrawingPanel(true);
+			Application.MainForm.RepeatMouseMoveEnterDrawingPanel(true);
 
 			GC.KeepAlive(this);
 		}
@@ -578,12 +578,12 @@ namespace ValleLia.Commands.Facility
 			if (this.ductMode)
 			{
 				var message = "Main.HvacMeasureBar|Show|Ductulator";
-				MainForm.OnCommand(message);
+				Application.MainForm.OnCommand(message);
 			}
 			else
 			{
 				var message = "Main.HvacMeasureBar|Show|FlowMeasure";
-				MainForm.OnCommand(message);
+				Application.MainForm.OnCommand(message);
 			}
 
 			GC.KeepAlive(this);

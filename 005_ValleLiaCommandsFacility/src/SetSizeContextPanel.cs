@@ -168,7 +168,7 @@ namespace ValleLia.Commands.Facility
             if (keyData == Keys.Return && this.ContainsFocus)
             {
                 string commandNameEnter = "Cmd.Operation.Enter";
-                MainForm.OnCommand(commandNameEnter);
+                Application.MainForm.OnCommand(commandNameEnter);
             }
 
             return base.ProcessCmdKey(ref msg, keyData);

@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using static ValleLia.Application;
 using ValleLia.Application.Utility;
 using ValleLia.Drawing;
-using ValleLia.Drawing.Utility;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

@@ -1,13 +1,11 @@
 using ValleLia.Tools;
 using ValleLia.Forms;
-using ValleLia.Forms.CForms;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Architecture;
-using ValleLia.Face;
 using System.Runtime.InteropServices;
 
 namespace ValleLia.Commands.Facility

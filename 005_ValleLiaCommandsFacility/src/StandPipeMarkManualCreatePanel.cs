@@ -47,7 +47,7 @@ namespace ValleLia.Commands.Facility {
                 // Category order and type names are captured once from PurposeList.
                 // AddPurposeComboBox uses them to group and order the purposes it is given.
                 purposeOrder = new List<List<string>>();
-                IEnumerator categories = PurposeList.GetEnumerator();
+                IEnumerator categories = Application.PurposeList.GetEnumerator();
                 try {
                     while (categories.MoveNext()) {
                         PurposeCategory category = (PurposeCategory)categories.Current;

@@ -7,11 +7,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using ValleLia.Drawing;
-using ValleLia.Entities.Facility.RouteInfomationText;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Rectangle = System.Drawing.Rectangle;

@@ -67,7 +67,7 @@ namespace ValleLia.Commands.Facility
 			this.ObjectStart = selectEntity.Count > 0;
 			this.selectEntity = selectEntity;
 			this.rubber = new RubberOfPrimitive();
-			this.rubber.SetFixColor(SystemColors.Rubber);
+			this.rubber.SetFixColor(Application.SystemColors.Rubber);
 			this.rubber.Visible = false;
 			this.AddRubberItem(this.rubber);
 
